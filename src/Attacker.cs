@@ -1,0 +1,200 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for anything that deals damage. The virtual stat queries return 0 unless a subclass
+/// overrides them.
+/// </summary>
+public class Attacker : MonoBehaviour
+{
+    /// <summary>
+    /// Full-path hashes of states on Base Layer. They match only if the animator controller has
+    /// states with exactly these names on that layer.
+    /// </summary>
+    public static int STATE_NAME_READY      = Animator.StringToHash ("Base Layer.Ready");
+    public static int STATE_NAME_WOUND    = Animator.StringToHash ("Base Layer.Wound");
+    public static int STATE_NAME_DEATH      = Animator.StringToHash ("Base Layer.Death");
+    public static int STATE_NAME_VICTORY      = Animator.StringToHash ("Base Layer.Victory");
+    public static int STATE_NAME_ROLLING      = Animator.StringToHash ("Base Layer.Rolling");
+    public static int STATE_NAME_ATTACKDASH      = Animator.StringToHash ("Base Layer.Attackdash");
+	public static int STATE_NAME_DEFENCEACT      = Animator.StringToHash ("Base Layer.DefenceAct");
+	public static int STATE_NAME_DEFENCING      = Animator.StringToHash ("Base Layer.Defencing");
+	public static int STATE_NAME_PREDEFENCE      = Animator.StringToHash ("Base Layer.PreDefence");
+    public static int STATE_NAME_STAND      = Animator.StringToHash ("Base Layer.Stand");
+    public static int STATE_NAME_GROGGY    = Animator.StringToHash ("Base Layer.Groggy");
+    public static int STATE_NAME_ATTACK1    = Animator.StringToHash ("Base Layer.Attack1");
+	public static int STATE_NAME_ATTACK2    = Animator.StringToHash ("Base Layer.Attack2");
+	public static int STATE_NAME_ATTACK3    = Animator.StringToHash ("Base Layer.Attack3");
+	public static int STATE_NAME_ATTACK4    = Animator.StringToHash ("Base Layer.Attack4");
+	public static int STATE_NAME_ATTACK5    = Animator.StringToHash ("Base Layer.Attack5");
+	public static int STATE_NAME_ATTACK6    = Animator.StringToHash ("Base Layer.Attack6");
+	public static int STATE_NAME_ATTACK7    = Animator.StringToHash ("Base Layer.Attack7");
+	public static int STATE_NAME_ATTACK8    = Animator.StringToHash ("Base Layer.Attack8");
+	public static int STATE_NAME_ATTACK9    = Animator.StringToHash ("Base Layer.Attack9");
+	public static int STATE_NAME_ATTACK10    = Animator.StringToHash ("Base Layer.Attack10");
+    public static int STATE_NAME_SKILL1    = Animator.StringToHash ("Base Layer.Skill1");
+	public static int STATE_NAME_SKILL2    = Animator.StringToHash ("Base Layer.Skill2");
+	public static int STATE_NAME_SKILL3    = Animator.StringToHash ("Base Layer.Skill3");
+	public static int STATE_NAME_SKILLC    = Animator.StringToHash ("Base Layer.SkillC");
+    public static int STATE_NAME_SKILL4    = Animator.StringToHash ("Base Layer.Skill4");
+    public static int STATE_NAME_SKILL5    = Animator.StringToHash ("Base Layer.Skill5");
+    public static int STATE_NAME_SKILL6    = Animator.StringToHash ("Base Layer.Skill6");
+    public static int STATE_NAME_SKILL7    = Animator.StringToHash ("Base Layer.Skill7");
+    public static int STATE_NAME_SKILL8    = Animator.StringToHash ("Base Layer.Skill8");
+    public static int STATE_NAME_SKILL9    = Animator.StringToHash ("Base Layer.Skill9");
+    public static int STATE_NAME_SKILL10    = Animator.StringToHash ("Base Layer.Skill10");
+    public static int STATE_NAME_DEATHBLOW_READY    = Animator.StringToHash ("Base Layer.DeathBlow_Ready");
+    public static int STATE_NAME_DEATHBLOW    = Animator.StringToHash ("Base Layer.DeathBlow");
+	public static int STATE_NAME_AIRBORNE    = Animator.StringToHash ("Base Layer.Airborne");
+    public static int STATE_NAME_MOUNT_1    = Animator.StringToHash ("Base Layer.Mount1");
+    public static int STATE_NAME_MOUNT_2    = Animator.StringToHash ("Base Layer.Mount2");
+    public static int STATE_NAME_VERSUS    = Animator.StringToHash ("Base Layer.Versus");
+    public static int STATE_NAME_APPEAR    = Animator.StringToHash ("Base Layer.Appear");
+    public static int STATE_NAME_BLOW    = Animator.StringToHash ("Base Layer.Blow");
+    public static int STATE_NAME_STRIKE1    = Animator.StringToHash ("Base Layer.Strike1");
+    public static int STATE_NAME_STRIKE2    = Animator.StringToHash ("Base Layer.Strike2");
+    public static int STATE_NAME_STRIKE3    = Animator.StringToHash ("Base Layer.Strike3");
+    public static int STATE_NAME_DROP    = Animator.StringToHash ("Base Layer.Drop");
+    public static int STATE_NAME_DASH01    = Animator.StringToHash ("Base Layer.Dash01");
+    public static int STATE_NAME_DASH02    = Animator.StringToHash ("Base Layer.Dash02");
+    public static int STATE_NAME_RUN    = Animator.StringToHash ("Base Layer.Run");
+    public static int STATE_NAME_BOSSMOTION    = Animator.StringToHash ("Base Layer.BossMotion");
+    public static int STATE_NAME_KNOCKDOWNING    = Animator.StringToHash ("Base Layer.Knockdowning");
+    public static int STATE_NAME_KNOCKDOWN    = Animator.StringToHash ("Base Layer.Knockdown");
+    public static int STATE_NAME_STANDUP    = Animator.StringToHash ("Base Layer.Standup");
+    public static int STATE_NAME_STUN    = Animator.StringToHash ("Base Layer.Stun");
+	public static int STATE_NAME_KNOCKBACK    = Animator.StringToHash ("Base Layer.Knockback");
+    public static int STATE_NAME_GuardOpen    = Animator.StringToHash ("Base Layer.GuardOpen");
+    public static int STATE_NAME_MOUNTDEATH    = Animator.StringToHash ("Base Layer.Mountdeath");
+    public static int STATE_NAME_MOUNTDOWN     = Animator.StringToHash ("Base Layer.Mountdown");
+    
+    // Use this for initialization
+    void Start ()
+    {
+    }
+    
+    // Update is called once per frame
+    void Update ()
+    {
+    }
+    
+    public E_ATTACKER_TYPE GetAttackType()
+    {
+        return m_AttackerType;
+    }
+    
+    public E_CALN GetClan()
+    {
+        return m_CalnType;
+    }
+    
+    public void SetClan( E_CALN newClan )
+    {
+        m_CalnType = newClan;
+    }
+
+    public virtual int GetSkillDamage( stSkillData skillData )
+    {
+        return 0;
+    }
+
+    public virtual int GetSkillDotRateDamage( stSkillData data )
+    {
+        return 0;
+    }
+
+    public virtual int GetSkillDotRateHeal( stSkillData skillData )
+    {
+        return 0;
+    }
+
+    public virtual int GetDamage()
+    {
+        return 0;
+    }
+
+    public virtual void HPSteal( int damage )
+    {
+    }
+
+	public virtual float GetEffect(int nIndex)
+	{ 
+		return 0;
+	}
+
+	public virtual float GetPassiveEffect(int nIndex)
+	{
+		return 0;
+	}
+
+    public  virtual int GetPassiveIndex( int skillIndex, out float effectVal)
+    {
+        effectVal = 0;
+        return 0;
+    }
+
+	/// <summary>
+	/// A define lookup that returns 0 is treated as unknown, and the effect is 0.
+	/// </summary>
+	public virtual float GetEffect(string val)
+	{
+		int nIndex = DataManager.GetStringDefine( val );
+
+		if( nIndex == 0 )
+		{
+			return 0;
+		}
+
+		return GetEffect( nIndex );
+	}
+
+	/// <summary>
+	/// Picks the hit sound by weapon type. Any unlisted weapon, including the default cWeapon,
+	/// plays the sword sound.
+	/// </summary>
+	public void PlayHitSound()
+	{
+		if( weapon == DataManager.cDagger )
+		{
+			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Dagger/Weapon_Dagger_Hit" );
+		}
+		else if( weapon == DataManager.cCrescent )
+		{
+			MainController.soundManager.PlaySoundInResource( "FX/Weapon/CrescentSpear/Weapon_CrescentSpear_Hit" );
+		}
+		else if( weapon == DataManager.cAxhammer )
+		{
+			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Mace/Weapon_Mace_Hit" );
+		}
+		else if( weapon == DataManager.cLance )
+		{
+			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Spear/Weapon_Spear_Hit" );
+		}
+		else if( weapon == DataManager.cBow )
+		{
+			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Bow/Weapon_Bow_Hit" );
+		}
+		else if( weapon == DataManager.cDialytic )
+		{
+			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Book/Weapon_Book_Hit" );
+		}
+		else
+		{
+			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Sword/Weapon_Sword_Hit" );
+		}
+	}
+
+	public stSkillData skillData;
+	public bool bEmptyHit = false;
+	/// <summary>
+	/// Subclasses override this in Awake, as ArrowTrap does with the bow.
+	/// </summary>
+	public int weapon = DataManager.cWeapon;
+	public int nClass = DataManager.cCharacter;
+
+    public const float DEF_STAT_D_AVOID_RATE		= 2.8f;
+    public const float DEF_STAT_BASE_AVOID_RATE    = 10;
+    public const int DEF_VAULT_BONUS_DAMAGE 		= 10;
+
+    protected E_ATTACKER_TYPE m_AttackerType;
+    protected E_CALN m_CalnType;
+}

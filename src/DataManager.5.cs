@@ -1,0 +1,1035 @@
+using UnityEngine;
+using System.IO;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+using SimpleJSON;
+
+public partial class DataManager : MonoBehaviour
+{
+    /// <summary>
+    /// Reads the box table into per-nation episode maps keyed by (month, raid series). Only each
+    /// episode's m_arrAge list is filled here; m_arrStage is created empty and filled elsewhere.
+    /// </summary>
+    void ReadBoxTable( bool isRelease )
+	{
+        DebugLog( "ReadBoxTable()" );
+		
+		string path = "BoxTable";
+		
+		TextAsset textAsset = null;
+		if ( isRelease == true )
+		{
+			textAsset = (TextAsset)ࡊ.Load( path, typeof( TextAsset ) );
+		}
+		else
+		{
+			textAsset = ResourcesLoadTableAtPath( path, typeof( TextAsset ) ) as TextAsset;
+		}
+		
+		if ( textAsset == null ) { DebugLog( "<color=orange>Can't read : " + path + "</color>" ); return; }
+		
+		StringReader sr = new StringReader( textAsset.text );
+		
+		string line = null;
+		
+		// The first two lines are headers and are skipped. A file with fewer lines leaves the maps
+		// unchanged.
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+		
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+		
+        int i = 0;
+
+		while ( ( line = sr.ReadLine() ) != null )
+		{
+			// A line starting with '/' is a comment row. An empty line would throw here, because
+			// line[0] does not exist.
+			if ( line[0] == '/' ) { continue; }
+
+			string[] columns = line.Split( new char[] { '\t' } );
+			
+			// There are 9 fixed columns plus 3 grades × 5 slots × 3 fields (45), so 54 in total.
+			// Any other count skips the row.
+			if ( columns.Length != 54 )
+			{
+				DebugLog( "<color=magenta>Wrong table column : " + columns + "</color>" );
+				continue;
+			}
+			
+			if ( columns[0].Length == 0 )
+			{
+				continue;
+			}
+
+            i++;
+
+            string nation = columns[3].Trim( '"' );
+            // Only these four nation names are accepted; any other value drops the row. SetEpisode
+            // and the other lookups fall back to "NONE".
+            if(nation != "NONE" &&
+                nation != "WI" &&
+                nation != "OH" &&
+                nation != "CHOCK")
+            {
+                DebugLogError("Wrong nation name = " + nation + ", " + line);
+                continue;
+            }
+
+            Dictionary<KeyValuePair<int, int>, stEpisode> DicEpisodeOfNation;
+            if( !ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+            {
+                DicEpisodeOfNation = new Dictionary<KeyValuePair<int, int>, stEpisode>();
+                ࡸ.Add(nation, DicEpisodeOfNation);
+            }
+
+            int raidseriesid                = int.Parse( columns[ 0] );
+            int month                       = int.Parse( columns[ 2] );
+            // The key is (month, raid series) in that order. Every lookup below builds it the same
+            // way.
+            KeyValuePair<int,int> _key     = new KeyValuePair<int,int>(month,raidseriesid);
+
+            stEpisode _stEpisode;
+            if (!DicEpisodeOfNation.TryGetValue(_key, out _stEpisode))
+            {
+                _stEpisode              = new stEpisode();
+                _stEpisode.m_arrStage   = new System.Collections.ArrayList();
+                _stEpisode.m_arrAge     = new System.Collections.ArrayList();
+                DicEpisodeOfNation.Add(_key, _stEpisode);
+            }
+
+            stStageItemDrop stageItemDrop   = new stStageItemDrop();
+
+			stageItemDrop.m_index           = int.Parse( columns[1] );
+            stageItemDrop.m_rate_grade[0]   = int.Parse( columns[4] );
+            stageItemDrop.m_rate_grade[1]   = int.Parse( columns[5] );
+            stageItemDrop.m_rate_grade[2]   = int.Parse( columns[6] );
+            stageItemDrop.m_rate_candidate[0] = int.Parse( columns[7] );
+            stageItemDrop.m_rate_candidate[1] = int.Parse( columns[8] );
+
+			// Each grade takes 15 columns and each slot takes 3. For example, grade 1, slot 2
+			// starts at 9 + 6 + 15 = 30, giving item id 30, number 31 and rate 32. The last slot,
+			// grade 2 slot 4, ends at column 53.
+			for ( int gradeIndex = 0; gradeIndex < 3; gradeIndex++ )    // Grade index (A, B, C)
+			{
+                for (int slot_index = 0; slot_index < 5; slot_index++)  // 슬롯 인덱스 
+                {
+                    stageItemDrop.m_box_info[gradeIndex, slot_index].itemid     = int.Parse( columns[ 9 + slot_index * 3 + gradeIndex * 3 * 5] );
+                    stageItemDrop.m_box_info[gradeIndex, slot_index].itemnumber = columns[10 + slot_index *  3 + gradeIndex *  3 * 5].Trim('"');
+                    stageItemDrop.m_box_info[gradeIndex, slot_index].itemRate   = int.Parse( columns[11 + slot_index * 3 + gradeIndex * 3 * 5] );
+                }
+			}
+            _stEpisode.m_arrAge.Add(stageItemDrop);
+            DicEpisodeOfNation[_key] = _stEpisode;
+		}
+		
+		sr.Close();
+	}
+
+	/// <summary>
+	/// Fills the dialog map keyed by talkStreamIndex. A repeated key makes Add throw and stops the
+	/// load.
+	/// </summary>
+	void ReadDialog( bool isRelease )
+    {
+        DebugLog("ReadDialog()");
+
+		cie.Clear();
+		
+		string path = "Dialog";
+		
+		TextAsset textAsset = null;
+		if ( isRelease == true )
+		{
+			textAsset = (TextAsset)ࡊ.Load( path, typeof( TextAsset ) );
+		}
+		else
+		{
+			textAsset = ResourcesLoadTableAtPath( path, typeof( TextAsset ) ) as TextAsset;
+		}
+		
+		if ( textAsset == null ) { DebugLog( "<color=orange>Can't read : " + path + "</color>" ); return; }
+		
+		StringReader sr = new StringReader( textAsset.text );
+		
+		string line = null;
+		
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+		
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+		
+		while ( ( line = sr.ReadLine() ) != null )
+		{
+			if ( line[0] == '/' ) { continue; }
+
+			string[] columns = line.Split( new char[] { '\t' } );
+
+            // Three header fields are followed by (talker, text, next) triples, so the column
+            // count must be a multiple of 3.
+            if ( columns.Length % 3 != 0 )
+			{
+				DebugLog( "<color=magenta>Wrong table column : " + columns + "</color>" );
+				continue;
+			}
+			
+			if ( columns[0].Length == 0 )
+			{
+				continue;
+			}
+
+            // The first empty column ends the triples. Trailing empty tab cells pad rows to the
+            // same width.
+            int emptyIndex = columns.Length;
+            for(int i=0; i<columns.Length; ++i)
+            {
+                if ( columns[i].Length == 0 )
+                {
+                    emptyIndex = i;
+                    break;
+                }
+            }
+            // With 9 filled columns, (9 - 1) / 3 = 2 items read from columns 3-8. If column 6 is
+            // empty, (6 - 1) / 3 = 1 item.
+            int dataCount = (emptyIndex-1) / 3;
+            stDialog data = new stDialog();
+            data.talkStartIndex = columns[0].Trim('"');
+            data.talkEndIndex   = columns[1].Trim('"');
+            data.talkStreamIndex= columns[2].Trim('"');
+            data.aStreams       = new stDialogItem[dataCount];
+            for (int i=0;i<dataCount;i++)
+            {
+                stDialogItem item = new stDialogItem();
+                item.talkerIndex    = int.Parse( columns[i*3+3] );
+                item.talkString     = columns[i*3+4].Trim('"');
+                item.talkNextStream = columns[i*3+5].Trim('"');
+                data.aStreams[i] = item;
+            }
+            cie.Add(data.talkStreamIndex, data);
+		}
+		
+		sr.Close();
+	}
+
+	public static bool GetDialog( string talkStreamIndex, out stDialog talker )
+    {
+		if ( cie.TryGetValue( talkStreamIndex, out talker ) )
+        {
+			return true;
+		}
+		
+		return false;
+	}
+
+	/// <summary>
+	/// Linear scan; both the name and the id must match. On a miss the caller gets a default struct
+	/// and false.
+	/// </summary>
+	public static bool GetMobRaidInfo( string raidMonsterName, int raidMonsterID, out stMonsterRaid stData )
+	{
+		for (int i = 0; i < ࡦ.Count; i++)
+		{
+			if ( ( (stMonsterRaid)ࡦ[i] ).monster_name == raidMonsterName )
+			{
+				if ( ( (stMonsterRaid)ࡦ[i] ).monID == raidMonsterID )
+				{
+					stData = (stMonsterRaid)ࡦ[i];
+					return true;
+				}
+			}
+		}
+		
+		stData = new stMonsterRaid();
+		return false;
+	}
+
+
+	/// <summary>
+	/// Searches only the stage list chosen by the last SetEpisode. It throws if that call left cib
+	/// null.
+	/// </summary>
+	public static stStage GetStageInfo( int stage )
+	{
+		for(int i = 0; i < cib.Count; i++)
+		{
+			stStage stageInfo = (stStage)cib[i];
+			if( stageInfo.mstage == stage )
+			{
+				return stageInfo;
+			}
+		}
+
+		//NOTE : 해당 스테이지 정보를 찾지 못했을 경우 초기화
+		cif.mstage = 0;
+		cif.mstageID = 0;
+		cif.mstageType = 0;
+		cif.raidName = string.Empty;
+		cif.onlystageName = string.Empty;
+		cif.script_ID = string.Empty;
+
+		DebugLog("<color=lime>Can't find stage : " + stage + "</color>");
+		
+		return cif;
+	}
+
+    /// <summary>
+    /// Selects the current series and its stage and drop lists. On any miss both lists are set to
+    /// null, while cia keeps its old value.
+    /// </summary>
+    public static void SetEpisode(string nation, int month, int serise)
+    {
+        // 각국 임시 무료 AI 스테이지
+        if (serise == 1 || serise == 2)
+        {
+            nation = "NONE";
+        }
+
+        DebugLog("!!!!!!!!!!!!! SetEpisode = " + nation);
+
+        Dictionary<KeyValuePair<int, int>, stEpisode> DicEpisodeOfNation;
+        // An unknown nation falls back to "NONE". Only if that is also missing does the lookup
+        // fail.
+        if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+        {
+            nation= "NONE";
+
+            if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+            {
+                cib = null;
+                cic = null;
+                return;
+            }
+        }
+
+        stEpisode _stEpisode;
+
+        KeyValuePair<int, int> _key = new KeyValuePair<int, int>(month,serise);
+        if (!DicEpisodeOfNation.TryGetValue(_key, out _stEpisode))
+        {
+            cib = null;
+            cic = null;
+            return;
+        }
+        cia = serise;
+        cib       = _stEpisode.m_arrStage;
+        cic  = _stEpisode.m_arrAge;
+    }
+
+    /// <summary>
+    /// Uses the same nation and series fallback as SetEpisode, but changes no state. On a key miss,
+    /// _out is the dictionary's default.
+    /// </summary>
+    public static bool GetEpisode(string nation, int month, int serise, out stEpisode _out)
+    {
+        // 각국 임시 무료 AI 스테이지
+        if (serise == 1 || serise == 2)
+        {
+            nation = "NONE";
+        }
+
+        Dictionary<KeyValuePair<int, int>, stEpisode> DicEpisodeOfNation;
+        if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+        {
+            nation = "NONE";
+
+            if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+            {
+                _out = new stEpisode();
+                return false;
+            }
+        }
+
+        KeyValuePair<int, int> _key = new KeyValuePair<int, int>(month, serise);
+        if(!DicEpisodeOfNation.TryGetValue(_key, out _out))
+        {
+            return false;
+        }
+        return true;
+    }
+    public static bool GetNation(string nation, out Dictionary<KeyValuePair<int, int>, stEpisode> _out)
+    {
+
+        if (!DataManager.ࡸ.TryGetValue(nation, out _out))
+        {
+            return false;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Searches only the drop list chosen by SetEpisode. It throws if cic is null. On a miss it
+    /// returns the shared cig with m_index 0.
+    /// </summary>
+    public static stStageItemDrop GetStageItemDrop( int stageDropIndex )
+	{
+		for ( int i = 0; i < cic.Count; i++ )
+		{
+			stStageItemDrop stageItemDrop = (stStageItemDrop)cic[i];
+			
+			if ( stageItemDrop.m_index == stageDropIndex )
+			{
+				return stageItemDrop;
+			}
+		}
+		
+		//NOTE : 해당 스테이지 드랍 정보를 찾지 못했을 경우 초기화
+		cig.m_index = 0;
+		
+		return cig;
+	}
+
+    /// <summary>
+    /// Returns string.Empty when the nation, episode or count check fails. It returns null when the
+    /// count passes but no stage has that id.
+    /// </summary>
+    public static string GetStageName(string nation, int month, int episode, int stageID)
+    {
+        // 각국 임시 무료 AI 스테이지
+        if (episode == 1 || episode == 2)
+        {
+            nation = "NONE";
+        }
+        Dictionary<KeyValuePair<int, int>, stEpisode> DicEpisodeOfNation;
+        if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+        {
+            nation = "NONE";
+            if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+            {
+                DebugLogError("[GetStageName] Nation not found = " + nation + ", " + episode + ", " + stageID);
+                return string.Empty;
+            }
+        }
+        
+        stEpisode _stEpisode;
+        KeyValuePair<int, int> _key = new KeyValuePair<int, int>(month, episode);
+        if (!DicEpisodeOfNation.TryGetValue(_key, out _stEpisode))
+        {
+            DebugLogError("[GetStageName] Episode not found = " + nation + ", " + episode + ", " + stageID);
+            return string.Empty;
+        }
+        // This check assumes stage ids run from 1 up to the list count. It does not confirm that
+        // the id exists.
+        if (_stEpisode.m_arrStage.Count < stageID)
+        {
+            DebugLogError("[GetStageName] Stage not found = " + nation + ", " + episode + ", " + stageID);
+            return string.Empty;
+        }
+        foreach (stStage _stage in _stEpisode.m_arrStage)
+        {
+            if (_stage.mstage == stageID)   return TEXT(_stage.onlystageName);
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Returns the stamina (rice) cost, or -1 on any miss or when the cost is zero.
+    /// </summary>
+    public static int GetStageRiceCount(string nation, int month, int episode, int stageID)
+    {
+        // 각국 임시 무료 AI 스테이지
+        if (episode == 1 || episode == 2)
+        {
+            nation = "NONE";
+        }
+        Dictionary<KeyValuePair<int, int>, stEpisode> DicEpisodeOfNation;
+        if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+        {
+            nation = "NONE";
+            if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+            {
+                DebugLogError("[GetStageName] Nation not found = " + nation + ", " + episode + ", " + stageID);
+                return -1;
+            }
+        }
+
+        stEpisode _stEpisode;
+        KeyValuePair<int, int> _key = new KeyValuePair<int, int>(month, episode);
+        if (!DicEpisodeOfNation.TryGetValue(_key, out _stEpisode))
+        {
+            DebugLogError("[GetStageName] Episode not found = " + nation + ", " + episode + ", " + stageID);
+            return -1;
+        }
+        if (_stEpisode.m_arrStage.Count < stageID)
+        {
+            DebugLogError("[GetStageName] Stage not found = " + nation + ", " + episode + ", " + stageID);
+            return -1;
+        }
+        int reqRice = 0;
+        foreach (stStage _stage in _stEpisode.m_arrStage)
+        {
+            if (_stage.mstage == stageID)
+            {
+                reqRice = _stage.requireRice;
+                break;
+            }                
+        }
+
+        // While the buff is active the cost is halved and rounded half up. For example, 5 becomes
+        // (int)3.0 = 3, 4 becomes 2 and 1 becomes 1.
+        if (NGUIAccountBuff.HasBuff(NGUIAccountBuff.EBuffType.DEDUCT_RICE))
+        {
+            reqRice = (int)(reqRice / 2.0f + 0.5f);
+        }
+
+        // A stage with no match or a zero cost reports -1 rather than 0.
+        if (reqRice > 0)
+        {
+            return reqRice;
+        }
+        return -1;
+    }
+    public static string GetEpisodeName(int episode)
+    {
+        return TEXT("Episode" + episode + "_Name");
+    }
+    /// <summary>
+    /// Writes the experience value for each level into ࢼ by index. Levels outside the array are
+    /// skipped without a log, and levels missing from the file keep their previous values.
+    /// </summary>
+    void ReadExpTable(bool isRelease)
+    {
+        DebugLog("ReadExpTable()");
+
+        string path = "ExpTable";
+
+        TextAsset textAsset = null;
+        if (isRelease == true)
+        {
+            textAsset = (TextAsset)ࡊ.Load(path, typeof(TextAsset));
+        }
+        else
+        {
+            textAsset = ResourcesLoadTableAtPath(path, typeof(TextAsset)) as TextAsset;
+        }
+
+        if (textAsset == null) { DebugLog("<color=orange>Can't read : " + path + "</color>"); return; }
+
+        StringReader sr = new StringReader(textAsset.text);
+
+        string line = null;
+
+        if ((line = sr.ReadLine()) == null) { return; }
+
+        if ((line = sr.ReadLine()) == null) { return; }
+
+        while ((line = sr.ReadLine()) != null)
+        {
+            if (line[0] == '/') { continue; }
+
+            string[] columns = line.Split(new char[] { '\t' });
+
+            if (columns.Length != 2)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + columns + "</color>");
+                continue;
+            }
+
+            if (columns[0].Length == 0)
+            {
+                continue;
+            }
+
+            int level = int.Parse(columns[0]);
+            int exp = int.Parse(columns[1]);
+            if (level >= 0 && level < ࢼ.Length)
+            {
+                ࢼ[level] = exp;
+            }
+        }
+
+        sr.Close();
+    }
+
+    /// <summary>
+    /// Each row holds a level followed by 10 values stored as ࢍ[i, level]. Levels at or beyond cio
+    /// are skipped without a log.
+    /// </summary>
+    void ReadAdjutantExpTable(bool isRelease)
+    {
+        DebugLog("ReadAdjutantExpTable()");
+
+        string path = "AdjutantExpTable";
+
+        TextAsset textAsset = null;
+        if (isRelease == true)
+        {
+            textAsset = (TextAsset)ࡊ.Load(path, typeof(TextAsset));
+        }
+        else
+        {
+            textAsset = ResourcesLoadTableAtPath(path, typeof(TextAsset)) as TextAsset;
+        }
+
+        if (textAsset == null) { DebugLog("<color=orange>Can't read : " + path + "</color>"); return; }
+
+        StringReader sr = new StringReader(textAsset.text);
+
+        string line = null;
+
+        if ((line = sr.ReadLine()) == null) { return; }
+
+        if ((line = sr.ReadLine()) == null) { return; }
+
+        while ((line = sr.ReadLine()) != null)
+        {
+            if (line[0] == '/') { continue; }
+
+            //NOTE : 문자열 파싱
+            string[] columns = line.Split(new char[] { '\t' });
+
+            if (columns.Length != 11)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + columns + "</color>");
+                continue;
+            }	
+            if (columns[0].Length == 0)
+            {
+                continue;
+            }
+
+            int level = int.Parse(columns[0]);
+            if (level >= 0 && level < cio)
+            {
+                for (int i = 0; i < 10; i++)
+                {
+                    ࢍ[i, level] = int.Parse(columns[1 + i]);
+                }
+            }
+        }
+
+        sr.Close();
+    }
+    
+    /// <summary>
+    /// Each type gets an array of 11 grades, and the index in column 0 must be 0-10. Grades not
+    /// listed stay default. Unlike other fields, the type key is not trimmed of quotes or spaces.
+    /// </summary>
+    void ReadUpgradeTable( bool isRelease )
+	{
+        DebugLog("ReadUpgradeTable()");
+
+		string path = "UpgradeTable";
+		
+		TextAsset textAsset = null;
+		if ( isRelease == true )
+		{
+			textAsset = (TextAsset)ࡊ.Load( path, typeof(TextAsset) );
+		}
+		else
+		{
+			textAsset = ResourcesLoadTableAtPath( path, typeof( TextAsset ) ) as TextAsset;
+		}
+		
+		if ( textAsset == null ) { DebugLog( "<color=orange>Can't read : " + path + "</color>" ); return; }
+
+		StringReader sr = new StringReader( textAsset.text );
+
+		string line = null;
+
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+
+		while ( ( line = sr.ReadLine() ) != null )
+		{
+			if ( line[0] == '/' ) { continue; }
+
+			string[] columns = line.Split( new char[] { '\t' } );
+
+            // There are 8 fixed columns plus 10 up/down condition pairs in columns 8-27, so 28 in
+            // total.
+            if (columns.Length != 28)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + columns + "</color>");
+                continue;
+            }
+			
+			if ( columns[0].Length == 0 )
+			{
+				continue;
+			}
+
+			int idx = int.Parse( columns[0] );
+			if ( idx < 0 || idx >= 11 )
+			{
+				DebugLog( "<color=magenta>Wrong Grade Index : " + idx + " " + columns + "</color>" );
+				continue;
+			}
+			
+			string type = columns[1];
+
+			if ( !ࠉ.ContainsKey( type ) )
+			{
+				stUpgrade[] stUpgrade = new stUpgrade[11];
+								
+				ࠉ.Add( type, stUpgrade );
+			}
+
+			stUpgrade[] arrUpgrade;
+
+			if ( !ࠉ.TryGetValue( type, out arrUpgrade ) )
+			{
+				continue;
+			}
+				
+			arrUpgrade[idx].index	= idx;
+			arrUpgrade[idx].grade	= columns[2].Trim( new char[] { ' ', '"' } );
+			arrUpgrade[idx].gradeExp= int.Parse( columns[3] );
+
+			arrUpgrade[idx].type_inc_0 = columns[4].Trim( new char[] { ' ', '"' } );
+			arrUpgrade[idx].value_inc_0 = int.Parse( columns[5] );
+
+			arrUpgrade[idx].type_dec_0 = columns[6].Trim( new char[] { ' ', '"' } );
+			arrUpgrade[idx].value_dec_0 = int.Parse( columns[7] );
+
+			//NOTE : 조건 추가
+			arrUpgrade[idx].condition_up = new int[10];
+            arrUpgrade[idx].condition_down = new int[10];
+
+            for ( int i = 0; i < 10; i++ )
+            {
+                arrUpgrade[idx].condition_up[i]   = int.Parse( columns[8 + i * 2] );
+                arrUpgrade[idx].condition_down[i] = int.Parse( columns[9 + i * 2] );
+            }
+		}
+		
+		sr.Close();
+	}
+    /// <summary>
+    /// A grade past the end, or an unknown type, gives a default struct. A negative grade throws.
+    /// </summary>
+    public static stUpgrade GetUpgradeTable( string classType, int grade )
+    {
+		stUpgrade[] stUpgrade;
+			
+		if ( ࠉ.TryGetValue( classType, out stUpgrade ) )
+		{
+			if ( grade < stUpgrade.Length )
+			{
+				return stUpgrade[grade];
+			}				
+		}
+		
+		return new stUpgrade();
+	}
+	/// <summary>
+	/// A repeated id makes Add throw and aborts the rest of the load. float.Parse follows the
+	/// current culture's decimal separator.
+	/// </summary>
+	public void ReadSummonTargetAbility( bool isRelease )
+	{
+		 DebugLog("ReadSummonTargetAbility()");
+
+		ࢶ.Clear();
+		
+		string path = "SummonTargetAbility";
+		
+		TextAsset textAsset = null;
+		if ( isRelease == true )
+		{
+			textAsset = (TextAsset)ࡊ.Load( path, typeof(TextAsset) );
+		}
+		else
+		{
+			textAsset = ResourcesLoadTableAtPath( path, typeof( TextAsset ) ) as TextAsset;
+		}
+		
+		if ( textAsset == null ) { DebugLog( "<color=orange>Can't read : " + path + "</color>" ); return; }
+		
+		StringReader sr = new StringReader( textAsset.text );
+		
+		string line = null;
+		
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+		
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+		
+		while ( ( line = sr.ReadLine() ) != null )
+		{
+			if ( line[0] == '/' ) { continue; }
+			
+			string[] columns = line.Split( new char[] { '\t' } );
+			
+			if ( columns.Length != 5 )
+			{
+				DebugLog( "<color=magenta>Wrong table column : " + columns + "</color>" );
+				continue;
+			}
+			
+			if ( columns[0].Length == 0 )
+			{
+				continue;
+			}
+			
+			stSummonTargetAbility data;
+			
+			data.id             = columns[0].Trim( new char[] { ' ', '"' } );
+			data.customTurn     = int.Parse( columns[1] );
+			data.rate			= float.Parse( columns[2] );
+			data.critical		= float.Parse( columns[3] );
+			data.active_used	= float.Parse( columns[4] );
+			
+			ࢶ.Add(data.id, data);
+        }
+				
+		sr.Close();
+	}
+    /// <summary>
+    /// Keeps two maps: key to data, and index to key. Both are cleared first, so a failed read
+    /// leaves them empty.
+    /// </summary>
+    public void ReadMobDataTable(bool isRelease)
+    {
+        DebugLog("ReadMobDataTable()");
+
+        cgw.Clear();
+		ࢳ.Clear();
+		
+		string path = "MobTable";
+		
+		TextAsset textAsset = null;
+		if ( isRelease == true )
+		{
+			textAsset = (TextAsset)ࡊ.Load( path, typeof(TextAsset) );
+		}
+		else
+		{
+			textAsset = ResourcesLoadTableAtPath( path, typeof( TextAsset ) ) as TextAsset;
+		}
+		
+		if ( textAsset == null ) { DebugLog( "<color=orange>Can't read : " + path + "</color>" ); return; }
+		
+		StringReader sr = new StringReader( textAsset.text );
+		
+		string line = null;
+		
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+		
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+		
+		while ( ( line = sr.ReadLine() ) != null )
+		{
+			if ( line[0] == '/' ) { continue; }
+			
+			string[] columns = line.Split( new char[] { '\t' } );
+			
+			if ( columns.Length != 37 )
+			{
+				DebugLog( "<color=magenta>Wrong table column : " + columns + "</color>" );
+				continue;
+			}
+			
+			if ( columns[0].Length == 0 )
+			{
+				continue;
+			}
+			
+			stMobData data = new stMobData();
+			
+			data.m_key					= columns[0].Trim( new char[] { ' ', '"' } );
+			data.m_index				= int.Parse( columns[1] );
+			data.m_meshname				= columns[2].Trim( new char[] { ' ', '"' } );
+			data.m_assetbundlename		= columns[3].Trim( new char[] { ' ', '"' } );
+			data.m_country				= int.Parse( columns[4] );
+			data.m_customScale			= float.Parse( columns[5] );
+			data.m_customOffsetY		= float.Parse( columns[6] );
+			data.m_shadowName			= columns[7].Trim( new char[] { ' ', '"' } );
+
+			// Column 8 is a quoted comma-separated int list. An empty cell throws in int.Parse.
+			string[] arrPosList			= columns[8].Trim( '"' ).Split( ',' );
+
+			data.m_posList              = new int[arrPosList.Length];
+
+			for ( int i = 0; i < data.m_posList.Length; i++ )
+			{
+				data.m_posList[i] = int.Parse( arrPosList[i] );
+			}
+
+			data.m_sellRes				= int.Parse( columns[9] );
+			data.m_sellGoldType			= int.Parse( columns[10] );
+			data.m_sellGold				= int.Parse( columns[11] );
+			data.m_defaultLv			= int.Parse( columns[12] );
+			data.m_spawnEffectType		= int.Parse( columns[13] );
+			data.m_skillOption			= int.Parse( columns[14] );
+			data.m_dmgMin				= int.Parse( columns[15] );
+			data.m_weaknessDefense		= float.Parse( columns[16] );
+			data.m_weaknessAvoid		= float.Parse( columns[17] );
+			data.m_damagableLand		= float.Parse( columns[18] );
+			data.m_damagableWater		= float.Parse( columns[19] );
+			data.m_damagableAir			= float.Parse( columns[20] );
+			data.m_rush					= ( ( int.Parse( columns[21] ) != 0) ? true : false );
+			data.m_int					= GetStringDefine( columns[22].Trim('"') );
+			data.m_dmgMax				= int.Parse( columns[23] );
+			data.m_moveSpeed			= int.Parse( columns[24] );
+			data.m_numberOfNodeOnBattle	= int.Parse( columns[25] );
+			data.m_numberOfNodeOnWorld	= int.Parse( columns[26] );
+			data.m_defence				= int.Parse( columns[27] );
+			data.m_hp					= int.Parse( columns[28] );
+			data.m_rangeMin				= int.Parse( columns[29] );
+			data.m_rangeMax				= int.Parse( columns[30] );
+			data.m_desName				= columns[31].Trim( new char[] { ' ', '"' } );
+			data.m_desValue				= columns[32].Trim( new char[] { ' ', '"' } );
+			data.m_desInt				= columns[33].Trim( new char[] { ' ', '"' } );
+			data.m_desLv				= columns[34].Trim( new char[] { ' ', '"' } );
+			data.m_desTurn				= columns[35].Trim( new char[] { ' ', '"' } );
+			data.m_type					= columns[36].Trim( new char[] { ' ', '"' } );
+
+
+			// A repeated key throws here, before the index check. A repeated index only logs, and
+			// the first key stays mapped.
+			cgw.Add(data.m_key, data);
+
+			if ( !ࢳ.ContainsKey( data.m_index ) )
+			{
+				ࢳ.Add( data.m_index, data.m_key );
+			}
+			else
+			{
+				DebugLogError( "[ReadMobDataTable] Already exist key : stMob.nMobIndex = " + data.m_index );
+			}
+		}
+		
+		sr.Close();
+	}
+
+	public static bool GetSummonAbility( string key, out stSummonTargetAbility data )
+	{
+		if ( !ࢶ.TryGetValue( key, out data ) )
+        {
+			return false;
+		}
+		return true;
+	}
+
+	public static bool GetMobData( string key, out stMobData data )
+	{
+		if ( !cgw.TryGetValue( key, out data ) )
+		{
+			return false;
+		}
+		
+		return true;
+    }
+    
+    /// <summary>
+    /// Resolves an index to a key and then to data. If the key is missing from cgw, data is left as
+    /// the dictionary's default.
+    /// </summary>
+    public static bool GetMobData(int key, out stMobData data)
+    {
+        string mobType;
+        if ( !ࢳ.TryGetValue( key, out mobType ) )
+        {
+            data = new stMobData();
+            return false;
+        }
+		
+		if ( !cgw.TryGetValue( mobType, out data ) )
+		{
+			return false;
+		}        
+        return true;
+    }
+
+	/// <summary>
+	/// Case-insensitive substring match that returns the first hit. Dictionary enumeration order is
+	/// not defined, so overlapping names can match any entry.
+	/// </summary>
+	public static bool GetMobDataByMeshname( string meshName, out stMobData data )
+    {
+		string meshNameLower = meshName.ToLower();
+
+		foreach ( KeyValuePair<string, stMobData> kp in cgw )
+        {
+			stMobData value = kp.Value;
+			
+			if ( value.m_meshname.ToLower().Contains( meshNameLower ) )
+            {
+				data = kp.Value;
+				return true;
+			}
+		}
+
+		data = new stMobData();
+		
+		return false;
+	}
+	
+	/// <summary>
+	/// Keyed by mount index. A repeated index makes Add throw and stops the load.
+	/// </summary>
+	public void ReadMountDataTable( bool isRelease )
+    {
+		DebugLog( "ReadMountDataTable()" );
+	
+		cgx.Clear();
+		
+		string path = "MountTable";
+		
+		TextAsset textAsset = null;
+		if ( isRelease == true )
+		{
+			textAsset = (TextAsset)ࡊ.Load( path, typeof(TextAsset) );
+		}
+		else
+		{
+			textAsset = ResourcesLoadTableAtPath( path, typeof( TextAsset ) ) as TextAsset;
+		}
+		
+		if ( textAsset == null ) { DebugLog( "<color=orange>Can't read : " + path + "</color>" ); return; }
+		
+		StringReader sr = new StringReader( textAsset.text );
+		
+		string line = null;
+		
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+		
+		if ( ( line = sr.ReadLine() ) == null ) { return; }
+		
+		while ( ( line = sr.ReadLine() ) != null )
+		{
+			if ( line[0] == '/' ) { continue; }
+			
+			string[] columns = line.Split( new char[] { '\t' } );
+			
+			if ( columns.Length != 12 )
+			{
+				DebugLog( "<color=magenta>Wrong table column : " + columns + "</color>" );
+				continue;
+			}
+			
+			if ( columns[0].Length == 0 )
+			{
+				continue;
+			}
+			
+			stMount data;
+
+			data.m_index                = int.Parse( columns[0] );
+			data.m_name					= columns[1].Trim( new char[] { ' ', '"' } );
+			data.m_resAssetBundle		= columns[2].Trim( new char[] { ' ', '"' } );
+			data.m_sellGoldType			= int.Parse( columns[3] );
+			data.m_sellRes				= int.Parse( columns[4] );
+			data.m_costItemType			= int.Parse( columns[5] );
+			data.m_costItemNum			= int.Parse( columns[6] );
+			data.m_speedCost			= int.Parse( columns[7] );
+			data.m_speedGrade			= int.Parse( columns[8] );
+			data.m_posX					= float.Parse( columns[9] );
+			data.m_posY					= float.Parse( columns[10] );
+			data.m_posZ					= float.Parse( columns[11] );
+
+			cgx.Add(data.m_index, data);
+		}
+				
+		sr.Close();
+	}
+	
+	public static bool GetMountData( int key, out stMount data )
+	{
+		if ( !cgx.TryGetValue( key, out data ) )
+		{
+			return false;
+		}
+		
+		return true;
+    }
+}

@@ -1,0 +1,1006 @@
+using UnityEngine;
+
+public partial class DataManager : MonoBehaviour
+{
+    /// <summary>
+    /// The "2" formulas give an officer's full stat at its level. They are used for the
+    /// stat-specific slot.
+    /// </summary>
+    public static float ATTFormula2(stAdjutantData data, stAdjutant adj)
+    {
+        return (int)data.GetFinalDom_ATT((int)adj.level);
+    }
+    /// <summary>
+    /// The "1" formulas give 40% of the stat for the shared slot 0. The stat is truncated to int
+    /// before scaling, and the caller truncates again.
+    /// </summary>
+    public static float HPFormula1(stAdjutantData data, stAdjutant adj)
+    {
+        return (int)data.GetFinalDom_HP((int)adj.level) * 4f / 10f;
+    }
+    public static float HPFormula2(stAdjutantData data, stAdjutant adj)
+    {
+        return (int)data.GetFinalDom_HP((int)adj.level);
+    }
+    public static float SkillFormula1(stAdjutantData data, stAdjutant adj)
+    {
+        return (int)data.GetFinalDom_Skill((int)adj.level) * 4f / 10f;
+    }
+    public static float SkillFormula2(stAdjutantData data, stAdjutant adj)
+    {
+        return (int)data.GetFinalDom_Skill((int)adj.level);
+    }
+    public static float DEFFormula1(stAdjutantData data, stAdjutant adj)
+    {
+        return (int)data.GetFinalDom_DEF((int)adj.level) * 4f / 10f;
+    }
+    public static float DEFFormula2(stAdjutantData data, stAdjutant adj)
+    {
+        return (int)data.GetFinalDom_DEF((int)adj.level);
+    }
+    public static int GetAddDominionATTStuff(string[] stuffs)
+    {
+        return GetAddDominionAbility(1, stuffs, ATTFormula1, ATTFormula2);
+    }
+    public static int GetAddDominionHPStuff(string[] stuffs)
+    {
+        return GetAddDominionAbility(2, stuffs, HPFormula1, HPFormula2);
+    }
+    public static int GetAddDominionSkillStuff(string[] stuffs)
+    {
+        return GetAddDominionAbility(3, stuffs, SkillFormula1, SkillFormula2);
+    }
+    public static int GetAddDominionDEFStuff(string[] stuffs)
+    {
+        return GetAddDominionAbility(4, stuffs, DEFFormula1, DEFFormula2);
+    }
+
+    /// <summary>
+    /// Sums two officer contributions for one stat and scales them by the region rate. Slot 0 of
+    /// stuffs is always scored with formulaForDefAdj, and slot iIndex with
+    /// formulaForFlourishingAdj. The ATT, HP, Skill and DEF wrappers pass 1, 2, 3 and 4, so stuffs
+    /// is expected to hold at least five entries. An empty or unresolved slot adds 0.
+    /// </summary>
+    public static int GetAddDominionAbility(int iIndex, string[] stuffs, FormulaDelegate formulaForDefAdj, FormulaDelegate formulaForFlourishingAdj)
+    {
+        int att1 = 0;
+        stAdjutant adj;
+        stAdjutantData data;
+
+        if (stuffs != null && stuffs[0] != null && stuffs[0].Length > 0 && GetAdjutant(stuffs[0], out adj) && GetAdjutantData(adj.index, out data))
+        {
+            // Each contribution is cast to int before the two are summed, so fractions are dropped
+            // per officer. For example, an HP stat of 123 through HPFormula1 gives 123*4/10 =
+            // 49.2, which becomes 49.
+            att1 += (int)formulaForDefAdj(data, adj);
+        }
+
+        int att2 = 0;
+        if (stuffs != null && stuffs[iIndex] != null && stuffs[iIndex].Length > 0 && GetAdjutant(stuffs[iIndex], out adj) && GetAdjutantData(adj.index, out data))
+        {
+            att2 += (int)formulaForFlourishingAdj(data, adj);
+        }
+
+        // With no region table loaded the rate stays at 1.0, so the raw sum is returned unscaled.
+        float realrate = 1.0f;
+        if (arregionRate != null)
+            realrate = GetDominionAbilityRate();
+        // The scaled total is truncated again. For example, (49 + 200) * 1.2 = 298.8, which
+        // returns 298.
+        return (int)((att1 + att2) * realrate);
+    }
+
+    /// <summary>
+    /// Attack bonus from the home dominion plus every land whose last base type is DEFENDER. Slot 0
+    /// counts at 40% and slot 1 at full value. Lands of any other base type add nothing.
+    /// </summary>
+    public static int GetAddDominionATT()
+    {
+        int att = 0;
+        stAdjutant adj;
+        stAdjutantData data;
+        //내 영지의 영지장
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+        {
+            // Truncation happens twice, first on the stat and then on the 40% share. A stat of 57
+            // gives 22 (22.8 truncated).
+            int iCalcAtt = (int)((int)data.GetFinalDom_ATT((int)adj.level) * 4f / 10f);
+            att += iCalcAtt;
+        }
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[1] != null && myDominion.mydominion.aprStuff[1].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[1], out adj) && GetAdjutantData(adj.index, out data))
+        {
+            att += (int)data.GetFinalDom_ATT((int)adj.level);
+        }
+        // Only lands held as DEFENDER contribute. Each one is scored with the same slot rules as
+        // the home dominion.
+        foreach (stDominionLand v in myDominion.dominionlands)
+        {
+            if (v.lastbasetype == BASETYPE.DEFENDER)
+            {
+                if (v.aStuff != null && v.aStuff[0] != null && v.aStuff[0].Length > 0 && GetAdjutant(v.aStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+                {
+                    int iCalcAtt = (int)((int)data.GetFinalDom_ATT((int)adj.level) * 4f / 10f);
+                    att += iCalcAtt;
+                }
+                if (v.aStuff != null && v.aStuff[1] != null && v.aStuff[1].Length > 0 && GetAdjutant(v.aStuff[1], out adj) && GetAdjutantData(adj.index, out data))
+                {
+                    att += (int)data.GetFinalDom_ATT((int)adj.level);
+                }
+
+            }
+        }
+        // The whole sum is scaled once at the end, so per-officer truncation happens before the
+        // rate is applied.
+        float realrate = 1.0f;
+        if (arregionRate != null)
+            realrate = GetDominionAbilityRate();
+        return (int)(att * realrate);
+    }
+
+    /// <summary>
+    /// HP variant of the same rule: slot 0 counts at 40% and slot 2 at full value, for home and
+    /// DEFENDER lands.
+    /// </summary>
+    public static int GetAddDominionHP()
+    {
+        int att = 0;
+        stAdjutant adj;
+        stAdjutantData data;
+        //내 영지의 영지장
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+        {
+            int iCalcHP = (int)((int)data.GetFinalDom_HP((int)adj.level) * 4f / 10f);
+            att += iCalcHP;
+        }
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[2] != null && myDominion.mydominion.aprStuff[2].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[2], out adj) && GetAdjutantData(adj.index, out data))
+        {
+            att += (int)data.GetFinalDom_HP((int)adj.level);
+        }
+        foreach (stDominionLand v in myDominion.dominionlands)
+        {
+            if (v.lastbasetype == BASETYPE.DEFENDER)
+            {
+                if (v.aStuff != null && v.aStuff[0] != null && v.aStuff[0].Length > 0 && GetAdjutant(v.aStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+                {
+                    int iCalcAtt = (int)((int)data.GetFinalDom_HP((int)adj.level) * 4f / 10f);
+                    att += iCalcAtt;
+                }
+                if (v.aStuff != null && v.aStuff[2] != null && v.aStuff[2].Length > 0 && GetAdjutant(v.aStuff[2], out adj) && GetAdjutantData(adj.index, out data))
+                {
+                    att += (int)data.GetFinalDom_HP((int)adj.level);
+                }
+            }
+        }
+        float realrate = 1.0f;
+        if (arregionRate != null)
+            realrate = GetDominionAbilityRate();
+        return (int)(att * realrate);
+    }
+
+    /// <summary>
+    /// Skill variant of the same rule: slot 0 counts at 40% and slot 3 at full value.
+    /// </summary>
+    public static int GetAddDominionSkill()
+    {
+        int att = 0;
+        stAdjutant adj;
+        stAdjutantData data;
+        //내 영지의 영지장
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+        {
+            int iCalcSkill = (int)((int)data.GetFinalDom_Skill((int)adj.level) * 4f / 10f);
+            att += iCalcSkill;
+        }
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[3] != null && myDominion.mydominion.aprStuff[3].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[3], out adj) && GetAdjutantData(adj.index, out data))
+        {
+            att += (int)data.GetFinalDom_Skill((int)adj.level);
+        }
+        foreach (stDominionLand v in myDominion.dominionlands)
+        {
+            if (v.lastbasetype == BASETYPE.DEFENDER)
+            {
+                if (v.aStuff != null && v.aStuff[0] != null && v.aStuff[0].Length > 0 && GetAdjutant(v.aStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+                {
+                    int iCalcAtt = (int)((int)data.GetFinalDom_Skill((int)adj.level) * 4f / 10f);
+                    att += iCalcAtt;
+                }
+                if (v.aStuff != null && v.aStuff[3] != null && v.aStuff[3].Length > 0 && GetAdjutant(v.aStuff[3], out adj) && GetAdjutantData(adj.index, out data))
+                {
+                    att += (int)data.GetFinalDom_Skill((int)adj.level);
+                }
+            }
+        }
+        float realrate = 1.0f;
+        if (arregionRate != null)
+            realrate = GetDominionAbilityRate();
+        return (int)(att * realrate);
+    }
+
+    /// <summary>
+    /// DEF variant of the same rule: slot 0 counts at 40% and slot 4 at full value.
+    /// </summary>
+    public static int GetAddDominionDEF()
+    {
+        int att = 0;
+        stAdjutant adj;
+        stAdjutantData data;
+        //내 영지의 영지장
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+        {
+            int iCalcSkill = (int)((int)data.GetFinalDom_DEF((int)adj.level) * 4f / 10f);
+            att += iCalcSkill;
+        }
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[4] != null && myDominion.mydominion.aprStuff[4].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[4], out adj) && GetAdjutantData(adj.index, out data))
+        {
+            att += (int)data.GetFinalDom_DEF((int)adj.level);
+        }
+        foreach (stDominionLand v in myDominion.dominionlands)
+        {
+            if (v.lastbasetype == BASETYPE.DEFENDER)
+            {
+                if (v.aStuff != null && v.aStuff[0] != null && v.aStuff[0].Length > 0 && GetAdjutant(v.aStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+                {
+                    int iCalcAtt = (int)((int)data.GetFinalDom_DEF((int)adj.level) * 4f / 10f);
+                    att += iCalcAtt;
+                }
+                if (v.aStuff != null && v.aStuff[4] != null && v.aStuff[4].Length > 0 && GetAdjutant(v.aStuff[4], out adj) && GetAdjutantData(adj.index, out data))
+                {
+                    att += (int)data.GetFinalDom_DEF((int)adj.level);
+                }
+            }
+        }
+        float realrate = 1.0f;
+        if (arregionRate != null)
+            realrate = GetDominionAbilityRate();
+        return (int)(att * realrate);
+    }
+
+
+    public static bool GetDominionData(int index, out stDominionData outData)
+    {
+        if (dominions.TryGetValue(index, out outData) == false)
+        {
+            DebugLogWarning("[GetDominionData] DominionData not found. id = " + index.ToString());
+            return false;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Replaces only the first land with a matching id. If no land matches, nothing is changed and
+    /// nothing is added.
+    /// </summary>
+    public static void SetDominionLand(stDominionLand dominionLand)
+    {
+        for (int i = 0; i < myDominion.dominionlands.Count; i++)
+        {
+            if (((stDominionLand)myDominion.dominionlands[i]).id == dominionLand.id)
+            {
+                myDominion.dominionlands[i] = dominionLand;
+                break;
+            }
+        }
+    }
+
+    /// <summary>
+    /// On a miss, returns false with a fresh land whose id is string.Empty rather than null.
+    /// Callers can read the id without a null check.
+    /// </summary>
+    public static bool GetDominionLand(string id, out stDominionLand stlands)
+    {
+        stlands = new stDominionLand();
+        stlands.id = string.Empty;
+        for (int i = 0; i < myDominion.dominionlands.Count; i++)
+        {
+            stDominionLand temp = (stDominionLand)myDominion.dominionlands[i];
+            if (temp.id == id)
+            {
+                stlands = temp;
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Rate as a fraction: the region's base ability for the dominion grade plus UP buffs, minus
+    /// DOWN buffs, divided by 100. For example, 110 + 15 - 5 = 120 gives 1.2. Buffs with other
+    /// effects are ignored. Callers check that arregionRate is loaded first, and grade indexes that
+    /// array directly.
+    /// </summary>
+    public static float GetDominionAbilityRate()
+    {
+        int rate = 0;
+        for (int i = 0; i < myDominion.buffs.Count; i++)
+        {
+            stAccountBuff temp = (stAccountBuff)myDominion.buffs[i];
+            if (temp.effect == "EF_DOMINIONABILITYRATE_UP")
+                rate += temp.value;
+            else if (temp.effect == "EF_DOMINIONABILITYRATE_DOWN")
+                rate -= temp.value;
+        }
+        // The int sum is cast to float before dividing, so percentages such as 95 give 0.95 rather
+        // than 0.
+        return (float)(arregionRate[myDominion.grade].region_ability + rate) / 100f;
+    }
+
+    /// <summary>
+    /// All table readers share one layout. Rows are tab-separated, and lines starting with '/' are
+    /// skipped. A row with the wrong column count is logged and skipped, and so is a row with an
+    /// empty first column. The dictionary is cleared first, so a failed load leaves it empty.
+    /// </summary>
+    public void ReadDominionLandDataTable(bool isdownload)
+    {
+        DebugLog("ReadDominionLandDataTable()");
+
+        DominionLandDatas.Clear();
+
+        string tablename = "DominionLand";
+        TextAsset ta = null;
+        if (isdownload)
+            ta = (TextAsset)tabledata.Load(tablename, typeof(TextAsset));
+        else
+            ta = ResourcesLoadTableAtPath(tablename, typeof(TextAsset)) as TextAsset;
+
+        if (ta == null)
+        {
+            DebugLog("<color=orange>Can't read : " + tablename + "</color>");
+            return;
+        }
+
+        System.IO.StringReader sr = new System.IO.StringReader(ta.text);
+        string line;
+
+        // The first two lines are header rows and are never parsed.
+        if ((line = sr.ReadLine()) == null)
+            return;
+        if ((line = sr.ReadLine()) == null)
+            return;
+        while ((line = sr.ReadLine()) != null)
+        {
+            if (line[0] == '/')
+                continue;
+            string[] buffer = line.Split('\t');
+            // Expected layout: 52 columns. Column 1 is not read. Columns 6-12 hold the seven aden
+            // values, 13-14 hold punish, and 15-50 hold twelve triplets of stuff, percent and
+            // soldier count. Column 51 holds the type.
+            if (buffer.Length != 52)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + buffer + "</color>");
+            }
+            else
+            {
+                if (buffer[0].Length == 0)
+                    continue;
+                stDominionLandData data = new stDominionLandData();
+                data.aden = new int[7];
+                data.astuff = new string[12];
+                data.armystuff_percent = new int[12];
+                data.soldier_count = new int[12];
+                data.key = int.Parse(buffer[0]);
+                data.defender_id = int.Parse(buffer[2]);
+                data.occupate_id = int.Parse(buffer[3]);
+                data.name = int.Parse(buffer[4]);
+                data.aprstuff = int.Parse(buffer[5]);
+                for (int i = 0; i < 7; i++)
+                {
+                    data.aden[i] = int.Parse(buffer[6 + i]);
+                }
+                data.punish = new Vector2(float.Parse(buffer[13]), float.Parse(buffer[14]));
+                for (int i = 0; i < 12; i++)
+                {
+                    // Triplet i starts at 15 + 3*i. The last one (i = 11) uses columns 48, 49 and
+                    // 50.
+                    data.astuff[i] = buffer[15 + i * 3];
+                    data.armystuff_percent[i] = int.Parse(buffer[16 + i * 3]);
+                    data.soldier_count[i] = int.Parse(buffer[17 + i * 3]);
+                }
+                data.dominiontype = buffer[51];
+                // Dictionary.Add throws on a duplicate key, which aborts the rest of the load.
+                DominionLandDatas.Add(data.key, data);
+            }
+        }
+    }
+
+    public static bool GetDominionLandData(int id, out stDominionLandData outData)
+    {
+        if (DominionLandDatas.TryGetValue(id, out outData) == false)
+        {
+            return false;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Looks up by land_id, not id. On a miss, returns the default value of stDominionLand, so the
+    /// caller has to tell that apart from a real land.
+    /// </summary>
+    public static stDominionLand GetDominionLand(int stuffId)
+    {
+        foreach (stDominionLand land in myDominion.dominionlands)
+        {
+            if (land.land_id == stuffId)
+            {
+                return land;
+            }
+        }
+        return default(stDominionLand);
+    }
+
+    /// <summary>
+    /// The land list is cleared and rebuilt from oLands in array order, so lands absent from the
+    /// new data are dropped.
+    /// </summary>
+    public void AddDominionList(SimpleJSON.JSONNode node, SimpleJSON.JSONArray oLands)
+    {
+        myDominion.mydominion.ParseSCV(node);
+
+        myDominion.dominionlands.Clear();
+        for (int i = 0; i < oLands.Count; i++)
+        {
+            stDominionLand oLand = new stDominionLand();
+            oLand.ParseSCV(oLands[i]);
+            myDominion.dominionlands.Add(oLand);
+        }
+    }
+
+    /// <summary>
+    /// True for the home region or for any held land's land_id.
+    /// </summary>
+    public bool IsMyDominion(int regionid)
+    {
+        if (regionid == myDominion.mydominion.region_id)
+            return true;
+        foreach (stDominionLand v in myDominion.dominionlands)
+        {
+            if (regionid == v.land_id)
+                return true;
+        }
+        return false;
+    }
+
+    public bool IsProtectedMode()
+    {
+        stDominion dominion = myDominion.mydominion;
+        // starttime is converted to local time before being compared with iprotet. Both sides of
+        // the comparison must be in the same time basis.
+        System.DateTime dt = dominion.starttime.ToLocalTime();
+        if (dt >= iprotet)
+        {
+            return true;
+        }
+        return false;
+    }
+
+    public void ReadQuestDataTable(bool isdownload)
+    {
+        DebugLog("ReadQuestDataTable()");
+
+        questDatas.Clear();
+
+        string tablename = "QuestData";
+        TextAsset ta = null;
+        if (isdownload)
+            ta = (TextAsset)tabledata.Load(tablename, typeof(TextAsset));
+        else
+            ta = ResourcesLoadTableAtPath(tablename, typeof(TextAsset)) as TextAsset;
+
+        if (ta == null)
+        {
+            DebugLog("<color=orange>Can't read : " + tablename + "</color>");
+            return;
+        }
+
+        System.IO.StringReader sr = new System.IO.StringReader(ta.text);
+        string line;
+
+        if ((line = sr.ReadLine()) == null)
+            return;
+        if ((line = sr.ReadLine()) == null)
+            return;
+
+        while ((line = sr.ReadLine()) != null)
+        {
+            if (line[0] == '/')
+                continue;
+            string[] buffer = line.Split('\t');
+            // Expected layout: 26 columns, with column 1 not read.
+            if (buffer.Length != 26)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + buffer + "</color>");
+            }
+            else
+            {
+                if (buffer[0].Length == 0)
+                    continue;
+                stQuestData data = new stQuestData();
+                data.key = int.Parse(buffer[0]);
+                int outKey;
+                // A non-numeric quest number is logged here. The int.Parse on the next line still
+                // throws for the same value.
+                if (int.TryParse(buffer[2], out outKey) == false)
+                {
+                    Debug.Log(buffer[2]);
+                }
+                data.questnumber = int.Parse(buffer[2]);
+                data.maxtime = int.Parse(buffer[3]);
+                data.minuitime = int.Parse(buffer[4]);
+                data.legendlevel = int.Parse(buffer[5]);
+                // Quoted cells have their surrounding double quotes stripped. Only numeric cells
+                // are parsed.
+                data.hint_desc_string = buffer[6].Trim('"');
+                data.hint_num = int.Parse(buffer[7]);
+                data.hint_string_id = int.Parse(buffer[8]);
+                data.script_id = int.Parse(buffer[9]);
+                data.questtype = GetStringDefine(buffer[10].Trim('"'));
+                data.gold = int.Parse(buffer[11]);
+                data.leadership = int.Parse(buffer[12]);
+                // The stuff cell is a comma list. Spaces and quotes are trimmed from each entry,
+                // and empty entries and "NONE" are dropped, so a cell of NONE yields an empty
+                // list.
+                string[] stuffbuffer = buffer[13].Split(',');
+                for (int j = 0; j < stuffbuffer.Length; j++)
+                {
+                    string str = stuffbuffer[j].Trim(' ', '"');
+                    if (str.Length > 0 && str != "NONE")
+                        data.stuff.Add(str);
+                }
+                data.ss_reward = int.Parse(buffer[14]);
+                data.emblem_reward = int.Parse(buffer[15]);
+                data.sp_reward = int.Parse(buffer[16]);
+                data.fundsmin = buffer[17].Trim('"');
+                data.fundsmax = buffer[18].Trim('"');
+                data.userlevel = int.Parse(buffer[19]);
+                data.groupid = int.Parse(buffer[20]);
+                data.itemeffect = buffer[21].Trim('"');
+                data.monstereffect = buffer[22].Trim('"');
+                data.banner_effect = buffer[23].Trim('"');
+                data.desc = buffer[24].Trim('"');
+                data.banner = buffer[25].Trim('"');
+                questDatas.Add(data.key, data);
+            }
+        }
+        sr.Close();
+
+    }
+
+    public static bool GetQuestData(int index, out stQuestData quest)
+    {
+        if (questDatas.TryGetValue(index, out quest) == false)
+        {
+            return false;
+        }
+        return true;
+    }
+    public void ReadScoutDataTable(bool isdownload)
+    {
+        DebugLog("ReadScoutDataTable()");
+
+        Scoutdatas.Clear();
+
+        string tablename = "ScoutData";
+        TextAsset ta = null;
+        if (isdownload)
+            ta = (TextAsset)tabledata.Load(tablename, typeof(TextAsset));
+        else
+            ta = ResourcesLoadTableAtPath(tablename, typeof(TextAsset)) as TextAsset;
+
+        if (ta == null)
+        {
+            DebugLog("<color=orange>Can't read : " + tablename + "</color>");
+            return;
+        }
+
+        System.IO.StringReader sr = new System.IO.StringReader(ta.text);
+        string line;
+
+        if ((line = sr.ReadLine()) == null)
+            return;
+        if ((line = sr.ReadLine()) == null)
+            return;
+        while ((line = sr.ReadLine()) != null)
+        {
+            if (line[0] == '/')
+                continue;
+            string[] buffer = line.Split('\t');
+            // Expected layout: 9 columns. Columns 1 and 3 are not read.
+            if (buffer.Length != 9)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + buffer + "</color>");
+            }
+            else
+            {
+                if (buffer[0].Length == 0)
+                    continue;
+                stScoutData data = new stScoutData();
+                data.key = int.Parse(buffer[0]);
+                data.scouttype = buffer[2].Trim('"');
+                data.text_id = int.Parse(buffer[4]);
+                data.pureworkTime = int.Parse(buffer[5]);
+                data.description_index1 = int.Parse(buffer[6]);
+                data.description_index2 = int.Parse(buffer[7]);
+                data.description_index3 = int.Parse(buffer[8]);
+                Scoutdatas.Add(data.key, data);
+            }
+        }
+        sr.Close();
+    }
+
+    public static bool GetScoutData(int scoutIndex, out stScoutData stScout)
+    {
+        if (Scoutdatas.TryGetValue(scoutIndex, out stScout) == false)
+        {
+            DebugLog("Scout Data not found. index =" + scoutIndex.ToString());
+            return false;
+        }
+        return true;
+    }
+
+    public void ReadDominionEventTable(bool isdownload)
+    {
+        DebugLog("ReadDominionEventTable()");
+
+        DominionEvents.Clear();
+
+        string tableName = "DominionEvent";
+        TextAsset tx = null;
+        if (isdownload)
+            tx = (TextAsset)tabledata.Load(tableName, typeof(TextAsset));
+        else
+            tx = ResourcesLoadTableAtPath(tableName, typeof(TextAsset)) as TextAsset;
+
+        if (tx == null)
+        {
+            DebugLog("<color=orange>Can't read : " + tableName + "</color>");
+            return;
+        }
+
+        System.IO.StringReader sr = new System.IO.StringReader(tx.text);
+        string line;
+        // This table has a single header line, unlike most of the others.
+        if ((line = sr.ReadLine()) == null)
+            return;
+        while ((line = sr.ReadLine()) != null)
+        {
+            if (line[0] == '/')
+                continue;
+            string[] buffer = line.Split('\t');
+            // Expected layout: 16 columns. Columns 6-13 hold four pairs of stuff and probability,
+            // and columns 14 and 15 hold the two side effects.
+            if (buffer.Length != 16)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + buffer + "</color>");
+            }
+            else
+            {
+                if (buffer[0].Length == 0)
+                    continue;
+                stDominionEvent stDEvent = new stDominionEvent();
+
+                // The key is a string here, so lookups go through GetDominionEvent by text.
+                stDEvent.strKey = buffer[0].Trim('"');
+                DebugLog("stDEvent.strKey : " + stDEvent.strKey);
+                stDEvent.stringid = buffer[2].Trim('"');
+                stDEvent.state = buffer[3].Trim('"');
+                stDEvent.chapterCode = int.Parse(buffer[4]);
+                stDEvent.prob = int.Parse(buffer[5]);
+
+                stDEvent.stuff = new string[4];
+                stDEvent.stuffProb = new int[4];
+                for (int i = 0; i < 4; i++)
+                {
+                    // Pair i uses columns 6 + 2i and 7 + 2i. The last pair (i = 3) uses columns 12
+                    // and 13.
+                    stDEvent.stuff[i] = buffer[6 + i * 2].Trim('"');
+                    stDEvent.stuffProb[i] = int.Parse(buffer[7 + i * 2]);
+                }
+                stDEvent.ATTown = buffer[14];//방어측 특성 효과
+                stDEvent.ATTattack = buffer[15]; //공격측 특성 효과
+                DominionEvents.Add(stDEvent.strKey, stDEvent);
+            }
+        }
+        sr.Close();
+    }
+    public static bool GetDominionEvent(string key, out stDominionEvent stDEvent)
+    {
+        return DominionEvents.TryGetValue(key, out stDEvent);
+    }
+
+
+    public void ReadDominionBoxTable(bool isdownload)
+    {
+        DebugLog("ReadDominionBoxTable()");
+
+        DominionForges.Clear();
+
+        string tablename = "DominionBox";
+        TextAsset ta = null;
+        if (isdownload)
+            ta = (TextAsset)tabledata.Load(tablename, typeof(TextAsset));
+        else
+            ta = ResourcesLoadTableAtPath(tablename, typeof(TextAsset)) as TextAsset;
+
+        if (ta == null)
+        {
+            DebugLog("<color=orange>Can't read : " + tablename + "</color>");
+            return;
+        }
+
+        System.IO.StringReader sr = new System.IO.StringReader(ta.text);
+        string line;
+
+        // This table also has a single header line.
+        if ((line = sr.ReadLine()) == null)
+            return;
+        while ((line = sr.ReadLine()) != null)
+        {
+            if (line[0] == '/')
+                continue;
+            string[] buffer = line.Split('\t');
+            // Expected layout: 41 columns, made of one key followed by ten groups of key, type,
+            // value and percent.
+            if (buffer.Length != 41)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + buffer + "</color>");
+            }
+            else
+            {
+                if (buffer[0].Length == 0)
+                    continue;
+                stDominionForge data = new stDominionForge();
+                // The row is keyed by the openBox value, so two rows for the same box throw on
+                // Add.
+                data.openBox = int.Parse(buffer[0].Trim('"'));
+                data.addOption = new stDominionItemBS[10];
+                for (int i = 0; i < 10; i++)
+                {
+                    // Group i starts at 1 + 4i. The last group (i = 9) uses columns 37 to 40.
+                    data.addOption[i].key = buffer[1 + i * 4].Trim('"');
+                    data.addOption[i].type = buffer[2 + i * 4].Trim('"');
+                    data.addOption[i].val = int.Parse(buffer[3 + i * 4].Trim('"'));
+                    data.addOption[i].percent = int.Parse(buffer[4 + i * 4].Trim('"'));
+                }
+
+                DominionForges.Add(data.openBox, data);
+            }
+        }
+        sr.Close();
+    }
+
+    public void ReadDominionStateTable(bool isdownload)
+    {
+        DebugLog("ReadDominionStateTable()");
+
+        dStates.Clear();
+
+        string tablename = "DominionState";
+        TextAsset ta = null;
+        if (isdownload)
+            ta = (TextAsset)tabledata.Load(tablename, typeof(TextAsset));
+        else
+            ta = ResourcesLoadTableAtPath(tablename, typeof(TextAsset)) as TextAsset;
+
+        if (ta == null)
+        {
+            DebugLog("<color=orange>Can't read : " + tablename + "</color>");
+            return;
+        }
+
+        System.IO.StringReader sr = new System.IO.StringReader(ta.text);
+        string line;
+
+        if ((line = sr.ReadLine()) == null)
+            return;
+        if ((line = sr.ReadLine()) == null)
+            return;
+        while ((line = sr.ReadLine()) != null)
+        {
+            if (line[0] == '/')
+                continue;
+            string[] buffer = line.Split('\t');
+            // Expected layout: 15 columns. Columns 4-9 are the six resource cells, and columns
+            // 10-14 are the remaining fields.
+            if (buffer.Length != 15)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + buffer + "</color>");
+            }
+            else
+            {
+                if (buffer[0].Length == 0)
+                    continue;
+                stDominionState data = new stDominionState();
+                data.key = int.Parse(buffer[0].Trim('"'));
+                data.questid = int.Parse(buffer[2].Trim('"'));
+                data.unke_aplus = int.Parse(buffer[3].Trim('"'));
+                int retensourccount = 0;
+
+                // Counts how many of the six resource cells are positive. The array below is sized
+                // to that count.
+                for (int i = 0; i < 6; i++)
+                {
+
+                    if (int.Parse(buffer[4 + i].Trim('"')) > 0)
+                        retensourccount++;
+                }
+                data.resource = new int[retensourccount];
+
+                for (int i = 0; i < retensourccount; i++)
+                {
+                    int val;
+                    val = int.Parse(buffer[4 + i].Trim('"'));
+
+                    data.resource[i] = val;
+                }
+
+                data.occupationTime = int.Parse(buffer[10].Trim('"'));
+                data.honour = int.Parse(buffer[11].Trim('"'));
+                data.isPotion = int.Parse(buffer[12].Trim('"'));
+                data.potionprob = int.Parse(buffer[13].Trim('"'));
+                // Turns the literal two-character sequence \n from the table text into a real
+                // newline.
+                data.iActionIconText = buffer[14].Trim('"').Replace("\\n", "\n");
+                dStates.Add(data.key, data);
+            }
+        }
+
+        sr.Close();
+    }
+
+    public void ReadAdjutantItemList(bool isdownload)
+    {
+        DebugLog("ReadAdjutantItemList()");
+
+        AdjutantItemDatas.Clear();
+
+        string tablename = "Adjutant_Item";
+        TextAsset ta = null;
+        if (isdownload)
+            ta = (TextAsset)tabledata.Load(tablename, typeof(TextAsset));
+        else
+            ta = ResourcesLoadTableAtPath(tablename, typeof(TextAsset)) as TextAsset;
+
+        if (ta == null)
+        {
+            DebugLog("<color=orange>Can't read : " + tablename + "</color>");
+            return;
+        }
+
+        System.IO.StringReader sr = new System.IO.StringReader(ta.text);
+        string line;
+
+        if ((line = sr.ReadLine()) == null)
+            return;
+        if ((line = sr.ReadLine()) == null)
+            return;
+        while ((line = sr.ReadLine()) != null)
+        {
+            if (line[0] == '/')
+                continue;
+            string[] buffer = line.Split('\t');
+            // Expected layout: 44 columns. Columns 9-26 are three groups of six, columns 27-41 are
+            // five groups of three, and columns 42 and 43 are the tail fields.
+            if (buffer.Length != 44)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + buffer + "</color>");
+            }
+            else
+            {
+                if (buffer[0].Length == 0)
+                    continue;
+                stAdjutantItem data = new stAdjutantItem();
+                data.key = int.Parse(buffer[0]);
+                data.title = buffer[2];
+                data.icon = buffer[3];
+                data.prefab = buffer[4];
+                data.generationId = int.Parse(buffer[5]);
+                data.positiontype = GetStringDefine(buffer[6]);
+                data.positiongrade = int.Parse(buffer[7]);
+                data.desc = buffer[8].Trim('"');
+
+
+                data.apName = new string[3];
+                data.apIcon = new string[3];
+                data.apTextKey = new string[3];
+                data.apCol = new float[3];
+                data.apRow = new float[3];
+                data.apGridSizeW = new float[3];
+
+                for (int i = 0; i < 3; i++)
+                {
+                    // Group i starts at 9 + 6i. The last group (i = 2) uses columns 21 to 26.
+                    data.apName[i] = buffer[9 + i * 6].Trim('"');
+                    data.apIcon[i] = buffer[10 + i * 6].Trim('"');
+                    data.apTextKey[i] = buffer[11 + i * 6].Trim('"');
+                    data.apCol[i] = float.Parse(buffer[12 + i * 6]);
+                    data.apRow[i] = float.Parse(buffer[13 + i * 6]);
+                    data.apGridSizeW[i] = float.Parse(buffer[14 + i * 6]);
+                }
+
+                data.adjutantAttribute = new int[5];
+                data.adjutantprob = new float[5];
+                data.adjValue = new int[5];
+                data.adjutantKey = new string[5];
+                for (int i = 0; i < 5; i++)
+                {
+                    // Each key is stored trimmed, but it is resolved through GetStringDefine from
+                    // the raw cell, so quotes in the cell reach that lookup.
+                    data.adjutantKey[i] = buffer[27 + i * 3].Trim('"');
+                    data.adjutantAttribute[i] = GetStringDefine(buffer[27 + i * 3]);
+                    data.adjutantprob[i] = float.Parse(buffer[28 + i * 3]);
+                    data.adjValue[i] = int.Parse(buffer[29 + i * 3]);
+                }
+                data.iMaxNum = int.Parse(buffer[42]);
+                data.itemBoxD = buffer[43];
+
+                AdjutantItemDatas.Add(data.key, data);
+            }
+        }
+        sr.Close();
+    }
+
+    protected string[] SplitAdjutantNameKeyText(string txt)
+    {
+        char[] delimiters = new char[] { ',' };
+        string[] strTxts = txt.Split(delimiters);
+        return strTxts;
+    }
+
+    public void ReadOptionList(bool isdownload)
+    {
+        DebugLog("ReadOptionList()");
+
+        OptionDatas.Clear();
+
+        string tablename = "OptionList";
+        TextAsset ta = null;
+        if (isdownload)
+            ta = (TextAsset)tabledata.Load(tablename, typeof(TextAsset));
+        else
+            ta = ResourcesLoadTableAtPath(tablename, typeof(TextAsset)) as TextAsset;
+
+        if (ta == null)
+        {
+            DebugLog("<color=orange>Can't read : " + tablename + "</color>");
+            return;
+        }
+
+        System.IO.StringReader sr = new System.IO.StringReader(ta.text);
+        string line;
+
+        if ((line = sr.ReadLine()) == null)
+            return;
+        if ((line = sr.ReadLine()) == null)
+            return;
+        while ((line = sr.ReadLine()) != null)
+        {
+            if (line[0] == '/')
+                continue;
+            string[] buffer = line.Split('\t');
+            // Expected layout: 8 columns. Column 0 is checked only for emptiness and is not
+            // stored.
+            if (buffer.Length != 8)
+            {
+                DebugLog("<color=magenta>Wrong table column : " + buffer + "</color>");
+            }
+            else
+            {
+                if (buffer[0].Length == 0)
+                    continue;
+                stOptionData data = new stOptionData();
+                data.optionType = new int[3];
+                data.count = new float[3];
+                data.optionType[0] = GetStringDefine(buffer[1]); //stat
+                data.count[0] = float.Parse(buffer[2]);
+                data.optionType[1] = GetStringDefine(buffer[3]); //stat
+                data.count[1] = float.Parse(buffer[4]);
+                data.optionType[2] = GetStringDefine(buffer[5]); //stat
+                data.count[2] = float.Parse(buffer[6]);
+                data.desc = buffer[7];
+                // Options go into a list, so they keep file order. Duplicate rows are kept rather
+                // than rejected.
+                OptionDatas.Add(data);
+            }
+        }
+        sr.Close();
+    }
+}

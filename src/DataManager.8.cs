@@ -1,0 +1,1344 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Random = UnityEngine.Random;
+using XmlParsing;
+using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
+using SimpleJSON;
+using Defines;
+using Start;
+using CarryStation;
+
+public partial class DataManager : MonoBehaviour
+{
+    /// <summary>
+    /// Fills m_listEventPopup from a tab-separated table, either built in or loaded from the table
+    /// path. Any flag column that is not exactly 1 reads as false.
+    /// </summary>
+    private void ReadEventPopupTableNSTORE(bool bLocal)
+    {
+        // The list is cleared first, so a reload replaces the entries instead of adding to them.
+        // If the file is missing, the list stays empty.
+        m_listEventPopup.Clear();
+        string Filename = "EventPopup_Nstore";
+        TextAsset txt = null;
+        if (bLocal)
+        {
+            txt = (TextAsset)Resources.Load(Filename, typeof(TextAsset));
+        }
+        else
+        {
+            txt = ResourcesLoadTableAtPath(Filename, typeof(TextAsset)) as TextAsset;
+        }
+        if (txt == null)
+        {
+            DebugLog("<color=orange>Can't read : " + Filename + "</color>");
+            return;
+        }
+        StringReader sr = new StringReader(txt.text);
+        // The first line is a header row and is read only to skip it. A table with no lines at all
+        // leaves the list empty.
+        string strLine = sr.ReadLine();
+        if (strLine == null)
+        {
+            return;
+        }
+        while ((strLine = sr.ReadLine()) != null)
+        {
+            if (strLine[0] == '/')
+                continue;
+            string[] strArr = strLine.Split('\t');
+            // Each row needs exactly 13 tab-separated columns. Column 1 is never read.
+            if (strArr.Length != 13)
+            {
+                DebugLogError("<color=magenta>Wrong table column : " + strArr + "</color>");
+                continue;
+            }
+            // A row whose ID column is empty is skipped, not treated as an error.
+            if (strArr[0].Length == 0)
+                continue;
+
+            stEventPopup EventPopup = new stEventPopup();
+            EventPopup.StageOpenInfo = new int[3];
+
+            EventPopup.iID = int.Parse(strArr[0]);
+            EventPopup.strFullName = strArr[2];
+
+            EventPopup.StageOpenInfo[0] = int.Parse(strArr[3]);
+            EventPopup.StageOpenInfo[1] = int.Parse(strArr[4]);
+            EventPopup.StageOpenInfo[2] = int.Parse(strArr[5]);
+
+            EventPopup.bUseOpenScoreLimit = int.Parse(strArr[6]) == 1 ? true : false;
+            EventPopup.bSaleButton = int.Parse(strArr[7]) == 1 ? true : false;
+            EventPopup.bBuyStar = int.Parse(strArr[8]) == 1 ? true : false;
+            EventPopup.bRollingAble = int.Parse(strArr[9]) == 1 ? true : false;
+            EventPopup.strImageName = strArr[10].Trim('"');
+
+            string strStartDate = strArr[11];
+            string strEndDate = strArr[12];
+
+            // An end date of "0" means the popup is never limited in time. In that case the start
+            // column is ignored.
+            if (strEndDate == "0")
+            {
+                EventPopup.StartDateTime = DateTime.MinValue;
+                EventPopup.EndDateTime = DateTime.MaxValue;
+            }
+            else
+            {
+                IFormatProvider provider = new System.Globalization.CultureInfo("ko-KR", true);
+                DateTime dtStart;
+                // Both dates use the fixed pattern "yyyy-MM-dd_HH:mm:ss", for example
+                // "2000-01-02_03:04:05". If a date fails to parse, TryParseExact leaves it at
+                // DateTime.MinValue, so a bad end date gives a window that has already closed.
+                DateTime.TryParseExact(strStartDate, "yyyy-MM-dd_HH:mm:ss", provider, System.Globalization.DateTimeStyles.None, out dtStart);
+                DateTime dtEnd;
+                DateTime.TryParseExact(strEndDate, "yyyy-MM-dd_HH:mm:ss", provider, System.Globalization.DateTimeStyles.None, out dtEnd);
+
+                EventPopup.StartDateTime = dtStart;
+                EventPopup.EndDateTime = dtEnd;
+            }
+            DebugLog("read eventPopup id = " + EventPopup.iID + ", isSaleButton = " + EventPopup.bSaleButton);
+
+            m_listEventPopup.Add(EventPopup);
+        }
+        sr.Close();
+    }
+
+    public static int GetKillCount(string id)
+    {
+
+        int count = 0;
+        if (Global.dicKill.TryGetValue(id, out count) == false)
+        {
+            return 0;
+        }
+        return count;
+
+    }
+    public static bool IsExistAdjutant(string strID)
+    {
+        foreach (stAdjutant getitem in g_UserData.m_listAdjutant)
+        {
+            if (getitem.iTableID == strID)
+                return true;
+        }
+        return false;
+    }
+
+    public static int GetItemCount(int itemID)
+    {
+        int nCnt = 0;
+        foreach (stItem item in g_UserData.m_listItem)
+        {
+            if (item.iID == itemID)
+            {
+                nCnt += item.iCount;
+            }
+        }
+        return nCnt;
+    }
+
+    //같은 타입으로 합성 가능한 아이템 개수
+    public static int GetUpgradeItemCount(int block)
+    {
+        int nCnt = 0;
+        foreach (stItem item in g_UserData.m_listItem)
+        {
+            stItemList itemList;
+            if (GetItemList(item.iID, out itemList) == false)
+            {
+
+            }
+            else if (itemList.iBlock == block)
+            {
+                // A stack with a count of 0 is still counted as one item.
+                nCnt += item.iCount == 0 ? 1 : item.iCount;
+            }
+        }
+        return nCnt;
+    }
+
+    /// <summary>
+    /// Only adjutants at exactly the configured tier are listed, and only if they are untouched:
+    /// level, exp and star all 0, not equipped, not locked, and not wounded. The entry whose GUID
+    /// equals except is left out. If the setting is missing, GetETC returns -1, so the list is
+    /// empty.
+    /// </summary>
+    public static ArrayList GetReFusionAdjutantList(string except = "")
+    {
+        ArrayList list = new ArrayList();
+        int minTier = DataManager.GetETC("Adjutant", "AdjutantRefusionTier");
+        if (minTier > 0)
+        {
+            foreach (stAdjutant ajd in g_UserData.m_listAdjutant)
+            {
+                stAdjutantData data;
+                if (GetAdjutantData(ajd.iTableID, out data))
+                {
+                    // 장착중이지 않은 모든 부관 중 레벨이 0인 부관 체크
+                    if ((int)data.iAdjutantTier == minTier && IsEquipedAdjutant(ajd.strGUID) == false && (int)ajd.iLv == 0 && (int)ajd.iExp == 0 && (int)ajd.iStar == 0 && !(bool)ajd.bLock && !ajd.IsWound() )
+                    {
+                        // 단, 잠금설정 되어있는 부관은 선택 불가
+                        if (string.IsNullOrEmpty(except))
+                        {
+                            list.Add(ajd);
+                        }
+                        else if (ajd.strGUID != except)
+                        {
+                            list.Add(ajd);
+                        }
+                    }
+                }
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Lists the equip items at exactly the configured tier. Equipped and locked state are not
+    /// checked here.
+    /// </summary>
+    public static ArrayList GetReFusionAdjutantEquipItemList(string except = "")
+    {
+        ArrayList list = new ArrayList();
+        int minTier = DataManager.GetETC("Adjutant_Item", "AdjutantItemRefusionTier");
+        if (minTier > 0)
+        {
+            foreach (stAdjutantEquipItem ajd in g_UserData.m_listAdjutantEquipItem)
+            {
+                stAdjutantItem data;
+                if (GetAdjutantItem(ajd.iID, out data))
+                {
+                    if (data.iAdjutantTier == minTier)
+                    {
+                        if (string.IsNullOrEmpty(except))
+                        {
+                            list.Add(ajd);
+                        }
+                        else if (ajd.strGUID != except)
+                        {
+                            list.Add(ajd);
+                        }
+                    }
+                }
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Counts how many of each ID are still needed for the unfilled slots, then compares that with
+    /// what the player holds. For example, two unfilled slots that both need ID 7 require a held
+    /// count of at least 2 for ID 7.
+    /// </summary>
+    public static bool IsHavePromitionAllItem(stItem item)
+    {
+        if (item == null) return false;
+
+        stItemList itemList;
+        if (GetItemList(item.iID, out itemList) == false) return false;
+        Dictionary<int, int> lackItemList = new Dictionary<int, int>();
+
+        for (int i = 0; i < itemList.m_Defence.iOpenCardTypeHP.Length; ++i)
+        {
+            int needID = itemList.m_Defence.iOpenCardTypeHP[i];
+            if (needID == 0) continue;
+
+            if (item.iOpenCardTypeHP[i] == needID) continue;
+
+            if (lackItemList.ContainsKey(needID))
+            {
+                lackItemList[needID]++;
+            }
+            else
+            {
+                lackItemList.Add(needID, 1);
+            }
+        }
+
+        foreach (KeyValuePair<int, int> pair in lackItemList)
+        {
+            if (GetItemCount(pair.Key) < pair.Value)
+            {
+                return false;
+            }
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Promotion needs two things: every nonzero slot in the table must already be filled with the
+    /// same ID on the item, and the table must have at least one nonzero iEquipRebelIcon entry. A
+    /// table whose slots are all zero passes the first check.
+    /// </summary>
+    public static bool IsPossbilePromotion(stItem item)
+    {
+        if (item == null) return false;
+        stItemList table;
+        if (GetItemList(item.iID, out table) == false) return false;
+
+        bool possible = true; // 기존 상급 아이템이면 승급가능
+        for (int i = 0; i < item.iOpenCardTypeHP.Length; ++i)
+        {
+            if (i < table.m_Defence.iOpenCardTypeHP.Length)
+            {
+                if (table.m_Defence.iOpenCardTypeHP[i] == 0) continue;
+                if (item.iOpenCardTypeHP[i] != table.m_Defence.iOpenCardTypeHP[i])
+                {
+                    possible = false;
+                    break;
+                }
+            }
+        }
+        if (possible)
+        {
+            possible = false;
+            for (int i = 0; i < table.iEquipRebelIcon.Length; ++i)
+            {
+                if (table.iEquipRebelIcon[i] != 0) {
+                    possible = true;
+                    break;
+                }
+            }
+        }
+        return possible;
+    }
+
+    /// <summary>
+    /// Looks at the gem slots that are set but not yet filled to match the table. It returns true
+    /// as soon as one of those gems is held or can be crafted.
+    /// </summary>
+    public static bool IsExistEquipGem(stItem item)
+    {
+        if (item == null) return false;
+        stItemList table;
+        if (GetItemList(item.iID, out table) == false) return false;
+
+        //현재 장착가능한 젬(리스트테이블의 스트링중 현재 엑셀의 최대 원소길이만큼) 검사
+        for (int i = 0; i < item.iOpenCardTypeHP.Length; ++i)
+        {
+            // The loop runs over the item's slots and reads the table array at the same index. So
+            // the table array must be at least as long as the item's array.
+            if (table.m_Defence.iOpenCardTypeHP[i] == 0) continue;
+            if (table.m_Defence.iOpenCardTypeHP[i] == item.iOpenCardTypeHP[i]) continue;
+            
+            //없는 아이템을 리스트에서 참조할 일은 발생하지 않음
+            stItemList gem;
+            // If a needed gem is missing from the item table, the method returns false right away
+            // and does not go on to check the remaining slots.
+            if( GetItemList(table.m_Defence.iOpenCardTypeHP[i], out gem) == false ) 
+            {
+                return false;
+            }
+
+            //조합법을 검사하여 리소스가 충분한지 검사
+            if (FindEquipGem(gem)) return true;
+        }
+        return false;
+    }
+
+    ///<summary>
+    ///가디언 멤버 순위별 보상 검색
+    ///</summary>
+    public static bool GetGuardianFriendsRankingReward(string Spot, int iRank, stGuardianFriendReward[] Reward)
+    {
+        for (int i = 0; i < m_listGuardianFriendReward.Count; ++i)
+        {
+            if (m_listGuardianFriendReward[i].m_Spot == Spot)
+            {
+                if (m_listGuardianFriendReward[i].m_iRank == iRank)
+                {
+                    Reward[0] = m_listGuardianFriendReward[i];
+                    Reward[1] = m_listGuardianFriendReward[i + 1]; //당연히 데이터는 연속 데이터로 등록되어 있다
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+    ///<summary>
+    ///가디언 외부 (기사단, 친구들) 스팟별 순위별 보상 검색
+    ///</summary>
+    public static bool GetGuardianRankingReward(string Spot, int iRank, GuardRankingReward[] Reward)
+    {
+        for (int i = 0; i < m_listGuardianRankingReward.Count; ++i)
+        {
+            if (m_listGuardianRankingReward[i].m_Spot == Spot)
+            {
+                if (m_listGuardianRankingReward[i].m_iRank == iRank)
+                {
+                    Reward[0] = m_listGuardianRankingReward[i];
+                    Reward[1] = m_listGuardianRankingReward[i + 1]; //당연히 데이터는 연속 데이터로 등록되어 있다
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    ///<summary>
+    ///가디언 개인( 데미지에 따른, 조건형 보상) 보상 검색
+    ///</summary>
+    public static bool GetGuardianRankingRewardPerDamage(string Spot, int iDamage, ref stGuardianRewardPerDamage RewardList)
+    {
+        for (int i = 0; i < m_listGuardianRewardPerDamage.Count; ++i)
+        {
+            if (m_listGuardianRewardPerDamage[i].m_Spot == Spot)
+            {
+                if (m_listGuardianRewardPerDamage[i].m_iDamageLimit == iDamage)
+                {
+                    RewardList = m_listGuardianRewardPerDamage[i];
+
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+    
+    //보유한 젬을 조합해야하는지를 체크
+    public static bool FindEquipGem(stItemList table)
+    {
+        foreach (stItem item in g_UserData.m_listItem)
+        {
+            if (item.iID == table.iID)
+            {
+                if (table.iOpenCardType_1 > (int)Global.g_SelectStage)
+                {
+                    return false;
+                }
+                return true;
+            }
+        }
+        //기조립된 아이템이 존재하지 않으면 젬 조합을 시도
+        if (FindCraftGem(table, true))
+        {
+            return true;
+        }
+        return false;
+    }
+
+    //젬을 합성할 수 있는지 재귀적으로 확인
+    public static bool FindCraftGem(stItemList table, bool checkDefence)
+    {
+        //스테이지 오픈여부가 체크되고 이 아이템 자신의 오픈여부가 충족되지 않으면 합성 검사 불필요
+        if (checkDefence && table.iOpenCardType_1 > (int)Global.g_SelectStage)
+        {
+            return false;
+        }
+
+        // required_index counts the material slots that are used and fullfill_index counts the
+        // ones covered. A recipe with no materials gives 0 and 0, and that case returns false.
+        int required_index = 0;
+        int fullfill_index = 0;
+        for (int i = 0; i < table.m_Defence.iGetMaterials.Length; ++i)
+        {
+            if (table.m_Defence.iGetMaterials[i] == 0) continue;
+            //없는 아이템은 언제가 나오더라도 합성검사 불필요
+            stItemList childTable;
+            // A material that is missing from the item table fails the whole recipe at once, even
+            // if other slots were covered.
+            if (GetItemList(table.m_Defence.iGetMaterials[i], out childTable) == false)
+            {
+                return false;
+            }
+
+            //스테이지 오픈여부가 충족되지 않으면 합성 검사 불필요
+            if (checkDefence && childTable.iOpenCardType_1 > (int)Global.g_SelectStage)
+            {
+                return false;
+            }
+
+            ++required_index;
+            //보유한 아이템으로 합성이 가능한지 검사
+            bool has_item = false;
+            foreach (stItem item in g_UserData.m_listItem)
+            {
+                if (item.iID == table.m_Defence.iGetMaterials[i] && item.iCount >= table.m_Defence.icost[i])
+                {
+                    ++fullfill_index;
+                    has_item = true;
+                    break;
+                }
+            }
+            if (has_item == false && FindCraftGem(childTable, checkDefence))
+            {
+                ++fullfill_index;
+            }
+        }
+
+        //합성에 필요한 수만큼 합성가능이면 합성가능 아이템을 가지고 있으면 item 이 없을경우 required_index == 0 의 경우가 생긴다.
+        if (required_index != 0 && required_index == fullfill_index)
+        {
+            return true;
+        }
+        return false;
+    }
+
+    //special start까지 클리어했는지.
+    public static bool IsClearStage5()
+    {
+        foreach ( stCharacter charData in g_UserData.m_listChar )
+        {
+            if ((int)charData.iEpisode > 1
+                || ((int)charData.iEpisode == 1 && (int)charData.iStage > 5))
+            {
+                return true;
+            }  
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// A scalar setting is wrapped into a one-element array, so a value of 5 fills only index 0.
+    /// Extra values beyond the length of the array are dropped. Entries with no matching value keep
+    /// whatever was in them before.
+    /// </summary>
+    public static void GetETC<T>(string _strFileName, string _key, ref T[] _valueGetArray)
+    {
+        JSONNode node = etc[_strFileName];
+        var val = node[_key];
+        var valArr = val.AsArray;
+        if (valArr == null)
+        {
+            valArr = new JSONArray();
+            valArr.Add(val.Value);
+        }
+        for (int i = 0; i < valArr.Count; ++i)
+        {
+            if (i >= _valueGetArray.Length)
+            {
+                break;
+            }
+            if (typeof(T) == typeof(int))
+            {
+                _valueGetArray[i] = (T)Convert.ChangeType(valArr[i].AsInt, typeof(T));
+            }
+            else if (typeof(T) == typeof(float))
+            {
+                _valueGetArray[i] = (T)Convert.ChangeType(valArr[i].AsFloat, typeof(T));
+            }
+            else if (typeof(T) == typeof(double))
+            {
+                _valueGetArray[i] = (T)Convert.ChangeType(valArr[i].AsDouble, typeof(T));
+            }
+            else if (typeof(T) == typeof(bool))
+            {
+                _valueGetArray[i] = (T)Convert.ChangeType(valArr[i].AsBool, typeof(T));
+            }
+            else if (typeof(T) == typeof(string))
+            {
+                _valueGetArray[i] = (T)Convert.ChangeType(valArr[i].Value, typeof(T));
+            }
+            else
+            {
+                DebugLogError(string.Empty);
+            }
+        }
+
+    }
+
+    /// <summary>
+    /// Returns one entry per JSON element. A scalar gives one entry. A type other than int, float,
+    /// double, bool or string adds nothing for that element.
+    /// </summary>
+    public static List<T> GetETC<T>(string _strFileName, string _key)
+    {
+        List<T> valueGetArray = new List<T>();
+        JSONNode node = etc[_strFileName];
+        var val = node[_key];
+        var valArr = val.AsArray;
+
+        if (valArr == null)
+        {
+            valArr = new JSONArray();
+            valArr.Add(val.Value);
+        }
+        for (int i = 0; i < valArr.Count; ++i)
+        {
+
+            if (typeof(T) == typeof(int))
+            {
+                valueGetArray.Add((T)Convert.ChangeType(valArr[i].AsInt, typeof(T)));
+            }
+            else if (typeof(T) == typeof(float))
+            {
+                valueGetArray.Add((T)Convert.ChangeType(valArr[i].AsFloat, typeof(T)));
+            }
+            else if (typeof(T) == typeof(double))
+            {
+                valueGetArray.Add((T)Convert.ChangeType(valArr[i].AsDouble, typeof(T)));
+            }
+            else if (typeof(T) == typeof(bool))
+            {
+                valueGetArray.Add((T)Convert.ChangeType(valArr[i].AsBool, typeof(T)));
+            }
+            else if (typeof(T) == typeof(string))
+            {
+                valueGetArray.Add((T)Convert.ChangeType(valArr[i].Value, typeof(T)));
+            }
+            else
+            {
+                DebugLogError(string.Empty);
+            }
+        }
+
+        return valueGetArray;
+    }
+
+    /// <summary>
+    /// Returns the first value, or -1 when the setting is an empty array. Callers such as the
+    /// refusion lists treat values of 0 or less as turned off.
+    /// </summary>
+    public static int GetETC(string _strFileName, string _key)
+    {
+        List<int> valueGetArray = GetETC<int>(_strFileName, _key);
+        if (valueGetArray.Count > 0)
+        {
+            return valueGetArray[0];
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// This is the device clock shifted by the last server sync. Before any sync, the offset is
+    /// whatever m_tsCorrectTime already holds.
+    /// </summary>
+    public static DateTime dtNow
+    {
+        get
+        {
+            return System.DateTime.Now.Add(m_tsCorrectTime);
+        }
+    }
+
+    /// <summary>
+    /// Stores the difference between server time and device time. For example, if the server is 10
+    /// seconds ahead, dtNow returns the device clock plus 10 seconds.
+    /// </summary>
+    public static void SetSyncTime(DateTime serverDate)
+    {
+        TimeSpan timeTillMidnight = serverDate.ToLocalTime().Subtract(DateTime.Now);
+        m_tsCorrectTime = timeTillMidnight;
+    }
+
+    public static void DebugLog(string text)
+    {
+        if (m_DebugShowLog == false)
+        {
+            return;
+        }
+        // Messages are cut to 10000 characters so that very large payloads stay within a single
+        // log call.
+        string showText = "[" + Time.realtimeSinceStartup + "] " + ((text.Length <= 10000) ? text : text.Substring(0, 10000));
+        Debug.Log(showText);
+    }
+
+    public static void DebugLogError(string text)
+    {
+        if (m_DebugShowLog == false)
+        {
+            return;
+        }
+        string showText = "[" + Time.realtimeSinceStartup + "] " + text;
+        Debug.LogError(showText);
+    }
+
+    public static void DebugLogWarning(string text)
+    {
+        if (m_DebugShowLog == false)
+        {
+            return;
+        }
+        string showText = "[" + Time.realtimeSinceStartup + "] " + text;
+        Debug.LogWarning(showText);
+    }
+
+    /// <summary>
+    /// Takes everything after the key plus one separator character, then trims quotes, commas,
+    /// brackets and whitespace from both ends. For example, for "a=5," with key "a" it returns "5".
+    /// Text after the value is kept, apart from the trimmed characters.
+    /// </summary>
+    public static string strParseValue(string strJson, string strKey)
+    {
+        int keyIndex = strJson.IndexOf(strKey) + strKey.Length + 1;                // + 1 은 이퀄 사인    
+        int lastIndex = strJson.Length - keyIndex;
+
+        string strParseData = strJson.Substring(keyIndex, lastIndex);
+        strParseData = strParseData.Trim(new char[] { ' ', '\t', '"', ',', '\'', '}', ']', '\n' });
+
+        return strParseData;
+    }
+
+    // 파일 입/출력을 위한 Path
+    public string GetDocPath()
+    {
+        return Application.persistentDataPath;
+    }
+
+    public string GetDataPath()
+    {
+        return Application.persistentDataPath;
+    }
+
+    public static bool CheckCharExist(string strCharID)
+    {
+        DebugLog("CheckCharExist : " + strCharID);
+        foreach (stCharacter charData in g_UserData.m_listChar)
+        {
+            if (charData.strBasicID == strCharID)
+            {
+                DebugLog("Exist Char : " + charData.strBasicID);
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public static int GetCharIndex(string strCharID)
+    {
+        DebugLog("CheckCharExist : " + strCharID);
+        for (int i = 0; i < g_UserData.m_listChar.Count; ++i)
+        {
+            stCharacter charData = (stCharacter)g_UserData.m_listChar[i];
+            if (charData.strBasicID == strCharID)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    public static stCharacter GetSelectedChar(int iPosition = (int)PlayerID.HERO1) 	// 현재 선택한 플레이어 정보 추출
+    {
+        if (iPosition < 0 || iPosition >= g_UserData.strSelectedPlayer.Length)
+        {
+            DataManager.DebugLogError("[GetSelectedChar] Out of Index array = " + iPosition);
+            return null;
+        }
+        string strTarget = g_UserData.strSelectedPlayer[iPosition];
+        DebugLog("[GetSelectedChar] strSelectedPlayer[" + iPosition + "] = " + strTarget);
+
+        for (int i = 0; i < g_UserData.m_listChar.Count; ++i)
+        {
+            stCharacter charData = (stCharacter)g_UserData.m_listChar[i];
+            if (charData.strBasicID == strTarget)
+            {
+                return charData;
+            }
+        }
+        return null;
+    }
+
+    public static stCharacter GetSelectedChar(string strCharID)
+    {
+        for (int i = 0; i < g_UserData.m_listChar.Count; ++i)
+        {
+            stCharacter charData = (stCharacter)g_UserData.m_listChar[i];
+            if (charData.strBasicID == strCharID)
+            {
+                return charData;
+            }
+        }
+        return null;
+    }
+
+    public static int GetSelectedPlayerCount()
+    {
+        int cnt = 0;
+        for (int i = 0; i < g_UserData.strSelectedPlayer.Length; ++i)
+        {
+            if (string.IsNullOrEmpty(g_UserData.strSelectedPlayer[i]) == false)
+            {
+                ++cnt;
+            }
+        }
+        return cnt;
+    }
+
+    public static bool GetAdjutantItem(int type, out stAdjutantItem item)
+    {
+        if (m_dicAdjutantEquipItemList.TryGetValue(type, out item) == false) return false;
+        return true;
+    }
+
+    public static bool GetAdjutantItem(string id, out stAdjutantItem retItem)
+    {
+        retItem = default(stAdjutantItem);
+        foreach (stAdjutantItem item in m_dicAdjutantEquipItemList.Values)
+        {
+            if (id == item.strBasicID)
+            {
+                retItem = item;
+                return true;
+            }
+        }
+        return false;
+    }
+
+
+    public static bool GetItemList(int id, out stItemList item)
+    {
+        if (m_dicItemList.TryGetValue(id, out item) == false) return false;
+        return true;
+    }
+
+    public static bool GetUpgradeItemList(int iID, out stItemList m_ItemUpgradeList)
+    {
+        if (m_dicItemUpgradeList.TryGetValue(iID, out m_ItemUpgradeList) == false) return false;
+        return true;
+    }
+
+    public static bool GetSkillData(int SkillID, out stSkillData stSkillData)
+    {
+        if ( m_dicSkillList.TryGetValue(SkillID, out stSkillData) == false ) return false;
+        return true;
+    }
+    public static bool GetCorpsItem(int iItem, out stTroopsItemData stCorpsItem )
+    {
+        if ( m_dicCorpsItemList.TryGetValue(iItem, out stCorpsItem) == false ) return false;
+        return true;
+    }
+
+    public static bool GetCorpsWarWinReward(int iID, out stCorpsWarWinReward stCorpsReward)
+    {
+        if (m_dicCorpsWarWinReward.TryGetValue(iID, out stCorpsReward) == false) return false;
+        return true;
+    }
+
+    /// <summary>
+    /// strDesc is expected to hold the skill ID as its second space-separated token. If that token
+    /// is not a number, int.Parse throws. An ID of 0 or below, or an unknown ID, returns the key
+    /// unchanged.
+    /// </summary>
+    public static string GetSkillDescString(string strDesc)
+    {
+        string strCorrectData = TEXT(strDesc);
+        string[] strArg = strDesc.Split(' ');
+        //스킬 테이블 매칭
+        int iSkillID = -1;
+        if (strArg.Length > 1)
+        {
+            iSkillID = int.Parse(strArg[1]);
+        }
+        if (iSkillID <= 0)
+        {
+            Debug.LogWarning("[GetSkillDescString] Wrong SkillDesc Key = " + strDesc);
+            return strDesc;
+        }
+        stSkillData stSkillData;
+        if (GetSkillData(iSkillID, out stSkillData) == false)
+        {
+            Debug.LogWarning("[GetSkillDescString] Wrong SkillID = " + iSkillID);
+            return strDesc;
+        }
+
+        //공통 사용
+        if (strCorrectData.Contains("@CoolTime"))
+        {
+            // The format keeps at most one decimal place: 1.5 shows as "1.5" and 2.0 shows as "2".
+            string strCoolTime = string.Format("{0:0.#}",stSkillData.fSkillCoolTime);
+            strCorrectData = strCorrectData.Replace("@CoolTime", strCoolTime);
+        }
+        if (strCorrectData.Contains("@Damage"))
+        {
+            string strDamage = stSkillData.iSkillDamage.ToString();
+            strCorrectData = strCorrectData.Replace("@Damage", strDamage);
+        }
+        if (strCorrectData.Contains("@EffectLifeTime"))
+        {
+            string strEffectLifeTime = stSkillData.iSkillEffectLifeTime.ToString();
+            strCorrectData = strCorrectData.Replace("@EffectLifeTime", strEffectLifeTime);
+        }
+
+        // Placeholders are numbered from 1, so @Effect1_Value takes iSkillEffect[0].
+        for (int i = 0; i < stSkillData.iSkillEffect.Length; ++i)
+        {
+            string strKeyWord = string.Format("@Effect{0}_Value", i + 1);
+            if (strCorrectData.Contains(strKeyWord))
+            {
+                string strEffect= stSkillData.iSkillEffect[i].ToString();
+                strCorrectData = strCorrectData.Replace(strKeyWord, strEffect);
+            }
+        }
+
+        return strCorrectData;
+    }
+
+    public static float GetItemEffect(stItemList item, string strEffect)
+    {
+        int effectID = GetStringDefine(strEffect);
+        if (effectID == (int)Defines.Item.EFFECT.None)
+        {
+            return 0;
+        }
+        for (int i = 0; i < item.iEquipEffectArray.Length; ++i)
+        {
+            if (item.iEquipEffectArray[i] == effectID)
+            {
+                return item.fEquipEffect1[i];
+            }
+        }
+        return 0;
+    }
+
+    public static float GetSkillEffect(stSkillData skill, string strEffect)
+    {
+        int effectID = GetStringDefine(strEffect);
+        if (effectID == (int)Defines.Item.EFFECT.None)
+        {
+            return 0;
+        }
+        return skill.GetEffect(effectID);
+    }
+
+    public static float GetSkillEffect(stSkillData skill, int effectID)
+    {
+        if (effectID == (int)Defines.Item.EFFECT.None)
+        {
+            return 0;
+        }
+        return skill.GetEffect(effectID);
+    }
+
+    public static float GetSkillEffect(int skillID, string strEffect)
+    {
+        int effectID = GetStringDefine(strEffect);
+        if (effectID == (int)Defines.Item.EFFECT.None)
+        {
+            return 0;
+        }
+        return GetSkillEffect(skillID, effectID);
+    }
+
+    public static float GetSkillEffect(int skillID, int effectID)
+    {
+        stSkillData skill;
+        if (GetSkillData(skillID, out skill) == false)
+        {
+            return 0;
+        }
+        return skill.GetEffect(effectID);
+    }
+
+    /// <summary>
+    /// A quest counts once it has status 1 and meets every condition that is set. A condition value
+    /// of 0 or below is ignored.
+    /// </summary>
+    public bool IsHaveCompletedQuest()
+    {
+        for( int i = 0; i < g_UserData.m_QuestInfo.m_listCurQuestSpot.Count; ++i)
+        {
+            stQuest quest = (stQuest)g_UserData.m_QuestInfo.m_listCurQuestSpot[i];
+            stQuestData data;
+                
+            if(quest.iStatus == 1 && DataManager.GetQuestData(quest.n32Id, out data))
+            {
+                //하나라도 완료조건에 있는 게 있는지 체크. 복수개 완료체크되면 된다.
+                if (data.iCondItem > 0 && GetItemCount(data.iCondItem) < data.iCondItemCnt)
+                {
+                    continue;
+                }
+                if (data.iCondCastle > 0 && g_UserData.nCastleGrade < data.iCondCastle)
+                {
+                    continue;
+                }
+                if (data.iCondScore > 0 && quest.n32Score < data.iCondScore)
+                {
+                    continue;
+                }
+                return true;
+            }
+        }
+        return false;
+    }
+    protected void LoadUniqueKey()
+    {
+        if (PlayerPrefs.HasKey("UNIQUE_KEY") == false)
+        {
+            m_n32UniqueKey = 0;
+        }
+        else
+        {
+            string key = PlayerPrefs.GetString("UNIQUE_KEY");
+            m_n32UniqueKey = int.Parse(key);
+        }
+    }
+
+    /// <summary>
+    /// The counter is saved after every increment, so numbering continues across restarts. On a
+    /// first run with no saved key, the first value returned is 1.
+    /// </summary>
+    public static int GetUniqueKey()
+    {
+        m_n32UniqueKey++;
+        string key = m_n32UniqueKey.ToString();
+
+        PlayerPrefs.SetString("UNIQUE_KEY", key);
+        PlayerPrefs.Save();
+
+        return m_n32UniqueKey;
+    }
+
+    public static int GetCharSlot(string strCharID)
+    {
+        for (int i = 0; i < g_UserData.m_listChar.Count; ++i)
+        {
+            stCharacter charData = (stCharacter)g_UserData.m_listChar[i];
+            if (charData.strBasicID == strCharID)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// The new character goes into selection slot 0 and the earlier slots move down one place.
+    /// Whatever was in slot 2 is dropped.
+    /// </summary>
+    public void CreateCharData(string charID)
+    {
+        if (GetBasicCharacter(charID, out m_curCharBasicData) == false)
+        {
+            DebugLog("<color=lime>Can't find char : " + charID + "</color>");
+            return;
+        }
+        stCharacter charData = new stCharacter();
+        charData.SetBasic(m_curCharBasicData);
+
+        g_UserData.strUserID = "TestAccount";
+        charData.iEpisode = 1;
+        charData.iStage = 1;
+        g_UserData.strSelectedPlayer[2] = g_UserData.strSelectedPlayer[1];
+        g_UserData.strSelectedPlayer[1] = g_UserData.strSelectedPlayer[0];
+        g_UserData.strSelectedPlayer[0] = charID;
+		
+        g_UserData.m_listChar.Add(charData);
+    }
+
+    public string AddPlatformBundleName(string filename)
+    {
+        string retFilename = string.Empty;
+        string platform = ".android";
+        string postfix = ".";
+        retFilename = filename + platform + postfix + "bundle";
+        return retFilename;
+    }
+
+    public void SaveOptionData()
+    {
+        DebugLog("SaveOptionData()");
+
+        string strSaveData = GetDocPath() + "/" + m_strOptionDataFile;
+        {   // save to json-simple
+            StreamWriter fs = new StreamWriter(strSaveData);
+            string strSave = m_Setting.ToString();
+            fs.Write(strSave);
+            fs.Close();
+        }
+    }
+
+    /// <summary>
+    /// Unknown option values fall back to the defaults: high quality, 60 FPS, sound on. The
+    /// language stays unchanged unless it matches KR, CN or 2. When no file exists, the language is
+    /// set to KR and high quality is forced.
+    /// </summary>
+    public void LoadOptionData()
+    {
+        DebugLog("LoadOptionData()");
+
+        string strDocPath = GetDocPath();
+        DebugLog("Doc Path : " + strDocPath);
+
+        string strSaveData = strDocPath + "/" + m_strOptionDataFile;
+
+        if (File.Exists(strSaveData))
+        {
+            using (StreamReader reader = new StreamReader(strSaveData))
+            {
+                string contents = reader.ReadToEnd();
+                reader.Close();
+                m_Setting.Parse(contents);
+            }
+            //Load 결과 화질에 대한 부분에대해서 그에 연관된 부분들 셋팅 해줌 
+            if (m_Setting.screenRes == 0)
+            {
+                MainController.bHighQuality = true;
+                //카메라 비네팅 블러링 셋팅 
+                QualitySettings.SetQualityLevel(1);
+            }
+            else if (m_Setting.screenRes == 1)
+            {
+                MainController.bHighQuality = false;
+                QualitySettings.SetQualityLevel(0);
+            }
+            else
+            {
+                MainController.bHighQuality = true;
+                QualitySettings.SetQualityLevel(1);
+            }
+            MainController.SetScreenResolution(MainController.bHighQuality, true);
+
+            // A value of 0 means 60 FPS, 1 means 45 FPS, and 2 means m_iTargetFrameLow.
+            if (m_Setting.targetFPS == 0)
+            {
+                Application.targetFrameRate = 60;
+            }
+            else if (m_Setting.targetFPS == 1)
+            {
+                Application.targetFrameRate = 45;
+            }
+            else if (m_Setting.targetFPS == 2)
+            {
+                Application.targetFrameRate = m_iTargetFrameLow;
+            }
+            else
+            {
+                Application.targetFrameRate = 60;
+            }
+
+            // For the sound settings, 0 means on and 1 means off. Nothing changes until
+            // MainController.Instance exists.
+            if (m_Setting.soundBGMOn == 0)
+            {
+                if (MainController.Instance != null)
+                {
+                    MainController.Instance.SetBGMOnOff(true);
+                }
+            }
+            else if (m_Setting.soundBGMOn == 1)
+            {
+                if (MainController.Instance != null)
+                {
+                    MainController.Instance.SetBGMOnOff(false);
+                }
+            }
+            else
+            {
+                if (MainController.Instance != null)
+                {
+                    MainController.Instance.SetBGMOnOff(true);
+                }
+            }
+
+            if (m_Setting.soundSEOn == 0)
+            {
+                if (MainController.Instance != null)
+                {
+                    MainController.Instance.SetSoundOnOff(true);
+                }
+            }
+            else if (m_Setting.soundSEOn == 1)
+            {
+                if (MainController.Instance != null)
+                {
+                    MainController.Instance.SetSoundOnOff(false);
+                }
+            }
+            else
+            {
+                if (MainController.Instance != null)
+                {
+                    MainController.Instance.SetSoundOnOff(true);
+                }
+            }
+
+            if ((Define.Language.LanguageKind)m_Setting.language == Define.Language.LanguageKind.LANGUAGE_KR)
+            {
+                szSelectedLanguage = "KR";
+            }
+            else if ((Define.Language.LanguageKind)m_Setting.language == Define.Language.LanguageKind.LANGUAGE_CN)
+            {
+                szSelectedLanguage = "CN";
+            }
+            else if (m_Setting.language == 2)
+            {
+                szSelectedLanguage = string.Empty;
+            }
+        }
+        else
+        {
+            szSelectedLanguage = "KR";
+            Application.targetFrameRate = 60;
+            if(MainController.bHighQuality == false)
+            {
+                MainController.bHighQuality = true;
+                //카메라 비네팅 블러링
+                QualitySettings.SetQualityLevel(1);
+            }
+            //최초 실행시 옵션 없으면 블러링 루프 체크됨.
+            GameObject[] cameras = GameObject.FindGameObjectsWithTag("MainCamera");
+            if (cameras != null)
+            {
+                for (int i = 0; i < cameras.Length; ++i)
+                {
+                    BlurEffect blur = cameras[i].GetComponent<BlurEffect>();
+                    if (blur != null)
+                    {
+                        blur.enabled = MainController.bHighQuality && true;
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The base price depends on the wound level, multiplied by the adjutant's tier. For example, a
+    /// base of 100 at tier 3 costs 300. An adjutant that is not wounded costs 0.
+    /// </summary>
+    public static int GetHealingPrice(stAdjutant adjutant)
+    {
+        stAdjutantData adjutantData;
+        if (GetAdjutantData(adjutant.iTableID, out adjutantData) == false)
+        {
+            return 0;
+        }
+        int price = 0;
+        if ((int)adjutant.iWoundLevel == (int)Global.eWoundLevel.WOUND)
+        {
+            price = DataManager.GetETC("Account", "WoundAdjutant");
+        }
+        else if ((int)adjutant.iWoundLevel == (int)Global.eWoundLevel.BADWOUND)
+        {
+            price = DataManager.GetETC("Account", "VeryWoundAdjutant");
+        }
+        return price * (int)adjutantData.iAdjutantTier;
+    }
+
+    public static bool IsKorean(char ch)
+    {
+        //한글만return
+        if ((44032 <= ch && ch <= 55203) || (12593 <= ch && ch <= 12686))
+        {
+            return true;
+        }
+        return false;
+    }
+
+    public static bool IsEnglish(char ch)
+    {
+        //영어만return
+        if (('a' <= ch && ch <= 'z') || ('A' <= ch && ch <= 'Z'))
+        {
+            return true;
+        }
+        return false;
+    }
+
+    public static bool IsChinese(char ch)
+    {
+        //중국어만return
+        if ((11904 <= ch && ch <= 12255)
+          || (13312 <= ch && ch <= 19903)
+          || (19968 <= ch && ch <= 40959)
+          || (12704 <= ch && ch <= 12735))
+
+        {
+            return true;
+        }
+        return false;
+    }
+    public static bool IsNumeric(char ch)
+    {
+        //숫자만return
+        if ('0' <= ch && ch <= '9')
+        {
+            return true;
+        }
+        return false;
+    }
+    /// <summary>
+    /// Counts as cleared only when (stage, level) is strictly before the current position. Main
+    /// stages are compared with the selected episode and level, and other stages with the special
+    /// stage progress.
+    /// </summary>
+    public static bool IsClearEpisodeStage(int Episode, int Stage, int Level)
+    {
+        if (Episode == (int)Global.eMainStage.Main)
+        {
+            if (Stage < Global.g_nCurEpisode || Stage == Global.g_nCurEpisode && Level < Global.g_itemSelectStageLv)
+            {
+                return true;
+            }
+        }
+        else
+        {
+            if (Stage < g_UserData.nSpecialStageIndex || Stage == g_UserData.nSpecialStageIndex && Level < g_UserData.nSpecialStageLevel)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public void RequestGET(string url, HttpCallback Callback)
+    {
+        DebugLog("Start RequestingURL");
+        StartCoroutine(RequestingGET(url, Callback));
+        Resources.UnloadUnusedAssets();
+        System.GC.Collect();
+    }
+
+    public WWW RequestPOST_Default(string url, Dictionary<string, string> post_arg, HttpCallback callback)
+    {
+        DebugLog("url: " + url);
+        WWWForm postForm = new WWWForm();
+        foreach (KeyValuePair<string, string> post_args in post_arg)
+        {
+            postForm.AddField(post_args.Key, post_args.Value);
+            DebugLog("post_arg.Key : " + post_args.Key + " post_arg.Value : " + post_args.Value);
+        }
+
+        WWW www = null;
+        // When custom headers are set, the raw form bytes are sent along with those headers.
+        // Otherwise WWW builds the request directly from the form.
+        if (m_dicHeader.Count > 0)
+        {
+            foreach (KeyValuePair<string, string> header in m_dicHeader)
+            {
+                DebugLog("header.Key : " + header.Key + " header.Value : " + header.Value);
+            }
+            www = new WWW(url, postForm.data, m_dicHeader);
+        }
+        else
+        {
+            www = new WWW(url, postForm);
+        }
+
+        StartCoroutine(RequestingPOST(www, callback));
+        Resources.UnloadUnusedAssets();
+        System.GC.Collect();
+
+        return www;
+    }
+
+    // Amazon용 패킷
+    public WWW RequestPOST_JSON(string url, string JSONstring, HttpCallback callback)
+    {
+        DebugLog("RequestPOST_JSON : " + JSONstring);
+
+        Dictionary<string, string> headers = new Dictionary<string, string>();
+        headers.Add("Content-Type", "application/json");
+
+        // convert json string to byte
+        byte[] formData = System.Text.Encoding.UTF8.GetBytes(JSONstring.ToCharArray());
+
+        WWW www = new WWW(url, formData, headers);
+
+        StartCoroutine(RequestingPOST(www, callback));
+        Resources.UnloadUnusedAssets();
+        System.GC.Collect();
+
+        return www;
+    }
+}

@@ -1,0 +1,941 @@
+using UnityEngine;
+using System.Collections;
+using CodeStage.AntiCheat.ObscuredTypes;
+using SimpleJSON;
+using System.Xml.Serialization;
+using System;
+using System.Linq;
+using Debug = UnityEngine.Debug;
+using Random = UnityEngine.Random;
+
+public struct stAdjutant
+{
+    public const int SAVE_SLOT_MAX = 8;
+    public const int STATE_NORMAL = 0;
+    public const int STATE_DISPATCH = 1;
+    public const int STATE_WOUND = 2;
+    public const int EQUIP_WEAPON_NUM = 2;
+    public const int EQUIPITEM_WEAPON = 0;
+    public const int EQUIPITEM_ARMOUR = 1;
+
+    /// <summary>
+    /// serial id
+    /// </summary>
+    public string strID;
+
+    /// <summary>
+    /// default data key
+    /// </summary>
+    public string strDefaultKey;
+
+    public ObscuredInt iLv;
+    public ObscuredInt iExp;
+    public ObscuredInt iTotalLDS;
+    public ObscuredInt iTotalFOR;
+    public ObscuredInt iTotalINT;
+    public ObscuredInt iTotalPOL;
+    public ObscuredInt iTotalATK;
+    public ObscuredInt iTotalDEF;
+    public ObscuredInt iTotalHP;
+    public ObscuredInt iState;
+    public ObscuredInt iDispatch;
+    public DateTime timeEnable;
+    public DateTime timeCheck;
+    public DateTime timeInnRest;
+    public ObscuredInt iDomination;
+    public ObscuredInt iReserved0;
+    public ObscuredBool isBind;
+    public ObscuredBool isBind2;
+    public ObscuredBool isAuctionOn;
+    public ObscuredBool isAttribute;
+    public ObscuredBool isEquip;
+    public ObscuredBool isCorpsWar;
+    public ObscuredInt isPromotion;
+    public ObscuredInt iReserved1;
+    public ObscuredInt iSpecialAbility;
+    public string[] strEquipItemUID;
+    public stAdjutantEquipItem[] EquipItem;
+    public ObscuredInt iTranscendence;
+
+    // json
+    public override string ToString()
+    {
+        return "{\"uniqId\": " + strID +
+               ",\"Key\": " + strDefaultKey +
+               ",\"LV\": " + iLv +
+               ",\"Exp\": " + iExp +
+               ",\"ST\": " + iState +
+               ",\"TM\": " + timeEnable + "}";
+    }
+
+    /// <summary>
+    /// Fields whose keys are missing keep their previous values, except the equipment, attribute,
+    /// corps war, special ability and transcendence fields, which are always reset. Numeric fields
+    /// go through int.Parse, so a non-integer string throws.
+    /// </summary>
+    public void ParseSCV(JSONNode json)
+    {
+        if (json == null)
+            return;
+
+        // The server can send the literal string "null" in place of an object; this is treated the
+        // same as no data.
+        if (json == "null")
+            return;
+
+        if (json["_id"] != null)
+            strID = json["_id"].Value;
+
+        if (json["adjutantIndex"] != null)
+            strDefaultKey = json["adjutantIndex"].Value;
+
+        if (json["level"] != null)
+            iLv = int.Parse((string)json["level"]);
+
+        if (json["exp"] != null)
+            iExp = int.Parse((string)json["exp"]);
+
+        if (json["dominion"] != null)
+            iDomination = int.Parse((string)json["dominion"]);
+
+        if (json["state"] != null)
+            iState = int.Parse((string)json["state"]);
+
+        if (json["dispatch"] != null)
+            iDispatch = int.Parse((string)json["dispatch"]);
+
+        if (json["timeEnable"] != null)
+        {
+            string strTime = (string)json["timeEnable"];
+            // A literal "null" time leaves the earlier value, or DateTime's default, in place.
+            if (strTime != "null")
+                timeEnable = json["timeEnable"].AsDateTime;
+        }
+
+        if (json["timeCheckAppoint"] != null)
+        {
+            string strTime = (string)json["timeCheckAppoint"];
+            if (strTime != "null")
+                timeCheck = json["timeCheckAppoint"].AsDateTime;
+        }
+
+        if (json["innRestTime"] != null)
+        {
+            string strTime = (string)json["innRestTime"];
+            if (strTime != "null")
+                timeInnRest = json["innRestTime"].AsDateTime;
+        }
+
+        if (json["reinforce"] != null)
+            isPromotion = int.Parse((string)json["reinforce"]);
+
+        if (json["LEADERSHIP"] != null)
+            iTotalLDS = int.Parse((string)json["LEADERSHIP"]);
+
+        if (json["FORCE"] != null)
+            iTotalFOR = int.Parse((string)json["FORCE"]);
+
+        if (json["INT"] != null)
+            iTotalINT = int.Parse((string)json["INT"]);
+
+        if (json["POLITICS"] != null)
+            iTotalPOL = int.Parse((string)json["POLITICS"]);
+
+        if (json["att"] != null)
+            iTotalATK = int.Parse((string)json["att"]);
+
+        if (json["def"] != null)
+            iTotalDEF = int.Parse((string)json["def"]);
+
+        if (json["hp"] != null)
+            iTotalHP = int.Parse((string)json["hp"]);
+
+        if (json["bind"] != null)
+            isBind = int.Parse((string)json["bind"]) != 0 ? true : false;
+
+        if (json["bind2"] != null)
+            isBind2 = int.Parse((string)json["bind2"]) != 0 ? true : false;
+
+        if (json["auctionOn"] != null)
+            isAuctionOn = int.Parse((string)json["auctionOn"]) != 0 ? true : false;
+
+        // A present "auctionOn" key sets isAttribute here, but the "adjutantWave" block below
+        // always reassigns it, so this value never survives the parse.
+        if (json["auctionOn"] != null)
+        {
+            isAttribute = true;
+        }
+
+        isEquip = false;
+
+        // Both equipment arrays are rebuilt on every parse, so slots missing from the JSON come
+        // back empty rather than keeping earlier values.
+        strEquipItemUID = new string[stAdjutant.EQUIP_WEAPON_NUM];
+
+        if (json["weapon"] != null)
+        {
+            strEquipItemUID[0] = (string)json["weapon"];
+        }
+
+        if (json["armor"] != null)
+        {
+            strEquipItemUID[1] = (string)json["armor"];
+        }
+
+        EquipItem = new stAdjutantEquipItem[stAdjutant.EQUIP_WEAPON_NUM];
+
+        // EquipAdjutantItem is called after EquipItem is allocated because it writes into
+        // EquipItem and strEquipItemUID by slot.
+        if (!String.IsNullOrEmpty(strEquipItemUID[0]))
+        {
+            // The slot comes from the item's kind, not from which JSON key held the uid, so an
+            // armour uid under "weapon" still lands in slot 1.
+            EquipAdjutantItem(strEquipItemUID[0], strID);
+        }
+
+        if (!String.IsNullOrEmpty(strEquipItemUID[1]))
+        {
+            EquipAdjutantItem(strEquipItemUID[1], strID);
+        }
+
+        if (json["adjutantWave"] != null)
+        {
+            isAttribute = (json["adjutantWave"].AsInt == 1 && true);
+        }
+        else
+        {
+            isAttribute = false;
+        }
+
+        if (json["corpsWar"] != null)
+        {
+            isCorpsWar = (json["corpsWar"].AsInt == 1 && true);
+        }
+        else
+        {
+            isCorpsWar = false;
+        }
+
+        if (json["specialAbility"] != null)
+        {
+            iSpecialAbility = json["specialAbility"].AsInt;
+        }
+        else
+        {
+            iSpecialAbility = 0;
+        }
+
+        if (json["nTranscendence"] != null)
+        {
+            iTranscendence = json["nTranscendence"].AsInt;
+        }
+        else
+        {
+            iTranscendence = 0;
+        }
+    }
+
+    /// <summary>
+    /// Reads the ToString layout one field per token, starting at idx, and returns the index after
+    /// the last token it consumed. Each key is optional but must appear in this order. "HP", "ATT"
+    /// and "DEF" are skipped without storing a value. Running past the end of Split throws.
+    /// </summary>
+    public int Parse(string[] Split, int idx)
+    {
+        if (Split[idx].Contains("\"uniqId\""))
+        {
+            strID = DataManager.strParseValue(Split[idx], "\"uniqId\"");
+            idx++;
+        }
+        if (Split[idx].Contains("\"Key\""))
+        {
+            strDefaultKey = DataManager.strParseValue(Split[idx], "\"Key\"");
+            idx++;
+        }
+        if (Split[idx].Contains("\"LV\""))
+        {
+            iLv = int.Parse(DataManager.strParseValue(Split[idx], "\"LV\""));
+            idx++;
+        }
+        if (Split[idx].Contains("\"Exp\""))
+        {
+            iExp = int.Parse(DataManager.strParseValue(Split[idx], "\"Exp\""));
+            idx++;
+        }
+        if (Split[idx].Contains("\"HP\""))
+        {
+            idx++;
+        }
+        if (Split[idx].Contains("\"ATT\""))
+        {
+            idx++;
+        }
+        if (Split[idx].Contains("\"DEF\""))
+        {
+            idx++;
+        }
+        if (Split[idx].Contains("\"ST\""))
+        {
+            iState = int.Parse(DataManager.strParseValue(Split[idx], "\"ST\""));
+            idx++;
+        }
+        if (Split[idx].Contains("\"TM\""))
+        {
+            // ToString writes DateTime with the current culture, so this parse can fail if the
+            // culture changes between the save and the load.
+            timeEnable = DateTime.Parse(DataManager.strParseValue(Split[idx], "\"TM\""));
+            idx++;
+        }
+        return idx;
+    }
+
+    /// <summary>
+    /// Returns 0 when the default key is unknown. An empty key means an empty formation slot, so
+    /// that case is not logged.
+    /// </summary>
+    public int GetAddCharDEF()
+    {
+        stAdjutantData sData;
+        if (DataManager.GetAdjutantData(strDefaultKey, out sData) == false)
+        {
+            // 빈칸으로 편성한 경우, default key 값이 없어서 그런 거이므로 경고 메세지 출력 안함
+            if (string.IsNullOrEmpty(strDefaultKey))
+            {
+                return 0;
+            }
+
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + strDefaultKey + "</color>");
+            return 0;
+        }
+
+        // Defence bonus is one third of base plus added leadership, plus 5, using integer
+        // division: base 40 with 20 added gives 60 / 3 + 5 = 25.
+        int def = ((int)sData.GetFinalLDS((int)iTranscendence) + iTotalLDS) / 3 + 5;
+        return def;
+    }
+
+    public int GetAddCharATT()
+    {
+        stAdjutantData sData;
+        if (DataManager.GetAdjutantData(strDefaultKey, out sData) == false)
+        {
+            // 빈칸으로 편성한 경우, default key 값이 없어서 그런 거이므로 경고 메세지 출력 안함
+            if (string.IsNullOrEmpty(strDefaultKey))
+            {
+                return 0;
+            }
+
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + strDefaultKey + "</color>");
+            return 0;
+        }
+
+        // Attack bonus is (base force + added force) * 1.5 - 10, truncated toward zero: 30 + 10
+        // gives 40 * 1.5 - 10 = 50; a total below 7 yields a negative bonus.
+        int att = (int)(((int)sData.GetFinalSTR((int)iTranscendence) + iTotalFOR) * 1.5f - 10);
+
+        return att;
+    }
+
+    public int GetAddCharSkillDam()
+    {
+        stAdjutantData sData;
+        if (DataManager.GetAdjutantData(strDefaultKey, out sData) == false)
+        {
+            // 빈칸으로 편성한 경우, default key 값이 없어서 그런 거이므로 경고 메세지 출력 안함
+            if (string.IsNullOrEmpty(strDefaultKey))
+            {
+                return 0;
+            }
+
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + strDefaultKey + "</color>");
+            return 0;
+        }
+
+        int skilldam = (int)sData.GetFinalINT((int)iTranscendence) + iTotalINT;
+
+        return skilldam;
+    }
+
+    public int GetAddCharMaxHP()
+    {
+        stAdjutantData sData;
+        if (DataManager.GetAdjutantData(strDefaultKey, out sData) == false)
+        {
+            // 빈칸으로 편성한 경우, default key 값이 없어서 그런 거이므로 경고 메세지 출력 안함
+            if (string.IsNullOrEmpty(strDefaultKey))
+            {
+                return 0;
+            }
+
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + strDefaultKey + "</color>");
+            return 0;
+        }
+
+        // Max HP bonus is ten times the sum of leadership and politics, base and added, minus 100:
+        // totals of 25 and 15 give 40 * 10 - 100 = 300; a sum under 10 yields a negative value.
+        return (((int)sData.GetFinalLDS((int)iTranscendence) + (int)sData.GetFinalPOL((int)iTranscendence) + iTotalLDS + iTotalPOL) * 10) - 100;
+    }
+
+    /// <summary>
+    /// Unlike the GetAddChar methods, this logs even when the key is empty.
+    /// </summary>
+    public int GetAdjutantATT()
+    {
+        stAdjutantData sData;
+        if (DataManager.GetAdjutantData(strDefaultKey, out sData) == false)
+        {
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + strDefaultKey + "</color>");
+            return 0;
+        }
+
+        // Level 1 adds no growth; each level above it adds fAttLvUp, truncated once after the
+        // multiply, so level 11 at 2.5 adds 25.
+        return sData.attDef + iTotalATK + (int)(((int)iLv - 1) * sData.fAttLvUp);
+    }
+
+    public int GetAdjutantDEF()
+    {
+        stAdjutantData sData;
+        if (DataManager.GetAdjutantData(strDefaultKey, out sData) == false)
+        {
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + strDefaultKey + "</color>");
+            return 0;
+        }
+
+        return sData.defDef + iTotalDEF + (int)(((int)iLv - 1) * sData.fDefLvUp);
+    }
+
+    public int GetAdjutantHP()
+    {
+        stAdjutantData sData;
+        if (DataManager.GetAdjutantData(strDefaultKey, out sData) == false)
+        {
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + strDefaultKey + "</color>");
+            return 0;
+        }
+
+        return sData.hpDef + iTotalHP + (int)(((int)iLv - 1) * sData.fhpLvUp);
+    }
+
+    /// <summary>
+    /// The character argument is not used; the result is the same as GetAdjutantHP().
+    /// </summary>
+    public int GetAdjutantHP(stCharacter character)
+    {
+        stAdjutantData sData;
+        if (DataManager.GetAdjutantData(strDefaultKey, out sData) == false)
+        {
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + strDefaultKey + "</color>");
+            return 0;
+        }
+
+        return sData.hpDef + iTotalHP + (int)(((int)iLv - 1) * sData.fhpLvUp);
+    }
+
+    public float GetEffect(string strEffect)
+    {
+        int ID = DataManager.GetStringDefine(strEffect);
+
+        return GetEffect(ID);
+    }
+
+    /// <summary>
+    /// Sums the effect over the template's three skills; returns 0 if the template is missing.
+    /// </summary>
+    public float GetEffect(int ID)
+    {
+        stAdjutantData sData;
+        if (DataManager.GetAdjutantData(strDefaultKey, out sData) == false)
+        {
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + strDefaultKey + "</color>");
+            return 0;
+        }
+
+        float fEffectFactor = DataManager.GetSkillEffect((int)sData.sSkill0, ID);
+        fEffectFactor += DataManager.GetSkillEffect((int)sData.sSkill1, ID);
+        fEffectFactor += DataManager.GetSkillEffect((int)sData.sSkill2, ID);
+
+        return fEffectFactor;
+    }
+
+    public bool IsWound()
+    {
+        if (iState == STATE_WOUND || iState == STATE_DISPATCH)
+        {
+            // The state is held for 30 seconds past timeEnable before it lapses, and timeEnable is
+            // treated as UTC and converted to local time to match CurrentTimeAfterConnect.
+            DateTime timeSrc = timeEnable.ToLocalTime().AddSeconds(30);
+            if (timeSrc < DataManager.CurrentTimeAfterConnect)
+            {
+                // This call changes state: once the time has passed it resets iState to normal.
+                // Because this is a struct, the reset only sticks on the copy the call was made
+                // on.
+                iState = 0;
+                return false;
+            }
+
+            return true;
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Returns the slot constant that was filled, or -1 when the uid is not in the extension list
+    /// or its item template is missing.
+    /// </summary>
+    public int EquipAdjutantItem(string uid, string AdjutantId)
+    {
+        for (int i = 0; i < DataManager.adjutantExtension.adjutantEquipItem.Count; i++)
+        {
+            stAdjutantEquipItem equipItem = (stAdjutantEquipItem)DataManager.adjutantExtension.adjutantEquipItem[i];
+            if (equipItem.uid == uid)
+            {
+                return EquipAdjutantItem(equipItem, AdjutantId);
+            }
+        }
+
+        return -1;
+    }
+
+    public int EquipAdjutantItem(stAdjutantEquipItem equipItem, string AdjutantId)
+    {
+        stAdjutantItem sData;
+
+        if (DataManager.GetAdjutantItem(equipItem.strKey, out sData))
+        {
+            // Any kind other than "ARMOR" goes to the weapon slot.
+            if (sData.kind == "ARMOR")
+            {
+                this.EquipArmor(equipItem);
+                // ownerUid is set on the local copy of the item after it is stored in the array;
+                // if stAdjutantEquipItem is a value type, neither the stored copy nor the list
+                // entry sees this change.
+                equipItem.ownerUid = AdjutantId;
+
+                return EQUIPITEM_ARMOUR;
+            }
+
+            this.EquipWeapon(equipItem);
+            equipItem.ownerUid = AdjutantId;
+
+            return EQUIPITEM_WEAPON;
+        }
+
+        return -1;
+    }
+
+    public void EquipWeapon(stAdjutantEquipItem item)
+    {
+        EquipItem[0] = item;
+        strEquipItemUID[0] = item.uid;
+    }
+
+    public void EquipArmor(stAdjutantEquipItem item)
+    {
+        EquipItem[1] = item;
+        strEquipItemUID[1] = item.uid;
+    }
+}
+
+public struct stAdjutantAuction
+{
+    public stAdjutant sAdjutant;
+    public DateTime timeAuctionOn;
+    public DateTime timeAuctionEnd;
+    public int bon;
+    public int iSaleRuby;
+    public int iMinRuby;
+    public int iMaxRuby;
+    public int iAvgRuby;
+
+    public bool isRegLog;
+
+    public void ParseSCV(JSONNode json)
+    {
+        if (json == null)
+            return;
+
+        if (json == "null")
+            return;
+
+        sAdjutant.ParseSCV(json);
+
+        if (json["auctionDate"] != null)
+            timeAuctionOn = json["auctionDate"].AsDateTime;
+        // When both keys are present, "regDate" overwrites the "auctionDate" value.
+        if (json["regDate"] != null)
+            timeAuctionOn = json["regDate"].AsDateTime;
+        if (json["auctionOn"] != null)
+            bon = json["auctionOn"].AsInt;
+        if (json["saleRuby"] != null)
+            iSaleRuby = json["saleRuby"].AsInt;
+        if (json["maxRuby"] != null)
+            iMaxRuby = json["maxRuby"].AsInt;
+        if (json["minRuby"] != null)
+            iMinRuby = json["minRuby"].AsInt;
+
+        if (json["avgRuby"] != null)
+            iAvgRuby = (int)json["avgRuby"].AsFloat;
+
+        // A listing without "auctionDate" is treated as a registration log entry.
+        isRegLog = json["auctionDate"] == null && true;
+    }
+}
+
+/////////////////////// 스테이지 ////////////////////////////////
+
+public class stStageItemDrop
+{
+    public const int MOB_COUNT = 3;
+    public const int MOB_LV_COUNT = 3;
+    public const int MOB_DROP_COUNT = 5;
+
+    public int iDropItemCount;
+    public int[] MobCount = new int[MOB_COUNT];
+    /// <summary>
+    /// One fewer level bucket than MOB_LV_COUNT, which fits thresholds between levels.
+    /// </summary>
+    public int[] MobLvCount = new int[MOB_LV_COUNT - 1];
+    public stItemDrop[ , ] sData = new stItemDrop[MOB_COUNT, MOB_DROP_COUNT];
+}    
+
+public struct stStage
+{
+    public const int SAVE_SLOT_MAX = 8;
+    public const int BOSS_COUNT = 3;
+
+    public int nIndex;
+    public int nSceneIndex;
+
+    public string strCutScene;
+    public int iBGMIndex;
+    public int iEffect;
+    public string strChapter;
+    public string strImage;
+    public int nDifficulty;
+    public int nPerception;
+    public float fStartX;
+    public float fStartY;
+    public float fStartZ;
+    public float fButtonX;
+    public float fButtonY;
+
+    public int iCount;
+    public int iClearCount;
+    public int iCountRT;
+    public int iWarpX;
+    public int iWarpY;
+    public int iClearCountRT;
+    public string[] strBoss;
+    public int[] iRewardExp;
+    public string strTriggers;
+    public string strMobGenScript;
+    public string strPathNodeScript;
+    public int nNpcCondition;
+    public int nDropStage;
+    public string strStageNameKey;
+    public string strStageDescKey;
+    public int[] nRewardItemId;
+    public int[] nRewardItemCount;
+    public int nRewardValue;
+    public string[] strRewardAdjutant;
+    public int[] nClearBonus;
+    public int[] nClearBonusProbability;
+
+    public void DebugString()
+    {
+        DataManager.DebugLog("Stage Debug");
+        DataManager.DebugLog("nIndex : " + nIndex);
+        DataManager.DebugLog("nSceneIndex : " + nSceneIndex);
+        DataManager.DebugLog("nDifficulty : " + nDifficulty);
+        DataManager.DebugLog("fStartX : " + fStartX);
+        DataManager.DebugLog("fStartY : " + fStartY);
+        DataManager.DebugLog("fButtonX : " + fButtonX);
+        DataManager.DebugLog("fButtonY : " + fButtonY);
+
+        if (strBoss != null)
+        {
+            for (int i = 0; i < strBoss.Length; i++)
+                DataManager.DebugLog("strBoss" + i + " : " + strBoss[i]);
+        }
+
+        DataManager.DebugLog("strTriggers : " + strTriggers);
+        DataManager.DebugLog("strMobGenScript : " + strMobGenScript);
+
+        DataManager.DebugLog("strPathNodeScript : " + strPathNodeScript);
+        DataManager.DebugLog("nDropNum : " + nDropStage);
+
+        DataManager.DebugLog("strStageNameKey : " + strStageNameKey);
+        DataManager.DebugLog("strStageDescKey : " + strStageDescKey);
+
+        if (nRewardItemId != null)
+        {
+            for (int i = 0; i < nRewardItemId.Length; i++)
+                DataManager.DebugLog("nRewardItemId" + i + " : " + nRewardItemId[i]);
+        }
+
+        if (strRewardAdjutant != null)
+        {
+            for (int i = 0; i < strRewardAdjutant.Length; i++)
+                DataManager.DebugLog("strRewardAdjutant" + i + " : " + strRewardAdjutant[i]);
+        }
+    }
+}
+
+/////////////////////// 이벤트 ////////////////////////////////
+
+public struct stMonster
+{
+    public int nIndex;
+    public string strMobGenScript;
+    public int[] nDropItem;
+    public int[] nDropRatioAdjust;
+    public int nWeather;
+    public string strStageName;
+    public string strStageDesc;
+
+    public void DebugString()
+    {
+        DataManager.DebugLog("nIndex : " + nIndex);
+        DataManager.DebugLog("strMobGenScript : " + strMobGenScript);
+        // Arrays are printed with their type name, not their contents.
+        DataManager.DebugLog("nDropItem : " + nDropItem);
+        DataManager.DebugLog("nWeather : " + nWeather);
+        DataManager.DebugLog("strStageName : " + strStageName);
+        DataManager.DebugLog("strStageDesc : " + strStageDesc);
+    }
+}
+
+public struct stMonsterRaid
+{
+    public int nIndex;
+    public string strType;
+    public string strSceneName;
+    public float fStartX;
+    public float fStartY;
+    public float fStartZ;
+    public string strRaidName;
+
+    public void DebugString()
+    {
+        DataManager.DebugLog("nIndex : " + nIndex);
+        DataManager.DebugLog("strType : " + strType);
+        DataManager.DebugLog("SceneName : " + strSceneName);
+        DataManager.DebugLog("StartX :     " + fStartX);
+        DataManager.DebugLog("StartY :     " + fStartY);
+        DataManager.DebugLog("StartZ :      " + fStartZ);
+    }
+}
+
+public struct stMonsterWaveRaidInfo
+{
+    public int nSceneIndex;
+    public string strMonsterInfo;
+    public float fStartX;
+    public float fStartY;
+    public float fStartZ;
+
+    public string strDialogues;
+    public string strTriggers;
+    public string strBossMob;
+    public float fBossX;
+    public float fBossY;
+    public float fBossZ;
+
+    public void DebugString()
+    {
+        DataManager.DebugLog("nSceneIndex : " + nSceneIndex);
+        DataManager.DebugLog("fStartX : " + fStartX);
+        DataManager.DebugLog("fStartY : " + fStartY);
+        DataManager.DebugLog("fStartZ : " + fStartZ);
+        DataManager.DebugLog("strDialogKey : " + strDialogues);
+        DataManager.DebugLog("strTriggers : " + strTriggers);
+        DataManager.DebugLog("strBossMob : " + strBossMob);
+        DataManager.DebugLog("fBossX : " + fBossX);
+        DataManager.DebugLog("fBossY : " + fBossY);
+        DataManager.DebugLog("fBossZ : " + fBossZ);
+    }
+}
+public struct stMonsterWave
+{
+    public int nIndex;
+    public string strMobGenScript;
+    public int[] nDropItem;
+    public int[] nDropRatioAdjust;
+    public int nWeather;
+    public string strStageName;
+    public string strStageDesc;
+
+    public void DebugString()
+    {
+        DataManager.DebugLog("nIndex : " + nIndex);
+        DataManager.DebugLog("strMobGenScript : " + strMobGenScript);
+        DataManager.DebugLog("nDropItem : " + nDropItem);
+        DataManager.DebugLog("nWeather : " + nWeather);
+        DataManager.DebugLog("strStageName : " + strStageName);
+        DataManager.DebugLog("strStageDesc : " + strStageDesc);
+    }
+}
+////////////////////////// WORLD ///////////////////////////////
+public class stQuestData
+{
+    public int nQuestIndex;
+    public int nIndex;
+    public int datakey;
+    public int nChapter;
+    public int iGridX;
+    public int iGridY;
+    public string strTitleKey;
+    public int nQuestClear;
+    public int nClear;
+    public int nClearCondition;
+    public int nState;
+    public int nPerception;
+    public int nType;
+
+    public int nGoldReward;
+    public int iWarpID;
+    public string strIconImage;
+    public string strImage;
+    public int eOper;
+
+    public int nSpotIndex;
+    public string strTriggers;
+
+    public string strPeriodText;
+    public string strTitleText;
+    public string strDescText;
+    public string strClearDescText;
+
+    public System.Collections.ArrayList arrPreQuestData = new System.Collections.ArrayList();
+}
+
+public class stScoutInfo_Deprecated
+{
+    public int nStageIndex;
+    public string strScoutDescKey;
+    public int nScoutCondi0;
+    public int nScoutCondi1;
+}
+public class stScoutData
+{
+    public int eKind;
+    public string _id;
+    public int nNeedAP;
+    public int nBoardIndex;
+    public int nStageIndex;
+    public int gold;
+    public int grade;
+}
+public struct stQuest
+{
+    public string nQuestIndex;
+    public int eKind;
+    public int nClearEnemyCount;
+    public int nState;
+
+    public DateTime timeGetQuest;
+    public DateTime timeFinishDispatch;
+    public int successRatio;
+
+    public const int QUEST_STATE_IDLE = 0;
+    public const int QUEST_STATE_RUN = 1;
+    public const int QUEST_STATE_CLEAR = 2;
+    public const int QUEST_STATE_RESULT = 3;
+
+    public string[] strAdjutantUID;
+
+    public void ParseSCV(JSONNode json)
+    {
+        if (json == null)
+            return;
+
+        if (json["_id"] != null)
+            nQuestIndex = json["_id"];
+
+        if (json["nQuestIndex"] != null)
+            eKind = json["nQuestIndex"].AsInt;
+
+        if (json["nClearEnemyCount"] != null)
+            nClearEnemyCount = json["nClearEnemyCount"].AsInt;
+
+        if (json["nState"] != null)
+            nState = json["nState"].AsInt;
+
+        if (json["timeGetQuest"] != null)
+        {
+            timeGetQuest = json["timeGetQuest"].AsDateTime;
+        }
+
+        if (json["timeFinishDispatch"] != null)
+        {
+            timeFinishDispatch = json["timeFinishDispatch"].AsDateTime;
+        }
+
+        if (json["nSuccessRatio"] != null)
+            successRatio = json["nSuccessRatio"].AsInt;
+        if (json["strAdjutantUID"] != null)
+        {
+            JSONArray jsonArray = (JSONArray)json["strAdjutantUID"];
+            // An empty array leaves strAdjutantUID at its previous value, which may be null.
+            if (jsonArray.Count > 0)
+            {
+                strAdjutantUID = new string[jsonArray.Count];
+                for (int i = 0; i < jsonArray.Count; ++i)
+                {
+                    strAdjutantUID[i] = jsonArray[i];
+                }
+            }
+        }
+    }
+
+    public bool IsDisptachComplete()
+    {
+        // Uses the same 30-second grace as stAdjutant.IsWound, so dispatch counts as complete 30
+        // seconds after timeFinishDispatch.
+        TimeSpan RunTime = timeFinishDispatch.AddSeconds(30).ToLocalTime() - DataManager.CurrentTimeAfterConnect;
+        if (RunTime.TotalSeconds < 0)
+        {
+            return true;
+        }
+
+        return false;
+    }
+};
+
+public struct stAdjutantSchool
+{
+    public string uid;
+    public int iPrice;
+
+    public int iType;
+    public int iMinAttr; // 능력치 최소
+    public int iMaxAttr; // 능력치 최대
+
+    public DateTime timeComplete;
+
+    public void ParseSCV(JSONNode json)
+    {
+        // Unlike the other parsers, there is no null check here, so a null node throws.
+        if (json.Value == "null")
+            return;
+
+        if (json["adjutantUID"] != null)
+        {
+            // Only "adjutantUID" is checked; the other keys are read as they come, and a missing
+            // key gives SimpleJSON's default.
+            uid = json["adjutantUID"].Value;
+            iPrice = json["Price"].AsInt;
+            iType = json["typeIndex"].AsInt;
+            iMinAttr = json["min"].AsInt;
+            iMaxAttr = json["max"].AsInt;
+            timeComplete = json["timeComplete"].AsDateTime;
+        }
+        else
+        {
+            // An empty uid marks the entry as vacant.
+            uid = String.Empty;
+        }
+    }
+}

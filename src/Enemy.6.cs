@@ -1,0 +1,946 @@
+using UnityEngine;
+
+public partial class Enemy : Human {
+	
+	protected void HitCircleAdjutantWave(float fRadius = 0, int 	nAddSkillID = 0) {
+		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		if(null == psSce) return;
+
+		Vector3 	vecMyPos = transform.position;
+		if(null != myMount) vecMyPos = myMount.transform.position;
+		
+		Vector3 vecMyOriPos = vecMyPos;
+
+		Vector3 	vecGap = Vector3.zero;
+		int			n_SkillEffect_iMaxtarget = 0;
+		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
+		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+			if ( skillData.bul > 0 ) {
+				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+			}
+		}
+		
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+					
+		int count = 0;
+		
+		Human[] psArr;
+		
+		// Wave AI and real adjutants strike the target side. The other wave types strike the "my"
+		// side.
+		if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE || nHumanControlType == HUMAN_CONTROL.eHCT_USER_REAL_ADJUTANT) {
+			psArr = psSce.ࣆ.GetTargetList();
+		}
+		else {
+			psArr = psSce.ࣆ.GetMyList();
+		}
+		
+		for ( int i = 0 ; i < psArr.Length ; ++ i ) {
+			if(psArr[i] == null) continue;
+			if(!psArr[i].gameObject.activeSelf) continue;
+			if(psArr[i].GetHP() == 0) continue;
+			if(psArr[i].IsCannotAttackAni() == true) continue;
+			if(psArr[i].GetClan() == bdw) continue;
+
+			// The cap is checked only after the filters above, so skipped targets never use up a
+			// slot. Count rises only on an actual hit. A cap of 0 means no limit, which is always
+			// the case for non-adjutants and for skill-less attacks.
+			if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
+				break;
+			}
+			
+			// A mounted target is measured from its mount, the same way our own position is taken
+			// from our mount above.
+			vecGap = vecMyPos - psArr[i].transform.position;
+
+			if(psArr[i].myMount != null)
+				vecGap = vecMyPos - psArr[i].myMount.transform.position;
+
+			// Hit test is strictly distance < fRadius*2, so fRadius is used as a half-size. With
+			// fRadius 1.5 a target at distance 2.9 is hit and one at 3.0 is not. With the default
+			// fRadius of 0 nothing is ever hit.
+			if(vecGap.magnitude < fRadius*2) {
+				string	szStateName = string.Empty;
+				
+				// The state name comes from the skill's bvb while a skill is active, or from ems
+				// on a plain attack. An active skill whose bvb is "NONE" leaves the name empty
+				// rather than falling back to ems.
+				if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+					szStateName = skillData.bvb;
+				}
+				else if ( skillData.bul<= 0 && ems != "NONE") {
+					szStateName = ems;
+				}
+				
+				//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
+				if ( fDamage > 0 ) psArr[i].DotDamage( (int)fDamage, false, true);
+				if ( fDamagePer > 0 ) {
+					// Percent of the target's own max HP, cut toward zero by the int cast.
+					// Example: nMaxHP 2000 at 15 gives 300, and at 0.04 gives 0.
+					float 	pn = psArr[i].nMaxHP * fDamagePer / 100f;
+					psArr[i].DotDamage( (int)pn , false, true);
+				}
+				if ( fAttackPer > 0 ) {
+					// Percent of our attack, not the target's HP. Example: GetATT 150 at 10 gives
+					// 15.
+					float 	pn = GetATT() * fAttackPer / 100f;
+					psArr[i].DotDamage( (int)pn , false, true);
+				}
+				
+				psArr[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+				
+
+				stSkillData	addSkill;
+				// The extra skill is applied only if its id is positive and DataManager finds it.
+				// It goes on after Damaged for each hit target.
+				if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psArr[i].AddSkillEffect(addSkill, this);
+				count ++;
+			}
+		}
+	}
+	
+	
+	protected void HitCircleGuildWar(float fRadius = 0, int 	nAddSkillID = 0) {
+		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		if(null == psSce) return;
+
+		Vector3 	vecMyPos = transform.position;
+		if(null != myMount) vecMyPos = myMount.transform.position;
+		
+		Vector3 vecMyOriPos = vecMyPos;
+
+		Vector3 	vecGap = Vector3.zero;
+		int			n_SkillEffect_iMaxtarget = 0;
+		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
+		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+			if ( skillData.bul > 0 ) {
+				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+			}
+		}
+		
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+					
+		int count = 0;
+		
+		Human[] psArr;
+		
+		// Guild war attackers strike the target list. The defense types in the same range strike
+		// the "my" list.
+		if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_GUILD_WAR_ATTACK || nHumanControlType == HUMAN_CONTROL.eHCT_USER_GUILD_WAR_ATTACK_ADJUTANT) {
+			psArr = psSce.dhe.GetTargetList();
+		}
+		else {
+			psArr = psSce.dhe.GetMyList();
+		}
+		
+		for ( int i = 0 ; i < psArr.Length ; ++ i ) {
+			if(psArr[i] == null) continue;
+			if(!psArr[i].gameObject.activeSelf) continue;
+			if(psArr[i].GetHP() == 0) continue;
+			if(psArr[i].IsCannotAttackAni() == true) continue;
+			if(psArr[i].GetClan() == bdw) continue;
+
+			if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
+				break;
+			}
+			
+			vecGap = vecMyPos - psArr[i].transform.position;
+
+			if(psArr[i].myMount != null)
+				vecGap = vecMyPos - psArr[i].myMount.transform.position;
+
+			if(vecGap.magnitude < fRadius*2) {
+				string	szStateName = string.Empty;
+				
+				if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+					szStateName = skillData.bvb;
+				}
+				else if ( skillData.bul<= 0 && ems != "NONE") {
+					szStateName = ems;
+				}
+				
+				//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
+				if ( fDamage > 0 ) psArr[i].DotDamage( (int)fDamage, false, true);
+				if ( fDamagePer > 0 ) {
+					float 	pn = psArr[i].nMaxHP * fDamagePer / 100f;
+					psArr[i].DotDamage( (int)pn , false, true);
+				}
+				if ( fAttackPer > 0 ) {
+					float 	pn = GetATT() * fAttackPer / 100f;
+					psArr[i].DotDamage( (int)pn , false, true);
+				}
+				
+				psArr[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+				
+
+				stSkillData	addSkill;
+				if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psArr[i].AddSkillEffect(addSkill, this);
+				count ++;
+			}
+		}
+	}
+	
+	/// <summary>
+	/// HitCircle
+	/// 공격무기 반경 내 대상 타격
+	/// </summary>
+	public void HitCircle (float fRadius = 0, int nAddSkillID = 0)
+	{
+		// Order matters. Network and dominion/raid types are matched by exact value before the
+		// range checks. Types outside every range fall through to the code below.
+		if ( nHumanControlType == HUMAN_CONTROL.eHCT_USER_NETWORK || nHumanControlType == HUMAN_CONTROL.eHCT_AI_NETWORK ) {
+			HitCircleNetwork (fRadius, nAddSkillID);
+			return;
+		}
+		else if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_REV_DOMINION || nHumanControlType == HUMAN_CONTROL.eHCT_AI_RAID) {
+			HitCircleDominion ( fRadius, nAddSkillID ) ;
+			return ;
+		}
+		else if ( nHumanControlType >= HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ && nHumanControlType <= HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
+			HitCircleAdjutantBattle(fRadius, nAddSkillID);
+			return;
+		}
+		else if ( nHumanControlType >= HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE && nHumanControlType <= HUMAN_CONTROL.eHCT_USER_WAVE_ADJUTANT ) {
+			HitCircleAdjutantWave(fRadius, nAddSkillID);
+			return;
+		}
+		else if ( nHumanControlType >= HUMAN_CONTROL.eHCT_AI_GUILD_WAR_ATTACK && nHumanControlType <= HUMAN_CONTROL.eHCT_USER_GUILD_WAR_DEFENSE_ADJUTANT ) {
+			HitCircleGuildWar(fRadius, nAddSkillID);
+			return;
+		}
+		
+		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		if(null == psSce) return;
+
+		Vector3 	vecMyPos = transform.position;
+		if(null != myMount) vecMyPos = myMount.transform.position;
+		
+		Vector3 vecMyOriPos = vecMyPos;
+
+		Vector3 	vecGap = Vector3.zero;
+
+		//  Adjutant 만 가능한거임, Raid 역슈 공격도 해당됨 
+		if( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+			int			n_SkillEffect_iMaxtarget = 0;
+			//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
+			if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+				if ( skillData.bul > 0 ) {
+					n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+				}
+			}
+			
+			float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
+			float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+			float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+						
+			int count = 0;
+			for ( int i = 0 ; i < psSce.dfc.Length ; ++ i ) {
+				if(psSce.dfc[i] == null) continue;
+				if(!psSce.dfc[i].gameObject.activeSelf) continue;
+				if(psSce.dfc[i].GetHP() == 0) continue;
+				if(psSce.dfc[i].IsCannotAttackAni() == true) continue;
+				if(psSce.dfc[i].GetClan() == bdw) continue;
+	
+				if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
+					break;
+				}
+				
+				vecGap = vecMyPos - psSce.dfc[i].transform.position;
+	
+				if(psSce.dfc[i].myMount != null)
+					vecGap = vecMyPos - psSce.dfc[i].myMount.transform.position;
+	
+				if(vecGap.magnitude < fRadius*2) {
+			
+					string	szStateName = string.Empty;
+					
+					if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+						szStateName = skillData.bvb;
+					}
+					else if ( skillData.bul<= 0 && ems != "NONE") {
+						szStateName = ems;
+					}
+					
+					//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
+					if ( fDamage > 0 ) psSce.dfc[i].DotDamage( (int)fDamage, false, true);
+					if ( fDamagePer > 0 ) {
+						float 	pn = psSce.dfc[i].nMaxHP * fDamagePer / 100f;
+						psSce.dfc[i].DotDamage( (int)pn , false, true);
+					}
+					if ( fAttackPer > 0 ) {
+						float 	pn = GetATT() * fAttackPer / 100f;
+						psSce.dfc[i].DotDamage( (int)pn , false, true);
+					}
+					
+					psSce.dfc[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+					
+	
+					stSkillData	addSkill;
+					if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfc[i].AddSkillEffect(addSkill, this);
+					count ++;
+					DataManager.DebugLog ( "nCount : " + count );
+				}
+			}
+		}
+		else {
+			
+			if(psSce.dez != null) { // 메인타워
+				
+				vecGap = vecMyPos - psSce.dez.transform.position;
+	
+				// The main tower is measured from its own transform, with no mount and no HP or
+				// active check. Only the clan is checked.
+				if(vecGap.magnitude < fRadius*2) {
+					if(psSce.dez.GetClan() != bdw) {
+						
+						string	szStateName = string.Empty;
+						
+						if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+							szStateName = skillData.bvb;
+						}
+						else if ( skillData.bul<= 0 && ems != "NONE") {
+							szStateName = ems;
+						}
+						
+						psSce.dez.Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+						
+	
+						stSkillData	addSkill;
+						if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dez.AddSkillEffect(addSkill, this);
+									
+					}
+				}
+			}
+			
+			HitCircleRaidPlayer ( fRadius, nAddSkillID ) ;
+			
+			// dfa is read as exactly two slots, so it needs at least that length.
+			for(int i = 0; i < 2; i++) {
+				if(psSce.dfa[i] != null) {
+					if (psSce.dfa[i].GetHP() > 0) {
+						vecGap = vecMyPos - psSce.dfa[i].transform.position;
+			
+						if(vecGap.magnitude < fRadius*2) {
+							if(psSce.dfa[i].GetClan() != bdw) {
+							
+								string	szStateName = string.Empty;
+								
+								if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+									szStateName = skillData.bvb;
+								}
+								else if ( skillData.bul<= 0 && ems != "NONE") {
+									szStateName = ems;
+								}
+								
+								psSce.dfa[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+								
+
+								stSkillData	addSkill;
+								if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfa[i].AddSkillEffect(addSkill, this);
+							}
+						}
+					}
+				}
+			}
+	
+			for(int i = 0; i < psSce.dfc.Length; i++) {
+				if(psSce.dfc[i] == null) continue;
+				if(!psSce.dfc[i].gameObject.activeSelf) continue;
+				if(psSce.dfc[i].GetHP() == 0) continue;
+				if(psSce.dfc[i].IsCannotAttackAni() == true) continue;
+				if(psSce.dfc[i].GetClan() == bdw) continue;
+	
+				vecGap = vecMyPos - psSce.dfc[i].transform.position;
+	
+				if(psSce.dfc[i].myMount != null)
+					vecGap = vecMyPos - psSce.dfc[i].myMount.transform.position;
+	
+				if(vecGap.magnitude < fRadius*2) {
+			
+					string	szStateName = string.Empty;
+					
+					if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+						szStateName = skillData.bvb;
+					}
+					else if ( skillData.bul<= 0 && ems != "NONE") {
+						szStateName = ems;
+					}
+					
+					psSce.dfc[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+					
+	
+					stSkillData	addSkill;
+					if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfc[i].AddSkillEffect(addSkill, this);
+				}
+			}
+		}
+	}
+	
+	protected void HitAllNetwork ( float fRadius = 0, int 	nAddSkillID = 0 ) {
+		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		if(null == psSce) return;
+		
+		bool	bhit = false;
+		
+		// Sender tag. The entity in dfa[1] is reported with its slot shifted by 3, giving "A_"
+		// plus masterType+3. AI network units report as "M_" plus their mob slot instead.
+		int masterType = psSce.dhc.ࠁ;
+		if(this == psSce.dfa[1]) // 비교문이 길지만 Raid에서 몬스터 -> 접속 유저 타격시
+			masterType += 3;
+		string users = "A_"+masterType;
+		
+		if(nHumanControlType == HUMAN_CONTROL.eHCT_AI_NETWORK )
+			users = "M_"+ psSce.dhc.GetMyMobSlot(this);
+	
+		
+		// Message layout, tab separated: "hit", sender, state parameter, then one entry per hit
+		// target, then the skill id, then a newline.
+		string send = "hit"+"\t"+users;
+	
+		string parameter = string.Empty;
+		// Unlike the local paths, an active skill always sends bvb, even when it is "NONE". A
+		// plain attack with no ems sends the literal "NONE".
+		if (skillData.bul > 0)
+			parameter = skillData.bvb;
+		else if(ems != "NONE")
+			parameter = ems;
+		else
+			parameter = "NONE";
+		
+		send += "\t"+parameter;
+		
+		int			n_SkillEffect_iMaxtarget = 0;
+		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
+		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+			if ( skillData.bul > 0 ) {
+				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+			}
+		}
+		
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+		
+		int count = 0;
+		
+		Human[] psArr = psSce.dhc.GetTargetList();
+				
+		for(int i = 0; i < psArr.Length; i++)
+		{
+			if(psArr[i] == null) continue;
+			if(!psArr[i].gameObject.activeSelf) continue;
+			if(psArr[i].GetHP() == 0) continue;
+			if(psArr[i].IsCannotAttackAni() == true) continue;
+			if(psArr[i].GetClan() == bdw) continue;
+
+			if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
+				break;
+			}
+			
+			// Mounted targets are skipped here entirely instead of being measured through the
+			// mount.
+			if(psArr[i].myMount != null) continue;
+			
+			
+			bool m_bDebuff = false;
+			// Debuff 스킬일 경우 Parameter를 조정한다.
+			if(psSce.dhc != null)
+			{
+				// The debuff flag is the inverse of hfk and is passed both to DotDamage and to
+				// Damaged. If dhc is null the flag stays false.
+				if(psSce.dhc.hfk)
+					m_bDebuff = false;
+				else
+					m_bDebuff = true;				
+			}
+
+			//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
+			if ( fDamage > 0 ) psArr[i].DotDamage( (int)fDamage, m_bDebuff, true);
+			if ( fDamagePer > 0 ) {
+				float 	pn = psArr[i].nMaxHP * fDamagePer / 100f;
+				psArr[i].DotDamage( (int)pn , m_bDebuff, true);
+			}
+			if ( fAttackPer > 0 ) {
+				float 	pn = GetATT() * fAttackPer / 100f;
+				psArr[i].DotDamage( (int)pn , m_bDebuff, true);
+			}
+			
+			int dam = psArr[i].Damaged(this, skillData, parameter, -1, false, 0, false, false, false, m_bDebuff);
+	
+			int iCiritical = 0;
+			if(psArr[i].bNetSendCiritcal == true)
+				iCiritical = 1;
+			
+			// Each hit is appended as type_slot_damage_critical. Critical is 1 only when the
+			// target flagged bNetSendCiritcal during Damaged.
+			if ( psArr[i].GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER ) {
+				string c = string.Format("\tP_{0}_{1}_{2}", psSce.dhc.hfw, dam, iCiritical);
+				send += c;
+			}
+			else if ( psArr[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+				int n = psSce.dhc.hfw;
+				// The second adjutant of slot hfw is reported with its index shifted by 3. This
+				// mirrors the sender tag above.
+				if( psArr[i] == psSce.dhc.hfu[psSce.dhc.hfw,1])
+					n += 3;
+				string c = string.Format("\tA_{0}_{1}_{2}", n, dam, iCiritical);
+				send += c;
+			}
+			else if ( psArr[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY ) {
+				string c = string.Format("\tM_{0}_{1}_{2}", psSce.dhc.GetVSMobSlot(psArr[i]), dam, iCiritical);
+				send += c;
+			}
+	
+			bhit = true;
+			count ++;
+		}
+	
+		send += "\t"+skillData.bul;
+		
+		send += "\n";
+	
+		// Nothing is sent when no target was hit, so a miss produces no message.
+		if(bhit) {
+			if(nHumanControlType == HUMAN_CONTROL.eHCT_USER_NETWORK|| nHumanControlType == HUMAN_CONTROL.eHCT_AI_NETWORK)
+				MainController.ࢳ.SendPVP(send);
+		}
+	} // void HitAllNetwork
+	
+	
+	protected void HitAllDominion ( float fRadius = 0, int 	nAddSkillID = 0 ) {
+		
+		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		if(null == psSce) return;
+
+		int			n_SkillEffect_iMaxtarget = 0;
+		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
+		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+			if ( skillData.bul > 0 ) {
+				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+			}
+		}
+		
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+		
+		int count = 0;
+		
+		Human[] psArr = null;
+		// dha takes priority over ࡼ when both exist.
+		if ( psSce.dha != null ) {
+			psArr = psSce.dha.GetTargetList();
+		}
+		else if ( psSce.ࡼ != null ) {
+			psArr = psSce.ࡼ.GetTargetList();
+		}
+		// No distance test: every valid target in the list is hit regardless of fRadius.
+		for ( int i = 0 ; i < psArr.Length ; ++ i ) {
+			if ( psArr[i] == null ) continue ; 
+			if ( ! psArr[i].gameObject.activeSelf ) continue;
+			if ( psArr[i].GetHP() == 0 ) continue ; 
+			if ( psArr[i].IsCannotAttackAni () == true ) continue ; 
+			if ( psArr[i].GetClan() == bdw ) 	continue ; 
+			if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
+				break;
+			}
+			
+			string	szStateName = string.Empty;
+			
+			if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+				szStateName = skillData.bvb;
+			}
+			else if ( skillData.bul<= 0 && ems != "NONE") {
+				szStateName = ems;
+			}
+			
+			//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
+			if ( fDamage > 0 ) psArr[i].DotDamage( (int)fDamage, false, true);
+			if ( fDamagePer > 0 ) {
+				float 	pn = psArr[i].nMaxHP * fDamagePer / 100f;
+				psArr[i].DotDamage( (int)pn , false, true);
+			}
+			if ( fAttackPer > 0 ) {
+				float 	pn = GetATT() * fAttackPer / 100f;
+				psArr[i].DotDamage( (int)pn , false, true);
+			}
+			psArr[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+			
+
+			stSkillData	addSkill;
+			if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psArr[i].AddSkillEffect(addSkill, this);
+			count ++;
+		}
+		
+	}
+	/// <summary>
+	/// Hits every raid player in eux with no HP, active or distance check. Only null,
+	/// attack-animation and clan filters apply.
+	/// </summary>
+	void HitAllRaidPlayer ( float fRadius, int 	nAddSkillID ) {
+		string	szStateName = string.Empty;
+		
+		if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+			szStateName = skillData.bvb;
+		}
+		else if ( skillData.bul<= 0 && ems != "NONE") {
+			szStateName = ems;
+		}		
+		
+
+		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		if(null == psSce) return;
+		
+		if ( psSce.ࡉ == null ) return;
+		if ( psSce.ࡉ.eux == null ) return;
+		
+		for ( int i = 0 ; i < psSce.ࡉ.eux.Length ; ++ i ) {
+			if ( psSce.ࡉ.eux[i] == null ) continue ; 
+			if ( psSce.ࡉ.eux[i].IsCannotAttackAni () == true ) continue ; 
+			if ( psSce.ࡉ.eux[i].GetClan() == bdw ) 	continue ; 
+			
+			
+			psSce.ࡉ.eux[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+			
+
+			stSkillData	addSkill;
+			if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.ࡉ.eux[i].AddSkillEffect(addSkill, this);
+		}
+	}
+	
+	protected void HitAllAdjutantBattle ( float fRadius = 0, int 	nAddSkillID = 0 ) {
+		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		if(null == psSce) return;
+
+		int			n_SkillEffect_iMaxtarget = 0;
+		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
+		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+			if ( skillData.bul > 0 ) {
+				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+			}
+		}
+		
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+		
+		int count = 0;
+		
+		Human[] psArr = null;
+		// The list is chosen by exact control type. Limited adjutants strike targets, special ones
+		// strike the "my" list, and the wave types are handled the same way as in the wave circle
+		// hit.
+		if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ || nHumanControlType == HUMAN_CONTROL.eHCT_USER_LIMITED_ADJUTANT ) {
+			psArr = psSce.ࡾ.GetTargetList();
+		}
+		else if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_SPECIAL_ADJ || nHumanControlType == HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
+			psArr = psSce.ࡾ.GetMyList();
+		}
+		else if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE || nHumanControlType == HUMAN_CONTROL.eHCT_USER_REAL_ADJUTANT) {
+			psArr = psSce.ࣆ.GetTargetList();
+		}
+		else if ( nHumanControlType == HUMAN_CONTROL.eHCT_USER_WAVE_ADJUTANT ) {
+			psArr = psSce.ࣆ.GetMyList();
+		}
+		
+		for ( int i = 0 ; i < psArr.Length ; ++ i ) {
+			if ( psArr[i] == null ) continue ; 
+			if ( ! psArr[i].gameObject.activeSelf ) continue;
+			if ( psArr[i].GetHP() == 0 ) continue ; 
+			if ( psArr[i].IsCannotAttackAni () == true ) continue ; 
+			if ( psArr[i].GetClan() == bdw ) 	continue ; 
+			if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
+				break;
+			}
+			
+			string	szStateName = string.Empty;
+			
+			if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+				szStateName = skillData.bvb;
+			}
+			else if ( skillData.bul<= 0 && ems != "NONE") {
+				szStateName = ems;
+			}
+			
+			//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
+			if ( fDamage > 0 ) psArr[i].DotDamage( (int)fDamage, false, true);
+			if ( fDamagePer > 0 ) {
+				float 	pn = psArr[i].nMaxHP * fDamagePer / 100f;
+				psArr[i].DotDamage( (int)pn , false, true);
+			}
+			if ( fAttackPer > 0 ) {
+				float 	pn = GetATT() * fAttackPer / 100f;
+				psArr[i].DotDamage( (int)pn , false, true);
+			}
+			psArr[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+
+			stSkillData	addSkill;
+			if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psArr[i].AddSkillEffect(addSkill, this);
+			count ++;
+		}
+	}
+	
+	public void HitAll (float fRadius = 0, int 	nAddSkillID = 0)
+	{
+		// Unlike HitCircle, there is no wave or guild-war branch. Those types fall through to the
+		// general code below.
+		if ( nHumanControlType == HUMAN_CONTROL.eHCT_USER_NETWORK || nHumanControlType == HUMAN_CONTROL.eHCT_AI_NETWORK ) {
+			HitAllNetwork (fRadius, nAddSkillID);
+			return;
+		}
+		else if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_REV_DOMINION || nHumanControlType == HUMAN_CONTROL.eHCT_AI_RAID) {
+			HitAllDominion ( fRadius, nAddSkillID ) ;
+			return ;
+		}
+		else if ( nHumanControlType >= HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ && nHumanControlType <= HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
+			HitAllAdjutantBattle(fRadius, nAddSkillID);
+			return;
+		}
+		
+		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		if(null == psSce) return;
+		
+		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+			int			n_SkillEffect_iMaxtarget = 0;
+			//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
+			if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+				if ( skillData.bul > 0 ) {
+					n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+				}
+			}
+			
+			float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
+			float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+			float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+			
+			int count = 0;
+			for ( int i = 0 ; i < psSce.dfc.Length ; ++ i ) {
+				if(psSce.dfc[i] == null) continue;
+				if(!psSce.dfc[i].gameObject.activeSelf) continue;
+				if(psSce.dfc[i].GetHP() == 0) continue;
+				if(psSce.dfc[i].IsCannotAttackAni() == true) continue;
+				if(psSce.dfc[i].GetClan() == bdw) continue;
+	
+				if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
+					break;
+				}
+				
+				string	szStateName = string.Empty;
+				
+				if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+					szStateName = skillData.bvb;
+				}
+				else if ( skillData.bul<= 0 && ems != "NONE") {
+					szStateName = ems;
+				}
+				
+				//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
+				if ( fDamage > 0 ) psSce.dfc[i].DotDamage( (int)fDamage, false, true);
+				if ( fDamagePer > 0 ) {
+					float 	pn = psSce.dfc[i].nMaxHP * fDamagePer / 100f;
+					psSce.dfc[i].DotDamage( (int)pn , false, true);
+				}
+				if ( fAttackPer > 0 ) {
+					float 	pn = GetATT() * fAttackPer / 100f;
+					psSce.dfc[i].DotDamage( (int)pn , false, true);
+				}
+				psSce.dfc[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+				
+
+				stSkillData	addSkill;
+				if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfc[i].AddSkillEffect(addSkill, this);
+				count ++;
+				DataManager.DebugLog ( "nCount : " + count );
+			}
+		}
+		else {
+			//  메인 타워
+			if(psSce.dez != null) {
+				if(psSce.dez.GetClan() != bdw) {
+					string	szStateName = string.Empty;
+					
+					if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+						szStateName = skillData.bvb;
+					}
+					else if ( skillData.bul<= 0 && ems != "NONE") {
+						szStateName = ems;
+					}
+					
+					psSce.dez.Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+					
+
+					stSkillData	addSkill;
+					if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dez.AddSkillEffect(addSkill, this);
+								
+				}
+			}
+			
+			//  레이드플레이어 유저 , 레이드 서버가 내역할을 하는 경우 
+			HitCircleRaidPlayer ( fRadius, nAddSkillID ) ;
+			
+			//  서버역슈
+			for(int i = 0; i < 2; i++) {
+				// Server-side units in dfa are hit at any distance as long as they are alive and
+				// of another clan.
+				if(psSce.dfa[i] != null && psSce.dfa[i].GetHP() > 0) {
+					if(psSce.dfa[i].GetClan() != bdw) {
+
+						string	szStateName = string.Empty;
+						
+						if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+							szStateName = skillData.bvb;
+						}
+						else if ( skillData.bul<= 0 && ems != "NONE") {
+							szStateName = ems;
+						}
+						
+						psSce.dfa[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+						
+
+						stSkillData	addSkill;
+						if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfa[i].AddSkillEffect(addSkill, this);
+					}
+				}
+			}
+			
+			//  NPC 들
+			for(int i = 0; i < psSce.dfc.Length; i++) {
+				if(psSce.dfc[i] == null) continue;
+				if(!psSce.dfc[i].gameObject.activeSelf) continue;
+				if(psSce.dfc[i].GetHP() == 0) continue;
+				if(psSce.dfc[i].IsCannotAttackAni() == true) continue;
+				if(psSce.dfc[i].GetClan() == bdw) continue;
+	
+				string	szStateName = string.Empty;
+				
+				if ( skillData.bul > 0 && skillData.bvb != "NONE") {
+					szStateName = skillData.bvb;
+				}
+				else if ( skillData.bul<= 0 && ems != "NONE") {
+					szStateName = ems;
+				}
+				
+				psSce.dfc[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+				
+
+				stSkillData	addSkill;
+				if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfc[i].AddSkillEffect(addSkill, this);
+			}
+		}
+	}	// void HitAll ()
+
+
+	/// <summary>
+	/// Attacker에서 a 이벤트 함수 호출됨
+	/// 공격시 이동 시작(공격 애니메이션이랑 같이 움직이다 공격하게 하기 위해)
+	/// </summary>	
+	public override void AttackMoveSEvent (float a)
+	{
+		DataManager.DebugLog ( "<color=green>AttackMoveSEvent</color>" ) ;
+		// Starts skill movement with a fixed 0.2 value, tied to the animation event rather than to
+		// the argument.
+		SetSkillMovement(0.2f);
+	}
+	
+	/// <summary>
+	/// Attacker에서 a 이벤트 함수 호출됨
+	/// 공격시 이동 종료(공격 애니메이션이랑 같이 움직이다 공격하게 하기 위해)
+	/// </summary>
+	public override void AttackMoveEEvent ( int 	nEventDelay)
+	{
+		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		if(null == psSce) return;
+		DataManager.DebugLog ( "<color=green>AttackMoveEEvent</color>" ) ;
+		
+		// Resetting the move tick and ࡇ keeps the next distance check from counting the attack
+		// lunge.
+		tickStartMoving = 0 ; 		// 이동거리 체크 시간 초기화
+		ࡇ = 0f ;
+		
+		
+		Vector3 vecMyPos = transform.position;
+		// All movement goals are collapsed onto the current position, so the unit stops where the
+		// lunge ended.
+		vecTarget = eml = ࡘ = vecMyPos;
+		
+		//  몬스터가 충분히 느리다면 딤드리무브를 방지하기위해 임시켬 
+		if ( psSce.dga == 0f ) 		EnableNavMesh () ;
+	} // void AttackMoveEEvent ()
+	
+	/// <summary>
+	/// 공격시 이동 종료(네트워크)
+	///	 - vecPos : 이동 종료 위치
+	/// </summary>
+	public void AttackMoveEEventNetwork (Vector3 	vecPos)
+	{
+		DataManager.DebugLog ( "<color=green>AttackMoveEEventNetwork</color>" ) ;
+		
+		tickStartMoving = 0 ; 		// 이동거리 체크 시간 초기화
+		ࡇ = 0f ;
+		
+		// The network end position overrides wherever the local lunge ended, which keeps both
+		// sides in sync.
+		transform.position = vecPos;
+		vecTarget = eml = ࡘ = vecPos;
+	} // void AttackMoveEEventNetwork ()	
+	
+	/// <summary>
+	/// Attacker에서 a 이벤트 함수 호출됨
+	/// 부활 하기 위한 설정 확인
+	/// </summary>	
+	protected void TryRevive ()
+	{
+		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		if(null == psSce) return;
+
+		// 서버가 멈춰 있을 때는 부활하지 말기 (서버가 멈추어 있을 때 서버와 Mob 간에 동기화 가능 타입임)
+		if(GamePlayScene.dgi == 4)
+		{
+			if(null == humanMaster) return;
+			if(humanMaster.GetHP() <= 0) return;
+		}
+		
+		int		n_state = GetAniState ();
+		// Revive is tried only from animation state ࢹ or ࠍ.
+		if ( n_state != ࢹ && n_state != ࠍ ) 		return ;
+		
+		int		n_skill_index = -1 ;
+		// Picks the first skill slot with a nonzero clm effect. If there is none, nothing happens.
+		for ( int i = 0 ; i < ࢉ.Length ; ++ i ) {
+			if ( DataManager.GetSkillEffect ( ࢉ[i], DataManager.clm ) != 0f ) {
+				n_skill_index = i ;
+				break;
+			}
+		}
+		
+		if ( n_skill_index < 0 )
+			return;
+		
+		SetSkillSlot ( n_skill_index ) ;
+		SetAttack ( 0, cze ) ;
+		// cze is used once by SetAttack and then cleared to -1, so it is not reused by the next
+		// attack.
+		cze = -1 ;
+		
+	} // void TryRevive ()	
+
+	
+	/// <summary>
+	/// 현재 위치에서 이동없이 즉시 위치 변경
+	/// - vecPos : 변경할 위치
+	/// </summary>	
+	public void Warp ( Vector3 	vecPos )
+	{
+		// 텔레포트 시 캐릭터 정상 위치로 변경
+		transform.position = vecTarget = vecPos;
+		// Zero speed and a re-enabled nav mesh stop any move in progress from carrying on from the
+		// old spot.
+		SetTargetSpeed ( 0f ) ;
+		EnableNavMesh () ;
+	}
+	
+} // class Enemy

@@ -1,0 +1,851 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+public partial class GamePlayScene : UIController {
+  /// <summary>
+  /// Looks up the item, loads its trigger prefab from the trigger folder, and spawns it at goPos as
+  /// a child of this scene; an unknown item index spawns nothing.
+  /// </summary>
+  public void DropItem2 (GameObject goPos, int nItemIndex) {
+    stItemList itemInfo;
+    if (DataManager.GetItemList(nItemIndex, out itemInfo) == false) {
+      return;
+    }
+    string strTrigger = "BG/BG_Triggers/Trigger_Objects/" + itemInfo.strTrigger;
+    GameObject objTrigger = MainController.Instance.LoadTrigger(strTrigger);
+    if (objTrigger != null) {
+      GameObject goObj = Instantiate(objTrigger, goPos.transform.position, Quaternion.identity) as GameObject;
+      // The spawned object gets a fresh Item3D and becomes the current dropItem; an earlier
+      // reference is overwritten, not destroyed.
+      dropItem = goObj.AddComponent<Item3D>();
+      dropItem.SetInfo(itemInfo);
+      dropItem.transform.parent = transform;
+    }
+    else {
+      DataManager.DebugLog("<color=red>DropItem2 is FAILED</color>");
+    }
+  }
+  protected void DropBossItem (Enemy target) {
+    stMobData mobData = target.GetMobData();
+    // Dice covers 0 to 998 because the int overload of Random.Range excludes the maximum;
+    // fDropRate is treated as a percentage scaled to per-mille, so a rate of 12.5 gives nRatio 125
+    // and about a 12.5% drop chance.
+    int nDice = Random.Range(0, 999);
+    int nRatio = (int)(mobData.fDropRate * 10f);
+    DataManager.DebugLog("DropBossItem nDice : " + nDice + " nRatio : " + nRatio);
+    // A rate of 0 or below never drops, and a rate of 99.9 or more always drops.
+    if (nDice >= nRatio) {
+      return;
+    }
+    if (mobData.arrDropItem == null || mobData.arrDropItem.Length == 0) {
+      return;
+    }
+    // The upper bound is exclusive, so idx is already below Length; the clamp that follows only
+    // guards the last slot.
+    int idx = Random.Range(0, mobData.arrDropItem.Length);
+    if (idx >= mobData.arrDropItem.Length) {
+      idx = mobData.arrDropItem.Length - 1;
+    }
+    int nItemDrop = mobData.arrDropItem[idx];
+    // Only the chosen index is recorded here; no item object is spawned by this method.
+    nBossDropItem = nItemDrop;
+    DataManager.DebugLog("nBossDropItem : " + nBossDropItem);
+  }
+  /// <summary>
+  /// Both references are cleared before the handlers run, so after a healing item summonedMount
+  /// stays null; a mount summon is tried only when the item healed nothing.
+  /// </summary>
+  public void EatItem (stItemList itemData) {
+    summonedMount = null;
+    dropItem = null;
+    if (OnItemHPRecover(itemData) == true) {
+      return;
+    }
+    if (OnItemSummonMount(itemData, out summonedMount) == true) {
+      return;
+    }
+  }
+  protected bool OnItemHPRecover (stItemList itemData) {
+    // The recovery rate is multiplied by fSlowTimeScale, so a 0.2 rate with a 0.5 scale heals 10%
+    // of max HP.
+    float fRatio = DataManager.GetItemEffect(itemData, "EF_HP_RECOVERY_RATE") * fSlowTimeScale;
+    // Flat and percentage healing add together; with EF_HP_RECOVERY 100, max HP 2000 and ratio
+    // 0.1, the total is 300.
+    int nPerHP = (int)DataManager.GetItemEffect(itemData, "EF_HP_RECOVERY") + (int)(myChar.nMaxHP * fRatio);
+    int nReduceIncreaseRecoveryRate = (int)myChar.GetEffect(DataManager.EFFECT_REDUCE_RECOVERY);
+    if (nReduceIncreaseRecoveryRate > 0) {
+      // The reduction is a percentage taken from the total; 300 healing with a reduction of 40
+      // becomes 180. A reduction of 100 or more brings it to zero or below.
+      nPerHP = nPerHP * (100 - nReduceIncreaseRecoveryRate) / 100;
+    }
+    // Zero healing lets EatItem fall through to the mount check, so an item with no healing effect
+    // can still summon a mount.
+    if (nPerHP == 0) {
+      return false;
+    }
+    // The negative damage runs first, and a dead character stops the heal here, so a corpse is
+    // never revived and AddHP is never reached.
+    myChar.GenDamage(-nPerHP, false, false);
+    if (myChar.GetHP() <= 0) {
+      return false;
+    }
+    // AddHP adds nPerHP again after GenDamage, and it refreshes the HP bar through OnHP.
+    AddHP(nPerHP);
+    myChar.HPEffect();
+    int nAdjMaxCount = 0;
+    // Raid mode takes its companion count from raidMode; every other mode uses the two fixed
+    // adjutants slots.
+    if (nGameMode == 2) {
+      nAdjMaxCount = raidMode.nAdjutantCount;
+    }
+    else {
+      nAdjMaxCount = 2;
+    }
+    for (int i = 0; i < nAdjMaxCount; ++i) {
+      // Dead companions are skipped, so an item never revives them.
+      if (adjutants[i] != null && adjutants[i].GetHP() > 0) {
+        adjutants[i].AddHP(nPerHP);
+        adjutants[i].HPEffect();
+        OnAdjutantHP(adjutants[i].GetHP(), adjutants[i].nMaxHP, i);
+      }
+    }
+    MainController.Sound.PlaySoundInResource("FX/InGAME/Get_Mandoo", 1f);
+    return true;
+  }
+  public void AddHP (int nValue) {
+    if (myChar.GetHP() <= 0) {
+      return;
+    }
+    myChar.AddHP(nValue);
+    OnHP(myChar.GetHP(), myChar.nMaxHP);
+  }
+  /// <summary>
+  /// nMountIndex 0 is taken to mean the item has no mount effect, and the method returns false
+  /// without spawning anything.
+  /// </summary>
+  public bool SummonMount (int nMountIndex, out Mount mount) {
+    mount = null;
+    if (nMountIndex == 0) {
+      DataManager.DebugLog("<color=lime>nMountIndex : 0</color>");
+      return false;
+    }
+    stMount mountInfo;
+    if (DataManager.GetMountData(nMountIndex, out mountInfo) == false) {
+      DataManager.DebugLog("<color=lime>Can't get Mount Info</color>");
+      return false;
+    }
+    UI_.DialogHorseNameLabel.text = DataManager.TEXT(mountInfo.strName);
+    string strPath = "Mob/Mount/" + mountInfo.strPrefab;
+    Mount mountPrefab = MainController.Instance.LoadMount(strPath);
+    // The mount spawns at vecMountSpawn and then walks to the character's current position.
+    mount = Instantiate(mountPrefab, vecMountSpawn, Quaternion.identity) as Mount;
+    mount.transform.parent = transform;
+    mount.nMountIndex = nMountIndex;
+    // The mounts cache is rebuilt from the children, which is why the parent must be set before
+    // this call and before InitMountID.
+    mounts = GetComponentsInChildren<Mount>();
+    InitMountID();
+    mount.vecTarget = myChar.transform.position;
+    mount.MoveStart(myChar.transform.position);
+    MainController.Sound.PlaySoundInResource("FX/InGAME/Get_Jing", 1f);
+    return true;
+  }
+  public bool OnItemSummonMount (stItemList itemData, out Mount mount) {
+    mount = null;
+    int nMountIndex = (int)DataManager.GetItemEffect(itemData, "EF_MOUNT");
+    return SummonMount(nMountIndex, out mount);
+  }
+  public void CreateMount (string strName, Vector3 vecPos, Quaternion rot, out Mount mount) {
+    string strPath = "Mob/Mount/" + strName;
+    Mount mountPrefab = MainController.Instance.LoadMount(strPath);
+    mount = Instantiate(mountPrefab, vecPos, rot) as Mount;
+    mount.transform.parent = transform;
+    // A prefab with a negative index is forced to index 1, so every created mount has a usable
+    // index.
+    if (mount.nMountIndex < 0) {
+      mount.nMountIndex = 1;
+    }
+    mounts = GetComponentsInChildren<Mount>();
+    InitMountID();
+  }
+  public void OnAdjutantDeath () {
+    DataManager.DebugLog("OnAdjutantDeath()");
+  }
+  public void SetVisibleAllMobExceptMyChar (bool bVisible) {
+    // Only the two fixed adjutant slots are touched, even in raid mode.
+    for (int i = 0; i < 2; ++i) {
+      if (adjutants[i] != null) {
+        adjutants[i].SetVisible(bVisible);
+      }
+    }
+    for (int i = 0; i < mobs.Length; ++i) {
+      if (mobs[i] != null) {
+        mobs[i].SetVisible(bVisible);
+      }
+    }
+  }
+  public void SetVisibleAllMobExceptBoss (bool bVisible) {
+    if (myChar != null) {
+      myChar.SetVisible(bVisible);
+    }
+    for (int i = 0; i < 2; ++i) {
+      if (adjutants[i] != null) {
+        adjutants[i].SetVisible(bVisible);
+      }
+    }
+    for (int i = 0; i < mobs.Length; ++i) {
+      if (mobs[i] != null && mobs[i].bBoss == false) {
+        mobs[i].SetVisible(bVisible);
+      }
+    }
+  }
+  protected void SetVisibleBoss (bool bVisible) {
+    for (int i = 0; i < mobs.Length; ++i) {
+      if (mobs[i] != null && mobs[i].bBoss) {
+        mobs[i].SetVisible(bVisible);
+      }
+    }
+  }
+  protected void UpdateBossGen () {
+    // A value of 0 means no boss intro is active; any other value is the intro's start time.
+    if (fBossGenTime == 0f) {
+      return;
+    }
+    // The boss intro lasts 5 seconds of MainController.fTime. After that the other units, the
+    // normal camera and the controls come back, and the mode scripts run their boss checks.
+    if (MainController.fTime > fBossGenTime + 5f) {
+      fBossGenTime = 0f;
+      SetVisibleAllMobExceptBoss(true);
+      cameraFollow.enabled = true;
+      mainCamera.enabled = true;
+      Destroy(bossSceneObj);
+      bossSceneObj = null;
+      UI_.SceneDialog.gameObject.SetActive(false);
+      if (scenarioMode != null) {
+        scenarioMode.CheckBoss();
+      }
+      if (tutorialMode != null) {
+        tutorialMode.CheckBoss();
+      }
+      ShowControlUI();
+    }
+  }
+  protected void UpdateEndGame () {
+    if (fEndGameTime == 0f) {
+      return;
+    }
+    if (bPause) {
+      return;
+    }
+    // The ramp lasts 0.1 seconds and eases in quadratically; 0.05s in gives ratio 0.25, so
+    // timeScale is 0.75·fSlowTimeScale + 0.25 and the FOV moves from 30 toward fDefaultFOV.
+    float fRatio = (MainController.fTime - fEndGameTime) / 0.1f;
+    fRatio *= fRatio;
+    if (fRatio > 1f) {
+      fRatio = 1f;
+      // Clearing fEndGameTime runs this ramp once, and the 8 second result delay in UpdateClearUI
+      // starts counting here.
+      fEndGameTime = 0f;
+      fClearUITime = MainController.fTime;
+    }
+    Time.timeScale = fSlowTimeScale * (1f - fRatio) + fRatio;
+    if (mainCamera != null) {
+      mainCamera.fieldOfView = 30f * (1f - fRatio) + fDefaultFOV * fRatio;
+    }
+  }
+  public void SetSlowMotion (float fDuration) {
+    // A duration of 0 is treated as 1, so the recovery always has a nonzero length and the
+    // division in UpdateSlow never divides by zero.
+    if (fDuration == 0f) {
+      fDuration = 1f;
+    }
+    // The duration is scaled by a tenth, so SetSlowMotion(2) returns to normal speed over 0.2
+    // seconds.
+    fSlowDuration = fDuration * 0.1f;
+    fSlowStartTime = MainController.fTime;
+  }
+  protected void UpdateSlow () {
+    if (fSlowStartTime == 0f) {
+      return;
+    }
+    if (bPause) {
+      // The start time moves forward with the pause, so the paused time does not count toward the
+      // recovery.
+      fSlowStartTime += MainController.fDeltaTime;
+      return;
+    }
+    // fRatio squared gives an ease-in from fSlowTimeScale to 1; at the end timeScale is exactly 1
+    // and the timer is cleared.
+    float fRatio = (MainController.fTime - fSlowStartTime) / fSlowDuration;
+    fRatio *= fRatio;
+    if (fRatio > 1f) {
+      fRatio = 1f;
+      fSlowStartTime = 0f;
+    }
+    Time.timeScale = fSlowTimeScale * (1f - fRatio) + fRatio;
+  }
+  protected void UpdateClearUI () {
+    if (fClearUITime == 0f) {
+      return;
+    }
+    // Results appear 8 seconds after the end-game ramp finishes.
+    if (MainController.fTime > fClearUITime + 8f) {
+      fClearUITime = 0f;
+      // The victory voice plays only when the character is alive.
+      if (myChar != null && myChar.GetHP() != 0) {
+        myChar.PlayVictoryVoice();
+      }
+      if (nGameMode == 1) {
+        WaveResultScene();
+      }
+      else if (nGameMode == 2) {
+        GuardianResultSave();
+      }
+      else if (nGameMode == 0) {
+        ClearGameUI();
+      }
+      else if (nGameMode == 9) {
+        ClearGameUI();
+      }
+      else if (nGameMode == 3) {
+        // In dominion mode every branch reports a win. Surrender sends end type 2, destroying
+        // anything sends type 3 and uses the attacker callback, and any other outcome sends type
+        // 0.
+        if (dominionMode != null && dominionMode.bSurrender) {
+          DominionResultScene(2);
+          nBattleWin = 1;
+          nBattleEndType = 2;
+          MainController.Instance.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
+        }
+        else if (nDestroyedCount > 0) {
+          nBattleWin = 1;
+          nBattleEndType = 3;
+          MainController.Instance.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
+        }
+        else {
+          nBattleWin = 1;
+          nBattleEndType = 0;
+          MainController.Instance.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
+        }
+      }
+      else if (nGameMode == 7) {
+        nInvasionResult = 1;
+        NGUIWaitScreen.Begin(false);
+        MainController.Instance.SCV_EndInvasionBattle(invasionData.nInvasionID, DominionInvasion.nInvasionIndex, nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
+      }
+      else if (nGameMode == 5) {
+        RevoltResultScene();
+      }
+      else if (nGameMode == 4) {
+        // PVP type 1 shows the dominion result only when the list has entries; otherwise it falls
+        // through to the plain clear.
+        if (PVPRealTime.nPVPType == 1 && DataManager.pvpDominionList.Length > 0) {
+          DominionResultScene(1);
+        }
+        else if (PVPRealTime.nPVPType == 2) {
+          GeneralPVPResultScene(1);
+        }
+        else if (PVPRealTime.nPVPType == 3) {
+          FriendGeneralPVPResultScene(1);
+        }
+        else {
+          bPVPClear = true;
+          ClearGameUI();
+        }
+      }
+      else if (nGameMode == 6) {
+        // The assets are unloaded and a collection is forced before the wait screen and the
+        // tutorial save request.
+        Resources.UnloadUnusedAssets();
+        System.GC.Collect();
+        NGUIWaitScreen.Begin(true);
+        MainController.Instance.SCV_SetTutorial(1, new DataManager.HttpCallback(SetTutorialCallback));
+      }
+      else if (nGameMode == nTrainingMode) {
+        ClearGameUI();
+      }
+    }
+  }
+  protected void UpdateDeathBlood () {
+    if (fDeathTime == 0f) {
+      return;
+    }
+    // While the rebirth popup is open and not yet declined, the red tint is held back.
+    if (rebirthPopup != null && bGiveUpRebirth == false) {
+      return;
+    }
+    if (UI_.FadeScene != null && UI_.FadeScene.gameObject.activeSelf == false) {
+      UI_.FadeScene.gameObject.SetActive(true);
+    }
+    float fRatio = (MainController.fTime - fDeathTime) / 1f;
+    if (fRatio > 1f) {
+      fRatio = 1f;
+    }
+    // Over one second the alpha eases along a quarter sine from 0 to 0.1; at 0.5s it is about
+    // 0.071.
+    float fSin = Mathf.Sin(fRatio * 3.1415927f * 0.5f);
+    Color color = new Color(1f, 0f, 0f, fSin * 0.1f);
+    // The tint is set only when the color changes, which avoids setting it every frame.
+    if (colorDeathBlood != color) {
+      colorDeathBlood = color;
+      if (UI_.FadeScene.drawCall != null && UI_.FadeScene.drawCall.dynamicMaterial != null) {
+        UI_.FadeScene.drawCall.dynamicMaterial.SetColor("_TintColor", colorDeathBlood);
+      }
+    }
+  }
+  public void CreateParticipation (stCharacter charData) {
+    GameObject goEffect = MainController.Instance.LoadFXObj("uitext_participation");
+    participationEffect = NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
+    NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
+    NGUITools.SetActive(UI_.playerNameContaner.gameObject, true);
+    // The name texture path is built from the character key; a missing texture keeps the widget at
+    // its current size.
+    UI_.playerNameTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/UI_Name_" + charData.strCharKey + "_Tw");
+    if (UI_.playerNameTexture.mainTexture != null) {
+      UI_.playerNameTexture.width = UI_.playerNameTexture.mainTexture.width;
+      UI_.playerNameTexture.height = UI_.playerNameTexture.mainTexture.height;
+    }
+    UI_.playerLevelLabel.text = DataManager.TEXT("Lv.") + charData.nLevel.ToString();
+  }
+  public void SetMount (Mount mount) {
+    DataManager.DebugLog("SetMount");
+    bMountScene = true;
+    if (UI_.MountHP) {
+      UI_.MountHP.gameObject.SetActive(true);
+    }
+    if (nGameMode == 1) {
+      waveMode.SetMountWave(mount);
+      UI_.BloodScene.gameObject.SetActive(false);
+      Player player = mount.humanMaster as Player;
+      if (player != null) {
+        CreateParticipation(player.charData);
+      }
+    }
+    else if (nGameMode == 0) {
+      scenarioMode.SetMountScenario(mount);
+    }
+    else if (nGameMode == 3) {
+      // A surrendered dominion gets no mount scene, but the controls are still hidden below.
+      if (dominionMode.bSurrender == false) {
+        dominionMode.SetMountDominion(mount);
+      }
+    }
+    else if (nGameMode != 4 && nGameMode != nEventMode) {
+      if (nGameMode == 6) {
+        tutorialMode.SetMountTutorial(mount);
+      }
+      else {
+        cameraFollow.enabled = false;
+        mainCamera.enabled = false;
+        mountSceneCamera = Instantiate(sceneCameraPrefab, Vector3.zero, Quaternion.identity) as SceneCamera;
+        mountSceneCamera.PlayAni("MountScene00");
+        mountSceneCamera.transform.parent = mount.transform;
+        mountSceneCamera.transform.localPosition = Vector3.zero;
+        mountSceneCamera.transform.localRotation = Quaternion.identity;
+        SetVisibleAllMobExceptMyChar(false);
+      }
+    }
+    HideControlUI();
+  }
+  public void RideMount () {
+    DataManager.DebugLog("RideMount()");
+    if (mountSceneCamera != null) {
+      // The camera is aligned with the mount before the ride clip plays, so the shot faces the way
+      // the mount faces.
+      mountSceneCamera.transform.rotation = myChar.myMount.transform.rotation;
+      mountSceneCamera.PlayAni("MountScene01");
+    }
+    myChar.myMount.Anim.speed = 1f;
+    myChar.myMount.Anim.Play(Mount.nRideAniHash);
+    myChar.PlayAppearVoice();
+    MainController.Sound.PlaySoundInResource("horse", 1f);
+    UI_.DialogNameLabel.text = string.Empty;
+    UI_.DialogTitleLabel.text = DataManager.TEXT("Ride Horse");
+    UI_.DialogDescLabel.text = string.Empty;
+    UI_.DialogNameTexture.gameObject.SetActive(false);
+    UI_.SceneDialog.gameObject.SetActive(true);
+  }
+  public void EndMountScene () {
+    bMountScene = false;
+    DataManager.DebugLog("EndMountScene()");
+    SetVisibleAllMobExceptMyChar(true);
+    // mountSceneCamera is destroyed only when it exists, then cleared, so the method can run even
+    // when no camera was created.
+    if (mountSceneCamera != null && mountSceneCamera.gameObject != null) {
+      Destroy(mountSceneCamera.gameObject);
+    }
+    mountSceneCamera = null;
+    cameraFollow.enabled = true;
+    mainCamera.enabled = true;
+    ShowControlUI();
+    UI_.SceneDialog.gameObject.SetActive(false);
+    // Camera.main is used here, so the sepia effect is switched off on whichever camera is tagged
+    // main once the normal cameras are back on.
+    GameObject goCamera = Camera.main.gameObject;
+    SepiaToneEffect sepia = goCamera.GetComponent<SepiaToneEffect>();
+    if (sepia != null) {
+      sepia.enabled = false;
+    }
+    NGUITools.SetActive(UI_.playerNameContaner.gameObject, false);
+    UpdateGameButtons();
+    SetPVPDialog(0, string.Empty, string.Empty, string.Empty);
+    if (nGameMode == 6) {
+      tutorialMode.EndMountScene();
+    }
+  }
+  public void ReleaeMount () {
+    if (UI_.MountHP != null) {
+      UI_.MountHP.gameObject.SetActive(false);
+    }
+    UpdateSkillUI(myChar.charData);
+    UpdateGameButtons();
+    if (nGameMode == 1) {
+      KnockDownAllMob();
+      // The participation effect was created in SetMount only for wave mode, so it is destroyed
+      // only here.
+      NGUITools.DestroyImmediate(participationEffect);
+      NGUITools.SetActive(UI_.EffectPanel.gameObject, false);
+    }
+    else if (nGameMode == 6 && tutorialMode != null) {
+      tutorialMode.ReleaseMount();
+    }
+  }
+  public void KnockDownAllMob () {
+    GameObject goEffect = MainController.Instance.LoadFXObj("horse_fxland_attack");
+    if (goEffect != null) {
+      GameObject goObj = Instantiate(goEffect, Vector3.zero, Quaternion.identity) as GameObject;
+      goObj.transform.parent = myChar.transform;
+      goObj.transform.localPosition = Vector3.zero;
+    }
+    stSkillData skillData;
+    if (DataManager.GetSkillData(nKnockDownSkill, out skillData) == false) {
+      return;
+    }
+    // The knockdown skill skips mobs that are dead, already down, getting up, airborne, inactive
+    // or bosses.
+    for (int i = 0; i < mobs.Length; ++i) {
+      if (mobs[i] == null) {
+        continue;
+      }
+      int nAniState = mobs[i].GetAniState();
+      if (nAniState == Attacker.ANI_DIE) {
+        continue;
+      }
+      if (nAniState == Attacker.ANI_DOWN) {
+        continue;
+      }
+      if (nAniState == Attacker.ANI_DOWN_LOOP) {
+        continue;
+      }
+      if (nAniState == Attacker.ANI_STANDUP) {
+        continue;
+      }
+      if (nAniState == Attacker.ANI_AIRBORNE) {
+        continue;
+      }
+      if (mobs[i].GetHP() == 0) {
+        continue;
+      }
+      if (mobs[i].gameObject.activeSelf == false) {
+        continue;
+      }
+      if (mobs[i].bBoss) {
+        continue;
+      }
+      mobs[i].AddSkillEffect(skillData, null);
+    }
+  }
+  private int GetRebirthPrice () {
+    int nDefaultPrice = DataManager.GetETC("Scenario", "Rebirth");
+    int nMaxPrice = DataManager.GetETC("Scenario", "CharacterReviveMaxRuby");
+    // The price doubles with each past rebirth and is capped at CharacterReviveMaxRuby; a base of
+    // 10 after 3 rebirths is 80.
+    for (int i = 0; i < nRebirthCount; i++) {
+      nDefaultPrice *= 2;
+    }
+    if (nDefaultPrice > nMaxPrice) {
+      nDefaultPrice = nMaxPrice;
+    }
+    return nDefaultPrice;
+  }
+  private bool IsPossibleRebirth () {
+    int nMaxRebirthCount = DataManager.GetETC("Scenario", "CharacterReviveMaxCount");
+    return nRebirthCount < nMaxRebirthCount;
+  }
+  public void OnDieScenario () {
+    HideControlUI();
+    // The death start is recorded once, so repeated calls do not restart the blood fade or the
+    // music.
+    if (fDeathTime == 0f) {
+      fDeathTime = MainController.fTime;
+      RenderSettings.fog = false;
+      // The defeat text appears only when no rebirth is left.
+      if (IsPossibleRebirth() == false || bGiveUpRebirth == true) {
+        GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
+        NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
+        NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
+      }
+      MainController.Sound.PlayBGMInResource("ResultLose", false, 1f);
+    }
+  }
+  public void OnAdjutantPVPLose () {
+    HideControlUI();
+    RenderSettings.fog = false;
+    // Effects that are already showing are cleared first, so the lose text does not stack on top
+    // of them.
+    foreach (Transform trans in UI_.EffectPlace.transform) {
+      Destroy(trans.gameObject);
+    }
+    GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
+    NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
+    NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
+    MainController.Sound.PlayBGMInResource("ResultLose", false, 1.0f);
+  }
+  public void OnDieDominion () {
+    HideControlUI();
+    fDeathTime = MainController.fTime;
+    RenderSettings.fog = false;
+    GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
+    NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
+    NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
+    MainController.Sound.PlayBGMInResource("ResultLose", false, 1.0f);
+  }
+  public void OnDieInvasion () {
+    HideControlUI();
+    fDeathTime = MainController.fTime;
+    RenderSettings.fog = false;
+    GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
+    NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
+    NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
+    MainController.Sound.PlayBGMInResource("ResultLose", false, 1.0f);
+  }
+  private void OnDieRevolt () {
+    HideControlUI();
+    fDeathTime = MainController.fTime;
+    RenderSettings.fog = false;
+    GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
+    NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
+    NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
+    MainController.Sound.PlayBGMInResource("ResultLose", false, 1.0f);
+  }
+  public void OnDiePVP () {
+    DataManager.DebugLog("OnDiePVP()");
+    HideControlUI();
+    bPVPDie = true;
+    fDeathTime = MainController.fTime;
+    RenderSettings.fog = false;
+    // Only PVP types 2 and 3 show the defeat text and music here.
+    if (PVPRealTime.nPVPType == 2 || PVPRealTime.nPVPType == 3) {
+      GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
+      NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
+      NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
+      MainController.Sound.PlayBGMInResource("ResultLose", false, 1.0f);
+    }
+  }
+  public void OnHP (int nHP, int nMaxHP) {
+    // nMaxHP must be nonzero; a zero would make the fill NaN or infinite.
+    UI_.CharHP.fillAmount = (float)nHP / (float)nMaxHP;
+    UI_.CharHPLabel.text = string.Format("{0}/{1}", nHP, nMaxHP);
+    // The low-health overlay turns on when HP is under 10%, except in tutorial and event modes.
+    if (nGameMode != 6 && nGameMode != nEventMode) {
+      if (UI_.CharHP.fillAmount < 0.1f) {
+        UI_.BloodScene.gameObject.SetActive(true);
+      }
+      else {
+        UI_.BloodScene.gameObject.SetActive(false);
+      }
+    }
+    if (nHP == 0) {
+      UI_.BloodScene.gameObject.SetActive(false);
+      // On death the level is restored to nOriginalLevel before the mode-specific death handler
+      // runs.
+      DataManager.myCharData.nLevel = nOriginalLevel;
+      if (nGameMode == 1) {
+        waveMode.OnDieWave();
+      }
+      else if (nGameMode == 2) {
+        raidMode.OnDieRaid();
+      }
+      else if (nGameMode == 0) {
+        scenarioMode.OnDieScenario();
+      }
+      else if (nGameMode == 3) {
+        dominionMode.OnDieDominion();
+      }
+      else if (nGameMode == 7) {
+        invasionMode.OnDieInvasion();
+      }
+      else if (nGameMode == 5) {
+        OnDieRevolt();
+      }
+      else if (nGameMode == 6) {
+        tutorialMode.OnDieTutorial();
+      }
+      else if (nGameMode == 9) {
+        herosGateMode.OnDieHerosGate();
+      }
+    }
+  }
+  public void OnAdjutantHP (int nHP, int nMaxHP, Human target) {
+    int index = -1;
+    if (nGameMode == 2) {
+      for (int i = 0; i < raidMode.adjutants.Length; ++i) {
+        if (target == raidMode.adjutants[i]) {
+          index = i;
+          break;
+        }
+      }
+    }
+    else if (nGameMode == nTrainingMode) {
+      for (int i = 0; i < trainingMode.adjutants.Length; ++i) {
+        if (target == trainingMode.adjutants[i]) {
+          index = i;
+          break;
+        }
+      }
+    } else {
+      for (int i = 0; i < 2; ++i) {
+        if (target == adjutants[i]) {
+          index = i;
+          break;
+        }
+      }
+    }
+    if (index < 0) {
+      DataManager.DebugLog("<color=red>[OnAdjutantHP] Adjutant not found.</color>");
+      return;
+    }
+    OnAdjutantHP(nHP, nMaxHP, index);
+  }
+  public void OnAdjutantHP (int nHP, int nMaxHP, int nIndex) {
+    // nIndex must be within UI_.AdjutantHP; the overload that takes a Human resolves it and
+    // returns early when the companion is not found.
+    UI_.AdjutantHP[nIndex].fillAmount = (float)nHP / (float)nMaxHP;
+    if (nHP == 0) {
+      if (nGameMode == 2) {
+        // A companion with the protect passive does not trigger AdjutantDie when it falls.
+        if (raidMode.adjutants[nIndex].GetPassiveEffect(DataManager.EFFECT_ADJUTANT_PROTECT) == 0f) {
+          myChar.AdjutantDie();
+          myChar.UpdateAddDominionEffect(true);
+        }
+      }
+      else if (nGameMode != nTrainingMode) {
+        if (adjutants[nIndex].GetPassiveEffect(DataManager.EFFECT_ADJUTANT_PROTECT) == 0f) {
+          myChar.AdjutantDie();
+          myChar.UpdateAddDominionEffect(true);
+        }
+      }
+    }
+  }
+  public void OnMountHP (int nHP, int nMaxHP) {
+    if (UI_.MountHP) {
+      UI_.MountHP.fillAmount = (float)nHP / (float)nMaxHP;
+    }
+  }
+  public void OnBossHP (int nHP, int nMaxHP, stMobData mobData) {
+    float fRatio = (float)nHP / (float)nMaxHP;
+    // The boss panel shakes only when the boss is below full HP. The shake tween is built once and
+    // then reused with a new random offset of up to ±0.25 on each axis.
+    if (fRatio < 1.0f) {
+      float m = 0.05f;
+      float x = Random.Range(-5f, 5f) * m;
+      float y = Random.Range(-5f, 5f) * m;
+      float d = 2f * m;
+      float n = 5f;
+      UI_.BossContainer.gameObject.SetActive(true);
+      UI_.BossContainer.transform.position = vecBossContainerPos;
+      if (bossShake == null) {
+        bossShake = TweenShake.Begin(UI_.BossContainer.gameObject, 0.35f, UI_.BossContainer.transform.position, new Vector3(x, y, 0f), d, n, true, true);
+        bossShake.method = UITweener.Method.easeInSine;
+      }
+      bossShake.amount = new Vector3(x, y, 0f);
+      bossShake.ResetToBeginning();
+      bossShake.PlayForward();
+    }
+    // At 0 HP the panel is left in whatever state the shake step set.
+    if (nHP != 0) {
+      UI_.BossContainer.gameObject.SetActive(true);
+    }
+    UI_.BossHP.fillAmount = fRatio;
+    UI_.BossNameLabel.text = DataManager.TEXT(mobData.strName);
+    if (nGameMode != 0) {
+      UI_.BossHPLabel.text = string.Format("{0}/{1}", nHP, nMaxHP);
+    }
+    // Face materials are cached by face key, so each boss face material is built only once; a key
+    // with no alpha data leaves the old face in place.
+    if (bossFaceMaterials.ContainsKey(mobData.strFaceKey) == false) {
+      stFaceAlpha f;
+      if (DataManager.GetFaceAlphaData(mobData.strFaceKey, out f) == false) {
+        DataManager.DebugLogError("Adjutant face alpha not found. = " + mobData.strFaceKey);
+        return;
+      }
+      Material mat = new Material(UI_.BossFace.material);
+      mat.SetTexture("_MainTex", MainController.Instance.LoadFaceImages(f.strFaceTex));
+      mat.SetTexture("_AlphaMaskTex1", MainController.Instance.LoadFaceImages(f.strAlphaTex));
+      mat.SetFloat("_AlphaIndex", (float)f.nAlphaIndex);
+      bossFaceMaterials.Add(mobData.strFaceKey, mat);
+    }
+    Material alphaFace = bossFaceMaterials[mobData.strFaceKey];
+    UI_.BossFace.material = alphaFace;
+  }
+  public void HideControlUI () {
+    UI_.InGameContainer.gameObject.SetActive(false);
+  }
+  public void ShowControlUI () {
+    UI_.InGameContainer.gameObject.SetActive(true);
+    // In mode 8 and training mode the companion and mount HP widgets are not refreshed, since the
+    // fixed adjutants slots are not used there.
+    if (nGameMode != 8 && nGameMode != nTrainingMode) {
+      for (int i = 0; i < 2; ++i) {
+        UI_.AdjutantContainer[i].gameObject.SetActive(adjutants[i] != null);
+      }
+      if (UI_.MountHP != null) {
+        UI_.MountHP.gameObject.SetActive(myChar.myMount != null);
+      }
+    }
+  }
+  public int GetCurrentBossCount () {
+    return nBossCount;
+  }
+  public void OnClearBoss (Enemy boss) {
+    string strCharKey = boss.strCharKey;
+    DataManager.DebugLog("OnClearBoss : " + strCharKey);
+    DataManager.myCharData.AddClearCount(strCharKey);
+    // Training mode counts down too, but it never triggers a clear.
+    nBossCount--;
+    DataManager.DebugLog("nBossCount : " + nBossCount);
+    if (nGameMode == nTrainingMode) {
+      return;
+    }
+    // On the last boss the camera focuses on it; raid mode uses the head bone. When no live boss
+    // remains but the count is still positive, the BGM is restored.
+    if (nBossCount <= 0) {
+      if (nGameMode == 2) {
+        cameraFollow.target = boss.FindBone("Bip01 Head");
+      }
+      else {
+        cameraFollow.target = boss.transform;
+      }
+      OnClearGame();
+    }
+    else if (FindAnotherBoss() == false) {
+      PlayBGM();
+    }
+  }
+  private bool FindAnotherBoss () {
+    int nCount = 0;
+    // A boss counts only when it is non-null, marked bBoss and above 0 HP.
+    for (int i = 0; i < mobs.Length; ++i) {
+      if (mobs[i] == null) {
+        continue;
+      }
+      if (mobs[i].bBoss == false) {
+        continue;
+      }
+      if (mobs[i].GetHP() == 0) {
+        continue;
+      }
+      nCount++;
+    }
+    return nCount > 0;
+  }
+}

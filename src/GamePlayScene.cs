@@ -1,0 +1,994 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using Facebook.Unity;
+using Holoville.HOTween;
+using PathologicalGames;
+using PG_OCC;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using TeamLibrary;
+using UnityEngine;
+
+public partial class GamePlayScene : UIController
+{
+    public const int POPUP_TYPE_1 = 1001;
+
+    public const int POPUP_TYPE_2 = 1002;
+
+    public const int POPUP_TYPE_3 = 1003;
+
+    public const int POPUP_TYPE_4 = 1004;
+
+    public const int POPUP_TYPE_5 = 1005;
+
+    public const int MAX_COUNT = 10;
+
+    public const float DEFAULT_RANGE = 10f;
+
+    public const float DEFAULT_SCALE = 1f;
+
+    public const float TWO_PI = 6.28318548f;
+
+    protected const float FADE_TIME = 1.5f;
+
+    protected const float DELAY_TIME = 3f;
+
+    public const float MAX_DISTANCE = 40f;
+
+    public const float MIN_DISTANCE = 5f;
+
+    private const float CHECK_INTERVAL = 30f;
+
+    public const string BOSS_BGM = "Boss_BGM";
+
+    public const string LAST_BOSS_BGM = "LastBoss_BGM";
+
+    public const float SLOW_MOTION_SCALE = 0.1f;
+
+    public const float TIME_LIMIT = 30f;
+
+    public const float MIN_DAMAGE_RATE = 0.01f;
+
+    public const float SHAKE_RANGE = 8f;
+
+    public const float EPSILON = 0.01f;
+
+    public const float CRITICAL_DAMAGE_RATE = 1f;
+
+    public const float DAMAGE_RATE = 1f;
+
+    public const float RESPAWN_DELAY = 3f;
+
+    public float rotationSpeed = 180f;
+
+    public const int PLAY_STEP_0 = 0;
+
+    public const int PLAY_STEP_1 = 1;
+
+    public const int PLAY_STEP_2 = 2;
+
+    public const int PLAY_STEP_3 = 3;
+
+    public const int PLAY_STEP_4 = 4;
+
+    public const int PLAY_STEP_5 = 5;
+
+    public const int PLAY_STEP_6 = 6;
+
+    public const int PLAY_STEP_7 = 7;
+
+    public const int PLAY_STEP_8 = 8;
+
+    public const int PLAY_STEP_9 = 9;
+
+    public const int PLAY_STEP_10 = 10;
+
+    public const int PLAY_STEP_11 = 11;
+
+    public const float AUTO_PLAY_DELAY = 2f;
+
+    protected const float HIT_DELAY = 1.5f;
+
+    protected const float HALF_DELAY = 0.5f;
+
+    protected const float VIEW_DISTANCE = 12f;
+
+    public const int SPECIAL_ITEM_ID = 1000002;
+
+    private const float RESULT_WAIT_TIME = 10f;
+
+    public const float BOSS_INTRO_TIME = 4f;
+
+    protected const float ROUND_START_DELAY = 2f;
+
+    protected const float ROUND_END_DELAY = 2f;
+
+    private const float GIVE_UP_DELAY = 3f;
+
+    public static GamePlayScene instance = null;
+
+    public UIDamageFont damageFont;
+
+    private float elapsedTime;
+
+    protected bool isInitialized;
+
+    public static ObscuredInt gainedGold = 0;
+
+    public static ObscuredInt gainedExp = 0;
+
+    public static ObscuredInt gainedItemCount = 0;
+
+    public static ObscuredInt gainedScore = 0;
+
+    public static stDominionResult dominionResult;
+
+    public UIWidget rootWidget;
+
+    public PlayerCamera playerCamera;
+
+    public Camera mainCamera;
+
+    public SceneCamera sceneCamera;
+
+    public SceneCamera subSceneCamera;
+
+    public Thunder thunder;
+
+    public float shakeTime;
+
+    public float shakePower;
+
+    public UIJoystickScript joystick;
+
+    public Player player;
+
+    public Adjutant[] adjutants;
+
+    protected Dictionary<string, GameObject> effectObjects = new Dictionary<string, GameObject>();
+
+    public Enemy[] enemies;
+
+    public BlockMask[] blockMasks;
+
+    public MobGateTrigger[] mobGateTriggers;
+
+    public HeightCollider[] heightColliders;
+
+    public Terrain[] terrains;
+
+    public TerrainData[] terrainDatas;
+
+    protected WaterSimple[] waters;
+
+    public Mount[] mounts;
+
+    public Mount currentMount;
+
+    public UsableItem[] usableItems;
+
+    public Item3D item3D;
+
+    public Vector3 startPosition;
+
+    public bool isStarted;
+
+    protected float playTime;
+
+    public int currentWave;
+
+    public int currentArea;
+
+    protected float[] skillCoolTimes = new float[5];
+
+    protected float[] skillMaxCoolTimes = new float[5];
+
+    protected int selectedIndex = -1;
+
+    protected float comboTime;
+
+    public int comboCount;
+
+    public int maxCombo;
+
+    protected GameObject bossObject;
+
+    public GameObject bossPrefab;
+
+    public float bossHpRate;
+
+    protected Enemy boss;
+
+    public GameObject warningEffect;
+
+    protected GameObject warningInstance;
+
+    public bool isBossStage;
+
+    public GameObject clearEffect;
+
+    public GameObject failEffect;
+
+    protected bool isBossAppeared;
+
+    public float bossTimer;
+
+    public float bossDelay;
+
+    public GameObject portalPrefab;
+
+    protected GameObject portalInstance;
+
+    public float portalTime;
+
+    public bool isPortalOpen;
+
+    protected GameObject targetMarker;
+
+    protected int targetIndex;
+
+    public float targetDistance;
+
+    private Vector3 lastTouchPosition = Vector3.zero;
+
+    public float cameraZoom;
+
+    public float cameraZoomSpeed;
+
+    public GameObject deathBlowPrefab;
+
+    protected GameObject deathBlowInstance;
+
+    public float deathBlowTime;
+
+    public FXScript startFx;
+
+    protected NGUIDialogPVP pvpDialog;
+
+    protected NGUIDominionMessenger dominionMessenger;
+
+    protected NGUIPVPRound pvpRound;
+
+    protected int pvpRoundIndex;
+
+    public static int attackTypeId;
+
+    public static int defenceTypeId;
+
+    public static int assistTypeId;
+
+    public static stDominionLand dominionLand;
+
+    protected int winCount;
+
+    protected int loseCount;
+
+    public static int[] roundResults;
+
+    public static int[] roundScores;
+
+    public static int myScore;
+
+    public static int enemyScore;
+
+    protected int autoPlayLevel;
+
+    public int rebirthCount;
+
+    public float updateInterval = 0.1f;
+
+    protected Vector3 cameraOffset = Vector3.zero;
+
+    protected GameObject resultObject;
+
+    protected GameObject rewardObject;
+
+    protected GameObject bonusObject;
+
+    public int selectedAdjutantIndex = -1;
+
+    public int selectedSkillIndex = -1;
+
+    public int targetEnemyIndex = -1;
+
+    public int targetAdjutantIndex = -1;
+
+    protected GameObject chatObject;
+
+    public static int reviveCount = 0;
+
+    public static int continueCount = 0;
+
+    public static ArrayList rewardList = new ArrayList();
+
+    public static float totalDamage = 0f;
+
+    public static float totalReceivedDamage = 0f;
+
+    public static bool isRetry = false;
+
+    private float pauseTime;
+
+    protected string stageName = string.Empty;
+
+    protected string stageDesc = string.Empty;
+
+    protected string bgmName = string.Empty;
+
+    public bool isGameOver;
+
+    public stAdjutant[] adjutantInfos = new stAdjutant[5];
+
+    public bool isAutoSkill;
+
+    public bool canAutoPlay;
+
+    protected bool isAutoPlaying;
+
+    public Human myHuman;
+
+    public Human enemyHuman;
+
+    protected EAutoPlayType autoPlayType;
+
+    public float autoPlayTime;
+
+    public static int playCount = 0;
+
+    public static bool isClear = false;
+
+    public static bool isFail = false;
+
+    public static bool isReplay = false;
+
+    public Vector3 spawnPosition;
+
+    public Vector3[] spawnPositions;
+
+    protected ArrayList spawnList;
+
+    protected ScenarioMode scenarioMode;
+
+    private stStage stage;
+
+    protected MobWave mobWave;
+
+    public AdjutantWave adjutantWave;
+
+    public MobRaid mobRaid;
+
+    public DominionPlay dominionPlay;
+
+    public DominionRevolt dominionRevolt;
+
+    public DominionInvasion dominionInvasion;
+
+    public PVPRealTime pvpRealTime;
+
+    public TutorialMode tutorialMode;
+
+    public AdjutantBattle adjutantBattle;
+
+    public HerosGate herosGate;
+
+    public GuildWarBattle guildWarBattle;
+
+    private float resultTime;
+
+    private bool isResultShown;
+
+    private bool isResultSent;
+
+    protected NGUIDominionLootingStart lootingStart;
+
+    public GameObject lootingStartPrefab;
+
+    private bool isLootingStarted;
+
+    public float gameSpeed;
+
+    private float waitTime;
+
+    private float waitDuration;
+
+    protected float endTime;
+
+    public bool isEnd;
+
+    protected bool isWin;
+
+    protected bool isLose;
+
+    private bool isDraw;
+
+    protected float hpRate;
+
+    protected float enemyHpRate;
+
+    protected float lastHpRate;
+
+    protected NGUIAdjutantPVPGameUI adjutantPVPGameUI;
+
+    private int adjutantPVPTurn;
+
+    public GameObject TargetMarker => targetMarker;
+
+    public NGUIWidget ui;
+
+    private NGUIMessageBox messageBox;
+
+    private NGUIEventPopup eventPopup;
+
+    private NGUIMessageBox exitMessageBox;
+
+    private UIButton lastButton;
+
+    private Shader originalShader;
+
+    private TweenShake tweenShake;
+
+    private Color originalColor;
+
+    protected Dictionary<string, Material> materials = new Dictionary<string, Material>();
+
+    public stResultScenario resultScenario;
+
+    protected string resultMessage = string.Empty;
+
+    private int resultStep;
+
+    private float resultStepTime;
+
+    private bool isLevelUp;
+
+    private int prevLevel;
+
+    private int prevExp;
+
+    private int maxLevel;
+
+    protected float gainedExpRate;
+
+    protected float expAnimTime;
+
+    protected float goldAnimTime;
+
+    protected float rewardAnimTime;
+
+    protected NGUIRevoltGameResult revoltResult;
+
+    protected NGUITutorialResult tutorialResult;
+
+    protected bool isResultOpened;
+
+    private int resultCount;
+
+    private bool isResultAnimating;
+
+    protected NGUIAdjutantPVPResult.stAdjutantPVPResultData adjutantPVPResultData;
+
+    protected int rewardGold;
+
+    protected int rewardExp;
+
+    protected int rewardJewel;
+
+    protected int rewardHonor;
+
+    protected int rewardPoint;
+
+    protected int rankPoint;
+
+    protected int prevRankPoint;
+
+    private EResultState resultState;
+
+    private NGUIMessageBox resultMessageBox;
+
+    public ScenarioMode CurrentScenario => scenarioMode;
+
+    protected string rankMessage = string.Empty;
+
+    public bool IsPaused
+    {
+        get
+        {
+            return isPaused;
+        }
+        set
+        {
+            isPaused = value;
+        }
+    }
+
+    protected bool isPaused;
+
+    protected Vector3 bossContainerPosition;
+
+    private bool isDisconnected;
+
+    public int player01Hp;
+
+    public int player02Hp;
+
+    protected UILabel player01HpLabel;
+
+    protected UILabel player02HpLabel;
+
+    public EscortWagon escortWagon;
+
+    protected NGUIMiniProgressBar miniProgressBar;
+
+    public CartTrigger cartTrigger;
+
+    protected GameCutScene gameCutScene;
+
+    protected DialogScene dialogScene;
+
+    protected bool isCutScenePlaying;
+
+    protected bool isDialogPlaying;
+
+    public int escortStep;
+
+    private string guildName;
+
+    private string enemyGuildName;
+
+    protected Vector3 wagonStartPosition = Vector3.zero;
+
+    private float escortDelay = 3f;
+
+    protected bool[] checkPoints = new bool[4];
+
+    protected int currentCheckPoint = -1;
+
+    private Stack<TKPopup> popupStack = new Stack<TKPopup>();
+
+    /// <summary>
+    /// Runs once when the scene object loads. It publishes this object as the static instance,
+    /// resets the per-battle static counters and hides the HUD parts that each mode turns on again
+    /// later. The static totals outlive the scene, so if they were not zeroed here a new battle
+    /// would start with the previous battle's damage, gold and experience.
+    /// </summary>
+    public override void Awake()
+    {
+        DataManager.DebugLog("GamePlayScene Awake");
+        currentScene = E_SCENE.eSCENE_GAME_PLAY;
+        // Set before the mode UI is built, because other components reach the scene through this
+        // static instance.
+        GamePlayScene.instance = this;
+        // Holds exactly two companion slots. Code that indexes adjutants must stay within 0 and 1.
+        adjutants = new Adjutant[2];
+        // These ids come from the string-define table and are kept in statics, so everything that
+        // compares attack, defence and assist types sees the same values during the battle.
+        attackTypeId = DataManager.GetStringDefine("AT_ATTACK");
+        defenceTypeId = DataManager.GetStringDefine("AT_DEFENCE");
+        assistTypeId = DataManager.GetStringDefine("AT_ASSIST");
+        isClear = false;
+        isFail = false;
+        totalDamage = 0f;
+        totalReceivedDamage = 0f;
+        // The counters are obscured integers, so plain zero is converted on assignment.
+        // gainedItemCount and gainedScore are not reset here.
+        gainedGold = 0;
+        gainedExp = 0;
+        // The level table may not be loaded yet. In that case maxLevel keeps its default of zero.
+        if (DataManager.levelTable != null)
+        {
+            maxLevel = DataManager.levelTable.GetMaxLevel();
+        }
+        // The boss container's original position is saved before the container is hidden, so the
+        // boss panel can be put back in place after it is moved or animated.
+        bossContainerPosition = ui.BossContainer.transform.position;
+        ui.BossContainer.gameObject.SetActive(value: false);
+        InitGameButtons();
+        NGUITools.SetActive(ui.deathBlowButtonPlace.gameObject, state: false);
+        NGUITools.SetActive(ui.scenarioStartFxContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.battleInfoContainer.gameObject, state: false);
+        if (ui.AdjutantWaveStageNameLabel != null)
+        {
+            NGUITools.SetActive(ui.AdjutantWaveStageNameLabel.gameObject, state: false);
+        }
+        // The rebirth price is always shown with the ruby icon. If the texture is missing at this
+        // resource path, Resources.Load returns null and the icon shows empty.
+        string texturePath = "Images/UI/New/UI_Common_icon_Ruby";
+        ui.rebirthPriceTexture.mainTexture = Resources.Load<Texture2D>(texturePath);
+        if (CharacterStatsObserver.Instance != null)
+        {
+            // Character-state checks are turned off for the whole battle. They are turned on again
+            // elsewhere.
+            CharacterStatsObserver.Instance.EnableCheckChracterState(value: false);
+        }
+        if (Singleton<GPGSManager>.Instance != null)
+        {
+            // Achievement checks are paused during play. OnEnable pauses them again and OnDisable
+            // resumes them, so each enable and disable cycle stays balanced.
+            Singleton<GPGSManager>.Instance.EnableCheckAchievement(bActive: false);
+        }
+        if (ui.accountContainer != null)
+        {
+            NGUITools.SetActive(ui.accountContainer.gameObject, state: false);
+        }
+        // The HP labels are looked up by child name. If a child is renamed, its label field stays
+        // null, and code that writes to it must check for null first.
+        Transform transform = ui.PVPPlayer01HP.transform.FindChild("HpLabelPlayer01");
+        if (transform != null)
+        {
+            player01HpLabel = transform.GetComponent<UILabel>();
+        }
+        Transform transform2 = ui.PVPPlayer02HP.transform.FindChild("HpLabelPlayer02");
+        if (transform2 != null)
+        {
+            player02HpLabel = transform2.GetComponent<UILabel>();
+        }
+    }
+
+    /// <summary>
+    /// Connects the tutorial manager to this scene while the scene is active. This uses Unity's
+    /// bool conversion, so a destroyed manager counts as absent.
+    /// </summary>
+    private void OnEnable()
+    {
+        if (Singleton<TutorialUIManager>.Instance)
+        {
+            Singleton<TutorialUIManager>.Instance.gamePlayScene = this;
+        }
+        if (Singleton<GPGSManager>.Instance != null)
+        {
+            Singleton<GPGSManager>.Instance.EnableCheckAchievement(bActive: false);
+        }
+    }
+
+    /// <summary>
+    /// Undoes what OnEnable set up: it clears the tutorial back-reference and turns achievement
+    /// checks back on once the battle screen is gone.
+    /// </summary>
+    private void OnDisable()
+    {
+        if (Singleton<TutorialUIManager>.Instance)
+        {
+            Singleton<TutorialUIManager>.Instance.gamePlayScene = null;
+        }
+        if (Singleton<GPGSManager>.Instance != null)
+        {
+            Singleton<GPGSManager>.Instance.EnableCheckAchievement(bActive: true);
+        }
+    }
+
+    /// <summary>
+    /// Clears the shared scratch values and drops the mode handlers so that nothing from this
+    /// battle carries into the next scene. Only the live duel and tutorial handlers have their own
+    /// teardown called before their reference is dropped.
+    /// </summary>
+    protected void OnDestroy()
+    {
+        for (int i = 0; i < DataManager.tempValues.Length; i++)
+        {
+            DataManager.tempValues[i] = 0;
+        }
+        scenarioMode = null;
+        mobWave = null;
+        mobRaid = null;
+        adjutantWave = null;
+        if (pvpRealTime != null)
+        {
+            pvpRealTime.OnDestroy();
+        }
+        pvpRealTime = null;
+        if (tutorialMode != null)
+        {
+            tutorialMode.OnDestroy();
+        }
+        tutorialMode = null;
+        // Both looping sound channels are stopped, because otherwise they would keep playing after
+        // the scene is gone.
+        MainController.soundManager.StopLoop1Sound();
+        MainController.soundManager.StopLoop2Sound();
+        // A move into the dialog scene keeps the live duel connection and room id. Any other next
+        // scene disconnects and resets the duel type to 0 and the room id to empty.
+        if (MainController.nextScene != E_SCENE.eSCENE_DIALOG)
+        {
+            MainController.networkManager.DisconnectPVP();
+            PVPRealTime.pvpType = 0;
+            DataManager.pvpRoomId = string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// Sets up story stages. This is the only mode that shows the auto-replay panel, and only when
+    /// auto-replay is switched on.
+    /// </summary>
+    private void InitUIScenario()
+    {
+        scenarioMode = new ScenarioMode();
+        scenarioMode.Init(this);
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.DominionContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: true);
+        NGUITools.SetActive(ui.GoldConatiner.gameObject, state: true);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: false);
+        // The chat button is hidden during the tutorial. This line assumes the TutorialUIManager
+        // singleton exists.
+        NGUITools.SetActive(ui.ChatButton.gameObject, !Singleton<TutorialUIManager>.Instance.IsTutorial());
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);
+        if (DataManager.autoReplay.isEnabled)
+        {
+            NGUITools.SetActive(ui.autoReplayContainer.gameObject, state: true);
+            // The localized template receives the current count and the maximum count as arguments
+            // {0} and {1}, for example 3 and 10.
+            ui.autoReplayUI.stateLabel.text = string.Format(DataManager.TEXT("Auto Battle Count"), DataManager.autoReplay.currentCount, DataManager.autoReplay.maxCount);
+            ShowAutoReplayState(show: true);
+        }
+        // canAutoPlay must be true and autoPlayType must be NONE before the simulated click.
+        // OnClickAutoPlay works out the next state from these two values, so changing this order
+        // changes which auto-play state the stage opens in.
+        canAutoPlay = true;
+        autoPlayType = EAutoPlayType.NONE;
+        OnClickAutoPlay(null);
+    }
+
+    /// <summary>
+    /// Sets up territory raids. Pause, gold and auto-replay are hidden, and auto-play is locked
+    /// off.
+    /// </summary>
+    private void InitUIDominion()
+    {
+        dominionPlay = new DominionPlay();
+        dominionPlay.Init(this);
+        // The land index, stage id and owner come from DataManager and must be filled in before
+        // this scene loads.
+        dominionPlay.SetDominionPlayInfo(DataManager.dominionInfo.landIndex, DataManager.dominionStageId, DataManager.dominionInfo.ownerId);
+        SetStageInfo();
+        // autoPlayLevel is set to 2 even though auto-play is disabled just below. The value is
+        // kept for code that reads it later.
+        autoPlayLevel = 2;
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.DominionContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: false);
+        NGUITools.SetActive(ui.GoldConatiner.gameObject, state: false);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+        // The owner name and loot gold come from the static looting target. The {0:n0} format adds
+        // group separators, so 12345 is shown as "12,345".
+        ui.DominionNameLabel.text = string.Format(DataManager.TEXT("{0}'s Dominion"), DominionLootingScene.targetInfo.ownerName);
+        ui.DominionLootGoldLabel.text = string.Format("{0:n0}", DominionLootingScene.targetInfo.lootGold);
+        canAutoPlay = false;
+        isAutoPlaying = false;
+        EnableAutoPlayButton(EAutoPlayType.NONE);
+    }
+
+    /// <summary>
+    /// Sets up revolts. This matches the raid setup except that the pause button stays visible.
+    /// </summary>
+    private void InitUIRevolt()
+    {
+        dominionRevolt = new DominionRevolt();
+        dominionRevolt.Init(this);
+        dominionRevolt.SetDominionPlayInfo(DataManager.dominionInfo.landIndex, DataManager.dominionStageId, DataManager.dominionInfo.ownerId);
+        SetStageInfo();
+        autoPlayLevel = 2;
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.DominionContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: true);
+        NGUITools.SetActive(ui.GoldConatiner.gameObject, state: false);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+        ui.DominionNameLabel.text = string.Format(DataManager.TEXT("{0}'s Dominion"), DominionLootingScene.targetInfo.ownerName);
+        ui.DominionLootGoldLabel.text = string.Format("{0:n0}", DominionLootingScene.targetInfo.lootGold);
+        canAutoPlay = false;
+        isAutoPlaying = false;
+        EnableAutoPlayButton(EAutoPlayType.NONE);
+    }
+
+    /// <summary>
+    /// Sets up invasions. Unlike raids, this mode uses the duel container and the battle-info panel
+    /// instead of the story HUD, and it does not call SetDominionPlayInfo.
+    /// </summary>
+    private void InitUIInvasion()
+    {
+        dominionInvasion = new DominionInvasion();
+        dominionInvasion.Init(this);
+        SetStageInfo();
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.DominionContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PVPContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: false);
+        NGUITools.SetActive(ui.GoldConatiner.gameObject, state: false);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+        NGUITools.SetActive(ui.AutoPlayButton.gameObject, state: false);
+        NGUITools.SetActive(ui.stageInfoContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.battleInfoContainer.gameObject, state: true);
+        ui.DominionNameLabel.text = string.Format(DataManager.TEXT("{0}'s Dominion"), DominionLootingScene.targetInfo.ownerName);
+        ui.DominionLootGoldLabel.text = string.Format("{0:n0}", DominionLootingScene.targetInfo.lootGold);
+        canAutoPlay = false;
+        isAutoPlaying = false;
+        EnableAutoPlayButton(EAutoPlayType.NONE);
+    }
+
+    /// <summary>
+    /// Sets up monster waves. Auto-play state and the chat button are not changed here, so they
+    /// keep whatever state they had from earlier setup.
+    /// </summary>
+    private void InitUIMobWave()
+    {
+        mobWave = new MobWave();
+        mobWave.Init(this);
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.DominionContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: true);
+        NGUITools.SetActive(ui.GoldConatiner.gameObject, state: false);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+    }
+
+    /// <summary>
+    /// Sets up monster raids. The give-up button and every companion slot are shown here.
+    /// </summary>
+    private void InitUIMobRaid()
+    {
+        mobRaid = new MobRaid();
+        mobRaid.Init(this);
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.DominionContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: false);
+        NGUITools.SetActive(ui.GoldConatiner.gameObject, state: false);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+        NGUITools.SetActive(ui.stageInfoContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.battleInfoContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.GiveUpButton.gameObject, state: true);
+        NGUITools.SetActive(ui.ChatButton.gameObject, !Singleton<TutorialUIManager>.Instance.IsTutorial());
+        EnableAutoPlayButton(EAutoPlayType.NONE);
+        var adjutantContainer = ui.AdjutantContainer;
+        for (int i = 0; i < adjutantContainer.Length; i++)
+        {
+            adjutantContainer[i].gameObject.SetActive(value: true);
+        }
+    }
+
+    /// <summary>
+    /// Sets up companion waves. The controls and the auto-play button are hidden, and the HP
+    /// container is looked up by name in the whole scene. If no object with that name exists, the
+    /// lookup returns null and nothing is hidden.
+    /// </summary>
+    public void InitUIAdjutantWave()
+    {
+        adjutantWave = new AdjutantWave();
+        adjutantWave.Init(this);
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.DominionContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.GoldConatiner.gameObject, state: false);
+        NGUITools.SetActive(ui.AutoPlayButton.gameObject, state: false);
+        NGUITools.SetActive(ui.ContolContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: true);
+        NGUITools.SetActive(ui.ChatButton.gameObject, state: true);
+        GameObject gameObject = GameObject.Find("UIHPContainer");
+        if (gameObject != null)
+        {
+            NGUITools.SetActive(gameObject, state: false);
+        }
+        EnableAutoPlayButton(EAutoPlayType.HIDE);
+    }
+
+    /// <summary>
+    /// Sets up live duels. The rotation is reset and the duel UI is built before the duel handler
+    /// initializes, since the handler may use that UI.
+    /// </summary>
+    private void InitUIPVPReal()
+    {
+        SelectDominionScene3D.rotateAngle = 0f;
+        InitPVPUI();
+        pvpRealTime = new PVPRealTime();
+        pvpRealTime.Init(this);
+        NGUITools.SetActive(ui.AutoPlayButton.gameObject, state: true);
+        NGUITools.SetActive(ui.AutoPlayFXContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: false);
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+        canAutoPlay = false;
+        isAutoPlaying = false;
+        // Duel types 2 and 3 hide the auto-play button completely. Every other duel type shows it
+        // in the NONE state.
+        if (PVPRealTime.pvpType == 2 || PVPRealTime.pvpType == 3)
+        {
+            EnableAutoPlayButton(EAutoPlayType.HIDE);
+        }
+        else
+        {
+            EnableAutoPlayButton(EAutoPlayType.NONE);
+        }
+    }
+
+    /// <summary>
+    /// Sets up the tutorial. Chat and auto-play are always hidden, but gold stays visible.
+    /// </summary>
+    private void InitUITutorial()
+    {
+        tutorialMode = new TutorialMode();
+        tutorialMode.Init(this);
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.DominionContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: true);
+        NGUITools.SetActive(ui.ChatButton.gameObject, state: false);
+        NGUITools.SetActive(ui.GoldConatiner.gameObject, state: true);
+        NGUITools.SetActive(ui.AutoPlayButton.gameObject, state: false);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+        canAutoPlay = false;
+        isAutoPlaying = false;
+        EnableAutoPlayButton(EAutoPlayType.HIDE);
+    }
+
+    /// <summary>
+    /// Sets up companion battles. Init is not called on this handler. The battle UI component is
+    /// taken from its container, and if it is missing the component lookup returns null.
+    /// </summary>
+    private void InitUIAdjutantBattle()
+    {
+        adjutantBattle = new AdjutantBattle();
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.DominionContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: false);
+        NGUITools.SetActive(ui.GoldConatiner.gameObject, state: false);
+        NGUITools.SetActive(ui.AutoPlayButton.gameObject, state: false);
+        NGUITools.SetActive(ui.ContolContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.ChatButton.gameObject, state: false);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+        ui.adjutantPVPGameUI = ui.AdjutantPVPContainer.GetComponent<NGUIAdjutantPVPGameUI>();
+        canAutoPlay = false;
+        isAutoPlaying = false;
+        EnableAutoPlayButton(EAutoPlayType.HIDE);
+    }
+
+    /// <summary>
+    /// Sets up hero gates. Auto-play is turned on at level 1 using the same simulated-click
+    /// sequence as story stages. The visibility of the other containers is left unchanged.
+    /// </summary>
+    private void InitUIHerosGate()
+    {
+        herosGate = new HerosGate();
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+        NGUITools.SetActive(ui.AutoPlayButton.gameObject, state: true);
+        NGUITools.SetActive(ui.AutoPlayFXContainer.gameObject, state: true);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: true);
+        autoPlayLevel = 1;
+        canAutoPlay = true;
+        autoPlayType = EAutoPlayType.NONE;
+        OnClickAutoPlay(null);
+    }
+
+    /// <summary>
+    /// Sets up guild wars. Every standard panel is hidden, the guild war container included, and
+    /// InitGuildWarUIDetail decides what gets shown afterwards.
+    /// </summary>
+    private void InitUIGuildWar()
+    {
+        guildWarBattle = new GuildWarBattle();
+        guildWarBattle.Init(this);
+        NGUITools.SetActive(ui.SenarioContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.DominionContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.PauseButton.gameObject, state: false);
+        NGUITools.SetActive(ui.GoldConatiner.gameObject, state: false);
+        NGUITools.SetActive(ui.AutoPlayButton.gameObject, state: false);
+        NGUITools.SetActive(ui.ContolContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.ChatButton.gameObject, state: false);
+        NGUITools.SetActive(ui.AdjutantPVPContainer.gameObject, state: false);
+        NGUITools.SetActive(ui.autoReplayUI.autoReplayBtn.gameObject, state: false);
+        NGUITools.SetActive(ui.GuildWarContainer.gameObject, state: false);
+        InitGuildWarUIDetail();
+    }
+}

@@ -1,0 +1,890 @@
+using UnityEngine;
+using System.Collections;
+
+//
+// Structure define 
+//
+public enum E_SCENE
+{
+	eSCENE_NONE			= 0,
+	eSCENE_TITLE		= 1,
+	eSCENE_CREATE_PLAYER	= 2,
+	eSCENE_LOBBY		= 3,
+	eSCENE_GAME_PLAY	= 4,
+    eSCENE_SELECT_BATTLE = 5,
+    eSCENE_OPTION = 6,
+    eSCENE_HEROES = 7,
+    eSCENE_LOADING = 8,
+    eSCENE_SELECT_MAP = 9,
+    eSCENE_INVEN = 10,
+    eSCENE_UPGRADE_RESULT = 11,
+    eSCENE_STAGE_INFO = 12,
+    eSCENE_SELECT_ADJUTANT = 13,
+    eSCENE_DOMINION_MAIN = 14,
+    eSCENE_DOMINION_TERRITORY = 15,
+    eSCENE_ADJUTANT_FUSION = 16,
+    eSCENE_DIALOG = 17,
+    eSCENE_GAMBLE = 18,
+    eSCENE_GAME_RESULT = 19,
+    eSCENE_SKILL = 20,
+    eSCENE_SHOP = 21,
+    eSCENE_DOMINION_MANAGEMENT = 22,
+    eSCENE_DOMINION_LOOTING = 23,
+    eSCENE_PVP = 24,
+    eSCENE_SELECT_DOMINION = 25,
+    eSCENE_FRIEND = 26,
+    eSCENE_VISIT = 27,
+    eSCENE_ADJUTENT_BOOK = 28,
+    eSCENE_ADJUTENT_PVP = 29,
+    eSCENE_PVP_HEROES = 30,
+    eSCENE_GUILD = 31,
+    eSCENE_GUILD_WAR_TACTICS = 32,
+    eSCENE_GUILD_WAR_BATTLE = 33,
+    eSCENE_GUILD_DOMINION = 34,
+    eSCENE_CUTSCENE = 35,
+    /// <summary>
+    /// The trailing comma is legal C#, so a new member can go after this line without editing it.
+    /// </summary>
+    eSCENE_GUILDWARFIELD = 36,
+}
+
+public enum E_VIEWTYPE
+{
+    eVIEW_QUATER = 0,
+    eVIEW_BACK = 1,
+    eVIEW_SIDE = 2,
+}
+
+public enum eBUTTON_STYLE
+{
+	eBTN_CLICK		   	= 0,
+	eBTN_RELEASE	   	= 1,
+	eBTN_PRESS		   	= 2,
+	eBTN_ON_OFF		   	= 3
+}
+
+/// <summary>
+/// The first three values are scene-stack operations; MSG_DOWNLOAD_ERROR shares the same numbering,
+/// so 3 must stay distinct from them.
+/// </summary>
+public enum eMESSAGE
+{
+	eMSG_CHANGE_SCENE	= 0,
+	eMSG_PUSH_SCENE		= 1,
+	eMSG_POP_SCENE		= 2,
+    MSG_DOWNLOAD_ERROR	= 3
+}
+
+/// <summary>
+/// Holding an AudioSource makes this struct carry a Unity reference; a copy shares the same source
+/// object, while its name, volume and pitch are copied separately.
+/// </summary>
+public struct soundSource
+{
+    public string m_Name;
+    public float m_Volume;
+    public float m_Pitch;
+    public AudioSource m_Source;
+}
+
+public struct stAccountExp
+{
+    public int m_Level;
+    public int m_Exp;
+    public int m_TotalExp;
+}
+
+public struct stAchievementBasic
+{
+    public int m_Id;
+    public string m_Title;
+    public string m_Desc;
+    public int m_Type;
+    public int m_Goal;
+    public int m_RewardCount;
+    public string m_RewardType;
+    public string m_Icon;
+    public string m_Category;
+    public string m_Condition;
+    public string m_Link;
+    public int m_Order;
+    public int m_NextId;
+}
+
+public struct stAchievementData
+{
+    public int m_Id;
+    public int m_Count;
+    public int m_Step;
+    public bool m_IsReward;
+}
+
+public struct stAttendEventAccum
+{
+    public int m_Id;
+    public string m_Title;
+    public int m_Day;
+    public string m_RewardType;
+    public int m_RewardId;
+    public int m_RewardCount;
+    public string m_Icon;
+    public int m_StartDay;
+    public int m_EndDay;
+}
+
+public struct stAttendRewardBasic
+{
+    public int m_Type;
+    public int m_Day;
+    public string m_RewardType;
+    public int m_RewardId;
+    public int m_RewardCount;
+    public string m_Desc;
+
+    /// <summary>
+    /// MAX equals the count of real attend types, 4, so it can size arrays indexed by EAttendType
+    /// as long as it stays last.
+    /// </summary>
+    public enum EAttendType
+    {
+        ONCE = 0,
+        NORMAL = 1,
+        NEW = 2,
+        COMBACK = 3,
+        MAX = 4,
+    }
+}
+
+public struct stAttentEvent
+{
+    public int m_Id;
+    public string m_Title;
+    public int m_Day;
+    public string m_RewardType;
+    public string m_RewardName;
+    public int m_RewardId;
+    public int m_RewardCount;
+    public string m_Icon;
+    public int m_StartDay;
+    public int m_EndDay;
+}
+
+public struct stBattleModeInfoData
+{
+    public int m_Id;
+    public string m_Name;
+    public string m_Type;
+    public string m_Desc;
+    public string m_Icon;
+    public int m_Scene;
+}
+
+/// <summary>
+/// The three arrays are parallel: index i in m_BuffType, m_BuffTarget and m_BuffValue describes one
+/// buff, and MAX_COUNT gives their intended length of 10.
+/// </summary>
+public struct stCorpsBuff
+{
+    public const int MAX_COUNT = 10;
+    public int m_Id;
+    public string m_Name;
+    public int m_Level;
+    public string[] m_BuffType;
+    public int[] m_BuffTarget;
+    public float[] m_BuffValue;
+}
+
+public struct stCorpsLandBuff
+{
+    public int m_Id;
+    public string m_Name;
+    public int m_Level;
+    public int m_Value;
+    public int m_Count;
+    public int m_Type;
+    public string m_Desc;
+}
+
+public struct stCorpsWarWinReward
+{
+    public int m_Id;
+    public string m_Title;
+    public int m_RankMin;
+    public int m_RankMax;
+    public string m_Reward1Type;
+    public int m_Reward1Id;
+    public int m_Reward1Count;
+    public string m_Reward2Type;
+    public int m_Reward2Id;
+    public int m_Reward2Count;
+}
+
+public struct stCouponEventData
+{
+    public int m_Id;
+    public string m_Code;
+    public int m_Type;
+    public int m_RewardId;
+    public int m_RewardCount;
+    public int m_Limit;
+    public string m_Desc;
+    public bool m_Used;
+    public int m_UseCount;
+}
+
+public struct stCutscene
+{
+    public int m_Id;
+    public int m_StageId;
+    public int m_Order;
+    public string m_SceneName;
+    public string m_Trigger;
+    public string m_Desc;
+}
+
+/// <summary>
+/// m_Items is an array reference, so copying a stDialog shares its items instead of duplicating
+/// them.
+/// </summary>
+public struct stDialog
+{
+    public string m_Name;
+    public string m_Speaker;
+    public string m_Portrait;
+    public stDialogItem[] m_Items;
+}
+
+public struct stDialogItem
+{
+    public int m_Index;
+    public string m_Speaker;
+    public string m_Text;
+}
+
+/// <summary>
+/// Value type with array fields: a copy gets its own gold, ruby and exp counts but shares the
+/// arrays.
+/// </summary>
+public struct stRewardResult
+{
+    // 얻은코인
+    public int m_Gold;
+
+    // 얻은 루비
+    public int m_Ruby;
+    // 얻은 경험치
+    public int m_AddExp;
+    public int m_EventKillMobCount;
+
+    /// <summary>
+    /// The three arrays below are parallel by index: entry i gives the name, value and gold of one
+    /// key.
+    /// </summary>
+    public int m_AddNormalKey;
+    public string[] m_AddNormalKeyName;//loc
+    public int[] m_AddNormalKeyValue;
+    public int[] m_AddNormalKeyGold;
+}
+
+public struct stRankData
+{
+    public string m_Name;
+    public int m_Index;
+    public float m_Tattle;
+    public string m_GuildName;
+    public int m_Top20Level;
+    public string m_GuildUID;
+    public string m_HeroUID;
+    public int m_HeroIndex;
+    public int m_HeroLevel;
+    public int m_HeroTier;
+    public int m_picLevel;
+    public int m_title;
+    public System.Collections.ArrayList m_Equip;
+    public int m_InfluencePoint;
+    public string m_WinningStreak;
+    public int m_DropIndex;
+    public int m_ScoreBoardIndex;
+    public int m_GuardianIndex;
+}
+
+public struct stRankingReward
+{
+    public int id;
+    public int rank_min;
+    public int rank_max;
+    public int item_1;
+    public int item_1_count;
+    public int item_2;
+    public int item_2_count;
+    public string main_title;
+
+}
+
+/// <summary>
+/// The load constants are not ordered as their names suggest: SERVER_NORMALLOAD is 400 and
+/// SERVER_SMOOTHLOAD is 500.
+/// </summary>
+public struct stServerList
+{
+	public string m_ServerName;
+	public string m_ServerIP;
+    public int m_MaxLoad;
+    public int m_CurrentLoad;
+    public int m_ServerID;
+
+    //
+    // Const
+    //
+    public const int SERVER_HIGHLOAD = 3000;
+    public const int SERVER_NORMALLOAD = 400;
+    public const int SERVER_SMOOTHLOAD = 500;
+}
+
+public struct stRealGameServer
+{
+    public string m_ServerIP;
+    public int m_Port;
+}
+
+public struct stReview
+{
+    public int m_Id;
+    public string m_Title;
+    public int m_Level;
+    public int m_Count;
+    public string m_Text;
+    public string m_Url;
+}
+
+/// <summary>
+/// m_Type takes TYPE_WORLD (0) or TYPE_HERO (1) to pick the spawn reference.
+/// </summary>
+public struct stMobPosition
+{
+	// 소환에 사용될 기준
+	public const int TYPE_WORLD 		= 0;
+	public const int TYPE_HERO			= 1;
+	
+	public int		m_Type;		
+	public string	m_Name;
+	public Vector3	m_Pos;
+    public Vector3  m_Rotation;
+
+    // 해당 맵에 몹 갯수
+    public int m_Count;
+    public int m_RespawnTime;
+    public float m_SpawnDelay;
+    public int m_SpawnCount;
+}
+
+/// <summary>
+/// mList is untyped and null in a default instance.
+/// </summary>
+public struct stMobGroup
+{
+    public int m_Idx;
+    public int m_Num; // 몹 인덱스
+    public bool m_UseGroup;
+
+
+    public System.Collections.ArrayList mList;
+}
+
+public struct stKillMob
+{
+    public string m_MobName;
+    public int m_Count;
+}
+
+public struct stMount
+{
+    public int m_Id;
+    public string m_Name;
+    public string m_ModelName;
+    public int m_Grade;
+    public int m_Level;
+    public int m_Price;
+    public int m_Hp;
+    public int m_Attack;
+    public int m_Defense;
+    public float m_Speed;
+    public float m_Scale;
+    public float m_Height;
+}
+
+public struct stSkillEffect
+{
+	public int      mEffectID;
+	public int		mTargetCamp;
+	
+	public bool		mIsMiddle;
+	public float	mEffectRange;
+	public float	mIncreaseCriticalPercent;
+	public float	mDamageRange;
+	
+	public float	mStayTime;
+	
+	public FXScript[] m_FX;
+	public string		mStrVal;
+};
+
+public struct stItemDrop
+{
+    public int mLevel;
+    public string mDropList;
+    public int mGoldValue;
+};
+
+
+/// <summary>
+/// MAX_COUNT of 3 bounds the parallel arrays below, so index i of m_MobPositionName, m_MobName,
+/// m_MobLevel and m_Count describes one wave slot.
+/// </summary>
+public struct stAdjutantMobWaveData
+{
+    public const int MAX_COUNT = 3;
+    public const int LEVEL_COUNT = 5;
+    public int m_StageId;
+    public string m_Name;
+    public int m_Add;
+    public string mDropList;
+    public string[] m_MobPositionName;
+    public string[] m_MobName;
+    public int[] m_MobLevel;
+    public int[] m_Count;
+};
+
+public struct stHerosGate
+{
+    public string mName;
+    public int m_BonusCrystal;
+    public string m_DungeonImg;
+    public int m_Map_id;
+    public int m_Region_id;
+    public int m_Stage_id;
+    public string m_StageType;
+    public string m_Stagename;//loc
+    public int m_Star_Condition_Time;
+    public string m_Star_Condition_Type;
+    public string m_AddMobFile;  // 추가몹 파일
+};
+
+public struct stHerosGateMapRate
+{
+    public string m_Name;
+    public int mChange;
+
+    public int mBarrainNotEquip;
+    public int mBarrainNee;
+    public int mBarrainWood;
+    public int mBarrainMetal;
+    public int mBarrainFire;
+    public int mBarrainNet;
+    public int mBarrainEarth;
+};
+
+/// <summary>
+/// STAT_MAX_COUNT here is 6, while stDominionLandData uses 7; the two are separate constants and
+/// must not be mixed.
+/// </summary>
+public struct stDominionData
+{
+    public const int STAT_MAX_COUNT = 6;
+
+    public int m_Id;
+    public int m_Region;
+    public int m_TotalTax;
+    public int m_Icon;
+
+    public int m_Struct_Nut;         //강도
+    public int m_Struct_Wall;        //성벽
+    public int m_Struct_Tower;       //망루
+
+    public int m_Bairain_Nee;
+    public int m_Bairain_Wood;
+
+    public string[] mModelName;
+    public string m_DamageIndex;
+};
+
+public struct stDominionEvent
+{
+    public const int MAX_COUNT = 4;
+
+    public string m_Name;
+    public string m_Title;
+    public string m_Desc;
+    public int m_Type;
+    public int m_Duration;
+    public string[] m_RewardType;
+    public int[] m_RewardValue;
+    public string m_StartTime;
+    public string m_EndTime;
+}
+
+
+public struct stDominionForge
+{
+    public const int MAX_COUNT = 10;
+
+    public int m_Level;
+
+    public stDominionItemBS[] m_Item;
+};
+
+public struct stDominionItemBS
+{
+    public string m_HeroType;
+    public string m_HeroClassType;
+    public int m_HeroCount;
+    public int m_HeroMaxCount;
+};
+
+
+/// <summary>
+/// The garrison arrays run in parallel up to GARISON_STRUCT_MAX_COUNT, 12: slot i pairs a struct id
+/// with its normal and hero counts.
+/// </summary>
+public struct stDominionLandData
+{
+    public const int STAT_MAX_COUNT = 7;
+
+    public const int GARISON_STRUCT_MAX_COUNT = 12;
+
+    public int m_Id;
+    public int m_Type;
+    public int m_IsStruct;
+    public int m_Type_Id;
+    public int m_DefaultTax;
+    public int[] m_DefaultStat;
+    public Vector2 m_LandPos;
+
+    public string[] m_Garison_StructID;
+    public int[] m_Garison_NormalCount;
+    public int[] m_Garison_HeroCount;
+
+    public string m_ModelName;
+};
+
+/// <summary>
+/// m_ItemId and m_ItemCount pair up by index, with at most MAX_COUNT of 6 entries.
+/// </summary>
+public struct stDonkeyReward
+{
+    public const int MAX_COUNT = 6;
+
+    public string m_Name;
+    public int m_Id;
+    public int m_Level;
+    public int m_Gold;
+    public int m_Ruby;
+    public int m_Exp;
+    public int[] m_ItemId;
+    public int[] m_ItemCount;
+}
+
+public struct stEndPopup
+{
+    public int m_Id;
+    public string m_Title;
+    public string m_Text;
+    public System.DateTime m_StartTime;
+    public System.DateTime m_EndTime;
+}
+
+public struct stEpisode
+{
+    public System.Collections.ArrayList m_Stages;
+    public System.Collections.ArrayList m_Rewards;
+}
+
+public struct stEventPopup
+{
+    public const int MAX_COUNT = 3;
+
+    public int m_Id;
+    public string m_Title;
+    public string m_ImageName;
+    public int[] m_LinkValue;
+    public bool m_IsNew;
+    public bool m_IsShow;
+    public bool m_IsLink;
+    public bool m_IsWeb;
+    public string m_Url;
+    public bool m_IsOnce;
+    public System.DateTime m_StartTime;
+    public System.DateTime m_EndTime;
+}
+
+/// <summary>
+/// The OnClick delegates take the struct by value, so a handler gets a snapshot and changes made in
+/// it do not reach the stored friend entry.
+/// </summary>
+public struct stFriendData
+{
+    public delegate void OnClickAcceptance(stFriendData friendData);
+
+    public delegate void OnClickAdjutantWar(stFriendData friendData);
+    public delegate void OnClickApplication(stFriendData friendData);
+    public delegate void OnClickDelete(stFriendData friendData);
+    public delegate void OnClickGeneralWar(stFriendData friendData);
+    public delegate void OnClickInvite(stFriendData friendData);
+    public delegate void OnClickRefusal(stFriendData friendData);
+    public delegate void OnClickSend(stFriendData friendData);
+    public delegate void OnClickVisit(stFriendData friendData);
+
+    public int m_Level;
+    public string m_Name;
+    public string m_GuildName;
+    public string m_GuildUID;
+    public string m_HeroUID;
+    public int m_HeroIndex;
+    public System.DateTime m_LastLogin;
+    public System.DateTime m_StartTime;
+    public int m_ProfileIndex;
+    public int m_ProfileLevel;
+    public int m_ProfileType; //title
+    public int m_InvitationCount;
+    public bool m_HeartCheck;
+    public OnClickRefusal m_OnClickRefusal;
+    public OnClickDelete m_OnClickDelete;
+    public OnClickVisit m_OnClickVisit;
+    public OnClickSend m_OnClickSend;
+    public OnClickApplication m_OnClickApplication;
+    public OnClickAcceptance m_OnClickAcceptance;
+    public OnClickAdjutantWar m_OnClickAdjutantWar;
+    public OnClickGeneralWar m_OnClickGeneralWar;
+    public OnClickInvite m_OnClickInvite;
+}
+
+/// <summary>
+/// The handler gets a copy of the entry that was clicked, so it may read the fields but cannot
+/// update the list through it.
+/// </summary>
+public struct stDominionRankData
+{
+    public delegate void OnClickVisit(stDominionRankData DominionRankData);
+    public string m_userUid;
+    public string m_guildName;
+    public string m_userName;
+    public int m_rank;
+    public int m_userLv;
+    public int m_influencePoint;
+    public OnClickVisit m_visitClicked;
+}
+
+public struct stDominionState
+{
+    // 0 = 황제 , 1 = 점령왕 , 2 = 일반
+    public int mIndex;
+    public int mColorIndex;
+    public int mKingIndex;
+    public int[] mTotalStat;
+    public int mTotalArmy;
+    public int mPropertyIndex; // 선택된 속성 인덱스
+    public int mPropertyNumber; // 선택된 속성 개수
+    public int mLevel; 
+    public string mGuildName;
+
+}
+
+public struct stGuildAttend
+{
+    public int m_Day;
+    public int m_Count;
+    public string m_RewardType;
+    public int m_RewardId;
+    public int m_RewardCount;
+    public string m_Desc;
+}
+
+public struct stGuildBuff
+{
+    public string m_Name;
+    public int m_Level;
+    public string m_Value;
+    public System.DateTime m_EndTime;
+}
+
+public struct stGuildFlag
+{
+    public int m_Id;
+    public int m_Type;
+    public int m_Price;
+    public string m_ImageName;
+}
+
+public struct stKakaoRewardData
+{
+    public int m_Id;
+    public int m_Count;
+    public string m_RewardType;
+    public int m_RewardId;
+    public int m_RewardCount;
+}
+
+public struct stPackageIndex
+{
+    public int m_Id;
+    public int m_Type;
+    public int m_BuyCount;
+    public System.DateTime m_EndTime;
+}
+
+/// <summary>
+/// Both nested enums end with MAX equal to the count of real members, 2 and 4, so they can size
+/// arrays as long as MAX stays last.
+/// </summary>
+public struct stPackageManage
+{
+    public int m_Id;
+    public string m_Name;
+    public string m_ProductId;
+    public bool m_IsBuy;
+
+    public enum E_PACKAGE_CATEGORY
+    {
+        GROWUP = 0,
+        EVENT = 1,
+        MAX = 2,
+    }
+
+    public enum E_PACKAGE_TYPE
+    {
+        GROW = 0,
+        NOJANG = 1,
+        SCOUT = 2,
+        PAY = 3,
+        MAX = 4,
+    }
+}
+
+/// <summary>
+/// m_Items holds the nested stPackmanItem values, with MAX_COUNT giving the intended length of 4.
+/// </summary>
+public struct stPackmanInfo
+{
+    public const int MAX_COUNT = 4;
+
+    public bool m_IsOpen;
+    public System.DateTime m_StartTime;
+    public System.DateTime m_EndTime;
+    public stPackmanItem[] m_Items;
+
+    public struct stPackmanItem
+    {
+        public int m_Step;
+        public int m_Id;
+        public int m_Type;
+        public int m_Count;
+        public int m_Price;
+    }
+}
+
+public struct stPromotionData
+{
+    public int m_Id;
+    public string m_Name;
+    public int m_Type;
+    public int m_Level;
+    public int m_RewardId;
+    public int m_RewardCount;
+    public int m_Price;
+}
+
+public struct stSquadMemberList
+{
+    public int m_Index;
+    public System.Collections.ArrayList m_Members;
+}
+
+public struct stSummonTargetAbility
+{
+    public string m_Name;
+    public int m_Level;
+    public float m_Hp;
+    public float m_Attack;
+    public float m_Defense;
+}
+
+public struct stTalentInfo
+{
+    public string m_Name;
+    public int m_Id;
+    public string m_Desc;
+    public int m_Level;
+    public int m_MaxLevel;
+    public int m_Cost;
+    public int m_Time;
+    public System.DateTime m_StartTime;
+    public System.DateTime m_EndTime;
+}
+
+public struct stTeamBuff
+{
+    public int m_Id;
+    public string m_Name;
+    public string[] m_MemberName;
+    public string[] m_BuffType;
+    public int[] m_BuffValue;
+    public string m_Icon;
+    public string m_Desc;
+    public string m_Condition;
+}
+
+public struct stTroopsItemData
+{
+    public int m_Id;
+    public string m_Name;
+    public string m_Type;
+    public string m_Grade;
+    public string m_Icon;
+    public int m_Level;
+    public string m_Target;
+    public int m_Count;
+    public float m_Attack;
+    public float m_Defense;
+    public float m_Hp;
+    public int m_Duration;
+    public int m_Price;
+    public float m_Speed;
+    public string m_PriceType;
+    public int m_MaxCount;
+    public string m_Effect;
+    public string m_Desc;
+}
+
+/// <summary>
+/// m_Data is embedded by value, so each potion carries its own full copy of the item record.
+/// </summary>
+public struct stTroopsPotion
+{
+    public int m_Id;
+    public string m_Name;
+    public stTroopsItemData m_Data;
+}
+
+public struct stTroopsWeapon
+{
+    public int m_Id;
+    public string m_Name;
+    public stTroopsItemData m_Data;
+}
+
+public struct stTutorialDialog
+{
+    public int m_Id;
+    public int m_Step;
+    public int m_Order;
+    public string m_Text;
+}
+
+public struct stTutorialReward
+{
+    public int m_Id;
+    public string m_RewardType;
+    public string m_RewardName;
+    public string m_Icon;
+    public string m_Desc;
+}

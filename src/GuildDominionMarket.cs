@@ -1,0 +1,277 @@
+using System.Collections.Generic;
+using System;
+using System.Text;
+using UnityEngine;
+using SimpleJSON;
+
+public class GuildDominionMarket : ShopScene
+{
+
+    #region _Enums
+    public enum EShopKind
+    {
+        GUILD,
+        MAX
+    }
+    #endregion _Enums
+
+    #region _Constants
+
+    private const int GUILD_DOMINION_MARKET_NID = 21;
+    private const int GUILD_DOMINION_MARKET_END_NID_NID = 30;
+
+    #endregion _Constants
+
+
+    #region _Methods
+
+    private void Start()
+    {
+        ReloadShopData();
+
+        if (NGUITopContainer.ms_Instance != null)
+        {
+            NGUITopContainer.ms_Instance.Refresh();
+        }
+
+        for (int i = 0; i < (int)EShopKind.MAX; ++i)
+        {
+            EventDelegate.Add(nguiWidget.TabShopToggle[i].onChange, new EventDelegate(this, "OnTabChange"));
+        }
+
+        //한번씩 켰다 다시 끄면서 초기화 시키기 (처음에 스크롤 안되는 문제)
+        for (int i = 0; i < nguiWidget.scrollViewContent.Length; i++)
+        {
+            NGUITools.SetActive(nguiWidget.scrollViewContent[i].gameObject, false);
+            NGUITools.SetActive(nguiWidget.scrollViewContent[i].gameObject, true);
+        }
+
+        MainController.Instance.WEB_GetProductList(OnPurchaseComplete);
+        NGUIWaitScreen.Begin(true);
+        MainController.Instance.SCV_ReqTroopItemList(new DataManager.HttpCallback(this.TroopItemListCallback));
+
+    }
+
+
+
+    protected override void ReloadShopData()
+    {
+        List<object>[] _ShopItemList = new List<object>[nguiWidget.scrollViewContent.Length];
+        foreach (stShopData data in DataManager.m_DicShopList.Values)
+        {
+            if (data.Nid < GUILD_DOMINION_MARKET_NID)
+                continue;
+            else if (data.Nid > GUILD_DOMINION_MARKET_END_NID_NID)
+                continue;
+
+            NGUIShopItemData p = new NGUIShopItemData();
+            p.m_IconName = data.SpriteKey;
+            p.m_ItemName = data.szNameKey;
+            p.m_StoreItemType = data._ShopItemType;
+            p.m_OriginalCost = data.OriginalRESOURCE_Amount;
+            p.m_Price = data.RESOURCE_Amount;
+            p.m_CountText = data.nCountText;
+            p.m_ItemNid = data.nCountText;
+            p.m_ResourceType = data.RESOURCE_Type;
+            p.OnClickPrice = new NGUIShopItemData.OnClickPrice(OnClickPrice);
+
+            if (_ShopItemList[data.Nid - GUILD_DOMINION_MARKET_NID] == null)
+            {
+                _ShopItemList[data.Nid - GUILD_DOMINION_MARKET_NID] = new List<object>();
+            }
+
+            // 기간제 한정 상품이 구매 가능 기간이면 상품 목록에 추가
+            if (IsTimeToSell(data))
+            {
+                _ShopItemList[data.Nid - GUILD_DOMINION_MARKET_NID].Add(p);
+            }
+        }
+
+        for (int i = 0; i < nguiWidget.scrollViewContent.Length; i++)
+        {
+
+            if (_ShopItemList[i] != null)
+            {
+#if UNITY_WEBGL
+                 nguiWidget.scrollViewContent[i].setData(_ShopItemList[i], false, true);
+#else
+                nguiWidget.scrollViewContent[i].setData(_ShopItemList[i], false, true);
+#endif
+            }
+        }
+    }
+
+    protected override void OnTabChange()
+    {
+        for (int i = 0; i < nguiWidget.TabShopToggle.Length; ++i)
+        {
+            if (nguiWidget.TabShopToggle[i] == UIToggle.GetActiveToggle(7))
+            {
+                if (nguiWidget.TabShopToggle[i].value == true)
+                {
+                    EShopKind _kind = (EShopKind)i;
+                    switch (_kind)
+                    {
+                        case EShopKind.GUILD:
+                            {
+                                if (NGUITopContainer.ms_Instance != null)
+                                {
+                                    NGUITopContainer.ms_Instance.SetMode(NGUITopContainer.EMode.GUILD_DOMINION_MARKET);
+                                }
+                            }
+                            break;
+
+
+                        default:
+                            {
+                                if (NGUITopContainer.ms_Instance != null)
+                                {
+                                    NGUITopContainer.ms_Instance.SetMode(NGUITopContainer.EMode.GUILD_DOMINION_MARKET);
+                                }
+                            }
+                            break;
+                    }
+                }
+            }
+        }
+
+        LobbyScene _Lobby = MainController.Instance.GetLobbyScene();
+        if (_Lobby == null && NGUITopContainer.ms_Instance != null)
+        {
+            NGUITools.SetActive(NGUITopContainer.ms_Instance.nguiWidget.optionButton.gameObject, false);
+            NGUITools.SetActive(NGUITopContainer.ms_Instance.nguiWidget.lobbyButton.gameObject, true);
+            NGUITopContainer.ms_Instance.onClickHome = GotoLobby;
+        }
+
+    }
+
+    #region _Call Method
+    public void SetTapToggle(EShopKind a_eKind)
+    {
+        nguiWidget.TabShopToggle[(int)a_eKind].value = true;
+        s_mState = nguiWidget.TabShopToggle[(int)a_eKind].name;
+        Debug.Log("kind=================================" + a_eKind);
+    }
+    public void OnClickHelpBtn()
+    {
+        GameObject _popupRes = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+        GameObject _popupObj = NGUITools.AddChild(gameObject, _popupRes);
+        NGUITextPopup _popup = _popupObj.GetComponent<NGUITextPopup>();
+        _popup.SetText(DataManager.TEXT("CorpsShop tooltip"));
+    }
+    #endregion _Call Method
+
+    #region __Call Methods
+    protected override void OnProcessBuyItemAtStore(int price)
+    {
+        if( !CheckBuyPotionWhenBuyPotion() )
+            return;
+
+        m_nBuyIndex = price;
+        NGUIWaitScreen.Begin(true);
+        MainController.Instance.SCV_BuyItemLandWarStore(price, this.BuyItemLandWarStoreCallback);
+    }
+
+
+
+    private void BuyItemLandWarStoreCallback(WWWProxy a_Result)
+    {
+        NGUIWaitScreen.End();
+        if (a_Result.Error != null)
+        {
+            NGUIWaitScreen.End();
+            DataManager.DebugLog("<color=red>BuyItemAtStoreCallback : Cannot Connect to Server</color>");
+        }
+        else
+        {
+            if (a_Result.isSuccess)
+            {
+                DataManager.DebugLog("BuyItemAtStoreCallback : " + System.Text.Encoding.UTF8.GetString(a_Result.DataBytes));
+
+                JSONNode rootNode = JSON.Parse(a_Result.Text);
+
+                int nValue = int.Parse(rootNode["result"]);
+                DataManager.DebugLog("nValue : " + nValue);
+
+                E_ERROR_TYPE eErrorType = (E_ERROR_TYPE)nValue;
+                if (eErrorType == E_ERROR_TYPE.SUCCESS)
+                {
+                    JSONNode packet = rootNode["data"];
+
+                    if (packet != null)
+                    {
+
+                        ProcessBuyItem(packet);
+
+                        if (packet["troopItem"] != null)
+                        {
+                            MyGuildWarData.ParseSCV_AddTroopItems(packet["troopItem"].AsArray);
+                        }
+
+                    }
+                }
+                else
+                {
+                    NGUIMessageBox.CreateMessageBoxForNetworkError(eErrorType);
+                }
+            }
+        }
+    }
+
+
+    public void TroopItemListCallback(WWWProxy a_Result)
+    {
+        NGUIWaitScreen.End();
+
+        if (a_Result.Error != null)
+        {
+            DataManager.DebugLog("<color=red>TroopItemListCallback : Cannot Connect to Server</color>");
+            return;
+        }
+        else
+        {
+            if (a_Result.isSuccess)
+            {
+                DataManager.DebugLog("TroopItemListCallback : " + System.Text.Encoding.UTF8.GetString(a_Result.DataBytes));
+
+                JSONNode rootNode = JSON.Parse(a_Result.Text);
+
+                int nValue = int.Parse(rootNode["result"]);
+                DataManager.DebugLog("nValue : " + nValue);
+
+                E_ERROR_TYPE eErrorType = (E_ERROR_TYPE)nValue;
+                if (eErrorType == E_ERROR_TYPE.SUCCESS)
+                {
+                    const string TROOP_ITEM_SAVE_FROM_SERVER = "troopItems";
+                    MyGuildWarData.ParseSCV_RefreshTroopItems(rootNode[TROOP_ITEM_SAVE_FROM_SERVER].AsArray);
+                }
+            }
+        }
+        MainController.Instance.RefreshUserMoney();
+    }
+
+
+    private bool CheckBuyPotionWhenBuyPotion()
+    {
+        for (int i = 0; i < 10; ++i)
+        {
+            // 포션상품일 때
+            stTroopsItemData troopsItemData;
+            if ( m_BuyData.m_ItemType[i].Equals("TROOPITEM") &&
+                DataManager.GetCorpsItem(m_BuyData.m_ItemNid[i], out troopsItemData) && 
+                troopsItemData.ITEM_TYPE_Lobby.Equals("EXPENDABLES") && 
+                troopsItemData.TroopItemGroup_Key.Equals("POTION") &&
+                (MyGuildWarData.GetTotalPotionCount() + m_BuyData.m_BuyCount[i] > DataManager.GetETC("CorpsWar", "CorpsWarPotionLimit") ) )
+            {
+                // 구매한계 초과
+                NGUIMessageBox.CreateMessageBox(DataManager.TEXT("Shop"), string.Format(DataManager.TEXT("corpswar potion limite count"), DataManager.GetETC("CorpsWar", "CorpsWarPotionLimit")), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM );
+                return false;
+            }
+        }
+        return true;
+    }
+    #endregion __Call Methods;
+
+    #endregion _Methods
+
+}

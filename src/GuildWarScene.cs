@@ -1,0 +1,227 @@
+using System;
+using System.Collections;
+using SimpleJSON;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GuildWarScene : UIController
+{
+	[Serializable]
+	public class NGUIWidget
+	{
+		public UIRoot uiRoot;
+		public GameObject rankPrefab;
+		public GameObject detailInfoPrefab;
+		public GameObject guildWarRewardPrefab;
+		public GameObject guildWarFieldPrefab;
+		public UIButton readyButton;
+		public UILabel readyLabel;
+	}
+
+	public GuildWarScene.NGUIWidget eid;
+
+	public NGUIGuildRankMode ࢁ;
+
+	private NGUIGuildWarTroopsHeroSelect troopsHeroSelect;
+
+	// Guild Battle Period
+	DateTime GuildWarReadyBegin;
+	DateTime GuildWarReadyEnd;
+	DateTime GuildWarOpenBegin;
+	DateTime GuildWarOpenEnd;
+
+	private Stack<TKPopup> popupStack = new Stack<TKPopup>();
+
+	// Use this for initialization
+	public override void Awake ()
+	{
+		icq = E_SCENE.eSCENE_ADJUTENT_PVP;
+
+		GameObject gameObject = NGUITools.AddChild(eid.uiRoot.gameObject, eid.rankPrefab);
+		ࢁ = gameObject.GetComponent<NGUIGuildRankMode>();
+		ࢁ.SetScene(this);
+
+		InitLocalize();
+	}
+
+	// Use this for initialization
+	void Start ()
+	{
+		eid.detailInfoPrefab = MainController.ࡳ.LoadNGUIPrefab("NGUI_PRF_GuildDetailInfo");
+        eid.guildWarRewardPrefab = MainController.ࡳ.LoadNGUIPrefab("NGUI_PRF_GuildWarReward");
+
+        GuildWarReadyBegin = DataManager.chq["ReadyCorpswar"].cfk;
+        GuildWarReadyEnd = DataManager.chq["ReadyCorpswar"].cfl;
+        GuildWarOpenBegin = DataManager.chq["BeginCorpswar"].cfk;
+        GuildWarOpenEnd = DataManager.chq["BeginCorpswar"].cfl;
+    }
+
+	// Update is called once per frame
+	void Update ()
+	{
+		if (!NGUIWaitScreen.IsWait () && Input.GetKeyDown (KeyCode.Escape)) {
+			// 게임 중에는 ESC 금지!
+            if (ࣅ != null && ࣅ.GetSceneType() == E_SCENE.eSCENE_GUILDWARFIELD)
+            {
+                return;
+            }
+
+            if (popupStack.Count > 0) {
+				OnPopupClose ();
+			} else {
+				OnClickBackButton (null);
+			}
+		}
+
+		if (DataManager.ipe > GuildWarReadyBegin && DataManager.ipe < GuildWarReadyEnd)
+		{
+            // 준비 상태
+            if (eid.readyLabel != null)
+            {
+                eid.readyLabel.ilt = DataManager.TEXT("GuildWar Ready");
+            }
+        }
+		else if (DataManager.ipe > GuildWarOpenBegin && DataManager.ipe < GuildWarOpenEnd)
+		{
+            // 입장 가능
+            if (eid.readyLabel != null)
+            {
+                eid.readyLabel.ilt = DataManager.TEXT("GuildWar Enter");
+            }
+
+            if (eid.readyButton != null)
+            {
+                eid.readyButton.enabled = true;
+            }
+        }
+		else
+		{
+            // 대기 상태
+            if (eid.readyLabel != null)
+            {
+                eid.readyLabel.ilt = DataManager.TEXT("GuildWar Wait");
+            }
+        }
+	}
+
+	public override void SetInfo(int eVALUE)
+	{
+		if (eVALUE == -701)
+		{
+			OnClickReady(null);
+		}
+	}
+
+	public override bool ReturnPrevScene()
+	{
+		if (ࣅ != null)
+		{
+			UIController luiController = ࣅ.GetComponent<UIController>();
+			if (luiController && luiController.GetSceneType() == E_SCENE.eSCENE_GUILDWARFIELD)
+			{
+				NGUITools.SetActive(eid.uiRoot.gameObject, true);
+				UnityEngine.Object.Destroy(ࣅ.gameObject);
+                
+                if (NGUITopContainer.gzv != null)
+                {
+                    NGUITopContainer.gzv.SetMode(NGUITopContainer.EMode.DEFAULT);
+                }
+
+                return true;
+			}
+		}
+		return false;
+	}
+
+	public void OnClickBackButton (GameObject sender)
+	{
+		if (ics == null || !ics.ReturnPrevScene ())
+		{
+			NextScene(E_SCENE.eSCENE_LOBBY, 0);
+		}
+	}
+
+	public void OnClickGuildWarReward ()
+	{
+        if (eid.guildWarRewardPrefab != null)
+        {
+            NGUIGuildWarReward guildWarReward = NGUITools.AddChild(eid.uiRoot.gameObject, eid.guildWarRewardPrefab).GetComponent<NGUIGuildWarReward>();
+            guildWarReward._btnDelegate = (OnPopupClose);
+            popupStack.Push(guildWarReward);
+        }
+	}
+
+	public void OnClickTroopSetting ()
+	{
+		DataManager.DebugLog ("OnClickTroopSetting");
+
+		GameObject gameObject = MainController.ࡳ.LoadNGUIPrefab ("NGUI_PRF_GuildWarTroopsHeroSelect");
+		GameObject child = NGUITools.AddChild (eid.uiRoot.gameObject, gameObject);
+		troopsHeroSelect = child.GetComponent<NGUIGuildWarTroopsHeroSelect> ();
+	}
+
+	public void OnClickReady (GameObject sender)
+	{
+		DataManager.DebugLog ("OnClickReady");
+		RunOverlapScene(eid.guildWarFieldPrefab);
+	}
+
+	public void onGuildDetailInfo(NGUIGuildDetailInfoData data)
+	{
+		NGUIWaitScreen.Begin(true);
+		MainController.ࡳ.SCV_OtherGuildDetailInfo(data.ࠈ.cci, new DataManager.HttpCallback (RequestGuildDetailCallback));
+	}
+
+	private void RequestGuildDetailCallback(WWWProxy proxy){
+		NGUIWaitScreen.End ();
+
+		if (proxy.iux != null) {
+			DataManager.DebugLog("<color=red>RequestGuildDetailCallback : Cannot Connect to Server</color>");
+		}
+		else if (proxy.ࢠ) {
+			DataManager.DebugLog ("RequestGuildDetailCallback : " + proxy.iuy);
+			
+			JSONNode root = SimpleJSON.JSON.Parse(proxy.iuy);
+			int nValue = int.Parse ((string) root ["result"]);
+			DataManager.DebugLog ("nValue : "+nValue);
+			
+			E_ERROR_TYPE eError = (E_ERROR_TYPE)nValue;
+			if (eError == E_ERROR_TYPE.SUCCESS) {
+				// 정상
+                JSONNode data = root["data"];
+                if ((data != null) && (eid.detailInfoPrefab != null))
+                {
+                    NGUIGuildDetailInfo obj = NGUITools.AddChild(eid.uiRoot.gameObject, eid.detailInfoPrefab).GetComponent<NGUIGuildDetailInfo>();
+                    stGuildData info = new stGuildData();
+                    info.Init();
+                    info.ParseSCV(data, true);
+                    obj.SetDetailInfo(info);
+                    obj._btnDelegate = (OnPopupClose);
+                    popupStack.Push(obj);
+                }
+			} else {
+				NGUIMessageBox.CreateMessageBoxForNetworkError(eError, null, null, null);
+			}
+		}
+	}
+
+	private void OnPopupClose()
+	{
+		if (popupStack.Count > 0)
+		{
+			TKPopup popupSafe = popupStack.Pop();
+			if (popupSafe != null)
+			{
+				Destroy(popupSafe.gameObject);
+			}
+			DataManager.DebugLog("GuildScene:New Popup Close!");
+		}
+	}
+
+	protected void RunOverlapScene(GameObject prefab)
+	{
+		ࣅ = NGUITools.AddChild(base.gameObject, prefab).GetComponent<UIController>();
+		ࣅ.ics = this;
+		NGUITools.SetActive(eid.uiRoot.gameObject, false);
+	}
+}

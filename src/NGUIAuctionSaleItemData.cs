@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Data for one sale slot, plus the handlers the slot calls when its buttons are clicked.
+/// </summary>
+public class NGUIAuctionSaleItemData {
+
+	public enum ERegisterType
+	{
+		EMPTY,
+		SALE,
+		SALE_COMEPLTE,
+	}
+
+	public ERegisterType registerType;
+	public stAdjutantAuction registerData;
+
+	public OnClickSaleRegister	onClickSaleRegister;
+	public OnClickSaleConfirm	onClickSaleConfirm;
+	public OnClickSaleCancel	onClickSaleCancel;
+
+	public delegate void OnClickSaleRegister(NGUIAuctionSaleItem item);
+	public delegate void OnClickSaleConfirm(NGUIAuctionSaleItem item);
+	public delegate void OnClickSaleCancel(NGUIAuctionSaleItem item);
+}

@@ -1,0 +1,1727 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using CodeStage.AntiCheat.ObscuredTypes;
+using SimpleJSON;
+using UnityEngine;
+
+public partial class NGUIDominionLandInfoNew : TKPopup
+{
+	public enum EMode
+	{
+		DECALRE,
+		OCCUPIED,
+		INFO
+	}
+
+	public enum EBoxInfo
+	{
+		NATION_POWER,
+		REWARD,
+		INFO,
+		MAX
+	}
+
+	private const int ADJUTANT_SLOT_MAX = 5;
+
+	private const int supportValueMax = 3;
+
+	private const float EVENT_COOLTIME = 5f;
+
+	private const int BUTTON_CAPTION_MAX = 3;
+
+	public GameObject m_objAdjutantSlot;
+
+	public GameObject m_objNormalMode;
+
+	public GameObject m_objOccypiedMode;
+
+	public GameObject m_objNormalMode2;
+
+	public GameObject m_objDominionDeclarationInfo;
+
+	public UIWidget m_widgetNormalMode;
+
+	public UIWidget[] m_widgetAdjutantSlotPosition = new UIWidget[ADJUTANT_SLOT_MAX];
+
+	public UILabel[] m_arrAdjutantAppointLabel = new UILabel[ADJUTANT_SLOT_MAX];
+
+	public UILabel m_labelName;
+
+	public UITexture[] m_arrBoxInfoImage = new UITexture[(int)EBoxInfo.MAX];
+
+	public UILabel[] m_arrBoxInfoCaption = new UILabel[(int)EBoxInfo.MAX];
+
+	public UIGrid m_gridAdjutantsGrid;
+
+	public UIGrid m_gridNormalModeButtons;
+
+	public UIGrid m_gridOccupiedModeButtons;
+
+	public UILabel m_labelAdjutantSkillCaption;
+
+	public UILabel m_labelAdjutantSkillDesc;
+
+	public UIButton m_buttonEventStart;
+
+	public UIButton m_buttonEventContinue;
+
+	public GameObject m_labelEmpty;
+
+	public GameObject[] m_arrButtonCaption = new GameObject[BUTTON_CAPTION_MAX];
+
+	protected NGUIAdjutantSlot[] m_arrAdjutantSlot = new NGUIAdjutantSlot[ADJUTANT_SLOT_MAX];
+
+	protected NGUISelectAdjutant m_pNGUISelectAdjutant;
+
+	protected stDominion m_DominionData;
+
+	protected stDominionLand m_DominionLandData;
+
+	protected stDominionLandData m_DominionLandConfig;
+
+	protected bool m_bWarLand;
+
+	protected EMode m_eModeOld;
+
+	protected EMode m_eMode;
+
+	protected int m_currentIndex;
+
+	protected NGUIMessageBox m_pMessageBox;
+
+	protected bool m_bChangeAdjutant;
+
+	protected bool m_bSwapPositionAdjutant;
+
+	protected int m_CurrentSchool;
+
+	protected bool m_bRefreshDominionMatchList;
+
+	public GameObject _DominionSubAdjutant;
+
+	protected NGUIDominionMainAdjutant m_pNGUIDominionMainAdjutant;
+
+	protected NGUISelectAdjutantItemData m_SelectItemData;
+
+	private bool m_bSwap;
+
+	protected NGUIDominionLootingList m_pNGUIDominionLootingList;
+
+	protected NGUIDominionSupportValue m_pNGUIDominionSupportValue;
+
+	public GameObject _objDominionDeclarationInfo;
+
+	public UILabel _labelDominionNamePlayer;
+
+	public UILabel _labelDominionNameNation;
+
+	public UILabel _labelDominionDeclarationTicket;
+
+	public UILabel _labelDominionDeclarationTimeCaption;
+
+	public UILabel _labelDominionDeclarationTime;
+
+	public UIGrid _gridDominionerInfoGrid;
+
+	protected NGUIDominionMessenger m_pNGUIMessenger;
+
+	private bool m_bCreateEvent;
+
+	private float m_fEventCoolTime;
+
+	private int m_nCurrentAT = -1;
+
+	private List<stAdjutant> m_CollectAdjutantRecommndedList = new List<stAdjutant>();
+
+	private stDominionLand m_DeclareDominionLand = default(stDominionLand);
+
+
+	private void Awake()
+	{
+		// Runs before any other setup so child labels pick up their localized text as soon as the
+		// popup exists.
+		BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
+		// The declaration info panel starts hidden.
+		NGUITools.SetActive(_objDominionDeclarationInfo, false);
+	}
+
+	protected override void Start()
+	{
+		base.Start();
+		// The messenger opens only when the event index is in range of the config array. Both
+		// bounds are checked, so a negative or too-large index never reaches the lookup below.
+		if (this.m_DominionLandData.bsf >= 0 && this.m_DominionLandData.ࡻ.bsj == 0 && this.m_DominionLandData.ࢠ == 2 && this.m_DominionLandData.bsf < this.m_DominionLandConfig.ࡡ.Length)
+		{
+			this.SetEventMessenger(this.m_DominionLandConfig.ࡡ[this.m_DominionLandData.bsf]);
+		}
+	}
+
+	private void SetMode(EMode eMode)
+	{
+		// Keeps the previous mode so callers can tell what the popup switched from.
+		this.m_eModeOld = this.m_eMode;
+		this.m_eMode = eMode;
+		if (eMode == EMode.DECALRE)
+		{
+			NGUITools.SetActive(this.m_widgetNormalMode.gameObject, true);
+			NGUITools.SetActive(this.m_buttonEventStart.gameObject, true);
+			NGUITools.SetActive(this.m_buttonEventContinue.gameObject, true);
+		}
+		else if (eMode == EMode.OCCUPIED)
+		{
+			NGUITools.SetActive(this.m_widgetNormalMode.gameObject, true);
+			NGUITools.SetActive(this.m_buttonEventStart.gameObject, true);
+			NGUITools.SetActive(this.m_buttonEventContinue.gameObject, false);
+		}
+		else if (eMode == EMode.INFO)
+		{
+			NGUITools.SetActive(this.m_widgetNormalMode.gameObject, true);
+			NGUITools.SetActive(this.m_buttonEventStart.gameObject, true);
+			NGUITools.SetActive(this.m_buttonEventContinue.gameObject, false);
+		}
+		this.m_gridNormalModeButtons.Reposition();
+	}
+
+	public void Update()
+	{
+	}
+
+	/// <summary>
+	/// Always reports the key as handled, so input never falls through to screens behind this
+	/// popup. Escape is ignored while a wait screen is up, so a pending server call cannot be
+	/// abandoned by closing.
+	/// </summary>
+	public bool UpdateKeyInput()
+	{
+		if (!NGUIWaitScreen.IsWait())
+		{
+			if (Input.GetKeyDown(KeyCode.Escape))
+			{
+				this.OnClickClose();
+				return true;
+			}
+		}
+		return true;
+	}
+
+	public void OnClickTerritoryDeclaration(GameObject a_goButton)
+	{
+		this.OnProcessDeclareTerritory();
+	}
+
+	public void OnClickEnterDominion(GameObject a_goButton)
+	{
+		base.SendMessageUpwards("OnClickDominionLandInfoEnterCapital");
+	}
+
+	public void OnClickSuppress(GameObject a_goButton)
+	{
+		// War land cannot start a revolt suppression from here.
+		if (this.m_bWarLand)
+		{
+			return;
+		}
+		MainController.Instance.SCV_StartSuppressRevolt(this.m_DominionLandData.bsd, new DataManager.HttpCallback(this.StartSuppressRevoltCallback));
+	}
+
+	public void OnClickInvasion(GameObject a_goButton)
+	{
+		this.OnProcessInvasion();
+	}
+
+	public void OnClickNationalPower(GameObject a_goButton)
+	{
+		if (this.m_pNGUIDominionSupportValue == null)
+		{
+			// The support value window is parented to the UI root, not to this popup. That is why
+			// OnDestroy has to remove it explicitly.
+			GameObject gameObject = NGUITools.AddChild(NGUITools.GetUIRoot(), this.m_objOccypiedMode);
+			this.m_pNGUIDominionSupportValue = gameObject.GetComponent<NGUIDominionSupportValue>();
+		}
+		this.m_pNGUIDominionSupportValue.SetInfo(null, this.m_DominionLandData, false, new NGUIDominionSupportValue.OnCloseDelegate(this.OnClickSupportValueClose));
+	}
+
+	private void OnClickSupportValueClose()
+	{
+		if (this.m_pNGUIDominionSupportValue != null)
+		{
+			NGUITools.DestroyImmediate(this.m_pNGUIDominionSupportValue.gameObject);
+			this.m_pNGUIDominionSupportValue = null;
+		}
+	}
+
+	private void CreateDominionList()
+	{
+		
+	}
+
+	private void OnEnterDominion(DominionLootingScene.stDominionInfo a_dominionInfo)
+	{
+		// Slot 1 of this counter is the war ticket count that StartAttackDominionCallback
+		// refreshes. With zero or fewer tickets, no request is sent.
+		if (DataManager.Instance.ࠋ[1] <= 0)
+		{
+			string caption = DataManager.TEXT("Dominion Looting");
+			string message = DataManager.TEXT("Not enough warticket.");
+			NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
+			return;
+		}
+		// Stored before the request so the looting scene can read the chosen target once the
+		// attack begins.
+		DominionLootingScene.ctp = a_dominionInfo;
+		NGUIWaitScreen.Begin(true);
+		MainController.Instance.SCV_AttackDominionInfo(a_dominionInfo.ࡸ, SelectDominionScene3D.hoh, new DataManager.HttpCallback(this.AttackDominionInfoCallback));
+	}
+
+	private void OnGoDefence()
+	{
+		// The handler is added only when this popup opens the socket. m_bCreateEvent records that,
+		// so OnDestroy removes the handler exactly once.
+		if (!MainController.PVPInstance.IsPVPSockCreated())
+		{
+			MainController.PVPInstance.ConnectPVPServer();
+			this.m_bCreateEvent = true;
+			MainController.PVPInstance.onPVPReceive += new MainController.OnPVPReceive_Delegate(this.OnPVPReceive);
+		}
+	}
+
+	private void OnSendSupport()
+	{
+		MainController.Instance.CHAT_SendSupport(InvasionManager.isb.ࡁ);
+	}
+
+	private void OnDestroy()
+	{
+		// The flag is cleared before unsubscribing, so a second call cannot remove the handler
+		// twice.
+		if (this.m_bCreateEvent)
+		{
+			this.m_bCreateEvent = false;
+			MainController.PVPInstance.onPVPReceive -= new MainController.OnPVPReceive_Delegate(this.OnPVPReceive);
+		}
+		// Destroys the support value window, which lives under the UI root and would otherwise
+		// outlive this popup.
+		this.OnClickSupportValueClose();
+	}
+
+	/// <summary>
+	/// A three-step handshake with the PVP server. A time message asks for a room, the room reply
+	/// announces the defence, and the start message carries the battle JSON.
+	/// </summary>
+	public void OnPVPReceive(string strResult)
+	{
+		if (strResult.Contains("TIME : "))
+		{
+			MainController.Instance.PVP_MakeRoomDominion();
+		}
+		else if (strResult.Contains("MAKE_ROOM_DOMINION : "))
+		{
+			MainController.Instance.CHAT_GoDefence(InvasionManager.isb.ࡁ);
+		}
+		else if (strResult.Contains("START_DOMININ_PVP : "))
+		{
+			DataManager.DebugLog("NGUISominionLandInfo START_DOMININ_PVP");
+			// Skips the 20-character prefix "START_DOMININ_PVP : " (17 letters plus " : "),
+			// leaving only the JSON body.
+			string text = strResult.Substring(20);
+			DataManager.DebugLog("strJSON : " + text);
+			PVPRealTime.ࢤ = JSON.Parse(text);
+			GamePlayScene.dgi = 4;
+			int index = DataManager.Instance.ࡺ.ࠓ;
+			stDominionData stDominionData;
+			if (!DataManager.GetDominionData(index, out stDominionData))
+			{
+				DataManager.DebugLogError("Can't find Dominion : " + index);
+				return;
+			}
+			PVPRealTime.ࢊ = 1;
+			DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.ࢄ);
+			base.SendMessageUpwards("StartDefencePVP", stDominionData.bou);
+		}
+	}
+
+	private void OnRefreshDominionMatchList()
+	{
+		this.OnProcessInvasion();
+	}
+
+	public void StartSuppressRevoltCallback(WWWProxy _proxy)
+	{
+		// The wait screen is closed here on connection failure only. On success it stays up
+		// through the scene change that StartSuppressRevolt triggers.
+		if (_proxy.iux != null)
+		{
+			NGUIWaitScreen.End();
+			DataManager.DebugLog("<color=red>StartSuppressRevoltCallback : Cannot Connect to Server</color>");
+		}
+		else if (_proxy.ࢠ)
+		{
+			DataManager.DebugLog("StartSuppressRevoltCallback : " + _proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				JSONNode jsonnode2 = jsonnode["data"];
+				GamePlayScene.dgi = 5;
+				DataManager.ࡡ.brj = this.m_DominionLandData.bsd;
+				DataManager.ࡡ.ࠓ = int.Parse(jsonnode2["dominionIndex"]);
+				// Always holds 6 barrack levels. Extra server entries are ignored, and missing
+				// ones stay 0.
+				DataManager.ࡡ.ࠋ = new int[6];
+				JSONArray jsonarray = (JSONArray)jsonnode2["nBarrackLevel"];
+				for (int i = 0; i < DataManager.ࡡ.ࠋ.Length; i++)
+				{
+					if (i < jsonarray.ࢭ)
+					{
+						DataManager.ࡡ.ࠋ[i] = int.Parse(jsonarray[i]);
+					}
+				}
+				JSONArray jsonarray2 = (JSONArray)jsonnode2["strAdjutantUID"];
+				// Sized to the server array. A null entry leaves that element at its default
+				// value.
+				DataManager.cjf = new stAdjutant[jsonarray2.ࢭ];
+				for (int j = 0; j < jsonarray2.ࢭ; j++)
+				{
+					if (jsonarray2[j] != null)
+					{
+						JSONNode jsonnode3 = jsonarray2[j];
+						DataManager.cjf[j] = default(stAdjutant);
+						if (jsonnode3["adjutantIndex"] != null)
+						{
+							DataManager.cjf[j].bmt = jsonnode3["adjutantIndex"].itt;
+						}
+						if (jsonnode3["level"] != null)
+						{
+							DataManager.cjf[j].bmu = int.Parse(jsonnode3["level"]);
+						}
+					}
+				}
+				
+				DataManager.ࠐ = DataManager.GetSelectedChar(0);
+                DataManager.GetBasicCharacter(DataManager.ࠐ.bxc, out DataManager.ࡍ);
+				stDominionData stDominionData;
+				if (!DataManager.GetDominionData(DataManager.ࡡ.ࠓ, out stDominionData))
+				{
+					DataManager.DebugLogError("Can't find Dominion : " + DataManager.ࡡ.ࠓ);
+					return;
+				}
+				DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.ࢄ);
+				base.SendMessageUpwards("StartSuppressRevolt", stDominionData.bou);
+			}
+			else
+			{
+				NGUIWaitScreen.End();
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+	
+
+	private void OnProcessInvasion()
+	{
+		NGUIWaitScreen.Begin(true);
+		MainController.Instance.SCV_MatchDominionListByLand(this.m_CurrentSchool, new DataManager.HttpCallback(this.MatchDominionListCallback));
+	}
+
+	private void MatchDominionListCallback(WWWProxy a_proxy)
+	{
+		// The wait screen is closed first because every outcome of this callback ends the request.
+		NGUIWaitScreen.End();
+		if (a_proxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>MatchDominionListCallback : Cannot Connect to Server</color>");
+		}
+		else if (a_proxy.ࢠ)
+		{
+			DataManager.DebugLog("MatchDominionListCallback : " + a_proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(a_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				List<DominionLootingScene.stDominionInfo> listDominionInfo = new List<DominionLootingScene.stDominionInfo>();
+				JSONArray jsonarray = (JSONArray)jsonnode["data"];
+				for (int i = 0; i < jsonarray.ࢭ; i++)
+				{
+					JSONNode jsonnode2 = jsonarray[i];
+					DominionLootingScene.stDominionInfo stDominionInfo = default(DominionLootingScene.stDominionInfo);
+					if (jsonnode2["_id"] != null)
+					{
+						stDominionInfo.ࡸ = jsonnode2["_id"];
+					}
+					if (jsonnode2["dominionIndex"] != null)
+					{
+						stDominionInfo.ctw = jsonnode2["dominionIndex"].AsInt;
+					}
+					if (jsonnode2["account"] != null)
+					{
+						stDominionInfo.ࠄ = jsonnode2["account"];
+					}
+					if (jsonnode2["nickname"] != null)
+					{
+						stDominionInfo.ࡣ = jsonnode2["nickname"];
+					}
+					if (jsonnode2["accountLevel"] != null)
+					{
+						stDominionInfo.ࢋ = jsonnode2["accountLevel"].AsInt;
+					}
+					if (jsonnode2["nTaxSum"] != null)
+					{
+						stDominionInfo.ࡶ = jsonnode2["nTaxSum"].AsInt;
+					}
+					if (jsonnode2["nDefenceCount"] != null)
+					{
+						stDominionInfo.ctu = jsonnode2["nDefenceCount"].AsInt;
+					}
+					stDominionData stDominionData;
+					if (DataManager.GetDominionData(stDominionInfo.ctw, out stDominionData))
+					{
+						stDominionInfo.ctv = DataManager.GetStageName(DataManager.ࡍ.ࠌ, 0, stDominionData.ࢄ, stDominionData.bou);
+					}
+					listDominionInfo.Add(stDominionInfo);
+				}
+				// An empty match list opens no list window at all.
+				if (listDominionInfo.Count > 0)
+				{
+					this.CreateDominionList();
+					this.m_pNGUIDominionLootingList.SetLootingListInfo(base.gameObject, listDominionInfo, new NGUIDominionLootingList.OnEnterDominion(this.OnEnterDominion), new NGUIDominionLootingList.OnRefreshDominionList(this.OnRefreshDominionMatchList), NGUIDominionLootingList.EDominionListType.LOOTING);
+				}
+			}
+			else
+			{
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+	private void OnProcessDeclareTerritory()
+	{
+		// A nonzero value marks a declare request as still pending. Every callback that receives a
+		// connection error or a server reply resets it to 0.
+		if (m_fEventCoolTime != 0f)
+			return;
+
+        stDominion ctu = DataManager.Instance.ࡺ;
+		// A zero value here means no capital is set yet, so this request declares one. Otherwise
+		// the land is declared as owned territory.
+		if (ctu.brk == 0)
+		{
+			// Declaring a capital is blocked during this tutorial step.
+			if (TutorialUIManager.Instance.IsTutorial(4, 2))
+			{
+				return;
+			}
+			stDominion ctv = DataManager.Instance.ࡺ;
+			NGUIWaitScreen.Begin(true);
+			MainController.Instance.SCV_SetCapital(ctv.brj, this.m_DominionLandConfig.boz, new DataManager.HttpCallback(this.SetCapitalCallback));
+			this.m_fEventCoolTime = MainController.curTime;
+		}
+		else
+		{
+			if (DataManager.Instance.bzf.Count > 0)
+			{
+				if (DataManager.Instance.ࡺ.brk != 0 && DataManager.Instance.bzf.Count > 0)
+				{
+					// Picks the first owned land entry that has an id and a zero value in this
+					// field. The choice is kept in m_DeclareDominionLand so the callback can
+					// update that same entry.
+					foreach (stDominionLand current in DataManager.Instance.bzf)
+					{
+						if (!string.IsNullOrEmpty(current.bsd) && current.ࡲ == 0)
+						{
+							this.m_DeclareDominionLand = current;
+							break;
+						}
+					}
+				}
+				if (!string.IsNullOrEmpty(this.m_DeclareDominionLand.bsd) && this.m_DeclareDominionLand.ࡲ == 0)
+				{
+					NGUIWaitScreen.Begin(true);
+					MainController.Instance.SCV_SetDominionLand(this.m_DeclareDominionLand.bsd, this.m_DominionLandConfig.boz, new DataManager.HttpCallback(this.SetDominionLandCallback));
+					this.m_fEventCoolTime = MainController.curTime;
+				}
+			}
+			else
+			{
+				DataManager.DebugLogError("[NGUIDominionLandInfo] Wrong dominion land count.");
+			}
+		}
+	}
+
+	public void SetCapitalCallback(WWWProxy _proxy)
+	{
+		NGUIWaitScreen.End();
+		if (_proxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>DominionLandCallback : Cannot Connect to Server</color>");
+			this.m_fEventCoolTime = 0f;
+		}
+		else if (_proxy.ࢠ)
+		{
+			DataManager.DebugLog("DominionLandCallback : " + _proxy.iuy);
+			this.m_fEventCoolTime = 0f;
+			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				// The local capital is set only after the server confirms it, so a failed request
+				// leaves local state unchanged.
+				DataManager.Instance.ࡺ.brk = this.m_DominionLandConfig.boz;
+                this.OnFinishedDominionLand();
+			}
+			else
+			{
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+	public void SetDominionLandCallback(WWWProxy _proxy)
+	{
+        NGUIWaitScreen.End();
+		if (_proxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>DominionLandCallback : Cannot Connect to Server</color>");
+			this.m_fEventCoolTime = 0f;
+		}
+		else if (_proxy.ࢠ)
+		{
+			DataManager.DebugLog("DominionLandCallback : " + _proxy.iuy);
+			this.m_fEventCoolTime = 0f;
+			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+                // Marks the chosen entry with this land's id and stores it, mirroring the server
+                // change.
+                this.m_DeclareDominionLand.ࡲ = this.m_DominionLandConfig.boz;
+				DataManager.SetDominionLand(this.m_DeclareDominionLand);
+				this.OnFinishedDominionLand();
+
+			}
+			else
+			{
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+	private void OnProcessAppointAdjutant()
+	{
+		// Asks for confirmation because the selected adjutant may become bound by the appointment.
+		// The request is sent only on OK.
+		NGUIGameUtils.CreateBindsAdjutantMessageBox(this.m_SelectItemData.ࡅ.ࠋ, new EventDelegate(new EventDelegate.Callback(this.OnClickProcessAppointAdjutantOK)), null);
+	}
+
+	private void OnClickProcessAppointAdjutantOK()
+	{
+		// Selection may have been cleared while the confirm box was open.
+		if (this.m_SelectItemData == null)
+		{
+			return;
+		}
+		NGUIWaitScreen.Begin(true);
+		MainController.Instance.SCV_SetSubDominionAdjutant(this.m_DominionLandData.bsd, this.m_SelectItemData.ࡅ.ࠋ, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
+	}
+
+	private void OnClickProcessAppointAdjutant()
+	{
+		// The selection panel is destroyed before the request, so the callback runs without it.
+		if (this.m_pNGUIDominionMainAdjutant != null)
+		{
+			NGUITools.DestroyImmediate(this.m_pNGUIDominionMainAdjutant.gameObject);
+			this.m_pNGUIDominionMainAdjutant = null;
+		}
+		NGUIWaitScreen.Begin(true);
+		MainController.Instance.SCV_SetSubDominionAdjutant(this.m_DominionLandData.bsd, this.m_SelectItemData.ࡅ.ࠋ, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
+	}
+
+	private void OnClickRemoveAndChangeAdjutant()
+	{
+		// If school slot 2 holds an entry, its reinforcement is cancelled first. The appointment
+		// follows from AdjutantCancelReinforceCallback, so the two requests never run at once.
+		if (!string.IsNullOrEmpty(this.m_DominionData.bry[2].ࣃ))
+		{
+			NGUIWaitScreen.Begin(true);
+			MainController.Instance.SCV_AdjutantCancelReinforce(2, new DataManager.HttpCallback(this.AdjutantCancelReinforceCallback));
+		}
+		else
+		{
+			this.OnClickProcessAppointAdjutant();
+		}
+	}
+
+	private void AdjutantCancelReinforceCallback(WWWProxy _proxy)
+	{
+		NGUIWaitScreen.End();
+		if (_proxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>AdjutantCancelReinforceCallback : Cannot Connect to Server</color>");
+		}
+		else if (_proxy.ࢠ)
+		{
+			DataManager.DebugLog("AdjutantCancelReinforceCallback : " + _proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				JSONNode jsonnode2 = jsonnode["data"];
+				if (jsonnode2 != null)
+				{
+					string key = jsonnode2["_id"];
+					stAdjutant stAdjutant;
+					if (DataManager.GetAdjutant(key, out stAdjutant))
+					{
+						// The cancelled adjutant's local state is cleared to match the server
+						// before slot 2 is emptied.
+						stAdjutant.ࡊ = 0;
+						DataManager.SetAdjutant(stAdjutant.ࠋ, stAdjutant);
+					}
+				}
+				this.m_DominionData.bry[2] = default(stAdjutantSchool);
+				this.OnClickProcessAppointAdjutant();
+			}
+			else
+			{
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+	
+
+	public void SetDominionAdjutantCallback(WWWProxy _proxy)
+	{
+		NGUIWaitScreen.End();
+		if (_proxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>SetDominionAdjutantCallback : Cannot Connect to Server</color>");
+			this.m_fEventCoolTime = 0f;
+		}
+		else if (_proxy.ࢠ)
+		{
+			DataManager.DebugLog("SetDominionAdjutantCallback : " + _proxy.iuy);
+			this.m_fEventCoolTime = 0f;
+			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				JSONArray jsonarray = (JSONArray)jsonnode["data"];
+				JSONNode jsonnode2 = jsonarray[0];
+				if (jsonnode2 != null)
+				{
+					int num = jsonnode2["slot"].AsInt;
+					string key = jsonnode2["adjutantID"];
+					stAdjutant stAdjutant;
+					// The appointment is confirmed only when the server echoes both the slot and
+					// the adjutant that were requested.
+					if (DataManager.GetAdjutant(key, out stAdjutant) && num == this.m_currentIndex && stAdjutant.ࠋ == this.m_SelectItemData.ࡅ.ࠋ)
+					{
+						this.OnFinishedSetAdjutant();
+					}
+				}
+			}
+			else
+			{
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+	public void SetSubDominionAdjutantCallback(WWWProxy _proxy)
+	{
+		// During a batch appointment (m_nCurrentAT is 0 or more), the wait screen stays up between
+		// chained requests. It is closed only by OnProgressRecommendedAllAdjutantAppoint when the
+		// chain ends.
+		if (this.m_nCurrentAT == -1)
+		{
+			NGUIWaitScreen.End();
+		}
+		if (_proxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>SetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
+			this.m_fEventCoolTime = 0f;
+		}
+		else if (_proxy.ࢠ)
+		{
+			DataManager.DebugLog("SetSubDominionAdjutantCallback : " + _proxy.iuy);
+			this.m_fEventCoolTime = 0f;
+			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				JSONArray jsonarray = (JSONArray)jsonnode["data"];
+				JSONNode jsonnode2 = jsonarray[0];
+				if (jsonnode2 != null)
+				{
+					int num = jsonnode2["slot"].AsInt;
+					string key = jsonnode2["adjutantID"];
+					stAdjutant stAdjutant;
+					if (DataManager.GetAdjutant(key, out stAdjutant))
+					{
+						if (num == this.m_currentIndex && stAdjutant.ࠋ == this.m_SelectItemData.ࡅ.ࠋ)
+						{
+							this.OnFinishedSetAdjutant();
+						}
+						// During a batch, refreshing and notifying the parent are skipped for each
+						// step. OnFinishedSetAdjutant continues the chain instead.
+						if (this.m_nCurrentAT == -1)
+						{
+							this.RefreshInfo(this.m_DominionLandData);
+						}
+					}
+					if (this.m_nCurrentAT == -1)
+					{
+						base.SendMessageUpwards("RefreshLandAppointState");
+					}
+				}
+			}
+			else
+			{
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+	private void OnProcessRemoveAdjutant()
+	{
+		NGUIWaitScreen.Begin(true);
+		MainController.Instance.SCV_ResetSubDominionAdjutant(this.m_DominionLandData.bsd, this.m_currentIndex, new DataManager.HttpCallback(this.ResetSubDominionAdjutantCallback));
+	}
+
+	public void ResetDominionAdjutantCallback(WWWProxy _proxy)
+	{
+		NGUIWaitScreen.End();
+		if (_proxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>ResetDominionAdjutantCallback : Cannot Connect to Server</color>");
+			this.m_fEventCoolTime = 0f;
+		}
+		else if (_proxy.ࢠ)
+		{
+			DataManager.DebugLog("ResetDominionAdjutantCallback : " + _proxy.iuy);
+			this.m_fEventCoolTime = 0f;
+			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				JSONNode jsonnode2 = jsonnode["data"];
+				JSONArray jsonarray = (JSONArray)jsonnode2;
+				if (jsonarray != null)
+				{
+					JSONNode jsonnode3 = jsonarray[0];
+					int type = jsonnode3["slot"].AsInt;
+					this.OnFinishedRemoveAdjutant(type);
+					this.RefreshInfo(this.m_DominionLandData);
+				}
+			}
+			else
+			{
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+	public void ResetSubDominionAdjutantCallback(WWWProxy _proxy)
+	{
+		NGUIWaitScreen.End();
+		if (_proxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>ResetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
+			this.m_fEventCoolTime = 0f;
+		}
+		else if (_proxy.ࢠ)
+		{
+			DataManager.DebugLog("ResetSubDominionAdjutantCallback : " + _proxy.iuy);
+			this.m_fEventCoolTime = 0f;
+			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				JSONNode jsonnode2 = jsonnode["data"];
+				JSONArray jsonarray = (JSONArray)jsonnode2;
+				if (jsonarray != null)
+				{
+					JSONNode jsonnode3 = jsonarray[0];
+					int type = jsonnode3["slot"].AsInt;
+					this.OnFinishedRemoveAdjutant(type);
+					this.RefreshInfo(this.m_DominionLandData);
+					// In a batch, this removal was the governor clear done before re-appointing,
+					// so the chain continues from here.
+					if (this.m_nCurrentAT >= 0)
+					{
+						this.OnProgressRecommendedAllAdjutantAppoint();
+					}
+					else
+					{
+						base.SendMessageUpwards("RefreshLandAppointState");
+					}
+				}
+			}
+			else
+			{
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+	private void AttackDominionInfoCallback(WWWProxy a_proxy)
+	{
+		if (a_proxy.iux != null)
+		{
+			NGUIWaitScreen.End();
+			DataManager.DebugLog("<color=red>SelectDominionInfoCallback : Cannot Connect to Server</color>");
+		}
+		else if (a_proxy.ࢠ)
+		{
+			DataManager.DebugLog("SelectDominionInfoCallback : " + a_proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(a_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				JSONArray jsonarray = (JSONArray)jsonnode["data"];
+				JSONNode jsonnode2 = jsonarray[0];
+				GamePlayScene.dgi = 3;
+				DataManager.ࡡ.brj = jsonnode2["_id"];
+				DataManager.ࡡ.ࠓ = int.Parse(jsonnode2["dominionIndex"]);
+				// Always holds 6 barrack levels, filled as far as the server array goes.
+				DataManager.ࡡ.ࠋ = new int[6];
+				DataManager.cje = jsonnode2["occupied"].AsInt;
+				DataManager.ࣉ = jsonnode2["targetLand"].AsInt;
+				JSONArray jsonarray2 = (JSONArray)jsonnode2["nBarrackLevel"];
+				for (int i = 0; i < DataManager.ࡡ.ࠋ.Length; i++)
+				{
+					if (i < jsonarray2.ࢭ)
+					{
+						DataManager.ࡡ.ࠋ[i] = int.Parse(jsonarray2[i]);
+					}
+				}
+				JSONArray jsonarray3 = (JSONArray)jsonnode2["strAdjutantUID"];
+				DataManager.cjf = new stAdjutant[jsonarray3.ࢭ];
+				for (int j = 0; j < jsonarray3.ࢭ; j++)
+				{
+					if (jsonarray3[j] != null)
+					{
+						JSONNode jsonnode3 = jsonarray3[j];
+						DataManager.cjf[j] = default(stAdjutant);
+						if (jsonnode3["adjutantIndex"] != null)
+						{
+							DataManager.cjf[j].bmt = jsonnode3["adjutantIndex"].itt;
+						}
+						if (jsonnode3["level"] != null)
+						{
+							DataManager.cjf[j].bmu = int.Parse(jsonnode3["level"]);
+						}
+					}
+				}
+				
+				
+				// The attack starts only after the target info is stored. The wait screen stays up
+				// until StartAttackDominionCallback.
+				MainController.Instance.SCV_StartAttackDominion(DataManager.ࡡ.brj, DataManager.ࠐ.bxc, new DataManager.HttpCallback(this.StartAttackDominionCallback));
+			}
+			else
+			{
+				NGUIWaitScreen.End();
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+	public void StartAttackDominionCallback(WWWProxy a_proxy)
+	{
+		NGUIWaitScreen.End();
+		if (a_proxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>StartAttackDominionCallback : Cannot Connect to Server</color>");
+		}
+		else if (a_proxy.ࢠ)
+		{
+			DataManager.DebugLog("StartAttackDominionCallback : " + a_proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(a_proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				stDominionData stDominionData;
+				if (!DataManager.GetDominionData(DataManager.ࡡ.ࠓ, out stDominionData))
+				{
+					DataManager.DebugLogError("Can't find Dominion : " + DataManager.ࡡ.ࠓ);
+					return;
+				}
+				DataManager.ࠐ = DataManager.GetSelectedChar(0);
+                DataManager.GetBasicCharacter(DataManager.ࠐ.bxc, out DataManager.ࡍ);
+				DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.ࢄ);
+				JSONNode jsonnode2 = jsonnode["data"];
+				// The ticket count and time are updated only when the server sends both.
+				int num = 0;
+				if (jsonnode2["ticketPlay"] != null && jsonnode2["ticketTime"] != null)
+				{
+					num = int.Parse(jsonnode2["ticketPlay"]);
+					DateTime dateTime = DateTime.Parse(jsonnode2["ticketTime"]);
+					DataManager.Instance.ࠋ[1] = num;
+					DataManager.Instance.byu[1] = dateTime;
+				}
+				// Makes OnClickDominionListClose ask the parent to refresh its list when the
+				// player comes back from the battle.
+				this.m_bRefreshDominionMatchList = true;
+				base.SendMessageUpwards("StartInvasionAttack", stDominionData.bou);
+			}
+			else
+			{
+				// On error, the message box retries by fetching a fresh match list.
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, new EventDelegate(this, "OnRefreshDominionMatchList"));
+			}
+		}
+	}
+
+	private void OnFinishedDominionLand()
+	{
+		// RequireReceiver makes a missing parent handler show up as an error instead of passing
+		// silently.
+		base.SendMessageUpwards("OnSetDominionLand", this.m_DominionLandConfig.boz, SendMessageOptions.RequireReceiver);
+	}
+
+	private void OnFinishedSetAdjutant()
+	{
+		// Uses m_currentIndex before it is reset below, so the order of these lines matters.
+		NGUIGameUtils.OnFinishedAppointAdjutant(this.m_DominionLandData.ࢍ[this.m_currentIndex], this.m_SelectItemData.ࡅ.ࠋ, this.m_DominionLandData.ࢍ, this.m_currentIndex);
+		this.EnableAdjutantAppointLabel(this.m_currentIndex, false);
+		this.m_currentIndex = -1;
+		this.m_SelectItemData = null;
+		this.SetLandInfo(this.m_DominionData, this.m_DominionLandData, this.m_DominionLandConfig, this.m_bWarLand, this.m_eMode, this.m_bChangeAdjutant, this.m_CurrentSchool, true, false);
+		this.CloseDominionMainAdjutant();
+		// While a batch is running, this moves to the next slot. One confirmed appointment leads
+		// to the next request.
+		if (this.m_nCurrentAT >= 0)
+		{
+			this.m_nCurrentAT++;
+			this.OnProgressRecommendedAllAdjutantAppoint();
+		}
+	}
+
+	private void EnableAdjutantAppointLabel(int index, bool bEnable)
+	{
+		if (this.m_arrAdjutantAppointLabel[index] == null)
+		{
+			return;
+		}
+		NGUITools.SetActive(this.m_arrAdjutantAppointLabel[index].gameObject, bEnable);
+	}
+
+	private void RefreshAdjutantSlot()
+	{
+		if (this.m_widgetAdjutantSlotPosition == null)
+		{
+			return;
+		}
+		// Slots 0 to 4 map to governor, officer, politician, schemer and aide, as the captions in
+		// OnClickAdjutantSlot show.
+		for (int i = 0; i < this.m_widgetAdjutantSlotPosition.Length; i++)
+		{
+			if (this.m_widgetAdjutantSlotPosition[i] != null)
+			{
+				if (this.m_arrAdjutantSlot[i] == null)
+				{
+					this.m_arrAdjutantSlot[i] = NGUITools.AddChild(this.m_widgetAdjutantSlotPosition[i].gameObject, this.m_objAdjutantSlot).GetComponent<NGUIAdjutantSlot>();
+				}
+				this.m_arrAdjutantSlot[i].SetEmpty();
+				this.m_arrAdjutantSlot[i].SetDominionPosition(i);
+				UIEventListener.Get(this.m_widgetAdjutantSlotPosition[i].gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickAdjutantSlot);
+				this.EnableAdjutantAppointLabel(i, true);
+				// Slot 0 is always shown. Slots 1 to 4 appear only on war land or on land where
+				// this field is 2.
+				if (i > 0)
+				{
+					if (!this.m_bWarLand && this.m_DominionLandData.ࢠ != 2)
+					{
+						NGUITools.SetActive(this.m_widgetAdjutantSlotPosition[i].gameObject, false);
+					}
+					else
+					{
+						NGUITools.SetActive(this.m_widgetAdjutantSlotPosition[i].gameObject, true);
+					}
+				}
+			}
+		}
+		if (this.m_gridAdjutantsGrid != null)
+		{
+			this.m_gridAdjutantsGrid.Reposition();
+		}
+	}
+
+	private void OnFinishedRemoveAdjutant(int _type)
+	{
+		
+		stAdjutant stAdjutant;
+		// The literal string "null" is treated like an empty id, as elsewhere in this file.
+		if (!string.IsNullOrEmpty(this.m_arrAdjutantSlot[_type].GetAdjutant().ࠋ))
+		{
+			if (this.m_arrAdjutantSlot[_type].GetAdjutant().ࠋ != "null")
+			{
+				if (DataManager.GetAdjutant(this.m_arrAdjutantSlot[_type].GetAdjutant().ࠋ, out stAdjutant))
+				{
+					stAdjutant.ࡅ = 0;
+					DataManager.SetAdjutant(this.m_arrAdjutantSlot[_type].GetAdjutant().ࠋ, stAdjutant);
+				}
+			}
+		}
+		// Removing the governor (slot 0) also frees every other slot's adjutant and clears all
+		// slot ids.
+		if (_type == 0)
+		{
+			for (int i = 0; i < this.m_DominionLandData.ࢍ.Length; i++)
+			{
+				if (!string.IsNullOrEmpty(this.m_DominionLandData.ࢍ[i]))
+				{
+					if (DataManager.GetAdjutant(this.m_DominionLandData.ࢍ[i], out stAdjutant))
+					{
+						stAdjutant.ࡅ = 0;
+						DataManager.SetAdjutant(this.m_DominionLandData.ࢍ[i], stAdjutant);
+					}
+				}
+				this.m_DominionLandData.ࢍ[i] = string.Empty;
+				DataManager.SetDominionLand(this.m_DominionLandData);
+			}
+		}
+		else
+		{
+			if (DataManager.GetAdjutant(this.m_DominionLandData.ࢍ[_type], out stAdjutant))
+			{
+				stAdjutant.ࡅ = 0;
+				DataManager.SetAdjutant(this.m_DominionLandData.ࢍ[_type], stAdjutant);
+			}
+			this.m_DominionLandData.ࢍ[_type] = string.Empty;
+			DataManager.SetDominionLand(this.m_DominionLandData);
+		}
+		
+		
+		// The emptied slot gets a blank adjutant so later GetAdjutant calls on it return empty
+		// ids.
+		stAdjutant = new stAdjutant();
+		stAdjutant.ࠋ = string.Empty;
+		stAdjutant.bmt = string.Empty;
+		this.m_arrAdjutantSlot[_type].SetAdjutant(stAdjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
+		this.m_arrAdjutantSlot[_type].SetEmpty();
+		this.m_arrAdjutantSlot[_type].SetDominionPosition(_type);
+		this.m_currentIndex = -1;
+	}
+
+	private void OnPopSceneComplete()
+	{
+		this.OnClickDominionListClose();
+		// After a suppression (mode 5) the popup closes. After an invasion (mode 3) it stays open.
+		if (GamePlayScene.dgi == 3)
+		{
+		}
+		else if (GamePlayScene.dgi == 5)
+		{
+			this.OnClickClose();
+		}
+	}
+
+	private void OnClickDominionListClose()
+	{
+		if (this.m_bRefreshDominionMatchList)
+		{
+			this.m_bRefreshDominionMatchList = false;
+			base.SendMessageUpwards("OnRefreshDominionList");
+		}
+		if (this.m_pNGUIDominionLootingList != null)
+		{
+			NGUITools.DestroyImmediate(this.m_pNGUIDominionLootingList.gameObject);
+			this.m_pNGUIDominionLootingList = null;
+		}
+	}
+
+	public void OnClickClose()
+	{
+		// Escape or close dismisses an open message box first, and only then the popup itself.
+		if (this.m_pMessageBox != null)
+		{
+			this.m_pMessageBox.Close(null);
+			this.m_pMessageBox = null;
+		}
+		else
+		{
+			this.OnTkPopupCloseButton();
+		}
+	}
+
+	public void RefreshInfo(stDominionLand _data)
+	{
+		this.SetLandInfo(this.m_DominionData, _data, this.m_DominionLandConfig, this.m_bWarLand, this.m_eMode, this.m_bChangeAdjutant, this.m_CurrentSchool, true, false);
+	}
+
+	private void OnClickAdjutantSlot(GameObject a_goButton)
+	{
+		// Slots can be edited only in OCCUPIED mode and only on the player's own dominion.
+		if (this.m_eMode != EMode.OCCUPIED)
+		{
+			return;
+		}
+		bool flag = MainController.Instance.IsMyDominion(this.m_DominionLandConfig.boz);
+		if (!flag)
+		{
+			return;
+		}
+		this.m_currentIndex = -1;
+		for (int i = 0; i < this.m_widgetAdjutantSlotPosition.Length; i++)
+		{
+			if (!(this.m_widgetAdjutantSlotPosition[i] == null))
+			{
+				if (a_goButton == this.m_widgetAdjutantSlotPosition[i].gameObject)
+				{
+					this.m_currentIndex = i;
+				}
+			}
+		}
+		if (this.m_currentIndex < 0)
+		{
+			return;
+		}
+		if (this.m_arrAdjutantSlot[this.m_currentIndex] == null)
+		{
+			return;
+		}
+		// Slots carrying this flag do not respond to clicks.
+		if (this.m_arrAdjutantSlot[this.m_currentIndex].isj)
+		{
+			return;
+		}
+		// An empty slot, or a swap in progress, opens the selection panel. An occupied slot opens
+		// the remove/swap prompt instead.
+		if (string.IsNullOrEmpty(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().bmt) || (this.m_bSwap && !string.IsNullOrEmpty(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().bmt)))
+		{
+			if (this.m_pNGUIDominionMainAdjutant == null)
+			{
+				this.m_pNGUIDominionMainAdjutant = NGUITools.AddChild(base.gameObject, this._DominionSubAdjutant.gameObject).GetComponent<NGUIDominionMainAdjutant>();
+			}
+			NGUIDominionMainAdjutant.EButtonTtype eButtonType = NGUIDominionMainAdjutant.EButtonTtype.RECOMMENDED;
+			if (this.m_DominionLandData.ࢠ == 2)
+			{
+				eButtonType = NGUIDominionMainAdjutant.EButtonTtype.RECOMMENDED_ALL;
+			}
+			// The sort key follows the slot's role. Slots 0 and 4 both sort by LDS.
+			NGUIDominionMainAdjutant.ESortType eSort = NGUIDominionMainAdjutant.ESortType.LDS;
+			if (this.m_currentIndex == 0)
+			{
+				eSort = NGUIDominionMainAdjutant.ESortType.LDS;
+			}
+			else if (this.m_currentIndex == 1)
+			{
+				eSort = NGUIDominionMainAdjutant.ESortType.STR;
+			}
+			else if (this.m_currentIndex == 2)
+			{
+				eSort = NGUIDominionMainAdjutant.ESortType.POL;
+			}
+			else if (this.m_currentIndex == 3)
+			{
+				eSort = NGUIDominionMainAdjutant.ESortType.INT;
+			}
+			else if (this.m_currentIndex == 4)
+			{
+				eSort = NGUIDominionMainAdjutant.ESortType.LDS;
+			}
+			ArrayList arrayList = new ArrayList();
+			for (int j = 0; j < DataManager.Instance.ࢣ.Count; j++)
+			{
+				stAdjutant stAdjutant = (stAdjutant)DataManager.Instance.ࢣ[j];
+				// The adjutant already in this slot is left out of the candidates.
+				if (!(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().ࠋ == stAdjutant.ࠋ))
+				{
+					arrayList.Add(stAdjutant);
+				}
+			}
+			this.m_pNGUIDominionMainAdjutant.SetSelectAdjutantInfo(arrayList, new NGUISelectAdjutantItemData.OnAdjutantItemClick(this.OnClickAdjutantItem), eButtonType, this.m_DominionLandData, eSort);
+			if (this.m_DominionLandData.ࢠ == 2)
+			{
+				this.m_pNGUIDominionMainAdjutant.EnableOccupiedLandMode(false);
+			}
+			else
+			{
+				this.m_pNGUIDominionMainAdjutant.EnableOccupiedLandMode(true);
+			}
+			string str = DataManager.TEXT("Appoint Adjutant");
+			if (this.m_currentIndex == 0)
+			{
+				str = DataManager.TEXT("Appoint Governor");
+			}
+			else if (this.m_currentIndex == 1)
+			{
+				str = DataManager.TEXT("Appoint Officer");
+			}
+			else if (this.m_currentIndex == 2)
+			{
+				str = DataManager.TEXT("Appoint Politician");
+			}
+			else if (this.m_currentIndex == 3)
+			{
+				str = DataManager.TEXT("Appoint Schemer");
+			}
+			else if (this.m_currentIndex == 4)
+			{
+				str = DataManager.TEXT("Appoint Aide");
+			}
+			this.m_pNGUIDominionMainAdjutant.SetCaption(str);
+		}
+		else
+		{
+			stAdjutant stAdjutant2;
+			if (!DataManager.GetAdjutant(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().ࠋ, out stAdjutant2))
+			{
+				return;
+			}
+			stAdjutantData stAdjutantData;
+			if (!DataManager.GetAdjutantData(stAdjutant2.bmt, out stAdjutantData))
+			{
+				return;
+			}
+			string text = DataManager.TEXT("Remove Adjutant");
+			if (this.m_currentIndex == 0)
+			{
+				text = DataManager.TEXT("Remove Governor");
+			}
+			else if (this.m_currentIndex == 1)
+			{
+				text = DataManager.TEXT("Remove Officer");
+			}
+			else if (this.m_currentIndex == 2)
+			{
+				text = DataManager.TEXT("Remove Politician");
+			}
+			else if (this.m_currentIndex == 3)
+			{
+				text = DataManager.TEXT("Remove Schemer");
+			}
+			else if (this.m_currentIndex == 4)
+			{
+				text = DataManager.TEXT("Remove Aide");
+			}
+			string text2 = string.Empty;
+			// Adjutants cannot be removed from land in revolt.
+			if (!string.IsNullOrEmpty(this.m_DominionLandData.ࡻ.bsh) && this.m_DominionLandData.ࡻ.bsh == "Revolt")
+			{
+				text2 = DataManager.TEXT("the land that was revolted cannot be command.");
+				NGUIMessageBox.CreateMessageBox(text, text2, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
+				return;
+			}
+			text2 = string.Format(DataManager.TEXT("Are you sure want to remove {0}?"), DataManager.TEXT(stAdjutantData.blv));
+			bool flag2 = false;
+			// Removing the governor on this land type warns that the other officers will be
+			// removed too, when any slot from 1 to 4 is filled.
+			if (this.m_currentIndex == 0 && this.m_DominionLandData.ࢠ == 2)
+			{
+				for (int k = 1; k < 5; k++)
+				{
+					if (!string.IsNullOrEmpty(this.m_DominionLandData.ࢍ[k]))
+					{
+						flag2 = true;
+						break;
+					}
+				}
+				if (flag2)
+				{
+					text2 = text2 + "\n" + DataManager.TEXT("(When governor fired, adjutant also removed.)");
+				}
+			}
+			this.m_pMessageBox = NGUIMessageBox.CreateMessageBox(text, text2, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
+			EventDelegate onClickCallback = new EventDelegate(this, "OnClickRemoveAdjutantYes");
+			EventDelegate onClickCallback2 = new EventDelegate(this, "OnClickRemoveAdjutantNo");
+			EventDelegate onClickCallback3 = new EventDelegate(this, "OnClickSwapAdjutant");
+			// Yes removes, the No button swaps, and the remaining buttons just close. The captions
+			// below are relabelled to match.
+			this.m_pMessageBox.registerEvent(onClickCallback, onClickCallback3, onClickCallback2, onClickCallback2);
+			this.m_pMessageBox.m_buttonYesButtonCaption = DataManager.TEXT("Remove Adjutant Short");
+			this.m_pMessageBox.m_buttonNoButtonCaption = DataManager.TEXT("Swap Adjutant Short");
+		}
+	}
+
+	
+
+
+	private void OnClickRemoveAdjutantYes()
+	{
+		
+		stAdjutant oldAdjutantData;
+		if (DataManager.GetAdjutant(this.m_DominionLandData.ࢍ[this.m_currentIndex], out oldAdjutantData))
+		{
+
+			if (this.m_DominionLandData.ࢠ == 2)
+			{
+				// Governor changes use code 3 and other slots use 4 on this land type. Code 5 is
+				// used elsewhere. The removal request is sent only after that check passes.
+				NGUIGameUtils.CheckChangeAdjutantLandPosition(oldAdjutantData, default(stAdjutant), false, (this.m_currentIndex != 0) ? 4 : 3, new EventDelegate(new EventDelegate.Callback(this.OnProcessRemoveAdjutant)), null);
+			}
+			else
+			{
+				NGUIGameUtils.CheckChangeAdjutantLandPosition(oldAdjutantData, default(stAdjutant), false, 5, new EventDelegate(new EventDelegate.Callback(this.OnProcessRemoveAdjutant)), null);
+			}
+		}
+	}
+
+	private void OnClickRemoveAdjutantNo()
+	{
+		if (this.m_pMessageBox != null)
+		{
+			this.m_pMessageBox.Close(null);
+			this.m_pMessageBox = null;
+		}
+	}
+
+	public void OnClickSwapAdjutant()
+	{
+		// Reopens the same slot with swap set, so it takes the selection path even though the slot
+		// is occupied.
+		this.m_bSwap = true;
+		this.OnClickAdjutantSlot(this.m_widgetAdjutantSlotPosition[this.m_currentIndex].gameObject);
+	}
+
+	private void OnClickAdjutantItem(NGUISelectAdjutantItem pSelect)
+	{
+		if (pSelect.IsSelected())
+		{
+			return;
+		}
+		bool flag = pSelect.ToggleSelectOne(this.m_pNGUIDominionMainAdjutant.m_ceRecruitButton);
+		if (flag)
+		{
+			this.m_SelectItemData = pSelect.GetData();
+			this.m_pNGUIDominionMainAdjutant.SetAdjutantInfo(this.m_SelectItemData.ࡅ, this.m_currentIndex);
+		}
+		else
+		{
+			this.m_SelectItemData = null;
+		}
+		
+		// Appointing is allowed only when the selected adjutant's state check returns 0.
+		if (this.m_SelectItemData != null && DataManager.CheckAdjutantState(this.m_SelectItemData.ࡅ.ࠋ, false) == 0)
+		{
+			this.m_pNGUIDominionMainAdjutant.EnableAppointButton(true);
+		}
+		else
+		{
+			this.m_pNGUIDominionMainAdjutant.EnableAppointButton(false);
+		}
+	}
+
+	private void OnClickDominionMainAdjutantAppoint()
+	{
+		if (this.m_SelectItemData == null)
+		{
+			return;
+		}
+		if (!NGUIGameUtils.OnDominionMainAdjutantAppoint(this.m_currentIndex, this.m_DominionLandData.ࢍ, this.m_SelectItemData.ࡅ.ࠋ))
+		{
+			return;
+		}
+		stAdjutant stAdjutant = default(stAdjutant);
+		// For a swap, the current occupant is passed along so the position check covers both
+		// adjutants.
+		if (this.m_bSwap)
+		{
+			DataManager.GetAdjutant(this.m_DominionLandData.ࢍ[this.m_currentIndex], out stAdjutant);
+		}
+		if (this.m_DominionLandData.ࢠ == 2)
+		{
+			NGUIGameUtils.CheckChangeAdjutantLandPosition(stAdjutant, this.m_SelectItemData.ࡅ, this.m_bSwap, (this.m_currentIndex != 0) ? 4 : 3, new EventDelegate(new EventDelegate.Callback(this.OnProcessAppointAdjutant)), null);
+		}
+		else
+		{
+			NGUIGameUtils.CheckChangeAdjutantLandPosition(default(stAdjutant), this.m_SelectItemData.ࡅ, false, 5, new EventDelegate(new EventDelegate.Callback(this.OnProcessAppointAdjutant)), null);
+		}
+	}
+
+	private void OnCloseSelectAdjutant()
+	{
+		this.CloseDominionMainAdjutant();
+	}
+
+	private void CloseDominionMainAdjutant()
+	{
+		// While a batch is running, the panel must stay open, because the next step reads its data
+		// list.
+		if (this.m_nCurrentAT >= 0)
+		{
+			return;
+		}
+		if (this.m_pNGUIDominionMainAdjutant != null)
+		{
+			NGUITools.DestroyImmediate(this.m_pNGUIDominionMainAdjutant.gameObject);
+			this.m_pNGUIDominionMainAdjutant = null;
+		}
+		this.m_SelectItemData = null;
+		this.m_currentIndex = -1;
+		this.m_bSwap = false;
+	}
+
+	private void OnClickDominionMainRecommendedAdjutantAppoint()
+	{
+		stAdjutant stAdjutant;
+		if (!this.FindRecommndedAdjutant(this.m_currentIndex, out stAdjutant))
+		{
+			string caption = DataManager.TEXT("Appoint Adjutant");
+			if (this.m_currentIndex == 0)
+			{
+				caption = DataManager.TEXT("Appoint Governor");
+			}
+			else if (this.m_currentIndex == 1)
+			{
+				caption = DataManager.TEXT("Appoint Officer");
+			}
+			else if (this.m_currentIndex == 2)
+			{
+				caption = DataManager.TEXT("Appoint Politician");
+			}
+			else if (this.m_currentIndex == 3)
+			{
+				caption = DataManager.TEXT("Appoint Schemer");
+			}
+			else if (this.m_currentIndex == 4)
+			{
+				caption = DataManager.TEXT("Appoint Aide");
+			}
+			string message = DataManager.TEXT("Recommended adjutant not founds.");
+			NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
+		}
+		else
+		{
+			this.OnClickDominionMainAdjutantAppoint();
+		}
+	}
+
+	private void OnClickDominionMainRecommendedAdjutantAppointAll()
+	{
+		// Set before collecting so the batch flag is already active. Every early exit resets it to
+		// -1.
+		this.m_nCurrentAT = 0;
+		this.CollectRecommndedAdjutant();
+		if (this.m_CollectAdjutantRecommndedList.Count <= 0)
+		{
+			string caption = DataManager.TEXT("Appoint Adjutant");
+			string message = DataManager.TEXT("Recommended adjutant not founds.");
+			NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
+			this.m_nCurrentAT = -1;
+			this.m_CollectAdjutantRecommndedList.Clear();
+			return;
+		}
+		for (int i = 0; i < this.m_CollectAdjutantRecommndedList.Count; i++)
+		{
+			stAdjutant stAdjutant = this.m_CollectAdjutantRecommndedList[i];
+			// Any recommended adjutant with both flags false triggers a confirmation before the
+			// batch starts.
+			if (!stAdjutant.bmy && !stAdjutant.ࠓ)
+			{
+				string caption2 = DataManager.TEXT("Appoint Adjutant");
+				string message2 = DataManager.TEXT("You have adjutants who binds when appoint. Do you want to continue?");
+				NGUIMessageBox nGUIMessageBox = NGUIMessageBox.CreateMessageBox(caption2, message2, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
+				nGUIMessageBox.registerEvent(new EventDelegate(new EventDelegate.Callback(this.OnClickDominionMainRecommendedAdjutantAppointAllOK)), new EventDelegate(new EventDelegate.Callback(this.OnClickDominionMainRecommendedAdjutantAppointAllCancel)), null, null);
+				return;
+			}
+		}
+		this.OnClickDominionMainRecommendedAdjutantAppointAllOK();
+	}
+
+	private void OnClickDominionMainRecommendedAdjutantAppointAllOK()
+	{
+		string[] adjutantIds = this.m_DominionLandData.ࢍ;
+		// When a governor is already in place, it is removed first.
+		// ResetSubDominionAdjutantCallback then resumes the batch. If the check is cancelled, the
+		// batch ends.
+		if (string.IsNullOrEmpty(adjutantIds[0]) || adjutantIds[0] == "null")
+		{
+			this.OnProgressRecommendedAllAdjutantAppoint();
+		}
+		else
+		{
+			this.m_bSwap = false;
+			this.m_currentIndex = 0;
+			stAdjutant stAdjutant = default(stAdjutant);
+			if (DataManager.GetAdjutant(adjutantIds[0], out stAdjutant))
+			{
+				NGUIGameUtils.CheckChangeAdjutantLandPosition(stAdjutant, default(stAdjutant), false, 1, new EventDelegate(new EventDelegate.Callback(this.OnProcessRemoveAdjutant)), new EventDelegate(delegate
+				{
+					this.m_nCurrentAT = -1;
+				}));
+			}
+		}
+	}
+
+	private void OnClickDominionMainRecommendedAdjutantAppointAllCancel()
+	{
+		this.m_nCurrentAT = -1;
+	}
+
+	private void OnProgressRecommendedAllAdjutantAppoint()
+	{
+		// The batch step number doubles as the slot index and as the index into the collected
+		// list.
+		this.m_currentIndex = this.m_nCurrentAT;
+		// The batch stops after 5 slots or when the collected list runs out. Each stop closes the
+		// wait screen, clears the list and closes the panel.
+		if (this.m_nCurrentAT >= 5)
+		{
+			NGUIWaitScreen.End();
+			this.m_nCurrentAT = -1;
+			this.m_CollectAdjutantRecommndedList.Clear();
+			this.OnCloseSelectAdjutant();
+			return;
+		}
+		if (this.m_currentIndex >= this.m_CollectAdjutantRecommndedList.Count)
+		{
+			NGUIWaitScreen.End();
+			this.m_nCurrentAT = -1;
+			this.m_CollectAdjutantRecommndedList.Clear();
+			this.OnCloseSelectAdjutant();
+			return;
+		}
+		bool flag = true;
+		foreach (NGUISelectAdjutantItemData current in this.m_pNGUIDominionMainAdjutant.GetDataList())
+		{
+			if (current.ࡅ.ࠋ == this.m_CollectAdjutantRecommndedList[this.m_currentIndex].ࠋ)
+			{
+				flag = true;
+				this.m_SelectItemData = current;
+				break;
+			}
+		}
+		if (flag)
+		{
+			this.OnClickDominionMainAdjutantAppointAll();
+		}
+		else
+		{
+			NGUIWaitScreen.End();
+			this.m_nCurrentAT = -1;
+			this.m_CollectAdjutantRecommndedList.Clear();
+			this.OnCloseSelectAdjutant();
+		}
+	}
+
+	private void OnClickDominionMainAdjutantAppointAll()
+	{
+		if (this.m_SelectItemData == null)
+		{
+			NGUIWaitScreen.End();
+			this.m_nCurrentAT = -1;
+			this.m_CollectAdjutantRecommndedList.Clear();
+			this.OnCloseSelectAdjutant();
+			return;
+		}
+		this.OnClickProcessAppointAdjutantOK();
+	}
+
+	private void CollectRecommndedAdjutant()
+	{
+		this.m_CollectAdjutantRecommndedList.Clear();
+		for (int i = 0; i < 5; i++)
+		{
+			stAdjutant stAdjutant;
+			if (this.FindRecommndedAdjutant(i, out stAdjutant))
+			{
+				this.m_CollectAdjutantRecommndedList.Add(stAdjutant);
+				DataManager.DebugLog("recommendedAdjutantList: " + stAdjutant.bmt);
+			}
+		}
+	}
+
+	public bool FindRecommndedAdjutant(int _index, out stAdjutant p_Adjutant)
+	{
+		List<object> pDataList = null;
+		this.m_pNGUIDominionMainAdjutant.GetDataList(ref pDataList);
+		// Fills both the recommendation list and m_SelectItemData as side effects.
+		return NGUIGameUtils.FindRecommndedAdjutant(_index, this.m_DominionLandData.ࢍ, out p_Adjutant, ref this.m_CollectAdjutantRecommndedList, out this.m_SelectItemData, ref pDataList);
+	}
+
+	public void SetEventMessenger(string _id)
+	{
+		if (string.IsNullOrEmpty(_id))
+		{
+			return;
+		}
+		// An earlier messenger is destroyed so only one is open at a time.
+		if (this.m_pNGUIMessenger != null)
+		{
+			NGUITools.DestroyImmediate(this.m_pNGUIMessenger.gameObject);
+			this.m_pNGUIMessenger = null;
+		}
+		this.m_pNGUIMessenger = NGUITools.AddChild(base.gameObject, this.m_objDominionDeclarationInfo.gameObject).GetComponent<NGUIDominionMessenger>();
+		this.m_pNGUIMessenger.SetInfo(this.m_DominionLandData, false);
+		UIPanel component = base.gameObject.GetComponent<UIPanel>();
+		UIPanel component2 = this.m_pNGUIMessenger.GetComponent<UIPanel>();
+		if (component != null && component2 != null)
+		{
+			// One depth above this popup so the messenger draws on top.
+			component2.ink = component.ink + 1;
+		}
+	}
+
+	private void OnClickDominionMessengerConfirm()
+	{
+		if (this.m_pNGUIMessenger != null)
+		{
+			NGUITools.DestroyImmediate(this.m_pNGUIMessenger.gameObject);
+			this.m_pNGUIMessenger = null;
+		}
+		// Confirming the messenger is what sends the event check to the server.
+		this.OnProcessDominionEventCheck();
+	}
+
+	private void OnProcessDominionEventCheck()
+	{
+		NGUIWaitScreen.Begin(true);
+		MainController.Instance.SCV_ReqDominionEventCheck(this.m_DominionLandData.bsd, new DataManager.HttpCallback(this.DominionEventCheckCallback));
+	}
+
+	private void DominionEventCheckCallback(WWWProxy a_Proxy)
+	{
+		NGUIWaitScreen.End();
+		if (a_Proxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>DominionEventCheckCallback : Cannot Connect to Server</color>");
+		}
+		else if (a_Proxy.ࢠ)
+		{
+			DataManager.DebugLog("DominionEventCheckCallback : " + a_Proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(a_Proxy.iuy);
+			int nValue = int.Parse(jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				// The server's land data replaces the local copy before the parent is told to
+				// refresh.
+				this.m_DominionLandData.ParseSCV(jsonnode["data"]);
+				DataManager.SetDominionLand(this.m_DominionLandData);
+				base.SendMessageUpwards("RefreshLandEvent");
+			}
+			else
+			{
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+}

@@ -1,0 +1,415 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using SimpleJSON;
+using UnityEngine;
+
+/// <summary>
+/// Row in the ordinary guild member list. It shows rank icons, attendance and a visit button. The
+/// data is a struct, so an unbound row has default fields, where ccx is null.
+/// </summary>
+public class NGUIGuildMemberListItem : BaseListItem
+{
+	public UITexture profileTexture;
+
+	public UITexture gradeTexture;
+
+	public UILabel levelLabel;
+
+	public UILabel nameLabel;
+
+	public UILabel positionLabel;
+
+	public UILabel fameLabel;
+
+	public UILabel armyLabel;
+
+	public UILabel lastConnectLabel;
+
+	public UIButton visitBtn;
+
+	public UIInput positionInput;
+
+	public UITexture attendTexture;
+
+	private stGuildMemberData m_kMemberData;
+
+	private void Awake()
+	{
+		BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
+	}
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+		this.UpdateTime();
+	}
+
+	private void SetMemberInfo(stGuildMemberData _memberData)
+	{
+		// A null ccx means nothing is bound yet, so the first binding is always drawn.
+		if (this.m_kMemberData.ccx != null && this.m_kMemberData.ccx.Equals(_memberData.ccx))
+		{
+			return;
+		}
+		if (string.IsNullOrEmpty(_memberData.ccy) || _memberData.ccy == "NONE")
+		{
+			if (string.IsNullOrEmpty(_memberData.ccz))
+			{
+				Texture2D texture2D = Resources.Load("Images/UI/New/UI_Common_User_Profile_Image") as Texture2D;
+				if (texture2D != null && this.profileTexture != null)
+				{
+					this.profileTexture.mainTexture = texture2D;
+				}
+			}
+			else
+			{
+				this.SetMaterial(_memberData.ccz);
+			}
+		}
+		else if (this.m_kMemberData.ccy != _memberData.ccy)
+		{
+			this.profileTexture.material = null;
+			base.StartCoroutine(this.LoadProfile(_memberData.ccy));
+		}
+		this.m_kMemberData = _memberData;
+		// flag is always false here, so the position label is shown and the position input is
+		// hidden.
+		bool flag = false;
+		// Visiting is disabled on the local player's own row.
+		this.visitBtn.isEnabled = (_memberData.ccx != DataManager.ࠕ.byt);
+		if (this.gradeTexture != null)
+		{
+			Texture2D mainTexture = null;
+			// Only the boss (4) and the first officer tier (3) get an icon. Every other rank
+			// clears it.
+			if (_memberData.ࢇ == 4)
+			{
+				mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_GuildMaster_Icon");
+			}
+			else if (_memberData.ࢇ == 3)
+			{
+				mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_SubguildMaster_Icon");
+			}
+			else
+			{
+				mainTexture = null;
+			}
+			this.gradeTexture.mainTexture = mainTexture;
+		}
+		if (this.levelLabel != null)
+		{
+			this.levelLabel.text = string.Format(DataManager.TEXT("Guild_Level"), _memberData.ࡌ);
+		}
+		if (this.nameLabel != null)
+		{
+			this.nameLabel.text = _memberData.cda;
+		}
+		if (this.positionLabel != null)
+		{
+			if (_memberData.ࢇ == 4)
+			{
+				this.positionLabel.text = DataManager.TEXT("Boss");
+			}
+			else if (_memberData.ࢇ == 3)
+			{
+				this.positionLabel.text = DataManager.TEXT("Master1");
+			}
+			else if (_memberData.ࢇ == 2)
+			{
+				this.positionLabel.text = DataManager.TEXT("Master2");
+			}
+			else if (_memberData.ࢇ == 1)
+			{
+				this.positionLabel.text = DataManager.TEXT("Master3");
+			}
+			else
+			{
+				this.positionLabel.text = DataManager.TEXT("Member");
+			}
+			if (flag)
+			{
+				this.positionLabel.gameObject.SetActive(false);
+			}
+			else
+			{
+				this.positionLabel.gameObject.SetActive(true);
+			}
+		}
+		if (this.fameLabel != null)
+		{
+			this.fameLabel.text = _memberData.ࡂ.ToString();
+		}
+		if (this.armyLabel != null)
+		{
+			this.armyLabel.text = _memberData.ࢯ.ToString();
+		}
+		if (this.positionInput != null)
+		{
+			if (_memberData.ࢇ == 4)
+			{
+				this.positionInput.value = DataManager.TEXT("Boss");
+			}
+			else if (_memberData.ࢇ == 3)
+			{
+				this.positionInput.value = DataManager.TEXT("Master1");
+			}
+			else if (_memberData.ࢇ == 2)
+			{
+				this.positionInput.value = DataManager.TEXT("Master2");
+			}
+			else if (_memberData.ࢇ == 1)
+			{
+				this.positionInput.value = DataManager.TEXT("Master3");
+			}
+			else
+			{
+				this.positionInput.value = DataManager.TEXT("Member");
+			}
+			if (flag)
+			{
+				this.positionInput.gameObject.SetActive(true);
+			}
+			else
+			{
+				this.positionInput.gameObject.SetActive(false);
+			}
+		}
+		if (this.attendTexture != null)
+		{
+			NGUITools.SetActive(this.attendTexture.gameObject, _memberData.cdc);
+		}
+	}
+
+	public override void OnSetItemData(int index, object _data)
+	{
+		base.OnSetItemData(index, _data);
+		this.SetMemberInfo((stGuildMemberData)_data);
+	}
+
+	public override void OnStopedList()
+	{
+		base.OnStopedList();
+	}
+
+	/// <summary>
+	/// Same display rule as the management row, but without a guard: an unbound row works from a
+	/// default date.
+	/// </summary>
+	public void UpdateTime()
+	{
+		TimeSpan timeSpan = DataManager.ipe.Subtract(this.m_kMemberData.ࡇ.ToLocalTime());
+		int num = Mathf.Abs(timeSpan.Days);
+		int num2 = Mathf.Abs(timeSpan.Hours);
+		int num3 = Mathf.Abs(timeSpan.Minutes);
+		int num4 = Mathf.Abs(timeSpan.Seconds);
+		string text = string.Empty;
+		if (num > 0)
+		{
+			text = string.Format("{0}{1}", num, DataManager.TEXT("Days"));
+		}
+		else if (num2 > 0)
+		{
+			text = string.Format("{0}{1}", num2, DataManager.TEXT("Hours"));
+		}
+		else if (num3 > 0)
+		{
+			text = string.Format("{0}{1}", num3, DataManager.TEXT("Minutes"));
+		}
+		else if (num4 > 0)
+		{
+			text = string.Format("{0}{1}", num4, DataManager.TEXT("Seconds"));
+		}
+		if (this.lastConnectLabel != null)
+		{
+			this.lastConnectLabel.text = string.Format(DataManager.TEXT("Last Connected Before {0}"), text);
+		}
+	}
+
+	public void OnClickVisitButton(GameObject _go)
+	{
+		// The wait screen stays up until OnCompletedVisitCallback runs.
+		NGUIWaitScreen.Begin(true);
+		MainController.ࡳ.SCV_VisitUser(this.m_kMemberData.ccx, new DataManager.HttpCallback(this.OnCompletedVisitCallback));
+	}
+
+	public void OnSumitChangePositionName()
+	{
+		DataManager.DebugLog("----OnSumitChangePositionName");
+	}
+
+	private void OnCompletedVisitCallback(WWWProxy _proxy)
+	{
+		// Ends the wait screen before any branch, so a server error still releases the screen.
+		NGUIWaitScreen.End();
+		if (_proxy.iux != null)
+		{
+			NGUIWaitScreen.End();
+			DataManager.DebugLog("<color=red>OnCompletedVisitCallback : Cannot Connect to Server</color>");
+		}
+		else if (_proxy.ࢠ)
+		{
+			DataManager.DebugLog("OnCompletedVisitCallback : " + _proxy.iuy);
+			JSONNode jSONNode = JSON.Parse(_proxy.iuy);
+			int num = jSONNode["result"].AsInt;
+			DataManager.DebugLog("nValue : " + num);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				// Replaces the global visited-user data before the visit scene is pushed, so that
+				// scene reads only this response.
+				DataManager.ࡕ = null;
+				DataManager.ࡕ = new VisitUserData();
+				JSONNode jSONNode2 = jSONNode["accountData"];
+				if (jSONNode2 != null)
+				{
+					DataManager.ࡕ.ࢵ = (string)jSONNode2["nickname"];
+					DataManager.ࡕ.cbr = jSONNode2["accountLevel"].AsInt;
+					if (jSONNode2["profileImgURL"] != null)
+					{
+						string text = (string)jSONNode2["profileImgURL"];
+						// "NONE" means no picture, the same as the profile rule above, so cbq
+						// keeps its default value.
+						if (!string.IsNullOrEmpty(text) && text != "NONE")
+						{
+							DataManager.ࡕ.cbq = text;
+						}
+					}
+					JSONArray jSONArray = (JSONArray)jSONNode2["selectedPlayer"];
+					if (jSONArray != null)
+					{
+						for (int i = 0; i < jSONArray.Count; i++)
+						{
+							// Writes by index into cbs, so the array must already hold at least as
+							// many slots as the server sends.
+							DataManager.ࡕ.cbs[i] = (string)jSONArray[i];
+						}
+					}
+				}
+				if (jSONNode["characterData"] != null && jSONNode["characterData"] != null && jSONNode["characterData"].Value != null)
+				{
+					JSONArray jSONArray2 = (JSONArray)jSONNode["characterData"];
+					DataManager.DebugLog("BEFORE jsonCharArray.Count : " + jSONArray2.Count);
+					for (int j = 0; j < jSONArray2.Count; j++)
+					{
+						JSONNode jSONNode3 = jSONArray2[j];
+						if (jSONNode3 != null)
+						{
+							// Array entries that come back as the literal "null" are skipped.
+							// Adjutant entries also skip "undefined".
+							if (!(jSONNode3.Value == "null"))
+							{
+								stCharacter stCharacter = new stCharacter();
+								stCharacter.ParseSCV(jSONNode3);
+								DataManager.ࡕ.cbt.Add(stCharacter);
+							}
+						}
+					}
+					DataManager.DebugLog("AFTER jsonCharArray.Count : " + jSONArray2.Count);
+					if (jSONNode["adjutantData"] != null && jSONNode["adjutantData"].Value != null)
+					{
+						JSONArray jSONArray3 = (JSONArray)jSONNode["adjutantData"];
+						DataManager.DebugLog("BEFORE jsonAdjutantArray.Count : " + jSONArray3.Count);
+						for (int k = 0; k < jSONArray3.Count; k++)
+						{
+							JSONNode jSONNode4 = jSONArray3[k];
+							if (jSONNode4 != null)
+							{
+								if (!(jSONNode4.Value == "null"))
+								{
+									if (!(jSONNode4.Value == "undefined"))
+									{
+										stAdjutant stAdjutant = new stAdjutant();
+										stAdjutant.ParseSCV(jSONNode4);
+										DataManager.ࡕ.cbu.Add(stAdjutant);
+									}
+								}
+							}
+						}
+						DataManager.DebugLog("AFTER jsonAdjutantArray.Count : " + jSONArray3.Count);
+					}
+				}
+				if (DataManager.ࡕ == null)
+				{
+					return;
+				}
+				// The visited-user scene is pushed only after all visit data has been filled in.
+				MainController.ࢳ.OnMessage(eMESSAGE.eMSG_PUSH_SCENE, 0x1B, 0x1F);
+			}
+			else
+			{
+				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
+			}
+		}
+	}
+
+	private IEnumerator LoadProfile(string _imageURL)
+	{
+		FriendScene scene = MainController.ࢳ.GetFriendScene();
+		if (scene == null)
+		{
+			yield break;
+		}
+		Texture2D saveTexture;
+		if (scene.das.TryGetValue(_imageURL, out saveTexture))
+		{
+			if (this.profileTexture != null)
+			{
+				this.profileTexture.mainTexture = saveTexture;
+			}
+		}
+		else
+		{
+			WWW www = new WWW(_imageURL);
+			www.threadPriority = ThreadPriority.Low;
+			yield return www;
+			saveTexture = new Texture2D(this.profileTexture.width, this.profileTexture.height, TextureFormat.ARGB32, false, true);
+			www.LoadImageIntoTexture(saveTexture);
+			if (saveTexture != null && this.profileTexture != null)
+			{
+				this.profileTexture.mainTexture = saveTexture;
+			}
+			www.Dispose();
+			www = null;
+			if (!scene.das.ContainsKey(_imageURL))
+			{
+				scene.das.Add(_imageURL, saveTexture);
+			}
+			saveTexture = null;
+		}
+	}
+
+	public void SetMaterial(string _strCharID)
+	{
+		if (string.IsNullOrEmpty(_strCharID))
+		{
+			Texture2D texture2D = Resources.Load("Images/UI/New/UI_Common_User_Profile_Image") as Texture2D;
+			if (texture2D != null && this.profileTexture != null)
+			{
+				this.profileTexture.mainTexture = texture2D;
+			}
+		}
+		if (this.profileTexture == null)
+		{
+			return;
+		}
+		stCharacterBasic stCharacterBasic;
+		if (!DataManager.GetBasicCharacter(_strCharID, out stCharacterBasic))
+		{
+			DataManager.DebugLogWarning("CharacterBasic not founds. = " + _strCharID);
+			return;
+		}
+		stFaceAlpha stFaceAlpha;
+		DataManager.GetFaceAlphaData(stCharacterBasic.bvm, out stFaceAlpha);
+		UnityEngine.Object @object = Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material));
+		Material material = new Material(@object as Material);
+		material.SetTexture("_MainTex", MainController.ࡳ.LoadFaceImages(stFaceAlpha.ࢶ));
+		material.SetTexture("_AlphaMaskTex1", MainController.ࡳ.LoadFaceImages(stFaceAlpha.ࠄ));
+		material.SetFloat("_AlphaIndex", (float)stFaceAlpha.bwb);
+		this.profileTexture.material = material;
+		this.profileTexture.mainTexture = null;
+	}
+}

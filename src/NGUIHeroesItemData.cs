@@ -1,0 +1,42 @@
+using UnityEngine;
+
+[System.Serializable]
+public class NGUIHeroesItemData {
+
+	protected stCharacter m_Character;
+	public stCharacter Character
+	{
+		get { return m_Character; }
+	}
+
+	public string itemName;
+	public string myCharacterKey;
+
+	public delegate void OnClickHeroItem(NGUIHeroesItemData _itemData);
+	public OnClickHeroItem onClickHeroItem;
+	
+	public bool corpType;
+	
+	public NGUIHeroesItemData(string _myCharacterKey)
+	{
+		myCharacterKey = _myCharacterKey;
+		Setup();
+	}
+
+	public void Setup()
+	{
+		// Empty or null keys leave Character unset (null) instead of matching anything.
+		if(string.IsNullOrEmpty(myCharacterKey))	return;
+		
+		for(int i=0; i<DataManager.DataInfo.m_listCharacter.Count; ++i)
+		{
+			stCharacter character = (stCharacter)DataManager.DataInfo.m_listCharacter[i];
+			// Takes the first matching key; Character stays as before when nothing matches.
+			if(myCharacterKey == character.characterKey)
+			{
+				m_Character = character;
+				break;
+			}
+		}
+	}
+}

@@ -1,0 +1,234 @@
+using UnityEngine;
+
+/// <summary>
+/// Info panel for an owned item, showing stats, options and reinforce progress, with a preview of
+/// added reinforce exp before it is applied.
+/// </summary>
+public class NGUIInvenInfoMine : MonoBehaviour {
+    private 
+const int
+
+kMaxStep
+
+
+=
+5
+;
+public GameObject equipmentItemPrefab;
+
+public UILabel				itemName;
+public UIWidget				equipmentItemPlace;
+public UILabel				reqGradeLabel;
+public UILabel				reqLevelLabel;
+public UILabel				attLabel;
+public UILabel				defLabel;
+public UILabel				hpLabel;
+public UILabel				rngLabel;
+public UILabel				reinfoceLabel;
+public UIProgressBar		reinfoceProgress;
+public UILabel				reinfoceProgressLabel;
+public UILabel				optionLabel;
+public UIButton				releaseButton;
+public UIButton				reinforceButton;
+public UIButton				addGemsButton;
+
+protected NGUIInvenEquipItemData	equipItemData   =   null;
+protected NGUIInvenEquipItemData	compareItemData;
+protected bool						reinforceMode		=		false;
+protected int						reinforceExp;
+protected int						addedReinforceExp		=		0;
+protected int						reinforceStep;
+
+public NGUIInvenEquipItemData			ItemData					{ get { return equipItemData; } }
+public bool								IsReinforceMode									{ get { return reinforceMode; } }
+public int								ReinforceExp									{ get { return reinforceExp; } }
+public int								AddedReinforceExp									{ get { return addedReinforceExp; } }
+	private void Awake()
+{
+	BroadcastMessage( "OnLocalize", SendMessageOptions.DontRequireReceiver );
+}
+public void SetInfo( NGUIInvenEquipItemData data )
+{
+	this.equipItemData					=	data;
+	
+	stItem	item			=	data.data;
+	
+	stItemList	itemList;
+	if( !DataManager.GetItemList( item.itemKind, out itemList ) )
+	{
+		NGUITools.Destroy( gameObject );
+		return;
+	}
+	
+	data.itemList				=	itemList;
+	
+	reinforceExp		=	(int)data.data.exp;
+
+	this.reinfoceLabel.gameObject.SetActive( true );
+	
+	if( InventoryScene.IsWeapon( itemList.type ) )
+	{
+		if( this.releaseButton != null )		this.releaseButton.gameObject.SetActive( false );
+	}
+	
+	NGUIInvenEquipmentItem	item_		=	NGUITools.AddChild( equipmentItemPlace.gameObject, equipmentItemPrefab )		.GetComponent<NGUIInvenEquipmentItem>();
+	item_.SetItemData( item, false );
+	item_.EnableCompareLabel( false );
+	
+	itemName.text				=	DataManager.TEXT( itemList.name );
+	
+	// minLevel packs grade and level with 30 levels per grade, for example 65 gives grade 2, level
+	// 5.
+	int		reqGrade			=	itemList.minLevel / 30;
+	int		reqLevel			=	itemList.minLevel % 30;
+	reqGradeLabel.text			=	reqGrade.ToString();
+	reqLevelLabel.text			=	reqLevel.ToString();
+	
+	attLabel.text				=	itemList.att.ToString();
+	defLabel.text				=	itemList.def.ToString();
+	hpLabel.text				=	itemList.hp.ToString();
+	rngLabel.text				=	itemList.rng.ToString();
+	
+	
+	int		step				=	0;
+	float	progress			=	0.0f;
+	
+    GetReinforceValue( ItemData.itemList, reinforceExp, out step, out progress );
+	// Shows the stored plus value, not the computed step; it is only used to decide whether the
+	// label is empty.
+	this.reinfoceLabel.text		=	( step == 0 ) ? string.Empty : "+" + item.plus.ToString();
+	
+	reinfoceProgress.value		=	progress;
+	if( reinfoceProgress.value < 0.0f )
+		reinfoceProgress.value	=	0.0f;
+	reinfoceProgressLabel.text	=	string.Format( "{0:f1}%", reinfoceProgress.value * 100.0f );
+	
+	
+	// Per-item options come from 8 slots and the item-list options from 12; both append to
+	// whatever optionLabel already holds.
+	for( int i = 0;i < 8;++i )
+	{
+		if( item.optionValue[i] <= 0 )			continue;
+		
+		string		optionString	=	DataManager.GetStringDefineFromValue( item.optionValue[i] );
+		
+		optionLabel.text			+=	optionString + " : " + item.wsReserved[i] + "\n";
+	}
+	for( int i = 0;i < 12;++i )
+	{
+		if( itemList.optionValue[i] <= 0 )		continue;
+		
+		string		optionString	=	DataManager.GetStringDefineFromValue( itemList.optionValue[i] );
+		
+		optionLabel.text			+=	optionString + " : " + itemList.wsReserved[i] + "\n";
+	}
+}
+public void SetCompareInfo( NGUIInvenEquipItemData item )
+{
+	this.compareItemData					=	item;
+	
+	
+	
+	int		att_				=	(int)equipItemData.itemList.att	-	(int)item.itemList.att;
+	int		def_				=	(int)equipItemData.itemList.def	-	(int)item.itemList.def;
+	int		hp_					=	(int)equipItemData.itemList.hp		-	(int)item.itemList.hp;
+	float	rng_				=	equipItemData.itemList.rng			-	item.itemList.rng;
+	
+	
+	const string	upText		=	"[00ff00]▲ ";
+	const string	downText	=	"[ff0000]▼ ";
+	const string	sameText	=	"[aaaaaa]";
+	
+	// The shown value is the absolute stat of this item; only the colour and arrow come from the
+	// difference.
+	attLabel.text				=	(( att_ > 0 ) ? upText : ((att_ < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemList.att) + "[-]";
+	defLabel.text				=	(( def_ > 0 ) ? upText : ((def_ < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemList.def) + "[-]";
+	hpLabel.text				=	(( hp_  > 0 ) ? upText : ((hp_  < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemList.hp) + "[-]";
+	rngLabel.text				=	(( rng_ > 0 ) ? upText : ((rng_ < 0) ? downText : sameText)) + string.Format( "{0:f1}", Mathf.Abs(equipItemData.itemList.rng).ToString() ) + "[-]";
+}
+protected void enabledCompareIcon( bool flag )
+{
+	this.attLabel.gameObject.SetActive( flag );
+	this.defLabel.gameObject.SetActive( flag );
+	this.hpLabel.gameObject.SetActive( flag );
+}
+
+public void OnClickClose()
+{
+	// 비교창 지워고
+	if( this.equipItemData != null && equipItemData.inventory != null )
+		this.equipItemData.inventory.SendMessage( "CloseEquipmentInfo", SendMessageOptions.DontRequireReceiver );
+}
+
+public void SetReinfroceMode( bool enable )
+{
+	this.reinforceMode						=	enable;
+	
+	releaseButton.gameObject.SetActive( !enable );
+	reinforceButton.gameObject.SetActive( !enable );
+	addGemsButton.gameObject.SetActive( !enable );
+}
+// 강화경험치값 들어왔다
+public static void GetReinforceValue( stItemList itemList, int reinforceExp, out int step, out float progress )
+{
+	int[]		stepExp			=	new int[kMaxStep];
+	for( int i = 0;i < kMaxStep;++i )
+	{
+		int		multiplier;
+		if( itemList.reinforceType == DataManager.ReinforceTypeOwnedSingle )			multiplier	=	1;
+		else if( itemList.reinforceType == DataManager.ReinforceTypeOwnedMulti )		multiplier	=	2;
+		else if( itemList.reinforceType == DataManager.ReinforceTypeNoneSingle )		multiplier	=	3;
+		else if( itemList.reinforceType == DataManager.ReinforceTypeNoneMulti )		multiplier	=	5;
+		else																			multiplier	=	5;
+		
+        stepExp[i] = multiplier * 30 * (i + 1) * itemList.minLevel;
+	}
+	
+	float			exp				=	reinforceExp;
+	
+	for( step = 0;step < kMaxStep;step++ )
+	{
+		// 부족
+		if( exp - stepExp[step] <= 0.0f )
+			break;
+		
+		exp			-=	stepExp[step];
+	}
+	
+	// Once all five steps are passed, step is clamped to kMaxStep and the bar shows full.
+	if( step >= kMaxStep )
+	{
+		// max
+		step				=	kMaxStep;
+		progress			=	1.0f;
+	}
+	else
+	{
+		// If minLevel is 0 every cost is 0, so the loop breaks at step 0 and this divides by zero.
+		progress			=	exp / stepExp[step];
+	}
+}
+
+// 강화포인트 사용했다
+public void SetReinforceExp( float point )
+{
+	// Added exp builds up across calls and is only written to the item by ApplyReinforce.
+	addedReinforceExp						+=	(int)point;
+
+	float	progress		=	0.0f;
+	GetReinforceValue( ItemData.itemList, reinforceExp + addedReinforceExp, out reinforceStep, out progress );
+	this.reinfoceLabel.text		=	( reinforceStep == 0 ) ? string.Empty : "+" + reinforceStep.ToString();
+	
+	reinfoceProgress.value		=	progress;
+	if( reinfoceProgress.value < 0.0f )
+		reinfoceProgress.value	=	0.0f;
+    reinfoceProgressLabel.text = string.Format("{0:f1}%", reinfoceProgress.value * 100.0f);
+}
+
+public void ApplyReinforce()
+{
+	// reinforceStep is set only by SetReinforceExp, so it stays at its default until that has run.
+	ItemData.data.plus			=	reinforceStep;
+    ItemData.data.exp		            =   reinforceExp + addedReinforceExp;
+}
+}

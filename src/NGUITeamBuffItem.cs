@@ -1,0 +1,103 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// One row of the team buff list: up to five character slots and five bonus lines.
+/// </summary>
+public class NGUITeamBuffItem : BaseListItem
+{
+    private const int MAX_ADJUTANT = 5;
+    private const int MAX_BUFF = 5;
+    public UILabel lbTitle;
+    public UIGrid grid;
+
+    public NGUIAdjutantSlot[] adjutant = new NGUIAdjutantSlot[ MAX_ADJUTANT ];
+    public UILabel[] buffDes = new UILabel[ MAX_BUFF ];
+    public UIGrid grid2;
+
+    protected stTeamBuff m_info;
+
+	// Use this for initialization
+	void Awake()
+    {
+        GameObject prefab = MainController.Inst.LoadNGUIPrefab( "NGUI_PRF_AdjutantSlot" );
+
+        // Slots are created at runtime from the prefab, one per array entry, then laid out by the
+        // grid.
+        for( int i = 0; i < adjutant.Length; i++ )
+        {
+            GameObject obj = NGUITools.AddChild( grid.gameObject, prefab );
+            adjutant[ i ] = obj.GetComponent<NGUIAdjutantSlot>();
+        }
+
+        grid.Reposition();
+	}
+
+    public void Init( stTeamBuff info )
+    {
+        // A row reused for the same buff key skips the rebuild.
+        if( m_info.key == info.key ){ return; }
+
+        m_info = info;
+
+        lbTitle.text = DataManager.TEXT( info.nameKey );
+
+        // arBuffDeck and arBuffValue must not be longer than the five slots and labels, or
+        // indexing goes out of range.
+        for( int i = 0; i < info.arBuffDeck.Length; i++ )
+        {
+            if( !string.IsNullOrEmpty( info.arBuffDeck[ i ] ) && info.arBuffDeck[ i ] != "NONE" )
+            {
+                List<stAdjutantData> buff = DataManager.GetAdjutantByNameKey( info.arBuffDeck[ i ] );
+                // When no character matches the name, the slot is left showing whatever it held
+                // before.
+                if( buff.Count > 0 )
+                {
+                    stAdjutant st = new stAdjutant();
+                    stAdjutantData data = buff[ 0 ];
+                    st.kind = data.kind;
+                    // The display copy is marked locked and open so the slot renders it as an
+                    // owned character.
+                    st.isLock = st.isOpen = true;
+
+                    adjutant[ i ].SetAdjutant( st, true, NGUIAdjutantSlot.EAdjutantComp.NONE );
+					adjutant[ i ].SetDeckBuffMode();
+                }
+            }
+            else                
+            {
+                adjutant[ i ].SetEmpty();
+            }
+        }
+
+        for( int i = 0; i < info.arBuffValue.Length; i++ )
+        {
+            if( info.arBuffValue[ i ] == "NONE" || string.IsNullOrEmpty( info.arBuffValue[ i ] ) )
+            {
+                NGUITools.SetActive( buffDes[ i ].gameObject, false );
+            }
+            else
+            {
+                NGUITools.SetActive( buffDes[ i ].gameObject, true );
+
+                string mark = " ";
+                // Negative values already carry their own minus sign, so only non-negative values
+                // get " + ".
+                if( info.intValue[ i ] >= 0 ) mark = " + ";
+
+                buffDes[ i ].text = DataManager.TEXT( info.arBuffValue[ i ] ) + mark + info.intValue[ i ] + "%";
+            }
+        }
+
+        if( grid2 != null )
+        {
+            grid2.Reposition();
+        }
+    }
+
+    public override void OnSetItemData( int index, object val )
+    {
+        m_index = index;
+        Init( ( stTeamBuff )val );
+    }
+}

@@ -1,0 +1,370 @@
+using UnityEngine;
+
+public partial class Player : Human
+{
+	/// <summary>
+	/// Moves the player one frame. Rolling, dash and mount riding take priority and end the frame
+	/// when they report that they handled it; the other branches Lerp toward vecTarget at 24 units
+	/// of blend per second.
+	/// </summary>
+	protected void UpdatePosition()
+	{
+		if (nHumanControlType == 4 && !hkt)
+		{
+			UpdateRolling();
+			UpdateDash();
+			return;
+		}
+		// For these control types the method always returns here, even when neither rolling nor
+		// dashing handled the frame, so the scene-based movement below never runs for them.
+		if (nHumanControlType == 10 || (nHumanControlType == 4 && hkt) || nHumanControlType == 23 || nHumanControlType == 26)
+		{
+			if (UpdateRolling())
+			{
+				return;
+			}
+			if (UpdateDash())
+			{
+				return;
+			}
+			return;
+		}
+		GamePlayScene gamePlayScene = GamePlayScene.ࢀ;
+		if (gamePlayScene == null || gamePlayScene.ࣈ)
+		{
+			return;
+		}
+		Vector3 vecTarget = base.vecTarget;
+		// A zero target means "no target set", so the current position is used and the Lerp below
+		// holds still.
+		if (vecTarget == Vector3.zero)
+		{
+			vecTarget = base.transform.position;
+		}
+		if (UpdateRolling() || UpdateDash() || UpdateRideMount())
+		{
+			return;
+		}
+		float num = 1f;
+		// Knockback outside the 0..1 range is driven by code. NavMesh and root motion are both
+		// switched off so that neither fights the Lerp.
+		if (fKnockbackDistance > 1.0 || fKnockbackDistance < 0f)
+		{
+			DisableUpdateNavMesh();
+			anim[0].applyRootMotion = false;
+			vecTarget.y = gamePlayScene.GetHeight(vecTarget);
+			// At 60 fps a frame of 1/60 s gives a blend of 0.4, so about 40% of the remaining gap
+			// is closed each frame.
+			base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.ࠀ * 24f * num);
+		}
+		else if (IsDeathBlow())
+		{
+			DisableUpdateNavMesh();
+			vecTarget.y = gamePlayScene.GetHeight(vecTarget);
+			base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.ࠀ * 24f * num);
+		}
+		else if (IsAttack() && anim[0].applyRootMotion)
+		{
+			DisableUpdateNavMesh();
+			vecTarget.y = gamePlayScene.GetHeight(vecTarget);
+			base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.ࠀ * 24f * num);
+		}
+		else if (gamePlayScene.dey.IsDrag())
+		{
+			DisableUpdateNavMesh();
+			// While dragging with a mount, the mount is moved and not the player, since the rider
+			// follows the mount.
+			if (myMount != null)
+			{
+				vecTarget.y = gamePlayScene.GetHeight(vecTarget);
+				myMount.transform.position = Vector3.Lerp(myMount.transform.position, vecTarget, MainController.ࠀ * 24f * num);
+			}
+			else
+			{
+				vecTarget.y = gamePlayScene.GetHeight(vecTarget);
+				base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.ࠀ * 24f * num);
+			}
+		}
+		else
+		{
+			EnableUpdateNavMesh();
+		}
+		// Root motion with emo at zero turns NavMesh updating back off, even after the else branch
+		// has just enabled it.
+		if (anim[0].applyRootMotion && emo == 0f)
+		{
+			DisableUpdateNavMesh();
+		}
+		if (!gamePlayScene.dgr && ena != null && ena.updateRotation)
+		{
+			ena.updateRotation = false;
+		}
+	}
+
+	/// <summary>
+	/// Hit-stop: nearly freezes the animator and child effects (0.01 rather than 0), then records
+	/// the start time for UpdateAttackTime.
+	/// </summary>
+	private void StartStiff()
+	{
+		anim[0].speed = 0.01f;
+		FXScript[] componentsInChildren = this.GetComponentsInChildren<FXScript>();
+		for (int i = 0; i < componentsInChildren.Length; i++)
+		{
+			if (componentsInChildren[i] != null)
+			{
+				componentsInChildren[i].SetPlaySpeed(anim[0].speed);
+			}
+		}
+		ࠑ = MainController.ࡒ;
+	}
+
+	private void UpdateAttackTime()
+	{
+		if (ࠑ == 0f || bFreeze)
+		{
+			return;
+		}
+		// Hit-stop lasts 0.1 s. After that, common attacks go back to fPlayAttSpeed and skill
+		// attacks to 1. Other states keep 0.01 until a later speed change.
+		if (MainController.ࡒ > ࠑ + 0.1f)
+		{
+			if (IsCommonAttack())
+			{
+				anim[0].speed = fPlayAttSpeed;
+			}
+			else if (IsSkillAttack())
+			{
+				anim[0].speed = 1f;
+			}
+			FXScript[] componentsInChildren = this.GetComponentsInChildren<FXScript>();
+			for (int i = 0; i < componentsInChildren.Length; i++)
+			{
+				if (componentsInChildren[i] != null)
+				{
+					componentsInChildren[i].SetPlaySpeed(anim[0].speed);
+				}
+			}
+			// A zero value marks that no hit-stop is pending.
+			ࠑ = 0f;
+		}
+	}
+
+	/// <summary>
+	/// Damages every living, attackable entry in dfc within 4 units of a point one unit ahead of
+	/// the animator's facing. For a mounted target the distance is measured to its mount. Callers
+	/// must ensure myMount is non-null.
+	/// </summary>
+	public void HitMountSmash()
+	{
+		Vector3 val = anim[0].transform.forward;
+		val.Normalize();
+		Vector3 val2 = val;
+		Vector3 val3 = base.transform.position + val2;
+		Vector3 val4 = Vector3.zero;
+		GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		if (gamePlayScene != null)
+		{
+			float num = 4f;
+			for (int i = 0; i < gamePlayScene.dfc.Length; i++)
+			{
+				if (gamePlayScene.dfc[i] != null && gamePlayScene.dfc[i].gameObject.activeSelf && gamePlayScene.dfc[i].GetHP() != 0 && !gamePlayScene.dfc[i].IsCannotAttackAni())
+				{
+					val4 = val3 - gamePlayScene.dfc[i].transform.position;
+					if (gamePlayScene.dfc[i].myMount != null)
+					{
+						val4 = val3 - gamePlayScene.dfc[i].myMount.transform.position;
+					}
+					if (!(val4.magnitude >= num))
+					{
+						gamePlayScene.dfc[i].Damaged(this, skillData, string.Empty, 0, false, myMount.nSmashDam, false, false, false, false);
+					}
+				}
+			}
+		}
+	}
+
+	private void UpdateMountSmash()
+	{
+		// Fires at most once every ࢩ seconds, and only while mounted with emo at or above 0.99.
+		if (!(myMount == null) && emo >= 0.99f && MainController.ࡒ > hko + ࢩ)
+		{
+			hko = MainController.ࡒ;
+			HitMountSmash();
+		}
+	}
+
+	/// <summary>
+	/// Returns false when any of three probe points is blocked: 2 units straight ahead, or 1.2
+	/// ahead plus or minus 1.2 along ࡔ. Then root motion would push the actor into geometry.
+	/// </summary>
+	private bool CheckApplyRoomMotion()
+	{
+		GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		if (anim == null || anim[0] == null)
+		{
+			return false;
+		}
+		if (anim[0].targetPosition == Vector3.zero)
+		{
+			Vector3 val = anim[0].transform.position + ࡁ * 2f;
+			if (gamePlayScene.IsBlockMask(val, false))
+			{
+				return false;
+			}
+			val = anim[0].transform.position + ࡁ * 1.2f + ࡔ * 1.2f;
+			if (gamePlayScene.IsBlockMask(val, false))
+			{
+				return false;
+			}
+			val = anim[0].transform.position + ࡁ * 1.2f - ࡔ * 1.2f;
+			if (gamePlayScene.IsBlockMask(val, false))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	private void UpdateDeathBlow()
+	{
+		GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		if (gamePlayScene == null || tickDeathBlow == 0f)
+		{
+			return;
+		}
+		if (anim[0].targetPosition == Vector3.zero && !CheckApplyRoomMotion())
+		{
+			ApplyRootMotion(false);
+		}
+		// The death-blow ends once its deadline passes. A separate deadline in hkf restores hidden
+		// mobs and points the camera target back at this player.
+		if (MainController.ࡒ > tickDeathBlow)
+		{
+			gamePlayScene.EndDeathBlow();
+			tickDeathBlow = 0f;
+		}
+		if (hkf != 0f && MainController.ࡒ > hkf)
+		{
+			gamePlayScene.SetVisibleAllMobExceptMyChar(true);
+			gamePlayScene.det.target = base.transform;
+			hkf = 0f;
+		}
+	}
+
+	protected bool UpdateMovingAttack()
+	{
+		if (tickStartMoving == 0f || ࡇ == 0f)
+		{
+			return false;
+		}
+		// num is progress from 0 to 1 across ࡇ seconds. For example, 0.15 s into a 0.3 s move
+		// gives num 0.5, the midpoint between ࡘ and eml.
+		float num = (MainController.ࡒ - tickStartMoving) / ࡇ;
+		if (num <= 1f)
+		{
+			vecTarget = ࡘ * (1f - num) + eml * num;
+			DisableNavMesh();
+		}
+		else if (num > 1f)
+		{
+			tickStartMoving = 0f;
+			num = 1f;
+			// The move is finished. Both endpoints collapse onto the final position so that a
+			// restart does not jump.
+			ࡘ = (eml = vecTarget);
+			EnableUpdateNavMesh();
+			if (ena != null)
+			{
+				ena.avoidancePriority = defaultAvoidancePriority;
+			}
+		}
+		if (myMount != null)
+		{
+			myMount.transform.position = vecTarget;
+		}
+		else
+		{
+			base.transform.position = vecTarget;
+		}
+		return true;
+	}
+
+	private void Update()
+	{
+		if (MainController.ࢳ == null || anim == null || anim[0] == null)
+		{
+			return;
+		}
+		// Damage is updated before the scene checks, so it runs even when the rest of the frame is
+		// skipped.
+		UpdateDamage();
+		GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		if (gamePlayScene == null || gamePlayScene.dhi)
+		{
+			if (GamePlayScene.dgi != 2 || !(MobRaid.evf != 0f))
+			{
+				if (!UpdateMovingAttack())
+				{
+					if (nHumanControlType != 10 || hkt)
+					{
+						if (MainController.eti == E_SCENE.eSCENE_LOBBY)
+						{
+							colRim = SceneState.ࡰ * 0.85f;
+						}
+						UpdateRebirth();
+						UpdateSpeed();
+						UpdatePosition();
+						UpdateAttackTime();
+						UpdateSkillAttackTime();
+						UpdateExtraEffect();
+						UpdateAttackDash();
+						UpdateSkillEffect();
+						UpdateMountSmash();
+						UpdateDeathBlow();
+						ResetAttack();
+						UpdateHumanStub();
+					}
+				}
+			}
+		}
+	}
+
+	public void Warp(Vector3 vecPos)
+	{
+		if (myMount != null)
+		{
+			// All cached positions are set to the warp point so that no Lerp pulls the actor back
+			// toward an old target.
+			myMount.transform.position = (ࡷ = (hka = (vecTarget = vecPos)));
+		}
+		else
+		{
+			base.transform.position = (ࡷ = (hka = (vecTarget = vecPos)));
+		}
+		if (anim != null && anim[0] != null)
+		{
+			ApplyRootMotion(false);
+		}
+		EnableNavMesh();
+		GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		// A pending ࡣ is cleared, and the warp point is stored in ࠤ in its place.
+		if (gamePlayScene != null && gamePlayScene.ࡣ != null)
+		{
+			gamePlayScene.ࡣ = null;
+			gamePlayScene.ࠤ = vecPos;
+		}
+	}
+
+	protected override void SetWeaponActive(bool bActive)
+	{
+		base.SetWeaponActive(bActive);
+		if (ࡺ != null)
+		{
+			for (int i = 0; i < ࡺ.Length; i++)
+			{
+				ࡺ[i].SetActive(bActive);
+			}
+		}
+	}
+}

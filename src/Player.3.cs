@@ -1,0 +1,900 @@
+using System;
+using System.Collections.Generic;
+
+using UnityEngine;
+
+using CodeStage.AntiCheat.ObscuredTypes;
+
+public partial class Player : Human
+{
+	public override void SetAttack(int nAttack, int nSkillIndex = 0)
+	{
+		// During a knockback (a distance outside 0..1), these control types switch root motion off
+		// and start no attack.
+		if (fKnockbackDistance > 1f || fKnockbackDistance < 0f)
+		{
+			if (nHumanControlType == 0 || nHumanControlType == 1 || nHumanControlType == 7 || nHumanControlType == 13 || nHumanControlType == 23 || nHumanControlType == 26)
+			{
+				ApplyRootMotion(false);
+				return;
+			}
+		}
+		if (anim == null || anim[0] == null || bFreeze)
+		{
+			return;
+		}
+		// While effect ࡑࣇ is active, skill slots (nAttack at or above ࠕ) are blocked, but basic
+		// attacks still go through.
+		if (GetEffect(DataManager.ࡑࣇ) > 0f && nAttack >= ࠕ)
+		{
+			return;
+		}
+
+		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		anim[0].speed = fPlayAttSpeed;
+		if (myMount != null)
+		{
+			myMount.Anim.speed = 1f;
+			if (!scene.dey.IsDrag() && !scene.dgr)
+			{
+				myMount.Anim.Play(Attacker.ࠅ);
+			}
+		}
+		hky = false;
+
+		Human target = ࠍ;
+		Vector3 dir = Vector3.zero;
+		float nearDistance = float.MaxValue;
+		float attackRange = fAttRange + fAttRangeUp;
+		// The attack range never drops below 2.8, so small ranges still let the player reach
+		// nearby mobs.
+		if (attackRange < 2.8f)
+		{
+			attackRange = 2.8f;
+		}
+		if (target != null)
+		{
+			if (!scene.dey.IsDrag())
+			{
+				dir = target.transform.position - transform.position;
+			}
+			// These two weapon types keep the current target at any distance; the others search
+			// again once the target is out of range or no longer valid.
+			if ((weapon != DataManager.ࡐ && weapon != DataManager.cjn && dir.magnitude - target.GetRadius() > attackRange) || !target.IsValidMob())
+			{
+				target = FindNearMob(out nearDistance);
+			}
+		}
+		else
+		{
+			target = FindNearMob(out nearDistance);
+		}
+		DataManager.DebugLog("nAttack : " + nAttack);
+
+		if (weapon == DataManager.ࡐ || weapon == DataManager.cjs)
+		{
+			if (nAttack == 4 || nAttack == 8)
+			{
+				// For these weapons, combo steps 4 and 8 always use the skill stored in
+				// hkx.bvt[7], overriding the value passed in.
+				nSkillIndex = (int)hkx.bvt[7];
+			}
+		}
+
+		if (nSkillIndex > 0)
+		{
+			anim[0].speed = 1f;
+			if (DataManager.GetSkillData(nSkillIndex, out skillData))
+			{
+				int skillAni = Animator.StringToHash("Base Layer." + skillData.ࡍ);
+				if (skillData.ࢱ.Length > 0 && skillData.ࢱ != "NONE")
+				{
+					ࢽ = MainController.ࡒ;
+				}
+
+				bool bComboAttack = (weapon == DataManager.ࡐ || weapon == DataManager.cjn || weapon == DataManager.cjs) && (nAttack == 4 || nAttack == 8);
+				if (bComboAttack)
+				{
+					ࡏ++;
+					if (anim[0] != null)
+					{
+						anim[0].SetInteger("Attack", nAttack);
+					}
+					hkw = 0f;
+				}
+				else if (skillData.bul > 0 && skillData.buq == DataManager.GetStringDefine("INSTANT_MOVE"))
+				{
+					ࢺ = 0;
+					// Skill numbers start at 1 from ࠕ; e.g. nAttack equal to ࠕ + 1 gives the
+					// "Skill2" voice. Random.Range(1, 3) picks voice 1 or 2.
+					int skillNo = nAttack - ࠕ + 1;
+					int voiceNo = UnityEngine.Random.Range(1, 3);
+					string sound = string.Format("{0}/{1}_{2}_Skill{3}_{4}", strCharKey, strCharKey, DataManager.cgi, skillNo, voiceNo);
+					DataManager.DebugLog("Skill Attack Sound : " + sound);
+					MainController.ࡊ.PlaySoundInResource(sound, 1f);
+					// If no instant-move target is found, the hkn targets are cleared and a plain
+					// attack animation plays instead of the skill.
+					if (!GetInstantMoveTarget(skillData.ࡅ, ࢺ))
+					{
+						for (int i = 0; i < hkn.Length; i++)
+						{
+							hkn[i] = null;
+						}
+						if (myMount != null)
+						{
+							anim[0].Play(Attacker.ࠅ);
+						}
+						else if (anim[0].GetInteger("AttackType") == 0)
+						{
+							anim[0].Play(Attacker.ࠅ);
+						}
+						else if (anim[0].GetInteger("AttackType") == 1)
+						{
+							anim[0].Play(Attacker.ࡃ);
+						}
+					}
+					else
+					{
+						anim[0].Play(skillAni);
+					}
+				}
+				else
+				{
+					anim[0].Play(skillAni);
+				}
+
+				if (skillData.bva != "NONE")
+				{
+					MainController.ࡊ.PlaySoundInResource(skillData.bva, 1f);
+				}
+				if (!bComboAttack)
+				{
+					tickSkillAttack = MainController.ࡒ;
+					termSkill = skillData.buw;
+					DataManager.DebugLog("Skill RimColor : " + skillData.ࢅ);
+					SetRim(skillData.ࢅ);
+				}
+				if (skillData.ࢿ != "NONE")
+				{
+					tickFXExtra = MainController.ࡒ;
+				}
+				if (skillData.ࢇ != "NONE")
+				{
+					string fxName = skillData.ࢇ;
+					FXScript fxPrefab = MainController.ࡳ.LoadFX(fxName);
+					if (fxPrefab == null)
+					{
+						return;
+					}
+					FXScript fx = (FXScript)Instantiate(fxPrefab, Vector3.zero, Quaternion.identity);
+					if (myMount != null)
+					{
+						fx.transform.position = myMount.transform.position;
+					}
+					else
+					{
+						fx.transform.position = anim[0].transform.position;
+					}
+					fx.transform.rotation = anim[0].transform.rotation;
+					// Instantiate never returns null here, so this log is never reached; the
+					// position has already been set above.
+					if (fx == null)
+					{
+						DataManager.DebugLogError("no FXScript Component: " + fxName);
+					}
+					if (fx != null && fx.strParentBone.Length > 0 && fx.strParentBone != "NONE")
+					{
+						Transform[] bones = GetComponentsInChildren<Transform>();
+						Transform parentBone = FindBone(bones, fx.strParentBone);
+						if (parentBone != null)
+						{
+							if (fx.bAttach)
+							{
+								DataManager.DebugLog("Attached");
+								fx.transform.parent = parentBone;
+								fx.transform.localPosition = Vector3.zero;
+								fx.transform.localRotation = Quaternion.identity;
+							}
+							else
+							{
+								fx.transform.position = parentBone.position;
+								fx.transform.rotation = parentBone.rotation;
+							}
+						}
+					}
+					if (fx != null)
+					{
+						fx.bSelfDestroy = true;
+						fx.SetVisible(true);
+					}
+				}
+				if (scene != null && myMount == null)
+				{
+					bool bARM = CheckApplyRoomMotion();
+					DataManager.DebugLog("ApplyRootMotion bARM : " + bARM);
+					ApplyRootMotion(bARM);
+					SetTargetSpeed(0f);
+					emo = 0f;
+					anim[0].SetFloat("Speed", emo);
+					nMovement = skillData.bus;
+				}
+				if (nMovement == DataManager.GetStringDefine("BACKWARD") && !CanGoBackward(4f))
+				{
+					ApplyRootMotion(false);
+				}
+			}
+		}
+		else
+		{
+			// A plain attack clears bul so that the skill checks further down and the PVP packet
+			// treat it as a non-skill attack.
+			skillData.bul = 0;
+			if (weapon == DataManager.ࡐ || weapon == DataManager.cjn)
+			{
+				nAttack = AdjustArcherAttackAni(nAttack);
+			}
+			if (myMount == null)
+			{
+				bool bBossForward = FindForwardBoss();
+				if (nAttack == 10)
+				{
+					if (CanGoBackward(3f))
+					{
+						ApplyRootMotion(true);
+						vecTarget = Vector3.zero;
+					}
+					else
+					{
+						ApplyRootMotion(false);
+					}
+				}
+				else
+				{
+					nMovement = DataManager.GetStringDefine("FORWARD");
+					if (CanGoForward(2f) && CanGoBackward(2f) && !bBossForward)
+					{
+						bool bARM = CheckApplyRoomMotion();
+						ApplyRootMotion(bARM);
+						vecTarget = Vector3.zero;
+					}
+					else
+					{
+						ApplyRootMotion(false);
+					}
+				}
+			}
+			// Only basic attacks below ࠕ advance the combo counter ࡏ and reset hkw.
+			if (nAttack < ࠕ)
+			{
+				ࡏ++;
+				if (anim[0] != null)
+				{
+					anim[0].SetInteger("Attack", nAttack);
+				}
+				hkw = 0f;
+			}
+			int aniState = GetAniState();
+			if (nAttack == 1)
+			{
+				if (aniState != Attacker.bea && aniState != Attacker.ࣇ && aniState != Attacker.ࡡ)
+				{
+					if (myMount != null)
+					{
+						anim[0].Play(Attacker.ࠅ);
+					}
+					else if (anim[0].GetInteger("AttackType") == 0)
+					{
+						anim[0].Play(Attacker.ࠅ);
+					}
+					else if (anim[0].GetInteger("AttackType") == 1)
+					{
+						anim[0].Play(Attacker.ࡃ);
+					}
+				}
+			}
+			else if (nAttack == 10)
+			{
+				if (myMount != null)
+				{
+					anim[0].Play(Attacker.ࠅ);
+				}
+				else
+				{
+					anim[0].Play(Attacker.ࢼ);
+				}
+			}
+			else if (aniState == Attacker.ࠨ && nAttack > 1 && nAttack < ࠕ && nHumanControlType == 4)
+			{
+				int attackAni = Animator.StringToHash("Base Layer.Attack" + nAttack.ToString());
+				anim[0].Play(attackAni);
+			}
+		}
+
+		tickAttack = MainController.ࡒ;
+		// nAttack 0 stops here: no PVP send and no target lock, only the attack tick is updated.
+		if (nAttack == 0 || scene == null)
+		{
+			return;
+		}
+		if (nSkillIndex <= 0)
+		{
+			hkh = GetATT();
+		}
+		ࢅ = nAttack;
+
+		if (nHumanControlType == 1)
+		{
+			// Control type 1 sends its attack to the PVP opponent and uses the character position
+			// when vecTarget is zero.
+			dir = scene.dhc.hft[scene.dhc.hfw].transform.position - transform.position;
+			dir.y = 0f;
+			if (nAttack != 10)
+			{
+				SetCharDir(dir);
+			}
+			Vector3 pos = vecTarget;
+			if (vecTarget == Vector3.zero)
+			{
+				pos = transform.position;
+			}
+			Vector3 rot = anim[0].transform.rotation.eulerAngles;
+			string playerKey = "P_" + scene.dhc.ࠁ.ToString();
+			MainController.ࡳ.PVP_SendAttack(playerKey, nAttack, skillData.bul, pos.x, pos.y, pos.z, rot.x, rot.y, rot.z);
+		}
+
+		if (target == null)
+		{
+			return;
+		}
+		if (!target.IsValidMob())
+		{
+			target = null;
+		}
+		if (target != null)
+		{
+			dir = target.transform.position - transform.position;
+			dir.y = 0f;
+		}
+		float distance = dir.magnitude;
+		if (target != null)
+		{
+			distance = dir.magnitude - target.GetRadius();
+		}
+		if (distance < 1f)
+		{
+			distance = 1f;
+		}
+		if (!scene.dey.IsDrag() && target != null && nAttack != 10)
+		{
+			SetCharDir(dir);
+		}
+
+		float maxRange = attackRange;
+		// Ranged weapons and skills with a ࢱ value use ArrowDistance instead, still with a floor
+		// of 2.8, but only when not mounted.
+		if ((weapon == DataManager.ࡐ || weapon == DataManager.cjn || (skillData.bul > 0 && skillData.ࢱ.Length > 0 && skillData.ࢱ != "NONE")) && myMount == null)
+		{
+			maxRange = ArrowDistance + fAttRangeUp;
+			if (maxRange < 2.8f)
+			{
+				maxRange = 2.8f;
+			}
+		}
+		// The target is kept as ࠍ only when it is within range; otherwise the previous ࠍ stays.
+		if (distance > maxRange)
+		{
+			return;
+		}
+		ࠍ = target;
+	}
+
+	protected override void ResetAttack()
+	{
+		if (anim == null || anim[0] == null || bFreeze)
+		{
+			return;
+		}
+		if (!IsAttack())
+		{
+			AnimatorStateInfo stateInfo = anim[0].GetCurrentAnimatorStateInfo(0);
+			float speed = anim[0].GetFloat("Speed");
+			if (stateInfo.nameHash == Attacker.bem)
+			{
+				anim[0].speed = 1f;
+			}
+			else if (speed == 0f)
+			{
+				anim[0].speed = 1f;
+			}
+			else
+			{
+				anim[0].speed = fMoveSpeed * fPlayMoveSpeed;
+			}
+			if (stateInfo.nameHash == Attacker.ࠨ)
+			{
+				SetRim(colRim);
+			}
+		}
+		// A mounted player of control type 1 or 4 has the nav mesh switched off once hkt is false.
+		if (!hkt && (nHumanControlType == 1 || nHumanControlType == 4))
+		{
+			if (myMount != null && ena != null && ena.enabled)
+			{
+				DisableNavMesh();
+			}
+		}
+	}
+
+	public bool CanUseDeathBlow()
+	{
+		if (GetHP() == 0)
+		{
+			return false;
+		}
+		if (myMount != null)
+		{
+			return false;
+		}
+		if (IsCannotAttackAni())
+		{
+			return false;
+		}
+		if (bKnockDown || bStun)
+		{
+			return false;
+		}
+		if (GetAniState() == Attacker.ࡐ)
+		{
+			return false;
+		}
+		return !IsDeath();
+	}
+
+	public void StartDeathBlow()
+	{
+		if (!CanUseDeathBlow())
+		{
+			return;
+		}
+		// Slot 3 of bxk holds the finisher skill; the forward and right axes are saved before
+		// SetAttack can turn the character.
+		int skillIndex = hkp.bxk[3].bvf;
+		ࡁ = anim[0].transform.forward;
+		ࡔ = anim[0].transform.right;
+		SetAttack(14, skillIndex);
+		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		if (scene != null)
+		{
+			// ࡒ + 1.33 gives the time that hkf holds; tickDeathBlow ends after the skill duration
+			// buw.
+			hkf = MainController.ࡒ + 1.33f;
+			if (DataManager.GetSkillData(skillIndex, out skillData))
+			{
+				tickDeathBlow = MainController.ࡒ + skillData.buw;
+			}
+			scene.SetDeathBlowCamera();
+			scene.DisableDeathBlowButton();
+		}
+	}
+
+	public float PlayAppearVoice()
+	{
+		int voiceNo = UnityEngine.Random.Range(1, 3);
+		string sound = string.Format("{0}/{1}_{2}_Appear_{3}", strCharKey, strCharKey, DataManager.cgi, voiceNo);
+		DataManager.DebugLog("Skill Sound : " + sound);
+		return MainController.ࡊ.PlaySoundInResourceGetLength(sound, 1f);
+	}
+
+	public void PlayVictoryVoice()
+	{
+		int voiceNo = UnityEngine.Random.Range(1, 3);
+		string sound = string.Format("{0}/{1}_{2}_Victory_{3}", strCharKey, strCharKey, DataManager.cgi, voiceNo);
+		DataManager.DebugLog("Skill Sound : " + sound);
+		MainController.ࡊ.PlaySoundInResource(sound, 1f);
+	}
+
+	public void PlaySkill1()
+	{
+		SetAttack(ࠕ, hkp.bxk[0].bvf);
+	}
+
+	public void PlaySkill2()
+	{
+		SetAttack(12, hkp.bxk[1].bvf);
+	}
+
+	public void PlaySkill3()
+	{
+		SetAttack(13, hkp.bxk[2].bvf);
+	}
+
+	public void PlayMountSkill()
+	{
+		SetAttack(15, hkp.bxk[6].bvf);
+	}
+
+	private void DefenceFX()
+	{
+		FXScript fx = (FXScript)Instantiate(fxEffectsPrefab[2], Vector3.zero, Quaternion.identity);
+		fx.transform.parent = trWeapon[0];
+		fx.transform.localRotation = Quaternion.identity;
+		fx.transform.localPosition = Vector3.zero;
+		fx.SetVisible(true);
+		// The effect is placed at the weapon and then re-parented to the body, so it keeps that
+		// spot but no longer follows the weapon.
+		fx.transform.parent = transform;
+		MainController.ࡊ.PlaySoundInResource("Defence", 1f);
+	}
+
+	public override void HPSteal(int nDamage)
+	{
+		if (GetHP() <= 0)
+		{
+			return;
+		}
+		int chance = (int)hkp.GetEffect(DataManager.cke);
+		// Random.Range(0, 99) with ints returns 0..98, so a chance of 99 or more always steals and
+		// a chance of 0 never does; e.g. chance 30 hits on rolls 0..29.
+		if (UnityEngine.Random.Range(0, 99) >= chance)
+		{
+			return;
+		}
+		float baseSteal = hkp.GetEffect(DataManager.ࠅ);
+		float stealRate = hkp.GetEffect(DataManager.ckd) * 0.01f;
+		// Heal is the flat part plus a percent of the damage, truncated; e.g. base 10, rate 5 and
+		// damage 400 give 10 + 20 = 30.
+		int heal = (int)(baseSteal + nDamage * stealRate);
+		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		if (scene != null && GetHP() > 0 && this == scene.dez)
+		{
+			scene.AddHP(heal);
+		}
+		// Unlike the check above, scene is not tested for null before this point.
+		if (scene.ࡉ != null)
+		{
+			for (int i = 0; i < scene.ࡉ.eux.Length; i++)
+			{
+				if (scene.ࡉ.eux[i] != null && scene.ࡉ.eux[i].GetHP() > 0)
+				{
+					float adjutantBase = hkp.GetEffect(DataManager.ࡢ);
+					float adjutantRate = hkp.GetEffect(DataManager.ࠍ) * 0.01f;
+					scene.ࡉ.eux[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
+				}
+			}
+			scene.ࡉ.UpdateAdjutantHP();
+		}
+		else
+		{
+			// Without ࡉ, only the first two dfa slots get a heal, and each healed slot is reported
+			// to the scene.
+			for (int i = 0; i < 2; i++)
+			{
+				if (scene.dfa[i] != null && scene.dfa[i].GetHP() > 0)
+				{
+					float adjutantBase = hkp.GetEffect(DataManager.ࡢ);
+					float adjutantRate = hkp.GetEffect(DataManager.ࠍ) * 0.01f;
+					scene.dfa[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
+					scene.OnAdjutantHP(scene.dfa[i].GetHP(), scene.dfa[i].nMaxHP, i);
+				}
+			}
+		}
+	}
+
+	public override void UpdateDEF()
+	{
+		stCharacterBasic basic;
+		DataManager.GetBasicCharacter(hkp.bxc, out basic);
+		int baseDEF = (int)((int)basic.bvo[(int)hkp.bxd] + (float)basic.bvr[nLevel]);
+		float percent = (100f + GetEffect(DataManager.ࡖ)) / 100f;
+		float bonus = GetEffect(DataManager.ࢊࠠ);
+		int adjutantDEF = 0;
+		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		if (scene != null && scene.dfa[0] != null && scene.dfa[0].GetHP() > 0)
+		{
+			stAdjutant adjutant = scene.dfa[0].GetAdjutant();
+			stAdjutantData adjutantData;
+			// If the adjutant data is missing, this returns before SetDEF, so the previous DEF and
+			// ࡲ stay unchanged.
+			if (!DataManager.GetAdjutantData(adjutant.bmt, out adjutantData))
+			{
+				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.bmt + "</color>");
+				return;
+			}
+			float linkEffect = hkp.GetEffect(DataManager.ckk);
+			// The rate is in percent; e.g. a link effect of 20 plus a stat percent of 30 gives 0.5
+			// of the adjutant's added DEF.
+			float rate = (linkEffect + hkp.GetStatPercent((int)adjutantData.blf)) / 100f;
+			adjutantDEF = (int)(adjutant.GetAddCharDEF() * rate);
+		}
+		ࡲ = adjutantDEF;
+		// The percent applies only to the base value; the flat bonus and equipment DEF are added
+		// after it, and the total is then scaled by ࡃ.
+		int def = (int)(baseDEF * percent + bonus + hkp.GetEquipDEF());
+		def = (int)(def * ࡃ);
+		SetDEF(def);
+	}
+
+	public override void UpdateATT()
+	{
+		stCharacterBasic basic;
+		DataManager.GetBasicCharacter(hkp.bxc, out basic);
+		int baseATT = (int)((int)basic.ࡃ[(int)hkp.bxd] + (float)basic.bvq[nLevel]);
+		float percent = (100f + GetEffect(DataManager.ࠔ)) / 100f;
+		float bonus = GetEffect(DataManager.ckj) + GetEffect(DataManager.ࠨ࣌);
+		int adjutantATT = 0;
+		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		if (scene != null && scene.dfa[0] != null && scene.dfa[0].GetHP() > 0)
+		{
+			stAdjutant adjutant = scene.dfa[0].GetAdjutant();
+			stAdjutantData adjutantData;
+			// As in UpdateDEF, missing adjutant data leaves the previous ATT and ࡽ unchanged.
+			if (!DataManager.GetAdjutantData(adjutant.bmt, out adjutantData))
+			{
+				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.bmt + "</color>");
+				return;
+			}
+			float linkEffect = hkp.GetEffect(DataManager.ckk);
+			float rate = (linkEffect + hkp.GetStatPercent((int)adjutantData.blf)) / 100f;
+			adjutantATT = (int)(adjutant.GetAddCharATT() * rate);
+		}
+		ࡽ = adjutantATT;
+		// E.g. base 100 with a +20% effect, bonus 15 and equipment 50 gives (int)(120 + 15 + 50) =
+		// 185, which is then scaled by ࡃ.
+		int att = (int)(baseATT * percent + bonus + hkp.GetEquipATT());
+		att = (int)(att * ࡃ);
+		SetATT(att);
+	}
+
+	public void InitPassiveSkillLinkPlayer(Adjutant adjutant)
+	{
+		float effectValue = 0f;
+		int passiveIndex = GetPassiveIndex(DataManager.cln, out effectValue);
+		stSkillData passiveSkill;
+		// An index of 0 or below means no passive of this type, and nothing is linked.
+		if (passiveIndex > 0 && DataManager.GetSkillData(hkp.bxk[passiveIndex].bvf, out passiveSkill))
+		{
+			stSkillData linkSkill;
+			if (DataManager.GetSkillData((int)effectValue, out linkSkill))
+			{
+				int linkTarget = passiveSkill.ࣀ;
+				if (linkTarget == DataManager.cml || linkTarget == DataManager.ࡕࢍ)
+				{
+					AddSkillEffect(linkSkill, null);
+				}
+				else if (linkTarget == DataManager.cmm || linkTarget == DataManager.cmp)
+				{
+					if (adjutant != null)
+					{
+						adjutant.AddSkillEffect(linkSkill, null);
+					}
+				}
+				else if (linkTarget == DataManager.ࡘࡍ)
+				{
+					AddSkillEffect(linkSkill, null);
+					if (adjutant != null)
+					{
+						adjutant.AddSkillEffect(linkSkill, null);
+					}
+				}
+			}
+		}
+	}
+
+	public void SetHPNetwork(int nHP)
+	{
+		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		SetHP(nHP);
+		MainController.ࡊ.PlaySoundInResource("it_30049", 1f);
+		if (nHumanControlType == 1)
+		{
+			scene.OnHP(GetHP(), nMaxHP);
+		}
+	}
+
+	public override int GetATT()
+	{
+		int mountATT = 0;
+		if (myMount != null)
+		{
+			mountATT = myMount.nATT;
+		}
+		int defendedBuff = 0;
+		if (nHumanControlType == 1)
+		{
+			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
+			// The Dominion DefendedBuff percent comes from index 0 for ATT and index 1 for DEF;
+			// e.g. ATT 1000 with 10 gives 100. Control type 1 gets it only when cjk is empty, and
+			// type 4 only when cjk is not empty.
+			int buffATT = (int)(ࢃ * buff[0] / 100f);
+			if (PVPRealTime.ࢊ == 1 && DataManager.cjk.Length == 0)
+			{
+				defendedBuff = buffATT;
+			}
+		}
+		else if (nHumanControlType == 4)
+		{
+			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
+			int buffATT = (int)(ࢃ * buff[0] / 100f);
+			if (PVPRealTime.ࢊ == 1 && DataManager.cjk.Length > 0)
+			{
+				defendedBuff = buffATT;
+			}
+		}
+		// The result is cached in hkl; SetATT stores only the base part in ࢃ, so the mount, buff
+		// and adjutant parts are added again on every call.
+		hkl = ࢃ + defendedBuff + mountATT + ࡽ + hki;
+		return hkl;
+	}
+
+	public override void SetATT(int nATT)
+	{
+		ࢃ = nATT;
+	}
+
+	public override int GetDEF()
+	{
+		int defendedBuff = 0;
+		if (nHumanControlType == 1)
+		{
+			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
+			int buffDEF = (int)(hkk * buff[1] / 100f);
+			if (PVPRealTime.ࢊ == 1 && DataManager.cjk.Length == 0)
+			{
+				defendedBuff = buffDEF;
+			}
+		}
+		else if (nHumanControlType == 4)
+		{
+			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
+			int buffDEF = (int)(hkk * buff[1] / 100f);
+			if (PVPRealTime.ࢊ == 1 && DataManager.cjk.Length > 0)
+			{
+				defendedBuff = buffDEF;
+			}
+		}
+		hkm = hkk + defendedBuff + ࡲ + ࡧ;
+		return hkm;
+	}
+
+	public override void SetDEF(int nDEF)
+	{
+		hkk = nDEF;
+	}
+
+	public override int GetHP()
+	{
+		return ࡾ;
+	}
+
+	public override void SetHP(int nHP)
+	{
+		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		if (scene == null)
+		{
+			return;
+		}
+		// Any positive HP set while in the ࢹ state plays ࠨ, which is how a revive brings the
+		// character out of that state.
+		if (GetAniState() == Attacker.ࢹ && nHP > 0)
+		{
+			if (anim != null && anim[0] != null)
+			{
+				anim[0].Play(Attacker.ࠨ);
+			}
+		}
+		else if (GetHP() == 0 && anim != null && anim[0] != null)
+		{
+			anim[0].speed = 1f;
+			if (GetAniState() != Attacker.ࡰ)
+			{
+				if (myMount != null)
+				{
+					ReleaseMount();
+					anim[0].Play(Attacker.ࡰ);
+				}
+				else if (!Singleton<TutorialUIManager>.ࢌ.IsTutorial())
+				{
+					anim[0].Play(Attacker.ࢹ);
+				}
+			}
+			int voiceNo = UnityEngine.Random.Range(1, 3);
+			string sound = string.Format("{0}/{1}_{2}_Death_{3}", strCharKey, strCharKey, DataManager.cgi, voiceNo);
+			DataManager.DebugLog("Die Sound : " + sound);
+			MainController.ࡊ.PlaySoundInResource(sound, 1f);
+		}
+
+		// Only when scene.ࡡ is null and the tutorial steps 3 and 7 are not running can HP actually
+		// reach 0; the PVP HP update is sent only from this branch.
+		if (scene.ࡡ == null && !Singleton<TutorialUIManager>.ࢌ.IsTutorial(3, 7))
+		{
+			ࡾ = nHP;
+			if (ࡾ < 0)
+			{
+				ࡾ = 0;
+			}
+			if (ࡾ > nMaxHP)
+			{
+				ࡾ = nMaxHP;
+			}
+			if (nHumanControlType > 0 && ࡾ == 0)
+			{
+				colRim = Color.black;
+				SetRim(colRim);
+			}
+			if ((nHumanControlType == 1 || nHumanControlType == 4) && scene.dhc != null)
+			{
+				scene.dhc.UpdatePVPHP(this);
+			}
+			ࠀ = ࡾ;
+			return;
+		}
+
+		// In this branch a negative HP is clamped to 1, not 0, so the player cannot die here; the
+		// 0 rim check below is reached only when nHP is exactly 0.
+		ࡾ = nHP;
+		if (ࡾ < 0)
+		{
+			ࡾ = 1;
+		}
+		if (ࡾ > nMaxHP)
+		{
+			ࡾ = nMaxHP;
+		}
+		if (nHumanControlType > 0 && ࡾ == 0)
+		{
+			colRim = Color.black;
+			SetRim(colRim);
+		}
+		ࠀ = ࡾ;
+	}
+
+	public void DoRebirth()
+	{
+		SetHP(nMaxHP);
+		bKnockDown = false;
+		bStun = false;
+		bFreeze = false;
+		anim[0].Play(Attacker.beq);
+		hku = MainController.ࡒ;
+	}
+
+	private void SetVisibleMesh(bool bVisible)
+	{
+		for (int i = 0; i < MeshParts.Length; i++)
+		{
+			if (MeshParts[i] != null)
+			{
+				MeshParts[i].enabled = bVisible;
+			}
+		}
+		for (int i = 0; i < objWeapon.Length; i++)
+		{
+			if (objWeapon[i] != null && objWeapon[i].renderer != null)
+			{
+				objWeapon[i].renderer.enabled = bVisible;
+			}
+		}
+	}
+
+	protected void UpdateRebirth()
+	{
+		// hku of 0 means no rebirth blink is running; DoRebirth sets it to the current tick.
+		if (hku == 0f)
+		{
+			return;
+		}
+		// The blink after rebirth lasts 3 seconds, then the meshes are forced visible and hku
+		// returns to 0 so this method does nothing until the next DoRebirth.
+		if (MainController.ࡒ > hku + 3f)
+		{
+			hku = 0f;
+			SetVisibleMesh(true);
+			return;
+		}
+		float elapsed = MainController.ࡒ - hku;
+		// Elapsed seconds times 60 toggles visibility about every 1/60 s; e.g. 0.5 s gives 30, an
+		// even count, so the mesh is hidden on that frame.
+		int blink = (int)(elapsed * 60f);
+		SetVisibleMesh(blink % 2 != 0);
+	}
+}

@@ -1,0 +1,97 @@
+using UnityEngine;
+
+public class SceneState : MonoBehaviour
+{
+	public LightProbes lightProbes;
+	public Material materialSkyBox;
+
+	public bool bFog;
+	public Color fogColor;
+	public float fogStartDistance;
+	public float fogEndDistance;
+
+	public Color ambientLight;
+	public Color rimColor;
+	public static Color DEFAULT_RIM_COLOR;
+
+	bool bInit = false;
+
+	private void Start()
+	{
+	}
+
+	private void ApplySettings()
+	{
+		// Fog is enabled only with filter support. Without it, fog stays off even when bFog is
+		// set.
+		if (MainController.IsSupportedFilter == true)
+		{
+			RenderSettings.fog = bFog;
+		}
+		else
+		{
+			RenderSettings.fog = false;
+		}
+
+		// The static rim color is shared, so the scene that applied its settings last decides it.
+		DEFAULT_RIM_COLOR = rimColor;
+		FogSetting();
+		SetupRimColor();
+	}
+
+	public void FogSetting()
+	{
+		RenderSettings.fogMode = FogMode.Linear;
+		RenderSettings.fogColor = fogColor;
+		RenderSettings.fogStartDistance = fogStartDistance;
+		RenderSettings.fogEndDistance = fogEndDistance;
+		RenderSettings.ambientLight = ambientLight;
+		RenderSettings.skybox = materialSkyBox;
+		LightmapSettings.lightProbes = lightProbes;
+	}
+
+	public void SetupRimColor()
+	{
+		Shader RimShader = Shader.Find ("TK/Unlit Rim");
+		Shader defaultShader = Shader.Find ("TK/LightProbeBump2");
+		Shader retroShader = Shader.Find ("TK/DiffuseAlpha");
+
+		Renderer[] arrayRenderer = GetComponentsInChildren<Renderer>();
+		for ( int u=0; u<arrayRenderer.Length; ++u )
+		{
+			int N = arrayRenderer[u].materials.Length;
+			for (int i = 0; i < N; ++i)
+			{
+				if ( string.IsNullOrEmpty( arrayRenderer[u].materials[i].shader.name ) )
+				{
+					continue;
+				}
+				// Shaders are compared by name. A shader that cannot be found matches nothing.
+				if ( (RimShader != null && arrayRenderer[u].materials[i].shader.name == RimShader.name)
+					|| (defaultShader != null && arrayRenderer[u].materials[i].shader.name == defaultShader.name))
+				{
+					if (MainController.IsSupportedFilter == true)
+					{
+						arrayRenderer[u].materials[i].SetColor("_RimColor", DEFAULT_RIM_COLOR);
+					}
+					else
+					{
+						// Without filter support, the rim color is not set and the material falls
+						// back to the DiffuseAlpha shader instead.
+						arrayRenderer[u].materials[i].shader = retroShader;								
+					}
+				}
+			}
+		}
+	}
+
+	private void Update()
+	{
+		// Settings are applied once, on the first Update rather than in Start.
+		if ( bInit == false )
+		{
+			ApplySettings();
+			bInit = true;
+		}
+	}
+}

@@ -1,0 +1,158 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+
+using SimpleJSON;
+using P31RestKit;
+
+public class TKClientConfig : MonoBehaviour
+{
+	public static bool bOneStoreDevMode;
+	public static bool bOption1 = true;
+	public static bool bOption2;
+	public static bool bHTTPAsync;
+	public static bool bCheckCRC;
+	public static bool bPublisherOnTest;
+	public static bool bOption3;
+	public static bool bOption4;
+	public static bool bQAServer;
+	public static bool bShowReview;
+	public static bool bShowWebShop;
+	public static bool bOption5;
+	public static bool bOption6;
+	public static bool bOption7;
+	public static bool bIPhoneIAPTest = true;
+	public static bool bShowCoupon = true;
+	public static bool bOption8;
+	
+	public static string[] strTaiwanEventURLs = null;
+	
+	public static System.Action onConfigLoaded;
+	
+	protected string strPatchURL = "http://203.0.113.10/patch_aws/";
+	
+	public void StartDownload()
+	{
+		StartCoroutine( DownloadConfig() );
+	}
+	
+	private IEnumerator DownloadConfig()
+	{
+		DataManager.DebugLog( "[DownloadConfig] start : " + this.strPatchURL );
+		
+		string strURL = this.strPatchURL + "TKConfig-Android.html";
+		DataManager.DebugLog( "[DownloadConfig] url = " + strURL );
+		
+		WWWForm _headerData = new WWWForm();
+    	_headerData.AddField( "Cache-Control", "no-cache" );		
+		
+		WWW wwwDownload = new WWW( strURL, _headerData );
+		
+		yield return wwwDownload;
+		
+		if( wwwDownload.error != null )
+		{
+			DataManager.DebugLog( "[DownloadConfig] wwwDownload.error = " + wwwDownload.error );
+		}
+		else if( wwwDownload.isDone == true )
+		{
+			DataManager.DebugLog( "[DownloadConfig] wwwDownload.text = " + wwwDownload.text );
+			
+			JSONNode jsonConfig = JSON.Parse( wwwDownload.text );
+			
+			TKClientConfig.bOneStoreDevMode = (jsonConfig["OneStoreDevMode"].AsInt == 1 ? true : false);
+			TKClientConfig.bIPhoneIAPTest =  (jsonConfig["IPhoneIAPTest"].AsInt == 1 ? true : false);
+			TKClientConfig.bHTTPAsync = (jsonConfig["HTTPAsync"].AsInt == 1 ? true : false);
+			TKClientConfig.bCheckCRC = (jsonConfig["CheckCRC"].AsInt == 1 ? true : false);
+			TKClientConfig.bPublisherOnTest = (jsonConfig["ObsanorOnTest"].AsInt == 1 ? true : false);
+			
+			JSONArray arrWebShop = jsonConfig["ShowWebShop"].AsArray;
+			if( arrWebShop != null )
+			{
+				for( int i = 0; i < arrWebShop.Count; ++i )
+				{
+					if( "1.00.002" == arrWebShop[i].Value )
+					{
+						bShowWebShop = true;
+						break;
+					}
+				}
+			}
+			
+			JSONArray arrCoupon = jsonConfig["ShowCoupon"].AsArray;
+			if( arrCoupon != null )
+			{
+				for( int i = 0; i < arrCoupon.Count; ++i )
+				{
+					if( "1.00.002" == arrCoupon[i].Value )
+					{
+						bShowCoupon = true;
+						break;
+					}
+				}
+			}			
+			
+			JSONArray arrReview = jsonConfig["ShowReview"].AsArray;
+			if( arrReview != null )
+			{
+				for( int i = 0; i < arrReview.Count; ++i )
+				{
+					if( "1.00.002" == arrReview[i].Value )
+					{
+						bShowReview = true;
+						break;
+					}
+				}
+			}
+			
+			TKClientConfig.bQAServer = false;
+			JSONArray arrQAServer = jsonConfig["QAServer"].AsArray;
+			if( arrQAServer != null )
+			{
+				for( int i = 0; i < arrQAServer.Count; ++i )
+				{
+					if( "1.00.002" == arrQAServer[i].Value )
+					{
+						TKClientConfig.bQAServer = true;
+						TKClientConfig.bShowCoupon = true;
+						break;
+					}
+				}
+			}
+			TKClientConfig.bOneStoreDevMode = TKClientConfig.bQAServer;
+			
+			JSONArray arrTestVersion = jsonConfig["ObsanorOnTestVersion"].AsArray;
+			if( arrTestVersion != null )
+			{
+				for( int i = 0; i < arrTestVersion.Count; ++i )
+				{
+					if( "1.00.002" == arrTestVersion[i].Value)
+					{
+						TKClientConfig.bPublisherOnTest = true;
+						break;
+					}
+				}
+			}
+			
+			JSONArray arrEventURLs = jsonConfig["TaiwanEventURLs"].AsArray;
+			if( arrEventURLs != null && arrEventURLs.Count > 0 )
+			{
+				TKClientConfig.strTaiwanEventURLs = new string[arrEventURLs.Count];
+				
+				for( int i = 0; i < arrEventURLs.Count; ++i )
+				{
+					TKClientConfig.strTaiwanEventURLs[i] = arrEventURLs[i].Value;
+				}
+			}
+		}
+
+		if( TKClientConfig.onConfigLoaded != null ) 
+		{
+			TKClientConfig.onConfigLoaded();
+		}
+		
+		yield break;
+	}
+}

@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class Thunder : MonoBehaviour
+{
+	public const float LIGHT_INTENSITY = 5f;
+	public const float TERM_FLASH = 1f;
+
+	public Light lightBG;
+	public Light lightHuman;
+
+	protected float fStartTime = 0f;
+
+	public AnimationCurve curve;
+
+    public float TERM_LIFE = 1f;
+
+	public float tickSound;
+
+	void Start()
+	{
+		fStartTime = MainController.fTime;
+
+		tickSound = Random.Range( 0.3f , 2f );
+
+		TERM_LIFE = Mathf.Max( 1f, 1f );
+	}
+
+	void Update() 
+	{
+		if(fStartTime == 0f) return;
+
+		float fElapsedTime = MainController.fTime - fStartTime;
+		if(fElapsedTime <= TERM_FLASH) 
+		{
+			float fRatio = curve.Evaluate( fElapsedTime );
+
+			lightBG.intensity = fRatio * LIGHT_INTENSITY;
+			lightHuman.intensity = fRatio * LIGHT_INTENSITY;
+		}
+
+		if(tickSound > 0f && MainController.fTime > tickSound)
+		{
+			MainController.Instance.PlaySoundInResource( "Thunder", 1f );
+			tickSound = 0f;
+		}
+
+		if(fElapsedTime > TERM_LIFE)
+		{
+			fStartTime = 0f;
+
+			Destroy( lightBG.gameObject );
+			Destroy( lightHuman.gameObject );
+			Destroy( gameObject );
+		}
+	}
+}

@@ -1,0 +1,791 @@
+using System;
+using UnityEngine;
+
+public partial class TutorialUIManager : Singleton<TutorialUIManager>
+{
+	public void TutorialEvent04_End()
+	{
+		DataManager.DebugLog("TutorialEvent04_End");
+		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.ࠐ.ࢼ[0]);
+		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.ࠕ.ࢣ.Count);
+		// The retry delegate is stored before EndTutorial so that a failure while ending reruns
+		// this same step.
+		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent04_End);
+		Singleton<TutorialUIManager>.ࢌ.EndTutorial();
+	}
+
+	private void TutorialFinished04()
+	{
+		DataManager.DebugLog("TutorialFinished04");
+		this.TutorialFinishedCommon(new EventDelegate.Callback(this.TutorialFinished04OK));
+	}
+
+	private void TutorialFinished04OK()
+	{
+		DataManager.DebugLog("TutorialFinished04OK");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		lobbyScene.StartTutorial();
+	}
+
+	public void TutorialEvent05_Prepare()
+	{
+		DataManager.DebugLog("TutorialEvent05_Prepare");
+		Singleton<TutorialUIManager>.ࢌ.BeginTutorial(5);
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		this.TutorialRefreshInven();
+	}
+
+	private void TutorialEvent05_01()
+	{
+		DataManager.DebugLog("TutorialEvent05_01");
+		this.ࢆ = 0f;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		if (lobbyScene != null)
+		{
+			lobbyScene.GotoSkill(null);
+		}
+		else
+		{
+			GameResultUI gameResultUI = Singleton<TutorialUIManager>.ࢌ.ࢨ;
+			if (gameResultUI != null)
+			{
+				gameResultUI.OnTutorialGotoSkill();
+			}
+		}
+	}
+
+	public void TutorialEvent05_01_02()
+	{
+		DataManager.DebugLog("TutorialEvent05_01_02");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		Singleton<TutorialUIManager>.ࢌ.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
+		stSkillData stSkillData;
+		DataManager.GetSkillData(DataManager.ࠐ.bxk[0].bvf, out stSkillData);
+		// When field ࢼ of the first slot's skill data is above 1, the flow jumps straight to stage
+		// index 6 instead of advancing one stage.
+		if (stSkillData.ࢼ > 1)
+		{
+			Singleton<TutorialUIManager>.ࢌ.NextStageIndex(6);
+		}
+		else
+		{
+			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		}
+	}
+
+	private void TutorialEvent05_02()
+	{
+		DataManager.DebugLog("TutorialEvent05_02");
+		SkillScene skillScene = Singleton<TutorialUIManager>.ࢌ.ࡾ;
+		skillScene.EnableDescriptionView(true);
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.ࢌ.FocusButton("UIDesciptionViewContainer", new EventDelegate.Callback(this.TutorialEvent05_03));
+	}
+
+	private void TutorialEvent05_03()
+	{
+		DataManager.DebugLog("TutorialEvent05_03");
+		// This field holds the server's skillPoint value (see the level-up callback). At zero or
+		// below there is nothing to spend, so the tutorial ends here, with the retry pointing back
+		// at this step.
+		if ((int)DataManager.ࠐ.ࡑ <= 0)
+		{
+			Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+			this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_03);
+			Singleton<TutorialUIManager>.ࢌ.EndTutorial();
+		}
+		else
+		{
+			SkillScene skillScene = Singleton<TutorialUIManager>.ࢌ.ࡾ;
+			skillScene.EnableDescriptionView(false);
+			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+			// Two calls advance past the stage between the description view and the level-up
+			// button.
+			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+			Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+			Singleton<TutorialUIManager>.ࢌ.FocusButton("ButtonLevelUp", new EventDelegate.Callback(this.TutorialEvent05_05));
+			Singleton<TutorialUIManager>.ࢌ.SetArrow("ButtonLevelUp", Vector3.zero, true, true, -1);
+		}
+	}
+
+	private void TutorialEvent05_04()
+	{
+		DataManager.DebugLog("TutorialEvent05_04");
+	}
+
+	private void TutorialEvent05_05()
+	{
+		DataManager.DebugLog("TutorialEvent05_05");
+		SkillScene skillScene = Singleton<TutorialUIManager>.ࢌ.ࡾ;
+		skillScene.OnTutorialClickLevelUpSkill();
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.FocusButton("ButtonYes", new EventDelegate.Callback(this.TutorialEvent05_05_01));
+		// 1100 is passed where the other arrows use -1 or 100, presumably placing the arrow over
+		// the confirm box.
+		Singleton<TutorialUIManager>.ࢌ.SetArrow("ButtonYes", Vector3.zero, true, true, 1100);
+	}
+
+	private void TutorialEvent05_05_01()
+	{
+		DataManager.DebugLog("TutorialEvent05_05_01");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		SkillScene skillScene = lobbyScene.ࣅ as SkillScene;
+		if (skillScene != null)
+		{
+			this.hzq = skillScene.GetCurrentSkillData(0);
+			// ࢆ is zero only while no skill level-up request is pending. It is set after sending
+			// and cleared in the callback, so repeated taps on ButtonYes cannot send a second
+			// request.
+			if (this.ࢆ == 0f)
+			{
+				NGUIWaitScreen.Begin(true);
+				MainController.ࡳ.SCV_SkillLevelUp(this.hzq.bul, new DataManager.HttpCallback(this.TutorialEvent05_SkillLevelUpCallback));
+				this.ࢆ = MainController.ࡒ;
+			}
+		}
+		NGUIMessageBox.CloseCurrentMessageBox();
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+	}
+
+	private void TutorialEvent05_SkillLevelUpCallback(WWWProxy response)
+	{
+		this.ࢆ = 0f;
+		NGUIWaitScreen.End();
+		// A non-null iux is treated as a connection failure and reported with code -1. Any other
+		// failure passes the server's result code to TutorialNetworkError.
+		if (response.iux != null)
+		{
+			DataManager.DebugLog("<color=red>TutorialEvent05_SkillLevelUpCallback : Cannot connect to Server</color>");
+			this.TutorialNetworkError(new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_05_01), -1);
+		}
+		else if (response.ࢠ)
+		{
+			DataManager.DebugLog("TutorialEvent05_SkillLevelUpCallback : " + response.iuy);
+			SimpleJSON.JSONNode jsonnode = SimpleJSON.JSON.Parse(response.iuy);
+			int num = int.Parse((string)jsonnode["result"]);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				int num2 = int.Parse((string)jsonnode["slot"]);
+				int num3 = int.Parse((string)jsonnode["skill"]);
+				int num4 = int.Parse((string)jsonnode["skillPoint"]);
+				// hzq was captured before the request was sent, so the amount subtracted here
+				// comes from the skill data as it stood when the level-up was requested.
+				DataManager.ࠕ.byv -= this.hzq.ࡳ;
+				DataManager.ࠐ.bxk[num2].bvf = num3;
+				// The skill points are overwritten with the server's value rather than reduced
+				// locally. TutorialEvent05_03 reads this same field.
+				DataManager.ࠐ.ࡑ = num4;
+				this.TutorialEvent05_06();
+			}
+			else
+			{
+				this.TutorialNetworkError(new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_05_01), num);
+			}
+		}
+	}
+
+	private void TutorialEvent05_06()
+	{
+		DataManager.DebugLog("TutorialEvent05_06");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		SkillScene skillScene = lobbyScene.ࣅ as SkillScene;
+		if (skillScene != null)
+		{
+			skillScene.Refresh(true);
+			lobbyScene.RefreshTopContainer();
+		}
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+	}
+
+	private void TutorialEvent05_07()
+	{
+		DataManager.DebugLog("TutorialEvent05_07");
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_07);
+		Singleton<TutorialUIManager>.ࢌ.EndTutorial();
+	}
+
+	private void TutorialFinished05()
+	{
+		DataManager.DebugLog("TutorialFinished05");
+		this.TutorialFinishedCommon(new EventDelegate.Callback(this.TutorialFinished05OK));
+	}
+
+	private void TutorialFinished05OK()
+	{
+		DataManager.DebugLog("TutorialFinished05OK");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		lobbyScene.ReturnPrevScene();
+	}
+
+	private void TutorialEvent06_01()
+	{
+		DataManager.DebugLog("TutorialEvent06_01");
+		this.ࢆ = 0f;
+		// The list is copied before clearing so TutorialFinished06 can put it back. During this
+		// tutorial the list holds only the single item built below (ࢁ = 200001, ࠀ = 1).
+		this.hzi = new System.Collections.ArrayList(DataManager.ࠕ.bzd);
+		DataManager.ࠕ.bzd.Clear();
+		this.ࡋ = new stItem();
+		this.ࡋ.ࢁ = 200001;
+		this.ࡋ.ࠀ = 1;
+		DataManager.ࠕ.bzd.Add(this.ࡋ);
+		this.ࡔ = 0;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		lobbyScene.RunOverlapScene(lobbyScene.nguiWidget.InvenScenePrefab);
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+	}
+
+	private void TutorialEvent06_02()
+	{
+		DataManager.DebugLog("TutorialEvent06_02");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		stItem[] equippedItems = DataManager.ࠐ.ࢱ;
+		for (int i = 0; i < equippedItems.Length; i++)
+		{
+			stItemList stItemList;
+			if (DataManager.GetItemList(equippedItems[i].ࢁ, out stItemList))
+			{
+				for (int j = 0; j < stItemList.ࢡ.ࡔ.Length; j++)
+				{
+					if (stItemList.ࢡ.ࡔ[j] == this.ࡋ.ࢁ)
+					{
+						this.ࣁ = i;
+						// If the matching gem position already holds a value, it is zeroed locally
+						// and hzr is set. The equip step then shows the result without calling the
+						// server.
+						if (equippedItems[i].ࡱ[j] != 0)
+						{
+							equippedItems[i].ࡱ[j] = 0;
+							this.hzr = true;
+						}
+						// Renaming the slot's GameObject gives FocusButton and SetArrow a fixed
+						// name to look up. The return means only the first equipped item with a
+						// matching gem position is used.
+						inventoryScene.eoi.ࡨ[i].name = "TutorialInvenEquipSlot";
+						Singleton<TutorialUIManager>.ࢌ.FocusButton("TutorialInvenEquipSlot", new EventDelegate.Callback(this.TutorialEvent06_02_01));
+						Singleton<TutorialUIManager>.ࢌ.SetArrow("TutorialInvenEquipSlot", Vector3.zero, true, true, -1);
+						return;
+					}
+				}
+			}
+		}
+	}
+
+	private void TutorialEvent06_02_01()
+	{
+		DataManager.DebugLog("TutorialEvent06_02_01");
+		this.ࢡ = DataManager.ࠐ.ࢱ[this.ࣁ];
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		if (inventoryScene)
+		{
+			inventoryScene.OnClickEquipItem(this.ࢡ);
+		}
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.EnableArrow(false);
+	}
+
+	private void TutorialEvent06_03()
+	{
+		DataManager.DebugLog("TutorialEvent06_03");
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		NGUIInvenGemsSlot[] array = UnityEngine.Object.FindObjectsOfType<NGUIInvenGemsSlot>();
+		for (int i = 0; i < array.Length; i++)
+		{
+			// The first gem slot whose gkr is set is chosen, and its number is kept in ࡔ for
+			// TutorialEvent06_04_01 and the equip request.
+			if (array[i].gkr != null)
+			{
+				this.ࡔ = array[i].gemSlotNumber;
+				Singleton<TutorialUIManager>.ࢌ.FocusButton(array[i].name, new EventDelegate.Callback(this.TutorialEvent06_04_01));
+				Singleton<TutorialUIManager>.ࢌ.SetArrow(array[i].name, Vector3.zero, true, true, -1);
+				break;
+			}
+		}
+	}
+
+	private void TutorialEvent06_04()
+	{
+		DataManager.DebugLog("TutorialEvent06_04");
+	}
+
+	private void TutorialEvent06_04_01()
+	{
+		DataManager.DebugLog("TutorialEvent06_04_01");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		if (inventoryScene != null)
+		{
+			inventoryScene.ise.gix.OnClickGemsSlot(this.ࡔ);
+		}
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.FocusButton("ButtonEquip", new EventDelegate.Callback(this.TutorialEvent06_05));
+		Singleton<TutorialUIManager>.ࢌ.SetArrow("ButtonEquip", Vector3.zero, true, true, -1);
+	}
+
+	private void TutorialEvent06_05()
+	{
+		DataManager.DebugLog("TutorialEvent06_05");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		if (inventoryScene != null)
+		{
+			inventoryScene.ise.giy.OnClickEquipGems(null);
+		}
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.FocusButton("ButtonYes", new EventDelegate.Callback(this.TutorialEvent06_05_01));
+		Singleton<TutorialUIManager>.ࢌ.SetArrow("ButtonYes", Vector3.zero, true, true, 1100);
+	}
+
+	private void TutorialEvent06_05_01()
+	{
+		DataManager.DebugLog("TutorialEvent06_05_01");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		// hzr means the gem position was emptied locally in TutorialEvent06_02. In that case the
+		// fake finish is shown instead of a server request.
+		if (this.hzr)
+		{
+			inventoryScene.ise.OnFinishedEquipGem_Fake();
+			NGUIMessageBox.CloseCurrentMessageBox();
+			inventoryScene.ise.OnCloseGemsInfo();
+			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		}
+		else if (this.ࢆ == 0f)
+		{
+			NGUIWaitScreen.Begin(true);
+			// This uses the slot number picked in TutorialEvent06_03, the item stored in
+			// TutorialEvent06_02_01 and the tutorial item from TutorialEvent06_01.
+			MainController.ࡳ.SCV_EquipGem(DataManager.ࠐ.bxc, this.ࡔ, this.ࢡ.ࢁ, this.ࡋ.ࢁ, new DataManager.HttpCallback(this.TutorialEvent06_EquipGemCallback));
+			this.ࢆ = MainController.ࡒ;
+		}
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.EnableArrow(false);
+	}
+
+	private void TutorialEvent06_EquipGemCallback(WWWProxy response)
+	{
+		this.ࢆ = 0f;
+		NGUIWaitScreen.End();
+		if (response.iux != null)
+		{
+			DataManager.DebugLog("<color=red>TutorialEvent06_EquipGemCallback : Server Error</color>");
+			this.TutorialNetworkError(new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent06_05_01), -1);
+		}
+		else if (response.ࢠ)
+		{
+			DataManager.DebugLog("TutorialEvent06_EquipGemCallback : " + response.iuy);
+			SimpleJSON.JSONNode jsonnode = SimpleJSON.JSON.Parse(response.iuy);
+			int num = int.Parse((string)jsonnode["result"]);
+			DataManager.DebugLog("nValue : " + num);
+			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
+			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
+			{
+				LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+				InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+				// Each entry of "data" is parsed into a fresh stItem, and the resulting list is
+				// handed to the gem view in server order.
+				SimpleJSON.JSONArray jsonarray = (SimpleJSON.JSONArray)jsonnode["data"];
+				System.Collections.Generic.List<stItem> list = new System.Collections.Generic.List<stItem>();
+				for (int i = 0; i < jsonarray.ࢭ; i++)
+				{
+					SimpleJSON.JSONNode jsonnode2 = jsonarray[i];
+					stItem item = new stItem();
+					item.ParseSCV(jsonnode2);
+					list.Add(item);
+				}
+				inventoryScene.ise.OnFinishedEquipGem(list);
+				NGUIMessageBox.CloseCurrentMessageBox();
+				inventoryScene.ise.OnCloseGemsInfo();
+				Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+			}
+			else
+			{
+				this.TutorialNetworkError(new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent06_05_01), num);
+			}
+		}
+	}
+
+	private void TutorialEvent06_06()
+	{
+		DataManager.DebugLog("TutorialEvent06_06");
+		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent06_06);
+		Singleton<TutorialUIManager>.ࢌ.EndTutorial();
+	}
+
+	private void TutorialFinished06()
+	{
+		DataManager.DebugLog("TutorialFinished06");
+		// This restores the list saved in TutorialEvent06_01. A new ArrayList is built so that
+		// later changes to the account list do not touch hzi.
+		DataManager.ࠕ.bzd = new System.Collections.ArrayList(this.hzi);
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		lobbyScene.ReturnPrevScene();
+	}
+
+	public void TutorialEvent07_Prepare()
+	{
+		DataManager.DebugLog("TutorialEvent07_Prepare");
+		Singleton<TutorialUIManager>.ࢌ.BeginTutorial(7);
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		this.TutorialRefreshInven();
+	}
+
+	private void TutorialEvent07_01()
+	{
+		DataManager.DebugLog("TutorialEvent07_01");
+		this.ࢆ = 0f;
+		GameResultUI gameResultUI = Singleton<TutorialUIManager>.ࢌ.ࢨ;
+		if (gameResultUI != null)
+		{
+			gameResultUI.OnTutorialGotoInventory();
+		}
+		else
+		{
+			LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+			if (lobbyScene != null)
+			{
+				lobbyScene.GotoInventory(null);
+			}
+		}
+	}
+
+	private void TutorialEvent07_02()
+	{
+		DataManager.DebugLog("TutorialEvent07_02");
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+	}
+
+	private void TutorialEvent07_03()
+	{
+		DataManager.DebugLog("TutorialEvent07_03");
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.FocusButton("TutorialAdjutantItem_1", new EventDelegate.Callback(this.TutorialEvent07_03_01));
+		Singleton<TutorialUIManager>.ࢌ.SetArrow("TutorialAdjutantItem_1", Vector3.zero, true, true, -1);
+	}
+
+	private void TutorialEvent07_03_01()
+	{
+		DataManager.DebugLog("TutorialEvent07_03_01");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		if (inventoryScene != null)
+		{
+			stAdjutant stAdjutant = new stAdjutant();
+			DataManager.GetAdjutant("TutorialAdjutant_1", out stAdjutant);
+			inventoryScene.CreateAdjutantInfoSelected(stAdjutant);
+		}
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.FocusButton("InfoButton", new EventDelegate.Callback(this.TutorialEvent07_03_02));
+		Singleton<TutorialUIManager>.ࢌ.SetArrow("InfoButton", Vector3.zero, true, true, -1);
+	}
+
+	public void TutorialEvent07_03_02()
+	{
+		DataManager.DebugLog("TutorialEvent07_03_02");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		if (inventoryScene != null)
+		{
+			inventoryScene.OnClickAdjutantSelectedInfo();
+		}
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.FocusButton("TabFusion", new EventDelegate.Callback(this.TutorialEvent07_03_03));
+		Singleton<TutorialUIManager>.ࢌ.SetArrow("TabFusion", Vector3.zero, true, true, 100);
+	}
+
+	private void TutorialEvent07_03_03()
+	{
+		DataManager.DebugLog("TutorialEvent07_03_03");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		if (inventoryScene != null)
+		{
+			inventoryScene.eop.toggleFusion.ࠉ = true;
+		}
+		this.TutorialEvent07_03_04();
+	}
+
+	private void TutorialEvent07_03_04()
+	{
+		DataManager.DebugLog("TutorialEvent07_03_04");
+		// hzs counts the companions already picked for fusion. After three picks the flow moves on
+		// to the fusion button; otherwise it points at the next candidate.
+		if (this.hzs >= 3)
+		{
+			this.TutorialEvent07_03_06();
+		}
+		else
+		{
+			this.TutorialEvent07_03_04_MakeArrow();
+		}
+	}
+
+	public void TutorialEvent07_03_04_MakeArrow()
+	{
+		// The target name is built from the current count, for example hzs = 2 gives
+		// "TutorialAdjutantItem_Fusion_2".
+		this.ࢾ = "TutorialAdjutantItem_Fusion_" + this.hzs.ToString();
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.FocusButton(this.ࢾ, new EventDelegate.Callback(this.TutorialEvent07_03_05));
+		Singleton<TutorialUIManager>.ࢌ.SetArrow(this.ࢾ, new Vector3(0f, 0f, 0f), true, true, 100);
+	}
+
+	private void TutorialEvent07_03_05()
+	{
+		DataManager.DebugLog("TutorialEvent07_03_05");
+		// The counter is raised before the click is forwarded, but ࢾ still holds the name built
+		// from the old value, so Find locates the item that was just tapped.
+		this.hzs++;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		if (inventoryScene != null)
+		{
+			GameObject gameObject = GameObject.Find(this.ࢾ);
+			NGUISelectAdjutantItem component = gameObject.GetComponent<NGUISelectAdjutantItem>();
+			inventoryScene.eop.OnClickAdjutantItemFusion(component);
+		}
+		this.TutorialEvent07_03_04();
+	}
+
+	private void TutorialEvent07_03_06()
+	{
+		DataManager.DebugLog("TutorialEvent07_03_06");
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.FocusButton("ButtonFusion", new EventDelegate.Callback(this.TutorialEvent07_04));
+		Singleton<TutorialUIManager>.ࢌ.SetArrow("ButtonFusion", Vector3.zero, true, true, 100);
+	}
+
+	private void TutorialEvent07_04()
+	{
+		DataManager.DebugLog("TutorialEvent07_04");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		if (inventoryScene != null)
+		{
+			string[] array = new string[]
+			{
+				"E_10Boss_Do_Dogyeom_Tier6",
+				"E_6Boss_Cho_Heojeo_Tier6",
+				"D_14Boss_Pyo_Gamnyeong_Tier6",
+				"D_15Boss_Son_Jooyu_Tier6"
+			};
+			stAdjutant stAdjutant = new stAdjutant();
+			// Random.Range with int arguments excludes the upper bound, so the index is always 0
+			// to 3.
+			stAdjutant.bmt = array[UnityEngine.Random.Range(0, array.Length)];
+			stAdjutant.ࠋ = "TutorialAdjutant_3";
+			stAdjutant.bmu = 1;
+			inventoryScene.eop.OnFinishedFusion(stAdjutant);
+		}
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		// The next stage runs after a fixed 5 second delay rather than on a tap.
+		Singleton<TutorialUIManager>.ࢌ.Delay(5f, new EventDelegate.Callback(this.TutorialEvent07_05));
+	}
+
+	private void TutorialEvent07_05()
+	{
+		DataManager.DebugLog("TutorialEvent07_05");
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.FocusButton("TouchContainer", new EventDelegate.Callback(this.TutorialEvent07_05_01));
+		Singleton<TutorialUIManager>.ࢌ.SetArrow("TouchContainer", Vector3.zero, true, true, -1);
+	}
+
+	private void TutorialEvent07_05_01()
+	{
+		DataManager.DebugLog("TutorialEvent07_06");
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+	}
+
+	private void TutorialEvent07_06()
+	{
+		DataManager.DebugLog("TutorialEvent07_06");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		if (inventoryScene != null && inventoryScene.eop != null)
+		{
+			inventoryScene.eop.DestroyFusionScene();
+		}
+		// This puts back the values held in ࢸ, ࢿ and ࡁ. The log lines below print them for
+		// comparison with the ones logged in TutorialEvent04_End.
+		DataManager.ࠐ.ࢼ[0] = this.ࢸ;
+		DataManager.ࠐ.ࢼ[1] = this.ࢿ;
+		DataManager.ࠕ.ࢣ = new System.Collections.ArrayList(this.ࡁ);
+		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.ࠐ.ࢼ[0]);
+		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.ࠕ.ࢣ.Count);
+		this.TutorialEvent07_End();
+	}
+
+	private void TutorialEvent07_End()
+	{
+		DataManager.DebugLog("TutorialEvent07_End");
+		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent07_End);
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.EndTutorial();
+	}
+
+	private void TutorialFinished07()
+	{
+		DataManager.DebugLog("TutorialFinished07");
+		this.TutorialFinishedCommon(new EventDelegate.Callback(this.TutorialFinished07OK));
+	}
+
+	private void TutorialFinished07OK()
+	{
+		DataManager.DebugLog("TutorialFinished07OK");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		lobbyScene.ReturnPrevScene();
+	}
+
+	private void TutorialEvent08_01()
+	{
+		DataManager.DebugLog("TutorialEvent08_01");
+		this.ࢆ = 0f;
+		GameResultUI gameResultUI = Singleton<TutorialUIManager>.ࢌ.ࢨ;
+		if (gameResultUI != null)
+		{
+			gameResultUI.OnTutorialGotoLobby();
+		}
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		if (lobbyScene != null)
+		{
+			Singleton<TutorialUIManager>.ࢌ.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
+		}
+		lobbyScene.RunOverlapScene(lobbyScene.nguiWidget.InvenScenePrefab);
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+	}
+
+	private void TutorialEvent08_02()
+	{
+		DataManager.DebugLog("TutorialEvent08_02");
+		this.ࣁ = -1;
+		// Only the first equipped item that passes IsHavePromitionAllItem is used. If none pass,
+		// the step returns without advancing the stage.
+		for (int i = 0; i < DataManager.ࠐ.ࢱ.Length; i++)
+		{
+			stItem stItem = DataManager.ࠐ.ࢱ[i];
+			if (DataManager.IsHavePromitionAllItem(stItem))
+			{
+				this.ࣁ = i;
+				break;
+			}
+		}
+		if (this.ࣁ == -1)
+		{
+			return;
+		}
+		this.hzl = null;
+		// Indexes 0 to 3 map to the weapon, necklace, bracelet and ring slots. Any other index
+		// leaves hzl null, and the step stops below.
+		if (this.ࣁ == 0)
+		{
+			this.hzl = GameObject.Find("UIInvenEquipSlot_Weapon").GetComponentInChildren<NGUIInvenEquipSlot>();
+		}
+		else if (this.ࣁ == 1)
+		{
+			this.hzl = GameObject.Find("UIInvenEquipSlot_Necklace").GetComponentInChildren<NGUIInvenEquipSlot>();
+		}
+		else if (this.ࣁ == 2)
+		{
+			this.hzl = GameObject.Find("UIInvenEquipSlot_Bracelet").GetComponentInChildren<NGUIInvenEquipSlot>();
+		}
+		else if (this.ࣁ == 3)
+		{
+			this.hzl = GameObject.Find("UIInvenEquipSlot_Ring").GetComponentInChildren<NGUIInvenEquipSlot>();
+		}
+		if (this.hzl == null)
+		{
+			return;
+		}
+		this.ࡇ = this.hzl.iss.ࢁ;
+		stItemList stItemList;
+		if (!DataManager.GetItemList(this.hzl.iss.ࢁ, out stItemList))
+		{
+			return;
+		}
+		// hzm counts the non-zero entries of the item list's ࡔ array. For example, [5, 0, 7] gives
+		// 2, which is the number of gem positions the loop in TutorialEvent08_03_02 walks through.
+		this.hzm = 0;
+		for (int j = 0; j < stItemList.ࢡ.ࡔ.Length; j++)
+		{
+			if (stItemList.ࢡ.ࡔ[j] != 0)
+			{
+				this.hzm++;
+			}
+		}
+		// The fixed name lets TutorialEvent08_03 focus this slot by name.
+		this.hzl.name = "TutorialEquipSlot";
+		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		this.TutorialEvent08_03();
+	}
+
+	private void TutorialEvent08_03()
+	{
+		DataManager.DebugLog("TutorialEvent08_03");
+		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.ࢌ.FocusButton("TutorialEquipSlot", new EventDelegate.Callback(this.TutorialEvent08_03_01));
+		Singleton<TutorialUIManager>.ࢌ.SetArrow("TutorialEquipSlot", new Vector3(0f, 0f, 0f), true, true, -1);
+	}
+
+	private void TutorialEvent08_03_01()
+	{
+		DataManager.DebugLog("TutorialEvent08_03_01");
+		this.ࡔ = 0;
+		this.TutorialEvent08_03_02();
+	}
+
+	private void TutorialEvent08_03_02()
+	{
+		DataManager.DebugLog("TutorialEvent08_03_02");
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		if (inventoryScene != null)
+		{
+			// On the first pass (ࡔ = 0) the item is opened. Each later pass comes back after a gem
+			// position and closes it with the fake finish.
+			if (this.ࡔ == 0)
+			{
+				inventoryScene.OnClickEquipItem(this.hzl.iss);
+			}
+			else
+			{
+				inventoryScene.ise.OnFinishedEquipGem_Fake();
+				inventoryScene.ise.OnCloseGemsInfo();
+			}
+		}
+		// This skips gem positions that already hold a value, and the length check keeps the index
+		// inside the array.
+		while (this.ࡔ < this.hzl.iss.ࡱ.Length && this.hzl.iss.ࡱ[this.ࡔ] != 0)
+		{
+			this.ࡔ++;
+		}
+		// Once the index reaches hzm, every counted gem position has been visited and the tutorial
+		// moves on.
+		if (this.ࡔ >= this.hzm)
+		{
+			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+			Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+			this.TutorialEvent08_04();
+		}
+		else
+		{
+			// D2 pads to two digits and the name is 1-based, so ࡔ = 0 gives
+			// "NGUI_PRF_Inven_GemsSlot_01".
+			string text = string.Format("NGUI_PRF_Inven_GemsSlot_{0:D2}", this.ࡔ + 1);
+			Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+			Singleton<TutorialUIManager>.ࢌ.FocusButton(text, new EventDelegate.Callback(this.TutorialEvent08_03_03));
+			Singleton<TutorialUIManager>.ࢌ.SetArrow(text, new Vector3(0f, 0f, 0f), true, true, -1);
+		}
+	}
+}

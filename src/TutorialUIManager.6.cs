@@ -1,0 +1,662 @@
+using System.Collections.Generic;
+using UnityEngine;
+using SimpleJSON;
+
+public partial class TutorialUIManager : Singleton<TutorialUIManager>
+{
+	public delegate void RetryTutorialFunc();
+
+	/// <summary>
+	/// Copies the saved wave info back into DataManager.ࣀ, or sets it to null when nothing was
+	/// saved, then leaves ࢷ as an empty info with a fresh 25-slot array.
+	/// </summary>
+	private void RestoreAdjutantWaveData()
+	{
+		// data 복구
+		if(ࢷ != null)
+		{
+			DataManager.ࣀ = new AdjutantMobWaveInfo();
+			DataManager.ࣀ.ࢾ = ࢷ.ࢾ;
+			DataManager.ࣀ.cca = ࢷ.cca;
+			DataManager.ࣀ.ccb = ࢷ.ccb;
+			// The copy loop assumes ࢷ.ࢎ holds at most 25 entries; a longer array throws
+			// IndexOutOfRangeException.
+			DataManager.ࣀ.ࢎ = new stAdjutant[25];
+
+			for(int i=0; i<ࢷ.ࢎ.Length; i++)
+			{
+				DataManager.ࣀ.ࢎ[i] = ࢷ.ࢎ[i];
+			}
+
+			ࢷ = new AdjutantMobWaveInfo();
+			ࢷ.ࢎ = new stAdjutant[25];
+		}
+		else
+		{
+			DataManager.ࣀ = null;
+		}
+	}
+
+	public GameObject iuq
+	{
+		get { return hzx; }
+	}
+
+	public bool iur
+	{
+		get { return ࢦ; }
+	}
+
+	public bool ࡻ
+	{
+		get { return hzy; }
+	}
+
+	public bool ius
+	{
+		get { return iak; }
+		set { iak = value; }
+	}
+
+	void Update()
+	{
+		// put it in Update() instead because every gameobject need to be properly initialized.
+		UpdateDelayEvent();
+
+		// A non-empty ian means an earlier SetArrow call could not find its target, so the call is
+		// retried every frame until the object exists.
+		if (string.IsNullOrEmpty(ࢫ.ian) == false)
+		{
+			GameObject go = SetArrow(ࢫ.ian, (Vector3)ࢫ.ࠀ, ࢫ.iao, ࢫ.ࢋ, ࢫ.iap);
+			if (go != null)
+			{
+				// set arrow 에 성공했다면 string 변수를 비워서 다음 튜토리얼 단계에서 사용할 수 있도록 돌린다.
+				ࢫ.ian = null;
+			}
+		}
+	}
+
+	void UpdateDelayEvent()
+	{
+		// The callback runs once, on the first frame the countdown reaches zero; while it counts
+		// down, IgnoreInput returns true.
+		if (0f < iai)
+		{
+			iai -= Time.deltaTime;
+
+			if (iai <= 0f)
+			{
+				iai = 0f;
+				if(ࠂ != null)
+				{
+					ࠂ();
+					ࠂ = null;
+				}
+			}
+		}
+	}
+
+	/* 튜토리얼 관련 */
+
+	// 현재 튜토리얼 순서가 몇번째인지 반환
+	public int GetTutorialIndex()
+	{
+		return ࢀ;
+	}
+
+	// 현재 튜토리얼 순서중 몇번째 단계인지 반환
+	public int GetStageIndex()
+	{
+		return hzw;
+	}
+
+	// 현재 튜토리얼 단계를 몇 단계 뛰어넘는다.
+	public bool NextStageIndex(int aStageIndex)
+	{
+		for (int i = 0; i < aStageIndex; i++)
+		{
+			if (ࢬ.Count == 0)
+				return false;
+
+			ࡲ = ࢬ[0];
+			ࢬ.RemoveAt(0);
+			hzw = ࡲ.btb;
+
+			if (hzw == aStageIndex)
+			{
+				return NextStage();
+			}
+		}
+
+		return false;
+	}
+
+	// 튜토리얼 중인지 반환
+	public bool IsTutorial()
+	{
+		// BeginTutorial sets hzw to 0 and a successful SetTutorialCallback resets it to 0, so hzw
+		// stays 0 outside a running stage.
+		if (hzw == 0)
+			return false;
+
+		return true;
+	}
+
+	// 튜토리얼 중인지 반환
+	// 인수로 튜토리얼 인덱스와 단계 인덱스를 넣어줬을 때 역시 튜토리얼이고 두개가 같다면 true를 반환한다.
+	public bool IsTutorial(int aTutorialIndex, int aStageIndex)
+	{
+		if (aTutorialIndex == ࢀ && aStageIndex == hzw)
+			return true;
+
+		return false;
+	}
+
+	// 완료된 튜토리얼인지 알려준다.
+	public bool IsCompletedTutorial(int aIndex)
+	{
+		// Completion flags are offset by one: tutorial 0 is read from bzr[1]. An index whose slot
+		// falls past the array end counts as not completed.
+		if (aIndex < 0 || aIndex + 1 >= DataManager.ࠕ.bzr.Length)
+			return false;
+
+		if (DataManager.ࠕ.bzr[aIndex+1] != 0)
+			return true;
+
+		return false;
+	}
+
+	public void Init(GameObject self)
+	{
+		ࢴ = self;
+	}
+
+	// 튜토리얼 시작
+	public bool BeginTutorial(int index)
+	{
+		// Resets the stage to 0 and rebuilds the dialog queue from every entry whose tutorial
+		// index matches; the reward is the first entry keyed index+1.
+		ࢀ = index;
+		hzw = 0;
+
+		ࡲ = new stTutorialDialog();
+		ࡷ = new stTutorialReward();
+
+		// 대화 리스트를 초기화 한다.
+		ࢬ.Clear();
+
+		// 전체 대화 리스트에서 현재 튜토리얼에 해당하는 리스트를 추출해 낸다.
+		foreach (stTutorialDialog temp in DataManager.ࡤ)
+		{
+			if (temp.ࠍ == index)
+			{
+				ࢬ.Add(temp);
+			}
+		}
+
+		foreach(stTutorialReward temp in DataManager.cik)
+		{
+			if(temp.ࠁ == index+1)
+			{
+				ࡷ = temp;
+				break;
+			}
+		}
+
+		// With no dialogs the call returns false and StartTutorialStage is never sent.
+		if (ࢬ.Count <= 0)
+		{
+			DataManager.DebugLog("<color=rime>Tutorial Dialog not found.</color>");
+			return false;
+		}
+
+		// A missing reward is only logged, and the tutorial still starts.
+		if (ࡷ.ࠁ <= 0)
+		{
+			DataManager.DebugLogError("Tutorial Reward not found.");
+		}
+
+		// 튜토리얼 시작을 알리고 맨 처음 한 번만 실행되는 것을 한다.
+
+		StartTutorialStage();
+
+		return true;
+	}
+
+	// 다음 튜토리얼
+	public bool NextTutorial()
+	{
+		// The tutorial index advances even when BeginTutorial fails, so a failed call leaves ࢀ
+		// pointing at the missing tutorial.
+		ࢀ++;
+
+		return BeginTutorial(ࢀ);
+	}
+
+	public bool NextStage(EventDelegate aLinkEvent = null)
+	{
+		if (ࢬ.Count == 0)
+		{
+			DataManager.DebugLog("[NextStage Failed] Tutorial(" + ࢀ + ", " + hzw + ")");
+			return false;
+		}
+
+		// 다이얼로그를 표시한다.
+		ࡲ = ࢬ[0];
+		ࢬ.RemoveAt(0);
+		hzw = ࡲ.btb;
+
+		// The text "NONE" or an empty text shows no dialog and hooks no confirm event; only the
+		// stage number advances.
+		if (string.IsNullOrEmpty(ࡲ.ࡦ) == false && ࡲ.ࡦ != "NONE")
+		{
+			CreateTutorialDialog(ࡲ.ࡦ, aLinkEvent);
+			
+			// Confirming the dialog sends TutorialEventNN_MM for the stage that is current at
+			// confirm time.
+			EventDelegate tempEvent = new EventDelegate(() => FinishedTutorialStage());
+			ࠌ.AddConfirmEvent(tempEvent);
+		}
+
+		DataManager.DebugLog("[NextStage Success] Tutorial(" + ࢀ + ", " + hzw + ")");
+		return true;
+	}
+
+	// 튜토리얼 진행
+	// 튜토리얼 각 단계에 따라서 각 스테이지를 구성하는 다른 클래스에서 실제 진행 될 스크립트를 작성한다.
+	// SendMessage 는 inspector 에서 사용이 안되기 때문에 스크립트에 붙이지 않았다.
+	private void StartTutorialStage()
+	{
+		// With ࢀ = 3 this sends "TutorialStart03". A missing receiver is allowed here, but the
+		// event and finished messages use the default options and require one.
+		string method = string.Format("TutorialStart{0:D2}", ࢀ);
+		SendMessage(method, SendMessageOptions.DontRequireReceiver);
+	}
+
+	private void FinishedTutorialStage()
+	{
+		string method = string.Format("TutorialEvent{0:D2}_{1:D2}", ࢀ, hzw);
+		SendMessage(method);
+	}
+
+	private void FinishedTutorial()
+	{
+		string method = string.Format("TutorialFinished{0:D2}", ࢀ);
+		SendMessage(method);
+	}
+
+	// 다이얼로그 생성
+	public void CreateTutorialDialog(string aText, EventDelegate aLinkEvent)
+	{
+		GameObject prefDialog = MainController.ࡳ.LoadNGUIPrefab("NGUI_PRF_Tutorial_Dialog");
+		GameObject go = NGUITools.AddChild(ࢴ, prefDialog);
+
+		ࠌ = go.GetComponent<NGUITutorialUIDialog>();
+		ࠌ.SetDialog(aText, aLinkEvent);
+	}
+
+	// 튜토리얼 보상 정보를 넘겨준다.
+	public stTutorialReward GetTutorialReward()
+	{
+		return ࡷ;
+	}
+
+	public void FocusButton(string aButtonName, EventDelegate.Callback aCallback)
+	{
+		EventDelegate e = new EventDelegate(aCallback);
+		// The first callback registered for a name wins; later registrations for that name are
+		// ignored until it is pressed or cleared.
+		if (iah.ContainsKey(aButtonName) == false)
+		{
+			iah.Add(aButtonName, e);
+		}
+	}
+
+	public void FocusButton(string aButtonName, EventDelegate aButtonDelegate)
+	{
+		if (iah.ContainsKey(aButtonName) == false)
+		{
+			iah.Add(aButtonName, aButtonDelegate);
+		}
+	}
+
+
+	/* Arrow 관련 */
+	// 가장 중요한 기능의 시작
+	// arrow 를 활성화 시킨다.
+	public void EnableArrow(bool aEnable)
+	{
+		if (hzx == null)
+			return;
+
+		// SetActive() 는 transform 을 자동으로 업데이트 해주지 않는다.
+		NGUITools.SetActive(hzx.gameObject, aEnable);
+	}
+
+	/// <summary> 튜토리얼 화살표를 원하는 위치에 세팅 해준다
+	/// <param name="aObjectName"> : target 이 될 obj 의 실제 path 전체 </param>
+	/// <param name="aPos"> : offset 값 </param>
+	/// <param name="aUseFX"> : true 일 때 FX 를 사용한다.</param>
+	/// <param name="aUseArrow"> : true 일 때 Arrow 를 사용한다.</param>
+	/// <param name="aPanelDepth"> : FX 와 Arrow 의 sort order 를 역순으로 조정하려 할 때 aPanelDepth 값 을 조정한다.</param>
+	/// </summary>
+	public GameObject SetArrow(string aObjectName, Vector3 aPos, bool aUseFX = true, bool aUseArrow = true, int aPanelDepth = -1)
+	{
+		// When the target is missing the arguments are stashed in ࢫ and null is returned, so
+		// Update can retry later.
+		GameObject targetUI = GameObject.Find(aObjectName);
+		// gameobject find 가 실패했을 경우 return null
+		if (targetUI == null)
+		{
+			ࢫ.ian = aObjectName;
+			ࢫ.ࠀ = (Vector2)aPos;
+			ࢫ.iao = aUseFX;
+			ࢫ.ࢋ = aUseArrow;
+			ࢫ.iap = aPanelDepth;
+		}
+
+		if (targetUI != null)
+		{
+			// attach arrow prefab
+
+			if (ࠑ == null)
+			{
+				ࠑ = MainController.ࡳ.LoadNGUIPrefab("NGUI_PRF_Tutorial_Arrow");
+			}
+
+			// Only one arrow exists at a time; the previous one is destroyed immediately before
+			// the new one is parented to the target.
+			if (hzx != null)
+			{
+				DestroyImmediate(hzx);
+				hzx = null;
+			}
+
+
+			hzz.ian = aObjectName;
+			hzz.ࠀ = (Vector2)aPos;
+			hzz.iao = aUseFX;
+			hzz.ࢋ = aUseArrow;
+			hzz.iap = aPanelDepth;
+
+			hzx = (GameObject)Instantiate(ࠑ);
+			hzx.transform.parent = targetUI.transform;
+			hzx.transform.localPosition = aPos;
+			hzx.transform.localRotation = Quaternion.identity;
+			hzx.transform.localScale = new Vector3(1f, 1f, 1f);
+
+			NGUITutorialArrow cs = hzx.GetComponent<NGUITutorialArrow>();
+			if (cs != null)
+			{
+				cs.EnableFX(aUseFX);
+				cs.EnableArrow(aUseArrow);
+				// A depth of zero or less keeps the prefab's own panel depth.
+				if (0 < aPanelDepth)
+				{
+					cs.PanelDepth(aPanelDepth);
+				}
+			}
+
+			return hzx;
+		}
+
+		return null;
+	}
+
+	public void OnPressFocusButton(string aButtonName)
+	{
+		// Each registered callback fires once and is removed even when it is null.
+		if(iah.ContainsKey(aButtonName))
+		{
+			EventDelegate callback = iah[aButtonName];
+			if(callback != null)
+			{
+				callback.Execute();
+			}
+			iah.Remove(aButtonName);
+		}
+	}
+
+	public void ClearFocusButton()
+	{
+		iah.Clear();
+	}
+
+	public bool HasFocusButton()
+	{
+		return 0 < iah.Count && true;
+	}
+
+	public bool IsFocusButton(string aButtonName)
+	{
+		return iah.ContainsKey(aButtonName);
+	}
+
+	public bool IgnoreInput()
+	{
+		if (0f < iai)
+		{
+			return true;
+		}
+
+		return false;
+	}
+
+	public void Delay(float aDelayTime, EventDelegate.Callback aCallback)
+	{
+		iai = aDelayTime;
+		ࠂ = aCallback;
+	}
+
+	public void EndTutorial()
+	{
+		// Records the completion slot index that the callback sets when the server sends no full
+		// tutorial array.
+		iaj = (ࢀ + 1);
+		NGUIWaitScreen.Begin(true);
+
+		MainController.ࡳ.SCV_SetTutorial(ࢀ + 1, SetTutorialCallback);
+	}
+
+	public void EndTutorialPromition(int aChangeItemTKey)
+	{
+		iaj = (ࢀ + 1);
+		int itemPos = -1;
+
+		stItemList itemlist;
+		if (DataManager.GetItemList(aChangeItemTKey, out itemlist))
+		{
+			// itemPos stays -1 when the item key is not found.
+			itemPos = InventoryScene.GetEquipPos(itemlist.bty);
+		}
+
+		NGUIWaitScreen.Begin(true);
+
+		MainController.ࡳ.SCV_SetTutorial_And_Promotion(ࢀ + 1, itemPos, SetTutorialCallback);
+	}
+
+	private void SetTutorialCallback(WWWProxy aProxy)
+	{
+		NGUIWaitScreen.End();
+		// A transport error and a non-success result code both go to TutorialNetworkError; hzw is
+		// reset and the finished message sent only on SUCCESS.
+		if (aProxy.iux != null)
+		{
+			DataManager.DebugLog("<color=red>SetTutorialCallback : Server Error</color>");
+			TutorialNetworkError(hzg, -1);
+		}
+		else if (aProxy.ࢠ)
+		{
+			DataManager.DebugLog("SetTutorialCallback : " + aProxy.iuy);
+
+			JSONNode root = JSON.Parse(aProxy.iuy);
+
+			int nValue  = int.Parse(root["result"]);
+			DataManager.DebugLog("nValue : " + nValue);
+			E_ERROR_TYPE result = (E_ERROR_TYPE)nValue;
+
+			if (result == E_ERROR_TYPE.SUCCESS)
+			{
+				JSONNode data = root["data"];
+
+                JSONArray tuts = data["tutorial"].AsArray;
+                if (tuts != null)
+                {
+                    for (int i = 0; i < tuts.Count; i++)
+                    {
+                        // The server array overwrites flags from slot 0 and assumes it is no
+                        // longer than bzr.
+                        DataManager.ࠕ.bzr[i] = tuts[i].AsInt;
+                    }
+                }
+                else
+                {
+                    DataManager.ࠕ.bzr[iaj] = 1;
+                }
+                
+
+				// 서버에서 컨텐츠가 var 형태로 오기 때문에 이 컨텐츠를 얻어와서 보관처리 한다.
+				for (int i = 0; i < 2; i++)
+				{
+					string rewardType  = string.Format("reward{0}Type", (i+1));
+					string reward = string.Format("reward{0}", (i+1));
+
+					if (data[rewardType] == null)
+						continue;
+					if (data[reward] == null)
+						continue;
+
+					if (data[rewardType].Value == "GOLD")
+					{
+						DataManager.ࠕ.byv += data[reward].AsInt;
+					}
+					else if (data[rewardType].Value == "ADJUTANT")
+					{
+						JSONNode node = data[reward];
+						stAdjutant adjutant = new stAdjutant();
+						adjutant.ParseSCV(node);
+						DataManager.AddAdjutant(adjutant);
+					}
+					else if (data[rewardType].Value == "SKILLPOINT")
+					{
+						DataManager.ࠐ.ࡑ += data[reward].AsInt;
+					}
+					else if (data[rewardType].Value == "ADJUTANT_RANDOM")
+					{
+						JSONArray adjutantList = data[reward].AsArray;
+						
+						if (adjutantList != null)
+						{
+							for (int j = 0; j < adjutantList.Count; j++)
+							{
+								JSONNode node = adjutantList[j];
+								stAdjutant adjutant = new stAdjutant();
+								adjutant.ParseSCV(node);
+                                DataManager.AddAdjutant(adjutant);
+                                // ࢎ keeps only the bmt of the last adjutant in the list.
+                                ࢎ = adjutant.bmt;
+
+							}
+						}
+					}
+					else if (data[rewardType].Value == "EQUIP_GOLD")
+					{
+						JSONNode node = data[reward];
+
+						if (node != null)
+						{
+							DataManager.ࠕ.byv += node["gold"].AsInt;
+
+							stItem myitem = new stItem();
+							myitem.ParseSCV(node["data"]);
+							myitem.ࢺ = 1;
+							DataManager.ࠐ.ࢱ[ࣁ] = myitem;
+						}
+					}
+					else if (data[rewardType].Value == "JEWEL")
+					{
+						JSONNode node = data[reward];
+
+						if (node != null)
+						{
+							DataManager.ࠕ.byw += node["rewardRuby"].AsInt;
+						}
+					}
+					else if (data[rewardType].Value == "ADJUTANT_GACHA")
+					{
+						JSONNode node = data[reward];
+
+						if (node != null)
+						{
+							int shopItemId = node["rewardShopItem"].AsInt;
+							DataManager.DebugLog("ADJUTANT_GACHA : " + shopItemId);
+						}
+					}
+					else if (data[rewardType].Value == "RICE")
+					{
+						JSONNode node = data[reward];
+
+						if (node != null)
+						{
+							JSONArray riceList = node.AsArray;
+
+							if (riceList != null)
+							{
+								for (int j = 0; j < riceList.Count; j++)
+								{
+									// Rice counts beyond the local array length are dropped.
+									if (j < DataManager.ࠕ.ࠋ.Length)
+									{
+										JSONNode numberNode = riceList[j];
+										DataManager.ࠕ.ࠋ[j] = numberNode["count"].AsInt;
+									}
+								}
+							}
+						}
+					}
+				}
+                
+				// 튜토리얼 보상 data get 완료 후 튜토리얼 완료 이벤트 호출
+				hzw = 0;
+				FinishedTutorial();
+
+                if (ࡑ != null)
+                {
+                    ࡑ.SendMessage("RefreshTopContainer");
+                }
+ 			}
+			else
+			{
+				TutorialNetworkError(hzg, nValue);
+			}
+		}
+    }
+
+    public void SetTutorialDialogDepth(int depth)
+	{
+		if (ࠌ != null)
+		{
+			ࠌ.SetDepth(depth);
+		}
+	}
+
+	public void SetArrowForceUpdatePos(bool aValue)
+	{
+		ࢦ = aValue;
+	}
+
+
+	public void EnableSelectDominion3DClick(bool aEnable)
+	{
+		hzy = aEnable;
+	}
+
+	public struct stFindUIObjectForArrow
+	{
+		public string ian;
+		public Vector2 ࠀ;
+		public bool iao;
+		public bool ࢋ;
+		public int iap;
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class UIListBoxItem : UIListBoxItemScript
+{
+	protected stItem item;
+
+	void Start()
+	{
+		UpdateLanguage ();
+	}
+
+	public void SetItem(stItem myitem )
+	{
+		item = myitem;
+
+		stItemList _item_list;
+		// For an unknown ID the item is still stored, but the text and image are left unchanged.
+		if (DataManager.GetItemList(item.uItemID, out _item_list) == false) return;
+		
+		string strItemName = DataManager.TEXT (_item_list.ucItemType);
+		SetText (strItemName, 0);
+
+		objBG[0].renderer.material.mainTexture = (Texture)MainController.sc_ItemImage.LoadItemImages(_item_list.ucItemImageIndex);
+	}
+
+	public stItem GetItem()
+	{
+		return item;
+	}
+}

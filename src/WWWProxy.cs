@@ -1,0 +1,69 @@
+using UnityEngine;
+
+/// <summary>
+/// Wraps a WWW request; each getter copies the live value of the request when one exists, else it
+/// returns the last stored or set value.
+/// </summary>
+public class WWWProxy
+{
+    private WWW _www;
+    private bool _isDone;
+    private string _error;
+    private string _text = string.Empty;
+
+    public WWW www
+    {
+        get
+        {
+            return _www;
+        }
+    }
+
+    public bool isDone
+    {
+        get
+        {
+            if( www != null )
+                this._isDone = www.isDone;
+            // Without a request, this returns only what was set, false by default.
+            return this._isDone;
+        }
+        set
+        {
+            this._isDone = value;
+        }
+    }
+
+    public string error
+    {
+        get
+        {
+            if( www != null )
+                this._error = www.error;
+            return this._error;
+        }
+        set
+        {
+            this._error = value;
+        }
+    }
+
+    public string text
+    {
+        get
+        {
+            if( www != null )
+                this._text = www.text;
+            return this._text;
+        }
+        set
+        {
+            this._text = value;
+        }
+    }
+
+    public WWWProxy( WWW www )
+    {
+        this._www = www;
+    }
+}

@@ -1,0 +1,1211 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.IO;
+using SimpleJSON;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+//////////////////////////////////////////////////////////////////////
+//struct description : 영지 정보
+//////////////////////////////////////////////////////////////////////
+public class stDominion
+{
+	/// <summary>
+	/// Time constants below are in seconds, e.g. nTaxCheckTime 3600 is one hour and nInjuryTime
+	/// 21600 is six hours.
+	/// </summary>
+	public const int nLandCountMax = 5;
+    public const int nLandUIMax = 50;
+    public const int nAdjutantSlotCount = 5;
+	public const int nAdjutantCount = 30;
+	public const int nAdjutantLevelMax = 100;
+	public const int nFarmCheckTimeMin = 800;
+	public const int nComerceCheckTimeMin = 1800;
+	public const int nTaxCheckTime = 3600;
+	public const int nUnderAttackTime = 600;
+	public const int nInjuryTime = 21600;
+	
+
+	public string _id;						//id
+	public int nDominionIndex;				//영지 번호
+	public int nLandIndex;					//토지 번호
+	public int nStoreRoomLevel;				//대장간창고 레벨
+	public int nDominionLevel;
+	public int nLandCount;
+
+	public string[] strAdjutantUID;			//창고부관UID
+	public string[] strAdjutantKey;			//훈련부관UID
+	public stAdjutantSchool[] AdjutantSchool;		//학교부관 정보
+	public stAdjutantSchool[] AdjutantSchoolSkill;	//학교부관 스킬 정보
+	public int[] nBarrackLevel;			//병영레벨	(전투에 사용, 1레벨 차이 시 제한걸림
+                                        //  knightBarracks : 0
+                                        //  soldierBarracks : 1
+                                        //  musketeerBarracks : 2
+                                        //  wizardBarracks : 3
+
+	public DateTime CreateTime;				//토지 생성 시간
+	public DateTime UpdateTime;
+	public DateTime TaxCheckTime;			//세금 체크 시간
+	public DateTime FarmCheckTime;			//필드 체크 시간
+	public DateTime CommerceCheckTime;		//상업 체크 시간
+	public DateTime ForgeCompleteTime;		//대장간 체크 시간
+	public DateTime QuestTime;				//퀘스트 생성 시간
+	public DateTime UnderAttackTime;		//공격 방어 시간
+	public DateTime DefenceTime;			//방어 시간
+	public DateTime ProtectTime;			//보호 시간
+	public DateTime timeCheckScout;			//정찰병 체크 시간
+
+	public ArrayList QuestList = new ArrayList();	//퀘스트 true 리스트
+
+	public int nTaxSum;						//적치 세금
+	public int nMaxTax;						//최대 적치 세금 (토지개수 x 5000)
+	public int nLostTaxSum;					//분실된세금 정보
+	public int nDefenceCount;				//방어 횟수
+
+	public int ForgeCount;					//무기 제조 수
+	public int ForgeLevel;					//대장간 레벨
+	public int Farm;						//필드레벨업 가능 횟수
+	public int FarmLevel;					//필드 레벨
+	public int FarmMax;						//최대 필드 생산량
+	public int Commerce;					//상업레벨업 가능 횟수
+	public int CommerceLevel;				//상업 레벨
+	public int CommerceMax;					//최대 상업 생산량
+
+	public string strOwnerUID;
+	public string strInvaderUID;			//조정 UID
+	public int landCountGroup;				//소속 그룹
+
+	public int initDominion;				//개척 완료 여부
+
+	/// <summary>
+	/// Removes only the first quest with this number; ParseSCV and SetQuest keep numbers unique,
+	/// but entries added to QuestList directly may not be.
+	/// </summary>
+	public void RemoveQuest(int nQuest)
+	{
+		for (int i = 0; i < QuestList.Count; i++)
+		{
+			if (((stQuest)QuestList[i]).nQuest == nQuest)
+			{
+				QuestList.RemoveAt(i);
+				break;
+			}
+		}
+	}
+
+	public stQuest GetQuest(int nQuest)
+	{
+		foreach (stQuest quest in QuestList)
+		{
+			if (quest.nQuest == nQuest)
+			{
+				return quest;
+			}
+		}
+
+		// A missing quest returns a fresh stQuest rather than null, so callers must check its
+		// nQuest to know whether the lookup hit.
+		return new stQuest();
+	}
+
+	/// <summary>
+	/// Replaces the stored quest with the same nQuest, or appends it when none exists, so each
+	/// quest number appears at most once through this path.
+	/// </summary>
+	public void SetQuest(stQuest quest)
+	{
+		for (int i = 0; i < QuestList.Count; i++)
+		{
+			if (((stQuest)QuestList[i]).nQuest == quest.nQuest)
+			{
+				QuestList[i] = quest;
+				return;
+			}
+		}
+
+		QuestList.Add(quest);
+	}
+
+	//scv 파싱
+	public void ParseSCV(JSONNode scvJson)
+	{
+		if (scvJson == null) return;
+
+		_id = scvJson["_id"];
+
+		//id
+		if (scvJson["dominionIndex"] != null)
+			nDominionIndex = Int32.Parse(scvJson["dominionIndex"]);
+
+		//nLandIndex
+		if (scvJson["landIndex"] != null)
+			nLandIndex = Int32.Parse(scvJson["landIndex"]);
+
+		//조정 UID
+		strInvaderUID = scvJson["strInvaderUID"];
+
+		CreateTime = scvJson["CreateTime"].GetDate;
+		TaxCheckTime = scvJson["TaxCheckTime"].GetDate;
+		FarmCheckTime = scvJson["FarmCheckTime"].GetDate;
+		CommerceCheckTime = scvJson["CommerceCheckTime"].GetDate;
+		ForgeCompleteTime = scvJson["ForgeCompleteTime"].GetDate;
+		QuestTime = scvJson["QuestTime"].GetDate;
+		UnderAttackTime = scvJson["UnderAttackTime"].GetDate;
+		// A missing DefenceTime is set to DateTime.MinValue explicitly, so a value from an earlier
+		// parse does not survive.
+		if (scvJson["DefenceTime"] != null)
+		{
+			DefenceTime = scvJson["DefenceTime"].GetDate;
+		}
+		else
+		{
+			DefenceTime = DateTime.MinValue;
+		}
+		ProtectTime = scvJson["ProtectTime"].GetDate;
+		timeCheckScout = scvJson["timeCheckScout"].GetDate;
+		nStoreRoomLevel = scvJson["nStoreRoomLevel"].GetInt;
+		nTaxSum = scvJson["nTaxSum"].GetInt;
+		nMaxTax = scvJson["nMaxTax"].GetInt;
+		nLostTaxSum = scvJson["nLostTaxSum"].GetInt;
+		nDefenceCount = scvJson["nDefenceCount"].GetInt;
+		ForgeCount = scvJson["ForgeCount"].GetInt;
+		ForgeLevel = scvJson["ForgeLevel"].GetInt;
+		Farm = scvJson["Farm"].GetInt;
+		FarmLevel = scvJson["FarmLevel"].GetInt;
+		FarmMax = scvJson["FarmMax"].GetInt;
+		Commerce = scvJson["Commerce"].GetInt;
+		CommerceLevel = scvJson["CommerceLevel"].GetInt;
+		CommerceMax = scvJson["CommerceMax"].GetInt;
+		landCountGroup = scvJson["landCountGroup"].GetInt;
+		initDominion = scvJson["initDominion"].GetInt;
+
+		//부관 리스트
+		if (scvJson["strAdjutantUID"] != null)
+		{
+			JSONArray jsonTemp = (JSONArray)scvJson["strAdjutantUID"];
+
+			// An empty or missing array leaves the previous array in place instead of clearing it.
+			if (jsonTemp.Count > 0)
+			{
+				strAdjutantUID = new string[jsonTemp.Count];
+				for (int i = 0; i < strAdjutantUID.Length; i++)
+				{
+					strAdjutantUID[i] = jsonTemp[i];
+				}
+			}
+
+		}
+
+		if (scvJson["strAdjutantKey"] != null)
+		{
+			JSONArray jsonTemp = (JSONArray)scvJson["strAdjutantKey"];
+
+			if (jsonTemp.Count > 0)
+			{
+				strAdjutantKey = new string[jsonTemp.Count];
+				for (int i = 0; i < strAdjutantKey.Length; i++)
+				{
+					strAdjutantKey[i] = jsonTemp[i];
+				}
+			}
+		}
+
+		if (scvJson["AdjutantSchool"] != null)
+		{
+			JSONArray jsonTemp = (JSONArray)scvJson["AdjutantSchool"];
+			if (jsonTemp.Count > 0)
+			{
+				AdjutantSchool = new stAdjutantSchool[jsonTemp.Count];
+				for(int i = 0; i < AdjutantSchool.Length; i++)
+				{
+					// stAdjutantSchool entries are parsed through the array element itself, which
+					// only changes the stored element if stAdjutantSchool is a struct.
+					AdjutantSchool[i].ParseSCV(jsonTemp[i]);
+				}
+			}
+		}
+
+		if (scvJson["AdjutantSchoolSkill"] != null)
+		{
+			JSONArray jsonTemp = (JSONArray)scvJson["AdjutantSchoolSkill"];
+			if (jsonTemp.Count > 0)
+			{
+				AdjutantSchoolSkill = new stAdjutantSchool[jsonTemp.Count];
+				for (int i = 0; i < AdjutantSchoolSkill.Length; i++)
+				{
+					AdjutantSchoolSkill[i].ParseSCV(jsonTemp[i]);
+				}
+			}
+		}
+
+		if (scvJson["nBarrackLevel"] != null)
+		{
+			//병영레벨
+			JSONArray j = (JSONArray)scvJson["nBarrackLevel"];
+			if (j.Count > 0)
+			{
+				nBarrackLevel = new int[j.Count];
+				for (int i = 0; i < nBarrackLevel.Length; i++)
+				{
+					var jInfo = j[i];
+					nBarrackLevel[i] = Int32.Parse(jInfo);
+				}
+			}
+		}
+
+		//QuestList
+		if (scvJson["QuestList"] != null)
+		{
+			JSONArray jsonTemp = (JSONArray)scvJson["QuestList"];
+			if (jsonTemp.Count > 0)
+			{
+				for (int i = 0; i < jsonTemp.Count; i++)
+				{
+					stQuest quest = new stQuest();
+					quest.ParseSCV(jsonTemp[i]);
+					// Quests with number 0 are dropped, matching the "not found" value GetQuest
+					// returns.
+					if (quest.nQuest != 0)
+					{
+						QuestList.Add(quest);
+					}
+				}
+			}
+		}
+	}
+}
+
+
+//////////////////////////////////////////////////////////////////////
+//struct description : 영지별 토지 정보
+//////////////////////////////////////////////////////////////////////
+public struct stDominionLand
+{
+	public string _id;						//id
+	public int nLandIndex;					//토지 번호
+	public string[] strAdjutantUID;			//부관UID
+	public float fAutoProgress;				//개간 진행도
+	public int nOccupied;					//현재 점유 상태 (Land의 bEnemyOccupied가 true일때 값을 삽입, 조정 제외)
+	public DateTime CheckTime;				//체크 시간
+	public int newEventIndex;				//이벤트 번호
+
+	public stEventInfo Event;				//이벤트 정보
+	public struct stEventInfo
+	{
+		public string strKey;				//이벤트 고유 키
+		public string[] strType;			//보상 변경 종류
+		public int[] nOption;				//세금,식량,상업,조정 이벤트일경우 지급되는 보상변경수치, 조정병력 침공 이벤트일 경우 기본병 수
+		public DateTime nextEventTime;			//조정병력이 들어오는 시간
+		public int confirmEvent;			//유저가 이벤트를 확인하였는지 여부(0 : 이벤트 확인안함 / 1 : 확인함)
+		public int nInvasionIndex;			//조정 병력 종류 인덱스(0~?)
+		public String strInvasionKey;		//조정 고유 키값
+
+		public void ParseSCV(JSONNode j)
+		{
+			if (j == null)
+			{
+				return;
+			}
+			if (j["strKey"] != null)
+				strKey = j["strKey"];
+			else
+				strKey = String.Empty;
+
+			// A reward array is parsed into parallel strType/nOption arrays of equal length; with
+			// no reward, existing arrays keep their length and are blanked to empty strings and
+			// zeros.
+			if (j["reward"] != null)
+			{
+				JSONArray tmpj = (JSONArray)j["reward"];
+				if (tmpj != null)
+				{
+					strType = new String[tmpj.Count];
+					nOption = new int[tmpj.Count];
+					for (int i = 0; i < tmpj.Count; i++)
+					{
+						var jInfo = tmpj[i];
+						strType[i] = jInfo["type"];
+						nOption[i] = jInfo["value"].GetInt;
+					}
+				}
+			}
+			else
+			{
+				if (strType != null)
+				{
+					for (int i = 0; i < strType.Length; i++)
+					{
+						strType[i] = String.Empty;
+					}
+				}
+				if (nOption != null)
+				{
+					for (int i = 0; i < nOption.Length; i++)
+					{
+						nOption[i] = 0;
+					}
+				}
+			}
+
+			// The remaining event fields only change when present, so missing ones keep values
+			// from an earlier parse.
+			if (j["nextEventTime"] != null)
+				nextEventTime = j["nextEventTime"].GetDate;
+			if (j["confirmEvent"] != null)
+				confirmEvent = j["confirmEvent"].GetInt;
+			if (j["invasionIndex"] != null)
+				nInvasionIndex = j["invasionIndex"].GetInt;
+			if (j["invasionKey"] != null)
+				strInvasionKey = j["invasionKey"];
+		}
+	}
+
+	public List<stTaxInfo> Tax;						//세금 정보
+	public struct stTaxInfo
+	{
+		public int nVal;						//세금 수치
+		public string strAdjName;				//퀘스트 실행 부관 이름
+
+		public void ParseSCV(JSONNode j)
+		{
+			nVal = j["value"].GetInt;    //세금 수치
+			strAdjName = j["adjutant"].GetJSString;    //퀘스트 실행 부관 이름
+		}
+	}
+
+	//scv 파싱
+	public void ParseSCV(JSONNode j)
+	{
+		if (j == null) return;
+
+		// Tax is rebuilt on each parse, so the list never mixes entries from two server responses.
+		Tax = new List<stTaxInfo>();
+
+		_id = j["_id"];
+
+		nLandIndex = j["landIndex"].GetInt;
+
+		fAutoProgress = j["progress"].GetFloat;
+
+		nOccupied = j["occupied"].GetInt;
+
+		CheckTime = j["checkTime"].GetDate;
+
+		newEventIndex = j["newEventIndex"].GetInt;
+
+		//부관리스
+		if (j["strAdjutantUID"] != null)
+		{
+			JSONArray jsonTemp = (JSONArray)j["strAdjutantUID"];
+			if (jsonTemp.Count > 0)
+			{
+				strAdjutantUID = new string[jsonTemp.Count];
+				for (int i = 0; i < strAdjutantUID.Length; i++)
+				{
+					strAdjutantUID[i] = jsonTemp[i];
+				}
+			}
+		}
+
+		//세금정보
+		if (j["tax"] != null)
+		{
+			JSONArray jtmp = j["tax"].GetJSArray;
+
+			for (int i = 0; i < jtmp.Count; i++)
+			{
+				stTaxInfo tax = new stTaxInfo();
+				tax.ParseSCV(jtmp[i]);
+				Tax.Add(tax);
+			}
+		}
+
+		//이벤트	
+		if (j["event"] != null)
+		{
+			// Event is a struct field, so calling ParseSCV on it updates this land's copy in
+			// place; with no "event" node the previous event data stays.
+			Event.ParseSCV(j["event"]);
+		}
+	}
+}
+
+
+//////////////////////////////////////////////////////////////////////
+//struct description : 창고 업그레이드정보
+//////////////////////////////////////////////////////////////////////
+public struct stUpgrade
+{
+	public const int ATTR_MAX_COUNT = 11;
+	public const int NEED_MAX_COUNT = 10;
+	public static int LEVEL_MAX = 3;
+
+	public int nGrade;			// 업그레이드 등급
+	public string strBoss1;			//보스1 bossmonsterinfo row키
+	public int nBoss1KillCount;			//보스1 kill count
+	public string strBoss2;			//보스2 bossmonsterinfo row키
+	public int nBoss2KillCount;			//보스2 kill count
+	public string strIcon;
+	public int nGold;			// 업그레이드 골드
+	public int[] nItem;			// 업그레이드 아이템
+	public int[] nItemCount;			// 업그레이드 아이템 수
+
+
+	public void DebugString()
+	{
+		DataManager.DebugLog("stUpgrade Debug");
+		DataManager.DebugLog("nGrade : " + nGrade);
+		DataManager.DebugLog("strBoss1 : " + strBoss1);
+		DataManager.DebugLog("nBoss1KillCount : " + nBoss1KillCount);
+		DataManager.DebugLog("strBoss2 : " + strBoss2);
+		DataManager.DebugLog("nBoss2KillCount : " + nBoss2KillCount);
+		DataManager.DebugLog("nGold : " + nGold);
+
+		if (nItem != null && nItemCount != null)
+		{
+			// The loop always runs NEED_MAX_COUNT (10) times, so both arrays must hold at least 10
+			// entries or indexing throws.
+			for (int i = 0; i < NEED_MAX_COUNT; i++)
+			{
+				DataManager.DebugLog("nItem[" + i + "] : " + nItem[i]);
+				DataManager.DebugLog("nItemCount[" + i + "] : " + nItemCount[i]);
+			}
+		}
+
+
+	}
+}
+
+
+//////////////////////////////////////////////////////////////////////
+//struct description : 옵션효과
+//////////////////////////////////////////////////////////////////////
+public struct stOptionData
+{
+	public const int EFFECT_MAX = 3;
+
+	public int[] EffectValue;		//효과타입(1,2,3)/속성(1,2,3,4,5,6,101)/속성(1,2,3,4,5,6,101,1001,1002,1101)
+	public float[] fEffectValue;		//효과수치(효과타입에 따라 수치 달라짐)
+
+	public string strDesc;			//text key
+
+	public static string GetDescription(int EFFECT, float OPTION1, int IF, float OPTION2)
+	{
+		if (EFFECT <= 0) return null;
+
+		foreach (stOptionData option in DataManager.optionList)
+		{
+			if (option.EffectValue[0] == EFFECT && option.EffectValue[1] == IF)
+			{
+				string text = DataManager.TEXT(option.strDesc);
+				if (text.Contains("@Effect1_Value"))
+				{
+					// "G" prints the shortest general form, e.g. 12.5f gives "12.5" and 3f gives
+					// "3".
+					text = text.Replace("@Effect1_Value", string.Format("{0:G}", OPTION1));
+				}
+				if (text.Contains("@Effect2_Value"))
+				{
+					text = text.Replace("@Effect2_Value", string.Format("{0:G}", OPTION2));
+				}
+				if (text.Contains("@Effect3_Value"))
+				{
+					text = text.Replace("@Effect3_Value", option.fEffectValue[2].ToString());
+				}
+				return text;
+			}
+		}
+        DataManager.DebugLogError(string.Format("OptionList description not founds. [{0}, {1}, {2}, {3}]",
+            DataManager.GetStringDefineFromValue(EFFECT), OPTION1,
+            DataManager.GetStringDefineFromValue(IF), OPTION2));
+        return null;
+	}
+}
+
+
+//////////////////////////////////////////////////////////////////////
+//struct description : 조작설정
+//////////////////////////////////////////////////////////////////////
+public class stUserPreference
+{
+	public const int ERROR_CODE = int.MinValue;
+
+    public const string strFileName = "TKUserData.dat";
+    
+    private bool bSecure = true;
+    
+	private Dictionary<string, stPreferenceData> preferencesInfo = new Dictionary<string, stPreferenceData>();
+
+	public enum EValueType
+	{
+		STRING = 0,
+		INT = 1,
+	}
+
+	/// <summary>
+	/// One value slot is used according to type; the other keeps its default or an older value.
+	/// </summary>
+	public struct stPreferenceData
+	{
+		public EValueType type;
+		public string stringValue;
+		public int intValue;
+	}
+
+	public void SetString(string key, string value)
+	{
+		// Every setter reloads from disk first, so values changed in memory by any other path are
+		// replaced by the file contents before this key is written.
+		LoadUserPreference();
+
+		// The entry is removed and re-added rather than assigned, because stPreferenceData is a
+		// struct copied out of the dictionary; a retyped key keeps its old value of the other
+		// type.
+		stPreferenceData preference = new stPreferenceData();
+		if (preferencesInfo.ContainsKey(key))
+		{
+			preference = preferencesInfo[key];
+			preferencesInfo.Remove(key);
+		}
+		preference.type = EValueType.STRING;
+		preference.stringValue = value;
+		preferencesInfo.Add(key, preference);
+
+		SaveUserPreference();
+	}
+
+	public void SetInt(string key, int value)
+	{
+		LoadUserPreference();
+
+		stPreferenceData preference = new stPreferenceData();
+		if (preferencesInfo.ContainsKey(key))
+		{
+			preference = preferencesInfo[key];
+			preferencesInfo.Remove(key);
+		}
+		preference.type = EValueType.INT;
+		preference.intValue = value;
+		preferencesInfo.Add(key, preference);
+
+		SaveUserPreference();
+	}
+
+	
+	public string GetString(string key)
+	{
+		LoadUserPreference();
+
+		stPreferenceData preference = new stPreferenceData();
+		if (preferencesInfo.ContainsKey(key))
+		{
+			preference = preferencesInfo[key];
+			if (preference.type == EValueType.STRING)
+			{
+				return preference.stringValue;
+			}
+		}
+		// A missing key and a key holding an int both come back as an empty string.
+		return string.Empty;
+	}
+	public int GetInt(string key)
+	{
+		LoadUserPreference();
+
+		stPreferenceData preference = new stPreferenceData();
+		if (preferencesInfo.ContainsKey(key))
+		{
+			preference = preferencesInfo[key];
+			if (preference.type == EValueType.INT)
+			{
+				return preference.intValue;
+			}
+		}
+		// int.MinValue is returned for a missing key and also for a key stored as a string, so
+		// callers cannot tell the two apart and must not store int.MinValue themselves.
+		return ERROR_CODE;
+	}
+	public bool IsExistKey(string key)
+	{
+		LoadUserPreference();
+
+		return preferencesInfo.ContainsKey(key);
+	}
+
+	public void RemoveKey(string key)
+	{
+		LoadUserPreference();
+
+		if (preferencesInfo.ContainsKey(key))
+		{
+			preferencesInfo.Remove(key);
+		}
+
+		SaveUserPreference();
+	}
+
+	/// <summary>
+	/// Matches by substring, not prefix: a search for "Slot" also returns "SaveSlot1". An empty
+	/// search string returns every entry.
+	/// </summary>
+	public List<KeyValuePair<string, stPreferenceData>> GetContainsKeyList(string key)
+	{
+		LoadUserPreference();
+
+		List<KeyValuePair<string, stPreferenceData>> vlist = new List<KeyValuePair<string, stPreferenceData>>();
+
+		foreach (KeyValuePair<string, stPreferenceData> x in preferencesInfo)
+		{
+			if (x.Key.Contains(key))
+			{
+				vlist.Add(x);
+			}
+		}
+
+		return vlist;
+	}
+
+	/// <summary>
+	/// Serialised as a JSON array of {key, type, value}; the type is written as its enum number and
+	/// the value always as a string, which Parse reads back with GetInt for INT entries.
+	/// </summary>
+	public override string ToString()
+	{
+		JSONArray jlist = new JSONArray();
+
+		foreach (KeyValuePair<string, stPreferenceData> x in preferencesInfo)
+		{
+			JSONNode j = new JSONClass();
+			j["key"] = (JSONNode)x.Key;
+			j["type"] = ((int)x.Value.type).ToString();
+			if (x.Value.type == EValueType.STRING)
+			{
+				j["value"] = x.Value.stringValue;
+			}
+			else if (x.Value.type == EValueType.INT)
+			{
+				j["value"] = x.Value.intValue.ToString();
+			}
+			jlist.Add(j);
+		}
+
+		string str = jlist.ToString();
+
+		return str;
+	}
+
+	public void Parse(string str) 
+	{
+		// Parse always starts from an empty dictionary, so the result holds exactly what the given
+		// text holds and nothing from before.
+		preferencesInfo.Clear();
+
+		JSONNode plist = JSON.Parse(str);
+		if (plist == null) return;
+
+		JSONArray jsonArray = plist.GetJSArray;
+
+		if (jsonArray != null)
+		{
+			for (int i = 0; i < jsonArray.Count; i++)
+			{
+				JSONNode jsonNode = jsonArray[i];
+
+				string key = jsonNode["key"];
+				stPreferenceData preference = new stPreferenceData();
+				// An unknown type number is still added, but with neither value set.
+				preference.type = (EValueType)jsonNode["type"].GetInt;
+				if (preference.type == EValueType.STRING)
+				{
+					preference.stringValue = jsonNode["value"];
+				}
+				else if (preference.type == EValueType.INT)
+				{
+					preference.intValue = jsonNode["value"].GetInt;
+				}
+				// Add throws on a repeated key, so a file that lists one key twice fails partway
+				// through loading with only the earlier entries kept.
+				preferencesInfo.Add(key, preference);
+			}
+		}
+	}
+
+
+	public void SaveUserPreference()
+	{
+        string destinationPath = Application.persistentDataPath;
+
+		DataManager.DebugLog("SaveUserPreference()");
+        string path = destinationPath + "/" + strFileName;
+
+        // StreamWriter replaces the whole file on each save, so the file only ever holds the
+        // latest dictionary.
+        using (StreamWriter outStream = new StreamWriter(path))
+        {
+			string str = string.Empty;
+			if(bSecure)
+			{
+				System.Text.Encoding encode = System.Text.Encoding.UTF8;
+				byte[] bytedata = encode.GetBytes(ToString());
+				str = Convert.ToBase64String(bytedata);
+			}
+			else
+			{
+				str = ToString();
+			}
+
+		    outStream.Write(str);
+		    outStream.Close();
+
+        }
+    }
+
+    public void LoadUserPreference()
+	{
+        string destinationPath = Application.persistentDataPath;
+
+		DataManager.DebugLog("LoadUserPreference()");
+
+		string path = destinationPath + "/" + strFileName;
+		// Read the json from the file into a string
+		if (File.Exists(path))
+		{
+			using (StreamReader inStream = new StreamReader(path))
+			{
+				string temp = inStream.ReadToEnd();
+				inStream.Close();
+
+				string str = string.Empty;
+				if(bSecure)
+				{
+					System.Text.Encoding encode = System.Text.Encoding.UTF8;
+					try
+					{
+						byte[] bytedata = Convert.FromBase64String (temp);
+						str = encode.GetString(bytedata);
+					}
+					catch (Exception e)
+					{
+						Debug.LogError("LoadUserPreference() error occurred: " + e);
+					}
+				}
+				else
+				{
+					str = temp;
+				}
+
+				// A failed Base64 decode leaves str empty, so Parse clears every stored preference
+				// and the next save writes that empty set back over the file.
+				Parse(str);
+			}
+		}
+    }
+	
+	public string Log()
+	{
+		LoadUserPreference();
+
+		string str = "------------ User Preference ------------\n";
+
+		foreach (KeyValuePair<string, stPreferenceData> data in preferencesInfo)
+		{
+			str += "key = " + data.Key + ", value[type = " + data.Value.type.ToString();
+			str += ", intValue = " + data.Value.intValue;
+			str += ", stringValue = " + data.Value.stringValue;
+			str += "]\n";
+		}
+
+		str += "-----------------------------------------\n";
+
+		return str;
+	}
+}
+
+
+//////////////////////////////////////////////////////////////////////
+//struct description : 보석 정보
+//////////////////////////////////////////////////////////////////////
+public struct stGemInfo
+{
+	public const int nGemIndexMax = 6; //밀리체 기준
+	public const int nItemCountMax = 3;
+	public const int nMatCountMax = 3;
+
+	public int[] nGemIndex;	//보석 인덱스
+	public int[] nGemAttr;	//보석 속성
+	public int[] nGemQuality;	//보석 품질
+	public int[] nMaterial;	//제작에 필요한 재료
+	public int[] nMatCount;	//재료 수량
+
+	public void DebugString()
+	{
+		for (int i = 0; i < nGemIndex.Length; i++)
+		{
+			DataManager.DebugLog("nGemIndex[" + i + "] : " + nGemIndex[i]);
+		}
+
+		for (int i = 0; i < nMaterial.Length; i++)
+		{
+			DataManager.DebugLog("nMaterial[" + i + "] : " + nMaterial[i]);
+		}
+
+		for (int i = 0; i < nMatCount.Length; i++)
+		{
+			DataManager.DebugLog("nMatCount[" + i + "] : " + nMatCount[i]);
+		}
+	}
+}
+
+
+//////////////////////////////////////////////////////////////////////
+//struct description : 아이템 정보
+//////////////////////////////////////////////////////////////////////
+public struct stItemList
+{
+	public const int ATTR_MAX_COUNT = 12;
+	public const int NEED_MAX_COUNT = 4;
+
+	public int nID;			//item id
+	public int nType;			//0:책,1:갑옷,2:옷,3:장갑,4:신발,5:링,6:목걸이,7:팔찌,8:검,9:창,20:책가방
+	public string strIcon;			//아이콘 파일이름
+	public string strMesh;           //메쉬 제작키
+	public string strAvatar;			//아바타 파일이름(캐릭터 창에 표시되는 전용 이미지)
+	public string strPosition;
+	public stGemInfo GemInfo;
+	public int nOverlapCount;			//중첩 수
+	public int nUpgradeID;	//등급별 아이템 id
+	public int[] nUpgradeNext;	//등급별 아이템 id
+	public int nATT;		//공격력
+	public int nDEF;	//방어력
+	public float fAttRange;	//공격범위
+	public int nHP;
+
+	public int nNeedLevel;			//레벨 요구
+	public int nNeedGrade;
+	public int nNeedClass;
+	public int nNeedMoney;			//골드
+	public int nNeedCash;
+	public int nSellMoney;			//판매금액
+
+	public int nRating;
+
+	public int[] nEffect_Type;	//어트리뷰트 종류
+	public float[] fEffect_Value;	//어트리뷰트 수치
+	public string strTrailFX;
+	public string strArrow;
+	public string strHitFX;
+
+	public string strItemNameKey;		//아이템 이름 키
+	public string strItemDescKey;		//아이템 설명 키
+	public string strSetKey;
+
+	public void DebugString()
+	{
+		DataManager.DebugLog("nID : " + nID);
+		DataManager.DebugLog("nType : " + nType);
+		DataManager.DebugLog("strIcon : " + strIcon);
+		DataManager.DebugLog("strMesh : " + strMesh);
+		DataManager.DebugLog("strPosition : " + strPosition);
+
+		GemInfo.DebugString();
+
+		DataManager.DebugLog("nOverlapCount : " + nOverlapCount);
+		DataManager.DebugLog("nUpgradeID" + nUpgradeID);
+		for (int i = 0; i < nUpgradeNext.Length; i++)
+		{
+			DataManager.DebugLog("nUpgradeNext[" + i + "] : " + nUpgradeNext[i]);
+		}
+		DataManager.DebugLog("nATT : " + nATT);
+		DataManager.DebugLog("nDEF : " + nDEF);
+		DataManager.DebugLog("fAttRange : " + fAttRange);
+		DataManager.DebugLog("nNeedLevel : " + nNeedLevel);
+		DataManager.DebugLog("nNeedMoney : " + nNeedMoney);
+		DataManager.DebugLog("nSellMoney : " + nSellMoney);
+		DataManager.DebugLog("nRating : " + nRating);
+
+		for (int i = 0; i < nEffect_Type.Length; i++)
+		{
+			DataManager.DebugLog("nEffect_Type[" + i + "] : " + nEffect_Type[i]);
+			DataManager.DebugLog("fEffect_Value[" + i + "] : " + fEffect_Value[i]);
+		}
+
+		DataManager.DebugLog("strTrailFX : " + strTrailFX);
+		DataManager.DebugLog("strArrow : " + strArrow);
+
+		DataManager.DebugLog("strItemNameKey : " + strItemNameKey);
+		DataManager.DebugLog("strItemDescKey : " + strItemDescKey);
+	}
+
+	public float GetEffect(int nType)
+	{
+		float fValue = 0;
+		// Reads a fixed ATTR_MAX_COUNT (12) entries, so both effect arrays must have at least 12
+		// slots. Matching entries are summed: types {5,5} with values {10,2.5} give 12.5.
+		for (int i = 0; i < ATTR_MAX_COUNT; i++)
+		{
+			if (nEffect_Type[i] == nType)
+			{
+				fValue += fEffect_Value[i];
+			}
+		}
+		return fValue;
+	}
+
+	public float GetEffect(string strType)
+	{
+		int nType = DataManager.GetStringDefine(strType);
+		// Unknown names are rejected when the define is negative; stSkillData.GetEffect instead
+		// treats 0 as unknown.
+		if (nType < 0)
+			return 0;
+
+		return GetEffect(nType);
+	}
+
+	public string[] GetEffectDesciption()
+	{
+		string text = DataManager.TEXT(strItemDescKey);
+		// Placeholders are numbered from 1: slot 0 fills "@Effect1_Value", up to
+		// "@Effect12_Value". The text is then split on newlines, one line per array entry.
+		for (int i = 0; i < ATTR_MAX_COUNT; i++)
+		{
+			string replace = "@Effect" + (i + 1) + "_Value";
+			if (text.Contains(replace))
+			{
+				text = text.Replace(replace, fEffect_Value[i].ToString());
+			}
+		}
+		string[] desc = text.Split(new char[] { '\n' });
+		return desc;
+	}
+}
+
+
+//////////////////////////////////////////////////////////////////////
+//struct description : 스킬 테이블 정보
+//////////////////////////////////////////////////////////////////////
+public struct stSkillData
+{
+	public const int EFFECT_TYPE_MAX = 6;
+
+	public int nID;			//스킬 인덱스
+	public string strIcon;			//스킬 아이콘
+	public int nSkillGroup;
+	public int nTargetType;
+	public int nCastType;
+	public int nSkillType;			//스킬 타입
+	public int nAttackType;			//공격 타입
+	public int nAttackCount;
+	public int nAttackDistance;			//공격 거리
+	public int nAttackRadius;			//공격범위
+	public int nDamage;			//대미지
+	public int nMovement;			//움직임 방향
+	public float fMoveLen;		//이동하는 거리
+	public int nConsumeType;		//소모 타입
+	public int nConsumption;		//소모량
+	public int nSkillLevel;			//스킬 레벨
+	public int nNeedLevel;			//필요 레벨
+	public int nNeedGrade;
+	public int nNeedSkillPoint;		//필요 스킬 포인트
+	public int nNeedMoney;			//필요 화폐
+	public float fCoolTime;		//스킬 쿨타임
+	public float fCastTime;
+	public float fEffectLifeTime;		//효과 지속시간
+	public string strAnimation;
+	public float fAnimationSpeed;
+	public int[] nEffect_Type;	//효과 종류
+	public float[] fEffect_Value;	//효과 수치
+	public string strSpellSound;
+	public Color colRimColor;
+	public string strFXSpell;
+	public string strFXShot;
+	public string strFXArrow;
+	public string strFXHit;
+	public string strFXDamage;
+	public string strFXExtra;
+	public float fFXExtraDelay;	//extra effect play time setting
+	public string strFXTrail;
+	public string strFXBuff;
+	public Color colFXColor;
+	public string strFXAura;
+	public string strSkillNameKey;		//스킬 이름 키
+	public string strSkillDescKey;		//스킬 설명 키
+	public string strSkillTipKey;
+
+	public void DebugString()
+	{
+		DataManager.DebugLog("nID : " + nID);
+		DataManager.DebugLog("strIcon : " + strIcon);
+		DataManager.DebugLog("fCoolTime : " + fCoolTime);
+		DataManager.DebugLog("fEffectLifeTime : " + fEffectLifeTime);
+		DataManager.DebugLog("nSkillType : " + nSkillType);
+		DataManager.DebugLog("nAttackType : " + nAttackType);
+		DataManager.DebugLog("nAttackDistance : " + nAttackDistance);
+		DataManager.DebugLog("nAttackRadius : " + nAttackRadius);
+		DataManager.DebugLog("nDamage : " + nDamage);
+		DataManager.DebugLog("nMovement : " + nMovement);
+		DataManager.DebugLog("fMoveLen : " + fMoveLen);
+		DataManager.DebugLog("nConsumeType : " + nConsumeType);
+		DataManager.DebugLog("nConsumption : " + nConsumption);
+		DataManager.DebugLog("nSkillLevel : " + nSkillLevel);
+		DataManager.DebugLog("nNeedLevel : " + nNeedLevel);
+		DataManager.DebugLog("nNeedSkillPoint : " + nNeedSkillPoint);
+		DataManager.DebugLog("nNeedMoney : " + nNeedMoney);
+
+		for (int i = 0; i < nEffect_Type.Length; i++)
+		{
+			DataManager.DebugLog("nEffect_Type[" + i + "] : " + nEffect_Type[i]);
+			DataManager.DebugLog("fEffect_Value[" + i + "] : " + fEffect_Value[i]);
+		}
+
+		DataManager.DebugLog("strSpellSound : " + strSpellSound);
+		DataManager.DebugLog("colRimColor : " + colRimColor);
+		DataManager.DebugLog("strFXSpell: " + strFXSpell);
+		DataManager.DebugLog("strFXShot : " + strFXShot);
+		DataManager.DebugLog("strFXArrow : " + strFXArrow);
+		DataManager.DebugLog("strFXDamage : " + strFXDamage);
+		DataManager.DebugLog("strFXExtra : " + strFXExtra);
+		DataManager.DebugLog("fFXExtraDelay : " + fFXExtraDelay);
+		DataManager.DebugLog("strFXTrail : " + strFXTrail);
+		DataManager.DebugLog("strSkillNameKey : " + strSkillNameKey);
+		DataManager.DebugLog("strSkillDescKey : " + strSkillDescKey);
+	}
+
+	public float GetEffect(int nType)
+	{
+		float fValue = 0;
+
+		if (nEffect_Type == null)
+		{
+			return 0;
+		}
+
+		// Unlike stItemList.GetEffect, this returns only the first matching effect and does not
+		// sum repeats; a null type array gives 0.
+		for (int i = 0; i < nEffect_Type.Length; i++)
+		{
+			if (nEffect_Type[i] == nType)
+			{
+				return fEffect_Value[i];
+			}
+		}
+		return fValue;
+	}
+
+	public float GetEffect(string type)
+	{
+		int nType = DataManager.GetStringDefine(type);
+		if (nType == 0)
+			return 0;
+
+		return GetEffect(nType);
+	}
+}
+
+
+//////////////////////////////////////////////////////////////////////
+//struct description : 보유 스킬
+//////////////////////////////////////////////////////////////////////
+public struct stSkill
+{
+	public int nID;
+	public int nSkillPoint;
+	public override string ToString()
+	{
+		// Writes a compact JSON object, e.g. nID 7 and nSkillPoint 3 give {"ID": 7,"SP": 3}.
+		string str = "{\"ID\": " + nID + ",\"SP\": " + nSkillPoint + "}";
+		return str;
+	}
+}
+
+
+//////////////////////////////////////////////////////////////////////
+//struct description : 캐릭터 정보
+//////////////////////////////////////////////////////////////////////
+[Serializable]
+public struct stCharacterBasic
+{
+	public const int SKILL_MAX = 6;
+	public const int NEED_MAX_COUNT = 11;
+	public const int ATTR_MAX_COUNT = 10;
+	public const int ITEM_KIND_MAX = 101;
+
+	public string strID;				//캐릭터 이름키(캐릭터 창에서 선택하는 캐릭터 이름)
+	/// <summary>
+	/// ObscuredInt and ObscuredFloat keep these values encrypted in memory; they convert implicitly
+	/// to int and float when read.
+	/// </summary>
+	public ObscuredInt nClass;			//직업 구분(Rogue : 1, Fighter : 2, Wizard : 3, Prist : 4, Barbarian : 5, Ranger : 6)
+	public string strIcon;				//캐릭터 아이콘
+	public string strNation;			//국가 설정
+	public ObscuredInt[] nSex;				//성별
+	public ObscuredInt[] nAIType;			//AI 타입
+	public ObscuredInt[] nWalkType;			//이동 타입
+	public ObscuredFloat[] fWalkSpeed;		//이동속도
+	public ObscuredFloat[] fRunSpeed;		//이동속도
+	public ObscuredFloat[] fJumpSpeed;
+	public ObscuredInt[,] nAttType;				//기본공격 타입
+	public ObscuredFloat fAttRange;		//공격 범위
+	public ObscuredFloat fFindEnemyDist;		//적 탐색 범위
+	public ObscuredFloat fAttAngle;		//공격각
+	public ObscuredInt[] nDefaultSkill;			//기본 스킬
+	public ObscuredInt[] nDefaultItem;
+
+	public ObscuredInt nRarity;
+	public ObscuredInt nGrade;
+	public ObscuredInt nWeapon;
+	public ObscuredInt nNecklace;
+	public ObscuredInt nBracelet;
+	public ObscuredInt nRing;
+	public ObscuredInt[] nClothes;
+
+	public string strRightHandBone;
+	public ObscuredFloat fHeight;			//HP 표시를 위한 캐릭터 높이
+	public string strNickName;
+	public string strDescKey;
+
+	public ObscuredInt nCreateIndex;
+	public ObscuredInt nCreateCharacterClose;
+	public ObscuredInt nNeedAccountLevel;
+	public ObscuredInt nCreateGrade;
+	public ObscuredInt nCreateLv;
+	public ObscuredInt nCreateEpisode;
+	public ObscuredInt CreateNeedGold;
+
+	public void DebugString()
+	{
+		DataManager.DebugLog("strID : " + strID);
+		DataManager.DebugLog("nClass : " + nClass);
+		DataManager.DebugLog("strIcon : " + strIcon);
+		DataManager.DebugLog("strNation : " + strNation);
+		// These labels do not match the fields they print: "fMoveSpeed" shows fFindEnemyDist and
+		// "fAttRange" shows fAttAngle.
+		DataManager.DebugLog("fMoveSpeed : " + fFindEnemyDist);
+		DataManager.DebugLog("fAttRange : " + fAttAngle);
+		// The loop indexes 8 entries, so nDefaultSkill must have at least 8 elements even though
+		// SKILL_MAX is 6.
+		for (int i = 0; i < 8; i++)
+		{
+			DataManager.DebugLog("nDefaultSkill : " + nDefaultSkill[i]);
+		}
+
+		DataManager.DebugLog("nGrade : " + nGrade);
+		DataManager.DebugLog("nWeapon : " + nWeapon);
+		DataManager.DebugLog("nNecklace : " + nNecklace);
+		DataManager.DebugLog("nBracelet : " + nBracelet);
+		DataManager.DebugLog("nRing : " + nRing);
+		DataManager.DebugLog("strRightHandBone : " + strRightHandBone);
+		DataManager.DebugLog("fHeight : " + fHeight);
+		DataManager.DebugLog("strNickName : " + strNickName);
+		DataManager.DebugLog("strDescKey : " + strDescKey);
+		DataManager.DebugLog("nCreateCharacterClose : " + nCreateCharacterClose);
+		DataManager.DebugLog("nNeedAccountLevel : " + nNeedAccountLevel);
+		DataManager.DebugLog("nCreateGrade : " + nCreateGrade);
+		DataManager.DebugLog("nCreateLv : " + nCreateLv);
+		DataManager.DebugLog("nCreateEpisode : " + nCreateEpisode);
+		DataManager.DebugLog("CreateNeedGold : " + CreateNeedGold);
+	}
+}

@@ -1,0 +1,1069 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using SimpleJSON;
+
+/// <summary>
+/// One reward step of the level-up package. unlockLevel comes from the last '_'-separated part of
+/// Index, so an Index ending in "_30" gives 30.
+/// </summary>
+public class GrowupPakage_KAKAO
+{
+	public string Kind		= string.Empty;
+	public string Index		= string.Empty;
+	public int Count;
+	public int Check;
+
+	public int unlockLevel;
+}
+
+/// <summary>
+/// The achievement package state is rebuilt on every ParseSCV. achiveActive is 1 only when the
+/// server sent "achievePackage".
+/// </summary>
+public class AchivePackage
+{
+	public int achiveActive;
+	public int achiveRemainingDay;
+	public int achiveCount;
+	public int achiveMaxCount;
+
+	/// <summary>
+	/// This list is filled in the order of DataManager.g_AchivePackageRewardData. Server entries
+	/// then overwrite it by position.
+	/// </summary>
+	public List<AchivePackageReward> listReward;
+}
+
+public class AchivePackageReward
+{
+	public int index;
+	public int reward;
+	public int check;
+	public int categoryId;
+	public string date	= string.Empty;
+}
+
+public class GrowupPakageTry_KAKAO
+{
+	public int ActiveIndex;
+	public int Count;
+	public int Check;
+	public int ItemType;
+	public int ItemID;
+	public string Date = string.Empty;
+}
+
+[System.Serializable]
+public class ScoutPackageAccountInfo
+{
+	public int scoutActive;
+	
+	public int scoutCount;
+	public int scoutMaxCount;
+
+	/// <summary>
+	/// Reads the shared DataManager.dicScoutPackage, which ParseSCV updates, so call it only after
+	/// account data has been parsed. It is true only while the package is active and some step has
+	/// been reached (scoutCount &gt;= unlockCount) but not yet claimed (check == 0).
+	/// </summary>
+	public bool IsNewReward()
+	{
+		if( scoutActive != 0 )
+		{
+			foreach( ScoutPackage kScoutPackage in DataManager.dicScoutPackage.Values )
+			{
+				if( scoutCount >= kScoutPackage.unlockCount && kScoutPackage.check == 0 )
+				{
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+}
+
+public class ScoutPackage
+{
+	public int uniqueIndex;
+	public int packageIndex;
+	public int unlockCount;
+	public int rewordValue;
+	public int rewordIndex;
+	public int check;
+
+	public string DisplayString	= string.Empty;
+}
+
+[System.Serializable]
+public class PaymentEventPackageAccountInfo
+{
+	public int totalAmount;
+	public int maxAmount;
+
+	/// <summary>
+	/// Same rule as the scout package, but there is no active flag. With totalAmount 0, any entry
+	/// with unlockAccumul 0 and check 0 already counts as new.
+	/// </summary>
+	public bool IsNewReward()
+	{
+		foreach( PaymentEventPackage kEventPackage in DataManager.dicEventPackageDB.Values )
+		{
+			if( totalAmount >= kEventPackage.unlockAccumul && kEventPackage.check == 0 )
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+}
+
+public class PaymentEventPackage
+{
+	public int uniqueIndex;
+	public int index;
+	public int unlockAccumul;
+	public int itemType;
+	public int itemIndex;
+	public int rewardValue;
+	public int rewardIndex;
+	public int check;
+
+	public string packageName	= string.Empty;
+	public string startTime		= string.Empty;
+	public string endTime		= string.Empty;
+}
+
+/// <summary>
+/// Player account as sent by the server. ParseSCV overwrites it in place, and most scalar fields
+/// keep their old value when the server omits their key.
+/// </summary>
+public class stAccount
+{
+	public string strAccountID;
+	public string nickname;
+	public int accountLevel;
+	public int accountExp;
+	public int[] tickets;
+	public DateTime[] ticketTime;
+	public int gold;
+	public int ruby;
+	public int realRuby;
+	public int bonusRuby;
+	public int crystal;
+	public int friendPoint;
+	public int honorPoint;
+	public int mileage;
+	public int[] attendCount = new int[2];
+	/// <summary>
+	/// Always three slots. ParseSCV writes "selectedPlayer" entries by position into this fixed
+	/// array.
+	/// </summary>
+	public string[] SelectedPlayerCharIds = new string[3] {string.Empty, string.Empty, string.Empty};
+	public ArrayList arrChar = new ArrayList();
+	public ArrayList arrItem = new ArrayList();
+	public ArrayList arrAdjutantItem = new ArrayList();
+	public ArrayList arrEtcItem = new ArrayList();
+	public stDominion sDominion = new stDominion();
+	public ArrayList arrMail = new ArrayList();
+	public ArrayList myCompany = new ArrayList();
+	public ArrayList arrAccountBuff = new ArrayList();
+	
+	public int numCharacterSlot;
+	public int numItemSlot;
+	public int killCount;
+	public int waveCount;
+	public int waveTime;
+	public int raidCount;
+	public int raidDamage;
+	public int logonState;
+	public string authToken;
+	public string obsanorAuthToken;
+	public int block;
+	public string blockReason;
+	public int attendType;
+	public bool attendEventStampable;
+	public int firstTitleCount;
+	public int nHardEpisode;
+	public int HardStage;
+	public bool attendComplete;
+	public int CurrentAttendCount;
+	public bool bEventChecked;
+
+	public int adjutantStageStart;
+	public int adjutantSlot;
+	public int adjutantItemSlot;
+	
+	public List<object> levelUpPackage = new List<object>();
+	public AchivePackage achivePackage = new AchivePackage();
+	public ScoutPackageAccountInfo scoutPackage = new ScoutPackageAccountInfo();
+	public PaymentEventPackageAccountInfo paymentEvent = new PaymentEventPackageAccountInfo();
+
+	public int waveAchievementCheck;
+	public int acquiredAchieveID;
+	public int[] tutorials;
+	public Dictionary<int, stAchievementData> dicAchievementHistory = new Dictionary<int, stAchievementData>();
+
+	// 일대일 패키지
+	public List<int> arrOneOnePackage = new List<int>();
+
+	// 젬 2배 일대일
+	public HashSet<int> arrDoubleJewelIndex = new HashSet<int>();
+
+	// 상점 구매 이력 리스트
+	public List<stPackageIndex> arrPackageIndex = new List<stPackageIndex>();
+
+	// 일일패키지 만료체크
+	public DateTime[] ShopServiceTickets = new DateTime[4];
+
+	// 출석이벤트 - 날짜 정보
+	public Dictionary<int, bool> DicDateCheck = new Dictionary<int, bool>();
+
+	// 출석이벤트 - 누적출석 정보
+	public Dictionary<int, bool> DicAccumulationResult = new Dictionary<int, bool>();
+
+	public List<GrowupPakage_KAKAO> listGrowupPackage = new List<GrowupPakage_KAKAO>();
+	
+	/// <summary>
+	/// Does not look at the balance and can take ruby below zero. CheckRuby is the check that goes
+	/// with it.
+	/// </summary>
+	public void UseRuby(int useCash)
+	{
+		this.ruby -= useCash;
+	}
+
+	/// <summary>
+	/// An exact balance is enough: ruby 100 with a cost of 100 returns true.
+	/// </summary>
+	public bool CheckRuby(int usecash)
+	{
+		if( ruby < usecash )
+		{
+			return false;
+		}
+
+		return true;
+	}
+
+	/// <summary>
+	/// Builds the text by string concatenation. Values are inserted as they are, without quotes or
+	/// escaping.
+	/// </summary>
+	public override string ToString()
+	{
+		string retJSON = "{\"_id\": \"" + strAccountID + "\","
+		+ "\"nickname\": "	+ this.nickname			+ ","
+		+ "\"gold\": "		+ this.gold				+ ","
+		+ "\"ruby\": "		+ this.ruby				+ ","
+		+ "\"realRuby\": "	+ this.realRuby			+ ","
+		+ "\"bonusRuby\": "	+ this.bonusRuby		+ ","
+		+ "\"selectedPlayer1\": "	+ this.SelectedPlayerCharIds[0]	+ ","
+		+ "\"selectedPlayer2\": "	+ this.SelectedPlayerCharIds[1]	+ ","
+		+ "\"selectedPlayer3\": "	+ this.SelectedPlayerCharIds[2]	+ ","
+		+ "\"numCharacterSlot\": "	+ this.numCharacterSlot		+ ","
+		+ "\"numItemSlot\": "	+ this.numItemSlot			+ ","
+		+ "\"waveCoun\": "		+ this.waveCount			+ "\","
+		+ "\"killCount\": "		+ this.killCount			+ "\","
+		+ "\"waveTime\": "		+ this.waveTime				+ "\","
+		+ "\"raidDamage\": "	+ this.raidDamage			+ "\","
+		+ "\"raidCount\": "		+ this.raidCount			+ ","
+		+ "\"logonState\": "	+ this.logonState			+ ","
+		+ "\"authToken\": "		+ this.authToken			+ ","
+		+ "\"obsanorAuthToken\": "+ this.obsanorAuthToken		+ ","
+		+ "\"block\": "			+ this.block				+ ","
+		+ "\"blockReason\": "	+ this.blockReason			+ ","
+		+ "\"nHardEpisode\": "	+ this.nHardEpisode			+ ","
+		+ "\nHardStage\": "		+ this.HardStage			+ ","
+
+
+		+ "\"Char\": [";
+		
+		for( int nIndex = 0 ; nIndex < arrChar.Count ; nIndex++ )
+		{
+			stCharacter tChar = (stCharacter)arrChar[nIndex];
+			string charJson = tChar.ToString();
+			retJSON = retJSON + charJson;
+			if( nIndex < arrChar.Count-1 )
+			{
+				retJSON = retJSON + ",";
+			}
+		}
+		retJSON = retJSON + ']'+',';
+		
+		
+		retJSON = retJSON + "\"INV\": [";
+		
+		for( int nIndex = 0 ; nIndex < arrItem.Count ; nIndex++ )
+		{
+			stItem tItem = (stItem)arrItem[nIndex];
+			string itemJson = tItem.ToString();
+			retJSON = retJSON + itemJson;
+			if( nIndex < arrItem.Count-1 )
+			{
+				retJSON = retJSON + ",";
+			}
+		}
+		
+		// The "ADJ" array is written only when adjutant items exist. Either way, the bracket that
+		// closes "INV" is written exactly once: inside this branch or just below.
+		if( arrAdjutantItem.Count > 0 )
+		{
+			retJSON = retJSON + ']'+',';
+			retJSON = retJSON + "\"ADJ\": [";
+			for( int nIndex = 0 ; nIndex < arrAdjutantItem.Count ; nIndex++ )
+			{
+				stAdjutant tAdjutant = (stAdjutant)arrAdjutantItem[nIndex];
+				
+				string itemJson = tAdjutant.ToString();
+				retJSON = retJSON + itemJson;
+				if( nIndex < arrAdjutantItem.Count-1 )
+				{
+					retJSON = retJSON + ",";
+				}
+			}	
+		}
+		retJSON = retJSON + ']'+'}';
+
+		return retJSON;
+	}
+
+	/// <summary>
+	/// Returns the first tutorial step, starting at 1, whose flag is still 0. Index 0 is never
+	/// examined. With {1,1,0,0} it returns 2, and it returns 0 when every step is done. tutorials
+	/// must already be set by ParseSCV.
+	/// </summary>
+	public int GetLastTutorial()
+	{
+		for( int i = 1 ; i < tutorials.Length ; ++i )
+		{
+			if( tutorials[i] == 0 )
+			{
+				return i;
+			}
+		}
+
+		return 0;
+	}
+
+	public bool IsInEquip( string strItemID )
+	{
+		for( int i = 0 ; i < arrChar.Count ; ++i )
+		{
+			stCharacter chPlayer = (stCharacter)(arrChar[i]);
+			if( chPlayer.IsInEquip( strItemID ) )
+			{
+				return true;
+			}
+		}
+
+		return false;
+	}
+
+	/// <summary>
+	/// Parses the login reply. It exits at once if "accountData" is missing. Characters come from
+	/// the top-level "characterData", not from "accountData".
+	/// </summary>
+	public void ParseSCV( string target )
+	{
+		var jsonMessage = JSON.Parse(target);
+		var jsonSender = jsonMessage["accountData"];
+		if(null == jsonSender) { return; }
+
+		this.strAccountID		=	( string )jsonSender["id"];
+		DataManager.DebugLog("strAccountID : "+this.strAccountID);
+		this.nickname			=	( string )jsonSender["nickname"];
+		DataManager.DebugLog("nickname : "+this.nickname);
+		if(null != jsonSender["accountLevel"]) 
+		{
+			this.accountLevel		=	int.Parse(( string )jsonSender["accountLevel"]);
+		}
+		if(null != jsonSender["accountExp"] )
+		{
+			this.accountExp			=	int.Parse(( string )jsonSender["accountExp"]);
+		}
+
+		// Only the first element of the hardEpisode and hardStage arrays is kept.
+		if( null != jsonSender["hardEpisode"] )
+		{
+			JSONArray jsonHardEp	= jsonSender["hardEpisode"].AsArray;
+			this.nHardEpisode = jsonHardEp[0].AsInt;
+		}
+
+		if( null != jsonSender["hardStage"] )
+		{
+			JSONArray jsonHardStage		= jsonSender["hardStage"].AsArray;
+			this.HardStage = jsonHardStage[0].AsInt;
+		}
+
+		//소탕권
+		if(null != jsonSender["ticket"])
+		{
+			// If "ticket" is not an array, this return leaves the whole parse, so every field
+			// below keeps its previous value.
+			JSONArray jsonArr	= (JSONArray)jsonSender["ticket"];
+			if(null == jsonArr) { return; }
+			this.tickets = new int[jsonArr.Count];
+			this.ticketTime = new DateTime[jsonArr.Count];
+			for(int i = 0; i < jsonArr.Count; i++)
+			{
+				var jsonData = jsonArr[i];
+				this.tickets[i] = int.Parse(( string )jsonData["count"]);
+				string time	=	( string )jsonData["time"];
+				
+				// A time of the literal text "null" leaves that slot at default(DateTime).
+				if(time != "null")
+				{
+					this.ticketTime[i]		=	jsonData["time"].AsDateTime;
+				}
+			}
+		}
+
+		if(null != jsonSender["gold"])
+		{
+			this.gold				=	jsonSender["gold"].AsInt;
+		}
+		if(null != jsonSender["ruby"])
+		{
+			this.ruby				=	jsonSender["ruby"].AsInt;
+		}
+		if(null != jsonSender["realRuby"])
+		{
+			this.realRuby				=	jsonSender["realRuby"].AsInt;
+		}
+		if(null != jsonSender["bonusRuby"])
+		{
+			this.bonusRuby				=	jsonSender["bonusRuby"].AsInt;
+		}
+		if(null != jsonSender["crystal"])
+		{
+			this.crystal			=	jsonSender["crystal"].AsInt;
+		}
+		if(null != jsonSender["friendPoint"])
+		{
+			this.friendPoint		=	jsonSender["friendPoint"].AsInt;
+		}
+		if(null != jsonSender["honorPoint"])
+		{
+			this.honorPoint			=	jsonSender["honorPoint"].AsInt;
+		}
+		if(null != jsonSender["mileage"])
+		{
+			this.mileage			=   jsonSender["mileage"].AsInt;
+		}
+
+		//플레이어들
+		JSONArray jsonArrPlayerIDs	=	(JSONArray)jsonSender["selectedPlayer"];
+		if(null != jsonArrPlayerIDs)
+		{
+			// More than three selected players would index past the fixed three-slot array.
+			for(int i = 0; i < jsonArrPlayerIDs.Count; i++)
+			{
+				this.SelectedPlayerCharIds[i] = ( string )jsonArrPlayerIDs[i];
+			}
+		}
+
+		
+		// Unlike its neighbours, this key is read without a presence check.
+		this.numCharacterSlot	=	int.Parse(( string )jsonSender["numCharacterSlot"]);
+		if(null != jsonSender["numItemSlot"]) 
+		{
+			this.numItemSlot		=	int.Parse(( string )jsonSender["numItemSlot"]);
+		}
+		if(null != jsonSender["killCount"])
+		{
+			this.killCount			=	int.Parse(( string )jsonSender["killCount"]);
+		}
+		if(null != jsonSender["waveCount"])
+		{
+			this.waveCount			=	int.Parse(( string )jsonSender["waveCount"]);
+		}
+		if(null != jsonSender["waveTime"])
+		{
+			this.waveTime			=	int.Parse(( string )jsonSender["waveTime"]);
+		}
+		if(null != jsonSender["raidCount"])
+		{
+			this.raidCount			=	int.Parse(( string )jsonSender["raidCount"]);
+		}
+		if(null != jsonSender["raidDamage"])
+		{
+			this.raidDamage			=	int.Parse(( string )jsonSender["raidDamage"]);
+		}
+		if(null != jsonSender["logonState"])
+		{
+			this.logonState			=	int.Parse(( string )jsonSender["logonState"]);
+		}
+		if(null != jsonSender["authToken"])
+		{
+			this.authToken			=	( string )jsonSender["authToken"];
+		}
+		if(null != jsonSender["obsanorAuthToken"])
+		{
+			this.obsanorAuthToken			=	( string )jsonSender["obsanorAuthToken"];
+		}
+		if(null != jsonSender["block"])
+		{
+			this.block				=	int.Parse(( string )jsonSender["block"]);
+		}
+		if(null != jsonSender["blockReason"])
+		{
+			this.blockReason		=	( string )jsonSender["blockReason"];
+		}
+		if(null != jsonSender["firstTitleCount"])
+		{
+			this.firstTitleCount	=   jsonSender["firstTitleCount"].AsInt;
+		}
+
+		if(null != jsonSender["adjutantSlot"])
+		{
+			this.adjutantSlot			=   jsonSender["adjutantSlot"].AsInt;
+		}
+
+		if(null != jsonSender["adjutantItemSlot"])
+		{
+			this.adjutantItemSlot			=   jsonSender["adjutantItemSlot"].AsInt;
+		}
+
+		if(null != jsonSender["adjutantStageStart"])
+		{
+			this.adjutantStageStart			=   jsonSender["adjutantStageStart"].AsInt;
+		}
+
+		if(null != jsonSender["tutorial"])
+		{
+			JSONArray jsonTuto		= jsonSender["tutorial"].AsArray;
+			if(null != jsonTuto)
+			{
+				this.tutorials			= new int[jsonTuto.Count];
+				for(int i = 0; i < jsonTuto.Count; i++)
+				{
+					this.tutorials[i] = jsonTuto[i].AsInt;
+				}
+			}
+		}
+		
+		//캐릭터 정보
+		if(null != jsonMessage["characterData"])
+		{
+			JSONArray jsonCharArray					=	(JSONArray)jsonMessage["characterData"];
+			DataManager.DebugLog("BEFORE jsonCharArray.Count : "+jsonCharArray.Count);
+			// The character list is replaced, not merged. Null or "null" entries are skipped, so
+			// positions can differ from the server array.
+			this.arrChar.Clear();
+			for(int i = 0; i < jsonCharArray.Count; i++)
+			{
+				var jsonChar = jsonCharArray[i];
+				if(null == jsonChar || "null" == jsonChar.AsString) { continue; }
+				stCharacter chTemp							=	new stCharacter();
+				chTemp.ParseSCV(jsonChar);
+				this.arrChar.Add(chTemp);
+			}
+			DataManager.DebugLog("AFTER jsonCharArray.Count : "+jsonCharArray.Count);
+		}
+		
+		//버프 정보
+		if(null != jsonSender["accountBuff"])
+		{
+			JSONArray jsonBuffArray						=	(JSONArray)jsonSender["accountBuff"];
+			DataManager.DebugLog("BEFORE jsonBuffArray.Count : "+jsonBuffArray.Count);
+			// Buffs are keyed by efType. Only the first unexpired entry of each type is kept, and
+			// buffs already expired by server time are dropped.
+			Dictionary<string, stAccountBuff> accountBuffDic = new Dictionary<string, stAccountBuff>();
+			for(int i = 0; i < jsonBuffArray.Count; i++)
+			{
+				var jsonBuff = jsonBuffArray[i];
+				if(null == jsonBuff || "null" == jsonBuff.AsString) { continue; }
+				stAccountBuff accountBuff				=	new stAccountBuff();
+				// buffType is the entry's position in the server array, not a type code.
+				accountBuff.buffType			= i;
+				accountBuff.EffectValue			= jsonBuff["efValue"].AsInt;
+				accountBuff.ExpireTime			= jsonBuff["expireTime"].AsDateTime;
+				accountBuff.OverlapType			= jsonBuff["overlapType"].AsInt;
+				accountBuff.OverlapRank			= jsonBuff["overlapRank"].AsInt;
+				accountBuff.strBuffType			= (string)jsonBuff["efType"];
+				
+				int nIsLose = System.DateTime.Compare( DataManager.m_timeServerTime, accountBuff.ExpireTime );
+				if( nIsLose < 0 )
+				{
+					if( accountBuffDic.ContainsKey( accountBuff.strBuffType ) == false )
+					{
+						accountBuffDic.Add( accountBuff.strBuffType, accountBuff );
+					}
+				}
+			}
+
+			DataManager.GetInstance().arrAccountBuff.Clear();
+			foreach( stAccountBuff tBuffElem in accountBuffDic.Values )
+			{
+				this.arrAccountBuff.Add( tBuffElem );
+			}
+		}
+
+		JSONArray jsonAttendCount						=	(JSONArray)jsonSender["attendCount"];
+		if(null != jsonAttendCount)
+		{
+			// The server sends "attendCount" as a pair. The second value is stored one lower than
+			// sent, so 5 becomes 4.
+			this.attendCount[0] = jsonAttendCount[0].AsInt;
+			this.attendCount[1] = jsonAttendCount[1].AsInt-1;
+			// The stamp flag is only ever set here, never cleared, when the first count is 0.
+			if( this.attendCount[0] == 0 )
+			{
+				this.attendEventStampable = true;
+			}
+		}
+
+		if( jsonSender["attendType"] != null )
+		{
+			this.attendType = jsonSender["attendType"].AsInt;
+		}
+		if( jsonSender["attendEventIndex"] != null )		// 출석이벤트 - 날짜 정보
+		{
+			JSONArray jsonAttendDate						=	(JSONArray)jsonSender["attendEventIndex"];
+			if( jsonAttendDate != null )
+			{
+				this.DicDateCheck.Clear();
+
+				for( int i = 0 ; i < jsonAttendDate.Count ; ++i )
+				{
+					var jsonData = jsonAttendDate[i];
+					// Parsing stops at the first incomplete entry, so later entries are lost. A
+					// repeated index would make Add throw.
+					if( jsonData == null || jsonData["index"] == null || jsonData["check"] == null )
+						break;
+
+					this.DicDateCheck.Add( jsonData["index"].AsInt, (jsonData["check"].AsInt == 1 ? true : false ) );
+				}
+			}
+		}
+		if( jsonSender["attendEventCount"] != null )		// 출석이벤트 - 현재 출석횟수 정보
+		{
+			this.CurrentAttendCount = jsonSender["attendEventCount"].AsInt;
+		}
+		if( jsonSender["accumulationEvent"] != null )		// 출석이벤트 - 누적출석 정보
+		{
+			JSONArray jsonAttendAccumul						=	(JSONArray)jsonSender["accumulationEvent"];
+			if( jsonAttendAccumul != null )
+			{
+				this.DicAccumulationResult.Clear();
+
+				// Same stop-at-first-gap rule as the date list. A duplicate AccumulationDate would
+				// throw.
+				for( int i = 0 ; i < jsonAttendAccumul.Count ; ++i )
+				{
+					var jsonData = jsonAttendAccumul[i];
+					if( jsonData == null  || jsonData["AccumulationDate"] == null || jsonData["confirm"] == null )
+						break;
+
+					this.DicAccumulationResult.Add( jsonData["AccumulationDate"].AsInt, (jsonData["confirm"].AsInt == 1 ? true : false ) );
+				}
+			}
+		}
+
+		if( jsonSender["onePlusOne"] != null )		// 일대일 코너 패키지
+		{
+			JSONArray jsonPlusOne						=	(JSONArray)jsonSender["onePlusOne"];
+			if( jsonPlusOne != null )
+			{
+				// Entries are appended without clearing the list first. Only entries with a
+				// nonzero type are recorded.
+				for( int i = 0 ; i < jsonPlusOne.Count ; ++i )
+				{
+					var jsonData = jsonPlusOne[i];
+					if( jsonData["type"].AsInt != 0 )
+					{
+						this.arrOneOnePackage.Add( jsonData["itemIndex"].AsInt );
+					}
+				}
+			}
+		}
+
+		if( jsonSender["oneBonusJewel"] != null )		// 젬 2배 패키지
+		{
+			JSONArray jsonBonusJewel					=	(JSONArray)jsonSender["oneBonusJewel"];
+			if( jsonBonusJewel != null )
+			{
+				// Being a HashSet, it ignores a repeated itemIndex.
+				for( int i = 0 ; i < jsonBonusJewel.Count ; ++i )
+				{
+					var jsonData = jsonBonusJewel[i];
+					if( jsonData["itemIndex"] != null )
+					{
+						this.arrDoubleJewelIndex.Add( jsonData["itemIndex"].AsInt );
+					}
+				}
+			}
+		}
+
+		if( jsonSender["packageIndex"] != null )		// 지난 2년간 구매이력
+		{
+			JSONArray jsonPakcageHistory				=	(JSONArray)jsonSender["packageIndex"];
+			if( jsonPakcageHistory != null )
+			{
+				// History records are appended without clearing, so every call adds to the list.
+				for( int i = 0 ; i < jsonPakcageHistory.Count ; ++i )
+				{
+					var jsonData = jsonPakcageHistory[i];
+					stPackageIndex tRecord				=	new stPackageIndex();
+					tRecord.index						=	jsonData["index"].AsInt;
+					tRecord.itemIndex					=	jsonData["itemIndex"].AsInt;
+					tRecord.buyCount					=	jsonData["buyCount"].AsInt;
+					tRecord.regDate						=	jsonData["regDate"].AsDateTime;
+
+					this.arrPackageIndex.Add( tRecord );
+				}
+			}
+		}
+
+		if( jsonSender["shopServiceTicket"] != null )		// 일일패키지 - 만료 체크
+		{
+			JSONArray jsonPackage						=	jsonSender["shopServiceTicket"].AsArray;
+			if( jsonPackage != null && jsonPackage.Count > 0 )
+			{
+				for( int i = 0 ; i < jsonPackage.Count ; ++i )
+				{
+					// Only the first four timestamps fit. Any extra ones are ignored.
+					if( i < this.ShopServiceTickets.Length )
+					{
+						this.ShopServiceTickets[i]			= jsonPackage[i].AsDateTime;
+					}
+				}
+			}
+		}
+
+		// 성장형 주간 패키지 - 업적보상
+		this.achivePackage.achiveActive = 0;
+		this.achivePackage.achiveRemainingDay = 0;
+		this.achivePackage.achiveCount = 0;
+
+		this.achivePackage.listReward = new List<AchivePackageReward>();
+		AchivePackageReward tReward;
+		for( int i = 0 ; i < DataManager.g_AchivePackageRewardData.Count ; ++i )
+		{
+			tReward = new AchivePackageReward();
+			tReward.index = DataManager.g_AchivePackageRewardData[i].index;
+			tReward.reward = DataManager.g_AchivePackageRewardData[i].rewardCategory;
+			tReward.categoryId = DataManager.g_AchivePackageRewardData[i].rewardIndex;
+			tReward.check = 0;
+			tReward.date = string.Empty;
+
+			this.achivePackage.listReward.Add( tReward );
+		}
+
+		if( jsonSender["achievePackage"] != null )
+		{
+			JSONNode item = jsonSender["achievePackage"];
+			this.achivePackage.achiveActive = 1;
+			this.achivePackage.achiveCount = item["count"].AsInt;
+			this.achivePackage.achiveMaxCount = item["maxCount"].AsInt;
+
+			JSONArray rewardList					= item["reward"].AsArray;
+			if( rewardList != null && rewardList.Count > 0 )
+			{
+				// Server rewards overwrite the table-built list by position. A server list longer
+				// than the local table would index past its end.
+				for( int i = 0 ; i < rewardList.Count ; ++i )
+				{
+					JSONNode rewardItem = rewardList[i];
+					if( rewardItem["index"] != null )
+					{
+						this.achivePackage.listReward[i].index = int.Parse( rewardItem["index"] );
+					}
+
+					if( rewardItem["value"] != null )
+					{
+						this.achivePackage.listReward[i].reward = int.Parse( rewardItem["value"] );
+					}
+
+					if( rewardItem["check"] != null )
+					{
+						this.achivePackage.listReward[i].check = int.Parse( rewardItem["check"] );
+					}
+
+					if( rewardItem["date"] != null )
+					{
+						this.achivePackage.listReward[i].date = ( string )rewardItem["date"];
+					}
+				}
+			}
+		}
+
+		// 성장형 패키지
+		this.listGrowupPackage.Clear();
+
+		stShopData stGrowupData;
+		// Shop entry 800 defines the steps. Steps with a free count of 0 are left out, so list
+		// positions can be fewer than the table's.
+		if( DataManager.GetShopData(800, out stGrowupData ) == true )
+		{
+			GrowupPakage_KAKAO tGrowupInfo;
+			for( int i = 0 ; i < stGrowupData.rewardItemId.Length ; ++i )
+			{
+				tGrowupInfo = new GrowupPakage_KAKAO();
+				tGrowupInfo.Kind = stGrowupData.rewardCategory[i];
+				tGrowupInfo.Index = stGrowupData.rewardItemId[i];
+				tGrowupInfo.Count = stGrowupData.freeCount[i];
+				tGrowupInfo.Check = 0;
+
+				string[] arrayString = tGrowupInfo.Index.Split( new char[] { '_' } );
+				// The Index text must end in "_<number>" or int.Parse throws.
+				tGrowupInfo.unlockLevel = int.Parse( arrayString[arrayString.Length-1] );
+
+				if( tGrowupInfo.Count == 0 )
+				{
+					continue;
+				}
+
+				this.listGrowupPackage.Add( tGrowupInfo );
+			}
+		}
+
+
+		if( jsonSender["levelUpPackage"] != null )
+		{
+			JSONNode growup = jsonSender["levelUpPackage"].AsArray;
+			if( growup != null && growup.Count > 0 && growup[0] != null )
+			{
+				// Server entries overwrite the local list by position, so the server order must
+				// match the filtered local order.
+				for( int i = 0 ; i < growup.Count ; ++i )
+				{
+					JSONNode node = growup[i];
+
+					if( node["Kind"] != null )
+					{
+						this.listGrowupPackage[i].Kind = ( string )node["Kind"];
+					}
+
+					if( node["Index"] != null )
+					{
+						this.listGrowupPackage[i].Index = ( string )node["Index"];
+					}
+					if( node["Count"] != null )
+					{
+						this.listGrowupPackage[i].Count = int.Parse( ( string )node["Count"] );
+					}
+
+					if( node["Check"] != null )
+					{
+						this.listGrowupPackage[i].Check = int.Parse( ( string )node["Check"] );
+					}
+
+					if( node["Index"] != null )
+					{
+						string[] arrayString = this.listGrowupPackage[i].Index.Split( new char[] { '_' } );
+						this.listGrowupPackage[i].unlockLevel = int.Parse( arrayString[arrayString.Length-1] );
+					}
+				}
+			}
+		}
+
+
+		// 첫 만남의 행운 이벤트
+		this.scoutPackage.scoutActive = 0;
+		this.scoutPackage.scoutCount = 0;
+		this.scoutPackage.scoutMaxCount = 0;
+
+		if( jsonSender["scoutPackage"] != null && DataManager.dicScoutPackage != null )
+		{
+			JSONNode item = jsonSender["scoutPackage"];
+			this.scoutPackage.scoutActive = 1;
+			this.scoutPackage.scoutCount = item["count"].AsInt;
+			this.scoutPackage.scoutMaxCount = item["maxCount"].AsInt;
+
+			// The server key is spelled "reword" here but "reward" for the achievement and payment
+			// packages.
+			JSONArray rewordList					= item["reword"].AsArray;
+			if( rewordList != null && rewordList.Count > 0 )
+			{
+
+				for( int i = 0 ; i < rewordList.Count ; ++i )
+				{
+					JSONNode rewordItem = rewordList[i];
+
+					// The shared DataManager.dicScoutPackage entries are updated in place. Indexes
+					// unknown locally are skipped.
+					int keyValue = int.Parse( rewordItem["index"] );
+					if( DataManager.dicScoutPackage.ContainsKey( keyValue ) == false )
+					{
+						continue;
+					}
+
+					DataManager.dicScoutPackage[keyValue].unlockCount = int.Parse( rewordItem["value"] );
+					DataManager.dicScoutPackage[keyValue].check = int.Parse( rewordItem["check"] );
+				}
+			}
+		}
+
+
+		// 하이퍼 패키지
+		this.paymentEvent.totalAmount = 0;
+		this.paymentEvent.maxAmount = 0;
+
+		if( jsonSender["payEventPackage"] != null && DataManager.dicScoutPackage != null )
+		{
+			JSONNode item = jsonSender["payEventPackage"];
+			this.paymentEvent.totalAmount = item["count"].AsInt;
+			this.paymentEvent.maxAmount = item["maxCount"].AsInt;
+
+			JSONArray rewordList					= item["reward"].AsArray;
+			if( rewordList != null && rewordList.Count > 0 )
+			{
+
+				for( int i = 0 ; i < rewordList.Count ; ++i )
+				{
+					JSONNode rewordItem = rewordList[i];
+
+					// Updates the shared DataManager.dicEventPackageDB entries in place. Unknown
+					// indexes are skipped.
+					int keyValue = int.Parse( rewordItem["index"] );
+					if( DataManager.dicEventPackageDB.ContainsKey( keyValue ) == false )
+					{
+						continue;
+					}
+
+					DataManager.dicEventPackageDB[keyValue].unlockAccumul = int.Parse( rewordItem["value"] );
+					DataManager.dicEventPackageDB[keyValue].check = int.Parse( rewordItem["check"] );
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Finds the first unexpired buff of this type, removes it from the list and returns true.
+	/// Expired entries of the same type are left in place and do not count.
+	/// </summary>
+	public bool IsAccountBuffUsed( string strType )
+	{
+		for( int i = 0 ; i < this.arrAccountBuff.Count ; ++i )
+		{
+			stAccountBuff tBuffData = (stAccountBuff)this.arrAccountBuff[i];
+			if( strType == tBuffData.strBuffType )
+			{
+				int nIsLose = System.DateTime.Compare( DataManager.m_timeServerTime, tBuffData.ExpireTime );
+				if( nIsLose < 0 )
+				{
+					this.arrAccountBuff.RemoveAt( i );
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+}
+
+
+/// <summary>
+/// Fields use Anti-Cheat Toolkit obscured types, so their values are not held as plain memory
+/// values.
+/// </summary>
+public struct stMyKakaoInfo
+{
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString UUID;
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString Id;
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString ServiceUserId;
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString Nickname;
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString ProfileImagePath;
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString ThumbnailImagePath;
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredInt RemainingInviteCount;
+
+	/// <summary>
+	/// A struct, so Parse on a copy leaves the original unchanged. Each field is set only when its
+	/// key is present.
+	/// </summary>
+	public void Parse( string strMessage )
+	{
+		var jsonMessage = JSON.Parse( strMessage );
+		if(null == jsonMessage) { return; }
+
+		string strTemp	= string.Empty;
+		if(null != jsonMessage["UUID"])
+		{
+			strTemp		= ( string )jsonMessage["UUID"];
+			this.UUID	= strTemp;
+		}
+
+		if(null != jsonMessage["Id"])
+		{
+			strTemp		= ( string )jsonMessage["Id"];
+			this.Id	= strTemp;
+		}
+
+		if(null != jsonMessage["ServiceUserId"])
+		{
+			strTemp		= ( string )jsonMessage["ServiceUserId"];
+			this.ServiceUserId	= strTemp;
+		}
+
+		if(null != jsonMessage["Nickname"])
+		{
+			strTemp		= ( string )jsonMessage["Nickname"];
+			this.Nickname	= strTemp;
+		}
+
+		if(null != jsonMessage["ProfileImagePath"])
+		{
+			strTemp		= ( string )jsonMessage["ProfileImagePath"];
+			this.ProfileImagePath	= strTemp;
+		}
+
+		if(null != jsonMessage["ThumbnailImagePath"])
+		{
+			strTemp		= ( string )jsonMessage["ThumbnailImagePath"];
+			this.ThumbnailImagePath	= strTemp;
+		}
+
+		if(null != jsonMessage["RemainingInviteCount"])
+		{
+			this.RemainingInviteCount	=   ( int )jsonMessage["RemainingInviteCount"].AsInt;
+		}
+	}
+}
+
+/// <summary>
+/// Invasion settings. Each per-type array has TYPE_COUNT slots, and each stage table is TYPE_COUNT
+/// by STAGE_COUNT, which is 3 by 5.
+/// </summary>
+public class stInvasionEvent
+{
+	public const int TYPE_COUNT			= 3;		// 출현 쓰나미이 타입 개수
+
+	public const int LEVEL_COUNT		= 3;		// 준비된 쓰나미 타입별 레벨 개수
+	public const int STAGE_COUNT		= 5;		// 하나의 쓰나미에 사용되는 스테이지 개수
+
+	public int Activate_Rate;			// 쓰나미 출현율
+
+	public int progress_time;				// 쓰나미 진행시간
+	public int progress_check_time;			// 쓰나미 체크시간
+	public string[] strRecordKey		= new string[TYPE_COUNT];				// 쓰나미 기록 key
+
+	public string strWaveSubject;		// 쓰나미 메세지 제목
+
+	public string strWaveBody;			// 쓰나미 메세지 내용
+
+	public int[] min_level			= new int[TYPE_COUNT];					// 쓰나미 출현을 위한 최소 레벨
+	public int[] rateUp_level		= new int[TYPE_COUNT];					// 쓰나미 출현율 상승을 위한 레벨
+
+	public string[,] strStage = new string[TYPE_COUNT, STAGE_COUNT];		// 쓰나미 스테이지
+	public int[,] fight_time = new int[TYPE_COUNT, STAGE_COUNT];			// 쓰나미 전투시간
+}
+
+/// <summary>
+/// One account-wide buff. ParseSCV keeps at most one per strBuffType.
+/// </summary>
+public class stAccountBuff
+{
+	public int buffType;
+	public string buffid;
+	public string buffname;
+	public int buffrank;
+	public string strBuffType;
+	public int EffectValue;
+	public int EffectType;
+	public int OverlapType;
+	public int OverlapRank;
+	public int runtime;
+	public DateTime ExpireTime;
+}

@@ -1,0 +1,28 @@
+public class stRewardData
+{
+	public NGUIRewardItem.ERewardType rewardType;
+
+	public int money;
+
+	public int item;
+
+	public stAdjutant adjutant;
+
+	public stAdjutantEquipItem adjutantEquip;
+
+	/// <summary>
+	/// Copies every reward field regardless of rewardType; the type tells readers which one
+	/// applies.
+	/// </summary>
+	public stRewardData(NGUIRewardItem item)
+	{
+		money = 0;
+		this.item = 0;
+		adjutant = default(stAdjutant);
+		money = item.GetMoney();
+		this.item = item.GetItem();
+		adjutantEquip = item.GetEquipItem();
+		adjutant = item.GetAdjutant();
+		rewardType = item.GetRewardType();
+	}
+}
