@@ -1,5 +1,5 @@
 using UnityEngine;
-using NGUIGameUtils;
+using static NGUIGameUtils;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 

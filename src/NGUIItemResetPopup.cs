@@ -4,7 +4,7 @@ using P31RestKit;
 
 using SimpleJSON;
 
-using NGUIGameUtils;
+using static NGUIGameUtils;
 using System;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using System;
-using NGUIGameUtils;
+using static NGUIGameUtils;
 using UnityEngine;
 
 

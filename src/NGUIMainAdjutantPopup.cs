@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using NGUIGameUtils;
+using static NGUIGameUtils;
 using UnityEngine;
 
 /// <summary>

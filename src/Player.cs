@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Player : Human {
+public partial class Player : Human {
 	private const float MOVE_CHECK_TIME = 0.1f;
 
 	private const float MAX_FOLLOW_TIME = 5f;
