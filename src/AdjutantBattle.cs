@@ -771,7 +771,7 @@ public class AdjutantBattle
 		myMobs[emptyMyMob].InitMesh();
 		myMobs[emptyMyMob].SetMobID(emptyMyMob);
 		myMobs[emptyMyMob].nAcCount = -1;
-		((Component)((Actor)myMobs[emptyMyMob]).anim[0]).transform.rotation = ((Component)hMaster).transform.rotation;
+		((Component)((Human)myMobs[emptyMyMob]).anim[0]).transform.rotation = ((Component)hMaster).transform.rotation;
 		((Component)myMobs[emptyMyMob]).transform.parent = m_GamePlayScene.transform;
 		myMobs[emptyMyMob].SetMobData(_mobData);
 		myMobs[emptyMyMob].nResetAITime = -1;
@@ -859,7 +859,7 @@ public class AdjutantBattle
 		vsMobs[emptyOtherMob].InitMesh();
 		vsMobs[emptyOtherMob].SetMobID(emptyOtherMob);
 		vsMobs[emptyOtherMob].nAcCount = -1;
-		((Component)((Actor)vsMobs[emptyOtherMob]).anim[0]).transform.rotation = ((Component)hMaster).transform.rotation;
+		((Component)((Human)vsMobs[emptyOtherMob]).anim[0]).transform.rotation = ((Component)hMaster).transform.rotation;
 		((Component)vsMobs[emptyOtherMob]).transform.parent = m_GamePlayScene.transform;
 		vsMobs[emptyOtherMob].SetMobData(_mobData);
 		vsMobs[emptyOtherMob].nResetAITime = -1;
@@ -1144,8 +1144,8 @@ public class AdjutantBattle
 		{
 			if (myAdjutants[i] != null)
 			{
-				((Actor)myAdjutants[i]).colRim = SceneState.ColRim * 0.85f;
-				((Actor)myAdjutants[i]).SetRimPower(10f);
+				((Human)myAdjutants[i]).colRim = SceneState.ColRim * 0.85f;
+				((Human)myAdjutants[i]).SetRimPower(10f);
 				myAdjutants[i].SetTargetSpeed(0f);
 			}
 		}
@@ -1153,8 +1153,8 @@ public class AdjutantBattle
 		{
 			if (vsAdjutants[j] != null)
 			{
-				((Actor)vsAdjutants[j]).colRim = SceneState.ColRim * 0.85f;
-				((Actor)vsAdjutants[j]).SetRimPower(10f);
+				((Human)vsAdjutants[j]).colRim = SceneState.ColRim * 0.85f;
+				((Human)vsAdjutants[j]).SetRimPower(10f);
 				vsAdjutants[j].SetTargetSpeed(0f);
 			}
 		}
@@ -1184,7 +1184,7 @@ public class AdjutantBattle
 			UnityEngine.Object.Destroy(dialogCamera);
 			dialogCamera = null;
 		}
-		dialogCamera = UnityEngine.Object.Instantiate(m_GamePlayScene.pvpDialogCam, ((Component)((Actor)_human).anim[0]).transform.position, ((Component)((Actor)_human).anim[0]).transform.rotation) as GameObject;
+		dialogCamera = UnityEngine.Object.Instantiate(m_GamePlayScene.pvpDialogCam, ((Component)((Human)_human).anim[0]).transform.position, ((Component)((Human)_human).anim[0]).transform.rotation) as GameObject;
 		SmoothLookAtCam componentInChildren = dialogCamera.GetComponentInChildren<SmoothLookAtCam>();
 		Transform transform = _human.FindBone("Bip01 Neck");
 		componentInChildren.target = transform;

@@ -511,7 +511,7 @@ public class AdjutantWave : GameContentsBasic
 		_gamePlayScene.mobList[_mobIndex].transform.rotation = Quaternion.Euler(info.rot);
 
 		_gamePlayScene.mobList[_mobIndex].transform.parent = _gamePlayScene.transform;
-		_gamePlayScene.mobList[_mobIndex].nHumanControlType = (int)Human.HUMAN_CONTROL_TYPE.PLAYER_ADJUTANT_ENEMY;
+		_gamePlayScene.mobList[_mobIndex].nHumanControlType = (int)HUMAN_CONTROL_TYPE.COMPUTER_ADJUTANT_WAVE;
 		
 		_gamePlayScene.mobList[_mobIndex].SetMobData(_expMobData);
 		
@@ -660,7 +660,7 @@ public class AdjutantWave : GameContentsBasic
 		Vector3 dist = Vector3.zero;
 
 		Human[] mobList = null;
-		if(difender.nHumanControlType == (int)Human.HUMAN_CONTROL_TYPE.PLAYER_ADJUTANT || difender.nHumanControlType == (int)Human.HUMAN_CONTROL_TYPE.AI_AUTO_ADJUTANT)
+		if(difender.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_ADJUTANT_WAVE || difender.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_DOMINATE_ADJUTANT_WAVE)
 		{
 			mobList = GetTargetList();
 		} 
@@ -701,7 +701,7 @@ public class AdjutantWave : GameContentsBasic
 				continue;
 			}
 
-			if(_gamePlayScene.IsBlockMask(mobList[i].transform.position, false) && (difender.nHumanControlType == (int)Human.HUMAN_CONTROL_TYPE.PLAYER_ADJUTANT || difender.nHumanControlType == (int)Human.HUMAN_CONTROL_TYPE.AI_AUTO_ADJUTANT))
+			if(_gamePlayScene.IsBlockMask(mobList[i].transform.position, false) && (difender.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_ADJUTANT_WAVE || difender.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_DOMINATE_ADJUTANT_WAVE))
 			{
 				continue;
 			}
@@ -1222,7 +1222,7 @@ public class AdjutantWave : GameContentsBasic
 		summonMyMobs[freeSummonMyMobs].targetMinDistance = -1;
 		summonMyMobs[freeSummonMyMobs].humanMaster = master;
 
-		summonMyMobs[freeSummonMyMobs].nHumanControlType = (int)Human.HUMAN_CONTROL_TYPE.AI_AUTO_ADJUTANT;
+		summonMyMobs[freeSummonMyMobs].nHumanControlType = (int)HUMAN_CONTROL_TYPE.MYSELF_DOMINATE_ADJUTANT_WAVE;
 
 		summonMyMobs[freeSummonMyMobs].SetClan(master.GetClan());
 

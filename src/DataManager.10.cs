@@ -1,20 +1,13 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Newtonsoft.Json.Linq;
 using SimpleJSON;
 
-using Common;
-using Common.Object;
-using Common.Net;
 
-using SCV.Battle;
 
 using Hashtable = System.Collections.Hashtable;
 
 
-using P31RestKit;
-using Sample;
 
 public partial class DataManager : MonoBehaviour {
 

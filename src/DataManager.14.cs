@@ -3,7 +3,6 @@ using System;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 
-using Prime31;
 
 public partial class DataManager : MonoBehaviour
 {

@@ -2,10 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using P31;
 using UnityEngine;
-using UnityEngine.UI;
-using Holoville.HOTween;
 using Random = UnityEngine.Random;
 
 public partial class DataManager : MonoBehaviour

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Collections.Generic;
-using P31RestKit;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using UnityEngine;

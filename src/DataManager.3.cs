@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.IO;
 using System.Collections.Generic;
-using P31RestKit;
 
 public partial class DataManager : MonoBehaviour
 {

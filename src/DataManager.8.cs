@@ -4,16 +4,10 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Random = UnityEngine.Random;
-using XmlParsing;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using SimpleJSON;
-using Defines;
-using Start;
-using CarryStation;
 
 public partial class DataManager : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 using System.IO;
-using P31RestKit;
 using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography;

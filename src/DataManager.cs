@@ -2,16 +2,11 @@ using UnityEngine;
 using System.Collections;
 using System.IO;
 
-using MsgPacket;
-using KingdomOfJin;
 
 using System.Collections.Generic;
 
-using MiniJSON;
 
-using P31RestKit;
 
-using UnityEngine.UI;
 using System;
 
 public partial class DataManager : MonoBehaviour 

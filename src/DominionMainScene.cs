@@ -276,9 +276,9 @@ public class DominionMainScene : UIController
 		TouchEventHandler.onDraggingStartHandler += OnDraggingStart;
 		TouchEventHandler.onDraggingEndHandler += OnDraggingEnd;
 		TouchEventHandler.onDraggingHandler += OnDragging;
-		if (Singleton<TutorialUIManager>.ࢌ != null)
+		if (Singleton<TutorialUIManager>.Instance != null)
 		{
-			Singleton<TutorialUIManager>.ࢌ.ࡂ = this;
+			Singleton<TutorialUIManager>.Instance.ࡂ = this;
 		}
 		if (CharacterStatsObserver.iow != null)
 		{
@@ -291,9 +291,9 @@ public class DominionMainScene : UIController
 		TouchEventHandler.onDraggingStartHandler -= OnDraggingStart;
 		TouchEventHandler.onDraggingEndHandler -= OnDraggingEnd;
 		TouchEventHandler.onDraggingHandler -= OnDragging;
-		if (Singleton<TutorialUIManager>.ࢌ != null)
+		if (Singleton<TutorialUIManager>.Instance != null)
 		{
-			Singleton<TutorialUIManager>.ࢌ.ࡂ = null;
+			Singleton<TutorialUIManager>.Instance.ࡂ = null;
 		}
 		if (CharacterStatsObserver.iow != null)
 		{
@@ -406,7 +406,7 @@ public class DominionMainScene : UIController
 
 	private void UpdateTime()
 	{
-		if (Singleton<TutorialUIManager>.ࢌ.IsTutorial())
+		if (Singleton<TutorialUIManager>.Instance.IsTutorial())
 		{
 			NGUITools.SetActive(timeNextCollectTexture.gameObject, false);
 			NGUITools.SetActive(battleRecordExclamTexture.gameObject, false);
@@ -522,18 +522,18 @@ public class DominionMainScene : UIController
 		topContainer.onClickDominion += OnClickDominionMainClose;
 		topContainer.Refresh();
 		// An earlier broadcast object is destroyed before the new one is made, so only one stays.
-		if (NGUIBroadCast.fdx != null)
+		if (NGUIBroadCast.Instance != null)
 		{
-			UnityEngine.Object.Destroy(NGUIBroadCast.fdx.gameObject);
+			UnityEngine.Object.Destroy(NGUIBroadCast.Instance.gameObject);
 		}
 		NGUITools.AddChild(NGUITools.GetUIRoot(uiRewardPlace.transform).gameObject, broadCastPrefab.gameObject);
-		if (Singleton<TutorialUIManager>.ࢌ.IsTutorial(4, 5))
+		if (Singleton<TutorialUIManager>.Instance.IsTutorial(4, 5))
 		{
-			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+			Singleton<TutorialUIManager>.Instance.NextStage(null);
 		}
-		else if (Singleton<TutorialUIManager>.ࢌ.IsTutorial(10, 1))
+		else if (Singleton<TutorialUIManager>.Instance.IsTutorial(10, 1))
 		{
-			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+			Singleton<TutorialUIManager>.Instance.NextStage(null);
 		}
 		// A hide request made before the background loaded is applied here.
 		if (nextState == ENextState.HIDE_OFFICE)
@@ -550,7 +550,7 @@ public class DominionMainScene : UIController
 	/// </summary>
 	public bool OnClickBackButton(GameObject go)
 	{
-		if (Singleton<TutorialUIManager>.ࢌ.IsTutorial())
+		if (Singleton<TutorialUIManager>.Instance.IsTutorial())
 		{
 			return false;
 		}
@@ -668,7 +668,7 @@ public class DominionMainScene : UIController
 	/// </summary>
 	private void OnDragging(TouchEventHandler.DragInfo dragInfo)
 	{
-		if (Singleton<TutorialUIManager>.ࢌ.IsTutorial() || !isPressedUICollider)
+		if (Singleton<TutorialUIManager>.Instance.IsTutorial() || !isPressedUICollider)
 		{
 			return;
 		}
@@ -1114,7 +1114,7 @@ public class DominionMainScene : UIController
 	{
 		dominion = dominionInfo;
 		// Tutorial 4-4/4-5 shows zero values and hides the widgets, and skips all server requests.
-		if (Singleton<TutorialUIManager>.ࢌ.IsTutorial(4, 4) || Singleton<TutorialUIManager>.ࢌ.IsTutorial(4, 5))
+		if (Singleton<TutorialUIManager>.Instance.IsTutorial(4, 4) || Singleton<TutorialUIManager>.Instance.IsTutorial(4, 5))
 		{
 			stDominionLandData landData;
 			if (DataManager.GetDominionLandData(dominion.brk, out landData))
@@ -1156,7 +1156,7 @@ public class DominionMainScene : UIController
 		lootedGoldLabel.text = DataManager.TEXT("Looted Gold") + " : " + string.Format("{0:n0}", dominion.brr);
 		nationalPower.text = DataManager.TEXT("National Power") + " : " + (int)(DataManager.GetDominionAbilityRate() * 100f) + "%";
 		// Tutorial 10 steps 1, 10 and 13 show only office names and do not start the load chain.
-		if (Singleton<TutorialUIManager>.ࢌ.IsTutorial(10, 1) || Singleton<TutorialUIManager>.ࢌ.IsTutorial(10, 10) || Singleton<TutorialUIManager>.ࢌ.IsTutorial(10, 13))
+		if (Singleton<TutorialUIManager>.Instance.IsTutorial(10, 1) || Singleton<TutorialUIManager>.Instance.IsTutorial(10, 10) || Singleton<TutorialUIManager>.Instance.IsTutorial(10, 13))
 		{
 			RefreshAdjutantSlot();
 			for (int k = 0; k < tutorialDisappearWidget2.Length; k++)
@@ -1258,16 +1258,16 @@ public class DominionMainScene : UIController
 		{
 			battleRecordExclamTexture.gameObject.SetActive(true);
 			DataManager.cjb.SetString(recordCountKey, battleRecordList.Count.ToString());
-			DataManager.cjb.SetString(recordFinalNameKey, lastRecord.ࢩ);
+			DataManager.cjb.SetString(recordFinalNameKey, lastRecord.nickname);
 		}
-		else if (lastRecord.ࢩ.Equals(DataManager.cjb.GetString(recordFinalNameKey)))
+		else if (lastRecord.nickname.Equals(DataManager.cjb.GetString(recordFinalNameKey)))
 		{
 			battleRecordExclamTexture.gameObject.SetActive(false);
 		}
 		else
 		{
 			battleRecordExclamTexture.gameObject.SetActive(true);
-			DataManager.cjb.SetString(recordFinalNameKey, lastRecord.ࢩ);
+			DataManager.cjb.SetString(recordFinalNameKey, lastRecord.nickname);
 		}
 	}
 
@@ -3190,61 +3190,61 @@ public class DominionMainScene : UIController
 						NGUIBattleRecordItemData recordData = new NGUIBattleRecordItemData();
 						if (recordNode["attacker"] != null)
 						{
-							recordData.fdt = (string)recordNode["attacker"];
+							recordData.attacker = (string)recordNode["attacker"];
 						}
 						if (recordNode["victim"] != null)
 						{
-							recordData.ࡴ = (string)recordNode["victim"];
+							recordData.victim = (string)recordNode["victim"];
 						}
 						if (recordNode["nickname"] != null)
 						{
-							recordData.ࢩ = (string)recordNode["nickname"];
+							recordData.nickname = (string)recordNode["nickname"];
 						}
 						if (recordNode["dominionId"] != null)
 						{
-							recordData.ࡅ = (string)recordNode["dominionId"];
+							recordData.dominionId = (string)recordNode["dominionId"];
 						}
 						if (recordNode["dominionIndex"] != null)
 						{
-							recordData.ࡶ = recordNode["dominionIndex"].AsInt;
+							recordData.dominionIndex = recordNode["dominionIndex"].AsInt;
 						}
 						if (recordNode["lostMoney"] != null)
 						{
-							recordData.ࡋ = recordNode["lostMoney"].AsInt;
+							recordData.lostMoney = recordNode["lostMoney"].AsInt;
 						}
 						if (recordNode["revenge"] != null)
 						{
-							recordData.fdu = recordNode["revenge"].AsInt;
+							recordData.revenge = recordNode["revenge"].AsInt;
 						}
 						if (recordNode["time"] != null)
 						{
-							recordData.ࠉ = DateTime.Parse((string)recordNode["time"]);
+							recordData.time = DateTime.Parse((string)recordNode["time"]);
 						}
 						if (recordNode["_id"] != null)
 						{
-							recordData.fds = (string)recordNode["_id"];
+							recordData.uid = (string)recordNode["_id"];
 						}
 						if (recordNode["targetLand"] != null)
 						{
-							recordData.ࡇ = recordNode["targetLand"].AsInt;
+							recordData.targetLand = recordNode["targetLand"].AsInt;
 						}
 						if (recordNode["lostLand"] != null)
 						{
-							recordData.ࢀ = recordNode["lostLand"].AsInt;
+							recordData.lostLand = recordNode["lostLand"].AsInt;
 						}
 						if (recordNode["accountLevel"] != null)
 						{
-							recordData.fdv = recordNode["accountLevel"].AsInt;
+							recordData.accountLevel = recordNode["accountLevel"].AsInt;
 						}
 						if (recordNode["invasionIndex"] != null)
 						{
-							recordData.ࡵ = recordNode["invasionIndex"].AsInt;
+							recordData.invasionIndex = recordNode["invasionIndex"].AsInt;
 						}
 						if (recordNode["result"] != null)
 						{
-							recordData.fdw = recordNode["result"].AsInt;
+							recordData.result = recordNode["result"].AsInt;
 						}
-						DataManager.GetDominionData(recordData.ࡶ, out recordData.ࣃ);
+						DataManager.GetDominionData(recordData.dominionIndex, out recordData.dominionData);
 						battleRecordList.Add(recordData);
 					}
 				}
@@ -3254,7 +3254,7 @@ public class DominionMainScene : UIController
 				if (isFirstLoad)
 				{
 					NGUIBattleRecordItemData lastRecord = (NGUIBattleRecordItemData)battleRecordList[battleRecordList.Count - 1];
-					DataManager.cjb.SetString(recordFinalNameKey, lastRecord.ࢩ);
+					DataManager.cjb.SetString(recordFinalNameKey, lastRecord.nickname);
 					// First-load chain: the attack log is followed by the quest list, and
 					// QuestListCallback sets isFirstLoad to false.
 					MainController.ࡳ.SCV_ReqQuestList(dominion.brj, QuestListCallback);
@@ -3472,7 +3472,7 @@ public class DominionMainScene : UIController
 		// either way, so the same time is not offered again.
 		if (DataManager.cja.bxr == 0)
 		{
-			Singleton<NotificationManager>.ࢌ.ScheduleLocalNotification(pushId, text2, title, message, time, string.Empty);
+			Singleton<NotificationManager>.Instance.ScheduleLocalNotification(pushId, text2, title, message, time, string.Empty);
 		}
 		DataManager.cjb.SetInt("TaxCheckPushLastID", pushId);
 		DataManager.cjb.SetString(text, taxCheckTime.ToLocalTime().ToString());

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 using SimpleJSON;
 using System.Linq;
 using Object = UnityEngine.Object;

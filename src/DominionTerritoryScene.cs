@@ -188,7 +188,7 @@ public class DominionTerritoryScene : UIController
 
 	void LoadBG()
 	{
-		loadingUI = (LoadingUI)GameObject.Instantiate( MainController.instance.uiScenePrefab[ (int)E_UI.eUI_LOADING ],
+		loadingUI = (LoadingUI)GameObject.Instantiate( MainController.instance.uiScenePrefab[ (int)E_SCENE.eSCENE_LOADING ],
 														new Vector3( 0f, 0f, 0f ),
 														Quaternion.identity );
 
@@ -291,9 +291,9 @@ public class DominionTerritoryScene : UIController
 		topContainer.onClickDominion += OnClickDominionTerritoryClose;
 		topContainer.Refresh();
 		
-		if( NGUIBroadCast.instance != null )
+		if( NGUIBroadCast.Instance != null )
 		{
-			GameObject.Destroy( NGUIBroadCast.instance.gameObject );
+			GameObject.Destroy( NGUIBroadCast.Instance.gameObject );
 		}
 		
 		NGUITools.AddChild( NGUITools.GetUIRoot(), NewAdjutantNotifyResource.gameObject );		// 'New' !! Notify

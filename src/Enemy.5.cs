@@ -66,7 +66,7 @@ public partial class Enemy : Human
             Human[] array = null;
             // A wave unit on the player's own side attacks the opposing list. Any other wave unit
             // attacks the player's list.
-            if (this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_ADJUTANT_WAVE || this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_DOMINATE_ADJUTANT_WAVE)
+            if (this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_ADJUTANT_WAVE || this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_DOMINATE_ADJUTANT_WAVE)
             {
                 array = gamePlayScene.m_AdjutantWave.GetTargetList();
             }
@@ -265,7 +265,7 @@ public partial class Enemy : Human
             Human[] array = null;
             // A player-side guild unit attacks the target list. Every other unit attacks the
             // player's list.
-            if (this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_JENA_ADJUTANT_GUILD || this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_JENA_DOMINATE_ADJUTANT_GUILD)
+            if (this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_JENA_ADJUTANT_GUILD || this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_JENA_DOMINATE_ADJUTANT_GUILD)
             {
                 array = gamePlayScene.m_AdjGuild.GetTargetList();
             }
@@ -395,27 +395,27 @@ public partial class Enemy : Human
     /// </summary>
     public void HitForward(int a_skillID = 0)
     {
-        if (this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_NETWORK || this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_NETWORK_MOB)
+        if (this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_NETWORK || this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_NETWORK_MOB)
         {
             this.HitForwardNetwork(a_skillID);
             return;
         }
-        if (this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_COMPETITION || this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_COMPETITION_MOB)
+        if (this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_COMPETITION || this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_COMPETITION_MOB)
         {
             this.HitForwardDominion(a_skillID);
             return;
         }
-        if (this.nHumanControlType >= HUMAN_CONTROL_TYPE.MYSELF_JENA_ADJUTANT_BATTLE && this.nHumanControlType <= HUMAN_CONTROL_TYPE.MYSELF_JONA_DOMINATE_ADJUTANT_BATTLE)
+        if (this.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.MYSELF_JENA_ADJUTANT_BATTLE && this.nHumanControlType <= (int)HUMAN_CONTROL_TYPE.MYSELF_JONA_DOMINATE_ADJUTANT_BATTLE)
         {
             this.HitForwardAdjutantBattle(a_skillID);
             return;
         }
-        if (this.nHumanControlType >= HUMAN_CONTROL_TYPE.MYSELF_ADJUTANT_WAVE && this.nHumanControlType <= HUMAN_CONTROL_TYPE.COMPUTER_ADJUTANT_WAVE)
+        if (this.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.MYSELF_ADJUTANT_WAVE && this.nHumanControlType <= (int)HUMAN_CONTROL_TYPE.COMPUTER_ADJUTANT_WAVE)
         {
             this.HitForwardAdjutantWave(a_skillID);
             return;
         }
-        if (this.nHumanControlType >= HUMAN_CONTROL_TYPE.MYSELF_JENA_ADJUTANT_GUILD && this.nHumanControlType <= HUMAN_CONTROL_TYPE.COMPUTER_JONA_DOMINATE_ADJUTANT_GUILD)
+        if (this.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.MYSELF_JENA_ADJUTANT_GUILD && this.nHumanControlType <= (int)HUMAN_CONTROL_TYPE.COMPUTER_JONA_DOMINATE_ADJUTANT_GUILD)
         {
             this.HitForwardGuildWar(a_skillID);
             return;
@@ -763,7 +763,7 @@ public partial class Enemy : Human
         }
         string text = "A_" + num.ToString();
         // A networked mob reports M_ plus its own mob slot instead.
-        if (this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_NETWORK_MOB)
+        if (this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_NETWORK_MOB)
         {
             text = "M_" + gamePlayScene.m_CNetwork.GetMyMobSlot(this);
         }
@@ -899,7 +899,7 @@ public partial class Enemy : Human
         // mob units.
         if (flag)
         {
-            if (this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_NETWORK || this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_NETWORK_MOB)
+            if (this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_NETWORK || this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_NETWORK_MOB)
             {
                 MainController.Instance.SendPVP(text2);
             }
@@ -1101,11 +1101,11 @@ public partial class Enemy : Human
         int num2 = 0;
         Human[] array = null;
         // Jena control types attack the target list, and Jona types attack the player's list.
-        if (this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_JENA_ADJUTANT_BATTLE || this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_JENA_DOMINATE_ADJUTANT_BATTLE)
+        if (this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_JENA_ADJUTANT_BATTLE || this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_JENA_DOMINATE_ADJUTANT_BATTLE)
         {
             array = gamePlayScene.m_AdjBattle.GetTargetList();
         }
-        else if (this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_JONA_ADJUTANT_BATTLE || this.nHumanControlType == HUMAN_CONTROL_TYPE.MYSELF_JONA_DOMINATE_ADJUTANT_BATTLE)
+        else if (this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_JONA_ADJUTANT_BATTLE || this.nHumanControlType == (int)HUMAN_CONTROL_TYPE.MYSELF_JONA_DOMINATE_ADJUTANT_BATTLE)
         {
             array = gamePlayScene.m_AdjBattle.GetMyList();
         }

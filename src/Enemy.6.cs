@@ -30,7 +30,7 @@ public partial class Enemy : Human {
 		
 		// Wave AI and real adjutants strike the target side. The other wave types strike the "my"
 		// side.
-		if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE || nHumanControlType == HUMAN_CONTROL.eHCT_USER_REAL_ADJUTANT) {
+		if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE || nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_REAL_ADJUTANT) {
 			psArr = psSce.ࣆ.GetTargetList();
 		}
 		else {
@@ -130,7 +130,7 @@ public partial class Enemy : Human {
 		
 		// Guild war attackers strike the target list. The defense types in the same range strike
 		// the "my" list.
-		if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_GUILD_WAR_ATTACK || nHumanControlType == HUMAN_CONTROL.eHCT_USER_GUILD_WAR_ATTACK_ADJUTANT) {
+		if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_GUILD_WAR_ATTACK || nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_GUILD_WAR_ATTACK_ADJUTANT) {
 			psArr = psSce.dhe.GetTargetList();
 		}
 		else {
@@ -192,23 +192,23 @@ public partial class Enemy : Human {
 	{
 		// Order matters. Network and dominion/raid types are matched by exact value before the
 		// range checks. Types outside every range fall through to the code below.
-		if ( nHumanControlType == HUMAN_CONTROL.eHCT_USER_NETWORK || nHumanControlType == HUMAN_CONTROL.eHCT_AI_NETWORK ) {
+		if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_NETWORK || nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_NETWORK ) {
 			HitCircleNetwork (fRadius, nAddSkillID);
 			return;
 		}
-		else if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_REV_DOMINION || nHumanControlType == HUMAN_CONTROL.eHCT_AI_RAID) {
+		else if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_REV_DOMINION || nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_RAID) {
 			HitCircleDominion ( fRadius, nAddSkillID ) ;
 			return ;
 		}
-		else if ( nHumanControlType >= HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ && nHumanControlType <= HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
+		else if ( nHumanControlType >= (int)HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ && nHumanControlType <= (int)HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
 			HitCircleAdjutantBattle(fRadius, nAddSkillID);
 			return;
 		}
-		else if ( nHumanControlType >= HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE && nHumanControlType <= HUMAN_CONTROL.eHCT_USER_WAVE_ADJUTANT ) {
+		else if ( nHumanControlType >= (int)HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE && nHumanControlType <= (int)HUMAN_CONTROL.eHCT_USER_WAVE_ADJUTANT ) {
 			HitCircleAdjutantWave(fRadius, nAddSkillID);
 			return;
 		}
-		else if ( nHumanControlType >= HUMAN_CONTROL.eHCT_AI_GUILD_WAR_ATTACK && nHumanControlType <= HUMAN_CONTROL.eHCT_USER_GUILD_WAR_DEFENSE_ADJUTANT ) {
+		else if ( nHumanControlType >= (int)HUMAN_CONTROL.eHCT_AI_GUILD_WAR_ATTACK && nHumanControlType <= (int)HUMAN_CONTROL.eHCT_USER_GUILD_WAR_DEFENSE_ADJUTANT ) {
 			HitCircleGuildWar(fRadius, nAddSkillID);
 			return;
 		}
@@ -393,7 +393,7 @@ public partial class Enemy : Human {
 			masterType += 3;
 		string users = "A_"+masterType;
 		
-		if(nHumanControlType == HUMAN_CONTROL.eHCT_AI_NETWORK )
+		if(nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_NETWORK )
 			users = "M_"+ psSce.dhc.GetMyMobSlot(this);
 	
 		
@@ -505,7 +505,7 @@ public partial class Enemy : Human {
 	
 		// Nothing is sent when no target was hit, so a miss produces no message.
 		if(bhit) {
-			if(nHumanControlType == HUMAN_CONTROL.eHCT_USER_NETWORK|| nHumanControlType == HUMAN_CONTROL.eHCT_AI_NETWORK)
+			if(nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_NETWORK|| nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_NETWORK)
 				MainController.ࢳ.SendPVP(send);
 		}
 	} // void HitAllNetwork
@@ -634,16 +634,16 @@ public partial class Enemy : Human {
 		// The list is chosen by exact control type. Limited adjutants strike targets, special ones
 		// strike the "my" list, and the wave types are handled the same way as in the wave circle
 		// hit.
-		if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ || nHumanControlType == HUMAN_CONTROL.eHCT_USER_LIMITED_ADJUTANT ) {
+		if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ || nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_LIMITED_ADJUTANT ) {
 			psArr = psSce.ࡾ.GetTargetList();
 		}
-		else if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_SPECIAL_ADJ || nHumanControlType == HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
+		else if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_SPECIAL_ADJ || nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
 			psArr = psSce.ࡾ.GetMyList();
 		}
-		else if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE || nHumanControlType == HUMAN_CONTROL.eHCT_USER_REAL_ADJUTANT) {
+		else if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE || nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_REAL_ADJUTANT) {
 			psArr = psSce.ࣆ.GetTargetList();
 		}
-		else if ( nHumanControlType == HUMAN_CONTROL.eHCT_USER_WAVE_ADJUTANT ) {
+		else if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_WAVE_ADJUTANT ) {
 			psArr = psSce.ࣆ.GetMyList();
 		}
 		
@@ -688,15 +688,15 @@ public partial class Enemy : Human {
 	{
 		// Unlike HitCircle, there is no wave or guild-war branch. Those types fall through to the
 		// general code below.
-		if ( nHumanControlType == HUMAN_CONTROL.eHCT_USER_NETWORK || nHumanControlType == HUMAN_CONTROL.eHCT_AI_NETWORK ) {
+		if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_NETWORK || nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_NETWORK ) {
 			HitAllNetwork (fRadius, nAddSkillID);
 			return;
 		}
-		else if ( nHumanControlType == HUMAN_CONTROL.eHCT_AI_REV_DOMINION || nHumanControlType == HUMAN_CONTROL.eHCT_AI_RAID) {
+		else if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_REV_DOMINION || nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_RAID) {
 			HitAllDominion ( fRadius, nAddSkillID ) ;
 			return ;
 		}
-		else if ( nHumanControlType >= HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ && nHumanControlType <= HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
+		else if ( nHumanControlType >= (int)HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ && nHumanControlType <= (int)HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
 			HitAllAdjutantBattle(fRadius, nAddSkillID);
 			return;
 		}

@@ -952,7 +952,7 @@ public partial class Enemy : Human
                 }
             }
 
-			NetworkMatch maker = MainController.Get_NetworkMatch();
+			DataManager maker = MainController.dataMgr;
 
 			// The dash end point and facing go to the other players so they replay it with
 			// SetSkillMovementNetwork.

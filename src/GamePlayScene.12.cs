@@ -60,17 +60,17 @@ public partial class GamePlayScene : UIController
 		nguiWidget.guildWarUI.unitScrollView.Clear();
 		List<object> list = new List<object>();
 		List<NGUIGuildWarBattleUnitData> list2 = new List<NGUIGuildWarBattleUnitData>();
-		// Units in slot 0 or with a positive nDeadTime are marked open and collected in list2 so
+		// Units in slot 0 or with a positive nDeadTime are marked dead and collected in list2 so
 		// they are appended after every other unit; input order is otherwise kept within each
 		// group.
 		for (int i = 0; i < arrayAdjutant.Length; i++)
 		{
 			NGUIGuildWarBattleUnitData nguiguildWarBattleUnitData = new NGUIGuildWarBattleUnitData();
-			nguiguildWarBattleUnitData.AdjutantData = arrayAdjutant[i];
-			nguiguildWarBattleUnitData.onClickCallback = new NGUIGuildWarBattleUnitData.OnClickUnitCallback(this.OnClickUnit);
+			nguiguildWarBattleUnitData.m_pSoldierInfo = arrayAdjutant[i];
+			nguiguildWarBattleUnitData.mOnClickUnitCallback = new NGUIGuildWarBattleUnitData.OnClickUnitCallback(this.OnClickUnit);
 			if (arrayAdjutant[i].ADJUTANT_SLOT == 0 || arrayAdjutant[i].nDeadTime > 0L)
 			{
-				nguiguildWarBattleUnitData.isOpen = true;
+				nguiguildWarBattleUnitData.m_bIsDied = true;
 				list2.Add(nguiguildWarBattleUnitData);
 			}
 			else
@@ -127,7 +127,7 @@ public partial class GamePlayScene : UIController
 	{
 		if (this.guildWarBattle != null)
 		{
-			this.guildWarBattle.OnSummonMyAdjutant(UnitData.AdjutantData);
+			this.guildWarBattle.OnSummonMyAdjutant(UnitData.m_pSoldierInfo);
 		}
 	}
 
@@ -217,12 +217,12 @@ public partial class GamePlayScene : UIController
 		foreach (object obj in dataList)
 		{
 			NGUIGuildWarBattleUnitData nguiguildWarBattleUnitData = (NGUIGuildWarBattleUnitData)obj;
-			if (nguiguildWarBattleUnitData != null && !string.IsNullOrEmpty(nguiguildWarBattleUnitData.AdjutantData.UserAdjutantId))
+			if (nguiguildWarBattleUnitData != null && !string.IsNullOrEmpty(nguiguildWarBattleUnitData.m_pSoldierInfo.UserAdjutantId))
 			{
 				// Dictionary.Add throws on a repeated key, so two entries with the same
 				// UserAdjutantId would abort the loop before isDataInitialized is set. Entries
 				// with an empty id are left out of the map.
-				this.nguiWidget.guildWarUI.guildWarUnitItemsMap.Add(nguiguildWarBattleUnitData.AdjutantData.UserAdjutantId, nguiguildWarBattleUnitData);
+				this.nguiWidget.guildWarUI.guildWarUnitItemsMap.Add(nguiguildWarBattleUnitData.m_pSoldierInfo.UserAdjutantId, nguiguildWarBattleUnitData);
 			}
 		}
 		this.nguiWidget.guildWarUI.isDataInitialized = true;

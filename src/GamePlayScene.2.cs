@@ -546,8 +546,8 @@ public partial class GamePlayScene : UIController
 		
 		// Only one broadcast object is kept alive. The old static instance is destroyed before the
 		// local one is attached to the UI root.
-		if (NGUIBroadCast.m_cBroadCast != null) {
-			Destroy(NGUIBroadCast.m_cBroadCast.gameObject);
+		if (NGUIBroadCast.Instance != null) {
+			Destroy(NGUIBroadCast.Instance.gameObject);
 		}
 		NGUITools.AddChild(NGUITools.GetUIRoot(), m_cBroadCast.gameObject);
 

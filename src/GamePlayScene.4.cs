@@ -1,7 +1,5 @@
 using System;
-using Define;
 
-using P31RestKit;
 
 public partial class GamePlayScene : UIController
 {

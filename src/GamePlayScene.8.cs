@@ -28,12 +28,12 @@ public partial class GamePlayScene : UIController
 					DataManager.DebugLog( "<color=red>ScenarioResultCallback : Server Error</color>" );
 					
 					//튜토리얼인 경우
-					if( NGUI_TutorialManager.IsInstance()	&&
-					   NGUI_TutorialManager.Instance.IsTutorial(TUTORIAL_PROGRESS.TUTORIAL_GAME_RESULT_STEP) == true )
+					if( TutorialUIManager.IsInstance()	&&
+					   TutorialUIManager.Instance.IsTutorial(TutorialStageDataTable.TUTORIAL_ID.FIRST_BATTLE, TutorialStageDataTable.FIRST_BATTLE_STAGE.GAME_RESULT) == true )
 					{
 						NGUITools.SetActive(m_kUIWidget.EffectPanel.gameObject, false);
 						NGUIWaitScreen.End();
-						NGUI_TutorialManager.Instance.TutorialNetworkError03(-1);
+						TutorialUIManager.Instance.TutorialNetworkError03(-1);
 					}
 					else
 					{
@@ -62,12 +62,12 @@ public partial class GamePlayScene : UIController
 				else {
 					DataManager.DebugLogError("Error ScenarioResultCallback");
 					//튜토리얼인 경우
-					if( NGUI_TutorialManager.IsInstance()	&&
-					   NGUI_TutorialManager.Instance.IsTutorial(TUTORIAL_PROGRESS.TUTORIAL_GAME_RESULT_STEP) == true )
+					if( TutorialUIManager.IsInstance()	&&
+					   TutorialUIManager.Instance.IsTutorial(TutorialStageDataTable.TUTORIAL_ID.FIRST_BATTLE, TutorialStageDataTable.FIRST_BATTLE_STAGE.GAME_RESULT) == true )
 					{
 						NGUITools.SetActive(m_kUIWidget.EffectPanel.gameObject, false);
 						NGUIWaitScreen.End();
-						NGUI_TutorialManager.Instance.TutorialNetworkError03((int)E_ERROR_TYPE.TUTORIAL_PVP_DATA_ERROR);
+						TutorialUIManager.Instance.TutorialNetworkError03((int)E_ERROR_TYPE.TUTORIAL_PVP_DATA_ERROR);
 						return;
 					}
 				}
@@ -351,8 +351,8 @@ public partial class GamePlayScene : UIController
 					if(m_eResultState == EResultState.WIN)
 					{
 						//튜토리얼인 경우
-						if(NGUI_TutorialManager.IsInstance()	&&
-						   NGUI_TutorialManager.Instance.IsTutorial(TUTORIAL_PROGRESS.TUTORIAL_GAME_RESULT_STEP) == true )
+						if(TutorialUIManager.IsInstance()	&&
+						   TutorialUIManager.Instance.IsTutorial(TutorialStageDataTable.TUTORIAL_ID.FIRST_BATTLE, TutorialStageDataTable.FIRST_BATTLE_STAGE.GAME_RESULT) == true )
 						{
 							// In the tutorial the result characters are moved under
 							// m_kResultKuzan, which is then detached from its parent so it stays
@@ -362,7 +362,7 @@ public partial class GamePlayScene : UIController
 							
 							m_kResultKuzan.transform.parent = null;
 
-							NGUI_TutorialManager.Instance.Delay(2.0f, new EventDelegate.Callback(NGUI_TutorialManager.Instance.TutorialFinished03_Delay));
+							TutorialUIManager.Instance.Delay(2.0f, new EventDelegate.Callback(TutorialUIManager.Instance.TutorialFinished03_Delay));
 
 
 							//GameboxResult 연출 스킵후 결과창 보여야한다.
@@ -397,12 +397,12 @@ public partial class GamePlayScene : UIController
 				else if (eError == E_ERROR_TYPE.FAILED_SAVE_STAGE_REWARD || eError == E_ERROR_TYPE.NO_STAGE_INFO)
 				{
 					//튜토리얼인 경우
-					if( NGUI_TutorialManager.IsInstance()	&&
-					   NGUI_TutorialManager.Instance.IsTutorial(TUTORIAL_PROGRESS.TUTORIAL_GAME_RESULT_STEP) == true )
+					if( TutorialUIManager.IsInstance()	&&
+					   TutorialUIManager.Instance.IsTutorial(TutorialStageDataTable.TUTORIAL_ID.FIRST_BATTLE, TutorialStageDataTable.FIRST_BATTLE_STAGE.GAME_RESULT) == true )
 					{
 						NGUITools.SetActive(m_kUIWidget.EffectPanel.gameObject, false);
 						NGUIWaitScreen.End();
-						NGUI_TutorialManager.Instance.TutorialNetworkError03((int)eError);
+						TutorialUIManager.Instance.TutorialNetworkError03((int)eError);
 					}
 					else
 					{
@@ -426,8 +426,8 @@ public partial class GamePlayScene : UIController
 				else  // 기타 Error
 				{			
 					//튜토리얼인 경우
-					if( NGUI_TutorialManager.IsInstance()	&&
-					   NGUI_TutorialManager.Instance.IsTutorial(TUTORIAL_PROGRESS.TUTORIAL_GAME_RESULT_STEP) == true )
+					if( TutorialUIManager.IsInstance()	&&
+					   TutorialUIManager.Instance.IsTutorial(TutorialStageDataTable.TUTORIAL_ID.FIRST_BATTLE, TutorialStageDataTable.FIRST_BATTLE_STAGE.GAME_RESULT) == true )
 					{
 						if(m_kUIWidget.EffectPanel != null)
 						{
@@ -435,7 +435,7 @@ public partial class GamePlayScene : UIController
 						}
 
 						NGUIWaitScreen.End();
-						NGUI_TutorialManager.Instance.TutorialNetworkError03((int)eError);
+						TutorialUIManager.Instance.TutorialNetworkError03((int)eError);
 					}
 					else
 					{
@@ -470,12 +470,12 @@ public partial class GamePlayScene : UIController
 				DataManager.DebugLog( "ScenarioResultCallback : Error" );
 
 				//튜토리얼인 경우
-				if( NGUI_TutorialManager.IsInstance()	&&
-				   NGUI_TutorialManager.Instance.IsTutorial(TUTORIAL_PROGRESS.TUTORIAL_GAME_RESULT_STEP) == true )
+				if( TutorialUIManager.IsInstance()	&&
+				   TutorialUIManager.Instance.IsTutorial(TutorialStageDataTable.TUTORIAL_ID.FIRST_BATTLE, TutorialStageDataTable.FIRST_BATTLE_STAGE.GAME_RESULT) == true )
 				{
 					NGUITools.SetActive(m_kUIWidget.EffectPanel.gameObject, false);
 					NGUIWaitScreen.End();
-					NGUI_TutorialManager.Instance.TutorialNetworkError03((int)E_ERROR_TYPE.TUTORIAL_PVP_DATA_ERROR);
+					TutorialUIManager.Instance.TutorialNetworkError03((int)E_ERROR_TYPE.TUTORIAL_PVP_DATA_ERROR);
 				}
 				else
 				{

@@ -1,12 +1,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Facebook.Unity;
-using Holoville.HOTween;
-using PathologicalGames;
-using PG_OCC;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using TeamLibrary;
 using UnityEngine;
 
 public partial class GamePlayScene : UIController

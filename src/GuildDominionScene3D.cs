@@ -2161,11 +2161,11 @@ public class GuildDominionScene3D : UIController
             topContainer.onClickHome = OnClickHomeButton;
         }
 
-        if (NGUIBroadCast.instance != null)
+        if (NGUIBroadCast.Instance != null)
         {
             // Any existing broadcast instance is destroyed before a new one is added, so only one
             // exists.
-            Destroy(NGUIBroadCast.instance.gameObject);
+            Destroy(NGUIBroadCast.Instance.gameObject);
         }
 
         NGUITools.AddChild(NGUITools.GetUIRoot(), m_nguiWidget.broadCastPrefab.gameObject);

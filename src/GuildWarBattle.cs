@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameDataEnum;
 using SimpleJSON;
 
 // 군단전-쟁탈 전투
@@ -402,7 +401,7 @@ public class GuildWarBattle : GameContentsBasic
             dcw.dez = myMountPlayer;
             myMountPlayer.nHumanControlType = 23;
             myMountPlayer.name = "mountPlayerMine";
-            myMountPlayer.SetClan(GameDataEnum.E_CALN.eCL_PLAYER);
+            myMountPlayer.SetClan(E_CALN.eCL_PLAYER);
             myMountPlayer.SetATT((int)character.ࡪ);
             myMountPlayer.SetDEF((int)character.ࠨ);
             myMountPlayer.SetHP((int)character.ࢩ);
@@ -428,7 +427,7 @@ public class GuildWarBattle : GameContentsBasic
             dcw.InitPlayer(character, out otherMountPlayer, 0);
             otherMountPlayer.nHumanControlType = 26;
             otherMountPlayer.name = "mountPlayerAdversary";
-            otherMountPlayer.SetClan(GameDataEnum.E_CALN.eCL_ENEMY);
+            otherMountPlayer.SetClan(E_CALN.eCL_ENEMY);
             otherMountPlayer.SetATT((int)character.ࡪ);
             otherMountPlayer.SetDEF((int)character.ࠨ);
             otherMountPlayer.SetHP((int)character.ࢩ);
@@ -461,7 +460,7 @@ public class GuildWarBattle : GameContentsBasic
             dcw.InitPlayer(character, out myLeaders[myTroopsIndex], 0);
             myLeaders[myTroopsIndex].nHumanControlType = 23;
             myLeaders[myTroopsIndex].name = "playerMine"+myTroopsIndex;
-            myLeaders[myTroopsIndex].SetClan(GameDataEnum.E_CALN.eCL_PLAYER);
+            myLeaders[myTroopsIndex].SetClan(E_CALN.eCL_PLAYER);
             myLeaders[myTroopsIndex].hkt = true;
             myLeaders[myTroopsIndex].SetATT((int)character.ࡪ);
             myLeaders[myTroopsIndex].SetDEF((int)character.ࠨ);
@@ -503,7 +502,7 @@ public class GuildWarBattle : GameContentsBasic
             dcw.InitPlayer(character, out otherLeaders[otherTroopsIndex], 0);
             otherLeaders[otherTroopsIndex].nHumanControlType = 26;
             otherLeaders[otherTroopsIndex].name = "playerAdversary"+otherTroopsIndex;
-            otherLeaders[otherTroopsIndex].SetClan(GameDataEnum.E_CALN.eCL_ENEMY);
+            otherLeaders[otherTroopsIndex].SetClan(E_CALN.eCL_ENEMY);
             otherLeaders[otherTroopsIndex].hkt = true;
             otherLeaders[otherTroopsIndex].SetATT((int)character.ࡪ);
             otherLeaders[otherTroopsIndex].SetDEF((int)character.ࠨ);
@@ -548,7 +547,7 @@ public class GuildWarBattle : GameContentsBasic
         myAdjutants[slot].czd = 2000f;
         myAdjutants[slot].transform.position = myAdjutantPositions[slot];
         myAdjutants[slot].transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-        myAdjutants[slot].SetClan(GameDataEnum.E_CALN.eCL_PLAYER);
+        myAdjutants[slot].SetClan(E_CALN.eCL_PLAYER);
         myAdjutants[slot].colRim = Color.cyan;
 
         stAdjutant adjutantData;
@@ -753,7 +752,7 @@ public class GuildWarBattle : GameContentsBasic
         otherAdjutants[slot].czd = 2000f;
         otherAdjutants[slot].transform.position = otherAdjutantPositions[slot];
         otherAdjutants[slot].transform.rotation = Quaternion.Euler(0f, -90f, 0f);
-        otherAdjutants[slot].SetClan(GameDataEnum.E_CALN.eCL_ENEMY);
+        otherAdjutants[slot].SetClan(E_CALN.eCL_ENEMY);
         otherAdjutants[slot].colRim = Color.red;
 
         stAdjutant adjutantData = adjutant.GetAdjutant();

@@ -38,7 +38,7 @@ public class ItemDrop : MonoBehaviour
 		if ( strSound != null && strSound.Length > 0 )
 		{
 			DataManager.DebugLog("Sound : " + strSound);
-			Sound2D sound2D = MainController.instance.PlaySoundInResource(strSound, 1f);
+			MainController.soundManager.PlaySoundInResource(strSound, 1f);
 		}
 
 		for ( int i = 0; i < partFX.Length; i++ )

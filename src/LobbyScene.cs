@@ -403,9 +403,9 @@ public class LobbyScene : UIController
 			LoadScene();
 		}
 
-		if (NGUIBroadCast.instance != null)
+		if (NGUIBroadCast.Instance != null)
 		{
-			Destroy(NGUIBroadCast.instance.gameObject);
+			Destroy(NGUIBroadCast.Instance.gameObject);
 		}
 		NGUITools.AddChild(NGUITools.GetUIRoot(), broadCastPrefab.gameObject);
 		
@@ -943,9 +943,9 @@ public class LobbyScene : UIController
 			}
 		}
 
-		if (NGUIBroadCast.instance != null)
+		if (NGUIBroadCast.Instance != null)
 		{
-			NGUIBroadCast.instance.ShowCompletedMission();
+			NGUIBroadCast.Instance.ShowCompletedMission();
 		}
 
 		Resources.UnloadUnusedAssets();

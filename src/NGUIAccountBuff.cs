@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Masterpiece;
 
 public class NGUIAccountBuff : MonoBehaviour
 {

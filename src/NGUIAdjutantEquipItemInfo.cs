@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Cute;
-using P31;
 
 public class NGUIAdjutantEquipItemInfo : MonoBehaviour
 {

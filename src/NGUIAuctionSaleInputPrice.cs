@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using ClientDataTable;
 
 /// <summary>
 /// Price-entry popup. The value is clamped to the range passed to SetInfo, and holding plus or

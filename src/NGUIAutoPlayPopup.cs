@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ClientDataTable;
 
 /// <summary>
 /// Popup that sets how many stage battles to auto-replay, between the AutoMin table value and the

@@ -672,6 +672,7 @@ public class NGUIChat : MonoBehaviour
 
 	public enum EChatType
 	{
+		NONE = -1,
 		CHAT_COMMON = 0,
 		CHAT_GUILD = 1,
 	}

@@ -4,9 +4,6 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Collections.ObjectModel; // Collection
 
-using P31RestKit;
-using Battlehub.Utilities;
-using ExitGames.Client.Photon;
 using SimpleJSON;
 
 /// <summary>

@@ -3,9 +3,6 @@ using System;
 using System.Xml.Serialization;
 using System.Collections.ObjectModel; // Collection
 
-using P31RestKit;
-using Battlehub.Utilities;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// One row in the coupon shop grid; it reports its eventNO to the shop through the two callbacks.

@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Xml.Serialization;
 using System.Collections.ObjectModel; // Collection
 
-using P31RestKit;
-using Battlehub.Utilities;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// Lists the possible contents of a random box built from one shop entry.

@@ -3,9 +3,6 @@ using System;
 using System.Xml.Serialization;
 using System.Collections.ObjectModel; // Collection
 
-using P31RestKit;
-using Battlehub.Utilities;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// Box-opening reward popup; the reward sits hidden inside the open-box texture until the open

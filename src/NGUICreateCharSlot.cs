@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Xml.Serialization;
 using System.Collections.ObjectModel; // Collection
 
-using P31RestKit;
-using Battlehub.Utilities;
 
 /// <summary>
 /// Character slot that can show the face, hide it behind a question mark, or show it as a black

@@ -4,8 +4,6 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Collections.ObjectModel; // Collection
 
-using P31RestKit;
-using Battlehub.Utilities;
 
 /// <summary>
 /// Attendance board that lays out up to 28 daily reward boxes for the current reward type.

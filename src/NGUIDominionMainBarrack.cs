@@ -114,7 +114,7 @@ public class NGUIDominionMainBarrack : MonoBehaviour
         this._nReinforce_Index = index;
         string title = DataManager.TEXT("Barrack");
         string info = string.Format(DataManager.TEXT("Are you sure want to reinforce at {0} gold?"), (object)this.GetNeedGold(this._dominion._anReinforceBarrack[index]));
-        NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(title, info, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, (NGUIMessageBoxData)null);
+        NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(title, info, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, (GameObject)null);
         messageBox.registerEvent(new EventDelegate((MonoBehaviour)this, "OnClickReinforceOK"), (EventDelegate)null, (EventDelegate)null, (EventDelegate)null);
     }
 
@@ -150,7 +150,7 @@ public class NGUIDominionMainBarrack : MonoBehaviour
         {
             string title = DataManager.TEXT("Barrack");
             string info = string.Format(DataManager.TEXT("Not enough gold."), (object)this.GetNeedGold(this._dominion._anReinforceBarrack[this._nReinforce_Index]));
-            NGUIMessageBox.CreateMessageBox(title, info, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, (NGUIMessageBoxData)null);
+            NGUIMessageBox.CreateMessageBox(title, info, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, (GameObject)null);
         }
         else
             MainController.Instance.SCV_ReqBarrackUpgrade(this._dominion._Key, this._nReinforce_Index, new DataManager.HttpCallback(this.CallbackBarrackUpgrade));

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using SimpleJSON;
-using DataCenter;
 
 /// <summary>
 /// One row of the dominion ranking list; also used alone to show the player's own rank, with the

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using SimpleJSON;
-using DataCenter;
 
 /// <summary>
 /// Popup with the global and friends dominion rankings, plus the player's own row above both lists.

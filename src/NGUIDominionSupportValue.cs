@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataCenter;
 
 /// <summary>
 /// Shows the stat bonuses from held land: one land's field effect, and the totals from all

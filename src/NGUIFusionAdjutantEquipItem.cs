@@ -262,7 +262,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 		NGUITools.SetActive(myCard.gameObject, false);
 
 		stAdjutantItem resultA;
-		if(!Singleton<TutorialUIManager>.GetInstance().IsTutorial()
+		if(!Singleton<TutorialUIManager>.Instance.IsTutorial()
 			&& DataManager.GetAdjutantItem(fusionResult.aid, out resultA)
 			&& resultA.mergeGrade >= DataManager.cAdjutantEquipMergeGradeGold)
 		{
@@ -359,9 +359,9 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 	{
 		stAdjutantItem baseAItem;
 		// Tutorial steps 7-4 to 7-6 skip the money charge. The callback still runs.
-		if(!Singleton<TutorialUIManager>.GetInstance().IsTutorial(7, 4) &&
-			!Singleton<TutorialUIManager>.GetInstance().IsTutorial(7, 5) &&
-			!Singleton<TutorialUIManager>.GetInstance().IsTutorial(7, 6) &&
+		if(!Singleton<TutorialUIManager>.Instance.IsTutorial(7, 4) &&
+			!Singleton<TutorialUIManager>.Instance.IsTutorial(7, 5) &&
+			!Singleton<TutorialUIManager>.Instance.IsTutorial(7, 6) &&
 			DataManager.GetAdjutantItem(fusionResult.aid, out baseAItem))
 		{
 			int fustionPrice = 0;

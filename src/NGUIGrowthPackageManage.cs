@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using Base;
 
 /// <summary>
 /// Popup that switches between growth-package offers, with selection and notification badges per

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using P31RestKit;
 using UnityEngine;
 
 public class NGUIGuardianBuff : TKPopup

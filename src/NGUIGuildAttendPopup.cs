@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using SimpleJSON;
-using DataFramework;
 
 /// <summary>
 /// Popup for guild attendance: shows the member count against reward goals, sends the attend

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using SimpleJSON;
-using DataFramework;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using SimpleJSON;
-using DataFramework;
 
 /// <summary>
 /// List item data for a flag row, with the selection callback.

@@ -1,18 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// Per-unit battle state. The list item is updated only while it still shows this same unit.
+/// Per-unit battle state. The list item is updated only while it still shows this same unit;
+/// m_pListItem is filled in when a list item binds this data.
 /// </summary>
 public class NGUIGuildWarBattleUnitData
 {
 	public delegate void OnClickUnitCallback(NGUIGuildWarBattleUnitData sender);
 	
-	public OnClickUnitCallback	mOnClickUnitCallback;
+	public OnClickUnitCallback	mOnClickUnitCallback;	// 버튼 눌림 처리.
 
-    public NGUIGuildWarBattleUnitListItem m_pListItem;
+    public NGUIGuildWarBattleUnitListItem m_pListItem;	// 부대 데이터를 가지고 있는 아이템.
     public stGuildWarAdjutant	m_pSoldierInfo;		// 이 유닛의 정보
-	public bool 				m_bIsDied	= false;
-	public bool					m_bIsFighting = false;
+	public bool 				m_bIsDied	= false;	// 유닛 생존 여부.
+	public bool					m_bIsFighting = false;	// 전투 중 여부.
 	public float				m_HpRate	= 1f;		// 전투에서 시전자의 체력정보 이 체력데이터가 체력 게이지에 보이도록 설정됨
 
 	/// <summary>

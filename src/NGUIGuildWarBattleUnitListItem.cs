@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// List entry for one fighter in the guild war battle list; the bound data object and this item
-/// point at each other through _item.
+/// point at each other through m_pListItem.
 /// </summary>
 public class NGUIGuildWarBattleUnitListItem : BaseListItem
 {
@@ -50,7 +50,7 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 	}
 
 	/// <summary>
-	/// Polls the data each frame, so setting _isFighting on the data is enough to switch the
+	/// Polls the data each frame, so setting m_bIsFighting on the data is enough to switch the
 	/// effect.
 	/// </summary>
 	void Update()
@@ -63,35 +63,35 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 	{
         // Binding the same fighter again is ignored; a rebind with an equal id keeps the old data
         // object and its callbacks.
-        if (_unitData != null && !string.IsNullOrEmpty(_unitData._unitInfo._adjID_str) && _unitData._unitInfo._adjID_str.Equals(_data._unitInfo._adjID_str))
+        if (_unitData != null && !string.IsNullOrEmpty(_unitData.m_pSoldierInfo._adjID_str) && _unitData.m_pSoldierInfo._adjID_str.Equals(_data.m_pSoldierInfo._adjID_str))
 		{
 			return;
 		}
 
 		_unitData = _data;
 		// The data keeps a back reference so the owner can reach this item from the data.
-		_unitData._item = this;
+		_unitData.m_pListItem = this;
 
 		// Data with an empty id is still stored, but the item shows as an empty slot.
-		if (string.IsNullOrEmpty(_unitData._unitInfo._adjID_str))
+		if (string.IsNullOrEmpty(_unitData.m_pSoldierInfo._adjID_str))
 		{
 			ClearData();
 			return;
 		}
 
 		// Team 0 or any leave state counts as dead; this only sets the flag and never clears it.
-		if(_unitData._unitInfo._team == 0 || _unitData._unitInfo._leaveState > 0)
+		if(_unitData.m_pSoldierInfo._team == 0 || _unitData.m_pSoldierInfo._leaveState > 0)
 		{
-			_unitData._isDied = true;
+			_unitData.m_bIsDied = true;
 		}
 
 		SetFaceTexture();
 		// Forced so the new fighter's rate is drawn even when it equals the previous fighter's.
-		SetUnitHpRate(_unitData._hpRate, true);
+		SetUnitHpRate(_unitData.m_HpRate, true);
 		CalculateMillitayPower();
-		SetFighitingEffect(_unitData._isFighting);
+		SetFighitingEffect(_unitData.m_bIsFighting);
 
-		if(_unitData._isDied)
+		if(_unitData.m_bIsDied)
 			SetUnitDie();
 		
 		if(_notJoinedObject != null)
@@ -106,7 +106,7 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 
 		if(_diedObject != null)
 		{
-			NGUITools.SetActive(_diedObject.gameObject, _unitData._isDied == true ? false : true);
+			NGUITools.SetActive(_diedObject.gameObject, _unitData.m_bIsDied == true ? false : true);
 		}
 	}
 
@@ -116,9 +116,9 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 		if(_unitData == null) return;
 
 		stAdjutantData adjData;
-		if(!DataManager.GetAdjutantData(_unitData._unitInfo._baseAdjutantID, out adjData))
+		if(!DataManager.GetAdjutantData(_unitData.m_pSoldierInfo._baseAdjutantID, out adjData))
 		{
-			DataManager.DebugLog("<color=lime>Can't find adjutant : " + _unitData._unitInfo._baseAdjutantID + "</color>");
+			DataManager.DebugLog("<color=lime>Can't find adjutant : " + _unitData.m_pSoldierInfo._baseAdjutantID + "</color>");
 			return;
 		}
 
@@ -149,7 +149,7 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 		if(_unitData == null)
 			return;
 
-		// Clamped to 0..1; the default 1.3 in the data shows as 100%.
+		// Clamped to 0..1; a rate above 1 shows as 100%.
 		_rate = Mathf.Min(1f, _rate);
 		_rate = Mathf.Max(0f, _rate);
 
@@ -190,7 +190,7 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 		{
 			// Power is warrior + floor(intelligence × 1.3) + floor(politics / 40), e.g. 100, 50,
 			// 80 gives 100 + 65 + 2 = 167.
-			_millitaryPowerLabel.text = string.Format("{0:n0}", (_unitData._unitInfo._statWarrior + Mathf.FloorToInt(_unitData._unitInfo._statIntelligence * 1.3f) + Mathf.FloorToInt(_unitData._unitInfo._statPolitics/40f)));
+			_millitaryPowerLabel.text = string.Format("{0:n0}", (_unitData.m_pSoldierInfo._statWarrior + Mathf.FloorToInt(_unitData.m_pSoldierInfo._statIntelligence * 1.3f) + Mathf.FloorToInt(_unitData.m_pSoldierInfo._statPolitics/40f)));
 		}
 	}
 
@@ -216,12 +216,12 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 	// 부관 이미지 클릭 시
 	public void OnClickItem()
 	{
-		// Dead or unbound entries ignore clicks; _onClickItem must be set before a live entry is
+		// Dead or unbound entries ignore clicks; mOnClickUnitCallback must be set before a live entry is
 		// clicked.
-		if(_unitData == null || _unitData._isDied)
+		if(_unitData == null || _unitData.m_bIsDied)
 			return;
 		
-		_unitData._onClickItem(_unitData);
+		_unitData.mOnClickUnitCallback(_unitData);
 	}
 
 	public void ClearData()
@@ -259,6 +259,6 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 		if(_unitData == null)
 			return;
 
-		SetFighitingEffect(_unitData._isFighting);
+		SetFighitingEffect(_unitData.m_bIsFighting);
 	}
 }

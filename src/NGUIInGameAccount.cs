@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using CodeStage.AntiCheat.ObscuredTypes;
-using CodeStage.AntiCheat.Storage;
 
 
 

@@ -702,7 +702,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	public void OnClickResetOptionAll()
 	{
 		// Resetting is blocked during this tutorial step.
-		if (Singleton<TutorialUIManager>.GetInstance().IsTutorial(8, 10))
+		if (Singleton<TutorialUIManager>.Instance.IsTutorial(8, 10))
 			return;
 
 		optionResetPopupObj = NGUITools.AddChild(NGUITools.GetUIRoot(), optionResetPopupPrefab);

@@ -300,7 +300,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 	public void OnClickEquipGemsOK()
 	{
 		// During tutorial step (8, 3) the confirm does nothing, so the window stays open.
-		if(Singleton<TutorialUIManager>.I.IsTutorial(8, 3)) 
+		if(Singleton<TutorialUIManager>.Instance.IsTutorial(8, 3)) 
 			return;
 		SendMessageUpwards("OnClickGemsInfoEquipGems");
 		OnClickClose(null);

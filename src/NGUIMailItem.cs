@@ -406,7 +406,7 @@ public class NGUIMailItem : BaseListItem
 
 	public override void OnSetItemData(int idx, object obj)
 	{
-		base.idx = idx;
+		base.index = idx;
 		this.SetInfo((NGUIMailItemData)obj);
 	}
 

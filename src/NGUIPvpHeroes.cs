@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using DataTable;
 
 public class NGUIPvpHeroes : UIController
 {
@@ -55,7 +54,7 @@ public class NGUIPvpHeroes : UIController
 
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
-			if ( Singleton<TutorialUIManager>.I.IsTutorial() == true ) 
+			if ( Singleton<TutorialUIManager>.Instance.IsTutorial() == true ) 
 			{
 				//튜토리얼 중에는 스킵
 				return;

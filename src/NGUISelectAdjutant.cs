@@ -534,9 +534,9 @@ public class NGUISelectAdjutant : MonoBehaviour
 			// During the fusion tutorial, items get index-based object names so tutorial steps can
 			// find them by position. In other tutorials, only advisors whose id contains
 			// "Tutorial" are named, using the part after the first underscore.
-			if(Singleton<TutorialUIManager>.I.IsTutorial() == true)
+			if(Singleton<TutorialUIManager>.Instance.IsTutorial() == true)
 			{
-				if(Singleton<TutorialUIManager>.I.IsTutorial((int)TutorialDefine.TUTORIAL_SCENE.ADJUTANT_LIST, (int)TutorialDefine.TUTORIAL_TUTORIAL.FUSION) == true)
+				if(Singleton<TutorialUIManager>.Instance.IsTutorial((int)TutorialDefine.TUTORIAL_SCENE.ADJUTANT_LIST, (int)TutorialDefine.TUTORIAL_TUTORIAL.FUSION) == true)
 				{
 					data.strObjectName = "TutorialAdjutantItem_Fusion_" + i.ToString();
 				}
@@ -597,9 +597,9 @@ public class NGUISelectAdjutant : MonoBehaviour
 		// on it.
 		yield return null;
 
-		if(Singleton<TutorialUIManager>.I.IsTutorial((int)TutorialDefine.TUTORIAL_SCENE.ADJUTANT_LIST, (int)TutorialDefine.TUTORIAL_TUTORIAL.FUSION) == true)
+		if(Singleton<TutorialUIManager>.Instance.IsTutorial((int)TutorialDefine.TUTORIAL_SCENE.ADJUTANT_LIST, (int)TutorialDefine.TUTORIAL_TUTORIAL.FUSION) == true)
 		{
-			Singleton<TutorialUIManager>.I.TutorialEvent07_03_04_MakeArrow();
+			Singleton<TutorialUIManager>.Instance.TutorialEvent07_03_04_MakeArrow();
 		}
 	}
 

@@ -488,7 +488,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             // In a tutorial, items whose id contains "Tutorial" get a fixed object name built from
             // the second '_' part. For example, "Tutorial_3_x" becomes
             // "TutorialAdjutantEquipItem_3".
-            if(Singleton<TutorialUIManager>.ࢌ.IsTutorial()) {
+            if(Singleton<TutorialUIManager>.Instance.IsTutorial()) {
                 string name = data.equipItem.ࢢ;
                 if (name.Contains("Tutorial")) {
                     char[] splitter = new char[] { '_' };

@@ -1,7 +1,5 @@
 using UnityEngine;
-using P31RestKit;
 using CodeStage.AntiCheat.ObscuredTypes;
-using engine;
 using Debug = System.Diagnostics.Debug;
 
 /// <summary>
@@ -91,7 +89,7 @@ public class NGUIWaveResult : MonoBehaviour
 
 		// During the battle-result tutorial, auto-advance and the next button are both turned off,
 		// and the rest of the setup is skipped.
-		if(Singleton<TutorialUIManager>.GetInstance().IsTutorial(TutorialUIManager.TUTORIAL_PART.BATTLE_RESULT,
+		if(Singleton<TutorialUIManager>.Instance.IsTutorial(TutorialUIManager.TUTORIAL_PART.BATTLE_RESULT,
                                									__Tutorial_Content.ID_BATTLE_RESULT))
 		{
 			nextButtonAutoNextTime = 0;

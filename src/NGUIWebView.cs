@@ -1,6 +1,4 @@
 using UnityEngine;
-using P31RestKit;
-using engine;
 using Debug = System.Diagnostics.Debug;
 
 /// <summary>

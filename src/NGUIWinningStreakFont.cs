@@ -1,8 +1,5 @@
 using UnityEngine;
-using P31RestKit;
 using CodeStage.AntiCheat.ObscuredTypes;
-using LitJson;
-using engine;
 using Debug = System.Diagnostics.Debug;
 
 /// <summary>

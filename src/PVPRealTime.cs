@@ -116,7 +116,7 @@ public class PVPRealTime
 
 	public void Init(GamePlayScene pScene)
 	{
-		if(Singleton<TutorialUIManager>._instance.IsTutorial(18,8))
+		if(Singleton<TutorialUIManager>.Instance.IsTutorial(18,8))
 		{
 			isSimulationSetGeneral = true;
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -516,7 +515,7 @@ public partial class Player : Human
         {
             // The local player takes the network path instead, so the local and sent dash use the
             // same end point.
-            if( nHumanControlType == (int)Human.PlayerControlType.Player )
+            if( nHumanControlType == (int)PlayerControlType.Player )
             {
                 StartDashNetworkSend();
 

@@ -792,7 +792,7 @@ public partial class Player : Human
 					ReleaseMount();
 					anim[0].Play(Attacker.ࡰ);
 				}
-				else if (!Singleton<TutorialUIManager>.ࢌ.IsTutorial())
+				else if (!Singleton<TutorialUIManager>.Instance.IsTutorial())
 				{
 					anim[0].Play(Attacker.ࢹ);
 				}
@@ -805,7 +805,7 @@ public partial class Player : Human
 
 		// Only when scene.ࡡ is null and the tutorial steps 3 and 7 are not running can HP actually
 		// reach 0; the PVP HP update is sent only from this branch.
-		if (scene.ࡡ == null && !Singleton<TutorialUIManager>.ࢌ.IsTutorial(3, 7))
+		if (scene.ࡡ == null && !Singleton<TutorialUIManager>.Instance.IsTutorial(3, 7))
 		{
 			ࡾ = nHP;
 			if (ࡾ < 0)

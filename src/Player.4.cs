@@ -269,7 +269,7 @@ public partial class Player : Human
 		// during them.
 		if (0 == GetHP())
 		{
-			if (Singleton<TutorialUIManager>.I.IsTutorial(ࠕ, 4) || Singleton<TutorialUIManager>.I.IsTutorial(13, 6))
+			if (Singleton<TutorialUIManager>.Instance.IsTutorial(ࠕ, 4) || Singleton<TutorialUIManager>.Instance.IsTutorial(13, 6))
 			{
 				SetHP(1);
 			}
@@ -317,7 +317,7 @@ public partial class Player : Human
 
 			// This uses pOffender without a null check, and pOffender can be null when the death
 			// comes from a null-offender hit.
-			if (null != Singleton<GPGSManager>.I && E_ATTACKER_TYPE.eAT_ENEMY == pOffender.GetAttackType())
+			if (null != Singleton<GPGSManager>.Instance && E_ATTACKER_TYPE.eAT_ENEMY == pOffender.GetAttackType())
 			{
 				Enemy	pMob	= pOffender as Enemy;
 				if (null != pMob && true == pMob.bBoss)
@@ -325,7 +325,7 @@ public partial class Player : Human
 					stMobData	pMobData	= pMob.GetMobData();
 					if ("Deungmu" == pMobData.strMob)
 					{
-						Singleton<GPGSManager>.I.Send_AchievementHidden02();
+						Singleton<GPGSManager>.Instance.Send_AchievementHidden02();
 					}
 				}
 			}

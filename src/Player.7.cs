@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
-using PortalKingdom;
 
 public partial class Player : Human {
 
@@ -10,7 +8,7 @@ public partial class Player : Human {
 	/// list inside the range, and can also open a defence gate, stop root motion and start the
 	/// stiff state.
 	/// </summary>
-	protected void RangeAttachForwardGuildWar(AniSkillManager.stSkillData skillData)
+	protected void RangeAttachForwardGuildWar(stSkillData skillData)
     {
         Vector3 vecTarget = Vector3.zero;
         Vector3 vecDir = Vector3.zero;
@@ -138,7 +136,7 @@ public partial class Player : Human {
     /// Dispatches the forward area attack by control type. Network others use their own path only
     /// while auto-attacking.
     /// </summary>
-    protected void RangeAttachForward(AniSkillManager.stSkillData skillData)
+    protected void RangeAttachForward(stSkillData skillData)
 	{
 		if(nHumanControlType == (int)eHumanControlType.CLIENT_HUMAN_P_NETWORK)
 		{
@@ -1175,7 +1173,7 @@ public partial class Player : Human {
 
             if (bBarricade)
             {
-                StageData.StMobGroupData mobInfo;
+                stMobGroup mobInfo;
                 int mobgroup = sc.arrGateDefList[i].nNeedClearMobGroup;
                 // When the mob group exists, the gate opens only for a boss-regen group whose
                 // count is 0 or less. An unknown group skips this check.
@@ -1197,7 +1195,7 @@ public partial class Player : Human {
             vecPos = vecCenter - sc.arrGateDefList[i].transform.position;
             if (vecPos.magnitude < fRange * fRadius || sc.arrGateDefList[i].Contains(vecRangeTarget))
             {
-                StageData.StMobGroupData mobInfo;
+                stMobGroup mobInfo;
                 int mobgroup = sc.arrGateDefList[i].nNeedClearMobGroup;
                 if (DataManager.GetMobGroup(mobgroup, out mobInfo))
                 {

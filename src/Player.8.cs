@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameMessage;
 
 public partial class Player : Human
 {
@@ -7,22 +6,22 @@ public partial class Player : Human
 	{
 		// Each control type hands off to its own variant and returns. Only the local offline
 		// fighter falls through to the mob scan below.
-		if (nHumanControlType == eHUMAN_CONTROL_TYPE.ePLAYER)
+		if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER)
 		{
 			HitForwardNetwork(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
 		{
 			HitForwardNetworkOther(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
 		{
 			HitForwardDominion(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
 		{
 			// This branch has no return, so after the dominion-other hit the local mob scan below
 			// also runs.
@@ -171,22 +170,22 @@ public partial class Player : Human
 	/// </summary>
 	public void HitCircle(float fX = 0, int nseskillidx = 0)
 	{
-		if (nHumanControlType == eHUMAN_CONTROL_TYPE.ePLAYER)
+		if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER)
 		{
 			HitCircleNetwork(fX, nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
 		{
 			HitCircleNetworkOther(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
 		{
 			HitCircleDominion(fX, nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
 		{
 			// This branch has no return, so the local circle scan below also runs after it.
 			HitCircleDominionOther(fX, nseskillidx);
@@ -324,22 +323,22 @@ public partial class Player : Human
 	/// </summary>
 	public void HitBackward(float fX = 0, int nseskillidx = 0)
 	{
-		if (nHumanControlType == eHUMAN_CONTROL_TYPE.ePLAYER)
+		if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER)
 		{
 			HitBackwardNetwork(fX, nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
 		{
 			HitBackwardNetworkOther(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
 		{
 			HitBackwardDominion(fX, nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
 		{
 			// This branch has no return, so the local backward scan below also runs after it.
 			HitBackwardDominionOther(fX, nseskillidx);
@@ -549,7 +548,7 @@ public partial class Player : Human
 		
 		strPacket += "\n";
 		
-		if ( bAttacked && nHumanControlType == eHUMAN_CONTROL_TYPE.ePLAYER )
+		if ( bAttacked && nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER )
 		{
 			DataManager.DebugLog( "strPacket : " + strPacket ) ;
 			
@@ -904,22 +903,22 @@ public partial class Player : Human
 	
 	public void HitAll(int nseskillidx = 0)
 	{
-		if (nHumanControlType == eHUMAN_CONTROL_TYPE.ePLAYER)
+		if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER)
 		{
 			HitAllNetwork(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
 		{
 			HitAllNetworkOther(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
 		{
 			HitAllDominion(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
 		{
 			HitAllDominionOther(nseskillidx);
 		}
@@ -1177,7 +1176,7 @@ public partial class Player : Human
 		if (gs == null)
 			return curEnemy;
 		
-		if( nHumanControlType == eHUMAN_CONTROL_TYPE.eMAIN_CHARACTER || nHumanControlType == eHUMAN_CONTROL_TYPE.eDUNGEON_CHARACTER )
+		if( nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eMAIN_CHARACTER || nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDUNGEON_CHARACTER )
 		{
 			for( int i = 0; i < gs.m_Mob.Length; i++ )
 			{
@@ -1211,11 +1210,11 @@ public partial class Player : Human
 				}
 			}
 		}
-		else if (nHumanControlType == eHUMAN_CONTROL_TYPE.ePLAYER)
+		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER)
 		{
 			curEnemy = gs.m_MyCharacterPacket.FindNearMob(this);
 		}
-		else if(nHumanControlType == eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
+		else if(nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
 		{
 			if (gs.m_DominionOpponentPlayer != null)
 				curEnemy = gs.m_DominionOpponentPlayer.FindNearMob(this);

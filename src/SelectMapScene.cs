@@ -177,9 +177,9 @@ public class SelectMapScene : UIController
 			m_uiTopContainer.Refresh();
 		}
 
-		if(NGUIBroadCast.You != null)
+		if(NGUIBroadCast.Instance != null)
 		{
-			UnityEngine.Object.Destroy(NGUIBroadCast.You.gameObject);
+			UnityEngine.Object.Destroy(NGUIBroadCast.Instance.gameObject);
 		}
 		
 		NGUITools.AddChild(NGUITools.GetUIRoot(), nguiWidget.broadCastPrefab.gameObject);
@@ -214,9 +214,9 @@ public class SelectMapScene : UIController
 			CharacterStatsObserver.You.EnableCheckChracterState(true);
 		}
 
-		if(NGUIBroadCast.You != null)
+		if(NGUIBroadCast.Instance != null)
 		{
-			NGUIBroadCast.You.ShowCompletedMission();
+			NGUIBroadCast.Instance.ShowCompletedMission();
 		}
 	}
 	
@@ -275,13 +275,13 @@ public class SelectMapScene : UIController
 	void OnEnable()
 	{
 		if(CharacterStatsObserver.You) CharacterStatsObserver.You.SetUIRootObject(gameObject);
-		if(TutorialUIManager.You) TutorialUIManager.You.uiController = this;
+		if(TutorialUIManager.Instance) TutorialUIManager.Instance.uiController = this;
 	}
 
 	void OnDisable()
 	{
 		if(CharacterStatsObserver.You) CharacterStatsObserver.You.SetUIRootObject(null);
-		if(TutorialUIManager.You) TutorialUIManager.You.uiController = null;
+		if(TutorialUIManager.Instance) TutorialUIManager.Instance.uiController = null;
 	}
 
 	void OnDestroy()
@@ -619,7 +619,7 @@ public class SelectMapScene : UIController
 		DataManager.DebugLog("nPickIndex : " + nPickIndex);
 
 		//튜토리얼중이다
-		if(TutorialUIManager.You.IsTutorial(3, 3) && nPickIndex != 0)
+		if(TutorialUIManager.Instance.IsTutorial(3, 3) && nPickIndex != 0)
 		{
 			return;
 		}
@@ -1282,7 +1282,7 @@ public class SelectMapScene : UIController
 			return;
 		}
 
-		if(TutorialUIManager.You.IsTutorial())
+		if(TutorialUIManager.Instance.IsTutorial())
 		{
 			return;
 		}

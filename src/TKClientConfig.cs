@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 
 using SimpleJSON;
-using P31RestKit;
 
 public class TKClientConfig : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 
-using P31RestKit;
 
 /// <summary>
 /// Use for every popup.

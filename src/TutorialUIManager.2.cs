@@ -11,7 +11,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// The retry delegate is stored before EndTutorial so that a failure while ending reruns
 		// this same step.
 		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent04_End);
-		Singleton<TutorialUIManager>.ࢌ.EndTutorial();
+		Singleton<TutorialUIManager>.Instance.EndTutorial();
 	}
 
 	private void TutorialFinished04()
@@ -23,15 +23,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialFinished04OK()
 	{
 		DataManager.DebugLog("TutorialFinished04OK");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		lobbyScene.StartTutorial();
 	}
 
 	public void TutorialEvent05_Prepare()
 	{
 		DataManager.DebugLog("TutorialEvent05_Prepare");
-		Singleton<TutorialUIManager>.ࢌ.BeginTutorial(5);
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.BeginTutorial(5);
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
 		this.TutorialRefreshInven();
 	}
 
@@ -39,14 +39,14 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent05_01");
 		this.ࢆ = 0f;
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		if (lobbyScene != null)
 		{
 			lobbyScene.GotoSkill(null);
 		}
 		else
 		{
-			GameResultUI gameResultUI = Singleton<TutorialUIManager>.ࢌ.ࢨ;
+			GameResultUI gameResultUI = Singleton<TutorialUIManager>.Instance.ࢨ;
 			if (gameResultUI != null)
 			{
 				gameResultUI.OnTutorialGotoSkill();
@@ -57,29 +57,29 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	public void TutorialEvent05_01_02()
 	{
 		DataManager.DebugLog("TutorialEvent05_01_02");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
-		Singleton<TutorialUIManager>.ࢌ.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		Singleton<TutorialUIManager>.Instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
 		stSkillData stSkillData;
 		DataManager.GetSkillData(DataManager.ࠐ.bxk[0].bvf, out stSkillData);
 		// When field ࢼ of the first slot's skill data is above 1, the flow jumps straight to stage
 		// index 6 instead of advancing one stage.
 		if (stSkillData.ࢼ > 1)
 		{
-			Singleton<TutorialUIManager>.ࢌ.NextStageIndex(6);
+			Singleton<TutorialUIManager>.Instance.NextStageIndex(6);
 		}
 		else
 		{
-			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+			Singleton<TutorialUIManager>.Instance.NextStage(null);
 		}
 	}
 
 	private void TutorialEvent05_02()
 	{
 		DataManager.DebugLog("TutorialEvent05_02");
-		SkillScene skillScene = Singleton<TutorialUIManager>.ࢌ.ࡾ;
+		SkillScene skillScene = Singleton<TutorialUIManager>.Instance.ࡾ;
 		skillScene.EnableDescriptionView(true);
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-		Singleton<TutorialUIManager>.ࢌ.FocusButton("UIDesciptionViewContainer", new EventDelegate.Callback(this.TutorialEvent05_03));
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.FocusButton("UIDesciptionViewContainer", new EventDelegate.Callback(this.TutorialEvent05_03));
 	}
 
 	private void TutorialEvent05_03()
@@ -90,21 +90,21 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// at this step.
 		if ((int)DataManager.ࠐ.ࡑ <= 0)
 		{
-			Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+			Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 			this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_03);
-			Singleton<TutorialUIManager>.ࢌ.EndTutorial();
+			Singleton<TutorialUIManager>.Instance.EndTutorial();
 		}
 		else
 		{
-			SkillScene skillScene = Singleton<TutorialUIManager>.ࢌ.ࡾ;
+			SkillScene skillScene = Singleton<TutorialUIManager>.Instance.ࡾ;
 			skillScene.EnableDescriptionView(false);
-			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+			Singleton<TutorialUIManager>.Instance.NextStage(null);
 			// Two calls advance past the stage between the description view and the level-up
 			// button.
-			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-			Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-			Singleton<TutorialUIManager>.ࢌ.FocusButton("ButtonLevelUp", new EventDelegate.Callback(this.TutorialEvent05_05));
-			Singleton<TutorialUIManager>.ࢌ.SetArrow("ButtonLevelUp", Vector3.zero, true, true, -1);
+			Singleton<TutorialUIManager>.Instance.NextStage(null);
+			Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+			Singleton<TutorialUIManager>.Instance.FocusButton("ButtonLevelUp", new EventDelegate.Callback(this.TutorialEvent05_05));
+			Singleton<TutorialUIManager>.Instance.SetArrow("ButtonLevelUp", Vector3.zero, true, true, -1);
 		}
 	}
 
@@ -116,20 +116,20 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent05_05()
 	{
 		DataManager.DebugLog("TutorialEvent05_05");
-		SkillScene skillScene = Singleton<TutorialUIManager>.ࢌ.ࡾ;
+		SkillScene skillScene = Singleton<TutorialUIManager>.Instance.ࡾ;
 		skillScene.OnTutorialClickLevelUpSkill();
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.FocusButton("ButtonYes", new EventDelegate.Callback(this.TutorialEvent05_05_01));
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.FocusButton("ButtonYes", new EventDelegate.Callback(this.TutorialEvent05_05_01));
 		// 1100 is passed where the other arrows use -1 or 100, presumably placing the arrow over
 		// the confirm box.
-		Singleton<TutorialUIManager>.ࢌ.SetArrow("ButtonYes", Vector3.zero, true, true, 1100);
+		Singleton<TutorialUIManager>.Instance.SetArrow("ButtonYes", Vector3.zero, true, true, 1100);
 	}
 
 	private void TutorialEvent05_05_01()
 	{
 		DataManager.DebugLog("TutorialEvent05_05_01");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		SkillScene skillScene = lobbyScene.ࣅ as SkillScene;
 		if (skillScene != null)
 		{
@@ -145,7 +145,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			}
 		}
 		NGUIMessageBox.CloseCurrentMessageBox();
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 	}
 
 	private void TutorialEvent05_SkillLevelUpCallback(WWWProxy response)
@@ -189,23 +189,23 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent05_06()
 	{
 		DataManager.DebugLog("TutorialEvent05_06");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		SkillScene skillScene = lobbyScene.ࣅ as SkillScene;
 		if (skillScene != null)
 		{
 			skillScene.Refresh(true);
 			lobbyScene.RefreshTopContainer();
 		}
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 	}
 
 	private void TutorialEvent05_07()
 	{
 		DataManager.DebugLog("TutorialEvent05_07");
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_07);
-		Singleton<TutorialUIManager>.ࢌ.EndTutorial();
+		Singleton<TutorialUIManager>.Instance.EndTutorial();
 	}
 
 	private void TutorialFinished05()
@@ -217,7 +217,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialFinished05OK()
 	{
 		DataManager.DebugLog("TutorialFinished05OK");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		lobbyScene.ReturnPrevScene();
 	}
 
@@ -234,15 +234,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		this.ࡋ.ࠀ = 1;
 		DataManager.ࠕ.bzd.Add(this.ࡋ);
 		this.ࡔ = 0;
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		lobbyScene.RunOverlapScene(lobbyScene.nguiWidget.InvenScenePrefab);
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
 	}
 
 	private void TutorialEvent06_02()
 	{
 		DataManager.DebugLog("TutorialEvent06_02");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		stItem[] equippedItems = DataManager.ࠐ.ࢱ;
 		for (int i = 0; i < equippedItems.Length; i++)
@@ -266,9 +266,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 						// Renaming the slot's GameObject gives FocusButton and SetArrow a fixed
 						// name to look up. The return means only the first equipped item with a
 						// matching gem position is used.
-						inventoryScene.eoi.ࡨ[i].name = "TutorialInvenEquipSlot";
-						Singleton<TutorialUIManager>.ࢌ.FocusButton("TutorialInvenEquipSlot", new EventDelegate.Callback(this.TutorialEvent06_02_01));
-						Singleton<TutorialUIManager>.ࢌ.SetArrow("TutorialInvenEquipSlot", Vector3.zero, true, true, -1);
+						inventoryScene.nguiWidget.equipSlots[i].name = "TutorialInvenEquipSlot";
+						Singleton<TutorialUIManager>.Instance.FocusButton("TutorialInvenEquipSlot", new EventDelegate.Callback(this.TutorialEvent06_02_01));
+						Singleton<TutorialUIManager>.Instance.SetArrow("TutorialInvenEquipSlot", Vector3.zero, true, true, -1);
 						return;
 					}
 				}
@@ -280,22 +280,22 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent06_02_01");
 		this.ࢡ = DataManager.ࠐ.ࢱ[this.ࣁ];
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene)
 		{
 			inventoryScene.OnClickEquipItem(this.ࢡ);
 		}
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.EnableArrow(false);
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.EnableArrow(false);
 	}
 
 	private void TutorialEvent06_03()
 	{
 		DataManager.DebugLog("TutorialEvent06_03");
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 		NGUIInvenGemsSlot[] array = UnityEngine.Object.FindObjectsOfType<NGUIInvenGemsSlot>();
 		for (int i = 0; i < array.Length; i++)
 		{
@@ -304,8 +304,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			if (array[i].gkr != null)
 			{
 				this.ࡔ = array[i].gemSlotNumber;
-				Singleton<TutorialUIManager>.ࢌ.FocusButton(array[i].name, new EventDelegate.Callback(this.TutorialEvent06_04_01));
-				Singleton<TutorialUIManager>.ࢌ.SetArrow(array[i].name, Vector3.zero, true, true, -1);
+				Singleton<TutorialUIManager>.Instance.FocusButton(array[i].name, new EventDelegate.Callback(this.TutorialEvent06_04_01));
+				Singleton<TutorialUIManager>.Instance.SetArrow(array[i].name, Vector3.zero, true, true, -1);
 				break;
 			}
 		}
@@ -319,45 +319,45 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent06_04_01()
 	{
 		DataManager.DebugLog("TutorialEvent06_04_01");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
-			inventoryScene.ise.gix.OnClickGemsSlot(this.ࡔ);
+			inventoryScene.invenGems.gemsEquipment.OnClickGemsSlot(this.ࡔ);
 		}
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.FocusButton("ButtonEquip", new EventDelegate.Callback(this.TutorialEvent06_05));
-		Singleton<TutorialUIManager>.ࢌ.SetArrow("ButtonEquip", Vector3.zero, true, true, -1);
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.FocusButton("ButtonEquip", new EventDelegate.Callback(this.TutorialEvent06_05));
+		Singleton<TutorialUIManager>.Instance.SetArrow("ButtonEquip", Vector3.zero, true, true, -1);
 	}
 
 	private void TutorialEvent06_05()
 	{
 		DataManager.DebugLog("TutorialEvent06_05");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
-			inventoryScene.ise.giy.OnClickEquipGems(null);
+			inventoryScene.invenGems.gemsInfo.OnClickEquipGems(null);
 		}
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.FocusButton("ButtonYes", new EventDelegate.Callback(this.TutorialEvent06_05_01));
-		Singleton<TutorialUIManager>.ࢌ.SetArrow("ButtonYes", Vector3.zero, true, true, 1100);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.FocusButton("ButtonYes", new EventDelegate.Callback(this.TutorialEvent06_05_01));
+		Singleton<TutorialUIManager>.Instance.SetArrow("ButtonYes", Vector3.zero, true, true, 1100);
 	}
 
 	private void TutorialEvent06_05_01()
 	{
 		DataManager.DebugLog("TutorialEvent06_05_01");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		// hzr means the gem position was emptied locally in TutorialEvent06_02. In that case the
 		// fake finish is shown instead of a server request.
 		if (this.hzr)
 		{
-			inventoryScene.ise.OnFinishedEquipGem_Fake();
+			inventoryScene.invenGems.OnFinishedEquipGem_Fake();
 			NGUIMessageBox.CloseCurrentMessageBox();
-			inventoryScene.ise.OnCloseGemsInfo();
-			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+			inventoryScene.invenGems.OnCloseGemsInfo();
+			Singleton<TutorialUIManager>.Instance.NextStage(null);
 		}
 		else if (this.ࢆ == 0f)
 		{
@@ -367,8 +367,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			MainController.ࡳ.SCV_EquipGem(DataManager.ࠐ.bxc, this.ࡔ, this.ࢡ.ࢁ, this.ࡋ.ࢁ, new DataManager.HttpCallback(this.TutorialEvent06_EquipGemCallback));
 			this.ࢆ = MainController.ࡒ;
 		}
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.EnableArrow(false);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.EnableArrow(false);
 	}
 
 	private void TutorialEvent06_EquipGemCallback(WWWProxy response)
@@ -389,7 +389,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
 			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
 			{
-				LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+				LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 				InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 				// Each entry of "data" is parsed into a fresh stItem, and the resulting list is
 				// handed to the gem view in server order.
@@ -402,10 +402,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 					item.ParseSCV(jsonnode2);
 					list.Add(item);
 				}
-				inventoryScene.ise.OnFinishedEquipGem(list);
+				inventoryScene.invenGems.OnFinishedEquipGem(list);
 				NGUIMessageBox.CloseCurrentMessageBox();
-				inventoryScene.ise.OnCloseGemsInfo();
-				Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+				inventoryScene.invenGems.OnCloseGemsInfo();
+				Singleton<TutorialUIManager>.Instance.NextStage(null);
 			}
 			else
 			{
@@ -418,7 +418,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent06_06");
 		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent06_06);
-		Singleton<TutorialUIManager>.ࢌ.EndTutorial();
+		Singleton<TutorialUIManager>.Instance.EndTutorial();
 	}
 
 	private void TutorialFinished06()
@@ -427,15 +427,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// This restores the list saved in TutorialEvent06_01. A new ArrayList is built so that
 		// later changes to the account list do not touch hzi.
 		DataManager.ࠕ.bzd = new System.Collections.ArrayList(this.hzi);
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		lobbyScene.ReturnPrevScene();
 	}
 
 	public void TutorialEvent07_Prepare()
 	{
 		DataManager.DebugLog("TutorialEvent07_Prepare");
-		Singleton<TutorialUIManager>.ࢌ.BeginTutorial(7);
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.BeginTutorial(7);
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
 		this.TutorialRefreshInven();
 	}
 
@@ -443,14 +443,14 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent07_01");
 		this.ࢆ = 0f;
-		GameResultUI gameResultUI = Singleton<TutorialUIManager>.ࢌ.ࢨ;
+		GameResultUI gameResultUI = Singleton<TutorialUIManager>.Instance.ࢨ;
 		if (gameResultUI != null)
 		{
 			gameResultUI.OnTutorialGotoInventory();
 		}
 		else
 		{
-			LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+			LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 			if (lobbyScene != null)
 			{
 				lobbyScene.GotoInventory(null);
@@ -461,21 +461,21 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent07_02()
 	{
 		DataManager.DebugLog("TutorialEvent07_02");
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
 	}
 
 	private void TutorialEvent07_03()
 	{
 		DataManager.DebugLog("TutorialEvent07_03");
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.FocusButton("TutorialAdjutantItem_1", new EventDelegate.Callback(this.TutorialEvent07_03_01));
-		Singleton<TutorialUIManager>.ࢌ.SetArrow("TutorialAdjutantItem_1", Vector3.zero, true, true, -1);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.FocusButton("TutorialAdjutantItem_1", new EventDelegate.Callback(this.TutorialEvent07_03_01));
+		Singleton<TutorialUIManager>.Instance.SetArrow("TutorialAdjutantItem_1", Vector3.zero, true, true, -1);
 	}
 
 	private void TutorialEvent07_03_01()
 	{
 		DataManager.DebugLog("TutorialEvent07_03_01");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
@@ -483,33 +483,33 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			DataManager.GetAdjutant("TutorialAdjutant_1", out stAdjutant);
 			inventoryScene.CreateAdjutantInfoSelected(stAdjutant);
 		}
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.FocusButton("InfoButton", new EventDelegate.Callback(this.TutorialEvent07_03_02));
-		Singleton<TutorialUIManager>.ࢌ.SetArrow("InfoButton", Vector3.zero, true, true, -1);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.FocusButton("InfoButton", new EventDelegate.Callback(this.TutorialEvent07_03_02));
+		Singleton<TutorialUIManager>.Instance.SetArrow("InfoButton", Vector3.zero, true, true, -1);
 	}
 
 	public void TutorialEvent07_03_02()
 	{
 		DataManager.DebugLog("TutorialEvent07_03_02");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
 			inventoryScene.OnClickAdjutantSelectedInfo();
 		}
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.FocusButton("TabFusion", new EventDelegate.Callback(this.TutorialEvent07_03_03));
-		Singleton<TutorialUIManager>.ࢌ.SetArrow("TabFusion", Vector3.zero, true, true, 100);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.FocusButton("TabFusion", new EventDelegate.Callback(this.TutorialEvent07_03_03));
+		Singleton<TutorialUIManager>.Instance.SetArrow("TabFusion", Vector3.zero, true, true, 100);
 	}
 
 	private void TutorialEvent07_03_03()
 	{
 		DataManager.DebugLog("TutorialEvent07_03_03");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
-			inventoryScene.eop.toggleFusion.ࠉ = true;
+			inventoryScene.inventory_first_party_info.toggleFusion.ࠉ = true;
 		}
 		this.TutorialEvent07_03_04();
 	}
@@ -534,9 +534,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// The target name is built from the current count, for example hzs = 2 gives
 		// "TutorialAdjutantItem_Fusion_2".
 		this.ࢾ = "TutorialAdjutantItem_Fusion_" + this.hzs.ToString();
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.FocusButton(this.ࢾ, new EventDelegate.Callback(this.TutorialEvent07_03_05));
-		Singleton<TutorialUIManager>.ࢌ.SetArrow(this.ࢾ, new Vector3(0f, 0f, 0f), true, true, 100);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.FocusButton(this.ࢾ, new EventDelegate.Callback(this.TutorialEvent07_03_05));
+		Singleton<TutorialUIManager>.Instance.SetArrow(this.ࢾ, new Vector3(0f, 0f, 0f), true, true, 100);
 	}
 
 	private void TutorialEvent07_03_05()
@@ -545,13 +545,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// The counter is raised before the click is forwarded, but ࢾ still holds the name built
 		// from the old value, so Find locates the item that was just tapped.
 		this.hzs++;
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
 			GameObject gameObject = GameObject.Find(this.ࢾ);
 			NGUISelectAdjutantItem component = gameObject.GetComponent<NGUISelectAdjutantItem>();
-			inventoryScene.eop.OnClickAdjutantItemFusion(component);
+			inventoryScene.inventory_first_party_info.OnClickAdjutantItemFusion(component);
 		}
 		this.TutorialEvent07_03_04();
 	}
@@ -559,16 +559,16 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent07_03_06()
 	{
 		DataManager.DebugLog("TutorialEvent07_03_06");
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.FocusButton("ButtonFusion", new EventDelegate.Callback(this.TutorialEvent07_04));
-		Singleton<TutorialUIManager>.ࢌ.SetArrow("ButtonFusion", Vector3.zero, true, true, 100);
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.FocusButton("ButtonFusion", new EventDelegate.Callback(this.TutorialEvent07_04));
+		Singleton<TutorialUIManager>.Instance.SetArrow("ButtonFusion", Vector3.zero, true, true, 100);
 	}
 
 	private void TutorialEvent07_04()
 	{
 		DataManager.DebugLog("TutorialEvent07_04");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
@@ -585,37 +585,37 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			stAdjutant.bmt = array[UnityEngine.Random.Range(0, array.Length)];
 			stAdjutant.ࠋ = "TutorialAdjutant_3";
 			stAdjutant.bmu = 1;
-			inventoryScene.eop.OnFinishedFusion(stAdjutant);
+			inventoryScene.inventory_first_party_info.OnFinishedFusion(stAdjutant);
 		}
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 		// The next stage runs after a fixed 5 second delay rather than on a tap.
-		Singleton<TutorialUIManager>.ࢌ.Delay(5f, new EventDelegate.Callback(this.TutorialEvent07_05));
+		Singleton<TutorialUIManager>.Instance.Delay(5f, new EventDelegate.Callback(this.TutorialEvent07_05));
 	}
 
 	private void TutorialEvent07_05()
 	{
 		DataManager.DebugLog("TutorialEvent07_05");
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.FocusButton("TouchContainer", new EventDelegate.Callback(this.TutorialEvent07_05_01));
-		Singleton<TutorialUIManager>.ࢌ.SetArrow("TouchContainer", Vector3.zero, true, true, -1);
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.FocusButton("TouchContainer", new EventDelegate.Callback(this.TutorialEvent07_05_01));
+		Singleton<TutorialUIManager>.Instance.SetArrow("TouchContainer", Vector3.zero, true, true, -1);
 	}
 
 	private void TutorialEvent07_05_01()
 	{
 		DataManager.DebugLog("TutorialEvent07_06");
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 	}
 
 	private void TutorialEvent07_06()
 	{
 		DataManager.DebugLog("TutorialEvent07_06");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
-		if (inventoryScene != null && inventoryScene.eop != null)
+		if (inventoryScene != null && inventoryScene.inventory_first_party_info != null)
 		{
-			inventoryScene.eop.DestroyFusionScene();
+			inventoryScene.inventory_first_party_info.DestroyFusionScene();
 		}
 		// This puts back the values held in ࢸ, ࢿ and ࡁ. The log lines below print them for
 		// comparison with the ones logged in TutorialEvent04_End.
@@ -631,8 +631,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent07_End");
 		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent07_End);
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.EndTutorial();
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.EndTutorial();
 	}
 
 	private void TutorialFinished07()
@@ -644,7 +644,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialFinished07OK()
 	{
 		DataManager.DebugLog("TutorialFinished07OK");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		lobbyScene.ReturnPrevScene();
 	}
 
@@ -652,18 +652,18 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent08_01");
 		this.ࢆ = 0f;
-		GameResultUI gameResultUI = Singleton<TutorialUIManager>.ࢌ.ࢨ;
+		GameResultUI gameResultUI = Singleton<TutorialUIManager>.Instance.ࢨ;
 		if (gameResultUI != null)
 		{
 			gameResultUI.OnTutorialGotoLobby();
 		}
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		if (lobbyScene != null)
 		{
-			Singleton<TutorialUIManager>.ࢌ.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
+			Singleton<TutorialUIManager>.Instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
 		}
 		lobbyScene.RunOverlapScene(lobbyScene.nguiWidget.InvenScenePrefab);
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
 	}
 
 	private void TutorialEvent08_02()
@@ -726,16 +726,16 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 		// The fixed name lets TutorialEvent08_03 focus this slot by name.
 		this.hzl.name = "TutorialEquipSlot";
-		Singleton<TutorialUIManager>.ࢌ.NextStage(null);
+		Singleton<TutorialUIManager>.Instance.NextStage(null);
 		this.TutorialEvent08_03();
 	}
 
 	private void TutorialEvent08_03()
 	{
 		DataManager.DebugLog("TutorialEvent08_03");
-		Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-		Singleton<TutorialUIManager>.ࢌ.FocusButton("TutorialEquipSlot", new EventDelegate.Callback(this.TutorialEvent08_03_01));
-		Singleton<TutorialUIManager>.ࢌ.SetArrow("TutorialEquipSlot", new Vector3(0f, 0f, 0f), true, true, -1);
+		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+		Singleton<TutorialUIManager>.Instance.FocusButton("TutorialEquipSlot", new EventDelegate.Callback(this.TutorialEvent08_03_01));
+		Singleton<TutorialUIManager>.Instance.SetArrow("TutorialEquipSlot", new Vector3(0f, 0f, 0f), true, true, -1);
 	}
 
 	private void TutorialEvent08_03_01()
@@ -748,7 +748,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent08_03_02()
 	{
 		DataManager.DebugLog("TutorialEvent08_03_02");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.ࢌ.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
@@ -760,8 +760,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			}
 			else
 			{
-				inventoryScene.ise.OnFinishedEquipGem_Fake();
-				inventoryScene.ise.OnCloseGemsInfo();
+				inventoryScene.invenGems.OnFinishedEquipGem_Fake();
+				inventoryScene.invenGems.OnCloseGemsInfo();
 			}
 		}
 		// This skips gem positions that already hold a value, and the length check keeps the index
@@ -774,8 +774,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// moves on.
 		if (this.ࡔ >= this.hzm)
 		{
-			Singleton<TutorialUIManager>.ࢌ.NextStage(null);
-			Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
+			Singleton<TutorialUIManager>.Instance.NextStage(null);
+			Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 			this.TutorialEvent08_04();
 		}
 		else
@@ -783,9 +783,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			// D2 pads to two digits and the name is 1-based, so ࡔ = 0 gives
 			// "NGUI_PRF_Inven_GemsSlot_01".
 			string text = string.Format("NGUI_PRF_Inven_GemsSlot_{0:D2}", this.ࡔ + 1);
-			Singleton<TutorialUIManager>.ࢌ.ClearFocusButton();
-			Singleton<TutorialUIManager>.ࢌ.FocusButton(text, new EventDelegate.Callback(this.TutorialEvent08_03_03));
-			Singleton<TutorialUIManager>.ࢌ.SetArrow(text, new Vector3(0f, 0f, 0f), true, true, -1);
+			Singleton<TutorialUIManager>.Instance.ClearFocusButton();
+			Singleton<TutorialUIManager>.Instance.FocusButton(text, new EventDelegate.Callback(this.TutorialEvent08_03_03));
+			Singleton<TutorialUIManager>.Instance.SetArrow(text, new Vector3(0f, 0f, 0f), true, true, -1);
 		}
 	}
 }

@@ -11,7 +11,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
-			refInventory.refInvenBags.refInvenGems.OnClickGemsSlot(currGemsIdx);
+			refInventory.invenGems.gemsEquipment.OnClickGemsSlot(currGemsIdx);
 		}
 		
 		Singleton<TutorialUIManager>.instance.ClearFocusButton();
@@ -28,8 +28,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		{
 			// The popup's selection has to be read before OnClickEquipGems runs. The request in
 			// 08_03_06 sends this slot index to the server.
-			currPosEquipGems = refInventory.refInvenBags.refInvenGemsPopup.currSelectedGems.gemsIdx;
-			refInventory.refInvenBags.refInvenGemsPopup.OnClickEquipGems(null);
+			currPosEquipGems = refInventory.invenGems.gemsInfo.currSelectedGems.gemsIdx;
+			refInventory.invenGems.gemsInfo.OnClickEquipGems(null);
 		}
 		
 		Singleton<TutorialUIManager>.instance.ClearFocusButton();
@@ -129,7 +129,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 			
 			// Attach the tutorial dialog to the UI root of the promotion popup, so it draws in the
 			// same hierarchy as the popup.
-			mPromotionUI = refInventory.refInvenBags.refInvenGems.OnFinishedUpgradeItem_Fake(fakeItem, TutorialEvent08_05_OnClickConfirm, TutorialEvent08_05_OnClickRetry);
+			mPromotionUI = refInventory.invenGems.gemsEquipment.OnFinishedUpgradeItem_Fake(fakeItem, TutorialEvent08_05_OnClickConfirm, TutorialEvent08_05_OnClickRetry);
 			GameObject uiRoot = NGUITools.GetUIRoot(mPromotionUI.bgTexture.transform).gameObject;
 			Singleton<TutorialUIManager>.instance.Init(uiRoot);
 		}
@@ -209,7 +209,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 					break;
 			}
 			
-			mPromotionUI = refInventory.refInvenBags.refInvenGems.OnFinishedUpgradeItem_Fake(fakeItem, TutorialEvent08_05_OnClickConfirm, TutorialEvent08_05_OnClickRetry);
+			mPromotionUI = refInventory.invenGems.gemsEquipment.OnFinishedUpgradeItem_Fake(fakeItem, TutorialEvent08_05_OnClickConfirm, TutorialEvent08_05_OnClickRetry);
 			GameObject uiRoot = NGUITools.GetUIRoot(mPromotionUI.bgTexture.transform).gameObject;
 			Singleton<TutorialUIManager>.instance.Init(uiRoot);
 		}
@@ -247,7 +247,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
-			refInventory.refInvenBags.refInvenGems.OnClickPromotionConfirm_Fake();
+			refInventory.invenGems.gemsEquipment.OnClickPromotionConfirm_Fake();
 		}
 		
 		Singleton<TutorialUIManager>.instance.FocusButton("TabPrevItem", TutorialEvent08_08_02);
@@ -295,7 +295,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
-			refInventory.refInvenBags.refInvenGems.OpenResetPopup_Tutorial();
+			refInventory.invenGems.gemsEquipment.OpenResetPopup_Tutorial();
 		}
 		TutorialEvent08_09_02();
 	}
@@ -341,7 +341,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
-			refInventory.refInvenBags.refInvenGems.CloseResetPopup();
+			refInventory.invenGems.gemsEquipment.CloseResetPopup();
 		}
 		Singleton<TutorialUIManager>.instance.ClearFocusButton();
 		// After the popup closes, focus goes back to an unrenamed "ButtonResetOption". This is a

@@ -546,7 +546,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog( "TutorialFinishedCommon cb = " + cb.Method.Name );
 
-		stTutorialReward r = Singleton<TutorialUIManager>.ࢌ.GetTutorialReward();
+		stTutorialReward r = Singleton<TutorialUIManager>.Instance.GetTutorialReward();
 
 #region Tutorial Type Local
 		string szTitle = DataManager.TEXT( "Tutorial Reward" );

@@ -255,7 +255,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
             InvenUI.OnChangeCharacterStats(ChangeStat);
 
-            NGUITools.SetActive(InvenUI.eoi.changeStatsFocusTexture.gameObject, true);
+            NGUITools.SetActive(InvenUI.nguiWidget.changeStatsFocusTexture.gameObject, true);
         }
 
 
@@ -274,7 +274,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
         if (InvenUI != null)
         {
-            NGUITools.SetActive(InvenUI.eoi.changeStatsFocusTexture.gameObject, false);
+            NGUITools.SetActive(InvenUI.nguiWidget.changeStatsFocusTexture.gameObject, false);
         }
 
         NextStage();

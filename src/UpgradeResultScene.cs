@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Runtime;
-using P31RestKit;
 
 /// <summary>
 /// Result screen after a character upgrade. With bRewardScene set, it builds its own test data in

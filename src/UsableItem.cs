@@ -1,7 +1,6 @@
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Runtime;
-using P31RestKit;
 
 public class UsableItem : MonoBehaviour
 {

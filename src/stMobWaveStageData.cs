@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using NBADefine;
 
 
 /// <summary>

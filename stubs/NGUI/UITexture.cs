@@ -1,0 +1,48 @@
+// Stands in for the UI toolkit's UITexture: a widget showing one texture (or a part of it, uvRect)
+// with its own material and shader.
+using UnityEngine;
+
+public class UITexture : UIBasicSprite
+{
+    Texture mTexture;
+    Material mMat;
+    Shader mShader;
+    Rect mRect = new Rect(0f, 0f, 1f, 1f);
+
+    // Keeps the texture's own proportions when sized.
+    public bool fixedAspect;
+
+    public override Texture mainTexture
+    {
+        get { return mTexture != null ? mTexture : mMat != null ? mMat.mainTexture : null; }
+        set { mTexture = value; }
+    }
+
+    public override Material material
+    {
+        get { return mMat; }
+        set { mMat = value; }
+    }
+
+    public Shader shader
+    {
+        get { return mShader != null ? mShader : mMat != null ? mMat.shader : null; }
+        set { mShader = value; }
+    }
+
+    public Rect uvRect
+    {
+        get { return mRect; }
+        set { mRect = value; }
+    }
+
+    // The widget takes the pixel size of the shown part of its texture.
+    public override void MakePixelPerfect()
+    {
+        Texture tex = mainTexture;
+        if (tex == null) return;
+        int w = Mathf.RoundToInt(tex.width * mRect.width);
+        int h = Mathf.RoundToInt(tex.height * mRect.height);
+        if (w > 0 && h > 0) SetDimensions(w, h);
+    }
+}

@@ -1,0 +1,21 @@
+// Stands in for the Unity engine, which these machines lack: the log, written to the console.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) { Console.Out.WriteLine(message); }
+
+        public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
+
+        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+
+        internal static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+
+        // the lines are drawn in the engine's editor view, which this stand-in has not: nothing to draw
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color)) { }
+    }
+}
