@@ -26,13 +26,13 @@ public class Adjutant : Enemy {
 
     // -------------------------------------------------------------------------
     void Awake() {
-        nAttackerType = Attacker.E_ATTACKER_TYPE.eAT_ADJUTANT;
-        nCaliness     = Attacker.E_CALN.eCL_PLAYER;
+        nAttackerType = E_ATTACKER_TYPE.eAT_ADJUTANT;
+        nCaliness     = E_CALN.eCL_PLAYER;
         fTermSkillCool = new float[8];
     }
     void Start() {
         quatTargetDir  = Quaternion.identity;
-        deckEffectTime = MainController.GetTimer();
+        deckEffectTime = MainController.curTime;
         RefreshShader();
         SetTargetSpeed(0.0f);
         SetDefaultShader(null);
@@ -50,7 +50,7 @@ public class Adjutant : Enemy {
         int nNearMob        = -1;
         float fNearLen      = float.MaxValue;
         Vector3 vecDir      = Vector3.zero;
-        var scenePlay       = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay       = MainController.Instance.GetGamePlayScene();
         // This is Unity's null check on an object.
         if (scenePlay == false) {
             return nNearMob;
@@ -86,7 +86,7 @@ public class Adjutant : Enemy {
     }
 
     public override void InitNavMesh() {
-        var scenePlay = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
@@ -103,16 +103,16 @@ public class Adjutant : Enemy {
         pAdjutant = pData;
         characterData = leaderData;
 
-        if (DataManager.GetAdjutantData (pAdjutant.nID, out adjutantData) == false) {
-            DataManager.DebugLog("<color=lime>SetAdjutantData()  Can't find Adjutant : " + pAdjutant.nID + "</color>");
+        if (DataManager.GetAdjutantData (pAdjutant.strDefaultKey, out adjutantData) == false) {
+            DataManager.DebugLog("<color=lime>SetAdjutantData()  Can't find Adjutant : " + pAdjutant.strDefaultKey + "</color>");
             return;
         }
 
-        strCharKey  = pAdjutant.nID;
+        strCharKey  = pAdjutant.strDefaultKey;
         fRadius     = adjutantData.nRadius;
-        nGold       = (int)adjutantData.nGold;
-        nLevel      = pAdjutant.nLevel;
-        nExp        = pAdjutant.nExp;
+        nGold       = (int)adjutantData.m_Gold;
+        nLevel      = pAdjutant.iLv;
+        nExp        = pAdjutant.iExp;
 
         float captainTrans = 0f;
         if (characterData != null) {
@@ -170,7 +170,7 @@ public class Adjutant : Enemy {
         // records the result for later use.
         transform.localScale *= adjutantData.fAdjustScale;
         fOriginalScale      = transform.localScale.x;
-        nClass              = adjutantData.nClass;
+        nClass              = adjutantData.JobClass;
 
         SetWeapon(adjutantData.nWeapon);
         SetSkill(adjutantData);
@@ -181,7 +181,7 @@ public class Adjutant : Enemy {
             // Speed 0 freezes the unit on the first frame of its idle pose. DoDie puts the speed
             // back to 1 so the death clip plays.
             anim[0].speed   = 0.0f;
-            if (changeAni == Attacker.STATE_COMBATIDLE) {
+            if (changeAni == Attacker.STATE_NAME_READY) {
                 // The combat idle pose is kept animating while off screen.
                 anim[0].cullingMode = AnimatorCullingMode.AlwaysAnimate;
             }
@@ -205,7 +205,7 @@ public class Adjutant : Enemy {
         }
 
         // 고정 스킬
-        var gamePlayScene   = MainController.GetInstance().GetGamePlayScene();
+        var gamePlayScene   = MainController.Instance.GetGamePlayScene();
         // The fixed skill power and cooldown below are written to the scene only when they are
         // positive. A zero passive leaves whatever value the scene already holds.
         if (gamePlayScene == null) {
@@ -235,23 +235,23 @@ public class Adjutant : Enemy {
         {
             if (DataManager.GetSkillData(skillList[i].SkillCode, out skill_data) == true)
             {
-                if (skill_data.StartFXName.Length > 0 && skill_data.StartFXName != "NONE")
-                    MainController.GetInstance().LoadFX(skill_data.StartFXName);
-                if (skill_data.ProjectileFXName.Length > 0 && skill_data.ProjectileFXName != "NONE")
-                    MainController.GetInstance().LoadFX(skill_data.ProjectileFXName);
-                if (skill_data.EffectFXName.Length > 0 && skill_data.EffectFXName != "NONE")
-                    MainController.GetInstance().LoadFX(skill_data.EffectFXName);
-                if (skill_data.GroundFXName.Length > 0 && skill_data.GroundFXName != "NONE")
-                    MainController.GetInstance().LoadFX(skill_data.GroundFXName);
+                if (skill_data.strFXSpell.Length > 0 && skill_data.strFXSpell != "NONE")
+                    MainController.dataMgr.LoadFX(skill_data.strFXSpell);
+                if (skill_data.strFXArrow.Length > 0 && skill_data.strFXArrow != "NONE")
+                    MainController.dataMgr.LoadFX(skill_data.strFXArrow);
+                if (skill_data.strFXBuff.Length > 0 && skill_data.strFXBuff != "NONE")
+                    MainController.dataMgr.LoadFX(skill_data.strFXBuff);
+                if (skill_data.strFXAura.Length > 0 && skill_data.strFXAura != "NONE")
+                    MainController.dataMgr.LoadFX(skill_data.strFXAura);
 
-                if (skill_data.TargetFXName.Length > 0 && skill_data.TargetFXName != "NONE")
-                    MainController.GetInstance().LoadFX(skill_data.TargetFXName);
-                if (skill_data.Sound.Length > 0 && skill_data.Sound != "NONE")
-                    MainController.GetInstance().LoadFX(skill_data.Sound);
-                if (skill_data.HitFXName.Length > 0 && skill_data.HitFXName != "NONE")
-                    MainController.GetInstance().LoadFX(skill_data.HitFXName);
-                if (skill_data.EndFXName.Length > 0 && skill_data.EndFXName != "NONE")
-                    MainController.GetInstance().LoadFX(skill_data.EndFXName);
+                if (skill_data.strFXDamage.Length > 0 && skill_data.strFXDamage != "NONE")
+                    MainController.dataMgr.LoadFX(skill_data.strFXDamage);
+                if (skill_data.strSpellSound.Length > 0 && skill_data.strSpellSound != "NONE")
+                    MainController.dataMgr.LoadFX(skill_data.strSpellSound);
+                if (skill_data.strFXHit.Length > 0 && skill_data.strFXHit != "NONE")
+                    MainController.dataMgr.LoadFX(skill_data.strFXHit);
+                if (skill_data.strFXExtra.Length > 0 && skill_data.strFXExtra != "NONE")
+                    MainController.dataMgr.LoadFX(skill_data.strFXExtra);
             }
         }
     }
@@ -286,7 +286,7 @@ public class Adjutant : Enemy {
     }
 
     public void AddWeaponVisualEffect() {
-        if (pAdjutant.arrayItem == null) {
+        if (pAdjutant.EquipItem == null) {
             return;
         }
         // Stats are refreshed before the item checks, so they update even when the unit has no
@@ -297,10 +297,10 @@ public class Adjutant : Enemy {
         UpdateSkillDP();
         InitHP();
 
-        if (pAdjutant.arrayItem[0] == null) {
+        if (pAdjutant.EquipItem[0] == null) {
             return;
         }
-        int nItemID				= pAdjutant.arrayItem[0].nID;
+        int nItemID				= pAdjutant.EquipItem[0].nID;
         stAdjutantItem item;
         int nEquip              = 0;
         if (DataManager.GetAdjutantItem (nItemID, out item) == false)
@@ -348,7 +348,7 @@ public class Adjutant : Enemy {
         if (isMatch == false) {
             return;
         }
-        tmpObj 				= MainController.GetInstance ().LoadFXObj (strWeaponFxItemName);
+        tmpObj 				= MainController.dataMgr.LoadFXObj (strWeaponFxItemName);
         // Bone names are separated by '/'. One effect copy is attached to each listed bone, all at
         // the same local offset.
         string[] arrayBonName = strBoneName.Split ('/');
@@ -400,7 +400,7 @@ public class Adjutant : Enemy {
 
         SetSpell(skill_data);
 
-        string strFXName = skill_data.ProjectileFXName;
+        string strFXName = skill_data.strFXArrow;
         if (nBuff == DataManager.cnBuff) {
             DamageEffect(strFXName, quatTargetDir);
             AddSkillEffect(skill_data, this);
@@ -409,7 +409,7 @@ public class Adjutant : Enemy {
                 player.AddSkillEffect (skill_data, this);
             }
                 
-            var scenePlay = MainController.GetInstance ().GetGamePlayScene ();
+            var scenePlay = MainController.Instance.GetGamePlayScene ();
             if (scenePlay == false) {
                 return;
             }
@@ -508,7 +508,7 @@ public class Adjutant : Enemy {
                 player.AddSkillEffect(skill_data, this);
             }
 
-            var scenePlay = MainController.GetInstance().GetGamePlayScene ();
+            var scenePlay = MainController.Instance.GetGamePlayScene ();
             if (scenePlay == false) {
                 return;
             }
@@ -606,7 +606,7 @@ public class Adjutant : Enemy {
             DamageEffect(strFXName, quatTargetDir);
             AddSkillEffect(skill_data, this);
         } else if (nBuff == DataManager.cnHpRecover) {
-            var scenePlay = MainController.GetInstance().GetGamePlayScene();
+            var scenePlay = MainController.Instance.GetGamePlayScene();
             if (scenePlay == false) {
                 return;
             }
@@ -767,9 +767,9 @@ public class Adjutant : Enemy {
         }
         // Setting positive HP on a unit in the dying state revives it visually by returning it to
         // the normal state.
-        if (GetAniState() == Attacker.STATE_DYING && n > 0) {
+        if (GetAniState() == Attacker.STATE_NAME_DEATH && n > 0) {
             if (anim != null && anim[0] != null) {
-                anim[0].Play (Attacker.STATE_NORMAL);
+                anim[0].Play (Attacker.STATE_NAME_READY);
             }
         }
 
@@ -781,12 +781,12 @@ public class Adjutant : Enemy {
     }
     protected void SetSkill(stAdjutantData pAdjutant) {
         if (pAdjutant.nSkillId1 != 0) {
-            arrayPower[0]   = (float)MainController.GetTimer();
+            arrayPower[0]   = (float)MainController.curTime;
             DataManager.DebugLog("SetSkill[0] : " + pAdjutant.nSkillId1);
             DataManager.GetSkillData(pAdjutant.nSkillId1, out skillList[0]);
         }
         if (pAdjutant.nSkillId2 != 0) {
-            arrayPower[1]   = (float)MainController.GetTimer();
+            arrayPower[1]   = (float)MainController.curTime;
             DataManager.DebugLog("SetSkill[1] : " + pAdjutant.nSkillId2);
             DataManager.GetSkillData(pAdjutant.nSkillId2, out skillList[1]);
         }
@@ -796,23 +796,23 @@ public class Adjutant : Enemy {
             nSkillId3 	= pAdjutant.nSkillId3Awake;
         }
         if (nSkillId3 != 0) {
-            arrayPower[2]   = (float)MainController.GetTimer();
+            arrayPower[2]   = (float)MainController.curTime;
             DataManager.DebugLog("SetSkill[2] : " + nSkillId3);
             DataManager.GetSkillData(nSkillId3, out skillList[2]);
         }
 
         if (pAdjutant.nSkillId5 != 0) {
-            arrayPower[5]   = (float)MainController.GetTimer();
+            arrayPower[5]   = (float)MainController.curTime;
             DataManager.DebugLog("SetSkill[0] : " + pAdjutant.nSkillId5);
             DataManager.GetSkillData(pAdjutant.nSkillId5, out skillList[5]);
         }
         if (pAdjutant.nSkillId6 != 0) {
-            arrayPower[6]   = (float)MainController.GetTimer();
+            arrayPower[6]   = (float)MainController.curTime;
             DataManager.DebugLog("SetSkill[1] : " + pAdjutant.nSkillId6);
             DataManager.GetSkillData(pAdjutant.nSkillId6, out skillList[6]);
         }
         if (pAdjutant.nSkillId7 != 0) {
-            arrayPower[7]   = (float)MainController.GetTimer();
+            arrayPower[7]   = (float)MainController.curTime;
             DataManager.DebugLog("SetSkill[2] : " + pAdjutant.nSkillId7);
             DataManager.GetSkillData(pAdjutant.nSkillId7, out skillList[7]);
         }
@@ -825,7 +825,7 @@ public class Adjutant : Enemy {
     }
 
     public override void SetAttack(int id, int skillID = 0) {
-        var scenePlay = MainController.GetInstance ().GetGamePlayScene ();
+        var scenePlay = MainController.Instance.GetGamePlayScene ();
         if (scenePlay == false) {
             return;
         }
@@ -848,7 +848,7 @@ public class Adjutant : Enemy {
     }
 
     public override void HitEvent(int id) {
-        var scenePlay = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay = MainController.Instance.GetGamePlayScene();
         if (scenePlay == false) {
             return;
         }
@@ -869,18 +869,18 @@ public class Adjutant : Enemy {
         SetHP(0);
 
         var strTemp = adjutantData.strSound.Replace ('/', '_');
-        MainController.GetInstance().PlaySoundInResource(adjutantData.strSound + "/" + strTemp + "_Die", 1.0f);
+        MainController.soundMgr.PlaySoundInResource(adjutantData.strSound + "/" + strTemp + "_Die", 1.0f);
 
         anim[0].speed   = 1f;
-        anim[0].Play(Attacker.STATE_DYING);
-        tickDeath       = MainController.GetTimer();
+        anim[0].Play(Attacker.STATE_NAME_DEATH);
+        tickDeath       = MainController.curTime;
 
         // Linked passives placed on the player are removed only when a player was linked.
         if (player != null) {
             RemoveSkillLink();
         }
 
-        var scenePlay = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay = MainController.Instance.GetGamePlayScene();
         scenePlay.OnAdjutantDeath ();
 
         DataManager.DebugLog("<color=white>Adjutant::DoDie()</color>");
@@ -1100,19 +1100,19 @@ public class Adjutant : Enemy {
     }
     protected float GetEquipEffect(int code) {
         float nValue = 0.0f;
-        if (pAdjutant.arrayItem == null) {
+        if (pAdjutant.EquipItem == null) {
             return 0.0f;
         }
 
-        for(int i = 0; i < pAdjutant.arrayItem.Length; ++ i)
+        for(int i = 0; i < pAdjutant.EquipItem.Length; ++ i)
         {
-            if (pAdjutant.arrayItem [i] == null) {
+            if (pAdjutant.EquipItem [i] == null) {
                 continue;
             }
 
             bool isMatch = false;
             stAdjutantItem item;
-            if (DataManager.GetAdjutantItem (pAdjutant.arrayItem [i].nID, out item) == false) {
+            if (DataManager.GetAdjutantItem (pAdjutant.EquipItem [i].nID, out item) == false) {
                 // A failed item lookup stops the scan and returns the sum so far, so the items
                 // after it are not counted.
                 return nValue;
@@ -1130,7 +1130,7 @@ public class Adjutant : Enemy {
 
             // Items whose code list does not match this weapon class are still asked for their
             // effect, with isMatch false.
-            nValue += pAdjutant.arrayItem[i].GetEffect(code, isMatch);
+            nValue += pAdjutant.EquipItem[i].GetEffect(code, isMatch);
 
         }
         return nValue;
@@ -1149,7 +1149,7 @@ public class Adjutant : Enemy {
     }
 
     public override void UpdateDEF() {
-        var scenePlay = MainController.GetInstance ().GetGamePlayScene ();
+        var scenePlay = MainController.Instance.GetGamePlayScene ();
         float captainTrans = 0f;
         if (characterData != null) {
             captainTrans = characterData.GetEffect (DataManager.cnAddStatRate);
@@ -1195,7 +1195,7 @@ public class Adjutant : Enemy {
     }
 
     public override void UpdateATT() {
-        var scenePlay = MainController.GetInstance ().GetGamePlayScene ();
+        var scenePlay = MainController.Instance.GetGamePlayScene ();
         float captainTrans = 0f;
         if (characterData != null) {
             captainTrans = characterData.GetEffect (DataManager.cnAddStatRate);
@@ -1242,7 +1242,7 @@ public class Adjutant : Enemy {
         // The death effect plays once, one second after death.
         if (tickDeath == 0.0f)
             return;
-        else if (MainController.GetTimer() > tickDeath + 1.0f) {
+        else if (MainController.curTime > tickDeath + 1.0f) {
             if (isDeathPosition == false) {
                 SetEffect(2, anim[0].transform.rotation);
                 isDeathPosition = true;
@@ -1252,17 +1252,17 @@ public class Adjutant : Enemy {
 
     // -------------------------------------------------------------------------
     private void UpdateRomPower() {
-        var scenePlay = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay = MainController.Instance.GetGamePlayScene();
         if (scenePlay == false) {
             SetRimPower(10f);
             return;
         }
 
-        float fCoolValue        = MainController.GetTimer() - deckEffectTime;
+        float fCoolValue        = MainController.curTime - deckEffectTime;
         // The timer restarts once more than five seconds have passed. The value computed this
         // frame can still be slightly over five.
         if (fCoolValue > 5f) {
-            deckEffectTime      = MainController.GetTimer();
+            deckEffectTime      = MainController.curTime;
         }
 
         float fGapV     = 5f;
@@ -1282,7 +1282,7 @@ public class Adjutant : Enemy {
         base.UpdatePosition ();
     }
     protected override void Update() {
-        var scenePlay               = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay               = MainController.Instance.GetGamePlayScene();
         // Damage display updates before any of the pause checks below, so it keeps running while
         // the unit is frozen.
         UpdateDamage();
@@ -1358,7 +1358,7 @@ public class Adjutant : Enemy {
     protected void LoadTranscendenceFX() {
         if (objEffTransendence == null) {
             if (objEffMaxTransendence == null) {
-                objEffMaxTransendence = MainController.GetInstance().LoadFXObj("fx_transcendencemaximum");
+                objEffMaxTransendence = MainController.dataMgr.LoadFXObj("fx_transcendencemaximum");
             }
             if (objEffTransendence == null) {
                 objEffTransendence = Instantiate(objEffMaxTransendence, Vector3.zero, Quaternion.identity) as GameObject;
@@ -1373,7 +1373,7 @@ public class Adjutant : Enemy {
     protected void UpdateAI() {
         // 컨트롤 타입에 따라서 AI 갱신
         if (nHumanControlType == 5) {
-            var scenePlay = MainController.GetInstance().GetGamePlayScene();
+            var scenePlay = MainController.Instance.GetGamePlayScene();
             if (scenePlay == null) {
                 return;
             }
@@ -1404,12 +1404,12 @@ public class Adjutant : Enemy {
     }
 
     protected void UpdateAITypeAttackNetwork() {
-        var scenePlay = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
         // Units on the player side always target the player.
-        if (nCaliness == Attacker.E_CALN.eCL_PLAYER) {
+        if (nCaliness == E_CALN.eCL_PLAYER) {
             // 아군 부관은 무조건 플레이어를 공격한다
             if (scenePlay.playerTarget != null) {
                 SetTargetObject(scenePlay.playerTarget.gameObject);
@@ -1451,7 +1451,7 @@ public class Adjutant : Enemy {
     }
 
     protected void UpdateAITypeAttackDominion() {
-        var scenePlay           = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay           = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
@@ -1489,7 +1489,7 @@ public class Adjutant : Enemy {
     }
 
     protected void UpdateAITypeAdjutantWave() {
-        var scenePlay           = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay           = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
@@ -1525,7 +1525,7 @@ public class Adjutant : Enemy {
     }
 
     protected void UpdateAITypeGuildWar() {
-        var scenePlay           = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay           = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
@@ -1555,7 +1555,7 @@ public class Adjutant : Enemy {
     }
 
     protected void UpdateAITypeAttackAdjBattle() {
-        var scenePlay           = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay           = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
@@ -1608,7 +1608,7 @@ public class Adjutant : Enemy {
             return ;
         }
 
-        var scenePlay               = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay               = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
@@ -1618,7 +1618,7 @@ public class Adjutant : Enemy {
             return;
         }
 
-        if (nCaliness == Attacker.E_CALN.eCL_PLAYER) {
+        if (nCaliness == E_CALN.eCL_PLAYER) {
             // 아군 부관은 무조건 플레이어를 공격한다
             SetTargetObject(scenePlay.playerTarget.gameObject);
             return;
@@ -1693,13 +1693,13 @@ public class Adjutant : Enemy {
     }
 
     protected void UpdateAITypeDefenceNetwork() {
-        var scenePlay           = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay           = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
 
         // 아군 부관은 무조건 플레이어를 공격한다
-        if (nCaliness == Attacker.E_CALN.eCL_PLAYER) {
+        if (nCaliness == E_CALN.eCL_PLAYER) {
             if (scenePlay.playerTarget != null) {
                 SetTargetObject(scenePlay.playerTarget.gameObject);
             }
@@ -1724,13 +1724,13 @@ public class Adjutant : Enemy {
             return;
         }
 
-        var scenePlay           = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay           = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
 
         // 아군 부관은 무조건 플레이어를 공격한다
-        if (nCaliness == Attacker.E_CALN.eCL_PLAYER) {
+        if (nCaliness == E_CALN.eCL_PLAYER) {
             if (scenePlay.playerTarget != null) {
                 SetTargetObject(scenePlay.playerTarget.gameObject);
             }
@@ -1757,7 +1757,7 @@ public class Adjutant : Enemy {
     }
 
     public void SetTargetNetwork(Attacker attacker) {
-        var scenePlay           = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay           = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return ;
         }
@@ -1776,7 +1776,7 @@ public class Adjutant : Enemy {
             SetTargetNetwork (attacker);
             return;
         }
-        var scenePlay               = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay               = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
@@ -1806,13 +1806,13 @@ public class Adjutant : Enemy {
     }
 
     protected void UpdateAITypeAssistNetwork() {
-        var scenePlay           = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay           = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
 
         // 아군 부관은 무조건 플레이어를 공격한다
-        if (nCaliness == Attacker.E_CALN.eCL_PLAYER) {
+        if (nCaliness == E_CALN.eCL_PLAYER) {
             if (scenePlay.playerTarget != null) {
                 SetTargetObject (scenePlay.playerTarget.gameObject);
             }
@@ -1837,13 +1837,13 @@ public class Adjutant : Enemy {
             return;
         }
 
-        var scenePlay           = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay           = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
 
         // 아군 부관은 무조건 플레이어를 공격한다
-        if (nCaliness == Attacker.E_CALN.eCL_PLAYER) {
+        if (nCaliness == E_CALN.eCL_PLAYER) {
             if (scenePlay.playerTarget != null) {
                 SetTargetObject(scenePlay.playerTarget.gameObject);
             }
@@ -1871,7 +1871,7 @@ public class Adjutant : Enemy {
 
     // 이모션 등의 재생중 행동 제한 체크 
     override protected void CheckMove(AnimatorStateInfo state) {
-        var scenePlay           = MainController.GetInstance().GetGamePlayScene();
+        var scenePlay           = MainController.Instance.GetGamePlayScene();
         if (scenePlay == null) {
             return;
         }
@@ -1907,8 +1907,8 @@ public class Adjutant : Enemy {
 
         // Targeting and attacks start only from the normal or move states. Any other clip finishes
         // first.
-        if (     state.nameHash != Attacker.STATE_NORMAL 
-                && state.nameHash != Attacker.STATE_MOVE) {
+        if (     state.nameHash != Attacker.STATE_NAME_READY 
+                && state.nameHash != Attacker.STATE_NAME_RUN) {
             return;
         }
 
@@ -1950,7 +1950,7 @@ public class Adjutant : Enemy {
         if (fLength < fInitAttackRange + GetRadius()) {
 
             SetTargetSpeed(0.0f);
-            if (MainController.GetTimer() > tickAttack + fAttCoolTime) {
+            if (MainController.curTime > tickAttack + fAttCoolTime) {
 
                 if (targetID != null) {
                     if (nUseSkill >= 0 && nUseSkill < skillList.Length) {
@@ -1989,7 +1989,7 @@ public class Adjutant : Enemy {
                 // Beyond its own radius the unit starts its move animation and leaves the rest of
                 // the frame to it. Inside that radius it halts.
                 if (vecDir.magnitude > fRadius) {
-                    if (     state.nameHash != Attacker.STATE_MOVE) {
+                    if (     state.nameHash != Attacker.STATE_NAME_RUN) {
                         SetTargetSpeed(1.0f);
                         return;
                     }

@@ -186,7 +186,7 @@ public class AdjutantBattle
 	{
 		if (battleCamObj == null)
 		{
-			battleCamPrefab = MainController.self.LoadFXObj("Camera/AdjutantMatchCamAni");
+			battleCamPrefab = MainController.dataMgr.LoadFXObj("Camera/AdjutantMatchCamAni");
 			battleCamObj = (GameObject)UnityEngine.Object.Instantiate(battleCamPrefab, Vector3.zero, Quaternion.identity);
 			battleCamObj.transform.parent = m_GamePlayScene.transform;
 		}
@@ -247,7 +247,7 @@ public class AdjutantBattle
 				// A deck applies only if every named member appears in the given roster. A deck
 				// with no members always matches because 0 == 0, and duplicate matches could also
 				// make the counts equal.
-				if (DataManager.GetAdjutantData(adjs[k].uid, out data) && deck.adjutants[j] == data.calc_unique_id)
+				if (DataManager.GetAdjutantData(adjs[k].strID, out data) && deck.adjutants[j] == data.strUniqueID)
 				{
 					num2++;
 				}
@@ -318,7 +318,7 @@ public class AdjutantBattle
 			UnityEngine.Object.Destroy(pvpDialog);
 			pvpDialog = null;
 		}
-		GameObject gameObject = MainController.self.LoadNGUIPrefab("NGUI_PRF_AdjutantBattleDialog");
+		GameObject gameObject = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AdjutantBattleDialog");
 		if (gameObject != null)
 		{
 			pvpDialog = UnityEngine.Object.Instantiate(gameObject, Vector3.zero, Quaternion.identity) as GameObject;
@@ -328,7 +328,7 @@ public class AdjutantBattle
 			stAdjutant[] array = new stAdjutant[5];
 			for (int i = 0; i < array.Length; i++)
 			{
-				array[i].items = new stAdjutantEquipItem[2];
+				array[i].EquipItem = new stAdjutantEquipItem[2];
 			}
 			for (int j = 0; j < 5; j++)
 			{
@@ -349,7 +349,7 @@ public class AdjutantBattle
 			UnityEngine.Object.Destroy(pvpDialog);
 			pvpDialog = null;
 		}
-		GameObject gameObject = MainController.self.LoadNGUIPrefab("NGUI_PRF_AdjutantBattleDialog");
+		GameObject gameObject = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AdjutantBattleDialog");
 		if (gameObject != null)
 		{
 			pvpDialog = UnityEngine.Object.Instantiate(gameObject, Vector3.zero, Quaternion.identity) as GameObject;
@@ -359,7 +359,7 @@ public class AdjutantBattle
 			stAdjutant[] array = new stAdjutant[5];
 			for (int i = 0; i < array.Length; i++)
 			{
-				array[i].items = new stAdjutantEquipItem[2];
+				array[i].EquipItem = new stAdjutantEquipItem[2];
 			}
 			for (int j = 0; j < 5; j++)
 			{
@@ -388,7 +388,7 @@ public class AdjutantBattle
 		Camera componentInChildren = battleCamObj.GetComponentInChildren<Camera>();
 		componentInChildren.enabled = true;
 		battleCamObj.animation.Play("AdjutantMatch_Mine");
-		pvpDialogCamStart = MainController.currentTime;
+		pvpDialogCamStart = MainController.curTime;
 	}
 
 	protected void OtherAdjutantsCamera()
@@ -410,7 +410,7 @@ public class AdjutantBattle
 		componentInChildren.enabled = true;
 		battleCamObj.animation.Play("AdjutantMatch_Win");
 		m_GamePlayScene.OnAdjutantPVPWinFx();
-		MainController.instance.PlayBGMInResource("ResultVictory", false, 1f);
+		MainController.soundMgr.PlayBGMInResource("ResultVictory", false, 1f);
 	}
 
 	protected void SetLoseCamera()
@@ -424,7 +424,7 @@ public class AdjutantBattle
 		m_GamePlayScene.OnAdjutantPVPLose();
 		// The lose path plays the same camera clip and music as the win path; only the scene
 		// effect differs.
-		MainController.instance.PlayBGMInResource("ResultVictory", false, 1f);
+		MainController.soundMgr.PlayBGMInResource("ResultVictory", false, 1f);
 	}
 
 	public void SetMyLeadership(stSkillData skilldata, Adjutant adj)
@@ -440,13 +440,13 @@ public class AdjutantBattle
 		// duration, so the effect still counts from the first start time.
 		if (myLeadershipInfo[num].applyCheck == 0)
 		{
-			myLeadershipInfo[num].applyCheck = skilldata.uid;
-			myLeadershipInfo[num].applyTime = skilldata.effectTime;
-			myLeadershipInfo[num].applyStart = MainController.currentTime;
+			myLeadershipInfo[num].applyCheck = skilldata.nID;
+			myLeadershipInfo[num].applyTime = skilldata.fEffectLifeTime;
+			myLeadershipInfo[num].applyStart = MainController.curTime;
 		}
 		else
 		{
-			myLeadershipInfo[num].applyTime = skilldata.effectTime;
+			myLeadershipInfo[num].applyTime = skilldata.fEffectLifeTime;
 		}
 		float skillEffect = DataManager.GetSkillEffect(skilldata, DataManager.UPSTATUS_ATTACK);
 		// The value is stored as a multiplier: an effect of 20 gives 0.8. The refresh below runs
@@ -472,13 +472,13 @@ public class AdjutantBattle
 		}
 		if (vsLeadershipInfo[num].applyCheck == 0)
 		{
-			vsLeadershipInfo[num].applyCheck = skilldata.uid;
-			vsLeadershipInfo[num].applyTime = skilldata.effectTime;
-			vsLeadershipInfo[num].applyStart = MainController.currentTime;
+			vsLeadershipInfo[num].applyCheck = skilldata.nID;
+			vsLeadershipInfo[num].applyTime = skilldata.fEffectLifeTime;
+			vsLeadershipInfo[num].applyStart = MainController.curTime;
 		}
 		else
 		{
-			vsLeadershipInfo[num].applyTime = skilldata.effectTime;
+			vsLeadershipInfo[num].applyTime = skilldata.fEffectLifeTime;
 		}
 		float skillEffect = DataManager.GetSkillEffect(skilldata, DataManager.UPSTATUS_ATTACK);
 		vsLeadership[num] = 1f - skillEffect / 100f;
@@ -498,7 +498,7 @@ public class AdjutantBattle
 		int num = DataManager.myData.currentAdjutantBattleRoundNum;
 		// The buff expires once currentTime reaches applyStart + applyTime; then the multiplier
 		// resets to 1 and stats are recalculated.
-		if (num < 0 || num >= myLeadershipInfo.Length || myLeadershipInfo[num].applyCheck == 0 || !(MainController.currentTime >= myLeadershipInfo[num].applyTime + myLeadershipInfo[num].applyStart))
+		if (num < 0 || num >= myLeadershipInfo.Length || myLeadershipInfo[num].applyCheck == 0 || !(MainController.curTime >= myLeadershipInfo[num].applyTime + myLeadershipInfo[num].applyStart))
 		{
 			return;
 		}
@@ -520,7 +520,7 @@ public class AdjutantBattle
 	public void UpdateOtherLeadership()
 	{
 		int num = DataManager.myData.currentAdjutantBattleRoundNum;
-		if (num < 0 || num >= vsLeadershipInfo.Length || vsLeadershipInfo[num].applyCheck == 0 || !(MainController.currentTime >= vsLeadershipInfo[num].applyTime + vsLeadershipInfo[num].applyStart))
+		if (num < 0 || num >= vsLeadershipInfo.Length || vsLeadershipInfo[num].applyCheck == 0 || !(MainController.curTime >= vsLeadershipInfo[num].applyTime + vsLeadershipInfo[num].applyStart))
 		{
 			return;
 		}
@@ -660,11 +660,11 @@ public class AdjutantBattle
 		{
 			if (!(array[i] == null))
 			{
-				if (array[i].GetAniState() == Attacker.ANI_ATTACKED)
+				if (array[i].GetAniState() == Attacker.STATE_NAME_WOUND)
 				{
 					continue;
 				}
-				if (array[i].GetAniState() == Attacker.ANI_DEAD)
+				if (array[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 				{
 					continue;
 				}
@@ -827,7 +827,7 @@ public class AdjutantBattle
 
 	public void RemoveSummonMob(Human _humanMaster)
 	{
-		GamePlayScene gamePlayScene = MainController.current.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (gamePlayScene == null)
 		{
 			return;
@@ -892,7 +892,7 @@ public class AdjutantBattle
 		}
 		// Despite its name, remainTime is the time elapsed since the fight started; the label
 		// below shows 180 minus it, and past 180 seconds the round ends on time.
-		remainTime = MainController.currentTime - checkHPStart;
+		remainTime = MainController.curTime - checkHPStart;
 		if (remainTime > 180f)
 		{
 			// Clearing checkHPStart stops the timer and the battle camera from running again until
@@ -919,23 +919,23 @@ public class AdjutantBattle
 					ResultTime += remainTime;
 					if (CheckResult() == 1)
 					{
-						resultEffectStart = MainController.currentTime;
+						resultEffectStart = MainController.curTime;
 						checkResult = CheckResult();
 					}
 					else if (CheckResult() == 0)
 					{
-						resultEffectStart = MainController.currentTime;
+						resultEffectStart = MainController.curTime;
 						checkResult = CheckResult();
 					}
 					else
 					{
 						bBattleAniWeight = false;
-						nextRoundStart = MainController.currentTime;
+						nextRoundStart = MainController.curTime;
 					}
 				}
 				else
 				{
-					resultEffectStart = MainController.currentTime;
+					resultEffectStart = MainController.curTime;
 					bCheckHP = false;
 					checkResult = CheckResult();
 				}
@@ -943,7 +943,7 @@ public class AdjutantBattle
 			else
 			{
 				ResultTime = remainTime;
-				resultEffectStart = MainController.currentTime;
+				resultEffectStart = MainController.curTime;
 				bCheckHP = false;
 				checkResult = (battleResult ? 1 : 0);
 			}
@@ -1063,7 +1063,7 @@ public class AdjutantBattle
 				currentRound++;
 				if (CheckResult() == 0)
 				{
-					resultEffectStart = MainController.currentTime;
+					resultEffectStart = MainController.curTime;
 					checkResult = 0;
 					m_GamePlayScene.SetSlowMotion(2f);
 				}
@@ -1071,13 +1071,13 @@ public class AdjutantBattle
 				{
 					bBattleAniWeight = false;
 					SetLoseCamera();
-					nextRoundStart = MainController.currentTime;
+					nextRoundStart = MainController.curTime;
 				}
 			}
 			else
 			{
 				ResultTime = remainTime;
-				resultEffectStart = MainController.currentTime;
+				resultEffectStart = MainController.curTime;
 				checkResult = 0;
 				m_GamePlayScene.SetSlowMotion(2f);
 			}
@@ -1091,7 +1091,7 @@ public class AdjutantBattle
 				currentRound++;
 				if (CheckResult() == 1)
 				{
-					resultEffectStart = MainController.currentTime;
+					resultEffectStart = MainController.curTime;
 					checkResult = 1;
 					m_GamePlayScene.SetSlowMotion(2f);
 				}
@@ -1099,13 +1099,13 @@ public class AdjutantBattle
 				{
 					bBattleAniWeight = false;
 					SetWinCamera();
-					nextRoundStart = MainController.currentTime;
+					nextRoundStart = MainController.curTime;
 				}
 			}
 			else
 			{
 				ResultTime = remainTime;
-				resultEffectStart = MainController.currentTime;
+				resultEffectStart = MainController.curTime;
 				checkResult = 1;
 				m_GamePlayScene.SetSlowMotion(2f);
 			}
@@ -1133,7 +1133,7 @@ public class AdjutantBattle
 		}
 		// The end-of-match effect runs for UI_FORCEOUT_INTERVAL (3 s) before the win or lose
 		// camera and the result save are started.
-		if (MainController.currentTime < resultEffectStart + 3f)
+		if (MainController.curTime < resultEffectStart + 3f)
 		{
 			return;
 		}
@@ -1170,7 +1170,7 @@ public class AdjutantBattle
 		// timer, so the server end request is sent only once.
 		if (!bUIForceOut)
 		{
-			saveGameStart = MainController.currentTime;
+			saveGameStart = MainController.curTime;
 		}
 		battleUI.RemoveFastBtn();
 	}
@@ -1190,11 +1190,11 @@ public class AdjutantBattle
 		componentInChildren.target = transform;
 		if (_n_DetailCam == 0)
 		{
-			pvpDialogCamStart = MainController.currentTime;
+			pvpDialogCamStart = MainController.curTime;
 		}
 		else
 		{
-			pvpDialogWaitStart = MainController.currentTime;
+			pvpDialogWaitStart = MainController.curTime;
 		}
 	}
 
@@ -1206,11 +1206,11 @@ public class AdjutantBattle
 		}
 		// After my team's intro shot, which lasts 1.5 s, the camera switches to the opponent's
 		// shot, and 1.5 s after that the fight camera returns.
-		if (!(MainController.currentTime < pvpDialogCamStart + 1.5f))
+		if (!(MainController.curTime < pvpDialogCamStart + 1.5f))
 		{
 			OtherAdjutantsCamera();
 			pvpDialogCamStart = 0f;
-			pvpDialogWaitStart = MainController.currentTime;
+			pvpDialogWaitStart = MainController.curTime;
 		}
 	}
 
@@ -1220,7 +1220,7 @@ public class AdjutantBattle
 		{
 			return;
 		}
-		if (MainController.currentTime < pvpDialogWaitStart + 1.5f)
+		if (MainController.curTime < pvpDialogWaitStart + 1.5f)
 		{
 			return;
 		}
@@ -1241,11 +1241,11 @@ public class AdjutantBattle
 		{
 			bBattleAniWeight = true;
 			bCheckHP = true;
-			checkHPStart = MainController.currentTime;
+			checkHPStart = MainController.curTime;
 		}
 		else if (ms_roundMode == 1)
 		{
-			roundEffectStart = MainController.currentTime;
+			roundEffectStart = MainController.curTime;
 			SetRoundFX();
 		}
 	}
@@ -1256,16 +1256,16 @@ public class AdjutantBattle
 		{
 			return;
 		}
-		if (MainController.currentTime < checkHPStart + 1f)
+		if (MainController.curTime < checkHPStart + 1f)
 		{
 			return;
 		}
 		Vector3 vector = new Vector3(0f, 10f, -15f);
 		// During the first second after the fight starts, the camera moves to the follow offset;
 		// after that it follows the focused adjutant, or else the first living one.
-		if (MainController.currentTime >= checkHPStart + 1f && MainController.currentTime <= checkHPStart + 2f)
+		if (MainController.curTime >= checkHPStart + 1f && MainController.curTime <= checkHPStart + 2f)
 		{
-			m_GamePlayScene.myCam.transform.position = Vector3.Lerp(m_GamePlayScene.myCam.transform.position, vector, MainController.realDeltaTime * 8f * 1f);
+			m_GamePlayScene.myCam.transform.position = Vector3.Lerp(m_GamePlayScene.myCam.transform.position, vector, MainController.deltaTime * 8f * 1f);
 			m_GamePlayScene.battleCam.fXAdd = vector.x;
 			m_GamePlayScene.battleCam.fYAdd = vector.y;
 			m_GamePlayScene.battleCam.fZAdd = vector.z;
@@ -1273,7 +1273,7 @@ public class AdjutantBattle
 			m_GamePlayScene.battleCam.dampingPosition = 1f;
 			cameraPosition = m_GamePlayScene.myCam.transform.position;
 		}
-		else if (MainController.currentTime > checkHPStart + 2f)
+		else if (MainController.curTime > checkHPStart + 2f)
 		{
 			if (focusAdjutantIndex < 0)
 			{
@@ -1311,9 +1311,9 @@ public class AdjutantBattle
 			{
 				focusAdjutantIndex = -1;
 			}
-			Vector3 eulerAngles = Vector3.Lerp(m_GamePlayScene.myCam.transform.rotation.eulerAngles, cameraRotation, MainController.realDeltaTime * 8f * 1f);
+			Vector3 eulerAngles = Vector3.Lerp(m_GamePlayScene.myCam.transform.rotation.eulerAngles, cameraRotation, MainController.deltaTime * 8f * 1f);
 			m_GamePlayScene.myCam.transform.rotation = Quaternion.Euler(eulerAngles);
-			m_GamePlayScene.myCam.transform.position = Vector3.Lerp(m_GamePlayScene.myCam.transform.position, cameraPosition, MainController.realDeltaTime * 8f * 1f);
+			m_GamePlayScene.myCam.transform.position = Vector3.Lerp(m_GamePlayScene.myCam.transform.position, cameraPosition, MainController.deltaTime * 8f * 1f);
 		}
 	}
 
@@ -1329,20 +1329,20 @@ public class AdjutantBattle
 		{
 			return;
 		}
-		if (MainController.currentTime < roundEffectStart + 1.5f)
+		if (MainController.curTime < roundEffectStart + 1.5f)
 		{
 			return;
 		}
 		roundEffectStart = 0f;
 		bCheckHP = true;
 		bBattleAniWeight = true;
-		checkHPStart = MainController.currentTime;
+		checkHPStart = MainController.curTime;
 	}
 
 	private void SetRoundFX()
 	{
-		GameObject gameObject = MainController.self.LoadNGUIPrefab("NGUI_PRF_PVPRound");
-		GameObject gameObject2 = MainController.self.LoadFXObj("ui_fx_AdjutantBattleRound");
+		GameObject gameObject = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_PVPRound");
+		GameObject gameObject2 = MainController.dataMgr.LoadFXObj("ui_fx_AdjutantBattleRound");
 		if (gameObject == null || gameObject2 == null)
 		{
 			return;
@@ -1381,7 +1381,7 @@ public class AdjutantBattle
 			return;
 		}
 		// Waits PVPGAMEEND_DELAY_TIME (2 s) after a round ends before it tears down and respawns.
-		if (MainController.currentTime < nextRoundStart + 2f)
+		if (MainController.curTime < nextRoundStart + 2f)
 		{
 			return;
 		}
@@ -1395,7 +1395,7 @@ public class AdjutantBattle
 		string content = "{result:\"1\",myResultInfo:{\"score\":0,\"winCount\":0,\"loseCount\":0,\"winningStreak\":0,\"flag\":0,\"preScore\":0,\"addScore\":0,\"rewardGold\":0,\"nowRank\":0,\"preRank\":0,\"upScore\":0,\"nowScore\":0,\"getHonor\":0}}";
 		WWWProxy wWWProxy = new WWWProxy(null);
 		wWWProxy.error = null;
-		wWWProxy.isSuccess = true;
+		wWWProxy.isDone = true;
 		wWWProxy.text = content;
 		OnEndBattleCallback(wWWProxy);
 		Singleton<TutorialUIManager>.instance.TutorialEvent17_09();
@@ -1409,7 +1409,7 @@ public class AdjutantBattle
 		}
 		// Waits PVP_DELAY_TIME (5 s) after the result camera before reporting the result to the
 		// server.
-		if (MainController.currentTime < saveGameStart + 5f)
+		if (MainController.curTime < saveGameStart + 5f)
 		{
 			return;
 		}
@@ -1430,17 +1430,17 @@ public class AdjutantBattle
 			}
 			else
 			{
-				MainController.self.SCV_AdjutantPVPEnd(DataManager.myData.battleKey, checkResult, myTotal, otherTotal, OnEndBattleCallback);
+				MainController.dataMgr.SCV_AdjutantPVPEnd(DataManager.myData.battleKey, checkResult, myTotal, otherTotal, OnEndBattleCallback);
 			}
 			break;
 		case 1:
 			switch (ms_style)
 			{
 			case 0:
-				MainController.self.SCV_AdjutantPVP15End(DataManager.myData.battleKey, checkResult, myTotal, otherTotal, OnEndBattleCallback);
+				MainController.dataMgr.SCV_AdjutantPVP15End(DataManager.myData.battleKey, checkResult, myTotal, otherTotal, OnEndBattleCallback);
 				break;
 			case 1:
-				MainController.self.SCV_EndFriendAdjutantWar(DataManager.myData.battleKey, checkResult, OnEndBattleCallback);
+				MainController.dataMgr.SCV_EndFriendAdjutantWar(DataManager.myData.battleKey, checkResult, OnEndBattleCallback);
 				break;
 			}
 			break;
@@ -1486,16 +1486,16 @@ public class AdjutantBattle
 				switch (ms_roundMode)
 				{
 				case 0:
-					MainController.self.SCV_AdjutantPVPEnd(DataManager.myData.battleKey, checkResult, myTotal, otherTotal2, OnEndBattleCallback);
+					MainController.dataMgr.SCV_AdjutantPVPEnd(DataManager.myData.battleKey, checkResult, myTotal, otherTotal2, OnEndBattleCallback);
 					break;
 				case 1:
 					switch (ms_style)
 					{
 					case 0:
-						MainController.self.SCV_AdjutantPVP15End(DataManager.myData.battleKey, checkResult, myTotal, otherTotal2, OnEndBattleCallback);
+						MainController.dataMgr.SCV_AdjutantPVP15End(DataManager.myData.battleKey, checkResult, myTotal, otherTotal2, OnEndBattleCallback);
 						break;
 					case 1:
-						MainController.self.SCV_EndFriendAdjutantWar(DataManager.myData.battleKey, checkResult, OnEndBattleCallback);
+						MainController.dataMgr.SCV_EndFriendAdjutantWar(DataManager.myData.battleKey, checkResult, OnEndBattleCallback);
 						break;
 					}
 					break;
@@ -1506,7 +1506,7 @@ public class AdjutantBattle
 		{
 			// A reply that arrived without error but was not marked successful is dropped
 			// silently, so the wait screen closes with no result screen.
-			if (!_www.isSuccess)
+			if (!_www.isDone)
 			{
 				return;
 			}

@@ -138,7 +138,7 @@ public class AdjutantBookFilterUI : MonoBehaviour
 				// current name only.
 				batchimchim.Clear();
 				UICard cD = userAdjutantList[j].stAdjutantDataList[k];
-				string inputTxt = DataManager.TEXT(cD.nAdjutantData.szName);
+				string inputTxt = DataManager.TEXT(cD.nAdjutantData.name);
 				for (int l = 0; l < inputTxt.Length; l++)
 				{
 					array = HangulUtil.Divide(inputTxt.Substring(l, 1));

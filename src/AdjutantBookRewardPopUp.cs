@@ -168,7 +168,7 @@ public class AdjutantBookRewardPopUp : MonoBehaviour
 		if (rewardState != 0)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.theApp.SCV_RequestAdjutantBookReward(RequestAdjutantRewardCallback, bookType);
+			MainController.dataMgr.SCV_RequestAdjutantBookReward(RequestAdjutantRewardCallback, bookType);
 		}
 	}
 
@@ -184,14 +184,14 @@ public class AdjutantBookRewardPopUp : MonoBehaviour
 			RetryConnectMessageBox(new EventDelegate(delegate
 			{
 				NGUIWaitScreen.Begin(true);
-				MainController.theApp.SCV_RequestAdjutantBookReward(RequestAdjutantRewardCallback, bookType);
+				MainController.dataMgr.SCV_RequestAdjutantBookReward(RequestAdjutantRewardCallback, bookType);
 			}));
 		}
-		else if (results.isSuccess)
+		else if (results.isDone)
 		{
 			NGUIWaitScreen.End();
-			DataManager.DebugLog("SCV_RequestAdjutantBookReward : " + results.requestResult);
-			JSONNode jSONNode = JSON.Parse(results.requestResult);
+			DataManager.DebugLog("SCV_RequestAdjutantBookReward : " + results.text);
+			JSONNode jSONNode = JSON.Parse(results.text);
 			// A missing or non-numeric "result" makes int.Parse throw here, after the wait screen
 			// has already closed.
 			int num = int.Parse(jSONNode["result"]);
@@ -216,11 +216,11 @@ public class AdjutantBookRewardPopUp : MonoBehaviour
 		else
 		{
 			NGUIWaitScreen.End();
-			DataManager.DebugLog("AdjutantBookRewardPopUp.RequestAdjutantRewardCallback.Fail : " + results.requestResult);
+			DataManager.DebugLog("AdjutantBookRewardPopUp.RequestAdjutantRewardCallback.Fail : " + results.text);
 			RetryConnectMessageBox(new EventDelegate(delegate
 			{
 				NGUIWaitScreen.Begin(true);
-				MainController.theApp.SCV_RequestAdjutantBookReward(RequestAdjutantRewardCallback, bookType);
+				MainController.dataMgr.SCV_RequestAdjutantBookReward(RequestAdjutantRewardCallback, bookType);
 			}));
 		}
 	}
@@ -244,6 +244,6 @@ public class AdjutantBookRewardPopUp : MonoBehaviour
 
 	private void RetrySCV_RequestAdjutantReward()
 	{
-		MainController.theApp.SCV_RequestAdjutantBookReward(RequestAdjutantRewardCallback, bookType);
+		MainController.dataMgr.SCV_RequestAdjutantBookReward(RequestAdjutantRewardCallback, bookType);
 	}
 }

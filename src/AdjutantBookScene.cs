@@ -214,7 +214,7 @@ public class AdjutantBookScene : UIController
 
 	public void OnAdjutantList()
 	{
-		MainController.instance.SCV_RequestAdjutantBookList(RequestAdjutantListCallback_Internal);
+		MainController.dataMgr.SCV_RequestAdjutantBookList(RequestAdjutantListCallback_Internal);
 	}
 
 	public void RequestAdjutantListCallback_Internal(WWWProxy response)
@@ -222,7 +222,7 @@ public class AdjutantBookScene : UIController
 		_currentStageAdjutant.Clear();
 		// A non-null result means the request failed. The retry box re-sends the book request with
 		// this same callback, and the notice callback is invoked first.
-		if (response.result != null)
+		if (response.error != null)
 		{
 			if (DataMakeEventFucntion != null)
 			{
@@ -231,7 +231,7 @@ public class AdjutantBookScene : UIController
 			DataManager.DebugLog("<color=red>SCV_RequestAdjutantBookList : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(delegate
 			{
-				MainController.instance.SCV_RequestAdjutantBookList(RequestAdjutantListCallback_Internal);
+				MainController.dataMgr.SCV_RequestAdjutantBookList(RequestAdjutantListCallback_Internal);
 			}));
 		}
 		else
@@ -241,7 +241,7 @@ public class AdjutantBookScene : UIController
 			{
 				return;
 			}
-			JSONNode jSONNode = JSONNode.Parse(response.data);
+			JSONNode jSONNode = JSONNode.Parse(response.text);
 			int num = int.Parse(jSONNode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE eRROR_TYPE = (E_ERROR_TYPE)num;
@@ -268,11 +268,11 @@ public class AdjutantBookScene : UIController
 								{
 									JSONNode jSONNode3 = jSONArray3[k];
 									stAdjutant stAdjutant = new stAdjutant();
-									stAdjutant.aCurrEquipItems = new stAdjutantEquipItem[2];
+									stAdjutant.EquipItem = new stAdjutantEquipItem[2];
 									UIUserAdjutant uIUserAdjutant = new UIUserAdjutant();
 									if (jSONNode3["adjutantIndex"] != null)
 									{
-										stAdjutant.adjutantIndex = (string)jSONNode3["adjutantIndex"];
+										stAdjutant.strDefaultKey = (string)jSONNode3["adjutantIndex"];
 									}
 									uIUserAdjutant.mStageAdjutant = stAdjutant;
 									if (jSONNode3["confirm"] != null)
@@ -352,7 +352,7 @@ public class AdjutantBookScene : UIController
 				SpecialrewardList.Add(item.Value.mEpisode, 0);
 			}
 		}
-		if (response.result != null)
+		if (response.error != null)
 		{
 			if (DataMakeEventFucntion != null)
 			{
@@ -361,12 +361,12 @@ public class AdjutantBookScene : UIController
 			DataManager.DebugLog("<color=red>RequestAdjutantSpecialListCallback_Internal : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(delegate
 			{
-				MainController.instance.SCV_RequestAdjutantBookList(RequestAdjutantListCallback_Internal);
+				MainController.dataMgr.SCV_RequestAdjutantBookList(RequestAdjutantListCallback_Internal);
 			}));
 		}
 		else if (response.isDone)
 		{
-			JSONNode jSONNode = JSONNode.Parse(response.data);
+			JSONNode jSONNode = JSONNode.Parse(response.text);
 			int num = int.Parse(jSONNode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE eRROR_TYPE = (E_ERROR_TYPE)num;
@@ -409,11 +409,11 @@ public class AdjutantBookScene : UIController
 								{
 									JSONNode jSONNode4 = jSONArray3[k];
 									stAdjutant aCurrStageAdjutant = new stAdjutant();
-									aCurrStageAdjutant.aCurrEquipItems = new stAdjutantEquipItem[2];
+									aCurrStageAdjutant.EquipItem = new stAdjutantEquipItem[2];
 									UIUserAdjutant uIUserAdjutant = new UIUserAdjutant();
 									if (jSONNode4["adjutantIndex"] != null)
 									{
-										aCurrStageAdjutant.adjutantIndex = (string)jSONNode4["adjutantIndex"];
+										aCurrStageAdjutant.strDefaultKey = (string)jSONNode4["adjutantIndex"];
 									}
 									uIUserAdjutant.mStageAdjutant = aCurrStageAdjutant;
 									if (jSONNode4["confirm"] != null)
@@ -554,22 +554,22 @@ public class AdjutantBookScene : UIController
 						// If there is no match it stays -1 and is shown as level 1.
 						foreach (stAdjutant item2 in listIndex)
 						{
-							if (item2.adjutantIndex.Equals(item.mStageAdjutant.adjutantIndex))
+							if (item2.strDefaultKey.Equals(item.mStageAdjutant.adjutantIndex))
 							{
 								if (num2 > 0)
 								{
-									if ((int)item2._level > num2)
+									if ((int)item2.iLv > num2)
 									{
-										num2 = item2._level;
+										num2 = item2.iLv;
 									}
 									else
 									{
-										num2 = item2._level;
+										num2 = item2.iLv;
 									}
 								}
 								else
 								{
-									num2 = item2._level;
+									num2 = item2.iLv;
 								}
 							}
 						}
@@ -626,7 +626,7 @@ public class AdjutantBookScene : UIController
 	private void PageOpen()
 	{
 		epsodeList[0].SetiNotifyNewCheck(1);
-		MainController.instance.SCV_RequestAdjutantBookEpisodeConfirm(RequestAdjutantEpisodeCallback, 0);
+		MainController.dataMgr.SCV_RequestAdjutantBookEpisodeConfirm(RequestAdjutantEpisodeCallback, 0);
 		TabFillterNum = 1;
 		for (int i = 0; i < AdjutantEpisodeTab; i++)
 		{
@@ -1193,7 +1193,7 @@ public class AdjutantBookScene : UIController
 		{
 			epsodeList[TabFillterNum].SetiNotifyNewCheck(1);
 			NGUIWaitScreen.Begin(true);
-			MainController.instance.SCV_RequestAdjutantBookEpisodeConfirm(RequestAdjutantEpisodeCallback, TabFillterNum);
+			MainController.dataMgr.SCV_RequestAdjutantBookEpisodeConfirm(RequestAdjutantEpisodeCallback, TabFillterNum);
 		}
 		EpisodeListChange();
 	}
@@ -1201,14 +1201,14 @@ public class AdjutantBookScene : UIController
 	public void RequestAdjutantEpisodeCallback(WWWProxy response)
 	{
 		NGUIWaitScreen.End();
-		if (response.result != null)
+		if (response.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestAdjutantEpisodeCallback_Internal : Cannot Connect to Server</color>");
 		}
 		else if (response.isDone)
 		{
-			DataManager.DebugLog("SCV_RequestAdjutantEpisodeCallback_Internal : " + response.data);
-			JSONNode jSONNode = JSONNode.Parse(response.data);
+			DataManager.DebugLog("SCV_RequestAdjutantEpisodeCallback_Internal : " + response.text);
+			JSONNode jSONNode = JSONNode.Parse(response.text);
 			int num = int.Parse(jSONNode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE eRROR_TYPE = (E_ERROR_TYPE)num;
@@ -1331,13 +1331,13 @@ public class AdjutantBookScene : UIController
 	{
 		return new stAdjutant
 		{
-			adjutantIndex = mData.adjutantIndex,
-			_level = 1,
+			strDefaultKey = mData.adjutantIndex,
+			iLv = 1,
 			_currLevelExp = mData.AdjutantLevelUpExp,
 			deleteState = true,
 			isShelter = true,
 			isAdjutantPieceHaving = false,
-			aCurrEquipItems = new stAdjutantEquipItem[2]
+			EquipItem = new stAdjutantEquipItem[2]
 		};
 	}
 
@@ -1477,7 +1477,7 @@ public class AdjutantBookScene : UIController
 		{
 			epsodeSpecialList[specialIndex].SpecialNotiStatus = 1;
 			NGUIWaitScreen.Begin(true);
-			MainController.instance.SCV_RequestAdjutantBookEpisodeConfirm(RequestAdjutantEpisodeCallback, specialIndex + 10000);
+			MainController.dataMgr.SCV_RequestAdjutantBookEpisodeConfirm(RequestAdjutantEpisodeCallback, specialIndex + 10000);
 		}
 	}
 

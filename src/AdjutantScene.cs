@@ -58,13 +58,13 @@ public class AdjutantScene : UIController
 	{
 		TweenAlpha tweenAlpha = TweenAlpha.Begin(UGUI.uiContainer.gameObject, 0f, 0f);
 		tweenAlpha = TweenAlpha.Begin(UGUI.uiContainer.gameObject, 0.25f, 1f);
-		tweenAlpha.tweenType = UITweener.Method.Linear;
+		tweenAlpha.method = UITweener.Method.Linear;
 	}
 
 	void PlayEndTween()
 	{
 		TweenAlpha tweenAlpha = TweenAlpha.Begin(UGUI.uiContainer.gameObject, 0.25f, 0f);
-		tweenAlpha.tweenType = UITweener.Method.Linear;
+		tweenAlpha.method = UITweener.Method.Linear;
 		
 		EventDelegate e = new EventDelegate(this, "OnFinisheEndScene");
 		e.oneShot = true;

@@ -164,7 +164,7 @@ public class AdjutantWave : GameContentsBasic
 			int index = firstSlot*NUM_ADJUTANT + j;
 			
 			stAdjutant myAdjutant = DataManager.Inst.myDeck[index];
-			if(string.IsNullOrEmpty(myAdjutant.ID_) == false && myAdjutant.ID_ != "null")
+			if(string.IsNullOrEmpty(myAdjutant.strDefaultKey) == false && myAdjutant.strDefaultKey != "null")
 			{
 				emptyAdjutantIndex = j;
 			}
@@ -178,10 +178,10 @@ public class AdjutantWave : GameContentsBasic
 			int index = firstSlot*NUM_ADJUTANT + j;
 	
 			stAdjutant myAdjutant = DataManager.Inst.myDeck[index];
-			if(string.IsNullOrEmpty(myAdjutant.ID_) == false && myAdjutant.ID_ != "null")
+			if(string.IsNullOrEmpty(myAdjutant.strDefaultKey) == false && myAdjutant.strDefaultKey != "null")
 			{
 				stAdjutant adjutantInfo;
-				if(!DataManager.GetAdjutant(myAdjutant.DataIndex_,out adjutantInfo))
+				if(!DataManager.GetAdjutant(myAdjutant.strID,out adjutantInfo))
 				{
 					// An entry whose data index has no adjutant record is skipped, so its slot in
 					// myAdjutants stays null.
@@ -307,7 +307,7 @@ public class AdjutantWave : GameContentsBasic
 
 			// Loads the generator groups into DataManager.dicMobGenerator. Its count becomes the
 			// number of rounds.
-			MainController.Inst.ReadMobPosition(isAdjutantMob, generatorGroupId);
+			MainController.dataMgr.ReadMobPosition(isAdjutantMob, generatorGroupId);
 
 			nNumGenerator = DataManager.dicMobGenerator.Count;
 			nRound = 0;
@@ -317,7 +317,7 @@ public class AdjutantWave : GameContentsBasic
 
 			_gamePlayScene.PreloadMobPrefab();
 
-			timeAdjutantDialog = MainController.mLocalTime;
+			timeAdjutantDialog = MainController.curTime;
 			
 			_gamePlayScene.myUI.AdjutantWaveStageNameLabel.text = DataManager.TEXT("Stage") + " " + stage.ToString();
 
@@ -344,7 +344,7 @@ public class AdjutantWave : GameContentsBasic
 
 	public void StartWave()
 	{
-		timeStartRound = MainController.mLocalTime;
+		timeStartRound = MainController.curTime;
 	}
 
 	/// <summary>
@@ -360,25 +360,25 @@ public class AdjutantWave : GameContentsBasic
 			stAdjutant myAdj = DataManager.Inst.myDeck[k];
 
 			stFaceAlpha stFaceAlpha;
-			if (!string.IsNullOrEmpty(myAdj.ID_) && myAdj.ID_ != "null")
+			if (!string.IsNullOrEmpty(myAdj.strDefaultKey) && myAdj.strDefaultKey != "null")
 			{
  				stAdjutant myAdjutant = DataManager.Inst.myDeck[k];
 				stAdjutantData stAdjdata;
-				if (!DataManager.GetAdjutantData(myAdjutant.ID_, out stAdjdata))
+				if (!DataManager.GetAdjutantData(myAdjutant.strDefaultKey, out stAdjdata))
 				{
 					return;
 				}
 
-				if (!DataManager.GetFaceAlphaData(stAdjdata.FaceGroupID_, out stFaceAlpha))
+				if (!DataManager.GetFaceAlphaData(stAdjdata.illustration, out stFaceAlpha))
 				{
 					DataManager.DebugLogError("Adjutant face alpha not found. = " + DataManager.Inst.myDeck[k].ID_);
 				} 
 				else 
 				{
 					Material m_newFaceMaterial = new Material(_gamePlayScene.myUI.uiPVPResult[j].lbFaceMarterial);
-					m_newFaceMaterial.SetTexture("_MainTex", MainController.Inst.LoadFaceImages(stFaceAlpha.faceTextureFileName_));
-					m_newFaceMaterial.SetTexture("_AlphaMaskTex1", MainController.Inst.LoadFaceImages(stFaceAlpha.maskTextureFileName_));
-					m_newFaceMaterial.SetFloat("_AlphaIndex", stFaceAlpha.maskIndex_);
+					m_newFaceMaterial.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strFaceImage));
+					m_newFaceMaterial.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strAlphaImage));
+					m_newFaceMaterial.SetFloat("_AlphaIndex", stFaceAlpha.m_nAlphaIndex);
 					_gamePlayScene.myUI.uiPVPResult[j].lbFaceMarterial = m_newFaceMaterial;
 
 					_gamePlayScene.myUI.AdjutantContainer[j].gameObject.SetActive(true);
@@ -481,7 +481,7 @@ public class AdjutantWave : GameContentsBasic
 
 	protected void GenMob(stMobPosition _info, stMobData moTableData, int generatorIndex, int mobIndex)
 	{
-		string strPrefabName = "Mob/Enemy/" + moTableData.prefab_;
+		string strPrefabName = "Mob/Enemy/" + moTableData.strMeshName;
 		DataManager.DebugLog("GenMob : " + strPrefabName);
 		_info.pos.y = _gamePlayScene.GetHeight(_info.pos);
 
@@ -490,7 +490,7 @@ public class AdjutantWave : GameContentsBasic
 		{
 			// A prefab not yet cached is loaded asynchronously. The slot index is computed now,
 			// before emptySlotIndex moves on.
-			MainController.Inst.LoadMob(strPrefabName, moTableData, _info, generatorIndex, (emptySlotIndex+mobIndex), LoadGenMobCallback);
+			MainController.dataMgr.LoadMob(strPrefabName, moTableData, _info, generatorIndex, (emptySlotIndex+mobIndex), LoadGenMobCallback);
 		} 
 		else 
 		{
@@ -543,12 +543,12 @@ public class AdjutantWave : GameContentsBasic
 					continue;
 				}
 				
-				if(myObjects[i].GetAniState() == Attacker.ANI_DIE)
+				if(myObjects[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 				{
 					continue;
 				}
 				
-				if(myObjects[i].GetAniState() == Attacker.ANI_AVOID)
+				if(myObjects[i].GetAniState() == Attacker.STATE_NAME_ROLLING)
 				{
 					continue;
 				}
@@ -572,14 +572,14 @@ public class AdjutantWave : GameContentsBasic
 			}
 		}
 
-		if(_expMobData.bBossEffect)
+		if(_expMobData.bIsBoss)
 		{
 			_gamePlayScene.mobList[_mobIndex].bBoss = true;
 			_gamePlayScene.mobList[_mobIndex].EnableAttackRangeIndicator(true);
 
 			PlayDingDingDing();
 			
-			string strMessage = NGUIGameUtils.HangulUtil.Replace(DataManager.TEXT("Boss Sorite Toast"), "$NAME", DataManager.TEXT(_expMobData.name));
+			string strMessage = NGUIGameUtils.HangulUtil.Replace(DataManager.TEXT("Boss Sorite Toast"), "$NAME", DataManager.TEXT(_expMobData.nameCode));
 
 
 			NGUIToast.MakeText(strMessage, 1.0f); 
@@ -592,7 +592,7 @@ public class AdjutantWave : GameContentsBasic
 	{	
 		string strSpawnFX = "FX/UI/UI_Invade_01";
 		
-		MainController.SoundMgr.PlaySoundInResource(strSpawnFX, 1);
+		MainController.soundMgr.PlaySoundInResource(strSpawnFX, 1);
 	}
 
 	public void OnKillMob()
@@ -676,12 +676,12 @@ public class AdjutantWave : GameContentsBasic
 				continue;
 			}
 
-			if(mobList[i].GetAniState() == Attacker.ANI_DIE)
+			if(mobList[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}
 
-			if(mobList[i].GetAniState() == Attacker.ANI_AVOID)
+			if(mobList[i].GetAniState() == Attacker.STATE_NAME_ROLLING)
 			{
 				continue;
 			}
@@ -835,7 +835,7 @@ public class AdjutantWave : GameContentsBasic
 				continue;
 			}
 
-			if (myAdjutants[j].GetAniState() == Attacker.ANI_DIE) 
+			if (myAdjutants[j].GetAniState() == Attacker.STATE_NAME_DEATH) 
 			{
 				nCountDie++;
 				continue;
@@ -848,7 +848,7 @@ public class AdjutantWave : GameContentsBasic
 			{
 				stAdjutant myAdjutant = DataManager.Inst.myDeck[firstSlot * NUM_ADJUTANT + j];
 
-				if (string.IsNullOrEmpty (myAdjutant.ID_))
+				if (string.IsNullOrEmpty (myAdjutant.strDefaultKey))
 				{
 					continue;
 				}
@@ -860,7 +860,7 @@ public class AdjutantWave : GameContentsBasic
 				DataManager.Inst.myDeck[firstSlot * NUM_ADJUTANT + j] = myAdjutant;
 			}
 
-			waitHp = MainController.mLocalTime;
+			waitHp = MainController.curTime;
 		}
 	}
 
@@ -875,14 +875,14 @@ public class AdjutantWave : GameContentsBasic
 			return;
 		}
 
-		if(MainController.mLocalTime < timeAdjutantDialog + TIME_START_ADJUTANT_DIALOG)
+		if(MainController.curTime < timeAdjutantDialog + TIME_START_ADJUTANT_DIALOG)
 		{
 			return;
 		}
 
 		timeAdjutantDialog = 0.0f;
 	
-		waitHp = MainController.mLocalTime;
+		waitHp = MainController.curTime;
 	}
 
 	/// <summary>
@@ -904,7 +904,7 @@ public class AdjutantWave : GameContentsBasic
 		// counts from when it ends.
 		if(_gamePlayScene.timeSummonForm != 0.0f)
 		{
-			timeNextWave = MainController.mLocalTime;
+			timeNextWave = MainController.curTime;
 			return;
 		}
 
@@ -914,7 +914,7 @@ public class AdjutantWave : GameContentsBasic
 			return;
 		}
 		
-		if(MainController.mLocalTime < timeNextWave + 2.0f)
+		if(MainController.curTime < timeNextWave + 2.0f)
 		{
 			return;
 		}
@@ -927,7 +927,7 @@ public class AdjutantWave : GameContentsBasic
 
 		nRound++;
 
-		timeAutoGenerator = MainController.mLocalTime;
+		timeAutoGenerator = MainController.curTime;
 	}
 
 	/// <summary>
@@ -941,7 +941,7 @@ public class AdjutantWave : GameContentsBasic
 			return;
 		}
 		
-		if(MainController.mLocalTime > waitHp + 2.0f)
+		if(MainController.curTime > waitHp + 2.0f)
 		{
 			return;
 		}
@@ -986,7 +986,7 @@ public class AdjutantWave : GameContentsBasic
 	{
 		if(scriptNGUIAdjutantWaveTeamSelect == null)
 		{
-			GameObject AdjutantWaveTeamSelect = MainController.Inst.LoadNGUIPrefab("NGUI_AdjutantWaveTeamSelect");
+			GameObject AdjutantWaveTeamSelect = MainController.dataMgr.LoadNGUIPrefab("NGUI_AdjutantWaveTeamSelect");
 			if(AdjutantWaveTeamSelect != null)
 			{
 				GameObject uiNGUIAdjutantWaveTeamSelect = NGUITools.AddChild(_gamePlayScene.gameObject, AdjutantWaveTeamSelect);
@@ -1022,7 +1022,7 @@ public class AdjutantWave : GameContentsBasic
 
 		InitWave();
 
-		timeNextWave = MainController.mLocalTime;
+		timeNextWave = MainController.curTime;
 	}
 
 	/// <summary>
@@ -1043,18 +1043,18 @@ public class AdjutantWave : GameContentsBasic
 		
 		if(_gamePlayScene.timeSummonForm != 0.0f)
 		{
-			timeAutoGenerator = MainController.mLocalTime;
+			timeAutoGenerator = MainController.curTime;
 			return;
 		}
 
-		if(MainController.mLocalTime < timeAutoGenerator + 5.0f)
+		if(MainController.curTime < timeAutoGenerator + 5.0f)
 		{
 			return;
 		}
 		
 		timeAutoGenerator = 0.0f;
 		
-		timeNextWave = MainController.mLocalTime;
+		timeNextWave = MainController.curTime;
 	}
 	
 	/// <summary>
@@ -1073,7 +1073,7 @@ public class AdjutantWave : GameContentsBasic
 			return;
 		}
 
-		if(MainController.mLocalTime < timeStartRound + TIME_AUTO_GENERATOR)
+		if(MainController.curTime < timeStartRound + TIME_AUTO_GENERATOR)
 		{
 			return;
 		}
@@ -1085,8 +1085,8 @@ public class AdjutantWave : GameContentsBasic
 
 	void SetRoundFX()
 	{
-		GameObject roundFX = MainController.Inst.LoadNGUIPrefab("NGUI_PRF_PVPRound");
-		GameObject roundEffect = MainController.Inst.LoadFXObj("ui_fx_AdjutantBattleRound");
+		GameObject roundFX = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_PVPRound");
+		GameObject roundEffect = MainController.dataMgr.LoadFXObj("ui_fx_AdjutantBattleRound");
 		
 		if(roundFX == null || roundEffect == null)
 		{
@@ -1131,7 +1131,7 @@ public class AdjutantWave : GameContentsBasic
 			return;
 		}
 
-		if(MainController.mLocalTime < timeResult + TIME_RESULT_SCENE)
+		if(MainController.curTime < timeResult + TIME_RESULT_SCENE)
 		{
 			return;
 		}
@@ -1150,7 +1150,7 @@ public class AdjutantWave : GameContentsBasic
 		{
 			GameObject.Destroy(scriptNGUIWaveResult.gameObject);
 		}
-		GameObject waveResult = MainController.Inst.LoadNGUIPrefab("NGUI_WaveResult");
+		GameObject waveResult = MainController.dataMgr.LoadNGUIPrefab("NGUI_WaveResult");
 		if(waveResult != null)
 		{
 			GameObject uiWaveResult = NGUITools.AddChild(_gamePlayScene.gameObject, waveResult);
@@ -1170,8 +1170,8 @@ public class AdjutantWave : GameContentsBasic
 		{
 			if(_gamePlayScene.mobList[i] != null)
 			{
-				if(_gamePlayScene.mobList[i].GetAniState() != Attacker.ANI_DIE &&
-				   _gamePlayScene.mobList[i].GetAniState() != Attacker.ANI_AVOID &&
+				if(_gamePlayScene.mobList[i].GetAniState() != Attacker.STATE_NAME_DEATH &&
+				   _gamePlayScene.mobList[i].GetAniState() != Attacker.STATE_NAME_ROLLING &&
 					_gamePlayScene.mobList[i].gameObject.activeSelf &&
 				   _gamePlayScene.mobList[i].GetHP() > 0)
 				{
@@ -1232,7 +1232,7 @@ public class AdjutantWave : GameContentsBasic
 		}
 		
 		stSummonTargetAbility summonStatus;
-		if(DataManager.GetSummonAbility(expData.skillGroup_, out summonStatus))
+		if(DataManager.GetSummonAbility(expData.nTargetSkillAbility, out summonStatus))
 		{
 			// Summon HP is a percentage of its master's max HP. For example, with a master at 1000
 			// and ratio_ 30, the summon has 300.
@@ -1251,7 +1251,7 @@ public class AdjutantWave : GameContentsBasic
 	void OnReslutNext()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Inst.SCV_AdjutantWaveStart(StageNumber + 1, OnCompletedNext);
+		MainController.dataMgr.SCV_AdjutantWaveStart(StageNumber + 1, OnCompletedNext);
 	}
 
 	/// <summary>
@@ -1269,7 +1269,7 @@ public class AdjutantWave : GameContentsBasic
 			return;
 		}
 		
-		if(MainController.mLocalTime < timeHpDie + 1.0f)
+		if(MainController.curTime < timeHpDie + 1.0f)
 		{
 			return;
 		}
@@ -1286,7 +1286,7 @@ public class AdjutantWave : GameContentsBasic
 			{
 				if(_gamePlayScene.mobList[i] != null)
 				{
-					if(_gamePlayScene.mobList[i].GetAniState() != Attacker.ANI_DIE)
+					if(_gamePlayScene.mobList[i].GetAniState() != Attacker.STATE_NAME_DEATH)
 					{
 						_gamePlayScene.mobList[i].DoDie();
 					}
@@ -1300,7 +1300,7 @@ public class AdjutantWave : GameContentsBasic
 		{
 			stAdjutant myAdjutant = DataManager.Inst.myDeck[firstSlot*NUM_ADJUTANT + i];
 
-			if(string.IsNullOrEmpty(myAdjutant.ID_) == true)
+			if(string.IsNullOrEmpty(myAdjutant.strDefaultKey) == true)
 			{
 				continue;
 			}
@@ -1333,8 +1333,8 @@ public class AdjutantWave : GameContentsBasic
 				DataManager.Inst.myStatus.AdjutantPVPPlayCount_++;
 
 				_gamePlayScene.OnAdjutantPVPWinFx();
-				MainController.SoundMgr.PlayBGMInResource("ResultVictory");
-				timeResult = MainController.mLocalTime;
+				MainController.soundMgr.PlayBGMInResource("ResultVictory");
+				timeResult = MainController.curTime;
 
 				return;
 			}
@@ -1348,11 +1348,11 @@ public class AdjutantWave : GameContentsBasic
 		{
 		case (int)E_WAVE_RESULT.WIN:
 			NGUIWaitScreen.Begin(true);
-			MainController.Inst.SCV_AdjutantWaveEnd(StageNumber, 1, OnCompletedWaveEnd);
+			MainController.dataMgr.SCV_AdjutantWaveEnd(StageNumber, 1, OnCompletedWaveEnd);
 			break;
 		case (int)E_WAVE_RESULT.LOSE:
 			NGUIWaitScreen.Begin(true);
-			MainController.Inst.SCV_AdjutantWaveEnd(StageNumber, 0, OnFailedWaveEnd);
+			MainController.dataMgr.SCV_AdjutantWaveEnd(StageNumber, 0, OnFailedWaveEnd);
 			break;
 		}
 	}
@@ -1367,7 +1367,7 @@ public class AdjutantWave : GameContentsBasic
 		
 		if(nRound < nNumGenerator )
 		{
-			timeNextWave = MainController.mLocalTime;
+			timeNextWave = MainController.curTime;
 			
 			DataManager.DebugLog("<color=pink>AdjutantWave nRound : " + nRound + " nNumGenerator : " + nNumGenerator + "</color>");
 		}
@@ -1387,7 +1387,7 @@ public class AdjutantWave : GameContentsBasic
 
 		waveWinOrLose = (int)E_WAVE_RESULT.WIN;
 		
-		timeHpDie = MainController.mLocalTime;
+		timeHpDie = MainController.curTime;
 	}
 
 	public void OnEndWaveLose()
@@ -1404,7 +1404,7 @@ public class AdjutantWave : GameContentsBasic
 
 		waveWinOrLose = (int)E_WAVE_RESULT.LOSE;
 
-		timeHpDie = MainController.mLocalTime;
+		timeHpDie = MainController.curTime;
 	}
 	
 	protected void OnCompletedWaveEnd(WWWProxy _param) 
@@ -1412,7 +1412,7 @@ public class AdjutantWave : GameContentsBasic
 		NGUIWaitScreen.End();
 		// On a network error, the player is asked to retry. The retry sends the same result again
 		// based on waveWinOrLose.
-		if(_param.m_www.error != null)
+		if(_param.www.error != null)
 		{
 			DataManager.DebugLog ("<color=red>OnCompletedWaveEnd : Cannot Connect to Server</color>");
 			RetryConnectMessageBox (new EventDelegate (delegate() 
@@ -1421,19 +1421,19 @@ public class AdjutantWave : GameContentsBasic
 				{
 				case (int)E_WAVE_RESULT.WIN:
 					NGUIWaitScreen.Begin(true);
-					MainController.Inst.SCV_AdjutantWaveEnd(StageNumber, 1, OnCompletedWaveEnd);
+					MainController.dataMgr.SCV_AdjutantWaveEnd(StageNumber, 1, OnCompletedWaveEnd);
 					break;
 				case (int)E_WAVE_RESULT.LOSE:
 					NGUIWaitScreen.Begin(true);
-					MainController.Inst.SCV_AdjutantWaveEnd(StageNumber, 0, OnFailedWaveEnd);
+					MainController.dataMgr.SCV_AdjutantWaveEnd(StageNumber, 0, OnFailedWaveEnd);
 					break;
 				}
 			}));
 		}
-		else if(_param.m_bSendPost)
+		else if(_param.isDone)
 		{
-			DataManager.DebugLog("OnCompletedWaveEnd : " + _param.m_wwwResult);
-			JSONNode node = JSON.Parse (_param.m_wwwResult);
+			DataManager.DebugLog("OnCompletedWaveEnd : " + _param.text);
+			JSONNode node = JSON.Parse (_param.text);
 			// "result" must be a numeric string; int.Parse throws on anything else.
 			int nValue = int.Parse((string)node["result"]);
 			
@@ -1478,50 +1478,50 @@ public class AdjutantWave : GameContentsBasic
 							string strRewardType = rewardNode["rewardType"].Value;
 							if(strRewardType == "GOLD")
 							{
-								dropItem.m_enumType = NGUIRewardItem.ERewardType.MONEY;
+								dropItem.eRewardType = NGUIRewardItem.ERewardType.MONEY;
 								
-								dropItem.m_nMoneyAmount = rewardNode["rewardValue"].AsInt;
+								dropItem.money = rewardNode["rewardValue"].AsInt;
 							}
 
 							if(strRewardType == "RICE")
 							{
-								dropItem.m_enumType = NGUIRewardItem.ERewardType.RICE;
+								dropItem.eRewardType = NGUIRewardItem.ERewardType.RICE;
 								
-								dropItem.m_nRice = rewardNode["rewardValue"].AsInt;
+								dropItem.rice = rewardNode["rewardValue"].AsInt;
 							}
 							else if(strRewardType == "CRYSTAL")
 							{
-								dropItem.m_enumType = NGUIRewardItem.ERewardType.CRYSTAL;
+								dropItem.eRewardType = NGUIRewardItem.ERewardType.CRYSTAL;
 								
-								dropItem.m_nCrystal = rewardNode["rewardValue"].AsInt;
+								dropItem.crystal = rewardNode["rewardValue"].AsInt;
 							}
 							else if(strRewardType == "SHOP")
 							{
-								dropItem.m_enumType = NGUIRewardItem.ERewardType.SHOPITEM;
+								dropItem.eRewardType = NGUIRewardItem.ERewardType.SHOPITEM;
 
 								stShopData shopData = new stShopData();
-								shopData.Index_ = rewardNode["rewardIndex"].AsInt;
+								shopData.nID = rewardNode["rewardIndex"].AsInt;
 								
 								
-								dropItem.m_nItemIndex = rewardNode["rewardValue"].AsInt;
-								dropItem.m_pItemInfo = shopData;
+								dropItem.shopItemAmount = rewardNode["rewardValue"].AsInt;
+								dropItem.shopData = shopData;
 
 							}
 							else if(strRewardType == "HONOR")
 							{
-								dropItem.m_enumType = NGUIRewardItem.ERewardType.HONOR;
+								dropItem.eRewardType = NGUIRewardItem.ERewardType.HONOR;
 							
-								dropItem.m_nHonor = rewardNode["rewardValue"].AsInt;
+								dropItem.honor = rewardNode["rewardValue"].AsInt;
 
 								// Honor is also copied into the result summary, separately from
 								// the drop list.
-								m_stWaveResult.m_nHonor = dropItem.m_nHonor;
+								m_stWaveResult.m_nHonor = dropItem.honor;
 							}
 							else if(strRewardType == "JEWEL")
 							{
-								dropItem.m_enumType = NGUIRewardItem.ERewardType.JEWEL;
+								dropItem.eRewardType = NGUIRewardItem.ERewardType.JEWEL;
 								
-								dropItem.m_nJewel = rewardNode["rewardValue"].AsInt;
+								dropItem.jewel = rewardNode["rewardValue"].AsInt;
 							}
 
 							reward.Add(dropItem);
@@ -1534,8 +1534,8 @@ public class AdjutantWave : GameContentsBasic
 				DataManager.Inst.myStatus.AdjutantPVPPlayCount_++;
 
 				_gamePlayScene.OnAdjutantPVPWinFx();
-				MainController.SoundMgr.PlayBGMInResource("ResultVictory");
-				timeResult = MainController.mLocalTime;
+				MainController.soundMgr.PlayBGMInResource("ResultVictory");
+				timeResult = MainController.curTime;
 			} 
 			else 
 			{
@@ -1547,7 +1547,7 @@ public class AdjutantWave : GameContentsBasic
 	protected void OnFailedWaveEnd(WWWProxy _param) 
 	{
 		NGUIWaitScreen.End();
-		if(_param.m_www.error != null)
+		if(_param.www.error != null)
 		{
 			DataManager.DebugLog ("<color=red>OnFailedWaveEnd : Cannot Connect to Server</color>");
 			RetryConnectMessageBox (new EventDelegate (delegate() 
@@ -1556,19 +1556,19 @@ public class AdjutantWave : GameContentsBasic
 				{
 				case (int)E_WAVE_RESULT.WIN:
 					NGUIWaitScreen.Begin(true);
-					MainController.Inst.SCV_AdjutantWaveEnd(StageNumber, 1, OnCompletedWaveEnd);
+					MainController.dataMgr.SCV_AdjutantWaveEnd(StageNumber, 1, OnCompletedWaveEnd);
 					break;
 				case (int)E_WAVE_RESULT.LOSE:
 					NGUIWaitScreen.Begin(true);
-					MainController.Inst.SCV_AdjutantWaveEnd(StageNumber, 0, OnFailedWaveEnd);
+					MainController.dataMgr.SCV_AdjutantWaveEnd(StageNumber, 0, OnFailedWaveEnd);
 					break;
 				}
 			}));
 		}
-		else if(_param.m_bSendPost)
+		else if(_param.isDone)
 		{
-			DataManager.DebugLog("OnFailedWaveEnd : " + _param.m_wwwResult);
-			JSONNode node = JSON.Parse (_param.m_wwwResult);
+			DataManager.DebugLog("OnFailedWaveEnd : " + _param.text);
+			JSONNode node = JSON.Parse (_param.text);
 			int nValue = int.Parse((string)node["result"]);
 			
 			DataManager.DebugLog("nValue : " + nValue);
@@ -1589,8 +1589,8 @@ public class AdjutantWave : GameContentsBasic
 				m_stWaveResult.m_nWin = waveWinOrLose;
 
 				_gamePlayScene.OnAdjutantPVPLose();
-				MainController.SoundMgr.PlayBGMInResource("ResultLose");
-				timeResult = MainController.mLocalTime;
+				MainController.soundMgr.PlayBGMInResource("ResultLose");
+				timeResult = MainController.curTime;
 			} 
 			else 
 			{
@@ -1602,15 +1602,15 @@ public class AdjutantWave : GameContentsBasic
 	protected void OnCompletedNext(WWWProxy _param) 
 	{
 		NGUIWaitScreen.End();
-		if(_param.m_www.error != null)
+		if(_param.www.error != null)
 		{
 			DataManager.DebugLog ("<color=red>OnCompletedNext : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(OnReslutNext));
 		}
-		else if(_param.m_bSendPost)
+		else if(_param.isDone)
 		{
-			DataManager.DebugLog("OnCompletedNext : " + _param.m_wwwResult);
-			JSONNode node = JSON.Parse (_param.m_wwwResult);
+			DataManager.DebugLog("OnCompletedNext : " + _param.text);
+			JSONNode node = JSON.Parse (_param.text);
 			int nValue = int.Parse((string)node["result"]);
 			
 			DataManager.DebugLog("nValue : " + nValue);
@@ -1624,7 +1624,7 @@ public class AdjutantWave : GameContentsBasic
 				// mode at StageNumber + 1.
 				GamePlayScene.instance.BackState(GamePlayScene.eNextContentScene);
 
-				MainController.Inst.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 
+				MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 
 				                              (int)GameState.GS_ADJUTANT_PVP, 
 				                              StageNumber+1);
 			} 
@@ -1701,7 +1701,7 @@ public class AdjutantWave : GameContentsBasic
 
 	protected void SetEffect()
 	{	
-		GameObject effect = MainController.Inst.LoadFXObj("ui_fx_AdjutantBattleBuff");
+		GameObject effect = MainController.dataMgr.LoadFXObj("ui_fx_AdjutantBattleBuff");
 		GameObject fxEffect = NGUITools.AddChild(_gamePlayScene.myUI.MessagePanelText.gameObject, effect);
 
 		FireRenderQueue fire = fxEffect.AddComponent<FireRenderQueue>();

@@ -48,11 +48,11 @@ public class AdventureCreatorTester : MonoBehaviour {
 		go.transform.parent = this.transform;
 		DataManager dm = go.AddComponent<DataManager>();
 		MainController.Instance = dm;
-		if(MainController.MainInstance == null)
-			MainController.MainInstance = go.AddComponent<MainController>();
+		if(MainController.Instance == null)
+			MainController.Instance = go.AddComponent<MainController>();
 		
-		if ( MainController.SoundInstance == null )
-			MainController.SoundInstance = go.AddComponent<SoundManager>();
+		if ( MainController.soundMgr == null )
+			MainController.soundMgr = go.AddComponent<SoundManager>();
 	}
 
 	// Use this for initialization

@@ -112,7 +112,7 @@ public class AlphaObject : MonoBehaviour
 	{
 		// Progress is capped at 0.4, so alpha goes from 0.5 down to 0.1. For example, 0.1 s after
 		// hiding starts, pTime is 0.2 and alpha is 0.3.
-		float pTime = ( MainController.TimeCount - alphaHideEffectTime ) / END_TIME;
+		float pTime = ( MainController.curTime - alphaHideEffectTime ) / END_TIME;
 		if( pTime > ALPHA_MAX - 0.1f )
 		{
 			pTime = ALPHA_MAX - 0.1f;
@@ -142,7 +142,7 @@ public class AlphaObject : MonoBehaviour
 	{
 		// Alpha rises from 0.1 toward 0.5. Once the cap is reached the original shaders are put
 		// back, which is called on every frame after that.
-		float pTime = ( MainController.TimeCount - alphaShowEffectTime ) / END_TIME;
+		float pTime = ( MainController.curTime - alphaShowEffectTime ) / END_TIME;
 		if( pTime > ALPHA_MAX - 0.1f )
 		{
 			RollbackShader();
@@ -171,9 +171,9 @@ public class AlphaObject : MonoBehaviour
 	//-----------------------------------------------------------------------------
 	void Update()
 	{
-		if( MainController.MainInstance == null )
+		if( MainController.Instance == null )
 			return;
-		GamePlayScene gp = MainController.MainInstance.GetGamePlayScene();
+		GamePlayScene gp = MainController.Instance.GetGamePlayScene();
 		if( gp == null )
 			return;
 		if( gp.mainChar == null )
@@ -190,7 +190,7 @@ public class AlphaObject : MonoBehaviour
 			UpdateShow(); 
 		}
 
-		if( MainController.TimeCount < checkTime + END_TIME )
+		if( MainController.curTime < checkTime + END_TIME )
 			return;
 
 		Camera myCamera = gp.cam;
@@ -213,7 +213,7 @@ public class AlphaObject : MonoBehaviour
 			// swap shaders again.
 			if( alphaHideEffectTime == 0.0f )
 			{
-				alphaHideEffectTime = MainController.TimeCount;
+				alphaHideEffectTime = MainController.curTime;
 				alphaShowEffectTime = 0.0f;
 				SetAlphaShader();
 			}
@@ -223,9 +223,9 @@ public class AlphaObject : MonoBehaviour
 			if( alphaShowEffectTime == 0.0f )
 			{
 				alphaHideEffectTime = 0.0f;
-				alphaShowEffectTime = MainController.TimeCount;
+				alphaShowEffectTime = MainController.curTime;
 			}
 		}
-		checkTime = MainController.TimeCount;
+		checkTime = MainController.curTime;
 	}
 }

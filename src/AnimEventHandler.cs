@@ -82,10 +82,10 @@ public class AnimEventHandler : MonoBehaviour {
     public virtual void EffectSoundEvent(string soundName)
     {
         // No sound is played on the map select scene. This check does not depend on parent.
-        if (MainController.GameSceneType == E_SCENE.eSCENE_SELECT_MAP)
+        if (MainController.eCurSCENE == E_SCENE.eSCENE_SELECT_MAP)
             return;
 
-        MainController.SoundInstance.PlaySoundInResource(soundName, 1f);
+        MainController.soundMgr.PlaySoundInResource(soundName, 1f);
     }
 
     public virtual void RandEffectSoundEvent(string soundName)
@@ -94,7 +94,7 @@ public class AnimEventHandler : MonoBehaviour {
         // "hit" becomes "hit1" or "hit2".
         int randValue = UnityEngine.Random.Range(1, 3);
         string paramSoundName = string.Format("{0}{1}", soundName, randValue);
-        MainController.SoundInstance.PlaySoundInResource(paramSoundName, 1f);
+        MainController.soundMgr.PlaySoundInResource(paramSoundName, 1f);
     }
 
     public virtual void HitEvent(int number)

@@ -35,7 +35,7 @@ public class Arrow : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		skillData.bul = 0;
+		skillData.nID = 0;
 	}
 	// Use this for initialization
 	void Start ()
@@ -52,14 +52,14 @@ public class Arrow : MonoBehaviour
 	{
 		// The two-argument overload passes Vector3.zero as the start. That only matters for
 		// non-Human attackers, whose start point comes from this argument.
-		DataManager.GetSkillData(attacker.skillData.bul, out skillData);
+		DataManager.GetSkillData(attacker.skillData.nID, out skillData);
 		Shot( attacker, vecEnd, Vector3.zero );
 	}
 	
 	public void Shot(Attacker attacker, Vector3 vecEnd, Vector3 vecStart )
 	{
 		this.attacker = attacker;
-		DataManager.GetSkillData(this.attacker.skillData.bul, out skillData);
+		DataManager.GetSkillData(this.attacker.skillData.nID, out skillData);
 		// Piercing and splash arrows need a record of who they have already hit, so one target is
 		// not damaged every frame. A plain arrow leaves the list null and is destroyed on its
 		// first hit.
@@ -107,11 +107,11 @@ public class Arrow : MonoBehaviour
 		// gives a lifetime of 0, and UpdatePosition then never moves or expires the arrow.
 		Vector3 vecD = vecEndPos - vecStartPos;
 		tickLifeTime = vecD.magnitude / fSpeed;
-		tickStartTime = MainController.currentTime;
+		tickStartTime = MainController.curTime;
 		vecD.Normalize();
 		transform.rotation = Quaternion.LookRotation(vecD);
 		UpdatePosition();
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		if(gamePlayScene != null)
 		{
@@ -160,9 +160,9 @@ public class Arrow : MonoBehaviour
 	/// </summary>
 	private void CheckEFDamage( Human target, bool bForce )
 	{
-		float fDamage = DataManager.GetSkillEffect(skillData.bul, DataManager.EF_DOT_HP);
-		float fDamagePer = DataManager.GetSkillEffect( skillData.bul, DataManager.EF_DOT_HP_PER );
-		float fAttackPower = DataManager.GetSkillEffect( skillData.bul, DataManager.EF_ADD_ATT_POWER );
+		float fDamage = DataManager.GetSkillEffect(skillData.nID, DataManager.EF_DOT_HP);
+		float fDamagePer = DataManager.GetSkillEffect( skillData.nID, DataManager.EF_DOT_HP_PER );
+		float fAttackPower = DataManager.GetSkillEffect( skillData.nID, DataManager.EF_ADD_ATT_POWER );
 		if(fDamage > 0.0f)
 		{
 			target.DotDamage( (int)fDamage, bForce, true );
@@ -196,7 +196,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		if(gamePlayScene == null)
 		{
@@ -339,7 +339,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		if(gamePlayScene == null) {
 			return;
@@ -406,7 +406,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		if(gamePlayScene == null)
 		{
@@ -478,7 +478,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 
 		if(gamePlayScene == null)
 		{
@@ -556,7 +556,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 
 		if(gamePlayScene == null)
 		{
@@ -661,7 +661,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 
 		if(gamePlayScene == null)
 		{
@@ -704,11 +704,11 @@ public class Arrow : MonoBehaviour
 		// The sound field is the skill's sound when a skill is set, otherwise the attacker's
 		// damage fx, otherwise the literal "NONE". It is never empty, so field positions stay
 		// fixed.
-		if(skillData.bul > 0 && skillData.strSFX != "NONE")
+		if(skillData.nID > 0 && skillData.strFXDamage != "NONE")
 		{
-			packet = packet + "\t" + skillData.strSFX;
+			packet = packet + "\t" + skillData.strFXDamage;
 		}
-		else if(skillData.bul <= 0 && tempHuman.GetDamageFX() != "NONE")
+		else if(skillData.nID <= 0 && tempHuman.GetDamageFX() != "NONE")
 		{
 			packet = packet + "\t" + tempHuman.GetDamageFX();
 		}
@@ -922,7 +922,7 @@ public class Arrow : MonoBehaviour
 			}
 		}
 			
-		packet = packet + "\t" + skillData.bul;
+		packet = packet + "\t" + skillData.nID;
 		
 		packet += "\n";
 		
@@ -931,7 +931,7 @@ public class Arrow : MonoBehaviour
 		// Nothing is sent unless at least one target was damaged.
 		if(bSentPacket == true)
 		{
-			MainController.instance.SendPVP(packet);
+			MainController.Instance.SendPVP(packet);
 		}
 		
 		// Once splash is used up, the follow-up attack fires at the aimed end point and not at the
@@ -956,7 +956,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		if(gamePlayScene == null)
 		{
@@ -1083,7 +1083,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		if(gamePlayScene == null)
 		{
@@ -1097,13 +1097,13 @@ public class Arrow : MonoBehaviour
 
 		Human[] myTargetList = null;
 		
-		if(humanAttacker.nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_LEFT_1 ||
-			humanAttacker.nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_RIGHT_1)
+		if(humanAttacker.nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_LEFT_1 ||
+			humanAttacker.nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_RIGHT_1)
 		{
 			myTargetList = gamePlayScene.adjutantBattle.GetTargetList();	
 		}
-		else if(humanAttacker.nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_LEFT_2 ||
-			humanAttacker.nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_RIGHT_2)
+		else if(humanAttacker.nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_LEFT_2 ||
+			humanAttacker.nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_RIGHT_2)
 		{
 			myTargetList = gamePlayScene.adjutantBattle.GetMyList();
 		}
@@ -1199,7 +1199,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		if(gamePlayScene == null)
 		{
@@ -1213,8 +1213,8 @@ public class Arrow : MonoBehaviour
 
 		Human[] myTargetList = null;
 		
-		if(humanAttacker.nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eHT_AI_ADJ_WAVE_LEFT1 ||
-			humanAttacker.nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eHT_AI_ADJ_WAVE_RIGHT1)
+		if(humanAttacker.nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHT_AI_ADJ_WAVE_LEFT1 ||
+			humanAttacker.nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHT_AI_ADJ_WAVE_RIGHT1)
 		{
 			myTargetList = gamePlayScene.adjutantWave.GetTargetList();	
 		}
@@ -1315,7 +1315,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		if(gamePlayScene == null)
 		{
@@ -1329,7 +1329,7 @@ public class Arrow : MonoBehaviour
 
 		Human[] myTargetList = null;
 		
-		if(humanAttacker.nHumanControlType >= (int)eHUMAN_CONTROL_TYPE.eHT_AI_GUILD_WAR_CHALLENGER_0 && humanAttacker.nHumanControlType <= (int)eHUMAN_CONTROL_TYPE.eHT_AI_GUILD_WAR_CHALLENGER_2)
+		if(humanAttacker.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHT_AI_GUILD_WAR_CHALLENGER_0 && humanAttacker.nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHT_AI_GUILD_WAR_CHALLENGER_2)
 		{
 			myTargetList = gamePlayScene.guildWar.GetTargetList();	
 		}
@@ -1430,7 +1430,7 @@ public class Arrow : MonoBehaviour
 		Vector3 vecTarget = Vector3.zero;
 		Vector3 vecAttacker = Vector3.zero;
 		
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		if(gamePlayScene == null)
 		{
@@ -1444,7 +1444,7 @@ public class Arrow : MonoBehaviour
 
 		Human[] myTargetList = null;
 		
-		if(humanAttacker.nHumanControlType >= (int)eHUMAN_CONTROL_TYPE.eHT_AI_GVG_1 && humanAttacker.nHumanControlType <= (int)eHUMAN_CONTROL_TYPE.eHT_AI_GVG_3)
+		if(humanAttacker.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHT_AI_GVG_1 && humanAttacker.nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHT_AI_GVG_3)
 		{
 			myTargetList = gamePlayScene.gvg.GetTargetList();	
 		}
@@ -1550,10 +1550,10 @@ public class Arrow : MonoBehaviour
 				attacker.GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY)
 			{
 				Human humanAttacker = (Human)attacker;
-				if(humanAttacker.nHumanControlType >= (int)eHUMAN_CONTROL_TYPE.eHT_AI_GVG_1 &&
-					humanAttacker.nHumanControlType <=  (int)eHUMAN_CONTROL_TYPE.eHT_AI_GVG_6)
+				if(humanAttacker.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHT_AI_GVG_1 &&
+					humanAttacker.nHumanControlType <=  (int)HUMAN_CONTROL_TYPE.eHT_AI_GVG_6)
 				{
-					GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+					GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 	
 					if(gamePlayScene == null)
 					{
@@ -1573,21 +1573,21 @@ public class Arrow : MonoBehaviour
 					
 					return;
 				}
-				else if(humanAttacker.nHumanControlType >= (int)eHUMAN_CONTROL_TYPE.eHT_AI_DOMINION && 
-					humanAttacker.nHumanControlType <= (int)eHUMAN_CONTROL_TYPE.eHT_AI_DOMINION_NODAMAGE)
+				else if(humanAttacker.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHT_AI_DOMINION && 
+					humanAttacker.nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHT_AI_DOMINION_NODAMAGE)
 				{
 					CheckHitDominion( bCheck2 );
 					return;
 				}
-				else if(humanAttacker.nHumanControlType >= (int)eHUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_LEFT_1 && humanAttacker.nHumanControlType <= (int)eHUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_RIGHT_2)
+				else if(humanAttacker.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_LEFT_1 && humanAttacker.nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHT_AI_ADJ_BATTLE_RIGHT_2)
 				{
 					CheckHitAdjBattle(humanAttacker, bCheck2);					
 				}
-				else if(humanAttacker.nHumanControlType >= (int)eHUMAN_CONTROL_TYPE.eHT_AI_ADJ_WAVE_LEFT1 && humanAttacker.nHumanControlType <= (int)eHUMAN_CONTROL_TYPE.eHT_AI_ADJ_WAVE_RIGHT2)
+				else if(humanAttacker.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHT_AI_ADJ_WAVE_LEFT1 && humanAttacker.nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHT_AI_ADJ_WAVE_RIGHT2)
 				{
 					CheckHitAdjWave(humanAttacker, bCheck2);
 				}
-				else if(humanAttacker.nHumanControlType >= (int)eHUMAN_CONTROL_TYPE.eHT_AI_GUILD_WAR_CHALLENGER_0 && humanAttacker.nHumanControlType <= (int)eHUMAN_CONTROL_TYPE.eHT_AI_GUILD_WAR_DEFENDER_2)
+				else if(humanAttacker.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHT_AI_GUILD_WAR_CHALLENGER_0 && humanAttacker.nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHT_AI_GUILD_WAR_DEFENDER_2)
 				{
 					CheckHitGuildWar(humanAttacker, bCheck2);
 					return;
@@ -1640,7 +1640,7 @@ public class Arrow : MonoBehaviour
 
 		// t is the fraction of the flight already done. Because it comes from the clock and not
 		// from frame deltas, a long frame jumps the arrow forward and does not slow it down.
-		float t = (MainController.currentTime - tickStartTime) / tickLifeTime;
+		float t = (MainController.curTime - tickStartTime) / tickLifeTime;
 		if(t >= 1.0f)
 		{
 			ExecuteRangeAttacker(vecEndPos, false);
@@ -1652,7 +1652,7 @@ public class Arrow : MonoBehaviour
 		// height. The lifetime still runs, so it expires at vecEndPos as usual.
 		if(!bCheckBlock)
 		{
-			GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+			GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 			if(gamePlayScene == null)
 			{
 				return;

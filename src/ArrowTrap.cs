@@ -85,11 +85,11 @@ public class ArrowTrap : Attacker
 
         // Cooldown: after firing, no new volley is fired for m_fDelay seconds, and the blinking
         // stops after m_fShowBeginDelay.
-        if( MainController.Time < m_fTime + m_fDelay )
+        if( MainController.curTime < m_fTime + m_fDelay )
         {
             if( m_fShowEffectTime > 0 )
             {
-                if( MainController.Time > m_fTime + m_fShowBeginDelay )
+                if( MainController.curTime > m_fTime + m_fShowBeginDelay )
                 {
                     renderer.enabled = false;
                     m_fShowEffectTime = 0;
@@ -104,7 +104,7 @@ public class ArrowTrap : Attacker
         if ( Contains (mcpos) == true )
         {
             // The timestamp is set before firing, so the cooldown starts from this frame.
-            m_fTime = MainController.Time;
+            m_fTime = MainController.curTime;
             ShotArrow();
         }
     }
@@ -120,7 +120,7 @@ public class ArrowTrap : Attacker
             return;
         }
 
-        float f = MainController.Time - m_fShowEffectTime;
+        float f = MainController.curTime - m_fShowEffectTime;
         int nCount = (int)(f * 20.0f);
 
         if( (nCount % 2) == 0 )
@@ -148,10 +148,10 @@ public class ArrowTrap : Attacker
     /// </summary>
     void ShotArrow()
     {
-	    GamePlayScene gpScene = MainController.ins.GetGamePlayScene();
-        string strArrowName = skillData.m_strArrowName;
+	    GamePlayScene gpScene = MainController.Instance.GetGamePlayScene();
+        string strArrowName = skillData.strFXArrow;
 
-        m_fShowEffectTime = MainController.Time;
+        m_fShowEffectTime = MainController.curTime;
 
         Vector3 vecDirOffset = Vector3.zero;
 
@@ -203,12 +203,12 @@ public class ArrowTrap : Attacker
 		    
             if( strArrowName.Length > 0 )
             {
-                Arrow goRes = MainController.fxResManager.LoadFXArrow( strArrowName );
+                Arrow goRes = MainController.dataMgr.LoadFXArrow( strArrowName );
 
                 if( goRes != null )
                 {
 			        newArrow = Instantiate( goRes, m_vecStartPos, Quaternion.identity) as Arrow;
-                    newArrow.strDamageFX = skillData.m_strDamageFXName;
+                    newArrow.strDamageFX = skillData.strFXDamage;
                 }
             }
 
@@ -223,7 +223,7 @@ public class ArrowTrap : Attacker
             newArrow.bFromEnemy = true;
             newArrow.bCheckBlock = false;
 
-            if (skillData.m_nRange > 0 && DataManager.GetSkillEffect(skillData, "EF_PIERCING") > 0)
+            if (skillData.nAttackDistance > 0 && DataManager.GetSkillEffect(skillData, "EF_PIERCING") > 0)
             {
                 newArrow.bPiercing = true;
             }

@@ -52,8 +52,8 @@ public class AttackRangeIndicator
 		owner = _owner;
 		animator = _owner.anim[0];
 		
-		arrRangeEffectPrefab[0] = MainController.fxResManager.LoadFXGameObject( "fx_attackwarning" );
-		arrRangeEffectPrefab[1] = MainController.fxResManager.LoadFXGameObject( "fx_attackwarning01" );
+		arrRangeEffectPrefab[0] = MainController.dataMgr.LoadFXGameObject( "fx_attackwarning" );
+		arrRangeEffectPrefab[1] = MainController.dataMgr.LoadFXGameObject( "fx_attackwarning01" );
 	}
 	
 	public void Show( stSkillData skilldata, int nStateHash )
@@ -123,7 +123,7 @@ public class AttackRangeIndicator
 					//  forward	
 					Vector3 vector3Fwd = animator.transform.forward;
 					
-					var distance = m_SkillData.m_fDistance;
+					var distance = m_SkillData.nAttackDistance;
 					
 					Vector3 direction = (vector3Fwd * distance) + owner.transform.position;
 
@@ -180,12 +180,12 @@ public class AttackRangeIndicator
 					
 					// The box is centred halfway along the shot distance. Its pivot is taken to be
 					// its centre, since its z scale equals the distance.
-					var pos = owner.transform.position + (normalized * (m_SkillData.m_fDistance / 2) );
+					var pos = owner.transform.position + (normalized * (m_SkillData.nAttackDistance / 2) );
 					pos.y = 1.0f;
 
-					if( MainController.ins.GetGamePlayScene() != null )
+					if( MainController.Instance.GetGamePlayScene() != null )
 					{
-						float fHeight = MainController.ins.GetGamePlayScene().GetHeight(pos);
+						float fHeight = MainController.Instance.GetGamePlayScene().GetHeight(pos);
 						// Decals float 0.5 above the terrain height at their own position.
 						pos.y = fHeight + 0.5f;
 					}
@@ -200,12 +200,12 @@ public class AttackRangeIndicator
 					//  forward	
 					Vector3 vector3Fwd = animator.transform.forward;
 					
-					var pos = owner.transform.position + ( vector3Fwd * (float)m_SkillData.m_fDistance );
+					var pos = owner.transform.position + ( vector3Fwd * (float)m_SkillData.nAttackDistance );
 					pos.y = 1.0f;
 					
-					if( MainController.ins.GetGamePlayScene() != null )
+					if( MainController.Instance.GetGamePlayScene() != null )
 					{
-						float fHeight = MainController.ins.GetGamePlayScene().GetHeight(pos);
+						float fHeight = MainController.Instance.GetGamePlayScene().GetHeight(pos);
 						pos.y = fHeight + 0.5f;
 					}
 
@@ -216,13 +216,13 @@ public class AttackRangeIndicator
 
 				case ETraceType.FORWARD :
 				{
-					Vector3 pos = owner.GetWeaponCenter(m_SkillData.m_fDistance);
+					Vector3 pos = owner.GetWeaponCenter(m_SkillData.nAttackDistance);
 
 					pos.y = 1.0f;
 
-					if( MainController.ins.GetGamePlayScene() != null )
+					if( MainController.Instance.GetGamePlayScene() != null )
 					{
-						float fHeight = MainController.ins.GetGamePlayScene().GetHeight(pos);
+						float fHeight = MainController.Instance.GetGamePlayScene().GetHeight(pos);
 						pos.y = fHeight + 0.5f;
 					}
 
@@ -242,12 +242,12 @@ public class AttackRangeIndicator
 					fwd.y = 0.0f;
 					fwd.Normalize();
 
-					Vector3 pos = owner.transform.position + ( fwd * (float)(m_SkillData.m_fRushDist/2.0f) );
+					Vector3 pos = owner.transform.position + ( fwd * (float)(m_SkillData.fMoveLen/2.0f) );
 					pos.y = 1.0f;
 
-					if( MainController.ins.GetGamePlayScene() != null )
+					if( MainController.Instance.GetGamePlayScene() != null )
 					{
-						float fHeight = MainController.ins.GetGamePlayScene().GetHeight(pos);
+						float fHeight = MainController.Instance.GetGamePlayScene().GetHeight(pos);
 						pos.y = fHeight + 0.5f;
 					}
 
@@ -261,9 +261,9 @@ public class AttackRangeIndicator
 					var pos = owner.transform.position;
 					pos.y = 1.0f;
 
-					if( MainController.ins.GetGamePlayScene() != null )
+					if( MainController.Instance.GetGamePlayScene() != null )
 					{
-						float fHeight = MainController.ins.GetGamePlayScene().GetHeight(pos);
+						float fHeight = MainController.Instance.GetGamePlayScene().GetHeight(pos);
 						pos.y = fHeight + 0.5f;
 					}
 				
@@ -278,7 +278,7 @@ public class AttackRangeIndicator
 	{
 		// A Hide for a different skill, matched by range, is ignored. A range of 0 or less always
 		// clears.
-		if( (skilldata.m_nRange > 0) && skilldata.m_nRange != m_SkillData.m_nRange )
+		if( (skilldata.nAttackDistance > 0) && skilldata.nAttackDistance != m_SkillData.nAttackDistance )
 		{
 			return;
 		}
@@ -292,7 +292,7 @@ public class AttackRangeIndicator
 		m_nStateHash = 0;
 		
 		// Zeroing the range makes Run do nothing until Show supplies new data.
-		m_SkillData.m_nRange = 0;
+		m_SkillData.nAttackDistance = 0;
 
 		for ( int i = 0 ; i < usingAttackRangeEffect.Count ; i++)
 		{
@@ -329,21 +329,21 @@ public class AttackRangeIndicator
 	/// </summary>
 	public void Run()
 	{
-		if( m_SkillData.m_nRange <= 0 )
+		if( m_SkillData.nAttackDistance <= 0 )
 		{
 			return;
 		}
 
-		if( m_SkillData.m_nRange > 0 && !string.IsNullOrEmpty( m_SkillData.m_strRangeCode ) && m_SkillData.m_strRangeCode != "NONE" )
+		if( m_SkillData.nAttackDistance > 0 && !string.IsNullOrEmpty( m_SkillData.m_strRangeCode ) && m_SkillData.m_strRangeCode != "NONE" )
 		{
-			if( m_SkillData.m_nArea == DataManager.GetStringDefine("RANGE") )
+			if( m_SkillData.nAttackType == DataManager.GetStringDefine("RANGE") )
 			{
-				if( !string.IsNullOrEmpty( m_SkillData.m_strArrowName ) && m_SkillData.m_strArrowName != "NONE" )
+				if( !string.IsNullOrEmpty( m_SkillData.strFXArrow ) && m_SkillData.strFXArrow != "NONE" )
 				{
 					var effectData = Make( EAttackRangeIndicatorType.BOX, ETraceType.ARROW);
 					var localScale = effectData.effectObj.transform.localScale;
-					localScale.x = localScale.x * m_SkillData.m_fRadium;
-					localScale.z = localScale.z * m_SkillData.m_fDistance;
+					localScale.x = localScale.x * m_SkillData.nAttackRadius;
+					localScale.z = localScale.z * m_SkillData.nAttackDistance;
 					localScale.y = localScale.y * 1.0f;
 					effectData.effectObj.transform.localScale = localScale;
 				}
@@ -351,7 +351,7 @@ public class AttackRangeIndicator
 				{
 					var effectData = Make( EAttackRangeIndicatorType.CIRCLE, ETraceType.RANGE_ATTACKER);
 					var localScale = effectData.effectObj.transform.localScale;
-					float fRange = (m_SkillData.m_fRadium * 2.0f);
+					float fRange = (m_SkillData.nAttackRadius * 2.0f);
 		
 					// Circle diameters are capped at 60. A radius of 40 gives 80, which is clamped
 					// to 60.
@@ -364,11 +364,11 @@ public class AttackRangeIndicator
 					effectData.effectObj.transform.localScale = localScale;
 				}
 			}
-			else if( m_SkillData.m_nArea == DataManager.GetStringDefine("RANGE_ATTACH") )
+			else if( m_SkillData.nAttackType == DataManager.GetStringDefine("RANGE_ATTACH") )
 			{
 				var effectData = Make( EAttackRangeIndicatorType.CIRCLE, ETraceType.RANGE_ATTACKER);
 				var localScale = effectData.effectObj.transform.localScale;
-				float fRange = (m_SkillData.m_fRadium * 2.0f);
+				float fRange = (m_SkillData.nAttackRadius * 2.0f);
 	
 				if(fRange > 60.0f)
 				{
@@ -378,11 +378,11 @@ public class AttackRangeIndicator
 				localScale.Scale( new Vector3( fRange, 1.0f , fRange ) );
 				effectData.effectObj.transform.localScale = localScale;
 			}
-			else if( m_SkillData.m_nArea == DataManager.GetStringDefine("RANGE_ATTACH_FORWARD") )
+			else if( m_SkillData.nAttackType == DataManager.GetStringDefine("RANGE_ATTACH_FORWARD") )
 			{
 				var effectData = Make( EAttackRangeIndicatorType.CIRCLE, ETraceType.RANGE_ATTACKER);
 				var localScale = effectData.effectObj.transform.localScale;
-				float fRange = (m_SkillData.m_fRadium * 2.0f);
+				float fRange = (m_SkillData.nAttackRadius * 2.0f);
 
 				if(fRange > 60.0f)
 				{
@@ -393,7 +393,7 @@ public class AttackRangeIndicator
 				effectData.effectObj.transform.localScale = localScale;
 			}
 		}
-		else if( m_SkillData.m_nRange > 0 && (m_SkillData.m_strArrowName.Length > 0 && m_SkillData.m_strArrowName != "NONE") )
+		else if( m_SkillData.nAttackDistance > 0 && (m_SkillData.strFXArrow.Length > 0 && m_SkillData.strFXArrow != "NONE") )
 		{
 		    int nWayCount = 1;
 
@@ -409,28 +409,28 @@ public class AttackRangeIndicator
             {
                 var effectData = Make( EAttackRangeIndicatorType.BOX, ETraceType.ARROW);
                 var localScale = effectData.effectObj.transform.localScale;
-                localScale.x = localScale.x * m_SkillData.m_fRadium;
-                localScale.z = localScale.z * m_SkillData.m_fDistance;
+                localScale.x = localScale.x * m_SkillData.nAttackRadius;
+                localScale.z = localScale.z * m_SkillData.nAttackDistance;
                 localScale.y = localScale.y * 1.0f;
                 effectData.effectObj.transform.localScale = localScale;
             }
 		}
-		else if( m_SkillData.m_fRushDist > 10.0f)
+		else if( m_SkillData.fMoveLen > 10.0f)
 		{
 			var effectData = Make( EAttackRangeIndicatorType.BOX, ETraceType.RUSH);
 			var localScale = effectData.effectObj.transform.localScale;
-			localScale.x = localScale.x * m_SkillData.m_fRadium;
-			localScale.z = localScale.z * m_SkillData.m_fRushDist;
+			localScale.x = localScale.x * m_SkillData.nAttackRadius;
+			localScale.z = localScale.z * m_SkillData.fMoveLen;
 			localScale.y = localScale.y * 1.0f;
 			effectData.effectObj.transform.localScale = localScale;
 		}
-		else if( m_SkillData.m_nArea == DataManager.GetStringDefine("CENTER") )
+		else if( m_SkillData.nAttackType == DataManager.GetStringDefine("CENTER") )
 		{
 			var effectData = Make( EAttackRangeIndicatorType.CIRCLE, ETraceType.CENTER);
 			var localScale = effectData.effectObj.transform.localScale;
 			// The CENTER type uses 4 times the radius, twice the scale of the other circles,
 			// before the cap of 60.
-			float fRange = (m_SkillData.m_fRadium * 4.0f);
+			float fRange = (m_SkillData.nAttackRadius * 4.0f);
 
 			if(fRange > 60.0f)
 			{
@@ -440,7 +440,7 @@ public class AttackRangeIndicator
 			localScale.Scale( new Vector3( fRange, 1.0f , fRange ) );
 			effectData.effectObj.transform.localScale = localScale;
 		}
-		else if( m_SkillData.m_nArea == DataManager.GetStringDefine("ALL") )
+		else if( m_SkillData.nAttackType == DataManager.GetStringDefine("ALL") )
 		{
 			var effectData = Make( EAttackRangeIndicatorType.CIRCLE, ETraceType.CENTER);
 			var localScale = effectData.effectObj.transform.localScale;
@@ -453,7 +453,7 @@ public class AttackRangeIndicator
 		{
 			var effectData = Make( EAttackRangeIndicatorType.CIRCLE, ETraceType.FORWARD);
 			var localScale = effectData.effectObj.transform.localScale;
-			float fRange = (m_SkillData.m_fRadium * 2.0f);
+			float fRange = (m_SkillData.nAttackRadius * 2.0f);
 
 			if(fRange > 60.0f)
 			{

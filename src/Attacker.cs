@@ -66,6 +66,18 @@ public class Attacker : MonoBehaviour
     public static int STATE_NAME_GuardOpen    = Animator.StringToHash ("Base Layer.GuardOpen");
     public static int STATE_NAME_MOUNTDEATH    = Animator.StringToHash ("Base Layer.Mountdeath");
     public static int STATE_NAME_MOUNTDOWN     = Animator.StringToHash ("Base Layer.Mountdown");
+    public static int STATE_NAME_LOSE    = Animator.StringToHash ("Base Layer.Lose");
+    public static int STATE_NAME_PICKUP    = Animator.StringToHash ("Base Layer.PickUp");
+    public static int STATE_NAME_TALK    = Animator.StringToHash ("Base Layer.Talk");
+    public static int STATE_NAME_ATTACK3_1    = Animator.StringToHash ("Base Layer.Attack3_1");
+    public static int STATE_NAME_ATTACK5_1    = Animator.StringToHash ("Base Layer.Attack5_1");
+    public static int STATE_NAME_ARROW_ATTACK    = Animator.StringToHash ("Base Layer.ArrowAttack");
+    public static int STATE_NAME_ARROW_ATTACK1    = Animator.StringToHash ("Base Layer.ArrowAttack1");
+    public static int STATE_NAME_ARROW_ATTACK2    = Animator.StringToHash ("Base Layer.ArrowAttack2");
+    public static int STATE_NAME_ARROW_ATTACK3    = Animator.StringToHash ("Base Layer.ArrowAttack3");
+    public static int STATE_NAME_ARROW_ATTACK4    = Animator.StringToHash ("Base Layer.ArrowAttack4");
+    public static int STATE_NAME_FRONTJUMP    = Animator.StringToHash ("Base Layer.FrontJump");
+    public static int STATE_NAME_BACKJUMP    = Animator.StringToHash ("Base Layer.BackJump");
     
     // Use this for initialization
     void Start ()
@@ -155,31 +167,31 @@ public class Attacker : MonoBehaviour
 	{
 		if( weapon == DataManager.cDagger )
 		{
-			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Dagger/Weapon_Dagger_Hit" );
+			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Dagger/Weapon_Dagger_Hit" );
 		}
 		else if( weapon == DataManager.cCrescent )
 		{
-			MainController.soundManager.PlaySoundInResource( "FX/Weapon/CrescentSpear/Weapon_CrescentSpear_Hit" );
+			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/CrescentSpear/Weapon_CrescentSpear_Hit" );
 		}
 		else if( weapon == DataManager.cAxhammer )
 		{
-			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Mace/Weapon_Mace_Hit" );
+			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Mace/Weapon_Mace_Hit" );
 		}
 		else if( weapon == DataManager.cLance )
 		{
-			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Spear/Weapon_Spear_Hit" );
+			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Spear/Weapon_Spear_Hit" );
 		}
 		else if( weapon == DataManager.cBow )
 		{
-			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Bow/Weapon_Bow_Hit" );
+			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Bow/Weapon_Bow_Hit" );
 		}
 		else if( weapon == DataManager.cDialytic )
 		{
-			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Book/Weapon_Book_Hit" );
+			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Book/Weapon_Book_Hit" );
 		}
 		else
 		{
-			MainController.soundManager.PlaySoundInResource( "FX/Weapon/Sword/Weapon_Sword_Hit" );
+			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Sword/Weapon_Sword_Hit" );
 		}
 	}
 

@@ -13,8 +13,8 @@ public class BlackMarket : ShopScene {
     {
         ReloadShopData();
 
-        if (NGUITopContainer.instance != null)
-            NGUITopContainer.instance.Refresh();
+        if (NGUITopContainer.ms_cInstance != null)
+            NGUITopContainer.ms_cInstance.Refresh();
 
         // Each tab toggle reports changes through OnTabChange; this assumes TabShopToggle holds at
         // least EShopKind.MAX entries.
@@ -30,11 +30,11 @@ public class BlackMarket : ShopScene {
             NGUITools.SetActive(go, true);
         }
 
-        MainController.instance.WEB_GetProductList(OnPurchaseComplete);
+        MainController.dataMgr.WEB_GetProductList(OnPurchaseComplete);
 
         OpenEventPopup(null);
 
-        MainController.instance.RefreshUserMoney();
+        MainController.dataMgr.RefreshUserMoney();
     }
 
     public enum EShopKind
@@ -69,15 +69,15 @@ public class BlackMarket : ShopScene {
             }
 
             NGUIShopItemData data = new NGUIShopItemData();
-            data.productId = iter.productId;
-            data.goods_name = iter.goods_name;
-            data.goods_desc = iter.goods_desc;
-            data.image = iter.image;
+            data.szProductCode = iter.productId;
+            data.m_itemName = iter.goods_name;
+            data.m_spriteName = iter.goods_desc;
+            data.m_imagePath = iter.image;
             data.image_id = iter.image_id;
-            data.cash_price = iter.cash_price;
-            data.cash_oprice = iter.cash_price;
-            data.discount_percent = iter.discount_percent;
-            data.onClickPriceCB = OnClickPrice;
+            data.m_price = iter.cash_price;
+            data.m_originalPrice = iter.cash_price;
+            data.m_discountRate = iter.discount_percent;
+            data.OnClick = OnClickPrice;
 
             // The list is created before the sale-time check, so a page whose items are all out of
             // their sale window still gets an empty list and is cleared.
@@ -113,29 +113,29 @@ public class BlackMarket : ShopScene {
                 switch ((EShopKind)i)
                 {
                     case EShopKind.MILEAGE:
-                        if (NGUITopContainer.instance != null)
-                            NGUITopContainer.instance.SetMode(NGUITopContainer.EMode.BLACKMARKET);
+                        if (NGUITopContainer.ms_cInstance != null)
+                            NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.BLACKMARKET);
                         break;
                     case EShopKind.HONOR:
-                        if (NGUITopContainer.instance != null)
-                            NGUITopContainer.instance.SetMode(NGUITopContainer.EMode.BLACKMARKET);
+                        if (NGUITopContainer.ms_cInstance != null)
+                            NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.BLACKMARKET);
                         break;
                     default:
-                        if (NGUITopContainer.instance != null)
-                            NGUITopContainer.instance.SetMode(NGUITopContainer.EMode.BLACKMARKET);
+                        if (NGUITopContainer.ms_cInstance != null)
+                            NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.BLACKMARKET);
                         break;
                 }
             }
         }
 
-        LobbyScene lobby = MainController.instance.GetLobbyScene();
+        LobbyScene lobby = MainController.Instance.GetLobbyScene();
         // With no lobby scene loaded, the option button is swapped for a home button that returns
         // to the lobby.
-        if (lobby == null && NGUITopContainer.instance != null)
+        if (lobby == null && NGUITopContainer.ms_cInstance != null)
         {
-            NGUITools.SetActive(NGUITopContainer.instance.nguiWidget.optionButton.gameObject, false);
-            NGUITools.SetActive(NGUITopContainer.instance.nguiWidget.lobbyButton.gameObject, true);
-            NGUITopContainer.instance.onClickHome = GotoLobby;
+            NGUITools.SetActive(NGUITopContainer.ms_cInstance.nguiWidget.optionButton.gameObject, false);
+            NGUITools.SetActive(NGUITopContainer.ms_cInstance.nguiWidget.lobbyButton.gameObject, true);
+            NGUITopContainer.ms_cInstance.onClickHome = GotoLobby;
         }
     }
 
@@ -153,7 +153,7 @@ public class BlackMarket : ShopScene {
     ///////////////////////////////
     public void OnClickHelpBtn()
     {
-        var go = MainController.instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+        var go = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
         var popup = NGUITools.AddChild(gameObject, go).GetComponent<NGUITextPopup>();
         popup.SetText(DataManager.TEXT("BlackMarketHelp"));
     }

@@ -67,7 +67,7 @@ public class BlockTrigger : MonoBehaviour {
                     renders[i].enabled = true;
             }
 
-            MainController.instance.PlaySoundInResource(strBlockSound, 1.0f);
+            MainController.soundMgr.PlaySoundInResource(strBlockSound, 1.0f);
         }
     }
 

@@ -20,7 +20,7 @@ public class CamDirTrigger : MonoBehaviour {
     // Update is called once per frame
     void Update () {
         
-        GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+        GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
         if (gamePlayScene == null)
             return;
         

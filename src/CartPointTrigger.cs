@@ -51,7 +51,7 @@ public class CartPointTrigger : MonoBehaviour {
 
             // Spawns at most once per termMultiGen seconds; e.g. last spawn at 10 with term 2
             // waits until after 12.
-            if (MainController.tickAfter > tickMultiGen + termMultiGen)
+            if (MainController.curTime > tickMultiGen + termMultiGen)
             {
                 stMobGroup st;
                 if (nNeedClearMobGroup >= 0)
@@ -71,7 +71,7 @@ public class CartPointTrigger : MonoBehaviour {
 				if(nMobGroupIndex >= 0)
                     gamePlayScene.GenerateMob(nMobGroupIndex);
 
-                tickMultiGen = MainController.tickAfter;
+                tickMultiGen = MainController.curTime;
             }
         }
     }

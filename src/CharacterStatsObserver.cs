@@ -163,11 +163,11 @@ public class CharacterStatsObserver : MonoBehaviour {
 
         // An empty slot or the text "null" means no adjutant, so the adjutant bonus uses default
         // data.
-        if (c.listAdjutants[0] != "null" && !(string.IsNullOrEmpty(c.listAdjutants[0]))) 
+        if (c.Adjutant[0] != "null" && !(string.IsNullOrEmpty(c.Adjutant[0]))) 
         {
-            if (DataManager.GetAdjutant(c.listAdjutants[0], out adjutant)) 
+            if (DataManager.GetAdjutant(c.Adjutant[0], out adjutant)) 
             {
-                DataManager.GetAdjutantData(adjutant.nIndex, out adjutantData);
+                DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData);
             }
             else
             {
@@ -181,7 +181,7 @@ public class CharacterStatsObserver : MonoBehaviour {
 
         float listEffect = c.GetEffect(DataManager.ATTR_ALL_STAT);
         // The all-stat effect and the adjutant's attribute percent are summed and divided by 100.
-        float attrEffect = (listEffect + c.GetStatPercent((int)adjutantData.eIndex)) / 100.0f;
+        float attrEffect = (listEffect + c.GetStatPercent((int)adjutantData.nBaseStat)) / 100.0f;
 
         nHP = (int)(c.GetMaxHP() + adjutant.GetAddCharMaxHP() * attrEffect);
         nATT = (int)(c.GetATT() + adjutant.GetAddCharATT() * attrEffect);

@@ -79,7 +79,7 @@ public class OptionCouponInput : MonoBehaviour
         else
         {
             NGUIWaitScreen.Begin(true);
-            MainController.Main.SCV_InputCoupon(OnInputCouponRewardCallback, uiInput.label.text);
+            MainController.dataMgr.SCV_InputCoupon(OnInputCouponRewardCallback, uiInput.label.text);
         }
     }
 
@@ -234,15 +234,15 @@ public class OptionCouponInput : MonoBehaviour
             string contents= DataManager.TEXT("Coupon_Mail_Text");
             NGUIMessageBox.CreateMessageBox(TITLE, contents, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
 
-            LobbyScene scene = MainController.Context.GetLobbyScene();
+            LobbyScene scene = MainController.Instance.GetLobbyScene();
             if (null != scene)
             {
                 scene.ReqMailList();
             }
         } 
-        if (null != NGUITopContainer.Instance)
+        if (null != NGUITopContainer.ms_cInstance)
         {
-            NGUITopContainer.Instance.Refresh();
+            NGUITopContainer.ms_cInstance.Refresh();
         }
         // The counter is reset only after a successful or non-error reply has been handled.
         eventCount = 0;
@@ -319,19 +319,19 @@ public class OptionCouponInput : MonoBehaviour
 
         if (DataManager.GetShopData(_adjutantReward[popCount - 1]._key, out shopData))
         {
-            rewardTitleLabel.text = DataManager.TEXT(shopData._itemName);            
+            rewardTitleLabel.text = DataManager.TEXT(shopData.strNameKey);            
             // A new card is added under the texture for each popup. CardReMove destroys it before
             // the next one so cards do not stack.
             _Card = NGUITools.AddChild(rewardAdjutantTextrue.gameObject, AdjutantCardPrefab).gameObject;
             _InstanceCard = _Card.GetComponent<NGUISelectAdjutantItem>();
 
             stAdjutantData adjutantData;
-            if (DataManager.GetAdjutantData(_adjutantReward[popCount - 1]._data.adjutantID, out adjutantData))
+            if (DataManager.GetAdjutantData(_adjutantReward[popCount - 1]._data.strKey, out adjutantData))
             {
                 NGUISelectAdjutantItemData NGUISelectAdjutantItemData = new NGUISelectAdjutantItemData();
-                NGUISelectAdjutantItemData._Adjutant = SetAdjutant(adjutantData);
-                NGUISelectAdjutantItemData._ItemState = NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT;
-                NGUISelectAdjutantItemData._BtnState = NGUIAdjutantSlot.EAdjutantComp.NONE;
+                NGUISelectAdjutantItemData.Adjutant = SetAdjutant(adjutantData);
+                NGUISelectAdjutantItemData.itemState = NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT;
+                NGUISelectAdjutantItemData.adjComp = NGUIAdjutantSlot.EAdjutantComp.NONE;
                 _InstanceCard.OnSetItemData(0, NGUISelectAdjutantItemData);
             }
 
@@ -344,8 +344,8 @@ public class OptionCouponInput : MonoBehaviour
     public stAdjutant SetAdjutant(stAdjutantData AdjutantData)
     {
         stAdjutant stAdjutant = new stAdjutant();
-        stAdjutant.adjutantID = AdjutantData.adjutantID;
-        stAdjutant.adjutantLevel = 1;
+        stAdjutant.strDefaultKey = AdjutantData.strKey;
+        stAdjutant.iLv = 1;
         stAdjutant.adjutantSkillLevel = AdjutantData._skillLevel;
         stAdjutant.myDeckNum = "1";
 

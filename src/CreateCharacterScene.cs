@@ -128,16 +128,16 @@ public class CreateCharacterScene : UIController
 
 	void Start()
     {
-        fLastFontTime = MainController.fCurrTimer;
+        fLastFontTime = MainController.curTime;
 
-        if (MainController.Instance.GetBGMFileName() != "BGM/Lobby")
-            MainController.Instance.PlayBGMInResource("Lobby", true, 1.0f);
+        if (MainController.soundMgr.GetBGMFileName() != "BGM/Lobby")
+            MainController.soundMgr.PlayBGMInResource("Lobby", true, 1.0f);
     }
 
     void Update()
     {
         // The input-blocking collider is lifted one second after Start.
-        if (fLastFontTime != 0f && (fLastFontTime + 1.0f) < MainController.fCurrTimer)
+        if (fLastFontTime != 0f && (fLastFontTime + 1.0f) < MainController.curTime)
         {
             NGUITools.SetActive(nguiWidget.uiCollider.gameObject, false);
             fLastFontTime = 0.0f;
@@ -411,7 +411,7 @@ public class CreateCharacterScene : UIController
         // grade and stats come from the player's own copy.
         foreach (stCharacter character in DataManager.userInfo.listCharacter)
         {
-            if (character.strCharKey == createChar.strCharKey)
+            if (character.strKey == createChar.strKey)
             {
                 createChar = character;
                 break;
@@ -423,9 +423,9 @@ public class CreateCharacterScene : UIController
         // Models are cached by character key. A cache miss starts an asynchronous load, and
         // LoadPlayerCallback adds the model to dicHeroModel when it finishes. Add throws if the
         // same key is loaded twice before the first load completes.
-        if (dicHeroModel.ContainsKey(createChar.strCharKey))
+        if (dicHeroModel.ContainsKey(createChar.strKey))
         {
-            ms_Player = dicHeroModel[createChar.strCharKey];
+            ms_Player = dicHeroModel[createChar.strKey];
             ms_Player.gameObject.SetActive(true);
             bMeshChange = true;
         }
@@ -436,12 +436,12 @@ public class CreateCharacterScene : UIController
             string strResourceName = "";
             // This builds a path such as Mob/Key/Key_parts_05 for a maximum grade of 5, using the
             // D2 zero-padded grade.
-            strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", createChar.strCharKey, "parts_", createGrade);
+            strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", createChar.strKey, "parts_", createGrade);
             DataManager.DebugLog("Player::Init() strResourceName : " + strResourceName);
-            MainController.Instance.LoadMob(strResourceName, createChar.strCharKey, string.Empty, null, 0, LoadPlayerCallback);
+            MainController.dataMgr.LoadMob(strResourceName, createChar.strKey, string.Empty, null, 0, LoadPlayerCallback);
         }
         
-        strHeroKey = createChar.strCharKey;
+        strHeroKey = createChar.strKey;
 
         NGUITools.SetActive(nguiWidget.buyCharPriceContainer.gameObject, true);
         NGUITools.SetActive(nguiWidget.createCharPriceContainer.gameObject, true);
@@ -453,13 +453,13 @@ public class CreateCharacterScene : UIController
         nguiWidget.attLabel.text = DataManager.selectCharacter.GetATT().ToString();
         nguiWidget.defLabel.text = DataManager.selectCharacter.GetDEF().ToString();
 
-        nguiWidget.heroNameTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/UI_Name_" + createChar.strCharKey+"_Tw");
+        nguiWidget.heroNameTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/UI_Name_" + createChar.strKey+"_Tw");
         if (nguiWidget.heroNameTexture.mainTexture != null)
         {
             nguiWidget.heroNameTexture.width = nguiWidget.heroNameTexture.mainTexture.width;
             nguiWidget.heroNameTexture.height = nguiWidget.heroNameTexture.mainTexture.height;
         }
-        nguiWidget.heroDescLabel.text = DataManager.TEXT(createChar.strCharKey + " Introduce");
+        nguiWidget.heroDescLabel.text = DataManager.TEXT(createChar.strKey + " Introduce");
 
         UIButton button;
         if (eMode == EMode.CREATION)
@@ -471,7 +471,7 @@ public class CreateCharacterScene : UIController
 
         foreach (stCharacter character in DataManager.userInfo.listCharacter)
         {
-            if (character.strCharKey == strHeroKey)
+            if (character.strKey == strHeroKey)
             {
                 nguiWidget.buyLimitAccountLabel.text = DataManager.TEXT("Buy Complete");
                 button.isEnabled = false;
@@ -568,14 +568,14 @@ public class CreateCharacterScene : UIController
                 curOrg[i] = listCharSlot[type][i].transform.localPosition.x;
             }
 
-            float startTime = MainController.fCurrTimer;
+            float startTime = MainController.curTime;
             float percent = 0.0f;
 
             // This loop ends only when percent is clamped to exactly 1. Each step lasts
             // slotMoveDelta seconds, 0.125 by default.
             while (percent != 1f)
             {
-                percent = (MainController.fCurrTimer - startTime) / slotMoveDelta;
+                percent = (MainController.curTime - startTime) / slotMoveDelta;
 
                 if (percent > 1f)
                     percent = 1f;
@@ -705,7 +705,7 @@ public class CreateCharacterScene : UIController
             NGUITools.SetActive(nguiWidget.uiCollider.gameObject, true);
             NGUITools.SetActive(nguiWidget.backButton.gameObject, false);
             NGUIWaitScreen.Begin();
-            MainController.Instance.SCV_ReqCreateCharacter(strHeroKey, CreateCharCallback);
+            MainController.dataMgr.SCV_ReqCreateCharacter(strHeroKey, CreateCharCallback);
         }
         else
         {
@@ -728,7 +728,7 @@ public class CreateCharacterScene : UIController
                 else
                 {
                     NGUIWaitScreen.Begin();
-                    MainController.Instance.SCV_ReqCreateCharacter(strHeroKey, CreateCharCallback);
+                    MainController.dataMgr.SCV_ReqCreateCharacter(strHeroKey, CreateCharCallback);
                 }
             }
             else
@@ -743,7 +743,7 @@ public class CreateCharacterScene : UIController
                 else
                 {
                     NGUIWaitScreen.Begin();
-                    MainController.Instance.SCV_ReqCreateCharacter(strHeroKey, CreateCharCallback);
+                    MainController.dataMgr.SCV_ReqCreateCharacter(strHeroKey, CreateCharCallback);
                 }
             }
         }
@@ -778,7 +778,7 @@ public class CreateCharacterScene : UIController
         else
         {
             float voiceTime = ms_Player.PlayAppearVoice();
-            ms_Player.anim[0].Play(Attacker.strAniAppear);
+            ms_Player.anim[0].Play(Attacker.STATE_NAME_APPEAR);
 
             UITweener tw = TweenFOV.Begin(camChar.gameObject, voiceTime + 1f, 23f);
             tw.method = UITweener.Method.easeInOutSine;
@@ -883,9 +883,9 @@ public class CreateCharacterScene : UIController
             else
                 DataManager.userInfo.nRuby -= nNeedBuyCharPrice;
 
-            if(NGUITopContainer.instance != null)
+            if(NGUITopContainer.ms_cInstance != null)
             {
-                NGUITopContainer.instance.Refresh();
+                NGUITopContainer.ms_cInstance.Refresh();
             }
 
             // The first-creation event is sent only while no hero is owned yet, which is before
@@ -893,7 +893,7 @@ public class CreateCharacterScene : UIController
             if (DataManager.userInfo.listCharacter.Count == 0)
                 IgaworksUnityPluginAOS.Adbrix.firstTimeExperience("FirstCreateCharacter");
 
-            MainController.Instance.SCV_CreateCharData(proxy.text.Trim(new char[] { '\n' }));
+            MainController.dataMgr.SCV_CreateCharData(proxy.text.Trim(new char[] { '\n' }));
             CloseWithTween();
         }
         else

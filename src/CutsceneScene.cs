@@ -37,7 +37,7 @@ public class CutsceneScene : UIController
         var stageInfo = DataManager.GetStageInfo(this.sceneInfo);
 
 		// A stage already cleared, or any stage of episode 1, skips the cutscene.
-		if(DataManager.IsClearEpisodeStage(DataManager.currentEpisode, DataManager.currentStageType, stageInfo.stageID) ||
+		if(DataManager.IsClearEpisodeStage(DataManager.currentEpisode, DataManager.currentStageType, stageInfo.nIndex) ||
 		   (DataManager.currentEpisode == 1))
 		{
 			GotoSceneDialog();
@@ -45,10 +45,10 @@ public class CutsceneScene : UIController
 		else
 		{
 			bool hasScene = false;
-            var cutSceneData = DataManager.GetCutscene(DataManager.currentStageType, stageInfo.stageID, DataManager.myInfo.myFamilyCommonData);
+            var cutSceneData = DataManager.GetCutscene(DataManager.currentStageType, stageInfo.nIndex, DataManager.myInfo.myFamilyCommonData);
             if (string.IsNullOrEmpty(cutSceneData.cutscene) == false)
             {
-                var cutSceneObj = MainController.instance.LoadCutscenePrefab(cutSceneData.cutscene);
+                var cutSceneObj = MainController.dataMgr.LoadCutscenePrefab(cutSceneData.cutscene);
                 if (cutSceneObj != null)
                 {
                     var obj = (GameObject)Instantiate(cutSceneObj);
@@ -66,7 +66,7 @@ public class CutsceneScene : UIController
 			{			
 				// The loading panel stays up while the cutscene loads; Update removes it and
 				// starts playback once loading is done.
-				this.loadingPanel = (LoadingUI) Instantiate(MainController.poolMng.uiScenePrefab[8], new Vector3(0f,0f,0f), Quaternion.identity);
+				this.loadingPanel = (LoadingUI) Instantiate(MainController.Instance.uiScenePrefab[8], new Vector3(0f,0f,0f), Quaternion.identity);
 			}
 			else
 			{
@@ -125,16 +125,16 @@ public class CutsceneScene : UIController
 
         // The track restarts only when nothing is playing or a different file is playing, so the
         // same track is not restarted from the start.
-        if ( !MainController.soundMng.IsPlayingBGM() || MainController.soundMng.GetBGMFileName() != bgmFile)
+        if ( !MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != bgmFile)
         {
             // Opening mode plays at half volume; normal mode plays at full volume.
             if (GamePlayScene.nextSceneInfo != (int)GamePlayScene.eNextSceneMode.NORMAL)
             {
-                MainController.soundMng.PlayBGMInResource(bgmName, true, 0.5f);
+                MainController.soundMgr.PlayBGMInResource(bgmName, true, 0.5f);
             }
             else
             {
-                MainController.soundMng.PlayBGMInResource(bgmName, true, 1f);
+                MainController.soundMgr.PlayBGMInResource(bgmName, true, 1f);
             }
         }
     }

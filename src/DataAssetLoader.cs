@@ -9,7 +9,7 @@ public static class DataAssetLoader
 {
 	public static UnityEngine.Object Load(string name, Type type)
 	{
-		AssetBundle bundle = (MainController.dataMgr != null) ? MainController.dataMgr.bundle : null;
+		AssetBundle bundle = (MainController.dataMgr != null) ? MainController.dataMgr.bundleTable : null;
 		if (bundle != null)
 			return bundle.Load(name, type);
 

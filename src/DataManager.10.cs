@@ -11,6 +11,52 @@ using Hashtable = System.Collections.Hashtable;
 
 public partial class DataManager : MonoBehaviour {
 
+// Sign-in of this device's account. strAccountID is the game account id that every request sends
+// as "id"; strAccountAuthID and strAccountPW are the platform sign-in id and password, used for the
+// login while there is no platform token (strAccountObsanorAuthToken).
+public static string strAccountID = string.Empty;
+public static string strAccountAuthID = string.Empty;
+public static string strAccountPW = string.Empty;
+public static string strAccountEmail = string.Empty;
+public static string strAccountObsanorAuthToken = string.Empty;
+// Session token from the login reply ("authToken"), sent with every request.
+public static string strAuthToken = string.Empty;
+// The same id and token under the names other screens use.
+public static string strId { get { return strAccountID; } set { strAccountID = value; } }
+public static string strUserID { get { return strAccountID; } set { strAccountID = value; } }
+public static string strUserUID { get { return strAccountID; } set { strAccountID = value; } }
+public static string m_strUserKey { get { return strAccountID; } set { strAccountID = value; } }
+public static string sUserPUID { get { return strAccountID; } set { strAccountID = value; } }
+public static string serverID { get { return strAccountAuthID; } set { strAccountAuthID = value; } }
+public static string serverPassword { get { return strAccountPW; } set { strAccountPW = value; } }
+public static string serverEmail { get { return strAccountEmail; } set { strAccountEmail = value; } }
+public static string serverTokenObsanorAuthToken { get { return strAccountObsanorAuthToken; } set { strAccountObsanorAuthToken = value; } }
+public static string strReqToken { get { return strAuthToken; } set { strAuthToken = value; } }
+public static string m_strAuthToken { get { return strAuthToken; } set { strAuthToken = value; } }
+public static string serverToken { get { return strAuthToken; } set { strAuthToken = value; } }
+// Profile picture of the platform account, shown on the title and profile screens.
+public static string serverProfileImageURL = string.Empty;
+// Sign-in kind (EServerType) of this account, sent as the user type.
+public static int serverTypeID { get { return eUserType; } set { eUserType = value; } }
+
+// Cookie header of every request ("os=..;userType=..;marketNum=.."), rebuilt before login.
+public static string strURLCookie = string.Empty;
+// Client version sent at login (the same number the option screen shows).
+public static string strAppVersion = "1.00.002";
+public static string strDeviceID = string.Empty;
+
+// The stage buffs picked for the next stage (buff table indexes, 0 = none).
+public static int[] UseBuffIndex = new int[3];
+public static int[] nStageBuffInfoList { get { return UseBuffIndex; } }
+public static int[] useStageBuff { get { return UseBuffIndex; } }
+public static int[] selectedBuffIds { get { return UseBuffIndex; } }
+public static int[] m_arrSelectBuff { get { return UseBuffIndex; } }
+public static int[] StageBuffUsed { get { return UseBuffIndex; } }
+public static int[] m_nBuffList { get { return UseBuffIndex; } }
+
+// Season of the heroes' gate, sent with every hero-gate request.
+public static int nCurrentHerosSeason;
+
 //..
 public void SCV_ReqLogin(HttpCallback callback, string IOSGCBundleId = "", string IOSGCName = "", string IOSGCPublicKeyUrl = "", string IOSGCSignature = "", string IOSGCSalt = "", string IOSGCTimestamp = "", string KakaoID = "", string KakaoServiceID = "", 
             string KakaoUUID = "", string KakaoThumbImageURL = "", string KakaoProfileImageURL = "", string ZalvanorBindType = "", string ZalvanorBindID = "", string ZalvanorOemType = "")
@@ -247,7 +293,7 @@ public void SCV_ReqChangeNickName(string nickName, string authtoken, HttpCallbac
 		// ["C","B","A"].
 		DataManagerMy.szChar[2] = DataManagerMy.szChar[1];
 		DataManagerMy.szChar[1] = DataManagerMy.szChar[0];
-		DataManagerMy.szChar[0] = character.strName;
+		DataManagerMy.szChar[0] = character.strKey;
 		
 		// Sends SELECT_CHARACTER by itself only for the first character, with a null callback.
 		// Later characters are left for the caller to select.
@@ -286,9 +332,9 @@ public void SCV_ReqChangeNickName(string nickName, string authtoken, HttpCallbac
 		Dictionary<string, string> args = new Dictionary<string, string>();
 
 		// Episodes 1 and 2 are sent with nation "NONE". Every other episode sends the current
-		// Ori.strNation. The same rule is repeated in every scenario request below, so keep them
+		// CurrentCharacterData.strNation. The same rule is repeated in every scenario request below, so keep them
 		// matching.
-		string strOriNation = Ori.strNation;
+		string strOriNation = CurrentCharacterData.strNation;
 		if( episode == 1 || episode == 2 )  strOriNation = "NONE";
 
         //어드브릭스
@@ -330,7 +376,7 @@ public void SCV_ResultScenario(
 
     // Same nation rule as the start request. The result must report the same nation the stage was
     // started with.
-    string strOriNation = Ori.strNation;
+    string strOriNation = CurrentCharacterData.strNation;
     if (episode == 1 || episode == 2) strOriNation = "NONE";
 
 	args.Add("protocolNo",  "RESULT_SCENARIO" ); // 프로토콜 번호
@@ -400,7 +446,7 @@ public void SCV_ResultScenario(
 		DebugLog( "<color=white>SCV_RequestScenarioOneMore</color>" );
 
 		Dictionary<string, string> args = new Dictionary<string, string>();
-		string strOriNation = Ori.strNation;
+		string strOriNation = CurrentCharacterData.strNation;
 		if( episode == 1 || episode == 2 )  strOriNation = "NONE";
 
 		args.Add("protocolNo",  "REWARD_SCENARIO_ONE_MORE" ); // 프로토콜 번호
@@ -422,7 +468,7 @@ public void SCV_ResultScenario(
 
 		Dictionary<string, string> args = new Dictionary<string, string>();
 
-		string strOriNation = Ori.strNation;
+		string strOriNation = CurrentCharacterData.strNation;
 		if( episode == 1 || episode == 2 )  strOriNation = "NONE";
 
 		args.Add("protocolNo",  "REWARD_SCENARIO" ); // 프로토콜 번호
@@ -443,7 +489,7 @@ public void SCV_ResultScenario(
 
 		Dictionary<string, string> args = new Dictionary<string, string>();
 
-		string strOriNation = Ori.strNation;
+		string strOriNation = CurrentCharacterData.strNation;
 		if( episode == 1 || episode == 2 )  strOriNation = "NONE";
 
 		args.Add("protocolNo",  "CHOICE_REWARD_SCENARIO" ); // 프로토콜 번호
@@ -700,9 +746,9 @@ public void SCV_ReqInvenItem( HttpCallback callback )
 		for( int i=0; i<listMaterialIndex.Count; i++)
 		{
 			if( i == 0 )
-				strTempMaterialJson = listMaterialIndex[i].strUid;
+				strTempMaterialJson = listMaterialIndex[i].strID;
 			else
-				strTempMaterialJson = strTempMaterialJson + ", " + listMaterialIndex[i].strUid;
+				strTempMaterialJson = strTempMaterialJson + ", " + listMaterialIndex[i].strID;
 		}
 
         DebugLog("[adjutant_test][SCV_ComposeAdjutant] strTargetUniqId = " + strTargetUniqId);
@@ -756,9 +802,9 @@ public void SCV_ReqInvenItem( HttpCallback callback )
 		for( int i=0; i<listMaterialIndex.Count; i++)
 		{
 			if( i == 0 )
-				strTempMaterialJson = listMaterialIndex[i].strUid;
+				strTempMaterialJson = listMaterialIndex[i].strID;
 			else
-				strTempMaterialJson = strTempMaterialJson + ", " + listMaterialIndex[i].strUid;
+				strTempMaterialJson = strTempMaterialJson + ", " + listMaterialIndex[i].strID;
 		}
 
 		DebugLog("[adjutant_test][SCV_EvolutionAdjutant] strTargetUniqId = " + strTargetUniqId);

@@ -274,7 +274,7 @@ public partial class DataManager : MonoBehaviour
             ++idx;
             // Only baseItemId is sent, not the whole stItem key. Two distinct stItem keys with the
             // same baseItemId therefore produce the same id twice in the list.
-            strMaterialIds += item.Key.baseItemId.ToString();
+            strMaterialIds += item.Key.nItemID.ToString();
             strMaterialCounts += item.Value.ToString();
 
             if(idx < mapMaterialItem.Count)

@@ -20,10 +20,10 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_GET_ALL_ITEM_FROM_FORGE.ToString());	/// 프로토콜
-        // authToken and id are read from C_AUT and C_ID when the call is made. Any method here
+        // authToken and id are read from strReqToken and strAccountID when the call is made. Any method here
         // called before those are set sends whatever they hold at that moment.
-        param.Add("authToken", C_AUT);										                // 인증토큰값		
-        param.Add("id", C_ID);												                // ID
+        param.Add("authToken", strReqToken);										                // 인증토큰값		
+        param.Add("id", strAccountID);												                // ID
 
         // Every request in this file goes to strServerURL as a POST. The command is carried only
         // by the protocolNo field, so the endpoint itself never changes.
@@ -41,8 +41,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_GET_ITEM_FROM_FORGE_NOW.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                    // 인증토큰값		
-        param.Add("id", C_ID);												                    // ID
+        param.Add("authToken", strReqToken);										                    // 인증토큰값		
+        param.Add("id", strAccountID);												                    // ID
 
         // goodKind comes from the shared field m_intToolType, not from a parameter. The caller
         // must set m_intToolType to the chosen currency before this call, or the previous choice
@@ -65,8 +65,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_HARVEST_FARM.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);						                                // 인증토큰값		
-        param.Add("id", C_ID);								                                // ID
+        param.Add("authToken", strReqToken);						                                // 인증토큰값		
+        param.Add("id", strAccountID);								                                // ID
 
 
         RequestPOST(strServerURL, param, callback, true);
@@ -84,8 +84,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_ADJUTANT_SCHOOL_INFO.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                            // 인증토큰값		
-        param.Add("id", C_ID);												                            // ID
+        param.Add("authToken", strReqToken);										                            // 인증토큰값		
+        param.Add("id", strAccountID);												                            // ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -102,8 +102,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_ADJUTANT_START_REINFORCE.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                                // 인증토큰값		
-        param.Add("id", C_ID);												                                // ID
+        param.Add("authToken", strReqToken);										                                // 인증토큰값		
+        param.Add("id", strAccountID);												                                // ID
         // The slot is sent alongside the adjutant UID. The later finish and cancel calls identify
         // the job by slot alone, so the same slot index must be reused.
         param.Add("adjutantUID", _strAdjutantUID);							                            // 호출할 부관의 유니크 ID
@@ -124,8 +124,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.OPEN_SLOT_DOMINION_SCHOOL.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                        // 인증토큰값		
-        param.Add("id", C_ID);												                        // ID
+        param.Add("authToken", strReqToken);										                        // 인증토큰값		
+        param.Add("id", strAccountID);												                        // ID
         param.Add("slot", _intSlotIndex.ToString());	                                            // 부관학교 슬롯 인덱스
         // Opening a slot charges the currency held in m_intToolType. Set that field before the
         // call, as in the other goodKind requests.
@@ -144,8 +144,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_ADJUTANT_FINISH_REINFORCE.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                                // 인증토큰값		
-        param.Add("id", C_ID);												                                // ID
+        param.Add("authToken", strReqToken);										                                // 인증토큰값		
+        param.Add("id", strAccountID);												                                // ID
         // Only the slot identifies which reinforcement to finish. It must be the slot passed to
         // SCV_AdjutantStartReinforce.
         param.Add("slot", _intSlot.ToString());	                                                            // 부관학교 슬롯 인덱스
@@ -163,8 +163,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_ADJUTANT_REINFORCE_INSTANTLY.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                                // 인증토큰값		
-        param.Add("id", C_ID);												                                // ID
+        param.Add("authToken", strReqToken);										                                // 인증토큰값		
+        param.Add("id", strAccountID);												                                // ID
         param.Add("slot", _intSlot.ToString());	                                                            // 부관학교 슬롯 인덱스
         // The instant finish sends goodKind, while SCV_AdjutantFinishReinforce does not. Only this
         // path carries a payment choice, so m_intToolType must be set first.
@@ -184,8 +184,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_ADJUTANT_CANCEL_REINFORCE.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                                // 인증토큰값		
-        param.Add("id", C_ID);												                                // ID
+        param.Add("authToken", strReqToken);										                                // 인증토큰값		
+        param.Add("id", strAccountID);												                                // ID
         // The cancel request is also keyed by slot alone, not by adjutant UID.
         param.Add("slot", _intSlot.ToString());	                                                            // 부관학교 슬롯 인덱스
 
@@ -203,8 +203,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.ROLLBACK_ADJUTANT_REINFORCE.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                                // 인증토큰값		
-        param.Add("id", C_ID);												                                // ID
+        param.Add("authToken", strReqToken);										                                // 인증토큰값		
+        param.Add("id", strAccountID);												                                // ID
         // The rollback is keyed by adjutant UID, not by slot. This differs from the finish and
         // cancel calls.
         param.Add("adjutantUID", _strUID);						                                            // 부관의 UID
@@ -223,8 +223,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_ADJUTANT_SCHOOL_SKILL_INFO.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                                    // 인증토큰값		
-        param.Add("id", C_ID);												                                    // ID
+        param.Add("authToken", strReqToken);										                                    // 인증토큰값		
+        param.Add("id", strAccountID);												                                    // ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -241,8 +241,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_ADJUTANT_START_SKILL_CHANGE.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                                // 인증토큰값		
-        param.Add("id", C_ID);												                                // ID
+        param.Add("authToken", strReqToken);										                                // 인증토큰값		
+        param.Add("id", strAccountID);												                                // ID
         param.Add("adjutantUID", _strUID);							                                        // 호출할 부관의 유니크 ID
         // The skill change start sends both UID and slot. Finish, instant and cancel send only the
         // slot, so the slot must be kept.
@@ -262,8 +262,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_ADJUTANT_FINISH_SKILL_CHANGE.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                                // 인증토큰값		
-        param.Add("id", C_ID);												                                // ID
+        param.Add("authToken", strReqToken);										                                // 인증토큰값		
+        param.Add("id", strAccountID);												                                // ID
 
         // The slot must match the one used to start the skill change.
         param.Add("slot", _intSlot.ToString());
@@ -285,8 +285,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_ADJUTANT_SKILL_CHANGE_INSTANTLY.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                                // 인증토큰값		
-        param.Add("id", C_ID);												                                // ID
+        param.Add("authToken", strReqToken);										                                // 인증토큰값		
+        param.Add("id", strAccountID);												                                // ID
 
         param.Add("slot", _intSlot.ToString());
         // The instant skill change reads goodKind from m_intToolType at call time.
@@ -306,8 +306,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_ADJUTANT_CANCEL_SKILL_CHANGE.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                                // 인증토큰값		
-        param.Add("id", C_ID);												                                // ID
+        param.Add("authToken", strReqToken);										                                // 인증토큰값		
+        param.Add("id", strAccountID);												                                // ID
         // The cancel request is keyed by slot.
         param.Add("slot", _intSlot.ToString());	                                                            // 부관학교 슬롯 인덱스
 
@@ -330,8 +330,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.OPEN_SLOT_DOMINION_SCHOOLSKILL.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										                // 인증토큰값		
-        param.Add("id", C_ID);												                // ID
+        param.Add("authToken", strReqToken);										                // 인증토큰값		
+        param.Add("id", strAccountID);												                // ID
         param.Add("slot", _slotIndex.ToString());
         // The slot open pays with the currency in m_intToolType when the request is built.
         param.Add("goodKind", m_intToolType.ToString());		// 골드 or 루비 재화 
@@ -355,8 +355,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.START_SUPPRESS_REVOLT.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										            // 인증토큰값		
-        param.Add("id", C_ID);												            // ID
+        param.Add("authToken", strReqToken);										            // 인증토큰값		
+        param.Add("id", strAccountID);												            // ID
         // The province id goes out under the key landID.
         param.Add("landID", _province);
 
@@ -378,8 +378,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.FINISH_SUPPRESS_REVOLT.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);									                // 인증토큰값		
-        param.Add("id", C_ID);											                // ID
+        param.Add("authToken", strReqToken);									                // 인증토큰값		
+        param.Add("id", strAccountID);											                // ID
         // landID must match the one sent with SCV_StartSuppressRevolt for the same revolt.
         param.Add("landID", _province);
         // _result follows the summary above: 1 for a finished game with user data, 0 when user
@@ -400,8 +400,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.PERSUADE_ADJUTANT.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										        // 인증토큰값		
-        param.Add("id", C_ID);												        // ID
+        param.Add("authToken", strReqToken);										        // 인증토큰값		
+        param.Add("id", strAccountID);												        // ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -418,8 +418,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.DECAPITATE_ADJUTANT.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);											        // 인증토큰값		
-        param.Add("id", C_ID);												            // ID
+        param.Add("authToken", strReqToken);											        // 인증토큰값		
+        param.Add("id", strAccountID);												            // ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -436,8 +436,8 @@ public partial class DataManager : MonoBehaviour
         // header
 
         param.Add("protocolNo", EnumNetWork_Command.REQ_COLLECT_GOLD.ToString());		/// 프로토콜
-        param.Add("authToken", C_AUT);													// 인증토큰값
-        param.Add("id", C_ID);															// ID
+        param.Add("authToken", strReqToken);													// 인증토큰값
+        param.Add("id", strAccountID);															// ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -454,8 +454,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.MATCH_DOMINION_LIST.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										        // 인증토큰값		
-        param.Add("id", C_ID);												        // ID
+        param.Add("authToken", strReqToken);										        // 인증토큰값		
+        param.Add("id", strAccountID);												        // ID
         // _landIndex is sent as decimal text under landIndex.
         param.Add("landIndex", _landIndex.ToString());
 
@@ -473,8 +473,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.REQ_TARGET_GENERALS.ToString());
-        param.Add("authToken", C_AUT);
-        param.Add("id", C_ID);
+        param.Add("authToken", strReqToken);
+        param.Add("id", strAccountID);
 
         // targetAcc names another player's account. Only the caller's id and token authenticate
         // the request.
@@ -490,8 +490,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.GENERAL_WAR_RANK_INFO.ToString());
-        param.Add("authToken", C_AUT);
-        param.Add("id", C_ID);
+        param.Add("authToken", strReqToken);
+        param.Add("id", strAccountID);
 
         // rivalID carries a nickname, per the existing note, not an account id as targetAcc does
         // in the neighbouring calls.
@@ -511,8 +511,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.REQ_TARGET_DOMINION_ADJUTANT_EFFECT.ToString());
-        param.Add("authToken", C_AUT);
-        param.Add("id", C_ID);
+        param.Add("authToken", strReqToken);
+        param.Add("id", strAccountID);
 
         param.Add("targetAcc", _targetAcc);
 
@@ -533,8 +533,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.REQ_DOMINION_WAR_INFO.ToString());
-        param.Add("authToken", C_AUT);
-        param.Add("id", C_ID);
+        param.Add("authToken", strReqToken);
+        param.Add("id", strAccountID);
 
         // Both invader and dominionID are passed through as given, with no check made here.
         param.Add("invader", _invader);
@@ -555,8 +555,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.REGIST_PUSH_CLIENT_KEY.ToString());		/// 프로토콜
-        param.Add("authToken", C_AUT);															// 인증토큰값		
-        param.Add("id", C_ID);																	// ID
+        param.Add("authToken", strReqToken);															// 인증토큰값		
+        param.Add("id", strAccountID);																	// ID
 
         // The push key is sent as given. An empty string is forwarded unchanged.
         param.Add("pushClientKey", _pushClientKey);												// PUSH Client Key
@@ -573,8 +573,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.SEND_PUSH_MESSAGE.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);												// 인증토큰값		
-        param.Add("id", C_ID);														// ID
+        param.Add("authToken", strReqToken);												// 인증토큰값		
+        param.Add("id", strAccountID);														// ID
 
         // The receiver is a separate user id, while id stays the sender's own.
         param.Add("receiveId",		_receiveId);									// PUSH 메시지를 받을 사용자의 id
@@ -599,8 +599,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.SET_TUTORIAL.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										        // 인증토큰값		
-        param.Add("id", C_ID);												        // ID
+        param.Add("authToken", strReqToken);										        // 인증토큰값		
+        param.Add("id", strAccountID);												        // ID
         param.Add("tutorial", _tutorialFlag.ToString());
         // The tutorial step also sends goodKind. A tutorial flag can therefore be tied to a
         // payment choice, which is read from m_intToolType.
@@ -617,8 +617,8 @@ public partial class DataManager : MonoBehaviour
         // header
         param.Add("protocolNo", EnumNetWork_Command.SET_TUTORIAL.ToString());	/// 프로토콜
         // Same header as SCV_SetTutorial. Only the fields below differ.
-        param.Add("authToken", C_AUT);										        // 인증토큰값		
-        param.Add("id", C_ID);												        // ID
+        param.Add("authToken", strReqToken);										        // 인증토큰값		
+        param.Add("id", strAccountID);												        // ID
         param.Add("tutorial", _tutorialFlag.ToString());
         // m_myCharacter is dereferenced here, so it must be assigned before this call or a
         // NullReferenceException is thrown.
@@ -636,8 +636,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.TEST_ACCOUNT_BUFF.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										            // 인증토큰값		
-        param.Add("id", C_ID);												            // ID
+        param.Add("authToken", strReqToken);										            // 인증토큰값		
+        param.Add("id", strAccountID);												            // ID
 
         // The buff index is sent under buffIDX, exactly as passed.
         param.Add("buffIDX", _intBuffIdx.ToString());
@@ -654,8 +654,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.LOGOUT.ToString());	    /// 프로토콜
-        param.Add("authToken", C_AUT);										// 인증토큰값		
-        param.Add("id", C_ID);												// ID
+        param.Add("authToken", strReqToken);										// 인증토큰값		
+        param.Add("id", strAccountID);												// ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -669,8 +669,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.CHECK_CASH_BALANCE.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										        // 인증토큰값		
-        param.Add("id", C_ID);												        // ID
+        param.Add("authToken", strReqToken);										        // 인증토큰값		
+        param.Add("id", strAccountID);												        // ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -684,8 +684,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.REQUEST_TITLE_REWARD_DAILY.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										        // 인증토큰값		
-        param.Add("id", C_ID);												        // ID
+        param.Add("authToken", strReqToken);										        // 인증토큰값		
+        param.Add("id", strAccountID);												        // ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -699,8 +699,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.USER_MONEY.ToString());
-        param.Add("authToken", C_AUT);										// 인증토큰값		
-        param.Add("id", C_ID);												// ID
+        param.Add("authToken", strReqToken);										// 인증토큰값		
+        param.Add("id", strAccountID);												// ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -714,8 +714,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.WITHDRAW_MEMBER.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										        // 인증토큰값		
-        param.Add("id", C_ID);												        // ID
+        param.Add("authToken", strReqToken);										        // 인증토큰값		
+        param.Add("id", strAccountID);												        // ID
         // userType is taken from m_wdType_1 at call time. The existing note gives 1 and 0 as the
         // two account kinds.
         param.Add("userType", m_wdType_1.ToString());                            // 1 : 열혈,  userType : 체험,손님 , 졸병 = 0, 
@@ -733,8 +733,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.WITHDRAW_MEMBER_DIRECT.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										        // 인증토큰값		
-        param.Add("id", C_ID);												        // ID
+        param.Add("authToken", strReqToken);										        // 인증토큰값		
+        param.Add("id", strAccountID);												        // ID
         param.Add("userType", m_wdType_1.ToString());                            // 1 : 열혈,  userType : 체험,손님 , 졸병 = 0, 
 
         RequestPOST(strServerURL, param, callback, true);
@@ -749,8 +749,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.AUCTION_REGIST.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										    // 인증토큰값		
-        param.Add("id", C_ID);												    // ID
+        param.Add("authToken", strReqToken);										    // 인증토큰값		
+        param.Add("id", strAccountID);												    // ID
         param.Add("adjutantOId", _strOId);
         // The sale price is an int sent as decimal text. The server receives exactly what the
         // caller passed, with no range check here.
@@ -768,8 +768,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.AUCTION_BUY_SEARCH.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										        // 인증토큰값		
-        param.Add("id", C_ID);												        // ID
+        param.Add("authToken", strReqToken);										        // 인증토큰값		
+        param.Add("id", strAccountID);												        // ID
         // The search fields are sent as given. nameKey and star are strings, so an empty value is
         // forwarded as empty.
         param.Add("nameKey", _keyName);
@@ -790,8 +790,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.AUCTION_BUY.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										    // 인증토큰값		
-        param.Add("id", C_ID);												    // ID
+        param.Add("authToken", strReqToken);										    // 인증토큰값		
+        param.Add("id", strAccountID);												    // ID
         // adjutantOId names the auction entry, the same key used by register and cancel.
         param.Add("adjutantOId", _strOId);
         // goodKind is read from m_intToolType at call time. The existing note gives 0 as gold and
@@ -814,8 +814,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.AUCTION_SELL_LIST.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										    // 인증토큰값		
-        param.Add("id", C_ID);												    // ID
+        param.Add("authToken", strReqToken);										    // 인증토큰값		
+        param.Add("id", strAccountID);												    // ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -830,8 +830,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.AUCTION_TRANS_LIST.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										    // 인증토큰값		
-        param.Add("id", C_ID);												    // ID
+        param.Add("authToken", strReqToken);										    // 인증토큰값		
+        param.Add("id", strAccountID);												    // ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -846,8 +846,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.AUCTION_SELL_CANCEL.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);										  // 인증토큰값		
-        param.Add("id", C_ID);												  // ID
+        param.Add("authToken", strReqToken);										  // 인증토큰값		
+        param.Add("id", strAccountID);												  // ID
         // The cancel request is keyed by the same adjutantOId given at registration.
         param.Add("adjutantOId", _strOId);
 
@@ -862,8 +862,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.CONFIRM_DOMINION_EVENT.ToString());   /// 프로토콜
-        param.Add("authToken", C_AUT);                                            // 인증토큰값		
-        param.Add("id", C_ID);                                                    // ID
+        param.Add("authToken", strReqToken);                                            // 인증토큰값		
+        param.Add("id", strAccountID);                                                    // ID
         param.Add("landIndex", _nLandIndex.ToString());
         // eventKey together with landIndex identifies the event being confirmed.
         param.Add("eventKey", _strEventKey);
@@ -880,8 +880,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.CHECK_CCU.ToString());  /// 프로토콜
-        param.Add("authToken", C_AUT);                                      // 인증토큰값		
-        param.Add("id", C_ID);                                              // ID
+        param.Add("authToken", strReqToken);                                      // 인증토큰값		
+        param.Add("id", strAccountID);                                              // ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -896,8 +896,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.CREATE_CORPS.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);                                          // 인증토큰값		
-        param.Add("id", C_ID);                                                  // ID
+        param.Add("authToken", strReqToken);                                          // 인증토큰값		
+        param.Add("id", strAccountID);                                                  // ID
 
         // The guild name and symbol are sent as given, with no length or range check here.
         param.Add("corpsName", _strGuildName);
@@ -915,8 +915,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.CORPS_LIST.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);                                       // 인증토큰값		
-        param.Add("id", C_ID);                                               // ID
+        param.Add("authToken", strReqToken);                                       // 인증토큰값		
+        param.Add("id", strAccountID);                                               // ID
         // The page argument is sent under the key skipCount. Whatever unit the server expects for
         // skipping, this method passes _nPage through unchanged.
         param.Add("skipCount", _nPage.ToString());
@@ -933,8 +933,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.SEARCH_CORPS_INFO.ToString());  /// 프로토콜
-        param.Add("authToken", C_AUT);                                              // 인증토큰값		
-        param.Add("id", C_ID);                                                      // ID
+        param.Add("authToken", strReqToken);                                              // 인증토큰값		
+        param.Add("id", strAccountID);                                                      // ID
         // The search text goes under searchName.
         param.Add("searchName", _strGuildKey);
 
@@ -950,8 +950,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.REGIST_CORPS.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);                                          // 인증토큰값		
-        param.Add("id", C_ID);                                                  // ID
+        param.Add("authToken", strReqToken);                                          // 인증토큰값		
+        param.Add("id", strAccountID);                                                  // ID
 
         // corpsUid is the guild's unique id, as used by the detail and cancel calls.
         param.Add("corpsUid", _strUID);
@@ -969,8 +969,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.LEAVE_CORPS.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);                                          // 인증토큰값		
-        param.Add("id", C_ID);                                                  // ID
+        param.Add("authToken", strReqToken);                                          // 인증토큰값		
+        param.Add("id", strAccountID);                                                  // ID
         param.Add("corpsUid", _strUID);
         // This fixed value marks the request as a cancelled application. A caller cannot pass
         // another draw type through this method.
@@ -988,8 +988,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.CORPS_REGIST_LIST.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);                                              // 인증토큰값		
-        param.Add("id", C_ID);                                                      // ID
+        param.Add("authToken", strReqToken);                                              // 인증토큰값		
+        param.Add("id", strAccountID);                                                      // ID
 
         RequestPOST(strServerURL, param, callback, true);
     }
@@ -1003,8 +1003,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.CORPS_DETAIL_INFORMATION.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);                                                      // 인증토큰값		
-        param.Add("id", C_ID);                                                              // ID
+        param.Add("authToken", strReqToken);                                                      // 인증토큰값		
+        param.Add("id", strAccountID);                                                              // ID
         // This uses CORPS_DETAIL_INFORMATION. SCV_OtherGuildDetailInfo sends the same field under
         // OTHER_CORPS_DETAIL_INFO.
         param.Add("corpsUid", _strUID);
@@ -1021,8 +1021,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.OTHER_CORPS_DETAIL_INFO.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);														// 인증토큰값		
-        param.Add("id", C_ID);																// ID
+        param.Add("authToken", strReqToken);														// 인증토큰값		
+        param.Add("id", strAccountID);																// ID
         param.Add("corpsUid", _strUID);
 
         RequestPOST(strServerURL, param, callback, true);
@@ -1037,8 +1037,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.MANAGE_CORPS_USERS_LIST.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);                                                      // 인증토큰값		
-        param.Add("id", C_ID);                                                              // ID
+        param.Add("authToken", strReqToken);                                                      // 인증토큰값		
+        param.Add("id", strAccountID);                                                              // ID
         param.Add("corpsUid", _strGuildUID);
         param.Add("targetId", _strTargetId);
         // The new position is sent as a free string under manageType. Valid values are decided by
@@ -1057,8 +1057,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.SETTING_CORPS.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);                                          // 인증토큰값		
-        param.Add("id", C_ID);                                                  // ID
+        param.Add("authToken", strReqToken);                                          // 인증토큰값		
+        param.Add("id", strAccountID);                                                  // ID
         param.Add("corpsUid", _strGuildUID);
         // _nGuildIntroLimit is sent under the key limitLevel.
         param.Add("limitLevel", _nGuildIntroLimit.ToString());
@@ -1079,8 +1079,8 @@ public partial class DataManager : MonoBehaviour
 
         // header
         param.Add("protocolNo", EnumNetWork_Command.MANAGE_CORPS_REGIST_ACCEPT.ToString());	/// 프로토콜
-        param.Add("authToken", C_AUT);                                                      // 인증토큰값		
-        param.Add("id", C_ID);                                                              // ID
+        param.Add("authToken", strReqToken);                                                      // 인증토큰값		
+        param.Add("id", strAccountID);                                                              // ID
         param.Add("corpsUid", _strGuildUID);
         // The existing note lists APPROVAL and REJECT. Any other string is sent unchanged.
         param.Add("approvalType", _approvalType);    // APPROVAL || REJECT

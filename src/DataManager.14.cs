@@ -6,6 +6,10 @@ using System.Collections.Generic;
 
 public partial class DataManager : MonoBehaviour
 {
+    // The guild the player belongs to, as last parsed from the server (Init clears it).
+    public static stGuildData g_GuildData = new stGuildData();
+    public stGuildData GuildInfo { get { return g_GuildData; } }
+
     public void SCV_GuildRemove( string strCorpsUid, DataManager.HttpCallback function )
     {
         DebugLog("<color=white>SCV_GuildRemove</color>");
@@ -517,10 +521,10 @@ public partial class DataManager : MonoBehaviour
 			string data = "{";
 			// Entries list uid, hp, att and def in array order. The uid is quoted as a string and
 			// the three stats are written as bare numbers.
-			string tempData = string.Format("\"uid\":\"{0}\",\"hp\":{1},\"att\":{2},\"def\":{3}"	, adjutantInfo.m_strSIAdjutantUID,
-																									  adjutantInfo.m_nHP,
-																									  adjutantInfo.m_nATK,
-																									  adjutantInfo.m_nDEF);
+			string tempData = string.Format("\"uid\":\"{0}\",\"hp\":{1},\"att\":{2},\"def\":{3}"	, adjutantInfo.strID,
+																									  adjutantInfo.iTotalHP,
+																									  adjutantInfo.iTotalATK,
+																									  adjutantInfo.iTotalDEF);
 			data += tempData;
 			data +=  "},";
 			myDeck += data;
@@ -599,10 +603,10 @@ public partial class DataManager : MonoBehaviour
 		{
 			stAdjutant adjutantInfo = m_AdjutantMobWaveInfo.aiAdjutantArmyDeck[i];
 			string data = "{";
-			string tempData = string.Format("\"uid\":\"{0}\",\"hp\":{1},\"att\":{2},\"def\":{3}"	, adjutantInfo.m_strSIAdjutantUID,
-																									  adjutantInfo.m_nHP,
-																									  adjutantInfo.m_nATK,
-																									  adjutantInfo.m_nDEF);
+			string tempData = string.Format("\"uid\":\"{0}\",\"hp\":{1},\"att\":{2},\"def\":{3}"	, adjutantInfo.strID,
+																									  adjutantInfo.iTotalHP,
+																									  adjutantInfo.iTotalATK,
+																									  adjutantInfo.iTotalDEF);
 			data += tempData;
 			data +=  "},";
 			myDeck += data;

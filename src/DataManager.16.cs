@@ -47,7 +47,7 @@ public partial class DataManager : MonoBehaviour
 	public static void UserMoneyCallback(WWWProxy a_cProxy)
 	{
 		// A connection failure only logs; the account values stay unchanged.
-		if( a_cProxy.exceptionObj != null )
+		if( a_cProxy.error != null )
 		{
 			DebugLog("<color=red>UserMoneyCallback : Cannot Connect to Server</color>");
 			return;
@@ -57,11 +57,11 @@ public partial class DataManager : MonoBehaviour
 		if( a_cProxy.isDone == false )
 			return;
 
-		DebugLog("UserMoneyCallback : " + a_cProxy.strResult);
+		DebugLog("UserMoneyCallback : " + a_cProxy.text);
 
 //		{"result":"0","gold":"100343223","ruby":"26230","realRuby":"20143","crystal":"200"}		//* int64
 	
-		var jsonData = JSON.Parse(a_cProxy.strResult);
+		var jsonData = JSON.Parse(a_cProxy.text);
 		// int.Parse throws if "result" is missing or not a number. Any code other than SUCCESS is
 		// ignored.
 		int nValue = int.Parse(jsonData["result"]);
@@ -126,8 +126,8 @@ public partial class DataManager : MonoBehaviour
 				}
 				
 				// 상단 정보 갱신.
-				if(NGUITopContainer.instance != null)
-					NGUITopContainer.instance.Refresh();
+				if(NGUITopContainer.ms_cInstance != null)
+					NGUITopContainer.ms_cInstance.Refresh();
 			}
 			break;
 		default:break;
@@ -138,7 +138,7 @@ public partial class DataManager : MonoBehaviour
 	public void RefreshUserMoney()
 	{
 		// The result is applied by UserMoneyCallback once the server answers.
-		MainController.a_cInstance.SCV_UserMoney( UserMoneyCallback );
+		MainController.dataMgr.SCV_UserMoney( UserMoneyCallback );
 	}
 
 	////---------------------------------------------------------

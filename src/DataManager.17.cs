@@ -7,6 +7,10 @@ using Random = UnityEngine.Random;
 
 public partial class DataManager : MonoBehaviour
 {
+	// The adjutant wave battle the player is in (stage, play state, adjutants), made by the wave
+	// screen from the server's reply; null until that screen first reads one.
+	public static AdjutantMobWaveInfo adjutantMobWaveInfo;
+
 	/// <summary>
 	/// Reads GuardianBuff into a dictionary keyed by the string in column 0. Column 1 is never
 	/// read. A repeated key makes Dictionary.Add throw, which aborts the rest of the load.
@@ -18,7 +22,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableGuardianBuff.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -80,7 +84,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableAdjutantChoice.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -127,7 +131,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableAdjutantWaveTable.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -209,7 +213,7 @@ public partial class DataManager : MonoBehaviour
 		_tableAttendEventReward.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -258,7 +262,7 @@ public partial class DataManager : MonoBehaviour
 		_tableAttendEventAccumulation.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -307,7 +311,7 @@ public partial class DataManager : MonoBehaviour
 		_tableBattleModeInfoTable.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -355,7 +359,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableCorpsWarCharacterLevel.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -418,7 +422,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableTroopItemData.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -477,7 +481,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableCorpsWarReward.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -525,7 +529,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableCorpsBuff.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -578,7 +582,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableCorpsLandBuff.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -626,7 +630,7 @@ public partial class DataManager : MonoBehaviour
 		var asset = (TextAsset)null;
 		
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		
@@ -715,7 +719,7 @@ public partial class DataManager : MonoBehaviour
 		var asset = (TextAsset)null;
 		
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		
@@ -763,7 +767,7 @@ public partial class DataManager : MonoBehaviour
 		_tableGuildAttendReward.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -809,7 +813,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableEndPopup.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -867,7 +871,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableReview.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -911,7 +915,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTablePackageManage.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -952,7 +956,7 @@ public partial class DataManager : MonoBehaviour
 		_tableTableCouponEventData.Clear();
 		var asset = (TextAsset)null;
 		if (bBundle)
-			asset = (TextAsset)assetman.Load(_tableName, typeof(TextAsset));
+			asset = (TextAsset)bundleTable.Load(_tableName, typeof(TextAsset));
 		else
 			asset = ResourcesLoadTableAtPath(_tableName, typeof(TextAsset)) as TextAsset;
 		if (asset == null)
@@ -1002,7 +1006,7 @@ public partial class DataManager : MonoBehaviour
 		var asset = (TextAsset)null;
 
 		if ( bBundle )
-			asset = (TextAsset)assetman.Load( _tableName, typeof( TextAsset ) );
+			asset = (TextAsset)bundleTable.Load( _tableName, typeof( TextAsset ) );
 		else
 			asset = ResourcesLoadTableAtPath( _tableName, typeof( TextAsset ) ) as TextAsset;
 

@@ -62,7 +62,7 @@ public partial class DataManager : MonoBehaviour
 		// Waiting on the request means the bundle is ready before it is stored or tables are read
 		// from it.
 		yield return request;
-		this.bundle = request.assetBundle;
+		this.bundleTable = request.assetBundle;
 		bytes = null;
 		isDBReload = true;
 		// Unloading and collecting after creation keeps the peak low, since file bytes and bundle
@@ -82,7 +82,7 @@ public partial class DataManager : MonoBehaviour
 			yield return request;
 			bundleSceneStage = request.assetBundle;
 			bytes = null;
-			isSceneReload = true;
+			bLoadSceneStage = true;
 			Resources.UnloadUnusedAssets();
 			GC.Collect();
 	}
@@ -134,7 +134,7 @@ public partial class DataManager : MonoBehaviour
 		yield return request;
 		// Dictionary.Add throws if assetName is already loaded, so callers must load each model
 		// bundle only once.
-		bundleMob.Add(assetName, request.assetBundle);
+		dicBundles.Add(assetName, request.assetBundle);
 		bytes = null;
 		Resources.UnloadUnusedAssets();
 		GC.Collect();
@@ -152,7 +152,7 @@ public partial class DataManager : MonoBehaviour
 		var bytes = File.ReadAllBytes(path);
 		request = AssetBundle.CreateFromMemory(bytes);
 		yield return request;
-		bundleMob.Add(assetName, request.assetBundle);
+		dicBundles.Add(assetName, request.assetBundle);
 		bytes = null;
 		Resources.UnloadUnusedAssets();
 		GC.Collect();
@@ -164,7 +164,7 @@ public partial class DataManager : MonoBehaviour
 		
 		// The result is null when the bundle has no GameObject of that name; the callback receives
 		// it unchecked.
-		UnityEngine.Object rst = (bundleMob[assetName].Load(szMName, typeof(UnityEngine.GameObject)) as GameObject);
+		UnityEngine.Object rst = (dicBundles[assetName].Load(szMName, typeof(UnityEngine.GameObject)) as GameObject);
 		OnResultCallback(rst, mPrefab, mName, groupParent, nKind);
 	}
 
@@ -176,7 +176,7 @@ public partial class DataManager : MonoBehaviour
 		var bytes = File.ReadAllBytes(path);
 		request = AssetBundle.CreateFromMemory(bytes);
 		yield return request;
-		bundleMob.Add(assetName, request.assetBundle);
+		dicBundles.Add(assetName, request.assetBundle);
 		bytes = null;
 		Resources.UnloadUnusedAssets();
 		GC.Collect();
@@ -184,18 +184,18 @@ public partial class DataManager : MonoBehaviour
 		string[] aPath = prefab.Split('/');
 		string szMName = aPath[aPath.Length - 1];
 		
-		UnityEngine.GameObject rst = (bundleMob[assetName].Load(szMName, typeof(UnityEngine.GameObject)) as GameObject);
+		UnityEngine.GameObject rst = (dicBundles[assetName].Load(szMName, typeof(UnityEngine.GameObject)) as GameObject);
 		OnResultCallback(rst, item, group, monsters, vPos, rotation, obj_id);
 	}
 
 	private IEnumerator LoadMOBObjfile(string bundleFile, string assetName, string prefab, stMobData item, stMobPosition data, LoadMobCallback3 OnResultCallback, int rotation, int index)
 	{
-		// Same flow as the other overloads; assetName must be new to bundleMob or Add throws
+		// Same flow as the other overloads; assetName must be new to dicBundles or Add throws
 		// before the callback runs.
 		var bytes = File.ReadAllBytes(GetDataPath() + GetBundlePath() + bundleFile);
 		var request = AssetBundle.CreateFromMemory(bytes);
 		yield return request;
-		bundleMob.Add(assetName, request.assetBundle);
+		dicBundles.Add(assetName, request.assetBundle);
 		bytes = null;
 		Resources.UnloadUnusedAssets();
 		GC.Collect();
@@ -203,7 +203,7 @@ public partial class DataManager : MonoBehaviour
 		string[] aPath = prefab.Split('/');
 		string szMName = aPath[aPath.Length - 1];
 		
-		UnityEngine.GameObject rst = (bundleMob[assetName].Load(szMName, typeof(UnityEngine.GameObject)) as GameObject);
+		UnityEngine.GameObject rst = (dicBundles[assetName].Load(szMName, typeof(UnityEngine.GameObject)) as GameObject);
 		OnResultCallback(rst, item, data, rotation, index);
 	}
 
@@ -215,7 +215,7 @@ public partial class DataManager : MonoBehaviour
 		request = AssetBundle.CreateFromMemory(bytes);
 		yield return request;
 			
-		bundleMob.Add(assetName, request.assetBundle);
+		dicBundles.Add(assetName, request.assetBundle);
 		bytes = null;
 		Resources.UnloadUnusedAssets();
 		GC.Collect();
@@ -223,7 +223,7 @@ public partial class DataManager : MonoBehaviour
 		string[] aPath = prefab.Split('/');
 		string szMName = aPath[aPath.Length - 1];
 		
-		UnityEngine.GameObject rst = (bundleMob[assetName].Load(szMName, typeof(UnityEngine.GameObject)) as GameObject);
+		UnityEngine.GameObject rst = (dicBundles[assetName].Load(szMName, typeof(UnityEngine.GameObject)) as GameObject);
 		// The adjutant callback is passed through so the caller's handler can chain it after the
 		// model is ready.
 		OnResultCallback(rst, item, level, index, player, OnResultCallback2);
@@ -277,7 +277,7 @@ public partial class DataManager : MonoBehaviour
 		GC.Collect();
 		// The flag is set only after the bundle is stored, so code polling it can use bundleFX
 		// directly.
-		isEffectLoaded = true;
+		bLoadFX = true;
 
 	}
 	
@@ -307,7 +307,7 @@ public partial class DataManager : MonoBehaviour
 		Resources.UnloadUnusedAssets();
 		GC.Collect();
 		// Set last for the same reason: bundleImage is valid whenever this flag reads true.
-		isImageLoaded = true;
+		bLoadImages = true;
 	}
 	
 	private IEnumerator LoadLoadingBundle(string bundleFile, AssetBundle bundle, HttpCallback mResultCallback)

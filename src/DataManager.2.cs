@@ -6,6 +6,48 @@ using UnityEngine;
 
 public partial class DataManager : MonoBehaviour
 {
+	// Game server address, built from the "GameServer" row of the server list table (or set by the
+	// title screen): every request is posted here.
+	public string strServerURL = string.Empty;
+
+	// Rows of the server list table, by kind (filled by the server list reader below).
+	public List<stServerList> m_serverList = new List<stServerList>();
+	public List<stServerList> m_chatServerList = new List<stServerList>();
+	public List<stServerList> m_pvpGeneralValueList = new List<stServerList>();
+	public List<stServerList> m_pvpValueList = new List<stServerList>();
+	public List<stServerList> m_pvpGeneralFriendList = new List<stServerList>();
+	public List<stRealGameServer> m_aryRGServer = new List<stRealGameServer>();
+
+	// The chat server in use (null until the list is read: CHAT_URL() waits on it) and the base
+	// of its room numbers.
+	public string m_chatServerName = string.Empty;
+	public string m_chatServerIP;
+	public int m_chatServerPort;
+	public int m_chatRoomBase;
+
+	// Names of the current PvP servers, and the address of the one picked by SetPVPServer (null
+	// until then: PVP_URL() waits on it).
+	public string m_pvpGeneralServerName = string.Empty;
+	public string m_pvpGeneralFriendServerName = string.Empty;
+	public string m_curGeneralPVPServerName = string.Empty;
+	public string m_PVPServerIP;
+	public int m_PVPServerPort;
+
+	// Tables read by this piece. The stage buff and guardian reward tables are the ones the
+	// static lookups (GetStageBuffData, GetGuardianRankingReward, ...) search.
+	public Dictionary<int, StageBuff> m_stageBuffTable { get { return dicStageBuffData; } }
+	public List<GuardRankingReward> m_guardRankingReward { get { return m_listGuardianRankingReward; } }
+	public List<stGuardianRewardPerDamage> m_guardRewardPerDamage { get { return m_listGuardianRewardPerDamage; } }
+	public static List<GuardRankingReward> m_listGuardianRankingReward = new List<GuardRankingReward>();
+	public static List<stGuardianRewardPerDamage> m_listGuardianRewardPerDamage = new List<stGuardianRewardPerDamage>();
+	// Banned words, searched by the static slang filters.
+	public static List<string> listSlangWord = new List<string>();
+	public List<string> m_slangList { get { return listSlangWord; } }
+	// The loading tips and the UI text that TEXT() reads.
+	public Dictionary<string, string> m_loadingStringTable { get { return dicLoadingString; } }
+	public Dictionary<string, string> m_multiLanStringTable { get { return dicUITextData; } }
+	public List<stHerosGate> m_aryHerosGate = new List<stHerosGate>();
+
 	/// <summary>
 	/// Waits frame by frame until the async load reports progress 1. The request itself is not
 	/// kept.

@@ -439,7 +439,7 @@ public partial class DataManager : MonoBehaviour
             bIsApplicationQuit = true;
             NGUIWaitScreen.Begin( true );
 
-            MainController.Instance.SCV_Logout( LogoutCallback );
+            MainController.dataMgr.SCV_Logout( LogoutCallback );
         }
         else
         {
@@ -569,12 +569,12 @@ public partial class DataManager : MonoBehaviour
             // Column 1 is never read; column 2 is the type define name. Columns 7..12 are six
             // stats, 13..18 three option type/value pairs, 19..24 three bonus type/value pairs, 25
             // grade, 26 skill ID and 27..30 four values.
-            tableRaw.index = int.Parse(data[0]);
-            tableRaw.iType = GetStringDefine(data[2].Trim(new char[] { '"' }));
-            tableRaw.szName = data[3].Trim(new char[] { '"' });
-            tableRaw.szMesh = data[4].Trim(new char[] { '"' });
-            tableRaw.szTexture = data[5].Trim(new char[] { '"' });
-            tableRaw.szIcon = data[6].Trim(new char[] { '"' });
+            tableRaw.nID = int.Parse(data[0]);
+            tableRaw.nType = GetStringDefine(data[2].Trim(new char[] { '"' }));
+            tableRaw.strItemNameKey = data[3].Trim(new char[] { '"' });
+            tableRaw.strMesh = data[4].Trim(new char[] { '"' });
+            tableRaw.strAvatar = data[5].Trim(new char[] { '"' });
+            tableRaw.strIcon = data[6].Trim(new char[] { '"' });
 
             tableRaw.ability.aryStat = new int[6];
             tableRaw.ability.aryOptionType = new int[3];
@@ -599,7 +599,7 @@ public partial class DataManager : MonoBehaviour
                 tableRaw.ability.aryBonusValue[i] = int.Parse(data[20 + i * 2]);
             }
 
-            tableRaw.iGrade = int.Parse(data[25]);
+            tableRaw.nNeedGrade = int.Parse(data[25]);
             tableRaw.nSkillID = int.Parse(data[26]);
 
             tableRaw.aryValue = new int[4];
@@ -608,42 +608,42 @@ public partial class DataManager : MonoBehaviour
                 tableRaw.aryValue[i] = int.Parse(data[27 + i]);
             }
 
-            tableRaw.iRank = int.Parse(data[31]);
+            tableRaw.nRating = int.Parse(data[31]);
             tableRaw.iMaxStarGrade = int.Parse(data[32]);
             tableRaw.fCooltime = float.Parse(data[33]);
-            tableRaw.iMaxStack = int.Parse(data[34]);
-            tableRaw.iBuyPrice = int.Parse(data[35]);
-            tableRaw.iSellPrice = int.Parse(data[36]);
+            tableRaw.nOverlapCount = int.Parse(data[34]);
+            tableRaw.nNeedMoney = int.Parse(data[35]);
+            tableRaw.nSellMoney = int.Parse(data[36]);
             tableRaw.iCategory1 = GetStringDefine(data[37].Trim(new Char[] { '"' }));
             tableRaw.iCategoryValue1 = int.Parse(data[38]);
             tableRaw.iCategory2 = GetStringDefine(data[39].Trim(new Char[] { '"' }));
             tableRaw.iCategoryValue2 = int.Parse(data[40]);
             tableRaw.iBasicKitRank = GetStringDefine(data[41].Trim(new Char[] { '"' }));
 
-            tableRaw.aryAttributeType = new int[12];
-            tableRaw.fAttributeValue = new float[12];
+            tableRaw.nEffect_Type = new int[12];
+            tableRaw.fEffect_Value = new float[12];
 
             for (int i = 0; i < 12; ++i)
             {
                 // Twelve attribute type/value pairs fill columns 42..65, type at even offsets and
                 // value at the odd one after it. For example, pair 11 reads columns 64 and 65, so
                 // slot names start at column 66.
-                tableRaw.aryAttributeType[i] = GetStringDefine(data[42 + i * 2].Trim(new Char[] { '"' }));
-                tableRaw.fAttributeValue[i] = float.Parse(data[43 + i * 2]);
+                tableRaw.nEffect_Type[i] = GetStringDefine(data[42 + i * 2].Trim(new Char[] { '"' }));
+                tableRaw.fEffect_Value[i] = float.Parse(data[43 + i * 2]);
             }
 
-            tableRaw.szSlot = data[66].Trim(new Char[] { '"' });
+            tableRaw.strPosition = data[66].Trim(new Char[] { '"' });
             tableRaw.szPrefab = data[67].Trim(new Char[] { '"' });
             tableRaw.szEffect = data[68].Trim(new Char[] { '"' });
             tableRaw.szSound = data[69].Trim(new Char[] { '"' });
             // The table stores line breaks as the two characters backslash and n, and they are
             // turned into real newlines here.
-            tableRaw.szTooltip = data[70].Trim(new Char[] { '"' }).Replace("\\n", "\n");
+            tableRaw.strItemDescKey = data[70].Trim(new Char[] { '"' }).Replace("\\n", "\n");
             tableRaw.szText = data[71].Trim(new Char[] { '"' });
 
             // Add throws on a repeated index, which aborts the whole load with the reader left
             // open. Item indices must be unique in the table.
-            m_dicItemList.Add(tableRaw.index, tableRaw);
+            m_dicItemList.Add(tableRaw.nID, tableRaw);
 
             // Only the first item row that carries a given skill ID is kept in the skill lookup;
             // later rows with the same ID are ignored. Zero and negative IDs mean "no skill" and
@@ -717,16 +717,16 @@ public partial class DataManager : MonoBehaviour
             stSkillData tableRaw;
             tableRaw = new stSkillData();
 
-            tableRaw.index = int.Parse(data[0]);
-            tableRaw.szlangName = data[1].Trim(new Char[] { '"' });
+            tableRaw.nID = int.Parse(data[0]);
+            tableRaw.strSkillNameKey = data[1].Trim(new Char[] { '"' });
             tableRaw.iCategory1 = int.Parse(data[2]);
             // Column 3 is never read. Define-name columns go through GetStringDefine, so an
             // unknown or empty name becomes -1 rather than failing.
-            tableRaw.iSkillGroupType = GetStringDefine(data[4].Trim(new Char[] { '"' }));
+            tableRaw.nSkillGroup = GetStringDefine(data[4].Trim(new Char[] { '"' }));
             tableRaw.iMaxStackLevel = int.Parse(data[5]);
-            tableRaw.fDuration = float.Parse(data[6]);
-            tableRaw.fCooltime = float.Parse(data[7]);
-            tableRaw.fRange = float.Parse(data[8]);
+            tableRaw.fEffectLifeTime = float.Parse(data[6]);
+            tableRaw.fCoolTime = float.Parse(data[7]);
+            tableRaw.nAttackDistance = float.Parse(data[8]);
             tableRaw.iValue1 = GetStringDefine(data[9].Trim(new Char[] { '"' }));
             tableRaw.iValue2 = GetStringDefine(data[10].Trim(new Char[] { '"' }));
             tableRaw.iValue3 = GetStringDefine(data[11].Trim(new Char[] { '"' }));
@@ -747,27 +747,27 @@ public partial class DataManager : MonoBehaviour
             tableRaw.guideDirectionCursorRadius = data[24].Trim(new Char[] { '"' });
             tableRaw.skillTime = float.Parse(data[25]);
 
-            tableRaw.arySpecialEffect = new Int32[6];
-            tableRaw.aryfTermSpecialEffect = new float[6];
+            tableRaw.nEffect_Type = new Int32[6];
+            tableRaw.fEffect_Value = new float[6];
 
             // Six special effect name/term pairs fill columns 26..37, so the tooltip starts at
             // column 38.
             for (int ii = 0; ii < 6; ii++)
             {
-                tableRaw.arySpecialEffect[ii] = GetStringDefine(data[26 + ii * 2].Trim(new Char[] { '"' }));
-                tableRaw.aryfTermSpecialEffect[ii] = float.Parse(data[27 + ii * 2]);
+                tableRaw.nEffect_Type[ii] = GetStringDefine(data[26 + ii * 2].Trim(new Char[] { '"' }));
+                tableRaw.fEffect_Value[ii] = float.Parse(data[27 + ii * 2]);
             }
 
-            tableRaw.szToolTip = data[38].Trim(new Char[] { '"' });
+            tableRaw.strSkillTipKey = data[38].Trim(new Char[] { '"' });
 
             // Color columns go through GetColorFromString, so a malformed value becomes black,
             // while a non-numeric component throws.
-            tableRaw.colorText = GetColorFromString(data[39].Trim(new Char[] { '"' }));
+            tableRaw.colFXColor = GetColorFromString(data[39].Trim(new Char[] { '"' }));
 
-            tableRaw.szIcon = data[40].Trim(new Char[] { '"' });
+            tableRaw.strIcon = data[40].Trim(new Char[] { '"' });
 
-            tableRaw.szHitPrefabObj = data[41].Trim(new Char[] { '"' });
-            tableRaw.szCastingPrefabObject = data[42].Trim(new Char[] { '"' });
+            tableRaw.strFXHit = data[41].Trim(new Char[] { '"' });
+            tableRaw.strFXSpell = data[42].Trim(new Char[] { '"' });
             tableRaw.szCastingNameBoxPath = data[43].Trim(new Char[] { '"' });
             tableRaw.szGrade = data[44].Trim(new Char[] { '"' });
             tableRaw.szSpecialEfdDefine = data[45].Trim(new Char[] { '"' });
@@ -780,17 +780,17 @@ public partial class DataManager : MonoBehaviour
 
             tableRaw.szLangName = data[51].Trim(new Char[] { '"' });
             tableRaw.szLangToolTip = data[52].Trim(new Char[] { '"' }).Replace("\\n", "\n");
-            tableRaw.szLangDescription = data[53].Trim(new Char[] { '"' }).Replace("\\n", "\n");
+            tableRaw.strSkillDescKey = data[53].Trim(new Char[] { '"' }).Replace("\\n", "\n");
 
             // Unlike the item table, a repeated skill index is logged and the first row wins
             // instead of throwing.
-            if (m_dicSkillData.ContainsKey(tableRaw.index) == false)
+            if (m_dicSkillData.ContainsKey(tableRaw.nID) == false)
             {
-                m_dicSkillData.Add(tableRaw.index, tableRaw);
+                m_dicSkillData.Add(tableRaw.nID, tableRaw);
             }
             else
             {
-                DebugLogError("[ReadSkillDataTable] same key = " + tableRaw.index);
+                DebugLogError("[ReadSkillDataTable] same key = " + tableRaw.nID);
             }
 
         }

@@ -723,14 +723,14 @@ public partial class DataManager : MonoBehaviour {
             stStage stageData;
             stageData = new stStage();
             stageData.nIndex = int.Parse( arrStageGroup[0] );
-            stageData.nMapID = int.Parse( arrStageGroup[1] );
-            stageData.nBGM = int.Parse( arrStageGroup[2] );
+            stageData.nSceneIndex = int.Parse( arrStageGroup[1] );
+            stageData.iBGMIndex = int.Parse( arrStageGroup[2] );
             stageData.strTestID = arrStageGroup[3].Trim( '"' );
             stageData.nEpisode = int.Parse( arrStageGroup[4] );
             stageData.strStageNum = arrStageGroup[5].Trim( '"' );
             stageData.nStageType = int.Parse( arrStageGroup[6] );
             stageData.nStageEnemyMapID = int.Parse( arrStageGroup[7] );
-            stageData.strToolTip = arrStageGroup[8].Trim( '"' );
+            stageData.strStageDescKey = arrStageGroup[8].Trim( '"' );
             stageData.nRewardType = int.Parse( arrStageGroup[9] );
             stageData.fRewardValue = float.Parse( arrStageGroup[10] );
             stageData.fMoneyAmount = float.Parse( arrStageGroup[11] );

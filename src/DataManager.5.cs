@@ -252,7 +252,7 @@ public partial class DataManager : MonoBehaviour
 		for(int i = 0; i < cib.Count; i++)
 		{
 			stStage stageInfo = (stStage)cib[i];
-			if( stageInfo.mstage == stage )
+			if( stageInfo.nIndex == stage )
 			{
 				return stageInfo;
 			}
@@ -415,7 +415,7 @@ public partial class DataManager : MonoBehaviour
         }
         foreach (stStage _stage in _stEpisode.m_arrStage)
         {
-            if (_stage.mstage == stageID)   return TEXT(_stage.onlystageName);
+            if (_stage.nIndex == stageID)   return TEXT(_stage.strStageNameKey);
         }
         return null;
     }
@@ -456,9 +456,9 @@ public partial class DataManager : MonoBehaviour
         int reqRice = 0;
         foreach (stStage _stage in _stEpisode.m_arrStage)
         {
-            if (_stage.mstage == stageID)
+            if (_stage.nIndex == stageID)
             {
-                reqRice = _stage.requireRice;
+                reqRice = _stage.nUseRice;
                 break;
             }                
         }
@@ -825,9 +825,9 @@ public partial class DataManager : MonoBehaviour
 			
 			stMobData data = new stMobData();
 			
-			data.m_key					= columns[0].Trim( new char[] { ' ', '"' } );
+			data.code					= columns[0].Trim( new char[] { ' ', '"' } );
 			data.m_index				= int.Parse( columns[1] );
-			data.m_meshname				= columns[2].Trim( new char[] { ' ', '"' } );
+			data.strMeshName				= columns[2].Trim( new char[] { ' ', '"' } );
 			data.m_assetbundlename		= columns[3].Trim( new char[] { ' ', '"' } );
 			data.m_country				= int.Parse( columns[4] );
 			data.m_customScale			= float.Parse( columns[5] );
@@ -847,7 +847,7 @@ public partial class DataManager : MonoBehaviour
 			data.m_sellRes				= int.Parse( columns[9] );
 			data.m_sellGoldType			= int.Parse( columns[10] );
 			data.m_sellGold				= int.Parse( columns[11] );
-			data.m_defaultLv			= int.Parse( columns[12] );
+			data.nLevel			= int.Parse( columns[12] );
 			data.m_spawnEffectType		= int.Parse( columns[13] );
 			data.m_skillOption			= int.Parse( columns[14] );
 			data.m_dmgMin				= int.Parse( columns[15] );
@@ -859,11 +859,11 @@ public partial class DataManager : MonoBehaviour
 			data.m_rush					= ( ( int.Parse( columns[21] ) != 0) ? true : false );
 			data.m_int					= GetStringDefine( columns[22].Trim('"') );
 			data.m_dmgMax				= int.Parse( columns[23] );
-			data.m_moveSpeed			= int.Parse( columns[24] );
+			data.move_speed			= int.Parse( columns[24] );
 			data.m_numberOfNodeOnBattle	= int.Parse( columns[25] );
 			data.m_numberOfNodeOnWorld	= int.Parse( columns[26] );
-			data.m_defence				= int.Parse( columns[27] );
-			data.m_hp					= int.Parse( columns[28] );
+			data.defense				= int.Parse( columns[27] );
+			data.MaxHP					= int.Parse( columns[28] );
 			data.m_rangeMin				= int.Parse( columns[29] );
 			data.m_rangeMax				= int.Parse( columns[30] );
 			data.m_desName				= columns[31].Trim( new char[] { ' ', '"' } );
@@ -876,11 +876,11 @@ public partial class DataManager : MonoBehaviour
 
 			// A repeated key throws here, before the index check. A repeated index only logs, and
 			// the first key stays mapped.
-			cgw.Add(data.m_key, data);
+			cgw.Add(data.code, data);
 
 			if ( !ࢳ.ContainsKey( data.m_index ) )
 			{
-				ࢳ.Add( data.m_index, data.m_key );
+				ࢳ.Add( data.m_index, data.code );
 			}
 			else
 			{
@@ -942,7 +942,7 @@ public partial class DataManager : MonoBehaviour
         {
 			stMobData value = kp.Value;
 			
-			if ( value.m_meshname.ToLower().Contains( meshNameLower ) )
+			if ( value.strMeshName.ToLower().Contains( meshNameLower ) )
             {
 				data = kp.Value;
 				return true;

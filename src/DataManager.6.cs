@@ -2,13 +2,27 @@ using UnityEngine;
 
 public partial class DataManager : MonoBehaviour
 {
+    // The dominion an attack, invasion or looting goes against, as the server described it when
+    // the target was picked, and that dominion's defending adjutants. dominionAttackUID is the
+    // uid of the attack under way; it stays empty outside a dominion attack.
+    public static stDominion DominionTarget = new stDominion();
+    public static stDominion invasionInfo { get { return DominionTarget; } set { DominionTarget = value; } }
+    public static stDominion dominionInfo { get { return DominionTarget; } set { DominionTarget = value; } }
+    public static stDominion dominionAttack { get { return DominionTarget; } set { DominionTarget = value; } }
+    public static stAdjutant[] DominionTargetAdjutants = new stAdjutant[0];
+    public static stAdjutant[] invasionAdjutantStats { get { return DominionTargetAdjutants; } set { DominionTargetAdjutants = value; } }
+    public static stAdjutant[] _DominionDefAdjutant { get { return DominionTargetAdjutants; } }
+    public static string dominionAttackUID = string.Empty;
+    // The player's own dominion, part of the account.
+    public stDominion CurrentDominionInfo { get { return g_UserData.sDominion; } set { g_UserData.sDominion = value; } }
+
     /// <summary>
     /// The "2" formulas give an officer's full stat at its level. They are used for the
     /// stat-specific slot.
     /// </summary>
     public static float ATTFormula2(stAdjutantData data, stAdjutant adj)
     {
-        return (int)data.GetFinalDom_ATT((int)adj.level);
+        return (int)data.GetFinalDom_ATT((int)adj.iLv);
     }
     /// <summary>
     /// The "1" formulas give 40% of the stat for the shared slot 0. The stat is truncated to int
@@ -16,27 +30,27 @@ public partial class DataManager : MonoBehaviour
     /// </summary>
     public static float HPFormula1(stAdjutantData data, stAdjutant adj)
     {
-        return (int)data.GetFinalDom_HP((int)adj.level) * 4f / 10f;
+        return (int)data.GetFinalDom_HP((int)adj.iLv) * 4f / 10f;
     }
     public static float HPFormula2(stAdjutantData data, stAdjutant adj)
     {
-        return (int)data.GetFinalDom_HP((int)adj.level);
+        return (int)data.GetFinalDom_HP((int)adj.iLv);
     }
     public static float SkillFormula1(stAdjutantData data, stAdjutant adj)
     {
-        return (int)data.GetFinalDom_Skill((int)adj.level) * 4f / 10f;
+        return (int)data.GetFinalDom_Skill((int)adj.iLv) * 4f / 10f;
     }
     public static float SkillFormula2(stAdjutantData data, stAdjutant adj)
     {
-        return (int)data.GetFinalDom_Skill((int)adj.level);
+        return (int)data.GetFinalDom_Skill((int)adj.iLv);
     }
     public static float DEFFormula1(stAdjutantData data, stAdjutant adj)
     {
-        return (int)data.GetFinalDom_DEF((int)adj.level) * 4f / 10f;
+        return (int)data.GetFinalDom_DEF((int)adj.iLv) * 4f / 10f;
     }
     public static float DEFFormula2(stAdjutantData data, stAdjutant adj)
     {
-        return (int)data.GetFinalDom_DEF((int)adj.level);
+        return (int)data.GetFinalDom_DEF((int)adj.iLv);
     }
     public static int GetAddDominionATTStuff(string[] stuffs)
     {
@@ -67,7 +81,7 @@ public partial class DataManager : MonoBehaviour
         stAdjutant adj;
         stAdjutantData data;
 
-        if (stuffs != null && stuffs[0] != null && stuffs[0].Length > 0 && GetAdjutant(stuffs[0], out adj) && GetAdjutantData(adj.index, out data))
+        if (stuffs != null && stuffs[0] != null && stuffs[0].Length > 0 && GetAdjutant(stuffs[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             // Each contribution is cast to int before the two are summed, so fractions are dropped
             // per officer. For example, an HP stat of 123 through HPFormula1 gives 123*4/10 =
@@ -76,7 +90,7 @@ public partial class DataManager : MonoBehaviour
         }
 
         int att2 = 0;
-        if (stuffs != null && stuffs[iIndex] != null && stuffs[iIndex].Length > 0 && GetAdjutant(stuffs[iIndex], out adj) && GetAdjutantData(adj.index, out data))
+        if (stuffs != null && stuffs[iIndex] != null && stuffs[iIndex].Length > 0 && GetAdjutant(stuffs[iIndex], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             att2 += (int)formulaForFlourishingAdj(data, adj);
         }
@@ -100,16 +114,16 @@ public partial class DataManager : MonoBehaviour
         stAdjutant adj;
         stAdjutantData data;
         //내 영지의 영지장
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             // Truncation happens twice, first on the stat and then on the 40% share. A stat of 57
             // gives 22 (22.8 truncated).
-            int iCalcAtt = (int)((int)data.GetFinalDom_ATT((int)adj.level) * 4f / 10f);
+            int iCalcAtt = (int)((int)data.GetFinalDom_ATT((int)adj.iLv) * 4f / 10f);
             att += iCalcAtt;
         }
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[1] != null && myDominion.mydominion.aprStuff[1].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[1], out adj) && GetAdjutantData(adj.index, out data))
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[1] != null && myDominion.mydominion.aprStuff[1].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[1], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
-            att += (int)data.GetFinalDom_ATT((int)adj.level);
+            att += (int)data.GetFinalDom_ATT((int)adj.iLv);
         }
         // Only lands held as DEFENDER contribute. Each one is scored with the same slot rules as
         // the home dominion.
@@ -117,14 +131,14 @@ public partial class DataManager : MonoBehaviour
         {
             if (v.lastbasetype == BASETYPE.DEFENDER)
             {
-                if (v.aStuff != null && v.aStuff[0] != null && v.aStuff[0].Length > 0 && GetAdjutant(v.aStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+                if (v.strAdjutantUID != null && v.strAdjutantUID[0] != null && v.strAdjutantUID[0].Length > 0 && GetAdjutant(v.strAdjutantUID[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
                 {
-                    int iCalcAtt = (int)((int)data.GetFinalDom_ATT((int)adj.level) * 4f / 10f);
+                    int iCalcAtt = (int)((int)data.GetFinalDom_ATT((int)adj.iLv) * 4f / 10f);
                     att += iCalcAtt;
                 }
-                if (v.aStuff != null && v.aStuff[1] != null && v.aStuff[1].Length > 0 && GetAdjutant(v.aStuff[1], out adj) && GetAdjutantData(adj.index, out data))
+                if (v.strAdjutantUID != null && v.strAdjutantUID[1] != null && v.strAdjutantUID[1].Length > 0 && GetAdjutant(v.strAdjutantUID[1], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
                 {
-                    att += (int)data.GetFinalDom_ATT((int)adj.level);
+                    att += (int)data.GetFinalDom_ATT((int)adj.iLv);
                 }
 
             }
@@ -147,27 +161,27 @@ public partial class DataManager : MonoBehaviour
         stAdjutant adj;
         stAdjutantData data;
         //내 영지의 영지장
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
-            int iCalcHP = (int)((int)data.GetFinalDom_HP((int)adj.level) * 4f / 10f);
+            int iCalcHP = (int)((int)data.GetFinalDom_HP((int)adj.iLv) * 4f / 10f);
             att += iCalcHP;
         }
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[2] != null && myDominion.mydominion.aprStuff[2].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[2], out adj) && GetAdjutantData(adj.index, out data))
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[2] != null && myDominion.mydominion.aprStuff[2].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[2], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
-            att += (int)data.GetFinalDom_HP((int)adj.level);
+            att += (int)data.GetFinalDom_HP((int)adj.iLv);
         }
         foreach (stDominionLand v in myDominion.dominionlands)
         {
             if (v.lastbasetype == BASETYPE.DEFENDER)
             {
-                if (v.aStuff != null && v.aStuff[0] != null && v.aStuff[0].Length > 0 && GetAdjutant(v.aStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+                if (v.strAdjutantUID != null && v.strAdjutantUID[0] != null && v.strAdjutantUID[0].Length > 0 && GetAdjutant(v.strAdjutantUID[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
                 {
-                    int iCalcAtt = (int)((int)data.GetFinalDom_HP((int)adj.level) * 4f / 10f);
+                    int iCalcAtt = (int)((int)data.GetFinalDom_HP((int)adj.iLv) * 4f / 10f);
                     att += iCalcAtt;
                 }
-                if (v.aStuff != null && v.aStuff[2] != null && v.aStuff[2].Length > 0 && GetAdjutant(v.aStuff[2], out adj) && GetAdjutantData(adj.index, out data))
+                if (v.strAdjutantUID != null && v.strAdjutantUID[2] != null && v.strAdjutantUID[2].Length > 0 && GetAdjutant(v.strAdjutantUID[2], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
                 {
-                    att += (int)data.GetFinalDom_HP((int)adj.level);
+                    att += (int)data.GetFinalDom_HP((int)adj.iLv);
                 }
             }
         }
@@ -186,27 +200,27 @@ public partial class DataManager : MonoBehaviour
         stAdjutant adj;
         stAdjutantData data;
         //내 영지의 영지장
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
-            int iCalcSkill = (int)((int)data.GetFinalDom_Skill((int)adj.level) * 4f / 10f);
+            int iCalcSkill = (int)((int)data.GetFinalDom_Skill((int)adj.iLv) * 4f / 10f);
             att += iCalcSkill;
         }
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[3] != null && myDominion.mydominion.aprStuff[3].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[3], out adj) && GetAdjutantData(adj.index, out data))
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[3] != null && myDominion.mydominion.aprStuff[3].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[3], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
-            att += (int)data.GetFinalDom_Skill((int)adj.level);
+            att += (int)data.GetFinalDom_Skill((int)adj.iLv);
         }
         foreach (stDominionLand v in myDominion.dominionlands)
         {
             if (v.lastbasetype == BASETYPE.DEFENDER)
             {
-                if (v.aStuff != null && v.aStuff[0] != null && v.aStuff[0].Length > 0 && GetAdjutant(v.aStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+                if (v.strAdjutantUID != null && v.strAdjutantUID[0] != null && v.strAdjutantUID[0].Length > 0 && GetAdjutant(v.strAdjutantUID[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
                 {
-                    int iCalcAtt = (int)((int)data.GetFinalDom_Skill((int)adj.level) * 4f / 10f);
+                    int iCalcAtt = (int)((int)data.GetFinalDom_Skill((int)adj.iLv) * 4f / 10f);
                     att += iCalcAtt;
                 }
-                if (v.aStuff != null && v.aStuff[3] != null && v.aStuff[3].Length > 0 && GetAdjutant(v.aStuff[3], out adj) && GetAdjutantData(adj.index, out data))
+                if (v.strAdjutantUID != null && v.strAdjutantUID[3] != null && v.strAdjutantUID[3].Length > 0 && GetAdjutant(v.strAdjutantUID[3], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
                 {
-                    att += (int)data.GetFinalDom_Skill((int)adj.level);
+                    att += (int)data.GetFinalDom_Skill((int)adj.iLv);
                 }
             }
         }
@@ -225,27 +239,27 @@ public partial class DataManager : MonoBehaviour
         stAdjutant adj;
         stAdjutantData data;
         //내 영지의 영지장
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
-            int iCalcSkill = (int)((int)data.GetFinalDom_DEF((int)adj.level) * 4f / 10f);
+            int iCalcSkill = (int)((int)data.GetFinalDom_DEF((int)adj.iLv) * 4f / 10f);
             att += iCalcSkill;
         }
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[4] != null && myDominion.mydominion.aprStuff[4].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[4], out adj) && GetAdjutantData(adj.index, out data))
+        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[4] != null && myDominion.mydominion.aprStuff[4].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[4], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
-            att += (int)data.GetFinalDom_DEF((int)adj.level);
+            att += (int)data.GetFinalDom_DEF((int)adj.iLv);
         }
         foreach (stDominionLand v in myDominion.dominionlands)
         {
             if (v.lastbasetype == BASETYPE.DEFENDER)
             {
-                if (v.aStuff != null && v.aStuff[0] != null && v.aStuff[0].Length > 0 && GetAdjutant(v.aStuff[0], out adj) && GetAdjutantData(adj.index, out data))
+                if (v.strAdjutantUID != null && v.strAdjutantUID[0] != null && v.strAdjutantUID[0].Length > 0 && GetAdjutant(v.strAdjutantUID[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
                 {
-                    int iCalcAtt = (int)((int)data.GetFinalDom_DEF((int)adj.level) * 4f / 10f);
+                    int iCalcAtt = (int)((int)data.GetFinalDom_DEF((int)adj.iLv) * 4f / 10f);
                     att += iCalcAtt;
                 }
-                if (v.aStuff != null && v.aStuff[4] != null && v.aStuff[4].Length > 0 && GetAdjutant(v.aStuff[4], out adj) && GetAdjutantData(adj.index, out data))
+                if (v.strAdjutantUID != null && v.strAdjutantUID[4] != null && v.strAdjutantUID[4].Length > 0 && GetAdjutant(v.strAdjutantUID[4], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
                 {
-                    att += (int)data.GetFinalDom_DEF((int)adj.level);
+                    att += (int)data.GetFinalDom_DEF((int)adj.iLv);
                 }
             }
         }
@@ -274,7 +288,7 @@ public partial class DataManager : MonoBehaviour
     {
         for (int i = 0; i < myDominion.dominionlands.Count; i++)
         {
-            if (((stDominionLand)myDominion.dominionlands[i]).id == dominionLand.id)
+            if (((stDominionLand)myDominion.dominionlands[i]).id == dominionLand._id)
             {
                 myDominion.dominionlands[i] = dominionLand;
                 break;
@@ -289,11 +303,11 @@ public partial class DataManager : MonoBehaviour
     public static bool GetDominionLand(string id, out stDominionLand stlands)
     {
         stlands = new stDominionLand();
-        stlands.id = string.Empty;
+        stlands._id = string.Empty;
         for (int i = 0; i < myDominion.dominionlands.Count; i++)
         {
             stDominionLand temp = (stDominionLand)myDominion.dominionlands[i];
-            if (temp.id == id)
+            if (temp._id == id)
             {
                 stlands = temp;
                 return true;
@@ -314,10 +328,10 @@ public partial class DataManager : MonoBehaviour
         for (int i = 0; i < myDominion.buffs.Count; i++)
         {
             stAccountBuff temp = (stAccountBuff)myDominion.buffs[i];
-            if (temp.effect == "EF_DOMINIONABILITYRATE_UP")
-                rate += temp.value;
-            else if (temp.effect == "EF_DOMINIONABILITYRATE_DOWN")
-                rate -= temp.value;
+            if (temp.strBuffType == "EF_DOMINIONABILITYRATE_UP")
+                rate += temp.EffectValue;
+            else if (temp.strBuffType == "EF_DOMINIONABILITYRATE_DOWN")
+                rate -= temp.EffectValue;
         }
         // The int sum is cast to float before dividing, so percentages such as 95 give 0.95 rather
         // than 0.
@@ -419,7 +433,7 @@ public partial class DataManager : MonoBehaviour
     {
         foreach (stDominionLand land in myDominion.dominionlands)
         {
-            if (land.land_id == stuffId)
+            if (land.nLandIndex == stuffId)
             {
                 return land;
             }
@@ -453,7 +467,7 @@ public partial class DataManager : MonoBehaviour
             return true;
         foreach (stDominionLand v in myDominion.dominionlands)
         {
-            if (regionid == v.land_id)
+            if (regionid == v.nLandIndex)
                 return true;
         }
         return false;
@@ -888,14 +902,14 @@ public partial class DataManager : MonoBehaviour
                 if (buffer[0].Length == 0)
                     continue;
                 stAdjutantItem data = new stAdjutantItem();
-                data.key = int.Parse(buffer[0]);
+                data.id = int.Parse(buffer[0]);
                 data.title = buffer[2];
-                data.icon = buffer[3];
+                data.iconName = buffer[3];
                 data.prefab = buffer[4];
                 data.generationId = int.Parse(buffer[5]);
                 data.positiontype = GetStringDefine(buffer[6]);
-                data.positiongrade = int.Parse(buffer[7]);
-                data.desc = buffer[8].Trim('"');
+                data.grade_default = int.Parse(buffer[7]);
+                data.comment = buffer[8].Trim('"');
 
 
                 data.apName = new string[3];
@@ -932,7 +946,7 @@ public partial class DataManager : MonoBehaviour
                 data.iMaxNum = int.Parse(buffer[42]);
                 data.itemBoxD = buffer[43];
 
-                AdjutantItemDatas.Add(data.key, data);
+                AdjutantItemDatas.Add(data.id, data);
             }
         }
         sr.Close();

@@ -654,7 +654,7 @@ public partial class DataManager : MonoBehaviour
 
             stAccountBuff stData = new stAccountBuff();
             stData.Idx = int.Parse(splited[0]);
-            stData.nameKey = splited[1];
+            stData.buffname = splited[1];
             stData.cost = int.Parse(splited[2]);
             stData.executeValueKey = splited[3];
             stData.minAccountLevel = int.Parse(splited[4]);

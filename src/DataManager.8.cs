@@ -11,6 +11,116 @@ using SimpleJSON;
 
 public partial class DataManager : MonoBehaviour
 {
+    // The signed-in user's account as the server last sent it: characters, items, adjutants,
+    // money, tickets and the selected heroes. The other names below read this same account.
+    public static stAccount g_UserData = new stAccount();
+    public static stAccount AccountData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount account { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount _account { get { return g_UserData; } }
+    public static stAccount Account { get { return g_UserData; } }
+    public static stAccount AccountInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount ClientUserData { get { return g_UserData; } }
+    public static stAccount dsAccount { get { return g_UserData; } }
+    public static stAccount currentAccountData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount AccData { get { return g_UserData; } }
+    public static stAccount ACCOUNT_DATA { get { return g_UserData; } }
+    public static stAccount Info { get { return g_UserData; } }
+    public static stAccount ActiveMainUser { get { return g_UserData; } }
+    public static stAccount inventory { get { return g_UserData; } }
+    public static stAccount AccountCharacterData__characters { get { return g_UserData; } }
+    public static stAccount GameData { get { return g_UserData; } }
+    public static stAccount DescriptObjectData { get { return g_UserData; } }
+    public static stAccount GuildJoinInfo { get { return g_UserData; } }
+    public static stAccount DataInfo { get { return g_UserData; } }
+    public static stAccount CurrentUser { get { return g_UserData; } }
+    public static stAccount characterObj { get { return g_UserData; } }
+
+    // The account's money, tickets, lists and checks as read through the running DataManager.
+    public int Gold { get { return g_UserData.gold; } set { g_UserData.gold = value; } }
+    public int gold { get { return g_UserData.gold; } set { g_UserData.gold = value; } }
+    public int GetGold() { return g_UserData.gold; }
+    public int BonusRuby { get { return g_UserData.bonusRuby; } set { g_UserData.bonusRuby = value; } }
+    public int Crystal { get { return g_UserData.crystal; } set { g_UserData.crystal = value; } }
+    public int CurCrystalCount { get { return g_UserData.crystal; } set { g_UserData.crystal = value; } }
+    public int crystalNum { get { return g_UserData.crystal; } set { g_UserData.crystal = value; } }
+    public int FriendshipPoint { get { return g_UserData.friendPoint; } set { g_UserData.friendPoint = value; } }
+    public int FriendshipSCV { get { return g_UserData.friendPoint; } set { g_UserData.friendPoint = value; } }
+    public int HONOR { get { return g_UserData.honorPoint; } set { g_UserData.honorPoint = value; } }
+    public int HonorPoint { get { return g_UserData.honorPoint; } set { g_UserData.honorPoint = value; } }
+    public int[] arrTicket { get { return g_UserData.tickets; } }
+    public int[] ExchangeTicket { get { return g_UserData.tickets; } }
+    public string AccountID { get { return g_UserData.strAccountID; } }
+    public ArrayList AdjutantList { get { return g_UserData.arrAdjutantItem; } }
+    public ArrayList listAdjutants { get { return g_UserData.arrAdjutantItem; } }
+    public ArrayList CharacterList { get { return g_UserData.arrChar; } }
+    public ArrayList listAccountBuff { get { return g_UserData.arrAccountBuff; } }
+    public ArrayList arrAccountBuffInfo { get { return g_UserData.arrAccountBuff; } }
+    public ArrayList arrAccountBuff { get { return g_UserData.arrAccountBuff; } }
+    public Dictionary<int, stAchievementData> AchievementPageList { get { return g_UserData.dicAchievementHistory; } }
+    public bool CheckRuby(int usecash) { return g_UserData.CheckRuby(usecash); }
+    public bool IsInEquip(string strItemID) { return g_UserData.IsInEquip(strItemID); }
+
+    // Repeated play of a stage and the rewards gathered over the repeats.
+    public static AutoReplay autoReplay = new AutoReplay();
+    public static AutoReplay autoPlayTracking { get { return autoReplay; } }
+    public void AddStageReward(stStageReward reward) { autoReplay.AddStageReward(reward); }
+    public bool IsNextAutoPlay() { return autoReplay.IsNextAutoPlay(); }
+
+    // The hero the current screen works on, taken from GetSelectedChar when the screen opens.
+    public static stCharacter CheckSelectedChar;
+    public static stCharacter Character { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter character { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter CurrentCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter CurrentCharInfo { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter gameCharData { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    // Basic table row of the selected hero, filled by GetBasicCharacter(..., out ...).
+    public static stCharacterBasic CurrentCharacterData;
+    // The account under the names other screens read it by.
+    public static stAccount myAccountData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount userInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount myUserInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount myAccountInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_accountInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_UserData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_accountData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount myInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_AccountData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount myServerUserInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount MY_USER_DATA { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount userData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount _userData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount myUserData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount myGameInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount myDominion { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount stUserInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_stUserInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_kMemberSinglePlayInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public stAccount m_rAccountData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount Me { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount MyPlayInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_kMyPlayer { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount ThePlayer { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount ProfileData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount UserData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount PlayerData { get { return g_UserData; } set { g_UserData = value; } }
+    // The selected hero under the names other screens keep it by.
+    public static stCharacter _SelectedStatsChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter SelectedChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter myCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter MyChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter stMyChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter _SelectedChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter MyCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter selectCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter SelectedBasicCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter m_Character { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter m_curCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter m_selectedChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter stChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter SelectedHero { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter m_kHeroInfo { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter m_charData { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+
     /// <summary>
     /// Fills m_listEventPopup from a tab-separated table, either built in or loaded from the table
     /// path. Any flag column that is not exactly 1 reads as false.
@@ -120,7 +230,7 @@ public partial class DataManager : MonoBehaviour
     {
         foreach (stAdjutant getitem in g_UserData.m_listAdjutant)
         {
-            if (getitem.iTableID == strID)
+            if (getitem.strDefaultKey == strID)
                 return true;
         }
         return false;
@@ -174,17 +284,17 @@ public partial class DataManager : MonoBehaviour
             foreach (stAdjutant ajd in g_UserData.m_listAdjutant)
             {
                 stAdjutantData data;
-                if (GetAdjutantData(ajd.iTableID, out data))
+                if (GetAdjutantData(ajd.strDefaultKey, out data))
                 {
                     // 장착중이지 않은 모든 부관 중 레벨이 0인 부관 체크
-                    if ((int)data.iAdjutantTier == minTier && IsEquipedAdjutant(ajd.strGUID) == false && (int)ajd.iLv == 0 && (int)ajd.iExp == 0 && (int)ajd.iStar == 0 && !(bool)ajd.bLock && !ajd.IsWound() )
+                    if ((int)data.grade == minTier && IsEquipedAdjutant(ajd.strID) == false && (int)ajd.iLv == 0 && (int)ajd.iExp == 0 && (int)ajd.iStar == 0 && !(bool)ajd.bLock && !ajd.IsWound() )
                     {
                         // 단, 잠금설정 되어있는 부관은 선택 불가
                         if (string.IsNullOrEmpty(except))
                         {
                             list.Add(ajd);
                         }
-                        else if (ajd.strGUID != except)
+                        else if (ajd.strID != except)
                         {
                             list.Add(ajd);
                         }
@@ -210,7 +320,7 @@ public partial class DataManager : MonoBehaviour
                 stAdjutantItem data;
                 if (GetAdjutantItem(ajd.iID, out data))
                 {
-                    if (data.iAdjutantTier == minTier)
+                    if (data.grade_default == minTier)
                     {
                         if (string.IsNullOrEmpty(except))
                         {
@@ -403,7 +513,7 @@ public partial class DataManager : MonoBehaviour
     {
         foreach (stItem item in g_UserData.m_listItem)
         {
-            if (item.iID == table.iID)
+            if (item.iID == table.nID)
             {
                 if (table.iOpenCardType_1 > (int)Global.g_SelectStage)
                 {
@@ -614,6 +724,18 @@ public partial class DataManager : MonoBehaviour
             return System.DateTime.Now.Add(m_tsCorrectTime);
         }
     }
+
+    // The same server-synced clock under the names other screens read it by.
+    public static DateTime serverTime { get { return dtNow; } }
+    public static DateTime now { get { return dtNow; } }
+    public static DateTime NOW { get { return dtNow; } }
+    public static DateTime s_ServerTime { get { return dtNow; } }
+    public static DateTime ServerTime { get { return dtNow; } }
+    public static DateTime s_kServerTime { get { return dtNow; } }
+    public static DateTime m_NowDateTime { get { return dtNow; } }
+    public static DateTime serverDate { get { return dtNow; } }
+    public static DateTime m_CurrentDate { get { return dtNow; } }
+    public static DateTime serverTimeUTC { get { return dtNow.ToUniversalTime(); } }
 
     /// <summary>
     /// Stores the difference between server time and device time. For example, if the server is 10
@@ -840,27 +962,27 @@ public partial class DataManager : MonoBehaviour
         if (strCorrectData.Contains("@CoolTime"))
         {
             // The format keeps at most one decimal place: 1.5 shows as "1.5" and 2.0 shows as "2".
-            string strCoolTime = string.Format("{0:0.#}",stSkillData.fSkillCoolTime);
+            string strCoolTime = string.Format("{0:0.#}",stSkillData.fCoolTime);
             strCorrectData = strCorrectData.Replace("@CoolTime", strCoolTime);
         }
         if (strCorrectData.Contains("@Damage"))
         {
-            string strDamage = stSkillData.iSkillDamage.ToString();
+            string strDamage = stSkillData.nDamage.ToString();
             strCorrectData = strCorrectData.Replace("@Damage", strDamage);
         }
         if (strCorrectData.Contains("@EffectLifeTime"))
         {
-            string strEffectLifeTime = stSkillData.iSkillEffectLifeTime.ToString();
+            string strEffectLifeTime = stSkillData.fEffectLifeTime.ToString();
             strCorrectData = strCorrectData.Replace("@EffectLifeTime", strEffectLifeTime);
         }
 
         // Placeholders are numbered from 1, so @Effect1_Value takes iSkillEffect[0].
-        for (int i = 0; i < stSkillData.iSkillEffect.Length; ++i)
+        for (int i = 0; i < stSkillData.nEffect_Type.Length; ++i)
         {
             string strKeyWord = string.Format("@Effect{0}_Value", i + 1);
             if (strCorrectData.Contains(strKeyWord))
             {
-                string strEffect= stSkillData.iSkillEffect[i].ToString();
+                string strEffect= stSkillData.nEffect_Type[i].ToString();
                 strCorrectData = strCorrectData.Replace(strKeyWord, strEffect);
             }
         }
@@ -875,11 +997,11 @@ public partial class DataManager : MonoBehaviour
         {
             return 0;
         }
-        for (int i = 0; i < item.iEquipEffectArray.Length; ++i)
+        for (int i = 0; i < item.nEffect_Type.Length; ++i)
         {
-            if (item.iEquipEffectArray[i] == effectID)
+            if (item.nEffect_Type[i] == effectID)
             {
-                return item.fEquipEffect1[i];
+                return item.fEffect_Value[i];
             }
         }
         return 0;
@@ -1107,21 +1229,21 @@ public partial class DataManager : MonoBehaviour
             {
                 if (MainController.Instance != null)
                 {
-                    MainController.Instance.SetBGMOnOff(true);
+                    MainController.soundMgr.SetBGMOnOff(true);
                 }
             }
             else if (m_Setting.soundBGMOn == 1)
             {
                 if (MainController.Instance != null)
                 {
-                    MainController.Instance.SetBGMOnOff(false);
+                    MainController.soundMgr.SetBGMOnOff(false);
                 }
             }
             else
             {
                 if (MainController.Instance != null)
                 {
-                    MainController.Instance.SetBGMOnOff(true);
+                    MainController.soundMgr.SetBGMOnOff(true);
                 }
             }
 
@@ -1129,21 +1251,21 @@ public partial class DataManager : MonoBehaviour
             {
                 if (MainController.Instance != null)
                 {
-                    MainController.Instance.SetSoundOnOff(true);
+                    MainController.soundMgr.SetSoundOnOff(true);
                 }
             }
             else if (m_Setting.soundSEOn == 1)
             {
                 if (MainController.Instance != null)
                 {
-                    MainController.Instance.SetSoundOnOff(false);
+                    MainController.soundMgr.SetSoundOnOff(false);
                 }
             }
             else
             {
                 if (MainController.Instance != null)
                 {
-                    MainController.Instance.SetSoundOnOff(true);
+                    MainController.soundMgr.SetSoundOnOff(true);
                 }
             }
 
@@ -1193,7 +1315,7 @@ public partial class DataManager : MonoBehaviour
     public static int GetHealingPrice(stAdjutant adjutant)
     {
         stAdjutantData adjutantData;
-        if (GetAdjutantData(adjutant.iTableID, out adjutantData) == false)
+        if (GetAdjutantData(adjutant.strDefaultKey, out adjutantData) == false)
         {
             return 0;
         }
@@ -1206,7 +1328,7 @@ public partial class DataManager : MonoBehaviour
         {
             price = DataManager.GetETC("Account", "VeryWoundAdjutant");
         }
-        return price * (int)adjutantData.iAdjutantTier;
+        return price * (int)adjutantData.grade;
     }
 
     public static bool IsKorean(char ch)

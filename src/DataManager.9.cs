@@ -13,6 +13,26 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class DataManager : MonoBehaviour
 {
+	// The one DataManager of the running game: MainController takes it from its own object in
+	// Awake. These names all read that same object.
+	public static DataManager Instance { get { return MainController.dataMgr; } }
+	public static DataManager instance { get { return MainController.dataMgr; } }
+	public static DataManager Inst { get { return MainController.dataMgr; } }
+	public static DataManager I { get { return MainController.dataMgr; } }
+	public static DataManager GetInstance() { return MainController.dataMgr; }
+
+	// The user's saved settings: the key/value preference file (TKUserData.dat) and the game
+	// options (graphics, frame rate, sound, vibration, alarms).
+	public static stUserPreference DB_Preference = new stUserPreference();
+	public static stGameOption DB_Option = new stGameOption();
+
+	// Extra headers sent with every request (the "cookie" entry among them).
+	Dictionary<string, string> dicSendProtocolHeader = new Dictionary<string, string>();
+	// Replies of asynchronous requests, queued by the response thread and handled by Update one
+	// per frame; emptyResQ is true while the queue has nothing for Update.
+	List<HTTPResponseData> _HTTPResQ = new List<HTTPResponseData>();
+	bool emptyResQ = true;
+
 	public void RequestGetSSL(string _URL, HttpCallbackSSL _callback)
 	{
 		DebugLog("RequestGetSSL : " + _URL);
@@ -49,7 +69,7 @@ public partial class DataManager : MonoBehaviour
 		request_SSL.Method = "POST";
 		request_SSL.ServicePoint.Expect100Continue = false;
 		// Sends every stored header, such as the cookie, along with this request.
-		foreach (var header in cgh) {
+		foreach (var header in dicSendProtocolHeader) {
 			request_SSL.Headers.Add (header.Key, header.Value);
 		}
 		ServicePointManager.ServerCertificateValidationCallback += delegate(object sender,
@@ -170,7 +190,7 @@ public partial class DataManager : MonoBehaviour
                             _wwwP.error = _res._strHost;
                             // An empty host string means success, and the same string is exposed
                             // as the error text.
-                            _wwwP.isSuccess = string.IsNullOrEmpty(_res._strHost);
+                            _wwwP.isDone = string.IsNullOrEmpty(_res._strHost);
                             _wwwP.text = _res._resString;
                             _res._callback(_wwwP);
                             _wwwP = null;
@@ -259,10 +279,10 @@ public partial class DataManager : MonoBehaviour
             _HTTPTag._callback = _callback;
 			
 			try {
-				// cgh supplies the extra headers, including any "cookie" entry set by
+				// dicSendProtocolHeader supplies the extra headers, including any "cookie" entry set by
 				// SCV_TestCookie or SCV_ReqSignup. Exceptions are only logged here, so the
 				// callback is not invoked when PostAsync fails to start.
-				HttpSocket.PostAsync(_action_url, _dicPostData, HTTPAsyncCallback, _HTTPTag, cgh, "application/x-www-form-urlencoded;charset=utf-8");
+				HttpSocket.PostAsync(_action_url, _dicPostData, HTTPAsyncCallback, _HTTPTag, dicSendProtocolHeader, "application/x-www-form-urlencoded;charset=utf-8");
 			} catch( Exception pe ){
 				Debug.LogError( pe );
 			}
@@ -277,7 +297,7 @@ public partial class DataManager : MonoBehaviour
 				WWWProxy _wwwP = new WWWProxy(null);
 				_wwwP.text = content_string;
 				_wwwP.error = (content_string == null) ? "Server connect failed." : null;
-				_wwwP.isSuccess = content_string != null;
+				_wwwP.isDone = content_string != null;
 				// _callback is called without a null check, so this path requires a non-null
 				// callback.
 				_callback(_wwwP);
@@ -301,10 +321,26 @@ public partial class DataManager : MonoBehaviour
     {
 		// Recomputes the guild address before connecting, so the port field matches the chosen
 		// server.
-		ࢂ = GUILD_URL();
-		ClientSocketManager.ConnectAsync("TKGuildChat", ࢂ, ࡏ, connect_callback, MainController._Controller.OnGuildDisconnected, MainController._Controller.OnGuildReceive);
+		m_guildServerIP = GUILD_URL();
+		ClientSocketManager.ConnectAsync("TKGuildChat", m_guildServerIP, m_guildServerPort, connect_callback, MainController.Instance.OnGuildDisconnected, MainController.Instance.OnGuildReceive);
     }
 	
+	// Guild chat server picked by GUILD_URL, and how many "GuildServerN" rows the server list has.
+	public string m_guildServerIP;
+	public int m_guildServerPort;
+	public int m_nGuildServerCount
+	{
+		get
+		{
+			int count = 0;
+			foreach (string strName in cgl.Keys)
+			{
+				if (strName.StartsWith("GuildServer")) count++;
+			}
+			return Math.Max(count, 1);
+		}
+	}
+
 	public string GUILD_URL() {
 		int index = 0;
 		// Spreads users over guild servers by server number. On the test server only two are used.
@@ -312,7 +348,7 @@ public partial class DataManager : MonoBehaviour
 		if (TKClientConfig.IsRunTesterServer) {
 			index = cjc._serverNum%2;
 		} else {
-			index = cjc._serverNum%ࢵ;
+			index = cjc._serverNum%m_nGuildServerCount;
 		}
 		string serverIP = string.Format("GuildServer{0}", index + 1);
 		stServerList tempServerList;
@@ -326,15 +362,15 @@ public partial class DataManager : MonoBehaviour
 		}
 		// Caches the ip and port so that ConnectGuildServerAsync and GUILD_Port use the entry that
 		// was chosen.
-		ࢂ = tempServerList._ip;
-		ࡏ = tempServerList._port;
+		m_guildServerIP = tempServerList._ip;
+		m_guildServerPort = tempServerList._port;
 
-		return ࢂ;
+		return m_guildServerIP;
 	}
 
     public int GUILD_Port()
     {
-        return ࡏ;
+        return m_guildServerPort;
     }
 
     public void GUILD_PING()
@@ -342,51 +378,51 @@ public partial class DataManager : MonoBehaviour
 		// DateTime.Now is formatted with the current culture, so the timestamp text depends on the
 		// device locale.
 		string strMsg = "PING" + "\t" + DateTime.Now + "\n";
-		MainController._Controller.SendGuild (strMsg);
+		MainController.Instance.SendGuild (strMsg);
     }
 
     public void GUILD_SendChat(string _msg)
     {
 		string strMsg = "chat" + "\t" + _msg + "\n";
-		MainController._Controller.SendGuild (strMsg);
+		MainController.Instance.SendGuild (strMsg);
     }
 
 	public void GUILD_SendGuildWarChat(int _guildWarType, string _msg)
 	{
 		string strMsg = "battleChat" + "\t" + _msg +"\t"+_guildWarType.ToString() +"\n";
-		MainController._Controller.SendGuild (strMsg);
+		MainController.Instance.SendGuild (strMsg);
 	}
 
 
 	public void GUILD_SendGuildWarNotice(int _type, string _strMsg)
 	{
 		string strMsg = "gwNotice" + "\t" + _strMsg +"\t"+_type.ToString() +"\n";
-		MainController._Controller.SendGuild (strMsg);
+		MainController.Instance.SendGuild (strMsg);
 	}
 
 	public void GUILD_SendGuardianBuffOn()
 	{
 		string strMsg = "GuardianBuffOn" + "\t"  + cjc._nGuildNum +"\n";
-		MainController._Controller.SendGuild (strMsg);		
+		MainController.Instance.SendGuild (strMsg);		
 	}
 
 	public void GUILD_SendEndGuildWar()
 	{
 		string strMsg = "NoticeEndGuildWar" + "\t"  + cjc._nGuildNum +"\n";
-		MainController._Controller.SendGuild (strMsg);		
+		MainController.Instance.SendGuild (strMsg);		
 	}
 
 	public void GUILD_SendNoticeAttendAttain(int _attendSeq)
 	{
 		string strMsg = "NoticeAttendAttain" + "\t"  + _attendSeq.ToString() +"\n";
-		MainController._Controller.SendGuild (strMsg);		
+		MainController.Instance.SendGuild (strMsg);		
 	}
 
 	public string GUILD_MakeLogin()
 	{
 		// Socket messages are fields separated by tabs and ended by a newline. A tab or newline
 		// inside a value would split the message.
-		string strMsg = "login" + "\t"+ࢌ +"\t"+ࢯ + "\t" + cjc._serverNum.ToString()+"\t"+cjc._guildpw +"\n";
+		string strMsg = "login" + "\t"+strAccountID +"\t"+strAuthToken + "\t" + cjc._serverNum.ToString()+"\t"+cjc._guildpw +"\n";
         return strMsg;
 	}
 
@@ -402,7 +438,7 @@ public partial class DataManager : MonoBehaviour
 
     public void ConnectChatServerAsync(ClientSocket._delegateConnected connect_callback)
     {
-		ClientSocketManager.ConnectAsync("TKChat", ciq, ࡓ, connect_callback, MainController._Controller.OnChatDisconnected, MainController._Controller.OnChatReceive);
+		ClientSocketManager.ConnectAsync("TKChat", ciq, m_chatServerPort, connect_callback, MainController.Instance.OnChatDisconnected, MainController.Instance.OnChatReceive);
     }
 
     public string CHAT_URL()
@@ -412,50 +448,50 @@ public partial class DataManager : MonoBehaviour
 
     public int CHAT_Port()
     {
-        return ࡓ;
+        return m_chatServerPort;
     }
 
     public string CHAT_MakeLogin()
     {
-		string strMsg = "login" + "\t" + ࢌ + "\t" + ࢯ + "\t" + m_chatRoom.ToString()+"\n";
+		string strMsg = "login" + "\t" + strAccountID + "\t" + strAuthToken + "\t" + m_chatRoom.ToString()+"\n";
         // The extended login with nickname, group and dominion is sent only when a nickname is
         // set. Otherwise the short four-field form is used.
         if( DominionLootingScene._World_Data._strNickName != null && DominionLootingScene._World_Data._strNickName.Length > 0)
         {
-			strMsg = "login" + "\t" + ࢌ + "\t" + ࢯ + "\t" + m_chatRoom.ToString() + "\t" + DominionLootingScene._World_Data._strNickName + "\t" + DominionLootingScene._World_Data._iTopGroup + "\t" + SelectDominionScene3D._iSelectedDominion +"\n"; 
+			strMsg = "login" + "\t" + strAccountID + "\t" + strAuthToken + "\t" + m_chatRoom.ToString() + "\t" + DominionLootingScene._World_Data._strNickName + "\t" + DominionLootingScene._World_Data._iTopGroup + "\t" + SelectDominionScene3D._iSelectedDominion +"\n"; 
         }
         return strMsg;
     }
 
 	public string CHAT_ChangeNick()
 	{
-		string strMsg = "changeNick" + "\t" + ࢌ + "\t" + ࢯ + "\t" + ࠕ._strNickName +"\n";
+		string strMsg = "changeNick" + "\t" + strAccountID + "\t" + strAuthToken + "\t" + g_UserData._strNickName +"\n";
 		return strMsg;
 	}
 
     public void CHAT_PING()
     {
 		string strMsg = "PING" + "\t" + DateTime.Now + "\n";
-		MainController._Controller.SendChat (strMsg);
+		MainController.Instance.SendChat (strMsg);
     }
 
     public void CHAT_SendChat(string _msg)
     {
 		string strMsg = "chat" + "\t" + _msg + "\n";
-		MainController._Controller.SendChat (strMsg);
+		MainController.Instance.SendChat (strMsg);
     }
 
 	public void CHAT_MoveRoom(int _room)
 	{
 		string strMsg = "move" + "\t" + _room.ToString() + "\n";
-		MainController._Controller.SendChat(strMsg);
+		MainController.Instance.SendChat(strMsg);
 	}
 
 	public void CHAT_AttackDominion(string _attackGuildNum, string _defenceGuildNum, int _dominionSeq)
     {
-		string strMsg = "ATTACK_DOMINION" + "\t" + _attackGuildNum + "\t" + _defenceGuildNum + "\t" + ࠕ._userNum + "\t" + ࠕ._strNickName + "\t" + _dominionSeq.ToString();
+		string strMsg = "ATTACK_DOMINION" + "\t" + _attackGuildNum + "\t" + _defenceGuildNum + "\t" + g_UserData._userNum + "\t" + g_UserData._strNickName + "\t" + _dominionSeq.ToString();
 		strMsg += "\n";
-		MainController._Controller.SendChat (strMsg);
+		MainController.Instance.SendChat (strMsg);
 		DebugLog (strMsg);        
     }
 
@@ -463,36 +499,36 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strMsg = "NOTICE_DOMINION_WAR" + "\t" + _attackGuildNum + "\t" + _dominionSeq;
 		strMsg += "\n";
-		MainController._Controller.SendChat (strMsg);
+		MainController.Instance.SendChat (strMsg);
 		DebugLog (strMsg);
 	}
 
     public void CHAT_SendSupport(string _dominionSeq)
     {
-		string strMsg = "SEND_SUPPORT" + "\t" + _dominionSeq + "\t" + ࠕ._userNum;
+		string strMsg = "SEND_SUPPORT" + "\t" + _dominionSeq + "\t" + g_UserData._userNum;
         strMsg += "\n";
-		MainController._Controller.SendChat (strMsg);
+		MainController.Instance.SendChat (strMsg);
         DebugLog(strMsg);
     }
 
     public void CHAT_GoDefence(string _dominionSeq)
     {
 		string strPreferMessage = "";
-		strPreferMessage = cjb.GetString ("PlayerDialogText");
+		strPreferMessage = DB_Preference.GetString ("PlayerDialogText");
 		// An empty stored dialog text falls back to the default player dialog.
 		if( string.IsNullOrEmpty(strPreferMessage) ) strPreferMessage = _strDefaultPlayerDialog;
 
-    	string strMsg = "GO_DEFENCE" + "\t" + _dominionSeq + "\t" + ࠕ._userNum + "\t" + ࠕ._strNickName + "\t"+strPreferMessage;
+    	string strMsg = "GO_DEFENCE" + "\t" + _dominionSeq + "\t" + g_UserData._userNum + "\t" + g_UserData._strNickName + "\t"+strPreferMessage;
         strMsg += "\n";
-		MainController._Controller.SendChat (strMsg);
+		MainController.Instance.SendChat (strMsg);
         DebugLog(strMsg);
     }
 
     public void CHAT_RefreshDominion(string _dominionSeq, bool _bRefreshed)
     {
-		string strMsg = "REFRESH_DOMINION" + "\t" + _dominionSeq + "\t" + ࠕ._userNum + "\t"+_bRefreshed.ToString();
+		string strMsg = "REFRESH_DOMINION" + "\t" + _dominionSeq + "\t" + g_UserData._userNum + "\t"+_bRefreshed.ToString();
         strMsg += "\n";
-		MainController._Controller.SendChat (strMsg);
+		MainController.Instance.SendChat (strMsg);
         DebugLog(strMsg);
     }
 
@@ -500,30 +536,30 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strMsg = "BROAD_CAST" + "\t" + _sendMsg;
 		strMsg += "\n";
-		MainController._Controller.SendChat (strMsg);
+		MainController.Instance.SendChat (strMsg);
 	}
 
 	public void CHAT_CheckFriendLogin(string _friendCode)
 	{
 		string strMsg = "isLogin"+"\t"+_friendCode+"\n";
-		MainController._Controller.SendChat( strMsg );
+		MainController.Instance.SendChat( strMsg );
 	}
 
 	public void CHAT_SendInviteFriendGeneralWar(string _toPlayerNum, string _fromPlayerNum, string _fromNickName, int _battleCode, int _stageLevel, string _fromCode, int _fromLevel)
 	{
 		string strMsg = "inviteFriendGeneral" + "\t" + _toPlayerNum + "\t" +_fromPlayerNum +"\t"+ _fromNickName +"\t" + _battleCode.ToString() +"\t" + _stageLevel.ToString() +"\t" + _fromCode +"\t" + _fromLevel.ToString()+"\n";
-		MainController._Controller.SendChat( strMsg );
+		MainController.Instance.SendChat( strMsg );
 	}
 
 	public void CHAT_SendRefuseFriendGeneral(string _fromPlayerNum)
 	{
 		string strMsg = "refuseFriendGeneral"+"\t"+_fromPlayerNum+"\n";
-		MainController._Controller.SendChat( strMsg ); 
+		MainController.Instance.SendChat( strMsg ); 
 	}
 	public void CHAT_SendImpossibleFriendGeneral(string _fromPlayerNum)
 	{
 		string strMsg = "impossibleFriendGeneral"+"\t"+_fromPlayerNum+"\n";
-		MainController._Controller.SendChat( strMsg ); 
+		MainController.Instance.SendChat( strMsg ); 
 	}
 
     public IEnumerator ConnectPVPServer(ConnectCallback _callback)
@@ -537,7 +573,7 @@ public partial class DataManager : MonoBehaviour
 
     public string PVP_URL()
     {
-        return ࠄ;
+        return m_PVPServerIP;
     }
 
     public int PVP_Port()
@@ -548,131 +584,131 @@ public partial class DataManager : MonoBehaviour
     public string PVP_MakeLogin()
     {
 		string strPreferMessage = "";
-		strPreferMessage = cjb.GetString ("PlayerDialogText");
+		strPreferMessage = DB_Preference.GetString ("PlayerDialogText");
 		if( string.IsNullOrEmpty(strPreferMessage) ) strPreferMessage = _strDefaultPlayerDialog;
 
-        string strMsg = "login" + "\t" + ࢌ + "\t" + ࢯ + "\t" + strPreferMessage +"\n";
+        string strMsg = "login" + "\t" + strAccountID + "\t" + strAuthToken + "\t" + strPreferMessage +"\n";
         return strMsg;        
     }
 
     public void PVP_MakeRoomDominion()
     {
         string strMsg = "makeRoomDominion" + "\n";
-		MainController._Controller.SendPVP (strMsg);
+		MainController.Instance.SendPVP (strMsg);
     }
 
 	public void PVP_EnterRoomDominion(string _GuildNum, Vector3 _pos, int _ix, int _iz, int _nodeID)
     {
 		string strMsg = "enterRoomDominion" + "\t" + _GuildNum + "\t" + _pos.x.ToString() + "\t" + _pos.y.ToString() + "\t" + _pos.z.ToString() + "\t" + _ix.ToString()  + "\t" + _iz.ToString()+ "\t" + _nodeID.ToString() + "\n";
         DebugLog("<color=white>PVP_EnterRoomDominion</color> : "+strMsg); 
-		MainController._Controller.SendPVP (strMsg);
+		MainController.Instance.SendPVP (strMsg);
     }
 
 	public void PVP_QuickMatch(int selectedRoom)
 	{
 		DebugLog("<color=white>PVP_QuickMatch : "+selectedRoom+" </color>"); 
 		string strMsg = "quickMatch" + "\t"+selectedRoom.ToString()+"\n";
-		MainController._Controller.SendPVP (strMsg);
+		MainController.Instance.SendPVP (strMsg);
 	}
 
 	public void PVP_StartPVPDominion(string _GuildNum)
 	{
 		string strMsg = string.Format("startPVPDominion\t{0}\n", _GuildNum);
         DebugLog("<color=white>PVP_StartPVPDominion</color> : " + strMsg);
-		MainController._Controller.SendPVP (strMsg);        
+		MainController.Instance.SendPVP (strMsg);        
 	}
 
 	public void PVP_SendPos(string _playerID, int stageLevel, float _x, float _y, float _z, float _dirX, float _dirY, float _dirZ)
     {
         // movePos\tplayerID\tstageLevel\tpos_x\tpos_y\tpos_z\tdirX\tdirY\tdirZ
 		string strMsg = string.Format("movePos\t{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}\n", _playerID, stageLevel, _x, _y, _z, _dirX, _dirY, _dirZ);
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
     }
 
 	public void PVP_SendPing()
 	{
 		string strMsg = "ping" + "\t" + DateTime.Now + "\n";
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
 	}
 
 	public void PVP_SendPing2()
 	{
 		string strMsg = "ping2" + "\t" + DateTime.Now + "\n";
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
 	}
 
 	public void PVP_SendPing3()
 	{
 		string strMsg = "ping3" + "\t" + DateTime.Now + "\n";
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
 	}
 
 	public void PVP_SendAttack(string playerID, int stageLevel, int _seq, float _x, float _y, float _z, float _dirX, float _dirY, float _dirZ)
     {
         // attack\tplayerID\tstageLevel\tseq\tpos_x\tpos_y\tpos_z\tdirX\tdirY\tdirZ
 		string strMsg = string.Format("attack\t{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}\t{8}\n", playerID, stageLevel, _seq, _x, _y, _z, _dirX, _dirY, _dirZ);
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
     }
 
 	public void PVP_SendDie(string _playerID)
 	{
         // die\tplayerID
 		string strMsg = string.Format("die\t{0}\n", _playerID);
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
 	}
 
 	public void PVP_SendDash(string _playerID, float _pos_x, float _pos_y, float _pos_z, float _dirX, float _dirY, float _dirZ, float _dashTime)
 	{
 		// dash\tplayerID\tpos_x\tpos_y\tpos_z\tdirX\tdirY\tdirZ\tdashTime
 		string strMsg = string.Format("dash\t{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}\n", _playerID, _pos_x, _pos_y, _pos_z, _dirX, _dirY, _dirZ, _dashTime);
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
 	}
 
 	public void PVP_SendInstantMove(string _playerID, float _pos_x, float _pos_y, float _pos_z, float _dirX, float _dirY, float _dirZ)
 	{
 		// instantMove\tplayerID\tpos_x\tpos_y\tpos_z\tdirX\tdirY\tdirZ
 		string strMsg = string.Format("instantMove\t{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\n", _playerID, _pos_x, _pos_y, _pos_z, _dirX, _dirY, _dirZ);
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
 	}
 
     public void PVP_SendStopDash(string _playerID, float _pos_x, float _pos_y, float _pos_z)
     {
 		// dashStop\tplayerID\tpos_x\tpos_y\tpos_z
 		string strMsg = string.Format("dashStop\t{0}\t{1}\t{2}\t{3}\n", _playerID, _pos_x, _pos_y, _pos_z);
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
     }
 
 	public void PVP_SendReadyMountVS(string _playerID)
 	{
 		// readyMountVS\tplayerID
 		string strMsg = string.Format("readyMountVS\t{0}\n", _playerID);
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
 	}
 
 	public void PVP_SendEndMountVS(string _playerID)
 	{
 		// endMountVS\tplayerID
 		string strMsg = string.Format("endMountVS\t{0}\n", _playerID);
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
 	}
 
 	public void PVP_SendStageLoadingOK(string _playerID)
 	{
 		string strMsg = string.Format("stageLoadingOK\t{0}\n", _playerID);
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
 	}
 
 	public void PVP_MakeRoomFriendGeneralWar(string _playerNum)
 	{
 		string strMsg = "makeRoomFriendGeneral" + "\t" +_playerNum + "\n";
-		MainController._Controller.SendPVP(strMsg);
+		MainController.Instance.SendPVP(strMsg);
 	}
 
 	public void PVP_EnterRoomFriendGeneralWar(string _playerNum, int _stageLevel)
 	{
 		string strMsg = "enterRoomFriendGeneral"+"\t"+_playerNum+"\t"+_stageLevel+"\n";
 		DebugLog("<color=white>PVP_EnterRoomFriendGeneralWar</color> : "+strMsg); 
-		MainController._Controller.SendPVP (strMsg);
+		MainController.Instance.SendPVP (strMsg);
 
 	}
 
@@ -683,12 +719,12 @@ public partial class DataManager : MonoBehaviour
 	/// </summary>
 	void SCV_ConverOldAccountToObscuredPref()
 	{
-		if(cjb.IsExistKey("id"))
+		if(DB_Preference.IsExistKey("id"))
 		{
-			string strID = cjb.GetString("id");
-			string strPW = cjb.GetString("pw");
-			string strToken = cjb.GetString("token");
-			string strType = cjb.GetString("type");
+			string strID = DB_Preference.GetString("id");
+			string strPW = DB_Preference.GetString("pw");
+			string strToken = DB_Preference.GetString("token");
+			string strType = DB_Preference.GetString("type");
 
 			ObscuredPrefs.SetString("id", strID);
 			ObscuredPrefs.SetString("pw", strPW);
@@ -696,10 +732,10 @@ public partial class DataManager : MonoBehaviour
 			ObscuredPrefs.SetString("type", strType);
 			ObscuredPrefs.Save();
 
-			cjb.RemoveKey("id");
-			cjb.RemoveKey("pw");
-			cjb.RemoveKey("token");
-			cjb.RemoveKey("type");
+			DB_Preference.RemoveKey("id");
+			DB_Preference.RemoveKey("pw");
+			DB_Preference.RemoveKey("token");
+			DB_Preference.RemoveKey("type");
 
 			DebugLog("[SCV_ConverOldAccountToObscuredPref] id:" + strID + ", tp:" + strType);
 		}
@@ -713,7 +749,7 @@ public partial class DataManager : MonoBehaviour
 	public bool SCV_ExistAccountData()
 	{
 		string strID = ObscuredPrefs.GetString("id");
-		DebugLog("[SCV_ExistAccountData] id:" + strID + ", tp:" + ࡺ);
+		DebugLog("[SCV_ExistAccountData] id:" + strID + ", tp:" + eUserType);
 
 		// A null or empty id counts as having no account.
 		if( strID != string.Empty &&
@@ -731,12 +767,12 @@ public partial class DataManager : MonoBehaviour
 	/// back as its number text. A non-numeric type throws before anything is moved.
 	/// </summary>
 	public void SCV_ConverOldAccountToPref() {
-		string strID = cjb.GetString ("id");
+		string strID = DB_Preference.GetString ("id");
 		if (!String.IsNullOrEmpty (strID)) {
-			string strPW = cjb.GetString ("pw");
-			string strToken = cjb.GetString ("token");
-			string aid = cjb.GetString ("aid");
-			string type = cjb.GetString ("type");
+			string strPW = DB_Preference.GetString ("pw");
+			string strToken = DB_Preference.GetString ("token");
+			string aid = DB_Preference.GetString ("aid");
+			string type = DB_Preference.GetString ("type");
 			int nType = 0;
 			if (!String.IsNullOrEmpty (type)) {
 				nType = int.Parse (type);
@@ -750,47 +786,47 @@ public partial class DataManager : MonoBehaviour
 				ObscuredPrefs.SetString ("aid", aid);
 				ObscuredPrefs.Save ();
 
-				cjb.RemoveKey ("id");
-				cjb.RemoveKey ("pw");
-				cjb.RemoveKey ("token");
-				cjb.RemoveKey ("type");
-				cjb.RemoveKey ("aid");
+				DB_Preference.RemoveKey ("id");
+				DB_Preference.RemoveKey ("pw");
+				DB_Preference.RemoveKey ("token");
+				DB_Preference.RemoveKey ("type");
+				DB_Preference.RemoveKey ("aid");
 
 				// Saves the preferences so that the removal of the old keys persists.
-				cjb.SaveUserPreference ();
+				DB_Preference.SaveUserPreference ();
 			}
 		}
 	}
 
 	public string SCV_GetAccountID()
 	{
-		ࢌ = ObscuredPrefs.GetString("id");
+		strAccountID = ObscuredPrefs.GetString("id");
 		civ = ObscuredPrefs.GetString("pw");
 		ciw = ObscuredPrefs.GetString("token");
 		string type = ObscuredPrefs.GetString("type");
 		// The type is left at its current value when nothing is stored. A stored non-numeric value
 		// throws.
 		if (!string.IsNullOrEmpty(type)) {
-			ࡺ = int.Parse(type);
+			eUserType = int.Parse(type);
 		}
-		DebugLog("[SCV_GetAccountID] id:" + ࢌ + ", tp:" + ࡺ);
+		DebugLog("[SCV_GetAccountID] id:" + strAccountID + ", tp:" + eUserType);
 		
-		return ࢌ;
+		return strAccountID;
 	}
 
 	public void SCV_SaveAccountID()
 	{
-		DebugLog("[SCV_SaveAccountID] id:" + ࢌ + ", tp:" + ࡺ);
+		DebugLog("[SCV_SaveAccountID] id:" + strAccountID + ", tp:" + eUserType);
 		
 		// On iOS a user type other than the expected one is only logged, and is saved regardless.
-		if( Application.platform == RuntimePlatform.IPhonePlayer && ࡺ != ࣄ ){
-			DebugLog("!!!!!!!!!!!!!!!!!!!!!! Wrong user type ="+ࡺ);
+		if( Application.platform == RuntimePlatform.IPhonePlayer && eUserType != (int)EServerType.SERVER_GAMECENTER ){
+			DebugLog("!!!!!!!!!!!!!!!!!!!!!! Wrong user type ="+eUserType);
 		}
 		
-		ObscuredPrefs.SetString("id", ࢌ);
+		ObscuredPrefs.SetString("id", strAccountID);
 		ObscuredPrefs.SetString("pw", civ);
 		ObscuredPrefs.SetString("token", ciw);
-		ObscuredPrefs.SetString("type", ࡺ.ToString());
+		ObscuredPrefs.SetString("type", eUserType.ToString());
 		ObscuredPrefs.SetString("aid", ciu);
 		ObscuredPrefs.Save();
 
@@ -808,11 +844,11 @@ public partial class DataManager : MonoBehaviour
 		File.Delete(strPath);
 
 		// delete account info
-		if( ࠕ.goodslist != null)  ࠕ.goodslist.Clear();
-		if( ࠕ._currencyList != null) ࠕ._currencyList.Clear();
-		ࠕ = null;
-		ࠐ = null;
-		ࠕ = new stAccount();
+		if( g_UserData.goodslist != null)  g_UserData.goodslist.Clear();
+		if( g_UserData._currencyList != null) g_UserData._currencyList.Clear();
+		g_UserData = null;
+		CheckSelectedChar = null;
+		g_UserData = new stAccount();
 		
 		ObscuredPrefs.DeleteKey("id");
 		ObscuredPrefs.DeleteKey("pw");
@@ -820,10 +856,10 @@ public partial class DataManager : MonoBehaviour
 		ObscuredPrefs.DeleteKey("type");
 		ObscuredPrefs.Save();
 
-		ࢌ = string.Empty;
+		strAccountID = string.Empty;
 		ciu = string.Empty;
 		civ = string.Empty;
-		ࢯ = string.Empty;
+		strAuthToken = string.Empty;
 		ciw = string.Empty;
 		
 	}
@@ -855,13 +891,13 @@ public partial class DataManager : MonoBehaviour
 		DebugLog("<color=white>SCV_TestCookie</color>");
 
 		Dictionary<string, string> strPost = new Dictionary<string, string>();
-		ࠒ = string.Format("os={0};userType={1}", _OSType.ToString(), _userType.ToString());		
+		strURLCookie = string.Format("os={0};userType={1}", _OSType.ToString(), _userType.ToString());		
 		// Replaces any earlier cookie header, because Dictionary.Add throws on a duplicate key.
-		if (cgh.ContainsKey("cookie")) cgh.Remove("cookie");
-		cgh.Add("cookie", ࠒ);
+		if (dicSendProtocolHeader.ContainsKey("cookie")) dicSendProtocolHeader.Remove("cookie");
+		dicSendProtocolHeader.Add("cookie", strURLCookie);
 		
 		strPost.Add("protocolNo", "TEST_COOKIE");
-		strPost.Add("text", ࠒ);
+		strPost.Add("text", strURLCookie);
 		RequestPOST(strServerURL, strPost, _callback);
 		
 	}
@@ -871,22 +907,22 @@ public partial class DataManager : MonoBehaviour
 		DebugLog("<color=white>SCV_ReqSignup</color>");
 
 		Dictionary<string, string> strPost = new Dictionary<string, string>();
-		ࠒ = string.Format("os={0};userType={1};marketNum={2}", ࢃ.ToString(), ࡺ.ToString(), ࠀ.ToString());		
-		if (cgh.ContainsKey("cookie")) cgh.Remove("cookie");
-		cgh.Add("cookie", ࠒ);
+		strURLCookie = string.Format("os={0};userType={1};marketNum={2}", eGameOS.ToString(), eUserType.ToString(), eGoodKind.ToString());		
+		if (dicSendProtocolHeader.ContainsKey("cookie")) dicSendProtocolHeader.Remove("cookie");
+		dicSendProtocolHeader.Add("cookie", strURLCookie);
 		
 		// The id and password are generated and stored in fields before the request is sent.
 		// SCV_SaveAccountID is what persists them.
-		ࢌ = SCV_GenRandomString("ID");
+		strAccountID = SCV_GenRandomString("ID");
 		civ = SCV_GenSecureRandomString("PW");
-		ࢥ = ࢌ+"@signup.example";
+		strAccountEmail = strAccountID+"@signup.example";
 		
 		strPost.Add("protocolNo", "SIGN_UP");
-		strPost.Add("id", ࢌ);
+		strPost.Add("id", strAccountID);
 		strPost.Add("pw", civ);
-		strPost.Add("userType", ࡺ.ToString());
-		strPost.Add("os", ࢃ.ToString());
-		strPost.Add("email", ࢥ);
+		strPost.Add("userType", eUserType.ToString());
+		strPost.Add("os", eGameOS.ToString());
+		strPost.Add("email", strAccountEmail);
 		strPost.Add("deviceID", ciy);
 		// Sends 1 when the device is reported as rooted, and 0 otherwise.
 		int rootChk = CheckRoot.IsRoot () ? 1 : 0;

@@ -11,6 +11,35 @@ using System;
 
 public partial class DataManager : MonoBehaviour 
 {
+    // Asset bundles opened from the bundle folder, each kept while the game runs, and the flags
+    // that say a bundle is in place. dicBundles holds the bundles opened by name.
+    public AssetBundle bundleTable;
+    public AssetBundle bundleSceneStage;
+    public AssetBundle bundleETCScene;
+    public AssetBundle bundleMob;
+    public AssetBundle bundleMobWeapon;
+    public AssetBundle bundleMobMount;
+    public AssetBundle bundleETCMob;
+    public AssetBundle bundleFX;
+    public AssetBundle bundleImage;
+    public AssetBundle bundleLoadingImage;
+    public AssetBundle bundleSound;
+    public AssetBundle bundleBGM;
+    public AssetBundle bundleTrigger;
+    public AssetBundle bundleCutscene;
+    public Dictionary<string, AssetBundle> dicBundles = new Dictionary<string, AssetBundle>();
+    public bool bLoadSceneStage;
+    public bool bLoadMob;
+    public bool bLoadFX;
+    public bool bLoadImages;
+    public bool bLoadSound;
+    public bool isLoadBGMBundle;
+    public bool isLoadTriggerBundle;
+    public bool isLoadCutsceneBundle;
+    // Set once the table bundle or the ETC scene bundle has been read again from storage.
+    public bool isDBReload;
+    public bool isETCSceneReload;
+
     public bool LoadSceneStageBundle(int sceneId)
     {
         DebugLog("LoadSceneStageBundle()");
@@ -75,7 +104,7 @@ public partial class DataManager : MonoBehaviour
     {
         string strBundlePath = GetBundlePath();
 
-        using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + strBundleName, DataManager.LatestAssetBundleVersion))
+        using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + strBundleName, PatchManager.PATCHBUNDLE_VERSION))
         {
             if (bundleData == null)
             {
@@ -161,7 +190,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{
@@ -232,7 +261,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{
@@ -559,7 +588,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{
@@ -682,7 +711,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{
@@ -851,7 +880,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{
@@ -978,7 +1007,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{
@@ -1050,7 +1079,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{
@@ -1157,7 +1186,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{
@@ -1239,7 +1268,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{
@@ -1353,7 +1382,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{
@@ -1425,7 +1454,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		string strBundlePath = GetBundlePath();
 		
-		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, LatestAssetBundleVersion))
+		using (WWW bundleData = WWW.LoadFromCacheOrDownload(GetDataPath() + strBundlePath + bundleName, PatchManager.PATCHBUNDLE_VERSION))
 		{
 			if (bundleData == null)
 			{

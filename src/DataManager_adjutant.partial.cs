@@ -176,9 +176,9 @@ public partial class DataManager : MonoBehaviour
 			stData.strNormAtkVariable = casting[71].Trim(new[] { ' ', '"' });
 			stData.strColor = casting[72].Trim(new[] { ' ', '"' });
 			stData.strUniqueID = casting[73].Trim(new[] { ' ', '"' });
-			stData.strCharName = casting[74].Trim(new[] { ' ', '"' });
+			stData.name = casting[74].Trim(new[] { ' ', '"' });
 			stData.strSet = casting[75].Trim(new[] { ' ', '"' });
-			stData.strIconName = casting[76].Trim(new[] { ' ', '"' });
+			stData.icon = casting[76].Trim(new[] { ' ', '"' });
 			stData.strClassDesc = casting[77].Trim(new[] { ' ', '"' });
 			stData.strTitle = casting[78].Trim(new[] { ' ', '"' });
 			stData.strGiftCoef = casting[79].Trim(new[] { ' ', '"' });
@@ -226,9 +226,9 @@ public partial class DataManager : MonoBehaviour
 		{
 			stCharacter stData = (stCharacter)Me.m_listCharacter[i];
 
-			for (int j = 0; j < stData.board.Length; j++)
+			for (int j = 0; j < stData.Adjutant.Length; j++)
 			{
-				if (stData.board[j] == strAdjutantKey)
+				if (stData.Adjutant[j] == strAdjutantKey)
 				{
 					return true;
 				}
@@ -250,9 +250,9 @@ public partial class DataManager : MonoBehaviour
 		{
 			stCharacter stData = (stCharacter)Me.m_listCharacter[i];
 
-			for (int j = 0; j < stData.board.Length; j++)
+			for (int j = 0; j < stData.Adjutant.Length; j++)
 			{
-				if (stData.board[j] == strAdjutantKey)
+				if (stData.Adjutant[j] == strAdjutantKey)
 				{
 					outCharData = stData;
 					outSlot = j;
@@ -272,9 +272,9 @@ public partial class DataManager : MonoBehaviour
 	{
 		foreach (stCharacter stData in Me.m_listCharacter)
 		{
-			for (int j = 0; j < stData.board.Length; j++)
+			for (int j = 0; j < stData.Adjutant.Length; j++)
 			{
-				if (adjutantKey == stData.board[j])
+				if (adjutantKey == stData.Adjutant[j])
 				{
 					return j;
 				}
@@ -311,11 +311,11 @@ public partial class DataManager : MonoBehaviour
 		{
 			stCharacter stData = (stCharacter)Me.m_listCharacter[i];
 
-			for (int j = 0; j < stData.board.Length; j++)
+			for (int j = 0; j < stData.Adjutant.Length; j++)
 			{
-				if (stData.board[j] == strAdjutantKey)
+				if (stData.Adjutant[j] == strAdjutantKey)
 				{
-					stData.board[j] = string.Empty;
+					stData.Adjutant[j] = string.Empty;
 					return true;
 				}
 			}
@@ -359,14 +359,14 @@ public partial class DataManager : MonoBehaviour
 	{
 		foreach (stAdjutant data in Me.m_listAdjutant)
 		{
-			if (data.id == strAdjutantID)
+			if (data.strID == strAdjutantID)
 			{
 				stData = data;
 				return true;
 			}
 		}
 
-		stData = new stAdjutant(); stData.id = string.Empty; stData.adjutantKey = string.Empty;
+		stData = new stAdjutant(); stData.strID = string.Empty; stData.strDefaultKey = string.Empty;
 		if (!string.IsNullOrEmpty(strAdjutantID) && strAdjutantID != "null")
 		{
 			DebugLog("<color=lime>Can't find Adjutant : " + strAdjutantID + "</color>");
@@ -390,7 +390,7 @@ public partial class DataManager : MonoBehaviour
 
 			stAdjutantData sTemp;
 			sTemp = pair.Value;
-			name = TEXT(sTemp.strCharName).Replace(" ", string.Empty);
+			name = TEXT(sTemp.name).Replace(" ", string.Empty);
 
 			if (name.Equals(strAdjutantName))
 			{
@@ -409,7 +409,7 @@ public partial class DataManager : MonoBehaviour
 		List<stAdjutantData> res = new List<stAdjutantData>();
 		foreach (stAdjutantData pair in m_mapAdjutant.Values)
 		{
-			if (AdjutantNameKey == pair.strCharName)
+			if (AdjutantNameKey == pair.name)
 			{
 				res.Add(pair);
 			}
@@ -429,7 +429,7 @@ public partial class DataManager : MonoBehaviour
 		}
 
 		stAdjutantData stAdjTable;
-		if (!GetAdjutantData(stAdj.adjutantKey, out stAdjTable))
+		if (!GetAdjutantData(stAdj.strDefaultKey, out stAdjTable))
 		{
 			return 0;
 		}
@@ -444,14 +444,14 @@ public partial class DataManager : MonoBehaviour
 	public static bool IsDeckBuffAdjutant(stAdjutant stAdj)
 	{
 		stAdjutantData adjutantData;
-		if (GetAdjutantData(stAdj.adjutantKey, out adjutantData))
+		if (GetAdjutantData(stAdj.strDefaultKey, out adjutantData))
 		{
 			foreach (stTeamBuff buffData in m_mapTeamBuff.Values)
 			{
 				for (int i = 0; i < buffData.memberNameKeys.Length; ++i)
 				{
 					string buffName = buffData.memberNameKeys[i];
-					if (buffName == adjutantData.strCharName)
+					if (buffName == adjutantData.name)
 					{
 						// 버프 멤버로 쓰이는 이름인 경우 
 						return true;
@@ -475,9 +475,9 @@ public partial class DataManager : MonoBehaviour
 		for (int i = 0; i < stAdjutant.Length; ++i)
 		{
 			stAdjutantData temp;
-			if (GetAdjutantData(stAdjutant[i].adjutantKey, out temp))
+			if (GetAdjutantData(stAdjutant[i].strDefaultKey, out temp))
 			{
-				listAdjutantName_01.Add(temp.strCharName);
+				listAdjutantName_01.Add(temp.name);
 			}
 		}
 
@@ -533,13 +533,13 @@ public partial class DataManager : MonoBehaviour
 	{
 		foreach (stAdjutant data in Me.m_listAdjutant)
 		{
-			for (int i = 0; i < data.equiped.Length; ++i)
+			for (int i = 0; i < data.EquipItem.Length; ++i)
 			{
-				if (data.equiped[i] == null)
+				if (data.EquipItem[i] == null)
 				{
 					continue;
 				}
-				if (data.equiped[i].iid == strAdjutantEquipID)
+				if (data.EquipItem[i].iid == strAdjutantEquipID)
 				{
 					return true;
 				}
@@ -559,13 +559,13 @@ public partial class DataManager : MonoBehaviour
 		{
 			stAdjutant stData = (stAdjutant)Me.m_listAdjutant[i];
 
-			if (stData.id == strAdjutantID)
+			if (stData.strID == strAdjutantID)
 			{
-				for (int j = 0; j < stData.equiped.Length; ++j)
+				for (int j = 0; j < stData.EquipItem.Length; ++j)
 				{
-					if (stData.equiped[j] != null)
+					if (stData.EquipItem[j] != null)
 					{
-						RemoveAdjutantEquipItem(stData.equiped[j].iid);
+						RemoveAdjutantEquipItem(stData.EquipItem[j].iid);
 					}
 				}
 
@@ -588,7 +588,7 @@ public partial class DataManager : MonoBehaviour
 		{
 			stAdjutant data = (stAdjutant)Me.m_listAdjutant[i];
 
-			if (data.id == strAdjutantID)
+			if (data.strID == strAdjutantID)
 			{
 				if (data.IsWound())
 				{
@@ -639,9 +639,9 @@ public partial class DataManager : MonoBehaviour
 		{
 			stAdjutant temp = (stAdjutant)Me.m_listAdjutant[i];
 
-			if (temp.id == strAdjutantID)
+			if (temp.strID == strAdjutantID)
 			{
-				return ((stAdjutant)Me.m_listAdjutant[i]).EquipAdjutantItem(stData, temp.id);
+				return ((stAdjutant)Me.m_listAdjutant[i]).EquipAdjutantItem(stData, temp.strID);
 			}
 		}
 
@@ -658,16 +658,16 @@ public partial class DataManager : MonoBehaviour
 		{
 			stAdjutant temp = (stAdjutant)Me.m_listAdjutant[i];
 
-			if (temp.equiped == null)
+			if (temp.EquipItem == null)
 			{
 				continue;
 			}
 
-			if (temp.id == strAdjutantID)
+			if (temp.strID == strAdjutantID)
 			{
 				for (int j = 0; j < 2; j++)
 				{
-					stAdjutantEquipItem stItem = temp.equiped[j];
+					stAdjutantEquipItem stItem = temp.EquipItem[j];
 					if (stItem != null && stItem.iid == stData.iid)
 					{
 						// The item's back-reference is cleared as well as the slot, so the item no
@@ -726,21 +726,21 @@ public partial class DataManager : MonoBehaviour
 			{
 				stAdjutant stAdj = (stAdjutant)Me.m_listAdjutant[i];
 
-				if (stAdj.equiped == null)
+				if (stAdj.EquipItem == null)
 				{
 					continue;
 				}
 
-				for (int j = 0; j < stAdj.equiped.Length; j++)
+				for (int j = 0; j < stAdj.EquipItem.Length; j++)
 				{
-					if (stAdj.equiped[j] == null)
+					if (stAdj.EquipItem[j] == null)
 					{
 						continue;
 					}
 
-					if(stAdj.equiped[j].iid.Equals(stItem.iid) == true)
+					if(stAdj.EquipItem[j].iid.Equals(stItem.iid) == true)
 					{
-						stAdj.equiped[j] = stItem;
+						stAdj.EquipItem[j] = stItem;
 					}
 				}
 			}
@@ -772,12 +772,12 @@ public partial class DataManager : MonoBehaviour
 
 		stAdjutantData stTable;
 
-		if (GetAdjutantData(stAdj.adjutantKey, out stTable) == false)
+		if (GetAdjutantData(stAdj.strDefaultKey, out stTable) == false)
 		{
 			return stData;
 		}
 
-		stData.strMobKey = stAdj.adjutantKey;
+		stData.code = stAdj.strDefaultKey;
 		stData.strConstantResourceID = stTable.strGrade;
 		stData.nCalledType = stTable.nLv;
 		stData.fScale = (float)stTable.fScale;
@@ -787,9 +787,9 @@ public partial class DataManager : MonoBehaviour
 		stData.nPatternRange = (int)stAdj.adjutant_atk_type;
 		stData.nAniType = (int)stAdj.adjutant_attr;
 		// HP, attack and defence come from the instance's getters, not from the table row.
-		stData.nHP = stAdj.GetAdjutantHP();
-		stData.nOffence = stAdj.GetAdjutantATT();
-		stData.nDefence = stAdj.GetAdjutantDEF();
+		stData.MaxHP = stAdj.GetAdjutantHP();
+		stData.attack = stAdj.GetAdjutantATT();
+		stData.defense = stAdj.GetAdjutantDEF();
 		stData.nAssoLV = (float)stTable.fAtkSpeed;
 		stData.nCriticalRate = (float)stTable.fSkillSucRate;
 		stData.nDevoteGaugeMaximum = (float)stTable.fResiPhys;
@@ -803,8 +803,8 @@ public partial class DataManager : MonoBehaviour
 		stData.strResistancePhysical = stTable.strNormAtkVariable;
 		stData.nHitEffectID = stTable.strColor;
 		stData.nBGImgID = stTable.strUniqueID;
-		stData.strName = stTable.strCharName;
-		stData.strIconName = stTable.strIconName;
+		stData.nameCode = stTable.name;
+		stData.iconName = stTable.icon;
 		stData.strColor = stTable.strClassDesc;
 		stData.strFaction = stTable.strFaction;
 
@@ -880,22 +880,22 @@ public partial class DataManager
 
 			stFaceAlpha stData = new stFaceAlpha();
 
-			stData.faceName = casting[0].Trim(new char[] { ' ', '"' });
-			stData.faceImgID = casting[1].Trim(new char[] { ' ', '"' });
-			stData.faceMatID = casting[2].Trim(new char[] { ' ', '"' });
-			stData.materialQueue = int.Parse(casting[3]);
-			stData.textureQueent = int.Parse(casting[4]);
-			stData.textureAlphaQueue = int.Parse(casting[5]);
-			stData.timeAniNor = float.Parse(casting[6]);
-			stData.timeAniAtk = float.Parse(casting[7]);
+			stData.m_strID = casting[0].Trim(new char[] { ' ', '"' });
+			stData.m_strFaceImage = casting[1].Trim(new char[] { ' ', '"' });
+			stData.m_strAlphaImage = casting[2].Trim(new char[] { ' ', '"' });
+			stData.m_nAlphaIndex = int.Parse(casting[3]);
+			stData.m_nWidth = int.Parse(casting[4]);
+			stData.m_nHeight = int.Parse(casting[5]);
+			stData.m_UVRect_Y = float.Parse(casting[6]);
+			stData.m_UVRect_Height = float.Parse(casting[7]);
 
-			if( false == m_mapFaceAlpha.ContainsKey(stData.faceName))
+			if( false == m_mapFaceAlpha.ContainsKey(stData.m_strID))
 			{
-				m_mapFaceAlpha.Add(stData.faceName, stData);
+				m_mapFaceAlpha.Add(stData.m_strID, stData);
 			}
 			else
 			{
-				DebugLogError("[ReadFaceAlphaTable] Same Key = " + stData.faceName);
+				DebugLogError("[ReadFaceAlphaTable] Same Key = " + stData.m_strID);
 			}
 		}
 
@@ -978,7 +978,7 @@ public partial class DataManager
 
 			stShopData stData = new stShopData();
 
-			stData.nIndex = int.Parse(casting[0]);
+			stData.nID = int.Parse(casting[0]);
 			stData.strIndexitemName_Label = casting[2].Trim(new char[] { ' ', '"' });
 			stData.strTitle = casting[3].Trim(new char[] { ' ', '"' });
 			stData.strProductSubcategoryName_Label = casting[4].Trim(new char[] { ' ', '"' });
@@ -987,19 +987,19 @@ public partial class DataManager
 			stData.nPriceSalient2 = int.Parse(casting[7]);
 			stData.nCoin = int.Parse(casting[8]);
 			stData.nPoint = int.Parse(casting[9]);
-			stData.strProductName_Label = casting[10].Trim(new char[] { ' ', '"' });
+			stData.strNameKey = casting[10].Trim(new char[] { ' ', '"' });
 			stData.nItemTag = double.Parse(casting[11]);
 			stData.nSubcategoryOrder = int.Parse(casting[12]);
 			stData.nCategoryOrder = int.Parse(casting[13]);
 			stData.nIndexOrder = int.Parse(casting[14]);
 
-			stData.strItemType = new string[10];
+			stData.ItemCode = new string[10];
 			stData.strItemID = new string[10];
 			stData.nProductNum = new int[10];
 			stData.nMaterialNum = new int[10];
 			stData.nMaterialItemType = new int[10];
 
-			if (stData.nIndex == 800)
+			if (stData.nID == 800)
 			{
 				Debug.Log("");
 			}
@@ -1008,7 +1008,7 @@ public partial class DataManager
 			// columns 15 to 18 and slot 9 uses 51 to 54, so the fixed fields resume at 55.
 			for (int i = 0; i < 10; ++i)
 			{
-				stData.strItemType[i] = casting[15 + i * 4].Trim(new char[] { ' ', '"' });
+				stData.ItemCode[i] = casting[15 + i * 4].Trim(new char[] { ' ', '"' });
 				stData.strItemID[i] = casting[15 + i * 4 + 1].Trim(new char[] { ' ', '"' });
 				stData.nProductNum[i] = int.Parse(casting[15 + i * 4 + 2]);
 				stData.nMaterialNum[i] = int.Parse(casting[15 + i * 4 + 3]);
@@ -1029,8 +1029,8 @@ public partial class DataManager
 
 			if (strSaleEndTime == "0")
 			{ // 판매기간이 없는 경우 상시 판매중 효과
-				stData.SaleStartTime = DateTime.MinValue;
-				stData.SaleEndTime = DateTime.MaxValue;
+				stData.openStart = DateTime.MinValue;
+				stData.openEnd = DateTime.MaxValue;
 			}
 			else
 			{
@@ -1042,8 +1042,8 @@ public partial class DataManager
 				DateTime sEndTime;
 				DateTime.TryParseExact(strSaleEndTime, "yyyy-MM-dd_HH:mm:ss", provider, DateTimeStyles.None, out sEndTime);
 
-				stData.SaleStartTime = sStartTime;
-				stData.SaleEndTime = sEndTime;
+				stData.openStart = sStartTime;
+				stData.openEnd = sEndTime;
 			}
 
 			if (casting.Length < 63)
@@ -1051,7 +1051,7 @@ public partial class DataManager
 			else
 				stData.nButtonNumber = int.Parse(casting[62]);
 			
-			m_mapShopList.Add(stData.nIndex, stData);
+			m_mapShopList.Add(stData.nID, stData);
 		}
 
 		stringReader.Close();

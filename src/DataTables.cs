@@ -489,7 +489,7 @@ public struct stAdjutant
         for (int i = 0; i < DataManager.adjutantExtension.adjutantEquipItem.Count; i++)
         {
             stAdjutantEquipItem equipItem = (stAdjutantEquipItem)DataManager.adjutantExtension.adjutantEquipItem[i];
-            if (equipItem.uid == uid)
+            if (equipItem._id == uid)
             {
                 return EquipAdjutantItem(equipItem, AdjutantId);
             }
@@ -502,10 +502,10 @@ public struct stAdjutant
     {
         stAdjutantItem sData;
 
-        if (DataManager.GetAdjutantItem(equipItem.strKey, out sData))
+        if (DataManager.GetAdjutantItem(equipItem.id, out sData))
         {
             // Any kind other than "ARMOR" goes to the weapon slot.
-            if (sData.kind == "ARMOR")
+            if (sData.type == "ARMOR")
             {
                 this.EquipArmor(equipItem);
                 // ownerUid is set on the local copy of the item after it is stored in the array;
@@ -528,13 +528,13 @@ public struct stAdjutant
     public void EquipWeapon(stAdjutantEquipItem item)
     {
         EquipItem[0] = item;
-        strEquipItemUID[0] = item.uid;
+        strEquipItemUID[0] = item._id;
     }
 
     public void EquipArmor(stAdjutantEquipItem item)
     {
         EquipItem[1] = item;
-        strEquipItemUID[1] = item.uid;
+        strEquipItemUID[1] = item._id;
     }
 }
 
@@ -642,6 +642,40 @@ public struct stStage
     public string[] strRewardAdjutant;
     public int[] nClearBonus;
     public int[] nClearBonusProbability;
+    public int nUseRice;
+
+    // Stage table columns (ReadStageTable)
+    public string strTestID;
+    public int nEpisode;
+    public string strStageNum;
+    public int nStageType;
+    public int nStageEnemyMapID;
+    public int nRewardType;
+    public float fRewardValue;
+    public float fMoneyAmount;
+    public float fExpAmount;
+    public float fMoneyAmount_2;
+    public float fExpAmount_2;
+    public int nRewardExpType;
+    public int nRewardMaterialGrade1;
+    public int nRewardMaterialGrade2;
+    public int nRewardMaterialGrade3;
+    public int nRewardMaterialGrade4;
+    public int nRewardMaterialGrade5;
+    public string[] arrReward_Material;
+    public int[] Reward_Amount;
+    public string nRewardRubyAmount;
+    public string nSceneID;
+    public string nNeedGrade;
+    public int nStageBuff;
+    public int nCounterStageID;
+    public string nPopUp;
+    public string sHelpText;
+    public int[] nRewardConditionGoldItemID;
+    public int[] nRewardConditionGoldItemAmount;
+    public string[] sConditionCheckKind;
+    public int[] nConditionCheckAmount;
+    public int[] nConditionCheckParam;
 
     public void DebugString()
     {

@@ -16,6 +16,17 @@ public struct stFaceAlpha
 	/// </summary>
 	public float m_UVRect_Y;				//UVRect Y		(0.0f ~ 1.0f)기준으로 Y값이 상단이라 Top을 기준으로 표시한다
 	public float m_UVRect_Height;			//UVRect Height	(0.0f ~ 1.0f)
+	// Read by the face widgets; no column of the face table sets these.
+	public float OffsetX;
+	public UIBasicSprite.Flip eFlip;
+
+	/// <summary>
+	/// The face's band of the source image: full width, from m_UVRect_Y down m_UVRect_Height.
+	/// </summary>
+	public Rect UVReact
+	{
+		get { return new Rect(0f, m_UVRect_Y, 1f, m_UVRect_Height); }
+	}
 
 	public void DebugString()
 	{
@@ -72,6 +83,71 @@ public struct stShopData
 
 	public DateTime openStart;
 	public DateTime openEnd;
+	// Set by DataManager's shop table parser, or read with no parser found (those noted in the report).
+	public string priceType;
+	public int nPackageFlag;
+	public int nPackageIndex;
+	public int nSaleType;
+	public int nBuffKey;
+	public int nEffectIndex;
+	public int nBonus;
+	public string nObsanorKind;
+	public string[] strItemID;
+	public int nSaleState;
+	public string device;
+	public int iITEMNumber;
+	public int m_GiantJewelDoubleStepShopItemCode;
+	public string[] m_bonus;
+	public int nBuffIndex;
+	public int[] nMaterialItemType;
+	public int[] nProductNum;
+	public int[] nMaterialNum;
+	public int nButtonNumber;
+	public string nCountText;
+	public string[] ceshCostMoney;
+	public int shGemGetReceive;
+	public string acCaption;
+	public int group;
+	public int m_ruby;
+	public int purchaseCheck;
+	public int nEventFreeBonus;
+	public int nItemKindCount;
+	public int nItemType;
+	public int nOrderState;
+	public string strSaleStartTime;
+	public string strSaleEndTime;
+	public string strButtonState;
+	public string strIndexitemName_Label;
+	public string strTitle;
+	public string strProductSubcategoryName_Label;
+	public string strProductCategoryName_Label;
+	public int nPriceSalient1;
+	public int nPriceSalient2;
+	public int nCoin;
+	public int nPoint;
+	public double nItemTag;
+	public int nSubcategoryOrder;
+	public int nCategoryOrder;
+	public int nIndexOrder;
+	public int _ShopItemType;
+	public int OriginalRESOURCE_Amount;
+	public int nForeignKey;
+	public string Code;
+	public int packageItemNum;
+	public int nFirstPurchaseBonus;
+	public int[] lFirstAmount;
+	public string tradeType;
+	public int[] uiRewardCount;
+	public int nBuyNumber;
+	public int iBuyPackageid;
+	public int[] iITEMBonus;
+	public string m_originalPriceText;
+	public int m_discountRate;
+	public int m_jewel;
+	public int m_Multiple;
+	public int[] m_additionalAmount;
+	public string szType;
+	public string szLimitCountKind;
 
 	public void DebugString()
 	{
@@ -97,6 +173,21 @@ public class stItem
 	public int[] arrGemID = new int[MAX_GEM];
 	public int nHP;
 	public int naddPromotionCount;
+	// Read by the game; set by no parser found.
+	public int[] iOpenCardTypeHP;
+	public int overlap;
+	public int Level;
+	public int itemKind;
+	public int itemIdx;
+	public short equipped;
+	public int idx;
+	public string strItemName;
+	public int _code;
+	public int _level;
+	public int ArrowID;
+	public string strKey;
+	public string MailIndex;
+	public int _boostLevel;
 
 	public const int MAX_EFFECT = 8;
 	public const int MAX_GEM = 6;
@@ -402,6 +493,33 @@ public class stCharacter
 	public CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat fAttackRange;
 	public ObscuredInt nSkillPoint;
 	public Dictionary<string, int> dicClearStage = new Dictionary<string, int>();
+	// Read by the game; key is set from the reply's "key" in FriendScene, the rest from no parser found.
+	public long key;
+	public string strPCClassType;
+	public string strMeshKey;
+	public int m_nSelectWorldKey;
+	public string _uid;
+	public int m_nOpenedLandmarkCount;
+	public int m_nCurCharUsedLandmarkCount;
+	public string iBasicNo;
+	public string uid;
+	public int btCriticalRatio;
+	public int btCriticalDmg;
+	public int btNormalHitSpeed;
+	public int btSkillHitSpeed;
+	public int effect;
+	public bool bIsLock;
+	public int btEquipItemSlopCount;
+	public int clearType;
+	public int[] aUsingItem;
+	public int m_nSelectChapterKey;
+	public int _auth;
+	public int _levelup;
+	public string base_no;
+	public int index;
+	public string characterindex;
+	public int nBestWorld;
+	public int nBestLevel;
 
 	public const int MAX_SELECTED_ADJUTANT = 2;
 	public const int MAX_CHARACTER_SKILL = 8;
@@ -794,10 +912,10 @@ public class stCharacter
 			return 0;
 		
 		stAdjutantData adjutantdata;
-		if (!DataManager.GetAdjutantData(charAdjutant.nGroupID, out adjutantdata))
+		if (!DataManager.GetAdjutantData(charAdjutant.strDefaultKey, out adjutantdata))
 			return 0;
 		
-		return (int)adjutantdata.cost;
+		return (int)adjutantdata.nCost;
 	}
 
 	public int GetCurAdjutantCost()
@@ -810,10 +928,10 @@ public class stCharacter
 				continue;
 			
 			stAdjutantData adjutantdata;
-			if (!DataManager.GetAdjutantData(charAdjutant.nGroupID, out adjutantdata))
+			if (!DataManager.GetAdjutantData(charAdjutant.strDefaultKey, out adjutantdata))
 				continue;
 			
-			nCost += (int)adjutantdata.cost;
+			nCost += (int)adjutantdata.nCost;
 		}
 		
 		return nCost;

@@ -125,30 +125,30 @@ public class DialogScene : UIController {
 		string 	strCurBGMName = "BGM/" + strBGMFileName;
 		// The track restarts only if nothing is playing or a different file is playing, so the
 		// same track carries on unbroken.
-		if( !MainController.m_MainController.IsPlayingBGM() || MainController.m_MainController.GetBGMFileName() != strCurBGMName) {
+		if( !MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != strCurBGMName) {
 			if( GamePlayScene.nGamePlayType != 6) {
-				MainController.m_MainController.PlayBGMInResource( strBGMFileName, true, 0.5f);
+				MainController.soundMgr.PlayBGMInResource( strBGMFileName, true, 0.5f);
 			}
 			else {
-				MainController.m_MainController.PlayBGMInResource( strBGMFileName, true, 1f);
+				MainController.soundMgr.PlayBGMInResource( strBGMFileName, true, 1f);
 			}
 		}
 	}
 	void OnStartScenario() {
-		stStage stStageInfo =  DataManager.GetStageInfo( MainController.m_nCurGamePlayStageID);
+		stStage stStageInfo =  DataManager.GetStageInfo( MainController.m_nLoadingStageID);
 
 		// Stages with no key stage ID show nothing and start no transition here.
-		if( stStageInfo.nKeyStageID <= 0) {
+		if( stStageInfo.nIndex <= 0) {
 			return;		// 던전
 		}
 			
 		// Cleared stages, and every stage in chapter 1, skip the dialog.
-		if( DataManager.IsClearEpisodeStage( DataManager.m_nCurrentChapter, DataManager.m_nCurrentEpisode, stStageInfo.nKeyStageID) || DataManager.m_nCurrentChapter == 1) {
+		if( DataManager.IsClearEpisodeStage( DataManager.m_nCurrentChapter, DataManager.m_nCurrentEpisode, stStageInfo.nIndex) || DataManager.m_nCurrentChapter == 1) {
 			GotoNextScene( E_SCENE.eSCENE_GAME_PLAY, m_nNextArgument);
 			return;
 		}
 
-		Vector3 stagePos = new Vector3( stStageInfo.fStageCamX, stStageInfo.fStageCamY, stStageInfo.fStageCamZ);
+		Vector3 stagePos = new Vector3( stStageInfo.fStartX, stStageInfo.fStartY, stStageInfo.fStartZ);
 		mainCamera.transform.position = new Vector3( stagePos.x + cameraOffsetX, stagePos.y + cameraOffsetY, stagePos.z + cameraOffsetZ);
 		Vector3 pos = mainCamera.transform.position;
 		Vector3 middlePos = pos;
@@ -157,14 +157,14 @@ public class DialogScene : UIController {
 		middlePos.y = middlePos.y - 1f;
 		mainCamera.transform.rotation = Quaternion.LookRotation( stagePos - middlePos);
 
-		NGUI.captionLabel.text = DataManager.TEXT( stStageInfo.strStageTextID);
+		NGUI.captionLabel.text = DataManager.TEXT( stStageInfo.strStageNameKey);
 
 
 
 
 		// The dialog key is the stage text ID, a dash, and the third GUID of the selected raid
 		// entry.
-		string 	strDialogID = stStageInfo.strStageTextID + "-" + DataManager.m_SelectedMobRaidEntry.m_strThirdGUID;
+		string 	strDialogID = stStageInfo.strStageNameKey + "-" + DataManager.m_SelectedMobRaidEntry.m_strThirdGUID;
 		// A missing dialog is not fatal: the game goes straight to gameplay.
 		if( !DataManager.GetDialog( strDialogID, out m_stDialog)) {
 			DataManager.DebugLog( "<color=lime>Can't find Dialog : " + strDialogID + "</color>");
@@ -373,22 +373,22 @@ public class DialogScene : UIController {
 
 		// The copy keeps the shared material unchanged. Each call makes a new material per face.
 		Material uiMaterial = new Material( NGUI.face1texture.material);
-		uiMaterial.SetTexture( "_MainTex", MainController.m_ResourceManager.LoadFaceImages( left.MainTexPath));
-		uiMaterial.SetTexture( "_AlphaMaskTex1", MainController.m_ResourceManager.LoadFaceImages( left.MaskTexPath));
-		uiMaterial.SetFloat( "_AlphaIndex", left.AlphaIndex);
+		uiMaterial.SetTexture( "_MainTex", MainController.dataMgr.LoadFaceImages( left.m_strFaceImage));
+		uiMaterial.SetTexture( "_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages( left.m_strAlphaImage));
+		uiMaterial.SetFloat( "_AlphaIndex", left.m_nAlphaIndex);
 
 		NGUI.face1texture.material 	= uiMaterial;
 		NGUI.face1texture.offsetX		= left.OffsetX;
-		NGUI.face1texture.offsetY		= left.OffsetY;
+		NGUI.face1texture.offsetY		= left.m_UVRect_Y;
 
 		Material uiMaterial2 = new Material( NGUI.face2texture.material);
-		uiMaterial2.SetTexture( "_MainTex", MainController.m_ResourceManager.LoadFaceImages( right.MainTexPath));
-		uiMaterial2.SetTexture( "_AlphaMaskTex1", MainController.m_ResourceManager.LoadFaceImages( right.MaskTexPath));
-		uiMaterial2.SetFloat( "_AlphaIndex", right.AlphaIndex);
+		uiMaterial2.SetTexture( "_MainTex", MainController.dataMgr.LoadFaceImages( right.m_strFaceImage));
+		uiMaterial2.SetTexture( "_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages( right.m_strAlphaImage));
+		uiMaterial2.SetFloat( "_AlphaIndex", right.m_nAlphaIndex);
 
 		NGUI.face2texture.material 	= uiMaterial2;
 		NGUI.face2texture.offsetX		= right.OffsetX;
-		NGUI.face2texture.offsetY		= right.OffsetY;
+		NGUI.face2texture.offsetY		= right.m_UVRect_Y;
 
 	}
 

@@ -102,10 +102,10 @@ public class DominionInvasion : DominionPlay
 		_tmpst.pos.z = DataManager.mapInfos[2].enemyPosZ;
 		_tmpst.pos.y = gameScene.GetHeight( _tmpst.pos );
 		
-		string fileName = "Mob/Enemy/" + this.mobDatas[ vsSlot ].prefabName;
+		string fileName = "Mob/Enemy/" + this.mobDatas[ vsSlot ].strMeshName;
 		// Loading is asynchronous: enemies[vsSlot] stays null until LoadGenMobCallback runs.
 		// UpdatePVPStartDialog waits for it and its animator before starting.
-		MainController.instance.LoadMob( fileName, mobDatas[ vsSlot ], _tmpst, -1, vsSlot, LoadGenMobCallback );
+		MainController.dataMgr.LoadMob( fileName, mobDatas[ vsSlot ], _tmpst, -1, vsSlot, LoadGenMobCallback );
 	}
 	
 	public void LoadGenMobCallback( GameObject obj, stMobData data, stMobPosition mobPos, int nCategory, int nIndex )
@@ -186,7 +186,7 @@ public class DominionInvasion : DominionPlay
 		
 		// A nonzero startDialogTime arms UpdatePVPStartDialog on the following frames. Each
 		// Update* step uses 0 as its idle value.
-		startDialogTime = MainController.gameTime;
+		startDialogTime = MainController.curTime;
 		
 		gameScene.HideControlUI();
 		gameScene.ui.SceneDialog.gameObject.SetActive( false );
@@ -203,7 +203,7 @@ public class DominionInvasion : DominionPlay
 		}
 		
 		// Each dialog line stays for 5 seconds before the next step.
-		if( MainController.gameTime < dialog1Time + 5.0f )
+		if( MainController.curTime < dialog1Time + 5.0f )
 		{
 			return;
 		}
@@ -211,10 +211,10 @@ public class DominionInvasion : DominionPlay
 		SetDialogCam( enemies[ vsSlot ], 1 );
 		
 		stMobData mobData = enemies[ vsSlot ].GetMobData();
-		gameScene.SetPVPDialog( 1, DataManager.TEXT( mobData.nameText ), mobData.strKey, DataManager.TEXT( invasionEvent.dialogText ) );			
+		gameScene.SetPVPDialog( 1, DataManager.TEXT( mobData.nameCode ), mobData.code, DataManager.TEXT( invasionEvent.dialogText ) );			
 		dialog1Time = 0.0f;
 		
-		dialog2Time = MainController.gameTime;
+		dialog2Time = MainController.curTime;
 	}
 
 	public override void UpdatePVPDialog2()
@@ -224,7 +224,7 @@ public class DominionInvasion : DominionPlay
 			return;
 		}
 		
-		if( MainController.gameTime < dialog2Time + 5.0f )
+		if( MainController.curTime < dialog2Time + 5.0f )
 		{
 			return;
 		}
@@ -315,7 +315,7 @@ public class DominionInvasion : DominionPlay
 	//말 대결.		
 	protected override void OnMountVSResult()
 	{
-		mountVSTime = MainController.gameTime;
+		mountVSTime = MainController.curTime;
 		
 		myResPos = this.mountMine.transform.position;
 		otherResPos = this.mountOther.transform.position;
@@ -348,7 +348,7 @@ public class DominionInvasion : DominionPlay
 			return;
 		}
 		
-		float term = MainController.gameTime - mountVSTime;
+		float term = MainController.curTime - mountVSTime;
 		// The skill fires 1.8 seconds after the charge starts. mountVSTime is cleared so the
 		// strike plays only once per charge.
 		if( term > 1.8f )
@@ -360,12 +360,12 @@ public class DominionInvasion : DominionPlay
 			isMountAttack = true;			
 			
 			gameScene.myPlayer.anim[ 0 ].speed = 1.0f;
-			gameScene.myPlayer.anim[ 0 ].Play( Attacker.ANI_SKILL4 );  //Skill4
+			gameScene.myPlayer.anim[ 0 ].Play( Attacker.STATE_NAME_SKILL4 );  //Skill4
 			
 			enemies[ vsSlot ].anim[ 0 ].speed = 1.0f;			
-			enemies[ vsSlot ].anim[ 0 ].Play( Attacker.ANI_SKILL4 );  //Skill4
+			enemies[ vsSlot ].anim[ 0 ].Play( Attacker.STATE_NAME_SKILL4 );  //Skill4
 			
-			vsSlowTime = MainController.gameTime;
+			vsSlowTime = MainController.curTime;
 			mountVSTime = 0.0f;					
 		}
 	}
@@ -376,7 +376,7 @@ public class DominionInvasion : DominionPlay
 		// Reads the enemy's skill at index 5. A skillID of 0 or less means the mob has no joust
 		// skill, so no HP is taken and 100 is returned.
 		stSkillData skillData = other.skillDatas[ 5 ];
-		if( skillData.skillID <= 0 )
+		if( skillData.nID <= 0 )
 		{
 			return 100;
 		}
@@ -496,7 +496,7 @@ public class DominionInvasion : DominionPlay
 		
 		// Setting this time arms UpdateMountRelease, which waits mountReleaseDelay seconds from
 		// now.
-		mountReleaseTime = MainController.gameTime;
+		mountReleaseTime = MainController.curTime;
 	}
 	
 	protected override void UpdateMountRelease()
@@ -506,7 +506,7 @@ public class DominionInvasion : DominionPlay
 			return;
 		}
 		
-		if( MainController.gameTime < mountReleaseTime + mountReleaseDelay )
+		if( MainController.curTime < mountReleaseTime + mountReleaseDelay )
 		{
 			return;
 		}
@@ -618,7 +618,7 @@ public class DominionInvasion : DominionPlay
 		
 		if( null != enemies[ vsSlot ] )
 		{
-			float fTime = MainController.gameTime + 0.2f;
+			float fTime = MainController.curTime + 0.2f;
 			// Repeat over 2 seconds times pi/2 sweeps the sine from 0 to 1 and back. The rim power
 			// blends between 0.5 and 3.0. The per-index time offsets keep the enemies out of
 			// phase.
@@ -637,7 +637,7 @@ public class DominionInvasion : DominionPlay
 			{
 				if( null != adjutants[ vsSlot, i ] )
 				{
-					float fTime = MainController.gameTime;
+					float fTime = MainController.curTime;
 					float value = Mathf.Repeat( fTime, 2.0f ) * Mathf.PI * 0.5f;			
 					float sinMoveRim = Mathf.Sin( value );
 					
@@ -655,7 +655,7 @@ public class DominionInvasion : DominionPlay
 				continue;
 			}
 			
-			float fTime = MainController.gameTime + 0.2f * i + 0.1f;
+			float fTime = MainController.curTime + 0.2f * i + 0.1f;
 			float value = Mathf.Repeat( fTime, 2.0f ) * Mathf.PI * 0.5f;			
 			float sinMoveRim = Mathf.Sin( value );
 				
@@ -748,7 +748,7 @@ public class DominionInvasion : DominionPlay
 		}
 		
 		// Starts a 3 second wait before UpdateMyNextSlot switches to the next character.
-		myNextSlotTime = MainController.gameTime;
+		myNextSlotTime = MainController.curTime;
 	}
 	
 	protected override void UpdateMyNextSlot()
@@ -758,7 +758,7 @@ public class DominionInvasion : DominionPlay
 			return;
 		}
 		
-		if( MainController.gameTime < myNextSlotTime + 3.0f )
+		if( MainController.curTime < myNextSlotTime + 3.0f )
 		{
 			return;
 		}
@@ -865,7 +865,7 @@ public class DominionInvasion : DominionPlay
 			return;
 		}
 		
-		if( MainController.gameTime < otherNextSlotTime + 3.0f )
+		if( MainController.curTime < otherNextSlotTime + 3.0f )
 		{
 			return;
 		}
@@ -955,12 +955,12 @@ public class DominionInvasion : DominionPlay
 				continue;
 			}
 			
-			if( enemies[ i ].GetAniState() == Attacker.ANI_DIE )
+			if( enemies[ i ].GetAniState() == Attacker.STATE_NAME_DEATH )
 			{
 				continue;
 			}
 
-			if( enemies[ i ].GetAniState() == Attacker.ANI_KNOCKDOWN )
+			if( enemies[ i ].GetAniState() == Attacker.STATE_NAME_KNOCKDOWN )
 			{
 				continue;
 			}
@@ -1109,7 +1109,7 @@ public class DominionInvasion : DominionPlay
 		{
 			// Re-arms the start dialog so the next joust repeats the mount, dialog and charge
 			// sequence.
-			startDialogTime = MainController.gameTime;
+			startDialogTime = MainController.curTime;
 		}
 	}
 }

@@ -92,7 +92,7 @@ public class DominionListItem : MonoBehaviour
 		m_Dominion = p_cDominion;
 
 		stDominionLandData stLandData;
-		if (DataManager.GetDominionLandData(m_Dominion.dominionIndex, out stLandData) == true)
+		if (DataManager.GetDominionLandData(m_Dominion.nLandIndex, out stLandData) == true)
 		{
 			m_StateName = stLandData.stateName;
 
@@ -104,11 +104,11 @@ public class DominionListItem : MonoBehaviour
 
 		// Every entry of adUniqId counts as a slot; an entry is filled unless it is null, empty or
 		// the literal text "null".
-		int nMaxAdjutantCount = m_Dominion.adUniqId.Length;
+		int nMaxAdjutantCount = m_Dominion.strAdjutantUID.Length;
 		int nCurAdjutantCount = 0;
-		for (int i = 0; i < m_Dominion.adUniqId.Length; i++)
+		for (int i = 0; i < m_Dominion.strAdjutantUID.Length; i++)
 		{
-			if (string.IsNullOrEmpty(m_Dominion.adUniqId[i]) == false && m_Dominion.adUniqId[i] != "null")
+			if (string.IsNullOrEmpty(m_Dominion.strAdjutantUID[i]) == false && m_Dominion.strAdjutantUID[i] != "null")
 				nCurAdjutantCount++;
 		}
 
@@ -124,7 +124,7 @@ public class DominionListItem : MonoBehaviour
 			NGUITools.SetActive(newEventButton.gameObject, false);
 
 		// Territories of this kind always have all slots open, so the list flag is always true.
-		UpdateAdjutantState(m_Dominion.adUniqId, true);
+		UpdateAdjutantState(m_Dominion.strAdjutantUID, true);
 		UpdateViewStateUI(p_ListPopup.eCurViewState);
 	}
 
@@ -137,7 +137,7 @@ public class DominionListItem : MonoBehaviour
 		m_DominionLand = p_cDominionLand;
 
 		stDominionLandData stLandData;
-		if (DataManager.GetDominionLandData(m_DominionLand.stateIndex, out stLandData) == true)
+		if (DataManager.GetDominionLandData(m_DominionLand.nLandIndex, out stLandData) == true)
 		{
 			m_StateName = stLandData.stateName;
 
@@ -151,14 +151,14 @@ public class DominionListItem : MonoBehaviour
 		// Only build state 2 opens every slot; any other state exposes a single slot, e.g. five
 		// entries with state 1 read as "x/1".
 		if (m_DominionLand.buildState == 2)
-			nMaxAdjutantCount = m_DominionLand.adjutants.Length;
+			nMaxAdjutantCount = m_DominionLand.strAdjutantUID.Length;
 		else
 			nMaxAdjutantCount = 1;
 
 		int nCurAdjutantCount = 0;
-		for (int i = 0; i < m_DominionLand.adjutants.Length; i++)
+		for (int i = 0; i < m_DominionLand.strAdjutantUID.Length; i++)
 		{
-			if (string.IsNullOrEmpty(m_DominionLand.adjutants[i]) == false && m_DominionLand.adjutants[i] != "null")
+			if (string.IsNullOrEmpty(m_DominionLand.strAdjutantUID[i]) == false && m_DominionLand.strAdjutantUID[i] != "null")
 				nCurAdjutantCount++;
 		}
 
@@ -180,7 +180,7 @@ public class DominionListItem : MonoBehaviour
 
 		// Passing false limits the row to the first slot and disables clicks on the other four
 		// labels.
-		UpdateAdjutantState(m_DominionLand.adjutants, (m_DominionLand.buildState == 2));
+		UpdateAdjutantState(m_DominionLand.strAdjutantUID, (m_DominionLand.buildState == 2));
 		UpdateViewStateUI(p_ListPopup.eCurViewState);
 	}
 
@@ -211,7 +211,7 @@ public class DominionListItem : MonoBehaviour
 			stAdjutantData stAdjutantDataInfo;
 			if (string.IsNullOrEmpty(p_uidAdjutants[i]) == false && !p_uidAdjutants[i].Equals("null") &&
 				DataManager.GetAdjutant(p_uidAdjutants[i], out stAdjutantInfo) == true &&
-				DataManager.GetAdjutantData(stAdjutantInfo.adjutantIndex, out stAdjutantDataInfo) == true)
+				DataManager.GetAdjutantData(stAdjutantInfo.strDefaultKey, out stAdjutantDataInfo) == true)
 			{
 				// Usage type picks the text template. Type 6 also depends on rarity; a rarity
 				// other than RT_A or RT_S keeps the "none" text.
@@ -219,50 +219,50 @@ public class DominionListItem : MonoBehaviour
 				{
 					case 1:
 					{
-						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_D1"), DataManager.TEXT(stAdjutantDataInfo.adjutantName));
+						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_D1"), DataManager.TEXT(stAdjutantDataInfo.name));
 					}
 					break;
 
 					case 2:
 					{
-						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_D2"), DataManager.TEXT(stAdjutantDataInfo.adjutantName));
+						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_D2"), DataManager.TEXT(stAdjutantDataInfo.name));
 					}
 					break;
 
 					case 3:
 					{
-						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_C3"), DataManager.TEXT(stAdjutantDataInfo.adjutantName));
+						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_C3"), DataManager.TEXT(stAdjutantDataInfo.name));
 					}
 					break;
 
 					case 4:
 					{
-						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_C4"), DataManager.TEXT(stAdjutantDataInfo.adjutantName));
+						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_C4"), DataManager.TEXT(stAdjutantDataInfo.name));
 					}
 					break;
 
 					case 5:
 					{
-						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_B"), DataManager.TEXT(stAdjutantDataInfo.adjutantName));
+						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_B"), DataManager.TEXT(stAdjutantDataInfo.name));
 					}
 					break;
 
 					case 6:
 					{
-						if (stAdjutantDataInfo.rarity == DataManager.GetStringDefine("RT_A"))
+						if (stAdjutantDataInfo.grade == DataManager.GetStringDefine("RT_A"))
 						{
-							strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_A"), DataManager.TEXT(stAdjutantDataInfo.adjutantName));
+							strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_A"), DataManager.TEXT(stAdjutantDataInfo.name));
 						}
-						else if (stAdjutantDataInfo.rarity == DataManager.GetStringDefine("RT_S"))
+						else if (stAdjutantDataInfo.grade == DataManager.GetStringDefine("RT_S"))
 						{
-							strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_S"), DataManager.TEXT(stAdjutantDataInfo.adjutantName));
+							strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_S"), DataManager.TEXT(stAdjutantDataInfo.name));
 						}
 					}
 					break;
 
 					case 7:
 					{
-						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_7"), DataManager.TEXT(stAdjutantDataInfo.adjutantName));
+						strAdjutantName = string.Format(DataManager.TEXT("DominionList_Adjutant_RT_7"), DataManager.TEXT(stAdjutantDataInfo.name));
 					}
 					break;
 				}
@@ -464,18 +464,18 @@ public class DominionListItem : MonoBehaviour
 	{
 		// Land record wins when both are set; a row filled by the region overload has neither and
 		// the click does nothing.
-		if (string.IsNullOrEmpty(m_DominionLand.uniqId) == false)
+		if (string.IsNullOrEmpty(m_DominionLand._id) == false)
 		{
 			// The territory used as the current invasion source cannot take adjutants, so a notice
 			// is shown instead of the picker.
-			if (InvasionManager.Instance.dominionLandSource == m_DominionLand.stateIndex)
+			if (InvasionManager.Instance.dominionLandSource == m_DominionLand.nLandIndex)
 				NGUIMessageBox.CreateMessageBox(DataManager.TEXT("Notice_title"), DataManager.TEXT("DominionLandList_NoAdjutantPlace"), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 			else
 				m_DominionListPopup.ShowSelectAdjutantPopup(m_DominionLand, p_nState, p_eSortType);
 		}
-		else if (string.IsNullOrEmpty(m_Dominion.uniqId) == false)
+		else if (string.IsNullOrEmpty(m_Dominion._id) == false)
 		{
-			if (InvasionManager.Instance.dominionLandSource == m_Dominion.dominionIndex)
+			if (InvasionManager.Instance.dominionLandSource == m_Dominion.nLandIndex)
 				NGUIMessageBox.CreateMessageBox(DataManager.TEXT("Notice_title"), DataManager.TEXT("DominionLandList_NoAdjutantPlace"), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 			else
 				m_DominionListPopup.ShowSelectAdjutantPopup(m_Dominion, p_nState, p_eSortType);

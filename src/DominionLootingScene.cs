@@ -93,7 +93,7 @@ public class DominionLootingScene : UIController {
 		NGUIWaitScreen.Begin(true);
 		// Returning from another scene re-fetches ranking, since it may have changed during the
 		// raid.
-		MainController.Instance.SCV_ReqDominionConquerRankInfo(new DataManager.HttpCallback(SetDominionAdjutantCallback));
+		MainController.dataMgr.SCV_ReqDominionConquerRankInfo(new DataManager.HttpCallback(SetDominionAdjutantCallback));
 	}
 
 	/// <summary>
@@ -129,7 +129,7 @@ public class DominionLootingScene : UIController {
 	void Start() 
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReqDominionConquerRankInfo(new DataManager.HttpCallback(SetDominionAdjutantCallback));
+		MainController.dataMgr.SCV_ReqDominionConquerRankInfo(new DataManager.HttpCallback(SetDominionAdjutantCallback));
 	}
 		
 	//--------------------------------------------------------------
@@ -146,9 +146,9 @@ public class DominionLootingScene : UIController {
 		}
 		else if (rwwwData.isDone == true)
 		{
-			DataManager.DebugLog("SetDominionAdjutantCallback : " + rwwwData.data);
+			DataManager.DebugLog("SetDominionAdjutantCallback : " + rwwwData.text);
 
-			SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(rwwwData.data);
+			SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(rwwwData.text);
 			int resultValue = int.Parse( node["result"]);
 			DataManager.DebugLog("nValue : " + resultValue);
 			
@@ -229,7 +229,7 @@ public class DominionLootingScene : UIController {
 	public void OnClickMatch(GameObject go)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_MatchDominionListByLand(SelectDominionScene3D.dominionLandSelectedID, new DataManager.HttpCallback(MatchDominionListCallback));
+		MainController.dataMgr.SCV_MatchDominionListByLand(SelectDominionScene3D.dominionLandSelectedID, new DataManager.HttpCallback(MatchDominionListCallback));
 	}
 	
 	//--------------------------------------------------------------
@@ -246,9 +246,9 @@ public class DominionLootingScene : UIController {
 		}
 		else if (rwwwData.isDone == true)
 		{
-			DataManager.DebugLog("MatchDominionListCallback : " + rwwwData.data);
+			DataManager.DebugLog("MatchDominionListCallback : " + rwwwData.text);
 			
-			SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(rwwwData.data);
+			SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(rwwwData.text);
 			int resultValue = int.Parse( node["result"]);
 			DataManager.DebugLog("nValue : " + resultValue);
 			
@@ -331,7 +331,7 @@ public class DominionLootingScene : UIController {
 		sTarget = target;
 		
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_AttackDominionInfo(target.uidDominion, SelectDominionScene3D.dominionLandSelectedID, new DataManager.HttpCallback(AttackDominionInfoCallback));
+		MainController.dataMgr.SCV_AttackDominionInfo(target.uidDominion, SelectDominionScene3D.dominionLandSelectedID, new DataManager.HttpCallback(AttackDominionInfoCallback));
 	}
 
 	//--------------------------------------------------------------
@@ -346,9 +346,9 @@ public class DominionLootingScene : UIController {
 		}
 		else if (rwwwData.isDone == true)
 		{
-			DataManager.DebugLog("SelectDominionInfoCallback : " + rwwwData.data);
+			DataManager.DebugLog("SelectDominionInfoCallback : " + rwwwData.text);
 
-			SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(rwwwData.data);
+			SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(rwwwData.text);
 			int resultValue = int.Parse( node["result"]);
 			DataManager.DebugLog("nValue : " + resultValue);
 
@@ -398,7 +398,7 @@ public class DominionLootingScene : UIController {
 					}
 				}
 
-				MainController.Instance.SCV_StartAttackDominion(DataManager.DominionTarget.uniqId, DataManager.SelectedBasicCharacter.uiBasicCharIndex, new DataManager.HttpCallback(StartAttackDominionCallback));
+				MainController.dataMgr.SCV_StartAttackDominion(DataManager.DominionTarget.uniqId, DataManager.SelectedBasicCharacter.uiBasicCharIndex, new DataManager.HttpCallback(StartAttackDominionCallback));
 			}
 			else 
 			{
@@ -419,9 +419,9 @@ public class DominionLootingScene : UIController {
 		}
 		else if (rwwwData.isDone == true)
 		{
-			DataManager.DebugLog("StartAttackDominionCallback : " + rwwwData.data);
+			DataManager.DebugLog("StartAttackDominionCallback : " + rwwwData.text);
 			
-			SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(rwwwData.data);
+			SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(rwwwData.text);
 			int resultValue = int.Parse( node["result"]);
 			DataManager.DebugLog("nValue : " + resultValue);
 			
@@ -471,6 +471,6 @@ public class DominionLootingScene : UIController {
 	/// </summary>
 	public void OnRefreshDominionList() {
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_MatchDominionListByLand(SelectDominionScene3D.dominionLandSelectedID, new DataManager.HttpCallback(MatchDominionListCallback));
+		MainController.dataMgr.SCV_MatchDominionListByLand(SelectDominionScene3D.dominionLandSelectedID, new DataManager.HttpCallback(MatchDominionListCallback));
 	}
 }

@@ -262,10 +262,10 @@ public class DominionMainScene : UIController
 		base.InitLocalize();
 		LoadBG();
 		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
-		dominion = DataManager.ࠕ.ࡺ;
-		if (!DataManager.GetDominionData(dominion.ࠓ, out dominionData))
+		dominion = DataManager.g_UserData.ࡺ;
+		if (!DataManager.GetDominionData(dominion.nDominionIndex, out dominionData))
 		{
-			DataManager.DebugLogWarning("stDominionData not founds = " + dominion.ࠓ);
+			DataManager.DebugLogWarning("stDominionData not founds = " + dominion.nDominionIndex);
 		}
 		NGUITools.SetActive(nguiWidget.nextDominionButton.gameObject, false);
 		NGUITools.SetActive(nguiWidget.prevDominionButton.gameObject, false);
@@ -278,7 +278,7 @@ public class DominionMainScene : UIController
 		TouchEventHandler.onDraggingHandler += OnDragging;
 		if (Singleton<TutorialUIManager>.Instance != null)
 		{
-			Singleton<TutorialUIManager>.Instance.ࡂ = this;
+			Singleton<TutorialUIManager>.Instance.dominionMainScene = this;
 		}
 		if (CharacterStatsObserver.iow != null)
 		{
@@ -293,7 +293,7 @@ public class DominionMainScene : UIController
 		TouchEventHandler.onDraggingHandler -= OnDragging;
 		if (Singleton<TutorialUIManager>.Instance != null)
 		{
-			Singleton<TutorialUIManager>.Instance.ࡂ = null;
+			Singleton<TutorialUIManager>.Instance.dominionMainScene = null;
 		}
 		if (CharacterStatsObserver.iow != null)
 		{
@@ -309,12 +309,12 @@ public class DominionMainScene : UIController
 	private void Start()
 	{
 		string text = "BGM/Dominion";
-		if (!MainController.ࡊ.IsPlayingBGM() || !(MainController.ࡊ.GetBGMFileName() == text))
+		if (!MainController.soundMgr.IsPlayingBGM() || !(MainController.soundMgr.GetBGMFileName() == text))
 		{
-			MainController.ࡊ.PlayBGMInResource(PROFILER_TAG, true, 1f);
+			MainController.soundMgr.PlayBGMInResource(PROFILER_TAG, true, 1f);
 		}
 		IgaworksUnityPluginAOS.Adbrix.retention("StartDominionMainScene");
-		MainController.ࡳ.RefreshUserMoney();
+		MainController.dataMgr.RefreshUserMoney();
 		if (CharacterStatsObserver.iow != null)
 		{
 			CharacterStatsObserver.iow.EnableCheckChracterState(true);
@@ -323,7 +323,7 @@ public class DominionMainScene : UIController
 
 	private void LoadBG()
 	{
-		loadingUI = (LoadingUI)UnityEngine.Object.Instantiate(MainController.ࢳ.uiScenePrefab[8], new Vector3(0f, 0f, 0f), Quaternion.identity);
+		loadingUI = (LoadingUI)UnityEngine.Object.Instantiate(MainController.Instance.uiScenePrefab[8], new Vector3(0f, 0f, 0f), Quaternion.identity);
 		loadingUI.LoadLevelAsync("Assets/Editor/Resources/BG/Dominion/Dominion", OnLoadBGComplete);
 	}
 
@@ -420,8 +420,8 @@ public class DominionMainScene : UIController
 		}
 		// The next collect is shown 30 seconds after the server check time, so the tax request is
 		// not sent before the server is ready.
-		DateTime dateTime = dominion.ࡇ.ToLocalTime().AddSeconds(30.0);
-		TimeSpan timeSpan = dateTime.Subtract(DataManager.ipe);
+		DateTime dateTime = dominion.TaxCheckTime.ToLocalTime().AddSeconds(30.0);
+		TimeSpan timeSpan = dateTime.Subtract(DataManager.dtNow);
 		// Mathf.Abs lets an overdue countdown still show as a positive clock. Hours wrap at 24
 		// because TimeSpan.Hours drops the days.
 		timeNextCollectLabel.text = DataManager.TEXT("Next Collect") + " " + string.Format("{0:00}:{1:00}:{2:00}", Mathf.Abs(timeSpan.Hours), Mathf.Abs(timeSpan.Minutes), Mathf.Abs(timeSpan.Seconds));
@@ -433,8 +433,8 @@ public class DominionMainScene : UIController
 		}
 		if (protectedTexture != null)
 		{
-			DateTime dateTime2 = dominion.ࢮ.ToLocalTime();
-			if (dateTime2 < DataManager.ipe)
+			DateTime dateTime2 = dominion.ProtectTime.ToLocalTime();
+			if (dateTime2 < DataManager.dtNow)
 			{
 				NGUITools.SetActive(protectedTexture.gameObject, false);
 				return;
@@ -442,7 +442,7 @@ public class DominionMainScene : UIController
 			NGUITools.SetActive(protectedTexture.gameObject, true);
 			// Protection time is counted as now minus end, which is negative, so the Abs below is
 			// needed to show the remaining time.
-			timeSpan = DataManager.ipe.Subtract(dateTime2);
+			timeSpan = DataManager.dtNow.Subtract(dateTime2);
 			timeProtectedLabel.text = string.Format("{0:00}:{1:00}:{2:00}", Mathf.Abs(timeSpan.Hours), Mathf.Abs(timeSpan.Minutes), Mathf.Abs(timeSpan.Seconds));
 		}
 	}
@@ -475,7 +475,7 @@ public class DominionMainScene : UIController
 		// The camera-bounds collider is turned off so it does not catch tap raycasts.
 		mainComponent.cameraCollider.gameObject.SetActive(false);
 		InitButton();
-		SetDominionInfo(DataManager.ࠕ.ࡺ);
+		SetDominionInfo(DataManager.g_UserData.ࡺ);
 		for (int i = 0; i < appointArrowTexture.Length; i++)
 		{
 			appointArrowTexture[i].gameObject.SetActive(false);
@@ -559,16 +559,16 @@ public class DominionMainScene : UIController
 			NGUIMessageBox.CloseCurrentMessageBox();
 			return true;
 		}
-		if (NGUITopContainer.gzv != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			ShopScene shopScene = NGUITopContainer.gzv.ࡶ;
-			if (shopScene != null && NGUITopContainer.gzv.IsShopSceneEnable())
+			ShopScene shopScene = NGUITopContainer.ms_cInstance.ࡶ;
+			if (shopScene != null && NGUITopContainer.ms_cInstance.IsShopSceneEnable())
 			{
-				NGUITopContainer.gzv.OnCloseShopScene();
+				NGUITopContainer.ms_cInstance.OnCloseShopScene();
 				return true;
 			}
 		}
-		if (MainController.ࢉ != null && MainController.ࢉ.gameObject.activeSelf)
+		if (MainController.m_cNGUIChat != null && MainController.m_cNGUIChat.gameObject.activeSelf)
 		{
 			MainController.HideChatBox();
 			return true;
@@ -674,7 +674,7 @@ public class DominionMainScene : UIController
 		}
 		Vector3 vector = mainComponent.dominionCamera.transform.position;
 		Quaternion rotation = mainComponent.dominionCamera.transform.rotation;
-		Vector3 vector2 = rotation * (Vector3)dragInfo.hyz;
+		Vector3 vector2 = rotation * (Vector3)dragInfo.delta;
 		vector.x -= vector2.x * 0.1f;
 		if (vector.x < minCamPosX)
 		{
@@ -690,13 +690,13 @@ public class DominionMainScene : UIController
 	public void OnPressedUICollider()
 	{
 		isPressedUICollider = true;
-		OnMouse1Down(UICamera.atm);
+		OnMouse1Down(UICamera.lastEventPosition);
 	}
 
 	public void OnReleaseUICollider()
 	{
 		isPressedUICollider = false;
-		OnMouse1Up(UICamera.atm);
+		OnMouse1Up(UICamera.lastEventPosition);
 	}
 
 	/// <summary>
@@ -795,7 +795,7 @@ public class DominionMainScene : UIController
 		DominionMainComponent.EOffice eOffice = (DominionMainComponent.EOffice)officeIndex;
 		List<int> entranceLevels = DataManager.GetETC<int>(PROFILER_TAG, "StructureEntranceLevel");
 		int requiredLevel = entranceLevels[officeIndex];
-		if (DataManager.ࠕ.ࣂ < requiredLevel)
+		if (DataManager.g_UserData.ࣂ < requiredLevel)
 		{
 			return;
 		}
@@ -894,7 +894,7 @@ public class DominionMainScene : UIController
 		else if (eOffice == DominionMainComponent.EOffice.FORGE)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.ࡳ.SCV_GetItemFromForge(GetItemFromForgeCallback);
+			MainController.dataMgr.SCV_GetItemFromForge(GetItemFromForgeCallback);
 		}
 		else if (eOffice == DominionMainComponent.EOffice.COMMERCE)
 		{
@@ -924,9 +924,9 @@ public class DominionMainScene : UIController
 		}
 		// Each quest in state 0 goes to the matching NPC that has the fewest quests, so several
 		// NPCs with the same name share them. Ties go to the first one found.
-		for (int i = 0; i < dominion.bsa.Count; i++)
+		for (int i = 0; i < dominion.QuestList.Count; i++)
 		{
-			stQuest quest = (stQuest)dominion.bsa[i];
+			stQuest quest = (stQuest)dominion.QuestList[i];
 			// Quests with any other state get no NPC.
 			if (quest.bqw != 0)
 			{
@@ -973,7 +973,7 @@ public class DominionMainScene : UIController
 					EventDelegate eventDelegate = new EventDelegate(this, "OnClickQuestNPC");
 					// The NPC object is bound as the delegate's first argument, so the click
 					// handler gets the object that was tapped.
-					eventDelegate.ࢣ[0].ihw = nGUIQuestComponent3.gameObject;
+					eventDelegate.parameters[0].obj = nGUIQuestComponent3.gameObject;
 					nGUIQuestComponent3.SetQuest(quest, dominionQuestExclamPrefab, eventDelegate, nguiWidget.questPlace.gameObject);
 				}
 				nGUIQuestComponent3 = null;
@@ -1068,7 +1068,7 @@ public class DominionMainScene : UIController
 				EnableAdjutantAppointLabel(i, false);
 			}
 		}
-		string[] adjutantIds = dominion.brx;
+		string[] adjutantIds = dominion.strAdjutantUID;
 		if (adjutantIds == null)
 		{
 			return true;
@@ -1117,7 +1117,7 @@ public class DominionMainScene : UIController
 		if (Singleton<TutorialUIManager>.Instance.IsTutorial(4, 4) || Singleton<TutorialUIManager>.Instance.IsTutorial(4, 5))
 		{
 			stDominionLandData landData;
-			if (DataManager.GetDominionLandData(dominion.brk, out landData))
+			if (DataManager.GetDominionLandData(dominion.nLandIndex, out landData))
 			{
 				dominionNameLabel.text = DataManager.TEXT(landData.bpg);
 			}
@@ -1136,24 +1136,24 @@ public class DominionMainScene : UIController
 		{
 			NGUITools.SetActive(tutorialDisappearWidget[j].gameObject, true);
 		}
-		if (!DataManager.GetDominionData(dominion.ࠓ, out dominionData))
+		if (!DataManager.GetDominionData(dominion.nDominionIndex, out dominionData))
 		{
-			DataManager.DebugLog("[NGUIDominionMain] Dominion data not found. index = " + dominion.ࠓ);
+			DataManager.DebugLog("[NGUIDominionMain] Dominion data not found. index = " + dominion.nDominionIndex);
 			return;
 		}
 		stDominionLandData landData2;
-		if (DataManager.GetDominionLandData(dominion.brk, out landData2))
+		if (DataManager.GetDominionLandData(dominion.nLandIndex, out landData2))
 		{
 			dominionNameLabel.text = DataManager.TEXT(landData2.bpg);
 		}
-		int savedTax = dominion.ࢻ;
+		int savedTax = dominion.nTaxSum;
 		if (savedTax < 0)
 		{
 			savedTax = 0;
 		}
-		savedTaxLabel.text = DataManager.TEXT("Saved Tax") + " : " + string.Format("{0:n0}", savedTax) + "/" + string.Format("{0:n0}", dominion.ࡥ);
+		savedTaxLabel.text = DataManager.TEXT("Saved Tax") + " : " + string.Format("{0:n0}", savedTax) + "/" + string.Format("{0:n0}", dominion.nMaxTax);
 		collectTexLabel.text = DataManager.TEXT("Collect Tax") + " : " + string.Format("{0:n0}", GetCollectTax(dominion, dominionData));
-		lootedGoldLabel.text = DataManager.TEXT("Looted Gold") + " : " + string.Format("{0:n0}", dominion.brr);
+		lootedGoldLabel.text = DataManager.TEXT("Looted Gold") + " : " + string.Format("{0:n0}", dominion.nLostTaxSum);
 		nationalPower.text = DataManager.TEXT("National Power") + " : " + (int)(DataManager.GetDominionAbilityRate() * 100f) + "%";
 		// Tutorial 10 steps 1, 10 and 13 show only office names and do not start the load chain.
 		if (Singleton<TutorialUIManager>.Instance.IsTutorial(10, 1) || Singleton<TutorialUIManager>.Instance.IsTutorial(10, 10) || Singleton<TutorialUIManager>.Instance.IsTutorial(10, 13))
@@ -1181,7 +1181,7 @@ public class DominionMainScene : UIController
 			// The selection panel opens once on its own when there is no governor and the player
 			// owns any adjutant. autoOpenAdjutant keeps later refreshes from reopening it.
 			bool hasGovernor = RefreshAdjutantSlot();
-			if (!hasGovernor && autoOpenAdjutant && DataManager.ࠕ.ࢣ.Count > 0)
+			if (!hasGovernor && autoOpenAdjutant && DataManager.g_UserData.ࢣ.Count > 0)
 			{
 				OnClickAdjutant(adjutantSlotPlace[0].gameObject);
 				autoOpenAdjutant = false;
@@ -1191,7 +1191,7 @@ public class DominionMainScene : UIController
 				// The first refresh starts the load chain: attack log, then quest list. UpdateTime
 				// stays idle until that chain ends.
 				NGUIWaitScreen.Begin(true);
-				MainController.ࡳ.SCV_ReqUnderattackLog(dominion.brj, UnderAttackLogCallback);
+				MainController.dataMgr.SCV_ReqUnderattackLog(dominion._id, UnderAttackLogCallback);
 				battleRecordExclamTexture.gameObject.SetActive(false);
 			}
 			NGUITools.SetActive(protectedTexture.gameObject, false);
@@ -1250,24 +1250,24 @@ public class DominionMainScene : UIController
 			return;
 		}
 		NGUIBattleRecordItemData lastRecord = (NGUIBattleRecordItemData)battleRecordList[battleRecordList.Count - 1];
-		string savedCount = DataManager.cjb.GetString(recordCountKey);
+		string savedCount = DataManager.DB_Preference.GetString(recordCountKey);
 		int count = 0;
 		// A missing or unreadable count parses as 0. Any non-empty list then counts as new.
 		int.TryParse(savedCount, out count);
 		if (battleRecordList.Count != count)
 		{
 			battleRecordExclamTexture.gameObject.SetActive(true);
-			DataManager.cjb.SetString(recordCountKey, battleRecordList.Count.ToString());
-			DataManager.cjb.SetString(recordFinalNameKey, lastRecord.nickname);
+			DataManager.DB_Preference.SetString(recordCountKey, battleRecordList.Count.ToString());
+			DataManager.DB_Preference.SetString(recordFinalNameKey, lastRecord.nickname);
 		}
-		else if (lastRecord.nickname.Equals(DataManager.cjb.GetString(recordFinalNameKey)))
+		else if (lastRecord.nickname.Equals(DataManager.DB_Preference.GetString(recordFinalNameKey)))
 		{
 			battleRecordExclamTexture.gameObject.SetActive(false);
 		}
 		else
 		{
 			battleRecordExclamTexture.gameObject.SetActive(true);
-			DataManager.cjb.SetString(recordFinalNameKey, lastRecord.nickname);
+			DataManager.DB_Preference.SetString(recordFinalNameKey, lastRecord.nickname);
 		}
 	}
 
@@ -1281,10 +1281,10 @@ public class DominionMainScene : UIController
 		stAdjutant adjutant = item.GetAdjutant();
 		stAdjutantData adjutantData;
 		// A wounded adjutant asks about healing instead of being selected.
-		if (DataManager.GetAdjutantData(adjutant.bmt, out adjutantData) && adjutant.IsWound())
+		if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData) && adjutant.IsWound())
 		{
 			string title = DataManager.TEXT("Wounded Adjutant");
-			string des = string.Format(DataManager.TEXT("Adjutant Healling?"), DataManager.TEXT(adjutantData.blv), DataManager.GetHealingPrice(adjutant));
+			string des = string.Format(DataManager.TEXT("Adjutant Healling?"), DataManager.TEXT(adjutantData.name), DataManager.GetHealingPrice(adjutant));
 			NGUIMessageBox nGUIMessageBox = NGUIMessageBox.CreateMessageBox(title, des, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false);
 			nGUIMessageBox.registerEvent(new EventDelegate(delegate
 			{
@@ -1305,7 +1305,7 @@ public class DominionMainScene : UIController
 			}
 			// Appoint is enabled only when the adjutant's state check returns 0, a slot is
 			// selected, and the adjutant is not already in that slot.
-			if (selectedItemData != null && DataManager.CheckAdjutantState(selectedItemData.ࡅ.ࠋ, false) == 0 && selectedSlot >= 0 && selectedItemData.ࡅ.ࠋ != dominion.brx[selectedSlot])
+			if (selectedItemData != null && DataManager.CheckAdjutantState(selectedItemData.ࡅ.ࠋ, false) == 0 && selectedSlot >= 0 && selectedItemData.ࡅ.ࠋ != dominion.strAdjutantUID[selectedSlot])
 			{
 				mainAdjutant.EnableAppointButton(true);
 			}
@@ -1336,16 +1336,16 @@ public class DominionMainScene : UIController
 		for (int i = 0; i < 5; i++)
 		{
 			slotAdjutants[i] = default(stAdjutant);
-			slotAdjutants[i].ࣅ = new stAdjutantEquipItem[2];
-			slotAdjutants[i].ࠋ = string.Empty;
-			slotAdjutants[i].bmt = string.Empty;
-			if (DataManager.GetAdjutant(dominion.brx[i], out slotAdjutants[i]))
+			slotAdjutants[i].EquipItem = new stAdjutantEquipItem[2];
+			slotAdjutants[i].strID = string.Empty;
+			slotAdjutants[i].strDefaultKey = string.Empty;
+			if (DataManager.GetAdjutant(dominion.strAdjutantUID[i], out slotAdjutants[i]))
 			{
 				stAdjutantData adjutantData;
-				if (DataManager.GetAdjutantData(slotAdjutants[i].bmt, out adjutantData))
+				if (DataManager.GetAdjutantData(slotAdjutants[i].strDefaultKey, out adjutantData))
 				{
-					slotAdjutants[i].ࠋ = dominion.brx[i];
-					slotAdjutants[i].bmt = adjutantData.bky;
+					slotAdjutants[i].strID = dominion.strAdjutantUID[i];
+					slotAdjutants[i].strDefaultKey = adjutantData.bky;
 				}
 			}
 		}
@@ -1383,17 +1383,17 @@ public class DominionMainScene : UIController
 			return;
 		}
 		// Sub slots cannot be filled while the governor slot is empty.
-		if (selectedSlot != 0 && string.IsNullOrEmpty(slotAdjutants[0].bmt))
+		if (selectedSlot != 0 && string.IsNullOrEmpty(slotAdjutants[0].strDefaultKey))
 		{
 			return;
 		}
-		if (string.IsNullOrEmpty(slotAdjutants[selectedSlot].bmt) || (isSwapMode && !string.IsNullOrEmpty(slotAdjutants[selectedSlot].bmt)))
+		if (string.IsNullOrEmpty(slotAdjutants[selectedSlot].strDefaultKey) || (isSwapMode && !string.IsNullOrEmpty(slotAdjutants[selectedSlot].strDefaultKey)))
 		{
 			if (mainAdjutant == null)
 			{
 				mainAdjutant = NGUITools.AddChild(NGUITools.GetUIRoot(), dominionMainAdjutant.gameObject).GetComponent<NGUIDominionMainAdjutant>();
 			}
-			mainAdjutant.SetSelectAdjutantInfo(DataManager.ࠕ.ࢣ, OnClickAdjutantItem, NGUIDominionMainAdjutant.EButtonTtype.RECOMMENDED_ALL, default(stDominionLand), eSortType);
+			mainAdjutant.SetSelectAdjutantInfo(DataManager.g_UserData.ࢣ, OnClickAdjutantItem, NGUIDominionMainAdjutant.EButtonTtype.RECOMMENDED_ALL, default(stDominionLand), eSortType);
 			string caption = DataManager.TEXT("Appoint Adjutant");
 			if (selectedSlot == 0)
 			{
@@ -1441,17 +1441,17 @@ public class DominionMainScene : UIController
 				title = DataManager.TEXT("Remove Aide");
 			}
 			stAdjutantData adjutantData2;
-			if (!DataManager.GetAdjutantData(slotAdjutants[selectedSlot].bmt, out adjutantData2))
+			if (!DataManager.GetAdjutantData(slotAdjutants[selectedSlot].strDefaultKey, out adjutantData2))
 			{
 				return;
 			}
-			string text = string.Format(DataManager.TEXT("Are you sure want to remove {0}?"), DataManager.TEXT(adjutantData2.blv));
+			string text = string.Format(DataManager.TEXT("Are you sure want to remove {0}?"), DataManager.TEXT(adjutantData2.name));
 			bool hasSubAdjutant = false;
 			if (selectedSlot == 0)
 			{
 				for (int j = 1; j < 5; j++)
 				{
-					if (!string.IsNullOrEmpty(slotAdjutants[j].bmt))
+					if (!string.IsNullOrEmpty(slotAdjutants[j].strDefaultKey))
 					{
 						hasSubAdjutant = true;
 						break;
@@ -1518,10 +1518,10 @@ public class DominionMainScene : UIController
 	/// </summary>
 	private void OnClickRemoveAndChangeAdjutant()
 	{
-		if (!string.IsNullOrEmpty(dominion.bry[2].ࣃ))
+		if (!string.IsNullOrEmpty(dominion.AdjutantSchool[2].ࣃ))
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.ࡳ.SCV_AdjutantCancelReinforce(2, AdjutantCancelReinforceCallback);
+			MainController.dataMgr.SCV_AdjutantCancelReinforce(2, AdjutantCancelReinforceCallback);
 		}
 		else if (pendingAction == 0)
 		{
@@ -1611,7 +1611,7 @@ public class DominionMainScene : UIController
 	{
 		List<object> dataList = null;
 		mainAdjutant.GetDataList(ref dataList);
-		return NGUIGameUtils.FindRecommndedAdjutant(slotIndex, dominion.brx, out adjutant, ref recommendedAdjutants, out selectedItemData, ref dataList);
+		return NGUIGameUtils.FindRecommndedAdjutant(slotIndex, dominion.strAdjutantUID, out adjutant, ref recommendedAdjutants, out selectedItemData, ref dataList);
 	}
 
 	private void CollectRecommndedAdjutant()
@@ -1623,7 +1623,7 @@ public class DominionMainScene : UIController
 			if (FindRecommndedAdjutant(i, out item))
 			{
 				recommendedAdjutants.Add(item);
-				DataManager.DebugLog("recommendedAdjutantList: " + item.bmt);
+				DataManager.DebugLog("recommendedAdjutantList: " + item.strDefaultKey);
 			}
 		}
 	}
@@ -1656,7 +1656,7 @@ public class DominionMainScene : UIController
 				nGUIMessageBox.registerEvent(new EventDelegate(OnClickDominionMainRecommendedAdjutantAppointAllOK), new EventDelegate(OnClickDominionMainRecommendedAdjutantAppointAllCancel), null, null);
 				return;
 			}
-			if (!adjutant.bmy && !adjutant.ࠓ)
+			if (!adjutant.isBind && !adjutant.isBind2)
 			{
 				string title3 = DataManager.TEXT("Appoint Adjutant");
 				string des3 = DataManager.TEXT("You have adjutants who binds when appoint. Do you want to continue?");
@@ -1703,7 +1703,7 @@ public class DominionMainScene : UIController
 	{
 		// A filled governor slot is removed first. Its reset callback then continues the run
 		// through OnProgressRecommendedAllAdjutantAppoint.
-		if (string.IsNullOrEmpty(dominion.brx[0]) || dominion.brx[0] == "null")
+		if (string.IsNullOrEmpty(dominion.strAdjutantUID[0]) || dominion.strAdjutantUID[0] == "null")
 		{
 			OnProgressRecommendedAllAdjutantAppoint();
 			return;
@@ -1745,7 +1745,7 @@ public class DominionMainScene : UIController
 			bool found = false;
 			foreach (NGUISelectAdjutantItemData data in mainAdjutant.GetDataList())
 			{
-				if (data.ࡅ.ࠋ == recommendedAdjutants[selectedSlot].ࠋ)
+				if (data.ࡅ.ࠋ == recommendedAdjutants[selectedSlot].strID)
 				{
 					found = true;
 					selectedItemData = data;
@@ -1785,7 +1785,7 @@ public class DominionMainScene : UIController
 	{
 		// Appoints only when the shared rules allow it. An adjutant already placed in another
 		// dominion also needs this slot to be empty or its current holder to be movable.
-		if (selectedItemData != null && NGUIGameUtils.OnDominionMainAdjutantAppoint(selectedSlot, dominion.brx, selectedItemData.ࡅ.ࠋ) && (!NGUIGameUtils.IsOccupiedDominionAdjutant(selectedItemData.ࡅ.ࠋ) || slotAdjutants[selectedSlot].ࠋ.Length <= 0 || NGUIGameUtils.AppointableOccupiedDominionAdjutant(slotAdjutants[selectedSlot].ࠋ)))
+		if (selectedItemData != null && NGUIGameUtils.OnDominionMainAdjutantAppoint(selectedSlot, dominion.strAdjutantUID, selectedItemData.ࡅ.ࠋ) && (!NGUIGameUtils.IsOccupiedDominionAdjutant(selectedItemData.ࡅ.ࠋ) || slotAdjutants[selectedSlot].strID.Length <= 0 || NGUIGameUtils.AppointableOccupiedDominionAdjutant(slotAdjutants[selectedSlot].strID)))
 		{
 			OnProcessAppointAdjutant();
 		}
@@ -1819,7 +1819,7 @@ public class DominionMainScene : UIController
 	public void OnClickBattleRecord(GameObject go)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqUnderattackLog(dominion.brj, UnderAttackLogCallback);
+		MainController.dataMgr.SCV_ReqUnderattackLog(dominion._id, UnderAttackLogCallback);
 	}
 
 	public void OnClickDominionMainClose()
@@ -1860,7 +1860,7 @@ public class DominionMainScene : UIController
 		}
 		// The effect warning is shown only when the chosen adjutant is already the current
 		// governor.
-		if (effectType > 0 && DataManager.ࠕ.ࡺ != null && DataManager.ࠕ.ࡺ.brx.Length > 0 && selectedItemData.ࡅ.ࠋ.Equals(DataManager.ࠕ.ࡺ.brx[0]))
+		if (effectType > 0 && DataManager.g_UserData.ࡺ != null && DataManager.g_UserData.ࡺ.brx.Length > 0 && selectedItemData.ࡅ.ࠋ.Equals(DataManager.g_UserData.ࡺ.brx[0]))
 		{
 			string title = DataManager.TEXT("Notice_title");
 			string empty = string.Empty;
@@ -1892,13 +1892,13 @@ public class DominionMainScene : UIController
 			mainAdjutant = null;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_SetDominionAdjutant(dominion.brj, selectedItemData.ࡅ.ࠋ, selectedSlot, SetDominionAdjutantCallback);
+		MainController.dataMgr.SCV_SetDominionAdjutant(dominion._id, selectedItemData.ࡅ.ࠋ, selectedSlot, SetDominionAdjutantCallback);
 	}
 
 	private void OnProcessRemoveAdjutant()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ResetDominionAdjutant(dominion.brj, selectedSlot, ResetDominionAdjutantCallback);
+		MainController.dataMgr.SCV_ResetDominionAdjutant(dominion._id, selectedSlot, ResetDominionAdjutantCallback);
 	}
 
 	/// <summary>
@@ -1911,7 +1911,7 @@ public class DominionMainScene : UIController
 		{
 			isUpdatingInnInfo = true;
 			NGUIWaitScreen.Begin(true);
-			MainController.ࡳ.SCV_ReqGetMyInnInfo(GetMyInnInfoCallback);
+			MainController.dataMgr.SCV_ReqGetMyInnInfo(GetMyInnInfoCallback);
 		}
 	}
 
@@ -1927,7 +1927,7 @@ public class DominionMainScene : UIController
 		string text = (string)list[1];
 		openInnOnResponse = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqSearchTalentAtInn(index, text, SearchTalentAtInnCallback);
+		MainController.dataMgr.SCV_ReqSearchTalentAtInn(index, text, SearchTalentAtInnCallback);
 		// The worker id is saved so SetWorkerDispatchAndBind can mark that adjutant as dispatched
 		// once the reply arrives.
 		dispatchWorkerUID = text;
@@ -1941,7 +1941,7 @@ public class DominionMainScene : UIController
 		string workerUID = (string)list[1];
 		openInnOnResponse = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqDirectCompleteSearchingInn(index, DirectCompleteSearchingInnCallback);
+		MainController.dataMgr.SCV_ReqDirectCompleteSearchingInn(index, DirectCompleteSearchingInnCallback);
 		dispatchWorkerUID = workerUID;
 	}
 
@@ -1953,7 +1953,7 @@ public class DominionMainScene : UIController
 		string workerUID = (string)list[1];
 		openInnOnResponse = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqCancelTalentInn(index, CancelSearchInnCallback);
+		MainController.dataMgr.SCV_ReqCancelTalentInn(index, CancelSearchInnCallback);
 		dispatchWorkerUID = workerUID;
 	}
 
@@ -1964,7 +1964,7 @@ public class DominionMainScene : UIController
 		int index = (int)list[0];
 		openInnOnResponse = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqReleaseTalentAtInn(index, GetMyInnInfoCallback);
+		MainController.dataMgr.SCV_ReqReleaseTalentAtInn(index, GetMyInnInfoCallback);
 	}
 
 	private void SendEngageTalentAtInn(object param)
@@ -1974,7 +1974,7 @@ public class DominionMainScene : UIController
 		int index = (int)list[0];
 		openInnOnResponse = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqEngageTalentAtInn(index, EngageTalentAtInnCallback);
+		MainController.dataMgr.SCV_ReqEngageTalentAtInn(index, EngageTalentAtInnCallback);
 	}
 
 	private void SendPersuadeTalentAtInn(object param)
@@ -1985,7 +1985,7 @@ public class DominionMainScene : UIController
 		string tierStatus = (string)list[1];
 		openInnOnResponse = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_PersuadeTalentAtInn(index, tierStatus, PersuadeTalentAtInnCallback);
+		MainController.dataMgr.SCV_PersuadeTalentAtInn(index, tierStatus, PersuadeTalentAtInnCallback);
 	}
 
 	private void SendHagglePackmanAtInn(object param)
@@ -1996,7 +1996,7 @@ public class DominionMainScene : UIController
 		string haggleStatus = (string)list[1];
 		openInnOnResponse = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_HagglePackmanAtInn(index, haggleStatus, HagglePackmanAtInnCallback);
+		MainController.dataMgr.SCV_HagglePackmanAtInn(index, haggleStatus, HagglePackmanAtInnCallback);
 	}
 
 	private void SendBuyPackmanAtInn(object param)
@@ -2006,7 +2006,7 @@ public class DominionMainScene : UIController
 		int index = (int)list[0];
 		openInnOnResponse = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_BuyPackmanAtInn(index, BuyPackmanAtInnCallback);
+		MainController.dataMgr.SCV_BuyPackmanAtInn(index, BuyPackmanAtInnCallback);
 	}
 
 	private void OnProcessUpdateTax()
@@ -2014,7 +2014,7 @@ public class DominionMainScene : UIController
 		DataManager.DebugLog("OnProcessUpdateTax");
 		isUpdatingTax = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqUpdateTax(dominion.brj, UpdateTaxCallback);
+		MainController.dataMgr.SCV_ReqUpdateTax(dominion._id, UpdateTaxCallback);
 	}
 
 	private void OnProcessUpdateLoyalty()
@@ -2029,27 +2029,27 @@ public class DominionMainScene : UIController
 	{
 		isCheckingFarm = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqDominionList(DominionListCallback);
+		MainController.dataMgr.SCV_ReqDominionList(DominionListCallback);
 	}
 
 	private void OnProcessCommerceCheckTime()
 	{
 		isCheckingCommerce = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqDominionList(DominionListCallback);
+		MainController.dataMgr.SCV_ReqDominionList(DominionListCallback);
 	}
 
 	private void OnProcessForgeCheckTime()
 	{
 		isCheckingForge = true;
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_GetForgeInfo(GetForgeInfoCallback);
+		MainController.dataMgr.SCV_GetForgeInfo(GetForgeInfoCallback);
 	}
 
 	private void OnProcessWhitehall()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqQuestList(dominion.brj, QuestListCallback);
+		MainController.dataMgr.SCV_ReqQuestList(dominion._id, QuestListCallback);
 	}
 
 	private void OnProcessAuction()
@@ -2070,51 +2070,51 @@ public class DominionMainScene : UIController
 
 	private void OnProcessHarvestFarm()
 	{
-		if (dominion.bru > 0)
+		if (dominion.Farm > 0)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.ࡳ.SCV_HarvestFarm(HarvestFarmCallback);
+			MainController.dataMgr.SCV_HarvestFarm(HarvestFarmCallback);
 		}
 	}
 
 	private void OnProcessCollectGold()
 	{
-		if (dominion.ࣄ > 0)
+		if (dominion.Commerce > 0)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.ࡳ.SCV_CollectGold(CollectGoldCallback);
+			MainController.dataMgr.SCV_CollectGold(CollectGoldCallback);
 		}
 	}
 
 	private void OnProcessCollectForge()
 	{
-		if (dominion.brs > 0)
+		if (dominion.ForgeCount > 0)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.ࡳ.SCV_GetItemFromForge(GetItemFromForgeCallback);
+			MainController.dataMgr.SCV_GetItemFromForge(GetItemFromForgeCallback);
 		}
 	}
 
 	private void OnProcessAllCollectForge()
 	{
-		if (dominion.brs > 0)
+		if (dominion.ForgeCount > 0)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.ࡳ.SCV_GetItemFromAllForge(GetItemAllFromForgeCallback);
+			MainController.dataMgr.SCV_GetItemFromAllForge(GetItemAllFromForgeCallback);
 		}
 	}
 
 	private void GetItemFromForgeCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>GetItemForgeCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("GetItemForgeCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("GetItemForgeCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2129,8 +2129,8 @@ public class DominionMainScene : UIController
 					int count = data["count"].AsInt;
 					DateTime completeTime = data["ForgeCompleteTime"].AsUtcTime;
 					int forgeCount = data["ForgeCount"].AsInt;
-					dominion.ࢱ = completeTime;
-					dominion.brs = forgeCount;
+					dominion.ForgeCompleteTime = completeTime;
+					dominion.ForgeCount = forgeCount;
 					if (mainForge != null)
 					{
 						mainForge.SetInfo(dominion, dominionData);
@@ -2166,14 +2166,14 @@ public class DominionMainScene : UIController
 	private void GetItemAllFromForgeCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>GetItemAllFromForgeCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("GetItemAllFromForgeCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("GetItemAllFromForgeCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2185,11 +2185,11 @@ public class DominionMainScene : UIController
 					SimpleJSON.JSONNode forgeData = data["forgeData"];
 					if (forgeData["ForgeCompleteTime"] != null)
 					{
-						dominion.ࢱ = forgeData["ForgeCompleteTime"].AsUtcTime;
+						dominion.ForgeCompleteTime = forgeData["ForgeCompleteTime"].AsUtcTime;
 					}
 					if (forgeData["ForgeCount"] != null)
 					{
-						dominion.brs = forgeData["ForgeCount"].AsInt;
+						dominion.ForgeCount = forgeData["ForgeCount"].AsInt;
 					}
 					// Fields a kind does not send keep their defaults. A null mainForge would
 					// throw here.
@@ -2260,14 +2260,14 @@ public class DominionMainScene : UIController
 		{
 			NGUIWaitScreen.End();
 		}
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>SetDominionAdjutantCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("SetDominionAdjutantCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("SetDominionAdjutantCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2282,7 +2282,7 @@ public class DominionMainScene : UIController
 					stAdjutant adjutant;
 					// The local state changes only if the reply matches the slot and adjutant that
 					// were requested, so a late reply is ignored.
-					if (DataManager.GetAdjutant(adjutantId, out adjutant) && slot == selectedSlot && adjutant.ࠋ == selectedItemData.ࡅ.ࠋ)
+					if (DataManager.GetAdjutant(adjutantId, out adjutant) && slot == selectedSlot && adjutant.strID == selectedItemData.ࡅ.ࠋ)
 					{
 						OnFinishedAppointAdjutant(slot);
 					}
@@ -2301,14 +2301,14 @@ public class DominionMainScene : UIController
 	private void ResetDominionAdjutantCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>ResetDominionAdjutantCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("ResetDominionAdjutantCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("ResetDominionAdjutantCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2337,14 +2337,14 @@ public class DominionMainScene : UIController
 	private void GetForgeInfoCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>GetForgeInfoCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("GetForgeInfoCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("GetForgeInfoCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2352,8 +2352,8 @@ public class DominionMainScene : UIController
 			{
 				SimpleJSON.JSONNode data = json["data"];
 				// DateTime.Parse uses the device culture here, unlike AsUtcTime elsewhere.
-				dominion.ࢱ = DateTime.Parse((string)data["ForgeCompleteTime"]);
-				dominion.brs = int.Parse((string)data["ForgeCount"]);
+				dominion.ForgeCompleteTime = DateTime.Parse((string)data["ForgeCompleteTime"]);
+				dominion.ForgeCount = int.Parse((string)data["ForgeCount"]);
 				isCheckingForge = false;
 				OnFinishedForge();
 			}
@@ -2367,14 +2367,14 @@ public class DominionMainScene : UIController
 	private void UpdateTaxCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>UpdateTaxCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("UpdateTaxCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("UpdateTaxCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2395,11 +2395,11 @@ public class DominionMainScene : UIController
 							continue;
 						}
 						// Each land's tax history is replaced by a single entry.
-						land.bsg.Clear();
+						land.Tax.Clear();
 						stDominionLand.stTaxInfo item = default(stDominionLand.stTaxInfo);
-						item.bsl = tax;
-						item.ࡢ = adjutantId;
-						land.bsg.Add(item);
+						item.nVal = tax;
+						item.strAdjName = adjutantId;
+						land.Tax.Add(item);
 					}
 				}
 				SimpleJSON.JSONNode capital = json["capital"];
@@ -2411,7 +2411,7 @@ public class DominionMainScene : UIController
 						taxValue = int.Parse((string)capital["taxSum"]);
 					}
 					// With no TaxCheckTime in the reply, the next check falls back to 30 minutes.
-					DateTime refreshTime = DataManager.ipe.AddSeconds(1800.0);
+					DateTime refreshTime = DataManager.dtNow.AddSeconds(1800.0);
 					if (capital["TaxCheckTime"] != null)
 					{
 						refreshTime = DateTime.Parse((string)capital["TaxCheckTime"]);
@@ -2432,14 +2432,14 @@ public class DominionMainScene : UIController
 	private void UpdateLoyaltyCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>CallbackUpdateLoyalty : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("CallbackUpdateLoyalty : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("CallbackUpdateLoyalty : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2450,7 +2450,7 @@ public class DominionMainScene : UIController
 				if (data != null)
 				{
 					int loyalty = int.Parse((string)data["loyalty"]);
-					DateTime refreshTime = DataManager.ipe.AddSeconds(3600.0);
+					DateTime refreshTime = DataManager.dtNow.AddSeconds(3600.0);
 					if (data["LoyaltyCheckTime"] != null)
 					{
 						refreshTime = DateTime.Parse((string)data["LoyaltyCheckTime"]);
@@ -2468,21 +2468,21 @@ public class DominionMainScene : UIController
 	private void QuestListCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>CallbackQuestList : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("CallbackQuestList : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("CallbackQuestList : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
 			if (errorType == E_ERROR_TYPE.SUCCESS)
 			{
 				SimpleJSON.JSONNode dataArray = (SimpleJSON.JSONArray)json["data"];
-				dominion.bsa.Clear();
+				dominion.QuestList.Clear();
 				for (int i = 0; i < dataArray.Count; i++)
 				{
 					SimpleJSON.JSONNode questNode = dataArray[i];
@@ -2491,7 +2491,7 @@ public class DominionMainScene : UIController
 					// Entries with quest id 0 are dropped.
 					if (quest.ࠀ != 0)
 					{
-						dominion.bsa.Add(quest);
+						dominion.QuestList.Add(quest);
 					}
 				}
 				MakeQuestPeople();
@@ -2522,12 +2522,12 @@ public class DominionMainScene : UIController
 				int gold = costInfo["gold"].AsInt;
 				int ruby = costInfo["ruby"].AsInt;
 				int crystal = costInfo["crystal"].AsInt;
-				DataManager.ࠕ.byv = gold;
-				DataManager.ࠕ.byw = ruby;
-				DataManager.ࠕ.ࠃ = crystal;
-				if (NGUITopContainer.gzv != null)
+				DataManager.g_UserData.byv = gold;
+				DataManager.g_UserData.byw = ruby;
+				DataManager.g_UserData.ࠃ = crystal;
+				if (NGUITopContainer.ms_cInstance != null)
 				{
-					NGUITopContainer.gzv.Refresh();
+					NGUITopContainer.ms_cInstance.Refresh();
 				}
 			}
 		}
@@ -2651,7 +2651,7 @@ public class DominionMainScene : UIController
 		{
 			stAdjutant adjutant = default(stAdjutant);
 			adjutant.ParseSCV(useAdjutant);
-			DataManager.SetAdjutant(adjutant.ࠋ, adjutant);
+			DataManager.SetAdjutant(adjutant.strID, adjutant);
 		}
 	}
 
@@ -2669,7 +2669,7 @@ public class DominionMainScene : UIController
 					{
 						stAdjutant adjutant = default(stAdjutant);
 						adjutant.ParseSCV(adjutantArray[i]);
-						DataManager.SetAdjutant(adjutant.ࠋ, adjutant);
+						DataManager.SetAdjutant(adjutant.strID, adjutant);
 					}
 				}
 			}
@@ -2679,14 +2679,14 @@ public class DominionMainScene : UIController
 	private void GetMyInnInfoCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>GetMyInnInfoCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("GetMyInnInfoCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("GetMyInnInfoCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2696,11 +2696,11 @@ public class DominionMainScene : UIController
 				ParseMyAdjutant(json["data"]);
 				// A packman check time more than 30 s in the past is treated as bad and pushed 2
 				// hours ahead, so the inn does not refresh again and again.
-				TimeSpan timeSpan = packmanInfo.bqk.AddSeconds(30.0).Subtract(DataManager.ipe);
+				TimeSpan timeSpan = packmanInfo.bqk.AddSeconds(30.0).Subtract(DataManager.dtNow);
 				if (timeSpan.TotalSeconds < 0.0)
 				{
 					DataManager.DebugLogError("Wrong packmanCheckTime !!!!! : " + packmanInfo.bqk.ToString("u"));
-					packmanInfo.bqk = DataManager.ipe.AddMinutes(120.0);
+					packmanInfo.bqk = DataManager.dtNow.AddMinutes(120.0);
 					if (mainInn != null)
 					{
 						mainInn.SetInnInfo(dominion, dominionData, talentInfos, packmanInfo);
@@ -2724,9 +2724,9 @@ public class DominionMainScene : UIController
 		stAdjutant adjutant;
 		if (!string.IsNullOrEmpty(dispatchWorkerUID) && DataManager.GetAdjutant(dispatchWorkerUID, out adjutant))
 		{
-			adjutant.ࠔ = dispatchState;
-			adjutant.bmy = true;
-			DataManager.SetAdjutant(adjutant.ࠋ, adjutant);
+			adjutant.iDispatch = dispatchState;
+			adjutant.isBind = true;
+			DataManager.SetAdjutant(adjutant.strID, adjutant);
 		}
 		dispatchWorkerUID = string.Empty;
 	}
@@ -2734,14 +2734,14 @@ public class DominionMainScene : UIController
 	private void SearchTalentAtInnCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>SearchTalentAtInnCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("SearchTalentAtInnCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("SearchTalentAtInnCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2761,14 +2761,14 @@ public class DominionMainScene : UIController
 	private void DirectCompleteSearchingInnCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>DirectCompleteSearchingInnCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("DirectCompleteSearchingInnCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("DirectCompleteSearchingInnCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2788,14 +2788,14 @@ public class DominionMainScene : UIController
 	private void CancelSearchInnCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>CancelSearchInnCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("CancelSearchInnCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("CancelSearchInnCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2814,14 +2814,14 @@ public class DominionMainScene : UIController
 	private void EngageTalentAtInnCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>EngageTalentAtInnCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("EngageTalentAtInnCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("EngageTalentAtInnCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2836,9 +2836,9 @@ public class DominionMainScene : UIController
 					adjutant.ParseSCV(data["adjutant"]);
 					// The new adjutant goes into the owned list before the data check, so it is
 					// kept even if its data is missing.
-					DataManager.ࠕ.ࢣ.Add(adjutant);
+					DataManager.g_UserData.ࢣ.Add(adjutant);
 					stAdjutantData adjutantData;
-					if (!DataManager.GetAdjutantData(adjutant.bmt, out adjutantData))
+					if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 					{
 						return;
 					}
@@ -2880,9 +2880,9 @@ public class DominionMainScene : UIController
 		{
 			stAdjutant adjutant = default(stAdjutant);
 			adjutant.ParseSCV(data["adjutant"]);
-			DataManager.ࠕ.ࢣ.Add(adjutant);
+			DataManager.g_UserData.ࢣ.Add(adjutant);
 			stAdjutantData adjutantData;
-			if (!DataManager.GetAdjutantData(adjutant.bmt, out adjutantData))
+			if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 			{
 				// This only yields a frame; RunAdjutantResult still runs below even if the data
 				// lookup failed.
@@ -2950,14 +2950,14 @@ public class DominionMainScene : UIController
 	private void PersuadeTalentAtInnCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>PersuadeTalentAtInn : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("PersuadeTalentAtInn : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("PersuadeTalentAtInn : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -2981,14 +2981,14 @@ public class DominionMainScene : UIController
 	private void HagglePackmanAtInnCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>HagglePackmanAtInnCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("HagglePackmanAtInnCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("HagglePackmanAtInnCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -3012,14 +3012,14 @@ public class DominionMainScene : UIController
 	private void BuyPackmanAtInnCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>BuyPackmanAtInnCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("BuyPackmanAtInnCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("BuyPackmanAtInnCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -3032,7 +3032,7 @@ public class DominionMainScene : UIController
 					ParseMyInnJSON(data);
 					stAdjutantEquipItem equipItem = default(stAdjutantEquipItem);
 					equipItem.ParseSCV(data["adjutantItem"]);
-					DataManager.ࠕ.bze.Add(equipItem);
+					DataManager.g_UserData.bze.Add(equipItem);
 					if (mainInn != null)
 					{
 						mainInn.RunAdjutantItemResult(equipItem.ࡎ);
@@ -3049,14 +3049,14 @@ public class DominionMainScene : UIController
 	private void ScoutInfoCallback_Deprecated(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>ScoutInfoCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("ScoutInfoCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("ScoutInfoCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -3105,7 +3105,7 @@ public class DominionMainScene : UIController
 			}
 			if (isFirstLoad)
 			{
-				MainController.ࡳ.SCV_ReqQuestList(dominion.brj, QuestListCallback);
+				MainController.dataMgr.SCV_ReqQuestList(dominion._id, QuestListCallback);
 			}
 		}
 	}
@@ -3113,7 +3113,7 @@ public class DominionMainScene : UIController
 	private void OnProcessScoutInfoTime()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqDominionList(DominionListCallback);
+		MainController.dataMgr.SCV_ReqDominionList(DominionListCallback);
 	}
 
 	/// <summary>
@@ -3122,26 +3122,26 @@ public class DominionMainScene : UIController
 	/// </summary>
 	private void DominionListCallback(WWWProxy proxy)
 	{
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
 			return;
 		}
-		if (proxy.ࢠ)
+		if (proxy.isDone)
 		{
-			DataManager.DebugLog("DominionListCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("DominionListCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
 			if (errorType == E_ERROR_TYPE.SUCCESS)
 			{
 				NGUIWaitScreen.End();
-				MainController.ࡳ.AddDominionList(json["capital"], (SimpleJSON.JSONArray)json["lands"]);
-				dominion = DataManager.ࠕ.ࡺ;
-				if (!DataManager.GetDominionData(dominion.ࠓ, out dominionData))
+				MainController.dataMgr.AddDominionList(json["capital"], (SimpleJSON.JSONArray)json["lands"]);
+				dominion = DataManager.g_UserData.ࡺ;
+				if (!DataManager.GetDominionData(dominion.nDominionIndex, out dominionData))
 				{
-					DataManager.DebugLog("[NGUIDominionMain - DominionListCallback] Dominion data not found. index = " + dominion.ࠓ);
+					DataManager.DebugLog("[NGUIDominionMain - DominionListCallback] Dominion data not found. index = " + dominion.nDominionIndex);
 					return;
 				}
 				RefreshCollectIcons();
@@ -3156,7 +3156,7 @@ public class DominionMainScene : UIController
 			// This also continues the first-load chain, after both success and error.
 			if (isFirstLoad)
 			{
-				MainController.ࡳ.SCV_ReqQuestList(dominion.brj, QuestListCallback);
+				MainController.dataMgr.SCV_ReqQuestList(dominion._id, QuestListCallback);
 			}
 		}
 	}
@@ -3164,15 +3164,15 @@ public class DominionMainScene : UIController
 	private void UnderAttackLogCallback(WWWProxy proxy)
 	{
 		battleRecordList.Clear();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			NGUIWaitScreen.End();
 			DataManager.DebugLog("<color=red>UnderAttackLogCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("UnderAttackLogCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("UnderAttackLogCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -3254,10 +3254,10 @@ public class DominionMainScene : UIController
 				if (isFirstLoad)
 				{
 					NGUIBattleRecordItemData lastRecord = (NGUIBattleRecordItemData)battleRecordList[battleRecordList.Count - 1];
-					DataManager.cjb.SetString(recordFinalNameKey, lastRecord.nickname);
+					DataManager.DB_Preference.SetString(recordFinalNameKey, lastRecord.nickname);
 					// First-load chain: the attack log is followed by the quest list, and
 					// QuestListCallback sets isFirstLoad to false.
-					MainController.ࡳ.SCV_ReqQuestList(dominion.brj, QuestListCallback);
+					MainController.dataMgr.SCV_ReqQuestList(dominion._id, QuestListCallback);
 					RefreshNotice();
 				}
 				else
@@ -3279,7 +3279,7 @@ public class DominionMainScene : UIController
 				// screen is left open until that reply arrives.
 				if (isFirstLoad)
 				{
-					MainController.ࡳ.SCV_ReqQuestList(dominion.brj, QuestListCallback);
+					MainController.dataMgr.SCV_ReqQuestList(dominion._id, QuestListCallback);
 				}
 				else
 				{
@@ -3298,14 +3298,14 @@ public class DominionMainScene : UIController
 	private void HarvestFarmCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>HarvestFarmCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("HarvestFarmCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("HarvestFarmCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -3313,7 +3313,7 @@ public class DominionMainScene : UIController
 			{
 				SimpleJSON.JSONNode data = json["data"];
 				int ticket = data["ticket"].AsInt;
-				dominion.bru = data["Farm"].AsInt;
+				dominion.Farm = data["Farm"].AsInt;
 				if (data["FarmCheckTime"] != null)
 				{
 					DateTime checkTime = data["FarmCheckTime"].AsUtcTime;
@@ -3321,11 +3321,11 @@ public class DominionMainScene : UIController
 					// ignored so the stored farm time is kept.
 					if (checkTime > DateTime.Parse("12/31/1899 12:00:00 AM"))
 					{
-						dominion.bro = checkTime;
+						dominion.FarmCheckTime = checkTime;
 					}
 				}
-				int gained = ticket - DataManager.ࠕ.ࠋ[0];
-				DataManager.ࠕ.ࠋ[0] = ticket;
+				int gained = ticket - DataManager.g_UserData.ࠋ[0];
+				DataManager.g_UserData.ࠋ[0] = ticket;
 				ShowFarmCount(gained);
 				RefreshCollectIcons();
 			}
@@ -3339,14 +3339,14 @@ public class DominionMainScene : UIController
 	private void CollectGoldCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>CollectGoldCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("CollectGoldCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("CollectGoldCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -3358,13 +3358,13 @@ public class DominionMainScene : UIController
 					DateTime checkTime = data["CommerceCheckTime"].AsUtcTime;
 					if (checkTime > DateTime.Parse("12/31/1899 12:00:00 AM"))
 					{
-						dominion.brp = checkTime;
+						dominion.CommerceCheckTime = checkTime;
 					}
 				}
 				// The count is shown from the local commerce count before it is zeroed. The server
 				// reply carries no amount.
-				ShowCommerceCount(dominion.ࣄ);
-				dominion.ࣄ = 0;
+				ShowCommerceCount(dominion.Commerce);
+				dominion.Commerce = 0;
 				RefreshCollectIcons();
 			}
 			else
@@ -3392,20 +3392,20 @@ public class DominionMainScene : UIController
 	private void OnFinishedUpdateTax(int taxValue, DateTime refreshTime)
 	{
 		isUpdatingTax = false;
-		dominion.ࢻ = taxValue;
+		dominion.nTaxSum = taxValue;
 		// If the server sends a check time already in the past, the next check falls back to 30
 		// minutes from now. This avoids sending a tax request every frame.
-		DateTime dateTime = DataManager.ipe.AddSeconds(1800.0);
-		if (refreshTime <= DataManager.ipe)
+		DateTime dateTime = DataManager.dtNow.AddSeconds(1800.0);
+		if (refreshTime <= DataManager.dtNow)
 		{
-			dominion.ࡇ = dateTime;
+			dominion.TaxCheckTime = dateTime;
 			DataManager.DebugLog("<color=lime>wrong Tax update time = " + refreshTime.ToString() + "</color>");
 		}
 		else
 		{
 			// The reminder is scheduled from the old check time, before the new time is stored.
 			CheckTaxDate();
-			dominion.ࡇ = refreshTime;
+			dominion.TaxCheckTime = refreshTime;
 		}
 		Refresh();
 	}
@@ -3416,7 +3416,7 @@ public class DominionMainScene : UIController
 	/// </summary>
 	public static void CheckTaxDate()
 	{
-		if (DataManager.ࠕ.ࡺ == null || DataManager.ࠕ.ࡺ.brk == 0)
+		if (DataManager.g_UserData.ࡺ == null || DataManager.g_UserData.ࡺ.brk == 0)
 		{
 			return;
 		}
@@ -3424,15 +3424,15 @@ public class DominionMainScene : UIController
 		{
 			return;
 		}
-		DateTime taxCheckTime = DataManager.ࠕ.ࡺ.ࡇ;
-		TimeSpan timeSpan = taxCheckTime.Subtract(DataManager.ipe);
+		DateTime taxCheckTime = DataManager.g_UserData.ࡺ.ࡇ;
+		TimeSpan timeSpan = taxCheckTime.Subtract(DataManager.dtNow);
 		// A check time already in the past schedules nothing.
 		if (!(timeSpan.TotalSeconds >= 0.0))
 		{
 			return;
 		}
 		List<string> list = new List<string>();
-		List<KeyValuePair<string, stUserPreference.stPreferenceData>> containsKeyList = DataManager.cjb.GetContainsKeyList("TaxCheck_");
+		List<KeyValuePair<string, stUserPreference.stPreferenceData>> containsKeyList = DataManager.DB_Preference.GetContainsKeyList("TaxCheck_");
 		foreach (KeyValuePair<string, stUserPreference.stPreferenceData> item in containsKeyList)
 		{
 			DateTime result;
@@ -3440,22 +3440,22 @@ public class DominionMainScene : UIController
 			{
 				continue;
 			}
-			if (result.ToLocalTime() <= DataManager.ipe.ToLocalTime())
+			if (result.ToLocalTime() <= DataManager.dtNow.ToLocalTime())
 			{
 				list.Add(item.Key);
 			}
 		}
 		foreach (string item2 in list)
 		{
-			DataManager.cjb.RemoveKey(item2);
+			DataManager.DB_Preference.RemoveKey(item2);
 		}
 		string text = MakeTaxName(taxCheckTime);
-		string savedValue = DataManager.cjb.GetString(text);
+		string savedValue = DataManager.DB_Preference.GetString(text);
 		if (!string.IsNullOrEmpty(savedValue))
 		{
 			return;
 		}
-		int pushId = DataManager.cjb.GetInt("TaxCheckPushLastID");
+		int pushId = DataManager.DB_Preference.GetInt("TaxCheckPushLastID");
 		// Treats int.MinValue as "no stored id", so the first notification id is 1.
 		if (pushId == int.MinValue)
 		{
@@ -3465,7 +3465,7 @@ public class DominionMainScene : UIController
 		string title = DataManager.TEXT("The Hero's Way");
 		string text2 = DataManager.TEXT("My Lord. Please Check Tax.");
 		string message = text2;
-		TimeSpan timeSpan2 = taxCheckTime.Subtract(DataManager.ipe);
+		TimeSpan timeSpan2 = taxCheckTime.Subtract(DataManager.dtNow);
 		// The delay is given in milliseconds. Example: 90 s left gives 90000.
 		int time = (int)(timeSpan2.TotalSeconds * 1000.0);
 		// The notification is sent only when this setting is 0, but the id and key are saved
@@ -3474,15 +3474,15 @@ public class DominionMainScene : UIController
 		{
 			Singleton<NotificationManager>.Instance.ScheduleLocalNotification(pushId, text2, title, message, time, string.Empty);
 		}
-		DataManager.cjb.SetInt("TaxCheckPushLastID", pushId);
-		DataManager.cjb.SetString(text, taxCheckTime.ToLocalTime().ToString());
-		DataManager.cjb.SaveUserPreference();
+		DataManager.DB_Preference.SetInt("TaxCheckPushLastID", pushId);
+		DataManager.DB_Preference.SetString(text, taxCheckTime.ToLocalTime().ToString());
+		DataManager.DB_Preference.SaveUserPreference();
 	}
 
 	private void OnFinishedUpdateLoyalty(int loyalty, DateTime refreshTime)
 	{
 		dominion.brl = loyalty;
-		DateTime dateTime = DataManager.ipe.AddSeconds(3600.0);
+		DateTime dateTime = DataManager.dtNow.AddSeconds(3600.0);
 		// A loyalty time not later than the stored one falls back to one hour from now.
 		if (refreshTime <= dominion.ࢠ)
 		{
@@ -3502,7 +3502,7 @@ public class DominionMainScene : UIController
 	/// </summary>
 	public void OnTutorialFinishedAppointAdjutant_Recommended(int slotIndex)
 	{
-		if (selectedSlot >= dominion.brx.Length)
+		if (selectedSlot >= dominion.strAdjutantUID.Length)
 		{
 			return;
 		}
@@ -3511,15 +3511,15 @@ public class DominionMainScene : UIController
 		stAdjutant adjutant;
 		if (DataManager.GetAdjutant(selectedItemData.ࡅ.ࠋ, out adjutant))
 		{
-			adjutant.ࡅ = 1;
+			adjutant.iDomination = 1;
 			DataManager.SetAdjutant(selectedItemData.ࡅ.ࠋ, adjutant);
 		}
-		if (!string.IsNullOrEmpty(slotAdjutants[slotIndex].bmt))
+		if (!string.IsNullOrEmpty(slotAdjutants[slotIndex].strDefaultKey))
 		{
-			slotAdjutants[slotIndex].ࡅ = 0;
-			DataManager.SetAdjutant(slotAdjutants[slotIndex].ࠋ, slotAdjutants[slotIndex]);
+			slotAdjutants[slotIndex].iDomination = 0;
+			DataManager.SetAdjutant(slotAdjutants[slotIndex].strID, slotAdjutants[slotIndex]);
 		}
-		dominion.brx[selectedSlot] = selectedItemData.ࡅ.ࠋ;
+		dominion.strAdjutantUID[selectedSlot] = selectedItemData.ࡅ.ࠋ;
 		selectedSlot = -1;
 		selectedItemData = null;
 		Refresh();
@@ -3528,7 +3528,7 @@ public class DominionMainScene : UIController
 
 	public void OnTutorialFinishedAppointAdjutant_RecommendedAll()
 	{
-		if (selectedSlot >= dominion.brx.Length)
+		if (selectedSlot >= dominion.strAdjutantUID.Length)
 		{
 			return;
 		}
@@ -3545,15 +3545,15 @@ public class DominionMainScene : UIController
 			stAdjutant adjutant;
 			if (DataManager.GetAdjutant(selectedItemData.ࡅ.ࠋ, out adjutant))
 			{
-				adjutant.ࡅ = 1;
+				adjutant.iDomination = 1;
 				DataManager.SetAdjutant(selectedItemData.ࡅ.ࠋ, adjutant);
 			}
-			if (!string.IsNullOrEmpty(slotAdjutants[i].bmt))
+			if (!string.IsNullOrEmpty(slotAdjutants[i].strDefaultKey))
 			{
-				slotAdjutants[i].ࡅ = 0;
-				DataManager.SetAdjutant(slotAdjutants[i].ࠋ, slotAdjutants[i]);
+				slotAdjutants[i].iDomination = 0;
+				DataManager.SetAdjutant(slotAdjutants[i].strID, slotAdjutants[i]);
 			}
-			dominion.brx[selectedSlot] = selectedItemData.ࡅ.ࠋ;
+			dominion.strAdjutantUID[selectedSlot] = selectedItemData.ࡅ.ࠋ;
 			selectedSlot = -1;
 			selectedItemData = null;
 		}
@@ -3563,11 +3563,11 @@ public class DominionMainScene : UIController
 
 	private void OnFinishedAppointAdjutant(int slot)
 	{
-		if (selectedSlot >= dominion.brx.Length)
+		if (selectedSlot >= dominion.strAdjutantUID.Length)
 		{
 			return;
 		}
-		NGUIGameUtils.OnFinishedAppointAdjutant(slotAdjutants[slot].ࠋ, selectedItemData.ࡅ.ࠋ, dominion.brx, slot);
+		NGUIGameUtils.OnFinishedAppointAdjutant(slotAdjutants[slot].strID, selectedItemData.ࡅ.ࠋ, dominion.strAdjutantUID, slot);
 		selectedSlot = -1;
 		selectedItemData = null;
 		Refresh();
@@ -3582,7 +3582,7 @@ public class DominionMainScene : UIController
 
 	private void OnFinishedRemoveAdjutant(int slot)
 	{
-		if (selectedSlot >= dominion.brx.Length)
+		if (selectedSlot >= dominion.strAdjutantUID.Length)
 		{
 			return;
 		}
@@ -3593,39 +3593,39 @@ public class DominionMainScene : UIController
 			for (int i = 0; i < adjutantSlots.Length; i++)
 			{
 				stAdjutant adjutant;
-				if (!string.IsNullOrEmpty(adjutantSlots[i].GetAdjutant().ࠋ) && adjutantSlots[i].GetAdjutant().ࠋ != "null" && DataManager.GetAdjutant(adjutantSlots[i].GetAdjutant().ࠋ, out adjutant))
+				if (!string.IsNullOrEmpty(adjutantSlots[i].GetAdjutant().strID) && adjutantSlots[i].GetAdjutant().strID != "null" && DataManager.GetAdjutant(adjutantSlots[i].GetAdjutant().strID, out adjutant))
 				{
-					adjutant.ࡅ = 0;
-					DataManager.SetAdjutant(adjutantSlots[i].GetAdjutant().ࠋ, adjutant);
+					adjutant.iDomination = 0;
+					DataManager.SetAdjutant(adjutantSlots[i].GetAdjutant().strID, adjutant);
 				}
-				dominion.brx[i] = string.Empty;
+				dominion.strAdjutantUID[i] = string.Empty;
 				EnableAdjutantAppointLabel(i, true);
 				adjutant = default(stAdjutant);
-				adjutant.ࠋ = string.Empty;
-				adjutant.bmt = string.Empty;
+				adjutant.strID = string.Empty;
+				adjutant.strDefaultKey = string.Empty;
 				adjutantSlots[i].SetAdjutant(adjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 				adjutantSlots[i].SetEmpty();
 				slotAdjutants[i] = adjutant;
-				slotAdjutants[i].bmt = string.Empty;
+				slotAdjutants[i].strDefaultKey = string.Empty;
 			}
 		}
 		else
 		{
 			stAdjutant adjutant2;
-			if (DataManager.GetAdjutant(dominion.brx[selectedSlot], out adjutant2))
+			if (DataManager.GetAdjutant(dominion.strAdjutantUID[selectedSlot], out adjutant2))
 			{
-				adjutant2.ࡅ = 0;
-				DataManager.SetAdjutant(dominion.brx[selectedSlot], adjutant2);
+				adjutant2.iDomination = 0;
+				DataManager.SetAdjutant(dominion.strAdjutantUID[selectedSlot], adjutant2);
 			}
-			dominion.brx[selectedSlot] = string.Empty;
+			dominion.strAdjutantUID[selectedSlot] = string.Empty;
 			EnableAdjutantAppointLabel(selectedSlot, true);
 			adjutant2 = default(stAdjutant);
-			adjutant2.ࠋ = string.Empty;
-			adjutant2.bmt = string.Empty;
+			adjutant2.strID = string.Empty;
+			adjutant2.strDefaultKey = string.Empty;
 			adjutantSlots[selectedSlot].SetAdjutant(adjutant2, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 			adjutantSlots[selectedSlot].SetEmpty();
 			slotAdjutants[selectedSlot] = adjutant2;
-			slotAdjutants[selectedSlot].bmt = string.Empty;
+			slotAdjutants[selectedSlot].strDefaultKey = string.Empty;
 		}
 		selectedSlot = -1;
 		// During appoint-all the refresh is left to the appointments that follow.
@@ -3652,7 +3652,7 @@ public class DominionMainScene : UIController
 	private void OnRefreshUnderattackLog()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_ReqUnderattackLog(dominion.brj, UnderAttackLogCallback);
+		MainController.dataMgr.SCV_ReqUnderattackLog(dominion._id, UnderAttackLogCallback);
 	}
 
 	private void RefreshTopContainer()
@@ -3705,8 +3705,8 @@ public class DominionMainScene : UIController
 
 	public void SetForgeInfo(DateTime completeTime, int forgeCount)
 	{
-		dominion.ࢱ = completeTime;
-		dominion.brs = forgeCount;
+		dominion.ForgeCompleteTime = completeTime;
+		dominion.ForgeCount = forgeCount;
 	}
 
 	/// <summary>
@@ -3718,7 +3718,7 @@ public class DominionMainScene : UIController
 	{
 		int bonus = 0;
 		int politics = 0;
-		for (int i = 0; i < dominionInfo.brx.Length; i++)
+		for (int i = 0; i < dominionInfo.strAdjutantUID.Length; i++)
 		{
 			switch (i)
 			{
@@ -3730,28 +3730,28 @@ public class DominionMainScene : UIController
 			default:
 				continue;
 			}
-			if (string.IsNullOrEmpty(dominionInfo.brx[i]) || dominionInfo.brx[i] == "null")
+			if (string.IsNullOrEmpty(dominionInfo.strAdjutantUID[i]) || dominionInfo.strAdjutantUID[i] == "null")
 			{
 				continue;
 			}
 			stAdjutant adjutant;
-			if (DataManager.GetAdjutant(dominionInfo.brx[i], out adjutant))
+			if (DataManager.GetAdjutant(dominionInfo.strAdjutantUID[i], out adjutant))
 			{
 				stAdjutantData adjutantData;
-				if (!DataManager.GetAdjutantData(adjutant.bmt, out adjutantData))
+				if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 				{
 					continue;
 				}
-				politics += (int)adjutantData.GetFinalPOL((int)adjutant.ࡱ);
+				politics += (int)adjutantData.GetFinalPOL((int)adjutant.iTranscendence);
 			}
 		}
 		int defenseValue = 0;
 		List<int> defenseValues = DataManager.GetETC<int>(PROFILER_TAG, "DefenseValue");
 		// An index past the end of the DefenseValue table is clamped to its last entry. An empty
 		// table would throw here.
-		if (dominionInfo.ࣆ < defenseValues.Count)
+		if (dominionInfo.nDefenceCount < defenseValues.Count)
 		{
-			defenseValue = defenseValues[dominionInfo.ࣆ];
+			defenseValue = defenseValues[dominionInfo.nDefenceCount];
 		}
 		else
 		{
@@ -3904,7 +3904,7 @@ public class DominionMainScene : UIController
 		tweenTargetPos = mainComponent.dominionCamera.transform.position;
 		tweenTargetPos.x = -80f;
 		UITweener uITweener = TweenPosition.Begin(mainComponent.dominionCamera.transform.gameObject, 1.5f, tweenTargetPos, true);
-		uITweener.ࢿ = UITweener.Method.easeInOutCirc;
+		uITweener.method = UITweener.Method.easeInOutCirc;
 		uITweener.SetOnFinished(OnTutorialEnableTouchContainer2);
 	}
 
@@ -3916,9 +3916,9 @@ public class DominionMainScene : UIController
 
 	public void OnTutorialClearAdjutantSlot()
 	{
-		for (int i = 0; i < dominion.brx.Length; i++)
+		for (int i = 0; i < dominion.strAdjutantUID.Length; i++)
 		{
-			dominion.brx[i] = string.Empty;
+			dominion.strAdjutantUID[i] = string.Empty;
 		}
 		RefreshAdjutantSlot();
 	}
@@ -3927,8 +3927,8 @@ public class DominionMainScene : UIController
 	{
 		Vector3 vector = mainComponent.dominionCamera.transform.localPosition;
 		Vector3 vector2 = vector;
-		vector.x += dragInfo.hyz.x * 0.1f;
-		vector.z += dragInfo.hyz.y * 0.1f;
+		vector.x += dragInfo.delta.x * 0.1f;
+		vector.z += dragInfo.delta.y * 0.1f;
 		Vector3 pos = new Vector3(0f, 0f, mainComponent.dominionCamera.nearClipPlane);
 		Vector3 pos2 = new Vector3(1f, 1f, mainComponent.dominionCamera.nearClipPlane);
 		Vector3 pos3 = new Vector3(0f, 1f, mainComponent.dominionCamera.nearClipPlane);
@@ -4011,7 +4011,7 @@ public class DominionMainScene : UIController
 
 	public void OnClickHealingOK(stAdjutant adjutant)
 	{
-		if (DataManager.ࠕ.byv < DataManager.GetHealingPrice(adjutant))
+		if (DataManager.g_UserData.byv < DataManager.GetHealingPrice(adjutant))
 		{
 			string title = DataManager.TEXT("Adjutan Info");
 			string s = DataManager.TEXT("Go to the shop");
@@ -4026,29 +4026,29 @@ public class DominionMainScene : UIController
 		{
 			healingAdjutant = adjutant;
 			NGUIWaitScreen.Begin(true);
-			MainController.ࡳ.SCV_CureAdjutant(adjutant.ࠋ, CureAdjutantCallback);
+			MainController.dataMgr.SCV_CureAdjutant(adjutant.strID, CureAdjutantCallback);
 		}
 	}
 
 	private void GoToShop()
 	{
-		if (NGUITopContainer.gzv != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer.gzv.OnClickShopButton(ShopScene.EShopKind.GOLD);
+			NGUITopContainer.ms_cInstance.OnClickShopButton(ShopScene.EShopKind.GOLD);
 		}
 	}
 
 	public void CureAdjutantCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>CureAdjutantCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("CureAdjutantCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("CureAdjutantCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -4062,10 +4062,10 @@ public class DominionMainScene : UIController
 					if (data["minusMoney"] != null)
 					{
 						minusMoney = data["minusMoney"].AsInt;
-						DataManager.ࠕ.byv -= minusMoney;
+						DataManager.g_UserData.byv -= minusMoney;
 						healingAdjutant.ࢹ = 0;
-						healingAdjutant.ࣆ = DateTime.MinValue;
-						DataManager.SetAdjutant(healingAdjutant.ࠋ, healingAdjutant);
+						healingAdjutant.timeEnable = DateTime.MinValue;
+						DataManager.SetAdjutant(healingAdjutant.strID, healingAdjutant);
 						if (mainAdjutant != null)
 						{
 							mainAdjutant.ࣀ.RefreshAdjutantItem();
@@ -4091,25 +4091,25 @@ public class DominionMainScene : UIController
 	/// </summary>
 	public void RestoreLightMapData()
 	{
-		if (MainController.ࡪ != null)
+		if (MainController.tmpLightmap != null)
 		{
-			LightmapSettings.lightmaps = (LightmapData[])MainController.ࡪ.Clone();
-			MainController.ࡪ = null;
+			LightmapSettings.lightmaps = (LightmapData[])MainController.tmpLightmap.Clone();
+			MainController.tmpLightmap = null;
 		}
-		MainController.ࢿ.Restore();
+		MainController.ms_ClassRenderMgr.Restore();
 	}
 
 	private void AdjutantCancelReinforceCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.iux != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>AdjutantCancelReinforceCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("AdjutantCancelReinforceCallback : " + proxy.iuy);
-			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.iuy);
+			DataManager.DebugLog("AdjutantCancelReinforceCallback : " + proxy.text);
+			SimpleJSON.JSONNode json = SimpleJSON.JSON.Parse(proxy.text);
 			int resultCode = int.Parse((string)json["result"]);
 			DataManager.DebugLog("nValue : " + resultCode);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultCode;
@@ -4123,10 +4123,10 @@ public class DominionMainScene : UIController
 					if (DataManager.GetAdjutant(adjutantId, out adjutant))
 					{
 						adjutant.ࡊ = 0;
-						DataManager.SetAdjutant(adjutant.ࠋ, adjutant);
+						DataManager.SetAdjutant(adjutant.strID, adjutant);
 					}
 				}
-				dominion.bry[2] = default(stAdjutantSchool);
+				dominion.AdjutantSchool[2] = default(stAdjutantSchool);
 				if (pendingAction == 0)
 				{
 					selectedSlot = 0;
@@ -4148,19 +4148,19 @@ public class DominionMainScene : UIController
 	public void NextDominion()
 	{
 		List<stDominionLand> list = new List<stDominionLand>();
-		foreach (stDominionLand item in DataManager.ࠕ.bzf)
+		foreach (stDominionLand item in DataManager.g_UserData.bzf)
 		{
 			list.Add(item);
 		}
 		// Lands are ordered by ࡲ. Next picks the lowest positive one in state 2 and Prev the
 		// highest; the current land is not considered.
-		list.Sort((stDominionLand x, stDominionLand y) => x.ࡲ.CompareTo(y.ࡲ));
+		list.Sort((stDominionLand x, stDominionLand y) => x.nLandIndex.CompareTo(y.nLandIndex));
 		for (int i = 0; i < list.Count; i++)
 		{
 			stDominionLand land = list[i];
-			if (land.ࢠ == 2 && land.ࡲ > 0)
+			if (land.nOccupied == 2 && land.nLandIndex > 0)
 			{
-				NextScene(E_SCENE.eSCENE_DOMINION_TERRITORY, land.ࡲ);
+				NextScene(E_SCENE.eSCENE_DOMINION_TERRITORY, land.nLandIndex);
 				break;
 			}
 		}
@@ -4169,17 +4169,17 @@ public class DominionMainScene : UIController
 	public void PrevDominion()
 	{
 		List<stDominionLand> list = new List<stDominionLand>();
-		foreach (stDominionLand item in DataManager.ࠕ.bzf)
+		foreach (stDominionLand item in DataManager.g_UserData.bzf)
 		{
 			list.Add(item);
 		}
-		list.Sort((stDominionLand x, stDominionLand y) => x.ࡲ.CompareTo(y.ࡲ));
+		list.Sort((stDominionLand x, stDominionLand y) => x.nLandIndex.CompareTo(y.nLandIndex));
 		for (int i = list.Count - 1; i >= 0; i--)
 		{
 			stDominionLand land = list[i];
-			if (land.ࢠ == 2 && land.ࡲ > 0)
+			if (land.nOccupied == 2 && land.nLandIndex > 0)
 			{
-				NextScene(E_SCENE.eSCENE_DOMINION_TERRITORY, land.ࡲ);
+				NextScene(E_SCENE.eSCENE_DOMINION_TERRITORY, land.nLandIndex);
 				break;
 			}
 		}
@@ -4199,7 +4199,7 @@ public class DominionMainScene : UIController
 
 	public void OnClickDominionHelpBtn(string helpType)
 	{
-		GameObject original = MainController.ࡳ.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		GameObject original = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		NGUITextPopup nGUITextPopup = NGUITools.AddChild(NGUITools.GetUIRoot(), original).GetComponent<NGUITextPopup>();
 		if (helpType == "FARM")
 		{

@@ -109,12 +109,12 @@ public class DominionPlay
 
     public void SetCamera()
     {
-        stStage _StageInfo = DataManager.GetStageInfo(MainController.stageIndex);
+        stStage _StageInfo = DataManager.GetStageInfo(MainController.m_nLoadingStageID);
         // A positive camera mode moves the follow camera to the stage's coordinates, raised by 8
         // units.
         if (_StageInfo.cameraMode > 0 )
         {
-            gameScene.followCamera.transform.position = new Vector3(_StageInfo.cameraX, _StageInfo.cameraY + 8f, _StageInfo.cameraZ);
+            gameScene.followCamera.transform.position = new Vector3(_StageInfo.fStartX, _StageInfo.fStartY + 8f, _StageInfo.fStartZ);
         }
     }
 
@@ -146,7 +146,7 @@ public class DominionPlay
         // Slots with an empty key are skipped, so unassigned officer seats add nothing.
         for (int i = 0; i < dominionAdjutants.Length; i++)
         {
-            if (string.IsNullOrEmpty(dominionAdjutants[i].strKey)) continue;
+            if (string.IsNullOrEmpty(dominionAdjutants[i].strDefaultKey)) continue;
 
             addAP += dominionAdjutants[i].GetEffect("EF_DOMINION_AP");
             addDP += dominionAdjutants[i].GetEffect("EF_DOMINION_DP");
@@ -164,65 +164,65 @@ public class DominionPlay
         SetDominionChar();
 
         stAdjutantData _AdjInfo;
-        if (dominionAdjutants[0].strKey != null)
+        if (dominionAdjutants[0].strDefaultKey != null)
         {
-            if (DataManager.GetAdjutantData(dominionAdjutants[0].strKey, out _AdjInfo) == false)
+            if (DataManager.GetAdjutantData(dominionAdjutants[0].strDefaultKey, out _AdjInfo) == false)
             {
-                DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[0].strKey + "</color>");
+                DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[0].strDefaultKey + "</color>");
                 return;
             }
-            leadership += (int)dominionAdjutants[0].addLDS;
-            leadership += (int)_AdjInfo.GetFinalLDS((int)dominionAdjutants[0].level);
+            leadership += (int)dominionAdjutants[0].iTotalLDS;
+            leadership += (int)_AdjInfo.GetFinalLDS((int)dominionAdjutants[0].iLv);
             strength += (int)dominionAdjutants[0].addSTR;
-            strength += (int)_AdjInfo.GetFinalSTR((int)dominionAdjutants[0].level);
+            strength += (int)_AdjInfo.GetFinalSTR((int)dominionAdjutants[0].iLv);
             intelligence += (int)dominionAdjutants[0].addINT;
-            intelligence += (int)_AdjInfo.GetFinalINT((int)dominionAdjutants[0].level);
+            intelligence += (int)_AdjInfo.GetFinalINT((int)dominionAdjutants[0].iLv);
             politics += (int)dominionAdjutants[0].addPOL;
-            politics += (int)_AdjInfo.GetFinalPOL((int)dominionAdjutants[0].level);
+            politics += (int)_AdjInfo.GetFinalPOL((int)dominionAdjutants[0].iLv);
         }
 
-        if (dominionAdjutants[4].strKey != null)
+        if (dominionAdjutants[4].strDefaultKey != null)
         {
-            if (DataManager.GetAdjutantData(dominionAdjutants[4].strKey, out _AdjInfo) == false)
+            if (DataManager.GetAdjutantData(dominionAdjutants[4].strDefaultKey, out _AdjInfo) == false)
             {
-                DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[4].strKey + "</color>");
+                DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[4].strDefaultKey + "</color>");
                 return;
             }
-            leadership += (int)dominionAdjutants[4].addLDS;
-            leadership += (int)_AdjInfo.GetFinalLDS((int)dominionAdjutants[4].level);
+            leadership += (int)dominionAdjutants[4].iTotalLDS;
+            leadership += (int)_AdjInfo.GetFinalLDS((int)dominionAdjutants[4].iLv);
         }
 
-        if (dominionAdjutants[1].strKey != null)
+        if (dominionAdjutants[1].strDefaultKey != null)
         {
-            if (DataManager.GetAdjutantData(dominionAdjutants[1].strKey, out _AdjInfo) == false)
+            if (DataManager.GetAdjutantData(dominionAdjutants[1].strDefaultKey, out _AdjInfo) == false)
             {
-                DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[1].strKey + "</color>");
+                DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[1].strDefaultKey + "</color>");
                 return;
             }
-            strength += (int)dominionAdjutants[1].addLDS;
-            strength += (int)_AdjInfo.GetFinalSTR((int)dominionAdjutants[1].level);
+            strength += (int)dominionAdjutants[1].iTotalLDS;
+            strength += (int)_AdjInfo.GetFinalSTR((int)dominionAdjutants[1].iLv);
         }
 
-        if (dominionAdjutants[3].strKey != null)
+        if (dominionAdjutants[3].strDefaultKey != null)
         {
-            if (DataManager.GetAdjutantData(dominionAdjutants[3].strKey, out _AdjInfo) == false)
+            if (DataManager.GetAdjutantData(dominionAdjutants[3].strDefaultKey, out _AdjInfo) == false)
             {
-                DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[3].strKey + "</color>");
+                DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[3].strDefaultKey + "</color>");
                 return;
             }
-            intelligence += (int)dominionAdjutants[3].addLDS;
-            intelligence += (int)_AdjInfo.GetFinalINT((int)dominionAdjutants[3].level);
+            intelligence += (int)dominionAdjutants[3].iTotalLDS;
+            intelligence += (int)_AdjInfo.GetFinalINT((int)dominionAdjutants[3].iLv);
         }
 
-        if (dominionAdjutants[2].strKey != null)
+        if (dominionAdjutants[2].strDefaultKey != null)
         {
-            if (DataManager.GetAdjutantData(dominionAdjutants[2].strKey, out _AdjInfo) == false)
+            if (DataManager.GetAdjutantData(dominionAdjutants[2].strDefaultKey, out _AdjInfo) == false)
             {
-                DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[2].strKey + "</color>");
+                DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[2].strDefaultKey + "</color>");
                 return;
             }
-            politics += (int)dominionAdjutants[2].addLDS;
-            politics += (int)_AdjInfo.GetFinalPOL((int)dominionAdjutants[2].level);
+            politics += (int)dominionAdjutants[2].iTotalLDS;
+            politics += (int)_AdjInfo.GetFinalPOL((int)dominionAdjutants[2].iLv);
         }
 
         // Only a target owned by a user is notified. Tutorial 13 step 6 skips both the chat and
@@ -234,7 +234,7 @@ public class DominionPlay
                 return;
             }
 
-            MainController.manager.CHAT_AttackDominion(DominionLootingScene.targetInfo.userKey, DominionLootingScene.targetInfo.dominionKey, DataManager.attackLandIndex);
+            MainController.dataMgr.CHAT_AttackDominion(DominionLootingScene.targetInfo.userKey, DominionLootingScene.targetInfo.dominionKey, DataManager.attackLandIndex);
 
             string title = DataManager.TEXT("The Hero's Way");
             string msg = string.Empty;
@@ -277,7 +277,7 @@ public class DominionPlay
                 msg += string.Format(DataManager.TEXT("{0}. {1} Castle is under attack."), realmName, string.Empty);
                 notimsg += string.Format(DataManager.TEXT("{0} Dominion Attack"), string.Empty);
             }
-            MainController.manager.SCV_SendPushMessage(title, msg, notimsg, string.Empty, string.Empty, DominionLootingScene.targetInfo.userKey, SendPushMessageCallback);
+            MainController.dataMgr.SCV_SendPushMessage(title, msg, notimsg, string.Empty, string.Empty, DominionLootingScene.targetInfo.userKey, SendPushMessageCallback);
 
         }
     }
@@ -306,11 +306,11 @@ public class DominionPlay
 
                 mob.attack = (int)(mob.attack * (1.0f + levelValue * int.Parse((string)(data["Barracks_AP"])) / 100.0f));
                 mob.defense = (int)(mob.defense * (1.0f + levelValue * int.Parse((string)(data["Barracks_DP"])) / 100.0f));
-                mob.hp = (int)(mob.hp * (1.0f + levelValue * int.Parse((string)(data["Barracks_HP"])) / 100.0f));
+                mob.MaxHP = (int)(mob.MaxHP * (1.0f + levelValue * int.Parse((string)(data["Barracks_HP"])) / 100.0f));
 
                 mob.attack = (int)(mob.attack * (1.0f + addAP * 0.01f));
                 mob.defense = (int)(mob.defense * (1.0f + addDP * 0.01f));
-                mob.hp = (int)(mob.hp * (1.0f + addHP * 0.01f));
+                mob.MaxHP = (int)(mob.MaxHP * (1.0f + addHP * 0.01f));
             }
         }
         return mob;
@@ -324,7 +324,7 @@ public class DominionPlay
     public stMobData ConvertDominionMob(stMobData mob)
     {
         int atkType = 1;
-        if (mob.weapon == DataManager.MOB_RANGED_BOW || mob.weapon == DataManager.MOB_RANGED_GUN)
+        if (mob.nWeaponType == DataManager.MOB_RANGED_BOW || mob.nWeaponType == DataManager.MOB_RANGED_GUN)
         {
             atkType = 2;
         }
@@ -339,10 +339,10 @@ public class DominionPlay
         bool isFinded = false;
         for (int i = 0; i < dominionData.generalKeys.Length; i++)
         {
-            if (mob.mobKey == dominionData.generalKeys[i])
+            if (mob.code == dominionData.generalKeys[i])
             {
                 isFinded = true;
-                if (dominionAdjutants != null && dominionAdjutants[i].strKey != null)
+                if (dominionAdjutants != null && dominionAdjutants[i].strDefaultKey != null)
                 {
                     mob = DataManager.ConvertAdjutant2Mob(dominionAdjutants[i]);
                     atkType = 0;
@@ -352,7 +352,7 @@ public class DominionPlay
                     // stay at 1.
                     mob.attack = (int)(mob.attack * (1.0f + (dominionData.level - 1) * 0.6f));
                     mob.defense = (int)(mob.defense * (1.0f + (dominionData.level - 1) * 0.6f));
-                    mob.hp = (int)(mob.hp * (dominionData.level * dominionData.level + dominionData.level + 2) / 4.0f);
+                    mob.MaxHP = (int)(mob.MaxHP * (dominionData.level * dominionData.level + dominionData.level + 2) / 4.0f);
 
                     break;
                 }
@@ -363,7 +363,7 @@ public class DominionPlay
         // percent. For example, strength 100 gives attack times 1.3.
         mob.attack = (int)(mob.attack * (1.0f + (3.0f * Mathf.Sqrt(strength)) * 0.01f));
         mob.defense = (int)(mob.defense * (1.0f + (3.0f * Mathf.Sqrt(leadership)) * 0.01f));
-        mob.hp = (int)(mob.hp * (1.0f + (3.0f * Mathf.Sqrt((intelligence + politics))) * 0.01f));
+        mob.MaxHP = (int)(mob.MaxHP * (1.0f + (3.0f * Mathf.Sqrt((intelligence + politics))) * 0.01f));
 
         mob = UpdateStatByBarrack(mob, atkType);
 
@@ -382,7 +382,7 @@ public class DominionPlay
                     soldierFactor = 1.0f;
                 }
 
-                mob.hp = (int)(mob.hp * soldierFactor);
+                mob.MaxHP = (int)(mob.MaxHP * soldierFactor);
             }
         }
 
@@ -404,7 +404,7 @@ public class DominionPlay
     {
         // Shows a loading screen and keeps the scene alive across the load. Both officers are
         // removed so they do not carry into the PVP stage.
-        loadingUI = (UIController)Object.Instantiate(MainController.instance.uiScenePrefab[8], new Vector3(0, 0, 0), Quaternion.identity);
+        loadingUI = (UIController)Object.Instantiate(MainController.Instance.uiScenePrefab[8], new Vector3(0, 0, 0), Quaternion.identity);
         Object.DontDestroyOnLoad(gameScene.gameObject);
 
         gameScene.RemoveRootObject();
@@ -423,7 +423,7 @@ public class DominionPlay
             gameScene.adjutants[1] = null;
         }
 
-        MainController.instance.LoadPVPStage();
+        MainController.Instance.LoadPVPStage();
     }
 
     /// <summary>
@@ -467,7 +467,7 @@ public class DominionPlay
         horseCam = GameObject.Find("HorseCam");
         horseCam.gameObject.SetActive(false);
 
-        MainController.manager.SCV_ReqTargetDominionAdjutantEffect(defencerKey, SummonDefencerCallback);
+        MainController.dataMgr.SCV_ReqTargetDominionAdjutantEffect(defencerKey, SummonDefencerCallback);
 
     }
 
@@ -519,7 +519,7 @@ public class DominionPlay
                 vsAddSkill = int.Parse((string)root["addSkill"]);
                 vsAddHP = int.Parse((string)root["addHP"]);
 
-                MainController.manager.SCV_ReqTargetGenerals(DataManager.targetUserKey, TargetGeneralsCallback);
+                MainController.dataMgr.SCV_ReqTargetGenerals(DataManager.targetUserKey, TargetGeneralsCallback);
             }
             else
             {
@@ -648,13 +648,13 @@ public class DominionPlay
                 mountMine.name = "mountMine";
                 mountOther.name = "mountOther";
 
-                startDialogTime = MainController.gameTime;
+                startDialogTime = MainController.curTime;
 
                 gameScene.HideControlUI();
 
                 gameScene.gameUI.SceneDialog.gameObject.SetActive(false);
                 HideDirArrow();
-                MainController.manager.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
+                MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
             }
         }
     }
@@ -693,12 +693,12 @@ public class DominionPlay
         for (int i = 0; i < 4; i++)
         {
             // Slots without skill data keep their previous cooldown value.
-            if (DataManager.GetSkillData(vsChars[vsSlot].skills[i].skillIndex, out _SkillInfo) == false) continue;
+            if (DataManager.GetSkillData(vsChars[vsSlot].Skill[i].skillIndex, out _SkillInfo) == false) continue;
 
-            float tempCool = _SkillInfo.minCoolTime;
+            float tempCool = _SkillInfo.fCoolTime;
             float property = (100.0f - (tempCoolPercent + rate[i])) / 100.0f;
 
-            skillCoolTime[i] = _SkillInfo.coolTime * property - temp - cool[i];
+            skillCoolTime[i] = _SkillInfo.fCoolTime * property - temp - cool[i];
 
             if (skillCoolTime[i] < tempCool)
             {
@@ -724,7 +724,7 @@ public class DominionPlay
     {
         for (int i = 0; i < 2; i++)
         {
-            if (vsAdjutantInfos[vsSlot, i].strKey == null || vsAdjutantInfos[vsSlot, i].strKey == string.Empty) continue;
+            if (vsAdjutantInfos[vsSlot, i].strDefaultKey == null || vsAdjutantInfos[vsSlot, i].strDefaultKey == string.Empty) continue;
 
             gameScene.InitAdjutant(vsPlayers[vsSlot], vsAdjutantInfos[vsSlot, i], i, LoadVSAdjCallback, 11);
         }
@@ -742,8 +742,8 @@ public class DominionPlay
         {
             if (vsPlayers[i] == null) continue;
 
-            if (vsPlayers[i].GetAniState() == Attacker.STATE_DIE) continue;
-            if (vsPlayers[i].GetAniState() == Attacker.STATE_DEAD) continue;
+            if (vsPlayers[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
+            if (vsPlayers[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
             if (vsPlayers[i].GetHP() == 0) continue;
             if (vsPlayers[i].gameObject.activeSelf == false) continue;
 
@@ -762,8 +762,8 @@ public class DominionPlay
             {
                 if (vsAdjutants[i, j] == null) continue;
 
-                if (vsAdjutants[i, j].GetAniState() == Attacker.STATE_DIE) continue;
-                if (vsAdjutants[i, j].GetAniState() == Attacker.STATE_DEAD) continue;
+                if (vsAdjutants[i, j].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
+                if (vsAdjutants[i, j].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
                 if (vsAdjutants[i, j].GetHP() == 0) continue;
                 if (vsAdjutants[i, j].gameObject.activeSelf == false) continue;
 
@@ -803,8 +803,8 @@ public class DominionPlay
         {
             if (array[i] == null) continue;
 
-            if (array[i].GetAniState() == Attacker.STATE_DIE) continue;
-            if (array[i].GetAniState() == Attacker.STATE_DEAD) continue;
+            if (array[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
+            if (array[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
             if (array[i].GetHP() == 0) continue;
             if (array[i].gameObject.activeSelf == false) continue;
             if (array[i].GetClan() == human.GetClan()) continue;
@@ -889,7 +889,7 @@ public class DominionPlay
 
     public void RemoveSummonMob(Human master)
     {
-        GamePlayScene temp = MainController.instance.GetGamePlayScene();
+        GamePlayScene temp = MainController.Instance.GetGamePlayScene();
         if (temp == null)
         {
             return;
@@ -992,7 +992,7 @@ public class DominionPlay
 
         if (vsPlayers[vsSlot] != null)
         {
-            float temp = MainController.gameTime + 0.2f;
+            float temp = MainController.curTime + 0.2f;
             float tempRad = Mathf.Repeat(temp, 2f) * Mathf.PI * 0.5f;
             float tempSin = Mathf.Sin(tempRad);
             float rimpower = 3.0f * tempSin + 0.5f * (1.0f - tempSin);
@@ -1007,7 +1007,7 @@ public class DominionPlay
             {
                 if (vsAdjutants[vsSlot, i] != null)
                 {
-                    float temp = MainController.gameTime;
+                    float temp = MainController.curTime;
                     float tempRad = Mathf.Repeat(temp, 2f) * Mathf.PI * 0.5f;
                     float tempSin = Mathf.Sin(tempRad);
                     float rimpower = 3.0f * tempSin + 0.5f * (1.0f - tempSin);
@@ -1022,7 +1022,7 @@ public class DominionPlay
         {
             if (vsMobs[i] == null) continue;
 
-            float temp = MainController.gameTime + 0.2f * i + 0.1f;
+            float temp = MainController.curTime + 0.2f * i + 0.1f;
             float tempRad = Mathf.Repeat(temp, 2f) * Mathf.PI * 0.5f;
             float tempSin = Mathf.Sin(tempRad);
             float rimpower = 3.0f * tempSin + 0.5f * (1.0f - tempSin);
@@ -1087,7 +1087,7 @@ public class DominionPlay
 
     public void InitDirArrow()
     {
-        gameScene.dirArrowPrefab = MainController.manager.LoadFXObj("test_arrow");
+        gameScene.dirArrowPrefab = MainController.dataMgr.LoadFXObj("test_arrow");
         dirArrow = Object.Instantiate(gameScene.dirArrowPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         dirArrow.transform.parent = gameScene.player.transform;
         dirArrow.transform.localPosition = Vector3.zero;
@@ -1155,7 +1155,7 @@ public class DominionPlay
 
         AnimatorStateInfo currentState = gameScene.player.GetAnimatorStateInfo();
 
-        if (currentState.nameHash == Attacker.STATE_IDLE)
+        if (currentState.nameHash == Attacker.STATE_NAME_READY)
         {
             ShowDirArrow();
         }
@@ -1286,18 +1286,18 @@ public class DominionPlay
         stSkillData _SkillInfo;
         // Slot index 0 or below means no skill is equipped. The cooldown check compares game time
         // against the last use plus the precomputed cooldown from GenVSPlayer.
-        if (vsChars[vsSlot].skills[skillindex].skillIndex > 0 && MainController.gameTime > skillUseTime[skillindex] + skillCoolTime[skillindex])
+        if (vsChars[vsSlot].Skill[skillindex].skillIndex > 0 && MainController.curTime > skillUseTime[skillindex] + skillCoolTime[skillindex])
         {
-            if (DataManager.GetSkillData(vsChars[vsSlot].skills[skillindex].skillIndex, out _SkillInfo) == false) return false;
+            if (DataManager.GetSkillData(vsChars[vsSlot].Skill[skillindex].skillIndex, out _SkillInfo) == false) return false;
 
             Vector3 v = gameScene.player.transform.position - vsPlayers[vsSlot].transform.position;
-            float dist = _SkillInfo.range;
+            float dist = _SkillInfo.nAttackDistance;
 
             // Skill range is padded by our player's radius, so the check is measured to the body
             // edge rather than the centre.
             if (v.magnitude < dist + gameScene.player.GetRadius())
             {
-                skillUseTime[skillindex] = MainController.gameTime;
+                skillUseTime[skillindex] = MainController.curTime;
                 if (nextSkill == SKILL1)
                 {
                     vsPlayers[vsSlot].PlaySkill1();
@@ -1340,7 +1340,7 @@ public class DominionPlay
     public void UpdateDominionRideEnd()
     {
         if (rideEndTime == 0) return;
-        if (MainController.gameTime < rideEndTime + MOUNT_SCENE_SLOW_DELAY) return;
+        if (MainController.curTime < rideEndTime + MOUNT_SCENE_SLOW_DELAY) return;
         rideEndTime = 0;
         gameScene.EndMountScene();
     }
@@ -1360,7 +1360,7 @@ public class DominionPlay
             ridePlayer.DisableNavMesh();
             ridePlayer.anim[0].SetFloat("Speed", 1f);
 
-            rideEndTime = MainController.gameTime;
+            rideEndTime = MainController.curTime;
 
             rideMountTime = 0f;
         }
@@ -1374,7 +1374,7 @@ public class DominionPlay
             return;
         }
 
-        FXScript fx = MainController.manager.LoadFX("horse_fxland_attack");
+        FXScript fx = MainController.dataMgr.LoadFX("horse_fxland_attack");
         if (fx != null)
         {
             FXScript _FX = Object.Instantiate(fx, Vector3.zero, Quaternion.identity) as FXScript;
@@ -1392,11 +1392,11 @@ public class DominionPlay
         {
             if (array[i] == null) continue;
             state = array[i].GetAniState();
-            if (state == Attacker.STATE_DIE) continue;
-            if (state == Attacker.STATE_DEAD) continue;
-            if (state == Attacker.STATE_KNOCKDOWN) continue;
-            if (state == Attacker.STATE_STANDUP) continue;
-            if (state == Attacker.STATE_AIRBORNE) continue;
+            if (state == Attacker.STATE_NAME_DEATH) continue;
+            if (state == Attacker.STATE_NAME_DEATH) continue;
+            if (state == Attacker.STATE_NAME_KNOCKDOWN) continue;
+            if (state == Attacker.STATE_NAME_STANDUP) continue;
+            if (state == Attacker.STATE_NAME_AIRBORNE) continue;
 
             if (array[i].GetHP() == 0) continue;
             if (array[i].gameObject.activeSelf == false) continue;
@@ -1414,7 +1414,7 @@ public class DominionPlay
             return;
         }
 
-        FXScript fx = MainController.manager.LoadFX("horse_fxland_attack");
+        FXScript fx = MainController.dataMgr.LoadFX("horse_fxland_attack");
         if (fx != null)
         {
             FXScript _FX = Object.Instantiate(fx, Vector3.zero, Quaternion.identity) as FXScript;
@@ -1433,7 +1433,7 @@ public class DominionPlay
         if (gameScene.player != null)
         {
             state = gameScene.player.GetAniState();
-            if (state != Attacker.STATE_DIE && state != Attacker.STATE_DEAD && state != Attacker.STATE_KNOCKDOWN && state != Attacker.STATE_STANDUP && state != Attacker.STATE_AIRBORNE &&
+            if (state != Attacker.STATE_NAME_DEATH && state != Attacker.STATE_NAME_DEATH && state != Attacker.STATE_NAME_KNOCKDOWN && state != Attacker.STATE_NAME_STANDUP && state != Attacker.STATE_NAME_AIRBORNE &&
                 gameScene.player.GetHP() != 0 && gameScene.player.gameObject.activeSelf != false && gameScene.player.bBoss != true)
             {
                 gameScene.player.AddSkillEffect(_SkillInfo_KnockDown);
@@ -1446,7 +1446,7 @@ public class DominionPlay
             if (gameScene.adjutants[i] != null)
             {
                 state = gameScene.adjutants[i].GetAniState();
-                if (state != Attacker.STATE_DIE && state != Attacker.STATE_DEAD && state != Attacker.STATE_KNOCKDOWN && state != Attacker.STATE_STANDUP && state != Attacker.STATE_AIRBORNE &&
+                if (state != Attacker.STATE_NAME_DEATH && state != Attacker.STATE_NAME_DEATH && state != Attacker.STATE_NAME_KNOCKDOWN && state != Attacker.STATE_NAME_STANDUP && state != Attacker.STATE_NAME_AIRBORNE &&
                     gameScene.adjutants[i].GetHP() != 0 && gameScene.adjutants[i].gameObject.activeSelf != false && gameScene.adjutants[i].bBoss != true)
                 {
                     gameScene.adjutants[i].AddSkillEffect(_SkillInfo_KnockDown);
@@ -1460,11 +1460,11 @@ public class DominionPlay
         {
             if (array[i] == null) continue;
             state = array[i].GetAniState();
-            if (state == Attacker.STATE_DIE) continue;
-            if (state == Attacker.STATE_DEAD) continue;
-            if (state == Attacker.STATE_KNOCKDOWN) continue;
-            if (state == Attacker.STATE_STANDUP) continue;
-            if (state == Attacker.STATE_AIRBORNE) continue;
+            if (state == Attacker.STATE_NAME_DEATH) continue;
+            if (state == Attacker.STATE_NAME_DEATH) continue;
+            if (state == Attacker.STATE_NAME_KNOCKDOWN) continue;
+            if (state == Attacker.STATE_NAME_STANDUP) continue;
+            if (state == Attacker.STATE_NAME_AIRBORNE) continue;
 
             if (array[i].GetHP() == 0) continue;
             if (array[i].gameObject.activeSelf == false) continue;
@@ -1533,9 +1533,9 @@ public class DominionPlay
                 else
                 {
                     Material _NewMat = new Material(gameScene.gameUI.adjutantFaces[i].material);
-                    _NewMat.SetTexture("_MainTex", MainController.manager.LoadFaceImages(_FaceAlphaInfo.faceImage));
-                    _NewMat.SetTexture("_AlphaMaskTex1", MainController.manager.LoadFaceImages(_FaceAlphaInfo.alphaImage));
-                    _NewMat.SetFloat("_AlphaIndex", _FaceAlphaInfo.alphaIndex);
+                    _NewMat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(_FaceAlphaInfo.m_strFaceImage));
+                    _NewMat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(_FaceAlphaInfo.m_strAlphaImage));
+                    _NewMat.SetFloat("_AlphaIndex", _FaceAlphaInfo.m_nAlphaIndex);
                     gameScene.gameUI.adjutantFaces[i].material = _NewMat;
 
                     gameScene.EnableAdjutantContainer(i, true);
@@ -1637,7 +1637,7 @@ public class DominionPlay
         }
 
         // NextSlot 처리를 위해 애니 대기 시간을 두어준다.
-        if (MainController.gameTime < myNextSlotTime + 3.0f)
+        if (MainController.curTime < myNextSlotTime + 3.0f)
         {
             return;
         }
@@ -1738,7 +1738,7 @@ public class DominionPlay
         data += "\t" + myPlayers[mySlot].nMaxHP;
         data += "\t-1";
         data += "\n";
-        MainController.manager.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
+        MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
 		
     }
 
@@ -1796,7 +1796,7 @@ public class DominionPlay
         {
             OnItemSummonMountDominionPlay(item, gameScene.player.transform.position, out rideMount);
 
-            rideMountTime = MainController.gameTime;
+            rideMountTime = MainController.curTime;
         }
 
         int addATT = DataManager.GetAddDominionATT();
@@ -1825,7 +1825,7 @@ public class DominionPlay
         data += "\t" + myPlayers[mySlot].nMaxHP;
         data += "\t-1";
         data += "\n";
-        MainController.manager.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
+        MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
     }
 
     /// <summary>
@@ -1843,7 +1843,7 @@ public class DominionPlay
             if (isMountRunning) return;
 
             // NextSlot을 부른 스탬프 찍기
-            myNextSlotTime = MainController.gameTime;
+            myNextSlotTime = MainController.curTime;
 
             return;
         }
@@ -1859,7 +1859,7 @@ public class DominionPlay
             return;
 
         // NextSlot 처리를 위해 애니 대기 시간을 두어준다.
-        if (MainController.gameTime < otherNextSlotTime + 3.0f)
+        if (MainController.curTime < otherNextSlotTime + 3.0f)
             return;
 
         otherNextSlotTime = 0;
@@ -1906,7 +1906,7 @@ public class DominionPlay
             data += "\tEndBattle";
             data += "\ttrue";
             data += "\n";
-            MainController.manager.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
+            MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
 
             return;
         }
@@ -1938,13 +1938,13 @@ public class DominionPlay
         nextData += "\t-1";
         nextData += "\t" + vsPlayers[vsSlot].nMaxHP;
         nextData += "\n";
-        MainController.manager.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, nextData);
+        MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, nextData);
     }
 
     public void OnDieOtherPlayer()
     {
         // NextSlot을 부른 스탬프 찍기
-        otherNextSlotTime = MainController.gameTime;
+        otherNextSlotTime = MainController.curTime;
     }
 
     protected void MoveToTarget()
@@ -1970,40 +1970,40 @@ public class DominionPlay
 
         int current = vsPlayers[vsSlot].GetAniState();
 
-        if (current == Attacker.STATE_IDLE)
+        if (current == Attacker.STATE_NAME_READY)
         {
             vsPlayers[vsSlot].SetAttack(1);
         }
-        else if (current == Attacker.STATE_ATTACK1 && vsPlayers[vsSlot].canCombo)
+        else if (current == Attacker.STATE_NAME_ATTACK1 && vsPlayers[vsSlot].canCombo)
         {
             vsPlayers[vsSlot].SetAttack(2);
         }
-        else if (current == Attacker.STATE_ATTACK2 && vsPlayers[vsSlot].canCombo)
+        else if (current == Attacker.STATE_NAME_ATTACK2 && vsPlayers[vsSlot].canCombo)
         {
             vsPlayers[vsSlot].SetAttack(3);
         }
-        else if (current == Attacker.STATE_ATTACK3 && vsPlayers[vsSlot].canCombo)
+        else if (current == Attacker.STATE_NAME_ATTACK3 && vsPlayers[vsSlot].canCombo)
         {
             vsPlayers[vsSlot].SetAttack(4);
         }
-        else if (current == Attacker.STATE_ATTACK4 && vsPlayers[vsSlot].canCombo)
+        else if (current == Attacker.STATE_NAME_ATTACK4 && vsPlayers[vsSlot].canCombo)
         {
             vsPlayers[vsSlot].SetAniAttackType(1);
             vsPlayers[vsSlot].SetAttack(5);
         }
-        else if (current == Attacker.STATE_ATTACK5 && vsPlayers[vsSlot].canCombo)
+        else if (current == Attacker.STATE_NAME_ATTACK5 && vsPlayers[vsSlot].canCombo)
         {
             vsPlayers[vsSlot].SetAttack(6);
         }
-        else if (current == Attacker.STATE_ATTACK6 && vsPlayers[vsSlot].canCombo)
+        else if (current == Attacker.STATE_NAME_ATTACK6 && vsPlayers[vsSlot].canCombo)
         {
             vsPlayers[vsSlot].SetAttack(7);
         }
-        else if (current == Attacker.STATE_ATTACK7 && vsPlayers[vsSlot].canCombo)
+        else if (current == Attacker.STATE_NAME_ATTACK7 && vsPlayers[vsSlot].canCombo)
         {
             vsPlayers[vsSlot].SetAttack(8);
         }
-        else if (current == Attacker.STATE_ATTACK8 && vsPlayers[vsSlot].canCombo)
+        else if (current == Attacker.STATE_NAME_ATTACK8 && vsPlayers[vsSlot].canCombo)
         {
             vsPlayers[vsSlot].SetAniAttackType(0);
             vsPlayers[vsSlot].SetAttack(1);
@@ -2027,7 +2027,7 @@ public class DominionPlay
         data += "\t" + gameScene.player.strCharKey;
         data += "\t" + vsPlayers[vsSlot].strCharKey;
         data += "\n";
-        MainController.manager.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
+        MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
 
         if (hp == 0)
         {
@@ -2040,7 +2040,7 @@ public class DominionPlay
             data += "\t" + gameScene.player.strCharKey;
             data += "\t" + vsPlayers[vsSlot].strCharKey;
             data += "\n";
-            MainController.manager.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
+            MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
         }
     }
 
@@ -2061,7 +2061,7 @@ public class DominionPlay
         data += "\t" + gameScene.player.strCharKey;
         data += "\t" + vsPlayers[vsSlot].strCharKey;
         data += "\n";
-        MainController.manager.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
+        MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
 
         if (hp == 0)
         {
@@ -2072,7 +2072,7 @@ public class DominionPlay
             data += "\t" + gameScene.player.strCharKey;
             data += "\t" + vsPlayers[vsSlot].strCharKey;
             data += "\n";
-            MainController.manager.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
+            MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
         }
     }
 
@@ -2098,15 +2098,15 @@ public class DominionPlay
         Transform dummyNeck = human.FindBone("Bip01 Neck");
         _Cam.target = dummyNeck;
 
-        human.anim[0].Play(Attacker.STATE_TALK);
+        human.anim[0].Play(Attacker.STATE_NAME_TALK);
 
         if (type == 0)
         {
-            dialogTime1 = MainController.gameTime;
+            dialogTime1 = MainController.curTime;
         }
         else
         {
-            dialogTime2 = MainController.gameTime;
+            dialogTime2 = MainController.curTime;
         }
     }
 
@@ -2121,7 +2121,7 @@ public class DominionPlay
             return;
         }
 
-        if (MainController.gameTime < dialogTime1 + PVP_START)
+        if (MainController.curTime < dialogTime1 + PVP_START)
         {
             return;
         }
@@ -2145,7 +2145,7 @@ public class DominionPlay
 
         dialogTime1 = 0;
 
-        dialogTime2 = MainController.gameTime;
+        dialogTime2 = MainController.curTime;
     }
 
     /// <summary>
@@ -2159,7 +2159,7 @@ public class DominionPlay
             return;
         }
 
-        if (MainController.gameTime < dialogTime2 + PVP_START)
+        if (MainController.curTime < dialogTime2 + PVP_START)
         {
             return;
         }
@@ -2264,7 +2264,7 @@ public class DominionPlay
     /// </summary>
     protected virtual void OnMountVSResult()    
     {
-        vsMountTime = MainController.gameTime;
+        vsMountTime = MainController.curTime;
 
         myStartPos = mountMine.transform.position;
         vsStartPos = mountOther.transform.position;
@@ -2309,7 +2309,7 @@ public class DominionPlay
             return;
         }
 
-        float tempTerm = MainController.gameTime - vsSlowTime;
+        float tempTerm = MainController.curTime - vsSlowTime;
         if (tempTerm > MOUNT_SCENE_DRAMA_DELAY)
         {
             gameScene.SetSlowMotion(1.5f);
@@ -2329,7 +2329,7 @@ public class DominionPlay
             return;
         }
 
-        float tempTerm = MainController.gameTime - vsMountTime;
+        float tempTerm = MainController.curTime - vsMountTime;
         if (tempTerm > MOUNT_SCENE_START)
         {
             // 달리기 시작
@@ -2340,12 +2340,12 @@ public class DominionPlay
             isMountRunning = true;
 
             gameScene.player.anim[0].speed = 1f;
-            gameScene.player.anim[0].Play(Attacker.STATE_RUN);
+            gameScene.player.anim[0].Play(Attacker.STATE_NAME_RUN);
 
             vsPlayers[vsSlot].anim[0].speed = 1f;
-            vsPlayers[vsSlot].anim[0].Play(Attacker.STATE_RUN);
+            vsPlayers[vsSlot].anim[0].Play(Attacker.STATE_NAME_RUN);
 
-            vsSlowTime = MainController.gameTime;
+            vsSlowTime = MainController.curTime;
 
             // 슬로우 연출 시간 등록
             vsMountTime = 0f;
@@ -2396,7 +2396,7 @@ public class DominionPlay
             return;
         }
 
-        if (MainController.gameTime < mountReleaseTime + mountReleaseTerm)
+        if (MainController.curTime < mountReleaseTime + mountReleaseTerm)
         {
             return;
         }
@@ -2496,7 +2496,7 @@ public class DominionPlay
 
     protected void HitEffect()
     {
-        GameObject hit = MainController.manager.LoadFXObj("fx_pvphorse_hit");
+        GameObject hit = MainController.dataMgr.LoadFXObj("fx_pvphorse_hit");
         Vector3 vPos = Vector3.zero;
         vPos.y = gameScene.GetHeight(vPos);
         Object.Instantiate(hit, vPos, Quaternion.identity);
@@ -2558,7 +2558,7 @@ public class DominionPlay
         gameScene.UpdatePVPHP(myPlayers[mySlot], vsPlayers[vsSlot], false);
 
         // Starts the countdown that UpdateMountRelease waits on before dismounting both heroes.
-        mountReleaseTime = MainController.gameTime;
+        mountReleaseTime = MainController.curTime;
     }
 
     /// <summary>
@@ -2605,7 +2605,7 @@ public class DominionPlay
             data += "\tEndBattle";
             data += "\ttrue";
             data += "\n";
-            MainController.manager.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
+            MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.targetInfo.userKey, data);
 
             return;
         }
@@ -2691,7 +2691,7 @@ public class DominionPlay
             ridePlayer = vsPlayers[vsSlot];
             dialogPlayer = gameScene.player;
 
-            startDialogTime = MainController.gameTime;
+            startDialogTime = MainController.curTime;
         }
     }
 
@@ -2719,7 +2719,7 @@ public class DominionPlay
 
         string strMountName = "Mob/Mount/" + mount.meshName;
         
-        Mount _NewMount = MainController.manager.LoadMount(strMountName);
+        Mount _NewMount = MainController.dataMgr.LoadMount(strMountName);
 
         Quaternion qtRot;
         // Mounts west of the centre (x < 0) face +90 degrees and the others face -90 degrees, so
@@ -2741,7 +2741,7 @@ public class DominionPlay
 
         gameScene.InitMountID();
 
-        MainController.soundManager.PlaySoundInResource("FX/InGAME/Get_Jing", 1f);
+        MainController.soundMgr.PlaySoundInResource("FX/InGAME/Get_Jing", 1f);
 
         return true;
     }
@@ -2766,7 +2766,7 @@ public class DominionPlay
 
         string strMountName = "Mob/Mount/" + _Mount.meshName;
         DataManager.DebugLog("[OnItemSummonMount] strMeshName = " + strMountName);
-        Mount _NewMount = MainController.manager.LoadMount(strMountName);
+        Mount _NewMount = MainController.dataMgr.LoadMount(strMountName);
 
         // Dominion mounts spawn at a fixed point and then travel to vec, which gives the
         // arriving-rider effect.
@@ -2781,7 +2781,7 @@ public class DominionPlay
         mount.vecTarget = vec;
         mount.MoveStart(vec);
 
-        MainController.soundManager.PlaySoundInResource("FX/InGAME/Get_Jing", 1f);
+        MainController.soundMgr.PlaySoundInResource("FX/InGAME/Get_Jing", 1f);
 
         return true;
     }

@@ -68,7 +68,7 @@ public class DominionTerritoryScene : UIController
 	{
 		if( TutorialUIManager.instance != null )
 		{
-			TutorialUIManager.instance.currentUIController = this;
+			TutorialUIManager.instance.dominionTerritoryScene = this;
 		}
 
 		if( CharacterStatsObserver.instance != null )
@@ -81,7 +81,7 @@ public class DominionTerritoryScene : UIController
 	{
 		if( TutorialUIManager.instance != null )
 		{
-			TutorialUIManager.instance.currentUIController = null;
+			TutorialUIManager.instance.dominionTerritoryScene = null;
 		}
 
 		if( CharacterStatsObserver.instance != null )
@@ -93,7 +93,7 @@ public class DominionTerritoryScene : UIController
 	void Start()
 	{
 		string bgmFileName = string.Format( "BGM/{0}", DEFAULT_PLAY_BGM );
-		if( !MainController.GetInstance().IsPlayingBGM() || MainController.GetInstance().GetBGMFileName() != bgmFileName )	MainController.GetInstance().PlayBGMInResource( DEFAULT_PLAY_BGM );
+		if( !MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != bgmFileName )	MainController.soundMgr.PlayBGMInResource( DEFAULT_PLAY_BGM );
 	}
 
 	public void OnChangeCharacterStats( CharacterStatsObserver.stChangeStats info )
@@ -117,22 +117,22 @@ public class DominionTerritoryScene : UIController
 	{
 		Dominion = info;
 
-		DataManager.GetDominionLandData( Dominion.doulid, out DominionLandData );
+		DataManager.GetDominionLandData( Dominion.nLandIndex, out DominionLandData );
 
 		if( SelectedAdjutant == null )							{	SelectedAdjutant = new stAdjutant[ DOMINION_ADJUTANT_COUNT ];	}
 		if( AdjutantSlot == null )								{	AdjutantSlot = new NGUIAdjutantSlot[ DOMINION_ADJUTANT_COUNT ];	}
-		if( Dominion.doualt == null )							{	Dominion.doualt = new string[ DOMINION_ADJUTANT_COUNT ];	}
+		if( Dominion.strAdjutantUID == null )							{	Dominion.strAdjutantUID = new string[ DOMINION_ADJUTANT_COUNT ];	}
 
 		// Loops over doualt's own length. SelectedAdjutant holds only DOMINION_ADJUTANT_COUNT
 		// entries, so doualt must not be longer.
-		for( int i = 0; i < Dominion.doualt.Length; i++ )
+		for( int i = 0; i < Dominion.strAdjutantUID.Length; i++ )
 		{
 			SelectedAdjutant[ i ] = new stAdjutant();
-			if( !DataManager.GetAdjutant( Dominion.doualt[ i ], out SelectedAdjutant[ i ] ) )
+			if( !DataManager.GetAdjutant( Dominion.strAdjutantUID[ i ], out SelectedAdjutant[ i ] ) )
 			{
 				// A post whose id is not found shows as empty: an empty adnm is the "no adjutant"
 				// marker used in this class.
-				SelectedAdjutant[ i ].adnm = string.Empty;
+				SelectedAdjutant[ i ].strID = string.Empty;
 			}
 		}
 
@@ -144,7 +144,7 @@ public class DominionTerritoryScene : UIController
 			{
 				AdjutantSlot[ i ] = NGUITools.AddChild( _AdjutantSlot[ i ].gameObject, TerritoryAdjutantGetPrefab ).GetComponent<NGUIAdjutantSlot>();
 			}
-			if( !string.IsNullOrEmpty( SelectedAdjutant[ i ].adnm ) )
+			if( !string.IsNullOrEmpty( SelectedAdjutant[ i ].strID ) )
 			{
 				AdjutantSlot[ i ].SetAdjutant( SelectedAdjutant[ i ], true, NGUIAdjutantSlot.EAdjutantComp.NONE );
 				EnableAdjutantAppointLabel( i, false );
@@ -156,7 +156,7 @@ public class DominionTerritoryScene : UIController
 
 				// Posts 1–4 stay locked without their label until a governor (post 0) is
 				// appointed.
-				if( string.IsNullOrEmpty( SelectedAdjutant[ 0 ].adnm ) && i > 0 )
+				if( string.IsNullOrEmpty( SelectedAdjutant[ 0 ].strID ) && i > 0 )
 				{
 					AdjutantSlot[ i ].SetLock( true );
 
@@ -172,7 +172,7 @@ public class DominionTerritoryScene : UIController
 		}
 
 		stDominionLandData landData;
-		if( DataManager.GetDominionLandData( info.doulid, out landData ) )
+		if( DataManager.GetDominionLandData( info.nLandIndex, out landData ) )
 		{
 			_MainCaption.text = DataManager.TEXT( landData.doulnm );
 		}
@@ -188,7 +188,7 @@ public class DominionTerritoryScene : UIController
 
 	void LoadBG()
 	{
-		loadingUI = (LoadingUI)GameObject.Instantiate( MainController.instance.uiScenePrefab[ (int)E_SCENE.eSCENE_LOADING ],
+		loadingUI = (LoadingUI)GameObject.Instantiate( MainController.Instance.uiScenePrefab[ (int)E_SCENE.eSCENE_LOADING ],
 														new Vector3( 0f, 0f, 0f ),
 														Quaternion.identity );
 
@@ -278,10 +278,10 @@ public class DominionTerritoryScene : UIController
 		SetTerritory( Dominion );
 
 		// The messenger is shown only for a valid event index while dou_capt_state is 0.
-		if (Dominion.douceid >= 0 &&
+		if (Dominion.newEventIndex >= 0 &&
 		    Dominion.douCaptain.dou_capt_state == 0 &&
-		    Dominion.douceid < DominionLandData.messages.Length) {
-						SetEventMessenger (DominionLandData.messages [Dominion.douceid]);
+		    Dominion.newEventIndex < DominionLandData.messages.Length) {
+						SetEventMessenger (DominionLandData.messages [Dominion.newEventIndex]);
 				}
 
 		// 상단 버튼
@@ -345,11 +345,11 @@ public class DominionTerritoryScene : UIController
 
 		if( nAdjutantSlot < 0 )	return;
 		// The other posts cannot be used until a governor is in post 0.
-		if( nAdjutantSlot != 0 && string.IsNullOrEmpty( SelectedAdjutant[ 0 ].adnm ) )	return;
+		if( nAdjutantSlot != 0 && string.IsNullOrEmpty( SelectedAdjutant[ 0 ].strID ) )	return;
 
 		// A filled post opens the remove/swap box. Only after "swap" (bSwapAdjutant) does it open
 		// the selection list.
-		if( string.IsNullOrEmpty( SelectedAdjutant[ nAdjutantSlot ].adnm ) || ( bSwapAdjutant && !string.IsNullOrEmpty( SelectedAdjutant[ nAdjutantSlot ].adnm ) ) )
+		if( string.IsNullOrEmpty( SelectedAdjutant[ nAdjutantSlot ].strID ) || ( bSwapAdjutant && !string.IsNullOrEmpty( SelectedAdjutant[ nAdjutantSlot ].strID ) ) )
 		{
 			if( SelectAdjutant == null )
 			{
@@ -375,15 +375,15 @@ public class DominionTerritoryScene : UIController
 			else if( nAdjutantSlot == 4 )	jobType = DataManager.TEXT( "Remove Aide" );
 
 			stAdjutantData stData;
-			if( !DataManager.GetAdjutantData( SelectedAdjutant[ nAdjutantSlot ].adnm, out stData ) )	{		return;		}
+			if( !DataManager.GetAdjutantData( SelectedAdjutant[ nAdjutantSlot ].strID, out stData ) )	{		return;		}
 
-			string message = string.Format( DataManager.TEXT( "Are you sure want to remove {0}?" ), DataManager.TEXT( stData.adnm ) );
+			string message = string.Format( DataManager.TEXT( "Are you sure want to remove {0}?" ), DataManager.TEXT( stData.name ) );
 			bool bOtherAdjutantAppoint = false;
 			// The extra warning is added only when the governor is removed while another post is
 			// filled. This matches the clearing of all posts in OnFinishedRemoveAdjutant.
 			if( nAdjutantSlot == 0 )		for( int i = 1; i < DOMINION_ADJUTANT_COUNT; i++ )
 			{
-				if( string.IsNullOrEmpty( SelectedAdjutant[ i ].adnm ) )	continue;
+				if( string.IsNullOrEmpty( SelectedAdjutant[ i ].strID ) )	continue;
 				bOtherAdjutantAppoint = true;
 				break;
 			}
@@ -420,7 +420,7 @@ public class DominionTerritoryScene : UIController
 
 		// Appointing is enabled only for a selected adjutant whose state check returns 0 and who
 		// is not already in this post.
-		if( SelectAdjutantItemData != null && DataManager.CheckAdjutantState( SelectAdjutantItemData.adjutant.adid, false ) == 0 &&	nAdjutantSlot >= 0 && SelectAdjutantItemData.adjutant.adid != Dominion.doualt[ nAdjutantSlot ] )
+		if( SelectAdjutantItemData != null && DataManager.CheckAdjutantState( SelectAdjutantItemData.adjutant.adid, false ) == 0 &&	nAdjutantSlot >= 0 && SelectAdjutantItemData.adjutant.adid != Dominion.strAdjutantUID[ nAdjutantSlot ] )
 		{
 			SelectAdjutant.EnableAppointButton( true );
 		}
@@ -475,7 +475,7 @@ public class DominionTerritoryScene : UIController
 		List<object> kDataList = null;
 		SelectAdjutant.GetDataList( ref kDataList );
 
-		return NGUIGameUtils.FindRecommndedAdjutant( nAdjutant, Dominion.doualt, out kRecommendedAdjutant, ref	m_RecommendedAdjutantList, out SelectAdjutantItemData, ref kDataList );
+		return NGUIGameUtils.FindRecommndedAdjutant( nAdjutant, Dominion.strAdjutantUID, out kRecommendedAdjutant, ref	m_RecommendedAdjutantList, out SelectAdjutantItemData, ref kDataList );
 	}
 
 	private void CollectRecommndedAdjutant()
@@ -488,7 +488,7 @@ public class DominionTerritoryScene : UIController
 			if( false == FindRecommndedAdjutant( i, out kAdjutant ) )	continue;
 
 			m_RecommendedAdjutantList.Add( kAdjutant );
-			DataManager.DebugLog( "recommendedAdjutantList: " + kAdjutant.adnm );
+			DataManager.DebugLog( "recommendedAdjutantList: " + kAdjutant.strID );
 		}
 	}
 
@@ -535,7 +535,7 @@ public class DominionTerritoryScene : UIController
 
 		this.dominion = DataManager.instance.my_dominion;
 
-		if( nBindString > 0 && this.dominion.douadns[ 0 ] == SelectAdjutantItemData.adjutant.adid )
+		if( nBindString > 0 && this.dominion.strAdjutantUID[ 0 ] == SelectAdjutantItemData.adjutant.adid )
 		{
 			string messageTitle	= DataManager.TEXT( "Notice_title" );
 			string messageBody	= string.Empty;
@@ -557,10 +557,10 @@ public class DominionTerritoryScene : UIController
 	{
 		// If douhmac[2] has a doudlid, its reinforcement is cancelled before the bind prompt.
 		// Otherwise the prompt is shown right away.
-		if( !string.IsNullOrEmpty( dominion.douhmac[ 2 ].doudlid ) )
+		if( !string.IsNullOrEmpty( dominion.AdjutantSchool[ 2 ].doudlid ) )
 		{
 			NGUIWaitScreen.Begin( true );
-			MainController.GetInstance().SCV_AdjutantCancelReinforce( 2, AdjutantCancelReinforceCallback );
+			MainController.dataMgr.SCV_AdjutantCancelReinforce( 2, AdjutantCancelReinforceCallback );
 		}
 		else
 		{
@@ -576,7 +576,7 @@ public class DominionTerritoryScene : UIController
 		{
 			DataManager.DebugLog( "<color=red>AdjutantCancelReinforceCallback : Cannot Connect to Server</color>" );
 		}
-		else if( requestWWW.hasResponse )
+		else if( requestWWW.isDone )
 		{
 			DataManager.DebugLog( "AdjutantCancelReinforceCallback : " + requestWWW.text );
 
@@ -595,7 +595,7 @@ public class DominionTerritoryScene : UIController
 					if( DataManager.GetAdjutant( adjutantId, out adjutant ) )
 					{
 						adjutant.adjtrf = 0;
-						DataManager.SetAdjutant( adjutant.adid, adjutant );
+						DataManager.SetAdjutant( adjutant.strID, adjutant );
 					}
 				}
 			}
@@ -615,19 +615,19 @@ public class DominionTerritoryScene : UIController
 		if( SelectAdjutantItemData == null )	return;
 
 		NGUIWaitScreen.Begin( true );
-		MainController.GetInstance().SCV_SetSubDominionAdjutant( Dominion.douid, SelectAdjutantItemData.adjutant.adid, nAdjutantSlot, SetSubDominionAdjutantCallback );
+		MainController.dataMgr.SCV_SetSubDominionAdjutant( Dominion._id, SelectAdjutantItemData.adjutant.adid, nAdjutantSlot, SetSubDominionAdjutantCallback );
 	}
 
 	private void OnProcessRemoveAdjutant()
 	{
 		NGUIWaitScreen.Begin( true );
-		MainController.GetInstance().SCV_ResetSubDominionAdjutant( Dominion.douid, nAdjutantSlot, ResetSubDominionAdjutantCallback );
+		MainController.dataMgr.SCV_ResetSubDominionAdjutant( Dominion._id, nAdjutantSlot, ResetSubDominionAdjutantCallback );
 	}
 
 	private void OnProcessDominionEventCheck()
 	{
 		NGUIWaitScreen.Begin( true );
-		MainController.GetInstance().SCV_ReqDominionEventCheck( Dominion.douid, DominionEventCheckCallback );
+		MainController.dataMgr.SCV_ReqDominionEventCheck( Dominion._id, DominionEventCheckCallback );
 	}
 
 	/// <summary>
@@ -643,7 +643,7 @@ public class DominionTerritoryScene : UIController
 		{
 			DataManager.DebugLog( "<color=red>SetSubDominionAdjutantCallback : Cannot Connect to Server</color>" );
 		}
-		else if( requestWWW.hasResponse )
+		else if( requestWWW.isDone )
 		{
 			DataManager.DebugLog( "SetSubDominionAdjutantCallback : " + requestWWW.text );
 
@@ -664,7 +664,7 @@ public class DominionTerritoryScene : UIController
 					// The result is applied only if it matches the pending post and adjutant. A
 					// late or mismatched reply changes nothing and leaves the chain waiting with
 					// the wait screen up.
-					if( DataManager.GetAdjutant( adjutantID, out adjutant ) && nSlot == nAdjutantSlot && adjutant.adid == SelectAdjutantItemData.adjutant.adid )
+					if( DataManager.GetAdjutant( adjutantID, out adjutant ) && nSlot == nAdjutantSlot && adjutant.strID == SelectAdjutantItemData.adjutant.adid )
 					{
 						OnFinishedAppointAdjutant( nSlot );
 					}
@@ -690,7 +690,7 @@ public class DominionTerritoryScene : UIController
 		{
 			DataManager.DebugLog( "<color=red>ResetSubDominionAdjutantCallback : Cannot Connect to Server</color>" );
 		}
-		else if( requestWWW.hasResponse )
+		else if( requestWWW.isDone )
 		{
 			DataManager.DebugLog( "ResetSubDominionAdjutantCallback : " + requestWWW.text );
 
@@ -731,7 +731,7 @@ public class DominionTerritoryScene : UIController
 		{
 			DataManager.DebugLog( "<color=red>DominionEventCheckCallback : Cannot Connect to Server</color>" );
 		}
-		else if( requestWWW.hasResponse )
+		else if( requestWWW.isDone )
 		{
 			DataManager.DebugLog( "DominionEventCheckCallback : " + requestWWW.text );
 
@@ -763,8 +763,8 @@ public class DominionTerritoryScene : UIController
 	/// </summary>
 	private void OnFinishedAppointAdjutant( int nSlot )
 	{
-		if( nAdjutantSlot >= Dominion.doualt.Length )		return;
-		NGUIGameUtils.OnFinishedAppointAdjutant( SelectedAdjutant[ nSlot ].adid, SelectAdjutantItemData.adjutant.adid, Dominion.doualt, nSlot );
+		if( nAdjutantSlot >= Dominion.strAdjutantUID.Length )		return;
+		NGUIGameUtils.OnFinishedAppointAdjutant( SelectedAdjutant[ nSlot ].strID, SelectAdjutantItemData.adjutant.adid, Dominion.strAdjutantUID, nSlot );
 
 		nAdjutantSlot = -1;
 		SelectAdjutantItemData = null;
@@ -783,7 +783,7 @@ public class DominionTerritoryScene : UIController
 
 	private void OnFinishedRemoveAdjutant( int nSlot )
 	{
-		if( nAdjutantSlot >= Dominion.doualt.Length )		return;
+		if( nAdjutantSlot >= Dominion.strAdjutantUID.Length )		return;
 
 		// Removing the governor (post 0) empties all five posts and locks posts 1–4. Each
 		// adjutant's adjtbt is cleared, and the stored land is saved once per post.
@@ -792,26 +792,26 @@ public class DominionTerritoryScene : UIController
 			for( int i = 0; i < AdjutantSlot.Length; i++ )
 			{
 				stAdjutant adjutant;
-				if( !string.IsNullOrEmpty( AdjutantSlot[ i ].GetAdjutant().adid ) )
+				if( !string.IsNullOrEmpty( AdjutantSlot[ i ].GetAdjutant().strID ) )
 				{
 					// An id can hold the literal text "null", which is treated as empty, the same
 					// as in OnClickDominionMainRecommendedAdjutantAppointAll.
-					if( AdjutantSlot[ i ].GetAdjutant().adid != "null" )
+					if( AdjutantSlot[ i ].GetAdjutant().strID != "null" )
 					{
-						if( DataManager.GetAdjutant( AdjutantSlot[ i ].GetAdjutant().adid, out adjutant ) )
+						if( DataManager.GetAdjutant( AdjutantSlot[ i ].GetAdjutant().strID, out adjutant ) )
 						{
 							adjutant.adjtbt = 0;
-							DataManager.SetAdjutant( AdjutantSlot[ i ].GetAdjutant().adid, adjutant );
+							DataManager.SetAdjutant( AdjutantSlot[ i ].GetAdjutant().strID, adjutant );
 						}
 					}
 				}
 
-				Dominion.doualt[i] = string.Empty;
+				Dominion.strAdjutantUID[i] = string.Empty;
 				DataManager.SetDominionLand( Dominion );
 	
 				adjutant = new stAdjutant();
-				adjutant.adid = string.Empty;
-				adjutant.adnm = string.Empty;
+				adjutant.strID = string.Empty;
+				adjutant.strID = string.Empty;
 
 				AdjutantSlot[ i ].SetAdjutant( adjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE );
 				AdjutantSlot[ i ].SetEmpty();
@@ -828,29 +828,29 @@ public class DominionTerritoryScene : UIController
 				}
 
 				SelectedAdjutant[ i ] = adjutant;
-				SelectedAdjutant[ i ].adnm = string.Empty;
+				SelectedAdjutant[ i ].strID = string.Empty;
 			}
 		}
 		else
 		{
 			stAdjutant adjutant;
-			if( DataManager.GetAdjutant( AdjutantSlot[ nAdjutantSlot ].GetAdjutant().adid, out adjutant ) )
+			if( DataManager.GetAdjutant( AdjutantSlot[ nAdjutantSlot ].GetAdjutant().strID, out adjutant ) )
 			{
 				adjutant.adjtbt = 0;
-				DataManager.SetAdjutant( AdjutantSlot[ nAdjutantSlot ].GetAdjutant().adid, adjutant );
+				DataManager.SetAdjutant( AdjutantSlot[ nAdjutantSlot ].GetAdjutant().strID, adjutant );
 			}
-			Dominion.doualt[nAdjutantSlot] = string.Empty;
+			Dominion.strAdjutantUID[nAdjutantSlot] = string.Empty;
 			DataManager.SetDominionLand( Dominion );
 
 			adjutant = new stAdjutant();
-			adjutant.adid = string.Empty;
-			adjutant.adnm = string.Empty;
+			adjutant.strID = string.Empty;
+			adjutant.strID = string.Empty;
 
 			AdjutantSlot[ nAdjutantSlot ].SetAdjutant( adjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE );
 			AdjutantSlot[ nAdjutantSlot ].SetEmpty();
 			AdjutantSlot[nAdjutantSlot].SetDominionPosition( nAdjutantSlot );
 			SelectedAdjutant[ nAdjutantSlot ] = adjutant;
-			SelectedAdjutant[ nAdjutantSlot ].adnm = string.Empty;
+			SelectedAdjutant[ nAdjutantSlot ].strID = string.Empty;
 
 			// This uses nSlot from the reply, while the rest of this branch uses nAdjutantSlot.
 			EnableAdjutantAppointLabel( nSlot, true );
@@ -910,7 +910,7 @@ public class DominionTerritoryScene : UIController
 	/// </summary>
 	private void OnClickDominionMainRecommendedAdjutantAppointAllOK()
 	{
-		if( string.IsNullOrEmpty( Dominion.doualt[ 0 ] ) || Dominion.doualt[ 0 ] == "null" )		OnProgressRecommendedAllAdjutantAppoint();
+		if( string.IsNullOrEmpty( Dominion.strAdjutantUID[ 0 ] ) || Dominion.strAdjutantUID[ 0 ] == "null" )		OnProgressRecommendedAllAdjutantAppoint();
 		else																						{		bSwapAdjutant = false;		nAdjutantSlot = 0;		OnProcessRemoveAdjutant();		}
 	}
 
@@ -956,7 +956,7 @@ public class DominionTerritoryScene : UIController
 			NGUISelectAdjutantItemData kItemData = (NGUISelectAdjutantItemData)kItemDataList[ i ];
 
 			// found adjutant
-			if( kItemData.adjutant.adid == m_RecommendedAdjutantList[ nAdjutantSlot ].adid )
+			if( kItemData.adjutant.adid == m_RecommendedAdjutantList[ nAdjutantSlot ].strID )
 			{
 				bFoundSelectItem = true;
 
@@ -994,14 +994,14 @@ public class DominionTerritoryScene : UIController
 	private void OnClickDominionMainAdjutantAppoint()
 	{
 		if( SelectAdjutantItemData == null )	return;
-		if( NGUIGameUtils.OnDominionMainAdjutantAppoint( nAdjutantSlot, Dominion.doualt, SelectAdjutantItemData.adjutant.adid ) == false )	return;
+		if( NGUIGameUtils.OnDominionMainAdjutantAppoint( nAdjutantSlot, Dominion.strAdjutantUID, SelectAdjutantItemData.adjutant.adid ) == false )	return;
 
 		//#### 이미 배치된 중복으로 배치된 호족일 경우 허가를 받음.
 		if( NGUIGameUtils.IsOccupiedDominionAdjutant( SelectAdjutantItemData.adjutant.adid ) )
 		{
-			if( SelectedAdjutant[ nAdjutantSlot ].adid.Length > 0 )
+			if( SelectedAdjutant[ nAdjutantSlot ].strID.Length > 0 )
 			{
-				if( false == NGUIGameUtils.AppointableOccupiedDominionAdjutant( SelectedAdjutant[ nAdjutantSlot ].adid ) )	return;
+				if( false == NGUIGameUtils.AppointableOccupiedDominionAdjutant( SelectedAdjutant[ nAdjutantSlot ].strID ) )	return;
 			}
 		}
 
@@ -1060,7 +1060,7 @@ public class DominionTerritoryScene : UIController
 
 		list.Sort( delegate(stDominionLand a, stDominionLand b )
           {
-			return a.doulid.CompareTo(b.doulid);
+			return a.nLandIndex.CompareTo(b.nLandIndex);
 		});
 
 		// Territories are searched in ascending doulid order, and only those with douostp 2 and a
@@ -1068,8 +1068,8 @@ public class DominionTerritoryScene : UIController
 		for( int i=0;i<list.Count;++i)
 		{
 			stDominionLand temp = list[i];
-			if ( temp.douostp == 2 && temp.doulid > 0 && ( temp.doulid > Dominion.doulid ) ) {
-				NextScene( E_SCENE.eSCENE_DOMINION_TERRITORY, temp.doulid );
+			if ( temp.nOccupied == 2 && temp.nLandIndex > 0 && ( temp.nLandIndex > Dominion.nLandIndex ) ) {
+				NextScene( E_SCENE.eSCENE_DOMINION_TERRITORY, temp.nLandIndex );
 				return;
 			}
 
@@ -1091,15 +1091,15 @@ public class DominionTerritoryScene : UIController
 		
 		list.Sort( delegate(stDominionLand a, stDominionLand b )
 		          {
-			return a.doulid.CompareTo(b.doulid);
+			return a.nLandIndex.CompareTo(b.nLandIndex);
 		});
 
 		// Same as NextDominion, but searches downward for the nearest lower doulid.
 		for( int i=list.Count-1;i>=0;--i)
 		{
 			stDominionLand temp = list[i];
-			if ( temp.douostp == 2 && temp.doulid > 0 && ( temp.doulid < Dominion.doulid ) ) {
-				NextScene( E_SCENE.eSCENE_DOMINION_TERRITORY, temp.doulid );
+			if ( temp.nOccupied == 2 && temp.nLandIndex > 0 && ( temp.nLandIndex < Dominion.nLandIndex ) ) {
+				NextScene( E_SCENE.eSCENE_DOMINION_TERRITORY, temp.nLandIndex );
 				return;
 			}
 

@@ -6,7 +6,7 @@ public partial class Enemy : Human
 {
 	public bool SetSkillAttack(stSkillData sd, int nSlot = -1)
 	{
-		GamePlayScene gs = MainController.Instance().GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 
 		if (null == gs)
 		{
@@ -40,7 +40,7 @@ public partial class Enemy : Human
 		}
 
 		// The state path must match the Animator's "Base Layer" naming, or Play finds no state.
-		int hash = Animator.StringToHash("Base Layer." + skillData.strAni);
+		int hash = Animator.StringToHash("Base Layer." + skillData.strAnimation);
 		anim[0].Play(hash);
 		
 		// Only slots 5 and up drive the mount's animator as well, so the mount plays along only
@@ -50,9 +50,9 @@ public partial class Enemy : Human
 			myMount.Anim.Play(hash);
 		}
 		
-		if (skillData.strSE != "NONE")
+		if (skillData.strSpellSound != "NONE")
 		{
-			MainController.Instance().PlaySoundInResource(skillData.strSE, 1f);
+			MainController.soundMgr.PlaySoundInResource(skillData.strSpellSound, 1f);
 		}
 
 		// In game mode 2 a boss gets no rim colour. Every other fighter takes the skill's effect
@@ -61,28 +61,28 @@ public partial class Enemy : Human
 			&& bBoss == true)
 		{//	raid	mode	only	boss	with	no	outline
 		}else{
-			SetRim(skillData.effectColorType);
+			SetRim(skillData.colRimColor);
 		}
 		
 		if (skillData.strFXExtra != "NONE")
 		{
 			// Only the start time is stored here. The extra effect is played later, measured from
 			// this tick.
-			tickFXExtra = MainController.ExpectAnimationTime;
+			tickFXExtra = MainController.curTime;
 			DataManager.DebugLog("SetAttack skillData.strFXExtra : " + skillData.strFXExtra + " tickFXExtra : " + tickFXExtra);
 		}
 
-		if (skillData.strSpell != "NONE")
+		if (skillData.strFXSpell != "NONE")
 		{
 			SetSpell(skillData);
 		}
 		
-		if (skillData.strMoveType == DataManager.GetStringDefine("INSTANT_MOVE"))
+		if (skillData.nMovement == DataManager.GetStringDefine("INSTANT_MOVE"))
 		{
  			// The dash starts with the first target slot. SkillMoveEvent moves on one slot per
  			// event.
  			nMoveIndex = 0;
-			if (!GetInstantMoveTarget(skillData.moveDist, nMoveIndex))
+			if (!GetInstantMoveTarget(skillData.fMoveLen, nMoveIndex))
 			{//	No	target
 				// With no target in reach the slots are cleared, so SkillMoveEvent stops at the
 				// null check and no dash happens.
@@ -101,7 +101,7 @@ public partial class Enemy : Human
 
 		}else{
 			// The hash is worked out again from the same name, so it equals the one played above.
-			hash = Animator.StringToHash("Base Layer." + skillData.strAni);
+			hash = Animator.StringToHash("Base Layer." + skillData.strAnimation);
 			anim[0].Play(hash);
 			ShowAttackRangeIndicator(skillData, hash);
 		}
@@ -114,30 +114,30 @@ public partial class Enemy : Human
 	{
 		// Each online or event mode has its own candidate list and goes to its own search. Only
 		// local modes fall through to the scene's full human list.
-		if (nHumanControlType == (int)E_HCT.NetworkTarget || nHumanControlType == (int)E_HCT.NetworkTarget_TITLERUN || 
-			nHumanControlType == (int)E_HCT.NetworkMob || nHumanControlType == (int)E_HCT.NetworkMob_TITLERUN)
+		if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkTarget || nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkTarget_TITLERUN || 
+			nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkMob || nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkMob_TITLERUN)
 		{
 			return 	GetInstantMoveTargetNetwork(fWpnDist, targetCount);
 		}
-		else if (nHumanControlType == (int)E_HCT.DominionTarget || nHumanControlType == (int)E_HCT.DominionTarget_TITLERUN || 
-			nHumanControlType == (int)E_HCT.DominionMob || nHumanControlType == (int)E_HCT.DominionMob_TITLERUN)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionTarget || nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionTarget_TITLERUN || 
+			nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionMob || nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionMob_TITLERUN)
 		{
 			return 	GetInstantMoveTargetDominion(fWpnDist, targetCount);
 		}
-		else if (nHumanControlType == (int)E_HCT.ADJBattleTarget || nHumanControlType == (int)E_HCT.ADJBattleTarget_TITLERUN || 
-			nHumanControlType == (int)E_HCT.ADJBattleMob || nHumanControlType == (int)E_HCT.ADJBattleMob_TITLERUN)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.ADJBattleTarget || nHumanControlType == (int)HUMAN_CONTROL_TYPE.ADJBattleTarget_TITLERUN || 
+			nHumanControlType == (int)HUMAN_CONTROL_TYPE.ADJBattleMob || nHumanControlType == (int)HUMAN_CONTROL_TYPE.ADJBattleMob_TITLERUN)
 		{
 			return 	GetInstantMoveTargetAdjBattle(fWpnDist, targetCount);
 		}
-		else if (nHumanControlType == (int)E_HCT.MobRaidMob || nHumanControlType == (int)E_HCT.MobRaidMob_TITLERUN)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.MobRaidMob || nHumanControlType == (int)HUMAN_CONTROL_TYPE.MobRaidMob_TITLERUN)
 		{
 			return 	GetInstantMoveTargetMobRaid(fWpnDist, targetCount);
 		}
-		else if (nHumanControlType == (int)E_HCT.ADJWAVETarget || nHumanControlType == (int)E_HCT.ADJWAVEMob)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.ADJWAVETarget || nHumanControlType == (int)HUMAN_CONTROL_TYPE.ADJWAVEMob)
 		{
 			return 	GetInstantMoveTargetAdjWave(fWpnDist, targetCount);
 		}
-		else if (nHumanControlType == (int)E_HCT.GuildWarTarget || nHumanControlType == (int)E_HCT.GuildWarTarget_TITLERUN)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.GuildWarTarget || nHumanControlType == (int)HUMAN_CONTROL_TYPE.GuildWarTarget_TITLERUN)
 		{
 			return 	GetInstantMoveTargetGuildWar(fWpnDist, targetCount);
 		}
@@ -154,7 +154,7 @@ public partial class Enemy : Human
 			dist = 2.8f;
 		}
 
-		GamePlayScene gs = MainController.Instance().GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 
 		if (null == gs)
 		{
@@ -274,7 +274,7 @@ public partial class Enemy : Human
 			dist = 2.8f;
 		}
 
-		GamePlayScene gs = MainController.Instance().GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 
 		if (null == gs)
 		{
@@ -296,13 +296,13 @@ public partial class Enemy : Human
 
 		Human[] cehckHumans = null;
 		
-		if (nHumanControlType == (int)E_HCT.NetworkTarget || nHumanControlType == (int)E_HCT.NetworkTarget_TITLERUN)
+		if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkTarget || nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkTarget_TITLERUN)
 		{
 			// Target-side fighters search the opponent list, and mob-side fighters search their
 			// own mob list.
 			cehckHumans = gs.networkManager.GetTargetList();
 		}
-		else if (nHumanControlType == (int)E_HCT.NetworkMob || nHumanControlType == (int)E_HCT.NetworkMob_TITLERUN)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkMob || nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkMob_TITLERUN)
 		{
 			cehckHumans = gs.networkManager.GetMyMobList();
 		}
@@ -390,7 +390,7 @@ public partial class Enemy : Human
 			dist = 2.8f;
 		}
 
-		GamePlayScene gs = MainController.Instance().GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 
 		if (null == gs)
 		{
@@ -417,14 +417,14 @@ public partial class Enemy : Human
 
 		Human[] cehckHumans = null;
 		
-		if (nHumanControlType == (int)E_HCT.DominionTarget || nHumanControlType == (int)E_HCT.DominionTarget_TITLERUN)
+		if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionTarget || nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionTarget_TITLERUN)
 		{
 			if(null != gs.compDominionManager)
 				cehckHumans = gs.compDominionManager.GetTargetList();
 			else if(null != gs.clientzone)
 				cehckHumans = gs.clientzone.GetTargetList();
 		}
-		else if (nHumanControlType == (int)E_HCT.DominionMob || nHumanControlType == (int)E_HCT.DominionMob_TITLERUN)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionMob || nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionMob_TITLERUN)
 		{
 			if(null != gs.compDominionManager)
 				cehckHumans = gs.compDominionManager.GetMyList();
@@ -516,7 +516,7 @@ public partial class Enemy : Human
 			dist = 2.8f;
 		}
 
-		GamePlayScene gs = MainController.Instance().GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 
 		if (null == gs)
 		{
@@ -547,11 +547,11 @@ public partial class Enemy : Human
 		// look at the dominion manager and zone.
 		if(null != gs.compAdjBattleManager)
 		{
-			if (nHumanControlType == (int)E_HCT.ADJBattleTarget || nHumanControlType == (int)E_HCT.ADJBattleTarget_TITLERUN)
+			if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.ADJBattleTarget || nHumanControlType == (int)HUMAN_CONTROL_TYPE.ADJBattleTarget_TITLERUN)
 			{
 				cehckHumans = gs.compAdjBattleManager.GetTargetList();
 			}
-			else if (nHumanControlType == (int)E_HCT.ADJBattleMob || nHumanControlType == (int)E_HCT.ADJBattleMob_TITLERUN)
+			else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.ADJBattleMob || nHumanControlType == (int)HUMAN_CONTROL_TYPE.ADJBattleMob_TITLERUN)
 			{
 				cehckHumans = gs.compAdjBattleManager.GetMyList();
 			}
@@ -641,7 +641,7 @@ public partial class Enemy : Human
 			dist = 2.8f;
 		}
 
-		GamePlayScene gs = MainController.Instance().GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 
 		if (null == gs)
 		{
@@ -764,7 +764,7 @@ public partial class Enemy : Human
 			dist = 2.8f;
 		}
 
-		GamePlayScene gs = MainController.Instance().GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 
 		if (null == gs)
 		{
@@ -880,7 +880,7 @@ public partial class Enemy : Human
 			dist = 2.8f;
 		}
 
-		GamePlayScene gs = MainController.Instance().GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 
 		if (null == gs)
 		{
@@ -977,7 +977,7 @@ public partial class Enemy : Human
 	
 	public override void SkillMoveEvent(int hash)
 	{
-		GamePlayScene gs = MainController.Instance().GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 
 		if (null == gs)
 		{
@@ -1000,7 +1000,7 @@ public partial class Enemy : Human
 		// pick another live target.
 		if (targetHuman.GetHP() == 0)
 		{
-			GetInstantMoveTarget(skillData.moveDist, nMoveIndex);
+			GetInstantMoveTarget(skillData.fMoveLen, nMoveIndex);
 			targetHuman = targetHumans[nMoveIndex];
 			if (targetHuman == null && this == gs.enemyHero)
 			{
@@ -1072,7 +1072,7 @@ public partial class Enemy : Human
 	public override void SetAttack(int action, int slot=0)
 	{
 
-		GamePlayScene gs = MainController.Instance().GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 
 		if (null == gs)
 		{
@@ -1108,7 +1108,7 @@ public partial class Enemy : Human
 			return;
 		}
 		
-		tickAttack = MainController.ExpectAnimationTime;
+		tickAttack = MainController.curTime;
 		
 		if (GetHP() > 0)
 			LookTarget();
@@ -1172,19 +1172,19 @@ public partial class Enemy : Human
 					{
 						SetTargetObject(gs.enemyHero.gameObject);
 					}
-				}else if (nHumanControlType == (int)E_HCT.NetworkTarget)
+				}else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkTarget)
 				{
 					if (gs.enemyHero != null)
 					{
 						SetTargetObject(gs.enemyHero.gameObject);
 					}
-				}else if (nHumanControlType == (int)E_HCT.DominionTarget)
+				}else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionTarget)
 				{
 					if (gs.enemyHero != null)
 					{
 						SetTargetObject(gs.enemyHero.gameObject);
 					}
-				}else if (nHumanControlType == (int)E_HCT.DominionMob)
+				}else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionMob)
 				{
 					if (gs.compDominionManager != null)
 					{
@@ -1270,7 +1270,7 @@ public partial class Enemy : Human
 			}
 			
 			//	Targetting	to	allies
-			if (nHumanControlType == (int)E_HCT.NetworkTarget)
+			if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkTarget)
 			{
 				// When TARGET2 is set, an online target-side fighter retargets to the first living
 				// ally in the player's side row.
@@ -1291,15 +1291,15 @@ public partial class Enemy : Human
 			}
 
 			skillData = enemySkillData[nLastSkill];
-			tickSkillAttack = MainController.ExpectAnimationTime;
+			tickSkillAttack = MainController.curTime;
 			// Timing and cooldown are set before the roll in SetSkillAttack. A failed roll clears
 			// termSkill again.
-			termSkill = skillData.timeSkill;
+			termSkill = skillData.fCoolTime;
 
 			bool bStart = SetSkillAttack(skillData, nLastSkill);
 			
 			// The slot's tick is stamped even when the roll failed.
-			enemyTickSkill[nLastSkill] = MainController.ExpectAnimationTime;
+			enemyTickSkill[nLastSkill] = MainController.curTime;
 
 			//	Adjutant	skill	dialog
 			 if (bStart && gs.compBattleUI.compAdjutantSpeechBubble != null
@@ -1321,8 +1321,8 @@ public partial class Enemy : Human
 		}
 		
 		//	network
-		if (nHumanControlType == (int)E_HCT.NetworkTarget
-			|| nHumanControlType == (int)E_HCT.NetworkTarget_TITLERUN)
+		if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkTarget
+			|| nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkTarget_TITLERUN)
 		{
 			Vector3 vec = vecTarget;
 			// A zero vecTarget counts as unset, and the current position is sent in its place.
@@ -1341,12 +1341,12 @@ public partial class Enemy : Human
 			}		
 			
 			string target = "A_" + index2.ToString();
-			if (nHumanControlType == (int)E_HCT.NetworkTarget_TITLERUN)
+			if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.NetworkTarget_TITLERUN)
 			{
 				target = "M_" + gs.networkManager.GetMyMobSlot(this).ToString();
 			}
 			
-			MainController.Instance().GetRelMgr().PVP_SendAttack(target, action, skillData.addSkillIndex, vec.x, vec.y, vec.z, rot.x, rot.y, rot.z);
+			MainController.dataMgr.PVP_SendAttack(target, action, skillData.addSkillIndex, vec.x, vec.y, vec.z, rot.x, rot.y, rot.z);
 		}
 	}
 }

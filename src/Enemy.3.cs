@@ -41,10 +41,10 @@ public partial class Enemy : Human
         }
 
 		//스킬 이펙트
-		if (skillData.nGroup > 0 && skillData.strRef != "NONE" )
+		if (skillData.nID > 0 && skillData.strFXDamage != "NONE" )
 		{			
-			string szFileName = skillData.strRef;
-            FXScript oFXScript = MainController.ResLoader.LoadFX(szFileName);
+			string szFileName = skillData.strFXDamage;
+            FXScript oFXScript = MainController.dataMgr.LoadFX(szFileName);
 
             FXScript oFX = (FXScript)GameObject.Instantiate(oFXScript, Vector3.zero, Quaternion.identity);
 			// The effect starts at the mount when riding, otherwise at the first animator, but
@@ -95,7 +95,7 @@ public partial class Enemy : Human
         int apliType = DataManager.nNormalN;
         // A plain attack (nGroup 0 or below) always takes the normal hit path, whatever nApliTypeN
         // holds.
-        if(skillData.nGroup > 0)
+        if(skillData.nID > 0)
         {
             apliType = skillData.nApliTypeN;
         }
@@ -105,48 +105,48 @@ public partial class Enemy : Human
 			//일반형
 			HitEnemy( hitKey );
         }
-        else if( skillData.nGroup > 0 && apliType == DataManager.nNormalA)
+        else if( skillData.nID > 0 && apliType == DataManager.nNormalA)
         {
 			//직접 형 - 시전자
-			AffectSkill(this, skillData.strHitEm);
+			AffectSkill(this, skillData.strFXDamage);
         }
-        else if (skillData.nGroup > 0 && apliType == DataManager.nNormalR)
+        else if (skillData.nID > 0 && apliType == DataManager.nNormalR)
         {
 			//직접 형 - 남은어드전원
 			AffectSkillToAlly();
 		}
-        else if (skillData.nGroup > 0 && apliType == DataManager.nNormalAR)
+        else if (skillData.nID > 0 && apliType == DataManager.nNormalAR)
         {
 			//직접 형 - 시전자 & 남은어드전원
-			AffectSkill(this, skillData.strHitEm);
+			AffectSkill(this, skillData.strFXDamage);
 			// For the caster-and-ally type, the caster is affected first and the remaining allies
 			// after.
 			AffectSkillToAlly();
 		}
-        else if (skillData.nGroup > 0 && apliType == DataManager.nNormalO)
+        else if (skillData.nID > 0 && apliType == DataManager.nNormalO)
         {
 			//직접 형 - 다음어드전원
 			AffectSkillToOtherAdjutant();
 		}
-        else if (skillData.nGroup > 0 && apliType == DataManager.nNormalP)
+        else if (skillData.nID > 0 && apliType == DataManager.nNormalP)
         {
 			//직접 형 - 플레이어
 			AffectSkillToPlayer();
 		}
-        else if (skillData.nGroup > 0 && apliType == DataManager.nNormalG)
+        else if (skillData.nID > 0 && apliType == DataManager.nNormalG)
         {
 			//대상지정 형
 			UseSkillToGround(this);
 		}
-        else if (skillData.nGroup > 0 && skillData.strprocessType == DataManager.GetStringDefine("INSTANT_MOVE") && czk >= 0 && czk < ࢷ.Length)
+        else if (skillData.nID > 0 && skillData.nMovement == DataManager.GetStringDefine("INSTANT_MOVE") && czk >= 0 && czk < ࢷ.Length)
         {
 			//순간 이동(뒤에서부터 타격)
 			float fAtk = fAttRange + fAttRangeUp;
 			// Reach is the larger of the attack range and the skill's fspdMoveSpeed, with a floor
 			// of 2.8; for example range 1.5 and speed 2.0 give 2.8, speed 4.0 gives 4.0.
-			if (skillData.fspdMoveSpeed > fAtk)
+			if (skillData.nAttackDistance > fAtk)
 			{
-				fAtk = skillData.fspdMoveSpeed;
+				fAtk = skillData.nAttackDistance;
 			}
 
 			if (fAtk < 2.8f)
@@ -196,10 +196,10 @@ public partial class Enemy : Human
 		fAttInRange = fAttRange + fAttRangeUp;
 		float fAtk = fAttInRange;
 		string szEms = string.Empty;
-		if (skillData.nGroup > 0 )
+		if (skillData.nID > 0 )
 		{
-			szEms = skillData.strHitEm;
-			fAtk = skillData.fspdMoveSpeed;
+			szEms = skillData.strFXDamage;
+			fAtk = skillData.nAttackDistance;
 		}
 		else if (ems != "NONE" )
 		{
@@ -218,12 +218,12 @@ public partial class Enemy : Human
 
 		// An adjutant's skill hits enemy entries of hAlly, capped at maxCount targets; a maxCount
 		// of 0 or below means no cap.
-		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nGroup > 0)
+		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(skillData, DataManager.nAffectType3N);
-			float fDamge = DataManager.GetSkillEffect(skillData.nGroup, DataManager.fDotDamageN);
-			float fPercentHP = DataManager.GetSkillEffect(skillData.nGroup, DataManager.fDotPerHPN);
-			float fPercentATT = DataManager.GetSkillEffect(skillData.nGroup, DataManager.fDotPerATTN);
+			float fDamge = DataManager.GetSkillEffect(skillData.nID, DataManager.fDotDamageN);
+			float fPercentHP = DataManager.GetSkillEffect(skillData.nID, DataManager.fDotPerHPN);
+			float fPercentATT = DataManager.GetSkillEffect(skillData.nID, DataManager.fDotPerATTN);
 			int nOffset = 0;
 			// Targets are taken in array order, so once the cap is reached the later entries are
 			// left out even if they are closer.
@@ -275,11 +275,11 @@ public partial class Enemy : Human
 
 				if (fDis < fAtk)
 				{
-					if (skillData.nGroup > 0 && skillData.strHitEm != "NONE" )
+					if (skillData.nID > 0 && skillData.strFXDamage != "NONE" )
 					{
-						szEms = skillData.strHitEm;
+						szEms = skillData.strFXDamage;
 					}
-					else if (skillData.nGroup <= 0 && ems != "NONE" )
+					else if (skillData.nID <= 0 && ems != "NONE" )
 					{
 						szEms = ems;
 					}
@@ -310,7 +310,7 @@ public partial class Enemy : Human
 					// in reach.
 					oGScene.hAlly[i].Damaged(this, skillData, szEms, -1, false, 0, false, false, false, false);
 
-					if (skillData.nGroup > 0)
+					if (skillData.nID > 0)
 					{
 						nOffset += 1;
 						DataManager.DebugLog("nCount : " + nOffset);
@@ -324,7 +324,7 @@ public partial class Enemy : Human
 				}
 			}
 		}
-		else if (skillData.nGroup > 0)
+		else if (skillData.nID > 0)
 		{
 			// A non-adjutant skill checks hMine, the assists outside scenario 2, and every enemy
 			// entry of hAlly, with no target cap.
@@ -429,11 +429,11 @@ public partial class Enemy : Human
 
 				if (fDis < fAtk)
 				{
-					if (skillData.nGroup > 0 && skillData.strHitEm != "NONE" )
+					if (skillData.nID > 0 && skillData.strFXDamage != "NONE" )
 					{
-						szEms = skillData.strHitEm;
+						szEms = skillData.strFXDamage;
 					}
-					else if (skillData.nGroup <= 0 && ems != "NONE" )
+					else if (skillData.nID <= 0 && ems != "NONE" )
 					{
 						szEms = ems;
 					}
@@ -509,12 +509,12 @@ public partial class Enemy : Human
 		Vector3 v3WeaponCenterBack = v3WeaponCenter + v3Dis;
 		
 		float fAtk = fAttInRange;
-		if (rulerSkillData.nGroup > 0 )
+		if (rulerSkillData.nID > 0 )
 		{
-			fAtk = rulerSkillData.fspdMoveSpeed;
+			fAtk = rulerSkillData.nAttackDistance;
 			// For a skill, the centre comes from GetWeaponCenter with nApliRangeX and the reach is
 			// fspdMoveSpeed.
-			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nApliRangeX);
+			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nAttackDistance);
 		}
 
 		Vector3 v3Enemy = v3WeaponCenterBack - ࠔ.transform.position;
@@ -535,14 +535,14 @@ public partial class Enemy : Human
 		{
 			command = "rangeAttach\t" + "M_" + oGScene.MyPlayerSettingInfo.GetMyMobSlot(this);
 		}
-		command += "\t" + rulerSkillData.nGroup;
+		command += "\t" + rulerSkillData.nID;
 		
-		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && rulerSkillData.nGroup > 0)
+		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && rulerSkillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(rulerSkillData, DataManager.nAffectType3N);
 			
 			// The centre is set again here to the same value computed above.
-			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nApliRangeX);
+			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nAttackDistance);
 			int nOffset = 0;
 			Human[] targets = oGScene.MyPlayerSettingInfo.GetTargetList();
 			for (int i = 0; i < targets.Length; i++)
@@ -621,7 +621,7 @@ public partial class Enemy : Human
 
 					isSend = true;
 
-					if (rulerSkillData.nGroup > 0)
+					if (rulerSkillData.nID > 0)
 					{
 						nOffset += 1;
 						DataManager.DebugLog("nCount : " + nOffset);
@@ -733,14 +733,14 @@ public partial class Enemy : Human
 		Vector3 v3WeaponCenterBack = v3WeaponCenter + v3Dis;
 		
 		float fAtk = fAttInRange;
-		if (rulerSkillData.nGroup > 0 )
+		if (rulerSkillData.nID > 0 )
 		{
-            fAtk = rulerSkillData.fspdMoveSpeed;
-			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nApliRangeX);
+            fAtk = rulerSkillData.nAttackDistance;
+			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nAttackDistance);
 		}
 		
 		Vector3 v3Enemy = v3WeaponCenterBack - ࠔ.transform.position;
-		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && rulerSkillData.nGroup > 0)
+		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && rulerSkillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(rulerSkillData, DataManager.nAffectType3N);
 			int nOffset = 0;
@@ -801,7 +801,7 @@ public partial class Enemy : Human
 				if (fDis < fAtk + this.GetRadius())
 				{
 					targets[i].CreateRangeAttacker(rulerSkillData, true, this, false, false);
-					if (rulerSkillData.nGroup > 0)
+					if (rulerSkillData.nID > 0)
 					{
 						nOffset += 1;
 						DataManager.DebugLog("nCount : " + nOffset);
@@ -877,14 +877,14 @@ public partial class Enemy : Human
 		Vector3 v3WeaponCenterBack = v3WeaponCenter + v3Dis;
 		
 		float fAtk = fAttInRange;
-		if (rulerSkillData.nGroup > 0 )
+		if (rulerSkillData.nID > 0 )
 		{
-            fAtk = rulerSkillData.fspdMoveSpeed;
-			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nApliRangeX);
+            fAtk = rulerSkillData.nAttackDistance;
+			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nAttackDistance);
 		}
 		
 		Vector3 v3Enemy = v3WeaponCenterBack - ࠔ.transform.position;
-		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && rulerSkillData.nGroup > 0)
+		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && rulerSkillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(rulerSkillData, DataManager.nAffectType3N);
 			int nOffset = 0;
@@ -945,7 +945,7 @@ public partial class Enemy : Human
 				if (fDis < fAtk + this.GetRadius())
 				{
 					targets[i].CreateRangeAttacker(rulerSkillData, true, this, false, false);
-					if (rulerSkillData.nGroup > 0)
+					if (rulerSkillData.nID > 0)
 					{
 						nOffset += 1;
 						DataManager.DebugLog("nCount : " + nOffset);
@@ -1021,14 +1021,14 @@ public partial class Enemy : Human
 		Vector3 v3WeaponCenterBack = v3WeaponCenter + v3Dis;
 		
 		float fAtk = fAttInRange;
-		if (skillData.nGroup > 0 )
+		if (skillData.nID > 0 )
 		{
-            fAtk = skillData.fspdMoveSpeed;
-			v3WeaponCenterBack = GetWeaponCenter(skillData.nApliRangeX);
+            fAtk = skillData.nAttackDistance;
+			v3WeaponCenterBack = GetWeaponCenter(skillData.nAttackDistance);
 		}
 		
 		Vector3 v3Enemy = v3WeaponCenterBack - ࠔ.transform.position;
-		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nGroup > 0)
+		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(skillData, DataManager.nAffectType3N);
 			int nOffset = 0;
@@ -1088,7 +1088,7 @@ public partial class Enemy : Human
 				if (fDis < fAtk + this.GetRadius())
 				{
 					targets[i].CreateRangeAttacker(skillData, true, this, false, false);
-					if (skillData.nGroup > 0)
+					if (skillData.nID > 0)
 					{
 						nOffset += 1;
 						DataManager.DebugLog("nCount : " + nOffset);
@@ -1164,14 +1164,14 @@ public partial class Enemy : Human
 		Vector3 v3WeaponCenterBack = v3WeaponCenter + v3Dis;
 		
 		float fAtk = fAttInRange;
-		if (skillData.nGroup > 0 )
+		if (skillData.nID > 0 )
 		{
-            fAtk = skillData.fspdMoveSpeed;
-			v3WeaponCenterBack = GetWeaponCenter(skillData.nApliRangeX);
+            fAtk = skillData.nAttackDistance;
+			v3WeaponCenterBack = GetWeaponCenter(skillData.nAttackDistance);
 		}
 		
 		Vector3 v3Enemy = v3WeaponCenterBack - ࠔ.transform.position;
-		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nGroup > 0)
+		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(skillData, DataManager.nAffectType3N);
 			int nOffset = 0;
@@ -1231,7 +1231,7 @@ public partial class Enemy : Human
 				if (fDis < fAtk + this.GetRadius())
 				{
 					targets[i].CreateRangeAttacker(skillData, true, this, false, false);
-					if (skillData.nGroup > 0)
+					if (skillData.nID > 0)
 					{
 						nOffset += 1;
 						DataManager.DebugLog("nCount : " + nOffset);

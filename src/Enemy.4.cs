@@ -68,20 +68,20 @@ public partial class Enemy : Human
 		float fR = fRange;
 		// Real skills replace both the centre and the radius. The centre moves to the weapon bone
 		// and the radius comes from the skill data.
-		if(skill.nSkill > 0)
+		if(skill.nID > 0)
 		{
-			fR = skill.fRadius;
-			v3AbilityCenter = GetWeaponCenter(skill.nBoneIndex);
+			fR = skill.nAttackRadius;
+			v3AbilityCenter = GetWeaponCenter(skill.nAttackDistance);
 		}
 		
 		Vector3 dis = v3AbilityCenter - this.target.transform.position;
 
-		GamePlayScene gps = MainController.cs_MainController.GetGamePlayScene();
+		GamePlayScene gps = MainController.Instance.GetGamePlayScene();
 		if(gps == null) return;
 		
 		// Adjutants casting a skill hit every hostile mob in reach, up to the skill's hit count. A
 		// count of 0 or less means there is no cap.
-		if(eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && skill.nSkill > 0)
+		if(eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && skill.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(skill, DataManager.TYPE_SKILL_EFFECT.eSE_ADJUTANT_HIT_CNT);
 			int nCount = 0;
@@ -114,7 +114,7 @@ public partial class Enemy : Human
 				if(fDisSizeToSkill < (fR + GetRadius()))
 				{
 					gps.mob[i].CreateRangeAttacker(skill, true, this);
-					if(skill.nSkill > 0)
+					if(skill.nID > 0)
 					{
 						nCount++;
 						DataManager.DebugLog("nCount : " + nCount);
@@ -122,7 +122,7 @@ public partial class Enemy : Human
 				}
 			}
 		}
-		else if(skill.nSkill > 0)
+		else if(skill.nID > 0)
 		{
 			if(gps.player != null)
 			{
@@ -202,9 +202,9 @@ public partial class Enemy : Human
 	public void HitAlly()
 	{
 		// Plain attacks carry no such effects.
-		if(skillData.nSkill <= 0) return;
+		if(skillData.nID <= 0) return;
 		
-		GamePlayScene gps = MainController.cs_MainController.GetGamePlayScene();
+		GamePlayScene gps = MainController.Instance.GetGamePlayScene();
 		if(gps == null) return;
 		
 		// The tutorial flag is true only when a data set exists and bTuto_AttEn is false. Without
@@ -218,13 +218,13 @@ public partial class Enemy : Human
 				bTutorial = true;
 		}
 		
-		float fDotDamageMaster = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_MASTER_FIXED);
+		float fDotDamageMaster = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_MASTER_FIXED);
 		if(fDotDamageMaster > 0f)
 		{
 			// The fixed self-damage value is truncated to int.
 			DotDamage((int)fDotDamageMaster, bTutorial, true);
 		}
-		float fDotDamageOtherAdjutant = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_FIXED);
+		float fDotDamageOtherAdjutant = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_FIXED);
 		if(fDotDamageOtherAdjutant > 0f)
 		{
             // The ally list is chosen by mode. The dominion check comes before the wave and
@@ -282,7 +282,7 @@ public partial class Enemy : Human
 			}
 		}
 		
-		float fDotDamagedOtherMainSid_Adjutant = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_MAIN_AND_ADJUTANT_FIXED);
+		float fDotDamagedOtherMainSid_Adjutant = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_MAIN_AND_ADJUTANT_FIXED);
 		if(fDotDamagedOtherMainSid_Adjutant > 0f)
 		{
 			// Only the player's own adjutants also damage the main character with this effect.
@@ -343,7 +343,7 @@ public partial class Enemy : Human
 			}
 		}
 		
-		float fDotDamageMasterPercent = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_MASTER_PERCENT);
+		float fDotDamageMasterPercent = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_MASTER_PERCENT);
 		if(fDotDamageMasterPercent > 0f)
 		{
 			// The percentage is taken from the caster's own maximum HP and truncated. For example,
@@ -353,7 +353,7 @@ public partial class Enemy : Human
 
 		}
 		
-		float fDotDamageOtherAdjutantPercent = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_PERCENT);
+		float fDotDamageOtherAdjutantPercent = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_PERCENT);
 		if(fDotDamageOtherAdjutantPercent > 0f)
 		{
             Human[] list = null;
@@ -408,7 +408,7 @@ public partial class Enemy : Human
 				list[i].DotDamage((int)fDamdge_, bTutorial, true);
 			}
 		}
-		float fDotDamagedOtherMainSid_AdjutantPercent = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_MAIN_AND_ADJUTANT_PERCENT);
+		float fDotDamagedOtherMainSid_AdjutantPercent = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_MAIN_AND_ADJUTANT_PERCENT);
 		if(fDotDamagedOtherMainSid_AdjutantPercent > 0f)
 		{
 			if(this == gps.adjutant[0] || this == gps.adjutant[1])
@@ -481,11 +481,11 @@ public partial class Enemy : Human
 		// Skills with a real ability type go by that type: ranged, or ranged with a projectile
 		// when strKind is set, then attached or forward-attached. Any other ability type does
 		// nothing here.
-		if(skillData.nSkill > 0 && !String.IsNullOrEmpty(skillData.strAbilityType) && skillData.strAbilityType != "NONE")
+		if(skillData.nID > 0 && !String.IsNullOrEmpty(skillData.strAbilityType) && skillData.strAbilityType != "NONE")
 		{
 			if(skillData.strAbilityType == DataManager.GetStringDefine("RANGE"))
 			{
-				if(!String.IsNullOrEmpty(skillData.strKind) && skillData.strKind != "NONE")
+				if(!String.IsNullOrEmpty(skillData.strFXArrow) && skillData.strFXArrow != "NONE")
 				{
 					CreateRangeAttackerWithArrow(skillData);
 				}
@@ -503,9 +503,9 @@ public partial class Enemy : Human
 				RangeAttachForward(skillData);
 			}
 		}
-		else if(skillData.nSkill > 0 && skillData.strKind.Length > 0 && skillData.strKind != "NONE")
+		else if(skillData.nID > 0 && skillData.strFXArrow.Length > 0 && skillData.strFXArrow != "NONE")
 		{
-			ShotArrow(skillData.nSkill, skillData.strKind, skillData.strHitEff);
+			ShotArrow(skillData.nID, skillData.strFXArrow, skillData.strFXDamage);
 		}
 		else
 		{
@@ -514,7 +514,7 @@ public partial class Enemy : Human
 			if(weapon == DataManager.BOW || 
 			   weapon == DataManager.GUN)
 		    {
-				if(skillData.nSkill <= 0)
+				if(skillData.nID <= 0)
 				{
 					ShotArrow();
 		            bShot = true;
@@ -525,13 +525,13 @@ public partial class Enemy : Human
 			// "ALL" falls back to a forward hit.
 			if(!bShot && target != null)
 		    {
-				if(skillData.nSkill == 0)
+				if(skillData.nID == 0)
 				{
 					HitForward(nBoneIndex);
 				}
 		        else if(skillData.strAbilityType == DataManager.GetStringDefine("CENTER"))
 				{
-					HitCircle(skillData.fRadius, nBoneIndex);
+					HitCircle(skillData.nAttackRadius, nBoneIndex);
 				}
 				else if(skillData.strAbilityType == DataManager.GetStringDefine("ALL"))
 				{
@@ -555,7 +555,7 @@ public partial class Enemy : Human
 	/// </summary>
 	protected void HitForwardNetwork(int nBoneIndex)
 	{
-		GamePlayScene gps = MainController.cs_MainController.GetGamePlayScene();
+		GamePlayScene gps = MainController.Instance.GetGamePlayScene();
 		if(gps == null) return;
 		
 		// The centre is placed using the reach plus the attacker's radius, floored at 2.8. The
@@ -578,11 +578,11 @@ public partial class Enemy : Human
 		fRange = fAttRange + fAttRangeUp;
 		float fR = fRange;
 		string strEffectTypeDefine = string.Empty;
-		if(skillData.nSkill > 0)
+		if(skillData.nID > 0)
 		{
-			strEffectTypeDefine = skillData.strHitEff;
-			fR = skillData.fRadius;
-			v3AbilityCenter = GetWeaponCenter(skillData.nBoneIndex);
+			strEffectTypeDefine = skillData.strFXDamage;
+			fR = skillData.nAttackRadius;
+			v3AbilityCenter = GetWeaponCenter(skillData.nAttackDistance);
 		}
 		else if(ems != "NONE")
 		{
@@ -616,16 +616,16 @@ public partial class Enemy : Human
 		string strSend = "hit" + '\t' + strAttackType;
 		strSend = strSend + '\t' + strEffectTypeDefine;
 		
-		if(eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nSkill > 0)
+		if(eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nID > 0)
 		{
-			float fHitAlly = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_FIXED);
-			float fHitAllyPercent = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_PERCENT);
-			float fHitSelf = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_SKILL_DAMAGE_SELF);
+			float fHitAlly = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_FIXED);
+			float fHitAllyPercent = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_PERCENT);
+			float fHitSelf = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_SKILL_DAMAGE_SELF);
 			
 			int maxCount = (int)DataManager.GetSkillEffect(skillData, DataManager.TYPE_SKILL_EFFECT.eSE_ADJUTANT_HIT_CNT);
 			// The adjutant branch always measures from the weapon bone, even though the centre was
 			// already set above.
-			v3AbilityCenter = GetWeaponCenter(skillData.nBoneIndex);
+			v3AbilityCenter = GetWeaponCenter(skillData.nAttackDistance);
 			int nCount = 0;
 			Human[] list = gps.cs_FieldObjMng.GetTargetList();
 			for(int i=0; i<list.Length; i++)
@@ -708,7 +708,7 @@ public partial class Enemy : Human
 					}
 
 					bSend = true;
-					if(skillData.nSkill > 0)
+					if(skillData.nID > 0)
 					{
 						nCount++;
 						DataManager.DebugLog("nCount : " + nCount);
@@ -773,7 +773,7 @@ public partial class Enemy : Human
 		}
 		
 		// The skill id is appended even when it is 0 for a plain attack.
-		strSend = strSend + '\t' + skillData.nSkill;
+		strSend = strSend + '\t' + skillData.nID;
 		strSend += '\n';
 
 		// Nothing is sent unless at least one hit landed, and only in PvP control types.
@@ -781,7 +781,7 @@ public partial class Enemy : Human
 		{
 			if(nHumanControlType == DataManager.TYPE_PVP_0 || nHumanControlType == DataManager.TYPE_PVP_1)
 			{
-				MainController.cs_MainController.SendPVP(strSend);
+				MainController.Instance.SendPVP(strSend);
 			}
 		}
 	}
@@ -793,7 +793,7 @@ public partial class Enemy : Human
 	/// </summary>
 	protected void HitForwardDominion(int nAddSkillID = 0)
 	{
-		GamePlayScene gps = MainController.cs_MainController.GetGamePlayScene();
+		GamePlayScene gps = MainController.Instance.GetGamePlayScene();
 		if(gps == null) return;
 		
 		float fRange = fAttRange + fAttRangeUp + GetRadius();
@@ -814,11 +814,11 @@ public partial class Enemy : Human
 		fRange = fAttRange + fAttRangeUp;
 		float fR = fRange;
 		string strEffectTypeDefine = string.Empty;
-		if(skillData.nSkill > 0)
+		if(skillData.nID > 0)
 		{
-			strEffectTypeDefine = skillData.strHitEff;
-			fR = skillData.fRadius;
-			v3AbilityCenter = GetWeaponCenter(skillData.nBoneIndex);
+			strEffectTypeDefine = skillData.strFXDamage;
+			fR = skillData.nAttackRadius;
+			v3AbilityCenter = GetWeaponCenter(skillData.nAttackDistance);
 		}
 		else if(ems != "NONE")
 		{
@@ -830,12 +830,12 @@ public partial class Enemy : Human
 		}
 		
 		Vector3 dis = v3AbilityCenter - this.target.transform.position;
-		if(eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nSkill > 0)
+		if(eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(skillData, DataManager.TYPE_SKILL_EFFECT.eSE_ADJUTANT_HIT_CNT);
-			float fHitAlly = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_FIXED);
-			float fHitAllyPercent = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_PERCENT);
-			float fHitSelf = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_SKILL_DAMAGE_SELF);
+			float fHitAlly = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_FIXED);
+			float fHitAllyPercent = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_PERCENT);
+			float fHitSelf = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_SKILL_DAMAGE_SELF);
 
 			int nCount = 0;
 			Human[] list = null;
@@ -869,11 +869,11 @@ public partial class Enemy : Human
 				{	
 					// The effect is refreshed per target. A skill whose hit effect is "NONE" keeps
 					// the effect chosen before the loop.
-					if(skillData.nSkill > 0 && skillData.strHitEff != "NONE")
+					if(skillData.nID > 0 && skillData.strFXDamage != "NONE")
 					{
-						strEffectTypeDefine = skillData.strHitEff;
+						strEffectTypeDefine = skillData.strFXDamage;
 					}
-					else if(skillData.nSkill <= 0 && ems != "NONE")
+					else if(skillData.nID <= 0 && ems != "NONE")
 					{
 						strEffectTypeDefine = ems;
 					}
@@ -898,7 +898,7 @@ public partial class Enemy : Human
 					// The extra skill effect is applied after the damage.
 					list[i].Damaged(this, skillData, strEffectTypeDefine, -1, false, 0, false, false, false, false);
 					
-					if(skillData.nSkill > 0)
+					if(skillData.nID > 0)
 					{
 						nCount++;
 						DataManager.DebugLog("nCount : " + nCount);
@@ -947,7 +947,7 @@ public partial class Enemy : Human
 	/// </summary>
 	protected void HitForwardAdjutantBattle(int nAddSkillID)
 	{
-		GamePlayScene gps = MainController.cs_MainController.GetGamePlayScene();
+		GamePlayScene gps = MainController.Instance.GetGamePlayScene();
 		if(gps == null) return;
 		
 		float fRange = fAttRange + fAttRangeUp + GetRadius();
@@ -968,11 +968,11 @@ public partial class Enemy : Human
 		fRange = fAttRange + fAttRangeUp;
 		float fR = fRange;
 		string strEffectTypeDefine = string.Empty;
-		if(skillData.nSkill > 0)
+		if(skillData.nID > 0)
 		{
-			strEffectTypeDefine = skillData.strHitEff;
-			fR = skillData.fRadius;
-			v3AbilityCenter = GetWeaponCenter(skillData.nBoneIndex);
+			strEffectTypeDefine = skillData.strFXDamage;
+			fR = skillData.nAttackRadius;
+			v3AbilityCenter = GetWeaponCenter(skillData.nAttackDistance);
 		}
 		else if(ems != "NONE")
 		{
@@ -984,12 +984,12 @@ public partial class Enemy : Human
 		}
 
 		Vector3 dis = v3AbilityCenter - this.target.transform.position;
-		if(eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nSkill > 0)
+		if(eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(skillData, DataManager.TYPE_SKILL_EFFECT.eSE_ADJUTANT_HIT_CNT);
-			float fHitAlly = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_FIXED);
-			float fHitAllyPercent = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_PERCENT);
-			float fHitSelf = DataManager.GetSkillEffect(skillData.nSkill, DataManager.TYPE_SKILL_EFFECT.eSE_SKILL_DAMAGE_SELF);
+			float fHitAlly = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_FIXED);
+			float fHitAllyPercent = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_DOT_DAMAGED_OTHER_ADJUTANT_PERCENT);
+			float fHitSelf = DataManager.GetSkillEffect(skillData.nID, DataManager.TYPE_SKILL_EFFECT.eSE_SKILL_DAMAGE_SELF);
 
 			int nCount = 0;
 			Human[] list = null;
@@ -1045,11 +1045,11 @@ public partial class Enemy : Human
 				// As in the other mode variants, the test ignores the attacker's radius.
 				if(fDisSizeToSkill < fR)
 				{	
-					if(skillData.nSkill > 0 && skillData.strHitEff != "NONE")
+					if(skillData.nID > 0 && skillData.strFXDamage != "NONE")
 					{
-						strEffectTypeDefine = skillData.strHitEff;
+						strEffectTypeDefine = skillData.strFXDamage;
 					}
-					else if(skillData.nSkill <= 0 && ems != "NONE")
+					else if(skillData.nID <= 0 && ems != "NONE")
 					{
 						strEffectTypeDefine = ems;
 					}
@@ -1073,7 +1073,7 @@ public partial class Enemy : Human
 					
 					list[i].Damaged(this, skillData, strEffectTypeDefine, -1, false, 0, false, false, false, false);
 					
-					if(skillData.nSkill > 0)
+					if(skillData.nID > 0)
 					{
 						nCount++;
 						DataManager.DebugLog("nCount : " + nCount);

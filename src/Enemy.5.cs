@@ -36,11 +36,11 @@ public partial class Enemy : Human
         // A weapon skill replaces both the hit centre (the weapon slot's centre) and the threshold
         // (the skill's AttackRange). Otherwise the forward centre and the plain range apply, and
         // the effect string comes from ems.
-        if (this.skillData.nCastingWeaponNumber > 0)
+        if (this.skillData.nID > 0)
         {
-            skillEffect = this.skillData.strEffect;
-            num2 = this.skillData.AttackRange;
-            a = base.GetWeaponCenter(this.skillData.eSlotIndex);
+            skillEffect = this.skillData.strFXDamage;
+            num2 = this.skillData.nAttackDistance;
+            a = base.GetWeaponCenter(this.skillData.nAttackDistance);
         }
         else if (this.ems != "NONE")
         {
@@ -55,13 +55,13 @@ public partial class Enemy : Human
         Vector3 vector3 = a - this.m_EnemyObject.transform.position;
         // Only an adjutant casting a weapon skill hits every valid opponent in range. Every other
         // attacker tests just its current enemy object.
-        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nCastingWeaponNumber > 0)
+        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nID > 0)
         {
             // A circle count above zero caps how many targets are hit. Zero or less means no cap.
             int num3 = (int)DataManager.GetSkillEffect(this.skillData, DataManager.sCircle_Count);
-            float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Damg_Num);
-            float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_Max_HP);
-            float skillEffect4 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_AP);
+            float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Damg_Num);
+            float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_Max_HP);
+            float skillEffect4 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_AP);
             int num4 = 0;
             Human[] array = null;
             // A wave unit on the player's own side attacks the opposing list. Any other wave unit
@@ -115,11 +115,11 @@ public partial class Enemy : Human
                                     {
                                         // The effect is picked again per target. The value from
                                         // the first hit then carries into later iterations.
-                                        if (this.skillData.nCastingWeaponNumber > 0 && this.skillData.strEffect != "NONE")
+                                        if (this.skillData.nID > 0 && this.skillData.strFXDamage != "NONE")
                                         {
-                                            skillEffect = this.skillData.strEffect;
+                                            skillEffect = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nCastingWeaponNumber <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
                                         {
                                             skillEffect = this.ems;
                                         }
@@ -147,7 +147,7 @@ public partial class Enemy : Human
                                         // matters if the extra damage already drops the target's
                                         // HP.
                                         array[i].Damaged(this, this.skillData, skillEffect, -1, false, 0, false, false, false, false);
-                                        if (this.skillData.nCastingWeaponNumber > 0)
+                                        if (this.skillData.nID > 0)
                                         {
                                             num4++;
                                             DataManager.DebugLog("nCount : " + num4);
@@ -240,11 +240,11 @@ public partial class Enemy : Human
         num = this.fAttRange + this.fAttRangeUp;
         float num2 = num;
         string skillEffect = string.Empty;
-        if (this.skillData.nCastingWeaponNumber > 0)
+        if (this.skillData.nID > 0)
         {
-            skillEffect = this.skillData.strEffect;
-            num2 = this.skillData.AttackRange;
-            a = base.GetWeaponCenter(this.skillData.eSlotIndex);
+            skillEffect = this.skillData.strFXDamage;
+            num2 = this.skillData.nAttackDistance;
+            a = base.GetWeaponCenter(this.skillData.nAttackDistance);
         }
         else if (this.ems != "NONE")
         {
@@ -255,12 +255,12 @@ public partial class Enemy : Human
             skillEffect = "NONE";
         }
         Vector3 vector3 = a - this.m_EnemyObject.transform.position;
-        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nCastingWeaponNumber > 0)
+        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nID > 0)
         {
             int num3 = (int)DataManager.GetSkillEffect(this.skillData, DataManager.sCircle_Count);
-            float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Damg_Num);
-            float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_Max_HP);
-            float skillEffect4 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_AP);
+            float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Damg_Num);
+            float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_Max_HP);
+            float skillEffect4 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_AP);
             int num4 = 0;
             Human[] array = null;
             // A player-side guild unit attacks the target list. Every other unit attacks the
@@ -305,11 +305,11 @@ public partial class Enemy : Human
                                     }
                                     if (num5 < num2)
                                     {
-                                        if (this.skillData.nCastingWeaponNumber > 0 && this.skillData.strEffect != "NONE")
+                                        if (this.skillData.nID > 0 && this.skillData.strFXDamage != "NONE")
                                         {
-                                            skillEffect = this.skillData.strEffect;
+                                            skillEffect = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nCastingWeaponNumber <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
                                         {
                                             skillEffect = this.ems;
                                         }
@@ -330,7 +330,7 @@ public partial class Enemy : Human
                                             array[i].DotDamage((int)num7, false, true);
                                         }
                                         array[i].Damaged(this, this.skillData, skillEffect, -1, false, 0, false, false, false, false);
-                                        if (this.skillData.nCastingWeaponNumber > 0)
+                                        if (this.skillData.nID > 0)
                                         {
                                             num4++;
                                             DataManager.DebugLog("nCount : " + num4);
@@ -439,11 +439,11 @@ public partial class Enemy : Human
         num = this.fAttRange + this.fAttRangeUp;
         float num2 = num;
         string skillEffect = string.Empty;
-        if (this.skillData.nCastingWeaponNumber > 0)
+        if (this.skillData.nID > 0)
         {
-            skillEffect = this.skillData.strEffect;
-            num2 = this.skillData.AttackRange;
-            a = base.GetWeaponCenter(this.skillData.eSlotIndex);
+            skillEffect = this.skillData.strFXDamage;
+            num2 = this.skillData.nAttackDistance;
+            a = base.GetWeaponCenter(this.skillData.nAttackDistance);
         }
         else if (this.ems != "NONE")
         {
@@ -457,12 +457,12 @@ public partial class Enemy : Human
         {
             return;
         }
-        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nCastingWeaponNumber > 0)
+        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nID > 0)
         {
             int num3 = (int)DataManager.GetSkillEffect(this.skillData, DataManager.sCircle_Count);
-            float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Damg_Num);
-            float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_Max_HP);
-            float skillEffect4 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_AP);
+            float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Damg_Num);
+            float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_Max_HP);
+            float skillEffect4 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_AP);
             int num4 = 0;
             // An adjutant casting a weapon skill scans only the world adjutant array, with the
             // circle count cap.
@@ -497,11 +497,11 @@ public partial class Enemy : Human
                                     }
                                     if (num5 < num2)
                                     {
-                                        if (this.skillData.nCastingWeaponNumber > 0 && this.skillData.strEffect != "NONE")
+                                        if (this.skillData.nID > 0 && this.skillData.strFXDamage != "NONE")
                                         {
-                                            skillEffect = this.skillData.strEffect;
+                                            skillEffect = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nCastingWeaponNumber <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
                                         {
                                             skillEffect = this.ems;
                                         }
@@ -522,7 +522,7 @@ public partial class Enemy : Human
                                             gamePlayScene.m_HMyWorldAdjutant[i].DotDamage((int)num7, false, true);
                                         }
                                         gamePlayScene.m_HMyWorldAdjutant[i].Damaged(this, this.skillData, skillEffect, -1, false, 0, false, false, false, false);
-                                        if (this.skillData.nCastingWeaponNumber > 0)
+                                        if (this.skillData.nID > 0)
                                         {
                                             num4++;
                                             DataManager.DebugLog("nCount : " + num4);
@@ -540,7 +540,7 @@ public partial class Enemy : Human
                 }
             }
         }
-        else if (this.skillData.nCastingWeaponNumber > 0)
+        else if (this.skillData.nID > 0)
         {
             if (gamePlayScene.m_cMyMob != null)
             {
@@ -621,11 +621,11 @@ public partial class Enemy : Human
                                     }
                                     if (num10 < num2)
                                     {
-                                        if (this.skillData.nCastingWeaponNumber > 0 && this.skillData.strEffect != "NONE")
+                                        if (this.skillData.nID > 0 && this.skillData.strFXDamage != "NONE")
                                         {
-                                            skillEffect = this.skillData.strEffect;
+                                            skillEffect = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nCastingWeaponNumber <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
                                         {
                                             skillEffect = this.ems;
                                         }
@@ -771,9 +771,9 @@ public partial class Enemy : Human
         // weapon number, then a newline.
         string text2 = "hit\t" + text;
         string text3 = string.Empty;
-        if (this.skillData.nCastingWeaponNumber > 0)
+        if (this.skillData.nID > 0)
         {
-            text3 = this.skillData.strEffect;
+            text3 = this.skillData.strFXDamage;
         }
         else if (this.ems != "NONE")
         {
@@ -786,14 +786,14 @@ public partial class Enemy : Human
         text2 = text2 + "\t" + text3;
         int num2 = 0;
         // Only adjutant weapon skills read a circle count. A count of 0 or less means no cap.
-        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nCastingWeaponNumber > 0)
+        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nID > 0)
         {
             num2 = (int)DataManager.GetSkillEffect(this.skillData, DataManager.sCircle_Count);
         }
         // These extra damage values are read for every caster, not only adjutants.
-        float skillEffect = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Damg_Num);
-        float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_Max_HP);
-        float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_AP);
+        float skillEffect = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Damg_Num);
+        float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_Max_HP);
+        float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_AP);
         int num3 = 0;
         Human[] targetList = gamePlayScene.m_CNetwork.GetTargetList();
         for (int i = 0; i < targetList.Length; i++)
@@ -893,7 +893,7 @@ public partial class Enemy : Human
             }
         }
         // The weapon number ends the line. It is 0 or less for plain attacks.
-        text2 = text2 + "\t" + this.skillData.nCastingWeaponNumber;
+        text2 = text2 + "\t" + this.skillData.nID;
         text2 += "\n";
         // The line is sent only when at least one target was hit, and only by networked player or
         // mob units.
@@ -925,13 +925,13 @@ public partial class Enemy : Human
         Vector3 a2 = Vector3.zero;
         int num = 0;
         // Only adjutant weapon skills are capped. A count of 0 or less means unlimited.
-        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nCastingWeaponNumber > 0)
+        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nID > 0)
         {
             num = (int)DataManager.GetSkillEffect(this.skillData, DataManager.sCircle_Count);
         }
-        float skillEffect = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Damg_Num);
-        float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_Max_HP);
-        float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_AP);
+        float skillEffect = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Damg_Num);
+        float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_Max_HP);
+        float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_AP);
         int num2 = 0;
         Human[] array = null;
         if (gamePlayScene.m_cMyRaid != null)
@@ -970,11 +970,11 @@ public partial class Enemy : Human
                                         // The effect is resolved per target. It stays empty when
                                         // neither the skill nor ems supplies one.
                                         string skillEffect4 = string.Empty;
-                                        if (this.skillData.nCastingWeaponNumber > 0 && this.skillData.strEffect != "NONE")
+                                        if (this.skillData.nID > 0 && this.skillData.strFXDamage != "NONE")
                                         {
-                                            skillEffect4 = this.skillData.strEffect;
+                                            skillEffect4 = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nCastingWeaponNumber <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
                                         {
                                             skillEffect4 = this.ems;
                                         }
@@ -1020,11 +1020,11 @@ public partial class Enemy : Human
     {
         string skillEffect = string.Empty;
         // An empty effect means neither the weapon skill nor ems gives one.
-        if (this.skillData.nCastingWeaponNumber > 0 && this.skillData.strEffect != "NONE")
+        if (this.skillData.nID > 0 && this.skillData.strFXDamage != "NONE")
         {
-            skillEffect = this.skillData.strEffect;
+            skillEffect = this.skillData.strFXDamage;
         }
-        else if (this.skillData.nCastingWeaponNumber <= 0 && this.ems != "NONE")
+        else if (this.skillData.nID <= 0 && this.ems != "NONE")
         {
             skillEffect = this.ems;
         }
@@ -1091,13 +1091,13 @@ public partial class Enemy : Human
         Vector3 a = vector;
         Vector3 a2 = Vector3.zero;
         int num = 0;
-        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nCastingWeaponNumber > 0)
+        if (this.eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT && this.skillData.nID > 0)
         {
             num = (int)DataManager.GetSkillEffect(this.skillData, DataManager.sCircle_Count);
         }
-        float skillEffect = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Damg_Num);
-        float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_Max_HP);
-        float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nCastingWeaponNumber, DataManager.sCircle_Per_AP);
+        float skillEffect = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Damg_Num);
+        float skillEffect2 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_Max_HP);
+        float skillEffect3 = DataManager.GetSkillEffect(this.skillData.nID, DataManager.sCircle_Per_AP);
         int num2 = 0;
         Human[] array = null;
         // Jena control types attack the target list, and Jona types attack the player's list.
@@ -1134,11 +1134,11 @@ public partial class Enemy : Human
                                     if (a2.magnitude < a_fRadius * 2f)
                                     {
                                         string skillEffect4 = string.Empty;
-                                        if (this.skillData.nCastingWeaponNumber > 0 && this.skillData.strEffect != "NONE")
+                                        if (this.skillData.nID > 0 && this.skillData.strFXDamage != "NONE")
                                         {
-                                            skillEffect4 = this.skillData.strEffect;
+                                            skillEffect4 = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nCastingWeaponNumber <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
                                         {
                                             skillEffect4 = this.ems;
                                         }

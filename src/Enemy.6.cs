@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class Enemy : Human {
 	
 	protected void HitCircleAdjutantWave(float fRadius = 0, int 	nAddSkillID = 0) {
-		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 
 		Vector3 	vecMyPos = transform.position;
@@ -15,14 +15,14 @@ public partial class Enemy : Human {
 		int			n_SkillEffect_iMaxtarget = 0;
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
-			if ( skillData.bul > 0 ) {
+			if ( skillData.nID > 0 ) {
 				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 			}
 		}
 		
-		float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
-		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
 					
 		int count = 0;
 		
@@ -30,11 +30,11 @@ public partial class Enemy : Human {
 		
 		// Wave AI and real adjutants strike the target side. The other wave types strike the "my"
 		// side.
-		if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE || nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_REAL_ADJUTANT) {
-			psArr = psSce.ࣆ.GetTargetList();
+		if ( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_WAVE_BATTLE || nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_USER_REAL_ADJUTANT) {
+			psArr = psSce.adjutantWave.GetTargetList();
 		}
 		else {
-			psArr = psSce.ࣆ.GetMyList();
+			psArr = psSce.adjutantWave.GetMyList();
 		}
 		
 		for ( int i = 0 ; i < psArr.Length ; ++ i ) {
@@ -67,10 +67,10 @@ public partial class Enemy : Human {
 				// The state name comes from the skill's bvb while a skill is active, or from ems
 				// on a plain attack. An active skill whose bvb is "NONE" leaves the name empty
 				// rather than falling back to ems.
-				if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-					szStateName = skillData.bvb;
+				if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+					szStateName = skillData.strFXDamage;
 				}
-				else if ( skillData.bul<= 0 && ems != "NONE") {
+				else if ( skillData.nID<= 0 && ems != "NONE") {
 					szStateName = ems;
 				}
 				
@@ -103,7 +103,7 @@ public partial class Enemy : Human {
 	
 	
 	protected void HitCircleGuildWar(float fRadius = 0, int 	nAddSkillID = 0) {
-		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 
 		Vector3 	vecMyPos = transform.position;
@@ -115,14 +115,14 @@ public partial class Enemy : Human {
 		int			n_SkillEffect_iMaxtarget = 0;
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
-			if ( skillData.bul > 0 ) {
+			if ( skillData.nID > 0 ) {
 				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 			}
 		}
 		
-		float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
-		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
 					
 		int count = 0;
 		
@@ -130,11 +130,11 @@ public partial class Enemy : Human {
 		
 		// Guild war attackers strike the target list. The defense types in the same range strike
 		// the "my" list.
-		if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_GUILD_WAR_ATTACK || nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_GUILD_WAR_ATTACK_ADJUTANT) {
-			psArr = psSce.dhe.GetTargetList();
+		if ( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_GUILD_WAR_ATTACK || nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_USER_GUILD_WAR_ATTACK_ADJUTANT) {
+			psArr = psSce.guildWarBattle.GetTargetList();
 		}
 		else {
-			psArr = psSce.dhe.GetMyList();
+			psArr = psSce.guildWarBattle.GetMyList();
 		}
 		
 		for ( int i = 0 ; i < psArr.Length ; ++ i ) {
@@ -156,10 +156,10 @@ public partial class Enemy : Human {
 			if(vecGap.magnitude < fRadius*2) {
 				string	szStateName = string.Empty;
 				
-				if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-					szStateName = skillData.bvb;
+				if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+					szStateName = skillData.strFXDamage;
 				}
-				else if ( skillData.bul<= 0 && ems != "NONE") {
+				else if ( skillData.nID<= 0 && ems != "NONE") {
 					szStateName = ems;
 				}
 				
@@ -192,28 +192,28 @@ public partial class Enemy : Human {
 	{
 		// Order matters. Network and dominion/raid types are matched by exact value before the
 		// range checks. Types outside every range fall through to the code below.
-		if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_NETWORK || nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_NETWORK ) {
+		if ( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_USER_NETWORK || nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_NETWORK ) {
 			HitCircleNetwork (fRadius, nAddSkillID);
 			return;
 		}
-		else if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_REV_DOMINION || nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_RAID) {
+		else if ( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_REV_DOMINION || nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_RAID) {
 			HitCircleDominion ( fRadius, nAddSkillID ) ;
 			return ;
 		}
-		else if ( nHumanControlType >= (int)HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ && nHumanControlType <= (int)HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
+		else if ( nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHCT_AI_LIMITED_ADJ && nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHCT_USER_SPECIAL_ADJUTANT ) {
 			HitCircleAdjutantBattle(fRadius, nAddSkillID);
 			return;
 		}
-		else if ( nHumanControlType >= (int)HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE && nHumanControlType <= (int)HUMAN_CONTROL.eHCT_USER_WAVE_ADJUTANT ) {
+		else if ( nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHCT_AI_WAVE_BATTLE && nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHCT_USER_WAVE_ADJUTANT ) {
 			HitCircleAdjutantWave(fRadius, nAddSkillID);
 			return;
 		}
-		else if ( nHumanControlType >= (int)HUMAN_CONTROL.eHCT_AI_GUILD_WAR_ATTACK && nHumanControlType <= (int)HUMAN_CONTROL.eHCT_USER_GUILD_WAR_DEFENSE_ADJUTANT ) {
+		else if ( nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHCT_AI_GUILD_WAR_ATTACK && nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHCT_USER_GUILD_WAR_DEFENSE_ADJUTANT ) {
 			HitCircleGuildWar(fRadius, nAddSkillID);
 			return;
 		}
 		
-		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 
 		Vector3 	vecMyPos = transform.position;
@@ -228,59 +228,59 @@ public partial class Enemy : Human {
 			int			n_SkillEffect_iMaxtarget = 0;
 			//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 			if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
-				if ( skillData.bul > 0 ) {
+				if ( skillData.nID > 0 ) {
 					n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 				}
 			}
 			
-			float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
-			float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-			float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+			float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
+			float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+			float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
 						
 			int count = 0;
-			for ( int i = 0 ; i < psSce.dfc.Length ; ++ i ) {
-				if(psSce.dfc[i] == null) continue;
-				if(!psSce.dfc[i].gameObject.activeSelf) continue;
-				if(psSce.dfc[i].GetHP() == 0) continue;
-				if(psSce.dfc[i].IsCannotAttackAni() == true) continue;
-				if(psSce.dfc[i].GetClan() == bdw) continue;
+			for ( int i = 0 ; i < psSce.enemies.Length ; ++ i ) {
+				if(psSce.enemies[i] == null) continue;
+				if(!psSce.enemies[i].gameObject.activeSelf) continue;
+				if(psSce.enemies[i].GetHP() == 0) continue;
+				if(psSce.enemies[i].IsCannotAttackAni() == true) continue;
+				if(psSce.enemies[i].GetClan() == bdw) continue;
 	
 				if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
 					break;
 				}
 				
-				vecGap = vecMyPos - psSce.dfc[i].transform.position;
+				vecGap = vecMyPos - psSce.enemies[i].transform.position;
 	
-				if(psSce.dfc[i].myMount != null)
-					vecGap = vecMyPos - psSce.dfc[i].myMount.transform.position;
+				if(psSce.enemies[i].myMount != null)
+					vecGap = vecMyPos - psSce.enemies[i].myMount.transform.position;
 	
 				if(vecGap.magnitude < fRadius*2) {
 			
 					string	szStateName = string.Empty;
 					
-					if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-						szStateName = skillData.bvb;
+					if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+						szStateName = skillData.strFXDamage;
 					}
-					else if ( skillData.bul<= 0 && ems != "NONE") {
+					else if ( skillData.nID<= 0 && ems != "NONE") {
 						szStateName = ems;
 					}
 					
 					//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
-					if ( fDamage > 0 ) psSce.dfc[i].DotDamage( (int)fDamage, false, true);
+					if ( fDamage > 0 ) psSce.enemies[i].DotDamage( (int)fDamage, false, true);
 					if ( fDamagePer > 0 ) {
-						float 	pn = psSce.dfc[i].nMaxHP * fDamagePer / 100f;
-						psSce.dfc[i].DotDamage( (int)pn , false, true);
+						float 	pn = psSce.enemies[i].nMaxHP * fDamagePer / 100f;
+						psSce.enemies[i].DotDamage( (int)pn , false, true);
 					}
 					if ( fAttackPer > 0 ) {
 						float 	pn = GetATT() * fAttackPer / 100f;
-						psSce.dfc[i].DotDamage( (int)pn , false, true);
+						psSce.enemies[i].DotDamage( (int)pn , false, true);
 					}
 					
-					psSce.dfc[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+					psSce.enemies[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
 					
 	
 					stSkillData	addSkill;
-					if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfc[i].AddSkillEffect(addSkill, this);
+					if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.enemies[i].AddSkillEffect(addSkill, this);
 					count ++;
 					DataManager.DebugLog ( "nCount : " + count );
 				}
@@ -288,29 +288,29 @@ public partial class Enemy : Human {
 		}
 		else {
 			
-			if(psSce.dez != null) { // 메인타워
+			if(psSce.player != null) { // 메인타워
 				
-				vecGap = vecMyPos - psSce.dez.transform.position;
+				vecGap = vecMyPos - psSce.player.transform.position;
 	
 				// The main tower is measured from its own transform, with no mount and no HP or
 				// active check. Only the clan is checked.
 				if(vecGap.magnitude < fRadius*2) {
-					if(psSce.dez.GetClan() != bdw) {
+					if(psSce.player.GetClan() != bdw) {
 						
 						string	szStateName = string.Empty;
 						
-						if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-							szStateName = skillData.bvb;
+						if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+							szStateName = skillData.strFXDamage;
 						}
-						else if ( skillData.bul<= 0 && ems != "NONE") {
+						else if ( skillData.nID<= 0 && ems != "NONE") {
 							szStateName = ems;
 						}
 						
-						psSce.dez.Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+						psSce.player.Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
 						
 	
 						stSkillData	addSkill;
-						if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dez.AddSkillEffect(addSkill, this);
+						if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.player.AddSkillEffect(addSkill, this);
 									
 					}
 				}
@@ -320,81 +320,81 @@ public partial class Enemy : Human {
 			
 			// dfa is read as exactly two slots, so it needs at least that length.
 			for(int i = 0; i < 2; i++) {
-				if(psSce.dfa[i] != null) {
-					if (psSce.dfa[i].GetHP() > 0) {
-						vecGap = vecMyPos - psSce.dfa[i].transform.position;
+				if(psSce.adjutants[i] != null) {
+					if (psSce.adjutants[i].GetHP() > 0) {
+						vecGap = vecMyPos - psSce.adjutants[i].transform.position;
 			
 						if(vecGap.magnitude < fRadius*2) {
-							if(psSce.dfa[i].GetClan() != bdw) {
+							if(psSce.adjutants[i].GetClan() != bdw) {
 							
 								string	szStateName = string.Empty;
 								
-								if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-									szStateName = skillData.bvb;
+								if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+									szStateName = skillData.strFXDamage;
 								}
-								else if ( skillData.bul<= 0 && ems != "NONE") {
+								else if ( skillData.nID<= 0 && ems != "NONE") {
 									szStateName = ems;
 								}
 								
-								psSce.dfa[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+								psSce.adjutants[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
 								
 
 								stSkillData	addSkill;
-								if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfa[i].AddSkillEffect(addSkill, this);
+								if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.adjutants[i].AddSkillEffect(addSkill, this);
 							}
 						}
 					}
 				}
 			}
 	
-			for(int i = 0; i < psSce.dfc.Length; i++) {
-				if(psSce.dfc[i] == null) continue;
-				if(!psSce.dfc[i].gameObject.activeSelf) continue;
-				if(psSce.dfc[i].GetHP() == 0) continue;
-				if(psSce.dfc[i].IsCannotAttackAni() == true) continue;
-				if(psSce.dfc[i].GetClan() == bdw) continue;
+			for(int i = 0; i < psSce.enemies.Length; i++) {
+				if(psSce.enemies[i] == null) continue;
+				if(!psSce.enemies[i].gameObject.activeSelf) continue;
+				if(psSce.enemies[i].GetHP() == 0) continue;
+				if(psSce.enemies[i].IsCannotAttackAni() == true) continue;
+				if(psSce.enemies[i].GetClan() == bdw) continue;
 	
-				vecGap = vecMyPos - psSce.dfc[i].transform.position;
+				vecGap = vecMyPos - psSce.enemies[i].transform.position;
 	
-				if(psSce.dfc[i].myMount != null)
-					vecGap = vecMyPos - psSce.dfc[i].myMount.transform.position;
+				if(psSce.enemies[i].myMount != null)
+					vecGap = vecMyPos - psSce.enemies[i].myMount.transform.position;
 	
 				if(vecGap.magnitude < fRadius*2) {
 			
 					string	szStateName = string.Empty;
 					
-					if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-						szStateName = skillData.bvb;
+					if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+						szStateName = skillData.strFXDamage;
 					}
-					else if ( skillData.bul<= 0 && ems != "NONE") {
+					else if ( skillData.nID<= 0 && ems != "NONE") {
 						szStateName = ems;
 					}
 					
-					psSce.dfc[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+					psSce.enemies[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
 					
 	
 					stSkillData	addSkill;
-					if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfc[i].AddSkillEffect(addSkill, this);
+					if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.enemies[i].AddSkillEffect(addSkill, this);
 				}
 			}
 		}
 	}
 	
 	protected void HitAllNetwork ( float fRadius = 0, int 	nAddSkillID = 0 ) {
-		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 		
 		bool	bhit = false;
 		
 		// Sender tag. The entity in dfa[1] is reported with its slot shifted by 3, giving "A_"
 		// plus masterType+3. AI network units report as "M_" plus their mob slot instead.
-		int masterType = psSce.dhc.ࠁ;
-		if(this == psSce.dfa[1]) // 비교문이 길지만 Raid에서 몬스터 -> 접속 유저 타격시
+		int masterType = psSce.pvpRealTime.ࠁ;
+		if(this == psSce.adjutants[1]) // 비교문이 길지만 Raid에서 몬스터 -> 접속 유저 타격시
 			masterType += 3;
 		string users = "A_"+masterType;
 		
-		if(nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_NETWORK )
-			users = "M_"+ psSce.dhc.GetMyMobSlot(this);
+		if(nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_NETWORK )
+			users = "M_"+ psSce.pvpRealTime.GetMyMobSlot(this);
 	
 		
 		// Message layout, tab separated: "hit", sender, state parameter, then one entry per hit
@@ -404,8 +404,8 @@ public partial class Enemy : Human {
 		string parameter = string.Empty;
 		// Unlike the local paths, an active skill always sends bvb, even when it is "NONE". A
 		// plain attack with no ems sends the literal "NONE".
-		if (skillData.bul > 0)
-			parameter = skillData.bvb;
+		if (skillData.nID > 0)
+			parameter = skillData.strFXDamage;
 		else if(ems != "NONE")
 			parameter = ems;
 		else
@@ -416,18 +416,18 @@ public partial class Enemy : Human {
 		int			n_SkillEffect_iMaxtarget = 0;
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
-			if ( skillData.bul > 0 ) {
+			if ( skillData.nID > 0 ) {
 				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 			}
 		}
 		
-		float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
-		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
 		
 		int count = 0;
 		
-		Human[] psArr = psSce.dhc.GetTargetList();
+		Human[] psArr = psSce.pvpRealTime.GetTargetList();
 				
 		for(int i = 0; i < psArr.Length; i++)
 		{
@@ -448,11 +448,11 @@ public partial class Enemy : Human {
 			
 			bool m_bDebuff = false;
 			// Debuff 스킬일 경우 Parameter를 조정한다.
-			if(psSce.dhc != null)
+			if(psSce.pvpRealTime != null)
 			{
 				// The debuff flag is the inverse of hfk and is passed both to DotDamage and to
 				// Damaged. If dhc is null the flag stays false.
-				if(psSce.dhc.hfk)
+				if(psSce.pvpRealTime.hfk)
 					m_bDebuff = false;
 				else
 					m_bDebuff = true;				
@@ -478,20 +478,20 @@ public partial class Enemy : Human {
 			// Each hit is appended as type_slot_damage_critical. Critical is 1 only when the
 			// target flagged bNetSendCiritcal during Damaged.
 			if ( psArr[i].GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER ) {
-				string c = string.Format("\tP_{0}_{1}_{2}", psSce.dhc.hfw, dam, iCiritical);
+				string c = string.Format("\tP_{0}_{1}_{2}", psSce.pvpRealTime.hfw, dam, iCiritical);
 				send += c;
 			}
 			else if ( psArr[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
-				int n = psSce.dhc.hfw;
+				int n = psSce.pvpRealTime.hfw;
 				// The second adjutant of slot hfw is reported with its index shifted by 3. This
 				// mirrors the sender tag above.
-				if( psArr[i] == psSce.dhc.hfu[psSce.dhc.hfw,1])
+				if( psArr[i] == psSce.pvpRealTime.hfu[psSce.pvpRealTime.hfw,1])
 					n += 3;
 				string c = string.Format("\tA_{0}_{1}_{2}", n, dam, iCiritical);
 				send += c;
 			}
 			else if ( psArr[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY ) {
-				string c = string.Format("\tM_{0}_{1}_{2}", psSce.dhc.GetVSMobSlot(psArr[i]), dam, iCiritical);
+				string c = string.Format("\tM_{0}_{1}_{2}", psSce.pvpRealTime.GetVSMobSlot(psArr[i]), dam, iCiritical);
 				send += c;
 			}
 	
@@ -499,44 +499,44 @@ public partial class Enemy : Human {
 			count ++;
 		}
 	
-		send += "\t"+skillData.bul;
+		send += "\t"+skillData.nID;
 		
 		send += "\n";
 	
 		// Nothing is sent when no target was hit, so a miss produces no message.
 		if(bhit) {
-			if(nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_NETWORK|| nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_NETWORK)
-				MainController.ࢳ.SendPVP(send);
+			if(nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_USER_NETWORK|| nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_NETWORK)
+				MainController.Instance.SendPVP(send);
 		}
 	} // void HitAllNetwork
 	
 	
 	protected void HitAllDominion ( float fRadius = 0, int 	nAddSkillID = 0 ) {
 		
-		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 
 		int			n_SkillEffect_iMaxtarget = 0;
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
-			if ( skillData.bul > 0 ) {
+			if ( skillData.nID > 0 ) {
 				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 			}
 		}
 		
-		float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
-		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
 		
 		int count = 0;
 		
 		Human[] psArr = null;
 		// dha takes priority over ࡼ when both exist.
-		if ( psSce.dha != null ) {
-			psArr = psSce.dha.GetTargetList();
+		if ( psSce.dominionPlay != null ) {
+			psArr = psSce.dominionPlay.GetTargetList();
 		}
-		else if ( psSce.ࡼ != null ) {
-			psArr = psSce.ࡼ.GetTargetList();
+		else if ( psSce.dominionRevolt != null ) {
+			psArr = psSce.dominionRevolt.GetTargetList();
 		}
 		// No distance test: every valid target in the list is hit regardless of fRadius.
 		for ( int i = 0 ; i < psArr.Length ; ++ i ) {
@@ -551,10 +551,10 @@ public partial class Enemy : Human {
 			
 			string	szStateName = string.Empty;
 			
-			if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-				szStateName = skillData.bvb;
+			if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+				szStateName = skillData.strFXDamage;
 			}
-			else if ( skillData.bul<= 0 && ems != "NONE") {
+			else if ( skillData.nID<= 0 && ems != "NONE") {
 				szStateName = ems;
 			}
 			
@@ -584,49 +584,49 @@ public partial class Enemy : Human {
 	void HitAllRaidPlayer ( float fRadius, int 	nAddSkillID ) {
 		string	szStateName = string.Empty;
 		
-		if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-			szStateName = skillData.bvb;
+		if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+			szStateName = skillData.strFXDamage;
 		}
-		else if ( skillData.bul<= 0 && ems != "NONE") {
+		else if ( skillData.nID<= 0 && ems != "NONE") {
 			szStateName = ems;
 		}		
 		
 
-		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 		
-		if ( psSce.ࡉ == null ) return;
-		if ( psSce.ࡉ.eux == null ) return;
+		if ( psSce.mobRaid == null ) return;
+		if ( psSce.mobRaid.eux == null ) return;
 		
-		for ( int i = 0 ; i < psSce.ࡉ.eux.Length ; ++ i ) {
-			if ( psSce.ࡉ.eux[i] == null ) continue ; 
-			if ( psSce.ࡉ.eux[i].IsCannotAttackAni () == true ) continue ; 
-			if ( psSce.ࡉ.eux[i].GetClan() == bdw ) 	continue ; 
+		for ( int i = 0 ; i < psSce.mobRaid.eux.Length ; ++ i ) {
+			if ( psSce.mobRaid.eux[i] == null ) continue ; 
+			if ( psSce.mobRaid.eux[i].IsCannotAttackAni () == true ) continue ; 
+			if ( psSce.mobRaid.eux[i].GetClan() == bdw ) 	continue ; 
 			
 			
-			psSce.ࡉ.eux[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+			psSce.mobRaid.eux[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
 			
 
 			stSkillData	addSkill;
-			if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.ࡉ.eux[i].AddSkillEffect(addSkill, this);
+			if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.mobRaid.eux[i].AddSkillEffect(addSkill, this);
 		}
 	}
 	
 	protected void HitAllAdjutantBattle ( float fRadius = 0, int 	nAddSkillID = 0 ) {
-		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 
 		int			n_SkillEffect_iMaxtarget = 0;
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
-			if ( skillData.bul > 0 ) {
+			if ( skillData.nID > 0 ) {
 				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 			}
 		}
 		
-		float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
-		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
 		
 		int count = 0;
 		
@@ -634,17 +634,17 @@ public partial class Enemy : Human {
 		// The list is chosen by exact control type. Limited adjutants strike targets, special ones
 		// strike the "my" list, and the wave types are handled the same way as in the wave circle
 		// hit.
-		if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ || nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_LIMITED_ADJUTANT ) {
-			psArr = psSce.ࡾ.GetTargetList();
+		if ( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_LIMITED_ADJ || nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_USER_LIMITED_ADJUTANT ) {
+			psArr = psSce.adjutantBattle.GetTargetList();
 		}
-		else if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_SPECIAL_ADJ || nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
-			psArr = psSce.ࡾ.GetMyList();
+		else if ( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_SPECIAL_ADJ || nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_USER_SPECIAL_ADJUTANT ) {
+			psArr = psSce.adjutantBattle.GetMyList();
 		}
-		else if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_WAVE_BATTLE || nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_REAL_ADJUTANT) {
-			psArr = psSce.ࣆ.GetTargetList();
+		else if ( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_WAVE_BATTLE || nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_USER_REAL_ADJUTANT) {
+			psArr = psSce.adjutantWave.GetTargetList();
 		}
-		else if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_WAVE_ADJUTANT ) {
-			psArr = psSce.ࣆ.GetMyList();
+		else if ( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_USER_WAVE_ADJUTANT ) {
+			psArr = psSce.adjutantWave.GetMyList();
 		}
 		
 		for ( int i = 0 ; i < psArr.Length ; ++ i ) {
@@ -659,10 +659,10 @@ public partial class Enemy : Human {
 			
 			string	szStateName = string.Empty;
 			
-			if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-				szStateName = skillData.bvb;
+			if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+				szStateName = skillData.strFXDamage;
 			}
-			else if ( skillData.bul<= 0 && ems != "NONE") {
+			else if ( skillData.nID<= 0 && ems != "NONE") {
 				szStateName = ems;
 			}
 			
@@ -688,42 +688,42 @@ public partial class Enemy : Human {
 	{
 		// Unlike HitCircle, there is no wave or guild-war branch. Those types fall through to the
 		// general code below.
-		if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_USER_NETWORK || nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_NETWORK ) {
+		if ( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_USER_NETWORK || nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_NETWORK ) {
 			HitAllNetwork (fRadius, nAddSkillID);
 			return;
 		}
-		else if ( nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_REV_DOMINION || nHumanControlType == (int)HUMAN_CONTROL.eHCT_AI_RAID) {
+		else if ( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_REV_DOMINION || nHumanControlType == (int)HUMAN_CONTROL_TYPE.eHCT_AI_RAID) {
 			HitAllDominion ( fRadius, nAddSkillID ) ;
 			return ;
 		}
-		else if ( nHumanControlType >= (int)HUMAN_CONTROL.eHCT_AI_LIMITED_ADJ && nHumanControlType <= (int)HUMAN_CONTROL.eHCT_USER_SPECIAL_ADJUTANT ) {
+		else if ( nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHCT_AI_LIMITED_ADJ && nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHCT_USER_SPECIAL_ADJUTANT ) {
 			HitAllAdjutantBattle(fRadius, nAddSkillID);
 			return;
 		}
 		
-		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 		
 		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			int			n_SkillEffect_iMaxtarget = 0;
 			//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 			if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
-				if ( skillData.bul > 0 ) {
+				if ( skillData.nID > 0 ) {
 					n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 				}
 			}
 			
-			float 		fDamage = DataManager.GetSkillEffect ( skillData.bul, DataManager.clw);		// 데미지 수치
-			float 		fDamagePer = DataManager.GetSkillEffect ( skillData.bul, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-			float 		fAttackPer = DataManager.GetSkillEffect ( skillData.bul, DataManager.cma);		// 공격력 퍼쎈트
+			float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
+			float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
+			float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
 			
 			int count = 0;
-			for ( int i = 0 ; i < psSce.dfc.Length ; ++ i ) {
-				if(psSce.dfc[i] == null) continue;
-				if(!psSce.dfc[i].gameObject.activeSelf) continue;
-				if(psSce.dfc[i].GetHP() == 0) continue;
-				if(psSce.dfc[i].IsCannotAttackAni() == true) continue;
-				if(psSce.dfc[i].GetClan() == bdw) continue;
+			for ( int i = 0 ; i < psSce.enemies.Length ; ++ i ) {
+				if(psSce.enemies[i] == null) continue;
+				if(!psSce.enemies[i].gameObject.activeSelf) continue;
+				if(psSce.enemies[i].GetHP() == 0) continue;
+				if(psSce.enemies[i].IsCannotAttackAni() == true) continue;
+				if(psSce.enemies[i].GetClan() == bdw) continue;
 	
 				if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
 					break;
@@ -731,50 +731,50 @@ public partial class Enemy : Human {
 				
 				string	szStateName = string.Empty;
 				
-				if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-					szStateName = skillData.bvb;
+				if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+					szStateName = skillData.strFXDamage;
 				}
-				else if ( skillData.bul<= 0 && ems != "NONE") {
+				else if ( skillData.nID<= 0 && ems != "NONE") {
 					szStateName = ems;
 				}
 				
 				//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
-				if ( fDamage > 0 ) psSce.dfc[i].DotDamage( (int)fDamage, false, true);
+				if ( fDamage > 0 ) psSce.enemies[i].DotDamage( (int)fDamage, false, true);
 				if ( fDamagePer > 0 ) {
-					float 	pn = psSce.dfc[i].nMaxHP * fDamagePer / 100f;
-					psSce.dfc[i].DotDamage( (int)pn , false, true);
+					float 	pn = psSce.enemies[i].nMaxHP * fDamagePer / 100f;
+					psSce.enemies[i].DotDamage( (int)pn , false, true);
 				}
 				if ( fAttackPer > 0 ) {
 					float 	pn = GetATT() * fAttackPer / 100f;
-					psSce.dfc[i].DotDamage( (int)pn , false, true);
+					psSce.enemies[i].DotDamage( (int)pn , false, true);
 				}
-				psSce.dfc[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+				psSce.enemies[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
 				
 
 				stSkillData	addSkill;
-				if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfc[i].AddSkillEffect(addSkill, this);
+				if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.enemies[i].AddSkillEffect(addSkill, this);
 				count ++;
 				DataManager.DebugLog ( "nCount : " + count );
 			}
 		}
 		else {
 			//  메인 타워
-			if(psSce.dez != null) {
-				if(psSce.dez.GetClan() != bdw) {
+			if(psSce.player != null) {
+				if(psSce.player.GetClan() != bdw) {
 					string	szStateName = string.Empty;
 					
-					if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-						szStateName = skillData.bvb;
+					if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+						szStateName = skillData.strFXDamage;
 					}
-					else if ( skillData.bul<= 0 && ems != "NONE") {
+					else if ( skillData.nID<= 0 && ems != "NONE") {
 						szStateName = ems;
 					}
 					
-					psSce.dez.Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+					psSce.player.Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
 					
 
 					stSkillData	addSkill;
-					if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dez.AddSkillEffect(addSkill, this);
+					if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.player.AddSkillEffect(addSkill, this);
 								
 				}
 			}
@@ -786,49 +786,49 @@ public partial class Enemy : Human {
 			for(int i = 0; i < 2; i++) {
 				// Server-side units in dfa are hit at any distance as long as they are alive and
 				// of another clan.
-				if(psSce.dfa[i] != null && psSce.dfa[i].GetHP() > 0) {
-					if(psSce.dfa[i].GetClan() != bdw) {
+				if(psSce.adjutants[i] != null && psSce.adjutants[i].GetHP() > 0) {
+					if(psSce.adjutants[i].GetClan() != bdw) {
 
 						string	szStateName = string.Empty;
 						
-						if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-							szStateName = skillData.bvb;
+						if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+							szStateName = skillData.strFXDamage;
 						}
-						else if ( skillData.bul<= 0 && ems != "NONE") {
+						else if ( skillData.nID<= 0 && ems != "NONE") {
 							szStateName = ems;
 						}
 						
-						psSce.dfa[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+						psSce.adjutants[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
 						
 
 						stSkillData	addSkill;
-						if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfa[i].AddSkillEffect(addSkill, this);
+						if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.adjutants[i].AddSkillEffect(addSkill, this);
 					}
 				}
 			}
 			
 			//  NPC 들
-			for(int i = 0; i < psSce.dfc.Length; i++) {
-				if(psSce.dfc[i] == null) continue;
-				if(!psSce.dfc[i].gameObject.activeSelf) continue;
-				if(psSce.dfc[i].GetHP() == 0) continue;
-				if(psSce.dfc[i].IsCannotAttackAni() == true) continue;
-				if(psSce.dfc[i].GetClan() == bdw) continue;
+			for(int i = 0; i < psSce.enemies.Length; i++) {
+				if(psSce.enemies[i] == null) continue;
+				if(!psSce.enemies[i].gameObject.activeSelf) continue;
+				if(psSce.enemies[i].GetHP() == 0) continue;
+				if(psSce.enemies[i].IsCannotAttackAni() == true) continue;
+				if(psSce.enemies[i].GetClan() == bdw) continue;
 	
 				string	szStateName = string.Empty;
 				
-				if ( skillData.bul > 0 && skillData.bvb != "NONE") {
-					szStateName = skillData.bvb;
+				if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
+					szStateName = skillData.strFXDamage;
 				}
-				else if ( skillData.bul<= 0 && ems != "NONE") {
+				else if ( skillData.nID<= 0 && ems != "NONE") {
 					szStateName = ems;
 				}
 				
-				psSce.dfc[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+				psSce.enemies[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
 				
 
 				stSkillData	addSkill;
-				if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.dfc[i].AddSkillEffect(addSkill, this);
+				if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.enemies[i].AddSkillEffect(addSkill, this);
 			}
 		}
 	}	// void HitAll ()
@@ -852,7 +852,7 @@ public partial class Enemy : Human {
 	/// </summary>
 	public override void AttackMoveEEvent ( int 	nEventDelay)
 	{
-		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 		DataManager.DebugLog ( "<color=green>AttackMoveEEvent</color>" ) ;
 		
@@ -894,11 +894,11 @@ public partial class Enemy : Human {
 	/// </summary>	
 	protected void TryRevive ()
 	{
-		GamePlayScene  psSce = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 
 		// 서버가 멈춰 있을 때는 부활하지 말기 (서버가 멈추어 있을 때 서버와 Mob 간에 동기화 가능 타입임)
-		if(GamePlayScene.dgi == 4)
+		if(GamePlayScene.nGamePlayType == 4)
 		{
 			if(null == humanMaster) return;
 			if(humanMaster.GetHP() <= 0) return;

@@ -49,8 +49,8 @@ public partial class Enemy : Human
 			return;
 		}
 		// 이동 상태가 아니면 움직이지 마라
-		if ( baseStateInfo.nameHash != Attacker.m_IdleHash
-			&& baseStateInfo.nameHash != Attacker.m_MoveHash )	return;
+		if ( baseStateInfo.nameHash != Attacker.STATE_NAME_READY
+			&& baseStateInfo.nameHash != Attacker.STATE_NAME_RUN )	return;
 
 		// Runs before the range is picked; the code below reads nSkillSlot as it stands after this
 		// call.
@@ -89,7 +89,7 @@ public partial class Enemy : Human
 		{
 			SetTargetSpeed ( 0 );
 			
-			if ( MainController.NetworkTime > tickAttack + fAttCoolTime )
+			if ( MainController.curTime > tickAttack + fAttCoolTime )
 			{
 				// 공격 시에 자동으로 바뀌니까
 				if ( nSkillSlot >= 0 && nSkillSlot < pSkillData.Length )
@@ -116,7 +116,7 @@ public partial class Enemy : Human
 			// switches to the Move state; the destination is set on a later frame.
 			if ( vecDir.magnitude > fRadius )
 			{
-				if ( baseStateInfo.nameHash != Attacker.m_MoveHash )
+				if ( baseStateInfo.nameHash != Attacker.STATE_NAME_RUN )
 				{
 					SetTargetSpeed ( 1 );
 					return;
@@ -178,8 +178,8 @@ public partial class Enemy : Human
 		for (int i = 0; i < kGamePlayScene.kHumanList.Length; i++)
 		{
 			if (kGamePlayScene.kHumanList[i] == null)	continue;
-			if (kGamePlayScene.kHumanList[i].GetAniState() == Attacker.m_DeathHash) continue;
-			if (kGamePlayScene.kHumanList[i].GetAniState() == Attacker.m_DeathStartHash) continue;
+			if (kGamePlayScene.kHumanList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
+			if (kGamePlayScene.kHumanList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
 			else if (kGamePlayScene.kHumanList[i].GetHP() == 0) continue;
 			else if (kGamePlayScene.kHumanList[i].gameObject.activeSelf == false) continue;
 			else if (kGamePlayScene.kHumanList[i] == this) continue;
@@ -356,10 +356,10 @@ public partial class Enemy : Human
 
 	public override int GetDamage ()
 	{
-		if ( skillData.nAttDamagePercent > 0 )
+		if ( skillData.nDamage > 0 )
 		{
 			// The cast truncates: ATT 205 at 150 percent gives 307.
-			int					nResultPow		= (int) ( GetATT () * skillData.nMeleeAttDamagePercent / 100.0f );
+			int					nResultPow		= (int) ( GetATT () * skillData.nDamage / 100.0f );
 			return nResultPow;
 		}
 
@@ -371,7 +371,7 @@ public partial class Enemy : Human
 		// A repeated position is ignored, so the timer and start point are kept.
 		if ( vecPos == vecNetworkPos ) return;
 
-		tickPosNetwork = MainController.NetworkTime;
+		tickPosNetwork = MainController.curTime;
 		vecPosNetworkStart = transform.position;
 		vecNetworkPos = vecPos;
 
@@ -394,7 +394,7 @@ public partial class Enemy : Human
 		{
 			return;
 		}
-		speedLast = MainController.NetworkTime;
+		speedLast = MainController.curTime;
 		
 		speedQurStart = anim[0].transform.rotation;
 		speedQurEnd = qtcurDest;
@@ -414,15 +414,15 @@ public partial class Enemy : Human
 		GamePlayScene gamePlayScene = GamePlayScene.instance;
 		if (gamePlayScene == null) return;
 
-		float fDiffTime = MainController.NetworkTime - tickPosNetwork;
+		float fDiffTime = MainController.curTime - tickPosNetwork;
 		float fLerp = fDiffTime / fTime;
 
 		Vector3 vecCurPosition = vecNetworkPos;
 
-		transform.position = Vector3.Lerp(transform.position, vecCurPosition, MainController.DeltaTime * NetworkUpdate * 0.5f);
+		transform.position = Vector3.Lerp(transform.position, vecCurPosition, MainController.deltaTime * NetworkUpdate * 0.5f);
 
 		int state = GetAniState();
-		if(state == Attacker.m_IdleHash || state== Attacker.m_MoveHash)
+		if(state == Attacker.STATE_NAME_READY || state== Attacker.STATE_NAME_RUN)
 		{
 			// With fTime 0.5 s, fLerp passes 0.6 after 0.3 s; Speed drops to 0 and the pending
 			// update is cleared. Between 0.5 and 0.6 the Speed value is left as it was.
@@ -455,7 +455,7 @@ public partial class Enemy : Human
 
 		// The turn always takes 0.1 s: after 0.05 s the rotation is halfway from speedQurStart to
 		// speedQurEnd. When it finishes, speedLast is reset to 0 so later frames skip it.
-		float fDiffTime = MainController.NetworkTime - speedLast;
+		float fDiffTime = MainController.curTime - speedLast;
 		float fLerp = fDiffTime / 0.1f;
 
 
@@ -503,7 +503,7 @@ public partial class Enemy : Human
 		{
 			vecTargetPosition.y = gamePlayScene.GetHeight(vecTargetPosition);
 
-			transform.position = Vector3.Lerp(transform.position, vecTargetPosition, MainController.DeltaTime * 24 * fSpeed);
+			transform.position = Vector3.Lerp(transform.position, vecTargetPosition, MainController.deltaTime * 24 * fSpeed);
 		}
 	}
 
@@ -517,7 +517,7 @@ public partial class Enemy : Human
 		// position control away from the agent.
 		if (tickOffMeshLinkStart == 0.0f)
 		{
-			tickOffMeshLinkStart = MainController.NetworkTime;
+			tickOffMeshLinkStart = MainController.curTime;
 
 			Vector3 vecEndPos = navMeshAgent.currentOffMeshLinkData.endPos;
 
@@ -534,7 +534,7 @@ public partial class Enemy : Human
 		{
 			float fSpeed = 0.4f;
 
-			float fDeltaTime = (MainController.NetworkTime - tickOffMeshLinkStart) / fOffMeshLinkTick;
+			float fDeltaTime = (MainController.curTime - tickOffMeshLinkStart) / fOffMeshLinkTick;
 
 			Vector3 vecTo = navMeshAgent.currentOffMeshLinkData.startPos * (1.0f - fDeltaTime) + navMeshAgent.currentOffMeshLinkData.endPos * fDeltaTime;
 
@@ -542,7 +542,7 @@ public partial class Enemy : Human
 			{
 				vecTo.y = gamePlayScene.GetHeight(vecTo);
 
-				transform.position = Vector3.Lerp(transform.position, vecTo, MainController.DeltaTime * 24 * fSpeed);
+				transform.position = Vector3.Lerp(transform.position, vecTo, MainController.deltaTime * 24 * fSpeed);
 			}
 
 			// Past the full duration, control goes back to the agent: updatePosition, then
@@ -580,10 +580,10 @@ public partial class Enemy : Human
 		AnimatorStateInfo		currentBaseState	= GetAnimatorStateInfo ();
 		// Order matters: knockback and the first 3 s of death take precedence over off-mesh links.
 		// Past 5 s of death nothing moves.
-		if ( currentBaseState.nameHash == Attacker.m_DamageHash
-			|| currentBaseState.nameHash == Attacker.m_KnockdownEndHash
+		if ( currentBaseState.nameHash == Attacker.STATE_NAME_WOUND
+			|| currentBaseState.nameHash == Attacker.STATE_NAME_STANDUP
 			|| fKnockbackDistance < 0
-			|| (currentBaseState.nameHash == Attacker.m_DeathHash && MainController.NetworkTime < tickDeath + 3) )
+			|| (currentBaseState.nameHash == Attacker.STATE_NAME_DEATH && MainController.curTime < tickDeath + 3) )
 		{
 			UpdateKnockback();
 			return;
@@ -595,7 +595,7 @@ public partial class Enemy : Human
 			return;
 		}
 
-		if ( MainController.NetworkTime > tickDeath + 5 && tickDeath != 0.0f )
+		if ( MainController.curTime > tickDeath + 5 && tickDeath != 0.0f )
 		{
 			return;
 		}
@@ -607,8 +607,8 @@ public partial class Enemy : Human
 
 		// Attacks and jumps zero the target speed but still fall through to the velocity update.
 		if ( IsAttack () == true
-			|| currentBaseState.nameHash == Attacker.m_BackJumpHash
-			|| currentBaseState.nameHash == Attacker.m_FrontJumpHash )
+			|| currentBaseState.nameHash == Attacker.STATE_NAME_BACKJUMP
+			|| currentBaseState.nameHash == Attacker.STATE_NAME_FRONTJUMP )
 		{
 			SetTargetSpeed ( 0.0f );
 		}
@@ -640,7 +640,7 @@ public partial class Enemy : Human
 			if (mountState.nameHash == Mount.ANIID_MOVING_HASH
 				&& speedZ > 0)
 			{
-				myMount.Anim.Play(Attacker.m_IdleHash);
+				myMount.Anim.Play(Attacker.STATE_NAME_READY);
 			}
 			myMount.Anim.SetFloat("Speed", fSpeed);
 
@@ -695,7 +695,7 @@ public partial class Enemy : Human
 		// one, returns true and skips the rest of Update.
 		if (tickStartMoving == 0 || moveSecond == 0) return false;
 
-		float delta = (MainController.NetworkTime - tickStartMoving) / moveSecond;
+		float delta = (MainController.curTime - tickStartMoving) / moveSecond;
 
 		if (delta <= 1.0f)
 		{
@@ -746,14 +746,14 @@ public partial class Enemy : Human
 			// about 240 fps or lower, so the turn is immediate.
 			if ( qtAng != Quaternion.identity )
 			{
-				myMount.transform.rotation = Quaternion.Lerp ( myMount.transform.rotation, qtAng, MainController.DeltaTime * 24 * 2 * fAniSpeed );
+				myMount.transform.rotation = Quaternion.Lerp ( myMount.transform.rotation, qtAng, MainController.deltaTime * 24 * 2 * fAniSpeed );
 			}
 		}
 		else
 		{
 			if ( qtAng != Quaternion.identity )
 			{
-				transform.rotation = Quaternion.Lerp ( transform.rotation, qtAng, MainController.DeltaTime * 24 * 10 * fAniSpeed );
+				transform.rotation = Quaternion.Lerp ( transform.rotation, qtAng, MainController.deltaTime * 24 * 10 * fAniSpeed );
 
 				// Keeps the model aligned with the root once the root has turned.
 				if ( anim[0] != null && anim[0].transform.localRotation != Quaternion.identity)
@@ -779,7 +779,7 @@ public partial class Enemy : Human
 		{
 			GamePlayScene				kGamePlayScene		= MainController.Instance.GetGamePlayScene();
 
-			if ( MainController.NetworkTime > tickDeath + 1.0f
+			if ( MainController.curTime > tickDeath + 1.0f
 				&& bDieEffect == false
 				)
 			{
@@ -788,13 +788,13 @@ public partial class Enemy : Human
 				bDieEffect = true;
 			}
 
-			if ( MainController.NetworkTime > tickDeath + 3.0f )
+			if ( MainController.curTime > tickDeath + 3.0f )
 			{
 				if ( bBoss == false )
 				{
 					// The sink rate is one unit per two seconds, starting from fFirstChiefX: at +4
 					// s y is fFirstChiefX - 0.5, and at +5 s it is fFirstChiefX - 1.
-					float					fRatio		= ( MainController.NetworkTime - ( tickDeath + 3.0f ) ) / 2.0f;
+					float					fRatio		= ( MainController.curTime - ( tickDeath + 3.0f ) ) / 2.0f;
 					Vector3					vecDest		= transform.localPosition;
 					vecDest.y				= fFirstChiefX - fRatio;
 					transform.localPosition	= vecDest;
@@ -816,7 +816,7 @@ public partial class Enemy : Human
 				}
 			}
 
-			if ( MainController.NetworkTime > tickDeath + 5.0f )
+			if ( MainController.curTime > tickDeath + 5.0f )
 			{
 				if ( bBoss == true )
 				{
@@ -837,7 +837,7 @@ public partial class Enemy : Human
 		if (tickStartGen == 0.0f) return;
 
 		// player스타트 였으면...
-		if ( MainController.NetworkTime > tickStartGen + 0.5f
+		if ( MainController.curTime > tickStartGen + 0.5f
 			&& anim[0].speed == 0 )
 		{
 			anim[0].speed = fPlayMoveSpeed;
@@ -856,7 +856,7 @@ public partial class Enemy : Human
 		// expiry, so Update only runs UpdateDeath until the object is destroyed.
 		if (fLifeTime == 0) return false;
 
-		if (MainController.NetworkTime > tickStartLifeTime + fLifeTime)
+		if (MainController.curTime > tickStartLifeTime + fLifeTime)
 		{
 			DoDie();
 			return true;
@@ -954,7 +954,7 @@ public partial class Enemy : Human
 
 		if ( bBoss == true )
 		{
-			if ( GetAniState () == Attacker.m_IdleHash )
+			if ( GetAniState () == Attacker.STATE_NAME_READY )
 			{
 				SetRim ( colRim );
 				UpdateRimPower ();
@@ -986,7 +986,7 @@ public partial class Enemy : Human
 	{
 		if ( GamePlayScene.eGameMode == EGameMode.Heroic ) return;
 
-		float			fTemp			= MainController.NetworkTime + 0.2f;
+		float			fTemp			= MainController.curTime + 0.2f;
 		// The angle sweeps 0 to π every 2 s, so the sine goes 0→1→0 and the rim power swings
 		// between 0.5 and 3.0.
 		float			fAngle			= Mathf.Repeat ( fTemp, 2.0f ) * Mathf.PI * 0.5f;
@@ -1038,7 +1038,7 @@ public partial class Enemy : Human
 	{
 		if ( nHumanControlType != enHumanControlType.HumanControlNetworkClient ) return;
 
-		fCheckTargetTime = MainController.NetworkTime;
+		fCheckTargetTime = MainController.curTime;
 
 		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (null == gamePlayScene)
@@ -1066,7 +1066,7 @@ public partial class Enemy : Human
 
 	private void CheckTargetNetworkAI()
 	{
-		fCheckTargetTime = MainController.NetworkTime;
+		fCheckTargetTime = MainController.curTime;
 
 		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (null == gamePlayScene)
@@ -1097,7 +1097,7 @@ public partial class Enemy : Human
 	{
 		if ( nHumanControlType != enHumanControlType.HumanControlNetworkClientDominion )		return;
 
-		fCheckTargetTime = MainController.NetworkTime;
+		fCheckTargetTime = MainController.curTime;
 
 		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if ( gamePlayScene == null ) return;
@@ -1141,7 +1141,7 @@ public partial class Enemy : Human
 		if ( nHumanControlType != enHumanControlType.HumanControlAdjutantBattle
 			&& nHumanControlType != enHumanControlType.HumanControlAdjutantRaid )	return;
 
-		fCheckTargetTime = MainController.NetworkTime;
+		fCheckTargetTime = MainController.curTime;
 
 		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if ( gamePlayScene == null ) return;
@@ -1166,7 +1166,7 @@ public partial class Enemy : Human
 			&& nHumanControlType != enHumanControlType.HumanControlAdjutantWaveMobAI
 			)	return;
 
-		fCheckTargetTime = MainController.NetworkTime;
+		fCheckTargetTime = MainController.curTime;
 
 		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if ( gamePlayScene == null ) return;
@@ -1193,7 +1193,7 @@ public partial class Enemy : Human
 		{
 			return;
 		}
-		fCheckTargetTime = MainController.NetworkTime;
+		fCheckTargetTime = MainController.curTime;
 		GamePlayScene _gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (_gamePlayScene == null)
 		{

@@ -7,10 +7,10 @@ public partial class Enemy : Human
 	{
 		// Retargeting is throttled: it runs again only after the ࢍ interval since the last check
 		// (czf).
-		if(MainController.currentTime < czf + ࢍ)
+		if(MainController.curTime < czf + ࢍ)
 			return;
 
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if(gamePlayScene == null)
 			return;
 		
@@ -52,7 +52,7 @@ public partial class Enemy : Human
 		}
 		
 		// General Enemy, Monster, NPC, Summoned Monster,
-		czf = MainController.currentTime;
+		czf = MainController.curTime;
 
 		// Enemies in the player's clan fight mobs. In mode 4 the nearest mob comes from the
 		// network manager, which must exist there.
@@ -96,9 +96,9 @@ public partial class Enemy : Human
 					if(targetHumans[n] == null)
 						continue;
 					
-					if(targetHumans[n].GetAniState() == Attacker.eAS_DETH)
+					if(targetHumans[n].GetAniState() == Attacker.STATE_NAME_DEATH)
 						continue;
-					if(targetHumans[n].GetAniState() == Attacker.eAS_DETH_END)
+					if(targetHumans[n].GetAniState() == Attacker.STATE_NAME_DEATH)
 						continue;
 					if(targetHumans[n].GetHP() == 0)
 						continue;
@@ -194,7 +194,7 @@ public partial class Enemy : Human
 		// cannot die after the player does.
 		if(statNow == 0)
 		{
-			GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+			GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 			if(gamePlayScene == null)
 				return;
 			
@@ -227,7 +227,7 @@ public partial class Enemy : Human
 		
 		SetHP(0);
 		
-		GamePlayScene	gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene	gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if(gamePlayScene == null)
 			return;
 		
@@ -238,7 +238,7 @@ public partial class Enemy : Human
 		}
 		
 		string resID = ࣇ.resPath.Replace('/', '_');
-		MainController.soundManager.PlaySoundInResource(ࣇ.resPath + "/" + resID + "_Die", 1.0f);
+		MainController.soundMgr.PlaySoundInResource(ࣇ.resPath + "/" + resID + "_Die", 1.0f);
 
 		anim[0].speed = 1f;
 		bool bMountDead = false;
@@ -246,16 +246,16 @@ public partial class Enemy : Human
 		{
 			bMountDead = true;
 			ReleaseMount();
-			anim[0].Play(Attacker.eAS_RIDE_DETH);
+			anim[0].Play(Attacker.STATE_NAME_MOUNTDEATH);
 		}
 		else if(humanMaster != null)
 		{
-			FXScript	fxNode = MainController.fxManager.LoadFX("common_fxsummon_death");
+			FXScript	fxNode = MainController.dataMgr.LoadFX("common_fxsummon_death");
 			UnityEngine.Object.Instantiate(fxNode, this.transform.position, Quaternion.identity);
-			MainController.soundManager.PlaySoundInResource("FX/Skill_FX/Skill_SummonsOut_01", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("FX/Skill_FX/Skill_SummonsOut_01", 1.0f);
 		}
 		else
-			anim[0].Play(Attacker.eAS_DETH);		
+			anim[0].Play(Attacker.STATE_NAME_DEATH);		
 		
 		// Friendly summons give no experience on death, only gold.
 		if(gamePlayScene.myPlayer != null && clan == gamePlayScene.myPlayer.GetClan() && humanMaster != null)
@@ -269,7 +269,7 @@ public partial class Enemy : Human
 		}
 
 		// He gave time to play death animation.
-		tickDeath = MainController.currentTime;
+		tickDeath = MainController.curTime;
 
 		// When he mounts on a mercenary				
 		if(bMountDead)
@@ -304,7 +304,7 @@ public partial class Enemy : Human
 	// Basically network HP must be synchronized with the local HP.
 	public void		SetHPNetwork(int nAuthoritativeHP)
 	{
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		// A revive from the server plays the come-to-life animation before HP is restored.
 		if(GetHP() == 0 && nAuthoritativeHP > 0)
@@ -326,7 +326,7 @@ public partial class Enemy : Human
 		
 		// Skill damage is ATT times damageRate%, scaled by the AP rate, plus flat AP: ATT 200,
 		// rate 150, AP rate 0.1 and AP 5 give 335.
-		int nDamage = (int)( (float)GetATT() * stSKillData.damageRate / 100f * (1f + fSkillAPUpRate) + fSkillAPUp );
+		int nDamage = (int)( (float)GetATT() * stSKillData.nDamage / 100f * (1f + fSkillAPUpRate) + fSkillAPUp );
 		return nDamage;
 	}
 	
@@ -358,7 +358,7 @@ public partial class Enemy : Human
 	// Critical bit switched if they are critical
 	public override int CalcDamaged(int damage, out bool bCritical, Attacker atker, stSkillData skillData, bool myHit = false)
 	{
-		GamePlayScene	gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene	gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if(gamePlayScene == null)
 		{
 			bCritical = false;
@@ -401,9 +401,9 @@ public partial class Enemy : Human
 		{
 			int nEffectDmg = 0;
 			// skill damage counts as critical attack
-			if(skillData.skillID > 0)
+			if(skillData.nID > 0)
 			{
-				nEffectDmg = skillData.skillID;
+				nEffectDmg = skillData.nID;
 				DoHPStealActive(atker, damage);			
 			}
 			else	// general attack
@@ -438,7 +438,7 @@ public partial class Enemy : Human
 		float fDefIgnoreRateSum = 0f;
 		float fDefSubSum = 0f;
 		
-		if(atker != null && skillData.skillID > 0)
+		if(atker != null && skillData.nID > 0)
 		{
 			fDefSubSum += fSkillDPUp;
 			fDefIgnoreRateSum += fSkillDPUpRate;
@@ -476,7 +476,7 @@ public partial class Enemy : Human
 		if(damage < 1)
 			damage = 1;
 				
-		if(atker != null && skillData.skillID == 0)
+		if(atker != null && skillData.nID == 0)
 		{
 			if(atker == gamePlayScene.myPlayer)
 			{
@@ -714,10 +714,10 @@ public partial class Enemy : Human
 		{
 			DoDie();
 		}
-		else if(skillData.skillID > 0 && atker.GetClan() != GetClan() && !bBoss && !bKnockDown && !bFreeze && !bStun && attackerType != E_ATTACKER_TYPE.eAT_ADJUTANT)
+		else if(skillData.nID > 0 && atker.GetClan() != GetClan() && !bBoss && !bKnockDown && !bFreeze && !bStun && attackerType != E_ATTACKER_TYPE.eAT_ADJUTANT)
 		{
 			anim[0].speed = 1.0f;
-			anim[0].Play(Attacker.eAS_ANGER);
+			anim[0].Play(Attacker.STATE_NAME_BOSSMOTION);
 		}
 		
 		if(bBoss)
@@ -791,7 +791,7 @@ public partial class Enemy : Human
 		if(GetHP() <= 0)
 			return 0;
 		
-		GamePlayScene	gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene	gamePlayScene = MainController.Instance.GetGamePlayScene();
 		
 		if(gamePlayScene != null && gamePlayScene.battleInvincibilityTime != 0f)
 		{
@@ -932,7 +932,7 @@ public partial class Enemy : Human
 		if(damageFromAtker == 0)
 		{
 			// 1. skill damage
-			if(skillData.skillID > 0)
+			if(skillData.nID > 0)
 			{
 				damageFromAtker = atker.GetSkillDamage(skillData);
 			}
@@ -943,7 +943,7 @@ public partial class Enemy : Human
 			}
 		}
 		
-		if(atker != null && atker.skillData.skillID == 0 && GetEffect(DataManager.DEBUFF_IMMUNE_NORMAL_DAMAGE) > 0f && damageFromAtker > 0)
+		if(atker != null && atker.skillData.nID == 0 && GetEffect(DataManager.DEBUFF_IMMUNE_NORMAL_DAMAGE) > 0f && damageFromAtker > 0)
 		{
 			damageFromAtker = 0;
 		}
@@ -996,11 +996,11 @@ public partial class Enemy : Human
 		}
 		else
 		{
-			MainController.soundManager.PlaySoundInResource("pc_1000066", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("pc_1000066", 1.0f);
 		}
 
 		// Some skill damage add effects, general skill damage is irrelevent.
-		if(skillData.skillID > 0)
+		if(skillData.nID > 0)
 		{
 			if(atker != null && atker.GetAttackType() != E_ATTACKER_TYPE.eAT_TRAP)
 			{

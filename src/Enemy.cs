@@ -54,7 +54,7 @@ public partial class Enemy : Human
     // Use this for initialization
     protected void Awake()
 	{
-        tickCreated = MainController.GetTick();
+        tickCreated = MainController.curTime;
         hate_type = E_ATTACKER_TYPE.eAT_ENEMY;
         stat_type = E_CALN.eCL_ENEMY;
 
@@ -120,9 +120,9 @@ public partial class Enemy : Human
     protected override void InitFX()
     {
         fxEffectsPrefab = new FXScript[4];
-		fxEffectsPrefab[0] = MainController.Get_fxmanager().LoadFX("Blood");		// normal attack
-        fxEffectsPrefab[1] = MainController.Get_fxmanager().LoadFX("Blood02");	// ice type attack
-        fxEffectsPrefab[2] = MainController.Get_fxmanager().LoadFX("Blood03");	// death
+		fxEffectsPrefab[0] = MainController.dataMgr.LoadFX("Blood");		// normal attack
+        fxEffectsPrefab[1] = MainController.dataMgr.LoadFX("Blood02");	// ice type attack
+        fxEffectsPrefab[2] = MainController.dataMgr.LoadFX("Blood03");	// death
 	}
 
     public override void SetTargetObject(GameObject obj)
@@ -140,7 +140,7 @@ public partial class Enemy : Human
 
 	public virtual void SetWeapon(int itemid)
     {
-		tickStartGen = MainController.GetTick();
+		tickStartGen = MainController.curTime;
 
 		InitFX();
 
@@ -151,7 +151,7 @@ public partial class Enemy : Human
 			return;
 		}
 
-        weapon = itLst.weaponKind;
+        weapon = itLst.nType;
 		// Item 0 means no weapon: only the arrow spawn bone is resolved and existing weapon
 		// objects are kept.
 		if(itemid == 0)
@@ -176,14 +176,14 @@ public partial class Enemy : Human
 			}
 		}
 
-		strWeaponFX = itLst.strWeaponFX;
+		strWeaponFX = itLst.szEffect;
 
 		// Bows and books shoot arrows and keep a fixed 4-unit attack range. Other weapons use the
 		// item's arrow distance as their melee range.
-		if (itLst.weaponKind == DataManager.GetStringDefine("BOW") || itLst.weaponKind == DataManager.GetStringDefine("BOOK"))
+		if (itLst.nType == DataManager.GetStringDefine("BOW") || itLst.nType == DataManager.GetStringDefine("BOOK"))
         {
 			ArrowPrefab = new Arrow[1];
-			ArrowPrefab[0] = MainController.Get_fxmanager().LoadFXArrow(itLst.strArrowName);
+			ArrowPrefab[0] = MainController.dataMgr.LoadFXArrow(itLst.strArrow);
 
             ArrowDistance = itLst.nArrowDistance;
             fAttRange = 4.0f;
@@ -193,7 +193,7 @@ public partial class Enemy : Human
 
         if(itLst.meshName.Length > 0 && itLst.meshName != "NONE")
 		{
-			ChangePartFromPrefab("Mob/Weapon/" + itLst.meshPrefab,itLst.meshName,itLst.strBoneConnectTarget);
+			ChangePartFromPrefab("Mob/Weapon/" + itLst.szPrefab,itLst.meshName,itLst.strBoneConnectTarget);
 			// strBoneConnectTarget may list several bones split by '/', one weapon piece per bone.
 			string[] Parts = itLst.strBoneConnectTarget.Split ('/');
 			trWeapon = new Transform[Parts.Length];
@@ -209,7 +209,7 @@ public partial class Enemy : Human
             if(objWeapon == null || objWeapon.Length == 0 || objWeapon[0] == null)
             {
 				string[] Parts = itLst.strBoneConnectTarget.Split ('/');
-                string[] meshParts = itLst.meshPrefab.Split('/');
+                string[] meshParts = itLst.szPrefab.Split('/');
                 objWeapon = new GameObject[Parts.Length];
 				trWeapon = new Transform[Parts.Length];
 				for(int i=0;i<Parts.Length;++i)
@@ -220,7 +220,7 @@ public partial class Enemy : Human
 
 					string meshfilepath = "Mob/Weapon/"+meshParts[meshIndex];
  
-                    GameObject baseobj = MainController.Get_fxmanager().LoadMobWeapon(meshfilepath);
+                    GameObject baseobj = MainController.dataMgr.LoadMobWeapon(meshfilepath);
 					if(baseobj != null)
 					{
 						objWeapon[i] = Instantiate(baseobj,Vector3.zero,Quaternion.identity) as GameObject;
@@ -234,10 +234,10 @@ public partial class Enemy : Human
 			}
 		}
 
-		if(itLst.effectName != "NONE")
+		if(itLst.szEffect != "NONE")
 		{
-			string fxfilepath = itLst.effectName;
-            fxEffectsPrefab[3] = MainController.Get_fxmanager().LoadFX (fxfilepath);
+			string fxfilepath = itLst.szEffect;
+            fxEffectsPrefab[3] = MainController.dataMgr.LoadFX (fxfilepath);
 		}
 		else {
 			fxEffectsPrefab[3] = null;
@@ -291,7 +291,7 @@ public partial class Enemy : Human
         if (fArrowDistance < 2.8f) fArrowDistance = 2.8f;
 
         if (skillData.nID > 0)
-            fArrowDistance = skillData.fDistance;
+            fArrowDistance = skillData.nAttackDistance;
 
         Vector3 arrowLocation = transform.position;
         if (trArrow != null)
@@ -299,7 +299,7 @@ public partial class Enemy : Human
 
 		Vector3 vecDest = anim [0].transform.forward * fArrowDistance + transform.position;
 
-        GamePlayScene scene = MainController.Get_GameManager().GetGamePlayScene();
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene();
         // Outside a game-play scene only the simple prefab shot is fired, with no spread and no
         // skill data.
         if (scene == null)
@@ -386,7 +386,7 @@ public partial class Enemy : Human
             Arrow arr = null;
             if (nSkillID > 0)
             {
-                Arrow cs = MainController.Get_fxmanager().LoadFXArrow(strExt);
+                Arrow cs = MainController.dataMgr.LoadFXArrow(strExt);
                 if (cs != null)
                 {
                     arr = Instantiate(cs, transform.position, Quaternion.identity) as Arrow;
@@ -395,13 +395,13 @@ public partial class Enemy : Human
             }
             else if (strExt.Length > 0)
             {
-                Arrow cs = MainController.Get_fxmanager().LoadFXArrow(strExt);
+                Arrow cs = MainController.dataMgr.LoadFXArrow(strExt);
                 if (cs != null)
                 {
                     arr = Instantiate(cs, transform.position, Quaternion.identity) as Arrow;
                     if(skillData.nID > 0)
                     {
-                        arr.strDamageFX = skillData.fx_hit;
+                        arr.strDamageFX = skillData.strFXHit;
                         if (DataManager.GetSkillEffect(skillData, "EF_PIERCING") > 0)
                             arr.bPiercing = true;
                         else
@@ -437,8 +437,8 @@ public partial class Enemy : Human
             {
                 arr.nBuckShot = curShot;
                 // A skill can only widen the arrow's hit radius, never shrink it.
-                if (skillData.nID > 0 && skillData.fRadius > arr.fRadius)
-                    arr.fRadius = skillData.fRadius;
+                if (skillData.nID > 0 && skillData.nAttackRadius > arr.fRadius)
+                    arr.fRadius = skillData.nAttackRadius;
 
                 // Arrows from anything but an adjutant are marked as enemy shots.
                 if (hate_type != E_ATTACKER_TYPE.eAT_ADJUTANT)
@@ -451,7 +451,7 @@ public partial class Enemy : Human
 
     void CreateRangeAttackerWithArrow(stSkillData skill)
     {
-        ShotArrow(0, skill.strArrow, string.Empty, skill.nID);
+        ShotArrow(0, skill.strFXArrow, string.Empty, skill.nID);
     }
 
     public stMobData GetMobData()
@@ -463,22 +463,22 @@ public partial class Enemy : Human
     {
         m_Data = data;
 
-        strCharKey = m_Data.strName;
+        strCharKey = m_Data.nameCode;
 		fRadius = m_Data.fRadius;
         nGold = m_Data.nGold;
         nLevel = m_Data.nLevel;
         nExp = m_Data.nExp;
-        nMaxHP = m_Data.nMaxHP;
+        nMaxHP = m_Data.MaxHP;
         SetHP(nMaxHP);
-        SetATT(m_Data.nAtt);
-        SetDEF(m_Data.nDef);
-        fMoveSpeed = m_Data.fMoveSpeed;
-        fPlayAttSpeed = m_Data.fAttackSpeed;
+        SetATT(m_Data.attack);
+        SetDEF(m_Data.defense);
+        fMoveSpeed = m_Data.move_speed;
+        fPlayAttSpeed = m_Data.attack_speed;
         fAttRange = m_Data.fAttRange;
 
         fAggroRange = m_Data.fAggroRange;
         fAttCoolTime = m_Data.fAttCoolTime;
-        nClass = m_Data.nClass;
+        nClass = m_Data.armyType;
 		SetWeapon(m_Data.nWeaponType);
         SetSkill(m_Data);
 
@@ -508,7 +508,7 @@ public partial class Enemy : Human
 		// direct mount control
 		if (m_Data.strMountMesh != null && m_Data.strMountMesh.Length > 0 && m_Data.strMountMesh != "NONE")
 		{
-			GamePlayScene scene = MainController.Get_GameManager().GetGamePlayScene();
+			GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 			if (scene != null)
 			{
 				Mount spMount = null;
@@ -535,20 +535,20 @@ public partial class Enemy : Human
 		// controller. If all fail, the current controller stays.
 		string aniControllerPath = string.Format("Mob/Mount_{0}_Controller", m_Data.strMountAni);
 
-		aniController[1] = MainController.Get_fxmanager().LoadMobController(aniControllerPath);
+		aniController[1] = MainController.dataMgr.LoadMobController(aniControllerPath);
 		if (aniController[1] == null)
 		{
 			aniControllerPath = string.Format("NamedMob/Mount_{0}_Controller", m_Data.strMountAni);
 			
-			aniController[1] = MainController.Get_fxmanager().LoadMobController(aniControllerPath);
+			aniController[1] = MainController.dataMgr.LoadMobController(aniControllerPath);
 			if (aniController[1] == null)
 			{
 				aniControllerPath = string.Format("LocalMob/Mount_{0}_Controller", m_Data.strMountAni);
-				aniController[1] = MainController.Get_fxmanager().LoadMobController(aniControllerPath);
+				aniController[1] = MainController.dataMgr.LoadMobController(aniControllerPath);
 				if (aniController[1] == null)
 				{
 					aniControllerPath = "Mob/Mount_Spear_01";
-					aniController[1] = MainController.Get_fxmanager().LoadMobController(aniControllerPath);
+					aniController[1] = MainController.dataMgr.LoadMobController(aniControllerPath);
 				}
 			}
 		}
@@ -597,7 +597,7 @@ public partial class Enemy : Human
 
         // The trail is re-parented to the scene so it stays in world space after the weapon moves
         // on. Outside a game-play scene it stays under the mob.
-        GamePlayScene scene = MainController.Get_GameManager().GetGamePlayScene();
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene();
         if (scene == null)
         {
             spawnedFX.transform.parent = transform;
@@ -613,7 +613,7 @@ public partial class Enemy : Human
         for (int i = 0; i < skillInfo.Length; ++i)
         {
             // Only passive skills add to passive effects; values from several passives sum.
-            if (skillInfo[i].strType != DataManager.GetStringDefine("PASSIVE"))
+            if (skillInfo[i].nSkillType != DataManager.GetStringDefine("PASSIVE"))
                 continue;
 
             passiveValue += DataManager.GetSkillEffect(skillInfo[i], nType);
@@ -634,54 +634,54 @@ public partial class Enemy : Human
     {
 
         // skill setting
-        if (m_Data.nSkill0 != 0)
+        if (m_Data.skill[0] != 0)
         {
             // Stamping the last-use time at setup makes each skill wait one full cooldown before
             // its first use.
-            skillLastUsed[0] = MainController.GetTick();
-            DataManager.GetSkillData(m_Data.nSkill0, out skillInfo[0]);
+            skillLastUsed[0] = MainController.curTime;
+            DataManager.GetSkillData(m_Data.skill[0], out skillInfo[0]);
         }
 
-        if (m_Data.nSkill1 != 0)
+        if (m_Data.skill[1] != 0)
         {
-            skillLastUsed[1] = MainController.GetTick();
-            DataManager.GetSkillData(m_Data.nSkill1, out skillInfo[1]);
+            skillLastUsed[1] = MainController.curTime;
+            DataManager.GetSkillData(m_Data.skill[1], out skillInfo[1]);
         }
 
-        if (m_Data.nSkill2 != 0)
+        if (m_Data.skill[2] != 0)
         {
-            skillLastUsed[2] = MainController.GetTick();
-            DataManager.GetSkillData(m_Data.nSkill2, out skillInfo[2]);
+            skillLastUsed[2] = MainController.curTime;
+            DataManager.GetSkillData(m_Data.skill[2], out skillInfo[2]);
         }
 
-        if (m_Data.nSkill3 != 0)
+        if (m_Data.skill[3] != 0)
         {
-            skillLastUsed[3] = MainController.GetTick();
-            DataManager.GetSkillData(m_Data.nSkill3, out skillInfo[3]);
+            skillLastUsed[3] = MainController.curTime;
+            DataManager.GetSkillData(m_Data.skill[3], out skillInfo[3]);
         }
 
-        if (m_Data.nSkill4 != 0)
+        if (m_Data.skill[4] != 0)
         {
-            skillLastUsed[4] = MainController.GetTick();
-            DataManager.GetSkillData(m_Data.nSkill4, out skillInfo[4]);
+            skillLastUsed[4] = MainController.curTime;
+            DataManager.GetSkillData(m_Data.skill[4], out skillInfo[4]);
         }
 
-        if (m_Data.nSkill5 != 0)
+        if (m_Data.skill[5] != 0)
         {
-            skillLastUsed[5] = MainController.GetTick();
-            DataManager.GetSkillData(m_Data.nSkill5, out skillInfo[5]);
+            skillLastUsed[5] = MainController.curTime;
+            DataManager.GetSkillData(m_Data.skill[5], out skillInfo[5]);
         }
 
-        if (m_Data.nSkill6 != 0)
+        if (m_Data.skill[6] != 0)
         {
-            skillLastUsed[6] = MainController.GetTick();
-            DataManager.GetSkillData(m_Data.nSkill6, out skillInfo[6]);
+            skillLastUsed[6] = MainController.curTime;
+            DataManager.GetSkillData(m_Data.skill[6], out skillInfo[6]);
         }
 
-        if (m_Data.nSkill7 != 0)
+        if (m_Data.skill[7] != 0)
         {
-            skillLastUsed[7] = MainController.GetTick();
-            DataManager.GetSkillData(m_Data.nSkill7, out skillInfo[7]);
+            skillLastUsed[7] = MainController.curTime;
+            DataManager.GetSkillData(m_Data.skill[7], out skillInfo[7]);
         }
 
         // Runs for all slots, including empty ones, so a slot with no skill gets whatever
@@ -737,17 +737,17 @@ public partial class Enemy : Human
     {
         // Skill selection runs at most once per SelectAttackInterval (1 s); calls in between
         // return false and change nothing.
-        if (MainController.GetTick() < _lastCheckTime + SelectAttackInterval)
+        if (MainController.curTime < _lastCheckTime + SelectAttackInterval)
             return false;
 
-        _lastCheckTime = MainController.GetTick();
+        _lastCheckTime = MainController.curTime;
 
         for (int i = 0; i < MAX_MOB_SKILL; i++)
         {
             if (skillInfo[i].nID == 0)
                 continue;
 
-            if (skillInfo[i].strType == DataManager.GetStringDefine("PASSIVE"))
+            if (skillInfo[i].nSkillType == DataManager.GetStringDefine("PASSIVE"))
                 continue;
 
             // Unmounted mobs may only pick slots 0..4; mounted mobs only slots 5..7, so mount
@@ -760,7 +760,7 @@ public partial class Enemy : Human
 
             // The first ready slot in index order wins, so lower slots take priority whenever
             // several are off cooldown.
-            if (MainController.GetTick() > skillLastUsed[i] + fTermSkillCool[i])
+            if (MainController.curTime > skillLastUsed[i] + fTermSkillCool[i])
             {
                 readySkill = i;
                 return true;
@@ -774,7 +774,7 @@ public partial class Enemy : Human
             if (skillInfo[i].nID == 0)
                 continue;
 
-            if (MainController.GetTick() > skillLastUsed[i] + skillInfo[i].fDuration)
+            if (MainController.curTime > skillLastUsed[i] + skillInfo[i].fEffectLifeTime)
                 sel_skill = -1;
         }
 
@@ -826,7 +826,7 @@ public partial class Enemy : Human
 
 	protected override void SetSkillMovement(float speed = 0.2f)
 	{
-        GamePlayScene scene = MainController.Get_GameManager().GetGamePlayScene();
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene();
         if (scene == null) return;
 
 		// For Network Arena battle - battle is operated by only host.
@@ -838,7 +838,7 @@ public partial class Enemy : Human
             }
         }
 
-        float range = skillData.sMovingRange;
+        float range = skillData.nAttackDistance;
         Vector3 targetDir = Vector3.zero;
         if (targetObject != null)
             targetDir = targetObject.transform.position - transform.position;
@@ -863,7 +863,7 @@ public partial class Enemy : Human
 
         if (skillData.nID > 0)
         {
-            if (skillData.strType == DataManager.GetStringDefine("FORWARD") && range > 0f)
+            if (skillData.nSkillType == DataManager.GetStringDefine("FORWARD") && range > 0f)
             {
                 // Step out in 0.5-unit increments and stop at a blocked cell. vecBefore trails one
                 // step behind, so the end point is the last probed free spot.
@@ -884,7 +884,7 @@ public partial class Enemy : Human
 
                 }
             }
-            else if (skillData.strType == DataManager.GetStringDefine("BACKWARD") && range > 0f)
+            else if (skillData.nSkillType == DataManager.GetStringDefine("BACKWARD") && range > 0f)
             {
                 for (float i = 0.5f; i < range; i += 0.5f)
                 {
@@ -914,7 +914,7 @@ public partial class Enemy : Human
         // curSkillIdx holds the dash duration here, not a skill index.
         curSkillIdx = speed;
 
-        tickStartMoving = MainController.GetTick();
+        tickStartMoving = MainController.curTime;
 
         startPos = finalPos;
         targetPos = finalPos + vecBefore;
@@ -963,13 +963,13 @@ public partial class Enemy : Human
     public void SetSkillMovementNetwork(Vector3 newTargetPos, Vector3 newAngles)
     {
 
-        GamePlayScene scene = MainController.Get_GameManager().GetGamePlayScene();
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene();
         if (scene == null) return;
 
         // Network dashes always use the 0.2 default duration, matching the default for local
         // dashes.
         curSkillIdx = 0.2f;
-        tickStartMoving = MainController.GetTick();
+        tickStartMoving = MainController.curTime;
 
 		startPos = transform.position;
 
@@ -995,7 +995,7 @@ public partial class Enemy : Human
         string strTarget = data.effectName;
         if (strTarget == "NONE")
             return;
-        FXScript pp = MainController.Get_fxmanager().LoadFX(strTarget);
+        FXScript pp = MainController.dataMgr.LoadFX(strTarget);
         FXScript fxeffect = Instantiate(pp, Vector3.zero, Quaternion.identity) as FXScript;
 
 		if(myMount != null)

@@ -34,7 +34,7 @@ public class EscortWagon : Human
 		
 		SetClan(E_CALN.eCL_PLAYER);
 		
-		var game = MainController.instance.GetGamePlayScene();
+		var game = MainController.Instance.GetGamePlayScene();
 		if(game != null && game.data != null)
 		{
 			cartPoint = game.data.cartPoint;
@@ -94,13 +94,13 @@ public class EscortWagon : Human
 		fWaitTime = _ftime;
 		// Starts a wait: UpdateWait advances nMove once fWaitTime seconds of real time have passed
 		// from this moment.
-		tickWaitRemain = MainController.RealTime;
+		tickWaitRemain = MainController.realTimeSinceStartup;
 	}
 	
 	// Update is called once per frame
 	protected virtual void Update() 
 	{	
-		var game = MainController.instance.GetGamePlayScene();
+		var game = MainController.Instance.GetGamePlayScene();
 		
 		UpdateDamage();
 		
@@ -130,7 +130,7 @@ public class EscortWagon : Human
 			{
 				// Pushing fWaitTime forward by the frame time keeps a pending wait from expiring
 				// while paused. A value of exactly zero is left alone.
-				fWaitTime += MainController.FrameTime;
+				fWaitTime += MainController.deltaTime;
 			}
 			
 			if(navMesh != null && navMesh.enabled == true)
@@ -163,7 +163,7 @@ public class EscortWagon : Human
 			return;
 		}
 		
-		if(MainController.RealTime < tickWaitRemain + fWaitTime)
+		if(MainController.realTimeSinceStartup < tickWaitRemain + fWaitTime)
 		{
 			return;
 		}
@@ -222,7 +222,7 @@ public class EscortWagon : Human
 			return 0;
 		}
 		
-		var game = MainController.instance.GetGamePlayScene();
+		var game = MainController.Instance.GetGamePlayScene();
 		if(game != null && game.pausedTime != 0.0f)
 		{
 			return 0;
@@ -236,7 +236,7 @@ public class EscortWagon : Human
 		var damage = _rawDamage;
 		if(damage == 0)
 		{
-			if(_data.bySkillID > 0)
+			if(_data.nID > 0)
 			{
 				damage = src.GetSkillDamage(_data);
 			}
@@ -248,7 +248,7 @@ public class EscortWagon : Human
 		
 		// Normal attacks (skill id 0) are zeroed here under immunity, before the random bonus of 0
 		// to 2 is added.
-		if(src != null && src.skillData.bySkillID == 0 && GetEffect(DataManager._EFFECT_NORMAL_ATTACK_IMMUNE) > 0.0f && damage > 0)
+		if(src != null && src.skillData.nID == 0 && GetEffect(DataManager._EFFECT_NORMAL_ATTACK_IMMUNE) > 0.0f && damage > 0)
 		{
 			damage = 0;
 		}
@@ -273,7 +273,7 @@ public class EscortWagon : Human
 		}
 		else
 		{
-			MainController.soundManager.PlaySoundInResource("pc_1000066", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("pc_1000066", 1.0f);
 		}
 		
 		return finalDamage;
@@ -282,7 +282,7 @@ public class EscortWagon : Human
 	public override int CalcDamaged(int _rawDamage, out bool _critical, Attacker src, stSkillData _data, bool guardBreak = false)
 	{
 		_critical = false;
-		var game = MainController.instance.GetGamePlayScene();
+		var game = MainController.Instance.GetGamePlayScene();
 		if(game == null)
 		{
 			return 0;
@@ -321,9 +321,9 @@ public class EscortWagon : Human
 		if(src != null)
 		{
 			var nHp = 0;
-			if(_data.bySkillID > 0)
+			if(_data.nID > 0)
 			{
-				nHp = _data.bySkillID;
+				nHp = _data.nID;
 				
 				// nHp carries the skill id into GetCritcalDamage below.
 				DoHPStealActive(src, _rawDamage);
@@ -359,7 +359,7 @@ public class EscortWagon : Human
 		float fDefUp = 0.0f;
 		float fDefUpRate = 0.0f;
 		
-		if(src != null && _data.bySkillID > 0)
+		if(src != null && _data.nID > 0)
 		{
 			fDefUp		+= fSkillDPUp;
 			fDefUpRate	+= fSkillDPUpRate;
@@ -399,7 +399,7 @@ public class EscortWagon : Human
 			finalDamage = 1;
 		}
 		
-		if(src != null && _data.bySkillID == 0)
+		if(src != null && _data.nID == 0)
 		{
 			if(src == game.bosshuman)
 			{
@@ -476,7 +476,7 @@ public class EscortWagon : Human
 		{
 			DoDie();
 		}
-		else if(_data.bySkillID > 0 && src.GetClan() != GetClan())
+		else if(_data.nID > 0 && src.GetClan() != GetClan())
 		{
 			anim[0].speed = 1.0f;
 			anim[0].Play(E_COMMON_ANIM_NAME);
@@ -527,13 +527,13 @@ public class EscortWagon : Human
 			return;
 		}
 		
-		var game = MainController.instance.GetGamePlayScene();
+		var game = MainController.Instance.GetGamePlayScene();
 		if(game == null)
 		{
 			return;
 		}
 		
-		tickDeath = MainController.RealTime;
+		tickDeath = MainController.realTimeSinceStartup;
 				
 		string strMessage = DataManager.TEXT("EscortWagonFail");
 		NGUIToast.MakeText(strMessage, 3.0f);
@@ -565,7 +565,7 @@ public class EscortWagon : Human
 	
 	protected virtual void CheckMove(AnimatorStateInfo _currentAnimState)
 	{
-		var game = MainController.instance.GetGamePlayScene();
+		var game = MainController.Instance.GetGamePlayScene();
 		if(game == null)
 		{
 			return;

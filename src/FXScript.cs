@@ -36,7 +36,7 @@ public class FXScript : MonoBehaviour
 	void UpdateFadeOut()
 	{
 		// r runs from 0 to 1 over TERM_PLAY and can exceed 1 on the last frame before hiding.
-		float r = (MainController.RealTime - tickPlay) / TERM_PLAY;
+		float r = (MainController.realTimeSinceStartup - tickPlay) / TERM_PLAY;
 		
 		Color color = r * colorEnd + (1.0f - r) * colorStart;
 		
@@ -81,7 +81,7 @@ public class FXScript : MonoBehaviour
 			UpdateFadeOut();
 		}
 		
-		if(MainController.RealTime > tickPlay + TERM_PLAY)
+		if(MainController.realTimeSinceStartup > tickPlay + TERM_PLAY)
 		{
 			if(bSelfDestroy == true)
 			{
@@ -131,9 +131,9 @@ public class FXScript : MonoBehaviour
 		else
 		{
 			if(strSound.Length > 0)
-				MainController.soundManager.PlaySoundInResource(strSound,1.0f);
+				MainController.soundMgr.PlaySoundInResource(strSound,1.0f);
 			
-			tickPlay = MainController.RealTime;
+			tickPlay = MainController.realTimeSinceStartup;
 			if(animation != null)
 			{
 				animation.Stop();

@@ -37,7 +37,7 @@ public class FadeScene : MonoBehaviour
 	
 	public void Action()
 	{
-		blackTexture.tweenColor = fadeColor;
+		blackTexture.color = fadeColor;
 		if(type == eType.FADEIN)
 		{
 			blackTexture.alpha = 1f;

@@ -137,9 +137,9 @@ public class FriendScene : UIController{
 		if( NGUI.TabInvite != null )
 			NGUI.TabInvite.onChange.Add (new EventDelegate(this, "OnChangeTab"));
 		
-		if( NGUITopContainer.Instance != null )
+		if( NGUITopContainer.ms_cInstance != null )
 		{
-			NGUITopContainer.Instance.Refresh();
+			NGUITopContainer.ms_cInstance.Refresh();
 		}
 		
 		if( NGUI.refreshButton != null )
@@ -172,7 +172,7 @@ public class FriendScene : UIController{
 	{		
 		NGUIWaitScreen.Begin(true);
 		
-		MainController.Instance.SCV_GameFriendList(OnLoadCompletedFriendList);
+		MainController.dataMgr.SCV_GameFriendList(OnLoadCompletedFriendList);
 	}
 		
 	void OnLoadCompletedFriendList(WWWProxy proxy)
@@ -185,7 +185,7 @@ public class FriendScene : UIController{
 		}
 		else
 		{
-			if( proxy.bSuccessful == true )
+			if( proxy.isDone == true )
 			{
 				DataManager.DebugLog("OnLoadCompletedFriendList : " + proxy.text);
 				
@@ -233,7 +233,7 @@ public class FriendScene : UIController{
 								stuc.mainCharacter		= (string)node["mainCharacter"];
 							}
 							
-							stuc.nickname 			= (string)node["nickname"];							
+							stuc.m_Name 			= (string)node["nickname"];							
 							stuc.lastLogin			= node["lastLogin"].AsULong;							
 							stuc.previousReceivedDate	= node["sendPointDate"].AsULong;
 														
@@ -293,7 +293,7 @@ public class FriendScene : UIController{
 	{		
 		NGUIWaitScreen.Begin(true);
 		
-		MainController.Instance.SCV_RequestFriendList(OnLoadCompletedAcceptedList);
+		MainController.dataMgr.SCV_RequestFriendList(OnLoadCompletedAcceptedList);
 	}
 		
 	void OnLoadCompletedAcceptedList(WWWProxy proxy)
@@ -306,7 +306,7 @@ public class FriendScene : UIController{
 		}
 		else
 		{
-			if( proxy.bSuccessful == true )
+			if( proxy.isDone == true )
 			{
 				DataManager.DebugLog("OnLoadCompletedAcceptedList : " + proxy.text);
 				
@@ -351,7 +351,7 @@ public class FriendScene : UIController{
 								stuc.mainCharacter	= (string)node["mainCharacter"];
 							}
 							
-							stuc.nickname 			= (string)node["nickname"];							
+							stuc.m_Name 			= (string)node["nickname"];							
 							stuc.lastLogin			= node["lastLogin"].AsULong;							
 							stuc.current			= 1;							
 							
@@ -380,7 +380,7 @@ public class FriendScene : UIController{
 	{		
 		NGUIWaitScreen.Begin(true);
 		
-		MainController.Instance.SCV_RecommendFriendList(OnLoadCompletedRecommendList);
+		MainController.dataMgr.SCV_RecommendFriendList(OnLoadCompletedRecommendList);
 	}
 		
 	void OnLoadCompletedRecommendList(WWWProxy proxy)
@@ -393,7 +393,7 @@ public class FriendScene : UIController{
 		}
 		else
 		{
-			if( proxy.bSuccessful == true )
+			if( proxy.isDone == true )
 			{
 				DataManager.DebugLog("OnLoadCompletedRecommendList : " + proxy.text);
 				
@@ -439,7 +439,7 @@ public class FriendScene : UIController{
 								stuc.mainCharacter	= (string)node["mainCharacter"];
 							}
 							
-							stuc.nickname 			= (string)node["nickname"];			
+							stuc.m_Name 			= (string)node["nickname"];			
 							stuc.lastLogin			= node["lastLogin"].AsULong;							
 							stuc.current			= 2;
 							
@@ -518,9 +518,9 @@ public class FriendScene : UIController{
 	
 		
 		NGUI.totalFriendship.text = string.Format("{0}/{1}", DataManager.ProfileData.friendPoint, MAX_FRIEND_LOVE);
-		if( NGUITopContainer.Instance != null )
+		if( NGUITopContainer.ms_cInstance != null )
 		{
-			NGUITopContainer.Instance.Refresh();
+			NGUITopContainer.ms_cInstance.Refresh();
 		}
 	}
 
@@ -584,10 +584,10 @@ public class FriendScene : UIController{
 	
 	public void OnClickBackButton(GameObject obj)
 	{
-		if( NGUITopContainer.Instance != null &&
-			NGUITopContainer.Instance.IsShopSceneEnable() == true )
+		if( NGUITopContainer.ms_cInstance != null &&
+			NGUITopContainer.ms_cInstance.IsShopSceneEnable() == true )
 		{
-			NGUITopContainer.Instance.OnCloseShopScene();
+			NGUITopContainer.ms_cInstance.OnCloseShopScene();
 			return;
 		}
 
@@ -612,7 +612,7 @@ public class FriendScene : UIController{
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_AllSendFriendShip(this.AllSendFriendShipCallBack);
+		MainController.dataMgr.SCV_AllSendFriendShip(this.AllSendFriendShipCallBack);
 	}
 
 	void AllSendFriendShipCallBack(WWWProxy proxy)
@@ -625,7 +625,7 @@ public class FriendScene : UIController{
 		}
 		else
 		{
-			if( proxy.bSuccessful == true )
+			if( proxy.isDone == true )
 			{
 				DataManager.DebugLog("AllSendFriendShipCallBack : " + proxy.text);
 
@@ -675,7 +675,7 @@ public class FriendScene : UIController{
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_SearchFriend(szNickname, OnCompletedSearch);
+		MainController.dataMgr.SCV_SearchFriend(szNickname, OnCompletedSearch);
 	}
 	
 	void OnCompletedSearch(WWWProxy proxy)
@@ -688,7 +688,7 @@ public class FriendScene : UIController{
 		}
 		else
 		{
-			if( proxy.bSuccessful == true )
+			if( proxy.isDone == true )
 			{
 				DataManager.DebugLog("OnCompletedSearch : " + proxy.text);
 				
@@ -726,7 +726,7 @@ public class FriendScene : UIController{
 							stuc.mainCharacter	= (string)node["mainCharacter"];
 						}
 						
-						stuc.nickname 			= (string)node["nickname"];			
+						stuc.m_Name 			= (string)node["nickname"];			
 						stuc.lastLogin			= node["lastLogin"].AsULong;							
 						stuc.current			= 2;
 						
@@ -854,7 +854,7 @@ public class FriendScene : UIController{
 	{
 		stFriendData data2 = new stFriendData();
 		data2.userid = data.userid;
-		data2.nickname = data.nickname;
+		data2.m_Name = data.m_Name;
 		data2.profileURL = string.Empty;
 		data2.lastLogin = data.lastLogin;
 		
@@ -934,7 +934,7 @@ public class FriendScene : UIController{
 	void OnClickGeneralWar(stFriendData fdata)
 	{		
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_FriendGeneralWarRankInfo(fdata.userid, FriendGeneralWarRankInfoCallback);
+		MainController.dataMgr.SCV_FriendGeneralWarRankInfo(fdata.userid, FriendGeneralWarRankInfoCallback);
 	}
 	
 	void FriendGeneralWarRankInfoCallback(WWWProxy proxy)
@@ -947,7 +947,7 @@ public class FriendScene : UIController{
 		else
 		{
 
-			if( proxy.bSuccessful == true )
+			if( proxy.isDone == true )
 			{
 				DataManager.DebugLog("FriendGeneralWarRankInfoCallback : " + proxy.text);
 				
@@ -973,32 +973,32 @@ public class FriendScene : UIController{
 							
 							if(myInfo["id"] != null)
 							{	
-								PVPScene.MyData.m_UserID = (string)myInfo["id"];
+								PVPScene.MyRankData.id = (string)myInfo["id"];
 							}
 							
 							if(myInfo["nickname"] != null)
 							{	
-								PVPScene.MyData.m_Nickname = (string)myInfo["nickname"];
+								PVPScene.MyRankData.m_Name = (string)myInfo["nickname"];
 							}
 							
 							if(myInfo["accountLevel"] != null)
 							{
-								PVPScene.MyData.m_Level = myInfo["accountLevel"].AsInt;	
+								PVPScene.MyRankData.nLevel = myInfo["accountLevel"].AsInt;	
 							}
 							
 							if(myInfo["winningStreak"] != null)
 							{	
-								PVPScene.MyData.m_Win_streak = myInfo["winningStreak"].AsInt;								
+								PVPScene.MyRankData.nWinningStreak = myInfo["winningStreak"].AsInt;								
 							}
 							
 							if(myInfo["generalWin"] != null)
 							{
-								PVPScene.MyData.m_Win = myInfo["generalWin"].AsInt;								
+								PVPScene.MyRankData.WinCount = myInfo["generalWin"].AsInt;								
 							}
 							
 							if(myInfo["generalLose"] != null)
 							{
-								PVPScene.MyData.m_Lose = myInfo["generalLose"].AsInt;
+								PVPScene.MyRankData.LoseCount = myInfo["generalLose"].AsInt;
 							}
 						}
 						
@@ -1010,45 +1010,45 @@ public class FriendScene : UIController{
 							{	
 								// Kept in a field because the invite packet and the countdown text
 								// use this opponent data later.
-								otherUserInfo.user_id = (string)targetInfo["id"];
+								otherUserInfo.id = (string)targetInfo["id"];
 							}
 							
 							if(targetInfo["nickname"] != null)
 							{	
-								otherUserInfo.nickname = (string)targetInfo["nickname"];
+								otherUserInfo.m_Name = (string)targetInfo["nickname"];
 							}
 							
 							if(targetInfo["accountLevel"] != null)
 							{
-								otherUserInfo.level = targetInfo["accountLevel"].AsInt;	
+								otherUserInfo.nLevel = targetInfo["accountLevel"].AsInt;	
 							}
 							
 							if(targetInfo["winningStreak"] != null)
 							{	
-								otherUserInfo.win_streak = targetInfo["winningStreak"].AsInt;								
+								otherUserInfo.nWinningStreak = targetInfo["winningStreak"].AsInt;								
 							}
 							
 							if(targetInfo["generalWin"] != null)
 							{
-								otherUserInfo.win = targetInfo["generalWin"].AsInt;								
+								otherUserInfo.WinCount = targetInfo["generalWin"].AsInt;								
 							}
 							
 							if(targetInfo["generalLose"] != null)
 							{
-								otherUserInfo.lose = targetInfo["generalLose"].AsInt;
+								otherUserInfo.LoseCount = targetInfo["generalLose"].AsInt;
 							}
 							if(targetInfo["profileImgURL"]!=null)
 							{
-								otherUserInfo.profileURL= (string)targetInfo["profileImgURL"];	
+								otherUserInfo.strProfile= (string)targetInfo["profileImgURL"];	
 							}
 							
 						}
 						
 						string title 	= DataManager.TEXT("Notice_title");				
 						string content = string.Format( DataManager.TEXT("FriendHeroBattle_Request" ),  
-						                               	PVPScene.MyData.m_Win,
-						                               	PVPScene.MyData.m_Lose,
-						                               	otherUserInfo.nickname);  
+						                               	PVPScene.MyRankData.WinCount,
+						                               	PVPScene.MyRankData.LoseCount,
+						                               	otherUserInfo.m_Name);  
 					
 						// Own win/lose record and the opponent's nickname are filled above. Only
 						// "yes" goes on to the CCU check and matchmaking.
@@ -1072,7 +1072,7 @@ public class FriendScene : UIController{
 	void OnClickInviteGeneralWar()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_CheckCCU(CheckCCUCallback);
+		MainController.dataMgr.SCV_CheckCCU(CheckCCUCallback);
 	}
 	
 	void CheckCCUCallback(WWWProxy proxy)
@@ -1085,7 +1085,7 @@ public class FriendScene : UIController{
 		}
 		else
 		{
-			if( proxy.bSuccessful == true )
+			if( proxy.isDone == true )
 			{
 				DataManager.DebugLog("CheckCCUCallback : " + proxy.text);
 				
@@ -1110,7 +1110,7 @@ public class FriendScene : UIController{
 						string name = (string)node["name"];
 						int ccu = node["ccu"].AsInt;
 						
-						MainController.Instance.UpdateCCU(name, ccu);
+						MainController.dataMgr.UpdateCCU(name, ccu);
 					}
 					
 					string title   = DataManager.TEXT("PC PVP");
@@ -1119,7 +1119,7 @@ public class FriendScene : UIController{
 					// 0 and -1 are the two unavailable states, each with its own message. Any
 					// other value means a server was picked, and cur_pvp_serverlist_name now names
 					// it.
-					int nServerState = MainController.Instance.SwitchFriendGeneralPVPServer();
+					int nServerState = MainController.dataMgr.SwitchFriendGeneralPVPServer();
 					
 					if(nServerState == 0)
 					{
@@ -1134,7 +1134,7 @@ public class FriendScene : UIController{
 					else
 					{
 						DataManager.GameMultiPlay.IsMatching = true;
-						DataManager.GameMultiPlay.MatchingUser = this.otherUserInfo.user_id;
+						DataManager.GameMultiPlay.MatchingUser = this.otherUserInfo.id;
 						DataManager.GameMultiPlay.MatchingServerName = MainController.Instance.cur_pvp_serverlist_name;
 						// -1 until the MAKE_ROOM reply supplies the real room index.
 						DataManager.GameMultiPlay.MatchingRoomIdx = -1; 
@@ -1169,7 +1169,7 @@ public class FriendScene : UIController{
 		if(loading != null)
 		{
 			loading.EnableWaitMessage(true);
-			loading.Init(PVPScene.MyData, NGUIPvPWaitLoading.PVPType.TYPE_FRIEND);
+			loading.Init(PVPScene.MyRankData, NGUIPvPWaitLoading.PVPType.TYPE_FRIEND);
 		}
 	}
 	
@@ -1204,7 +1204,7 @@ public class FriendScene : UIController{
 		// deadline the parts go negative.
 		TimeSpan remain = m_PVPWaitSec.Subtract(DataManager.ServerNow);
 		
-		string szMessage = string.Format(DataManager.TEXT("FriendHeroBattle_RequestSuccess"), otherUserInfo.nickname, string.Format("{0:D2} : {1:D2}", remain.Minutes, remain.Seconds));
+		string szMessage = string.Format(DataManager.TEXT("FriendHeroBattle_RequestSuccess"), otherUserInfo.m_Name, string.Format("{0:D2} : {1:D2}", remain.Minutes, remain.Seconds));
 		messageBox.SetText(szMessage);
 	}
 	
@@ -1335,11 +1335,11 @@ public class FriendScene : UIController{
 			// room already stored in MatchingRoomIdx.
 			if (DataManager.GameMultiPlay.IsMatching == true)
 			{
-				MainController.Instance.PVP_MakeRoomFriendGeneralWar(DataManager.GameMultiPlay.MatchingUser);
+				MainController.dataMgr.PVP_MakeRoomFriendGeneralWar(DataManager.GameMultiPlay.MatchingUser);
 			}
 			else
 			{
-				MainController.Instance.PVP_EnterRoomFriendGeneralWar(DataManager.GameMultiPlay.MatchingUser, DataManager.GameMultiPlay.MatchingRoomIdx);
+				MainController.dataMgr.PVP_EnterRoomFriendGeneralWar(DataManager.GameMultiPlay.MatchingUser, DataManager.GameMultiPlay.MatchingRoomIdx);
 			}
 		}
 		else if( packet.Contains("MAKE_ROOM_FRIEND_GENERAL : ") )
@@ -1353,13 +1353,13 @@ public class FriendScene : UIController{
 			
 			// The invite goes to the friend only after the server has assigned the room. The
 			// friend needs the server name and room index to join.
-			MainController.Instance.CHAT_SendInviteFriendGeneralWar(DataManager.GameMultiPlay.MatchingUser, 
-				(string)PVPScene.MyData.m_UserID, (string)PVPScene.MyData.m_Nickname, 
-				otherUserInfo.win, otherUserInfo.lose, 
+			MainController.dataMgr.CHAT_SendInviteFriendGeneralWar(DataManager.GameMultiPlay.MatchingUser, 
+				(string)PVPScene.MyRankData.id, (string)PVPScene.MyRankData.m_Name, 
+				otherUserInfo.WinCount, otherUserInfo.LoseCount, 
 				DataManager.GameMultiPlay.MatchingServerName, DataManager.GameMultiPlay.MatchingRoomIdx);
 			
 			string title = DataManager.TEXT("Notice_title");
-			string content = string.Format(DataManager.TEXT("FriendHeroBattle_RequestSuccess"), otherUserInfo.nickname, DataManager.GetETC("Battle", "FriendHeroBattle_InviteTime"));
+			string content = string.Format(DataManager.TEXT("FriendHeroBattle_RequestSuccess"), otherUserInfo.m_Name, DataManager.GetETC("Battle", "FriendHeroBattle_InviteTime"));
 				
 			messageBox = NGUIMessageBox.CreateMessageBox(title, content, NGUIMessageBox.EMessageBoxType.eMBT_NONE, false, null);
 			// The countdown box has no close button. It only goes away on START_GAME or through
@@ -1411,33 +1411,33 @@ public class FriendScene : UIController{
 			{	
 				// The array is sized to the server's "char" list. If "char" is missing, the
 				// previous battle data is left as it was.
-				PVPScene.PVPBattleData.chr = new stCharacter[nodeArray.Count];
+				PVPScene.PvPInfo.enemyCharacters = new stCharacter[nodeArray.Count];
 				for(int i=0;i<nodeArray.Count;++i)
 				{	
 					SimpleJSON.JSONNode node = nodeArray[i];					
 					stCharacter scharacter = new stCharacter();
 					
 					scharacter.key						= node["key"].AsLong;
-					scharacter.level					= (ObscuredInt)node["level"].AsInt;
-					scharacter.grade					= (ObscuredInt)node["grade"].AsInt;
-					scharacter.hp						= (ObscuredInt)node["hp"].AsInt;
-					scharacter.att						= (ObscuredInt)node["att"].AsInt;
-					scharacter.def						= (ObscuredInt)node["def"].AsInt;
-					scharacter.moveSpeed				= node["moveSpeed"].AsFloat;
+					scharacter.nLevel					= (ObscuredInt)node["level"].AsInt;
+					scharacter.nGrade					= (ObscuredInt)node["grade"].AsInt;
+					scharacter.nHP						= (ObscuredInt)node["hp"].AsInt;
+					scharacter.nAttack						= (ObscuredInt)node["att"].AsInt;
+					scharacter.nDefence						= (ObscuredInt)node["def"].AsInt;
+					scharacter.fMoveSpeed				= node["moveSpeed"].AsFloat;
 					
-					scharacter.equip[0].equip_id		= node["weapon"].AsInt;
+					scharacter.curEquip[0].equip_id		= node["weapon"].AsInt;
 					int itemRF					= node["rf"].AsInt;
-					scharacter.equip[0].rf				= itemRF;
-					scharacter.equip[1].equip_id = node["necklace"].AsInt;
-					scharacter.equip[2].equip_id = node["bracelet"].AsInt;
-					scharacter.equip[3].equip_id = node["ring"].AsInt;
+					scharacter.curEquip[0].rf				= itemRF;
+					scharacter.curEquip[1].equip_id = node["necklace"].AsInt;
+					scharacter.curEquip[2].equip_id = node["bracelet"].AsInt;
+					scharacter.curEquip[3].equip_id = node["ring"].AsInt;
 					
 					//PVP용
-					scharacter.att						= (ObscuredInt)node["att"].AsInt;
-					scharacter.def						= (ObscuredInt)node["def"].AsInt;
-					scharacter.moveSpeed				= node["moveSpeed"].AsFloat;
+					scharacter.nAttack						= (ObscuredInt)node["att"].AsInt;
+					scharacter.nDefence						= (ObscuredInt)node["def"].AsInt;
+					scharacter.fMoveSpeed				= node["moveSpeed"].AsFloat;
 					
-					PVPScene.PVPBattleData.chr[i] = scharacter;
+					PVPScene.PvPInfo.enemyCharacters[i] = scharacter;
 				}
 			}
 			
@@ -1483,7 +1483,7 @@ public class FriendScene : UIController{
 		// server later, so it is the last friend whose dialog was shown.
 		m_kakao_sendUid = friend.userid;
 		
-		content = string.Format(DataManager.TEXT("Invitation message will be sent to Kakao Talk"), friend.nickname);
+		content = string.Format(DataManager.TEXT("Invitation message will be sent to Kakao Talk"), friend.m_Name);
 		
 		NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(title, content, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 		//yes clicked
@@ -1584,7 +1584,7 @@ public class FriendScene : UIController{
 			stuc.friendIndex = i;
 			stuc.userid = strUUID;
 			stuc.profileURL = Singleton<KakaoHelper>.Instance.GetFriendInfo_ProfileThumbImage(i);
-			stuc.nickname = Singleton<KakaoHelper>.Instance.GetFriendInfo_Nickname(i);
+			stuc.m_Name = Singleton<KakaoHelper>.Instance.GetFriendInfo_Nickname(i);
 			
 			string talkOs = Singleton<KakaoHelper>.Instance.GetFriendInfo_TalkOS(i);
 			
@@ -1792,7 +1792,7 @@ public class FriendScene : UIController{
 		// The server is told about the invite only after the messenger send succeeds. The uid
 		// comes from the last opened invite dialog.
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_InviteKakaoFriend(m_kakao_sendUid, OnCompletedInvite);
+		MainController.dataMgr.SCV_InviteKakaoFriend(m_kakao_sendUid, OnCompletedInvite);
 	}
 	
 	void OnCompletedInvite(WWWProxy proxy)
@@ -1805,7 +1805,7 @@ public class FriendScene : UIController{
 		}
 		else
 		{
-			if( proxy.bSuccessful == true )
+			if( proxy.isDone == true )
 			{
 				DataManager.DebugLog("OnCompletedInvite : " + proxy.text);
 				
@@ -1860,7 +1860,7 @@ public class FriendScene : UIController{
 								stShopData shopData;
 								if(DataManager.GetShopData(reward.shopIDX, out shopData))
 								{
-									strReward = DataManager.TEXT(shopData.name);
+									strReward = DataManager.TEXT(shopData.strNameKey);
 								}
 							}
 							else

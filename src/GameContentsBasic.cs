@@ -49,9 +49,9 @@ public class GameContentsBasic {
 			for( int iAdjutant = 0 ; iAdjutant < akAdjutant.Length ; iAdjutant++ )
 			{
 				// Adjutants with no data entry are ignored rather than failing the whole check.
-				if( DataManager.GetAdjutantData( akAdjutant[iAdjutant].n_ID, out stData ) )
+				if( DataManager.GetAdjutantData( akAdjutant[iAdjutant].strDefaultKey, out stData ) )
 				{
-					if( kDeck.aszAdjutantKey[iDeckOp] == stData.szKey )
+					if( kDeck.aszAdjutantKey[iDeckOp] == stData.strKey )
 					{
  						iMatch++;
 					}

@@ -194,7 +194,7 @@ public class GameCutScene : MonoBehaviour
         m_kRenderSettingManager.Set();
         
         // 컷씬 JSON 파일 불러오기
-        TextAsset kCutsceneText = MainController.Instance.LoadCutsceneTable( sceneJsonFilename );
+        TextAsset kCutsceneText = MainController.dataMgr.LoadCutsceneTable( sceneJsonFilename );
         TKCutscene.LoadCutscene( kCutsceneText.text, out m_strCurrentScene, out m_strAreaName,
                 out m_stRenderSetting, out m_aNpcObjects, out m_aMobObjects );
         // Waits one frame between parsing the data and touching the scene.
@@ -267,7 +267,7 @@ public class GameCutScene : MonoBehaviour
                 {
                     string strMeshName = "Mob/Enemy/" + kMobData.strMeshName;
                     DataManager.DebugLog( "strMeshName : " + strMeshName );
-                    MainController.Instance.LoadMob( strMeshName, kMobData, m_aMobObjects[iCountOp], npcParent, LoadNPCCallback );
+                    MainController.dataMgr.LoadMob( strMeshName, kMobData, m_aMobObjects[iCountOp], npcParent, LoadNPCCallback );
                 }
             }
             
@@ -295,7 +295,7 @@ public class GameCutScene : MonoBehaviour
 
                     // 도구 리스트 추가 (디폴드 탈 것)
                     stItem kFoot = new stItem();
-                    kFoot.un_ItemID = ( int )kCharacterBasic.n_Vehicle;
+                    kFoot.nItemID = ( int )kCharacterBasic.n_Vehicle;
                     kCharacterData.aUsingItem[ 0 ] = kFoot;
 
                     kCharacterData.strPCClassType = kCharacterBasic.strPCClassType;
@@ -310,7 +310,7 @@ public class GameCutScene : MonoBehaviour
                 // only pads integers, so a string mesh key is used as it is.
                 strParts = string.Format( @"Mob/{0}/{0}_{1}{2:D2}", kCharacterData.strPCClassType, "parts_", kCharacterData.strMeshKey );
 
-                MainController.Instance.LoadMob( strParts, kCharacterData.strPCClassType, m_aNpcObjects[nActorOp], npcParent, LoadPlayerCallback );
+                MainController.dataMgr.LoadMob( strParts, kCharacterData.strPCClassType, m_aNpcObjects[nActorOp], npcParent, LoadPlayerCallback );
             }
 
             // Re-gathers the interactive objects so that the newly spawned ones are included.
@@ -453,7 +453,7 @@ public class GameCutScene : MonoBehaviour
         {
             if( string.IsNullOrEmpty( cutsceneObj.m_strAnimCtlFilename ) == false )
             {
-                RuntimeAnimatorController ctl = MainController.Instance.LoadCutsceneController( cutsceneObj.m_strAnimCtlFilename );
+                RuntimeAnimatorController ctl = MainController.dataMgr.LoadCutsceneController( cutsceneObj.m_strAnimCtlFilename );
                 if( ctl != null )
                 {
                     objAnimator.runtimeAnimatorController = ctl;
@@ -499,7 +499,7 @@ public class GameCutScene : MonoBehaviour
     /// </summary>
     IEnumerator FinishCutScene()
     {
-        MainController.s_kInstance.SoundAllStop();
+        MainController.soundMgr.SoundAllStop();
         
         if( m_trRoot != null )
         {

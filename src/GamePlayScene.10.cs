@@ -43,7 +43,7 @@ public partial class GamePlayScene : UIController
 
 		// curTime is set to the current game-play time, so time spent in the finishing-blow camera
 		// is not counted against it.
-		curTime = MainController.GamePlayTime;
+		curTime = MainController.curTime;
 
 		Debug.Log("==========================================================EndDeathBlow()");
 
@@ -54,13 +54,13 @@ public partial class GamePlayScene : UIController
 	public void SetDeathBlowCamera()
 	{
 		// Prefab load
-		fxCameraDeathBlow = MainController.instance.LoadFXObj("Camera/DeathBlow_Cam_" + myChar.strCharKey);
+		fxCameraDeathBlow = MainController.dataMgr.LoadFXObj("Camera/DeathBlow_Cam_" + myChar.strCharKey);
 		// If no camera exists for this character key, the Kwanwoo camera is used. If that is also
 		// missing, the method returns before input is disabled or mobs are hidden, so nothing
 		// needs to be restored.
 		if (fxCameraDeathBlow == null)
 		{
-			fxCameraDeathBlow = MainController.instance.LoadFXObj("Camera/DeathBlow_Cam_Kwanwoo");
+			fxCameraDeathBlow = MainController.dataMgr.LoadFXObj("Camera/DeathBlow_Cam_Kwanwoo");
 			if (fxCameraDeathBlow == null)
 			{
 				return;
@@ -238,7 +238,7 @@ public partial class GamePlayScene : UIController
 		if (isShowingCombo == false)
 			return;
 
-		fShowCombolTime += MainController.FrameTime;
+		fShowCombolTime += MainController.deltaTime;
 
 		// The combo display hides after 3 seconds without a new hit. Each HitCombo resets
 		// fShowCombolTime to 0.
@@ -339,7 +339,7 @@ public partial class GamePlayScene : UIController
 	{
 		// Dash to a mob is allowed only 1 s after the last dash, while not coming back from death,
 		// unmounted, within 8 to 15 units, and with a clear bow line to the enemy.
-		if (MainController.GamePlayTime < fDashAttackTime + 1f)
+		if (MainController.curTime < fDashAttackTime + 1f)
 		{
 			return false;
 		}
@@ -414,7 +414,7 @@ public partial class GamePlayScene : UIController
 	/// </summary>
 	private bool CanDashToTrigger(int nIndex, float fDist)
 	{
-		if (MainController.GamePlayTime < fDashAttackTime + 1f)
+		if (MainController.curTime < fDashAttackTime + 1f)
 		{
 			return false;
 		}
@@ -457,7 +457,7 @@ public partial class GamePlayScene : UIController
 	{
 		// At most one dash per second of game-play time. This guard runs before the death checks,
 		// so it applies to every path.
-		if (MainController.GamePlayTime < fDashAttackTime + 1f)
+		if (MainController.curTime < fDashAttackTime + 1f)
 		{
 			return false;
 		}
@@ -501,7 +501,7 @@ public partial class GamePlayScene : UIController
 		{
 			// Setting fDashAttackTime starts the 1-second cooldown checked at the top of this
 			// method and in both CanDash helpers.
-			fDashAttackTime = MainController.GamePlayTime;
+			fDashAttackTime = MainController.curTime;
 
 			Vector3 tempPos2 = Vector3.zero;
 
@@ -521,7 +521,7 @@ public partial class GamePlayScene : UIController
 				return false;
 			}
 
-			fDashAttackTime = MainController.GamePlayTime;
+			fDashAttackTime = MainController.curTime;
 
 			Vector3 tempPos2 = Vector3.zero;
 
@@ -608,7 +608,7 @@ public partial class GamePlayScene : UIController
 		{
 			// While mounted, only the mount skill is used. It is slot 3 in the timers and index 6
 			// in the skill list.
-			if (MainController.GamePlayTime > fSkillStartTime[3] + myChar.fTermSkillCool[3])
+			if (MainController.curTime > fSkillStartTime[3] + myChar.fTermSkillCool[3])
 			{
 				stSkillData tempSkillData;
 
@@ -629,14 +629,14 @@ public partial class GamePlayScene : UIController
 				// Only the first three slots are tried, in order. A slot needs its cooldown
 				// expired, a skill id, and a zero fSkillDistance. The first one whose range
 				// reaches the enemy is fired.
-				if (MainController.GamePlayTime > fSkillStartTime[i] + myChar.fTermSkillCool[i] && myChar.hkp.Skills[i].nId > 0 && fSkillDistance[i] == 0f)
+				if (MainController.curTime > fSkillStartTime[i] + myChar.fTermSkillCool[i] && myChar.hkp.Skills[i].nId > 0 && fSkillDistance[i] == 0f)
 				{
 					stSkillData tempSkillData;
 
 					if (DataManager.GetSkillData(myChar.hkp.Skills[i].nId, out tempSkillData))
 					{
 						float distMobnMe = vEnemyPos.magnitude;
-						if (distMobnMe > tempSkillData.Range_X)
+						if (distMobnMe > tempSkillData.nAttackDistance)
 						{
 							continue;
 						}
@@ -688,64 +688,64 @@ public partial class GamePlayScene : UIController
 		int nState = myChar.GetAniState();
 
 		// 무기 시전 상태 (Idle/Walk/Run + 무기 시전 중 => 기본 공격)
-		if (nState == Attacker.STATE_PEACE)
+		if (nState == Attacker.STATE_NAME_READY)
 		{
 			myChar.SetAttack(1, 0);
 		}
 
 		// 무기 1단 시전 (무기 시전 중 => 다음 연계 공격)
-		else if (nState == Attacker.STATE_ATTACK1 && myChar.canNextAttackByInputManager == true)
+		else if (nState == Attacker.STATE_NAME_ATTACK1 && myChar.canNextAttackByInputManager == true)
 		{
 			myChar.SetAttack(2, 0);
 		}
 
 		// 무기 2단 시전 (무기 시전 중 => 다음 연계 공격)
-		else if (nState == Attacker.STATE_ATTACK2 && myChar.canNextAttackByInputManager == true)
+		else if (nState == Attacker.STATE_NAME_ATTACK2 && myChar.canNextAttackByInputManager == true)
 		{
 			myChar.SetAttack(3, 0);
 		}
 
 		// 무기 3번째 콤보 시전 (무기 시전 중 => 다음 연계 공격)
-		else if (nState == Attacker.STATE_ATTACK3 && myChar.canNextAttackByInputManager == true)
+		else if (nState == Attacker.STATE_NAME_ATTACK3 && myChar.canNextAttackByInputManager == true)
 		{
 			myChar.SetAttack(4, 0);
 		}
 
 		// 무기 4번째 콤보 시전 (무기 시전 중 => 다음 연계 공격)
-		else if (nState == Attacker.STATE_ATTACK4 && myChar.canNextAttackByInputManager == true)
+		else if (nState == Attacker.STATE_NAME_ATTACK4 && myChar.canNextAttackByInputManager == true)
 		{
 			myChar.SetAniAttackType(1);
 			myChar.SetAttack(5, 0);
 		}
 
 		// 무기 6번째 콤보 시전 (무기 시전 중 => 다음 연계 공격)
-		else if (nState == Attacker.STATE_ATTACK6 && myChar.canNextAttackByInputManager == true)
+		else if (nState == Attacker.STATE_NAME_ATTACK6 && myChar.canNextAttackByInputManager == true)
 		{
 			myChar.SetAttack(6, 0);
 		}
 
 		// 무기 7번째 콤보 시전 (무기 시전 중 => 다음 연계 공격)
-		else if (nState == Attacker.STATE_ATTACK7 && myChar.canNextAttackByInputManager == true)
+		else if (nState == Attacker.STATE_NAME_ATTACK7 && myChar.canNextAttackByInputManager == true)
 		{
 			myChar.SetAttack(7, 0);
 		}
 
 		// 무기 8번째 콤보 시전 (무기 시전 중 => 다음 연계 공격)
-		else if (nState == Attacker.STATE_ATTACK8 && myChar.canNextAttackByInputManager == true)
+		else if (nState == Attacker.STATE_NAME_ATTACK8 && myChar.canNextAttackByInputManager == true)
 		{
 			myChar.SetAttack(8, 0);
 		}
 
 
 		// 기본 시전 4단 시전 (기본 시전 중 => 기본 공격)
-		else if (nState == Attacker.STATE_ATTACK3_1 && myChar.canNextAttackByInputManager == true)
+		else if (nState == Attacker.STATE_NAME_ATTACK3_1 && myChar.canNextAttackByInputManager == true)
 		{
 			myChar.SetAniAttackType(0);
 			myChar.SetAttack(1, 0);
 		}
 
 		// 기본 공격 상태 (기본 공격 중 => 기본 공격)
-		else if (nState == Attacker.STATE_ATTACK5_1 && myChar.canNextAttackByInputManager == true)
+		else if (nState == Attacker.STATE_NAME_ATTACK5_1 && myChar.canNextAttackByInputManager == true)
 		{
 			myChar.SetAniAttackType(0);
 			myChar.SetAttack(1, 0);
@@ -764,7 +764,7 @@ public partial class GamePlayScene : UIController
 
 		// The start time is recorded after the play call. OnAutoSkill compares it with
 		// fTermSkillCool to decide the cooldown.
-		fSkillStartTime[0] = MainController.GamePlayTime;
+		fSkillStartTime[0] = MainController.curTime;
 		DataManager.DebugLog("tickSkillStart[0] : " + fSkillStartTime[0]);
 	}
 
@@ -778,7 +778,7 @@ public partial class GamePlayScene : UIController
 
 		myChar.PlaySkill2();
 
-		fSkillStartTime[1] = MainController.GamePlayTime;
+		fSkillStartTime[1] = MainController.curTime;
 		DataManager.DebugLog("tickSkillStart[1] : " + fSkillStartTime[1]);
 	}
 
@@ -792,7 +792,7 @@ public partial class GamePlayScene : UIController
 
 		myChar.PlaySkill3();
 
-		fSkillStartTime[2] = MainController.GamePlayTime;
+		fSkillStartTime[2] = MainController.curTime;
 		DataManager.DebugLog("tickSkillStart[2] : " + fSkillStartTime[2]);
 	}
 
@@ -806,7 +806,7 @@ public partial class GamePlayScene : UIController
 
 		myChar.PlayMountSkill();
 
-		fSkillStartTime[3] = MainController.GamePlayTime;
+		fSkillStartTime[3] = MainController.curTime;
 		DataManager.DebugLog("tickSkillStart[3] : " + fSkillStartTime[3]);
 	}
 
@@ -828,7 +828,7 @@ public partial class GamePlayScene : UIController
 		}
 
 		// 발을 땅에 딛고 있던가 기본 공격 만동적일때만 동작가능
-		if (myChar.GetAniState() == Attacker.STATE_PEACE ||
+		if (myChar.GetAniState() == Attacker.STATE_NAME_READY ||
 			(myChar.IsCommonAttack() && myChar.fStiffenMaintenanceTime == 0f))
 		{
 			myChar.StartRolling();
@@ -867,7 +867,7 @@ public partial class GamePlayScene : UIController
 	public void OnClickMessageBoxGameOverRevolt(GameObject channelObj)
 	{
 		// 결산 하기전, 영토 종료 처리
-		MainController.instance.SCV_FinishSuppressRevolt(DataManager.kindomInfo.nDominionconst, 0, FinishSuppressRevoltCallback);
+		MainController.dataMgr.SCV_FinishSuppressRevolt(DataManager.kindomInfo.nDominionconst, 0, FinishSuppressRevoltCallback);
 	}
 
 	public void FinishAttackDominionCallback(WWWProxy p)
@@ -877,22 +877,22 @@ public partial class GamePlayScene : UIController
 
 		// A non-null nowWWW is treated as a connection failure. The retry resends the same
 		// attacker request and comes back to this callback.
-		if (p.nowWWW != null)
+		if (p.error != null)
 		{
 			DataManager.DebugLog("<color=red>FinishAttackDominionCallback : Cannot Connect to Server</color>");
 
 			RetryConnectMessageBox(new EventDelegate(delegate()
 			{
-				MainController.instance.SCV_FinishDominionAttackerAI(DataManager.kindomInfo.nDominionconst, DataManager.worldObjectList.sDuniverseConst, nOtherDominionNo, nDontAcceptForceAI, FinishAttackDominionCallback);
+				MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.kindomInfo.nDominionconst, DataManager.worldObjectList.sDuniverseConst, nOtherDominionNo, nDontAcceptForceAI, FinishAttackDominionCallback);
 			}));
 
 			return;
 		}
 
-		if (p.isSuccess)
+		if (p.isDone)
 		{
-			DataManager.DebugLog("FinishAttackDominionCallback : " + p.callback);
-			JSONNode json = JSON.Parse(p.callback);
+			DataManager.DebugLog("FinishAttackDominionCallback : " + p.text);
+			JSONNode json = JSON.Parse(p.text);
 
 			int nValue = json["result"].AsInt;
 			DataManager.DebugLog("nValue : " + nValue);
@@ -947,11 +947,11 @@ public partial class GamePlayScene : UIController
 		if (!string.IsNullOrEmpty(DominionLootingScene.lootingDominionInfo.account))
 		{
 			// 승리/패배 시 적용되는 갱신 Notice
-			MainController.instance.CHAT_RefreshDominion(DominionLootingScene.lootingDominionInfo.account, bIsResultDomination);
+			MainController.dataMgr.CHAT_RefreshDominion(DominionLootingScene.lootingDominionInfo.account, bIsResultDomination);
 
 			// 침략자 승리 했을 때, 퇴장 Notice 보냄
 			if (!bIsResultDomination)
-				MainController.instance.CHAT_NoticeDominionWar(DominionLootingScene.lootingDominionInfo.account, "Quit Game");
+				MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.lootingDominionInfo.account, "Quit Game");
 
 			// 승리 메시지
 			if (bIsResultDomination)
@@ -978,22 +978,22 @@ public partial class GamePlayScene : UIController
 		bIsResultDomination = false;
 		fWarResultCheckTimer = 0f;
 
-		if (p.nowWWW != null)
+		if (p.error != null)
 		{
 			DataManager.DebugLog("<color=red>FinishAttackDominionAttackerCallback : Cannot Connect to Server</color>");
 
 			RetryConnectMessageBox(new EventDelegate(delegate()
 			{
-				MainController.instance.SCV_FinishDominionAttackerAI(DataManager.kindomInfo.nDominionconst, DataManager.worldObjectList.sDuniverseConst, nOtherDominionNo, nDontAcceptForceAI, FinishAttackDominionAttackerCallback);
+				MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.kindomInfo.nDominionconst, DataManager.worldObjectList.sDuniverseConst, nOtherDominionNo, nDontAcceptForceAI, FinishAttackDominionAttackerCallback);
 			}));
 
 			return;
 		}
 
-		if (p.isSuccess)
+		if (p.isDone)
 		{
-			DataManager.DebugLog("FinishAttackDominionAttackerCallback : " + p.callback);
-			JSONNode json = JSON.Parse(p.callback);
+			DataManager.DebugLog("FinishAttackDominionAttackerCallback : " + p.text);
+			JSONNode json = JSON.Parse(p.text);
 
 			int nValue = json["result"].AsInt;
 			DataManager.DebugLog("nValue : " + nValue);
@@ -1044,7 +1044,7 @@ public partial class GamePlayScene : UIController
 		if (!string.IsNullOrEmpty(DominionLootingScene.lootingDominionInfo.account))
 		{
 			// 승리 시 적용되는 갱신 Notice
-			MainController.instance.CHAT_RefreshDominion(DominionLootingScene.lootingDominionInfo.account, bIsResultDomination);
+			MainController.dataMgr.CHAT_RefreshDominion(DominionLootingScene.lootingDominionInfo.account, bIsResultDomination);
 
 			// 승리 메시지
 			if (bIsResultDomination)
@@ -1069,7 +1069,7 @@ public partial class GamePlayScene : UIController
 		bIsResultDomination = false;
 		fWarResultCheckTimer = 0f;		// 리부팅 시점을 0초로 잡아주고
 
-		if (p.nowWWW != null)
+		if (p.error != null)
 		{
 			DataManager.DebugLog("<color=red>FinishAttackDominionDefencerCallback : Cannot Connect to Server</color>");
 
@@ -1082,16 +1082,16 @@ public partial class GamePlayScene : UIController
 
 			RetryConnectMessageBox(new EventDelegate(delegate()
 			{
-				MainController.instance.SCV_FinishDominionDefencerAI(strDominionNo, strAccount, nOtherDominionNo, nDontAcceptForceAI, FinishAttackDominionDefencerCallback);
+				MainController.dataMgr.SCV_FinishDominionDefencerAI(strDominionNo, strAccount, nOtherDominionNo, nDontAcceptForceAI, FinishAttackDominionDefencerCallback);
 			}));
 
 			return;
 		}
 
-		if (p.isSuccess)
+		if (p.isDone)
 		{
-			DataManager.DebugLog("FinishAttackDominionDefencerCallback : " + p.callback);
-			JSONNode json = JSON.Parse(p.callback);
+			DataManager.DebugLog("FinishAttackDominionDefencerCallback : " + p.text);
+			JSONNode json = JSON.Parse(p.text);
 
 			int nValue = json["result"].AsInt;
 			DataManager.DebugLog("nValue : " + nValue);

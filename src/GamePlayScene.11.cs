@@ -22,7 +22,7 @@ public partial class GamePlayScene : UIController
 			// this method as the callback, so each failed attempt shows another retry box instead
 			// of quitting the battle.
 			RetryConnectMessageBox( new EventDelegate( delegate () {
-				MainController.Instance.SCV_FinishSuppressRevolt( DataManager.Instance.currentSuppressRevolt, gameEndType, new DataManager.HttpCallback( FinishSuppressRevoltCallback));
+				MainController.dataMgr.SCV_FinishSuppressRevolt( DataManager.Instance.currentSuppressRevolt, gameEndType, new DataManager.HttpCallback( FinishSuppressRevoltCallback));
 			}));
 			// Returning here skips RunQuit at the end of the method, so the inventory refresh and
 			// quit wait for the retry to succeed.
@@ -55,7 +55,7 @@ public partial class GamePlayScene : UIController
 							int nScoutIndex = data["ScoutIndex"].AsInt;
 							string strAdjutantIndex = data["AdjutantIndex"].Value;
 							stAdjutant adjutant = new stAdjutant();
-							adjutant.strSCVIndex = strAdjutantIndex;
+							adjutant.strID = strAdjutantIndex;
 							if( revoltGameResult == null )
 							{
 								// The result panel is created once and reused, so repeated
@@ -121,7 +121,7 @@ public partial class GamePlayScene : UIController
 						{
 							// pvpEndTime is stamped only when "upScore" is present, and the win or
 							// lose effect is chosen by its sign: an upScore of 0 counts as a loss.
-							pvpEndTime = MainController.InGameTime;
+							pvpEndTime = MainController.curTime;
 							int nUpScore = data["upScore"].AsInt;
 							if (nUpScore > 0) {
 								OnAdjutantPVPWinFx();
@@ -133,7 +133,7 @@ public partial class GamePlayScene : UIController
 							pvpResultData = new NGUIAdjutantPVPResult.stAdjutantPVPResultData();
 							// The play time is whole in-game seconds from pvpStartTime, truncated;
 							// e.g. a start at 12.4 and an end at 97.9 give 85.
-							pvpResultData.playTime = (int)( MainController.InGameTime - pvpStartTime );
+							pvpResultData.playTime = (int)( MainController.curTime - pvpStartTime );
 							// Each field is copied only if the server sent it, so a missing key
 							// leaves the struct's default value in place.
 							if( data["nowRank"] != null)
@@ -217,7 +217,7 @@ public partial class GamePlayScene : UIController
 					JSONNode data = jsonData["data"];
 					if( data != null)
 					{
-						pvpEndTime = MainController.InGameTime;
+						pvpEndTime = MainController.curTime;
 						// Unlike general PvP, the win or lose effect here follows the local
 						// gameEndType, where 1 is a win, not a value from the server.
 						if (gameEndType == 1) {
@@ -229,7 +229,7 @@ public partial class GamePlayScene : UIController
 						
 						pvpResultData = new NGUIAdjutantPVPResult.stAdjutantPVPResultData();
 						
-						pvpResultData.playTime = (int)( MainController.InGameTime - pvpStartTime );
+						pvpResultData.playTime = (int)( MainController.curTime - pvpStartTime );
 
 						if( data["upHonorPoint"] != null)
 						{
@@ -443,7 +443,7 @@ public partial class GamePlayScene : UIController
 	{
 		NGUITools.SetActive(ingameMainUIRoot.PVPPauseScene.gameObject,true);
 		ingameMainUIRoot.PVPPauseScene.BroadcastMessage("OnLocalize",SendMessageOptions.DontRequireReceiver);
-		savedPVPPlayTime = MainController.RealBattleTime;
+		savedPVPPlayTime = MainController.curTime;
 		// Every PvP pause uses up one of the remaining pauses; the counter is not checked here, so
 		// the caller must stop pausing once it reaches zero.
 		pvPPauseRemainCount -= 1;
@@ -475,9 +475,9 @@ public partial class GamePlayScene : UIController
 	{
 		// Quitting means reloading the item inventory and then the adjutant inventory; isRunQuit
 		// is set only when that chain ends, or at once if the item request fails.
-		gameQuitTime = MainController.InGameTime;
+		gameQuitTime = MainController.curTime;
 		NGUIWaitScreen.Begin( true );
-		MainController.Instance.SCV_ReqInvenItem( new DataManager.HttpCallback( ItemInvenCallback ));
+		MainController.dataMgr.SCV_ReqInvenItem( new DataManager.HttpCallback( ItemInvenCallback ));
 	}
 
 	#region Delegate Send Message (Callback Message)
@@ -516,7 +516,7 @@ public partial class GamePlayScene : UIController
 					// the chain goes on to the adjutant inventory.
 					DataManager.instance.myItemInven.Clear();
 
-					MainController.Instance.SCV_ReqInvenAdjutant( new DataManager.HttpCallback( AdjutantInvenCallback ));
+					MainController.dataMgr.SCV_ReqInvenAdjutant( new DataManager.HttpCallback( AdjutantInvenCallback ));
 				}
 				else
 				{
@@ -544,12 +544,12 @@ public partial class GamePlayScene : UIController
 
 			// Equipped items are kept out of myItemInven, and entries with a count of 0 or less
 			// are dropped.
-			if( DataManager.instance.IsInEquip( item.iIndex ) )
+			if( DataManager.instance.IsInEquip( item.ID ) )
 			{
 				continue;
 			}
 
-			if( item.nCount > 0 )
+			if( item.count > 0 )
 			{
 				DataManager.instance.myItemInven.Add( item );
 			}
@@ -557,7 +557,7 @@ public partial class GamePlayScene : UIController
 
 		// The adjutant request is sent after the item list has been rebuilt, so the quit waits for
 		// both inventories.
-		MainController.Instance.SCV_ReqInvenAdjutant( new DataManager.HttpCallback( AdjutantInvenCallback ));
+		MainController.dataMgr.SCV_ReqInvenAdjutant( new DataManager.HttpCallback( AdjutantInvenCallback ));
 	}
 
 	public void AdjutantInvenCallback( WWWProxy www )
@@ -624,7 +624,7 @@ public partial class GamePlayScene : UIController
 		{
 			NextScene(E_SCENE.eSCENE_LOBBY, 0);
 		}
-		else if( !MainController.instance.IsSceneStackEmpty()) // 스택이 있으면 스택에서 꺼낸다.(탐색에서 스토리로 넘어온 경우)
+		else if( !MainController.Instance.IsSceneStackEmpty()) // 스택이 있으면 스택에서 꺼낸다.(탐색에서 스토리로 넘어온 경우)
 		{
 			PopScene();
 		}
@@ -646,11 +646,11 @@ public partial class GamePlayScene : UIController
 			return;
 		}
 		
-		MainController.Instance.LoadSceneStageBundle(0);
+		MainController.dataMgr.LoadSceneStageBundle(0);
 		if( StageInfoScene.instance == null )
 		{
 			NextScene(E_SCENE.eSCENE_SELECT_MAP, moveStageIndex);
-		}else if( !MainController.instance.IsSceneStackEmpty()) // 스택이 있으면 스택에서 꺼낸다.(탐색에서 스토리로 넘어온 경우)
+		}else if( !MainController.Instance.IsSceneStackEmpty()) // 스택이 있으면 스택에서 꺼낸다.(탐색에서 스토리로 넘어온 경우)
 		{
 			PopScene();
 		}else

@@ -20,9 +20,9 @@ public partial class GamePlayScene : UIController
 				// A new Material copied from the current one, so the face textures change only on
 				// this widget and not on every widget sharing the original material.
 				Material material = new Material(_spriteTexture.material);
-				material.SetTexture("_MainTex", MainController.Instance().LoadFaceImages(faceAlphaData.sImageFileName_0));
-				material.SetTexture("_AlphaMaskTex1", MainController.Instance().LoadFaceImages(faceAlphaData.sImageFileName_1));
-				material.SetFloat("_AlphaIndex", (float)faceAlphaData.nAlphaIndex);
+				material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strFaceImage));
+				material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strAlphaImage));
+				material.SetFloat("_AlphaIndex", (float)faceAlphaData.m_nAlphaIndex);
 				_spriteTexture.material = material;
 			}
 		}
@@ -278,7 +278,7 @@ public partial class GamePlayScene : UIController
 
 	public void OnTutorialPVPEnd(bool isWin)
 	{
-		this.fStageClearTime = MainController.ggameTime;
+		this.endTime = MainController.curTime;
 		if (isWin)
 		{
 			this.OnAdjutantPVPWinFx();
@@ -289,29 +289,29 @@ public partial class GamePlayScene : UIController
 		}
 		// Resets the result struct before filling it, so no field carries over from an earlier
 		// result. Clear time is measured from percentTime, and every reward count is zero.
-		this.stResultData = default(NGUIAdjutantPVPResult.stAdjutantPVPResultData);
-		this.stResultData.nClearTime = (int)(MainController.ggameTime - this.percentTime);
-		this.stResultData.nGold = 0;
-		this.stResultData.nHonorGet = 0;
-		this.stResultData.nAP = 0;
-		this.stResultData.nSubGold = 0;
-		this.stResultData.nVittoryCnt = 0;
-		this.stResultData.nHonorLoss = 0;
-		this.stResultData.nHonorGet = 0;
-		this.stResultData.nMaxCombo = 0;
+		this.adjutantPVPResultData = default(NGUIAdjutantPVPResult.stAdjutantPVPResultData);
+		this.adjutantPVPResultData.nClearTime = (int)(MainController.curTime - this.playTime);
+		this.adjutantPVPResultData.nGold = 0;
+		this.adjutantPVPResultData.nHonorGet = 0;
+		this.adjutantPVPResultData.nAP = 0;
+		this.adjutantPVPResultData.nSubGold = 0;
+		this.adjutantPVPResultData.nVittoryCnt = 0;
+		this.adjutantPVPResultData.nHonorLoss = 0;
+		this.adjutantPVPResultData.nHonorGet = 0;
+		this.adjutantPVPResultData.nMaxCombo = 0;
 	}
 
 	public void OnSummonEscortWagon(Vector3 _fromPos)
 	{
 		// Only one wagon is ever summoned; later calls return while m_EscortWagon is set.
-		if (this.m_EscortWagon != null)
+		if (this.escortWagon != null)
 		{
 			return;
 		}
-		GameObject gameObject = MainController.Instance().LoadETCMobObj("HorseCart_01");
+		GameObject gameObject = MainController.dataMgr.LoadETCMobObj("HorseCart_01");
 		if (gameObject != null)
 		{
-			FXScript original = MainController.Instance().LoadFX("common_fxsummon_birth");
+			FXScript original = MainController.dataMgr.LoadFX("common_fxsummon_birth");
 			UnityEngine.Object.Instantiate(original, _fromPos, Quaternion.identity);
 			GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject, Vector3.zero, Quaternion.identity) as GameObject;
 			if (gameObject2 != null)
@@ -319,51 +319,51 @@ public partial class GamePlayScene : UIController
 				gameObject2.transform.parent = base.transform;
 				gameObject2.transform.position = _fromPos;
 				gameObject2.name = "EscortWagon";
-				this.m_EscortWagon = gameObject2.AddComponent<EscortWagon>();
-				if (this.m_EscortWagon != null)
+				this.escortWagon = gameObject2.AddComponent<EscortWagon>();
+				if (this.escortWagon != null)
 				{
 					// HP, speed and defence come from m_CartTrigger, so it must be set before the
 					// wagon is summoned.
-					this.m_EscortWagon.SetWagonHP(this.m_CartTrigger.nWagonHp);
-					this.m_EscortWagon.SetWagonSpeed(this.m_CartTrigger.fWagonSpeed);
-					this.m_EscortWagon.SetWagonDef(this.m_CartTrigger.nWagonDef);
+					this.escortWagon.SetWagonHP(this.cartTrigger.nWagonHp);
+					this.escortWagon.SetWagonSpeed(this.cartTrigger.fWagonSpeed);
+					this.escortWagon.SetWagonDef(this.cartTrigger.nWagonDef);
 				}
-				if (this.m_EscortWagon != null && this.m_EscortWagon.pathTargetList != null && this.m_EscortWagon.pathTargetList.Length > 0)
+				if (this.escortWagon != null && this.escortWagon.pathTargetList != null && this.escortWagon.pathTargetList.Length > 0)
 				{
 					// The wagon faces the last path target from its spawn position when it first
 					// appears.
-					Vector3 v = this.m_EscortWagon.pathTargetList[this.m_EscortWagon.pathTargetList.Length - 1].transform.position - gameObject2.transform.position;
+					Vector3 v = this.escortWagon.pathTargetList[this.escortWagon.pathTargetList.Length - 1].transform.position - gameObject2.transform.position;
 					gameObject2.transform.rotation = Quaternion.LookRotation(v, Vector3.up);
 				}
 				GameObject original2 = Resources.Load("NGUIPrefabs/NGUI_PRF_MiniProgressBar") as GameObject;
 				GameObject gameObject3 = NGUITools.AddChild(NGUITools.GetUIRoot(), original2);
-				this.m_WagonHPBarGameObject = gameObject3.GetComponent<NGUIMiniProgressBar>();
-				this.m_WagonHPBarGameObject.SetInfo(NGUIMiniProgressBar.EColorType.GREEN, 1f);
-				this.m_WagonHPBarGameObject.SetDepth(0);
+				this.miniProgressBar = gameObject3.GetComponent<NGUIMiniProgressBar>();
+				this.miniProgressBar.SetInfo(NGUIMiniProgressBar.EColorType.GREEN, 1f);
+				this.miniProgressBar.SetDepth(0);
 				// The HP bar is parented to the UI root rather than the wagon; UpdateWagonHPBar
 				// moves it each frame.
-				this.m_WagonHPBarGameObject.transform.localScale = new Vector3(0.7f, 0.5f, 0.7f);
+				this.miniProgressBar.transform.localScale = new Vector3(0.7f, 0.5f, 0.7f);
 			}
 		}
 	}
 
 	protected void UpdateWagonHPBar()
 	{
-		if (this.m_EscortWagon == null)
+		if (this.escortWagon == null)
 		{
 			return;
 		}
-		if (this.m_WagonHPBarGameObject == null)
+		if (this.miniProgressBar == null)
 		{
 			return;
 		}
 		// The bar is shown only while the main camera is enabled.
-		NGUITools.SetActive(this.m_WagonHPBarGameObject.gameObject, this.m_MainCamera.enabled);
+		NGUITools.SetActive(this.miniProgressBar.gameObject, this.m_MainCamera.enabled);
 		// HP ratio, e.g. 300 of 1200 gives 0.25. nMaxHP must be nonzero, or the division gives
 		// infinity or NaN.
-		float currentValue = (float)this.m_EscortWagon.GetHP() / (float)this.m_EscortWagon.nMaxHP;
-		this.m_WagonHPBarGameObject.SetValue(currentValue);
-		Transform transform = this.m_EscortWagon.FindBone("Bip01 Head01");
+		float currentValue = (float)this.escortWagon.GetHP() / (float)this.escortWagon.nMaxHP;
+		this.miniProgressBar.SetValue(currentValue);
+		Transform transform = this.escortWagon.FindBone("Bip01 Head01");
 		Camera cachedCamera = UICamera.cachedCamera;
 		if (cachedCamera != null && transform != null)
 		{
@@ -373,7 +373,7 @@ public partial class GamePlayScene : UIController
 			Vector3 position = cachedCamera.ViewportToWorldPoint(vector);
 			position.z = 0f;
 			position.y += 0.1f;
-			this.m_WagonHPBarGameObject.transform.position = position;
+			this.miniProgressBar.transform.position = position;
 		}
 	}
 
@@ -405,32 +405,32 @@ public partial class GamePlayScene : UIController
 		}
 		if (_iGoto == 2)
 		{
-			MainController.Instance().OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 25, 4);
+			MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 25, 4);
 		}
 	}
 
 	public void SetDialogScene(DialogScene dScene)
 	{
-		this.m_DialogScene = dScene;
+		this.dialogScene = dScene;
 	}
 
 	public void StartGamePlayWithDialogScene()
 	{
 		// The game time at play start is stored in m_nStageClearRewardGold; InitWithDialogScene
 		// resets it to 0.
-		this.m_nStageClearRewardGold = MainController.ggameTime;
-		this.bGamePlayStarted = true;
-		if (this.m_scenarioManager != null)
+		this.playTime = MainController.curTime;
+		this.isStarted = true;
+		if (this.scenarioMode != null)
 		{
-			this.m_scenarioManager.InitDirArrow();
-			this.m_scenarioManager.PlayScenarioFX();
+			this.scenarioMode.InitDirArrow();
+			this.scenarioMode.PlayScenarioFX();
 		}
 		if (this.nguiWidget.uiCamera != null)
 		{
 			this.nguiWidget.uiCamera.gameObject.SetActive(true);
 		}
 		// Control UI is shown only outside tutorial mode.
-		if (this.m_TutorialMode == null)
+		if (this.tutorialMode == null)
 		{
 			this.ShowControlUI();
 		}
@@ -444,18 +444,18 @@ public partial class GamePlayScene : UIController
 	public void InitWithDialogScene()
 	{
 		this.Start();
-		this.bGamePlayStarted = false;
+		this.isStarted = false;
 		this.Starting();
-		if (this.m_scenarioManager != null)
+		if (this.scenarioMode != null)
 		{
-			this.m_scenarioManager.StopScenarioFX();
+			this.scenarioMode.StopScenarioFX();
 		}
 		if (this.nguiWidget.uiCamera != null)
 		{
 			this.nguiWidget.uiCamera.gameObject.SetActive(false);
 		}
-		this.m_nStageClearRewardGold = 0f;
-		this.bGamePlayStarted = false;
+		this.playTime = 0f;
+		this.isStarted = false;
 		this.HideControlUI();
 	}
 
@@ -464,9 +464,9 @@ public partial class GamePlayScene : UIController
 	/// </summary>
 	private void OnPopupClose()
 	{
-		if (this.m_PopupStack.Count > 0)
+		if (this.popupStack.Count > 0)
 		{
-			TKPopup tkpopup = this.m_PopupStack.Pop();
+			TKPopup tkpopup = this.popupStack.Pop();
 			if (tkpopup != null)
 			{
 				UnityEngine.Object.Destroy(tkpopup.gameObject);
@@ -477,7 +477,7 @@ public partial class GamePlayScene : UIController
 
 	private void OnTouchEndlessRewardHighWindowUIButton()
 	{
-		MainController.Instance().SCV_EndInvasionBattle(GamePlayScene.m_dominionInvasionInfo.szSelfDominion, DominionInvasion.CurrentSelfMapIndex, this.m_nMultiplierRatio, new DataManager.HttpCallback(this.EndInvasionBattleCallback));
+		MainController.dataMgr.SCV_EndInvasionBattle(GamePlayScene.m_dominionInvasionInfo.szSelfDominion, DominionInvasion.CurrentSelfMapIndex, this.m_nMultiplierRatio, new DataManager.HttpCallback(this.EndInvasionBattleCallback));
 	}
 
 	private void OnTouchEndlessRewardLowWindowUIButton()
@@ -487,7 +487,7 @@ public partial class GamePlayScene : UIController
 
 	private void OnTouchGuardianRewardHighWindowUIButton()
 	{
-		MainController.Instance().SCV_GuardianBattleEnd(this.m_pGuardianRaidUI.iHighReward, this.m_pGuardianRaidUI.iGoldReward, DataManager.instance.UserIndex, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
+		MainController.dataMgr.SCV_GuardianBattleEnd(this.m_pGuardianRaidUI.iHighReward, this.m_pGuardianRaidUI.iGoldReward, DataManager.instance.UserIndex, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
 	}
 
 	private void OnTouchGuardianRewardLowWindowUIButton()
@@ -503,39 +503,39 @@ public partial class GamePlayScene : UIController
 	private void OnTouchPauseButton()
 	{
 		// Score and combo are read from obscured values and cast to int when the result is sent.
-		this.SendResultScenario(this.m_GameResult, DataManager.szScenarioType, DataManager.szScenarioId, this.m_nRewardRandomPercent, (int)GamePlayScene.m_obscuredScenarioScore, (int)GamePlayScene.m_obscuredScenarioCombo, GamePlayScene.m_arrayDeck, GamePlayScene.m_nAssistDeck, this.m_szSecretDungeonCode, this.m_szEventCode, this.m_nClearTime, this.m_nMonsterBonusCount, this.m_BossMonsterCount, this.m_nMonsterDestoryCount, this.m_PlayerMain.GetATT(), this.m_PlayerMain.GetDEF(), this.m_PlayerMain.GetHP(), this.m_PlayerMain.nMaxHP, new DataManager.HttpCallback(this.ScenarioResultCallback));
+		this.SendResultScenario(this.resultScenario.nGameResult, DataManager.szScenarioType, DataManager.szScenarioId, this.resultScenario.nRewardRandomPercent, (int)GamePlayScene.gainedScore, this.maxCombo, this.resultScenario.arrayDeck, this.resultScenario.nAssistDeck, this.resultScenario.szSecretDungeonCode, this.resultScenario.szEventCode, this.resultScenario.nClearTime, this.resultScenario.nMonsterBonusCount, this.resultScenario.nBossMonsterCount, this.resultScenario.nMonsterDestroyCount, this.m_PlayerMain.GetATT(), this.m_PlayerMain.GetDEF(), this.m_PlayerMain.GetHP(), this.m_PlayerMain.nMaxHP, new DataManager.HttpCallback(this.ScenarioResultCallback));
 	}
 
 	private void OnTouchRewardButton()
 	{
-		MainController.Instance().SCV_RewardScenario(DataManager.szScenarioType, DataManager.szScenarioId, this.m_nRewardRandomPercent, new DataManager.HttpCallback(this.ScenarioRewardCallback));
+		MainController.dataMgr.SCV_RewardScenario(DataManager.szScenarioType, DataManager.szScenarioId, this.resultScenario.nRewardRandomPercent, new DataManager.HttpCallback(this.ScenarioRewardCallback));
 	}
 
 	private void OnFinishAttackDominionMode()
 	{
-		MainController.Instance().SCV_FinishDominionAttackerAI(DataManager.instance.UserIndex, DataManager.m_dominionSelectInfo.szDominionName, this.m_nBonusLogIndex, this.m_nDominionRank, new DataManager.HttpCallback(this.FinishAttackDominionCallback));
+		MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.instance.UserIndex, DataManager.m_dominionSelectInfo.szDominionName, GamePlayScene.dominionResult.nBonusLogIndex, GamePlayScene.dominionResult.nRank, new DataManager.HttpCallback(this.FinishAttackDominionCallback));
 	}
 
 	private void OnFinishAttackDominionModeAttacker()
 	{
-		MainController.Instance().SCV_FinishDominionAttackerAI(DataManager.instance.UserIndex, DataManager.m_dominionSelectInfo.szDominionName, this.m_nBonusLogIndex, this.m_nDominionRank, new DataManager.HttpCallback(this.FinishAttackDominionAttackerCallback));
+		MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.instance.UserIndex, DataManager.m_dominionSelectInfo.szDominionName, GamePlayScene.dominionResult.nBonusLogIndex, GamePlayScene.dominionResult.nRank, new DataManager.HttpCallback(this.FinishAttackDominionAttackerCallback));
 	}
 
 	private void OnFinishSuppressRevoltMode()
 	{
-		MainController.Instance().SCV_FinishSuppressRevolt(DataManager.instance.UserIndex, this.m_nBonusLogIndex, new DataManager.HttpCallback(this.FinishSuppressRevoltCallback));
+		MainController.dataMgr.SCV_FinishSuppressRevolt(DataManager.instance.UserIndex, GamePlayScene.dominionResult.nBonusLogIndex, new DataManager.HttpCallback(this.FinishSuppressRevoltCallback));
 	}
 
 	private void OnFinishedSuppressDominionRevoltDefaultResultUI()
 	{
-		this.bShowResultUI = false;
-		this.GeneralPVPResultScene(this.m_nBonusLogIndex);
+		this.isResultShown = false;
+		this.GeneralPVPResultScene(GamePlayScene.dominionResult.nBonusLogIndex);
 	}
 
 	private void OnFinishedSuppressDominionRevoltDefenderDefaultResultUI()
 	{
-		this.bShowResultUI = false;
-		this.FriendGeneralPVPResultScene(this.m_nBonusLogIndex);
+		this.isResultShown = false;
+		this.FriendGeneralPVPResultScene(GamePlayScene.dominionResult.nBonusLogIndex);
 	}
 
 	public enum EAutoPlayType

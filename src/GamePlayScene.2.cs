@@ -50,7 +50,7 @@ public partial class GamePlayScene : UIController
 
 	public void AdjutantWaveFastButton()
 	{
-		GameObject prf = MainController.m_instMainController.LoadNGUIPrefab("NGUI_PRF_FastButton");
+		GameObject prf = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_FastButton");
 		NGUIFastButton btn = NGUITools.AddChild(uiControls.SenarioContainer.gameObject, prf).GetComponent<NGUIFastButton>();
 		btn.gameObject.transform.localPosition = new Vector3(416f, 328f, 0f);
 
@@ -100,20 +100,20 @@ public partial class GamePlayScene : UIController
 			m_nQuestClearStatus = new int[m_nQuestNum];
 			// Weather flags are only ever set to true here, never reset. Each is compared against
 			// the localized string define, not a fixed literal.
-			if (stage.strWeather == DataManager.GetStringDefine("W_RAINY")) {
+			if (stage.iEffect == DataManager.GetStringDefine("W_RAINY")) {
 				m_bRainyDay = true;
 			}
-			if (stage.strWeather == DataManager.GetStringDefine("W_SNOWY")) {
+			if (stage.iEffect == DataManager.GetStringDefine("W_SNOWY")) {
 				m_bSnowDay = true;
 			}
 			m_nStageMusicArraySize = stage.nMusic.Length;
-			if (stage.strRefPathFile.Length > 0 && stage.strRefPathFile != "NONE") {
+			if (stage.strPathNodeScript.Length > 0 && stage.strPathNodeScript != "NONE") {
 				bool bNavMesh = false;
 				{
 					bNavMesh = true;
 				}
 				// The path file name "NONE", like an empty name, means the stage has no path.
-				MainController.m_instMainController.ReadPathNode(bNavMesh, stage.strRefPathFile, out m_vNavMesh, out m_vNavPos);
+				MainController.dataMgr.ReadPathNode(bNavMesh, stage.strPathNodeScript, out m_vNavMesh, out m_vNavPos);
 				if (m_vNavMesh != null) {
 					for (int i=0; i<m_vNavMesh.Length; ++i) {
 						// Each nav point's height is replaced with the ground height from
@@ -137,10 +137,10 @@ public partial class GamePlayScene : UIController
 				bNavMesh = true;
 			}
 			DataManager.DebugLog("strMobGenerator : " + mobGenerator);
-			MainController.m_instMainController.ReadMobPosition(bNavMesh, mobGenerator);
+			MainController.dataMgr.ReadMobPosition(bNavMesh, mobGenerator);
 			PreloadMobPrefab();
-		} else if (stage.nIndex > 0 && stage.strMobGenerator.Length > 0 && stage.strMobGenerator != "NONE") {
-			string fileName = stage.strMobGenerator;
+		} else if (stage.nIndex > 0 && stage.strMobGenScript.Length > 0 && stage.strMobGenScript != "NONE") {
+			string fileName = stage.strMobGenScript;
 			// From difficulty 3 upward, the generator file name gets an "_" plus the elite grade
 			// suffix. Example: "Stage01" becomes "Stage01_" + strGrade.
 			if (DataManager.m_nSelDifficulty >= 3) {
@@ -151,7 +151,7 @@ public partial class GamePlayScene : UIController
 				bNavMesh = true;
 			}
 			DataManager.DebugLog("strMobGenerator : " + fileName);
-			MainController.m_instMainController.ReadMobPosition(bNavMesh, fileName);
+			MainController.dataMgr.ReadMobPosition(bNavMesh, fileName);
 			PreloadMobPrefab();
 		}
 		return stage;
@@ -186,7 +186,7 @@ public partial class GamePlayScene : UIController
 						preMobName = mobPos.strMobName;
 						DataManager.DebugLog("mobPos.MobName : " + mobPos.strMobName);
 						if (DataManager.GetMobData(mobPos.strMobName, out mobData)) {
-							string mobPath = "Mob/Enemy/" + mobData.strMobPrefab;
+							string mobPath = "Mob/Enemy/" + mobData.strMeshName;
 							if (!m_dicPreloadMobs.TryGetValue(mobPath, out obj))
 							{								
 								// A null placeholder is stored before the load starts, so a second
@@ -194,7 +194,7 @@ public partial class GamePlayScene : UIController
 								// PreloadMobCallback overwrites the placeholder when the object
 								// arrives. Until then, GetMobPrefab can return null values.
 								m_dicPreloadMobs.Add(mobPath, null);
-								MainController.m_instMainController.LoadMob(mobPath, mobPath, string.Empty, null, 0, PreloadMobCallback);
+								MainController.dataMgr.LoadMob(mobPath, mobPath, string.Empty, null, 0, PreloadMobCallback);
 							}
 						}
 					}
@@ -232,7 +232,7 @@ public partial class GamePlayScene : UIController
 		} else {
             strSound = "am_200001";
         }
-		MainController.m_instSoundController.PlayLoop1SoundInResource(strSound, true);
+		MainController.soundMgr.PlayLoop1SoundInResource(strSound, true);
 	}
 
 	/// <summary>
@@ -284,20 +284,20 @@ public partial class GamePlayScene : UIController
 	{
 		if (m_nTypeOfScene == GameScene.Scenario) {
 			stStage stageInfo = DataManager.GetStageInfo(m_nStage);
-			if (stageInfo.nIndex > 0 && stageInfo.strMobGenerator.Length > 0 && stageInfo.strMobGenerator != "NONE") {
-				string fileName = "BG/BG_Triggers/" + stageInfo.strMobGenerator;
+			if (stageInfo.nIndex > 0 && stageInfo.strMobGenScript.Length > 0 && stageInfo.strMobGenScript != "NONE") {
+				string fileName = "BG/BG_Triggers/" + stageInfo.strMobGenScript;
 				if (DataManager.m_nSelDifficulty >= 3) {
 					fileName = fileName + "_" + DataManager.m_stEliteDominionData.strGrade;
 				}
 				DataManager.DebugLog("LoadTriggers() : " + m_nStage + " name : " + fileName);		
-				GameObject prefab = MainController.m_instMainController.LoadTrigger(fileName);
+				GameObject prefab = MainController.dataMgr.LoadTrigger(fileName);
 				// If the graded trigger file does not exist, loading falls back to the base file
 				// without the grade suffix.
 				if (DataManager.m_nSelDifficulty >= 3 && prefab == null) {
 					DataManager.DebugLog("Not Exist : " + fileName);
-					fileName = "BG/BG_Triggers/" + stageInfo.strMobGenerator;
+					fileName = "BG/BG_Triggers/" + stageInfo.strMobGenScript;
 					DataManager.DebugLog("Try default LoadTriggers() : " + m_nStage + " name : " + fileName);		
-					prefab = MainController.m_instMainController.LoadTrigger(fileName);
+					prefab = MainController.dataMgr.LoadTrigger(fileName);
 				}
 				if (prefab != null) {
 					// Triggers are parented under the root object so that InitStage's
@@ -309,18 +309,18 @@ public partial class GamePlayScene : UIController
 			}
 		} else if (m_nTypeOfScene == GameScene.Dominion) {
 			stStage stageInfo = DataManager.GetStageInfo(m_nStage);
-			if (stageInfo.nIndex > 0 && stageInfo.strMobGenerator.Length > 0 && stageInfo.strMobGenerator != "NONE") {
-				string fileName = "BG/BG_Triggers/" + stageInfo.strMobGenerator;
+			if (stageInfo.nIndex > 0 && stageInfo.strMobGenScript.Length > 0 && stageInfo.strMobGenScript != "NONE") {
+				string fileName = "BG/BG_Triggers/" + stageInfo.strMobGenScript;
 				if (DataManager.m_nSelDifficulty >= 3) {
 					fileName = fileName + "_" + DataManager.m_stEliteDominionData.strGrade;
 				}
 				DataManager.DebugLog("LoadTriggers() : " + m_nStage + " name : " + fileName);		
-				GameObject prefab = MainController.m_instMainController.LoadTrigger(fileName);
+				GameObject prefab = MainController.dataMgr.LoadTrigger(fileName);
 				if (DataManager.m_nSelDifficulty >= 3 && prefab == null) {
 					DataManager.DebugLog("Not Exist : " + fileName);
-					fileName = "BG/BG_Triggers/" + stageInfo.strMobGenerator;
+					fileName = "BG/BG_Triggers/" + stageInfo.strMobGenScript;
 					DataManager.DebugLog("Try default LoadTriggers() : " + m_nStage + " name : " + fileName);		
-					prefab = MainController.m_instMainController.LoadTrigger(fileName);
+					prefab = MainController.dataMgr.LoadTrigger(fileName);
 				}
 				if (prefab != null) {
 					GameObject trigger = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
@@ -330,18 +330,18 @@ public partial class GamePlayScene : UIController
 			}
 		} else if (m_nTypeOfScene == GameScene.Revolt) {
 			stStage stageInfo = DataManager.GetStageInfo(m_nStage);
-			if (stageInfo.nIndex > 0 && stageInfo.strMobGenerator.Length > 0 && stageInfo.strMobGenerator != "NONE") {
-				string fileName = "BG/BG_Triggers/" + stageInfo.strMobGenerator;
+			if (stageInfo.nIndex > 0 && stageInfo.strMobGenScript.Length > 0 && stageInfo.strMobGenScript != "NONE") {
+				string fileName = "BG/BG_Triggers/" + stageInfo.strMobGenScript;
 				if (DataManager.m_nSelDifficulty >= 3) {
 					fileName = fileName + "_" + DataManager.m_stEliteDominionData.strGrade;
 				}
 				DataManager.DebugLog("LoadTriggers() : " + m_nStage + " name : " + fileName);		
-				GameObject prefab = MainController.m_instMainController.LoadTrigger(fileName);
+				GameObject prefab = MainController.dataMgr.LoadTrigger(fileName);
 				if (DataManager.m_nSelDifficulty >= 3 && prefab == null) {
 					DataManager.DebugLog("Not Exist : " + fileName);
-					fileName = "BG/BG_Triggers/" + stageInfo.strMobGenerator;
+					fileName = "BG/BG_Triggers/" + stageInfo.strMobGenScript;
 					DataManager.DebugLog("Try default LoadTriggers() : " + m_nStage + " name : " + fileName);		
-					prefab = MainController.m_instMainController.LoadTrigger(fileName);
+					prefab = MainController.dataMgr.LoadTrigger(fileName);
 				}
 				if (prefab != null) {
 					GameObject trigger = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
@@ -351,18 +351,18 @@ public partial class GamePlayScene : UIController
 			}
 		} else if (m_nTypeOfScene == GameScene.Invasion) {
 			stStage stageInfo = DataManager.GetStageInfo(m_nStage);
-			if (stageInfo.nIndex > 0 && stageInfo.strMobGenerator.Length > 0 && stageInfo.strMobGenerator != "NONE") {
-				string fileName = "BG/BG_Triggers/" + stageInfo.strMobGenerator;
+			if (stageInfo.nIndex > 0 && stageInfo.strMobGenScript.Length > 0 && stageInfo.strMobGenScript != "NONE") {
+				string fileName = "BG/BG_Triggers/" + stageInfo.strMobGenScript;
 				if (DataManager.m_nSelDifficulty >= 3) {
 					fileName = fileName + "_" + DataManager.m_stEliteDominionData.strGrade;
 				}
 				DataManager.DebugLog("LoadTriggers() : " + m_nStage + " name : " + fileName);		
-				GameObject prefab = MainController.m_instMainController.LoadTrigger(fileName);
+				GameObject prefab = MainController.dataMgr.LoadTrigger(fileName);
 				if (DataManager.m_nSelDifficulty >= 3 && prefab == null) {
 					DataManager.DebugLog("Not Exist : " + fileName);
-					fileName = "BG/BG_Triggers/" + stageInfo.strMobGenerator;
+					fileName = "BG/BG_Triggers/" + stageInfo.strMobGenScript;
 					DataManager.DebugLog("Try default LoadTriggers() : " + m_nStage + " name : " + fileName);		
-					prefab = MainController.m_instMainController.LoadTrigger(fileName);
+					prefab = MainController.dataMgr.LoadTrigger(fileName);
 				}
 				if (prefab != null) {
 					GameObject trigger = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
@@ -375,7 +375,7 @@ public partial class GamePlayScene : UIController
 			// table, and has no grade suffix or fallback.
 			string fileName = "BG/BG_Triggers/" + DataManager.m_listWaveStage[DataManager.m_nSelWaveStage].strTriggerInfo;
 			DataManager.DebugLog("LoadTriggers() : " + fileName);
-			GameObject prefab = MainController.m_instMainController.LoadTrigger(fileName);
+			GameObject prefab = MainController.dataMgr.LoadTrigger(fileName);
 			if (prefab != null) {
 				GameObject trigger = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				FindShader(trigger);
@@ -387,7 +387,7 @@ public partial class GamePlayScene : UIController
 			if (DataManager.GetAdjutantWaveData(m_nStage, out waveData)) {
 				string strBg = "BG/BG_Triggers/" + waveData.strBG;
 				DataManager.DebugLog("LoadTriggers() : " + m_nStage + " name : " + strBg);				
-				GameObject prefab = MainController.m_instMainController.LoadTrigger(strBg);
+				GameObject prefab = MainController.dataMgr.LoadTrigger(strBg);
 				if (prefab != null) {
 					GameObject trigger = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
 					FindShader(trigger);
@@ -398,18 +398,18 @@ public partial class GamePlayScene : UIController
 		} else if (m_nTypeOfScene == GameScene.GuildWar) {
 		} else if (m_nTypeOfScene == GameScene.Tutorial) {			
 			stStage stageInfo = DataManager.GetStageInfo(m_nStage);
-			if (stageInfo.nIndex > 0 && stageInfo.strMobGenerator.Length > 0 && stageInfo.strMobGenerator != "NONE") {
-				string fileName = "BG/BG_Triggers/" + stageInfo.strMobGenerator;
+			if (stageInfo.nIndex > 0 && stageInfo.strMobGenScript.Length > 0 && stageInfo.strMobGenScript != "NONE") {
+				string fileName = "BG/BG_Triggers/" + stageInfo.strMobGenScript;
 				if (DataManager.m_nSelDifficulty >= 3) {
 					fileName = fileName + "_" + DataManager.m_stEliteDominionData.strGrade;
 				}
 				DataManager.DebugLog("LoadTriggers() : " + m_nStage + " name : " + fileName);		
-				GameObject prefab = MainController.m_instMainController.LoadTrigger(fileName);
+				GameObject prefab = MainController.dataMgr.LoadTrigger(fileName);
 				if (DataManager.m_nSelDifficulty >= 3 && prefab == null) {
 					DataManager.DebugLog("Not Exist : " + fileName);
-					fileName = "BG/BG_Triggers/" + stageInfo.strMobGenerator;
+					fileName = "BG/BG_Triggers/" + stageInfo.strMobGenScript;
 					DataManager.DebugLog("Try default LoadTriggers() : " + m_nStage + " name : " + fileName);		
-					prefab = MainController.m_instMainController.LoadTrigger(fileName);
+					prefab = MainController.dataMgr.LoadTrigger(fileName);
 				}
 				if (prefab != null) {
 					GameObject trigger = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
@@ -440,7 +440,7 @@ public partial class GamePlayScene : UIController
 				m_trigger[nIndexOfMobGate].SetNextMobGroup (i);
 			} else {
 				if (m_trigger[i].strEffectNotice.Length > 0) {
-					GameObject prefab = MainController.m_instMainController.LoadFXObj(m_trigger[i].strEffectNotice);
+					GameObject prefab = MainController.dataMgr.LoadFXObj(m_trigger[i].strEffectNotice);
 					m_trigger[i].fxNotice = (GameObject)Instantiate(prefab, m_trigger[i].transform.position, Quaternion.identity);
 					m_trigger[i].fxNotice.transform.parent = m_trigger[i].transform;
 				}
@@ -506,7 +506,7 @@ public partial class GamePlayScene : UIController
 				m_objTutorial.SetCamera();
 		}
 
-		m_objSoundController = MainController.m_instSoundController;
+		m_objSoundController = MainController.soundMgr;
 		m_hmBloodShader = Shader.Find ("Unlit/Transparent Colored");
 		m_nTempLevel = m_nCurLevel = (int)DataManager.m_stPlayer.nLevel;
 		m_nTempExp = (int)DataManager.m_stPlayer.nExp;
@@ -626,13 +626,13 @@ public partial class GamePlayScene : UIController
 						else
 						{
 							Material mat = new Material(uiControls.AdjutantFace[i].material);
-							mat.SetTexture("_MainTex", MainController.m_instMainController.LoadFaceImages(faceData.strFaceTexture));
-							mat.SetTexture("_AlphaMaskTex1", MainController.m_instMainController.LoadFaceImages(faceData.strAlphaTexture1));
-							mat.SetFloat("_AlphaIndex", (float)faceData.nAlpha_1);
+							mat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceData.m_strFaceImage));
+							mat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceData.m_strAlphaImage));
+							mat.SetFloat("_AlphaIndex", (float)faceData.m_nAlphaIndex);
 							uiControls.AdjutantFace[i].material = mat;
 							if (m_nTypeOfScene == GameScene.Scenario) {
 								OnAdjutantHP(m_vtPlayerAdjutant[i].GetHP(), m_vtPlayerAdjutant[i].nMaxHP, i);
-								uiControls.AdjutantLv[i].text = "Lv." + adjutantInfo.nLevel.ToString();
+								uiControls.AdjutantLv[i].text = "Lv." + adjutantInfo.iLv.ToString();
 							} else {
 								OnAdjutantHP(m_vtPlayerAdjutant[i].GetHP(), m_vtPlayerAdjutant[i].nMaxHP, i);
 							}

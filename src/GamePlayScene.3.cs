@@ -12,9 +12,9 @@ public partial class GamePlayScene : UIController
 
       // Music is restarted only when nothing is playing or a different file is playing, so calling
       // this again does not reset the track.
-      if (MainController.instance.IsPlayingBGM() == false || MainController.instance.GetBGMFileName() != strBGMPath)
+      if (MainController.soundMgr.IsPlayingBGM() == false || MainController.soundMgr.GetBGMFileName() != strBGMPath)
       {
-        MainController.instance.PlayBGMInResource(strBGMName, true, 1f);
+        MainController.soundMgr.PlayBGMInResource(strBGMName, true, 1f);
       }
     }
     else if (m_nEpisode == (int)Episode_Type.EPISODE_PVP)
@@ -22,9 +22,9 @@ public partial class GamePlayScene : UIController
       string strBGMName = "PVP_BGM";
       string strBGMPath = "BGM/" + strBGMName;
 
-      if (MainController.instance.IsPlayingBGM() == false || MainController.instance.GetBGMFileName() != strBGMPath)
+      if (MainController.soundMgr.IsPlayingBGM() == false || MainController.soundMgr.GetBGMFileName() != strBGMPath)
       {
-        MainController.instance.PlayBGMInResource(strBGMName, true, 1f);
+        MainController.soundMgr.PlayBGMInResource(strBGMName, true, 1f);
       }
     }
     else if (m_nEpisode == (int)Episode_Type.EPISODE_CORPSWAR)
@@ -32,9 +32,9 @@ public partial class GamePlayScene : UIController
       string strBGMName = "CorpsWarBattle_BGM";
       string strBGMPath = "BGM/" + strBGMName;
 
-      if (MainController.instance.IsPlayingBGM() == false || MainController.instance.GetBGMFileName() != strBGMPath)
+      if (MainController.soundMgr.IsPlayingBGM() == false || MainController.soundMgr.GetBGMFileName() != strBGMPath)
       {
-        MainController.instance.PlayBGMInResource(strBGMName, true, 1f);
+        MainController.soundMgr.PlayBGMInResource(strBGMName, true, 1f);
       }
     }
     else
@@ -44,9 +44,9 @@ public partial class GamePlayScene : UIController
       string strBGMName = "Episode" + DataManager.m_nSelectedEpisode + "_BGM";
       string strBGMPath = "BGM/" + strBGMName;
 
-      if (MainController.instance.IsPlayingBGM() == false || MainController.instance.GetBGMFileName() != strBGMPath)
+      if (MainController.soundMgr.IsPlayingBGM() == false || MainController.soundMgr.GetBGMFileName() != strBGMPath)
       {
-        MainController.instance.PlayBGMInResource(strBGMName, true, 0.5f);
+        MainController.soundMgr.PlayBGMInResource(strBGMName, true, 0.5f);
       }
     }
   }
@@ -56,9 +56,9 @@ public partial class GamePlayScene : UIController
     string strBGMName = "PVP_BGM";
     string strBGMPath = "BGM/" + strBGMName;
 
-    if (MainController.instance.IsPlayingBGM() == false || MainController.instance.GetBGMFileName() != strBGMPath)
+    if (MainController.soundMgr.IsPlayingBGM() == false || MainController.soundMgr.GetBGMFileName() != strBGMPath)
     {
-      MainController.instance.PlayBGMInResource(strBGMName, true, 1f);
+      MainController.soundMgr.PlayBGMInResource(strBGMName, true, 1f);
     }
   }
 
@@ -69,7 +69,7 @@ public partial class GamePlayScene : UIController
     // The comparison uses the stage boss key as given, but the key that actually plays may be the
     // last-boss key. While that one is playing, this check is true on every call and the music is
     // restarted.
-    if (MainController.instance.IsPlayingBGM() == false || MainController.instance.GetBGMFileName() != bgmName)
+    if (MainController.soundMgr.IsPlayingBGM() == false || MainController.soundMgr.GetBGMFileName() != bgmName)
     {
       stEpisode episode;
       // The stage index is 0-based, but the episode's stage list is looked up 1-based.
@@ -81,7 +81,7 @@ public partial class GamePlayScene : UIController
         stStage stage = (stStage)episode.stageList[nLastIndex];
 
         // Only the boss of the last stage in the episode's list gets the last-boss music.
-        if (stage.index == stageInfo.index &&
+        if (stage.nIndex == stageInfo.index &&
             stage.stage == stageInfo.stage && m_bBoss == 1)
         {
           // 라스트 스테이지일 경우
@@ -90,22 +90,22 @@ public partial class GamePlayScene : UIController
       }
 
       // NOTE : 보스 BGM 의 경우 조각남을 제거하기 위해서는 0.5f로 줄여야 함
-      MainController.instance.PlayBGMInResource(bgmName, true, 0.5f);
+      MainController.soundMgr.PlayBGMInResource(bgmName, true, 0.5f);
     }
   }
 
   private void SetWaterShader()
   {
-    m_Waters = GetComponentsInChildren<WaterSimple>();
-    if (MainController.m_bUseHighTerrain == false)
+    waters = GetComponentsInChildren<WaterSimple>();
+    if (MainController.bHighQuality == false)
     {
-      for (int i = 0; i < m_Waters.Length; ++i)
+      for (int i = 0; i < waters.Length; ++i)
       {
-        m_Waters[i].bHighQuality = false;
+        waters[i].bHighQuality = false;
 
         // On low terrain quality the water shader is turned off and a plain material loaded from
         // Resources is used instead.
-        m_Waters[i].gameObject.GetComponent<Renderer>().material = Resources.Load("Images/Common/BarBlue", typeof(Material)) as Material;
+        waters[i].gameObject.GetComponent<Renderer>().material = Resources.Load("Images/Common/BarBlue", typeof(Material)) as Material;
       }
     }
   }
@@ -114,7 +114,7 @@ public partial class GamePlayScene : UIController
   {
     for (int i = 0; i < m_Terrains.Length; i++)
     {
-      if (MainController.m_bUseHighTerrain == true)
+      if (MainController.bHighQuality == true)
       {
         m_Terrains[i].basemapDistance = 50.0f;
         m_Terrains[i].detailObjectDistance = 48.0f;
@@ -159,9 +159,9 @@ public partial class GamePlayScene : UIController
 
       // The material is copied so the shared material keeps its textures.
       Material tempMt = new Material(m_Windows.CharFace.m_VisibleMaterial);
-      tempMt.SetTexture("_MainTex", (Texture2D)MainController.instance.LoadFaceImages(faceAlpha.imagePath));
-      tempMt.SetTexture("_AlphaMaskTex1", (Texture2D)MainController.instance.LoadFaceImages(faceAlpha.alphaImagePath));
-      tempMt.SetFloat("_AlphaIndex", faceAlpha.alphaIndex);
+      tempMt.SetTexture("_MainTex", (Texture2D)MainController.dataMgr.LoadFaceImages(faceAlpha.m_strFaceImage));
+      tempMt.SetTexture("_AlphaMaskTex1", (Texture2D)MainController.dataMgr.LoadFaceImages(faceAlpha.m_strAlphaImage));
+      tempMt.SetFloat("_AlphaIndex", faceAlpha.m_nAlphaIndex);
 
       m_Windows.CharFace.m_VisibleMaterial = tempMt;
     }
@@ -177,7 +177,7 @@ public partial class GamePlayScene : UIController
 
     // Counts down from PVP_PLAY_TIME measured from m_fPVPStartTime, rounding down to whole
     // seconds. A negative result is clamped to 0 so the label never shows a negative number.
-    int remainTime = Mathf.FloorToInt(PVP_PLAY_TIME - (MainController.GameTime - m_fPVPStartTime));
+    int remainTime = Mathf.FloorToInt(PVP_PLAY_TIME - (MainController.curTime - m_fPVPStartTime));
     if (remainTime < 0f)
     {
       remainTime = 0;
@@ -290,8 +290,8 @@ public partial class GamePlayScene : UIController
 
           if (obj != null)
           {
-            faceImage = obj.GetMobData().FaceImage;
-            nameText = obj.GetMobData().MonsterKname;
+            faceImage = obj.GetMobData().illustration;
+            nameText = obj.GetMobData().nameCode;
             material = m_Windows.adjutantFaceMaterial;
           }
         }
@@ -314,9 +314,9 @@ public partial class GamePlayScene : UIController
           DataManager.GetFaceAlphaData(faceImage, out faceAlpha);
 
           Material tempMt = new Material(material);
-          tempMt.SetTexture("_MainTex", (Texture2D)MainController.instance.LoadFaceImages(faceAlpha.imagePath));
-          tempMt.SetTexture("_AlphaMaskTex1", (Texture2D)MainController.instance.LoadFaceImages(faceAlpha.alphaImagePath));
-          tempMt.SetFloat("_AlphaIndex", faceAlpha.alphaIndex);
+          tempMt.SetTexture("_MainTex", (Texture2D)MainController.dataMgr.LoadFaceImages(faceAlpha.m_strFaceImage));
+          tempMt.SetTexture("_AlphaMaskTex1", (Texture2D)MainController.dataMgr.LoadFaceImages(faceAlpha.m_strAlphaImage));
+          tempMt.SetFloat("_AlphaIndex", faceAlpha.m_nAlphaIndex);
 
           m_Windows.PVPPlayer01CharFace.material = tempMt;
 
@@ -371,8 +371,8 @@ public partial class GamePlayScene : UIController
 
           if (obj != null)
           {
-            faceImage = obj.GetMobData().FaceImage;
-            nameText = obj.GetMobData().MonsterKname;
+            faceImage = obj.GetMobData().illustration;
+            nameText = obj.GetMobData().nameCode;
             material = m_Windows.adjutantFaceMaterial;
           }
         }
@@ -395,9 +395,9 @@ public partial class GamePlayScene : UIController
           DataManager.GetFaceAlphaData(faceImage, out faceAlpha);
 
           Material tempMt = new Material(material);
-          tempMt.SetTexture("_MainTex", (Texture2D)MainController.instance.LoadFaceImages(faceAlpha.imagePath));
-          tempMt.SetTexture("_AlphaMaskTex1", (Texture2D)MainController.instance.LoadFaceImages(faceAlpha.alphaImagePath));
-          tempMt.SetFloat("_AlphaIndex", faceAlpha.alphaIndex);
+          tempMt.SetTexture("_MainTex", (Texture2D)MainController.dataMgr.LoadFaceImages(faceAlpha.m_strFaceImage));
+          tempMt.SetTexture("_AlphaMaskTex1", (Texture2D)MainController.dataMgr.LoadFaceImages(faceAlpha.m_strAlphaImage));
+          tempMt.SetFloat("_AlphaIndex", faceAlpha.m_nAlphaIndex);
 
           m_Windows.PVPPlayer02CharFace.material = tempMt;
 
@@ -421,11 +421,11 @@ public partial class GamePlayScene : UIController
   {
     if (IsRainField() == true)
     {
-      m_fxDust = MainController.instance.LoadFX("common_fxrain_spray");
+      m_fxDust = MainController.dataMgr.LoadFX("common_fxrain_spray");
     }
     else
     {
-      m_fxDust = MainController.instance.LoadFX("common_fxdust");
+      m_fxDust = MainController.dataMgr.LoadFX("common_fxdust");
     }
   }
 
@@ -535,7 +535,7 @@ public partial class GamePlayScene : UIController
   {
     for (int i = 0; i < m_fSlientCool.Length; ++i)
     {
-      m_fSlientCool[i] = MainController.GameTime;
+      m_fSlientCool[i] = MainController.curTime;
     }
   }
 
@@ -546,7 +546,7 @@ public partial class GamePlayScene : UIController
       if (m_bFXSkillCool[i] == true &&
           m_Windows.ButtonSkill[i] != null)
       {
-        GameObject fxObj = MainController.instance.LoadFXObj("ui_fxicon_cooltimedown");
+        GameObject fxObj = MainController.dataMgr.LoadFXObj("ui_fxicon_cooltimedown");
         GameObject skillCoolEffect = NGUITools.AddChild(m_Windows.ButtonSkill[i].gameObject, fxObj);
         FireRenderQueue fireRenderQueue = skillCoolEffect.AddComponent<FireRenderQueue>();
 
@@ -575,12 +575,12 @@ public partial class GamePlayScene : UIController
         continue;
       }
 
-      int nSkillID = CurrentCharacter.arySkill[i].skillCode;
+      int nSkillID = CurrentCharacter.Skill[i].skillCode;
 
       // NOTE : 마운트 스킬 포지션
       if (i == ((int)SKILL_TYPE.SKILL_TYPE_MOUNT))
       {
-        nSkillID = CurrentCharacter.arySkill[((int)SKILL_TYPE.SKILL_TYPE_MOUNT_SKILL_012)].skillCode;
+        nSkillID = CurrentCharacter.Skill[((int)SKILL_TYPE.SKILL_TYPE_MOUNT_SKILL_012)].skillCode;
       }
 
       // A skill code of 0 marks an empty slot. It gets locked and no cooldown effect is shown for
@@ -600,10 +600,10 @@ public partial class GamePlayScene : UIController
         {
           if (m_Windows.ButtonSkill[i] != null)
           {
-            string skillImage = tempSkillData.Image;
+            string skillImage = tempSkillData.strIcon;
 
-            m_Windows.ButtonSkill[i].mainTexture = (Texture2D)MainController.instance.LoadSkillImages(skillImage);
-            m_Windows.ButtonSkillGray[i].mainTexture = (Texture2D)MainController.instance.LoadSkillImages(skillImage);
+            m_Windows.ButtonSkill[i].mainTexture = (Texture2D)MainController.dataMgr.LoadSkillImages(skillImage);
+            m_Windows.ButtonSkillGray[i].mainTexture = (Texture2D)MainController.dataMgr.LoadSkillImages(skillImage);
             m_bFXSkillCool[i] = true;
 
             m_Windows.SkillButtonLockTexture[i].gameObject.SetActive(false);
@@ -661,7 +661,7 @@ public partial class GamePlayScene : UIController
 
       if (m_Windows.ButtonDefence != null)
       {
-        Texture2D tempTex = MainController.instance.LoadSkillImages("Icon_Mountskill_03");
+        Texture2D tempTex = MainController.dataMgr.LoadSkillImages("Icon_Mountskill_03");
 
         if (tempTex != null)
         {
@@ -680,17 +680,17 @@ public partial class GamePlayScene : UIController
     {
 
       // MOD : 튜토리얼 메쉬 변경.
-      strMeshName = strPrefix + string.Format("/Enemy/Tutorial/{0}_{1}{2:D2}", CurrentCharacter.jobCode, "parts_", CurrentCharacter.id);
+      strMeshName = strPrefix + string.Format("/Enemy/Tutorial/{0}_{1}{2:D2}", CurrentCharacter.strKey, "parts_", CurrentCharacter.nGrade);
     }
     else
     {
       strPrefix = "MobPC";
-      strMeshName = strPrefix + string.Format("/{0}/{0}_{1}{2:D2}", CurrentCharacter.jobCode, "parts_", CurrentCharacter.id);
+      strMeshName = strPrefix + string.Format("/{0}/{0}_{1}{2:D2}", CurrentCharacter.strKey, "parts_", CurrentCharacter.nGrade);
     }
 
     DataManager.DebugLog("Player::Init() strResourceName : " + strMeshName);
 
-    GameObject playerMesh = MainController.instance.LoadMobPC(strMeshName);
+    GameObject playerMesh = MainController.dataMgr.LoadMobPC(strMeshName);
 
     // A missing mesh is only logged. The Instantiate call that follows is then given null.
     if (playerMesh == null)
@@ -701,7 +701,7 @@ public partial class GamePlayScene : UIController
     GameObject obj = Instantiate(playerMesh, Vector3.zero, Quaternion.identity) as GameObject;
     player = obj.AddComponent<Player>();
     player.name = "MyPlayer";
-    player.strCharKey = CurrentCharacter.jobCode;
+    player.strCharKey = CurrentCharacter.strKey;
     // 주의: 튜토리얼의 경우만 Human에 할당된 HumanControlType을 무시한다.(튜토리얼은 출현하는 몹들이 전부 Player 타입이기 때문이다.)
     if (m_nEpisode == (int)Episode_Type.EPISODE_TUTORIAL)
     {
@@ -717,14 +717,14 @@ public partial class GamePlayScene : UIController
         || m_nEpisode == (int)Episode_Type.EPISODE_DOMINION
         || m_nEpisode == (int)Episode_Type.EPISODE_TUTORIAL)
     {
-      stStage stageData = DataManager.GetStageInfo(MainController.m_StageLevel);
-      DataManager.DebugLog("stage.nIndex : " + stageData.index);
+      stStage stageData = DataManager.GetStageInfo(MainController.m_nLoadingStageID);
+      DataManager.DebugLog("stage.nIndex : " + stageData.nIndex);
 
       // An index of 0 or less means no stage data was found, and the previous m_ptStartPosition is
       // kept.
-      if (stageData.index > 0)
+      if (stageData.nIndex > 0)
       {
-        m_ptStartPosition = new Vector3(stageData.nEnterX, stageData.fEnterY, stageData.fEnterZ);
+        m_ptStartPosition = new Vector3(stageData.fStartX, stageData.fStartY, stageData.fStartZ);
       }
     }
     else if (m_nEpisode == (int)Episode_Type.EPISODE_HERO)
@@ -904,17 +904,17 @@ public partial class GamePlayScene : UIController
   {
     stAdjutantData adjutantData;
 
-    if (!DataManager.GetAdjutantData(addata.jobCode, out adjutantData))
+    if (!DataManager.GetAdjutantData(addata.strDefaultKey, out adjutantData))
     {
-      DataManager.DebugLog("<color=lime>Can't find adjutant : " + addata.jobCode + "</color>");
+      DataManager.DebugLog("<color=lime>Can't find adjutant : " + addata.strDefaultKey + "</color>");
       return null;
     }
 
-    string strMeshName = "Mob/Enemy/" + adjutantData.jobMesh;
+    string strMeshName = "Mob/Enemy/" + adjutantData.skin;
 
     DataManager.DebugLog("strMeshName : " + strMeshName);
 
-    MainController.instance.LoadMob(strMeshName, addata, nPosition, nType, player, new DataManager.LoadMobCallback4(LoadAdjutantMeshCallback), mCallback);
+    MainController.dataMgr.LoadMob(strMeshName, addata, nPosition, nType, player, new DataManager.LoadMobCallback4(LoadAdjutantMeshCallback), mCallback);
 
     return adjutantData.jobCode;
   }

@@ -48,7 +48,7 @@ public partial class GamePlayScene : UIController
 		UnityEngine.GameObject initGO 
 			= (UnityEngine.GameObject)UnityEngine.Object.Instantiate(obj, p, UnityEngine.Quaternion.identity);
 
-		FXScript summonFx = MainController.p.LoadFX("common_fxsummon_birth");
+		FXScript summonFx = MainController.dataMgr.LoadFX("common_fxsummon_birth");
 		UnityEngine.Object.Instantiate(summonFx, p, UnityEngine.Quaternion.identity);
 		
         // The range check below relies on the numeric order of HUMAN_CONTROL_TYPE values.
@@ -131,7 +131,7 @@ public partial class GamePlayScene : UIController
         
         // 기본능력치셋팅
         stSummonTargetAbility sa;
-        if (DataManager.GetSummonAbility(data.nID, out sa))
+        if (DataManager.GetSummonAbility(data.nTargetSkillAbility, out sa))
         {
             // Summon HP is a percentage of the master's max HP. For example, master 2000 HP and
             // ratio 50 gives 1000. ATT and DEF are recomputed afterwards so they follow the new
@@ -159,14 +159,14 @@ public partial class GamePlayScene : UIController
 
 		// Height is taken from the nav mesh so the mob stands on walkable ground.
 		retp.y = GetHeight(retp);
-		string strDir = "Mob/Enemy/" + mobInfo.strImageName;
+		string strDir = "Mob/Enemy/" + mobInfo.strMeshName;
 		
 		UnityEngine.GameObject obj = null;
 		// On a cache miss, loading is asynchronous and the callback runs later. On a hit, it runs
 		// immediately in this call.
 		if (mobPrefabCache.TryGetValue(strDir, out obj) == false)
 		{
-			MainController.p.LoadMob(strDir, mobInfo, scripMasterChar, mobs, retp, qIndex, (int)lifeTime, LoadSummonMobCallback);
+			MainController.dataMgr.LoadMob(strDir, mobInfo, scripMasterChar, mobs, retp, qIndex, (int)lifeTime, LoadSummonMobCallback);
 			return;
 		}
 		
@@ -210,7 +210,7 @@ public partial class GamePlayScene : UIController
         {
             mobs[index].bBoss = true;
             mobs[index].EnableAttackRangeIndicator(true);
-            EventBossImageID = data.nID;
+            EventBossImageID = data.nTargetSkillAbility;
             // 보스 지옥도 -> 보스가 출현하면 보스 씬을 출력한다.
             
             if (mobEventType == GenerateMobEventType.Scenario ||
@@ -266,7 +266,7 @@ public partial class GamePlayScene : UIController
     }
     protected void GenMob(global::stMobPosition s, stMobData data, int genType, int index)
     {
-		string directory = "Mob/Enemy/" + data.strImageName;
+		string directory = "Mob/Enemy/" + data.strMeshName;
 
 		// In random-confront mode, non-boss mobs take their model from their PK rate, and the sub
 		// ID records which variant was chosen.
@@ -305,7 +305,7 @@ public partial class GamePlayScene : UIController
         s.vPos.y = GetHeight(s.vPos);
 
         // mobIndexBase offsets the group-local index into the shared mobs array.
-        MainController.p.LoadMob(directory, data, s, genType, mobIndexBase + index, LoadGenMobCallback);
+        MainController.dataMgr.LoadMob(directory, data, s, genType, mobIndexBase + index, LoadGenMobCallback);
     }
 
     protected void GenRollingStone(global::stMobPosition p, int iDir, int iType)
@@ -330,7 +330,7 @@ public partial class GamePlayScene : UIController
 
         string directory = "BG/BG_Triggers/Trigger_Objects/" + p.strTrigger;
 
-        UnityEngine.GameObject obj = MainController.p.LoadTrigger(directory);
+        UnityEngine.GameObject obj = MainController.dataMgr.LoadTrigger(directory);
         UnityEngine.GameObject initGO = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(obj, p.vPos, UnityEngine.Quaternion.identity);
 
         RollingStone stone = initGO.AddComponent<RollingStone>();
@@ -381,7 +381,7 @@ public partial class GamePlayScene : UIController
 		
 		// The dialog-active check stops the introduction from being rebuilt every frame once it is
 		// shown.
-		if (MainController.Elapsed > ClearTime && !cpThis.SceneDialog.gameObject.activeSelf)
+		if (MainController.curTime > ClearTime && !cpThis.SceneDialog.gameObject.activeSelf)
 		{
 			SetBossEventUI();
 		}
@@ -403,14 +403,14 @@ public partial class GamePlayScene : UIController
             UnityEngine.Transform target = bossMob.FindBone("Bip01 Neck");
             smoothLookAtCam.target = target;
 
-			bossMob.anim[0].Play(Attacker.AnimationName);
+			bossMob.anim[0].Play(Attacker.STATE_NAME_BOSSMOTION);
 			// 림라이트를 조절해서 연출된 느낌이 들도록.
 			bossMob.colRim = SceneState.bossRimColor * 0.85f;
 			bossMob.SetRim(bossMob.colRim);
 
 			string soundPath = string.Format("Boss_Appear/{0}_BossMotion", bossMob.GetMobData().strName);
 			
-			MainController.NewSoundMgr.PlaySoundInResource(soundPath, 1.0f);
+			MainController.soundMgr.PlaySoundInResource(soundPath, 1.0f);
 	    }
 		
 		HideControlUI();
@@ -429,10 +429,10 @@ public partial class GamePlayScene : UIController
 		
         // The introduction UI opens one second after the boss appears. UpdateBossEventUI watches
         // this time.
-        ClearTime = MainController.Elapsed + 1.0f;
+        ClearTime = MainController.curTime + 1.0f;
 
         SetVisibleAllMobExceptMyChar(false);
-			string txt = DataManager.TEXT(data.strName);
+			string txt = DataManager.TEXT(data.nameCode);
 
 			
 			// Only the text before the first '(' is shown as the name. Split always returns at
@@ -447,11 +447,11 @@ public partial class GamePlayScene : UIController
 			
             cpThis.DialogNameLabel.text = txt;
             cpThis.DialogHorseNameLabel.text = string.Empty;
-            cpThis.DialogTitleLabel.text = DataManager.TEXT(data.strSecondName);
+            cpThis.DialogTitleLabel.text = DataManager.TEXT(data.nameCode);
             cpThis.DialogDescLabel.text = DataManager.TEXT(data.strEventTxt);
 		
         cpThis.DialogNameTexture.gameObject.SetActive(true);
-        cpThis.DialogNameTexture.mainTexture = MainController.p.LoadNameImages(data.strName);
+        cpThis.DialogNameTexture.mainTexture = MainController.dataMgr.LoadNameImages(data.nameCode);
         // When a name image exists, it is shown at 1.2 times its size in place of the text label.
         if (cpThis.DialogNameTexture.mainTexture != null)
         {
@@ -470,14 +470,14 @@ public partial class GamePlayScene : UIController
 
         // The ratios convert camera pixels to UI units. The result is then shifted so that (0,0)
         // is the screen centre, as the UI expects.
-        float rate1 = (float)MainController.ScreenWidth / (float)MainController.UICamera.pixelWidth;
-        float rate2 = (float)MainController.ScreenHeight / (float)MainController.UICamera.pixelHeight;
+        float rate1 = (float)MainController.fUIWidth / (float)MainController.uiCamera.pixelWidth;
+        float rate2 = (float)MainController.fUIHeight / (float)MainController.uiCamera.pixelHeight;
 
         p.x *= rate1;
         p.y *= rate2;
 
-        p.x -= MainController.ScreenWidth / 2.0f;
-        p.y -= MainController.ScreenHeight / 2.0f;
+        p.x -= MainController.fUIWidth / 2.0f;
+        p.y -= MainController.fUIHeight / 2.0f;
         p.z = 0.0f;
         return p;
     }
@@ -510,16 +510,16 @@ public partial class GamePlayScene : UIController
         // 10 to 15 seconds later.
         if (thunderGenTime == 0)
         {
-            thunderGenTime = MainController.Elapsed + 10.0f + UnityEngine.Random.Range(0.0f, 5.0f);
+            thunderGenTime = MainController.curTime + 10.0f + UnityEngine.Random.Range(0.0f, 5.0f);
         }
 
-        if (MainController.Elapsed > thunderGenTime)
+        if (MainController.curTime > thunderGenTime)
         {
             DataManager.DebugLog("Thunder~~~~~~~~~~~~~~~!!");
             Thunder spThunder = (Thunder)UnityEngine.Object.Instantiate(scpfThunder, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity);
             spThunder.transform.parent = this.transform;
 
-            thunderGenTime = MainController.Elapsed + 10.0f + UnityEngine.Random.Range(0.0f, 5.0f);
+            thunderGenTime = MainController.curTime + 10.0f + UnityEngine.Random.Range(0.0f, 5.0f);
         }
     }
 	
@@ -558,7 +558,7 @@ public partial class GamePlayScene : UIController
 			// The branches are tried in priority order: a dominion reservation, then an explicit
 			// lobby request, then the scene stack. Only after those does the game mode decide the
 			// destination.
-			MainController.p.LoadSceneStageBundle(0);
+			MainController.dataMgr.LoadSceneStageBundle(0);
             if( StageInfoScene.isDominionReservation )
             {
                 StageInfoScene.isDominionReservation = false;
@@ -619,7 +619,7 @@ public partial class GamePlayScene : UIController
 
         // The quit happens 2 seconds after the countdown start, leaving time for the result
         // effects.
-        if (MainController.Elapsed > dominionQuitCountDown + 2.0f)
+        if (MainController.curTime > dominionQuitCountDown + 2.0f)
         {
             dominionQuitCountDown = 0;
             isQuit = true;
@@ -628,7 +628,7 @@ public partial class GamePlayScene : UIController
 
     private void OnClickTutorialSkipYes()
     {
-        MainController.p.Quit();
+        MainController.dataMgr.Quit();
     }
 
     private void OnClickTutorialSkipNo()
@@ -645,7 +645,7 @@ public partial class GamePlayScene : UIController
         if (nextGroupGenTime == 0.0f) 
         { return; }
 
-        if (MainController.Elapsed < nextGroupGenTime) 
+        if (MainController.curTime < nextGroupGenTime) 
         { return; }
 
         GenerateMob(mnThisGroup);
@@ -661,7 +661,7 @@ public partial class GamePlayScene : UIController
 
         // Input unlocks 4 seconds after the play start time, and only once the start animation is
         // gone.
-        if (MainController.Elapsed < timeGamePlayStart + 4.0f) { return; }
+        if (MainController.curTime < timeGamePlayStart + 4.0f) { return; }
 
         gameStartAfterWait268Sec = true;
         timeGamePlayStart = 0.0f;
@@ -753,7 +753,7 @@ public partial class GamePlayScene : UIController
                 // The PVP pause allows 10 seconds in total across pauses. For example, with 3
                 // seconds already used and 4 seconds into this pause, 3 remain. Real time is used
                 // because game time is stopped.
-                int remainTime = UnityEngine.Mathf.FloorToInt(10.0f - pvpPauseUsedTime - (MainController.RealTime - pvpPauseStartTime));
+                int remainTime = UnityEngine.Mathf.FloorToInt(10.0f - pvpPauseUsedTime - (MainController.realTimeSinceStartup - pvpPauseStartTime));
                 if (remainTime < 0)
                 {
                     remainTime = 0;
@@ -897,7 +897,7 @@ public partial class GamePlayScene : UIController
 	        // The cherry PVP types skip the quit countdown and the win/lose effects.
 	        if (PVPRealTime.m_CheckPVP != (int)PVPRealTime.PVPType.CHERRY_FEVER && PVPRealTime.m_CheckPVP != (int)PVPRealTime.PVPType.CHERRY_GRAB)
 			{
-                dominionQuitCountDown = MainController.Elapsed;
+                dominionQuitCountDown = MainController.curTime;
 				if( bAdjutantPVP )
 					OnAdjutantPVPWinFx();
 				else if(mobEventType != GenerateMobEventType.ArmyDominion)
@@ -1101,7 +1101,7 @@ public partial class GamePlayScene : UIController
         {
             dominionResult = 0;
             dominionAbortType = nAbortBossBattle;
-            MainController.p.SCV_FinishDominionAttackerAI(DataManager.g_ChallengeDominionInfo.bootyIndex,
+            MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.g_ChallengeDominionInfo.bootyIndex,
                                                             DataManager.currentDominion.sid, dominionResult, dominionAbortType,
                                                             FinishAttackDominionCallback);
         }
@@ -1115,7 +1115,7 @@ public partial class GamePlayScene : UIController
 			strChat += '\t' + "EndBattle";
 			strChat += '\t' + "false";
 			strChat += '\n';
-			MainController.p.CHAT_NoticeDominionWar(DominionLootingScene.m_sctErrand.cityID, strChat);
+			MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.m_sctErrand.cityID, strChat);
 		}
         
 		// m_bDQuit stops this failure path from running again on later frames.
@@ -1145,7 +1145,7 @@ public partial class GamePlayScene : UIController
 
         m_bDie = true;
         invasionResult = 0;
-        MainController.p.SCV_EndInvasionBattle(stageSelect.selectedDidx, 
+        MainController.dataMgr.SCV_EndInvasionBattle(stageSelect.selectedDidx, 
                                                DominionInvasion.cityID,
                                                invasionResult,
                                                EndInvasionBattleCallback);

@@ -20,13 +20,13 @@ public partial class GamePlayScene : UIController
 			// callback, so a failure can repeat the request any number of times.
 			RetryConnectMessageBox(new EventDelegate(delegate
 			{
-				MainController.instance.SCV_EndInvasionBattle(m_nInvasionIndex, DominionInvasion.ctl, m_sbInvasionFriendData.ToString(), new DataManager.HttpCallback(EndInvasionBattleCallback));
+				MainController.dataMgr.SCV_EndInvasionBattle(m_nInvasionIndex, DominionInvasion.ctl, m_sbInvasionFriendData.ToString(), new DataManager.HttpCallback(EndInvasionBattleCallback));
 			}));
 		}
-		else if (p.bSuccess)
+		else if (p.isDone)
 		{
-			DataManager.DebugLog("EndInvasionBattleCallback : " + p.strXml);
-			JSONNode jSONNode = JSON.Parse(p.strXml);
+			DataManager.DebugLog("EndInvasionBattleCallback : " + p.text);
+			JSONNode jSONNode = JSON.Parse(p.text);
 			int num = jSONNode["result"].AsInt;
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -184,7 +184,7 @@ public partial class GamePlayScene : UIController
 			}
 			if (m_vPlayer.GetHP() == 0 && m_nSceneIndex == 0)
 			{
-				if (MainController.m_fTotalPlayTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
+				if (MainController.curTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
 				{
 					UpdateDieMsgBoxScenario();
 				}
@@ -192,7 +192,7 @@ public partial class GamePlayScene : UIController
 			}
 			if (m_vPlayer.IsDeath() && m_nSceneIndex == 3)
 			{
-				if (MainController.m_fTotalPlayTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
+				if (MainController.curTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
 				{
 					UpdateDieMsgBoxDominion();
 				}
@@ -200,7 +200,7 @@ public partial class GamePlayScene : UIController
 			}
 			if (m_vPlayer.IsDeath() && m_nSceneIndex == 7)
 			{
-				if (MainController.m_fTotalPlayTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
+				if (MainController.curTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
 				{
 					UpdateDieMsgBoxInvasion();
 				}
@@ -208,7 +208,7 @@ public partial class GamePlayScene : UIController
 			}
 			if (m_vPlayer.GetHP() == 0 && m_nSceneIndex == 5)
 			{
-				if (MainController.m_fTotalPlayTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
+				if (MainController.curTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
 				{
 					UpdateDieMsgBoxRevolt();
 				}
@@ -216,7 +216,7 @@ public partial class GamePlayScene : UIController
 			}
 			if (m_vPlayer.GetHP() == 0 && m_nSceneIndex == 9)
 			{
-				if (MainController.m_fTotalPlayTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
+				if (MainController.curTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
 				{
 					updataDieMsgBoxHerosBattle();
 				}
@@ -226,7 +226,7 @@ public partial class GamePlayScene : UIController
 			// nothing happens here.
 			if ((m_vPlayer.IsDeath() || (m_vTutorial != null && m_vTutorial.m_bPosFinish)) && m_nSceneIndex == 4)
 			{
-				if (m_vTutorial.m_nTutorialStep == m_vTutorial.m_eTutorialStep.Length - 1 && MainController.m_fTotalPlayTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
+				if (m_vTutorial.m_nTutorialStep == m_vTutorial.m_eTutorialStep.Length - 1 && MainController.curTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
 				{
 					if (PVPRealTime.m_nMyTeam == 1)
 					{
@@ -368,7 +368,7 @@ public partial class GamePlayScene : UIController
 							OnPressCommonAttack();
 						}
 					}
-					else if (num == 0 && aniState == Attacker.m_IntNormalAni && !LookTargetPosAuto() && m_vPlayer.myMount == null)
+					else if (num == 0 && aniState == Attacker.STATE_NAME_READY && !LookTargetPosAuto() && m_vPlayer.myMount == null)
 					{
 						LookTargetMobAuto(m_eMacroMob);
 					}
@@ -530,7 +530,7 @@ public partial class GamePlayScene : UIController
 		// attack, and range uses the mount weapon length.
 		if ((bool)m_vPlayer.myMount)
 		{
-			if (MainController.m_fTotalPlayTime > m_fAutoSkillTime + 1.5f)
+			if (MainController.curTime > m_fAutoSkillTime + 1.5f)
 			{
 				if (!IsValidMob(targetMob))
 				{
@@ -548,7 +548,7 @@ public partial class GamePlayScene : UIController
 				num = m_vPlayer.myMount.fWeaponLen;
 				if (maxValue < num)
 				{
-					m_fAutoSkillTime = MainController.m_fTotalPlayTime;
+					m_fAutoSkillTime = MainController.curTime;
 					return 1;
 				}
 			}
@@ -600,7 +600,7 @@ public partial class GamePlayScene : UIController
 			LookTargetMobAuto(targetMob);
 			return 2;
 		}
-		if (m_vPlayer.GetAniState() == Attacker.m_IntNormalAni)
+		if (m_vPlayer.GetAniState() == Attacker.STATE_NAME_READY)
 		{
 			targetMob = null;
 			float outMag = float.MaxValue;
@@ -810,7 +810,7 @@ public partial class GamePlayScene : UIController
 			// to the trigger so it is removed along with it.
 			if (nextMobGroup >= 0 && nextMobGroup >= 0 && nextMobGroup < m_vMobGateTrigger.Length && m_vMobGateTrigger[nextMobGroup].strEffectNotice.Length > 0)
 			{
-				GameObject original = MainController.instance.LoadFXObj(m_vMobGateTrigger[nextMobGroup].strEffectNotice);
+				GameObject original = MainController.dataMgr.LoadFXObj(m_vMobGateTrigger[nextMobGroup].strEffectNotice);
 				m_vMobGateTrigger[nextMobGroup].fxNotice = (GameObject)UnityEngine.Object.Instantiate(original, m_vMobGateTrigger[nextMobGroup].transform.position, Quaternion.identity);
 				m_vMobGateTrigger[nextMobGroup].fxNotice.transform.parent = m_vMobGateTrigger[nextMobGroup].transform;
 			}
@@ -848,7 +848,7 @@ public partial class GamePlayScene : UIController
 		if (m_nSceneIndex == 0)
 		{
 			stMobData mobData = eEnemy.GetMobData();
-			CountKill(mobData.strMobName);
+			CountKill(mobData.code);
 		}
 		stMobGroup info;
 		if (DataManager.GetMobGroup(slotIndex, out info))
@@ -870,11 +870,11 @@ public partial class GamePlayScene : UIController
 						m_nNextSpawnTrigger = eEnemy.nNextSpawnTriger;
 						if (m_vPlayer.IsDeathBlow())
 						{
-							m_fNextSpawnTime = MainController.m_fTotalPlayTime + 3f;
+							m_fNextSpawnTime = MainController.curTime + 3f;
 						}
 						else
 						{
-							m_fNextSpawnTime = MainController.m_fTotalPlayTime;
+							m_fNextSpawnTime = MainController.curTime;
 						}
 					}
 				}
@@ -893,11 +893,11 @@ public partial class GamePlayScene : UIController
 			m_nNextSpawnTrigger = eEnemy.nNextSpawnTriger;
 			if (m_vPlayer.IsDeathBlow())
 			{
-				m_fNextSpawnTime = MainController.m_fTotalPlayTime + 3f;
+				m_fNextSpawnTime = MainController.curTime + 3f;
 			}
 			else
 			{
-				m_fNextSpawnTime = MainController.m_fTotalPlayTime;
+				m_fNextSpawnTime = MainController.curTime;
 			}
 		}
 		if (m_nSceneIndex == 0)
@@ -967,11 +967,11 @@ public partial class GamePlayScene : UIController
 							// 2 seconds after it was created.
 							if (m_vLevelupFX == null)
 							{
-								GameObject original = MainController.instance.LoadFXObj("fx_levelup");
+								GameObject original = MainController.dataMgr.LoadFXObj("fx_levelup");
 								m_vLevelupFX = NGUITools.AddChild(m_vGamePlaySceneUI.InGameContainer.gameObject, original);
-								m_fTimeCheckLevelup = MainController.m_fTotalPlayTime;
+								m_fTimeCheckLevelup = MainController.curTime;
 							}
-							MainController.mSndMgr.PlaySoundInResource("FX/Character/Cha_LvUP");
+							MainController.soundMgr.PlaySoundInResource("FX/Character/Cha_LvUP");
 						}
 						else
 						{
@@ -1012,7 +1012,7 @@ public partial class GamePlayScene : UIController
 
 	private void UpdateLevelUp()
 	{
-		if (!(m_fTimeCheckLevelup == 0f) && !(MainController.m_fTotalPlayTime - m_fTimeCheckLevelup < 2f) && !(m_vLevelupFX == null))
+		if (!(m_fTimeCheckLevelup == 0f) && !(MainController.curTime - m_fTimeCheckLevelup < 2f) && !(m_vLevelupFX == null))
 		{
 			NGUITools.Destroy(m_vLevelupFX);
 			m_vLevelupFX = null;
@@ -1028,9 +1028,9 @@ public partial class GamePlayScene : UIController
 			text = "common_fxcoin_big";
 			// The boss gold sound is delayed by the shared boss-gold delay so it plays after the
 			// coin effect.
-			MainController.mSndMgr.PlaySoundInResourceWithDelay("FX/InGAME/Get_BossGold", 1f, UIController.m_fBossGoldSoundDelay);
+			MainController.soundMgr.PlaySoundInResourceWithDelay("FX/InGAME/Get_BossGold", 1f, UIController.m_fBossGoldSoundDelay);
 		}
-		GameObject gameObject = MainController.instance.LoadFXObj(text);
+		GameObject gameObject = MainController.dataMgr.LoadFXObj(text);
 		if (gameObject != null)
 		{
 			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, eTarget.transform.position, Quaternion.identity);
@@ -1054,7 +1054,7 @@ public partial class GamePlayScene : UIController
 		m_nPlayerGold = m_nPlayerGold + nGold;
 		m_vGamePlaySceneUI.CharGold.text = string.Format("{0:n0}", m_nPlayerGold);
 		string res = "common_fxcoin_small";
-		GameObject gameObject = MainController.instance.LoadFXObj(res);
+		GameObject gameObject = MainController.dataMgr.LoadFXObj(res);
 		if (gameObject != null)
 		{
 			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, eTarget.transform.position, Quaternion.identity);
@@ -1080,16 +1080,16 @@ public partial class GamePlayScene : UIController
 		{
 			return;
 		}
-		if (mobData.m_nItemIndex == null || mobData.m_nItemIndex.Length == 0)
+		if (mobData.arrDropItem == null || mobData.arrDropItem.Length == 0)
 		{
 			return;
 		}
-		int num3 = UnityEngine.Random.Range(0, mobData.m_nItemIndex.Length);
-		if (num3 >= mobData.m_nItemIndex.Length)
+		int num3 = UnityEngine.Random.Range(0, mobData.arrDropItem.Length);
+		if (num3 >= mobData.arrDropItem.Length)
 		{
-			num3 = mobData.m_nItemIndex.Length - 1;
+			num3 = mobData.arrDropItem.Length - 1;
 		}
-		int num4 = mobData.m_nItemIndex[num3];
+		int num4 = mobData.arrDropItem[num3];
 		DataManager.DebugLog("<color=lime>nDropSlot : " + m_nDropItemIndex + " nItemIndex : " + num4 + "</color>");
 		stItemList info;
 		if (!DataManager.GetItemList(num4, out info))
@@ -1101,19 +1101,19 @@ public partial class GamePlayScene : UIController
 		m_bMobDropSlot[m_nDropItemIndex] = num4;
 		string res = "common_fxsoul_white";
 		// The effect color follows the item's sell rank. Any other rank keeps the white effect.
-		if (info.m_nSellGoodsRank == DataManager.m_nItemRank_Middle)
+		if (info.nRating == DataManager.m_nItemRank_Middle)
 		{
 			res = "common_fxsoul_green";
 		}
-		else if (info.m_nSellGoodsRank == DataManager.m_nItemRank_High)
+		else if (info.nRating == DataManager.m_nItemRank_High)
 		{
 			res = "common_fxsoul_blue";
 		}
-		else if (info.m_nSellGoodsRank == DataManager.m_nItemRank_Specialty)
+		else if (info.nRating == DataManager.m_nItemRank_Specialty)
 		{
 			res = "common_fxsoul_orange";
 		}
-		ItemDrop itemDrop = MainController.instance.LoadFXItemDrop(res);
+		ItemDrop itemDrop = MainController.dataMgr.LoadFXItemDrop(res);
 		if (itemDrop != null)
 		{
 			ItemDrop itemDrop2 = (ItemDrop)UnityEngine.Object.Instantiate(itemDrop, eTarget.transform.position, Quaternion.identity);

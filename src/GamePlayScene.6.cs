@@ -11,7 +11,7 @@ public partial class GamePlayScene : UIController {
       return;
     }
     string strTrigger = "BG/BG_Triggers/Trigger_Objects/" + itemInfo.strTrigger;
-    GameObject objTrigger = MainController.Instance.LoadTrigger(strTrigger);
+    GameObject objTrigger = MainController.dataMgr.LoadTrigger(strTrigger);
     if (objTrigger != null) {
       GameObject goObj = Instantiate(objTrigger, goPos.transform.position, Quaternion.identity) as GameObject;
       // The spawned object gets a fresh Item3D and becomes the current dropItem; an earlier
@@ -108,7 +108,7 @@ public partial class GamePlayScene : UIController {
         OnAdjutantHP(adjutants[i].GetHP(), adjutants[i].nMaxHP, i);
       }
     }
-    MainController.Sound.PlaySoundInResource("FX/InGAME/Get_Mandoo", 1f);
+    MainController.soundMgr.PlaySoundInResource("FX/InGAME/Get_Mandoo", 1f);
     return true;
   }
   public void AddHP (int nValue) {
@@ -133,9 +133,9 @@ public partial class GamePlayScene : UIController {
       DataManager.DebugLog("<color=lime>Can't get Mount Info</color>");
       return false;
     }
-    UI_.DialogHorseNameLabel.text = DataManager.TEXT(mountInfo.strName);
+    ui.DialogHorseNameLabel.text = DataManager.TEXT(mountInfo.strName);
     string strPath = "Mob/Mount/" + mountInfo.strPrefab;
-    Mount mountPrefab = MainController.Instance.LoadMount(strPath);
+    Mount mountPrefab = MainController.dataMgr.LoadMount(strPath);
     // The mount spawns at vecMountSpawn and then walks to the character's current position.
     mount = Instantiate(mountPrefab, vecMountSpawn, Quaternion.identity) as Mount;
     mount.transform.parent = transform;
@@ -146,7 +146,7 @@ public partial class GamePlayScene : UIController {
     InitMountID();
     mount.vecTarget = myChar.transform.position;
     mount.MoveStart(myChar.transform.position);
-    MainController.Sound.PlaySoundInResource("FX/InGAME/Get_Jing", 1f);
+    MainController.soundMgr.PlaySoundInResource("FX/InGAME/Get_Jing", 1f);
     return true;
   }
   public bool OnItemSummonMount (stItemList itemData, out Mount mount) {
@@ -156,7 +156,7 @@ public partial class GamePlayScene : UIController {
   }
   public void CreateMount (string strName, Vector3 vecPos, Quaternion rot, out Mount mount) {
     string strPath = "Mob/Mount/" + strName;
-    Mount mountPrefab = MainController.Instance.LoadMount(strPath);
+    Mount mountPrefab = MainController.dataMgr.LoadMount(strPath);
     mount = Instantiate(mountPrefab, vecPos, rot) as Mount;
     mount.transform.parent = transform;
     // A prefab with a negative index is forced to index 1, so every created mount has a usable
@@ -212,14 +212,14 @@ public partial class GamePlayScene : UIController {
     }
     // The boss intro lasts 5 seconds of MainController.fTime. After that the other units, the
     // normal camera and the controls come back, and the mode scripts run their boss checks.
-    if (MainController.fTime > fBossGenTime + 5f) {
+    if (MainController.curTime > fBossGenTime + 5f) {
       fBossGenTime = 0f;
       SetVisibleAllMobExceptBoss(true);
       cameraFollow.enabled = true;
       mainCamera.enabled = true;
       Destroy(bossSceneObj);
       bossSceneObj = null;
-      UI_.SceneDialog.gameObject.SetActive(false);
+      ui.SceneDialog.gameObject.SetActive(false);
       if (scenarioMode != null) {
         scenarioMode.CheckBoss();
       }
@@ -238,14 +238,14 @@ public partial class GamePlayScene : UIController {
     }
     // The ramp lasts 0.1 seconds and eases in quadratically; 0.05s in gives ratio 0.25, so
     // timeScale is 0.75·fSlowTimeScale + 0.25 and the FOV moves from 30 toward fDefaultFOV.
-    float fRatio = (MainController.fTime - fEndGameTime) / 0.1f;
+    float fRatio = (MainController.curTime - fEndGameTime) / 0.1f;
     fRatio *= fRatio;
     if (fRatio > 1f) {
       fRatio = 1f;
       // Clearing fEndGameTime runs this ramp once, and the 8 second result delay in UpdateClearUI
       // starts counting here.
       fEndGameTime = 0f;
-      fClearUITime = MainController.fTime;
+      fClearUITime = MainController.curTime;
     }
     Time.timeScale = fSlowTimeScale * (1f - fRatio) + fRatio;
     if (mainCamera != null) {
@@ -261,7 +261,7 @@ public partial class GamePlayScene : UIController {
     // The duration is scaled by a tenth, so SetSlowMotion(2) returns to normal speed over 0.2
     // seconds.
     fSlowDuration = fDuration * 0.1f;
-    fSlowStartTime = MainController.fTime;
+    fSlowStartTime = MainController.curTime;
   }
   protected void UpdateSlow () {
     if (fSlowStartTime == 0f) {
@@ -270,12 +270,12 @@ public partial class GamePlayScene : UIController {
     if (bPause) {
       // The start time moves forward with the pause, so the paused time does not count toward the
       // recovery.
-      fSlowStartTime += MainController.fDeltaTime;
+      fSlowStartTime += MainController.deltaTime;
       return;
     }
     // fRatio squared gives an ease-in from fSlowTimeScale to 1; at the end timeScale is exactly 1
     // and the timer is cleared.
-    float fRatio = (MainController.fTime - fSlowStartTime) / fSlowDuration;
+    float fRatio = (MainController.curTime - fSlowStartTime) / fSlowDuration;
     fRatio *= fRatio;
     if (fRatio > 1f) {
       fRatio = 1f;
@@ -288,7 +288,7 @@ public partial class GamePlayScene : UIController {
       return;
     }
     // Results appear 8 seconds after the end-game ramp finishes.
-    if (MainController.fTime > fClearUITime + 8f) {
+    if (MainController.curTime > fClearUITime + 8f) {
       fClearUITime = 0f;
       // The victory voice plays only when the character is alive.
       if (myChar != null && myChar.GetHP() != 0) {
@@ -314,23 +314,23 @@ public partial class GamePlayScene : UIController {
           DominionResultScene(2);
           nBattleWin = 1;
           nBattleEndType = 2;
-          MainController.Instance.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
+          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
         }
         else if (nDestroyedCount > 0) {
           nBattleWin = 1;
           nBattleEndType = 3;
-          MainController.Instance.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
+          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
         }
         else {
           nBattleWin = 1;
           nBattleEndType = 0;
-          MainController.Instance.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
+          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
         }
       }
       else if (nGameMode == 7) {
         nInvasionResult = 1;
         NGUIWaitScreen.Begin(false);
-        MainController.Instance.SCV_EndInvasionBattle(invasionData.nInvasionID, DominionInvasion.nInvasionIndex, nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
+        MainController.dataMgr.SCV_EndInvasionBattle(invasionData.nInvasionID, DominionInvasion.nInvasionIndex, nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
       }
       else if (nGameMode == 5) {
         RevoltResultScene();
@@ -358,7 +358,7 @@ public partial class GamePlayScene : UIController {
         Resources.UnloadUnusedAssets();
         System.GC.Collect();
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_SetTutorial(1, new DataManager.HttpCallback(SetTutorialCallback));
+        MainController.dataMgr.SCV_SetTutorial(1, new DataManager.HttpCallback(SetTutorialCallback));
       }
       else if (nGameMode == nTrainingMode) {
         ClearGameUI();
@@ -373,10 +373,10 @@ public partial class GamePlayScene : UIController {
     if (rebirthPopup != null && bGiveUpRebirth == false) {
       return;
     }
-    if (UI_.FadeScene != null && UI_.FadeScene.gameObject.activeSelf == false) {
-      UI_.FadeScene.gameObject.SetActive(true);
+    if (ui.FadeScene != null && ui.FadeScene.gameObject.activeSelf == false) {
+      ui.FadeScene.gameObject.SetActive(true);
     }
-    float fRatio = (MainController.fTime - fDeathTime) / 1f;
+    float fRatio = (MainController.curTime - fDeathTime) / 1f;
     if (fRatio > 1f) {
       fRatio = 1f;
     }
@@ -387,34 +387,34 @@ public partial class GamePlayScene : UIController {
     // The tint is set only when the color changes, which avoids setting it every frame.
     if (colorDeathBlood != color) {
       colorDeathBlood = color;
-      if (UI_.FadeScene.drawCall != null && UI_.FadeScene.drawCall.dynamicMaterial != null) {
-        UI_.FadeScene.drawCall.dynamicMaterial.SetColor("_TintColor", colorDeathBlood);
+      if (ui.FadeScene.drawCall != null && ui.FadeScene.drawCall.dynamicMaterial != null) {
+        ui.FadeScene.drawCall.dynamicMaterial.SetColor("_TintColor", colorDeathBlood);
       }
     }
   }
   public void CreateParticipation (stCharacter charData) {
-    GameObject goEffect = MainController.Instance.LoadFXObj("uitext_participation");
-    participationEffect = NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
-    NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
-    NGUITools.SetActive(UI_.playerNameContaner.gameObject, true);
+    GameObject goEffect = MainController.dataMgr.LoadFXObj("uitext_participation");
+    participationEffect = NGUITools.AddChild(ui.EffectPlace.gameObject, goEffect);
+    NGUITools.SetActive(ui.EffectPanel.gameObject, true);
+    NGUITools.SetActive(ui.playerNameContaner.gameObject, true);
     // The name texture path is built from the character key; a missing texture keeps the widget at
     // its current size.
-    UI_.playerNameTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/UI_Name_" + charData.strCharKey + "_Tw");
-    if (UI_.playerNameTexture.mainTexture != null) {
-      UI_.playerNameTexture.width = UI_.playerNameTexture.mainTexture.width;
-      UI_.playerNameTexture.height = UI_.playerNameTexture.mainTexture.height;
+    ui.playerNameTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/UI_Name_" + charData.strKey + "_Tw");
+    if (ui.playerNameTexture.mainTexture != null) {
+      ui.playerNameTexture.width = ui.playerNameTexture.mainTexture.width;
+      ui.playerNameTexture.height = ui.playerNameTexture.mainTexture.height;
     }
-    UI_.playerLevelLabel.text = DataManager.TEXT("Lv.") + charData.nLevel.ToString();
+    ui.playerLevelLabel.text = DataManager.TEXT("Lv.") + charData.nLevel.ToString();
   }
   public void SetMount (Mount mount) {
     DataManager.DebugLog("SetMount");
     bMountScene = true;
-    if (UI_.MountHP) {
-      UI_.MountHP.gameObject.SetActive(true);
+    if (ui.MountHP) {
+      ui.MountHP.gameObject.SetActive(true);
     }
     if (nGameMode == 1) {
       waveMode.SetMountWave(mount);
-      UI_.BloodScene.gameObject.SetActive(false);
+      ui.BloodScene.gameObject.SetActive(false);
       Player player = mount.humanMaster as Player;
       if (player != null) {
         CreateParticipation(player.charData);
@@ -457,12 +457,12 @@ public partial class GamePlayScene : UIController {
     myChar.myMount.Anim.speed = 1f;
     myChar.myMount.Anim.Play(Mount.nRideAniHash);
     myChar.PlayAppearVoice();
-    MainController.Sound.PlaySoundInResource("horse", 1f);
-    UI_.DialogNameLabel.text = string.Empty;
-    UI_.DialogTitleLabel.text = DataManager.TEXT("Ride Horse");
-    UI_.DialogDescLabel.text = string.Empty;
-    UI_.DialogNameTexture.gameObject.SetActive(false);
-    UI_.SceneDialog.gameObject.SetActive(true);
+    MainController.soundMgr.PlaySoundInResource("horse", 1f);
+    ui.DialogNameLabel.text = string.Empty;
+    ui.DialogTitleLabel.text = DataManager.TEXT("Ride Horse");
+    ui.DialogDescLabel.text = string.Empty;
+    ui.DialogNameTexture.gameObject.SetActive(false);
+    ui.SceneDialog.gameObject.SetActive(true);
   }
   public void EndMountScene () {
     bMountScene = false;
@@ -477,7 +477,7 @@ public partial class GamePlayScene : UIController {
     cameraFollow.enabled = true;
     mainCamera.enabled = true;
     ShowControlUI();
-    UI_.SceneDialog.gameObject.SetActive(false);
+    ui.SceneDialog.gameObject.SetActive(false);
     // Camera.main is used here, so the sepia effect is switched off on whichever camera is tagged
     // main once the normal cameras are back on.
     GameObject goCamera = Camera.main.gameObject;
@@ -485,7 +485,7 @@ public partial class GamePlayScene : UIController {
     if (sepia != null) {
       sepia.enabled = false;
     }
-    NGUITools.SetActive(UI_.playerNameContaner.gameObject, false);
+    NGUITools.SetActive(ui.playerNameContaner.gameObject, false);
     UpdateGameButtons();
     SetPVPDialog(0, string.Empty, string.Empty, string.Empty);
     if (nGameMode == 6) {
@@ -493,8 +493,8 @@ public partial class GamePlayScene : UIController {
     }
   }
   public void ReleaeMount () {
-    if (UI_.MountHP != null) {
-      UI_.MountHP.gameObject.SetActive(false);
+    if (ui.MountHP != null) {
+      ui.MountHP.gameObject.SetActive(false);
     }
     UpdateSkillUI(myChar.charData);
     UpdateGameButtons();
@@ -503,14 +503,14 @@ public partial class GamePlayScene : UIController {
       // The participation effect was created in SetMount only for wave mode, so it is destroyed
       // only here.
       NGUITools.DestroyImmediate(participationEffect);
-      NGUITools.SetActive(UI_.EffectPanel.gameObject, false);
+      NGUITools.SetActive(ui.EffectPanel.gameObject, false);
     }
     else if (nGameMode == 6 && tutorialMode != null) {
       tutorialMode.ReleaseMount();
     }
   }
   public void KnockDownAllMob () {
-    GameObject goEffect = MainController.Instance.LoadFXObj("horse_fxland_attack");
+    GameObject goEffect = MainController.dataMgr.LoadFXObj("horse_fxland_attack");
     if (goEffect != null) {
       GameObject goObj = Instantiate(goEffect, Vector3.zero, Quaternion.identity) as GameObject;
       goObj.transform.parent = myChar.transform;
@@ -527,19 +527,19 @@ public partial class GamePlayScene : UIController {
         continue;
       }
       int nAniState = mobs[i].GetAniState();
-      if (nAniState == Attacker.ANI_DIE) {
+      if (nAniState == Attacker.STATE_NAME_DEATH) {
         continue;
       }
-      if (nAniState == Attacker.ANI_DOWN) {
+      if (nAniState == Attacker.STATE_NAME_KNOCKDOWN) {
         continue;
       }
-      if (nAniState == Attacker.ANI_DOWN_LOOP) {
+      if (nAniState == Attacker.STATE_NAME_KNOCKDOWNING) {
         continue;
       }
-      if (nAniState == Attacker.ANI_STANDUP) {
+      if (nAniState == Attacker.STATE_NAME_STANDUP) {
         continue;
       }
-      if (nAniState == Attacker.ANI_AIRBORNE) {
+      if (nAniState == Attacker.STATE_NAME_AIRBORNE) {
         continue;
       }
       if (mobs[i].GetHP() == 0) {
@@ -576,15 +576,15 @@ public partial class GamePlayScene : UIController {
     // The death start is recorded once, so repeated calls do not restart the blood fade or the
     // music.
     if (fDeathTime == 0f) {
-      fDeathTime = MainController.fTime;
+      fDeathTime = MainController.curTime;
       RenderSettings.fog = false;
       // The defeat text appears only when no rebirth is left.
       if (IsPossibleRebirth() == false || bGiveUpRebirth == true) {
-        GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
-        NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
-        NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
+        GameObject goEffect = MainController.dataMgr.LoadFXObj("uitext_lose");
+        NGUITools.AddChild(ui.EffectPlace.gameObject, goEffect);
+        NGUITools.SetActive(ui.EffectPanel.gameObject, true);
       }
-      MainController.Sound.PlayBGMInResource("ResultLose", false, 1f);
+      MainController.soundMgr.PlayBGMInResource("ResultLose", false, 1f);
     }
   }
   public void OnAdjutantPVPLose () {
@@ -592,70 +592,70 @@ public partial class GamePlayScene : UIController {
     RenderSettings.fog = false;
     // Effects that are already showing are cleared first, so the lose text does not stack on top
     // of them.
-    foreach (Transform trans in UI_.EffectPlace.transform) {
+    foreach (Transform trans in ui.EffectPlace.transform) {
       Destroy(trans.gameObject);
     }
-    GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
-    NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
-    NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
-    MainController.Sound.PlayBGMInResource("ResultLose", false, 1.0f);
+    GameObject goEffect = MainController.dataMgr.LoadFXObj("uitext_lose");
+    NGUITools.AddChild(ui.EffectPlace.gameObject, goEffect);
+    NGUITools.SetActive(ui.EffectPanel.gameObject, true);
+    MainController.soundMgr.PlayBGMInResource("ResultLose", false, 1.0f);
   }
   public void OnDieDominion () {
     HideControlUI();
-    fDeathTime = MainController.fTime;
+    fDeathTime = MainController.curTime;
     RenderSettings.fog = false;
-    GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
-    NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
-    NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
-    MainController.Sound.PlayBGMInResource("ResultLose", false, 1.0f);
+    GameObject goEffect = MainController.dataMgr.LoadFXObj("uitext_lose");
+    NGUITools.AddChild(ui.EffectPlace.gameObject, goEffect);
+    NGUITools.SetActive(ui.EffectPanel.gameObject, true);
+    MainController.soundMgr.PlayBGMInResource("ResultLose", false, 1.0f);
   }
   public void OnDieInvasion () {
     HideControlUI();
-    fDeathTime = MainController.fTime;
+    fDeathTime = MainController.curTime;
     RenderSettings.fog = false;
-    GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
-    NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
-    NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
-    MainController.Sound.PlayBGMInResource("ResultLose", false, 1.0f);
+    GameObject goEffect = MainController.dataMgr.LoadFXObj("uitext_lose");
+    NGUITools.AddChild(ui.EffectPlace.gameObject, goEffect);
+    NGUITools.SetActive(ui.EffectPanel.gameObject, true);
+    MainController.soundMgr.PlayBGMInResource("ResultLose", false, 1.0f);
   }
   private void OnDieRevolt () {
     HideControlUI();
-    fDeathTime = MainController.fTime;
+    fDeathTime = MainController.curTime;
     RenderSettings.fog = false;
-    GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
-    NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
-    NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
-    MainController.Sound.PlayBGMInResource("ResultLose", false, 1.0f);
+    GameObject goEffect = MainController.dataMgr.LoadFXObj("uitext_lose");
+    NGUITools.AddChild(ui.EffectPlace.gameObject, goEffect);
+    NGUITools.SetActive(ui.EffectPanel.gameObject, true);
+    MainController.soundMgr.PlayBGMInResource("ResultLose", false, 1.0f);
   }
   public void OnDiePVP () {
     DataManager.DebugLog("OnDiePVP()");
     HideControlUI();
     bPVPDie = true;
-    fDeathTime = MainController.fTime;
+    fDeathTime = MainController.curTime;
     RenderSettings.fog = false;
     // Only PVP types 2 and 3 show the defeat text and music here.
     if (PVPRealTime.nPVPType == 2 || PVPRealTime.nPVPType == 3) {
-      GameObject goEffect = MainController.Instance.LoadFXObj("uitext_lose");
-      NGUITools.AddChild(UI_.EffectPlace.gameObject, goEffect);
-      NGUITools.SetActive(UI_.EffectPanel.gameObject, true);
-      MainController.Sound.PlayBGMInResource("ResultLose", false, 1.0f);
+      GameObject goEffect = MainController.dataMgr.LoadFXObj("uitext_lose");
+      NGUITools.AddChild(ui.EffectPlace.gameObject, goEffect);
+      NGUITools.SetActive(ui.EffectPanel.gameObject, true);
+      MainController.soundMgr.PlayBGMInResource("ResultLose", false, 1.0f);
     }
   }
   public void OnHP (int nHP, int nMaxHP) {
     // nMaxHP must be nonzero; a zero would make the fill NaN or infinite.
-    UI_.CharHP.fillAmount = (float)nHP / (float)nMaxHP;
-    UI_.CharHPLabel.text = string.Format("{0}/{1}", nHP, nMaxHP);
+    ui.CharHP.fillAmount = (float)nHP / (float)nMaxHP;
+    ui.CharHPLabel.text = string.Format("{0}/{1}", nHP, nMaxHP);
     // The low-health overlay turns on when HP is under 10%, except in tutorial and event modes.
     if (nGameMode != 6 && nGameMode != nEventMode) {
-      if (UI_.CharHP.fillAmount < 0.1f) {
-        UI_.BloodScene.gameObject.SetActive(true);
+      if (ui.CharHP.fillAmount < 0.1f) {
+        ui.BloodScene.gameObject.SetActive(true);
       }
       else {
-        UI_.BloodScene.gameObject.SetActive(false);
+        ui.BloodScene.gameObject.SetActive(false);
       }
     }
     if (nHP == 0) {
-      UI_.BloodScene.gameObject.SetActive(false);
+      ui.BloodScene.gameObject.SetActive(false);
       // On death the level is restored to nOriginalLevel before the mode-specific death handler
       // runs.
       DataManager.myCharData.nLevel = nOriginalLevel;
@@ -717,9 +717,9 @@ public partial class GamePlayScene : UIController {
     OnAdjutantHP(nHP, nMaxHP, index);
   }
   public void OnAdjutantHP (int nHP, int nMaxHP, int nIndex) {
-    // nIndex must be within UI_.AdjutantHP; the overload that takes a Human resolves it and
+    // nIndex must be within ui.AdjutantHP; the overload that takes a Human resolves it and
     // returns early when the companion is not found.
-    UI_.AdjutantHP[nIndex].fillAmount = (float)nHP / (float)nMaxHP;
+    ui.AdjutantHP[nIndex].fillAmount = (float)nHP / (float)nMaxHP;
     if (nHP == 0) {
       if (nGameMode == 2) {
         // A companion with the protect passive does not trigger AdjutantDie when it falls.
@@ -737,8 +737,8 @@ public partial class GamePlayScene : UIController {
     }
   }
   public void OnMountHP (int nHP, int nMaxHP) {
-    if (UI_.MountHP) {
-      UI_.MountHP.fillAmount = (float)nHP / (float)nMaxHP;
+    if (ui.MountHP) {
+      ui.MountHP.fillAmount = (float)nHP / (float)nMaxHP;
     }
   }
   public void OnBossHP (int nHP, int nMaxHP, stMobData mobData) {
@@ -751,55 +751,55 @@ public partial class GamePlayScene : UIController {
       float y = Random.Range(-5f, 5f) * m;
       float d = 2f * m;
       float n = 5f;
-      UI_.BossContainer.gameObject.SetActive(true);
-      UI_.BossContainer.transform.position = vecBossContainerPos;
-      if (bossShake == null) {
-        bossShake = TweenShake.Begin(UI_.BossContainer.gameObject, 0.35f, UI_.BossContainer.transform.position, new Vector3(x, y, 0f), d, n, true, true);
-        bossShake.method = UITweener.Method.easeInSine;
+      ui.BossContainer.gameObject.SetActive(true);
+      ui.BossContainer.transform.position = vecBossContainerPos;
+      if (tweenShake == null) {
+        tweenShake = TweenShake.Begin(ui.BossContainer.gameObject, 0.35f, ui.BossContainer.transform.position, new Vector3(x, y, 0f), d, n, true, true);
+        tweenShake.method = UITweener.Method.easeInSine;
       }
-      bossShake.amount = new Vector3(x, y, 0f);
-      bossShake.ResetToBeginning();
-      bossShake.PlayForward();
+      tweenShake.amount = new Vector3(x, y, 0f);
+      tweenShake.ResetToBeginning();
+      tweenShake.PlayForward();
     }
     // At 0 HP the panel is left in whatever state the shake step set.
     if (nHP != 0) {
-      UI_.BossContainer.gameObject.SetActive(true);
+      ui.BossContainer.gameObject.SetActive(true);
     }
-    UI_.BossHP.fillAmount = fRatio;
-    UI_.BossNameLabel.text = DataManager.TEXT(mobData.strName);
+    ui.BossHP.fillAmount = fRatio;
+    ui.BossNameLabel.text = DataManager.TEXT(mobData.nameCode);
     if (nGameMode != 0) {
-      UI_.BossHPLabel.text = string.Format("{0}/{1}", nHP, nMaxHP);
+      ui.BossHPLabel.text = string.Format("{0}/{1}", nHP, nMaxHP);
     }
     // Face materials are cached by face key, so each boss face material is built only once; a key
     // with no alpha data leaves the old face in place.
-    if (bossFaceMaterials.ContainsKey(mobData.strFaceKey) == false) {
+    if (bossFaceMaterials.ContainsKey(mobData.illustration) == false) {
       stFaceAlpha f;
-      if (DataManager.GetFaceAlphaData(mobData.strFaceKey, out f) == false) {
-        DataManager.DebugLogError("Adjutant face alpha not found. = " + mobData.strFaceKey);
+      if (DataManager.GetFaceAlphaData(mobData.illustration, out f) == false) {
+        DataManager.DebugLogError("Adjutant face alpha not found. = " + mobData.illustration);
         return;
       }
-      Material mat = new Material(UI_.BossFace.material);
-      mat.SetTexture("_MainTex", MainController.Instance.LoadFaceImages(f.strFaceTex));
-      mat.SetTexture("_AlphaMaskTex1", MainController.Instance.LoadFaceImages(f.strAlphaTex));
-      mat.SetFloat("_AlphaIndex", (float)f.nAlphaIndex);
-      bossFaceMaterials.Add(mobData.strFaceKey, mat);
+      Material mat = new Material(ui.BossFace.material);
+      mat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(f.m_strFaceImage));
+      mat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(f.m_strAlphaImage));
+      mat.SetFloat("_AlphaIndex", (float)f.m_nAlphaIndex);
+      bossFaceMaterials.Add(mobData.illustration, mat);
     }
-    Material alphaFace = bossFaceMaterials[mobData.strFaceKey];
-    UI_.BossFace.material = alphaFace;
+    Material alphaFace = bossFaceMaterials[mobData.illustration];
+    ui.BossFace.material = alphaFace;
   }
   public void HideControlUI () {
-    UI_.InGameContainer.gameObject.SetActive(false);
+    ui.InGameContainer.gameObject.SetActive(false);
   }
   public void ShowControlUI () {
-    UI_.InGameContainer.gameObject.SetActive(true);
+    ui.InGameContainer.gameObject.SetActive(true);
     // In mode 8 and training mode the companion and mount HP widgets are not refreshed, since the
     // fixed adjutants slots are not used there.
     if (nGameMode != 8 && nGameMode != nTrainingMode) {
       for (int i = 0; i < 2; ++i) {
-        UI_.AdjutantContainer[i].gameObject.SetActive(adjutants[i] != null);
+        ui.AdjutantContainer[i].gameObject.SetActive(adjutants[i] != null);
       }
-      if (UI_.MountHP != null) {
-        UI_.MountHP.gameObject.SetActive(myChar.myMount != null);
+      if (ui.MountHP != null) {
+        ui.MountHP.gameObject.SetActive(myChar.myMount != null);
       }
     }
   }

@@ -13,7 +13,7 @@ public partial class GamePlayScene : UIController
 	/// </summary>
 	public void ScenarioResultCallback( WWWProxy wp )
 	{
-		if ( wp.IsExceptionTimeout() ) {
+		if ( wp.has_error ) {
 			DataManager.DebugLog( "<color=red>ScenarioResultCallback : Server Timeout</color>" );
 			RetryConnectMessageBox(new EventDelegate(delegate() {
 				// The retry passes the boss HP and max HP where the quit paths pass the second
@@ -22,9 +22,9 @@ public partial class GamePlayScene : UIController
 			}));
 		}
 		else {
-			if ( wp.bSuccess == true ) {
+			if ( wp.isDone == true ) {
 
-				if ( wp.IsDieConnection() ) {
+				if ( wp.has_error ) {
 					DataManager.DebugLog( "<color=red>ScenarioResultCallback : Server Error</color>" );
 					
 					//튜토리얼인 경우
@@ -319,18 +319,18 @@ public partial class GamePlayScene : UIController
 								for ( int j = 0; j < DataManager.m_kAdjutantInfo.AdjutantList.Count; ++j ) 
 								{									
 									stAdjutant info = (stAdjutant)DataManager.m_kAdjutantInfo.AdjutantList[j];										
-									if ( info.nID == m_kAdjutant[i].GetAdjutant().nID  ) 
+									if ( info.strDefaultKey == m_kAdjutant[i].GetAdjutant().nID  ) 
 									{						
 										stAdjutant stInfo;
 										// A companion that cannot be fetched is skipped and the
 										// search goes on with the remaining list entries.
-										if (DataManager.GetAdjutant(info.nID, out stInfo) == false)
+										if (DataManager.GetAdjutant(info.strDefaultKey, out stInfo) == false)
 											continue;
 
 										if(jsonData["adjutantState"] != null)
 										{
 											SimpleJSON.JSONArray arryAdjutantState = (SimpleJSON.JSONArray)jsonData["adjutantState"];
-											stInfo.nState = int.Parse(arryAdjutantState[i]);
+											stInfo.iState = int.Parse(arryAdjutantState[i]);
 										}
 										
 										// "timeEnable" is cast with no null check, so a reply that
@@ -338,7 +338,7 @@ public partial class GamePlayScene : UIController
 										SimpleJSON.JSONArray arryAdjutantTimeEnable = (SimpleJSON.JSONArray)jsonData["timeEnable"];
 										System.DateTime.TryParse(arryAdjutantTimeEnable[i], out(stInfo.dtTimeEnbled));
 
-										DataManager.SetAdjutant(stInfo.nID, stInfo);
+										DataManager.SetAdjutant(stInfo.strDefaultKey, stInfo);
 										
 										break;
 									}
@@ -372,7 +372,7 @@ public partial class GamePlayScene : UIController
 						{						
 							// Outside the tutorial a win next asks for the reward boxes;
 							// ScenarioRewardCallback opens the draw when that reply arrives.
-							MainController.m_instance.SCV_RewardScenario(DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, (int)m_eMissionCompleted, new DataManager.HttpCallback(ScenarioRewardCallback));
+							MainController.dataMgr.SCV_RewardScenario(DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, (int)m_eMissionCompleted, new DataManager.HttpCallback(ScenarioRewardCallback));
 						}
 					}
 					else if(m_eResultState == EResultState.LOSE)
@@ -498,16 +498,16 @@ public partial class GamePlayScene : UIController
 	{
 		NGUIWaitScreen.End();
 
-		if ( wp.strError != null ) 
+		if ( wp.error != null ) 
 		{			
 			DataManager.DebugLog( "<color=red>SetTutorialCallback : Server Error</color>" );
 
 			//에러가 났다고 진행하지 못하게 할수는 없으니 통신에러가 발생해도 다음 화면으로 이동하도록 바꿈
 		}
-		else if ( wp.bSuccess ) 
+		else if ( wp.isDone ) 
 		{
-			DataManager.DebugLog( "SetTutorialCallback : " + wp.strText );
-			string strLine = wp.strText.Trim(new char[]{'\n'});
+			DataManager.DebugLog( "SetTutorialCallback : " + wp.text );
+			string strLine = wp.text.Trim(new char[]{'\n'});
 			string[] strGroup = strLine.Split(new char[]{','});
 			
 			// The reply is read as comma-separated fields, the first of which holds "result". The
@@ -548,7 +548,7 @@ public partial class GamePlayScene : UIController
 		GameResultUI.m_nKillCurrent = -1;
 
 		if( m_fAutoSkillCheckTime == 0.0f ) {
-			m_fAutoSkillCheckTime = MainController.m_fCurGameTime;
+			m_fAutoSkillCheckTime = MainController.curTime;
 
 			// Heroes that are missing report 0 HP and 0 max HP rather than throwing.
 			int nHero0HP = 0, nHero0MaxHP = 0;
@@ -598,13 +598,13 @@ public partial class GamePlayScene : UIController
 				{
 					m_nGetDominionPoint = 0;
 					m_nWinLoseType = (int)E_DOMINIONWARLOOT_RESULT.DOMINIONWAR_WIN;
-					MainController.m_instance.SCV_FinishDominionAttackerAI(DataManager.m_AttackDominioninfo.DominionID, DataManager.m_kHeroInfo.m_lCharac32ID, m_nGetDominionPoint, m_nWinLoseType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
+					MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.m_AttackDominioninfo.DominionID, DataManager.m_kHeroInfo.m_lCharac32ID, m_nGetDominionPoint, m_nWinLoseType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
 				}
 				else
 				{
 					m_nGetDominionPoint = 0;
 					m_nWinLoseType = nResult;
-					MainController.m_instance.SCV_FinishDominionAttackerAI(DataManager.m_AttackDominioninfo.DominionID, DataManager.m_kHeroInfo.m_lCharac32ID, m_nGetDominionPoint, m_nWinLoseType, new DataManager.HttpCallback(FinishAttackDominionCallback));
+					MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.m_AttackDominioninfo.DominionID, DataManager.m_kHeroInfo.m_lCharac32ID, m_nGetDominionPoint, m_nWinLoseType, new DataManager.HttpCallback(FinishAttackDominionCallback));
 				}
 
 				// Set after the request has been sent; the reply can only arrive in a later frame,
@@ -621,7 +621,7 @@ public partial class GamePlayScene : UIController
 					msgText += "\t" + "false";
 					msgText += "\n";
 
-					MainController.m_instance.CHAT_NoticeDominionWar((int)DominionLootingScene.m_incenclickType, msgText);
+					MainController.dataMgr.CHAT_NoticeDominionWar((int)DominionLootingScene.m_incenclickType, msgText);
 				}
 			}
 			else if(m_nPlayMode == (int)E_GAME_LOOT_TYPE.GAME_LOOT_INVASION)
@@ -632,7 +632,7 @@ public partial class GamePlayScene : UIController
 				NGUIWaitScreen.Begin(false );
 
 				//침략전 패배시 
-				MainController.m_instance.SCV_EndInvasionBattle(m_InvasionAttackerInfo.m_InvasionDominionIndex, DominionInvasion.m_lsInvasionDominionType, m_nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
+				MainController.dataMgr.SCV_EndInvasionBattle(m_InvasionAttackerInfo.m_InvasionDominionIndex, DominionInvasion.m_lsInvasionDominionType, m_nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
 			}
 			else if(m_nPlayMode == (int)E_GAME_LOOT_TYPE.GAME_LOOT_SUPPRESS_REVOLT)
 			{
@@ -641,7 +641,7 @@ public partial class GamePlayScene : UIController
 
 				//패배
 				m_nGetDominionPoint = 0;
-				MainController.m_instance.SCV_FinishSuppressRevolt(DataManager.m_AttackDominioninfo.DominionID, m_nGetDominionPoint,new DataManager.HttpCallback(FinishSuppressRevoltCallback));
+				MainController.dataMgr.SCV_FinishSuppressRevolt(DataManager.m_AttackDominioninfo.DominionID, m_nGetDominionPoint,new DataManager.HttpCallback(FinishSuppressRevoltCallback));
 			}
 			else if(m_nPlayMode == (int)E_GAME_LOOT_TYPE.GAME_LOOT_HEROES_DEFENCE)
 			{
@@ -702,16 +702,16 @@ public partial class GamePlayScene : UIController
 	/// </summary>
 	public void ScenarioRewardCallback( WWWProxy _ptrWWW )
 	{
-		if ( _ptrWWW.IsExceptionTimeout() ) {
+		if ( _ptrWWW.has_error ) {
 			DataManager.DebugLog( "<color=red>ScenarioRewardCallback : Server Timeout</color>" );
 			RetryConnectMessageBox(new EventDelegate(delegate() {
-				MainController.m_instance.SCV_RewardScenario(DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, (int)m_eMissionCompleted, new DataManager.HttpCallback(ScenarioRewardCallback));
+				MainController.dataMgr.SCV_RewardScenario(DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, (int)m_eMissionCompleted, new DataManager.HttpCallback(ScenarioRewardCallback));
 			}));
 		}
 		else {
-			if ( _ptrWWW.bSuccess == true ) 
+			if ( _ptrWWW.isDone == true ) 
 			{
-				if ( _ptrWWW.IsDieConnection() ) 
+				if ( _ptrWWW.has_error ) 
 				{
 					DataManager.DebugLog( "<color=red>ScenarioRewardCallback : Server Error</color>" );
 					string szError = DataManager.m_StringTable.GetText("UnknownError");
@@ -719,8 +719,8 @@ public partial class GamePlayScene : UIController
 					return;
 				}
 
-				DataManager.DebugLog( "ScenarioRewardCallback : " + _ptrWWW.strText );
-				SimpleJSON.JSONNode jsonData = SimpleJSON.JSON.Parse( _ptrWWW.strText );
+				DataManager.DebugLog( "ScenarioRewardCallback : " + _ptrWWW.text );
+				SimpleJSON.JSONNode jsonData = SimpleJSON.JSON.Parse( _ptrWWW.text );
 				SetGambleInfo( jsonData["data"] );
 
 				// Unlike the result callback, a missing "result" here has no default and int.Parse
@@ -763,7 +763,7 @@ public partial class GamePlayScene : UIController
 	private void updataDieMsgBoxHerosBattle()
 	{
 		if( m_fAutoSkillCheckTime == 0.0f ) {
-			m_fAutoSkillCheckTime = MainController.m_fCurGameTime;
+			m_fAutoSkillCheckTime = MainController.curTime;
 
 			if(m_nPlayMode == (int)E_GAME_LOOT_TYPE.GAME_LOOT_HEROES_DEFENCE)
 			{
@@ -778,7 +778,7 @@ public partial class GamePlayScene : UIController
 					InitLocalize();
 
 					// 캐릭터 쓰러뜨리기
-					m_CAC_Default.anim[0].Play(Attacker.m_strDieAnim);
+					m_CAC_Default.anim[0].Play(Attacker.STATE_NAME_DEATH);
 
 					//// 공중에 떠있는 이펙트 만드는 부분
 					if ( m_pReviveEffectClone == null ) {
@@ -864,7 +864,7 @@ public partial class GamePlayScene : UIController
 	private void UpdateDieMsgBoxScenario()
 	{
 		if( m_fAutoSkillCheckTime == 0.0f ) {
-			m_fAutoSkillCheckTime = MainController.m_fCurGameTime;
+			m_fAutoSkillCheckTime = MainController.curTime;
 			if(m_nPlayMode == 0)
 			{
 				if(DataManager.m_kReplayManager.isPlaying)
@@ -906,7 +906,7 @@ public partial class GamePlayScene : UIController
 
 
 					// 캐릭터 쓰러뜨리기
-					m_CAC_Default.anim[0].Play(Attacker.m_strDieAnim);
+					m_CAC_Default.anim[0].Play(Attacker.STATE_NAME_DEATH);
 
 					//// 공중에 떠있는 이펙트 만드는 부분
 					if ( m_pReviveEffectClone == null ) {
@@ -991,7 +991,7 @@ public partial class GamePlayScene : UIController
 		m_fReviveFadeinTime = 0.0f;
 		m_RebirthFadeColor = Color.black;
 		NGUIWaitScreen.Begin(true);
-		MainController.m_instance.SCV_ReqScenarioOnceMore(DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, (int)m_eMissionCompleted, new DataManager.HttpCallback(RebirthCallback));
+		MainController.dataMgr.SCV_ReqScenarioOnceMore(DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, (int)m_eMissionCompleted, new DataManager.HttpCallback(RebirthCallback));
 	}
 
 	public void RebirthCallback( WWWProxy wp ) 
@@ -1002,10 +1002,10 @@ public partial class GamePlayScene : UIController
 		// happens, so the next update shows the death handling again.
 		m_fAutoSkillCheckTime = 0.0f;
 
-		if ( wp.IsExceptionTimeout() || wp.IsDieConnection() ) {
+		if ( wp.has_error || wp.has_error ) {
 			DataManager.DebugLog( "<color=red>RebirthCallback : Cannot Connect to Server</color>" );
 		}
-		else if ( wp.bSuccess == true ) {
+		else if ( wp.isDone == true ) {
 			DataManager.DebugLog( "RebirthCallback : " + wp.www.text );
 			SimpleJSON.JSONNode jsonData = SimpleJSON.JSON.Parse( wp.www.text );
 

@@ -15,7 +15,7 @@ public partial class GamePlayScene : UIController
             nWin = 1;
             // lastWave is 1 for these results and 3 in the AI-mode versions below.
             lastWave = 1;
-            MainController.Instance.SCV_FinishDominionAttackerAI(DataManager.dominionAttack.strUID, DataManager.stMyChar.strKey, nWin, lastWave, FinishAttackDominionCallback);
+            MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionAttack.strUID, DataManager.stMyChar.strKey, nWin, lastWave, FinishAttackDominionCallback);
         }
         else if (PVPRealTime.IsPVP == 1 && DataManager.dominionAttackUID.Length == 0)
         {
@@ -25,7 +25,7 @@ public partial class GamePlayScene : UIController
             captureDominion = true;
             nWin = 1;
             lastWave = 1;
-            MainController.Instance.SCV_FinishDominionDefencerAI(DataManager.account.captialDominion.strUID, InvasionManager.Instance.InvaderUID, nWin, lastWave, FinishAttackDominionDefencerCallback);
+            MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.account.captialDominion.strUID, InvasionManager.Instance.InvaderUID, nWin, lastWave, FinishAttackDominionDefencerCallback);
         }
     }
 
@@ -36,7 +36,7 @@ public partial class GamePlayScene : UIController
             DataManager.DebugLog("<color=magenta>SendFinishAttackDominionLose()</color>");
             nWin = 0;
             lastWave = 1;
-            MainController.Instance.SCV_FinishDominionAttackerAI(DataManager.dominionAttack.strUID, DataManager.stMyChar.strKey, nWin, lastWave, FinishAttackDominionCallback);
+            MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionAttack.strUID, DataManager.stMyChar.strKey, nWin, lastWave, FinishAttackDominionCallback);
         }
         else if (PVPRealTime.IsPVP == 1 && DataManager.dominionAttackUID.Length == 0)
         {
@@ -44,7 +44,7 @@ public partial class GamePlayScene : UIController
             captureDominion = true;
             nWin = 0;
             lastWave = 1;
-            MainController.Instance.SCV_FinishDominionDefencerAI(DataManager.account.captialDominion.strUID, InvasionManager.Instance.InvaderUID, nWin, lastWave, FinishAttackDominionDefencerCallback);
+            MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.account.captialDominion.strUID, InvasionManager.Instance.InvaderUID, nWin, lastWave, FinishAttackDominionDefencerCallback);
         }
     }
 
@@ -59,7 +59,7 @@ public partial class GamePlayScene : UIController
 
             nWin = 1;
             lastWave = 3;
-            MainController.Instance.SCV_FinishDominionAttackerAI(DataManager.dominionAttack.strUID, DataManager.stMyChar.strKey, nWin, lastWave, FinishAttackDominionAttackerCallback);
+            MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionAttack.strUID, DataManager.stMyChar.strKey, nWin, lastWave, FinishAttackDominionAttackerCallback);
         }
         else if (PVPRealTime.IsPVP == 1 && DataManager.dominionAttackUID.Length == 0)
         {
@@ -71,7 +71,7 @@ public partial class GamePlayScene : UIController
             captureDominion = true;
             nWin = 1;
             lastWave = 3;
-            MainController.Instance.SCV_FinishDominionDefencerAI(DataManager.account.captialDominion.strUID, InvasionManager.Instance.InvaderUID, nWin, lastWave, FinishAttackDominionDefencerCallback);
+            MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.account.captialDominion.strUID, InvasionManager.Instance.InvaderUID, nWin, lastWave, FinishAttackDominionDefencerCallback);
         }
     }
 
@@ -86,7 +86,7 @@ public partial class GamePlayScene : UIController
 
             nWin = 0;
             lastWave = 3;
-            MainController.Instance.SCV_FinishDominionAttackerAI(DataManager.dominionAttack.strUID, DataManager.stMyChar.strKey, nWin, lastWave, FinishAttackDominionAttackerCallback);
+            MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionAttack.strUID, DataManager.stMyChar.strKey, nWin, lastWave, FinishAttackDominionAttackerCallback);
         }
         else if (PVPRealTime.IsPVP == 1 && DataManager.dominionAttackUID.Length == 0)
         {
@@ -98,7 +98,7 @@ public partial class GamePlayScene : UIController
             captureDominion = true;
             nWin = 0;
             lastWave = 3;
-            MainController.Instance.SCV_FinishDominionDefencerAI(DataManager.account.captialDominion.strUID, InvasionManager.Instance.InvaderUID, nWin, lastWave, FinishAttackDominionDefencerCallback);
+            MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.account.captialDominion.strUID, InvasionManager.Instance.InvaderUID, nWin, lastWave, FinishAttackDominionDefencerCallback);
         }
     }
 
@@ -148,12 +148,12 @@ public partial class GamePlayScene : UIController
             retrySendData.retry_Send_TimeOut_Limit = timeOut_Limit;
             retrySendData.retry_funcCallback = funcCallback;
 
-            Singleton<TutorialUIManager>.Instance.retryTutorialFunc = OnTutorialSendResultScenraioRetry;
+            Singleton<TutorialUIManager>.Instance.resumeFunc = OnTutorialSendResultScenraioRetry;
             Singleton<TutorialUIManager>.Instance.EndTutorial();
         }
         else
         {
-            MainController.Instance.SCV_ResultScenario(myWin, highestCombo_MINE, nDmTotalAdd_MINE, killMonster_MINE, 
+            MainController.dataMgr.SCV_ResultScenario(myWin, highestCombo_MINE, nDmTotalAdd_MINE, killMonster_MINE, 
                 gainGold_MINE, gainExp_MINE, gainItemSkill, gainItemSkillCount, 
                 strItemKey,
                 strRewardKey, 
@@ -188,7 +188,7 @@ public partial class GamePlayScene : UIController
 
 	protected void WaveResultScene()
 	{
-		myChar.anim[0].Play(Attacker.RESULT_ANIM_NAME);
+		myChar.anim[0].Play(Attacker.STATE_NAME_VICTORY);
 
 		myChar.transform.parent = dontDestroy.transform;
 		sharedGUIController.transform.parent = dontDestroy.transform;
@@ -200,7 +200,7 @@ public partial class GamePlayScene : UIController
 
 	protected void RaidResultScene()
 	{
-		myChar.anim[0].Play(Attacker.RESULT_ANIM_NAME);
+		myChar.anim[0].Play(Attacker.STATE_NAME_VICTORY);
 
 		myChar.gameObject.transform.parent = dontDestroy.transform;
 		sharedGUIController.gameObject.transform.parent = dontDestroy.transform;
@@ -227,7 +227,7 @@ public partial class GamePlayScene : UIController
 
     protected void RevoltResultScene()
     {
-        MainController.Instance.SCV_FinishSuppressRevolt(DataManager.dominionAttack.strUID, 1/*nMapIndex*/, FinishSuppressRevoltCallback);
+        MainController.dataMgr.SCV_FinishSuppressRevolt(DataManager.dominionAttack.strUID, 1/*nMapIndex*/, FinishSuppressRevoltCallback);
     }
 
     protected void GeneralPVPResultScene(int result)
@@ -246,11 +246,11 @@ public partial class GamePlayScene : UIController
 
         // Total card stat is ATT + DEF + max HP summed over all non-null crew, so two crew of
         // 10/5/100 give 230.
-        for (int i = 0; i < PVPScene.Instance.arrCharacter.Length; i++)
+        for (int i = 0; i < PVPScene.PvPInfo.myCharacters.Length; i++)
         {
-            if (PVPScene.Instance.arrCharacter[i] != null)
+            if (PVPScene.PvPInfo.myCharacters[i] != null)
             {
-                stCharacter stCrew = PVPScene.Instance.arrCharacter[i];
+                stCharacter stCrew = PVPScene.PvPInfo.myCharacters[i];
 
                 sumCardStat += stCrew.GetATT();
                 sumCardStat += stCrew.GetDEF();
@@ -259,7 +259,7 @@ public partial class GamePlayScene : UIController
         }
 
         nWin = result;
-        MainController.Instance.SCV_GeneralWarResult(uid, nWin, sumCardStat, FinishGeneralPVPResutCallback);
+        MainController.dataMgr.SCV_GeneralWarResult(uid, nWin, sumCardStat, FinishGeneralPVPResutCallback);
     }
 
     protected void FriendGeneralPVPResultScene(int result)
@@ -273,7 +273,7 @@ public partial class GamePlayScene : UIController
         nWin = result;
 
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_EndFriendGeneralWar(uid, nWin, EndFriendGeneralWarCallback);
+        MainController.dataMgr.SCV_EndFriendGeneralWar(uid, nWin, EndFriendGeneralWarCallback);
     }
 
     protected void InvasionResultScene()
@@ -284,7 +284,7 @@ public partial class GamePlayScene : UIController
     //--------------------------------------------------------------------
     public void ClearGameUI()
 	{
-		endDelayTime = MainController.CurrentTime;
+		endDelayTime = MainController.curTime;
 
 		DataManager.stMyChar.nStamina = stamina;
 		sharedGUIController.fXAdd = 2.0f;
@@ -298,7 +298,7 @@ public partial class GamePlayScene : UIController
 			stageType != 4 )
 		{
 			// Clear Effect 재생
-			GameObject goFinish = MainController.Instance.LoadFXObj( animName );
+			GameObject goFinish = MainController.dataMgr.LoadFXObj( animName );
 			NGUITools.AddChild( myUIWidgets.EffectPlace.gameObject, goFinish );
 			NGUITools.SetActive( myUIWidgets.EffectPanel.gameObject, true );
 		}
@@ -319,7 +319,7 @@ public partial class GamePlayScene : UIController
 		animName += "_TW";
 
 		// Clear Effect 재생
-		GameObject goFinish = MainController.Instance.LoadFXObj(animName);
+		GameObject goFinish = MainController.dataMgr.LoadFXObj(animName);
 		NGUITools.AddChild(myUIWidgets.EffectPlace.gameObject, goFinish);
 		NGUITools.SetActive(myUIWidgets.EffectPanel.gameObject, true);
 	}
@@ -331,7 +331,7 @@ public partial class GamePlayScene : UIController
 		if (pvpEndTime == 0.0f)
 			return;
 
-		if (MainController.CurrentTime > pvpEndTime + 2.0f)
+		if (MainController.curTime > pvpEndTime + 2.0f)
 		{
 			NGUITools.SetActive(myUIWidgets.EffectPanel.gameObject, false);
 			pvpEndTime = 0.0f;
@@ -345,7 +345,7 @@ public partial class GamePlayScene : UIController
 
 		if (skillEndTimes[skillIndex] != 0.0f)
 		{
-			float t = MainController.CurrentTime - skillEndTimes[skillIndex];
+			float t = MainController.curTime - skillEndTimes[skillIndex];
 			float totalCool = t / myChar.skillCools[skillIndex];
 			// Cooldown ends when the elapsed share passes 1, or when the skill cool window closes
 			// no later than the achieve-time window, so the achieve-time dial below takes over the
@@ -394,7 +394,7 @@ public partial class GamePlayScene : UIController
 		{
 			if (skillIndex < myUIWidgets.uiSkillButton.Length)
 			{
-				float t = MainController.CurrentTime - skillAchieveTimes[skillIndex];
+				float t = MainController.curTime - skillAchieveTimes[skillIndex];
 				// Achieve-time cooldown uses fTermSkillCool, not skillCools; the two windows run
 				// separately for the same button.
 				float totalCool = t / myChar.fTermSkillCool[skillIndex];
@@ -406,7 +406,7 @@ public partial class GamePlayScene : UIController
 					skillAchieveTimes[skillIndex] = 0.0f;
 
 					// Effect
-					GameObject goFinish = MainController.Instance.LoadFXObj("ui_fxicon_cooltimeup");
+					GameObject goFinish = MainController.dataMgr.LoadFXObj("ui_fxicon_cooltimeup");
 					GameObject fx = NGUITools.AddChild(myUIWidgets.skillButton[skillIndex].gameObject, goFinish);
 
 					FireRenderQueue renderer = fx.AddComponent<FireRenderQueue>();
@@ -454,7 +454,7 @@ public partial class GamePlayScene : UIController
 		}
 		else
 		{
-			float t = MainController.CurrentTime - myChar.dodgeCoolTime;
+			float t = MainController.curTime - myChar.dodgeCoolTime;
 			// PVP dodge cooldown is a fixed 3 seconds; at t = 1.2 the share is 0.4 and the label
 			// shows (int)(2.8) = 2.
 			float totalCool = t / 3.0f;
@@ -464,7 +464,7 @@ public partial class GamePlayScene : UIController
 				totalCool = 1.0f;
 
 				// Effect
-				GameObject goFinish = MainController.Instance.LoadFXObj("ui_fxicon_cooltimeup");
+				GameObject goFinish = MainController.dataMgr.LoadFXObj("ui_fxicon_cooltimeup");
 				GameObject fx = NGUITools.AddChild(myUIWidgets.DodgeButton.gameObject, goFinish);
 				
 				FireRenderQueue renderer = fx.AddComponent<FireRenderQueue>();
@@ -507,7 +507,7 @@ public partial class GamePlayScene : UIController
 		}
 		else
 		{
-			float t = MainController.CurrentTime - myChar.dodgeCoolTime;
+			float t = MainController.curTime - myChar.dodgeCoolTime;
 			// Invasion dodge cooldown is a fixed 0.7 seconds, so the label reads 1 for almost the
 			// whole wait: at t = 0.3 it shows (int)(1.4) = 1.
 			float totalCool = t / 0.7f;
@@ -517,7 +517,7 @@ public partial class GamePlayScene : UIController
 				totalCool = 1.0f;
 
 				// Effect
-				GameObject goFinish = MainController.Instance.LoadFXObj("ui_fxicon_cooltimeup");
+				GameObject goFinish = MainController.dataMgr.LoadFXObj("ui_fxicon_cooltimeup");
 				GameObject fx = NGUITools.AddChild(myUIWidgets.DodgeButton.gameObject, goFinish);
 
 				FireRenderQueue renderer = fx.AddComponent<FireRenderQueue>();
@@ -642,7 +642,7 @@ public partial class GamePlayScene : UIController
 					continue;
 
 				// 죽음 애니메이션 중이면 체크 안함
-				if (audience[i].GetAniState() == Attacker.AS_DIE)
+				if (audience[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 					continue;
 
 				if (audience[i].GetHP() == 0)  // hp가 0일 경우 무시
@@ -672,7 +672,7 @@ public partial class GamePlayScene : UIController
 		if (warpTime == 0)
 			return;
 
-		if (MainController.CurrentTime > warpTime + 2.0f)
+		if (MainController.curTime > warpTime + 2.0f)
 		{
 			warpTime = 0.0f;
 
@@ -685,7 +685,7 @@ public partial class GamePlayScene : UIController
 			myUIWidgets.FadeScene.gameObject.SetActive(true);
 
 		// Warp fade lasts 2 seconds; t is the share elapsed, capped at 1.
-		float t = (MainController.CurrentTime - warpTime) / 2.0f;
+		float t = (MainController.curTime - warpTime) / 2.0f;
 
 		if (t > 1.0f)
 			t = 1.0f;
@@ -700,7 +700,7 @@ public partial class GamePlayScene : UIController
 			myUIWidgets.FadeScene.fadeMat.material.SetColor("_TintColor", c);
 
 		// The move happens at the midpoint, when the screen is darkest, so the jump is hidden.
-		if (MainController.CurrentTime > warpTime + 1.0f)
+		if (MainController.curTime > warpTime + 1.0f)
 		{
 			// warpPos is reset to zero after use, so the move runs once per warp; a target of
 			// exactly the origin is never warped to.
@@ -727,7 +727,7 @@ public partial class GamePlayScene : UIController
 	{
 		// Setting warpTime starts the fade that UpdateWarp drives; zero means no warp is in
 		// progress.
-		warpTime = MainController.CurrentTime;
+		warpTime = MainController.curTime;
 		warpPos = pos;
 
 		// Stopping the character and turning off its nav mesh before the move keeps the agent from
@@ -915,7 +915,7 @@ public partial class GamePlayScene : UIController
 		// The button effect is made only once and reused until DisableDeathBlowButton destroys it.
 		if (myUIWidgets.fxDeathBlowButton == null)
 		{
-			GameObject goFinish = MainController.Instance.LoadFXObj( "fx_icon_specialattack" );
+			GameObject goFinish = MainController.dataMgr.LoadFXObj( "fx_icon_specialattack" );
 			myUIWidgets.fxDeathBlowButton = NGUITools.AddChild( myUIWidgets.deathBlowButtonPlace.gameObject, goFinish );
 			myUIWidgets.fxDeathBlowButton.transform.localScale = new Vector3( 360, 360, 360 );
 		}

@@ -318,7 +318,7 @@ public partial class GamePlayScene : UIController
 
     public bool canAutoPlay;
 
-    protected bool isAutoPlaying;
+    public bool isAutoPlaying;
 
     public Human myHuman;
 
@@ -541,6 +541,108 @@ public partial class GamePlayScene : UIController
     private Stack<TKPopup> popupStack = new Stack<TKPopup>();
 
     /// <summary>
+    /// The kind of battle being played (0 a scenario stage, 2 a raid, 3 a dominion battle, 4 a
+    /// real-time PVP battle, 7 an invasion, 8 an adjutant battle, 9 a hero's gate, 10 an adjutant
+    /// wave, 11 a guild war), set by the screen that starts the battle.
+    /// </summary>
+    public static int nGamePlayType;
+
+    /// <summary>nGamePlayType of a guild war battle.</summary>
+    public const int GAMEMODE_GUILD_WAR = 11;
+
+    /// <summary>Kills of this battle by mob name (stKillMob entries), sent with the scenario result.</summary>
+    public static ArrayList m_vKillMob = new ArrayList();
+
+    /// <summary>The victory camera prefab, and its instance parented to the player by ClearCamera.</summary>
+    public GameObject cameraClearPrefab;
+
+    protected GameObject cameraClear;
+
+    /// <summary>The camera object used while the boss is groggy.</summary>
+    protected GameObject camGroggy;
+
+    /// <summary>Soul count from the hero battle reply, shown by the hero result.</summary>
+    protected int soulCount;
+
+    // Other names the code reads the same values under.
+    public static int enmPlayType { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static int gamePlayMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static int gameMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static int sGameMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static int nGameMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public Player myPlayer { get { return player; } set { player = value; } }
+    public Player playerMine { get { return player; } set { player = value; } }
+    public Player m_CharPlayer { get { return player; } set { player = value; } }
+    public Player my_player { get { return player; } set { player = value; } }
+    public Player cMyCharacter { get { return player; } set { player = value; } }
+    public Player mainChar { get { return player; } set { player = value; } }
+    public Player m_playerCharacter { get { return player; } set { player = value; } }
+    public Player m_PlayerMain { get { return player; } set { player = value; } }
+    public Adjutant[] adjutant { get { return adjutants; } set { adjutants = value; } }
+    public Adjutant[] companion { get { return adjutants; } set { adjutants = value; } }
+    public Adjutant[] myAdjutants { get { return adjutants; } set { adjutants = value; } }
+    public Adjutant[] m_Adjutant { get { return adjutants; } set { adjutants = value; } }
+    public Adjutant[] hero_player_ally { get { return adjutants; } set { adjutants = value; } }
+    public Adjutant[] m_HMyWorldAdjutant { get { return adjutants; } set { adjutants = value; } }
+    public Adjutant[] hAlly { get { return adjutants; } set { adjutants = value; } }
+    public Adjutant[] listHeroes { get { return adjutants; } set { adjutants = value; } }
+    public Enemy[] m_Mob { get { return enemies; } set { enemies = value; } }
+    public Enemy[] arrayMob { get { return enemies; } set { enemies = value; } }
+    public Enemy[] mob { get { return enemies; } set { enemies = value; } }
+    public Enemy[] Mobs { get { return enemies; } set { enemies = value; } }
+    public Enemy[] mobs { get { return enemies; } set { enemies = value; } }
+    public MobGateTrigger[] mObjectGate { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
+    public MobGateTrigger[] gates { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
+    public MobGateTrigger[] m_Trigger { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
+    public MobGateTrigger[] arrGateDefList { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
+    public PVPRealTime pvpManager { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public DominionPlay compDominionManager { get { return dominionPlay; } set { dominionPlay = value; } }
+    public DominionPlay m_cDominion { get { return dominionPlay; } set { dominionPlay = value; } }
+    public DominionPlay dominionManager { get { return dominionPlay; } set { dominionPlay = value; } }
+    public DominionPlay cs_Dominion { get { return dominionPlay; } set { dominionPlay = value; } }
+    public AdjutantWave cs_AdjutantWave_Enemy { get { return adjutantWave; } set { adjutantWave = value; } }
+    public AdjutantWave adjutantWaveManager { get { return adjutantWave; } set { adjutantWave = value; } }
+    public AdjutantWave compAdjWaveManager { get { return adjutantWave; } set { adjutantWave = value; } }
+    public AdjutantWave m_AdjutantWave { get { return adjutantWave; } set { adjutantWave = value; } }
+    public AdjutantBattle cs_AdjutantBattle_Enemy { get { return adjutantBattle; } set { adjutantBattle = value; } }
+    public AdjutantBattle compAdjBattleManager { get { return adjutantBattle; } set { adjutantBattle = value; } }
+    public AdjutantBattle m_AdjBattle { get { return adjutantBattle; } set { adjutantBattle = value; } }
+    public GuildWarBattle gvg { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public GuildWarBattle cs_GuildWar_Clan_Enemy { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public GuildWarBattle compGuildWarManager { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public GuildWarBattle guildWarManager { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public MobRaid m_cMyRaid { get { return mobRaid; } set { mobRaid = value; } }
+    public PlayerCamera smoothFollow { get { return playerCamera; } set { playerCamera = value; } }
+    public PlayerCamera followCamera { get { return playerCamera; } set { playerCamera = value; } }
+    public PlayerCamera followCam { get { return playerCamera; } set { playerCamera = value; } }
+    public PlayerCamera m_CameraController { get { return playerCamera; } set { playerCamera = value; } }
+    public PlayerCamera cameraControl { get { return playerCamera; } set { playerCamera = value; } }
+    public PlayerCamera camController { get { return playerCamera; } set { playerCamera = value; } }
+    public PlayerCamera posTarget { get { return playerCamera; } set { playerCamera = value; } }
+    public Camera m_MainCamera { get { return mainCamera; } set { mainCamera = value; } }
+    public NGUIWidget nguiWidget { get { return ui; } set { ui = value; } }
+    public NGUIWidget SceneUI { get { return ui; } set { ui = value; } }
+    public Player playerTarget { get { return player; } set { player = value; } }
+    public Player playerHuman { get { return player; } set { player = value; } }
+    public Player hMine { get { return player; } set { player = value; } }
+    public Player mainUnitPlayer { get { return player; } set { player = value; } }
+    public Enemy bosshuman { get { return boss; } set { boss = value; } }
+    public Human enemyHero { get { return enemyHuman; } set { enemyHuman = value; } }
+    public Enemy[] arrayEnemy { get { return enemies; } set { enemies = value; } }
+    public Adjutant[] arrayAdjutant { get { return adjutants; } set { adjutants = value; } }
+    public Adjutant[] PlayerMobs { get { return adjutants; } set { adjutants = value; } }
+    public PVPRealTime networkManager { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public PVPRealTime cs_FieldObjMng { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public PVPRealTime MyPlayerSettingInfo { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public PVPRealTime m_MyCharacterPacket { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public GuildWarBattle sceneGuildWar { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public AdjutantWave sceneAdjutantWave { get { return adjutantWave; } set { adjutantWave = value; } }
+    public MobRaid sceneMobRaid { get { return mobRaid; } set { mobRaid = value; } }
+    public AdjutantBattle sceneAdjutantBattle { get { return adjutantBattle; } set { adjutantBattle = value; } }
+    public Camera myCam { get { return mainCamera; } set { mainCamera = value; } }
+    public PlayerCamera battleCam { get { return playerCamera; } set { playerCamera = value; } }
+
+    /// <summary>
     /// Runs once when the scene object loads. It publishes this object as the static instance,
     /// resets the per-battle static counters and hides the HUD parts that each mode turns on again
     /// later. The static totals outlive the scene, so if they were not zeroed here a new battle
@@ -678,13 +780,13 @@ public partial class GamePlayScene : UIController
         tutorialMode = null;
         // Both looping sound channels are stopped, because otherwise they would keep playing after
         // the scene is gone.
-        MainController.soundManager.StopLoop1Sound();
-        MainController.soundManager.StopLoop2Sound();
+        MainController.soundMgr.StopLoop1Sound();
+        MainController.soundMgr.StopLoop2Sound();
         // A move into the dialog scene keeps the live duel connection and room id. Any other next
         // scene disconnects and resets the duel type to 0 and the room id to empty.
-        if (MainController.nextScene != E_SCENE.eSCENE_DIALOG)
+        if (MainController.eReserveSCENE != E_SCENE.eSCENE_DIALOG)
         {
-            MainController.networkManager.DisconnectPVP();
+            MainController.Instance.DisconnectPVP();
             PVPRealTime.pvpType = 0;
             DataManager.pvpRoomId = string.Empty;
         }

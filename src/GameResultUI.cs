@@ -156,14 +156,14 @@ public class GameResultUI : UIController
 	private void OnEnable()
 	{
 		if ( Singleton<TutorialUIManager>.instance != null ) {
-			Singleton<TutorialUIManager>.instance.shownUIController = this;
+			Singleton<TutorialUIManager>.instance.gameResultUI = this;
 		}
 	}
 	
 	private void OnDisable()
 	{
 		if ( Singleton<TutorialUIManager>.instance != null ) {
-			Singleton<TutorialUIManager>.instance.shownUIController = null;
+			Singleton<TutorialUIManager>.instance.gameResultUI = null;
 		}
 	}
 
@@ -199,9 +199,9 @@ public class GameResultUI : UIController
 		
 		Material	shader = new Material(TheUI.faceTexture.material);
 		
-		shader.SetTexture("_MainTex", MainController.theInstance.LoadFaceImages(data.strImage));
-		shader.SetTexture("_AlphaMaskTex1", MainController.theInstance.LoadFaceImages(data.strAlphaMaskTex1));
-		shader.SetFloat("_AlphaIndex", data.nAlphaIndex);
+		shader.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(data.m_strFaceImage));
+		shader.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(data.m_strAlphaImage));
+		shader.SetFloat("_AlphaIndex", data.m_nAlphaIndex);
 		TheUI.faceTexture.material = shader;
 	}
 
@@ -225,7 +225,7 @@ public class GameResultUI : UIController
 				
 				dropItemData = new NGUIGameResultDropItemData();
 				dropItemData.eRewardType = NGUIRewardItem.ERewardType.ITEM;
-				dropItemData.nItemKey = GamePlayScene.DropItems[i];
+				dropItemData.itemAmount = GamePlayScene.DropItems[i];
 				
 				dropItemList.Add(dropItemData);
 				if ( DataManager.instance.m_bAutoPlay ) {
@@ -235,7 +235,7 @@ public class GameResultUI : UIController
 					listReData.Add(d);
 				}
 				
-				DataManager.DebugLog("[GameresultUI] Collect DropItem =" + dropItemData.nItemKey );
+				DataManager.DebugLog("[GameresultUI] Collect DropItem =" + dropItemData.itemAmount );
 			}
 		}
 		
@@ -248,8 +248,8 @@ public class GameResultUI : UIController
 					if ( data.nEquipKey == GamePlayScene.DropAdjuItems[i] ) {
 						dropItemData = new NGUIGameResultDropItemData();
 						dropItemData.eRewardType = NGUIRewardItem.ERewardType.EQUIPITEM;
-						dropItemData.nItemKey = GamePlayScene.DropAdjuItems[i];
-						dropItemData.cEquipItem = data;
+						dropItemData.itemAmount = GamePlayScene.DropAdjuItems[i];
+						dropItemData.adjutantEquipItem = data;
 						dropItemList.Add(dropItemData);
 						if ( DataManager.instance.m_bAutoPlay ) {
 							NGUIAutoPlayRewardItemData d = new NGUIAutoPlayRewardItemData();
@@ -258,7 +258,7 @@ public class GameResultUI : UIController
 							listReData.Add(d);
 						}
 						
-						DataManager.DebugLog("[GameresultUI] Collect DropAdjuItems =" + dropItemData.nItemKey );
+						DataManager.DebugLog("[GameresultUI] Collect DropAdjuItems =" + dropItemData.itemAmount );
 						break;
 					}
 				}			
@@ -268,7 +268,7 @@ public class GameResultUI : UIController
 		if ( GamePlayScene.nBossDropItem != 0 ) {
 			dropItemData = new NGUIGameResultDropItemData();
 			dropItemData.eRewardType = NGUIRewardItem.ERewardType.ITEM;
-			dropItemData.nItemKey = GamePlayScene.nBossDropItem;
+			dropItemData.itemAmount = GamePlayScene.nBossDropItem;
 			dropItemList.Add(dropItemData);
 			if ( DataManager.instance.m_bAutoPlay ) {
 				NGUIAutoPlayRewardItemData d = new NGUIAutoPlayRewardItemData();
@@ -277,7 +277,7 @@ public class GameResultUI : UIController
 				listReData.Add(d);
 			}
 			
-			DataManager.DebugLog("[GameresultUI] Collect BossItem =" + dropItemData.nItemKey );
+			DataManager.DebugLog("[GameresultUI] Collect BossItem =" + dropItemData.itemAmount );
 		}
 		
 		if ( RewardScene.rewardItemList.Count != 0 ) {
@@ -288,24 +288,24 @@ public class GameResultUI : UIController
 				dropItemData = new NGUIGameResultDropItemData();
 				dropItemData.eRewardType = data.eRewardType;
 				if ( data.eRewardType == NGUIRewardItem.ERewardType.NONE ) {
-					dropItemData.strDropGold = data.nValue;
+					dropItemData.money = data.nValue;
 					if ( DataManager.instance.m_bAutoPlay ) {
 						bonusGold += data.nValue;
 					}
 				}
 				else if ( data.eRewardType == NGUIRewardItem.ERewardType.ITEM ) {
-					dropItemData.nItemKey = data.nItemKey;
+					dropItemData.itemAmount = data.nItemKey;
 					// Each reward with this item key is counted and reported as one total to the
 					// achievement service below.
-					if ( dropItemData.nItemKey == 200001 ) {
+					if ( dropItemData.itemAmount == 200001 ) {
 						hiddenCharCount++;
 					}
 				}
 				else if ( data.eRewardType == NGUIRewardItem.ERewardType.ADJUTANT ) {
-					dropItemData.cAdjutant = data.cAdjutant;
+					dropItemData.adjutant = data.cAdjutant;
 				}
 				else if ( data.eRewardType == NGUIRewardItem.ERewardType.EQUIPITEM ) {
-					dropItemData.cEquipItem = data.cEquipItem;
+					dropItemData.adjutantEquipItem = data.cEquipItem;
 				}
 				
 				dropItemList.Add(dropItemData);
@@ -324,7 +324,7 @@ public class GameResultUI : UIController
 					listReData.Add(d);
 				}
 				
-				DataManager.DebugLog("[GameresultUI] Collect RewardItem =" + dropItemData.strDropGold + ", " + dropItemData.nItemKey + ", " + dropItemData.cAdjutant.m_strKey );
+				DataManager.DebugLog("[GameresultUI] Collect RewardItem =" + dropItemData.money + ", " + dropItemData.itemAmount + ", " + dropItemData.adjutant.m_strKey );
 			}
 			
 			if ( Singleton<GPGSManager>.instance != null ) {
@@ -362,33 +362,33 @@ public class GameResultUI : UIController
 			else {
 				NGUITools.SetActive(TheUI.adjutantContainer[i].gameObject, true);
 				if ( DataManager.GetAdjutant(DataManager.Inst.myData.m_astrAdju[i], out m_cAdjutant[i]) == true ) {
-					if ( DataManager.GetAdjutantData(m_cAdjutant[i].m_strKey, out m_cAdjutantData[i]) == true ) {
+					if ( DataManager.GetAdjutantData(m_cAdjutant[i].strDefaultKey, out m_cAdjutantData[i]) == true ) {
 						// Only companions at level 20 or below get stage experience. Higher levels
 						// keep zero, so their bars do not move.
-						if ( m_cAdjutant[i].m_nLevel <= 20 ) {
+						if ( m_cAdjutant[i].iLv <= 20 ) {
 							nRemainUpExp[i] = GamePlayScene.nRewardExp;							
 						}
 						
 						isAdjActive[i] = true;
-						if ( m_cAdjutantData[i].m_strFaceKey != null ) {
+						if ( m_cAdjutantData[i].icon != null ) {
 							stFaceAlpha data;
-							if ( DataManager.GetFaceAlphaData(m_cAdjutantData[i].m_strFaceKey, out data) == false ) {
-								DataManager.DebugLogError("Adjutant face alpha not found. = " + m_cAdjutantData[i].m_strFaceKey);
+							if ( DataManager.GetFaceAlphaData(m_cAdjutantData[i].icon, out data) == false ) {
+								DataManager.DebugLogError("Adjutant face alpha not found. = " + m_cAdjutantData[i].icon);
 								// A missing face entry stops the whole setup. The second slot, the
 								// hero face and ClearGameUI are then skipped.
 								return;
 							}
 							Material	shader = new Material(TheUI.adjutantFaceTexture[i].material);
-							shader.SetTexture("_MainTex", MainController.theInstance.LoadFaceImages(data.strImage));
-							shader.SetTexture("_AlphaMaskTex1", MainController.theInstance.LoadFaceImages(data.strAlphaMaskTex1));
-							shader.SetFloat("_AlphaIndex", data.nAlphaIndex);
+							shader.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(data.m_strFaceImage));
+							shader.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(data.m_strAlphaImage));
+							shader.SetFloat("_AlphaIndex", data.m_nAlphaIndex);
 							TheUI.adjutantFaceTexture[i].material = shader;
 						}
 					}
 					else {
 						NGUITools.SetActive(TheUI.adjutantContainer[i].gameObject, false);
 						isAdjActive[i] = false;
-						DataManager.DebugLogError("Selected adjutant exists, but adjutant string key not found. [" + m_cAdjutant[i].m_strKey + "]");
+						DataManager.DebugLogError("Selected adjutant exists, but adjutant string key not found. [" + m_cAdjutant[i].strDefaultKey + "]");
 					}
 				}
 				else {
@@ -481,7 +481,7 @@ public class GameResultUI : UIController
 				}
 			}
 	
-			MainController.theInstance.StopSoundSource(audioPlayExp);
+			MainController.soundMgr.StopSoundSource(audioPlayExp);
 			audioPlayExp.audioClass = null;
 
 			// m_isResultCheck makes the auto-replay decision run only once per result screen, even
@@ -655,11 +655,11 @@ public class GameResultUI : UIController
 		// either end so it does not keep looping.
 		if ( fPecentageExp > 0.0f && fPecentageExp < 1.0f ) {
 			if ( audioPlayExp.audioClass == null ) {
-				audioPlayExp = MainController.theInstance.PlaySoundInResourceLoop("FX/UI/Result_Up");
+				audioPlayExp = MainController.soundMgr.PlaySoundInResourceLoop("FX/UI/Result_Up");
 			}
 		}
 		else {
-			MainController.theInstance.StopSoundSource(audioPlayExp);
+			MainController.soundMgr.StopSoundSource(audioPlayExp);
 			audioPlayExp.audioClass = null;
 		}
 		
@@ -676,19 +676,19 @@ public class GameResultUI : UIController
 		
 		// For stars or levels outside the table the bar shows 100% instead of indexing past the
 		// table.
-		if ( DataManager.I.AdjutantStartExpsPerStar.GetLength(0) <= m_cAdjutantData[nIndex].m_nStar || DataManager.I.AdjutantStartExpsPerStar.GetLength(1) <= m_cAdjutant[nIndex].m_nLevel ) {
+		if ( DataManager.I.AdjutantStartExpsPerStar.GetLength(0) <= m_cAdjutantData[nIndex].grade || DataManager.I.AdjutantStartExpsPerStar.GetLength(1) <= m_cAdjutant[nIndex].iLv ) {
 			TheUI.adjutantExpPercentLabel[nIndex].text = "100%";
 			return;
 		}
 		
-		int nAdjStart = m_cAdjutantData[nIndex].m_nStar - 1;
+		int nAdjStart = m_cAdjutantData[nIndex].grade - 1;
 		if ( nAdjStart < 0 ) {
 			DataManager.DebugLog("<color=red>UpdateExpAdj nStar : " + nAdjStart + "</color>");
 			return;
 		}
 		
-		int nStartExp = DataManager.I.AdjutantStartExpsPerStar[nAdjStart, m_cAdjutant[nIndex].m_nLevel - 1];
-		int nMaxExp = DataManager.I.AdjutantStartExpsPerStar[nAdjStart, m_cAdjutant[nIndex].m_nLevel];
+		int nStartExp = DataManager.I.AdjutantStartExpsPerStar[nAdjStart, m_cAdjutant[nIndex].iLv - 1];
+		int nMaxExp = DataManager.I.AdjutantStartExpsPerStar[nAdjStart, m_cAdjutant[nIndex].iLv];
 		
 		// 레벨 0 이면
 		if ( nMaxExp == nStartExp ) {
@@ -706,11 +706,11 @@ public class GameResultUI : UIController
 		
 		if ( fPecentageExp != 0.0f && fPecentageExp < 1.0f ) {
 			if ( audioPlayExp.audioClass == null ) {
-				audioPlayExp = MainController.theInstance.PlaySoundInResourceLoop("FX/UI/Result_Up");
+				audioPlayExp = MainController.soundMgr.PlaySoundInResourceLoop("FX/UI/Result_Up");
 			}
 		}
 		else {
-			MainController.theInstance.StopSoundSource(audioPlayExp);
+			MainController.soundMgr.StopSoundSource(audioPlayExp);
 			audioPlayExp.audioClass = null;
 		}
 		
@@ -724,7 +724,7 @@ public class GameResultUI : UIController
 		for( int i=0; i<DataManager.Inst.myData.m_listString.Count; i++ ) {
 			stCharacter _char = (stCharacter)DataManager.Inst.myData.m_listString[i];
 			// 본인 클리어 스테이지는 체크 안함
-			if ( _char.m_strCharKey == DataManager.Inst.myData.m_strCharKey ) {
+			if ( _char.strKey == DataManager.Inst.myData.m_strCharKey ) {
 				continue;
 			}
 			
@@ -754,7 +754,7 @@ public class GameResultUI : UIController
 
 	void ReviewCheckCallback(WWWProxy www)
 	{
-		if ( www.errorString != null ) {
+		if ( www.error != null ) {
 			DataManager.DebugLog( "<color=red>SCV_RewardReviewCheck : Cannot Connect to Server</color>");
 			return;
 		}
@@ -784,7 +784,7 @@ public class GameResultUI : UIController
 
 	void ReviewCallback(WWWProxy www)
 	{
-		if ( www.errorString != null ) {
+		if ( www.error != null ) {
 			DataManager.DebugLog( "<color=red>SCV_RewardReview : Cannot Connect to Server</color>");
 			return;
 		}
@@ -887,8 +887,8 @@ public class GameResultUI : UIController
 			for ( int index = 0; index < DataManager.Inst.myData.m_astrAdju.Length; ++index ) {
 				if ( String.IsNullOrEmpty(DataManager.Inst.myData.m_astrAdju[index]) == false && isAdjActive[index] == true ) {
 					// 전사 이름 check
-					TheUI.adjutantNameLabel[index].text = DataManager.TEXT(m_cAdjutantData[index].m_strNameKey);
-					TheUI.adjutantLevelLabel[index].text = DataManager.TEXT("Lv.") + m_cAdjutant[index].m_nLevel.ToString();
+					TheUI.adjutantNameLabel[index].text = DataManager.TEXT(m_cAdjutantData[index].name);
+					TheUI.adjutantLevelLabel[index].text = DataManager.TEXT("Lv.") + m_cAdjutant[index].iLv.ToString();
 				}
 			}
 			
@@ -1037,7 +1037,7 @@ public class GameResultUI : UIController
 				if ( ResultNextLevel < DataManager.Inst.myData.GetMaxLevel() ) {
 					bLevelUp = true;
 					
-					MainController.theInstance.PlaySoundInResource("FX/UI/Result_Gradeup");
+					MainController.soundMgr.PlaySoundInResource("FX/UI/Result_Gradeup");
 					
 					if ( ResultNextLevel < DataManager.Inst.myData.GetMaxLevel() ) {
 						ResultNextLevel += 1;
@@ -1103,7 +1103,7 @@ public class GameResultUI : UIController
 							fStateDelayTime[i] = Time.realtimeSinceStartup;
 						}
 
-						MainController.theInstance.StopSoundSource(audioPlayExp);
+						MainController.soundMgr.StopSoundSource(audioPlayExp);
 						audioPlayExp.audioClass = null;
 					}
 					else {
@@ -1117,7 +1117,7 @@ public class GameResultUI : UIController
 		
 		if ( nGold > 0 ) {
 			if ( audioPlayExp.audioClass == null ) {
-				audioPlayExp = MainController.theInstance.PlaySoundInResourceLoop("FX/UI/Result_Up");
+				audioPlayExp = MainController.soundMgr.PlaySoundInResourceLoop("FX/UI/Result_Up");
 			}
 			if ( GamePlayScene.isFirstClear == true ) {
 				stStage data = DataManager.GetStageInfo(nStageIndex);
@@ -1180,7 +1180,7 @@ public class GameResultUI : UIController
 						fStateDelayTime[i] = Time.realtimeSinceStartup;
 					}
 
-					MainController.theInstance.StopSoundSource(audioPlayExp);
+					MainController.soundMgr.StopSoundSource(audioPlayExp);
 					audioPlayExp.audioClass = null;
 				}
 				else {
@@ -1262,7 +1262,7 @@ public class GameResultUI : UIController
 			return;
 		}
 
-		if ( m_cAdjutant[nIndex].m_nLevel >= DataManager.ADJUTANT_MAX_LEVEL )
+		if ( m_cAdjutant[nIndex].iLv >= DataManager.ADJUTANT_MAX_LEVEL )
 		{
 			fProgress = 0;
 			fStateDelayTime[nIndex] = 0;
@@ -1270,13 +1270,13 @@ public class GameResultUI : UIController
 			return;
 		}
 		
-		int nAdjStar = m_cAdjutantData[nIndex].m_nStar - 1;
+		int nAdjStar = m_cAdjutantData[nIndex].grade - 1;
 		int nCurrRemain = nRemainUpExp[nIndex];
 		// The star and level must both lie inside the experience table before it is indexed.
 		// Otherwise the slot is left as it is and stays active.
-		if ( nAdjStar < 0 || nAdjStar >= DataManager.I.AdjutantStartExpsPerStar.GetLength(0) || m_cAdjutant[nIndex].m_nLevel < 0 || m_cAdjutant[nIndex].m_nLevel >= DataManager.I.AdjutantStartExpsPerStar.GetLength(1) ) {
+		if ( nAdjStar < 0 || nAdjStar >= DataManager.I.AdjutantStartExpsPerStar.GetLength(0) || m_cAdjutant[nIndex].iLv < 0 || m_cAdjutant[nIndex].iLv >= DataManager.I.AdjutantStartExpsPerStar.GetLength(1) ) {
 			Debug.LogError(String.Format("Error adjutant state [key = {0}, start = {1}, level = {2}",
-				m_cAdjutant[nIndex].m_strKey, nAdjStar, m_cAdjutant[nIndex].m_nLevel));
+				m_cAdjutant[nIndex].strDefaultKey, nAdjStar, m_cAdjutant[nIndex].iLv));
 			return;
 		}
 		
@@ -1286,31 +1286,31 @@ public class GameResultUI : UIController
 		
 		// Same split as the hero: only the part up to this level's threshold is animated now, and
 		// the rest stays in nRemainUpExp.
-		if ( nAdjStar >= 0 && m_cAdjutant[nIndex].m_nAbilityExp + nRemainUpExp[nIndex] > DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].m_nLevel] ) {
-			nCurrRemain = DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].m_nLevel] - m_cAdjutant[nIndex].m_nAbilityExp;
+		if ( nAdjStar >= 0 && m_cAdjutant[nIndex].iExp + nRemainUpExp[nIndex] > DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].iLv] ) {
+			nCurrRemain = DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].iLv] - m_cAdjutant[nIndex].iExp;
 			if ( nCurrRemain < 0 ) {
 				nCurrRemain = 0;
 			}
 		}
 		
-		int nCurrExp = (int)(nCurrRemain * fProgress) + m_cAdjutant[nIndex].m_nAbilityExp;
+		int nCurrExp = (int)(nCurrRemain * fProgress) + m_cAdjutant[nIndex].iExp;
 		if ( fProgress > 1.0f ) {
-			if ( m_cAdjutant[nIndex].m_nAbilityExp + nRemainUpExp[nIndex] > DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].m_nLevel] ) 
+			if ( m_cAdjutant[nIndex].iExp + nRemainUpExp[nIndex] > DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].iLv] ) 
 			{
 				if ( !m_cAdjutant[nIndex].IsMaxLevel2() )
 				{
-					MainController.theInstance.PlaySoundInResource("FX/UI/Result_Gradeup");
+					MainController.soundMgr.PlaySoundInResource("FX/UI/Result_Gradeup");
 
-					m_cAdjutant[nIndex].m_nLevel += 1;
-					TheUI.adjutantLevelLabel[nIndex].text = DataManager.TEXT("Lv.") + m_cAdjutant[nIndex].m_nLevel.ToString();
-					nCurrExp = nCurrRemain + m_cAdjutant[nIndex].m_nAbilityExp;
-					m_cAdjutant[nIndex].m_nAbilityExp = nCurrExp;
+					m_cAdjutant[nIndex].iLv += 1;
+					TheUI.adjutantLevelLabel[nIndex].text = DataManager.TEXT("Lv.") + m_cAdjutant[nIndex].iLv.ToString();
+					nCurrExp = nCurrRemain + m_cAdjutant[nIndex].iExp;
+					m_cAdjutant[nIndex].iExp = nCurrExp;
 					// Whatever goes beyond the crossed threshold carries over. Example: threshold
 					// 500, current 450, remaining 120 animates 50 and leaves 70.
 					nRemainUpExp[nIndex] = nRemainUpExp[nIndex] - nCurrRemain;
 					fStateDelayTime[nIndex] = Time.realtimeSinceStartup;
 					
-					if ( m_cAdjutant[nIndex].m_nAbilityExp + nRemainUpExp[nIndex] < DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].m_nLevel] ) {
+					if ( m_cAdjutant[nIndex].iExp + nRemainUpExp[nIndex] < DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].iLv] ) {
 						// If the carried remainder does not reach the next threshold, Part2
 						// finishes the slot on a later frame.
 						m_isAdjResultCheck[nIndex] = true;
@@ -1321,15 +1321,15 @@ public class GameResultUI : UIController
 				{
 					fProgress = 1.0f;
 					fStateDelayTime[nIndex] = 0;
-					nCurrExp = nRemainUpExp[nIndex] + m_cAdjutant[nIndex].m_nAbilityExp;
+					nCurrExp = nRemainUpExp[nIndex] + m_cAdjutant[nIndex].iExp;
 					
 					// At maximum level, experience is capped at the threshold instead of
 					// overflowing it.
-					if ( nCurrExp > DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].m_nLevel] ) {
-						nCurrExp = DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].m_nLevel];
+					if ( nCurrExp > DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].iLv] ) {
+						nCurrExp = DataManager.I.AdjutantStartExpsPerStar[nAdjStar, m_cAdjutant[nIndex].iLv];
 					}
 					
-					m_cAdjutant[nIndex].m_nAbilityExp = nCurrExp;
+					m_cAdjutant[nIndex].iExp = nCurrExp;
 					UpdateExpAdj(nIndex, nCurrExp);
 					// The final level and experience are written back to the stored companion only
 					// when its animation completes.
@@ -1340,9 +1340,9 @@ public class GameResultUI : UIController
 			}
 			else {
 				fProgress = 1.0f;
-				nCurrExp = nRemainUpExp[nIndex] + m_cAdjutant[nIndex].m_nAbilityExp;
+				nCurrExp = nRemainUpExp[nIndex] + m_cAdjutant[nIndex].iExp;
 				fStateDelayTime[nIndex] = 0;
-				m_cAdjutant[nIndex].m_nAbilityExp = nCurrExp;
+				m_cAdjutant[nIndex].iExp = nCurrExp;
 				UpdateExpAdj(nIndex, nCurrExp);
 				DataManager.SetAdjutant(DataManager.Inst.myData.m_astrAdju[nIndex], m_cAdjutant[nIndex]);
 				isAdjLevelup[nIndex] = true;
@@ -1359,17 +1359,17 @@ public class GameResultUI : UIController
 			return;
 		}
 		
-		if ( DataManager.I.AdjutantStartExpsPerStar.GetLength(0) <= m_cAdjutantData[nIndex].m_nStar || DataManager.I.AdjutantStartExpsPerStar.GetLength(1) <= m_cAdjutant[nIndex].m_nLevel ) {
+		if ( DataManager.I.AdjutantStartExpsPerStar.GetLength(0) <= m_cAdjutantData[nIndex].grade || DataManager.I.AdjutantStartExpsPerStar.GetLength(1) <= m_cAdjutant[nIndex].iLv ) {
 			return;
 		}
 		
 		float fProgress = (Time.realtimeSinceStartup - fStateDelayTime[nIndex]) * 2.0f / RESULT_DELAY_TIME;
-		int nCurrExp = (int)(nRemainUpExp[nIndex] * fProgress) + m_cAdjutant[nIndex].m_nAbilityExp;
+		int nCurrExp = (int)(nRemainUpExp[nIndex] * fProgress) + m_cAdjutant[nIndex].iExp;
 		if ( fProgress > 1.0f ) {
 			fProgress = 1.0f;
 			fStateDelayTime[nIndex] = 0;
-			nCurrExp = nRemainUpExp[nIndex] + m_cAdjutant[nIndex].m_nAbilityExp;
-			m_cAdjutant[nIndex].m_nAbilityExp = nCurrExp;
+			nCurrExp = nRemainUpExp[nIndex] + m_cAdjutant[nIndex].iExp;
+			m_cAdjutant[nIndex].iExp = nCurrExp;
 			UpdateExpAdj(nIndex, nCurrExp);
 			DataManager.SetAdjutant(DataManager.Inst.myData.m_astrAdju[nIndex], m_cAdjutant[nIndex]);
 			isAdjLevelup[nIndex] = true;
@@ -1391,14 +1391,14 @@ public class GameResultUI : UIController
 		NGUIWaitScreen.Begin(false);
 		// The order is items, then companions, then ChangeScene. A failure at any step turns the
 		// buttons back on and stays on this screen.
-		MainController.theInstance.SCV_ReqInvenItem(ItemInvenCallback);
+		MainController.dataMgr.SCV_ReqInvenItem(ItemInvenCallback);
 	}
 
 	void ChangeScene()
 	{
 		// Stage assets are unloaded on every exit except a restart, which reuses them.
 		if ( this.eNextScene != ENextScene.RESTART ) {
-			MainController.theInstance.LoadSceneStageBundle(0);	// unload stage asset
+			MainController.dataMgr.LoadSceneStageBundle(0);	// unload stage asset
 		}
 
 		if ( GamePlayScene.stageType == GamePlayScene.eStageType.GUARD_BATTLE ) {
@@ -1490,7 +1490,7 @@ public class GameResultUI : UIController
 			nAutoReplay = 0;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.theInstance.SCV_StartGameScenarioMode(DataManager.nEpisodeMode, DataManager.Inst.myData.m_nSelectStageKey, nStageIndex, nAutoReplay, StartGameCallback);
+		MainController.dataMgr.SCV_StartGameScenarioMode(DataManager.nEpisodeMode, DataManager.Inst.myData.m_nSelectStageKey, nStageIndex, nAutoReplay, StartGameCallback);
 	}
 	
 	public void StartGameCallback(WWWProxy www)
@@ -1498,7 +1498,7 @@ public class GameResultUI : UIController
 		NGUIWaitScreen.End();
 
 		bool bStartGame = false;
-		if ( www.errorString != null )
+		if ( www.error != null )
 		{
 			DataManager.DebugLog( "<color=red>StartGameCallback : Cannot Connect to Server</color>");
 			
@@ -1513,7 +1513,7 @@ public class GameResultUI : UIController
 			// A network failure offers a retry with the same arguments. Auto play is stopped at
 			// the same time, so the retry is only a manual one.
 			RetryConnectMessageBox(new EventDelegate( delegate() {
-														 MainController.theInstance.SCV_StartGameScenarioMode(DataManager.nEpisodeMode, 
+														 MainController.dataMgr.SCV_StartGameScenarioMode(DataManager.nEpisodeMode, 
 																									          DataManager.Inst.myData.m_nSelectStageKey, 
 																									          nStageIndex,
 																									          nAutoReplay,
@@ -1552,8 +1552,8 @@ public class GameResultUI : UIController
 					DataManager.Inst.myData.m_nGold = nGold;
 				}
 				
-				if ( NGUITopContainer.theInstance != null ) {
-					NGUITopContainer.theInstance.Refresh();
+				if ( NGUITopContainer.ms_cInstance != null ) {
+					NGUITopContainer.ms_cInstance.Refresh();
 				}
 
 				NextScene(E_SCENE.eSCENE_DIALOG, nStageIndex);
@@ -1611,7 +1611,7 @@ public class GameResultUI : UIController
 			 GamePlayScene.adjuItemInfo.nLandKey != 0 ) {
 			for ( int i=0; i<DataManager.I.myData.m_listDominionLand.Count; ++i ) {
 				stDominionLand cLand = (stDominionLand)DataManager.I.myData.m_listDominionLand[i];
-				if ( cLand.m_nKey == GamePlayScene.adjuItemInfo.nLandKey ) {
+				if ( cLand.nLandIndex == GamePlayScene.adjuItemInfo.nLandKey ) {
 					// State 2 is set on the matching land again, so it can be clicked after this
 					// stage type.
 					cLand.m_cDominion.nState = 2;
@@ -1706,7 +1706,7 @@ public class GameResultUI : UIController
 	
 	public void ReStartGame()
 	{
-		MainController.theInstance.SoundAllStop();
+		MainController.soundMgr.SoundAllStop();
 
 		GotoNextScene(ENextScene.RESTART);
 	}
@@ -1854,7 +1854,7 @@ public class GameResultUI : UIController
 	
 	public void ItemInvenCallback(WWWProxy www)
 	{	
-		if ( www.errorString != null )
+		if ( www.error != null )
 		{
 			DataManager.DebugLog( "<color=red>ItemInvenCallback : Cannot Connect to Server</color>");
 			
@@ -1879,7 +1879,7 @@ public class GameResultUI : UIController
 			}
 			else if ( eResult == E_ERROR_TYPE.NO_MY_ITEM_INFO ) {
 				DataManager.Inst.myData.m_listItem.Clear();
-				MainController.theInstance.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
+				MainController.dataMgr.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
 			}
 			else {
 				NGUIMessageBox.CreateMessageBoxForNetworkError(eResult, null, null, null);
@@ -1912,17 +1912,17 @@ public class GameResultUI : UIController
 			item.ParseSCV(jsonArray[i]);
 			
 			// 장비중인 아이템은 넣지 않는다.
-			if ( DataManager.Inst.myData.IsInEquip(item.nItemIdx) == true ) {
+			if ( DataManager.Inst.myData.IsInEquip(item.ID) == true ) {
 				continue;
 			}
 			
-			if ( item.m_nCount > 0 ) {
+			if ( item.count > 0 ) {
 				DataManager.Inst.myData.m_listItem.Add(item);
 			}
 		}
 
 		// 다음은 부하 정보
-		MainController.theInstance.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
+		MainController.dataMgr.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
 	}
 	
 	public void AdjutantInvenCallback(WWWProxy www)
@@ -1931,7 +1931,7 @@ public class GameResultUI : UIController
 		// chain.
 		NGUIWaitScreen.End();
 	
-		if ( www.errorString != null )
+		if ( www.error != null )
 		{
 			DataManager.DebugLog( "<color=red>AdjutantInvenCallback : Cannot Connect to Server</color>");
 			

@@ -306,6 +306,35 @@ public struct stRankData
     public int m_DropIndex;
     public int m_ScoreBoardIndex;
     public int m_GuardianIndex;
+    // Filled from the ranking/user replies (keys at the sites that set them).
+    public string id;
+    public int nWeekWinCount;
+    public string strProfile;
+    public string strAccount;
+    public int nRank;
+    public System.Collections.ArrayList PlayAdju;
+    public int nWinningStreak;
+    public int nWeekLoseCount;
+    public int WinCount;
+    public int nLevel;
+    public int Score;
+    public int MainCharIndex;
+    public string strMainCharacter;
+    public int nWeekPoint;
+    public string nIndexUserAccount;
+    public int LoseCount;
+    public int GuardianDamage;
+    public string strDialog;
+    public string achiveType;
+    public float Per;
+    public int EpisodeGrade;
+    public int nSecondGuardianDamage;
+    public int Slot;
+    public int OpponentCharount;
+    public int nPower;
+    public object characterInfo;
+    public string strFaceAlphaImg;
+    public int matching;
 }
 
 public struct stRankingReward
@@ -647,6 +676,30 @@ public struct stFriendData
     public int m_ProfileType; //title
     public int m_InvitationCount;
     public bool m_HeartCheck;
+    // Set from the friend list replies in FriendScene (keys there) and by the list's own code.
+    public string userid;
+    public string profileURL;
+    public ulong lastLogin;
+    public System.DateTime friendshipSendTime;
+    public int current;
+    public string mainCharacter;
+    public OnClickVisit onVisit;
+    public OnClickDelete onDelete;
+    public int loginState;
+    public string friendIndex;
+    public int talkOsType;
+    public bool isReward;
+    public ulong previousReceivedDate;
+    public OnClickSend onSend;
+    public OnClickGeneralWar onGeneralWar;
+    public OnClickApplication onApplication;
+    public OnClickInvite onInvite;
+    public int adjutantWar;
+    public int generalWar;
+    public OnClickAdjutantWar onAdjutantWar;
+    public OnClickRefusal onRefusal;
+    public OnClickAcceptance onAcceptance;
+    public bool bKakaoFriend;
     public OnClickRefusal m_OnClickRefusal;
     public OnClickDelete m_OnClickDelete;
     public OnClickVisit m_OnClickVisit;

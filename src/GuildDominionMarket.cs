@@ -29,9 +29,9 @@ public class GuildDominionMarket : ShopScene
     {
         ReloadShopData();
 
-        if (NGUITopContainer.ms_Instance != null)
+        if (NGUITopContainer.ms_cInstance != null)
         {
-            NGUITopContainer.ms_Instance.Refresh();
+            NGUITopContainer.ms_cInstance.Refresh();
         }
 
         for (int i = 0; i < (int)EShopKind.MAX; ++i)
@@ -46,9 +46,9 @@ public class GuildDominionMarket : ShopScene
             NGUITools.SetActive(nguiWidget.scrollViewContent[i].gameObject, true);
         }
 
-        MainController.Instance.WEB_GetProductList(OnPurchaseComplete);
+        MainController.dataMgr.WEB_GetProductList(OnPurchaseComplete);
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_ReqTroopItemList(new DataManager.HttpCallback(this.TroopItemListCallback));
+        MainController.dataMgr.SCV_ReqTroopItemList(new DataManager.HttpCallback(this.TroopItemListCallback));
 
     }
 
@@ -59,31 +59,31 @@ public class GuildDominionMarket : ShopScene
         List<object>[] _ShopItemList = new List<object>[nguiWidget.scrollViewContent.Length];
         foreach (stShopData data in DataManager.m_DicShopList.Values)
         {
-            if (data.Nid < GUILD_DOMINION_MARKET_NID)
+            if (data.nID < GUILD_DOMINION_MARKET_NID)
                 continue;
-            else if (data.Nid > GUILD_DOMINION_MARKET_END_NID_NID)
+            else if (data.nID > GUILD_DOMINION_MARKET_END_NID_NID)
                 continue;
 
             NGUIShopItemData p = new NGUIShopItemData();
-            p.m_IconName = data.SpriteKey;
-            p.m_ItemName = data.szNameKey;
+            p.m_imagePath = data.strIcon;
+            p.m_itemName = data.strNameKey;
             p.m_StoreItemType = data._ShopItemType;
-            p.m_OriginalCost = data.OriginalRESOURCE_Amount;
-            p.m_Price = data.RESOURCE_Amount;
+            p.m_originalPrice = data.OriginalRESOURCE_Amount;
+            p.m_price = data.nPrice;
             p.m_CountText = data.nCountText;
-            p.m_ItemNid = data.nCountText;
-            p.m_ResourceType = data.RESOURCE_Type;
-            p.OnClickPrice = new NGUIShopItemData.OnClickPrice(OnClickPrice);
+            p.m_CountText = data.nCountText;
+            p.m_priceType = data.priceType;
+            p.OnClick = new NGUIShopItemData.OnClickPrice(OnClickPrice);
 
-            if (_ShopItemList[data.Nid - GUILD_DOMINION_MARKET_NID] == null)
+            if (_ShopItemList[data.nID - GUILD_DOMINION_MARKET_NID] == null)
             {
-                _ShopItemList[data.Nid - GUILD_DOMINION_MARKET_NID] = new List<object>();
+                _ShopItemList[data.nID - GUILD_DOMINION_MARKET_NID] = new List<object>();
             }
 
             // 기간제 한정 상품이 구매 가능 기간이면 상품 목록에 추가
             if (IsTimeToSell(data))
             {
-                _ShopItemList[data.Nid - GUILD_DOMINION_MARKET_NID].Add(p);
+                _ShopItemList[data.nID - GUILD_DOMINION_MARKET_NID].Add(p);
             }
         }
 
@@ -114,9 +114,9 @@ public class GuildDominionMarket : ShopScene
                     {
                         case EShopKind.GUILD:
                             {
-                                if (NGUITopContainer.ms_Instance != null)
+                                if (NGUITopContainer.ms_cInstance != null)
                                 {
-                                    NGUITopContainer.ms_Instance.SetMode(NGUITopContainer.EMode.GUILD_DOMINION_MARKET);
+                                    NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.GUILD_DOMINION_MARKET);
                                 }
                             }
                             break;
@@ -124,9 +124,9 @@ public class GuildDominionMarket : ShopScene
 
                         default:
                             {
-                                if (NGUITopContainer.ms_Instance != null)
+                                if (NGUITopContainer.ms_cInstance != null)
                                 {
-                                    NGUITopContainer.ms_Instance.SetMode(NGUITopContainer.EMode.GUILD_DOMINION_MARKET);
+                                    NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.GUILD_DOMINION_MARKET);
                                 }
                             }
                             break;
@@ -136,11 +136,11 @@ public class GuildDominionMarket : ShopScene
         }
 
         LobbyScene _Lobby = MainController.Instance.GetLobbyScene();
-        if (_Lobby == null && NGUITopContainer.ms_Instance != null)
+        if (_Lobby == null && NGUITopContainer.ms_cInstance != null)
         {
-            NGUITools.SetActive(NGUITopContainer.ms_Instance.nguiWidget.optionButton.gameObject, false);
-            NGUITools.SetActive(NGUITopContainer.ms_Instance.nguiWidget.lobbyButton.gameObject, true);
-            NGUITopContainer.ms_Instance.onClickHome = GotoLobby;
+            NGUITools.SetActive(NGUITopContainer.ms_cInstance.nguiWidget.optionButton.gameObject, false);
+            NGUITools.SetActive(NGUITopContainer.ms_cInstance.nguiWidget.lobbyButton.gameObject, true);
+            NGUITopContainer.ms_cInstance.onClickHome = GotoLobby;
         }
 
     }
@@ -154,7 +154,7 @@ public class GuildDominionMarket : ShopScene
     }
     public void OnClickHelpBtn()
     {
-        GameObject _popupRes = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+        GameObject _popupRes = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
         GameObject _popupObj = NGUITools.AddChild(gameObject, _popupRes);
         NGUITextPopup _popup = _popupObj.GetComponent<NGUITextPopup>();
         _popup.SetText(DataManager.TEXT("CorpsShop tooltip"));
@@ -169,7 +169,7 @@ public class GuildDominionMarket : ShopScene
 
         m_nBuyIndex = price;
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_BuyItemLandWarStore(price, this.BuyItemLandWarStoreCallback);
+        MainController.dataMgr.SCV_BuyItemLandWarStore(price, this.BuyItemLandWarStoreCallback);
     }
 
 
@@ -177,18 +177,18 @@ public class GuildDominionMarket : ShopScene
     private void BuyItemLandWarStoreCallback(WWWProxy a_Result)
     {
         NGUIWaitScreen.End();
-        if (a_Result.Error != null)
+        if (a_Result.error != null)
         {
             NGUIWaitScreen.End();
             DataManager.DebugLog("<color=red>BuyItemAtStoreCallback : Cannot Connect to Server</color>");
         }
         else
         {
-            if (a_Result.isSuccess)
+            if (a_Result.isDone)
             {
                 DataManager.DebugLog("BuyItemAtStoreCallback : " + System.Text.Encoding.UTF8.GetString(a_Result.DataBytes));
 
-                JSONNode rootNode = JSON.Parse(a_Result.Text);
+                JSONNode rootNode = JSON.Parse(a_Result.text);
 
                 int nValue = int.Parse(rootNode["result"]);
                 DataManager.DebugLog("nValue : " + nValue);
@@ -223,18 +223,18 @@ public class GuildDominionMarket : ShopScene
     {
         NGUIWaitScreen.End();
 
-        if (a_Result.Error != null)
+        if (a_Result.error != null)
         {
             DataManager.DebugLog("<color=red>TroopItemListCallback : Cannot Connect to Server</color>");
             return;
         }
         else
         {
-            if (a_Result.isSuccess)
+            if (a_Result.isDone)
             {
                 DataManager.DebugLog("TroopItemListCallback : " + System.Text.Encoding.UTF8.GetString(a_Result.DataBytes));
 
-                JSONNode rootNode = JSON.Parse(a_Result.Text);
+                JSONNode rootNode = JSON.Parse(a_Result.text);
 
                 int nValue = int.Parse(rootNode["result"]);
                 DataManager.DebugLog("nValue : " + nValue);
@@ -247,7 +247,7 @@ public class GuildDominionMarket : ShopScene
                 }
             }
         }
-        MainController.Instance.RefreshUserMoney();
+        MainController.dataMgr.RefreshUserMoney();
     }
 
 

@@ -255,9 +255,9 @@ public class GuildDominionScene3D : UIController
                 return;
             }
 
-            if (NGUITopContainer.topContainer != null && NGUITopContainer.topContainer.IsShopSceneEnable())
+            if (NGUITopContainer.ms_cInstance != null && NGUITopContainer.ms_cInstance.IsShopSceneEnable())
             {
-                NGUITopContainer.topContainer.OnCloseShopScene();
+                NGUITopContainer.ms_cInstance.OnCloseShopScene();
                 return;
             }
 
@@ -299,9 +299,9 @@ public class GuildDominionScene3D : UIController
     {
         string bgm = "BGM/DominionLand";
 
-        if (!MainController.instance.IsPlayingBGM() || MainController.instance.GetBGMFileName() != bgm)
+        if (!MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != bgm)
         {
-            MainController.instance.PlayBGMInResource(BGMSTR, true);
+            MainController.soundMgr.PlayBGMInResource(BGMSTR, true);
         }
 
         RefreshDominionLandReward();
@@ -477,7 +477,7 @@ public class GuildDominionScene3D : UIController
 
     void StartGuildWar()
     {
-        MainController.GetProxy().SCV_StartCorpsLandWar(selectedLandIndex, StartCorpsLandWarCallback);
+        MainController.dataMgr.SCV_StartCorpsLandWar(selectedLandIndex, StartCorpsLandWarCallback);
     }
 
     protected void GoTacticsScene()
@@ -493,7 +493,7 @@ public class GuildDominionScene3D : UIController
             return;
         }
 
-        MainController.instance.PlaySoundInResource("FX/UI/UI_Invade_01");
+        MainController.soundMgr.PlaySoundInResource("FX/UI/UI_Invade_01");
 
         NextScene(E_SCENE.eSCENE_GUILD_WAR_TACTICS, GuildWarTactics.selectedSquadIndex);
     }
@@ -860,14 +860,14 @@ public class GuildDominionScene3D : UIController
     {
         
         NGUIWaitScreen.Begin();
-		MainController.GetProxy().SCV_GetCorpsLandInfo(GetCorpsLandInfoCallback);
+		MainController.dataMgr.SCV_GetCorpsLandInfo(GetCorpsLandInfoCallback);
     }
 
     public void GetCorpsLandInfoCallback(WWWProxy proxy)
     {
         NGUIWaitScreen.End();
 
-        if (proxy.ErrorMessage != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_GetCorpsLandInfo : Cannot Connect to Server</color>");
             return;
@@ -875,8 +875,8 @@ public class GuildDominionScene3D : UIController
 
         if (proxy.isDone)
         {
-            DataManager.DebugLog("GetCorpsLandInfoCallback : " + proxy.Result);
-            JSONNode readData = JSON.Parse(proxy.Result);
+            DataManager.DebugLog("GetCorpsLandInfoCallback : " + proxy.text);
+            JSONNode readData = JSON.Parse(proxy.text);
 
             // Every response carries "result" as a numeric string. A missing or non-numeric value
             // makes int.Parse throw here, before any state is changed.
@@ -932,7 +932,7 @@ public class GuildDominionScene3D : UIController
     void RequestResult()
     {
         NGUIWaitScreen.Begin();
-        MainController.GetProxy().SCV_RewardCorpsLandWar(RewardCorpsLandWarCallback);
+        MainController.dataMgr.SCV_RewardCorpsLandWar(RewardCorpsLandWarCallback);
     }
 
     private void RequestGetCorpsLandWarInfo()
@@ -942,14 +942,14 @@ public class GuildDominionScene3D : UIController
         capitalLandIndex = 0;
 
         NGUIWaitScreen.Begin();
-        MainController.GetProxy().SCV_GetCorpsLandWarInfo(0, GetCorpsLandWarInfoCallback);
+        MainController.dataMgr.SCV_GetCorpsLandWarInfo(0, GetCorpsLandWarInfoCallback);
     }
 
     public void GetCorpsLandWarInfoCallback(WWWProxy proxy)
     {
         NGUIWaitScreen.End();
 
-        if (proxy.ErrorMessage != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_GetCorpsLandWarInfo : Cannot Connect to Server</color>");
             return;
@@ -957,8 +957,8 @@ public class GuildDominionScene3D : UIController
 
         if (proxy.isDone)
         {
-            DataManager.DebugLog("GetCorpsLandWarInfoCallback : " + proxy.Result);
-            JSONNode readData = JSON.Parse(proxy.Result);
+            DataManager.DebugLog("GetCorpsLandWarInfoCallback : " + proxy.text);
+            JSONNode readData = JSON.Parse(proxy.text);
 
             int ifIntType = int.Parse((string)readData["result"]);
 
@@ -1120,7 +1120,7 @@ public class GuildDominionScene3D : UIController
 
     private void StartCorpsLandWarCallback(WWWProxy proxy)
     {
-        if (proxy.ErrorMessage != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
             return;
@@ -1128,8 +1128,8 @@ public class GuildDominionScene3D : UIController
 
         if (proxy.isDone)
         {
-            DataManager.DebugLog("DominionListCallback : " + proxy.Result);
-            JSONNode readData = JSON.Parse(proxy.Result);
+            DataManager.DebugLog("DominionListCallback : " + proxy.text);
+            JSONNode readData = JSON.Parse(proxy.text);
 
             int ifIntType = int.Parse((string)readData["result"]);
 
@@ -1197,7 +1197,7 @@ public class GuildDominionScene3D : UIController
     {
         NGUIWaitScreen.End();
 
-        if (proxy.ErrorMessage != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_RewardCorpsLandWar : Cannot Connect to Server</color>");
             return;
@@ -1205,8 +1205,8 @@ public class GuildDominionScene3D : UIController
 
         if (proxy.isDone)
         {
-            DataManager.DebugLog("RewardCorpsLandWarCallback : " + proxy.Result);
-            JSONNode readData = JSON.Parse(proxy.Result);
+            DataManager.DebugLog("RewardCorpsLandWarCallback : " + proxy.text);
+            JSONNode readData = JSON.Parse(proxy.text);
 
             int ifIntType = int.Parse((string)readData["result"]);
 
@@ -1279,7 +1279,7 @@ public class GuildDominionScene3D : UIController
                         rewardResult.rewardPreservation_ = corpsWarWinReward.nComboReward_;
                     }
 
-                    MainController.GetProxy().GUILD_SendEndGuildWar();
+                    MainController.dataMgr.GUILD_SendEndGuildWar();
 
                     if (rewardResult.guildWarResult_ == 1)
                     {
@@ -1312,7 +1312,7 @@ public class GuildDominionScene3D : UIController
 
         strFXObjectPath += "_TW";
 
-        GameObject clone = MainController.GetProxy().LoadFXObj(strFXObjectPath);
+        GameObject clone = MainController.dataMgr.LoadFXObj(strFXObjectPath);
 
         NGUITools.AddChild(m_nguiWidget.EffectPlace.gameObject, clone);
         NGUITools.SetActive(m_nguiWidget.EffectPanel.gameObject, true);
@@ -1325,7 +1325,7 @@ public class GuildDominionScene3D : UIController
         // DestroyFX runs by name after 5 seconds, so renaming that method breaks the effect
         // cleanup.
         Invoke("DestroyFX", 5.0f);
-        MainController.instance.PlayBGMInResource("ResultVictory", false);
+        MainController.soundMgr.PlayBGMInResource("ResultVictory", false);
     }
     private void OnLoseEffect()
     {
@@ -1338,7 +1338,7 @@ public class GuildDominionScene3D : UIController
 
         string strFXObjectPath = "uitext_lose";
 
-        GameObject lose = MainController.GetProxy().LoadFXObj(strFXObjectPath);
+        GameObject lose = MainController.dataMgr.LoadFXObj(strFXObjectPath);
 
         NGUITools.AddChild(m_nguiWidget.EffectPlace.gameObject, lose);
         NGUITools.SetActive(m_nguiWidget.EffectPanel.gameObject, true);
@@ -1348,7 +1348,7 @@ public class GuildDominionScene3D : UIController
 
         Invoke("DestroyFX", 5.0f);
 
-        MainController.instance.PlayBGMInResource("ResultLose", false);
+        MainController.soundMgr.PlayBGMInResource("ResultLose", false);
     }
 
     void DestroyFX()
@@ -1372,14 +1372,14 @@ public class GuildDominionScene3D : UIController
     private void RequestGetCorpsSquad_CheckCapitalTerm()
     {
         NGUIWaitScreen.Begin();
-        MainController.GetProxy().SCV_GetCorpsSquad(GetCorpsSquadCallback_CheckCapitalTerm);
+        MainController.dataMgr.SCV_GetCorpsSquad(GetCorpsSquadCallback_CheckCapitalTerm);
     }
 
     private void GetCorpsSquadCallback_CheckCapitalTerm(WWWProxy proxy)
     {
         NGUIWaitScreen.End();
 
-        if (proxy.ErrorMessage != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_GetCorpsSquad : Cannot Connect to Server</color>");
             return;
@@ -1387,8 +1387,8 @@ public class GuildDominionScene3D : UIController
 
         if (proxy.isDone)
         {
-            DataManager.DebugLog("GetCorpsSquadCallback : " + proxy.Result);
-            JSONNode readData = JSON.Parse(proxy.Result);
+            DataManager.DebugLog("GetCorpsSquadCallback : " + proxy.text);
+            JSONNode readData = JSON.Parse(proxy.text);
 
             int ifIntType = int.Parse((string)readData["result"]);
 
@@ -1433,14 +1433,14 @@ public class GuildDominionScene3D : UIController
     private void RequestAddFirstCorpsLand()
     {
         NGUIWaitScreen.Begin();
-        MainController.GetProxy().SCV_AddFirstCorpsLand(selectedLandIndex, AddFirstCorpsLandCallback);
+        MainController.dataMgr.SCV_AddFirstCorpsLand(selectedLandIndex, AddFirstCorpsLandCallback);
     }
 
     public void AddFirstCorpsLandCallback(WWWProxy proxy)
     {
         NGUIWaitScreen.End();
 
-        if (proxy.ErrorMessage != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_AddFirstCorpsLand : Cannot Connect to Server</color>");
             return;
@@ -1448,8 +1448,8 @@ public class GuildDominionScene3D : UIController
 
         if (proxy.isDone)
         {
-            DataManager.DebugLog("GetCorpsLandInfoCallback : " + proxy.Result);
-            JSONNode readData = JSON.Parse(proxy.Result);
+            DataManager.DebugLog("GetCorpsLandInfoCallback : " + proxy.text);
+            JSONNode readData = JSON.Parse(proxy.text);
 
             int ifIntType = int.Parse((string)readData["result"]);
 
@@ -1496,14 +1496,14 @@ public class GuildDominionScene3D : UIController
     public void RequestSubmitCorpsLandWar()
     {
         NGUIWaitScreen.Begin();
-        MainController.GetProxy().SCV_SubmitCorpsLandWar(SubmitCorpsLandWarCallback);
+        MainController.dataMgr.SCV_SubmitCorpsLandWar(SubmitCorpsLandWarCallback);
     }
 
     public void SubmitCorpsLandWarCallback(WWWProxy proxy)
     {
         NGUIWaitScreen.End();
 
-        if (proxy.ErrorMessage != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_SubmitCorpsLandWar : Cannot Connect to Server</color>");
             return;
@@ -1511,8 +1511,8 @@ public class GuildDominionScene3D : UIController
 
         if (proxy.isDone)
         {
-            DataManager.DebugLog("SubmitCorpsLandWarCallback : " + proxy.Result);
-            JSONNode readData = JSON.Parse(proxy.Result);
+            DataManager.DebugLog("SubmitCorpsLandWarCallback : " + proxy.text);
+            JSONNode readData = JSON.Parse(proxy.text);
 
             int ifIntType = int.Parse((string)readData["result"]);
 
@@ -1558,14 +1558,14 @@ public class GuildDominionScene3D : UIController
     public void RequestStartCorpsPersonalBuff()
     {
         NGUIWaitScreen.Begin();
-        MainController.GetProxy().SCV_StartCorpsPersonalBuff(StartCorpsPersonalBuffCallback);
+        MainController.dataMgr.SCV_StartCorpsPersonalBuff(StartCorpsPersonalBuffCallback);
     }
 
     public void StartCorpsPersonalBuffCallback(WWWProxy proxy)
     {
         NGUIWaitScreen.End();
 
-        if (proxy.ErrorMessage != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_StartCorpsPersonalBuff : Cannot Connect to Server</color>");
             return;
@@ -1573,8 +1573,8 @@ public class GuildDominionScene3D : UIController
 
         if (proxy.isDone)
         {
-            DataManager.DebugLog("StartCorpsPersonalBuffCallback : " + proxy.Result);
-            JSONNode readData = JSON.Parse(proxy.Result);
+            DataManager.DebugLog("StartCorpsPersonalBuffCallback : " + proxy.text);
+            JSONNode readData = JSON.Parse(proxy.text);
 
             int ifIntType = int.Parse((string)readData["result"]);
 
@@ -1605,22 +1605,22 @@ public class GuildDominionScene3D : UIController
                             continue;
 
                         stAccountBuff accountBuff = new stAccountBuff();
-                        accountBuff.buffSerialNumber_ = i;
-                        accountBuff.efValue_ = buffNode["efValue"].AsInt;
-                        accountBuff.expireTime_ = buffNode["expireTime"].AsDateTime;
-                        accountBuff.overlapType_ = buffNode["overlapType"].AsInt;
-                        accountBuff.overlapRank_ = buffNode["overlapRank"].AsInt;
-                        accountBuff.efType_ = (string)buffNode["efType"];
+                        accountBuff.nIndex = i;
+                        accountBuff.EffectValue = buffNode["efValue"].AsInt;
+                        accountBuff.ExpireTime = buffNode["expireTime"].AsDateTime;
+                        accountBuff.OverlapType = buffNode["overlapType"].AsInt;
+                        accountBuff.OverlapRank = buffNode["overlapRank"].AsInt;
+                        accountBuff.strBuffType = (string)buffNode["efType"];
 
                         // Only buffs that have not expired are kept. When several buffs share an
                         // efType_, the first one in array order wins.
-                        int compare = DateTime.Compare(DataManager.serverTodayDate, accountBuff.expireTime_);
+                        int compare = DateTime.Compare(DataManager.serverTodayDate, accountBuff.ExpireTime);
 
                         if (compare < 0)
                         {
-                            if (!buffList.ContainsKey(accountBuff.efType_))
+                            if (!buffList.ContainsKey(accountBuff.strBuffType))
                             {
-                                buffList.Add(accountBuff.efType_, accountBuff);
+                                buffList.Add(accountBuff.strBuffType, accountBuff);
                             }
                         }
                     }
@@ -1666,14 +1666,14 @@ public class GuildDominionScene3D : UIController
     public void RequestSetCorpsLandOwner(int index, string playerUID)
     {
         NGUIWaitScreen.Begin();
-        MainController.GetProxy().SCV_SetCorpsLandOwner(index, playerUID, SetCorpsLandOwnerCallback);
+        MainController.dataMgr.SCV_SetCorpsLandOwner(index, playerUID, SetCorpsLandOwnerCallback);
     }
 
     public void SetCorpsLandOwnerCallback(WWWProxy proxy)
     {
         NGUIWaitScreen.End();
 
-        if (proxy.ErrorMessage != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_SetCorpsLandOwner : Cannot Connect to Server</color>");
             return;
@@ -1681,8 +1681,8 @@ public class GuildDominionScene3D : UIController
 
         if (proxy.isDone)
         {
-            DataManager.DebugLog("SetCorpsLandOwnerCallback : " + proxy.Result);
-            JSONNode readData = JSON.Parse(proxy.Result);
+            DataManager.DebugLog("SetCorpsLandOwnerCallback : " + proxy.text);
+            JSONNode readData = JSON.Parse(proxy.text);
 
             int ifIntType = int.Parse((string)readData["result"]);
 
@@ -1722,14 +1722,14 @@ public class GuildDominionScene3D : UIController
     public void RequestRemoveCorpsLandOwner(int index)
     {
         NGUIWaitScreen.Begin();
-        MainController.GetProxy().SCV_RemoveCorpsLandOwner(index, RemoveCorpsLandOwnerCallback);
+        MainController.dataMgr.SCV_RemoveCorpsLandOwner(index, RemoveCorpsLandOwnerCallback);
     }
 
     public void RemoveCorpsLandOwnerCallback(WWWProxy proxy)
     {
         NGUIWaitScreen.End();
 
-        if (proxy.ErrorMessage != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_RemoveCorpsLandOwner : Cannot Connect to Server</color>");
             return;
@@ -1737,8 +1737,8 @@ public class GuildDominionScene3D : UIController
 
         if (proxy.isDone)
         {
-            DataManager.DebugLog("RemoveCorpsLandOwnerCallback : " + proxy.Result);
-            JSONNode readData = JSON.Parse(proxy.Result);
+            DataManager.DebugLog("RemoveCorpsLandOwnerCallback : " + proxy.text);
+            JSONNode readData = JSON.Parse(proxy.text);
 
             int ifIntType = int.Parse((string)readData["result"]);
 
@@ -1780,9 +1780,9 @@ public class GuildDominionScene3D : UIController
             OnPopupClose();
         }
 
-        if (NGUITopContainer.topContainer != null && NGUITopContainer.topContainer.IsShopSceneEnable())
+        if (NGUITopContainer.ms_cInstance != null && NGUITopContainer.ms_cInstance.IsShopSceneEnable())
         {
-            NGUITopContainer.topContainer.OnCloseShopScene();
+            NGUITopContainer.ms_cInstance.OnCloseShopScene();
         }
 
         OnClickBack();
@@ -1862,7 +1862,7 @@ public class GuildDominionScene3D : UIController
             return;
         }
 
-        GameObject clone = MainController.GetProxy().LoadNGUIPrefab("NGUI_PRF_GuildWarTroopsHeroSelect");
+        GameObject clone = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildWarTroopsHeroSelect");
         popupTroopsHeroSelect = NGUITools.AddChild(gameObject, clone).GetComponent<NGUIGuildWarTroopsHeroSelect>();
         popupTroopsHeroSelect.Init(guildMap.guildWarApplyTime_);
     }
@@ -1901,8 +1901,8 @@ public class GuildDominionScene3D : UIController
 
     public void OnClickGuildMarket()
     {
-        if (NGUITopContainer.topContainer != null)
-            NGUITopContainer.topContainer.OnClickGuildDominionMarket(GuildDominionMarket.EShopKind.GUILD);
+        if (NGUITopContainer.ms_cInstance != null)
+            NGUITopContainer.ms_cInstance.OnClickGuildDominionMarket(GuildDominionMarket.EShopKind.GUILD);
     }
 
     #endregion
@@ -1934,11 +1934,11 @@ public class GuildDominionScene3D : UIController
         }
 
         NGUIWaitScreen.Begin();
-        MainController.GetProxy().SCV_GetCorpsSquad(delegate (WWWProxy proxy)
+        MainController.dataMgr.SCV_GetCorpsSquad(delegate (WWWProxy proxy)
         {
             NGUIWaitScreen.End();
 
-            if (proxy.ErrorMessage != null)
+            if (proxy.error != null)
             {
                 DataManager.DebugLog("<color=red>SCV_GetCorpsSquad : Cannot Connect to Server</color>");
                 return;
@@ -1946,8 +1946,8 @@ public class GuildDominionScene3D : UIController
 
             if (proxy.isDone)
             {
-                DataManager.DebugLog("GetCorpsSquadCallback : " + proxy.Result);
-                JSONNode readData = JSON.Parse(proxy.Result);
+                DataManager.DebugLog("GetCorpsSquadCallback : " + proxy.text);
+                JSONNode readData = JSON.Parse(proxy.text);
 
                 int ifIntType = int.Parse((string)readData["result"]);
 
@@ -2151,9 +2151,9 @@ public class GuildDominionScene3D : UIController
 
     private void InitUIObject()
     {
-        loaderUI = (LoadingUI)Instantiate(MainController.instance.uiScenePrefab[(int)E_SCENE.eSCENE_LOADING], new Vector3(0, 0, 0), Quaternion.identity);
+        loaderUI = (LoadingUI)Instantiate(MainController.Instance.uiScenePrefab[(int)E_SCENE.eSCENE_LOADING], new Vector3(0, 0, 0), Quaternion.identity);
 
-        if (NGUITopContainer.topContainer == null)
+        if (NGUITopContainer.ms_cInstance == null)
         {
             NGUITopContainer topContainer = NGUITools.AddChild(NGUITools.GetUIRoot(), m_nguiWidget.topContaninerPrefab).GetComponent<NGUITopContainer>();
             topContainer.SetMode(NGUITopContainer.EMode.GUILD_DOMINION);
@@ -2496,8 +2496,8 @@ public class GuildDominionScene3D : UIController
 
 
         Vector3 cameraPos = mainCamera.transform.position;
-        cameraPos.x -= dragInfo.deltaPosition.x / 5.0f;
-        cameraPos.z -= dragInfo.deltaPosition.y / 5.0f;
+        cameraPos.x -= dragInfo.delta.x / 5.0f;
+        cameraPos.z -= dragInfo.delta.y / 5.0f;
 
         // The camera moves only when CheckCameraPosition returns false for the new position. Each
         // screen pixel of drag moves it 0.2 world units.
@@ -2540,7 +2540,7 @@ public class GuildDominionScene3D : UIController
         }
 
         // Fingers moving apart give a positive difference here and zoom out.
-        if (pinchInfo.deltaMagnitudeDiff > 0.0f)
+        if (pinchInfo.m_pinch > 0.0f)
         {
             dominionCamera.ZoomOut();
         }

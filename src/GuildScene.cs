@@ -130,13 +130,13 @@ public class GuildScene : UIController
 	void OnEnable()
 	{
 		if(TutorialUIManager.Instance)
-			TutorialUIManager.Instance.CurTutorialScene = this;
+			TutorialUIManager.Instance.guildScene = this;
 	}
 	
 	void OnDisable()
 	{
 		if(TutorialUIManager.Instance)
-			TutorialUIManager.Instance.CurTutorialScene = null;
+			TutorialUIManager.Instance.guildScene = null;
 	}
 	
 	void Start()
@@ -146,7 +146,7 @@ public class GuildScene : UIController
 		if(DataManager.m_MyGuild.IsJoin)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.Inst.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback);
+			MainController.dataMgr.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback);
 			DataManager.DebugLog("GuildScene:Start -> RequestMyGuildDetailCallback");
 		}
 		else
@@ -156,10 +156,10 @@ public class GuildScene : UIController
 			m_oGuildList.Clear();
 			m_nGettedGuildPage = 0;
 			
-			MainController.Inst.DisconnectGuild();
+			MainController.Instance.DisconnectGuild();
 
 			NGUIWaitScreen.Begin(true);
-			MainController.Inst.SCV_GuildList(m_nGettedGuildPage++, RequestGuildListCallback);
+			MainController.dataMgr.SCV_GuildList(m_nGettedGuildPage++, RequestGuildListCallback);
 			DataManager.DebugLog("GuildScene:Start -> RequestGuildListCallback");
 		}
 
@@ -209,7 +209,7 @@ public class GuildScene : UIController
 		InitGuildInfo();
 
 		NGUIWaitScreen.Begin(true);
-		MainController.Inst.SCV_GuildJoinInfo(RequestGuildJoinInfoCallback);
+		MainController.dataMgr.SCV_GuildJoinInfo(RequestGuildJoinInfoCallback);
 		m_Widget.guildUIScroll.onMomentumMove = UpdateGuildList;
 	}
 
@@ -310,7 +310,7 @@ public class GuildScene : UIController
 		stGuildFlag stData;
 		if(DataManager.GuildFlagTable.TryGetValue(pInfo.guildFlagID, out stData) == true)
 		{
-			m_Widget.guildFlagTexture.mainTexture = MainController.Inst.LoadGuildImages(stData.imgPath);
+			m_Widget.guildFlagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(stData.imgPath);
 		}
 
 		m_Widget.guildNotice.text = pInfo.directorWords;
@@ -418,7 +418,7 @@ public class GuildScene : UIController
 	public void OnClickManageButton(GameObject Button)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Inst.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback_GoGuildManagement);
+		MainController.dataMgr.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback_GoGuildManagement);
 	}
 
 	public void OnClickRankingButton(GameObject Button)
@@ -432,7 +432,7 @@ public class GuildScene : UIController
 	public void OnClickAttendButton(GameObject sender)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Inst.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback_GoGuildAttend);
+		MainController.dataMgr.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback_GoGuildAttend);
 	}
 
 	public void OnClickSubscriptionButton(GameObject obj)
@@ -450,7 +450,7 @@ public class GuildScene : UIController
 			return;
 
 		NGUIWaitScreen.Begin(true);
-		MainController.Inst.SCV_SearchGuildInfo(m_Widget.guildInfoSearchLabel.text, RequestSearchGuildInfoCallback);
+		MainController.dataMgr.SCV_SearchGuildInfo(m_Widget.guildInfoSearchLabel.text, RequestSearchGuildInfoCallback);
 	}
 
 	public void OnClickGuildDominionButton(GameObject obj)
@@ -461,7 +461,7 @@ public class GuildScene : UIController
 	public void onGuildDetailInfo(NGUIGuildDetailInfoData pInfo)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Inst.SCV_OtherGuildDetailInfo(pInfo.m_stGuildData.uid, RequestGuildDetailCallback);
+		MainController.dataMgr.SCV_OtherGuildDetailInfo(pInfo.m_stGuildData.uid, RequestGuildDetailCallback);
 	}
 
 	public void onGuildInfo(NGUIGuildDetailInfoData pInfo)
@@ -479,7 +479,7 @@ public class GuildScene : UIController
 		stGuildFlag stData;
 		if(DataManager.GuildFlagTable.TryGetValue(pInfo.m_stGuildData.guildFlagID, out stData) == true)
 		{
-			m_Widget.guildInfoFlagTexture.mainTexture = MainController.Inst.LoadGuildImages(stData.imgPath);
+			m_Widget.guildInfoFlagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(stData.imgPath);
 		}
 	}
 
@@ -527,19 +527,19 @@ public class GuildScene : UIController
 			return;
 
 		NGUIWaitScreen.Begin(true);
-		MainController.Inst.SCV_JoinGuild(m_CurGuildData.m_stGuildData.uid, RequestJoinSubscriptionCallback);
+		MainController.dataMgr.SCV_JoinGuild(m_CurGuildData.m_stGuildData.uid, RequestJoinSubscriptionCallback);
 	}
 
 	public void CancelJoinGuild(stSubscriptionInfo pInfo)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Inst.SCV_CancelJoinGuild(pInfo.corpsUid, RequestCancelJoinGuildCallback);
+		MainController.dataMgr.SCV_CancelJoinGuild(pInfo.corpsUid, RequestCancelJoinGuildCallback);
 	}
 
 	public void UpdateGuildInfo()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Inst.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback);
+		MainController.dataMgr.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback);
 	}
 
 	void UpdateGuildList()
@@ -552,22 +552,22 @@ public class GuildScene : UIController
 			return; //최대 10페이지 까지만 불러올수 있음
 
 		NGUIWaitScreen.Begin(true);
-		MainController.Inst.SCV_GuildList(m_nGettedGuildPage++, RequestGuildListCallback);
+		MainController.dataMgr.SCV_GuildList(m_nGettedGuildPage++, RequestGuildListCallback);
 	}
 
 	void RequestGuildJoinInfoCallback(WWWProxy pWWW)
 	{
 		NGUIWaitScreen.End();
 
-		if(pWWW.ErrorMsg != null)
+		if(pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestGuildJoinInfoCallback : Cannot Connect to Server</color>");
 		}
-		else if(pWWW.IsDone == true)
+		else if(pWWW.isDone == true)
 		{
-			DataManager.DebugLog( "RequestGuildJoinInfoCallback : " + pWWW.DataAsText );
+			DataManager.DebugLog( "RequestGuildJoinInfoCallback : " + pWWW.text );
 			
-			JSONNode doc = JSON.Parse (pWWW.DataAsText);
+			JSONNode doc = JSON.Parse (pWWW.text);
 			int nValue = int.Parse((string)doc["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
 			
@@ -609,15 +609,15 @@ public class GuildScene : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if(pWWW.ErrorMsg != null)
+		if(pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestJoinSubscriptionCallback : Cannot Connect to Server</color>");
 		}
-		else if(pWWW.IsDone == true)
+		else if(pWWW.isDone == true)
 		{
-			DataManager.DebugLog( "RequestJoinSubscriptionCallback : " + pWWW.DataAsText );
+			DataManager.DebugLog( "RequestJoinSubscriptionCallback : " + pWWW.text );
 			
-			JSONNode doc = JSON.Parse (pWWW.DataAsText);
+			JSONNode doc = JSON.Parse (pWWW.text);
 			int nValue = int.Parse((string)doc["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
 			
@@ -660,15 +660,15 @@ public class GuildScene : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if(pWWW.ErrorMsg != null)
+		if(pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestSearchGuildInfoCallback : Cannot Connect to Server</color>");
 		}
-		else if(pWWW.IsDone == true)
+		else if(pWWW.isDone == true)
 		{
-			DataManager.DebugLog( "RequestSearchGuildInfoCallback : " + pWWW.DataAsText );
+			DataManager.DebugLog( "RequestSearchGuildInfoCallback : " + pWWW.text );
 			
-			JSONNode doc = JSON.Parse (pWWW.DataAsText);
+			JSONNode doc = JSON.Parse (pWWW.text);
 			int nValue = int.Parse((string)doc["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
 			
@@ -698,15 +698,15 @@ public class GuildScene : UIController
 	{
 		NGUIWaitScreen.End();
 
-		if(pWWW.ErrorMsg != null)
+		if(pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestGuildListCallback : Cannot Connect to Server</color>");
 		}
-		else if(pWWW.IsDone == true)
+		else if(pWWW.isDone == true)
 		{
-			DataManager.DebugLog( "RequestGuildListCallback : " + pWWW.DataAsText );
+			DataManager.DebugLog( "RequestGuildListCallback : " + pWWW.text );
 			
-			JSONNode doc = JSON.Parse (pWWW.DataAsText);
+			JSONNode doc = JSON.Parse (pWWW.text);
 			int nValue = int.Parse((string)doc["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
 			
@@ -759,15 +759,15 @@ public class GuildScene : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if(pWWW.ErrorMsg != null)
+		if(pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestGuildDetailCallback : Cannot Connect to Server</color>");
 		}
-		else if(pWWW.IsDone == true)
+		else if(pWWW.isDone == true)
 		{
-			DataManager.DebugLog( "RequestGuildDetailCallback : " + pWWW.DataAsText );
+			DataManager.DebugLog( "RequestGuildDetailCallback : " + pWWW.text );
 			
-			JSONNode doc = JSON.Parse (pWWW.DataAsText);
+			JSONNode doc = JSON.Parse (pWWW.text);
 			int nValue = int.Parse((string)doc["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
 			
@@ -798,16 +798,16 @@ public class GuildScene : UIController
 
 	void RequestMyGuildDetailCallback(WWWProxy pWWW)
 	{
-		if(pWWW.ErrorMsg != null)
+		if(pWWW.error != null)
 		{
 			NGUIWaitScreen.End();
 			DataManager.DebugLog("<color=red>RequestMyGuildDetailCallback : Cannot Connect to Server</color>");
 		}
-		else if(pWWW.IsDone == true)
+		else if(pWWW.isDone == true)
 		{
-			DataManager.DebugLog( "RequestMyGuildDetailCallback : " + pWWW.DataAsText );
+			DataManager.DebugLog( "RequestMyGuildDetailCallback : " + pWWW.text );
 			
-			JSONNode doc = JSON.Parse (pWWW.DataAsText);
+			JSONNode doc = JSON.Parse (pWWW.text);
 			int nValue = int.Parse((string)doc["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
 			
@@ -837,15 +837,15 @@ public class GuildScene : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if(pWWW.ErrorMsg != null)
+		if(pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestMyGuildDetailCallback_GoGuildManagement : Cannot Connect to Server</color>");
 		}
-		else if(pWWW.IsDone == true)
+		else if(pWWW.isDone == true)
 		{
-			DataManager.DebugLog( "RequestMyGuildDetailCallback_GoGuildManagement : " + pWWW.DataAsText );
+			DataManager.DebugLog( "RequestMyGuildDetailCallback_GoGuildManagement : " + pWWW.text );
 			
-			JSONNode doc = JSON.Parse (pWWW.DataAsText);
+			JSONNode doc = JSON.Parse (pWWW.text);
 			int nValue = int.Parse((string)doc["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
 			
@@ -872,15 +872,15 @@ public class GuildScene : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if(pWWW.ErrorMsg != null)
+		if(pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestMyGuildDetailCallback : Cannot Connect to Server</color>");
 		}
-		else if(pWWW.IsDone == true)
+		else if(pWWW.isDone == true)
 		{
-			DataManager.DebugLog( "RequestMyGuildDetailCallback : " + pWWW.DataAsText );
+			DataManager.DebugLog( "RequestMyGuildDetailCallback : " + pWWW.text );
 			
-			JSONNode doc = JSON.Parse (pWWW.DataAsText);
+			JSONNode doc = JSON.Parse (pWWW.text);
 			int nValue = int.Parse((string)doc["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
 			
@@ -909,15 +909,15 @@ public class GuildScene : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if(pWWW.ErrorMsg != null)
+		if(pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>SCV_GetCorpsLandInfo : Cannot Connect to Server</color>");
 		}
-		else if(pWWW.IsDone == true)
+		else if(pWWW.isDone == true)
 		{
-			DataManager.DebugLog( "RequestGetCorpsLandInfoCallback : " + pWWW.DataAsText );
+			DataManager.DebugLog( "RequestGetCorpsLandInfoCallback : " + pWWW.text );
 			
-			JSONNode doc = JSON.Parse (pWWW.DataAsText);
+			JSONNode doc = JSON.Parse (pWWW.text);
 			int nValue = int.Parse((string)doc["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
 			
@@ -943,15 +943,15 @@ public class GuildScene : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if(pWWW.ErrorMsg != null)
+		if(pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestCancelJoinGuildCallback : Cannot Connect to Server</color>");
 		}
-		else if(pWWW.IsDone == true)
+		else if(pWWW.isDone == true)
 		{
-			DataManager.DebugLog( "RequestCancelJoinGuildCallback : " + pWWW.DataAsText );
+			DataManager.DebugLog( "RequestCancelJoinGuildCallback : " + pWWW.text );
 			
-			JSONNode doc = JSON.Parse (pWWW.DataAsText);
+			JSONNode doc = JSON.Parse (pWWW.text);
 			int nValue = int.Parse((string)doc["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
 			
@@ -1000,9 +1000,9 @@ public class GuildScene : UIController
 
 	public override void SetInfo(int nIndex)
 	{
-		if( NGUITopContainer.Inst != null)
+		if( NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer.Inst.Refresh();
+			NGUITopContainer.ms_cInstance.Refresh();
 		}
 		if(nIndex == -800)
 		{
@@ -1047,7 +1047,7 @@ public class GuildScene : UIController
 
 	public void OnClickHelpBtn()
 	{
-		GameObject pPrefab = MainController.Inst.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		GameObject pPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		NGUITextPopup _script = NGUITools.AddChild(m_Widget.uiRoot, pPrefab).GetComponent<NGUITextPopup>();
 		_script.SetText(DataManager.TEXT("GuildHelp"));
 	}
@@ -1170,7 +1170,7 @@ public class GuildScene : UIController
 				stAdjutantData stData;
 				if(DataManager.GetAdjutantData(sKey, out stData) == true)
 				{
-					nItemType = (int)stData.Rarity;
+					nItemType = (int)stData.grade;
 					if(DataManager.m_MyGuild.IsGuildMember(sNickname) == true)
 					{
 						if(nItemType == 6)

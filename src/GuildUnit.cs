@@ -106,7 +106,7 @@ public class GuildUnit : MonoBehaviour {
 		nPrevState = nState;
 		nState = STATE_HEAL;
 		OnHealFX ();
-		_nHealTime = MainController.GameTime;
+		_nHealTime = MainController.curTime;
 	}
 
 	public void EndHealing() {
@@ -126,7 +126,7 @@ public class GuildUnit : MonoBehaviour {
 			return;
 		}
 		
-		GameObject _goFX = MainController.Instance.LoadFXObj ("common_fx_levelup");
+		GameObject _goFX = MainController.dataMgr.LoadFXObj ("common_fx_levelup");
 		if (_goFX == null) {
 			return;
 		}
@@ -150,13 +150,13 @@ public class GuildUnit : MonoBehaviour {
 			return;
 		}
 		
-		if ( MainController.GameTime < _nHealTime + 1.0f ) {
+		if ( MainController.curTime < _nHealTime + 1.0f ) {
 			return;
 		}
 		
 		_nHealTime = 0.0f;
 		OnHealFX ();
-		_nHealTime = MainController.GameTime;
+		_nHealTime = MainController.curTime;
 	}
 
 	/// <summary>
@@ -189,7 +189,7 @@ public class GuildUnit : MonoBehaviour {
 			return;
 		}
 		
-		GuildWarTactics scene = MainController.pMain.GetGuildWarTacticsScene ();
+		GuildWarTactics scene = MainController.Instance.GetGuildWarTacticsScene ();
 		if (scene == null) {
 			return;
 		}
@@ -214,7 +214,7 @@ public class GuildUnit : MonoBehaviour {
 	/// UpdateMoveAround clears it 3 seconds later.
 	/// </summary>
 	public void MoveAround() {
-		GuildWarTactics scene = MainController.pMain.GetGuildWarTacticsScene ();
+		GuildWarTactics scene = MainController.Instance.GetGuildWarTacticsScene ();
 		if (scene == null) {
 			return;
 		}
@@ -242,7 +242,7 @@ public class GuildUnit : MonoBehaviour {
 			}
 		}
 
-		_fMoveTime = MainController.GameTime;
+		_fMoveTime = MainController.curTime;
 	}
 	// 모델 만들기
 	public void MakeModel() {
@@ -289,7 +289,7 @@ public class GuildUnit : MonoBehaviour {
 		if (this.strMeshName == strMeshName)
 			return;
 		
-		GameObject goMesh = MainController.Instance.LoadETCMobObj("Corpswar/" + strMeshName);
+		GameObject goMesh = MainController.dataMgr.LoadETCMobObj("Corpswar/" + strMeshName);
 		if (goMesh != null) {
 			this.strMeshName = strMeshName;
 			
@@ -355,7 +355,7 @@ public class GuildUnit : MonoBehaviour {
 		if (aiMode == false)
 			return;
 		
-		GuildWarTactics scene = MainController.pMain.GetGuildWarTacticsScene ();
+		GuildWarTactics scene = MainController.Instance.GetGuildWarTacticsScene ();
 		if (scene == null) {
 			return;
 		}
@@ -497,7 +497,7 @@ public class GuildUnit : MonoBehaviour {
 			return;
 		}
 		
-		if ( MainController.GameTime < _nDustTime + 1.0f ) {
+		if ( MainController.curTime < _nDustTime + 1.0f ) {
 			return;
 		}
 		
@@ -505,7 +505,7 @@ public class GuildUnit : MonoBehaviour {
 		OnDustFX ();
 		
 		if ( _bMove ) {
-			_nDustTime = MainController.GameTime;
+			_nDustTime = MainController.curTime;
 		}
 	}
 	
@@ -553,7 +553,7 @@ public class GuildUnit : MonoBehaviour {
 			// no destination is set.
 			Vector3 nextPos = Vector3.Lerp(transform.position, _vPos, navMeshAgent.speed * Time.deltaTime);
 
-			GuildWarTactics scene = MainController.pMain.GetGuildWarTacticsScene ();
+			GuildWarTactics scene = MainController.Instance.GetGuildWarTacticsScene ();
 			if (scene != null) {
 				if ( nUnitType == UNIT_TYPE_ATTACKER ) {
 					if ( scene._AttackerArea.Contains(nextPos) ) {
@@ -584,7 +584,7 @@ public class GuildUnit : MonoBehaviour {
 		// timer is running.
 		if (_nDustTime == 0.0f && v.magnitude > fRange) {
 			OnDustFX();
-			_nDustTime = MainController.GameTime;
+			_nDustTime = MainController.curTime;
 		}
 	}
 	public void MoveTarget(GameObject target) {
@@ -610,7 +610,7 @@ public class GuildUnit : MonoBehaviour {
 			OnBattleFX ();
 			
 			if (aiMode) {
-				_nBattleTime = MainController.GameTime;
+				_nBattleTime = MainController.curTime;
 			}
 		}
 	}
@@ -624,7 +624,7 @@ public class GuildUnit : MonoBehaviour {
 			return;
 		}
 		
-		if (MainController.GameTime < _nBattleTime + 3.0f) {
+		if (MainController.curTime < _nBattleTime + 3.0f) {
 			return;
 		}
 		_nBattleTime = 0.0f;
@@ -647,7 +647,7 @@ public class GuildUnit : MonoBehaviour {
 			return;
 		}
 		
-		if (MainController.GameTime < _fMoveTime + 3.0f) {
+		if (MainController.curTime < _fMoveTime + 3.0f) {
 			return;
 		}
 		
@@ -662,7 +662,7 @@ public class GuildUnit : MonoBehaviour {
 		gu1.DisableNavMesh ();
 		gu2.DisableNavMesh ();
 		
-		GuildWarTactics scene = MainController.pMain.GetGuildWarTacticsScene ();
+		GuildWarTactics scene = MainController.Instance.GetGuildWarTacticsScene ();
 		if (scene != null) {
 			scene.SetFight (gu1, gu2);
 		}
@@ -671,7 +671,7 @@ public class GuildUnit : MonoBehaviour {
 	
 
 	protected void OnDustFX(){
-		GameObject _goFX = MainController.Instance.LoadFXObj ("corpswar_soldier_dust_fx");
+		GameObject _goFX = MainController.dataMgr.LoadFXObj ("corpswar_soldier_dust_fx");
 		if (_goFX == null)
 			return;
 		
@@ -689,7 +689,7 @@ public class GuildUnit : MonoBehaviour {
 	/// removes it through _effClash.
 	/// </summary>
 	protected void OnBattleFX() {
-		GameObject _goFX = MainController.Instance.LoadFXObj ("corpswar_soldier_clash_fx");
+		GameObject _goFX = MainController.dataMgr.LoadFXObj ("corpswar_soldier_clash_fx");
 		if (_goFX == null)
 			return;
 		

@@ -420,15 +420,15 @@ public struct GuildWarUserInfo
 								}
 								
 								if (node["HP"] != null) {
-									data._hp = node["HP"].AsInt;
+									data.nHP = node["HP"].AsInt;
 								}
 								
 								if (node["ATT"] != null) {
-									data._att = node["ATT"].AsInt;
+									data.nAttack = node["ATT"].AsInt;
 								}
 								
 								if (node["DEF"] != null) {
-									data._def = node["DEF"].AsInt;
+									data.nDefence = node["DEF"].AsInt;
 								}
 								data._levelup = 1;
 								kTroopsInfo.main = data;

@@ -117,7 +117,7 @@ public class GuildWarBattle : GameContentsBasic
                 return 0f;
             }
 
-            return MainController.ࡒ - battleStartTime;
+            return MainController.curTime - battleStartTime;
         }
     }
     public Vector3 myLeaderPosition;
@@ -358,7 +358,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (pinchInfo.ࢅ > 0f)
+        if (pinchInfo.m_pinch > 0f)
         {
             battleCamera.transform.position = Vector3.Lerp(battleCamera.transform.position, zoomOutPosition, Time.deltaTime * 1f);
         }
@@ -370,8 +370,8 @@ public class GuildWarBattle : GameContentsBasic
 
     public void StartBattle()
     {
-        startDialogTime = MainController.ࡒ;
-        pingTime = MainController.ࡒ;
+        startDialogTime = MainController.curTime;
+        pingTime = MainController.curTime;
     }
 
     private void InitAdjutant()
@@ -473,7 +473,7 @@ public class GuildWarBattle : GameContentsBasic
 
             if (myLeaderHpBar != null)
             {
-                Destroy(myLeaderHpBar.gameObject);
+                UnityEngine.Object.Destroy(myLeaderHpBar.gameObject);
             }
 
             GameObject barPrefab = Resources.Load("NGUIPrefabs/NGUI_PRF_MiniProgressBar") as GameObject;
@@ -515,7 +515,7 @@ public class GuildWarBattle : GameContentsBasic
 
             if (otherLeaderHpBar != null)
             {
-                Destroy(otherLeaderHpBar.gameObject);
+                UnityEngine.Object.Destroy(otherLeaderHpBar.gameObject);
             }
 
             GameObject barPrefab = Resources.Load("NGUIPrefabs/NGUI_PRF_MiniProgressBar") as GameObject;
@@ -538,7 +538,7 @@ public class GuildWarBattle : GameContentsBasic
     {
         if (myAdjutants[slot] != null)
         {
-            Destroy(myAdjutants[slot].gameObject);
+            UnityEngine.Object.Destroy(myAdjutants[slot].gameObject);
             myAdjutants[slot] = null;
         }
 
@@ -561,7 +561,7 @@ public class GuildWarBattle : GameContentsBasic
                 stGuildWarAdjutant info = troops.eea[i];
                 // Stats are matched by adjutant id, so only the first roster entry with that id is
                 // used.
-                if (info.ࡆ == adjutantData.ࠋ)
+                if (info.ࡆ == adjutantData.strID)
                 {
                     myAdjutants[slot].SetATT((int)(info.edw * (adjutantAttRate / 100f)));
                     myAdjutants[slot].SetDEF((int)(info.edx * (adjutantDefRate / 100f)));
@@ -588,7 +588,7 @@ public class GuildWarBattle : GameContentsBasic
                 continue;
             }
 
-            if (myAdjutants[i].GetAniState() == Attacker.ࢹ)
+            if (myAdjutants[i].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
                 continue;
             }
@@ -603,7 +603,7 @@ public class GuildWarBattle : GameContentsBasic
 
         if (myAdjutantHpBars[slot] != null)
         {
-            Destroy(myAdjutantHpBars[slot].gameObject);
+            UnityEngine.Object.Destroy(myAdjutantHpBars[slot].gameObject);
         }
 
         GameObject barPrefab = Resources.Load("NGUIPrefabs/NGUI_PRF_MiniProgressBar") as GameObject;
@@ -613,7 +613,7 @@ public class GuildWarBattle : GameContentsBasic
         myAdjutantHpBars[slot].SetDepth(0);
         myAdjutantHpBars[slot].transform.localScale = new Vector3(0.7f, 0.5f, 0.7f);
         NGUITools.SetActive(myAdjutantHpBars[slot].gameObject, false);
-        dcw.SetFightingAdjutantUI(myAdjutants[slot].GetAdjutant().ࠋ);
+        dcw.SetFightingAdjutantUI(myAdjutants[slot].GetAdjutant().strID);
 
         ShowDeckBuff();
 
@@ -632,14 +632,14 @@ public class GuildWarBattle : GameContentsBasic
             {
                 if (liveCount < 10)
                 {
-                    mySummonDelayTime = MainController.ࡒ;
+                    mySummonDelayTime = MainController.curTime;
                 }
             }
             else
             {
                 if (liveCount < adjutantSortieCount)
                 {
-                    mySummonDelayTime = MainController.ࡒ;
+                    mySummonDelayTime = MainController.curTime;
                 }
             }
         }
@@ -675,10 +675,10 @@ public class GuildWarBattle : GameContentsBasic
             dcw.ࠅ.MessagePanelText.ijd = 1f;
 
             UITweener tweener = TweenAlpha.Begin(dcw.ࠅ.MessagePanelText.gameObject, 2f, 0f);
-            tweener.ary = 2f;
+            tweener.delay = 2f;
 
             // 부스터 스킬 이펙트 출력 
-            GameObject fxPrefab = MainController.ࡳ.LoadFXObj("ui_fx_AdjutantBattleBuff");
+            GameObject fxPrefab = MainController.dataMgr.LoadFXObj("ui_fx_AdjutantBattleBuff");
             GameObject fxObj = NGUITools.AddChild(dcw.ࠅ.MessagePanelText.gameObject, fxPrefab);
             FireRenderQueue renderQueue = fxObj.AddComponent<FireRenderQueue>();
 
@@ -687,7 +687,7 @@ public class GuildWarBattle : GameContentsBasic
                 renderQueue.nQueue = 5000;
             }
 
-            Destroy(fxObj, 1f);
+            UnityEngine.Object.Destroy(fxObj, 1f);
         }
         else
         {
@@ -743,7 +743,7 @@ public class GuildWarBattle : GameContentsBasic
     {
         if (otherAdjutants[slot] != null)
         {
-            Destroy(otherAdjutants[slot].gameObject);
+            UnityEngine.Object.Destroy(otherAdjutants[slot].gameObject);
             otherAdjutants[slot] = null;
         }
 
@@ -763,7 +763,7 @@ public class GuildWarBattle : GameContentsBasic
             for (int i = 0; i < troops.eea.Length; i++)
             {
                 stGuildWarAdjutant info = troops.eea[i];
-                if (info.ࡆ == adjutantData.ࠋ)
+                if (info.ࡆ == adjutantData.strID)
                 {
                     otherAdjutants[slot].SetATT(info.edw);
                     otherAdjutants[slot].SetDEF(info.edx);
@@ -790,7 +790,7 @@ public class GuildWarBattle : GameContentsBasic
                 continue;
             }
 
-            if (otherAdjutants[i].GetAniState() == Attacker.ࢹ)
+            if (otherAdjutants[i].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
                 continue;
             }
@@ -805,7 +805,7 @@ public class GuildWarBattle : GameContentsBasic
 
         if (otherAdjutantHpBars[slot] != null)
         {
-            Destroy(otherAdjutantHpBars[slot].gameObject);
+            UnityEngine.Object.Destroy(otherAdjutantHpBars[slot].gameObject);
         }
 
         GameObject barPrefab = Resources.Load("NGUIPrefabs/NGUI_PRF_MiniProgressBar") as GameObject;
@@ -825,7 +825,7 @@ public class GuildWarBattle : GameContentsBasic
 
         if (liveCount < 10)
         {
-            otherSummonDelayTime = MainController.ࡒ;
+            otherSummonDelayTime = MainController.curTime;
         }
     }
 
@@ -849,7 +849,7 @@ public class GuildWarBattle : GameContentsBasic
                 {
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
-                    adjutantData.bmt = troops.eea[i].edv;
+                    adjutantData.strDefaultKey = troops.eea[i].edv;
 
                     deckList[i] = adjutantData;
                 }
@@ -895,7 +895,7 @@ public class GuildWarBattle : GameContentsBasic
 
         for (int i = 0; i < adjutants.Length; i++)
         {
-            if (adjutants[i] == null || adjutants[i].GetHP() <= 0 && adjutants[i].GetAniState() == Attacker.ࢹ)
+            if (adjutants[i] == null || adjutants[i].GetHP() <= 0 && adjutants[i].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
                 slot = i;
                 break;
@@ -943,12 +943,12 @@ public class GuildWarBattle : GameContentsBasic
                 continue;
             }
 
-            if (targets[i].GetAniState() == Attacker.ࢹ)
+            if (targets[i].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
                 continue;
             }
 
-            if (targets[i].GetAniState() == Attacker.ࠍ)
+            if (targets[i].GetAniState() == Attacker.STATE_NAME_MOUNTDEATH)
             {
                 continue;
             }
@@ -1159,7 +1159,7 @@ public class GuildWarBattle : GameContentsBasic
     /// </summary>
     public void RemoveSummonMob(Human master)
     {
-        GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene();
         if (scene == null)
         {
             return;
@@ -1276,7 +1276,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < (autoSettingTime + 3f))
+        if (MainController.curTime < (autoSettingTime + 3f))
         {
             return;
         }
@@ -1296,13 +1296,13 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < (pingTime + 3f))
+        if (MainController.curTime < (pingTime + 3f))
         {
             return;
         }
 
         pingTime = 0f;
-        MainController.ࡳ.SCV_PingCorpsLandBattle(GuildWarTactics.ejm, new DataManager.HttpCallback(OnCompletedPing));
+        MainController.dataMgr.SCV_PingCorpsLandBattle(GuildWarTactics.ejm, new DataManager.HttpCallback(OnCompletedPing));
     }
 
     /// <summary>
@@ -1400,7 +1400,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < (saveDataTime + 5.0f))
+        if (MainController.curTime < (saveDataTime + 5.0f))
         {
             return;
         }
@@ -1412,7 +1412,7 @@ public class GuildWarBattle : GameContentsBasic
         if (myUserInfo.eed.TryGetValue(myTroopsIndex, out myTroops) == false || otherUserInfo.eed.TryGetValue(otherTroopsIndex, out otherTroops) == false)
         {
             // 위에서 군단전 점령에 대한 조건이 틀림
-            saveDataTime = MainController.ࡒ;
+            saveDataTime = MainController.curTime;
             return;
         }
     }
@@ -1423,19 +1423,19 @@ public class GuildWarBattle : GameContentsBasic
     /// </summary>
     protected void OnCompletedSaveData(WWWProxy proxy)
     {
-        if (proxy.iux != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>OnCompletedSaveData : Cannot Connect to Server</color>");
             LostConnectMessageBox();
             return;
         }
 
-        if (proxy.ࢠ == true)
+        if (proxy.isDone == true)
         {
-            DataManager.DebugLog("OnCompletedSaveData : " + proxy.iuy);
+            DataManager.DebugLog("OnCompletedSaveData : " + proxy.text);
 
             // 메시지 처리
-            JSONNode packet = JSON.Parse(proxy.iuy);
+            JSONNode packet = JSON.Parse(proxy.text);
             int resultValue = int.Parse(packet["result"]);
             DataManager.DebugLog("nValue : " + resultValue);
             
@@ -1449,7 +1449,7 @@ public class GuildWarBattle : GameContentsBasic
             }
         }
 
-        saveDataTime = MainController.ࡒ;
+        saveDataTime = MainController.curTime;
     }
 
     /// <summary>
@@ -1808,7 +1808,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             if (troops.edz.bxk[skillIndex].bvf > 0)
             {
-                if (MainController.ࡒ > mySkillUseTimes[skillIndex] + mySkillCoolTimes[skillIndex])
+                if (MainController.curTime > mySkillUseTimes[skillIndex] + mySkillCoolTimes[skillIndex])
                 {
                     if (DataManager.GetSkillData(troops.edz.bxk[skillIndex].bvf, out skillData) == false)
                     {
@@ -1817,14 +1817,14 @@ public class GuildWarBattle : GameContentsBasic
 
                     // The cooldown is stored before the range check, so a skill that is out of
                     // range still records its cooldown for the next check.
-                    mySkillCoolTimes[skillIndex] = skillData.ࢮ;
+                    mySkillCoolTimes[skillIndex] = skillData.fCoolTime;
 
                     Vector3 toTarget = myLeaders[myTroopsIndex].ࠍ.transform.position - myLeaders[myTroopsIndex].transform.position;
-                    float skillRange = skillData.ࡅ;
+                    float skillRange = skillData.nAttackDistance;
 
                     if (toTarget.magnitude < (skillRange + myLeaders[myTroopsIndex].ࠍ.GetRadius()))
                     {
-                        mySkillUseTimes[skillIndex] = MainController.ࡒ;
+                        mySkillUseTimes[skillIndex] = MainController.curTime;
 
                         if (mySkillIndex == 0)
                         {
@@ -1883,21 +1883,21 @@ public class GuildWarBattle : GameContentsBasic
         {
             if (troops.edz.bxk[skillIndex].bvf > 0)
             {
-                if (MainController.ࡒ > otherSkillUseTimes[skillIndex] + otherSkillCoolTimes[skillIndex])
+                if (MainController.curTime > otherSkillUseTimes[skillIndex] + otherSkillCoolTimes[skillIndex])
                 {
                     if (DataManager.GetSkillData(troops.edz.bxk[skillIndex].bvf, out skillData) == false)
                     {
                         return false;
                     }
 
-                    otherSkillCoolTimes[skillIndex] = skillData.ࢮ;
+                    otherSkillCoolTimes[skillIndex] = skillData.fCoolTime;
 
                     Vector3 toTarget = otherLeaders[otherTroopsIndex].ࠍ.transform.position - otherLeaders[otherTroopsIndex].transform.position;
-                    float skillRange = skillData.ࡅ;
+                    float skillRange = skillData.nAttackDistance;
 
                     if (toTarget.magnitude < (skillRange + otherLeaders[otherTroopsIndex].ࠍ.GetRadius()))
                     {
-                        otherSkillUseTimes[skillIndex] = MainController.ࡒ;
+                        otherSkillUseTimes[skillIndex] = MainController.curTime;
 
                         if (otherSkillIndex == 0)
                         {
@@ -1949,40 +1949,40 @@ public class GuildWarBattle : GameContentsBasic
 
         int aniState = otherLeaders[otherTroopsIndex].GetAniState();
 
-        if (aniState == Attacker.ࠨ)
+        if (aniState == Attacker.STATE_NAME_READY)
         {
             otherLeaders[otherTroopsIndex].SetAttack(1, 0);
         }
-        else if (aniState == Attacker.ࠅ && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK1 && otherLeaders[otherTroopsIndex].hky)
         {
             otherLeaders[otherTroopsIndex].SetAttack(2, 0);
         }
-        else if (aniState == Attacker.bdz && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK2 && otherLeaders[otherTroopsIndex].hky)
         {
             otherLeaders[otherTroopsIndex].SetAttack(3, 0);
         }
-        else if (aniState == Attacker.ࡇ && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK3 && otherLeaders[otherTroopsIndex].hky)
         {
             otherLeaders[otherTroopsIndex].SetAttack(4, 0);
         }
-        else if (aniState == Attacker.bea && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK4 && otherLeaders[otherTroopsIndex].hky)
         {
             otherLeaders[otherTroopsIndex].SetAniAttackType(1);
             otherLeaders[otherTroopsIndex].SetAttack(5, 0);
         }
-        else if (aniState == Attacker.ࡃ && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK5 && otherLeaders[otherTroopsIndex].hky)
         {
             otherLeaders[otherTroopsIndex].SetAttack(6, 0);
         }
-        else if (aniState == Attacker.ࡕ && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK6 && otherLeaders[otherTroopsIndex].hky)
         {
             otherLeaders[otherTroopsIndex].SetAttack(7, 0);
         }
-        else if (aniState == Attacker.ࠎ && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK7 && otherLeaders[otherTroopsIndex].hky)
         {
             otherLeaders[otherTroopsIndex].SetAttack(8, 0);
         }
-        else if (aniState == Attacker.ࣇ && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK8 && otherLeaders[otherTroopsIndex].hky)
         {
             otherLeaders[otherTroopsIndex].SetAniAttackType(0);
             otherLeaders[otherTroopsIndex].SetAttack(1, 0);
@@ -1998,40 +1998,40 @@ public class GuildWarBattle : GameContentsBasic
 
         int aniState = myLeaders[myTroopsIndex].GetAniState();
 
-        if (aniState == Attacker.ࠨ)
+        if (aniState == Attacker.STATE_NAME_READY)
         {
             myLeaders[myTroopsIndex].SetAttack(1, 0);
         }
-        else if (aniState == Attacker.ࠅ && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK1 && myLeaders[myTroopsIndex].hky)
         {
             myLeaders[myTroopsIndex].SetAttack(2, 0);
         }
-        else if (aniState == Attacker.bdz && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK2 && myLeaders[myTroopsIndex].hky)
         {
             myLeaders[myTroopsIndex].SetAttack(3, 0);
         }
-        else if (aniState == Attacker.ࡇ && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK3 && myLeaders[myTroopsIndex].hky)
         {
             myLeaders[myTroopsIndex].SetAttack(4, 0);
         }
-        else if (aniState == Attacker.bea && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK4 && myLeaders[myTroopsIndex].hky)
         {
             myLeaders[myTroopsIndex].SetAniAttackType(1);
             myLeaders[myTroopsIndex].SetAttack(5, 0);
         }
-        else if (aniState == Attacker.ࡃ && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK5 && myLeaders[myTroopsIndex].hky)
         {
             myLeaders[myTroopsIndex].SetAttack(6, 0);
         }
-        else if (aniState == Attacker.ࡕ && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK6 && myLeaders[myTroopsIndex].hky)
         {
             myLeaders[myTroopsIndex].SetAttack(7, 0);
         }
-        else if (aniState == Attacker.ࠎ && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK7 && myLeaders[myTroopsIndex].hky)
         {
             myLeaders[myTroopsIndex].SetAttack(8, 0);
         }
-        else if (aniState == Attacker.ࣇ && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK8 && myLeaders[myTroopsIndex].hky)
         {
             myLeaders[myTroopsIndex].SetAniAttackType(0);
             myLeaders[myTroopsIndex].SetAttack(1, 0);
@@ -2055,14 +2055,14 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        elapsedTime = MainController.ࡒ - battleStartTime;
+        elapsedTime = MainController.curTime - battleStartTime;
 
         if (elapsedTime > battleMaxTime)
         {
             battleStartTime = 0;
             isBattleEnd = true;
             closeType = NGUIGuildWarBattleResult.ECloseType.TIMEOVER;
-            endGameTime = MainController.ࡒ;
+            endGameTime = MainController.curTime;
         }
 
         int remainTime = (int)battleMaxTime - (int)elapsedTime;
@@ -2088,7 +2088,7 @@ public class GuildWarBattle : GameContentsBasic
             {
                 if (mySummonDelayTime == 0)
                 {
-                    mySummonDelayTime = MainController.ࡒ;
+                    mySummonDelayTime = MainController.curTime;
                 }
             }
             else
@@ -2096,13 +2096,13 @@ public class GuildWarBattle : GameContentsBasic
                 // 출전 갯수  초과로 불가
                 if (mySummonDelayTime == 0 && isFreeSortie)
                 {
-                    mySummonDelayTime = MainController.ࡒ;
+                    mySummonDelayTime = MainController.curTime;
                 }
             }
 
             // Battle Troops Count -1
             dcw.DecreaseGuildWarPlayerRemainTroopsUI(1, 0);
-            dcw.SetDieAdjutantUI(adjutant.GetAdjutant().ࠋ);
+            dcw.SetDieAdjutantUI(adjutant.GetAdjutant().strID);
         }
         else if (adjutant.nHumanControlType == 27)
         {
@@ -2113,7 +2113,7 @@ public class GuildWarBattle : GameContentsBasic
             }
             else if (otherSummonDelayTime == 0)
             {
-                otherSummonDelayTime = MainController.ࡒ;
+                otherSummonDelayTime = MainController.curTime;
             }
 
             // Battle Troops Count -1
@@ -2160,8 +2160,8 @@ public class GuildWarBattle : GameContentsBasic
         
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
-                    adjutantData.ࠋ = adjutant.ࡆ;
-                    adjutantData.bmt = adjutant.edv;
+                    adjutantData.strID = adjutant.ࡆ;
+                    adjutantData.strDefaultKey = adjutant.edv;
 
                     dcw.InitAdjutant(null, adjutantData, slot, LoadMyAdjCallback, 24);
                     break;
@@ -2205,8 +2205,8 @@ public class GuildWarBattle : GameContentsBasic
 
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
-                    adjutantData.ࠋ = adjutant.ࡆ;
-                    adjutantData.bmt = adjutant.edv;
+                    adjutantData.strID = adjutant.ࡆ;
+                    adjutantData.strDefaultKey = adjutant.edv;
 
                     dcw.InitAdjutant(null, adjutantData, slot, LoadVSAdjCallback, 27);
                     break;
@@ -2263,7 +2263,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < mySummonDelayTime + 1.0f)
+        if (MainController.curTime < mySummonDelayTime + 1.0f)
         {
             return;
         }
@@ -2295,7 +2295,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < otherSummonDelayTime + 1.0f)
+        if (MainController.curTime < otherSummonDelayTime + 1.0f)
         {
             return;
         }
@@ -2334,7 +2334,7 @@ public class GuildWarBattle : GameContentsBasic
             battleCamera.transform.rotation = Quaternion.Slerp(battleCamera.transform.rotation, targetRotation, Time.deltaTime * zoomInSpeed);
         }
 
-        if (MainController.ࡒ > zoomInTime + ZoomInDuration)
+        if (MainController.curTime > zoomInTime + ZoomInDuration)
         {
             zoomInTime = 0f;
             battleCamera.transform.position = zoomInPosition;
@@ -2399,10 +2399,10 @@ public class GuildWarBattle : GameContentsBasic
         {
             myUserInfo.eed[myTroopsIndex].edz.ࢩ = myLeaders[myTroopsIndex].nHP;
 
-            if (myLeaders[myTroopsIndex].GetHP() <= 0 && myLeaders[myTroopsIndex].GetAniState() == Attacker.ࢹ)
+            if (myLeaders[myTroopsIndex].GetHP() <= 0 && myLeaders[myTroopsIndex].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
                 RemoveAllSummonMob();
-                myTroopsDieTime = MainController.ࡒ;
+                myTroopsDieTime = MainController.curTime;
             }
         }
 
@@ -2410,10 +2410,10 @@ public class GuildWarBattle : GameContentsBasic
         {
             otherUserInfo.eed[otherTroopsIndex].edz.ࢩ = otherLeaders[otherTroopsIndex].nHP;
 
-            if (otherLeaders[otherTroopsIndex].GetHP() <= 0 && otherLeaders[otherTroopsIndex].GetAniState() == Attacker.ࢹ)
+            if (otherLeaders[otherTroopsIndex].GetHP() <= 0 && otherLeaders[otherTroopsIndex].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
                 RemoveAllSummonMob();
-                otherTroopsDieTime = MainController.ࡒ;
+                otherTroopsDieTime = MainController.curTime;
             }
         }
 
@@ -2426,7 +2426,7 @@ public class GuildWarBattle : GameContentsBasic
             dcw.SetMyCommanderHpRate(hpRate);
 
             Transform headBone = myLeaders[myTroopsIndex].FindBone("Bip01 Head");
-            Camera uiCamera = UICamera.ࢯ;
+            Camera uiCamera = UICamera.cachedCamera;
 
             if (uiCamera != null && headBone != null)
             {
@@ -2449,7 +2449,7 @@ public class GuildWarBattle : GameContentsBasic
             dcw.SetOtherCommanderHpRate(hpRate);
 
             Transform headBone = otherLeaders[otherTroopsIndex].FindBone("Bip01 Head");
-            Camera uiCamera = UICamera.ࢯ;
+            Camera uiCamera = UICamera.cachedCamera;
 
             if (uiCamera != null && headBone != null)
             {
@@ -2471,7 +2471,7 @@ public class GuildWarBattle : GameContentsBasic
                 Transform headBone = myAdjutants[i].FindBone("Bip01 Head");
                 SetHpBarPos(true, i, headBone.position);
 
-                dcw.UpdateAdjutantHPRate(myAdjutants[i].GetAdjutant().ࠋ, (float)myAdjutants[i].GetHP() / (float)myAdjutants[i].nMaxHP);
+                dcw.UpdateAdjutantHPRate(myAdjutants[i].GetAdjutant().strID, (float)myAdjutants[i].GetHP() / (float)myAdjutants[i].nMaxHP);
 
                 // 저장
                 GuildWarTroopsInfo troops = null;
@@ -2479,7 +2479,7 @@ public class GuildWarBattle : GameContentsBasic
                 {
                     for (int j = 0; j < troops.eea.Length; j++)
                     {
-                        if (troops.eea[j].ࡆ == myAdjutants[i].GetAdjutant().ࠋ && troops.eea[j].ࢩ == true)
+                        if (troops.eea[j].ࡆ == myAdjutants[i].GetAdjutant().strID && troops.eea[j].ࢩ == true)
                         {
                             myUserInfo.eed[myTroopsIndex].eea[j].ࠌ = myAdjutants[i].GetHP();
                             break;
@@ -2505,7 +2505,7 @@ public class GuildWarBattle : GameContentsBasic
                 {
                     for (int j = 0; j < troops.eea.Length; j++)
                     {
-                        if (troops.eea[j].ࡆ == otherAdjutants[i].GetAdjutant().ࠋ && troops.eea[j].ࢩ == true)
+                        if (troops.eea[j].ࡆ == otherAdjutants[i].GetAdjutant().strID && troops.eea[j].ࢩ == true)
                         {
                             otherUserInfo.eed[otherTroopsIndex].eea[j].ࠌ = otherAdjutants[i].GetHP();
                             break;
@@ -2518,7 +2518,7 @@ public class GuildWarBattle : GameContentsBasic
 
     public void SetHpBarPos(bool isMine, int index, Vector3 worldPos)
     {
-        Camera uiCamera = UICamera.ࢯ;
+        Camera uiCamera = UICamera.cachedCamera;
         Vector3 barPos = uiCamera.ViewportToWorldPoint(battleCamera.WorldToViewportPoint(worldPos));
 
         barPos.z = 0;
@@ -2582,7 +2582,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < myTroopsDieTime + 1.0f)
+        if (MainController.curTime < myTroopsDieTime + 1.0f)
         {
             return;
         }
@@ -2610,7 +2610,7 @@ public class GuildWarBattle : GameContentsBasic
         GuildWarTroopsInfo otherTroops = null;
         if (myUserInfo.eed.TryGetValue(myTroopsIndex, out myTroops) && otherUserInfo.eed.TryGetValue(otherTroopsIndex, out otherTroops))
         {
-            MainController.ࡳ.SCV_CalcCorpsLandPCBattle(otherUserInfo.eec, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedSaveData));
+            MainController.dataMgr.SCV_CalcCorpsLandPCBattle(otherUserInfo.eec, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedSaveData));
         }
         int nextIndex = myTroopsSeq;
         nextIndex++;
@@ -2618,7 +2618,7 @@ public class GuildWarBattle : GameContentsBasic
         if (nextIndex >= 5)
         {
             closeType = NGUIGuildWarBattleResult.ECloseType.MY_TROOPS_ANN;
-            endGameTime = MainController.ࡒ;
+            endGameTime = MainController.curTime;
         }
         else
         {
@@ -2634,7 +2634,7 @@ public class GuildWarBattle : GameContentsBasic
                     // from a clean line-up.
                     for (int i = 0; i < otherAdjutants.Length; i++)
                     {
-                        if (otherAdjutants[i] != null && otherAdjutants[i].GetAniState() != Attacker.ࢹ && otherAdjutants[i].GetHP() > 0)
+                        if (otherAdjutants[i] != null && otherAdjutants[i].GetAniState() != Attacker.STATE_NAME_DEATH && otherAdjutants[i].GetHP() > 0)
                         {
                             otherAdjutants[i].DisableNavMesh();
                             otherAdjutants[i].Warp(otherAdjutantPositions[i]);
@@ -2673,7 +2673,7 @@ public class GuildWarBattle : GameContentsBasic
                 else
                 {
                     myUserInfo.eed[nextIndex].edz.ࢩ = 0;
-                    myTroopsDieTime = MainController.ࡒ;
+                    myTroopsDieTime = MainController.curTime;
                 }
             }
         }
@@ -2696,7 +2696,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < otherTroopsDieTime + 1.0f)
+        if (MainController.curTime < otherTroopsDieTime + 1.0f)
         {
             return;
         }
@@ -2724,7 +2724,7 @@ public class GuildWarBattle : GameContentsBasic
         GuildWarTroopsInfo otherTroops = null;
         if (myUserInfo.eed.TryGetValue(myTroopsIndex, out myTroops) && otherUserInfo.eed.TryGetValue(otherTroopsIndex, out otherTroops))
         {
-            MainController.ࡳ.SCV_CalcCorpsLandPCBattle(otherUserInfo.eec, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedSaveData));
+            MainController.dataMgr.SCV_CalcCorpsLandPCBattle(otherUserInfo.eec, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedSaveData));
         }
 
         int nextIndex = otherTroopsSeq;
@@ -2733,7 +2733,7 @@ public class GuildWarBattle : GameContentsBasic
         if (nextIndex >= 5)
         {
             closeType = NGUIGuildWarBattleResult.ECloseType.ENEMY_TROOPS_ANN;
-            endGameTime = MainController.ࡒ;
+            endGameTime = MainController.curTime;
         }
         else
         {
@@ -2747,7 +2747,7 @@ public class GuildWarBattle : GameContentsBasic
                 {
                     for (int i = 0; i < myAdjutants.Length; i++)
                     {
-                        if (myAdjutants[i] != null && myAdjutants[i].GetAniState() != Attacker.ࢹ && myAdjutants[i].GetHP() > 0)
+                        if (myAdjutants[i] != null && myAdjutants[i].GetAniState() != Attacker.STATE_NAME_DEATH && myAdjutants[i].GetHP() > 0)
                         {
                             myAdjutants[i].DisableNavMesh();
                             myAdjutants[i].Warp(myAdjutantPositions[i]);
@@ -2774,7 +2774,7 @@ public class GuildWarBattle : GameContentsBasic
                 else
                 {
                     otherUserInfo.eed[nextIndex].edz.ࢩ = 0;
-                    otherTroopsDieTime = MainController.ࡒ;
+                    otherTroopsDieTime = MainController.curTime;
                 }
             }
         }
@@ -2812,33 +2812,33 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         NGUIWaitScreen.Begin(true);
-        MainController.ࡳ.SCV_UseItem(potion.efd.ees, new DataManager.HttpCallback( (proxy) =>
+        MainController.dataMgr.SCV_UseItem(potion.efd.ees, new DataManager.HttpCallback( (proxy) =>
         {
             NGUIWaitScreen.End();
 
-            if (proxy.iux != null)
+            if (proxy.error != null)
             {
                 DataManager.DebugLog("<color=red>SCV_UseItem : Cannot Connect to Server</color>");
                 return;
             }
 
-            if (proxy.ࢠ)
+            if (proxy.isDone)
             {
-                DataManager.DebugLog("SCV_UseItem : " + proxy.iuy);
-                JSONNode packet = JSON.Parse(proxy.iuy);
+                DataManager.DebugLog("SCV_UseItem : " + proxy.text);
+                JSONNode packet = JSON.Parse(proxy.text);
                 int resultValue = int.Parse(packet["result"]);
                 DataManager.DebugLog("nValue : " + resultValue);
                 E_ERROR_TYPE errorType = (E_ERROR_TYPE)resultValue;
 
                 if (errorType == E_ERROR_TYPE.SUCCESS)
                 {
-                    MyGuildWarData.ParseSCV_UpdateTroopItems(packet["updateItems"].itx);
+                    MyGuildWarData.ParseSCV_UpdateTroopItems(packet["updateItems"].AsArray);
                     dcw.UpdatePotionCount(MyGuildWarData.GetTotalPotionCount());
 
                     string soundPath = "FX/Skill_FX/Skill_Buff_01";
-                    MainController.ࡊ.PlaySoundInResource(soundPath, 1.0f);
+                    MainController.soundMgr.PlaySoundInResource(soundPath, 1.0f);
 
-                    potionUseTime = MainController.ࡒ;
+                    potionUseTime = MainController.curTime;
 
                     if (potion.efd.ࢍ == DataManager.GetStringDefine("EF_CORPS_HP_RECOVERY"))
                     {
@@ -2861,7 +2861,7 @@ public class GuildWarBattle : GameContentsBasic
                 continue;
             }
 
-            if (myAdjutants[i].GetHP() == 0 && myAdjutants[i].GetAniState() == Attacker.ࢹ)
+            if (myAdjutants[i].GetHP() == 0 && myAdjutants[i].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
                 continue;
             }
@@ -2894,7 +2894,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        float usedTime = MainController.ࡒ - potionUseTime;
+        float usedTime = MainController.curTime - potionUseTime;
 
         if (potionCoolTime != 0)
         {
@@ -2919,7 +2919,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < endGameTime + 1.0f)
+        if (MainController.curTime < endGameTime + 1.0f)
         {
             return;
         }
@@ -2985,7 +2985,7 @@ public class GuildWarBattle : GameContentsBasic
         GuildWarTroopsInfo otherTroops = null;
         if (myUserInfo.eed.TryGetValue(myTroopsIndex, out myTroops) && otherUserInfo.eed.TryGetValue(otherTroopsIndex, out otherTroops))
         {
-            MainController.ࡳ.SCV_CalcCorpsLandPCBattle(otherUserInfo.eec, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedCalcBattle));
+            MainController.dataMgr.SCV_CalcCorpsLandPCBattle(otherUserInfo.eec, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedCalcBattle));
         }
     }
 
@@ -3011,7 +3011,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < (clearTime + 3f))
+        if (MainController.curTime < (clearTime + 3f))
         {
             return;
         }
@@ -3019,7 +3019,7 @@ public class GuildWarBattle : GameContentsBasic
         clearTime = 0f;
         NGUITools.SetActive(dcw.ࠅ.EffectPanel.gameObject, false);
 
-        GameObject resultPrefab = MainController.ࡳ.LoadNGUIPrefab("NGUI_GuildWarBattleResult") as GameObject;
+        GameObject resultPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_GuildWarBattleResult") as GameObject;
         GameObject resultObj = Object.Instantiate(resultPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         NGUIGuildWarBattleResult battleResult = resultObj.GetComponent<NGUIGuildWarBattleResult>();
 
@@ -3086,7 +3086,7 @@ public class GuildWarBattle : GameContentsBasic
                     continue;
                 }
 
-                if (myAdjutants[i].GetHP() <= 0 && myAdjutants[i].GetAniState() == Attacker.ࢹ)
+                if (myAdjutants[i].GetHP() <= 0 && myAdjutants[i].GetAniState() == Attacker.STATE_NAME_DEATH)
                 {
                     continue;
                 }
@@ -3108,7 +3108,7 @@ public class GuildWarBattle : GameContentsBasic
                     continue;
                 }
 
-                if (otherAdjutants[i].GetHP() <= 0 && otherAdjutants[i].GetAniState() == Attacker.ࢹ)
+                if (otherAdjutants[i].GetHP() <= 0 && otherAdjutants[i].GetAniState() == Attacker.STATE_NAME_DEATH)
                 {
                     continue;
                 }
@@ -3163,16 +3163,16 @@ public class GuildWarBattle : GameContentsBasic
 
         if (player.myMount != null)
         {
-            player.anim[0].Play(Attacker.ࢦ);
+            player.anim[0].Play(Attacker.STATE_NAME_VERSUS);
         }
 
         if (dialogIndex == 0)
         {
-            myDialogTime = MainController.ࡒ;
+            myDialogTime = MainController.curTime;
         }
         else
         {
-            otherDialogTime = MainController.ࡒ;
+            otherDialogTime = MainController.curTime;
         }
 
         FirstLoadAdjutant();
@@ -3189,7 +3189,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < myDialogTime + 5.0f)
+        if (MainController.curTime < myDialogTime + 5.0f)
         {
             return;
         }
@@ -3198,7 +3198,7 @@ public class GuildWarBattle : GameContentsBasic
         dcw.SetPVPDialog(1, otherUserInfo.ࡣ, otherMountPlayer.hkp.bxc, string.Empty);
 
         myDialogTime = 0f;
-        otherDialogTime = MainController.ࡒ;
+        otherDialogTime = MainController.curTime;
 
         FirstLoadAdjutant();
     }
@@ -3214,7 +3214,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < otherDialogTime + 5.0f)
+        if (MainController.curTime < otherDialogTime + 5.0f)
         {
             return;
         }
@@ -3310,7 +3310,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < vsSlowTime + 1.2f)
+        if (MainController.curTime < vsSlowTime + 1.2f)
         {
             return;
         }
@@ -3333,7 +3333,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        float term = MainController.ࡒ - vsMountTime;
+        float term = MainController.curTime - vsMountTime;
 
         if (term > VSMountTerm)
         {
@@ -3359,14 +3359,14 @@ public class GuildWarBattle : GameContentsBasic
                 otherMountPlayer.anim[0].Play(Attacker.bem);
             }
 
-            vsSlowTime = MainController.ࡒ;
+            vsSlowTime = MainController.curTime;
             vsMountTime = 0f;
         }
     }
 
     protected void OnMountVSResult()
     {
-        vsMountTime = MainController.ࡒ;
+        vsMountTime = MainController.curTime;
 
         Vector3 myTarget = myMountPosition;
         Vector3 otherTarget = otherMountPosition;
@@ -3423,7 +3423,7 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         string mountPath = "Mob/Mount/" + mountData.ࢍ;
-        Mount mountPrefab = MainController.ࡳ.LoadMount(mountPath);
+        Mount mountPrefab = MainController.dataMgr.LoadMount(mountPath);
         Quaternion rotation;
 
         if (position.x < 0)
@@ -3443,14 +3443,14 @@ public class GuildWarBattle : GameContentsBasic
         dcw.InitMountID();
 
         string soundPath = "FX/InGAME/Get_Jing";
-        MainController.ࡊ.PlaySoundInResource(soundPath, 1.0f);
+        MainController.soundMgr.PlaySoundInResource(soundPath, 1.0f);
 
         return true;
     }
 
     protected void HitEffect()
     {
-        GameObject fxPrefab = MainController.ࡳ.LoadFXObj("fx_pvphorse_hit");
+        GameObject fxPrefab = MainController.dataMgr.LoadFXObj("fx_pvphorse_hit");
         Vector3 position = Vector3.zero;
 
         position.z = 1021f;
@@ -3473,7 +3473,7 @@ public class GuildWarBattle : GameContentsBasic
             fxName = "corpswar_blow_draw_fx";
         }
 
-        GameObject fxPrefab = MainController.ࡳ.LoadFXObj(fxName);
+        GameObject fxPrefab = MainController.dataMgr.LoadFXObj(fxName);
         Vector3 position = Vector3.zero;
         if (rpsResult == 1)
         {
@@ -3492,7 +3492,7 @@ public class GuildWarBattle : GameContentsBasic
         GameObject fxObj = Object.Instantiate(fxPrefab, position, Quaternion.identity) as GameObject;
         UnityEngine.Object.Destroy(fxObj, 2f);
 
-        MainController.ࡊ.PlaySoundInResource("pc_1000066", 1f);
+        MainController.soundMgr.PlaySoundInResource("pc_1000066", 1f);
     }
 
     /// <summary>
@@ -3511,7 +3511,7 @@ public class GuildWarBattle : GameContentsBasic
         
         if (fadeScene == null)
         {
-            GameObject fadePrefab = MainController.ࡳ.LoadNGUIPrefab("PRF_SceneFade") as GameObject;
+            GameObject fadePrefab = MainController.dataMgr.LoadNGUIPrefab("PRF_SceneFade") as GameObject;
             if (fadePrefab != null)
             {
                 GameObject fadeObj = Object.Instantiate(fadePrefab) as GameObject;
@@ -3525,7 +3525,7 @@ public class GuildWarBattle : GameContentsBasic
             FirstLoadAdjutant();
         }
 
-        mountBattleTime = MainController.ࡒ;
+        mountBattleTime = MainController.curTime;
     }
 
     /// <summary>
@@ -3545,14 +3545,14 @@ public class GuildWarBattle : GameContentsBasic
                 }
                 
                 otherMountPlayer.DoMountBattleKnockDown();
-                knockDownTime = MainController.ࡒ;
+                knockDownTime = MainController.curTime;
             }
             else
             {
                 // 피격 애니메이션
                 if (otherMountPlayer.anim[0] != null)
                 {
-                    otherMountPlayer.anim[0].Play(Attacker.ࢢ);
+                    otherMountPlayer.anim[0].Play(Attacker.STATE_NAME_WOUND);
                 }
             }
         }
@@ -3566,14 +3566,14 @@ public class GuildWarBattle : GameContentsBasic
                 }
  
                 myMountPlayer.DoMountBattleKnockDown();
-                knockDownTime = MainController.ࡒ;
+                knockDownTime = MainController.curTime;
             }
             else
             {
                 // 피격 애니메이션
                 if (myMountPlayer.anim[0] != null)
                 {
-                    myMountPlayer.anim[0].Play(Attacker.ࢢ);
+                    myMountPlayer.anim[0].Play(Attacker.STATE_NAME_WOUND);
                 }
             }
         }
@@ -3603,7 +3603,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < mountBattleTime + 2.0f)
+        if (MainController.curTime < mountBattleTime + 2.0f)
         {
             return;
         }
@@ -3617,7 +3617,7 @@ public class GuildWarBattle : GameContentsBasic
 
     protected void LoadMountBattleUI()
     {
-        GameObject uiPrefab = MainController.ࡳ.LoadNGUIPrefab("NGUI_PRF_GuildWarBattle_PVP") as GameObject;
+        GameObject uiPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildWarBattle_PVP") as GameObject;
         GameObject uiObj = Object.Instantiate(uiPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 
         if (uiObj != null)
@@ -3625,7 +3625,7 @@ public class GuildWarBattle : GameContentsBasic
             pvpUI = uiObj.GetComponent<NGUIGuildWarBattlePVP>();
             pvpUI.InitPVPInfo(myMountPlayer.hkp, otherMountPlayer.hkp, dcw);
             pvpUI.SetMode(NGUIGuildWarBattlePVP.eMode.SELECT_COMMAND);
-            autoSettingTime = MainController.ࡒ;
+            autoSettingTime = MainController.curTime;
         }
     }
 
@@ -3640,7 +3640,7 @@ public class GuildWarBattle : GameContentsBasic
             roundResults[i] = -1;
         }
 
-        MainController.ࡊ.PlaySoundInResource("FX/UI/UI_PvPEnter_01", 1f);
+        MainController.soundMgr.PlaySoundInResource("FX/UI/UI_PvPEnter_01", 1f);
 
         myMountPlayer.nHumanControlType = 23;
         otherMountPlayer.nHumanControlType = 26;
@@ -3672,7 +3672,7 @@ public class GuildWarBattle : GameContentsBasic
 
         if (myMountPlayer.anim[0] != null) // Idle
         {
-            myMountPlayer.anim[0].Play(Attacker.ࠨ);
+            myMountPlayer.anim[0].Play(Attacker.STATE_NAME_READY);
         }
 
         if (otherMountPlayer != null) // 말타서
@@ -3682,7 +3682,7 @@ public class GuildWarBattle : GameContentsBasic
 
         if (otherMountPlayer.anim[0] != null) // Idle
         {
-            otherMountPlayer.anim[0].Play(Attacker.ࠨ);
+            otherMountPlayer.anim[0].Play(Attacker.STATE_NAME_READY);
         }
 
         myMount.Anim.SetFloat("Speed", 1);
@@ -3692,7 +3692,7 @@ public class GuildWarBattle : GameContentsBasic
 
         SetMountBattleCamera();
 
-        showUITime = MainController.ࡒ;
+        showUITime = MainController.curTime;
     }
 
     private void UpdateMountBattleShowUI()
@@ -3702,7 +3702,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < showUITime + 2.5f)
+        if (MainController.curTime < showUITime + 2.5f)
         {
             return;
         }
@@ -3725,7 +3725,7 @@ public class GuildWarBattle : GameContentsBasic
             pvpUI.SetMode(NGUIGuildWarBattlePVP.eMode.BATTLE);
         }
 
-        mountStartTime = MainController.ࡒ;
+        mountStartTime = MainController.curTime;
     }
 
     protected void UpdateMountBattleStart()
@@ -3735,7 +3735,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < mountStartTime + 1.0f)
+        if (MainController.curTime < mountStartTime + 1.0f)
         {
             return;
         }
@@ -3774,7 +3774,7 @@ public class GuildWarBattle : GameContentsBasic
 
         // Unlike the other timers, mountWaitTime holds the absolute time to fire, not a start time
         // to which a delay is added.
-        if (MainController.ࡒ < mountWaitTime)
+        if (MainController.curTime < mountWaitTime)
         {
             return;
         }
@@ -3906,7 +3906,7 @@ public class GuildWarBattle : GameContentsBasic
         DataManager.DebugLog(string.Format("1합 [{0}], 2합 [{1}], 3합 [{2}], 4합 [{3}], 5합 [{4}]", roundResults[0], roundResults[1], roundResults[2], roundResults[3], roundResults[4]));
         // This starts the 2-second animation window that UpdateMountBattleAni waits for before it
         // reports the round and schedules the next one.
-        mountAniTime = MainController.ࡒ;
+        mountAniTime = MainController.curTime;
     }
 
     protected void OnMountRPSWIn(int choice)
@@ -3927,21 +3927,21 @@ public class GuildWarBattle : GameContentsBasic
         {
             if (myMountPlayer.anim[0] != null)
             {
-                myMountPlayer.anim[0].Play(Attacker.ben);
+                myMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE1);
             }
         }
         else if (choice == 1) // RPS_PAPER
         {
             if (myMountPlayer.anim[0] != null)
             {
-                myMountPlayer.anim[0].Play(Attacker.ࡆ);
+                myMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE2);
             }
         }
         else if (choice == 2) // RPS_SCISSORS
         {
             if (myMountPlayer.anim[0] != null)
             {
-                myMountPlayer.anim[0].Play(Attacker.ࡣ);
+                myMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE3);
             }
         }
     }
@@ -3964,21 +3964,21 @@ public class GuildWarBattle : GameContentsBasic
         {
             if (otherMountPlayer.anim[0] != null)
             {
-                otherMountPlayer.anim[0].Play(Attacker.ben);
+                otherMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE1);
             }
         }
         else if (choice == 1) // RPS_PAPER
         {
             if (otherMountPlayer.anim[0] != null)
             {
-                otherMountPlayer.anim[0].Play(Attacker.ࡆ);
+                otherMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE2);
             }
         }
         else if (choice == 2) // RPS_SCISSORS
         {
             if (otherMountPlayer.anim[0] != null)
             {
-                otherMountPlayer.anim[0].Play(Attacker.ࡣ);
+                otherMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE3);
             }
         }
     }
@@ -4001,36 +4001,36 @@ public class GuildWarBattle : GameContentsBasic
         {
             if (otherMountPlayer.anim[0] != null)
             {
-                otherMountPlayer.anim[0].Play(Attacker.ben);
+                otherMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE1);
             }
 
             if (myMountPlayer.anim[0] != null)
             {
-                myMountPlayer.anim[0].Play(Attacker.ben);
+                myMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE1);
             }
         }
         else if (choice == 1) // RPS_PAPER
         {
             if (otherMountPlayer.anim[0] != null)
             {
-                otherMountPlayer.anim[0].Play(Attacker.ࡆ);
+                otherMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE2);
             }
 
             if (myMountPlayer.anim[0] != null)
             {
-                myMountPlayer.anim[0].Play(Attacker.ࡆ);
+                myMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE2);
             }
         }
         else if (choice == 2) // RPS_SCISSORS
         {
             if (otherMountPlayer.anim[0] != null)
             {
-                otherMountPlayer.anim[0].Play(Attacker.ࡣ);
+                otherMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE3);
             }
 
             if (myMountPlayer.anim[0] != null)
             {
-                myMountPlayer.anim[0].Play(Attacker.ࡣ);
+                myMountPlayer.anim[0].Play(Attacker.STATE_NAME_STRIKE3);
             }
         }
     }
@@ -4042,7 +4042,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < mountAniTime + 2.0f)
+        if (MainController.curTime < mountAniTime + 2.0f)
         {
             return;
         }
@@ -4059,7 +4059,7 @@ public class GuildWarBattle : GameContentsBasic
 
             if (myMountPlayer.anim[0] != null)
             {
-                myMountPlayer.anim[0].Play(Attacker.ࠨ);
+                myMountPlayer.anim[0].Play(Attacker.STATE_NAME_READY);
             }
         }
 
@@ -4072,7 +4072,7 @@ public class GuildWarBattle : GameContentsBasic
 
             if (otherMountPlayer.anim[0] != null)
             {
-                otherMountPlayer.anim[0].Play(Attacker.ࠨ);
+                otherMountPlayer.anim[0].Play(Attacker.STATE_NAME_READY);
             }
         }
 
@@ -4100,17 +4100,17 @@ public class GuildWarBattle : GameContentsBasic
         // Otherwise the next round is scheduled for the next frame via mountWaitTime.
         if (roundIndex >= 5)
         {
-            mountResultTime = MainController.ࡒ;
+            mountResultTime = MainController.curTime;
         }
         else if (myBlowHP <= 0 || otherBlowHP <= 0)
         {
-            mountResultTime = MainController.ࡒ;
+            mountResultTime = MainController.curTime;
         }
         else
         {
             // mountWaitTime is compared directly against the clock, so the next round runs as soon
             // as UpdateMountBattleWait next runs.
-            mountWaitTime = MainController.ࡒ;
+            mountWaitTime = MainController.curTime;
             FirstLoadAdjutant();
         }
     }
@@ -4152,7 +4152,7 @@ public class GuildWarBattle : GameContentsBasic
             otherMountPlayer.transform.Translate(new Vector3(moveX, 0f, 0f), Space.World);
         }
 
-        if (MainController.ࡒ < knockDownTime + ZoomInDuration)
+        if (MainController.curTime < knockDownTime + ZoomInDuration)
         {
             return;
         }
@@ -4167,7 +4167,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < mountResultTime)
+        if (MainController.curTime < mountResultTime)
         {
             return;
         }
@@ -4214,7 +4214,7 @@ public class GuildWarBattle : GameContentsBasic
 
         // Starts the mountReleaseDelay countdown, which is 5 seconds by default, before
         // UpdateMountRelease tears down the duel and starts the ground battle.
-        mountReleaseTime = MainController.ࡒ;
+        mountReleaseTime = MainController.curTime;
     }
 
     protected void SetMountBattleCamera()
@@ -4333,7 +4333,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (MainController.ࡒ < (mountReleaseTime + mountReleaseDelay))
+        if (MainController.curTime < (mountReleaseTime + mountReleaseDelay))
         {
             return;
         }
@@ -4390,9 +4390,9 @@ public class GuildWarBattle : GameContentsBasic
 
         dcw.ShowControlUI();
 
-        zoomInTime = MainController.ࡒ;
+        zoomInTime = MainController.curTime;
 
-        battleStartTime = MainController.ࡒ;
+        battleStartTime = MainController.curTime;
 
         GuildWarTroopsInfo myTroops = null;
         if (myUserInfo.eed.TryGetValue(myTroopsIndex, out myTroops))
@@ -4401,7 +4401,7 @@ public class GuildWarBattle : GameContentsBasic
             // moves on to the next troop instead of loading this one.
             if (myTroops.GetRemainTroopsCount() == 0)
             {
-                myTroopsDieTime = MainController.ࡒ;
+                myTroopsDieTime = MainController.curTime;
             }
             else
             {
@@ -4414,7 +4414,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             if (otherTroops.GetRemainTroopsCount() == 0)
             {
-                otherTroopsDieTime = MainController.ࡒ;
+                otherTroopsDieTime = MainController.curTime;
             }
             else
             {
@@ -4428,7 +4428,7 @@ public class GuildWarBattle : GameContentsBasic
         // isBattleStarted gates AI, HP checks, pinch and camera follow. It is set only after both
         // sides are loaded.
         isBattleStarted = true;
-        saveDataTime = MainController.ࡒ;
+        saveDataTime = MainController.curTime;
     }
 
     /// <summary>
@@ -4439,20 +4439,20 @@ public class GuildWarBattle : GameContentsBasic
     {
         NGUIWaitScreen.End();
 
-        if (proxy.iux != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>OnCompletedBattleEnd : Cannot Connect to Server</color>");
             RetryConnectMessageBox(new EventDelegate(OnEndPacket));
             return;
         }
 
-        if (proxy.ࢠ == true)
+        if (proxy.isDone == true)
         {
-            DataManager.DebugLog("OnCompletedBattleEnd : " + proxy.iuy);
+            DataManager.DebugLog("OnCompletedBattleEnd : " + proxy.text);
 
             // 메시지 처리
 
-            JSONNode packet = JSON.Parse(proxy.iuy);
+            JSONNode packet = JSON.Parse(proxy.text);
 
             int resultValue = int.Parse(packet["result"]);
 
@@ -4465,7 +4465,7 @@ public class GuildWarBattle : GameContentsBasic
                 int warResult = -1;
                 if (packet["warResult"] != null)
                 {
-                    warResult = packet["warResult"].ࡐ;
+                    warResult = packet["warResult"].AsInt;
                 }
 
                 if (warResult == 1) // 이겼을 때
@@ -4519,7 +4519,7 @@ public class GuildWarBattle : GameContentsBasic
                     NGUITools.SetActive(otherAdjutantHpBars[i].gameObject, false);
                 }
 
-                clearTime = MainController.ࡒ;
+                clearTime = MainController.curTime;
             }
             else
             {
@@ -4553,19 +4553,19 @@ public class GuildWarBattle : GameContentsBasic
         messgae.registerEvent(null, null, new EventDelegate(delegate()
         {
             // 시작
-            MainController.ࢳ.OnChangeScene(3, 0);
+            MainController.Instance.OnChangeScene(3, 0);
         }));
     }
 
     protected void GuildWarBattleResultConfirm()
     {
-        MainController.ࢳ.OnChangeScene(3, -701);
+        MainController.Instance.OnChangeScene(3, -701);
     }
 
     public void RetreatGuildWar()
     {
         closeType = NGUIGuildWarBattleResult.ECloseType.RETREAT;
-        endGameTime = MainController.ࡒ;
+        endGameTime = MainController.curTime;
     }
 
     /// <summary>
@@ -4573,7 +4573,7 @@ public class GuildWarBattle : GameContentsBasic
     /// </summary>
     void OnCompletedPing(WWWProxy proxy)
     {
-        if (proxy.iux != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>UpdatePing : Cannot Connect to Server</color>");
             LostConnectMessageBox();
@@ -4581,12 +4581,12 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (proxy.ࢠ == true)
+        if (proxy.isDone == true)
         {
-            DataManager.DebugLog("UpdatePing : " + proxy.iuy);
+            DataManager.DebugLog("UpdatePing : " + proxy.text);
 
             // 메시지 처리
-            JSONNode packet = JSON.Parse(proxy.iuy);
+            JSONNode packet = JSON.Parse(proxy.text);
             int resultValue = int.Parse(packet["result"]);
             DataManager.DebugLog("nValue : " + resultValue);
             E_ERROR_TYPE errorType = ((E_ERROR_TYPE)resultValue);
@@ -4598,7 +4598,7 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         if (isMountDialog == false && isMountBattle == false)
-            pingTime = MainController.ࡒ;
+            pingTime = MainController.curTime;
     }
     
     /// <summary>
@@ -4607,7 +4607,7 @@ public class GuildWarBattle : GameContentsBasic
     /// </summary>
     void OnCompletedCalcBattle(WWWProxy proxy)
     {
-        if (proxy.iux != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_CalcCorpsLandPCBattle : Cannot Connect to Server</color>");
             RetryConnectMessageBox(new EventDelegate(OnEndPacket));
@@ -4615,12 +4615,12 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (proxy.ࢠ == true)
+        if (proxy.isDone == true)
         {
             // 메시지 처리
-            DataManager.DebugLog("SCV_CalcCorpsLandPCBattle : " + proxy.iuy);
+            DataManager.DebugLog("SCV_CalcCorpsLandPCBattle : " + proxy.text);
 
-            JSONNode packet = JSON.Parse(proxy.iuy);
+            JSONNode packet = JSON.Parse(proxy.text);
 
             int resultValue = int.Parse(packet["result"]);
 
@@ -4636,7 +4636,7 @@ public class GuildWarBattle : GameContentsBasic
                     isRetreat = true;
                 }
 
-                MainController.ࡳ.SCV_EndCorpsLandBattle(otherUserInfo.eec, isRetreat, new DataManager.HttpCallback(OnCompletedBattleEnd));
+                MainController.dataMgr.SCV_EndCorpsLandBattle(otherUserInfo.eec, isRetreat, new DataManager.HttpCallback(OnCompletedBattleEnd));
             }
             else
             {

@@ -47,8 +47,8 @@ public class GuildWarScene : UIController
 	// Use this for initialization
 	void Start ()
 	{
-		eid.detailInfoPrefab = MainController.ࡳ.LoadNGUIPrefab("NGUI_PRF_GuildDetailInfo");
-        eid.guildWarRewardPrefab = MainController.ࡳ.LoadNGUIPrefab("NGUI_PRF_GuildWarReward");
+		eid.detailInfoPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildDetailInfo");
+        eid.guildWarRewardPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildWarReward");
 
         GuildWarReadyBegin = DataManager.chq["ReadyCorpswar"].cfk;
         GuildWarReadyEnd = DataManager.chq["ReadyCorpswar"].cfl;
@@ -73,20 +73,20 @@ public class GuildWarScene : UIController
 			}
 		}
 
-		if (DataManager.ipe > GuildWarReadyBegin && DataManager.ipe < GuildWarReadyEnd)
+		if (DataManager.dtNow > GuildWarReadyBegin && DataManager.dtNow < GuildWarReadyEnd)
 		{
             // 준비 상태
             if (eid.readyLabel != null)
             {
-                eid.readyLabel.ilt = DataManager.TEXT("GuildWar Ready");
+                eid.readyLabel.text = DataManager.TEXT("GuildWar Ready");
             }
         }
-		else if (DataManager.ipe > GuildWarOpenBegin && DataManager.ipe < GuildWarOpenEnd)
+		else if (DataManager.dtNow > GuildWarOpenBegin && DataManager.dtNow < GuildWarOpenEnd)
 		{
             // 입장 가능
             if (eid.readyLabel != null)
             {
-                eid.readyLabel.ilt = DataManager.TEXT("GuildWar Enter");
+                eid.readyLabel.text = DataManager.TEXT("GuildWar Enter");
             }
 
             if (eid.readyButton != null)
@@ -99,7 +99,7 @@ public class GuildWarScene : UIController
             // 대기 상태
             if (eid.readyLabel != null)
             {
-                eid.readyLabel.ilt = DataManager.TEXT("GuildWar Wait");
+                eid.readyLabel.text = DataManager.TEXT("GuildWar Wait");
             }
         }
 	}
@@ -122,9 +122,9 @@ public class GuildWarScene : UIController
 				NGUITools.SetActive(eid.uiRoot.gameObject, true);
 				UnityEngine.Object.Destroy(ࣅ.gameObject);
                 
-                if (NGUITopContainer.gzv != null)
+                if (NGUITopContainer.ms_cInstance != null)
                 {
-                    NGUITopContainer.gzv.SetMode(NGUITopContainer.EMode.DEFAULT);
+                    NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.DEFAULT);
                 }
 
                 return true;
@@ -155,7 +155,7 @@ public class GuildWarScene : UIController
 	{
 		DataManager.DebugLog ("OnClickTroopSetting");
 
-		GameObject gameObject = MainController.ࡳ.LoadNGUIPrefab ("NGUI_PRF_GuildWarTroopsHeroSelect");
+		GameObject gameObject = MainController.dataMgr.LoadNGUIPrefab ("NGUI_PRF_GuildWarTroopsHeroSelect");
 		GameObject child = NGUITools.AddChild (eid.uiRoot.gameObject, gameObject);
 		troopsHeroSelect = child.GetComponent<NGUIGuildWarTroopsHeroSelect> ();
 	}
@@ -169,19 +169,19 @@ public class GuildWarScene : UIController
 	public void onGuildDetailInfo(NGUIGuildDetailInfoData data)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_OtherGuildDetailInfo(data.ࠈ.cci, new DataManager.HttpCallback (RequestGuildDetailCallback));
+		MainController.dataMgr.SCV_OtherGuildDetailInfo(data.ࠈ.cci, new DataManager.HttpCallback (RequestGuildDetailCallback));
 	}
 
 	private void RequestGuildDetailCallback(WWWProxy proxy){
 		NGUIWaitScreen.End ();
 
-		if (proxy.iux != null) {
+		if (proxy.error != null) {
 			DataManager.DebugLog("<color=red>RequestGuildDetailCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.ࢠ) {
-			DataManager.DebugLog ("RequestGuildDetailCallback : " + proxy.iuy);
+		else if (proxy.isDone) {
+			DataManager.DebugLog ("RequestGuildDetailCallback : " + proxy.text);
 			
-			JSONNode root = SimpleJSON.JSON.Parse(proxy.iuy);
+			JSONNode root = SimpleJSON.JSON.Parse(proxy.text);
 			int nValue = int.Parse ((string) root ["result"]);
 			DataManager.DebugLog ("nValue : "+nValue);
 			

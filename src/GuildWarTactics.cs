@@ -288,11 +288,11 @@ public class GuildWarTactics : UIController
 	{
 		string FILE_NAME = "CorpsWarTatics_BGM";
 		string path = "BGM/" + FILE_NAME;
-		if( !MainController.Instance.IsPlayingBGM() ||
-		   (MainController.Instance.GetBGMFileName() != path) )
+		if( !MainController.soundMgr.IsPlayingBGM() ||
+		   (MainController.soundMgr.GetBGMFileName() != path) )
 		{
-			MainController.Instance.PlayBGMInResource(FILE_NAME);
-			MainController.Instance.PlaySoundInResourceLoop("FX/Environment/En_Battlefield", 1f);
+			MainController.soundMgr.PlayBGMInResource(FILE_NAME);
+			MainController.soundMgr.PlaySoundInResourceLoop("FX/Environment/En_Battlefield", 1f);
 		}
 	}
 	
@@ -314,11 +314,11 @@ public class GuildWarTactics : UIController
 		stGuildFlag stGuildFlagInfo;
 		if (DataManager.CorpsFlagInfoDic.TryGetValue(DataManager.CorpsInfo.corpsCode, out stGuildFlagInfo)) 
 		{
-			NGUI.flagTextures[0].mainTexture = MainController.Instance.LoadGuildImages(stGuildFlagInfo.Image);
+			NGUI.flagTextures[0].mainTexture = MainController.dataMgr.LoadGuildImages(stGuildFlagInfo.Image);
 		}
 		if (DataManager.CorpsFlagInfoDic.TryGetValue(2, out stGuildFlagInfo)) 
 		{
-			NGUI.flagTextures[1].mainTexture = MainController.Instance.LoadGuildImages(stGuildFlagInfo.Image);
+			NGUI.flagTextures[1].mainTexture = MainController.dataMgr.LoadGuildImages(stGuildFlagInfo.Image);
 		}
 		
 		UpdatePotionCount (MyGuildWarData.GetTotalPotionCount ());
@@ -361,7 +361,7 @@ public class GuildWarTactics : UIController
 		TouchEventHandler.onDraggingHandler -= OnDragging;
 		TouchEventHandler.onPinchHandler -= OnPinch;
 		
-		MainController.Instance.SoundAllStop();
+		MainController.soundMgr.SoundAllStop();
 	}
 	
 	private void OnDragging(TouchEventHandler.DragInfo info)
@@ -378,7 +378,7 @@ public class GuildWarTactics : UIController
 		if(_waitedTime != 0)
 			return;
 		
-		if(info.dist > 0.0f)
+		if(info.m_pinch > 0.0f)
 		{
 			Vector3 nextPos = Vector3.Lerp(uiCamera.transform.position, MAXZOOM_OUT_POSITION, Time.deltaTime * 10);
 			if(CheckCameraPos(nextPos) == false)
@@ -453,7 +453,7 @@ public class GuildWarTactics : UIController
 					
 					//채팅으로 기습 공격 알림
 					string strNotice = SEEK + "-" + DataManager.myUserInfo.nickName + "-" + target.squad.name;
-					MainController.Instance.GUILD_SendGuildWarNotice(CorpsID, strNotice);
+					MainController.dataMgr.GUILD_SendGuildWarNotice(CorpsID, strNotice);
 				}
 				else			
 				{
@@ -524,7 +524,7 @@ public class GuildWarTactics : UIController
 	{
 		pos.y = GetHeight(pos);
 		pos.y += 1;
-		GameObject fx = MainController.Instance.LoadFXObj("corpswar_arrow_fx");
+		GameObject fx = MainController.dataMgr.LoadFXObj("corpswar_arrow_fx");
 		if(fx == null)
 			return ;
 		
@@ -536,7 +536,7 @@ public class GuildWarTactics : UIController
 		_fxObj.transform.localPosition = pos;
 		_fxObj.transform.localRotation = Quaternion.identity;
 		
-		MainController.Instance.PlaySoundInResource("FX/UI/ButtonNotPress");
+		MainController.soundMgr.PlaySoundInResource("FX/UI/ButtonNotPress");
 	}
 	
 	private void LoadScene(params float[] param)
@@ -574,7 +574,7 @@ public class GuildWarTactics : UIController
 	{
 		string triggerFileName = "BG/BG_Triggers/GuildWar/GuildWar_Trigger";
 		DataManager.DebugLog ("LoadTriggers() : name : " + triggerFileName);
-		GameObject triggerObject = MainController.Instance.LoadTrigger (triggerFileName);
+		GameObject triggerObject = MainController.dataMgr.LoadTrigger (triggerFileName);
 		if (triggerObject != null) 
 		{
 			GameObject lineObject = GameObject.Instantiate(triggerObject, Vector3.zero, Quaternion.identity) as GameObject;
@@ -622,7 +622,7 @@ public class GuildWarTactics : UIController
 			if(CorpsID == INVALID_ID)
 				return ;
 			
-			MainController.Instance.SCV_StartBattleFieldHeal(CorpsID, unit.squad.pid, OnCompletedHeal);
+			MainController.dataMgr.SCV_StartBattleFieldHeal(CorpsID, unit.squad.pid, OnCompletedHeal);
 		}
 	}
 	
@@ -636,7 +636,7 @@ public class GuildWarTactics : UIController
 			if(CorpsID == INVALID_ID)
 				return ;
 			
-			MainController.Instance.SCV_StartBattleFieldHeal(CorpsID, unit.squad.pid, OnCompletedHeal);
+			MainController.dataMgr.SCV_StartBattleFieldHeal(CorpsID, unit.squad.pid, OnCompletedHeal);
 		}
 	}
 	
@@ -683,7 +683,7 @@ public class GuildWarTactics : UIController
 			NGUIToast.MakeText(strText, 3f);
 			NGUIToast.Show();
 			
-			MainController.Instance.PlaySoundInResource("FX/Skill_FX/Skill_Buff_01");
+			MainController.soundMgr.PlaySoundInResource("FX/Skill_FX/Skill_Buff_01");
 			
 			if(rootNode["gold"] != null)
 			{
@@ -699,9 +699,9 @@ public class GuildWarTactics : UIController
 				UseGold(useGold);
 			}
 			
-			if(NGUITopContainer.instance != null)
+			if(NGUITopContainer.ms_cInstance != null)
 			{
-				NGUITopContainer.instance.Refresh();
+				NGUITopContainer.ms_cInstance.Refresh();
 			}
 		}
 	}
@@ -741,7 +741,7 @@ public class GuildWarTactics : UIController
 			if(CorpsID == INVALID_ID)
 				return ;
 			
-			MainController.Instance.SCV_FinishBattleFieldHeal(CorpsID, unit.squad.pid, OnCompletedFinishHeal);
+			MainController.dataMgr.SCV_FinishBattleFieldHeal(CorpsID, unit.squad.pid, OnCompletedFinishHeal);
 		}
 	}
 	
@@ -786,11 +786,11 @@ public class GuildWarTactics : UIController
 			
 			LoadOtherGuildUnit ();
 
-			_waitedTime = MainController.RealTime;	//Default 맟추는 용도
+			_waitedTime = MainController.realTimeSinceStartup;	//Default 맟추는 용도
 			return ;
 		}
 		
-		MainController.Instance.SCV_ReqTroopItemList(OnSCV_ReqTroopItemListListCallback);
+		MainController.dataMgr.SCV_ReqTroopItemList(OnSCV_ReqTroopItemListListCallback);
 	}
 
 	private void OnCompletedMyPlatoonCallback(WWWProxy response)
@@ -827,7 +827,7 @@ public class GuildWarTactics : UIController
 			
 			LoadOtherGuildUnit ();
 			
-			_waitedTime = MainController.RealTime;	//Default 맟추는 용도
+			_waitedTime = MainController.realTimeSinceStartup;	//Default 맟추는 용도
 		}
 	}
 	
@@ -911,14 +911,14 @@ public class GuildWarTactics : UIController
 			_myUnit.aiMode = false;
 			
 			if(CorpsID != INVALID_ID)
-				_setMyPosition = MainController.RealTime;
+				_setMyPosition = MainController.realTimeSinceStartup;
 			
 			// A squad of type AI is entered into the battle by the player, and the entry is
 			// announced.
 			if(squad.type == "AI")
 			{
 				string strNotice = ENTER + "-" + DataManager.myUserInfo.nickName + "-" + DataManager.myUserInfo.pid;
-				MainController.Instance.GUILD_SendGuildWarNotice(CorpsID, strNotice);
+				MainController.dataMgr.GUILD_SendGuildWarNotice(CorpsID, strNotice);
 			}
 		}
 	}
@@ -986,7 +986,7 @@ public class GuildWarTactics : UIController
 		// The last enemy unit loaded starts the wait clock.
 		if(count == otherSquadDic.Count - 1)
 		{
-			_waitedTime = MainController.RealTime;
+			_waitedTime = MainController.realTimeSinceStartup;
 		}
 	}
 	#endregion
@@ -1140,7 +1140,7 @@ public class GuildWarTactics : UIController
 			
 			if (string.IsNullOrEmpty(message) == false)
 			{
-				MainController.Instance.GUILD_SendGuildWarChat(CorpsID, message);
+				MainController.dataMgr.GUILD_SendGuildWarChat(CorpsID, message);
 				
 				NGUI.chatMessageInput.value = string.Empty;
 				NGUI.chatMessageInput.isSelected = false;
@@ -1251,7 +1251,7 @@ public class GuildWarTactics : UIController
 			return ;
 
 		_isWarEnd = true;
-		_finishTime = MainController.RealTime;		//종료 체크
+		_finishTime = MainController.realTimeSinceStartup;		//종료 체크
 	}
 
 	protected void UpdateFinish()
@@ -1261,7 +1261,7 @@ public class GuildWarTactics : UIController
 		if(_finishTime == 0.0f)
 			return ;
 		
-		if(MainController.RealTime < _finishTime + FINISH_WAIT_TIME)
+		if(MainController.realTimeSinceStartup < _finishTime + FINISH_WAIT_TIME)
 			return;
 		
 		_finishTime = 0.0f;
@@ -1275,7 +1275,7 @@ public class GuildWarTactics : UIController
 		if(state == EState.END)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.Instance.SCV_FinishCorpsLandWar(OnSCV_FinishCorpsLandWarCallback);
+			MainController.dataMgr.SCV_FinishCorpsLandWar(OnSCV_FinishCorpsLandWarCallback);
 		}
 		else 
 		{
@@ -1296,7 +1296,7 @@ public class GuildWarTactics : UIController
 		if(_calcAiBattle == 0f)
 			return ;
 		
-		if(MainController.RealTime < _calcAiBattle + 0.5f)
+		if(MainController.realTimeSinceStartup < _calcAiBattle + 0.5f)
 			return ;
 		
 		_calcAiBattle = 0f;
@@ -1304,7 +1304,7 @@ public class GuildWarTactics : UIController
 		if(CorpsID == INVALID_ID)
 			return ;
 				
-		MainController.Instance.SCV_CalcCorpsLandAIBattle(CorpsID, 
+		MainController.dataMgr.SCV_CalcCorpsLandAIBattle(CorpsID, 
               	_calcAIBattleCount, OnCompleteCalcAIBattle);
 
 		
@@ -1335,7 +1335,7 @@ public class GuildWarTactics : UIController
 		// The next request is scheduled only from the callback, so at most one is in flight, and
 		// each one starts 0.5 s after the previous reply. A network error returns before this
 		// line, which stops the cycle.
-		_calcAiBattle = MainController.RealTime;
+		_calcAiBattle = MainController.realTimeSinceStartup;
 	}
 	
 	/// <summary>
@@ -1346,7 +1346,7 @@ public class GuildWarTactics : UIController
 		if(_usePotionTime == 0f)
 			return ;
 		
-		float deltaTime = MainController.RealTime - _usePotionTime;
+		float deltaTime = MainController.realTimeSinceStartup - _usePotionTime;
 		
 		if(_potionCoolTime != 0)
 		{
@@ -1401,7 +1401,7 @@ public class GuildWarTactics : UIController
 		if(_setMyPosition == 0f)
 			return ;
 		
-		if(MainController.RealTime < _setMyPosition + SET_POSITION_HEART_BEAT_TIME)
+		if(MainController.realTimeSinceStartup < _setMyPosition + SET_POSITION_HEART_BEAT_TIME)
 			return ;
 		
 		_setMyPosition = 0f;
@@ -1411,7 +1411,7 @@ public class GuildWarTactics : UIController
 		if(CorpsID == INVALID_ID)
 			return ;
 		
-		MainController.Instance.SCV_SetMySquadPosition(pos.x, pos.z, 
+		MainController.dataMgr.SCV_SetMySquadPosition(pos.x, pos.z, 
                          SetMyPosCallback);
 	}
 
@@ -1436,7 +1436,7 @@ public class GuildWarTactics : UIController
 		}
 		// Re-armed only on reply. A connection error returns first, and the position heartbeat
 		// stops.
-		_setMyPosition = MainController.RealTime;
+		_setMyPosition = MainController.realTimeSinceStartup;
 	}
 
 	protected void UpdateGetAiPos()
@@ -1447,7 +1447,7 @@ public class GuildWarTactics : UIController
 		if(_getAiPosition == 0f)
 			return ;
 		
-		if(MainController.RealTime < _getAiPosition + GET_AI_POSITION_HEART_BEAT_TIME)
+		if(MainController.realTimeSinceStartup < _getAiPosition + GET_AI_POSITION_HEART_BEAT_TIME)
 			return ;
 		
 		_getAiPosition = 0f;
@@ -1455,7 +1455,7 @@ public class GuildWarTactics : UIController
 		if(CorpsID == INVALID_ID)
 			return ;
 
-		MainController.Instance.SCV_GetCorpsSquadPosition(CorpsID, GetAiPosCallback);
+		MainController.dataMgr.SCV_GetCorpsSquadPosition(CorpsID, GetAiPosCallback);
 	}
 	
 	protected void GetAiPosCallback(WWWProxy response)
@@ -1624,7 +1624,7 @@ public class GuildWarTactics : UIController
 		}
 		// Same pattern as the other heartbeats. A network error leaves _getAiPosition at 0, and
 		// polling stops.
-		_getAiPosition = MainController.RealTime;
+		_getAiPosition = MainController.realTimeSinceStartup;
 	}
 	
 	protected void UpdateAIPosition()
@@ -1638,7 +1638,7 @@ public class GuildWarTactics : UIController
 		if(_setAiPosition == 0f)
 			return ;
 		
-		if(MainController.RealTime < _setAiPosition + AI_POSITION_HEART_BEAT_TIME)
+		if(MainController.realTimeSinceStartup < _setAiPosition + AI_POSITION_HEART_BEAT_TIME)
 			return ;
 		
 		_setAiPosition = 0f;
@@ -1687,7 +1687,7 @@ public class GuildWarTactics : UIController
 		if(CorpsID == INVALID_ID)
 			return ;
 		
-		MainController.Instance.SCV_SetBattleFieldSquadPosition(myTroops, otherTroops, SetAiPosCallback);
+		MainController.dataMgr.SCV_SetBattleFieldSquadPosition(myTroops, otherTroops, SetAiPosCallback);
 	}
 	
 	protected void SetAiPosCallback(WWWProxy response)
@@ -1712,7 +1712,7 @@ public class GuildWarTactics : UIController
 		
 		// The AI position upload re-arms only after a reply. CheckHost re-arms it while the player
 		// is host whenever it sits at 0.
-		_setAiPosition = MainController.RealTime;
+		_setAiPosition = MainController.realTimeSinceStartup;
 	}
 	
 	/// <summary>
@@ -1727,7 +1727,7 @@ public class GuildWarTactics : UIController
 		if(_isHost == true)
 		{
 			if(_setAiPosition == 0f)
-				_setAiPosition = MainController.RealTime;
+				_setAiPosition = MainController.realTimeSinceStartup;
 		}
 		else 
 		{
@@ -1746,7 +1746,7 @@ public class GuildWarTactics : UIController
 		if(NGUI.remainTimeLabel == null)
 			return ;
 		
-		_heightTime = MainController.RealTime - _passedTime;
+		_heightTime = MainController.realTimeSinceStartup - _passedTime;
 		
 		// Time-out clamps the elapsed time and ends the war. OnGuildWarEnd guards against running
 		// twice.
@@ -1798,7 +1798,7 @@ public class GuildWarTactics : UIController
 		if(NGUI.waitTimeLabel == null)
 			return ;
 		
-		_waitTime = MainController.RealTime - _waitedTime;
+		_waitTime = MainController.realTimeSinceStartup - _waitedTime;
 		
 		// Once the wait time has passed, the battle clock, the AI battle tick and, online, the
 		// position polling all start from this frame. _passedTime being non-zero then stops the
@@ -1808,11 +1808,11 @@ public class GuildWarTactics : UIController
 			_waitTime = 0f;
 			state = EState.BATTLE;
 			
-			_passedTime = MainController.RealTime;	//스타트.
-			_calcAiBattle = MainController.RealTime;		//스타트.
+			_passedTime = MainController.realTimeSinceStartup;	//스타트.
+			_calcAiBattle = MainController.realTimeSinceStartup;		//스타트.
 			
 			if(CorpsID != INVALID_ID)
-				_getAiPosition = MainController.RealTime;	//스타트
+				_getAiPosition = MainController.realTimeSinceStartup;	//스타트
 		}
 		
 		int nWaitTime = (int)_cBeginTime - (int)_waitTime;
@@ -1984,7 +1984,7 @@ public class GuildWarTactics : UIController
 	#region battle
 	protected void OnBattleFX(Vector3 pos)
 	{
-		GameObject fx = MainController.Instance.LoadFXObj("corpswar_soldier_clash_fx");
+		GameObject fx = MainController.dataMgr.LoadFXObj("corpswar_soldier_clash_fx");
 		if(fx == null)
 			return ;
 		
@@ -1996,7 +1996,7 @@ public class GuildWarTactics : UIController
 	
 	protected void OnBattleFX(GuildUnit me)
 	{
-		GameObject fx = MainController.Instance.LoadFXObj("corpswar_soldier_clash_fx");
+		GameObject fx = MainController.dataMgr.LoadFXObj("corpswar_soldier_clash_fx");
 		if(fx == null)
 			return ;
 		
@@ -2158,7 +2158,7 @@ public class GuildWarTactics : UIController
 						}
 						
 						string strNotice = BATTLE + "-" + DataManager.myUserInfo.nickName + "-" + GuildWarBattle.otherInfo.nickName;
-						MainController.Instance.GUILD_SendGuildWarNotice(CorpsID, strNotice);
+						MainController.dataMgr.GUILD_SendGuildWarNotice(CorpsID, strNotice);
 						
 						GoBattleScene();
 						return ;
@@ -2258,7 +2258,7 @@ public class GuildWarTactics : UIController
 	
 	public void GoBattleScene()
 	{
-		MainController.Instance.PlaySoundInResource("FX/UI/Dominion_Battle");
+		MainController.soundMgr.PlaySoundInResource("FX/UI/Dominion_Battle");
 		// A vibration setting of 0 means vibration is on.
 		if(DataManager.playerSetting.vibration == 0)
 		{
@@ -2414,7 +2414,7 @@ public class GuildWarTactics : UIController
 			// back on only when a response arrives without a network error.
 			NGUI.usePotionButton.enabled = false;
 			NGUIWaitScreen.Begin();
-			MainController.Instance.SCV_UseBattleFieldPotion(CorpsID, targetInfo.adjutantCode, myPotion.troopsPotionData.kind, OnCompleteUsePotion);
+			MainController.dataMgr.SCV_UseBattleFieldPotion(CorpsID, targetInfo.adjutantCode, myPotion.troopsPotionData.kind, OnCompleteUsePotion);
 		}
 		else 
 		{
@@ -2448,7 +2448,7 @@ public class GuildWarTactics : UIController
 			}
 		}
 		
-		MainController.Instance.SCV_GetCorpsLandWarInfo(0, OnSCV_GetCorpsLandWarInfoCallback);
+		MainController.dataMgr.SCV_GetCorpsLandWarInfo(0, OnSCV_GetCorpsLandWarInfoCallback);
 	}
 	
 	protected void OnSCV_FinishCorpsLandWarCallback(WWWProxy response)
@@ -2460,7 +2460,7 @@ public class GuildWarTactics : UIController
 			DataManager.DebugLog("<color=red>" + "UpdateFinish : Cannot Connect to Server" + "</color>");
 			// On a network error the finish timer is re-armed, so the request is retried 2 s
 			// later.
-			_finishTime = MainController.RealTime;
+			_finishTime = MainController.realTimeSinceStartup;
 			return ;
 		}
 		
@@ -2513,9 +2513,9 @@ public class GuildWarTactics : UIController
 				//갯수 세팅
 				UpdatePotionCount (MyGuildWarData.GetTotalPotionCount ());
 				
-				MainController.Instance.PlaySoundInResource("FX/Skill_FX/Skill_Buff_01");
+				MainController.soundMgr.PlaySoundInResource("FX/Skill_FX/Skill_Buff_01");
 				
-				_usePotionTime = MainController.RealTime;
+				_usePotionTime = MainController.realTimeSinceStartup;
 				
 				JSONNode node = rootNode["platoon"];
 				if(node != null)
@@ -2563,8 +2563,8 @@ public class GuildWarTactics : UIController
 									if(DataManager.GetAdjutantData (info2.baseAdjutantCode, out ajd))
 									{
 										string strTemp = string.Empty;
-										if(string.IsNullOrEmpty(ajd.title) == false)
-											strTemp += DataManager.TEXT (ajd.title) + " ";
+										if(string.IsNullOrEmpty(ajd.strTitle) == false)
+											strTemp += DataManager.TEXT (ajd.strTitle) + " ";
 										strTemp += DataManager.TEXT (ajd.name);
 										
 										string strText = String.Format(DataManager.TEXT("{0} it has been treated."), strTemp);
@@ -2572,7 +2572,7 @@ public class GuildWarTactics : UIController
 										NGUIToast.Show();
 
 										bCheck = true;
-										MainController.Instance.PlaySoundInResource("FX/Skill_FX/Skill_Buff_01");
+										MainController.soundMgr.PlaySoundInResource("FX/Skill_FX/Skill_Buff_01");
 										break;
 									}
 								}
@@ -2645,12 +2645,12 @@ public class GuildWarTactics : UIController
 					stGuildFlag flagInfo;
 					if(DataManager.CorpsFlagInfoDic.TryGetValue(corpsImage, out flagInfo))
 					{
-						NGUI.flagTextures[0].mainTexture = MainController.Instance.LoadGuildImages(flagInfo.Image);
+						NGUI.flagTextures[0].mainTexture = MainController.dataMgr.LoadGuildImages(flagInfo.Image);
 					}
 					
 					if(DataManager.CorpsFlagInfoDic.TryGetValue(vsCorpsImage, out flagInfo))
 					{
-						NGUI.flagTextures[1].mainTexture = MainController.Instance.LoadGuildImages(flagInfo.Image);
+						NGUI.flagTextures[1].mainTexture = MainController.dataMgr.LoadGuildImages(flagInfo.Image);
 					}
 					
 					if(corpsLandWar["Host"] != null)
@@ -2782,11 +2782,11 @@ public class GuildWarTactics : UIController
 					// once, without units being loaded here.
 					if(state == 2)
 					{
-						MainController.Instance.SCV_GetRealCorpsWarPlatoon(CorpsID, DataManager.myUserInfo.pid, OnCompletedMyPlatoonCallback);
+						MainController.dataMgr.SCV_GetRealCorpsWarPlatoon(CorpsID, DataManager.myUserInfo.pid, OnCompletedMyPlatoonCallback);
 					}
 					else 
 					{
-						_waitedTime = MainController.RealTime;
+						_waitedTime = MainController.realTimeSinceStartup;
 					}
 				}
 			}

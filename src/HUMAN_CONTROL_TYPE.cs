@@ -43,4 +43,76 @@ public enum HUMAN_CONTROL_TYPE
     E_HCT_OTHER_RAIDWAR_BOSS = 37,
     E_HCT_PLAYER_SUMMON = 38,
     E_HCT_PLAYER_RESUMMON = 39,
+
+    // the same numbers as Enemy's targeting names them: the own side's unit (Target) and
+    // summoned mob (Mob), with _TITLERUN the other side's
+    NetworkTarget = 2,
+    NetworkMob = 3,
+    NetworkTarget_TITLERUN = 5,
+    NetworkMob_TITLERUN = 6,
+    DominionTarget = 8,
+    DominionMob = 9,
+    DominionTarget_TITLERUN = 11,
+    DominionMob_TITLERUN = 12,
+    ADJBattleTarget = 14,
+    ADJBattleMob = 15,
+    ADJBattleTarget_TITLERUN = 16,
+    ADJBattleMob_TITLERUN = 17,
+    MobRaidMob = 18,
+    MobRaidMob_TITLERUN = 19,
+    ADJWAVETarget = 20,
+    ADJWAVEMob = 21,
+    GuildWarTarget = 24,
+    GuildWarTarget_TITLERUN = 27,
+
+    // USER: on the player's side, AI: on the other side. Enemy tests the ranges
+    // eHCT_AI_LIMITED_ADJ..eHCT_USER_SPECIAL_ADJUTANT (adjutant battle),
+    // eHCT_AI_WAVE_BATTLE..eHCT_USER_WAVE_ADJUTANT (adjutant wave) and
+    // eHCT_AI_GUILD_WAR_ATTACK..eHCT_USER_GUILD_WAR_DEFENSE_ADJUTANT (guild war).
+    eHCT_USER_NETWORK = 2,
+    eHCT_AI_NETWORK = 5,
+    eHCT_AI_REV_DOMINION = 11,
+    eHCT_AI_RAID = 18,
+    eHCT_AI_LIMITED_ADJ = 14,
+    eHCT_USER_LIMITED_ADJUTANT = 15,
+    eHCT_AI_SPECIAL_ADJ = 16,
+    eHCT_USER_SPECIAL_ADJUTANT = 17,
+    eHCT_AI_WAVE_BATTLE = 20,
+    eHCT_USER_REAL_ADJUTANT = 21,
+    eHCT_USER_WAVE_ADJUTANT = 22,
+    eHCT_AI_GUILD_WAR_ATTACK = 24,
+    eHCT_USER_GUILD_WAR_ATTACK_ADJUTANT = 25,
+    eHCT_USER_GUILD_WAR_DEFENSE_ADJUTANT = 28,
+
+    // as Player and Arrow name them: 1 to 6 the real-time PVP units (GVG), 7 to 12 the dominion
+    // units, 14 to 17 adjutant battle, 20 to 22 adjutant wave, 23 to 28 guild war
+    eMAIN_CHARACTER = 0,            // played here
+    eDUNGEON_CHARACTER = 29,        // played here, in a dungeon
+    ePLAYER = 1,
+    eOTHERPLAYER_SLOT_1 = 4,
+    eHT_AI_GVG_1 = 1,
+    eHT_AI_GVG_3 = 3,
+    eHT_AI_GVG_6 = 6,
+    eDOMINION_CHARACTER = 7,
+    eOTHER_DOMINION_CHARACTER = 10,
+    eHT_AI_DOMINION = 7,
+    eHT_AI_DOMINION_NODAMAGE = 12,
+    eHT_AI_ADJ_BATTLE_LEFT_1 = 14,
+    eHT_AI_ADJ_BATTLE_LEFT_2 = 15,
+    eHT_AI_ADJ_BATTLE_RIGHT_1 = 16,
+    eHT_AI_ADJ_BATTLE_RIGHT_2 = 17,
+    eHT_AI_ADJ_WAVE_LEFT1 = 20,
+    eHT_AI_ADJ_WAVE_RIGHT1 = 21,
+    eHT_AI_ADJ_WAVE_RIGHT2 = 22,
+    eHT_AI_GUILD_WAR_CHALLENGER_0 = 23,
+    eHT_AI_GUILD_WAR_CHALLENGER_2 = 25,
+    eHT_AI_GUILD_WAR_DEFENDER_2 = 28,
+
+    // player characters: 1 the real-time PVP player, 4 the opponent there, 7 the dominion
+    // player, 10 the dominion opponent
+    Player = 1,
+    VSPlayer = 4,
+    DominionPlayer = 7,
+    PVPPlayer = 10,
+    PUPlayer = 13,
 }

@@ -71,7 +71,7 @@ public class HealTrigger : MonoBehaviour
 			if (keyValuePair.Value == 0f)
 			{
 			}
-			else if (MainController.fCurTime < keyValuePair.Value + this.healingTime)
+			else if (MainController.curTime < keyValuePair.Value + this.healingTime)
 			{
 			}
 			else
@@ -101,7 +101,7 @@ public class HealTrigger : MonoBehaviour
 	
 	protected void UpdateGameScene()
 	{
-		GamePlayScene gamePlayScene = MainController.pMC.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (gamePlayScene == null)
 		{
 			return;
@@ -110,7 +110,7 @@ public class HealTrigger : MonoBehaviour
 	
 	protected void UpdateGuildWarTactics()
 	{
-		GuildWarTactics guildWarTacticsScene = MainController.pMC.GetGuildWarTacticsScene();
+		GuildWarTactics guildWarTacticsScene = MainController.Instance.GetGuildWarTacticsScene();
 		if (guildWarTacticsScene == null)
 		{
 			return;
@@ -148,7 +148,7 @@ public class HealTrigger : MonoBehaviour
 		{
 			return;
 		}
-		this.listHealing.Add(obj, MainController.fCurTime);
+		this.listHealing.Add(obj, MainController.curTime);
 		if (this.onStartHeal != null)
 		{
 			this.onStartHeal(obj);
@@ -161,7 +161,7 @@ public class HealTrigger : MonoBehaviour
 		{
 			return;
 		}
-		this.listHealing.Add(go, MainController.fCurTime);
+		this.listHealing.Add(go, MainController.curTime);
 		if (this.onStartHeal != null)
 		{
 			this.onStartHeal(go);

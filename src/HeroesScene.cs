@@ -74,7 +74,7 @@ public class HeroesScene : UIController
 	{
 		if (TutorialUIManager.Instance)
 		{
-			TutorialUIManager.Instance.HeroesScene = this;
+			TutorialUIManager.Instance.heroesScene = this;
 		}
 	}
 	
@@ -82,7 +82,7 @@ public class HeroesScene : UIController
 	{
 		if (TutorialUIManager.Instance)
 		{
-			TutorialUIManager.Instance.HeroesScene = null;
+			TutorialUIManager.Instance.heroesScene = null;
 		}
 	}
 	
@@ -95,7 +95,7 @@ public class HeroesScene : UIController
 		// Starts the character tutorial only for a player who owns a single hero.
 		if (DataManager.Info.characters.Count == 1)
 		{
-			LobbyScene lobbyScene = MainController.pMC.GetLobbyScene();
+			LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 			if (lobbyScene != null)
 			{
 				lobbyScene.bPopupCharacterView = false;
@@ -123,11 +123,11 @@ public class HeroesScene : UIController
 		List<object> list = new List<object>();
 		foreach (stCharacter stCharacter in DataManager.Info.characters)
 		{
-			NGUIHeroesItemData nguiheroesItemData = new NGUIHeroesItemData(stCharacter.characterKey);
+			NGUIHeroesItemData nguiheroesItemData = new NGUIHeroesItemData(stCharacter.strKey);
 			nguiheroesItemData.onClickHeroItem = new NGUIHeroesItemData.OnClickHeroItem(this.OnClickHeroItem);
 			if (TutorialUIManager.Instance.IsTutorial(TutorialStageDataTable.TUTORIAL_ID.CREATE_CHARACTER, TutorialStageDataTable.CREATE_CHARACTER_STAGE.EQUIP) || TutorialUIManager.Instance.IsTutorial(TutorialStageDataTable.TUTORIAL_ID.CREATE_CHARACTER, TutorialStageDataTable.CREATE_CHARACTER_STAGE.CLOSE))
 			{
-				if (stCharacter.characterKey == "Jangryo")
+				if (stCharacter.strKey == "Jangryo")
 				{
 					// Renames one item so EnableTutorialView can find it by the object name
 					// "TutorialHero".
@@ -165,7 +165,7 @@ public class HeroesScene : UIController
 			for (int j = 0; j < DataManager.Info.characters.Count; j++)
 			{
 				stCharacter stCharacter = (stCharacter)DataManager.Info.characters[j];
-				if (this.currHeroesSelect[i] == stCharacter.characterKey)
+				if (this.currHeroesSelect[i] == stCharacter.strKey)
 				{
 					info = stCharacter;
 					break;
@@ -198,12 +198,12 @@ public class HeroesScene : UIController
 		}
 		// Only one info panel exists at a time, and it is drawn 10 above the top container.
 		this.heroesInfoPanel = (NGUITools.AddChild(this.widget.heroesInfoPlace.gameObject, this.widget.heroesInfoPrefab.gameObject).GetComponent<NGUIHeroesInfo>() as NGUIHeroesInfo);
-		if (NGUITopContainer.gInstance != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			this.heroesInfoPanel.SetDepth(NGUITopContainer.gInstance.depth + 10);
+			this.heroesInfoPanel.SetDepth(NGUITopContainer.ms_cInstance.depth + 10);
 		}
 		stCharacterBasic characterBasic;
-		if (DataManager.GetBasicCharacter(info.characterKey, out characterBasic))
+		if (DataManager.GetBasicCharacter(info.strKey, out characterBasic))
 		{
 			this.heroesInfoPanel.SetInfo(info, characterBasic);
 		}
@@ -220,7 +220,7 @@ public class HeroesScene : UIController
 		// The upgrade panel hides the player model of the info panel until it is closed.
 		this.heroesUpgradePanel.transform.localPosition = new Vector3(0f, 58f, 0f);
 		stCharacterBasic characterBasic;
-		if (DataManager.GetBasicCharacter(info.characterKey, out characterBasic))
+		if (DataManager.GetBasicCharacter(info.strKey, out characterBasic))
 		{
 			this.heroesUpgradePanel.SetInfo(info);
 		}
@@ -233,7 +233,7 @@ public class HeroesScene : UIController
 	public void SelectCharCallback(WWWProxy wp)
 	{
 		NGUIWaitScreen.End();
-		if (wp.exception != null)
+		if (wp.error != null)
 		{
 			DataManager.DebugLog("<color=red>SelectCharCallback : Cannot Get Info from Server</color>");
 		}
@@ -346,9 +346,9 @@ public class HeroesScene : UIController
 			return;
 		}
 		bool flag = false;
-		if (NGUITopContainer.gInstance != null && NGUITopContainer.gInstance.IsShopSceneEnable())
+		if (NGUITopContainer.ms_cInstance != null && NGUITopContainer.ms_cInstance.IsShopSceneEnable())
 		{
-			NGUITopContainer.gInstance.OnCloseShopScene();
+			NGUITopContainer.ms_cInstance.OnCloseShopScene();
 			return;
 		}
 		if (this.pScene != null)
@@ -360,7 +360,7 @@ public class HeroesScene : UIController
 			if (flag && this.isChangedHeroesSelect)
 			{
 				NGUIWaitScreen.Begin(true);
-				MainController.pDM.SCV_SelectCharacter(new DataManager.HttpCallback(this.SelectCharCallback), this.currHeroesSelect[0], this.currHeroesSelect[1], this.currHeroesSelect[2]);
+				MainController.dataMgr.SCV_SelectCharacter(new DataManager.HttpCallback(this.SelectCharCallback), this.currHeroesSelect[0], this.currHeroesSelect[1], this.currHeroesSelect[2]);
 			}
 		}
 		if (!flag)
@@ -619,7 +619,7 @@ public class HeroesScene : UIController
 	
 	public void OnClickHelpBtn()
 	{
-		GameObject original = MainController.pDM.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		GameObject original = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		NGUITextPopup nguitextPopup = NGUITools.AddChild(this.widget.uiRoot.gameObject, original).GetComponent<NGUITextPopup>();
 		nguitextPopup.SetText(DataManager.TEXT("HeroSceneHelp"));
 	}

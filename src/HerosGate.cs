@@ -22,7 +22,7 @@ public class HerosGate
 		a_bIsHerosGate = true;
 		// Loads mob placement for this stage before the prefabs are preloaded and the mobs
 		// generated.
-		MainController.pDM.ReadMobPosition(a_bIsHerosGate, HerosGate.pInfo.strPlacePosition);
+		MainController.dataMgr.ReadMobPosition(a_bIsHerosGate, HerosGate.pInfo.strPlacePosition);
 		this._scene.PreloadMobPrefab();
 		this._scene.GenerateMob(0);
 	}

@@ -207,7 +207,7 @@ public class Human : Attacker
 	{
 		colRim = SceneState.ࡰ * 0.85f;
 		fShadowScale = shadow.transform.lossyScale.x;
-		tickStartGen = MainController.ࡒ;
+		tickStartGen = MainController.curTime;
 	}
 
 	public float GetShadowScale()
@@ -498,7 +498,7 @@ public class Human : Attacker
 			return vecMecanimEndTarget;
 		}
 		
-		float t = (MainController.ࡒ - tickStartChangeTargetPos) / termChangeTargetPos;
+		float t = (MainController.curTime - tickStartChangeTargetPos) / termChangeTargetPos;
 		if( t > 1.0f ) t = 1.0f;
 		
 		Vector3 v = vecMecanimStartTarget * (1.0f - t) + vecMecanimEndTarget * t;
@@ -534,7 +534,7 @@ public class Human : Attacker
 			if( anim[ 0 ] == null ) return;
 
 			anim[ 0 ].speed = 1.0f;
-			anim[ 0 ].Play( Attacker.ࡰ );
+			anim[ 0 ].Play( Attacker.STATE_NAME_KNOCKDOWN );
 		}
 	}
 	
@@ -553,13 +553,13 @@ public class Human : Attacker
 			if( anim == null ) return;
 			if( anim[ 0 ] == null ) return;
 			anim[ 0 ].speed = 1.0f;
-			anim[ 0 ].Play( Attacker.ࡰ );
+			anim[ 0 ].Play( Attacker.STATE_NAME_KNOCKDOWN );
 		}
 	}
 
 	public void DoKnockDown()
 	{
-		if( bBoss && GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_DOMINION )
+		if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 		{
 			return;
 		}
@@ -574,7 +574,7 @@ public class Human : Attacker
 			if( anim[ 0 ] == null ) return;
 
 			anim[ 0 ].speed = 1.0f;
-			anim[ 0 ].Play( Attacker.ࡰ );
+			anim[ 0 ].Play( Attacker.STATE_NAME_KNOCKDOWN );
 		}
 		else
 		{
@@ -585,11 +585,11 @@ public class Human : Attacker
 			anim[ 0 ].Play( Attacker.ࣂ );
 		}
 
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if (gameScene == null)
 			return;
 
-		if (this == gameScene.dez)
+		if (this == gameScene.player)
 		{
 			gameScene.ࣂ = false;
 
@@ -607,7 +607,7 @@ public class Human : Attacker
 			return;
 		}
 
-		if( bBoss && GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_DOMINION )
+		if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 		{
 			return;
 		}
@@ -618,7 +618,7 @@ public class Human : Attacker
 			if( anim[ 0 ] == null ) return;
 			
 			anim[ 0 ].speed = 1.0f;
-			anim[ 0 ].Play( Attacker.ࡐ );
+			anim[ 0 ].Play( Attacker.STATE_NAME_KNOCKBACK );
 		}
 
 		DisableNavMesh();
@@ -626,7 +626,7 @@ public class Human : Attacker
 
 	public void DoStun()
 	{
-		if( bBoss && GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_DOMINION )
+		if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 		{
 			return;
 		}
@@ -644,11 +644,11 @@ public class Human : Attacker
 		anim[ 0 ].speed = 1.0f;
 		anim[ 0 ].Play( Attacker.ber );
 
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if (gameScene == null)
 			return;
 
-		if (this == gameScene.dez)
+		if (this == gameScene.player)
 		{
 			gameScene.ࣂ	= false;
 
@@ -666,7 +666,7 @@ public class Human : Attacker
 		if (anim[0] == null)
 			return false;
 
-		if (anim[0].GetCurrentAnimatorStateInfo(0).nameHash == Attacker.ࡐ)
+		if (anim[0].GetCurrentAnimatorStateInfo(0).nameHash == Attacker.STATE_NAME_KNOCKBACK)
 		{
 			return true;
 		}
@@ -681,7 +681,7 @@ public class Human : Attacker
 		if (anim[0] == null)
 			return false;
 
-		if( anim[ 0 ].GetCurrentAnimatorStateInfo( 0 ).nameHash == Attacker.ࡸ )
+		if( anim[ 0 ].GetCurrentAnimatorStateInfo( 0 ).nameHash == Attacker.STATE_NAME_GuardOpen )
 		{
 			return true;
 		}
@@ -786,16 +786,16 @@ public class Human : Attacker
 		if( anim[ 0 ] == null ) return false;
 
 		AnimatorStateInfo stateInfo = anim[ 0 ].GetCurrentAnimatorStateInfo( 0 );
-		if( stateInfo.nameHash == Attacker.ࠅ ||
-		    stateInfo.nameHash == Attacker.bdz ||
-		    stateInfo.nameHash == Attacker.ࡇ ||
-		    stateInfo.nameHash == Attacker.bea ||
-		    stateInfo.nameHash == Attacker.ࡃ ||
-		    stateInfo.nameHash == Attacker.ࡕ ||
-		    stateInfo.nameHash == Attacker.ࠎ ||
-		    stateInfo.nameHash == Attacker.ࣇ ||
-		    stateInfo.nameHash == Attacker.ࡡ ||
-		    stateInfo.nameHash == Attacker.ࢼ )
+		if( stateInfo.nameHash == Attacker.STATE_NAME_ATTACK1 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_ATTACK2 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_ATTACK3 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_ATTACK4 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_ATTACK5 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_ATTACK6 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_ATTACK7 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_ATTACK8 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_ATTACK9 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_ATTACK10 )
 		{
 			return true;
 		}
@@ -813,19 +813,19 @@ public class Human : Attacker
 		}
 		
 		AnimatorStateInfo stateInfo = anim[ 0 ].GetCurrentAnimatorStateInfo( 0 );
-		if( stateInfo.nameHash == Attacker.ࣁ ||
-		   	stateInfo.nameHash == Attacker.beb ||
-		    stateInfo.nameHash == Attacker.bec ||
-		    stateInfo.nameHash == Attacker.ࠒ ||
-		    stateInfo.nameHash == Attacker.ࡤ ||
-		   	stateInfo.nameHash == Attacker.bed ||
-		   	stateInfo.nameHash == Attacker.bee ||
-		   	stateInfo.nameHash == Attacker.bef ||
-		   	stateInfo.nameHash == Attacker.beg ||
-		   	stateInfo.nameHash == Attacker.beh ||
-		    stateInfo.nameHash == Attacker.ࠄ ||
-			stateInfo.nameHash == Attacker.bei ||
-		   	stateInfo.nameHash == Attacker.ࢱ )
+		if( stateInfo.nameHash == Attacker.STATE_NAME_SKILL1 ||
+		   	stateInfo.nameHash == Attacker.STATE_NAME_SKILL2 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_SKILL3 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_SKILLC ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_SKILL4 ||
+		   	stateInfo.nameHash == Attacker.STATE_NAME_SKILL5 ||
+		   	stateInfo.nameHash == Attacker.STATE_NAME_SKILL6 ||
+		   	stateInfo.nameHash == Attacker.STATE_NAME_SKILL7 ||
+		   	stateInfo.nameHash == Attacker.STATE_NAME_SKILL8 ||
+		   	stateInfo.nameHash == Attacker.STATE_NAME_SKILL9 ||
+		    stateInfo.nameHash == Attacker.STATE_NAME_SKILL10 ||
+			stateInfo.nameHash == Attacker.STATE_NAME_DEATHBLOW_READY ||
+		   	stateInfo.nameHash == Attacker.STATE_NAME_DEATHBLOW )
 		{
 			return true;
 		}
@@ -843,7 +843,7 @@ public class Human : Attacker
 		}
 		
 		AnimatorStateInfo stateInfo = anim[ 0 ].GetCurrentAnimatorStateInfo( 0 );
-		if( stateInfo.nameHash == Attacker.ࢉ )
+		if( stateInfo.nameHash == Attacker.STATE_NAME_ROLLING )
 		{
 			return true;
 		}
@@ -866,7 +866,7 @@ public class Human : Attacker
 	{
 		if( tickSkillAttack == 0.0f ) return;
 
-		if( MainController.ࡒ > tickSkillAttack + termSkill )
+		if( MainController.curTime > tickSkillAttack + termSkill )
 		{
 			tickSkillAttack = 0.0f;
 			termSkill = 0.0f;
@@ -892,7 +892,7 @@ public class Human : Attacker
 		if( IsCommonAttack() == true ) return true;
 		if( IsSkillAttack() == true ) return true;
 
-		if( MainController.ࡒ < tickAttack + 0.2f ) return true;
+		if( MainController.curTime < tickAttack + 0.2f ) return true;
 		
 		return false;
 	}
@@ -923,7 +923,7 @@ public class Human : Attacker
 			}
 
 			AnimatorStateInfo stateInfo = anim[ 0 ].GetCurrentAnimatorStateInfo( 0 );
-			if( stateInfo.nameHash == Attacker.ࠨ )
+			if( stateInfo.nameHash == Attacker.STATE_NAME_READY )
 			{
 				SetRim( colRim );
 			}
@@ -932,10 +932,10 @@ public class Human : Attacker
 		if( nHumanControlType == 5 || 
 		   nHumanControlType == 6 )
 		{
-			GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+			GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 			if( gameScene == null ) return;
 			
-			if( gameScene.dhc.hfk == false )
+			if( gameScene.pvpRealTime.hfk == false )
 			{
 				if( agent != null && agent.enabled == true )
 				{
@@ -979,7 +979,7 @@ public class Human : Attacker
 	public void SendAddHP(int nHP)
 	{
 		DataManager.DebugLog("SendAddHP : " + nHP);
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		if( nHP == 0 ) return;
@@ -987,12 +987,12 @@ public class Human : Attacker
 		string strAttacker = string.Empty;
 		if( GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER )
 		{
-			strAttacker = "P_" + gameScene.dhc.ࠁ.ToString();
+			strAttacker = "P_" + gameScene.pvpRealTime.ࠁ.ToString();
 		}
 		else if( GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT )
 		{
-			int myIndex = gameScene.dhc.ࠁ;
-			if( this == gameScene.dfa[1] )
+			int myIndex = gameScene.pvpRealTime.ࠁ;
+			if( this == gameScene.adjutants[1] )
 			{
 				myIndex += 3;
 			}
@@ -1001,13 +1001,13 @@ public class Human : Attacker
 		}
 		else if( GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY )
 		{
-			strAttacker = "M_" + gameScene.dhc.GetMyMobSlot( this );
+			strAttacker = "M_" + gameScene.pvpRealTime.GetMyMobSlot( this );
 		}
 		
 		string strQueryString = string.Format( "addHP\t{0}\t{1}", strAttacker, nHP );
 		strQueryString += "\n";
 		
-		MainController.ࢳ.SendPVP( strQueryString );
+		MainController.Instance.SendPVP( strQueryString );
 	}
 
 	public void AddHP(int nHP)
@@ -1028,7 +1028,7 @@ public class Human : Attacker
 
 	public void HPEffect()
 	{
-		FXScript fxHPPrefab = MainController.ࡳ.LoadFX( "common_fx_hprecovery" );
+		FXScript fxHPPrefab = MainController.dataMgr.LoadFX( "common_fx_hprecovery" );
 		if( fxHPPrefab == null ) return;
 		
 		FXScript fxHP = (FXScript)Instantiate( fxHPPrefab, Vector3.zero, Quaternion.identity );
@@ -1067,7 +1067,7 @@ public class Human : Attacker
 	public void AddUsableItemToEnemy( Human enemy )
 	{
 		// Items stay untouched for 0.5 s after tickDrawn.
-		if( MainController.ࡒ < tickDrawn + 0.5f )
+		if( MainController.curTime < tickDrawn + 0.5f )
 		{
 			return;
 		}
@@ -1086,7 +1086,7 @@ public class Human : Attacker
 	
 	public void DestroyUsableItem( )
 	{
-		if( MainController.ࡒ < tickDrawn + 0.5f )
+		if( MainController.curTime < tickDrawn + 0.5f )
 		{
 			return;
 		}
@@ -1140,7 +1140,7 @@ public class Human : Attacker
 	{
 		string effectKeys = strEffectKey;
 		
-		FXScript fxHitPrefab = MainController.ࡳ.LoadFX( effectKeys );
+		FXScript fxHitPrefab = MainController.dataMgr.LoadFX( effectKeys );
 		if( fxHitPrefab != null )
 		{
 			FXScript hitFX = (FXScript)Instantiate( fxHitPrefab, Vector3.zero, Quaternion.identity );
@@ -1207,7 +1207,7 @@ public class Human : Attacker
 		{
 			string effectKeys = strEffectKey;
 
-			FXScript fxHitPrefab = MainController.ࡳ.LoadFX( effectKeys );
+			FXScript fxHitPrefab = MainController.dataMgr.LoadFX( effectKeys );
 			if( fxHitPrefab != null )
 			{
 				FXScript hitFX = (FXScript)Instantiate( fxHitPrefab, Vector3.zero, Quaternion.identity );
@@ -1281,7 +1281,7 @@ public class Human : Attacker
 	/// </summary>
 	public Vector3 GetArrowTargetPos( Vector3 _vecTarget)
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		
 		float fTargetY = gameScene.GetHeight(_vecTarget);
 		
@@ -1335,12 +1335,12 @@ public class Human : Attacker
 		
 		// The damage shader is restored by UpdateDamage, ROLATION_LERP_VALUE seconds after
 		// tickDamaged on the etj clock.
-		tickDamaged = MainController.etj;
+		tickDamaged = MainController.curTime;
 
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return 0;
 		
-		if( gameScene.ࣈ == true )
+		if( gameScene.isGameOver == true )
 		{
 			return 0;
 		}
@@ -1402,7 +1402,7 @@ public class Human : Attacker
 		DamageEffect(_strHitEffectKey, qRotation);
 
 		stSkillData skill = enemy.skillData;
-		if( skill.bul > 0 )
+		if( skill.nID > 0 )
 		{
 			if( enemy != null && enemy.GetAttackType() != E_ATTACKER_TYPE.eAT_TRAP)
 			{
@@ -1417,10 +1417,10 @@ public class Human : Attacker
 
 	public void CreateRangeAttacker( stSkillData skillData, bool _bTransParent = false, Human _enemy = null, bool _bNetwork = false, bool _bNetCrePos = false)
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
-		RangeAttacker prefabRA = MainController.ࡳ.LoadFXRangeAttacker( skillData.ࠏ );
+		RangeAttacker prefabRA = MainController.dataMgr.LoadFXRangeAttacker( skillData.ࠏ );
 		if( prefabRA == null ) return;
 		
 		Vector3 pos = transform.position;
@@ -1429,7 +1429,7 @@ public class Human : Attacker
 		{
 			direction = anim[0].transform.forward;
 		}
-		Vector3 newPos = pos + (direction * skillData.ࡅ);
+		Vector3 newPos = pos + (direction * skillData.nAttackDistance);
 		if (_bNetCrePos == true)
 		{
 			newPos = vecNetworkCirclePos;
@@ -1463,13 +1463,13 @@ public class Human : Attacker
 	
 	protected void UseSkillToGround( Attacker enemy )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		DataManager.DebugLog( "UseSkillToGround" );
 
 		stSkillData skill = enemy.skillData;
-		if( skill.bul == 0 )
+		if( skill.nID == 0 )
 		{
 			return;
 		}
@@ -1510,16 +1510,16 @@ public class Human : Attacker
 		}
 		else if( nHumanControlType >= 1 && nHumanControlType <= 6 )
 		{
-			if( gameScene.dhc != null && gameScene.dhc.hfk == true )
+			if( gameScene.pvpRealTime != null && gameScene.pvpRealTime.hfk == true )
 			{
 				if( nSummonMobIndex_1 > 0 )
 				{
-					gameScene.dhc.OnSummonMobForAI( this, nSummonMobIndex_1, nSummonMobCount, skill );
+					gameScene.pvpRealTime.OnSummonMobForAI( this, nSummonMobIndex_1, nSummonMobCount, skill );
 				}
 				
 				if( nSummonMobIndex_2 > 0 )
 				{
-					gameScene.dhc.OnSummonMobForAI( this, nSummonMobIndex_2, nSummonMobCount, skill );
+					gameScene.pvpRealTime.OnSummonMobForAI( this, nSummonMobIndex_2, nSummonMobCount, skill );
 				}
 			}
 			else if( nHumanControlType > 0 && nHumanControlType <= 3)
@@ -1527,12 +1527,12 @@ public class Human : Attacker
 				string strMyHashCode = string.Empty;
 				if( GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER )
 				{
-					strMyHashCode = "P_" + gameScene.dhc.ࠁ.ToString();
+					strMyHashCode = "P_" + gameScene.pvpRealTime.ࠁ.ToString();
 				}
 				else if( GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT )
 				{
-					int myIndex = gameScene.dhc.ࠁ;
-					if( this == gameScene.dfa[1] )
+					int myIndex = gameScene.pvpRealTime.ࠁ;
+					if( this == gameScene.adjutants[1] )
 					{
 						myIndex += 3;
 					}
@@ -1541,50 +1541,50 @@ public class Human : Attacker
 				}
 				else if( GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY )
 				{
-					strMyHashCode = "M_" + gameScene.dhc.GetMyMobSlot( this );
+					strMyHashCode = "M_" + gameScene.pvpRealTime.GetMyMobSlot( this );
 				}
 				
 				// Wire format: summonMob, sender key, skill id, two mob indices and count,
 				// separated by tabs and ending in a newline.
-				string strQueryString = string.Format( "summonMob\t{0}\t{1}\t{2}\t{3}\t{4}\n", strMyHashCode, skill.bul, nSummonMobIndex_1, nSummonMobIndex_2, nSummonMobCount );
+				string strQueryString = string.Format( "summonMob\t{0}\t{1}\t{2}\t{3}\t{4}\n", strMyHashCode, skill.nID, nSummonMobIndex_1, nSummonMobIndex_2, nSummonMobCount );
 				DataManager.DebugLog( "<color=cyan>Send Summon : " + strQueryString + "</color>" );
-				MainController.ࢳ.SendPVP( strQueryString );
+				MainController.Instance.SendPVP( strQueryString );
 			}
 		}
 	}
 	
 	protected void RemoveSummonMob()
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 
 		if( nHumanControlType >= 10 && nHumanControlType <= 12 )
 		{
-			if( gameScene.dha != null )
+			if( gameScene.dominionPlay != null )
 			{
-				gameScene.dha.RemoveSummonMob( this );
+				gameScene.dominionPlay.RemoveSummonMob( this );
 			}
-			else if( gameScene.ࡼ != null )
+			else if( gameScene.dominionRevolt != null )
 			{
-				gameScene.ࡼ.RemoveSummonMob( this );
+				gameScene.dominionRevolt.RemoveSummonMob( this );
 			}
 		}
 		else
 		{
             // Only the last 20 slots of dfc are searched for this master's summons, so dfc must
             // hold at least 20 entries.
-            int nAllCount = gameScene.dfc.Length;
+            int nAllCount = gameScene.enemies.Length;
             int nStart = nAllCount - 20;
 			for( int i = nStart; i < nAllCount; i++ )
 			{
-				if( gameScene.dfc[ i ] == null )
+				if( gameScene.enemies[ i ] == null )
 				{
 					continue;
 				}
 				
-				if( gameScene.dfc[ i ].humanMaster == this )
+				if( gameScene.enemies[ i ].humanMaster == this )
 				{
-					gameScene.dfc[ i ].DoDie();
+					gameScene.enemies[ i ].DoDie();
 				}
 			}
 		}
@@ -1596,7 +1596,7 @@ public class Human : Attacker
 	/// </summary>
 	protected void SummonMob( int nIndex, stSkillData skillData, int nSlotIndex = 0 )
 	{
-		DataManager.DebugLog( "SummonMob " + skillData.bul );
+		DataManager.DebugLog( "SummonMob " + skillData.nID );
 		
 		if( nIndex == 0 ) return;
 
@@ -1606,7 +1606,7 @@ public class Human : Attacker
 			return;
 		}
 
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 
 		// A count of 0 in the data means one summon.
@@ -1633,19 +1633,19 @@ public class Human : Attacker
 			
 			float fRange = ( i / arrayGenPos.Length + 1 ) * 1.5f;
 			
-			gameScene.SummonMob( transform.position + arrayGenPos[ randomNum ] * fRange, mobData, this, skillData.buo, ( nSlotIndex > 0 ? nSlotIndex : 49 ) + i );
+			gameScene.SummonMob( transform.position + arrayGenPos[ randomNum ] * fRange, mobData, this, skillData.nMovement, ( nSlotIndex > 0 ? nSlotIndex : 49 ) + i );
 		}
 	}
 	
 	protected void AffectSkillToOtherAdjutant()
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		if (nHumanControlType == 14 ||
 		    nHumanControlType == 15)
 		{
-			Human [] players = gameScene.ࡾ.GetMyAdjutants();
+			Human [] players = gameScene.adjutantBattle.GetMyAdjutants();
 			for( int i = 0; i < players.Length; i++ )
 			{
 				if( players[ i ] == this )
@@ -1655,14 +1655,14 @@ public class Human : Attacker
 					
 				if( players[ i ] != null && players[ i ].IsCannotAttackAni() == false )
 				{
-					players[ i ].AffectSkill( this, skillData.bvb );
+					players[ i ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 		}
 		else if (nHumanControlType == 16 ||
 		         nHumanControlType == 17)
 		{
-			Human [] players = gameScene.ࡾ.GetOtherAdjutants();
+			Human [] players = gameScene.adjutantBattle.GetOtherAdjutants();
 			for( int i = 0; i < players.Length; i++ )
 			{
 				if( players[ i ] == this )
@@ -1672,51 +1672,51 @@ public class Human : Attacker
 					
 				if( players[ i ] != null && players[ i ].IsCannotAttackAni() == false )
 				{
-					players[ i ].AffectSkill( this, skillData.bvb );
+					players[ i ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 		}
-		else if( this == gameScene.dfa[ 0 ] || nHumanControlType == 2 ||
+		else if( this == gameScene.adjutants[ 0 ] || nHumanControlType == 2 ||
 		        nHumanControlType == 8 )
 		{
-			if( gameScene.dfa[ 1 ] != null && gameScene.dfa[ 1 ].GetHP() > 0 )
+			if( gameScene.adjutants[ 1 ] != null && gameScene.adjutants[ 1 ].GetHP() > 0 )
 			{
-				gameScene.dfa[ 1 ].AffectSkill( this, skillData.bvb );
+				gameScene.adjutants[ 1 ].AffectSkill( this, skillData.strFXDamage );
 			}
 		}
-		else if( this == gameScene.dfa[ 1 ] || nHumanControlType == 2 ||
+		else if( this == gameScene.adjutants[ 1 ] || nHumanControlType == 2 ||
 		        nHumanControlType == 8 )
 		{
-			if( gameScene.dfa[ 0 ] != null && gameScene.dfa[ 0 ].GetHP() > 0 )
+			if( gameScene.adjutants[ 0 ] != null && gameScene.adjutants[ 0 ].GetHP() > 0 )
 			{
-				gameScene.dfa[ 0 ].AffectSkill( this, skillData.bvb );
+				gameScene.adjutants[ 0 ].AffectSkill( this, skillData.strFXDamage );
 			}
 		}
 	}
 
 	protected virtual void AffectSkillToPlayer()
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 
-		if( gameScene.dez == null ) return;
+		if( gameScene.player == null ) return;
 
-		gameScene.dez.AffectSkill( this, skillData.bvb );
+		gameScene.player.AffectSkill( this, skillData.strFXDamage );
 	}
 	protected virtual void AffectSkillToAlly()
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		if (nHumanControlType == 14 ||
 		    nHumanControlType == 15)
 		{
-			Human [] players = gameScene.ࡾ.GetMyList();
+			Human [] players = gameScene.adjutantBattle.GetMyList();
 			for( int i = 0; i < players.Length; i++ )
 			{
 				if( players[ i ] != null && players[ i ].IsCannotAttackAni() == false )
 				{
-					players[ i ].AffectSkill( this, skillData.bvb );
+					players[ i ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 			return;
@@ -1724,12 +1724,12 @@ public class Human : Attacker
 		else if (nHumanControlType == 16 ||
 		         nHumanControlType == 17)
 		{
-			Human [] players = gameScene.ࡾ.GetTargetList();
+			Human [] players = gameScene.adjutantBattle.GetTargetList();
 			for( int i = 0; i < players.Length; i++ )
 			{
 				if( players[ i ] != null && players[ i ].IsCannotAttackAni() == false )
 				{
-					players[ i ].AffectSkill( this, skillData.bvb );
+					players[ i ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 			return;
@@ -1737,12 +1737,12 @@ public class Human : Attacker
 		else if (nHumanControlType == 20 ||
 		         nHumanControlType == 21)
 		{
-			Human [] players = gameScene.ࣆ.GetMyList();
+			Human [] players = gameScene.adjutantWave.GetMyList();
 			for( int i = 0; i < players.Length; i++ )
 			{
 				if( players[ i ] != null && players[ i ].IsCannotAttackAni() == false )
 				{
-					players[ i ].AffectSkill( this, skillData.bvb );
+					players[ i ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 			return;
@@ -1750,12 +1750,12 @@ public class Human : Attacker
 		else if (nHumanControlType >= 23 &&
 		         nHumanControlType <= 25)
 		{
-			Human [] players = gameScene.dhe.GetMyList();
+			Human [] players = gameScene.guildWarBattle.GetMyList();
 			for( int i = 0; i < players.Length; i++ )
 			{
 				if( players[ i ] != null && players[ i ].IsCannotAttackAni() == false )
 				{
-					players[ i ].AffectSkill( this, skillData.bvb );
+					players[ i ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 			return;
@@ -1763,12 +1763,12 @@ public class Human : Attacker
 		else if (nHumanControlType >= 26 &&
 		         nHumanControlType <= 28)
 		{
-			Human [] players = gameScene.dhe.GetTargetList();
+			Human [] players = gameScene.guildWarBattle.GetTargetList();
 			for( int i = 0; i < players.Length; i++ )
 			{
 				if( players[ i ] != null && players[ i ].IsCannotAttackAni() == false )
 				{
-					players[ i ].AffectSkill( this, skillData.bvb );
+					players[ i ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 			return;
@@ -1776,108 +1776,108 @@ public class Human : Attacker
 		else
 		{
 			// PVE
-			if( gameScene.ࡉ != null )
+			if( gameScene.mobRaid != null )
 			{
-				gameScene.dez.AffectSkill( this, skillData.bvb );
+				gameScene.player.AffectSkill( this, skillData.strFXDamage );
 				
-				for( int i = 0; i < gameScene.ࡉ.eux.Length; i++ )
+				for( int i = 0; i < gameScene.mobRaid.eux.Length; i++ )
 				{
-					if( gameScene.ࡉ.eux[ i ] == this )
+					if( gameScene.mobRaid.eux[ i ] == this )
 					{
 						continue;
 					}
 					
-					if( gameScene.ࡉ.eux[ i ] != null && gameScene.ࡉ.eux[ i ].GetClan() == bdw )
+					if( gameScene.mobRaid.eux[ i ] != null && gameScene.mobRaid.eux[ i ].GetClan() == bdw )
 					{
-						gameScene.ࡉ.eux[ i ].AffectSkill( this, skillData.bvb );
+						gameScene.mobRaid.eux[ i ].AffectSkill( this, skillData.strFXDamage );
 					}
 				}
 			}
-			else if( this == gameScene.dfa[ 0 ] || nHumanControlType == 2 ||
+			else if( this == gameScene.adjutants[ 0 ] || nHumanControlType == 2 ||
 				    nHumanControlType == 8 )
 			{
-				gameScene.dez.AffectSkill( this, skillData.bvb );
+				gameScene.player.AffectSkill( this, skillData.strFXDamage );
 				
-				if( gameScene.dfa[ 1 ] != null && gameScene.dfa[ 1 ].GetHP() > 0 )
+				if( gameScene.adjutants[ 1 ] != null && gameScene.adjutants[ 1 ].GetHP() > 0 )
 				{
-					gameScene.dfa[ 1 ].AffectSkill( this, skillData.bvb );
+					gameScene.adjutants[ 1 ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
-			else if( this == gameScene.dfa[ 1 ] || nHumanControlType == 2 ||
+			else if( this == gameScene.adjutants[ 1 ] || nHumanControlType == 2 ||
 					    nHumanControlType == 8 )
 			{
-				gameScene.dez.AffectSkill( this, skillData.bvb );
+				gameScene.player.AffectSkill( this, skillData.strFXDamage );
 				
-				if( gameScene.dfa[ 0 ] != null && gameScene.dfa[ 0 ].GetHP() > 0 )
+				if( gameScene.adjutants[ 0 ] != null && gameScene.adjutants[ 0 ].GetHP() > 0 )
 				{
-					gameScene.dfa[ 0 ].AffectSkill( this, skillData.bvb );
+					gameScene.adjutants[ 0 ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 			else if (nHumanControlType == 11)
 			{
-				if (gameScene.dha != null)
+				if (gameScene.dominionPlay != null)
 				{
-					gameScene.dha.cwx[gameScene.dha.ࠋ].AffectSkill( this, skillData.bvb );
+					gameScene.dominionPlay.cwx[gameScene.dominionPlay.ࠋ].AffectSkill( this, skillData.strFXDamage );
 				}
-				else if (gameScene.ࡼ != null)
+				else if (gameScene.dominionRevolt != null)
 				{
-					gameScene.ࡼ.cwz[gameScene.ࡼ.ࠋ].AffectSkill( this, skillData.bvb );
+					gameScene.dominionRevolt.cwz[gameScene.dominionRevolt.ࠋ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
-			else if (this == gameScene.dez)
+			else if (this == gameScene.player)
 			{
-				if( gameScene.dfa[ 0 ] != null && gameScene.dfa[ 0 ].GetHP() > 0 && gameScene.dfa[ 0 ].GetClan() == bdw)
+				if( gameScene.adjutants[ 0 ] != null && gameScene.adjutants[ 0 ].GetHP() > 0 && gameScene.adjutants[ 0 ].GetClan() == bdw)
 				{
-					gameScene.dfa[ 0 ].AffectSkill( this, skillData.bvb );
+					gameScene.adjutants[ 0 ].AffectSkill( this, skillData.strFXDamage );
 				}
 				
-				if( gameScene.dfa[ 1 ] != null && gameScene.dfa[ 1 ].GetHP() > 0 && gameScene.dfa[ 1 ].GetClan() == bdw)
+				if( gameScene.adjutants[ 1 ] != null && gameScene.adjutants[ 1 ].GetHP() > 0 && gameScene.adjutants[ 1 ].GetClan() == bdw)
 				{
-					gameScene.dfa[ 1 ].AffectSkill( this, skillData.bvb );
+					gameScene.adjutants[ 1 ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 			else if (nHumanControlType == 10)
 			{
-				if (gameScene.dha != null)
+				if (gameScene.dominionPlay != null)
 				{
-					gameScene.dha.cwy[gameScene.dha.ࠋ,0].AffectSkill( this, skillData.bvb );
-					gameScene.dha.cwy[gameScene.dha.ࠋ,1].AffectSkill( this, skillData.bvb );
+					gameScene.dominionPlay.cwy[gameScene.dominionPlay.ࠋ,0].AffectSkill( this, skillData.strFXDamage );
+					gameScene.dominionPlay.cwy[gameScene.dominionPlay.ࠋ,1].AffectSkill( this, skillData.strFXDamage );
 				}
-				else if (gameScene.ࡼ != null)
+				else if (gameScene.dominionRevolt != null)
 				{
-					gameScene.ࡼ.cwz[gameScene.ࡼ.ࠋ].AffectSkill( this, skillData.bvb );
+					gameScene.dominionRevolt.cwz[gameScene.dominionRevolt.ࠋ].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 		}
 		
-		for( int i = 0; i < gameScene.dfc.Length; i++ )
+		for( int i = 0; i < gameScene.enemies.Length; i++ )
 		{
-			if( gameScene.dfc[ i ] == null )
+			if( gameScene.enemies[ i ] == null )
 			{
 				continue;
 			}
 			
-			if( gameScene.dfc[ i ].gameObject.activeSelf == false )
+			if( gameScene.enemies[ i ].gameObject.activeSelf == false )
 			{
 				continue;
 			}
 			
-			if( gameScene.dfc[ i ].GetHP() == 0 )
+			if( gameScene.enemies[ i ].GetHP() == 0 )
 			{
 				continue;
 			}
 			
-			if( gameScene.dfc[ i ].IsCannotAttackAni() == true )
+			if( gameScene.enemies[ i ].IsCannotAttackAni() == true )
 			{
 				continue;
 			}
 			
-			if (gameScene.dfc[i].GetClan() != bdw)
+			if (gameScene.enemies[i].GetClan() != bdw)
 			{
 				continue;
 			}
 			
-			gameScene.dfc[ i ].AffectSkill( this, skillData.bvb );
+			gameScene.enemies[ i ].AffectSkill( this, skillData.strFXDamage );
 		}
 	}
 	
@@ -1891,7 +1891,7 @@ public class Human : Attacker
 		{
 			return;
 		}
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		if( anim == null || anim[ 0 ] == null ) return;
@@ -1935,9 +1935,9 @@ public class Human : Attacker
 		
 		// Damage to dfc[0] is also added to the ࡉ running total, including heal amounts, which are
 		// negative.
-		if (gameScene.ࡉ != null && this == gameScene.dfc[0])
+		if (gameScene.mobRaid != null && this == gameScene.enemies[0])
 		{
-			gameScene.ࡉ.SumDamage(damage);
+			gameScene.mobRaid.SumDamage(damage);
 		}
 	}
 	
@@ -2030,7 +2030,7 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ i ];
-			if (effect.elk == skill.bul )
+			if (effect.elk == skill.nID )
 			{
 				effect.ࣀ = 0f;
 				listSkillEffect[i] = effect;
@@ -2050,7 +2050,7 @@ public class Human : Attacker
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ i ];
 			if( DataManager.GetSkillData( effect.elk, out skill ) == true )
 			{
-				if( skill.bup == DataManager.GetStringDefine( "SK_DEBUFF" ) )
+				if( skill.nSkillType == DataManager.GetStringDefine( "SK_DEBUFF" ) )
 				{
 					effect.ࣀ = 0f;
 					listSkillEffect[i] = effect;
@@ -2068,7 +2068,7 @@ public class Human : Attacker
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ i ];
 			if( DataManager.GetSkillData( effect.elk, out skill ) == true )
 			{
-				if( skill.bup == DataManager.GetStringDefine( "SK_BUFF" ) )
+				if( skill.nSkillType == DataManager.GetStringDefine( "SK_BUFF" ) )
 				{
 					effect.ࣀ = 0f;
 					listSkillEffect[i] = effect;
@@ -2100,18 +2100,18 @@ public class Human : Attacker
 	/// </summary>
 	public void AddSkillEffect( stSkillData skill, Human enemy = null )
 	{
-		DataManager.DebugLog( "AddSkillEffect : " + skill.bul );
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		DataManager.DebugLog( "AddSkillEffect : " + skill.nID );
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 
 		// The scene's main fighter ignores new effects during a death blow and while hku is
 		// nonzero.
-		if( this == gameScene.dez && gameScene.dez.IsDeathBlow() == true )
+		if( this == gameScene.player && gameScene.player.IsDeathBlow() == true )
 		{
 			return;
 		}
 		
-		if( this == gameScene.dez && gameScene.dez.hku != 0.0f )
+		if( this == gameScene.player && gameScene.player.hku != 0.0f )
 		{
 			return;
 		}
@@ -2130,7 +2130,7 @@ public class Human : Attacker
 		
 		// Random.Range(0, 100) gives 0 to 99. With an avoidance of 10, rolls of 91 to 99 are
 		// skipped, which is a 9% chance.
-		if( skill.bup == DataManager.GetStringDefine( "SK_DEBUFF" ) )
+		if( skill.nSkillType == DataManager.GetStringDefine( "SK_DEBUFF" ) )
 		{
 			int rate = UnityEngine.Random.Range( 0, 100 );
 			int nDebuffAvoid = (int)GetEffect( DataManager.cmg );
@@ -2160,23 +2160,23 @@ public class Human : Attacker
 		{
 			if (nHumanControlType == 16)
 			{
-				if (gameScene.ࡾ != null)
+				if (gameScene.adjutantBattle != null)
 				{
-					gameScene.ࡾ.SetOtherLeadership(skill, (Adjutant)this);
+					gameScene.adjutantBattle.SetOtherLeadership(skill, (Adjutant)this);
 				}
 			}
 			else if (nHumanControlType == 14)
 			{
-				if (gameScene.ࡾ != null)
+				if (gameScene.adjutantBattle != null)
 				{
-					gameScene.ࡾ.SetMyLeadership(skill, (Adjutant)this);
+					gameScene.adjutantBattle.SetMyLeadership(skill, (Adjutant)this);
 				}
 			}
 			else if (nHumanControlType == 18)
 			{
-				if (gameScene.ࡉ != null)
+				if (gameScene.mobRaid != null)
 				{
-					gameScene.ࡉ.SetMyLeadership(skill, (Adjutant)this);
+					gameScene.mobRaid.SetMyLeadership(skill, (Adjutant)this);
 				}
 			}
 			else if (humanMaster != null)
@@ -2192,37 +2192,37 @@ public class Human : Attacker
 					// Only the first two adjutant slots are refreshed.
 					for( int i = 0; i < 2; i++ )
 					{
-						if( gameScene.dfa[ i ] != null )
+						if( gameScene.adjutants[ i ] != null )
 						{
-							gameScene.dfa[ i ].UpdateATT();
-							gameScene.dfa[ i ].UpdateDEF();
+							gameScene.adjutants[ i ].UpdateATT();
+							gameScene.adjutants[ i ].UpdateDEF();
 						}
 					}
 				}
 				else if( nHumanControlType == 5 )
 				{
-					if( gameScene.dhc != null )
+					if( gameScene.pvpRealTime != null )
 					{
 						for( int i = 0; i < 2; i++ )
 						{
-							if( gameScene.dhc.hfu[ gameScene.dhc.hfw, i ] != null )
+							if( gameScene.pvpRealTime.hfu[ gameScene.pvpRealTime.hfw, i ] != null )
 							{
-								gameScene.dhc.hfu[ gameScene.dhc.hfw, i ].UpdateATT();
-								gameScene.dhc.hfu[ gameScene.dhc.hfw, i ].UpdateDEF();
+								gameScene.pvpRealTime.hfu[ gameScene.pvpRealTime.hfw, i ].UpdateATT();
+								gameScene.pvpRealTime.hfu[ gameScene.pvpRealTime.hfw, i ].UpdateDEF();
 							}
 						}
 					}
 				}
 				else if (nHumanControlType == 11)
 				{
-					if( gameScene.dha != null )
+					if( gameScene.dominionPlay != null )
 					{
 						for( int i = 0; i < 2; i++ )
 						{
-							if( gameScene.dha.cwy[ gameScene.dha.ࠋ, i ] != null )
+							if( gameScene.dominionPlay.cwy[ gameScene.dominionPlay.ࠋ, i ] != null )
 							{
-								gameScene.dha.cwy[ gameScene.dha.ࠋ, i ].UpdateATT();
-								gameScene.dha.cwy[ gameScene.dha.ࠋ, i ].UpdateDEF();
+								gameScene.dominionPlay.cwy[ gameScene.dominionPlay.ࠋ, i ].UpdateATT();
+								gameScene.dominionPlay.cwy[ gameScene.dominionPlay.ࠋ, i ].UpdateDEF();
 							}
 						}
 					}
@@ -2238,18 +2238,18 @@ public class Human : Attacker
 			{
 				for( int i = 0; i < arrayAttackMovement.Length; i++ )
 				{
-					arrayAttackMovement[ i ] = skill.buo;
+					arrayAttackMovement[ i ] = skill.nMovement;
 				}
 			}
 		}
 		
 		// A skill already on the list only gets its timer restarted. Its FX, heals and
 		// crowd-control effects are not applied again.
-		int nIndex = ExistSkillEffect(skill.bul);
+		int nIndex = ExistSkillEffect(skill.nID);
 		if( nIndex >= 0 && nIndex < listSkillEffect.Count)
 		{
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ nIndex ];
-			effect.eln = MainController.ࡒ;
+			effect.eln = MainController.curTime;
 			listSkillEffect[nIndex] = effect;
 
 			if( GetEffect( DataManager.ࡑࣇ ) > 0.0f )
@@ -2264,9 +2264,9 @@ public class Human : Attacker
 		// 7 s.
 		float fStatic = 1.0f;
 
-		if( skill.bup == DataManager.GetStringDefine( "SK_DISTURB" ) )
+		if( skill.nSkillType == DataManager.GetStringDefine( "SK_DISTURB" ) )
 		{
-			if( bBoss && GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_DOMINION )
+			if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 			{
 				return;
 			}
@@ -2295,7 +2295,7 @@ public class Human : Attacker
 		}
 		
 		stSkillEffect effect2 = new stSkillEffect();
-		effect2.elk = skill.bul;
+		effect2.elk = skill.nID;
 		effect2.ell = (int)DataManager.GetSkillEffect( skill, DataManager.cjx );
 
 		// The damage-over-time and heal-over-time amounts depend on the caster's stats, so they
@@ -2334,16 +2334,16 @@ public class Human : Attacker
 		}
 		
 		effect2.ࡼ = DataManager.GetSkillEffect( skill, DataManager.cjy );
-		effect2.ࣀ = skill.buo;
-		effect2.ࢱ = MainController.ࡒ;
-		effect2.eln = MainController.ࡒ;
+		effect2.ࣀ = skill.nMovement;
+		effect2.ࢱ = MainController.curTime;
+		effect2.eln = MainController.curTime;
 		effect2.elo = skill.ࢵ;
 
 		// Freeze stretches any running stun or knockdown to the freeze duration plus 0.5 s, so
 		// those do not end while the target is still frozen.
 		if( DataManager.GetSkillEffect( skill, DataManager.ࢅ ) != 0.0f )
 		{
-			if( bBoss && GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_DOMINION )
+			if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 			{
 				return;
 			}
@@ -2358,7 +2358,7 @@ public class Human : Attacker
 		// crowd-control resistance ckt added.
 		if (DataManager.GetSkillEffect( skill, DataManager.ࡥ ) != 0.0f && bFreeze == false )
 		{
-			if( bBoss && GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_DOMINION )
+			if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 			{
 				return;
 			}
@@ -2391,9 +2391,9 @@ public class Human : Attacker
 		// GetStunLifeTime.
 		if (DataManager.GetSkillEffect( skill, DataManager.cka ) != 0.0f && bFreeze == false && bKnockDown == false )
 		{
-			DataManager.DebugLog("skill " + skill.bul + " stun");
+			DataManager.DebugLog("skill " + skill.nID + " stun");
 
-			if( bBoss && GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_DOMINION )
+			if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 			{
 				return;
 			}
@@ -2415,7 +2415,7 @@ public class Human : Attacker
 		{
 			this.fKnockbackDistance = fKnockbackDistance;
 
-			if( bBoss && GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_DOMINION )
+			if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 			{
 				return;
 			}
@@ -2434,7 +2434,7 @@ public class Human : Attacker
 			fKnockbackSetting += nKnockbackSettingIndex;
 			this.fKnockbackDistance = -fKnockbackSetting;
 
-			if( bBoss && GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_DOMINION )
+			if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 			{
 				return;
 			}
@@ -2442,7 +2442,7 @@ public class Human : Attacker
 			if( anim[ 0 ] != null )
 			{
 				anim[ 0 ].speed = 1.0f;
-				anim[ 0 ].Play( Attacker.ࡐ );
+				anim[ 0 ].Play( Attacker.STATE_NAME_KNOCKBACK );
 			}
 		}
 		
@@ -2454,7 +2454,7 @@ public class Human : Attacker
 				return;
 			}
 
-			if (gameScene.ࡼ != null)
+			if (gameScene.dominionRevolt != null)
 			{
 				return;
 			}
@@ -2490,15 +2490,15 @@ public class Human : Attacker
 		// the duration.
 		effect2.ࣀ *= fStatic;
 
-		if (skill.bva.Length > 0 && skill.bva != "NONE")
+		if (skill.strSpellSound.Length > 0 && skill.strSpellSound != "NONE")
 		{
-			MainController.ࡊ.PlaySoundInResource(skill.bva, 1.0f);
+			MainController.soundMgr.PlaySoundInResource(skill.strSpellSound, 1.0f);
 		}
 
 		effect2.ࡊ = null;
-		if( skill.ࡓ.Length > 0 && skill.ࡓ != "NONE" )
+		if( skill.strFXSpell.Length > 0 && skill.strFXSpell != "NONE" )
 		{
-			FXScript fx = MainController.ࡳ.LoadFX(skill.ࡓ);
+			FXScript fx = MainController.dataMgr.LoadFX(skill.strFXSpell);
 			if (fx != null)
 			{
 				if (fx.strParentBone.Length == 0)
@@ -2532,7 +2532,7 @@ public class Human : Attacker
 
 			effect2.elm = true;
 			// The tint is reset to grey when an effect with elm set expires.
-			SetMeshColor( skill.ࡄ );
+			SetMeshColor( skill.colFXColor );
 		}
 		else
 		{
@@ -2559,7 +2559,7 @@ public class Human : Attacker
 
 		if ( DataManager.GetSkillEffect(skill, DataManager.clj) != 0.0f)
 		{
-			if (this == gameScene.dez)
+			if (this == gameScene.player)
 			{
 				gameScene.InitSkillCool();
 			}
@@ -2749,15 +2749,15 @@ public class Human : Attacker
 		{
 			SetHP((int)(nMaxHP * fGenerateSkill / 100));
 			
-			if (this == gameScene.dfa[0])
+			if (this == gameScene.adjutants[0])
 			{
 				Adjutant myAdjutant = (Adjutant)this;
                 // The main fighter's HP is saved and restored around the adjutant refresh, so only
                 // the adjutant-derived values change.
-                int nowHP = gameScene.dez.GetHP();
-                gameScene.dez.SetAdjutantValue(myAdjutant.GetAdjutant(), true);
-                gameScene.dez.UpdateAddDominionEffect(false);
-                gameScene.dez.SetHP(nowHP);
+                int nowHP = gameScene.player.GetHP();
+                gameScene.player.SetAdjutantValue(myAdjutant.GetAdjutant(), true);
+                gameScene.player.UpdateAddDominionEffect(false);
+                gameScene.player.SetHP(nowHP);
             }
 		}
 		UpdateCoolEF();
@@ -2781,12 +2781,12 @@ public class Human : Attacker
 	public bool IsCannotAttackAni()
 	{
 		int nCurAnimation = GetAniState();
-		if (nCurAnimation == Attacker.ࢹ )	// dead
+		if (nCurAnimation == Attacker.STATE_NAME_DEATH )	// dead
 		{
 			return true;
 		}
 
-		if (nCurAnimation == Attacker.ࠍ )
+		if (nCurAnimation == Attacker.STATE_NAME_MOUNTDEATH )
 		{
 			return true;
 		}
@@ -2838,7 +2838,7 @@ public class Human : Attacker
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ i ];
 			if( DataManager.GetSkillData( effect.elk, out skill ) == true )
 			{
-				if( skill.bup == DataManager.GetStringDefine( "SK_DEBUFF" ) )
+				if( skill.nSkillType == DataManager.GetStringDefine( "SK_DEBUFF" ) )
 				{
 					return true;
 				}
@@ -2888,7 +2888,7 @@ public class Human : Attacker
 			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.cka ) != 0.0f )
 			{
 				effect2.ࣀ = fLifeTime;
-				effect2.eln = MainController.ࡒ;
+				effect2.eln = MainController.curTime;
 				listSkillEffect[i] = effect2;
 			}
 		}
@@ -2904,7 +2904,7 @@ public class Human : Attacker
 			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.ࡥ ) != 0.0f )
 			{
 				effect2.ࣀ = fLifeTime;
-				effect2.eln = MainController.ࡒ;
+				effect2.eln = MainController.curTime;
 				listSkillEffect[i] = effect2;
 			}
 		}
@@ -2955,7 +2955,7 @@ public class Human : Attacker
 			return;
 		}
 
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 
 		// At most one expired effect is removed per call, because the loop breaks right after the
@@ -2967,13 +2967,13 @@ public class Human : Attacker
 
 			// An effect expires once the time passes eln + ࣀ. Refreshing an effect resets eln, and
 			// the remove helpers set ࣀ to 0, so those entries expire on the next update.
-			if( MainController.ࡒ > effect.eln + effect.ࣀ )
+			if( MainController.curTime > effect.eln + effect.ࣀ )
 			{
 				if( effect.elo.Length > 0 && effect.elo != "NONE" )
 				{
 					// An expired effect can spawn its end FX from elo before its attached FX in ࡊ
 					// are destroyed.
-					FXScript fxPrefab = MainController.ࡳ.LoadFX( effect.elo );
+					FXScript fxPrefab = MainController.dataMgr.LoadFX( effect.elo );
 					if( fxPrefab != null )
 					{
 						FXScript fx = ( FXScript )Instantiate( fxPrefab );
@@ -3015,8 +3015,8 @@ public class Human : Attacker
 						{
 							DataManager.DebugLog( "<color=red>Send Die packet to Server</color>" );
 							
-							string strHumanHashCode = "P_" + gameScene.dhc.ࠁ.ToString();
-							MainController.ࡳ.PVP_SendDie( strHumanHashCode );
+							string strHumanHashCode = "P_" + gameScene.pvpRealTime.ࠁ.ToString();
+							MainController.dataMgr.PVP_SendDie( strHumanHashCode );
 						}
 					}
 				}
@@ -3038,7 +3038,7 @@ public class Human : Attacker
 				{
 					if( GetHP() > 0 )
 					{
-						anim[ 0 ].Play( Attacker.ࠨ );
+						anim[ 0 ].Play( Attacker.STATE_NAME_READY );
 					}
 					bStun = false;
 					EnableNavMesh();
@@ -3232,7 +3232,7 @@ public class Human : Attacker
 			// ell is healing, because DotDamage subtracts it.
 			if( effect.ell != 0 )
 			{
-				if( MainController.ࡒ > effect.ࢱ + effect.ࡼ )
+				if( MainController.curTime > effect.ࢱ + effect.ࡼ )
 				{
 					bool bSend = false;
 					if (nHumanControlType > 0 &&
@@ -3244,7 +3244,7 @@ public class Human : Attacker
 					
 					// stSkillEffect is copied out of the list, so the new tick time has to be
 					// written back.
-					effect.ࢱ = MainController.ࡒ;
+					effect.ࢱ = MainController.curTime;
 					listSkillEffect[i] = effect;
 				}
 			}
@@ -3254,18 +3254,18 @@ public class Human : Attacker
 	public void SendDotDamage(int value)
 	{
 		DataManager.DebugLog("SendDotDamage : " + value);
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		string strAttacker = string.Empty;
 		if( GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER )
 		{
-			strAttacker = "P_" + gameScene.dhc.ࠁ.ToString();
+			strAttacker = "P_" + gameScene.pvpRealTime.ࠁ.ToString();
 		}
 		else if( GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT )
 		{
-			int myIndex = gameScene.dhc.ࠁ;
-			if( this == gameScene.dfa[1] )
+			int myIndex = gameScene.pvpRealTime.ࠁ;
+			if( this == gameScene.adjutants[1] )
 			{
 				myIndex += 3;
 			}
@@ -3274,34 +3274,34 @@ public class Human : Attacker
 		}
 		else if( GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY )
 		{
-			strAttacker = "M_" + gameScene.dhc.GetMyMobSlot( this );
+			strAttacker = "M_" + gameScene.pvpRealTime.GetMyMobSlot( this );
 		}
 		
 		string strQueryString = string.Format( "hitDot\t{0}\t{1}", strAttacker, value );
 		strQueryString += "\n";
 		
-		MainController.ࢳ.SendPVP( strQueryString );
+		MainController.Instance.SendPVP( strQueryString );
 	}
 	
 	protected void SetSkillTrail( int nWeaponIndex )
 	{
-		if ( skillData.bvd == null )
+		if ( skillData.strFXTrail == null )
 		{
 			return;
 		}
-		DataManager.DebugLog( "SetSkillTrail skillData.strFXTrail : " + skillData.bvd );
+		DataManager.DebugLog( "SetSkillTrail skillData.strFXTrail : " + skillData.strFXTrail );
 		
-		if (skillData.bvd.Length == 0 )
-		{
-			return;
-		}
-		
-		if (skillData.bvd == "NONE" )
+		if (skillData.strFXTrail.Length == 0 )
 		{
 			return;
 		}
 		
-		FXScript fxPrefab = MainController.ࡳ.LoadFX( skillData.bvd );
+		if (skillData.strFXTrail == "NONE" )
+		{
+			return;
+		}
+		
+		FXScript fxPrefab = MainController.dataMgr.LoadFX( skillData.strFXTrail );
 		FXScript fx = ( FXScript )Instantiate( fxPrefab, new Vector3( 0f, 0f, 0f ), Quaternion.identity );
 		// The trail attaches to the weapon after nWeaponIndex, wrapping around, then moves under
 		// the scene root so it stays in place.
@@ -3310,7 +3310,7 @@ public class Human : Attacker
 		fx.transform.localPosition = Vector3.zero;
 		fx.SetVisible( true );
 
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null )
 		{
 			fx.transform.parent = transform; 
@@ -3328,7 +3328,7 @@ public class Human : Attacker
 		if( strEffectKey.Length == 0 ) return;
 
 		DataManager.DebugLog( "Load Prefab : " + strEffectKey );
-		FXScript fxPrefab = MainController.ࡳ.LoadFX( strEffectKey );
+		FXScript fxPrefab = MainController.dataMgr.LoadFX( strEffectKey );
 		if( fxPrefab == null ) return;
 
 		DataManager.DebugLog( "Instantiate Obj" );
@@ -3387,10 +3387,10 @@ public class Human : Attacker
 		if (tickFXExtra == 0f)
 			return;
 		
-		if( MainController.ࡒ > tickFXExtra + skillData.bvc )
+		if( MainController.curTime > tickFXExtra + skillData.fFXExtraDelay )
 		{
-			DataManager.DebugLog( "Show Extra Effect : " + skillData.ࢿ );
-			ExtraEffect( skillData.ࢿ );
+			DataManager.DebugLog( "Show Extra Effect : " + skillData.strFXExtra );
+			ExtraEffect( skillData.strFXExtra );
 		}
 	}
 	
@@ -3414,14 +3414,14 @@ public class Human : Attacker
 			}
 		}
 		
-		tickDamaged = MainController.etj;
+		tickDamaged = MainController.curTime;
 		if (shaderDamage == null)
 			return;
 		
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
-		if( gameScene.ࣈ == false )
+		if( gameScene.isGameOver == false )
 		{
 			for( int i = 0; i < MeshParts.Length; i++ )
 			{
@@ -3467,11 +3467,11 @@ public class Human : Attacker
 		
 		if( nDamage > 0 )
 		{
-			MainController.ࡊ.PlaySoundInResource( "it_30049", 1.0f );
+			MainController.soundMgr.PlaySoundInResource( "it_30049", 1.0f );
 		}
 		else if ( nDamage < 0 )
 		{
-			MainController.ࡊ.PlaySoundInResource( "FX/Skill_FX/Skill_DotHeal_01", 1.0f );
+			MainController.soundMgr.PlaySoundInResource( "FX/Skill_FX/Skill_DotHeal_01", 1.0f );
 		}
 
 		// Death handling runs whenever HP is already 0 after the hit. This includes hits that were
@@ -3488,14 +3488,14 @@ public class Human : Attacker
 				if( anim != null && anim[0] != null )
 				{
 					anim[ 0 ].speed = 1.0f;
-					anim[ 0 ].Play( Attacker.ࢹ );
+					anim[ 0 ].Play( Attacker.STATE_NAME_DEATH );
 					
 					if( nHumanControlType == 1 )
 					{
 						DataManager.DebugLog( "<color=red>Send Die packet to Server</color>" );
 						
-						string strHumanHashCode = "P_" + gameScene.dhc.ࠁ.ToString();
-						MainController.ࡳ.PVP_SendDie( strHumanHashCode );
+						string strHumanHashCode = "P_" + gameScene.pvpRealTime.ࠁ.ToString();
+						MainController.dataMgr.PVP_SendDie( strHumanHashCode );
 					}
 				}
 				
@@ -3504,7 +3504,7 @@ public class Human : Attacker
 				string strAnimSound = string.Format( "{0}/{1}_{2}_Death_{3}", strCharKey, strCharKey, DataManager.cgi, randomSound );
 
 				DataManager.DebugLog( "Die Sound : " + strAnimSound );
-				MainController.ࡊ.PlaySoundInResource( strAnimSound, 1.0f );
+				MainController.soundMgr.PlaySoundInResource( strAnimSound, 1.0f );
 			}
 		}
 
@@ -3514,9 +3514,9 @@ public class Human : Attacker
 			GenDamage(nDamage, bCritical, _bStaticDam);
 		}
 		
-		if( this == gameScene.dez )
+		if( this == gameScene.player )
 		{
-			gameScene.det.Shake( 0.1f, 0 );
+			gameScene.playerCamera.Shake( 0.1f, 0 );
 			gameScene.OnHP( GetHP(), nMaxHP );
 		}
 
@@ -3528,17 +3528,17 @@ public class Human : Attacker
 	/// </summary>
 	private void ShowSumSameTickDamageFont( int damage, NGUIDamageFont.EDamageType damageType, float offsetY = 2f )
 	{
-		if( atckrDmgFnt[ (int)damageType ].elq != MainController.ࡒ )
+		if( atckrDmgFnt[ (int)damageType ].elq != MainController.curTime )
 		{
 			atckrDmgFnt[ (int)damageType ].Clear();
 		}
 		
 		if( atckrDmgFnt[ (int)damageType ].elp == null )
 		{
-			atckrDmgFnt[ (int)damageType ].elq = MainController.ࡒ;
+			atckrDmgFnt[ (int)damageType ].elq = MainController.curTime;
 			atckrDmgFnt[ (int)damageType ].elr = damage;
 			
-			GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+			GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 			if( gameScene == null ) return;
 			
 			Vector3 pos = anim[ 0 ].transform.position;
@@ -3555,7 +3555,7 @@ public class Human : Attacker
 	
 	private void ShowDamageFont( int damage, NGUIDamageFont.EDamageType damageType, float offsetY = 2f )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		Vector3 pos = anim[ 0 ].transform.position;
@@ -3570,22 +3570,22 @@ public class Human : Attacker
 		float fRate = DataManager.GetSkillEffect( enemy.skillData, DataManager.ࢸ ) * 0.01f;
 		int nHP = (int)(fAddValue + (float)nDamage * fRate);
 
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		if (nHumanControlType == 0 )
 		{
-			if( enemy == gameScene.dez && gameScene.dez.GetHP() > 0 )
+			if( enemy == gameScene.player && gameScene.player.GetHP() > 0 )
 			{
 				gameScene.AddHP( nHP );
 				if (nHP > 0)
 				{
-					gameScene.dez.ShowSumSameTickDamageFont( nHP, NGUIDamageFont.EDamageType.StealHP, 2f );
-					gameScene.dez.HPStealEffect();
+					gameScene.player.ShowSumSameTickDamageFont( nHP, NGUIDamageFont.EDamageType.StealHP, 2f );
+					gameScene.player.HPStealEffect();
 				}
 			}
 			
-			if (enemy == gameScene.dez )
+			if (enemy == gameScene.player )
 			{
 				float fBaseValue = DataManager.GetSkillEffect( enemy.skillData, DataManager.ckb );
 				float fRateValue = DataManager.GetSkillEffect( enemy.skillData, DataManager.ckc ) * 0.01f;
@@ -3593,34 +3593,34 @@ public class Human : Attacker
 				
 				for( int i = 0; i < 2; i++ )
 				{
-					if( gameScene.dfa[ i ] != null && gameScene.dfa[ i ].GetHP() > 0 )
+					if( gameScene.adjutants[ i ] != null && gameScene.adjutants[ i ].GetHP() > 0 )
 					{
-						gameScene.dfa[ i ].AddHP( nAdjHP );
+						gameScene.adjutants[ i ].AddHP( nAdjHP );
 					
-						gameScene.OnAdjutantHP( gameScene.dfa[ i ].GetHP(), gameScene.dfa[ i ].nMaxHP, i );
+						gameScene.OnAdjutantHP( gameScene.adjutants[ i ].GetHP(), gameScene.adjutants[ i ].nMaxHP, i );
 					}
 				}
 			}
-			else if( enemy == gameScene.dfa[ 0 ] && gameScene.dfa[ 0 ].GetHP() > 0 )
+			else if( enemy == gameScene.adjutants[ 0 ] && gameScene.adjutants[ 0 ].GetHP() > 0 )
 			{
-				gameScene.dfa[ 0 ].AddHP( nHP );
+				gameScene.adjutants[ 0 ].AddHP( nHP );
 				
-				gameScene.OnAdjutantHP( gameScene.dfa[ 0 ].GetHP(), gameScene.dfa[ 0 ].nMaxHP, 0 );
+				gameScene.OnAdjutantHP( gameScene.adjutants[ 0 ].GetHP(), gameScene.adjutants[ 0 ].nMaxHP, 0 );
 				if (nHP > 0)
 				{
-					gameScene.dfa[ 0 ].ShowSumSameTickDamageFont( nHP, NGUIDamageFont.EDamageType.StealHP, 2f );
-					gameScene.dfa[ 0 ].HPStealEffect();
+					gameScene.adjutants[ 0 ].ShowSumSameTickDamageFont( nHP, NGUIDamageFont.EDamageType.StealHP, 2f );
+					gameScene.adjutants[ 0 ].HPStealEffect();
 				}
 			}
-			else if( enemy == gameScene.dfa[ 1 ] && gameScene.dfa[ 1 ].GetHP() > 0 )
+			else if( enemy == gameScene.adjutants[ 1 ] && gameScene.adjutants[ 1 ].GetHP() > 0 )
 			{
-				gameScene.dfa[ 1 ].AddHP( nHP );
+				gameScene.adjutants[ 1 ].AddHP( nHP );
 				
-				gameScene.OnAdjutantHP( gameScene.dfa[ 1 ].GetHP(), gameScene.dfa[ 1 ].nMaxHP, 1 );
+				gameScene.OnAdjutantHP( gameScene.adjutants[ 1 ].GetHP(), gameScene.adjutants[ 1 ].nMaxHP, 1 );
 				if (nHP > 0)
 				{
-					gameScene.dfa[ 1 ].ShowSumSameTickDamageFont( nHP, NGUIDamageFont.EDamageType.StealHP, 2f );
-					gameScene.dfa[ 1 ].HPStealEffect();
+					gameScene.adjutants[ 1 ].ShowSumSameTickDamageFont( nHP, NGUIDamageFont.EDamageType.StealHP, 2f );
+					gameScene.adjutants[ 1 ].HPStealEffect();
 				}
 			}
 			else if( enemy.GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY )
@@ -3635,7 +3635,7 @@ public class Human : Attacker
 				}
 			}
 		}
-		else if( GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_PVP &&
+		else if( GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_PVP &&
 		         enemy.GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT )
 		{
 			Adjutant adjutant = (Adjutant)enemy;
@@ -3688,7 +3688,7 @@ public class Human : Attacker
 	
 	public virtual void SlowEvent( float value )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		gameScene.SetSlowMotion( value );
@@ -3730,32 +3730,32 @@ public class Human : Attacker
 
 	public virtual void CameraShakeHEvent( float fPower )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		if( bFreeze ) return;
 		
-		gameScene.det.Shake( fPower, 0 );
+		gameScene.playerCamera.Shake( fPower, 0 );
 	}
 
 	public virtual void CameraShakeVEvent( float fPower )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		if( bFreeze ) return;
 
-		gameScene.det.Shake( fPower, 1 );
+		gameScene.playerCamera.Shake( fPower, 1 );
 	}
 
 	public virtual void CameraShakeHVEvent( float fPower )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		if( bFreeze ) return;
 		
-		gameScene.det.Shake( fPower, 2 );
+		gameScene.playerCamera.Shake( fPower, 2 );
 	}
 	
 	public virtual void CameraShakeEvent( string strEffectKey )
@@ -3770,20 +3770,20 @@ public class Human : Attacker
 		float.TryParse( array[ 1 ].Trim(), out fPower );
 		float.TryParse( array[ 2 ].Trim(), out fSpeed );
 		
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		if( bFreeze ) return;
 		
-		gameScene.det.Shake( nMode, fPower, fSpeed );
+		gameScene.playerCamera.Shake( nMode, fPower, fSpeed );
 	}
 
 	public virtual void CameraFovEvent( float fFov )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 
-		gameScene.det.Zoom( fFov );
+		gameScene.playerCamera.Zoom( fFov );
 	}
 
 	public virtual void EffectSoundEvent( string strValue )
@@ -3863,7 +3863,7 @@ public class Human : Attacker
 		{
 			for( int i = 0; i < MeshParts.Length; i++ )
 			{
-				if( MainController.ࢢ && MeshParts[ i ] != null )
+				if( MainController.bHighQuality && MeshParts[ i ] != null )
 				{
 					for( int j = 0; j < MeshParts[ i ].materials.Length; j++ )
 					{
@@ -3913,7 +3913,7 @@ public class Human : Attacker
 		{
 			for( int i = 0; i < MeshParts.Length; i++ )
 			{
-				if( MainController.ࢢ )
+				if( MainController.bHighQuality )
 				{
 					if( MeshParts[ i ] != null )
 					{
@@ -3945,7 +3945,7 @@ public class Human : Attacker
 					continue;
 				}
 				
-				if( MainController.ࢢ )
+				if( MainController.bHighQuality )
 				{
 				for( int j = 0; j < objWeapon[ i ].renderer.materials.Length; j++ )
 				{
@@ -4043,7 +4043,7 @@ public class Human : Attacker
 
 		for( int i = 0; i < MeshParts.Length; i++ )
 		{
-			if( MainController.ࢢ && MeshParts[ i ] != null )
+			if( MainController.bHighQuality && MeshParts[ i ] != null )
 			{
 				MeshParts[ i ].material.SetColor( "_RimColor", col );
 			}
@@ -4058,7 +4058,7 @@ public class Human : Attacker
 					continue;
 				}
 				
-				if( MainController.ࢢ )
+				if( MainController.bHighQuality )
 				{
 					for( int j = 0; j < objWeapon[ i ].renderer.materials.Length; j++ )
 					{
@@ -4075,7 +4075,7 @@ public class Human : Attacker
 
 		for( int i = 0; i < MeshParts.Length; i++ )
 		{
-			if( MainController.ࢢ && MeshParts[ i ] != null )
+			if( MainController.bHighQuality && MeshParts[ i ] != null )
 			{
 				MeshParts[ i ].material.SetFloat( "_RimPower", power );
 			}
@@ -4090,7 +4090,7 @@ public class Human : Attacker
 					continue;
 				}
 				
-				if( MainController.ࢢ )
+				if( MainController.bHighQuality )
 				{
 					for( int j = 0; j < objWeapon[ i ].renderer.materials.Length; j++ )
 					{
@@ -4119,7 +4119,7 @@ public class Human : Attacker
 
 	protected void UpdateDamage()
 	{
-		if( tickDamaged != 0.0f && MainController.etj > tickDamaged + ROLATION_LERP_VALUE )
+		if( tickDamaged != 0.0f && MainController.curTime > tickDamaged + ROLATION_LERP_VALUE )
 		{
 			SetDefaultShader();
 			tickDamaged = 0.0f;
@@ -4209,7 +4209,7 @@ public class Human : Attacker
 	/// </summary>
 	protected bool GetPath( Vector3 center, Vector3 right, Vector3 forward )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return false;
 		
 		Vector3 point1 = center + right + forward * 1.5f;
@@ -4261,7 +4261,7 @@ public class Human : Attacker
 	
 	protected virtual Vector3 GetPathDir( Vector3 center, Vector3 right, Vector3 forward )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null )
 		{
 			return Vector3.zero;
@@ -4356,7 +4356,7 @@ public class Human : Attacker
 	/// </summary>
 	public bool CanAttackByBow( Vector3 posTarget, float fBoundaryMargin = 0f )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return false;
 		
 		Vector3 length = posTarget - transform.position;
@@ -4404,7 +4404,7 @@ public class Human : Attacker
 		 
 		DataManager.DebugLog( "strSrc : " + key + " strParts : " + strParts );
 
-		GameObject newChar = MainController.ࡳ.LoadMobWeapon( key );
+		GameObject newChar = MainController.dataMgr.LoadMobWeapon( key );
 		GameObject goNewPart = newChar.transform.Find( strParts ).gameObject;
 		GameObject temp = (GameObject)Instantiate( goNewPart, Vector3.zero, Quaternion.identity );
 		SkinnedMeshRenderer smrNewPart = temp.GetComponent< SkinnedMeshRenderer >();
@@ -4472,7 +4472,7 @@ public class Human : Attacker
 		
 		for( int i = 0; i < smrSrc.materials.Length; i++ )
 		{
-			if( MainController.ࢢ )
+			if( MainController.bHighQuality )
 			{
 				if( smrSrc != null )
 				{
@@ -4526,7 +4526,7 @@ public class Human : Attacker
 	public void AddPartFromPrefab( string strSrc, string strParts, string strNeckJoint )
 	{
 		DataManager.DebugLog( "AddPartFromPrefab : " + strSrc );
-		MainController.ࡳ.LoadMob( strSrc, strParts, string.Empty, null, 0, AddPartsCallback );
+		MainController.dataMgr.LoadMob( strSrc, strParts, string.Empty, null, 0, AddPartsCallback );
 	}
 
 	protected Transform FindBone( Transform[] child, string strBone  )
@@ -4568,17 +4568,17 @@ public class Human : Attacker
 		myMount.Occupied( this );
 		
 		string controllerKey = string.Format( "Mob/Mount_{0}_Controller", strCharKey );
-		aniController[ 1 ] = MainController.ࡳ.LoadMobController( controllerKey );
+		aniController[ 1 ] = MainController.dataMgr.LoadMobController( controllerKey );
 		
 		if( aniController[ 1 ] == null )
 		{
 			controllerKey = string.Format( "LocalMob/Mount_{0}_Controller", strCharKey );
-			aniController[ 1 ] = MainController.ࡳ.LoadMobController( controllerKey );
+			aniController[ 1 ] = MainController.dataMgr.LoadMobController( controllerKey );
 			
 			if( aniController[ 1 ] == null )
 			{
 				controllerKey = "Mob/Mount_Kwanwoo_Controller";
-				aniController[ 1 ] = MainController.ࡳ.LoadMobController( controllerKey );
+				aniController[ 1 ] = MainController.dataMgr.LoadMobController( controllerKey );
 			}
 		}
 	}
@@ -4614,7 +4614,7 @@ public class Human : Attacker
 		{
 			if( shadowEnemyMarker == null )
 			{
-				GameObject prefab = MainController.ࡳ.LoadFXObj( "ShadowEnemyMarker" );
+				GameObject prefab = MainController.dataMgr.LoadFXObj( "ShadowEnemyMarker" );
 				
 				shadowEnemyMarker = (GameObject)Instantiate( prefab, transform.position, Quaternion.identity );
 				shadowEnemyMarker.transform.parent = transform;
@@ -4639,7 +4639,7 @@ public class Human : Attacker
 	/// </summary>
 	public void SetKnockbackPosition( Attacker enemy, Vector3 point )
 	{
-		GamePlayScene gameScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
 		bool bMount = false;
@@ -4650,7 +4650,7 @@ public class Human : Attacker
 		
 		if( bBoss && GetHP() > 0 )
 		{
-			if( enemy.skillData.bul == 0 )
+			if( enemy.skillData.nID == 0 )
 			{
 				return;
 			}
@@ -4695,9 +4695,9 @@ public class Human : Attacker
 					{
 						ReleaseMount();
 					}
-                    else if( !( bBoss && GamePlayScene.dgi == (int)E_BATTLE_TYPE.eBT_DOMINION ) )
+                    else if( !( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION ) )
                     {
-                        anim[0].Play(Attacker.bej, -1, 0.0f);
+                        anim[0].Play(Attacker.STATE_NAME_BLOW, -1, 0.0f);
                     }
 				}
 			}

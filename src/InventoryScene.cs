@@ -543,7 +543,7 @@ public class InventoryScene : UIController
 		if (item == null || !DataManager.GetItemList(item.nItemID, out itemList))
 			return;
 
-		int pos = GetEquipPos(itemList.nWearType);
+		int pos = GetEquipPos(itemList.nType);
 		if (pos >= 0 && pos < DataManager.account.arrayUnit.Length)
 		{
 			DataManager.account.arrayPrevUnit[pos] = DataManager.account.arrayUnit[pos];
@@ -612,7 +612,7 @@ public class InventoryScene : UIController
 
 	public void RefreshTopContainer()
 	{
-		MainController.Instance.RefreshUserMoney();
+		MainController.dataMgr.RefreshUserMoney();
 	}
 
 	/// <summary>

@@ -16,7 +16,7 @@ public class Item3D : MonoBehaviour
 
 	void Start()
 	{
-		_createTime = MainController.gameTime;
+		_createTime = MainController.curTime;
 
 		_animItemBox = GetComponentInChildren<Animation>();
 	}
@@ -28,7 +28,7 @@ public class Item3D : MonoBehaviour
 		// the box can be neither picked up nor destroyed.
 		if ( _createTime == 0f )
 			return;
-		if ( MainController.gameTime < _createTime + fTime_Protect )
+		if ( MainController.curTime < _createTime + fTime_Protect )
 			return;
 
 		if ( !_isIdle )
@@ -63,7 +63,7 @@ public class Item3D : MonoBehaviour
 		if ( _destroyTime == 0f )
 			return;
 
-		if ( MainController.gameTime > _destroyTime + fTime_Protect )
+		if ( MainController.curTime > _destroyTime + fTime_Protect )
 		{
 			_destroyTime = 0f;
 			Destroy( gameObject );
@@ -77,7 +77,7 @@ public class Item3D : MonoBehaviour
 
 	public void EatItem()
 	{
-		_destroyTime = MainController.gameTime;
+		_destroyTime = MainController.curTime;
 
 		if ( _animItemBox != null )
 			_animItemBox.Play("Item3D@Get");

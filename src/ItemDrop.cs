@@ -30,7 +30,7 @@ public class ItemDrop : MonoBehaviour
 		this.objStart = objStart;
 		vecStartPos = objStart.transform.position;
 		this.objTarget = objTarget;
-		tickStartTime = MainController.gameTime;
+		tickStartTime = MainController.curTime;
 	}
 
 	void DestroyThis()
@@ -38,7 +38,7 @@ public class ItemDrop : MonoBehaviour
 		if ( strSound != null && strSound.Length > 0 )
 		{
 			DataManager.DebugLog("Sound : " + strSound);
-			MainController.soundManager.PlaySoundInResource(strSound, 1f);
+			MainController.soundMgr.PlaySoundInResource(strSound, 1f);
 		}
 
 		for ( int i = 0; i < partFX.Length; i++ )
@@ -61,17 +61,17 @@ public class ItemDrop : MonoBehaviour
 		float progress = 0f;
 		if ( tickDelayTime > 0f )
 		{
-			if ( MainController.gameTime < tickStartTime + tickDelayTime )
+			if ( MainController.curTime < tickStartTime + tickDelayTime )
 				return 0f;
 
 			// With a delay the flight lasts tickLifeTime minus tickDelayTime; e.g. life 2 and
 			// delay 0.5 means progress 0.5 at 1.25 s after start. A delay equal to tickLifeTime
 			// divides by zero.
-			progress = (MainController.gameTime - (tickStartTime + tickDelayTime)) / (tickLifeTime - tickDelayTime);
+			progress = (MainController.curTime - (tickStartTime + tickDelayTime)) / (tickLifeTime - tickDelayTime);
 		}
 		else
 		{
-			progress = (MainController.gameTime - tickStartTime) / tickLifeTime;
+			progress = (MainController.curTime - tickStartTime) / tickLifeTime;
 		}
 		return progress;
 	}

@@ -57,9 +57,9 @@ public class LoadingUI : UIController
 	void Start()
 	{
 		int random = UnityEngine.Random.Range(0, 8);
-		Texture2D uiLoadingTex = MainController.instance.LoadLoadingImages("UI_Loading_" + random.ToString());
+		Texture2D uiLoadingTex = MainController.dataMgr.LoadLoadingImages("UI_Loading_" + random.ToString());
 		if ( uiLoadingTex == null )
-			uiLoadingTex = MainController.instance.LoadLoadingImages("UI_Loading_0");
+			uiLoadingTex = MainController.dataMgr.LoadLoadingImages("UI_Loading_0");
 		
 		if ( uiLoadingTex != null )
 			nguiWidget.uiLoadingTexture.mainTexture = uiLoadingTex;
@@ -176,13 +176,13 @@ public class LoadingUI : UIController
 	{
 		if ( _strSceneName.Contains("Raid") || _strSceneName.Contains("MobWave") || _strSceneName.Contains("GuildWar") )
 		{
-			MainController.instance.LoadETCSceneBundle(_strSceneName);
+			MainController.dataMgr.LoadETCSceneBundle(_strSceneName);
 		}
 		else
 		{
-			DataManager.DebugLog("bundleSceneStage = "+MainController.instance.strSceneStageName);
+			DataManager.DebugLog("bundleSceneStage = "+MainController.dataMgr.strSceneStageName);
 
-			MainController.instance.bundleSceneStage.Load(_strSceneName);
+			MainController.dataMgr.bundleSceneStage.Load(_strSceneName);
 		}
 
 		// Only the last path segment is the level name handed to LoadLevelAsync.

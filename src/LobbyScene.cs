@@ -418,7 +418,7 @@ public class LobbyScene : UIController
 		NGUITools.SetActive(nguiWidget.ShopFreeNoticeTexture.gameObject, false);
         NGUITools.SetActive(nguiWidget.GuildNoticeTexture.gameObject, false);
     
-		MainController.Instance.RefreshUserMoney();
+		MainController.dataMgr.RefreshUserMoney();
 
 		if (CharacterStatsObserver.g_pkInstance != null)
 			CharacterStatsObserver.g_pkInstance.EnableCheckChracterState(true);
@@ -519,8 +519,8 @@ public class LobbyScene : UIController
 		
 		RestoreLightMapData();
 		
-		if(MainController.Instance.GetBGMFileName() != "BGM/Lobby") {
-			MainController.Instance.PlayBGMInResource("Lobby", true);
+		if(MainController.soundMgr.GetBGMFileName() != "BGM/Lobby") {
+			MainController.soundMgr.PlayBGMInResource("Lobby", true);
 		}
 		
 		if(nguiWidget.topContainer == null) {
@@ -533,7 +533,7 @@ public class LobbyScene : UIController
 		if(DataManager.CheckSelectedChar == null) {
 			GotoCreateChar(null);
 		} else {
-			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.AdjutantCharacterBasicInfo);
+			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
 
 			InitPlayers();
 			UpdateCharInfo();
@@ -551,7 +551,7 @@ public class LobbyScene : UIController
 			for(int i = 0;i < mainCams.Length;i++) {
 				BlurEffect be = mainCams[i].GetComponent<BlurEffect>();
 				if(be != null) {
-					be.enabled = MainController.isBlurEffect;
+					be.enabled = MainController.bHighQuality;
 				}
 			}
 		}
@@ -560,7 +560,7 @@ public class LobbyScene : UIController
 
 		CheckPromotion();
 		if (eNextScene == ENextScene.NONE) {
-			MainController.Instance.SCV_ReqTitleRewardDaily(new DataManager.HttpCallback(ReqTitleRewardDailyCallback));
+			MainController.dataMgr.SCV_ReqTitleRewardDaily(new DataManager.HttpCallback(ReqTitleRewardDailyCallback));
 		}
 		
 		string ___id = string.Empty;
@@ -606,7 +606,7 @@ public class LobbyScene : UIController
 			if(DataManager.AccountData.DataTutorial[i] == 0)
 			{
 				int tutorialIndex = i;
-				MainController.Instance.SCV_SetTutorial(tutorialIndex, delegate( WWWProxy networkInfo ) { 
+				MainController.dataMgr.SCV_SetTutorial(tutorialIndex, delegate( WWWProxy networkInfo ) { 
 					DataManager.AccountData.DataTutorial[tutorialIndex] = 1;
 				});
 			}
@@ -736,7 +736,7 @@ public class LobbyScene : UIController
 		{
 			bool bComplete = true;
 			foreach(stDominionLand dominionLand in DataManager.AccountData.DominionInfo.dominionLandList) {
-				if(dominionLand.locationId == 0) {
+				if(dominionLand.nLandIndex == 0) {
 					bComplete = false;
 					break;
 				}
@@ -771,7 +771,7 @@ public class LobbyScene : UIController
 			
 			stItemList itemData = new stItemList();
 			
-			if (false == DataManager.GetItemList(itemInfo.itemNum, out itemData))
+			if (false == DataManager.GetItemList(itemInfo.nItemID, out itemData))
 			{
 				_promotedItem = false;
 				break;
@@ -787,7 +787,7 @@ public class LobbyScene : UIController
 					break;
 				}
 
-                if ((int)DataManager.CheckSelectedChar.characterLevel < itemList.itemLimitLevel)
+                if ((int)DataManager.CheckSelectedChar.characterLevel < itemList.nNeedLevel)
 				{
 					_promotedItem = false;
 					break;
@@ -912,13 +912,13 @@ public class LobbyScene : UIController
 		}
 
 		if(TutorialUIManager.Instance.IsTutorial(11, 1) 
-		   && TutorialUIManager.Instance.b_WAVE_IN) {
+		   && TutorialUIManager.Instance.m_Tutorial11_Prepared) {
 			TutorialUIManager.Instance.Init(nguiWidget.tutorialDialogPlace.gameObject);
 			TutorialUIManager.Instance.NextStage();
 			TutorialUIManager.Instance.ClearFocusButton();
 		}
 		else if(TutorialUIManager.Instance.IsTutorial(12, 1) 
-		   && TutorialUIManager.Instance.b_GO_HOME) 
+		   && TutorialUIManager.Instance.m_Tutorial12_Prepared) 
 		{
 			TutorialUIManager.Instance.Init(nguiWidget.tutorialDialogPlace.gameObject);
 			TutorialUIManager.Instance.ClearFocusButton();
@@ -955,14 +955,14 @@ public class LobbyScene : UIController
 	
 	void OnEnable() {
 		if(TutorialUIManager.Instance) {
-			TutorialUIManager.Instance.mLobbyScene = this;
+			TutorialUIManager.Instance.lobbyScene = this;
 		}
 		TouchEnable();
 	}
 	
 	void OnDisable() {
 		if(TutorialUIManager.Instance) {
-			TutorialUIManager.Instance.mLobbyScene = null;
+			TutorialUIManager.Instance.lobbyScene = null;
 		}
 		TouchDisable();
 	}
@@ -971,10 +971,10 @@ public class LobbyScene : UIController
 	}
 	
 	public void RestoreLightMapData() {
-		if(MainController.LightMapDataList != null) {
-			LightmapSettings.lightmaps = (LightmapData[])MainController.LightMapDataList.Clone();
-			MainController.LightMapDataList = null;
-			MainController.HumanObjectMgr.Restore();
+		if(MainController.tmpLightmap != null) {
+			LightmapSettings.lightmaps = (LightmapData[])MainController.tmpLightmap.Clone();
+			MainController.tmpLightmap = null;
+			MainController.ms_ClassRenderMgr.Restore();
 		}
 	}
 	
@@ -998,10 +998,10 @@ public class LobbyScene : UIController
 			
 			playerList[index].Init(true);
 			if(index == 0) {
-				playerList[index].anim[0].Play(Attacker.APPEAR);
+				playerList[index].anim[0].Play(Attacker.STATE_NAME_APPEAR);
 			}
 			else {
-				playerList[index].anim[0].Play(Attacker.IDLE);
+				playerList[index].anim[0].Play(Attacker.STATE_NAME_STAND);
 			}
         }
 	}
@@ -1026,10 +1026,10 @@ public class LobbyScene : UIController
 				
 				stCharacter main = (stCharacter)DataManager.AccountData.CharacterList[nCharSlot];
 				
-				string resourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", main.characterCode, "parts_", main.characterGrade);
+				string resourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", main.strKey, "parts_", main.nGrade);
 				
 				DataManager.DebugLog("Player::Init() strResourceName : " + resourceName);
-				MainController.Instance.LoadMob(resourceName, main.characterCode, string.Empty, null, i, new DataManager.LoadMobCallback(LoadPlayerCallback));
+				MainController.dataMgr.LoadMob(resourceName, main.strKey, string.Empty, null, i, new DataManager.LoadMobCallback(LoadPlayerCallback));
 			} else {
 				int sub = i - 1;
 
@@ -1046,9 +1046,9 @@ public class LobbyScene : UIController
 						if( DataManager.GetFaceAlphaData(characterBasicInfo.faceAlphaIdx, out faceAlphaData) ) {
 							// Material Copy
 							Material newMaterial = new Material(nguiWidget.characterFace[sub].material);
-							newMaterial.SetTexture("_MainTex", MainController.Instance.LoadFaceImages(faceAlphaData.resMainTexKey));
-							newMaterial.SetTexture("_AlphaMaskTex1", MainController.Instance.LoadFaceImages(faceAlphaData.resAlphaMaskTexKey));
-							newMaterial.SetFloat("_AlphaIndex", faceAlphaData.alphaTexIndex);
+							newMaterial.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strFaceImage));
+							newMaterial.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strAlphaImage));
+							newMaterial.SetFloat("_AlphaIndex", faceAlphaData.m_nAlphaIndex);
 							
 							nguiWidget.characterFace[sub].material = newMaterial;
 						}
@@ -1068,7 +1068,7 @@ public class LobbyScene : UIController
 		stAdjutant adjutantInfo;
 		stAdjutantData adjutantDataInfo;
 		
-		if(DataManager.GetAdjutant(mainCharacter.adjutantCodeList[index], out adjutantInfo) && DataManager.GetAdjutantData(adjutantInfo.adjutantCode, out adjutantDataInfo)) {
+		if(DataManager.GetAdjutant(mainCharacter.Adjutant[index], out adjutantInfo) && DataManager.GetAdjutantData(adjutantInfo.strDefaultKey, out adjutantDataInfo)) {
 			GameObject resAdjutant = (GameObject)Instantiate(obj, Vector3.zero, Quaternion.identity);
 			
 			adjutantList[index] = resAdjutant.AddComponent<Adjutant>();
@@ -1086,14 +1086,14 @@ public class LobbyScene : UIController
 			_col.radius = 0.8f;
 			_col.height = 3.8f;
 			
-			fAdjutantTimer = MainController.RunningTime;
+			fAdjutantTimer = MainController.curTime;
         }
 	}
 	
 	private void EnableAdjutant(bool bEnable) {
 		stCharacter mainCharacter = DataManager.GetSelectedChar(0);
 		
-		for(int i = 0; i < mainCharacter.adjutantCodeList.Length; i++) {
+		for(int i = 0; i < mainCharacter.Adjutant.Length; i++) {
 			if(adjutantList[i] != null) {
 				DestroyImmediate(adjutantList[i].gameObject);
 				adjutantList[i] = null;
@@ -1101,17 +1101,17 @@ public class LobbyScene : UIController
 		}
 		
 		if(bEnable) {
-			for(int i = 0; i < mainCharacter.adjutantCodeList.Length; i++) {
+			for(int i = 0; i < mainCharacter.Adjutant.Length; i++) {
 				stAdjutant adjutantInfo;
 				stAdjutantData adjutantDataInfo;
 				
-				if(DataManager.GetAdjutant(mainCharacter.adjutantCodeList[i], out adjutantInfo) 
-				   && DataManager.GetAdjutantData(adjutantInfo.adjutantCode, out adjutantDataInfo)) 
+				if(DataManager.GetAdjutant(mainCharacter.Adjutant[i], out adjutantInfo) 
+				   && DataManager.GetAdjutantData(adjutantInfo.strDefaultKey, out adjutantDataInfo)) 
 				{
-					string strMeshName = "Mob/Enemy/" + adjutantDataInfo.adjutantPartsKey;
+					string strMeshName = "Mob/Enemy/" + adjutantDataInfo.skin;
 					DataManager.DebugLog("strMeshName : " + strMeshName);
 					
-					MainController.Instance.LoadMob(strMeshName, adjutantDataInfo.adjutantClass, string.Empty, null, i, new DataManager.LoadMobCallback(LoadAdjutantCallback));
+					MainController.dataMgr.LoadMob(strMeshName, adjutantDataInfo.strKey, string.Empty, null, i, new DataManager.LoadMobCallback(LoadAdjutantCallback));
 				}
             }
 		}
@@ -1164,9 +1164,9 @@ public class LobbyScene : UIController
 		if(!NGUIWaitScreen.IsWait() && uiScene == null && Input.GetKeyDown(KeyCode.Escape) && mbNetwork == null && uiLoading == null) 
 		{
 			// topcontainer shop 열려있는지 체크..
-			if (NGUITopContainer.Instance != null)
+			if (NGUITopContainer.ms_cInstance != null)
 			{
-				ShopScene shop = NGUITopContainer.Instance.shopInstance;
+				ShopScene shop = NGUITopContainer.ms_cInstance.shopInstance;
 				if (shop != null)
 				{
 					return;
@@ -1189,7 +1189,7 @@ public class LobbyScene : UIController
                 int iTotalChatServerCount = DataManager.iChatIP.Count;
                 int iSelectedRandomChatServerIdx = UnityEngine.Random.Range(1, iTotalChatServerCount);
                 string chattingServerName = string.Format("ChattingServer{0}", iSelectedRandomChatServerIdx);
-                MainController.Instance.SetChattingServer(chattingServerName);
+                MainController.dataMgr.SetChattingServer(chattingServerName);
                 
                 int iMin = (iSelectedRandomChatServerIdx - 1) * iChatRoomCount;
                 int iMax = iMin + (iChatRoomCount - 1);
@@ -1324,13 +1324,13 @@ public class LobbyScene : UIController
 				}
 				else
 				{
-					if(NGUITopContainer.Instance != null) {
-						if(NGUITopContainer.Instance.IsShopSceneEnable()) {
-							NGUITopContainer.Instance.OnCloseShopScene();
+					if(NGUITopContainer.ms_cInstance != null) {
+						if(NGUITopContainer.ms_cInstance.IsShopSceneEnable()) {
+							NGUITopContainer.ms_cInstance.OnCloseShopScene();
 							return true;
 						}
-						else if(NGUITopContainer.Instance.optionInstance != null) {
-							NGUITopContainer.Instance.OnCloseOption();
+						else if(NGUITopContainer.ms_cInstance.optionInstance != null) {
+							NGUITopContainer.ms_cInstance.OnCloseOption();
 							return true;
 						}
 					}
@@ -1365,7 +1365,7 @@ public class LobbyScene : UIController
 	}
 	
 	void OnClickTutorialSkipYes() {
-		MainController.Instance.Quit();
+		MainController.dataMgr.Quit();
 	}
 	
 	void OnClickTutorialSkipNo() {
@@ -1373,7 +1373,7 @@ public class LobbyScene : UIController
 	}
 	
 	void OnClickQuitYes() {
-		MainController.Instance.Quit();
+		MainController.dataMgr.Quit();
 	}
 	
 	void OnClickMessageBoxCancel() {
@@ -1403,7 +1403,7 @@ public class LobbyScene : UIController
 			UpdateSelectedChar();
 			
 			DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.AdjutantCharacterBasicInfo);
+			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
 
 			UpdateCharInfo();
 			
@@ -1413,12 +1413,12 @@ public class LobbyScene : UIController
 			RefreshNotice();
 		}
 		
-		playerList[0].transform.position = Vector3.Lerp(playerList[0].transform.position, vecCharPos[nSelectedCharIndex], MainController.DistanceTime * 10);
+		playerList[0].transform.position = Vector3.Lerp(playerList[0].transform.position, vecCharPos[nSelectedCharIndex], MainController.deltaTime * 10);
 		playerList[0].anim[0].applyRootMotion = false;
-		playerList[nSelectedCharIndex].transform.position = Vector3.Lerp(playerList[nSelectedCharIndex].transform.position, vecCharPos[0], MainController.DistanceTime * 10);
+		playerList[nSelectedCharIndex].transform.position = Vector3.Lerp(playerList[nSelectedCharIndex].transform.position, vecCharPos[0], MainController.deltaTime * 10);
 		playerList[nSelectedCharIndex].anim[0].applyRootMotion = false;
 		
-		if(MainController.RunningTime > fPlayerMoveTimer + TRANSITION_CORRECT_TIME) {
+		if(MainController.curTime > fPlayerMoveTimer + TRANSITION_CORRECT_TIME) {
 			playerList[0].transform.position = vecCharPos[nSelectedCharIndex];
 			playerList[nSelectedCharIndex].transform.position = vecCharPos[0];
 
@@ -1427,7 +1427,7 @@ public class LobbyScene : UIController
 			playerList[nSelectedCharIndex] = _temp;
 			_temp = null;
 
-			playerList[nSelectedCharIndex].anim[0].Play(Attacker.IDLE);
+			playerList[nSelectedCharIndex].anim[0].Play(Attacker.STATE_NAME_STAND);
 
 			fPlayerMoveTimer = 0.0f;
 			bTownScreenMove = false;
@@ -1444,7 +1444,7 @@ public class LobbyScene : UIController
 			return;
 		}
 
-		float fElapsedTime = MainController.RunningTime - fAdjutantTimer;
+		float fElapsedTime = MainController.curTime - fAdjutantTimer;
 		
 		if(fElapsedTime > 1.0f) {
 			fElapsedTime = 1.0f;
@@ -1458,13 +1458,13 @@ public class LobbyScene : UIController
 			InventoryScene.g_kInstance.scrlBase = null;
 
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_SelectCharacter(new DataManager.HttpCallback(SelectCharCallback), selectedChars[0], selectedChars[1], selectedChars[2]);
+		MainController.dataMgr.SCV_SelectCharacter(new DataManager.HttpCallback(SelectCharCallback), selectedChars[0], selectedChars[1], selectedChars[2]);
     }
 
 	public void SelectCharCallback(WWWProxy networkInfo) {
 		NGUIWaitScreen.End();
 
-		if(networkInfo.isError != null) {
+		if(networkInfo.error != null) {
 			DataManager.DebugLog("<color=red>SelectCharCallback : Cannot Get Info from Server</color>");
 		}
 		else if(networkInfo.isDone) {
@@ -1498,7 +1498,7 @@ public class LobbyScene : UIController
 					}
 					
 					DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-					DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.AdjutantCharacterBasicInfo);
+					DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
 					
 					InitPlayers();
 					UpdateCharInfo();
@@ -1516,7 +1516,7 @@ public class LobbyScene : UIController
 					string NewSoundName = string.Format("{0}/{1}_{2}{3:D2}", playerList[0].strCharKey, "COMMON", "Attack", newSoundType);
 
 					DataManager.DebugLog("Skill Attack Sound : " + NewSoundName);
-					MainController.Instance.PlaySoundInResource(NewSoundName);
+					MainController.soundMgr.PlaySoundInResource(NewSoundName);
 				}
 				break;
 
@@ -1551,12 +1551,12 @@ public class LobbyScene : UIController
 
 	void RetryTitleRewardDail()
 	{
-		MainController.Instance.SCV_ReqTitleRewardDaily(new DataManager.HttpCallback(ReqTitleRewardDailyCallback));
+		MainController.dataMgr.SCV_ReqTitleRewardDaily(new DataManager.HttpCallback(ReqTitleRewardDailyCallback));
 	}
 
 	private void ReqTitleRewardDailyCallback(WWWProxy networkInfo)
 	{
-		if(networkInfo.isError != null) 
+		if(networkInfo.error != null) 
 		{
 			DataManager.DebugLog("ReqTitleRewardDailyCallback : Cannot Get Info from Server");
 			
@@ -1624,7 +1624,7 @@ public class LobbyScene : UIController
 			}
 			stCharacter mainCharacter = DataManager.GetSelectedChar(0);
 
-			for(int i = 0; i < mainCharacter.adjutantCodeList.Length; i++) {
+			for(int i = 0; i < mainCharacter.Adjutant.Length; i++) {
 				if (adjutantList[i] != null && adjutantList[i].gameObject == rayCast.collider.gameObject) {
 					GotoInventory(null);
 					bCreateChar = true;
@@ -1659,11 +1659,11 @@ public class LobbyScene : UIController
 		
 		DataManager.DebugLog("Skill Attack Sound : " + NewSoundName);
 
-		MainController.Instance.PlaySoundInResource(NewSoundName);
+		MainController.soundMgr.PlaySoundInResource(NewSoundName);
 		
 		playerList[pickIndex].anim[0].Play(Attacker.ANIM_A);
 		playerList[0].anim[0].Play(Attacker.ANIM_B);
-		fPlayerMoveTimer = MainController.RunningTime;
+		fPlayerMoveTimer = MainController.curTime;
 	}
 
 	protected void UpdateCharInfo() {
@@ -1779,7 +1779,7 @@ public class LobbyScene : UIController
 		if(main != null) {
 			string strLeaderShip = string.Empty;
 
-			for(int i = 0; i < main.adjutantCodeList.Length; i++) {
+			for(int i = 0; i < main.Adjutant.Length; i++) {
 				if(!string.IsNullOrEmpty(DataManager.CheckSelectedChar.adjutantCodeList[i])) 
                 {
                     stAdjutant _adjutant;
@@ -1789,13 +1789,13 @@ public class LobbyScene : UIController
                     }
 
 					stAdjutantData _tempadjutantData;
-					if(DataManager.GetAdjutantData(_adjutant.adjutantCode, out _tempadjutantData) == false)
+					if(DataManager.GetAdjutantData(_adjutant.strDefaultKey, out _tempadjutantData) == false)
                     {
                         continue;
                     }
 					
 					float fTotalOnlyEffectRatio = main.GetEffect(DataManager.LEADERSHIP_OFFSET);
-					int nLeadershipleftRatio = (int)(fTotalOnlyEffectRatio +  main.GetStatPercent( (int)_tempadjutantData.starAbilServ ));
+					int nLeadershipleftRatio = (int)(fTotalOnlyEffectRatio +  main.GetStatPercent( (int)_tempadjutantData.nBaseStat ));
 					strLeaderShip += (i == 0 ? DataManager.TEXT("Leadership(Staff)") : DataManager.TEXT("Leadership(General)")) ;
 					
 					strLeaderShip += " " + nLeadershipleftRatio.ToString() + "%";
@@ -1814,10 +1814,10 @@ public class LobbyScene : UIController
 		countTextIndex = 0;
 		promotionText = new string[8];
 
-		if( (int)sourceCharacter.characterGrade >= stUpgrade.MAX_GRADE )
+		if( (int)sourceCharacter.nGrade >= stUpgrade.MAX_GRADE )
 			return false;
 
-		stUpgrade tempUpgrade = DataManager.GetUpgradeTable(sourceCharacter.characterCode, (int)sourceCharacter.characterGrade);
+		stUpgrade tempUpgrade = DataManager.GetUpgradeTable(sourceCharacter.strKey, (int)sourceCharacter.nGrade);
 		if( tempUpgrade.upgradeBossIDList.Length > 0 && tempUpgrade.upgradeBossIDList != "NONE")
 		{
 			int nKillCount1 = DataManager.GetKillCount(tempUpgrade.upgradeBossIDList);
@@ -1884,10 +1884,10 @@ public class LobbyScene : UIController
 			if(tempUpgrade.upgradeItems[i] > 0 && DataManager.GetUpgradeItemList(tempUpgrade.upgradeItems[i], out _tempScrollItemList))
 			{
 				// 1. 장착하고 있는 개수 찾기
-				for(int j = 0;j < sourceCharacter.characterItems.Length;j++) {
+				for(int j = 0;j < sourceCharacter.curEquip.Length;j++) {
 					stItemList itemList;
 
-					if(sourceCharacter.characterItems[j].itemNum > 0 && DataManager.GetItemList(sourceCharacter.characterItems[j].itemNum, out itemList) && itemList.itemUpgradeIdx == tempUpgrade.upgradeItems[i] )
+					if(sourceCharacter.curEquip[j].itemNum > 0 && DataManager.GetItemList(sourceCharacter.curEquip[j].itemNum, out itemList) && itemList.itemUpgradeIdx == tempUpgrade.upgradeItems[i] )
 					{
 						itemCount++;
 					}
@@ -1895,7 +1895,7 @@ public class LobbyScene : UIController
 				// 2. 소유템으로 찾기
 				itemCount += DataManager.GetUpgradeItemCount( tempUpgrade.upgradeItems[i] );
 				
-				promotionText[countTextIndex] = DataManager.TEXT(_tempScrollItemList.sResKeyItemName) + " : " + itemCount.ToString() + "/" + tempUpgrade.upgradeItemCount[i].ToString();
+				promotionText[countTextIndex] = DataManager.TEXT(_tempScrollItemList.strItemNameKey) + " : " + itemCount.ToString() + "/" + tempUpgrade.upgradeItemCount[i].ToString();
 				
 				countTextIndex++;
 				if( itemCount >= tempUpgrade.upgradeItemCount[i])
@@ -1970,7 +1970,7 @@ public class LobbyScene : UIController
 
                 if (i != 0)
                 {
-                    playerList[i].anim[0].Play(Attacker.IDLE);
+                    playerList[i].anim[0].Play(Attacker.STATE_NAME_STAND);
                 }
 			}
 		}
@@ -1994,7 +1994,7 @@ public class LobbyScene : UIController
 
 					Debug.Log("CheckUnderAttack = " + InvasionManager.Instance.InvasionLandName);
 					
-					MainController.Instance.SCV_ReqDominionWarInfo( DataManager.AccountData.AccountInfo.invasionPassword, DataManager.AccountData.AccountInfo.invasionInfoSCVText, new DataManager.HttpCallback(ReqDominionWarInfoCallback) );
+					MainController.dataMgr.SCV_ReqDominionWarInfo( DataManager.AccountData.AccountInfo.invasionPassword, DataManager.AccountData.AccountInfo.invasionInfoSCVText, new DataManager.HttpCallback(ReqDominionWarInfoCallback) );
 				}
 				else {
 					CheckBarbarianInvasion();
@@ -2032,10 +2032,10 @@ public class LobbyScene : UIController
 	void CheckBarbarianInvasion() {
 		for(int i = 0; i < DataManager.AccountData.DominionInfo.dominionLandList.Count; i++) {
 			stDominionLand land = (stDominionLand)DataManager.AccountData.DominionInfo.dominionLandList[i];
-			if(land.InvationLandData.invasionType == "Invasion" && land.InvationLandData.isStillPlaying == 1) {
+			if(land.Event.strKey == "Invasion" && land.Event.isStillPlaying == 1) {
 				if(! NGUIDominionLandEvent.IsExistEventData(land)) {
 					// 침략 대상 노티
-					int nPushLastID = DataManager.AccountConfig.GetInt("InvasionPushLastID");
+					int nPushLastID = DataManager.DB_Preference.GetInt("InvasionPushLastID");
 		            if (nPushLastID == int.MinValue) nPushLastID = 0;
 		            nPushLastID++;
 
@@ -2044,39 +2044,39 @@ public class LobbyScene : UIController
 					string msg = message;
 
 					stDominionLandData locationData;
-					if(DataManager.GetDominionLandData(land.locationId, out locationData)) {
+					if(DataManager.GetDominionLandData(land.nLandIndex, out locationData)) {
 						string invasionLand = DataManager.TEXT(locationData.locTitleCode);
 						
-						stInvasionEvent invasionData = DataManager.DataInvasionEvent[land.InvationLandData.invasionTitleCode];
+						stInvasionEvent invasionData = DataManager.DataInvasionEvent[land.Event.strInvasionKey];
 						string __strInvationEventTitle = DataManager.TEXT( invasionData.invationEventTitleCode );
 
 						msg = string.Format(DataManager.TEXT("{0} barbarian invasion at {1}"), __strInvationEventTitle, invasionLand);
 					}
 					
-					var interval = (land.InvationLandData.sttime.ToLocalTime() - DataManager.m_NowDateTime);
+					var interval = (land.Event.nextEventTime.ToLocalTime() - DataManager.m_NowDateTime);
 			        int when = (int)(interval.TotalSeconds * 1000d);
 			        if (interval.TotalSeconds > 0 && DataManager.AdPopcornConfigInfo.Mode == 0)
 			        {
 			            NotificationManager.Instance.ScheduleLocalNotification(nPushLastID, message, title, msg, when, string.Empty);
 			        }
 			        DataManager.DebugLog("when:" + when);
-					DataManager.AccountConfig.SetInt("InvasionPushLastID", nPushLastID);
+					DataManager.DB_Preference.SetInt("InvasionPushLastID", nPushLastID);
 					NGUIDominionLandEvent.SaveEventData(land);
-					DataManager.AccountConfig.SaveUserPreference();
+					DataManager.DB_Preference.SaveUserPreference();
 				}				
 				
 				// 영지표시 노티
 				stDominionLandData mem_LandData;
-				if(DataManager.GetDominionLandData(land.locationId, out mem_LandData) == true) {
-					string message1 = land.InvationLandData.attackerName;
+				if(DataManager.GetDominionLandData(land.nLandIndex, out mem_LandData) == true) {
+					string message1 = land.Event.attackerName;
 					string __invasionMessage = string.Format ( DataManager.TEXT("Invasion_DESC"), DataManager.TEXT(mem_LandData.locTitleCode), DataManager.TEXT(message1) );
 
 					// 시간이 넘었을땐 배너 다시 띄우지마
-					var interval = (land.InvationLandData.sttime.ToLocalTime() - DataManager.m_NowDateTime);
+					var interval = (land.Event.nextEventTime.ToLocalTime() - DataManager.m_NowDateTime);
 					if(interval.TotalSeconds <= 0) {
-						InvasionManager.Instance.TargetLandIndex = land.locationId;
+						InvasionManager.Instance.TargetLandIndex = land.nLandIndex;
 						InvasionManager.Instance.EnableInvasion = true;
-						DominionInvasion.invasionTitleIndexOnServer = land.InvationLandData.invasionTitleCode;
+						DominionInvasion.invasionTitleIndexOnServer = land.Event.strInvasionKey;
 						NGUIInvasionNotification.Show(__invasionMessage, NGUIInvasionNotification.ENotiType.INVATION);
 					}
 				}
@@ -2086,7 +2086,7 @@ public class LobbyScene : UIController
 	
 	void RefreshBannerDate() {
 		List<string> items = new List<string>();
-		List<KeyValuePair<string, stUserPreference.stPreferenceData>> _gettedDatas = DataManager.AccountConfig.GetContainsKeyList("WebView");
+		List<KeyValuePair<string, stUserPreference.stPreferenceData>> _gettedDatas = DataManager.DB_Preference.GetContainsKeyList("WebView");
 		foreach(var _gettedData in _gettedDatas) {
 			string __strDate = DateTime.Today.ToLocalTime().ToShortDateString();
 			if(_gettedData.Value.thisIsShortDate != __strDate) {
@@ -2095,9 +2095,9 @@ public class LobbyScene : UIController
 		}
 		
 		foreach(var item in items) {
-			DataManager.AccountConfig.RemoveKey(item);
+			DataManager.DB_Preference.RemoveKey(item);
 		}
-		DataManager.DebugLog(DataManager.AccountConfig.Log());
+		DataManager.DebugLog(DataManager.DB_Preference.Log());
 	}
 	
 	public void RefreshAccountInfo() {
@@ -2637,12 +2637,12 @@ public class LobbyScene : UIController
 	public void GotoGuild(GameObject obj)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_GuildJoinInfo(new DataManager.HttpCallback(GuildJoinInfoCallback));
+		MainController.dataMgr.SCV_GuildJoinInfo(new DataManager.HttpCallback(GuildJoinInfoCallback));
 	}
 	public void GuildJoinInfoCallback (WWWProxy networkInfo)
 	{
 		NGUIWaitScreen.End();
-		if(networkInfo.isError != null) 
+		if(networkInfo.error != null) 
 		{
 			DataManager.DebugLog("<color=red>GuildJoinInfoCallback : Cannot Connect to Server</color>");
 			fTimeServerCheck = 0.0f;
@@ -2700,18 +2700,18 @@ public class LobbyScene : UIController
 		else {
 			for(int i = 0;i < DataManager.AccountData.DominionInfo.dominionLandList.Count;i++) {
 				stDominionLand land = (stDominionLand)DataManager.AccountData.DominionInfo.dominionLandList[i];
-				if(land.locationId == landIndex) {
-					if(land.status == 2) {//점령지
+				if(land.nLandIndex == landIndex) {
+					if(land.nOccupied == 2) {//점령지
 						NextScene(E_SCENE.eSCENE_SELECT_DOMINION, 0);
 						
-						SelectDominionScene3D _dom = MainController.Instance.nextScene as SelectDominionScene3D;
+						SelectDominionScene3D _dom = MainController.eReserveSCENE as SelectDominionScene3D;
 						if(_dom) {
 							_dom.SetNextState(SelectDominionScene3D.ENextState.SHOW_OCCUPIED_TERRITORY, landIndex-1);
 						}
 					}
-					else if(land.status == 1) {//수호지
+					else if(land.nOccupied == 1) {//수호지
 						NextScene(E_SCENE.eSCENE_SELECT_DOMINION, 0);
-						SelectDominionScene3D _dom = MainController.Instance.nextScene as SelectDominionScene3D;
+						SelectDominionScene3D _dom = MainController.eReserveSCENE as SelectDominionScene3D;
 						if(_dom) {
 							_dom.SetNextState(SelectDominionScene3D.ENextState.SHOW_OCCUPIED_TERRITORY, landIndex-1);
 						}
@@ -2750,7 +2750,7 @@ public class LobbyScene : UIController
 	
 	public void ShopToInven()
 	{
-		NGUITopContainer.Instance.OnCloseShopScene();
+		NGUITopContainer.ms_cInstance.OnCloseShopScene();
 		GotoInventory(null);
 	}
 	
@@ -2759,7 +2759,7 @@ public class LobbyScene : UIController
         {
             string popup = "NGUI_PRF_Achievement";
             popup = "NGUI_PRF_Achievement2";
-            GameObject _prefab = MainController.Instance.LoadNGUIPrefab(popup);
+            GameObject _prefab = MainController.dataMgr.LoadNGUIPrefab(popup);
             if (_prefab != null)
             {
                 AchievementPanel = NGUITools.AddChild(NGUITools.GetUIRoot(), _prefab).GetComponent<NGUIAchievement>();
@@ -2812,13 +2812,13 @@ public class LobbyScene : UIController
 			return;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReqInvenItem(new DataManager.HttpCallback(ItemInvenCallback));
+		MainController.dataMgr.SCV_ReqInvenItem(new DataManager.HttpCallback(ItemInvenCallback));
 	}
 	
 	public void ItemInvenCallback(WWWProxy networkInfo) {
 		NGUIWaitScreen.End();
 		
-		if(networkInfo.isError != null) {
+		if(networkInfo.error != null) {
 			DataManager.DebugLog("<color=red>ItemInvenCallback : Cannot Connect to Server</color>");
 			fTimeServerCheck = 0.0f;
 		}
@@ -2857,10 +2857,10 @@ public class LobbyScene : UIController
 			__tempItem.ParseSCV(arrJsonItem[i]);
 			
 			// 1. equip slot
-			if( DataManager.AccountData.IsInEquip(__tempItem.unixTime_UID) )
+			if( DataManager.AccountData.IsInEquip(__tempItem.ID) )
 				continue;
 			
-			if(__tempItem.iUseCount > 0)
+			if(__tempItem.count > 0)
 				DataManager.AccountData.AccountInventoryItem.Add(__tempItem);
 		}
 		RunOverlapScene(nguiWidget.InvenScenePrefab);
@@ -2878,14 +2878,14 @@ public class LobbyScene : UIController
 		}
 		else {
 			NGUIWaitScreen.Begin(true);
-			MainController.Instance.SCV_CharacterPromotion(DataManager.CheckSelectedChar.characterCode, new DataManager.HttpCallback(CharacterPromotionCallback));
+			MainController.dataMgr.SCV_CharacterPromotion(DataManager.CheckSelectedChar.characterCode, new DataManager.HttpCallback(CharacterPromotionCallback));
 		}
 	}
 
 	public void CharacterPromotionCallback(WWWProxy networkInfo) {
 		NGUIWaitScreen.End();
 		
-		if(networkInfo.isError != null) {
+		if(networkInfo.error != null) {
 			DataManager.DebugLog("<color=red>CharacterPromotionCallback : Cannot Connect to Server</color>");
 			fTimeServerCheck = 0.0f;
 		}
@@ -2911,7 +2911,7 @@ public class LobbyScene : UIController
 	private void ReqDominionWarInfoCallback(WWWProxy networkInfo) {
 		NGUIWaitScreen.End();
 		
-		if(networkInfo.isError != null) {
+		if(networkInfo.error != null) {
 			DataManager.DebugLog("<color=red>ReqDominionWarInfoCallback : Cannot Connect to Server</color>");
 			fTimeServerCheck = 0.0f;
 		}
@@ -2947,7 +2947,7 @@ public class LobbyScene : UIController
 	}
 
 	private void EventHotIssueChkExistCallback(WWWProxy networkInfo) {
-		if(networkInfo.isError != null) {
+		if(networkInfo.error != null) {
 			NGUIWaitScreen.End();
 			DataManager.DebugLog("<color=red>EventHotIssueChkExistCallback : Cannot Connect to Server</color>");
 		}
@@ -2959,7 +2959,7 @@ public class LobbyScene : UIController
 			
 			if(nguiWidget != null && nguiWidget.webViewPlace != null && !string.IsNullOrEmpty(_strGetJsonString) && _strGetJsonString == "0") {
 				string __strbind = "WebViewHotIssue";
-				string __savedDate = DataManager.AccountConfig.GetString(__strbind);
+				string __savedDate = DataManager.DB_Preference.GetString(__strbind);
 				string __strDate = DateTime.Today.ToLocalTime().ToShortDateString();
 				
 				if(string.IsNullOrEmpty(__savedDate) || __savedDate != __strDate) {
@@ -2979,13 +2979,13 @@ public class LobbyScene : UIController
 			}
 		}
 		
-		MainController.Instance.WEB_EventGetPar(new DataManager.HttpCallback(EventGetParCallback));
+		MainController.dataMgr.WEB_EventGetPar(new DataManager.HttpCallback(EventGetParCallback));
 	}
 
 	private void EventGetParCallback(WWWProxy networkInfo) {
 		NGUIWaitScreen.End();
 		
-		if(networkInfo.isError != null) {
+		if(networkInfo.error != null) {
 			DataManager.DebugLog("<color=red>EventGetParCallback : Cannot Connect to Server</color>");
 		}
 		else if(networkInfo.isDone) {
@@ -3002,7 +3002,7 @@ public class LobbyScene : UIController
 					{
 						for(int i = 0; i < split.Length; i++) {
 							string __strbind = "WebViewEvent_" + split[i];
-							string __savedDate = DataManager.AccountConfig.GetString(__strbind);
+							string __savedDate = DataManager.DB_Preference.GetString(__strbind);
 							string __strDate = DateTime.Today.ToLocalTime().ToShortDateString();
 							
 							if(string.IsNullOrEmpty(__savedDate) || __savedDate != __strDate) {
@@ -3023,7 +3023,7 @@ public class LobbyScene : UIController
 				}
 				
 				string __noticeBind = "WebViewNotice";
-				string __noticeSavedDate = DataManager.AccountConfig.GetString(__noticeBind);
+				string __noticeSavedDate = DataManager.DB_Preference.GetString(__noticeBind);
 				string __noticeDate = DateTime.Today.ToLocalTime().ToShortDateString();
 				
 				if(string.IsNullOrEmpty(__noticeSavedDate) || __noticeSavedDate != __noticeDate) {
@@ -3053,7 +3053,7 @@ public class LobbyScene : UIController
 
 	public void GotoSkill(GameObject obj) {
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.AdjutantCharacterBasicInfo);
+		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
 		RunOverlapScene(nguiWidget.SkillScenePrefab);
 	}
 	
@@ -3062,16 +3062,16 @@ public class LobbyScene : UIController
 	}
 
 	public void GotoShop(GameObject obj) {
-		if(NGUITopContainer.Instance != null) {
-			NGUITopContainer.Instance.OnClickShopButton(ShopScene.EShopKind.GOTCHA);
+		if(NGUITopContainer.ms_cInstance != null) {
+			NGUITopContainer.ms_cInstance.OnClickShopButton(ShopScene.EShopKind.GOTCHA);
 		}
 	}
 
 	public void GotoBlackMarket(GameObject obj)
 	{
-		if (NGUITopContainer.Instance != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer.Instance.OnClickBlackMarket(BlackMarket.EShopKind.MILEAGE);
+			NGUITopContainer.ms_cInstance.OnClickBlackMarket(BlackMarket.EShopKind.MILEAGE);
 		}
 	}
 
@@ -3128,7 +3128,7 @@ public class LobbyScene : UIController
 	{
 		NGUITools.SetActive(nguiWidget.UIRightTexture.gameObject, false);
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.AdjutantCharacterBasicInfo);
+		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
 		
 		// tutorial
 		if(DataManager.TutorialMode == 0) 
@@ -3145,7 +3145,7 @@ public class LobbyScene : UIController
 
 	public void GotoBattleMode(GameObject obj) {
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.AdjutantCharacterBasicInfo);
+		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
 		RunOverlapScene(nguiWidget.ChallengeModePrefab);
 	}
 	
@@ -3168,9 +3168,9 @@ public class LobbyScene : UIController
 			}
 			else if(___tempScene && ___tempScene.GetSceneType() == E_SCENE.eSCENE_DOMINION_MANAGEMENT) {
                 string BGMName = "BGM/Lobby";
-                if (MainController.Instance.IsPlayingBGM() == false || MainController.Instance.GetBGMFileName() != BGMName)
+                if (MainController.soundMgr.IsPlayingBGM() == false || MainController.soundMgr.GetBGMFileName() != BGMName)
 				{
-                    MainController.Instance.PlayBGMInResource("Lobby", true);
+                    MainController.soundMgr.PlayBGMInResource("Lobby", true);
 				}
 			}
 			
@@ -3186,7 +3186,7 @@ public class LobbyScene : UIController
 			CheckPromotion();
 			OnDrawAccountBuffer();
 			
-			MainController.Instance.RefreshUserMoney();
+			MainController.dataMgr.RefreshUserMoney();
 
 			if(lobbyBG == null) {
 				LoadScene();
@@ -3250,8 +3250,8 @@ public class LobbyScene : UIController
 		}
 
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.AdjutantCharacterBasicInfo);
-		DataManager.SetEpisode(DataManager.AdjutantCharacterBasicInfo.StageGroup, 0, dominionData.StageIdx);
+		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
+		DataManager.SetEpisode(DataManager.CurrentCharacterData.StageGroup, 0, dominionData.StageIdx);
 
 		NextScene(E_SCENE.eSCENE_DIALOG, nLoadIndex);
 	}
@@ -3270,7 +3270,7 @@ public class LobbyScene : UIController
 		HerosGate.SetHerosGate(currHeroGate);
 
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.AdjutantCharacterBasicInfo);
+		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
 		NextScene(E_SCENE.eSCENE_DIALOG, nLoadIndex);
 
 		return true;
@@ -3291,7 +3291,7 @@ public class LobbyScene : UIController
 		if(DataManager.GetMobRaidInfo("Guardian_RedBird_Lv1", 1, out DataManager.CurrentMobRaidInfo) == true )
 		{
 			DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.AdjutantCharacterBasicInfo);
+			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
 			GamePlayScene.worldZone = 2;
 			NextScene(E_SCENE.eSCENE_DIALOG, -3);
 			return true;
@@ -3331,7 +3331,7 @@ public class LobbyScene : UIController
 				// hide today
 				string __strDate = DateTime.Today.ToLocalTime().ToShortDateString();
 
-				DataManager.AccountConfig.SetString(__saveWebKey, __strDate);
+				DataManager.DB_Preference.SetString(__saveWebKey, __strDate);
 			}
 			
 			if(WebView.Begin() == false) {
@@ -3356,7 +3356,7 @@ public class LobbyScene : UIController
 		int _promotionNum = 0;
 		
 		foreach(stDominionLand _t in DataManager.AccountData.DominionInfo.dominionLandList) {
-			if(_t.locationId != 0) cnt++;
+			if(_t.nLandIndex != 0) cnt++;
 		}
         
 		if(cnt == 39 && DataManager.AccountData.AccountInfo.dominionIndex > 0)
@@ -3419,39 +3419,39 @@ public class LobbyScene : UIController
 		{
 			stAccountBuff _TmpAccountBuff = (stAccountBuff)DataManager.AccountData.AccountBuffList[i];
 
-			Debug.Log("time : " + _TmpAccountBuff.bufftime.ToString());
+			Debug.Log("time : " + _TmpAccountBuff.runtime.ToString());
 			NGUIAccountBuff.EBuffType _eType = NGUIAccountBuff.EBuffType.NONE;
 			_eType = NGUIAccountBuff.EBuffType.NONE;
-			if(string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "EF_JEWEL_FLATRATE_GAIN") == 0)
+			if(string.Compare(_TmpAccountBuff.strBuffType, "EF_JEWEL_FLATRATE_GAIN") == 0)
 				_eType = NGUIAccountBuff.EBuffType.RUBY;
-			else if(string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "EF_GOLD_UP_RATE") == 0)
+			else if(string.Compare(_TmpAccountBuff.strBuffType, "EF_GOLD_UP_RATE") == 0)
 				_eType = NGUIAccountBuff.EBuffType.GOLD;
-			else if(string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "EF_EXP_UP_RATE") == 0)
+			else if(string.Compare(_TmpAccountBuff.strBuffType, "EF_EXP_UP_RATE") == 0)
 				_eType = NGUIAccountBuff.EBuffType.EXP;
-			else if(string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "EF_ADJUTANT_PREMIUM_SALE") == 0)
+			else if(string.Compare(_TmpAccountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_SALE") == 0)
 				_eType = NGUIAccountBuff.EBuffType.ADJUTANTSALE;
-			else if(string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "ADJUTANT_STAR3") == 0)
+			else if(string.Compare(_TmpAccountBuff.strBuffType, "ADJUTANT_STAR3") == 0)
 				_eType = NGUIAccountBuff.EBuffType.ADJUTANT3;
-			else if(string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "ADJUTANT_STAR4") == 0)
+			else if(string.Compare(_TmpAccountBuff.strBuffType, "ADJUTANT_STAR4") == 0)
 				_eType = NGUIAccountBuff.EBuffType.ADJUTANT4;
-			else if(string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "ADJUTANT_STAR5") == 0)
+			else if(string.Compare(_TmpAccountBuff.strBuffType, "ADJUTANT_STAR5") == 0)
 				_eType = NGUIAccountBuff.EBuffType.ADJUTANT5;
-			else if(string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "ADJUTANT_STAR6") == 0)
+			else if(string.Compare(_TmpAccountBuff.strBuffType, "ADJUTANT_STAR6") == 0)
 				_eType = NGUIAccountBuff.EBuffType.ADJUTANT6;
-            else if (string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "EF_DEDUCT_RICE") == 0)
+            else if (string.Compare(_TmpAccountBuff.strBuffType, "EF_DEDUCT_RICE") == 0)
                 _eType = NGUIAccountBuff.EBuffType.DEDUCT_RICE;
-			else if (string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0)
+			else if (string.Compare(_TmpAccountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0)
 				_eType = NGUIAccountBuff.EBuffType.ADJUTANT_EQUIP_SALE;
-			else if (string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "EF_DOMINIONABILITYRATE_UP") == 0)//영지_민심이반_증가
+			else if (string.Compare(_TmpAccountBuff.strBuffType, "EF_DOMINIONABILITYRATE_UP") == 0)//영지_민심이반_증가
 				_eType = NGUIAccountBuff.EBuffType.DOMINIONABILITYRATE_UP;
-			else if (string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "EF_DOMINIONABILITYRATE_DOWN") == 0)//영지_생산력_감소
+			else if (string.Compare(_TmpAccountBuff.strBuffType, "EF_DOMINIONABILITYRATE_DOWN") == 0)//영지_생산력_감소
 				_eType = NGUIAccountBuff.EBuffType.DOMINIONABILITYRATE_DOWN;
 
 			
 			if(_eType != NGUIAccountBuff.EBuffType.NONE)
 			{
 				GameObject buffinfo = NGUITools.AddChild(_thisUIGrid.gameObject, nguiWidget.accountBuffItem);
-				buffinfo.GetComponent<NGUIAccountBuff>().SetInfo(_TmpAccountBuff.bufftime, _eType);
+				buffinfo.GetComponent<NGUIAccountBuff>().SetInfo(_TmpAccountBuff.runtime, _eType);
 			}
 
         }
@@ -3469,7 +3469,7 @@ public class LobbyScene : UIController
 		mbWaitExtraLoading = true;
 		NGUIWaitScreen.Begin(true);
 		DataManager.DebugLog("ReqMailList()");
-		MainController.Instance.SCV_RequestMailList(new DataManager.HttpCallback(RequestMailListCallback_Internal));
+		MainController.dataMgr.SCV_RequestMailList(new DataManager.HttpCallback(RequestMailListCallback_Internal));
 	}
 	
 	private void RequestMailListCallback_Internal(WWWProxy networkInfo) 
@@ -3507,7 +3507,7 @@ public class LobbyScene : UIController
 	public void ReqAchievementList()
 	{
 		NGUIWaitScreen.Begin(false);
-		MainController.Instance.SCV_GetMyAchievementList(new DataManager.HttpCallback(RequestMyAchievementListCallback));
+		MainController.dataMgr.SCV_GetMyAchievementList(new DataManager.HttpCallback(RequestMyAchievementListCallback));
 	}
 	private void RequestMyAchievementListCallback(WWWProxy networkInfo) 
 	{
@@ -3516,7 +3516,7 @@ public class LobbyScene : UIController
 			uiLoading.OnCompleteExtraLoading();
 		}
 		
-		if(networkInfo.isError != null) 
+		if(networkInfo.error != null) 
 		{
 			DataManager.DebugLog("<color=red>RequestMyAchievementListCallback : Cannot Connect to Server</color>");
 			
@@ -3573,7 +3573,7 @@ public class LobbyScene : UIController
 	public void GuardianFriendBattleAlarm()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_GuardianFriendIntroInfo ( new DataManager.HttpCallback(GuardianFriendIntroInfoCallback) );
+		MainController.dataMgr.SCV_GuardianFriendIntroInfo ( new DataManager.HttpCallback(GuardianFriendIntroInfoCallback) );
 	}
 
 	
@@ -3582,11 +3582,11 @@ public class LobbyScene : UIController
 		
 		int _iAlramcount = 0;
 		
-		if(networkInfo.isError != null) {
+		if(networkInfo.error != null) {
 			DataManager.DebugLog("<color=red>GuardianIntroInfoCallback : Cannot Connect to Server</color>");
 			
 			RetryConnectMessageBox(new EventDelegate(() => {
-				                                         MainController.Instance.SCV_GuardianIntroInfo(new DataManager.HttpCallback(GuardianFriendIntroInfoCallback));
+				                                         MainController.dataMgr.SCV_GuardianIntroInfo(new DataManager.HttpCallback(GuardianFriendIntroInfoCallback));
 			                                         }));
 			
 			return;
@@ -3644,13 +3644,13 @@ public class LobbyScene : UIController
 	private void RequestLandInfo()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_GetCorpsLandInfo(new DataManager.HttpCallback(GetCorpsLandInfoCallback));
+		MainController.dataMgr.SCV_GetCorpsLandInfo(new DataManager.HttpCallback(GetCorpsLandInfoCallback));
 	}
 
 	public void GetCorpsLandInfoCallback(WWWProxy networkInfo) {
 		NGUIWaitScreen.End();
 		
-		if(networkInfo.isError != null) {
+		if(networkInfo.error != null) {
 			DataManager.DebugLog("<color=red>SCV_GetCorpsLandInfo : Cannot Connect to Server</color>");
 		} else if(networkInfo.isDone) {
 			DataManager.DebugLog("GetCorpsLandInfoCallback : " + networkInfo.text);
@@ -3752,7 +3752,7 @@ public class LobbyScene : UIController
 	{
 		if (ClickPlayer != null)
 		{
-			ClickPlayer.transform.Rotate(0, -(drag.direct.x * 0.5f), 0);
+			ClickPlayer.transform.Rotate(0, -(drag.delta.x * 0.5f), 0);
 		}
 	}
 
@@ -3859,7 +3859,7 @@ public class LobbyScene : UIController
 
 	public void OnClickEvent()
 	{
-		GameObject ___ngui = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_SaleSelect");
+		GameObject ___ngui = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_SaleSelect");
 
         if (___ngui != null)
 		{
@@ -3873,8 +3873,8 @@ public class LobbyScene : UIController
 
 	void GotoShopPackage()
 	{
-		if(NGUITopContainer.Instance != null) 
-			NGUITopContainer.Instance.GotoPackage();
+		if(NGUITopContainer.ms_cInstance != null) 
+			NGUITopContainer.ms_cInstance.GotoPackage();
     }
 
     private void GotoEventPackage(stEventPopup _sEventInfo)
@@ -3903,13 +3903,13 @@ public class LobbyScene : UIController
 		bool __bExist = false;
 		for(int i = 0; i < DataManager.AccountData.AccountBuffList.Count; i++) {
 			stAccountBuff _TmpAccountBuff = (stAccountBuff)DataManager.AccountData.AccountBuffList[i];
-			Debug.Log("time : " + _TmpAccountBuff.bufftime.ToString());
-			if(string.Compare(_TmpAccountBuff.BuffSCV_KeyString, "EF_JEWEL_FLATRATE_GAIN") == 0) {
-				int compare = System.DateTime.Compare(DataManager.m_NowDateTime, _TmpAccountBuff.bufftime);
+			Debug.Log("time : " + _TmpAccountBuff.runtime.ToString());
+			if(string.Compare(_TmpAccountBuff.strBuffType, "EF_JEWEL_FLATRATE_GAIN") == 0) {
+				int compare = System.DateTime.Compare(DataManager.m_NowDateTime, _TmpAccountBuff.runtime);
 
 				if(compare < 0)
 				{
-					System.TimeSpan diff = DataManager.m_NowDateTime.Subtract(_TmpAccountBuff.bufftime);
+					System.TimeSpan diff = DataManager.m_NowDateTime.Subtract(_TmpAccountBuff.runtime);
 					
 					int iDiffDay = Mathf.Abs(diff.Days);
 					
@@ -3978,7 +3978,7 @@ public class LobbyScene : UIController
 	private void EventGetParCallback2(WWWProxy networkInfo) {
 		NGUIWaitScreen.End();
 		
-		if(networkInfo.isError != null) {
+		if(networkInfo.error != null) {
 			DataManager.DebugLog("<color=red>EventGetParCallback : Cannot Connect to Server</color>");
 		}
 		else if(networkInfo.isDone) {
@@ -4028,14 +4028,14 @@ public class LobbyScene : UIController
             heroesUpgradePanel = null;
         }
 
-        GameObject HeroesUpgradePrefab = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_Heroes_Upgrade");
+        GameObject HeroesUpgradePrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_Heroes_Upgrade");
         if (HeroesUpgradePrefab != null)
         {
             heroesUpgradePanel = NGUITools.AddChild(NGUITools.GetUIRoot(), HeroesUpgradePrefab.gameObject).GetComponent<NGUIHeroesUpgrade>();
             heroesUpgradePanel.transform.localPosition = new Vector3(0, 58, 0);
             stCharacterBasic baseInfo;
 
-			if (DataManager.GetBasicCharacter(_sCharInfo.characterCode, out baseInfo) == true)
+			if (DataManager.GetBasicCharacter(_sCharInfo.strKey, out baseInfo) == true)
 			{
 				heroesUpgradePanel.SetInfo(_sCharInfo);
             }
@@ -4226,17 +4226,17 @@ public class LobbyScene : UIController
 
 	private void CheckServiceAvailable()
 	{
-		MainController.Instance.SCV_CheckServiceAvailable(new DataManager.HttpCallback(CheckServiceAvailableCallback));
+		MainController.dataMgr.SCV_CheckServiceAvailable(new DataManager.HttpCallback(CheckServiceAvailableCallback));
 	}
 
 	private void RetryGuardianIntroInfo()
 	{
-		MainController.Instance.SCV_GuardianIntroInfo(new DataManager.HttpCallback(GuardianFriendIntroInfoCallback));
+		MainController.dataMgr.SCV_GuardianIntroInfo(new DataManager.HttpCallback(GuardianFriendIntroInfoCallback));
 	}
 
 	private void CheckServiceAvailableCallback(WWWProxy networkInfo)
 	{
-		if(networkInfo.isError != null) {
+		if(networkInfo.error != null) {
 			DataManager.DebugLog("<color=red>CheckServiceAvailable : Cannot Get Info from Server</color>");
 		}
 		else if(networkInfo.isDone) {

@@ -25,6 +25,8 @@ public class MainController : MonoBehaviour
 	public static MessageBox ms_cMessageBox = null;
 	public static int m_nLoadingStageID = 0;
 	public static NGUIChat m_cNGUIChat = null;
+	// High quality rendering (effects, filters, blur); set from the saved screen option.
+	public static bool bHighQuality = true;
 	public MainController.OnChatConnect_Delegate onChatConnect;
 	public MainController.OnChatDisconnected_Delegate onChatDisconnect;
 	public MainController.OnChatReceive_Delegate onChatReceive;
@@ -45,6 +47,8 @@ public class MainController : MonoBehaviour
 	private float sendChatFailSecCount;
 	private int nChatFailCount;
 	public bool noRetryConnectChat;
+	// The chat room (channel) base number, drawn when the chat server is picked.
+	public int m_chatRoom;
 	private float reconnectWaitTimeChat;
 	private ClientSocket sockGuild;
 	private float sendGuildLastPingTime;
@@ -357,20 +361,20 @@ public class MainController : MonoBehaviour
 					{
 						stAccountBuff stAccountBuff = new stAccountBuff();
 						stAccountBuff.nIndex = i;
-						stAccountBuff.nType = jSONNode2["efValue"].AsInt;
-						stAccountBuff.dtExpireTime = jSONNode2["expireTime"].AsDateTime;
-						stAccountBuff.nOverlapType = jSONNode2["overlapType"].AsInt;
-						stAccountBuff.nOverlapRank = jSONNode2["overlapRank"].AsInt;
-						stAccountBuff.strEfType = (string)jSONNode2["efType"];
+						stAccountBuff.EffectValue = jSONNode2["efValue"].AsInt;
+						stAccountBuff.ExpireTime = jSONNode2["expireTime"].AsDateTime;
+						stAccountBuff.OverlapType = jSONNode2["overlapType"].AsInt;
+						stAccountBuff.OverlapRank = jSONNode2["overlapRank"].AsInt;
+						stAccountBuff.strBuffType = (string)jSONNode2["efType"];
 						// Only buffs whose expiry is later than server time are kept. For each
 						// efType only the first such entry in array order is kept, and later
 						// duplicates are dropped.
-						int num = DateTime.Compare(DataManager.dtServerTime, stAccountBuff.dtExpireTime);
+						int num = DateTime.Compare(DataManager.dtServerTime, stAccountBuff.ExpireTime);
 						if (num < 0)
 						{
-							if (!dictionary.ContainsKey(stAccountBuff.strEfType))
+							if (!dictionary.ContainsKey(stAccountBuff.strBuffType))
 							{
-								dictionary.Add(stAccountBuff.strEfType, stAccountBuff);
+								dictionary.Add(stAccountBuff.strBuffType, stAccountBuff);
 							}
 						}
 					}
@@ -667,7 +671,7 @@ public class MainController : MonoBehaviour
 		{
 			stStage stageInfo = DataManager.GetStageInfo(nStageID);
 			DataManager.DebugLog("stage.nIndex : " + stageInfo.nIndex);
-			string[] array = stageInfo.strPath.Split(new char[]
+			string[] array = stageInfo.strPathNodeScript.Split(new char[]
 			{
 				'/'
 			});
@@ -682,7 +686,7 @@ public class MainController : MonoBehaviour
 				num = int.Parse(s);
 			}
 			MainController.dataMgr.LoadSceneStageBundle(num);
-			base.StartCoroutine(this.LoadingScene(nStageID, stageInfo.strPath));
+			base.StartCoroutine(this.LoadingScene(nStageID, stageInfo.strPathNodeScript));
 			return;
 		}
 		if (GamePlayScene.eGameMode == 1)
@@ -1261,8 +1265,8 @@ public class MainController : MonoBehaviour
 			'\r',
 			'\n'
 		});
-		PVPScene.myPVPUserInfo.enemyWinningStreak = int.Parse(text4);
-		PVPScene.myPVPUserInfo.enemyLosingStreak = int.Parse(text5);
+		PVPScene.MyRankData.WinCount = int.Parse(text4);
+		PVPScene.MyRankData.LoseCount = int.Parse(text5);
 		DataManager.myInviteInfo.Clear();
 		DataManager.myInviteInfo.bHandled = false;
 		DataManager.myInviteInfo.strSenderAccount = text2;
@@ -1289,8 +1293,8 @@ public class MainController : MonoBehaviour
 			string text8 = DataManager.TEXT("Notice_title");
 			string text9 = string.Format(DataManager.TEXT("FriendHeroBattle_RequestCheck"), new object[]
 			{
-				PVPScene.myPVPUserInfo.enemyWinningStreak,
-				PVPScene.myPVPUserInfo.enemyLosingStreak,
+				PVPScene.MyRankData.WinCount,
+				PVPScene.MyRankData.LoseCount,
 				text3,
 				DataManager.GetETC("Battle", "FriendHeroBattle_InviteTime")
 			});
@@ -1372,29 +1376,29 @@ public class MainController : MonoBehaviour
 					JSONNode jSONNode3 = jSONNode2["myInfo"];
 					if (jSONNode3["id"] != null)
 					{
-						PVPScene.myPVPUserInfo.accountID = (string)jSONNode3["id"];
+						PVPScene.MyRankData.id = (string)jSONNode3["id"];
 					}
 					if (jSONNode3["nickname"] != null)
 					{
-						PVPScene.myPVPUserInfo.accountNickname = (string)jSONNode3["nickname"];
+						PVPScene.MyRankData.m_Name = (string)jSONNode3["nickname"];
 					}
 					if (jSONNode3["accountLevel"] != null)
 					{
-						PVPScene.myPVPUserInfo.accountLevel = jSONNode3["accountLevel"].AsInt;
+						PVPScene.MyRankData.nLevel = jSONNode3["accountLevel"].AsInt;
 					}
 					if (jSONNode3["winningStreak"] != null)
 					{
-						PVPScene.myPVPUserInfo.accountWinningStreak = jSONNode3["winningStreak"].AsInt;
+						PVPScene.MyRankData.nWinningStreak = jSONNode3["winningStreak"].AsInt;
 					}
 					if (jSONNode3["generalWin"] != null)
 					{
 						// The server's generalWin and generalLose values are written into the
 						// enemy streak fields shown in the invite text.
-						PVPScene.myPVPUserInfo.enemyWinningStreak = jSONNode3["generalWin"].AsInt;
+						PVPScene.MyRankData.WinCount = jSONNode3["generalWin"].AsInt;
 					}
 					if (jSONNode3["generalLose"] != null)
 					{
-						PVPScene.myPVPUserInfo.enemyLosingStreak = jSONNode3["generalLose"].AsInt;
+						PVPScene.MyRankData.LoseCount = jSONNode3["generalLose"].AsInt;
 					}
 				}
 			}
@@ -1422,8 +1426,8 @@ public class MainController : MonoBehaviour
 		TimeSpan timeSpan = this.m_tmInviteFriendGeneralWarWaitTime.Subtract(DataManager.dtServerTime);
 		string im_strText = string.Format(DataManager.TEXT("FriendHeroBattle_RequestCheck"), new object[]
 		{
-			PVPScene.myPVPUserInfo.enemyWinningStreak,
-			PVPScene.myPVPUserInfo.enemyLosingStreak,
+			PVPScene.MyRankData.WinCount,
+			PVPScene.MyRankData.LoseCount,
 			DataManager.myInviteInfo.strSenderNickname,
 			string.Format("{0:D2} : {1:D2}", timeSpan.Minutes, timeSpan.Seconds)
 		});

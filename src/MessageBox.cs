@@ -43,7 +43,7 @@ public class MessageBox :  UIScript {
 	{
 		// Showing or hiding stamps the time, so GetInput ignores clicks for TERM_CLICK seconds and
 		// the click that opened the box cannot also answer it.
-		m_tickClose = MainController.timeCount;
+		m_tickClose = MainController.curTime;
 		
 		base.SetVisible(bShow);
 		
@@ -74,7 +74,7 @@ public class MessageBox :  UIScript {
 		// Zero means no guard is pending; once TERM_CLICK has passed the stamp is cleared.
 		if( m_tickClose == 0f )	return;
 		
-		if( MainController.timeCount > m_tickClose+TERM_CLICK )
+		if( MainController.curTime > m_tickClose+TERM_CLICK )
 		{
 			m_tickClose = 0f;
 		}
@@ -151,7 +151,7 @@ public class MessageBox :  UIScript {
 		
 		if( m_tickClose != 0f )
 		{
-			if( MainController.timeCount  < m_tickClose+TERM_CLICK )
+			if( MainController.curTime  < m_tickClose+TERM_CLICK )
 				return;
 		}
 		

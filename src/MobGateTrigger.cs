@@ -198,14 +198,14 @@ public class MobGateTrigger : MonoBehaviour {
 		
 		if( bDestroySelf && tickStartOpen > 0f )
 		{
-			if( MainController.gameTimeCount > tickStartOpen + TIME_OPEN_MOVE )
+			if( MainController.curTime > tickStartOpen + TIME_OPEN_MOVE )
 			{
 				Vector3 newPos = transform.position;
 				newPos.y -= MainController.climbSpeed;
 				transform.position = newPos;
 			}
 
-			if( MainController.gameTimeCount > tickStartOpen + TIME_DESTROY_SELF )
+			if( MainController.curTime > tickStartOpen + TIME_DESTROY_SELF )
 			{
 				Destroy(gameObject);
 				return;
@@ -227,7 +227,7 @@ public class MobGateTrigger : MonoBehaviour {
 		{
 			// Spawning is throttled to once every termMultiGen seconds while the player stays
 			// inside.
-			if( MainController.gameTimeCount > tickMultiGen + termMultiGen )
+			if( MainController.curTime > tickMultiGen + termMultiGen )
 			{
 				if( nNeedClearMobGroup >= 0 )
 				{
@@ -247,7 +247,7 @@ public class MobGateTrigger : MonoBehaviour {
 				if( nMobGroupIndex >= 0 )
 					scene.GenerateMob(nMobGroupIndex);
 				
-				tickMultiGen = MainController.gameTimeCount;
+				tickMultiGen = MainController.curTime;
 			}
 		}
 	}
@@ -292,7 +292,7 @@ public class MobGateTrigger : MonoBehaviour {
 	
 	public virtual void UpdateRim()
 	{
-		float time = (MainController.gameTimeCount+0.2f);
+		float time = (MainController.curTime+0.2f);
 		// The phase runs 0..π over two seconds, so the sine rises and falls once per cycle. The
 		// power then swings between 1.5 and 4.
 		float amount = Mathf.Repeat(time, 2f) * Mathf.PI * 0.5f;
@@ -346,7 +346,7 @@ public class MobGateTrigger : MonoBehaviour {
 		// A zero tickDamaged means no flash is in progress.
 		if( tickDamaged == 0f )	return;
 		
-		if( MainController.timeCount > tickDamaged + TERM_DAMAGED )
+		if( MainController.curTime > tickDamaged + TERM_DAMAGED )
 		{
 			if( gateObject != null && gateObject.renderer != null )
 			{
@@ -379,13 +379,13 @@ public class MobGateTrigger : MonoBehaviour {
 		// original shader.
 		if( tickDamaged != 0f )	return;
 		
-		tickDamaged = MainController.timeCount;
+		tickDamaged = MainController.curTime;
 		
 		if( gateObject == null )	return;
 		
 		if( gateObject.renderer != null )
 		{
-			GamePlayScene scene = MainController.study.GetGamePlayScene();
+			GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 			if( scene != null )
 			{
 				gateObject.renderer.material.shader = scene.player.shaderDamage;
@@ -408,7 +408,7 @@ public class MobGateTrigger : MonoBehaviour {
 	{
 		if( coin <= 0 )		return;
 		
-		GamePlayScene scene = MainController.study.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		scene.DropCoin2(gameObject, coin);
 	}
 	
@@ -420,7 +420,7 @@ public class MobGateTrigger : MonoBehaviour {
 		
 		if( nDropItem.Length != nDropItemRatio.Length )		return;
 		
-		GamePlayScene scene = MainController.study.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		
 		int max = 0;
 		// The roll is an int from 0 to 98, compared against running totals. With ratios {30,70},
@@ -436,14 +436,14 @@ public class MobGateTrigger : MonoBehaviour {
 				int nItemIndex = nDropItem[i];
 				if( DataManager.GetItemList(nItemIndex, out item) )
 				{
-					if( item.type == DataManager.GetStringDefine("GOLD") )
+					if( item.nType == DataManager.GetStringDefine("GOLD") )
 					{
 						int nGold = (int)DataManager.GetItemEffect(item, "EF_GOLD");
 						DropCoin(nGold);
 						break;
 					}
-					else if( item.type == DataManager.GetStringDefine("POTION") || 
-						     item.type == DataManager.GetStringDefine("MOUNT") )
+					else if( item.nType == DataManager.GetStringDefine("POTION") || 
+						     item.nType == DataManager.GetStringDefine("MOUNT") )
 					{
 						scene.DropItem2(gameObject, nItemIndex);
 						break;
@@ -465,7 +465,7 @@ public class MobGateTrigger : MonoBehaviour {
 		GamePlayScene scene = GamePlayScene.instance;
 		if( scene == null )	return;
 		
-		tickStartOpen = MainController.gameTimeCount;
+		tickStartOpen = MainController.curTime;
 		
 		if( nDropItem != null && nDropItem.Length > 0 )
 		{
@@ -487,7 +487,7 @@ public class MobGateTrigger : MonoBehaviour {
 				gateObject.animation.Play();
 			}
 			
-			MainController.sound.PlaySoundInResource(strOpenSound, 1f);
+			MainController.soundMgr.PlaySoundInResource(strOpenSound, 1f);
 			
 		}
 		

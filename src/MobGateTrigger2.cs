@@ -37,14 +37,14 @@ public class MobGateTrigger2 : MobGateTrigger {
 		
 		if( bDestroySelf && tickStartOpen > 0f )
 		{
-			if( MainController.gameTimeCount > tickStartOpen + TIME_OPEN_MOVE )
+			if( MainController.curTime > tickStartOpen + TIME_OPEN_MOVE )
 			{
 				Vector3 newPos = transform.position;
 				newPos.y -= MainController.climbSpeed;
 				transform.position = newPos;
 			}
 
-			if( MainController.gameTimeCount > tickStartOpen + TIME_DESTROY_SELF )
+			if( MainController.curTime > tickStartOpen + TIME_DESTROY_SELF )
 			{
 				Destroy(gameObject);
 				return;
@@ -63,7 +63,7 @@ public class MobGateTrigger2 : MobGateTrigger {
 		
 		if( Contains( playerPos ) )
 		{
-			if( MainController.gameTimeCount > tickMultiGen + termMultiGen )
+			if( MainController.curTime > tickMultiGen + termMultiGen )
 			{
 				if( nNeedClearMobGroup >= 0 )
 				{
@@ -81,14 +81,14 @@ public class MobGateTrigger2 : MobGateTrigger {
 				if( nMobGroupIndex >= 0 )
 					scene.GenerateMob(nMobGroupIndex);
 				
-				tickMultiGen = MainController.gameTimeCount;
+				tickMultiGen = MainController.curTime;
 			}
 		}
 	}
 	
 	public override void UpdateRim()
 	{
-		float time = (MainController.gameTimeCount+0.2f);
+		float time = (MainController.curTime+0.2f);
 		float amount = Mathf.Repeat(time, 2f) * Mathf.PI * 0.5f;
 		float desce = Mathf.Sin(amount);
 		float power = 3f*desce + 0.5f * (1f-desce) + 1f;
@@ -105,7 +105,7 @@ public class MobGateTrigger2 : MobGateTrigger {
 	{
 		if( tickDamaged == 0f )	return;
 		
-		if( MainController.timeCount > tickDamaged + TERM_DAMAGED )
+		if( MainController.curTime > tickDamaged + TERM_DAMAGED )
 		{
 			if( gateObject != null && gateObject.renderer != null )
 			{
@@ -122,7 +122,7 @@ public class MobGateTrigger2 : MobGateTrigger {
 			
 			// Half a sine wave over TERM_DAMAGED moves the gate diagonally in x and z by up to one
 			// unit and back.
-			float j = MainController.timeCount - tickDamaged;
+			float j = MainController.curTime - tickDamaged;
 			
 			temp.x = Mathf.Sin(Mathf.PI * j / TERM_DAMAGED);
 			

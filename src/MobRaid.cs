@@ -91,9 +91,9 @@ public class MobRaid
 				continue;
 			}
 
-			string	strMobFilename = "Mob/Enemy/" + adjutantData.szMob;
+			string	strMobFilename = "Mob/Enemy/" + adjutantData.skin;
 
-			MainController.g_MainController.LoadMob(strMobFilename, strMobFilename, string.Empty, null, 0, PreloadMobCallback);
+			MainController.dataMgr.LoadMob(strMobFilename, strMobFilename, string.Empty, null, 0, PreloadMobCallback);
 		}
 
 		Shader.WarmupAllShaders();
@@ -134,9 +134,9 @@ public class MobRaid
 			m_introCamObject = GameObject.Find("Sinsu_IntroCam");
 		}
 
-		m_fSoundChangeTime = MainController.g_fGameTime;
+		m_fSoundChangeTime = MainController.curTime;
 
-		m_fBossMotionTime = MainController.g_fGameTime;
+		m_fBossMotionTime = MainController.curTime;
 
 		m_introCamObject.SetActive(true);
 
@@ -152,7 +152,7 @@ public class MobRaid
 			m_MainScene.m_Boss[0].LookTarget();
 		}
 
-		m_fMessageTime = MainController.g_fGameTime;
+		m_fMessageTime = MainController.curTime;
 
 		SetRoundFX();
 	}
@@ -229,12 +229,12 @@ public class MobRaid
 
 					stAdjutant adjutant = DataManager.g_GlobalServiceData.arrayTotemAdjutantInfo[index];
 
-					if (DataManager.GetAdjutantData(adjutant.szAdjutantName, out data) == false)
+					if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out data) == false)
 					{
 						return;
 					}
 
-					if (DataManager.GetFaceAlphaData(data.FaceAlpha, out facialData) == false)
+					if (DataManager.GetFaceAlphaData(data.illustration, out facialData) == false)
 					{
 						DataManager.DebugLogError("Adjutant face alpha not found. = " + DataManager.g_GlobalServiceData.arrayTotemAdjutantInfo[index].szAdjutantName);
 					}
@@ -242,9 +242,9 @@ public class MobRaid
 					{
 						Material material = new Material(m_MainScene.m_uiManager.arrayMyAdjutantSlot[i].m_AdjutantFaceMaterial);
 
-						material.SetTexture("_MainTex", MainController.g_MainController.LoadFaceImages(facialData.strFaceImage));
-						material.SetTexture("_AlphaMaskTex1", MainController.g_MainController.LoadFaceImages(facialData.strAlphaMask1));
-						material.SetFloat("_AlphaIndex", (float)facialData.nAlphaIndex);
+						material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(facialData.m_strFaceImage));
+						material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(facialData.m_strAlphaImage));
+						material.SetFloat("_AlphaIndex", (float)facialData.m_nAlphaIndex);
 
 						m_MainScene.m_uiManager.arrayMyAdjutantSlot[i].m_AdjutantFaceMaterial = material;
 
@@ -309,7 +309,7 @@ public class MobRaid
 			stAdjutant[] myAdjutantArray = new stAdjutant[5];
 			for (int i = 0; i < myAdjutantArray.Length; i++)
 			{
-				myAdjutantArray[i].stAdjutantEquipItem = new stAdjutantEquipItem[2];
+				myAdjutantArray[i].EquipItem = new stAdjutantEquipItem[2];
 			}
 
 			for (int i = 0; i < 5; i++)
@@ -398,12 +398,12 @@ public class MobRaid
 		{
 			for (int j = 0; j < _arr.Length; j++)
 			{
-				if (DataManager.GetAdjutantData(_arr[j].szAdjutantName, out adjutantData) == false)
+				if (DataManager.GetAdjutantData(_arr[j].strDefaultKey, out adjutantData) == false)
 				{
 					continue;
 				}
 
-				if (buff.AdjutantDeckNeed[i] == adjutantData.pcName)
+				if (buff.AdjutantDeckNeed[i] == adjutantData.name)
 				{
 					// Matches are counted per pair, so a buff needing one name passes whenever
 					// exactly one team member has that name. Two members with the same name give
@@ -501,13 +501,13 @@ public class MobRaid
 
 		DataManager.GetMobData(strMobName, out mob);
 
-		string strFile = "Mob/Enemy/" + mob.pcMobModel;
+		string strFile = "Mob/Enemy/" + mob.strMeshName;
 
 		// The total boss HP is set from mob data before the asynchronous load finishes. The
 		// callback may change the live HP, but never this total.
-		g_nTotalBossHP = mob.nMaxHP;
+		g_nTotalBossHP = mob.MaxHP;
 
-		MainController.g_MainController.LoadMob(strFile, string.Empty, string.Empty, null, 0, LoadBossMobCallback);
+		MainController.dataMgr.LoadMob(strFile, string.Empty, string.Empty, null, 0, LoadBossMobCallback);
 	}
 
 	/// <summary>
@@ -569,7 +569,7 @@ public class MobRaid
 		{
 			// A nonzero result time starts the 3-second wait in UpdateNextSlot. After it, damage
 			// is saved and the next round begins.
-			m_fRoundResultTime = MainController.g_fGameTime;
+			m_fRoundResultTime = MainController.curTime;
 
 			m_MainScene.m_CharPlayer.SetTargetSpeed(0);
 		}
@@ -610,15 +610,15 @@ public class MobRaid
 			return;
 		}
 
-		if (MainController.g_fGameTime < m_fBossMotionTime + 2.0f)
+		if (MainController.curTime < m_fBossMotionTime + 2.0f)
 		{
 			return;
 		}
 
 		m_fBossMotionTime = 0;
-		m_MainScene.m_Boss[0].anim[0].Play(Attacker.HASH_ST_DEAD_A);
+		m_MainScene.m_Boss[0].anim[0].Play(Attacker.STATE_NAME_DEATH);
 		m_MainScene.m_Boss[0].SetTargetSpeed(0);
-		MainController.g_SoundManager.PlaySoundInResource("FX/Skill_FX/Skill_Shout_02", 1.0f);
+		MainController.soundMgr.PlaySoundInResource("FX/Skill_FX/Skill_Shout_02", 1.0f);
 	}
 
 	
@@ -644,7 +644,7 @@ public class MobRaid
 			return;
 		}
 
-		if (MainController.g_fGameTime < m_fRoundResultTime + 3.0f)
+		if (MainController.curTime < m_fRoundResultTime + 3.0f)
 		{
 			return;
 		}
@@ -658,28 +658,28 @@ public class MobRaid
 	{
 		// The total damage is sent together with the new round index. It is reset to zero only
 		// after the server reports success.
-		MainController.g_MainController.SCV_GuardianjAccountDamage(m_nRaidIndex, m_nTotalDamage, SCV_GuardianDamageSave);
+		MainController.dataMgr.SCV_GuardianjAccountDamage(m_nRaidIndex, m_nTotalDamage, SCV_GuardianDamageSave);
 	}
 
 	public void SCV_GuardianDamageSave(WWWProxy proxy)
 	{
-		if (proxy.Error != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>SCV_GuardianDamageSave : Cannot Connect to Server</color>");
 
 			// The retry repeats the same request with the current values and the same callback, so
 			// it keeps retrying until the request succeeds or the player leaves.
 			RetryConnectMessageBox(new	EventDelegate(delegate() {
-				MainController.g_MainController.SCV_GuardianjAccountDamage(m_nRaidIndex, m_nTotalDamage, SCV_GuardianDamageSave); }) 
+				MainController.dataMgr.SCV_GuardianjAccountDamage(m_nRaidIndex, m_nTotalDamage, SCV_GuardianDamageSave); }) 
 			);
 
 			return;
 		}
 
-		if (proxy.HasResponse)
+		if (proxy.isDone)
 		{
-			DataManager.DebugLog("FinishGeneralPVPResutCallback : " + proxy.Response);
-			var N = SimpleJSON.JSON.Parse(proxy.Response);
+			DataManager.DebugLog("FinishGeneralPVPResutCallback : " + proxy.text);
+			var N = SimpleJSON.JSON.Parse(proxy.text);
 
 			int nValue = N["result"].AsInt;
 			DataManager.DebugLog("nValue : " + nValue);
@@ -707,7 +707,7 @@ public class MobRaid
 	/// </summary>
 	private void NextRound()
 	{
-		m_fSoundChangeTime = MainController.g_fGameTime + 10.0f;
+		m_fSoundChangeTime = MainController.curTime + 10.0f;
 
 		// The old player and adjutants are destroyed before the next character is created.
 		// GenMyAdjutant then fills the now-empty slot array again.
@@ -774,7 +774,7 @@ public class MobRaid
 
 		m_MainScene.HideControlUI();
 
-		if (MainController.g_fGameTime > m_fSoundChangeTime + 4.0f)
+		if (MainController.curTime > m_fSoundChangeTime + 4.0f)
 		{
 			m_fSoundChangeTime	= 0;
 
@@ -817,7 +817,7 @@ public class MobRaid
 			return;
 		}
 
-		if (MainController.g_fGameTime < m_fMessageTime + MESSAGE_DURATION)
+		if (MainController.curTime < m_fMessageTime + MESSAGE_DURATION)
 		{
 			return;
 		}
@@ -828,9 +828,9 @@ public class MobRaid
 	private void SetRoundFX()
 	{
 		//	사용할 오브젝트를 출력하는 역활
-		GameObject pvpFXObject = MainController.g_MainController.LoadNGUIPrefab("NGUI_PRF_PVPRound");
+		GameObject pvpFXObject = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_PVPRound");
 
-		GameObject fires = MainController.g_MainController.LoadFXObj("ui_fx_AdjutantBattleRound");
+		GameObject fires = MainController.dataMgr.LoadFXObj("ui_fx_AdjutantBattleRound");
 
 		if (pvpFXObject == null || fires == null)
 		{

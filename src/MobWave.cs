@@ -39,7 +39,7 @@ public class MobWave
 
 	public void StartWave()
 	{
-		m_fStartWaveTime = MainController.g_fGameTime;
+		m_fStartWaveTime = MainController.curTime;
 	}
 
 	public void SetCamera()
@@ -87,7 +87,7 @@ public class MobWave
 
 		DataManager.DebugLog("strMobGenerator : " + strMobAreaString);
 
-		MainController.g_MainController.ReadMobPosition(false, strMobAreaString);
+		MainController.dataMgr.ReadMobPosition(false, strMobAreaString);
 
 		m_nNumGenerator = DataManager.g_MobGenerateInfos.Count;
 
@@ -135,7 +135,7 @@ public class MobWave
 		m_MainScene.m_SceneCam.transform.localPosition = Vector3.zero;
 		m_MainScene.m_SceneCam.transform.localRotation = Quaternion.identity;
 
-		m_fMountSceneEndTime = MainController.g_fGameTime;
+		m_fMountSceneEndTime = MainController.curTime;
 
 	}
 
@@ -154,7 +154,7 @@ public class MobWave
 			return;
 		}
 
-		if (MainController.g_fGameTime < m_fWaveClearTime + WAVE_DURATION)
+		if (MainController.curTime < m_fWaveClearTime + WAVE_DURATION)
 		{
 			return;
 		}
@@ -165,7 +165,7 @@ public class MobWave
 		m_MainScene.InitMob();
 		m_MainScene.GenerateMob(0);
 
-		m_fStartWaveTime = MainController.g_fGameTime;
+		m_fStartWaveTime = MainController.curTime;
 	}
 
 	public void UpdateWaveRideEnd()
@@ -175,7 +175,7 @@ public class MobWave
 			return;
 		}
 
-		if (MainController.g_fGameTime < m_fMountSceneEndTime + WAVE_DURATION)
+		if (MainController.curTime < m_fMountSceneEndTime + WAVE_DURATION)
 		{
 			return;
 		}
@@ -248,7 +248,7 @@ public class MobWave
 		// This item ID spawns a usable fire trigger instead of a pot, and the pot path is skipped.
 		if(dropItemID == RIDE_ANGE_PUM)
 		{
-			UsableItem usable = MainController.g_MainController.LoadUsableItem("BG/BG_Triggers/Trigger_Objects/Useable_Fire_01");
+			UsableItem usable = MainController.dataMgr.LoadUsableItem("BG/BG_Triggers/Trigger_Objects/Useable_Fire_01");
 			UsableItem obj = (UsableItem)Object.Instantiate(usable, vAppearPos, Quaternion.identity);
 
 			obj.transform.parent = m_MainScene.transform;
@@ -259,7 +259,7 @@ public class MobWave
 		}
 		else
 		{
-			MobGateTrigger gateTrigger = MainController.g_MainController.LoadMobGateTrigger("BG/BG_Triggers/Trigger_Objects/box_Pot_crash");
+			MobGateTrigger gateTrigger = MainController.dataMgr.LoadMobGateTrigger("BG/BG_Triggers/Trigger_Objects/box_Pot_crash");
 			MobGateTrigger mob = (MobGateTrigger)Object.Instantiate(gateTrigger, vAppearPos, Quaternion.identity);
 			mob.transform.parent = m_MainScene.transform;
 			mob.nDropItem = new int[1];
@@ -290,7 +290,7 @@ public class MobWave
 			DataManager.DebugLog("DropWaveRewardItem nWaveGenIndex : " + m_nWaveGenIndex + " nNumGenerator : " + m_nNumGenerator);
 			DropWaveRewardItem();
 
-			m_fWaveClearTime = MainController.g_fGameTime;
+			m_fWaveClearTime = MainController.curTime;
 		}
 	}
 
@@ -360,7 +360,7 @@ public class MobWave
 		{
 			//	탈것 생성
 			m_MainScene.OnItemSummonMount(newbieMount, out m_pNewbieMount);
-			m_fRideTime = MainController.g_fGameTime;
+			m_fRideTime = MainController.curTime;
 		}
 
 	}

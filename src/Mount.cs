@@ -157,9 +157,9 @@ public class Mount : MonoBehaviour {
 			return;
 		}
 		
-		string isname = "Mob/Weapon/" + itemlist.szModelName;
+		string isname = "Mob/Weapon/" + itemlist.szPrefab;
 		
-		GameObject	gameObject = (GameObject)MainController.resourceManager.LoadMobWeapon(isname);
+		GameObject	gameObject = (GameObject)MainController.dataMgr.LoadMobWeapon(isname);
 		objSpear = (GameObject)MonoBehaviour.Instantiate( gameObject, Vector3.zero, Quaternion.identity ); 
 
 		Transform trWeap = FindBone( BONE_WEAPON );
@@ -198,7 +198,7 @@ public class Mount : MonoBehaviour {
 
 		for( int i=0; i<rens.Length; i++ )
 		{
-			if( MainController.useHQView )
+			if( MainController.bHighQuality )
 			{
 				if( rens[i] != null )
 				{
@@ -216,7 +216,7 @@ public class Mount : MonoBehaviour {
 		
 		for( int i=0; i<rens.Length; i++ )
 		{
-			if( MainController.useHQView )
+			if( MainController.bHighQuality )
 			{
 				if( rens[i] != null )
 				{
@@ -246,7 +246,7 @@ public class Mount : MonoBehaviour {
 		if( termRide == 0.0f )
 			return;
 
-		if( MainController.timeNow > tickStartRide + termRide )
+		if( MainController.curTime > tickStartRide + termRide )
 		{
 			// Both values are cleared before ReleaseMount, so expiry fires only once per ride.
 			tickStartRide	= 0.0f;
@@ -277,10 +277,10 @@ public class Mount : MonoBehaviour {
 			return;
 		}
 
-		GamePlayScene	gs	= MainController.sceneManager.GetGamePlayScene();
+		GamePlayScene	gs	= MainController.Instance.GetGamePlayScene();
 
 		// 이동해간 비율
-		float tickStep	= (MainController.timeNow - tickMoveStart)/tickTermMove;
+		float tickStep	= (MainController.curTime - tickMoveStart)/tickTermMove;
 		// The ratio runs from 0 to 1 over tickTermMove seconds. With a term of 3 s, 1.5 s after
 		// the start it is 0.5, halfway from vecStart to vecTarget.
 		if( tickStep > 1.0f )
@@ -344,7 +344,7 @@ public class Mount : MonoBehaviour {
 
 		for (int i = 0; i < MeshParts.Length; i++)
 		{
-			if( MainController.useHQView )
+			if( MainController.bHighQuality )
 			{
 				if (MeshParts[i] != null)
 				{	
@@ -393,7 +393,7 @@ public class Mount : MonoBehaviour {
 		{
 			for (int a = 0; a < MeshParts.Length; ++a)
 			{
-				if( MainController.useHQView )
+				if( MainController.bHighQuality )
 				{
 					if (MeshParts[a] == null)
 					{
@@ -425,7 +425,7 @@ public class Mount : MonoBehaviour {
 		// 창에 대한... 처리
 		if( objSpear != null && objSpear.renderer != null )
 		{
-			if( MainController.useHQView )
+			if( MainController.bHighQuality )
 			{
 				for( int j=0; j<objSpear.renderer.materials.Length; j++ )
 				{
@@ -517,7 +517,7 @@ public class Mount : MonoBehaviour {
 		bUsed				= true;
 
 		
-		GamePlayScene gs				= MainController.sceneManager.GetGamePlayScene();
+		GamePlayScene gs				= MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 		{
 			return;
@@ -526,7 +526,7 @@ public class Mount : MonoBehaviour {
 
 		// The ride clock starts only when a game scene exists; without one, the ride never
 		// expires.
-		tickStartRide	= MainController.timeNow;
+		tickStartRide	= MainController.curTime;
 
 		if( humanMaster.GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER )
 		{
@@ -618,7 +618,7 @@ public class Mount : MonoBehaviour {
 	{
 		// Dismounts without galloping away: the spear stays with the rider and tickMoveStart is
 		// left untouched. The player's model is dropped to y = 0 instead of the ground height.
-		GamePlayScene	gs	= MainController.sceneManager.GetGamePlayScene();
+		GamePlayScene	gs	= MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 		{
 			return;
@@ -679,7 +679,7 @@ public class Mount : MonoBehaviour {
 	/// </summary>
 	public void	Release()
 	{
-		GamePlayScene	gs	= MainController.sceneManager.GetGamePlayScene();
+		GamePlayScene	gs	= MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 		{
 			return;
@@ -737,14 +737,14 @@ public class Mount : MonoBehaviour {
 		eventMount.parent				= null;
 		
 		// The gallop reuses the last tickTermMove value, because Release does not reset it.
-		tickMoveStart	= MainController.timeNow;
+		tickMoveStart	= MainController.curTime;
 		vecStart		= transform.position;
 		
 		vecTarget		= transform.position + (Anim.transform.forward * 100.0f);
 
 		Anim.SetFloat( "Speed", 1.0f );
 		
-		MainController.soundManager.PlaySoundInResource( "horse", 1.0f );
+		MainController.soundMgr.PlaySoundInResource( "horse", 1.0f );
 
 		bReleased	= true;
 
@@ -763,7 +763,7 @@ public class Mount : MonoBehaviour {
 	// 용병이 지정된 위치로 이동을 시작한다
 	public void MoveStart( Vector3 vecTargetTo )
 	{
-		tickMoveStart	= MainController.timeNow;
+		tickMoveStart	= MainController.curTime;
 		tickTermMove	= 3.0f;
 		
 		// The facing comes from the previous vecTarget, before it is replaced below.
@@ -785,14 +785,14 @@ public class Mount : MonoBehaviour {
 		Anim.SetFloat( "Speed", 1.0f );
 		Anim.speed			= 1.65f;
 		
-		MainController.soundManager.PlaySoundInResource( "horse", 1.0f );
+		MainController.soundMgr.PlaySoundInResource( "horse", 1.0f );
 
 		bStarting		= true;
 	}
 
 	public void MoveStart2( Vector3 vecTargetTo )
 	{
-		tickMoveStart	= MainController.timeNow;
+		tickMoveStart	= MainController.curTime;
 		// Unlike MoveStart, this one starts from where the mount already stands and heads straight
 		// for the target, taking 4.2 s.
 		tickTermMove	= 4.2f;
@@ -809,7 +809,7 @@ public class Mount : MonoBehaviour {
 		Anim.SetFloat( "Speed", 1.0f );
 		Anim.speed			= 1.65f;
 		
-		MainController.soundManager.PlaySoundInResource( "horse", 1.0f );
+		MainController.soundMgr.PlaySoundInResource( "horse", 1.0f );
 
 		bStarting		= true;
 	}
@@ -825,7 +825,7 @@ public class Mount : MonoBehaviour {
 			nHP					= 0;
 		}
 
-		GamePlayScene	gs	= MainController.sceneManager.GetGamePlayScene();
+		GamePlayScene	gs	= MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 		{
 			return;

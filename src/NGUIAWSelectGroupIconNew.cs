@@ -35,7 +35,7 @@ public class NGUIAWSelectGroupIconNew : MonoBehaviour {
 			}
 		}
 		
-		GameObject	prefabAdjutant	= MainController.resourceManager.LoadNGUIPrefab("NGUI_PRF_AdjutantSlot");
+		GameObject	prefabAdjutant	= MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AdjutantSlot");
 		for( int i=0; i<adjutantSlot.Length; i++ )
 		{
 			// Slot anchors are named from 1, SlotPlace1 to SlotPlace5, while the array is indexed
@@ -72,11 +72,11 @@ public class NGUIAWSelectGroupIconNew : MonoBehaviour {
 
 			// A key that is empty or the literal text "null" marks an empty slot, and that slot is
 			// hidden.
-			if( !string.IsNullOrEmpty( adjutant.szAdjutantKey ) && adjutant.szAdjutantKey != "null" )
+			if( !string.IsNullOrEmpty( adjutant.strDefaultKey ) && adjutant.strDefaultKey != "null" )
 			{
 				stAdjutant	stadjutant;
 
-				if( DataManager.GetAdjutant( adjutant.nAdjutantID, out stadjutant ) == false)
+				if( DataManager.GetAdjutant( adjutant.strID, out stadjutant ) == false)
 					continue;
 
 				adjutantSlot[i].SetAdjutant( stadjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);

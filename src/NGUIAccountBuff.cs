@@ -157,51 +157,51 @@ public class NGUIAccountBuff : MonoBehaviour
       // Any uid not listed below stays NONE, so HasBuff(NONE) returns true whenever the account
       // holds an unrecognised buff.
       EBuffType typeToCheck = EBuffType.NONE;
-      if( string.Compare(buff.strUid, "EF_JEWEL_FLATRATE_GAIN") == 0 )
+      if( string.Compare(buff.strBuffType, "EF_JEWEL_FLATRATE_GAIN") == 0 )
       {
         typeToCheck = EBuffType.RUBY;
       }
-      else if( string.Compare(buff.strUid, "EF_GOLD_UP_RATE") == 0 )
+      else if( string.Compare(buff.strBuffType, "EF_GOLD_UP_RATE") == 0 )
       {
         typeToCheck = EBuffType.GOLD;
       }
-      else if( string.Compare(buff.strUid, "EF_EXP_UP_RATE") == 0 )
+      else if( string.Compare(buff.strBuffType, "EF_EXP_UP_RATE") == 0 )
       {
         typeToCheck = EBuffType.EXP;
       }
-      else if( string.Compare(buff.strUid, "EF_ADJUTANT_PREMIUM_SALE") == 0 )
+      else if( string.Compare(buff.strBuffType, "EF_ADJUTANT_PREMIUM_SALE") == 0 )
       {
         typeToCheck = EBuffType.ADJUTANTSALE;
       }
-      else if( string.Compare(buff.strUid, "ADJUTANT_STAR3") == 0 )
+      else if( string.Compare(buff.strBuffType, "ADJUTANT_STAR3") == 0 )
       {
         typeToCheck = EBuffType.ADJUTANT3;
       }
-      else if( string.Compare(buff.strUid, "ADJUTANT_STAR4") == 0 )
+      else if( string.Compare(buff.strBuffType, "ADJUTANT_STAR4") == 0 )
       {
         typeToCheck = EBuffType.ADJUTANT4;
       }
-      else if( string.Compare(buff.strUid, "ADJUTANT_STAR5") == 0 )
+      else if( string.Compare(buff.strBuffType, "ADJUTANT_STAR5") == 0 )
       {
         typeToCheck = EBuffType.ADJUTANT5;
       }
-      else if( string.Compare(buff.strUid, "ADJUTANT_STAR6") == 0 )
+      else if( string.Compare(buff.strBuffType, "ADJUTANT_STAR6") == 0 )
       {
         typeToCheck = EBuffType.ADJUTANT6;
       } 
-      else if( string.Compare(buff.strUid, "EF_DEDUCT_RICE") == 0 )
+      else if( string.Compare(buff.strBuffType, "EF_DEDUCT_RICE") == 0 )
       {
         typeToCheck = EBuffType.DEDUCT_RICE;
       } 
-      else if( string.Compare(buff.strUid, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0 )
+      else if( string.Compare(buff.strBuffType, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0 )
       {
         typeToCheck = EBuffType.ADJUTANT_EQUIP_SALE;
       }
-      else if( string.Compare(buff.strUid, "EF_DOMINIONABILITYRATE_UP") == 0 )
+      else if( string.Compare(buff.strBuffType, "EF_DOMINIONABILITYRATE_UP") == 0 )
       {
         typeToCheck = EBuffType.DOMINIONABILITYRATE_UP;
       }
-      else if( string.Compare(buff.strUid, "EF_DOMINIONABILITYRATE_DOWN") == 0 )
+      else if( string.Compare(buff.strBuffType, "EF_DOMINIONABILITYRATE_DOWN") == 0 )
       {
         typeToCheck = EBuffType.DOMINIONABILITYRATE_DOWN;
       }

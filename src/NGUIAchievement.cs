@@ -75,7 +75,7 @@ public class NGUIAchievement : MonoBehaviour
 		this.tabNames2[this.tabMonthlyIndex].text = this.tabNames[this.tabMonthlyIndex].text;
 		this.tabNames2[this.tabMissionIndex].text = this.tabNames[this.tabMissionIndex].text;
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_GetMyAchievementList(new DataManager.HttpCallback(this.RequestMyAchievementListCallback));
+		MainController.dataMgr.SCV_GetMyAchievementList(new DataManager.HttpCallback(this.RequestMyAchievementListCallback));
 	}
 
 	private void Start()
@@ -131,7 +131,7 @@ public class NGUIAchievement : MonoBehaviour
 					}
 				}
 				this.SetAchievementInfo();
-				LobbyScene lobbyScene = MainController.MainInstance.GetLobbyScene();
+				LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 				if (lobbyScene != null)
 				{
 					lobbyScene.CheckAchievement();
@@ -474,12 +474,12 @@ public class NGUIAchievement : MonoBehaviour
 			return;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_RequestAchievementReward(this.currentAchievement, new DataManager.HttpCallback(this.OnCompletedRewardCallback));
+		MainController.dataMgr.SCV_RequestAchievementReward(this.currentAchievement, new DataManager.HttpCallback(this.OnCompletedRewardCallback));
 	}
 
 	private void GotoInventory(InventoryScene.EStartState a_startState = InventoryScene.EStartState.NONE)
 	{
-		LobbyScene lobbyScene = MainController.MainInstance.GetLobbyScene();
+		LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 		if (lobbyScene != null)
 		{
 			// The achievement screen is closed before the inventory scene is opened.
@@ -592,14 +592,14 @@ public class NGUIAchievement : MonoBehaviour
 									stAdjutant stAdjutant = new stAdjutant();
 									stAdjutant.ParseSCV(jSONArray[0]);
 									stAdjutantData stAdjutantData;
-									if (DataManager.GetAdjutantData(stAdjutant.nIndex, out stAdjutantData))
+									if (DataManager.GetAdjutantData(stAdjutant.strDefaultKey, out stAdjutantData))
 									{
 										DataManager.GetInstance().AdjutantList.Add(stAdjutant);
 										this.OnAdjutantResult(stAdjutant);
 										// Only adjutants of grade SS or higher are announced in
 										// chat. The message is "GAIN-", the nickname, the adjutant
 										// index and the fixed server id, separated by "/".
-										if (stAdjutantData.gradeType >= GRADE_TYPE.SS)
+										if (stAdjutantData.grade >= GRADE_TYPE.SS)
 										{
 											int nGameServerID = 6;
 											string text = string.Concat(new string[]
@@ -607,11 +607,11 @@ public class NGUIAchievement : MonoBehaviour
 												"GAIN-",
 												DataManager.GetInstance().NickName,
 												"/",
-												stAdjutant.nIndex,
+												stAdjutant.strDefaultKey,
 												"/",
 												nGameServerID.ToString()
 											});
-											MainController.Instance.CHAT_BroadCast(text);
+											MainController.dataMgr.CHAT_BroadCast(text);
 										}
 									}
 								}
@@ -637,7 +637,7 @@ public class NGUIAchievement : MonoBehaviour
 							{
 								stAdjutant2.ParseSCV(jSONArray2[0]);
 								stAdjutantData stAdjutantData2;
-								if (DataManager.GetAdjutantData(stAdjutant2.nIndex, out stAdjutantData2))
+								if (DataManager.GetAdjutantData(stAdjutant2.strDefaultKey, out stAdjutantData2))
 								{
 									DataManager.GetInstance().AdjutantList.Add(stAdjutant2);
 									stAchievementBasic a_basic;
@@ -655,11 +655,11 @@ public class NGUIAchievement : MonoBehaviour
 										// "ADJUTANT_STAR5" give a range of 3 to 5.
 										int num11 = 2147483647;
 										int num12 = 0;
-										for (int i = 0; i < stShopData.nItemCounts.Length; i++)
+										for (int i = 0; i < stShopData.nProductNum.Length; i++)
 										{
-											if (stShopData.strItemIndexs[i].Contains("ADJUTANT_STAR"))
+											if (stShopData.ItemCode[i].Contains("ADJUTANT_STAR"))
 											{
-												string s = stShopData.strItemIndexs[i].Replace("ADJUTANT_STAR", string.Empty);
+												string s = stShopData.ItemCode[i].Replace("ADJUTANT_STAR", string.Empty);
 												int num13 = 0;
 												if (int.TryParse(s, out num13))
 												{
@@ -700,55 +700,55 @@ public class NGUIAchievement : MonoBehaviour
 										int num15 = -2147483648;
 										string text2 = string.Empty;
 										string text3 = string.Empty;
-										if (stShopData2.strItemIndexs != null && stShopData2.strItemIndexs.Length > 0)
+										if (stShopData2.ItemCode != null && stShopData2.ItemCode.Length > 0)
 										{
 											// The prefix of the first shop item decides which
 											// package family is scanned and which sort key is
 											// passed to the gotcha screen. If no prefix matches,
 											// text3 stays empty, and every item then matches
 											// Contains.
-											if (stShopData2.strItemIndexs[0].Contains("ADJUTANT_EQUIP_"))
+											if (stShopData2.ItemCode[0].Contains("ADJUTANT_EQUIP_"))
 											{
 												text2 = string.Empty;
 												text3 = "ADJUTANT_EQUIP_";
 											}
-											else if (stShopData2.strItemIndexs[0].Contains("REDBIRD_PACKAGE_"))
+											else if (stShopData2.ItemCode[0].Contains("REDBIRD_PACKAGE_"))
 											{
 												text2 = "REDBIRD";
 												text3 = "REDBIRD_PACKAGE_";
 											}
-											else if (stShopData2.strItemIndexs[0].Contains("WHITETIGER_PACKAGE_"))
+											else if (stShopData2.ItemCode[0].Contains("WHITETIGER_PACKAGE_"))
 											{
 												text2 = "WHITETIGER";
 												text3 = "WHITETIGER_PACKAGE_";
 											}
-											else if (stShopData2.strItemIndexs[0].Contains("BLACKTURTLE_PACKAGE_"))
+											else if (stShopData2.ItemCode[0].Contains("BLACKTURTLE_PACKAGE_"))
 											{
 												text2 = "BLACKTURTLE";
 												text3 = "BLACKTURTLE_PACKAGE_";
 											}
-											else if (stShopData2.strItemIndexs[0].Contains("BLUEDRAGON_PACKAGE_"))
+											else if (stShopData2.ItemCode[0].Contains("BLUEDRAGON_PACKAGE_"))
 											{
 												text2 = "BLUEDRAGON";
 												text3 = "BLUEDRAGON_PACKAGE_";
 											}
 										}
-										for (int j = 0; j < stShopData2.nItemCounts.Length; j++)
+										for (int j = 0; j < stShopData2.nProductNum.Length; j++)
 										{
-											if (stShopData2.strItemIndexs[j].Contains(text3))
+											if (stShopData2.ItemCode[j].Contains(text3))
 											{
 												string text4 = string.Empty;
 												// Guardian packages map to the "GUARDIAN" string
 												// define. Other items map to "RT_" plus the
 												// remainder of the name. The min and max of those
 												// defines form the range that is shown.
-												if (stShopData2.strItemIndexs[j].Contains("_PACKAGE_GUARDIAN"))
+												if (stShopData2.ItemCode[j].Contains("_PACKAGE_GUARDIAN"))
 												{
 													text4 = "GUARDIAN";
 												}
 												else
 												{
-													text4 = "RT_" + stShopData2.strItemIndexs[j].Replace(text3, string.Empty);
+													text4 = "RT_" + stShopData2.ItemCode[j].Replace(text3, string.Empty);
 												}
 												int stringDefine = DataManager.GetStringDefine(text4);
 												num14 = Mathf.Min(num14, stringDefine);
@@ -761,9 +761,9 @@ public class NGUIAchievement : MonoBehaviour
 							}
 						}
 					}
-					if (NGUITopContainer.myself != null)
+					if (NGUITopContainer.ms_cInstance != null)
 					{
-						NGUITopContainer.myself.Refresh();
+						NGUITopContainer.ms_cInstance.Refresh();
 					}
 					stAchievementData stAchievementData;
 					stAchievementBasic stAchievementBasic;
@@ -790,9 +790,9 @@ public class NGUIAchievement : MonoBehaviour
 					}
 					this.SetAchievementInfo();
 					base.SendMessageUpwards("RefreshNotice");
-					if (NGUITopContainer.myself != null)
+					if (NGUITopContainer.ms_cInstance != null)
 					{
-						NGUITopContainer.myself.Refresh();
+						NGUITopContainer.ms_cInstance.Refresh();
 					}
 					// During "get all", the wait screen stays up, and the next claim is started.
 					// It ends only when GetAllReward finds nothing more to claim.
@@ -806,7 +806,7 @@ public class NGUIAchievement : MonoBehaviour
 					}
 					this.CheckExclam();
 				}
-				MainController.Instance.RefreshUserMoney();
+				MainController.dataMgr.RefreshUserMoney();
 			}
 			else
 			{
@@ -936,7 +936,7 @@ public class NGUIAchievement : MonoBehaviour
 		// A gotcha screen that is already open is destroyed first, so only one exists at a time.
 		// It is drawn at depth 100.
 		this.m_nguiGotcha.SetDepth(100);
-		this.m_nguiGotcha.SetInfoAdjutantFree(a_shopData, a_adj.nIndex, a_star_min, a_star_max, "ORIGINAL");
+		this.m_nguiGotcha.SetInfoAdjutantFree(a_shopData, a_adj.strDefaultKey, a_star_min, a_star_max, "ORIGINAL");
 	}
 
 	private void OnGotchaWithAdjutantItem(stShopData a_shopData, stAdjutantEquipItem a_item, int a_star_min, int a_star_max, string a_sortKey)

@@ -98,7 +98,7 @@ public class NGUIAchievementItem : BaseListItem
 			// use.
 			if (success)
 			{
-				rewardIconTexture.mainTexture = MainController.instance.LoadShopImages(shopData._imageName);
+				rewardIconTexture.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
 				rewardProgressLabel.text = string.Empty;
 			}
 		}
@@ -113,17 +113,17 @@ public class NGUIAchievementItem : BaseListItem
 			if (success)
 			{
 				rewardProgressLabel.text = string.Empty;
-				rewardCountLabel.text = DataManager.TEXT(adjutantData._nameKey);
+				rewardCountLabel.text = DataManager.TEXT(adjutantData.name);
 				stFaceAlpha faceAlphaData;
-				success = DataManager.GetFaceAlphaData(adjutantData._face, out faceAlphaData);
+				success = DataManager.GetFaceAlphaData(adjutantData.icon, out faceAlphaData);
 				if (success)
 				{
 					// A new material per row so each portrait gets its own face and mask; setting
 					// textures on the shared material would change every row at once.
 					Material newMaterial = new Material(rewardAdjuBGTexture.material);
-					newMaterial.SetTexture("_MainTex", MainController.instance.LoadFaceImages(faceAlphaData._faceImageName));
-					newMaterial.SetTexture("_AlphaMaskTex1", MainController.instance.LoadFaceImages(faceAlphaData._maskImageName));
-					newMaterial.SetFloat("_AlphaIndex", faceAlphaData._faceAlpha);
+					newMaterial.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strFaceImage));
+					newMaterial.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strAlphaImage));
+					newMaterial.SetFloat("_AlphaIndex", faceAlphaData.m_nAlphaIndex);
 					rewardAdjuBGTexture.material = newMaterial;
 				}
 			}
@@ -230,7 +230,7 @@ public class NGUIAchievementItem : BaseListItem
 			DataManager.GetShopData(int.Parse(mItemData.listData._reward_value), out shopData))
 		{
 			string title = DataManager.TEXT("Reward");
-			string msg = DataManager.TEXT(shopData._nameKey) + "\n" + DataManager.TEXT(shopData._descKey);
+			string msg = DataManager.TEXT(shopData.strNameKey) + "\n" + DataManager.TEXT(shopData.strDescKey);
 			NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 		}
 	}	

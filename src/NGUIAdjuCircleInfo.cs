@@ -35,24 +35,24 @@ public class NGUIAdjuCircleInfo : MonoBehaviour {
 		stAdjutantData data;
 		// If the officer's data is missing, the images stay visible but keep their old content and
 		// the labels keep their old text.
-		bool success = DataManager.GetAdjutantData(adjutant._key, out data);
+		bool success = DataManager.GetAdjutantData(adjutant.strDefaultKey, out data);
 		if (success)
 		{
 			stFaceAlpha faceAlphaData;
-			success = DataManager.GetFaceAlphaData(data._face, out faceAlphaData);
+			success = DataManager.GetFaceAlphaData(data.icon, out faceAlphaData);
 			if (success)
 			{
 				// Copy the material so this circle's portrait does not change other widgets
 				// sharing it.
 				Material newMaterial = new Material(faceTexture.material);
-				newMaterial.SetTexture("_MainTex", MainController.instance.LoadFaceImages(faceAlphaData._faceImageName));
-				newMaterial.SetTexture("_AlphaMaskTex1", MainController.instance.LoadFaceImages(faceAlphaData._maskImageName));
-				newMaterial.SetFloat("_AlphaIndex", faceAlphaData._faceAlpha);
+				newMaterial.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strFaceImage));
+				newMaterial.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strAlphaImage));
+				newMaterial.SetFloat("_AlphaIndex", faceAlphaData.m_nAlphaIndex);
 				faceTexture.material = newMaterial;
 			}
 
-			tierLabel.text = data._grade.ToString();
-			LvLabel.text = adjutant._level.ToString();
+			tierLabel.text = data.grade.ToString();
+			LvLabel.text = adjutant.iLv.ToString();
 		}
 		
 	}

@@ -24,7 +24,7 @@ public class NGUIAdjutantCardAttacher : MonoBehaviour
 		if (string.IsNullOrEmpty(adjutantKey) == false)
 		{
 			stAdjutant adju = new stAdjutant();
-			adju._key = adjutantKey;
+			adju.strDefaultKey = adjutantKey;
 			// Shown on its back with no info button and input off, as decoration only.
 			nguiCard.SetInfo(adju, false, false);
 			nguiCard.EnableInput(false);
@@ -45,7 +45,7 @@ public class NGUIAdjutantCardAttacher : MonoBehaviour
 				modifier.m_type = NGUIRenderQueueModifier.RenderType.FRONT;
 			}
 
-			MainController.Instance.PlaySoundInResource("FX/UI/UI_AdjustantGachaSet_01", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("FX/UI/UI_AdjustantGachaSet_01", 1.0f);
 		}
 
 

@@ -79,9 +79,9 @@ public class NGUIAdjutantCardNew : MonoBehaviour
         m_bClickEnalbe = bStage;
         m_bTopMenu = bTopMenu;
 
-        if (DataManager.GetAdjutantData(m_adjutant.dwDataIndex, out m_adjutantData) == false)
+        if (DataManager.GetAdjutantData(m_adjutant.strDefaultKey, out m_adjutantData) == false)
         {
-            DataManager.DebugLog("<color=lime>[NGUIAdjutantCardNew] Can't find adjutant : " + m_adjutant.dwDataIndex + "</color>");
+            DataManager.DebugLog("<color=lime>[NGUIAdjutantCardNew] Can't find adjutant : " + m_adjutant.strDefaultKey + "</color>");
             return false;
         }
 
@@ -97,7 +97,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
     {
         // Only the text before the first '(' is kept as the name. Split always returns at least
         // one element, so the Length check always passes.
-        string name = DataManager.TEXT(m_adjutantData.NameKey);
+        string name = DataManager.TEXT(m_adjutantData.name);
         string[] targetName = name.Split('(');
 
         if (targetName.Length > 0)
@@ -112,15 +112,15 @@ public class NGUIAdjutantCardNew : MonoBehaviour
 
             // "NONE" in TitleKey marks an adjutant without a title, and the title label is then
             // cleared.
-            if( m_adjutantData.TitleKey != "NONE" )
+            if( m_adjutantData.strTitle != "NONE" )
             {
-                desc = DataManager.TEXT(m_adjutantData.TitleKey);
+                desc = DataManager.TEXT(m_adjutantData.strTitle);
             }
             nguiWidget.titleLabel.text = desc;
         }		
 
         /// 풀네임이미지를 북마크된것을 로드한다.
-        Texture2D img = MainController.instance.LoadNameImages(m_adjutantData.NameKey);
+        Texture2D img = MainController.dataMgr.LoadNameImages(m_adjutantData.name);
         if (img != null)
         {
             nguiWidget.nameTexture.mainTexture = img;
@@ -131,31 +131,31 @@ public class NGUIAdjutantCardNew : MonoBehaviour
         NGUITools.SetActive(nguiWidget.nameLabel.gameObject, false);
         // The D back is the default for any rarity string not matched below.
         string backCardPath = "UI_CharCard_D_Back";
-        if (m_adjutantData.RarelityType == DataManager.ARARERITYCOMMONSTRING)
+        if (m_adjutantData.strGrade == DataManager.ARARERITYCOMMONSTRING)
         {
             backCardPath = "UI_CharCard_C_Back";
         }
-        else if (m_adjutantData.RarelityType == DataManager.ARARERITYRAREUNIQUESTRING)
+        else if (m_adjutantData.strGrade == DataManager.ARARERITYRAREUNIQUESTRING)
         {
             backCardPath = "UI_CharCard_B_Back";
 
         }
-        else if (m_adjutantData.RarelityType == DataManager.ARARERITYLEGENDARYSTRING)
+        else if (m_adjutantData.strGrade == DataManager.ARARERITYLEGENDARYSTRING)
         {
             backCardPath = "UI_CharCard_A_Back";
         }
-        else if (m_adjutantData.RarelityType == DataManager.ARARERITYGOLDLEGENDARYSTRING)
+        else if (m_adjutantData.strGrade == DataManager.ARARERITYGOLDLEGENDARYSTRING)
         {
             backCardPath = "fx_cardback_01";
         }
-        else if (m_adjutantData.RarelityType == DataManager.ARARERITYEVENTSTRING)
+        else if (m_adjutantData.strGrade == DataManager.ARARERITYEVENTSTRING)
         {
             backCardPath = "UI_CharCard_S_Back";
         }
 
         // Gold legendary replaces the front frame and leaves backTexture unchanged. Its back path
         // is used later as an effect object on the face.
-        if (m_adjutantData.RarelityType == DataManager.ARARERITYGOLDLEGENDARYSTRING)
+        if (m_adjutantData.strGrade == DataManager.ARARERITYGOLDLEGENDARYSTRING)
         {
             nguiWidget.frontTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/CharCard/UI_Gold_CharCard_Frame");
         }
@@ -179,7 +179,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
         // Six stars or fewer show one small star each; above six, each big star stands for five
         // small ones. Example: RarityStar 13 shows 13 / 5 = 2 big stars and 13 % 5 = 3 small
         // stars.
-        if (m_adjutantData.RarityStar <= 6)
+        if (m_adjutantData.grade <= 6)
         {
             if (nguiWidget.bigStarTextures != null && nguiWidget.bigStarTextures.Length > 0)
             {
@@ -198,7 +198,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
             // star array.
             for (int i = 0; i < 6; i++)
             {
-                if (i < m_adjutantData.RarityStar)
+                if (i < m_adjutantData.grade)
                 {
                     nguiWidget.starTextures[i].gameObject.SetActive(true);
                 }
@@ -233,7 +233,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
                 // four throws here instead of being skipped.
                 if (nguiWidget.bigStarTextures != null && nguiWidget.bigStarTextures[i] != null && nguiWidget.bigStarTextures.Length > 0)
                 {
-                    if (i < m_adjutantData.RarityStar / 5)
+                    if (i < m_adjutantData.grade / 5)
                     {
                         nguiWidget.bigStarTextures[i].gameObject.SetActive(true);
                     }
@@ -247,7 +247,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
             // this branch.
             for (i = 0; i < 6; i++)
             {
-                if (i < (m_adjutantData.RarityStar %5))
+                if (i < (m_adjutantData.grade %5))
                 {
                     nguiWidget.starTextures[i].gameObject.SetActive(true);
                 }
@@ -297,15 +297,15 @@ public class NGUIAdjutantCardNew : MonoBehaviour
 
         // Any class string not matched falls back to warrior.
         eClassType eType = eClassType.WARRIOR;
-        if (m_adjutantData.BattleTargetType == DataManager.GetStringDefine("CL_ASSASSIN"))
+        if (m_adjutantData.JobClass == DataManager.GetStringDefine("CL_ASSASSIN"))
         {
             eType = eClassType.ASSASSIN;
         }
-        else if (m_adjutantData.BattleTargetType == DataManager.GetStringDefine("CL_ARCHER"))
+        else if (m_adjutantData.JobClass == DataManager.GetStringDefine("CL_ARCHER"))
         {
             eType = eClassType.ARCHER;
         }
-        else if (m_adjutantData.BattleTargetType == DataManager.GetStringDefine("CL_MAGICIAN"))
+        else if (m_adjutantData.JobClass == DataManager.GetStringDefine("CL_MAGICIAN"))
         {
             eType = eClassType.MAGICIAN;
         }
@@ -313,7 +313,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
 
         // Level, transcend colour and lock marks read m_adjutant, which the stAdjutantData
         // overload of SetInfo never sets. They show whatever that field last held.
-        nguiWidget.lvLabel.text = "Lv." + m_adjutant.wLevel.ToString();
+        nguiWidget.lvLabel.text = "Lv." + m_adjutant.iLv.ToString();
         // The colour is set only when byTranscend is above zero, so a reused card keeps its
         // earlier colour otherwise.
         if (m_adjutant.byTranscend > 0)
@@ -322,24 +322,24 @@ public class NGUIAdjutantCardNew : MonoBehaviour
         }
 
         stFaceAlpha faceAlpha; 
-        if (DataManager.GetFaceAlphaData(m_adjutantData.AlphaIndex, out faceAlpha) == true)
+        if (DataManager.GetFaceAlphaData(m_adjutantData.illustration, out faceAlpha) == true)
         {
             // A new material is made for each card so that setting the face textures does not
             // change a material other cards share.
             Material newMat = new Material(nguiWidget.faceTexture.material);
 
-            newMat.SetTexture("_MainTex", MainController.instance.LoadFaceImages(faceAlpha.strImageHash));
-            newMat.SetTexture("_AlphaMaskTex1", MainController.instance.LoadFaceImages(faceAlpha.strImageHash2));
-            newMat.SetFloat("_AlphaIndex", faceAlpha.wAlphaNum);
+            newMat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceAlpha.m_strFaceImage));
+            newMat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceAlpha.m_strAlphaImage));
+            newMat.SetFloat("_AlphaIndex", faceAlpha.m_nAlphaIndex);
 
             nguiWidget.faceTexture.material = newMat;
             nguiWidget.faceTexture.gameObject.SetActive(true);
 
-            if (m_adjutantData.RarelityType == DataManager.ARARERITYGOLDLEGENDARYSTRING)
+            if (m_adjutantData.strGrade == DataManager.ARARERITYGOLDLEGENDARYSTRING)
             {
                 // The effect is added again on every call, so calling AdjstantCard twice on a gold
                 // legendary card stacks copies.
-                GameObject backCard = MainController.instance.LoadFXObj(backCardPath);
+                GameObject backCard = MainController.dataMgr.LoadFXObj(backCardPath);
                     GameObject go = NGUITools.AddChild(nguiWidget.faceTexture.gameObject, backCard);
                     go.transform.localScale = new Vector3(280f, 400f, 1.0f);
                     go.transform.localPosition = new Vector3(0f, 1.44f, 0.0f);
@@ -362,7 +362,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
         }
         if (nguiWidget.bLockTexture != null)
         {
-            if (m_adjutant.bLock == true)
+            if (m_adjutant.isBind == true)
             {
                 NGUITools.SetActive(nguiWidget.bLockTexture.gameObject, true);
             }
@@ -418,7 +418,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
             stAdjutant adjutant;
             // Read-only mode is used when the adjutant is not found by UID, when the card is not a
             // top menu card, or when it is locked.
-            if (!DataManager.GetAdjutant(m_adjutant.dwUID, out adjutant) || !m_bTopMenu || m_adjutant.bLock)
+            if (!DataManager.GetAdjutant(m_adjutant.strID, out adjutant) || !m_bTopMenu || m_adjutant.isBind)
             {
                 m_CardInfoView.SetInfoMode(true, false);
             }

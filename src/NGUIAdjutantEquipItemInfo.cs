@@ -170,25 +170,25 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
 
         if (DataManager.GetAdjutantItem(target.AdjutantItem_Idx, out itemData))
         {
-            nguiwidget.adjutantEquipItemName.text = DataManager.TEXT(itemData.AdjutantItem_Name);
+            nguiwidget.adjutantEquipItemName.text = DataManager.TEXT(itemData.name);
 
             // Rarity picks the background grade letter. Any rarity not listed keeps the "D"
             // default, and ONLY and ONLY_ALL share the "S" art.
             string ResourceBGString = "UI_Inven_D";
 
-            if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_GREEN)
+            if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_GREEN)
             {
                 ResourceBGString = "UI_Inven_C";
             }
-            else if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_BLUE)
+            else if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_BLUE)
             {
                 ResourceBGString = "UI_Inven_B";
             }
-            else if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_PURPLE)
+            else if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_PURPLE)
             {
                 ResourceBGString = "UI_Inven_A";
             }
-            else if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_ONLY || itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_ONLY_ALL)
+            else if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_ONLY || itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_ONLY_ALL)
             {
                 ResourceBGString = "UI_Inven_S";
             }
@@ -197,38 +197,38 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
             // the two chains in step when a rarity is added.
             string resourceFrameString = "UI_Gems_Frame_D";
 
-            if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_GREEN)
+            if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_GREEN)
             {
                 resourceFrameString = "UI_Gems_Frame_C";
             }
-            else if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_BLUE)
+            else if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_BLUE)
             {
                 resourceFrameString = "UI_Gems_Frame_B";
             }
-            else if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_PURPLE)
+            else if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_PURPLE)
             {
                 resourceFrameString = "UI_Gems_Frame_A";
             }
-            else if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_ONLY || itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_ONLY_ALL)
+            else if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_ONLY || itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_ONLY_ALL)
             {
                 resourceFrameString = "UI_Gems_Frame_S";
             }
 
-            Texture2D rarityBGTexture = MainController.Instance.LoadItemImages(ResourceBGString);
+            Texture2D rarityBGTexture = MainController.dataMgr.LoadItemImages(ResourceBGString);
 
             if (rarityBGTexture != null)
             {
                 nguiwidget.itemBGTexture.mainTexture = rarityBGTexture;
             }
 
-            Texture2D circleTexture = MainController.Instance.LoadItemImages(resourceFrameString);
+            Texture2D circleTexture = MainController.dataMgr.LoadItemImages(resourceFrameString);
 
             if (circleTexture != null)
             {
                 nguiwidget.itemFrameTexture.mainTexture = circleTexture;
             }
 
-            Texture2D itemIconTexture = MainController.Instance.LoadItemImages(itemData.AdjutantItem_ResourceName);
+            Texture2D itemIconTexture = MainController.dataMgr.LoadItemImages(itemData.iconName);
 
             if (itemIconTexture != null)
             {
@@ -277,27 +277,27 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
                 // A zero in OptionValue marks an unused slot. Its label stays hidden, since Awake
                 // turned every effect label off and Init never turns one back on for an empty
                 // slot.
-                if (itemData.AdjutantItem_OptionValue[i] == 0)
+                if (itemData.StatAmount[i] == 0)
                 {
                     continue;
                 }
 
-                float value1 = itemData.AdjutantItem_OptionValueOriginal[i];
+                float value1 = itemData.StatAmount[i];
 
                 for (int j = 0; j < target.Reinforce; j++)
                 {
-                    value1 += itemData.AdjutantItem_OptionValueOriginal[i] * itemData.AdjutantItem_Reinforce_Rate / 100f;
+                    value1 += itemData.StatAmount[i] * itemData.plusRate / 100f;
                 }
 
                 string option1;
 
                 // The text is built as "<name>+ <value>" on purpose. SplitOptionText cuts at the
                 // last '+' or '-', so temp[0] becomes the label and temp[1] becomes "+ <value>".
-                option1 = DataManager.TEXT(itemData.AdjutantItem_OptionName[i]) + "+ " + Mathf.RoundToInt(value1).ToString();
+                option1 = DataManager.TEXT(itemData.StatType[i]) + "+ " + Mathf.RoundToInt(value1).ToString();
 
                 // Options whose key contains "RATE" are percentages, so a '%' goes after the
                 // rounded value.
-                if (itemData.AdjutantItem_OptionName[i].Contains("RATE"))
+                if (itemData.StatType[i].Contains("RATE"))
                 {
                     option1 += "%";
                 }
@@ -317,12 +317,12 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
 
                     value2 = temp[1];
 
-                    if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_ONLY || itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_ONLY_ALL)
+                    if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_ONLY || itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_ONLY_ALL)
                     {
                         // For ONLY and ONLY_ALL rarity the bonus is value1 * StatRate / 100, shown
                         // in green after the stat. For example, value1 130 with StatRate 20 gives
                         // (1.2 * 130) - 130 = 26, shown as "(+26)".
-                        float percent = 1f + itemData.AdjutantItem_StatRate[i] / 100f;
+                        float percent = 1f + itemData.EnhanceRate[i] / 100f;
                         float oldOriginalValue = percent * value1 - value1;
                         value2 += string.Format(" [00ff00](+{0})[-]",Mathf.RoundToInt(oldOriginalValue));
                     }
@@ -388,21 +388,21 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
             // ONLY rarity lists each adjutant it is tied to. An ExclusiveUse entry of "NONE" hides
             // that name slot, so onlyAdjutantBGTexture and onlyAdjutantNameLabel must be at least
             // as long as AdjutantItem_ExclusiveUse.
-            if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_ONLY)
+            if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_ONLY)
             {
                 NGUITools.SetActive(nguiwidget.onlyAdjutantButton.gameObject, true);
                 NGUITools.SetActive(nguiwidget.specialAdjutatKeyLabel.gameObject, true);
 
-                for (int i = 0; i < itemData.AdjutantItem_ExclusiveUse.Length; i++)
+                for (int i = 0; i < itemData.arrayCode.Length; i++)
                 {
-                    if (itemData.AdjutantItem_ExclusiveUse[i].Equals("NONE"))
+                    if (itemData.arrayCode[i].Equals("NONE"))
                     {
                         NGUITools.SetActive(nguiwidget.onlyAdjutantBGTexture[i].gameObject, false);
                     }
                     else
                     {
                         NGUITools.SetActive(nguiwidget.onlyAdjutantBGTexture[i].gameObject, true);
-                        nguiwidget.onlyAdjutantNameLabel[i].text = DataManager.TEXT(itemData.AdjutantItem_ExclusiveUse[i]);
+                        nguiwidget.onlyAdjutantNameLabel[i].text = DataManager.TEXT(itemData.arrayCode[i]);
                     }
                 }
 
@@ -410,7 +410,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
             }
 
             // ONLY_ALL shows a single "All Adjutant" entry in slot 0 instead of listing names.
-            if (itemData.AdjutantItem_Rarity == DataManager.ADJUTANT_ITEM_RARITY_ONLY_ALL)
+            if (itemData.grade_default == DataManager.ADJUTANT_ITEM_RARITY_ONLY_ALL)
             {
                 NGUITools.SetActive(nguiwidget.onlyAdjutantButton.gameObject, true);
                 NGUITools.SetActive(nguiwidget.specialAdjutatKeyLabel.gameObject, true);
@@ -475,7 +475,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
                 if (profileTexture != null)
                 {
                     nguiwidget.typeIconTexture[i].mainTexture = profileTexture;
-                    nguiwidget.typeIconTexture[i].keepAspectRatio = true;
+                    nguiwidget.typeIconTexture[i].keepAspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
                     NGUITools.SetActive(nguiwidget.typeIconContainer[i].gameObject, true);
                 }
             }
@@ -591,7 +591,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
                     {
                         if (nguiwidget.fusionButton != null)
                         {
-                            nguiwidget.fusionButton.isEnabled = DataManager.ADJUTANT_ITEM_RARITY_ONLY > targetAdjutantItem.AdjutantItem_Rarity && DataManager.IsEquipAdjutantItem(adjutantEquipItemData.cInstanceID) == false;
+                            nguiwidget.fusionButton.isEnabled = DataManager.ADJUTANT_ITEM_RARITY_ONLY > targetAdjutantItem.grade_default && DataManager.IsEquipAdjutantItem(adjutantEquipItemData.cInstanceID) == false;
                         }
                     }
                 }

@@ -84,7 +84,7 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 		stAdjutantData adjutantData = null;
 		// adjutantData is read below without a null check, so the companion's adjutantID must
 		// resolve in DataManager.
-		DataManager.GetAdjutantData(adjutant.adjutantID, out adjutantData);
+		DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData);
 
 		System.Collections.ArrayList list = new System.Collections.ArrayList();
 
@@ -106,15 +106,15 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 			{
 				stAdjutant iEquip = (stAdjutant)DataManager._userData.adjutantList[j];
 
-				if(iEquip.equipItems == null)
+				if(iEquip.EquipItem == null)
 			                continue;
 
-				for(int iEquipValue = 0; iEquipValue < iEquip.equipItems.Length; iEquipValue++ )
+				for(int iEquipValue = 0; iEquipValue < iEquip.EquipItem.Length; iEquipValue++ )
 				{
-					if(iEquip.equipItems[iEquipValue] == null)
+					if(iEquip.EquipItem[iEquipValue] == null)
 				                continue;
 
-					if(iEquip.equipItems[iEquipValue].idGUID == item.idGUID && iEquip.uniqueKeyID != _adjutant.uniqueKeyID)
+					if(iEquip.EquipItem[iEquipValue].idGUID == item.idGUID && iEquip.strID != _adjutant.strID)
 					{
 						isSameEquip = true;
 						break;
@@ -135,11 +135,11 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 				// Weapon slot accepts items whose use or equip type matches the class slot name,
 				// or that are usable by ALL, but never pure armour.
 				if(DataManager.GetStringDefine(adjutantItem.idxItemUseType) == itemList.strSlot || 
-				   DataManager.GetStringDefine(adjutantItem.idxItemEquipType) == itemList.strSlot ||
+				   DataManager.GetStringDefine(adjutantItem.type) == itemList.strSlot ||
 				   adjutantItem.idxItemUseType == "ALL")
 				{
 					if(adjutantItem.idxItemUseType != "ARMOR" && 
-					   itemLimitList[(int)adjutantData.adjutantClassType] >= adjutantItem.itemTier && 
+					   itemLimitList[(int)adjutantData.type] >= adjutantItem.grade_default && 
 					   isSameEquip == false)
 						list.Add(item);
 				}
@@ -148,9 +148,9 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 			{
 				// Armour slot matches on the raw ARMOR string, not on the class slot name.
 				if(adjutantItem.idxItemUseType == "ARMOR" || 
-				   adjutantItem.idxItemEquipType == "ARMOR")
+				   adjutantItem.type == "ARMOR")
 				{
-					if(itemLimitList[(int)adjutantData.adjutantClassType] >= adjutantItem.itemTier && isSameEquip == false)
+					if(itemLimitList[(int)adjutantData.type] >= adjutantItem.grade_default && isSameEquip == false)
 						list.Add(item);
 				}
 			}
@@ -162,13 +162,13 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 		{
 			// equipItems must have at least two entries; the currently worn item, if any, is shown
 			// first.
-			if(_adjutant.equipItems[0] != null)
-				ShowInfo(_adjutant.equipItems[0]);
+			if(_adjutant.EquipItem[0] != null)
+				ShowInfo(_adjutant.EquipItem[0]);
 		}
 		else
 		{
-			if(_adjutant.equipItems[1] != null)
-				ShowInfo(_adjutant.equipItems[1]);
+			if(_adjutant.EquipItem[1] != null)
+				ShowInfo(_adjutant.EquipItem[1]);
 		}
 
 		// The notice label is shown only when no item qualifies.
@@ -184,7 +184,7 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 	{
 		// Any earlier info panel is destroyed before a new one is added, so only one is open at a
 		// time.
-		GameObject obj = MainController.Instance().LoadNGUIPrefab("NGUI_PRF_AdjutantEquipItemInfo");
+		GameObject obj = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AdjutantEquipItemInfo");
 		if(obj != null)
 		{
 			if(_adjutantEquipItemInfo != null)
@@ -195,17 +195,17 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 			_adjutantEquipItemInfo = NGUITools.AddChild(infoPosition.gameObject, obj).GetComponent<NGUIAdjutantEquipItemInfo>();
 			if(_adjutantEquipItemInfo != null)
 			{
-				_adjutantEquipItemInfo.Init(item, _adjutant.uniqueKeyID);
+				_adjutantEquipItemInfo.Init(item, _adjutant.strID);
 				_adjutantEquipItemInfo.EnableBlackBG(false);
 
 				bool isEquipedItem = false;
 
-				for(int j = 0; j < _adjutant.equipItems.Length; j++)
+				for(int j = 0; j < _adjutant.EquipItem.Length; j++)
 				{
-					if(_adjutant.equipItems[j] == null)
+					if(_adjutant.EquipItem[j] == null)
 						continue;
 
-					if(_adjutant.equipItems[j].idGUID == item.idGUID)
+					if(_adjutant.EquipItem[j].idGUID == item.idGUID)
 					{
 						isEquipedItem = true;
 						break;

@@ -186,7 +186,7 @@ public class NGUIAdjutantEquipTierSelect : MonoBehaviour
 
 	public void GotoInventory(InventoryScene.EStartState _idxStartState = InventoryScene.EStartState.NONE)
 	{
-		LobbyScene lobby = MainController.Instance().GetLobbyScene();
+		LobbyScene lobby = MainController.Instance.GetLobbyScene();
 
 		if(lobby != null)
 		{

@@ -58,7 +58,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	void Update () 
 	{
 		// Update reads _curAdjutant every frame, so SetCardInfo must run before the first frame.
-		DateTime endTime = _curAdjutant.healingStartTime.ToLocalTime().AddSeconds(30.0f);
+		DateTime endTime = _curAdjutant.timeEnable.ToLocalTime().AddSeconds(30.0f);
 		if(endTime > DataManager.GetCurrentTime())
 		{
 			TimeSpan diffTime = endTime.Subtract(DataManager.GetCurrentTime());
@@ -102,9 +102,9 @@ public class NGUIAdjutantInfo : MonoBehaviour
 
 		_curAdjutant = adjutant;
 
-		if(DataManager.GetAdjutantData(adjutant.adjutantID, out _curAdjutantData) == false)
+		if(DataManager.GetAdjutantData(adjutant.strDefaultKey, out _curAdjutantData) == false)
 		{
-			DataManager.DebugLog("Can't find adjutant : " + adjutant.adjutantID);
+			DataManager.DebugLog("Can't find adjutant : " + adjutant.strDefaultKey);
 			return;
 		}
 
@@ -120,9 +120,9 @@ public class NGUIAdjutantInfo : MonoBehaviour
 
 		// The companion in the first equip slot always counts as in battle and gets the release
 		// label.
-		if(adjutant.uniqueKeyID != DataManager._userData.adjutantEquipList[0])
+		if(adjutant.strID != DataManager._userData.adjutantEquipList[0])
 		{
-			if(!DataManager.IsEquipedAdjutant(adjutant.uniqueKeyID))
+			if(!DataManager.IsEquipedAdjutant(adjutant.strID))
 			{
 				_isReleaseState = true;
 				adjutantEquipLabel.text = DataManager.TEXT("Enter the battle");
@@ -165,7 +165,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	public void OnClickEnterTheBattle(GameObject go)
 	{
 		// The slot is looked up each time, since entering or releasing can change it.
-		int adjutantSlot = DataManager.GetAdjutantSlot(_curAdjutant.uniqueKeyID);
+		int adjutantSlot = DataManager.GetAdjutantSlot(_curAdjutant.strID);
 
 		if(_isReleaseState)
 		{
@@ -178,23 +178,23 @@ public class NGUIAdjutantInfo : MonoBehaviour
 				// _isBind makes Terminate notify the parent of entering battle instead of only
 				// refreshing.
 				_isBind = true;
-				NGUIGameUtils.CreateBindsAdjutantMessageBox(_curAdjutant.uniqueKeyID, new EventDelegate(OnClickEnterTheBattleOK));
+				NGUIGameUtils.CreateBindsAdjutantMessageBox(_curAdjutant.strID, new EventDelegate(OnClickEnterTheBattleOK));
 			}
 		}
 		else
 		{
 
 			NGUIWaitScreen.Begin(true);				
-			MainController.Instance().SCV_ReleaseAdjutant(_curAdjutant.uniqueKeyID, adjutantSlot, ReleaseAdjutantcallback);		
+			MainController.dataMgr.SCV_ReleaseAdjutant(_curAdjutant.strID, adjutantSlot, ReleaseAdjutantcallback);		
 		}
 	}
 
 	public void OnClickEnterTheBattleOK()
 	{
-		int adjutantSlot = DataManager.GetAdjutantSlot(_curAdjutant.uniqueKeyID);
+		int adjutantSlot = DataManager.GetAdjutantSlot(_curAdjutant.strID);
 
 		NGUIWaitScreen.Begin(true);				
-		MainController.Instance().SCV_EquipAdjutant(_curAdjutant.uniqueKeyID, adjutantSlot, EquipAdjutantcallback);		
+		MainController.dataMgr.SCV_EquipAdjutant(_curAdjutant.strID, adjutantSlot, EquipAdjutantcallback);		
 	}
 
 	public void OnClickHealingOK()
@@ -211,7 +211,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance().SCV_CureAdjutant(_curAdjutant.uniqueKeyID, CureAdjutantCallback);
+		MainController.dataMgr.SCV_CureAdjutant(_curAdjutant.strID, CureAdjutantCallback);
 	}
 
 
@@ -219,14 +219,14 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	{
 		NGUIWaitScreen.End ();		
 
-		if (_sender.isError)
+		if (_sender.error)
 		{
 			// 서버 에러.
 			DataManager.DebugLog("<color=red>EquipAdjutantcallback : Server Error</color>");
 		}
 		else
 		{
-			if(_sender.isFinished == true)
+			if(_sender.isDone == true)
 			{
 				DataManager.DebugLog("EquipAdjutantcallback : " + _sender.www.text);
 
@@ -258,14 +258,14 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 
-		if(_sender.isError)
+		if(_sender.error)
 		{
 			// 서버 에러.
 			DataManager.DebugLog("<color=red>ReleaseAdjutantcallback : Server Error</color>");
 		}
 		else
 		{
-			if(_sender.isFinished == true)
+			if(_sender.isDone == true)
 			{
 				DataManager.DebugLog("ReleaseAdjutantcallback : " + _sender.www.text);
 				
@@ -294,14 +294,14 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 
-		if (_sender.isError)
+		if (_sender.error)
 		{
 			// 서버 에러.
 			DataManager.DebugLog("<color=red>CureAdjutantCallback : Cannot Connect to Server</color>");
 		}
 		else
 		{
-			if(_sender.isFinished == true)
+			if(_sender.isDone == true)
 			{
 				DataManager.DebugLog("CureAdjutantCallback : " + _sender.www.text);
 				
@@ -342,10 +342,10 @@ public class NGUIAdjutantInfo : MonoBehaviour
 		_curAdjutant.healingRemainSec = 0;
 		// MinValue puts the healing end time in the past, so Update treats the companion as
 		// healed.
-		_curAdjutant.healingStartTime = DateTime.MinValue;
+		_curAdjutant.timeEnable = DateTime.MinValue;
 
 		DataManager._userData.money -= price;
-		DataManager.SetAdjutant(_curAdjutant.uniqueKeyID, _curAdjutant);			
+		DataManager.SetAdjutant(_curAdjutant.strID, _curAdjutant);			
 		
 		Close();
 	}
@@ -355,16 +355,16 @@ public class NGUIAdjutantInfo : MonoBehaviour
 		if(_isReleaseState)
 		{
 			// If the companion already holds the first equip slot, no local change is made.
-			if(_curAdjutant.uniqueKeyID != DataManager._userData.adjutantEquipList[0])
+			if(_curAdjutant.strID != DataManager._userData.adjutantEquipList[0])
 			{		
 				_isRefresh = true;	
 				_isBind = true;
 
 				// Entering battle puts this companion into the first equip slot.
-				DataManager._userData.adjutantEquipList[0] = _curAdjutant.uniqueKeyID;
+				DataManager._userData.adjutantEquipList[0] = _curAdjutant.strID;
 				_curAdjutant.isChanged = true;
 
-				DataManager.SetAdjutant(_curAdjutant.uniqueKeyID, _curAdjutant);
+				DataManager.SetAdjutant(_curAdjutant.strID, _curAdjutant);
 			}
 			
 			// Terminate closes without the slide-out so the parent can react immediately to the
@@ -373,7 +373,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 		}
 		else
 		{			
-			if(DataManager.ReleaseAdjutant(_curAdjutant.uniqueKeyID))
+			if(DataManager.ReleaseAdjutant(_curAdjutant.strID))
 				_isRefresh = true;
 
 			Close();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using SimpleJSON;
 
 
 /// <summary>
@@ -162,7 +163,7 @@ public class NGUIAdjutantItemAllSale : MonoBehaviour
         strSellRating = strSellRating.Substring(0, strSellRating.Length - 1);
         
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_AllSellAdjutantEquipItem(strSellRating, itemCount, new DataManager.HttpCallback(OnCompletedAdjutantItemSell));
+        MainController.dataMgr.SCV_AllSellAdjutantEquipItem(strSellRating, itemCount, new DataManager.HttpCallback(OnCompletedAdjutantItemSell));
     }
 
 
@@ -181,9 +182,9 @@ public class NGUIAdjutantItemAllSale : MonoBehaviour
         }
         else if (wwwProxy.isDone) // NetWork Success
         {
-            DataManager.DebugLog("OnCompletedAdjutantSell : " + wwwProxy.downloadedText);
+            DataManager.DebugLog("OnCompletedAdjutantSell : " + wwwProxy.text);
 
-            JSONNode node = JSON.Parse(wwwProxy.downloadedText);
+            JSONNode node = JSON.Parse(wwwProxy.text);
 
             int nValue =int.Parse(node["result"].Value);
             DataManager.DebugLog("nValue : " + nValue);
@@ -289,7 +290,7 @@ public class NGUIAdjutantItemAllSale : MonoBehaviour
                        
                        if (DataManager.GetAdjutantItem(adjutantEquipItem.ItemCode, out adjutantItemInfo))
                        {
-                            if(adjutantItemInfo.Rating == SellCheckBoxList[i].Rating &&
+                            if(adjutantItemInfo.grade_default == SellCheckBoxList[i].Rating &&
                                 adjutantEquipItem.Locked.Equals("NONE"))
                             {
                                 itemCount++;
@@ -297,7 +298,7 @@ public class NGUIAdjutantItemAllSale : MonoBehaviour
                                 strSaleItemLog += adjutantEquipItem.SN + ",";
                                 // This assumes the RT_ constants rise with grade, so >= RT_A
                                 // covers A and above.
-                                if(adjutantItemInfo.Rating >= DataManager.RT_A)
+                                if(adjutantItemInfo.grade_default >= DataManager.RT_A)
                                     dwRatingValue++;
                             }
                        }

@@ -46,33 +46,33 @@ public class NGUIAdjutantItemSlot : MonoBehaviour {
             if (DataManager.GetAdjutantItem(_sTmpAdjutantInfo.ItemCode, out _stAdjutantItemInfo))
             {
                 // SS shares the S artwork.
-                if (_stAdjutantItemInfo.Rating == DataManager.RT_S || _stAdjutantItemInfo.Rating == DataManager.RT_SS)
+                if (_stAdjutantItemInfo.grade_default == DataManager.RT_S || _stAdjutantItemInfo.grade_default == DataManager.RT_SS)
                 {
                     strBottomImageName = "UI_Inven_S";
                     strFrameImageName = "UI_Gems_Frame_S";
                 }
-                else if (_stAdjutantItemInfo.Rating == DataManager.RT_A)
+                else if (_stAdjutantItemInfo.grade_default == DataManager.RT_A)
                 {
                     strBottomImageName = "UI_Inven_A";
                     strFrameImageName = "UI_Gems_Frame_A";
                 }
-                else if (_stAdjutantItemInfo.Rating == DataManager.RT_B)
+                else if (_stAdjutantItemInfo.grade_default == DataManager.RT_B)
                 {
                     strBottomImageName = "UI_Inven_B";
                     strFrameImageName = "UI_Gems_Frame_B";
                 }
-                else if (_stAdjutantItemInfo.Rating == DataManager.RT_C)
+                else if (_stAdjutantItemInfo.grade_default == DataManager.RT_C)
                 {
                     strBottomImageName = "UI_Inven_C";
                     strFrameImageName = "UI_Gems_Frame_C";
                 }
-                else if (_stAdjutantItemInfo.Rating == DataManager.RT_D)
+                else if (_stAdjutantItemInfo.grade_default == DataManager.RT_D)
                 {
                     strBottomImageName = "UI_Inven_D";
                     strFrameImageName = "UI_Gems_Frame_D";
                 }
 
-                textureItem.mainTexture = MainController.Instance.LoadItemImages(_stAdjutantItemInfo.Icon);
+                textureItem.mainTexture = MainController.dataMgr.LoadItemImages(_stAdjutantItemInfo.iconName);
             }
 
 
@@ -88,8 +88,8 @@ public class NGUIAdjutantItemSlot : MonoBehaviour {
             NGUITools.SetActive(textureLock.gameObject, false);
         }
 
-		textureBG.mainTexture = MainController.Instance.LoadItemImages(strBottomImageName);
-		textureFrame.mainTexture = MainController.Instance.LoadItemImages(strFrameImageName);
+		textureBG.mainTexture = MainController.dataMgr.LoadItemImages(strBottomImageName);
+		textureFrame.mainTexture = MainController.dataMgr.LoadItemImages(strFrameImageName);
 		// Gives the frame a 30px border on every side, so the corners stay unstretched when the
 		// frame is resized.
 		textureFrame.border = new Vector4(30.0f, 30.0f,30.0f, 30.0f);

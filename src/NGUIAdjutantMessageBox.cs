@@ -73,7 +73,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
             return null;
         }
 
-        GameObject obj = NGUITools.AddChild(m_BaseObject, MainController.Instance.LoadNGUIPrefab("NGUI_PRF_AdjutantMessageBox"));       
+        GameObject obj = NGUITools.AddChild(m_BaseObject, MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AdjutantMessageBox"));       
         if (obj == null)
         {
             return null;
@@ -84,7 +84,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
 
         if (MainController.Instance != null)
         {
-            MainController.Instance.PlaySoundInApp("FX/UI/Window_Popup_open", 1.0f);
+            MainController.soundMgr.PlaySoundInApp("FX/UI/Window_Popup_open", 1.0f);
         }
 
         // This is a single shared flag. Opening two popups and closing one reports none open.
@@ -114,7 +114,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
             return null;
         }
 
-        GameObject obj = NGUITools.AddChild(_baseObject, MainController.Instance.LoadNGUIPrefab("NGUI_PRF_AdjutantMessageBox"));
+        GameObject obj = NGUITools.AddChild(_baseObject, MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AdjutantMessageBox"));
         if (obj == null)
         {
             return null;
@@ -125,7 +125,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
 
         if (MainController.Instance != null)
         {
-            MainController.Instance.PlaySoundInApp("FX/UI/Window_Popup_open", 1.0f);
+            MainController.soundMgr.PlaySoundInApp("FX/UI/Window_Popup_open", 1.0f);
         }
 
         isMessageBoxOpen = true;
@@ -154,7 +154,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
             return null;
         }
 
-        GameObject obj = NGUITools.AddChild(_baseObject, MainController.Instance.LoadNGUIPrefab("NGUI_PRF_AdjutantMessageBox"));
+        GameObject obj = NGUITools.AddChild(_baseObject, MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AdjutantMessageBox"));
         if (obj == null)
         {
             return null;
@@ -165,7 +165,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
 
         if (MainController.Instance != null)
         {
-            MainController.Instance.PlaySoundInApp("FX/UI/Window_Popup_open", 1.0f);
+            MainController.soundMgr.PlaySoundInApp("FX/UI/Window_Popup_open", 1.0f);
         }
         isMessageBoxOpen = true;
 
@@ -193,7 +193,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
             return null;
         }
 
-        GameObject obj = NGUITools.AddChild(_baseObject, MainController.Instance.LoadNGUIPrefab("NGUI_PRF_AdjutantMessageBox"));
+        GameObject obj = NGUITools.AddChild(_baseObject, MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AdjutantMessageBox"));
         if (obj == null)
         {
             return null;
@@ -204,7 +204,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
 
         if (MainController.Instance != null)
         {
-            MainController.Instance.PlaySoundInApp("FX/UI/Window_Popup_open", 1.0f);
+            MainController.soundMgr.PlaySoundInApp("FX/UI/Window_Popup_open", 1.0f);
         }
         isMessageBoxOpen = true;
 
@@ -317,7 +317,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
     {
         if (cardGlowEffect != null)
         {
-            GameObject cardGlowObj = (GameObject)GameObject.Instantiate(MainController.Instance.LoadFXObj(cardGlowEffect));
+            GameObject cardGlowObj = (GameObject)GameObject.Instantiate(MainController.dataMgr.LoadFXObj(cardGlowEffect));
             cardGlowObj.transform.parent = enhanceItemItem.transform;
             cardGlowObj.layer = enhanceItemItem.gameObject.layer;
             cardGlowObj.transform.localPosition = Vector3.zero;
@@ -339,7 +339,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
         {
             for (int i = 0; i < backEffect.Length; ++i)
             {
-                GameObject glowObj = (GameObject)GameObject.Instantiate(MainController.Instance.LoadFXObj(backEffect[i]));
+                GameObject glowObj = (GameObject)GameObject.Instantiate(MainController.dataMgr.LoadFXObj(backEffect[i]));
                 glowObj.transform.parent = enhanceItemItem.transform;
                 glowObj.layer = enhanceItemItem.gameObject.layer;
                 NGUITools.SetChildLayer(glowObj.transform, enhanceItemItem.gameObject.layer);
@@ -358,7 +358,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
         {
             for (int i = 0; i < frontEffect.Length; ++i)
             {
-                GameObject glowObj = (GameObject)GameObject.Instantiate(MainController.Instance.LoadFXObj(frontEffect[i]));
+                GameObject glowObj = (GameObject)GameObject.Instantiate(MainController.dataMgr.LoadFXObj(frontEffect[i]));
                 glowObj.transform.parent = enhanceItemItem.transform;
                 glowObj.layer = enhanceItemItem.gameObject.layer;
                 NGUITools.SetChildLayer(glowObj.transform, enhanceItemItem.gameObject.layer);
@@ -380,7 +380,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
     {
         if (cardGlowEffect != null)
         {
-            GameObject cardGlowObj = (GameObject)GameObject.Instantiate(MainController.Instance.LoadFXObj(cardGlowEffect));
+            GameObject cardGlowObj = (GameObject)GameObject.Instantiate(MainController.dataMgr.LoadFXObj(cardGlowEffect));
             cardGlowObj.transform.parent = enhanceItemItem.transform;
             cardGlowObj.layer = enhanceItemItem.gameObject.layer;
             cardGlowObj.transform.localPosition = Vector3.zero;
@@ -401,7 +401,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
         {
             for (int i = 0; i < backEffect.Length; ++i)
             {
-                GameObject glowObj = (GameObject)GameObject.Instantiate(MainController.Instance.LoadFXObj(backEffect[i]));
+                GameObject glowObj = (GameObject)GameObject.Instantiate(MainController.dataMgr.LoadFXObj(backEffect[i]));
                 glowObj.transform.parent = enhanceItemItem.transform;
                 glowObj.layer = enhanceItemItem.gameObject.layer;
                 NGUITools.SetChildLayer(glowObj.transform, enhanceItemItem.gameObject.layer);
@@ -419,7 +419,7 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
         {
             for (int i = 0; i < frontEffect.Length; ++i)
             {
-                GameObject glowObj = (GameObject)GameObject.Instantiate(MainController.Instance.LoadFXObj(frontEffect[i]));
+                GameObject glowObj = (GameObject)GameObject.Instantiate(MainController.dataMgr.LoadFXObj(frontEffect[i]));
                 glowObj.transform.parent = enhanceItemItem.transform;
                 glowObj.layer = enhanceItemItem.gameObject.layer;
                 NGUITools.SetChildLayer(glowObj.transform, enhanceItemItem.gameObject.layer);

@@ -116,7 +116,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
     void Awake()
     {
 		// 아군, 적군 Dialog Pool
-		GameObject adjutantDialogPrefab = MainController.instance.LoadNGUIPrefab( "NGUI_PRF_AdjutantSlot" );
+		GameObject adjutantDialogPrefab = MainController.dataMgr.LoadNGUIPrefab( "NGUI_PRF_AdjutantSlot" );
 		// Slots are built once here and reused by Init; only the left ones get a collider and
 		// button, so only my own units can be picked by touch.
 		for( int i = 0; i < leftAdjutants.Length; i++ )
@@ -190,14 +190,14 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
         // hides only the label itself.
         if (string.IsNullOrEmpty(DataManager.myUserData.characters[leaderIndex]))
 		{
-            NGUITools.SetActive(this.leftLeaderName.parent.gameObject, false);
+            NGUITools.SetActive(this.leftLeaderName.transform.parent.gameObject, false);
 		}
         else
         {
             stCharacter mychar = DataManager.GetSelectedChar(leaderIndex);
             this.leftLeaderName.text = DataManager.TEXT(DataManager.myUserData.characters[leaderIndex]);
             this.leftLeaderName.AssumeNaturalSize();
-            this.leftLeaderTier.text = mychar.currentTIER.ToString();
+            this.leftLeaderTier.text = mychar.nGrade.ToString();
         }
         this.rightName.text = DataManager.otherUserData.name;
         this.rightName.AssumeNaturalSize();
@@ -272,7 +272,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
 			// A slot counts as empty when the number is null, empty or the literal text "null";
 			// such slots get no bars, dialog or leadership label, so later lookups by index must
 			// allow for them.
-			if (string.IsNullOrEmpty(adjutant.adjutant_no) == true || adjutant.adjutant_no == "null")
+			if (string.IsNullOrEmpty(adjutant.strDefaultKey) == true || adjutant.strDefaultKey == "null")
 			{
 				this.leftAdjutants[i].SetEmpty();
                 this.myIngameHPBar[i] = null;   
@@ -306,7 +306,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
             // 90 is shown when no leader exists or the unit data cannot be found.
             int lv = 90;
             stAdjutantData adjdata;
-            if (DataManager.GetAdjutantData(adjutant.adjutant_no, out adjdata))
+            if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjdata))
             {
                 if (!string.IsNullOrEmpty(DataManager.otherUserData.mySquads[leaderIndex].leaderName))
                 {
@@ -332,7 +332,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
             }
 
             stAdjutant adjutant = DataManager.otherUserData.otherAdjutants[(mySquadIndex * MAX_ADJUTANT_COUNT) + i];
-            if (string.IsNullOrEmpty(adjutant.adjutant_no) == true || adjutant.adjutant_no == "null")
+            if (string.IsNullOrEmpty(adjutant.strDefaultKey) == true || adjutant.strDefaultKey == "null")
             {
                 this.rightAdjutants[i].SetEmpty();
                 this.otherIngameHPBar[i] = null;
@@ -363,7 +363,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
 
             int lv = 90;
             stAdjutantData adjdata;
-            if (DataManager.GetAdjutantData(adjutant.adjutant_no, out adjdata))
+            if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjdata))
             {
                 if (!string.IsNullOrEmpty(DataManager.otherUserData.squads[leaderIndex].leaderName))
                 {
@@ -458,7 +458,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
         for (int i = 0; i < 5; i++)
         {
 			stAdjutant adjutant = DataManager.otherUserData.myAdjutants[(mySquadIndex * MAX_ADJUTANT_COUNT) + i];
-            if (string.IsNullOrEmpty(adjutant.adjutant_no) == true || adjutant.adjutant_no == "null")
+            if (string.IsNullOrEmpty(adjutant.strDefaultKey) == true || adjutant.strDefaultKey == "null")
             {
                 continue;
             }
@@ -467,7 +467,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
             // so labels stay consistent before and after the first update.
             float sign = 0.9f;
             stAdjutantData adjutantData;
-            if (DataManager.GetAdjutantData(adjutant.adjutant_no, out adjutantData))
+            if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
             {
                 if (!string.IsNullOrEmpty(DataManager.otherUserData.mySquads[leaderIndex].leaderName))
                 {
@@ -493,13 +493,13 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
         for (int i = 0; i < 5; i++)
         {
 			stAdjutant adjutant = DataManager.otherUserData.otherAdjutants[(mySquadIndex * MAX_ADJUTANT_COUNT) + i];
-            if (string.IsNullOrEmpty(adjutant.adjutant_no) == true || adjutant.adjutant_no == "null")
+            if (string.IsNullOrEmpty(adjutant.strDefaultKey) == true || adjutant.strDefaultKey == "null")
             {
                 continue;
             }
             float sign = 0.9f;
             stAdjutantData adjutantData;
-            if (DataManager.GetAdjutantData(adjutant.adjutant_no, out adjutantData))
+            if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
             {
                 if (!string.IsNullOrEmpty(DataManager.otherUserData.squads[otherLeaderIdx].leaderName))
                 {
@@ -597,7 +597,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
 		if( slot == null ) return;
 
 		stAdjutant adjutant = slot.GetAdjutant();
-		if( string.IsNullOrEmpty( adjutant.adjutant_no ) == true )
+		if( string.IsNullOrEmpty( adjutant.strDefaultKey ) == true )
 		{
 			return;
 		}
@@ -609,7 +609,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
 		for( int i = 0; i < 5; i++ )
 		{
 			stAdjutant m_adjutant = _myAdjutants[mySquadIndex * MAX_ADJUTANT_COUNT + i];
-			if( m_adjutant.adjutant_index == adjutant.adjutant_index )
+			if( m_adjutant.strID == adjutant.strID )
 			{
 				battle.selectAdjutant = i;
 				break;
@@ -622,7 +622,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
 		if( fastUI == null )
 		{
 			// Only one speed button is kept; later calls do nothing while fastUI is set.
-			GameObject buttonPrefab = MainController.instance.LoadNGUIPrefab( "NGUI_PRF_FastButton" );
+			GameObject buttonPrefab = MainController.dataMgr.LoadNGUIPrefab( "NGUI_PRF_FastButton" );
 			fastUI = NGUITools.AddChild( NGUITools.GetUIRoot(), buttonPrefab ).GetComponent<NGUIFastButton>();
 
 			fastUI.gameObject.transform.localPosition = new Vector3( 464, 191, 0 );
@@ -651,9 +651,9 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
             // A new Material is made each call, so portraits do not share the face and mask
             // textures set below.
             Material baseMaterial = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material);            
-            baseMaterial.SetTexture("_MainTex", MainController.instance.LoadFaceImages(faceAlphaData.faceIndex));
-            baseMaterial.SetTexture("_AlphaMaskTex1", MainController.instance.LoadFaceImages(faceAlphaData.alphaTex1Index));
-            baseMaterial.SetFloat("_AlphaIndex", (float)faceAlphaData.alpha_index);
+            baseMaterial.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strFaceImage));
+            baseMaterial.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strAlphaImage));
+            baseMaterial.SetFloat("_AlphaIndex", (float)faceAlphaData.m_nAlphaIndex);
 
             left.material = baseMaterial;
 

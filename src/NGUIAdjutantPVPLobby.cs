@@ -72,13 +72,13 @@ public class NGUIAdjutantPVPLobby : UIController
         // Registers this screen as the tutorial's current controller so tutorial steps can call
         // the OnClickTutorial handlers below; OnDisable clears it again.
         if (null != TutorialUIManager.Instance)
-            TutorialUIManager.Instance.m_cCurrentUIController = this;
+            TutorialUIManager.Instance.adjutantPVPLobby = this;
     }
 
     private void OnDisable()
     {
         if (null != TutorialUIManager.Instance)
-            TutorialUIManager.Instance.m_cCurrentUIController = null;
+            TutorialUIManager.Instance.adjutantPVPLobby = null;
     }  
 
     private void Start()
@@ -87,11 +87,11 @@ public class NGUIAdjutantPVPLobby : UIController
 
         if (mBattleMode == AdjutantBattleMode.BATTLEMODE_5VS5)
         {
-            MainController.Net.SCV_RequestAdjutantPVPInfo(CompletedAdjutantInfo);
+            MainController.dataMgr.SCV_RequestAdjutantPVPInfo(CompletedAdjutantInfo);
         }
         else if (mBattleMode == AdjutantBattleMode.BATTLEMODE_15VS15)
         {
-            MainController.Net.SCV_RequestAdjutantPVP15Info(CompletedAdjutant15Info);
+            MainController.dataMgr.SCV_RequestAdjutantPVP15Info(CompletedAdjutant15Info);
         }
     }
 
@@ -166,17 +166,17 @@ public class NGUIAdjutantPVPLobby : UIController
     {
         // A transport error ends the wait screen without a message box; CheckTutorial still runs
         // below.
-        if (a_pWWW.WWWError != null)
+        if (a_pWWW.error != null)
         {
             DataManager.DebugLog("<color=red>CompletedAdjutantInfo : Cannot Connect to Server</color>");
 
             NGUIWaitScreen.End();
         }
-        else if (a_pWWW.Success)
+        else if (a_pWWW.isDone)
         {
-            DataManager.DebugLog("CompletedRankListCallback : " + a_pWWW.responseStr);
+            DataManager.DebugLog("CompletedRankListCallback : " + a_pWWW.text);
 
-            JSONNode node = JSON.Parse(a_pWWW.responseStr);
+            JSONNode node = JSON.Parse(a_pWWW.text);
 
             // int.Parse throws if "result" is missing or not numeric, which would also skip
             // CheckTutorial.
@@ -196,18 +196,18 @@ public class NGUIAdjutantPVPLobby : UIController
                 JSONNode myInfo = node["adjuwarInfo"];
                 if (myInfo != null)
                 {
-                    _myinfo.UserNo = (string)myInfo["id"];
-                    _myinfo.Name = (string)myInfo["nickname"];
-                    _myinfo.UserLevel = myInfo["accountLevel"].AsInt;
+                    _myinfo.id = (string)myInfo["id"];
+                    _myinfo.m_Name = (string)myInfo["nickname"];
+                    _myinfo.nLevel = myInfo["accountLevel"].AsInt;
                     _myinfo.Score = myInfo["score"].AsInt;
                     _myinfo.WinCount = myInfo["winCount"].AsInt;
                     _myinfo.LoseCount = myInfo["loseCount"].AsInt;
-                    _myinfo.WinningStreak = myInfo["winningStreak"].AsInt;
-                    _myinfo.Rank = myInfo["myRank"].AsInt;
+                    _myinfo.nWinningStreak = myInfo["winningStreak"].AsInt;
+                    _myinfo.nRank = myInfo["myRank"].AsInt;
                     _myinfo.Per = myInfo["myPer"].AsFloat;
                     if (!string.IsNullOrEmpty(DataManager._account.FacebookImgURL))
                     {
-                        _myinfo.FacebookImgURL = DataManager._account.FacebookImgURL;
+                        _myinfo.strProfile = DataManager._account.FacebookImgURL;
                     }
                     _myinfo.MainCharIndex = DataManager.m_information.Select_Character;						
 
@@ -232,22 +232,22 @@ public class NGUIAdjutantPVPLobby : UIController
                         if (!DataManager._account.Adjutantlist.TryGetValue(array[i], out adjutant))
                         {
                             adjutant = new stAdjutant();
-                            adjutant.Index = "null";
-                            adjutant.Key = "NGUI_PRF_AdjutantSlot" + (i + 1);
+                            adjutant.strDefaultKey = "null";
+                            adjutant.strID = "NGUI_PRF_AdjutantSlot" + (i + 1);
                         }
                         // Characters that are equipped or busy in domination war are also shown as
                         // empty, so one character is never in two places.
                         if (adjutant.Equipped || adjutant.DominationWar_State != 0)
                         {
                             adjutant = new stAdjutant();
-                            adjutant.Index = "null";
-                            adjutant.Key = "NGUI_PRF_AdjutantSlot" + (i + 1);
+                            adjutant.strDefaultKey = "null";
+                            adjutant.strID = "NGUI_PRF_AdjutantSlot" + (i + 1);
                         }
                         DataManager.myAdjutantPVPInfo._mydeck[i] = adjutant;
                     }
                 }
 
-                MainController.Net.SCV_RequestAdjutantPVPTopUser(CompletedRankListCallback);
+                MainController.dataMgr.SCV_RequestAdjutantPVPTopUser(CompletedRankListCallback);
             }
             else
             {
@@ -267,17 +267,17 @@ public class NGUIAdjutantPVPLobby : UIController
     /// </summary>
     public void CompletedAdjutant15Info(WWWProxy a_pWWW)
     {
-        if (a_pWWW.WWWError != null)
+        if (a_pWWW.error != null)
         {
             DataManager.DebugLog("<color=red>CompletedAdjutant15Info : Cannot Connect to Server</color>");
 
             NGUIWaitScreen.End();
         }
-        else if (a_pWWW.Success)
+        else if (a_pWWW.isDone)
         {
-            DataManager.DebugLog("CompletedAdjutant15Info : " + a_pWWW.responseStr);
+            DataManager.DebugLog("CompletedAdjutant15Info : " + a_pWWW.text);
 
-            JSONNode node = JSON.Parse(a_pWWW.responseStr);
+            JSONNode node = JSON.Parse(a_pWWW.text);
 
             int nValue = int.Parse(node["result"]);
             DataManager.DebugLog("nValue : " + nValue);
@@ -293,18 +293,18 @@ public class NGUIAdjutantPVPLobby : UIController
                 JSONNode myInfo = node["adjuwarInfo"];
                 if (myInfo != null)
                 {
-                    _myinfo.UserNo = (string)myInfo["id"];
-                    _myinfo.Name = (string)myInfo["nickname"];
-                    _myinfo.UserLevel = myInfo["accountLevel"].AsInt;
+                    _myinfo.id = (string)myInfo["id"];
+                    _myinfo.m_Name = (string)myInfo["nickname"];
+                    _myinfo.nLevel = myInfo["accountLevel"].AsInt;
                     _myinfo.Score = myInfo["score"].AsInt;
                     _myinfo.WinCount = myInfo["winCount"].AsInt;
                     _myinfo.LoseCount = myInfo["loseCount"].AsInt;
-                    _myinfo.WinningStreak = myInfo["winningStreak"].AsInt;
-                    _myinfo.Rank = myInfo["myRank"].AsInt;
+                    _myinfo.nWinningStreak = myInfo["winningStreak"].AsInt;
+                    _myinfo.nRank = myInfo["myRank"].AsInt;
                     _myinfo.Per = myInfo["myPer"].AsFloat;
                     if (!string.IsNullOrEmpty(DataManager._account.FacebookImgURL))
                     {
-                        _myinfo.FacebookImgURL = DataManager._account.FacebookImgURL;
+                        _myinfo.strProfile = DataManager._account.FacebookImgURL;
                     }
                     _myinfo.MainCharIndex = DataManager.m_information.Select_Character;
 
@@ -329,16 +329,16 @@ public class NGUIAdjutantPVPLobby : UIController
                             if (!DataManager._account.Adjutantlist.TryGetValue(array[i], out adjutant))
                             {
                                 adjutant = new stAdjutant();
-                                adjutant.Index = "null";
+                                adjutant.strDefaultKey = "null";
                                 // Slot numbering assumes five per team: team 1, slot 2 gives
                                 // 1*5+2+1 = 8, "NGUI_PRF_AdjutantSlot8".
-                                adjutant.Key = "NGUI_PRF_AdjutantSlot" + (j * 5 + i + 1);
+                                adjutant.strID = "NGUI_PRF_AdjutantSlot" + (j * 5 + i + 1);
                             }
                             if (adjutant.Equipped || adjutant.DominationWar_State != 0)
                             {
                                 adjutant = new stAdjutant();
-                                adjutant.Index = "null";
-                                adjutant.Key = "NGUI_PRF_AdjutantSlot" + (j * 5 + i + 1);
+                                adjutant.strDefaultKey = "null";
+                                adjutant.strID = "NGUI_PRF_AdjutantSlot" + (j * 5 + i + 1);
                             }
                             // A team longer than five slots would overlap the next team's slots,
                             // since the index is j*5+i.
@@ -347,7 +347,7 @@ public class NGUIAdjutantPVPLobby : UIController
                     }
                 }
 
-                MainController.Net.SCV_RequestAdjutantPVP15TopUser(CompletedRankListCallback);
+                MainController.dataMgr.SCV_RequestAdjutantPVP15TopUser(CompletedRankListCallback);
             }
             else
             {
@@ -365,15 +365,15 @@ public class NGUIAdjutantPVPLobby : UIController
         // chained info request.
         NGUIWaitScreen.End();
 
-        if (a_pWWW.WWWError != null)
+        if (a_pWWW.error != null)
         {
             DataManager.DebugLog("<color=red>CompletedRankListCallback : Cannot Connect to Server</color>");
         }
-        else if (a_pWWW.Success)
+        else if (a_pWWW.isDone)
         {
-            DataManager.DebugLog("CompletedRankListCallback : " + a_pWWW.responseStr);
+            DataManager.DebugLog("CompletedRankListCallback : " + a_pWWW.text);
 
-            JSONNode node = JSON.Parse(a_pWWW.responseStr);
+            JSONNode node = JSON.Parse(a_pWWW.text);
 
             int nValue = int.Parse(node["result"]);
             DataManager.DebugLog("nValue : " + nValue);
@@ -393,11 +393,11 @@ public class NGUIAdjutantPVPLobby : UIController
                         JSONNode item = rankArray[i];
 
                         stRankData data = new stRankData();
-                        data.UserNo = (string)item["id"];
-                        data.Name = (string)item["nickname"];
+                        data.id = (string)item["id"];
+                        data.m_Name = (string)item["nickname"];
                         data.Score = item["score"].AsInt;
                         data.WinCount = item["winCount"].AsInt;									
-                        data.Rank = item["rank"].AsInt;
+                        data.nRank = item["rank"].AsInt;
 
                         if (item["profileImgURL"] != null)
                         {
@@ -406,7 +406,7 @@ public class NGUIAdjutantPVPLobby : UIController
                             // empty URL.
                             if (!string.IsNullOrEmpty(imgURL) && imgURL != "NONE")
                             {
-                                data.FacebookImgURL = imgURL;
+                                data.strProfile = imgURL;
                             }
                         }
 
@@ -449,18 +449,18 @@ public class NGUIAdjutantPVPLobby : UIController
                         JSONNode item = friendArray[i];
 
                         stRankData data = new stRankData();
-                        data.UserNo = (string)item["id"];
-                        data.Name = (string)item["nickname"];
+                        data.id = (string)item["id"];
+                        data.m_Name = (string)item["nickname"];
                         data.Score = item["score"].AsInt;
                         data.WinCount = item["winCount"].AsInt;
-                        data.Rank = item["rank"].AsInt;
+                        data.nRank = item["rank"].AsInt;
 
                         if (item["profileImgURL"] != null)
                         {
                             string imgURL = (string)item["profileImgURL"];
                             if (!string.IsNullOrEmpty(imgURL) && imgURL != "NONE")
                             {
-                                data.FacebookImgURL = imgURL;
+                                data.strProfile = imgURL;
                             }
                         }
 
@@ -490,7 +490,7 @@ public class NGUIAdjutantPVPLobby : UIController
 
                         // When the player appears among friends, that entry also fills the
                         // dedicated own-row cell of the friend ranking.
-                        if (data.UserNo == DataManager.Account.UserNum)
+                        if (data.id == DataManager.Account.UserNum)
                         {
                             rankMode.myFriendRankCell.SetRankInfo(data);
                         }
@@ -538,11 +538,11 @@ public class NGUIAdjutantPVPLobby : UIController
 
         if (mBattleMode == AdjutantBattleMode.BATTLEMODE_5VS5)
         {
-            MainController.Net.SCV_RequestAdjutantPVPInfo(CompletedAdjutantInfo);
+            MainController.dataMgr.SCV_RequestAdjutantPVPInfo(CompletedAdjutantInfo);
         }
         else if (mBattleMode == AdjutantBattleMode.BATTLEMODE_15VS15)
         {
-            MainController.Net.SCV_RequestAdjutantPVP15Info(CompletedAdjutant15Info);
+            MainController.dataMgr.SCV_RequestAdjutantPVP15Info(CompletedAdjutant15Info);
         }	
 	}	
 
@@ -568,7 +568,7 @@ public class NGUIAdjutantPVPLobby : UIController
 
         // No player id means the record never loaded, so the newcomer check below would run on
         // empty data.
-        if(string.IsNullOrEmpty(_myinfo.UserNo))
+        if(string.IsNullOrEmpty(_myinfo.id))
         {
             return;
         }

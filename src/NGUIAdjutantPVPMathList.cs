@@ -47,7 +47,7 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 			NGUIRankItem myRank = NGUIRankMode.instance.myRankCell;
 			if(myRank != null)
 			{
-				myRankLabel.text = string.Format(DataManager.TEXT("MyRanking{0}"), myRank.data.Rank);
+				myRankLabel.text = string.Format(DataManager.TEXT("MyRanking{0}"), myRank.data.nRank);
 			}
 		}
 
@@ -67,22 +67,22 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
         // it on.
         mbGoldAction = false;
         NGUIWaitScreen.Begin(true);
-        MainController.Net.SCV_RequestAdjutantMatchList(SearchCount, CompletedMatchListCallback);
+        MainController.dataMgr.SCV_RequestAdjutantMatchList(SearchCount, CompletedMatchListCallback);
 	}
 
 	public void CompletedMatchListCallback(WWWProxy a_pWWW)
 	{
 		NGUIWaitScreen.End();
 		
-		if(a_pWWW.WWWError != null)
+		if(a_pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>SetDominionAdjutantCallback : Cannot Connect to Server</color>");
 		}
-		else if(a_pWWW.Success)
+		else if(a_pWWW.isDone)
 		{
-			DataManager.DebugLog("CompletedRankListCallback : " + a_pWWW.responseStr);
+			DataManager.DebugLog("CompletedRankListCallback : " + a_pWWW.text);
 			
-			JSONNode node = JSON.Parse(a_pWWW.responseStr);
+			JSONNode node = JSON.Parse(a_pWWW.text);
 			
 			int nValue = int.Parse(node["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
@@ -117,10 +117,10 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 					NGUIAdjutantPVPMathList.stAdjutantMatchListItemData data = new NGUIAdjutantPVPMathList.stAdjutantMatchListItemData();
 
                     stRankData userinfo = new stRankData();
-					userinfo.UserNo = (string)item["id"];
-					userinfo.Name = (string)item["nickname"];
-                    userinfo.UserLevel = item["accountLevel"].AsInt;						
-					userinfo.Rank = item["rank"].AsInt;
+					userinfo.id = (string)item["id"];
+					userinfo.m_Name = (string)item["nickname"];
+                    userinfo.nLevel = item["accountLevel"].AsInt;						
+					userinfo.nRank = item["rank"].AsInt;
 					
 					JSONArray playAdjuArray = item["playAdju"].AsArray;
 					if (playAdjuArray != null)
@@ -149,8 +149,8 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
                 scrollview.setData(dataList);
                 scrollview.Refresh();
 
-                if (null != NGUITopContainer.instance_)
-                    NGUITopContainer.instance_.Refresh();
+                if (null != NGUITopContainer.ms_cInstance)
+                    NGUITopContainer.ms_cInstance.Refresh();
 
                 // The flag is never reset, so after one paid refresh every later successful load
                 // also plays the gold animation.
@@ -188,15 +188,15 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
             NGUIWaitScreen.Begin(true);
             // Increments before sending, so each reroll asks the server for the next search page
             // or seed count.
-            MainController.Net.SCV_RequestAdjutantMatchList(++SearchCount, CompletedMatchListCallback);
+            MainController.dataMgr.SCV_RequestAdjutantMatchList(++SearchCount, CompletedMatchListCallback);
         }
 	}
 
     private void GoToShop()
     {
-        if (null != NGUITopContainer.instance_)
+        if (null != NGUITopContainer.ms_cInstance)
         {
-            NGUITopContainer.instance_.OnClickShopButton(ShopScene.EShopKind.GOLD);
+            NGUITopContainer.ms_cInstance.OnClickShopButton(ShopScene.EShopKind.GOLD);
         }
     }
 
@@ -208,22 +208,22 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 	public void OnClickBattle(string ID)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Net.SCV_AdjutantPVPMatch(ID, OnCompletedBattleCallback);
+		MainController.dataMgr.SCV_AdjutantPVPMatch(ID, OnCompletedBattleCallback);
 	}
 
     private void OnCompletedBattleCallback(WWWProxy a_pWWW)
 	{
 		NGUIWaitScreen.End();
 
-		if(a_pWWW.WWWError != null)
+		if(a_pWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>OnCompletedBattleCallback : Cannot Connect to Server</color>");
 		}
-		else if(a_pWWW.Success)
+		else if(a_pWWW.isDone)
 		{
-			DataManager.DebugLog("OnCompletedBattleCallback : " + a_pWWW.responseStr);
+			DataManager.DebugLog("OnCompletedBattleCallback : " + a_pWWW.text);
 			
-			JSONNode node = JSON.Parse(a_pWWW.responseStr);
+			JSONNode node = JSON.Parse(a_pWWW.text);
 			
 			int nValue = int.Parse(node["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
@@ -272,14 +272,14 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
                         if (!DataManager._account.Adjutantlist.TryGetValue(adjuObj[i], out adjutant))
                         {
                             adjutant = new stAdjutant();
-                            adjutant.Index = "null";
-                            adjutant.Key = "NGUI_PRF_AdjutantSlot" + (i + 1);
+                            adjutant.strDefaultKey = "null";
+                            adjutant.strID = "NGUI_PRF_AdjutantSlot" + (i + 1);
                         }
                         if (adjutant.Equipped || adjutant.DominationWar_State != 0)
                         {
                             adjutant = new stAdjutant();
-                            adjutant.Index = "null";
-                            adjutant.Key = "NGUI_PRF_AdjutantSlot" + (i + 1);
+                            adjutant.strDefaultKey = "null";
+                            adjutant.strID = "NGUI_PRF_AdjutantSlot" + (i + 1);
                         }
                         DataManager.myAdjutantPVPInfo._mydeck[i] = adjutant;
 					}
@@ -316,11 +316,11 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 							
 							if (adjuItem != null && adjuItem.Value != "null") 
 							{
-								active_adjutant.Level = adjuItem ["level"].AsInt;
-								active_adjutant.Index = adjuItem ["adjutantIndex"].Value;
+								active_adjutant.iLv = adjuItem ["level"].AsInt;
+								active_adjutant.strDefaultKey = adjuItem ["adjutantIndex"].Value;
 								// A new GUID key keeps rival characters from colliding with the
 								// player's own keys in any lookup by key.
-								active_adjutant.Key = "otherAdjutant" + System.Guid.NewGuid().ToString();
+								active_adjutant.strID = "otherAdjutant" + System.Guid.NewGuid().ToString();
 								active_adjutant.Att = adjuItem ["att"].AsInt;
 								active_adjutant.Def = adjuItem ["def"].AsInt;
 								active_adjutant.Hp = adjuItem ["hp"].AsInt;
@@ -330,8 +330,8 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 							{
 								// An empty rival slot still takes its index, so rival positions
 								// line up with the server's order.
-								active_adjutant.Index = "null";
-								active_adjutant.Key = string.Empty;
+								active_adjutant.strDefaultKey = "null";
+								active_adjutant.strID = string.Empty;
 							}
 							
 							DataManager.myAdjutantPVPInfo._rival_adjutantlist [j] = active_adjutant;
@@ -339,10 +339,10 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 					}
 					
 
-                    if (null != NGUITopContainer.instance_)
-                        NGUITopContainer.instance_.Refresh();
+                    if (null != NGUITopContainer.ms_cInstance)
+                        NGUITopContainer.ms_cInstance.Refresh();
 
-					MainController.SoundMgr.PlaySoundInResource("FX/UI/UI_Invade_01", 1f);
+					MainController.soundMgr.PlaySoundInResource("FX/UI/UI_Invade_01", 1f);
 					
 					// Looks up the parent lobby's AdjutantSelectOpen to show the select screen
 					// with the rival filled in.

@@ -69,7 +69,7 @@ public class NGUIAdjutantPVPMathListItem : BaseListItem
                 stAdjutant adjutant = (stAdjutant)stInfo.matchUser.adjutants[i];
                 // An assistant whose ID is empty or the literal text "null" counts as an empty
                 // slot.
-                if (string.IsNullOrEmpty(adjutant.adjutantID) || adjutant.adjutantID == "null")
+                if (string.IsNullOrEmpty(adjutant.strDefaultKey) || adjutant.strDefaultKey == "null")
                 {
                     _tha[i].SetEmpty();
                 }
@@ -135,9 +135,9 @@ public class NGUIAdjutantPVPMathListItem : BaseListItem
 
     void GoToShop()
     {
-        if (NGUITopContainer.instance != null)
+        if (NGUITopContainer.ms_cInstance != null)
         {
-            NGUITopContainer.instance.OnClickShopButton(ShopScene.EShopKind.RUBY);
+            NGUITopContainer.ms_cInstance.OnClickShopButton(ShopScene.EShopKind.RUBY);
         }
     }
 

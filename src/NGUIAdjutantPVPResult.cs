@@ -298,13 +298,13 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 		{
 			AdjutantBattle.battleType = 0;
 			AdjutantBattle.battleStep = 0;
-			MainController.instance.SCV_AdjutantPVPStart(array, myTotal, new DataManager.HttpCallback(this.CompletedStartCallback));
+			MainController.dataMgr.SCV_AdjutantPVPStart(array, myTotal, new DataManager.HttpCallback(this.CompletedStartCallback));
 		}
 		else
 		{
 			AdjutantBattle.battleType = 1;
 			AdjutantBattle.battleStep = 0;
-			MainController.instance.SCV_AdjutantPVP15Start(array, myTotal, new DataManager.HttpCallback(this.CompletedStart15Callback));
+			MainController.dataMgr.SCV_AdjutantPVP15Start(array, myTotal, new DataManager.HttpCallback(this.CompletedStart15Callback));
 		}
 	}
 
@@ -315,7 +315,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>CompletedStartCallback : Cannot Connect to Server</color>");
 		}
-		else if (handle.IsDone)
+		else if (handle.isDone)
 		{
 			DataManager.DebugLog("CompletedStartCallback : " + handle.text);
 			SimpleJSON.JSONNode jsonnode = SimpleJSON.JSON.Parse(handle.text);
@@ -344,7 +344,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 				GamePlayScene.eBattleUserState = 8;
 				// Passing the previous scene index negated is what this scene change expects as
 				// its argument.
-				MainController.main.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 17, DataManager.preSceneIndex * -1);
+				MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 17, DataManager.preSceneIndex * -1);
 			}
 			else
 			{
@@ -360,7 +360,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>CompletedStartCallback : Cannot Connect to Server</color>");
 		}
-		else if (handle.IsDone)
+		else if (handle.isDone)
 		{
 			DataManager.DebugLog("CompletedStartCallback : " + handle.text);
 			SimpleJSON.JSONNode jsonnode = SimpleJSON.JSON.Parse(handle.text);
@@ -390,13 +390,13 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 					if (selectedChar != null)
 					{
 						DataManager.RandomPvpData.AI[i].nCharIndex = selectedChar.index;
-						DataManager.RandomPvpData.AI[i].grade = (int)selectedChar.c_grade;
+						DataManager.RandomPvpData.AI[i].grade = (int)selectedChar.nGrade;
 						DataManager.RandomPvpData.AI[i].lv_idx = this.CalculatorLeadership(selectedChar);
 					}
 				}
 				this.PlayMatchSound();
 				GamePlayScene.eBattleUserState = 8;
-				MainController.main.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 17, DataManager.preSceneIndex * -1);
+				MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 17, DataManager.preSceneIndex * -1);
 			}
 			else
 			{
@@ -448,9 +448,9 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 		{
 			DataManager.GameData.Ticket[0] = asInt;
 		}
-		if (NGUITopContainer.instance != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer.instance.Refresh();
+			NGUITopContainer.ms_cInstance.Refresh();
 		}
 	}
 
@@ -502,16 +502,16 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 				// no entry from the previous rival survives.
 				if (jsonnode != null && jsonnode.Value != "null")
 				{
-					stAdjutant.nLevel = jsonnode["level"].AsInt;
-					stAdjutant.strIndex = jsonnode["adjutantIndex"];
+					stAdjutant.iLv = jsonnode["level"].AsInt;
+					stAdjutant.strDefaultKey = jsonnode["adjutantIndex"];
 					// A fresh Guid gives every rival adjutant a unique al_index, so two copies of
 					// the same adjutantIndex never share a key.
-					stAdjutant.al_index = "otherAdjutant" + Guid.NewGuid().ToString();
-					stAdjutant.nAttackPoint = jsonnode["att"].AsInt;
-					stAdjutant.nDefensePoint = jsonnode["def"].AsInt;
-					stAdjutant.nHealthPoint = jsonnode["hp"].AsInt;
-					stAdjutant.nTranscendence = jsonnode["nTranscendence"].AsInt;
-					stAdjutant.items = new stAdjutantEquipItem[3];
+					stAdjutant.strID = "otherAdjutant" + Guid.NewGuid().ToString();
+					stAdjutant.iTotalATK = jsonnode["att"].AsInt;
+					stAdjutant.iTotalDEF = jsonnode["def"].AsInt;
+					stAdjutant.iTotalHP = jsonnode["hp"].AsInt;
+					stAdjutant.iTranscendence = jsonnode["nTranscendence"].AsInt;
+					stAdjutant.EquipItem = new stAdjutantEquipItem[3];
 					string text = (string)jsonnode["weapon"];
 					string text2 = (string)jsonnode["armor"];
 					stAdjutantEquipItem value;
@@ -519,18 +519,18 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 					// adjuItemList leaves that slot null.
 					if (!string.IsNullOrEmpty(text) && dictionary.TryGetValue(text, out value))
 					{
-						stAdjutant.items[0] = value;
+						stAdjutant.EquipItem[0] = value;
 					}
 					stAdjutantEquipItem value2;
 					if (!string.IsNullOrEmpty(text2) && dictionary.TryGetValue(text2, out value2))
 					{
-						stAdjutant.items[1] = value2;
+						stAdjutant.EquipItem[1] = value2;
 					}
 				}
 				else
 				{
-					stAdjutant.strIndex = "null";
-					stAdjutant.al_index = string.Empty;
+					stAdjutant.strDefaultKey = "null";
+					stAdjutant.strID = string.Empty;
 				}
 				DataManager.RandomPvpData.adjutantGroup[k] = stAdjutant;
 			}
@@ -588,31 +588,31 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 					SimpleJSON.JSONNode jsonnode2 = jsonarray5[m];
 					if (jsonnode2 != null && jsonnode2.Value != "null")
 					{
-						stAdjutant.nLevel = jsonnode2["level"].AsInt;
-						stAdjutant.strIndex = jsonnode2["adjutantIndex"];
-						stAdjutant.al_index = "otherAdjutant" + Guid.NewGuid().ToString();
-						stAdjutant.nAttackPoint = jsonnode2["att"].AsInt;
-						stAdjutant.nDefensePoint = jsonnode2["def"].AsInt;
-						stAdjutant.nHealthPoint = jsonnode2["hp"].AsInt;
-						stAdjutant.nTranscendence = jsonnode2["nTranscendence"].AsInt;
-						stAdjutant.items = new stAdjutantEquipItem[3];
+						stAdjutant.iLv = jsonnode2["level"].AsInt;
+						stAdjutant.strDefaultKey = jsonnode2["adjutantIndex"];
+						stAdjutant.strID = "otherAdjutant" + Guid.NewGuid().ToString();
+						stAdjutant.iTotalATK = jsonnode2["att"].AsInt;
+						stAdjutant.iTotalDEF = jsonnode2["def"].AsInt;
+						stAdjutant.iTotalHP = jsonnode2["hp"].AsInt;
+						stAdjutant.iTranscendence = jsonnode2["nTranscendence"].AsInt;
+						stAdjutant.EquipItem = new stAdjutantEquipItem[3];
 						string key = (string)jsonnode2["weapon"];
 						string key2 = (string)jsonnode2["armor"];
 						stAdjutantEquipItem value;
 						if (!string.IsNullOrEmpty(key) && dictionary.TryGetValue(key, out value))
 						{
-							stAdjutant.items[0] = value;
+							stAdjutant.EquipItem[0] = value;
 						}
 						stAdjutantEquipItem value2;
 						if (!string.IsNullOrEmpty(key2) && dictionary.TryGetValue(key2, out value2))
 						{
-							stAdjutant.items[1] = value2;
+							stAdjutant.EquipItem[1] = value2;
 						}
 					}
 					else
 					{
-						stAdjutant.strIndex = "null";
-						stAdjutant.al_index = string.Empty;
+						stAdjutant.strDefaultKey = "null";
+						stAdjutant.strID = string.Empty;
 					}
 					// Each inner playAdju array fills a block of five slots, so array l, entry m
 					// lands at l * 5 + m; for example the third group's second entry goes to slot
@@ -628,13 +628,13 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 	private void PlayMatchSound()
 	{
 		string path = "FX/UI/UI_Invade_01";
-		MainController.soundWrapper.PlaySoundInResource(path, 1f);
+		MainController.soundMgr.PlaySoundInResource(path, 1f);
 	}
 
 	private void BattlePVP()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_CheckCCU(new DataManager.HttpCallback(this.CheckCCUCallback));
+		MainController.dataMgr.SCV_CheckCCU(new DataManager.HttpCallback(this.CheckCCUCallback));
 	}
 
 	public void CheckCCUCallback(WWWProxy handle)
@@ -644,7 +644,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>CheckCCUCallback : Cannot Connect to Server</color>");
 		}
-		else if (handle.IsDone)
+		else if (handle.isDone)
 		{
 			DataManager.DebugLog("CheckCCUCallback : " + handle.text);
 			SimpleJSON.JSONNode jsonnode = SimpleJSON.JSON.Parse(handle.text);
@@ -659,13 +659,13 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 					SimpleJSON.JSONNode jsonnode2 = jsonarray[i];
 					string svrName = (string)jsonnode2["name"];
 					int num2 = jsonnode2["ccu"].AsInt;
-					MainController.instance.UpdateCCU(svrName, num2);
+					MainController.dataMgr.UpdateCCU(svrName, num2);
 				}
 				string title = DataManager.TEXT("PC PVP");
 				string contents = string.Empty;
 				// SwitchGeneralPVPServer returns 0 or -1 for the two server states, which only
 				// show a notice. Any other value continues to RankInfo.
-				switch (MainController.instance.SwitchGeneralPVPServer())
+				switch (MainController.dataMgr.SwitchGeneralPVPServer())
 				{
 				case 0:
 					contents = DataManager.TEXT("PC PVP Server state1");
@@ -695,7 +695,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 		// This wait screen stays up on success. CompletedPVPInfo ends it only on failure, leaving
 		// the loading prefab to take over.
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_ReqGeneralWarInfo(new DataManager.HttpCallback(this.CompletedPVPInfo));
+		MainController.dataMgr.SCV_ReqGeneralWarInfo(new DataManager.HttpCallback(this.CompletedPVPInfo));
 	}
 
 	public void CompletedPVPInfo(WWWProxy handle)
@@ -705,7 +705,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 			DataManager.DebugLog("<color=red>CompletedPVPInfo : Cannot Connect to Server</color>");
 			NGUIWaitScreen.End();
 		}
-		else if (handle.IsDone)
+		else if (handle.isDone)
 		{
 			DataManager.DebugLog("CompletedPVPInfo : " + handle.text);
 			SimpleJSON.JSONNode jsonnode = SimpleJSON.JSON.Parse(handle.text);
@@ -717,31 +717,31 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 				SimpleJSON.JSONNode jsonnode2 = jsonnode["generalInfo"];
 				if (jsonnode2 != null)
 				{
-					PVPScene.RankInfo.uid = (string)jsonnode2["id"];
-					PVPScene.RankInfo.nickname = (string)jsonnode2["nickname"];
-					PVPScene.RankInfo.accountLV = jsonnode2["accountLevel"].AsInt;
-					PVPScene.RankInfo.score = jsonnode2["score"].AsInt;
-					PVPScene.RankInfo.winCount = jsonnode2["winCount"].AsInt;
-					PVPScene.RankInfo.LoseCount = jsonnode2["loseCount"].AsInt;
-					PVPScene.RankInfo.winningStreak = jsonnode2["winningStreak"].AsInt;
-					PVPScene.RankInfo.rank = jsonnode2["myRank"].AsInt;
-					PVPScene.RankInfo.percentage = jsonnode2["myPer"].AsDouble;
-					PVPScene.RankInfo.matching = jsonnode2["myMatching"].AsInt;
+					PVPScene.MyRankData.id = (string)jsonnode2["id"];
+					PVPScene.MyRankData.m_Name = (string)jsonnode2["nickname"];
+					PVPScene.MyRankData.nLevel = jsonnode2["accountLevel"].AsInt;
+					PVPScene.MyRankData.Score = jsonnode2["score"].AsInt;
+					PVPScene.MyRankData.WinCount = jsonnode2["winCount"].AsInt;
+					PVPScene.MyRankData.LoseCount = jsonnode2["loseCount"].AsInt;
+					PVPScene.MyRankData.nWinningStreak = jsonnode2["winningStreak"].AsInt;
+					PVPScene.MyRankData.nRank = jsonnode2["myRank"].AsInt;
+					PVPScene.MyRankData.Per = jsonnode2["myPer"].AsFloat;
+					PVPScene.MyRankData.matching = jsonnode2["myMatching"].AsInt;
 					// Keeps the previously saved rival name only when one exists; otherwise
 					// rivalName is left as it was.
 					if (!string.IsNullOrEmpty(DataManager.savedAttackRivalName))
 					{
-						PVPScene.RankInfo.rivalName = DataManager.savedAttackRivalName;
+						PVPScene.MyRankData.rivalName = DataManager.savedAttackRivalName;
 					}
 				}
 				string path = "FX/UI/UI_Invade_01";
-				MainController.soundWrapper.PlaySoundInResource(path, 1f);
+				MainController.soundMgr.PlaySoundInResource(path, 1f);
 				// onClickAgain is invoked without a null check, so it must be assigned before a
 				// successful retry.
 				this.onClickAgain();
 				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.waitLoadingPrefab);
 				NGUIPvPWaitLoading component = gameObject.GetComponent<NGUIPvPWaitLoading>();
-				component.Init(PVPScene.RankInfo, NGUIPvPWaitLoading.PVPType.TYPE_COMMON);
+				component.Init(PVPScene.MyRankData, NGUIPvPWaitLoading.PVPType.TYPE_COMMON);
 			}
 			else
 			{

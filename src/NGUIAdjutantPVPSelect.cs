@@ -79,7 +79,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			NGUITools.SetActive(lockTexture[i].gameObject, false);
 		}
 
-		GameObject adjutantSelectSlotPrefab = MainController.Instance.LoadNGUIPrefab( "NGUI_PRF_AdjutantSlot" );
+		GameObject adjutantSelectSlotPrefab = MainController.dataMgr.LoadNGUIPrefab( "NGUI_PRF_AdjutantSlot" );
 		for( int i = 0 ; i < 5 ; ++i ) {
 			for( int j = 0 ; j < 5 ; ++j ) {
 				GameObject adjuSlot = NGUITools.AddChild( adjutantListWidget[ i ].gameObject, adjutantSelectSlotPrefab );
@@ -259,18 +259,18 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			if( DataManager.Instance.MyPvpAdjutantDeck != null)
 			{
 				// Deck entries fill slots by index, so the deck may hold at most 25 entries.
-				stAdjutant[] tempAdjutantListByDeck = MainController.Instance.GetAdjutantPVPList(true);
+				stAdjutant[] tempAdjutantListByDeck = MainController.dataMgr.GetAdjutantPVPList(true);
 				for( int i = 0; i < tempAdjutantListByDeck.Length; ++i )
 				{
 					stAdjutant adjutantInfo = tempAdjutantListByDeck[ i ];
-					if(string.IsNullOrEmpty( adjutantInfo.adjutantIdx ) || adjutantInfo.adjutantIdx == "null")
+					if(string.IsNullOrEmpty( adjutantInfo.strDefaultKey ) || adjutantInfo.strDefaultKey == "null")
 					{
 						m_adjutantSlot[ i ].SetEmpty();
 						continue;
 					}
 
 					stAdjutant addInfo;
-					DataManager.GetAdjutant(adjutantInfo.adjutantKey, out addInfo );
+					DataManager.GetAdjutant(adjutantInfo.strDefaultKey, out addInfo );
 					m_adjutantSlot[ i ].SetAdjutant( addInfo, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 				}
 			}
@@ -283,14 +283,14 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				for( int i = 0; i < tempAdjutantListByDeck.Length; ++i )
 				{
 					stAdjutant adjutantInfo = tempAdjutantListByDeck[ i ];
-					if(string.IsNullOrEmpty( adjutantInfo.adjutantIdx) || adjutantInfo.adjutantIdx == "null")
+					if(string.IsNullOrEmpty( adjutantInfo.strDefaultKey) || adjutantInfo.strDefaultKey == "null")
 					{
 						m_adjutantSlot[ i ].SetEmpty();
 						continue;
 					}
 
 					stAdjutant addInfo;
-					DataManager.GetAdjutant(adjutantInfo.adjutantKey, out addInfo );
+					DataManager.GetAdjutant(adjutantInfo.strDefaultKey, out addInfo );
 					m_adjutantSlot[ i ].SetAdjutant( addInfo, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 				}
 			}
@@ -299,19 +299,19 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		{
 			if(DataManager.Instance.m_adjutantWaveDeckPlayInfo != null)
 			{
-				stAdjutant[] tempAdjutantListByDeck = MainController.Instance.GetAdjutantWaveList();
+				stAdjutant[] tempAdjutantListByDeck = MainController.dataMgr.GetAdjutantWaveList();
 				if(tempAdjutantListByDeck != null)
 				{
 					for(int i = 0; i < tempAdjutantListByDeck.Length; ++i)
 					{
 						stAdjutant adjutantInfo = tempAdjutantListByDeck[ i ];
-						if(string.IsNullOrEmpty( adjutantInfo.adjutantIdx ) || adjutantInfo.adjutantIdx == "null")
+						if(string.IsNullOrEmpty( adjutantInfo.strDefaultKey ) || adjutantInfo.strDefaultKey == "null")
 						{
 							m_adjutantSlot[ i ].SetEmpty();
 							continue;
 						}
 						stAdjutant addInfo;
-						DataManager.GetAdjutant(adjutantInfo.adjutantKey, out addInfo );
+						DataManager.GetAdjutant(adjutantInfo.strDefaultKey, out addInfo );
 						m_adjutantSlot[ i ].SetAdjutant( addInfo, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 					}
 				}
@@ -372,8 +372,8 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			{
 				// A slot counts as empty when its index is null, empty, or the literal string
 				// "null", which is how server decks mark blank entries.
-				if(string.IsNullOrEmpty(m_adjutantSlot[ ( ( m_nCurrentTeam - 1 ) * myArrow.Length ) + i ].GetAdjutant().adjutantIdx) ||
-				   m_adjutantSlot[ ( ( m_nCurrentTeam - 1 ) * myArrow.Length ) + i ].GetAdjutant().adjutantIdx == "null")
+				if(string.IsNullOrEmpty(m_adjutantSlot[ ( ( m_nCurrentTeam - 1 ) * myArrow.Length ) + i ].GetAdjutant().strDefaultKey) ||
+				   m_adjutantSlot[ ( ( m_nCurrentTeam - 1 ) * myArrow.Length ) + i ].GetAdjutant().strDefaultKey == "null")
 				{
 					li_position = m_adjutantSlot[ ( ( m_nCurrentTeam - 1 ) * myArrow.Length ) + i ].transform.localPosition;
 					m_myArrowIndex = ( ( m_nCurrentTeam - 1 ) * myArrow.Length ) + i;
@@ -431,8 +431,8 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				// Reads the saved wave deck at the same index as the slot, so that deck must hold
 				// at least as many entries as the slots for the current team.
 				stAdjutant mydeckAdjutant = DataManager.Instance.m_adjutantWaveDeckPlayInfo.m_MyAdjutants[((m_nCurrentTeam - 1) * adjutantWaveHpBars.Length) + i];
-				if(string.IsNullOrEmpty(selectAdjutant.adjutantIdx) == false &&
-				   selectAdjutant.adjutantIdx != "null")
+				if(string.IsNullOrEmpty(selectAdjutant.strDefaultKey) == false &&
+				   selectAdjutant.strDefaultKey != "null")
 				{
 					NGUITools.SetActive(adjutantWaveHpBars[i].gameObject, true);
 					int nAtt, nDef, nHp;
@@ -441,22 +441,22 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					// Before the wave deck is locked (playState 0), or when no unit is saved at
 					// that index, the bar uses freshly computed equipment stats. Otherwise it
 					// shows the saved current HP.
-					if(string.IsNullOrEmpty(mydeckAdjutant.adjutantIdx) || DataManager.Instance.m_adjutantWaveDeckPlayInfo.playState == 0)
+					if(string.IsNullOrEmpty(mydeckAdjutant.strDefaultKey) || DataManager.Instance.m_adjutantWaveDeckPlayInfo.playState == 0)
 					{
-						selectAdjutant.nAttack = nDef;
-						selectAdjutant.nDefence = nAtt;
-						selectAdjutant.nCurrentHP = nHp;
+						selectAdjutant.iTotalATK = nDef;
+						selectAdjutant.iTotalDEF = nAtt;
+						selectAdjutant.iTotalHP = nHp;
 					}
 					else
 					{
-						selectAdjutant.nAttack = mydeckAdjutant.nAttack;
-						selectAdjutant.nDefence = mydeckAdjutant.nDefence;
-						selectAdjutant.nCurrentHP = mydeckAdjutant.nCurrentHP;
+						selectAdjutant.iTotalATK = mydeckAdjutant.iTotalATK;
+						selectAdjutant.iTotalDEF = mydeckAdjutant.iTotalDEF;
+						selectAdjutant.iTotalHP = mydeckAdjutant.iTotalHP;
 					}
-					DataManager.DebugLog("adjutant.nATT : " + selectAdjutant.nAttack + ", adjutant.nDEF : " + selectAdjutant.nDefence + ", adjutant.nHP : " + selectAdjutant.nCurrentHP);
+					DataManager.DebugLog("adjutant.nATT : " + selectAdjutant.iTotalATK + ", adjutant.nDEF : " + selectAdjutant.iTotalDEF + ", adjutant.nHP : " + selectAdjutant.iTotalHP);
 					// The bar value is current HP divided by full equipped HP; 300 out of 1200
 					// gives 0.25. A full HP of zero makes this a division by zero in float.
-					adjutantWaveHpBars[i].sliderValue = ((float)(int)selectAdjutant.nCurrentHP/(float)nHp);
+					adjutantWaveHpBars[i].value = ((float)(int)selectAdjutant.iTotalHP/(float)nHp);
 					NGUITools.SetActive(adjutantWaveHpBars[i].gameObject, true);
 				}
 				else
@@ -483,13 +483,13 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	{
 		for( int i = 0; i < m_adjutantSlot.Length; i++ )
 		{
-			if( item.GetAdjutant().adjutantKey == m_adjutantSlot[ i ].key )
+			if( item.GetAdjutant().strDefaultKey == m_adjutantSlot[ i ].key )
 			{
 				if( i == 0 || i == 5 || i == 10 ) // 현재 창이 주력. 경우의 수 : 비서1 -> 주력
 				{
 					stAdjutant SelectedAdjutant = m_adjutantSlot[ i ].GetAdjutant();
 					stAdjutantData selectedAdjutantData;
-					if( DataManager.GetAdjutantData( SelectedAdjutant.adjutantIdx, out selectedAdjutantData ) )
+					if( DataManager.GetAdjutantData( SelectedAdjutant.strDefaultKey, out selectedAdjutantData ) )
 					{
 						stAdjutant mainAdjutant;
 						stAdjutantData mainAdjutantData;
@@ -499,10 +499,10 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 						stCharacter currentChar = ( stCharacter )DataManager.Instance.m_kGameDeck[m_nCurrentTeam];
 						
 						// 주력의 비서1번 SLOT
-						if( DataManager.GetAdjutant( currentChar.m_strEquipAdjutant[ 1 ], out mainAdjutant ) )
+						if( DataManager.GetAdjutant( currentChar.Adjutant[ 1 ], out mainAdjutant ) )
 						{
 							// 주력 비서1 DATA
-							if( DataManager.GetAdjutantData( mainAdjutant.adjutantIdx, out mainAdjutantData ) )
+							if( DataManager.GetAdjutantData( mainAdjutant.strDefaultKey, out mainAdjutantData ) )
 							{
 								// 주력의 비서1이 주력의 비용보다 크면
 								if( ( mainAdjutantData.nCost + selectedAdjutantData.nCost ) > currentChar.GetMaxAdjutantCost() )
@@ -546,7 +546,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			for( int i = 0; i < m_adjutantSlot.Length; i++ )
 			{
 				stAdjutant add = item.GetAdjutant();
-				if( add.adjutantKey == m_adjutantSlot[ i ].key )
+				if( add.strDefaultKey == m_adjutantSlot[ i ].key )
 				{
 					// The slot is set to a default unit before SetEmpty so its stored unit no
 					// longer carries the old key; later key searches would otherwise still find
@@ -562,14 +562,14 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			stAdjutant add = item.GetAdjutant();
 			stAdjutantData sa;
 			
-			if( DataManager.GetAdjutantData( add.adjutantIdx, out sa ) )
+			if( DataManager.GetAdjutantData( add.strDefaultKey, out sa ) )
 			{
 				// A wounded unit is never placed. The player is offered healing instead, and the
 				// captured unit is passed on to the heal request.
 				if( add.IsWound() )
 				{
 					string strTitle = DataManager.TEXT("Wounded Adjutant");
-					string strMsg = string.Format( DataManager.TEXT( "Adjutant Healling?" ), DataManager.TEXT( sa.nName ), DataManager.GetHealingPrice( add ) );
+					string strMsg = string.Format( DataManager.TEXT( "Adjutant Healling?" ), DataManager.TEXT( sa.name ), DataManager.GetHealingPrice( add ) );
 					NGUIMessageBox box = NGUIMessageBox.CreateMessageBox( strTitle, strMsg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO );
 					box.registerEvent( new EventDelegate( delegate() { OnClickHealingOK(add); } ), null, null, null );
 				}
@@ -672,7 +672,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 
 		m_healAdjutant = adjutantInfo;
 		NGUIWaitScreen.Begin();
-		MainController.Instance.SCV_CureAdjutant( adjutantInfo.adjutantKey, CureAdjutantCallback );
+		MainController.dataMgr.SCV_CureAdjutant( adjutantInfo.strDefaultKey, CureAdjutantCallback );
 	}
 
 	public void CureAdjutantCallback( WWWProxy _proxy )
@@ -684,10 +684,10 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		}
 		else
 		{
-			if( _proxy.isSuccess )
+			if( _proxy.isDone )
 			{
-				DataManager.DebugLog("CureAdjutantCallback : "+_proxy.call);
-				JSONNode node = JSON.Parse( _proxy.call );
+				DataManager.DebugLog("CureAdjutantCallback : "+_proxy.text);
+				JSONNode node = JSON.Parse( _proxy.text );
 				int nValue = int.Parse( node[ "result" ] );
 				DataManager.DebugLog("nValue : " + nValue);
 
@@ -707,10 +707,10 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 							// A successful heal subtracts the charged gold, resets the heal timer,
 							// and stores the unit again before the slots are reloaded from the
 							// deck.
-							m_healAdjutant.nCurrentHP = 0;
+							m_healAdjutant.iTotalHP = 0;
 							m_healAdjutant.dtHealRemainTime = System.DateTime.MinValue;
 
-							DataManager.SetAdjutant( m_healAdjutant.adjutantKey, m_healAdjutant );
+							DataManager.SetAdjutant( m_healAdjutant.strDefaultKey, m_healAdjutant );
 							OnClickStageAdjutantInfo_ChangeAdjutant();
 						}
 					}
@@ -779,7 +779,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			// Checks for "to" first, so a slot whose key matches both sides takes the "from" unit.
 			if( !string.IsNullOrEmpty( to ) && to == m_adjutantSlot[ nIdx ].key )
 			{
-				if( string.IsNullOrEmpty( from ) || string.IsNullOrEmpty( fromAdjutant.adjutantIdx ) )
+				if( string.IsNullOrEmpty( from ) || string.IsNullOrEmpty( fromAdjutant.strDefaultKey ) )
 				{
 					m_adjutantSlot[ nIdx ].SetAdjutant( new stAdjutant(), true, NGUIAdjutantSlot.EAdjutantComp.NONE );
 					m_adjutantSlot[ nIdx ].SetEmpty();
@@ -791,7 +791,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			}
 			else if( !string.IsNullOrEmpty( from ) && from == m_adjutantSlot[ nIdx ].key )
 			{
-				if( string.IsNullOrEmpty( to ) || string.IsNullOrEmpty( toAdjutant.adjutantIdx ) )
+				if( string.IsNullOrEmpty( to ) || string.IsNullOrEmpty( toAdjutant.strDefaultKey ) )
 				{
 					m_adjutantSlot[ nIdx ].SetAdjutant( new stAdjutant(), true, NGUIAdjutantSlot.EAdjutantComp.NONE );
 					m_adjutantSlot[ nIdx ].SetEmpty();
@@ -842,8 +842,8 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		{
 			OnClickStageAdjutantInfoClose();
 			stAdjutant selectedAdjutant = slot.GetAdjutant();
-			if( string.IsNullOrEmpty( selectedAdjutant.adjutantIdx ) ||
-			   selectedAdjutant.adjutantIdx == "null")
+			if( string.IsNullOrEmpty( selectedAdjutant.strDefaultKey ) ||
+			   selectedAdjutant.strDefaultKey == "null")
 			{
 				return;
 			}
@@ -882,16 +882,16 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			// A slot is treated as blank when its index equals the slot object's name, when its
 			// key is null, or when its key still contains the prefab name, since a fresh slot can
 			// carry these values.
-			if( m_adjutantSlot[ i ].GetAdjutant().adjutantIdx != m_adjutantSlot[ i ].name &&
-			    m_adjutantSlot[ i ].GetAdjutant().adjutantKey != null &&
-			    !m_adjutantSlot[ i ].GetAdjutant().adjutantKey.Contains( "NGUI_PRF_AdjutantSlot" ) )
+			if( m_adjutantSlot[ i ].GetAdjutant().strDefaultKey != m_adjutantSlot[ i ].name &&
+			    m_adjutantSlot[ i ].GetAdjutant().strDefaultKey != null &&
+			    !m_adjutantSlot[ i ].GetAdjutant().strDefaultKey.Contains( "NGUI_PRF_AdjutantSlot" ) )
 			{
 				// The same key appearing twice aborts the start with a generic error, and both
 				// close buttons shut the screen.
-				if( !selectedAdjutantList.Contains( m_adjutantSlot[ i ].GetAdjutant().adjutantKey ) )
+				if( !selectedAdjutantList.Contains( m_adjutantSlot[ i ].GetAdjutant().strDefaultKey ) )
 				{
-					selectedAdjutantList.Add( m_adjutantSlot[ i ].GetAdjutant().adjutantKey );
-					battleAdjutantList[ i ] = m_adjutantSlot[ i ].GetAdjutant().adjutantKey;
+					selectedAdjutantList.Add( m_adjutantSlot[ i ].GetAdjutant().strDefaultKey );
+					battleAdjutantList[ i ] = m_adjutantSlot[ i ].GetAdjutant().strDefaultKey;
 				}
 				else
 				{
@@ -925,8 +925,8 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			string temp = "{result:\"1\",rivalInfo:{\"id\":28,\"nickname\":\""+DataManager.TEXT("Tutorial_COM")+"\",\"accountLevel\":1,\"playAdju\":[{\"adjutantIndex\":\"B_11Boss_Yeopo_Tier6\",\"level\":1,\"att\":0,\"def\":0,\"hp\":0,\"weapon\":\"\",\"armor\":\"\"},{\"adjutantIndex\":\"F_9Boss_Yeo_Jangryo_Tier6\",\"level\":1,\"att\":0,\"def\":0,\"hp\":0,\"weapon\":\"\",\"armor\":\"\"},{\"adjutantIndex\":\"F_14Boss_Yeo_Gosun_Tier5\",\"level\":1,\"att\":0,\"def\":0,\"hp\":0,\"weapon\":\"\",\"armor\":\"\"},{\"adjutantIndex\":\"E_6Boss_Do_Jangpae_Tier5\",\"level\":1,\"att\":0,\"def\":0,\"hp\":0,\"weapon\":\"\",\"armor\":\"\"},{\"adjutantIndex\":\"B_14Boss_Dongtak_Tier5\",\"level\":1,\"att\":0,\"def\":0,\"hp\":0,\"weapon\":\"\",\"armor\":\"\"},],\"adjuItemList\":[],\"charKey\":\"Kwanwoo\",\"charGrade\":1,\"leadership\":[0,90,90,90,90,90,90,90,90,90,90],\"rank\":null}}";
 			WWWProxy proxy = new WWWProxy(null);
 			proxy.www = null;
-			proxy.isSuccess = true;
-			proxy.call = temp;
+			proxy.isDone = true;
+			proxy.text = temp;
 			CompletedStartCallback(proxy);
 		}
 		else
@@ -965,9 +965,9 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 
 	private void GoToShop(ShopScene.EShopKind eKind)
 	{
-		if(NGUITopContainer.instance != null)
+		if(NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer.instance.OnClickShopButton( eKind );
+			NGUITopContainer.ms_cInstance.OnClickShopButton( eKind );
 		}
 		OnClose();
 	}
@@ -984,19 +984,19 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		{
 			AdjutantBattle.GameMode = (int)AdjutantBattle.Mode.ePVP_5VS5;
 			AdjutantBattle.GameSubMode = (int)AdjutantBattle.SubMode.ePVP_Normal;
-			MainController.Instance.SCV_AdjutantPVPStart( battleAdjutantList, time, CompletedStartCallback );
+			MainController.dataMgr.SCV_AdjutantPVPStart( battleAdjutantList, time, CompletedStartCallback );
 		}
 		else if( m_mode == AdjutantBattleMode.BATTLEMODE_15VS15)
 		{
 			AdjutantBattle.GameMode = (int)AdjutantBattle.Mode.ePVP_15VS15;
 			AdjutantBattle.GameSubMode = (int)AdjutantBattle.SubMode.ePVP_Normal;
-			MainController.Instance.SCV_AdjutantPVP15Start( battleAdjutantList, time, CompletedStart15Callback );
+			MainController.dataMgr.SCV_AdjutantPVP15Start( battleAdjutantList, time, CompletedStart15Callback );
 		}
 		else if( m_mode == AdjutantBattleMode.BATTLEMODE_FRIEND)
 		{
 			AdjutantBattle.GameMode = (int)AdjutantBattle.Mode.ePVP_15VS15;
 			AdjutantBattle.GameSubMode = (int)AdjutantBattle.SubMode.ePVP_Friend;
-			MainController.Instance.SCV_MatchFriendAdjutantWar(DataManager.Instance.m_friends.rivalUID, 
+			MainController.dataMgr.SCV_MatchFriendAdjutantWar(DataManager.Instance.m_friends.rivalUID, 
 				battleAdjutantList, MatchFriendAdjutantWarCallback);
 		}
 	}
@@ -1061,10 +1061,10 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		}
 		else
 		{
-			if( _proxy.isSuccess )
+			if( _proxy.isDone )
 			{
-				DataManager.DebugLog( "CompletedStartCallback : "+_proxy.call );
-				JSONNode node = JSON.Parse( _proxy.call );
+				DataManager.DebugLog( "CompletedStartCallback : "+_proxy.text );
+				JSONNode node = JSON.Parse( _proxy.text );
 				int nValue = int.Parse( node[ "result" ] );
 				DataManager.DebugLog( "nValue : " + nValue );
 				
@@ -1099,7 +1099,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 							continue;
 						}
 						tempAdjutantInfo.isInDeckRival = true;
-						DataManager.SetAdjutant( tempAdjutantInfo.adjutantKey, tempAdjutantInfo );
+						DataManager.SetAdjutant( tempAdjutantInfo.strDefaultKey, tempAdjutantInfo );
 					}
 					battleAdjutantList = null;
 					selectedAdjutantList.Clear();
@@ -1132,10 +1132,10 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		}
 		else
 		{
-			if( _proxy.isSuccess )
+			if( _proxy.isDone )
 			{
-				DataManager.DebugLog( "CompletedStart15Callback : "+_proxy.call );
-				JSONNode node = JSON.Parse( _proxy.call );
+				DataManager.DebugLog( "CompletedStart15Callback : "+_proxy.text );
+				JSONNode node = JSON.Parse( _proxy.text );
 				int nValue = int.Parse( node[ "result" ] );
 				DataManager.DebugLog( "nValue : " + nValue );
 				
@@ -1176,7 +1176,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 							continue;
 						}
 						tempAdjutantInfo.isInDeckRival = true;
-						DataManager.SetAdjutant( tempAdjutantInfo.adjutantKey, tempAdjutantInfo );
+						DataManager.SetAdjutant( tempAdjutantInfo.strDefaultKey, tempAdjutantInfo );
 					}
 					battleAdjutantList = null;
 					selectedAdjutantList.Clear();
@@ -1219,9 +1219,9 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			DataManager.Instance.MyData.m_ticketCount[ 0 ] = costCount;
 		}
 
-		if(NGUITopContainer.instance != null)
+		if(NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer.instance.Refresh();
+			NGUITopContainer.ms_cInstance.Refresh();
 		}
 	}
 
@@ -1286,19 +1286,19 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				// empty key, matching the empty-slot test used elsewhere.
 				if( adjutantData != null && adjutantData.Value != "null" )
 				{
-					eqAdjutant.adjutantLevel = adjutantData[ "level" ].AsInt;
-					eqAdjutant.adjutantIdx = adjutantData[ "adjutantIndex" ].Value;
+					eqAdjutant.iLv = adjutantData[ "level" ].AsInt;
+					eqAdjutant.strDefaultKey = adjutantData[ "adjutantIndex" ].Value;
 					// Rival units get a fresh GUID-based key so they can never collide with the
 					// player's own unit keys.
-					eqAdjutant.adjutantKey = "otherAdjutant"+System.Guid.NewGuid().ToString();
-					eqAdjutant.nAttack = adjutantData[ "att" ].AsInt;
-					eqAdjutant.nDefence = adjutantData[ "def" ].AsInt;
-					eqAdjutant.nCurrentHP = adjutantData[ "hp" ].AsInt;
-					eqAdjutant.nTranscendence = (int)adjutantData["nTranscendence"].AsInt;
+					eqAdjutant.strDefaultKey = "otherAdjutant"+System.Guid.NewGuid().ToString();
+					eqAdjutant.iTotalATK = adjutantData[ "att" ].AsInt;
+					eqAdjutant.iTotalDEF = adjutantData[ "def" ].AsInt;
+					eqAdjutant.iTotalHP = adjutantData[ "hp" ].AsInt;
+					eqAdjutant.iTranscendence = (int)adjutantData["nTranscendence"].AsInt;
 					eqAdjutant.isMain = false;
 					// Weapon goes to slot 0 and armour to slot 1; slot 2 stays unset. Keys that
 					// are not in the item list leave their slot empty.
-					eqAdjutant.equipItemArr = new stAdjutantEquipItem[ 3 ];
+					eqAdjutant.EquipItem = new stAdjutantEquipItem[ 3 ];
 					string weaponkey = (string)adjutantData[ "weapon" ];
 					string armorkey = (string)adjutantData[ "armor" ];
 					stAdjutantEquipItem tempEquipItetm;
@@ -1307,7 +1307,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					{
 						if(tempAdjutantEquipItem.TryGetValue( (string)weaponkey, out tempEquipItetm ))
 						{
-							eqAdjutant.equipItemArr[ 0 ] = tempEquipItetm;
+							eqAdjutant.EquipItem[ 0 ] = tempEquipItetm;
 						}
 					}
 
@@ -1315,14 +1315,14 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					{
 						if(tempAdjutantEquipItem.TryGetValue( (string)armorkey, out tempEquipItetm ))
 						{
-							eqAdjutant.equipItemArr[ 1 ] = tempEquipItetm;
+							eqAdjutant.EquipItem[ 1 ] = tempEquipItetm;
 						}
 					}
 				}
 				else
 				{
-					eqAdjutant.adjutantIdx = "null";
-					eqAdjutant.adjutantKey = string.Empty;
+					eqAdjutant.strDefaultKey = "null";
+					eqAdjutant.strDefaultKey = string.Empty;
 				}
 				DataManager.Instance.MyPvpAdjutantDeck[ i ] = eqAdjutant;
 			}
@@ -1390,14 +1390,14 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					JSONNode adjutantData = adjutantList[ i ];
 					if( adjutantData != null && adjutantData.Value != "null" )
 					{
-						eqAdjutant.adjutantLevel = adjutantData[ "level" ].AsInt;
-						eqAdjutant.adjutantIdx = adjutantData[ "adjutantIndex" ].Value;
-						eqAdjutant.adjutantKey = "otherAdjutant"+System.Guid.NewGuid().ToString();
-						eqAdjutant.nAttack = adjutantData[ "att" ].AsInt;
-						eqAdjutant.nDefence = adjutantData[ "def" ].AsInt;
-						eqAdjutant.nCurrentHP = adjutantData[ "hp" ].AsInt;
-						eqAdjutant.nTranscendence = (int)adjutantData["nTranscendence"].AsInt;
-						eqAdjutant.equipItemArr = new stAdjutantEquipItem[ 3 ];
+						eqAdjutant.iLv = adjutantData[ "level" ].AsInt;
+						eqAdjutant.strDefaultKey = adjutantData[ "adjutantIndex" ].Value;
+						eqAdjutant.strDefaultKey = "otherAdjutant"+System.Guid.NewGuid().ToString();
+						eqAdjutant.iTotalATK = adjutantData[ "att" ].AsInt;
+						eqAdjutant.iTotalDEF = adjutantData[ "def" ].AsInt;
+						eqAdjutant.iTotalHP = adjutantData[ "hp" ].AsInt;
+						eqAdjutant.iTranscendence = (int)adjutantData["nTranscendence"].AsInt;
+						eqAdjutant.EquipItem = new stAdjutantEquipItem[ 3 ];
 						string weaponkey = (string)adjutantData[ "weapon" ];
 						string armorkey = (string)adjutantData[ "armor" ];
 						stAdjutantEquipItem tempEquipItetm;
@@ -1406,7 +1406,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 						{
 							if(tempAdjutantEquipItem.TryGetValue( (string)weaponkey, out tempEquipItetm ))
 							{
-								eqAdjutant.equipItemArr[ 0 ] = tempEquipItetm;
+								eqAdjutant.EquipItem[ 0 ] = tempEquipItetm;
 							}
 						}
 						
@@ -1414,14 +1414,14 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 						{
 							if(tempAdjutantEquipItem.TryGetValue( (string)armorkey, out tempEquipItetm ))
 							{
-								eqAdjutant.equipItemArr[ 1 ] = tempEquipItetm;
+								eqAdjutant.EquipItem[ 1 ] = tempEquipItetm;
 							}
 						}
 					}
 					else
 					{
-						eqAdjutant.adjutantIdx = "null";
-						eqAdjutant.adjutantKey = string.Empty;
+						eqAdjutant.strDefaultKey = "null";
+						eqAdjutant.strDefaultKey = string.Empty;
 					}
 					DataManager.Instance.m_PvpEnemyDeckInfo[s].m_MyAdjutants[ i ] = eqAdjutant;
 				}
@@ -1440,10 +1440,10 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		}
 		else
 		{
-			if( _proxy.isSuccess )
+			if( _proxy.isDone )
 			{
-				DataManager.DebugLog( "MatchFriendAdjutantWarCallback : "+_proxy.call );
-				JSONNode node = JSON.Parse( _proxy.call );
+				DataManager.DebugLog( "MatchFriendAdjutantWarCallback : "+_proxy.text );
+				JSONNode node = JSON.Parse( _proxy.text );
 				int nValue = int.Parse( node[ "result" ] );
 				DataManager.DebugLog( "nValue : " + nValue );
 				
@@ -1475,7 +1475,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 							continue;
 						}
 						tempAdjutantInfo.isInDeckRival = true;
-						DataManager.SetAdjutant( tempAdjutantInfo.adjutantKey, tempAdjutantInfo );
+						DataManager.SetAdjutant( tempAdjutantInfo.strDefaultKey, tempAdjutantInfo );
 					}
 					battleAdjutantList = null;
 					selectedAdjutantList.Clear();
@@ -1555,14 +1555,14 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					JSONNode adjutantData = adjutantList[ i ];
 					if( adjutantData != null && adjutantData.Value != "null" )
 					{
-						eqAdjutant.adjutantLevel = adjutantData[ "level" ].AsInt;
-						eqAdjutant.adjutantIdx = adjutantData[ "adjutantIndex" ].Value;
-						eqAdjutant.adjutantKey = "otherAdjutant"+System.Guid.NewGuid().ToString();
-						eqAdjutant.nAttack = adjutantData[ "att" ].AsInt;
-						eqAdjutant.nDefence = adjutantData[ "def" ].AsInt;
-						eqAdjutant.nCurrentHP = adjutantData[ "hp" ].AsInt;
-						eqAdjutant.nTranscendence = (int)adjutantData["nTranscendence"].AsInt;
-						eqAdjutant.equipItemArr = new stAdjutantEquipItem[ 3 ];
+						eqAdjutant.iLv = adjutantData[ "level" ].AsInt;
+						eqAdjutant.strDefaultKey = adjutantData[ "adjutantIndex" ].Value;
+						eqAdjutant.strDefaultKey = "otherAdjutant"+System.Guid.NewGuid().ToString();
+						eqAdjutant.iTotalATK = adjutantData[ "att" ].AsInt;
+						eqAdjutant.iTotalDEF = adjutantData[ "def" ].AsInt;
+						eqAdjutant.iTotalHP = adjutantData[ "hp" ].AsInt;
+						eqAdjutant.iTranscendence = (int)adjutantData["nTranscendence"].AsInt;
+						eqAdjutant.EquipItem = new stAdjutantEquipItem[ 3 ];
 						string weaponkey = (string)adjutantData[ "weapon" ];
 						string armorkey = (string)adjutantData[ "armor" ];
 						stAdjutantEquipItem tempEquipItetm;
@@ -1571,7 +1571,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 						{
 							if(tempAdjutantEquipItem.TryGetValue( (string)weaponkey, out tempEquipItetm ))
 							{
-								eqAdjutant.equipItemArr[ 0 ] = tempEquipItetm;
+								eqAdjutant.EquipItem[ 0 ] = tempEquipItetm;
 							}
 						}
 						
@@ -1579,14 +1579,14 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 						{
 							if(tempAdjutantEquipItem.TryGetValue( (string)armorkey, out tempEquipItetm ))
 							{
-								eqAdjutant.equipItemArr[ 1 ] = tempEquipItetm;
+								eqAdjutant.EquipItem[ 1 ] = tempEquipItetm;
 							}
 						}
 					}
 					else
 					{
-						eqAdjutant.adjutantIdx = "null";
-						eqAdjutant.adjutantKey = string.Empty;
+						eqAdjutant.strDefaultKey = "null";
+						eqAdjutant.strDefaultKey = string.Empty;
 					}
 					DataManager.Instance.m_PvpEnemyDeckInfo[s].m_MyAdjutants[ i ] = eqAdjutant;
 				}
@@ -1598,7 +1598,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	private void PlayMatchSound()
 	{
 		string filepath = "FX/UI/UI_Invade_01";
-		MainController.Instance.PlaySoundInResource( filepath, 1f );
+		MainController.soundMgr.PlaySoundInResource( filepath, 1f );
 	}
 
 	/// <summary>
@@ -1672,7 +1672,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			if(listInsertAdjutant.Count < 5)
 			{
 				stAdjutantData ad;
-				DataManager.GetAdjutantData(listAdjutant[i].adjutantIdx,  out ad);
+				DataManager.GetAdjutantData(listAdjutant[i].strDefaultKey,  out ad);
 				int result = CheckNameKeyAndTier(listAdjutant[i]);
 
 				if(result == 1)
@@ -1681,9 +1681,9 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					for(int j = 0; j < listInsertAdjutant.Count; ++j)
 					{
 						stAdjutantData td;
-						if(DataManager.GetAdjutantData(listInsertAdjutant[j].adjutantIdx, out td))
+						if(DataManager.GetAdjutantData(listInsertAdjutant[j].strDefaultKey, out td))
 						{
-							if(ad.nName == td.nName )
+							if(ad.name == td.name )
 							{
 								bAdd = true;
 								break;
@@ -1729,12 +1729,12 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		{
 			foreach( NGUISelectAdjutantItemData data in ids )
 			{
-				data.m_bChecked = false;
+				data.bCheck = false;
 				for(int i = 0 ; i < m_adjutantSlot.Length ; ++i)
 				{
-					if(data.m_adjutantInfo.adjutantKey == m_adjutantSlot[i].GetAdjutant().adjutantKey)
+					if(data.Adjutant.adjutantKey == m_adjutantSlot[i].GetAdjutant().strDefaultKey)
 					{
-						data.m_bChecked = true;
+						data.bCheck = true;
 					}
 				}
 			}
@@ -1789,15 +1789,15 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	private int CheckNameKeyAndTier( stAdjutant compAdjutant )
 	{
 		stAdjutantData compAdjutantData;
-		DataManager.GetAdjutantData( compAdjutant.adjutantIdx, out compAdjutantData );
+		DataManager.GetAdjutantData( compAdjutant.strDefaultKey, out compAdjutantData );
 
 		// The key check scans all 25 slots, so one unit can sit in only one slot across every
 		// team.
 		for( int i = 0; i < m_adjutantSlot.Length; i++ )
 		{
 			stAdjutant slotAdjutant = m_adjutantSlot[ i ].GetAdjutant();
-			if(!string.IsNullOrEmpty( compAdjutant.adjutantKey ) &&
-			   slotAdjutant.adjutantKey == compAdjutant.adjutantKey )
+			if(!string.IsNullOrEmpty( compAdjutant.strDefaultKey ) &&
+			   slotAdjutant.strDefaultKey == compAdjutant.strDefaultKey )
 			{
 				return -1;
 			}
@@ -1807,11 +1807,11 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		// again in other teams.
 		for( int i = 0; i < 5; i++ )
 		{
-			string a = m_adjutantSlot[ (m_nCurrentTeam - 1)  * 5 + i ].GetAdjutant().adjutantIdx;
+			string a = m_adjutantSlot[ (m_nCurrentTeam - 1)  * 5 + i ].GetAdjutant().strDefaultKey;
 			stAdjutantData b;
 			if( DataManager.GetAdjutantData( a, out b ) )
 			{
-				if( compAdjutantData.nName == b.nName )
+				if( compAdjutantData.name == b.name )
 				{
 					return 0;
 				}
@@ -1824,11 +1824,11 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			{
 				stAdjutant a = m_adjutantSlot[ i * 5 + j ].GetAdjutant();
 				stAdjutantData b;
-				if( DataManager.GetAdjutantData( a.adjutantIdx, out b ) )
+				if( DataManager.GetAdjutantData( a.strDefaultKey, out b ) )
 				{					
 					// A slot holding the candidate itself is skipped, so a unit never conflicts
 					// with its own show type.
-					if(compAdjutant.adjutantKey!= a.adjutantKey)
+					if(compAdjutant.strDefaultKey!= a.strDefaultKey)
 					{
 						if( compAdjutantData.nAdjutant_ShowType == b.nAdjutant_ShowType && m_mode != AdjutantBattleMode.BATTLEMODE_ADJUTANTWAVE)
 						{
@@ -1902,7 +1902,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		for( int i = 0; i < m_adjutantSlot.Length; i++ )
 		{
 			stAdjutant selectedAdjutant = m_adjutantSlot[ i ].GetAdjutant();
-			if(string.IsNullOrEmpty(selectedAdjutant.adjutantIdx))
+			if(string.IsNullOrEmpty(selectedAdjutant.strDefaultKey))
 			{
 				// 비워진 정보가 있습니다. 계속하시겠습니까?
 				string title = DataManager.TEXT( "AdjutantWave" );
@@ -1927,12 +1927,12 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		for( int i = 0; i < m_adjutantSlot.Length; i++ )
 		{
 			stAdjutant selectedAdjutant = m_adjutantSlot[ i ].GetAdjutant();
-			if(string.IsNullOrEmpty(selectedAdjutant.adjutantIdx))
+			if(string.IsNullOrEmpty(selectedAdjutant.strDefaultKey))
 			{
 				continue;
 			}
 			
-			if( NGUIGameUtils.IsBindsAdjutant( selectedAdjutant.adjutantKey ) == false )
+			if( NGUIGameUtils.IsBindsAdjutant( selectedAdjutant.strDefaultKey ) == false )
 			{
 				//강력한 속박의 힘은 비서가 전투에 돌입하면 속박됩니다. 계속 진행하시겠습니까?
 				string title = DataManager.TEXT( "Adjutant Binds" );
@@ -1963,20 +1963,20 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				stAdjutant tempAdjutant = m_adjutantSlot[i].GetAdjutant();
 				int addAtt, addDef, addHp;
 				NGUISelectAdjutant.GetAddEquipStat( tempAdjutant, out addAtt, out addDef, out addHp , false);
-				tempAdjutant.nAttack = addAtt;
-				tempAdjutant.nDefence = addDef;
-				tempAdjutant.nCurrentHP = addHp;
-				DataManager.DebugLog("adjutant.nATT : " + tempAdjutant.nAttack + ", adjutant.nDEF : " + tempAdjutant.nDefence + ", adjutant.nHP : " + tempAdjutant.nCurrentHP);
+				tempAdjutant.iTotalATK = addAtt;
+				tempAdjutant.iTotalDEF = addDef;
+				tempAdjutant.iTotalHP = addHp;
+				DataManager.DebugLog("adjutant.nATT : " + tempAdjutant.iTotalATK + ", adjutant.nDEF : " + tempAdjutant.iTotalDEF + ", adjutant.nHP : " + tempAdjutant.iTotalHP);
 				DataManager.Instance.m_adjutantWaveDeckPlayInfo.m_MyAdjutants[i] = tempAdjutant;
 				
 				stAdjutant targetAdjutant;
-				if(DataManager.GetAdjutant(tempAdjutant.adjutantKey, out targetAdjutant))
+				if(DataManager.GetAdjutant(tempAdjutant.strDefaultKey, out targetAdjutant))
 				{
 					if(targetAdjutant.isInDeckRival == false)
 						targetAdjutant.isInDeckRival = true;
 					if(targetAdjutant.isInDeckMine == false)
 						targetAdjutant.isInDeckMine = true;
-					DataManager.SetAdjutant(targetAdjutant.adjutantKey, targetAdjutant);
+					DataManager.SetAdjutant(targetAdjutant.strDefaultKey, targetAdjutant);
 				}
 			}
 			
@@ -1994,15 +1994,15 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			string temp = "{result:\"1\",data:{\"playState\":1}}";
 			WWWProxy proxy = new WWWProxy(null);
 			proxy.www = null;
-			proxy.isSuccess = true;
-			proxy.call = temp;
+			proxy.isDone = true;
+			proxy.text = temp;
 			OnCompletedSaveDeck(proxy);
 			Singleton<TutorialUIManager>.Instance.TutorialEvent20_CreateAdjutantWaveInfo();
 		}
 		else
 		{
 			NGUIWaitScreen.Begin();
-			MainController.Instance.SCV_SaveAdjutantWaveDeck( OnCompletedSaveDeck );
+			MainController.dataMgr.SCV_SaveAdjutantWaveDeck( OnCompletedSaveDeck );
 		}
 	}
 
@@ -2016,10 +2016,10 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		}
 		else
 		{
-			if( _proxy.isSuccess )
+			if( _proxy.isDone )
 			{
-				DataManager.DebugLog( "OnCompletedSaveDeck : "+_proxy.call );
-				JSONNode node = JSON.Parse( _proxy.call );
+				DataManager.DebugLog( "OnCompletedSaveDeck : "+_proxy.text );
+				JSONNode node = JSON.Parse( _proxy.text );
 				int nValue = int.Parse( node[ "result" ] );
 				DataManager.DebugLog( "nValue : " + nValue );
 
@@ -2047,7 +2047,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 
 	public void OnClickHelpBtn()
 	{
-		GameObject popupObj = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		GameObject popupObj = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		NGUITextPopup popup = NGUITools.AddChild( gameObject, popupObj ).GetComponent<NGUITextPopup>();
 		popup.SetText( DataManager.TEXT("AdjutantWaveHelp") );
 	}
@@ -2077,9 +2077,9 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		{
 			for( int j = 0; j < adjutant.Length; j++ )
 			{
-				if( DataManager.GetAdjutantData( adjutant[ j ].adjutantIdx, out tdata ) )
+				if( DataManager.GetAdjutantData( adjutant[ j ].strDefaultKey, out tdata ) )
 				{
-					if( buff.requireAdjutant[ i ] == tdata.nName )
+					if( buff.requireAdjutant[ i ] == tdata.name )
 					{
 						compareCount++;
 					}
@@ -2132,7 +2132,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	/// </summary>
 	public void OnTutorialChangeTab(int tabID)
 	{
-		teamToggleButton[tabID].isChecked = true;
+		teamToggleButton[tabID].value = true;
 	}
 	#endregion
 }

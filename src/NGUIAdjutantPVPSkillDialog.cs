@@ -41,7 +41,7 @@ public class NGUIAdjutantPVPSkillDialog : MonoBehaviour {
         if (false == DataManager.GetSkillData(SkillIndex, out skillData))
             return;
 
-        skillNameLabel.text = DataManager.TEXT(skillData.name) + "!!";
+        skillNameLabel.text = DataManager.TEXT(skillData.strSkillNameKey) + "!!";
 
         // The zero-duration tween snaps alpha to 0 first, so every fade-in restarts from invisible
         // even mid-animation.

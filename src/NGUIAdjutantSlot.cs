@@ -237,12 +237,12 @@ public class NGUIAdjutantSlot : MonoBehaviour
 	void Update()
 	{
 		// 특수병사 소집관리 
-		if( string.IsNullOrEmpty( _adjutant.key) == false)
+		if( string.IsNullOrEmpty( _adjutant.strDefaultKey) == false)
 		{
 			// summonStart is converted to local time and compared, 30 seconds later, with the
 			// server time. Once that moment has passed, the wound effect is cleared both here and
 			// in the DataManager copy, so the slot is redrawn only once.
-			System.DateTime endTime = _adjutant.summonStart.ToLocalTime().AddSeconds(30.0d);
+			System.DateTime endTime = _adjutant.timeEnable.ToLocalTime().AddSeconds(30.0d);
 			
 			if( endTime < DataManager.NowSvrTime && _adjutant.woundEffect != 0)
 			{
@@ -253,7 +253,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 				// SetAdjutant would otherwise skip the redraw.
 				SetAdjutant( _adjutant, true, eComp);
 				
-				DataManager.SetAdjutant( _adjutant.uniqueId, _adjutant);	
+				DataManager.SetAdjutant( _adjutant.strID, _adjutant);	
 			}
 		}
 	}
@@ -269,48 +269,48 @@ public class NGUIAdjutantSlot : MonoBehaviour
 
 		if( BigLockTexture != null)
 		{
-			if( _adjutant.isBigLock == true)
+			if( _adjutant.isBind == true)
 			{
 				BigLockTexture.gameObject.SetActive( true);
 			}
 		}
 
 		string strFrame = "ItemPanel_D";
-		if( addata.rank == DataManager.RANK_C)
+		if( addata.grade == DataManager.RANK_C)
 		{
 			strFrame = "ItemPanel_C";
 		}
-		else if( addata.rank == DataManager.RANK_B)
+		else if( addata.grade == DataManager.RANK_B)
 		{
 			strFrame = "ItemPanel_B";
 		}
-		else if( addata.rank == DataManager.RANK_A)
+		else if( addata.grade == DataManager.RANK_A)
 		{
 			strFrame = "ItemPanel_A";
 		}
-		else if( addata.rank == DataManager.RANK_G)
+		else if( addata.grade == DataManager.RANK_G)
 		{
 			strFrame = "ItemPanel_G";
 		}
-		else if(addata.rank == DataManager.RANK_SP)
+		else if(addata.grade == DataManager.RANK_SP)
         {
 			strFrame = "ItemPanel_SS";
 		}
 		string strFrameFile = strFrame + "_Frame";
 
 		emptyTexture.gameObject.SetActive( true);
-		bgFrameTexture.mainTexture = MainController.instance.LoadItemImages( strFrameFile);
+		bgFrameTexture.mainTexture = MainController.dataMgr.LoadItemImages( strFrameFile);
 
 		stFaceAlpha stAlpha;
-		if (DataManager.GetFaceAlphaData(addata.faceKey, out stAlpha))
+		if (DataManager.GetFaceAlphaData(addata.icon, out stAlpha))
 		{
 			// A new material is made from the current one, so the face textures set here apply
 			// only to this slot and not to other users of the shared material.
 			Material mat = new Material(faceTexture.material);
 
-			mat.SetTexture("_MainTex", MainController.instance.LoadFaceImages(stAlpha.prefeb));
-			mat.SetTexture("_AlphaMaskTex1", MainController.instance.LoadFaceImages(stAlpha.transparentImage));
-			mat.SetFloat("_AlphaIndex", stAlpha.fraction);
+			mat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stAlpha.m_strFaceImage));
+			mat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stAlpha.m_strAlphaImage));
+			mat.SetFloat("_AlphaIndex", stAlpha.m_nAlphaIndex);
 
 			faceTexture.material = mat;
 
@@ -338,7 +338,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 	{
 		// A slot already showing the same uniqueId is not rebuilt unless bCheck forces it. Update
 		// passes true so that a changed woundEffect is redrawn even though the id has not changed.
-		if(bCheck == false && _adjutant.uniqueId == adjutant.uniqueId)
+		if(bCheck == false && _adjutant.strID == adjutant.strID)
 		{
 			return false;
 		}
@@ -346,7 +346,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		_adjutant	= adjutant;
 		eComp		= eFlag;
 
-		slotName	= adjutant.uniqueId;
+		slotName	= adjutant.strID;
 
 		// The state list is cleared before the new adjutant's tags are added; otherwise tags from
 		// the previous adjutant would carry over.
@@ -354,7 +354,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 
 		// When the key has no data, every optional marker is hidden and the method returns false.
 		// An empty key counts as an ordinary empty slot, so it is not logged.
-		if( DataManager.GetAdjutantData( _adjutant.key, out _adjData) == false)
+		if( DataManager.GetAdjutantData( _adjutant.strDefaultKey, out _adjData) == false)
 		{
 			emptyTexture.gameObject.SetActive( true);
 			bgTexture.gameObject.SetActive( false);
@@ -403,9 +403,9 @@ public class NGUIAdjutantSlot : MonoBehaviour
 				bindLockTexture.gameObject.SetActive( false);
 			}
 
-			if( string.IsNullOrEmpty( _adjutant.key) == false)
+			if( string.IsNullOrEmpty( _adjutant.strDefaultKey) == false)
 			{
-				DataManager.DebugLog( "Can't find adjutant : " + _adjutant.key);
+				DataManager.DebugLog( "Can't find adjutant : " + _adjutant.strDefaultKey);
 			}
 
 			if( restLabel != null)
@@ -423,52 +423,52 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		
 		if( BigLockTexture != null)
 		{
-			if( _adjutant.isBigLock == true)
+			if( _adjutant.isBind == true)
 			{
 				BigLockTexture.gameObject.SetActive( true);
 			}
 		}
 		string strFrame = "ItemPanel_D";
-		if( _adjData.rank == DataManager.RANK_C)
+		if( _adjData.grade == DataManager.RANK_C)
 		{
 			strFrame = "ItemPanel_C";
 		}
-		else if( _adjData.rank == DataManager.RANK_B)
+		else if( _adjData.grade == DataManager.RANK_B)
 		{
 			strFrame = "ItemPanel_B";
 		}
-		else if( _adjData.rank == DataManager.RANK_A)
+		else if( _adjData.grade == DataManager.RANK_A)
 		{
 			strFrame = "ItemPanel_A";
 		}
-		else if( _adjData.rank == DataManager.RANK_G)
+		else if( _adjData.grade == DataManager.RANK_G)
 		{
 			strFrame = "ItemPanel_G";
 		}
-		else if(_adjData.rank == DataManager.RANK_SP)
+		else if(_adjData.grade == DataManager.RANK_SP)
         {
             strFrame = "ItemPanel_SS";
         }
 		string strFrameFile = strFrame + "_Frame";
 
 		string strBackImage = "UI_CharCard_D_Back";
-		if(_adjData.rank == DataManager.RANK_C)
+		if(_adjData.grade == DataManager.RANK_C)
         {
 			strBackImage = "UI_CharCard_C_Back";
 		}
-		else if(_adjData.rank == DataManager.RANK_B)
+		else if(_adjData.grade == DataManager.RANK_B)
         {
 			strBackImage = "UI_CharCard_B_Back";
 		}
-		else if(_adjData.rank == DataManager.RANK_A)
+		else if(_adjData.grade == DataManager.RANK_A)
         {
 			strBackImage = "UI_CharCard_A_Back";
 		}
-		else if (_adjData.rank == DataManager.RANK_G)
+		else if (_adjData.grade == DataManager.RANK_G)
         {
 			strBackImage = "UI_Card_ef_h01";
 		}
-		else if (_adjData.rank == DataManager.RANK_SP)
+		else if (_adjData.grade == DataManager.RANK_SP)
         {
 			strBackImage = "UI_CharCard_S_Back";
         }
@@ -476,11 +476,11 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		emptyTexture.gameObject.SetActive( false);
 		bgTexture.gameObject.SetActive( true);
 		bgTexture.mainTexture						= Resources.Load<Texture2D>( "Images/UI/CharCard/" + strBackImage);
-		bgFrameTexture.mainTexture	= MainController.instance.LoadItemImages( strFrameFile);
+		bgFrameTexture.mainTexture	= MainController.dataMgr.LoadItemImages( strFrameFile);
 		
 		// Only RANK_G uses the effect material. Every other rank clears it so a reused slot does
 		// not keep the effect.
-		if(_adjData.rank == DataManager.RANK_G)
+		if(_adjData.grade == DataManager.RANK_G)
         {
             bgTexture.material = effectMaterial;
         }
@@ -490,13 +490,13 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		}
 
 		stFaceAlpha stAlpha;
-		if (DataManager.GetFaceAlphaData(_adjData.faceKey, out stAlpha))
+		if (DataManager.GetFaceAlphaData(_adjData.icon, out stAlpha))
 		{
 			Material mat = new Material(faceTexture.material);
 
-			mat.SetTexture("_MainTex", MainController.instance.LoadFaceImages(stAlpha.prefeb));
-			mat.SetTexture("_AlphaMaskTex1", MainController.instance.LoadFaceImages(stAlpha.transparentImage));
-			mat.SetFloat("_AlphaIndex", stAlpha.fraction);
+			mat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stAlpha.m_strFaceImage));
+			mat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stAlpha.m_strAlphaImage));
+			mat.SetFloat("_AlphaIndex", stAlpha.m_nAlphaIndex);
 
 			faceTexture.material = mat;
 
@@ -511,7 +511,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
         // for five small ones and the rest is shown as small stars. For example, 13 stars give
         // 13/5 = 2 big stars and 13%5 = 3 small stars. Big stars stop at BIG_SLOT_NUMBER (4), so
         // any count of 25 or more shows 4 big stars.
-        if ( _adjData.starCount <= SLOT_NUMBER )
+        if ( _adjData.grade <= SLOT_NUMBER )
 		{
 			int ii = 0;
 			for( ; ii < BIG_SLOT_NUMBER ; ++ii)
@@ -521,7 +521,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 
 			for( ii = 0 ; ii < SLOT_NUMBER ; ++ii)
 			{
-				if( ii < _adjData.starCount)
+				if( ii < _adjData.grade)
 				{
 					starTextre[ii].gameObject.SetActive( true);
 				}
@@ -551,7 +551,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 			int ii = 0;
 			for( ; ii < BIG_SLOT_NUMBER ; ++ii)
 			{
-				if( ii < _adjData.starCount/5)
+				if( ii < _adjData.grade/5)
 				{
 					bigStarTextre[ii].gameObject.SetActive( true);
 				}
@@ -563,7 +563,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 
 			for( ii = 0 ; ii < SLOT_NUMBER ; ++ii)
 			{
-				if( ii < _adjData.starCount%5)
+				if( ii < _adjData.grade%5)
 				{
 					starTextre[ii].gameObject.SetActive( true);
 				}
@@ -659,7 +659,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		// Mounting인 여부에 상관없이 잠금 이미지를 사용하게 수정합니다
 		if( BigLockTexture != null)
 		{
-			if( _adjutant.isBigLock == true)
+			if( _adjutant.isBind == true)
 			{
 				BigLockTexture.gameObject.SetActive( true);
 			}
@@ -685,14 +685,14 @@ public class NGUIAdjutantSlot : MonoBehaviour
 
 		// When the adjutant is equipped, the comparison arrow is hidden. Slot 0 counts as staff
 		// and any other slot as general.
-		if( adjutant.uniqueId != null &&
-			DataManager.IsEquipedAdjutant( adjutant.uniqueId) == true)
+		if( adjutant.strID != null &&
+			DataManager.IsEquipedAdjutant( adjutant.strID) == true)
 		{
 			// 장비 보조
 			compArrow.gameObject.SetActive( false);
 			compValueLabel.gameObject.SetActive( false);
 
-			if( DataManager.GetAdjutantSlot( adjutant.uniqueId) == 0)
+			if( DataManager.GetAdjutantSlot( adjutant.strID) == 0)
 			{
 				AddState( EState.STAFF, DataManager.TEXT( "Staff"));
 			}
@@ -706,7 +706,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		{
 			stDominion dominion;
 			stDominionLand dominionLand;
-			NGUIGameUtils.GetDominionCapitalOrLand( adjutant.uniqueId, out dominion, out dominionLand);
+			NGUIGameUtils.GetDominionCapitalOrLand( adjutant.strID, out dominion, out dominionLand);
 
 			bool bResult = false;
 
@@ -716,12 +716,12 @@ public class NGUIAdjutantSlot : MonoBehaviour
 			// generic batching text.
 			if( dominion != null)
 			{
-				if( DataManager.GetDominionLandData( dominion.landKey, out landData) == true)
+				if( DataManager.GetDominionLandData( dominion.nLandIndex, out landData) == true)
 				{
 					bResult = true;
 				}
 			}
-			else if( DataManager.GetDominionLandData( dominionLand.landKey, out landData) == true)
+			else if( DataManager.GetDominionLandData( dominionLand.nLandIndex, out landData) == true)
 			{
 				bResult = true;
 			}
@@ -895,8 +895,8 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		}
 		emptyTexture.gameObject.SetActive( true);
 		bgTexture.gameObject.SetActive( false);
-		emptyTexture.mainTexture		= MainController.instance.LoadItemImages( strEmptyTexture);
-		bgFrameTexture.mainTexture		= MainController.instance.LoadItemImages( strBlankFrame);
+		emptyTexture.mainTexture		= MainController.dataMgr.LoadItemImages( strEmptyTexture);
+		bgFrameTexture.mainTexture		= MainController.dataMgr.LoadItemImages( strBlankFrame);
 		bigStarGrid.gameObject.SetActive( false);
 
 		faceTexture.gameObject.SetActive( false);
@@ -1169,7 +1169,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		bgTexture.gameObject.SetActive(false);
 		bigStarGrid.gameObject.SetActive(false);
 
-		bgFrameTexture.mainTexture = MainController.instance.LoadItemImages("ItemPanel_D_Frame");
+		bgFrameTexture.mainTexture = MainController.dataMgr.LoadItemImages("ItemPanel_D_Frame");
 		emptyTexture.mainTexture = Resources.Load<Texture>("Images/UI/NEW/UI_Hero_Character_Slot_Back");
 		if (adjutantName != null)
 		{

@@ -50,16 +50,16 @@ public class NGUIAdjutantTierSelect : MonoBehaviour
 			if (DataManager.GetAdjutantData(key, out _data) == false)
 				continue;
 
-			if ((int)(_data.m_iTire) != tier)
+			if ((int)(_data.grade) != tier)
 				continue;
 
 			// Each entry is a one-count, active helper whose UUID and base UUID are both the data
 			// ID, so the picked base UUID is the data ID.
 			stAdjutant _adj = new stAdjutant();
 
-			_adj.m_strUUID = _data.m_strID;
+			_adj.m_strUUID = _data.strKey;
 			_adj.m_iCount = new ObscuredInt(1);
-			_adj.m_strBaseUUID = _data.m_strID;
+			_adj.strID = _data.strKey;
 			_adj.m_bActive = new ObscuredBool(true);
 
 			m_arrAdjutants.Add(_adj);
@@ -152,7 +152,7 @@ public class NGUIAdjutantTierSelect : MonoBehaviour
 		}
 
 		// Takes the first checked helper; this assumes at least one is checked when OK is pressed.
-		string uuid = m_scvSelectAdjutant.CollectCheckedAdjutant()[0].m_strBaseUUID;
+		string uuid = m_scvSelectAdjutant.CollectCheckedAdjutant()[0].strID;
 
 		// The callback fires only with both UUIDs present, but the popup closes either way.
 		if (onSelectedCallback != null && !string.IsNullOrEmpty(uuid) && !string.IsNullOrEmpty(m_BrokenUUID))
@@ -163,7 +163,7 @@ public class NGUIAdjutantTierSelect : MonoBehaviour
 
 	public void GotoInventory(InventoryScene.EStartState state = InventoryScene.EStartState.NONE)
 	{
-		LobbyScene _scene = MainController.ms_pMainController.GetLobbyScene();
+		LobbyScene _scene = MainController.Instance.GetLobbyScene();
 		if (_scene != null)
 			_scene.InvenSceneMove(state);
 	}

@@ -47,7 +47,7 @@ public class NGUIAdjutantWaveTeamSelect : MonoBehaviour
 			m_arrIcons[i].OnSelect(false);
 		}
 
-		m_fElapsedSelecTime = MainController.PlayTime;
+		m_fElapsedSelecTime = MainController.curTime;
 	}
 
 	public void Init(GamePlayScene pkInGameScene)
@@ -71,14 +71,14 @@ public class NGUIAdjutantWaveTeamSelect : MonoBehaviour
 		if (m_fElapsedSelecTime == 0)
 			return;
 
-		float _remainTime = (m_fElapsedSelecTime + SELECT_TIME_OUT) - MainController.PlayTime;
+		float _remainTime = (m_fElapsedSelecTime + SELECT_TIME_OUT) - MainController.curTime;
 
 		if (countLabel != null)
 		{
 			countLabel.text = Mathf.FloorToInt(_remainTime).ToString();
 		}
 
-		if (MainController.PlayTime < (m_fElapsedSelecTime + SELECT_TIME_OUT))
+		if (MainController.curTime < (m_fElapsedSelecTime + SELECT_TIME_OUT))
 			return;
 
 		// Time Out
@@ -92,7 +92,7 @@ public class NGUIAdjutantWaveTeamSelect : MonoBehaviour
 		if (m_fSelectCompletedTime == 0)
 			return;
 
-		if (MainController.PlayTime < (m_fSelectCompletedTime + SELECT_COMPLETED_TIME))
+		if (MainController.curTime < (m_fSelectCompletedTime + SELECT_COMPLETED_TIME))
 			return;
 
 		m_fSelectCompletedTime = 0;
@@ -131,7 +131,7 @@ public class NGUIAdjutantWaveTeamSelect : MonoBehaviour
 
 		m_fElapsedSelecTime = 0;
 		// Set Complete Time
-		m_fSelectCompletedTime = MainController.PlayTime;
+		m_fSelectCompletedTime = MainController.curTime;
 
 		for(int i = 0; i < m_arrIcons.Length; ++i)
 		{

@@ -76,12 +76,12 @@ public class NGUIAttendAccumRewardItem : BaseListItem
 		// "name x count".
 		if(strRewardType == ERewardType.GOLD.ToString())
 		{
-			rewardIconImage.mainTexture = MainController.ms_kShopImages.LoadShopImages("Shop_Gold_200000");
+			rewardIconImage.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Gold_200000");
 			itemName = DataManager.TEXT("Gold");
 		}
 		else if(strRewardType == ERewardType.JEWEL.ToString())
 		{
-			rewardIconImage.mainTexture = MainController.ms_kShopImages.LoadShopImages("Shop_Jewel_100");
+			rewardIconImage.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_100");
 			itemName = DataManager.TEXT("Ruby");
 		}
 		else if (strRewardType == ERewardType.CRYSTAL.ToString())
@@ -91,7 +91,7 @@ public class NGUIAttendAccumRewardItem : BaseListItem
 		}
 		else if(strRewardType == ERewardType.RICE.ToString())
 		{
-			rewardIconImage.mainTexture = MainController.ms_kShopImages.LoadShopImages("Shop_Rice_SuperBig");
+			rewardIconImage.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Rice_SuperBig");
 			itemName = DataManager.TEXT("Ration");
 			isCount = true;
 		}
@@ -112,8 +112,8 @@ public class NGUIAttendAccumRewardItem : BaseListItem
 			stShopData shop_data;
 			if(DataManager.GetShopData(value,out shop_data))
 			{
-				rewardIconImage.mainTexture = MainController.ms_kShopImages.LoadShopImages(shop_data.m_strIcon);
-				itemName = DataManager.TEXT(shop_data.m_strName);
+				rewardIconImage.mainTexture = MainController.dataMgr.LoadShopImages(shop_data.strIcon);
+				itemName = DataManager.TEXT(shop_data.strNameKey);
 			}
 			isCount = true;
 		}
@@ -205,7 +205,7 @@ public class NGUIAttendAccumRewardItem : BaseListItem
 	{
 		// The wait screen stays up until the server answers, which blocks a repeat claim.
 		NGUIWaitScreen.Begin(true);
-		MainController.ms_kShopImages.SCV_GetAccumulationReward(attend_info.m_strDayCount, new DataManager.HttpCallback(OnGetAccumulationReward));
+		MainController.dataMgr.SCV_GetAccumulationReward(attend_info.m_strDayCount, new DataManager.HttpCallback(OnGetAccumulationReward));
 	}
 
 	private void OnGetAccumulationReward(WWWProxy proxy)
@@ -213,15 +213,15 @@ public class NGUIAttendAccumRewardItem : BaseListItem
 		NGUIWaitScreen.End();
 
 		// A connection error only logs; the row stays unclaimed and the button stays shown.
-		if( proxy.Error != null)
+		if( proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>SCV_GetAccumulationReward : Cannot Connect to Server</color>");
 		}
-		else if( proxy.Success )
+		else if( proxy.isDone )
 		{
-			DataManager.DebugLog("GetAccumulationRewardCallback : " + proxy.Result);
+			DataManager.DebugLog("GetAccumulationRewardCallback : " + proxy.text);
 			
-			JSONNode kNode = JSON.Parse(proxy.Result);
+			JSONNode kNode = JSON.Parse(proxy.text);
 			
 			int nValue = int.Parse(kNode["result"].Value);
 			DataManager.DebugLog("nValue : " + nValue);

@@ -26,7 +26,7 @@ public class NGUIAttendEventItem : BaseListItem {
 	public void OnClickGetReward()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReqEventAttendReward(m_kAttendEvent.usindex, new DataManager.HttpCallback(HttpCallbackRequestGetReward));
+		MainController.dataMgr.SCV_ReqEventAttendReward(m_kAttendEvent.usindex, new DataManager.HttpCallback(HttpCallbackRequestGetReward));
 	}
 	#endregion
 
@@ -222,7 +222,7 @@ public class NGUIAttendEventItem : BaseListItem {
 	{
 		NGUIWaitScreen.End ();
 		
-		if (www.isConnectError != null) {
+		if (www.error != null) {
 			DataManager.DebugLog("<color=red>SCV_ReqEventAttendReward : Cannot Connect to Server</color>");
 		}
 		else if (www.isDone) {

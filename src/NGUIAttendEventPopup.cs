@@ -28,7 +28,7 @@ public class NGUIAttendEventPopup : TKPopup {
 		}
 
 		if (bgTexture != null) {
-			Texture2D texture = MainController.Instance.LoadAttendEventImages();
+			Texture2D texture = MainController.dataMgr.LoadAttendEventImages();
 			if (texture != null) {
 				bgTexture.mainTexture = texture;
 			}

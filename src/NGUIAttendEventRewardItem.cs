@@ -77,8 +77,8 @@ public class NGUIAttendEventRewardItem : MonoBehaviour {
 		else if (rewardType == ERewardType.SHOP.ToString()) {
 			stShopData stData;
 			if (DataManager.GetShopData(shopNumber, out stData)) {
-				rewardTexture.mainTexture = MainController.Instance.LoadShopImages(stData.image);
-				rewardString = DataManager.TEXT(stData.text);
+				rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages(stData.strIcon);
+				rewardString = DataManager.TEXT(stData.strNameKey);
 			}
 		}
 		rewardTexture.keepAspectRatio = UIWidget.AspectRatioSource.Free;

@@ -33,7 +33,7 @@ public class NGUIAuctionHistoryItem : BaseListItem {
 	
 	public void SetInfo(NGUIAuctionHistoryItemData _data)
 	{
-		if( data != null && data.stData.id == _data.stData.id )
+		if( data != null && data.stData.strKey == _data.stData.strKey )
 		{
 			return;
 		}
@@ -44,26 +44,26 @@ public class NGUIAuctionHistoryItem : BaseListItem {
 		
 		Color starColor = Color.white;
 		// Star colour bands: 2 or less white, 3 to 4 green, 5 blue, 6 the custom colour.
-		if( data.stData.star <= 2 )
+		if( data.stData.grade <= 2 )
 		{
 			starColor = Color.white;
 		}
-		else if( data.stData.star <= 4 )
+		else if( data.stData.grade <= 4 )
 		{
 			starColor = Color.green;
 		}
-		else if( data.stData.star <= 5 )
+		else if( data.stData.grade <= 5 )
 		{
 			starColor = Color.blue;
 		}
-		else if( data.stData.star <= 6 )
+		else if( data.stData.grade <= 6 )
 		{
 			starColor = starGreenTextcolor;
 		}
 		
-		adjutantNameLabel.text = DataManager.TEXT(data.stData.etext);
+		adjutantNameLabel.text = DataManager.TEXT(data.stData.name);
 		adjutantNameLabel.color = starColor;
-		starLabel.text = data.stData.star.ToString();
+		starLabel.text = data.stData.grade.ToString();
 		// Abs is used because resultPrice may be signed by trade direction; for example -12000
 		// shows as 12,000.
 		priceLabel.text = string.Format( "{0:n0}", Mathf.Abs(data.resultPrice) );

@@ -28,7 +28,7 @@ public class NGUIAuctionPurchaseItem : BaseListItem {
 	public void SetInfo(NGUIAuctionPurchaseItemData _data)
 	{
 		// Reused rows skip the update when the same adjutant id is already shown.
-		if( data != null && data.ksData.id == _data.ksData.id )
+		if( data != null && data.ksData.strKey == _data.ksData.strKey )
 		{
 			return;
 		}
@@ -36,30 +36,30 @@ public class NGUIAuctionPurchaseItem : BaseListItem {
 		data = _data;
 
 		Color starColor = Color.white;
-		if( data.ksData.star <= 2 )
+		if( data.ksData.grade <= 2 )
 		{
 			starColor = Color.white;
 		}
-		else if( data.ksData.star <= 4 )
+		else if( data.ksData.grade <= 4 )
 		{
 			starColor = Color.green;
 		}
-		else if( data.ksData.star <= 5 )
+		else if( data.ksData.grade <= 5 )
 		{
 			starColor = Color.blue;
 		}
-		else if( data.ksData.star <= 6 )
+		else if( data.ksData.grade <= 6 )
 		{
 			starColor = NGUIGameUtils.starGreenTextcolor;
 		}
 
-		adjutantNameLabel.text = DataManager.TEXT(data.ksData.etext);
+		adjutantNameLabel.text = DataManager.TEXT(data.ksData.name);
 		adjutantNameLabel.color = starColor;
-		starLabel.text =  data.ksData.star.ToString();
+		starLabel.text =  data.ksData.grade.ToString();
 		levelLabel.text = data.ksData.lv.ToString();
 		speciesLabel.text = data.ksData.species.ToString();
 		uniqueLabel.text = data.ksData.unique.ToString();
-		forceLabel.text = data.ksData.force.ToString();
+		forceLabel.text = data.ksData.STR.ToString();
 		priceLabel.text = string.Format( "{0:n0}", data.productData.piPrice );
 	}
 	
@@ -89,7 +89,7 @@ public class NGUIAuctionPurchaseItem : BaseListItem {
 	{
 		if (data.cashbackFunc != null) {
 			// Only the id is passed to the view handler, not the whole data entry.
-			data.cashbackFunc(data.ksData.id);
+			data.cashbackFunc(data.ksData.strKey);
 		}
 	}
 

@@ -111,19 +111,19 @@ public class NGUIAuctionSaleAdjutant : MonoBehaviour {
 		{
 			int skillID = 0;
 			if(i == 0)
-				skillID = m_CurSelectAdjutantData.FirstSkill;
+				skillID = m_CurSelectAdjutantData.nSkillId1;
 			else if(i == 1)
-				skillID = m_CurSelectAdjutantData.SecondSkill;
+				skillID = m_CurSelectAdjutantData.nSkillId2;
 			else if(i == 2)
-				skillID = m_CurSelectAdjutantData.SpecialSkill;
+				skillID = m_CurSelectAdjutantData.nSkillId3;
 
 			stSkillData skillData;
 			if(DataManager.GetSkillData(skillID, out skillData))
 			{
 				NGUITools.SetActive(skillButton[i].gameObject, true);
 
-				string smallImageName = skillData.SmallImageName;
-				skillIconTexture[i].mainTexture = MainController.theInstance.LoadSkillImages(smallImageName);
+				string smallImageName = skillData.strIcon;
+				skillIconTexture[i].mainTexture = MainController.dataMgr.LoadSkillImages(smallImageName);
 			}
 			else
 			{
@@ -155,7 +155,7 @@ public class NGUIAuctionSaleAdjutant : MonoBehaviour {
 	{
 		// On a missing table entry the method returns before touching m_CurSelectAdjutant, so the
 		// view and the stored hero stay as they were.
-		if( !DataManager.GetAdjutantData(adjutant.AdjutantTableID, out m_CurSelectAdjutantData) )
+		if( !DataManager.GetAdjutantData(adjutant.strDefaultKey, out m_CurSelectAdjutantData) )
 			return;
 
 		m_CurSelectAdjutant = adjutant;
@@ -165,15 +165,15 @@ public class NGUIAuctionSaleAdjutant : MonoBehaviour {
 
 		m_AdjutantSlot.SetAdjutant(adjutant, true);
 
-		adjutantNameLabel.text = DataManager.TEXT(m_CurSelectAdjutantData.NameText);
+		adjutantNameLabel.text = DataManager.TEXT(m_CurSelectAdjutantData.name);
 
-		LDS_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.Leadership);
-		INT_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.Intelligence);
-		STR_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.Strength);
-		POL_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.Politics);
-		ATT_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.Attack);
-		DEF_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.Defense);
-		HP_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.HP);
+		LDS_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.LDS);
+		INT_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.INT);
+		STR_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.STR);
+		POL_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.POL);
+		ATT_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.DOM_ATT);
+		DEF_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.DOM_DEF);
+		HP_Label.text = string.Format("{0:n0}",m_CurSelectAdjutantData.Dom_HP);
 
 
 		InitSkillIcon();
@@ -227,11 +227,11 @@ public class NGUIAuctionSaleAdjutant : MonoBehaviour {
 
 		int skillID = 0;
 		if(selectID == 0)
-			skillID = m_CurSelectAdjutantData.FirstSkill;
+			skillID = m_CurSelectAdjutantData.nSkillId1;
 		else if(selectID == 1)
-			skillID = m_CurSelectAdjutantData.SecondSkill;
+			skillID = m_CurSelectAdjutantData.nSkillId2;
 		else if(selectID == 2)
-			skillID = m_CurSelectAdjutantData.SpecialSkill;
+			skillID = m_CurSelectAdjutantData.nSkillId3;
 
 		// The special frame is toggled before the skill lookup, so it changes even when the lookup
 		// fails.
@@ -253,8 +253,8 @@ public class NGUIAuctionSaleAdjutant : MonoBehaviour {
 			}
 		}
 		
-		skillNameLabel.text = DataManager.TEXT(skillData.NameTEXT);
-		skillDescLabel.text = DataManager.GetSkillDescString(skillData.DescriptionTEXT);
+		skillNameLabel.text = DataManager.TEXT(skillData.strSkillNameKey);
+		skillDescLabel.text = DataManager.GetSkillDescString(skillData.strSkillDescKey);
 	}
 
 	void OnAdjutantItemClick(NGUISelectAdjutantItem item)
@@ -292,21 +292,21 @@ public class NGUIAuctionSaleAdjutant : MonoBehaviour {
 	{
 		List<int> list = DataManager.GetETC<int>("Auction","MinJewelCost");
 
-		if((int)m_CurSelectAdjutantData.Star >= (int)EGrowthType.SIX)
+		if((int)m_CurSelectAdjutantData.grade >= (int)EGrowthType.SIX)
 		{
 			if(list.Count > 3)
 				return list[3];
 			else
 				return 350;
 		}
-		else if((int)m_CurSelectAdjutantData.Star >= (int)EGrowthType.FIVE)
+		else if((int)m_CurSelectAdjutantData.grade >= (int)EGrowthType.FIVE)
 		{
 			if(list.Count > 2)
 				return list[2];
 			else
 				return 120;
 		}
-		else if((int)m_CurSelectAdjutantData.Star >= (int)EGrowthType.FOUR)
+		else if((int)m_CurSelectAdjutantData.grade >= (int)EGrowthType.FOUR)
 		{
 			if(list.Count > 1)
 				return list[1];
@@ -330,21 +330,21 @@ public class NGUIAuctionSaleAdjutant : MonoBehaviour {
 	{
 		List<int> list = DataManager.GetETC<int>("Auction","MaxJewelCost");
 		
-		if((int)m_CurSelectAdjutantData.Star >= (int)EGrowthType.SIX)
+		if((int)m_CurSelectAdjutantData.grade >= (int)EGrowthType.SIX)
 		{
 			if(list.Count > 3)
 				return list[3];
 			else
 				return 6000;
 		}
-		else if((int)m_CurSelectAdjutantData.Star >= (int)EGrowthType.FIVE)
+		else if((int)m_CurSelectAdjutantData.grade >= (int)EGrowthType.FIVE)
 		{
 			if(list.Count > 2)
 				return list[2];
 			else
 				return 2000;
 		}
-		else if((int)m_CurSelectAdjutantData.Star >= (int)EGrowthType.FOUR)
+		else if((int)m_CurSelectAdjutantData.grade >= (int)EGrowthType.FOUR)
 		{
 			if(list.Count > 1)
 				return list[1];
@@ -367,7 +367,7 @@ public class NGUIAuctionSaleAdjutant : MonoBehaviour {
 	void OnClickInputPriceOK(int price)
 	{
 		List<object> list = new List<object>();
-		list.Add(m_CurSelectAdjutant.trID);
+		list.Add(m_CurSelectAdjutant.strID);
 		list.Add(price);
 		SendMessageUpwards("OnClickAuctionSaleAdjutantRegister", list);
 	}

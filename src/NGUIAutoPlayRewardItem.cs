@@ -74,43 +74,43 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 		if( _cache.data == null )
 			return;
 
-		switch( _cache.data._type )
+		switch( _cache.data.eRewardType )
 		{
 		case NGUIRewardItem.ERewardType.MONEY:
-			SetMoney(_cache.data._money);
+			SetMoney(_cache.data.money);
 			break;
 		case NGUIRewardItem.ERewardType.ITEM:
 			// Plain items are always shown with a count of 1 here, whatever the drop carried.
-			SetItem(_cache.data._itemCode, 1);
+			SetItem(_cache.data.itemAmount, 1);
 			break;
 		case NGUIRewardItem.ERewardType.ADJUTANT:
-			SetAdjutant(_cache.data._adjutant);
+			SetAdjutant(_cache.data.adjutant);
 			break;
 		case NGUIRewardItem.ERewardType.RUBY:
 			// Ruby drops set nothing, so the row keeps its prefab look and GetRuby stays 0.
 			break;
 		case NGUIRewardItem.ERewardType.EQUIPITEM:
-			SetEquipItem(_cache.data._equipItem);			
+			SetEquipItem(_cache.data.adjutantEquipItem);			
 			break;
 		case NGUIRewardItem.ERewardType.SHOPITEM:
-			SetShopItem(_cache.data._shop, _cache.data._shopCount);
+			SetShopItem(_cache.data.shopData, _cache.data.shopItemAmount);
 			break;
         case NGUIRewardItem.ERewardType.CRYSTAL:
-            SetCrystalItem(_cache.data._crystal);
+            SetCrystalItem(_cache.data.crystal);
             break;
         case NGUIRewardItem.ERewardType.RICE:
-            SetRiceItem(_cache.data._adventureRice);
+            SetRiceItem(_cache.data.rice);
             break;
         case NGUIRewardItem.ERewardType.HONOR:
-            SetHonorItem(_cache.data._pvpHonotPoint);
+            SetHonorItem(_cache.data.honor);
             break;
         case NGUIRewardItem.ERewardType.TROOPSWEAPON:
             // Uses the overload taking item data and count, which draws a flat icon rather than a
             // weapon slot.
-            SetTroopsWeapon(_cache.data._troopsWeapon, _cache.data._itemCode);
+            SetTroopsWeapon(_cache.data.troopsItemData, _cache.data.itemAmount);
             break;
 		case NGUIRewardItem.ERewardType.JEWEL:
-			SetJewel(_cache.data._jewel);
+			SetJewel(_cache.data.jewel);
 			break;
 		}
 			
@@ -237,7 +237,7 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 			mInvenSlot.EnableCompareLabel(false);
 
 			stItem data = new stItem();
-			data._code = item.nCode;
+			data._code = item.nID;
 			// The count is passed through the level field so the slot shows it.
 			data._level = count;
 
@@ -254,7 +254,7 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 	{
 		stAdjutant data = new stAdjutant();
 		data._uniqueCode = string.Empty;
-		data._dataCode = code;
+		data.strDefaultKey = code;
 		
 		SetAdjutant(data);
 	}
@@ -267,7 +267,7 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 		// used.
 		if (DataManager.GetShopData(data.nForeignKey, out shopData))
 		{
-			itemIcon.mainTexture = MainController.Instance.LoadShopImages(shopData.Thumbnail);
+			itemIcon.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
 			
 			NGUITools.SetActive(inventoryIcon.gameObject, true);
 			if (itemIcon.mainTexture != null)
@@ -380,7 +380,7 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 		stAdjutantData data;
 		// The character is recorded only if its data code exists; the slot is still shown either
 		// way.
-		if (!DataManager.GetAdjutantData(adjutant._dataCode, out data))
+		if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out data))
 		   return;
 		
 		mRewardAdjutant = adjutant;
@@ -417,7 +417,7 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 	{
 		_type = NGUIRewardItem.ERewardType.TROOPSWEAPON;
 		
-		itemIcon.mainTexture = MainController.Instance.LoadCorpsItemImages(data._imgPath);
+		itemIcon.mainTexture = MainController.dataMgr.LoadCorpsItemImages(data._imgPath);
 		NGUITools.SetActive(inventoryIcon.gameObject, true);
 		if (itemIcon.mainTexture != null)
 		{

@@ -93,9 +93,9 @@ public class NGUIBuffSelectUI : MonoBehaviour
 
 	private void GoToShop()
 	{
-		if (NGUITopContainer.Instance != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer.Instance.OnClickShopButton(ShopScene.EShopKind.GOLD);
+			NGUITopContainer.ms_cInstance.OnClickShopButton(ShopScene.EShopKind.GOLD);
 		}
 	}
 

@@ -64,7 +64,7 @@ public class NGUIChat : MonoBehaviour
 			this.channelButtonMove.enabled = true;
 			// Shown channel numbers are the room index plus the room base, e.g. index 3 with base
 			// 100 reads as channel 103.
-			this.channelNumbeLabel.text = string.Format(DataManager.TEXT("Channel No.{0:n0}"), this.m_chatChnNumber + MainController.Instance.m_chatRoomBase);
+			this.channelNumbeLabel.text = string.Format(DataManager.TEXT("Channel No.{0:n0}"), this.m_chatChnNumber + MainController.Instance.m_chatRoom);
 		}
 			break;
 		case EChatType.CHAT_GUILD:
@@ -134,7 +134,7 @@ public class NGUIChat : MonoBehaviour
 		{
 		case EChatType.CHAT_COMMON:
 			{
-				this.channelNumbeLabel.text = string.Format(DataManager.TEXT("Channel No.{0:n0}"), this.m_chatChnNumber + MainController.Instance.m_chatRoomBase);
+				this.channelNumbeLabel.text = string.Format(DataManager.TEXT("Channel No.{0:n0}"), this.m_chatChnNumber + MainController.Instance.m_chatRoom);
 			}
 			break;
 		case EChatType.CHAT_GUILD:
@@ -195,7 +195,7 @@ public class NGUIChat : MonoBehaviour
 	{
 		this.m_eChatType = EChatType.CHAT_COMMON;
 		this.channelButtonMove.enabled = true;
-		this.channelNumbeLabel.text = string.Format(DataManager.TEXT("Channel No.{0:n0}"), this.m_chatChnNumber + MainController.Instance.m_chatRoomBase);
+		this.channelNumbeLabel.text = string.Format(DataManager.TEXT("Channel No.{0:n0}"), this.m_chatChnNumber + MainController.Instance.m_chatRoom);
 		// Remembers the chosen tab: 0 for common, 1 for guild.
 		PlayerPrefs.SetInt("ChatDefault", 0);
 	}
@@ -241,8 +241,8 @@ public class NGUIChat : MonoBehaviour
 		{
 			if (int.TryParse(array[1], out this.m_chatChnNumber))
 			{
-				result = string.Format(DataManager.TEXT("Enter the channel No.{0:n0}"), this.m_chatChnNumber + MainController.Instance.m_chatRoomBase);
-				this.channelNumbeLabel.text = string.Format(DataManager.TEXT("Channel No.{0:n0}"), this.m_chatChnNumber + MainController.Instance.m_chatRoomBase);
+				result = string.Format(DataManager.TEXT("Enter the channel No.{0:n0}"), this.m_chatChnNumber + MainController.Instance.m_chatRoom);
+				this.channelNumbeLabel.text = string.Format(DataManager.TEXT("Channel No.{0:n0}"), this.m_chatChnNumber + MainController.Instance.m_chatRoom);
 				if (NGUIBroadCast.Instance != null)
 				{
 					NGUIBroadCast.Instance.Show(result);
@@ -273,7 +273,7 @@ public class NGUIChat : MonoBehaviour
 				return result;
 			}
 			MainController.Instance.m_chatRoom = chatRoom;
-			MainController.Instance.SetChattingServer(array2[3]);
+			MainController.dataMgr.SetChattingServer(array2[3]);
 			// Disconnect before connecting so the new server and room take effect on the fresh
 			// connection.
 			MainController.Instance.DisconnectChat();
@@ -402,7 +402,7 @@ public class NGUIChat : MonoBehaviour
 				if (DataManager.GetAdjutantData(p31boxID, out adjutData))
 				{
 					//부관 아이템
-					int conversionG = (int)adjutData.Grade;
+					int conversionG = (int)adjutData.grade;
 
 					string gradeSetRed = string.Empty;
 					// Only grades 5 to 7 get a colour tag; lower grades show plain text, though
@@ -415,7 +415,7 @@ public class NGUIChat : MonoBehaviour
 						gradeSetRed += "[ff5e00]";
 
 					string gradeText = gradeSetRed;
-					gradeText += String.Format(DataManager.TEXT("{0}star"), conversionG.ToString()) + " " + DataManager.TEXT(adjutData.GetName) + "[-]";
+					gradeText += String.Format(DataManager.TEXT("{0}star"), conversionG.ToString()) + " " + DataManager.TEXT(adjutData.name) + "[-]";
 
 					result = param_nickname + string.Format(DataManager.TEXT("chat_gain_gain2"), gradeText, place);
                     // Templates may use either format slots or $NAME/$WHERE tokens, so both are
@@ -447,17 +447,17 @@ public class NGUIChat : MonoBehaviour
 					string gradeText = string.Empty;
 
 					// Grades S and R share one label and colour; other grades get no prefix.
-					if (equipData.grade == DataManager.GRADE_S || equipData.grade == DataManager.GRADE_R)
+					if (equipData.grade_default == DataManager.GRADE_S || equipData.grade_default == DataManager.GRADE_R)
 					{
 						gradeText = DataManager.TEXT("AdjutantItem_Grade_S") + "[EDDE4B]";
 					}
-					else if (equipData.grade == DataManager.GRADE_A)
+					else if (equipData.grade_default == DataManager.GRADE_A)
 					{
 						gradeText = DataManager.TEXT("AdjutantItem_Grade_A") + "[7E20BD]";
 					}
 
 					string hitButChannel = string.Empty;
-					hitButChannel += gradeText + " " + DataManager.TEXT(equipData.Name) + "[-]";
+					hitButChannel += gradeText + " " + DataManager.TEXT(equipData.name) + "[-]";
 
 					result = param_nickname + string.Format(DataManager.TEXT("chat_gain_gain2"), hitButChannel, place); 
 
@@ -617,10 +617,10 @@ public class NGUIChat : MonoBehaviour
 					switch (this.m_eChatType)
 					{
 					case EChatType.CHAT_COMMON:
-						MainController.Instance.CHAT_SendChat(text);
+						MainController.dataMgr.CHAT_SendChat(text);
 						break;
 					case EChatType.CHAT_GUILD:
-						MainController.Instance.GUILD_SendChat(text);
+						MainController.dataMgr.GUILD_SendChat(text);
 						break;
 					}
 					this.chatMessageInput.value = string.Empty;
@@ -646,7 +646,7 @@ public class NGUIChat : MonoBehaviour
 		int num;
 		if (!flag && int.TryParse(this.channelInput.value, out num))
 		{
-			MainController.Instance.CHAT_MoveRoom(num);
+			MainController.dataMgr.CHAT_MoveRoom(num);
 		}
 		else
 		{

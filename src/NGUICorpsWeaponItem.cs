@@ -68,9 +68,9 @@ public class NGUICorpsWeaponItem : BaseListItem
 		}
 		this.labelCount.text = "x" + troops.Count.ToString();
 		this.labelName.text = DataManager.TEXT(itemData.Name);
-		this.texPanel.mainTexture = MainController.Instance.LoadItemImages(path2);
-		this.texFrame.mainTexture = MainController.Instance.LoadItemImages(path);
-		this.texTroops.mainTexture = MainController.Instance.LoadCorpsItemImages(itemData.Image);
+		this.texPanel.mainTexture = MainController.dataMgr.LoadItemImages(path2);
+		this.texFrame.mainTexture = MainController.dataMgr.LoadItemImages(path);
+		this.texTroops.mainTexture = MainController.dataMgr.LoadCorpsItemImages(itemData.Image);
 		// The image is sized to its texture and moved slightly forward in z so it draws in front
 		// of the panel.
 		if (this.texTroops.mainTexture != null)

@@ -40,7 +40,7 @@ public class NGUICouponShop : TKPopup
 		NGUIWaitScreen.Begin(true);
 
 		// The wait screen opened above is closed by whichever callback answers, success or error.
-		MainController.instance.SCV_ReqCouponEventInfo( ReqCouponEventInfoCallback);
+		MainController.dataMgr.SCV_ReqCouponEventInfo( ReqCouponEventInfoCallback);
 
 		// Draws the grid at once from cached event data with a zero balance until the server reply
 		// replaces both.
@@ -123,7 +123,7 @@ public class NGUICouponShop : TKPopup
 		{
 			// selectIndex is read back in ShowCouponEventReward to tell whether the reward is a
 			// random box.
-			MainController.instance.SCV_GetRewardCouponEvent(selectIndex, GetRewardCouponEventCallback);
+			MainController.dataMgr.SCV_GetRewardCouponEvent(selectIndex, GetRewardCouponEventCallback);
 		}
 	}
 	

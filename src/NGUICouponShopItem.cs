@@ -57,19 +57,19 @@ public class NGUICouponShopItem : MonoBehaviour
 		{
 			if(eventData.couponIcon.Equals("GOLD"))
 			{
-				rewardTexture.mainTexture = MainController.instance.LoadShopImages("Shop_Gold_20000");
+				rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Gold_20000");
 				if(nameLabel != null)
 					nameLabel.text = string.Format(DataManager.TEXT(eventData.nameKey), eventData.couponItemCount);
 			}
 			else if(eventData.couponIcon.Equals("RICE"))
 			{
-				rewardTexture.mainTexture = MainController.instance.LoadShopImages("Shop_Rice_Big");
+				rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Rice_Big");
 				if(nameLabel != null)
 					nameLabel.text = string.Format(DataManager.TEXT(eventData.nameKey), eventData.couponItemCount);
 			}
 			else if(eventData.couponIcon.Equals("JEWEL"))
 			{
-				rewardTexture.mainTexture = MainController.instance.LoadShopImages("Shop_Jewel_100");
+				rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_100");
 				if(nameLabel != null)
 					nameLabel.text = string.Format(DataManager.TEXT(eventData.nameKey), eventData.couponItemCount);
 			}
@@ -85,7 +85,7 @@ public class NGUICouponShopItem : MonoBehaviour
 				// If the shop entry is missing, the texture and name keep whatever was set before.
 				if(DataManager.GetShopData(eventData.shopIndex, out shopData))
 				{
-					rewardTexture.mainTexture = MainController.instance.LoadShopImages(shopData.pngFilePath);
+					rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
 					if(nameLabel != null)
 						nameLabel.text = DataManager.TEXT(eventData.nameKey);
 				}
@@ -104,7 +104,7 @@ public class NGUICouponShopItem : MonoBehaviour
 			}
 		}
 		if(couponIconTexture != null)
-			couponIconTexture.mainTexture = MainController.instance.LoadItemImages("Icon_CouponEvent");
+			couponIconTexture.mainTexture = MainController.dataMgr.LoadItemImages("Icon_CouponEvent");
 		
 		onExchageCouponItem = exchangeFuncPtr;
 		onDetailCouponItem = detailFuncPtr;

@@ -25,12 +25,12 @@ public class NGUICouponShopItemDetailInfoPopup : MonoBehaviour
 		shopData = inData;
 
 		if(titleLabel != null)
-			titleLabel.text = DataManager.TEXT(inData.packageTitleKey);
+			titleLabel.text = DataManager.TEXT(inData.strNameKey);
 		
 		if(descLabel != null)
-			descLabel.text = string.Format(DataManager.TEXT("CouponEvent_RandomBox"), DataManager.TEXT(inData.packageTitleKey));;
+			descLabel.text = string.Format(DataManager.TEXT("CouponEvent_RandomBox"), DataManager.TEXT(inData.strNameKey));;
 
-		string result = inData.productPrice.ToString();
+		string result = inData.dPrice.ToString();
 		
 		// Assumes the three packageItem arrays each hold at least packageItemNum entries.
 		for(int i=0; i<inData.packageItemNum; ++i)
@@ -38,7 +38,7 @@ public class NGUICouponShopItemDetailInfoPopup : MonoBehaviour
 			GameObject go = NGUITools.AddChild(itemGrid.gameObject, itemPrefab);
 			NGUIPackagePopupItem component = go.GetComponent<NGUIPackagePopupItem>();
 			if(component != null)
-				component.Init(inData.packageItemType[i], inData.packageItemCount[i], inData.packageItemIndex[i]);
+				component.Init(inData.ItemCode[i], inData.nProductNum[i], inData.nMaterialItemType[i]);
 		}
 		
 		itemGrid.Reposition();

@@ -64,8 +64,8 @@ public class NGUICouponShopItemReward : MonoBehaviour
 	
 	private void StartOpenMotion()
 	{
-		if(MainController.soundController != null)
-			MainController.soundController.PlaySoundInResource("FX/UI/Box_Get", 1f);
+		if(MainController.soundMgr != null)
+			MainController.soundMgr.PlaySoundInResource("FX/UI/Box_Get", 1f);
 		
 		nguiWidget.boxTexture.gameObject.SetActive(false);
 		nguiWidget.boxOpenTexture.gameObject.SetActive(true);
@@ -84,7 +84,7 @@ public class NGUICouponShopItemReward : MonoBehaviour
 
 		if(!string.IsNullOrEmpty(openEffectName))
 		{
-			GameObject fxObj = NGUITools.AddChild(gameObject, MainController.instance.LoadFXObj(openEffectName));
+			GameObject fxObj = NGUITools.AddChild(gameObject, MainController.dataMgr.LoadFXObj(openEffectName));
 			// Reparented to the open box so the effect follows it, placed at its top edge.
 			fxObj.transform.parent = nguiWidget.boxOpenTexture.transform;
 			fxObj.transform.localPosition = new Vector3(0.0f, nguiWidget.boxOpenTexture.height*0.5f, 0.0f);
@@ -94,7 +94,7 @@ public class NGUICouponShopItemReward : MonoBehaviour
 		}
 		if(!string.IsNullOrEmpty(rewardEffectName))
 		{
-			GameObject fxObj = NGUITools.AddChild(rewardItem.gameObject, MainController.instance.LoadFXObj(rewardEffectName));
+			GameObject fxObj = NGUITools.AddChild(rewardItem.gameObject, MainController.dataMgr.LoadFXObj(rewardEffectName));
 			fxObj.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
 
 			NGUIRenderQueueModifier priority = fxObj.AddComponent<NGUIRenderQueueModifier>();
@@ -103,7 +103,7 @@ public class NGUICouponShopItemReward : MonoBehaviour
 		}
 		if(!string.IsNullOrEmpty(addEffectName))
 		{
-			GameObject fxObj = NGUITools.AddChild(gameObject, MainController.instance.LoadFXObj(addEffectName));
+			GameObject fxObj = NGUITools.AddChild(gameObject, MainController.dataMgr.LoadFXObj(addEffectName));
 			fxObj.transform.parent = nguiWidget.boxOpenTexture.transform;
 
 			

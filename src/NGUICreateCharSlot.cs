@@ -41,9 +41,9 @@ public class NGUICreateCharSlot : MonoBehaviour
 		// A new material per slot so the face textures set here don't change other slots sharing
 		// the base material.
 		Material curMaterial = new Material(characterTexture.material);
-		curMaterial.SetTexture("_MainTex", MainController.instance.LoadFaceImages(faceAlpha.backgroundPNGPath));
-		curMaterial.SetTexture("_AlphaMaskTex1", MainController.instance.LoadFaceImages(faceAlpha.alphaMaskPNGPath));		
-		curMaterial.SetFloat("_AlphaIndex", faceAlpha.AlphaMaskIndex);
+		curMaterial.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceAlpha.m_strFaceImage));
+		curMaterial.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceAlpha.m_strAlphaImage));		
+		curMaterial.SetFloat("_AlphaIndex", faceAlpha.m_nAlphaIndex);
 		
 		characterTexture.material = curMaterial;
 		

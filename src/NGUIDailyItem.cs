@@ -93,7 +93,7 @@ public class NGUIDailyItem : MonoBehaviour
 			stShopData stShopData;
 			if (DataManager.GetShopData(rewardBasicInfo.RewardValue, out stShopData))
 			{
-				this.iconTexture.mainTexture = MainController.Instance.LoadShopImages(stShopData.ShopImgURL);
+				this.iconTexture.mainTexture = MainController.dataMgr.LoadShopImages(stShopData.strIcon);
 				this.iconTexture.width = this.iconTexture.mainTexture.width;
 				this.iconTexture.height = this.iconTexture.mainTexture.height;
 				this.iconTexture.transform.localScale = new Vector3(0.4f, 0.4f, 1f);
@@ -104,7 +104,7 @@ public class NGUIDailyItem : MonoBehaviour
 			stShopData stShopData2;
 			if (DataManager.GetShopData(rewardBasicInfo.RewardValue, out stShopData2))
 			{
-				this.iconTexture.mainTexture = MainController.Instance.LoadShopImages(stShopData2.ShopImgURL);
+				this.iconTexture.mainTexture = MainController.dataMgr.LoadShopImages(stShopData2.strIcon);
 				this.iconTexture.width = this.iconTexture.mainTexture.width;
 				this.iconTexture.height = this.iconTexture.mainTexture.height;
 				this.iconTexture.transform.localScale = new Vector3(0.4f, 0.4f, 1f);

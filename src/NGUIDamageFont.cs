@@ -58,7 +58,7 @@ public class NGUIDamageFont : MonoBehaviour
 		}
 		// Setting this timestamp is what arms the self-destruct in Update. Before SetText the
 		// value is 0, so the object never expires.
-		this.m_timeMade = MainController.RealPlayTime;
+		this.m_timeMade = MainController.curTime;
 	}
 
 	public void SetDamageText(string strDamage)
@@ -83,7 +83,7 @@ public class NGUIDamageFont : MonoBehaviour
 		{
 			return;
 		}
-		float num = MainController.RealPlayTime - this.m_timeMade;
+		float num = MainController.curTime - this.m_timeMade;
 		float num2 = num / 1f;
 		if (num2 >= 1f)
 		{

@@ -45,20 +45,20 @@ public class NGUIDeityBattleItem : BaseListItem
 	{
 		// Positions 1 to 3 use medal images and everything else uses a text label. A position of 0
 		// or below matches no medal, so an empty path is loaded.
-		if (info.Position <= 3)
+		if (info.nRank <= 3)
 		{
 			this.rankNumberTexture.gameObject.SetActive(true);
 			this.newRankingLabel.gameObject.SetActive(false);
 			string path = string.Empty;
-			if (info.Position == 1)
+			if (info.nRank == 1)
 			{
 				path = "Images/UI/New/UI_Rank_1st";
 			}
-			else if (info.Position == 2)
+			else if (info.nRank == 2)
 			{
 				path = "Images/UI/New/UI_Rank_2nd";
 			}
-			else if (info.Position == 3)
+			else if (info.nRank == 3)
 			{
 				path = "Images/UI/New/UI_Rank_3rd";
 			}
@@ -77,14 +77,14 @@ public class NGUIDeityBattleItem : BaseListItem
 			}
 			else
 			{
-				text = string.Format(DataManager.TEXT("rank {0}"), info.Position);
+				text = string.Format(DataManager.TEXT("rank {0}"), info.nRank);
 			}
 			uILabel.text = text;
 		}
 		this.userNameLabel.text = string.Empty;
-		if (!string.IsNullOrEmpty(info.EmpireName))
+		if (!string.IsNullOrEmpty(info.m_GuildName))
 		{
-			this.userNameLabel.text = info.EmpireName;
+			this.userNameLabel.text = info.m_GuildName;
 		}
 		if (this.scoreLabel != null)
 		{
@@ -99,7 +99,7 @@ public class NGUIDeityBattleItem : BaseListItem
 		}
 		// The button is disabled for the local player's own row. Nothing here enables it again, so
 		// a reused row stays disabled.
-		if (DataManager.GetUserData().EmpireName == info.EmpireName)
+		if (DataManager.GetUserData().EmpireName == info.m_GuildName)
 		{
 			this.visitButton.enabled = false;
 		}
@@ -111,7 +111,7 @@ public class NGUIDeityBattleItem : BaseListItem
 	public void OnClickVisitButton(stRankData info)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_VisitUser(this.m_rankData.UNID, new DataManager.HttpCallback(this.OnCompletedVisitCallback));
+		MainController.dataMgr.SCV_VisitUser(this.m_rankData.id, new DataManager.HttpCallback(this.OnCompletedVisitCallback));
 	}
 
 	private void OnCompletedVisitCallback(WWWProxy proxy)
@@ -119,17 +119,17 @@ public class NGUIDeityBattleItem : BaseListItem
 		// The wait screen is closed before any early return, so it cannot stay open after a failed
 		// request.
 		NGUIWaitScreen.End();
-		if (proxy.Error != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>OnCompletedVisitCallback : Cannot Connect to Server</color>");
 			return;
 		}
-		if (!proxy.IsDone)
+		if (!proxy.isDone)
 		{
 			return;
 		}
-		DataManager.DebugLog("OnCompletedVisitCallback : " + proxy.ResponseMessage);
-		SimpleJSON.JSONNode jsonNodeResult = SimpleJSON.JSON.Parse(proxy.ResponseMessage);
+		DataManager.DebugLog("OnCompletedVisitCallback : " + proxy.text);
+		SimpleJSON.JSONNode jsonNodeResult = SimpleJSON.JSON.Parse(proxy.text);
 		int num = jsonNodeResult["result"].AsInt;
 		DataManager.DebugLog("nValue : " + num);
 		E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;

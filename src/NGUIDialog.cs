@@ -125,9 +125,9 @@ public class NGUIDialog : MonoBehaviour
 		}
 		string text = "BGM_" + stCharacterBasic.nameKey;
 		string b = "BGM/" + text;
-		if (!MainController.Instance.IsPlayingBGM() || MainController.Instance.GetBGMFileName() != b)
+		if (!MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != b)
 		{
-			MainController.Instance.PlayBGMInResource(text, true, 0.5f);
+			MainController.soundMgr.PlayBGMInResource(text, true, 0.5f);
 		}
 	}
 
@@ -287,12 +287,12 @@ public class NGUIDialog : MonoBehaviour
 			// Each portrait gets its own copy of the material, so changing its textures does not
 			// touch the shared material.
 			Material material = new Material(this.face1texture.material);
-			material.SetTexture("_MainTex", MainController.Instance.LoadFaceImages(stFaceAlpha.FaceImgURL));
-			material.SetTexture("_AlphaMaskTex1", MainController.Instance.LoadFaceImages(stFaceAlpha.FaceAlphaImgURL));
-			material.SetFloat("_AlphaIndex", (float)stFaceAlpha.AlphaCount);
+			material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strFaceImage));
+			material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strAlphaImage));
+			material.SetFloat("_AlphaIndex", (float)stFaceAlpha.m_nAlphaIndex);
 			this.face1texture.material = material;
-			this.face1texture.width = stFaceAlpha.ImageWidth;
-			this.face1texture.height = stFaceAlpha.ImageHeight;
+			this.face1texture.width = stFaceAlpha.m_nWidth;
+			this.face1texture.height = stFaceAlpha.m_nHeight;
 			NGUITools.SetActive(this.face1texture.gameObject, true);
 		}
 		else
@@ -302,12 +302,12 @@ public class NGUIDialog : MonoBehaviour
 		if (!string.IsNullOrEmpty(this.m_dialog.Face2Name))
 		{
 			Material material2 = new Material(this.face2texture.material);
-			material2.SetTexture("_MainTex", MainController.Instance.LoadFaceImages(stFaceAlpha2.FaceImgURL));
-			material2.SetTexture("_AlphaMaskTex1", MainController.Instance.LoadFaceImages(stFaceAlpha2.FaceAlphaImgURL));
-			material2.SetFloat("_AlphaIndex", (float)stFaceAlpha2.AlphaCount);
+			material2.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha2.m_strFaceImage));
+			material2.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha2.m_strAlphaImage));
+			material2.SetFloat("_AlphaIndex", (float)stFaceAlpha2.m_nAlphaIndex);
 			this.face2texture.material = material2;
-			this.face2texture.width = stFaceAlpha2.ImageWidth;
-			this.face2texture.height = stFaceAlpha2.ImageHeight;
+			this.face2texture.width = stFaceAlpha2.m_nWidth;
+			this.face2texture.height = stFaceAlpha2.m_nHeight;
 			NGUITools.SetActive(this.face2texture.gameObject, true);
 		}
 		else

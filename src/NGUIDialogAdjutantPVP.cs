@@ -37,7 +37,7 @@ public class NGUIDialogAdjutantPVP : MonoBehaviour
 
 	private void Start()
 	{
-		this.m_delay = MainController.RealPlayTime;
+		this.m_delay = MainController.curTime;
 	}
 
 	public void SetDeck(stAdjutant[] deck)
@@ -65,7 +65,7 @@ public class NGUIDialogAdjutantPVP : MonoBehaviour
 
 	protected void SetEffect()
 	{
-		GameObject original = MainController.Instance.LoadFXObj("ui_fx_AdjutantBattleBuff");
+		GameObject original = MainController.dataMgr.LoadFXObj("ui_fx_AdjutantBattleBuff");
 		GameObject gameObject = NGUITools.AddChild(this.deckFXLabel.gameObject, original);
 		FireRenderQueue fireRenderQueue = gameObject.AddComponent<FireRenderQueue>();
 		if (fireRenderQueue != null)
@@ -82,12 +82,12 @@ public class NGUIDialogAdjutantPVP : MonoBehaviour
 		{
 			return;
 		}
-		if (MainController.RealPlayTime < this.m_delay + 0.5f)
+		if (MainController.curTime < this.m_delay + 0.5f)
 		{
 			return;
 		}
 		this.m_delay = 0f;
-		this.m_TimeEffectStart = MainController.RealPlayTime;
+		this.m_TimeEffectStart = MainController.curTime;
 	}
 
 	protected void UpdateFX()
@@ -98,7 +98,7 @@ public class NGUIDialogAdjutantPVP : MonoBehaviour
 		}
 		// The effect starts in the same frame it was scheduled. Resetting the start time afterward
 		// makes SetEffect run only once.
-		if (MainController.RealPlayTime < this.m_TimeEffectStart)
+		if (MainController.curTime < this.m_TimeEffectStart)
 		{
 			return;
 		}

@@ -74,7 +74,7 @@ public class NGUIDialogPVP : MonoBehaviour
         m_duration = duration;
         // A nonzero m_delta means the showdown bar is still filling. Update sets it to 0 once the
         // bar is full, then switches to draining the gauges.
-        m_delta = MainController.m_time;
+        m_delta = MainController.curTime;
 
         NGUITools.SetActive(dialogContainer.gameObject, false);
         NGUITools.SetActive(showdownContainer.gameObject, true);
@@ -124,7 +124,7 @@ public class NGUIDialogPVP : MonoBehaviour
             {
                 if (m_damage2 != m_reducedDamage)
                 {
-                    m_damage2 -= MainController.m_fixedDeltaTime * 1000;
+                    m_damage2 -= MainController.deltaTime * 1000;
                     if (m_damage2 < m_reducedDamage)
                         m_damage2 = m_reducedDamage;
 
@@ -135,7 +135,7 @@ public class NGUIDialogPVP : MonoBehaviour
 
                 if(m_adversaryDamage3 != m_adversaryDamage)
                 {
-                    m_adversaryDamage3 -= MainController.m_fixedDeltaTime * 1000;
+                    m_adversaryDamage3 -= MainController.deltaTime * 1000;
                     if (m_adversaryDamage3 < m_adversaryDamage)
                         m_adversaryDamage3 = m_adversaryDamage;
 
@@ -147,7 +147,7 @@ public class NGUIDialogPVP : MonoBehaviour
 
             // Fill fraction of the timed showdown. Both gauges share it, and it can exceed 1 on
             // the frame it finishes.
-            float value = (MainController.m_time - m_delta) / m_duration;
+            float value = (MainController.curTime - m_delta) / m_duration;
 
             for(int i = 0; i < progressGage.Length; ++i)
             {

@@ -229,35 +229,35 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 		//Own
 		if (nType == 1) {
 			if( kind == ESoundKind.ATTACK && m_ltOwnAttack.Count > 0){
-				MainController.it.PlaySoundInResource( m_ltOwnAttack[ Random.Range(0, m_ltOwnAttack.Count) ], 1f );
+				MainController.soundMgr.PlaySoundInResource( m_ltOwnAttack[ Random.Range(0, m_ltOwnAttack.Count) ], 1f );
 			}else if( kind == ESoundKind.DIE && m_ltOwnDie.Count > 0 ){
-				MainController.it.PlaySoundInResource( m_ltOwnDie[ Random.Range(0, m_ltOwnDie.Count) ], 1f );
+				MainController.soundMgr.PlaySoundInResource( m_ltOwnDie[ Random.Range(0, m_ltOwnDie.Count) ], 1f );
 			}else if( kind == ESoundKind.LOSE && m_ltOwnLose.Count > 0 ){
-				MainController.it.PlaySoundInResource( m_ltOwnLose[ Random.Range(0, m_ltOwnLose.Count) ], 1f );
+				MainController.soundMgr.PlaySoundInResource( m_ltOwnLose[ Random.Range(0, m_ltOwnLose.Count) ], 1f );
 			}else if( kind == ESoundKind.WIN && m_ltOwnWin.Count > 0 ) {
-				MainController.it.PlaySoundInResource( m_ltOwnWin[ Random.Range(0, m_ltOwnWin.Count) ], 1f );
+				MainController.soundMgr.PlaySoundInResource( m_ltOwnWin[ Random.Range(0, m_ltOwnWin.Count) ], 1f );
 			}else if (kind == ESoundKind.APPEAR && m_ltOwnAppear.Count > 0) {
-				MainController.it.PlaySoundInResource( m_ltOwnAppear[ Random.Range(0, m_ltOwnAppear.Count) ], 1f );
+				MainController.soundMgr.PlaySoundInResource( m_ltOwnAppear[ Random.Range(0, m_ltOwnAppear.Count) ], 1f );
 			}
 		}
 
 		// Enemy
 		if (nType == 2) {
 			if( kind == ESoundKind.ATTACK && m_ltEnemyAttack.Count > 0){
-				MainController.it.PlaySoundInResource( m_ltEnemyAttack[ Random.Range(0, m_ltEnemyAttack.Count) ], 1f );
+				MainController.soundMgr.PlaySoundInResource( m_ltEnemyAttack[ Random.Range(0, m_ltEnemyAttack.Count) ], 1f );
 			}else if( kind == ESoundKind.DIE && m_ltEnemyDie.Count > 0 ){
-				MainController.it.PlaySoundInResource( m_ltEnemyDie[ Random.Range(0, m_ltEnemyDie.Count) ], 1f );
+				MainController.soundMgr.PlaySoundInResource( m_ltEnemyDie[ Random.Range(0, m_ltEnemyDie.Count) ], 1f );
 			}else if( kind == ESoundKind.LOSE && m_ltEnemyLose.Count > 0 ){
-				MainController.it.PlaySoundInResource( m_ltEnemyLose[ Random.Range(0, m_ltEnemyLose.Count) ], 1f );
+				MainController.soundMgr.PlaySoundInResource( m_ltEnemyLose[ Random.Range(0, m_ltEnemyLose.Count) ], 1f );
 			}else if( kind == ESoundKind.WIN && m_ltEnemyWin.Count > 0 ) {
-				MainController.it.PlaySoundInResource( m_ltEnemyWin[ Random.Range(0, m_ltEnemyWin.Count) ], 1f );
+				MainController.soundMgr.PlaySoundInResource( m_ltEnemyWin[ Random.Range(0, m_ltEnemyWin.Count) ], 1f );
 			}else if( kind == ESoundKind.APPEAR && m_ltEnemyAppear.Count > 0 ) {
-				MainController.it.PlaySoundInResource( m_ltEnemyAppear[ Random.Range(0, m_ltEnemyAppear.Count) ], 1f );
+				MainController.soundMgr.PlaySoundInResource( m_ltEnemyAppear[ Random.Range(0, m_ltEnemyAppear.Count) ], 1f );
 			}
 		}
 
 		if (kind == ESoundKind.HIT && m_ltHit.Count > 0) {
-			MainController.it.PlaySoundInResource( m_ltHit[ Random.Range(0, m_ltHit.Count) ], 1f );
+			MainController.soundMgr.PlaySoundInResource( m_ltHit[ Random.Range(0, m_ltHit.Count) ], 1f );
 		}
 	}
 	#endregion
@@ -283,9 +283,9 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 		DataManager.GetFaceAlphaData (tableCharInfo.nFaceType, out tableFaceInfo);
 		
 		Material tempFace = new Material (m_FaceMaterial);
-		tempFace.SetTexture("_MainTex", MainController.it.LoadFaceImages (tableFaceInfo.strTexturePath));
-		tempFace.SetTexture ("_AlphaMaskTex1", MainController.it.LoadFaceImages (tableFaceInfo.strMaskPath1));
-		tempFace.SetFloat ("_AlphaIndex", (float)tableFaceInfo.fAlpha1);
+		tempFace.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strFaceImage));
+		tempFace.SetTexture ("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strAlphaImage));
+		tempFace.SetFloat ("_AlphaIndex", (float)tableFaceInfo.m_nAlphaIndex);
 		
 		player.material = tempFace;
 		player.uvRect = tableFaceInfo.UVReact;
@@ -331,9 +331,9 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 				m_ltOwnName.RemoveAt(0);
 
 				Material tempFace = new Material (playerFaceTexture01.material);
-				tempFace.SetTexture("_MainTex", MainController.it.LoadFaceImages (tableFaceInfo.strTexturePath));
-				tempFace.SetTexture ("_AlphaMaskTex1", MainController.it.LoadFaceImages (tableFaceInfo.strMaskPath1));
-				tempFace.SetFloat ("_AlphaIndex", (float)tableFaceInfo.fAlpha1);
+				tempFace.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strFaceImage));
+				tempFace.SetTexture ("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strAlphaImage));
+				tempFace.SetFloat ("_AlphaIndex", (float)tableFaceInfo.m_nAlphaIndex);
 
 				playerFaceTexture01.material = tempFace;
 				playerFaceTexture01.uvRect = tableFaceInfo.UVReact;
@@ -384,9 +384,9 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 				m_ltEnemyName.RemoveAt(0);
 
 				Material tempFace = new Material (playerFaceTexture02.material);
-				tempFace.SetTexture("_MainTex", MainController.it.LoadFaceImages (tableFaceInfo.strTexturePath));
-				tempFace.SetTexture ("_AlphaMaskTex1", MainController.it.LoadFaceImages (tableFaceInfo.strMaskPath1));
-				tempFace.SetFloat ("_AlphaIndex", (float)tableFaceInfo.fAlpha1);
+				tempFace.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strFaceImage));
+				tempFace.SetTexture ("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strAlphaImage));
+				tempFace.SetFloat ("_AlphaIndex", (float)tableFaceInfo.m_nAlphaIndex);
 				
 				playerFaceTexture02.material = tempFace;
 				playerFaceTexture02.uvRect = tableFaceInfo.UVReact;
@@ -425,9 +425,9 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 		DataManager.GetFaceAlphaData (tableCharInfo.nFaceType, out tableFaceInfo);
 		
 		Material tempFace = new Material (playerFaceTexture01.material);
-		tempFace.SetTexture("_MainTex", MainController.it.LoadFaceImages (tableFaceInfo.strTexturePath));
-		tempFace.SetTexture ("_AlphaMaskTex1", MainController.it.LoadFaceImages (tableFaceInfo.strMaskPath1));
-		tempFace.SetFloat ("_AlphaIndex", (float)tableFaceInfo.fAlpha1);
+		tempFace.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strFaceImage));
+		tempFace.SetTexture ("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strAlphaImage));
+		tempFace.SetFloat ("_AlphaIndex", (float)tableFaceInfo.m_nAlphaIndex);
 		
 		currentPlayertexture01.material = tempFace;
 		currentPlayertexture01.uvRect = tableFaceInfo.UVReact;
@@ -455,9 +455,9 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 		DataManager.GetFaceAlphaData (tableCharInfo.nFaceType, out tableFaceInfo);
 		
 		Material tempFace = new Material (playerFaceTexture02.material);
-		tempFace.SetTexture("_MainTex", MainController.it.LoadFaceImages (tableFaceInfo.strTexturePath));
-		tempFace.SetTexture ("_AlphaMaskTex1", MainController.it.LoadFaceImages (tableFaceInfo.strMaskPath1));
-		tempFace.SetFloat ("_AlphaIndex", (float)tableFaceInfo.fAlpha1);
+		tempFace.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strFaceImage));
+		tempFace.SetTexture ("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strAlphaImage));
+		tempFace.SetFloat ("_AlphaIndex", (float)tableFaceInfo.m_nAlphaIndex);
 		
 		currentPlayertexture02.material = tempFace;
 		currentPlayertexture02.uvRect = tableFaceInfo.UVReact;

@@ -69,7 +69,7 @@ public class NGUIDominionCapitalReward : MonoBehaviour
 		_bUseRefresher = useRefresher;
 
 		if(useRefresher)
-			MainController.it.SCV_ReqDominionResources (ReqDominionResourcesCallback);
+			MainController.dataMgr.SCV_ReqDominionResources (ReqDominionResourcesCallback);
 	}
 
 	// 패킷으로 받은 진지 보상 설정
@@ -116,15 +116,15 @@ public class NGUIDominionCapitalReward : MonoBehaviour
 	{
 		// On a failed request only the wait screen is closed. A non-success result leaves the
 		// values unchanged, and int.Parse throws if "result" is not a number.
-		if(result.Err != null)
+		if(result.error != null)
 		{
 			NGUIWaitScreen.End ();
 			DataManager.DebugLog ("<color=red>ReqDominionResourcesCallback : Cannot Connect to Server</color>");
 		}
-		else if(result.IsDone)
+		else if(result.isDone)
 		{
-			DataManager.DebugLog ("ReqDominionResourcesCallback : " + result.Text);
-			JSONNode rootNode = JSON.Parse (result.Text);
+			DataManager.DebugLog ("ReqDominionResourcesCallback : " + result.text);
+			JSONNode rootNode = JSON.Parse (result.text);
 			int nValue = int.Parse (rootNode ["result"]);
 			DataManager.DebugLog ("nValue : " + nValue);
 

@@ -33,9 +33,9 @@ public class NGUIDominionHeroSlot : MonoBehaviour
         // Works on a copy of the material so that swapping textures does not change other widgets
         // that share the original material.
         Material mt = new Material(heroFaceTexture.material);
-        mt.SetTexture("_MainTex", MainController.Instance.LoadFaceImages(faceAlpha.FaceImagePath));
-        mt.SetTexture("_AlphaMaskTex1", MainController.Instance.LoadFaceImages(faceAlpha.AlphaImagePath));
-        mt.SetFloat("_AlphaIndex", faceAlpha.dwAlphaIndex);
+        mt.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceAlpha.m_strFaceImage));
+        mt.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceAlpha.m_strAlphaImage));
+        mt.SetFloat("_AlphaIndex", faceAlpha.m_nAlphaIndex);
         heroFaceTexture.material = mt;
 
         // Shows the first starCount stars and hides the rest. A count of zero or less hides them

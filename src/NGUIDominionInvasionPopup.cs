@@ -203,7 +203,7 @@ public class NGUIDominionInvasionPopup : TKPopup
         NGUIWaitScreen.Begin(true);
 
 
-        MainController.Instance.SCV_StartInvasionBattle(_AreaUID, 1, RequestStartInvasionBattleCallback);
+        MainController.dataMgr.SCV_StartInvasionBattle(_AreaUID, 1, RequestStartInvasionBattleCallback);
     }
 
     void SetInvasionPortrait(UITexture target, string faceAlpha)
@@ -215,9 +215,9 @@ public class NGUIDominionInvasionPopup : TKPopup
         DataManager.GetFaceAlphaData(faceAlpha, out FaceAlpha);
 
         Material mt = new Material(target.material);
-        mt.SetTexture("_MainTex", MainController.Instance.LoadFaceImages(FaceAlpha.FaceImagePath));
-        mt.SetTexture("_AlphaMaskTex1", MainController.Instance.LoadFaceImages(FaceAlpha.AlphaImagePath));
-        mt.SetFloat("_AlphaIndex", FaceAlpha.dwAlphaIndex);
+        mt.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(FaceAlpha.m_strFaceImage));
+        mt.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(FaceAlpha.m_strAlphaImage));
+        mt.SetFloat("_AlphaIndex", FaceAlpha.m_nAlphaIndex);
         target.material = mt;
     }
 
@@ -233,14 +233,14 @@ public class NGUIDominionInvasionPopup : TKPopup
         {
             stCharacter stChar = (stCharacter)DataManager.instance.CharacterList[i];
 
-            if (stChar.AdjutantList != null)
+            if (stChar.Adjutant != null)
             {
                 // Reads exactly the first two entries, so any non-null AdjutantList must hold at
                 // least two.
                 for (int j = 0; j < 2; ++j)
                 {
                     stAdjutant stAdjut;
-                    if (DataManager.GetAdjutant(stChar.AdjutantList[j], out stAdjut))
+                    if (DataManager.GetAdjutant(stChar.Adjutant[j], out stAdjut))
                     {
                         if (stAdjut.IsWound())
                         {
@@ -259,12 +259,12 @@ public class NGUIDominionInvasionPopup : TKPopup
 
         foreach (System.Collections.Generic.KeyValuePair<stCharacter, stAdjutant> kvc in m_listWoundAdjutant)
         {
-            string characterName = DataManager.TEXT(kvc.Key.CharacterID);
+            string characterName = DataManager.TEXT(kvc.Key.strKey);
 
             stAdjutantData AdjutantData;
             // Aides without data still stay in the heal queue. They are only left out of the
             // message.
-            if (DataManager.GetAdjutantData(kvc.Value.dwAdjID, out AdjutantData) == false)
+            if (DataManager.GetAdjutantData(kvc.Value.strDefaultKey, out AdjutantData) == false)
                 continue;
 
             string woundAdjutantName = DataManager.TEXT(AdjutantData.stAdjutMISC.szName);
@@ -297,7 +297,7 @@ public class NGUIDominionInvasionPopup : TKPopup
             m_listWoundAdjutant.RemoveAt(0);
 
             NGUIWaitScreen.Begin(true);
-            MainController.Instance.SCV_CureAdjutant(m_curHealAdjutant.uid, CureAdjutantCallback);
+            MainController.dataMgr.SCV_CureAdjutant(m_curHealAdjutant.strID, CureAdjutantCallback);
         }
         else
         {
@@ -312,7 +312,7 @@ public class NGUIDominionInvasionPopup : TKPopup
     {
         // On a network failure the whole queue is dropped, and the player has to click an invasion
         // button again to restart the checks.
-        if (wp.nError != null)
+        if (wp.error != null)
         {
             NGUIWaitScreen.End();
             m_listWoundAdjutant.Clear();
@@ -320,11 +320,11 @@ public class NGUIDominionInvasionPopup : TKPopup
 
             DataManager.DebugLog("<color=red>CureAdjutantCallback : Cannot Connect to Server</color>");
         }
-        else if (wp.IsDone)
+        else if (wp.isDone)
         {
-            DataManager.DebugLog("CureAdjutantCallback : " + wp.strText);
+            DataManager.DebugLog("CureAdjutantCallback : " + wp.text);
 
-            SimpleJSON.JSONNode N = SimpleJSON.JSON.Parse(wp.strText);
+            SimpleJSON.JSONNode N = SimpleJSON.JSON.Parse(wp.text);
 
             int nValue = int.Parse(N["result"]);
             DataManager.DebugLog("nValue : " + nValue);
@@ -347,19 +347,19 @@ public class NGUIDominionInvasionPopup : TKPopup
                         // without reloading the user data.
                         DataManager.instance.nCash -= minusedMoney;
 
-                        if(NGUITopContainer.instance != null)
+                        if(NGUITopContainer.ms_cInstance != null)
                         {
-                            NGUITopContainer.instance.Refresh();
+                            NGUITopContainer.ms_cInstance.Refresh();
                         }
                     }
 
                     // Clears the local heal timers so this aide is no longer counted as wounded on
                     // the next check.
-                    if (!string.IsNullOrEmpty(m_curHealAdjutant.uid))
+                    if (!string.IsNullOrEmpty(m_curHealAdjutant.strID))
                     {
                         m_curHealAdjutant.leftProcessTime = 0;
                         m_curHealAdjutant.healEnableTime = System.DateTime.MinValue;
-                        DataManager.SetAdjutant(m_curHealAdjutant.uid, m_curHealAdjutant);
+                        DataManager.SetAdjutant(m_curHealAdjutant.strID, m_curHealAdjutant);
                     }
 
                     if (0 < m_listWoundAdjutant.Count)
@@ -395,7 +395,7 @@ public class NGUIDominionInvasionPopup : TKPopup
         // wait screen.
         NGUIWaitScreen.End();
 
-        if (wp.nError != null)
+        if (wp.error != null)
         {
             DataManager.DebugLog("<color=red>RequestStartInvasionBattleCallback : Cannot Connect to Server</color>");
 
@@ -403,14 +403,14 @@ public class NGUIDominionInvasionPopup : TKPopup
             {                
                 // The retry resends the same area UID with the same second argument as the first
                 // request.
-                MainController.Instance.SCV_StartInvasionBattle(_AreaUID, 1, RequestStartInvasionBattleCallback);
+                MainController.dataMgr.SCV_StartInvasionBattle(_AreaUID, 1, RequestStartInvasionBattleCallback);
             }));
         }
-        else if (wp.IsDone)
+        else if (wp.isDone)
         {
-            DataManager.DebugLog("RequestStartInvasionBattleCallback : " + wp.strText);
+            DataManager.DebugLog("RequestStartInvasionBattleCallback : " + wp.text);
 
-            SimpleJSON.JSONNode N = SimpleJSON.JSON.Parse(wp.strText);
+            SimpleJSON.JSONNode N = SimpleJSON.JSON.Parse(wp.text);
 
             int nValue = int.Parse(N["result"]);
             DataManager.DebugLog("nValue : " + nValue);
@@ -454,6 +454,6 @@ public class NGUIDominionInvasionPopup : TKPopup
 
     void OnCancelDelay_HttpTimeOut_free5()
     {
-        MainController.Instance.SCV_StartInvasionBattle(_AreaUID, 1, RequestStartInvasionBattleCallback);
+        MainController.dataMgr.SCV_StartInvasionBattle(_AreaUID, 1, RequestStartInvasionBattleCallback);
     }
 }

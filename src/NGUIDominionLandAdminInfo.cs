@@ -87,7 +87,7 @@ public class NGUIDominionLandAdminInfo : TKPopup
 
             // A row can match more than one check below. Each match calls SetInfo again, so an
             // attacked land shows AttackState even when it is also occupied.
-            if (state.UIndexList[i] == DataManager.instance.userInfo.BlockUID)
+            if (state.UIndexList[i] == DataManager.userInfo.BlockUID)
             {
                 go.GetComponent<AdminInfoState>().SetInfo(AdminInfoState.EState.OccupyState, state.UIndexList[i]);
                 added = true;
@@ -95,7 +95,7 @@ public class NGUIDominionLandAdminInfo : TKPopup
 
             foreach (stDominionLand dominion in DataManager.instance.stateDominion)
             {
-                if (dominion.LandUID == state.UIndexList[i] )
+                if (dominion._id == state.UIndexList[i] )
                 {
                     go.GetComponent<AdminInfoState>().SetInfo(AdminInfoState.EState.OccupyState, state.UIndexList[i]);
                     added = true;

@@ -93,7 +93,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
 		bool _ret = false;
 		foreach (var oneLand in mEventList)
 		{
-			if (string.IsNullOrEmpty(oneLand.strEvent.EventKey))
+			if (string.IsNullOrEmpty(oneLand.Event.strKey))
 			{
 				continue;
 			}
@@ -142,7 +142,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
 
     private void ShowEventScene(stDominionLand p_data)
     {
-        if (string.IsNullOrEmpty(p_data.strEvent.EventKey))
+        if (string.IsNullOrEmpty(p_data.Event.strKey))
         {
             NextEvent();
             return;
@@ -155,14 +155,14 @@ public class NGUIDominionLandEvent : MonoBehaviour
             return;
         }
 
-		if (p_data.strEvent.EventKey == "Invasion")
+		if (p_data.Event.strKey == "Invasion")
 		{
 			NextEvent();
 			return;
 		}
 
 		//입장 메시지 이벤트는 메신저로 표시
-	    if (p_data.nEventKey == g_nEnterEventKey)
+	    if (p_data.newEventIndex == g_nEnterEventKey)
 	    {
 			// The messenger path allows a click straight away. The picture path enables clicks
 			// only once its scale-up has finished.
@@ -174,14 +174,14 @@ public class NGUIDominionLandEvent : MonoBehaviour
             cdominionMessenger.SetInfo(p_data, true);
 
 
-			MainController._Audio.PlaySoundInResource("FX/UI/Positive_Event", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("FX/UI/Positive_Event", 1.0f);
 	    }
 		//기존 이벤머 팝업 
  	    else
 		{
             //이벤트 텍스쳐 변경
-            var eventImgText = string.Format("UI_Dominion_Event_{0}", p_data.strEvent.EventKey);
-            eventTexture.mainTexture = MainController._DataManager.LoadEventImages(eventImgText);
+            var eventImgText = string.Format("UI_Dominion_Event_{0}", p_data.Event.strKey);
+            eventTexture.mainTexture = MainController.dataMgr.LoadEventImages(eventImgText);
 
             //이미지 에러
             if (eventTexture.mainTexture == null)
@@ -212,15 +212,15 @@ public class NGUIDominionLandEvent : MonoBehaviour
             mWaitPushUI = false;
 
             stDominionEvent eventInfo;
-            if (DataManager.GetDominionEvent(p_data.strEvent.EventKey, out eventInfo))
+            if (DataManager.GetDominionEvent(p_data.Event.strKey, out eventInfo))
             {
                 if (eventInfo.strEventType.Contains("POSITIVE"))
                 {
-                    MainController._Audio.PlaySoundInResource("FX/UI/Negative_Event", 1.0f);
+                    MainController.soundMgr.PlaySoundInResource("FX/UI/Negative_Event", 1.0f);
                 }
                 else
                 {
-                    MainController._Audio.PlaySoundInResource("FX/UI/Positive_Event", 1.0f);
+                    MainController.soundMgr.PlaySoundInResource("FX/UI/Positive_Event", 1.0f);
                 }
             }
 	    }
@@ -269,14 +269,14 @@ public class NGUIDominionLandEvent : MonoBehaviour
 		NGUITools.SetActive(bgTexture.gameObject, false);
 
 	    // Enter events have no result text and are not sent to the server, so they close at once.
-	    if (mStrDominionLandEvent.nEventKey == g_nEnterEventKey)
+	    if (mStrDominionLandEvent.newEventIndex == g_nEnterEventKey)
 	    {
 			OnClickEventOK();
 			return;
 	    }
 
 		// Text key example: Fire gives "DominionFire_Result".
-		string sEventKey = "Dominion" + mStrDominionLandEvent.strEvent.EventKey + "_Result";
+		string sEventKey = "Dominion" + mStrDominionLandEvent.Event.strKey + "_Result";
 
 		string sTitle = DataManager.TEXT("Dominion Event");
 		string sContents = DataManager.TEXT(sEventKey);
@@ -288,7 +288,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
 
 	private void OnClickEventOK()
 	{
-        if (mStrDominionLandEvent.nEventKey == g_nEnterEventKey)
+        if (mStrDominionLandEvent.newEventIndex == g_nEnterEventKey)
         {
             if (onEventEnd != null)
             {
@@ -300,7 +300,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
         else
         {
             NGUIWaitScreen.Begin(true);
-            MainController._DataManager.SCV_ConfirmDominionEvent(mStrDominionLandEvent.nLandNo, mStrDominionLandEvent.strEvent.EventKey, ConfirmDominionEventCallback);
+            MainController.dataMgr.SCV_ConfirmDominionEvent(mStrDominionLandEvent._id, mStrDominionLandEvent.Event.strKey, ConfirmDominionEventCallback);
         }
     }
 
@@ -309,20 +309,20 @@ public class NGUIDominionLandEvent : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 
-		if (_res.Error != null)
+		if (_res.error != null)
 		{
 			DataManager.DebugLog("<color=red>ConfirmDominionEventCallback : Server Error</color>");
 			return;
 		}
 
-		if (!_res.IsDone)
+		if (!_res.isDone)
 		{
 			return;
 		}
 
-		DataManager.DebugLog(string.Concat("ConfirmDominionEventCallback : ", _res.Results));
+		DataManager.DebugLog(string.Concat("ConfirmDominionEventCallback : ", _res.text));
 
-        JSONNode node = JSON.Parse(_res.Results);
+        JSONNode node = JSON.Parse(_res.text);
 
 		// int.Parse throws if "result" is missing or is not a number. That would stop the callback
 		// after the wait screen has already ended.
@@ -353,22 +353,22 @@ public class NGUIDominionLandEvent : MonoBehaviour
         if (node["eventKey"].ToString() == "\"Conscription\"")
         {
             NGUIWaitScreen.Begin(true);
-            MainController._DataManager.SCV_UpdateGuardianBuff(UpdateGuardianBuffCallback);   
+            MainController.dataMgr.SCV_UpdateGuardianBuff(UpdateGuardianBuffCallback);   
         }
         else if (node["eventKey"].ToString() == "\"Fire\"")
         {
             NGUIWaitScreen.Begin(true);
-            MainController._DataManager.SCV_UpdateGuardianBuff(UpdateGuardianBuffCallback);   
+            MainController.dataMgr.SCV_UpdateGuardianBuff(UpdateGuardianBuffCallback);   
         }
         else if (node["eventKey"].ToString() == "\"Instruction\"")
         {
             NGUIWaitScreen.Begin(true);
-            MainController._DataManager.SCV_ReqDominionList(DominionListCallback);
+            MainController.dataMgr.SCV_ReqDominionList(DominionListCallback);
         }
         else if (node["eventKey"].ToString() == "\"Invention\"")
         {
             NGUIWaitScreen.Begin(true);
-            MainController._DataManager.SCV_ReqDominionList(DominionListCallback);
+            MainController.dataMgr.SCV_ReqDominionList(DominionListCallback);
         }
 	}
 
@@ -391,7 +391,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
 		// example land 5 with Fire gives "DominionLandEvent_5_Fire_" followed by the time.
 		// RefreshEventDate finds records by that same prefix, and the generation time keeps a
 		// later event of the same kind on the same land apart.
-		return "DominionLandEvent_" + _info.nLandNo + "_" + _info.strEvent.EventKey + "_" + _info.strEvent.GentTime;
+		return "DominionLandEvent_" + _info._id + "_" + _info.Event.strKey + "_" + _info.Event.nextEventTime;
 	}
 
 
@@ -402,7 +402,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
 	/// <returns></returns>
 	public static bool IsExistEventData(stDominionLand _info)
 	{
-		if (string.IsNullOrEmpty(_info.strEvent.EventKey))
+		if (string.IsNullOrEmpty(_info.Event.strKey))
 		{
 			return false;
 		}
@@ -426,12 +426,12 @@ public class NGUIDominionLandEvent : MonoBehaviour
 
 	public static void SaveEventData(stDominionLand _info)
 	{
-		if (string.IsNullOrEmpty(_info.strEvent.EventKey))
+		if (string.IsNullOrEmpty(_info.Event.strKey))
 		{
 			return;
 		}
 		var sEventKey = MakeEventName(_info);
-		var sGentTime = _info.strEvent.GentTime;
+		var sGentTime = _info.Event.nextEventTime;
 
 		// The stored value must stay parseable by DateTime.TryParse. IsExistEventData treats a
 		// value it cannot parse as not played, and RefreshEventDate leaves such values in place.
@@ -483,20 +483,20 @@ public class NGUIDominionLandEvent : MonoBehaviour
     {
         NGUIWaitScreen.End();
 
-        if (_res.Error != null)
+        if (_res.error != null)
         {
             DataManager.DebugLog("<color=red>UpdateGuardianBuffCallback : Cannot Connect to Server</color>");
             return;
         }
 
-        if (!_res.IsDone)
+        if (!_res.isDone)
         {
             return;
         }
 
-        DataManager.DebugLog(string.Concat("UpdateGuardianBuffCallback : ", _res.Results));
+        DataManager.DebugLog(string.Concat("UpdateGuardianBuffCallback : ", _res.text));
 
-        JSONNode node = JSON.Parse(_res.Results);
+        JSONNode node = JSON.Parse(_res.text);
 
         int nValue = int.Parse(node["result"]);
         DataManager.DebugLog(string.Concat("nValue : ", nValue));
@@ -531,21 +531,21 @@ public class NGUIDominionLandEvent : MonoBehaviour
                 stAccountBuff oneBuff = new stAccountBuff();
 
                 // The index counts null entries too, so unique values can have gaps.
-                oneBuff.nUniqueValue = i;
+                oneBuff.nIndex = i;
                 
-                oneBuff.nEffectValue     = oneNode["efValue"];
-                oneBuff.dtExpireTime     = oneNode["expireTime"];
-                oneBuff.nOverLapType     = oneNode["overlapType"];
-                oneBuff.nrank            = oneNode["overlapRank"];
-                oneBuff.strEffectType    = oneNode["efType"];
+                oneBuff.EffectValue     = oneNode["efValue"];
+                oneBuff.ExpireTime     = oneNode["expireTime"];
+                oneBuff.OverlapType     = oneNode["overlapType"];
+                oneBuff.OverlapRank            = oneNode["overlapRank"];
+                oneBuff.strBuffType    = oneNode["efType"];
 
-                int dtCompareResult = System.DateTime.Compare(DataManager._EventReqTime, oneBuff.dtExpireTime);
+                int dtCompareResult = System.DateTime.Compare(DataManager._EventReqTime, oneBuff.ExpireTime);
 
                 // Buffs that have already expired by the request time are dropped. For each effect
                 // type only the first one in the array is kept.
-                if( dtCompareResult < 0 && !Buffs.ContainsKey(oneBuff.strEffectType) )
+                if( dtCompareResult < 0 && !Buffs.ContainsKey(oneBuff.strBuffType) )
                 {
-                    Buffs.Add(oneBuff.strEffectType, oneBuff);
+                    Buffs.Add(oneBuff.strBuffType, oneBuff);
                 } 
             }
 
@@ -562,20 +562,20 @@ public class NGUIDominionLandEvent : MonoBehaviour
 
     private void DominionListCallback( WWWProxy _res)
     {
-        if (_res.Error != null)
+        if (_res.error != null)
         {
             DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
             return;
         }
 
-        if (!_res.IsDone)
+        if (!_res.isDone)
         {
             return;
         }
 
-        DataManager.DebugLog(string.Concat("DominionListCallback : ", _res.Results));
+        DataManager.DebugLog(string.Concat("DominionListCallback : ", _res.text));
 
-        JSONNode node = JSON.Parse(_res.Results);
+        JSONNode node = JSON.Parse(_res.text);
 
         int nValue = int.Parse(node["result"]);
         DataManager.DebugLog(string.Concat("nValue : ", nValue));
@@ -591,7 +591,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
         }
 
         NGUIWaitScreen.End();
-        MainController._DataManager.AddDominionList(node["capital"], (JSONArray)node["lands"]);
+        MainController.dataMgr.AddDominionList(node["capital"], (JSONArray)node["lands"]);
 
     }
 }

@@ -96,7 +96,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
     {
         if ( bEnable )
         {
-            fEventViewTime = MainController.RealWorldTime;
+            fEventViewTime = MainController.realTimeSinceStartup;
 
             NGUITools.SetActive ( eventTexture.gameObject, true );
             
@@ -104,7 +104,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             if ( !string.IsNullOrEmpty ( eventInfo.Event ) )
             {
                 string textureName = string.Format ( "UI_Dominion_Event_{0}", eventInfo.Event );
-                eventTexture.mainTexture = MainController.Instance.LoadEventImages ( textureName );
+                eventTexture.mainTexture = MainController.dataMgr.LoadEventImages ( textureName );
             }
         }
         else
@@ -202,8 +202,8 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
         // its event is "Revolt".
         if ( bIsMy == false )
         {
-            if ( string.IsNullOrEmpty ( selectedLandInfo.enventInfo.Event ) == false &&
-                 selectedLandInfo.enventInfo.Event == "Revolt" )
+            if ( string.IsNullOrEmpty ( selectedLandInfo.Event.strKey ) == false &&
+                 selectedLandInfo.Event.strKey == "Revolt" )
             {
                 NGUITools.SetActive ( suppressButton.gameObject, true );
             }
@@ -331,7 +331,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
         // image was shown, so zero can never be a real start time.
         if ( fEventViewTime != 0.0f )
         {
-            float diffTime = MainController.RealWorldTime - fEventViewTime;
+            float diffTime = MainController.realTimeSinceStartup - fEventViewTime;
             // The elapsed seconds double as the alpha. The image fades in over the first second,
             // stays fully visible until EVENT_IMAGE_VIEW_TIME, then fades out over one more
             // second. At 0.5 s alpha is 0.5, from 1 s to 5 s it stays at 1, and at 5.5 s it is 6 -
@@ -366,7 +366,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             {
                 // The countdown ends 30 seconds after the event start time, measured against
                 // server network time rather than the device clock.
-                DateTime eventOutput = selectedLandInfo.enventInfo.fStartTime.ToLocalTime ( );
+                DateTime eventOutput = selectedLandInfo.Event.nextEventTime.ToLocalTime ( );
 
                 DateTime dt = eventOutput.AddSeconds ( 30 );
                 TimeSpan ts = dt.Subtract ( DataManager.NetworkTime );
@@ -379,11 +379,11 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
                     OnProcessUpdateEvent();
                 }
 
-                if ( bIsMy == false && string.IsNullOrEmpty ( selectedLandInfo.enventInfo.Event ) == false )
+                if ( bIsMy == false && string.IsNullOrEmpty ( selectedLandInfo.Event.strKey ) == false )
                 {
                     stDominionEvent bcEvent;
 
-                    if ( DataManager.DominionEventTable.TryGetValue ( selectedLandInfo.enventInfo.Event, out bcEvent ) )
+                    if ( DataManager.DominionEventTable.TryGetValue ( selectedLandInfo.Event.strKey, out bcEvent ) )
                     {
                         eventLabel.text = DataManager.TEXT ( bcEvent.Caption );
                         eventLabel.text += "\n";
@@ -395,11 +395,11 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
                             int hours = ( int ) ( ts.TotalSeconds / 60 / 60 );
                             // Minutes and seconds go through Mathf.Abs, so a countdown that has
                             // passed zero still prints without minus signs.
-                            eventLabel.text += "(" + DataManager.TEXT ( selectedLandInfo.enventInfo.Event + "_NAME" ) + " : " + string.Format ( "{0:00}:{1:00}:{2:00}", hours, Mathf.Abs ( ts.Minutes ), Mathf.Abs ( ts.Seconds ) ) + ")";
+                            eventLabel.text += "(" + DataManager.TEXT ( selectedLandInfo.Event.strKey + "_NAME" ) + " : " + string.Format ( "{0:00}:{1:00}:{2:00}", hours, Mathf.Abs ( ts.Minutes ), Mathf.Abs ( ts.Seconds ) ) + ")";
                         }
                         else
                         {
-                            eventLabel.text += "(" + DataManager.TEXT ( selectedLandInfo.enventInfo.Event + "_NAME" ) + " : " + string.Format ( "{0:00}:{1:00}:{2:00}", Mathf.Abs ( ts.Hours ), Mathf.Abs ( ts.Minutes ), Mathf.Abs ( ts.Seconds ) ) + ")";
+                            eventLabel.text += "(" + DataManager.TEXT ( selectedLandInfo.Event.strKey + "_NAME" ) + " : " + string.Format ( "{0:00}:{1:00}:{2:00}", Mathf.Abs ( ts.Hours ), Mathf.Abs ( ts.Minutes ), Mathf.Abs ( ts.Seconds ) ) + ")";
                         }
                     }
                 }
@@ -458,7 +458,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( MainController.Instance.IsMyDominion ( dominionLand.landIndex ) == false )
+        if ( MainController.dataMgr.IsMyDominion ( dominionLand.landIndex ) == false )
         {
             return;
         }
@@ -486,7 +486,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
         // An empty slot opens the appointment list. A filled slot asks for confirmation before
         // dismissal.
-        if ( string.IsNullOrEmpty ( adjutantSlotList[appointedAdjutantID].GetAdjutant().adjutantIndex ) )
+        if ( string.IsNullOrEmpty ( adjutantSlotList[appointedAdjutantID].GetAdjutant().strDefaultKey ) )
         {
             // Appointment Adjutnat
             SetMode ( EMode.APPOINT );
@@ -495,11 +495,11 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
         {
             stAdjutant adjutantInfo;
 
-            if ( true == DataManager.GetAdjutant ( adjutantSlotList[appointedAdjutantID].GetAdjutant ( ).adjutnatID, out adjutantInfo ) )
+            if ( true == DataManager.GetAdjutant ( adjutantSlotList[appointedAdjutantID].GetAdjutant ( ).strID, out adjutantInfo ) )
             {
                 stAdjutantData adjutantData;
 
-                if ( DataManager.GetAdjutantData ( adjutantInfo.adjutantIndex, out adjutantData ) == false )
+                if ( DataManager.GetAdjutantData ( adjutantInfo.strDefaultKey, out adjutantData ) == false )
                 {
                     return;
                 }
@@ -531,15 +531,15 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
                 // A land in revolt cannot have its officers changed. This returns before any
                 // confirmation box is opened.
-                if ( string.IsNullOrEmpty ( selectedLandInfo.enventInfo.Event ) == false &&
-                    selectedLandInfo.enventInfo.Event == "Revolt" )
+                if ( string.IsNullOrEmpty ( selectedLandInfo.Event.strKey ) == false &&
+                    selectedLandInfo.Event.strKey == "Revolt" )
                 {
                     message = DataManager.TEXT ( "the land that was revolted cannot be command." );
                     NGUIMessageBox.CreateMessageBox ( caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM );
                     return;
                 }
 
-                message = string.Format ( DataManager.TEXT ( "Are you sure want to remove {0}?" ), DataManager.TEXT ( adjutantData.stAdjutantCaption ) );
+                message = string.Format ( DataManager.TEXT ( "Are you sure want to remove {0}?" ), DataManager.TEXT ( adjutantData.name ) );
 
                 string [] adjutantUID = null;
 
@@ -626,8 +626,8 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( string.IsNullOrEmpty ( selectedLandInfo.enventInfo.Event ) == false &&
-            selectedLandInfo.enventInfo.Event == "Revolt" )
+        if ( string.IsNullOrEmpty ( selectedLandInfo.Event.strKey ) == false &&
+            selectedLandInfo.Event.strKey == "Revolt" )
         {
             string message = DataManager.TEXT ( "the land that was revolted cannot be command." );
             NGUIMessageBox.CreateMessageBox ( caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM );
@@ -657,7 +657,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
                 continue;
             }
 
-            if ( adjutantInfo.adjutantIndex == adjutantItem.GetAdjutant().adjutantIndex )
+            if ( adjutantInfo.strDefaultKey == adjutantItem.GetAdjutant().strDefaultKey )
             {
                 string message = DataManager.TEXT ( "Already exist same adjutant name." );
                 NGUIMessageBox.CreateMessageBox ( caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM );
@@ -709,7 +709,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
     {
         if ( bIsMy == false )
         {
-            MainController.Instance.SCV_StartSuppressRevolt ( selectedLandInfo.strLandUID, StartSuppressRevoltCallback );
+            MainController.dataMgr.SCV_StartSuppressRevolt ( selectedLandInfo._id, StartSuppressRevoltCallback );
         }
     }
 
@@ -749,7 +749,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
         NGUIWaitScreen.Begin ( true );
         // The wait screen stays up through the next step. AttackDominionInfoCallback closes it
         // only on failure, and StartAttackDominionCallback closes it otherwise.
-        MainController.Instance.SCV_AttackDominionInfo ( dominionInfo.strUid, SelectDominionScene3D.landIndex, AttackDominionInfoCallback );
+        MainController.dataMgr.SCV_AttackDominionInfo ( dominionInfo.strUid, SelectDominionScene3D.landIndex, AttackDominionInfoCallback );
     }
 
 
@@ -759,19 +759,19 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
     /// </summary>
     void OnGoDefence()
     {
-        if ( MainController.PVPInstance.IsPVPSockCreated () == false )
+        if ( MainController.Instance.IsPVPSockCreated () == false )
         {
-            MainController.PVPInstance.ConnectPVPServer ();
+            MainController.Instance.ConnectPVPServer ();
 
             m_bDestroySock = true;
-            MainController.PVPInstance.onPVPReceive += OnPVPReceive;
+            MainController.Instance.onPVPReceive += OnPVPReceive;
         }
     }
 
 
     void OnSendSupport()
     {
-        MainController.Instance.CHAT_SendSupport ( InvasionManager.Instance.InvaderUID );
+        MainController.dataMgr.CHAT_SendSupport ( InvasionManager.Instance.InvaderUID );
     }
 
 
@@ -780,7 +780,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
         if ( m_bDestroySock == true )
         {
             m_bDestroySock = false;
-            MainController.PVPInstance.onPVPReceive -= OnPVPReceive;
+            MainController.Instance.onPVPReceive -= OnPVPReceive;
         }
     }
 
@@ -794,13 +794,13 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
     {
         if ( strData.Contains ( "TIME : " ) == true )
         {
-            MainController.Instance.PVP_MakeRoomDominion ( );
+            MainController.dataMgr.PVP_MakeRoomDominion ( );
         }
         else if ( strData.Contains ( "MAKE_ROOM_DOMINION : " ) == true )
         {
             DataManager.DebugLog ( "MAKE_ROOM_DOMINION : InvasionManager.Instance.InvaderUID = " + InvasionManager.Instance.InvaderUID );
 
-            MainController.Instance.CHAT_GoDefence ( InvasionManager.Instance.InvaderUID );
+            MainController.dataMgr.CHAT_GoDefence ( InvasionManager.Instance.InvaderUID );
         }
         else if ( strData.Contains ( "START_DOMININ_PVP : " ) == true )
         {
@@ -851,7 +851,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
         }
 
         // A response that has not finished is ignored and nothing is changed.
-        if ( proxy.m_complete == false )
+        if ( proxy.isDone == false )
         {
             return;
         }
@@ -870,7 +870,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
             //퇴치미션 설정
             GamePlayScene.sSCENE_MODE = EGamePlayMode.QUELL_REBELLION;
-            DataManager.SelectDominionInfo.strDominionUID = selectedLandInfo.strLandUID;
+            DataManager.SelectDominionInfo.strDominionUID = selectedLandInfo._id;
             DataManager.SelectDominionInfo.iDominionIndex = int.Parse ( dataInfo ["dominionIndex"] );
             // The barrack array always has six entries. Levels the server leaves out stay at 0.
             DataManager.SelectDominionInfo.iBarrackLv = new int[6];
@@ -943,7 +943,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
     void OnProcessInvasion()
     {
         NGUIWaitScreen.Begin ( true );
-        MainController.Instance.SCV_MatchDominionListByLand ( iLandIndex, MatchDominionListCallback );
+        MainController.dataMgr.SCV_MatchDominionListByLand ( iLandIndex, MatchDominionListCallback );
     }
 
 
@@ -957,7 +957,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( proxy.m_complete == false )
+        if ( proxy.isDone == false )
         {
             return;
         }
@@ -1055,14 +1055,14 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
         // A land index of 0 means the player has no capital yet, so the first claim sets this land
         // as the capital.
-        if ( myDominionInfo.iLandIndex == 0 )
+        if ( myDominionInfo.nLandIndex == 0 )
         {
             // First Declare
             stDominion dominionInfo = DataManager.Instance.CurrentDominionInfo;
 
             NGUIWaitScreen.Begin ( true );
-            MainController.Instance.SCV_SetCapital ( dominionInfo.strDominionUID, dominionLand.landIndex, SetCapitalCallback );
-			fSendRequestCapitalTime = MainController.RealWorldTime;
+            MainController.dataMgr.SCV_SetCapital ( dominionInfo._id, dominionLand.landIndex, SetCapitalCallback );
+			fSendRequestCapitalTime = MainController.realTimeSinceStartup;
         }
         else
         {
@@ -1073,19 +1073,19 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             // If there is none, nothing is sent.
             foreach ( stDominionLand eachLand in DataManager.Instance.LandData )
             {
-                if ( eachLand.iOccupied == 0 )
+                if ( eachLand.nOccupied == 0 )
                 {
                     emptyLand = eachLand;
-                    emptyLand.iOccupied = dominionLand.landIndex;
+                    emptyLand.nOccupied = dominionLand.landIndex;
                     break;
                 }
             }
 
-            if ( string.IsNullOrEmpty ( emptyLand.strLandUID ) == false )
+            if ( string.IsNullOrEmpty ( emptyLand._id ) == false )
             {
                 NGUIWaitScreen.Begin ( true );
-                MainController.Instance.SCV_SetDominionLand ( emptyLand.strLandUID, dominionLand.landIndex, SetDominionLandCallback );
-				fSendRequestCapitalTime = MainController.RealWorldTime;
+                MainController.dataMgr.SCV_SetDominionLand ( emptyLand._id, dominionLand.landIndex, SetDominionLandCallback );
+				fSendRequestCapitalTime = MainController.realTimeSinceStartup;
             }
             else
             {
@@ -1108,7 +1108,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
         // An incomplete reply returns without resetting the pending flag, so further claims stay
         // blocked until a complete reply or an error arrives.
-        if ( proxy.m_complete == false )
+        if ( proxy.isDone == false )
         {
             return;
         }
@@ -1145,7 +1145,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( proxy.m_complete == false )
+        if ( proxy.isDone == false )
         {
             return;
         }
@@ -1178,11 +1178,11 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
     {
         if ( bIsMy == true )
         {
-            NGUIGameUtils.CreateBindsAdjutantMessageBox ( appointSelectedAdjutant.adjutnatID, new EventDelegate ( OnClickProcessAppointAdjutantOK ), null );
+            NGUIGameUtils.CreateBindsAdjutantMessageBox ( appointSelectedAdjutant.strID, new EventDelegate ( OnClickProcessAppointAdjutantOK ), null );
         }
         else
         {
-            NGUIGameUtils.CreateBindsAdjutantMessageBox ( appointSelectedAdjutant.adjutnatID, new EventDelegate ( OnClickProcessAppointAdjutantOK ), null );
+            NGUIGameUtils.CreateBindsAdjutantMessageBox ( appointSelectedAdjutant.strID, new EventDelegate ( OnClickProcessAppointAdjutantOK ), null );
         }
     }
 
@@ -1193,11 +1193,11 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
         if ( bIsMy == true )
         {
-            MainController.Instance.SCV_SetDominionAdjutant ( selectedDominionInfo.strDominionUID, appointSelectedAdjutant.adjutnatID, appointedAdjutantID, SetDominionAdjutantCallback );
+            MainController.dataMgr.SCV_SetDominionAdjutant ( selectedDominionInfo._id, appointSelectedAdjutant.strID, appointedAdjutantID, SetDominionAdjutantCallback );
         }
         else
         {
-            MainController.Instance.SCV_SetSubDominionAdjutant ( selectedLandInfo.strLandUID, appointSelectedAdjutant.adjutnatID, appointedAdjutantID, SetSubDominionAdjutantCallback );
+            MainController.dataMgr.SCV_SetSubDominionAdjutant ( selectedLandInfo._id, appointSelectedAdjutant.strID, appointedAdjutantID, SetSubDominionAdjutantCallback );
         }
     }
 
@@ -1213,7 +1213,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( proxy.m_complete == false )
+        if ( proxy.isDone == false )
         {
             return;
         }
@@ -1243,7 +1243,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
                 {
                     // Local data is updated only when the server echoes the same slot and officer
                     // that were requested. Any other reply is ignored silently.
-                    if ( slorIndex == appointedAdjutantID && updateAdjutant.adjutnatID == appointSelectedAdjutant.adjutnatID )
+                    if ( slorIndex == appointedAdjutantID && updateAdjutant.strID == appointSelectedAdjutant.strID )
                     {
                         // Success Update
                         OnFinishedSetAdjutant();
@@ -1269,7 +1269,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( proxy.m_complete == false )
+        if ( proxy.isDone == false )
         {
             return;
         }
@@ -1297,7 +1297,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
                 if ( DataManager.GetAdjutant ( adjutantUID, out updateAdjutant ) )
                 {
-                    if ( slorIndex == appointedAdjutantID && updateAdjutant.adjutnatID == appointSelectedAdjutant.adjutnatID )
+                    if ( slorIndex == appointedAdjutantID && updateAdjutant.strID == appointSelectedAdjutant.strID )
                     {
                         // Success Update
                         OnFinishedSetAdjutant();
@@ -1322,11 +1322,11 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
         if ( bIsMy == true )
         {
-            MainController.Instance.SCV_ResetDominionAdjutant ( selectedDominionInfo.strDominionUID, appointedAdjutantID, ResetDominionAdjutantCallback );
+            MainController.dataMgr.SCV_ResetDominionAdjutant ( selectedDominionInfo._id, appointedAdjutantID, ResetDominionAdjutantCallback );
         }
         else
         {
-            MainController.Instance.SCV_ResetSubDominionAdjutant ( selectedLandInfo.strLandUID, appointedAdjutantID, ResetSubDominionAdjutantCallback );
+            MainController.dataMgr.SCV_ResetSubDominionAdjutant ( selectedLandInfo._id, appointedAdjutantID, ResetSubDominionAdjutantCallback );
         }
     }
 
@@ -1342,7 +1342,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( proxy.m_complete == false )
+        if ( proxy.isDone == false )
         {
             return;
         }
@@ -1387,7 +1387,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( proxy.m_complete == false )
+        if ( proxy.isDone == false )
         {
             return;
         }
@@ -1433,7 +1433,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( proxy.m_complete == false )
+        if ( proxy.isDone == false )
         {
             return;
         }
@@ -1494,7 +1494,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
                 }
             }
 
-            MainController.Instance.SCV_StartAttackDominion ( DataManager.SelectDominionInfo.strDominionUID, DataManager.CurrentCharInfo.iUId, StartAttackDominionCallback );
+            MainController.dataMgr.SCV_StartAttackDominion ( DataManager.SelectDominionInfo.strDominionUID, DataManager.CurrentCharInfo.iUId, StartAttackDominionCallback );
         }
         else
         {
@@ -1514,7 +1514,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( proxy.m_complete == false )
+        if ( proxy.isDone == false )
         {
             return;
         }
@@ -1590,32 +1590,32 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
         // localData Modify
         stAdjutant adjutantInfo;
 
-        if ( DataManager.GetAdjutant ( appointSelectedAdjutant.adjutnatID, out adjutantInfo ) == true )
+        if ( DataManager.GetAdjutant ( appointSelectedAdjutant.strID, out adjutantInfo ) == true )
         {
             // Character Save
             stCharacter tempChar;
             int iCharIndex;
 
-            if ( DataManager.GetCharacterByEquipedAdjutant ( appointSelectedAdjutant.adjutnatID, out tempChar, out iCharIndex ) )
+            if ( DataManager.GetCharacterByEquipedAdjutant ( appointSelectedAdjutant.strID, out tempChar, out iCharIndex ) )
             {
-                tempChar.strAdjutantSlot [iCharIndex] = string.Empty;
+                tempChar.Adjutant [iCharIndex] = string.Empty;
             }
 
             adjutantInfo.ownerd = true;
-            adjutantInfo.level = 1;
+            adjutantInfo.iLv = 1;
 
-            DataManager.SetAdjutant ( appointSelectedAdjutant.adjutnatID, adjutantInfo );
+            DataManager.SetAdjutant ( appointSelectedAdjutant.strID, adjutantInfo );
         }
 
 		adjutantSlotList[appointedAdjutantID].SetAdjutant(appointSelectedAdjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 
         if ( bIsMy == true )
         {
-            selectedDominionInfo.strAdjutantUID [appointedAdjutantID] = appointSelectedAdjutant.adjutnatID;
+            selectedDominionInfo.strAdjutantUID [appointedAdjutantID] = appointSelectedAdjutant.strID;
         }
         else
         {
-            selectedLandInfo.strAdjutantUID [appointedAdjutantID] = appointSelectedAdjutant.adjutnatID;
+            selectedLandInfo.strAdjutantUID [appointedAdjutantID] = appointSelectedAdjutant.strID;
             DataManager.SetDominionLand ( selectedLandInfo );
         }
 
@@ -1642,14 +1642,14 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 			{
 				stAdjutant tempAdjutant_ ;
 
-				if(string.IsNullOrEmpty(adjutantSlotList[i].GetAdjutant().adjutnatID) == false)
+				if(string.IsNullOrEmpty(adjutantSlotList[i].GetAdjutant().strID) == false)
 				{
-					if(adjutantSlotList[i].GetAdjutant().adjutnatID != "null")
+					if(adjutantSlotList[i].GetAdjutant().strID != "null")
 					{
-						if(DataManager.GetAdjutant(adjutantSlotList[i].GetAdjutant().adjutnatID,out tempAdjutant_))
+						if(DataManager.GetAdjutant(adjutantSlotList[i].GetAdjutant().strID,out tempAdjutant_))
 						{
-							tempAdjutant_.level = 0;
-							DataManager.SetAdjutant(adjutantSlotList[i].GetAdjutant().adjutnatID, tempAdjutant_);
+							tempAdjutant_.iLv = 0;
+							DataManager.SetAdjutant(adjutantSlotList[i].GetAdjutant().strID, tempAdjutant_);
 						}
 					}
 				}
@@ -1667,8 +1667,8 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 				EnableAdjutantAppointLabel ( i, true );
 				
 				tempAdjutant_ = new stAdjutant();
-				tempAdjutant_.adjutnatID = string.Empty;
-				tempAdjutant_.adjutantIndex = string.Empty;
+				tempAdjutant_.strID = string.Empty;
+				tempAdjutant_.strDefaultKey = string.Empty;
 				
 				adjutantSlotList[i].SetAdjutant(tempAdjutant_, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 				adjutantSlotList[i].SetEmpty();
@@ -1679,10 +1679,10 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 			// localData Modify
 			stAdjutant tempAdjutant;
 
-			if ( DataManager.GetAdjutant ( adjutantSlotList [appointedAdjutantID].GetAdjutant ( ).adjutnatID, out tempAdjutant ) == true )
+			if ( DataManager.GetAdjutant ( adjutantSlotList [appointedAdjutantID].GetAdjutant ( ).strID, out tempAdjutant ) == true )
 			{
-				tempAdjutant.level = 0;
-				DataManager.SetAdjutant ( adjutantSlotList [appointedAdjutantID].GetAdjutant ( ).adjutnatID, tempAdjutant );
+				tempAdjutant.iLv = 0;
+				DataManager.SetAdjutant ( adjutantSlotList [appointedAdjutantID].GetAdjutant ( ).strID, tempAdjutant );
 			}
 
 			if ( bIsMy == true )
@@ -1698,8 +1698,8 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 			EnableAdjutantAppointLabel ( appointedAdjutantID, true );
 
 			tempAdjutant = new stAdjutant();
-			tempAdjutant.adjutnatID = string.Empty;
-			tempAdjutant.adjutantIndex = string.Empty;
+			tempAdjutant.strID = string.Empty;
+			tempAdjutant.strDefaultKey = string.Empty;
 
 			adjutantSlotList [appointedAdjutantID].SetAdjutant ( tempAdjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE );
 			adjutantSlotList [appointedAdjutantID].SetEmpty ( );

@@ -151,9 +151,9 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		base.Start();
 		// The messenger opens only when the event index is in range of the config array. Both
 		// bounds are checked, so a negative or too-large index never reaches the lookup below.
-		if (this.m_DominionLandData.bsf >= 0 && this.m_DominionLandData.ࡻ.bsj == 0 && this.m_DominionLandData.ࢠ == 2 && this.m_DominionLandData.bsf < this.m_DominionLandConfig.ࡡ.Length)
+		if (this.m_DominionLandData.newEventIndex >= 0 && this.m_DominionLandData.Event.confirmEvent == 0 && this.m_DominionLandData.nOccupied == 2 && this.m_DominionLandData.newEventIndex < this.m_DominionLandConfig.ࡡ.Length)
 		{
-			this.SetEventMessenger(this.m_DominionLandConfig.ࡡ[this.m_DominionLandData.bsf]);
+			this.SetEventMessenger(this.m_DominionLandConfig.ࡡ[this.m_DominionLandData.newEventIndex]);
 		}
 	}
 
@@ -222,7 +222,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		{
 			return;
 		}
-		MainController.Instance.SCV_StartSuppressRevolt(this.m_DominionLandData.bsd, new DataManager.HttpCallback(this.StartSuppressRevoltCallback));
+		MainController.dataMgr.SCV_StartSuppressRevolt(this.m_DominionLandData._id, new DataManager.HttpCallback(this.StartSuppressRevoltCallback));
 	}
 
 	public void OnClickInvasion(GameObject a_goButton)
@@ -271,24 +271,24 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		// attack begins.
 		DominionLootingScene.ctp = a_dominionInfo;
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_AttackDominionInfo(a_dominionInfo.ࡸ, SelectDominionScene3D.hoh, new DataManager.HttpCallback(this.AttackDominionInfoCallback));
+		MainController.dataMgr.SCV_AttackDominionInfo(a_dominionInfo.ࡸ, SelectDominionScene3D.hoh, new DataManager.HttpCallback(this.AttackDominionInfoCallback));
 	}
 
 	private void OnGoDefence()
 	{
 		// The handler is added only when this popup opens the socket. m_bCreateEvent records that,
 		// so OnDestroy removes the handler exactly once.
-		if (!MainController.PVPInstance.IsPVPSockCreated())
+		if (!MainController.Instance.IsPVPSockCreated())
 		{
-			MainController.PVPInstance.ConnectPVPServer();
+			MainController.Instance.ConnectPVPServer();
 			this.m_bCreateEvent = true;
-			MainController.PVPInstance.onPVPReceive += new MainController.OnPVPReceive_Delegate(this.OnPVPReceive);
+			MainController.Instance.onPVPReceive += new MainController.OnPVPReceive_Delegate(this.OnPVPReceive);
 		}
 	}
 
 	private void OnSendSupport()
 	{
-		MainController.Instance.CHAT_SendSupport(InvasionManager.isb.ࡁ);
+		MainController.dataMgr.CHAT_SendSupport(InvasionManager.isb.ࡁ);
 	}
 
 	private void OnDestroy()
@@ -298,7 +298,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		if (this.m_bCreateEvent)
 		{
 			this.m_bCreateEvent = false;
-			MainController.PVPInstance.onPVPReceive -= new MainController.OnPVPReceive_Delegate(this.OnPVPReceive);
+			MainController.Instance.onPVPReceive -= new MainController.OnPVPReceive_Delegate(this.OnPVPReceive);
 		}
 		// Destroys the support value window, which lives under the UI root and would otherwise
 		// outlive this popup.
@@ -313,11 +313,11 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	{
 		if (strResult.Contains("TIME : "))
 		{
-			MainController.Instance.PVP_MakeRoomDominion();
+			MainController.dataMgr.PVP_MakeRoomDominion();
 		}
 		else if (strResult.Contains("MAKE_ROOM_DOMINION : "))
 		{
-			MainController.Instance.CHAT_GoDefence(InvasionManager.isb.ࡁ);
+			MainController.dataMgr.CHAT_GoDefence(InvasionManager.isb.ࡁ);
 		}
 		else if (strResult.Contains("START_DOMININ_PVP : "))
 		{
@@ -327,7 +327,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			string text = strResult.Substring(20);
 			DataManager.DebugLog("strJSON : " + text);
 			PVPRealTime.ࢤ = JSON.Parse(text);
-			GamePlayScene.dgi = 4;
+			GamePlayScene.nGamePlayType = 4;
 			int index = DataManager.Instance.ࡺ.ࠓ;
 			stDominionData stDominionData;
 			if (!DataManager.GetDominionData(index, out stDominionData))
@@ -350,23 +350,23 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	{
 		// The wait screen is closed here on connection failure only. On success it stays up
 		// through the scene change that StartSuppressRevolt triggers.
-		if (_proxy.iux != null)
+		if (_proxy.error != null)
 		{
 			NGUIWaitScreen.End();
 			DataManager.DebugLog("<color=red>StartSuppressRevoltCallback : Cannot Connect to Server</color>");
 		}
-		else if (_proxy.ࢠ)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("StartSuppressRevoltCallback : " + _proxy.iuy);
-			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			DataManager.DebugLog("StartSuppressRevoltCallback : " + _proxy.text);
+			JSONNode jsonnode = JSON.Parse(_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
 			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
 			{
 				JSONNode jsonnode2 = jsonnode["data"];
-				GamePlayScene.dgi = 5;
-				DataManager.ࡡ.brj = this.m_DominionLandData.bsd;
+				GamePlayScene.nGamePlayType = 5;
+				DataManager.ࡡ.brj = this.m_DominionLandData._id;
 				DataManager.ࡡ.ࠓ = int.Parse(jsonnode2["dominionIndex"]);
 				// Always holds 6 barrack levels. Extra server entries are ignored, and missing
 				// ones stay 0.
@@ -374,7 +374,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				JSONArray jsonarray = (JSONArray)jsonnode2["nBarrackLevel"];
 				for (int i = 0; i < DataManager.ࡡ.ࠋ.Length; i++)
 				{
-					if (i < jsonarray.ࢭ)
+					if (i < jsonarray.Count)
 					{
 						DataManager.ࡡ.ࠋ[i] = int.Parse(jsonarray[i]);
 					}
@@ -382,26 +382,26 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				JSONArray jsonarray2 = (JSONArray)jsonnode2["strAdjutantUID"];
 				// Sized to the server array. A null entry leaves that element at its default
 				// value.
-				DataManager.cjf = new stAdjutant[jsonarray2.ࢭ];
-				for (int j = 0; j < jsonarray2.ࢭ; j++)
+				DataManager.DominionTargetAdjutants = new stAdjutant[jsonarray2.Count];
+				for (int j = 0; j < jsonarray2.Count; j++)
 				{
 					if (jsonarray2[j] != null)
 					{
 						JSONNode jsonnode3 = jsonarray2[j];
-						DataManager.cjf[j] = default(stAdjutant);
+						DataManager.DominionTargetAdjutants[j] = default(stAdjutant);
 						if (jsonnode3["adjutantIndex"] != null)
 						{
-							DataManager.cjf[j].bmt = jsonnode3["adjutantIndex"].itt;
+							DataManager.DominionTargetAdjutants[j].bmt = jsonnode3["adjutantIndex"].AsInt;
 						}
 						if (jsonnode3["level"] != null)
 						{
-							DataManager.cjf[j].bmu = int.Parse(jsonnode3["level"]);
+							DataManager.DominionTargetAdjutants[j].bmu = int.Parse(jsonnode3["level"]);
 						}
 					}
 				}
 				
-				DataManager.ࠐ = DataManager.GetSelectedChar(0);
-                DataManager.GetBasicCharacter(DataManager.ࠐ.bxc, out DataManager.ࡍ);
+				DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
+                DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.bxc, out DataManager.ࡍ);
 				stDominionData stDominionData;
 				if (!DataManager.GetDominionData(DataManager.ࡡ.ࠓ, out stDominionData))
 				{
@@ -423,21 +423,21 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	private void OnProcessInvasion()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_MatchDominionListByLand(this.m_CurrentSchool, new DataManager.HttpCallback(this.MatchDominionListCallback));
+		MainController.dataMgr.SCV_MatchDominionListByLand(this.m_CurrentSchool, new DataManager.HttpCallback(this.MatchDominionListCallback));
 	}
 
 	private void MatchDominionListCallback(WWWProxy a_proxy)
 	{
 		// The wait screen is closed first because every outcome of this callback ends the request.
 		NGUIWaitScreen.End();
-		if (a_proxy.iux != null)
+		if (a_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>MatchDominionListCallback : Cannot Connect to Server</color>");
 		}
-		else if (a_proxy.ࢠ)
+		else if (a_proxy.isDone)
 		{
-			DataManager.DebugLog("MatchDominionListCallback : " + a_proxy.iuy);
-			JSONNode jsonnode = JSON.Parse(a_proxy.iuy);
+			DataManager.DebugLog("MatchDominionListCallback : " + a_proxy.text);
+			JSONNode jsonnode = JSON.Parse(a_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
@@ -445,7 +445,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
 				List<DominionLootingScene.stDominionInfo> listDominionInfo = new List<DominionLootingScene.stDominionInfo>();
 				JSONArray jsonarray = (JSONArray)jsonnode["data"];
-				for (int i = 0; i < jsonarray.ࢭ; i++)
+				for (int i = 0; i < jsonarray.Count; i++)
 				{
 					JSONNode jsonnode2 = jsonarray[i];
 					DominionLootingScene.stDominionInfo stDominionInfo = default(DominionLootingScene.stDominionInfo);
@@ -508,7 +508,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
         stDominion ctu = DataManager.Instance.ࡺ;
 		// A zero value here means no capital is set yet, so this request declares one. Otherwise
 		// the land is declared as owned territory.
-		if (ctu.brk == 0)
+		if (ctu.nLandIndex == 0)
 		{
 			// Declaring a capital is blocked during this tutorial step.
 			if (TutorialUIManager.Instance.IsTutorial(4, 2))
@@ -517,7 +517,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			}
 			stDominion ctv = DataManager.Instance.ࡺ;
 			NGUIWaitScreen.Begin(true);
-			MainController.Instance.SCV_SetCapital(ctv.brj, this.m_DominionLandConfig.boz, new DataManager.HttpCallback(this.SetCapitalCallback));
+			MainController.dataMgr.SCV_SetCapital(ctv._id, this.m_DominionLandConfig.boz, new DataManager.HttpCallback(this.SetCapitalCallback));
 			this.m_fEventCoolTime = MainController.curTime;
 		}
 		else
@@ -531,17 +531,17 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					// update that same entry.
 					foreach (stDominionLand current in DataManager.Instance.bzf)
 					{
-						if (!string.IsNullOrEmpty(current.bsd) && current.ࡲ == 0)
+						if (!string.IsNullOrEmpty(current._id) && current.nLandIndex == 0)
 						{
 							this.m_DeclareDominionLand = current;
 							break;
 						}
 					}
 				}
-				if (!string.IsNullOrEmpty(this.m_DeclareDominionLand.bsd) && this.m_DeclareDominionLand.ࡲ == 0)
+				if (!string.IsNullOrEmpty(this.m_DeclareDominionLand._id) && this.m_DeclareDominionLand.nLandIndex == 0)
 				{
 					NGUIWaitScreen.Begin(true);
-					MainController.Instance.SCV_SetDominionLand(this.m_DeclareDominionLand.bsd, this.m_DominionLandConfig.boz, new DataManager.HttpCallback(this.SetDominionLandCallback));
+					MainController.dataMgr.SCV_SetDominionLand(this.m_DeclareDominionLand._id, this.m_DominionLandConfig.boz, new DataManager.HttpCallback(this.SetDominionLandCallback));
 					this.m_fEventCoolTime = MainController.curTime;
 				}
 			}
@@ -555,16 +555,16 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	public void SetCapitalCallback(WWWProxy _proxy)
 	{
 		NGUIWaitScreen.End();
-		if (_proxy.iux != null)
+		if (_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>DominionLandCallback : Cannot Connect to Server</color>");
 			this.m_fEventCoolTime = 0f;
 		}
-		else if (_proxy.ࢠ)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("DominionLandCallback : " + _proxy.iuy);
+			DataManager.DebugLog("DominionLandCallback : " + _proxy.text);
 			this.m_fEventCoolTime = 0f;
-			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
@@ -585,16 +585,16 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	public void SetDominionLandCallback(WWWProxy _proxy)
 	{
         NGUIWaitScreen.End();
-		if (_proxy.iux != null)
+		if (_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>DominionLandCallback : Cannot Connect to Server</color>");
 			this.m_fEventCoolTime = 0f;
 		}
-		else if (_proxy.ࢠ)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("DominionLandCallback : " + _proxy.iuy);
+			DataManager.DebugLog("DominionLandCallback : " + _proxy.text);
 			this.m_fEventCoolTime = 0f;
-			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
@@ -602,7 +602,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
                 // Marks the chosen entry with this land's id and stores it, mirroring the server
                 // change.
-                this.m_DeclareDominionLand.ࡲ = this.m_DominionLandConfig.boz;
+                this.m_DeclareDominionLand.nLandIndex = this.m_DominionLandConfig.boz;
 				DataManager.SetDominionLand(this.m_DeclareDominionLand);
 				this.OnFinishedDominionLand();
 
@@ -629,7 +629,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			return;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_SetSubDominionAdjutant(this.m_DominionLandData.bsd, this.m_SelectItemData.ࡅ.ࠋ, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
+		MainController.dataMgr.SCV_SetSubDominionAdjutant(this.m_DominionLandData._id, this.m_SelectItemData.ࡅ.ࠋ, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
 	}
 
 	private void OnClickProcessAppointAdjutant()
@@ -641,17 +641,17 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			this.m_pNGUIDominionMainAdjutant = null;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_SetSubDominionAdjutant(this.m_DominionLandData.bsd, this.m_SelectItemData.ࡅ.ࠋ, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
+		MainController.dataMgr.SCV_SetSubDominionAdjutant(this.m_DominionLandData._id, this.m_SelectItemData.ࡅ.ࠋ, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
 	}
 
 	private void OnClickRemoveAndChangeAdjutant()
 	{
 		// If school slot 2 holds an entry, its reinforcement is cancelled first. The appointment
 		// follows from AdjutantCancelReinforceCallback, so the two requests never run at once.
-		if (!string.IsNullOrEmpty(this.m_DominionData.bry[2].ࣃ))
+		if (!string.IsNullOrEmpty(this.m_DominionData.AdjutantSchool[2].ࣃ))
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.Instance.SCV_AdjutantCancelReinforce(2, new DataManager.HttpCallback(this.AdjutantCancelReinforceCallback));
+			MainController.dataMgr.SCV_AdjutantCancelReinforce(2, new DataManager.HttpCallback(this.AdjutantCancelReinforceCallback));
 		}
 		else
 		{
@@ -662,14 +662,14 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	private void AdjutantCancelReinforceCallback(WWWProxy _proxy)
 	{
 		NGUIWaitScreen.End();
-		if (_proxy.iux != null)
+		if (_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>AdjutantCancelReinforceCallback : Cannot Connect to Server</color>");
 		}
-		else if (_proxy.ࢠ)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("AdjutantCancelReinforceCallback : " + _proxy.iuy);
-			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			DataManager.DebugLog("AdjutantCancelReinforceCallback : " + _proxy.text);
+			JSONNode jsonnode = JSON.Parse(_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
@@ -685,10 +685,10 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 						// The cancelled adjutant's local state is cleared to match the server
 						// before slot 2 is emptied.
 						stAdjutant.ࡊ = 0;
-						DataManager.SetAdjutant(stAdjutant.ࠋ, stAdjutant);
+						DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
 					}
 				}
-				this.m_DominionData.bry[2] = default(stAdjutantSchool);
+				this.m_DominionData.AdjutantSchool[2] = default(stAdjutantSchool);
 				this.OnClickProcessAppointAdjutant();
 			}
 			else
@@ -703,16 +703,16 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	public void SetDominionAdjutantCallback(WWWProxy _proxy)
 	{
 		NGUIWaitScreen.End();
-		if (_proxy.iux != null)
+		if (_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>SetDominionAdjutantCallback : Cannot Connect to Server</color>");
 			this.m_fEventCoolTime = 0f;
 		}
-		else if (_proxy.ࢠ)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("SetDominionAdjutantCallback : " + _proxy.iuy);
+			DataManager.DebugLog("SetDominionAdjutantCallback : " + _proxy.text);
 			this.m_fEventCoolTime = 0f;
-			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
@@ -727,7 +727,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					stAdjutant stAdjutant;
 					// The appointment is confirmed only when the server echoes both the slot and
 					// the adjutant that were requested.
-					if (DataManager.GetAdjutant(key, out stAdjutant) && num == this.m_currentIndex && stAdjutant.ࠋ == this.m_SelectItemData.ࡅ.ࠋ)
+					if (DataManager.GetAdjutant(key, out stAdjutant) && num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.ࡅ.ࠋ)
 					{
 						this.OnFinishedSetAdjutant();
 					}
@@ -749,16 +749,16 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		{
 			NGUIWaitScreen.End();
 		}
-		if (_proxy.iux != null)
+		if (_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>SetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
 			this.m_fEventCoolTime = 0f;
 		}
-		else if (_proxy.ࢠ)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("SetSubDominionAdjutantCallback : " + _proxy.iuy);
+			DataManager.DebugLog("SetSubDominionAdjutantCallback : " + _proxy.text);
 			this.m_fEventCoolTime = 0f;
-			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
@@ -773,7 +773,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					stAdjutant stAdjutant;
 					if (DataManager.GetAdjutant(key, out stAdjutant))
 					{
-						if (num == this.m_currentIndex && stAdjutant.ࠋ == this.m_SelectItemData.ࡅ.ࠋ)
+						if (num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.ࡅ.ࠋ)
 						{
 							this.OnFinishedSetAdjutant();
 						}
@@ -800,22 +800,22 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	private void OnProcessRemoveAdjutant()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ResetSubDominionAdjutant(this.m_DominionLandData.bsd, this.m_currentIndex, new DataManager.HttpCallback(this.ResetSubDominionAdjutantCallback));
+		MainController.dataMgr.SCV_ResetSubDominionAdjutant(this.m_DominionLandData._id, this.m_currentIndex, new DataManager.HttpCallback(this.ResetSubDominionAdjutantCallback));
 	}
 
 	public void ResetDominionAdjutantCallback(WWWProxy _proxy)
 	{
 		NGUIWaitScreen.End();
-		if (_proxy.iux != null)
+		if (_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>ResetDominionAdjutantCallback : Cannot Connect to Server</color>");
 			this.m_fEventCoolTime = 0f;
 		}
-		else if (_proxy.ࢠ)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("ResetDominionAdjutantCallback : " + _proxy.iuy);
+			DataManager.DebugLog("ResetDominionAdjutantCallback : " + _proxy.text);
 			this.m_fEventCoolTime = 0f;
-			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
@@ -841,16 +841,16 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	public void ResetSubDominionAdjutantCallback(WWWProxy _proxy)
 	{
 		NGUIWaitScreen.End();
-		if (_proxy.iux != null)
+		if (_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>ResetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
 			this.m_fEventCoolTime = 0f;
 		}
-		else if (_proxy.ࢠ)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("ResetSubDominionAdjutantCallback : " + _proxy.iuy);
+			DataManager.DebugLog("ResetSubDominionAdjutantCallback : " + _proxy.text);
 			this.m_fEventCoolTime = 0f;
-			JSONNode jsonnode = JSON.Parse(_proxy.iuy);
+			JSONNode jsonnode = JSON.Parse(_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
@@ -885,15 +885,15 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 
 	private void AttackDominionInfoCallback(WWWProxy a_proxy)
 	{
-		if (a_proxy.iux != null)
+		if (a_proxy.error != null)
 		{
 			NGUIWaitScreen.End();
 			DataManager.DebugLog("<color=red>SelectDominionInfoCallback : Cannot Connect to Server</color>");
 		}
-		else if (a_proxy.ࢠ)
+		else if (a_proxy.isDone)
 		{
-			DataManager.DebugLog("SelectDominionInfoCallback : " + a_proxy.iuy);
-			JSONNode jsonnode = JSON.Parse(a_proxy.iuy);
+			DataManager.DebugLog("SelectDominionInfoCallback : " + a_proxy.text);
+			JSONNode jsonnode = JSON.Parse(a_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
@@ -901,7 +901,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
 				JSONArray jsonarray = (JSONArray)jsonnode["data"];
 				JSONNode jsonnode2 = jsonarray[0];
-				GamePlayScene.dgi = 3;
+				GamePlayScene.nGamePlayType = 3;
 				DataManager.ࡡ.brj = jsonnode2["_id"];
 				DataManager.ࡡ.ࠓ = int.Parse(jsonnode2["dominionIndex"]);
 				// Always holds 6 barrack levels, filled as far as the server array goes.
@@ -911,26 +911,26 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				JSONArray jsonarray2 = (JSONArray)jsonnode2["nBarrackLevel"];
 				for (int i = 0; i < DataManager.ࡡ.ࠋ.Length; i++)
 				{
-					if (i < jsonarray2.ࢭ)
+					if (i < jsonarray2.Count)
 					{
 						DataManager.ࡡ.ࠋ[i] = int.Parse(jsonarray2[i]);
 					}
 				}
 				JSONArray jsonarray3 = (JSONArray)jsonnode2["strAdjutantUID"];
-				DataManager.cjf = new stAdjutant[jsonarray3.ࢭ];
-				for (int j = 0; j < jsonarray3.ࢭ; j++)
+				DataManager.DominionTargetAdjutants = new stAdjutant[jsonarray3.Count];
+				for (int j = 0; j < jsonarray3.Count; j++)
 				{
 					if (jsonarray3[j] != null)
 					{
 						JSONNode jsonnode3 = jsonarray3[j];
-						DataManager.cjf[j] = default(stAdjutant);
+						DataManager.DominionTargetAdjutants[j] = default(stAdjutant);
 						if (jsonnode3["adjutantIndex"] != null)
 						{
-							DataManager.cjf[j].bmt = jsonnode3["adjutantIndex"].itt;
+							DataManager.DominionTargetAdjutants[j].bmt = jsonnode3["adjutantIndex"].AsInt;
 						}
 						if (jsonnode3["level"] != null)
 						{
-							DataManager.cjf[j].bmu = int.Parse(jsonnode3["level"]);
+							DataManager.DominionTargetAdjutants[j].bmu = int.Parse(jsonnode3["level"]);
 						}
 					}
 				}
@@ -938,7 +938,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				
 				// The attack starts only after the target info is stored. The wait screen stays up
 				// until StartAttackDominionCallback.
-				MainController.Instance.SCV_StartAttackDominion(DataManager.ࡡ.brj, DataManager.ࠐ.bxc, new DataManager.HttpCallback(this.StartAttackDominionCallback));
+				MainController.dataMgr.SCV_StartAttackDominion(DataManager.ࡡ.brj, DataManager.CheckSelectedChar.bxc, new DataManager.HttpCallback(this.StartAttackDominionCallback));
 			}
 			else
 			{
@@ -951,14 +951,14 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	public void StartAttackDominionCallback(WWWProxy a_proxy)
 	{
 		NGUIWaitScreen.End();
-		if (a_proxy.iux != null)
+		if (a_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>StartAttackDominionCallback : Cannot Connect to Server</color>");
 		}
-		else if (a_proxy.ࢠ)
+		else if (a_proxy.isDone)
 		{
-			DataManager.DebugLog("StartAttackDominionCallback : " + a_proxy.iuy);
-			JSONNode jsonnode = JSON.Parse(a_proxy.iuy);
+			DataManager.DebugLog("StartAttackDominionCallback : " + a_proxy.text);
+			JSONNode jsonnode = JSON.Parse(a_proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;
@@ -970,8 +970,8 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					DataManager.DebugLogError("Can't find Dominion : " + DataManager.ࡡ.ࠓ);
 					return;
 				}
-				DataManager.ࠐ = DataManager.GetSelectedChar(0);
-                DataManager.GetBasicCharacter(DataManager.ࠐ.bxc, out DataManager.ࡍ);
+				DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
+                DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.bxc, out DataManager.ࡍ);
 				DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.ࢄ);
 				JSONNode jsonnode2 = jsonnode["data"];
 				// The ticket count and time are updated only when the server sends both.
@@ -1006,7 +1006,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	private void OnFinishedSetAdjutant()
 	{
 		// Uses m_currentIndex before it is reset below, so the order of these lines matters.
-		NGUIGameUtils.OnFinishedAppointAdjutant(this.m_DominionLandData.ࢍ[this.m_currentIndex], this.m_SelectItemData.ࡅ.ࠋ, this.m_DominionLandData.ࢍ, this.m_currentIndex);
+		NGUIGameUtils.OnFinishedAppointAdjutant(this.m_DominionLandData.strAdjutantUID[this.m_currentIndex], this.m_SelectItemData.ࡅ.ࠋ, this.m_DominionLandData.strAdjutantUID, this.m_currentIndex);
 		this.EnableAdjutantAppointLabel(this.m_currentIndex, false);
 		this.m_currentIndex = -1;
 		this.m_SelectItemData = null;
@@ -1054,7 +1054,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				// this field is 2.
 				if (i > 0)
 				{
-					if (!this.m_bWarLand && this.m_DominionLandData.ࢠ != 2)
+					if (!this.m_bWarLand && this.m_DominionLandData.nOccupied != 2)
 					{
 						NGUITools.SetActive(this.m_widgetAdjutantSlotPosition[i].gameObject, false);
 					}
@@ -1076,14 +1076,14 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		
 		stAdjutant stAdjutant;
 		// The literal string "null" is treated like an empty id, as elsewhere in this file.
-		if (!string.IsNullOrEmpty(this.m_arrAdjutantSlot[_type].GetAdjutant().ࠋ))
+		if (!string.IsNullOrEmpty(this.m_arrAdjutantSlot[_type].GetAdjutant().strID))
 		{
-			if (this.m_arrAdjutantSlot[_type].GetAdjutant().ࠋ != "null")
+			if (this.m_arrAdjutantSlot[_type].GetAdjutant().strID != "null")
 			{
-				if (DataManager.GetAdjutant(this.m_arrAdjutantSlot[_type].GetAdjutant().ࠋ, out stAdjutant))
+				if (DataManager.GetAdjutant(this.m_arrAdjutantSlot[_type].GetAdjutant().strID, out stAdjutant))
 				{
-					stAdjutant.ࡅ = 0;
-					DataManager.SetAdjutant(this.m_arrAdjutantSlot[_type].GetAdjutant().ࠋ, stAdjutant);
+					stAdjutant.iDomination = 0;
+					DataManager.SetAdjutant(this.m_arrAdjutantSlot[_type].GetAdjutant().strID, stAdjutant);
 				}
 			}
 		}
@@ -1091,28 +1091,28 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		// slot ids.
 		if (_type == 0)
 		{
-			for (int i = 0; i < this.m_DominionLandData.ࢍ.Length; i++)
+			for (int i = 0; i < this.m_DominionLandData.strAdjutantUID.Length; i++)
 			{
-				if (!string.IsNullOrEmpty(this.m_DominionLandData.ࢍ[i]))
+				if (!string.IsNullOrEmpty(this.m_DominionLandData.strAdjutantUID[i]))
 				{
-					if (DataManager.GetAdjutant(this.m_DominionLandData.ࢍ[i], out stAdjutant))
+					if (DataManager.GetAdjutant(this.m_DominionLandData.strAdjutantUID[i], out stAdjutant))
 					{
-						stAdjutant.ࡅ = 0;
-						DataManager.SetAdjutant(this.m_DominionLandData.ࢍ[i], stAdjutant);
+						stAdjutant.iDomination = 0;
+						DataManager.SetAdjutant(this.m_DominionLandData.strAdjutantUID[i], stAdjutant);
 					}
 				}
-				this.m_DominionLandData.ࢍ[i] = string.Empty;
+				this.m_DominionLandData.strAdjutantUID[i] = string.Empty;
 				DataManager.SetDominionLand(this.m_DominionLandData);
 			}
 		}
 		else
 		{
-			if (DataManager.GetAdjutant(this.m_DominionLandData.ࢍ[_type], out stAdjutant))
+			if (DataManager.GetAdjutant(this.m_DominionLandData.strAdjutantUID[_type], out stAdjutant))
 			{
-				stAdjutant.ࡅ = 0;
-				DataManager.SetAdjutant(this.m_DominionLandData.ࢍ[_type], stAdjutant);
+				stAdjutant.iDomination = 0;
+				DataManager.SetAdjutant(this.m_DominionLandData.strAdjutantUID[_type], stAdjutant);
 			}
-			this.m_DominionLandData.ࢍ[_type] = string.Empty;
+			this.m_DominionLandData.strAdjutantUID[_type] = string.Empty;
 			DataManager.SetDominionLand(this.m_DominionLandData);
 		}
 		
@@ -1120,8 +1120,8 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		// The emptied slot gets a blank adjutant so later GetAdjutant calls on it return empty
 		// ids.
 		stAdjutant = new stAdjutant();
-		stAdjutant.ࠋ = string.Empty;
-		stAdjutant.bmt = string.Empty;
+		stAdjutant.strID = string.Empty;
+		stAdjutant.strDefaultKey = string.Empty;
 		this.m_arrAdjutantSlot[_type].SetAdjutant(stAdjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 		this.m_arrAdjutantSlot[_type].SetEmpty();
 		this.m_arrAdjutantSlot[_type].SetDominionPosition(_type);
@@ -1132,10 +1132,10 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	{
 		this.OnClickDominionListClose();
 		// After a suppression (mode 5) the popup closes. After an invasion (mode 3) it stays open.
-		if (GamePlayScene.dgi == 3)
+		if (GamePlayScene.nGamePlayType == 3)
 		{
 		}
-		else if (GamePlayScene.dgi == 5)
+		else if (GamePlayScene.nGamePlayType == 5)
 		{
 			this.OnClickClose();
 		}
@@ -1181,7 +1181,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		{
 			return;
 		}
-		bool flag = MainController.Instance.IsMyDominion(this.m_DominionLandConfig.boz);
+		bool flag = MainController.dataMgr.IsMyDominion(this.m_DominionLandConfig.boz);
 		if (!flag)
 		{
 			return;
@@ -1212,14 +1212,14 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		}
 		// An empty slot, or a swap in progress, opens the selection panel. An occupied slot opens
 		// the remove/swap prompt instead.
-		if (string.IsNullOrEmpty(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().bmt) || (this.m_bSwap && !string.IsNullOrEmpty(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().bmt)))
+		if (string.IsNullOrEmpty(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().strDefaultKey) || (this.m_bSwap && !string.IsNullOrEmpty(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().strDefaultKey)))
 		{
 			if (this.m_pNGUIDominionMainAdjutant == null)
 			{
 				this.m_pNGUIDominionMainAdjutant = NGUITools.AddChild(base.gameObject, this._DominionSubAdjutant.gameObject).GetComponent<NGUIDominionMainAdjutant>();
 			}
 			NGUIDominionMainAdjutant.EButtonTtype eButtonType = NGUIDominionMainAdjutant.EButtonTtype.RECOMMENDED;
-			if (this.m_DominionLandData.ࢠ == 2)
+			if (this.m_DominionLandData.nOccupied == 2)
 			{
 				eButtonType = NGUIDominionMainAdjutant.EButtonTtype.RECOMMENDED_ALL;
 			}
@@ -1250,13 +1250,13 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
 				stAdjutant stAdjutant = (stAdjutant)DataManager.Instance.ࢣ[j];
 				// The adjutant already in this slot is left out of the candidates.
-				if (!(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().ࠋ == stAdjutant.ࠋ))
+				if (!(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().strID == stAdjutant.strID))
 				{
 					arrayList.Add(stAdjutant);
 				}
 			}
 			this.m_pNGUIDominionMainAdjutant.SetSelectAdjutantInfo(arrayList, new NGUISelectAdjutantItemData.OnAdjutantItemClick(this.OnClickAdjutantItem), eButtonType, this.m_DominionLandData, eSort);
-			if (this.m_DominionLandData.ࢠ == 2)
+			if (this.m_DominionLandData.nOccupied == 2)
 			{
 				this.m_pNGUIDominionMainAdjutant.EnableOccupiedLandMode(false);
 			}
@@ -1290,12 +1290,12 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		else
 		{
 			stAdjutant stAdjutant2;
-			if (!DataManager.GetAdjutant(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().ࠋ, out stAdjutant2))
+			if (!DataManager.GetAdjutant(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().strID, out stAdjutant2))
 			{
 				return;
 			}
 			stAdjutantData stAdjutantData;
-			if (!DataManager.GetAdjutantData(stAdjutant2.bmt, out stAdjutantData))
+			if (!DataManager.GetAdjutantData(stAdjutant2.strDefaultKey, out stAdjutantData))
 			{
 				return;
 			}
@@ -1322,21 +1322,21 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			}
 			string text2 = string.Empty;
 			// Adjutants cannot be removed from land in revolt.
-			if (!string.IsNullOrEmpty(this.m_DominionLandData.ࡻ.bsh) && this.m_DominionLandData.ࡻ.bsh == "Revolt")
+			if (!string.IsNullOrEmpty(this.m_DominionLandData.Event.strKey) && this.m_DominionLandData.Event.strKey == "Revolt")
 			{
 				text2 = DataManager.TEXT("the land that was revolted cannot be command.");
 				NGUIMessageBox.CreateMessageBox(text, text2, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 				return;
 			}
-			text2 = string.Format(DataManager.TEXT("Are you sure want to remove {0}?"), DataManager.TEXT(stAdjutantData.blv));
+			text2 = string.Format(DataManager.TEXT("Are you sure want to remove {0}?"), DataManager.TEXT(stAdjutantData.name));
 			bool flag2 = false;
 			// Removing the governor on this land type warns that the other officers will be
 			// removed too, when any slot from 1 to 4 is filled.
-			if (this.m_currentIndex == 0 && this.m_DominionLandData.ࢠ == 2)
+			if (this.m_currentIndex == 0 && this.m_DominionLandData.nOccupied == 2)
 			{
 				for (int k = 1; k < 5; k++)
 				{
-					if (!string.IsNullOrEmpty(this.m_DominionLandData.ࢍ[k]))
+					if (!string.IsNullOrEmpty(this.m_DominionLandData.strAdjutantUID[k]))
 					{
 						flag2 = true;
 						break;
@@ -1366,10 +1366,10 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	{
 		
 		stAdjutant oldAdjutantData;
-		if (DataManager.GetAdjutant(this.m_DominionLandData.ࢍ[this.m_currentIndex], out oldAdjutantData))
+		if (DataManager.GetAdjutant(this.m_DominionLandData.strAdjutantUID[this.m_currentIndex], out oldAdjutantData))
 		{
 
-			if (this.m_DominionLandData.ࢠ == 2)
+			if (this.m_DominionLandData.nOccupied == 2)
 			{
 				// Governor changes use code 3 and other slots use 4 on this land type. Code 5 is
 				// used elsewhere. The removal request is sent only after that check passes.
@@ -1433,7 +1433,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		{
 			return;
 		}
-		if (!NGUIGameUtils.OnDominionMainAdjutantAppoint(this.m_currentIndex, this.m_DominionLandData.ࢍ, this.m_SelectItemData.ࡅ.ࠋ))
+		if (!NGUIGameUtils.OnDominionMainAdjutantAppoint(this.m_currentIndex, this.m_DominionLandData.strAdjutantUID, this.m_SelectItemData.ࡅ.ࠋ))
 		{
 			return;
 		}
@@ -1442,9 +1442,9 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		// adjutants.
 		if (this.m_bSwap)
 		{
-			DataManager.GetAdjutant(this.m_DominionLandData.ࢍ[this.m_currentIndex], out stAdjutant);
+			DataManager.GetAdjutant(this.m_DominionLandData.strAdjutantUID[this.m_currentIndex], out stAdjutant);
 		}
-		if (this.m_DominionLandData.ࢠ == 2)
+		if (this.m_DominionLandData.nOccupied == 2)
 		{
 			NGUIGameUtils.CheckChangeAdjutantLandPosition(stAdjutant, this.m_SelectItemData.ࡅ, this.m_bSwap, (this.m_currentIndex != 0) ? 4 : 3, new EventDelegate(new EventDelegate.Callback(this.OnProcessAppointAdjutant)), null);
 		}
@@ -1532,7 +1532,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			stAdjutant stAdjutant = this.m_CollectAdjutantRecommndedList[i];
 			// Any recommended adjutant with both flags false triggers a confirmation before the
 			// batch starts.
-			if (!stAdjutant.bmy && !stAdjutant.ࠓ)
+			if (!stAdjutant.isBind && !stAdjutant.isBind2)
 			{
 				string caption2 = DataManager.TEXT("Appoint Adjutant");
 				string message2 = DataManager.TEXT("You have adjutants who binds when appoint. Do you want to continue?");
@@ -1546,7 +1546,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 
 	private void OnClickDominionMainRecommendedAdjutantAppointAllOK()
 	{
-		string[] adjutantIds = this.m_DominionLandData.ࢍ;
+		string[] adjutantIds = this.m_DominionLandData.strAdjutantUID;
 		// When a governor is already in place, it is removed first.
 		// ResetSubDominionAdjutantCallback then resumes the batch. If the check is cancelled, the
 		// batch ends.
@@ -1600,7 +1600,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		bool flag = true;
 		foreach (NGUISelectAdjutantItemData current in this.m_pNGUIDominionMainAdjutant.GetDataList())
 		{
-			if (current.ࡅ.ࠋ == this.m_CollectAdjutantRecommndedList[this.m_currentIndex].ࠋ)
+			if (current.ࡅ.ࠋ == this.m_CollectAdjutantRecommndedList[this.m_currentIndex].strID)
 			{
 				flag = true;
 				this.m_SelectItemData = current;
@@ -1642,7 +1642,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			if (this.FindRecommndedAdjutant(i, out stAdjutant))
 			{
 				this.m_CollectAdjutantRecommndedList.Add(stAdjutant);
-				DataManager.DebugLog("recommendedAdjutantList: " + stAdjutant.bmt);
+				DataManager.DebugLog("recommendedAdjutantList: " + stAdjutant.strDefaultKey);
 			}
 		}
 	}
@@ -1652,7 +1652,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		List<object> pDataList = null;
 		this.m_pNGUIDominionMainAdjutant.GetDataList(ref pDataList);
 		// Fills both the recommendation list and m_SelectItemData as side effects.
-		return NGUIGameUtils.FindRecommndedAdjutant(_index, this.m_DominionLandData.ࢍ, out p_Adjutant, ref this.m_CollectAdjutantRecommndedList, out this.m_SelectItemData, ref pDataList);
+		return NGUIGameUtils.FindRecommndedAdjutant(_index, this.m_DominionLandData.strAdjutantUID, out p_Adjutant, ref this.m_CollectAdjutantRecommndedList, out this.m_SelectItemData, ref pDataList);
 	}
 
 	public void SetEventMessenger(string _id)
@@ -1674,7 +1674,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		if (component != null && component2 != null)
 		{
 			// One depth above this popup so the messenger draws on top.
-			component2.ink = component.ink + 1;
+			component2.depth = component.depth + 1;
 		}
 	}
 
@@ -1692,20 +1692,20 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	private void OnProcessDominionEventCheck()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReqDominionEventCheck(this.m_DominionLandData.bsd, new DataManager.HttpCallback(this.DominionEventCheckCallback));
+		MainController.dataMgr.SCV_ReqDominionEventCheck(this.m_DominionLandData._id, new DataManager.HttpCallback(this.DominionEventCheckCallback));
 	}
 
 	private void DominionEventCheckCallback(WWWProxy a_Proxy)
 	{
 		NGUIWaitScreen.End();
-		if (a_Proxy.iux != null)
+		if (a_Proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>DominionEventCheckCallback : Cannot Connect to Server</color>");
 		}
-		else if (a_Proxy.ࢠ)
+		else if (a_Proxy.isDone)
 		{
-			DataManager.DebugLog("DominionEventCheckCallback : " + a_Proxy.iuy);
-			JSONNode jsonnode = JSON.Parse(a_Proxy.iuy);
+			DataManager.DebugLog("DominionEventCheckCallback : " + a_Proxy.text);
+			JSONNode jsonnode = JSON.Parse(a_Proxy.text);
 			int nValue = int.Parse(jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)nValue;

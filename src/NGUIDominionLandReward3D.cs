@@ -96,7 +96,7 @@ public class NGUIDominionLandReward3D : MonoBehaviour
 		int iA = _ReWardimgIndex - 2;				
 		string imgName = "Icon_Dominion0" + iA.ToString();
 
-		GameObject ObjImage = MainController.Instance.LoadFXObj(imgName);
+		GameObject ObjImage = MainController.dataMgr.LoadFXObj(imgName);
 		
 		// The clone is made only once; later calls reuse it and keep its first mesh.
 		if(mapObj == null)//clone
@@ -115,7 +115,7 @@ public class NGUIDominionLandReward3D : MonoBehaviour
 		mapObj.tag="Map";	//impt! tag 台荐 function! ///colaider	
 		mapObj.AddComponent<MeshCollider>();
 			
-		GameObject _Capital = MainController.Instance.LoadFXObj("Icon_Dominion03");
+		GameObject _Capital = MainController.dataMgr.LoadFXObj("Icon_Dominion03");
 							
 		if(mapCapital3DObj == null)//clone
 		{

@@ -73,7 +73,7 @@ public class NGUIDominionListPopup : TKPopup {
 	public void SetEventMessenger(stDominionLand landInfo)
 	{
 		// A land without an ID gets no messenger, and m_landInfo is left unchanged.
-		if (string.IsNullOrEmpty(landInfo.dominionID))
+		if (string.IsNullOrEmpty(landInfo._id))
 			return;
 
 		// Any previous messenger is destroyed first, so at most one exists at a time.
@@ -91,7 +91,7 @@ public class NGUIDominionListPopup : TKPopup {
 		{
 			// This value is set relative to m_panelMessenger, so it stays one step above that
 			// panel whatever its own setting is.
-			panel.ink = m_panelMessenger.ink + 1;
+			panel.depth = m_panelMessenger.depth + 1;
 		}
 
 		m_landInfo = landInfo;
@@ -113,7 +113,7 @@ public class NGUIDominionListPopup : TKPopup {
 	void OnProcessDominionEventCheck()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.GetMe().SCV_ReqDominionEventCheck(m_landInfo.dominionID, DominionEventCheckCallback);
+		MainController.dataMgr.SCV_ReqDominionEventCheck(m_landInfo._id, DominionEventCheckCallback);
 	}
 
 	void DominionEventCheckCallback(WWWProxy http)
@@ -124,10 +124,10 @@ public class NGUIDominionListPopup : TKPopup {
 		{
 			DataManager.DebugLog("<color=red>DominionEventCheckCallback : Cannot Connect to Server</color>");
 		}
-		else if (http.success == true)
+		else if (http.isDone == true)
 		{
-			DataManager.DebugLog("DominionEventCheckCallback : " + http.responseText);
-			SimpleJSON.JSONNode dicObj = SimpleJSON.JSON.Parse(http.responseText);
+			DataManager.DebugLog("DominionEventCheckCallback : " + http.text);
+			SimpleJSON.JSONNode dicObj = SimpleJSON.JSON.Parse(http.text);
 			// The result field is parsed as an int and mapped to E_ERROR_TYPE. Anything but
 			// SUCCESS shows the network error box.
 			int nValue = int.Parse((string)dicObj["result"]);
@@ -148,7 +148,7 @@ public class NGUIDominionListPopup : TKPopup {
 
                         // The new-event badge is hidden and the unread counter is lowered only for
                         // a land shown in this list.
-                        if (m_listItems.TryGetValue(m_landInfo.dominionID, out item))
+                        if (m_listItems.TryGetValue(m_landInfo._id, out item))
                         {
                             item.HideNewEventButton();
                             m_nNewMessagerCount--;
@@ -220,7 +220,7 @@ public class NGUIDominionListPopup : TKPopup {
                     m_lblToggle.text = DataManager.TEXT("DominionList_DeployCheck");
 
                 if (m_texToogle != null)
-                    m_texToogle.texture = Resources.Load<Texture2D>("Images/UI/New/UI_Option_On_Btn");
+                    m_texToogle.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Option_On_Btn");
 
                 if (m_lblNoticeString != null)
                 {
@@ -242,7 +242,7 @@ public class NGUIDominionListPopup : TKPopup {
                     m_lblToggle.text = DataManager.TEXT("DominionList_ResourceCheck");
 
                 if (m_texToogle != null)
-                    m_texToogle.texture = Resources.Load<Texture2D>("Images/UI/New/UI_Option_Off_Btn");
+                    m_texToogle.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Option_Off_Btn");
 
                 if (m_lblNoticeString != null)
                 {
@@ -281,10 +281,10 @@ public class NGUIDominionListPopup : TKPopup {
 
 		foreach (stDominionLand info in DataManager.m_SelectedDominion.subDominionList)
 		{
-			if (m_listItems != null && m_listItems.TryGetValue(info.dominionID, out item))
+			if (m_listItems != null && m_listItems.TryGetValue(info._id, out item))
 			{
 				// Land items also receive whether the land is COMPLETE, alongside its officer IDs.
-				item.UpdateAdjutantState(info.adjutant, info.dominionState == DominionState.EState.COMPLETE ? true : false);
+				item.UpdateAdjutantState(info.strAdjutantUID, info.dominionState == DominionState.EState.COMPLETE ? true : false);
 			}
 		}
 	}
@@ -297,7 +297,7 @@ public class NGUIDominionListPopup : TKPopup {
         m_sortType = sortType;
 
         // 수도 행정부 비어 있으면 
-        if (nSelectIndex != 0 && string.IsNullOrEmpty(m_stateInfo.AdjutantIDList[0]))
+        if (nSelectIndex != 0 && string.IsNullOrEmpty(m_stateInfo.strAdjutantUID[0]))
         {
             return;
         }
@@ -305,7 +305,7 @@ public class NGUIDominionListPopup : TKPopup {
         // An occupied slot opens the remove/swap prompt instead of the picker. The literal "null"
         // counts as empty. Choosing swap sets m_bReplace and re-enters this method, which then
         // skips the prompt.
-        if (!string.IsNullOrEmpty(m_stateInfo.AdjutantIDList[m_nSelectAdjutantSlot]) && !m_stateInfo.AdjutantIDList[m_nSelectAdjutantSlot].Equals("null") && !m_bReplace)
+        if (!string.IsNullOrEmpty(m_stateInfo.strAdjutantUID[m_nSelectAdjutantSlot]) && !m_stateInfo.strAdjutantUID[m_nSelectAdjutantSlot].Equals("null") && !m_bReplace)
         {
             ShowRemoveAdjutantMessage();
             return;
@@ -322,12 +322,12 @@ public class NGUIDominionListPopup : TKPopup {
         m_sortType = sortType;
 
         // 수도 비어 있으면 
-        if (nSelectIndex != 0 && m_landInfo.dominionState == DominionState.EState.COMPLETE && string.IsNullOrEmpty(m_landInfo.adjutant[0]))
+        if (nSelectIndex != 0 && m_landInfo.dominionState == DominionState.EState.COMPLETE && string.IsNullOrEmpty(m_landInfo.strAdjutantUID[0]))
         {
             return;
         }
 
-        if (!string.IsNullOrEmpty(m_landInfo.adjutant[m_nSelectAdjutantSlot]) && !m_landInfo.adjutant[m_nSelectAdjutantSlot].Equals("null") && !m_bReplace)
+        if (!string.IsNullOrEmpty(m_landInfo.strAdjutantUID[m_nSelectAdjutantSlot]) && !m_landInfo.strAdjutantUID[m_nSelectAdjutantSlot].Equals("null") && !m_bReplace)
         {
             ShowRemoveAdjutantMessage();
             return;
@@ -373,9 +373,9 @@ public class NGUIDominionListPopup : TKPopup {
         UIPanel panel = m_AdjutantPopup.GetComponent<UIPanel>();
         if (m_panelMessenger != null && panel != null)
         {
-            panel.ink = m_panelMessenger.ink + 1;
-            m_AdjutantPopup.m_ScrollView.nguiWidget.uiPanel.ink = m_panelMessenger.ink + 2;
-            m_AdjutantPopup.m_ScrollView.nguiWidget.uiScrollViewPanel.ink = m_panelMessenger.ink + 3;
+            panel.depth = m_panelMessenger.depth + 1;
+            m_AdjutantPopup.m_ScrollView.nguiWidget.uiPanel.ink = m_panelMessenger.depth + 2;
+            m_AdjutantPopup.m_ScrollView.nguiWidget.uiScrollViewPanel.ink = m_panelMessenger.depth + 3;
         }
 
     }
@@ -398,20 +398,20 @@ public class NGUIDominionListPopup : TKPopup {
         stAdjutant Info;
         stAdjutantData Data;
 
-        string[] adjutantIDs = m_landInfo.adjutant;
+        string[] adjutantIDs = m_landInfo.strAdjutantUID;
 
         if (m_bState)
         {
-            adjutantIDs = m_stateInfo.AdjutantIDList;
+            adjutantIDs = m_stateInfo.strAdjutantUID;
         }
 
         if (DataManager.GetAdjutant(adjutantIDs[m_nSelectAdjutantSlot], out Info) == false)
             return;
 
-        if (DataManager.GetAdjutantData(Info.gID, out Data) == false)
+        if (DataManager.GetAdjutantData(Info.strDefaultKey, out Data) == false)
             return;
             
-        string Content = string.Format(DataManager.TEXT("Are you sure want to remove {0}?"), DataManager.TEXT(Data.szName));
+        string Content = string.Format(DataManager.TEXT("Are you sure want to remove {0}?"), DataManager.TEXT(Data.name));
 
         bool bExist = false;
         // The cascade warning is shown only when the governor is being removed and at least one of
@@ -462,7 +462,7 @@ public class NGUIDominionListPopup : TKPopup {
         stAdjutant night;
         if (m_bState)
         {
-            if (DataManager.GetAdjutant(m_stateInfo.AdjutantIDList[m_nSelectAdjutantSlot], out night))
+            if (DataManager.GetAdjutant(m_stateInfo.strAdjutantUID[m_nSelectAdjutantSlot], out night))
             {
                 // The fourth argument of CheckChangeAdjutantLandPosition depends on the target.
                 // For the capital, slot 0 maps to 1 and other slots map to 2.
@@ -477,7 +477,7 @@ public class NGUIDominionListPopup : TKPopup {
         }
         else
         {
-            if (DataManager.GetAdjutant(m_landInfo.adjutant[m_nSelectAdjutantSlot], out night))
+            if (DataManager.GetAdjutant(m_landInfo.strAdjutantUID[m_nSelectAdjutantSlot], out night))
             {
                 // For a completed land, slot 0 maps to 3 and other slots map to 4. A land that is
                 // not complete always uses 5.
@@ -534,11 +534,11 @@ public class NGUIDominionListPopup : TKPopup {
 			m_SelectItemData = null;
 		}
 
-        string[] adjutantIDs = m_landInfo.adjutant;
+        string[] adjutantIDs = m_landInfo.strAdjutantUID;
 
         if (m_bState)
         {
-            adjutantIDs = m_stateInfo.AdjutantIDList;
+            adjutantIDs = m_stateInfo.strAdjutantUID;
         }
 
 
@@ -566,11 +566,11 @@ public class NGUIDominionListPopup : TKPopup {
         string[] adjutantIDs;
         if (m_bState)
         {
-            adjutantIDs = m_stateInfo.AdjutantIDList;
+            adjutantIDs = m_stateInfo.strAdjutantUID;
         }
         else
         {
-            adjutantIDs = m_landInfo.adjutant;
+            adjutantIDs = m_landInfo.strAdjutantUID;
         }
 		
         // The shared check can veto the appointment before any server call is made.
@@ -585,11 +585,11 @@ public class NGUIDominionListPopup : TKPopup {
         {
             if (m_bState)
             {
-                DataManager.GetAdjutant(m_stateInfo.AdjutantIDList[m_nSelectAdjutantSlot], out prev);
+                DataManager.GetAdjutant(m_stateInfo.strAdjutantUID[m_nSelectAdjutantSlot], out prev);
             }
             else
             {
-                DataManager.GetAdjutant(m_landInfo.adjutant[m_nSelectAdjutantSlot], out prev);
+                DataManager.GetAdjutant(m_landInfo.strAdjutantUID[m_nSelectAdjutantSlot], out prev);
             }
         }
         
@@ -675,7 +675,7 @@ public class NGUIDominionListPopup : TKPopup {
             // A single recommended officer that is neither bound nor unscribed is enough to ask
             // for confirmation before the whole batch. If none qualify, the batch starts right
             // away.
-            if (!(bool)a.binds && !(bool)a.unscribed)
+            if (!(bool)a.isBind && !(bool)a.isBind2)
             {
                 string caption = DataManager.TEXT("Appoint Adjutant");
                 string contents = DataManager.TEXT("You have adjutants who binds when appoint. Do you want to continue?");
@@ -713,10 +713,10 @@ public class NGUIDominionListPopup : TKPopup {
 
 	void OnClickDominionMainRecommendedAdjutantAppointAllOK()
 	{
-        string[] adjutantIDs = m_landInfo.adjutant;
+        string[] adjutantIDs = m_landInfo.strAdjutantUID;
         if (m_bState)
         {
-            adjutantIDs = m_stateInfo.AdjutantIDList;
+            adjutantIDs = m_stateInfo.strAdjutantUID;
         }
 
         // If the governor slot is occupied, slot 0 is removed first instead of overwriting it.
@@ -773,11 +773,11 @@ public class NGUIDominionListPopup : TKPopup {
 
         if (m_bState)
         {
-            MainController.GetMe().SCV_SetDominionAdjutant(m_stateInfo.stateID, m_SelectItemData.m_kAdjutant.gID, m_nSelectAdjutantSlot, SetSubDominionAdjutantCallback);
+            MainController.dataMgr.SCV_SetDominionAdjutant(m_stateInfo._id, m_SelectItemData.m_kAdjutant.gID, m_nSelectAdjutantSlot, SetSubDominionAdjutantCallback);
         }
         else
         {
-            MainController.GetMe().SCV_SetSubDominionAdjutant(m_landInfo.dominionID, m_SelectItemData.m_kAdjutant.gID, m_nSelectAdjutantSlot, SetSubDominionAdjutantCallback);
+            MainController.dataMgr.SCV_SetSubDominionAdjutant(m_landInfo._id, m_SelectItemData.m_kAdjutant.gID, m_nSelectAdjutantSlot, SetSubDominionAdjutantCallback);
         }
     }
 	
@@ -792,10 +792,10 @@ public class NGUIDominionListPopup : TKPopup {
 		
 		if(http.www == null){
 			DataManager.DebugLog("<color=red>SetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
-		}else if(http.success == true){
+		}else if(http.isDone == true){
 			
-			DataManager.DebugLog("SetSubDominionAdjutantCallback : " + http.responseText);
-			SimpleJSON.JSONNode dicObj = SimpleJSON.JSON.Parse(http.responseText);
+			DataManager.DebugLog("SetSubDominionAdjutantCallback : " + http.text);
+			SimpleJSON.JSONNode dicObj = SimpleJSON.JSON.Parse(http.text);
 			int nValue = int.Parse((string)dicObj["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			int nResult = (int)nValue;
@@ -819,7 +819,7 @@ public class NGUIDominionListPopup : TKPopup {
 
                                 stAdjutant info;
                                 if (DataManager.GetAdjutant(adjutantID, out info) &&
-                                    slot == m_nSelectAdjutantSlot && info.gID == m_SelectItemData.m_kAdjutant.gID)
+                                    slot == m_nSelectAdjutantSlot && info.strDefaultKey == m_SelectItemData.m_kAdjutant.gID)
                                 {
                                     OnFinishedAppointAdjutant(slot);
                                 }
@@ -854,17 +854,17 @@ public class NGUIDominionListPopup : TKPopup {
     {
         if (m_bState)
         {
-            if (m_nSelectAdjutantSlot >= m_stateInfo.AdjutantIDList.Length)
+            if (m_nSelectAdjutantSlot >= m_stateInfo.strAdjutantUID.Length)
                 return;
 
-            NGUIGameUtils.OnFinishedAppointAdjutant(m_stateInfo.AdjutantIDList[nSlot], m_SelectItemData.m_kAdjutant.gID, m_stateInfo.AdjutantIDList, nSlot);
+            NGUIGameUtils.OnFinishedAppointAdjutant(m_stateInfo.strAdjutantUID[nSlot], m_SelectItemData.m_kAdjutant.gID, m_stateInfo.strAdjutantUID, nSlot);
         }
         else
         {
-            if (m_nSelectAdjutantSlot >= m_landInfo.adjutant.Length)
+            if (m_nSelectAdjutantSlot >= m_landInfo.strAdjutantUID.Length)
                 return;
 
-            NGUIGameUtils.OnFinishedAppointAdjutant(m_landInfo.adjutant[nSlot], m_SelectItemData.m_kAdjutant.gID, m_landInfo.adjutant, nSlot);
+            NGUIGameUtils.OnFinishedAppointAdjutant(m_landInfo.strAdjutantUID[nSlot], m_SelectItemData.m_kAdjutant.gID, m_landInfo.strAdjutantUID, nSlot);
         }
 
         m_nSelectAdjutantSlot = -1;
@@ -921,7 +921,7 @@ public class NGUIDominionListPopup : TKPopup {
 
         foreach (NGUISelectAdjutantItemData data in m_AdjutantPopup.GetDataList())
         {
-            if (data.m_kAdjutant.gID == m_RecommendedAdjutantList[m_nSelectAdjutantSlot].gID)
+            if (data.m_kAdjutant.gID == m_RecommendedAdjutantList[m_nSelectAdjutantSlot].strDefaultKey)
             {
                 bFound = true;
                 m_SelectItemData = data;
@@ -976,11 +976,11 @@ public class NGUIDominionListPopup : TKPopup {
 
 		if (m_bState)
 		{
-			MainController.GetMe().SCV_ResetDominionAdjutant(m_stateInfo.stateID, m_nSelectAdjutantSlot, ResetSubDominionAdjutantCallback);
+			MainController.dataMgr.SCV_ResetDominionAdjutant(m_stateInfo._id, m_nSelectAdjutantSlot, ResetSubDominionAdjutantCallback);
 		}
 		else
 		{
-			MainController.GetMe().SCV_ResetSubDominionAdjutant(m_landInfo.dominionID, m_nSelectAdjutantSlot, ResetSubDominionAdjutantCallback);
+			MainController.dataMgr.SCV_ResetSubDominionAdjutant(m_landInfo._id, m_nSelectAdjutantSlot, ResetSubDominionAdjutantCallback);
 		}
 		
     }
@@ -991,10 +991,10 @@ public class NGUIDominionListPopup : TKPopup {
 		
 		if(http.www == null){
 			DataManager.DebugLog("<color=red>ResetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
-		}else if(http.success == true){
+		}else if(http.isDone == true){
 			
-			DataManager.DebugLog("ResetSubDominionAdjutantCallback : " + http.responseText);
-			SimpleJSON.JSONNode dicObj = SimpleJSON.JSON.Parse(http.responseText);
+			DataManager.DebugLog("ResetSubDominionAdjutantCallback : " + http.text);
+			SimpleJSON.JSONNode dicObj = SimpleJSON.JSON.Parse(http.text);
 			int nValue = int.Parse((string)dicObj["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			int nResult = (int)nValue;
@@ -1051,7 +1051,7 @@ public class NGUIDominionListPopup : TKPopup {
     /// </summary>
     void OnFinishedRemoveAdjutantFromCapital(int nSlot)
     {
-        if (m_nSelectAdjutantSlot >= m_stateInfo.AdjutantIDList.Length)
+        if (m_nSelectAdjutantSlot >= m_stateInfo.strAdjutantUID.Length)
             return;
 
         stAdjutant Info;
@@ -1061,25 +1061,25 @@ public class NGUIDominionListPopup : TKPopup {
         // ShowRemoveAdjutantMessage.
         if (nSlot == 0)
         {
-            for (int i = 0; i < m_stateInfo.AdjutantIDList.Length; i++)
+            for (int i = 0; i < m_stateInfo.strAdjutantUID.Length; i++)
             {
-                if (!string.IsNullOrEmpty(m_stateInfo.AdjutantIDList[i]) && DataManager.GetAdjutant(m_stateInfo.AdjutantIDList[i], out Info))
+                if (!string.IsNullOrEmpty(m_stateInfo.strAdjutantUID[i]) && DataManager.GetAdjutant(m_stateInfo.strAdjutantUID[i], out Info))
                 {
                     Info.charges = 0;
-                    DataManager.SetAdjutant(m_stateInfo.AdjutantIDList[i], Info);
+                    DataManager.SetAdjutant(m_stateInfo.strAdjutantUID[i], Info);
                 }
-                m_stateInfo.AdjutantIDList[i] = string.Empty;
+                m_stateInfo.strAdjutantUID[i] = string.Empty;
             }
             
         }
         else
         {
-            if (DataManager.GetAdjutant(m_stateInfo.AdjutantIDList[m_nSelectAdjutantSlot], out Info))
+            if (DataManager.GetAdjutant(m_stateInfo.strAdjutantUID[m_nSelectAdjutantSlot], out Info))
             {
                 Info.charges = 0;
-                DataManager.SetAdjutant(m_stateInfo.AdjutantIDList[m_nSelectAdjutantSlot], Info);
+                DataManager.SetAdjutant(m_stateInfo.strAdjutantUID[m_nSelectAdjutantSlot], Info);
             }
-            m_stateInfo.AdjutantIDList[m_nSelectAdjutantSlot] = string.Empty;
+            m_stateInfo.strAdjutantUID[m_nSelectAdjutantSlot] = string.Empty;
         }
 
         RefreshAdjutantInfo();
@@ -1091,7 +1091,7 @@ public class NGUIDominionListPopup : TKPopup {
 
     void OnFinishedRemoveAdjutantFromLand(int nSlot)
     {
-        if (m_nSelectAdjutantSlot >= m_landInfo.adjutant.Length)
+        if (m_nSelectAdjutantSlot >= m_landInfo.strAdjutantUID.Length)
             return;
 
         stAdjutant Info;
@@ -1100,26 +1100,26 @@ public class NGUIDominionListPopup : TKPopup {
         // through DataManager after each slot is cleared.
         if (nSlot == 0)
         {
-            for (int i = 0; i < m_landInfo.adjutant.Length; i++)
+            for (int i = 0; i < m_landInfo.strAdjutantUID.Length; i++)
             {
-                if (!string.IsNullOrEmpty(m_landInfo.adjutant[i]) && DataManager.GetAdjutant(m_landInfo.adjutant[i], out Info))
+                if (!string.IsNullOrEmpty(m_landInfo.strAdjutantUID[i]) && DataManager.GetAdjutant(m_landInfo.strAdjutantUID[i], out Info))
                 {
                     Info.charges = 0;
-                    DataManager.SetAdjutant(m_landInfo.adjutant[i], Info);
+                    DataManager.SetAdjutant(m_landInfo.strAdjutantUID[i], Info);
                 }
-                m_landInfo.adjutant[i] = string.Empty;
+                m_landInfo.strAdjutantUID[i] = string.Empty;
                 DataManager.SetDominionLand(m_landInfo);
             }
         }
         else
         {
-            if (DataManager.GetAdjutant(m_landInfo.adjutant[m_nSelectAdjutantSlot], out Info))
+            if (DataManager.GetAdjutant(m_landInfo.strAdjutantUID[m_nSelectAdjutantSlot], out Info))
             {
                 Info.charges = 0;
-                DataManager.SetAdjutant(m_landInfo.adjutant[m_nSelectAdjutantSlot], Info);
+                DataManager.SetAdjutant(m_landInfo.strAdjutantUID[m_nSelectAdjutantSlot], Info);
             }
 
-            m_landInfo.adjutant[m_nSelectAdjutantSlot] = string.Empty;
+            m_landInfo.strAdjutantUID[m_nSelectAdjutantSlot] = string.Empty;
             DataManager.SetDominionLand(m_landInfo);
         }
 
@@ -1143,7 +1143,7 @@ public class NGUIDominionListPopup : TKPopup {
             if (FindRecommndedAdjutant(x, out kAdjutant))
             {
                 m_RecommendedAdjutantList.Add(kAdjutant);
-                DataManager.DebugLog("recommendedAdjutantList: " + kAdjutant.gID);
+                DataManager.DebugLog("recommendedAdjutantList: " + kAdjutant.strDefaultKey);
             }
         }
     }
@@ -1154,10 +1154,10 @@ public class NGUIDominionListPopup : TKPopup {
     /// </summary>
     bool FindRecommndedAdjutant(int nSlot, out stAdjutant kAdjutant)
     {
-        string[] adjutantIDs = m_landInfo.adjutant;
+        string[] adjutantIDs = m_landInfo.strAdjutantUID;
         if (m_bState)
         {
-            adjutantIDs = m_stateInfo.AdjutantIDList;
+            adjutantIDs = m_stateInfo.strAdjutantUID;
         }
 
         List<object> dataList = null;

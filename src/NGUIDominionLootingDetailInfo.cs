@@ -119,7 +119,7 @@ public class NGUIDominionLootingDetailInfo : MonoBehaviour
 	{
 		this.inVasionBtn.gameObject.SetActive(false);
 		// Moves the button row to a fixed spot once the invasion button is hidden.
-		this.backBtn.parent.transform.FindChild("UIButtonGrid").gameObject.transform.localPosition = new Vector3(147f, -248f, 0f);
+		this.backBtn.transform.parent.transform.FindChild("UIButtonGrid").gameObject.transform.localPosition = new Vector3(147f, -248f, 0f);
 	}
 
 	private void ListRemove()

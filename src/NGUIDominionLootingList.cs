@@ -167,7 +167,7 @@ public class NGUIDominionLootingList : TKPopup
 	public void OnClickRevenge(NGUIDominionLootingListItemData item)
 	{
 		this.sData = item.item;
-		if (MainController.PlayerData.IsProtectedMode())
+		if (MainController.dataMgr.IsProtectedMode())
 		{
 			string title = DataManager.TEXT("Dominion Looting");
 			string message = DataManager.TEXT("Your Dominion Protected Mode is disabled. Do you want to continue?");
@@ -266,7 +266,7 @@ public class NGUIDominionLootingList : TKPopup
 	{
 		NGUIWaitScreen.Begin(true);
 		// The wait screen opened here is closed first thing in the callback, on every outcome.
-		MainController.PlayerData.SCV_ReqTargetGenerals(string.Empty, new DataManager.HttpCallback(this.TargetGeneralsCallback));
+		MainController.dataMgr.SCV_ReqTargetGenerals(string.Empty, new DataManager.HttpCallback(this.TargetGeneralsCallback));
 	}
 
 	private void TargetGeneralsCallback(WWWProxy www)
@@ -278,12 +278,12 @@ public class NGUIDominionLootingList : TKPopup
 			DataManager.DebugLog("<color=red>TargetGeneralsCallback : Cannot Connect to Server</color>");
 			return;
 		}
-		if (!www.Success)
+		if (!www.isDone)
 		{
 			return;
 		}
-		DataManager.DebugLog("TargetGeneralsCallback : " + www.responseString);
-		JSONNode jSONNode = JSON.Parse(www.responseString);
+		DataManager.DebugLog("TargetGeneralsCallback : " + www.text);
+		JSONNode jSONNode = JSON.Parse(www.text);
 		// Parses "result" as an integer error code, where anything but SUCCESS shows a network
 		// error box; a missing or non-numeric value makes int.Parse throw.
 		int num = int.Parse(jSONNode["result"]);

@@ -56,13 +56,13 @@ public class NGUIDominionLootingStart : MonoBehaviour
 		stMobData stMobData;
 		if (string.IsNullOrEmpty(externalFaceID) && DataManager.GetDominionData(DataManager.DominionPlayData.sCurrentDominionID, out stDominionData) && stDominionData.arIDTroop != null && stDominionData.arIDTroop.Length > 0 && DataManager.GetMobData(stDominionData.arIDTroop[stDominionData.arIDTroop.Length - 1], out stMobData))
 		{
-			externalFaceID = stMobData.szFaceID;
+			externalFaceID = stMobData.illustration;
 		}
 		if (!string.IsNullOrEmpty(externalFaceID))
 		{
 			stFaceAlpha stFaceAlpha;
 			DataManager.GetFaceAlphaData(externalFaceID, out stFaceAlpha);
-			this.targetProfileTexture.mainTexture = MainController.PlayerData.LoadFaceImages(stFaceAlpha.szFaceRscName);
+			this.targetProfileTexture.mainTexture = MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strFaceImage);
 		}
 		UITweener uITweener = TweenDelay.Begin(base.gameObject, 3f);
 		EventDelegate eventDelegate = new EventDelegate(this, "OnFinished01_Delay");
@@ -171,9 +171,9 @@ public class NGUIDominionLootingStart : MonoBehaviour
 		// Uses a new material instance so the face and mask textures don't change the shared
 		// asset.
 		Material material = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material);
-		material.SetTexture("_MainTex", MainController.PlayerData.LoadFaceImages(stFaceAlpha.szFaceRscName));
-		material.SetTexture("_AlphaMaskTex1", MainController.PlayerData.LoadFaceImages(stFaceAlpha.szFaceAlphaRscName));
-		material.SetFloat("_AlphaIndex", (float)stFaceAlpha.wMaskAlphaIndex);
+		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strFaceImage));
+		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strAlphaImage));
+		material.SetFloat("_AlphaIndex", (float)stFaceAlpha.m_nAlphaIndex);
 		this.profileTexture.material = material;
 		// Cleared so the material's own _MainTex is what gets drawn.
 		this.profileTexture.mainTexture = null;

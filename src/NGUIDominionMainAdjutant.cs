@@ -198,7 +198,7 @@ public class NGUIDominionMainAdjutant : MonoBehaviour
 		stAdjutantData adjutantData;
 		// An index with no data leaves the slot and all labels showing the previous helper's
 		// values.
-		if (DataManager.GetAdjutantData(adjutant.adjutantIndex, out adjutantData) == false)
+		if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData) == false)
 		{
 			return;
 		}
@@ -210,12 +210,12 @@ public class NGUIDominionMainAdjutant : MonoBehaviour
 		}
 
 		m_adjutantSlot.SetAdjutant(adjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
-		adjutantNameLabel.text = DataManager.TEXT(adjutantData.writingName);
+		adjutantNameLabel.text = DataManager.TEXT(adjutantData.name);
 
-		statsLDS_Label.text = string.Format("{0:n0}", adjutantData.GetFinalLDS((int)adjutant.limitBreakLevel) );
-		statsINT_Label.text = string.Format("{0:n0}", adjutantData.GetFinalINT((int)adjutant.limitBreakLevel));
-		statsSTR_Label.text = string.Format("{0:n0}", adjutantData.GetFinalSTR((int)adjutant.limitBreakLevel));
-		statsPOL_Label.text = string.Format("{0:n0}", adjutantData.GetFinalPOL((int)adjutant.limitBreakLevel));
+		statsLDS_Label.text = string.Format("{0:n0}", adjutantData.GetFinalLDS((int)adjutant.iTranscendence) );
+		statsINT_Label.text = string.Format("{0:n0}", adjutantData.GetFinalINT((int)adjutant.iTranscendence));
+		statsSTR_Label.text = string.Format("{0:n0}", adjutantData.GetFinalSTR((int)adjutant.iTranscendence));
+		statsPOL_Label.text = string.Format("{0:n0}", adjutantData.GetFinalPOL((int)adjutant.iTranscendence));
 
 
 
@@ -223,10 +223,10 @@ public class NGUIDominionMainAdjutant : MonoBehaviour
 		// to int; e.g. a base attack of 250 with a rate of 1.2 gives 300.
 		float abilityRate = DataManager.GetDominionAbilityRate();
 
-        int attack          = (int)((int)adjutantData.GetFinalDom_ATT( (int)adjutant.limitBreakLevel ) * abilityRate);
-        int defence         = (int)((int)adjutantData.GetFinalDom_DEF( (int)adjutant.limitBreakLevel ) * abilityRate);
-        int hp              = (int)((int)adjutantData.GetFinalDom_HP ( (int)adjutant.limitBreakLevel ) * abilityRate);
-        int skillDefence    = (int)((int)adjutantData.GetFinalDom_Skill((int)adjutant.limitBreakLevel ) * abilityRate);
+        int attack          = (int)((int)adjutantData.GetFinalDom_ATT( (int)adjutant.iTranscendence ) * abilityRate);
+        int defence         = (int)((int)adjutantData.GetFinalDom_DEF( (int)adjutant.iTranscendence ) * abilityRate);
+        int hp              = (int)((int)adjutantData.GetFinalDom_HP ( (int)adjutant.iTranscendence ) * abilityRate);
+        int skillDefence    = (int)((int)adjutantData.GetFinalDom_Skill((int)adjutant.iTranscendence ) * abilityRate);
 
 		// selectItemType 0 keeps all four bonuses at 40 percent, floored; e.g. 300 becomes 120.
 		// Types 1 to 4 each keep a single bonus in full (1 attack, 2 HP, 3 skill defence, 4

@@ -132,9 +132,9 @@ public class NGUIDominionMainAuction : MonoBehaviour
 		{
 			this.starCheckButtons[i].onChange.Add(new EventDelegate(this, "OnChangeStarCheck"));
 		}
-		if (NGUITopContainer.instance != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITools.SetActive(NGUITopContainer.instance.gameObject, false);
+			NGUITools.SetActive(NGUITopContainer.ms_cInstance.gameObject, false);
 		}
 		this.RefreshRuby();
 		if (this.firstShow)
@@ -146,9 +146,9 @@ public class NGUIDominionMainAuction : MonoBehaviour
 
 	private void RefreshRuby()
 	{
-		if (NGUITopContainer.instance != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer.instance.Refresh();
+			NGUITopContainer.ms_cInstance.Refresh();
 		}
 		if (this.rubyLabel != null)
 		{
@@ -312,7 +312,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
         // succeeds.
         IgaworksUnityPluginAOS.Adbrix.retention("AuctionBuy", this.purchaseItemData.auctionAdjutantData.adjutantForSale.index);
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_AuctionBuy(this.purchaseItemData.auctionAdjutantData.adjutantForSale.uniqe, new DataManager.HttpCallback(this.AuctionBuyCallback));
+		MainController.dataMgr.SCV_AuctionBuy(this.purchaseItemData.auctionAdjutantData.adjutantForSale.uniqe, new DataManager.HttpCallback(this.AuctionBuyCallback));
 	}
 
 	private void OnClickPurchaseItemView(string adjutantIndex)
@@ -326,7 +326,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 		// arguments.
 		_adjutant = new stAdjutant
 		{
-            index = adjutantIndex
+            strDefaultKey = adjutantIndex
 		};
 		this.stageAdjutantInfo.SetInfo(_adjutant, _adjutant);
 		this.stageAdjutantInfo.SetInfoMode(true, false);
@@ -357,7 +357,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 		{
 			stAdjutant stAdjutant = (stAdjutant)DataManager.instance.AdjutantList[i];
 			stAdjutantData stAdjutantData;
-			if (!DataManager.GetAdjutantData(stAdjutant.index, out stAdjutantData))
+			if (!DataManager.GetAdjutantData(stAdjutant.strDefaultKey, out stAdjutantData))
 			{
 				continue;
 			}
@@ -406,7 +406,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 	private void OnClickSaleCancelOK()
 	{
 		NGUIWaitScreen.Begin(true);
-        MainController.instance.SCV_AuctionSellCancel(this.auctionSaleItem.auctionSaleData.stageAdjutant.adjutantForSale.uniqe, new DataManager.HttpCallback(this.AuctionCancelCallback));
+        MainController.dataMgr.SCV_AuctionSellCancel(this.auctionSaleItem.auctionSaleData.stageAdjutant.adjutantForSale.uniqe, new DataManager.HttpCallback(this.AuctionCancelCallback));
 	}
 
 	private void OnClickSaleConfirm(NGUIAuctionSaleItem item)
@@ -417,9 +417,9 @@ public class NGUIDominionMainAuction : MonoBehaviour
 
 	public void OnClickClose(GameObject go)
 	{
-		if (NGUITopContainer.instance != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITools.SetActive(NGUITopContainer.instance.gameObject, true);
+			NGUITools.SetActive(NGUITopContainer.ms_cInstance.gameObject, true);
 		}
 		// The parent closes this screen when it receives this message; the top container is shown
 		// again first.
@@ -431,7 +431,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 	/// </summary>
 	private void OnProcessFirstSearch()
 	{
-		this.starCheckButtons[this.starCheckButtons.Length - 1].isChecked = true;
+		this.starCheckButtons[this.starCheckButtons.Length - 1].value = true;
 		this.OnClickSearch(null);
 	}
 
@@ -444,7 +444,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 		string text = string.Empty;
 		for (int i = 0; i < this.starCheckButtons.Length; i++)
 		{
-			if (this.starCheckButtons[i].isChecked)
+			if (this.starCheckButtons[i].value)
 			{
 				if (!string.IsNullOrEmpty(text))
 				{
@@ -491,19 +491,19 @@ public class NGUIDominionMainAuction : MonoBehaviour
         IgaworksUnityPluginAOS.Adbrix.retention("AuctionSearch", retentionValue);
 		NGUIWaitScreen.Begin(true);
 		// The page is addressed by the stored server token, not by curPage itself.
-		MainController.instance.SCV_AuctionBuySearch(text2, this.searchSortType, text, this.pageQueue[this.curPage], new DataManager.HttpCallback(this.AuctionBuySearchCallback));
+		MainController.dataMgr.SCV_AuctionBuySearch(text2, this.searchSortType, text, this.pageQueue[this.curPage], new DataManager.HttpCallback(this.AuctionBuySearchCallback));
 	}
 
 	private void OnProcessAuctionSellList()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_AuctionSellList(new DataManager.HttpCallback(this.AuctionSellListCallback));
+		MainController.dataMgr.SCV_AuctionSellList(new DataManager.HttpCallback(this.AuctionSellListCallback));
 	}
 
 	private void OnProcessAuctionTransList()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_AuctionTransList(new DataManager.HttpCallback(this.AuctionTransListCallback));
+		MainController.dataMgr.SCV_AuctionTransList(new DataManager.HttpCallback(this.AuctionTransListCallback));
 	}
 
 	/// <summary>
@@ -643,7 +643,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 		this.registStageNumber = (string)selectedAdjutantList[0];
 		this.registRuby = (int)selectedAdjutantList[1];
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_AuctionRegist(this.registStageNumber, this.registRuby, new DataManager.HttpCallback(this.AuctionRegistCallback));
+		MainController.dataMgr.SCV_AuctionRegist(this.registStageNumber, this.registRuby, new DataManager.HttpCallback(this.AuctionRegistCallback));
 		this.OnClickAuctionSaleAdjutantClose();
 	}
 
@@ -707,7 +707,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 		{
 			return;
 		}
-		if (!DataManager.GetAdjutant(adjutant.uniqe, out this.auctionSaleItem.auctionSaleData.stageAdjutant.adjutantForSale))
+		if (!DataManager.GetAdjutant(adjutant.strID, out this.auctionSaleItem.auctionSaleData.stageAdjutant.adjutantForSale))
 		{
 			return;
 		}
@@ -719,7 +719,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 		this.registStageNumber = string.Empty;
 		this.registRuby = 0;
 		this.auctionSaleItem = null;
-		DataManager.RemoveAdjutant(adjutant.uniqe);
+		DataManager.RemoveAdjutant(adjutant.strID);
 	}
 
 	/// <summary>

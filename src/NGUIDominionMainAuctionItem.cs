@@ -31,21 +31,21 @@ public class NGUIDominionMainAuctionItem : BaseListItem
         Color color = Color.white;
         // Grades up to 2 stay white, 3-4 green, 5 blue, 6 purple; grades above 6 fall through and
         // stay white.
-        if (data._data._grade <= 2)
+        if (data._data.grade <= 2)
             color = Color.white;
-        else if (data._data._grade <= 4)
+        else if (data._data.grade <= 4)
             color = Color.green;
-        else if (data._data._grade <= 5)
+        else if (data._data.grade <= 5)
             color = Color.blue;
-        else if (data._data._grade <= 6)
+        else if (data._data.grade <= 6)
             color = this._gradeColor;
-        this.nameLabel.text = DataManager.TEXT(data._data.Name);
+        this.nameLabel.text = DataManager.TEXT(data._data.name);
         this.nameLabel.color = color;
-        this.gradeLabel.text = data._data._grade.ToString();
-        this.intelLabel.text = data._data._intelligence.ToString();
-        this.charmLabel.text = data._data._public.ToString();
-        this.energyLabel.text = data._data._force.ToString();
-        this.leadershipLabel.text = data._data._lead.ToString();
+        this.gradeLabel.text = data._data.grade.ToString();
+        this.intelLabel.text = data._data.INT.ToString();
+        this.charmLabel.text = data._data.POL.ToString();
+        this.energyLabel.text = data._data.STR.ToString();
+        this.leadershipLabel.text = data._data.LDS.ToString();
         // Formats with thousands separators, e.g. 12500 becomes "12,500" under an English culture.
         this.goldLabel.text = string.Format("{0:n0}", (object)data.gold);
     }

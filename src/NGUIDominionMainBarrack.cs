@@ -21,16 +21,16 @@ public class NGUIDominionMainBarrack : MonoBehaviour
     public static float GetAdjutantSale(stDominion _stDominion)
     {
         float num = 0.0f;
-        for (int index = 0; index < _stDominion._arrAdjutant.Length; ++index)
+        for (int index = 0; index < _stDominion.strAdjutantUID.Length; ++index)
         {
             // Empty slots may hold either an empty string or the literal text "null"; both are
             // skipped.
-            if (!string.IsNullOrEmpty(_stDominion._arrAdjutant[index]) && !(_stDominion._arrAdjutant[index] == "null"))
+            if (!string.IsNullOrEmpty(_stDominion.strAdjutantUID[index]) && !(_stDominion.strAdjutantUID[index] == "null"))
             {
                 stAdjutant stAdjutant;
                 stAdjutantData stAdjutantData;
-                if (DataManager.GetAdjutant(_stDominion._arrAdjutant[index], out stAdjutant) && DataManager.GetAdjutantData(stAdjutant.adjutantNO, out stAdjutantData))
-                    num += (int)stAdjutantData.GetFinalINT((int)stAdjutant.Level);
+                if (DataManager.GetAdjutant(_stDominion.strAdjutantUID[index], out stAdjutant) && DataManager.GetAdjutantData(stAdjutant.strDefaultKey, out stAdjutantData))
+                    num += (int)stAdjutantData.GetFinalINT((int)stAdjutant.iLv);
             }
         }
         // The cap is applied to the summed total, not per aide.
@@ -64,12 +64,12 @@ public class NGUIDominionMainBarrack : MonoBehaviour
         this._dominion_data = _stDominionData;
         this.noticeLabel.text = string.Format(DataManager.TEXT("The Reinforce Max Level is {0}."), (object)this._dominion_data.MaxReinforceBarrack);
         // Only the first three barracks are shown; any further contents are hidden.
-        for (int index = 0; index < this.levelLabels.Length && index < this.barrackContents.Length && index <= this._dominion._anReinforceBarrack.Length; ++index)
+        for (int index = 0; index < this.levelLabels.Length && index < this.barrackContents.Length && index <= this._dominion.nBarrackLevel.Length; ++index)
         {
             if (index < 3)
             {
-                this.levelLabels[index].text = this._dominion._anReinforceBarrack[index].ToString();
-                if (this._dominion._anReinforceBarrack[index] < this._dominion_data.MaxReinforceBarrack)
+                this.levelLabels[index].text = this._dominion.nBarrackLevel[index].ToString();
+                if (this._dominion.nBarrackLevel[index] < this._dominion_data.MaxReinforceBarrack)
                 {
                     NGUITools.SetActive(this.reinforceButtons[index].gameObject, true);
                     NGUITools.SetActive(this.offReinforceButtons[index].gameObject, false);
@@ -77,7 +77,7 @@ public class NGUIDominionMainBarrack : MonoBehaviour
                     // find which barrack was pressed; EventDelegate.Set replaces the earlier
                     // handler, so repeated refreshes do not stack calls.
                     EventDelegate onClick = new EventDelegate((MonoBehaviour)this, "OnClickReinforce");
-                    onClick._EventParameter[0]._Value = (UnityEngine.Object)this.reinforceButtons[index].gameObject;
+                    onClick.parameters[0].obj = (UnityEngine.Object)this.reinforceButtons[index].gameObject;
                     EventDelegate.Set(this.reinforceButtons[index].onClick, onClick);
                 }
                 else
@@ -113,7 +113,7 @@ public class NGUIDominionMainBarrack : MonoBehaviour
             return;
         this._nReinforce_Index = index;
         string title = DataManager.TEXT("Barrack");
-        string info = string.Format(DataManager.TEXT("Are you sure want to reinforce at {0} gold?"), (object)this.GetNeedGold(this._dominion._anReinforceBarrack[index]));
+        string info = string.Format(DataManager.TEXT("Are you sure want to reinforce at {0} gold?"), (object)this.GetNeedGold(this._dominion.nBarrackLevel[index]));
         NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(title, info, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, (GameObject)null);
         messageBox.registerEvent(new EventDelegate((MonoBehaviour)this, "OnClickReinforceOK"), (EventDelegate)null, (EventDelegate)null, (EventDelegate)null);
     }
@@ -125,8 +125,8 @@ public class NGUIDominionMainBarrack : MonoBehaviour
             return;
         // Copies only as many levels as both arrays hold, so a shorter or longer server array
         // cannot overrun.
-        for (int index = 0; index < anBarrackLevel.Length && index < this._dominion._anReinforceBarrack.Length; ++index)
-            this._dominion._anReinforceBarrack[index] = anBarrackLevel[index];
+        for (int index = 0; index < anBarrackLevel.Length && index < this._dominion.nBarrackLevel.Length; ++index)
+            this._dominion.nBarrackLevel[index] = anBarrackLevel[index];
         // Gold is taken from the server's minusMoney, not from the locally computed price.
         DataManager._player._gold -= nReduceGold;
         this.Refresh();
@@ -146,29 +146,29 @@ public class NGUIDominionMainBarrack : MonoBehaviour
             return;
         // Checks the player's gold on the client; the upgrade request is sent only when enough
         // gold is held.
-        if (DataManager._player._gold < this.GetNeedGold(this._dominion._anReinforceBarrack[this._nReinforce_Index]))
+        if (DataManager._player._gold < this.GetNeedGold(this._dominion.nBarrackLevel[this._nReinforce_Index]))
         {
             string title = DataManager.TEXT("Barrack");
-            string info = string.Format(DataManager.TEXT("Not enough gold."), (object)this.GetNeedGold(this._dominion._anReinforceBarrack[this._nReinforce_Index]));
+            string info = string.Format(DataManager.TEXT("Not enough gold."), (object)this.GetNeedGold(this._dominion.nBarrackLevel[this._nReinforce_Index]));
             NGUIMessageBox.CreateMessageBox(title, info, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, (GameObject)null);
         }
         else
-            MainController.Instance.SCV_ReqBarrackUpgrade(this._dominion._Key, this._nReinforce_Index, new DataManager.HttpCallback(this.CallbackBarrackUpgrade));
+            MainController.dataMgr.SCV_ReqBarrackUpgrade(this._dominion._id, this._nReinforce_Index, new DataManager.HttpCallback(this.CallbackBarrackUpgrade));
     }
 
     public void CallbackBarrackUpgrade(WWWProxy wwwP)
     {
-        if (wwwP._Error != null)
+        if (wwwP.error != null)
         {
             DataManager.DebugLog("<color=red>CallbackBarrackUpgrade : Cannot Connect to Server</color>");
         }
         else
         {
             // A reply still in progress is dropped without a message.
-            if (!wwwP._IsDone)
+            if (!wwwP.isDone)
                 return;
-            DataManager.DebugLog("CallbackBarrackUpgrade : " + wwwP._Text);
-            JSONNode jsonNode = JSON.Parse(wwwP._Text);
+            DataManager.DebugLog("CallbackBarrackUpgrade : " + wwwP.text);
+            JSONNode jsonNode = JSON.Parse(wwwP.text);
             int num1 = int.Parse((string)jsonNode["result"]);
             DataManager.DebugLog("nValue : " + (object)num1);
             E_ERROR_TYPE num2 = (E_ERROR_TYPE)num1;

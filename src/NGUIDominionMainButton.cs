@@ -123,12 +123,12 @@ public class NGUIDominionMainButton : MonoBehaviour
                 if (NGUIDominionCapitalReward._nFarmRewardRecentAmount <= 0)
                     return;
                 // Full storage shows the completed text instead of a countdown.
-                if (NGUIDominionMainFarm.GetMaxStore(this._dominion._Level) == this._dominion._nFarmRewardRemainAmount)
+                if (NGUIDominionMainFarm.GetMaxStore(this._dominion._Level) == this._dominion.Farm)
                     this.timeLabel.text = DataManager.TEXT("Farm Complete");
                 else
                 {
                     // Countdown target is the last collection time in local time plus 30 seconds.
-                    System.TimeSpan timeSpan = this._dominion._dFarmRewardLastTime.ToLocalTime().AddSeconds(30.0).Subtract(DataManager._dateTime_Now);
+                    System.TimeSpan timeSpan = this._dominion.FarmCheckTime.ToLocalTime().AddSeconds(30.0).Subtract(DataManager.dtNow);
                     // Absolute values keep an overdue timer free of minus signs, and Hours drops
                     // whole days.
                     this.timeLabel.text = string.Format("{0:00}:{1:00}:{2:00}", (object)Mathf.Abs(timeSpan.Hours), (object)Mathf.Abs(timeSpan.Minutes), (object)Mathf.Abs(timeSpan.Seconds));
@@ -142,11 +142,11 @@ public class NGUIDominionMainButton : MonoBehaviour
             {
                 if (NGUIDominionCapitalReward._nCommerceRewardRecentAmount <= 0)
                     return;
-                if (NGUIDominionMainCommerce.GetMaxStore(this._dominion._Level) == this._dominion._nCommerceRewardRemainAmount)
+                if (NGUIDominionMainCommerce.GetMaxStore(this._dominion._Level) == this._dominion.Commerce)
                     this.timeLabel.text = DataManager.TEXT("Commerce Complete");
                 else
                 {
-                    System.TimeSpan timeSpan = this._dominion._dCommerceRewardLastTime.ToLocalTime().AddSeconds(30.0).Subtract(DataManager._dateTime_Now);
+                    System.TimeSpan timeSpan = this._dominion.CommerceCheckTime.ToLocalTime().AddSeconds(30.0).Subtract(DataManager.dtNow);
                     this.timeLabel.text = string.Format("{0:00}:{1:00}:{2:00}", (object)Mathf.Abs(timeSpan.Hours), (object)Mathf.Abs(timeSpan.Minutes), (object)Mathf.Abs(timeSpan.Seconds));
                     if (timeSpan.TotalSeconds < 0.0 && !DominionMainScene._bcuu)
                         this.SendMessageUpwards("OnProcessCommerceCheckTime");
@@ -157,13 +157,13 @@ public class NGUIDominionMainButton : MonoBehaviour
                 if (NGUIDominionCapitalReward._nForgingRewardRecentAmount <= 0)
                     return;
                 // The forge's storage limit depends on its upgrade level, not the domain level.
-                if (NGUIDominionMainForge.GetMaxStore(this._dominion._nForgingUpgradeLevel) == this._dominion._nForgingRewardRemainAmount)
+                if (NGUIDominionMainForge.GetMaxStore(this._dominion.ForgeLevel) == this._dominion.ForgeCount)
                 {
                     this.timeLabel.text = DataManager.TEXT("Forge Complete");
                 }
                 else
                 {
-                    System.TimeSpan timeSpan = this._dominion._dtForgingScrollLastTime.ToLocalTime().AddSeconds(30.0).Subtract(DataManager._dateTime_Now);
+                    System.TimeSpan timeSpan = this._dominion.ForgeCompleteTime.ToLocalTime().AddSeconds(30.0).Subtract(DataManager.dtNow);
                     this.timeLabel.text = string.Format("{0:00}:{1:00}:{2:00}", (object)Mathf.Abs(timeSpan.Hours), (object)Mathf.Abs(timeSpan.Minutes), (object)Mathf.Abs(timeSpan.Seconds));
                     if (timeSpan.TotalSeconds < 0.0 && !DominionMainScene._bDominionForge)
                         this.SendMessageUpwards("OnProcessForgeCheckTime");
@@ -202,7 +202,7 @@ public class NGUIDominionMainButton : MonoBehaviour
                     System.DateTime dateTime3 = dateTime1 > dateTime2 ? dateTime2 : dateTime1;
                     NGUITools.SetActive(this.timeTexture.gameObject, true);
                     // Unlike the other timers no 30-second offset is added.
-                    System.TimeSpan timeSpan = dateTime3.ToLocalTime().Subtract(DataManager._dateTime_Now);
+                    System.TimeSpan timeSpan = dateTime3.ToLocalTime().Subtract(DataManager.dtNow);
                     if (timeSpan.TotalSeconds <= 0.0)
                         this.timeLabel.text = DataManager.TEXT("School Complete");
                     else
@@ -256,21 +256,21 @@ public class NGUIDominionMainButton : MonoBehaviour
         {
             // The collect icon needs both a positive production amount and something stored.
             if (NGUIDominionCapitalReward._nFarmRewardRecentAmount > 0)
-                NGUITools.SetActive(this.rewardTexture.gameObject, this._dominion._nFarmRewardRemainAmount > 0);
+                NGUITools.SetActive(this.rewardTexture.gameObject, this._dominion.Farm > 0);
             else
                 NGUITools.SetActive(this.rewardTexture.gameObject, false);
         }
         else if (this._nButtonIndex == 7)
         {
             if (NGUIDominionCapitalReward._nCommerceRewardRecentAmount > 0)
-                NGUITools.SetActive(this.rewardTexture.gameObject, this._dominion._nCommerceRewardRemainAmount > 0);
+                NGUITools.SetActive(this.rewardTexture.gameObject, this._dominion.Commerce > 0);
             else
                 NGUITools.SetActive(this.rewardTexture.gameObject, false);
         }
         else if (this._nButtonIndex == 6)
         {
             if (NGUIDominionCapitalReward._nForgingRewardRecentAmount > 0)
-                NGUITools.SetActive(this.rewardTexture.gameObject, this._dominion._nForgingRewardRemainAmount > 0);
+                NGUITools.SetActive(this.rewardTexture.gameObject, this._dominion.ForgeCount > 0);
             else
                 NGUITools.SetActive(this.rewardTexture.gameObject, false);
         }
@@ -296,8 +296,8 @@ public class NGUIDominionMainButton : MonoBehaviour
         {
             oneShot = true
         });
-        if ((UnityEngine.Object)NGUITopContainer._instance != (UnityEngine.Object)null)
-            NGUITopContainer._instance.Refresh();
+        if ((UnityEngine.Object)NGUITopContainer.ms_cInstance != (UnityEngine.Object)null)
+            NGUITopContainer.ms_cInstance.Refresh();
     }
 
     private void OnFinishedRewardCount()

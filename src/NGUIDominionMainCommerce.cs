@@ -86,8 +86,8 @@ public class NGUIDominionMainCommerce : MonoBehaviour
         System.TimeSpan date_time = System.TimeSpan.FromSeconds(GetGainTime());
         string cooltime = string.Format("{0:D2}:{1:D2}", date_time.Minutes, date_time.Seconds);
         string noticeText = string.Format(DataManager.TEXT("Get {0} Commerce Gold At Every {1}"), GetCharge().ToString(), cooltime);
-        string upgradeText = string.Format(DataManager.TEXT("Lv.{0} Store : Max {1} Store"), m_Dominion.commerce_level, GetMaxStore(m_Dominion.commerce_level));
-        string collectText = DataManager.TEXT("Saved gold") + " : " + string.Format("{0:n0}", m_Dominion.commerce_gold) + " / " + string.Format("{0:n0}", GetMaxStore(m_Dominion.commerce_level));
+        string upgradeText = string.Format(DataManager.TEXT("Lv.{0} Store : Max {1} Store"), m_Dominion.CommerceLevel, GetMaxStore(m_Dominion.CommerceLevel));
+        string collectText = DataManager.TEXT("Saved gold") + " : " + string.Format("{0:n0}", m_Dominion.Commerce) + " / " + string.Format("{0:n0}", GetMaxStore(m_Dominion.CommerceLevel));
         noticeLabel.text = noticeText;
         upgradeLabel.text = upgradeText;
         collectLabel.text = collectText;
@@ -97,12 +97,12 @@ public class NGUIDominionMainCommerce : MonoBehaviour
 
         // Only disables the button; the max-level check is repeated in OnClickUpgradeOK because
         // SetInfo never re-enables buttons once disabled.
-        if (m_Dominion.commerce_level >= m_DominionData.commerce_MaxLevel)
+        if (m_Dominion.CommerceLevel >= m_DominionData.commerce_MaxLevel)
         {
             upgradeButton.isEnabled = false;
             upgradeButtonLabel.text = "[ff0000]" + DataManager.TEXT("MAX") + "[-]";
         }
-        if (m_Dominion.commerce_gold <= 0)
+        if (m_Dominion.Commerce <= 0)
         {
             collectButton.isEnabled = false;
         }
@@ -126,7 +126,7 @@ public class NGUIDominionMainCommerce : MonoBehaviour
     public void OnClickUpgrade(GameObject obj)
     {
         // Cost here is for display only; the server reply decides the real level and gold charged.
-        int need_gold = GetUpgradeGold(m_Dominion.commerce_level);
+        int need_gold = GetUpgradeGold(m_Dominion.CommerceLevel);
 
         string title_text = DataManager.TEXT("Farm");
         string message_text = string.Format(DataManager.TEXT("Are you sure want to upgrade commerce at {0} gold?"), need_gold);
@@ -141,7 +141,7 @@ public class NGUIDominionMainCommerce : MonoBehaviour
     public void OnClickCollect(GameObject obj)
     {
         string title_text = DataManager.TEXT("Farm");
-        string message_text = string.Format(DataManager.TEXT("Are you sure want to collect {0} gold?"), m_Dominion.commerce_gold);
+        string message_text = string.Format(DataManager.TEXT("Are you sure want to collect {0} gold?"), m_Dominion.Commerce);
         NGUIMessageBox msg_box = NGUIMessageBox.CreateMessageBox(
             title_text
             , message_text
@@ -152,7 +152,7 @@ public class NGUIDominionMainCommerce : MonoBehaviour
 
     public void OnClickUpgradeOK(GameObject obj)
     {
-        int need_gold = GetUpgradeGold(m_Dominion.commerce_level);
+        int need_gold = GetUpgradeGold(m_Dominion.CommerceLevel);
         // Gold is checked before the level so a player at max level with too little gold sees the
         // gold message.
         if (DataManager.myUserData.gold < need_gold)
@@ -167,7 +167,7 @@ public class NGUIDominionMainCommerce : MonoBehaviour
             return;
         }
 
-        if (m_Dominion.commerce_level >= m_DominionData.commerce_MaxLevel)
+        if (m_Dominion.CommerceLevel >= m_DominionData.commerce_MaxLevel)
         {
             string title_text_max = DataManager.TEXT("Farm");
             string message_text_max = DataManager.TEXT("Already Max Level");
@@ -182,7 +182,7 @@ public class NGUIDominionMainCommerce : MonoBehaviour
         // The wait screen blocks input until CommerceUpgradeCallback ends it; every path in the
         // callback calls End first.
         NGUIWaitScreen.Begin();
-        MainController.instance.SCV_ReqCommerceUpgrade(m_Dominion.dominion_idx, CommerceUpgradeCallback);
+        MainController.dataMgr.SCV_ReqCommerceUpgrade(m_Dominion._id, CommerceUpgradeCallback);
     }
 
     public void OnClickCollectOK(GameObject obj)
@@ -195,15 +195,15 @@ public class NGUIDominionMainCommerce : MonoBehaviour
     public void CommerceUpgradeCallback(WWWProxy proxy)
     {
         NGUIWaitScreen.End();
-        if (proxy.ex != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>CommerceUpgradeCallback : Cannot Connect to Server</color>");
             return;
         }
-        if (proxy.Success == true)
+        if (proxy.isDone == true)
         {
-            DataManager.DebugLog("CommerceUpgradeCallback : " + proxy.strResult);
-            JSONNode result = JSON.Parse(proxy.strResult);
+            DataManager.DebugLog("CommerceUpgradeCallback : " + proxy.text);
+            JSONNode result = JSON.Parse(proxy.text);
             // A missing or non-numeric "result" makes int.Parse throw here.
             int nValue = int.Parse(result["result"]);
             DataManager.DebugLog("nValue : " + nValue);
@@ -236,9 +236,9 @@ public class NGUIDominionMainCommerce : MonoBehaviour
         // Local gold is reduced by the server-reported amount, not by GetUpgradeGold, so the
         // client follows what the server actually charged.
         DataManager.myUserData.gold -= minusMoney;
-        m_Dominion.commerce_level = result;
-        int commerce_levelup = GetMaxStore(m_Dominion.commerce_level);
-        m_Dominion.commerce_max_value = commerce_levelup;
+        m_Dominion.CommerceLevel = result;
+        int commerce_levelup = GetMaxStore(m_Dominion.CommerceLevel);
+        m_Dominion.CommerceMax = commerce_levelup;
         Refresh();
 
         // Parents refresh after this panel so the top gold display shows the reduced balance.

@@ -115,7 +115,7 @@ public class NGUIDominionMainDispatch : MonoBehaviour {
         {
             stAdjutant adjutant = (stAdjutant)DataManager.myUserData.adjutants[i];
             //진행 중인 작전, 부상당한 부장, 이미 보낸 부장은 제외.
-            if (adjutant.quest != 0 || adjutant.training != 0 || adjutant.dominionQuestIdx != 0 || adjutant.IsWound() == true || DataManager.IsEquipedAdjutant(adjutant.mID) == true)
+            if (adjutant.quest != 0 || adjutant.training != 0 || adjutant.dominionQuestIdx != 0 || adjutant.IsWound() == true || DataManager.IsEquipedAdjutant(adjutant.strID) == true)
             {
                 continue;
             }
@@ -180,12 +180,12 @@ public class NGUIDominionMainDispatch : MonoBehaviour {
         foreach(var adjutant in adjutantList)
         {
             stAdjutantData data;
-            if (DataManager.GetAdjutantData(adjutant.nStockCode, out data) == false)
+            if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out data) == false)
                 continue;            
 
             // Each helper adds star_grade+1, plus 1+5*(class_grade-1), plus change_class. Example:
             // star 2, class 2, change 1 gives 3+6+1 = 10.
-            ap += (data.star_grade + 1);
+            ap += (data.grade + 1);
             ap += ((1 + ((data.class_grade - 1) * 5)));
             ap += adjutant.change_class;
         }
@@ -253,10 +253,10 @@ public class NGUIDominionMainDispatch : MonoBehaviour {
                     ClearCheck();
                     return;
                 }
-                adjutantIDList[i] = list[i].mID;
+                adjutantIDList[i] = list[i].strID;
             }
 
-            _tickReqServer = MainController.realtime;
+            _tickReqServer = MainController.realTimeSinceStartup;
 
             SendMessageUpwards("OnClickDispatchConfirm", adjutantIDList);
         }

@@ -74,7 +74,7 @@ public class NGUIDominionMainDispatchResult : MonoBehaviour {
         stItemList itemlist;
         if (fruit > 0 && DataManager.GetItemList(fruit, out itemlist) == true)
         {
-            _Items[(int)ERewardType.ITEM].itemTexture.mainTexture = MainController.instance.LoadItemImages(itemlist.imageCode);
+            _Items[(int)ERewardType.ITEM].itemTexture.mainTexture = MainController.dataMgr.LoadItemImages(itemlist.strIcon);
             if (_Items[(int)ERewardType.ITEM].itemTexture.mainTexture != null)
             {
                 // The texture widget takes the image's native size.

@@ -86,8 +86,8 @@ public class NGUIDominionMainFarm : MonoBehaviour
         string cooltime = string.Format("{0:D2}:{1:D2}", date_time.Minutes, date_time.Seconds);
 
         string noticeText = string.Format(DataManager.TEXT("Get {0} Rice At Every {1}"), GetCharge().ToString(), cooltime);
-        string upgradeText = string.Format(DataManager.TEXT("Lv.{0} Store : Max {1} Store"), m_Dominion.farm_level, GetMaxStore(m_Dominion.farm_level));
-        string collectText = DataManager.TEXT("Saved rice") + " : " + string.Format("{0:n0}", m_Dominion.farm_gold) + " / " + string.Format("{0:n0}", GetMaxStore(m_Dominion.farm_level));
+        string upgradeText = string.Format(DataManager.TEXT("Lv.{0} Store : Max {1} Store"), m_Dominion.FarmLevel, GetMaxStore(m_Dominion.FarmLevel));
+        string collectText = DataManager.TEXT("Saved rice") + " : " + string.Format("{0:n0}", m_Dominion.Farm) + " / " + string.Format("{0:n0}", GetMaxStore(m_Dominion.FarmLevel));
         noticeLabel.text = noticeText;
         upgradeLabel.text = upgradeText;
         collectLabel.text = collectText;
@@ -98,12 +98,12 @@ public class NGUIDominionMainFarm : MonoBehaviour
         progressBar.value = (float)((NGUIDominionCapitalReward.farm)) / (float)(GetNeedRewardValue());
         progressLabel.text = string.Format("{0}/{1}", NGUIDominionCapitalReward.farm, GetNeedRewardValue());
 
-        if (m_Dominion.farm_level >= m_DominionData.farm_MaxLevel)
+        if (m_Dominion.FarmLevel >= m_DominionData.farm_MaxLevel)
         {
             upgradeButton.isEnabled = false;
             upgradeButtonLabel.text = "[ff0000]" + DataManager.TEXT("MAX") + "[-]";
         }
-        if (m_Dominion.farm_gold <= 0)
+        if (m_Dominion.Farm <= 0)
         {
             collectButton.isEnabled = false;
         }
@@ -126,7 +126,7 @@ public class NGUIDominionMainFarm : MonoBehaviour
 
     public void OnClickUpgrade(GameObject obj)
     {
-        int need_gold = GetUpgradeGold(m_Dominion.farm_level);
+        int need_gold = GetUpgradeGold(m_Dominion.FarmLevel);
 
         string title_text = DataManager.TEXT("Farm");
         string message_text = string.Format(DataManager.TEXT("Are you sure want to upgrade farm at {0} gold?"), need_gold);
@@ -141,7 +141,7 @@ public class NGUIDominionMainFarm : MonoBehaviour
     public void OnClickCollect(GameObject obj)
     {
         string title_text = DataManager.TEXT("Farm");
-        string message_text = string.Format(DataManager.TEXT("Are you sure want to collect {0} rice?"), m_Dominion.farm_gold);
+        string message_text = string.Format(DataManager.TEXT("Are you sure want to collect {0} rice?"), m_Dominion.Farm);
         NGUIMessageBox msg_box = NGUIMessageBox.CreateMessageBox(
             title_text
             , message_text
@@ -152,7 +152,7 @@ public class NGUIDominionMainFarm : MonoBehaviour
 
     public void OnClickUpgradeOK(GameObject obj)
     {
-        int need_gold = GetUpgradeGold(m_Dominion.farm_level);
+        int need_gold = GetUpgradeGold(m_Dominion.FarmLevel);
         if (DataManager.myUserData.gold < need_gold)
         {
             string title_text_gold = DataManager.TEXT("Farm");
@@ -167,7 +167,7 @@ public class NGUIDominionMainFarm : MonoBehaviour
 
         // The level check repeats here because a disabled button does not stop calls made through
         // the message box.
-        if (m_Dominion.farm_level >= m_DominionData.farm_MaxLevel)
+        if (m_Dominion.FarmLevel >= m_DominionData.farm_MaxLevel)
         {
             string title_text_max = DataManager.TEXT("Farm");
             string message_text_max = DataManager.TEXT("Already Max Level");
@@ -180,7 +180,7 @@ public class NGUIDominionMainFarm : MonoBehaviour
         }
 
         NGUIWaitScreen.Begin();
-        MainController.instance.SCV_ReqFarmUpgrade(m_Dominion.dominion_idx, FarmUpgradeCallback);
+        MainController.dataMgr.SCV_ReqFarmUpgrade(m_Dominion._id, FarmUpgradeCallback);
     }
 
     public void OnClickCollectOK(GameObject obj)
@@ -193,15 +193,15 @@ public class NGUIDominionMainFarm : MonoBehaviour
     public void FarmUpgradeCallback(WWWProxy proxy)
     {
         NGUIWaitScreen.End();
-        if (proxy.ex != null)
+        if (proxy.error != null)
         {
             DataManager.DebugLog("<color=red>FarmUpgradeCallback : Cannot Connect to Server</color>");
             return;
         }
-        if (proxy.Success == true)
+        if (proxy.isDone == true)
         {
-            DataManager.DebugLog("FarmUpgradeCallback : " + proxy.strResult);
-            JSONNode result = JSON.Parse(proxy.strResult);
+            DataManager.DebugLog("FarmUpgradeCallback : " + proxy.text);
+            JSONNode result = JSON.Parse(proxy.text);
             // A missing or non-numeric "result" makes int.Parse throw here.
             int nValue = int.Parse(result["result"]);
             DataManager.DebugLog("nValue : " + nValue);
@@ -232,9 +232,9 @@ public class NGUIDominionMainFarm : MonoBehaviour
     {
         // The server-reported cost is trusted over the locally computed one.
         DataManager.myUserData.gold -= minusMoney;
-        m_Dominion.farm_level = result;
-        int farm_levelup = GetMaxStore(m_Dominion.farm_level);
-        m_Dominion.farm_max_value = farm_levelup;
+        m_Dominion.FarmLevel = result;
+        int farm_levelup = GetMaxStore(m_Dominion.FarmLevel);
+        m_Dominion.FarmMax = farm_levelup;
         Refresh();
 
         SendMessageUpwards("Refresh");

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using SimpleJSON;
 
 /// <summary>
 /// Forge panel of the dominion screen. SetInfo must run before any click handler, since they all
@@ -108,8 +109,8 @@ public class NGUIDominionMainForge : MonoBehaviour
 		TimeSpan time = TimeSpan.FromSeconds( GetGainTime() );
 		string sForgeCoolTime = string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
 		string noticeString = string.Format(DataManager.TEXT("Get {0} Forge Item At Every {1} Hours"), GetCharge().ToString(), sForgeCoolTime);
-		string sUpgradeLabel = string.Format(DataManager.TEXT("Lv.{0} Store : Max {1} Store"), mHandleDominion.nForgeLevel, GetMaxStore(mHandleDominion.nForgeLevel));
-		string sCollectLabel = DataManager.TEXT("Saved item") + " : " + string.Format("{0:n0}", mHandleDominion.nForgeStore) + " / " + string.Format("{0:n0}", GetMaxStore(mHandleDominion.nForgeLevel));
+		string sUpgradeLabel = string.Format(DataManager.TEXT("Lv.{0} Store : Max {1} Store"), mHandleDominion.ForgeLevel, GetMaxStore(mHandleDominion.ForgeLevel));
+		string sCollectLabel = DataManager.TEXT("Saved item") + " : " + string.Format("{0:n0}", mHandleDominion.ForgeCount) + " / " + string.Format("{0:n0}", GetMaxStore(mHandleDominion.ForgeLevel));
 
 		noticeLabel.text = noticeString;
 		upgradeLabel.text = sUpgradeLabel;
@@ -119,7 +120,7 @@ public class NGUIDominionMainForge : MonoBehaviour
 
 		// Buttons are only ever disabled here, never re-enabled, so a Refresh after a store gain
 		// leaves them as they were.
-		if( mHandleDominion.nForgeLevel >= mHandleDominionData.nMaxForgeLevel )
+		if( mHandleDominion.ForgeLevel >= mHandleDominionData.nMaxForgeLevel )
 		{
 			upgradeButton.isEnabled = false;
 
@@ -127,7 +128,7 @@ public class NGUIDominionMainForge : MonoBehaviour
 		}
 
 		// A store of zero or less disables both single and bulk collect.
-		if(mHandleDominion.nForgeStore <= 0)
+		if(mHandleDominion.ForgeCount <= 0)
 		{
 			collectButton.isEnabled = false;
 			allcollectButton.isEnabled = false;
@@ -188,7 +189,7 @@ public class NGUIDominionMainForge : MonoBehaviour
 
 	public void OnClickUpgrade( GameObject a_Object )
 	{
-		int goldValue = GetUpgradeGold(mHandleDominion.nForgeLevel);
+		int goldValue = GetUpgradeGold(mHandleDominion.ForgeLevel);
 
 		string title = DataManager.TEXT("Forge");
 		string message = string.Format(DataManager.TEXT("Are you sure want to upgrade forge at {0} gold?"), goldValue);
@@ -217,7 +218,7 @@ public class NGUIDominionMainForge : MonoBehaviour
 	/// </summary>
 	public void OnClickUpgradeOK( GameObject a_Object )
 	{
-		int goldValue = GetUpgradeGold(mHandleDominion.nForgeLevel);
+		int goldValue = GetUpgradeGold(mHandleDominion.ForgeLevel);
 
 		if( DataManager.Instance.m_Money < goldValue )
 		{
@@ -229,7 +230,7 @@ public class NGUIDominionMainForge : MonoBehaviour
 			return;
 		}
 
-		if( mHandleDominion.nForgeLevel >= mHandleDominionData.nMaxForgeLevel )
+		if( mHandleDominion.ForgeLevel >= mHandleDominionData.nMaxForgeLevel )
 		{
 			string title = DataManager.TEXT("Forge");
 			string message = DataManager.TEXT("Already Max Level");
@@ -242,7 +243,7 @@ public class NGUIDominionMainForge : MonoBehaviour
 		// The wait screen is opened before the request and closed first thing in
 		// ForgeUpgradeCallback on every path.
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReqForgeUpgrade( mHandleDominion.nDominionDataId, ForgeUpgradeCallback);
+		MainController.dataMgr.SCV_ReqForgeUpgrade( mHandleDominion._id, ForgeUpgradeCallback);
 	}
 
 	public void OnClickAllCollectOK()
@@ -264,10 +265,10 @@ public class NGUIDominionMainForge : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>CommerceUpgradeCallback : Cannot Connect to Server</color>");
 		}
-		else if(wwwInfo.IsOK)
+		else if(wwwInfo.isDone)
 		{
-			DataManager.DebugLog("CommerceUpgradeCallback : " + wwwInfo.data);
-			JSONNode jsonNode	= JSON.Parse(wwwInfo.data);
+			DataManager.DebugLog("CommerceUpgradeCallback : " + wwwInfo.text);
+			JSONNode jsonNode	= JSON.Parse(wwwInfo.text);
 
 			// Assumes "result" is always present and numeric; int.Parse throws otherwise.
 			int nValue		= int.Parse(jsonNode["result"]);
@@ -303,7 +304,7 @@ public class NGUIDominionMainForge : MonoBehaviour
 	{
 		// Gold is subtracted locally by the server-reported amount instead of being reloaded.
 		DataManager.Instance.m_Money -= a_nMinusMoney;
-		mHandleDominion.nForgeLevel = a_nForgeLevel;
+		mHandleDominion.ForgeLevel = a_nForgeLevel;
 
 		Refresh();
 		// Parents are told to redraw so the dominion view and top gold display match the new level

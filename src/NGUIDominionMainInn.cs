@@ -74,7 +74,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 	{
 		// This is the shared recruiting effect, placed at the middle slot position and hidden
 		// until ShowRecruitingFX is called.
-		GameObject effObj = MainController.Instance.LoadFXObj("ui_fx_Recruit");
+		GameObject effObj = MainController.dataMgr.LoadFXObj("ui_fx_Recruit");
 
 		if (effObj != null)
 		{
@@ -201,8 +201,8 @@ public class NGUIDominionMainInn : MonoBehaviour
 				NGUITools.SetActive(_adjutantRecruitWidget[i].uiSearchButtonBar.gameObject, true);
 				NGUITools.SetActive(_adjutantRecruitWidget[i].uiEmptyCard.gameObject, true);
 
-				_adjutantInfo[i].classID = string.Empty;
-				_adjutantData[i].id = string.Empty;
+				_adjutantInfo[i].strDefaultKey = string.Empty;
+				_adjutantData[i].strKey = string.Empty;
 			}
 			else if (_talentInfo[i].talentState == 0)
 			{
@@ -211,8 +211,8 @@ public class NGUIDominionMainInn : MonoBehaviour
 				NGUITools.SetActive(_adjutantRecruitWidget[i].uiSearchButtonBar.gameObject, false);
 				NGUITools.SetActive(_adjutantRecruitWidget[i].uiEmptyCard.gameObject, true);
 
-				_adjutantInfo[i].classID = string.Empty;
-				_adjutantData[i].id = string.Empty;
+				_adjutantInfo[i].strDefaultKey = string.Empty;
+				_adjutantData[i].strKey = string.Empty;
 			}
 			else if (_talentInfo[i].talentState == 1)
 			{
@@ -223,7 +223,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 
 				DataManager.GetAdjutantData(_talentInfo[i].adjutantID, out _adjutantData[i]);
 
-				_adjutantInfo[i].classID = _adjutantData[i].id;
+				_adjutantInfo[i].strDefaultKey = _adjutantData[i].strKey;
 				_adjutantInfo[i].state = true;
 
 				_adjutantCard[i] = NGUITools.AddChild(_adjutantRecruitWidget[i].uiCardPlace.gameObject, adjutantCardPrefab.gameObject).GetComponent<NGUIAdjutantCard>();
@@ -258,7 +258,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 		{
 		    if (_talentInfo[i].talentState == 0)
 		    {
-		        TimeSpan spanTime = _talentInfo[i].completeTime.Subtract(DataManager.EpochNow);
+		        TimeSpan spanTime = _talentInfo[i].completeTime.Subtract(DataManager.dtNow);
 
 		        if (spanTime.TotalSeconds < 0.0)
 		        {
@@ -273,7 +273,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 						if (DataManager.GetAdjutant(_talentInfo[i].serAdjutant, out adjutant))
 						{
 							adjutant.eQuipStatus = 0;
-							DataManager.SetAdjutant(adjutant.serial, adjutant);
+							DataManager.SetAdjutant(adjutant.strID, adjutant);
 						}
 					}
 
@@ -301,12 +301,12 @@ public class NGUIDominionMainInn : MonoBehaviour
 					if (searchTime <= 0)
 		        		searchTime = 1;
 		        	// 남은 시간
-		        	_adjutantRecruitWidget[i].uiSearchProgressBar.progressValue = (searchTime - (float)spanTime.TotalMinutes) / searchTime;
+		        	_adjutantRecruitWidget[i].uiSearchProgressBar.value = (searchTime - (float)spanTime.TotalMinutes) / searchTime;
 		        }
 		    }
 		    else if (_talentInfo[i].talentState == 1)
 		    {
-		        TimeSpan spanTime = _talentInfo[i].timeOut.Subtract(DataManager.EpochNow);
+		        TimeSpan spanTime = _talentInfo[i].timeOut.Subtract(DataManager.dtNow);
 
 
 		        if (spanTime.TotalSeconds < 0.0)
@@ -327,7 +327,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 
 		// Once the reset time passes, the packman button is hidden. This is checked again every
 		// frame.
-		if (_packmanInfo.resetTime.Subtract(DataManager.EpochNow).TotalSeconds <= 0)
+		if (_packmanInfo.resetTime.Subtract(DataManager.dtNow).TotalSeconds <= 0)
 		{
 			_packmanInfo.isNewPackman = false;
 			EnablePackmanButton(_packmanInfo.isNewPackman);
@@ -336,7 +336,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 		// Thirty seconds after refreshTime the parent is asked to reload. Nothing here moves
 		// refreshTime forward, so the request repeats every frame until the parent calls
 		// SetInnInfo with a newer value.
-		TimeSpan diffTime = _packmanInfo.refreshTime.AddSeconds(30).Subtract(DataManager.EpochNow);
+		TimeSpan diffTime = _packmanInfo.refreshTime.AddSeconds(30).Subtract(DataManager.dtNow);
 		if (diffTime.TotalSeconds < 0 )
 		{
 			SendMessageUpwards("OnProcessUpdateInnInfo");
@@ -367,7 +367,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 			// The existing effect is destroyed first, so repeated enables never stack effects. The
 			// effect is moved to the button's layer and rendered one queue step in front of the
 			// packman texture.
-			_FXPackman = NGUITools.AddChild(packmanButton.gameObject, MainController.Instance.LoadFXObj("fx_packman"));
+			_FXPackman = NGUITools.AddChild(packmanButton.gameObject, MainController.dataMgr.LoadFXObj("fx_packman"));
 			_FXPackman.layer = packmanButton.gameObject.layer;
 			NGUITools.SetChildLayer(_FXPackman.transform, packmanButton.gameObject.layer);
 
@@ -385,7 +385,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 
 	int GetCompleteSearch(int idx)
 	{
-		TimeSpan spanTime = _talentInfo[idx].completeTime.Subtract(DataManager.EpochNow);
+		TimeSpan spanTime = _talentInfo[idx].completeTime.Subtract(DataManager.dtNow);
 		int needJewel = DataManager.GetETC("Dominion", "SearchingNeedJewel");
 		// Cost is remaining minutes times the per-minute price, rounded up. Example: 2.1 minutes
 		// left at 3 per minute gives ceil(6.3) = 7. If the search is already past due, the result
@@ -407,7 +407,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 	bool CheckStayTime(int idx)
 	{
 		// 체류 시간
-		TimeSpan spanTime = _talentInfo[idx].timeOut.Subtract(DataManager.EpochNow);
+		TimeSpan spanTime = _talentInfo[idx].timeOut.Subtract(DataManager.dtNow);
 
 		// When the stay time has run out, this shows a message, resets the slot to empty, and
 		// returns true so the caller aborts.
@@ -426,7 +426,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 
 	bool CheckComeplteTime(int idx)
 	{
-		TimeSpan spanTime = _talentInfo[idx].completeTime.Subtract(DataManager.EpochNow);
+		TimeSpan spanTime = _talentInfo[idx].completeTime.Subtract(DataManager.dtNow);
 		// When the search is already done, this marks the slot as found and returns true so the
 		// caller aborts.
 		if (spanTime.TotalSeconds < 0.0)
@@ -553,13 +553,13 @@ public class NGUIDominionMainInn : MonoBehaviour
 		// The callback runs only when the chosen adjutant has a serial. The message goes upward
 		// with (talentIdx, serial), and the popup is destroyed afterwards.
 		_selectAdjutant.SetInfo(popupLabel, errorLabel, buttonLabel, sortType, useClose, delegate(stAdjutant adjutant){
-			if (string.IsNullOrEmpty(adjutant.serial))
+			if (string.IsNullOrEmpty(adjutant.strID))
 			{
 				NGUIMessageBox.CreateMessageBox(DataManager.TEXT("Inn"), DataManager.TEXT("Invalid adjutant state."), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
 				return;
 			}
 
-			string serialNo = adjutant.serial;
+			string serialNo = adjutant.strID;
 			List<object> arguments = new List<object>();
 			arguments.Add(talentIdx);
 			arguments.Add(serialNo);
@@ -875,7 +875,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 		_endEffectRuns = new GameObject[endEffect.Length];
 		for (int i = 0; i < endEffect.Length; i++)
 		{
-			_endEffectRuns[i] = NGUITools.AddChild(effectPlace.gameObject, MainController.Instance.LoadFXObj(endEffect[i]));
+			_endEffectRuns[i] = NGUITools.AddChild(effectPlace.gameObject, MainController.dataMgr.LoadFXObj(endEffect[i]));
 			_endEffectRuns[i].transform.localPosition = new Vector3(107f, 71f, 0f);
 		}
 
@@ -911,7 +911,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 
 		NGUITools.SetActive(_adjutantRecruitWidget[_appointIdx].uiOnceRecruitBar.gameObject, true);
 		NGUITools.SetActive(_adjutantRecruitWidget[_appointIdx].uiORecruitResult.gameObject, false);
-		_adjutantRecruitWidget[_appointIdx].uiOnceRecruitProgressBar.progressValue = 0;
+		_adjutantRecruitWidget[_appointIdx].uiOnceRecruitProgressBar.value = 0;
 		
 		_updateRecruitStartTime = Time.time;
 		// Update stops running timer updates while this state is set, and returns to them when
@@ -941,7 +941,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 			_beginEffectRuns = new GameObject[beginEffect.Length];
 			for (int i = 0; i < beginEffect.Length; i++)
 			{
-				_beginEffectRuns[i] = NGUITools.AddChild(effectPlace.gameObject, MainController.Instance.LoadFXObj(beginEffect[i]));
+				_beginEffectRuns[i] = NGUITools.AddChild(effectPlace.gameObject, MainController.dataMgr.LoadFXObj(beginEffect[i]));
 				// Effects are placed by slot on the x axis: slot 0 at -288, slot 1 at 107, slot 2
 				// at 502. The fixed 107 used elsewhere is the middle slot.
 				_beginEffectRuns[i].transform.localPosition = new Vector3((-288 + 395 * _appointIdx), 71f, 0f);
@@ -997,8 +997,8 @@ public class NGUIDominionMainInn : MonoBehaviour
 
 			stAdjutant adjutant;
 			adjutant = new stAdjutant();
-			adjutant.classID = serAdj;
-			adjutant.serial = serSlot;
+			adjutant.strDefaultKey = serAdj;
+			adjutant.strID = serSlot;
 			adjutant.companyLV = 1;
 			adjutant.push = 0;
 			adjutant.capacity = 0;
@@ -1050,7 +1050,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 			_endEffectRuns = new GameObject[endEffect.Length];
 			for (int i = 0; i < endEffect.Length; i++)
 			{
-				_endEffectRuns[i] = NGUITools.AddChild(effectPlace.gameObject, MainController.Instance.LoadFXObj(endEffect[i]));
+				_endEffectRuns[i] = NGUITools.AddChild(effectPlace.gameObject, MainController.dataMgr.LoadFXObj(endEffect[i]));
 				_endEffectRuns[i].transform.localPosition = new Vector3((-288 + 395 * _appointIdx), 71f, 0f);
 			}
 		}
@@ -1064,7 +1064,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 		if (progress > 1.0f)
 			progress = 1.0f;
 
-		_adjutantRecruitWidget[_appointIdx].uiOnceRecruitProgressBar.progressValue = progress;
+		_adjutantRecruitWidget[_appointIdx].uiOnceRecruitProgressBar.value = progress;
 
 		// The state is reset before the result is shown, so the pulse loop ends and the timer
 		// updates resume.

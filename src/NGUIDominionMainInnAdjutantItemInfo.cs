@@ -73,12 +73,12 @@ public class NGUIDominionMainInnAdjutantItemInfo : MonoBehaviour
 	public void SetInfo ( stAdjutantItem adjutantItem) 
 	{
 		stAdjutantItem myData;
-		if(DataManager.GetAdjutantItem(adjutantItem.itid , out myData))
+		if(DataManager.GetAdjutantItem(adjutantItem.id , out myData))
 		{
 			myAdjutantItem = adjutantItem;
-			nguiwidget.LabelEquipItemName.text = DataManager.TEXT(myData.itname);
+			nguiwidget.LabelEquipItemName.text = DataManager.TEXT(myData.name);
 			stAdjutantEquipItem myAdjutantEquipItem = new stAdjutantEquipItem();
-			myAdjutantEquipItem.equipAdjutantID = myAdjutantItem.itid;
+			myAdjutantEquipItem.equipAdjutantID = myAdjutantItem.id;
 			myAdjutantEquipItem.Amount =1;
 			var foo = NGUITools.AddChild(nguiwidget.UIAdjutantItemPlace.gameObject, nguiwidget.selectAdjutantEquipItemPrefab);
 			NGUISelectAdjutantEquipItem itemInfo = foo.GetComponent<NGUISelectAdjutantEquipItem>();
@@ -89,17 +89,17 @@ public class NGUIDominionMainInnAdjutantItemInfo : MonoBehaviour
 				// A zero in ouvalue marks an unused option slot, and its label stays hidden from
 				// Awake; index i lines up with the five label and value slots, so the data arrays
 				// need at least five entries.
-				if(myData.ouvalue[i] == 0)
+				if(myData.StatAmount[i] == 0)
 				{
 					continue;
 				}
 
-				float myValue = myData.itvalue[i];
+				float myValue = myData.StatAmount[i];
 
 				// Options whose key contains "RATE" are percentages, so they get a "%" suffix
 				// after the rounded value.
-				string description = DataManager.TEXT(myData.itoption[i]) +"+ " +Mathf.RoundToInt(myValue).ToString();
-				if(myData.itoption[i].Contains("RATE"))
+				string description = DataManager.TEXT(myData.StatType[i]) +"+ " +Mathf.RoundToInt(myValue).ToString();
+				if(myData.StatType[i].Contains("RATE"))
 				{
 					description += "%"; 
 				}
@@ -116,11 +116,11 @@ public class NGUIDominionMainInnAdjutantItemInfo : MonoBehaviour
 					}
 
 					string tempValue = itemOptionDescs[1];
-					if(myData.ittype == DataManager.IT_ADJUTANT || myData.ittype == DataManager.IT_EXCLUSIVE_ADJUTANT )
+					if(myData.type == DataManager.IT_ADJUTANT || myData.type == DataManager.IT_EXCLUSIVE_ADJUTANT )
 					{
 						// Adds the growth bonus for companion items: with addrate 20 and a value
 						// of 50, the rate is 1.2 and the green suffix shows (+10).
-						float oldItemValueRate = 1 + myData.addrate[i]/100f;
+						float oldItemValueRate = 1 + myData.EnhanceRate[i]/100f;
 						float addValue = Mathf.RoundToInt(oldItemValueRate*myValue - myValue);
 						tempValue = tempValue + string.Format(" [00ff00](+{0})[-]", addValue);
 					}
@@ -133,28 +133,28 @@ public class NGUIDominionMainInnAdjutantItemInfo : MonoBehaviour
 			}
 			nguiwidget.DefaultEFContainer.Reposition();
 
-			if( myData.ittype == DataManager.IT_ADJUTANT)
+			if( myData.type == DataManager.IT_ADJUTANT)
 			{
 				NGUITools.SetActive( nguiwidget.onlyAdjutantButton.gameObject ,true);
 				// Cell i shows usableAdjutant[i], so the cell arrays must be at least as long as
 				// that list; a "NONE" entry hides its cell.
-				for( int i=0; i<myData.usableAdjutant.Length; ++i)
+				for( int i=0; i<myData.arrayCode.Length; ++i)
 				{
-					if( myData.usableAdjutant[i].Equals("NONE"))
+					if( myData.arrayCode[i].Equals("NONE"))
 					{
 						NGUITools.SetActive( nguiwidget.onlyAdjutantCellTexture[i].gameObject ,false);
 					}
 					else
 					{
 						NGUITools.SetActive( nguiwidget.onlyAdjutantCellTexture[i].gameObject ,true);
-						nguiwidget.onlyAdjutantCellNameLabel[i].text = DataManager.TEXT(myData.usableAdjutant[i]);
+						nguiwidget.onlyAdjutantCellNameLabel[i].text = DataManager.TEXT(myData.arrayCode[i]);
 					}
 				}
 				nguiwidget.onlyAdjutantNameGrid.Reposition();
 			}
 			// Exclusive items are usable by every companion, so only the first cell is shown, with
 			// the "All Adjutant" text.
-			if( myData.ittype == DataManager.IT_EXCLUSIVE_ADJUTANT)
+			if( myData.type == DataManager.IT_EXCLUSIVE_ADJUTANT)
 			{
 				NGUITools.SetActive( nguiwidget.onlyAdjutantButton.gameObject ,true);
 				NGUITools.SetActive( nguiwidget.onlyAdjutantCellTexture[0].gameObject ,true);

@@ -110,7 +110,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		myDominion = dominion;
 		myDominionData = dominionData;
 
-		DataManager.DebugLog ("[SetSchoolInfo] myDominion = " + myDominion.uid);
+		DataManager.DebugLog ("[SetSchoolInfo] myDominion = " + myDominion._id);
 		DataManager.DebugLog ("[SetSchoolInfo] myDominionData = " + myDominionData.name);
 
 
@@ -150,7 +150,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				continue;
 			}
 
-			DataManager.GetAdjutantData(adjutantForSchool[i].dataIndex, out adjutantDataForSchool[i]);
+			DataManager.GetAdjutantData(adjutantForSchool[i].strDefaultKey, out adjutantDataForSchool[i]);
 		}
 
 		// desc
@@ -200,7 +200,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 			stAdjutantData _data;
 			// The data lookup uses the cached adjutantForSchool entry, not _adjutant, so it
 			// depends on SetSchoolInfo or a selection having filled that cache.
-			if(DataManager.GetAdjutantData(adjutantForSchool[i].dataIndex, out _data) == false)
+			if(DataManager.GetAdjutantData(adjutantForSchool[i].strDefaultKey, out _data) == false)
 			{
 				continue;
 			}
@@ -261,7 +261,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 	
 	int GetAdjutantReinforceTime(int index)
 	{
-		return GetAdjutantReinforceTime ((int)adjutantDataForSchool [index].effectCount, (int)adjutantDataForSchool [index].rank, (int)adjutantForSchool [index].reinforceState);
+		return GetAdjutantReinforceTime ((int)adjutantDataForSchool [index].effectCount, (int)adjutantDataForSchool [index].grade, (int)adjutantForSchool [index].isPromotion);
 	}
 	
 	/// <summary>
@@ -402,11 +402,11 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 
 			// Only adjutants in state 0 are offered. Locked, equipped and already-reinforcing
 			// adjutants are left out.
-			int state = (int)DataManager.CheckAdjutantState(adjutant.uid, false);
+			int state = (int)DataManager.CheckAdjutantState(adjutant.strID, false);
 			if(state == 0
 			   && (int)adjutant.lockState != 1
-			   && DataManager.IsEquipedAdjutant(adjutant.uid) == false
-			   && (int)adjutant.reinforceState != 1
+			   && DataManager.IsEquipedAdjutant(adjutant.strID) == false
+			   && (int)adjutant.isPromotion != 1
 			)
 			{
 				allAdjutant.Add(adjutant);
@@ -501,7 +501,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_ReqAdjutantReinforceInstantly(selectAdjutantCompleteNowIndex, ReqAdjutantReinforceInstantlyCallback);
+		MainController.dataMgr.SCV_ReqAdjutantReinforceInstantly(selectAdjutantCompleteNowIndex, ReqAdjutantReinforceInstantlyCallback);
 	}
 	
 	
@@ -600,7 +600,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		
 		
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_OpenSlotDominionSchool((int)selectAdjutantFrameBuyIndex, OpenSlotDominionSchoolCallback);
+		MainController.dataMgr.SCV_OpenSlotDominionSchool((int)selectAdjutantFrameBuyIndex, OpenSlotDominionSchoolCallback);
 	}
 	
 	
@@ -632,14 +632,14 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		}
 		
 		string title = DataManager.TEXT("School");
-		int gold = GetReinforcePrice((int)adjutantDataForSchool [(int)selectAdjutantReinforceIndex].effectCount, (int)adjutantDataForSchool [(int)selectAdjutantReinforceIndex].rank, (int)adjutantForSchool [(int)selectAdjutantReinforceIndex].reinforceState);		
+		int gold = GetReinforcePrice((int)adjutantDataForSchool [(int)selectAdjutantReinforceIndex].effectCount, (int)adjutantDataForSchool [(int)selectAdjutantReinforceIndex].grade, (int)adjutantForSchool [(int)selectAdjutantReinforceIndex].isPromotion);		
 		string desc = DataManager.TEXT("Are you sure you want to reinforce to {0} gold?");
 		desc = string.Format(desc, gold);
 		
 // 이미 강화 되어있다면 덮어씌우는 경고 문구 추가
-		if((int)adjutantForSchool [(int)selectAdjutantReinforceIndex].reinforceStr > 0 ||
-		   (int)adjutantForSchool [(int)selectAdjutantReinforceIndex].reinforceLds > 0 ||
-		   (int)adjutantForSchool [(int)selectAdjutantReinforceIndex].reinforceInt > 0)
+		if((int)adjutantForSchool [(int)selectAdjutantReinforceIndex].iTotalFOR > 0 ||
+		   (int)adjutantForSchool [(int)selectAdjutantReinforceIndex].iTotalLDS > 0 ||
+		   (int)adjutantForSchool [(int)selectAdjutantReinforceIndex].iTotalINT > 0)
 		{
 			desc  = desc + "\n" + DataManager.TEXT("(Existing stats will overwrite.)");
 		}
@@ -654,7 +654,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 	/// </summary>
 	void OnClickReinforceOK()
 	{		
-		int gold = GetReinforcePrice((int)adjutantDataForSchool [(int)selectAdjutantReinforceIndex].effectCount, (int)adjutantDataForSchool [(int)selectAdjutantReinforceIndex].rank, (int)adjutantForSchool [(int)selectAdjutantReinforceIndex].reinforceState);
+		int gold = GetReinforcePrice((int)adjutantDataForSchool [(int)selectAdjutantReinforceIndex].effectCount, (int)adjutantDataForSchool [(int)selectAdjutantReinforceIndex].grade, (int)adjutantForSchool [(int)selectAdjutantReinforceIndex].isPromotion);
 
 		if(DataManager.myGameInfo.gold < gold)
 		{
@@ -664,7 +664,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 			return;
 		}
 
-		NGUIGameUtils.CreateBindsAdjutantMessageBox(adjutantForSchool[(int)selectAdjutantReinforceIndex].uid, new EventDelegate(OnProcessAdjutantStartReinforce), DataManager.TEXT("The Adjutant is binds when reinforce. Do you want to continue?"));
+		NGUIGameUtils.CreateBindsAdjutantMessageBox(adjutantForSchool[(int)selectAdjutantReinforceIndex].strID, new EventDelegate(OnProcessAdjutantStartReinforce), DataManager.TEXT("The Adjutant is binds when reinforce. Do you want to continue?"));
 
 	}
 
@@ -720,7 +720,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 			return;
 		}
 		
-		adjutantForSchool[index].uid = string.Empty;
+		adjutantForSchool[index].strID = string.Empty;
 		adjutantSchoolInfo[index].uid = string.Empty;
 
 		RefreshAdjutantFrame((int)index);
@@ -745,7 +745,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		// One adjutant may sit in only one slot at a time.
 		for(var i = 0; i < adjutantForSchool.Length; i++)
 		{
-			if(adjutantForSchool[i].uid == adjutantItem.GetAdjutant().uid)
+			if(adjutantForSchool[i].strID == adjutantItem.GetAdjutant().strID)
 			{
 				string title = DataManager.TEXT("School");
 				string desc = DataManager.TEXT("Already exist same adjutant name.");
@@ -757,14 +757,14 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		adjutantForSchool[selectAdjutantFrameIndex] = adjutantItem.GetAdjutant();
 		// When the data lookup fails, the adjutant stays cached but the slot uid is not set, so
 		// the frame keeps showing as empty.
-		if(DataManager.GetAdjutantData(adjutantForSchool[selectAdjutantFrameIndex].dataIndex, out adjutantDataForSchool[selectAdjutantFrameIndex]) == false)
+		if(DataManager.GetAdjutantData(adjutantForSchool[selectAdjutantFrameIndex].strDefaultKey, out adjutantDataForSchool[selectAdjutantFrameIndex]) == false)
 		{
 			return;
 		}
 
 		// Setting the uid locally moves the frame into REINFORCE. The server has no record yet, so
 		// the frame shows the Reinforce button.
-		adjutantSchoolInfo[selectAdjutantFrameIndex].uid = adjutantForSchool[selectAdjutantFrameIndex].uid;
+		adjutantSchoolInfo[selectAdjutantFrameIndex].uid = adjutantForSchool[selectAdjutantFrameIndex].strID;
 
 		RefreshAdjutantFrame(selectAdjutantFrameIndex);
 		
@@ -890,7 +890,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				// effect. It has no purchase path.
 				bool isExistCondition = false;							
 				stAdjutant _adjutant;
-				if(DataManager.GetAdjutant(myDominion.adjutantUIDs[0], out _adjutant) == true)
+				if(DataManager.GetAdjutant(myDominion.strAdjutantUID[0], out _adjutant) == true)
 				{									
 					if( _adjutant.GetEffect("EF_DOMINION_SCHOOL") != 0.0f )
 					{
@@ -1030,7 +1030,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		
 			// Whether the server's dominion record holds this slot tells a running or finished
 			// reinforcement apart from an adjutant only placed locally.
-			bool existEventHouseAdjutantInfo = (string.IsNullOrEmpty(myDominion.adjutantSchools[index].uid) == true || myDominion.adjutantSchools[index].uid == "null") ? false : true;
+			bool existEventHouseAdjutantInfo = (string.IsNullOrEmpty(myDominion.AdjutantSchool[index].uid) == true || myDominion.AdjutantSchool[index].uid == "null") ? false : true;
 			
 			// The server has a run whose time is up, so only the finish button is shown.
 			if(existEventHouseAdjutantInfo == true && progressComplete == false)
@@ -1045,13 +1045,13 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				NGUITools.SetActive(adjutantSchoolWidget[index].progressThumb.gameObject, false);
 				NGUITools.SetActive(adjutantSchoolWidget[index].releaseButton.gameObject, true);				
 				NGUITools.SetActive(adjutantSchoolWidget[index].goldPrice.gameObject, true);	
-				int price = GetReinforcePrice((int)adjutantDataForSchool [index].effectCount, (int)adjutantDataForSchool [index].rank, (int)adjutantForSchool [index].reinforceState);
+				int price = GetReinforcePrice((int)adjutantDataForSchool [index].effectCount, (int)adjutantDataForSchool [index].grade, (int)adjutantForSchool [index].isPromotion);
 				adjutantSchoolWidget[index].goldPriceLabel.text =  string.Format("{0:n0}", price);
 
 // 이미 강화되고, 완료되서 재강화를 누르면 재강화로 표시				
-				if((int)adjutantForSchool [index].reinforceStr > 0 ||
-				   (int)adjutantForSchool [index].reinforceLds > 0 ||
-				   (int)adjutantForSchool [index].reinforceInt > 0)
+				if((int)adjutantForSchool [index].iTotalFOR > 0 ||
+				   (int)adjutantForSchool [index].iTotalLDS > 0 ||
+				   (int)adjutantForSchool [index].iTotalINT > 0)
 				{
 					adjutantSchoolWidget[index].reinforceLabel.text = DataManager.TEXT("Reinforce Again");	
 				}
@@ -1101,7 +1101,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		selectAdjutantCompleteNowIndex = slotIndex;
 
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_AdjutantFinishReinforce(selectAdjutantCompleteNowIndex, AdjutantFinishReinforceCallback);
+		MainController.dataMgr.SCV_AdjutantFinishReinforce(selectAdjutantCompleteNowIndex, AdjutantFinishReinforceCallback);
 	}
 	void AdjutantFinishReinforceCallback(WWWProxy aproxy)
 	{	
@@ -1138,9 +1138,9 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 
 				// An adjutant that already had reinforced stats gets the old-versus-new panel so
 				// the player can keep or roll back. Otherwise the new stats are applied directly.
-				if( (int)nextAdjutant.reinforceStr > 0 ||
-					(int)nextAdjutant.reinforceLds > 0 ||
-					(int)nextAdjutant.reinforceInt > 0)
+				if( (int)nextAdjutant.iTotalFOR > 0 ||
+					(int)nextAdjutant.iTotalLDS > 0 ||
+					(int)nextAdjutant.iTotalINT > 0)
 				{
 					AdjutantReinForce();
 				}
@@ -1163,7 +1163,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		indexAdjutantReinforce = slotIndex;
 
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_AdjutantCancelReinforce(indexAdjutantReinforce, AdjutantCancelReinforceCallback);
+		MainController.dataMgr.SCV_AdjutantCancelReinforce(indexAdjutantReinforce, AdjutantCancelReinforceCallback);
 	}
 	void AdjutantCancelReinforceCallback(WWWProxy aproxy)
 	{	
@@ -1194,14 +1194,14 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 					{
 						// The adjutant is marked as no longer reinforcing, so the picker offers it
 						// again.
-						_adjutant.reinforceState = 0;
-						DataManager.SetAdjutant(_adjutant.uid, _adjutant);
+						_adjutant.isPromotion = 0;
+						DataManager.SetAdjutant(_adjutant.strID, _adjutant);
 					}
 				}
 				
 				// The dominion record and the local slot record are both reset, so the frame
 				// refresh sees the slot as open.
-				myDominion.adjutantSchools[indexAdjutantReinforce] = new stAdjutantSchool ();
+				myDominion.AdjutantSchool[indexAdjutantReinforce] = new stAdjutantSchool ();
 				
 				
 				adjutantSchoolInfo [indexAdjutantReinforce] = new stAdjutantSchool ();
@@ -1251,8 +1251,8 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 
 				// An empty uid marks the slot as bought. RefreshAdjutantFrame then shows it as
 				// selectable instead of for sale.
-				myDominion.adjutantSchools[selectAdjutantFrameBuyIndex] = new stAdjutantSchool ();
-				myDominion.adjutantSchools[selectAdjutantFrameBuyIndex].uid = string.Empty;
+				myDominion.AdjutantSchool[selectAdjutantFrameBuyIndex] = new stAdjutantSchool ();
+				myDominion.AdjutantSchool[selectAdjutantFrameBuyIndex].uid = string.Empty;
 
 
 				adjutantSchoolInfo [selectAdjutantFrameBuyIndex] = new stAdjutantSchool ();
@@ -1271,10 +1271,10 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 
 				DataManager.myGameInfo.UseRuby( GetSchoolAdjutantBuyPrice() );
 
-				if (NGUITopContainer.instance != null)
-					NGUITopContainer.instance.Refresh ();
+				if (NGUITopContainer.ms_cInstance != null)
+					NGUITopContainer.ms_cInstance.Refresh ();
 				
-				MainController.instance.RefreshUserMoney ();
+				MainController.dataMgr.RefreshUserMoney ();
 			}
 
 			else
@@ -1320,9 +1320,9 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				adjutantSchoolWidget [selectAdjutantCompleteNowIndex].progressThumb.gameObject.SetActive (false);
 				
 				
-				if( (int)nextAdjutant.reinforceStr > 0 ||
-				   (int)nextAdjutant.reinforceLds > 0 ||
-				   (int)nextAdjutant.reinforceInt > 0)
+				if( (int)nextAdjutant.iTotalFOR > 0 ||
+				   (int)nextAdjutant.iTotalLDS > 0 ||
+				   (int)nextAdjutant.iTotalINT > 0)
 				{
 					AdjutantReinForce();
 				}
@@ -1332,7 +1332,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				}
 
 
-				MainController.instance.RefreshUserMoney ();
+				MainController.dataMgr.RefreshUserMoney ();
 			}
 			else
 			{
@@ -1354,9 +1354,9 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		
 		string text = string.Empty;
 		
-		_note_str = (int)nextAdjutant.reinforceStr;
-		_note_lds = (int)nextAdjutant.reinforceLds;
-		_note_int = (int)nextAdjutant.reinforceInt;
+		_note_str = (int)nextAdjutant.iTotalFOR;
+		_note_lds = (int)nextAdjutant.iTotalLDS;
+		_note_int = (int)nextAdjutant.iTotalINT;
 		
 		if(_note_str != 0)
 		{
@@ -1374,9 +1374,9 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		text = string.Empty;
 		
 		
-		_note_str = (int)adjutantReinforcedNow.reinforceStr;
-		_note_lds = (int)adjutantReinforcedNow.reinforceLds;
-		_note_int = (int)adjutantReinforcedNow.reinforceInt;
+		_note_str = (int)adjutantReinforcedNow.iTotalFOR;
+		_note_lds = (int)adjutantReinforcedNow.iTotalLDS;
+		_note_int = (int)adjutantReinforcedNow.iTotalINT;
 		
 		
 		if(_note_str != 0)
@@ -1407,10 +1407,10 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 	/// </summary>
 	void AdjutantForce()
 	{
-		DataManager.SetAdjutant(adjutantReinforcedNow.uid, adjutantReinforcedNow);
-		int _note_str = (int)adjutantReinforcedNow.reinforceStr;
-		int _note_lds = (int)adjutantReinforcedNow.reinforceLds;
-		int _note_int = (int)adjutantReinforcedNow.reinforceInt;
+		DataManager.SetAdjutant(adjutantReinforcedNow.strID, adjutantReinforcedNow);
+		int _note_str = (int)adjutantReinforcedNow.iTotalFOR;
+		int _note_lds = (int)adjutantReinforcedNow.iTotalLDS;
+		int _note_int = (int)adjutantReinforcedNow.iTotalINT;
 		
 		string text = DataManager.TEXT("Reinforce Succeed");
 		string notice = DataManager.TEXT("Increase Abillity");
@@ -1431,7 +1431,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		
 		
 		// Slot records are reset before the frame refresh, so the slot redraws as open.
-		myDominion.adjutantSchools[selectAdjutantCompleteNowIndex] = new stAdjutantSchool ();
+		myDominion.AdjutantSchool[selectAdjutantCompleteNowIndex] = new stAdjutantSchool ();
 		
 		
 		adjutantSchoolInfo [selectAdjutantCompleteNowIndex] = new stAdjutantSchool ();
@@ -1442,11 +1442,11 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		RefreshAdjutantFrame(selectAdjutantCompleteNowIndex);
 
 		stAdjutant _adjutant;
-		if(DataManager.GetAdjutant(adjutantReinforcedNow.uid, out _adjutant) == true)
+		if(DataManager.GetAdjutant(adjutantReinforcedNow.strID, out _adjutant) == true)
 		{
-			_adjutant.reinforceState = 0;
+			_adjutant.isPromotion = 0;
 			_adjutant.appendFromServer = true;
-			DataManager.SetAdjutant(_adjutant.uid, _adjutant);	
+			DataManager.SetAdjutant(_adjutant.strID, _adjutant);	
 		}
 
 		DataManager.myGameInfo.UseRuby(ratingRubyForCompleteImmediately);
@@ -1474,10 +1474,10 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 	public void OnClickAdjutantReinforceOK()
 	{
 		
-		DataManager.SetAdjutant(adjutantReinforcedNow.uid, adjutantReinforcedNow);
+		DataManager.SetAdjutant(adjutantReinforcedNow.strID, adjutantReinforcedNow);
 		
 		
-		myDominion.adjutantSchools[selectAdjutantCompleteNowIndex] = new stAdjutantSchool ();
+		myDominion.AdjutantSchool[selectAdjutantCompleteNowIndex] = new stAdjutantSchool ();
 		
 		
 		adjutantSchoolInfo [selectAdjutantCompleteNowIndex] = new stAdjutantSchool ();
@@ -1488,10 +1488,10 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		RefreshAdjutantFrame (selectAdjutantCompleteNowIndex);
 
 		stAdjutant _adjutant;
-		if(DataManager.GetAdjutant(adjutantReinforcedNow.uid, out _adjutant) == true)
+		if(DataManager.GetAdjutant(adjutantReinforcedNow.strID, out _adjutant) == true)
 		{
-			_adjutant.reinforceState = 0;
-			DataManager.SetAdjutant(_adjutant.uid, _adjutant);	
+			_adjutant.isPromotion = 0;
+			DataManager.SetAdjutant(_adjutant.strID, _adjutant);	
 		}
 
 		DataManager.myGameInfo.UseRuby(ratingRubyForCompleteImmediately);
@@ -1519,7 +1519,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 	{
 
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_RollbackAdjutantReinforce(nextAdjutant.uid, SCV_RollbackAdjutantReinforceCallback);		
+		MainController.dataMgr.SCV_RollbackAdjutantReinforce(nextAdjutant.strID, SCV_RollbackAdjutantReinforceCallback);		
 	}
 
 	void SCV_RollbackAdjutantReinforceCallback(WWWProxy aproxy)
@@ -1547,10 +1547,10 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				adjutantReinforcedNow = new stAdjutant();
 				adjutantReinforcedNow.ParseSCV(nodeData);
 				
-				DataManager.SetAdjutant(adjutantReinforcedNow.uid, adjutantReinforcedNow);
+				DataManager.SetAdjutant(adjutantReinforcedNow.strID, adjutantReinforcedNow);
 				
 				
-				myDominion.adjutantSchools[selectAdjutantCompleteNowIndex] = new stAdjutantSchool ();
+				myDominion.AdjutantSchool[selectAdjutantCompleteNowIndex] = new stAdjutantSchool ();
 
 				
 				adjutantSchoolInfo [selectAdjutantCompleteNowIndex] = new stAdjutantSchool ();
@@ -1561,10 +1561,10 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				RefreshAdjutantFrame(selectAdjutantCompleteNowIndex);
 				
 				stAdjutant _adjutant;
-				if(DataManager.GetAdjutant(adjutantReinforcedNow.uid, out _adjutant) == true)
+				if(DataManager.GetAdjutant(adjutantReinforcedNow.strID, out _adjutant) == true)
 				{
-					_adjutant.reinforceState = 0;
-					DataManager.SetAdjutant(_adjutant.uid, _adjutant);	
+					_adjutant.isPromotion = 0;
+					DataManager.SetAdjutant(_adjutant.strID, _adjutant);	
 				}
 
 				adjutantSchoolWidget [selectAdjutantCompleteNowIndex].progressReinforce.value = 0;
@@ -1599,7 +1599,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 	void OnProcessAdjutantStartReinforce()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_AdjutantStartReinforce(adjutantForSchool[selectAdjutantReinforceIndex].uid, (int)selectAdjutantReinforceIndex, AdjutantStartReinforceCallback);
+		MainController.dataMgr.SCV_AdjutantStartReinforce(adjutantForSchool[selectAdjutantReinforceIndex].strID, (int)selectAdjutantReinforceIndex, AdjutantStartReinforceCallback);
 	}
 	void AdjutantStartReinforceCallback(WWWProxy aproxy)
 	{	
@@ -1640,9 +1640,9 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				{
 					// reinforceState 1 keeps this adjutant out of the picker until the run
 					// finishes or is cancelled.
-					_adjutant.reinforceState = 1;
+					_adjutant.isPromotion = 1;
 					_adjutant.appendFromServer = true;
-					DataManager.SetAdjutant(_adjutant.uid, _adjutant);	
+					DataManager.SetAdjutant(_adjutant.strID, _adjutant);	
 				}
 				
 				// Gold is deducted locally using the price the server reported, not the price
@@ -1662,7 +1662,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				
 				// Storing the record in the dominion marks the slot as having a server-side run,
 				// which RefreshAdjutantFrame reads to choose its buttons.
-				myDominion.adjutantSchools[selectAdjutantReinforceIndex] = newInfo;
+				myDominion.AdjutantSchool[selectAdjutantReinforceIndex] = newInfo;
 				
 
 				adjutantSchoolWidget [selectAdjutantReinforceIndex].progressThumb.gameObject.SetActive (true);

@@ -102,7 +102,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			// Recomputed every frame so the ruby price in the open box tracks the shrinking time.
 			// This uses the raw completion time, without the 30 seconds added for the display.
 			TimeSpan changeSkillLimitTime = adjutantSchool[immediatlyCompleteIndex].changeSkillCompleteTime.ToLocalTime()
-				- DataManager.loginTime;
+				- DataManager.dtNow;
 			// 방어
 			if(changeSkillLimitTime.TotalSeconds <= 0)
 			{
@@ -126,7 +126,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		this.myDominion = myDominion;
 		this.myDominionData = myDominionData;
 
-		DataManager.DebugLog("[SetSchoolInfo] myDominion = " + this.myDominion.index);
+		DataManager.DebugLog("[SetSchoolInfo] myDominion = " + this.myDominion._id);
 		DataManager.DebugLog("[SetSchoolInfo] myDominionData = " + this.myDominionData.orderNo);
 
 		for(int i = 0; i < adjschool.Length; i++)
@@ -160,7 +160,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				continue;
 			if(!DataManager.GetAdjutant(adjutantSchool[i].adjutantUID, out equipAdj[i]))
 				continue;
-			DataManager.GetAdjutantData(equipAdj[i].databaseID, out equipAdjData[i]);
+			DataManager.GetAdjutantData(equipAdj[i].strDefaultKey, out equipAdjData[i]);
 		}
 
 		// Widgets must be bound before any frame refresh reads them.
@@ -184,7 +184,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				// completion time, so a slot still reads as running for 30 seconds after the
 				// server time.
 				System.DateTime changeSkillCompleteTime = adjutantSchool[changeSkillIndex].changeSkillCompleteTime.ToLocalTime().AddSeconds(30);
-				TimeSpan changeSkillLimitTime = changeSkillCompleteTime.Subtract(DataManager.loginTime);
+				TimeSpan changeSkillLimitTime = changeSkillCompleteTime.Subtract(DataManager.dtNow);
 
 				if (changeSkillLimitTime.Seconds < 0)
 				{
@@ -340,13 +340,13 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			stAdjutant adj = (stAdjutant)DataManager.myDominion.items[i];
 			
 			stAdjutantData adjData;
-			if(!DataManager.GetAdjutantData(adj.databaseID, out adjData))
+			if(!DataManager.GetAdjutantData(adj.strDefaultKey, out adjData))
 				continue;
 			
 			
 			// Eligible adjutants have state 0, are not in custody, are not equipped, have a change
 			// skill and are not already in a school.
-			if(DataManager.CheckAdjutantState(adj.adjutantUID, false) == 0 && adj.custody != 1 && DataManager.IsEquipedAdjutant(adj.adjutantUID) == false && adjData.changeSkillID != 0 && adj.school != 1)
+			if(DataManager.CheckAdjutantState(adj.strID, false) == 0 && adj.custody != 1 && DataManager.IsEquipedAdjutant(adj.strID) == false && adjData.changeSkillID != 0 && adj.school != 1)
 			{
 				possibleChangeSkillAdj.Add(adj);
 			}
@@ -393,7 +393,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		// The price is worked out again on OK, so the shown price and the charged price can differ
 		// by the time the player waits.
 		TimeSpan changeSkillLimitTime = adjutantSchool[immediatlyCompleteIndex].changeSkillCompleteTime.ToLocalTime()
-			- DataManager.loginTime;
+			- DataManager.dtNow;
 		int gem = GetChangeSkillImmediatlyPrice(changeSkillLimitTime);
 		string titleStr = DataManager.TEXT("School");
 		string contentStr = string.Format(DataManager.TEXT("Surely want to change ability at once to use crystal or ruby?"), gem);
@@ -406,7 +406,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 	void OnClickCompleteImmeidatlyOK()
 	{
 		TimeSpan changeSkillLimitTime = adjutantSchool[immediatlyCompleteIndex].changeSkillCompleteTime.ToLocalTime()
-			- DataManager.loginTime;
+			- DataManager.dtNow;
 		// Stored in the field because AdjutantChangeSkill charges this amount after the server
 		// confirms.
 		gem = GetChangeSkillImmediatlyPrice(changeSkillLimitTime);
@@ -420,7 +420,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 
 		// The wait screen blocks input until the callback calls End.
 		NGUIWaitScreen.Begin();
-		MainController.instance.SCV_ReqAdjutantSkillChangeInstantly(immediatlyCompleteIndex, ReqAdjutantChangeSkillInstantlyCallback);
+		MainController.dataMgr.SCV_ReqAdjutantSkillChangeInstantly(immediatlyCompleteIndex, ReqAdjutantChangeSkillInstantlyCallback);
 	}
 
 	void OnClickCompleteImmeidatlyCancel()
@@ -509,7 +509,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		}
 		
 		NGUIWaitScreen.Begin();
-		MainController.instance.SCV_OpenSlotDominionSchoolSkill(addSlotIndex, OpenSlotDominionSchoolSkillCallback);
+		MainController.dataMgr.SCV_OpenSlotDominionSchoolSkill(addSlotIndex, OpenSlotDominionSchoolSkillCallback);
 	}
 
 	void OnClickChangeSkill()
@@ -547,14 +547,14 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		}
 		
 		// [info] 바인드 메시지 띄움
-		NGUIGameUtils.CreateBindsAdjutantMessageBox(equipAdj[ChangeSkillIndex].adjutantUID, new EventDelegate(new EventDelegate.Callback(OnProcessAdjutantStartChangeSkill)), DataManager.TEXT("The Adjutant wiil bound if change ability. Do you want to continue?"));
+		NGUIGameUtils.CreateBindsAdjutantMessageBox(equipAdj[ChangeSkillIndex].strID, new EventDelegate(new EventDelegate.Callback(OnProcessAdjutantStartChangeSkill)), DataManager.TEXT("The Adjutant wiil bound if change ability. Do you want to continue?"));
 	}
 
 	void OnClickSelectAdjutantClose()
 	{
 		// Closing the picker without starting drops the tentative pick, so the slot falls back to
 		// the selectable state.
-		equipAdj[ChangeSkillIndex].adjutantUID = string.Empty;
+		equipAdj[ChangeSkillIndex].strID = string.Empty;
 		adjutantSchool[ChangeSkillIndex].adjutantUID = string.Empty;
 		RefreshAdjutantFrame(ChangeSkillIndex);
 		ChangeSkillIndex = -1;
@@ -610,7 +610,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		if (releaseIndex < 0)
 			return;
 		
-		equipAdj[releaseIndex].adjutantUID = string.Empty;
+		equipAdj[releaseIndex].strID = string.Empty;
 		adjutantSchool[releaseIndex].adjutantUID = string.Empty;
 		RefreshAdjutantFrame(releaseIndex);
 	}
@@ -622,7 +622,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			// The pick is stored at once as a tentative entry; it is confirmed only by
 			// AdjutantStartChangeSkillCallback.
 			equipAdj[ChangeSkillIndex] = item.GetAdjutant();
-			if(!DataManager.GetAdjutantData(equipAdj[ChangeSkillIndex].databaseID, out equipAdjData[ChangeSkillIndex]))
+			if(!DataManager.GetAdjutantData(equipAdj[ChangeSkillIndex].strDefaultKey, out equipAdjData[ChangeSkillIndex]))
 				return;
 			
 			stSkillData skillData1;
@@ -634,20 +634,20 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			// in the preview.
 			if(equipAdj[ChangeSkillIndex].schoolSkill == 0)
 			{
-				if(skillData1.skillID != 0)
+				if(skillData1.nID != 0)
 					selectAdjutant.SetCurrentSkillInfo(skillData1);
-				if(skillData2.skillID != 0)
+				if(skillData2.nID != 0)
 					selectAdjutant.SetChangeSkillInfo(skillData2);
 			}
 			else
 			{
-				if(skillData2.skillID != 0)
+				if(skillData2.nID != 0)
 					selectAdjutant.SetCurrentSkillInfo(skillData2);
-				if(skillData1.skillID != 0)
+				if(skillData1.nID != 0)
 					selectAdjutant.SetChangeSkillInfo(skillData1);
 			}
 			// Setting the UID makes the slot count as occupied for RefreshAdjutantFrame.
-			adjutantSchool[ChangeSkillIndex].adjutantUID = equipAdj[ChangeSkillIndex].adjutantUID;
+			adjutantSchool[ChangeSkillIndex].adjutantUID = equipAdj[ChangeSkillIndex].strID;
             selectAdjutant.SetChangeSkillButton( true, GetChangeSkillPriceFromETC((int)equipAdjData[ChangeSkillIndex].requiredAbilityChangeTime));
 		}
 		else
@@ -810,7 +810,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			selectAdjutantCard[refreshIndex].SetDepth(10);
 
 			System.DateTime changeSkillCompleteTime = adjutantSchool[refreshIndex].changeSkillCompleteTime.ToLocalTime().AddSeconds(30);
-			TimeSpan changeSkillLimitTime = changeSkillCompleteTime.Subtract(DataManager.loginTime);
+			TimeSpan changeSkillLimitTime = changeSkillCompleteTime.Subtract(DataManager.dtNow);
 			// True while the change is still running. It turns false when the seconds part of the
 			// remaining time goes negative.
 			bool timeOver = true;// 진행중인 simgt활성화용 true
@@ -836,7 +836,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			
 			// Compared with the server-confirmed record. A confirmed change that has ended shows
 			// the complete button. A pick not yet started shows release and its gold price.
-			bool bExistAdjSchool = (!string.IsNullOrEmpty(myDominion.adjutantSchool[refreshIndex].adjutantUID) && myDominion.adjutantSchool[refreshIndex].adjutantUID != "null");
+			bool bExistAdjSchool = (!string.IsNullOrEmpty(myDominion.AdjutantSchool[refreshIndex].adjutantUID) && myDominion.AdjutantSchool[refreshIndex].adjutantUID != "null");
 			if(bExistAdjSchool && !timeOver)
 			{
 				NGUITools.SetActive(adjSchoolWidgetArr[refreshIndex].changeSkillCompleteBtn.gameObject, true);
@@ -880,7 +880,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		// the same slot.
 		immediatlyCompleteIndex = idx;
 		NGUIWaitScreen.Begin();
-		MainController.instance.SCV_ReqAdjutantFinishSkillChange(immediatlyCompleteIndex, AdjutantFinishChangeSkillCallback);
+		MainController.dataMgr.SCV_ReqAdjutantFinishSkillChange(immediatlyCompleteIndex, AdjutantFinishChangeSkillCallback);
 	}
 
 	void AdjutantFinishChangeSkillCallback(WWWProxy conn)
@@ -916,7 +916,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				recvAdjutant = new stAdjutant();
 				recvAdjutant.ParseSCV(data);					
 				// Marked so other views can flag the changed adjutant.
-				recvAdjutant.mark = true;
+				recvAdjutant.isAttribute = true;
 				adjSchoolWidgetArr[immediatlyCompleteIndex].progressChangeSkill.value = 0f;
 				adjSchoolWidgetArr[immediatlyCompleteIndex].progressBgTexture.gameObject.SetActive(false);
 				AdjutantChangeSkill();
@@ -932,7 +932,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 	{
 		cancelProcessIndex = idx;
 		NGUIWaitScreen.Begin();
-		MainController.instance.SCV_ReqAdjutantCancelSkillChange(cancelProcessIndex, AdjutantCancelChangeSkillCallback);
+		MainController.dataMgr.SCV_ReqAdjutantCancelSkillChange(cancelProcessIndex, AdjutantCancelChangeSkillCallback);
 	}
 	
 	void AdjutantCancelChangeSkillCallback(WWWProxy conn)
@@ -970,13 +970,13 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 						// Cancelling returns the adjutant to school 0, so the picker can offer it
 						// again.
 						refAdj.school = 0;
-						DataManager.SetAdjutant(refAdj.adjutantUID, refAdj);
+						DataManager.SetAdjutant(refAdj.strID, refAdj);
 					}
 				}
 
 				// The slot is reset to string.Empty rather than null so it reopens as selectable,
 				// not as a slot to buy.
-				myDominion.adjutantSchool[cancelProcessIndex] = new stAdjutantSchool();
+				myDominion.AdjutantSchool[cancelProcessIndex] = new stAdjutantSchool();
 				adjutantSchool[cancelProcessIndex] = new stAdjutantSchool();
 				equipAdj[cancelProcessIndex] = new stAdjutant();
 				prevAdjutantUID[cancelProcessIndex] = string.Empty;
@@ -1021,8 +1021,8 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			if(error == E_ERROR_TYPE.SUCCESS)
 			{
 				// The new slot gets an empty UID, which RefreshAdjutantFrame treats as selectable.
-				myDominion.adjutantSchool[addSlotIndex] = new stAdjutantSchool();
-				myDominion.adjutantSchool[addSlotIndex].adjutantUID = string.Empty;
+				myDominion.AdjutantSchool[addSlotIndex] = new stAdjutantSchool();
+				myDominion.AdjutantSchool[addSlotIndex].adjutantUID = string.Empty;
 				adjutantSchool[addSlotIndex] = new stAdjutantSchool();
 				adjutantSchool[addSlotIndex].adjutantUID = string.Empty;
 				equipAdj[addSlotIndex] = new stAdjutant();
@@ -1033,11 +1033,11 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				
 				// Rubies are taken locally only after the server confirms the purchase.
 				DataManager.myDominion.UseRuby(GetSchoolAdjutantBuyPrice());
-				if(NGUITopContainer.instance != null)
+				if(NGUITopContainer.ms_cInstance != null)
 				{
-					NGUITopContainer.instance.Refresh();
+					NGUITopContainer.ms_cInstance.Refresh();
 				}
-				MainController.instance.RefreshUserMoney();
+				MainController.dataMgr.RefreshUserMoney();
 			}
 			else
 			{
@@ -1075,12 +1075,12 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 
 				recvAdjutant = new stAdjutant();
 				recvAdjutant.ParseSCV(data);					
-				recvAdjutant.mark = true;
+				recvAdjutant.isAttribute = true;
 				
 				adjSchoolWidgetArr[immediatlyCompleteIndex].progressChangeSkill.value = 0f;
 				adjSchoolWidgetArr[immediatlyCompleteIndex].progressBgTexture.gameObject.SetActive(false);
 				AdjutantChangeSkill();
-				MainController.instance.RefreshUserMoney();
+				MainController.dataMgr.RefreshUserMoney();
 			}
 			else
 			{
@@ -1091,12 +1091,12 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 	
 	void AdjutantChangeSkill()
 	{
-		DataManager.SetAdjutant(recvAdjutant.adjutantUID, recvAdjutant);
+		DataManager.SetAdjutant(recvAdjutant.strID, recvAdjutant);
 		string titleStr = DataManager.TEXT("School");
 		string contentStr = DataManager.TEXT("Change Succeed");
 		NGUIMessageBox.CreateMessageBox(titleStr, contentStr, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
 		// 스킬 교체완료. 내가 가진 딱지 스킬 변경
-		myDominion.adjutantSchool[immediatlyCompleteIndex] = new stAdjutantSchool();
+		myDominion.AdjutantSchool[immediatlyCompleteIndex] = new stAdjutantSchool();
 		adjutantSchool[immediatlyCompleteIndex] = new stAdjutantSchool();
 		equipAdj[immediatlyCompleteIndex] = new stAdjutant();
 		prevAdjutantUID[immediatlyCompleteIndex] = string.Empty;
@@ -1105,11 +1105,11 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		stAdjutant activeAdj;
 		// The cached copy is re-read so its school flag drops to 0 after the server copy has been
 		// stored.
-		if(DataManager.GetAdjutant(recvAdjutant.adjutantUID, out activeAdj))
+		if(DataManager.GetAdjutant(recvAdjutant.strID, out activeAdj))
 		{
 			activeAdj.school = 0;
-			activeAdj.mark = true;
-			DataManager.SetAdjutant(activeAdj.adjutantUID, activeAdj);
+			activeAdj.isAttribute = true;
+			DataManager.SetAdjutant(activeAdj.strID, activeAdj);
 		}
 		// Charges whatever the gem field holds. The instant path set it on OK; on the finish path
 		// it is 0.
@@ -1127,7 +1127,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 	{
 		NGUIWaitScreen.Begin();
 		// Uses the tentative pick; ChangeSkillIndex must still be set when the bind box confirms.
-		MainController.instance.SCV_ReqAdjutantStartSkillChange(equipAdj[ChangeSkillIndex].adjutantUID, ChangeSkillIndex, AdjutantStartChangeSkillCallback);
+		MainController.dataMgr.SCV_ReqAdjutantStartSkillChange(equipAdj[ChangeSkillIndex].strID, ChangeSkillIndex, AdjutantStartChangeSkillCallback);
 	}
 
 	void AdjutantStartChangeSkillCallback(WWWProxy conn)
@@ -1167,8 +1167,8 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				{
 					// School 1 hides the adjutant from the picker while its change runs.
 					recv.school = 1;
-					recv.mark = true;
-					DataManager.SetAdjutant(recv.adjutantUID, recv);
+					recv.isAttribute = true;
+					DataManager.SetAdjutant(recv.strID, recv);
 				}
 				
 				// Gold is reduced by the server's "Price" value, which is stored in needJewel.
@@ -1181,7 +1181,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				// Updates the local record and refreshes first. The confirmed record is then
 				// written so the next refresh sees a started change instead of a pick.
 				StartAdjutantChangeSkill(refAS_param); // 스킬변경 시작
-				myDominion.adjutantSchool[ChangeSkillIndex] = refAS;
+				myDominion.AdjutantSchool[ChangeSkillIndex] = refAS;
 				adjSchoolWidgetArr[ChangeSkillIndex].progressBgTexture.gameObject.SetActive(true);
 				RefreshAdjutantFrame(ChangeSkillIndex);
 				// Cleared before the picker closes so no later handler acts on this slot.

@@ -98,19 +98,19 @@ public class NGUIDominionMainSchoolChangeSkillSelectAdjutant : MonoBehaviour
     public void SetCurrentSkillInfo(stSkillData skill)
     {
         if(currentSkillNameLabel != null)
-            currentSkillNameLabel.text = DataManager.TEXT(skill.strName);
+            currentSkillNameLabel.text = DataManager.TEXT(skill.strSkillNameKey);
 
         if (currentSkillDetailLabel != null)
-            currentSkillDetailLabel.text = DataManager.GetSkillDescString(skill.bDescID);
+            currentSkillDetailLabel.text = DataManager.GetSkillDescString(skill.nID);
     }
 
     public void SetChangeSkillInfo(stSkillData skill)
     {
         if (changeSkillNameLabel != null)
-            changeSkillNameLabel.text = DataManager.TEXT(skill.strName);
+            changeSkillNameLabel.text = DataManager.TEXT(skill.strSkillNameKey);
 
         if (changeSkillDetailLabel != null)
-            changeSkillDetailLabel.text = DataManager.GetSkillDescString(skill.bDescID);
+            changeSkillDetailLabel.text = DataManager.GetSkillDescString(skill.nID);
     }
 
     public void SetChangeSkillButton(bool isEnable, int changePrice)

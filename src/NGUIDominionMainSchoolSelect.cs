@@ -21,9 +21,9 @@ public class NGUIDominionMainSchoolSelect : MonoBehaviour
         // only a warning is logged and dominionData stays default.
         dominionSchool = DataManager.instance.SelectedSchool;
         
-        if(!DataManager.GetDominionData(dominionSchool.iDominionDataID, out dominionData))
+        if(!DataManager.GetDominionData(dominionSchool.nDominionIndex, out dominionData))
         {
-            DataManager.DebugLogWarning("stDominionData not founds = " + dominionSchool.iDominionDataID) ;
+            DataManager.DebugLogWarning("stDominionData not founds = " + dominionSchool.nDominionIndex) ;
         }
 
         BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
@@ -53,7 +53,7 @@ public class NGUIDominionMainSchoolSelect : MonoBehaviour
     private void OnProcessAdjutantSchoolInfo()
     {
         NGUIWaitScreen.Begin(true);
-        MainController.instance.SCV_AdjutantSchoolInfo(AdjutantSchoolInfoCallback);
+        MainController.dataMgr.SCV_AdjutantSchoolInfo(AdjutantSchoolInfoCallback);
     }
 
     private void AdjutantSchoolInfoCallback(WWWProxy www)
@@ -86,10 +86,10 @@ public class NGUIDominionMainSchoolSelect : MonoBehaviour
                 // hold more entries than that array.
                 for (int i = 0; i < array.Count; i++)
                 {
-                    dominionSchool.adjutantSchool[i].ParseSCV(array[i]);
+                    dominionSchool.AdjutantSchool[i].ParseSCV(array[i]);
                 }
 
-                OnFinishedAdjutantShoolInfo(dominionSchool.adjutantSchool);
+                OnFinishedAdjutantShoolInfo(dominionSchool.AdjutantSchool);
             }
             else
             {
@@ -117,7 +117,7 @@ public class NGUIDominionMainSchoolSelect : MonoBehaviour
     private void OnProcessAdjutantSchoolChangeSkillInfo()
     {
         NGUIWaitScreen.Begin(true);
-        MainController.instance.SCV_ReqAdjutantSchoolSkillInfo(AdjutantSchoolChageSkillInfoCallback);
+        MainController.dataMgr.SCV_ReqAdjutantSchoolSkillInfo(AdjutantSchoolChageSkillInfoCallback);
     }
 
     private void AdjutantSchoolChageSkillInfoCallback(WWWProxy www)
@@ -146,15 +146,15 @@ public class NGUIDominionMainSchoolSelect : MonoBehaviour
 
                 // The skill array is sized from the first reply only; a later reply with more
                 // entries than that first size would not fit.
-                if (dominionSchool.adjutantSchoolSkill == null)
-                    dominionSchool.adjutantSchoolSkill = new stAdjutantSchool[array.Count];
+                if (dominionSchool.AdjutantSchoolSkill == null)
+                    dominionSchool.AdjutantSchoolSkill = new stAdjutantSchool[array.Count];
 
                 for (int i = 0; i < array.Count; i++)
                 {
-                    dominionSchool.adjutantSchoolSkill[i].ParseSCV(array[i]);
+                    dominionSchool.AdjutantSchoolSkill[i].ParseSCV(array[i]);
                 }
 
-                OnFinishedAdjutantShoolChangeSkillInfo(dominionSchool.adjutantSchoolSkill);
+                OnFinishedAdjutantShoolChangeSkillInfo(dominionSchool.AdjutantSchoolSkill);
             }
             else
             {

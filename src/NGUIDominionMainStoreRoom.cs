@@ -51,19 +51,19 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
 
         string topText = string.Format(DataManager.TEXT("Lv.{0} Store : Max {1} Store"),
                                             this.selectedDominion.nStoreRoomLevel,
-                                            String.Format("{0:n0}", this.selectedDominion.nTaxMax) + " " + DataManager.TEXT("Gold"));
+                                            String.Format("{0:n0}", this.selectedDominion.nMaxTax) + " " + DataManager.TEXT("Gold"));
 
         // The total is the capital's tax plus every land's tax entries, clamped at 0 if the sum is
         // negative.
-        totalTax = this.selectedDominion.nTax;
+        totalTax = this.selectedDominion.nTaxSum;
 
         for(int i = 0; i < DataManager.instance.arDominionLands.Count; ++i)
         {
             stDominionLand dominionLand = (stDominionLand)DataManager.instance.arDominionLands[i];
 
-            for(int j = 0; j < dominionLand.taxInfos.Count; ++j)
+            for(int j = 0; j < dominionLand.Tax.Count; ++j)
             {
-                totalTax += dominionLand.taxInfos[j].nTax;
+                totalTax += dominionLand.Tax[j].nVal;
             }
         }
 
@@ -73,7 +73,7 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
         string criminalTopText = DataManager.TEXT("Saved Tax") + " : " +
                                 string.Format("{0:n0}", totalTax) +
                                 " / " +
-                                String.Format("{0:n0}", this.selectedDominion.nTaxMax) + " " +
+                                String.Format("{0:n0}", this.selectedDominion.nMaxTax) + " " +
                                 DataManager.TEXT("Gold");
 
         upgradeLabel.text = topText;
@@ -85,7 +85,7 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
             upgradeButton.isEnabled = false;
 
         // Collect is disabled from the capital's own tax alone, even when lands have tax pending.
-        if (this.selectedDominion.nTax <= 0)
+        if (this.selectedDominion.nTaxSum <= 0)
             collectButton.isEnabled = false;
 
         // 실제 창고에 금화
@@ -93,7 +93,7 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
         NGUIDominionMainStoreRoomItemData itemData = new NGUIDominionMainStoreRoomItemData();
 
         itemData.bCapital = true;
-        itemData.nTax = selectedDominion.nTax;
+        itemData.nTax = selectedDominion.nTaxSum;
         itemData.strAdjutantName = string.Empty;
 
         // The capital row is listed only with positive tax, while land rows are always listed,
@@ -109,17 +109,17 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
 
             // Lands with no matching data entry are left out of the list, though their tax is
             // still in the total above.
-            if (DataManager.GetDominionLandData(dominionLand.iDominionLandDataID, out dominionLandData) == false)
+            if (DataManager.GetDominionLandData(dominionLand.nLandIndex, out dominionLandData) == false)
                 continue;
 
-            for (int j = 0; j < dominionLand.taxInfos.Count; ++j)
+            for (int j = 0; j < dominionLand.Tax.Count; ++j)
             {
-                var stTaxInfo = dominionLand.taxInfos[j];
+                var stTaxInfo = dominionLand.Tax[j];
                 itemData = new NGUIDominionMainStoreRoomItemData();
 
                 itemData.bCapital = false;
-                itemData.nTax = stTaxInfo.nTax;
-                itemData.strAdjutantName = stTaxInfo.strAdjutantUserID;
+                itemData.nTax = stTaxInfo.nVal;
+                itemData.strAdjutantName = stTaxInfo.strAdjName;
                 itemData.strDominionLandName = dominionLandData.strDominionName;
 
                 dataList.Add(itemData);
@@ -181,15 +181,15 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
     {
         // The total is recomputed here the same way as in SetStoreRoomInfo, because
         // OnFinishedCollect compares it with the capacity later.
-        totalTax = selectedDominion.nTax;
+        totalTax = selectedDominion.nTaxSum;
 
         for (int i = 0; i < DataManager.instance.arDominionLands.Count; ++i)
         {
             stDominionLand dominionLand = (stDominionLand)DataManager.instance.arDominionLands[i];
 
-            for (int j = 0; j < dominionLand.taxInfos.Count; ++j)
+            for (int j = 0; j < dominionLand.Tax.Count; ++j)
             {
-                totalTax += dominionLand.taxInfos[j].nTax;
+                totalTax += dominionLand.Tax[j].nVal;
             }
         }
 
@@ -226,7 +226,7 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
         {
             // upgrade
             NGUIWaitScreen.Begin(true);
-            MainController.instance.SCV_ReqStoreroomUpgrade(selectedDominion.iDominion, StoreroomUpgradeCallback);
+            MainController.dataMgr.SCV_ReqStoreroomUpgrade(selectedDominion._id, StoreroomUpgradeCallback);
         }
     }
 
@@ -238,14 +238,14 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
     {
         // 영지 정보 갱신 후 세금 징수
         NGUIWaitScreen.Begin(true);
-        MainController.instance.SCV_ReqDominionList(DominionListCallback);
+        MainController.dataMgr.SCV_ReqDominionList(DominionListCallback);
     }
 
     public void OnClickCollectFinishedOK()
     {
         // 세금 징수
         NGUIWaitScreen.Begin(true);
-        MainController.instance.SCV_ReqWithdrawTax(this.selectedDominion.iDominion, WithdrawTaxCallback);
+        MainController.dataMgr.SCV_ReqWithdrawTax(this.selectedDominion._id, WithdrawTaxCallback);
     }
 
     /// <summary>
@@ -278,13 +278,13 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
 
                 // If the server's capital tax is lower than the shown value, the player is told
                 // about the loss and asked again; otherwise withdrawal starts at once.
-                if (dominion.nTax < this.selectedDominion.nTax)
+                if (dominion.nTaxSum < this.selectedDominion.nTaxSum)
                 {
                     bAlert = true;
 
                     var title = DataManager.TEXT("Store Room");
                     var text = DataManager.TEXT("You've been the looting.") + "\n" +
-                                     string.Format(DataManager.TEXT("Are you sure want to withdraw {0} gold?"), dominion.nTax);
+                                     string.Format(DataManager.TEXT("Are you sure want to withdraw {0} gold?"), dominion.nTaxSum);
 
                     var alert = NGUIMessageBox.CreateMessageBox(title, text, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
                     alert.registerEvent(new EventDelegate(this, "OnClickCollectFinishedOK"), null, null, null);
@@ -390,7 +390,7 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
         selectedDominion.nStoreRoomLevel += 1;
 
         int nTaxMax = GetMaxTax(selectedDominion.nStoreRoomLevel);
-        selectedDominion.nTaxMax = nTaxMax;
+        selectedDominion.nMaxTax = nTaxMax;
 
         // Refresh redraws this screen; the messages then go up the hierarchy so the parent and the
         // top banner show the new gold.
@@ -405,10 +405,10 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
     {
         // If the total exceeded capacity, the player is told how much was over, e.g. total 1,200
         // with max 1,000 reports 200.
-        if (totalTax > selectedDominion.nTaxMax)
+        if (totalTax > selectedDominion.nMaxTax)
         {
             var title = DataManager.TEXT("Store Room");
-            var text = string.Format(DataManager.TEXT("The maximum storage capacity is insufficient and sent {0} gold each turn of the dominon."), totalTax - selectedDominion.nTaxMax);
+            var text = string.Format(DataManager.TEXT("The maximum storage capacity is insufficient and sent {0} gold each turn of the dominon."), totalTax - selectedDominion.nMaxTax);
 
             NGUIMessageBox.CreateMessageBox(title, text, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
         }
@@ -416,12 +416,12 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
         DataManager.instance.nGold = nGold;
         // After withdrawal the capital tax and every land's tax entries are cleared locally to
         // match the empty storage.
-        selectedDominion.nTax = 0;
+        selectedDominion.nTaxSum = 0;
 
         foreach (stDominionLand item in DataManager.instance.arDominionLands)
         {
-            if (item.taxInfos.Count > 0)
-                item.taxInfos.Clear();
+            if (item.Tax.Count > 0)
+                item.Tax.Clear();
         }
 
         Refresh();

@@ -27,7 +27,7 @@ public class NGUIDominionMainStoreRoomItem : BaseListItem
             DataManager.GetAdjutantData(itemData.strAdjutantName, out adjutantData);
             // Placeholders are out of order: {1} is the land name and {2} is the helper name, so
             // translations must keep those indices.
-            adjutantName = string.Format(DataManager.TEXT("Collect tax {0:n0} from {2} at {1}"), itemData.nTax, DataManager.TEXT(itemData.strDominionLandName), DataManager.TEXT(adjutantData.strName));
+            adjutantName = string.Format(DataManager.TEXT("Collect tax {0:n0} from {2} at {1}"), itemData.nTax, DataManager.TEXT(itemData.strDominionLandName), DataManager.TEXT(adjutantData.name));
         }
 
         contentLabel.text = adjutantName;

@@ -170,7 +170,7 @@ public class NGUIDominionMainWhitehall : UIController
         NGUIWaitScreen.Begin(true);
         DataManager.m_nScenarioMode = a_nMode;
         GamePlayScene.m_nRetryCount = 0;
-        MainController.m_SCVProxy.SCV_StartGameScenarioMode(a_nMode, a_nEpisode, a_nStage, 0, StartGameCallback);
+        MainController.dataMgr.SCV_StartGameScenarioMode(a_nMode, a_nEpisode, a_nStage, 0, StartGameCallback);
     }
 
     /// <summary>
@@ -180,15 +180,15 @@ public class NGUIDominionMainWhitehall : UIController
     public void StartGameCallback(WWWProxy wwwProc)
     {
         NGUIWaitScreen.End();
-        if(wwwProc.m_Error != null)
+        if(wwwProc.error != null)
         {
             DataManager.DebugLog("<color=red>StartGameCallback : Server Error</color>");
         }
-        else if(wwwProc.m_Done)
+        else if(wwwProc.isDone)
         {
-            DataManager.DebugLog("StartGameCallback : " + wwwProc.m_WWW.text);
+            DataManager.DebugLog("StartGameCallback : " + wwwProc.www.text);
 
-            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(wwwProc.m_WWW.text);
+            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(wwwProc.www.text);
 
             int nResult = int.Parse(root["result"]);
 
@@ -218,9 +218,9 @@ public class NGUIDominionMainWhitehall : UIController
                     DataManager.m_stUserInfo.m_nGold = nGold;
                 }
 
-                if( NGUITopContainer.instance != null )
+                if( NGUITopContainer.ms_cInstance != null )
                 {
-                    NGUITopContainer.instance.Refresh();
+                    NGUITopContainer.ms_cInstance.Refresh();
                 }
 
                 // Moves to the dialog scene only on success. Every other result leaves the player
@@ -343,7 +343,7 @@ public class NGUIDominionMainWhitehall : UIController
                 if( DataManager.GetAdjutant(this.m_ItemLastClicked.m_Data.m_stQuest.m_nDispatches[i], out stAdjutant) )
                 {
                     stAdjutant.m_nIsDispatched = 0;
-                    DataManager.SetAdjutant(stAdjutant.m_nIndex, stAdjutant);
+                    DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
                 }
             }
         }
@@ -362,7 +362,7 @@ public class NGUIDominionMainWhitehall : UIController
         {
             // A gold-type item adds its effect value to gold instead of going into the inventory.
             // It also replaces a_nRewardGold, so the refresh check below sees the item's gold.
-            if( stItemInfo.m_strType == DataManager.GetStringDefine("GOLD") )
+            if( stItemInfo.nType == DataManager.GetStringDefine("GOLD") )
             {
                 a_nRewardGold = (int)DataManager.GetItemEffect( stItemInfo, "EF_GOLD" );
                 DataManager.m_stUserInfo.m_nGold += a_nRewardGold;
@@ -370,8 +370,8 @@ public class NGUIDominionMainWhitehall : UIController
             else
             {
                 stItem itemData = new stItem();
-                itemData.m_nItemIndex = a_nItemId;
-                itemData.m_nItemCount = a_nItemCount;
+                itemData.nItemID = a_nItemId;
+                itemData.count = a_nItemCount;
                 DataManager.m_stUserInfo.m_liItemList.Add(itemData);
             }
         }
@@ -395,7 +395,7 @@ public class NGUIDominionMainWhitehall : UIController
         this.m_ItemLastClicked = a_Item;
 
         NGUIWaitScreen.Begin(true);
-        MainController.m_SCVProxy.SCV_RewardClearQuest(m_stDominion.m_nDominionID, a_Item.m_Data.m_stQuest.m_nIndex, CallbackRewardClearQuest);
+        MainController.dataMgr.SCV_RewardClearQuest(m_stDominion._id, a_Item.m_Data.m_stQuest.m_nIndex, CallbackRewardClearQuest);
     }
 
     void OnProcessCancel( NGUIQuestListItem a_Item )
@@ -403,7 +403,7 @@ public class NGUIDominionMainWhitehall : UIController
         this.m_ItemLastClicked = a_Item;
 
         NGUIWaitScreen.Begin(true);
-        MainController.m_SCVProxy.SCV_CancelReqQuest(this.m_stDominion.m_nDominionID, a_Item.m_Data.m_stQuest.m_nIndex, CallbackCancelReqQuest);
+        MainController.dataMgr.SCV_CancelReqQuest(this.m_stDominion._id, a_Item.m_Data.m_stQuest.m_nIndex, CallbackCancelReqQuest);
     }
 
     void OnProcessAccept( NGUIQuestListItem a_Item )
@@ -411,7 +411,7 @@ public class NGUIDominionMainWhitehall : UIController
         this.m_ItemLastClicked = a_Item;
 
         NGUIWaitScreen.Begin(true);
-        MainController.m_SCVProxy.SCV_ComfirmReqQuest(this.m_stDominion.m_nDominionID, a_Item.m_Data.m_stQuest.m_nIndex, CallbackComfirmReqQuest);
+        MainController.dataMgr.SCV_ComfirmReqQuest(this.m_stDominion._id, a_Item.m_Data.m_stQuest.m_nIndex, CallbackComfirmReqQuest);
     }
     #endregion
 
@@ -419,15 +419,15 @@ public class NGUIDominionMainWhitehall : UIController
     public void CallbackRewardClearQuest(WWWProxy wwwProc)
     {
         NGUIWaitScreen.End();
-        if(wwwProc.m_Error != null)
+        if(wwwProc.error != null)
         {
             DataManager.DebugLog("<color=red>CallbackRewardClearQuest : Cannot Connect to Server</color>");
         }
-        else if(wwwProc.m_Done)
+        else if(wwwProc.isDone)
         {
-            DataManager.DebugLog("CallbackRewardClearQuest : " + wwwProc.m_WWW.text);
+            DataManager.DebugLog("CallbackRewardClearQuest : " + wwwProc.www.text);
 
-            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(wwwProc.m_WWW.text);
+            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(wwwProc.www.text);
 
             int nResult = int.Parse(root["result"]);
 
@@ -479,15 +479,15 @@ public class NGUIDominionMainWhitehall : UIController
     public void CallbackCancelReqQuest(WWWProxy wwwProc)
     {
         NGUIWaitScreen.End();
-        if(wwwProc.m_Error != null)
+        if(wwwProc.error != null)
         {
             DataManager.DebugLog("<color=red>CallbackCancelReqQuest : Cannot Connect to Server</color>");
         }
-        else if(wwwProc.m_Done)
+        else if(wwwProc.isDone)
         {
-            DataManager.DebugLog("CallbackCancelReqQuest : " + wwwProc.m_WWW.text);
+            DataManager.DebugLog("CallbackCancelReqQuest : " + wwwProc.www.text);
 
-            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(wwwProc.m_WWW.text);
+            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(wwwProc.www.text);
 
             int nResult = int.Parse(root["result"]);
 
@@ -507,15 +507,15 @@ public class NGUIDominionMainWhitehall : UIController
     public void CallbackComfirmReqQuest(WWWProxy wwwProc)
     {
         NGUIWaitScreen.End();
-        if(wwwProc.m_Error != null)
+        if(wwwProc.error != null)
         {
             DataManager.DebugLog("<color=red>CallbackComfirmReqQuest : Cannot Connect to Server</color>");
         }
-        else if(wwwProc.m_Done)
+        else if(wwwProc.isDone)
         {
-            DataManager.DebugLog("CallbackComfirmReqQuest : " + wwwProc.m_WWW.text);
+            DataManager.DebugLog("CallbackComfirmReqQuest : " + wwwProc.www.text);
 
-            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(wwwProc.m_WWW.text);
+            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(wwwProc.www.text);
 
             int nResult = int.Parse(root["result"]);
 

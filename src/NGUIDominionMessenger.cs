@@ -47,8 +47,8 @@ public class NGUIDominionMessenger : MonoBehaviour
             this.m_strMessage = DataManager.TEXT("Dominion" + m_stLand.m_stLandData.m_nLandType + "Reverse");
         }
         else {
-            DataManager.GetDominionLandData(a_stLand.m_nLandData, out m_stLandData);
-            this.m_strMessage = DataManager.TEXT("Dominion" + m_stLandData.m_strDescInfo[m_stLand.m_nMessageNum]);
+            DataManager.GetDominionLandData(a_stLand.nLandIndex, out m_stLandData);
+            this.m_strMessage = DataManager.TEXT("Dominion" + m_stLandData.m_strDescInfo[m_stLand.newEventIndex]);
         }
     }
 
@@ -114,7 +114,7 @@ public class NGUIDominionMessenger : MonoBehaviour
         if( m_bFinalMessage ) {
 
             NGUIWaitScreen.Begin( true );
-            MainController.m_SCVProxy.SCV_ConfirmNoLandEvent( this.m_stLand.m_nEventType, ConfirmNoLandEventCallback );
+            MainController.dataMgr.SCV_ConfirmNoLandEvent( this.m_stLand.m_nEventType, ConfirmNoLandEventCallback );
 
         } else {
             SendMessageUpwards( "OnClickDominionMessengerConfirm");
@@ -124,15 +124,15 @@ public class NGUIDominionMessenger : MonoBehaviour
     void ConfirmNoLandEventCallback( WWWProxy wwwProc )
     {
         NGUIWaitScreen.End();
-        if(wwwProc.m_Error != null)
+        if(wwwProc.error != null)
         {
             Debug.Log("<color=red>ConfirmNoLandEventCallback : Cannot Connect to Server</color>");
         }
-        else if(wwwProc.m_Done)
+        else if(wwwProc.isDone)
         {
-            Debug.Log("ConfirmNoLandEventCallback : " + wwwProc.m_WWW.text);
+            Debug.Log("ConfirmNoLandEventCallback : " + wwwProc.www.text);
 
-            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(wwwProc.m_WWW.text);
+            SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(wwwProc.www.text);
 
             int nResult = int.Parse(root["result"]);
 

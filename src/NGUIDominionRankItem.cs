@@ -107,7 +107,7 @@ public class NGUIDominionRankItem : BaseListItem
         // 대기 스크린.
         NGUIWaitScreen.Begin(true);
         // 타 유저의 정보를 요청한다.
-        MainController.inst.SCV_VisitUser(_data._account_id, OnCompletedVisitCallback);
+        MainController.dataMgr.SCV_VisitUser(_data._account_id, OnCompletedVisitCallback);
     }
 
     // scv방문시도 했을 때 발생하는 이벤트.

@@ -63,7 +63,7 @@ public class NGUIDominionRanking : TKPopup
         // 대기화면 실행.
         NGUIWaitScreen.Begin(true);
         // 통신하고.
-        MainController.inst.SCV_DominionRanking(CompletedRankingInfo);
+        MainController.dataMgr.SCV_DominionRanking(CompletedRankingInfo);
 
         // Puts the background at depth 0 so it draws under the list rows.
         UITexture tex = this.gameObject.transform.FindChild("RankPanel").gameObject.transform.FindChild("BackBG").gameObject.GetComponent<UITexture>();
@@ -179,7 +179,7 @@ public class NGUIDominionRanking : TKPopup
         }
 
         // 씬 변경
-        MainController.inst.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)eMODE_STATE.MODE_VISIT, (int)eMENU_STATE.eMENU_LOBBY);
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)eMODE_STATE.MODE_VISIT, (int)eMENU_STATE.eMENU_LOBBY);
     }
 
     public void SetMyInfo(stDominionRankData data)

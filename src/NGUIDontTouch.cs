@@ -36,7 +36,7 @@ public class NGUIDontTouch : MonoBehaviour
         }
 
         GameObject obj = NGUITools.AddChild(uiRoot,
-            MainController.inst.LoadNGUIPrefab("NGUI_PRF_DontTouch"));
+            MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_DontTouch"));
         
         if (obj == null)
         {

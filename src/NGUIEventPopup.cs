@@ -309,7 +309,7 @@ public class NGUIEventPopup : MonoBehaviour
 
         // OnPurchaseComplete is passed here as well, so any result it reports goes through the
         // same reward handling.
-        MainController.instance.WEB_GetProductList(OnPurchaseComplete);
+        MainController.dataMgr.WEB_GetProductList(OnPurchaseComplete);
         return true;
     }
 
@@ -329,7 +329,7 @@ public class NGUIEventPopup : MonoBehaviour
         
         RefreshButton();
 
-        MainController.instance.WEB_GetProductList(OnPurchaseComplete);
+        MainController.dataMgr.WEB_GetProductList(OnPurchaseComplete);
         return true;
     }
 
@@ -394,11 +394,11 @@ public class NGUIEventPopup : MonoBehaviour
                 for (int i = 0; i < DataManager.dsAccount.akAccountBuff.Count; ++i)
                 {
                     stAccountBuff pd = (stAccountBuff)DataManager.dsAccount.akAccountBuff[i];
-                    int compareVal = DateTime.Compare(DataManager.serverDate, pd.tExpire);
-                    if (string.Compare(pd.szEffectName, accBuff.szEffectName) == 0 &&
-                        compareVal < 0 && accBuff.nOverlap == 3)
+                    int compareVal = DateTime.Compare(DataManager.serverDate, pd.ExpireTime);
+                    if (string.Compare(pd.strBuffType, accBuff.strBuffType) == 0 &&
+                        compareVal < 0 && accBuff.OverlapType == 3)
                     {
-                        string szData = pd.szEffectName;
+                        string szData = pd.strBuffType;
                         if (accBuff.nIndex == 5 || accBuff.nIndex == 6 ||
                             accBuff.nIndex == 7)
                         {
@@ -430,7 +430,7 @@ public class NGUIEventPopup : MonoBehaviour
             else if(sd.nSaleType == 2)
             {
                 string title = DataManager.TEXT("Shop");
-                string msg = string.Format(DataManager.TEXT("package limit message"), sd.nBuyLimit);
+                string msg = string.Format(DataManager.TEXT("package limit message"), sd.nMaxCount);
                 NGUIMessageBox.CreateMessageBox (title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM,false,null);
             }
             return;
@@ -445,11 +445,11 @@ public class NGUIEventPopup : MonoBehaviour
         // Prices are shown only for KRW and USD. In any other currency the message starts out
         // empty.
         if (DataManager.sCurrency == "KRW")
-            dlgMessage = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} won?"), DataManager.TEXT(_sD.szName), _sD.dfPriceKrw);
+            dlgMessage = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} won?"), DataManager.TEXT(_sD.strNameKey), _sD.dPrice);
         else if (DataManager.sCurrency == "USD")
-            dlgMessage = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] ${1:0.##}?"), DataManager.TEXT(_sD.szName), _sD.dfPriceKrw);
+            dlgMessage = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] ${1:0.##}?"), DataManager.TEXT(_sD.strNameKey), _sD.dPrice);
 
-        dlgMessage = NGUIGameUtils.HangulUtil.Replace(dlgMessage, "$NAME", DataManager.TEXT(_sD.szName));
+        dlgMessage = NGUIGameUtils.HangulUtil.Replace(dlgMessage, "$NAME", DataManager.TEXT(_sD.strNameKey));
         NGUIMessageBox msgBox = NGUIMessageBox.CreateMessageBox(dlgTitle, dlgMessage, NGUIMessageBox.EMessageBoxType.eMBT_YESNO);
         msgBox.registerEvent(new EventDelegate(CheckBuyGoods));
     }
@@ -461,7 +461,7 @@ public class NGUIEventPopup : MonoBehaviour
     {
         NGUIWaitScreen.Begin(true);
 
-        MainController.instance.SCV_CheckBuyGoods(_sD.szProductKey, new DataManager.HttpCallback(OnHttpCallback));
+        MainController.dataMgr.SCV_CheckBuyGoods(_sD.strInAppID, new DataManager.HttpCallback(OnHttpCallback));
     }
 
     public void OnClickClose()
@@ -503,11 +503,11 @@ public class NGUIEventPopup : MonoBehaviour
             for (int i = 0; i < DataManager.dsAccount.akAccountBuff.Count; ++i)
             {
                 stAccountBuff pd = (stAccountBuff)DataManager.dsAccount.akAccountBuff[i];
-                int compareVal = DateTime.Compare(DataManager.serverDate, pd.tExpire);
-                if (string.Compare(pd.szEffectName, accBuff.szEffectName) == 0 &&
-                    compareVal < 0 && accBuff.nOverlap == 3)
+                int compareVal = DateTime.Compare(DataManager.serverDate, pd.ExpireTime);
+                if (string.Compare(pd.strBuffType, accBuff.strBuffType) == 0 &&
+                    compareVal < 0 && accBuff.OverlapType == 3)
                 {
-                    string szData = pd.szEffectName;
+                    string szData = pd.strBuffType;
                     if (accBuff.nIndex == 5 || accBuff.nIndex == 6 ||
                         accBuff.nIndex == 7)
                     {
@@ -538,7 +538,7 @@ public class NGUIEventPopup : MonoBehaviour
                     // an earlier year still counts toward the limit.
                     if (Mathf.Abs(tempTime.Month) == Mathf.Abs(DataManager.serverDate.Month))
                     {
-                        if (pd.byBuyCnt >= sd.nBuyLimit)
+                        if (pd.byBuyCnt >= sd.nMaxCount)
                             return false; 
                     }
                 }
@@ -557,17 +557,17 @@ public class NGUIEventPopup : MonoBehaviour
         string dlgMessage = string.Empty;
         if (bSuccess)
         {
-            if (IAP.JSONNode != null)
+            if (IAP.ObsanorChargeResult != null)
             {
-                ProcessBuyItem(IAP.JSONNode);
-                if (!string.IsNullOrEmpty(IAP.AdbrixProductID))
+                ProcessBuyItem(IAP.ObsanorChargeResult);
+                if (!string.IsNullOrEmpty(IAP.m_curIapCode))
                 {
                     foreach (stShopData pd in DataManager.dsShopTable.Values)
                     {
                         // Records the first purchase of this package, which the first-purchase
                         // bonus message depends on.
-                        if (pd.szProductKey == IAP.AdbrixProductID
-                            && pd.szProductKey != "0" 
+                        if (pd.strInAppID == IAP.m_curIapCode
+                            && pd.strInAppID != "0" 
                             && !DataManager.dsAccount.BuyPackageID.Contains(pd.nPackageIndex))
                         {
                             DataManager.dsAccount.BuyPackageID.Add(pd.nPackageIndex);
@@ -582,10 +582,10 @@ public class NGUIEventPopup : MonoBehaviour
                     lobbyScene.ReqMailList();
                 }
 
-                Adbrix.buy(IAP.AdbrixProductID , "EventPopup" );
+                Adbrix.buy(IAP.m_curIapCode , "EventPopup" );
                 // Cleared so the next result doesn't credit the same product again. ProcessBuyItem
                 // runs before this point because it reads the ID.
-                IAP.AdbrixProductID = string.Empty;
+                IAP.m_curIapCode = string.Empty;
 
                 DataManager.DebugLog ("[ShopScene] Billing succeeded. = " + jsonString);
                 RefreshButton();
@@ -593,7 +593,7 @@ public class NGUIEventPopup : MonoBehaviour
             else
             {
                 if (_sD.nPackageIndex > 0)
-                    dlgMessage = string.Format(DataManager.TEXT("[{0}] bought failed."), DataManager.TEXT(_sD.szName));
+                    dlgMessage = string.Format(DataManager.TEXT("[{0}] bought failed."), DataManager.TEXT(_sD.strNameKey));
                 NGUIMessageBox.CreateMessageBox (dlgTitle, dlgMessage, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
                     
                 DataManager.DebugLog ("[ShopScene] Billing failed. IAP.ObsanorChargeResult == null : "+ jsonString);
@@ -602,7 +602,7 @@ public class NGUIEventPopup : MonoBehaviour
         else
         {
             if (_sD.nPackageIndex > 0)
-                dlgMessage = string.Format(DataManager.TEXT("[{0}] bought failed."), DataManager.TEXT(_sD.szName));
+                dlgMessage = string.Format(DataManager.TEXT("[{0}] bought failed."), DataManager.TEXT(_sD.strNameKey));
             NGUIMessageBox.CreateMessageBox (dlgTitle, dlgMessage, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
             
             DataManager.DebugLog ("[ShopScene] Billing failed. = "+ jsonString);
@@ -658,12 +658,12 @@ public class NGUIEventPopup : MonoBehaviour
                                 // nIndex is the position in the response array, so it can skip
                                 // numbers where entries are null.
                                 gd.nIndex       = i;                            
-                                gd.nEffectValue  = node["efValue"].AsInt;                            
-                                gd.tExpire      = node["expireTime"].AsDateTime2;                            
-                                gd.nOverlap     = node["overlapTime"].AsInt;                            
-                                gd.nOverlapType = node["overlapType"].AsInt;
-                                gd.nOverlapRank = node["overlapRank"].AsInt;                            
-                                gd.szEffectName = (string)node["efType"];
+                                gd.EffectValue  = node["efValue"].AsInt;                            
+                                gd.ExpireTime      = node["expireTime"].AsDateTime;                            
+                                gd.OverlapType     = node["overlapTime"].AsInt;                            
+                                gd.OverlapType = node["overlapType"].AsInt;
+                                gd.OverlapRank = node["overlapRank"].AsInt;                            
+                                gd.strBuffType = (string)node["efType"];
                                 
                                 DataManager.dsAccount.akAccountBuff.Add(gd);
                             }
@@ -707,24 +707,24 @@ public class NGUIEventPopup : MonoBehaviour
                 DataManager.dsAccount.lTicketCount[1] = ticket1;
                 DataManager.dsAccount.lTicketCount[2] = ticket2;
 
-                if (NGUITopContainer.Instance != null)
-                    NGUITopContainer.Instance.Refresh();
+                if (NGUITopContainer.ms_cInstance != null)
+                    NGUITopContainer.ms_cInstance.Refresh();
 
                 string dlgTitle = DataManager.TEXT("Shop");
                 string dlgMessage = string.Empty;
                 // Default message from _sD. If the product key matches a shop entry, that entry's
                 // name is used instead.
                 if(_sD.nPackageIndex > 0)
-                    dlgMessage = string.Format(DataManager.TEXT("[{0}] purchase completed."), DataManager.TEXT(_sD.szName));
+                    dlgMessage = string.Format(DataManager.TEXT("[{0}] purchase completed."), DataManager.TEXT(_sD.strNameKey));
             
-                string productKey = IAP.AdbrixProductID;
+                string productKey = IAP.m_curIapCode;
                 if (!string.IsNullOrEmpty(productKey))
                     {
                         foreach (stShopData pd in DataManager.dsShopTable.Values)
                         {
-                            if (productKey == pd.szProductKey)
+                            if (productKey == pd.strInAppID)
                                 {
-                                    dlgMessage = string.Format(DataManager.TEXT("[{0}] purchase completed."), DataManager.TEXT(pd.szName));
+                                    dlgMessage = string.Format(DataManager.TEXT("[{0}] purchase completed."), DataManager.TEXT(pd.strNameKey));
 
                                     string strItem = string.Empty;
                                     if (pd.ceshCostMoney[0] == "GOLD")
@@ -751,7 +751,7 @@ public class NGUIEventPopup : MonoBehaviour
 
                                         // The product key must parse as an integer, otherwise this
                                         // throws.
-                                        kore.byPackageID = int.Parse(pd.szProductKey);
+                                        kore.byPackageID = int.Parse(pd.strInAppID);
                                         kore.shPackageIndex = pd.nPackageIndex;
                                         kore.tTimePackage = DateTime.Now;
 
@@ -794,11 +794,11 @@ public class NGUIEventPopup : MonoBehaviour
         }
         else
         {
-            if(proxy.isPass)
+            if(proxy.isDone)
             {
-                DataManager.DebugLog ("SCV_CheckBuyGoods : " + proxy.responseMsg);
+                DataManager.DebugLog ("SCV_CheckBuyGoods : " + proxy.text);
 
-                JSONNode newUserJson = JSON.Parse (proxy.responseMsg);
+                JSONNode newUserJson = JSON.Parse (proxy.text);
                 // "result" must be an integer string, otherwise int.Parse throws.
                 int nValue = int.Parse((string)newUserJson["result"]);
                 DataManager.DebugLog ("nValue : "+nValue);
@@ -809,12 +809,12 @@ public class NGUIEventPopup : MonoBehaviour
                 {
                     // The store purchase starts only after the server accepts the check. Its
                     // result comes back in OnPurchaseComplete.
-                    MainController.instance.WEB_PurchaseProduct(_sD.szProductKey, _sD.dfPriceKrw.ToString(), OnPurchaseComplete);
+                    MainController.dataMgr.WEB_PurchaseProduct(_sD.strInAppID, _sD.dPrice.ToString(), OnPurchaseComplete);
                 }
                 else if(eValue == E_ERROR_TYPE.CANT_BUY_MONTH)
                 {
                     string dlgTitle = DataManager.TEXT("Shop");
-                    string dlgMessage = string.Format(DataManager.TEXT("package limit message"), _sD.nBuyLimit);
+                    string dlgMessage = string.Format(DataManager.TEXT("package limit message"), _sD.nMaxCount);
                     NGUIMessageBox.CreateMessageBox (dlgTitle, dlgMessage, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM,false,null);
                 }
                 else

@@ -25,7 +25,7 @@ public class NGUIFadeLabel : MonoBehaviour
 	}
     void Update()
     {
-        updateTime += MainController.sDeltaTime;
+        updateTime += MainController.deltaTime;
         // The fade-out check comes first so it wins when both times have passed. Setting each time
         // to MaxValue makes each tween start only once.
         if (updateTime > fadeOutTIme)

@@ -137,10 +137,10 @@ public class NGUIForgeRewardItem : BaseListItem
 			equipmentItem = NGUITools.AddChild(itemRoot.gameObject, equipmentItemPrefab).GetComponent<NGUIInvenEquipmentItem>();
 			equipmentItem.EnableCompareLabel(false);
 			stItem item = new stItem();
-			item.itemID = itemList.itemID;
+			item.nItemID = itemList.nID;
 			item.count = count;
 			equipmentItem.SetItemData(item, false);
-			nameLabel.text = DataManager.TEXT(itemList.name);
+			nameLabel.text = DataManager.TEXT(itemList.strItemNameKey);
 		}
 		itemID = id;
 	}
@@ -152,8 +152,8 @@ public class NGUIForgeRewardItem : BaseListItem
 	{
 		stAdjutant newAdjutant;
 		newAdjutant = new stAdjutant();
-		newAdjutant.uid = string.Empty;
-		newAdjutant.adjutantID = adjutantID;
+		newAdjutant.strID = string.Empty;
+		newAdjutant.strDefaultKey = adjutantID;
 		SetAdjutant(newAdjutant);
 	}
 
@@ -165,9 +165,9 @@ public class NGUIForgeRewardItem : BaseListItem
 	{
 		rewardType = NGUIForgeRewardItem.ERewardType.SHOPITEM;
 		stShopData data;
-		if (DataManager.GetShopData(shopData.shopID, out data))
+		if (DataManager.GetShopData(shopData.nID, out data))
 		{
-			iconTexture.mainTexture = MainController.Instance.LoadShopImages(data.imageName);
+			iconTexture.mainTexture = MainController.dataMgr.LoadShopImages(data.strIcon);
 			NGUITools.SetActive(iconFrame.gameObject, true);
 			if (iconTexture.mainTexture != null)
 			{
@@ -267,7 +267,7 @@ public class NGUIForgeRewardItem : BaseListItem
 		stAdjutantData adjutantData;
 		// An adjutant missing from the table leaves the name label and the stored adjutant
 		// unchanged.
-		if (!DataManager.GetAdjutantData(newAdjutant.adjutantID, out adjutantData))
+		if (!DataManager.GetAdjutantData(newAdjutant.strDefaultKey, out adjutantData))
 		{
 			return;
 		}

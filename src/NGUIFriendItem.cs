@@ -91,26 +91,26 @@ public class NGUIFriendItem : BaseListItem
 		// The profile image is only reloaded and friendData only replaced when the UID changes, so
 		// a recycled cell showing the same friend does not download again. For the same UID, only
 		// the login state is copied from data, and the other fields keep the earlier copy.
-		if( friendData.nUID != data.nUID )
+		if( friendData.userid != data.userid )
 		{
 			// Without a usable URL, the entry shows the character face named by szOfficalID, or
 			// the default profile image if that is empty too.
-			if (string.IsNullOrEmpty(data.strProfileImageURL) || data.strProfileImageURL == "NONE" )
+			if (string.IsNullOrEmpty(data.profileURL) || data.profileURL == "NONE" )
 			{
-				if( string.IsNullOrEmpty(data.szOfficalID) ) {
+				if( string.IsNullOrEmpty(data.userid) ) {
 					Texture2D base_texture = Resources.Load("Images/UI/New/UI_Common_User_Profile_Image") as Texture2D;
 					if( base_texture != null && profileImageTexture != null ) {
 						profileImageTexture.mainTexture = base_texture;
 					}
 				} else {
-					SetMaterial(data.szOfficalID);
+					SetMaterial(data.userid);
 				}
 			}
 			else
 			{
-				if( friendData.strProfileImageURL != data.strProfileImageURL ) {
+				if( friendData.profileURL != data.profileURL ) {
 					profileImageTexture.material = null; // 사용중인 메모리는 해제.
-					StartCoroutine(LoadProfile(data.strProfileImageURL));
+					StartCoroutine(LoadProfile(data.profileURL));
 				}
 			}
 
@@ -120,8 +120,8 @@ public class NGUIFriendItem : BaseListItem
 
 		// 닉네임
 		nameLabel.text = string.Empty;
-		if( !string.IsNullOrEmpty(friendData.strNickname) ) {
-			nameLabel.text = friendData.strNickname;
+		if( !string.IsNullOrEmpty(friendData.m_Name) ) {
+			nameLabel.text = friendData.m_Name;
 		}
 
 		// 게임 접속 상태
@@ -162,7 +162,7 @@ public class NGUIFriendItem : BaseListItem
 			NGUITools.SetActive(riceTexture, false) ;
 
 		// The player's own entry gets no action buttons and no connection-state box.
-		if(DataManager.UserData.szCurrUID != friendData.nUID )
+		if(DataManager.UserData.szCurrUID != friendData.userid )
 		{
 			switch (data.eListType)
 			{
@@ -180,8 +180,8 @@ public class NGUIFriendItem : BaseListItem
 
 					// Adjutant battles need only remaining plays. General battles also need the
 					// friend to be logged in.
-					bool adjutanRemainCount  =  friendData.nPlayCountAdjutant > 0 ;
-					bool generalRemainCount  =  friendData.nPlayCountGeneral > 0 ;
+					bool adjutanRemainCount  =  friendData.adjutantWar > 0 ;
+					bool generalRemainCount  =  friendData.generalWar > 0 ;
 					bool isConnect = friendData.eGameLogin == eGameLoginState.LOGIN ;
 
 					buttons[(int) EButtonKind.ADJUTANT_WAR].isEnabled = (adjutanRemainCount);
@@ -233,12 +233,12 @@ public class NGUIFriendItem : BaseListItem
 
 		// The format text takes two arguments: plays left and the configured maximum.
 		if( adjutantPvpLabel != null ) 
-			adjutantPvpLabel.text = string.Format(DataManager.TEXT("FriendAdjutantBattle"), friendData.nPlayCountAdjutant
+			adjutantPvpLabel.text = string.Format(DataManager.TEXT("FriendAdjutantBattle"), friendData.adjutantWar
 			                      ,DataManager.GetETC("Battle", "FriendAdjutantBattle_MaxPlayCount"));
 
 
 		if( pvpLabel != null ) 
-			pvpLabel.text = string.Format(DataManager.TEXT("FriendHeroBattle"), friendData.nPlayCountGeneral
+			pvpLabel.text = string.Format(DataManager.TEXT("FriendHeroBattle"), friendData.generalWar
 			                      ,DataManager.GetETC("Battle", "FriendHeroBattle_MaxPlayCount"));
 
         UpdateTime();
@@ -248,7 +248,7 @@ public class NGUIFriendItem : BaseListItem
 	IEnumerator LoadProfile(string URL)
 	{
 		// The image cache lives on FriendScene. Without that scene, nothing is loaded.
-		FriendScene friendScene = MainController.getInstance().GetFriendScene() as FriendScene ;
+		FriendScene friendScene = MainController.Instance.GetFriendScene() as FriendScene ;
 		if( friendScene == null ){
 			yield break;
 		}
@@ -301,7 +301,7 @@ public class NGUIFriendItem : BaseListItem
 
         // The login time is converted to local time to match DataManager.NOW. Abs keeps the parts
         // positive if the clock puts the login in the future.
-        TimeSpan span = DataManager.NOW.Subtract(friendData.lastLoginTime.ToLocalTime());
+        TimeSpan span = DataManager.NOW.Subtract(friendData.m_LastLogin.ToLocalTime());
 		int nDay = Mathf.Abs( span.Days) ;
 		int nHour = Mathf.Abs( span.Hours) ;
 		int nMin = Mathf.Abs( span.Minutes) ;
@@ -371,7 +371,7 @@ public class NGUIFriendItem : BaseListItem
     public void OnClickRefusal()
     {
         NGUIWaitScreen.Begin();
-        MainController.getInstance().SCV_RemoveRequestFriend(friendData.nUID, OnCompletedRefusal);
+        MainController.dataMgr.SCV_RemoveRequestFriend(friendData.userid, OnCompletedRefusal);
     }
 
     public void OnCompletedRefusal(WWWProxy proxy)
@@ -395,8 +395,8 @@ public class NGUIFriendItem : BaseListItem
 			if( errorCode == E_ERROR_TYPE.SUCCESS ) {
 				// The item does not remove itself; the owner of the callback decides how the list
 				// changes.
-				if( friendData.onClickItemRefusal != null)
-					friendData.onClickItemRefusal(friendData);
+				if( friendData.onRefusal != null)
+					friendData.onRefusal(friendData);
 			}
 		}
     }
@@ -407,7 +407,7 @@ public class NGUIFriendItem : BaseListItem
     public void OnClickDelete()
     {
         string title = DataManager.TEXT("delete friend1");
-        string text = string.Format(DataManager.TEXT("delete friend2"), friendData.strNickname);
+        string text = string.Format(DataManager.TEXT("delete friend2"), friendData.m_Name);
         // The request is sent only after the player confirms.
         NGUIMessageBox msg = NGUIMessageBox.CreateMessageBox(title, text, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
         msg.registerEvent(new EventDelegate(() =>
@@ -419,7 +419,7 @@ public class NGUIFriendItem : BaseListItem
     void OnClickDeleteStart()
     {
         NGUIWaitScreen.Begin();
-        MainController.getInstance().SCV_RemoveFriend(friendData.nUID, OnCompletedDelete);
+        MainController.dataMgr.SCV_RemoveFriend(friendData.userid, OnCompletedDelete);
     }
 
     void OnCompletedDelete(WWWProxy proxy)
@@ -439,8 +439,8 @@ public class NGUIFriendItem : BaseListItem
 
 			E_ERROR_TYPE errorCode = (E_ERROR_TYPE)nValue;
 			if( errorCode == E_ERROR_TYPE.SUCCESS ) {
-                if (friendData.onClickItemDelete != null)
-                    friendData.onClickItemDelete(friendData);
+                if (friendData.onDelete != null)
+                    friendData.onDelete(friendData);
 			}else{
 				NGUIMessageBox.CreateMessageBoxForNetworkError(errorCode);
 			}
@@ -453,7 +453,7 @@ public class NGUIFriendItem : BaseListItem
     public void OnClickVisit()
     {
         NGUIWaitScreen.Begin();
-        MainController.getInstance().SCV_VisitUser(friendData.nUID, OnCompletedVisitCallback);
+        MainController.dataMgr.SCV_VisitUser(friendData.userid, OnCompletedVisitCallback);
     }
 
     void OnCompletedVisitCallback(WWWProxy proxy)
@@ -544,8 +544,8 @@ public class NGUIFriendItem : BaseListItem
                     }
                 }
             
-                if (friendData.onClickItemVisit != null)
-                    friendData.onClickItemVisit(friendData);
+                if (friendData.onVisit != null)
+                    friendData.onVisit(friendData);
             }
             else
             {
@@ -590,7 +590,7 @@ public class NGUIFriendItem : BaseListItem
     private void FriendshipSendStart()
     {
         NGUIWaitScreen.Begin();
-        MainController.getInstance().SCV_SendFriendShip(friendData.nUID, OnCompletedSend);
+        MainController.dataMgr.SCV_SendFriendShip(friendData.userid, OnCompletedSend);
     }
 
     void OnCompletedSend(WWWProxy proxy)
@@ -618,11 +618,11 @@ public class NGUIFriendItem : BaseListItem
                 // reloading the list.
                 friendData.friendshipSendTime = DateTime.Now;
             
-                if (friendData.onClickItemFriendshipSend != null)
-                    friendData.onClickItemFriendshipSend(friendData);
+                if (friendData.onSend != null)
+                    friendData.onSend(friendData);
 
                 // This notifies the chat side about this friend after a successful send.
-                MainController.getInstance().CHAT_CheckFriendLogin(friendData.nUID);
+                MainController.dataMgr.CHAT_CheckFriendLogin(friendData.userid);
             }
 		}
     }
@@ -633,7 +633,7 @@ public class NGUIFriendItem : BaseListItem
     public void OnClickApplication()
     {
         string title = DataManager.TEXT("Friend");
-        string text = string.Format(DataManager.TEXT("Application Friend"), friendData.strNickname);
+        string text = string.Format(DataManager.TEXT("Application Friend"), friendData.m_Name);
         NGUIMessageBox msg = NGUIMessageBox.CreateMessageBox(title, text, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
         msg.registerEvent(new EventDelegate(() =>
         {
@@ -644,7 +644,7 @@ public class NGUIFriendItem : BaseListItem
     void ReqApplicationFriend()
     {
         NGUIWaitScreen.Begin();
-        MainController.getInstance().SCV_ApplicationFriend(friendData.nUID, OnCompletedApplication);
+        MainController.dataMgr.SCV_ApplicationFriend(friendData.userid, OnCompletedApplication);
     }
 
     void OnCompletedApplication(WWWProxy proxy)
@@ -665,8 +665,8 @@ public class NGUIFriendItem : BaseListItem
             E_ERROR_TYPE errorCode = (E_ERROR_TYPE)nValue;
             if (errorCode == E_ERROR_TYPE.SUCCESS)
             {
-                if (friendData.onClickItemApplication != null)
-                    friendData.onClickItemApplication(friendData);
+                if (friendData.onApplication != null)
+                    friendData.onApplication(friendData);
             }
             else
             {
@@ -689,7 +689,7 @@ public class NGUIFriendItem : BaseListItem
         }
 
         NGUIWaitScreen.Begin();
-        MainController.getInstance().SCV_AcceptFriend(friendData.nUID, OnCompletedAcceptance);
+        MainController.dataMgr.SCV_AcceptFriend(friendData.userid, OnCompletedAcceptance);
     }
 
     void OnCompletedAcceptance(WWWProxy proxy)
@@ -710,8 +710,8 @@ public class NGUIFriendItem : BaseListItem
             E_ERROR_TYPE errorCode = (E_ERROR_TYPE)nValue;
             if (errorCode == E_ERROR_TYPE.SUCCESS)
             {
-                if (friendData.onClickItemAcceptance != null)
-                    friendData.onClickItemAcceptance(friendData);
+                if (friendData.onAcceptance != null)
+                    friendData.onAcceptance(friendData);
             }
             else
             {
@@ -719,8 +719,8 @@ public class NGUIFriendItem : BaseListItem
 
                 // After a failed accept, the request is also removed from the list through the
                 // delete callback.
-                if (friendData.onClickItemDelete != null)
-                    friendData.onClickItemDelete(friendData);
+                if (friendData.onDelete != null)
+                    friendData.onDelete(friendData);
             }
 		}
     }
@@ -731,7 +731,7 @@ public class NGUIFriendItem : BaseListItem
     public void OnClickAdjutantWar()
     {
         NGUIWaitScreen.Begin();
-        MainController.getInstance().SCV_CheckTargetDeckInfo(friendData.nUID, CheckTargetDeckInfoCallback);
+        MainController.dataMgr.SCV_CheckTargetDeckInfo(friendData.userid, CheckTargetDeckInfoCallback);
     }
 
     /// <summary>
@@ -758,7 +758,7 @@ public class NGUIFriendItem : BaseListItem
             if (errorCode == E_ERROR_TYPE.SUCCESS)
             {
                 NGUIWaitScreen.End();
-                MainController.getInstance().SCV_RequestAdjutantPVP15Info(CompletedAdjutant15Info);
+                MainController.dataMgr.SCV_RequestAdjutantPVP15Info(CompletedAdjutant15Info);
             }
             else
             {
@@ -792,7 +792,7 @@ public class NGUIFriendItem : BaseListItem
                 DataManager.adjutantPVPInfo = null;
                 DataManager.adjutantPVPInfo = new AdjutantPVPInfo();
                 
-                DataManager.adjutantPVPInfo.strUID = friendData.nUID;
+                DataManager.adjutantPVPInfo.strUID = friendData.userid;
                 
                 if (root["myDeckInfo"] != null)
                 {
@@ -810,17 +810,17 @@ public class NGUIFriendItem : BaseListItem
                             if (DataManager.GetAdjutant(adjutantJsonArray[j], out basicAdjutant) == false)
                             {
                                 basicAdjutant = new stAdjutant();
-                                basicAdjutant.szName = "null";
-                                basicAdjutant.szPrfabName = "NGUI_PRF_AdjutantSlot" + (i * 5 + j + 1).ToString();
+                                basicAdjutant.strDefaultKey = "null";
+                                basicAdjutant.strID = "NGUI_PRF_AdjutantSlot" + (i * 5 + j + 1).ToString();
                             }
 
                             // Locked adjutants, and adjutants in any state other than eAS_NONE,
                             // are replaced by an empty placeholder slot, just like unknown ones.
-                            if (basicAdjutant.bLock == true || basicAdjutant.eState != eAdjutantState.eAS_NONE)
+                            if (basicAdjutant.isBind == true || basicAdjutant.eState != eAdjutantState.eAS_NONE)
                             {
                                 basicAdjutant = new stAdjutant();
-                                basicAdjutant.szName = "null";
-                                basicAdjutant.szPrfabName = "NGUI_PRF_AdjutantSlot" + (i * 5 + j + 1).ToString();
+                                basicAdjutant.strDefaultKey = "null";
+                                basicAdjutant.strID = "NGUI_PRF_AdjutantSlot" + (i * 5 + j + 1).ToString();
                             }
 
                             DataManager.adjutantPVPInfo.arrAdjutantData[i * 5 + j] = basicAdjutant;
@@ -830,8 +830,8 @@ public class NGUIFriendItem : BaseListItem
                 
                 // friendData.nUID was stored above as the opponent, so the callback can start the
                 // battle with a filled adjutantPVPInfo.
-                if (friendData.onClickItemAdjutantWar != null)
-                    friendData.onClickItemAdjutantWar(friendData);
+                if (friendData.onAdjutantWar != null)
+                    friendData.onAdjutantWar(friendData);
             }
             else
             {
@@ -848,14 +848,14 @@ public class NGUIFriendItem : BaseListItem
     public void OnClickGeneralWar()
     {
         // General battles need no server check here; the callback owner handles them.
-        if (friendData.onClickItemGeneralWar != null)
-            friendData.onClickItemGeneralWar(friendData);
+        if (friendData.onGeneralWar != null)
+            friendData.onGeneralWar(friendData);
     }
 
     public void OnClickKakaoInvite()
     {
-        if (friendData.onClickItemInvite != null)
-            friendData.onClickItemInvite(friendData);
+        if (friendData.onInvite != null)
+            friendData.onInvite(friendData);
     }
 
 	/// <summary>
@@ -890,9 +890,9 @@ public class NGUIFriendItem : BaseListItem
 		// Each call creates a new Material from the shared asset so cells do not change one
 		// another's textures.
 		Material material = new Material( Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material))  as Material);
-		material.SetTexture("_MainTex",MainController.getInstance().LoadFaceImages( faceAlpha.szFaceImage) ) ;
-		material.SetTexture("_AlphaMaskTex1", MainController.getInstance().LoadFaceImages(faceAlpha.szAlphaImage) );
-		material.SetFloat("_AlphaIndex", faceAlpha.nAlphaIndex ) ;
+		material.SetTexture("_MainTex",MainController.dataMgr.LoadFaceImages( faceAlpha.m_strFaceImage) ) ;
+		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceAlpha.m_strAlphaImage) );
+		material.SetFloat("_AlphaIndex", faceAlpha.m_nAlphaIndex ) ;
 		
 		profileImageTexture.material = material ;
 		// The face textures live on the material, so mainTexture is cleared to let the material

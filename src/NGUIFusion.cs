@@ -97,20 +97,20 @@ public class NGUIFusion : MonoBehaviour
         resultButton.gameObject.SetActive(false);
         // With no data manager present (scene opened on its own) one is created and filled with
         // sample fusion data so the scene can run.
-        if( MainController.TestDataManager == null )
+        if( MainController.dataMgr == null )
         {
             GameObject goDataMan = new GameObject();
             goDataMan.name = "TEST_DATAMANAGER";
             goDataMan.transform.parent = transform;
             DataManager _dataManager = goDataMan.AddComponent<DataManager>();
-            MainController.TestDataManager = _dataManager;
+            MainController.dataMgr = _dataManager;
             _dataManager.ReadTablesFromBundleOrLocal(false);
             DataManager.SetEpisode((int)Defines.Episode_type.EPISODE_FIRST, DataManager.nDifficulty, 1);
 
             // TEST
             stAdjutant _main;
             _main = new stAdjutant();
-            _main.idAdjutant = "A_1Boss_Deungmu_Tier1";
+            _main.strDefaultKey = "A_1Boss_Deungmu_Tier1";
 
             string[] _arr_mater = new string[5];
             _arr_mater[0] = "A_1Boss_Deungmu_Tier1";
@@ -123,11 +123,11 @@ public class NGUIFusion : MonoBehaviour
             {
                 stAdjutant _sub;
                 _sub = new stAdjutant();
-                _sub.idAdjutant = _arr_mater[i];
+                _sub.strDefaultKey = _arr_mater[i];
                 _adjutants.Add(_sub);
             }
             SetFusionInfo(_main, _adjutants, null);
-            resultMainAdjutant.idAdjutant = "B_11Boss_Yeopo_Tier6";
+            resultMainAdjutant.strDefaultKey = "B_11Boss_Yeopo_Tier6";
         }
     }
 	
@@ -161,7 +161,7 @@ public class NGUIFusion : MonoBehaviour
             materialFade.delay = 0.25f * (float)i;
         }
 
-        GameObject goFX = NGUITools.AddChild( cameraBack.gameObject, MainController.TestDataManager.LoadFXObj(effect[0]) );
+        GameObject goFX = NGUITools.AddChild( cameraBack.gameObject, MainController.dataMgr.LoadFXObj(effect[0]) );
 
         NGUIRenderQueueModifier _mod = goFX.AddComponent<NGUIRenderQueueModifier>();
         UIWidget _widget = cardMainAdjutant.imgFace.nguiWidget.faceTexture;
@@ -176,7 +176,7 @@ public class NGUIFusion : MonoBehaviour
 
         if( MainController.BGM != null )
         {
-            MainController.BGM.PlaySoundInResource("FX/UI/Adjutant_Gradeup", 1);
+            MainController.soundMgr.PlaySoundInResource("FX/UI/Adjutant_Gradeup", 1);
         }
 	}
 
@@ -191,7 +191,7 @@ public class NGUIFusion : MonoBehaviour
     /// </summary>
     void OnFinished01_BGFadeIn()
     {
-        GameObject goFxFinish = NGUITools.AddChild(NGUITools.GetUIRoot(cardMainAdjutant.transform).gameObject, MainController.TestDataManager.LoadFXObj(effect[FX_GRADEUP]) );
+        GameObject goFxFinish = NGUITools.AddChild(NGUITools.GetUIRoot(cardMainAdjutant.transform).gameObject, MainController.dataMgr.LoadFXObj(effect[FX_GRADEUP]) );
         goFxFinish.transform.localPosition = cardMainAdjutant.transform.localPosition;
         
         for(int i = 0; i < cardMaterialAdjutants.Length; i++ )
@@ -263,7 +263,7 @@ public class NGUIFusion : MonoBehaviour
         stAdjutantData adjData;
         // The result replaces the main and material adjutants in local user data only when its id
         // exists in the adjutant table.
-        if( !string.IsNullOrEmpty( resultMainAdjutant.idAdjutant ) && DataManager.GetAdjutantData(resultMainAdjutant.idAdjutant, out adjData) )
+        if( !string.IsNullOrEmpty( resultMainAdjutant.strDefaultKey ) && DataManager.GetAdjutantData(resultMainAdjutant.strDefaultKey, out adjData) )
         {
             cardMainAdjutant.SetInfo(resultMainAdjutant, true, true);
             nGiveupGrade = (int)adjData.nGiveupGrade;
@@ -276,19 +276,19 @@ public class NGUIFusion : MonoBehaviour
             {
                 nGiveupGrade = 3;
             }
-            DataManager.RemoveAdjutant(adjutantMain.sid);
+            DataManager.RemoveAdjutant(adjutantMain.strID);
             for(int i = 0; i < adjutantMaterial.Count; i++ )
             {
-                DataManager.RemoveAdjutant(adjutantMaterial[i].sid);
+                DataManager.RemoveAdjutant(adjutantMaterial[i].strID);
             }
             DataManager.userData.adjutants.Add( resultMainAdjutant );
         }
 
         // nGiveupGrade is never negative after the clamp, so this effect plays whenever the result
         // has a different sid from the main card.
-        if( nGiveupGrade >= 0 && adjutantMain.sid != resultMainAdjutant.sid )
+        if( nGiveupGrade >= 0 && adjutantMain.strID != resultMainAdjutant.strID )
         {
-            GameObject goFxFrame = NGUITools.AddChild(NGUITools.GetUIRoot(cardMainAdjutant.transform).gameObject, MainController.TestDataManager.LoadFXObj(effect[FX_RESULT]) );
+            GameObject goFxFrame = NGUITools.AddChild(NGUITools.GetUIRoot(cardMainAdjutant.transform).gameObject, MainController.dataMgr.LoadFXObj(effect[FX_RESULT]) );
             goFxFrame.transform.localPosition = cardMainAdjutant.transform.localPosition;
         }
     }
@@ -296,7 +296,7 @@ public class NGUIFusion : MonoBehaviour
     void OnFinished04_Grade()
     {       
         // The label is shown only when the result keeps the main card's sid.
-        if( adjutantMain.sid == resultMainAdjutant.sid )
+        if( adjutantMain.strID == resultMainAdjutant.strID )
         {
             NGUITools.SetActive(labelTexture.gameObject, true);
             labelTexture.transform.localScale = new Vector3(0.1f, 0.1f, 1f);
@@ -323,8 +323,8 @@ public class NGUIFusion : MonoBehaviour
         // Only results of grade 5 or higher outside a tutorial are announced, and at most once per
         // scene through bChatBroadcast.
         if( !Singleton<TutorialUIManager>.instance.IsTutorial() 
-            && DataManager.GetAdjutantData( resultMainAdjutant.idAdjutant, out _adjData ) 
-            && (int)_adjData.Grade >= 5 )
+            && DataManager.GetAdjutantData( resultMainAdjutant.strDefaultKey, out _adjData ) 
+            && (int)_adjData.grade >= 5 )
         {
             int _nHCD = 1;
             if( bGameGull )
@@ -333,11 +333,11 @@ public class NGUIFusion : MonoBehaviour
                 _nHCD = 3;
             
             string msg = "GAIN-" + DataManager.userData.name + "/"
-                + resultMainAdjutant.idAdjutant + "/" + _nHCD;
+                + resultMainAdjutant.strDefaultKey + "/" + _nHCD;
             if( !bChatBroadcast )
             {
                 bChatBroadcast = true;
-                MainController.TestDataManager.CHAT_BroadCast(msg);
+                MainController.dataMgr.CHAT_BroadCast(msg);
             }
             bGameGull = false;
             bGameGull1 = false;
@@ -392,7 +392,7 @@ public class NGUIFusion : MonoBehaviour
         // During tutorial steps 7-4 to 7-6 no feathers or gold are charged; the close callback
         // still runs.
         if( !Singleton<TutorialUIManager>.instance.IsTutorial(7, 4) && !Singleton<TutorialUIManager>.instance.IsTutorial(7, 5) && !Singleton<TutorialUIManager>.instance.IsTutorial(7, 6) )
-        if( DataManager.GetAdjutantData( adjutantMain.idAdjutant, out _adjData ) )
+        if( DataManager.GetAdjutantData( adjutantMain.strDefaultKey, out _adjData ) )
         {
             int _nFeatherCount = 0;
             int _nExpense = 0;
@@ -405,7 +405,7 @@ public class NGUIFusion : MonoBehaviour
                 bool _bFeather = false;
                 foreach( stItem _item in DataManager.userData.items )
                 {
-                    if( _item.iid == 300000 )
+                    if( _item.nItemID == 300000 )
                     {
                         _bFeather = true;
                         DataManager.userData.items.Remove(_item);
@@ -422,7 +422,7 @@ public class NGUIFusion : MonoBehaviour
 
             // Gold is subtracted without a check, so it can drop below zero.
             DataManager.userData.gold -= _nExpense;
-            MainController.TestDataManager.RefreshUserMoney();
+            MainController.dataMgr.RefreshUserMoney();
         }
 
         if( onChangeClosed != null )
@@ -453,7 +453,7 @@ public class NGUIFusion : MonoBehaviour
             {
                 DataManager.DebugLog("nIndex : " + _nIndex);
                 stAdjutantData adjutData = pair.Value;
-                return adjutData.UUID;
+                return adjutData.strUniqueID;
             }
 
             _nIndex++;

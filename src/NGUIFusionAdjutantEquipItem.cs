@@ -108,7 +108,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 			materialCards[i].transform.localScale = new Vector3(2,2,1);
 		}
 		//====================
-		GameObject effObj = NGUITools.AddChild(cameraBack.gameObject, MainController.GetInstance().LoadFXObj(effect[0]));
+		GameObject effObj = NGUITools.AddChild(cameraBack.gameObject, MainController.dataMgr.LoadFXObj(effect[0]));
 		NGUIRenderQueueModifier rqMod = effObj.AddComponent<NGUIRenderQueueModifier>() as NGUIRenderQueueModifier;
 		// The effect renders behind the last material card's back, or behind my card's back when
 		// there are no materials.
@@ -119,8 +119,8 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 		rqMod.m_target = uiTarget;
 		rqMod.m_type = NGUIRenderQueueModifier.RenderType.BACK;
 		//====================
-		if(null != MainController.GetInstance())
-			MainController.GetInstance().PlaySoundInResource("FX/UI/Adjutant_Gradeup");
+		if(null != MainController.Instance)
+			MainController.soundMgr.PlaySoundInResource("FX/UI/Adjutant_Gradeup");
 	}
 
 	public void SetFusionResult( stAdjutantEquipItem val )
@@ -133,7 +133,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 	{
 		//====================
 		//이펙트.
-		GameObject workerObj = NGUITools.AddChild(NGUITools.GetUIRoot(myCard.transform).gameObject, MainController.GetInstance().LoadFXObj(effect[1]));	// 카드 이펙트.
+		GameObject workerObj = NGUITools.AddChild(NGUITools.GetUIRoot(myCard.transform).gameObject, MainController.dataMgr.LoadFXObj(effect[1]));	// 카드 이펙트.
 		// The materials are hidden here, after their 1.25 s fade-out has played.
 		workerObj.transform.localPosition = myCard.transform.localPosition;
 		//====================
@@ -222,7 +222,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 			// The card face switches to the result while the white overlay still hides it.
 			myCard.SetAdjutantEquipItem(fusionResult, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM, null, null);
 
-			mergeGrade = tmpAInfo.mergeGrade;
+			mergeGrade = tmpAInfo.grade_default;
 
 			// Clamps the grade to 0..3.
 			if(mergeGrade < 0)
@@ -237,7 +237,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 
 		if(mergeGrade >= 0)
 		{
-			GameObject go = NGUITools.AddChild(NGUITools.GetUIRoot(myCard.transform).gameObject, MainController.GetInstance().LoadFXObj(effect[2]));	// 카드 이펙트.
+			GameObject go = NGUITools.AddChild(NGUITools.GetUIRoot(myCard.transform).gameObject, MainController.dataMgr.LoadFXObj(effect[2]));	// 카드 이펙트.
 			go.transform.localPosition = myCard.transform.localPosition;
 		}
 	}
@@ -264,7 +264,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 		stAdjutantItem resultA;
 		if(!Singleton<TutorialUIManager>.Instance.IsTutorial()
 			&& DataManager.GetAdjutantItem(fusionResult.aid, out resultA)
-			&& resultA.mergeGrade >= DataManager.cAdjutantEquipMergeGradeGold)
+			&& resultA.grade_default >= DataManager.cAdjutantEquipMergeGradeGold)
 		{
 			// Slot is 1 by default, 2 when material 1 was gold and 3 when material 2 was gold;
 			// slot 2's flag wins when both are set.
@@ -282,7 +282,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 			if(!resultShowd)
 			{
 				resultShowd = true;
-				MainController.GetInstance().CHAT_BroadCast( chattingDesc );
+				MainController.dataMgr.CHAT_BroadCast( chattingDesc );
 			}
 			
 			// The static flags are reset only on this gold path, so on other paths they carry into
@@ -320,7 +320,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 		cardWhite.width = myCard.cardBack.width;
 		cardWhite.height = myCard.cardBack.height;
 
-		Texture2D tx2D = MainController.GetInstance().LoadItemImages("ItemPanel_Empty");
+		Texture2D tx2D = MainController.dataMgr.LoadItemImages("ItemPanel_Empty");
 		if(tx2D)
 		{
 			cardWhite.mainTexture = tx2D;
@@ -329,7 +329,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 		stAdjutantItem tmpAInfo;
 		if(DataManager.GetAdjutantItem(a_myItemInfo.aid, out tmpAInfo))
 		{
-			if(tmpAInfo.mergeGrade < DataManager.cAdjutantEquipMergeGradeGold)
+			if(tmpAInfo.grade_default < DataManager.cAdjutantEquipMergeGradeGold)
 			{
 				cardBack.mainTexture = Resources.Load("Images/UI/CharCard/UI_CharCard_Silver") as Texture2D;
 			}
@@ -369,7 +369,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 			// display is refreshed before the callback.
 			InventoryScene.GetAdjutantEquipItemFusionExpense(baseAItem, out fustionPrice);
 			DataManager.GetUserData().userMoney -= fustionPrice;	/// 돈 갱신.
-			MainController.GetInstance().RefreshUserMoney();
+			MainController.dataMgr.RefreshUserMoney();
 		}
 
 		if(onFusionResult != null)

@@ -15,7 +15,7 @@ public class NGUIGameUtils
 	{
 		// State 0 and state 9 pass. State 10 passes unless checkInnRest is set. Every other state
 		// shows its message and returns false.
-		int state = DataManager.CheckAdjutantState(adjutant.ࠋ, checkInnRest);
+		int state = DataManager.CheckAdjutantState(adjutant.strID, checkInnRest);
 		string message;
 		if (state == 0)
 		{
@@ -70,8 +70,8 @@ public class NGUIGameUtils
 				}
 				// Only the Hours and Minutes parts of the difference are shown, and Abs keeps them
 				// positive on either side of the time. For example, 1 day 2 h 5 min shows 2 and 5.
-				int hours = UnityEngine.Mathf.Abs((adjutant.ࣀ - DataManager.ipe).Hours);
-				int minutes = UnityEngine.Mathf.Abs((adjutant.ࣀ - DataManager.ipe).Minutes);
+				int hours = UnityEngine.Mathf.Abs((adjutant.timeInnRest - DataManager.dtNow).Hours);
+				int minutes = UnityEngine.Mathf.Abs((adjutant.timeInnRest - DataManager.dtNow).Minutes);
 				message = string.Format(DataManager.TEXT("Inn Rest Remain Time {0} {1}"), hours, minutes);
 				NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 			}
@@ -86,7 +86,7 @@ public class NGUIGameUtils
 	public static bool CheckAdjutantPossibleEnterTheBattle(stAdjutant adjutant, string caption, EventDelegate onClose = null)
 	{
 		// Only states 2 to 5 block battle entry; state 1 and the others pass.
-		int state = DataManager.CheckAdjutantState(adjutant.ࠋ, false);
+		int state = DataManager.CheckAdjutantState(adjutant.strID, false);
 		string message = string.Empty;
 		if (state == 2)
 		{
@@ -122,7 +122,7 @@ public class NGUIGameUtils
 		// This assumes exactly two slots: slot 0 pairs with 1, and any other index pairs with 0.
 		int otherSlot = (slotIndex != 0) ? 0 : 1;
 		stAdjutantData adjutantData;
-		if (!DataManager.GetAdjutantData(adjutant.bmt, out adjutantData))
+		if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 		{
 			return false;
 		}
@@ -131,7 +131,7 @@ public class NGUIGameUtils
 			return false;
 		}
 		stCharacterBasic characterBasic;
-		if (DataManager.GetBasicCharacter(character.bxc, out characterBasic) && adjutantData.blv == characterBasic.bvk)
+		if (DataManager.GetBasicCharacter(character.bxc, out characterBasic) && adjutantData.name == characterBasic.bvk)
 		{
 			string message = DataManager.TEXT("You can not use same character name.");
 			NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
@@ -141,7 +141,7 @@ public class NGUIGameUtils
 		stAdjutantData otherData;
 		// The other slot may hold the same adjutant being moved. That case is allowed; only a
 		// different adjutant with the same blv is refused.
-		if (DataManager.GetAdjutant(character.ࢼ[otherSlot], out otherAdjutant) && DataManager.GetAdjutantData(otherAdjutant.bmt, out otherData) && otherAdjutant.ࠋ != adjutant.ࠋ && otherData.blv == adjutantData.blv)
+		if (DataManager.GetAdjutant(character.ࢼ[otherSlot], out otherAdjutant) && DataManager.GetAdjutantData(otherAdjutant.strDefaultKey, out otherData) && otherAdjutant.strID != adjutant.strID && otherData.name == adjutantData.name)
 		{
 			string message2 = DataManager.TEXT("Already exist same adjutant name.");
 			NGUIMessageBox.CreateMessageBox(caption, message2, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
@@ -153,7 +153,7 @@ public class NGUIGameUtils
 	{
 		stAdjutant adjutant;
 		// An adjutant counts as bound when either bmy or ࠓ is set.
-		return DataManager.GetAdjutant(adjutantUid, out adjutant) && (adjutant.bmy || adjutant.ࠓ);
+		return DataManager.GetAdjutant(adjutantUid, out adjutant) && (adjutant.isBind || adjutant.isBind2);
 	}
 	public static void CreateBindsAdjutantMessageBox(string adjutantUid, EventDelegate onConfirm, string message = null)
 	{
@@ -165,7 +165,7 @@ public class NGUIGameUtils
 		}
 		// The binding prompt appears only for unbound adjutants. Bound ones run onConfirm
 		// immediately, with no dialog.
-		if (!adjutant.bmy && !adjutant.ࠓ)
+		if (!adjutant.isBind && !adjutant.isBind2)
 		{
 			string caption = DataManager.TEXT("Adjutant Binds");
 			if (message == null)
@@ -196,7 +196,7 @@ public class NGUIGameUtils
 					// Entrance variant skips unknown uids instead.
 					return;
 				}
-				if (!adjutant.bmy && !adjutant.ࠓ)
+				if (!adjutant.isBind && !adjutant.isBind2)
 				{
 					hasUnbound = true;
 					break;
@@ -235,7 +235,7 @@ public class NGUIGameUtils
 			{
 				DataManager.DebugLogError("[CreateBindsAdjutantMessageBox_Entrance] Invalid adjutant uid = " + adjutantUids[i]);
 			}
-			else if (!adjutant.bmy && !adjutant.ࠓ)
+			else if (!adjutant.isBind && !adjutant.isBind2)
 			{
 				hasUnbound = true;
 				break;
@@ -291,11 +291,11 @@ public class NGUIGameUtils
 					return 0;
 				}
 				stAdjutantData checkData;
-				if (!DataManager.GetAdjutantData(checkAdjutant.bmt, out checkData))
+				if (!DataManager.GetAdjutantData(checkAdjutant.strDefaultKey, out checkData))
 				{
 					return 0;
 				}
-				if (checkCharacter.bxc == checkData.blv)
+				if (checkCharacter.bxc == checkData.name)
 				{
 					return 1;
 				}
@@ -305,15 +305,15 @@ public class NGUIGameUtils
 					if (DataManager.GetAdjutant(checkCharacter.ࢼ[j], out equippedAdjutant))
 					{
 						stAdjutantData equippedData;
-						if (DataManager.GetAdjutantData(equippedAdjutant.bmt, out equippedData))
+						if (DataManager.GetAdjutantData(equippedAdjutant.strDefaultKey, out equippedData))
 						{
-							if (equippedData.blv == checkData.blv)
+							if (equippedData.name == checkData.name)
 							{
 								// The slot being swapped out is ignored unless it holds the very
 								// adjutant being checked, in which case the clash is real.
-								if ((checkCharacter == character && currentAdjutantUid == equippedAdjutant.ࠋ) || (checkCharacter == otherCharacter && newAdjutantUid == equippedAdjutant.ࠋ))
+								if ((checkCharacter == character && currentAdjutantUid == equippedAdjutant.strID) || (checkCharacter == otherCharacter && newAdjutantUid == equippedAdjutant.strID))
 								{
-									if (equippedAdjutant.ࠋ == checkAdjutant.ࠋ)
+									if (equippedAdjutant.strID == checkAdjutant.strID)
 									{
 										return 2;
 									}
@@ -381,7 +381,7 @@ public class NGUIGameUtils
 		int appointIndex = NGUIGameUtils.GetDominionCapitalOrLand(adjutantUid, out dominion, out dominionLand);
 		stCharacter equippedCharacter;
 		int equippedSlot;
-		DataManager.GetCharacterByEquipedAdjutant(adjutant.ࠋ, out equippedCharacter, out equippedSlot);
+		DataManager.GetCharacterByEquipedAdjutant(adjutant.strID, out equippedCharacter, out equippedSlot);
 		string currentUid;
 		// A negative slotIndex means an empty target, with nothing to swap back.
 		if (slotIndex >= 0)
@@ -409,7 +409,7 @@ public class NGUIGameUtils
 					return;
 				}
 				stAdjutantData adjutantData;
-				if (!DataManager.GetAdjutantData(adjutant.bmt, out adjutantData))
+				if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 				{
 					return;
 				}
@@ -419,15 +419,15 @@ public class NGUIGameUtils
 					return;
 				}
 				stAdjutantData currentData;
-				if (!DataManager.GetAdjutantData(currentAdjutant.bmt, out currentData))
+				if (!DataManager.GetAdjutantData(currentAdjutant.strDefaultKey, out currentData))
 				{
 					return;
 				}
 				message = DataManager.TEXT("You can not use same character name.");
 				message += "\n\n";
-				message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(character.bxc), DataManager.TEXT(adjutantData.blv));
+				message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(character.bxc), DataManager.TEXT(adjutantData.name));
 				message += "\n";
-				message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.bxc), DataManager.TEXT(currentData.blv));
+				message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.bxc), DataManager.TEXT(currentData.name));
 			}
 			else
 			{
@@ -441,9 +441,9 @@ public class NGUIGameUtils
 						if (DataManager.GetAdjutant(character.ࢼ[i], out slotAdjutant))
 						{
 							stAdjutantData slotData;
-							if (DataManager.GetAdjutantData(slotAdjutant.bmt, out slotData))
+							if (DataManager.GetAdjutantData(slotAdjutant.strDefaultKey, out slotData))
 							{
-								message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(character.bxc), DataManager.TEXT(slotData.blv));
+								message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(character.bxc), DataManager.TEXT(slotData.name));
 								message += "\n";
 							}
 						}
@@ -457,9 +457,9 @@ public class NGUIGameUtils
 						if (DataManager.GetAdjutant(equippedCharacter.ࢼ[j], out otherSlotAdjutant))
 						{
 							stAdjutantData otherSlotData;
-							if (DataManager.GetAdjutantData(otherSlotAdjutant.bmt, out otherSlotData))
+							if (DataManager.GetAdjutantData(otherSlotAdjutant.strDefaultKey, out otherSlotData))
 							{
-								message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.bxc), DataManager.TEXT(otherSlotData.blv));
+								message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.bxc), DataManager.TEXT(otherSlotData.name));
 								message += "\n";
 							}
 						}
@@ -479,17 +479,17 @@ public class NGUIGameUtils
 		}
 		// ࡅ > 0 means the adjutant is appointed to a dominion, so its post is taken over by the
 		// displaced adjutant and is checked for name clashes.
-		if ((int)adjutant.ࡅ > 0)
+		if ((int)adjutant.iDomination > 0)
 		{
 			message = string.Empty;
 			string[] appointedUids = null;
 			if (dominion != null)
 			{
-				appointedUids = dominion.brx;
+				appointedUids = dominion.strAdjutantUID;
 			}
 			else
 			{
-				appointedUids = dominionLand.ࢍ;
+				appointedUids = dominionLand.strAdjutantUID;
 			}
 			if (appointedUids == null)
 			{
@@ -497,19 +497,19 @@ public class NGUIGameUtils
 			}
 			stAdjutant replacedAdjutant;
 			stAdjutantData replacedData;
-			if (!string.IsNullOrEmpty(currentUid) && DataManager.GetAdjutant(currentUid, out replacedAdjutant) && DataManager.GetAdjutantData(replacedAdjutant.bmt, out replacedData))
+			if (!string.IsNullOrEmpty(currentUid) && DataManager.GetAdjutant(currentUid, out replacedAdjutant) && DataManager.GetAdjutantData(replacedAdjutant.strDefaultKey, out replacedData))
 			{
 				for (int k = 0; k < appointedUids.Length; k++)
 				{
 					stAdjutant appointedAdjutant;
 					stAdjutantData appointedData;
-					if (DataManager.GetAdjutant(appointedUids[k], out appointedAdjutant) && DataManager.GetAdjutantData(appointedAdjutant.bmt, out appointedData) && replacedData.blv == appointedData.blv)
+					if (DataManager.GetAdjutant(appointedUids[k], out appointedAdjutant) && DataManager.GetAdjutantData(appointedAdjutant.strDefaultKey, out appointedData) && replacedData.name == appointedData.name)
 					{
 						bool conflict = true;
 						// The post this adjutant vacates is where the displaced one goes. A match
 						// there with a different adjutant is the one being replaced, so it is no
 						// conflict.
-						if (appointIndex == k && replacedAdjutant.ࠋ != appointedAdjutant.ࠋ)
+						if (appointIndex == k && replacedAdjutant.strID != appointedAdjutant.strID)
 						{
 							conflict = false;
 						}
@@ -523,17 +523,17 @@ public class NGUIGameUtils
 							int landId;
 							if (conflictDominion != null)
 							{
-								landId = conflictDominion.brk;
+								landId = conflictDominion.nLandIndex;
 							}
 							else
 							{
-								landId = conflictLand.ࡲ;
+								landId = conflictLand.nLandIndex;
 							}
 							stDominionLandData landData;
 							if (DataManager.GetDominionLandData(landId, out landData))
 							{
 								message += "\n\n";
-								message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(landData.bpg), NGUIGameUtils.GetDominionOfficerName(k), DataManager.TEXT(appointedData.blv));
+								message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(landData.bpg), NGUIGameUtils.GetDominionOfficerName(k), DataManager.TEXT(appointedData.name));
 							}
 							NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 							return;
@@ -545,7 +545,7 @@ public class NGUIGameUtils
 			// The adjutant is governor (slot 0) and other officers are present, so removing it
 			// would clear them too. The warning below asks first, unless a replacement takes the
 			// post.
-			if (appointedUids != null && appointedUids[0] == adjutant.ࠋ)
+			if (appointedUids != null && appointedUids[0] == adjutant.strID)
 			{
 				for (int l = 1; l < appointedUids.Length; l++)
 				{
@@ -560,7 +560,7 @@ public class NGUIGameUtils
 			{
 				if (!string.IsNullOrEmpty(currentUid) && !(currentUid == "null"))
 				{
-					NGUIGameUtils.CreateBindsAdjutantMessageBox(adjutant.ࠋ, new EventDelegate(onConfirm), null);
+					NGUIGameUtils.CreateBindsAdjutantMessageBox(adjutant.strID, new EventDelegate(onConfirm), null);
 					return;
 				}
 				message = DataManager.TEXT("(When governor fired, adjutant also removed.)");
@@ -572,12 +572,12 @@ public class NGUIGameUtils
 			}
 			else
 			{
-				NGUIGameUtils.CreateBindsAdjutantMessageBox(adjutant.ࠋ, new EventDelegate(onConfirm), null);
+				NGUIGameUtils.CreateBindsAdjutantMessageBox(adjutant.strID, new EventDelegate(onConfirm), null);
 			}
 		}
 		else
 		{
-			NGUIGameUtils.CreateBindsAdjutantMessageBox(adjutant.ࠋ, new EventDelegate(onConfirm), null);
+			NGUIGameUtils.CreateBindsAdjutantMessageBox(adjutant.strID, new EventDelegate(onConfirm), null);
 		}
 	}
 	public static void OnFinishedEquipAdjutant(string adjutantUid, stCharacter character, int slotIndex)
@@ -599,19 +599,19 @@ public class NGUIGameUtils
 		// For an appointed adjutant, the dominion post and the character slot swap contents. The
 		// adjutant that leaves the post gets ࡅ = 1 and the one that enters the character slot gets
 		// ࡅ = 0.
-		if ((int)adjutant.ࡅ > 0)
+		if ((int)adjutant.iDomination > 0)
 		{
-			if (DataManager.ࠕ.ࡺ != null)
+			if (DataManager.g_UserData.ࡺ != null)
 			{
 				int appointIndex = -1;
-				for (int i = 0; i < DataManager.ࠕ.ࡺ.brx.Length; i++)
+				for (int i = 0; i < DataManager.g_UserData.ࡺ.brx.Length; i++)
 				{
-					if (DataManager.ࠕ.ࡺ.brx[i] == adjutantUid)
+					if (DataManager.g_UserData.ࡺ.brx[i] == adjutantUid)
 					{
-						DataManager.ࠕ.ࡺ.brx[i] = previousUid;
+						DataManager.g_UserData.ࡺ.brx[i] = previousUid;
 						character.ࢼ[slotIndex] = adjutantUid;
 						appointIndex = i;
-						dominion = DataManager.ࠕ.ࡺ;
+						dominion = DataManager.g_UserData.ࡺ;
 						break;
 					}
 				}
@@ -619,14 +619,14 @@ public class NGUIGameUtils
 				{
 					// Lands are searched only when the capital holds no match, mirroring the order
 					// in GetDominionCapitalOrLand.
-					for (int i = 0; i < DataManager.ࠕ.bzf.Count; i++)
+					for (int i = 0; i < DataManager.g_UserData.bzf.Count; i++)
 					{
-						stDominionLand land = (stDominionLand)DataManager.ࠕ.bzf[i];
-						for (int j = 0; j < land.ࢍ.Length; j++)
+						stDominionLand land = (stDominionLand)DataManager.g_UserData.bzf[i];
+						for (int j = 0; j < land.strAdjutantUID.Length; j++)
 						{
-							if (land.ࢍ[j] == adjutantUid)
+							if (land.strAdjutantUID[j] == adjutantUid)
 							{
-								land.ࢍ[j] = previousUid;
+								land.strAdjutantUID[j] = previousUid;
 								character.ࢼ[slotIndex] = adjutantUid;
 								DataManager.SetDominionLand(land);
 								dominionLand = land;
@@ -645,13 +645,13 @@ public class NGUIGameUtils
 					stAdjutant previousAdjutant;
 					if (!string.IsNullOrEmpty(previousUid) && DataManager.GetAdjutant(previousUid, out previousAdjutant))
 					{
-						previousAdjutant.ࡅ = 1;
-						DataManager.SetAdjutant(previousAdjutant.ࠋ, previousAdjutant);
+						previousAdjutant.iDomination = 1;
+						DataManager.SetAdjutant(previousAdjutant.strID, previousAdjutant);
 					}
 					if (!string.IsNullOrEmpty(adjutantUid))
 					{
-						adjutant.ࡅ = 0;
-						DataManager.SetAdjutant(adjutant.ࠋ, adjutant);
+						adjutant.iDomination = 0;
+						DataManager.SetAdjutant(adjutant.strID, adjutant);
 						// The governor left and nobody replaced it, so every officer of that
 						// dominion is released and the post list is emptied.
 						if (appointIndex == 0 && (string.IsNullOrEmpty(previousUid) || previousUid == "null"))
@@ -659,11 +659,11 @@ public class NGUIGameUtils
 							string[] appointedUids = null;
 							if (dominion != null)
 							{
-								appointedUids = dominion.brx;
+								appointedUids = dominion.strAdjutantUID;
 							}
 							else
 							{
-								appointedUids = dominionLand.ࢍ;
+								appointedUids = dominionLand.strAdjutantUID;
 							}
 							if (appointedUids == null)
 							{
@@ -674,8 +674,8 @@ public class NGUIGameUtils
 								stAdjutant officer;
 								if (DataManager.GetAdjutant(appointedUids[i], out officer))
 								{
-									officer.ࡅ = 0;
-									DataManager.SetAdjutant(officer.ࠋ, officer);
+									officer.iDomination = 0;
+									DataManager.SetAdjutant(officer.strID, officer);
 								}
 								appointedUids[i] = string.Empty;
 							}
@@ -696,10 +696,10 @@ public class NGUIGameUtils
 		}
 		// The adjutant is fetched again so the binding flag lands on the latest stored copy, after
 		// the ࡅ changes above.
-		if (DataManager.GetAdjutant(adjutant.ࠋ, out adjutant))
+		if (DataManager.GetAdjutant(adjutant.strID, out adjutant))
 		{
-			adjutant.bmy = true;
-			DataManager.SetAdjutant(adjutant.ࠋ, adjutant);
+			adjutant.isBind = true;
+			DataManager.SetAdjutant(adjutant.strID, adjutant);
 		}
 	}
 	public static int GetDominionCapitalOrLand(string adjutantUid, out stDominion dominion, out stDominionLand dominionLand)
@@ -708,22 +708,22 @@ public class NGUIGameUtils
 		dominionLand = default(stDominionLand);
 		// Lands are scanned only while the capital and its post list exist; otherwise the result
 		// is always -1.
-		if (DataManager.ࠕ.ࡺ != null && DataManager.ࠕ.ࡺ.brx != null)
+		if (DataManager.g_UserData.ࡺ != null && DataManager.g_UserData.ࡺ.brx != null)
 		{
-			for (int i = 0; i < DataManager.ࠕ.ࡺ.brx.Length; i++)
+			for (int i = 0; i < DataManager.g_UserData.ࡺ.brx.Length; i++)
 			{
-				if (DataManager.ࠕ.ࡺ.brx[i] == adjutantUid)
+				if (DataManager.g_UserData.ࡺ.brx[i] == adjutantUid)
 				{
-					dominion = DataManager.ࠕ.ࡺ;
+					dominion = DataManager.g_UserData.ࡺ;
 					return i;
 				}
 			}
-			for (int j = 0; j < DataManager.ࠕ.bzf.Count; j++)
+			for (int j = 0; j < DataManager.g_UserData.bzf.Count; j++)
 			{
-				stDominionLand land = (stDominionLand)DataManager.ࠕ.bzf[j];
-				for (int k = 0; k < land.ࢍ.Length; k++)
+				stDominionLand land = (stDominionLand)DataManager.g_UserData.bzf[j];
+				for (int k = 0; k < land.strAdjutantUID.Length; k++)
 				{
-					if (land.ࢍ[k] == adjutantUid)
+					if (land.strAdjutantUID[k] == adjutantUid)
 					{
 						dominionLand = land;
 						return k;
@@ -754,12 +754,12 @@ public class NGUIGameUtils
 				stAdjutant swappedAdjutant;
 				if (!string.IsNullOrEmpty(swappedUid) && DataManager.GetAdjutant(swappedUid, out swappedAdjutant))
 				{
-					swappedAdjutant.ࡅ = 0;
-					DataManager.SetAdjutant(swappedAdjutant.ࠋ, swappedAdjutant);
+					swappedAdjutant.iDomination = 0;
+					DataManager.SetAdjutant(swappedAdjutant.strID, swappedAdjutant);
 				}
 			}
 		}
-		else if ((int)adjutant.ࡅ > 0)
+		else if ((int)adjutant.iDomination > 0)
 		{
 			stDominion dominion = null;
 			stDominionLand dominionLand = default(stDominionLand);
@@ -772,11 +772,11 @@ public class NGUIGameUtils
 			string[] appointedUids = null;
 			if (dominion != null)
 			{
-				appointedUids = dominion.brx;
+				appointedUids = dominion.strAdjutantUID;
 			}
 			else
 			{
-				appointedUids = dominionLand.ࢍ;
+				appointedUids = dominionLand.strAdjutantUID;
 			}
 			if (appointedUids == null)
 			{
@@ -790,8 +790,8 @@ public class NGUIGameUtils
 				stAdjutant previousAdjutant;
 				if (DataManager.GetAdjutant(appointedUids[appointIndex], out previousAdjutant))
 				{
-					previousAdjutant.ࡅ = 0;
-					DataManager.SetAdjutant(previousAdjutant.ࠋ, previousAdjutant);
+					previousAdjutant.iDomination = 0;
+					DataManager.SetAdjutant(previousAdjutant.strID, previousAdjutant);
 				}
 				appointedUids[appointIndex] = string.Empty;
 			}
@@ -800,8 +800,8 @@ public class NGUIGameUtils
 				stAdjutant swappedAdjutant;
 				if (DataManager.GetAdjutant(swappedUid, out swappedAdjutant))
 				{
-					swappedAdjutant.ࡅ = 1;
-					DataManager.SetAdjutant(swappedAdjutant.ࠋ, swappedAdjutant);
+					swappedAdjutant.iDomination = 1;
+					DataManager.SetAdjutant(swappedAdjutant.strID, swappedAdjutant);
 				}
 				appointedUids[appointIndex] = swappedUid;
 			}
@@ -815,8 +815,8 @@ public class NGUIGameUtils
 					stAdjutant officer;
 					if (DataManager.GetAdjutant(appointedUids[i], out officer))
 					{
-						officer.ࡅ = 0;
-						DataManager.SetAdjutant(officer.ࠋ, officer);
+						officer.iDomination = 0;
+						DataManager.SetAdjutant(officer.strID, officer);
 					}
 					appointedUids[i] = string.Empty;
 				}
@@ -827,17 +827,17 @@ public class NGUIGameUtils
 			stAdjutant swappedAdjutant;
 			if (!string.IsNullOrEmpty(swappedUid) && DataManager.GetAdjutant(swappedUid, out swappedAdjutant))
 			{
-				swappedAdjutant.ࡅ = 0;
-				DataManager.SetAdjutant(swappedAdjutant.ࠋ, swappedAdjutant);
+				swappedAdjutant.iDomination = 0;
+				DataManager.SetAdjutant(swappedAdjutant.strID, swappedAdjutant);
 			}
 		}
 		// bmy is stored only together with the placement below; when cleared is true it is not
 		// saved.
-		adjutant.bmy = true;
+		adjutant.isBind = true;
 		if (!cleared)
 		{
-			adjutant.ࡅ = 1;
-			DataManager.SetAdjutant(adjutant.ࠋ, adjutant);
+			adjutant.iDomination = 1;
+			DataManager.SetAdjutant(adjutant.strID, adjutant);
 			slotUids[slotIndex] = adjutantUid;
 		}
 	}
@@ -855,7 +855,7 @@ public class NGUIGameUtils
 			return false;
 		}
 		stAdjutantData adjutantData;
-		if (!DataManager.GetAdjutantData(adjutant.bmt, out adjutantData))
+		if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 		{
 			return false;
 		}
@@ -866,9 +866,9 @@ public class NGUIGameUtils
 		{
 			if (DataManager.GetAdjutant(slotUids[i], out slotAdjutant))
 			{
-				if (DataManager.GetAdjutantData(slotAdjutant.bmt, out slotData))
+				if (DataManager.GetAdjutantData(slotAdjutant.strDefaultKey, out slotData))
 				{
-					if (slotUids[i] != adjutantUid && slotData.blv == adjutantData.blv)
+					if (slotUids[i] != adjutantUid && slotData.name == adjutantData.name)
 					{
 						if (i != slotIndex)
 						{
@@ -906,13 +906,13 @@ public class NGUIGameUtils
 				}
 			}
 		}
-		if (!duplicated && (int)adjutant.ࡅ > 0)
+		if (!duplicated && (int)adjutant.iDomination > 0)
 		{
 			if (!string.IsNullOrEmpty(slotUids[slotIndex]))
 			{
 				stAdjutantData currentData = default(stAdjutantData);
 				bool hasCurrentData = false;
-				if (DataManager.GetAdjutant(slotUids[slotIndex], out slotAdjutant) && DataManager.GetAdjutantData(slotAdjutant.bmt, out currentData))
+				if (DataManager.GetAdjutant(slotUids[slotIndex], out slotAdjutant) && DataManager.GetAdjutantData(slotAdjutant.strDefaultKey, out currentData))
 				{
 					hasCurrentData = true;
 				}
@@ -926,20 +926,20 @@ public class NGUIGameUtils
 				int landId = 0;
 				if (dominion != null)
 				{
-					landId = dominion.brk;
+					landId = dominion.nLandIndex;
 				}
 				else
 				{
-					landId = dominionLand.ࡲ;
+					landId = dominionLand.nLandIndex;
 				}
 				int currentLandId = 0;
 				if (currentDominion != null)
 				{
-					currentLandId = currentDominion.brk;
+					currentLandId = currentDominion.nLandIndex;
 				}
 				else
 				{
-					currentLandId = currentDominionLand.ࡲ;
+					currentLandId = currentDominionLand.nLandIndex;
 				}
 				// A check across lands applies only when the target post's current holder would
 				// move to the adjutant's old land and might clash by name there.
@@ -948,11 +948,11 @@ public class NGUIGameUtils
 					string[] appointedUids = null;
 					if (dominion != null)
 					{
-						appointedUids = dominion.brx;
+						appointedUids = dominion.strAdjutantUID;
 					}
 					else
 					{
-						appointedUids = dominionLand.ࢍ;
+						appointedUids = dominionLand.strAdjutantUID;
 					}
 					if (appointedUids != null)
 					{
@@ -962,7 +962,7 @@ public class NGUIGameUtils
 							if (DataManager.GetAdjutant(appointedUids[j], out appointedAdjutant))
 							{
 								stAdjutantData appointedData;
-								if (DataManager.GetAdjutantData(appointedAdjutant.bmt, out appointedData) && appointedData.blv == currentData.blv)
+								if (DataManager.GetAdjutantData(appointedAdjutant.strDefaultKey, out appointedData) && appointedData.name == currentData.name)
 								{
 									// The adjutant's own post is skipped, because the current
 									// holder replaces it.
@@ -997,9 +997,9 @@ public class NGUIGameUtils
 										}
 										string message = DataManager.TEXT("Already exist same adjutant name.");
 										message += "\n\n";
-										message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(currentLandData.bpg), NGUIGameUtils.GetDominionOfficerName(slotIndex), DataManager.TEXT(currentData.blv));
+										message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(currentLandData.bpg), NGUIGameUtils.GetDominionOfficerName(slotIndex), DataManager.TEXT(currentData.name));
 										message += "\n";
-										message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(landData.bpg), NGUIGameUtils.GetDominionOfficerName(j), DataManager.TEXT(appointedData.blv));
+										message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(landData.bpg), NGUIGameUtils.GetDominionOfficerName(j), DataManager.TEXT(appointedData.name));
 										NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 										return false;
 									}
@@ -1047,16 +1047,16 @@ public class NGUIGameUtils
 			// into that character slot. Name and cost are checked for that character.
 			if (DataManager.GetCharacterByEquipedAdjutant(adjutantUid, out equippedCharacter, out equippedSlot) && DataManager.GetAdjutant(slotUids[slotIndex], out slotAdjutant))
 			{
-				if (DataManager.GetAdjutantData(slotAdjutant.bmt, out slotData))
+				if (DataManager.GetAdjutantData(slotAdjutant.strDefaultKey, out slotData))
 				{
-					if (slotData.blv == equippedCharacter.bxc)
+					if (slotData.name == equippedCharacter.bxc)
 					{
 						string caption = DataManager.TEXT("Appoint Adjutant");
 						string message = DataManager.TEXT("You can not use same character name.");
 						message += "\n\n";
-						message += string.Format("[{0}]", DataManager.TEXT(slotData.blv));
+						message += string.Format("[{0}]", DataManager.TEXT(slotData.name));
 						message += "\n";
-						message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.bxc), DataManager.TEXT(adjutantData.blv));
+						message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.bxc), DataManager.TEXT(adjutantData.name));
 						NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 						return false;
 					}
@@ -1066,9 +1066,9 @@ public class NGUIGameUtils
 						if (DataManager.GetAdjutant(equippedCharacter.ࢼ[k], out equippedAdjutant))
 						{
 							stAdjutantData equippedData;
-							if (DataManager.GetAdjutantData(equippedAdjutant.bmt, out equippedData))
+							if (DataManager.GetAdjutantData(equippedAdjutant.strDefaultKey, out equippedData))
 							{
-								if (equippedData.blv == slotData.blv)
+								if (equippedData.name == slotData.name)
 								{
 									string caption = DataManager.TEXT("Appoint Adjutant");
 									string message = DataManager.TEXT("Already exist same adjutant name.");
@@ -1124,19 +1124,19 @@ public class NGUIGameUtils
 			{
 				foreach (stAdjutant excludedAdjutant in excludedAdjutants)
 				{
-					if (excludedAdjutant.ࠋ == item.ࡅ.ࠋ)
+					if (excludedAdjutant.strID == item.ࡅ.ࠋ)
 					{
 						excluded = true;
 						break;
 					}
-					if (excludedAdjutant.bmt == item.ࡅ.bmt)
+					if (excludedAdjutant.strDefaultKey == item.ࡅ.bmt)
 					{
 						excluded = true;
 						break;
 					}
 					stAdjutantData excludedData;
 					// Missing data on either side counts as a clash, so the candidate is dropped.
-					if (!DataManager.GetAdjutantData(excludedAdjutant.bmt, out excludedData))
+					if (!DataManager.GetAdjutantData(excludedAdjutant.strDefaultKey, out excludedData))
 					{
 						excluded = true;
 						break;
@@ -1147,7 +1147,7 @@ public class NGUIGameUtils
 						excluded = true;
 						break;
 					}
-					if (excludedData.blv == itemData.blv)
+					if (excludedData.name == itemData.name)
 					{
 						excluded = true;
 						break;
@@ -1170,7 +1170,7 @@ public class NGUIGameUtils
 					stAdjutant appointedAdjutant;
 					if (DataManager.GetAdjutant(appointedUids[i], out appointedAdjutant))
 					{
-						if (appointedAdjutant.bmt == item.ࡅ.bmt)
+						if (appointedAdjutant.strDefaultKey == item.ࡅ.bmt)
 						{
 							excluded = true;
 							break;
@@ -1178,10 +1178,10 @@ public class NGUIGameUtils
 						stAdjutantData appointedData;
 						// The return values are not checked here; the blv comparison uses whatever
 						// the out parameters hold.
-						DataManager.GetAdjutantData(appointedAdjutant.bmt, out appointedData);
+						DataManager.GetAdjutantData(appointedAdjutant.strDefaultKey, out appointedData);
 						stAdjutantData candidateData;
 						DataManager.GetAdjutantData(item.ࡅ.bmt, out candidateData);
-						if (appointedData.blv == candidateData.blv)
+						if (appointedData.name == candidateData.name)
 						{
 							excluded = true;
 							break;
@@ -1259,7 +1259,7 @@ public class NGUIGameUtils
 				{
 					bestItem = item;
 				}
-				else if (itemScore == bestScore && itemData.blf > bestData.blf)
+				else if (itemScore == bestScore && itemData.nBaseStat > bestData.nBaseStat)
 				{
 					bestItem = item;
 				}
@@ -1333,38 +1333,38 @@ public class NGUIGameUtils
 	private static System.Collections.IEnumerator GetCheckChangeAdjutantLandPosition(stAdjutant fromAdjutant, stAdjutant toAdjutant, bool swap, int position, EventDelegate onComplete, EventDelegate onCancel)
 	{
 		int positionType = 0;
-		if (!string.IsNullOrEmpty(fromAdjutant.ࠋ))
+		if (!string.IsNullOrEmpty(fromAdjutant.strID))
 		{
 			// A step yields only when its check has shown a dialog or has already cancelled. The
 			// dialog's onNext calls NextCheck, which resumes the chain at the following step. The
 			// cancel path calls EndCheck, which drops the chain so it is never resumed.
-			if (NGUIGameUtils.CheckChangeAdjutantLandPosition(fromAdjutant.ࠋ, position, 1, new EventDelegate(() => NGUIGameUtils.NextCheck(null)), new EventDelegate(() => NGUIGameUtils.EndCheck(onCancel))))
+			if (NGUIGameUtils.CheckChangeAdjutantLandPosition(fromAdjutant.strID, position, 1, new EventDelegate(() => NGUIGameUtils.NextCheck(null)), new EventDelegate(() => NGUIGameUtils.EndCheck(onCancel))))
 			{
 				yield return true;
 			}
 		}
-		if (!string.IsNullOrEmpty(toAdjutant.ࠋ))
+		if (!string.IsNullOrEmpty(toAdjutant.strID))
 		{
 			// This reads the position before anything moves, so the swap step below can move the
 			// from-adjutant into the to-adjutant's old position.
 			positionType = NGUIGameUtils.GetAdjutantLandPositionType(toAdjutant);
 			if (positionType != 0)
 			{
-				if (NGUIGameUtils.CheckChangeAdjutantLandPosition(toAdjutant.ࠋ, positionType, 1, new EventDelegate(() => NGUIGameUtils.NextCheck(null)), new EventDelegate(() => NGUIGameUtils.EndCheck(onCancel))))
+				if (NGUIGameUtils.CheckChangeAdjutantLandPosition(toAdjutant.strID, positionType, 1, new EventDelegate(() => NGUIGameUtils.NextCheck(null)), new EventDelegate(() => NGUIGameUtils.EndCheck(onCancel))))
 				{
 					yield return true;
 				}
 			}
 			// Action 1 checks leaving a position and action 0 checks entering one. Only leaving
 			// type 1 and entering type 5 have checks; every other pair passes straight through.
-			if (NGUIGameUtils.CheckChangeAdjutantLandPosition(toAdjutant.ࠋ, position, 0, new EventDelegate(() => NGUIGameUtils.NextCheck(null)), new EventDelegate(() => NGUIGameUtils.EndCheck(onCancel))))
+			if (NGUIGameUtils.CheckChangeAdjutantLandPosition(toAdjutant.strID, position, 0, new EventDelegate(() => NGUIGameUtils.NextCheck(null)), new EventDelegate(() => NGUIGameUtils.EndCheck(onCancel))))
 			{
 				yield return true;
 			}
 		}
-		if (swap && !string.IsNullOrEmpty(fromAdjutant.ࠋ) && positionType != 0)
+		if (swap && !string.IsNullOrEmpty(fromAdjutant.strID) && positionType != 0)
 		{
-			if (NGUIGameUtils.CheckChangeAdjutantLandPosition(fromAdjutant.ࠋ, positionType, 0, new EventDelegate(() => NGUIGameUtils.NextCheck(null)), new EventDelegate(() => NGUIGameUtils.EndCheck(onCancel))))
+			if (NGUIGameUtils.CheckChangeAdjutantLandPosition(fromAdjutant.strID, positionType, 0, new EventDelegate(() => NGUIGameUtils.NextCheck(null)), new EventDelegate(() => NGUIGameUtils.EndCheck(onCancel))))
 			{
 				yield return true;
 			}
@@ -1441,19 +1441,19 @@ public class NGUIGameUtils
 	private static int GetAdjutantLandPositionType(stAdjutant adjutant)
 	{
 		// An adjutant with ࡅ == 0 is not appointed anywhere, so it has no land position.
-		if ((int)adjutant.ࡅ == 0)
+		if ((int)adjutant.iDomination == 0)
 		{
 			return 0;
 		}
-		string adjutantUid = adjutant.ࠋ;
+		string adjutantUid = adjutant.strID;
 		// Capital slot 0 maps to 1 and other capital slots map to 2. Lands with ࢠ == 2 map to 3
 		// for slot 0 and 4 for other slots. Any slot of a land with ࢠ == 1 maps to 5. No match
 		// gives 0.
-		if (DataManager.ࠕ.ࡺ.brx != null)
+		if (DataManager.g_UserData.ࡺ.brx != null)
 		{
-			for (int i = 0; i < DataManager.ࠕ.ࡺ.brx.Length; i++)
+			for (int i = 0; i < DataManager.g_UserData.ࡺ.brx.Length; i++)
 			{
-				if (DataManager.ࠕ.ࡺ.brx[i] != null && DataManager.ࠕ.ࡺ.brx[i].Length > 0 && adjutantUid.Equals(DataManager.ࠕ.ࡺ.brx[i]))
+				if (DataManager.g_UserData.ࡺ.brx[i] != null && DataManager.g_UserData.ࡺ.brx[i].Length > 0 && adjutantUid.Equals(DataManager.g_UserData.ࡺ.brx[i]))
 				{
 					int positionType;
 					if (i == 0)
@@ -1468,17 +1468,17 @@ public class NGUIGameUtils
 				}
 			}
 		}
-		if (DataManager.ࠕ.bzf != null)
+		if (DataManager.g_UserData.bzf != null)
 		{
-			foreach (stDominionLand land in DataManager.ࠕ.bzf)
+			foreach (stDominionLand land in DataManager.g_UserData.bzf)
 			{
-				if (land.ࢍ != null)
+				if (land.strAdjutantUID != null)
 				{
-					for (int j = 0; j < land.ࢍ.Length; j++)
+					for (int j = 0; j < land.strAdjutantUID.Length; j++)
 					{
-						if (land.ࢍ[j] != null && land.ࢍ.Length > 0 && adjutantUid.Equals(land.ࢍ[j]))
+						if (land.strAdjutantUID[j] != null && land.strAdjutantUID.Length > 0 && adjutantUid.Equals(land.strAdjutantUID[j]))
 						{
-							if (land.ࢠ == 2)
+							if (land.nOccupied == 2)
 							{
 								int positionType;
 								if (j == 0)
@@ -1491,7 +1491,7 @@ public class NGUIGameUtils
 								}
 								return positionType;
 							}
-							if (land.ࢠ == 1)
+							if (land.nOccupied == 1)
 							{
 								return 5;
 							}
@@ -1506,7 +1506,7 @@ public class NGUIGameUtils
 	{
 		// Only reinforce slot 2 of the capital is involved. When it is empty there is nothing to
 		// cancel, and the chain continues without a request.
-		if (string.IsNullOrEmpty(DataManager.ࠕ.ࡺ.bry[2].ࣃ))
+		if (string.IsNullOrEmpty(DataManager.g_UserData.ࡺ.bry[2].ࣃ))
 		{
 			if (onFinished != null)
 			{
@@ -1517,19 +1517,19 @@ public class NGUIGameUtils
 		// The wait screen blocks input until the response arrives, and it is ended on every
 		// response path.
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_AdjutantCancelReinforce(2, new DataManager.HttpCallback(delegate (WWWProxy response)
+		MainController.dataMgr.SCV_AdjutantCancelReinforce(2, new DataManager.HttpCallback(delegate (WWWProxy response)
 		{
 			NGUIWaitScreen.End();
 			// A non-null iux is treated as a connection failure. Only the SUCCESS branch below
 			// runs onFinished, so after a failure or an error code the chain does not continue.
-			if (response.iux != null)
+			if (response.error != null)
 			{
 				DataManager.DebugLog("<color=red>AdjutantCancelReinforceCallback : Cannot Connect to Server</color>");
 			}
-			else if (response.ࢠ)
+			else if (response.isDone)
 			{
-				DataManager.DebugLog("AdjutantCancelReinforceCallback : " + response.iuy);
-				SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(response.iuy);
+				DataManager.DebugLog("AdjutantCancelReinforceCallback : " + response.text);
+				SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(response.text);
 				// The reply must carry a numeric "result"; int.Parse throws otherwise.
 				int resultValue = int.Parse(root["result"]);
 				DataManager.DebugLog("nValue : " + resultValue);
@@ -1544,11 +1544,11 @@ public class NGUIGameUtils
 						if (DataManager.GetAdjutant(adjutantUid, out adjutant))
 						{
 							adjutant.ࡊ = 0;
-							DataManager.SetAdjutant(adjutant.ࠋ, adjutant);
+							DataManager.SetAdjutant(adjutant.strID, adjutant);
 						}
 					}
 					// Slot 2 is reset locally only after the server confirms.
-					DataManager.ࠕ.ࡺ.bry[2] = default(stAdjutantSchool);
+					DataManager.g_UserData.ࡺ.bry[2] = default(stAdjutantSchool);
 					if (onFinished != null)
 					{
 						onFinished.Execute();
@@ -1577,13 +1577,13 @@ public class NGUIGameUtils
 				return true;
 			}
 			int count = 0;
-			foreach (stDominionLand land in DataManager.ࠕ.bzf)
+			foreach (stDominionLand land in DataManager.g_UserData.bzf)
 			{
 				stAdjutant captain;
 				// This counts the lands with ࢠ == 1 whose slot-0 captain carries the effect.
 				// Reaching NOT_CAPTURE_MAX refuses the appointment and shows the limit in the
 				// dialog.
-				if (land.ࢍ != null && land.ࢍ[0] != null && land.ࢍ[0].Length > 0 && land.ࢠ == 1 && DataManager.GetAdjutant(land.ࢍ[0], out captain) && captain.GetEffect("EF_ADJUTANT_NOT_CAPTURE") != 0f)
+				if (land.strAdjutantUID != null && land.strAdjutantUID[0] != null && land.strAdjutantUID[0].Length > 0 && land.nOccupied == 1 && DataManager.GetAdjutant(land.strAdjutantUID[0], out captain) && captain.GetEffect("EF_ADJUTANT_NOT_CAPTURE") != 0f)
 				{
 					count++;
 				}
@@ -1613,9 +1613,9 @@ public class NGUIGameUtils
 		{
 			return false;
 		}
-		foreach (stDominionLand land in DataManager.ࠕ.bzf)
+		foreach (stDominionLand land in DataManager.g_UserData.bzf)
 		{
-			if (land.ࢍ != null && land.ࢍ[0] != null && land.ࢍ[0].Length > 0 && land.ࢠ == 1 && adjutantUid.Equals(land.ࢍ[0]))
+			if (land.strAdjutantUID != null && land.strAdjutantUID[0] != null && land.strAdjutantUID[0].Length > 0 && land.nOccupied == 1 && adjutantUid.Equals(land.strAdjutantUID[0]))
 			{
 				return true;
 			}
@@ -1625,7 +1625,7 @@ public class NGUIGameUtils
 	public static bool IsSlangWord(string text)
 	{
 		// This is a substring match, so a banned word embedded in a longer word also matches.
-		foreach (string slangWord in DataManager.ࡿ)
+		foreach (string slangWord in DataManager.listSlangWord)
 		{
 			if (text.Contains(slangWord))
 			{
@@ -1636,7 +1636,7 @@ public class NGUIGameUtils
 	}
 	public static string FilteringSlangWord(string text)
 	{
-		foreach (string slangWord in DataManager.ࡿ)
+		foreach (string slangWord in DataManager.listSlangWord)
 		{
 			if (text.Contains(slangWord))
 			{
@@ -1732,19 +1732,19 @@ public class NGUIGameUtils
 		{
 			return false;
 		}
-		if (shopData.bwi != "COMMON")
+		if (shopData.nObsanorKind != "COMMON")
 		{
 			// On these DataManager.ࠀ values, an entry that is not COMMON must match the listed bwi
 			// to qualify.
-			if (DataManager.ࠀ == 29 && shopData.bwi != "ANDROID")
+			if (DataManager.ࠀ == 29 && shopData.nObsanorKind != "ANDROID")
 			{
 				return false;
 			}
-			if (DataManager.ࠀ == 32 && shopData.bwi != "ONE_STORE")
+			if (DataManager.ࠀ == 32 && shopData.nObsanorKind != "ONE_STORE")
 			{
 				return false;
 			}
-			if (DataManager.ࠀ == 31 && shopData.bwi != "NSTORE")
+			if (DataManager.ࠀ == 31 && shopData.nObsanorKind != "NSTORE")
 			{
 				return false;
 			}
@@ -1756,22 +1756,22 @@ public class NGUIGameUtils
 			// any other value uses 2 or 3.
 			if (shopData.ࡶ == 48.0)
 			{
-				remainTime = DataManager.ࠕ.bzn[0] - DataManager.ipe;
+				remainTime = DataManager.g_UserData.bzn[0] - DataManager.dtNow;
 			}
 			else
 			{
-				remainTime = DataManager.ࠕ.bzn[2] - DataManager.ipe;
+				remainTime = DataManager.g_UserData.bzn[2] - DataManager.dtNow;
 			}
 		}
 		else if (shopData.ࠌ == 7 && shopData.bwl.Equals("TIME"))
 		{
 			if (shopData.ࡶ == 48.0)
 			{
-				remainTime = DataManager.ࠕ.bzn[1] - DataManager.ipe;
+				remainTime = DataManager.g_UserData.bzn[1] - DataManager.dtNow;
 			}
 			else
 			{
-				remainTime = DataManager.ࠕ.bzn[3] - DataManager.ipe;
+				remainTime = DataManager.g_UserData.bzn[3] - DataManager.dtNow;
 			}
 		}
 		// The draw is free only once the timer has passed. For other types remainTime stays zero,

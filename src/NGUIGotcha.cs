@@ -67,13 +67,13 @@ public class NGUIGotcha : MonoBehaviour
         // With no DataManager in the scene, the screen makes its own, loads the tables and
         // switches to debug mode. Debug mode skips sounds, the chat broadcast and server
         // purchases, and fills the strip with a fixed adjutant.
-        if (MainController.dataManager == null)
+        if (MainController.dataMgr == null)
         {
             GameObject goData = new GameObject();
             goData.name = "TEST_DATAMANAGER";
             goData.transform.parent = this.transform;
             DataManager resourceUtil = goData.AddComponent<DataManager>();
-            MainController.dataManager = resourceUtil;
+            MainController.dataMgr = resourceUtil;
             resourceUtil.ReadTablesFromBundleOrLocal();
 
             isDebugRoulette_ = true;
@@ -113,7 +113,7 @@ public class NGUIGotcha : MonoBehaviour
     {
 
         if (isDebugRoulette_)
-            MainController.gameTime = Time.time;
+            MainController.curTime = Time.time;
 
         // A startRoulette of 0 means the roulette is not spinning. OnClickStart sets it, and the
         // end of a spin clears it.
@@ -123,7 +123,7 @@ public class NGUIGotcha : MonoBehaviour
         // Elapsed time is taken from MainController.gameTime, not Time.time. In debug mode
         // gameTime is copied from Time.time every frame, so the same path works without the main
         // controller.
-        float elipsedTime = MainController.gameTime - startRoulette;
+        float elipsedTime = MainController.curTime - startRoulette;
         // Once the spin runs past its duration, time is clamped to the end and startRoulette is
         // set back to 0. That makes this the last frame that moves the strip, and the finish block
         // below runs only once per spin.
@@ -295,12 +295,12 @@ public class NGUIGotcha : MonoBehaviour
             Transform child = wrapContent.transform.GetChild(i);
             NGUIAdjutantSlot adjutantScript = NGUITools.AddChild(child.gameObject, adjutantSlotPrefab).GetComponent<NGUIAdjutantSlot>();
             stAdjutant adjutantData = new stAdjutant();
-            adjutantData.level = 1;
+            adjutantData.iLv = 1;
             if (child == gotchaItem)
             {
-                adjutantData.adjutantName = _adjutantName;
+                adjutantData.strDefaultKey = _adjutantName;
                 stAdjutantData adjutant;
-                if (DataManager.GetAdjutantData(adjutantData.adjutantName, out adjutant))
+                if (DataManager.GetAdjutantData(adjutantData.strDefaultKey, out adjutant))
                 {
                     if (adjutant.type.Equals("HONOR"))
                     {
@@ -320,7 +320,7 @@ public class NGUIGotcha : MonoBehaviour
             else
             {
                 int _index = UnityEngine.Random.Range(0, adjutantList_.Count);
-                adjutantData.adjutantName = adjutantList_[_index];
+                adjutantData.strDefaultKey = adjutantList_[_index];
             }
             adjutantScript.SetAdjutant(adjutantData, true);
             adjutantScript.SetGotchaStyle();
@@ -345,18 +345,18 @@ public class NGUIGotcha : MonoBehaviour
             Transform child = wrapContent.transform.GetChild(i);
             NGUIAdjutantSlot adjutantScript = NGUITools.AddChild(child.gameObject, adjutantSlotPrefab).GetComponent<NGUIAdjutantSlot>();
             stAdjutant adjutantData = new stAdjutant();
-            adjutantData.level = 1;
+            adjutantData.iLv = 1;
             adjutantData.isBind = true;
             adjutantData.isFree = true;
             if (child == gotchaItem)
             {
-                adjutantData.adjutantName = _adjutantName;
+                adjutantData.strDefaultKey = _adjutantName;
                 resultAdjutantData = adjutantData;
             }
             else
             {
                 int _index = UnityEngine.Random.Range(0, adjutantList_.Count);
-                adjutantData.adjutantName = adjutantList_[_index];
+                adjutantData.strDefaultKey = adjutantList_[_index];
             }
             adjutantScript.SetAdjutant(adjutantData, true);
         }        
@@ -419,7 +419,7 @@ public class NGUIGotcha : MonoBehaviour
     /// </summary>
     private void RefreshRetryPrice(stShopData _shopData)
     {
-        retryPrice = _shopData.price;
+        retryPrice = _shopData.nPrice;
         for (int i = 0; i < DataManager.userInfo.accountBuffs.Count; ++i)
         {
             stAccountBuff itemAccountBuff = (stAccountBuff)DataManager.userInfo.accountBuffs[i];
@@ -427,13 +427,13 @@ public class NGUIGotcha : MonoBehaviour
             stAccountBuff SDurefAccountBuff;
             // The shop row and its buff-table entry do not depend on i, so the lookup is repeated
             // unchanged for every buff the user holds.
-            if (DataManager.GetShopData(_shopData.idx, out SduShopData) && DataManager.accountBuffTable.TryGetValue(SduShopData.accountBuffKey, out SDurefAccountBuff))
+            if (DataManager.GetShopData(_shopData.nID, out SduShopData) && DataManager.accountBuffTable.TryGetValue(SduShopData.nBuffKey, out SDurefAccountBuff))
             {
-                if (string.Compare(itemAccountBuff.efType, "EF_ADJUTANT_PREMIUM_SALE") == 0 && itemAccountBuff.efType.Equals(SDurefAccountBuff.efType)
-                    || string.Compare(itemAccountBuff.efType, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0 && itemAccountBuff.efType.Equals(SDurefAccountBuff.efType))
+                if (string.Compare(itemAccountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_SALE") == 0 && itemAccountBuff.strBuffType.Equals(SDurefAccountBuff.strBuffType)
+                    || string.Compare(itemAccountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0 && itemAccountBuff.strBuffType.Equals(SDurefAccountBuff.strBuffType))
                 {
                     // Abs makes the discount reduce the price even when efValue is negative.
-                    retryPrice -= Mathf.Abs((float)_shopData.price * (float)itemAccountBuff.efValue / 100f);
+                    retryPrice -= Mathf.Abs((float)_shopData.nPrice * (float)itemAccountBuff.EffectValue / 100f);
                     break;
                 }
             }
@@ -464,7 +464,7 @@ public class NGUIGotcha : MonoBehaviour
             string sound_path = "FX/UI/UI_AdjustantGacha_01";
             if (isDebugRoulette_ == false)
             {
-                MainController.profile.PlaySoundInResource(sound_path, 1.0f);
+                MainController.soundMgr.PlaySoundInResource(sound_path, 1.0f);
             }
         }
     }
@@ -518,9 +518,9 @@ public class NGUIGotcha : MonoBehaviour
             // no guardian decoys.
             if (itemType.Length > 0)
             {
-                if (keyValuePair.Value.grade >= rank_min)
+                if (keyValuePair.Value.grade_default >= rank_min)
                 {
-                    if (keyValuePair.Value.grade <= rank_max)
+                    if (keyValuePair.Value.grade_default <= rank_max)
                     {
                         if (keyValuePair.Value.type.Equals(itemType))
                         {
@@ -532,7 +532,7 @@ public class NGUIGotcha : MonoBehaviour
                     }
                 }
                 // Grade is compared with a value looked up by name in the string-define table.
-                if (keyValuePair.Value.grade == DataManager.GetStringDefine("GUARDIAN"))
+                if (keyValuePair.Value.grade_default == DataManager.GetStringDefine("GUARDIAN"))
                 {
                     if (keyValuePair.Value.type.Equals(itemType))
                     {
@@ -542,9 +542,9 @@ public class NGUIGotcha : MonoBehaviour
             }
             else
             {
-                if (keyValuePair.Value.grade >= rank_min)
+                if (keyValuePair.Value.grade_default >= rank_min)
                 {
-                    if (keyValuePair.Value.grade <= rank_max)
+                    if (keyValuePair.Value.grade_default <= rank_max)
                     {
                         if (keyValuePair.Value.probability > 0)
                         {
@@ -567,7 +567,7 @@ public class NGUIGotcha : MonoBehaviour
         string sound_path = "FX/UI/UI_AdjustantGachaSet_01";
         if (isDebugRoulette_ == false)
         {
-            MainController.profile.PlaySoundInResource(sound_path, 1.0f);
+            MainController.soundMgr.PlaySoundInResource(sound_path, 1.0f);
         }
 
         if (resultItemData != null)
@@ -578,7 +578,7 @@ public class NGUIGotcha : MonoBehaviour
 
             if (cardGlowEffect != null)
             {
-                GameObject cardGlowEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataManager.LoadFXObj(cardGlowEffect));
+                GameObject cardGlowEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataMgr.LoadFXObj(cardGlowEffect));
                 cardGlowEffect_.transform.parent = invenEquipmentItem.transform;
                 cardGlowEffect_.layer = invenEquipmentItem.gameObject.layer;
                 cardGlowEffect_.transform.localPosition = Vector3.zero;
@@ -595,7 +595,7 @@ public class NGUIGotcha : MonoBehaviour
             {
                 for (int i = 0; i < backEffect.Length; i++)
                 {
-                    GameObject backEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataManager.LoadFXObj(backEffect[i]));
+                    GameObject backEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataMgr.LoadFXObj(backEffect[i]));
                     backEffect_.transform.parent = invenEquipmentItem.transform;
                     backEffect_.layer = invenEquipmentItem.gameObject.layer;
                     NGUITools.SetChildLayer(backEffect_.transform, invenEquipmentItem.gameObject.layer);
@@ -610,7 +610,7 @@ public class NGUIGotcha : MonoBehaviour
             {
                 for (int i = 0; i < frontEffect.Length; i++)
                 {
-                    GameObject frontEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataManager.LoadFXObj(frontEffect[i]));
+                    GameObject frontEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataMgr.LoadFXObj(frontEffect[i]));
                     frontEffect_.transform.parent = invenEquipmentItem.transform;
                     frontEffect_.layer = invenEquipmentItem.gameObject.layer;
                     NGUITools.SetChildLayer(frontEffect_.transform, invenEquipmentItem.gameObject.layer);
@@ -621,7 +621,7 @@ public class NGUIGotcha : MonoBehaviour
                 }
             }
         }
-        else if (resultAdjutantData != null && !string.IsNullOrEmpty(resultAdjutantData.adjutantName))
+        else if (resultAdjutantData != null && !string.IsNullOrEmpty(resultAdjutantData.strDefaultKey))
         {
             // Stop before isReplaceResult is set, so closing without a result does not trigger a
             // collection refresh.
@@ -640,16 +640,16 @@ public class NGUIGotcha : MonoBehaviour
 
             #region 빅뉴스를 위한 CHAT_BroadCast
             stAdjutantData resultAdjutantResourceData;
-            if (isDebugRoulette_ == false && DataManager.GetAdjutantData(resultAdjutantData.adjutantName, out resultAdjutantResourceData) == true)
+            if (isDebugRoulette_ == false && DataManager.GetAdjutantData(resultAdjutantData.strDefaultKey, out resultAdjutantResourceData) == true)
             {
                 // Adjutants of grade 5 and above are announced in chat as
                 // "GAIN-nickname/adjutantName/shopIdx". Equipment items instead use the server-set
                 // DataManager.broadcastItemGrade.
                 if ((int)resultAdjutantResourceData.grade >= 5)
                 {
-                    int goods_idx = shopData.idx;
-                    string result2 = "GAIN-" + DataManager.userInfo.nickName + "/" + resultAdjutantData.adjutantName + "/" + goods_idx;
-                    MainController.dataManager.CHAT_BroadCast(result2);
+                    int goods_idx = shopData.nID;
+                    string result2 = "GAIN-" + DataManager.userInfo.nickName + "/" + resultAdjutantData.strDefaultKey + "/" + goods_idx;
+                    MainController.dataMgr.CHAT_BroadCast(result2);
                 }
             }
             #endregion
@@ -664,7 +664,7 @@ public class NGUIGotcha : MonoBehaviour
 
             if (cardGlowEffect != null)
             {
-                GameObject cardGlowEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataManager.LoadFXObj(cardGlowEffect));
+                GameObject cardGlowEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataMgr.LoadFXObj(cardGlowEffect));
                 cardGlowEffect_.transform.parent = entireEquipItem.transform;
                 cardGlowEffect_.layer = entireEquipItem.gameObject.layer;
                 cardGlowEffect_.transform.localPosition = Vector3.zero;
@@ -680,7 +680,7 @@ public class NGUIGotcha : MonoBehaviour
             {
                 for (int i = 0; i < backEffect.Length; i++)
                 {
-                    GameObject backEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataManager.LoadFXObj(backEffect[i]));
+                    GameObject backEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataMgr.LoadFXObj(backEffect[i]));
                     backEffect_.transform.parent = entireEquipItem.transform;
                     backEffect_.layer = entireEquipItem.gameObject.layer;
                     NGUITools.SetChildLayer(backEffect_.transform, entireEquipItem.gameObject.layer);
@@ -699,7 +699,7 @@ public class NGUIGotcha : MonoBehaviour
             {
                 for (int i = 0; i < frontEffect.Length; i++)
                 {
-                    GameObject frontEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataManager.LoadFXObj(frontEffect[i]));
+                    GameObject frontEffect_ = (GameObject)UnityEngine.Object.Instantiate(MainController.dataMgr.LoadFXObj(frontEffect[i]));
                     frontEffect_.transform.parent = entireEquipItem.transform;
                     frontEffect_.layer = entireEquipItem.gameObject.layer;
                     NGUITools.SetChildLayer(frontEffect_.transform, entireEquipItem.gameObject.layer);
@@ -714,11 +714,11 @@ public class NGUIGotcha : MonoBehaviour
             stAdjutantItem resultAdjutantItemInfoData;
             if (DataManager.GetAdjutantItem(resultAdjutantItemData.itemIdx, out resultAdjutantItemInfoData) == true)
             {
-                if ((int)resultAdjutantItemInfoData.grade >= DataManager.broadcastItemGrade)
+                if ((int)resultAdjutantItemInfoData.grade_default >= DataManager.broadcastItemGrade)
                 {
-                    int goods_idx = shopData.idx;
+                    int goods_idx = shopData.nID;
                     string result2 = "GAIN-" + DataManager.userInfo.nickName + "/" + resultAdjutantItemInfoData.name + "/" + goods_idx;
-                    MainController.dataManager.CHAT_BroadCast(result2);
+                    MainController.dataMgr.CHAT_BroadCast(result2);
                 }
             }
             #endregion
@@ -753,9 +753,9 @@ public class NGUIGotcha : MonoBehaviour
     public void OnClickStart(GameObject go)
     {
         if (isDebugRoulette_)
-            MainController.gameTime = Time.time;
+            MainController.curTime = Time.time;
 
-        startRoulette =  MainController.gameTime;
+        startRoulette =  MainController.curTime;
         NGUITools.SetActive(startButton.gameObject, false);
     }
 
@@ -780,7 +780,7 @@ public class NGUIGotcha : MonoBehaviour
         if (isDebugRoulette_ == false)
         {
             // Only the first item type of the shop entry decides which limit applies.
-            if (shopData.itemTypes[0].ToString() == "ADJUTANT_EQUIP")
+            if (shopData.ItemCode[0].ToString() == "ADJUTANT_EQUIP")
             {
                 if (DataManager.userInfo.adjutantEquipSlotMax <= DataManager.userInfo.adjutantEquipItems.Count)
                 {
@@ -792,7 +792,7 @@ public class NGUIGotcha : MonoBehaviour
             {
                 if (DataManager.userInfo.adjutantSlotMax <= DataManager.userInfo.adjutants.Count)
                 {
-                    LobbyScene lobbyScene = MainController.instance.GetLobbyScene();
+                    LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 
                     if (lobbyScene != null)
                     {
@@ -822,9 +822,9 @@ public class NGUIGotcha : MonoBehaviour
 
             stAdjutant adjutant = new stAdjutant();
             adjutant.changeAdjutantKey = "asdlkfjasdklfjl";
-            adjutant.adjutantName = adjutantArray[UnityEngine.Random.Range(0, adjutantArray.Length)];
+            adjutant.strDefaultKey = adjutantArray[UnityEngine.Random.Range(0, adjutantArray.Length)];
             stAdjutantData SduAdjutantData;
-            if (DataManager.GetAdjutantData(adjutant.adjutantName, out SduAdjutantData))
+            if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out SduAdjutantData))
             {
                 OnFinishedBuyItemAtStore(adjutant);
             }
@@ -837,39 +837,39 @@ public class NGUIGotcha : MonoBehaviour
         // retryPrice. A priceType not listed here opens the dialog with an empty message.
         if (shopData.priceType == "GOLD")
         {
-            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} gold?"), shopData.name, shopData.price);
-            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.name));
+            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} gold?"), shopData.strNameKey, shopData.nPrice);
+            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.strNameKey));
         }
         else if (shopData.priceType == "JEWEL")
         {
-            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} ruby?"), shopData.name, retryPrice);
-            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.name));
+            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} ruby?"), shopData.strNameKey, retryPrice);
+            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.strNameKey));
         }
         else if (shopData.priceType == "ONLYJEWEL")
         {
-            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} ruby?"), shopData.name, retryPrice);
-            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.name));
+            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} ruby?"), shopData.strNameKey, retryPrice);
+            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.strNameKey));
         }
         else if (shopData.priceType == "MILEAGE")
         {
-            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} {2}?"), shopData.name, retryPrice, DataManager.TEXT("Mileage"));
-            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.name));
+            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} {2}?"), shopData.strNameKey, retryPrice, DataManager.TEXT("Mileage"));
+            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.strNameKey));
         }
         else if (shopData.priceType == "HONOR")
         {
-            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} {2}?"), shopData.name, retryPrice, DataManager.TEXT("Honor"));
-            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.name));
+            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} {2}?"), shopData.strNameKey, retryPrice, DataManager.TEXT("Honor"));
+            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.strNameKey));
         }
         else if (shopData.priceType == "FRIEND")
         {
-            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} friend point?"), shopData.name, shopData.price);
-            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.name));
+            msg = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} friend point?"), shopData.strNameKey, shopData.nPrice);
+            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.strNameKey));
         }
         else if (shopData.priceType == "TIME")
         {
             //포인트 산다
-            msg = string.Format(DataManager.TEXT("Are you sure want to buy free?"), shopData.name, shopData.price);
-            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.name));
+            msg = string.Format(DataManager.TEXT("Are you sure want to buy free?"), shopData.strNameKey, shopData.nPrice);
+            msg = HangulUtil.Replace(msg, "$NAME", DataManager.TEXT(shopData.strNameKey));
         }
 
         NGUIMessageBox LobbyMessagebox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, LastUile);
@@ -907,31 +907,31 @@ public class NGUIGotcha : MonoBehaviour
         string title = DataManager.TEXT("Shop");
         string msg = string.Empty;
 
-        if (shopData.priceType == "GOLD" && DataManager.userInfo.gold < shopData.price)
+        if (shopData.priceType == "GOLD" && DataManager.userInfo.gold < shopData.nPrice)
         {
             msg = DataManager.TEXT("Not enough gold.");
             NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, LastUile);
             return;
         }
-        else if (shopData.priceType == "JEWEL" && DataManager.userInfo.ruby < shopData.price && DataManager.userInfo.crystal < shopData.price)
+        else if (shopData.priceType == "JEWEL" && DataManager.userInfo.ruby < shopData.nPrice && DataManager.userInfo.crystal < shopData.nPrice)
         {
             msg = DataManager.TEXT("Not enough ruby.");
             NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, LastUile);
             return;
         }
-        else if (shopData.priceType == "FRIEND" && DataManager.userInfo.friendPoint < shopData.price)
+        else if (shopData.priceType == "FRIEND" && DataManager.userInfo.friendPoint < shopData.nPrice)
         {
             msg = DataManager.TEXT("Not enough friend point.");
             NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, LastUile);
             return;
         }
-        else if (shopData.priceType == "MILEAGE" && DataManager.userInfo.mileage < shopData.price)
+        else if (shopData.priceType == "MILEAGE" && DataManager.userInfo.mileage < shopData.nPrice)
         {
             msg = DataManager.TEXT("Not enough mileage.");
             NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, LastUile);
             return;
         }
-        else if (shopData.priceType == "HONOR" && DataManager.userInfo.honorPoint < shopData.price)
+        else if (shopData.priceType == "HONOR" && DataManager.userInfo.honorPoint < shopData.nPrice)
         {
             msg = DataManager.TEXT("Not enough honor.");
             NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, LastUile);
@@ -944,7 +944,7 @@ public class NGUIGotcha : MonoBehaviour
             return;
         }
 
-        OnProcessBuyItemAtStore(shopData.idx);
+        OnProcessBuyItemAtStore(shopData.nID);
     }
 
     public void OnClickClose(GameObject go)
@@ -962,7 +962,7 @@ public class NGUIGotcha : MonoBehaviour
     void OnProcessBuyItemAtStore(int _doorID)
     {
         NGUIWaitScreen.Begin(true);
-        MainController.dataManager.SCV_BuyItemAtStore(_doorID, BuyItemAtGotchaCallback);
+        MainController.dataMgr.SCV_BuyItemAtStore(_doorID, BuyItemAtGotchaCallback);
     }
 
     void BuyItemAtGotchaCallback(WWWProxy caller)
@@ -1029,17 +1029,17 @@ public class NGUIGotcha : MonoBehaviour
                                     continue;
 
                                 stAccountBuff accountBuff = new stAccountBuff();
-                                accountBuff.index = i;
-                                accountBuff.efValue = accounttBuffData["efValue"].AsInt;
-                                accountBuff.expireTime = accounttBuffData["expireTime"].AsDouble;
-                                accountBuff.overlapTime = accounttBuffData["overlapTime"].AsInt;
-                                accountBuff.overlapType = accounttBuffData["overlapType"].AsInt;
-                                accountBuff.overlapRank = accounttBuffData["overlapRank"].AsInt;
-                                accountBuff.efType = (string)accounttBuffData["efType"];
+                                accountBuff.nIndex = i;
+                                accountBuff.EffectValue = accounttBuffData["efValue"].AsInt;
+                                accountBuff.ExpireTime = accounttBuffData["expireTime"].AsDouble;
+                                accountBuff.runtime = accounttBuffData["overlapTime"].AsInt;
+                                accountBuff.OverlapType = accounttBuffData["overlapType"].AsInt;
+                                accountBuff.OverlapRank = accounttBuffData["overlapRank"].AsInt;
+                                accountBuff.strBuffType = (string)accounttBuffData["efType"];
                                 DataManager.userInfo.accountBuffs.Add(accountBuff);
                             }
 
-                            LobbyScene lobbyScene1 = MainController.instance.GetLobbyScene();
+                            LobbyScene lobbyScene1 = MainController.Instance.GetLobbyScene();
                             if (lobbyScene1 != null)
                             {
                                 lobbyScene1.OnDrawAccountBuffer();
@@ -1099,7 +1099,7 @@ public class NGUIGotcha : MonoBehaviour
                             stAdjutantData adjutantInfo;
                             // The new adjutant is added and shown only if it exists in the local
                             // table. An unknown name is dropped from the local state.
-                            if (DataManager.GetAdjutantData(adjutant.adjutantName, out adjutantInfo))
+                            if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantInfo))
                             {
                                 DataManager.userInfo.adjutants.Add(adjutant);
                                 OnFinishedBuyItemAtStore(adjutant);
@@ -1138,9 +1138,9 @@ public class NGUIGotcha : MonoBehaviour
                     DataManager.userInfo.tickets[2] = honorticket_;
 
                     //UI 새로고침
-                    if (NGUITopContainer.instance != null)
+                    if (NGUITopContainer.ms_cInstance != null)
                     {
-                        NGUITopContainer.instance.Refresh();
+                        NGUITopContainer.ms_cInstance.Refresh();
                     }
                 }
             }
@@ -1169,7 +1169,7 @@ public class NGUIGotcha : MonoBehaviour
     {
         if (GPGSManager.Instance != null)
         {
-            GPGSManager.Instance.Send_AchievementHidden03(_adjutantData.adjutantName);
+            GPGSManager.Instance.Send_AchievementHidden03(_adjutantData.strDefaultKey);
         }
 
         if (resultItem != null)
@@ -1199,7 +1199,7 @@ public class NGUIGotcha : MonoBehaviour
     void GotoInventory(InventoryScene.EStartState state = InventoryScene.EStartState.NONE)
     {
         {
-            LobbyScene lobbyScene = MainController.instance.GetLobbyScene();
+            LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 
             if (lobbyScene != null)
             {
@@ -1208,9 +1208,9 @@ public class NGUIGotcha : MonoBehaviour
                     lobbyScene.InvenSceneMove(state);
                 }
 
-                if (NGUITopContainer.instance != null)
+                if (NGUITopContainer.ms_cInstance != null)
                 {
-                    NGUITopContainer.instance.OnCloseShopScene();
+                    NGUITopContainer.ms_cInstance.OnCloseShopScene();
                 }
             }
         }

@@ -53,13 +53,13 @@ public class NGUIGotcha10 : MonoBehaviour
 	void Awake()
 	{
 		//테스트
-		if( MainController.DataController == null )
+		if( MainController.dataMgr == null )
 		{
 			GameObject obj = new GameObject();
 			obj.name = "TEST_DATAMANAGER";
 			obj.transform.parent = transform;
 			DataManager dataController = obj.AddComponent<DataManager>();
-			MainController.DataController = dataController;
+			MainController.dataMgr = dataController;
 
 			bool isAdjutant = true;
 			if( isAdjutant )
@@ -80,7 +80,7 @@ public class NGUIGotcha10 : MonoBehaviour
 				{
 					test[i] = default(stAdjutant);
 					test[i]._nAdjutantID = "123";
-					test[i]._szNickID = adjutants[UnityEngine.Random.Range(0, adjutants.Length - 1)];
+					test[i].strDefaultKey = adjutants[UnityEngine.Random.Range(0, adjutants.Length - 1)];
 				}
 
 				SetInfo(default(stShopData), test, null );
@@ -199,11 +199,11 @@ public class NGUIGotcha10 : MonoBehaviour
 		adjutants.Sort((x, y) =>
 		               {
 			stAdjutantData dataX;
-			DataManager.GetAdjutantData(x._szNickID, out dataX);
+			DataManager.GetAdjutantData(x.strDefaultKey, out dataX);
 			
 			stAdjutantData dataY;
-			DataManager.GetAdjutantData(y._szNickID, out dataY);
-			return ((int)dataX._Grade).CompareTo((int)dataY._Grade);
+			DataManager.GetAdjutantData(y.strDefaultKey, out dataY);
+			return ((int)dataX.grade).CompareTo((int)dataY.grade);
 		});
 
 		// Every card but the last is shuffled, so the highest grade always lands in slot 10, the
@@ -226,11 +226,11 @@ public class NGUIGotcha10 : MonoBehaviour
 		for (int i = 0; i < adjutantList.Length; i++)
 		{
 			stAdjutantData data;
-			if (!DataManager.GetAdjutantData(adjutantList[i]._szNickID, out data))
+			if (!DataManager.GetAdjutantData(adjutantList[i].strDefaultKey, out data))
 				continue;
 			// Grade 5 and above gets the gold back; a card whose data lookup fails keeps whatever
 			// texture the slot already had.
-			if ((int)data._Grade < 5)
+			if ((int)data.grade < 5)
 				cardTexture[i].mainTexture = Resources.Load<Texture2D>("Images/UI/CharCard/UI_CharCard_Silver");
 			else
 				cardTexture[i].mainTexture = Resources.Load<Texture2D>("Images/UI/CharCard/UI_CharCard_Gold");
@@ -261,7 +261,7 @@ public class NGUIGotcha10 : MonoBehaviour
 			
 			stAdjutantItem dataY;
 			DataManager.GetAdjutantItem(y.nIndex, out dataY);
-			return dataX.nGrade.CompareTo(dataY.nGrade);
+			return dataX.grade_default.CompareTo(dataY.grade_default);
 		});
 
 		// Same split as the character overload: the highest grade is held out of the shuffle and
@@ -285,7 +285,7 @@ public class NGUIGotcha10 : MonoBehaviour
 				continue;
 			// Items use the purple grade constant as the gold threshold where characters use a raw
 			// 5.
-			if (data.nGrade < DataManager.GRADE_4_PURPLE)
+			if (data.grade_default < DataManager.GRADE_4_PURPLE)
 				cardTexture[i].mainTexture = Resources.Load<Texture2D>("Images/UI/CharCard/UI_CharCard_Silver");
 			else
 				cardTexture[i].mainTexture = Resources.Load<Texture2D>("Images/UI/CharCard/UI_CharCard_Gold");
@@ -469,24 +469,24 @@ public class NGUIGotcha10 : MonoBehaviour
 			{
 				int effectIndex	=	0;
 				stAdjutantData adjutantData;
-				DataManager.GetAdjutantData(adjutantList[idx]._szNickID, out adjutantData );
-				if ((int)adjutantData._GradeColor == DataManager.GRADE_1_WHITE)
+				DataManager.GetAdjutantData(adjutantList[idx].strDefaultKey, out adjutantData );
+				if ((int)adjutantData.grade == DataManager.GRADE_1_WHITE)
 				{
 					effectIndex		=	0;
 				}
-				else if ((int)adjutantData._GradeColor == DataManager.GRADE_2_GREEN)
+				else if ((int)adjutantData.grade == DataManager.GRADE_2_GREEN)
 				{
 					effectIndex		=	1;
 				}
-				else if ((int)adjutantData._GradeColor == DataManager.GRADE_3_BLUE)
+				else if ((int)adjutantData.grade == DataManager.GRADE_3_BLUE)
 				{
 					effectIndex		=	2;
 				}
-				else if ((int)adjutantData._GradeColor == DataManager.GRADE_4_PURPLE)
+				else if ((int)adjutantData.grade == DataManager.GRADE_4_PURPLE)
 				{
 					effectIndex		=	3;
 				}
-				else if ((int)adjutantData._GradeColor == DataManager.GRADE_5_LPURPLE)
+				else if ((int)adjutantData.grade == DataManager.GRADE_5_LPURPLE)
 				{
 					// Light purple shares effect 3 with purple, unlike items, where it gets its
 					// own effect 4. Unlisted grades fall back to effect 0.
@@ -504,7 +504,7 @@ public class NGUIGotcha10 : MonoBehaviour
 				// Returning here keeps a second open of the same card from adding another effect,
 				// flip tween or chat message.
 				if (effect[idx] != null) return;
-				effect[idx] = (GameObject)Instantiate(MainController.DataController.LoadFXObj(frontEffectName[effectIndex]));
+				effect[idx] = (GameObject)Instantiate(MainController.dataMgr.LoadFXObj(frontEffectName[effectIndex]));
 				effect[idx].transform.parent = adjutantCards[idx].nguiWidget.frontTexture.transform;
 				effect[idx].transform.localPosition = Vector3.zero;
 				// Particle systems are sized in world units, so they are scaled up to the NGUI
@@ -523,12 +523,12 @@ public class NGUIGotcha10 : MonoBehaviour
 
 				// Announcement format is GAIN-nickname/id/price. It is sent once per card, since
 				// repeat opens return early above.
-				if( (int)adjutantData._Grade >= 5 )
+				if( (int)adjutantData.grade >= 5 )
 				{
-					int currentPurchasePrice =	this.shopInfo.nCash;
+					int currentPurchasePrice =	this.shopInfo.nPrice;
 					
-					string szMessage = "GAIN-" + DataManager.CurrentUser._szNickName + "/" + adjutantList[idx]._szNickID + "/" + currentPurchasePrice;
-					MainController.DataController.CHAT_BroadCast( szMessage );
+					string szMessage = "GAIN-" + DataManager.CurrentUser._szNickName + "/" + adjutantList[idx].strDefaultKey + "/" + currentPurchasePrice;
+					MainController.dataMgr.CHAT_BroadCast( szMessage );
 				}
 			}
 		}
@@ -537,23 +537,23 @@ public class NGUIGotcha10 : MonoBehaviour
 			int effectIndex	=	0;
 			stAdjutantItem itemData;
 			DataManager.GetAdjutantItem(adjutantItemList[idx].nIndex, out itemData );
-			if (itemData.nGrade == DataManager.GRADE_1_WHITE)
+			if (itemData.grade_default == DataManager.GRADE_1_WHITE)
 			{
 				effectIndex		=	0;
 			}
-			else if (itemData.nGrade == DataManager.GRADE_2_GREEN)
+			else if (itemData.grade_default == DataManager.GRADE_2_GREEN)
 			{
 				effectIndex		=	1;
 			}
-			else if (itemData.nGrade == DataManager.GRADE_3_BLUE)
+			else if (itemData.grade_default == DataManager.GRADE_3_BLUE)
 			{
 				effectIndex		=	2;
 			}
-			else if (itemData.nGrade == DataManager.GRADE_4_PURPLE)
+			else if (itemData.grade_default == DataManager.GRADE_4_PURPLE)
 			{
 				effectIndex		=	3;
 			}
-			else if (itemData.nGrade == DataManager.GRADE_5_LPURPLE)
+			else if (itemData.grade_default == DataManager.GRADE_5_LPURPLE)
 			{
 				effectIndex		=	4;
 			}
@@ -565,7 +565,7 @@ public class NGUIGotcha10 : MonoBehaviour
 			}
 			
 			if (effect[idx] != null) return;
-			effect[idx] = (GameObject)Instantiate(MainController.DataController.LoadFXObj(frontEffectName_Item[effectIndex]));
+			effect[idx] = (GameObject)Instantiate(MainController.dataMgr.LoadFXObj(frontEffectName_Item[effectIndex]));
 			effect[idx].transform.parent = adjutantItems[idx].iconTexture.transform;
 			effect[idx].transform.localPosition = Vector3.zero;
 			effect[idx].transform.localScale = new Vector3(360, 360, 360);
@@ -578,12 +578,12 @@ public class NGUIGotcha10 : MonoBehaviour
 			ScaleParticles particle = effect[idx].AddComponent<ScaleParticles>();
 			particle.UpdateScale( 0.412f );
 			
-			if( itemData.nGrade >= DataManager.GRADE_4_PURPLE )
+			if( itemData.grade_default >= DataManager.GRADE_4_PURPLE )
 			{
-				int currentPurchasePrice =	this.shopInfo.nCash;
+				int currentPurchasePrice =	this.shopInfo.nPrice;
 				
-				string szMessage = "GAIN-" + DataManager.CurrentUser._szNickName + "/" + itemData.szItemNum + "/" + currentPurchasePrice;
-				MainController.DataController.CHAT_BroadCast( szMessage );
+				string szMessage = "GAIN-" + DataManager.CurrentUser._szNickName + "/" + itemData.id + "/" + currentPurchasePrice;
+				MainController.dataMgr.CHAT_BroadCast( szMessage );
 			}
 		}
 

@@ -36,14 +36,14 @@ public class NGUIGotchaAdjutantItemResult : MonoBehaviour
 
         // With no data manager loaded, a throwaway one is built and a fixed item is shown, so the
         // screen can run on its own.
-        if (MainController._dataManager == null)
+        if (MainController.dataMgr == null)
         {
             GameObject dataManager = new GameObject();
             dataManager.name = "TEST_DATAMANAGER";
             dataManager.transform.parent = transform;
 
             DataManager comp = dataManager.AddComponent<DataManager>();
-            MainController._dataManager = comp;
+            MainController.dataMgr = comp;
             comp.ReadTablesFromBundleOrLocal(false);
 
             SetResult(200510, null);
@@ -78,7 +78,7 @@ public class NGUIGotchaAdjutantItemResult : MonoBehaviour
         // card.
         for (int i = 0; i < backEffectName.Length; i++)
         {
-            GameObject bundle = MainController._dataManager.LoadFXObj(backEffectName[i]);
+            GameObject bundle = MainController.dataMgr.LoadFXObj(backEffectName[i]);
             if (bundle != null)
             {
                 effect = (GameObject)Instantiate(bundle);
@@ -137,7 +137,7 @@ public class NGUIGotchaAdjutantItemResult : MonoBehaviour
 
         for (int i = 0; i < iArrayResultAdjutantUID.Count; i++)
         {
-            GameObject bundle = MainController._dataManager.LoadFXObj(multiResultEffectName);
+            GameObject bundle = MainController.dataMgr.LoadFXObj(multiResultEffectName);
             if (bundle != null)
             {
                 effect[i] = (GameObject)Instantiate(bundle);

@@ -62,23 +62,23 @@ public class NGUIGotchaAdjutantResult : MonoBehaviour
             int effectIndex = 0;
 
             stAdjutantData stAdjData;
-            DataManager.GetAdjutantData(iResultAdjutant.iAID, out stAdjData);
+            DataManager.GetAdjutantData(iResultAdjutant.strDefaultKey, out stAdjData);
 
             // Grade to effect slot: UR 0, LR 1, SSR 2, SR and R both 3. Any other grade stays at
             // 0.
-            if (stAdjData.eGrade == DataManager.UR)
+            if (stAdjData.grade == DataManager.UR)
                 effectIndex = 0;
 
-            else if (stAdjData.eGrade == DataManager.LR)
+            else if (stAdjData.grade == DataManager.LR)
                 effectIndex = 1;
 
-            else if (stAdjData.eGrade == DataManager.SSR)
+            else if (stAdjData.grade == DataManager.SSR)
                 effectIndex = 2;
 
-            else if (stAdjData.eGrade == DataManager.SR)
+            else if (stAdjData.grade == DataManager.SR)
                 effectIndex = 3;
 
-            else if (stAdjData.eGrade == DataManager.R)
+            else if (stAdjData.grade == DataManager.R)
                 effectIndex = 3;
 
             if (frontEffects != null)
@@ -92,7 +92,7 @@ public class NGUIGotchaAdjutantResult : MonoBehaviour
                 {
                     DataManager.DebugLog("frontEffects[effectIndex] : " + frontEffects[effectIndex]);
 
-                    GameObject bundle = MainController._dataManager.LoadFXObj(frontEffects[effectIndex]);
+                    GameObject bundle = MainController.dataMgr.LoadFXObj(frontEffects[effectIndex]);
                     if (bundle != null)
                     {
                         effect = (GameObject)Instantiate(bundle);
@@ -162,21 +162,21 @@ public class NGUIGotchaAdjutantResult : MonoBehaviour
                 int effectIndex = 0;
 
                 stAdjutantData stAdjData;
-                DataManager.GetAdjutantData(obj.iAID, out stAdjData);
+                DataManager.GetAdjutantData(obj.strDefaultKey, out stAdjData);
 
-                if (stAdjData.eGrade == DataManager.UR)
+                if (stAdjData.grade == DataManager.UR)
                     effectIndex = 0;
 
-                else if (stAdjData.eGrade == DataManager.LR)
+                else if (stAdjData.grade == DataManager.LR)
                     effectIndex = 1;
 
-                else if (stAdjData.eGrade == DataManager.SSR)
+                else if (stAdjData.grade == DataManager.SSR)
                     effectIndex = 2;
 
-                else if (stAdjData.eGrade == DataManager.SR)
+                else if (stAdjData.grade == DataManager.SR)
                     effectIndex = 3;
 
-                else if (stAdjData.eGrade == DataManager.R)
+                else if (stAdjData.grade == DataManager.R)
                     effectIndex = 3;
 
                 // Without the empty-array and null-bundle checks of the single overload, an empty
@@ -184,7 +184,7 @@ public class NGUIGotchaAdjutantResult : MonoBehaviour
                 if (effectIndex >= frontEffects.Length)
                     effectIndex = frontEffects.Length - 1;
 
-                effect[i] = (GameObject)Instantiate(MainController._dataManager.LoadFXObj(frontEffects[effectIndex]));
+                effect[i] = (GameObject)Instantiate(MainController.dataMgr.LoadFXObj(frontEffects[effectIndex]));
                 effect[i].transform.parent = arrayAdjutantCard[i].nguiWidget.frontTexture.transform;
                 effect[i].layer = fxCamera.gameObject.layer;
                 

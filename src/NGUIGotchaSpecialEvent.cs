@@ -51,16 +51,16 @@ public class NGUIGotchaSpecialEvent : MonoBehaviour
         {
             // Slots with a zero count are skipped, so the list index can differ from the shop-data
             // slot index.
-            for(int i = 0; i < stShopdata.uiCount.Length; i++)
+            for(int i = 0; i < stShopdata.nProductNum.Length; i++)
             {
-                if (stShopdata.uiCount[i] == 0)
+                if (stShopdata.nProductNum[i] == 0)
                     continue;
                 
                 NGUIGotchaSpecialEventItem item = NGUITools.AddChild(rewardPlace.gameObject, rewardItemPrefab).GetComponent<NGUIGotchaSpecialEventItem>() as NGUIGotchaSpecialEventItem;
                 
                 if(item != null)
                 {
-                    item.Init(stShopdata.acItemID[i], stShopdata.uiCount[i], stShopdata.uiRewardCount[i]);
+                    item.Init(stShopdata.strItemID[i], stShopdata.nProductNum[i], stShopdata.uiRewardCount[i]);
                     item.Hide();
                     m_rewardItemList.Add(item);
                 }
@@ -167,7 +167,7 @@ public class NGUIGotchaSpecialEvent : MonoBehaviour
         if (confirmButton != null)
             confirmButton.isEnabled = true;
 
-        GameObject objEffect = NGUITools.AddChild(rewardPlace, MainController._dataManager.LoadFXObj(strResultEffectName));
+        GameObject objEffect = NGUITools.AddChild(rewardPlace, MainController.dataMgr.LoadFXObj(strResultEffectName));
 
         NGUIRenderQueueModifier modifier = objEffect.AddComponent<NGUIRenderQueueModifier>();
         objResultEffect = objEffect;

@@ -42,32 +42,32 @@ public class NGUIGotchaSpecialEventItem : MonoBehaviour
         
         if (strItemType == EItemType.GOLD.ToString())
         {
-            rewardTexture.mainTexture = MainController._dataManager.LoadShopImages("Shop_Gold_100000");
+            rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Gold_100000");
             nameLabel.text = DataManager.TEXT("Gold");
         }
         else if(strItemType == EItemType.JEWEL.ToString())
         {
-            rewardTexture.mainTexture = MainController._dataManager.LoadShopImages("Shop_Jewel_500");
+            rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_500");
             nameLabel.text = DataManager.TEXT("Ruby");
         }
         else if(strItemType == EItemType.MILEAGE.ToString())
         {
-            rewardTexture.mainTexture = MainController._dataManager.LoadShopImages("Shop_Mileage_500");
+            rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Mileage_500");
             nameLabel.text = DataManager.TEXT("Mileage");
         }
         else if(strItemType == EItemType.CRYSTAL.ToString())
         {
-            rewardTexture.mainTexture = MainController._dataManager.LoadShopImages("Shop_Crystal_500");
+            rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Crystal_500");
             nameLabel.text = DataManager.TEXT("Crystal");
         }
         else if(strItemType == EItemType.RICE.ToString())
         {
-            rewardTexture.mainTexture = MainController._dataManager.LoadShopImages("Shop_Rice_SuperDoubleBig");
+            rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Rice_SuperDoubleBig");
             nameLabel.text = DataManager.TEXT("Coin");
         }
         else if(strItemType == EItemType.HONOR.ToString())
         {
-            rewardTexture.mainTexture = MainController._dataManager.LoadShopImages("Shop_Honor_500");
+            rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Honor_500");
             nameLabel.text = DataManager.TEXT("Honor");
         }
         else if(strItemType == EItemType.SHOP.ToString())
@@ -76,7 +76,7 @@ public class NGUIGotchaSpecialEventItem : MonoBehaviour
             stShopData shopData;
             if(DataManager.GetShopData(iShopID, out shopData))
             {
-                rewardTexture.mainTexture = MainController._dataManager.LoadShopImages(shopData.acImageID);
+                rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
                 nameLabel.text = DataManager.TEXT(shopData.acCaption);
             }
         }

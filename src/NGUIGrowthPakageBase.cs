@@ -42,7 +42,7 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 		stShopData data;
 		if(DataManager.GetShopData(m_ShopTableIdx, out data))
 		{
-			return DataManager.TEXT(data.strName);
+			return DataManager.TEXT(data.strNameKey);
 		}
 
 		return string.Empty;
@@ -61,13 +61,13 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 			// the name substitution.
 			if(DataManager.SelectMarketingCurrencyName == "KRW")
 			{
-				strText = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} won?"), GetPakageName(), eachData.price_krw);
+				strText = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} won?"), GetPakageName(), eachData.dPrice);
 			}
 			else if(DataManager.SelectMarketingCurrencyName == "USD")
 			{
 				// The USD line formats price_krw as well, with up to two decimals, e.g. 4.99 shows
 				// as $4.99 and 5 shows as $5.
-				strText = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] ${1:0.##}?"), GetPakageName(), eachData.price_krw);
+				strText = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] ${1:0.##}?"), GetPakageName(), eachData.dPrice);
 			}
 			// Applied after Format so translations that use $NAME instead of {0} still get the
 			// package name.
@@ -93,10 +93,10 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 		{
 			NGUIWaitScreen.Begin();
 
-			MainController.Instance.SCV_CheckBuyGoods(data.productId,
+			MainController.dataMgr.SCV_CheckBuyGoods(data.strInAppID,
 				(a_Proxy) =>
 				{
-					if(a_Proxy.Error != null)
+					if(a_Proxy.error != null)
 					{
 						m_nCheckComplete = 0;
 						NGUIWaitScreen.End();
@@ -104,10 +104,10 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 					}
 					else
 					{
-						if(a_Proxy.Success)
+						if(a_Proxy.isDone)
 						{
-							DataManager.DebugLog("SCV_CheckBuyGoods : " + a_Proxy.Text);
-							JSONNode jsonNode = JSON.Parse(a_Proxy.Text);
+							DataManager.DebugLog("SCV_CheckBuyGoods : " + a_Proxy.text);
+							JSONNode jsonNode = JSON.Parse(a_Proxy.text);
 
 							// int.Parse throws if "result" is missing or not numeric, which would
 							// leave m_nCheckComplete at 1 and the wait screen up.
@@ -121,7 +121,7 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 							{
 								// On success the guard and wait screen stay set until
 								// OnPurchaseComplete clears them.
-								MainController.Instance.WEB_PurchaseProduct(data.productId, data.price_krw.ToString(), OnPurchaseComplete);
+								MainController.dataMgr.WEB_PurchaseProduct(data.productId, data.price_krw.ToString(), OnPurchaseComplete);
 							}
 							else
 							{
@@ -168,13 +168,13 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 		m_nCheckComplete = 0;
 		if(passedInValue)
 		{
-			// A successful store result with no IAP.m_Data is still reported to the player as a
+			// A successful store result with no IAP.ObsanorChargeResult is still reported to the player as a
 			// failure.
-			if(IAP.m_Data != null)
+			if(IAP.ObsanorChargeResult != null)
 			{
-				ProcessBuyItem(IAP.m_Data);
+				ProcessBuyItem(IAP.ObsanorChargeResult);
 
-				if(string.IsNullOrEmpty(IAP.m_ProductID) == false)
+				if(string.IsNullOrEmpty(IAP.m_curIapCode) == false)
 				{
 					stShopData stData;
 					for(Dictionary<int, stShopData>.ValueCollection.Enumerator it = DataManager.m_ShopTable.Values.GetEnumerator();it.MoveNext();)
@@ -183,17 +183,17 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 
 						// Product id "0" is skipped so rows without a real store product are never
 						// logged as purchases.
-						if(stData.productId == IAP.m_ProductID && stData.productId != "0")
+						if(stData.strInAppID == IAP.m_curIapCode && stData.strInAppID != "0")
 						{
-							FacebookLogger.Instance.SendLoggerEvent_PURCHASED("1", stData.group.ToString(), stData.productId, DataManager.SelectMarketingCurrencyName);
-							FacebookLogger.Instance.SendLoggerPurchase(stData.price_krw, DataManager.SelectMarketingCurrencyName);
+							FacebookLogger.Instance.SendLoggerEvent_PURCHASED("1", stData.group.ToString(), stData.strInAppID, DataManager.SelectMarketingCurrencyName);
+							FacebookLogger.Instance.SendLoggerPurchase(stData.dPrice, DataManager.SelectMarketingCurrencyName);
 
 							// The break sits inside the Contains check, so logging repeats for
 							// every matching row already in m_listMaintainStage and stops at the
 							// first one added.
-							if(DataManager.instance.m_listMaintainStage.Contains(stData.index) == false)
+							if(DataManager.instance.m_listMaintainStage.Contains(stData.nID) == false)
 							{
-								DataManager.instance.m_listMaintainStage.Add(stData.index);
+								DataManager.instance.m_listMaintainStage.Add(stData.nID);
 								break;
 							}
 						}
@@ -205,10 +205,10 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 				{
 					lobbyScene.ReqMailList();
 				}
-				IgaworksUnityPluginAOS.Adbrix.buy(IAP.m_ProductID);
+				IgaworksUnityPluginAOS.Adbrix.buy(IAP.m_curIapCode);
 				// Cleared after the Adbrix call, which needs the id, so a later purchase cannot
 				// log a stale product.
-				IAP.m_ProductID = string.Empty;
+				IAP.m_curIapCode = string.Empty;
 				DataManager.DebugLog("[ShopScene] Billing succeeded. = " + JSONString);
 				// Runs only after wallet values are applied, so subclasses see the updated state.
 				OnFinishPurchase();
@@ -218,7 +218,7 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 				stShopData data;
 				if(DataManager.GetShopData(m_ShopTableIdx, out data))
 				{
-					strText = string.Format(DataManager.TEXT("[{0}] bought failed."), DataManager.TEXT(data.strName));
+					strText = string.Format(DataManager.TEXT("[{0}] bought failed."), DataManager.TEXT(data.strNameKey));
 				}
 
 				NGUIMessageBox.CreateMessageBox(strTitle, strText, 
@@ -231,7 +231,7 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 			stShopData data;
 			if(DataManager.GetShopData(m_ShopTableIdx, out data))
 			{
-				strText = string.Format(DataManager.TEXT("[{0}] bought failed."), DataManager.TEXT(data.strName));
+				strText = string.Format(DataManager.TEXT("[{0}] bought failed."), DataManager.TEXT(data.strNameKey));
 			}
 
 			NGUIMessageBox.CreateMessageBox(strTitle, strText, 
@@ -290,13 +290,13 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 						
 						stAccountBuff accBuf = new stAccountBuff();
 						// id is the array position, so skipped null entries leave gaps in the ids.
-						accBuf.id = i;
-						accBuf.efValue = temp["efValue"].AsInt;
-						accBuf.expireTime = temp["expireTime"].AsLong;
-						accBuf.overlapTime = temp["overlapTime"].AsInt;
-						accBuf.overlapType = temp["overlapType"].AsInt;
-						accBuf.overlapRank = temp["overlapRank"].AsInt;
-						accBuf.efType = temp["efType"];
+						accBuf.nIndex = i;
+						accBuf.EffectValue = temp["efValue"].AsInt;
+						accBuf.ExpireTime = temp["expireTime"].AsLong;
+						accBuf.runtime = temp["overlapTime"].AsInt;
+						accBuf.OverlapType = temp["overlapType"].AsInt;
+						accBuf.OverlapRank = temp["overlapRank"].AsInt;
+						accBuf.strBuffType = temp["efType"];
 
 						DataManager.instance.m_ListAccountBuff.Add(accBuf);
 					}
@@ -364,9 +364,9 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 			DataManager.instance.m_myInfo.ticket[1] = nArenaTicket;
 			DataManager.instance.m_myInfo.ticket[2] = nAdvenceTicket;
 
-		if(NGUITopContainer.Instance != null)
+		if(NGUITopContainer.ms_cInstance != null)
 			{
-				NGUITopContainer.Instance.Refresh();
+				NGUITopContainer.ms_cInstance.Refresh();
 			}
 		}
 
@@ -411,17 +411,17 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 			{
 				if(DataManager.m_nDebugStoreVersion == 29 && stData.device == "ANDROID")
 				{
-					nShopIndex = stData.index;
+					nShopIndex = stData.nID;
 					break;
 				}
 				else if(DataManager.m_nDebugStoreVersion == 31 && stData.device == "NSTORE")
 				{
-					nShopIndex = stData.index;
+					nShopIndex = stData.nID;
 					break;
 				}
 				else if(DataManager.m_nDebugStoreVersion == 32 && stData.device == "ONE_STORE")
 				{
-					nShopIndex = stData.index;
+					nShopIndex = stData.nID;
 					break;
 				}
 			}

@@ -167,7 +167,7 @@ public class NGUIGrowthPakageItem : BaseListItem
     }
     private void Set300jewelUI()
     {
-        texture.mainTexture = MainController.Instance.LoadShopImages("Shop_Jewel_300");
+        texture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_300");
         // Each reward layout sets its own size and scale because rows are reused and must not keep
         // the previous row's layout.
         texture.width = 78;
@@ -177,7 +177,7 @@ public class NGUIGrowthPakageItem : BaseListItem
     }
     private void Set500JewelUI()
     {
-        texture.mainTexture = MainController.Instance.LoadShopImages("Shop_Jewel_500");
+        texture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_500");
         texture.width = 248;
         texture.height = 252;
         texture.transform.localScale    = new Vector3(0.55f, 0.55f, 1f);
@@ -190,8 +190,8 @@ public class NGUIGrowthPakageItem : BaseListItem
 
         if (DataManager.GetShopData(DataItem.m_ShopIndex, out data))
         {
-            texture.mainTexture = MainController.Instance.LoadShopImages(data.imageName);
-            ItemRewardLabel.text = DataManager.TEXT(data.strName);
+            texture.mainTexture = MainController.dataMgr.LoadShopImages(data.strIcon);
+            ItemRewardLabel.text = DataManager.TEXT(data.strNameKey);
             texture.width = 248;
             texture.height = 252;
             texture.transform.localScale = new Vector3(0.5f, 0.5f, 0.3f);

@@ -34,7 +34,7 @@ public class NGUIGrowthPakageScout : NGUIGrowthPakageBase
     protected override void SetPackageImage()
     {
         if (mWidget.packageTexture == null) return;
-        mWidget.packageTexture.mainTexture = MainController.Instance.LoadPackageImages("UI_Scout_Packge");
+        mWidget.packageTexture.mainTexture = MainController.dataMgr.LoadPackageImages("UI_Scout_Packge");
     }
 
     protected override void Awake()
@@ -51,7 +51,7 @@ public class NGUIGrowthPakageScout : NGUIGrowthPakageBase
         NGUIWaitScreen.Begin();
         // SetData runs only from this callback, so the list fills only after the account info
         // loads.
-        MainController.Instance.SCV_ReqAccountInfo(AccountInfoCallback);
+        MainController.dataMgr.SCV_ReqAccountInfo(AccountInfoCallback);
     }
 
     public void SetData()
@@ -111,7 +111,7 @@ public class NGUIGrowthPakageScout : NGUIGrowthPakageBase
 	{
 		// Marked open locally so the list unlocks before the account refresh returns.
 		DataManager.instance.m_ScoutTotalReward.isOpen = 1;
-        MainController.Instance.SCV_ReqAccountInfo(AccountInfoCallback);
+        MainController.dataMgr.SCV_ReqAccountInfo(AccountInfoCallback);
 
 		stShopData data;
 		if(DataManager.GetShopData(m_ShopTableIdx, out data))
@@ -119,7 +119,7 @@ public class NGUIGrowthPakageScout : NGUIGrowthPakageBase
             string strTitle = DataManager.TEXT("Notice_title");
             // The format uses slot {1} but passes a single argument; string.Format throws if the
             // text keeps {1}.
-            string strText  = string.Format(DataManager.TEXT("{1}Jewel paid for purchasing grow package"), data.price_krw.ToString());
+            string strText  = string.Format(DataManager.TEXT("{1}Jewel paid for purchasing grow package"), data.dPrice.ToString());
 			
             NGUIMessageBox.CreateMessageBox(strTitle, strText, 
 				NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
@@ -131,19 +131,19 @@ public class NGUIGrowthPakageScout : NGUIGrowthPakageBase
     {
         NGUIWaitScreen.End();
 
-        if (a_Proxy.Error != null)
+        if (a_Proxy.error != null)
         {
             DataManager.DebugLog("<color=red>AccountInfoCallback : Cannot Get Account Info from Server</color>");
         }
         else
         {
-            if (a_Proxy.Success)
+            if (a_Proxy.isDone)
             {
-                DataManager.DebugLog("AccountInfoCallback : " + a_Proxy.Text);
+                DataManager.DebugLog("AccountInfoCallback : " + a_Proxy.text);
                 // The trimmed text goes to ParseSCV, while the result code is read from the
                 // untrimmed text.
-                var strJson = a_Proxy.Text.Trim(new[] { '\n' });
-                JSONNode jsonNode = JSON.Parse(a_Proxy.Text);
+                var strJson = a_Proxy.text.Trim(new[] { '\n' });
+                JSONNode jsonNode = JSON.Parse(a_Proxy.text);
 
                 int nValue = int.Parse(jsonNode[JsonLabel.result.ToString()]);
 
@@ -176,23 +176,23 @@ public class NGUIGrowthPakageScout : NGUIGrowthPakageBase
         nSelectID = a_Item.DataItem.m_Index;
         
         NGUIWaitScreen.Begin();
-        MainController.Instance.SCV_RequestScoutGrowupReward(OnCompletedReceive, nSelectID);
+        MainController.dataMgr.SCV_RequestScoutGrowupReward(OnCompletedReceive, nSelectID);
     }
 
     void OnCompletedReceive(WWWProxy a_Proxy)
     {
         NGUIWaitScreen.End();
 
-        if (a_Proxy.Error != null)
+        if (a_Proxy.error != null)
         {
             DataManager.DebugLog("<color=red>OnCompletedReceive : Cannot Connect to Server</color>");
         }
         else
         {
-            if (a_Proxy.Success)
+            if (a_Proxy.isDone)
             {
-                DataManager.DebugLog("OnCompletedReceive : " + a_Proxy.Text);
-                JSONNode jsonNode = JSON.Parse(a_Proxy.Text);
+                DataManager.DebugLog("OnCompletedReceive : " + a_Proxy.text);
+                JSONNode jsonNode = JSON.Parse(a_Proxy.text);
 
                 int nValue = int.Parse(jsonNode[JsonLabel.result.ToString()]);
                 DataManager.DebugLog("nValue : " + nValue);
@@ -208,9 +208,9 @@ public class NGUIGrowthPakageScout : NGUIGrowthPakageBase
                         DataManager.instance.m_myInfo.ruby = data[JsonLabel.curRuby.ToString()].AsInt;
                     }
 
-                    if (NGUITopContainer.Instance != null)
+                    if (NGUITopContainer.ms_cInstance != null)
                     {
-                        NGUITopContainer.Instance.Refresh();
+                        NGUITopContainer.ms_cInstance.Refresh();
                     }
 
                     if (DataManager.instance.mDicScoutPackage.ContainsKey(nSelectID))

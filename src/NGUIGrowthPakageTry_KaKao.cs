@@ -26,7 +26,7 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 		{
 			return;
 		}
-		this.fxh.packageTexture.mainTexture = MainController.instance.LoadPackageImages("UI_Nojang_Package");
+		this.fxh.packageTexture.mainTexture = MainController.dataMgr.LoadPackageImages("UI_Nojang_Package");
 	}
 
 	protected override void Awake()
@@ -44,7 +44,7 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 		// The wait screen stays up until AccountInfoCallback, which builds the list once fresh
 		// account data arrives.
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_ReqAccountInfo(new DataManager.HttpCallback(this.AccountInfoCallback));
+		MainController.dataMgr.SCV_ReqAccountInfo(new DataManager.HttpCallback(this.AccountInfoCallback));
 	}
 
 	public void SetData()
@@ -106,7 +106,7 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 		// Marks the package bought locally at once, so SetData hides the buy button even before
 		// the server reply comes back.
 		DataManager.AccountInfo.nojangInfo.buyNojang = 1;
-		MainController.instance.SCV_ReqAccountInfo(new DataManager.HttpCallback(this.AccountInfoCallback));
+		MainController.dataMgr.SCV_ReqAccountInfo(new DataManager.HttpCallback(this.AccountInfoCallback));
 		stShopData stShopData;
 		if (DataManager.GetShopData(this.m_productKey, out stShopData))
 		{
@@ -153,7 +153,7 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 		// Kept so the reply handler can find which receive-list entry to mark as claimed.
 		this.fxi = item._Data.packageTxIdx;
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_RequestAchiveGrowupReward(new DataManager.HttpCallback(this.OnCompletedReceive), this.fxi);
+		MainController.dataMgr.SCV_RequestAchiveGrowupReward(new DataManager.HttpCallback(this.OnCompletedReceive), this.fxi);
 	}
 
 	private void OnCompletedReceive(WWWProxy proxy)
@@ -180,9 +180,9 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 			{
 				DataManager.AccountInfo.ruby = jsonnode2["curRuby"].AsInt;
 			}
-			if (NGUITopContainer.instance != null)
+			if (NGUITopContainer.ms_cInstance != null)
 			{
-				NGUITopContainer.instance.Refresh();
+				NGUITopContainer.ms_cInstance.Refresh();
 			}
 			for (int i = 0; i < DataManager.AccountInfo.nojangInfo.rcvlist.Count; i++)
 			{

@@ -31,7 +31,7 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 		{
 			return;
 		}
-		this.widget.packageTexture.mainTexture = MainController.instance.LoadPackageImages("UI_Growth_Package");
+		this.widget.packageTexture.mainTexture = MainController.dataMgr.LoadPackageImages("UI_Growth_Package");
 	}
 
 	protected override void Start()
@@ -42,7 +42,7 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 		this.SetData();
 		// The product list request also reports finished store purchases through
 		// OnPurchaseComplete.
-		MainController.instance.WEB_GetProductList(new Action<bool, string>(this.OnPurchaseComplete));
+		MainController.dataMgr.WEB_GetProductList(new Action<bool, string>(this.OnPurchaseComplete));
 	}
 
 	public void SetData()
@@ -116,7 +116,7 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 		// The reward's level doubles as the claim key sent to the server and matched in the reply.
 		this.fxk = item._Data.packageTxCorrectedScore;
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_RequestGrowupReward(new DataManager.HttpCallback(this.OnCompletedReceive), this.fxk);
+		MainController.dataMgr.SCV_RequestGrowupReward(new DataManager.HttpCallback(this.OnCompletedReceive), this.fxk);
 	}
 
 	private void OnCompletedReceive(WWWProxy proxy)
@@ -147,9 +147,9 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 				ruby = jsonarray[0].AsInt;
 			}
 			DataManager.AccountInfo.ruby = ruby;
-			if (NGUITopContainer.instance != null)
+			if (NGUITopContainer.ms_cInstance != null)
 			{
-				NGUITopContainer.instance.Refresh();
+				NGUITopContainer.ms_cInstance.Refresh();
 			}
 			for (int i = 0; i < DataManager.AccountInfo.growupList.Count; i++)
 			{
@@ -181,29 +181,29 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 		NGUIWaitScreen.End();
 		if (success)
 		{
-			if (IAP.chargeResult != null)
+			if (IAP.ObsanorChargeResult != null)
 			{
-				base.ProcessBuyItem(IAP.chargeResult);
-				if (!string.IsNullOrEmpty(IAP.productId))
+				base.ProcessBuyItem(IAP.ObsanorChargeResult);
+				if (!string.IsNullOrEmpty(IAP.m_curIapCode))
 				{
 					foreach (stShopData stShopData in DataManager.shopDataDic.Values)
 					{
-						if (stShopData.m_productId == IAP.productId && stShopData.m_productId != "0" && !DataManager.AccountInfo.buyProductList.Contains(stShopData.m_index))
+						if (stShopData.strInAppID == IAP.m_curIapCode && stShopData.strInAppID != "0" && !DataManager.AccountInfo.buyProductList.Contains(stShopData.nID))
 						{
-							DataManager.AccountInfo.buyProductList.Add(stShopData.m_index);
+							DataManager.AccountInfo.buyProductList.Add(stShopData.nID);
 							break;
 						}
 					}
 				}
-				LobbyScene lobbyScene = MainController.current.GetLobbyScene();
+				LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 				if (lobbyScene != null)
 				{
 					lobbyScene.ReqMailList();
 				}
-				IgaworksUnityPluginAOS.Adbrix.buy(IAP.productId, "EventPopup");
+				IgaworksUnityPluginAOS.Adbrix.buy(IAP.m_curIapCode, "EventPopup");
 				// Cleared after use so a later callback cannot record or report this product
 				// again.
-				IAP.productId = string.Empty;
+				IAP.m_curIapCode = string.Empty;
 				DataManager.DebugLog("[ShopScene] Billing succeeded. = " + a);
 				return;
 			}

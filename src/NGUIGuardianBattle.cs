@@ -126,7 +126,7 @@ public class NGUIGuardianBattle : UIController
 	void OnProcessIntro()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.s_isngCommunication.SCV_GuardianIntroInfo(GuardianIntroInfoCallback);
+		MainController.dataMgr.SCV_GuardianIntroInfo(GuardianIntroInfoCallback);
 	}
 
 	/// <summary>
@@ -136,19 +136,19 @@ public class NGUIGuardianBattle : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if (_rsp.rawUnityWWW != null)
+		if (_rsp.error != null)
 		{
 			DataManager.DebugLog("<color=red>GuardianIntroInfoCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(() => 
 			   {
-			  	 MainController.s_isngCommunication.SCV_GuardianIntroInfo(GuardianIntroInfoCallback);
+			  	 MainController.dataMgr.SCV_GuardianIntroInfo(GuardianIntroInfoCallback);
 			   }));
 		}
-		else if (_rsp.done)
+		else if (_rsp.isDone)
 		{
-			DataManager.DebugLog("GuardianIntroInfoCallback : " + _rsp.responseText);
+			DataManager.DebugLog("GuardianIntroInfoCallback : " + _rsp.text);
 			
-			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.responseText);
+			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.text);
 			
 			int nValue = int.Parse(_Root["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
@@ -314,7 +314,7 @@ public class NGUIGuardianBattle : UIController
 						}
 						if (_jnUser["nickname"] != null)
 						{
-							stUserAR.name = (string)_jnUser["nickname"];			//< 닉네임
+							stUserAR.m_Name = (string)_jnUser["nickname"];			//< 닉네임
 						}
 						if (_jnUser["damage"] != null)
 						{										
@@ -380,13 +380,13 @@ public class NGUIGuardianBattle : UIController
 									// the shop table is skipped.
 									switch (rewardType) {
 									case "HONOR":
-										itemData.rewardType = NGUIRewardItem.ERewardType.HONOR;
-										itemData.honorData.honor = amount;
+										itemData.eRewardType = NGUIRewardItem.ERewardType.HONOR;
+										itemData.honor = amount;
 										break;
 									case "SHOP":
-										itemData.rewardType = NGUIRewardItem.ERewardType.SHOPITEM;
-										itemData.shopData.nBuyNumber = amount;
-										if (!DataManager.GetShopData (itemIndex, out itemData.shopData.eShopData))
+										itemData.eRewardType = NGUIRewardItem.ERewardType.SHOPITEM;
+										itemData.shopItemAmount = amount;
+										if (!DataManager.GetShopData (itemIndex, out itemData.shopData))
 											continue;
 										break;
 									}
@@ -447,26 +447,26 @@ public class NGUIGuardianBattle : UIController
 	void OnProcessFriendsIntro()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.s_isngCommunication.SCV_GuardianIntrFriendsInfo(GuardianIntroInfoFriendsCallback, m_strGuardianID, nPageMemberMax);
+		MainController.dataMgr.SCV_GuardianIntrFriendsInfo(GuardianIntroInfoFriendsCallback, m_strGuardianID, nPageMemberMax);
 	}
 
 	void GuardianIntroInfoFriendsCallback(WWWProxy _rsp)
 	{
 		NGUIWaitScreen.End();
 
-		if (_rsp.rawUnityWWW != null)
+		if (_rsp.error != null)
 		{
 			DataManager.DebugLog("<color=red>GuardianIntroInfoFriendsCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(() => 
 			                                         {
-				MainController.s_isngCommunication.SCV_GuardianIntrFriendsInfo(GuardianIntroInfoFriendsCallback, m_strGuardianID, 0);
+				MainController.dataMgr.SCV_GuardianIntrFriendsInfo(GuardianIntroInfoFriendsCallback, m_strGuardianID, 0);
 			}));
 		}
-		else if (_rsp.done)
+		else if (_rsp.isDone)
 		{
-			DataManager.DebugLog("GuardianIntroInfoFriendsCallback : " + _rsp.responseText);
+			DataManager.DebugLog("GuardianIntroInfoFriendsCallback : " + _rsp.text);
 
-			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.responseText);
+			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.text);
 
 			int nValue = int.Parse(_Root["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
@@ -609,7 +609,7 @@ public class NGUIGuardianBattle : UIController
 						}
 						if (_jnUser["nickname"] != null)
 						{
-							stUserAR.name = (string)_jnUser["nickname"];			//< 닉네임
+							stUserAR.m_Name = (string)_jnUser["nickname"];			//< 닉네임
 						}
 						if (_jnUser["damage"] != null)
 						{										
@@ -732,7 +732,7 @@ public class NGUIGuardianBattle : UIController
 			NGUITools.SetActive(m_pButton_Intro.gameObject, true);
 			if (DataManager.stGuildData.guardianCondition == (int)E_GUARDIANBATTLE_CONDITION.DONE_WAIT)
 			{
-				m_pButton_Intro.bEnabled = true;
+				m_pButton_Intro.isEnabled = true;
 				m_pButton_Intro.gameObject.GetComponentInChildren<UILabel>().text = DataManager.TEXT("Get Reward");
 				NGUITools.SetActive(m_pButton_Intro.gameObject, true);
 			}
@@ -741,12 +741,12 @@ public class NGUIGuardianBattle : UIController
 				// In DONE the end time is replaced with the friend result time, so the timer
 				// counts down to the result calculation instead of the battle end.
 				m_dtEnd = m_dtFriendResultTime;
-				m_pButton_Intro.bEnabled = false;
+				m_pButton_Intro.isEnabled = false;
 				m_pButton_Intro.gameObject.GetComponentInChildren<UILabel>().text = DataManager.TEXT("GuardianBattleFreindCalculate");
 			}
 			else
 			{
-				m_pButton_Intro.bEnabled = false;
+				m_pButton_Intro.isEnabled = false;
 				m_pButton_Intro.gameObject.GetComponentInChildren<UILabel>().text = DataManager.TEXT("GuardianBattleFreindRewardComplete");
 			}
 		}
@@ -818,7 +818,7 @@ public class NGUIGuardianBattle : UIController
 		NGUITools.SetActive(m_pLabel_TimerText.gameObject, false);
 		NGUITools.SetActive(m_pButton_Rebirth.gameObject, false);
 
-		m_pButton_ReFresh.bEnabled = true;
+		m_pButton_ReFresh.isEnabled = true;
 		// nHPMax stays 0 if the mob data was never loaded, which gives a division by zero or NaN
 		// on the progress bar.
 		float fProg = (float)m_stGuardianInfo.nHP / (float)m_stGuardianInfo.nHPMax;
@@ -842,7 +842,7 @@ public class NGUIGuardianBattle : UIController
 		}
 		
 
-		m_pButton_ReFresh.bEnabled = false;
+		m_pButton_ReFresh.isEnabled = false;
 		m_pProgressbar_BeHP.value = (float)m_stGuardianInfo.nHP / (float)m_stGuardianInfo.nHPMax;
 	}
 
@@ -947,11 +947,11 @@ public class NGUIGuardianBattle : UIController
 		curRankInfo.SetRankInfo(m_MyRankData);
 		// Names shorter than 2 characters are handled like a missing name, and the own-rank row
 		// stays hidden.
-		if (m_MyRankData.name == null)
+		if (m_MyRankData.m_Name == null)
 		{
 			m_pBlackPanel.gameObject.SetActive(false);
 		}
-		else if (m_MyRankData.name.Length < 2)
+		else if (m_MyRankData.m_Name.Length < 2)
 		{
 			m_pBlackPanel.gameObject.SetActive(false);
 		}
@@ -999,9 +999,9 @@ public class NGUIGuardianBattle : UIController
 		// A new material is made each time, so the shared material of the texture is not changed
 		// for other users of it.
 		Material _dynamicMaterial = new Material(m_pGuardianTexture.material);
-		_dynamicMaterial.SetTexture("_MainTex", MainController.s_isngCommunication.LoadFaceImages(stFaceAlpha.mainImg));
-		_dynamicMaterial.SetTexture("_AlphaMaskTex1", MainController.s_isngCommunication.LoadFaceImages(stFaceAlpha.maskImg));
-		_dynamicMaterial.SetFloat("_AlphaIndex", (float)stFaceAlpha.maskColumn);
+		_dynamicMaterial.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strFaceImage));
+		_dynamicMaterial.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strAlphaImage));
+		_dynamicMaterial.SetFloat("_AlphaIndex", (float)stFaceAlpha.m_nAlphaIndex);
 		m_pGuardianTexture.material = _dynamicMaterial;
 		
 		NGUITools.SetActive(m_pGuardianTexture.gameObject, true);
@@ -1153,7 +1153,7 @@ public class NGUIGuardianBattle : UIController
 	public void OnClickReward()
 	{
 		NGUIWaitScreen.Begin(/*_bCharacterBlock*/true);
-		MainController.s_isngCommunication.SCV_GuardianReward(GuardianRewardCallback);
+		MainController.dataMgr.SCV_GuardianReward(GuardianRewardCallback);
 	}
 	/// <summary>
 	/// 수호신 즉시 보상 요청 Callback
@@ -1162,17 +1162,17 @@ public class NGUIGuardianBattle : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if (_rsp.rawUnityWWW != null)
+		if (_rsp.error != null)
 		{
 			DataManager.DebugLog("<color=red>GuardianRewardCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(() => 
 			                                         {
-				MainController.s_isngCommunication.SCV_GuardianReward(GuardianRewardCallback);
+				MainController.dataMgr.SCV_GuardianReward(GuardianRewardCallback);
 			}));
 		}
-		else if (_rsp.done)
+		else if (_rsp.isDone)
 		{
-			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.responseText);
+			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.text);
 
 			int nValue = int.Parse(_Root["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
@@ -1202,7 +1202,7 @@ public class NGUIGuardianBattle : UIController
 	{
 		if (DataManager.stEtcData == null) return;
 
-		MainController.s_isMessageUIScene.OnMessage(eMESSAGE.eMSG_PUSH_SCENE, (int)E_SCENE.eSCENE_GUESTBOOK, (int)E_SCENE.eSCENE_LOBBY);
+		MainController.Instance.OnMessage(eMESSAGE.eMSG_PUSH_SCENE, (int)E_SCENE.eSCENE_GUESTBOOK, (int)E_SCENE.eSCENE_LOBBY);
 	}
 	#endregion
 
@@ -1275,7 +1275,7 @@ public class NGUIGuardianBattle : UIController
 	public void ReBirth()
 	{
 		NGUIWaitScreen.Begin(/*_bCharacterBlock*/true);
-		MainController.s_isngCommunication.SCV_GuardianRebirth(GuardianReBirthCallback);
+		MainController.dataMgr.SCV_GuardianRebirth(GuardianReBirthCallback);
 	}
 
 	/// <summary>
@@ -1285,16 +1285,16 @@ public class NGUIGuardianBattle : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if (_rsp.rawUnityWWW != null)
+		if (_rsp.error != null)
 		{
 			DataManager.DebugLog("<color=red>GuardianReBirthCallback : Cannot Connect to Server</color>");
 			// Unlike the other requests, a failed revive request is not retried; the user has to
 			// press the button again.
 			return;
 		}
-		else if (_rsp.done)
+		else if (_rsp.isDone)
 		{
-			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.responseText);
+			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.text);
 			
 			int nValue = int.Parse(_Root["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
@@ -1315,9 +1315,9 @@ public class NGUIGuardianBattle : UIController
 					DataManager.stUserInfo.Crystal = _Informations["crystal"].AsInt;
 				}
 
-				if (NGUITopContainer.s_GlobalContainer != null)
+				if (NGUITopContainer.ms_cInstance != null)
 				{
-					NGUITopContainer.s_GlobalContainer.Refresh();
+					NGUITopContainer.ms_cInstance.Refresh();
 				}
 				
 				OnClickReFresh();
@@ -1507,27 +1507,27 @@ public class NGUIGuardianBattle : UIController
 	void GuildGenerateGuardian()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.s_isngCommunication.SCV_GuildGenerateGuardian(RequestGuildGenerateGuardianCallback);
+		MainController.dataMgr.SCV_GuildGenerateGuardian(RequestGuildGenerateGuardianCallback);
 	}
 	
 	void RequestGuildGenerateGuardianCallback(WWWProxy _rsp)
 	{
 		NGUIWaitScreen.End();
 
-		if (_rsp.rawUnityWWW != null)
+		if (_rsp.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestGuildGenerateGuardianCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(() => 
 			                                         {
-				MainController.s_isngCommunication.SCV_GuildGenerateGuardian(RequestGuildGenerateGuardianCallback);
+				MainController.dataMgr.SCV_GuildGenerateGuardian(RequestGuildGenerateGuardianCallback);
 			}));
 			return;
 		}
-		else if (_rsp.done)
+		else if (_rsp.isDone)
 		{
-			DataManager.DebugLog("RequestGuildGenerateGuardianCallback : " + _rsp.responseText);
+			DataManager.DebugLog("RequestGuildGenerateGuardianCallback : " + _rsp.text);
 			
-			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.responseText);
+			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.text);
 			
 			int nValue = int.Parse(_Root["result"]);
 			DataManager.DebugLog( "nValue : " + nValue );
@@ -1573,7 +1573,7 @@ public class NGUIGuardianBattle : UIController
 
 	public void OnClickHelpBtn()
 	{
-		GameObject OnClickHelpBtPreFab = MainController.s_isngCommunication.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		GameObject OnClickHelpBtPreFab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		NGUITextPopup temp = NGUITools.AddChild(m_pUIRootPanel.gameObject, OnClickHelpBtPreFab).GetComponent<NGUITextPopup>();
 
 		if (guardianBattleMode == GuardianBattle_MODE.GUILD)
@@ -1605,27 +1605,27 @@ public class NGUIGuardianBattle : UIController
 
 		// 서버에 보스 몹 정보 저장
 		NGUIWaitScreen.Begin(true);
-		MainController.s_isngCommunication.SCV_GuardianBattleStart(GuardianBattleStartCallback);
+		MainController.dataMgr.SCV_GuardianBattleStart(GuardianBattleStartCallback);
 	}
 
 	void GuardianBattleStartCallback(WWWProxy _rsp)
 	{
 		NGUIWaitScreen.End();
 
-		if (_rsp.rawUnityWWW != null)
+		if (_rsp.error != null)
 		{
 			DataManager.DebugLog("<color=red>GuardianBattleStartCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(() => 
 			                                         {
-				MainController.s_isngCommunication.SCV_GuardianBattleStart(GuardianBattleStartCallback);
+				MainController.dataMgr.SCV_GuardianBattleStart(GuardianBattleStartCallback);
 			}));
 			return;
 		}
-		else if (_rsp.done)
+		else if (_rsp.isDone)
 		{
-			DataManager.DebugLog("GuardianBattleStartCallback : " + _rsp.responseText);
+			DataManager.DebugLog("GuardianBattleStartCallback : " + _rsp.text);
 
-			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.responseText);
+			JSONNode _Root = SimpleJSON.JSON.Parse(_rsp.text);
 
 			int nValue = int.Parse(_Root["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
@@ -1660,10 +1660,10 @@ public class NGUIGuardianBattle : UIController
 						{
 							// Sets the Index flag on each deck adjutant that does not have it yet
 							// and writes it back, before the stage scene loads.
-							if ((bool)charAdjutant.Index == false)
+							if ((bool)charAdjutant.strDefaultKey == false)
 							{
-								charAdjutant.Index = true;
-								DataManager.SetAdjutant(charAdjutant.ID, charAdjutant);
+								charAdjutant.strDefaultKey = true;
+								DataManager.SetAdjutant(charAdjutant.strID, charAdjutant);
 							}
 						}
 
@@ -1674,7 +1674,7 @@ public class NGUIGuardianBattle : UIController
 					if (DataManager.GetBasicCharacter(DataManager.stChar.BasicTableIndex, out DataManager.stBasicCharinfo))
 					{
 						GamePlayScene.nCurStageType = (int)GamePlayScene.StageType.GUARDIAN;
-						MainController.s_isMessageUIScene.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_MAKE_STAGE, -3);
+						MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_MAKE_STAGE, -3);
 					}
 				}
 			}
@@ -1688,27 +1688,27 @@ public class NGUIGuardianBattle : UIController
 	#region RetryDelegate
 	void RetryForIntro()
 	{
-		MainController.s_isngCommunication.SCV_GuardianIntroInfo(GuardianIntroInfoCallback);
+		MainController.dataMgr.SCV_GuardianIntroInfo(GuardianIntroInfoCallback);
 	}
 	
 	void RetryForFriend()
 	{
-		MainController.s_isngCommunication.SCV_GuardianIntrFriendsInfo(GuardianIntroInfoFriendsCallback, m_strGuardianID, 0);
+		MainController.dataMgr.SCV_GuardianIntrFriendsInfo(GuardianIntroInfoFriendsCallback, m_strGuardianID, 0);
 	}
 		
 	void RetryForReward()
 	{
-		MainController.s_isngCommunication.SCV_GuardianReward(GuardianRewardCallback);
+		MainController.dataMgr.SCV_GuardianReward(GuardianRewardCallback);
 	}
 	
 	void RetryForGenerate()
 	{
-		MainController.s_isngCommunication.SCV_GuildGenerateGuardian(RequestGuildGenerateGuardianCallback);
+		MainController.dataMgr.SCV_GuildGenerateGuardian(RequestGuildGenerateGuardianCallback);
 	}
 	
 	void RetryForBattleStart()
 	{
-		MainController.s_isngCommunication.SCV_GuardianBattleStart(GuardianBattleStartCallback);
+		MainController.dataMgr.SCV_GuardianBattleStart(GuardianBattleStartCallback);
 	}
 	#endregion
 }

@@ -41,16 +41,16 @@ public class NGUIGuardianBattleFriends : UIController {
         // Registers this screen as the tutorial target only while enabled, so tutorial calls never
         // reach a hidden screen.
         if (Singleton<TutorialUIManager>.instance != null)
-            Singleton<TutorialUIManager>.instance.Controller = this;
+            Singleton<TutorialUIManager>.instance.guardianBattleFriends = this;
     }
 
     void OnDisable() {
         if (Singleton<TutorialUIManager>.instance != null)
-            Singleton<TutorialUIManager>.instance.Controller = null;
+            Singleton<TutorialUIManager>.instance.guardianBattleFriends = null;
     }
 
     void Start() {
-        if (NGUITopContainer.instance != null) NGUITopContainer.instance.SetMode(NGUITopContainer.EMode.TICKET);
+        if (NGUITopContainer.ms_cInstance != null) NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.TICKET);
         curPage = 0;
 
         OnProcessIntro();
@@ -59,7 +59,7 @@ public class NGUIGuardianBattleFriends : UIController {
     void OnProcessIntro() {
         NGUIWaitScreen.Begin();
 
-        MainController.instance.SCV_GuardianFriendIntroInfo(GuardianFriendIntroInfoCallback);
+        MainController.dataMgr.SCV_GuardianFriendIntroInfo(GuardianFriendIntroInfoCallback);
     }
 
     void GuardianFriendIntroInfoCallback(WWWProxy proxy) {
@@ -72,12 +72,12 @@ public class NGUIGuardianBattleFriends : UIController {
             // The retry calls SCV_GuardianIntroInfo, not the SCV_GuardianFriendIntroInfo used by
             // OnProcessIntro, but routes its reply into this same callback.
             RetryConnectMessageBox(new EventDelegate(() => {
-                MainController.instance.SCV_GuardianIntroInfo(GuardianFriendIntroInfoCallback);
+                MainController.dataMgr.SCV_GuardianIntroInfo(GuardianFriendIntroInfoCallback);
             }));
         }
         else
         {
-            if (proxy.doneProcess)
+            if (proxy.isDone)
             {
                 DataManager.DebugLog("GetItemForgeCallback : " + proxy.www.text);
 
@@ -157,7 +157,7 @@ public class NGUIGuardianBattleFriends : UIController {
                                         JSONNode mebersJson = inviteMembers[j];
 
                                         stFriendData fdata = new stFriendData();
-                                        fdata.strUID = (string)mebersJson;
+                                        fdata.userid = (string)mebersJson;
 
                                         GuardianItemData.inviteMemberList.Add(fdata);
                                     }
@@ -268,7 +268,7 @@ public class NGUIGuardianBattleFriends : UIController {
             createGuardianBtn[i].gameObject.GetComponentInChildren<UILabel>().text = DataManager.TEXT(GuardianCreateText[i]) + "\n" + guardianStones[i].ToString() + "/" + nStoneMaxCount.ToString();
 
             UITexture stoneTexture = createGuardianBtn[i].transform.FindChild("Texture").GetComponent<UITexture>();
-            stoneTexture.mainTexture = MainController.instance.LoadItemImages(customItemIDs[i]);
+            stoneTexture.mainTexture = MainController.dataMgr.LoadItemImages(customItemIDs[i]);
 
             if (guardianStones[i] == 0)
             {
@@ -358,7 +358,7 @@ public class NGUIGuardianBattleFriends : UIController {
     public void GenerateGuardian() {
         NGUIWaitScreen.Begin();
 
-        MainController.instance.SCV_GuardianFriendICreate(GuardianFriendCreateCallback, cachTextString);
+        MainController.dataMgr.SCV_GuardianFriendICreate(GuardianFriendCreateCallback, cachTextString);
     }
 
     void GuardianFriendCreateCallback(WWWProxy proxy) {
@@ -369,12 +369,12 @@ public class NGUIGuardianBattleFriends : UIController {
             DataManager.DebugLog("<color=red>GuardianFriendCreateCallback : Cannot Connect to Server</color>");
 
             RetryConnectMessageBox(new EventDelegate(() => {
-                MainController.instance.SCV_GuardianIntroInfo(GuardianFriendIntroInfoCallback);
+                MainController.dataMgr.SCV_GuardianIntroInfo(GuardianFriendIntroInfoCallback);
             }));
         }
         else
         {
-            if (proxy.doneProcess)
+            if (proxy.isDone)
             {
                 DataManager.DebugLog("GuardianFriendCreateCallback : " + proxy.www.text);
 
@@ -503,7 +503,7 @@ public class NGUIGuardianBattleFriends : UIController {
     }
 
     public void OnClickHelpBtn() {
-        GameObject obj = MainController.instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+        GameObject obj = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
         NGUITextPopup itemScript = NGUITools.AddChild(UIROOTOBJ.gameObject, obj).GetComponent<NGUITextPopup>();
         itemScript.SetText(DataManager.TEXT("FriendGuardianHelp"));
     }

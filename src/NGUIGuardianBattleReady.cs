@@ -53,7 +53,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 		// the fifteen indexes without a null check.
 		for(int i=0;i<MAX_SLOT_NUM;i++)
 		{
-			GameObject prefab = MainController.Instance.LoadNGUIPrefab ("NGUI_PRF_AdjutantSlot");
+			GameObject prefab = MainController.dataMgr.LoadNGUIPrefab ("NGUI_PRF_AdjutantSlot");
 			GameObject go = NGUITools.AddChild(selectPanelList[i].gameObject, prefab);
 			
 			adjutantSlot[i] = go.GetComponent<NGUIAdjutantSlot>();
@@ -190,7 +190,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 		{
 			// The server may send the literal text "null" for an unused slot, which is treated the
 			// same as an empty id.
-			if(string.IsNullOrEmpty(stAdjutantList[i].id) || stAdjutantList[i].id == "null")
+			if(string.IsNullOrEmpty(stAdjutantList[i].strID) || stAdjutantList[i].strID == "null")
 			{
 				adjutantSlot[i].SetEmpty();
 			}
@@ -357,7 +357,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 	{
 		NGUIWaitScreen.Begin(true);
 		
-		MainController.Instance.SCV_GuardianDeckSave(GuardianDeckSaveCallback);
+		MainController.dataMgr.SCV_GuardianDeckSave(GuardianDeckSaveCallback);
 	}
 	
 	void GuardianDeckSaveCallback(WWWProxy proxy)
@@ -366,21 +366,21 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 		
 		// Any error code shows a retry box with no close button; retrying sends the intro info
 		// request back to this same callback.
-		if(proxy.nErrorCode != null)
+		if(proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>GuardianIntroInfoCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(() => {
-				MainController.Instance.SCV_GuardianIntroInfo(GuardianDeckSaveCallback);
+				MainController.dataMgr.SCV_GuardianIntroInfo(GuardianDeckSaveCallback);
 				return;}
 				));			
 			return;
 		}
 		
-		if(proxy.bSucessProcess)
+		if(proxy.isDone)
 		{
-			DataManager.DebugLog("GetItemForgeCallback : " + proxy.strRecvData);
+			DataManager.DebugLog("GetItemForgeCallback : " + proxy.text);
 			JSONNode N_AdjutantMakeResult;
-			N_AdjutantMakeResult = JSON.Parse(proxy.strRecvData);
+			N_AdjutantMakeResult = JSON.Parse(proxy.text);
 			
 			// The "result" field must parse as an integer, or int.Parse throws; only SUCCESS
 			// refreshes the slots.
@@ -426,7 +426,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 
 	void Retry()
 	{
-		MainController.Instance.SCV_GuardianIntroInfo(GuardianDeckSaveCallback);
+		MainController.dataMgr.SCV_GuardianIntroInfo(GuardianDeckSaveCallback);
 	}
 
 }

@@ -59,37 +59,37 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 		if (data == null) {
 			return;
 		}
-		switch( data.type )
+		switch( data.eRewardType )
 		{
 		case NGUIRewardItem.ERewardType.MONEY:
 			SetMoney( data.money );
 			break;
 		case NGUIRewardItem.ERewardType.ITEM:
-			SetItem( data.itemNum, 1);
+			SetItem( data.itemAmount, 1);
 			break;
 		case NGUIRewardItem.ERewardType.ADJUTANT:
-			SetAdjutant( data.id );
+			SetAdjutant( data.adjutant );
 			break;
 		// Ruby rewards draw nothing here even though SetRuby exists.
 		case NGUIRewardItem.ERewardType.RUBY:
 			break;
 		case NGUIRewardItem.ERewardType.EQUIPITEM:
-			SetEquipItem( data.equipItem );
+			SetEquipItem( data.adjutantEquipItem );
 			break;
 		case NGUIRewardItem.ERewardType.SHOPITEM:
-			SetShopItem( data.shopData, data.cnt );
+			SetShopItem( data.shopData, data.shopItemAmount );
 			break;
 		case NGUIRewardItem.ERewardType.CRYSTAL:
 			SetCrystalItem( data.crystal );
 			break;
 		case NGUIRewardItem.ERewardType.RICE:
-			SetRiceItem( data.Rice );
+			SetRiceItem( data.rice );
 			break;
 		case NGUIRewardItem.ERewardType.HONOR:
-			SetHonorItem( data.Honor );
+			SetHonorItem( data.honor );
 			break;
 		case NGUIRewardItem.ERewardType.TROOPSWEAPON:
-			SetTroopsWeapon( data.troopsWeapon, data.itemNum );
+			SetTroopsWeapon( data.troopsItemData, data.itemAmount );
 			break;
 		case NGUIRewardItem.ERewardType.JEWEL:
 			SetJewel( data.jewel );
@@ -163,7 +163,7 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 			
 			stItem item = new stItem();
 			item.ArrowID = itemSource.defaultIndex;
-			item.Count = cnt;
+			item.count = cnt;
 
 			itemSlot.SetItemData(item, false);
 		}
@@ -176,7 +176,7 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 		stAdjutant source;
 		source = new stAdjutant();
 		source.strName = string.Empty;
-		source.id = id;
+		source.strID = id;
 		SetAdjutant(source);
 	}
 	
@@ -185,9 +185,9 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 		rewardType = NGUIRewardItem.ERewardType.SHOPITEM;
 		
 		stShopData temp;
-		if(DataManager.GetShopData(in_data.shopNo, out temp) == true)
+		if(DataManager.GetShopData(in_data.nID, out temp) == true)
 		{
-			texture.mainTexture = MainController.Instance.LoadShopImages(temp.icontype);
+			texture.mainTexture = MainController.dataMgr.LoadShopImages(temp.strIcon);
 			NGUITools.SetActive(textureShop.gameObject, true);
 			if(texture.mainTexture != null)
 			{
@@ -318,7 +318,7 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 		stAdjutantData temp;
 		// mStAdjutant is kept only when the id is found in adjutant data; otherwise the slot shows
 		// but GetAdjutant returns the old value.
-		if(!DataManager.GetAdjutantData(newAdjutant.id, out temp))
+		if(!DataManager.GetAdjutantData(newAdjutant.strID, out temp))
 		{
 			return;
 		}
@@ -363,7 +363,7 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 	{
 		rewardType = NGUIRewardItem.ERewardType.TROOPSWEAPON;
 	
-		texture.mainTexture = MainController.Instance.LoadCorpsItemImages( troopsData.icontype);
+		texture.mainTexture = MainController.dataMgr.LoadCorpsItemImages( troopsData.icontype);
 		
 		NGUITools.SetActive(textureShop.gameObject, true);
 		if(texture.mainTexture != null)

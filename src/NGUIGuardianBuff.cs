@@ -89,7 +89,7 @@ public class NGUIGuardianBuff : TKPopup
 		else
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.m_kInstance.SCV_GetGuardianBuff(buffString, OnCompletedGuardianBuff);
+			MainController.dataMgr.SCV_GetGuardianBuff(buffString, OnCompletedGuardianBuff);
 		}
 	}
 
@@ -100,7 +100,7 @@ public class NGUIGuardianBuff : TKPopup
 	private void OnCompletedGuardianBuff(WWWProxy www)
 	{
 		NGUIWaitScreen.End();
-		if (www.sError != null)
+		if (www.error != null)
 		{
 			DataManager.DebugLog("<color=red>OnCompletedGuardianBuff : Cannot Connect to Server</color>");
 			return;
@@ -109,8 +109,8 @@ public class NGUIGuardianBuff : TKPopup
 		{
 			return;
 		}
-		DataManager.DebugLog("OnCompletedGuardianBuff : " + www.Text);
-		SimpleJSON.JSONNode jSONNode = SimpleJSON.JSON.Parse(www.Text);
+		DataManager.DebugLog("OnCompletedGuardianBuff : " + www.text);
+		SimpleJSON.JSONNode jSONNode = SimpleJSON.JSON.Parse(www.text);
 		int num = int.Parse(jSONNode["result"]);
 		DataManager.DebugLog("nValue : " + num);
 		E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -169,7 +169,7 @@ public class NGUIGuardianBuff : TKPopup
 		}
 		// Runs after every successful reply that carries curPiece, whether or not guardianBuff was
 		// present.
-		MainController.m_kInstance.GUILD_SendGuardianBuffOn();
+		MainController.dataMgr.GUILD_SendGuardianBuffOn();
 	}
 
 	/// <summary>
@@ -179,7 +179,7 @@ public class NGUIGuardianBuff : TKPopup
 	private void ApplyAccountBuff(WWWProxy www)
 	{
 		NGUIWaitScreen.End();
-		if (www.sError != null)
+		if (www.error != null)
 		{
 			DataManager.DebugLog("<color=red>ApplyAccountBuff : Cannot Connect to Server</color>");
 			return;
@@ -188,8 +188,8 @@ public class NGUIGuardianBuff : TKPopup
 		{
 			return;
 		}
-		DataManager.DebugLog("ApplyAccountBuff : " + www.Text);
-		SimpleJSON.JSONNode jSONNode = SimpleJSON.JSON.Parse(www.Text);
+		DataManager.DebugLog("ApplyAccountBuff : " + www.text);
+		SimpleJSON.JSONNode jSONNode = SimpleJSON.JSON.Parse(www.text);
 		int num = int.Parse(jSONNode["result"]);
 		DataManager.DebugLog("nValue : " + num);
 		E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -211,17 +211,17 @@ public class NGUIGuardianBuff : TKPopup
 			if (!(jSONNode2 == null) && !(jSONNode2.Value == "null"))
 			{
 				stAccountBuff stAccountBuff = new stAccountBuff();
-				stAccountBuff.nRowNum = i;
-				stAccountBuff.nValue = jSONNode2["efValue"].AsInt;
-				stAccountBuff.dtExpireTime = jSONNode2["expireTime"].AsDateTime;
-				stAccountBuff.nBuffType = jSONNode2["overlapType"].AsInt;
-				stAccountBuff.nBuffRank = jSONNode2["overlapRank"].AsInt;
-				stAccountBuff.strEFType = jSONNode2["efType"];
+				stAccountBuff.nIndex = i;
+				stAccountBuff.EffectValue = jSONNode2["efValue"].AsInt;
+				stAccountBuff.ExpireTime = jSONNode2["expireTime"].AsDateTime;
+				stAccountBuff.OverlapType = jSONNode2["overlapType"].AsInt;
+				stAccountBuff.OverlapRank = jSONNode2["overlapRank"].AsInt;
+				stAccountBuff.strBuffType = jSONNode2["efType"];
 				// A later entry with the same efType is ignored, so the order of the server array
 				// decides which one wins.
-				if (DateTime.Compare(DataManager.NOW, stAccountBuff.dtExpireTime) < 0 && !dictionary.ContainsKey(stAccountBuff.strEFType))
+				if (DateTime.Compare(DataManager.NOW, stAccountBuff.ExpireTime) < 0 && !dictionary.ContainsKey(stAccountBuff.strBuffType))
 				{
-					dictionary.Add(stAccountBuff.strEFType, stAccountBuff);
+					dictionary.Add(stAccountBuff.strBuffType, stAccountBuff);
 				}
 			}
 		}
@@ -229,7 +229,7 @@ public class NGUIGuardianBuff : TKPopup
 		{
 			DataManager.m_kMyPlayer.m_arrAccountBuff.Add(value);
 		}
-		LobbyScene lobbyScene = MainController.GetInstance().GetLobbyScene();
+		LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 		if (lobbyScene != null)
 		{
 			lobbyScene.OnDrawAccountBuffer();

@@ -64,9 +64,9 @@ public class NGUIGuardianBuffItem : BaseListItem
 		{
 			// Copies the shared material so that setting textures affects only this row.
 			Material material = new Material(Face.material);
-			material.SetTexture("_MainTex", MainController.m_kInstance.LoadFaceImages(faceData.strImagePath));
-			material.SetTexture("_AlphaMaskTex1", MainController.m_kInstance.LoadFaceImages(faceData.strAlphaPath));
-			material.SetFloat("_AlphaIndex", faceData.nAlphaIndex);
+			material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceData.m_strFaceImage));
+			material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceData.m_strAlphaImage));
+			material.SetFloat("_AlphaIndex", faceData.m_nAlphaIndex);
 			Face.material = material;
 		}
 		Name.text = DataManager.TEXT(data.m_Data.strBuffString) + "[00ff00][" + DataManager.TEXT(data.m_Data.strBuffDesc) + "][-]";

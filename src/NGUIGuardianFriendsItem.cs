@@ -81,7 +81,7 @@ public class NGUIGuardianFriendsItem : BaseListItem
 				}
 				// Max HP of zero yields NaN or infinity in the progress value.
 				float progress = (float)m_Data.m_Guardian.m_nBossHP / (float)m_Data.m_Guardian.m_nMaxBossHP;
-				SkillBar.progressValue = progress;
+				SkillBar.value = progress;
 				RaidBossCurrentHP.text = m_Data.m_Guardian.m_nBossHP.ToString() + "  / " + m_Data.m_Guardian.m_nMaxBossHP.ToString();
 				break;
 			case EItemState.eIS_INVITE:
@@ -89,7 +89,7 @@ public class NGUIGuardianFriendsItem : BaseListItem
 				NGUITools.SetActive(Reward.gameObject, true);
 				NGUITools.SetActive(ResultMask.gameObject, false);
 				float progress4 = (float)m_Data.m_Guardian.m_nBossHP / (float)m_Data.m_Guardian.m_nMaxBossHP;
-				SkillBar.progressValue = progress4;
+				SkillBar.value = progress4;
 				RaidBossCurrentHP.text = m_Data.m_Guardian.m_nBossHP.ToString() + "  / " + m_Data.m_Guardian.m_nMaxBossHP.ToString();
 				break;
 			case EItemState.eIS_RESLUT:
@@ -98,7 +98,7 @@ public class NGUIGuardianFriendsItem : BaseListItem
 				NGUITools.SetActive(ResultMask.gameObject, true);
 				NGUITools.SetActive(Reward.gameObject, true);
 				float progress3 = (float)m_Data.m_Guardian.m_nBossHP / (float)m_Data.m_Guardian.m_nMaxBossHP;
-				SkillBar.progressValue = progress3;
+				SkillBar.value = progress3;
 				// In the result state the countdown target becomes the end date, so the timer
 				// shows time until deletion.
 				m_Data._dt = m_Data._Enddate;
@@ -151,9 +151,9 @@ public class NGUIGuardianFriendsItem : BaseListItem
 			return;
 		}
 		Material material = new Material(Name.material);
-		material.SetTexture("_MainTex", MainController.m_kInstance.LoadFaceImages(faceData.strImagePath));
-		material.SetTexture("_AlphaMaskTex1", MainController.m_kInstance.LoadFaceImages(faceData.strAlphaPath));
-		material.SetFloat("_AlphaIndex", faceData.nAlphaIndex);
+		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceData.m_strFaceImage));
+		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceData.m_strAlphaImage));
+		material.SetFloat("_AlphaIndex", faceData.m_nAlphaIndex);
 		Name.material = material;
 		NGUITools.SetActive(Name.gameObject, true);
 	}

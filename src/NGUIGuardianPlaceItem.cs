@@ -83,7 +83,7 @@ public partial class NGUIGuardianPlaceItem : BaseListItem
 			// limit, for example 3 of 4 plus 2 gives 0.5.
 			progress = (float)m_kGuardian.GetStat().nFriend / (float)(m_kGuardian.GetStat().nMaxFriend + m_kGuardian.GetStat().nOutSideMemberMax);
 		}
-		SkillBar.progressValue = progress;
+		SkillBar.value = progress;
 		// Reads m_kGuardian without the null check used above, so an unowned guardian reaches this
 		// line with null.
 		GuardianCount.text = string.Format("{0}/{1}", m_kGuardian.GetStat().nFriend, m_kGuardian.GetStat().nMaxFriend + m_kGuardian.GetStat().nOutSideMemberMax);
@@ -92,13 +92,13 @@ public partial class NGUIGuardianPlaceItem : BaseListItem
 			DataManager.DebugLogError("[NGUIGuardianPlaceItem] [Data.strName] = " + _Data.strName);
 		}
 		GuardianName.text = DataManager.TEXT(_Data.strName);
-		NameTexture.mainTexture = MainController.m_kInstance.LoadBossName(_Data.strName);
+		NameTexture.mainTexture = MainController.dataMgr.LoadBossName(_Data.strName);
 		NGUITools.SetActive(NameTexture.gameObject, true);
 		m_kGuardian.GetStat();
 		// Per-row copy of the material, so each face texture stays on its own row.
 		Material material = new Material(Face.material);
-		material.SetTexture("_MainTex", MainController.m_kInstance.LoadFaceImages(_Data.strFaceTextureName));
-		material.SetTexture("_AlphaMaskTex1", MainController.m_kInstance.LoadFaceImages(_Data.strAlphaMaskTextureName));
+		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(_Data.strFaceTextureName));
+		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(_Data.strAlphaMaskTextureName));
 		material.SetFloat("_AlphaIndex", (float)_Data.nAlphaIndex);
 		Face.material = material;
 	}

@@ -126,7 +126,7 @@ public class NGUIGuildAttendPopup : TKPopup
     {   
         NGUIWaitScreen.Begin();
         // The wait screen blocks input and Escape until the callback ends it.
-        MainController.Instance.SCV_GuildAttendCorpsMember(RequestGuildAttendCorpsMember);
+        MainController.dataMgr.SCV_GuildAttendCorpsMember(RequestGuildAttendCorpsMember);
     }
 
     private void RequestGuildAttendCorpsMember(WWWProxy kProxy)
@@ -183,7 +183,7 @@ public class NGUIGuildAttendPopup : TKPopup
                         {
                             // The notice is sent with the count already updated from this
                             // response.
-                            MainController.Instance.GUILD_SendNoticeAttendAttain(DataManager.tkPlayerGuildInfo.guild_attend_count);
+                            MainController.dataMgr.GUILD_SendNoticeAttendAttain(DataManager.tkPlayerGuildInfo.guild_attend_count);
                         }
                     }
                 }
@@ -217,7 +217,7 @@ public class NGUIGuildAttendPopup : TKPopup
         miCurReceiveRewardValue = index;
         
         NGUIWaitScreen.Begin();
-        MainController.Instance.SCV_GuildReqCorpsAttendReward( index, RequestGuildReqCorpsAttendReward );
+        MainController.dataMgr.SCV_GuildReqCorpsAttendReward( index, RequestGuildReqCorpsAttendReward );
     }
     
     private void RequestGuildReqCorpsAttendReward(WWWProxy kProxy)

@@ -104,15 +104,15 @@ public class NGUIGuildAttendReward : MonoBehaviour
         {
             if (attendReward.reward_type.Equals("GOLD"))
             {
-                rewardTexture.mainTexture = MainController.Instance.LoadShopImages("Shop_Gold_20000");
+                rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Gold_20000");
             }
             else if (attendReward.reward_type.Equals("RICE"))
             {
-                rewardTexture.mainTexture = MainController.Instance.LoadShopImages("Shop_Rice_Big");
+                rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Rice_Big");
             }
             else if(attendReward.reward_type.Equals("JEWEL"))
             {
-                rewardTexture.mainTexture = MainController.Instance.LoadShopImages("Shop_Jewel_100");
+                rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_100");
 
             }
             else if (attendReward.reward_type.Equals("CRYSTAL"))
@@ -124,7 +124,7 @@ public class NGUIGuildAttendReward : MonoBehaviour
                 stShopData shopData = new stShopData();
                 if (DataManager.GetShopData(attendReward.reward_value, out shopData))
                 {
-                    rewardTexture.mainTexture = MainController.Instance.LoadShopImages(shopData.field_list);
+                    rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
                 }
             }
 

@@ -67,7 +67,7 @@ public class NGUIGuildCreate : TKPopup
         mSelectedFlagIdx = data.data.data_number;
         if (MainController.Instance != null)
         {
-            uiWidget.flagTexture.mainTexture = MainController.Instance.LoadGuildImages(data.data.field_list);
+            uiWidget.flagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(data.data.field_list);
         }
     }
 
@@ -102,7 +102,7 @@ public class NGUIGuildCreate : TKPopup
         }
         
         NGUIWaitScreen.Begin();
-        MainController.Instance.SCV_CreateGuild(guildName,mSelectedFlagIdx, RequestCreateGuildCallback);       
+        MainController.dataMgr.SCV_CreateGuild(guildName,mSelectedFlagIdx, RequestCreateGuildCallback);       
     }
     
     bool IsValidNickname(string nickname)

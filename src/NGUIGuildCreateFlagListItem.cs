@@ -33,7 +33,7 @@ public class NGUIGuildCreateFlagListItem : BaseListItem
         
         if (MainController.Instance != null)
         {
-            flagTexture.mainTexture = MainController.Instance.LoadGuildImages(data.data.field_list);
+            flagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(data.data.field_list);
         }       
     }
     

@@ -48,7 +48,7 @@ public class NGUIGuildDetailInfo : TKPopup
 
         if (DataManager.tkGuildFlagDB.TryGetValue(guildInfo.flag, out flag))
         {
-            uiWidget.flagTexture.mainTexture = MainController.Instance.LoadGuildImages( flag.field_list );
+            uiWidget.flagTexture.mainTexture = MainController.dataMgr.LoadGuildImages( flag.field_list );
         }
         
         string subMasterName = string.Empty;

@@ -85,13 +85,13 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 		NGUIWaitScreen.Begin(true);
 		// The wait screen stays up until OnCompletedVisitCallback ends it, whether the request
 		// succeeds or fails.
-		MainController.Instance.SCV_VisitUser( myData.accountID, OnCompletedVisitCallback);
+		MainController.dataMgr.SCV_VisitUser( myData.accountID, OnCompletedVisitCallback);
 	}
 	
 	private void OnCompletedVisitCallback(WWWProxy wwwProxy)
 	{
 		NGUIWaitScreen.End();
-		if (wwwProxy.Error != null)
+		if (wwwProxy.error != null)
 		{
 			NGUIWaitScreen.End();
 			
@@ -100,9 +100,9 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 		}
 		else if (wwwProxy.isDone)
 		{
-			DataManager.DebugLog("OnCompletedVisitCallback : "+ wwwProxy.Data);
+			DataManager.DebugLog("OnCompletedVisitCallback : "+ wwwProxy.text);
 			
-			JSONNode jsonNode = JSON.Parse(wwwProxy.Data);
+			JSONNode jsonNode = JSON.Parse(wwwProxy.text);
 			int nValue = jsonNode["result"].AsInt;
 			DataManager.DebugLog("nValue : "+ nValue);
 			E_ERROR_TYPE type = (E_ERROR_TYPE)nValue;
@@ -294,9 +294,9 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 		// shared asset.
 		Material material = new Material( Resources.Load( "NGUIPrefabs/NGUI_MAT_Face01", typeof(Material) ) as Material );
 
-		material.SetTexture( "_MainTex", MainController.Instance.LoadFaceImages( FASD.maskMain ));
-		material.SetTexture( "_AlphaMaskTex1", MainController.Instance.LoadFaceImages( FASD.maskAlpha ));
-		material.SetFloat( "_AlphaIndex", (float)FASD.alphaIndex );
+		material.SetTexture( "_MainTex", MainController.dataMgr.LoadFaceImages( FASD.m_strFaceImage ));
+		material.SetTexture( "_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages( FASD.m_strAlphaImage ));
+		material.SetFloat( "_AlphaIndex", (float)FASD.m_nAlphaIndex );
 
 		profileTexture.material = material;
 		profileTexture.mainTexture = null;

@@ -82,7 +82,7 @@ public class NGUIGuildDominionBuff : TKPopup
 
 	public void OnClickHelpBtn()
 	{
-		GameObject TextPopupPrefab = (GameObject)MainController.Instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		GameObject TextPopupPrefab = (GameObject)MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		NGUITextPopup popup = NGUITools.AddChild(gameObject, TextPopupPrefab).GetComponent<NGUITextPopup>();
 		
 		popup.SetText(DataManager.TEXT("CorpsBuff tooltip"));

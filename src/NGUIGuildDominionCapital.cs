@@ -320,7 +320,7 @@ public class NGUIGuildDominionCapital : TKPopup
 	//툴팁.
 	public void OnClickHelp()
 	{
-		GameObject TextPopupPrefab = (GameObject)MainController.Instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		GameObject TextPopupPrefab = (GameObject)MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		NGUITextPopup popup = NGUITools.AddChild(gameObject, TextPopupPrefab).GetComponent<NGUITextPopup>();
 		
 		popup.SetText(DataManager.TEXT("CorpsCapital tooltip"));

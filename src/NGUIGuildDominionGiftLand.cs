@@ -232,10 +232,10 @@ public class NGUIGuildDominionGiftLand : TKPopup
 			string[] paramList = input_list[1].Split(new char[] { '\t' });
 			// The tab-separated body holds the room number at index 1 and the chat server at index
 			// 3; the chat link is dropped and reopened against them.
-			MainController.instance.m_chatRoom = int.Parse(paramList[1]);
-			MainController.instance.SetChattingServer(paramList[3]);
-			MainController.CHAT.DisconnectChat();
-			MainController.CHAT.ConnectChatServerAsync();
+			MainController.Instance.m_chatRoom = int.Parse(paramList[1]);
+			MainController.dataMgr.SetChattingServer(paramList[3]);
+			MainController.Instance.DisconnectChat();
+			MainController.Instance.ConnectChatServerAsync();
 		}
 		else if (input_list[0].Contains(NGUIChat.aaManagerId))
 		{
@@ -266,9 +266,9 @@ public class NGUIGuildDominionGiftLand : TKPopup
 				DataManager.m_AccountData = null;
 				DataManager.m_StageData = null;
 				DataManager.m_AccountData = new stAccount();
-				MainController.CHAT.noRetryConnectChat = true;
-				MainController.CHAT.DisconnectChat();
-				MainController.CHAT.DisconnectGuild();
+				MainController.Instance.noRetryConnectChat = true;
+				MainController.Instance.DisconnectChat();
+				MainController.Instance.DisconnectGuild();
 				MainController.CHAT.m_stateMachine.NextScene(E_SCENE.eSCENE_TITLE, 0);
 			}
 			else if (temp[0].Contains(NGUIChat.aaNotice))
@@ -296,7 +296,7 @@ public class NGUIGuildDominionGiftLand : TKPopup
 
             if (!string.IsNullOrEmpty(text)) {
 				
-                MainController.Instance.GUILD_SendChat(text);
+                MainController.dataMgr.GUILD_SendChat(text);
 
                 widget.chatInput.value = string.Empty;
                 widget.chatInput.isSelected = false;

@@ -197,7 +197,7 @@ public class NGUIGuildDominionLand : TKPopup
 
 	public void OnClickHelp()
 	{
-		UnityEngine.GameObject popupPrefab = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		UnityEngine.GameObject popupPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		NGUITextPopup popup = NGUITools.AddChild(this.gameObject, popupPrefab).GetComponent<NGUITextPopup>();
 		popup.SetText(DataManager.TEXT("CorpsLand tooltip"));
 	}

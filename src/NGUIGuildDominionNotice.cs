@@ -94,7 +94,7 @@ public class NGUIGuildDominionNotice : TKPopup
 			// NGUIWaitScreen.Begin() 호출시 자동으로 컨트롤 비활성화 시킴
 			NGUIWaitScreen.Begin (true);
 			// The wait screen blocks input until the callback ends it.
-			MainController.Instance.SCV_SetCorpsLandNotice(input, SetCorpsLandNoticeCallback);
+			MainController.dataMgr.SCV_SetCorpsLandNotice(input, SetCorpsLandNoticeCallback);
 		}
 	}
 

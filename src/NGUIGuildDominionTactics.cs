@@ -49,7 +49,7 @@ public class NGUIGuildDominionTactics : TKPopup
 	private void LoadUIImage()
 	{
 		if ( _widget.mapTexture != null ) {
-			_widget.mapTexture.mainTexture = MainController.Instance.LoadGuildWarImages( "UI_GuildwarMAP" );
+			_widget.mapTexture.mainTexture = MainController.dataMgr.LoadGuildWarImages( "UI_GuildwarMAP" );
 		}
 	}
 
@@ -137,7 +137,7 @@ public class NGUIGuildDominionTactics : TKPopup
 
 	public void OnClickHelpBtn()
 	{
-		GameObject szTextPopupPrefab = MainController.Instance.LoadNGUIPrefab( "NGUI_PRF_TEXTPopup" );
+		GameObject szTextPopupPrefab = MainController.dataMgr.LoadNGUIPrefab( "NGUI_PRF_TEXTPopup" );
 		NGUITextPopup szTextPopup = NGUITools.AddChild( base.gameObject, szTextPopupPrefab ).GetComponent<NGUITextPopup>();
 
 		szTextPopup.SetText( DataManager.TEXT( "Tatics tooltip" ) );
@@ -147,7 +147,7 @@ public class NGUIGuildDominionTactics : TKPopup
 	{
 		NGUIWaitScreen.Begin( true );
 
-		MainController.Instance.SCV_GetCorpsSquad( new DataManager.HttpCallback( GetCorpsSquadCallback ) );
+		MainController.dataMgr.SCV_GetCorpsSquad( new DataManager.HttpCallback( GetCorpsSquadCallback ) );
 	}
 
 	/// <summary>
@@ -163,11 +163,11 @@ public class NGUIGuildDominionTactics : TKPopup
 			DataManager.DebugLog( "<color=red>" + "SCV_GetCorpsSquad : Cannot Connect to Server" + "</color>" );
 			return;
 		}
-		else if ( response.bSuccess )
+		else if ( response.isDone )
 		{
-			DataManager.DebugLog( "GetCorpsSquadCallback : " + response.message );
+			DataManager.DebugLog( "GetCorpsSquadCallback : " + response.text );
 
-			JSONNode jnode = JSON.Parse( response.message );
+			JSONNode jnode = JSON.Parse( response.text );
 			// int.Parse throws if "result" is missing or not numeric, and that exception would
 			// skip the rest of this callback.
 			int nValue = int.Parse( jnode["result"] );
@@ -211,7 +211,7 @@ public class NGUIGuildDominionTactics : TKPopup
 	{
 		NGUIWaitScreen.Begin( true );
 
-		MainController.Instance.SCV_GetCorpsSquadMemberList( new DataManager.HttpCallback( GetCorpsSquadMemberListCallback ) );
+		MainController.dataMgr.SCV_GetCorpsSquadMemberList( new DataManager.HttpCallback( GetCorpsSquadMemberListCallback ) );
 	}
 
 	private void GetCorpsSquadMemberListCallback( WWWProxy response )
@@ -223,11 +223,11 @@ public class NGUIGuildDominionTactics : TKPopup
 			DataManager.DebugLog( "<color=red>" + "SCV_GetCorpsSquadMemberList : Cannot Connect to Server" + "</color>" );
 			return;
 		}
-		else if ( response.bSuccess )
+		else if ( response.isDone )
 		{
-			DataManager.DebugLog( "GetCorpsSquadMemberListCallback : " + response.message );
+			DataManager.DebugLog( "GetCorpsSquadMemberListCallback : " + response.text );
 
-			JSONNode jnode = JSON.Parse( response.message );
+			JSONNode jnode = JSON.Parse( response.text );
 			int nValue = int.Parse( jnode["result"] );
 			DataManager.DebugLog( "nValue : " + nValue );
 
@@ -265,7 +265,7 @@ public class NGUIGuildDominionTactics : TKPopup
 	{
 		NGUIWaitScreen.Begin( true );
 
-		MainController.Instance.SCV_SetCorpsSquad( stSquadInfo, new DataManager.HttpCallback( SetCorpsSquadCallback ) );
+		MainController.dataMgr.SCV_SetCorpsSquad( stSquadInfo, new DataManager.HttpCallback( SetCorpsSquadCallback ) );
 	}
 
 	private void SetCorpsSquadCallback( WWWProxy response )
@@ -277,11 +277,11 @@ public class NGUIGuildDominionTactics : TKPopup
 			DataManager.DebugLog( "<color=red>" + "SCV_SetCorpsSquad : Cannot Connect to Server" + "</color>" );
 			return;
 		}
-		else if ( response.bSuccess )
+		else if ( response.isDone )
 		{
-			DataManager.DebugLog( "SetCorpsSquadCallback : " + response.message );
+			DataManager.DebugLog( "SetCorpsSquadCallback : " + response.text );
 
-			JSONNode jnode = JSON.Parse( response.message );
+			JSONNode jnode = JSON.Parse( response.text );
 			int nValue = int.Parse( jnode["result"] );
 			DataManager.DebugLog( "nValue : " + nValue );
 

@@ -15,8 +15,8 @@ public class NGUIGuildDominionTacticsSquadDragDropItem: UIDragDropItem {
         base.StartDragging();
         // Copies squadItem onto the generic event handler's drag component so it knows the row
         // being dragged.
-        if (UICamera.currentCamera.genericEventHandler != null && squadItem != null) {
-            NGUIGuildDominionTacticsSquadDragDropItem genericEventDragDropItem = UICamera.currentCamera.genericEventHandler.GetComponent<NGUIGuildDominionTacticsSquadDragDropItem>();
+        if (UICamera.genericEventHandler != null && squadItem != null) {
+            NGUIGuildDominionTacticsSquadDragDropItem genericEventDragDropItem = UICamera.genericEventHandler.GetComponent<NGUIGuildDominionTacticsSquadDragDropItem>();
             if (genericEventDragDropItem != null) {
                 genericEventDragDropItem.squadItem = squadItem;
             }

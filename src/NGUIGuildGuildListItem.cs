@@ -79,7 +79,7 @@ public class NGUIGuildGuildListItem : BaseListItem {
         if (guildFlagTexture != null) {
             guildFlagTexture.mainTexture = null;
             if (DataManager.g_guildFlag.ContainsKey(m_detailInfo.basicInfo.flag)) {
-                guildFlagTexture.mainTexture = MainController.instance.LoadGuildImages(DataManager.g_guildFlag[m_detailInfo.basicInfo.flag].icon);
+                guildFlagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(DataManager.g_guildFlag[m_detailInfo.basicInfo.flag].icon);
             }
         }
 

@@ -373,7 +373,7 @@ public class NGUIGuildManagement : TKPopup
 
 		// Accept and reject hit the same endpoint with "APPROVAL" or "DENIED", and share one
 		// callback.
-		MainController.instance.SCV_GuildUserAcceptJoin(DataManager.g_GuildData.guildContinentID, "APPROVAL", _target.Target.accountID, 
+		MainController.dataMgr.SCV_GuildUserAcceptJoin(DataManager.g_GuildData.guildContinentID, "APPROVAL", _target.Target.accountID, 
 														new DataManager.HttpCallback(RequestGuildUserAcceptJoinCallback));	
     }
     
@@ -381,7 +381,7 @@ public class NGUIGuildManagement : TKPopup
     {
 		NGUIWaitScreen.Begin(true);
 
-		MainController.instance.SCV_GuildUserAcceptJoin(DataManager.g_GuildData.guildContinentID, "DENIED", _target.Target.accountID, 
+		MainController.dataMgr.SCV_GuildUserAcceptJoin(DataManager.g_GuildData.guildContinentID, "DENIED", _target.Target.accountID, 
 														new DataManager.HttpCallback(RequestGuildUserAcceptJoinCallback));
     }
 
@@ -412,7 +412,7 @@ public class NGUIGuildManagement : TKPopup
 			}
 
 			NGUIWaitScreen.Begin(true);
-			MainController.instance.SCV_GuildSetting(DataManager.g_GuildData.guildContinentID, nResultMatchValue, 
+			MainController.dataMgr.SCV_GuildSetting(DataManager.g_GuildData.guildContinentID, nResultMatchValue, 
 													 NGUIGuildManagementWidget.introductionLabel.text, NGUIGuildManagementWidget.noticeLabel.text,
 													 new DataManager.HttpCallback(RequestGuildSaveSettingCallback));
 		}
@@ -547,7 +547,7 @@ public class NGUIGuildManagement : TKPopup
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.instance.SCV_GuildMemberChangePosition(DataManager.g_GuildData.guildContinentID, strtargetAccountIDs, strCommand,
+		MainController.dataMgr.SCV_GuildMemberChangePosition(DataManager.g_GuildData.guildContinentID, strtargetAccountIDs, strCommand,
 															new DataManager.HttpCallback(RequestChangePositionCallback));
     }
 
@@ -570,7 +570,7 @@ public class NGUIGuildManagement : TKPopup
 	
 		NGUIWaitScreen.Begin(true);
 
-		MainController.instance.SCV_GuildKickUsers(DataManager.g_GuildData.guildContinentID, strtargetAccountIDs, 
+		MainController.dataMgr.SCV_GuildKickUsers(DataManager.g_GuildData.guildContinentID, strtargetAccountIDs, 
 												   new DataManager.HttpCallback(RequestKickGuildMembersCallback));
 	}
 	
@@ -578,14 +578,14 @@ public class NGUIGuildManagement : TKPopup
     {
 		NGUIWaitScreen.Begin(true);
   
-        MainController.instance.SCV_GuildLeave(DataManager.g_GuildData.guildContinentID, new DataManager.HttpCallback(RequestGuildLeaveCallback));      
+        MainController.dataMgr.SCV_GuildLeave(DataManager.g_GuildData.guildContinentID, new DataManager.HttpCallback(RequestGuildLeaveCallback));      
     }
 
     public void RemoveGuild()
     {
 		NGUIWaitScreen.Begin(true);
 
-		MainController.instance.SCV_GuildRemove(DataManager.g_GuildData.guildContinentID, new DataManager.HttpCallback(RequestGuildRemoveCallback));
+		MainController.dataMgr.SCV_GuildRemove(DataManager.g_GuildData.guildContinentID, new DataManager.HttpCallback(RequestGuildRemoveCallback));
     }
 
 
@@ -625,7 +625,7 @@ public class NGUIGuildManagement : TKPopup
     {
         NGUIWaitScreen.Begin(true);  
         
-        MainController.instance.SCV_GuildDetailInfo(DataManager.g_GuildData.guildContinentID, new DataManager.HttpCallback(RequestMyGuildDetailCallbackAndClosePopup));    
+        MainController.dataMgr.SCV_GuildDetailInfo(DataManager.g_GuildData.guildContinentID, new DataManager.HttpCallback(RequestMyGuildDetailCallbackAndClosePopup));    
     }
 
     private void RequestGuildUserAcceptJoinCallback(WWWProxy _proxy)
@@ -737,7 +737,7 @@ public class NGUIGuildManagement : TKPopup
 			DataManager.g_GuildData = new stGuildData();
 			DataManager.g_GuildData.Init();
 		
-			MainController.networkManager.DisconnectGuild();
+			MainController.Instance.DisconnectGuild();
 			OnTkPopupCloseButton();
 		}
 		else
@@ -772,7 +772,7 @@ public class NGUIGuildManagement : TKPopup
 			DataManager.g_GuildData = new stGuildData();
 			DataManager.g_GuildData.Init();
 		
-			MainController.networkManager.DisconnectGuild();
+			MainController.Instance.DisconnectGuild();
 			OnTkPopupCloseButton();
         }
         else

@@ -181,8 +181,8 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 			return;
 		}
 		// The stored login time is converted to local time before it is subtracted from
-		// DataManager.ipe, so that value must also be a local time.
-		TimeSpan timeSpan = DataManager.ipe.Subtract(this.m_kMemberData.gdl.ࡇ.ToLocalTime());
+		// DataManager.dtNow, so that value must also be a local time.
+		TimeSpan timeSpan = DataManager.dtNow.Subtract(this.m_kMemberData.gdl.ࡇ.ToLocalTime());
 		int num = Mathf.Abs(timeSpan.Days);
 		int num2 = Mathf.Abs(timeSpan.Hours);
 		int num3 = Mathf.Abs(timeSpan.Minutes);
@@ -244,7 +244,7 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 	/// </summary>
 	private IEnumerator LoadProfile(string _imageURL)
 	{
-		FriendScene scene = MainController.ࢳ.GetFriendScene();
+		FriendScene scene = MainController.Instance.GetFriendScene();
 		if (scene == null)
 		{
 			yield break;
@@ -308,9 +308,9 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 		DataManager.GetFaceAlphaData(stCharacterBasic.bvm, out stFaceAlpha);
 		UnityEngine.Object @object = Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material));
 		Material material = new Material(@object as Material);
-		material.SetTexture("_MainTex", MainController.ࡳ.LoadFaceImages(stFaceAlpha.ࢶ));
-		material.SetTexture("_AlphaMaskTex1", MainController.ࡳ.LoadFaceImages(stFaceAlpha.ࠄ));
-		material.SetFloat("_AlphaIndex", (float)stFaceAlpha.bwb);
+		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.ࢶ));
+		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha.ࠄ));
+		material.SetFloat("_AlphaIndex", (float)stFaceAlpha.m_nAlphaIndex);
 		this.profileTexture.material = material;
 		// mainTexture is cleared so the widget draws only through the face material set above.
 		this.profileTexture.mainTexture = null;

@@ -80,7 +80,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 		// hidden.
 		bool flag = false;
 		// Visiting is disabled on the local player's own row.
-		this.visitBtn.isEnabled = (_memberData.ccx != DataManager.ࠕ.byt);
+		this.visitBtn.isEnabled = (_memberData.ccx != DataManager.g_UserData.byt);
 		if (this.gradeTexture != null)
 		{
 			Texture2D mainTexture = null;
@@ -201,7 +201,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 	/// </summary>
 	public void UpdateTime()
 	{
-		TimeSpan timeSpan = DataManager.ipe.Subtract(this.m_kMemberData.ࡇ.ToLocalTime());
+		TimeSpan timeSpan = DataManager.dtNow.Subtract(this.m_kMemberData.ࡇ.ToLocalTime());
 		int num = Mathf.Abs(timeSpan.Days);
 		int num2 = Mathf.Abs(timeSpan.Hours);
 		int num3 = Mathf.Abs(timeSpan.Minutes);
@@ -233,7 +233,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 	{
 		// The wait screen stays up until OnCompletedVisitCallback runs.
 		NGUIWaitScreen.Begin(true);
-		MainController.ࡳ.SCV_VisitUser(this.m_kMemberData.ccx, new DataManager.HttpCallback(this.OnCompletedVisitCallback));
+		MainController.dataMgr.SCV_VisitUser(this.m_kMemberData.ccx, new DataManager.HttpCallback(this.OnCompletedVisitCallback));
 	}
 
 	public void OnSumitChangePositionName()
@@ -245,15 +245,15 @@ public class NGUIGuildMemberListItem : BaseListItem
 	{
 		// Ends the wait screen before any branch, so a server error still releases the screen.
 		NGUIWaitScreen.End();
-		if (_proxy.iux != null)
+		if (_proxy.error != null)
 		{
 			NGUIWaitScreen.End();
 			DataManager.DebugLog("<color=red>OnCompletedVisitCallback : Cannot Connect to Server</color>");
 		}
-		else if (_proxy.ࢠ)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("OnCompletedVisitCallback : " + _proxy.iuy);
-			JSONNode jSONNode = JSON.Parse(_proxy.iuy);
+			DataManager.DebugLog("OnCompletedVisitCallback : " + _proxy.text);
+			JSONNode jSONNode = JSON.Parse(_proxy.text);
 			int num = jSONNode["result"].AsInt;
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -337,7 +337,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 					return;
 				}
 				// The visited-user scene is pushed only after all visit data has been filled in.
-				MainController.ࢳ.OnMessage(eMESSAGE.eMSG_PUSH_SCENE, 0x1B, 0x1F);
+				MainController.Instance.OnMessage(eMESSAGE.eMSG_PUSH_SCENE, 0x1B, 0x1F);
 			}
 			else
 			{
@@ -348,7 +348,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 
 	private IEnumerator LoadProfile(string _imageURL)
 	{
-		FriendScene scene = MainController.ࢳ.GetFriendScene();
+		FriendScene scene = MainController.Instance.GetFriendScene();
 		if (scene == null)
 		{
 			yield break;
@@ -406,9 +406,9 @@ public class NGUIGuildMemberListItem : BaseListItem
 		DataManager.GetFaceAlphaData(stCharacterBasic.bvm, out stFaceAlpha);
 		UnityEngine.Object @object = Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material));
 		Material material = new Material(@object as Material);
-		material.SetTexture("_MainTex", MainController.ࡳ.LoadFaceImages(stFaceAlpha.ࢶ));
-		material.SetTexture("_AlphaMaskTex1", MainController.ࡳ.LoadFaceImages(stFaceAlpha.ࠄ));
-		material.SetFloat("_AlphaIndex", (float)stFaceAlpha.bwb);
+		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.ࢶ));
+		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha.ࠄ));
+		material.SetFloat("_AlphaIndex", (float)stFaceAlpha.m_nAlphaIndex);
 		this.profileTexture.material = material;
 		this.profileTexture.mainTexture = null;
 	}

@@ -64,7 +64,7 @@ public class NGUIGuildRankMode : MonoBehaviour {
 		stGuildFlag flag;
 		if(DataManager.s_GuildFlagList.TryGetValue(DataManager.PlayerData.szCorpsIcon, out flag))
 		{
-		    guildFlagTexture.mainTexture = MainController.dataManager.LoadGuildImages(flag.nBgFlag);
+		    guildFlagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(flag.nBgFlag);
 		}
 
 		// SetInfo runs before either request returns, so the member label shows 0 joined until
@@ -73,14 +73,14 @@ public class NGUIGuildRankMode : MonoBehaviour {
 
 		NGUIWaitScreen.Begin(true);
 		// Page 0 only; this screen never asks for further guild pages.
-		MainController.dataManager.SCV_GuildList(0, RequestGuildListCallback);
+		MainController.dataMgr.SCV_GuildList(0, RequestGuildListCallback);
 		LoadGuildWarMember();
 	}
 
 	public void LoadGuildWarMember()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.dataManager.SCV_CorpsWarMemberInfo(CorpsMemberInfoCallback);
+		MainController.dataMgr.SCV_CorpsWarMemberInfo(CorpsMemberInfoCallback);
 	}
 	
 	// Update is called once per frame
@@ -161,7 +161,7 @@ public class NGUIGuildRankMode : MonoBehaviour {
 	{
 		DataManager.DebugLog("OnClickGetDailyReward");
 		NGUIWaitScreen.Begin(true);
-		MainController.dataManager.SCV_RewardCorpsLandWar(0, OnClickWarReward);
+		MainController.dataMgr.SCV_RewardCorpsLandWar(0, OnClickWarReward);
 	}
 
 	/// <summary>
@@ -180,9 +180,9 @@ public class NGUIGuildRankMode : MonoBehaviour {
 		{
 			if(proxy.isDone)
 			{
-				DataManager.DebugLog("OnCompletedVisitCallback : " + proxy.resultString);
+				DataManager.DebugLog("OnCompletedVisitCallback : " + proxy.text);
 				
-				JSONNode jsonNode = JSON.Parse(proxy.resultString);
+				JSONNode jsonNode = JSON.Parse(proxy.text);
 				int nValue = jsonNode["result"].AsInt;
 				DataManager.DebugLog("nValue : " + nValue);
 				E_ERROR_TYPE eType = (E_ERROR_TYPE)nValue;
@@ -200,7 +200,7 @@ public class NGUIGuildRankMode : MonoBehaviour {
 	{
 		DataManager.DebugLog("OnClickGetSeasonReward");
 		NGUIWaitScreen.Begin(true);
-		MainController.dataManager.SCV_RewardCorpsLandWar(1, OnClickTopReward);
+		MainController.dataMgr.SCV_RewardCorpsLandWar(1, OnClickTopReward);
 	}
 
 	/// <summary>
@@ -218,9 +218,9 @@ public class NGUIGuildRankMode : MonoBehaviour {
 		{
 			if(proxy.isDone)
 			{
-				DataManager.DebugLog("OnCompletedVisitCallback : " + proxy.resultString);
+				DataManager.DebugLog("OnCompletedVisitCallback : " + proxy.text);
 				
-				JSONNode jsonNode = JSON.Parse(proxy.resultString);
+				JSONNode jsonNode = JSON.Parse(proxy.text);
 				int nValue = jsonNode["result"].AsInt;
 				DataManager.DebugLog("nValue : " + nValue);
 				E_ERROR_TYPE eType = (E_ERROR_TYPE)nValue;
@@ -245,7 +245,7 @@ public class NGUIGuildRankMode : MonoBehaviour {
 	private void OnClickVisit(stRankData rankData)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.dataManager.SCV_VisitUser(rankData.PlayerID, OnCompletedVisitCallback);
+		MainController.dataMgr.SCV_VisitUser(rankData.id, OnCompletedVisitCallback);
 	}
 	
 	private void OnCompletedVisitCallback(WWWProxy proxy)
@@ -261,9 +261,9 @@ public class NGUIGuildRankMode : MonoBehaviour {
 		{
 			if(proxy.isDone)
 			{
-				DataManager.DebugLog("OnCompletedVisitCallback : " + proxy.resultString);
+				DataManager.DebugLog("OnCompletedVisitCallback : " + proxy.text);
 				
-				JSONNode jsonNode = JSON.Parse(proxy.resultString);
+				JSONNode jsonNode = JSON.Parse(proxy.text);
 				int nValue = jsonNode["result"].AsInt;
 				DataManager.DebugLog("nValue : " + nValue);
 				E_ERROR_TYPE eType = (E_ERROR_TYPE)nValue;
@@ -369,9 +369,9 @@ public class NGUIGuildRankMode : MonoBehaviour {
 		{
 			if(proxy.isDone)
 			{
-				DataManager.DebugLog("RequestGuildListCallback : " + proxy.resultString);
+				DataManager.DebugLog("RequestGuildListCallback : " + proxy.text);
 				
-				JSONNode jsonNode = JSON.Parse(proxy.resultString);
+				JSONNode jsonNode = JSON.Parse(proxy.text);
 				// int.Parse throws if "result" is missing or not numeric, unlike AsInt in the
 				// visit callback.
 				int nValue = int.Parse(jsonNode["result"]);
@@ -432,9 +432,9 @@ public class NGUIGuildRankMode : MonoBehaviour {
 		{
 			if(a_Proxy.isDone)
 			{
-				DataManager.DebugLog("CorpsMemberInfoCallback : " + a_Proxy.resultString);
+				DataManager.DebugLog("CorpsMemberInfoCallback : " + a_Proxy.text);
 				
-				JSONNode jsoNode = JSON.Parse(a_Proxy.resultString);
+				JSONNode jsoNode = JSON.Parse(a_Proxy.text);
 				int nValue = int.Parse(jsoNode["result"]);
 				DataManager.DebugLog("nValue : " + nValue);
 				E_ERROR_TYPE eType = (E_ERROR_TYPE)nValue;
@@ -462,23 +462,23 @@ public class NGUIGuildRankMode : MonoBehaviour {
 										string url = node["profileImgURL"];
 										if(!string.IsNullOrEmpty(url) && url != "NONE")
 										{
-											data.ImgURL = url;
+											data.strProfile = url;
 										}
 										
 									}
 
 									if(node["mainCharacter"] != null)
 									{
-										data.CharNo = node["mainCharacter"];
+										data.strMainCharacter = node["mainCharacter"];
 									}
 
 									if(node["pid"] != null)
 									{
-										data.PlayerID = node["pid"];
+										data.id = node["pid"];
 									}
 									if(node["nickname"] != null)
 									{
-										data.PlayerName = node["nickname"];
+										data.m_Name = node["nickname"];
 									}
 
 									// Slot is 1-based, following the order the server sends
@@ -487,7 +487,7 @@ public class NGUIGuildRankMode : MonoBehaviour {
 
 									// -1 marks score and opponent count as not known for this
 									// list.
-									data.nScore = -1;
+									data.Score = -1;
 									data.OpponentCharount = -1;
 
 									// A missing stat field reads as 0 through AsInt.

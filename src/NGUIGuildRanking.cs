@@ -62,7 +62,7 @@ public class NGUIGuildRanking : TKPopup {
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.dataManager.SCV_GuildList(m_nCurrLoadIndex++, RequestGuildListCallback);
+		MainController.dataMgr.SCV_GuildList(m_nCurrLoadIndex++, RequestGuildListCallback);
 		DataManager.DebugLog("NGUIGuildRanking:Start -> RequestGuildListCallback");
 	}
 
@@ -86,7 +86,7 @@ public class NGUIGuildRanking : TKPopup {
 
 		NGUIWaitScreen.Begin(true);
 
-		MainController.dataManager.SCV_GuildList(m_nCurrLoadIndex++, RequestGuildListCallback);
+		MainController.dataMgr.SCV_GuildList(m_nCurrLoadIndex++, RequestGuildListCallback);
 	}
 
 	// Guild Ranking랭킹정보
@@ -118,9 +118,9 @@ public class NGUIGuildRanking : TKPopup {
 		{
 			if(proxy.isDone)
 			{
-				DataManager.DebugLog("RequestGuildListCallback : " + proxy.resultString);
+				DataManager.DebugLog("RequestGuildListCallback : " + proxy.text);
 
-				JSONNode jsonNode = JSON.Parse(proxy.resultString);
+				JSONNode jsonNode = JSON.Parse(proxy.text);
 				int nValue = int.Parse(jsonNode["result"]);
 				DataManager.DebugLog("nValue : " + nValue);
 				E_ERROR_TYPE eType = (E_ERROR_TYPE)nValue;

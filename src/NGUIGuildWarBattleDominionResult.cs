@@ -84,40 +84,40 @@ public class NGUIGuildWarBattleDominionResult : TKPopup
 
 				if(key == "HONOR")
 				{
-					ItemData.nRewardType = NGUIRewardItem.ERewardType.HONOR;
-					ItemData.nCount = rewardResult.RewardCount[i];
+					ItemData.eRewardType = NGUIRewardItem.ERewardType.HONOR;
+					ItemData.honor = rewardResult.RewardCount[i];
 
 				}
 				else if(key == "TROOPITEM")
 				{
-					ItemData.nRewardType = NGUIRewardItem.ERewardType.TROOPSWEAPON;
+					ItemData.eRewardType = NGUIRewardItem.ERewardType.TROOPSWEAPON;
 					stTroopsItemData stData;
 					if(DataManager.GetCorpsItem(rewardResult.RewardItemKey[i], out stData))
 					{
-						ItemData.sTroopsItemData = stData;
-						ItemData.nCount = rewardResult.RewardCount[i];
+						ItemData.troopsItemData = stData;
+						ItemData.itemAmount = rewardResult.RewardCount[i];
 					}
 				}
 				else if(key == "SHOP")
 				{
-					ItemData.nRewardType = NGUIRewardItem.ERewardType.SHOPITEM;
+					ItemData.eRewardType = NGUIRewardItem.ERewardType.SHOPITEM;
 					stShopData shopData = new stShopData();
 					// Shop rewards set no count, so nCount keeps its default.
 					if(DataManager.GetShopData(rewardResult.RewardItemKey[i], out shopData))
 					{
-						ItemData.sShopData = shopData;
+						ItemData.shopData = shopData;
 					}
 				}
 				else if(key == "GOLD")
 				{
-					ItemData.nRewardType = NGUIRewardItem.ERewardType.MONEY;
-					ItemData.nCount = rewardResult.RewardCount[i];
+					ItemData.eRewardType = NGUIRewardItem.ERewardType.MONEY;
+					ItemData.money = rewardResult.RewardCount[i];
 
 				}
 				else if(key == "JEWEL")
 				{
-					ItemData.nRewardType = NGUIRewardItem.ERewardType.JEWEL;
-					ItemData.nCount = rewardResult.RewardCount[i];
+					ItemData.eRewardType = NGUIRewardItem.ERewardType.JEWEL;
+					ItemData.jewel = rewardResult.RewardCount[i];
 				}
 
 				// Unknown keys still add an entry with its default reward type.

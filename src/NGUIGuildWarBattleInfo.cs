@@ -64,7 +64,7 @@ public class NGUIGuildWarBattleInfo : UIController
 			{
 				if (guild.guildFlag)
 				{
-					guild.guildFlag.mainTexture = (Texture)MainController.Instance.LoadGuildImages(userFlagData.imageName);
+					guild.guildFlag.mainTexture = (Texture)MainController.dataMgr.LoadGuildImages(userFlagData.imageName);
 				}
 			}
 
@@ -111,7 +111,7 @@ public class NGUIGuildWarBattleInfo : UIController
 		// return, so it is ended on both the error and success paths.
 		NGUIWaitScreen.Begin(true);
 
-		MainController.Instance.SCV_GetCorpsLandWarInfo(1, GetCorpsLandWarInfoCallback);
+		MainController.dataMgr.SCV_GetCorpsLandWarInfo(1, GetCorpsLandWarInfoCallback);
 	}
 
 	public void GetCorpsLandWarInfoCallback(WWWProxy proxy)
@@ -194,14 +194,14 @@ public class NGUIGuildWarBattleInfo : UIController
 					if (DataManager.GuildFlagDic.TryGetValue(myImage, out userFlagData) == true
 					    && uiGuild[0].guildFlag != null)
 					{
-						myGuildUI.guildFlag.mainTexture = (Texture)MainController.Instance.LoadGuildImages(userFlagData.imageName);
+						myGuildUI.guildFlag.mainTexture = (Texture)MainController.dataMgr.LoadGuildImages(userFlagData.imageName);
 					}
 
 					stGuildFlag userFlagData2;
 					if (DataManager.GuildFlagDic.TryGetValue(vsImage, out userFlagData2) == true
 					    && uiGuild[1].guildFlag != null)
 					{
-						vsGuildUI.guildFlag.mainTexture = (Texture)MainController.Instance.LoadGuildImages(userFlagData2.imageName);
+						vsGuildUI.guildFlag.mainTexture = (Texture)MainController.dataMgr.LoadGuildImages(userFlagData2.imageName);
 					}
 
 					int myKillCount = 0,

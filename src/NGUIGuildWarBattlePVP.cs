@@ -185,10 +185,10 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 				// and not on others sharing the material.
 				Material newMat = new Material(leftPlayerFace.material);
 				
-				newMat.SetTexture("_MainTex", MainController.instance.LoadFaceImages(alphaData.strFileNameA));
-				newMat.SetTexture("_AlphaMaskTex1", MainController.instance.LoadFaceImages(alphaData.strFileNameB));
+				newMat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(alphaData.m_strFaceImage));
+				newMat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(alphaData.m_strAlphaImage));
 				
-				newMat.SetFloat("_AlphaIndex", (float)alphaData.iAlpha);
+				newMat.SetFloat("_AlphaIndex", (float)alphaData.m_nAlphaIndex);
 				leftPlayerFace.material	= newMat;
 			}
 		}
@@ -209,10 +209,10 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 			{
 				Material newMat = new Material(rightPlayerFace.material);
 				
-				newMat.SetTexture("_MainTex", MainController.instance.LoadFaceImages(alphaData.strFileNameA));
-				newMat.SetTexture("_AlphaMaskTex1", MainController.instance.LoadFaceImages(alphaData.strFileNameB));
+				newMat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(alphaData.m_strFaceImage));
+				newMat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(alphaData.m_strAlphaImage));
 				
-				newMat.SetFloat("_AlphaIndex", (float)alphaData.iAlpha);
+				newMat.SetFloat("_AlphaIndex", (float)alphaData.m_nAlphaIndex);
 				rightPlayerFace.material	= newMat;
 			}
 		}
@@ -238,8 +238,8 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 		_leftResultHPValue	= myValue;
 		_rightResultHPValue	= otherValue;
 		
-		leftHpAniTime	= MainController.PlayTime;
-		rightHpAniTime	= MainController.PlayTime;
+		leftHpAniTime	= MainController.curTime;
+		rightHpAniTime	= MainController.curTime;
 	}
 	
 	protected void UpdateMyProgressAnimation()
@@ -252,7 +252,7 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 		
 		float value	= leftPlayerHpProgress.value;
 		// Drains one full bar per second of play time, so 1.0 to 0.4 takes 0.6 seconds.
-		value	-= MainController.DeltaTime;
+		value	-= MainController.deltaTime;
 		// The upper clamp bound is the current value, so the bar never rises here.
 		leftPlayerHpProgress.value	= Mathf.Clamp(value, _leftResultHPValue, leftPlayerHpProgress.value);
 		
@@ -270,7 +270,7 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 			return;
 		
 		float value	= rightPlayerHpProgress.value;
-		value	-= MainController.DeltaTime;
+		value	-= MainController.deltaTime;
 		rightPlayerHpProgress.value	= Mathf.Clamp(value, _rightResultHPValue, rightPlayerHpProgress.value);
 		
 		if (rightPlayerHpProgress.value == _rightResultHPValue)
@@ -680,7 +680,7 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 			Destroy(child.gameObject);
 		}
 		
-		GameObject buff = MainController.instance.LoadFXObj("battle_uitext_win");
+		GameObject buff = MainController.dataMgr.LoadFXObj("battle_uitext_win");
 		NGUITools.AddChild(attachFxPlace.gameObject, buff);
 		NGUITools.SetActive(attachFxContainer.gameObject, true);
 	}
@@ -695,12 +695,12 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 			Destroy(child.gameObject);
 		}
 		
-		GameObject buff = MainController.instance.LoadFXObj("battle_uitext_lose");
+		GameObject buff = MainController.dataMgr.LoadFXObj("battle_uitext_lose");
 		NGUITools.AddChild(attachFxPlace.gameObject, buff);
 		NGUITools.SetActive(attachFxContainer.gameObject, true);
 		
 		// play a BGM
-		MainController.instance.PlayBGMInResource("ResultLose", false, 1.0f);
+		MainController.soundMgr.PlayBGMInResource("ResultLose", false, 1.0f);
 	}
 	
 	public void ShowFinalDrawFX()
@@ -732,7 +732,7 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 			AddBattleCommand(eType);
 		}
 		
-		mAutoCommandStartTime	= MainController.PlayTime + 1.0f;
+		mAutoCommandStartTime	= MainController.curTime + 1.0f;
 	}
 	
 	// 결투 시작!
@@ -760,7 +760,7 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 		
 		// Zero means nothing is scheduled; otherwise the battle starts on the first frame after
 		// the scheduled time.
-		if (mAutoCommandStartTime < MainController.PlayTime)
+		if (mAutoCommandStartTime < MainController.curTime)
 		{
 			MountBattleStart();
 		}

@@ -132,7 +132,7 @@ public class NGUIGuildWarBattleResult : MonoBehaviour
 		OnLabelFadeAnimation(enemyAnnihilateLabel, 0.45f);
 		
 		// Start of the five second timeout; zero means the timeout has already fired.
-		mToScene	= MainController.PlayTime;
+		mToScene	= MainController.curTime;
 	}
 	
 	protected void OnLabelFadeAnimation(UILabel label, float startTime)
@@ -159,7 +159,7 @@ public class NGUIGuildWarBattleResult : MonoBehaviour
 		}
 		
 		// Cleared before the callback so the confirm fires only once.
-		if (MainController.PlayTime >= mToScene + TIMEOVER_SECOND)
+		if (MainController.curTime >= mToScene + TIMEOVER_SECOND)
 		{
 			mToScene	= 0f;
 			OnClickConfirm();

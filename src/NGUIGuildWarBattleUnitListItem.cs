@@ -123,9 +123,9 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 		}
 
 		stFaceAlpha faceData;
-		if(!DataManager.GetFaceAlphaData(adjData._faceImageKey, out faceData))
+		if(!DataManager.GetFaceAlphaData(adjData.icon, out faceData))
 		{
-			DataManager.DebugLogError("Adjutant face alpha not found. = " + adjData._faceImageKey);
+			DataManager.DebugLogError("Adjutant face alpha not found. = " + adjData.icon);
 			return;
 		}
 
@@ -136,9 +136,9 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 			Material material = new Material(_faceTexture.material);
 			_faceTexture.material = material;
 
-			material.SetTexture("_MainTex", MainController.Instance.LoadFaceImages(faceData._imageKey));
-			material.SetTexture("_AlphaMaskTex1", MainController.Instance.LoadFaceImages(faceData._alphaKey));
-			material.SetFloat("_AlphaIndex", faceData._alphaIndex);
+			material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceData.m_strFaceImage));
+			material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceData.m_strAlphaImage));
+			material.SetFloat("_AlphaIndex", faceData.m_nAlphaIndex);
 			material.SetFloat ("_Progress", 1f);
 		}
 	}

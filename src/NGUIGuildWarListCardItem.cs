@@ -27,26 +27,26 @@ public class NGUIGuildWarListCardItem : BaseListItem
 		_adjdata = _data._adjutant;
 		
 		// If the lookup fails the code goes on with the default data it got back.
-		if(!DataManager.GetAdjutantData(_adjdata._baseAdjutantID, out _adjInfoData))
+		if(!DataManager.GetAdjutantData(_adjdata.strDefaultKey, out _adjInfoData))
 		{
-			DataManager.DebugLog("<color=lime>[NGUIAdjutantCardNew] Can't find adjutant : " + _adjdata._baseAdjutantID + "</color>");
+			DataManager.DebugLog("<color=lime>[NGUIAdjutantCardNew] Can't find adjutant : " + _adjdata.strDefaultKey + "</color>");
 		}
 
-		nameLabel.text = DataManager.TEXT(_adjInfoData._name);
+		nameLabel.text = DataManager.TEXT(_adjInfoData.name);
 		
-		Texture2D upgradeTextureFile = MainController.Instance.LoadNameImages (_adjInfoData._name);
+		Texture2D upgradeTextureFile = MainController.dataMgr.LoadNameImages (_adjInfoData.name);
 		
 		string rankString = "UI_Panel_D";
 		
 		// Each rank maps to the frame one step above it: D shows C, C shows B, B shows A; other
 		// ranks keep D.
-		if ((int)_adjInfoData._rankType == DataManager.RANK_D) {
+		if ((int)_adjInfoData.grade == DataManager.RANK_D) {
 			rankString = "UI_Panel_C";
-		} else if ((int)_adjInfoData._rankType == DataManager.RANK_C) {
+		} else if ((int)_adjInfoData.grade == DataManager.RANK_C) {
 			rankString = "UI_Panel_B";
-		} else if ((int)_adjInfoData._rankType == DataManager.RANK_B) {
+		} else if ((int)_adjInfoData.grade == DataManager.RANK_B) {
 			rankString = "UI_Panel_A";
-		} else if ((int)_adjInfoData._rankType == DataManager.RANK_SP) {
+		} else if ((int)_adjInfoData.grade == DataManager.RANK_SP) {
 			rankString = "UI_Panel_SP";
 		}
 		
@@ -67,18 +67,18 @@ public class NGUIGuildWarListCardItem : BaseListItem
 		}
 		
 		stFaceAlpha faceData;
-		if(DataManager.GetFaceAlphaData(_adjInfoData._faceImageKey, out faceData))
+		if(DataManager.GetFaceAlphaData(_adjInfoData.icon, out faceData))
 		{
 			Material material = new Material(heroIconTexture.material);
-			material.SetTexture("_MainTex", MainController.Instance.LoadFaceImages(faceData._imageKey));
-			material.SetTexture("_AlphaMaskTex1", MainController.Instance.LoadFaceImages(faceData._alphaKey));
-			material.SetFloat("_AlphaIndex", faceData._alphaIndex);
+			material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceData.m_strFaceImage));
+			material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceData.m_strAlphaImage));
+			material.SetFloat("_AlphaIndex", faceData.m_nAlphaIndex);
 		
 			heroIconTexture.material = material;
 			heroIconTexture.gameObject.SetActive (true);
 			
 			// Crops the face vertically: starts at _faceOffsetY with height _faceSize.
-			heroIconTexture.uvRect = new Rect(0f, faceData._faceOffsetY, 1f, faceData._faceSize);
+			heroIconTexture.uvRect = new Rect(0f, faceData.m_UVRect_Y, 1f, faceData.m_UVRect_Height);
 		}
 		
 
@@ -103,7 +103,7 @@ public class NGUIGuildWarListCardItem : BaseListItem
 		
 		// Cards with the same fighter index are not rebuilt, and the old data object with its
 		// delete callback stays bound.
-		if(_data != null && _data._adjutant._idx == data._adjutant._idx)
+		if(_data != null && _data._adjutant.strID == data._adjutant.strID)
 		{
 			return;	
 		}

@@ -54,7 +54,7 @@ public class NGUIGuildWarReward : TKPopup
 
 		bottomDescLabel.text = DataManager.TEXT ("CorpsWarDailyRewarDesc");
 		
-		GameObject itemPrefab = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_AttendEvent_Reward_Item");
+		GameObject itemPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AttendEvent_Reward_Item");
 		if(itemPrefab != null && dailyRewardGrid != null)
 		{
 			// One item per daily reward entry, in list order; Reposition then lays out the grid.
@@ -76,7 +76,7 @@ public class NGUIGuildWarReward : TKPopup
 		}
 
 		// SeasonReward.
-		GameObject seasonPrefab = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_GuildWarRankRewardItem");
+		GameObject seasonPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildWarRankRewardItem");
 		if(seasonPrefab != null)
 		{
 			// One row per season ranking reward, in the table's enumeration order.

@@ -18,9 +18,9 @@ public class NGUIGuildWarSelectedListItem : BaseListItem
 	public void SetInfo(stAdjutant adjutant)
 	{
 		stAdjutantData data;
-		if(DataManager.GetAdjutantData(adjutant._baseAdjutantID, out data))
+		if(DataManager.GetAdjutantData(adjutant.strDefaultKey, out data))
 		{
-			nameLabel.text = DataManager.TEXT ( data._name) ;
+			nameLabel.text = DataManager.TEXT ( data.name) ;
 			costLabel.text = data._actPoint.ToString ();
 			// The power shown is a constant 9999 with two decimals, not a value from the fighter.
 			millitaryLabel.text = DataManager.TEXT("MIL") + " : " + string.Format("{0:n}", 9999);

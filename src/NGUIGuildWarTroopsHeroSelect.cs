@@ -65,7 +65,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
 
     void LoadUIImage() {
         if( nguiWidget.subMapTexture != null ) {
-            nguiWidget.subMapTexture.mainTexture = MainController.Instance.LoadGuildWarImages("UI_GuildwarSub_MAP");
+            nguiWidget.subMapTexture.mainTexture = MainController.dataMgr.LoadGuildWarImages("UI_GuildwarSub_MAP");
         }
     }
 
@@ -73,7 +73,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
     private void RequestCorpsList()
     {
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_GetCorpsWarPlatoon(GetCorpsWarPlatoonCallback);
+        MainController.dataMgr.SCV_GetCorpsWarPlatoon(GetCorpsWarPlatoonCallback);
     }
 
     public void GetCorpsWarPlatoonCallback(WWWProxy http)
@@ -85,12 +85,12 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
             DataManager.DebugLog("<color=red>GetCorpsWarPlatoonCallback : Cannot Connect to Server</color>");
             RetryConnectMessageBox(new EventDelegate(() =>
             {
-                MainController.Instance.SCV_GetCorpsWarPlatoon(GetCorpsWarPlatoonCallback);
+                MainController.dataMgr.SCV_GetCorpsWarPlatoon(GetCorpsWarPlatoonCallback);
             }));
             return;
         }
 
-        if (!http.isSuccess)
+        if (!http.isDone)
             return;
 
         DataManager.DebugLog(string.Format("GetCorpsWarPlatoonCallback : {0}", http.text));
@@ -220,7 +220,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
             // The weapon list is requested only after a successful load. Its callback resolves the
             // weapon type for StrSelectWeaponUID and then builds the screen.
             NGUIWaitScreen.Begin(true);
-            MainController.Instance.SCV_ReqTroopItemList(TroopItemListCallback);
+            MainController.dataMgr.SCV_ReqTroopItemList(TroopItemListCallback);
         }
         else if (errorNum == E_ERROR_TYPE.NO_PLATOON_INFO)
         {
@@ -248,11 +248,11 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
         if( http.error != null ) {
             DataManager.DebugLog( "<color=red>TroopItemListCallback : Cannot Connect to Server</color>");
             RetryConnectMessageBox( new EventDelegate( () => {
-                MainController.Instance.SCV_ReqTroopItemList( TroopItemListCallback );
+                MainController.dataMgr.SCV_ReqTroopItemList( TroopItemListCallback );
             } ) );
             return;
         }
-        if( http.isSuccess ) {
+        if( http.isDone ) {
             DataManager.DebugLog( string.Format( "TroopItemListCallback : {0}", http.text ) );
             var root = JSON.Parse( http.text );
 
@@ -351,7 +351,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
                     _struserinfo = t;
                     // The level shown is converted for the guild war by GetCorpsWarCharacterLevel,
                     // not the raw character level.
-                    troopList[i].lv = DataManager.GetCorpsWarCharacterLevel((int)t.level); //추가 전략부대 캐릭터 레벨(최초의 캐릭터 레벨 *0.9 - 추가레벨[30기준1.3]) -> 엔진에서 변환. 
+                    troopList[i].lv = DataManager.GetCorpsWarCharacterLevel((int)t.nLevel); //추가 전략부대 캐릭터 레벨(최초의 캐릭터 레벨 *0.9 - 추가레벨[30기준1.3]) -> 엔진에서 변환. 
                     break;
                 }
             }
@@ -574,7 +574,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
 
     public void OnClickHelpBtn()
     {
-        var prefab = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+        var prefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
         var popup = NGUITools.AddChild(gameObject, prefab).GetComponent<NGUITextPopup>();
         // The weapon category only shows on the weapon tab, so its visibility decides which
         // tooltip opens.
@@ -655,7 +655,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
         }
 
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_SetCorpsWarPlatoon(m_struserinfo, SetDominionAdjutantCallback);
+        MainController.dataMgr.SCV_SetCorpsWarPlatoon(m_struserinfo, SetDominionAdjutantCallback);
     }
 
     public void SetDominionAdjutantCallback(WWWProxy http)
@@ -667,13 +667,13 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
 
             RetryConnectMessageBox(new EventDelegate(() =>
             {
-                MainController.Instance.SCV_SetCorpsWarPlatoon(m_struserinfo, SetDominionAdjutantCallback);
+                MainController.dataMgr.SCV_SetCorpsWarPlatoon(m_struserinfo, SetDominionAdjutantCallback);
             }));
             return;
         }
 
 
-        if (http.isSuccess)
+        if (http.isDone)
         {
             DataManager.DebugLog(string.Format("SetDominionAdjutantCallback : {0}", http.text));
             var root = JSON.Parse(http.text);

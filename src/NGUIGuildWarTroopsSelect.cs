@@ -150,9 +150,9 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		
 		foreach(NGUISelectAdjutantItemData item in listData) 
 		{
-			if(item.data.uid == target.adjutant.uid)
+			if(item.Adjutant.uid == target.adjutant.uid)
 			{
-				item.isChecked =false;
+				item.bCheck =false;
 			}
 		}
 		
@@ -185,9 +185,9 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
 			foreach(NGUISelectAdjutantItemData item in listData) 
 			{
-                if(item.data.uid == target.adjutant.uid)
+                if(item.Adjutant.uid == target.adjutant.uid)
 				{
-					item.isChecked =true;
+					item.bCheck =true;
 				}
 			}
 		}
@@ -196,10 +196,10 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		{
 			foreach(NGUISelectAdjutantItemData item in listData) 
 			{
-				if(item.data.uid == oldSelectedAdjutantList[i])
+				if(item.Adjutant.uid == oldSelectedAdjutantList[i])
 				{
 
-					item.isChecked =true;
+					item.bCheck =true;
 					item.isLocked = true;
 
 				}
@@ -279,7 +279,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
 			for(int i = 0; i< oldSelectedAdjutantList.Count; ++i)
 			{
-				if(item.GetData().data.uid == oldSelectedAdjutantList[i])
+				if(item.GetData().Adjutant.uid == oldSelectedAdjutantList[i])
 				{
 					string title	= DataManager.TEXT("Notice_title");
                     string message = DataManager.TEXT("CorpsSettingAdjutantNotice_team");
@@ -293,7 +293,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
             for(int i =0; i < selectedAdjutantList2.Count; ++i)
             {
-                if(((NGUIGuildWarListCardItemData)selectedAdjutantList2[i]).adjutant.uid == item.GetData().data.uid)
+                if(((NGUIGuildWarListCardItemData)selectedAdjutantList2[i]).adjutant.uid == item.GetData().Adjutant.uid)
                 {
                     OnClickDelete((NGUIGuildWarListCardItemData)selectedAdjutantList2[i]);
                 }
@@ -314,7 +314,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
             stAdjutant adjutant = item.GetAdjutant();
 
 			stAdjutantData basicData;
-			if(DataManager.GetAdjutantData(adjutant.dataKey ,out basicData))
+			if(DataManager.GetAdjutantData(adjutant.strDefaultKey ,out basicData))
 			{
 				// 부상 상태
 				if(adjutant.IsWound())
@@ -347,7 +347,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
                         stAdjutant targetData = null;
                         // The row is already checked when this lookup fails, so an early return
                         // leaves it checked with no card added.
-                        if (DataManager.GetAdjutant(adjutant.uid, out targetData) == false) return;
+                        if (DataManager.GetAdjutant(adjutant.strID, out targetData) == false) return;
 
                         itemData.adjutant = targetData;
                         itemData.OnPosClick = OnClickDelete;
@@ -410,7 +410,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
             {
                 // The candidate's dataKey is compared with each picked unit's nameKey from its
                 // data table, not with the picked unit's dataKey.
-                if(selectAdjutant.dataKey == basicData.nameKey)
+                if(selectAdjutant.strDefaultKey == basicData.name)
                 {
                     return 0;
                 }
@@ -420,7 +420,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
 		for(int i = 0 ; i < oldSelectedAdjutantList.Count ; ++i)
 		{
-            if( selectAdjutant.uid == oldSelectedAdjutantList[i])
+            if( selectAdjutant.strID == oldSelectedAdjutantList[i])
 			{
 				return 3;
 			}
@@ -459,7 +459,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		}
         targetAdjutant = selectAdjutant;
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_CureAdjutant(selectAdjutant.uid, CureAdjutantCallback);
+		MainController.dataMgr.SCV_CureAdjutant(selectAdjutant.strID, CureAdjutantCallback);
 	}
 
 
@@ -474,7 +474,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		{
 			DataManager.DebugLog("<color=red>CureAdjutantCallback : Cannot Connect to Server</color>");
             RetryConnectMessageBox(new EventDelegate(delegate {
-				MainController.Instance.SCV_CureAdjutant(targetAdjutant.uid, CureAdjutantCallback);
+				MainController.dataMgr.SCV_CureAdjutant(targetAdjutant.strID, CureAdjutantCallback);
 			}));
 			return;
 		}
@@ -508,9 +508,9 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
                         UseGold = jsonObj["minusMoney"].AsInt;
                         DataManager.Instance.Gold -= UseGold;
                         targetAdjutant.injuryType = 0;
-                        targetAdjutant.reCureTime = System.DateTime.MinValue;
+                        targetAdjutant.timeEnable = System.DateTime.MinValue;
 
-                        DataManager.SetAdjutant(targetAdjutant.uid, targetAdjutant);
+                        DataManager.SetAdjutant(targetAdjutant.strID, targetAdjutant);
                     }
                 }
             }
@@ -578,7 +578,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 				stAdjutantData other;
 				// The lookup result is ignored. If it fails, other is used as returned by the
 				// lookup in the name comparison below.
-				DataManager.GetAdjutantData( ((stAdjutant)selectList[i]).dataKey, out other);
+				DataManager.GetAdjutantData( ((stAdjutant)selectList[i]).strDefaultKey, out other);
 
 				int result = CheckNameKeyAndTier(((stAdjutant)selectList[i]));
 				if(result == 1)
@@ -588,7 +588,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
                     for (int j = 0; j < totalList.Count; ++j)
                     {
                         stAdjutantData other2;
-                        if (DataManager.GetAdjutantData(totalList[j].dataKey, out other2) && other.name == other2.name)
+                        if (DataManager.GetAdjutantData(totalList[j].strDefaultKey, out other2) && other.name == other2.name)
                         {
                             check = true;
                             break;
@@ -610,9 +610,9 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		{
 			foreach(NGUISelectAdjutantItemData item2 in allList) 
 			{
-				if(item2.data.uid == ((NGUIGuildWarListCardItemData)item).adjutant.uid)
+				if(item2.Adjutant.uid == ((NGUIGuildWarListCardItemData)item).adjutant.uid)
 				{
-					item2.isChecked =false;
+					item2.bCheck =false;
 					nguiWidget.troopsContent.RemoveDataImmediate(item);
 				}
 			}
@@ -628,7 +628,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
             NGUIGuildWarListCardItemData itemData = new NGUIGuildWarListCardItemData();
 
             stAdjutant targetData = null;
-            if (DataManager.GetAdjutant(totalList[i].uid, out targetData) == false) return;
+            if (DataManager.GetAdjutant(totalList[i].strID, out targetData) == false) return;
 
             itemData.adjutant = targetData;
             itemData.OnPosClick = OnClickDelete;
@@ -674,8 +674,8 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		{
 		    stAdjutant data = ((NGUIGuildWarListCardItemData)selectedAdjutantList2[i]).adjutant;
 		    stGuildWarAdjutant tData = new stGuildWarAdjutant();
-		    tData.dataKey = data.dataKey;
-		    tData.uid = data.uid;
+		    tData.dataKey = data.strDefaultKey;
+		    tData.uid = data.strID;
 			int power = (int)data.attack;
 			int defence = (int)data.defence;
 			int lp = (int)data.life;
@@ -734,7 +734,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
     public void OnClickHelp()
 	{
-		GameObject TextPopupPrefab		= MainController.Instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		GameObject TextPopupPrefab		= MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		var Instance	= NGUITools.AddChild(gameObject, TextPopupPrefab).GetComponent<NGUITextPopup>();
 		Instance.SetText(DataManager.TEXT("TroopsAdjutant tooltip"));
 	}
@@ -773,6 +773,6 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
 	private void ReConnect()
 	{
-		MainController.Instance.SCV_CureAdjutant(targetAdjutant.uid, CureAdjutantCallback);
+		MainController.dataMgr.SCV_CureAdjutant(targetAdjutant.strID, CureAdjutantCallback);
 	}
 }

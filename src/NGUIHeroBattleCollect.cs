@@ -75,29 +75,29 @@ public class NGUIHeroBattleCollect : MonoBehaviour
 		// The wait screen stays up until HerosBattleRewardCallback ends it.
 		NGUIWaitScreen.Begin(true);
 		
-		MainController.Instance.SCV_ReqHerosBattleReward(strValidTab, slotList[slotRealNum].heroBattleInfo.adjutantKey, HerosBattleRewardCallback);
+		MainController.dataMgr.SCV_ReqHerosBattleReward(strValidTab, slotList[slotRealNum].heroBattleInfo.adjutantKey, HerosBattleRewardCallback);
 	}
 
 	public void HerosBattleRewardCallback(WWWProxy proxy){
 		
         // End the wait screen first so the retry box or error box is not hidden behind it.
         NGUIWaitScreen.End();
-		if (proxy.bConnectFailed == true) 
+		if (proxy.has_error == true) 
 		{
 			DataManager.DebugLog("<color=red>HerosBattleRewardCallback : Cannot Connect to Server</color>");
 			// The retry resends with the current strValidTab and slotRealNum, so switching tabs or
 			// clicking another slot before confirming changes what is requested.
 			RetryConnectMessageBox(new EventDelegate(delegate() 
 			                                         {
-				MainController.Instance.SCV_ReqHerosBattleReward(strValidTab, slotList[slotRealNum].heroBattleInfo.adjutantKey, HerosBattleRewardCallback);
+				MainController.dataMgr.SCV_ReqHerosBattleReward(strValidTab, slotList[slotRealNum].heroBattleInfo.adjutantKey, HerosBattleRewardCallback);
 			}));
 			return;
 		}
 		
-		if (proxy.IsDone == true) 
+		if (proxy.isDone == true) 
 		{
-			DataManager.DebugLog("DiceCallback : " + proxy.ContentsString);
-			SimpleJSON.JSONNode js1 = SimpleJSON.JSON.Parse(proxy.ContentsString);
+			DataManager.DebugLog("DiceCallback : " + proxy.text);
+			SimpleJSON.JSONNode js1 = SimpleJSON.JSON.Parse(proxy.text);
 			
 			int nValue = int.Parse((string)js1["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
@@ -131,8 +131,8 @@ public class NGUIHeroBattleCollect : MonoBehaviour
                 // though the companion was already added to the list.
                 if (DataManager.GetAdjutantData(slotList[slotRealNum].heroBattleInfo.adjutantKey, out tempData) == false)
                     return;
-                string message = string.Format(DataManager.TEXT("Get {0}"), DataManager.TEXT(tempData.strName));
-                string message2 = string.Format(DataManager.TEXT("chat_gain_gain1"), tempData.strName);
+                string message = string.Format(DataManager.TEXT("Get {0}"), DataManager.TEXT(tempData.name));
+                string message2 = string.Format(DataManager.TEXT("chat_gain_gain1"), tempData.name);
 
                 NGUIAdjutantMessageBox.Create(title, message, stOut);
 				
@@ -214,7 +214,7 @@ public class NGUIHeroBattleCollect : MonoBehaviour
 				
 				rewardBtnTexture =  UISlotList[slotIndex].gameObject.transform.parent.FindChild("rewardBtn").GetComponent<UITexture>();
 				
-				UISlotList[slotIndex].mainTexture = MainController.Instance.LoadItemImages(itemPanelBG);
+				UISlotList[slotIndex].mainTexture = MainController.dataMgr.LoadItemImages(itemPanelBG);
 				
                 // Full brightness marks a claimable slot; 0.7 grey and alpha marks one still
                 // collecting.
@@ -259,6 +259,6 @@ public class NGUIHeroBattleCollect : MonoBehaviour
     }
 
 	void OnChangeOptionBattleReason(){
-		MainController.Instance.SCV_ReqHerosBattleReward(strValidTab, slotList[slotRealNum].heroBattleInfo.adjutantKey, HerosBattleRewardCallback);
+		MainController.dataMgr.SCV_ReqHerosBattleReward(strValidTab, slotList[slotRealNum].heroBattleInfo.adjutantKey, HerosBattleRewardCallback);
 	}
 }

@@ -89,9 +89,9 @@ public class NGUIHeroesInfo : MonoBehaviour
 		int tempInk =0;
 		// Forces the panel at least ten depth steps above the current top page so it draws over
 		// it.
-		if (NGUITopContainer.page != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			UIPanel panel = NGUITopContainer.page.GetComponent<UIPanel>();
+			UIPanel panel = NGUITopContainer.ms_cInstance.GetComponent<UIPanel>();
 			if (panel != null)
 			{
 				tempInk = panel.depth + 10;
@@ -126,21 +126,21 @@ public class NGUIHeroesInfo : MonoBehaviour
 		
 		SetupWidget();
 	
-		heroesNameLabel.text = "Lv." + _Character.level.ToString() + " " + DataManager.TEXT(m_stCharacter.characterKey);
+		heroesNameLabel.text = "Lv." + _Character.nLevel.ToString() + " " + DataManager.TEXT(m_stCharacter.strKey);
 		
 		int bigStarCount;
 		// Grades of 8 or more show one big star per full 8; e.g. grade 13 gives one big star.
-		if((int)_Character.grade >= 8)
-			bigStarCount = ((int)_Character.grade) / 8;
+		if((int)_Character.nGrade >= 8)
+			bigStarCount = ((int)_Character.nGrade) / 8;
 		else
 			bigStarCount = 0;
 			
-		int iJP = (int)_Character.grade;
+		int iJP = (int)_Character.nGrade;
 		int iStar;
 		// Small stars above grade 8 are grade modulo 5; e.g. grade 13 gives 3. Below 8 the grade
 		// itself is the star count.
-		if((int)_Character.grade >= 8)
-			iStar = ((int)_Character.grade) % 5;
+		if((int)_Character.nGrade >= 8)
+			iStar = ((int)_Character.nGrade) % 5;
 		else
 			iStar = iJP;
 		
@@ -184,7 +184,7 @@ public class NGUIHeroesInfo : MonoBehaviour
 		// The model loads asynchronously; m_player stays null until LoadPlayerCallback runs.
 		InitPlayer();
 		
-		biographyDescLabel.text = DataManager.TEXT(m_stCharacter.characterKey + " Biography");
+		biographyDescLabel.text = DataManager.TEXT(m_stCharacter.strKey + " Biography");
 		
 		InitSkillIcon();
 		
@@ -230,7 +230,7 @@ public class NGUIHeroesInfo : MonoBehaviour
 				
 				// Behavior 0 shows the idle pose; any other value shows the attack-ready pose.
 				if (nBehavior == 0)
-					m_player.anim[0].Play(Attacker.W_IDLE);
+					m_player.anim[0].Play(Attacker.STATE_NAME_STAND);
 				else
 					m_player.anim[0].Play(Attacker.ATTACK04_DELAY);
 			}
@@ -247,12 +247,12 @@ public class NGUIHeroesInfo : MonoBehaviour
 		// Builds the path from key and two-digit grade, e.g. key "X" at grade 3 gives
 		// "Mob/X/X_parts_03".
 		string kResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}",
-			m_stCharacter.characterKey,
+			m_stCharacter.strKey,
 			"parts_", 
-			(int)m_stCharacter.grade);
+			(int)m_stCharacter.nGrade);
 		
 		DataManager.DebugLog("Player::Init() strResourceName : " + kResourceName);
-		MainController.Instance.LoadMob(kResourceName, m_stCharacter.characterKey, string.Empty, null, 0, LoadPlayerCallback);
+		MainController.dataMgr.LoadMob(kResourceName, m_stCharacter.strKey, string.Empty, null, 0, LoadPlayerCallback);
 	}
 	
 	public void EnablePlayer(bool _bEnable)
@@ -278,9 +278,9 @@ public class NGUIHeroesInfo : MonoBehaviour
 			{
 				NGUITools.SetActive(skillButton[i].gameObject, true);
 				
-				string skillImageKey = skillData.iconKey;
+				string skillImageKey = skillData.strIcon;
 				
-				skillTexture[i].mainTexture = MainController.Instance.LoadSkillImages(skillImageKey);
+				skillTexture[i].mainTexture = MainController.dataMgr.LoadSkillImages(skillImageKey);
 			}
 			else
 			{
@@ -334,12 +334,12 @@ public class NGUIHeroesInfo : MonoBehaviour
             }
         }
 		
-		skillNameLabel.text = DataManager.TEXT(skillData.nameKey);		
-		skillDescLabel.text = DataManager.GetSkillDescString(skillData.descKey);
+		skillNameLabel.text = DataManager.TEXT(skillData.strSkillNameKey);		
+		skillDescLabel.text = DataManager.GetSkillDescString(skillData.strSkillDescKey);
 		
 		// Animator state hashes need the full layer path, so the animation name is prefixed with
 		// "Base Layer.".
-		int iID = Animator.StringToHash("Base Layer." + skillData.animationName);
+		int iID = Animator.StringToHash("Base Layer." + skillData.strAnimation);
 		m_player.anim[0].Play(iID);
 	}
 	
@@ -406,7 +406,7 @@ public class NGUIHeroesInfo : MonoBehaviour
 		{
 			// Drag to the right rotates the model to the left; totalDelta is passed straight
 			// through.
-			m_player.gameObject.transform.Rotate(0.0f, dragInfo.totalDelta.x * -1f, 0.0f);
+			m_player.gameObject.transform.Rotate(0.0f, dragInfo.delta.x * -1f, 0.0f);
 		}
 	}
 	#endregion

@@ -32,7 +32,7 @@ public class NGUIHeroesItemData {
 		{
 			stCharacter character = (stCharacter)DataManager.DataInfo.m_listCharacter[i];
 			// Takes the first matching key; Character stays as before when nothing matches.
-			if(myCharacterKey == character.characterKey)
+			if(myCharacterKey == character.strKey)
 			{
 				m_Character = character;
 				break;

@@ -174,9 +174,9 @@ public class NGUIHeroesManager : MonoBehaviour
 		{
 			panelOffsetDepth = m_BG.depth;
 		}
-		if(NGUITopContainer.instance != null)
+		if(NGUITopContainer.ms_cInstance != null)
 		{
-			panelOffsetDepth = Mathf.Max(panelOffsetDepth, NGUITopContainer.instance.depth);
+			panelOffsetDepth = Mathf.Max(panelOffsetDepth, NGUITopContainer.ms_cInstance.depth);
 		}
 		// Ten above the higher of this panel and the top container, so the info panel draws over
 		// both.
@@ -489,7 +489,7 @@ public class NGUIHeroesManager : MonoBehaviour
 	{		
 		NGUIWaitScreen.Begin(true);
 		// A wait screen blocks input until SelectCharCallback calls End.
-		MainController.instance.SCV_SelectCharacter(SelectCharCallback, participationHeroes[0], participationHeroes[1], participationHeroes[2]);	
+		MainController.dataMgr.SCV_SelectCharacter(SelectCharCallback, participationHeroes[0], participationHeroes[1], participationHeroes[2]);	
 	}
 		
 	void SelectCharCallback( WWWProxy netObj )
@@ -497,15 +497,15 @@ public class NGUIHeroesManager : MonoBehaviour
 		// Ended first, so input never stays blocked, whatever the result.
 		NGUIWaitScreen.End();
 
-		if( netObj.WWWError != null )
+		if( netObj.error != null )
 		{
 			DataManager.DebugLog("<color=red>CompletedSelectCharCallback : Cannot Get Info from Server</color>");			
 		}
 		else
 		{							
-			if( netObj.IsValidHttp == true )
+			if( netObj.isDone == true )
 			{   
-				JSONNode jsonResult = JSON.Parse(netObj.GetText);
+				JSONNode jsonResult = JSON.Parse(netObj.text);
 
 				// int.Parse throws if "result" is missing or is not a number.
 				int nValue = int.Parse(jsonResult["result"]);
@@ -522,7 +522,7 @@ public class NGUIHeroesManager : MonoBehaviour
 					DataManager.ActiveMainUser.choiceCharacterArray [2] = participationHeroes [2];
 					JSONNode rankNode = jsonResult ["data"];
 					if( rankNode != null ) {
-						JSONArray nodeList = rankNode ["selectedPlayer"].Array;
+						JSONArray nodeList = rankNode ["selectedPlayer"].AsArray;
 						if( nodeList != null ) {
 							for( int i = 0; i < nodeList.Count; ++i ) {						
 								DataManager.ActiveMainUser.choiceCharacterArray [i] = nodeList [i];

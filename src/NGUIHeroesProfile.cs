@@ -25,14 +25,14 @@ public class NGUIHeroesProfile : MonoBehaviour
 		if(DataManager.GetBasicCharacter(myCharacter.key, out basic))
 		{
 			// Initialize Star Texture
-			for(int i = 0; i < (int)myCharacter.star; ++i)
+			for(int i = 0; i < (int)myCharacter.nGrade; ++i)
 			{
 				NGUITools.SetActive(starTexture[i].gameObject, true);
 			}
 			starGrid.Reposition();
 			
 			// Initialize Level Label
-			lvLabel.text = string.Format("Lv.{0}", myCharacter.level);
+			lvLabel.text = string.Format("Lv.{0}", myCharacter.nLevel);
 			
 			// Initialize Name Label
 			nameLabel.text = DataManager.TEXT(myCharacter.key);

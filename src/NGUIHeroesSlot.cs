@@ -52,9 +52,9 @@ public class NGUIHeroesSlot : MonoBehaviour
 			// A copy of the material, so changing this face does not change other slots that share
 			// the material.
 			Material copyMat = new Material(faceTeture.material);					
-			copyMat.SetTexture("_MainTex", MainController.instance.LoadFaceImages(alphaInfo.faceFileName));
-			copyMat.SetTexture("_AlphaMaskTex1", MainController.instance.LoadFaceImages(alphaInfo.alphaFileName));
-			copyMat.SetFloat("_AlphaIndex", (float)alphaInfo.alphaIndex);
+			copyMat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(alphaInfo.m_strFaceImage));
+			copyMat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(alphaInfo.m_strAlphaImage));
+			copyMat.SetFloat("_AlphaIndex", (float)alphaInfo.m_nAlphaIndex);
 			faceTeture.material = copyMat;
 		}
 		else
@@ -65,7 +65,7 @@ public class NGUIHeroesSlot : MonoBehaviour
 		// Initialize Star Texture		
 		for(int i = 0; i < starTexture.Length; ++i)
 		{
-			NGUITools.SetActive(starTexture[i].gameObject, (i < (int)m_myCharacter.star));
+			NGUITools.SetActive(starTexture[i].gameObject, (i < (int)m_myCharacter.nGrade));
 		}
 		starGrid.Reposition();
 		// End - Fill Common
@@ -84,29 +84,29 @@ public class NGUIHeroesSlot : MonoBehaviour
 		}
 		
 		// Level
-		levelLabel.text = "Lv." + m_myCharacter.level;
+		levelLabel.text = "Lv." + m_myCharacter.nLevel;
 		
 		// Name Color
 		Color nameColor = Color.white;
 		
 		// Name colour rises with star count; above 7 stars it stays white.
-		if((int)m_myCharacter.star <= 2)
+		if((int)m_myCharacter.nGrade <= 2)
 		{
 			nameColor = Color.white;
 		}
-		else if((int)m_myCharacter.star <= 4)
+		else if((int)m_myCharacter.nGrade <= 4)
 		{
 			nameColor = Color.green;
 		}
-		else if((int)m_myCharacter.star <= 5)
+		else if((int)m_myCharacter.nGrade <= 5)
 		{
 			nameColor = Color.blue;
 		}
-		else if((int)m_myCharacter.star <= 6)
+		else if((int)m_myCharacter.nGrade <= 6)
 		{
 			nameColor = NGUIGameUtils.hexToDec;
 		}
-		else if((int)m_myCharacter.star <= 7)
+		else if((int)m_myCharacter.nGrade <= 7)
 		{
 			nameColor = NGUIGameUtils.decToHex;
 		}

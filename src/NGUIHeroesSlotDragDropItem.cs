@@ -7,7 +7,7 @@ public class NGUIHeroesSlotDragDropItem : UIDragDropItem
 	{
 		// During this tutorial step only the object named "TutorialHero" can be dragged; any other
 		// drag sends the tutorial back.
-		if(Singleton<TutorialUIManager>.instance.IsTutorial(TutorialUIManager.TutorialType.HERO_UI, 5))
+		if(Singleton<TutorialUIManager>.instance.IsTutorial((int)TutorialUIManager.TutorialType.HERO_UI, 5))
 		{
 			if(name != "TutorialHero")
 			{
@@ -61,7 +61,7 @@ public class NGUIHeroesSlotDragDropItem : UIDragDropItem
 					NGUITools.Destroy(gameObject);
 
 					// 마스터 튜토리얼
-					if(Singleton<TutorialUIManager>.instance.IsTutorial(TutorialUIManager.TutorialType.HERO_UI, 5))
+					if(Singleton<TutorialUIManager>.instance.IsTutorial((int)TutorialUIManager.TutorialType.HERO_UI, 5))
 					{
 						Singleton<TutorialUIManager>.instance.TutorialEvent15_05();
 					}
@@ -71,7 +71,7 @@ public class NGUIHeroesSlotDragDropItem : UIDragDropItem
 		}
 		
 		// 튜토리얼에서 타 캐릭터 클릭시에는 취소 처리함.
-		if(Singleton<TutorialUIManager>.instance.IsTutorial(TutorialUIManager.TutorialType.HERO_UI, 5))
+		if(Singleton<TutorialUIManager>.instance.IsTutorial((int)TutorialUIManager.TutorialType.HERO_UI, 5))
 		{
 			Singleton<TutorialUIManager>.instance.TutorialEvent15_04_01();
 		}

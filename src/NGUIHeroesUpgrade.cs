@@ -114,11 +114,11 @@ public class NGUIHeroesUpgrade : MonoBehaviour
 
             // Panel i loads grade + i; e.g. key "abc" at grade 3 gives "Mob/abc/abc_parts_03" and
             // "Mob/abc/abc_parts_04".
-            string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", m_Character.strKey, "parts_", (int)m_Character.btGrade + i);
+            string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", m_Character.strKey, "parts_", (int)m_Character.nGrade + i);
 
             DataManager.DebugLog("Player::Init() strResourceName : " + strResourceName);
 
-            MainController.Instance().LoadMob(strResourceName, m_Character.strKey, string.Empty, null, i, LoadPlayerCallback);
+            MainController.dataMgr.LoadMob(strResourceName, m_Character.strKey, string.Empty, null, i, LoadPlayerCallback);
 
         }
     }
@@ -132,24 +132,24 @@ public class NGUIHeroesUpgrade : MonoBehaviour
         stCharacter xafterInfo = new stCharacter();
 
         xafterInfo.strKey = m_Character.strKey;
-        xafterInfo.strName = m_Character.strName;
+        xafterInfo.strKey = m_Character.strKey;
         // Adds one grade only while the result stays below 11, so grade 10 compares against
         // itself.
-        xafterInfo.btGrade = (ObscuredInt)(m_Character.btGrade + ((m_Character.btGrade + 1) < 11 ? 1 : 0));       
-        xafterInfo.iLevel = m_Character.iLevel;
-        xafterInfo.iExp = m_Character.iExp;
-        xafterInfo.btHp = m_Character.btHp;
-        xafterInfo.btAtk = m_Character.btAtk;
-        xafterInfo.btDef = m_Character.btDef;
+        xafterInfo.nGrade = (ObscuredInt)(m_Character.nGrade + ((m_Character.nGrade + 1) < 11 ? 1 : 0));       
+        xafterInfo.nLevel = m_Character.nLevel;
+        xafterInfo.nExp = m_Character.nExp;
+        xafterInfo.nHP = m_Character.nHP;
+        xafterInfo.nAttack = m_Character.nAttack;
+        xafterInfo.nDefence = m_Character.nDefence;
         xafterInfo.btCriticalRatio = m_Character.btCriticalRatio;
         xafterInfo.btCriticalDmg = m_Character.btCriticalDmg;
         xafterInfo.btNormalHitSpeed = m_Character.btNormalHitSpeed;
         xafterInfo.btSkillHitSpeed = m_Character.btSkillHitSpeed;
-        xafterInfo.btMoveSpeed = m_Character.btMoveSpeed;     
+        xafterInfo.fMoveSpeed = m_Character.fMoveSpeed;     
 		xafterInfo.effect = m_Character.effect;
         xafterInfo.bIsLock = m_Character.bIsLock;
         // Shares the same equipItems array reference, not a copy.
-        xafterInfo.equipItems = m_Character.equipItems;
+        xafterInfo.curEquip = m_Character.curEquip;
         xafterInfo.btEquipItemSlopCount = m_Character.btEquipItemSlopCount;
 
         int nHpAfter, nAtkAfter, nDefAfter;
@@ -247,8 +247,8 @@ public class NGUIHeroesUpgrade : MonoBehaviour
 
             // Big stars count whole groups of 8 from grade 8 up; e.g. grade 9 gives 1 big star,
             // grade 16 gives 2.
-            int nBigStarCount = ((m_Character.btGrade + i) >= 8 ? (m_Character.btGrade + i) / 8 : 0);
-            int nSmallStarCount = (int)m_Character.btGrade + i;
+            int nBigStarCount = ((m_Character.nGrade + i) >= 8 ? (m_Character.nGrade + i) / 8 : 0);
+            int nSmallStarCount = (int)m_Character.nGrade + i;
             // From grade 8 up the small star count is grade mod 5, e.g. 9 gives 4 and 10 gives 0;
             // below 8 it equals the grade. Only the first 7 small stars exist.
             nSmallStarCount = (nSmallStarCount >= 8 ? nSmallStarCount % 5 : nSmallStarCount);
@@ -402,7 +402,7 @@ public class NGUIHeroesUpgrade : MonoBehaviour
                 {
                     stItemList xItemList;
 
-                    if (DataManager.SelectedChar.equipItems[j] > 0 && DataManager.GetItemList(DataManager.SelectedChar.equipItems[j], out xItemList) && xItemList.iID == upgradeData.iID[i])
+                    if (DataManager.SelectedChar.equipItems[j] > 0 && DataManager.GetItemList(DataManager.SelectedChar.equipItems[j], out xItemList) && xItemList.nID == upgradeData.iID[i])
                     {
                         ++nHaveCount;
                     }
@@ -419,7 +419,7 @@ public class NGUIHeroesUpgrade : MonoBehaviour
                     strCondText[nCondCnt] += "[ff0000]";
                 }
 
-                strCondText[nCondCnt] += DataManager.TEXT(cond[i].strName) + nHaveCount.ToString() + "/" + upgradeData.iCount[i].ToString();
+                strCondText[nCondCnt] += DataManager.TEXT(cond[i].strItemNameKey) + nHaveCount.ToString() + "/" + upgradeData.iCount[i].ToString();
                 strCondText[nCondCnt] += "[-]";
 
                 // nCondCnt indexes strCondText, so it advances only for listed items, not for
@@ -484,7 +484,7 @@ public class NGUIHeroesUpgrade : MonoBehaviour
     private void OnProcessUpgrade()
     {
         NGUIWaitScreen.Begin(true);
-        MainController.Instance().SCV_CharacterPromotion(DataManager.SelectedChar.strKey, CharacterPromotionCallback);
+        MainController.dataMgr.SCV_CharacterPromotion(DataManager.SelectedChar.strKey, CharacterPromotionCallback);
     }
 
     public void CharacterPromotionCallback(WWWProxy proxy)
@@ -499,7 +499,7 @@ public class NGUIHeroesUpgrade : MonoBehaviour
             upgradeButton.isEnabled = true;
             return;
         }
-        else if (proxy.OK)
+        else if (proxy.isDone)
         {
             DataManager.DebugLog("CharacterPromotionCallback : " + proxy.text);
 
@@ -531,7 +531,7 @@ public class NGUIHeroesUpgrade : MonoBehaviour
     public void DoUpgrade()
     {
         string soundName = "FX/UI/UI_CharacterGradeUp_01";
-        MainController.Instance().PlaySoundInResource(soundName, 1.0f);
+        MainController.soundMgr.PlaySoundInResource(soundName, 1.0f);
 
         stUpgrade upgradeData = DataManager.GetUpgradeTable(DataManager.SelectedChar.strKey, (int)DataManager.SelectedChar.btGrade);
 

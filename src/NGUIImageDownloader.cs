@@ -140,9 +140,9 @@ public class NGUIImageDownloader : MonoBehaviour
 		// A new material instance per call, so each widget has its own face and mask textures.
 		Material mat = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material);
 		
-		mat.SetTexture("_MainTex", MainController.Instance().LoadFaceImages(alpha.strResource));
-		mat.SetTexture("_AlphaMaskTex1", MainController.Instance().LoadFaceImages(alpha.strAlphaMask));
-		mat.SetFloat("_AlphaIndex", (float)alpha.btAlphaIndex);
+		mat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(alpha.m_strFaceImage));
+		mat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(alpha.m_strAlphaImage));
+		mat.SetFloat("_AlphaIndex", (float)alpha.m_nAlphaIndex);
 		
 		m_Sprite.material = mat;
 		// Cleared so the material's _MainTex is drawn rather than a texture left from a download.

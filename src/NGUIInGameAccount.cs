@@ -34,7 +34,7 @@ public class NGUIInGameAccount : MonoBehaviour
             leaderNameLabel.text = DataManager.TEXT(xInfo.charKeyList[0]);
             leaderNameLabel.AssumeNaturalSize();
 
-            leaderTierLabel.text = character.btGrade.ToString();
+            leaderTierLabel.text = character.nGrade.ToString();
         }
     }
 }

@@ -186,11 +186,11 @@ protected void UpdateInputMouse() {
 			if( retVal ) {
 				// Zero means no repeat is running, so the first press fires at once.
 				if( nextDelayTime == 0 ) {
-					nextDelayTime = MainController.NowTime+delay;
+					nextDelayTime = MainController.curTime+delay;
 					SendMessageToParent(0);
 				}
-				else if( nextDelayTime != 0 && MainController.NowTime>nextDelayTime ) {
-					nextDelayTime = MainController.NowTime+delay;
+				else if( nextDelayTime != 0 && MainController.curTime>nextDelayTime ) {
+					nextDelayTime = MainController.curTime+delay;
 					SendMessageToParent(0);
 				}
 			}
@@ -209,7 +209,7 @@ protected void UpdateInputMouse() {
 					isClicked = true;
 					mousePos = mouseDelta;
 					// 버튼을 누르는 시점
-					float time = MainController.NowTime;
+					float time = MainController.curTime;
 					if( time < onPressTime + gap ) {
 						SendMessageToParent(3);
 					}
@@ -316,7 +316,7 @@ void UpdateInputTouch() {
 						
 						// Begin starts the repeat timer; Moved or Stationary phases then fire each
 						// time it passes.
-						nextDelayTime = MainController.NowTime+delay;
+						nextDelayTime = MainController.curTime+delay;
 						SendMessageToParent(0);
 					}
 				}
@@ -337,8 +337,8 @@ void UpdateInputTouch() {
 						
 						bool retVal = Contains( clickPos );
 						
-						if( retVal && nextDelayTime != 0 && MainController.NowTime>nextDelayTime ) {
-							nextDelayTime = MainController.NowTime+delay;
+						if( retVal && nextDelayTime != 0 && MainController.curTime>nextDelayTime ) {
+							nextDelayTime = MainController.curTime+delay;
 							SendMessageToParent(0);
 						}
 					}
@@ -359,7 +359,7 @@ void UpdateInputTouch() {
 						touchId = touch.fingerId;
 						
 						// 버튼을 누르는 시점
-						float time = MainController.NowTime;
+						float time = MainController.curTime;
 						if( time < onPressTime + gap ) {
 							SendMessageToParent(3);
 						}

@@ -39,7 +39,7 @@ public static void Show(string text,ENotiType type) {
 		_instance.SetText( text );
 	}
 	else {
-		GameObject newGo = NGUITools.AddChild( NGUITools.GetUIRoot(), MainController.Instance.LoadNGUIPrefab("NGUI_PRF_InvasionNoti") );
+		GameObject newGo = NGUITools.AddChild( NGUITools.GetUIRoot(), MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_InvasionNoti") );
 		if( newGo == null ) {
 			return;
 		}

@@ -164,15 +164,15 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 			bool isValid = false;
 			stDominionLandData data = new stDominionLandData();
 
-			NGUIGameUtils.GetDominionCapitalOrLand(myAdjutant.id, out this.myCapital, out this.myLand);
+			NGUIGameUtils.GetDominionCapitalOrLand(myAdjutant.strID, out this.myCapital, out this.myLand);
 
 			// A capital takes precedence. The land is only checked when there is no capital or its
 			// land data is not found.
-			if(this.myCapital != null && DataManager.GetDominionLandData(this.myCapital.land_code, out data))
+			if(this.myCapital != null && DataManager.GetDominionLandData(this.myCapital.nLandIndex, out data))
 			{
 				isValid = true;
 			}
-			else if(DataManager.GetDominionLandData(this.myLand.land_id, out data))
+			else if(DataManager.GetDominionLandData(this.myLand.nLandIndex, out data))
 			{
 				isValid = true;
 			}
@@ -239,7 +239,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
     public void OnClickEquipAdjutantStaff(GameObject sender)
     {
         // A locked officer cannot be equipped, and reinforceSlotID is left unchanged.
-        if (myAdjutant.lock_state)
+        if (myAdjutant.isBind)
         {
             var title = DataManager.TEXT("Notice_title");
             var msg = DataManager.TEXT("Adjutant_Lock_Notice");
@@ -253,7 +253,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 
     public void OnClickEquipAdjutantGeneral(GameObject sender)
     {
-        if (myAdjutant.lock_state)
+        if (myAdjutant.isBind)
         {
             var title = DataManager.TEXT("Notice_title");
             var msg = DataManager.TEXT("Adjutant_Lock_Notice");
@@ -268,7 +268,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
     public void OnClickEnterTheBattleOK()
     {
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_EquipAdjutant(myAdjutant.id, reinforceSlotID, new DataManager.HttpCallback(EquipAdjutantcallback));
+        MainController.dataMgr.SCV_EquipAdjutant(myAdjutant.strID, reinforceSlotID, new DataManager.HttpCallback(EquipAdjutantcallback));
     }
 
 	public void OnClickEnterTheBattle(GameObject sender)
@@ -288,7 +288,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 		// The warning appears only when one of these effects is present and the officer is the
 		// first entry in the current capital's reinforces. Every other case goes straight to
 		// equipping.
-		if(nType > 0 && (DataManager.curQuest.capital != null && (DataManager.curQuest.capital.reinforces.Length > 0 && myAdjutant.id.Equals(DataManager.curQuest.capital.reinforces[0]))))
+		if(nType > 0 && (DataManager.curQuest.capital != null && (DataManager.curQuest.capital.reinforces.Length > 0 && myAdjutant.strID.Equals(DataManager.curQuest.capital.reinforces[0]))))
 		{
 			var title = DataManager.TEXT("Notice_title");
 			var msg = string.Empty;
@@ -309,7 +309,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 		}
 		else
 		{
-            NGUIGameUtils.AdjutantEnterTheBattle(reinforceSlotID, myAdjutant.id, DataManager.curCommander, new EventDelegate.Callback(OnClickEnterTheBattleOK));
+            NGUIGameUtils.AdjutantEnterTheBattle(reinforceSlotID, myAdjutant.strID, DataManager.curCommander, new EventDelegate.Callback(OnClickEnterTheBattleOK));
 		}
 	}
 
@@ -320,11 +320,11 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
         if (!string.IsNullOrEmpty(DataManager.curQuest.capital.schools[2].return_datetime))
         {
 			NGUIWaitScreen.Begin( true );
-			MainController.Instance.SCV_AdjutantCancelReinforce(2, new DataManager.HttpCallback(AdjutantCancelReinforceCallback));
+			MainController.dataMgr.SCV_AdjutantCancelReinforce(2, new DataManager.HttpCallback(AdjutantCancelReinforceCallback));
         }
         else
         {
-            NGUIGameUtils.AdjutantEnterTheBattle(reinforceSlotID, myAdjutant.id, DataManager.curCommander, new EventDelegate.Callback(OnClickEnterTheBattleOK));
+            NGUIGameUtils.AdjutantEnterTheBattle(reinforceSlotID, myAdjutant.strID, DataManager.curCommander, new EventDelegate.Callback(OnClickEnterTheBattleOK));
         }
     }
 
@@ -332,7 +332,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 
-		if( proxy.Error != null )
+		if( proxy.error != null )
 		{
 			DataManager.DebugLog( "<color=red>AdjutantCancelReinforceCallback : Cannot Connect to Server</color>" );
 		}
@@ -363,13 +363,13 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 						// cleared. Both must happen before re-entering the battle flow, or the old
 						// state would show up again.
 						adjutant.returned = 0;
-						DataManager.SetAdjutant(adjutant.id, adjutant);
+						DataManager.SetAdjutant(adjutant.strID, adjutant);
 					}
 				}
 				
 				DataManager.curQuest.capital.schools[2] = new stAdjutantSchool();
 
-                NGUIGameUtils.AdjutantEnterTheBattle(reinforceSlotID, myAdjutant.id, DataManager.curCommander, new EventDelegate.Callback(OnClickEnterTheBattleOK));
+                NGUIGameUtils.AdjutantEnterTheBattle(reinforceSlotID, myAdjutant.strID, DataManager.curCommander, new EventDelegate.Callback(OnClickEnterTheBattleOK));
 
             }
 			else
@@ -384,7 +384,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 		
-		if( proxy.Error != null ) 
+		if( proxy.error != null ) 
 		{
             DataManager.DebugLog("<color=red>EquipAdjutantcallback : Server Error</color>");
 		}	
@@ -414,7 +414,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
     {
 		NGUIWaitScreen.End();
 		
-		if( proxy.Error != null ) 
+		if( proxy.error != null ) 
 		{
 			DataManager.DebugLog("<color=red>ReleaseAdjutantcallback : Server Error</color>");
 		}	
@@ -444,7 +444,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 	{
         // Local data is updated before the stage is told to refresh, so the refresh sees the new
         // assignment.
-        NGUIGameUtils.OnFinishedEquipAdjutant(myAdjutant.id, DataManager.curCommander, reinforceSlotID);
+        NGUIGameUtils.OnFinishedEquipAdjutant(myAdjutant.strID, DataManager.curCommander, reinforceSlotID);
 		
         // 먼저 메세지를 보내서 스테이지를 갱신해준다.
         this.SendMessageUpwards("OnClickStageAdjutantInfo_ChangeAdjutant");
@@ -452,7 +452,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 
 	void OnFinishedReleaseAdjutant()
 	{
-        DataManager.ReleaseAdjutant(myAdjutant.id);
+        DataManager.ReleaseAdjutant(myAdjutant.strID);
 
 		// 먼저 메세지를 보내서 스테이지를 갱신해준다.
 		this.SendMessageUpwards("OnClickStageAdjutantInfo_ChangeAdjutant");
@@ -465,16 +465,16 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
     public void OnFinishedRemoveAdjutant(int place)
     {
         myAdjutant.state = 0;
-        DataManager.SetAdjutant(myAdjutant.id, myAdjutant);
+        DataManager.SetAdjutant(myAdjutant.strID, myAdjutant);
 
 		string[] adjutants = null;
 		if(this.myCapital != null)
 		{
-			adjutants = this.myCapital.adjutants;
+			adjutants = this.myCapital.strAdjutantUID;
 		}
 		else
 		{
-			adjutants = this.myLand.adjutants;
+			adjutants = this.myLand.strAdjutantUID;
 		}
 
 		if(adjutants == null)
@@ -488,11 +488,11 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 			{
 				if(this.myCapital != null)
 				{
-					this.myCapital.adjutants[i] = string.Empty;
+					this.myCapital.strAdjutantUID[i] = string.Empty;
 				}
 				else
 				{
-					this.myLand.adjutants[i] = string.Empty;
+					this.myLand.strAdjutantUID[i] = string.Empty;
 				}
 			}
 			// This also runs when a capital was edited, and in that case it stores the untouched
@@ -505,15 +505,15 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 	        {
 				if(this.myCapital != null)
 				{
-					if(this.myCapital.adjutants[i] == myAdjutant.id)
+					if(this.myCapital.strAdjutantUID[i] == myAdjutant.strID)
 					{
-						this.myCapital.adjutants[i] = string.Empty;
+						this.myCapital.strAdjutantUID[i] = string.Empty;
 						break;
 					}
 				}
-				else if(this.myLand.adjutants[i] == myAdjutant.id)
+				else if(this.myLand.strAdjutantUID[i] == myAdjutant.strID)
 				{
-					this.myLand.adjutants[i] = string.Empty;
+					this.myLand.strAdjutantUID[i] = string.Empty;
 					DataManager.SetDominionLand(this.myLand);
 					break;
 				}
@@ -529,11 +529,11 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 			stDominionLandData data;
 			if(this.myCapital != null)
 			{
-				DataManager.GetDominionLandData(this.myCapital.land_code, out data);
+				DataManager.GetDominionLandData(this.myCapital.nLandIndex, out data);
 			}
 			else
 			{
-				DataManager.GetDominionLandData(this.myLand.land_id, out data);
+				DataManager.GetDominionLandData(this.myLand.nLandIndex, out data);
 			}
 			string title = DataManager.TEXT("Adjutant Info");
 			string msg = string.Format(DataManager.TEXT("Are you sure want to move to [{0}] dominion?"), DataManager.TEXT(data.name));
@@ -547,23 +547,23 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 		int terrID = 0;
 		if(this.myCapital != null)
 		{
-			terrID = this.myCapital.land_code;
+			terrID = this.myCapital.nLandIndex;
 		}
 		else
 		{
-			terrID = this.myLand.land_id;
+			terrID = this.myLand.nLandIndex;
 		}
 
 		tryGotoDominion = terrID;
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReqDominionList(new DataManager.HttpCallback(DominionListCallback));
+		MainController.dataMgr.SCV_ReqDominionList(new DataManager.HttpCallback(DominionListCallback));
 	}
 
 	void DominionListCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
 		
-		if( proxy.Error != null )
+		if( proxy.error != null )
 		{
 			DataManager.DebugLog( "<color=red>DominionListCallback : Cannot Connect to Server</color>" );
 		}
@@ -579,7 +579,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)nValue;
 			if(errorType == E_ERROR_TYPE.SUCCESS)
 			{
-				MainController.Instance.AddDominionList(root["capital"],(JSONArray)(root["lands"]));
+				MainController.dataMgr.AddDominionList(root["capital"],(JSONArray)(root["lands"]));
 			}
 		}
 

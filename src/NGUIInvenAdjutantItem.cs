@@ -28,14 +28,14 @@ public class NGUIInvenAdjutantItem : MonoBehaviour
 		this.myAdjutant = adjutant;
 
 		// 장교 데이타 얻기.
-		if (!DataManager.GetAdjutantData(this.myAdjutant.data_id, out myAdjutantData))
+		if (!DataManager.GetAdjutantData(this.myAdjutant.strDefaultKey, out myAdjutantData))
 		{
-			DataManager.DebugLog("<color=lime>Can't find adjutant : " + this.myAdjutant.data_id + "</color>");
+			DataManager.DebugLog("<color=lime>Can't find adjutant : " + this.myAdjutant.strDefaultKey + "</color>");
 			return;
 		}
 
 		// 얼굴 텍스쳐 설정.
-		adjutantTexture.mainTexture = MainController.Instance.LoadFaceImages( myAdjutantData.face_img_path );
+		adjutantTexture.mainTexture = MainController.dataMgr.LoadFaceImages( myAdjutantData.icon );
 
         // 장교 이름 설정.
 		adjutantNameLabel.text = DataManager.TEXT(myAdjutantData.name);
@@ -43,7 +43,7 @@ public class NGUIInvenAdjutantItem : MonoBehaviour
         // 등급 표시(별로 표시).
         string grade_Star = string.Empty;
         // One star per grade level, so grade_code 3 gives three stars and 0 or less gives none.
-        for (int j = 0; j < myAdjutantData.grade_code; j++)
+        for (int j = 0; j < myAdjutantData.grade; j++)
         {
         	grade_Star += DataManager.TEXT("★");
         }

@@ -43,7 +43,7 @@ public class NGUIInvenAdjutantItemFusion : MonoBehaviour
             return;
         }
         
-        if (item.grade_code >= DataManager.ADJUTANT_ITEM_MAX_GRADE)
+        if (item.grade_default >= DataManager.ADJUTANT_ITEM_MAX_GRADE)
         {
             return;
         }
@@ -82,7 +82,7 @@ public class NGUIInvenAdjutantItemFusion : MonoBehaviour
                 slotArray[i].ActiveEquipBtn(false);
                 // Slot indices at or above the grade's allowed count are locked. For example, a
                 // value of 2 locks slot 2 and leaves slots 0 and 1 open.
-                slotArray[i].ActiveLock(i >= availIndexs[item.grade_code]);
+                slotArray[i].ActiveLock(i >= availIndexs[item.grade_default]);
             }
         }
 
@@ -131,7 +131,7 @@ public class NGUIInvenAdjutantItemFusion : MonoBehaviour
         {
             // Any effect that already exists is overwritten without being destroyed. Calling this
             // twice leaves an orphaned effect that RemoveReadyFusionEffect can no longer reach.
-            readyEffectObj = NGUITools.AddChild(backgroundTexture.gameObject, MainController.Instance.LoadFXObj("fx_Adjutant_fusion"));
+            readyEffectObj = NGUITools.AddChild(backgroundTexture.gameObject, MainController.dataMgr.LoadFXObj("fx_Adjutant_fusion"));
             readyEffectObj.layer = backgroundTexture.gameObject.layer;
             NGUITools.SetChildLayer(readyEffectObj.transform, backgroundTexture.gameObject.layer);
 

@@ -100,35 +100,35 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
         string itemRareString = string.Empty;
         // The rarity chooses the key for the experience threshold table. SS uses the S table. An
         // unmatched rarity leaves the key empty.
-        if (_curAdjutantItem.nRare == DataManager.RARE_C)
+        if (_curAdjutantItem.grade_default == DataManager.RARE_C)
         {
             itemRareString = "RT_C";
         }
-        else if (_curAdjutantItem.nRare == DataManager.RARE_B)
+        else if (_curAdjutantItem.grade_default == DataManager.RARE_B)
         {
             itemRareString = "RT_B";
         }
-        else if (_curAdjutantItem.nRare == DataManager.RARE_A)
+        else if (_curAdjutantItem.grade_default == DataManager.RARE_A)
         {
             itemRareString = "RT_A";
         }
-        else if (_curAdjutantItem.nRare == DataManager.RARE_S)
+        else if (_curAdjutantItem.grade_default == DataManager.RARE_S)
         {
             itemRareString = "RT_S";
         }
-        else if (_curAdjutantItem.nRare == DataManager.RARE_SS)
+        else if (_curAdjutantItem.grade_default == DataManager.RARE_SS)
         {
             itemRareString = "RT_S";
         }
-        else if (_curAdjutantItem.nRare == DataManager.RARE_D)
+        else if (_curAdjutantItem.grade_default == DataManager.RARE_D)
         {
             itemRareString = "RT_D";
         }
                 
         neededExp = DataManager.GetETC<int>("AdjutantItemExpUpgrade", itemRareString);
-        equipmentLabel.text = DataManager.TEXT(_curAdjutantItem.nNameIndex);
+        equipmentLabel.text = DataManager.TEXT(_curAdjutantItem.name);
         _sumReinforceExp = itemInfo.nExp;
-        equipmentLabel.text = DataManager.TEXT(_curAdjutantItem.nNameIndex);
+        equipmentLabel.text = DataManager.TEXT(_curAdjutantItem.name);
         equipmentLabel.text += _curItem.nReinforce > 0 ? "[ff6224]+" + _curItem.nReinforce + "[-]" : string.Empty;;
         if( _itemUI == null )
         	_itemUI = NGUITools.AddChild(itemPlace.gameObject,equipmentItemPrefab).GetComponent<NGUISelectAdjutantEquipItem>();
@@ -207,27 +207,27 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
         
         // The rarity picks the index into percentToSuccessEachItem. S and SS share index 4, and an
         // unmatched rarity falls back to 0.
-        if(_curAdjutantItem.nRare == DataManager.RARE_C)
+        if(_curAdjutantItem.grade_default == DataManager.RARE_C)
         {
             idxEachItem = 1;
         }
-        else if(_curAdjutantItem.nRare == DataManager.RARE_B)
+        else if(_curAdjutantItem.grade_default == DataManager.RARE_B)
         {
             idxEachItem = 2;
         }
-        else if(_curAdjutantItem.nRare == DataManager.RARE_A )
+        else if(_curAdjutantItem.grade_default == DataManager.RARE_A )
         {
             idxEachItem = 3;
         }
-        else if(_curAdjutantItem.nRare == DataManager.RARE_S)
+        else if(_curAdjutantItem.grade_default == DataManager.RARE_S)
         {
             idxEachItem = 4;
         }
-        else if(_curAdjutantItem.nRare == DataManager.RARE_SS)
+        else if(_curAdjutantItem.grade_default == DataManager.RARE_SS)
         {
             idxEachItem = 4;
         }
-        else if(_curAdjutantItem.nRare == DataManager.RARE_D)
+        else if(_curAdjutantItem.grade_default == DataManager.RARE_D)
         {
             idxEachItem = 0;
         }
@@ -296,7 +296,7 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
 
         for(int i = 0; i < 5; i ++)
 		{
-			if (_curAdjutantItem.strOptionName[i] == "NONE")
+			if (_curAdjutantItem.StatType[i] == "NONE")
 			{
 			    if(defaultEFLabel[i] != null){
 				    NGUITools.SetActive(defaultEFLabel[i].gameObject, false);
@@ -312,10 +312,10 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
                 if(_curItem.nEnchant[i] == 0)
                     continue;
 			    //추가 옵션정보 텍스트 세팅
-                string optionString = DataManager.TEXT (_curAdjutantItem.strOptionName[i]) + "+ "+_curAdjutantItem.nOptionValue [i];
+                string optionString = DataManager.TEXT (_curAdjutantItem.StatType[i]) + "+ "+_curAdjutantItem.StatAmount [i];
 
                 // Option names containing "RATE" are percentages, so a percent sign is appended.
-                if (_curAdjutantItem.strOptionName [i].Contains ("RATE")) 
+                if (_curAdjutantItem.StatType [i].Contains ("RATE")) 
                 {
                     optionString += "%";
                 }
@@ -333,10 +333,10 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
                 
                     // This is the option value at the stored level. Example: base 10, levelup 20%,
                     // stored level 2 gives 10 + 10*0.2*2 = 14.
-                    float plusValue = _curAdjutantItem.nOptionValue[i] +_curAdjutantItem.nOptionValue[i] * (_curAdjutantItem.nLevelupPercent/100f )* _curItem.nReinforce;
+                    float plusValue = _curAdjutantItem.StatAmount[i] +_curAdjutantItem.StatAmount[i] * (_curAdjutantItem.plusRate/100f )* _curItem.nReinforce;
                     // This is the extra gained from the previewed levels only. With the same
                     // numbers and a preview of 3, it is 10*0.2*1 = 2, so the label shows "14(+2)".
-                    float bonusValue = _curAdjutantItem.nOptionValue[i] * (_curAdjutantItem.nLevelupPercent/100f) * (_reinForceCount - _curItem.nReinforce);
+                    float bonusValue = _curAdjutantItem.StatAmount[i] * (_curAdjutantItem.plusRate/100f) * (_reinForceCount - _curItem.nReinforce);
                 //이펙트적용
                     if(defaultEFValue[i] != null){
                         defaultEFValue[i].text = (int)plusValue +"[00ff00](+"+(int)bonusValue+")[-]";
@@ -483,7 +483,7 @@ public class NGUIInvenCharInfo : MonoBehaviour
 
         float fFull = player.GetEffect(DataManager.EF_FULL_CHARGE_DAMAGE_RATE)*0.01f;
         info[(int)EStat.CRIDAMAGE] = (cData.GetATT()*fFull) + player.GetEffect(DataManager.EF_FULL_CHARGE_DAMAGE);
-        info[(int)EStat.SPEED] = cData.fMovSpeed;
+        info[(int)EStat.SPEED] = cData.fMoveSpeed;
         info[(int)EStat.ABSORB] = cData.GetLifeStealRate().ToString("F1") + "%";
         info[(int)EStat.ABSORBRATE] = cData.GetLifeSteal();
         float[] fMiss = new float[4];
@@ -502,33 +502,33 @@ public class NGUIInvenCharInfo : MonoBehaviour
         int adj_skill_dam = 0;
         stAdjutant adj_info;
         stAdjutantData adj_data;
-        if (    !string.IsNullOrEmpty(cData.strAdjutant[0])
-             && DataManager.GetAdjutant(cData.strAdjutant[0], out adj_info)
-             && DataManager.GetAdjutantData(adj_info.nDataIndex, out adj_data))
+        if (    !string.IsNullOrEmpty(cData.Adjutant[0])
+             && DataManager.GetAdjutant(cData.Adjutant[0], out adj_info)
+             && DataManager.GetAdjutantData(adj_info.strDefaultKey, out adj_data))
         {
             float nAllstat = cData.GetEffect(DataManager.EF_ALL_STATUS_UP );
-            int a = (int)(nAllstat + cData.GetStatPercent((int)adj_data.eStat));
+            int a = (int)(nAllstat + cData.GetStatPercent((int)adj_data.nBaseStat));
             int rate = adj_info.GetAddCharSkillDam() * a / 100;
             adj_skill_dam = rate;
         }
 
         for (int i = 0; i < 3; i++)
         {
-            stSkill skillInst = cData.kSkillInst[i];
+            stSkill skillInst = cData.Skill[i];
             stSkillData outSkillData;
             if (DataManager.GetSkillData(skillInst.skillNum, out outSkillData))
             {
                 int skill_damage = player.GetSkillDamage(outSkillData);
                 
-                int skill_rate = outSkillData.nDamagePercent;
+                int skill_rate = outSkillData.nDamage;
                 // The skill damage shown is the part beyond the base attack share, plus the
                 // adjutant's bonus scaled by the skill's rate.
                 info[(int)EStat.SDAMAGE1+i] = (int)(skill_damage - (int)(cData.GetATT() * skill_rate / 100f) + (adj_skill_dam * skill_rate / 100f));
             }
         }
 
-        info[(int)EStat.BOWDEF] = (int)((int)cData.DP * cData.GetEffect("EF_BOW_DP_UP_RATE") * 0.01f + cData.GetEffect("EF_BOW_DP_UP"));
-        info[(int)EStat.SPEARDEF] = (int)((int)cData.DP * cData.GetEffect("EF_SPEAR_DP_UP_RATE") * 0.01f + cData.GetEffect("EF_SPEAR_DP_UP"));
+        info[(int)EStat.BOWDEF] = (int)((int)cData.nDefence * cData.GetEffect("EF_BOW_DP_UP_RATE") * 0.01f + cData.GetEffect("EF_BOW_DP_UP"));
+        info[(int)EStat.SPEARDEF] = (int)((int)cData.nDefence * cData.GetEffect("EF_SPEAR_DP_UP_RATE") * 0.01f + cData.GetEffect("EF_SPEAR_DP_UP"));
         info[(int)EStat.SKILLDEF] = cData.GetEffect("EF_SKILL_DP_UP");
         info[(int)EStat.MOUNTTIME] = cData.GetEffect("EF_RIDING_TERM") + DataManager.TEXT("sec");
         info[(int)EStat.RESIST] = cData.GetEffect("EF_STATE_RESIST_RATE") + "%";
@@ -566,7 +566,7 @@ public class NGUIInvenCharInfo : MonoBehaviour
         float percentExp;
         if( (nextExp - minExp) > 0.0f)
         {
-            percentExp = (float)( (int)cData.nTotalExp - minExp)/(float)(nextExp - minExp);
+            percentExp = (float)( (int)cData.nExp - minExp)/(float)(nextExp - minExp);
         }
         else
         {

@@ -82,7 +82,7 @@ public class NGUIInvenEquipSlot : MonoBehaviour
         //어댑 삭제
         NGUITools.SetActive(adjutantSlotPlace.gameObject,false);
         
-        if(!DataManager.GetItemList( atr.nType, out _itemInfo ))
+        if(!DataManager.GetItemList( atr.nItemID, out _itemInfo ))
         {
             itemBGTexture.gameObject.SetActive(false);
             itemTexture.gameObject.SetActive(false);
@@ -90,15 +90,15 @@ public class NGUIInvenEquipSlot : MonoBehaviour
         }
         
         string bgimageName = "UI_Inven_D";
-        if (_itemInfo.nRare == DataManager.RARE_C)
+        if (_itemInfo.nRating == DataManager.RARE_C)
         {
             bgimageName = "UI_Inven_C";
         }
-        else if (_itemInfo.nRare == DataManager.RARE_B)
+        else if (_itemInfo.nRating == DataManager.RARE_B)
         {
             bgimageName = "UI_Inven_B";
         }        
-        else if (_itemInfo.nRare == DataManager.RARE_A)
+        else if (_itemInfo.nRating == DataManager.RARE_A)
         {
             bgimageName = "UI_Inven_A";
         }
@@ -122,9 +122,9 @@ public class NGUIInvenEquipSlot : MonoBehaviour
 
         itemBGTexture.gameObject.SetActive(true);
         itemTexture.gameObject.SetActive(true);
-        itemBGTexture.mainTexture = MainController.Instance.LoadItemImages(bgimageName);
-        itemTexture.mainTexture = MainController.Instance.LoadItemImages(_itemInfo.strImageName);
-        slotFrameTexture.mainTexture = MainController.Instance.LoadItemImages(imageName);
+        itemBGTexture.mainTexture = MainController.dataMgr.LoadItemImages(bgimageName);
+        itemTexture.mainTexture = MainController.dataMgr.LoadItemImages(_itemInfo.strIcon);
+        slotFrameTexture.mainTexture = MainController.dataMgr.LoadItemImages(imageName);
         slotFrameTexture.color = imageColor;
         RefreshNotice();
     }
@@ -149,7 +149,7 @@ public class NGUIInvenEquipSlot : MonoBehaviour
         NGUITools.SetActive(adjutantSlotPlace.gameObject,true);
         
         stAdjutantData outData;
-        if(!DataManager.GetAdjutantData(adjAtr.nDataIndex, out outData))
+        if(!DataManager.GetAdjutantData(adjAtr.strDefaultKey, out outData))
         {
             _adjUI.SetEmpty();
         }

@@ -57,7 +57,7 @@ public class NGUIInvenEquipmentItem : BaseListItem
 		}
 
         stItemList itemData;
-        if( DataManager.GetItemList(data.item, out itemData) == false ) {
+        if( DataManager.GetItemList(data.nItemID, out itemData) == false ) {
             SetEmpty();
             return;
         }
@@ -72,7 +72,7 @@ public class NGUIInvenEquipmentItem : BaseListItem
         if( canCraft != null )
             canCraft.gameObject.SetActive(false);
         if( eventItemIcon != null ) {
-            if( itemData.itemType == DataManager.GetStringDefine("EVENT"))
+            if( itemData.nType == DataManager.GetStringDefine("EVENT"))
                 eventItemIcon.gameObject.SetActive(true);
             else
                 eventItemIcon.gameObject.SetActive(false);
@@ -81,7 +81,7 @@ public class NGUIInvenEquipmentItem : BaseListItem
         {
             // A negative equip position marks a stackable, non-equippable type; only those show a
             // count, and a count of zero shows an empty label instead of "x 0".
-            if( InventoryScene.GetEquipPos(itemData.itemType) < 0 ) {
+            if( InventoryScene.GetEquipPos(itemData.nType) < 0 ) {
                 if( countLabel != null ) {
                     countLabel.gameObject.SetActive(true);
                     countLabel.text = (data.equipped == (short)0) ? string.Empty : "x " + data.equipped.ToString();
@@ -93,17 +93,17 @@ public class NGUIInvenEquipmentItem : BaseListItem
         }
 
         string frameStr = "ItemPanel_D";
-        if( itemData.itemGrade == DataManager.GRADE_COMMON )
+        if( itemData.nRating == DataManager.GRADE_COMMON )
             frameStr = "ItemPanel_C";
-        else if( itemData.itemGrade == DataManager.GRADE_RARE )
+        else if( itemData.nRating == DataManager.GRADE_RARE )
             frameStr = "ItemPanel_B";
-        else if( itemData.itemGrade == DataManager.GRADE_UNIQUE )
+        else if( itemData.nRating == DataManager.GRADE_UNIQUE )
             frameStr = "ItemPanel_A";
 
         string border = frameStr + "_Frame";
-        frame.mainTexture = MainController.GetInstances().LoadItemImages(frameStr);
-        bgIcon.mainTexture = MainController.GetInstances().LoadItemImages(border);
-        faceIcon.mainTexture = MainController.GetInstances().LoadItemImages(itemData.resWindow);
+        frame.mainTexture = MainController.dataMgr.LoadItemImages(frameStr);
+        bgIcon.mainTexture = MainController.dataMgr.LoadItemImages(border);
+        faceIcon.mainTexture = MainController.dataMgr.LoadItemImages(itemData.strIcon);
         if( faceIcon.mainTexture != null ) {
                 faceIcon.width = faceIcon.mainTexture.width;
                 faceIcon.height = faceIcon.mainTexture.height;
@@ -119,10 +119,10 @@ public class NGUIInvenEquipmentItem : BaseListItem
         // Any other type keeps origin null and compares against zero stats.
         stItem origin = null;
         if( DataManager.Equipments != null ) {
-            if( itemData.itemType == DataManager.GetStringDefine("NECKLACE") ) origin = DataManager.Equipments.Items[1];
-            else if( itemData.itemType == DataManager.GetStringDefine("BRACELET") ) origin = DataManager.Equipments.Items[2];
-            else if( itemData.itemType == DataManager.GetStringDefine("RING") ) origin = DataManager.Equipments.Items[3];
-            else if( InventoryScene.IsWeapon(itemData.itemType) ) origin = DataManager.Equipments.Items[0];
+            if( itemData.nType == DataManager.GetStringDefine("NECKLACE") ) origin = DataManager.Equipments.Items[1];
+            else if( itemData.nType == DataManager.GetStringDefine("BRACELET") ) origin = DataManager.Equipments.Items[2];
+            else if( itemData.nType == DataManager.GetStringDefine("RING") ) origin = DataManager.Equipments.Items[3];
+            else if( InventoryScene.IsWeapon(itemData.nType) ) origin = DataManager.Equipments.Items[0];
         }
 
         // A blank stItemList stands in when nothing is worn or the worn item has no table entry,
@@ -131,14 +131,14 @@ public class NGUIInvenEquipmentItem : BaseListItem
         if( origin == null )
             originItem = new stItemList();
         else {
-            if( DataManager.GetItemList( origin.item, out originItem ) == false )
+            if( DataManager.GetItemList( origin.nItemID, out originItem ) == false )
                 originItem = new stItemList();
         }
 
         // The name is set only when buyGold is nonzero; otherwise the label keeps whatever text it
         // held before.
-        if( itemData.buyGold != 0 ) {
-            nameLabel.text = DataManager.TEXT(itemData.visualNameTextIndex);
+        if( itemData.nNeedMoney != 0 ) {
+            nameLabel.text = DataManager.TEXT(itemData.strItemNameKey);
         }
 
             string colGreen = "[00ff00]+";
@@ -151,13 +151,13 @@ public class NGUIInvenEquipmentItem : BaseListItem
             for( int i = 0 ; i < compareLabels.Length ; i++ ) {
                 int prop = 0;
                 if( i == (int)ECompLabel.eCL_ATT ) {
-                    prop = itemData.att - originItem.att;
+                    prop = itemData.nATT - originItem.nATT;
                 }
                 else if( i == (int)ECompLabel.eCL_DEF ) {
-                    prop = itemData.def - originItem.def;
+                    prop = itemData.nDEF - originItem.nDEF;
                 }
                 else if( i == (int)ECompLabel.eCL_HP ) {
-                    prop = itemData.hp - originItem.hp;
+                    prop = itemData.nHP - originItem.nHP;
                 }
                 else continue;
 

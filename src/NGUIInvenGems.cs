@@ -158,7 +158,7 @@ public class NGUIInvenGems : MonoBehaviour
 
 	public void		SetGemsInfo(stItem item)
 	{
-		currGemsItemId = item.itemId;
+		currGemsItemId = item.nItemID;
 		currGemsItem = item;
 
 		gemsInfo.SetGemsInfo(currGemsItem);
@@ -167,7 +167,7 @@ public class NGUIInvenGems : MonoBehaviour
 
 	public void		SetGemsInfoForSell(stItem item, NGUIInvenEquipmentItem equipItem)
 	{
-		currGemsItemId = item.itemId;
+		currGemsItemId = item.nItemID;
 		currGemsItem = item;
 
 		sellEquipItem = equipItem;
@@ -193,9 +193,9 @@ public class NGUIInvenGems : MonoBehaviour
 
 		int		nMaterialCount	= 0;
 
-		for(int j = 0;j < stItemInfo.gemInfo.materialIds.Length; j++)
+		for(int j = 0;j < stItemInfo.GemInfo.materialIds.Length; j++)
 		{
-			if(stItemInfo.gemInfo.materialIds[j] != 0)
+			if(stItemInfo.GemInfo.materialIds[j] != 0)
 			{
 				nMaterialCount++;
 			}
@@ -206,7 +206,7 @@ public class NGUIInvenGems : MonoBehaviour
 		{
 			List<NGUIInvenGemsWayToGet.stWayToGetData>	OutWayToGetDatas = new List<NGUIInvenGemsWayToGet.stWayToGetData>();
 
-			NGUIInvenGemsWayToGet.FindWayToGet(stItemInfo.itemId, ref OutWayToGetDatas);
+			NGUIInvenGemsWayToGet.FindWayToGet(stItemInfo.nID, ref OutWayToGetDatas);
 
 			if(OutWayToGetDatas.Count <= 0)
 			{
@@ -345,13 +345,13 @@ public class NGUIInvenGems : MonoBehaviour
 
 			stItemList	stItemInfo;
 
-			if(!DataManager.GetItemList(equipmentItem.itemId, out stItemInfo))
+			if(!DataManager.GetItemList(equipmentItem.nItemID, out stItemInfo))
 			{
 				return;
 			}
 
 			// gemSlotNumber is used as an index into slotGemIds, so it must be within that array.
-			int		nItemId	= stItemInfo.gemInfo.slotGemIds[gemsSlot.gemSlotNumber];
+			int		nItemId	= stItemInfo.GemInfo.slotGemIds[gemsSlot.gemSlotNumber];
 
 			if(nItemId != 0)
 			{
@@ -392,7 +392,7 @@ public class NGUIInvenGems : MonoBehaviour
 			return;
 		}
 
-		int		nItemId	= stItemInfo.gemInfo.slotGemIds[gemsSlot.gemSlotNumber];
+		int		nItemId	= stItemInfo.GemInfo.slotGemIds[gemsSlot.gemSlotNumber];
 
 		SetGemsInfo(nItemId);
 		gemsInfo.SetGemsButton(NGUIInvenGemsInfo.EButtonType.CLOSE);
@@ -428,14 +428,14 @@ public class NGUIInvenGems : MonoBehaviour
 
 		stItemList	stInfo;
 
-		if(!DataManager.GetItemList(currGemsItem.itemId, out stInfo))
+		if(!DataManager.GetItemList(currGemsItem.nItemID, out stInfo))
 		{
 			return;
 		}
 
 		// The level check is done on the client before any request, so too low a level never
 		// reaches the server.
-		if((int)DataManager.userInfo.level < stInfo.requireLevel)
+		if((int)DataManager.userInfo.level < stInfo.nNeedLevel)
 		{
 			string		strTitle	= DataManager.TEXT("Equip Gems");
 			string		strMsg		= DataManager.TEXT("Not enough level.");
@@ -449,14 +449,14 @@ public class NGUIInvenGems : MonoBehaviour
 		// on every path.
 		NGUIWaitScreen.Begin(true);
 
-		MainController.Instance.SCV_EquipGem(DataManager.userInfo.userId, currGemsSlot.gemSlotNumber, equipmentItem.itemId, currGemsItem.itemId, new DataManager.HttpCallback(EquipGemCallback));
+		MainController.dataMgr.SCV_EquipGem(DataManager.userInfo.userId, currGemsSlot.gemSlotNumber, equipmentItem.nItemID, currGemsItem.nItemID, new DataManager.HttpCallback(EquipGemCallback));
 	}
 
 	private void	OnClickGemsInfoReleaseGems()
 	{
 		NGUIWaitScreen.Begin(true);
 
-		MainController.Instance.SCV_ReleaseGem(DataManager.userInfo.userId, currGemsSlot.gemSlotNumber, equipmentItem.uid, new DataManager.HttpCallback(ReleaseGemCallback));
+		MainController.dataMgr.SCV_ReleaseGem(DataManager.userInfo.userId, currGemsSlot.gemSlotNumber, equipmentItem.ID, new DataManager.HttpCallback(ReleaseGemCallback));
 	}
 
 	public void		EquipGemCallback(WWWProxy www)
@@ -553,7 +553,7 @@ public class NGUIInvenGems : MonoBehaviour
 		invenScene.RefreshEquipmentItem();
 		invenScene.Refresh();
 
-		MainController.Instance.RefreshUserMoney();
+		MainController.dataMgr.RefreshUserMoney();
 	}
 
 	private void	OnClickGemsEquipmentReinforce()
@@ -590,7 +590,7 @@ public class NGUIInvenGems : MonoBehaviour
 
 		// This relies on currGemsSlot and equipmentItem still being the ones used when the request
 		// was sent.
-		equipmentItem.gemItemIds[currGemsSlot.gemSlotNumber] = currGemsItem.itemId;
+		equipmentItem.arrGemID[currGemsSlot.gemSlotNumber] = currGemsItem.nItemID;
 
 		currGemsItem.count--;
 
@@ -613,7 +613,7 @@ public class NGUIInvenGems : MonoBehaviour
 		invenScene.RefreshEquipSlotNotice();
 
 		// SOUND
-		if(MainController.soundManager != null)	MainController.soundManager.PlaySoundInResource("FX/UI/Item_Equip", 1f);
+		if(MainController.soundMgr != null)	MainController.soundMgr.PlaySoundInResource("FX/UI/Item_Equip", 1f);
 	}
 
 	/// <summary>
@@ -630,9 +630,9 @@ public class NGUIInvenGems : MonoBehaviour
 	private void	OnFinishedReleaseGem()
 	{
 		// The id is read before the slot is zeroed, so the gem can go back into the inventory.
-		int	nGemItemId	= equipmentItem.gemItemIds[currGemsSlot.gemSlotNumber];
+		int	nGemItemId	= equipmentItem.arrGemID[currGemsSlot.gemSlotNumber];
 
-		equipmentItem.gemItemIds[currGemsSlot.gemSlotNumber] = 0;
+		equipmentItem.arrGemID[currGemsSlot.gemSlotNumber] = 0;
 
 		stItem	itemData	= null;
 
@@ -653,7 +653,7 @@ public class NGUIInvenGems : MonoBehaviour
 			itemData = new stItem();
 		}
 
-		itemData.itemId = nGemItemId;
+		itemData.nItemID = nGemItemId;
 		itemData.count++;
 
 		// A count of exactly 1 after the increment means the item was not in the list, so it is
@@ -692,7 +692,7 @@ public class NGUIInvenGems : MonoBehaviour
 
 			foreach(var item in DataManager.inventory.items)
 			{
-				if(item.itemId == firstStageItem.itemId)
+				if(item.itemId == firstStageItem.nItemID)
 				{
 					OutGemsItems.Add(item);
 				}
@@ -704,9 +704,9 @@ public class NGUIInvenGems : MonoBehaviour
 
 				foreach(var checkItem in items)
 				{
-					if(item.uid == checkItem.uid)
+					if(item.ID == checkItem.ID)
 					{
-						DataManager.DebugLog("[NGUIInvenGems] FindItem = " + item.itemId + ", uid = " + item.uid);
+						DataManager.DebugLog("[NGUIInvenGems] FindItem = " + item.nItemID + ", uid = " + item.ID);
 
 						bFind	= true;
 
@@ -722,7 +722,7 @@ public class NGUIInvenGems : MonoBehaviour
 
 				if(bFind == false)
 				{
-					DataManager.DebugLog("[NGUIInvenGems] RemoveItem = " + item.itemId + ", uid = " + item.uid);
+					DataManager.DebugLog("[NGUIInvenGems] RemoveItem = " + item.nItemID + ", uid = " + item.ID);
 
 					invenScene.removeScrollViewItem(item);
 
@@ -835,10 +835,10 @@ public class NGUIInvenGems : MonoBehaviour
 		}
 		else
 		{
-			currGemsItemId = item.itemId;
+			currGemsItemId = item.nItemID;
 			currGemsItem = item;
 
-			gemsRecipe.SetGemsInfo(item.itemId);
+			gemsRecipe.SetGemsInfo(item.nItemID);
 			gemsInfo.SetGemsInfo(item);
 			gemsInfo.SetGemsButton(NGUIInvenGemsInfo.EButtonType.EQUIP);
 
@@ -1108,7 +1108,7 @@ public class NGUIInvenGems : MonoBehaviour
 
 		// Any stock entry for the gem itself is enough here. The quantity is not checked at this
 		// level.
-		if(stockMaterials.ContainsKey(stItemInfo.itemId))
+		if(stockMaterials.ContainsKey(stItemInfo.nID))
 		{
 			return true;
 		}
@@ -1116,9 +1116,9 @@ public class NGUIInvenGems : MonoBehaviour
 		int		nMeterialCount	= 0;
 		int		nFindCount		= 0;
 
-		for(int i = 0;i < stItemInfo.gemInfo.materialIds.Length;i++)
+		for(int i = 0;i < stItemInfo.GemInfo.materialIds.Length;i++)
 		{
-			int		nMaterialId	= stItemInfo.gemInfo.materialIds[i];
+			int		nMaterialId	= stItemInfo.GemInfo.materialIds[i];
 
 			if(nMaterialId != 0)
 			{
@@ -1127,7 +1127,7 @@ public class NGUIInvenGems : MonoBehaviour
 				// A material that is present but short is not searched recursively, so it fails
 				// the whole gem.
 				if(stockMaterials.ContainsKey(nMaterialId) &&
-					(stockMaterials[nMaterialId] >= stItemInfo.gemInfo.materialCounts[i]))
+					(stockMaterials[nMaterialId] >= stItemInfo.GemInfo.materialCounts[i]))
 				{
 					nFindCount++;
 				}

@@ -221,9 +221,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		if (!viewUpgrade)
 		{
 			// 아이템 데이터
-			if (!DataManager.GetItemList(itemInfo.nId, out itemList))
+			if (!DataManager.GetItemList(itemInfo.nItemID, out itemList))
 			{
-				DataManager.DebugLogError(itemInfo.nId + " equipment item not found.");
+				DataManager.DebugLogError(itemInfo.nItemID + " equipment item not found.");
 				return;
 			}
 
@@ -240,9 +240,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		else
 		{
 			// 아이템 데이터
-			if (!DataManager.GetItemList(itemInfo.nId, out itemList))
+			if (!DataManager.GetItemList(itemInfo.nItemID, out itemList))
 			{
-				DataManager.DebugLogError(itemInfo.nId + " equipment item not found.");
+				DataManager.DebugLogError(itemInfo.nItemID + " equipment item not found.");
 				return;
 			}
 			
@@ -283,7 +283,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			optionMessageLabel.text = DataManager.TEXT("Reupgrade Message");
 			
 			int gold, ruby;
-			GetPromotionOldPrice(itemPrev.nId, itemPrev.nPromotionCount, out gold, out ruby);
+			GetPromotionOldPrice(itemPrev.nItemID, itemPrev.naddPromotionCount, out gold, out ruby);
 			if (gold > 0)
 				optionMessageLabel.text += string.Format("\n\n{0} : {1:n0}", DataManager.TEXT("Gold"), gold);
 			else
@@ -297,15 +297,15 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		
 		// The name comes from the item being shown, while the "+N" reinforce suffix always comes
 		// from itemCurr, so itemCurr must already be set before a previous-item view.
-		equipmentLabel.text = DataManager.TEXT(itemList.szName);
-		equipmentLabel.text += itemCurr.nReinforceLeft > 0 ? ("[ff6224]+" + itemCurr.nReinforceLeft.ToString() + "[-]") : string.Empty;
+		equipmentLabel.text = DataManager.TEXT(itemList.strItemNameKey);
+		equipmentLabel.text += itemCurr.nRefine > 0 ? ("[ff6224]+" + itemCurr.nRefine.ToString() + "[-]") : string.Empty;
 
 		// Resetting options is offered only if the current item has at least one option id above
 		// 0.
 		int optionCount = 0;
-		for (int i = 0; i < itemCurr.optionIds.Length; ++i)
+		for (int i = 0; i < itemCurr.arrEffectType.Length; ++i)
 		{
-			if (itemCurr.optionIds[i] > 0)
+			if (itemCurr.arrEffectType[i] > 0)
 				++optionCount;
 		}
 		if (resetOptionButton != null)
@@ -313,7 +313,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 
 		// 모델 정보
-		if (MainController.g_eSceneNext == E_SCENE.eSCENE_VISIT)
+		if (MainController.eReserveSCENE == E_SCENE.eSCENE_VISIT)
 		{
 			if (equipmentItem == null)
 				equipmentItem = NGUITools.AddChild(itemPlace.gameObject, equipmentItemPrefab).GetComponent<NGUIInvenEquipmentItem>();
@@ -325,7 +325,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			if (invenEquipSlot == null)
 				invenEquipSlot = NGUITools.AddChild(itemPlace.gameObject, equipmentItemPrefab).GetComponent<NGUIInvenEquipSlot>();
 
-			invenEquipSlot.SetEquipItem(InventoryScene.GetEquipPos(itemList.nWearType), itemInfo);
+			invenEquipSlot.SetEquipItem(InventoryScene.GetEquipPos(itemList.nType), itemInfo);
 			invenEquipSlot.EnableNotice(false);
 		}
 
@@ -358,7 +358,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		// player owns, so the slots can show whether each one is available.
 		if (viewUpgrade)
 		{
-			for (int gemsId = 0; gemsId < itemInfo.arrayGemsId.Length; gemsId++)
+			for (int gemsId = 0; gemsId < itemInfo.arrGemID.Length; gemsId++)
 			{
 				// Table entries of 0 are sockets the item does not have, so they are not counted.
 				if (gemsId < itemList.gems.arrayItemId.Length && itemList.gems.arrayItemId[gemsId] == 0)
@@ -368,7 +368,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			}
 		}
 
-		for (int gemsSlot = 0; gemsSlot < itemInfo.arrayGemsId.Length; gemsSlot++)
+		for (int gemsSlot = 0; gemsSlot < itemInfo.arrGemID.Length; gemsSlot++)
 		{
 			// 현재는 최대 6개까지만 장착가능
 			if (gemsSlot >= invenGemsSlot.Length)
@@ -376,7 +376,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 			// An id of 0 in the item means nothing is socketed. If the table also has 0 there, the
 			// socket does not exist and the slot is disabled; otherwise it is open but empty.
-			if (gemsSlot < itemInfo.arrayGemsId.Length && itemInfo.arrayGemsId[gemsSlot] == 0) // lock
+			if (gemsSlot < itemInfo.arrGemID.Length && itemInfo.arrGemID[gemsSlot] == 0) // lock
 			{
 				if (gemsSlot < itemList.gems.arrayItemId.Length && itemList.gems.arrayItemId[gemsSlot] == 0) // no lock
 				{
@@ -402,21 +402,21 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			else
 			{
 				stItemList gemsItemList;
-				if (!DataManager.GetItemList(itemInfo.arrayGemsId[gemsSlot], out gemsItemList))
+				if (!DataManager.GetItemList(itemInfo.arrGemID[gemsSlot], out gemsItemList))
 				{
-					DataManager.DebugLogError(itemInfo.nId + " gems item not found.");
+					DataManager.DebugLogError(itemInfo.nItemID + " gems item not found.");
 				}
 				else
 				{
 					// enable
-					invenGemsSlot[gemsSlot].SetInfo(itemInfo, itemInfo.arrayGemsId[gemsSlot]);
+					invenGemsSlot[gemsSlot].SetInfo(itemInfo, itemInfo.arrGemID[gemsSlot]);
 				}
 			}
 		}
 
 		// An item with no upgrade target never shows the upgrade button, even when all its sockets
 		// are filled.
-		if (itemList.nUpgradeItemId[0] == 0)
+		if (itemList.nUpgradeNext[0] == 0)
 			isLackOfItem = false;
 
 
@@ -434,14 +434,14 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			// opened.
 			if (tabPrevItem != null)
 			{
-				int equipIndex = InventoryScene.GetEquipPos(itemList.nWearType);
+				int equipIndex = InventoryScene.GetEquipPos(itemList.nType);
 				prevEquipId = DataManager.account.arrayPrevUnit[equipIndex].nId;
 				
 				BoxCollider boxCollider = tabPrevItem.GetComponent<BoxCollider>();
 				boxCollider.enabled = !(prevEquipId == 0);
 				
 				itemPrev = new stItem();
-				itemPrev.nId = prevEquipId;
+				itemPrev.nItemID = prevEquipId;
 			}
 		}
 		else
@@ -455,9 +455,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 		// These three differences are overwritten below by the gem totals, so only the gem bonus
 		// reaches the arrows and labels.
-		int nAttack = (int)fAttack - itemList.att;
-		int nDefense = (int)fDefense - itemList.def;
-		int nHitPoint = (int)fHitPoint - itemList.hp;
+		int nAttack = (int)fAttack - itemList.nATT;
+		int nDefense = (int)fDefense - itemList.nDEF;
+		int nHitPoint = (int)fHitPoint - itemList.nHP;
 
 		float gemsAttack = 0f;
 		float gemsDefecse = 0f;
@@ -466,13 +466,13 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		stItemList gemsItemInfo;
 
 		// Adds up the attack, defense and HP that the socketed gems grant.
-		for (int gemsIdx = 0; gemsIdx < itemInfo.arrayGemsId.Length; gemsIdx++)
+		for (int gemsIdx = 0; gemsIdx < itemInfo.arrGemID.Length; gemsIdx++)
 		{
 			// 0은 장착된 것이 아닌 것. 딱히 비교할 이유가 없음.
-			if (itemInfo.arrayGemsId[gemsIdx] <= 0)
+			if (itemInfo.arrGemID[gemsIdx] <= 0)
 				continue;
 
-			if (DataManager.GetItemList(itemInfo.arrayGemsId[gemsIdx], out gemsItemInfo))
+			if (DataManager.GetItemList(itemInfo.arrGemID[gemsIdx], out gemsItemInfo))
 			{
 				gemsAttack += gemsItemInfo.GetEffect("EF_AP_UP");
 				gemsDefecse += gemsItemInfo.GetEffect("EF_DP_UP");
@@ -515,7 +515,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		{
 			bool hasGems = true;
 
-			for (int gemsSlot = 0; gemsSlot < itemInfo.arrayGemsId.Length; gemsSlot++)
+			for (int gemsSlot = 0; gemsSlot < itemInfo.arrGemID.Length; gemsSlot++)
 			{
 				if (gemsSlot < itemList.gems.arrayItemId.Length && itemList.gems.arrayItemId[gemsSlot] == 0)
 					continue;
@@ -604,7 +604,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 	public void OnClickGemsSlot(int nSlotIndex)
 	{
-		if (nSlotIndex >= 0 && nSlotIndex < itemCurr.arrayGemsId.Length)
+		if (nSlotIndex >= 0 && nSlotIndex < itemCurr.arrGemID.Length)
 			SendMessageUpwards("SetGemsInfoByGemsSlot", invenGemsSlot[nSlotIndex]);
 		// Stores the index even when it is outside the gem array, in which case no gem info is
 		// sent.
@@ -616,7 +616,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	{
 		// The bound is checked against itemCurr's gem array, even though these slots show the
 		// previous item.
-		if (nSlotIndex >= 0 && nSlotIndex < itemCurr.arrayGemsId.Length)
+		if (nSlotIndex >= 0 && nSlotIndex < itemCurr.arrGemID.Length)
 			SendMessageUpwards("SetGemsInfoByGemsSlotPrevItem", invenGemsSlot[nSlotIndex]);
 	}
 
@@ -627,7 +627,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	{
 		int gold = 0;
 		int ruby = 0;
-		GetPromotionPrice(itemCurr.nId, itemCurr.nPromotionCount, out gold, out ruby);
+		GetPromotionPrice(itemCurr.nItemID, itemCurr.naddPromotionCount, out gold, out ruby);
 		
 		string title = DataManager.TEXT("Upgrade");
 		string message = string.Format(DataManager.TEXT("Are you sure want to upgrade by {0} gold?"), gold);
@@ -642,7 +642,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	{
 		int gold = 0;
 		int ruby = 0;
-		GetPromotionOldPrice(itemPrev.nId, itemPrev.nPromotionCount, out gold, out ruby);
+		GetPromotionOldPrice(itemPrev.nItemID, itemPrev.naddPromotionCount, out gold, out ruby);
 		if (DataManager.account.nGold < gold)
 		{
 			string title = DataManager.TEXT("Upgrade");
@@ -670,7 +670,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		string message = DataManager.TEXT("Reupgrade Message");
 		
 		int gold, ruby;
-		GetPromotionOldPrice(itemPrev.nId, itemPrev.nPromotionCount, out gold, out ruby);
+		GetPromotionOldPrice(itemPrev.nItemID, itemPrev.naddPromotionCount, out gold, out ruby);
 		if (gold > 0)
 			message += string.Format("\n\n{0} : {1:n0}", DataManager.TEXT("Gold"), gold);
 		else
@@ -804,15 +804,15 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	
 	private void GoToShop(ShopScene.EShopKind ekind)
 	{
-		if (NGUITopContainer.GetInstance() != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
 			if (ekind == ShopScene.EShopKind.GOLD)
 			{
-				NGUITopContainer.GetInstance().GotoGold();
+				NGUITopContainer.ms_cInstance.GotoGold();
 			}
 			else if (ekind == ShopScene.EShopKind.RUBY)
 			{
-				NGUITopContainer.GetInstance().GotoRuby();
+				NGUITopContainer.ms_cInstance.GotoRuby();
 			}
 		}
 	}
@@ -828,10 +828,10 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		for (int i = 0; i < optionIds.Length && i < optionValues.Length; ++i)
 		{
 			// Copies only as many entries as both the response and itemCurr's arrays hold.
-			if (i < itemCurr.optionIds.Length)
-				itemCurr.optionIds[i] = optionIds[i];
-			if (i < itemCurr.optionValues.Length)
-				itemCurr.optionValues[i] = optionValues[i];
+			if (i < itemCurr.arrEffectType.Length)
+				itemCurr.arrEffectType[i] = optionIds[i];
+			if (i < itemCurr.arrEffectValue.Length)
+				itemCurr.arrEffectValue[i] = optionValues[i];
 		}
 		
 		for (int index = 0; index < MAX_VIEWOPTION_CNT; ++index)
@@ -843,10 +843,10 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 				// Row n shows options 2n and 2n+1, so three visible rows need six entries in
 				// itemCurr's option arrays.
-				arroptions[0] = itemCurr.optionIds[index * 2];
-				arroptions[1] = itemCurr.optionIds[index * 2 + 1];
-				arrvalues[0] = itemCurr.optionValues[index * 2];
-				arrvalues[1] = itemCurr.optionValues[index * 2 + 1];
+				arroptions[0] = itemCurr.arrEffectType[index * 2];
+				arroptions[1] = itemCurr.arrEffectType[index * 2 + 1];
+				arrvalues[0] = itemCurr.arrEffectValue[index * 2];
+				arrvalues[1] = itemCurr.arrEffectValue[index * 2 + 1];
 
 				optionContainer[index].GetComponent<NGUIOptionRenewer>().OnResetStart(arroptions, arrvalues);
 			}
@@ -861,8 +861,8 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			DataManager.account.UseRuby(GetResetOptionAllNeedRuby());
 
 		// 금액업데이트
-		if (NGUITopContainer.GetInstance() != null)
-			NGUITopContainer.GetInstance().Refresh();
+		if (NGUITopContainer.ms_cInstance != null)
+			NGUITopContainer.ms_cInstance.Refresh();
 
 		SendMessageUpwards("RefreshCharInfo");
 	}
@@ -881,7 +881,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	{
 		// Reinforcement is capped at 5. At the cap only a message is shown and the buttons stay
 		// enabled.
-		if (itemCurr.nReinforceLeft >= 5)
+		if (itemCurr.nRefine >= 5)
 		{
 			string title = DataManager.TEXT("Reinforce Item");
 			string message = string.Format(DataManager.TEXT("Available Reinforce Maxium {0}."), 5);
@@ -1007,9 +1007,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	{
 		int oldPos = -1;
 		stItemList itemList;
-		if (DataManager.GetItemList(itemOld.nId, out itemList))
+		if (DataManager.GetItemList(itemOld.nItemID, out itemList))
 		{
-			oldPos = InventoryScene.GetEquipPos(itemList.nWearType);
+			oldPos = InventoryScene.GetEquipPos(itemList.nType);
 		}
 
 		if (oldPos >= 0)
@@ -1019,7 +1019,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 			NGUIWaitScreen.Begin(true);
 
-			MainController.GetInstance().SCV_PromotionOldItemAgain(DataManager.account.szIndex, oldPos, PromotionOldItemAgainCallback);
+			MainController.dataMgr.SCV_PromotionOldItemAgain(DataManager.account.szIndex, oldPos, PromotionOldItemAgainCallback);
 		}
 
 
@@ -1029,9 +1029,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	{
 		int oldPos = -1;
 		stItemList itemList;
-		if (DataManager.GetItemList(itemOld.nId, out itemList))
+		if (DataManager.GetItemList(itemOld.nItemID, out itemList))
 		{
-			oldPos = InventoryScene.GetEquipPos(itemList.nWearType);
+			oldPos = InventoryScene.GetEquipPos(itemList.nType);
 		}
 
 		if (oldPos >= 0)
@@ -1041,7 +1041,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 			NGUIWaitScreen.Begin(true);
 
-			MainController.GetInstance().SCV_PromotionOldItemDesassemble(DataManager.account.szIndex, oldPos, PromotionOldItemDesassembleCallback);
+			MainController.dataMgr.SCV_PromotionOldItemDesassemble(DataManager.account.szIndex, oldPos, PromotionOldItemDesassembleCallback);
 		}
 	}
 
@@ -1051,7 +1051,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		stItemList itemList;
 		if (DataManager.GetItemList(promotion.itemNext.nId, out itemList))
 		{
-			oldPos = InventoryScene.GetEquipPos(itemList.nWearType);
+			oldPos = InventoryScene.GetEquipPos(itemList.nType);
 		}
 
 		if (oldPos >= 0)
@@ -1061,7 +1061,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 			NGUIWaitScreen.Begin(true);
 
-			MainController.GetInstance().SCV_PromotionOldItemEquip(DataManager.account.szIndex, oldPos, PromotionOldEquipCallback);
+			MainController.dataMgr.SCV_PromotionOldItemEquip(DataManager.account.szIndex, oldPos, PromotionOldEquipCallback);
 		}
 	}
 
@@ -1073,7 +1073,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	void OnFinishedUpgradeItem(stItem itemUpgrade)
 	{
 		int gold, ruby;
-		GetPromotionPrice(itemCurr.nId, itemCurr.nPromotionCount - 1, out gold, out ruby);
+		GetPromotionPrice(itemCurr.nItemID, itemCurr.naddPromotionCount - 1, out gold, out ruby);
 		
 		DataManager.DebugLog("[OnFinishedUpgradeItem] gold = " + gold + ", ruby = " + ruby);
 		
@@ -1114,7 +1114,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	{
 		int gold = 0;
 		int ruby = 0;
-		GetPromotionPrice(itemCurr.nId, itemCurr.nPromotionCount, out gold, out ruby);
+		GetPromotionPrice(itemCurr.nItemID, itemCurr.naddPromotionCount, out gold, out ruby);
 
 		if (DataManager.account.nGold < gold)
 		{
@@ -1127,7 +1127,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		stItemList itemList;
 		// The first upgrade target must exist and its grade must be exactly one above the
 		// account's job change level; otherwise no request is sent.
-		if (!DataManager.GetItemList(itemCurrList.nUpgradeItemId[0], out itemList))
+		if (!DataManager.GetItemList(itemCurrList.nUpgradeNext[0], out itemList))
 		{
 			string title = DataManager.TEXT("Upgrade");
 			string message = DataManager.TEXT("No more upgrade");
@@ -1145,9 +1145,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 		int oldPos = -1;
 		stItemList itemPossList;
-		if (DataManager.GetItemList(itemCurr.nId, out itemPossList))
+		if (DataManager.GetItemList(itemCurr.nItemID, out itemPossList))
 		{
-			oldPos = InventoryScene.GetEquipPos(itemPossList.nWearType);
+			oldPos = InventoryScene.GetEquipPos(itemPossList.nType);
 		}
 
 		if (oldPos >= 0)
@@ -1157,7 +1157,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			
 			NGUIWaitScreen.Begin(true);
 			
-			MainController.GetInstance().SCV_PromotionItem(DataManager.account.szIndex, oldPos, PromotionItemCallback);
+			MainController.dataMgr.SCV_PromotionItem(DataManager.account.szIndex, oldPos, PromotionItemCallback);
 		}
 	}
 
@@ -1165,9 +1165,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	{
 		int oldPos = -1;
 		stItemList itemList;
-		if (DataManager.GetItemList(itemCurr.nId, out itemList))
+		if (DataManager.GetItemList(itemCurr.nItemID, out itemList))
 		{
-			oldPos = InventoryScene.GetEquipPos(itemList.nWearType);
+			oldPos = InventoryScene.GetEquipPos(itemList.nType);
 		}
 
 		if (oldPos >= 0)
@@ -1177,7 +1177,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 			NGUIWaitScreen.Begin(true);
 
-			MainController.GetInstance().SCV_PromotionItemAgain(DataManager.account.szIndex, oldPos, PromotionItemCallback);
+			MainController.dataMgr.SCV_PromotionItemAgain(DataManager.account.szIndex, oldPos, PromotionItemCallback);
 		}
 	}
 
@@ -1185,9 +1185,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	{
 		int oldPos = -1;
 		stItemList itemList;
-		if (DataManager.GetItemList(itemPrev.nId, out itemList))
+		if (DataManager.GetItemList(itemPrev.nItemID, out itemList))
 		{
-			oldPos = InventoryScene.GetEquipPos(itemList.nWearType);
+			oldPos = InventoryScene.GetEquipPos(itemList.nType);
 		}
 		
 		if (oldPos >= 0)
@@ -1201,7 +1201,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			oldEquipItem = itemCurr;
 
 			NGUIWaitScreen.Begin(true);
-			MainController.GetInstance().SCV_PromotionOldItem(DataManager.account.szIndex, oldPos, PromotionOldItemCallback);
+			MainController.dataMgr.SCV_PromotionOldItem(DataManager.account.szIndex, oldPos, PromotionOldItemCallback);
 		}
 
 	}
@@ -1236,27 +1236,27 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 				if (data["_id"] != null)
 				{
-					itemNext._id = data["_id"].Value;
+					itemNext.ID = data["_id"].Value;
 				}
 				if (data["id"] != null)
 				{
-					itemNext.nId = data["id"].AsInt;
+					itemNext.nItemID = data["id"].AsInt;
 				}
 				
 				// Option keys are ET0, ET1 and so on for the ids and EV0, EV1 and so on for the
 				// values. A missing key leaves 0.
-				for (int i = 0; i < itemNext.optionIds.Length; ++i)
+				for (int i = 0; i < itemNext.arrEffectType.Length; ++i)
 				{
 					string keyOption = string.Format("ET{0}", i);
 					string keyValue = string.Format("EV{0}", i);
 					
-					itemNext.optionIds[i] = (data[keyOption] != null) ? DataManager.GetStringDefine(data[keyOption].Value) : 0;
-					itemNext.optionValues[i] = (data[keyValue] != null) ? data[keyValue].AsFloat : 0f;
+					itemNext.arrEffectType[i] = (data[keyOption] != null) ? DataManager.GetStringDefine(data[keyOption].Value) : 0;
+					itemNext.arrEffectValue[i] = (data[keyValue] != null) ? data[keyValue].AsFloat : 0f;
 				}
 
 				if (json["oldPromotionCount"] != null)
 				{
-					itemCurr.nPromotionCount = json["oldPromotionCount"].AsInt;
+					itemCurr.naddPromotionCount = json["oldPromotionCount"].AsInt;
 				}
 				
 				OnFinishedUpgradeItem(itemNext);
@@ -1298,15 +1298,15 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 				
 				if (data["_id"] != null)
 				{
-					itemNext._id = (string)data["_id"];
+					itemNext.ID = (string)data["_id"];
 				}
 				if (data["id"] != null)
 				{
-					itemNext.nId = int.Parse((string)data["id"]);
+					itemNext.nItemID = int.Parse((string)data["id"]);
 				}
 				if (data["promotionCount"] != null)
 				{
-					itemNext.nPromotionCount = int.Parse((string)data["promotionCount"]);
+					itemNext.naddPromotionCount = int.Parse((string)data["promotionCount"]);
 				}
 
 				// type is a wear type. Only the four equip positions get their previous item's
@@ -1317,21 +1317,21 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 				{
 					int oldPromotionCount = json["oldPromotionCount"].AsInt;
 					stItem item = DataManager.account.arrayPrevUnit[equipPos];
-					item.nPromotionCount = oldPromotionCount;
+					item.naddPromotionCount = oldPromotionCount;
 				}
 
-				for (int i = 0; i < itemNext.optionIds.Length; ++i)
+				for (int i = 0; i < itemNext.arrEffectType.Length; ++i)
 				{
 					string keyOption = string.Format("ET{0}", i);
 					string keyValue = string.Format("EV{0}", i);
 					
 					if (data[keyOption] != null)
 					{
-						itemNext.optionIds[i] = DataManager.GetStringDefine((string)data[keyOption]);
+						itemNext.arrEffectType[i] = DataManager.GetStringDefine((string)data[keyOption]);
 					}
 					if (data[keyValue] != null)
 					{
-						itemNext.optionValues[i] = float.Parse((string)data[keyValue]);
+						itemNext.arrEffectValue[i] = float.Parse((string)data[keyValue]);
 					}
 				}
 
@@ -1359,9 +1359,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 					{
 						foreach (stItem itemInfo in DataManager.account.arrayInvenEquip)
 						{
-							if (itemInfo.nId == itemPrevList.gems.arrayItemId[gemIdx] && !hasRealOwnedSet.Contains(itemInfo.nId))
+							if (itemInfo.nItemID == itemPrevList.gems.arrayItemId[gemIdx] && !hasRealOwnedSet.Contains(itemInfo.nItemID))
 							{
-								hasRealOwnedSet.Add(itemInfo.nId);
+								hasRealOwnedSet.Add(itemInfo.nItemID);
 							}
 						}
 					}
@@ -1404,15 +1404,15 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 				if (data["_id"] != null)
 				{
-					itemNext._id = (string)data["_id"];
+					itemNext.ID = (string)data["_id"];
 				}
 				if (data["id"] != null)
 				{
-					itemNext.nId = int.Parse((string)data["id"]);
+					itemNext.nItemID = int.Parse((string)data["id"]);
 				}
 				if (data["promotionCount"] != null)
 				{
-					itemNext.nPromotionCount = int.Parse((string)data["promotionCount"]);
+					itemNext.naddPromotionCount = int.Parse((string)data["promotionCount"]);
 				}
 
 				int nType = data["type"].AsInt;
@@ -1422,21 +1422,21 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 				{
 					nPromotionCount = json["oldPromotionCount"].AsInt;
 					stItem item = DataManager.account.arrayPrevUnit[pos];
-					item.nPromotionCount = nPromotionCount;
+					item.naddPromotionCount = nPromotionCount;
 				}
 				
-				for (int i = 0; i < itemNext.optionIds.Length; ++i)
+				for (int i = 0; i < itemNext.arrEffectType.Length; ++i)
 				{
 					string keyOption = string.Format("ET{0}", i);
 					string keyValue = string.Format("EV{0}", i);
 					
 					if (data[keyOption] != null)
 					{
-						itemNext.optionIds[i] = DataManager.GetStringDefine((string)data[keyOption]);
+						itemNext.arrEffectType[i] = DataManager.GetStringDefine((string)data[keyOption]);
 					}
 					if (data[keyValue] != null)
 					{
-						itemNext.optionValues[i] = float.Parse((string)data[keyValue]);
+						itemNext.arrEffectValue[i] = float.Parse((string)data[keyValue]);
 					}
 				}
 
@@ -1465,9 +1465,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 						{
 							foreach (stItem itemInfo in DataManager.account.arrayInvenEquip)
 							{
-								if (itemInfo.nId == itemPrevList.gems.arrayItemId[gemIdx] && !hasRealOwnedSet.Contains(itemInfo.nId))
+								if (itemInfo.nItemID == itemPrevList.gems.arrayItemId[gemIdx] && !hasRealOwnedSet.Contains(itemInfo.nItemID))
 								{
-									hasRealOwnedSet.Add(itemInfo.nId);
+									hasRealOwnedSet.Add(itemInfo.nItemID);
 								}
 							}
 						}
@@ -1531,9 +1531,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 					List<int> itemIdList = new List<int>();
 					for (int i = 0; i < aList.Count; ++i)
 					{
-						if (!itemIdList.Contains(aList[i].nId))
+						if (!itemIdList.Contains(aList[i].nItemID))
 						{
-							itemIdList.Add(aList[i].nId);
+							itemIdList.Add(aList[i].nItemID);
 						}
 					}
 
@@ -1550,19 +1550,19 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 
 
-				MainController.GetInstance().RefreshUserMoney();
+				MainController.dataMgr.RefreshUserMoney();
 
 
 
 				// Puts back the item that was equipped before re-promotion began. If its id is not
 				// in the item table, the panel is not refreshed.
 				stItemList itemList;
-				if (!DataManager.GetItemList(oldEquipItem.nId, out itemList))
+				if (!DataManager.GetItemList(oldEquipItem.nItemID, out itemList))
 				{
 					return;
 				}
 				
-				int equipIndex = InventoryScene.GetEquipPos(itemList.nWearType);
+				int equipIndex = InventoryScene.GetEquipPos(itemList.nType);
 				DataManager.account.arrayUnit[equipIndex] = oldEquipItem;
 				itemCurr = oldEquipItem;
 				
@@ -1631,9 +1631,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 					{
 						foreach (stItem itemInfo in DataManager.account.arrayInvenEquip)
 						{
-							if (itemInfo.nId == itemPrevList.gems.arrayItemId[gemIdx] && !hasRealOwnedSet.Contains(itemInfo.nId))
+							if (itemInfo.nItemID == itemPrevList.gems.arrayItemId[gemIdx] && !hasRealOwnedSet.Contains(itemInfo.nItemID))
 							{
-								hasRealOwnedSet.Add(itemInfo.nId);
+								hasRealOwnedSet.Add(itemInfo.nItemID);
 							}
 						}
 					}
@@ -1691,9 +1691,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			{
 				stItem item = (stItem)DataManager.account.arrayInvenEquip[index];
 				
-				if (item._id == itemInfo._id)
+				if (item.ID == itemInfo.ID)
 				{
-					item.nCount = itemInfo.nCount;
+					item.count = itemInfo.count;
 					bAddItem = true;
 				}
 			}
@@ -1726,12 +1726,12 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		}
 
 		stItemList itemList;
-		if (!DataManager.GetItemList(itemNext.nId, out itemList))
+		if (!DataManager.GetItemList(itemNext.nItemID, out itemList))
 		{
 			return;
 		}
 		
-		int equipIndex = InventoryScene.GetEquipPos(itemList.nWearType);
+		int equipIndex = InventoryScene.GetEquipPos(itemList.nType);
 		// The new item takes the equip slot of its wear type and becomes the current item.
 		DataManager.account.arrayUnit[equipIndex] = itemNext;
 		itemCurr = itemNext;
@@ -1745,7 +1745,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		}
 		
 		// Resets the previous item's gem ids to the ids defined in its item table.
-		for (int i = 0; i < itemCurr.arrayGemsId.Length; ++i)
+		for (int i = 0; i < itemCurr.arrGemID.Length; ++i)
 		{
 			if (i < oldItemList.gems.arrayItemId.Length)
 				DataManager.account.arrayPrevUnit[equipIndex].arrayGemsId[i] = oldItemList.gems.arrayItemId[i];
@@ -1783,7 +1783,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		nPriceType = nPayType;
 		NGUIWaitScreen.Begin(true);
 		
-		MainController.GetInstance().SCV_ResetItemAllOption(DataManager.account.szIndex, itemCurr.nId, nPayType, ResetItemAllOptionCallback);
+		MainController.dataMgr.SCV_ResetItemAllOption(DataManager.account.szIndex, itemCurr.nItemID, nPayType, ResetItemAllOptionCallback);
 	}
 
 	public void ResetItemAllOptionCallback(WWWProxy proxy)
@@ -1849,8 +1849,8 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 						DataManager.account.nCrystal = money["crystal"].AsInt;
 
-						if (NGUITopContainer.GetInstance() != null)
-							NGUITopContainer.GetInstance().Refresh();
+						if (NGUITopContainer.ms_cInstance != null)
+							NGUITopContainer.ms_cInstance.Refresh();
 					}
 				}
 				
@@ -1872,10 +1872,10 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		int itemCodeIndex = Random.Range(0, 3);
 		
 		stItem itemAfter = new stItem();
-		itemAfter.nId = itemCurrList.nUpgradeItemId[itemCodeIndex];
+		itemAfter.nItemID = itemCurrList.nUpgradeNext[itemCodeIndex];
 		
 		stItemList itemAfterList;
-		if (!DataManager.GetItemList(itemAfter.nId, out itemAfterList))
+		if (!DataManager.GetItemList(itemAfter.nItemID, out itemAfterList))
 		{
 			return;
 		}
@@ -1887,8 +1887,8 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			// value of that pool.
 			int Rand = Random.Range(0, DataManager.ms_Options.Count);
 			stOptionData slot = (stOptionData)DataManager.ms_Options[Rand];
-			itemAfter.optionIds[i] = slot.pool[0];
-			itemAfter.optionValues[i] = slot.value[0];
+			itemAfter.arrEffectType[i] = slot.pool[0];
+			itemAfter.arrEffectValue[i] = slot.value[0];
 		}
 		
 		// promotion window

@@ -46,7 +46,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 	{
 		this.gemsItemInfo	= gemsItemInfo;
 
-		SetGemsInfo(gemsItemInfo.itemID);
+		SetGemsInfo(gemsItemInfo.nItemID);
 	}
 
 	/// <summary>
@@ -66,10 +66,10 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 			return;
 		}
 		
-		gemsNameLabel.text = DataManager.TEXT(itemList.itemNameKey);
+		gemsNameLabel.text = DataManager.TEXT(itemList.strItemNameKey);
 
 		stItem iconData	= new stItem();	
-		iconData.itemID = gemsIndex;
+		iconData.nItemID = gemsIndex;
 		
 		// The icon is created once and reused on later calls, so repeated SetGemsInfo calls do not
 		// stack icons.
@@ -89,17 +89,17 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		{
 			foreach(stItem gem in DataManager.myServerUserInfo.gems)
 			{
-				if(gemsIndex == gem.itemID)
+				if(gemsIndex == gem.nItemID)
 				{
 					gemsItemInfo = gem;
-					gemsCount += gem.itemCount;
+					gemsCount += gem.count;
 					break;
 				}
 			}
 		}
 		else
 		{
-			gemsCount += gemsItemInfo.itemCount;
+			gemsCount += gemsItemInfo.count;
 		}
 		if(gemsItemInfo == null)
 		{
@@ -126,9 +126,9 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		gemsAbilityLabel.text	= abilityString;
 
 		//레벨
-		string needLevelColor = (DataManager.myUserInfo.level < itemList.needLevel) ? "[ff0000]" : "[ffffff]";
+		string needLevelColor = (DataManager.myUserInfo.level < itemList.nNeedLevel) ? "[ff0000]" : "[ffffff]";
 		string needLevelString = needLevelColor;
-			needLevelString += DataManager.TEXT("Req Level") + " : " + itemList.needLevel.ToString() + "[-]";
+			needLevelString += DataManager.TEXT("Req Level") + " : " + itemList.nNeedLevel.ToString() + "[-]";
 		needLevelLabel.text = needLevelString;
 	}
 
@@ -163,7 +163,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 				equipGemsButton.gameObject.SetActive(true);
 				// Equip stays visible but disabled when the player's level is below the gem's
 				// required level.
-				equipGemsButton.isEnabled = DataManager.myUserInfo.level >= itemList.needLevel;
+				equipGemsButton.isEnabled = DataManager.myUserInfo.level >= itemList.nNeedLevel;
 				break;
 			case EButtonType.RELEASE:
 				releaseGemsButton.gameObject.SetActive(true);
@@ -194,7 +194,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		}
 
 		#region mymessage
-		string message = "[" + DataManager.TEXT(itemList.itemNameKey) + "]" + "\n\n";
+		string message = "[" + DataManager.TEXT(itemList.strItemNameKey) + "]" + "\n\n";
 		message += string.Format(DataManager.TEXT("Binds when equipped. Are you sure you want to equip?"));
 		NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox( 
 			DataManager.TEXT("Equip Gems"),
@@ -220,7 +220,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		
 		// A stack of more than one opens the quantity picker, which reports back through
 		// SetParants; a single gem goes straight to the confirm box with count 1.
-		if (gemsItemInfo.itemCount > 1)
+		if (gemsItemInfo.count > 1)
 		{
 			GameObject obj = NGUITools.AddChild(gameObject, SellItemPrefab.gameObject);	
 			equipSell = obj.GetComponent<NGUIInvenGemsSell>();
@@ -229,7 +229,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		}
 		else//하나 팔려고함
 		{
-			SellMessage(itemList.itemPrice, itemList.itemPriceKind, 1);
+			SellMessage(itemList.nSellMoney, itemList.itemPriceKind, 1);
 		}
 		
 		// Disabled to block a second sale request; re-enabled on cancel, on picker destroy, and at
@@ -249,19 +249,19 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		// still opens.
 		if (kind == DataManager.GetStringDefine("GOLD"))
 		{
-			message = string.Format(DataManager.TEXT("Are you sure you want to {0} gold sell {1}?"), price, DataManager.TEXT(itemList.itemNameKey));
+			message = string.Format(DataManager.TEXT("Are you sure you want to {0} gold sell {1}?"), price, DataManager.TEXT(itemList.strItemNameKey));
 		}
 		else if (kind == DataManager.GetStringDefine("JEWEL"))
 		{
-			message = string.Format(DataManager.TEXT("Are you sure you want to {0} jewel sell {1}?"), price, DataManager.TEXT(itemList.itemNameKey));
+			message = string.Format(DataManager.TEXT("Are you sure you want to {0} jewel sell {1}?"), price, DataManager.TEXT(itemList.strItemNameKey));
 		}
 		else if (kind == DataManager.GetStringDefine("CRYSTAL"))
 		{
-			message = string.Format(DataManager.TEXT("Are you sure you want to {0} crystal sell {1}?"), price, DataManager.TEXT(itemList.itemNameKey));
+			message = string.Format(DataManager.TEXT("Are you sure you want to {0} crystal sell {1}?"), price, DataManager.TEXT(itemList.strItemNameKey));
 		}
 		else if (kind == DataManager.GetStringDefine("RICE"))
 		{
-			message = string.Format(DataManager.TEXT("Are you sure you want to {0} rice sell {1}?"), price, DataManager.TEXT(itemList.itemNameKey));
+			message = string.Format(DataManager.TEXT("Are you sure you want to {0} rice sell {1}?"), price, DataManager.TEXT(itemList.strItemNameKey));
 		}
 
 		NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox( 
@@ -334,7 +334,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		NGUIInvenGemsSellDestroy();
 		// Uses sell_countTmp, which the single-gem path sets to 1 and the picker sets through
 		// SellMessage.
-		MainController.Singleton.SCV_SaleItem(gemsItemInfo.itemID, sell_countTmp, SaleItemCallback);
+		MainController.dataMgr.SCV_SaleItem(gemsItemInfo.nItemID, sell_countTmp, SaleItemCallback);
 	}
 
 	public void SaleItemCallback(WWWProxy http)
@@ -346,7 +346,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>SaleItemCallback : Server Error</color>");
 		}
-		else if (http.isSuccess)
+		else if (http.isDone)
 		{
 			DataManager.DebugLog("SaleItemCallback : " + http.text);
 
@@ -400,25 +400,25 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 				}
 
 				//팔려고하는 물건잇다
-				if (itemList.nSale > 0)
+				if (itemList.nSellMoney > 0)
 				{
 					
 					string message = string.Empty;
 					if (itemList.itemPriceKind == DataManager.GetStringDefine("GOLD"))
 					{
-						message = string.Format(DataManager.TEXT("{0) was sold for {1} gold."), DataManager.TEXT(itemList.itemNameKey), itemList.itemPrice * sell_countTmp);
+						message = string.Format(DataManager.TEXT("{0) was sold for {1} gold."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
 					}
 					else if (itemList.itemPriceKind == DataManager.GetStringDefine("JEWEL"))
 					{
-						message = string.Format(DataManager.TEXT("{0) was sold for {1} jewel."), DataManager.TEXT(itemList.itemNameKey), itemList.itemPrice * sell_countTmp);
+						message = string.Format(DataManager.TEXT("{0) was sold for {1} jewel."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
 					}
 					else if (itemList.itemPriceKind == DataManager.GetStringDefine("CRYSTAL"))
 					{
-						message = string.Format(DataManager.TEXT("{0) was sold for {1} crystal."), DataManager.TEXT(itemList.itemNameKey), itemList.itemPrice * sell_countTmp);
+						message = string.Format(DataManager.TEXT("{0) was sold for {1} crystal."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
 					}
 					else if (itemList.itemPriceKind == DataManager.GetStringDefine("RICE"))
 					{
-						message = string.Format(DataManager.TEXT("{0) was sold for {1} rice."), DataManager.TEXT(itemList.itemNameKey), itemList.itemPrice * sell_countTmp);
+						message = string.Format(DataManager.TEXT("{0) was sold for {1} rice."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
 					}
 
 					NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox( 
@@ -449,7 +449,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		HashSet<int> usedSet	= new HashSet<int>();
 		
 		//착용하고잇는거 해제
-		usedSet.Add(gemsItemInfo.itemID);
+		usedSet.Add(gemsItemInfo.nItemID);
 		
 		OnFinishedSellGem(removeItemList, usedSet);
 	}
@@ -464,7 +464,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 			saleItem = removeItemList[0];
 		
 		stItemList iteminfoForKind;
-		if(DataManager.GetItemList(saleItem.itemID, out iteminfoForKind) == false)
+		if(DataManager.GetItemList(saleItem.nItemID, out iteminfoForKind) == false)
 			return; // error
 
 		// Cleared after the refresh data is taken so the next sale cannot reuse a stale count.

@@ -55,7 +55,7 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 		
 		
 		
-		gemsNameLabel.text = DataManager.TEXT(gems.itemNameKey);
+		gemsNameLabel.text = DataManager.TEXT(gems.strItemNameKey);
 		
 		//콤보 구성 물질 추가
 		for( int i = 0; i < gems.craftData.materialItem.Length; ++ i )
@@ -103,7 +103,7 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 		
 		//output gems
 		stItem iconData	= new stItem();	
-		iconData.itemID = skillIndex;
+		iconData.nItemID = skillIndex;
 		
 		//만들 아이템 출력
 		if (gemsIcon != null)
@@ -120,7 +120,7 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 		{
 			materialPlace[i].gameObject.SetActive(true);
 			iconData	= new stItem();	
-			iconData.itemID = materialIndexList[i];
+			iconData.nItemID = materialIndexList[i];
 			
 			
 			if (materialicon[i] != null)
@@ -151,13 +151,13 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 		{
 			
 			//없을 경우 추가
-			if(!myItemList.ContainsKey(item.itemID))
+			if(!myItemList.ContainsKey(item.nItemID))
 			{
-				myItemList.Add(item.itemID, item.itemCount);
+				myItemList.Add(item.nItemID, item.count);
 			}
 			else
 			{
-				myItemList[item.itemID] += item.itemCount;
+				myItemList[item.nItemID] += item.count;
 			}
 		}
 		
@@ -206,7 +206,7 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 	/// </summary>
 	private int GetCraftPrice()
 	{
-		return gems.needLevel * DataManager.GetETC("Inventory", "ItemMixNeedGold");
+		return gems.nNeedLevel * DataManager.GetETC("Inventory", "ItemMixNeedGold");
 	}
 
 	private bool IsHaveAllMaterial()
@@ -323,7 +323,7 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 				removeMaterialList.Add( gems.craftData.materialItem[i], gems.craftData.needCount[i] );
 			}
 			NGUIWaitScreen.Begin(true);
-			MainController.Singleton.SCV_MixItem(
+			MainController.dataMgr.SCV_MixItem(
 				this.skillIndex,
 				removeMaterialList,
 				MixItemCallback);
@@ -341,7 +341,7 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 			return;
 		}
 		
-		if (http.isSuccess)
+		if (http.isDone)
 		{
 			DataManager.DebugLog("MixItemCallback : " + http.text);
 			
@@ -428,12 +428,12 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 				_materialCnt++;
 				foreach(stItem item in DataManager.myServerUserInfo.gems)
 				{
-					if(item.itemID == materialIndexList[i])
+					if(item.nItemID == materialIndexList[i])
 					{
 						_removeCnt++;
-						item.itemCount -= myMaterialCount[i];	// 서버 전송하고 결과 처리 했다.
+						item.count -= myMaterialCount[i];	// 서버 전송하고 결과 처리 했다.
 						
-						if(item.itemCount <= 0)
+						if(item.count <= 0)
 						{
 							//교체 할것해제
 							SendMessageUpwards("removeScrollViewItem", item);
@@ -446,8 +446,8 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 			if( _materialCnt == _removeCnt )
 			{
 				stItem craftItem = new stItem();
-				craftItem.itemID = this.skillIndex;
-				craftItem.itemCount = 1;
+				craftItem.nItemID = this.skillIndex;
+				craftItem.count = 1;
 				
 				
 				

@@ -90,7 +90,7 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 	/// </summary>
 	public virtual void SetReinforceInfo(stItem item)
 	{
-		if(DataManager.GetItemList(item.itemNo, out itemList) == false)
+		if(DataManager.GetItemList(item.nItemID, out itemList) == false)
 			return;
 		selItem = item;
 		
@@ -104,11 +104,11 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 		ReinforceExpLevel[5] = ReinforceExpLevel[4] + 30 * itemList.level;
 		// Only the first five thresholds are logged; the sixth is left out of the message.
 		DataManager.DebugLog(string.Format("Reinforce = {0}, level = {1} [{2}, {3}, {4}, {5}, {6}], curexp = {7}", itemList.reinforcelink, itemList.level.ToString(),
-			ReinforceExpLevel[0], ReinforceExpLevel[1], ReinforceExpLevel[2], ReinforceExpLevel[3], ReinforceExpLevel[4], selItem.reinforce));
+			ReinforceExpLevel[0], ReinforceExpLevel[1], ReinforceExpLevel[2], ReinforceExpLevel[3], ReinforceExpLevel[4], selItem.nRefine));
 		
-		equipmentLabel.text = DataManager.TEXT(itemList.itemname);
+		equipmentLabel.text = DataManager.TEXT(itemList.strItemNameKey);
 
-		equipmentLabel.text += (selItem.reinforceCount > 0) ? "[ff6224]+"+selItem.reinforceCount.ToString()+"[-]" : string.Empty;
+		equipmentLabel.text += (selItem.nRefine > 0) ? "[ff6224]+"+selItem.nRefine.ToString()+"[-]" : string.Empty;
 		
 		// The preview item is created once and reused on later calls, so repeated selection does
 		// not add children.
@@ -122,7 +122,7 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 		// Resetting to zero here means the stat diffs below compare against an unreinforced item,
 		// not the item's current level.
 		oldReinforceCount = 0;			
-		resultReinforceCount = selItem.reinforceCount;
+		resultReinforceCount = selItem.nRefine;
 		resultReinforceExp = 0.0f;
 		RefreshReinforceExp();
 	}
@@ -171,7 +171,7 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 	private void	RefreshReinforceExp()
 	{
 		// Current item experience plus all pending experience decides the previewed level.
-		GetResultReinforce(selItem.reinforce+sumReinforceExp, out resultReinforceExp, out resultReinforceCount);
+		GetResultReinforce(selItem.nRefine+sumReinforceExp, out resultReinforceExp, out resultReinforceCount);
 		float ratio = 0.0f;
 		// Ratio is progress inside the current band; with level-2 thresholds, 40 experience at
 		// count 2 gives (40-30)/(60-30) = 33%.
@@ -197,14 +197,14 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 		int ratioPer = DataManager.GetETC("Inventory", "ItemReinforceRatio");
 		float	finalRatio = (float)ratioPer / 100.0f;
 		
-		int iPos = InventoryScene.GetEquipPos(itemList.wearpart);
+		int iPos = InventoryScene.GetEquipPos(itemList.nType);
 		
 		if(iPos == (int)InventoryScene.EquipPos.WEAPON)
 		{
 			// Per-level gain is rounded up, so a 25 ATT weapon at a 10% ratio gains 3 per level,
 			// not 2.5.
-			oldAtt = itemList.att + Mathf.CeilToInt((float)itemList.att * finalRatio) * oldReinforceCount;
-			upgrade = itemList.att + Mathf.CeilToInt((float)itemList.att * finalRatio) * resultReinforceCount;
+			oldAtt = itemList.nATT + Mathf.CeilToInt((float)itemList.nATT * finalRatio) * oldReinforceCount;
+			upgrade = itemList.nATT + Mathf.CeilToInt((float)itemList.nATT * finalRatio) * resultReinforceCount;
 			float diffATT = upgrade - oldAtt;
 			ATTArrow.SetArrow(diffATT);
 			// Only a positive gain is appended in green; the base value shown comes from
@@ -218,16 +218,16 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 			DEFLabel.text = def.ToString();
 
 			RNGArrow.SetArrow(0);
-			RNGLabel.text = itemList.range.ToString();
+			RNGLabel.text = itemList.fAttRange.ToString();
 		}
 		else if(iPos == (int)InventoryScene.EquipPos.TOP)
 		{
-			oldAtt = itemList.att + Mathf.CeilToInt((float)itemList.att * finalRatio) * oldReinforceCount;
-			upgrade = itemList.att + Mathf.CeilToInt((float)itemList.att * finalRatio) * resultReinforceCount;
+			oldAtt = itemList.nATT + Mathf.CeilToInt((float)itemList.nATT * finalRatio) * oldReinforceCount;
+			upgrade = itemList.nATT + Mathf.CeilToInt((float)itemList.nATT * finalRatio) * resultReinforceCount;
 			float diffATT = upgrade - oldAtt;
 
-			oldHp = itemList.hp + Mathf.CeilToInt((float)itemList.hp * finalRatio) * oldReinforceCount;
-			upgrade = itemList.hp + Mathf.CeilToInt((float)itemList.hp * finalRatio) * resultReinforceCount;
+			oldHp = itemList.nHP + Mathf.CeilToInt((float)itemList.nHP * finalRatio) * oldReinforceCount;
+			upgrade = itemList.nHP + Mathf.CeilToInt((float)itemList.nHP * finalRatio) * resultReinforceCount;
 			float diffHP = upgrade - oldHp;
 
 			ATTArrow.SetArrow(diffATT);
@@ -240,12 +240,12 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 			DEFLabel.text = def.ToString();
 			
 			RNGArrow.SetArrow(0);
-			RNGLabel.text = itemList.range.ToString();
+			RNGLabel.text = itemList.fAttRange.ToString();
 		}
 		else if(iPos == (int)InventoryScene.EquipPos.BOTTOM)
 		{
-			oldDef = itemList.def + Mathf.CeilToInt((float)itemList.def * finalRatio) * oldReinforceCount;
-			upgrade = itemList.def + Mathf.CeilToInt((float)itemList.def * finalRatio) * resultReinforceCount;
+			oldDef = itemList.nDEF + Mathf.CeilToInt((float)itemList.nDEF * finalRatio) * oldReinforceCount;
+			upgrade = itemList.nDEF + Mathf.CeilToInt((float)itemList.nDEF * finalRatio) * resultReinforceCount;
 			float diffDEF = upgrade - oldDef;
 
 			DEFArrow.SetArrow(diffDEF);
@@ -258,12 +258,12 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 			HPLabel.text = hp.ToString();
 
 			RNGArrow.SetArrow(0);
-			RNGLabel.text = itemList.range.ToString();
+			RNGLabel.text = itemList.fAttRange.ToString();
 		}
 		else if(iPos == (int)InventoryScene.EquipPos.ACCESSARY)
 		{
-			oldHp = itemList.hp + Mathf.CeilToInt((float)itemList.hp * finalRatio) * oldReinforceCount;
-			upgrade = itemList.hp + Mathf.CeilToInt((float)itemList.hp * finalRatio) * resultReinforceCount;
+			oldHp = itemList.nHP + Mathf.CeilToInt((float)itemList.nHP * finalRatio) * oldReinforceCount;
+			upgrade = itemList.nHP + Mathf.CeilToInt((float)itemList.nHP * finalRatio) * resultReinforceCount;
 			float diffHP = upgrade - oldHp;
 
 			ATTArrow.SetArrow(0);
@@ -276,7 +276,7 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 			DEFLabel.text = def.ToString();
 			
 			RNGArrow.SetArrow(0);
-			RNGLabel.text = itemList.range.ToString();
+			RNGLabel.text = itemList.fAttRange.ToString();
 		}
 	}
 

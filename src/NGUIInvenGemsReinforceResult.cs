@@ -16,14 +16,14 @@ public class NGUIInvenGemsReinforceResult : NGUIInvenGemsReinforce {
 		
 		// Rebuilt after the base call so the suffix shows the resulting count instead of the
 		// item's stored count.
-		equipmentLabel.text = DataManager.TEXT(itemList.itemname);
+		equipmentLabel.text = DataManager.TEXT(itemList.strItemNameKey);
 		equipmentLabel.text += (resultReinforceCount > 0) ? "[ff6224]+"+resultReinforceCount.ToString()+"[-]" : string.Empty;
 		
-		int iPos = InventoryScene.GetEquipPos(itemList.wearpart);
+		int iPos = InventoryScene.GetEquipPos(itemList.nType);
 		
 		if(iPos == (int)InventoryScene.EquipPos.WEAPON)
 		{
-			int weaponAtt = itemList.att;
+			int weaponAtt = itemList.nATT;
 			// Uses a fixed 10% step here, not the settings ratio used by the preview, so the two
 			// can differ.
 			weaponAtt += Mathf.CeilToInt((float)weaponAtt * 0.1f) * (resultReinforceCount - oldReinforceCount);
@@ -37,11 +37,11 @@ public class NGUIInvenGemsReinforceResult : NGUIInvenGemsReinforce {
 		}
 		else if(iPos == (int)InventoryScene.EquipPos.TOP)
 		{
-			int hp = itemList.hp;
+			int hp = itemList.nHP;
 			hp += Mathf.CeilToInt((float)hp * 0.1f) * (resultReinforceCount - oldReinforceCount);
 			int hpUp = hp - selItem.GetHP();
 			
-			int weaponAtt = itemList.att;
+			int weaponAtt = itemList.nATT;
 			weaponAtt += Mathf.CeilToInt((float)weaponAtt * 0.1f) * (resultReinforceCount - oldReinforceCount);
 			int attUp = weaponAtt - selItem.GetATT();
 			
@@ -57,7 +57,7 @@ public class NGUIInvenGemsReinforceResult : NGUIInvenGemsReinforce {
 		}
 		else if(iPos == (int)InventoryScene.EquipPos.BOTTOM)
 		{
-			int def = itemList.def;
+			int def = itemList.nDEF;
 			def += Mathf.CeilToInt((float)def * 0.1f) * (resultReinforceCount - oldReinforceCount);
 			int defUp = def - selItem.GetDEF();
 			
@@ -68,7 +68,7 @@ public class NGUIInvenGemsReinforceResult : NGUIInvenGemsReinforce {
 		}
 		else if(iPos == (int)InventoryScene.EquipPos.ACCESSARY)
 		{
-			int hp = itemList.hp;
+			int hp = itemList.nHP;
 			hp += Mathf.CeilToInt((float)hp * 0.1f) * (resultReinforceCount - oldReinforceCount);
 			int hpUp = hp - selItem.GetHP();
 			

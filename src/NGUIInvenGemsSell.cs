@@ -51,7 +51,7 @@ public class NGUIInvenGemsSell : MonoBehaviour
 
 		// If the item table has no entry, nothing is set up and the dialog keeps its previous
 		// contents.
-		if(DataManager.GetItemList(selItem.itemNo, out itemList)==true)
+		if(DataManager.GetItemList(selItem.nItemID, out itemList)==true)
 		{
 			gemsCount = 1;
 			UISetting();
@@ -66,7 +66,7 @@ public class NGUIInvenGemsSell : MonoBehaviour
 		LabelgemsCountTitle.text = DataManager.TEXT("invenSell_SellCount");
 		LabelGainGoldTitle.text = DataManager.TEXT("invenSell_SellGainGold");
 		
-		LabelSellGold.text = itemList.sellprice.ToString();
+		LabelSellGold.text = itemList.nSellMoney.ToString();
 
 		// The currency kind selects the icon and its scale; an unknown kind leaves the icons
 		// unchanged.
@@ -110,11 +110,11 @@ public class NGUIInvenGemsSell : MonoBehaviour
 		// A fresh item with only the number is shown, so the preview carries no reinforce or count
 		// data from the sold stack.
 		stItem tempItem = new stItem();		
-		tempItem.itemNo = selItem.itemNo;
+		tempItem.nItemID = selItem.nItemID;
 		
 		if(equipmentItem == null)
 		{
-			GameObject item = MainController.ins.LoadNGUIPrefab(("NGUI_PRF_Inven_EquipItem"));
+			GameObject item = MainController.dataMgr.LoadNGUIPrefab(("NGUI_PRF_Inven_EquipItem"));
 			equipmentItem = NGUITools.AddChild(gemsTexture.gameObject, item).GetComponent<NGUIInvenEquipmentItem>();
 		}	
 		equipmentItem.SetItemData(tempItem, false);
@@ -124,7 +124,7 @@ public class NGUIInvenGemsSell : MonoBehaviour
 	{
         LabelgemsCount.text	 = gemsCount.ToString();
 		// Total is count times unit price, for example 3 gems at 120 each show 360.
-		LabelGainGold.text = (gemsCount * itemList.sellprice).ToString();
+		LabelGainGold.text = (gemsCount * itemList.nSellMoney).ToString();
 		btnState();
 	}
 	
@@ -218,7 +218,7 @@ public class NGUIInvenGemsSell : MonoBehaviour
 	{
 		// Passes total price, currency kind and count to the owning dialog, which must have been
 		// set by SetParants.
-		parants.SellMessage(gemsCount * itemList.sellprice,  itemList.sellkind, gemsCount);
+		parants.SellMessage(gemsCount * itemList.nSellMoney,  itemList.sellkind, gemsCount);
 	}
 	
 	public	void OnClickClose()

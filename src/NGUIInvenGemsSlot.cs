@@ -71,10 +71,10 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
 
 		myGemsItem = getGem;
 		myGemsItemNo = equip;
-		if(DataManager.GetItemList(myGemsItem.itemNo, out targetItemList) == false)
+		if(DataManager.GetItemList(myGemsItem.nItemID, out targetItemList) == false)
 		{
             IsLockGems = true;
-            DataManager.DebugLog(myGemsItem.itemNo.ToString() + " equipment item not found.");
+            DataManager.DebugLog(myGemsItem.nItemID.ToString() + " equipment item not found.");
 			return;
 		}
 
@@ -83,7 +83,7 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
         IsLockGems = false;
         gemsTexture.gameObject.SetActive(false);
         bgGemsFrameTexture.gameObject.SetActive(true);
-        bgGemsFrameTexture.mainTexture = (Texture)MainController.ins.LoadItemImages("UI_Gems_Frame_D");
+        bgGemsFrameTexture.mainTexture = (Texture)MainController.dataMgr.LoadItemImages("UI_Gems_Frame_D");
         possibleEquipPlusTexture.gameObject.SetActive(false);
         impossibleEquipPlusTexture.gameObject.SetActive(false);
         gemsLabel.gameObject.SetActive(true);
@@ -127,7 +127,7 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
                 stItemList slotGemsItemList;
                 // The "Owned" label and slotGemsItem are set before this lookup, so a failed
                 // lookup still leaves them set.
-                if (DataManager.GetItemList(slotGemsItem.itemNo, out slotGemsItemList) == false)
+                if (DataManager.GetItemList(slotGemsItem.nItemID, out slotGemsItemList) == false)
                 {
                     continue;
                 }
@@ -146,8 +146,8 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
                 {
                     texture_name = "UI_Gems_Frame_A";
                 }
-                bgGemsFrameTexture.mainTexture = (Texture)MainController.ins.LoadItemImages(texture_name);
-                gemsTexture.mainTexture = (Texture)MainController.ins.LoadItemImages(slotGemsItemList.texture);
+                bgGemsFrameTexture.mainTexture = (Texture)MainController.dataMgr.LoadItemImages(texture_name);
+                gemsTexture.mainTexture = (Texture)MainController.dataMgr.LoadItemImages(slotGemsItemList.strIcon);
                 // Guarded because a missing image would throw on width.
                 if (gemsTexture.mainTexture != null)
                 {
@@ -191,10 +191,10 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
 
 		myGemsItem = equipItem;
 		myGemsItemNo = targetItemNo;
-		if(DataManager.GetItemList(myGemsItem.itemNo, out targetItemList)==false)
+		if(DataManager.GetItemList(myGemsItem.nItemID, out targetItemList)==false)
 		{
             IsLockGems = true;
-            DataManager.DebugLog(myGemsItem.itemNo.ToString() + " equipment item not found.");
+            DataManager.DebugLog(myGemsItem.nItemID.ToString() + " equipment item not found.");
 			return;
 		}
 		
@@ -221,8 +221,8 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
 			{
 				texture_name = "UI_Gems_Frame_A";
 			}			
-			bgGemsFrameTexture.mainTexture = (Texture)MainController.ins.LoadItemImages(texture_name);
-			gemsTexture.mainTexture = (Texture)MainController.ins.LoadItemImages(gemsItemList.texture);
+			bgGemsFrameTexture.mainTexture = (Texture)MainController.dataMgr.LoadItemImages(texture_name);
+			gemsTexture.mainTexture = (Texture)MainController.dataMgr.LoadItemImages(gemsItemList.strIcon);
 			// Unlike SetOwnedInfo, this path has no null check on the loaded texture.
 			gemsTexture.width = (int)(gemsTexture.mainTexture.width * 0.5f);
 			gemsTexture.height = (int)(gemsTexture.mainTexture.height * 0.5f);			
@@ -244,7 +244,7 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
             IsLockGems = false;
             gemsTexture.gameObject.SetActive(false);
 			bgGemsFrameTexture.gameObject.SetActive(true);
-			bgGemsFrameTexture.mainTexture = (Texture)MainController.ins.LoadItemImages("UI_Gems_Frame_D");
+			bgGemsFrameTexture.mainTexture = (Texture)MainController.dataMgr.LoadItemImages("UI_Gems_Frame_D");
 			possibleEquipPlusTexture.gameObject.SetActive(false);	
 			impossibleEquipPlusTexture.gameObject.SetActive(false);		
 			gemsLabel.gameObject.SetActive(true);

@@ -72,7 +72,7 @@ public void SetGemsInfo( int equipmentItemKind )
 	}
 	
 	// 이름
-	gemsNameLabel.text = DataManager.TEXT( gemsItemList.name );
+	gemsNameLabel.text = DataManager.TEXT( gemsItemList.strItemNameKey );
 	
 	stItem	item		=	new stItem();
     item.itemKind       =   equipmentItemKind;
@@ -87,7 +87,7 @@ public void SetGemsInfo( int equipmentItemKind )
 		// The stage list is rebuilt on every pass and would be identical each time; only entry i
 		// is used.
 		List<stWayToGetData>	wayToGet			=	new List<stWayToGetData>();
-		FindWayToGet( gemsItemList.itemIndex, ref wayToGet );
+		FindWayToGet( gemsItemList.nID, ref wayToGet );
 		
 		// Break rather than continue, so containers after the first missing entry keep whatever
 		// active state they had before.
@@ -161,10 +161,10 @@ public void SetGemsInfo( int equipmentItemKind )
 /// </summary>
 void OnClickMoveStage01()
 {
-	if( gemsItemList.itemIndex == 0 )		return;
+	if( gemsItemList.nID == 0 )		return;
 	
 	List<stWayToGetData>	wayToGet			=	new List<stWayToGetData>();
-	FindWayToGet( gemsItemList.itemIndex, ref wayToGet );
+	FindWayToGet( gemsItemList.nID, ref wayToGet );
 	
 	if( wayToGet.Count < 1 )
 		return;
@@ -181,10 +181,10 @@ void OnClickMoveStage01()
 
 void OnClickMoveStage02()
 {
-	if( gemsItemList.itemIndex == 0 )		return;
+	if( gemsItemList.nID == 0 )		return;
 	
 	List<stWayToGetData>	wayToGet			=	new List<stWayToGetData>();
-	FindWayToGet( gemsItemList.itemIndex, ref wayToGet );
+	FindWayToGet( gemsItemList.nID, ref wayToGet );
 	
 	if( wayToGet.Count < 2 )
 		return;
@@ -199,10 +199,10 @@ void OnClickMoveStage02()
 
 void OnClickMoveStage03()
 {
-	if( gemsItemList.itemIndex == 0 )		return;
+	if( gemsItemList.nID == 0 )		return;
 	
 	List<stWayToGetData>	wayToGet			=	new List<stWayToGetData>();
-	FindWayToGet( gemsItemList.itemIndex, ref wayToGet );
+	FindWayToGet( gemsItemList.nID, ref wayToGet );
 	
 	if( wayToGet.Count < 3 )
 		return;

@@ -66,7 +66,7 @@ public void SetInfo( NGUIInvenEquipItemData data )
 
 	this.reinfoceLabel.gameObject.SetActive( true );
 	
-	if( InventoryScene.IsWeapon( itemList.type ) )
+	if( InventoryScene.IsWeapon( itemList.nType ) )
 	{
 		if( this.releaseButton != null )		this.releaseButton.gameObject.SetActive( false );
 	}
@@ -75,19 +75,19 @@ public void SetInfo( NGUIInvenEquipItemData data )
 	item_.SetItemData( item, false );
 	item_.EnableCompareLabel( false );
 	
-	itemName.text				=	DataManager.TEXT( itemList.name );
+	itemName.text				=	DataManager.TEXT( itemList.strItemNameKey );
 	
 	// minLevel packs grade and level with 30 levels per grade, for example 65 gives grade 2, level
 	// 5.
-	int		reqGrade			=	itemList.minLevel / 30;
-	int		reqLevel			=	itemList.minLevel % 30;
+	int		reqGrade			=	itemList.nNeedLevel / 30;
+	int		reqLevel			=	itemList.nNeedLevel % 30;
 	reqGradeLabel.text			=	reqGrade.ToString();
 	reqLevelLabel.text			=	reqLevel.ToString();
 	
-	attLabel.text				=	itemList.att.ToString();
-	defLabel.text				=	itemList.def.ToString();
-	hpLabel.text				=	itemList.hp.ToString();
-	rngLabel.text				=	itemList.rng.ToString();
+	attLabel.text				=	itemList.nATT.ToString();
+	defLabel.text				=	itemList.nDEF.ToString();
+	hpLabel.text				=	itemList.nHP.ToString();
+	rngLabel.text				=	itemList.fAttRange.ToString();
 	
 	
 	int		step				=	0;
@@ -96,7 +96,7 @@ public void SetInfo( NGUIInvenEquipItemData data )
     GetReinforceValue( ItemData.itemList, reinforceExp, out step, out progress );
 	// Shows the stored plus value, not the computed step; it is only used to decide whether the
 	// label is empty.
-	this.reinfoceLabel.text		=	( step == 0 ) ? string.Empty : "+" + item.plus.ToString();
+	this.reinfoceLabel.text		=	( step == 0 ) ? string.Empty : "+" + item.nRefine.ToString();
 	
 	reinfoceProgress.value		=	progress;
 	if( reinfoceProgress.value < 0.0f )
@@ -108,19 +108,19 @@ public void SetInfo( NGUIInvenEquipItemData data )
 	// whatever optionLabel already holds.
 	for( int i = 0;i < 8;++i )
 	{
-		if( item.optionValue[i] <= 0 )			continue;
+		if( item.arrEffectType[i] <= 0 )			continue;
 		
-		string		optionString	=	DataManager.GetStringDefineFromValue( item.optionValue[i] );
+		string		optionString	=	DataManager.GetStringDefineFromValue( item.arrEffectType[i] );
 		
-		optionLabel.text			+=	optionString + " : " + item.wsReserved[i] + "\n";
+		optionLabel.text			+=	optionString + " : " + item.arrEffectValue[i] + "\n";
 	}
 	for( int i = 0;i < 12;++i )
 	{
-		if( itemList.optionValue[i] <= 0 )		continue;
+		if( itemList.nEffect_Type[i] <= 0 )		continue;
 		
-		string		optionString	=	DataManager.GetStringDefineFromValue( itemList.optionValue[i] );
+		string		optionString	=	DataManager.GetStringDefineFromValue( itemList.nEffect_Type[i] );
 		
-		optionLabel.text			+=	optionString + " : " + itemList.wsReserved[i] + "\n";
+		optionLabel.text			+=	optionString + " : " + itemList.fEffect_Value[i] + "\n";
 	}
 }
 public void SetCompareInfo( NGUIInvenEquipItemData item )
@@ -181,7 +181,7 @@ public static void GetReinforceValue( stItemList itemList, int reinforceExp, out
 		else if( itemList.reinforceType == DataManager.ReinforceTypeNoneMulti )		multiplier	=	5;
 		else																			multiplier	=	5;
 		
-        stepExp[i] = multiplier * 30 * (i + 1) * itemList.minLevel;
+        stepExp[i] = multiplier * 30 * (i + 1) * itemList.nNeedLevel;
 	}
 	
 	float			exp				=	reinforceExp;

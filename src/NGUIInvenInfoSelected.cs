@@ -108,10 +108,10 @@ public bool SetInfo( NGUIInvenEquipItemData data )
 	item_.SetItemData( item, false );
 	item_.EnableCompareLabel( false );
 	
-	itemName.text				=	DataManager.TEXT( itemList.name );
+	itemName.text				=	DataManager.TEXT( itemList.strItemNameKey );
 	
-	int		reqGrade			=	itemList.minLevel / 30;
-	int		reqLevel			=	itemList.minLevel % 30;
+	int		reqGrade			=	itemList.nNeedLevel / 30;
+	int		reqLevel			=	itemList.nNeedLevel % 30;
 	reqGradeLabel.text			=	reqGrade.ToString();
 	reqLevelLabel.text			=	reqLevel.ToString();
 	
@@ -120,9 +120,9 @@ public bool SetInfo( NGUIInvenEquipItemData data )
 	bool	available		=	false;
 	// Equippable when the class is CL_NONE or matches the character, and minLevel is at or below
 	// the character level.
-	if( itemList.classIndex == DataManager.GetStringDefine( "CL_NONE" ) || itemList.classIndex == (int)characterBasic.characterclass )		// 빈칸이거나 같은 클래스 무기
+	if( itemList.nNeedClass == DataManager.GetStringDefine( "CL_NONE" ) || itemList.nNeedClass == (int)characterBasic.characterclass )		// 빈칸이거나 같은 클래스 무기
 	{
-		if( itemList.minLevel <= (int)character.level )	// 장착가능레벨이 되는지
+		if( itemList.nNeedLevel <= (int)character.nLevel )	// 장착가능레벨이 되는지
 			available		=	true;
 	}
 	
@@ -141,10 +141,10 @@ public bool SetInfo( NGUIInvenEquipItemData data )
 	}
 	
 	
-	attLabel.text				=	itemList.att.ToString();
-	defLabel.text				=	itemList.def.ToString();
-	hpLabel.text				=	itemList.hp.ToString();
-	rngLabel.text				=	itemList.rng.ToString();
+	attLabel.text				=	itemList.nATT.ToString();
+	defLabel.text				=	itemList.nDEF.ToString();
+	hpLabel.text				=	itemList.nHP.ToString();
+	rngLabel.text				=	itemList.fAttRange.ToString();
 	
 	
 	int		step				=	0;
@@ -160,19 +160,19 @@ public bool SetInfo( NGUIInvenEquipItemData data )
 	
 	for( int i = 0;i < 8;++i )
 	{
-		if( item.optionValue[i] <= 0 )			continue;
+		if( item.arrEffectType[i] <= 0 )			continue;
 		
-		string		optionString	=	DataManager.GetStringDefineFromValue( item.optionValue[i] );
+		string		optionString	=	DataManager.GetStringDefineFromValue( item.arrEffectType[i] );
 		
-		optionLabel.text			+=	optionString + " : " + item.wsReserved[i] + "\n";
+		optionLabel.text			+=	optionString + " : " + item.arrEffectValue[i] + "\n";
 	}
 	for( int i = 0;i < 12;++i )
 	{
-		if( itemList.optionValue[i] <= 0 )		continue;
+		if( itemList.nEffect_Type[i] <= 0 )		continue;
 		
-		string		optionString	=	DataManager.GetStringDefineFromValue( itemList.optionValue[i] );
+		string		optionString	=	DataManager.GetStringDefineFromValue( itemList.nEffect_Type[i] );
 		
-		optionLabel.text			+=	optionString + " : " + itemList.wsReserved[i] + "\n";
+		optionLabel.text			+=	optionString + " : " + itemList.fEffect_Value[i] + "\n";
 	}
 
 	return true;

@@ -48,8 +48,8 @@ public class NGUIItemCard : MonoBehaviour {
 
         // An unknown index leaves the texture, label and stored item unchanged.
         if (!DataManager.GetItemList(index, out itemlist))              return;
-        itemTexture.mainTexture		=	MainController.Main.LoadItemImages( itemlist.compound );
-        itemNameLabel.text			=	DataManager.TEXT( itemlist.name );
+        itemTexture.mainTexture		=	MainController.dataMgr.LoadItemImages( itemlist.strIcon );
+        itemNameLabel.text			=	DataManager.TEXT( itemlist.strItemNameKey );
         item_item = index;
     }
     public void SetAdjutant(stAdjutant adjutant)

@@ -204,9 +204,9 @@ public class NGUIItemResetPopup : MonoBehaviour
 	
 	void GoToShop(ShopScene.EShopKind shopKind)
 	{
-		if(NGUITopContainer.Instance != null)
+		if(NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer.Instance.OnClickShopButton(shopKind);
+			NGUITopContainer.ms_cInstance.OnClickShopButton(shopKind);
 		}			
 	}
 	
@@ -234,7 +234,7 @@ public class NGUIItemResetPopup : MonoBehaviour
 		_resetType = nValue;
 		NGUIWaitScreen.Begin(true);
 		
-		MainController.instance.SCV_ResetItemOption(DataManager.instance.kamasutraid, _resetEffectPos, _vo._dbID, nValue, ResetItemOptionCallback);
+		MainController.dataMgr.SCV_ResetItemOption(DataManager.instance.kamasutraid, _resetEffectPos, _vo.ID, nValue, ResetItemOptionCallback);
 	}
 	
 	/// <summary>
@@ -318,8 +318,8 @@ public class NGUIItemResetPopup : MonoBehaviour
 						
 						DataManager.instance.mnCrystal = moneyData["crystal"].AsInt;
 						
-						if(NGUITopContainer.Instance != null)
-							NGUITopContainer.Instance.Refresh();
+						if(NGUITopContainer.ms_cInstance != null)
+							NGUITopContainer.ms_cInstance.Refresh();
 					}
 				}
 			}
@@ -341,11 +341,11 @@ public class NGUIItemResetPopup : MonoBehaviour
 
 		// Each slot owns two consecutive effect entries, e.g. slot 2 writes indices 4 and 5.
 		int nPos = _resetEffectPos * 2;
-		_vo._EffectType[nPos] = n_Eval[0];
-		_vo._EffectValue[nPos] = n_Evalvalue[0];
+		_vo.arrEffectType[nPos] = n_Eval[0];
+		_vo.arrEffectValue[nPos] = n_Evalvalue[0];
 		
-		_vo._EffectType[nPos+1] = n_Eval[1];
-		_vo._EffectValue[nPos+1] = n_Evalvalue[1];
+		_vo.arrEffectType[nPos+1] = n_Eval[1];
+		_vo.arrEffectValue[nPos+1] = n_Evalvalue[1];
 		
 		// The cost is charged only once the new effects are applied, using the currency stored
 		// when the request was sent.
@@ -358,8 +358,8 @@ public class NGUIItemResetPopup : MonoBehaviour
 			DataManager.instance.UseRuby(GetResetOptionNeedRuby());
 		}
 		
-		if(NGUITopContainer.Instance != null)
-			NGUITopContainer.Instance.Refresh();
+		if(NGUITopContainer.ms_cInstance != null)
+			NGUITopContainer.ms_cInstance.Refresh();
 		
 		SendMessageUpwards("RefreshCharInfo");
 
@@ -375,8 +375,8 @@ public class NGUIItemResetPopup : MonoBehaviour
 	{
 		isAnimating[tabIdx] = false;
 		SendMessageUpwards("RefreshCurrItem");
-		if(NGUITopContainer.Instance != null)
-			NGUITopContainer.Instance.Refresh();
+		if(NGUITopContainer.ms_cInstance != null)
+			NGUITopContainer.ms_cInstance.Refresh();
 
 		for(int i = 0; i < isAnimating.Length; i++)
 		{

@@ -33,7 +33,7 @@ public class NGUIKakaoRewardItem : MonoBehaviour
 			{
 				if(rewardTexture != null)
 				{
-					rewardTexture.mainTexture = MainController.instance.LoadShopImages(stData._strImage);
+					rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages(stData.strIcon);
 					// Shop images are scaled up twice.
 					rewardTexture.transform.localScale = new Vector3(2.0f, 2.0f, 2.0f);
 				}
@@ -41,7 +41,7 @@ public class NGUIKakaoRewardItem : MonoBehaviour
 				{
 					rewardLabel.text = string.Empty;
 				}
-				rewardContent = DataManager.TEXT(stData._strItemName);
+				rewardContent = DataManager.TEXT(stData.strNameKey);
 			}
 		}
 		else

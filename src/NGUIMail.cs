@@ -243,45 +243,45 @@ public class NGUIMail : MonoBehaviour
 
 			if (DataManager.GetShopData(_SelectedMailItem.mailInfo.itemIndex, out shopData))
 			{
-				if (shopData.itemType[0] == "CHOICEADJUTANT")
+				if (shopData.ItemCode[0] == "CHOICEADJUTANT")
 				{	//	선택형 가챠
 					NGUIWaitScreen.End();
 					int tier = 0;
 					// The tier is the last character of itemValue[0]; for a value ending in "3"
 					// the tier is 3. int.Parse throws if that character is not a digit.
-					string tierText = shopData.itemValue[0].Substring(shopData.itemValue[0].Length - 1, 1);
+					string tierText = shopData.ItemCode[0].Substring(shopData.ItemCode[0].Length - 1, 1);
 					tier = int.Parse(tierText);
 
 					DataManager.DebugLog("tier : " + tierText);
-					GameObject oPopup = MainController.AbMng.LoadNGUIPrefab("NGUI_AdjutantTierSelect");
+					GameObject oPopup = MainController.dataMgr.LoadNGUIPrefab("NGUI_AdjutantTierSelect");
 					if (oPopup != null)
 					{
 						_AdjutantTierSelectPopup = NGUITools.AddChild(gotchaAdjutantResultPlace.gameObject, oPopup);
 						NGUIAdjutantTierSelect oCont = _AdjutantTierSelectPopup.GetComponent<NGUIAdjutantTierSelect>();
-						oCont.Init(DataManager.TEXT(shopData.itemName), _SelectedMailItem.mailInfo._id, tier, OnProcessReceiveRewardMail2);
+						oCont.Init(DataManager.TEXT(shopData.strNameKey), _SelectedMailItem.mailInfo._id, tier, OnProcessReceiveRewardMail2);
 					}
 					return;
 				}
-				else if (shopData.itemType[0] == "CHOICEEQUIP")
+				else if (shopData.ItemCode[0] == "CHOICEEQUIP")
 				{	//	선택형 가챠
 					NGUIWaitScreen.End();
 					int equipTier = 0;
 					// The equip tier key is "RT_" plus the last character of itemValue[0], e.g. a
 					// value ending in "4" gives "RT_4", resolved through GetStringDefine.
-					string equipTierKey = "RT_" + shopData.itemValue[0].Substring(shopData.itemValue[0].Length - 1, 1);
+					string equipTierKey = "RT_" + shopData.ItemCode[0].Substring(shopData.ItemCode[0].Length - 1, 1);
 					equipTier = DataManager.GetStringDefine(equipTierKey);
 
 					DataManager.DebugLog("tier : " + equipTierKey);
-					GameObject oPopup = MainController.AbMng.LoadNGUIPrefab("NGUI_AdjutantEquipTierSelect");
+					GameObject oPopup = MainController.dataMgr.LoadNGUIPrefab("NGUI_AdjutantEquipTierSelect");
 					if (oPopup != null)
 					{
 						_AdjutantTierSelectPopup = NGUITools.AddChild(gotchaAdjutantResultPlace.gameObject, oPopup);
 						NGUIAdjutantEquipTierSelect oCont = _AdjutantTierSelectPopup.GetComponent<NGUIAdjutantEquipTierSelect>();
-						oCont.Init(DataManager.TEXT(shopData.itemName), _SelectedMailItem.mailInfo._id, equipTier, OnProcessReceiveRewardMail_Equip);
+						oCont.Init(DataManager.TEXT(shopData.strNameKey), _SelectedMailItem.mailInfo._id, equipTier, OnProcessReceiveRewardMail_Equip);
 					}
 					return;
 				}
-				else if (shopData.itemType[0] == "NICK")
+				else if (shopData.ItemCode[0] == "NICK")
 				{
 					NGUIWaitScreen.End();
 					GameObject oPopup = Resources.Load("NGUIPrefabs/NGUI_PRF_NickNamePopup") as GameObject;
@@ -365,7 +365,7 @@ public class NGUIMail : MonoBehaviour
 			return;
 		}
 
-		MainController.AbMng.RefreshUserMoney();
+		MainController.dataMgr.RefreshUserMoney();
 		this.SendMessageUpwards("OnClickMailClose");
 	}
 
@@ -395,7 +395,7 @@ public class NGUIMail : MonoBehaviour
 		// FULL_FRIEND_POINT get-all failure.
 		_IsMailList = full;
 		NGUIWaitScreen.Begin(true);
-		MainController.AbMng.SCV_RequestMailList(RequestMailListCallback_Internal);
+		MainController.dataMgr.SCV_RequestMailList(RequestMailListCallback_Internal);
 	}
 
 	private void RequestMailListCallback_Internal(WWWProxy _WWW)
@@ -407,7 +407,7 @@ public class NGUIMail : MonoBehaviour
 		CheckExclam();
 		if (_IsMailList == true)
 		{
-			MainController.AbMng.RefreshUserMoney();
+			MainController.dataMgr.RefreshUserMoney();
 			_IsMailList = false;
 		}
 	}
@@ -424,11 +424,11 @@ public class NGUIMail : MonoBehaviour
 			DataManager.DebugLog("<color=red>RequestMailListCallback : Cannot Connect to Server</color>");
 			
 		}
-		else if(_WWW.responseSuccess == true)
+		else if(_WWW.isDone == true)
 		{
-			DataManager.DebugLog("RequestMailListCallback : " + _WWW.responseString);
+			DataManager.DebugLog("RequestMailListCallback : " + _WWW.text);
 			
-			SimpleJSON.JSONNode o = JSON.Parse(_WWW.responseString);
+			SimpleJSON.JSONNode o = JSON.Parse(_WWW.text);
 			int val = int.Parse((string)o["result"]);
 			DataManager.DebugLog("nValue : " + val);
 			
@@ -572,19 +572,19 @@ public class NGUIMail : MonoBehaviour
 						}
 
 						stAccountBuff _stInfo = new stAccountBuff();
-						_stInfo.index = i;
-						_stInfo.efValue = (int)_val["efValue"].AsInt;
-						_stInfo.expireTime = _val["expireTime"].AsDateTime;
-						_stInfo.overlapType = (int)_val["overlapType"].AsInt;
-						_stInfo.overlapRank = (int)_val["overlapRank"].AsInt;
-						_stInfo.efType = (string)_val["efType"];
+						_stInfo.nIndex = i;
+						_stInfo.EffectValue = (int)_val["efValue"].AsInt;
+						_stInfo.ExpireTime = _val["expireTime"].AsDateTime;
+						_stInfo.OverlapType = (int)_val["overlapType"].AsInt;
+						_stInfo.OverlapRank = (int)_val["overlapRank"].AsInt;
+						_stInfo.strBuffType = (string)_val["efType"];
 
-						int nCompare = DateTime.Compare(DataManager.ServerTime, _stInfo.expireTime);
+						int nCompare = DateTime.Compare(DataManager.ServerTime, _stInfo.ExpireTime);
 						// Only buffs still running at server time are kept, and only the first
 						// entry for each efType; later duplicates of the same efType are dropped.
-						if (nCompare < 0 && !records.ContainsKey(_stInfo.efType))
+						if (nCompare < 0 && !records.ContainsKey(_stInfo.strBuffType))
 						{
-							records.Add(_stInfo.efType, _stInfo);
+							records.Add(_stInfo.strBuffType, _stInfo);
 						}
 					}
 
@@ -593,7 +593,7 @@ public class NGUIMail : MonoBehaviour
 						DataManager.Instance.arrAccountBuffInfo.Add(item);
 					}
 
-					LobbyScene oLobby = MainController._GameCamera.GetLobbyScene();
+					LobbyScene oLobby = MainController.Instance.GetLobbyScene();
 					if (oLobby != null)
 					{
 						oLobby.OnDrawAccountBuffer();
@@ -621,18 +621,18 @@ public class NGUIMail : MonoBehaviour
 		NGUIWaitScreen.Begin(true);
 		// An empty second argument means no choice index; the choice popups pass their own index
 		// through OnProcessReceiveRewardMail2 or the equip variant.
-		MainController.AbMng.SCV_ReceiveRewardMail(_SelectedMailItem.mailInfo._id, string.Empty, ReceiveRewardMailCallback);
+		MainController.dataMgr.SCV_ReceiveRewardMail(_SelectedMailItem.mailInfo._id, string.Empty, ReceiveRewardMailCallback);
 	}
 
 	private void OnProcessReceiveRewardMail2(string id, string idx)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.AbMng.SCV_ReceiveRewardMail(id,idx, ReceiveRewardMailCallback);
+		MainController.dataMgr.SCV_ReceiveRewardMail(id,idx, ReceiveRewardMailCallback);
 	}
 	private void OnProcessReceiveRewardMail_Equip(string id, string idx)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.AbMng.SCV_ReceiveRewardMail_Equip(id, idx, ReceiveRewardMailCallback);
+		MainController.dataMgr.SCV_ReceiveRewardMail_Equip(id, idx, ReceiveRewardMailCallback);
 	}
 
 	// 네트워크 처리 : 전체 받기 버튼 눌렀을 경우 발생
@@ -657,7 +657,7 @@ public class NGUIMail : MonoBehaviour
 		if (_MailDataLists[(int)eTargetType].Count > 0)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.AbMng.SCV_ReceiveAllRewardMail((int)eTargetType, ReceiveRewardMailAllCallback);
+			MainController.dataMgr.SCV_ReceiveAllRewardMail((int)eTargetType, ReceiveRewardMailAllCallback);
 		}
 		else
 		{
@@ -676,11 +676,11 @@ public class NGUIMail : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>ReceiveRewardMailCallback : Cannot Connect to Server</color>");			
 		}
-		else if (_WWW.responseSuccess == true)
+		else if (_WWW.isDone == true)
 		{
-			DataManager.DebugLog("ReceiveRewardMailCallback : " + _WWW.responseString);
+			DataManager.DebugLog("ReceiveRewardMailCallback : " + _WWW.text);
 			
-			SimpleJSON.JSONNode o = JSON.Parse(_WWW.responseString);
+			SimpleJSON.JSONNode o = JSON.Parse(_WWW.text);
 			int val = int.Parse((string)o["result"]);
 			DataManager.DebugLog("nValue : " + val);
 			
@@ -713,7 +713,7 @@ public class NGUIMail : MonoBehaviour
 									SimpleJSON.JSONNode _value = (SimpleJSON.JSONNode)_val["value"];
 									SimpleJSON.JSONNode valueIdx = (SimpleJSON.JSONNode)_value[0];
 									kUserAdjutantInfo.username = valueIdx["_id"].Value;
-									kUserAdjutantInfo.adjutantIndex = valueIdx["adjutantIndex"].Value;
+									kUserAdjutantInfo.strDefaultKey = valueIdx["adjutantIndex"].Value;
 									kUserAdjutantInfo.slotActived = true;
 									kUserAdjutantInfo.tier = (int)1;
 								}
@@ -722,15 +722,15 @@ public class NGUIMail : MonoBehaviour
 								this.SendMessageUpwards("AdjutantNoticeAlarmCheck");
 
 								stAdjutantData stAdjutantInfo;
-								if (DataManager.GetAdjutantData(kUserAdjutantInfo.adjutantIndex, out stAdjutantInfo))
+								if (DataManager.GetAdjutantData(kUserAdjutantInfo.strDefaultKey, out stAdjutantInfo))
 								{
 									//	Draw Result
 									string rt_strTitle = DataManager.TEXT("Mail");
-									string rt_strMessage = DataManager.TEXT("AdjutantBook_adutantUserCount") + " : " + DataManager.TEXT(stAdjutantInfo.comments);
+									string rt_strMessage = DataManager.TEXT("AdjutantBook_adutantUserCount") + " : " + DataManager.TEXT(stAdjutantInfo.comment);
 
 									NGUIAdjutantMessageBox.Create(rt_strTitle, rt_strMessage, kUserAdjutantInfo);
 									string gotcha_name = "FX/UI/UI_AdjustantGachaSet_01";
-									MainController.AudioMng.PlaySoundInResource(gotcha_name, 1.0f);
+									MainController.soundMgr.PlaySoundInResource(gotcha_name, 1.0f);
 								}
 							}
 						}
@@ -755,24 +755,24 @@ public class NGUIMail : MonoBehaviour
 							{
 								//	Draw Result
 								string rt_strTitle = DataManager.TEXT("Mail");
-								string rt_strMessage = DataManager.TEXT(stAdjutantInfo_E.itemName);
+								string rt_strMessage = DataManager.TEXT(stAdjutantInfo_E.name);
 								
 								NGUIAdjutantMessageBox.Create(rt_strTitle, rt_strMessage, oItem);
 								string gotcha_name = "FX/UI/UI_AdjustantGachaSet_01";
-								MainController.AudioMng.PlaySoundInResource(gotcha_name, 1.0f);
+								MainController.soundMgr.PlaySoundInResource(gotcha_name, 1.0f);
 
 								// Only equipment at or above MINIMUM_WORLDCHAT_TIER is announced
 								// to world chat, using the claimed mail's itemIndex as the draw
 								// kind.
-								if( stAdjutantInfo_E.tier >= DataManager.MINIMUM_WORLDCHAT_TIER )
+								if( stAdjutantInfo_E.grade_default >= DataManager.MINIMUM_WORLDCHAT_TIER )
 								{
 									// Relies on _SelectedMailItem, which the choice-popup paths
 									// set before sending the request.
 									int nGachaKind = _SelectedMailItem.mailInfo.itemIndex;
 
 									//	GAIN-용사이름/20000/9001
-									string _str1 = "GAIN-" + DataManager.Instance.Nickname + "/" + stAdjutantInfo_E.index + "/" + nGachaKind;
-									MainController.AbMng.CHAT_BroadCast(_str1);
+									string _str1 = "GAIN-" + DataManager.Instance.Nickname + "/" + stAdjutantInfo_E.id + "/" + nGachaKind;
+									MainController.dataMgr.CHAT_BroadCast(_str1);
 								}
 							}
 						}
@@ -880,8 +880,8 @@ public class NGUIMail : MonoBehaviour
 					}
 					#endregion
 					#region 시프템으로 받음
-					if (NGUITopContainer.Instance != null)
-						NGUITopContainer.Instance.Refresh();
+					if (NGUITopContainer.ms_cInstance != null)
+						NGUITopContainer.ms_cInstance.Refresh();
 					#endregion
 				}
 				#endregion
@@ -895,7 +895,7 @@ public class NGUIMail : MonoBehaviour
 				_SelectedMailItem = null;
 				CheckExclam();
 
-				MainController.AbMng.RefreshUserMoney();
+				MainController.dataMgr.RefreshUserMoney();
 			}
 			else if (eRet == E_ERROR_TYPE.FAILED_ACTIVATE_ADJUTANT)
 			{
@@ -946,7 +946,7 @@ public class NGUIMail : MonoBehaviour
 			if (DataManager.GetItemList(nIndex, out kInfo))
 			{
 				string strTitle = DataManager.TEXT("Shop");
-				string strMessage = string.Format(DataManager.TEXT("Get Item {0} from mail."), DataManager.TEXT(kInfo.itemName));
+				string strMessage = string.Format(DataManager.TEXT("Get Item {0} from mail."), DataManager.TEXT(kInfo.strItemNameKey));
 				NGUIMessageBox.CreateMessageBox(strTitle, strMessage, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 			}
 		}
@@ -989,17 +989,17 @@ public class NGUIMail : MonoBehaviour
 							}
 							
 							stAccountBuff _stInfo = new stAccountBuff();
-							_stInfo.index = i;
-							_stInfo.efValue = (int)_val_["efValue"].AsInt;
-							_stInfo.expireTime = _val_["expireTime"].AsDateTime;
-							_stInfo.overlapTime = (int)_val_["overlapTime"].AsInt;
-							_stInfo.overlapType = (int)_val_["overlapType"].AsInt;
-							_stInfo.overlapRank = (int)_val_["overlapRank"].AsInt;
-							_stInfo.efType = (string)_val_["efType"];
+							_stInfo.nIndex = i;
+							_stInfo.EffectValue = (int)_val_["efValue"].AsInt;
+							_stInfo.ExpireTime = _val_["expireTime"].AsDateTime;
+							_stInfo.runtime = (int)_val_["overlapTime"].AsInt;
+							_stInfo.OverlapType = (int)_val_["overlapType"].AsInt;
+							_stInfo.OverlapRank = (int)_val_["overlapRank"].AsInt;
+							_stInfo.strBuffType = (string)_val_["efType"];
 							DataManager.Instance.arrAccountBuffInfo.Add(_stInfo);
 						}
 
-						LobbyScene oLobby = MainController._GameCamera.GetLobbyScene();
+						LobbyScene oLobby = MainController.Instance.GetLobbyScene();
 						if (oLobby != null)
 						{
 							oLobby.OnDrawAccountBuffer();
@@ -1044,14 +1044,14 @@ public class NGUIMail : MonoBehaviour
 						kUserAdjutantInfo.ParseSCV(jsonArray[0]);
 
 						stAdjutantData stInfo;
-						if (DataManager.GetAdjutantData(kUserAdjutantInfo.adjutantIndex, out stInfo))
+						if (DataManager.GetAdjutantData(kUserAdjutantInfo.strDefaultKey, out stInfo))
 						{
 							DataManager.Instance.mListUserAdjutantInfo.Add(kUserAdjutantInfo);
 							this.SendMessageUpwards("AdjutantNoticeAlarmCheck");
 
 							//	Draw Result
 							string gotcha_name = "FX/UI/UI_AdjustantGachaSet_01";
-							MainController.AudioMng.PlaySoundInResource(gotcha_name, 1.0f);
+							MainController.soundMgr.PlaySoundInResource(gotcha_name, 1.0f);
 
 							// Units of grade 5 or higher are broadcast to world chat.
 							if ((int)stInfo.grade >= 5)
@@ -1059,8 +1059,8 @@ public class NGUIMail : MonoBehaviour
 								int nGachaKind = _SelectedMailItem.mailInfo.itemIndex;
 
 								//	GAIN-용사이름/20000/9001
-								string _str1 = "GAIN-" + DataManager.Instance.Nickname + "/" + kUserAdjutantInfo.adjutantIndex + "/" + nGachaKind;
-								MainController.AbMng.CHAT_BroadCast(_str1);
+								string _str1 = "GAIN-" + DataManager.Instance.Nickname + "/" + kUserAdjutantInfo.strDefaultKey + "/" + nGachaKind;
+								MainController.dataMgr.CHAT_BroadCast(_str1);
 							}
 							
 							// Only one draw result panel exists at a time; any earlier one is
@@ -1098,11 +1098,11 @@ public class NGUIMail : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>ReceiveRewardMailCallback : Cannot Connect to Server</color>");			
 		}
-		else if (_WWW.responseSuccess == true)
+		else if (_WWW.isDone == true)
 		{
-			DataManager.DebugLog("ReceiveRewardMailCallback : " + _WWW.responseString);
+			DataManager.DebugLog("ReceiveRewardMailCallback : " + _WWW.text);
 			
-			SimpleJSON.JSONNode o = JSON.Parse(_WWW.responseString);
+			SimpleJSON.JSONNode o = JSON.Parse(_WWW.text);
 			int val = int.Parse((string)o["result"]);
 			DataManager.DebugLog("nValue : " + val);
 			
@@ -1250,13 +1250,13 @@ public class NGUIMail : MonoBehaviour
 					GPGSManager.Instance.Send_AchievementHidden05(i_AddRuby);
 				}
 
-				if (NGUITopContainer.Instance != null)
-					NGUITopContainer.Instance.Refresh();
+				if (NGUITopContainer.ms_cInstance != null)
+					NGUITopContainer.ms_cInstance.Refresh();
 				// Subtracts the removed count, then CheckExclam recounts MailCount from the tab
 				// lists anyway.
 				DataManager.Instance.MailCount -= i_RemoveCount;
 				CheckExclam();
-				MainController.AbMng.RefreshUserMoney();
+				MainController.dataMgr.RefreshUserMoney();
 			}
 			else if (eRet == E_ERROR_TYPE.FULL_FRIEND_POINT)
 			{
@@ -1327,13 +1327,13 @@ public class NGUIMail : MonoBehaviour
 			}
 
 			stItem stItem = new stItem();
-			stItem.IdItemList = mail.itemIndex;
+			stItem.nItemID = mail.itemIndex;
 			stItem.MailIndex = mail._id;
-			stItem.ItemCount = mail.rewardValue;
+			stItem.count = mail.rewardValue;
 			DataManager.Instance.arrUserItem.Add(stItem);
 
 			string strTitle = DataManager.TEXT("Mail");
-			string strMessage = string.Format(DataManager.TEXT("Get Item {0} from mail."), DataManager.TEXT(kInfo.itemName));
+			string strMessage = string.Format(DataManager.TEXT("Get Item {0} from mail."), DataManager.TEXT(kInfo.strItemNameKey));
 			NGUIMessageBox.CreateMessageBox(strTitle, strMessage, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 		}
 		else if (mail.eEMailRewardType == EMailRewardType.REWARD_TICKET_0)
@@ -1392,7 +1392,7 @@ public class NGUIMail : MonoBehaviour
 
 			stAdjutant kUserAdjutantInfo = new stAdjutant();
 			kUserAdjutantInfo.username = mail.adjutantId;
-			kUserAdjutantInfo.adjutantIndex = mail.adjutantIndex;
+			kUserAdjutantInfo.strDefaultKey = mail.adjutantIndex;
 			kUserAdjutantInfo.tier = 1;
 			kUserAdjutantInfo.slotActived = false;
 			kUserAdjutantInfo.wasExistEquipItem = false;

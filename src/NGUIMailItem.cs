@@ -78,7 +78,7 @@ public class NGUIMailItem : BaseListItem
 		{
 			if (DataManager.GetShopData(a.info.itemNo, out var shopData))
 			{
-				this.m_UILabel_Contents.text = HangulUtil.Replace(DataManager.TEXT("GET_MAIL_BY_ITEM_REWARD"), "$NAME", DataManager.TEXT(shopData.Name));
+				this.m_UILabel_Contents.text = HangulUtil.Replace(DataManager.TEXT("GET_MAIL_BY_ITEM_REWARD"), "$NAME", DataManager.TEXT(shopData.strNameKey));
 			}
 		}
 		else if (a.info.kind != NGUIMail.EMailKind.FRIENDSHIP && a.info.mailType != NGUIMail.EMailType.PROFIT_AUCTION && a.info.mailType != NGUIMail.EMailType.ADJUTANT_AUCTION)
@@ -138,19 +138,19 @@ public class NGUIMailItem : BaseListItem
 		{
 			if (DataManager.GetAdjutantData(this.m_data.info.adjutantNo, out var data))
 			{
-				this.m_UILabel_Name.text = DataManager.TEXT(data.DispName);
-				if (DataManager.GetFaceAlphaData(data.Alpha, out var data2))
+				this.m_UILabel_Name.text = DataManager.TEXT(data.name);
+				if (DataManager.GetFaceAlphaData(data.illustration, out var data2))
 				{
 					// The face is drawn through a shader that combines the texture with an alpha
 					// mask at the given index, sized from the cached dimensions.
-					this.m_UITexture_Adjutant.mainTexture = MainController.ResourceLoader.LoadFaceImages(data2.Texture);
+					this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadFaceImages(data2.m_strFaceImage);
 					Material material = new Material(Shader.Find("TK/UnlitFace"));
-					material.SetTexture("_MainTex", MainController.ResourceLoader.LoadFaceImages(data2.Texture));
-					material.SetTexture("_AlphaMaskTex1", MainController.ResourceLoader.LoadFaceImages(data2.AlphaMask));
-					material.SetFloat("_AlphaIndex", data2.Index);
+					material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(data2.m_strFaceImage));
+					material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(data2.m_strAlphaImage));
+					material.SetFloat("_AlphaIndex", data2.m_nAlphaIndex);
 					this.m_UITexture_Adjutant.material = material;
-					this.m_UITexture_Adjutant.width = data2.CacheWidth;
-					this.m_UITexture_Adjutant.height = data2.CacheHeight;
+					this.m_UITexture_Adjutant.width = data2.m_nWidth;
+					this.m_UITexture_Adjutant.height = data2.m_nHeight;
 					this.m_UITexture_Adjutant.transform.localScale = new Vector3(0.18f, 0.18f, 1f);
 					this.m_UITexture_Adjutant.transform.localPosition = Vector3.zero;
 					flag = false;
@@ -161,15 +161,15 @@ public class NGUIMailItem : BaseListItem
 		{
 			if (DataManager.GetItemList(this.m_data.info.itemNo, out var itemData))
 			{
-				this.m_UITexture_Adjutant.mainTexture = MainController.ResourceLoader.LoadItemImages(itemData.Icon);
-				this.m_UILabel_Name.text = DataManager.TEXT(itemData.Name);
+				this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadItemImages(itemData.strIcon);
+				this.m_UILabel_Name.text = DataManager.TEXT(itemData.strItemNameKey);
 			}
 		}
 		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM)
 		{
 			if (DataManager.GetShopData(this.m_data.info.itemNo, out var shopData))
 			{
-				this.m_UITexture_Adjutant.mainTexture = MainController.ResourceLoader.LoadShopImages(shopData.Icon);
+				this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
 				this.m_UILabel_Name.text = string.Empty;
 			}
 		}
@@ -262,20 +262,20 @@ public class NGUIMailItem : BaseListItem
 		{
 			if (DataManager.GetShopData(this.m_data.info.itemNo, out var data))
 			{
-				this.m_UITexture_Adjutant.mainTexture = MainController.ResourceLoader.LoadShopImages(data.Icon);
+				this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadShopImages(data.strIcon);
 				this.m_UILabel_Name.text = string.Empty;
 				this.m_UILabel_Count.text = string.Empty;
 			}
 			else
 			{
-				this.m_UITexture_Adjutant.mainTexture = MainController.ResourceLoader.LoadShopImages("Shop_Adjutant_Premium");
+				this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Adjutant_Premium");
 				this.m_UILabel_Name.text = string.Empty;
 				this.m_UILabel_Count.text = string.Empty;
 			}
 		}
 		else if (this.m_data.info.type == NGUIMail.EMailRewardType.BOUGHT_ADJUTANT)
 		{
-			this.m_UITexture_Adjutant.mainTexture = MainController.ResourceLoader.LoadShopImages("Shop_Adjutant_Premium");
+			this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Adjutant_Premium");
 			this.m_UILabel_Name.text = string.Empty;
 			this.m_UILabel_Count.text = string.Empty;
 		}
@@ -299,24 +299,24 @@ public class NGUIMailItem : BaseListItem
 	{
 		if (this.m_data.info.type == NGUIMail.EMailRewardType.BOUGHT_ADJUTANT)
 		{
-			this.m_UITexture_Adjutant.mainTexture = MainController.ResourceLoader.LoadShopImages("Shop_Adjutant_Premium");
+			this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Adjutant_Premium");
 			this.m_UILabel_Name.text = string.Empty;
 			// The premium icon and scale are set first, so they remain if the card or face data
 			// cannot be found.
 			this.m_UITexture_Adjutant.transform.localScale = new Vector3(0.3f, 0.3f, 1f);
 			if (DataManager.GetAdjutantData(this.m_data.info.adjutantNo, out var data))
 			{
-				this.m_UILabel_Name.text = DataManager.TEXT(data.DispName);
-				if (DataManager.GetFaceAlphaData(data.Alpha, out var data2))
+				this.m_UILabel_Name.text = DataManager.TEXT(data.name);
+				if (DataManager.GetFaceAlphaData(data.illustration, out var data2))
 				{
-					this.m_UITexture_Adjutant.mainTexture = MainController.ResourceLoader.LoadFaceImages(data2.Texture);
+					this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadFaceImages(data2.m_strFaceImage);
 					Material material = new Material(Shader.Find("TK/UnlitFace"));
-					material.SetTexture("_MainTex", MainController.ResourceLoader.LoadFaceImages(data2.Texture));
-					material.SetTexture("_AlphaMaskTex1", MainController.ResourceLoader.LoadFaceImages(data2.AlphaMask));
-					material.SetFloat("_AlphaIndex", data2.Index);
+					material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(data2.m_strFaceImage));
+					material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(data2.m_strAlphaImage));
+					material.SetFloat("_AlphaIndex", data2.m_nAlphaIndex);
 					this.m_UITexture_Adjutant.material = material;
-					this.m_UITexture_Adjutant.width = data2.CacheWidth;
-					this.m_UITexture_Adjutant.height = data2.CacheHeight;
+					this.m_UITexture_Adjutant.width = data2.m_nWidth;
+					this.m_UITexture_Adjutant.height = data2.m_nHeight;
 					this.m_UITexture_Adjutant.transform.localScale = new Vector3(0.18f, 0.18f, 1f);
 					this.m_UITexture_Adjutant.transform.localPosition = Vector3.zero;
 				}
@@ -359,7 +359,7 @@ public class NGUIMailItem : BaseListItem
 		}
 		else if (this.m_data.info.mailType == NGUIMail.EMailType.ADJUTANT_AUCTION && DataManager.GetAdjutantData(this.m_data.info.adjutantNo, out var data3))
 		{
-			this.m_UILabel_Contents.text = string.Format(DataManager.TEXT("Get {0} star {1} adjutant from the auction."), data3.Grade, DataManager.TEXT(data3.DispName));
+			this.m_UILabel_Contents.text = string.Format(DataManager.TEXT("Get {0} star {1} adjutant from the auction."), data3.grade, DataManager.TEXT(data3.name));
 		}
 	}
 

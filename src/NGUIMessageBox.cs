@@ -102,7 +102,7 @@ public class NGUIMessageBox : MonoBehaviour
 		Terminate();
 		if (MainController.Instance != null)
 		{
-			MainController.Instance.PlaySoundInApp("FX/UI/Window_Popup_Close");	// 팝업창 닫힘
+			MainController.soundMgr.PlaySoundInApp("FX/UI/Window_Popup_Close");	// 팝업창 닫힘
 		}
 	}
 
@@ -110,7 +110,7 @@ public class NGUIMessageBox : MonoBehaviour
 
 	//---------------------------------------------------------
 
-	public static NGUIMessageBox CreateMessageBox(string strCaption, string strDesc, EMessageBoxType eMBT, bool isSystemMessageBox, GameObject _objRoot = null)
+	public static NGUIMessageBox CreateMessageBox(string strCaption, string strDesc, EMessageBoxType eMBT = EMessageBoxType.eMBT_CONFIRM, bool isSystemMessageBox = false, GameObject _objRoot = null)
 	{
 		if (isSystemMessageBox)
 			Debug.Log("<color=yellow>caption="+strCaption+", isSystemMessageBox = true</color>");
@@ -205,7 +205,7 @@ public class NGUIMessageBox : MonoBehaviour
 
 		if (MainController.Instance != null)
 		{
-			MainController.Instance.PlaySoundInApp("FX/UI/Window_Popup_open");	// 팝업창 열림
+			MainController.soundMgr.PlaySoundInApp("FX/UI/Window_Popup_open");	// 팝업창 열림
 		}
 
 		if (isSystemMessageBox)
@@ -276,7 +276,7 @@ public class NGUIMessageBox : MonoBehaviour
 	}
 	//---------------------------------------------------------
 
-	public void registerEvent(	EventDelegate eventYes, EventDelegate eventNo, EventDelegate eventConfirm, EventDelegate eventClose = null)
+	public void registerEvent(	EventDelegate eventYes, EventDelegate eventNo = null, EventDelegate eventConfirm = null, EventDelegate eventClose = null)
 	{
 		_deYes = eventYes;
 		_deNo = eventNo;

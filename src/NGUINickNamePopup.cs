@@ -67,7 +67,7 @@ public class NGUINickNamePopup : MonoBehaviour
 			}
 		}
 		
-		string nickname = nguiWidget.uiInput.text;
+		string nickname = nguiWidget.uiInput.value;
 
 		// On a rejected name the error box opens and the button is turned back on and given its
 		// normal material.
@@ -92,7 +92,7 @@ public class NGUINickNamePopup : MonoBehaviour
 		// The wait screen is closed in NickNameChangeCallback on every reply path.
 		NGUIWaitScreen.Begin(true);
 		
-		MainController.Instance.SCV_ReqChangeNickName(nickname, _playerID, NickNameChangeCallback);
+		MainController.dataMgr.SCV_ReqChangeNickName(nickname, _playerID, NickNameChangeCallback);
 	}
 
 	private bool IsValidNickname(string nickname)
@@ -151,17 +151,17 @@ public class NGUINickNamePopup : MonoBehaviour
 		NGUIWaitScreen.End();
 		
 		// A server error only logs; the wait screen is closed but the button stays off.
-		if (www.Error != null)
+		if (www.error != null)
 		{
 			DataManager.DebugLog("<color=red>NickNameChangeCallback : Server Error</color>");
 			return;
 		}
 
-		if (www.IsDone)
+		if (www.isDone)
 		{
-			DataManager.DebugLog("NickNameChangeCallback : " + www.Text);
+			DataManager.DebugLog("NickNameChangeCallback : " + www.text);
 			
-			var data = JSON.Parse(www.Text);
+			var data = JSON.Parse(www.text);
 
 			int nValue = Int32.Parse( data["result"] );
 			DataManager.DebugLog("nValue : "+ nValue);
@@ -172,7 +172,7 @@ public class NGUINickNamePopup : MonoBehaviour
 			{
 				// Reads the input box again, so the stored name is whatever the field holds when
 				// the reply arrives.
-				DataManager.UserInfo.Nickname = nguiWidget.uiInput.text;
+				DataManager.UserInfo.Nickname = nguiWidget.uiInput.value;
 
 				LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 				if (lobbyScene != null)
@@ -193,8 +193,8 @@ public class NGUINickNamePopup : MonoBehaviour
 				popup.registerEvent(null, null,  
 				                    new EventDelegate(delegate () {OnClose();}));
 
-				MainController.Instance.SendChat(MainController.Instance.CHAT_ChangeNick());
-				MainController.Instance.SendGuild(MainController.Instance.CHAT_ChangeNick());
+				MainController.Instance.SendChat(MainController.dataMgr.CHAT_ChangeNick());
+				MainController.Instance.SendGuild(MainController.dataMgr.CHAT_ChangeNick());
 			}
 			else
 			{

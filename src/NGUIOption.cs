@@ -554,7 +554,7 @@ public class NGUIOption : MonoBehaviour
         
         // The stored value uses 0 for On and 1 for Off, while the server expects 1 for allow and 0
         // for deny, so the value is inverted: stored 0 is sent as 1.
-        MainController.DataMgr.SCV_SetAllowMyProfile(DataManager.DB_Option.kakaoProfile == 0 ? 1 : 0, m_nwAllowMyProfile);
+        MainController.dataMgr.SCV_SetAllowMyProfile(DataManager.DB_Option.kakaoProfile == 0 ? 1 : 0, m_nwAllowMyProfile);
     }
 
     /// <summary>
@@ -580,7 +580,7 @@ public class NGUIOption : MonoBehaviour
         // Save comes before Load so the reloaded option data matches what was just written.
         MainController.DataMgr.SaveOptionData();
 
-        MainController.DataMgr.LoadOptionData();
+        MainController.dataMgr.LoadOptionData();
 
         // A graphic change asks a parent to reload without closing this screen; otherwise the
         // screen closes itself.
@@ -613,7 +613,7 @@ public class NGUIOption : MonoBehaviour
             m_nwWithdrawMemeber = new DataManager.HttpCallback(NW_WithdrawMemeberCheckCallback);
         }
 
-        MainController.DataMgr.SCV_WithdrawMemeberCheck(m_nwWithdrawMemeber);
+        MainController.dataMgr.SCV_WithdrawMemeberCheck(m_nwWithdrawMemeber);
     }
 
     // Delete Account
@@ -661,7 +661,7 @@ public class NGUIOption : MonoBehaviour
 
         // The check runs first and WithdrawMemeCheckCallback sends the real withdrawal only when
         // its result is SUCCESS, so a failed check leaves the account untouched.
-        MainController.DataMgr.SCV_WithdrawMemeberCheck(new DataManager.HttpCallback(WithdrawMemeCheckCallback));
+        MainController.dataMgr.SCV_WithdrawMemeberCheck(new DataManager.HttpCallback(WithdrawMemeCheckCallback));
     }
 
     private void WithdrawMemeberCallback(WWWProxy NetData)
@@ -675,8 +675,8 @@ public class NGUIOption : MonoBehaviour
         {
             if (NetData.isDone == true)
             {
-                DataManager.DebugLog("WithdrawMemeberCallback : " + NetData.bytes);
-                SimpleJSON.JSONNode jn = SimpleJSON.JSON.Parse(NetData.bytes);
+                DataManager.DebugLog("WithdrawMemeberCallback : " + NetData.text);
+                SimpleJSON.JSONNode jn = SimpleJSON.JSON.Parse(NetData.text);
 
                 // Error.
                 int nValue = int.Parse(jn["result"]);
@@ -687,7 +687,7 @@ public class NGUIOption : MonoBehaviour
                 {
                     // Account data is deleted here and again inside RunDeleteAccount for the paths
                     // that call it, so SCV_DeleteAccountData must tolerate a second call.
-                    MainController.DataMgr.SCV_DeleteAccountData();
+                    MainController.dataMgr.SCV_DeleteAccountData();
 
                     if (m_WebView != null)
                     {
@@ -746,7 +746,7 @@ public class NGUIOption : MonoBehaviour
     /// </summary>
     private void RunDeleteAccount()
     {
-        MainController.DataMgr.SCV_DeleteAccountData();
+        MainController.dataMgr.SCV_DeleteAccountData();
 
         // GCMManager.Instance may be null, and then no unregister event fires to leave the screen.
         if (GCMManager.Instance != null)
@@ -839,7 +839,7 @@ public class NGUIOption : MonoBehaviour
     public void OnClickEvent( GameObject btn )
     {
         NGUIWaitScreen.Begin(true);
-        MainController.DataMgr.WEB_EventGetPar( new DataManager.HttpCallback( EventGetParCallback ) );
+        MainController.dataMgr.WEB_EventGetPar( new DataManager.HttpCallback( EventGetParCallback ) );
     }
 
     public void OnClickDailyCheck( GameObject btn )
@@ -880,7 +880,7 @@ public class NGUIOption : MonoBehaviour
     {
         NGUIWaitScreen.Begin(true);
 
-        MainController.DataMgr.SCV_Logout(new DataManager.HttpCallback(LogoutCallback));
+        MainController.dataMgr.SCV_Logout(new DataManager.HttpCallback(LogoutCallback));
     }
 
     /// <summary>
@@ -900,7 +900,7 @@ public class NGUIOption : MonoBehaviour
     {
         NGUIWaitScreen.End();
 
-        MainController.DataMgr.SCV_DeleteAccountData();
+        MainController.dataMgr.SCV_DeleteAccountData();
 
         // Index 15 returns to the title only after NaverAuthCallback receives LOGOUT; the other
         // branches go there directly.
@@ -941,7 +941,7 @@ public class NGUIOption : MonoBehaviour
     {
         NGUIWaitScreen.Begin(true);
 
-        MainController.DataMgr.SCV_Logout(new DataManager.HttpCallback(LogoutCallback));
+        MainController.dataMgr.SCV_Logout(new DataManager.HttpCallback(LogoutCallback));
     }
 
     public void NaverAuthCallback(NaverAuth.ENaverAuthResponse response, string message)
@@ -970,9 +970,9 @@ public class NGUIOption : MonoBehaviour
         {
             if (NetData.isDone == true)
             {
-                DataManager.DebugLog("EventGetParCallback : " + NetData.bytes);
+                DataManager.DebugLog("EventGetParCallback : " + NetData.text);
 
-                string listNumber = NetData.bytes;
+                string listNumber = NetData.text;
                 string sParam = string.Empty;
                 
                 if(m_WebView == null)
@@ -1180,7 +1180,7 @@ public class NGUIOption : MonoBehaviour
     {
         NGUIWaitScreen.Begin(true);
 
-        MainController.DataMgr.SCV_DirectWithdrawMember(new DataManager.HttpCallback(WithdrawMemeberCallback));
+        MainController.dataMgr.SCV_DirectWithdrawMember(new DataManager.HttpCallback(WithdrawMemeberCallback));
     }
 
     #endregion
@@ -1200,8 +1200,8 @@ public class NGUIOption : MonoBehaviour
         {
             if (NetData.isDone == true)
             {
-                DataManager.DebugLog("SCV_SetAllowMyProfile : " + NetData.bytes);
-                SimpleJSON.JSONNode jn = SimpleJSON.JSON.Parse(NetData.bytes);
+                DataManager.DebugLog("SCV_SetAllowMyProfile : " + NetData.text);
+                SimpleJSON.JSONNode jn = SimpleJSON.JSON.Parse(NetData.text);
 
                 // Error.
                 int nValue = int.Parse(jn["result"]);
@@ -1232,9 +1232,9 @@ public class NGUIOption : MonoBehaviour
             if (NetData.isDone == true)
             {
                 NGUIWaitScreen.End();
-                DataManager.DebugLog("SCV_WithdrawMemeCheck : " + NetData.bytes);
+                DataManager.DebugLog("SCV_WithdrawMemeCheck : " + NetData.text);
 
-                SimpleJSON.JSONNode jn = SimpleJSON.JSON.Parse(NetData.bytes);
+                SimpleJSON.JSONNode jn = SimpleJSON.JSON.Parse(NetData.text);
                 int nValue = int.Parse(jn["result"]);
                 DataManager.DebugLog("nValue : " + nValue);
 
@@ -1271,9 +1271,9 @@ public class NGUIOption : MonoBehaviour
             if (NetData.isDone == true)
             {
                 NGUIWaitScreen.End();
-                DataManager.DebugLog("SCV_WithdrawMemeCheck : " + NetData.bytes);
+                DataManager.DebugLog("SCV_WithdrawMemeCheck : " + NetData.text);
 
-                SimpleJSON.JSONNode jn = SimpleJSON.JSON.Parse(NetData.bytes);
+                SimpleJSON.JSONNode jn = SimpleJSON.JSON.Parse(NetData.text);
                 int nValue = int.Parse(jn["result"]);
                 DataManager.DebugLog("nValue : " + nValue);
 
@@ -1283,7 +1283,7 @@ public class NGUIOption : MonoBehaviour
                 {
                     // The wait screen was ended just above, so the SCV_WithdrawMember request runs
                     // without one until WithdrawMemeberCallback answers.
-                    MainController.DataMgr.SCV_WithdrawMember(new DataManager.HttpCallback(WithdrawMemeberCallback));
+                    MainController.dataMgr.SCV_WithdrawMember(new DataManager.HttpCallback(WithdrawMemeberCallback));
                 }
                 else
                 {

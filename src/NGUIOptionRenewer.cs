@@ -89,7 +89,7 @@ public class NGUIOptionRenewer : MonoBehaviour
 		{
 			this._prevCenterIndex = item;
 			string filePath = "FX/UI/UI_ItemOption_01";
-			MainController.Instance.PlaySoundInResource(filePath, 1f);
+			MainController.soundMgr.PlaySoundInResource(filePath, 1f);
 		}
 	}
 
@@ -197,7 +197,7 @@ public class NGUIOptionRenewer : MonoBehaviour
 	{
 		if (this._bUseDoublePrecisionTime)
 		{
-			MainController.MAIN_TIME = Time.time;
+			MainController.curTime = Time.time;
 		}
 		// Zero means idle; SkipAction and the end of a spin both reset it to zero to stop the
 		// update.
@@ -205,7 +205,7 @@ public class NGUIOptionRenewer : MonoBehaviour
 		{
 			return;
 		}
-		float num = MainController.MAIN_TIME - this._beginTime;
+		float num = MainController.curTime - this._beginTime;
 		// Elapsed time is clamped to the 3-second spin and the timer is cleared, so the final
 		// frame lands exactly on the target and runs the completion step once.
 		if (num > 3f)
@@ -258,9 +258,9 @@ public class NGUIOptionRenewer : MonoBehaviour
 			this._targetCenterIndex = 1;
 			if (this._bUseDoublePrecisionTime)
 			{
-				MainController.MAIN_TIME = Time.time;
+				MainController.curTime = Time.time;
 			}
-			this._beginTime = MainController.MAIN_TIME;
+			this._beginTime = MainController.curTime;
 		}
 		else
 		{
@@ -340,9 +340,9 @@ public class NGUIOptionRenewer : MonoBehaviour
 		this._bSkipEnable = false;
 		if (this._bUseDoublePrecisionTime)
 		{
-			MainController.MAIN_TIME = Time.time;
+			MainController.curTime = Time.time;
 		}
-		this._beginTime = MainController.MAIN_TIME;
+		this._beginTime = MainController.curTime;
 		if (this.lockTexture != null)
 		{
 			NGUITools.SetActive(this.lockTexture.gameObject, true);

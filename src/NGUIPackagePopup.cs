@@ -46,25 +46,25 @@ public class NGUIPackagePopup : MonoBehaviour
 	public void Init(stShopData itemInfo)
 	{
 		this.goodsData = itemInfo;
-		this.titleLabel.text = string.Format(DataManager.TEXT("PackagePopup Title"), DataManager.TEXT(itemInfo.siPackageString));
-		this.descLabel1.text = string.Format(DataManager.TEXT("Package1"), DataManager.TEXT(itemInfo.siPackageString));
-		string text = itemInfo.iMoneyAmount.ToString();
-		text = string.Format("{0:n0}", itemInfo.iMoneyAmount);
+		this.titleLabel.text = string.Format(DataManager.TEXT("PackagePopup Title"), DataManager.TEXT(itemInfo.strNameKey));
+		this.descLabel1.text = string.Format(DataManager.TEXT("Package1"), DataManager.TEXT(itemInfo.strNameKey));
+		string text = itemInfo.nPrice.ToString();
+		text = string.Format("{0:n0}", itemInfo.nPrice);
 		this.descLabel2.text = string.Format(DataManager.TEXT("Package2"), text);
-		this.descLabel3.text = string.Format(DataManager.TEXT(itemInfo.Desc), new object[0]);
-		if (itemInfo.MoneyType == "GOLD")
+		this.descLabel3.text = string.Format(DataManager.TEXT(itemInfo.strDescKey), new object[0]);
+		if (itemInfo.priceType == "GOLD")
 		{
 			this.priceIcon.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Gold");
 		}
-		else if (itemInfo.MoneyType == "JEWEL")
+		else if (itemInfo.priceType == "JEWEL")
 		{
 			this.priceIcon.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Ruby");
 		}
-		else if (itemInfo.MoneyType == "FRIEND")
+		else if (itemInfo.priceType == "FRIEND")
 		{
 			this.priceIcon.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Friendship");
 		}
-		else if (itemInfo.MoneyType == "CASH")
+		else if (itemInfo.priceType == "CASH")
 		{
 			string path = "Images/UI/New/UI_Common_icon_Money_" + DataManager.m_nMarketType;
 			this.priceIcon.mainTexture = Resources.Load<Texture2D>(path);
@@ -77,7 +77,7 @@ public class NGUIPackagePopup : MonoBehaviour
 			NGUIPackagePopupItem component = gameObject.GetComponent<NGUIPackagePopupItem>();
 			if (component != null)
 			{
-				component.Init(itemInfo.kITEM[i], itemInfo.iITEMamount[i], itemInfo.iITEMBonus[i]);
+				component.Init(itemInfo.ItemCode[i], itemInfo.nProductNum[i], itemInfo.iITEMBonus[i]);
 			}
 			if (i < itemInfo.iITEMNumber - 1)
 			{
@@ -129,10 +129,10 @@ public class NGUIPackagePopup : MonoBehaviour
 					DataManager.DebugLog("package time" + dateTime.ToString());
 					// Only the month is compared, so purchases made in the same month of a
 					// different year also count.
-					if (Mathf.Abs(dateTime.Month) == Mathf.Abs(DataManager.baseTime.Month) && stPackageIndex.purchaseCount >= this.goodsData.purchaseCount)
+					if (Mathf.Abs(dateTime.Month) == Mathf.Abs(DataManager.baseTime.Month) && stPackageIndex.purchaseCount >= this.goodsData.nMaxCount)
 					{
 						string text3 = DataManager.TEXT("Shop");
-						string text4 = string.Format(DataManager.TEXT("package limit message"), this.goodsData.purchaseCount);
+						string text4 = string.Format(DataManager.TEXT("package limit message"), this.goodsData.nMaxCount);
 						NGUIMessageBox.CreateMessageBox(text3, text4, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 						return;
 					}

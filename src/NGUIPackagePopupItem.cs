@@ -23,30 +23,30 @@ public class NGUIPackagePopupItem : MonoBehaviour {
 		// Type is compared against enum names, so the string must match exactly, case included; an
 		// unknown type leaves the name empty and keeps the old texture.
 		if(type == EItemType.GOLD.ToString()) {
-			ItemTexture.mainTexture = MainController.Instance.LoadShopImages("Shop_Gold_400000");
+			ItemTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Gold_400000");
 			itemName.text = DataManager.TEXT("Gold");
 		} else if(type == EItemType.JEWEL.ToString()) {
-			ItemTexture.mainTexture = MainController.Instance.LoadShopImages("Shop_Jewel_2000");
+			ItemTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_2000");
 			itemName.text = DataManager.TEXT("Ruby");
 		}   else if(type == EItemType.RICE.ToString()) {
 			// Width is saved so the pixel-perfect resize below only sets height from the image's
 			// aspect, then the width is put back.
 			int w = ItemTexture.width;
-			ItemTexture.mainTexture = MainController.Instance.LoadShopImages("Shop_Rice_Big");
+			ItemTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Rice_Big");
 			itemName.text = DataManager.TEXT("Coin");
 			ItemTexture.aspectRatio = UIWidget.AspectRatioSource.Free;
 			ItemTexture.MakePixelPerfect();
 			ItemTexture.aspectRatio = UIWidget.AspectRatioSource.BasedOnWidth;
 			ItemTexture.width = w;
 		}  else if(type == EItemType.SCROLL.ToString()) {
-			ItemTexture.mainTexture = MainController.Instance.LoadShopImages("Shop_Ticket_1");
+			ItemTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Ticket_1");
 		} else if(type == EItemType.SWORD.ToString()) {
 			ItemTexture.mainTexture = (Texture)Resources.Load<Texture2D>("Images/UI/New/UI_Common_Icon_Sword");
 		} else if(type == EItemType.SHOP.ToString()) {
 			stShopData shopData;
 			if(DataManager.GetShopData(id, out shopData )) {
-				ItemTexture.mainTexture = MainController.Instance.LoadShopImages(shopData.ItemImage);
-				itemName.text = DataManager.TEXT(shopData.StrName);
+				ItemTexture.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
+				itemName.text = DataManager.TEXT(shopData.strNameKey);
 			}
 		}
 

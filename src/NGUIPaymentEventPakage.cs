@@ -22,7 +22,7 @@ public class NGUIPaymentEventPakage : NGUIPakageBase {
 	protected override void SetPackageImage() {
 		if (ngw.packageTexture == null)
 			return;
-		ngw.packageTexture.mainTexture = MainController.Instance.LoadPackageImages("UI_Payment_Event");
+		ngw.packageTexture.mainTexture = MainController.dataMgr.LoadPackageImages("UI_Payment_Event");
 	}
 
 	protected override void Awake() {
@@ -36,7 +36,7 @@ public class NGUIPaymentEventPakage : NGUIPakageBase {
 
 		// show waitscreen
 		NGUIWaitScreen.Begin (true);
-		MainController.Instance.SCV_ReqAccountInfo (AccountInfoCallback);
+		MainController.dataMgr.SCV_ReqAccountInfo (AccountInfoCallback);
 	}
 
 	//-------------------------------------------------------------------
@@ -80,7 +80,7 @@ public class NGUIPaymentEventPakage : NGUIPakageBase {
 		// 배달
 		// show waitscreen
 		NGUIWaitScreen.Begin (true);
-		MainController.Instance.SCV_RequestPayEventPackageReward(OnCompletedReceive, receiveBtnItem.data.eventPakage.id);
+		MainController.dataMgr.SCV_RequestPayEventPackageReward(OnCompletedReceive, receiveBtnItem.data.eventPakage.id);
 	}
 
 	// 수령 완료
@@ -88,13 +88,13 @@ public class NGUIPaymentEventPakage : NGUIPakageBase {
 		// hide waitscreen
 		NGUIWaitScreen.End();
 		// The wait screen is ended before the error check so a failed request never leaves it up.
-		if( www._error != null ) {
+		if( www.error != null ) {
 			DataManager.DebugLog("<color=red>OnCompletedReceive : Cannot Connect to Server</color>");
 		}
 		else if( www.isDone ) {
-			DataManager.DebugLog ("OnCompletedReceive : " + www._text);
+			DataManager.DebugLog ("OnCompletedReceive : " + www.text);
 			
-			JSONNode jsonNode = JSON.Parse (www._text);
+			JSONNode jsonNode = JSON.Parse (www.text);
 			// The result field is a string that must parse as an integer; a missing or non-numeric
 			// value throws here.
 			int nValue = int.Parse((string)jsonNode["result"]);
@@ -108,9 +108,9 @@ public class NGUIPaymentEventPakage : NGUIPakageBase {
 					DataManager.myInfo.rubyCnt = jsonArray["curRuby"].AsInt;
 				}
 
-				if( NGUITopContainer.Instance != null )
+				if( NGUITopContainer.ms_cInstance != null )
 				{
-					NGUITopContainer.Instance.Refresh();
+					NGUITopContainer.ms_cInstance.Refresh();
 				}
 
 				// Without a remembered item the id falls back to 0, which only updates state if a
@@ -172,16 +172,16 @@ public class NGUIPaymentEventPakage : NGUIPakageBase {
 	public void AccountInfoCallback(WWWProxy www) {
 		// hide waitscreen
 		NGUIWaitScreen.End();
-		if(www._error != null) {
+		if(www.error != null) {
 			DataManager.DebugLog("<color=red>AccountInfoCallback : Cannot Get Account Info from Server</color>");
 		}
 		else if(www.isDone) {
-			DataManager.DebugLog ("AccountInfoCallback : " + www._text);
+			DataManager.DebugLog ("AccountInfoCallback : " + www.text);
 			// The trimmed text goes to ParseSCV, while the untrimmed text is parsed here only for
 			// the result code.
-			string xmlBuffer = www._text.Trim(new char[]{'\n'});
+			string xmlBuffer = www.text.Trim(new char[]{'\n'});
 			// 1. 최상위 Wrapper Check
-			JSONNode jsonNode = JSON.Parse (www._text);
+			JSONNode jsonNode = JSON.Parse (www.text);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)(int.Parse((string)jsonNode["result"]));
 			DataManager.DebugLog("nValue : " + errorType);
 

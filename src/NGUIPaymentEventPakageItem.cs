@@ -149,17 +149,17 @@ public class NGUIPaymentEventPakageItem : BaseListItem {
 		
 		stShopData shopData;
 		if(DataManager.GetShopData(id, out shopData)) {
-			texture.mainTexture = MainController.Instance.LoadShopImages(shopData.ItemImage);
+			texture.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
 			texture.aspectRatio = UIWidget.AspectRatioSource.Free;
 			texture.MakePixelPerfect();
 			texture.transform.localScale = new Vector3(0.4f, 0.4f, 1f);
-			nameLbl.text = DataManager.TEXT(shopData.StrName);
+			nameLbl.text = DataManager.TEXT(shopData.strNameKey);
 		}
 	}
 	
 	//-------------------------------------------------------------------
 	private void SetGoldUI(int value, UITexture texture, UILabel nameLbl) {
-		texture.mainTexture = MainController.Instance.LoadShopImages("Shop_Gold_100000");
+		texture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Gold_100000");
 		texture.aspectRatio = UIWidget.AspectRatioSource.Free;
 		texture.MakePixelPerfect();
 		texture.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
@@ -168,7 +168,7 @@ public class NGUIPaymentEventPakageItem : BaseListItem {
 	
 	//-------------------------------------------------------------------
 	private void SetJewelUI(int value, UITexture texture, UILabel nameLbl) {
-		texture.mainTexture = MainController.Instance.LoadShopImages("Shop_Jewel_300");
+		texture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_300");
 		texture.aspectRatio = UIWidget.AspectRatioSource.Free;
 		texture.MakePixelPerfect();
 		texture.transform.localScale = new Vector3(0.6f, 0.6f, 1f);
@@ -177,7 +177,7 @@ public class NGUIPaymentEventPakageItem : BaseListItem {
 	
 	//-------------------------------------------------------------------
 	private void SetRiceUI(int value, UITexture texture, UILabel nameLbl) {
-		texture.mainTexture = MainController.Instance.LoadShopImages("Shop_Rice_Big");
+		texture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Rice_Big");
 		texture.aspectRatio = UIWidget.AspectRatioSource.Free;
 		texture.MakePixelPerfect();
 		texture.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
@@ -186,7 +186,7 @@ public class NGUIPaymentEventPakageItem : BaseListItem {
 	
 	//-------------------------------------------------------------------
 	private void SetCrystalUI(int value, UITexture texture, UILabel nameLbl) {
-		texture.mainTexture = MainController.Instance.LoadShopImages("Shop_Crystal_500");
+		texture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Crystal_500");
 		texture.aspectRatio = UIWidget.AspectRatioSource.Free;
 		texture.MakePixelPerfect();
 		texture.transform.localScale = new Vector3(0.4f, 0.4f, 1f);

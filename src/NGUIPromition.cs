@@ -100,17 +100,17 @@ public class NGUIPromition : MonoBehaviour
 			tempDM.ReadStringTable(false);
 			tempDM.ReadItemListTable(false);
 			item = new stItem();
-			item.dlItemID = 101001;
+			item.nItemID = 101001;
 			item.idx = 1;
-			item.Socket[0] = 200001;
-			item.Socket[1] = 200002;
-			item.Socket[2] = 200002;
-			item.Socket[3] = 200007;
-			item.Socket[4] = 200009;
-			item.Socket[5] = 200016;
+			item.arrGemID[0] = 200001;
+			item.arrGemID[1] = 200002;
+			item.arrGemID[2] = 200002;
+			item.arrGemID[3] = 200007;
+			item.arrGemID[4] = 200009;
+			item.arrGemID[5] = 200016;
 			
 			targetItem = new stItem();
-			targetItem.dlItemID = Random.Range(101011, 101014);
+			targetItem.nItemID = Random.Range(101011, 101014);
 			targetItem.idx = 1;
 			SetInfo(item, targetItem, null, null, bOldEquip,null,null);		// 디버깅용으로 되어있다. 
 		}
@@ -126,7 +126,7 @@ public class NGUIPromition : MonoBehaviour
 		btAlpha.method = UITweener.Method.easeInOutSine;
 
         if ( MainController.Instance != null )
-            MainController.Instance.PlaySoundInResource("FX/UI/Item_Mix", 1.0f);
+            MainController.soundMgr.PlaySoundInResource("FX/UI/Item_Mix", 1.0f);
 	}
 
 	// 정보를 세팅한다.
@@ -148,7 +148,7 @@ public class NGUIPromition : MonoBehaviour
 		this.bOldEquip = bOldEquip;
 
 		// 장비아이템의 종류를 얻어낸다. 
-		DataManager.GetItemList(item.dlItemID, out itemList);
+		DataManager.GetItemList(item.nItemID, out itemList);
 
 		// Clearing this restarts the Update animation when SetInfo is called again for a retry.
 		bWillLeaveThis = false;			// 이상태에서 아이템 정보를 얻어야 한다. 
@@ -157,7 +157,7 @@ public class NGUIPromition : MonoBehaviour
 
 		newGrade = 0;
 		stItemList nextItemList;
-		if(DataManager.GetItemList(targetItem.dlItemID, out nextItemList))
+		if(DataManager.GetItemList(targetItem.nItemID, out nextItemList))
 			newGrade = nextItemList.grade;
 
 		// The grade is used as an index into resultEffect, so it is kept in 0..3.
@@ -173,13 +173,13 @@ public class NGUIPromition : MonoBehaviour
 		NGUITools.SetActive(resultEquipmentItem.gameObject, false);
 		
 		materialGemNum = 0;
-		for(int socket = 0 ; socket < item.Socket.Length ; socket++)
+		for(int socket = 0 ; socket < item.arrGemID.Length ; socket++)
 		{
 			stItemList tempItemList = null;
-			if(DataManager.GetItemList(item.Socket[socket], out tempItemList) == false)
+			if(DataManager.GetItemList(item.arrGemID[socket], out tempItemList) == false)
 				continue;
 			materialGemNum++;
-			gemMaterialTexture[socket].mainTexture = MainController.ItemManager.LoadItemImages(tempItemList.strImageFile);
+			gemMaterialTexture[socket].mainTexture = MainController.dataMgr.LoadItemImages(tempItemList.strIcon);
 		}
 		
 		for(int i = 0 ; i < gemMaterialTexture.Length ; i++)
@@ -203,7 +203,7 @@ public class NGUIPromition : MonoBehaviour
 			gemMaterialTexture[i].gameObject.SetActive(true);
 			gemMaterialTexture[i].transform.localPosition = new Vector3(Mathf.Sin(randomPosition[i]) * innerRadius, Mathf.Cos(randomPosition[i]) * innerRadius, 0f);
 			
-			effectTrail[i] = NGUITools.AddChild(gemMaterialTexture[i].gameObject, MainController.ItemManager.LoadFXObj(trailEffect));
+			effectTrail[i] = NGUITools.AddChild(gemMaterialTexture[i].gameObject, MainController.dataMgr.LoadFXObj(trailEffect));
 		}
 	}
 
@@ -232,15 +232,15 @@ public class NGUIPromition : MonoBehaviour
 			effectUpgradeBack = new GameObject[backEffect.Length];
 			
 			for(int i = 0 ; i < frontEffect.Length ; i++)
-				effectUpgrade[i] = NGUITools.AddChild(resultEquipmentItem.gameObject, MainController.ItemManager.LoadFXObj(frontEffect[i]));
+				effectUpgrade[i] = NGUITools.AddChild(resultEquipmentItem.gameObject, MainController.dataMgr.LoadFXObj(frontEffect[i]));
 			
 			for(int i = 0 ; i < backEffect.Length ; i++)
-				effectUpgradeBack[i] = NGUITools.AddChild(backPlace.gameObject, MainController.ItemManager.LoadFXObj(backEffect[i]));
+				effectUpgradeBack[i] = NGUITools.AddChild(backPlace.gameObject, MainController.dataMgr.LoadFXObj(backEffect[i]));
 
 			// newGrade is clamped to 0..3 in SetInfo. A grade with no matching resultEffect entry
 			// shows no grade effect instead of indexing past the array.
 			if(newGrade < resultEffect.Length)
-				effectGrade = NGUITools.AddChild(NGUITools.GetUIRoot(resultEquipmentItem.transform).gameObject, MainController.ItemManager.LoadFXObj(resultEffect[newGrade]));
+				effectGrade = NGUITools.AddChild(NGUITools.GetUIRoot(resultEquipmentItem.transform).gameObject, MainController.dataMgr.LoadFXObj(resultEffect[newGrade]));
 			
 			for(int i = 0 ; i < gemMaterialTexture.Length ; i++)
 			{
@@ -320,11 +320,11 @@ public class NGUIPromition : MonoBehaviour
 			
 			if(bOldEquip == false)
 			{
-				NGUIInvenGemsEquipment.GetPromotionPrice(item.dlItemID, item.Level, out enhanceNeedPrice, out enhanceNeedRuby);
+				NGUIInvenGemsEquipment.GetPromotionPrice(item.nItemID, item.Level, out enhanceNeedPrice, out enhanceNeedRuby);
 			}
 			else
 			{
-				NGUIInvenGemsEquipment.GetPromotionOldPrice(item.dlItemID, item.Level, out enhanceNeedPrice, out enhanceNeedRuby);
+				NGUIInvenGemsEquipment.GetPromotionOldPrice(item.nItemID, item.Level, out enhanceNeedPrice, out enhanceNeedRuby);
 			}
 			
 			string strTitle = DataManager.TEXT("Upgrade");
@@ -352,7 +352,7 @@ public class NGUIPromition : MonoBehaviour
 		int enhanceNeedRuby;
 		// The check always uses the normal promotion price, even for an old item whose prompt used
 		// the old-item price.
-		NGUIInvenGemsEquipment.GetPromotionPrice(item.dlItemID, item.Level, out enhanceNeedPrice, out enhanceNeedRuby);
+		NGUIInvenGemsEquipment.GetPromotionPrice(item.nItemID, item.Level, out enhanceNeedPrice, out enhanceNeedRuby);
 
 		// Gold is checked only when a gold price is set. Rubies are checked next, through
 		// CheckRuby.

@@ -40,7 +40,7 @@ public class NGUIPromotionReward : TKPopup
 		NGUIWidgets.innerTitleLabel.text = string.Format(DataManager.TEXT("PromotionUpRewardTitle"), DataManager.TEXT(afterData.kind));
 
 		// This refreshes the top bar when it exists, so currency values shown there are redrawn.
-		NGUITopContainer	topContainer = NGUITopContainer.instance;
+		NGUITopContainer	topContainer = NGUITopContainer.ms_cInstance;
 		if(topContainer != null)
 			topContainer.Refresh();
 	}
@@ -65,7 +65,7 @@ public class NGUIPromotionReward : TKPopup
 		
 		SetValue(beforeData.reward_value, afterData.reward_value);
 
-		NGUITopContainer	topContainer = NGUITopContainer.instance;
+		NGUITopContainer	topContainer = NGUITopContainer.ms_cInstance;
 		if(topContainer != null)
 			topContainer.Refresh();
 	}

@@ -66,10 +66,10 @@ public class NGUIPvPWaitLoading : UIController
 		NGUITools.SetActive(leftInfoDialog.gameObject, false);
 		NGUITools.SetActive (countLabel.gameObject, false);
 
-		if( NGUITopContainer.instance != null )
-			NGUITools.SetActive(NGUITopContainer.instance.gameObject, false);
+		if( NGUITopContainer.ms_cInstance != null )
+			NGUITools.SetActive(NGUITopContainer.ms_cInstance.gameObject, false);
 		
-		MainController.GetInstance.onPVPReceive += OnPVPReceive;
+		MainController.Instance.onPVPReceive += OnPVPReceive;
 
 		if( heroCam != null )
 			NGUIGameUtils.RecalcCameraFOV(heroCam);
@@ -83,7 +83,7 @@ public class NGUIPvPWaitLoading : UIController
 		{
 			itemSceneMode = true;
 			
-			MainController.GetInstance.onPVPReceive -= OnPVPReceive;
+			MainController.Instance.onPVPReceive -= OnPVPReceive;
 		}
 	}
 	private void Start() 
@@ -104,7 +104,7 @@ public class NGUIPvPWaitLoading : UIController
 	}
 	protected void	OnDestroy()
 	{
-		MainController.GetInstance.onPVPReceive -= OnPVPReceive;
+		MainController.Instance.onPVPReceive -= OnPVPReceive;
 	}
 	/// <summary>
 	/// Matchmaking timeout. While waiting for a human, the elapsed time builds up to RETRY_TIME (10
@@ -158,7 +158,7 @@ public class NGUIPvPWaitLoading : UIController
 	private void RequestAIPlayer()
 	{
 		DisconnectPVP();
-		MainController.GetInstance.SCV_GeneralWarMaching_AI( RequestAIPlayerCallback );
+		MainController.dataMgr.SCV_GeneralWarMaching_AI( RequestAIPlayerCallback );
 	}
 	private void RequestAIPlayerCallback( WWWProxy www )
 	{
@@ -222,7 +222,7 @@ public class NGUIPvPWaitLoading : UIController
 						// opponent's characters is made.
 						if( !itemSceneMode )
 						{
-							MainController.GetInstance.SCV_ReqTargetGenerals( account, TargetGeneralsCallback );
+							MainController.dataMgr.SCV_ReqTargetGenerals( account, TargetGeneralsCallback );
 						}
 					}
 				}
@@ -256,7 +256,7 @@ public class NGUIPvPWaitLoading : UIController
 	#region SCV
 	private void DisconnectPVP()
 	{
-		MainController.GetInstance.DisconnectPVP();
+		MainController.Instance.DisconnectPVP();
 	}
 
 	/// <summary>
@@ -283,7 +283,7 @@ public class NGUIPvPWaitLoading : UIController
 			leftRank.text = string.Format( DataManager.TEXT( "Now Rank{0}" ), data.nRank );
 			break;
 		case PVPType.TYPE_FRIEND:
-			leftRank.text = string.Format( DataManager.TEXT( "WinCount" ), data.nGeneralWin );
+			leftRank.text = string.Format( DataManager.TEXT( "WinCount" ), data.WinCount );
 			break;
 		}
 
@@ -291,7 +291,7 @@ public class NGUIPvPWaitLoading : UIController
 
 
 		leftLv.text = string.Format( "Lv.{0}", data.nLevel);
-		leftName.text = data.strNickName;
+		leftName.text = data.m_Name;
 
 		// "NONE" is treated as no profile image, the same as an empty value, and the main
 		// character's face is used instead.
@@ -330,7 +330,7 @@ public class NGUIPvPWaitLoading : UIController
 	/// </summary>
 	private void InitPlayers()
 	{
-		PVPScene.hA.charu = new stCharacter[DataManager.mspPlay.characters.Length];
+		PVPScene.PvPInfo.myCharacters = new stCharacter[DataManager.mspPlay.characters.Length];
 		
 		//테이블에서 어드쥬던트 데이터들을 뽑아서 하나의 배열로 만든다.
 		ArrayList tempAdjArray = new ArrayList();
@@ -343,7 +343,7 @@ public class NGUIPvPWaitLoading : UIController
 				
 				if(DataManager.mspPlay.characters[i] == charTemp.key)
 				{
-					PVPScene.hA.charu[i] = charTemp;
+					PVPScene.PvPInfo.myCharacters[i] = charTemp;
 					
 					break;
 				}
@@ -351,15 +351,15 @@ public class NGUIPvPWaitLoading : UIController
 			
 			stAdjutant currAdjutant;
 			
-			if(PVPScene.hA.charu[i] != null)
+			if(PVPScene.PvPInfo.myCharacters[i] != null)
 			{
-				stAdjutant[] adju = new stAdjutant[PVPScene.hA.charu[i].adju.Length];
+				stAdjutant[] adju = new stAdjutant[PVPScene.PvPInfo.myCharacters[i].adju.Length];
 				
 				// The loop length comes from the character's adjutant count; only adjutants that
 				// GetAdjutant finds are added.
 				for(int k = 0; k < adju.Length; k++)
 				{
-					if(DataManager.GetAdjutant(PVPScene.hA.charu[i].adju[k], out currAdjutant) == true)
+					if(DataManager.GetAdjutant(PVPScene.PvPInfo.myCharacters[i].adju[k], out currAdjutant) == true)
 					{
 						tempAdjArray.Add(currAdjutant);
 					}
@@ -367,18 +367,18 @@ public class NGUIPvPWaitLoading : UIController
 			}
 		}
 		
-		PVPScene.hA.adjutants = new stAdjutant[tempAdjArray.Count];
+		PVPScene.PvPInfo.myAdjutants = new stAdjutant[tempAdjArray.Count];
 		
-		for(int i = 0; i < PVPScene.hA.adjutants.Length; i++)
+		for(int i = 0; i < PVPScene.PvPInfo.myAdjutants.Length; i++)
 		{
-			PVPScene.hA.adjutants[i] = (stAdjutant)tempAdjArray[i];
+			PVPScene.PvPInfo.myAdjutants[i] = (stAdjutant)tempAdjArray[i];
 		}
 		
-		mPlayers = new Player[PVPScene.hA.charu.Length];
+		mPlayers = new Player[PVPScene.PvPInfo.myCharacters.Length];
 		
-		for(int i = 0; i < PVPScene.hA.charu.Length; i++)
+		for(int i = 0; i < PVPScene.PvPInfo.myCharacters.Length; i++)
 		{
-			stCharacter pers = PVPScene.hA.charu[i];
+			stCharacter pers = PVPScene.PvPInfo.myCharacters[i];
 			
 			if( pers != null)
 			{
@@ -386,13 +386,13 @@ public class NGUIPvPWaitLoading : UIController
 
 				// Resource path example: key "Jangryo", grade 7 gives
 				// "Mob/Jangryo/Jangryo_parts_07"; D2 pads the grade to two digits.
-				mobResourceName = string.Format( "Mob/{0}/{0}_{1}{2:D2}", pers.key, "parts_", pers.grade );
+				mobResourceName = string.Format( "Mob/{0}/{0}_{1}{2:D2}", pers.key, "parts_", pers.nGrade );
 
 				DataManager.DebugLog("Player::Init() strResourceName : " + mobResourceName);
 				
 				// The slot index i is passed through so the async callback can fill the matching
 				// mPlayers slot and position.
-				MainController.GetInstance.LoadMob(mobResourceName, pers.key, "", null, i, LoadMyPlayerCallback);
+				MainController.dataMgr.LoadMob(mobResourceName, pers.key, "", null, i, LoadMyPlayerCallback);
 			}
 		}
 	}
@@ -426,7 +426,7 @@ public class NGUIPvPWaitLoading : UIController
 			
 			mPlayers[charCan].Init(true);
 			
-			mPlayers[charCan].anim[0].Play(Attacker.IDLE_02);
+			mPlayers[charCan].anim[0].Play(Attacker.STATE_NAME_READY);
 		}
 	}
 
@@ -448,10 +448,10 @@ public class NGUIPvPWaitLoading : UIController
 		// of 100/100/100 give 600.
 		int		commCost = 0;
 		
-		for(int i = 0; i < PVPScene.hA.charu.Length; i++)
+		for(int i = 0; i < PVPScene.PvPInfo.myCharacters.Length; i++)
 		{
-			if( PVPScene.hA.charu[i] != null ){
-			stCharacter persTemp = PVPScene.hA.charu[i];
+			if( PVPScene.PvPInfo.myCharacters[i] != null ){
+			stCharacter persTemp = PVPScene.PvPInfo.myCharacters[i];
 			
 			commCost += persTemp.GetATT();
 			commCost += persTemp.GetDEF();
@@ -466,11 +466,11 @@ public class NGUIPvPWaitLoading : UIController
 		{
 			if( pvpType == PVPType.TYPE_COMMON )
 			{
-				MainController.GetInstance.SCV_GeneralWarMatchStart( data.strAccount, commCost, System.Convert.ToInt32(bIsWorldPvPItemScene), CompletedStartCallback );
+				MainController.dataMgr.SCV_GeneralWarMatchStart( data.strAccount, commCost, System.Convert.ToInt32(bIsWorldPvPItemScene), CompletedStartCallback );
 			}
 			else if( pvpType == PVPType.TYPE_FRIEND )
 			{
-				MainController.GetInstance.SCV_MatchFriendGeneralWar( data.strAccount, DataManager.mspFlaf.PvPCharRankViewOn ? 1 : 0,  MatchFriendGeneralWarCallback );
+				MainController.dataMgr.SCV_MatchFriendGeneralWar( data.strAccount, DataManager.mspFlaf.PvPCharRankViewOn ? 1 : 0,  MatchFriendGeneralWarCallback );
 			}
 
 		}
@@ -488,14 +488,14 @@ public class NGUIPvPWaitLoading : UIController
 			rightRank.text = string.Format( DataManager.TEXT( "Now Rank{0}" ), data.nRank );
 			break;
 		case PVPType.TYPE_FRIEND:
-			rightRank.text = string.Format( DataManager.TEXT( "WinCount" ), data.nGeneralWin );
+			rightRank.text = string.Format( DataManager.TEXT( "WinCount" ), data.WinCount );
 			break;
 		}
 
 
 
 		rightLv.text = string.Format( "Lv.{0}", data.nLevel);
-		rightName.text = data.strNickName;
+		rightName.text = data.m_Name;
 
 		if(!string.IsNullOrEmpty(data.strProfile) && data.strProfile != "NONE")
 		{
@@ -512,23 +512,23 @@ public class NGUIPvPWaitLoading : UIController
 			font.Init(data.nWinningStreak);
 		}
 
-		// Requires PVPScene.hA.player to be filled before this call; every caller fills it first,
+		// Requires PVPScene.PvPInfo.enemyCharacters to be filled before this call; every caller fills it first,
 		// from the socket message or the character-list reply.
-		mOtherPlayers = new Player[PVPScene.hA.player.Length];
+		mOtherPlayers = new Player[PVPScene.PvPInfo.enemyCharacters.Length];
 		
 		for(int i = 0; i < mOtherPlayers.Length; i++)
 		{
-			stCharacter pers = PVPScene.hA.player[i];
+			stCharacter pers = PVPScene.PvPInfo.enemyCharacters[i];
 			
 			if( pers != null)
 			{
 				string mobResourceName;
 				
-				mobResourceName = string.Format( "Mob/{0}/{0}_{1}{2:D2}", pers.key, "parts_", pers.grade );
+				mobResourceName = string.Format( "Mob/{0}/{0}_{1}{2:D2}", pers.key, "parts_", pers.nGrade );
 				
 				DataManager.DebugLog("Player::Init() strResourceName : " + mobResourceName);
 				
-				MainController.GetInstance.LoadMob(mobResourceName, pers.key, "", null, i, LoadOtherPlayerCallback);
+				MainController.dataMgr.LoadMob(mobResourceName, pers.key, "", null, i, LoadOtherPlayerCallback);
 			}
 		}
 	}
@@ -580,9 +580,9 @@ public class NGUIPvPWaitLoading : UIController
 		DataManager.GetFaceAlphaData(basicChar.stringAlphaID, out mspFaice_08);
 		
 		Material material = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material);
-		material.SetTexture("_MainTex", MainController.GetInstance.LoadFaceImages(mspFaice_08.BodyImage));
-		material.SetTexture("_AlphaMaskTex1", MainController.GetInstance.LoadFaceImages(mspFaice_08.AlphaImage));
-		material.SetFloat("_AlphaIndex", (float)mspFaice_08.nIndex);
+		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(mspFaice_08.m_strFaceImage));
+		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(mspFaice_08.m_strAlphaImage));
+		material.SetFloat("_AlphaIndex", (float)mspFaice_08.m_nAlphaIndex);
 		
 		texture.material = material;
 		texture.mainTexture = null;
@@ -597,9 +597,9 @@ public class NGUIPvPWaitLoading : UIController
 		if(mPlayers[0] == null || mOtherPlayers[0] == null)
 			return;
 		
-		mPlayers[0].anim[0].Play (Attacker.IDLE_01);
+		mPlayers[0].anim[0].Play (Attacker.STATE_NAME_STAND);
 		
-		mOtherPlayers[0].anim[0].Play (Attacker.IDLE_01);
+		mOtherPlayers[0].anim[0].Play (Attacker.STATE_NAME_STAND);
 	}
 	
 	#endregion
@@ -669,8 +669,8 @@ public class NGUIPvPWaitLoading : UIController
 						}
 					}
 						
-					if(NGUITopContainer.instance != null)
-						NGUITopContainer.instance.Refresh();
+					if(NGUITopContainer.ms_cInstance != null)
+						NGUITopContainer.ms_cInstance.Refresh();
 				}
 			}
 		}
@@ -724,7 +724,7 @@ public class NGUIPvPWaitLoading : UIController
 			
 			mOtherPlayers[charCon].name = key;
 			mOtherPlayers[charCon].strCharKey = key;
-			mOtherPlayers[charCon].UpdateCharInfo(PVPScene.hA.player[charCon]);
+			mOtherPlayers[charCon].UpdateCharInfo(PVPScene.PvPInfo.enemyCharacters[charCon]);
 			mOtherPlayers[charCon].nHumanControlType = 4;
 			mOtherPlayers[charCon].transform.localRotation = Quaternion.Euler( new Vector3(0, 121f, 0) ); 
 			mOtherPlayers[charCon].transform.parent = otherPanel.transform;
@@ -739,7 +739,7 @@ public class NGUIPvPWaitLoading : UIController
 			mOtherPlayers[charCon].transform.localPosition = vecCharPos[charCon];
 			
 			mOtherPlayers[charCon].Init(true);
-			mOtherPlayers[charCon].anim[0].Play(Attacker.IDLE_02);
+			mOtherPlayers[charCon].anim[0].Play(Attacker.STATE_NAME_READY);
 		}
 	}
 
@@ -795,9 +795,9 @@ public class NGUIPvPWaitLoading : UIController
 		case PVPType.TYPE_COMMON:
 			PVPRealTime.pvpStartMode = PVPRealTime.PVP_START_MODE.MATCH;
 			
-			if( !MainController.GetInstance.IsPVPSockCreated() )
+			if( !MainController.Instance.IsPVPSockCreated() )
 			{
-				MainController.GetInstance.ConnectPVPServer();
+				MainController.Instance.ConnectPVPServer();
 			}
 			break;
 		case PVPType.TYPE_FRIEND:
@@ -808,11 +808,11 @@ public class NGUIPvPWaitLoading : UIController
 			rankData = default(stRankData);
 			
 			rankData.strAccount = (string)PVPRealTime.oppPlayerInfo["account"];
-			rankData.strNickName = (string)PVPRealTime.oppPlayerInfo["nickname"];
+			rankData.m_Name = (string)PVPRealTime.oppPlayerInfo["nickname"];
 			rankData.strDialog = (string)PVPRealTime.oppPlayerInfo["dialog"];
 			
 			NGUIWaitScreen.Begin(true);
-			MainController.GetInstance.SCV_FriendGeneralWarRankInfo(rankData.strAccount, FriendGeneralWarRankInfoCallback);
+			MainController.dataMgr.SCV_FriendGeneralWarRankInfo(rankData.strAccount, FriendGeneralWarRankInfoCallback);
 			
 			break;
 		}
@@ -829,7 +829,7 @@ public class NGUIPvPWaitLoading : UIController
 
 		if( receivedStr.Contains("TIME : "))
 		{
-			MainController.GetInstance.PVP_QuickMatch( PVPScene.pvpMatchInfo.nMatchTime );
+			MainController.dataMgr.PVP_QuickMatch( PVPScene.MyRankData.matching );
 		}
 		else if (receivedStr.Contains("WAIT_OTHER_USER : ")) 
 		{
@@ -852,14 +852,14 @@ public class NGUIPvPWaitLoading : UIController
 			rankData = default(stRankData );
 
 			rankData.strAccount = (string)PVPRealTime.oppPlayerInfo["account"];
-			rankData.strNickName = (string)PVPRealTime.oppPlayerInfo["nickname"];
+			rankData.m_Name = (string)PVPRealTime.oppPlayerInfo["nickname"];
 			rankData.strDialog = (string)PVPRealTime.oppPlayerInfo["dialog"];
 
 			JSONArray chars = (JSONArray)PVPRealTime.oppPlayerInfo["char"];
 			
 			if(chars != null)
 			{
-				PVPScene.hA.player = new stCharacter[chars.Count];
+				PVPScene.PvPInfo.enemyCharacters = new stCharacter[chars.Count];
 				
 				for(int i = 0; i < chars.Count; i++)
 				{
@@ -867,31 +867,31 @@ public class NGUIPvPWaitLoading : UIController
 
 					var certiData = new stCharacter();
 					certiData.key = item["key"].Value;
-					certiData.level = item["level"].AsInt;
-					certiData.grade = item["grade"].AsInt;
-					certiData.hp = item["hp"].AsInt;
-					certiData.att = item["att"].AsInt;
-					certiData.def = item["def"].AsInt;
-					certiData.moveSpeed = item["moveSpeed"].AsFloat;
+					certiData.nLevel = item["level"].AsInt;
+					certiData.nGrade = item["grade"].AsInt;
+					certiData.nHP = item["hp"].AsInt;
+					certiData.nAttack = item["att"].AsInt;
+					certiData.nDefence = item["def"].AsInt;
+					certiData.fMoveSpeed = item["moveSpeed"].AsFloat;
 					
 					// Weapon slots 0 to 3 hold the weapon, necklace, bracelet and ring; only slot
 					// 0 gets the reinforce value from "rf".
-					certiData.weapon[0].id = item["weapon"].AsInt;
+					certiData.curEquip[0].id = item["weapon"].AsInt;
 					int nRfValue = item["rf"].AsInt;
-					certiData.weapon[0].reinforceExp = nRfValue;
-					certiData.weapon[1].id = item["necklace"].AsInt;
-					certiData.weapon[2].id = item["bracelet"].AsInt;
-					certiData.weapon[3].id = item["ring"].AsInt;
+					certiData.curEquip[0].reinforceExp = nRfValue;
+					certiData.curEquip[1].id = item["necklace"].AsInt;
+					certiData.curEquip[2].id = item["bracelet"].AsInt;
+					certiData.curEquip[3].id = item["ring"].AsInt;
 
-					certiData.att = item["att"].AsInt;
-					certiData.def = item["def"].AsInt;
-					certiData.moveSpeed = item["moveSpeed"].AsFloat;
+					certiData.nAttack = item["att"].AsInt;
+					certiData.nDefence = item["def"].AsInt;
+					certiData.fMoveSpeed = item["moveSpeed"].AsFloat;
 
-					PVPScene.hA.player[i] = certiData;
+					PVPScene.PvPInfo.enemyCharacters[i] = certiData;
 				}
 			}
 			NGUIWaitScreen.Begin(true);
-			MainController.GetInstance.SCV_ReqGeneralsWarRankInfo( rankData.strAccount, GeneralsWarRankInfoCallback);
+			MainController.dataMgr.SCV_ReqGeneralsWarRankInfo( rankData.strAccount, GeneralsWarRankInfoCallback);
 		}
 	}
 	
@@ -988,7 +988,7 @@ public class NGUIPvPWaitLoading : UIController
 								rankData.strAccount = (string)certification["id"];
 
 							if( certification["nickname"] != null )
-								rankData.strNickName = (string)certification["nickname"];
+								rankData.m_Name = (string)certification["nickname"];
 
 							if( certification["accountLevel"] != null )
 								rankData.nLevel = certification["accountLevel"].AsInt;
@@ -997,10 +997,10 @@ public class NGUIPvPWaitLoading : UIController
 								rankData.nWinningStreak = certification["winningStreak"].AsInt;
 
 							if( certification["generalWin"] != null )
-								rankData.nGeneralWin = certification["generalWin"].AsInt;
+								rankData.WinCount = certification["generalWin"].AsInt;
 
 							if( certification["generalLose"] != null )
-								rankData.nGeneralLose = certification["generalLose"].AsInt;
+								rankData.LoseCount = certification["generalLose"].AsInt;
 							
 							if(certification["profileImgURL"] != null)
 								rankData.strProfile = (string)certification["profileImgURL"];
@@ -1047,9 +1047,9 @@ public class NGUIPvPWaitLoading : UIController
 				{
 					JSONArray jsonArray = (JSONArray)kFriendsJSON["charArray"];
 
-					PVPScene.hA.player = new stCharacter[jsonArray.Count];
+					PVPScene.PvPInfo.enemyCharacters = new stCharacter[jsonArray.Count];
 
-					for(int i = 0; i < PVPScene.hA.player.Length; i++)
+					for(int i = 0; i < PVPScene.PvPInfo.enemyCharacters.Length; i++)
 					{
 						// A null array entry reads as the string "null"; that slot stays null and
 						// is skipped when models load.
@@ -1058,15 +1058,15 @@ public class NGUIPvPWaitLoading : UIController
 						if(str == "null")
 							continue;
 
-						PVPScene.hA.player[i] = new stCharacter();
-						PVPScene.hA.player[i].ParseSCV(jsonArray[i]);
+						PVPScene.PvPInfo.enemyCharacters[i] = new stCharacter();
+						PVPScene.PvPInfo.enemyCharacters[i].ParseSCV(jsonArray[i]);
 					}
 					
 					PVPRealTime.bNeedCompCheck = true;
 					
 					rankData = default(stRankData );
 					rankData.strAccount = (string)PVPRealTime.oppPlayerInfo["account"];
-					rankData.strNickName = (string)PVPRealTime.oppPlayerInfo["nickname"];
+					rankData.m_Name = (string)PVPRealTime.oppPlayerInfo["nickname"];
 					if(PVPRealTime.oppPlayerInfo["profileImgURL"] != null)
 						rankData.strProfile = (string)PVPRealTime.oppPlayerInfo["profileImgURL"];
 

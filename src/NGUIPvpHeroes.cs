@@ -103,13 +103,13 @@ public class NGUIPvpHeroes : UIController
 			
 			if(kCharacter != null)
 			{
-				string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", kCharacter.TBierc, "parts_" , kCharacter.TBinunco);
+				string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", kCharacter.strKey, "parts_" , kCharacter.nGrade);
 			    DataManager.DebugLog("Player::Init() strResourceName : " + strResourceName);
 
 				// Loading is asynchronous: the callback gets i as nOffset and uses it to index
 				// players and charPosList, so charPosList must hold at least as many entries as
 				// describeHeroes.
-				MainController.instance.LoadMob( strResourceName, kCharacter.TBierc, string.Empty, null, i, LoadMyPlayerCallback );
+				MainController.dataMgr.LoadMob( strResourceName, kCharacter.strKey, string.Empty, null, i, LoadMyPlayerCallback );
 
 				//프로필 생성
 				if(uiWidget.profileGrid != null)
@@ -192,7 +192,7 @@ public class NGUIPvpHeroes : UIController
 
 		// The server may send the literal text "null" for an empty adjutant slot, so it is treated
 		// like an empty string.
-		if( string.IsNullOrEmpty(info.mAdjutant.TBsn) || info.mAdjutant.TBsn == "null" )
+		if( string.IsNullOrEmpty(info.mAdjutant.strDefaultKey) || info.mAdjutant.strDefaultKey == "null" )
 		{
 			//부관이 없으면 -> 부관 선택
 			GameObject tempAdjutant = NGUITools.AddChild(this.gameObject, adjutantPrefab);
@@ -247,7 +247,7 @@ public class NGUIPvpHeroes : UIController
 		{
 			for(int i = 0; i < kCharaData.TBint.Length; i++)
 			{
-				if( adjutant.TBsn == kCharaData.TBint[i] )
+				if( adjutant.strDefaultKey == kCharaData.TBint[i] )
 				{
 					uiStageAdjutantInfo.SetCurrentCharacter(kCharaData);
 					uiStageAdjutantInfo.SetChangeIndex(i);
@@ -541,9 +541,9 @@ public class NGUIQuestList : MonoBehaviour
 
 		List<object> dataList = new List<object>();
 		
-		for( int i = 0; i < kDominion.arlQuests.Count; ++i )
+		for( int i = 0; i < kDominion.QuestList.Count; ++i )
 		{
-			stQuest kMyQuest = (stQuest)kDominion.arlQuests[i];
+			stQuest kMyQuest = (stQuest)kDominion.QuestList[i];
 			// A quest with state 0 is left out of the list.
 			if( kMyQuest.eStat == 0 )
 				continue;
@@ -715,7 +715,7 @@ public class NGUIQuestListItem : BaseListItem
 				// If the item or shop entry is missing the method returns here, skipping the grid
 				// reposition and the progress and button setup.
 				if(!DataManager.GetItemList(originData.quest.TBiresug, out data)) { return; }
-				rewardContents[rewardIndex].texture.mainTexture = MainController.instance.LoadItemImages(data.TBstinam);
+				rewardContents[rewardIndex].texture.mainTexture = MainController.dataMgr.LoadItemImages(data.strIcon);
 				
 				if(rewardContents[rewardIndex].texture.mainTexture != null)
 				{
@@ -724,7 +724,7 @@ public class NGUIQuestListItem : BaseListItem
 					rewardContents[rewardIndex].texture.transform.localScale = new Vector3(0.5f, 0.5f, 1.0f);
 				}
 
-				rewardContents[rewardIndex].nameLabel.text = DataManager.TEXT(data.TBisnin); 
+				rewardContents[rewardIndex].nameLabel.text = DataManager.TEXT(data.strItemNameKey); 
 				rewardContents[rewardIndex].countLabel.text = (string.Format("x {0:n0}", originData.quest.TBiresuc));
 			}
 			else if(originData.quest.TBiritye == "SHOP")
@@ -733,7 +733,7 @@ public class NGUIQuestListItem : BaseListItem
 
 				stShopData data;
 				if(!DataManager.GetShopData(originData.quest.TBiresug, out data)) { return; }
-				rewardContents[rewardIndex].texture.mainTexture = MainController.instance.LoadShopImages(data.TBstinam);
+				rewardContents[rewardIndex].texture.mainTexture = MainController.dataMgr.LoadShopImages(data.strIcon);
 				
 				if(rewardContents[rewardIndex].texture.mainTexture != null)
 				{

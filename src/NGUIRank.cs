@@ -208,7 +208,7 @@ public class NGUIRank : MonoBehaviour
         // Moves the local recharge time forward by one charge interval for ticket kind 1 before
         // asking the server for the real values.
         DataManager.m_UserData.ticketTime[1] = DataManager.m_UserData.ticketTime[1].AddSeconds(c_nTicketCharge[1]);
-        MainController.Instance.SCV_UpdateTicket(UpdateTicketCallback);
+        MainController.dataMgr.SCV_UpdateTicket(UpdateTicketCallback);
     }
 
     /// <summary>

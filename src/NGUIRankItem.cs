@@ -74,23 +74,23 @@ public class NGUIRankItem : BaseListItem
 
         // Rank 0 means unranked and shows "-"; ranks 1 to 3 use badge images; higher ranks use the
         // localized "rank {0}" text.
-        if (data.nLank == 0)
+        if (data.nRank == 0)
         {
             rankTexture.gameObject.SetActive(false);
             rankLabel.gameObject.SetActive(true);
             rankLabel.text = "-";
         }
-        else if (data.nLank < 4)
+        else if (data.nRank < 4)
         {
             rankTexture.gameObject.SetActive(true);
             rankLabel.gameObject.SetActive(false);
 
             string resourcePath = string.Empty;
-            if (data.nLank == 1)
+            if (data.nRank == 1)
                 resourcePath = "Images/UI/New/UI_Rank_1st";
-            else if (data.nLank == 2)
+            else if (data.nRank == 2)
                 resourcePath = "Images/UI/New/UI_Rank_2nd";
-            else if (data.nLank == 3)
+            else if (data.nRank == 3)
                 resourcePath = "Images/UI/New/UI_Rank_3rd";
 
             // Keeps the previous badge if the resource fails to load.
@@ -102,10 +102,10 @@ public class NGUIRankItem : BaseListItem
         {
             rankTexture.gameObject.SetActive(false);
             rankLabel.gameObject.SetActive(true);
-            rankLabel.text = string.Format(DataManager.TEXT("rank {0}"), data.nLank);
+            rankLabel.text = string.Format(DataManager.TEXT("rank {0}"), data.nRank);
         }
 
-        nameLabel.text = data.strName;
+        nameLabel.text = data.m_Name;
 
         // Negative point or win values show as 0.
         if (data.nWeekPoint > -1)
@@ -189,9 +189,9 @@ public class NGUIRankItem : BaseListItem
 
         // Copies the shared material so each row sets its own textures.
         Material material = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material);
-        material.SetTexture("_MainTex", MainController.Instance.LoadFaceImages(face.cFaceImage));
-        material.SetTexture("_AlphaMaskTex1", MainController.Instance.LoadFaceImages(face.cAlphaImage));
-        material.SetFloat("_AlphaIndex", face.nAlphaIndex);
+        material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(face.m_strFaceImage));
+        material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(face.m_strAlphaImage));
+        material.SetFloat("_AlphaIndex", face.m_nAlphaIndex);
         profileTexture.material = material;
         // mainTexture is cleared so the material's textures are what shows.
         profileTexture.mainTexture = null;

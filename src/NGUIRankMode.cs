@@ -208,7 +208,7 @@ public class NGUIRankMode : MonoBehaviour
 
         if (m_BattleMode == EBattleMode.PC_PVP) // 새로운 PVP
         {
-            myRankLabel[1].text = string.Format(DataManager.TEXT("rank with percent"), myData.nLank, myData.nRankPercent);
+            myRankLabel[1].text = string.Format(DataManager.TEXT("rank with percent"), myData.nRank, myData.Per);
 
             int winRate = 0;
             // Win rate is truncated to a whole percent and is 0 with no games: 2 wins and 1 loss
@@ -233,7 +233,7 @@ public class NGUIRankMode : MonoBehaviour
         }
         else
         {
-            myRankLabel[0].text = string.Format(DataManager.TEXT("rank with percent"), myData.nLank, myData.nRankPercent);
+            myRankLabel[0].text = string.Format(DataManager.TEXT("rank with percent"), myData.nRank, myData.Per);
 
             int winRate = 0;
             if (myData.nWeekWinCount + myData.nWeekLoseCount > 0)
@@ -245,7 +245,7 @@ public class NGUIRankMode : MonoBehaviour
             myWinCountLabel[0].text = string.Format(DataManager.TEXT("Win{0}"), myData.nWeekWinCount);
             myLoseCountLabel[0].text = string.Format(DataManager.TEXT("Lose{0}"), myData.nWeekLoseCount);
             myWeekPointLabel[0].text = string.Format(DataManager.TEXT("Point{0}"), myData.nWeekPoint);
-            myWeekWinCountLabel.text = string.Format(DataManager.TEXT("WinStreak{0}"), myData.nVictoryCount);
+            myWeekWinCountLabel.text = string.Format(DataManager.TEXT("WinStreak{0}"), myData.nWinningStreak);
 
             UILabel message = rankContainer.gameObject.transform.
                 FindChild("TextureScrollViewBG").transform.
@@ -328,7 +328,7 @@ public class NGUIRankMode : MonoBehaviour
     private void OnClickVisit(stRankData data)
     {
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_VisitUser(data.nIndexUserAccount, OnCompletedVisitCallback);
+        MainController.dataMgr.SCV_VisitUser(data.nIndexUserAccount, OnCompletedVisitCallback);
     }
 
     private void OnCompletedVisitCallback(WWWProxy _www)

@@ -116,11 +116,11 @@ public class NGUIReinforce : MonoBehaviour
                 tweenResult.method = UITweener.Method.easeInExpo;
                 tweenResult.delay = i * cardMoveDelay;
 
-                if (MainController.ࡊ != null)
+                if (MainController.soundMgr != null)
                 {
                     // tweenResult is the scale tween here, so each card's sound starts together
                     // with that card's move.
-                    MainController.ࡊ.PlaySoundInResourceWithDelay("FX/UI/Item_Upgrade2", 1f, tweenResult.delay);
+                    MainController.soundMgr.PlaySoundInResourceWithDelay("FX/UI/Item_Upgrade2", 1f, tweenResult.delay);
                 }
             }
         }
@@ -169,9 +169,9 @@ public class NGUIReinforce : MonoBehaviour
                 tweenResult.method = UITweener.Method.easeInExpo;
                 tweenResult.delay = i * cardMoveDelay;
             
-                        if (MainController.ࡊ != null)
+                        if (MainController.soundMgr != null)
                         {
-                            MainController.ࡊ.PlaySoundInResourceWithDelay("FX/UI/Item_Upgrade2", 1f, tweenResult.delay);
+                            MainController.soundMgr.PlaySoundInResourceWithDelay("FX/UI/Item_Upgrade2", 1f, tweenResult.delay);
                         }
             }
         }
@@ -234,7 +234,7 @@ public class NGUIReinforce : MonoBehaviour
             dataEquipItemList[i].transform.localScale = new Vector3(1, 1, 1);
             dataEquipItemList[i].transform.localPosition += cardPositionOffset;
 
-            NGUITools.AddChild(obj, MainController.ࡳ.LoadFXObj(cardEffect));
+            NGUITools.AddChild(obj, MainController.dataMgr.LoadFXObj(cardEffect));
         }
     }
 
@@ -279,7 +279,7 @@ public class NGUIReinforce : MonoBehaviour
                 }
                 dataEquipAdjutantItemList[i].transform.localPosition += cardPositionOffset;
 
-                NGUITools.AddChild(obj, MainController.ࡳ.LoadFXObj(cardEffect));
+                NGUITools.AddChild(obj, MainController.dataMgr.LoadFXObj(cardEffect));
             }
         }
     }
@@ -313,7 +313,7 @@ public class NGUIReinforce : MonoBehaviour
                 dataEquipItemList[i].transform.localScale = dataList[i].ࡢ.transform.localScale;
                 dataEquipItemList[i].transform.localPosition += cardPositionOffset;
 
-                NGUITools.AddChild(obj, MainController.ࡳ.LoadFXObj(cardEffect));
+                NGUITools.AddChild(obj, MainController.dataMgr.LoadFXObj(cardEffect));
             }
         }
     }
@@ -324,9 +324,9 @@ public class NGUIReinforce : MonoBehaviour
     public void OnFinished01_BGFadeIn()
     {
         bLoop = true;
-        if (MainController.ࡊ != null)
+        if (MainController.soundMgr != null)
         {
-            MainController.ࡊ.PlaySoundInResource("FX/UI/Item_Upgrade1", 1f);
+            MainController.soundMgr.PlaySoundInResource("FX/UI/Item_Upgrade1", 1f);
         }
     }
 
@@ -337,9 +337,9 @@ public class NGUIReinforce : MonoBehaviour
     /// </summary>
     public void OnFinished02_AnimEnd()
     {
-        if (MainController.ࡊ != null)
+        if (MainController.soundMgr != null)
         {
-            MainController.ࡊ.PlaySoundInResource("FX/UI/Item_Upgrade3", 1f);
+            MainController.soundMgr.PlaySoundInResource("FX/UI/Item_Upgrade3", 1f);
         }
 
         smithEffect.SetActive(false);
@@ -350,7 +350,7 @@ public class NGUIReinforce : MonoBehaviour
             {
                 // Front effects go under the UI root and back effects under cameraBack, both
                 // placed at the smith's local position.
-                GameObject effectObj = NGUITools.AddChild(NGUITools.GetUIRoot(smithModelPlace.transform).gameObject, MainController.ࡳ.LoadFXObj(effect[i]));
+                GameObject effectObj = NGUITools.AddChild(NGUITools.GetUIRoot(smithModelPlace.transform).gameObject, MainController.dataMgr.LoadFXObj(effect[i]));
                 effectObj.transform.localPosition = smithModelPlace.transform.localPosition;
             }
         }
@@ -359,7 +359,7 @@ public class NGUIReinforce : MonoBehaviour
         {
             if (backEffect[i] != null)
             {
-                GameObject backEffectObj = NGUITools.AddChild(cameraBack.gameObject, MainController.ࡳ.LoadFXObj(backEffect[i]));
+                GameObject backEffectObj = NGUITools.AddChild(cameraBack.gameObject, MainController.dataMgr.LoadFXObj(backEffect[i]));
                 backEffectObj.transform.localPosition = smithModelPlace.transform.localPosition;
             }
         }

@@ -53,7 +53,7 @@ public class NGUIResultGuideKaKao : MonoBehaviour
 
         // The condition is false only when brj is an empty string. Null or any text goes on to the
         // stage 5 check.
-        if (!string.IsNullOrEmpty(DataManager.ࠕ.ࡺ.brj) || DataManager.ࠕ.ࡺ.brj == null)
+        if (!string.IsNullOrEmpty(DataManager.g_UserData.ࡺ.brj) || DataManager.g_UserData.ࡺ.brj == null)
         {
             bool bClear = DataManager.IsClearStage5();
 

@@ -179,15 +179,15 @@ public class NGUIRevoltGameResult : MonoBehaviour
 		stAdjutantData adjData;
 		if( DataManager.GetAdjutantData( m_Adjutant.AdjutantID, out adjData ) )
 		{
-			titleLabel.text = string.Format( DataManager.TEXT( "Make decide the fate of the rebel adjutant." ), DataManager.TEXT( adjData.FirstName ) );
+			titleLabel.text = string.Format( DataManager.TEXT( "Make decide the fate of the rebel adjutant." ), DataManager.TEXT( adjData.name ) );
 		}
 
 		NGUITools.SetActive( closeButton.gameObject, false );
 
 		// Both capture textures use the card back's size, so the read rectangle and the sprite
 		// rectangle cover the whole card.
-		sliceTextureSize.x = m_AdjutantCard.cardBackTexture.baseTexture.width;
-		sliceTextureSize.y = m_AdjutantCard.cardBackTexture.baseTexture.height;
+		sliceTextureSize.x = m_AdjutantCard.cardBackTexture.mainTexture.width;
+		sliceTextureSize.y = m_AdjutantCard.cardBackTexture.mainTexture.height;
 
 		if( outlineRenderTexture == null )
 		{
@@ -311,7 +311,7 @@ public class NGUIRevoltGameResult : MonoBehaviour
 	void OnClickRecruitOK()
 	{
 		NGUIWaitScreen.Begin( true );
-		MainController.instance.SCV_PersuadeAdjutant( PersuadeAdjutantCallback );
+		MainController.dataMgr.SCV_PersuadeAdjutant( PersuadeAdjutantCallback );
 
 		// The collider blocks further clicks while the request runs. The callback hides it again
 		// whatever the outcome.
@@ -323,7 +323,7 @@ public class NGUIRevoltGameResult : MonoBehaviour
 		NGUIWaitScreen.End();
 
 		// On a connection error nothing changes except the wait screen and the collider.
-		if( proxy.web.error != null )
+		if( proxy.www.error != null )
 		{
 			DataManager.DebugLog( "<color=red>PersuadeAdjutantCallback : Cannot Connect to Server</color>" );
 		}
@@ -331,8 +331,8 @@ public class NGUIRevoltGameResult : MonoBehaviour
 		{
 			if( proxy.isDone )
 			{
-				DataManager.DebugLog( "PersuadeAdjutantCallback : " + proxy.web.text );
-				JSONNode root = SimpleJSON.JSON.Parse( proxy.web.text );
+				DataManager.DebugLog( "PersuadeAdjutantCallback : " + proxy.www.text );
+				JSONNode root = SimpleJSON.JSON.Parse( proxy.www.text );
 				// The result code arrives as a string. int.Parse throws if it is missing or not a
 				// number.
 				int nValue = int.Parse( (string)root["result"] );
@@ -388,7 +388,7 @@ public class NGUIRevoltGameResult : MonoBehaviour
 		if( !isOnlyTest )
 		{
 			NGUIWaitScreen.Begin( true );
-			MainController.instance.SCV_DecapitateAdjutant( DecapitateAdjutantCallback );
+			MainController.dataMgr.SCV_DecapitateAdjutant( DecapitateAdjutantCallback );
 		}
 		else
 		{
@@ -412,7 +412,7 @@ public class NGUIRevoltGameResult : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 
-		if( proxy.web.error != null )
+		if( proxy.www.error != null )
 		{
 			DataManager.DebugLog( "<color=red>DecapitateAdjutantCallback : Cannot Connect to Server</color>" );
 		}
@@ -420,8 +420,8 @@ public class NGUIRevoltGameResult : MonoBehaviour
 		{
 			if( proxy.isDone )
 			{
-				DataManager.DebugLog( "DecapitateAdjutantCallback : " + proxy.web.text );
-				JSONNode root = SimpleJSON.JSON.Parse( proxy.web.text );
+				DataManager.DebugLog( "DecapitateAdjutantCallback : " + proxy.www.text );
+				JSONNode root = SimpleJSON.JSON.Parse( proxy.www.text );
 				int nValue = int.Parse( (string)root["result"] );
 				DataManager.DebugLog( "nValue : " + nValue );
 				E_ERROR_TYPE error = (E_ERROR_TYPE)nValue;

@@ -176,11 +176,11 @@ public class NGUIRewardItem : MonoBehaviour {
             stItem item = new stItem();
             // The displayed item id comes from the list entry's _normalMagic, not from itemno
             // itself.
-            item.itemID = list._normalMagic;
+            item.nItemID = list.nID;
 			item.count = count;
 			_invenEquip.SetItemData(item, false);	
 
-			nameLabel.text = DataManager.TEXT(list.name);
+			nameLabel.text = DataManager.TEXT(list.strItemNameKey);
 		}
 
 		_reward_itemid = itemno;							
@@ -194,7 +194,7 @@ public class NGUIRewardItem : MonoBehaviour {
 	{
 		stAdjutant newdajutant = new stAdjutant();
 		newdajutant.slot_no = string.Empty;
-		newdajutant.ad_data_id = adjutant_id;
+		newdajutant.strDefaultKey = adjutant_id;
 		
 		SetAdjutant(newdajutant);		
 	}
@@ -205,9 +205,9 @@ public class NGUIRewardItem : MonoBehaviour {
         stShopData shopData;
 		// Only data._index is used; the rest of the passed record is looked up again. If the
 		// lookup fails, the type is already SHOPITEM but the card shows nothing new.
-		if (DataManager.GetShopData(data._index, out shopData) )
+		if (DataManager.GetShopData(data.nID, out shopData) )
 		{
-			goldTexture.mainTexture = MainController.instance.LoadShopImages(shopData._picture);
+			goldTexture.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
 			NGUITools.SetActive(goldFrameTexture.gameObject, true);
 			if ( goldTexture.mainTexture != null )
 			{				
@@ -221,7 +221,7 @@ public class NGUIRewardItem : MonoBehaviour {
 
 			string s = string.Format("x {0:n0}", count);
 			goldLabel.text = s;
-			nameLabel.text = DataManager.TEXT(shopData._product_name);
+			nameLabel.text = DataManager.TEXT(shopData.strNameKey);
 		}
 	}
 
@@ -245,7 +245,7 @@ public class NGUIRewardItem : MonoBehaviour {
     {
         _reward_type = ERewardType.JEWEL;
 
-        goldTexture.mainTexture = MainController.instance.LoadShopImages("Shop_Jewel_30");
+        goldTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_30");
         NGUITools.SetActive(goldFrameTexture.gameObject, true);
         if (goldTexture.mainTexture != null)
         {
@@ -309,7 +309,7 @@ public class NGUIRewardItem : MonoBehaviour {
             stAdjutantItem itemData;
             if (DataManager.GetAdjutantItem(equipItem.itemID, out itemData))
             {
-                nameLabel.text = DataManager.TEXT(itemData.PropertyName);
+                nameLabel.text = DataManager.TEXT(itemData.name);
             }
 
             _reward_adjutantEquipitem = equipItem;
@@ -341,7 +341,7 @@ public class NGUIRewardItem : MonoBehaviour {
 		stAdjutantData data = null;
 		// If the adjutant data is missing, the card keeps the type ADJUTANT but GetAdjutant
 		// returns the previous value.
-		if (!DataManager.GetAdjutantData(adjutant.ad_data_id, out data))
+		if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out data))
 			return;
 
 		nameLabel.text = DataManager.TEXT(data.name);
@@ -386,7 +386,7 @@ public class NGUIRewardItem : MonoBehaviour {
     {
         _reward_type = ERewardType.TROOPSWEAPON;
 
-        goldTexture.mainTexture = MainController.instance.LoadCorpsItemImages(data.type_icon);
+        goldTexture.mainTexture = MainController.dataMgr.LoadCorpsItemImages(data.type_icon);
 
         NGUITools.SetActive(goldFrameTexture.gameObject, true);
         if (goldTexture.mainTexture != null)

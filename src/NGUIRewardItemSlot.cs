@@ -68,7 +68,7 @@ public class NGUIRewardItemSlot : MonoBehaviour {
         }
         else if (type == ERewardType.JEWEL.ToString())
         {
-            rewardIconTexture.mainTexture = MainController.instance.LoadShopImages("Shop_Jewel_30");
+            rewardIconTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_30");
             // mainTexture is read without a null check in the JEWEL, ITEM and SHOP branches.
             rewardIconTexture.width = rewardIconTexture.mainTexture.width;
             rewardIconTexture.height = rewardIconTexture.mainTexture.height;
@@ -79,8 +79,8 @@ public class NGUIRewardItemSlot : MonoBehaviour {
             stItemList item;
             if (DataManager.GetItemList(extra, out item))
             {
-                rewardIconTexture.mainTexture = MainController.instance.LoadItemImages(item._equipType);
-                rewardNameLabel.text = DataManager.TEXT(item.name);
+                rewardIconTexture.mainTexture = MainController.dataMgr.LoadItemImages(item.strIcon);
+                rewardNameLabel.text = DataManager.TEXT(item.strItemNameKey);
                 rewardIconTexture.width = rewardIconTexture.mainTexture.width;
                 rewardIconTexture.height = rewardIconTexture.mainTexture.height;
                 rewardIconTexture.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
@@ -91,7 +91,7 @@ public class NGUIRewardItemSlot : MonoBehaviour {
             stShopData data;
             if (DataManager.GetShopData(extra, out data))
             {
-                rewardIconTexture.mainTexture = MainController.instance.LoadShopImages(data._picture);
+                rewardIconTexture.mainTexture = MainController.dataMgr.LoadShopImages(data.strIcon);
                 rewardNameLabel.text = string.Empty;
                 rewardIconTexture.width = rewardIconTexture.mainTexture.width;
                 rewardIconTexture.height = rewardIconTexture.mainTexture.height;

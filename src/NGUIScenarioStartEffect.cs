@@ -26,7 +26,7 @@ public class NGUIScenarioStartEffect : MonoBehaviour {
 
 		if ( stageName != null )
 		{
-            stageName.text = DataManager.TEXT(stage.StageName);
+            stageName.text = DataManager.TEXT(stage.strStageNameKey);
 		}
 	}
 

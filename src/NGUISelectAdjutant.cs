@@ -252,7 +252,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 					continue;
 
 				// 참모 정보 분기
-				if((int)dataBase.iGrade >= 6)
+				if((int)dataBase.grade >= 6)
 				{
 					listNotMax.Clear();
 					
@@ -260,7 +260,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 					{
 						stAdjutant adjutant = item.adjutantData;
 
-						if(adjutant.uiIDX == data.adjutantData.uiIDX)
+						if(adjutant.strID == data.adjutantData.uiIDX)
 							continue;
 
 						if (!adjutant.IsMaxLevel2() || !adjutant.IsMaxTranscendence())
@@ -270,7 +270,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 						if(!DataManager.GetAdjutantData(item.adjutantData.nBaseIDX, out temp))
 							continue;
 
-						if(dataBase.iGrade == temp.iGrade)
+						if(dataBase.grade == temp.grade)
 							listNotMax.Add(item);
 					}
 	
@@ -280,9 +280,9 @@ public class NGUISelectAdjutant : MonoBehaviour
 					List<int> fusionCount = DataManager.GetETC<int>("Account", "AdjutantFusionCount");
 					int nMaterialCount = -1;
 	
-					if((int)dataBase.iGrade > 0 && ((int)dataBase.iGrade - 1) < fusionCount.Count)
+					if((int)dataBase.grade > 0 && ((int)dataBase.grade - 1) < fusionCount.Count)
 					{
-						nMaterialCount = fusionCount[(int)dataBase.iGrade - 1];
+						nMaterialCount = fusionCount[(int)dataBase.grade - 1];
 					}
 	
 					if(nMaterialCount <= 0)
@@ -317,7 +317,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 							if(!DataManager.GetAdjutantData(item.adjutantData.nBaseIDX, out temp))
 								continue;
 							
-							if(dataBase.iGrade == temp.iGrade)
+							if(dataBase.grade == temp.grade)
 								listNotMax.Add(item);
 						}
 					}
@@ -325,9 +325,9 @@ public class NGUISelectAdjutant : MonoBehaviour
 					List<int> fusionCount = DataManager.GetETC<int>("Account", "AdjutantFusionCount");
 					int nMaterialCount = -1;
 
-					if((int)dataBase.iGrade > 0 && ((int)dataBase.iGrade - 1) < fusionCount.Count)
+					if((int)dataBase.grade > 0 && ((int)dataBase.grade - 1) < fusionCount.Count)
 					{
-						nMaterialCount = fusionCount[(int)dataBase.iGrade - 1];
+						nMaterialCount = fusionCount[(int)dataBase.grade - 1];
 					}
 
 					if(nMaterialCount <= 0)
@@ -390,18 +390,18 @@ public class NGUISelectAdjutant : MonoBehaviour
 			foreach (stAdjutant item in list)
 			{
 				// Locked advisors are dropped unless LockCheck is set.
-				if (!LockCheck && item.bLock == true)
+				if (!LockCheck && item.isBind == true)
 					continue;
 
 				// 참모 정보 분기
 				if (!flg_showSevenStar_)
 				{
 					stAdjutantData tempAdjutant;
-					if (DataManager.GetAdjutantData(item.nBaseIDX, out tempAdjutant))
+					if (DataManager.GetAdjutantData(item.strDefaultKey, out tempAdjutant))
 					{
 						// Grades above 6 are hidden when ShowSevenStar(false) was called. An
 						// advisor whose base data is missing is kept.
-						if ((int)tempAdjutant.iGrade > 6)
+						if ((int)tempAdjutant.grade > 6)
 							continue;
 					}
 				}
@@ -493,7 +493,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 		{
 			for(int i = 0; i < listChecked.Count; ++i)
 			{
-				m_sacrificeIDList.Add(listChecked[i].uiIDX);
+				m_sacrificeIDList.Add(listChecked[i].strID);
 			}
 		}
 
@@ -506,9 +506,9 @@ public class NGUISelectAdjutant : MonoBehaviour
 			NGUISelectAdjutantItemData data = new NGUISelectAdjutantItemData();
 			data.adjutantData = (stAdjutant) m_arList[i];
 			data.itemState = NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT;
-			data.compType = GetAdjutantComparasionTypeBySortType();
-			data.OnClickCallback = _cbOnAdjutantItemClick;
-			data.OnExpandSlot = _cbOnExpandAdjutantSlot;
+			data.adjComp = GetAdjutantComparasionTypeBySortType();
+			data.eventOnClickCallback = _cbOnAdjutantItemClick;
+			data.expandCallback = _cbOnExpandAdjutantSlot;
 
 			if (isKeepCheck)
 			{
@@ -538,7 +538,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 			{
 				if(Singleton<TutorialUIManager>.Instance.IsTutorial((int)TutorialDefine.TUTORIAL_SCENE.ADJUTANT_LIST, (int)TutorialDefine.TUTORIAL_TUTORIAL.FUSION) == true)
 				{
-					data.strObjectName = "TutorialAdjutantItem_Fusion_" + i.ToString();
+					data.strNameOverride = "TutorialAdjutantItem_Fusion_" + i.ToString();
 				}
 				else
 				{
@@ -548,11 +548,11 @@ public class NGUISelectAdjutant : MonoBehaviour
 						var tempKeys = strIDX.Split('_');
 						if(tempKeys != null && tempKeys.Length > 1)
 						{
-							data.strObjectName = "TutorialAdjutantItem_" + tempKeys[1];
+							data.strNameOverride = "TutorialAdjutantItem_" + tempKeys[1];
 						}
 						else
 						{
-							data.strObjectName = "TutorialAdjutantItem";
+							data.strNameOverride = "TutorialAdjutantItem";
 						}
 					}
 				}
@@ -572,18 +572,18 @@ public class NGUISelectAdjutant : MonoBehaviour
 				NGUISelectAdjutantItemData emptyData = new NGUISelectAdjutantItemData();
 				emptyData.adjutantData = new stAdjutant();
 				emptyData.itemState = NGUISelectAdjutantItem.EItemState.eIS_EMPTY;
-				emptyData.compType = GetAdjutantComparasionTypeBySortType();
-				emptyData.OnClickCallback = _cbOnAdjutantItemClick;
-				emptyData.OnExpandSlot = _cbOnExpandAdjutantSlot;
+				emptyData.adjComp = GetAdjutantComparasionTypeBySortType();
+				emptyData.eventOnClickCallback = _cbOnAdjutantItemClick;
+				emptyData.expandCallback = _cbOnExpandAdjutantSlot;
 				dataList.Add(emptyData);
 			}
 	
 			NGUISelectAdjutantItemData data2 = new NGUISelectAdjutantItemData();
 			data2.adjutantData = new stAdjutant();
 			data2.itemState = NGUISelectAdjutantItem.EItemState.eIS_EXPAND;
-			data2.compType = GetAdjutantComparasionTypeBySortType();
-			data2.OnClickCallback = _cbOnAdjutantItemClick;
-			data2.OnExpandSlot = _cbOnExpandAdjutantSlot;
+			data2.adjComp = GetAdjutantComparasionTypeBySortType();
+			data2.eventOnClickCallback = _cbOnAdjutantItemClick;
+			data2.expandCallback = _cbOnExpandAdjutantSlot;
 			dataList.Add(data2);
 		}
 
@@ -653,7 +653,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 		{
 			// When slot 0 is empty and left is in slot 1, this leaves the result at 0 and skips
 			// the right-hand check.
-			if( string.IsNullOrEmpty(DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[0]) == true && DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[1].Equals(left.uiIDX) == true )
+			if( string.IsNullOrEmpty(DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[0]) == true && DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[1].Equals(left.strID) == true )
 			{
 				result = 0;
 			}
@@ -662,9 +662,9 @@ public class NGUISelectAdjutant : MonoBehaviour
 				// The check on right runs after the check on left and overrides it, so when both
 				// are equipped the result is 1, not 0. The comparison is therefore not symmetric
 				// for that pair.
-				if( DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[0].Equals(left.uiIDX) == true || DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[1].Equals(left.uiIDX) == true )
+				if( DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[0].Equals(left.strID) == true || DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[1].Equals(left.strID) == true )
 					result = -1;
-				if( DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[0].Equals(right.uiIDX) == true || DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[1].Equals(right.uiIDX) == true )
+				if( DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[0].Equals(right.strID) == true || DataManager.StatSimulObj.STAT_SIMUL_ADJUTANT_ID[1].Equals(right.strID) == true )
 					result = 1;
 			}
 		}
@@ -687,23 +687,23 @@ public class NGUISelectAdjutant : MonoBehaviour
 	private static int SortLastStub(int asc, stAdjutant left, stAdjutant right)
 	{
 		stAdjutantData leftAdjutant;
-		if(!DataManager.GetAdjutantData(left.nBaseIDX, out leftAdjutant)) return 0;
+		if(!DataManager.GetAdjutantData(left.strDefaultKey, out leftAdjutant)) return 0;
 		
 		stAdjutantData rightAdjutant;
-		if(!DataManager.GetAdjutantData(right.nBaseIDX, out rightAdjutant)) return 0;
+		if(!DataManager.GetAdjutantData(right.strDefaultKey, out rightAdjutant)) return 0;
 		
-		int result = asc * ((int)leftAdjutant.iGrade).CompareTo((int)rightAdjutant.iGrade);
+		int result = asc * ((int)leftAdjutant.grade).CompareTo((int)rightAdjutant.grade);
 		if (result == 0)
 		{
 			result = asc * ((int)leftAdjutant.uiGroupIndex).CompareTo((int)rightAdjutant.uiGroupIndex);
 		}
 		if (result == 0)
 		{
-			result = asc * DataManager.TEXT(leftAdjutant.sGroupName).CompareTo(DataManager.TEXT(rightAdjutant.sGroupName));
+			result = asc * DataManager.TEXT(leftAdjutant.confirmWeapon).CompareTo(DataManager.TEXT(rightAdjutant.confirmWeapon));
 		}
 		if (result == 0)
 		{
-			result = asc * left.uiIDX.CompareTo(right.uiIDX);
+			result = asc * left.strID.CompareTo(right.strID);
 		}
 		
 		return result;
@@ -806,7 +806,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 			int result = NGUISelectAdjutant.SortFirstStub(asc, left, right);
 			if (result == 0)
 			{
-				result = asc * ((int)left.uiLevel).CompareTo((int)right.uiLevel);
+				result = asc * ((int)left.iLv).CompareTo((int)right.iLv);
 			}
 			if (result == 0)
 			{
@@ -829,15 +829,15 @@ public class NGUISelectAdjutant : MonoBehaviour
 			stAdjutantData leftAdjutant;
 			// A pair where either advisor has no base data compares as equal. The rest of the list
 			// may then order such items inconsistently.
-			if(!DataManager.GetAdjutantData(left.nBaseIDX, out leftAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(left.strDefaultKey, out leftAdjutant)) return 0;
 			
 			stAdjutantData rightAdjutant;
-			if(!DataManager.GetAdjutantData(right.nBaseIDX, out rightAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(right.strDefaultKey, out rightAdjutant)) return 0;
 			
 			int result = NGUISelectAdjutant.SortFirstStub(asc, left, right);
 			if (result == 0)
 			{
-				result = asc * DataManager.TEXT(leftAdjutant.sGroupName).CompareTo(DataManager.TEXT(rightAdjutant.sGroupName));
+				result = asc * DataManager.TEXT(leftAdjutant.confirmWeapon).CompareTo(DataManager.TEXT(rightAdjutant.confirmWeapon));
 			}
 			if (result == 0)
 			{
@@ -858,15 +858,15 @@ public class NGUISelectAdjutant : MonoBehaviour
 			stAdjutant left = (stAdjutant)x;
 			stAdjutant right = (stAdjutant)y;
 			stAdjutantData leftAdjutant;
-			if(!DataManager.GetAdjutantData(left.nBaseIDX, out leftAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(left.strDefaultKey, out leftAdjutant)) return 0;
 			
 			stAdjutantData rightAdjutant;
-			if(!DataManager.GetAdjutantData(right.nBaseIDX, out rightAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(right.strDefaultKey, out rightAdjutant)) return 0;
 			
 			int result = NGUISelectAdjutant.SortFirstStub(asc, left, right);
 			if (result == 0)
 			{
-				result = asc * ((int)leftAdjutant.iGrade).CompareTo((int)rightAdjutant.iGrade);
+				result = asc * ((int)leftAdjutant.grade).CompareTo((int)rightAdjutant.grade);
 			}
 			if (result == 0)
 			{
@@ -1014,17 +1014,17 @@ public class NGUISelectAdjutant : MonoBehaviour
 			stAdjutant left = (stAdjutant)x;
 			stAdjutant right = (stAdjutant)y;
 			stAdjutantData leftAdjutant;
-			if(!DataManager.GetAdjutantData(left.nBaseIDX, out leftAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(left.strDefaultKey, out leftAdjutant)) return 0;
 			
 			stAdjutantData rightAdjutant;
-			if(!DataManager.GetAdjutantData(right.nBaseIDX, out rightAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(right.strDefaultKey, out rightAdjutant)) return 0;
 			
 			int result = NGUISelectAdjutant.SortFirstStub(asc, left, right);
 			if (result == 0)
 			{
 				// LDS, INT, STR and POL use the base stat adjusted for that advisor's
 				// transcendence, not equipment.
-				result = asc * ((int)leftAdjutant.GetFinalLDS((int)left.uiTranscendence)).CompareTo((int)rightAdjutant.GetFinalLDS((int)right.uiTranscendence));
+				result = asc * ((int)leftAdjutant.GetFinalLDS((int)left.iTranscendence)).CompareTo((int)rightAdjutant.GetFinalLDS((int)right.iTranscendence));
 			}
 			if (result == 0)
 			{
@@ -1045,15 +1045,15 @@ public class NGUISelectAdjutant : MonoBehaviour
 			stAdjutant left = (stAdjutant)x;
 			stAdjutant right = (stAdjutant)y;
 			stAdjutantData leftAdjutant;
-			if(!DataManager.GetAdjutantData(left.nBaseIDX, out leftAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(left.strDefaultKey, out leftAdjutant)) return 0;
 			
 			stAdjutantData rightAdjutant;
-			if(!DataManager.GetAdjutantData(right.nBaseIDX, out rightAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(right.strDefaultKey, out rightAdjutant)) return 0;
 			
 			int result = NGUISelectAdjutant.SortFirstStub(asc, left, right);
 			if (result == 0)
 			{
-				result = asc * ((int)leftAdjutant.GetFinalINT((int)left.uiTranscendence)).CompareTo((int)rightAdjutant.GetFinalINT((int)right.uiTranscendence));
+				result = asc * ((int)leftAdjutant.GetFinalINT((int)left.iTranscendence)).CompareTo((int)rightAdjutant.GetFinalINT((int)right.iTranscendence));
 			}
 			if (result == 0)
 			{
@@ -1074,15 +1074,15 @@ public class NGUISelectAdjutant : MonoBehaviour
 			stAdjutant left = (stAdjutant)x;
 			stAdjutant right = (stAdjutant)y;
 			stAdjutantData leftAdjutant;
-			if(!DataManager.GetAdjutantData(left.nBaseIDX, out leftAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(left.strDefaultKey, out leftAdjutant)) return 0;
 			
 			stAdjutantData rightAdjutant;
-			if(!DataManager.GetAdjutantData(right.nBaseIDX, out rightAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(right.strDefaultKey, out rightAdjutant)) return 0;
 			
 			int result = NGUISelectAdjutant.SortFirstStub(asc, left, right);
 			if (result == 0)
 			{
-				result = asc * ((int)leftAdjutant.GetFinalSTR((int)left.uiTranscendence)).CompareTo((int)rightAdjutant.GetFinalSTR((int)right.uiTranscendence));
+				result = asc * ((int)leftAdjutant.GetFinalSTR((int)left.iTranscendence)).CompareTo((int)rightAdjutant.GetFinalSTR((int)right.iTranscendence));
 			}
 			if (result == 0)
 			{
@@ -1103,15 +1103,15 @@ public class NGUISelectAdjutant : MonoBehaviour
 			stAdjutant left = (stAdjutant)x;
 			stAdjutant right = (stAdjutant)y;
 			stAdjutantData leftAdjutant;
-			if(!DataManager.GetAdjutantData(left.nBaseIDX, out leftAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(left.strDefaultKey, out leftAdjutant)) return 0;
 			
 			stAdjutantData rightAdjutant;
-			if(!DataManager.GetAdjutantData(right.nBaseIDX, out rightAdjutant)) return 0;
+			if(!DataManager.GetAdjutantData(right.strDefaultKey, out rightAdjutant)) return 0;
 			
 			int result = NGUISelectAdjutant.SortFirstStub(asc, left, right);
 			if (result == 0)
 			{
-				result = asc * ((int)leftAdjutant.GetFinalPOL((int)left.uiTranscendence)).CompareTo((int)rightAdjutant.GetFinalPOL((int)right.uiTranscendence));
+				result = asc * ((int)leftAdjutant.GetFinalPOL((int)left.iTranscendence)).CompareTo((int)rightAdjutant.GetFinalPOL((int)right.iTranscendence));
 			}
 			if (result == 0)
 			{
@@ -1287,11 +1287,11 @@ public class NGUISelectAdjutant : MonoBehaviour
 		hp = 0;
 
 		stAdjutantData adjData;
-		if(DataManager.GetAdjutantData(adjutant.nBaseIDX, out adjData))
+		if(DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjData))
 		{
 			// Rate = (1 + grade percent) / 100, so a grade percent of 99 gives a rate of 1.0 and a
 			// percent of 149 gives 1.5. useRate false forces 1.0.
-			statFinalRate = (statFactor + DataManager.StatSimulObj.GetStatPercent((int)adjData.iGrade)) / 100.0f;
+			statFinalRate = (statFactor + DataManager.StatSimulObj.GetStatPercent((int)adjData.grade)) / 100.0f;
 			
 			if(useRate == false) 
 				statFinalRate = 1.0f;
@@ -1300,7 +1300,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 			def = Mathf.FloorToInt(adjutant.GetAdjutantDEF() * statFinalRate);
 			hp = Mathf.FloorToInt(adjutant.GetAdjutantHP() * statFinalRate);
 
-			if (adjutant.vWearItem != null)
+			if (adjutant.EquipItem != null)
 			{
 				float addATT1 = 0;
 				float addDEF1 = 0;
@@ -1312,33 +1312,33 @@ public class NGUISelectAdjutant : MonoBehaviour
 				// whenever it is non-null.
 				for (int k = 0; k < 2; k++)
 				{
-					if (adjutant.vWearItem[k] != null)
+					if (adjutant.EquipItem[k] != null)
 					{
 						bool flg_bineffect = false;
 						stAdjutantItem item;
-						if(DataManager.GetAdjutantItem(adjutant.vWearItem[k].uiItemIdx, out item))
+						if(DataManager.GetAdjutantItem(adjutant.EquipItem[k].uiItemIdx, out item))
 						{
-							for( int i = 0; i < item.sTUNING_TYPE.Length; ++i )
+							for( int i = 0; i < item.arrayCode.Length; ++i )
 							{
-								if( string.IsNullOrEmpty(item.sTUNING_TYPE[i]) == true )
+								if( string.IsNullOrEmpty(item.arrayCode[i]) == true )
 									continue;
 
 								// 효과 대상 비교
-								if( item.sTUNING_TYPE[i] == adjData.sGroupName || item.sTUNING_TYPE[i] == "ALL" )
+								if( item.arrayCode[i] == adjData.confirmWeapon || item.arrayCode[i] == "ALL" )
 								{
 									flg_bineffect = true;
 									break;
 								}
 							}
 
-							addATT1 += adjutant.vWearItem[k].GetEffect(DataManager.EF_ATT_UP, flg_bineffect);
-							addDEF1 += adjutant.vWearItem[k].GetEffect(DataManager.EF_DEF_UP, flg_bineffect);
-							addHP1 += adjutant.vWearItem[k].GetEffect(DataManager.GetStringDefine("EF_HP_UP"), flg_bineffect);
+							addATT1 += adjutant.EquipItem[k].GetEffect(DataManager.EF_ATT_UP, flg_bineffect);
+							addDEF1 += adjutant.EquipItem[k].GetEffect(DataManager.EF_DEF_UP, flg_bineffect);
+							addHP1 += adjutant.EquipItem[k].GetEffect(DataManager.GetStringDefine("EF_HP_UP"), flg_bineffect);
 							// Rate effects are percentages and are scaled by 0.01. The rates from
 							// both items are summed before being applied once.
-							addALLATT1 += adjutant.vWearItem[k].GetEffect(DataManager.EF_ATT_UP_RATE, flg_bineffect) * 0.01f;
-							addALLDEF1 += adjutant.vWearItem[k].GetEffect(DataManager.EF_DEF_UP_RATE, flg_bineffect) * 0.01f;
-							addALLHP1 += adjutant.vWearItem[k].GetEffect(DataManager.GetStringDefine("EF_HP_UP_RATE"), flg_bineffect) * 0.01f;
+							addALLATT1 += adjutant.EquipItem[k].GetEffect(DataManager.EF_ATT_UP_RATE, flg_bineffect) * 0.01f;
+							addALLDEF1 += adjutant.EquipItem[k].GetEffect(DataManager.EF_DEF_UP_RATE, flg_bineffect) * 0.01f;
+							addALLHP1 += adjutant.EquipItem[k].GetEffect(DataManager.GetStringDefine("EF_HP_UP_RATE"), flg_bineffect) * 0.01f;
 						}
 					}
 				}
@@ -1422,9 +1422,9 @@ public class NGUISelectAdjutant : MonoBehaviour
 
 				// Entries with an empty uiIDX are ignored, so empty and expand slots, which carry
 				// a default stAdjutant, are not matched by them.
-				if (!string.IsNullOrEmpty(removingList[j].uiIDX))
+				if (!string.IsNullOrEmpty(removingList[j].strID))
                 {
-                    if (__Data.adjutantData.uiIDX.Equals(removingList[j].uiIDX))
+                    if (__Data.adjutantData.uiIDX.Equals(removingList[j].strID))
                     {
                         _removingList.Add(__Data);
                     }

@@ -19,15 +19,15 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
         // COMPARE_FIRST has no branch here and behaves like NONE.
         if ( NGUISelectAdjutantEquip.firstSortType == NGUISelectAdjutantEquip.EFirstSortType.EQUIP_FIRST ) {
             // Equip 된 것이 먼저 오도록.
-            if ( string.IsNullOrEmpty( DataManager.ࠐ.ࢼ[ 0 ] ) && DataManager.ࠐ.ࢼ[ 1 ].Equals( _a.ࢢ ) ) {
+            if ( string.IsNullOrEmpty( DataManager.CheckSelectedChar.ࢼ[ 0 ] ) && DataManager.CheckSelectedChar.ࢼ[ 1 ].Equals( _a.ࢢ ) ) {
                 // When the first slot is empty and the second holds _a, the result stays 0 and the
                 // equipped item is not pulled forward.
                 ret = 0; // No need to change.
             }
             else {
-                if ( DataManager.ࠐ.ࢼ[ 0 ].Equals( _a.ࢢ ) || DataManager.ࠐ.ࢼ[ 1 ].Equals( _a.ࢢ ) ) ret = -1;
+                if ( DataManager.CheckSelectedChar.ࢼ[ 0 ].Equals( _a.ࢢ ) || DataManager.CheckSelectedChar.ࢼ[ 1 ].Equals( _a.ࢢ ) ) ret = -1;
                 // Checked after _a, so if both are equipped this overrides to 1 and _b goes first.
-                if ( DataManager.ࠐ.ࢼ[ 0 ].Equals( _b.ࢢ ) || DataManager.ࠐ.ࢼ[ 1 ].Equals( _b.ࢢ ) ) ret = 1;
+                if ( DataManager.CheckSelectedChar.ࢼ[ 0 ].Equals( _b.ࢢ ) || DataManager.CheckSelectedChar.ࢼ[ 1 ].Equals( _b.ࢢ ) ) ret = 1;
             }
         }
 
@@ -357,10 +357,10 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
         this.forceSort = !ascending;
 
         if ( ascending ) {
-            this.nguiWidget.sortArrowTexture.ࢸ = UIBasicSprite.Flip.Vertically;
+            this.nguiWidget.sortArrowTexture.flip = UIBasicSprite.Flip.Vertically;
         }
         else {
-            this.nguiWidget.sortArrowTexture.ࢸ = UIBasicSprite.Flip.Nothing;
+            this.nguiWidget.sortArrowTexture.flip = UIBasicSprite.Flip.Nothing;
         }
     }
 
@@ -381,8 +381,8 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
 
     public void SetFrameSize( float _w, float _h )
     {
-        this.nguiWidget.frameTexture.ijf = (int)_w;
-        this.nguiWidget.frameTexture.ijg = (int)_h;
+        this.nguiWidget.frameTexture.width = (int)_w;
+        this.nguiWidget.frameTexture.height = (int)_h;
     }
 
     public void SetScrollViewoffset( float _dx, float _dy )
@@ -405,8 +405,8 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
     /// </summary>
     public void SetScrollViewDepth( int depth )
     {
-        this.nguiWidget.scollViewPanel.ink = depth;
-        this.nguiWidget.sortButtonContainer_Default.ink = depth + 1;
+        this.nguiWidget.scollViewPanel.depth = depth;
+        this.nguiWidget.sortButtonContainer_Default.depth = depth + 1;
     }
 
     public void SetHideEmpty( bool hide )
@@ -469,7 +469,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             }
         }
 
-        int n = DataManager.ࠕ.bzu - this.itemList.Count;
+        int n = DataManager.g_UserData.bzu - this.itemList.Count;
 
         for ( int i = 0; i < this.itemList.Count; ++i ) {
             NGUISelectAdjutantEquipData data = new NGUISelectAdjutantEquipData();
@@ -533,7 +533,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
 
         this.nguiWidget.scrollViewContent.setData( dataList, false, true );
 
-        this.nguiWidget.ownedAdjutantLabel.ilt = DataManager.TEXT( "Owned Adju Item" ) + " " + string.Format( "[00ff00]{0}[-]/{1}", this.itemList.Count, DataManager.ࠕ.bzu );
+        this.nguiWidget.ownedAdjutantLabel.text = DataManager.TEXT( "Owned Adju Item" ) + " " + string.Format( "[00ff00]{0}[-]/{1}", this.itemList.Count, DataManager.g_UserData.bzu );
 
 		yield return null;
 
@@ -588,28 +588,28 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
         bool asc = false;
 
         if ( false == _force && sortType == _type ) {
-            if ( UIBasicSprite.Flip.Nothing == this.nguiWidget.sortArrowTexture.ࢸ ) {
+            if ( UIBasicSprite.Flip.Nothing == this.nguiWidget.sortArrowTexture.flip ) {
                 asc = false;
-                this.nguiWidget.sortArrowTexture.ࢸ = UIBasicSprite.Flip.Vertically;
+                this.nguiWidget.sortArrowTexture.flip = UIBasicSprite.Flip.Vertically;
             }
             else {
                 asc = true;
-                this.nguiWidget.sortArrowTexture.ࢸ = UIBasicSprite.Flip.Nothing;
+                this.nguiWidget.sortArrowTexture.flip = UIBasicSprite.Flip.Nothing;
             }
         }
         else {
             asc = false;
-            this.nguiWidget.sortArrowTexture.ࢸ = UIBasicSprite.Flip.Vertically;
+            this.nguiWidget.sortArrowTexture.flip = UIBasicSprite.Flip.Vertically;
         }
 
         this.sortType = _type;
 
         switch ( this.sortType ) {
-        case ESortType.NAME:   this.nguiWidget.sortNameLabel.ilt = DataManager.TEXT( "Name"   ); break;
-        case ESortType.RATING: this.nguiWidget.sortNameLabel.ilt = DataManager.TEXT( "Rating" ); break;
-        case ESortType.ATT:    this.nguiWidget.sortNameLabel.ilt = DataManager.TEXT( "ATT"    ); break;
-        case ESortType.DEF:    this.nguiWidget.sortNameLabel.ilt = DataManager.TEXT( "DEF"    ); break;
-        case ESortType.HP:     this.nguiWidget.sortNameLabel.ilt = DataManager.TEXT( "HP"     ); break;
+        case ESortType.NAME:   this.nguiWidget.sortNameLabel.text = DataManager.TEXT( "Name"   ); break;
+        case ESortType.RATING: this.nguiWidget.sortNameLabel.text = DataManager.TEXT( "Rating" ); break;
+        case ESortType.ATT:    this.nguiWidget.sortNameLabel.text = DataManager.TEXT( "ATT"    ); break;
+        case ESortType.DEF:    this.nguiWidget.sortNameLabel.text = DataManager.TEXT( "DEF"    ); break;
+        case ESortType.HP:     this.nguiWidget.sortNameLabel.text = DataManager.TEXT( "HP"     ); break;
         }
 
         return asc;
@@ -729,12 +729,12 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
     public void UpdateAdjutantEquipInfo()
     {
         int chargedCount = 0;
-        foreach ( stAdjutantEquipItem equip in DataManager.ࠕ.bze ) {
+        foreach ( stAdjutantEquipItem equip in DataManager.g_UserData.bze ) {
             if ( equip.ࢀ.Equals( "NONE" ) ) chargedCount++;
         }
         chargedCount--;
 
-        nguiWidget.ownedAdjutantLabel.ilt = DataManager.TEXT( "Owned Adju Item" ) + " " + string.Format( "[00ff00]{0}[-]/{1}", chargedCount, DataManager.ࠕ.bzu );
+        nguiWidget.ownedAdjutantLabel.text = DataManager.TEXT( "Owned Adju Item" ) + " " + string.Format( "[00ff00]{0}[-]/{1}", chargedCount, DataManager.g_UserData.bzu );
     }
 
     public void RemoveAdjutantEquipItem( stAdjutantEquipItem item )

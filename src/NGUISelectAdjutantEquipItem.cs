@@ -99,13 +99,13 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 		string itemIcon = "ItemPanel_D";
 		string itemFrameIcon = itemIcon + "_Frame";
 
-		Texture2D fTexture = MainController.Instance.LoadItemImages(itemIcon);
+		Texture2D fTexture = MainController.dataMgr.LoadItemImages(itemIcon);
 		if (fTexture != null)
 		{
 			Boarder.mainTexture = fTexture;
 		}
 
-		Texture2D scTexture = MainController.Instance.LoadItemImages(itemFrameIcon);
+		Texture2D scTexture = MainController.dataMgr.LoadItemImages(itemFrameIcon);
 		if (scTexture != null)
 		{
 			grayBoarder.mainTexture = scTexture;
@@ -155,19 +155,19 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 			string itemIcon = "ItemPanel_D";
 
 			// Any grade not listed, including D, keeps the ItemPanel_D art.
-			if (item.grade == DataManager.GRADE_C)
+			if (item.grade_default == DataManager.GRADE_C)
 			{
 				itemIcon = "ItemPanel_C";
 			}
-			else if (item.grade == DataManager.GRADE_B)
+			else if (item.grade_default == DataManager.GRADE_B)
 			{
 				itemIcon = "ItemPanel_B";
 			}
-			else if (item.grade == DataManager.GRADE_A)
+			else if (item.grade_default == DataManager.GRADE_A)
 			{
 				itemIcon = "ItemPanel_A";
 			}
-			else if (item.grade == DataManager.GRADE_S || item.grade == DataManager.GRADE_SS)
+			else if (item.grade_default == DataManager.GRADE_S || item.grade_default == DataManager.GRADE_SS)
 			{
 				itemIcon = "ItemPanel_S";
 			}
@@ -175,75 +175,75 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
             string itemFrameIcon = itemIcon + "_Frame";
             // S and SS share the ItemPanel_S panel but use the ItemPanel_G_Frame frame instead of
             // a "_Frame" variant.
-            if (item.grade == DataManager.GRADE_S || item.grade == DataManager.GRADE_SS)
+            if (item.grade_default == DataManager.GRADE_S || item.grade_default == DataManager.GRADE_SS)
             {
                 itemFrameIcon = "ItemPanel_G_Frame";
             }
 			
-			Texture2D fTexture = MainController.Instance.LoadItemImages(itemIcon);
+			Texture2D fTexture = MainController.dataMgr.LoadItemImages(itemIcon);
 			if (fTexture != null)
 			{
 				Boarder.mainTexture = fTexture;
 			}
 
-			Texture2D scTexture = MainController.Instance.LoadItemImages(itemFrameIcon);
+			Texture2D scTexture = MainController.dataMgr.LoadItemImages(itemFrameIcon);
 			if (scTexture != null)
 			{
 				grayBoarder.mainTexture = scTexture;
 			}
 
-            Texture2D texture = MainController.Instance.LoadItemImages(item.image);
+            Texture2D texture = MainController.dataMgr.LoadItemImages(item.iconName);
 			if (texture != null)
 			{
 				ClassImage.mainTexture = texture;
                 ClassImage.MakePixelPerfect();
 			}
 			
-			name.text = DataManager.TEXT(item.strName);
+			name.text = DataManager.TEXT(item.name);
 			// Starts from the D text so an unlisted grade still shows a label.
 			string gradeText = DataManager.TEXT("AdjutantItem_Grade_D");
-			if (item.grade == DataManager.GRADE_D)
+			if (item.grade_default == DataManager.GRADE_D)
 			{
 				gradeText = DataManager.TEXT("AdjutantItem_Grade_D");
 			}
-			else if (item.grade == DataManager.GRADE_C)
+			else if (item.grade_default == DataManager.GRADE_C)
 			{
 				gradeText = DataManager.TEXT("AdjutantItem_Grade_C");
 			}
-			else if (item.grade == DataManager.GRADE_B)
+			else if (item.grade_default == DataManager.GRADE_B)
 			{
 				gradeText = DataManager.TEXT("AdjutantItem_Grade_B");
 			}
-			else if (item.grade == DataManager.GRADE_A)
+			else if (item.grade_default == DataManager.GRADE_A)
 			{
 				gradeText = DataManager.TEXT("AdjutantItem_Grade_A");
 			}
-			else if (item.grade == DataManager.GRADE_S || item.grade == DataManager.GRADE_SS)
+			else if (item.grade_default == DataManager.GRADE_S || item.grade_default == DataManager.GRADE_SS)
 			{
 				gradeText = DataManager.TEXT("AdjutantItem_Grade_S");
 			}
 			Grade.text = gradeText;
 
-			grade = item.grade;
+			grade = item.grade_default;
 
 			// Worn check: the gear counts as worn if any helper owned by the user has an equip
 			// with the same instanceID; the scan stops at the first match.
 			isLimit = false;
 			foreach (stAdjutant adj in DataManager.MY_USER_DATA.Adjutants)
 			{
-				if (adj.equips == null)
+				if (adj.EquipItem == null)
 				{
 					continue;
 				}
 				
-				for (int i = 0; i < adj.equips.Length; ++i)
+				for (int i = 0; i < adj.EquipItem.Length; ++i)
 				{
-					if (adj.equips[i] == null)
+					if (adj.EquipItem[i] == null)
 					{
 						continue;
 					}
 					
-					if (adj.equips[i].instanceID == st.instanceID)
+					if (adj.EquipItem[i].instanceID == st.instanceID)
 					{
 						isLimit = true;
 						break;
@@ -273,13 +273,13 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 
 			string itemFrameIcon = itemIcon + "_Frame";
 
-			Texture2D fTexture = MainController.Instance.LoadItemImages(itemIcon);
+			Texture2D fTexture = MainController.dataMgr.LoadItemImages(itemIcon);
 			if (fTexture != null)
 			{
 				Boarder.mainTexture = fTexture;
 			}
 
-			Texture2D scTexture = MainController.Instance.LoadItemImages(itemFrameIcon);
+			Texture2D scTexture = MainController.dataMgr.LoadItemImages(itemFrameIcon);
 			if (scTexture != null)
 			{
 				grayBoarder.mainTexture = scTexture;
@@ -419,7 +419,7 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 
 	public void BuySlot()
 	{
-		MainController.Instance.SCV_RequestAdjutantItemSlotBuy(RequestAdjutantItemSlotBuyCallback);
+		MainController.dataMgr.SCV_RequestAdjutantItemSlotBuy(RequestAdjutantItemSlotBuyCallback);
 	}
 	
 	public void RequestAdjutantItemSlotBuyCallback(WWWProxy proxy)
@@ -427,13 +427,13 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 		// The waiting popup is closed first, so it goes away on every outcome, including errors.
 		NGUIWaitScreen.End();	// Waiting 팝업 제거
 		
-		if (null != proxy.handledError)
+		if (null != proxy.error)
 		{
 			DataManager.DebugLog(string.Format("<color=red>RequestAdjutantItemSlotBuyCallback : Cannot Connect to Server</color>"));
 			return;
 		}
 		
-		if (true == proxy.bSuccess)
+		if (true == proxy.isDone)
 		{
 			DataManager.DebugLog("RequestAdjutantItemSlotBuyCallback : "+proxy.text);
 			
@@ -465,8 +465,8 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 					
 					// The top bar is refreshed and the parents notified only when costInfo is
 					// present in the reply.
-					if( NGUITopContainer.mInstance != null )
-						NGUITopContainer.mInstance.Refresh();
+					if( NGUITopContainer.ms_cInstance != null )
+						NGUITopContainer.ms_cInstance.Refresh();
 					this.SendMessageUpwards("ExpandSlot");
 				}
 			}

@@ -76,7 +76,7 @@ public class NGUISelectAdjutantItem : BaseListItem
 	public void SetAdjutant(stAdjutant st, EItemState state, NGUIAdjutantSlot.EAdjutantComp adjComp, NGUISelectAdjutantItemData.OnAdjutantItemClick eventOnClickCallback, NGUISelectAdjutantItemData.OnExpandAdjutantSlot expandCallback)
 	{
 		// Skips redrawing when the helper's adjutantComp matches the one already set.
-		if (adjutant.adjutantComp == st.adjutantComp)
+		if (adjutant.strID == st.strID)
 		{
 			return;
 		}
@@ -88,7 +88,7 @@ public class NGUISelectAdjutantItem : BaseListItem
 			nguiAdjutantSlot = obj.GetComponent<NGUIAdjutantSlot>();
 		}
 
-		if (DataManager.GetAdjutantData(st.nUnique, out m_Data))
+		if (DataManager.GetAdjutantData(st.strDefaultKey, out m_Data))
 		{
             nguiAdjutantSlot.gameObject.SetActive(true);
 			nguiAdjutantSlot.SetAdjutant(st, false, adjComp);
@@ -216,20 +216,20 @@ public class NGUISelectAdjutantItem : BaseListItem
 
     public void BuySlot()
     {
-        MainController.Instance.SCV_RequestAdjutantSlotBuy(RequestAdjutantSlotBuyCallback);
+        MainController.dataMgr.SCV_RequestAdjutantSlotBuy(RequestAdjutantSlotBuyCallback);
     }
 
     public void RequestAdjutantSlotBuyCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();	// Waiting 팝업 제거
 		
-		if (null != proxy.handledError)
+		if (null != proxy.error)
 		{
 			DataManager.DebugLog(string.Format("<color=red>RequestAdjutantRewardCallback : Cannot Connect to Server</color>"));
 			return;
 		}
 		
-		if (true == proxy.bSuccess)
+		if (true == proxy.isDone)
 		{
 			DataManager.DebugLog("SCV_RequestAdjutantSlotBuy : "+proxy.text);
 			
@@ -259,8 +259,8 @@ public class NGUISelectAdjutantItem : BaseListItem
 					if(infoNode ["crystal"] !=null)
 						DataManager.MY_USER_DATA.nCrystal = infoNode["crystal"].AsInt;
 
-					if( NGUITopContainer.mInstance != null )
-						NGUITopContainer.mInstance.Refresh();
+					if( NGUITopContainer.ms_cInstance != null )
+						NGUITopContainer.ms_cInstance.Refresh();
 
 					this.SendMessageUpwards("ExpandSlot");
 				}
@@ -353,13 +353,13 @@ public class NGUISelectAdjutantItem : BaseListItem
 
 	public void OnRefreshAdjutantItem()
 	{
-		if (string.IsNullOrEmpty(adjutantItemData.Adjutant.adjutantComp))
+		if (string.IsNullOrEmpty(adjutantItemData.Adjutant.strID))
 		{
 			return;
 		}
 
 		stAdjutant param;
-		if (false == DataManager.GetAdjutant(adjutantItemData.Adjutant.adjutantComp, out param))
+		if (false == DataManager.GetAdjutant(adjutantItemData.Adjutant.strID, out param))
 		{
 			return;
 		}
@@ -375,7 +375,7 @@ public class NGUISelectAdjutantItem : BaseListItem
 
 	public void OnSelectedAdjutant(string strAdjtantUnique)
 	{
-		if (adjutantItemData.Adjutant.adjutantComp == strAdjtantUnique)
+		if (adjutantItemData.Adjutant.strID == strAdjtantUnique)
 		{
 			if (null != adjutantItemData.eventOnClickCallback)
 			{

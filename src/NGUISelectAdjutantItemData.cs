@@ -22,5 +22,13 @@ public class NGUISelectAdjutantItemData
 	public bool bIsGuildWar = false; //길드전 보조병 선택일 경우 true;
 	public bool bShowRotating;
 	public bool bIsCheckShow = true; // check UI를 보여 줄 것인가 여부
+	public bool bFusionPossible;	// this helper can be fused with the others marked in the list
+	public bool bRest;				// created before DataManager.AdjutantRestCheck: resting
+	public bool isLocked;			// chosen in an earlier selection and kept
+
+	public stAdjutant ࡅ { get { return Adjutant; } set { Adjutant = value; } }
+	public stAdjutant adjutantData { get { return Adjutant; } set { Adjutant = value; } }
+	public stAdjutant adjutant { get { return Adjutant; } set { Adjutant = value; } }
+	public stAdjutant m_kAdjutant { get { return Adjutant; } set { Adjutant = value; } }
 
 }

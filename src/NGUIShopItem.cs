@@ -48,22 +48,22 @@ public class NGUIShopItem : BaseListItem
 			{
 				if (this.m_data.m_price == 48.0)
 				{
-					timeSpan = DataManager.m_accountData.giantJewelFreeTime[0] - DataManager.GetCurrTime;
+					timeSpan = DataManager.m_accountData.giantJewelFreeTime[0] - DataManager.dtNow;
 				}
 				else
 				{
-					timeSpan = DataManager.m_accountData.giantJewelFreeTime[2] - DataManager.GetCurrTime;
+					timeSpan = DataManager.m_accountData.giantJewelFreeTime[2] - DataManager.dtNow;
 				}
 			}
 			else if (this.m_data.m_discountRate == 7)
 			{
 				if (this.m_data.m_price == 48.0)
 				{
-					timeSpan = DataManager.m_accountData.giantJewelFreeTime[1] - DataManager.GetCurrTime;
+					timeSpan = DataManager.m_accountData.giantJewelFreeTime[1] - DataManager.dtNow;
 				}
 				else
 				{
-					timeSpan = DataManager.m_accountData.giantJewelFreeTime[3] - DataManager.GetCurrTime;
+					timeSpan = DataManager.m_accountData.giantJewelFreeTime[3] - DataManager.dtNow;
 				}
 			}
 			// A negative span means the free time has passed, so the draw is shown as free at full
@@ -114,13 +114,13 @@ public class NGUIShopItem : BaseListItem
 			stShopData stShopData;
 			if (!flag && DataManager.shopData.TryGetValue(shopItemInfo.m_GiantJewelDoubleStepShopItemCode, out stShopData) && ShopScene.IsTimeToSell(stShopData))
 			{
-				this.m_data.m_id = stShopData.m_id;
-				this.m_data.m_itemName = stShopData.m_name;
-				this.m_data.m_spriteName = stShopData.m_spriteName;
-				this.m_data.m_imagePath = stShopData.m_imagePath;
-				this.m_data.m_priceType = stShopData.m_priceType;
-				this.m_data.m_price = stShopData.m_price;
-				this.m_data.m_originalPrice = stShopData.m_price;
+				this.m_data.m_id = stShopData.nID;
+				this.m_data.m_itemName = stShopData.strNameKey;
+				this.m_data.m_spriteName = stShopData.strIcon;
+				this.m_data.m_imagePath = stShopData.strIcon;
+				this.m_data.m_priceType = stShopData.priceType;
+				this.m_data.m_price = stShopData.nPrice;
+				this.m_data.m_originalPrice = stShopData.nPrice;
 				this.m_data.m_originalPriceText = stShopData.m_originalPriceText;
 				this.m_data.m_discountRate = stShopData.m_discountRate;
 				this.m_data.m_jewel = stShopData.m_jewel;
@@ -143,22 +143,22 @@ public class NGUIShopItem : BaseListItem
 			{
 				if (data.m_price == 48.0)
 				{
-					timeSpan = DataManager.m_accountData.giantJewelFreeTime[0] - DataManager.GetCurrTime;
+					timeSpan = DataManager.m_accountData.giantJewelFreeTime[0] - DataManager.dtNow;
 				}
 				else
 				{
-					timeSpan = DataManager.m_accountData.giantJewelFreeTime[2] - DataManager.GetCurrTime;
+					timeSpan = DataManager.m_accountData.giantJewelFreeTime[2] - DataManager.dtNow;
 				}
 			}
 			else if (data.m_discountRate == 7)
 			{
 				if (data.m_price == 48.0)
 				{
-					timeSpan = DataManager.m_accountData.giantJewelFreeTime[1] - DataManager.GetCurrTime;
+					timeSpan = DataManager.m_accountData.giantJewelFreeTime[1] - DataManager.dtNow;
 				}
 				else
 				{
-					timeSpan = DataManager.m_accountData.giantJewelFreeTime[3] - DataManager.GetCurrTime;
+					timeSpan = DataManager.m_accountData.giantJewelFreeTime[3] - DataManager.dtNow;
 				}
 			}
 			if (timeSpan.TotalSeconds < 0.0)
@@ -224,7 +224,7 @@ public class NGUIShopItem : BaseListItem
 				break;
 			}
 		}
-		this.m_itemImage.mainTexture = MainController.instance.LoadShopImages(data.m_imagePath);
+		this.m_itemImage.mainTexture = MainController.dataMgr.LoadShopImages(data.m_imagePath);
 		if (this.m_itemImage.mainTexture != null)
 		{
 			this.m_itemImage.width = this.m_itemImage.mainTexture.width;
@@ -313,11 +313,11 @@ public class NGUIShopItem : BaseListItem
 			stAccountBuff stAccountBuff = (stAccountBuff)DataManager.m_accountData.buffList[i];
 			stShopData stShopData;
 			stAccountBuff stAccountBuff2;
-			if (DataManager.GetShopData(this.m_data.m_id, out stShopData) && DataManager.effectList.TryGetValue(stShopData.m_effID, out stAccountBuff2) && ((string.Compare(stAccountBuff.effInt, "EF_ADJUTANT_PREMIUM_SALE") == 0 && stAccountBuff.effInt.Equals(stAccountBuff2.effInt)) || (string.Compare(stAccountBuff.effInt, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0 && stAccountBuff.effInt.Equals(stAccountBuff2.effInt))) && System.DateTime.Compare(DataManager.GetCurrTime, stAccountBuff.EndTime) < 0)
+			if (DataManager.GetShopData(this.m_data.m_id, out stShopData) && DataManager.effectList.TryGetValue(stShopData.nBuffKey, out stAccountBuff2) && ((string.Compare(stAccountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_SALE") == 0 && stAccountBuff.strBuffType.Equals(stAccountBuff2.strBuffType)) || (string.Compare(stAccountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0 && stAccountBuff.strBuffType.Equals(stAccountBuff2.strBuffType))) && System.DateTime.Compare(DataManager.dtNow, stAccountBuff.ExpireTime) < 0)
 			{
 				// Each matching unexpired buff takes BonusValue percent of the original price, so
 				// two 10% buffs on 100 leave 80.
-				this.m_data.m_price -= Mathf.Abs((float)this.m_data.m_originalPrice * stAccountBuff.BonusValue / 100f);
+				this.m_data.m_price -= Mathf.Abs((float)this.m_data.m_originalPrice * stAccountBuff.EffectValue / 100f);
 			}
 		}
 	}

@@ -25,6 +25,14 @@ public class NGUIShopItemData
 
 	public bool isGiantJewelDoubleBonusEvent;
 
+	public string szProductCode;	// the store's product code of a cash item
+
+	public int nBuffIndex;
+
+	public int m_StoreItemType;
+
+	public string m_CountText;
+
 	public NGUIShopItemData.OnClickPrice OnClick = default (NGUIShopItemData.OnClickPrice);
 
 	/// <summary>
@@ -45,6 +53,10 @@ public class NGUIShopItemData
 			m_discountRate = this.m_discountRate,
 			m_jewel = this.m_jewel,
 			isGiantJewelDoubleBonusEvent = this.isGiantJewelDoubleBonusEvent,
+			szProductCode = this.szProductCode,
+			nBuffIndex = this.nBuffIndex,
+			m_StoreItemType = this.m_StoreItemType,
+			m_CountText = this.m_CountText,
 			OnClick = this.OnClick
 		};
 	}

@@ -165,13 +165,13 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
    		NGUITools.SetActive(this.stageAdjutantInfo.uiGrowBtn.gameObject, true);
 		
 	 	m_selectAdjutant = selectAdjutant;
-	 	DataManager.GetAdjutantData(m_selectAdjutant.nAID, out m_stSelectAdjutantData);
+	 	DataManager.GetAdjutantData(m_selectAdjutant.strDefaultKey, out m_stSelectAdjutantData);
 		
 		listMaterial.Clear();
 		
 		// Level 0 is not a valid target. The experience table is read at level - 1, so this guard
 		// prevents a negative index.
-		if(m_selectAdjutant.nLevel <= 0)
+		if(m_selectAdjutant.iLv <= 0)
 			return;
 		
 		{
@@ -200,14 +200,14 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 	void		 	RefreshFusionSelectAdjutant()
 	{
 
-		if (m_selectAdjutant.nLevel <= 0)
+		if (m_selectAdjutant.iLv <= 0)
 			return;
 
 		int nOriginAdjutantListCount = 0;
 
-		m_nLevelupReset = (int) m_selectAdjutant.nLevel;
+		m_nLevelupReset = (int) m_selectAdjutant.iLv;
 
-		m_nTempLevel = (int) m_selectAdjutant.nNo;
+		m_nTempLevel = (int) m_selectAdjutant.iLv;
 
 		ArrayList selectTypeAdjutantList = new ArrayList();
 
@@ -217,15 +217,15 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 		{
 			stAdjutantData stTempAdjutantData;
 			
-			if (!DataManager.GetAdjutantData(currentSelectAdjutant.nAID, out stTempAdjutantData))
+			if (!DataManager.GetAdjutantData(currentSelectAdjutant.strDefaultKey, out stTempAdjutantData))
 				continue;
 
 			// 본인 부관 제거
-			if (currentSelectAdjutant.nUnique == m_selectAdjutant.nUnique)
+			if (currentSelectAdjutant.strDefaultKey == m_selectAdjutant.strDefaultKey)
 				continue;		
 						
 			// 장착, 보관, 파견, 잠금, 배치, 부상 중인 부관은 추가하지 않는다
-			if (DataManager.IsEquipedAdjutant(currentSelectAdjutant.nUnique)== true)		continue;
+			if (DataManager.IsEquipedAdjutant(currentSelectAdjutant.strDefaultKey)== true)		continue;
 			if (currentSelectAdjutant.IsDeposit())							continue;
 			if (currentSelectAdjutant.IsHold()==true)						continue;
 			if (currentSelectAdjutant.IsDispatching()==true)				continue;
@@ -257,7 +257,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 
 		// A nonzero lock state from CheckAdjutantInfoState blocks growing the target. Only the
 		// default branch turns the grow UI on.
-		int nLockAdjutantState = stageAdjutantInfo.CheckAdjutantInfoState(m_selectAdjutant.nUnique);
+		int nLockAdjutantState = stageAdjutantInfo.CheckAdjutantInfoState(m_selectAdjutant.strDefaultKey);
 		
 		// 성장
 		switch(nLockAdjutantState)
@@ -301,11 +301,11 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 					m_uiFusionInfo.text = string.Empty;
 					int nSkillIndex = 0;
 
-					if(DataManager.GetAdjutantData(m_selectAdjutant.nAID, out m_stSelectTargetAdjutantData) == true)
+					if(DataManager.GetAdjutantData(m_selectAdjutant.strDefaultKey, out m_stSelectTargetAdjutantData) == true)
 					{
 						// Grade is 1-based, and the table row is grade minus one. If the data
 						// lookup fails, row 0 is used.
-						nSkillIndex = (int) m_stSelectTargetAdjutantData.n_AdjutantGrade;
+						nSkillIndex = (int) m_stSelectTargetAdjutantData.grade;
 						nSkillIndex--;
 					}
 
@@ -329,7 +329,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 
 					AdjutoantGrowProgress.value = listMaterial.Count * 0.2f;
 
-			        m_uiChangeExpLabel.text = "[FF0000]" + m_selectAdjutant.nNo.ToString() + "[-] / " + FusionEXP.ToString();
+			        m_uiChangeExpLabel.text = "[FF0000]" + m_selectAdjutant.iLv.ToString() + "[-] / " + FusionEXP.ToString();
 		        	uiGoldText.text = "0";
 				}
 				break;
@@ -412,9 +412,9 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 		}
 		
 		int nSkillIndex = 0;
-		if(DataManager.GetAdjutantData(m_selectAdjutant.nAID, out m_stSelectTargetAdjutantData) == true)
+		if(DataManager.GetAdjutantData(m_selectAdjutant.strDefaultKey, out m_stSelectTargetAdjutantData) == true)
 		{
-			nSkillIndex = (int) m_stSelectTargetAdjutantData.n_AdjutantGrade;
+			nSkillIndex = (int) m_stSelectTargetAdjutantData.grade;
 			nSkillIndex--;
 		}
 		
@@ -429,7 +429,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 
 		stAdjutantData stTempAdjutantData;
 
-		DataManager.GetAdjutantData(currentSelect.nAID, out stTempAdjutantData);
+		DataManager.GetAdjutantData(currentSelect.strDefaultKey, out stTempAdjutantData);
 
 		nTempExp = (int)stTempAdjutantData.n_BestowExp;
 		
@@ -446,7 +446,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 			{
 				foreach (NGUISelectAdjutantItemData data in NguiTemp) 
 				{
-					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.selectAdjutant.nUnique.Equals(currentSelect.nUnique))
+					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.Adjutant.nUnique.Equals(currentSelect.strDefaultKey))
 					{
 						listGrowAdjutantData.Add(data);
 					}	
@@ -466,7 +466,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 			{
 				foreach (NGUISelectAdjutantItemData data in NguiTemp) 
 				{
-					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.selectAdjutant.nUnique.Equals(currentSelect.nUnique))
+					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.Adjutant.nUnique.Equals(currentSelect.strDefaultKey))
 					{
 						listGrowAdjutantData.Remove(data);
 					}	
@@ -509,9 +509,9 @@ int nLV5TempState = 0;
 		bool bLevelUP = false;
 		
 		int nSkillIndex = 0;
-		if(DataManager.GetAdjutantData(m_selectAdjutant.nAID, out m_stSelectTargetAdjutantData) == true)
+		if(DataManager.GetAdjutantData(m_selectAdjutant.strDefaultKey, out m_stSelectTargetAdjutantData) == true)
 		{
-			nSkillIndex = (int) m_stSelectTargetAdjutantData.n_AdjutantGrade;
+			nSkillIndex = (int) m_stSelectTargetAdjutantData.grade;
 			nSkillIndex--;
 		}
 
@@ -664,7 +664,7 @@ int nLV5TempState = 0;
 				
 				// The label shows real experience plus the total of picked materials, not the
 				// clamped preview value.
-				nMoveExp = ((int) m_selectAdjutant.nNo + nSetAdjutantGrowExp);
+				nMoveExp = ((int) m_selectAdjutant.iLv + nSetAdjutantGrowExp);
 				
 			}
 		}
@@ -673,7 +673,7 @@ int nLV5TempState = 0;
 			{
 	        	NGUITools.SetActive(this.stageAdjutantInfo.uiPluseLevelTexture.gameObject, true);
 		       	m_uiChangeExpLabel.text = "[FF0000]" + nMoveExp.ToString()  + "[-] / " + MaxExp.ToString();
-		       	m_uiAdjutantName.text = "[ff7200]Lv."+  m_selectAdjutant.nLevel.ToString() + "      [-]   [ff7200]Lv." + m_nLevelupReset.ToString()  + "[-]  " +  DataManager.TEXT(m_stSelectAdjutantData.s_wName);
+		       	m_uiAdjutantName.text = "[ff7200]Lv."+  m_selectAdjutant.iLv.ToString() + "      [-]   [ff7200]Lv." + m_nLevelupReset.ToString()  + "[-]  " +  DataManager.TEXT(m_stSelectAdjutantData.name);
 		       	
 		       	BarEffect();
 			}
@@ -721,11 +721,11 @@ int nLV5TempState = 0;
 		{
 			stAdjutantData tempdata;
 			
-			if (DataManager.GetAdjutantData(item.nAID, out tempdata))
+			if (DataManager.GetAdjutantData(item.strDefaultKey, out tempdata))
 			{
 				// Grade STAR_LIMIT_GRADE materials add an extra yes/no warning before the
 				// equipment and level checks.
-				if((int)tempdata.n_AdjutantGrade == STAR_LIMIT_GRADE)
+				if((int)tempdata.grade == STAR_LIMIT_GRADE)
 				{
 					star5count++;
 				}
@@ -762,15 +762,15 @@ int nLV5TempState = 0;
 		
 		foreach(stAdjutant tempAdjutant in listMaterial)
 		{
-			if(tempAdjutant.listEquipment == null )
+			if(tempAdjutant.EquipItem == null )
 				continue;
 			
-			for(int nCount = 0; nCount < tempAdjutant.listEquipment.Length; ++nCount)
+			for(int nCount = 0; nCount < tempAdjutant.EquipItem.Length; ++nCount)
 			{
-				if(tempAdjutant.listEquipment[nCount] == null)
+				if(tempAdjutant.EquipItem[nCount] == null)
 					continue;
 				
-				if(string.IsNullOrEmpty(tempAdjutant.listEquipment[nCount].s_nUnique) == false)
+				if(string.IsNullOrEmpty(tempAdjutant.EquipItem[nCount].s_nUnique) == false)
 				{
 					bDATA = true;
 				}
@@ -807,7 +807,7 @@ int nLV5TempState = 0;
 		
 		foreach(stAdjutant tempAdjutant in listMaterial)
 		{
-			if(tempAdjutant.nLevel > 1 )
+			if(tempAdjutant.iLv > 1 )
 				bData = true;
 		}
 
@@ -851,13 +851,13 @@ int nLV5TempState = 0;
 		for(int nCount = 0; nCount < listMaterial.Count; ++nCount)
 		{
 			if(nCount ==  listMaterial.Count - 1 )
-				stringFusionArray = stringFusionArray + listMaterial[nCount].nUnique;
+				stringFusionArray = stringFusionArray + listMaterial[nCount].strDefaultKey;
 			else 
-				stringFusionArray = stringFusionArray + listMaterial[nCount].nUnique + ",";
+				stringFusionArray = stringFusionArray + listMaterial[nCount].strDefaultKey + ",";
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_RequestAdjutantGrow(new DataManager.HttpCallback(RequestAdjutantGrowCallback), m_selectAdjutant.nUnique, stringFusionArray);
+		MainController.dataMgr.SCV_RequestAdjutantGrow(new DataManager.HttpCallback(RequestAdjutantGrowCallback), m_selectAdjutant.strDefaultKey, stringFusionArray);
 	}
 
 	public void RequestAdjutantGrowCallback(WWWProxy proxy)
@@ -866,7 +866,7 @@ int nLV5TempState = 0;
 
 		// On connection failure only the button is re-enabled. Materials and preview stay as they
 		// were, so the player can retry.
-		if (proxy.WWWError != null)
+		if (proxy.error != null)
 		{
 			stageAdjutantInfo.ClickAbleGrow();
 
@@ -874,9 +874,9 @@ int nLV5TempState = 0;
 		}
 		else if (proxy.isDone == true)
 		{
-			DataManager.DebugLog("SCV_RequestAdjutantGrow : " + proxy.Value);
+			DataManager.DebugLog("SCV_RequestAdjutantGrow : " + proxy.text);
 			
-			SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(proxy.Value);
+			SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(proxy.text);
 			int nValue = int.Parse((string)node["result"]);
 
 			DataManager.DebugLog("nValue : " + nValue);
@@ -892,19 +892,19 @@ int nLV5TempState = 0;
 					DataManager.m_Manager.nGold = node["CurrentGold"].AsInt;
 					
 					// 로비 상단 표시
-		      		if(NGUITopContainer.instance != null)
-		        		NGUITopContainer.instance.Refresh();
+		      		if(NGUITopContainer.ms_cInstance != null)
+		        		NGUITopContainer.ms_cInstance.Refresh();
 					
 					// 결과 부관
 					SimpleJSON.JSONNode result = node["TargetInfo"];
 					
 					// The server's level and experience replace the local preview values.
-					m_selectAdjutant.nLevel		  		= result["level"].AsInt;
-					m_selectAdjutant.nNo			  	= result["exp"].AsInt;
+					m_selectAdjutant.iLv		  		= result["level"].AsInt;
+					m_selectAdjutant.iLv			  	= result["exp"].AsInt;
 					// A target that has grown is marked as isFusionEvolution.
 					m_selectAdjutant.isFusionEvolution 	= true ;	// 강화를 하게 되면 해금할 수 없게 그리고 바로 해금
 					
-					DataManager.SetAdjutant(m_selectAdjutant.nUnique ,m_selectAdjutant);
+					DataManager.SetAdjutant(m_selectAdjutant.strDefaultKey ,m_selectAdjutant);
 
 
 					// remove list
@@ -912,14 +912,14 @@ int nLV5TempState = 0;
 					{
 						// Equipment on consumed materials is removed from local data to match the
 						// server, and then the adjutant itself is removed.
-						if(item.listEquipment != null)
+						if(item.EquipItem != null)
 						{
-							for(int nCount = 0; nCount < item.listEquipment.Length; ++nCount)
+							for(int nCount = 0; nCount < item.EquipItem.Length; ++nCount)
 							{
-								if(item.listEquipment[nCount] == null)
+								if(item.EquipItem[nCount] == null)
 									continue;
 								
-								stAdjutantEquipItem DestroyItem = item.listEquipment[nCount];
+								stAdjutantEquipItem DestroyItem = item.EquipItem[nCount];
 								DataManager.RemoveAdjutantEquipItem(DestroyItem.s_nUnique);
 							}
 						}
@@ -977,10 +977,10 @@ int nLV5TempState = 0;
 		{
 			stAdjutantData tempdata;
 			
-			if (DataManager.GetAdjutantData(item.nAID, out tempdata))
+			if (DataManager.GetAdjutantData(item.strDefaultKey, out tempdata))
 			{
 				// Grades map to soul tiers. Grades outside 1 to 7 spawn no effect.
-				switch((int)tempdata.n_AdjutantGrade)
+				switch((int)tempdata.grade)
 				{
 					case 1 :
 					case 2 :
@@ -1121,11 +1121,11 @@ int nLV5TempState = 0;
 	{
 		if(nJackpot == 1)
 		{
-			objSuccessEffect = NGUITools.AddChild(this.m_uiEffectPlace.gameObject, MainController.Instance.LoadFXObj("fx_text_success"));
+			objSuccessEffect = NGUITools.AddChild(this.m_uiEffectPlace.gameObject, MainController.dataMgr.LoadFXObj("fx_text_success"));
 		}
 		else
 		{
-			objSuccessEffect = NGUITools.AddChild(this.m_uiEffectPlace.gameObject, MainController.Instance.LoadFXObj("fx_text_success00"));
+			objSuccessEffect = NGUITools.AddChild(this.m_uiEffectPlace.gameObject, MainController.dataMgr.LoadFXObj("fx_text_success00"));
 		}
 
 		
@@ -1166,7 +1166,7 @@ int nLV5TempState = 0;
 		AdjutoantGrowProgress.value = 0;
 		
 		uiGoldText.text = "0";
-		m_uiAdjutantName.text =  "Lv."+  m_selectAdjutant.nLevel.ToString() + " " +  DataManager.TEXT(m_stSelectAdjutantData.s_wName);
+		m_uiAdjutantName.text =  "Lv."+  m_selectAdjutant.iLv.ToString() + " " +  DataManager.TEXT(m_stSelectAdjutantData.name);
 
         NGUITools.SetActive(this.stageAdjutantInfo.uiPluseLevelTexture.gameObject, false);
 		
@@ -1175,7 +1175,7 @@ int nLV5TempState = 0;
 		
 		// A target at max level leaves the grow page, so only the row list is cleared. Otherwise
 		// the consumed adjutants are removed from the panel.
-		if(m_selectAdjutant.nLevel >=  AdjutantExtension.AdjutantUtil.GetMaxLevel(m_selectAdjutant))
+		if(m_selectAdjutant.iLv >=  AdjutantExtension.AdjutantUtil.GetMaxLevel(m_selectAdjutant))
 		{
 			// 강화 페이지 비활성화
 			stageAdjutantInfo.FusionPageChange();
@@ -1191,13 +1191,13 @@ int nLV5TempState = 0;
 		listMaterial.Clear();
 
 		// Must follow the server update so the next picks start from the new level and experience.
-		m_nLevelupReset = (int) m_selectAdjutant.nLevel;
-		m_nTempLevel = (int) m_selectAdjutant.nNo;
+		m_nLevelupReset = (int) m_selectAdjutant.iLv;
+		m_nTempLevel = (int) m_selectAdjutant.iLv;
 
 		int nSkillIndex = 0;
-		if(DataManager.GetAdjutantData(m_selectAdjutant.nAID, out m_stSelectTargetAdjutantData) == true)
+		if(DataManager.GetAdjutantData(m_selectAdjutant.strDefaultKey, out m_stSelectTargetAdjutantData) == true)
 		{
-			nSkillIndex = (int) m_stSelectTargetAdjutantData.n_AdjutantGrade;
+			nSkillIndex = (int) m_stSelectTargetAdjutantData.grade;
 			nSkillIndex--;
 		}
 
@@ -1212,13 +1212,13 @@ int nLV5TempState = 0;
 
 		m_uiExpProgress.value = fChangePersent * 0.01f;
 
-		if(m_selectAdjutant.nLevel < AdjutantExtension.AdjutantUtil.GetMaxLevel(m_selectAdjutant))
+		if(m_selectAdjutant.iLv < AdjutantExtension.AdjutantUtil.GetMaxLevel(m_selectAdjutant))
 		{
 			m_uiMaterialFusionCount.text = string.Format("[ff0000]{0}[-]/{1}", listMaterial.Count, maxFusionCount);
 			AdjutoantGrowProgress.value = listMaterial.Count * 0.2f;
 		}
 
-		m_uiChangeExpLabel.text = "[FF0000]" + m_selectAdjutant.nNo.ToString() + "[-] / " + nNeedEXP.ToString();
+		m_uiChangeExpLabel.text = "[FF0000]" + m_selectAdjutant.iLv.ToString() + "[-] / " + nNeedEXP.ToString();
 		uiGoldText.text = "0";
 
 		stageAdjutantInfo.RefreshAbilityLV();

@@ -358,9 +358,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void SetDepth(int depth)
 	{
 		int num = 0;
-		if (NGUITopContainer.goInstance != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			UIPanel component = NGUITopContainer.goInstance.GetComponent<UIPanel>();
+			UIPanel component = NGUITopContainer.ms_cInstance.GetComponent<UIPanel>();
 			if (component != null)
 			{
 				num = component.depth + 10;
@@ -468,25 +468,25 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			this.txtAdjutantEquipGeneral = this.adjutantEquipGeneralButton.gameObject.GetComponentInChildren<UILabel>();
 		}
 
-		if (adjutant.m_nDominionNo > 0)
+		if (adjutant.iDomination > 0)
 		{
-			this.nDominionLandSlot = NGUIGameUtils.GetDominionCapitalOrLand(adjutant.m_strOID, out this.mySelectedAdjutantInfo, out this.myLandSelectedAdjutantInfo);
+			this.nDominionLandSlot = NGUIGameUtils.GetDominionCapitalOrLand(adjutant.strID, out this.mySelectedAdjutantInfo, out this.myLandSelectedAdjutantInfo);
 		}
 
 		// A dispatched adjutant is looked up in the tutorial dominion's quests; myQuest is taken
 		// from the quest whose character list holds this adjutant's ID. The break ends only the
 		// inner loop, so a later matching quest replaces an earlier one.
-		if (adjutant.m_nQuestDispatch == 1)
+		if (adjutant.iDispatch == 1)
 		{
 			this.mySelectedAdjutantInfo = DataManager.Instance.m_TutorialDominion;
-			for (int i = 0; i < this.mySelectedAdjutantInfo.m_arrQuest.Count; i++)
+			for (int i = 0; i < this.mySelectedAdjutantInfo.QuestList.Count; i++)
 			{
-				stQuest stQuest = (stQuest)this.mySelectedAdjutantInfo.m_arrQuest[i];
+				stQuest stQuest = (stQuest)this.mySelectedAdjutantInfo.QuestList[i];
 				if (stQuest.m_strCharacter != null)
 				{
 					for (int j = 0; j < stQuest.m_strCharacter.Length; j++)
 					{
-						if (adjutant.m_strOID == stQuest.m_strCharacter[j])
+						if (adjutant.strID == stQuest.m_strCharacter[j])
 						{
 							this.myQuest = stQuest;
 							break;
@@ -496,15 +496,15 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			}
 		}
 
-		DataManager.GetAdjutantData(adjutant.m_nID, out this.viewAdjutantData);
+		DataManager.GetAdjutantData(adjutant.strDefaultKey, out this.viewAdjutantData);
 
-		DataManager.GetAdjutantData(compAdjutant.m_nID, out this.viewCompareAdjutantData);
+		DataManager.GetAdjutantData(compAdjutant.strDefaultKey, out this.viewCompareAdjutantData);
 
-		this.adjutantNameLabel.text = "Lv." + adjutant.m_nLevel.ToString() + " " + DataManager.TEXT(this.viewAdjutantData.m_Desc_Key);
+		this.adjutantNameLabel.text = "Lv." + adjutant.iLv.ToString() + " " + DataManager.TEXT(this.viewAdjutantData.name);
 
 		// Up to tier 6 each tier is one small star. Above that, every 5 tiers is one big star and
 		// the remainder is small stars: tier 12 shows 2 big and 2 small.
-		if ((int)this.viewAdjutantData.m_eTier <= 6)
+		if ((int)this.viewAdjutantData.grade <= 6)
 		{
 			int j = 0;
 			for (j = 0; j < 4; j++)
@@ -514,7 +514,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			j = 0;
 			while (j < 6)
 			{
-				if (j < (int)this.viewAdjutantData.m_eTier)
+				if (j < (int)this.viewAdjutantData.grade)
 				{
 					this.starTexture[j].gameObject.SetActive(true);
 				}
@@ -530,7 +530,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			int j = 0;
 			for (j = 0; j < 4; j++)
 			{
-				if (j < (int)this.viewAdjutantData.m_eTier / 5)
+				if (j < (int)this.viewAdjutantData.grade / 5)
 				{
 					this.bigStarTexture[j].gameObject.SetActive(true);
 				}
@@ -543,7 +543,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			j = 0;
 			while (j < 6)
 			{
-				if (j < (int)this.viewAdjutantData.m_eTier % 5)
+				if (j < (int)this.viewAdjutantData.grade % 5)
 				{
 					this.starTexture[j].gameObject.SetActive(true);
 				}
@@ -559,7 +559,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 		this.InitAdjutant();
 
-		this.biographyDescLabel.text = DataManager.TEXT(this.viewAdjutantData.m_BiographyDesc_Key);
+		this.biographyDescLabel.text = DataManager.TEXT(this.viewAdjutantData.comment);
 
 		// Stat multiplier = (character's adjutant effect + tier stat percent) / 100. With no
 		// character it stays 1. Example: 20 + 100 gives 1.2.
@@ -569,7 +569,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		if (stCharacter != null)
 		{
 			effect = stCharacter.GetEffect(DataManager.STAT_NAME_TYPE_ADJUTANT);
-			num = (effect + stCharacter.GetStatPercent((int)this.viewAdjutantData.m_eTier)) / 100f;
+			num = (effect + stCharacter.GetStatPercent((int)this.viewAdjutantData.grade)) / 100f;
 		}
 		// The level-up bonus is scaled the same way and shown apart. Example: LevelATT 50 at 1.2
 		// gives +60.
@@ -586,7 +586,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		int num9 = num5;
 		int num10 = num6;
 		int num11 = num7;
-		if (adjutant.m_stItem != null)
+		if (adjutant.EquipItem != null)
 		{
 			float num12 = 0f;
 			float num13 = 0f;
@@ -598,32 +598,32 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			// its adjutant-kind list holds this adjutant's Desc_Key or "ALL".
 			for (int l = 0; l < 2; l++)
 			{
-				if (adjutant.m_stItem != null && adjutant.m_stItem[l] != null)
+				if (adjutant.EquipItem != null && adjutant.EquipItem[l] != null)
 				{
 					bool bBonus = false;
 					stAdjutantItem stAdjutantItem;
-					if (DataManager.GetAdjutantItem(adjutant.m_stItem[l].m_nID, out stAdjutantItem))
+					if (DataManager.GetAdjutantItem(adjutant.EquipItem[l].m_nID, out stAdjutantItem))
 					{
-						for (int m = 0; m < stAdjutantItem.m_arrAdjutantKind.Length; m++)
+						for (int m = 0; m < stAdjutantItem.arrayCode.Length; m++)
 						{
-							if (string.IsNullOrEmpty(stAdjutantItem.m_arrAdjutantKind[m]))
+							if (string.IsNullOrEmpty(stAdjutantItem.arrayCode[m]))
 							{
 								continue;
 							}
-							if (stAdjutantItem.m_arrAdjutantKind[m] == this.viewAdjutantData.m_Desc_Key || stAdjutantItem.m_arrAdjutantKind[m] == "ALL")
+							if (stAdjutantItem.arrayCode[m] == this.viewAdjutantData.name || stAdjutantItem.arrayCode[m] == "ALL")
 							{
 								bBonus = true;
 								break;
 							}
 						}
-						num12 += adjutant.m_stItem[l].GetEffect(DataManager.EF_STAT_ADD_ATT, bBonus);
-						num13 += adjutant.m_stItem[l].GetEffect(DataManager.EF_STAT_ADD_DEF, bBonus);
-						num14 += adjutant.m_stItem[l].GetEffect(DataManager.GetStringDefine("EF_HP_UP"), bBonus);
+						num12 += adjutant.EquipItem[l].GetEffect(DataManager.EF_STAT_ADD_ATT, bBonus);
+						num13 += adjutant.EquipItem[l].GetEffect(DataManager.EF_STAT_ADD_DEF, bBonus);
+						num14 += adjutant.EquipItem[l].GetEffect(DataManager.GetStringDefine("EF_HP_UP"), bBonus);
 						// Rate effects come in percent and are turned into fractions here: 15
 						// becomes 0.15.
-						num15 += adjutant.m_stItem[l].GetEffect(DataManager.EF_STAT_RATE_ATT, bBonus) * 0.01f;
-						num16 += adjutant.m_stItem[l].GetEffect(DataManager.EF_STAT_RATE_DEF, bBonus) * 0.01f;
-						num17 += adjutant.m_stItem[l].GetEffect(DataManager.GetStringDefine("EF_HP_UP_RATE"), bBonus) * 0.01f;
+						num15 += adjutant.EquipItem[l].GetEffect(DataManager.EF_STAT_RATE_ATT, bBonus) * 0.01f;
+						num16 += adjutant.EquipItem[l].GetEffect(DataManager.EF_STAT_RATE_DEF, bBonus) * 0.01f;
+						num17 += adjutant.EquipItem[l].GetEffect(DataManager.GetStringDefine("EF_HP_UP_RATE"), bBonus) * 0.01f;
 					}
 				}
 			}
@@ -633,7 +633,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			num6 = (int)(num6 * (1f + num16) + num13);
 			num7 = (int)(num7 * (1f + num17) + num14);
 		}
-		this.mySelectedAbilityWidget.lblLevel.text = adjutant.m_nLevel.ToString() + " / " + AdjutantUtil.GetMaxLevel(adjutant).ToString();
+		this.mySelectedAbilityWidget.lblLevel.text = adjutant.iLv.ToString() + " / " + AdjutantUtil.GetMaxLevel(adjutant).ToString();
 		this.mySelectedAbilityWidget.lblATT.text = string.Format("{0:n0}", num5);
 		this.mySelectedAbilityWidget.lblDEF.text = string.Format("{0:n0}", num6);
 		this.mySelectedAbilityWidget.lblHP.text = string.Format("{0:n0}", num7);
@@ -641,7 +641,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		// The colour of the four base attributes shows the grade: 1 blue, 2 green, 3 orange, and
 		// any other grade is uncoloured.
 		string text = "{0:n0}";
-		switch ((int)adjutant.m_nGrade)
+		switch ((int)adjutant.iTranscendence)
 		{
 		case 1:
 			text = "[539af4]{0:n0}[-]";
@@ -656,10 +656,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			text = "{0:n0}";
 			break;
 		}
-		this.myAbilityWidget2.lblSTR.text = string.Format(text, this.viewAdjutantData.GetFinalSTR((int)adjutant.m_nGrade));
-		this.myAbilityWidget2.lblLDS.text = string.Format(text, this.viewAdjutantData.GetFinalLDS((int)adjutant.m_nGrade));
-		this.myAbilityWidget2.lblPOL.text = string.Format(text, this.viewAdjutantData.GetFinalPOL((int)adjutant.m_nGrade));
-		this.myAbilityWidget2.lblINT.text = string.Format(text, this.viewAdjutantData.GetFinalINT((int)adjutant.m_nGrade));
+		this.myAbilityWidget2.lblSTR.text = string.Format(text, this.viewAdjutantData.GetFinalSTR((int)adjutant.iTranscendence));
+		this.myAbilityWidget2.lblLDS.text = string.Format(text, this.viewAdjutantData.GetFinalLDS((int)adjutant.iTranscendence));
+		this.myAbilityWidget2.lblPOL.text = string.Format(text, this.viewAdjutantData.GetFinalPOL((int)adjutant.iTranscendence));
+		this.myAbilityWidget2.lblINT.text = string.Format(text, this.viewAdjutantData.GetFinalINT((int)adjutant.iTranscendence));
 		this.myReinforceAbilityWidget.lblATTReinforce.text = string.Format("[00ff00]+{0:n0}[-]", num2);
 		this.myReinforceAbilityWidget.lblDEFReinforce.text = string.Format("[00ff00]+{0:n0}[-]", num3);
 		this.myReinforceAbilityWidget.lblHPReinforce.text = string.Format("[00ff00]+{0:n0}[-]", num4);
@@ -692,7 +692,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		// The comparison uses the viewed adjutant's tier for both multipliers. The compared
 		// adjutant's stats include the level bonus but no gear, so the differences below are not
 		// like-for-like. Each difference label is shown only when the difference is not zero.
-		if (adjutant.m_strOID != compAdjutant.m_strOID)
+		if (adjutant.strID != compAdjutant.strID)
 		{
 			NGUITools.SetActive(this.gridCompareAbility.gameObject, true);
 			float num18 = 1f;
@@ -700,7 +700,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			if (stCharacter != null)
 			{
 				effect2 = stCharacter.GetEffect(DataManager.STAT_NAME_TYPE_ADJUTANT);
-				num18 = (effect2 + stCharacter.GetStatPercent((int)this.viewAdjutantData.m_eTier)) / 100f;
+				num18 = (effect2 + stCharacter.GetStatPercent((int)this.viewAdjutantData.grade)) / 100f;
 			}
 			int num19 = Mathf.FloorToInt(compAdjutant.GetAdjutantATT() * num18);
 			int num20 = Mathf.FloorToInt(compAdjutant.GetAdjutantHP() * num18);
@@ -735,7 +735,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		// The grow panel is rebuilt only for an adjutant below max level, outside the tutorial,
 		// re-fusion and transcendence. Otherwise the growth buttons are hidden and the material
 		// list is shown.
-		if (adjutant.m_nLevel < AdjutantUtil.GetMaxLevel(adjutant) && !TutorialUIManager.Instance.IsTutorial() && !InventoryScene.IsShowRefusion && !AdjutantUtil.IsTranscendence(adjutant))
+		if (adjutant.iLv < AdjutantUtil.GetMaxLevel(adjutant) && !TutorialUIManager.Instance.IsTutorial() && !InventoryScene.IsShowRefusion && !AdjutantUtil.IsTranscendence(adjutant))
 		{
 			if (this.selectAdjutant != null)
 			{
@@ -772,14 +772,14 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 		// Equip buttons are enabled only while the adjutant is neither dispatched nor teaching.
 		// Both other branches gray them out the same way.
-		if (adjutant.m_nQuestDispatch == 0 && adjutant.m_nSchoolProfessor == 0)
+		if (adjutant.iDispatch == 0 && adjutant.isPromotion == 0)
 		{
 			this.BtnActive(true, this.btnAdjutantEquipStaff);
 			this.BtnActive(true, this.btnAdjutantEquipGeneral);
 			this.LabelActive(true, this.txtAdjutantEquipStaff);
 			this.LabelActive(true, this.txtAdjutantEquipGeneral);
 		}
-		else if (DataManager.IsEquipedAdjutant(adjutant.m_strOID))
+		else if (DataManager.IsEquipedAdjutant(adjutant.strID))
 		{
 			this.BtnActive(false, this.btnAdjutantEquipStaff);
 			this.BtnActive(false, this.btnAdjutantEquipGeneral);
@@ -794,7 +794,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			this.LabelActive(false, this.txtAdjutantEquipGeneral);
 		}
 
-		if (DataManager.IsEquipedAdjutant(adjutant.m_strOID) || adjutant.m_nDominionNo > 0)
+		if (DataManager.IsEquipedAdjutant(adjutant.strID) || adjutant.iDomination > 0)
 		{
 			NGUITools.SetActive(this.adjutantReleaseButton.gameObject, true);
 		}
@@ -807,14 +807,14 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 		// Finds the highest tier among templates sharing this Desc_Key and aptitude; evolution is
 		// offered only below that tier and below the account's AdjutantFusionLimit.
-		int num23 = (int)this.viewAdjutantData.m_eTier;
+		int num23 = (int)this.viewAdjutantData.grade;
 		foreach (KeyValuePair<string, stAdjutantData> keyValuePair in DataManager.m_arrAdjutantData)
 		{
-			if (keyValuePair.Value.m_Desc_Key == this.viewAdjutantData.m_Desc_Key)
+			if (keyValuePair.Value.name == this.viewAdjutantData.name)
 			{
 				if (keyValuePair.Value.m_AdjutantAptitude == this.viewAdjutantData.m_AdjutantAptitude)
 				{
-					int num24 = (int)keyValuePair.Value.m_eTier;
+					int num24 = (int)keyValuePair.Value.grade;
 					int num25;
 					if (num23 < num24)
 					{
@@ -830,28 +830,28 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		}
 
 		int characterLevelLimitATTRIIBUTE_ADJUTANT_FUSION_LIMIT = DataManager.GetETC("Account", "AdjutantFusionLimit");
-		if ((int)this.viewAdjutantData.m_eTier < num23 && (int)this.viewAdjutantData.m_eTier < characterLevelLimitATTRIIBUTE_ADJUTANT_FUSION_LIMIT)
+		if ((int)this.viewAdjutantData.grade < num23 && (int)this.viewAdjutantData.grade < characterLevelLimitATTRIIBUTE_ADJUTANT_FUSION_LIMIT)
 		{
 			this.isAbleEvolution = true;
 			List<int> arrCountADJUTANT = DataManager.GetETC<int>("Account", "AdjutantFusionCount");
 			int num26 = -1;
 			// AdjutantFusionCount is indexed by tier-1; a tier of 0 or beyond the list keeps -1.
-			if ((int)this.viewAdjutantData.m_eTier > 0 && (int)this.viewAdjutantData.m_eTier - 1 < arrCountADJUTANT.Count)
+			if ((int)this.viewAdjutantData.grade > 0 && (int)this.viewAdjutantData.grade - 1 < arrCountADJUTANT.Count)
 			{
-				num26 = arrCountADJUTANT[(int)this.viewAdjutantData.m_eTier - 1];
+				num26 = arrCountADJUTANT[(int)this.viewAdjutantData.grade - 1];
 			}
 			this.tipLabel.text = string.Format(DataManager.TEXT("adjutant evolution tip{0}{1}{2}{3}"), new object[]
 			{
-				this.viewAdjutantData.m_eTier,
-				DataManager.TEXT(this.viewAdjutantData.m_Desc_Key),
+				this.viewAdjutantData.grade,
+				DataManager.TEXT(this.viewAdjutantData.name),
 				num26,
-				(int)this.viewAdjutantData.m_eTier + 1
+				(int)this.viewAdjutantData.grade + 1
 			});
 		}
 		else
 		{
 			this.isAbleEvolution = false;
-			this.tipLabel.text = string.Format(DataManager.TEXT("adjutant evolution max tip{0}{1}"), DataManager.TEXT(this.viewAdjutantData.m_Desc_Key), num23);
+			this.tipLabel.text = string.Format(DataManager.TEXT("adjutant evolution max tip{0}{1}"), DataManager.TEXT(this.viewAdjutantData.name), num23);
 		}
 
 		NGUITools.SetActive(this.teamFXBtn.gameObject, DataManager.IsDeckBuffAdjutant(adjutant));
@@ -881,10 +881,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			if (this.adjutantitemSlotprefab != null && !InventoryScene.IsShowRefusion && !InventoryScene.IsShowDisassemble)
 			{
 				GameObject gameObject = NGUITools.AddChild(this.adjutantItemPlace[n].gameObject, this.adjutantitemSlotprefab);
-				if (gameObject != null && adjutant.m_stItem != null)
+				if (gameObject != null && adjutant.EquipItem != null)
 				{
 					this.adjutantItemSlot[n] = gameObject.GetComponent<NGUIAdjutantItemSlot>();
-					this.adjutantItemSlot[n].Init(adjutant.m_stItem[n], n);
+					this.adjutantItemSlot[n].Init(adjutant.EquipItem[n], n);
 					this.adjutantItemSlot[n].RegistCallback(new NGUIAdjutantItemSlot.OnClickAdjutantItemSlot(this.OnClickAdjutantEquipItemSlot));
 				}
 			}
@@ -929,15 +929,15 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		DateTime t = this.viewAdjutant.m_Exhausted.ToLocalTime().AddSeconds(30.0);
+		DateTime t = this.viewAdjutant.timeEnable.ToLocalTime().AddSeconds(30.0);
 		if (t > DataManager.serverTime)
 		{
 			TimeSpan timeSpan = t.Subtract(DataManager.serverTime);
 			this.healingTimeLabel.text = string.Format("{0:00}:{1:00}:{2:00}", Mathf.Abs(timeSpan.Hours), Mathf.Abs(timeSpan.Minutes), Mathf.Abs(timeSpan.Seconds));
-			if (this.viewAdjutant.m_nQuestDispatch == 0 && this.viewAdjutant.m_nSchoolProfessor == 0)
+			if (this.viewAdjutant.iDispatch == 0 && this.viewAdjutant.isPromotion == 0)
 			{
-				this.adjutantEquipStaffButton.value = (this.currentCharacter.m_strAdjutant[0] != this.viewAdjutant.m_strOID && true);
-				this.adjutantEquipGeneralButton.value = (this.currentCharacter.m_strAdjutant[1] != this.viewAdjutant.m_strOID && true);
+				this.adjutantEquipStaffButton.isEnabled = (this.currentCharacter.Adjutant[0] != this.viewAdjutant.strID && true);
+				this.adjutantEquipGeneralButton.isEnabled = (this.currentCharacter.Adjutant[1] != this.viewAdjutant.strID && true);
 			}
 		}
 		else
@@ -946,10 +946,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			{
 				this.viewAdjutant.m_nHealingPrice = 0;
 			}
-			if (this.viewAdjutant.m_nQuestDispatch == 0 && this.viewAdjutant.m_nSchoolProfessor == 0)
+			if (this.viewAdjutant.iDispatch == 0 && this.viewAdjutant.isPromotion == 0)
 			{
-				this.adjutantEquipStaffButton.value = (this.currentCharacter.m_strAdjutant[0] != this.viewAdjutant.m_strOID && true);
-				this.adjutantEquipGeneralButton.value = (this.currentCharacter.m_strAdjutant[1] != this.viewAdjutant.m_strOID && true);
+				this.adjutantEquipStaffButton.isEnabled = (this.currentCharacter.Adjutant[0] != this.viewAdjutant.strID && true);
+				this.adjutantEquipGeneralButton.isEnabled = (this.currentCharacter.Adjutant[1] != this.viewAdjutant.strID && true);
 			}
 		}
 
@@ -959,25 +959,25 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 		// Status tag priority: equipped, then dominion, then dispatch, then school. The dominion
 		// name is added only when the land data has an origin requirement.
-		if (this.viewAdjutant.m_strOID != null && DataManager.IsEquipedAdjutant(this.viewAdjutant.m_strOID))
+		if (this.viewAdjutant.strID != null && DataManager.IsEquipedAdjutant(this.viewAdjutant.strID))
 		{
 			this.stateButton.gameObject.SetActive(true);
-			this.stateButton.value = true;
+			this.stateButton.isEnabled = true;
 			this.stateLabel.text = DataManager.TEXT("Mounting");
 			this.BtnActive(false, this.stateVisitTexture);
 		}
-		else if (this.viewAdjutant.m_nDominionNo > 0)
+		else if (this.viewAdjutant.iDomination > 0)
 		{
 			bool flag = false;
 			stDominionLandData stDominionLandData;
 			if (this.mySelectedAdjutantInfo != null)
 			{
-				if (DataManager.GetDominionLandData(this.mySelectedAdjutantInfo.m_nDominionLandNo, out stDominionLandData))
+				if (DataManager.GetDominionLandData(this.mySelectedAdjutantInfo.nLandIndex, out stDominionLandData))
 				{
 					flag = true;
 				}
 			}
-			else if (DataManager.GetDominionLandData(this.myLandSelectedAdjutantInfo.m_nBaseRace, out stDominionLandData))
+			else if (DataManager.GetDominionLandData(this.myLandSelectedAdjutantInfo.nLandIndex, out stDominionLandData))
 			{
 				flag = true;
 			}
@@ -985,7 +985,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			if (flag)
 			{
 				this.stateButton.gameObject.SetActive(true);
-				this.stateButton.value = true;
+				this.stateButton.isEnabled = true;
 				this.stateLabel.text = DataManager.TEXT("Batching");
 				this.BtnActive(true, this.stateVisitTexture);
 				if (stDominionLandData.m_nOriginRequirement > 0)
@@ -997,14 +997,14 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			{
 				this.stateTexture.gameObject.SetActive(false);
 				this.stateButton.gameObject.SetActive(false);
-				this.stateButton.value = false;
+				this.stateButton.isEnabled = false;
 				this.BtnActive(false, this.stateVisitTexture);
 			}
 		}
-		else if (this.viewAdjutant.m_nQuestDispatch == 1)
+		else if (this.viewAdjutant.iDispatch == 1)
 		{
 			this.stateButton.gameObject.SetActive(true);
-			this.stateButton.value = true;
+			this.stateButton.isEnabled = true;
 			this.BtnActive(false, this.stateVisitTexture);
 			this.stateLabel.text = DataManager.TEXT("Dispatching");
 
@@ -1026,10 +1026,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				}
 			}
 		}
-		else if (this.viewAdjutant.m_nSchoolProfessor == 1)
+		else if (this.viewAdjutant.isPromotion == 1)
 		{
 			this.stateButton.gameObject.SetActive(true);
-			this.stateButton.value = true;
+			this.stateButton.isEnabled = true;
 			this.BtnActive(false, this.stateVisitTexture);
 			this.stateLabel.text = DataManager.TEXT("Reinfocing");
 
@@ -1099,8 +1099,8 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(obj, Vector3.zero, Quaternion.identity);
 		this.adjutantCtrl = gameObject.AddComponent<Adjutant>();
 		this.adjutantCtrl.InitMesh();
-		adjutantCtrl.name = viewAdjutantData.m_strKey;
-		adjutantCtrl.strCharKey = viewAdjutantData.m_strKey;
+		adjutantCtrl.name = viewAdjutantData.strKey;
+		adjutantCtrl.strCharKey = viewAdjutantData.strKey;
 		this.adjutantCtrl.transform.parent = this.adjutantPanel.transform;
 		this.adjutantCtrl.transform.localPosition = new Vector3(-900f, 100, 0f);
 		this.adjutantCtrl.transform.localRotation = Quaternion.Euler(new Vector3(0f, 168f, 0f));
@@ -1133,9 +1133,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	{
 		if (this.adjutantCtrl == null)
 		{
-			string strMeshName = string.Format("Mob/Enemy/{0}", this.viewAdjutantData.m_szPrefabFile);
+			string strMeshName = string.Format("Mob/Enemy/{0}", this.viewAdjutantData.skin);
 			DataManager.DebugLog("strMeshName : " + strMeshName);
-			MainController.Instance.LoadMob(strMeshName, this.viewAdjutantData.m_strKey, string.Empty, null, 0, new DataManager.LoadMobCallback(this.LoadAdjutantCallback));
+			MainController.dataMgr.LoadMob(strMeshName, this.viewAdjutantData.strKey, string.Empty, null, 0, new DataManager.LoadMobCallback(this.LoadAdjutantCallback));
 		}
 		else
 		{
@@ -1155,15 +1155,15 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			int num = 0;
 			if (i == 0)
 			{
-				num = (int)this.viewAdjutantData.m_nSkillMain;
+				num = (int)this.viewAdjutantData.nSkillId1;
 			}
 			else if (i == 1)
 			{
-				num = (int)this.viewAdjutantData.m_nSkillSub;
+				num = (int)this.viewAdjutantData.nSkillId2;
 			}
 			else if (i == 2)
 			{
-				num = (int)this.viewAdjutantData.m_nSkillLeader;
+				num = (int)this.viewAdjutantData.nSkillId3;
 			}
 
 			stSkillData stSkillData;
@@ -1174,8 +1174,8 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			}
 
 			NGUITools.SetActive(this.skillButton[i].gameObject, true);
-			string imageName = stSkillData.m_Image;
-			this.skillButtonTexture[i].mainTexture = MainController.Instance.LoadSkillImages(imageName);
+			string imageName = stSkillData.strIcon;
+			this.skillButtonTexture[i].mainTexture = MainController.dataMgr.LoadSkillImages(imageName);
 		}
 
 		this.skillButtonGrid.Reposition();
@@ -1249,19 +1249,19 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		}
 		else if (InventoryScene.IsShowRefusion)
 		{
-			arrayList = DataManager.GetReFusionAdjutantList(this.viewAdjutant.m_strOID);
+			arrayList = DataManager.GetReFusionAdjutantList(this.viewAdjutant.strID);
 		}
-		else if ((int)this.viewAdjutantData.m_eTier < 6 && AdjutantUtil.IsMaxLevel2(viewAdjutant))
+		else if ((int)this.viewAdjutantData.grade < 6 && AdjutantUtil.IsMaxLevel2(viewAdjutant))
 		{
 			foreach (stAdjutant stAdjutant in DataManager.Instance.m_Adjutants)
 			{
 				stAdjutantData stAdjutantData;
-				if (!DataManager.GetAdjutantData(stAdjutant.m_nID, out stAdjutantData))
+				if (!DataManager.GetAdjutantData(stAdjutant.strDefaultKey, out stAdjutantData))
 				{
 					continue;
 				}
 
-				if ((int)stAdjutantData.m_eTier != (int)this.viewAdjutantData.m_eTier)
+				if ((int)stAdjutantData.grade != (int)this.viewAdjutantData.grade)
 				{
 					continue;
 				}
@@ -1269,23 +1269,23 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					continue;
 				}
-				if (stAdjutant.m_strOID == this.viewAdjutant.m_strOID)
+				if (stAdjutant.strID == this.viewAdjutant.strID)
 				{
 					continue;
 				}
-				if (DataManager.IsEquipedAdjutant(stAdjutant.m_strOID))
+				if (DataManager.IsEquipedAdjutant(stAdjutant.strID))
 				{
 					continue;
 				}
-				if (stAdjutant.m_nDominionNo != 0)
+				if (stAdjutant.iDomination != 0)
 				{
 					continue;
 				}
-				if (stAdjutant.m_nQuestDispatch != 0)
+				if (stAdjutant.iDispatch != 0)
 				{
 					continue;
 				}
-				if (stAdjutant.m_nSchoolProfessor != 0)
+				if (stAdjutant.isPromotion != 0)
 				{
 					continue;
 				}
@@ -1293,28 +1293,28 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					continue;
 				}
-				if (stAdjutant.waveState)
+				if (stAdjutant.isAttribute)
 				{
 					continue;
 				}
-				if (stAdjutant.corpsState)
+				if (stAdjutant.isCorpsWar)
 				{
 					continue;
 				}
 				arrayList.Add(stAdjutant);
 			}
 		}
-		else if ((int)this.viewAdjutantData.m_eTier >= 6 && AdjutantUtil.IsMaxTranscendence(viewAdjutant) && AdjutantUtil.IsMaxLevel2(viewAdjutant))
+		else if ((int)this.viewAdjutantData.grade >= 6 && AdjutantUtil.IsMaxTranscendence(viewAdjutant) && AdjutantUtil.IsMaxLevel2(viewAdjutant))
 		{
 			foreach (stAdjutant stAdjutant2 in DataManager.Instance.m_Adjutants)
 			{
 				stAdjutantData stAdjutantData2;
-				if (!DataManager.GetAdjutantData(stAdjutant2.m_nID, out stAdjutantData2))
+				if (!DataManager.GetAdjutantData(stAdjutant2.strDefaultKey, out stAdjutantData2))
 				{
 					continue;
 				}
 
-				if ((int)stAdjutantData2.m_eTier != (int)this.viewAdjutantData.m_eTier)
+				if ((int)stAdjutantData2.grade != (int)this.viewAdjutantData.grade)
 				{
 					continue;
 				}
@@ -1326,23 +1326,23 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					continue;
 				}
-				if (stAdjutant2.m_strOID == this.viewAdjutant.m_strOID)
+				if (stAdjutant2.strID == this.viewAdjutant.strID)
 				{
 					continue;
 				}
-				if (DataManager.IsEquipedAdjutant(stAdjutant2.m_strOID))
+				if (DataManager.IsEquipedAdjutant(stAdjutant2.strID))
 				{
 					continue;
 				}
-				if (stAdjutant2.m_nDominionNo != 0)
+				if (stAdjutant2.iDomination != 0)
 				{
 					continue;
 				}
-				if (stAdjutant2.m_nQuestDispatch != 0)
+				if (stAdjutant2.iDispatch != 0)
 				{
 					continue;
 				}
-				if (stAdjutant2.m_nSchoolProfessor != 0)
+				if (stAdjutant2.isPromotion != 0)
 				{
 					continue;
 				}
@@ -1350,11 +1350,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					continue;
 				}
-				if (stAdjutant2.waveState)
+				if (stAdjutant2.isAttribute)
 				{
 					continue;
 				}
-				if (stAdjutant2.corpsState)
+				if (stAdjutant2.isCorpsWar)
 				{
 					continue;
 				}
@@ -1390,7 +1390,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 		// CheckAdjutantInfoState codes: 3 dominion, 4 dispatch, 5 school, 9 wave, 10 corps. Codes
 		// without a case here fall through to the later checks.
-		int num2 = this.CheckAdjutantInfoState(this.viewAdjutant.m_strOID);
+		int num2 = this.CheckAdjutantInfoState(this.viewAdjutant.strID);
 		if (num2 == 3)
 		{
 			this.fusionInfoLabel.text = DataManager.TEXT("The adjutant in dominion can not fusion.");
@@ -1415,19 +1415,19 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			this.fusionInfoLabel.text = DataManager.TEXT("There is no need to transcend the material.");
 		}
-		else if (AdjutantUtil.IsMaxLevel2(this.viewAdjutant) && (int)this.viewAdjutantData.m_eTier < 6 && (int)this.viewAdjutantData.m_eTier >= 6 && !InventoryScene.IsShowRefusion)
+		else if (AdjutantUtil.IsMaxLevel2(this.viewAdjutant) && (int)this.viewAdjutantData.grade < 6 && (int)this.viewAdjutantData.grade >= 6 && !InventoryScene.IsShowRefusion)
 		{
 			this.fusionInfoLabel.text = DataManager.TEXT("Max adjutant rating.");
 		}
-		else if ((int)this.viewAdjutantData.m_eTier < 6 && (int)this.viewAdjutant.m_nLevel < 10 && !InventoryScene.IsShowRefusion)
+		else if ((int)this.viewAdjutantData.grade < 6 && (int)this.viewAdjutant.iLv < 10 && !InventoryScene.IsShowRefusion)
 		{
 			this.fusionInfoLabel.text = DataManager.TEXT("Not enough the adjutant level. (Req level 10)");
 		}
-		else if (DataManager.IsEquipedAdjutant(this.viewAdjutant.m_strOID))
+		else if (DataManager.IsEquipedAdjutant(this.viewAdjutant.strID))
 		{
 			this.fusionInfoLabel.text = DataManager.TEXT("Equiped adjutant can't fusion.");
 		}
-		else if ((int)this.viewAdjutantData.m_eTier < 6 && num <= 0 && AdjutantUtil.IsMaxLevel2(viewAdjutant))
+		else if ((int)this.viewAdjutantData.grade < 6 && num <= 0 && AdjutantUtil.IsMaxLevel2(viewAdjutant))
 		{
 			this.fusionInfoLabel.text = DataManager.TEXT("No material fusion adjutant.");
 		}
@@ -1493,9 +1493,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 		this.evolutionMaterialCriteria = -1;
 
-		if ((int)this.viewAdjutantData.m_eTier > 0 && (int)this.viewAdjutantData.m_eTier - 1 < arrCountADJUTANT.Count)
+		if ((int)this.viewAdjutantData.grade > 0 && (int)this.viewAdjutantData.grade - 1 < arrCountADJUTANT.Count)
 		{
-			this.evolutionMaterialCriteria = arrCountADJUTANT[(int)this.viewAdjutantData.m_eTier - 1];
+			this.evolutionMaterialCriteria = arrCountADJUTANT[(int)this.viewAdjutantData.grade - 1];
 		}
 
 		if (InventoryScene.IsShowRefusion)
@@ -1533,15 +1533,15 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		}
 
 		// Fusion needs exactly the required count; evolution counts only same-kind materials.
-		this.fusionButton.value = (this.curMaterialNum == this.evolutionMaterialCriteria && true);
+		this.fusionButton.isEnabled = (this.curMaterialNum == this.evolutionMaterialCriteria && true);
 
 		if (this.isAbleEvolution)
 		{
-			this.evolutionButton.value = (this.materialNum == this.evolutionMaterialCriteria && true);
+			this.evolutionButton.isEnabled = (this.materialNum == this.evolutionMaterialCriteria && true);
 		}
 		else
 		{
-			this.evolutionButton.value = false;
+			this.evolutionButton.isEnabled = false;
 		}
 
 		if (AdjutantUtil.IsTranscendence(this.viewAdjutant) && !InventoryScene.IsShowRefusion)
@@ -1554,8 +1554,8 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		// The tutorial forces fusion on and evolution off whatever materials are picked.
 		if (TutorialUIManager.Instance.IsTutorial())
 		{
-			this.fusionButton.value = true;
-			this.evolutionButton.value = false;
+			this.fusionButton.isEnabled = true;
+			this.evolutionButton.isEnabled = false;
 		}
 	}
 
@@ -1603,16 +1603,16 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	/// </summary>
 	public void OnClickState(GameObject go)
 	{
-		if (this.viewAdjutant.m_nDominionNo > 0)
+		if (this.viewAdjutant.iDomination > 0)
 		{
 			stDominionLandData stDominionLandData;
 			if (this.mySelectedAdjutantInfo != null)
 			{
-				DataManager.GetDominionLandData(this.mySelectedAdjutantInfo.m_nDominionLandNo, out stDominionLandData);
+				DataManager.GetDominionLandData(this.mySelectedAdjutantInfo.nLandIndex, out stDominionLandData);
 			}
 			else
 			{
-				DataManager.GetDominionLandData(this.myLandSelectedAdjutantInfo.m_nBaseRace, out stDominionLandData);
+				DataManager.GetDominionLandData(this.myLandSelectedAdjutantInfo.nLandIndex, out stDominionLandData);
 			}
 			string title = DataManager.TEXT("Adjutant Info");
 			string msg = string.Format(DataManager.TEXT("Are you sure want to move to [{0}] dominion?"), DataManager.TEXT(stDominionLandData.m_RequirementDominionName_Key));
@@ -1621,7 +1621,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			nguimessageBox.transform.parent = this.nameCam.transform;
 			nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
 		}
-		else if (this.viewAdjutant.m_nQuestDispatch == 1)
+		else if (this.viewAdjutant.iDispatch == 1)
 		{
 			if (this.mySelectedAdjutantInfo != null)
 			{
@@ -1641,7 +1641,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				}
 			}
 		}
-		else if (this.viewAdjutant.m_nSchoolProfessor == 1 && this.mySelectedAdjutantInfo != null)
+		else if (this.viewAdjutant.isPromotion == 1 && this.mySelectedAdjutantInfo != null)
 		{
 			if (this.timeCheckMessageBox != null)
 			{
@@ -1662,7 +1662,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 	private void CreateRemainDispatchTimeMessageBox()
 	{
-		string msg = string.Format(DataManager.TEXT("{0}'s remain dispatch time {1}"), DataManager.TEXT(this.viewAdjutantData.m_Desc_Key), string.Format("{0:00}:{1:00}:{2:00}", Mathf.Abs(this.CheckIterval.Hours), Mathf.Abs(this.CheckIterval.Minutes), Mathf.Abs(this.CheckIterval.Seconds)));
+		string msg = string.Format(DataManager.TEXT("{0}'s remain dispatch time {1}"), DataManager.TEXT(this.viewAdjutantData.name), string.Format("{0:00}:{1:00}:{2:00}", Mathf.Abs(this.CheckIterval.Hours), Mathf.Abs(this.CheckIterval.Minutes), Mathf.Abs(this.CheckIterval.Seconds)));
 		if (this.timeCheckMessageBox == null)
 		{
 			string title = DataManager.TEXT("Adjutant Info");
@@ -1678,7 +1678,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 	private void CreateRemainReinforceTimeMessageBox()
 	{
-		string msg = string.Format(DataManager.TEXT("{0}'s remain reinforce time {1}"), DataManager.TEXT(this.viewAdjutantData.m_Desc_Key), string.Format("{0:00}:{1:00}:{2:00}", Mathf.Abs(this.CheckInterval1.Hours), Mathf.Abs(this.CheckInterval1.Minutes), Mathf.Abs(this.CheckInterval1.Seconds)));
+		string msg = string.Format(DataManager.TEXT("{0}'s remain reinforce time {1}"), DataManager.TEXT(this.viewAdjutantData.name), string.Format("{0:00}:{1:00}:{2:00}", Mathf.Abs(this.CheckInterval1.Hours), Mathf.Abs(this.CheckInterval1.Minutes), Mathf.Abs(this.CheckInterval1.Seconds)));
 		if (this.timeCheckMessageBox == null)
 		{
 			string title = DataManager.TEXT("Adjutant Info");
@@ -1726,18 +1726,18 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		int i = 0;
 		if (this.mySelectedAdjutantInfo != null)
 		{
-			i = this.mySelectedAdjutantInfo.m_nDominionLandNo;
+			i = this.mySelectedAdjutantInfo.nLandIndex;
 		}
 		else
 		{
-			i = this.myLandSelectedAdjutantInfo.m_nBaseRace;
+			i = this.myLandSelectedAdjutantInfo.nLandIndex;
 		}
 
 		this.nGotoLandNo = i;
 
 		NGUIWaitScreen.Begin(true);
 
-		MainController.Instance.SCV_ReqDominionList(new DataManager.HttpCallback(DominionListCallback));
+		MainController.dataMgr.SCV_ReqDominionList(new DataManager.HttpCallback(DominionListCallback));
 	}
 
 	/// <summary>
@@ -1750,16 +1750,16 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("DominionListCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("DominionListCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
 			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
 			{
-				MainController.Instance.AddDominionList(jsonnode["capital"], (JSONArray)jsonnode["lands"]);
+				MainController.dataMgr.AddDominionList(jsonnode["capital"], (JSONArray)jsonnode["lands"]);
 			}
 		}
 
@@ -1810,17 +1810,17 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		int num2 = 0;
 		if (num == 0)
 		{
-			num2 = (int)this.viewAdjutantData.m_nSkillMain;
+			num2 = (int)this.viewAdjutantData.nSkillId1;
 		}
 		else if (num == 1)
 		{
-			num2 = (int)this.viewAdjutantData.m_nSkillSub;
+			num2 = (int)this.viewAdjutantData.nSkillId2;
 		}
 		else if (num == 2)
 		{
 			if (this.viewAdjutant.m_nSkillChange == 0)
 			{
-				num2 = (int)this.viewAdjutantData.m_nSkillLeader;
+				num2 = (int)this.viewAdjutantData.nSkillId3;
 			}
 			else
 			{
@@ -1847,9 +1847,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				NGUITools.SetActive(this.skillButtonGlowTexture[i].gameObject, false);
 			}
 		}
-		this.skillNameLabel.text = DataManager.TEXT(stSkillData.m_Desc_Key);
-		this.skillDescLabel.text = DataManager.GetSkillDescString(stSkillData.m_DescID);
-		int stateNameHash = Animator.StringToHash("Base Layer." + stSkillData.m_Anim);
+		this.skillNameLabel.text = DataManager.TEXT(stSkillData.strSkillDescKey);
+		this.skillDescLabel.text = DataManager.GetSkillDescString(stSkillData.nID);
+		int stateNameHash = Animator.StringToHash("Base Layer." + stSkillData.strAnimation);
 		this.adjutantCtrl.anim[0].Play(stateNameHash);
 	}
 
@@ -1882,18 +1882,18 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	{
 		string title = DataManager.TEXT("Adjutant Info");
 		string msg = string.Empty;
-		if (!string.IsNullOrEmpty(this.viewAdjutant.m_strOID))
+		if (!string.IsNullOrEmpty(this.viewAdjutant.strID))
 		{
-			if (this.viewAdjutant.m_nDominionNo > 0)
+			if (this.viewAdjutant.iDomination > 0)
 			{
 				string[] arrDominionAdjutant = null;
 				if (this.mySelectedAdjutantInfo != null)
 				{
-					arrDominionAdjutant = this.mySelectedAdjutantInfo.m_arDominionAdjutant;
+					arrDominionAdjutant = this.mySelectedAdjutantInfo.strAdjutantUID;
 				}
 				else
 				{
-					arrDominionAdjutant = this.myLandSelectedAdjutantInfo.m_arrAdjutant;
+					arrDominionAdjutant = this.myLandSelectedAdjutantInfo.strAdjutantUID;
 				}
 				if (arrDominionAdjutant == null)
 				{
@@ -1901,7 +1901,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				}
 
 				bool bHave = false;
-				if (arrDominionAdjutant != null && arrDominionAdjutant[0] == this.viewAdjutant.m_strOID)
+				if (arrDominionAdjutant != null && arrDominionAdjutant[0] == this.viewAdjutant.strID)
 				{
 					for (int i = 1; i < arrDominionAdjutant.Length; i++)
 					{
@@ -1924,18 +1924,18 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				}
 				else
 				{
-					NGUIGameUtils.CreateBindsAdjutantMessageBox(this.viewAdjutant.m_strOID, new EventDelegate(new EventDelegate.Callback(OnClickRemoveAdjutantYes)), null);
+					NGUIGameUtils.CreateBindsAdjutantMessageBox(this.viewAdjutant.strID, new EventDelegate(new EventDelegate.Callback(OnClickRemoveAdjutantYes)), null);
 				}
 			}
 			else
 			{
-				if (this.viewAdjutant.m_nQuestDispatch == 1)
+				if (this.viewAdjutant.iDispatch == 1)
 				{
 					msg = DataManager.TEXT("Dispatch adjutant can't remove.");
 					NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 					return;
 				}
-				if (this.viewAdjutant.m_nSchoolProfessor == 1)
+				if (this.viewAdjutant.isPromotion == 1)
 				{
 					msg = DataManager.TEXT("Are you sure want to cancel adjutant reinforcement?");
 					NGUIMessageBox nguimessageBox2 = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
@@ -1944,8 +1944,8 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				else
 				{
 					// The slot to release is looked up from the character's equipped slots.
-					this.nChange = DataManager.GetAdjutantSlot(this.viewAdjutant.m_strOID);
-					NGUIGameUtils.CreateBindsAdjutantMessageBox(this.viewAdjutant.m_strOID, new EventDelegate(new EventDelegate.Callback(OnClickAdjutantReleaseOK)), null);
+					this.nChange = DataManager.GetAdjutantSlot(this.viewAdjutant.strID);
+					NGUIGameUtils.CreateBindsAdjutantMessageBox(this.viewAdjutant.strID, new EventDelegate(new EventDelegate.Callback(OnClickAdjutantReleaseOK)), null);
 				}
 			}
 		}
@@ -1954,18 +1954,18 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void OnClickAdjutantReleaseOK()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReleaseAdjutant(this.viewAdjutant.m_strOID, this.nChange, new DataManager.HttpCallback(ReleaseAdjutantcallback));
+		MainController.dataMgr.SCV_ReleaseAdjutant(this.viewAdjutant.strID, this.nChange, new DataManager.HttpCallback(ReleaseAdjutantcallback));
 	}
 
 	public void OnClickEnterTheBattleOK()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_EquipAdjutant(this.viewAdjutant.m_strOID, this.nChange, new DataManager.HttpCallback(EquipAdjutantcallback));
+		MainController.dataMgr.SCV_EquipAdjutant(this.viewAdjutant.strID, this.nChange, new DataManager.HttpCallback(EquipAdjutantcallback));
 	}
 
 	public void OnClickEnterTheBattle(GameObject go)
 	{
-		NGUIGameUtils.AdjutantEnterTheBattle(this.nChange, this.viewAdjutant.m_strOID, DataManager.MyCharacter, new EventDelegate.Callback(this.OnClickEnterTheBattleOK));
+		NGUIGameUtils.AdjutantEnterTheBattle(this.nChange, this.viewAdjutant.strID, DataManager.MyCharacter, new EventDelegate.Callback(this.OnClickEnterTheBattleOK));
 	}
 
 	private void OnClickCancelReinforceOK()
@@ -1975,7 +1975,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			return;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_AdjutantCancelReinforce(this.nSchoolSlot, new DataManager.HttpCallback(this.AdjutantCancelReinforceCallback));
+		MainController.dataMgr.SCV_AdjutantCancelReinforce(this.nSchoolSlot, new DataManager.HttpCallback(this.AdjutantCancelReinforceCallback));
 	}
 
 	private void OnClickRemoveAdjutantYes()
@@ -1983,11 +1983,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		NGUIWaitScreen.Begin(true);
 		if (this.mySelectedAdjutantInfo != null)
 		{
-			MainController.Instance.SCV_ResetDominionAdjutant(this.mySelectedAdjutantInfo.m_nDominionNo, this.nDominionLandSlot, new DataManager.HttpCallback(ResetDominionAdjutantCallback));
+			MainController.dataMgr.SCV_ResetDominionAdjutant(this.mySelectedAdjutantInfo._id, this.nDominionLandSlot, new DataManager.HttpCallback(ResetDominionAdjutantCallback));
 		}
 		else
 		{
-			MainController.Instance.SCV_ResetSubDominionAdjutant(this.myLandSelectedAdjutantInfo.m_nDominionLandNo, this.nDominionLandSlot, new DataManager.HttpCallback(ResetSubDominionAdjutantCallback));
+			MainController.dataMgr.SCV_ResetSubDominionAdjutant(this.myLandSelectedAdjutantInfo._id, this.nDominionLandSlot, new DataManager.HttpCallback(ResetSubDominionAdjutantCallback));
 		}
 	}
 
@@ -1998,12 +1998,12 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>EquipAdjutantcallback : Server Error</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("EquipAdjutantcallback : " + proxy.data);
+			DataManager.DebugLog("EquipAdjutantcallback : " + proxy.text);
 			// This response is a comma-separated string, not JSON; the result code is read from
 			// its first field.
-			string s = proxy.data.Trim(new char[]
+			string s = proxy.text.Trim(new char[]
 			{
 				'\n'
 			});
@@ -2034,10 +2034,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>ReleaseAdjutantcallback : Server Error</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("ReleaseAdjutantcallback : " + proxy.data);
-			string s = proxy.data.Trim(new char[]
+			DataManager.DebugLog("ReleaseAdjutantcallback : " + proxy.text);
+			string s = proxy.text.Trim(new char[]
 			{
 				'\n'
 			});
@@ -2087,7 +2087,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		else
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.Instance.SCV_CureAdjutant(this.viewAdjutant.m_strOID, new DataManager.HttpCallback(this.CureAdjutantCallback));
+			MainController.dataMgr.SCV_CureAdjutant(this.viewAdjutant.strID, new DataManager.HttpCallback(this.CureAdjutantCallback));
 		}
 	}
 
@@ -2101,7 +2101,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		if (!string.IsNullOrEmpty(NGUIStageAdjutantInfo.mySelectedAdjutant) && DataManager.GetAdjutant(NGUIStageAdjutantInfo.mySelectedAdjutant, out stAdjutant))
 		{
 			stAdjutant.m_nCompareBoost = 0;
-			DataManager.SetAdjutant(stAdjutant.m_strOID, stAdjutant);
+			DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
 		}
 		NGUIStageAdjutantInfo.mySelectedAdjutant = string.Empty;
 		NGUISelectAdjutant.eFirstSortType = NGUISelectAdjutant.EFirstSortType.EQUIP_FIRST;
@@ -2114,9 +2114,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void OnClickCompare(GameObject go)
 	{
 		NGUIStageAdjutantInfo.ClearCompareAdjutant();
-		NGUIStageAdjutantInfo.mySelectedAdjutant = this.viewAdjutant.m_strOID;
+		NGUIStageAdjutantInfo.mySelectedAdjutant = this.viewAdjutant.strID;
 		this.viewAdjutant.m_nCompareBoost = 1;
-		DataManager.SetAdjutant(this.viewAdjutant.m_strOID, this.viewAdjutant);
+		DataManager.SetAdjutant(this.viewAdjutant.strID, this.viewAdjutant);
 		NGUISelectAdjutant.eFirstSortType = NGUISelectAdjutant.EFirstSortType.COMPARE_FIRST;
 		UnityEngine.Object.Destroy(base.gameObject);
 		SendMessageUpwards("OnClickStageAdjutantInfoCompare");
@@ -2129,10 +2129,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>CureAdjutantCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("CureAdjutantCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("CureAdjutantCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -2169,10 +2169,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>AdjutantSchoolInfo : Cannot Connect to Server</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("AdjutantSchoolInfo : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("AdjutantSchoolInfo : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 
@@ -2185,14 +2185,14 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				JSONArray jsonarray = (JSONArray)jsonnode2;
 				for (int i = 0; i < jsonarray.Count; i++)
 				{
-					this.mySelectedAdjutantInfo.m_arrAdjutantSchool[i].ParseSCV(jsonarray[i]);
+					this.mySelectedAdjutantInfo.AdjutantSchool[i].ParseSCV(jsonarray[i]);
 				}
-				for (int j = 0; j < this.mySelectedAdjutantInfo.m_arrAdjutantSchool.Length; j++)
+				for (int j = 0; j < this.mySelectedAdjutantInfo.AdjutantSchool.Length; j++)
 				{
-					if (this.mySelectedAdjutantInfo.m_arrAdjutantSchool[j].m_strAdjutant == this.viewAdjutant.m_strOID)
+					if (this.mySelectedAdjutantInfo.AdjutantSchool[j].m_strAdjutant == this.viewAdjutant.strID)
 					{
 						this.nSchoolSlot = j;
-						this.mySchoolSelectedAdjutantInfo = this.mySelectedAdjutantInfo.m_arrAdjutantSchool[j];
+						this.mySchoolSelectedAdjutantInfo = this.mySelectedAdjutantInfo.AdjutantSchool[j];
 						break;
 					}
 				}
@@ -2216,10 +2216,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>ResetDominionAdjutantCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("ResetDominionAdjutantCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("ResetDominionAdjutantCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 
@@ -2256,10 +2256,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>ResetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("ResetSubDominionAdjutantCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("ResetSubDominionAdjutantCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -2295,10 +2295,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>CancelReqQuestCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("CancelReqQuestCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("CancelReqQuestCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 
@@ -2323,8 +2323,8 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 					stAdjutant stAdjutant;
 					if (DataManager.GetAdjutant(this.myQuest.m_strCharacter[j], out stAdjutant))
 					{
-						stAdjutant.m_nQuestDispatch = 0;
-						DataManager.SetAdjutant(stAdjutant.m_strOID, stAdjutant);
+						stAdjutant.iDispatch = 0;
+						DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
 					}
 				}
 
@@ -2349,10 +2349,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>AdjutantCancelReinforceCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("AdjutantCancelReinforceCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("AdjutantCancelReinforceCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -2367,8 +2367,8 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 					stAdjutant stAdjutant;
 					if (DataManager.GetAdjutant(key, out stAdjutant))
 					{
-						stAdjutant.m_nSchoolProfessor = 0;
-						DataManager.SetAdjutant(stAdjutant.m_strOID, stAdjutant);
+						stAdjutant.isPromotion = 0;
+						DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
 					}
 				}
 				this.OnFinishedCancelReinforce();
@@ -2392,10 +2392,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>ComposeAdjutantCallback : Server Error</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("ComposeAdjutantCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("ComposeAdjutantCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -2418,7 +2418,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
                     // OnClickFusionOK turned it off.
                     if (this.fusionButton != null)
                     {
-                        this.fusionButton.value = true;
+                        this.fusionButton.isEnabled = true;
                     }
 
                     break;
@@ -2434,10 +2434,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>CompletedEvolutionCallback : Server Error</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("CompletedEvolutionCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("CompletedEvolutionCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -2458,7 +2458,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
                     if (this.fusionButton != null)
                     {
-                        this.fusionButton.value = true;
+                        this.fusionButton.isEnabled = true;
                     }
 
                     break;
@@ -2473,14 +2473,14 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			return;
 		}
-		NGUIGameUtils.OnFinishedEquipAdjutant(this.viewAdjutant.m_strOID, this.currentCharacter, this.nChange);
+		NGUIGameUtils.OnFinishedEquipAdjutant(this.viewAdjutant.strID, this.currentCharacter, this.nChange);
 		this.SetInfo(this.viewAdjutant, this.viewCompareAdjutant);
 		this.SendMessageUpwards("OnClickStageAdjutantInfo_ChangeAdjutant");
 	}
 
 	private void OnFinishedReleaseAdjutant()
 	{
-		DataManager.ReleaseAdjutant(this.viewAdjutant.m_strOID);
+		DataManager.ReleaseAdjutant(this.viewAdjutant.strID);
 		this.SendMessageUpwards("OnClickStageAdjutantInfo_ChangeAdjutant");
 	}
 
@@ -2488,9 +2488,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	{
 		NGUIStageAdjutantInfo.ClearCompareAdjutant();
 		this.viewAdjutant.m_nHealingPrice = 0;
-		this.viewAdjutant.m_Exhausted = DateTime.MinValue;
+		this.viewAdjutant.timeEnable = DateTime.MinValue;
 		DataManager.Instance.Gold -= price;
-		DataManager.SetAdjutant(this.viewAdjutant.m_strOID, this.viewAdjutant);
+		DataManager.SetAdjutant(this.viewAdjutant.strID, this.viewAdjutant);
 		this.SendMessageUpwards("OnClickStageAdjutantInfo_ChangeAdjutant");
 	}
 
@@ -2500,16 +2500,16 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	/// </summary>
 	private void OnFinishedRemoveAdjutant(int slot)
 	{
-		this.viewAdjutant.m_nDominionNo = 0;
-		DataManager.SetAdjutant(this.viewAdjutant.m_strOID, this.viewAdjutant);
+		this.viewAdjutant.iDomination = 0;
+		DataManager.SetAdjutant(this.viewAdjutant.strID, this.viewAdjutant);
 		string[] array = null;
 		if (this.mySelectedAdjutantInfo != null)
 		{
-			array = this.mySelectedAdjutantInfo.m_arDominionAdjutant;
+			array = this.mySelectedAdjutantInfo.strAdjutantUID;
 		}
 		else
 		{
-			array = this.myLandSelectedAdjutantInfo.m_arrAdjutant;
+			array = this.myLandSelectedAdjutantInfo.strAdjutantUID;
 		}
 
 		if (array == null)
@@ -2524,16 +2524,16 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				stAdjutant stAdjutant;
 				if (DataManager.GetAdjutant(array[i], out stAdjutant))
 				{
-					stAdjutant.m_nDominionNo = 0;
-					DataManager.SetAdjutant(stAdjutant.m_strOID, stAdjutant);
+					stAdjutant.iDomination = 0;
+					DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
 				}
 				if (this.mySelectedAdjutantInfo != null)
 				{
-					this.mySelectedAdjutantInfo.m_arDominionAdjutant[i] = string.Empty;
+					this.mySelectedAdjutantInfo.strAdjutantUID[i] = string.Empty;
 				}
 				else
 				{
-					this.myLandSelectedAdjutantInfo.m_arrAdjutant[i] = string.Empty;
+					this.myLandSelectedAdjutantInfo.strAdjutantUID[i] = string.Empty;
 				}
 			}
 			DataManager.SetDominionLand(this.myLandSelectedAdjutantInfo);
@@ -2544,15 +2544,15 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			{
 				if (this.mySelectedAdjutantInfo != null)
 				{
-					if (this.mySelectedAdjutantInfo.m_arDominionAdjutant[j] == this.viewAdjutant.m_strOID)
+					if (this.mySelectedAdjutantInfo.strAdjutantUID[j] == this.viewAdjutant.strID)
 					{
-						this.mySelectedAdjutantInfo.m_arDominionAdjutant[j] = string.Empty;
+						this.mySelectedAdjutantInfo.strAdjutantUID[j] = string.Empty;
 						break;
 					}
 				}
-				else if (this.myLandSelectedAdjutantInfo.m_arrAdjutant[j] == this.viewAdjutant.m_strOID)
+				else if (this.myLandSelectedAdjutantInfo.strAdjutantUID[j] == this.viewAdjutant.strID)
 				{
-					this.myLandSelectedAdjutantInfo.m_arrAdjutant[j] = string.Empty;
+					this.myLandSelectedAdjutantInfo.strAdjutantUID[j] = string.Empty;
 					DataManager.SetDominionLand(this.myLandSelectedAdjutantInfo);
 					break;
 				}
@@ -2581,25 +2581,25 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 		foreach (stAdjutant stAdjutant in this.staffUILeft)
 		{
-			for (int i = 0; i < stAdjutant.m_stItem.Length; i++)
+			for (int i = 0; i < stAdjutant.EquipItem.Length; i++)
 			{
-				if (stAdjutant.m_stItem[i] == null)
+				if (stAdjutant.EquipItem[i] == null)
 				{
 					continue;
 				}
-				stAdjutantEquipItem stAdjutantEquipItem = stAdjutant.m_stItem[i];
+				stAdjutantEquipItem stAdjutantEquipItem = stAdjutant.EquipItem[i];
 				DataManager.RemoveAdjutantEquipItem(stAdjutantEquipItem.m_strOID);
 			}
 		}
 
 		this.staffUILeft.Clear();
 		NGUITools.SetActive(this.selectAdjutantPlace.gameObject, false);
-		this.adjutantNameLabel.text = "Lv." + this.viewAdjutant.m_nLevel.ToString() + " " + DataManager.TEXT(this.viewAdjutantData.m_Desc_Key);
+		this.adjutantNameLabel.text = "Lv." + this.viewAdjutant.iLv.ToString() + " " + DataManager.TEXT(this.viewAdjutantData.name);
 	}
 
 	private void OnFinishedCancelReinforce()
 	{
-		this.viewAdjutant.m_nSchoolProfessor = 0;
+		this.viewAdjutant.isPromotion = 0;
 		this.mySchoolSelectedAdjutantInfo = default(stAdjutantSchool);
 		this.SetInfo(this.viewAdjutant, this.viewCompareAdjutant);
 		this.SendMessageUpwards("OnClickStageAdjutantInfo_ChangeAdjutant");
@@ -2639,11 +2639,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		stAdjutant adjutant = data.GetAdjutant();
 
 		stAdjutantData stAdjutantData;
-		DataManager.GetAdjutantData(adjutant.m_nID, out stAdjutantData);
+		DataManager.GetAdjutantData(adjutant.strDefaultKey, out stAdjutantData);
 		if (flag)
 		{
 			// Same-kind test compares the template key with the viewed adjutant's ID.
-			if (string.Compare(stAdjutantData.m_strKey, this.ViewAdjutant.m_nID) == 0)
+			if (string.Compare(stAdjutantData.strKey, this.ViewAdjutant.strDefaultKey) == 0)
 			{
 				this.materialNum++;
 			}
@@ -2652,7 +2652,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		}
 		else
 		{
-			if (string.Compare(stAdjutantData.m_strKey, this.ViewAdjutant.m_nID) == 0)
+			if (string.Compare(stAdjutantData.strKey, this.ViewAdjutant.strDefaultKey) == 0)
 			{
 				this.materialNum--;
 			}
@@ -2663,9 +2663,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		List<int> arrCountADJUTANT = DataManager.GetETC<int>("Account", "AdjutantFusionCount");
 
 		int num = -1;
-		if ((int)this.viewAdjutantData.m_eTier > 0 && (int)this.viewAdjutantData.m_eTier - 1 < arrCountADJUTANT.Count)
+		if ((int)this.viewAdjutantData.grade > 0 && (int)this.viewAdjutantData.grade - 1 < arrCountADJUTANT.Count)
 		{
-			num = arrCountADJUTANT[(int)this.viewAdjutantData.m_eTier - 1];
+			num = arrCountADJUTANT[(int)this.viewAdjutantData.grade - 1];
 		}
 
 		if (InventoryScene.IsShowRefusion)
@@ -2680,7 +2680,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 		if (this.curMaterialNum > num)
 		{
-			if (data.GetAdjutant().m_nID == this.ViewAdjutant.m_nID)
+			if (data.GetAdjutant().strDefaultKey == this.ViewAdjutant.strDefaultKey)
 			{
 				this.materialNum--;
 			}
@@ -2702,8 +2702,8 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		string msg = string.Empty;
 		foreach (stAdjutant stAdjutant in this.staffUILeft)
 		{
-			string nID = stAdjutant.m_nID;
-			if (nID == this.viewAdjutant.m_nID)
+			string nID = stAdjutant.strDefaultKey;
+			if (nID == this.viewAdjutant.strDefaultKey)
 			{
 				num++;
 			}
@@ -2726,7 +2726,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void FusionCheckMessage()
 	{
 		stAdjutantData adjutantData;
-		if (!DataManager.GetAdjutantData(this.viewAdjutant.m_nID, out adjutantData))
+		if (!DataManager.GetAdjutantData(this.viewAdjutant.strDefaultKey, out adjutantData))
 		{
 			return;
 		}
@@ -2759,31 +2759,31 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		bool bHave = false;
 		foreach (stAdjutant stAdjutant in this.staffUILeft)
 		{
-			if (stAdjutant.m_stItem == null)
+			if (stAdjutant.EquipItem == null)
 			{
 				continue;
 			}
 
-			for (int j = 0; j < stAdjutant.m_stItem.Length; j++)
+			for (int j = 0; j < stAdjutant.EquipItem.Length; j++)
 			{
-				if (stAdjutant.m_stItem[j] == null)
+				if (stAdjutant.EquipItem[j] == null)
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(stAdjutant.m_stItem[j].m_strOID))
+				if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j].m_strOID))
 				{
 					bHave = true;
 				}
 			}
 		}
 
-		for (int i = 0; i < this.viewAdjutant.m_stItem.Length; i++)
+		for (int i = 0; i < this.viewAdjutant.EquipItem.Length; i++)
 		{
-			if (this.viewAdjutant.m_stItem[i] == null)
+			if (this.viewAdjutant.EquipItem[i] == null)
 			{
 				continue;
 			}
-			if (!string.IsNullOrEmpty(this.viewAdjutant.m_stItem[i].m_strOID))
+			if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[i].m_strOID))
 			{
 				bHave = true;
 			}
@@ -2805,19 +2805,19 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	/// </summary>
 	private void OnClickFusionOK()
 	{
-		this.fusionButton.value = false;
+		this.fusionButton.isEnabled = false;
 
 		NGUIFusion.isEvo = false;
 
 		NGUIWaitScreen.Begin(true);
 
-		MainController.Instance.SCV_ComposeAdjutant(this.viewAdjutant.m_strOID, ref this.staffUILeft, new DataManager.HttpCallback(ComposeAdjutantCallback));
+		MainController.dataMgr.SCV_ComposeAdjutant(this.viewAdjutant.strID, ref this.staffUILeft, new DataManager.HttpCallback(ComposeAdjutantCallback));
 	}
 
 	public void OnClickEvolution(GameObject go)
 	{
 		stAdjutantData adjutantData;
-		if (!DataManager.GetAdjutantData(this.viewAdjutant.m_nID, out adjutantData))
+		if (!DataManager.GetAdjutantData(this.viewAdjutant.strDefaultKey, out adjutantData))
 		{
 			return;
 		}
@@ -2846,30 +2846,30 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		bool bHave = false;
 		foreach (stAdjutant stAdjutant in this.staffUILeft)
 		{
-			if (stAdjutant.m_stItem == null)
+			if (stAdjutant.EquipItem == null)
 			{
 				continue;
 			}
 
-			for (int j = 0; j < stAdjutant.m_stItem.Length; j++)
+			for (int j = 0; j < stAdjutant.EquipItem.Length; j++)
 			{
-				if (stAdjutant.m_stItem[j] == null)
+				if (stAdjutant.EquipItem[j] == null)
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(stAdjutant.m_stItem[j].m_strOID))
+				if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j].m_strOID))
 				{
 					bHave = true;
 				}
 			}
 		}
-		for (int i = 0; i < this.viewAdjutant.m_stItem.Length; i++)
+		for (int i = 0; i < this.viewAdjutant.EquipItem.Length; i++)
 		{
-			if (this.viewAdjutant.m_stItem[i] == null)
+			if (this.viewAdjutant.EquipItem[i] == null)
 			{
 				continue;
 			}
-			if (!string.IsNullOrEmpty(this.viewAdjutant.m_stItem[i].m_strOID))
+			if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[i].m_strOID))
 			{
 				bHave = true;
 			}
@@ -2887,13 +2887,13 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 	private void OnClickEvolutionOK()
 	{
-		this.fusionButton.value = false;
+		this.fusionButton.isEnabled = false;
 
 		NGUIFusion.isEvo = true;
 
 		NGUIWaitScreen.Begin(true);
 
-		MainController.Instance.SCV_EvolutionAdjutant(this.viewAdjutant.m_strOID, ref this.staffUILeft, new DataManager.HttpCallback(CompletedEvolutionCallback));
+		MainController.dataMgr.SCV_EvolutionAdjutant(this.viewAdjutant.strID, ref this.staffUILeft, new DataManager.HttpCallback(CompletedEvolutionCallback));
 	}
 
 	public void OnClickGrow()
@@ -2950,9 +2950,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void OnSelectedSellClick()
 	{
 		bool flag = false;
-		for (int i = 0; i < this.viewAdjutant.m_stItem.Length; i++)
+		for (int i = 0; i < this.viewAdjutant.EquipItem.Length; i++)
 		{
-			if (this.viewAdjutant.m_stItem[i] != null)
+			if (this.viewAdjutant.EquipItem[i] != null)
 			{
 				flag = true;
 			}
@@ -2965,14 +2965,14 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			nguimessageBox.registerEvent(new EventDelegate(new EventDelegate.Callback(this.OnSellMyAdjutant)), null, null, null);
 			return;
 		}
-		if (this.viewAdjutant.waveState)
+		if (this.viewAdjutant.isAttribute)
 		{
 			string title2 = DataManager.TEXT("Notice_title");
 			string msg2 = DataManager.TEXT("AdjutantWaveStateText");
 			NGUIMessageBox.CreateMessageBox(title2, msg2, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, nameCam.gameObject);
 			return;
 		}
-		if (this.viewAdjutant.corpsState)
+		if (this.viewAdjutant.isCorpsWar)
 		{
 			string title3 = DataManager.TEXT("Notice_title");
 			string msg3 = DataManager.TEXT("CorpsAdjutantUseNotice");
@@ -2985,13 +2985,13 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void OnSellMyAdjutant()
 	{
 		stAdjutantData adjutantData;
-		if (DataManager.GetAdjutantData(this.viewAdjutant.m_nID, out adjutantData))
+		if (DataManager.GetAdjutantData(this.viewAdjutant.strDefaultKey, out adjutantData))
 		{
 			string text = string.Empty;
 			// Bound adjutants use the bound price and currency.
 			int num = (int)adjutantData.m_Gold;
 			int num2 = (int)adjutantData.m_supplyType;
-			if (!NGUIGameUtils.IsBindsAdjutant(this.viewAdjutant.m_strOID))
+			if (!NGUIGameUtils.IsBindsAdjutant(this.viewAdjutant.strID))
 			{
 				num = (int)adjutantData.m_Gold;
 				num2 = (int)adjutantData.m_supplyType;
@@ -3003,11 +3003,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			}
 			if (DataManager.GetStringDefine("GOLD") == num2)
 			{
-				text = string.Format(DataManager.TEXT("Are you sure you want to {0} gold sell {1}?"), num, DataManager.TEXT(adjutantData.m_Desc_Key));
+				text = string.Format(DataManager.TEXT("Are you sure you want to {0} gold sell {1}?"), num, DataManager.TEXT(adjutantData.name));
 			}
 			else if (DataManager.GetStringDefine("CRYSTAL") == num2)
 			{
-				text = string.Format(DataManager.TEXT("Are you sure you want to {0} crystal sell {1}?"), num, DataManager.TEXT(adjutantData.m_Desc_Key));
+				text = string.Format(DataManager.TEXT("Are you sure you want to {0} crystal sell {1}?"), num, DataManager.TEXT(adjutantData.name));
 			}
 			else
 			{
@@ -3024,7 +3024,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		string empty = string.Empty;
 		// State codes here come from DataManager.CheckAdjutantState: 1 equipped, 3 dominion, 4
 		// dispatch, 5 school.
-		int num = DataManager.CheckAdjutantState(this.viewAdjutant.m_strOID, false);
+		int num = DataManager.CheckAdjutantState(this.viewAdjutant.strID, false);
 		if (num == 1)
 		{
 			empty = DataManager.TEXT("The adjutant in equipment can not sell.");
@@ -3060,18 +3060,18 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		bool bHave = false;
 		foreach (stAdjutant stAdjutant in this.staffUILeft)
 		{
-			if (stAdjutant.m_stItem == null)
+			if (stAdjutant.EquipItem == null)
 			{
 				continue;
 			}
 
-			for (int j = 0; j < stAdjutant.m_stItem.Length; j++)
+			for (int j = 0; j < stAdjutant.EquipItem.Length; j++)
 			{
-				if (stAdjutant.m_stItem[j] == null)
+				if (stAdjutant.EquipItem[j] == null)
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(stAdjutant.m_stItem[j].m_strOID))
+				if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j].m_strOID))
 				{
 					bHave = true;
 				}
@@ -3091,7 +3091,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void RunSaleAdjutant()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_SaleAdjutant(this.viewAdjutant.m_strOID, new DataManager.HttpCallback(this.SaleAdjutantcallback));
+		MainController.dataMgr.SCV_SaleAdjutant(this.viewAdjutant.strID, new DataManager.HttpCallback(this.SaleAdjutantcallback));
 	}
 
 	public void SaleAdjutantcallback(WWWProxy proxy)
@@ -3101,10 +3101,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>SaleAdjutantcallback : Server Error</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("SaleAdjutantcallback : " + proxy.data);
-			string s = proxy.data.Trim(new char[]
+			DataManager.DebugLog("SaleAdjutantcallback : " + proxy.text);
+			string s = proxy.text.Trim(new char[]
 			{
 				'\n'
 			});
@@ -3205,7 +3205,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		}
 		else
 		{
-			this.adjutantNameLabel.text = "Lv." + this.viewAdjutant.m_nLevel.ToString() + " " + DataManager.TEXT(this.viewAdjutantData.m_Desc_Key);
+			this.adjutantNameLabel.text = "Lv." + this.viewAdjutant.iLv.ToString() + " " + DataManager.TEXT(this.viewAdjutantData.name);
 
 			NGUITools.SetActive(this.uiExp.gameObject, false);
 		}
@@ -3245,7 +3245,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 			NGUITools.SetActive(this.transcendenceButton.gameObject, false);
 		}
-		else if ((int)this.viewAdjutant.m_nLevel < AdjutantUtil.GetMaxLevel(viewAdjutant) && !TutorialUIManager.Instance.IsTutorial() && !InventoryScene.IsShowRefusion)
+		else if ((int)this.viewAdjutant.iLv < AdjutantUtil.GetMaxLevel(viewAdjutant) && !TutorialUIManager.Instance.IsTutorial() && !InventoryScene.IsShowRefusion)
 		{
 			NGUITools.SetActive(this.selectAdjutantPlace.gameObject, false);
 			NGUITools.SetActive(this.fusionButton.gameObject, false);
@@ -3377,7 +3377,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	{
 		string text = DataManager.TEXT("Notice_title");
 		string msg = string.Empty;
-		if (this.viewAdjutant.m_bLockAdjutant)
+		if (this.viewAdjutant.isBind)
 		{
 			msg = DataManager.TEXT("Adjutant_LockRelease");
 			NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBox(text, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
@@ -3385,7 +3385,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		}
 		else
 		{
-			int info = this.CheckAdjutantInfoState(this.viewAdjutant.m_strOID);
+			int info = this.CheckAdjutantInfoState(this.viewAdjutant.strID);
 			if (info != 0)
 			{
 				msg = DataManager.TEXT("Adjutant_Lock_Notice_Use");
@@ -3407,11 +3407,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		for (int i = 0; i < DataManager.Instance.m_Adjutants.Count; i++)
 		{
 			stAdjutant stAdjutant = (stAdjutant)DataManager.Instance.m_Adjutants[i];
-			if (stAdjutant.m_strOID == this.viewAdjutant.m_strOID)
+			if (stAdjutant.strID == this.viewAdjutant.strID)
 			{
-				stAdjutant.m_bLockAdjutant = true;
-				this.viewAdjutant.m_bLockAdjutant = true;
-				DataManager.SetAdjutant(stAdjutant.m_strOID, stAdjutant);
+				stAdjutant.isBind = true;
+				this.viewAdjutant.isBind = true;
+				DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
 
 				this.BiglockTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
 				if (this.lblLOCK == null)
@@ -3460,11 +3460,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		for (int i = 0; i < DataManager.Instance.m_Adjutants.Count; i++)
 		{
 			stAdjutant stAdjutant = (stAdjutant)DataManager.Instance.m_Adjutants[i];
-			if (stAdjutant.m_strOID == this.viewAdjutant.m_strOID)
+			if (stAdjutant.strID == this.viewAdjutant.strID)
 			{
-				stAdjutant.m_bLockAdjutant = false;
-				this.viewAdjutant.m_bLockAdjutant = false;
-				DataManager.SetAdjutant(stAdjutant.m_strOID, stAdjutant);
+				stAdjutant.isBind = false;
+				this.viewAdjutant.isBind = false;
+				DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
 
 				if (this.BiglockTexture.material == null || this.BiglockTexture.material.shader.name != "TK/UnlitGrayscale")
 				{
@@ -3490,21 +3490,21 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		for (int i = 0; i < DataManager.Instance.m_Adjutants.Count; i++)
 		{
 			stAdjutant stAdjutant = (stAdjutant)DataManager.Instance.m_Adjutants[i];
-			if (stAdjutant.m_strOID == strID)
+			if (stAdjutant.strID == strID)
 			{
 				if (stAdjutant.IsWound())
 				{
 					return 2;
 				}
-				if (stAdjutant.m_nDominionNo == 1)
+				if (stAdjutant.iDomination == 1)
 				{
 					return 3;
 				}
-				if (stAdjutant.m_nQuestDispatch == 1)
+				if (stAdjutant.iDispatch == 1)
 				{
 					return 4;
 				}
-				if (stAdjutant.m_nSchoolProfessor == 1)
+				if (stAdjutant.isPromotion == 1)
 				{
 					return 5;
 				}
@@ -3516,15 +3516,15 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					return 7;
 				}
-				if (stAdjutant.m_bLockAdjutant)
+				if (stAdjutant.isBind)
 				{
 					return 8;
 				}
-				if (stAdjutant.waveState)
+				if (stAdjutant.isAttribute)
 				{
 					return 9;
 				}
-				if (stAdjutant.corpsState)
+				if (stAdjutant.isCorpsWar)
 				{
 					return 10;
 				}
@@ -3549,7 +3549,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		}
 		else
 		{
-			NGUIGameUtils.CreateBindsAdjutantMessageBox(this.staffUILeft[0].m_strOID, new EventDelegate(new EventDelegate.Callback(this.OnClickReFusionMessage)), DataManager.TEXT("The Adjutant is bind.Do you want to continue?"));
+			NGUIGameUtils.CreateBindsAdjutantMessageBox(this.staffUILeft[0].strID, new EventDelegate(new EventDelegate.Callback(this.OnClickReFusionMessage)), DataManager.TEXT("The Adjutant is bind.Do you want to continue?"));
 		}
 	}
 
@@ -3572,29 +3572,29 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void OnCheckRefusionAdjutantEquip()
 	{
 		bool bHave = false;
-		if (this.staffUILeft[0].m_stItem != null)
+		if (this.staffUILeft[0].EquipItem != null)
 		{
-			for (int i = 0; i < this.staffUILeft[0].m_stItem.Length; i++)
+			for (int i = 0; i < this.staffUILeft[0].EquipItem.Length; i++)
 			{
-				if (this.staffUILeft[0].m_stItem[i] == null)
+				if (this.staffUILeft[0].EquipItem[i] == null)
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(this.staffUILeft[0].m_stItem[i].m_strOID))
+				if (!string.IsNullOrEmpty(this.staffUILeft[0].EquipItem[i].m_strOID))
 				{
 					bHave = true;
 				}
 			}
 		}
-		if (this.viewAdjutant.m_stItem != null)
+		if (this.viewAdjutant.EquipItem != null)
 		{
-			for (int j = 0; j < this.viewAdjutant.m_stItem.Length; j++)
+			for (int j = 0; j < this.viewAdjutant.EquipItem.Length; j++)
 			{
-				if (this.viewAdjutant.m_stItem[j] == null)
+				if (this.viewAdjutant.EquipItem[j] == null)
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(this.viewAdjutant.m_stItem[j].m_strOID))
+				if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[j].m_strOID))
 				{
 					bHave = true;
 				}
@@ -3614,7 +3614,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void ReFusionRun()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_AdjutantReFusion(this.viewAdjutant.m_strOID, this.staffUILeft[0].m_strOID, new DataManager.HttpCallback(this.ReFusionCallback));
+		MainController.dataMgr.SCV_AdjutantReFusion(this.viewAdjutant.strID, this.staffUILeft[0].strID, new DataManager.HttpCallback(this.ReFusionCallback));
 	}
 
 	private void ReFusionCallback(WWWProxy proxy)
@@ -3624,10 +3624,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>ReFusionCallback : Server Error</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("ReFusionCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("ReFusionCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -3647,9 +3647,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 					this.OnFinishedFusion(adjutant);
 				}
 
-				if (NGUITopContainer.goInstance != null)
+				if (NGUITopContainer.ms_cInstance != null)
 				{
-					NGUITopContainer.goInstance.Refresh();
+					NGUITopContainer.ms_cInstance.Refresh();
 				}
 			}
 			else
@@ -3689,7 +3689,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 	private void OnCheckBind()
 	{
-		NGUIGameUtils.CreateBindsAdjutantMessageBox(this.viewAdjutant.m_strOID, new EventDelegate(new EventDelegate.Callback(this.DisassembleRun)), DataManager.TEXT("The Adjutant is bind.Do you want to continue?"));
+		NGUIGameUtils.CreateBindsAdjutantMessageBox(this.viewAdjutant.strID, new EventDelegate(new EventDelegate.Callback(this.DisassembleRun)), DataManager.TEXT("The Adjutant is bind.Do you want to continue?"));
 	}
 
 	private void DisassembleMessage()
@@ -3711,15 +3711,15 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void OnCheckDisassembleAdjutantEquip()
 	{
 		bool bHave = false;
-		if (this.viewAdjutant.m_stItem != null)
+		if (this.viewAdjutant.EquipItem != null)
 		{
-			for (int i = 0; i < this.viewAdjutant.m_stItem.Length; i++)
+			for (int i = 0; i < this.viewAdjutant.EquipItem.Length; i++)
 			{
-				if (this.viewAdjutant.m_stItem[i] == null)
+				if (this.viewAdjutant.EquipItem[i] == null)
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(this.viewAdjutant.m_stItem[i].m_strOID))
+				if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[i].m_strOID))
 				{
 					bHave = true;
 				}
@@ -3740,7 +3740,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void DisassembleRun()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_AdjutantDisassemble(this.viewAdjutant.m_strOID, new DataManager.HttpCallback(this.DisassembleCallback));
+		MainController.dataMgr.SCV_AdjutantDisassemble(this.viewAdjutant.strID, new DataManager.HttpCallback(this.DisassembleCallback));
 	}
 
 	private void DisassembleCallback(WWWProxy proxy)
@@ -3750,10 +3750,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>DisassembleCallback : Server Error</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("DisassembleCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("DisassembleCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -3779,18 +3779,18 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 						DataManager.Instance.m_Adjutants.Add(stAdjutant);
 
 						stAdjutantData stAdjutantData;
-						if (DataManager.GetAdjutantData(stAdjutant.m_nID, out stAdjutantData) && (int)stAdjutantData.m_eTier >= 5)
+						if (DataManager.GetAdjutantData(stAdjutant.strDefaultKey, out stAdjutantData) && (int)stAdjutantData.grade >= 5)
 						{
 							int channel = 4;
-							string message = "GAIN-" + DataManager.Instance.m_szName + "/" + stAdjutant.m_nID + "/" + channel;
-							MainController.Instance.CHAT_BroadCast(message);
+							string message = "GAIN-" + DataManager.Instance.m_szName + "/" + stAdjutant.strDefaultKey + "/" + channel;
+							MainController.dataMgr.CHAT_BroadCast(message);
 						}
 					}
-					if (NGUITopContainer.goInstance != null)
+					if (NGUITopContainer.ms_cInstance != null)
 					{
-						NGUITopContainer.goInstance.Refresh();
+						NGUITopContainer.ms_cInstance.Refresh();
 					}
-					GameObject gameObject = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_Gotcha_Adjutant_Result");
+					GameObject gameObject = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_Gotcha_Adjutant_Result");
 					if (gameObject != null)
 					{
 						GameObject gameObject2 = NGUITools.AddChild(base.transform.parent.gameObject, gameObject);
@@ -3802,17 +3802,17 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 					}
 					// The disassembled adjutant's gear and the adjutant itself are removed from
 					// local data.
-					for (int j = 0; j < this.viewAdjutant.m_stItem.Length; j++)
+					for (int j = 0; j < this.viewAdjutant.EquipItem.Length; j++)
 					{
-						if (this.viewAdjutant.m_stItem[j] == null)
+						if (this.viewAdjutant.EquipItem[j] == null)
 						{
 							continue;
 						}
-						stAdjutantEquipItem stAdjutantEquipItem = this.viewAdjutant.m_stItem[j];
+						stAdjutantEquipItem stAdjutantEquipItem = this.viewAdjutant.EquipItem[j];
 						DataManager.RemoveAdjutantEquipItem(stAdjutantEquipItem.m_strOID);
 					}
 
-					DataManager.RemoveAdjutant(this.viewAdjutant.m_strOID);
+					DataManager.RemoveAdjutant(this.viewAdjutant.strID);
 
 					this.OnClickClose(null);
 				}
@@ -3841,14 +3841,14 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		bool bHave = false;
 		// Armor goes in slot 1 and everything else in slot 0; an occupied target slot triggers the
 		// warning.
-		if (stAdjutantItem.m_equipType == "ARMOR" || stAdjutantItem.m_category == "ARMOR")
+		if (stAdjutantItem.type == "ARMOR" || stAdjutantItem.type == "ARMOR")
 		{
-			if (this.viewAdjutant.m_stItem[1] != null)
+			if (this.viewAdjutant.EquipItem[1] != null)
 			{
 				bHave = true;
 			}
 		}
-		else if (this.viewAdjutant.m_stItem[0] != null)
+		else if (this.viewAdjutant.EquipItem[0] != null)
 		{
 			bHave = true;
 		}
@@ -3865,7 +3865,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 	private void CheckAdjutantBind()
 	{
-		if (!NGUIGameUtils.IsBindsAdjutant(this.viewAdjutant.m_strOID))
+		if (!NGUIGameUtils.IsBindsAdjutant(this.viewAdjutant.strID))
 		{
 			string title = DataManager.TEXT("Adjutant Binds");
 			string msg = DataManager.TEXT("When equipped with the equipment that will bind the deputies. Do you want to continue?");
@@ -3894,7 +3894,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_EquipAdjutantEquipItem(this.curAdjutantEquipItem.m_strOID, this.viewAdjutant.m_strOID, new DataManager.HttpCallback(this.OnCompletedAdjutantEquip));
+		MainController.dataMgr.SCV_EquipAdjutantEquipItem(this.curAdjutantEquipItem.m_strOID, this.viewAdjutant.strID, new DataManager.HttpCallback(this.OnCompletedAdjutantEquip));
 	}
 
 	private void OnAdjutantEquipItemRelease(stAdjutantEquipItem _equipItem)
@@ -3912,27 +3912,27 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		int @int = 0;
 		int num = 0;
 		// Gold cost table order is A at 0 up to F1 at 5.
-		if (stAdjutantItem.m_nGrade == DataManager.STAT_TIER_F1)
+		if (stAdjutantItem.grade_default == DataManager.STAT_TIER_F1)
 		{
 			num = characterLevelLimitATTRIIBUTE_ADJUTANT_ITEM_RELEASE_ITEM_NEED_GOLD[5];
 		}
-		else if (stAdjutantItem.m_nGrade == DataManager.STAT_TIER_E)
+		else if (stAdjutantItem.grade_default == DataManager.STAT_TIER_E)
 		{
 			num = characterLevelLimitATTRIIBUTE_ADJUTANT_ITEM_RELEASE_ITEM_NEED_GOLD[4];
 		}
-		else if (stAdjutantItem.m_nGrade == DataManager.STAT_TIER_D)
+		else if (stAdjutantItem.grade_default == DataManager.STAT_TIER_D)
 		{
 			num = characterLevelLimitATTRIIBUTE_ADJUTANT_ITEM_RELEASE_ITEM_NEED_GOLD[3];
 		}
-		else if (stAdjutantItem.m_nGrade == DataManager.STAT_TIER_C)
+		else if (stAdjutantItem.grade_default == DataManager.STAT_TIER_C)
 		{
 			num = characterLevelLimitATTRIIBUTE_ADJUTANT_ITEM_RELEASE_ITEM_NEED_GOLD[2];
 		}
-		else if (stAdjutantItem.m_nGrade == DataManager.STAT_TIER_B)
+		else if (stAdjutantItem.grade_default == DataManager.STAT_TIER_B)
 		{
 			num = characterLevelLimitATTRIIBUTE_ADJUTANT_ITEM_RELEASE_ITEM_NEED_GOLD[1];
 		}
-		else if (stAdjutantItem.m_nGrade == DataManager.STAT_TIER_A)
+		else if (stAdjutantItem.grade_default == DataManager.STAT_TIER_A)
 		{
 			num = characterLevelLimitATTRIIBUTE_ADJUTANT_ITEM_RELEASE_ITEM_NEED_GOLD[0];
 		}
@@ -3972,13 +3972,13 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			return;
 		}
-		this.RunAdjutantEquipItemRelease(this.viewAdjutant.m_strOID, stAdjutantItem.m_equipType);
+		this.RunAdjutantEquipItemRelease(this.viewAdjutant.strID, stAdjutantItem.type);
 	}
 
 	private void RunAdjutantEquipItemRelease(string _AdjutantOID, string _kind)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReleaseAdjutantEquipItem(_AdjutantOID, _kind, new DataManager.HttpCallback(this.OnCompletedAdjutantRelease));
+		MainController.dataMgr.SCV_ReleaseAdjutantEquipItem(_AdjutantOID, _kind, new DataManager.HttpCallback(this.OnCompletedAdjutantRelease));
 	}
 
 	private void OnCompletedAdjutantEquip(WWWProxy _proxy)
@@ -3988,10 +3988,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>OnCompletedAdjutantEquip : Cannot Connect to Server</color>");
 		}
-		else if (_proxy.bComplete)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("OnCompletedAdjutantEquip : " + _proxy.data);
-			JSONNode jsonnode = JSON.Parse(_proxy.data);
+			DataManager.DebugLog("OnCompletedAdjutantEquip : " + _proxy.text);
+			JSONNode jsonnode = JSON.Parse(_proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 
@@ -4002,7 +4002,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			{
 				// A negative slot means the local equip failed. Any item already in the slot is
 				// removed locally.
-				int num2 = DataManager.EquipAdjutantEquipItem(this.viewAdjutant.m_strOID, this.curAdjutantEquipItem);
+				int num2 = DataManager.EquipAdjutantEquipItem(this.viewAdjutant.strID, this.curAdjutantEquipItem);
 				if (num2 < 0)
 				{
 					return;
@@ -4020,12 +4020,12 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				this.InitAdjutant();
 				this.OnRefreshAdjutantEquipItemWithStat();
 				this.viewAdjutant.m_isEquipStat = true;
-				DataManager.SetAdjutant(this.viewAdjutant.m_strOID, this.viewAdjutant);
+				DataManager.SetAdjutant(this.viewAdjutant.strID, this.viewAdjutant);
 
 				stAdjutantData adjutantData;
-				if (DataManager.GetAdjutantData(this.viewAdjutant.m_nID, out adjutantData))
+				if (DataManager.GetAdjutantData(this.viewAdjutant.strDefaultKey, out adjutantData))
 				{
-					DataManager.SetAdjutantEquipItemState(this.curAdjutantEquipItem.m_strOID, adjutantData.m_Desc_Key);
+					DataManager.SetAdjutantEquipItemState(this.curAdjutantEquipItem.m_strOID, adjutantData.name);
 				}
 				break;
 			}
@@ -4043,10 +4043,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>OnCompletedAdjutantRelease : Cannot Connect to Server</color>");
 		}
-		else if (_proxy.bComplete)
+		else if (_proxy.isDone)
 		{
-			DataManager.DebugLog("OnCompletedAdjutantRelease : " + _proxy.data);
-			JSONNode jsonnode = JSON.Parse(_proxy.data);
+			DataManager.DebugLog("OnCompletedAdjutantRelease : " + _proxy.text);
+			JSONNode jsonnode = JSON.Parse(_proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 
@@ -4070,12 +4070,12 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 					{
 						DataManager.Instance.Gold = jsonnode2["gold"].AsInt;
 					}
-					if (NGUITopContainer.goInstance != null)
+					if (NGUITopContainer.ms_cInstance != null)
 					{
-						NGUITopContainer.goInstance.Refresh();
+						NGUITopContainer.ms_cInstance.Refresh();
 					}
 				}
-				int num2 = DataManager.ReleaseAdjutantEquipItem(this.viewAdjutant.m_strOID, this.curAdjutantEquipItem);
+				int num2 = DataManager.ReleaseAdjutantEquipItem(this.viewAdjutant.strID, this.curAdjutantEquipItem);
 				if (num2 < 0)
 				{
 					return;
@@ -4109,7 +4109,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		if (stCharacter != null)
 		{
 			effect = stCharacter.GetEffect(DataManager.STAT_NAME_TYPE_ADJUTANT);
-			num = (effect + stCharacter.GetStatPercent((int)this.viewAdjutantData.m_eTier)) / 100f;
+			num = (effect + stCharacter.GetStatPercent((int)this.viewAdjutantData.grade)) / 100f;
 		}
 		int num2 = Mathf.FloorToInt((int)this.viewAdjutant.m_nLevelATT * num);
 		int num3 = Mathf.FloorToInt((int)this.viewAdjutant.m_nLevelDEF * num);
@@ -4120,7 +4120,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		int num8 = num5;
 		int num9 = num6;
 		int num10 = num7;
-		if (this.viewAdjutant.m_stItem != null)
+		if (this.viewAdjutant.EquipItem != null)
 		{
 			float num11 = 0f;
 			float num12 = 0f;
@@ -4130,30 +4130,30 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			float num16 = 0f;
 			for (int i = 0; i < 2; i++)
 			{
-				if (this.viewAdjutant.m_stItem[i] != null)
+				if (this.viewAdjutant.EquipItem[i] != null)
 				{
 					bool bBonus = false;
 					stAdjutantItem stAdjutantItem;
-					if (DataManager.GetAdjutantItem(this.viewAdjutant.m_stItem[i].m_nID, out stAdjutantItem))
+					if (DataManager.GetAdjutantItem(this.viewAdjutant.EquipItem[i].m_nID, out stAdjutantItem))
 					{
-						for (int j = 0; j < stAdjutantItem.m_arrAdjutantKind.Length; j++)
+						for (int j = 0; j < stAdjutantItem.arrayCode.Length; j++)
 						{
-							if (string.IsNullOrEmpty(stAdjutantItem.m_arrAdjutantKind[j]))
+							if (string.IsNullOrEmpty(stAdjutantItem.arrayCode[j]))
 							{
 								continue;
 							}
-							if (stAdjutantItem.m_arrAdjutantKind[j] == this.viewAdjutantData.m_Desc_Key || stAdjutantItem.m_arrAdjutantKind[j] == "ALL")
+							if (stAdjutantItem.arrayCode[j] == this.viewAdjutantData.name || stAdjutantItem.arrayCode[j] == "ALL")
 							{
 								bBonus = true;
 								break;
 							}
 						}
-						num11 += this.viewAdjutant.m_stItem[i].GetEffect(DataManager.EF_STAT_ADD_ATT, bBonus);
-						num12 += this.viewAdjutant.m_stItem[i].GetEffect(DataManager.EF_STAT_ADD_DEF, bBonus);
-						num13 += this.viewAdjutant.m_stItem[i].GetEffect(DataManager.GetStringDefine("EF_HP_UP"), bBonus);
-						num14 += this.viewAdjutant.m_stItem[i].GetEffect(DataManager.EF_STAT_RATE_ATT, bBonus) * 0.01f;
-						num15 += this.viewAdjutant.m_stItem[i].GetEffect(DataManager.EF_STAT_RATE_DEF, bBonus) * 0.01f;
-						num16 += this.viewAdjutant.m_stItem[i].GetEffect(DataManager.GetStringDefine("EF_HP_UP_RATE"), bBonus) * 0.01f;
+						num11 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.EF_STAT_ADD_ATT, bBonus);
+						num12 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.EF_STAT_ADD_DEF, bBonus);
+						num13 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.GetStringDefine("EF_HP_UP"), bBonus);
+						num14 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.EF_STAT_RATE_ATT, bBonus) * 0.01f;
+						num15 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.EF_STAT_RATE_DEF, bBonus) * 0.01f;
+						num16 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.GetStringDefine("EF_HP_UP_RATE"), bBonus) * 0.01f;
 					}
 				}
 			}
@@ -4206,14 +4206,14 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		GameObject gameObject = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		NGUITextPopup component = NGUITools.AddChild(this.nameCam.gameObject, gameObject).GetComponent<NGUITextPopup>();
 		component.SetText(DataManager.TEXT("adjutantInfoHelp"));
 	}
 
 	public void RefreshAbilityLV()
 	{
-		this.mySelectedAbilityWidget.lblLevel.text = this.viewAdjutant.m_nLevel.ToString() + " / " + AdjutantUtil.GetMaxLevel(viewAdjutant).ToString();
+		this.mySelectedAbilityWidget.lblLevel.text = this.viewAdjutant.iLv.ToString() + " / " + AdjutantUtil.GetMaxLevel(viewAdjutant).ToString();
 	}
 
 	/// <summary>
@@ -4252,17 +4252,17 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			foreach (stAdjutant stAdjutant in this.staffUILeft)
 			{
-				if (stAdjutant.m_stItem == null)
+				if (stAdjutant.EquipItem == null)
 				{
 					continue;
 				}
-				for (int j = 0; j < stAdjutant.m_stItem.Length; j++)
+				for (int j = 0; j < stAdjutant.EquipItem.Length; j++)
 				{
-					if (stAdjutant.m_stItem[j] == null)
+					if (stAdjutant.EquipItem[j] == null)
 					{
 						continue;
 					}
-					if (!string.IsNullOrEmpty(stAdjutant.m_stItem[j].m_strOID))
+					if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j].m_strOID))
 					{
 						string title2 = DataManager.TEXT("Equipment destroyed");
 						string msg2 = DataManager.TEXT("All equipment is equipped with extinction. Do you want to continue?");
@@ -4280,7 +4280,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	{
 		DataManager.DebugLog("초월시도");
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReqAdjutantTranscendence(this.viewAdjutant.m_strOID, this.staffUILeft[0].m_strOID, new DataManager.HttpCallback(this.CompletedTranscendenceCallback));
+		MainController.dataMgr.SCV_ReqAdjutantTranscendence(this.viewAdjutant.strID, this.staffUILeft[0].strID, new DataManager.HttpCallback(this.CompletedTranscendenceCallback));
 	}
 
 	private void CompletedTranscendenceCallback(WWWProxy proxy)
@@ -4290,10 +4290,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			DataManager.DebugLog("<color=red>CompletedTranscendenceCallback : Cannot Connect to Server</color>");
 		}
-		else if (proxy.bComplete)
+		else if (proxy.isDone)
 		{
-			DataManager.DebugLog("CompletedTranscendenceCallback : " + proxy.data);
-			JSONNode jsonnode = JSON.Parse(proxy.data);
+			DataManager.DebugLog("CompletedTranscendenceCallback : " + proxy.text);
+			JSONNode jsonnode = JSON.Parse(proxy.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
@@ -4306,9 +4306,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 					if (jsonnode3 != null)
 					{
 						DataManager.Instance.Gold = jsonnode3.AsInt;
-						if (NGUITopContainer.goInstance != null)
+						if (NGUITopContainer.ms_cInstance != null)
 						{
-							NGUITopContainer.goInstance.Refresh();
+							NGUITopContainer.ms_cInstance.Refresh();
 						}
 					}
 					JSONNode jsonnode4 = jsonnode2["adjutant"];
@@ -4316,9 +4316,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 					{
 						this.viewAdjutant.ParseSCV(jsonnode4);
 					}
-					DataManager.SetAdjutant(this.viewAdjutant.m_strOID, this.viewAdjutant);
+					DataManager.SetAdjutant(this.viewAdjutant.strID, this.viewAdjutant);
 
-					DataManager.RemoveAdjutant(this.staffUILeft[0].m_strOID);
+					DataManager.RemoveAdjutant(this.staffUILeft[0].strID);
 				}
 				if (this.bgOther != null)
 				{
@@ -4347,13 +4347,13 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			this.adjutantCtrl.transform.localPosition = new Vector3(-900f, 100f, 0f);
 			this.adjutantCtrl.transform.localRotation = Quaternion.Euler(new Vector3(0f, 168f, 0f));
 		}
-		string text = this.staffUILeft[0].m_nID;
+		string text = this.staffUILeft[0].strDefaultKey;
 		stAdjutantData stAdjutantData;
 		if (DataManager.GetAdjutantData(text, out stAdjutantData))
 		{
-			string strMeshName = string.Format("Mob/Enemy/{0}", stAdjutantData.m_szPrefabFile);
+			string strMeshName = string.Format("Mob/Enemy/{0}", stAdjutantData.skin);
 			DataManager.DebugLog("strMeshName : " + strMeshName);
-			MainController.Instance.LoadMob(strMeshName, text, string.Empty, null, 0, new DataManager.LoadMobCallback(this.LoadMaterialCallback));
+			MainController.dataMgr.LoadMob(strMeshName, text, string.Empty, null, 0, new DataManager.LoadMobCallback(this.LoadMaterialCallback));
 		}
 	}
 
@@ -4363,7 +4363,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		this.transViewAdjutant = gameObject.AddComponent<Adjutant>();
 		this.transViewAdjutant.InitMesh();
 		this.transViewAdjutant.name = "Material";
-		this.transViewAdjutant.strCharKey = this.viewAdjutantData.m_strKey;
+		this.transViewAdjutant.strCharKey = this.viewAdjutantData.strKey;
 		this.transViewAdjutant.transform.parent = this.adjutantPanel.transform;
 		this.transViewAdjutant.transform.localPosition = new Vector3(900f, 100f, 0f);
 		this.transViewAdjutant.transform.localRotation = Quaternion.Euler(new Vector3(0f, 168f, 0f));
@@ -4391,7 +4391,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 	private GameObject LoadFX(string fxName)
 	{
-		return MainController.Instance.LoadFXObj(fxName);
+		return MainController.dataMgr.LoadFXObj(fxName);
 	}
 
 	/// <summary>
@@ -4402,7 +4402,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	{
 		GameObject gameObject = NGUITools.AddChild(this.transViewAdjutant.gameObject, LoadFX("fx_Transcendence1"));
 		gameObject.transform.transform.localRotation = Quaternion.Euler(new Vector3(0f, -180f, 0f));
-		MainController.Instance.PlayLoop1SoundInResource("FX/UI/Hero_Transcendence_01", true);
+		MainController.soundMgr.PlayLoop1SoundInResource("FX/UI/Hero_Transcendence_01", true);
 		yield return new WaitForSeconds(3f);
 
 		UnityEngine.Object.Destroy(gameObject);
@@ -4411,13 +4411,13 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 		fx_transcendence.transform.position = this.adjutantCtrl.transform.position;
 
-		MainController.Instance.PlaySoundInResource("FX/UI/Hero_Transcendence_02", 1f);
+		MainController.soundMgr.PlaySoundInResource("FX/UI/Hero_Transcendence_02", 1f);
 
 		yield return new WaitForSeconds(3f);
 
 		UnityEngine.Object.Destroy(fx_transcendence);
 
-		GameObject NGUI_PRF_SceneFade = MainController.Instance.LoadNGUIPrefab("PRF_SceneFade");
+		GameObject NGUI_PRF_SceneFade = MainController.dataMgr.LoadNGUIPrefab("PRF_SceneFade");
 
 		FadeScene script = null;
 
@@ -4446,13 +4446,13 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			this.adjutantCtrl.transform.localPosition = new Vector3(0, 100, 0f);
 			this.adjutantCtrl.anim[0].Play(Attacker.AnimSet.EQUIP);
 		}
-		MainController.Instance.StopLoop1Sound();
-		MainController.Instance.PlaySoundInResource("FX/UI/Hero_Transcendence_03", 1f);
+		MainController.soundMgr.StopLoop1Sound();
+		MainController.soundMgr.PlaySoundInResource("FX/UI/Hero_Transcendence_03", 1f);
 		yield return new WaitForSeconds(0.15f);
 
 		GameObject objFX = NGUITools.AddChild(this.adjutantCtrl.gameObject, this.LoadFX("fx_Transcendence3"));
 
-		GameObject result_obj = MainController.Instance.LoadNGUIPrefab("NGUI_TranscendenceSuccess");
+		GameObject result_obj = MainController.dataMgr.LoadNGUIPrefab("NGUI_TranscendenceSuccess");
 
 		GameObject resultInfo = null;
 
@@ -4496,7 +4496,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		string title = DataManager.TEXT("Transcendence");
 
 		// The gain shown is max level minus current level after the refresh.
-		string message = string.Format(DataManager.TEXT("Increases by {0} the maximum level."), AdjutantUtil.GetMaxLevel(viewAdjutant) - (int)viewAdjutant.m_nLevel);
+		string message = string.Format(DataManager.TEXT("Increases by {0} the maximum level."), AdjutantUtil.GetMaxLevel(viewAdjutant) - (int)viewAdjutant.iLv);
 
 		NGUIMessageBox.CreateMessageBox(title, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 

@@ -43,7 +43,7 @@ public class NGUIStageInfo : MonoBehaviour
 		
 		// name.
 		stageNameLabel.text = DataManager.GetStageName(DataManager.Instance.lanType_, m_selectedStage.chapter_, m_selectedStage.stage_, m_selectedStage.episode_);
-		stageDescLabel.text = DataManager.TEXT(m_selectedStage.description_);
+		stageDescLabel.text = DataManager.TEXT(m_selectedStage.strStageDescKey);
 		stageDescLabel.alignment = NGUIText.Alignment.Left;
 		// Raises depth on every call, so repeated SetInfo calls keep stacking it.
 		stageDescLabel.depth += 1;
@@ -55,15 +55,15 @@ public class NGUIStageInfo : MonoBehaviour
 		int mobMaxLevel = 0;
 		List<object> datas = new List<object>();
 		// The boss list is driven by the adjutant count; mobs beyond that length are never read.
-		int itemArrayCount = m_selectedStage.adjutants_.Length;
+		int itemArrayCount = m_selectedStage.strRewardAdjutant.Length;
 		for(int i = 0; i<itemArrayCount; ++i)
 		{
 			stAdjutantData data;
-			if (true == DataManager.GetAdjutantData(m_selectedStage.adjutants_[i], out data))
+			if (true == DataManager.GetAdjutantData(m_selectedStage.strRewardAdjutant[i], out data))
 			{
 				NGUIStageInfoRewardItemData itemData = new NGUIStageInfoRewardItemData();
 				itemData.type_ = NGUIStageInfoRewardItemData.EItemType.ADJUTANT;
-				itemData.accountadjutant_ = m_selectedStage.adjutants_[i];
+				itemData.accountadjutant_ = m_selectedStage.strRewardAdjutant[i];
 				
 				datas.Add(itemData);
 			}
@@ -81,24 +81,24 @@ public class NGUIStageInfo : MonoBehaviour
 				}
 				// Keeps the last mob's maxLevel_, not the largest; with no valid mob the
 				// recommended level shows 0.
-				mobMaxLevel = mobData.maxLevel_;
+				mobMaxLevel = mobData.dLvMax;
 			}
 		}
 		bossScrollView.setData(datas, false, true);
 		
 		datas = new List<object>();
-		itemArrayCount = m_selectedStage.rewards_.Length;
+		itemArrayCount = m_selectedStage.nRewardItemId.Length;
 		for(int i = 0; i<itemArrayCount; ++i)
 		{
 			stItemList itemData;
-			if (false == DataManager.GetItemList(m_selectedStage.rewards_[i], out itemData))
+			if (false == DataManager.GetItemList(m_selectedStage.nRewardItemId[i], out itemData))
 			{
 				continue;
 			}
 			
 			NGUIStageInfoRewardItemData data = new NGUIStageInfoRewardItemData();
 			data.type_ = NGUIStageInfoRewardItemData.EItemType.ITEM;
-			data.itemId_ = m_selectedStage.rewards_[i];
+			data.itemId_ = m_selectedStage.nRewardItemId[i];
 			
 			datas.Add(data);
 		}
@@ -191,9 +191,9 @@ public class NGUIStageInfo : MonoBehaviour
 	private int GetItemEffectCount(stItem targetPart)
 	{
 		int count = 0;
-		for (int i = 0; i < targetPart.optionValue_.Length; ++i)
+		for (int i = 0; i < targetPart.arrEffectValue.Length; ++i)
 		{
-			if (targetPart.optionValue_[i] > 0)
+			if (targetPart.arrEffectValue[i] > 0)
 				++count;
 		}
 		
@@ -208,9 +208,9 @@ public class NGUIStageInfo : MonoBehaviour
 		if (true == DataManager.GetAdjutant(DataManager.Instance.accountAdjutants_[0], out adjutant))
 		{
 			stAdjutantData adjutantData;
-			if (false == DataManager.GetAdjutantData(adjutant.adjutant_, out adjutantData))
+			if (false == DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 			{
-				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.adjutant_ + "</color>");
+				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.strDefaultKey + "</color>");
 				return 0;
 			}
 			

@@ -24,7 +24,7 @@ public class NGUIStageInfoRewardItem : BaseListItem
 	{
 		BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
 		
-		m_pfAdjutantSlot = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_AdjutantSlot");
+		m_pfAdjutantSlot = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AdjutantSlot");
 	}
 	
 	public void SetInfo(NGUIStageInfoRewardItemData rewardData)
@@ -44,7 +44,7 @@ public class NGUIStageInfoRewardItem : BaseListItem
 			m_equipItem = obj.GetComponent<NGUIInvenEquipmentItem>();
 			
 			stItem itemData = new stItem();
-			itemData.itemID_ = m_rewardData.itemId_;
+			itemData.nItemID = m_rewardData.itemId_;
 			// A preview item has no boost.
 			itemData._boostLevel = 0;
 			m_equipItem.SetItemData(itemData, true);
@@ -55,7 +55,7 @@ public class NGUIStageInfoRewardItem : BaseListItem
 			m_slot = obj.GetComponent<NGUIAdjutantSlot>();
 			
 			stAdjutant accountAdjutant = new stAdjutant();
-			accountAdjutant.adjutant_ = m_rewardData.accountadjutant_;
+			accountAdjutant.strDefaultKey = m_rewardData.accountadjutant_;
 			
 			m_slot.SetAdjutant(accountAdjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 			m_slot.SetEquipStyle();

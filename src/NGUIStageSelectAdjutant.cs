@@ -89,7 +89,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 			bool bFind = false;
 			for (int i = 0; i < DataManager.Instance.HomeData.deployment.Length; i++)
 			{
-				if (DataManager.Instance.HomeData.deployment[i] == currentAdjutantInfo.hID)
+				if (DataManager.Instance.HomeData.deployment[i] == currentAdjutantInfo.strID)
 				{
 					hpdominion = DataManager.Instance.HomeData; 
 					bFind = true;
@@ -103,9 +103,9 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 				{
 					stDominionLand hpLand = (stDominionLand)DataManager.Instance.DominionLandList[i];
 					
-					for (int j = 0; j < hpLand.deployment.Length; j++)
+					for (int j = 0; j < hpLand.strAdjutantUID.Length; j++)
 					{
-						if (hpLand.deployment[j] == currentAdjutantInfo.hID)
+						if (hpLand.strAdjutantUID[j] == currentAdjutantInfo.strID)
 						{
 							hpDominionLand = hpLand;
 							bFind = true;
@@ -132,18 +132,18 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 			szHeroID = NGUIStageAdjutantInfo.hSelectedAdjutantHeroID;
 		}
 		else
-		if (currentCharacter != null && adjutantSlotIndex >= 0 && !string.IsNullOrEmpty(currentCharacter.mhAdjutantHeroID[adjutantSlotIndex]))
+		if (currentCharacter != null && adjutantSlotIndex >= 0 && !string.IsNullOrEmpty(currentCharacter.Adjutant[adjutantSlotIndex]))
 		{
-			szHeroID = currentCharacter.mhAdjutantHeroID[adjutantSlotIndex];
+			szHeroID = currentCharacter.Adjutant[adjutantSlotIndex];
 		}
 		
 		if (!string.IsNullOrEmpty(szHeroID))
 		{
 			// If that hero is already equipped in any slot, the screen switches to that slot and
 			// turns on the change button.
-			for (int i = 0; i < currentCharacter.mhAdjutantHeroID.Length; i++)
+			for (int i = 0; i < currentCharacter.Adjutant.Length; i++)
 			{
-				if (currentCharacter.mhAdjutantHeroID[i] == szHeroID)
+				if (currentCharacter.Adjutant[i] == szHeroID)
 				{
 					enableChangeButton = true;
 					adjutantSlotIndex = i;
@@ -155,7 +155,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 		if (enableChangeButton == true || adjutantSlotIndex >= 0)
 		{
 			NGUITools.SetActive(changeAdjutantButton.gameObject,true);	
-			if (adjutantSlotIndex >= 0 && !string.IsNullOrEmpty(currentCharacter.mhAdjutantHeroID[adjutantSlotIndex]))
+			if (adjutantSlotIndex >= 0 && !string.IsNullOrEmpty(currentCharacter.Adjutant[adjutantSlotIndex]))
 			{
 				changeAdjutantLabel.text = DataManager.TEXT("Adjutant Change");
 			}
@@ -176,7 +176,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 		// When no hero is found, GetAdjutant fails, the equipped-unit graph stays hidden, and
 		// currentAdjutantInfo keeps whatever the failed lookup wrote.
 		if (DataManager.GetAdjutant(szHeroID, out currentAdjutantInfo) 
-			&& DataManager.GetAdjutantData(currentAdjutantInfo.mnID,out currentAdjutantData))
+			&& DataManager.GetAdjutantData(currentAdjutantInfo.strDefaultKey,out currentAdjutantData))
 		{
 			equipAdjutantGraph.SetInfo(currentAdjutantInfo,0);	
 			
@@ -204,11 +204,11 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 		// Once the list is built, the equipped unit is highlighted; this runs only when the slot
 		// index is valid and the unit exists in the data tables.
 		if (adjutantSlotIndex >= 0 
-			&& DataManager.GetAdjutant(currentCharacter.mhAdjutantHeroID[adjutantSlotIndex], out currentAdjutantInfo) 
-			&& DataManager.GetAdjutantData(currentAdjutantInfo.mnID,out currentAdjutantData))
+			&& DataManager.GetAdjutant(currentCharacter.Adjutant[adjutantSlotIndex], out currentAdjutantInfo) 
+			&& DataManager.GetAdjutantData(currentAdjutantInfo.strDefaultKey,out currentAdjutantData))
 		{
 			selectAdjutant.BroadcastMessage("OnSelectedAdjutant", 
-				currentCharacter.mhAdjutantHeroID[adjutantSlotIndex]);
+				currentCharacter.Adjutant[adjutantSlotIndex]);
 		}
 	}
 	
@@ -234,13 +234,13 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 	public void OnClickEnterTheBattleOK()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_EquipAdjutant(selectedAdjutantInfo.hID, adjutantSlotIndex, EquipAdjutantcallback);
+		MainController.dataMgr.SCV_EquipAdjutant(selectedAdjutantInfo.strID, adjutantSlotIndex, EquipAdjutantcallback);
 	}
 	
 	public void OnClickReleaseOK()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReleaseAdjutant(selectedAdjutantInfo.hID, adjutantSlotIndex, ReleaseAdjutantcallback);
+		MainController.dataMgr.SCV_ReleaseAdjutant(selectedAdjutantInfo.strID, adjutantSlotIndex, ReleaseAdjutantcallback);
 	}
 	
 	public void OnClickAdjutantChange(GameObject go)
@@ -250,12 +250,12 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 		if(	bSelectReleaseAdjutant == false)
 		{
 			//부관이 개척지에 배치되어 있고 장착하려는 부관 효과가 상이할 때
-			if (NGUIGameUtils.IsOccupiedDominionAdjutant(selectedAdjutantInfo.hID)
-				&& currentAdjutantInfo.hID.Length > 0)
+			if (NGUIGameUtils.IsOccupiedDominionAdjutant(selectedAdjutantInfo.strID)
+				&& currentAdjutantInfo.strID.Length > 0)
 			{
 				// Stops the change when the unit currently equipped cannot be assigned in place of
 				// the territory-deployed unit that was picked.
-				if (!NGUIGameUtils.AppointableOccupiedDominionAdjutant(currentAdjutantInfo.hID))
+				if (!NGUIGameUtils.AppointableOccupiedDominionAdjutant(currentAdjutantInfo.strID))
 					return;
 			}
 			
@@ -277,7 +277,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 			if (0 < iDominion 
 				&& DataManager.Instance.HomeData != null 
 				&& 0 < DataManager.Instance.HomeData.deployment.Length
-				&& selectedAdjutantInfo.hID.Equals(DataManager.Instance.HomeData.deployment[0]))
+				&& selectedAdjutantInfo.strID.Equals(DataManager.Instance.HomeData.deployment[0]))
 			{
 				string szTitle = DataManager.TEXT("Notice_title");
 				string szBuf   = string.Empty;
@@ -298,14 +298,14 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 			}
 			#endregion
 			
-			NGUIGameUtils.AdjutantEnterTheBattle(adjutantSlotIndex, selectedAdjutantInfo.hID, currentCharacter, OnClickEnterTheBattleOK);
+			NGUIGameUtils.AdjutantEnterTheBattle(adjutantSlotIndex, selectedAdjutantInfo.strID, currentCharacter, OnClickEnterTheBattleOK);
 		}
 		else
 		{
-			if (!string.IsNullOrEmpty(currentAdjutantInfo.hID))
+			if (!string.IsNullOrEmpty(currentAdjutantInfo.strID))
 			{
 				NGUIWaitScreen.Begin(true);
-				MainController.Instance.SCV_ReleaseAdjutant(currentAdjutantInfo.hID, adjutantSlotIndex, ReleaseAdjutantcallback);
+				MainController.dataMgr.SCV_ReleaseAdjutant(currentAdjutantInfo.strID, adjutantSlotIndex, ReleaseAdjutantcallback);
 			}
 		}
 	}
@@ -317,11 +317,11 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 		if (!string.IsNullOrEmpty(DataManager.Instance.HomeData.schoolslot[2].hsAdjutantID))
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.Instance.SCV_AdjutantCancelReinforce(2, AdjutantCancelReinforceCallback);
+			MainController.dataMgr.SCV_AdjutantCancelReinforce(2, AdjutantCancelReinforceCallback);
 		}
 		else
 		{
-			NGUIGameUtils.AdjutantEnterTheBattle(adjutantSlotIndex, selectedAdjutantInfo.hID, currentCharacter, OnClickEnterTheBattleOK);
+			NGUIGameUtils.AdjutantEnterTheBattle(adjutantSlotIndex, selectedAdjutantInfo.strID, currentCharacter, OnClickEnterTheBattleOK);
 		}
 	}
 	
@@ -334,13 +334,13 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 			DataManager.DebugLog( "<color=red>EquipAdjutantcallback : Server Error</color>" );
 		}
 		else
-		if(_proxy.success)
+		if(_proxy.isDone)
 		{
-			DataManager.DebugLog("EquipAdjutantcallback : " + _proxy._responseText);
+			DataManager.DebugLog("EquipAdjutantcallback : " + _proxy.text);
 			
 			// The response is split on commas and only the first field is read for "result";
 			// int.Parse throws when that field holds no number.
-			string szTemp=_proxy._responseText.Trim(new char[] { '\n' });
+			string szTemp=_proxy.text.Trim(new char[] { '\n' });
 			string[] info = szTemp.Split(new char[] { ',' });
 			
 			int nValue = int.Parse(DataManager.strParseValue(info[0],"result"));
@@ -370,11 +370,11 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 			DataManager.DebugLog( "<color=red>ReleaseAdjutantcallback : Server Error</color>" );
 		}
 		else
-		if(_proxy.success)
+		if(_proxy.isDone)
 		{
-			DataManager.DebugLog("ReleaseAdjutantcallback : " + _proxy._responseText);
+			DataManager.DebugLog("ReleaseAdjutantcallback : " + _proxy.text);
 			
-			string szTemp=_proxy._responseText.Trim(new char[] { '\n' });
+			string szTemp=_proxy.text.Trim(new char[] { '\n' });
 			string[] info = szTemp.Split(new char[] { ',' });
 			
 			int nValue = int.Parse(DataManager.strParseValue(info[0],"result"));
@@ -404,11 +404,11 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 			DataManager.DebugLog( "<color=red>AdjutantCancelReinforceCallback : Cannot Connect to Server</color>" );
 		}
 		else
-		if(_proxy.success)
+		if(_proxy.isDone)
 		{			
-			DataManager.DebugLog("AdjutantCancelReinforceCallback : " + _proxy._responseText);
+			DataManager.DebugLog("AdjutantCancelReinforceCallback : " + _proxy.text);
 
-			SimpleJSON.JSONNode N = SimpleJSON.JSON.Parse(_proxy._responseText);			
+			SimpleJSON.JSONNode N = SimpleJSON.JSON.Parse(_proxy.text);			
 			// This reply is JSON, unlike the comma-separated equip and release replies.
 			int nValue = int.Parse(N["result"]);
 			
@@ -437,7 +437,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 						// matches the cancelled assignment on the server.
 						adjt.mnReinforceLV = 0;
 						
-						DataManager.SetAdjutant(adjt.hID, adjt);
+						DataManager.SetAdjutant(adjt.strID, adjt);
 					}
 				}
 				
@@ -445,14 +445,14 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 				// OnClickRemoveAndChangeAdjutant goes straight to equipping.
 				DataManager.Instance.HomeData.schoolslot[2] = new stAdjutantSchool();
 				
-				NGUIGameUtils.AdjutantEnterTheBattle(adjutantSlotIndex, selectedAdjutantInfo.hID, currentCharacter, OnClickEnterTheBattleOK);
+				NGUIGameUtils.AdjutantEnterTheBattle(adjutantSlotIndex, selectedAdjutantInfo.strID, currentCharacter, OnClickEnterTheBattleOK);
 			}
 		}
 	}
 	
 	void OnFinishedEquipAdjutant()
 	{
-		NGUIGameUtils.OnFinishedEquipAdjutant(selectedAdjutantInfo.hID, currentCharacter, adjutantSlotIndex);
+		NGUIGameUtils.OnFinishedEquipAdjutant(selectedAdjutantInfo.strID, currentCharacter, adjutantSlotIndex);
 		
 		OnClickClose(null);
 	}
@@ -461,7 +461,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 	{
 		// The slot is cleared locally only after the server confirms, so the local state does not
 		// change when the release fails.
-		currentCharacter.mhAdjutantHeroID[adjutantSlotIndex] = string.Empty;
+		currentCharacter.Adjutant[adjutantSlotIndex] = string.Empty;
 		OnClickClose(null);
 	}
 	
@@ -475,7 +475,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 		{
 			item.ToggleSelectOne(selectAdjutant);	
 			selectAdjutantData = item.GetData();
-			selectedAdjutantInfo = selectAdjutantData._adjantInfo;
+			selectedAdjutantInfo = selectAdjutantData.Adjutant;
 			
 			infoViewButton.isEnabled = true;
 			changeAdjutantButton.isEnabled = true;
@@ -487,8 +487,8 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 			
 			// Each graph gets the other unit's data, so the equipped graph and the picked graph
 			// are compared against each other's maximums.
-			if (string.IsNullOrEmpty(currentAdjutantInfo.hID) == false
-				&& DataManager.GetAdjutantData(selectedAdjutantInfo.mnID, out curr_compare))
+			if (string.IsNullOrEmpty(currentAdjutantInfo.strID) == false
+				&& DataManager.GetAdjutantData(selectedAdjutantInfo.strDefaultKey, out curr_compare))
 			{
 				equipAdjutantGraph.SetCompareMaxPoint(curr_compare, selectedAdjutantInfo);
 				selectAdjutantGraph.SetCompareMaxPoint(currentAdjutantData, currentAdjutantInfo);
@@ -501,7 +501,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 	void RefreshChangeButton()
 	{		
 		if (adjutantSlotIndex >= 0 
-			&& selectedAdjutantInfo.hID == currentCharacter.mhAdjutantHeroID[adjutantSlotIndex])
+			&& selectedAdjutantInfo.strID == currentCharacter.Adjutant[adjutantSlotIndex])
 		{
 			bSelectReleaseAdjutant = true;
 			changeAdjutantLabel.text = DataManager.TEXT("Release Adjutant");
@@ -517,7 +517,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 				if (i == adjutantSlotIndex)
 					continue;
 				
-				if (selectedAdjutantInfo.hID == currentCharacter.mhAdjutantHeroID[i])
+				if (selectedAdjutantInfo.strID == currentCharacter.Adjutant[i])
 				{
 					changeAdjutantButton.isEnabled = false;
 					break;
@@ -528,7 +528,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 			// text stays the same.
 			if (enableChangeButton == true)
 			{
-				if (adjutantSlotIndex >= 0 && !string.IsNullOrEmpty(currentCharacter.mhAdjutantHeroID[adjutantSlotIndex]))
+				if (adjutantSlotIndex >= 0 && !string.IsNullOrEmpty(currentCharacter.Adjutant[adjutantSlotIndex]))
 				{
 					changeAdjutantLabel.text = DataManager.TEXT("Adjutant Change");
 				}

@@ -99,7 +99,7 @@ public class NGUIStageStart : MonoBehaviour
 
 		ticketPos = ticketTexture.transform.localPosition;
 
-		equipSlotPrefab_ = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_AdjutantSlot");
+		equipSlotPrefab_ = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_AdjutantSlot");
 	}
 
 	public void SetMode(bool bHeros, NGUI_HeroBattle currScene)
@@ -131,7 +131,7 @@ public class NGUIStageStart : MonoBehaviour
 			stageNameLabel.text = DataManager.GetStageName(DataManager.MyPlayInfo.curWorld, selectStage.Kind, selectStage.InChapter, selectStage.Deck);
 		}
 
-		heroNameLabel.text = string.Format("Lv.{0} {1}", selectCharacter.nLevel, DataManager.TEXT(selectCharacter.strCharacterName));
+		heroNameLabel.text = string.Format("Lv.{0} {1}", selectCharacter.nLevel, DataManager.TEXT(selectCharacter.strKey));
 
 		// Experience progress is measured inside the current level's band. m_rgExpTable[level-1]
 		// is the band start and m_rgExpTable[level] is its end, and both are clamped to the last
@@ -186,9 +186,9 @@ public class NGUIStageStart : MonoBehaviour
 		int nBigStars;
 
 		// A big star is shown for every 8 star levels, so 17 gives 2 big stars.
-		if((int)selectCharacter.nStarLevel >= 8)
+		if((int)selectCharacter.nGrade >= 8)
 		{
-			nBigStars = (int)selectCharacter.nStarLevel / 8;
+			nBigStars = (int)selectCharacter.nGrade / 8;
 		}
 		else
 		{
@@ -197,10 +197,10 @@ public class NGUIStageStart : MonoBehaviour
 		
 		// Below 8, every star level is a small star. From 8 upward the small count is taken modulo
 		// 5, so 17 gives 2 small stars and 10 gives 0.
-		int nStars = (int)selectCharacter.nStarLevel;
-		if((int)selectCharacter.nStarLevel >= 8)
+		int nStars = (int)selectCharacter.nGrade;
+		if((int)selectCharacter.nGrade >= 8)
 		{
-			nStars = (int)selectCharacter.nStarLevel % 5;
+			nStars = (int)selectCharacter.nGrade % 5;
 		}
 		
 		if (bigStarTexture != null)
@@ -287,7 +287,7 @@ public class NGUIStageStart : MonoBehaviour
 			}
 			
 			stAdjutantData			stCurrAdjutantData;
-			if(DataManager.GetAdjutantData(stCurrAdjutant.AdjutantIndex, out stCurrAdjutantData) == false)
+			if(DataManager.GetAdjutantData(stCurrAdjutant.strDefaultKey, out stCurrAdjutantData) == false)
 			{
 				DataManager.DebugLog("[StageInfoScene.cs] Adjutant not found.");
 				return;
@@ -326,7 +326,7 @@ public class NGUIStageStart : MonoBehaviour
 				if(stChar != null)
 				{
 					attBuffPercent = stChar.GetEffect(DataManager.EF_AP_UP_RATE);
-					rateFactor = (attBuffPercent + stChar.GetStatPercent((int)stCurrAdjutantData.Category)) / 100f;
+					rateFactor = (attBuffPercent + stChar.GetStatPercent((int)stCurrAdjutantData.nBaseStat)) / 100f;
 				}
 				int nATTTempValue = Mathf.FloorToInt(stCurrAdjutant.GetAddCharATT() * rateFactor);
 				int nMaxHPTempValue = Mathf.FloorToInt(stCurrAdjutant.GetAddCharMaxHP() * rateFactor);
@@ -486,8 +486,8 @@ public class NGUIStageStart : MonoBehaviour
 	{
 		GameObject playerObject = (GameObject)GameObject.Instantiate(mob, Vector3.zero, Quaternion.identity);
 		myPlayer = playerObject.AddComponent<Player>();
-		myPlayer.name = "MyPlayer_" + selectCharacter.strCharKey;
-		myPlayer.strCharKey = selectCharacter.strCharKey;
+		myPlayer.name = "MyPlayer_" + selectCharacter.strKey;
+		myPlayer.strCharKey = selectCharacter.strKey;
 		myPlayer.transform.parent = heroPanel.transform;
 		myPlayer.transform.localPosition = Vector3.zero;
 		myPlayer.transform.localRotation = Quaternion.Euler(new Vector3(0, 168f, 0));
@@ -524,10 +524,10 @@ public class NGUIStageStart : MonoBehaviour
 
 		// The resource path has the form "Mob/<key>/<key>_parts_NN", with the star level padded to
 		// two digits.
-		string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", selectCharacter.strCharKey, "parts_", selectCharacter.nStarLevel);
+		string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", selectCharacter.strKey, "parts_", selectCharacter.nGrade);
 		DataManager.DebugLog("Player::Init() strResourceName : " + strResourceName);
 
-		MainController.Instance.LoadMob(strResourceName, selectCharacter.strCharKey, string.Empty, null, 0, LoadPlayerCallback);
+		MainController.dataMgr.LoadMob(strResourceName, selectCharacter.strKey, string.Empty, null, 0, LoadPlayerCallback);
 	}
 
 	private void InitEquipSlot()
@@ -540,9 +540,9 @@ public class NGUIStageStart : MonoBehaviour
 			for(int i = 0; i < equipSlotPlace.Length; ++i)
 			{
 				mEquipSlot[i] = NGUITools.AddChild(equipSlotPlace[i].gameObject, equipSlotPrefab).GetComponent<NGUIInvenEquipSlot>();
-				if(selectCharacter.rgEquipment[i] != null)
+				if(selectCharacter.curEquip[i] != null)
 				{
-					mEquipSlot[i].SetEquipItem(i, selectCharacter.rgEquipment[i]);
+					mEquipSlot[i].SetEquipItem(i, selectCharacter.curEquip[i]);
 					mEquipSlot[i].onClickEquipItem = OnClickEquipSlot;
 				}
 			}
@@ -551,9 +551,9 @@ public class NGUIStageStart : MonoBehaviour
 		{
 			for(int i = 0; i < mEquipSlot.Length; ++i)
 			{
-				if(mEquipSlot[i] != null && selectCharacter.rgEquipment[i] != null)
+				if(mEquipSlot[i] != null && selectCharacter.curEquip[i] != null)
 				{
-					mEquipSlot[i].SetEquipItem(i, selectCharacter.rgEquipment[i]);
+					mEquipSlot[i].SetEquipItem(i, selectCharacter.curEquip[i]);
 					mEquipSlot[i].onClickEquipItem = OnClickEquipSlot;
 				}
 			}
@@ -614,9 +614,9 @@ public class NGUIStageStart : MonoBehaviour
 			// one.
 			foreach(stCharacter stChar in DataManager.MyPlayInfo.MyCharList)
 			{
-				for(int i = 0;i < stChar.rgAdjutantKey.Length;i++)
+				for(int i = 0;i < stChar.Adjutant.Length;i++)
 				{
-					if(NGUIStageAdjutantInfo.CompareAdjutantKey == stChar.rgAdjutantKey[i])
+					if(NGUIStageAdjutantInfo.CompareAdjutantKey == stChar.Adjutant[i])
 					{
 						mSelectAdjutant.SetCurrentCharacter(stChar);
 						mSelectAdjutant.SetChangeIndex(i);
@@ -685,7 +685,7 @@ public class NGUIStageStart : MonoBehaviour
 
 		// The info view compares the chosen adjutant against the current slot-0 adjutant when one
 		// exists, and otherwise against itself.
-		if(selectCharacter.rgAdjutantKey[0] != null && DataManager.GetAdjutant(selectCharacter.rgAdjutantKey[0], out curAdjutant) == true)
+		if(selectCharacter.Adjutant[0] != null && DataManager.GetAdjutant(selectCharacter.Adjutant[0], out curAdjutant) == true)
 		{
 			attackAdjutant = curAdjutant;
 		}
@@ -726,7 +726,7 @@ public class NGUIStageStart : MonoBehaviour
 	/// </summary>
 	void OnClickEmptyAdjutantSlot(GameObject theClicked)
 	{
-		if(string.IsNullOrEmpty(selectCharacter.rgAdjutantKey[changeAdjutantIndex]) == false)
+		if(string.IsNullOrEmpty(selectCharacter.Adjutant[changeAdjutantIndex]) == false)
 		{
 			OnClickViewAdjutantInfo(null);
 		}
@@ -751,9 +751,9 @@ public class NGUIStageStart : MonoBehaviour
 	void OnClickViewAdjutantInfo(GameObject theClicked)
 	{
 		stAdjutant stCurrAdjutant;
-		if(string.IsNullOrEmpty(selectCharacter.rgAdjutantKey[changeAdjutantIndex]) == false)
+		if(string.IsNullOrEmpty(selectCharacter.Adjutant[changeAdjutantIndex]) == false)
 		{
-			if(DataManager.GetAdjutant(selectCharacter.rgAdjutantKey[changeAdjutantIndex], out stCurrAdjutant) == true)
+			if(DataManager.GetAdjutant(selectCharacter.Adjutant[changeAdjutantIndex], out stCurrAdjutant) == true)
 			{
 				if(mStageAdjutantInfo == null)
 				{
@@ -927,7 +927,7 @@ public class NGUIStageStart : MonoBehaviour
 	public void GameStart()
 	{
 		// 사운드 : 배틀 시작.
-		MainController.Instance.PlaySoundInResource("FX/UI/Battle_Start", 1.0f);
+		MainController.soundMgr.PlaySoundInResource("FX/UI/Battle_Start", 1.0f);
 		if(isHeroBattle == true)
 		{
 			StartGame();
@@ -949,7 +949,7 @@ public class NGUIStageStart : MonoBehaviour
 			curHealingAdjutant = lackRateMessageStaffs_[0];
 			lackRateMessageStaffs_.RemoveAt(0);
 			NGUIWaitScreen.Begin(true);
-			MainController.Instance.SCV_CureAdjutant(curHealingAdjutant.strIdxNo, HealingAdjutantCallbackOnStart);
+			MainController.dataMgr.SCV_CureAdjutant(curHealingAdjutant.strID, HealingAdjutantCallbackOnStart);
 		}
 		else
 		{
@@ -996,25 +996,25 @@ public class NGUIStageStart : MonoBehaviour
 						money = jsonInfo["minusMoney"].AsInt;
 						DataManager.MyPlayInfo.nGold -= money;
 						
-						if(NGUITopContainer.topContainer != null)
+						if(NGUITopContainer.ms_cInstance != null)
 						{
-							NGUITopContainer.topContainer.Refresh();
+							NGUITopContainer.ms_cInstance.Refresh();
 						}
 					}
 
-					if(string.IsNullOrEmpty(curHealingAdjutant.strIdxNo) == false)
+					if(string.IsNullOrEmpty(curHealingAdjutant.strID) == false)
 					{
 						curHealingAdjutant.nWoundTime = 0;
 						curHealingAdjutant.dateWoundSetTime = DateTime.MinValue;
 						
-						DataManager.SetAdjutant(curHealingAdjutant.strIdxNo, curHealingAdjutant);
+						DataManager.SetAdjutant(curHealingAdjutant.strID, curHealingAdjutant);
 					}
 
 					for(int i = 0; i < mAdjutantSlot.Length; ++i)
 					{
 						if(mAdjutantSlot[i] != null)
 						{
-							if(mAdjutantSlot[i].GetAdjutant().strIdxNo.Equals(curHealingAdjutant.strIdxNo))
+							if(mAdjutantSlot[i].GetAdjutant().strID.Equals(curHealingAdjutant.strID))
 							{
 								mAdjutantSlot[i].WoundCare();
 							}

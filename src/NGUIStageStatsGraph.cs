@@ -115,7 +115,7 @@ public class NGUIStageStatsGraph : MonoBehaviour
         InitMesh();
 
         // With no data for this kind, all four arms collapse to zero and the graph shows nothing.
-        if( !DataManager.GetAdjutantData( adj.kind, out m_adjutantData ) )
+        if( !DataManager.GetAdjutantData( adj.strDefaultKey, out m_adjutantData ) )
         {
             m_statSTR = 0.0f;
             m_statLDS = 0.0f;
@@ -128,17 +128,17 @@ public class NGUIStageStatsGraph : MonoBehaviour
         // Starts at 0, so if all four stats are 0 every division gives NaN.
         float max = 0;
 
-        max = Mathf.Max( max, (int)m_adjutantData.GetFinalSTR( adj.grade ) );
-        max = Mathf.Max( max, (int)m_adjutantData.GetFinalLDS( adj.grade ) );
-        max = Mathf.Max( max, (int)m_adjutantData.GetFinalINT( adj.grade ) );
-        max = Mathf.Max( max, (int)m_adjutantData.GetFinalPOL( adj.grade ) );
+        max = Mathf.Max( max, (int)m_adjutantData.GetFinalSTR( adj.iTranscendence ) );
+        max = Mathf.Max( max, (int)m_adjutantData.GetFinalLDS( adj.iTranscendence ) );
+        max = Mathf.Max( max, (int)m_adjutantData.GetFinalINT( adj.iTranscendence ) );
+        max = Mathf.Max( max, (int)m_adjutantData.GetFinalPOL( adj.iTranscendence ) );
 
         // Stats are truncated to int before dividing, so STR 80 and max 120 give 80/120 = 0.667,
         // and the largest stat always reaches 1.
-        m_statSTR = (int)m_adjutantData.GetFinalSTR( adj.grade ) / max;
-        m_statLDS = (int)m_adjutantData.GetFinalLDS( adj.grade ) / max;
-        m_statINT = (int)m_adjutantData.GetFinalINT( adj.grade ) / max;
-        m_statPOL = (int)m_adjutantData.GetFinalPOL( adj.grade ) / max;
+        m_statSTR = (int)m_adjutantData.GetFinalSTR( adj.iTranscendence ) / max;
+        m_statLDS = (int)m_adjutantData.GetFinalLDS( adj.iTranscendence ) / max;
+        m_statINT = (int)m_adjutantData.GetFinalINT( adj.iTranscendence ) / max;
+        m_statPOL = (int)m_adjutantData.GetFinalPOL( adj.iTranscendence ) / max;
 
         Texture2D statBG = null;
 
@@ -182,20 +182,20 @@ public class NGUIStageStatsGraph : MonoBehaviour
         // Starting at 1 keeps the divisor positive even when every stat is zero.
         float max = 1.0f;
 
-        max = Mathf.Max( max, (int)m_adjutantData.GetFinalSTR( m_adjutant.grade ) );
-        max = Mathf.Max( max, (int)m_adjutantData.GetFinalLDS( m_adjutant.grade ) );
-        max = Mathf.Max( max, (int)m_adjutantData.GetFinalINT( m_adjutant.grade ) );
-        max = Mathf.Max( max, (int)m_adjutantData.GetFinalPOL( m_adjutant.grade ) );
+        max = Mathf.Max( max, (int)m_adjutantData.GetFinalSTR( m_adjutant.iTranscendence ) );
+        max = Mathf.Max( max, (int)m_adjutantData.GetFinalLDS( m_adjutant.iTranscendence ) );
+        max = Mathf.Max( max, (int)m_adjutantData.GetFinalINT( m_adjutant.iTranscendence ) );
+        max = Mathf.Max( max, (int)m_adjutantData.GetFinalPOL( m_adjutant.iTranscendence ) );
 
-        max = Mathf.Max( max, (int)tarData.GetFinalSTR( a.grade ) );
-        max = Mathf.Max( max, (int)tarData.GetFinalLDS( a.grade ) );
-        max = Mathf.Max( max, (int)tarData.GetFinalINT( a.grade ) );
-        max = Mathf.Max( max, (int)tarData.GetFinalPOL( a.grade ) );
+        max = Mathf.Max( max, (int)tarData.GetFinalSTR( a.iTranscendence ) );
+        max = Mathf.Max( max, (int)tarData.GetFinalLDS( a.iTranscendence ) );
+        max = Mathf.Max( max, (int)tarData.GetFinalINT( a.iTranscendence ) );
+        max = Mathf.Max( max, (int)tarData.GetFinalPOL( a.iTranscendence ) );
 
-        m_statSTR = (int)m_adjutantData.GetFinalSTR( m_adjutant.grade ) / max;
-        m_statLDS = (int)m_adjutantData.GetFinalLDS( m_adjutant.grade ) / max;
-        m_statINT = (int)m_adjutantData.GetFinalINT( m_adjutant.grade ) / max;
-        m_statPOL = (int)m_adjutantData.GetFinalPOL( m_adjutant.grade ) / max;
+        m_statSTR = (int)m_adjutantData.GetFinalSTR( m_adjutant.iTranscendence ) / max;
+        m_statLDS = (int)m_adjutantData.GetFinalLDS( m_adjutant.iTranscendence ) / max;
+        m_statINT = (int)m_adjutantData.GetFinalINT( m_adjutant.iTranscendence ) / max;
+        m_statPOL = (int)m_adjutantData.GetFinalPOL( m_adjutant.iTranscendence ) / max;
 
         UpdateGraph();
     }

@@ -54,7 +54,7 @@ public class NGUITeamBuffInfo : MonoBehaviour
     {
         stAdjutantData adjData;
 
-        if( DataManager.GetAdjutantData( adj.kind, out adjData ) )
+        if( DataManager.GetAdjutantData( adj.strDefaultKey, out adjData ) )
         {
             List<object> list = new List<object>();
 

@@ -20,7 +20,7 @@ public class NGUITeamBuffItem : BaseListItem
 	// Use this for initialization
 	void Awake()
     {
-        GameObject prefab = MainController.Inst.LoadNGUIPrefab( "NGUI_PRF_AdjutantSlot" );
+        GameObject prefab = MainController.dataMgr.LoadNGUIPrefab( "NGUI_PRF_AdjutantSlot" );
 
         // Slots are created at runtime from the prefab, one per array entry, then laid out by the
         // grid.
@@ -55,7 +55,7 @@ public class NGUITeamBuffItem : BaseListItem
                 {
                     stAdjutant st = new stAdjutant();
                     stAdjutantData data = buff[ 0 ];
-                    st.kind = data.kind;
+                    st.strDefaultKey = data.kind;
                     // The display copy is marked locked and open so the slot renders it as an
                     // owned character.
                     st.isLock = st.isOpen = true;

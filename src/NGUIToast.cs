@@ -118,7 +118,7 @@ public class NGUIToast : MonoBehaviour
         //still have stock
         if( m_qMessages.Count > 0 )
         {
-            GameObject obj = NGUITools.AddChild( NGUITools.GetUIRoot(), MainController.Inst.LoadNGUIPrefab("NGUI_PRF_Toast" ) );
+            GameObject obj = NGUITools.AddChild( NGUITools.GetUIRoot(), MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_Toast" ) );
             if( obj == null ){ return; }
 
             toastInstance = obj.GetComponent<NGUIToast>();

@@ -322,7 +322,7 @@ public class NGUITopContainer : MonoBehaviour
     {
         Debug.LogWarning("OnProcessUpdateTicket() " + DataManager.serverTime.ToString());
         m_isCallTicketProcess = true;
-        MainController.ms_cInstance.SCV_UpdateTicket(UpdateTicketCallback);
+        MainController.dataMgr.SCV_UpdateTicket(UpdateTicketCallback);
     }
 
     /// <summary>
@@ -331,16 +331,16 @@ public class NGUITopContainer : MonoBehaviour
     void UpdateTicketCallback(WWWProxy cWWW)
     {
         m_isCallTicketProcess = false;
-        if (cWWW.GetConnectError() != null)
+        if (cWWW.error != null)
         {
             DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
             return;
         }
 
-        if (cWWW.GetRespDone())
+        if (cWWW.isDone)
         {
-            DataManager.DebugLog("DominionListCallback : " + cWWW.GetRespData());
-			var jsonNode = SimpleJSON.JSON.Parse(cWWW.GetRespData());
+            DataManager.DebugLog("DominionListCallback : " + cWWW.text);
+			var jsonNode = SimpleJSON.JSON.Parse(cWWW.text);
             // Throws if "result" is missing or not numeric, and the rest of the response is then
             // not applied.
             int nValue = int.Parse((string)jsonNode["result"]);
@@ -777,7 +777,7 @@ public class NGUITopContainer : MonoBehaviour
 			// its resting depth on the same frame.
 			DestroyImmediate(m_goShop);
 		}
-        MainController.ms_cInstance.RefreshUserMoney();
+        MainController.dataMgr.RefreshUserMoney();
     }
 
     public bool IsShopSceneEnable()

@@ -68,9 +68,9 @@ public class NGUITutorialResult : MonoBehaviour
 		
 		// The BGM is only restarted when nothing is playing or a different file is playing, so an
 		// already running Dominion track is not cut off and replayed.
-		if(!MainController.GetSoundManager().IsPlayingBGM() || MainController.GetSoundManager().GetBGMFileName() != fileName)
+		if(!MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != fileName)
 		{
-			MainController.GetSoundManager().PlayBGMInResource(bgmName, true);
+			MainController.soundMgr.PlayBGMInResource(bgmName, true);
         }
 	}
 	
@@ -124,7 +124,7 @@ public class NGUITutorialResult : MonoBehaviour
 		if (isTweenEnd)
 			return;
 
-		eventAddTime += MainController.DUELTIME;
+		eventAddTime += MainController.deltaTime;
 
 		// Every eventDuration the two event textures swap roles: the hidden one gets the next
 		// image and fades to half alpha while the other fades out, giving a crossfade.
@@ -137,13 +137,13 @@ public class NGUITutorialResult : MonoBehaviour
 
 			if(isEvent)
 			{
-				eventTexture01.mainTexture = MainController.GetResourceManager().LoadEventImages(eventImage);
+				eventTexture01.mainTexture = MainController.dataMgr.LoadEventImages(eventImage);
 				TweenAlpha.Begin(eventTexture01.gameObject, eventFadeDuration, 0.5f);
 				TweenAlpha.Begin(eventTexture02.gameObject, eventFadeDuration, 0f);
 			}
 			else
 			{
-				eventTexture02.mainTexture = MainController.GetResourceManager().LoadEventImages(eventImage);
+				eventTexture02.mainTexture = MainController.dataMgr.LoadEventImages(eventImage);
 				TweenAlpha.Begin(eventTexture01.gameObject, eventFadeDuration, 0f);
 				TweenAlpha.Begin(eventTexture02.gameObject, eventFadeDuration, 0.5f);
 			}

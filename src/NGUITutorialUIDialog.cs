@@ -81,14 +81,14 @@ public class NGUITutorialUIDialog : MonoBehaviour
 		
 		Material mat = new Material(Shader.Find("TK/UnlitFace"));
 		
-		faceTexture.mainTexture = MainController.GetResourceManager().LoadFaceImages(faceAlphaData.backGroundImagePath);
-		mat.SetTexture("_MainTex", MainController.GetResourceManager().LoadFaceImages(faceAlphaData.backGroundImagePath));
-		mat.SetTexture("_AlphaMaskTex1", MainController.GetResourceManager().LoadFaceImages(faceAlphaData.faceFowardImagePath));
-		mat.SetFloat("_AlphaIndex",  (float)faceAlphaData.speciesType);
+		faceTexture.mainTexture = MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strFaceImage);
+		mat.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strFaceImage));
+		mat.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strAlphaImage));
+		mat.SetFloat("_AlphaIndex",  (float)faceAlphaData.m_nAlphaIndex);
 		faceTexture.material = mat;
 		
-		faceTexture.width = faceAlphaData.imageWidth;
-		faceTexture.height = faceAlphaData.imageHeight;
+		faceTexture.width = faceAlphaData.m_nWidth;
+		faceTexture.height = faceAlphaData.m_nHeight;
 		faceTexture.fixedAspect = false;
 		
 		NGUITools.SetActive(faceTexture.gameObject, true);

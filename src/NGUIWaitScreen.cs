@@ -44,7 +44,7 @@ public class NGUIWaitScreen : MonoBehaviour
 			return null;
 		}
 
-		GameObject attachedGO = NGUITools.AddChild(go, MainController.GetResourceManager().LoadNGUIPrefab("NGUI_PRF_WaitScreen"));
+		GameObject attachedGO = NGUITools.AddChild(go, MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_WaitScreen"));
 		if (attachedGO == null)
 		{
 			return null;
@@ -60,7 +60,7 @@ public class NGUIWaitScreen : MonoBehaviour
 		mInst.gameObject.SetActive(immediately);
 		mInst.Run();
 		
-		beginWaitTime = MainController.SystemTime;
+		beginWaitTime = MainController.realTimeSinceStartup;
         return mInst;
     }
 
@@ -70,7 +70,7 @@ public class NGUIWaitScreen : MonoBehaviour
 			return;
 
 		// After 20 seconds of waiting the overlay removes itself even if End is never called.
-		if ((MainController.SystemTime - NGUIWaitScreen.beginWaitTime) > MAX_IDLETIME)
+		if ((MainController.realTimeSinceStartup - NGUIWaitScreen.beginWaitTime) > MAX_IDLETIME)
 			End();
 	}
 

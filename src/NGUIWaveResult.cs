@@ -89,7 +89,7 @@ public class NGUIWaveResult : MonoBehaviour
 
 		// During the battle-result tutorial, auto-advance and the next button are both turned off,
 		// and the rest of the setup is skipped.
-		if(Singleton<TutorialUIManager>.Instance.IsTutorial(TutorialUIManager.TUTORIAL_PART.BATTLE_RESULT,
+		if(Singleton<TutorialUIManager>.Instance.IsTutorial((int)TutorialUIManager.TUTORIAL_PART.BATTLE_RESULT,
                                									__Tutorial_Content.ID_BATTLE_RESULT))
 		{
 			nextButtonAutoNextTime = 0;
@@ -107,7 +107,7 @@ public class NGUIWaveResult : MonoBehaviour
             {
 				if(data.specialAutoExecution == 0)
                 {
-					nextButtonAutoNextTime = MainController.SystemTime;
+					nextButtonAutoNextTime = MainController.realTimeSinceStartup;
 				}
                 else
                 {
@@ -137,10 +137,10 @@ public class NGUIWaveResult : MonoBehaviour
 			{
 				stAdjutant expedition = DataManager.Userinfo._expedition[i];
 				stAdjutant unitExpedition;
-				if (DataManager.GetAdjutant(expedition.locNum, out unitExpedition))
+				if (DataManager.GetAdjutant(expedition.strID, out unitExpedition))
 				{
 					unitExpedition.isAuto = false;
-					DataManager.SetAdjutant(expedition.locNum, unitExpedition);
+					DataManager.SetAdjutant(expedition.strID, unitExpedition);
 				}
 			}
 		}
@@ -159,7 +159,7 @@ public class NGUIWaveResult : MonoBehaviour
 
 		// Advances once autoNextDuration (3 seconds) has passed since the countdown began, and
 		// resets the timer so it fires only once.
-		if (MainController.SystemTime < (nextButtonAutoNextTime + autoNextDuration))
+		if (MainController.realTimeSinceStartup < (nextButtonAutoNextTime + autoNextDuration))
 			return;
 
 		nextButtonAutoNextTime = 0;
@@ -190,7 +190,7 @@ public class NGUIWaveResult : MonoBehaviour
 			{
 				// Stepping i back after RemoveAt stops the entry that shifts into slot i from
 				// being skipped. The list passed in by the caller is changed in place.
-				if(((NGUIGameResultDropItemData)p_sWavedata.lsItem[i]).nRewardType == NGUIRewardItem.ERewardType.HONOR)
+				if(((NGUIGameResultDropItemData)p_sWavedata.lsItem[i]).eRewardType == NGUIRewardItem.ERewardType.HONOR)
 				{
 					p_sWavedata.lsItem.RemoveAt(i);
 					--i;

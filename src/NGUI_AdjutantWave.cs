@@ -56,7 +56,7 @@ public class NGUI_AdjutantWave : UIController
         // screen that is currently active.
         if(TutorialUIManager.Instance != null)
         {
-            TutorialUIManager.Instance.CurrentController = this;
+            TutorialUIManager.Instance.adjutantWave = this;
         }
     }
 
@@ -64,7 +64,7 @@ public class NGUI_AdjutantWave : UIController
     {
         if (TutorialUIManager.Instance != null)
         {
-            TutorialUIManager.Instance.CurrentController = null;
+            TutorialUIManager.Instance.adjutantWave = null;
         }
     }
         
@@ -308,9 +308,9 @@ public class NGUI_AdjutantWave : UIController
     {
         NGUITools.SetActive(widget.uiRoot.gameObject, true);
 
-        if (NGUITopContainer.Instance != null)
+        if (NGUITopContainer.ms_cInstance != null)
         {
-            NGUITools.SetActive(NGUITopContainer.Instance.gameObject, true);
+            NGUITools.SetActive(NGUITopContainer.ms_cInstance.gameObject, true);
         }
 
         if (overlap_scene != null)
@@ -371,7 +371,7 @@ public class NGUI_AdjutantWave : UIController
             for (int i = 0; i < DataManager.adjutantMobWaveInfo.arrAdjutant.Length; ++ i )
             {
                 stAdjutant stData = DataManager.adjutantMobWaveInfo.arrAdjutant[i];
-                if (string.IsNullOrEmpty(stData.strUID))
+                if (string.IsNullOrEmpty(stData.strID))
                     ++nEmptyCheck;
 
                 // Empty slots add their DisplayHp too, so the total is zero only if every slot,
@@ -564,9 +564,9 @@ public class NGUI_AdjutantWave : UIController
                     
                     // The top bar is refreshed because the reset fee changes the shown ruby and
                     // crystal amounts.
-                    if (NGUITopContainer.Instance != null)
+                    if (NGUITopContainer.ms_cInstance != null)
                     {
-                        NGUITopContainer.Instance.Refresh();
+                        NGUITopContainer.ms_cInstance.Refresh();
                     }
 
                     // After a reset the current stage returns to 1 locally, and every deck helper
@@ -577,10 +577,10 @@ public class NGUI_AdjutantWave : UIController
                         stAdjutant stAdjutantData = DataManager.adjutantMobWaveInfo.arrAdjutant[i];
                         stAdjutant stData;
                         // Slots with an empty uid fail the lookup and are left untouched.
-                        if(DataManager.GetAdjutant(stAdjutantData.strUID, out stData))
+                        if(DataManager.GetAdjutant(stAdjutantData.strID, out stData))
                         {
                             stData.bIsWaveUseDeck = false;
-                            DataManager.SetAdjutant(stAdjutantData.strUID, stData);
+                            DataManager.SetAdjutant(stAdjutantData.strID, stData);
                         }
                     }
                     InitData();

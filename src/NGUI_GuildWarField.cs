@@ -51,10 +51,10 @@ public class NGUI_GuildWarField : UIController
 	// Use this for initialization
 	void Start ()
 	{
-		if(NGUITopContainer.container != null)
+		if(NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer.container.SetMode(NGUITopContainer.EMode.GUILD_WAR_FIELD);
-			NGUITopContainer.container.onClickHome = delegate()
+			NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.GUILD_WAR_FIELD);
+			NGUITopContainer.ms_cInstance.onClickHome = delegate()
 			{
 				
 			};
@@ -64,7 +64,7 @@ public class NGUI_GuildWarField : UIController
 		// instantiated from them.
 		if(pGuildWarProgress == null)
 		{
-			pGuildWarProgress = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_GuildWarProgressPopup");
+			pGuildWarProgress = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildWarProgressPopup");
 		}
 		// The joinable label shows MaxPlay as both remaining and total; joinCount is never
 		// subtracted here.
@@ -73,7 +73,7 @@ public class NGUI_GuildWarField : UIController
 
 		if(oPGuildField == null)
 		{
-			oPGuildField = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_GuildWarFieldUnit");
+			oPGuildField = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildWarFieldUnit");
 		}
 		
 		LoadOtherGuildMember();
@@ -104,7 +104,7 @@ public class NGUI_GuildWarField : UIController
 	private void LoadOtherGuildMember()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_CorpsWarBattleMatchInfo(new DataManager.HttpCallback(OnLoadOtherGuildMemberCompleted));
+		MainController.dataMgr.SCV_CorpsWarBattleMatchInfo(new DataManager.HttpCallback(OnLoadOtherGuildMemberCompleted));
 	}
 
 	private void OnLoadOtherGuildMemberCompleted(WWWProxy resp)
@@ -113,15 +113,15 @@ public class NGUI_GuildWarField : UIController
 		// unblocked.
 		NGUIWaitScreen.End();
 		
-		if(resp.Error != null)
+		if(resp.error != null)
 		{
 			DataManager.DebugLog("<color=red>OnLoadOtherGuildMemberCompleted : Cannot Connect to Server</color>");
 			return;
 		}
-		else if(resp.IsSuccess == true)
+		else if(resp.isDone == true)
 		{
-			DataManager.DebugLog("OnLoadOtherGuildMemberCompleted : " + resp.StrResponse);
-			JSONNode node = JSON.Parse(resp.StrResponse);
+			DataManager.DebugLog("OnLoadOtherGuildMemberCompleted : " + resp.text);
+			JSONNode node = JSON.Parse(resp.text);
 	
 			int result = int.Parse((string)node["result"]);
 			DataManager.DebugLog("nValue : " + result);
@@ -194,7 +194,7 @@ public class NGUI_GuildWarField : UIController
 
 					if(totalPage > 0)
 					{
-						GameObject oPageButtonPrefap = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_PageButton");
+						GameObject oPageButtonPrefap = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_PageButton");
 						if(oPageButtonPrefap != null)
 						{
 							for(int i = 0; i <= totalPage; ++i)
@@ -310,22 +310,22 @@ public class NGUI_GuildWarField : UIController
 	{
 		DataManager.DebugLog("vsPid" + vsPid);
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_StartCorpsLandBattle(vsPid, new DataManager.HttpCallback(OnBattleCallback));
+		MainController.dataMgr.SCV_StartCorpsLandBattle(vsPid, new DataManager.HttpCallback(OnBattleCallback));
 	}
 
 	protected void OnBattleCallback(WWWProxy resp)
 	{
 		NGUIWaitScreen.End();
 		
-		if(resp.Error != null)
+		if(resp.error != null)
 		{
 			DataManager.DebugLog("<color=red>OnBattleCallback : Cannot Connect to Server</color>");
 			return;
 		}
-		else if(resp.IsSuccess == true)
+		else if(resp.isDone == true)
 		{
-			DataManager.DebugLog("OnBattleCallback : " + resp.StrResponse);
-			JSONNode node = JSON.Parse(resp.StrResponse);
+			DataManager.DebugLog("OnBattleCallback : " + resp.text);
+			JSONNode node = JSON.Parse(resp.text);
 			
 			int result = int.Parse((string)node["result"]);
 			DataManager.DebugLog("nValue : " + result);
@@ -414,7 +414,7 @@ public class NGUI_GuildWarField : UIController
 
 		stAdjutant fff = (stAdjutant)DataManager.myUserData.adjList[0];
 		stGuildWarAdjutant f2 = new stGuildWarAdjutant();
-		f2.nNo = fff.nNo;
+		f2.nNo = fff.iLv;
 		f2.nAtk = (int)fff.fAtkPoint;
 		f2.nDef = (int)fff.fDefPoint;
 		f2.nHP = 10000;
@@ -439,7 +439,7 @@ public class NGUI_GuildWarField : UIController
 
 	public void GoBattleScene()
 	{
-		MainController.Instance.PlaySoundInResource("FX/UI/Dominion_Battle");
+		MainController.soundMgr.PlaySoundInResource("FX/UI/Dominion_Battle");
 		if( DataManager.GameConfig.eVibrate == GameConfig.E_OPTION.ON ) 
 		{
 			Handheld.Vibrate();

@@ -35,11 +35,11 @@ public class NGUI_GuildWarProgress : MonoBehaviour
 		// The flag texture is left unchanged when the guild index has no entry in the flag table.
 		if(DataManager.chs.TryGetValue(ownGuild.nGuildIndex, out guildFlag))
 		{
-			flagTextures[0].mainTexture = MainController.Instance.LoadGuildImages(guildFlag.sImageResourceName);
+			flagTextures[0].mainTexture = MainController.dataMgr.LoadGuildImages(guildFlag.sImageResourceName);
 		}
 		if(DataManager.chs.TryGetValue(emeyGuild.nGuildIndex, out guildFlag))
 		{
-			flagTextures[1].mainTexture = MainController.Instance.LoadGuildImages(guildFlag.sImageResourceName);
+			flagTextures[1].mainTexture = MainController.dataMgr.LoadGuildImages(guildFlag.sImageResourceName);
 		}
 
 		guildNameLabels[0].text = ownGuild.sGuildName;
@@ -89,15 +89,15 @@ public class NGUI_GuildWarProgress : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 		
-		if(resp.Error != null)
+		if(resp.error != null)
 		{
 			DataManager.DebugLog("<color=red>ProgressListCallback : Cannot Connect to Server</color>");
 			return;
 		}
-		else if(resp.IsSuccess == true)
+		else if(resp.isDone == true)
 		{
-			DataManager.DebugLog("ProgressListCallback : " + resp.StrResponse);
-			JSONNode node = JSON.Parse(resp.StrResponse);
+			DataManager.DebugLog("ProgressListCallback : " + resp.text);
+			JSONNode node = JSON.Parse(resp.text);
 			
 			int result = int.Parse((string)node["result"]);
 			DataManager.DebugLog("nValue : " + result);

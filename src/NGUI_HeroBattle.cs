@@ -42,7 +42,7 @@ public class NGUI_HeroBattle : UIController
 	{
 		if(TutorialUIManager.Instance!=null)
 		{
-			TutorialUIManager.Instance.m_HeroBattle = this;
+			TutorialUIManager.Instance.heroBattle = this;
 		}
 	}
 	
@@ -50,15 +50,15 @@ public class NGUI_HeroBattle : UIController
 	{
 		if(TutorialUIManager.Instance!=null)
 		{
-			TutorialUIManager.Instance.m_HeroBattle = null;
+			TutorialUIManager.Instance.heroBattle = null;
 		}
 	}
 
 	void Start()
     {
-		if (NGUITopContainer._instance != null)
+		if (NGUITopContainer.ms_cInstance != null)
 		{
-			NGUITopContainer._instance.SetMode(NGUITopContainer.EMode.HEROSGATE);
+			NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.HEROSGATE);
 		}
 		// The cost table gets one cell per purchasable extra attempt, and the next call fills it
 		// with the ruby cost of each one.
@@ -128,7 +128,7 @@ public class NGUI_HeroBattle : UIController
 		}
 		// The wait screen stays up until HerosBattleListCallback ends it.
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReqHerosBattleList(HerosBattleListCallback);
+		MainController.dataMgr.SCV_ReqHerosBattleList(HerosBattleListCallback);
 	}
 	  
 	public void HerosBattleListCallback(WWWProxy proxy)
@@ -136,18 +136,18 @@ public class NGUI_HeroBattle : UIController
 		NGUIWaitScreen.End();
 		// On a transport error the retry box resends the same request with this same callback.
 		// ListMake and CheckTutorial are skipped until a reply arrives.
-		if (proxy.m_Error != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>HerosBattleListCallback : Cannot Connect to Server</color>");
-			RetryConnectMessageBox(new EventDelegate( () => { MainController.Instance.SCV_ReqHerosBattleList(HerosBattleListCallback); }));
+			RetryConnectMessageBox(new EventDelegate( () => { MainController.dataMgr.SCV_ReqHerosBattleList(HerosBattleListCallback); }));
 			return;
 		}
 		// When m_Success is false the list is still built, but with the counters left from the
 		// last successful reply.
-		if (proxy.m_Success)
+		if (proxy.isDone)
 		{
-			DataManager.DebugLog("HerosBattleListCallback : " + proxy.m_text);
-			JSONNode src = JSON.Parse(proxy.m_text);
+			DataManager.DebugLog("HerosBattleListCallback : " + proxy.text);
+			JSONNode src = JSON.Parse(proxy.text);
     
 			int nValue = int.Parse((string)src["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
@@ -242,7 +242,7 @@ public class NGUI_HeroBattle : UIController
 		
 		for(int i = 0; i < m_Contents_Table.Length; ++i)
 		{
-			m_Contents_Table[i].mainTexture = MainController.Instance.LoadItemImages(m_strTextureName);
+			m_Contents_Table[i].mainTexture = MainController.dataMgr.LoadItemImages(m_strTextureName);
 		}
 		
 		_EnterCount.text = 		DataManager.TEXT("HeroBattleEnterCount")
@@ -381,7 +381,7 @@ public class NGUI_HeroBattle : UIController
 		NGUIWaitScreen.Begin(true);
 		DataManager.m_HeroBattleGate = m_strCurrentHerosGate;
 		
-		MainController.Instance.SCV_ReqHerosBattleStart( m_strCurrentHerosGate , HerosBattleStartCallback);
+		MainController.dataMgr.SCV_ReqHerosBattleStart( m_strCurrentHerosGate , HerosBattleStartCallback);
 		//히어로게이트 입장
 
 	}
@@ -389,17 +389,17 @@ public class NGUI_HeroBattle : UIController
 	public void HerosBattleStartCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-        if (proxy.m_Error != null)
+        if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>HerosBattleStartCallback : Cannot Connect to Server</color>");
-			RetryConnectMessageBox(new EventDelegate( () => { MainController.Instance.SCV_ReqHerosBattleStart( m_strCurrentHerosGate , HerosBattleStartCallback); }));
+			RetryConnectMessageBox(new EventDelegate( () => { MainController.dataMgr.SCV_ReqHerosBattleStart( m_strCurrentHerosGate , HerosBattleStartCallback); }));
 			return;
 		}
 		
-		if (proxy.m_Success)
+		if (proxy.isDone)
 		{
-			DataManager.DebugLog("HerosBattleStartCallback : " + proxy.m_text);
-			JSONNode src = JSON.Parse(proxy.m_text);
+			DataManager.DebugLog("HerosBattleStartCallback : " + proxy.text);
+			JSONNode src = JSON.Parse(proxy.text);
     
 			int nValue = int.Parse((string)src["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
@@ -432,9 +432,9 @@ public class NGUI_HeroBattle : UIController
 				// After a start, the label shows the ticket count returned by the server in
 				// DataManager, not m_EnterCountValue.
 				_EnterCount.text = DataManager.TEXT("HeroBattleEnterCount") + " : " + DataManager.m_Ticket.ToString() + " / " + m_EnterGetCountValue.ToString();
-				if (NGUITopContainer._instance != null)
+				if (NGUITopContainer.ms_cInstance != null)
 				{
-					NGUITopContainer._instance.Refresh();
+					NGUITopContainer.ms_cInstance.Refresh();
 				}
 				// Wave is set to 9 and its negation, -9, is passed as the stage index to the
 				// dialog scene.
@@ -562,7 +562,7 @@ public class NGUI_HeroBattle : UIController
 	
 	public void OnClickHelpBtn()
 	{
-		GameObject prefab = MainController.Instance.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
+		GameObject prefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_TEXTPopup");
 		NGUITextPopup popup = NGUITools.AddChild(m_UIRoot.gameObject, prefab).GetComponent<NGUITextPopup>();
 		popup.SetText(DataManager.TEXT("HeroBattleHelp"));
 	}

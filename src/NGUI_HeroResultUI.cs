@@ -99,7 +99,7 @@ public class NGUI_HeroResultUI : MonoBehaviour
 	public void OnReBirth()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.Instance.SCV_ReqHerosBattleReBirth(HerosBattleReBirthCallback);
+		MainController.dataMgr.SCV_ReqHerosBattleReBirth(HerosBattleReBirthCallback);
 	}
 
 	public void HerosBattleReBirthCallback(WWWProxy proxy)
@@ -108,21 +108,21 @@ public class NGUI_HeroResultUI : MonoBehaviour
 		NGUIWaitScreen.End();
 
 		
-		if (null != proxy.m_hError)
+		if (null != proxy.error)
 		{
 			DataManager.DebugLog("<color=red>HerosBattleReBirthCallback : Cannot Connect to Server</color>");
 			// The retry reruns the same request with this same callback, so every retry lands here
 			// again.
 			RetryConnectMessageBox(new EventDelegate(delegate(){
-				MainController.Instance.SCV_ReqHerosBattleReBirth(HerosBattleReBirthCallback);
+				MainController.dataMgr.SCV_ReqHerosBattleReBirth(HerosBattleReBirthCallback);
 			}));
 			return;
 		}
-		if(true == proxy.m_bReceived) //Network 성공
+		if(true == proxy.isDone) //Network 성공
 		{ 
-			DataManager.DebugLog("HerosBattleReBirthCallback : "+proxy.m_strText);
+			DataManager.DebugLog("HerosBattleReBirthCallback : "+proxy.text);
 		
-			JSONNode root = JSON.Parse(proxy.m_strText);
+			JSONNode root = JSON.Parse(proxy.text);
 			int nValue = root["result"].AsInt;
 			
 			DataManager.DebugLog("nValue : "+nValue);
@@ -137,9 +137,9 @@ public class NGUI_HeroResultUI : MonoBehaviour
 				DataManager.Instance.rubyNum = root["ruby"].AsInt;
 				DataManager.Instance.crystalNum = root["crystal"].AsInt;
 
-				if(null != NGUITopContainer.TopInstance)
+				if(null != NGUITopContainer.ms_cInstance)
 				{
-					NGUITopContainer.TopInstance.Refresh();
+					NGUITopContainer.ms_cInstance.Refresh();
 				}
 				nguiWidget.HeroBattleWinPanel.gameObject.SetActive(false);
 				nguiWidget.HeroBattleLosePanel.gameObject.SetActive(false);
@@ -208,27 +208,27 @@ public class NGUI_HeroResultUI : MonoBehaviour
 	{
 		NGUIWaitScreen.Begin(true);
 		// The restart uses the battle type of the battle that just ended.
-		MainController.Instance.SCV_ReqHerosBattleStart(HerosGate.m_HeroBattleData.nType, HerosBattleStartCallback);
+		MainController.dataMgr.SCV_ReqHerosBattleStart(HerosGate.m_HeroBattleData.nType, HerosBattleStartCallback);
 	}
 	
 	public void HerosBattleStartCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
 		
-		if (null != proxy.m_hError)
+		if (null != proxy.error)
 		{
 			DataManager.DebugLog ("<color=red>HerosBattleStartCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(delegate(){
-				MainController.Instance.SCV_ReqHerosBattleStart(HerosGate.m_HeroBattleData.nType, HerosBattleStartCallback);
+				MainController.dataMgr.SCV_ReqHerosBattleStart(HerosGate.m_HeroBattleData.nType, HerosBattleStartCallback);
 			}));
 			return;
 		}
 		
-		if(true == proxy.m_bReceived) //Network 성공
+		if(true == proxy.isDone) //Network 성공
 		{ 
-			DataManager.DebugLog ("HerosBattleStartCallback : "+proxy.m_strText);
+			DataManager.DebugLog ("HerosBattleStartCallback : "+proxy.text);
 			
-			JSONNode root = JSON.Parse(proxy.m_strText);
+			JSONNode root = JSON.Parse(proxy.text);
 			// int.Parse throws if "result" is missing or not numeric.
 			int nValue = int.Parse(root["result"]);
 			
@@ -352,7 +352,7 @@ public class NGUI_HeroResultUI : MonoBehaviour
 		else
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.Instance.SCV_ReqHerosBattleEnd(HerosGate.m_HeroBattleData.nType, HerosGate.m_HeroBattleData.nDifficult , 0, HerosBattleEndCallback);
+			MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.m_HeroBattleData.nType, HerosGate.m_HeroBattleData.nDifficult , 0, HerosBattleEndCallback);
 		}
 	}
 
@@ -361,21 +361,21 @@ public class NGUI_HeroResultUI : MonoBehaviour
 		
 		NGUIWaitScreen.End();
 		
-		if (null != proxy.m_hError)
+		if (null != proxy.error)
 		{
 			DataManager.DebugLog ("<color=red>HerosBattleEndCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(delegate(){
 
-				MainController.Instance.SCV_ReqHerosBattleEnd(HerosGate.m_HeroBattleData.nType, HerosGate.m_HeroBattleData.nDifficult, 0, HerosBattleEndCallback);
+				MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.m_HeroBattleData.nType, HerosGate.m_HeroBattleData.nDifficult, 0, HerosBattleEndCallback);
 			}));
 			return;
 		}
 		
-		if(true == proxy.m_bReceived) //Network 성공
+		if(true == proxy.isDone) //Network 성공
 		{ 
-			DataManager.DebugLog ("HerosBattleEndCallback : "+proxy.m_strText);
+			DataManager.DebugLog ("HerosBattleEndCallback : "+proxy.text);
 			
-			JSONNode root = JSON.Parse(proxy.m_strText);
+			JSONNode root = JSON.Parse(proxy.text);
 			int nValue = int.Parse(root["result"]);
 			
 			DataManager.DebugLog ("nValue : "+nValue);

@@ -59,22 +59,22 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 	void LoadFriendList()
 	{
 		NGUIWaitScreen.Begin (true);
-		MainController.Instance.SCV_GameFriendList(OnLoadCompletedFriendList);
+		MainController.dataMgr.SCV_GameFriendList(OnLoadCompletedFriendList);
 	}
 	void OnLoadCompletedFriendList(WWWProxy proxy)
 	{
 
 		NGUIWaitScreen.End ();
-		if (null != proxy.m_hError)
+		if (null != proxy.error)
 		{
 			NGUIWaitScreen.End ();
 			DataManager.DebugLog ("<color=red>OnLoadCompletedFriendList : Cannot Connect to Server</color>");
 		}
-		else if(true == proxy.m_bReceived) //Network 성공
+		else if(true == proxy.isDone) //Network 성공
 		{
-			DataManager.DebugLog ("OnLoadCompletedFriendList : "+proxy.m_strText);
+			DataManager.DebugLog ("OnLoadCompletedFriendList : "+proxy.text);
 			
-			JSONNode root = JSON.Parse(proxy.m_strText);
+			JSONNode root = JSON.Parse(proxy.text);
 
 			//접속 성공
 			int nValue = int.Parse(root["result"]);
@@ -106,12 +106,12 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 						}
 
 						stFriendData row = new stFriendData ();
-						row.userId = (string)node ["id"];
-						row.level = node ["level"].AsInt;
-						row.userImage = string.Empty;
-						row.userNickName = (string)node ["nickname"];
+						row.userid = (string)node ["id"];
+						row.m_Level = node ["level"].AsInt;
+						row.profileURL = string.Empty;
+						row.m_Name = (string)node ["nickname"];
 						row.lastLogin = node ["lastLogin"].Value;
-						row.sendPointDate = node ["sendPointDate"].Value;
+						row.previousReceivedDate = node ["sendPointDate"].Value;
 						DataManager.Instance.m_friends.Add (row);
 
 					}
@@ -139,20 +139,20 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 			stFriendData temp2 = (stFriendData)DataManager.Instance.m_friends[i];
 			temp.onClick = new NGUIGuardianFriendInviteItemData.OnInviteClick(OnClickInvite);
 
-			temp.userId = temp2.userId;
+			temp.userId = temp2.userid;
 
-			temp.userNickName = temp2.userNickName;
+			temp.userNickName = temp2.m_Name;
 
 			temp.m_Active = 0;
 			// m_Active 1 means already invited, 0 means still invitable.
 			for(int j = 0; j< m_friendList.Count;j++)
 			{
-				if(m_friendList[j].userId == temp2.userId)
+				if(m_friendList[j].userid == temp2.userid)
 				{
 					temp.m_Active = 1;
 				}
 			}
-			temp.userNickName = temp2.userNickName;
+			temp.userNickName = temp2.m_Name;
 			m_InviteItemDataList.Add(temp);
 		}
 		SetItemList();
@@ -184,23 +184,23 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 	void OnProcessInvite()
 	{
 		NGUIWaitScreen.Begin (true);
-		MainController.Instance.SCV_GuardianFriendInvite (GuardianFriendInviteCallback, m_FriendData.m_GuardianData.nGuardianLaterIdx, m_SelectedItem.m_InviteItemData.userId);
+		MainController.dataMgr.SCV_GuardianFriendInvite (GuardianFriendInviteCallback, m_FriendData.m_GuardianData.nGuardianLaterIdx, m_SelectedItem.m_InviteItemData.userId);
 
 	}
 	void GuardianFriendInviteCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End ();
-		if (null != proxy.m_hError)
+		if (null != proxy.error)
 		{
 			DataManager.DebugLog ("<color=red>GuardianIntroInfoCallback : Cannot Connect to Server</color>");
 			return;
 		}
 		
-		if(true == proxy.m_bReceived) //Network 성공
+		if(true == proxy.isDone) //Network 성공
 		{
-			DataManager.DebugLog ("GuardianFriendInviteCallback : "+proxy.m_strText);
+			DataManager.DebugLog ("GuardianFriendInviteCallback : "+proxy.text);
 			
-			JSONNode root = JSON.Parse(proxy.m_strText);
+			JSONNode root = JSON.Parse(proxy.text);
 			
 			//접속 성공
 			int nValue = int.Parse(root["result"]);
@@ -282,23 +282,23 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 		}
 
 		NGUIWaitScreen.Begin (true);
-		MainController.Instance.SCV_GuardianFriendTotalInvite (GuardianFriendInviteTotalCallback, m_FriendData.m_GuardianData.nGuardianLaterIdx, Senduser);
+		MainController.dataMgr.SCV_GuardianFriendTotalInvite (GuardianFriendInviteTotalCallback, m_FriendData.m_GuardianData.nGuardianLaterIdx, Senduser);
 
 	}
 	void GuardianFriendInviteTotalCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End ();
-		if (null != proxy.m_hError)
+		if (null != proxy.error)
 		{
 			DataManager.DebugLog ("<color=red>GuardianIntroInfoCallback : Cannot Connect to Server</color>");
 			return;
 		}
 		
-		if(true == proxy.m_bReceived) //Network 성공
+		if(true == proxy.isDone) //Network 성공
 		{
-			DataManager.DebugLog ("GuardianFriendInviteCallback : "+proxy.m_strText);
+			DataManager.DebugLog ("GuardianFriendInviteCallback : "+proxy.text);
 			
-			JSONNode root = JSON.Parse(proxy.m_strText);
+			JSONNode root = JSON.Parse(proxy.text);
 			
 			//접속 성공
 			int nValue = int.Parse(root["result"]);

@@ -138,14 +138,14 @@ public class PVPRealTime
 		if(isSimulationSetGeneral == false)
 		{
 			string accountVS = (string)recvData["account"];
-			MainController.dataManager.SCV_ReqTargetDominionAdjutantEffect(
+			MainController.dataMgr.SCV_ReqTargetDominionAdjutantEffect(
 				accountVS,
 				SummonDefencerCallback);
 		}
 		
 		gamePlayScene.HideControlUI();
 		
-		GameObject pPrefab = MainController.dataManager.LoadNGUIPrefab("PRF_SceneFade");
+		GameObject pPrefab = MainController.dataMgr.LoadNGUIPrefab("PRF_SceneFade");
 		if(pPrefab != null)
 		{
 			GameObject pObj = Object.Instantiate(pPrefab) as GameObject;
@@ -162,7 +162,7 @@ public class PVPRealTime
 	}
 	
 	public void SummonDefencerCallback(WWWProxy www) {
-		if(www.strError != null)
+		if(www.error != null)
 		{
 			DataManager.DebugLog("<color=red>SummonDefencerCallback : Cannot Connect to Server</color>");
 			
@@ -171,7 +171,7 @@ public class PVPRealTime
 			NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(strTitle,strMessage,NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 			string strAccount = (string)recvData["account"];
 			messageBox.registerEvent(new EventDelegate(()=>{
-				MainController.dataManager.SCV_ReqTargetDominionAdjutantEffect(
+				MainController.dataMgr.SCV_ReqTargetDominionAdjutantEffect(
 					strAccount,
 					SummonDefencerCallback);
 			}),new EventDelegate(()=>{
@@ -196,7 +196,7 @@ public class PVPRealTime
 				if(isSimulationSetGeneral == false)
 				{
 					string accountVS = (string)recvData["account"];
-					MainController.dataManager.SCV_ReqTargetGenerals(
+					MainController.dataMgr.SCV_ReqTargetGenerals(
 						accountVS,
 						TargetGeneralsCallback);
 				}
@@ -209,7 +209,7 @@ public class PVPRealTime
 	}
 	
 	public void TargetGeneralsCallback(WWWProxy www) {
-		if(www.strError != null)
+		if(www.error != null)
 		{
 			DataManager.DebugLog("<color=red>TargetGeneralsCallback : Cannot Connect to Server</color>");
 			
@@ -218,7 +218,7 @@ public class PVPRealTime
 			NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(strTitle,strMessage,NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 			string strAccount = (string)recvData["account"];
 			messageBox.registerEvent(new EventDelegate(()=>{
-				MainController.dataManager.SCV_ReqTargetGenerals(
+				MainController.dataMgr.SCV_ReqTargetGenerals(
 					strAccount,
 					TargetGeneralsCallback);
 			}),new EventDelegate(()=>{
@@ -308,24 +308,24 @@ public class PVPRealTime
 						stAdjutantEquipItem tempData;
 						if( !string.IsNullOrEmpty(weaponKey) && kEquipItem.TryGetValue(weaponKey, out tempData))
 						{
-							aryStAdjVS[i,j].equipment[0] = tempData;
+							aryStAdjVS[i,j].EquipItem[0] = tempData;
 						}
 						if( !string.IsNullOrEmpty(armorKey) && kEquipItem.TryGetValue(armorKey, out tempData))
 						{
-							aryStAdjVS[i,j].equipment[1] = tempData;
+							aryStAdjVS[i,j].EquipItem[1] = tempData;
 						}
 
-						if(aryStAdjVS[i,j].adjutantKey == null)
+						if(aryStAdjVS[i,j].strDefaultKey == null)
 						{
 							continue;
 						}
 						
 						stAdjutantData adjData;
-						if(!DataManager.GetAdjutantData(aryStAdjVS[i,j].adjutantKey, out adjData)) {
-							DataManager.DebugLog("<color=lime>Can't find adjutant : "+aryStAdjVS[i,j].adjutantKey+"</color>");
+						if(!DataManager.GetAdjutantData(aryStAdjVS[i,j].strDefaultKey, out adjData)) {
+							DataManager.DebugLog("<color=lime>Can't find adjutant : "+aryStAdjVS[i,j].strDefaultKey+"</color>");
 						} else {
-							string strFolderPath = "Mob/Enemy/"+adjData.mesh_object;	
-							MainController.dataManager.LoadMob(strFolderPath, strFolderPath, string.Empty, null, 0, new DataManager.LoadMobCallback(PreloadMobCallback));
+							string strFolderPath = "Mob/Enemy/"+adjData.skin;	
+							MainController.dataMgr.LoadMob(strFolderPath, strFolderPath, string.Empty, null, 0, new DataManager.LoadMobCallback(PreloadMobCallback));
 						}
 					}
 				}
@@ -334,7 +334,7 @@ public class PVPRealTime
 				
 				GenVSPlayer();
 
-				MainController.instance.onPVPReceive += OnPVPReceive;
+				MainController.Instance.onPVPReceive += OnPVPReceive;
 				
 				mountScene_Cam = GameObject.Find("HorseCam");
 				if(mountScene_Cam != null)
@@ -352,8 +352,8 @@ public class PVPRealTime
 				
 				PreloadMobPrefab();
 				StartPVPSet();
-				tickSendPing3 = MainController.sysTick;
-				tickPong3 = MainController.sysTick;
+				tickSendPing3 = MainController.curTime;
+				tickPong3 = MainController.curTime;
 				if(bAIModeSetODS)
 				{
 					SetAIMode();
@@ -378,14 +378,14 @@ public class PVPRealTime
 			{
 					stCharacter xChar = (stCharacter)DataManager.instance.selectedCharDataSlot[i];
 					stAdjutant adj;
-					if(DataManager.GetAdjutant(xChar.adjutant[j], out adj))
+					if(DataManager.GetAdjutant(xChar.Adjutant[j], out adj))
 					{
 						stAdjutantData adjData;
-						if(!DataManager.GetAdjutantData(adj.adjutantKey, out adjData)) {
-							DataManager.DebugLog("<color=lime>Can't find adjutant : "+adj.adjutantKey+"</color>");
+						if(!DataManager.GetAdjutantData(adj.strDefaultKey, out adjData)) {
+							DataManager.DebugLog("<color=lime>Can't find adjutant : "+adj.strDefaultKey+"</color>");
 						} else {
-							string strFolderPath = "Mob/Enemy/"+adjData.mesh_object;	
-							MainController.dataManager.LoadMob(strFolderPath, strFolderPath, string.Empty, null, 0, new DataManager.LoadMobCallback(PreloadMobCallback));
+							string strFolderPath = "Mob/Enemy/"+adjData.skin;	
+							MainController.dataMgr.LoadMob(strFolderPath, strFolderPath, string.Empty, null, 0, new DataManager.LoadMobCallback(PreloadMobCallback));
 						}
 					}
 			}
@@ -437,7 +437,7 @@ public class PVPRealTime
 		
 		for(int i=0; i<2; i++)
 		{
-			if(aryStAdjVS[currSubPlayer, i].adjutantKey == null)
+			if(aryStAdjVS[currSubPlayer, i].strDefaultKey == null)
 			{
 				continue;
 			}
@@ -480,7 +480,7 @@ public class PVPRealTime
 					gamePlayScene.EnableAdjutantContainer(i, true);
 					string icon_image = gamePlayScene.InitAdjutant(gamePlayScene.player, xAdj, i, new DataManager.LoadAdjutantCallback(LoadMyAdjCallback), 0);
 					if(icon_image != null) {
-						gamePlayScene.m_pUI_InGame.m_stAdjutantIcon[i].texAdjutant = MainController.dataManager.LoadFaceImages(icon_image);
+						gamePlayScene.m_pUI_InGame.m_stAdjutantIcon[i].texAdjutant = MainController.dataMgr.LoadFaceImages(icon_image);
 						gamePlayScene.OnAdjutantHP(gamePlayScene.adjutant[i].GetHP(), gamePlayScene.adjutant[i].nMaxHP, i);
 					}
 				} else {
@@ -509,7 +509,7 @@ public class PVPRealTime
 	public void OnDestroy()
 	{
 		DataManager.DebugLog("PVPRealTime OnDestroy");
-		MainController.instance.onPVPReceive -= OnPVPReceive;
+		MainController.Instance.onPVPReceive -= OnPVPReceive;
 	}
 	
 	public void SetCamera()
@@ -576,9 +576,9 @@ public class PVPRealTime
 			gamePlayScene.adjutant[1].gameObject.SetActive(false);
 		}
 
-		tickUpdate = MainController.tickClient;
-		tickUpdateEnemy = MainController.tickClient;
-		tickUpdateAdj = MainController.tickClient;
+		tickUpdate = MainController.curTime;
+		tickUpdateEnemy = MainController.curTime;
+		tickUpdateAdj = MainController.curTime;
 		if(gamePlayScene.smoothFollow != null)
 		{
 			gamePlayScene.smoothFollow.enabled = true;
@@ -602,7 +602,7 @@ public class PVPRealTime
 			mePlayer = player[currMyPlayer];
 			vsPlayer = playerVS[currSubPlayer];
 
-			MainController.dataManager.PVP_StartPVPDominion(player[currMyPlayer].playerData.pickKey);
+			MainController.dataMgr.PVP_StartPVPDominion(player[currMyPlayer].playerData.pickKey);
 			
 			OnItemSummonMount(xWeapon, playerVS[currSubPlayer].transform.position, out mountVS);
 			OnItemSummonMount(xWeapon, gamePlayScene.player.transform.position, out mountMine);
@@ -614,9 +614,9 @@ public class PVPRealTime
 		playerVS[currSubPlayer].colRim = Color.red;
 
 		string senderID = "P_" + currMyPlayer.ToString();
-		MainController.dataManager.PVP_SendStageLoadingOK(senderID);
+		MainController.dataMgr.PVP_SendStageLoadingOK(senderID);
 		
-		tickPVPStart = MainController.tickClient;
+		tickPVPStart = MainController.curTime;
 		gamePlayScene.HideControlUI();
 		gamePlayScene.m_pUI_InGame.SceneDialog.gameObject.SetActive(false);
 	}
@@ -708,18 +708,18 @@ public class PVPRealTime
 		if(bMountEnd) return;
 		if(tickMountReady != 0f && tickMountVS == 0f)
 		{
-			if(tickMountCall2 != 0f && MainController.tickClient > tickMountCall2 + 5f)
+			if(tickMountCall2 != 0f && MainController.curTime > tickMountCall2 + 5f)
 			{
 				OnMountVSResultAI();
 				bAfterDisconnectedMountVS = true;
 			}
-			else if(MainController.sysTick > tickMountReady + 10f)
+			else if(MainController.curTime > tickMountReady + 10f)
 			{
 				OnMountVSResultAI();
 				bAfterDisconnectedMountVS = true;
 			}
-		} else if(tickMountResult == 0f && tickMountVS != 0f && MainController.tickClient - tickMountVS > 5f){
-			tickMountResult = MainController.tickClient;
+		} else if(tickMountResult == 0f && tickMountVS != 0f && MainController.curTime - tickMountVS > 5f){
+			tickMountResult = MainController.curTime;
 			bAfterDisconnectedMountVS = true;
 			if(gamePlayScene != null)
 			{
@@ -783,7 +783,7 @@ public class PVPRealTime
 		}
 		if(playerVS[currSubPlayer] != null)
 		{
-			float fValue = MainController.tickClient + 0.2f;
+			float fValue = MainController.curTime + 0.2f;
 			float fTheta = Mathf.Repeat(fValue, 2.0f) * Mathf.PI * 0.5f;
 			float fSin = Mathf.Sin(fTheta);
 			float fPower = 3f * fSin + 0.5f * (1f-fSin);
@@ -798,7 +798,7 @@ public class PVPRealTime
 			{
 				if(adjutantVS[currSubPlayer,i] != null)
 				{
-					float fValue = MainController.tickClient;
+					float fValue = MainController.curTime;
 					float fTheta = Mathf.Repeat(fValue, 2.0f) * Mathf.PI * 0.5f;
 					float fSin = Mathf.Sin(fTheta);
 					float fPower = 3f * fSin + 0.5f * (1f-fSin);
@@ -814,7 +814,7 @@ public class PVPRealTime
 			if(enemyVS[i] == null) {
 				continue;
 			}
-			float fValue = MainController.tickClient + 0.2f * i + UPDATE_INTERVAL;
+			float fValue = MainController.curTime + 0.2f * i + UPDATE_INTERVAL;
 			float fTheta = Mathf.Repeat(fValue, 2.0f) * Mathf.PI * 0.5f;
 			float fSin = Mathf.Sin(fTheta);
 			float fPower = 3f * fSin + 0.5f * (1f-fSin);
@@ -829,8 +829,8 @@ public class PVPRealTime
 	public Human GetOverlapMob(Vector3 vecPos, float fRadius = 0) {
 		Vector3 vecTemp = Vector3.zero;
 		if(playerVS[currSubPlayer] != null
-		   && playerVS[currSubPlayer].GetAniState() != Attacker.ANISTATE_VS_LOSE
-		   && playerVS[currSubPlayer].GetAniState() != Attacker.ANISTATE_VS_WIN
+		   && playerVS[currSubPlayer].GetAniState() != Attacker.STATE_NAME_LOSE
+		   && playerVS[currSubPlayer].GetAniState() != Attacker.STATE_NAME_VICTORY
 		   && playerVS[currSubPlayer].GetHP() > 0)
 		{
 			vecTemp = vecPos - playerVS[currSubPlayer].transform.position;
@@ -844,8 +844,8 @@ public class PVPRealTime
 		for(int i=0; i<2; i++)
 		{
 			if(adjutantVS[currSubPlayer,i] != null
-			   && adjutantVS[currSubPlayer,i].GetAniState() != Attacker.ANISTATE_VS_LOSE
-			   && adjutantVS[currSubPlayer,i].GetAniState() != Attacker.ANISTATE_VS_WIN
+			   && adjutantVS[currSubPlayer,i].GetAniState() != Attacker.STATE_NAME_LOSE
+			   && adjutantVS[currSubPlayer,i].GetAniState() != Attacker.STATE_NAME_VICTORY
 			   && adjutantVS[currSubPlayer,i].GetHP() > 0)
 			{
 				vecTemp = vecPos - adjutantVS[currSubPlayer,i].transform.position;
@@ -875,10 +875,10 @@ public class PVPRealTime
 			if(list[i] == null) {
 				continue;
 			}
-			if(list[i].GetAniState() == Attacker.ANISTATE_VS_LOSE) {
+			if(list[i].GetAniState() == Attacker.STATE_NAME_LOSE) {
 				continue;
 			}
-			if(list[i].GetAniState() == Attacker.ANISTATE_VS_WIN) {
+			if(list[i].GetAniState() == Attacker.STATE_NAME_VICTORY) {
 				continue;
 			}
 			if(list[i].GetHP() == 0) {
@@ -915,10 +915,10 @@ public class PVPRealTime
 			if(list[i] == null) {
 				continue;
 			}
-			if(list[i].GetAniState() == Attacker.ANISTATE_VS_LOSE) {
+			if(list[i].GetAniState() == Attacker.STATE_NAME_LOSE) {
 				continue;
 			}
-			if(list[i].GetAniState() == Attacker.ANISTATE_VS_WIN) {
+			if(list[i].GetAniState() == Attacker.STATE_NAME_VICTORY) {
 				continue;
 			}
 			if(list[i].GetHP() == 0) {
@@ -1130,7 +1130,7 @@ public class PVPRealTime
 		}
 		
 		if(nnn >= 0 && nnn < allList.Length) {
-			gamePlayScene.tick = MainController.tickClient;
+			gamePlayScene.tick = MainController.curTime;
 			vecTemp = Vector3.zero;
 			vecTemp = allList[nnn].transform.position - gamePlayScene.player.transform.position;
 			vecTemp.y = 0f;
@@ -1411,7 +1411,7 @@ public class PVPRealTime
 		
 		stSkillData skillData;
 		skillData = new stSkillData();
-		skillData.bul = 0;
+		skillData.nID = 0;
 		DataManager.GetSkillData(nSkillID, out skillData);
 		
 
@@ -1812,7 +1812,7 @@ public class PVPRealTime
 		if(bLose) return;
 		if(tickPVPStart != 0f) return;
 		if(tickUpdate == 0f) return;
-		if(MainController.tickClient < tickUpdate + UPDATE_INTERVAL) {
+		if(MainController.curTime < tickUpdate + UPDATE_INTERVAL) {
 			return;
 		}
 		if(gamePlayScene.player == null) return;
@@ -1831,10 +1831,10 @@ public class PVPRealTime
 		Vector3 vec3 = vecMyAngle - vecAngle;
 		if(vec2.magnitude > 0.01f || vec3.magnitude > 0.01f) {
 			string senderID = "P_" + currMyPlayer.ToString();
-			MainController.dataManager.PVP_SendPos(senderID, 0, vec1.x, vec1.y, vec1.z, vecAngle.x, vecAngle.y, vecAngle.z);
+			MainController.dataMgr.PVP_SendPos(senderID, 0, vec1.x, vec1.y, vec1.z, vecAngle.x, vecAngle.y, vecAngle.z);
 			vecMyPosition = vec1;
 			vecMyAngle = vecAngle;
-			tickUpdate = MainController.tickClient;
+			tickUpdate = MainController.curTime;
 		}
 	}
 	
@@ -1843,7 +1843,7 @@ public class PVPRealTime
 		if(bLose) return;
 		if(tickPVPStart != 0f) return;
 		if(tickUpdateAdj == 0f) return;
-		if(MainController.tickClient < tickUpdateAdj + UPDATE_INTERVAL) {
+		if(MainController.curTime < tickUpdateAdj + UPDATE_INTERVAL) {
 			return;
 		}
 		for(int i=0; i<2; i++)
@@ -1875,10 +1875,10 @@ public class PVPRealTime
 				
 				string senderID = "A_" + index.ToString();
 				
-				MainController.dataManager.PVP_SendPos(senderID, 0, vec1.x, vec1.y, vec1.z, vecAngle.x, vecAngle.y, vecAngle.z);
+				MainController.dataMgr.PVP_SendPos(senderID, 0, vec1.x, vec1.y, vec1.z, vecAngle.x, vecAngle.y, vecAngle.z);
 				vecVSPosition = vec1;
 				vecVSAngle = vecAngle;
-				tickUpdateAdj = MainController.tickClient;
+				tickUpdateAdj = MainController.curTime;
 			}
 		}
 	}
@@ -1888,7 +1888,7 @@ public class PVPRealTime
 		if(bLose) return;
 		if(tickPVPStart != 0f) return;
 		if(tickUpdateEnemy == 0f) return;
-		if(MainController.tickClient < tickUpdateEnemy + UPDATE_INTERVAL) {
+		if(MainController.curTime < tickUpdateEnemy + UPDATE_INTERVAL) {
 			return;
 		}
 		for(int i=0; i<enemyMine.Length; i++)
@@ -1912,17 +1912,17 @@ public class PVPRealTime
 			if(vec2.magnitude > 0.01f || vec3.magnitude > 0.01f) {
 				string senderID = "M_" + i;
 				
-				MainController.dataManager.PVP_SendPos(senderID, 0, vec1.x, vec1.y, vec1.z, vecAngle.x, vecAngle.y, vecAngle.z);
+				MainController.dataMgr.PVP_SendPos(senderID, 0, vec1.x, vec1.y, vec1.z, vecAngle.x, vecAngle.y, vecAngle.z);
 				vecPrevEnemyPos[i] = vec1;
 				vecPrevEnemyAngle[i] = vecAngle;
-				tickUpdateEnemy = MainController.tickClient;
+				tickUpdateEnemy = MainController.curTime;
 			}
 		}
 	}
 	
 	public void KnockDownAllMyMob()
 	{
-		FXScript pFXAttack = MainController.dataManager.LoadFX("horse_fxland_attack");
+		FXScript pFXAttack = MainController.dataMgr.LoadFX("horse_fxland_attack");
 		if(pFXAttack != null) {
 			FXScript pFXAttValue = GameObject.Instantiate(pFXAttack, Vector3.zero, Quaternion.identity) as FXScript;
 			
@@ -1945,19 +1945,19 @@ public class PVPRealTime
 				continue;
 			}
 			ani = list[i].GetAniState();
-			if(ani == Attacker.ANISTATE_VS_LOSE) {
+			if(ani == Attacker.STATE_NAME_LOSE) {
 				continue;
 			}
-			if(ani == Attacker.ANISTATE_VS_WIN) {
+			if(ani == Attacker.STATE_NAME_VICTORY) {
 				continue;
 			}
-			if(ani == Attacker.ANISTATE_ROLLING) {
+			if(ani == Attacker.STATE_NAME_ROLLING) {
 				continue;
 			}
-			if(ani == Attacker.ANISTATE_ROLLING_DASH) {
+			if(ani == Attacker.STATE_NAME_ATTACKDASH) {
 				continue;
 			}
-			if(ani == Attacker.ANISTATE_PICK_UP) {
+			if(ani == Attacker.STATE_NAME_PICKUP) {
 				continue;
 			}
 			if(list[i].GetHP() == 0) {
@@ -1975,7 +1975,7 @@ public class PVPRealTime
 	
 	public void KnockDownAllVSMob()
 	{
-		FXScript pFXAttack = MainController.dataManager.LoadFX("horse_fxland_attack");
+		FXScript pFXAttack = MainController.dataMgr.LoadFX("horse_fxland_attack");
 		if(pFXAttack != null) {
 			FXScript pFXAttValue = GameObject.Instantiate(pFXAttack, Vector3.zero, Quaternion.identity) as FXScript;
 			
@@ -1996,19 +1996,19 @@ public class PVPRealTime
 				continue;
 			}
 			ani = list[i].GetAniState();
-			if(ani == Attacker.ANISTATE_VS_LOSE) {
+			if(ani == Attacker.STATE_NAME_LOSE) {
 				continue;
 			}
-			if(ani == Attacker.ANISTATE_VS_WIN) {
+			if(ani == Attacker.STATE_NAME_VICTORY) {
 				continue;
 			}
-			if(ani == Attacker.ANISTATE_ROLLING) {
+			if(ani == Attacker.STATE_NAME_ROLLING) {
 				continue;
 			}
-			if(ani == Attacker.ANISTATE_ROLLING_DASH) {
+			if(ani == Attacker.STATE_NAME_ATTACKDASH) {
 				continue;
 			}
-			if(ani == Attacker.ANISTATE_PICK_UP) {
+			if(ani == Attacker.STATE_NAME_PICKUP) {
 				continue;
 			}
 			if(list[i].GetHP() == 0) {
@@ -2058,9 +2058,9 @@ public class PVPRealTime
 		
 		if(nType == 0)
 		{
-			tickMountCall = MainController.tickClient;
+			tickMountCall = MainController.curTime;
 		} else {
-			tickMountCall2 = MainController.tickClient;
+			tickMountCall2 = MainController.curTime;
 		}
 	}
 	
@@ -2070,7 +2070,7 @@ public class PVPRealTime
 			return;
 		}
 		
-		if(MainController.tickClient < tickMountCall + 5f) {
+		if(MainController.curTime < tickMountCall + 5f) {
 			return;
 		}
 		
@@ -2095,7 +2095,7 @@ public class PVPRealTime
 			gamePlayScene.SetPVPDialog(1, strVSName, string.Empty, string.Empty);
 		}
 		tickMountCall = 0f;
-		tickMountCall2 = MainController.tickClient;
+		tickMountCall2 = MainController.curTime;
 	}
 	
 	public void UpdatePVPDialog2()
@@ -2104,7 +2104,7 @@ public class PVPRealTime
 			return;
 		}
 		
-		if(MainController.tickClient < tickMountCall2 + 5f) {
+		if(MainController.curTime < tickMountCall2 + 5f) {
 			return;
 		}
 
@@ -2142,7 +2142,7 @@ public class PVPRealTime
 		if(bMountEnd) {
 			return;
 		}
-		tickMountVS = MainController.tickClient;
+		tickMountVS = MainController.curTime;
 		vecMeMountPos.x = recvData["mX"].AsFloat;
 		vecMeMountPos.z = recvData["mZ"].AsFloat;
 		vecMeMountPos.y = gamePlayScene.GetHeight(vecMeMountPos);
@@ -2178,10 +2178,10 @@ public class PVPRealTime
 	{
 		DataManager.DebugLog("<color=lime>SendPVPReady()</color>");
 		string senderID = "P_" + gamePlayScene.pvpRealTime.currMyPlayer.ToString();
-		MainController.dataManager.PVP_SendReadyMountVS(senderID);
-		tickSendPing2 = MainController.sysTick;
-		tickPong2 = MainController.sysTick;
-		tickMountReady = MainController.sysTick;
+		MainController.dataMgr.PVP_SendReadyMountVS(senderID);
+		tickSendPing2 = MainController.curTime;
+		tickPong2 = MainController.curTime;
+		tickMountReady = MainController.curTime;
 	}
 	
 	public void UpdatePVPDialog()
@@ -2289,7 +2289,7 @@ public class PVPRealTime
 			return false;
 		}
 		string strFolderPath = "Mob/Mount/"+stmount.prefab;
-		Mount mountPrefab = MainController.dataManager.LoadMount(strFolderPath);
+		Mount mountPrefab = MainController.dataMgr.LoadMount(strFolderPath);
 		Quaternion q;
 		if(vecPos.x < 0) {
 			q = Quaternion.Euler(0, 90, 0);
@@ -2302,7 +2302,7 @@ public class PVPRealTime
 		gamePlayScene.mounts = gamePlayScene.GetComponentsInChildren<Mount>();
 		gamePlayScene.InitMountID();
 		
-		MainController.soundManager.PlaySoundInResource("FX/InGAME/Get_Jing", 1.0f);
+		MainController.soundMgr.PlaySoundInResource("FX/InGAME/Get_Jing", 1.0f);
 		return true;
 	}
 
@@ -2324,7 +2324,7 @@ public class PVPRealTime
 		string senderID = "P_" + gamePlayScene.pvpRealTime.currMyPlayer.ToString();
 		string strMeesage = string.Format("HP\t{0}\t{1}\t{2}", senderID, nHP, nMaxHP);
 		strMeesage += "\n";
-		MainController.instance.SendPVP(strMeesage);
+		MainController.Instance.SendPVP(strMeesage);
 	}
 	
 	private void UpdateMyNextSlot()
@@ -2338,7 +2338,7 @@ public class PVPRealTime
 			return;
 		}
 
-		if(MainController.tickClient < tickMySlot + 3f)
+		if(MainController.curTime < tickMySlot + 3f)
 		{
 			return;
 		}
@@ -2350,9 +2350,9 @@ public class PVPRealTime
 			{
 				if(gamePlayScene.adjutant[i].GetHP() == 0)
 				{
-					if(gamePlayScene.adjutant[i].GetAniState() != Attacker.ANISTATE_VS_LOSE)
+					if(gamePlayScene.adjutant[i].GetAniState() != Attacker.STATE_NAME_LOSE)
 					{
-						gamePlayScene.adjutant[i].anim[0].Play(Attacker.ANISTATE_VS_LOSE);
+						gamePlayScene.adjutant[i].anim[0].Play(Attacker.STATE_NAME_LOSE);
 					}
 				}
 			}
@@ -2370,7 +2370,7 @@ public class PVPRealTime
 			DataManager.DebugLogError("pScene.player is null!!!");
 		}
 		stCharacter stChar = DataManager.GetSelectedChar(currMyPlayer);
-		DataManager.DebugLog("OnNextSlot stChar.strKey : " + stChar.pickKey);
+		DataManager.DebugLog("OnNextSlot stChar.strKey : " + stChar.strKey);
 		gamePlayScene.InitPlayer(stChar, out player[currMyPlayer], 0);
 		if(gamePlayScene.player != null)
 		{
@@ -2452,7 +2452,7 @@ public class PVPRealTime
 			return;
 		}
 
-		if(MainController.tickClient < tickOtherSlot + 3f)
+		if(MainController.curTime < tickOtherSlot + 3f)
 		{
 			return;
 		}
@@ -2464,9 +2464,9 @@ public class PVPRealTime
 			{
 				if(adjutantVS[currSubPlayer,i].GetHP() == 0)
 				{
-					if(adjutantVS[currSubPlayer,i].GetAniState() != Attacker.ANISTATE_VS_LOSE)
+					if(adjutantVS[currSubPlayer,i].GetAniState() != Attacker.STATE_NAME_LOSE)
 					{
-						adjutantVS[currSubPlayer,i].anim[0].Play(Attacker.ANISTATE_VS_LOSE);
+						adjutantVS[currSubPlayer,i].anim[0].Play(Attacker.STATE_NAME_LOSE);
 					}
 				}
 			}
@@ -2537,7 +2537,7 @@ public class PVPRealTime
 	}
 
 	private void OnMyNextSlot() {
-		tickMySlot = MainController.tickClient;
+		tickMySlot = MainController.curTime;
 		
 		for(int i=0; i<2; i++)
 		{
@@ -2555,7 +2555,7 @@ public class PVPRealTime
 	}
 
 	private void OnOtherNextSlot() {
-		tickOtherSlot = MainController.tickClient;
+		tickOtherSlot = MainController.curTime;
 		
 		for(int i=0; i<2; i++)
 		{
@@ -2667,7 +2667,7 @@ public class PVPRealTime
 	
 	public void OnSummonMobForAI(Human pSender, int nMobID, int nSummonCount, stSkillData skillData)
 	{
-		DataManager.DebugLog("[OnSummonMobForAI] SummonMob: " + skillData.bul + ", nSummonCount: " + nSummonCount);
+		DataManager.DebugLog("[OnSummonMobForAI] SummonMob: " + skillData.nID + ", nSummonCount: " + nSummonCount);
 		if(nMobID == 0) {
 			return;
 		}
@@ -2676,7 +2676,7 @@ public class PVPRealTime
 			return;
 		}
 		
-		GamePlayScene pScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene pScene = MainController.Instance.GetGamePlayScene();
 		if(pScene == null) {
 			return;
 		}
@@ -2764,7 +2764,7 @@ public class PVPRealTime
 		}
 		
 		DoDieAllSummonMob(bMine);
-		if(pMaster.skillData.bul != skillID)
+		if(pMaster.skillData.nID != skillID)
 		{
 			return;
 		}
@@ -2816,7 +2816,7 @@ public class PVPRealTime
 		}
 		
 		stSummonTargetAbility targetInfo;
-		if(DataManager.GetSummonAbility(stMob.index, out targetInfo))
+		if(DataManager.GetSummonAbility(stMob.nTargetSkillAbility, out targetInfo))
 		{
 			
 			int nAddHP = (int)(pMaster.nMaxHP * targetInfo.hp / 100f);
@@ -2833,7 +2833,7 @@ public class PVPRealTime
 		DataManager.DebugLog("GenMob");
 
 		vecPos.y = gamePlayScene.GetHeight(vecPos);
-		string strPath = "Mob/Enemy/"+stMob.mesh_object;
+		string strPath = "Mob/Enemy/"+stMob.strMeshName;
 		DataManager.DebugLog("GenMob : " + strPath);
 
 		Enemy[] enemmm;
@@ -2859,7 +2859,7 @@ public class PVPRealTime
 		if(nTempSlot < 0 || nTempSlot >= enemmm.Length) {
 			return;
 		}
-		MainController.dataManager.LoadMob(strPath, stMob, pMaster, enemmm, vecPos, nTempSlot, lifeTime, new DataManager.LoadMobCallback2(LoadMobCallback));
+		MainController.dataMgr.LoadMob(strPath, stMob, pMaster, enemmm, vecPos, nTempSlot, lifeTime, new DataManager.LoadMobCallback2(LoadMobCallback));
 	}
 
 	private void UpdateReconnect()
@@ -2910,13 +2910,13 @@ public class PVPRealTime
 			return;
 		}
 		
-		if(MainController.sysTick < tickSendPing + 1f)
+		if(MainController.curTime < tickSendPing + 1f)
 		{
 			return;
 		}
 
-		tickSendPing = MainController.sysTick;
-		MainController.dataManager.PVP_SendPing();
+		tickSendPing = MainController.curTime;
+		MainController.dataMgr.PVP_SendPing();
 	}
 	
 	
@@ -2930,32 +2930,32 @@ public class PVPRealTime
 			return;
 		}
 		
-		if(MainController.sysTick < tickSendPing2 + PING_INTERVAL2)
+		if(MainController.curTime < tickSendPing2 + PING_INTERVAL2)
 		{
 			return;
 		}
 
-		DataManager.DebugLog("UpdatePing2 : " + MainController.sysTick.ToString());
+		DataManager.DebugLog("UpdatePing2 : " + MainController.curTime.ToString());
 		if(tickPong2 != 0 && !bWaitForResume) {
 			DataManager.DebugLog("tickPong2 : " + tickPong2.ToString());
-			float fTerm = MainController.sysTick - tickPong2;
+			float fTerm = MainController.curTime - tickPong2;
 			DataManager.DebugLog("term : " + fTerm);
 			if(fTerm > 15f)
 			{
 				
 				DataManager.DebugLog("tickPong2 Disconnecnted");
-				if(MainController.instance.IsPVPSockCreated())
+				if(MainController.Instance.IsPVPSockCreated())
 				{
 					DataManager.DebugLog("tickPong2 OnDisconnectAndQuitPVP");
-					MainController.instance.DisconnectPVP();
+					MainController.Instance.DisconnectPVP();
 					SetAIMode();
 					return;
 				}
 			}
 		}
 		DataManager.DebugLog("MainController.dataManager.PVP_SendPing2");
-		tickSendPing2 = MainController.sysTick;
-		MainController.dataManager.PVP_SendPing2();
+		tickSendPing2 = MainController.curTime;
+		MainController.dataMgr.PVP_SendPing2();
 	}
 	
 	private void UpdatePing3()
@@ -2967,20 +2967,20 @@ public class PVPRealTime
 			return;
 		}
 		
-		if(MainController.sysTick < tickSendPing3 + PING_TIMEOUT)
+		if(MainController.curTime < tickSendPing3 + PING_TIMEOUT)
 		{
 			return;
 		}
 		
 		if(!bWaitForResume) {
-			float fTerm = MainController.sysTick - tickPong3;
+			float fTerm = MainController.curTime - tickPong3;
 				if(fTerm > PING_TIMEOUT * 2f)
 			{
 				DataManager.DebugLog("tickPong3 Disconnecnted");
-				if(MainController.instance.IsPVPSockCreated())
+				if(MainController.Instance.IsPVPSockCreated())
 				{
 					DataManager.DebugLog("tickPong3 OnDisconnectAndQuitPVP 01");
-					MainController.instance.DisconnectPVP();
+					MainController.Instance.DisconnectPVP();
 					SetAIMode();
 					return;
 				}
@@ -2989,24 +2989,24 @@ public class PVPRealTime
 				return;
 			}
 		}
-		tickSendPing3 = MainController.sysTick;
-		MainController.dataManager.PVP_SendPing3();
+		tickSendPing3 = MainController.curTime;
+		MainController.dataMgr.PVP_SendPing3();
 	}
 	
 	private void OnPong()
 	{
-		tickPong = MainController.sysTick;
+		tickPong = MainController.curTime;
 	}
 
 	private void OnPong2()
 	{
-		tickPong2 = MainController.sysTick;
+		tickPong2 = MainController.curTime;
 		DataManager.DebugLog("OnPong2 tickPong2 = " + tickPong2.ToString());
 	}
 
 	private void OnPong3()
 	{
-		tickPong3 = MainController.sysTick;
+		tickPong3 = MainController.curTime;
 	}
 	
 	private void UpdateVSSlow()
@@ -3020,7 +3020,7 @@ public class PVPRealTime
 			tick_slow = 0f;
 			return;
 		}
-		float fTerm = MainController.tickClient - tick_slow;
+		float fTerm = MainController.curTime - tick_slow;
 		if(fTerm > MOUNT_VS_SLOW1) {
 			gamePlayScene.SetSlowMotion(MOUNT_VS_SLOW1);
 			tick_slow = 0f;
@@ -3035,7 +3035,7 @@ public class PVPRealTime
 			return;
 		}
 		
-		float fTerm = MainController.tickClient - tickMountVS;
+		float fTerm = MainController.curTime - tickMountVS;
 		if(fTerm > SCENE_DIALOG_WAIT)
 		{
 			DataManager.DebugLog("Term : " + fTerm);
@@ -3052,7 +3052,7 @@ public class PVPRealTime
 				playerVS[currSubPlayer].anim[0].Play(Attacker.ANINAME_HorseCamMountVS);
 			}
 			bWaitingMountVSEvent = true;
-			tick_slow = MainController.tickClient;
+			tick_slow = MainController.curTime;
 			tickMountVS = 0f;
 		}
 	}
@@ -3070,7 +3070,7 @@ public class PVPRealTime
 			return;
 		}
 		
-		if(MainController.tickClient < tickMountResult + tickMountReleaseTerm)
+		if(MainController.curTime < tickMountResult + tickMountReleaseTerm)
 		{
 			return;
 		}
@@ -3108,7 +3108,7 @@ public class PVPRealTime
 		}
 
 		string senderID = "P_" + currMyPlayer.ToString();
-		MainController.dataManager.PVP_SendEndMountVS(senderID);
+		MainController.dataMgr.PVP_SendEndMountVS(senderID);
 
 		
 		if(nResult == 0)
@@ -3142,7 +3142,7 @@ public class PVPRealTime
 	
 	protected void HitEffect()
 	{
-		GameObject pFXPrefab = MainController.dataManager.LoadFXObj("fx_pvphorse_hit");
+		GameObject pFXPrefab = MainController.dataMgr.LoadFXObj("fx_pvphorse_hit");
 		
 		Vector3 vecEffect = Vector3.zero;
 		vecEffect.y = gamePlayScene.GetHeight(vecEffect);
@@ -3200,12 +3200,12 @@ public class PVPRealTime
 		
 		gamePlayScene.UpdatePVPHP(player[currMyPlayer], playerVS[currSubPlayer], false);
 		
-		tickMountResult = MainController.tickClient;
+		tickMountResult = MainController.curTime;
 	}
 	
 	private void OnMountVSResult(string strData)
 	{	
-		tickMountVS = MainController.tickClient;
+		tickMountVS = MainController.curTime;
 		string strSyncData = strData.Substring(14);
 		
 		mountVSData = JSON.Parse(strSyncData);
@@ -3253,7 +3253,7 @@ public class PVPRealTime
 		}
 		gamePlayScene.SetPVPDialogMessage(string.Empty);
 		
-		tickSendPing = MainController.sysTick;
+		tickSendPing = MainController.curTime;
 	}
 	
 	private void OnMountVSSlot(string strData)
@@ -3298,7 +3298,7 @@ public class PVPRealTime
 				gamePlayScene.player.name = "playerOld";
 			}
 			stCharacter charInfo = DataManager.GetSelectedChar(currMyPlayer);
-			DataManager.DebugLog("OnMountVSSlot stChar.strKey : " + charInfo.pickKey);
+			DataManager.DebugLog("OnMountVSSlot stChar.strKey : " + charInfo.strKey);
 			gamePlayScene.InitPlayer(charInfo, out player[currMyPlayer], 0);
 			
 			#region addDominionEffect set
@@ -3374,7 +3374,7 @@ public class PVPRealTime
 		}
 		
 		
-		tickPVPStart = MainController.tickClient;
+		tickPVPStart = MainController.curTime;
 		
 	}
 	
@@ -3383,7 +3383,7 @@ public class PVPRealTime
 		string[] arrData = strData.Split(new char[]{'\t'});
 		
 		gamePlayScene.fease_t = int.Parse(arrData[1]);
-		gamePlayScene.prev_tick_s = MainController.tickClient;
+		gamePlayScene.prev_tick_s = MainController.curTime;
 		tickSendPing2 = 0f;
 	}
 	
@@ -3425,10 +3425,10 @@ public class PVPRealTime
 		}
 		
 		if(playerVS[currSubPlayer] != null && playerVS[currSubPlayer].anim[0] != null 
-			&& playerVS[currSubPlayer].GetAniState() != Attacker.ANISTATE_VS_LOSE)
+			&& playerVS[currSubPlayer].GetAniState() != Attacker.STATE_NAME_LOSE)
 		{
 			playerVS[currSubPlayer].SetTargetSpeed(0);
-			playerVS[currSubPlayer].anim[0].Play(Attacker.ANISTATE_VS_LOSE);
+			playerVS[currSubPlayer].anim[0].Play(Attacker.STATE_NAME_LOSE);
 			playerVS[currSubPlayer].SetTargetObject(null);
 			gamePlayScene.UpdatePVPHP(player[currMyPlayer], playerVS[currSubPlayer], false);
 		}
@@ -3531,7 +3531,7 @@ public class PVPRealTime
 		{
 			if(playerVS[currSubPlayer].anim[0] != null)
 			{
-				playerVS[currSubPlayer].anim[0].Play(Attacker.ANINAME_VS_WIN);
+				playerVS[currSubPlayer].anim[0].Play(Attacker.STATE_NAME_VICTORY);
 			}
 			playerVS[currSubPlayer].SetTargetSpeed(0);
 			playerVS[currSubPlayer].SetTargetObject(null);
@@ -3598,7 +3598,7 @@ public class PVPRealTime
 		else if(strMessage == "disconnectVS")
 		{
 			DataManager.DebugLog("disconnectVS");
-			MainController.instance.DisconnectPVP();
+			MainController.Instance.DisconnectPVP();
 			SetAIMode();
 		}
 		else if(strMessage == "win")
@@ -3663,7 +3663,7 @@ public class PVPRealTime
 		if(gamePlayScene.player.tickPickTarget == 0f) {
 			return;
 		}
-		if(MainController.tickClient > gamePlayScene.player.tickPickTarget + 1.5f) {
+		if(MainController.curTime > gamePlayScene.player.tickPickTarget + 1.5f) {
 			gamePlayScene.player.tickPickTarget = 0f;
 		}
 	}
@@ -3723,7 +3723,7 @@ public class PVPRealTime
 						if (playerVS[currSubPlayer].CanRollingVS())
 						{
 						Vector3 vecDir = playerVS[currSubPlayer].transform.right;
-						int nTime = (int)MainController.tickClient;
+						int nTime = (int)MainController.curTime;
 						if (nTime % 2 == 0) vecDir *= -1;
 							playerVS[currSubPlayer].SetCharDir(vecDir);
 							playerVS[currSubPlayer].StartRolling();
@@ -3750,7 +3750,7 @@ public class PVPRealTime
 		}
 		bool isNeedDodge = NeedDodge();
 		
-		if(MainController.tickClient > tickOnDodging + 2f)
+		if(MainController.curTime > tickOnDodging + 2f)
 		{
 			tickOnDodging = 0f;
 		}
@@ -3815,7 +3815,7 @@ public class PVPRealTime
 			{
 				fDelay = 0;
 			}
-			if(aryStCharVS[currSubPlayer].skillslot[i].index > 0 && MainController.tickClient > arySkillTick[i] + fDelay) {
+			if(aryStCharVS[currSubPlayer].Skill[i].index > 0 && MainController.curTime > arySkillTick[i] + fDelay) {
 				bResult = true;
 			}
 		}
@@ -3896,7 +3896,7 @@ public class PVPRealTime
 		int nVSDamage = playerVS[currSubPlayer].nMaxHP - nVSHP;
 		gamePlayScene.ShowPVPShowdownDamage(nMyDamage, player[currMyPlayer].nMaxHP, nVSDamage, playerVS[currSubPlayer].nMaxHP);
 		gamePlayScene.UpdatePVPHP(player[currMyPlayer], playerVS[currSubPlayer], false);
-		tickMountResult = MainController.tickClient;
+		tickMountResult = MainController.curTime;
 		DataManager.DebugLog("[OnHitEventAI] nMountVSResult : " + nMountVSResult);
 	}
 	
@@ -3956,7 +3956,7 @@ public class PVPRealTime
 			currMyPlayer = mySlot;
 			gamePlayScene.player.name = "playerOld";
 			stCharacter charInfo = DataManager.GetSelectedChar(currMyPlayer);
-			DataManager.DebugLog("OnMountVSSlot stChar.strKey : " + charInfo.pickKey);
+			DataManager.DebugLog("OnMountVSSlot stChar.strKey : " + charInfo.strKey);
 			
 			gamePlayScene.InitPlayer(charInfo, out player[currMyPlayer], 0);
 			
@@ -4038,7 +4038,7 @@ public class PVPRealTime
 				vsPlayer = playerVS[currSubPlayer];	
 			}
 			
-			tickPVPStart = MainController.tickClient;
+			tickPVPStart = MainController.curTime;
 		}
 		tickMySlot = 0f;
 		tickOtherSlot = 0f;
@@ -4089,22 +4089,22 @@ public class PVPRealTime
 		if(playerVS[currSubPlayer].transform.position.x > 30f)
 		{
 			vecPos.x = -30f;
-			tickOnDodging = MainController.tickClient;			
+			tickOnDodging = MainController.curTime;			
 		}
 		if(playerVS[currSubPlayer].transform.position.x < -30f)
 		{
 			vecPos.x = 30f;
-			tickOnDodging = MainController.tickClient;			
+			tickOnDodging = MainController.curTime;			
 		}
 		if(playerVS[currSubPlayer].transform.position.z > 9f)
 		{
 			vecPos.z = -8f;
-			tickOnDodging = MainController.tickClient;			
+			tickOnDodging = MainController.curTime;			
 		}
 		if(playerVS[currSubPlayer].transform.position.z < -9f)
 		{
 			vecPos.z = 8f;
-			tickOnDodging = MainController.tickClient;			
+			tickOnDodging = MainController.curTime;			
 		}
 		
 		gamePlayScene.vecGoto = vecPos;
@@ -4129,19 +4129,19 @@ public class PVPRealTime
 		}
 		stSkillData ssk;
 		int nSkillSlot = currSkill;
-		if(aryStCharVS[currSubPlayer].skillslot[nSkillSlot].index > 0 && MainController.tickClient > arySkillTick[nSkillSlot] + arySkillDelay[nSkillSlot])
+		if(aryStCharVS[currSubPlayer].Skill[nSkillSlot].index > 0 && MainController.curTime > arySkillTick[nSkillSlot] + arySkillDelay[nSkillSlot])
 		{
-			if(!DataManager.GetSkillData(aryStCharVS[currSubPlayer].skillslot[nSkillSlot].index, out ssk))
+			if(!DataManager.GetSkillData(aryStCharVS[currSubPlayer].Skill[nSkillSlot].index, out ssk))
 			{
 				return false;
 			}
-			arySkillDelay[nSkillSlot] = ssk.coolTime;
+			arySkillDelay[nSkillSlot] = ssk.fCoolTime;
 			
 			Vector3 vecDist = gamePlayScene.player.transform.position - playerVS[currSubPlayer].transform.position;
-			float fRangeP = ssk.casting_range;
+			float fRangeP = ssk.nAttackDistance;
 			if(vecDist.magnitude < fRangeP + gamePlayScene.player.GetRadius())
 			{
-				arySkillTick[nSkillSlot] = MainController.tickClient;
+				arySkillTick[nSkillSlot] = MainController.curTime;
 				if(currSkill == 0) {
 					playerVS[currSubPlayer].PlaySkill1();
 				} else if(currSkill == 1) {
@@ -4151,12 +4151,12 @@ public class PVPRealTime
 				}
 				currSkill++;
 				currSkill %= 3;
-				if(aryStCharVS[currSubPlayer].skillslot[currSkill].index == 0)
+				if(aryStCharVS[currSubPlayer].Skill[currSkill].index == 0)
 				{
 					currSkill++;
 					currSkill %= 3;
 				}
-				if(aryStCharVS[currSubPlayer].skillslot[currSkill].index == 0)
+				if(aryStCharVS[currSubPlayer].Skill[currSkill].index == 0)
 				{
 					currSkill++;
 					currSkill %= 3;
@@ -4178,40 +4178,40 @@ public class PVPRealTime
 			return;
 		
 		int nAni = playerVS[currSubPlayer].GetAniState();
-		if(nAni == Attacker.ANISTATE_ATTACK_1)
+		if(nAni == Attacker.STATE_NAME_ATTACK1)
 		{
 			playerVS[currSubPlayer].SetAttack(1, 0);
 		}
-		else if(nAni == Attacker.ANISTATE_ATTACK_2 && playerVS[currSubPlayer].bValidAni)
+		else if(nAni == Attacker.STATE_NAME_ATTACK2 && playerVS[currSubPlayer].bValidAni)
 		{
 			playerVS[currSubPlayer].SetAttack(2, 0);
 		}
-		else if(nAni == Attacker.ANISTATE_ATTACK_3 && playerVS[currSubPlayer].bValidAni)
+		else if(nAni == Attacker.STATE_NAME_ATTACK3 && playerVS[currSubPlayer].bValidAni)
 		{
 			playerVS[currSubPlayer].SetAttack(3, 0);
 		}
-		else if(nAni == Attacker.ANISTATE_ATTACK_4 && playerVS[currSubPlayer].bValidAni)
+		else if(nAni == Attacker.STATE_NAME_ATTACK4 && playerVS[currSubPlayer].bValidAni)
 		{
 			playerVS[currSubPlayer].SetAttack(4, 0);
 		}
-		else if(nAni == Attacker.ANISTATE_ATTACK_ARROW_1 && playerVS[currSubPlayer].bValidAni)
+		else if(nAni == Attacker.STATE_NAME_ARROW_ATTACK1 && playerVS[currSubPlayer].bValidAni)
 		{
 			playerVS[currSubPlayer].SetAniAttackType(1);
 			playerVS[currSubPlayer].SetAttack(5, 0);
 		}
-		else if(nAni == Attacker.ANISTATE_ATTACK_ARROW_2 && playerVS[currSubPlayer].bValidAni)
+		else if(nAni == Attacker.STATE_NAME_ARROW_ATTACK2 && playerVS[currSubPlayer].bValidAni)
 		{
 			playerVS[currSubPlayer].SetAttack(6, 0);
 		}
-		else if(nAni == Attacker.ANISTATE_ATTACK_ARROW_3 && playerVS[currSubPlayer].bValidAni)
+		else if(nAni == Attacker.STATE_NAME_ARROW_ATTACK3 && playerVS[currSubPlayer].bValidAni)
 		{
 			playerVS[currSubPlayer].SetAttack(7, 0);
 		}
-		else if(nAni == Attacker.ANISTATE_ATTACK_ARROW_4 && playerVS[currSubPlayer].bValidAni)
+		else if(nAni == Attacker.STATE_NAME_ARROW_ATTACK4 && playerVS[currSubPlayer].bValidAni)
 		{
 			playerVS[currSubPlayer].SetAttack(8, 0);
 		}
-		else if(nAni == Attacker.ANISTATE_ARROW_ATTACK && playerVS[currSubPlayer].bValidAni)
+		else if(nAni == Attacker.STATE_NAME_ARROW_ATTACK && playerVS[currSubPlayer].bValidAni)
 		{
 			playerVS[currSubPlayer].SetAniAttackType(0);
 			playerVS[currSubPlayer].SetAttack(1, 0);
@@ -4243,13 +4243,13 @@ public class PVPRealTime
 			for(int i=currMyPlayer+1; i<player.Length; i++)
 			{
 				stCharacter pChar = DataManager.GetSelectedChar(i);
-				nMyHP += (int)pChar.hp;
+				nMyHP += (int)pChar.nHP;
 			}
 		
 			for(int i=currSubPlayer+1; i<playerVS.Length; i++)
 			{
 				stCharacter pChar = aryStCharVS[i];
-				nVSHP += (int)pChar.hp;
+				nVSHP += (int)pChar.nHP;
 			}
 			
 			if(nMyHP > nVSHP) {
@@ -4269,7 +4269,7 @@ public class PVPRealTime
 			return;
 		}
 		
-		if(MainController.tickClient < tickMountResult + tickMountReleaseTerm)
+		if(MainController.curTime < tickMountResult + tickMountReleaseTerm)
 		{
 			return;
 		}
@@ -4353,7 +4353,7 @@ public class PVPRealTime
 			{
 				gamePlayScene.fease_t = 240;
 			}
-			gamePlayScene.prev_tick_s = MainController.tickClient;
+			gamePlayScene.prev_tick_s = MainController.curTime;
 		}
 		OnMountVSSlotAI();
 	}
@@ -4361,7 +4361,7 @@ public class PVPRealTime
 	private void SetupTutorialGeneral()
 	{
 		WWWProxy www = new WWWProxy(null);
-		www.strError = null;
+		www.error = null;
 		www.isDone = true;
 		string strText = "{result:\"1\",addATT:1,addHP:1,addSkill:1,addDEF:1}";
 		www.text = strText;

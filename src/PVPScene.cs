@@ -77,13 +77,13 @@ public class PVPScene : UIController
         // Registers this scene as the tutorial handler only while it is enabled. OnDisable clears
         // it again so the manager never holds a disabled scene.
         if(Singleton<TutorialUIManager>.Instance != null)
-            Singleton<TutorialUIManager>.Instance.m_TutorialHandler = this;
+            Singleton<TutorialUIManager>.Instance.pvpScene = this;
 	}
 
     void OnDisable()
     {
 		if(Singleton<TutorialUIManager>.Instance != null)
-            Singleton<TutorialUIManager>.Instance.m_TutorialHandler = null;
+            Singleton<TutorialUIManager>.Instance.pvpScene = null;
     }
 
 	protected void OnDestroy()
@@ -124,24 +124,24 @@ public class PVPScene : UIController
         // The wait screen is not ended here. The stats callback ends it on failure, or the
         // rank-list callback ends it after the chained request.
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_ReqGeneralWarInfo(new DataManager.HttpCallback (this.CompletedPVPInfo) );
+        MainController.dataMgr.SCV_ReqGeneralWarInfo(new DataManager.HttpCallback (this.CompletedPVPInfo) );
     }
 
     #region CompletedPVPInfo
     public void CompletedPVPInfo(WWWProxy proxy)
     {
-        if ( proxy.Error != null )
+        if ( proxy.error != null )
         {
             DataManager.DebugLog ( "<color=red>CompletedPVPInfo : Cannot Connect to Server</color>" );
             NGUIWaitScreen.End();
             return;
         }
 
-        if ( proxy.m_bDone )
+        if ( proxy.isDone )
         {                      
-            DataManager.DebugLog ( "CompletedPVPInfo : " + (string)proxy.m_strText );
+            DataManager.DebugLog ( "CompletedPVPInfo : " + (string)proxy.text );
             
-            JSONNode node1 = JSONNode.Parse( proxy.m_strText );
+            JSONNode node1 = JSONNode.Parse( proxy.text );
             // Throws if "result" is missing or not numeric. In that case the rest of the callback,
             // including the pending match check, is skipped.
             int zResutl = int.Parse ( (string)node1["result"] );
@@ -155,37 +155,37 @@ public class PVPScene : UIController
                 // The reset time is optional. When it is absent, the previous remaining time stays
                 // on screen.
                 if(node1["resetDate"] != null)
-                    m_oRankMode.SetRemainTime(node1["resetDate"]);
+                    m_oRankMode.SetRemainTime(node1["resetDate"].AsDateTime);
 
                 JSONNode generalInfo = node1["generalInfo"];
                 if(generalInfo != null)
                 {
                     MyRankData.id = (string)generalInfo["id"];
-                    MyRankData.nickname = (string)generalInfo["nickname"];
-                    MyRankData.accountLevel = generalInfo["accountLevel"];
+                    MyRankData.m_Name = (string)generalInfo["nickname"];
+                    MyRankData.nLevel = generalInfo["accountLevel"];
                     // The player's own medal is always shown as None. The server value is not read
                     // here.
                     MyRankData.achiveType = PVPIcon.achiveType.None.ToString();
-                    MyRankData.score = generalInfo["score"];
-                    MyRankData.winCount = generalInfo["winCount"];
-                    MyRankData.loseCount = generalInfo["loseCount"];
-                    MyRankData.winningStreak = generalInfo["winningStreak"];
-                    MyRankData.rank = generalInfo["myRank"];
-                    MyRankData.per = generalInfo["myPer"];
+                    MyRankData.Score = generalInfo["score"];
+                    MyRankData.WinCount = generalInfo["winCount"];
+                    MyRankData.LoseCount = generalInfo["loseCount"];
+                    MyRankData.nWinningStreak = generalInfo["winningStreak"];
+                    MyRankData.nRank = generalInfo["myRank"];
+                    MyRankData.Per = generalInfo["myPer"];
                     MyRankData.matching = generalInfo["myMatching"];
 
                     // A non-empty avatar URL replaces the stored profile image. Otherwise the
                     // earlier value in the static data is kept.
                     if(!string.IsNullOrEmpty(DataManager.SteamAvatarUrl))
-                        MyRankData.profileImgURL = DataManager.SteamAvatarUrl;
+                        MyRankData.strProfile = DataManager.SteamAvatarUrl;
 
-                    MyRankData.mainCharacter = DataManager.DataGameOption.m_sLeaderName;
+                    MyRankData.strMainCharacter = DataManager.DataGameOption.m_sLeaderName;
                     m_oRankMode.SetMyInfo(MyRankData);
                 }
 
                 // The second request is chained here, so the leaderboards load only after the
                 // stats succeed, and the wait screen stays up in between.
-                MainController.Instance.SCV_ReqGeneralTopUser(new DataManager.HttpCallback (this.CompletedRankListCallback) );
+                MainController.dataMgr.SCV_ReqGeneralTopUser(new DataManager.HttpCallback (this.CompletedRankListCallback) );
             }
             else
             {
@@ -207,17 +207,17 @@ public class PVPScene : UIController
         // Ends the wait screen begun in Start, whatever the outcome.
         NGUIWaitScreen.End();
 
-        if ( proxy.Error != null )
+        if ( proxy.error != null )
         {
             DataManager.DebugLog ( "<color=red>CompletedRankListCallback : Cannot Connect to Server</color>" );
             return;
         }
 
-        if ( proxy.m_bDone )
+        if ( proxy.isDone )
         {                      
-            DataManager.DebugLog ( "CompletedRankListCallback : " + proxy.m_strText );
+            DataManager.DebugLog ( "CompletedRankListCallback : " + proxy.text );
             
-            JSONNode node1 = JSONNode.Parse( proxy.m_strText );
+            JSONNode node1 = JSONNode.Parse( proxy.text );
             int zResutl = int.Parse ( (string)node1["result"] );
 
             DataManager.DebugLog ( "nValue : " + zResutl );
@@ -236,22 +236,22 @@ public class PVPScene : UIController
                         JSONNode item = jsonRankList[i];	
                         stRankData data = new stRankData();
                         data.id = (string)item["id"];
-                        data.nickname = (string)item["nickname"];
-                        data.accountLevel = item["accountLevel"];
+                        data.m_Name = (string)item["nickname"];
+                        data.nLevel = item["accountLevel"];
                         data.achiveType = (string)item["medalicon"];
-                        data.score = item["score"];
-                        data.winCount = item["winCount"];
-                        data.rank = item["rank"];
+                        data.Score = item["score"];
+                        data.WinCount = item["winCount"];
+                        data.nRank = item["rank"];
                         if(item["profileImgURL"] != null)
                         {
                             string url = (string)item["profileImgURL"];
                             // "NONE" is treated as no image, same as empty, so the default image
                             // stays.
                             if(!string.IsNullOrEmpty(url) && url != "NONE")
-                                data.profileImgURL = url;
+                                data.strProfile = url;
                         }
                         if(item["mainCharacter"] != null)
-                            data.mainCharacter = (string)item["mainCharacter"];
+                            data.strMainCharacter = (string)item["mainCharacter"];
                         m_arrayList.Add(data);
                     }
                     m_oRankMode.SetRankList(m_arrayList);
@@ -266,20 +266,20 @@ public class PVPScene : UIController
                         JSONNode item = jsonFriendList[i];	
                         stRankData data = new stRankData();
                         data.id = (string)item["id"];
-                        data.nickname = (string)item["nickname"];
-                        data.accountLevel = item["accountLevel"];
+                        data.m_Name = (string)item["nickname"];
+                        data.nLevel = item["accountLevel"];
                         data.achiveType = (string)item["medalicon"];
-                        data.score = item["score"];
-                        data.winCount = item["winCount"];
-                        data.rank = item["rank"];
+                        data.Score = item["score"];
+                        data.WinCount = item["winCount"];
+                        data.nRank = item["rank"];
                         if(item["profileImgURL"] != null)
                         {
                             string url = (string)item["profileImgURL"];
                             if(!string.IsNullOrEmpty(url) && url != "NONE")
-                                data.profileImgURL = url;
+                                data.strProfile = url;
                         }
                         if(item["mainCharacter"] != null)
-                            data.mainCharacter = (string)item["mainCharacter"];
+                            data.strMainCharacter = (string)item["mainCharacter"];
                         m_arrayList.Add(data);
 
                         // When the player appears among the friends, their own friend cell shows
@@ -322,31 +322,31 @@ public class PVPScene : UIController
 
     void GoToShop()
     {
-        if(NGUITopContainer.Instance != null)
-            NGUITopContainer.Instance.OnClickShopButton(ShopScene.EShopKind.TICKET);
+        if(NGUITopContainer.ms_cInstance != null)
+            NGUITopContainer.ms_cInstance.OnClickShopButton(ShopScene.EShopKind.TICKET);
     }
 
 	void StartMatch()
 	{
 		NGUIWaitScreen.Begin( true );
-        MainController.Instance.SCV_CheckCCU(new DataManager.HttpCallback (this.CheckCCUCallback) );
+        MainController.dataMgr.SCV_CheckCCU(new DataManager.HttpCallback (this.CheckCCUCallback) );
 	}
 	
 	public void CheckCCUCallback( WWWProxy proxy )
 	{
 		NGUIWaitScreen.End();
 
-		if ( proxy.Error != null )
+		if ( proxy.error != null )
 		{
             DataManager.DebugLog ( "<color=red>CheckCCUCallback : Cannot Connect to Server</color>" );
 			return;
 		}
 
-        if ( proxy.m_bDone )
+        if ( proxy.isDone )
         {                      
-            DataManager.DebugLog ( "CheckCCUCallback : " + proxy.m_strText );
+            DataManager.DebugLog ( "CheckCCUCallback : " + proxy.text );
             
-            JSONNode node1 = JSONNode.Parse( proxy.m_strText );
+            JSONNode node1 = JSONNode.Parse( proxy.text );
             int zResutl = int.Parse ( (string)node1["result"] );
 
             DataManager.DebugLog ( "nValue : " + zResutl );
@@ -362,7 +362,7 @@ public class PVPScene : UIController
                     JSONNode item = data[i];
                     string name = (string)item["name"];
                     int ccu = item["ccu"];
-                    MainController.Instance.UpdateCCU(name, ccu);
+                    MainController.dataMgr.UpdateCCU(name, ccu);
                 }
 
                 string zTitle = DataManager.TEXT("PC PVP");
@@ -370,7 +370,7 @@ public class PVPScene : UIController
 
                 // A result of 0 or -1 shows a server state message and no match starts. Any other
                 // value opens the loading overlay.
-                int index = MainController.Instance.SwitchGeneralPVPServer();
+                int index = MainController.dataMgr.SwitchGeneralPVPServer();
                 if(index == 0)
                 {
                     sMessage = DataManager.TEXT("PC PVP Server state1");
@@ -384,7 +384,7 @@ public class PVPScene : UIController
                 else
                 {
 		            string soundPath = "FX/UI/UI_Invade_01";
-		            MainController.Instance.PlaySoundInResource(soundPath, 1.0f);
+		            MainController.soundMgr.PlaySoundInResource(soundPath, 1.0f);
 
                     RunOverlapScene(m_oWidget.waitLoadingPrefab);
                 }
@@ -430,8 +430,8 @@ public class PVPScene : UIController
     public override bool ReturnPrevScene()
     {
         NGUITools.SetActive(m_oWidget.uiRoot.gameObject, true);
-        if(NGUITopContainer.Instance != null)
-            NGUITools.SetActive(NGUITopContainer.Instance.gameObject, true);
+        if(NGUITopContainer.ms_cInstance != null)
+            NGUITools.SetActive(NGUITopContainer.ms_cInstance.gameObject, true);
 
         if(m_oRankMode != null)
             m_oRankMode.OnCloseHeroesManager();
@@ -455,7 +455,7 @@ public class PVPScene : UIController
             Singleton<TutorialUIManager>.Instance.IsCompletedTutorial(18))
             return;
 
-        if(MyRankData.winCount == 0 && MyRankData.loseCount == 0)
+        if(MyRankData.WinCount == 0 && MyRankData.LoseCount == 0)
         {
             Singleton<TutorialUIManager>.Instance.BeginTutorial(18);
             Singleton<TutorialUIManager>.Instance.NextStage(null);
@@ -469,7 +469,7 @@ public class PVPScene : UIController
     public void OnTutorialStartMatch()
     {
         string soundPath = "FX/UI/UI_Invade_01";
-        MainController.Instance.PlaySoundInResource(soundPath, 1.0f);
+        MainController.soundMgr.PlaySoundInResource(soundPath, 1.0f);
         RunOverlapScene(m_oWidget.waitLoadingPrefab);
     }
     #endregion

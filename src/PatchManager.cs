@@ -53,7 +53,7 @@ public class PatchManager : MonoBehaviour
             versionName += "_Test";
         }
         versionName += ".txt";
-        string patchPath = MainController.instance.GetDocPath() + "/" + versionName;
+        string patchPath = MainController.dataMgr.GetDocPath() + "/" + versionName;
         if (File.Exists(patchPath))
         {
             string strVersion = File.ReadAllText(patchPath, Encoding.UTF8);
@@ -61,7 +61,7 @@ public class PatchManager : MonoBehaviour
             PATCH_VERSION = int.Parse(strVersion);
         }
 
-        string finalFloderName = MainController.instance.GetDataPath() + outFolderName;
+        string finalFloderName = MainController.dataMgr.GetDataPath() + outFolderName;
         if (!Directory.Exists(finalFloderName))
         {
             Directory.CreateDirectory(finalFloderName);
@@ -72,7 +72,7 @@ public class PatchManager : MonoBehaviour
     public static int APP_VERSION = 0;
     private void ReadBundleVersion()
     {
-        string patchPath = MainController.instance.GetDocPath() + "/BundlePatchVersion.txt";
+        string patchPath = MainController.dataMgr.GetDocPath() + "/BundlePatchVersion.txt";
         if (File.Exists(patchPath))
         {
             string strVersion = File.ReadAllText(patchPath, Encoding.UTF8);
@@ -82,7 +82,7 @@ public class PatchManager : MonoBehaviour
     }
     private void WriteVersion()
     {
-        string strPatchPath = MainController.instance.GetDocPath() + "/" + versionName;
+        string strPatchPath = MainController.dataMgr.GetDocPath() + "/" + versionName;
         File.WriteAllText(strPatchPath, CurrentPatchVersion.ToString());
     }
     // Update is called once per frame
@@ -141,7 +141,7 @@ public class PatchManager : MonoBehaviour
                                 DataManager.DebugLog("[PatchManager] PatchCount = " + PatchCount);                                
                             }
                             Result[1] = Result[1].Trim();
-                            Result[1] = MainController.instance.AddPlatformBundleName(Result[1]);
+                            Result[1] = MainController.dataMgr.AddPlatformBundleName(Result[1]);
                             DataManager.DebugLog("Patch Index : " + i + " Version : " + CurrentPatchVersion + " len : " + Result[1].Length);
                             DownloadPatchBytes(Result[1]);
                             readytoDownload = false;
@@ -311,7 +311,7 @@ public class PatchManager : MonoBehaviour
             if (Result.Length > 1)
             {
                 Result[1] = Result[1].Trim();
-                Result[1] = MainController.instance.AddPlatformBundleName(Result[1]);
+                Result[1] = MainController.dataMgr.AddPlatformBundleName(Result[1]);
                 if (!FindStringInList(mPatchedList, Result[1]))
                 {
                     DataManager.DebugLog("Add filename : " + Result[1]);
@@ -327,7 +327,7 @@ public class PatchManager : MonoBehaviour
         {
             {
                 string strBundleFileName = (string)mPatchedList[i];
-                string strFullPath = MainController.instance.GetDataPath() + outFolderName + "/" + strBundleFileName;
+                string strFullPath = MainController.dataMgr.GetDataPath() + outFolderName + "/" + strBundleFileName;
                 DataManager.DebugLog("[CheckBundlesExist] strFullPath : " + strFullPath);
                 if (!File.Exists(strFullPath))
                 {
@@ -335,9 +335,9 @@ public class PatchManager : MonoBehaviour
                     {
                         string filename = strBundleFileName.Substring(0, strBundleFileName.IndexOf("Chunk"));
                         DataManager.DebugLog("[CheckBundlesExist] filename : " + filename);
-                        filename = MainController.instance.AddPlatformBundleName(filename);
+                        filename = MainController.dataMgr.AddPlatformBundleName(filename);
                         DataManager.DebugLog("[CheckBundlesExist] filenameWithExt : " + filename);
-                        strFullPath = MainController.instance.GetDataPath() + outFolderName + "/" + filename;
+                        strFullPath = MainController.dataMgr.GetDataPath() + outFolderName + "/" + filename;
                         DataManager.DebugLog("[CheckBundlesExist] strFullPath : " + strFullPath);
                         if (File.Exists(strFullPath))
                             continue;
@@ -409,7 +409,7 @@ public class PatchManager : MonoBehaviour
         DataManager.DebugLog("Notice to Ctrl : " + eState);
         if (eState == E_PATCH_STATE.E_PATCH_COMPLETED)
         {
-            MainController.instance.LoadBundles();
+            MainController.dataMgr.LoadBundles();
         }
         bFinished = true;
     }
@@ -442,7 +442,7 @@ public class PatchManager : MonoBehaviour
         string downloadPath = GetDownloadPath(strFileName);
 
         DataManager.DebugLog("Patching File : [" + downloadPath + "]");
-        wwwPatch = new WWWDownloader(downloadPath, MainController.instance.GetDataPath() + outFolderName + "/");
+        wwwPatch = new WWWDownloader(downloadPath, MainController.dataMgr.GetDataPath() + outFolderName + "/");
 
         do
         {
@@ -523,11 +523,11 @@ public class PatchManager : MonoBehaviour
             string[] arr = str.Split('\t');
             if (arr.Length > 1)
             {
-                string strBundleFileName = MainController.instance.AddPlatformBundleName(arr[1]);
+                string strBundleFileName = MainController.dataMgr.AddPlatformBundleName(arr[1]);
                 DataManager.DebugLog("Merge Index : " + nLine++ + " Version : " + arr[0]  + " len : " + strBundleFileName.Length);
                 if (TKClientConfig.ENCODE_BUNDLE)
                 {
-                    string strPath = MainController.instance.GetDataPath() + outFolderName + "/";
+                    string strPath = MainController.dataMgr.GetDataPath() + outFolderName + "/";
                     string strFileName = strPath + strBundleFileName;
                     DataManager.DebugLog("[MergeBundlesAll] strFileName : " + strFileName);
                     if (File.Exists(strFileName))
@@ -550,7 +550,7 @@ public class PatchManager : MonoBehaviour
             }
         }
         DataManager.DebugLog("End MergeBundlesAll Time : " + Time.realtimeSinceStartup + " term : " + (Time.realtimeSinceStartup - fStartTime));
-        LoadBundle.Initialize(MainController.instance.GetDataPath() + outFolderName + "/");
+        LoadBundle.Initialize(MainController.dataMgr.GetDataPath() + outFolderName + "/");
     }
 
     private bool MergeBinaryFile(string dest, string src)
@@ -596,7 +596,7 @@ public class PatchManager : MonoBehaviour
         stringFileName = strFileName;
         string downloadPath = GetDownloadPath(strFileName);
         DataManager.DebugLog("Patching File : [" + downloadPath + "]");
-        wwwPatch = new WWWDownloader(downloadPath, MainController.instance.GetDataPath() + outFolderName + "/");
+        wwwPatch = new WWWDownloader(downloadPath, MainController.dataMgr.GetDataPath() + outFolderName + "/");
 
         do
         {

@@ -29,8 +29,8 @@ public partial class Player : Human
 			}
 			return;
 		}
-		GamePlayScene gamePlayScene = GamePlayScene.ࢀ;
-		if (gamePlayScene == null || gamePlayScene.ࣈ)
+		GamePlayScene gamePlayScene = GamePlayScene.instance;
+		if (gamePlayScene == null || gamePlayScene.isGameOver)
 		{
 			return;
 		}
@@ -55,21 +55,21 @@ public partial class Player : Human
 			vecTarget.y = gamePlayScene.GetHeight(vecTarget);
 			// At 60 fps a frame of 1/60 s gives a blend of 0.4, so about 40% of the remaining gap
 			// is closed each frame.
-			base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.ࠀ * 24f * num);
+			base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.deltaTime * 24f * num);
 		}
 		else if (IsDeathBlow())
 		{
 			DisableUpdateNavMesh();
 			vecTarget.y = gamePlayScene.GetHeight(vecTarget);
-			base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.ࠀ * 24f * num);
+			base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.deltaTime * 24f * num);
 		}
 		else if (IsAttack() && anim[0].applyRootMotion)
 		{
 			DisableUpdateNavMesh();
 			vecTarget.y = gamePlayScene.GetHeight(vecTarget);
-			base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.ࠀ * 24f * num);
+			base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.deltaTime * 24f * num);
 		}
-		else if (gamePlayScene.dey.IsDrag())
+		else if (gamePlayScene.joystick.IsDrag())
 		{
 			DisableUpdateNavMesh();
 			// While dragging with a mount, the mount is moved and not the player, since the rider
@@ -77,12 +77,12 @@ public partial class Player : Human
 			if (myMount != null)
 			{
 				vecTarget.y = gamePlayScene.GetHeight(vecTarget);
-				myMount.transform.position = Vector3.Lerp(myMount.transform.position, vecTarget, MainController.ࠀ * 24f * num);
+				myMount.transform.position = Vector3.Lerp(myMount.transform.position, vecTarget, MainController.deltaTime * 24f * num);
 			}
 			else
 			{
 				vecTarget.y = gamePlayScene.GetHeight(vecTarget);
-				base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.ࠀ * 24f * num);
+				base.transform.position = Vector3.Lerp(base.transform.position, vecTarget, MainController.deltaTime * 24f * num);
 			}
 		}
 		else
@@ -95,7 +95,7 @@ public partial class Player : Human
 		{
 			DisableUpdateNavMesh();
 		}
-		if (!gamePlayScene.dgr && ena != null && ena.updateRotation)
+		if (!gamePlayScene.isAutoPlaying && ena != null && ena.updateRotation)
 		{
 			ena.updateRotation = false;
 		}
@@ -116,7 +116,7 @@ public partial class Player : Human
 				componentsInChildren[i].SetPlaySpeed(anim[0].speed);
 			}
 		}
-		ࠑ = MainController.ࡒ;
+		ࠑ = MainController.curTime;
 	}
 
 	private void UpdateAttackTime()
@@ -127,7 +127,7 @@ public partial class Player : Human
 		}
 		// Hit-stop lasts 0.1 s. After that, common attacks go back to fPlayAttSpeed and skill
 		// attacks to 1. Other states keep 0.01 until a later speed change.
-		if (MainController.ࡒ > ࠑ + 0.1f)
+		if (MainController.curTime > ࠑ + 0.1f)
 		{
 			if (IsCommonAttack())
 			{
@@ -162,22 +162,22 @@ public partial class Player : Human
 		Vector3 val2 = val;
 		Vector3 val3 = base.transform.position + val2;
 		Vector3 val4 = Vector3.zero;
-		GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (gamePlayScene != null)
 		{
 			float num = 4f;
-			for (int i = 0; i < gamePlayScene.dfc.Length; i++)
+			for (int i = 0; i < gamePlayScene.enemies.Length; i++)
 			{
-				if (gamePlayScene.dfc[i] != null && gamePlayScene.dfc[i].gameObject.activeSelf && gamePlayScene.dfc[i].GetHP() != 0 && !gamePlayScene.dfc[i].IsCannotAttackAni())
+				if (gamePlayScene.enemies[i] != null && gamePlayScene.enemies[i].gameObject.activeSelf && gamePlayScene.enemies[i].GetHP() != 0 && !gamePlayScene.enemies[i].IsCannotAttackAni())
 				{
-					val4 = val3 - gamePlayScene.dfc[i].transform.position;
-					if (gamePlayScene.dfc[i].myMount != null)
+					val4 = val3 - gamePlayScene.enemies[i].transform.position;
+					if (gamePlayScene.enemies[i].myMount != null)
 					{
-						val4 = val3 - gamePlayScene.dfc[i].myMount.transform.position;
+						val4 = val3 - gamePlayScene.enemies[i].myMount.transform.position;
 					}
 					if (!(val4.magnitude >= num))
 					{
-						gamePlayScene.dfc[i].Damaged(this, skillData, string.Empty, 0, false, myMount.nSmashDam, false, false, false, false);
+						gamePlayScene.enemies[i].Damaged(this, skillData, string.Empty, 0, false, myMount.nSmashDam, false, false, false, false);
 					}
 				}
 			}
@@ -187,9 +187,9 @@ public partial class Player : Human
 	private void UpdateMountSmash()
 	{
 		// Fires at most once every ࢩ seconds, and only while mounted with emo at or above 0.99.
-		if (!(myMount == null) && emo >= 0.99f && MainController.ࡒ > hko + ࢩ)
+		if (!(myMount == null) && emo >= 0.99f && MainController.curTime > hko + ࢩ)
 		{
-			hko = MainController.ࡒ;
+			hko = MainController.curTime;
 			HitMountSmash();
 		}
 	}
@@ -200,7 +200,7 @@ public partial class Player : Human
 	/// </summary>
 	private bool CheckApplyRoomMotion()
 	{
-		GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (anim == null || anim[0] == null)
 		{
 			return false;
@@ -228,7 +228,7 @@ public partial class Player : Human
 
 	private void UpdateDeathBlow()
 	{
-		GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (gamePlayScene == null || tickDeathBlow == 0f)
 		{
 			return;
@@ -239,15 +239,15 @@ public partial class Player : Human
 		}
 		// The death-blow ends once its deadline passes. A separate deadline in hkf restores hidden
 		// mobs and points the camera target back at this player.
-		if (MainController.ࡒ > tickDeathBlow)
+		if (MainController.curTime > tickDeathBlow)
 		{
 			gamePlayScene.EndDeathBlow();
 			tickDeathBlow = 0f;
 		}
-		if (hkf != 0f && MainController.ࡒ > hkf)
+		if (hkf != 0f && MainController.curTime > hkf)
 		{
 			gamePlayScene.SetVisibleAllMobExceptMyChar(true);
-			gamePlayScene.det.target = base.transform;
+			gamePlayScene.playerCamera.target = base.transform;
 			hkf = 0f;
 		}
 	}
@@ -260,7 +260,7 @@ public partial class Player : Human
 		}
 		// num is progress from 0 to 1 across ࡇ seconds. For example, 0.15 s into a 0.3 s move
 		// gives num 0.5, the midpoint between ࡘ and eml.
-		float num = (MainController.ࡒ - tickStartMoving) / ࡇ;
+		float num = (MainController.curTime - tickStartMoving) / ࡇ;
 		if (num <= 1f)
 		{
 			vecTarget = ࡘ * (1f - num) + eml * num;
@@ -292,23 +292,23 @@ public partial class Player : Human
 
 	private void Update()
 	{
-		if (MainController.ࢳ == null || anim == null || anim[0] == null)
+		if (MainController.Instance == null || anim == null || anim[0] == null)
 		{
 			return;
 		}
 		// Damage is updated before the scene checks, so it runs even when the rest of the frame is
 		// skipped.
 		UpdateDamage();
-		GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (gamePlayScene == null || gamePlayScene.dhi)
 		{
-			if (GamePlayScene.dgi != 2 || !(MobRaid.evf != 0f))
+			if (GamePlayScene.nGamePlayType != 2 || !(MobRaid.evf != 0f))
 			{
 				if (!UpdateMovingAttack())
 				{
 					if (nHumanControlType != 10 || hkt)
 					{
-						if (MainController.eti == E_SCENE.eSCENE_LOBBY)
+						if (MainController.eCurSCENE == E_SCENE.eSCENE_LOBBY)
 						{
 							colRim = SceneState.ࡰ * 0.85f;
 						}
@@ -347,7 +347,7 @@ public partial class Player : Human
 			ApplyRootMotion(false);
 		}
 		EnableNavMesh();
-		GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		// A pending ࡣ is cleared, and the warp point is stored in ࠤ in its place.
 		if (gamePlayScene != null && gamePlayScene.ࡣ != null)
 		{

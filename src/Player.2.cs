@@ -16,21 +16,21 @@ public partial class Player : Human
         if (range < 2.8f)
             range = 2.8f;
         stSkillData skillData = new stSkillData();
-        skillData.bul = 0;
+        skillData.nID = 0;
         if (nBulletID > 0)
         {
             if (DataManager.GetSkillData(nBulletID, out skillData))
             {
-                range = skillData.ࡅ;
-                strBulletName = skillData.ࢱ;
-                strDamageFX = skillData.bvb;
+                range = skillData.nAttackDistance;
+                strBulletName = skillData.strFXArrow;
+                strDamageFX = skillData.strFXDamage;
             }
         } else if (nRangeAttackID > 0)
         {
             if (DataManager.GetSkillData(nRangeAttackID, out skillData))
             {
-                range = skillData.ࡅ;
-                strBulletName = skillData.ࢱ;
+                range = skillData.nAttackDistance;
+                strBulletName = skillData.strFXArrow;
                 strDamageFX = "";
             }
         }
@@ -43,7 +43,7 @@ public partial class Player : Human
 
         ClearLastTarget();
 
-        GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene();
         if (scene == null)
         {
             if (ArrowPrefab[nBulletID] != null)
@@ -64,7 +64,7 @@ public partial class Player : Human
 
             if (auto_target <= 0)
             {
-                if (!scene.dey.IsDrag() && ࠍ != null)
+                if (!scene.joystick.IsDrag() && ࠍ != null)
                 {
                     Vector3 vLast = ࠍ.anim[0].transform.position;
                     vLast.y += 2.0f;
@@ -84,7 +84,7 @@ public partial class Player : Human
             Vector3 arrowDir = dir;
             int nWay = 1;
             int nNumber = 0;
-            if (skillData.bul > 0) 
+            if (skillData.nID > 0) 
             {
                 int way = (int)DataManager.GetSkillEffect(skillData, DataManager.ࡔ);
                 if (way > 0)
@@ -130,7 +130,7 @@ public partial class Player : Human
 
                 if (nRangeAttackID > 0)
                 {
-                    Arrow bullet = MainController.ࡳ.LoadFXArrow(strBulletName);
+                    Arrow bullet = MainController.dataMgr.LoadFXArrow(strBulletName);
                     if (bullet != null)
                     {
                         shotArrow = Instantiate(bullet, pos, Quaternion.identity) as Arrow;
@@ -139,11 +139,11 @@ public partial class Player : Human
                 } 
                 else if (strBulletName.Length > 0)
                 {
-                    Arrow bullet = MainController.ࡳ.LoadFXArrow(strBulletName);
+                    Arrow bullet = MainController.dataMgr.LoadFXArrow(strBulletName);
                     if (bullet != null)
                     {
                         shotArrow = Instantiate(bullet, pos, Quaternion.identity) as Arrow;
-                        shotArrow.strDamageFX = skillData.bvb;
+                        shotArrow.strDamageFX = skillData.strFXDamage;
                     }
                 }
 
@@ -153,20 +153,20 @@ public partial class Player : Human
                     shotArrow = Instantiate(ArrowPrefab[nBulletID], pos, Quaternion.identity) as Arrow;
 
                     // 이펙트가 배치된것이 있는지..
-                    if (ems != string.Empty && ems != "NONE" && skillData.bul <= 0)
+                    if (ems != string.Empty && ems != "NONE" && skillData.nID <= 0)
                     {
                         shotArrow.strDamageFX = ems;
                     }
                 }
 
-                if (skillData.bul > 0 && DataManager.GetSkillEffect(skillData, "EF_PIERCING") > 0.0f)
+                if (skillData.nID > 0 && DataManager.GetSkillEffect(skillData, "EF_PIERCING") > 0.0f)
                 {
                     shotArrow.bPiercing = true;
                 } else {
                     shotArrow.bPiercing = false;
                 }
 
-                if (skillData.bul > 0 && DataManager.GetSkillEffect(skillData, "EF_SPLASH") > 0.0f)
+                if (skillData.nID > 0 && DataManager.GetSkillEffect(skillData, "EF_SPLASH") > 0.0f)
                 {
                     shotArrow.nSplashCount = (int)DataManager.GetSkillEffect(skillData, "EF_SPLASH");
                 }
@@ -175,9 +175,9 @@ public partial class Player : Human
                     shotArrow.nSplashCount = 0;
                 }
 
-                if (skillData.bul > 0 && skillData.ࡣ > shotArrow.fRadius)
+                if (skillData.nID > 0 && skillData.nAttackRadius > shotArrow.fRadius)
                 {
-                    shotArrow.fRadius = skillData.ࡣ;
+                    shotArrow.fRadius = skillData.nAttackRadius;
                 }
 
                 // Child renderers are moved onto the player's layer.
@@ -215,7 +215,7 @@ public partial class Player : Human
     // 화살에 공격중ID를 붙여서 발사하는 함수.
     private void CreateRangeAttackerWithArrow(stSkillData skillData)
     {
-        ShotArrow(0, skillData.ࢱ, string.Empty, skillData.bul);
+        ShotArrow(0, skillData.strFXArrow, string.Empty, skillData.nID);
     }
 
 
@@ -247,10 +247,10 @@ public partial class Player : Human
             return;
 
         anim[0].speed = 1.0f;
-        anim[0].Play(Attacker.ࢉ);
-        MainController.ࡊ.PlaySoundInResource("FX/Character/Cha_Roll");
+        anim[0].Play(Attacker.STATE_NAME_ROLLING);
+        MainController.soundMgr.PlaySoundInResource("FX/Character/Cha_Roll");
 
-        ࠏ = MainController.ࡒ;
+        ࠏ = MainController.curTime;
         ࡷ = transform.position;
         hka = targetPos;
     }
@@ -270,18 +270,18 @@ public partial class Player : Human
         float RollingCoolTime = Player.ࠃ;
 
         // PVP 대전상태의 Player 캐릭터라면 속도 업그레이드 처리 3초
-        if (nHumanControlType == (int)PlayerControlType.Player)
+        if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.Player)
         {
             RollingCoolTime = 3.0f;
         }
 
-        GamePlayScene scene = MainController.ࢳ.GetGamePlayScene() as GamePlayScene;
-        if(scene != null && GamePlayScene.dgi == (int)DungeonMode.Personal)
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene() as GamePlayScene;
+        if(scene != null && GamePlayScene.nGamePlayType == (int)DungeonMode.Personal)
         {
             RollingCoolTime = 3.0f;
         }
         // 구르기는 0.7초 지났다면 쓸 수 있도록 한다.
-        if ((hkb != 0.0f) && (MainController.ࡒ < hkb + RollingCoolTime))
+        if ((hkb != 0.0f) && (MainController.curTime < hkb + RollingCoolTime))
         {
             return false;
         }
@@ -301,11 +301,11 @@ public partial class Player : Human
             return false;
 
         float RollingCoolTime = Player.ࠃ;
-        if (nHumanControlType == (int)PlayerControlType.VSPlayer)
+        if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.VSPlayer)
             RollingCoolTime = 3.0f;
 
         // 구르기는 0.7초 지났다면 쓸 수 있도록 한다.
-        if ((hkb != 0.0f) && (MainController.ࡒ < hkb + RollingCoolTime))
+        if ((hkb != 0.0f) && (MainController.curTime < hkb + RollingCoolTime))
         {
             return false;
         }
@@ -321,24 +321,24 @@ public partial class Player : Human
 
         // The cooldown timestamp is set before the state check, so even a refused roll still uses
         // up the cooldown.
-        hkb = MainController.ࡒ;
+        hkb = MainController.curTime;
 
         AnimatorStateInfo info = anim[0].GetCurrentAnimatorStateInfo(0);
         // A roll is refused while one of these states is already playing, or while a skill is
         // active.
-        if (info.nameHash != Attacker.ࢢ 
-            && info.nameHash != Attacker.ࢹ 
-            && info.nameHash != Attacker.ࠍ 
-            && info.nameHash != Attacker.ࢉ 
-            && info.nameHash != Attacker.bdx
+        if (info.nameHash != Attacker.STATE_NAME_WOUND 
+            && info.nameHash != Attacker.STATE_NAME_DEATH 
+            && info.nameHash != Attacker.STATE_NAME_MOUNTDEATH 
+            && info.nameHash != Attacker.STATE_NAME_ROLLING 
+            && info.nameHash != Attacker.STATE_NAME_DASH01
             && !IsSkillAttack()
             )
         {
             anim[0].speed = 1.0f;
-            anim[0].Play(Attacker.ࢉ);
-            MainController.ࡊ.PlaySoundInResource("FX/Character/Cha_Roll");
+            anim[0].Play(Attacker.STATE_NAME_ROLLING);
+            MainController.soundMgr.PlaySoundInResource("FX/Character/Cha_Roll");
 
-            ࠏ = MainController.ࡒ;
+            ࠏ = MainController.curTime;
             ࡷ = transform.position;
             hka = transform.position;
 
@@ -384,15 +384,15 @@ public partial class Player : Human
 
             // Only the locally controlled player broadcasts its roll end point, with send type 1,
             // so the opponent can replay it through StartRollingNetwork.
-            if( nHumanControlType == (int)PlayerControlType.Player )
+            if( nHumanControlType == (int)HUMAN_CONTROL_TYPE.Player )
             {
                 // 위치를 전송한다
-                GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+                GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 
                 Vector3 vRot = anim[0].transform.rotation.eulerAngles;
                 
-                string strSenderID = "P_" + scene.dhc.ࠁ.ToString();
-                MainController.ࡳ.PVP_SendPos(strSenderID, 1, hka.x, hka.y, hka.z, vRot.x, vRot.y, vRot.z);
+                string strSenderID = "P_" + scene.pvpRealTime.ࠁ.ToString();
+                MainController.dataMgr.PVP_SendPos(strSenderID, 1, hka.x, hka.y, hka.z, vRot.x, vRot.y, vRot.z);
             }
         }
     }
@@ -407,9 +407,9 @@ public partial class Player : Human
             return;
 
         anim[0].speed = 1.0f;
-        anim[0].Play(Attacker.bdx);
+        anim[0].Play(Attacker.STATE_NAME_DASH01);
 
-        hkc = MainController.ࡒ;
+        hkc = MainController.curTime;
         hkd = transform.position;
         hke = transform.position;
 
@@ -454,16 +454,16 @@ public partial class Player : Human
             ࡉ = 0.1f;
 
         Vector3 vRot = anim[0].transform.rotation.eulerAngles;
-        GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 
-        if (scene != null && scene.dhc != null)
+        if (scene != null && scene.pvpRealTime != null)
         {
-            string strSenderID = "P_" + scene.dhc.ࠁ.ToString();
-            MainController.ࡳ.PVP_SendDash(strSenderID, hke.x, hke.y, hke.z, vRot.x, vRot.y, vRot.z, ࡉ);
+            string strSenderID = "P_" + scene.pvpRealTime.ࠁ.ToString();
+            MainController.dataMgr.PVP_SendDash(strSenderID, hke.x, hke.y, hke.z, vRot.x, vRot.y, vRot.z, ࡉ);
         }
 
         // 대시 애니
-        FXScript fxScript = MainController.ࡳ.LoadFX("character_fx_dashattack");
+        FXScript fxScript = MainController.dataMgr.LoadFX("character_fx_dashattack");
         FXScript fx = Instantiate(fxScript, Vector3.zero, Quaternion.identity) as FXScript;
         fx.transform.parent = transform;
         fx.transform.localPosition = Vector3.zero;
@@ -481,15 +481,15 @@ public partial class Player : Human
             return;
 
         anim[0].speed = 1.0f;
-        anim[0].Play(Attacker.bdx);
+        anim[0].Play(Attacker.STATE_NAME_DASH01);
 
-        hkc = MainController.ࡒ;
+        hkc = MainController.curTime;
         hkd = transform.position;
         hke = pos;
         ࡉ = dash;
 
         // 대시 애니
-        FXScript fxScript = MainController.ࡳ.LoadFX("character_fx_dashattack");
+        FXScript fxScript = MainController.dataMgr.LoadFX("character_fx_dashattack");
         FXScript fx = Instantiate(fxScript, Vector3.zero, Quaternion.identity) as FXScript;
         fx.transform.parent = transform;
         fx.transform.localPosition = Vector3.zero;
@@ -505,17 +505,17 @@ public partial class Player : Human
             return;
 
         AnimatorStateInfo info = anim[0].GetCurrentAnimatorStateInfo(0);
-        if (info.nameHash != Attacker.ࢢ
-            && info.nameHash != Attacker.ࢹ
-            && info.nameHash != Attacker.ࠍ
-            && info.nameHash != Attacker.ࢉ
-            && info.nameHash != Attacker.bdx
+        if (info.nameHash != Attacker.STATE_NAME_WOUND
+            && info.nameHash != Attacker.STATE_NAME_DEATH
+            && info.nameHash != Attacker.STATE_NAME_MOUNTDEATH
+            && info.nameHash != Attacker.STATE_NAME_ROLLING
+            && info.nameHash != Attacker.STATE_NAME_DASH01
             && !IsAttack()
             )
         {
             // The local player takes the network path instead, so the local and sent dash use the
             // same end point.
-            if( nHumanControlType == (int)PlayerControlType.Player )
+            if( nHumanControlType == (int)HUMAN_CONTROL_TYPE.Player )
             {
                 StartDashNetworkSend();
 
@@ -523,12 +523,12 @@ public partial class Player : Human
             }
 
             anim[0].speed = 1.0f;
-            anim[0].Play(Attacker.bdx);
+            anim[0].Play(Attacker.STATE_NAME_DASH01);
             SetAttack(9);
 
             anim[0].applyRootMotion = false;
 
-            hkc = MainController.ࡒ;
+            hkc = MainController.curTime;
             hkd = transform.position;
             hke = transform.position;
 
@@ -585,7 +585,7 @@ public partial class Player : Human
             DisableUpdateNavMesh();
 
             // 대시 애니
-            FXScript fxScript = MainController.ࡳ.LoadFX("character_fx_dashattack");
+            FXScript fxScript = MainController.dataMgr.LoadFX("character_fx_dashattack");
             FXScript fx = Instantiate(fxScript, Vector3.zero, Quaternion.identity) as FXScript;
             fx.transform.parent = transform;
             fx.transform.localPosition = Vector3.zero;
@@ -606,19 +606,19 @@ public partial class Player : Human
             return false;
 
         // 게임플레이 씬
-        GamePlayScene gamescene = GamePlayScene.ࢀ;
+        GamePlayScene gamescene = GamePlayScene.instance;
         if (gamescene == null)
             return false;
 
         // Normalized progress of the roll: 0 at the start, 1 when the roll duration has passed.
-        float t_time = (MainController.ࡒ - ࠏ) / Player.ࢵ;
+        float t_time = (MainController.curTime - ࠏ) / Player.ࢵ;
         if (t_time <= 1.0f)
         {
             // The target moves linearly from the start point to the end point, and the transform
             // is smoothed toward it every frame.
             vecTarget = ࡷ * (1.0f - t_time) + hka * t_time;
 
-            transform.position = Vector3.Lerp(transform.position, vecTarget, MainController.ࠀ * 24.0f * 1.0f);
+            transform.position = Vector3.Lerp(transform.position, vecTarget, MainController.deltaTime * 24.0f * 1.0f);
 
             ApplyRootMotion(false);
             return true;
@@ -636,32 +636,32 @@ public partial class Player : Human
         
         // The second operand is covered by the first, so only the VSPlayer type decides this
         // branch.
-        if (nHumanControlType == (int)PlayerControlType.VSPlayer
-            || (nHumanControlType == (int)PlayerControlType.VSPlayer 
+        if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.VSPlayer
+            || (nHumanControlType == (int)HUMAN_CONTROL_TYPE.VSPlayer 
             && hkt == true
             ))
         {
             if(t_time >= 1.0f)
             {
-                anim[0].Play(Attacker.ࠨ);
+                anim[0].Play(Attacker.STATE_NAME_READY);
             }
             else
             {
-                transform.position = Vector3.Lerp(transform.position, vecTarget, MainController.ࠀ * 24.0f * 1.0f);
+                transform.position = Vector3.Lerp(transform.position, vecTarget, MainController.deltaTime * 24.0f * 1.0f);
             }
         } 
         else if (
-            nHumanControlType == (int)PlayerControlType.PUPlayer
-            || nHumanControlType == (int)PlayerControlType.PVPPlayer
+            nHumanControlType == (int)HUMAN_CONTROL_TYPE.PUPlayer
+            || nHumanControlType == (int)HUMAN_CONTROL_TYPE.PVPPlayer
             )
         {
             if (t_time >= 1.0f)
             {
-                anim[0].Play(Attacker.ࠨ);
+                anim[0].Play(Attacker.STATE_NAME_READY);
             }
             else
             {
-                transform.position = Vector3.Lerp(transform.position, vecTarget, MainController.ࠀ * 24.0f * 1.0f);
+                transform.position = Vector3.Lerp(transform.position, vecTarget, MainController.deltaTime * 24.0f * 1.0f);
             }
         }
         
@@ -675,17 +675,17 @@ public partial class Player : Human
         int nAniState = GetAniState();
 
         // Idle로 가면은 무조건 대시타입이 0이다.
-        if (nAniState == Attacker.ࠨ)
+        if (nAniState == Attacker.STATE_NAME_READY)
         {
             ࡏ = 0;
         }
 
-        if (nAniState != Attacker.ࡡ)
+        if (nAniState != Attacker.STATE_NAME_ATTACK9)
         {
             return;
         }
 
-        GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 
         if (scene == null)
             return;
@@ -694,7 +694,7 @@ public partial class Player : Human
         // area during the dash-attack state.
         if (anim != null && anim[0] != null && UnityEngine.Input.GetMouseButton(0))
         {
-            NGUIInputImmediate ngInput = scene.ࠅ.djk.GetComponent<NGUIInputImmediate>();
+            NGUIInputImmediate ngInput = scene.ui.djk.GetComponent<NGUIInputImmediate>();
             Vector2 vPos = UnityEngine.Input.mousePosition;
             if (ngInput.Contains(vPos))
             {
@@ -731,7 +731,7 @@ public partial class Player : Human
         if (anim[0] == null)
             return false;
 
-        GamePlayScene scene = MainController.ࢳ.GetGamePlayScene() as GamePlayScene;
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene() as GamePlayScene;
         if (scene == null)
             return false;
 
@@ -745,12 +745,12 @@ public partial class Player : Human
         if (target != null)
             bMove = false;
 
-        float t_time = (MainController.ࡒ - hkc) / ࡉ;
+        float t_time = (MainController.curTime - hkc) / ࡉ;
         if (t_time <= 1.0f)
         {
             vecTarget = hkd * (1.0f - t_time) + hke * t_time;
 
-            transform.position = Vector3.Lerp(transform.position, vecTarget, MainController.ࠀ * 24.0f * 1.0f);
+            transform.position = Vector3.Lerp(transform.position, vecTarget, MainController.deltaTime * 24.0f * 1.0f);
 
             ApplyRootMotion(false);
         }
@@ -777,7 +777,7 @@ public partial class Player : Human
     // 대쉬 동작중 앞에 공간이 있는지 확인하는 함수    
     private bool CanGoForward(float fRange = 2.0f)
     {
-        GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene();
         if (scene == null)
             return false;
 
@@ -849,7 +849,7 @@ public partial class Player : Human
     // 대쉬 동작중 뒤에 공간이 있는지 확인하는 함수
     private bool CanGoBackward(float fRange = 4.0f)       
     {
-        GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+        GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 
         Vector3 vForward = anim[0].transform.forward;
         vForward.Normalize();
@@ -903,20 +903,20 @@ public partial class Player : Human
     // 원거리에 맞는 평타 스테이트를 리턴시켜준다.
     protected int AdjustArcherAttackAni(int nAttack)
     {
-        if (nHumanControlType == (int)PlayerControlType.Player)
+        if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.Player)
         {
             return AdjustArcherAttackAniNetwork(nAttack);
         }
-        else if (nHumanControlType == (int)PlayerControlType.DominionPlayer)
+        else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.DominionPlayer)
         {
             return AdjustArcherAttackAniDominion(nAttack);
         }
-        else if (nHumanControlType == (int)PlayerControlType.PVPPlayer || nHumanControlType == (int)PlayerControlType.PUPlayer)
+        else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.PVPPlayer || nHumanControlType == (int)HUMAN_CONTROL_TYPE.PUPlayer)
         {
             return AdjustArcherAttackAniGuildWar(nAttack);
         }
 
-        GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+        GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
         if (gamePlayScene == null)
         {
             return nAttack;
@@ -928,9 +928,9 @@ public partial class Player : Human
         int nTrigger = GetHitTrigger();
         // The trigger distance is used only when the trigger index is valid; otherwise it stays at
         // MaxValue, so any found mob wins.
-        if (nTrigger >= 0 && nTrigger < gamePlayScene.ࢢ.Length)
+        if (nTrigger >= 0 && nTrigger < gamePlayScene.mobGateTriggers.Length)
         {
-            fMagTrigger = (gamePlayScene.ࢢ[nTrigger].transform.position - transform.position).magnitude;
+            fMagTrigger = (gamePlayScene.mobGateTriggers[nTrigger].transform.position - transform.position).magnitude;
         }
 
         if (target != null && fMagStep < fMagTrigger)
@@ -948,7 +948,7 @@ public partial class Player : Human
         }
         else              // 트리거로 변경해준다.
         {
-            if (nTrigger >= 0 && nTrigger < gamePlayScene.ࢢ.Length)
+            if (nTrigger >= 0 && nTrigger < gamePlayScene.mobGateTriggers.Length)
             {
                 nAttack = 10;
             }
@@ -960,13 +960,13 @@ public partial class Player : Human
 
     protected int AdjustArcherAttackAniNetwork(int nAttack)
     {
-        GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+        GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
         if (gamePlayScene == null)
         {
             return nAttack;
         }
 
-        Human target = gamePlayScene.dhc.FindNearMob(this);
+        Human target = gamePlayScene.pvpRealTime.FindNearMob(this);
 
         if (target != null)
         {
@@ -981,7 +981,7 @@ public partial class Player : Human
         else              // 트리거로 변경해준다.
         {
             int nTrigger = GetHitTrigger();
-            if (nTrigger >= 0 && nTrigger < gamePlayScene.ࢢ.Length)
+            if (nTrigger >= 0 && nTrigger < gamePlayScene.mobGateTriggers.Length)
             {
                 nAttack = 10;
             }
@@ -993,30 +993,30 @@ public partial class Player : Human
 
     protected int AdjustArcherAttackAniDominion(int nAttack)
     {
-        GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+        GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
         if (gamePlayScene == null)
         {
             return nAttack;
         }
 
-        if (gamePlayScene.dha == null && gamePlayScene.ࡼ == null)
+        if (gamePlayScene.dominionPlay == null && gamePlayScene.dominionRevolt == null)
         {
             return nAttack;
         }
 
-        if (gamePlayScene.dha != null && gamePlayScene.dha.ࢼ == false)
+        if (gamePlayScene.dominionPlay != null && gamePlayScene.dominionPlay.ࢼ == false)
         {
             return nAttack;
         }
 
         Human target = null;
-        if (gamePlayScene.dha != null)
+        if (gamePlayScene.dominionPlay != null)
         {
-            target = gamePlayScene.dha.FindNearMob(this);
+            target = gamePlayScene.dominionPlay.FindNearMob(this);
         }
-        else if (gamePlayScene.ࡼ != null)
+        else if (gamePlayScene.dominionRevolt != null)
         {
-            target = gamePlayScene.ࡼ.FindNearMob(this);
+            target = gamePlayScene.dominionRevolt.FindNearMob(this);
         }
 
         if (target != null)
@@ -1032,7 +1032,7 @@ public partial class Player : Human
         else              // 트리거로 변경해준다.
         {
             int nTrigger = GetHitTrigger();
-            if (nTrigger >= 0 && nTrigger < gamePlayScene.ࢢ.Length)
+            if (nTrigger >= 0 && nTrigger < gamePlayScene.mobGateTriggers.Length)
             {
                 nAttack = 10;
             }
@@ -1044,18 +1044,18 @@ public partial class Player : Human
 
     protected int AdjustArcherAttackAniGuildWar(int nAttack)
     {
-        GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+        GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
         if (gamePlayScene == null)
         {
             return nAttack;
         }
 
-        if (gamePlayScene.dhe == null)
+        if (gamePlayScene.guildWarBattle == null)
         {
             return nAttack;
         }
 
-        Human target = gamePlayScene.dhe.FindNearMob(this);
+        Human target = gamePlayScene.guildWarBattle.FindNearMob(this);
 
         if (target != null)
         {
@@ -1070,7 +1070,7 @@ public partial class Player : Human
         else              // 트리거로 변경해준다.
         {
             int nTrigger = GetHitTrigger();
-            if (nTrigger >= 0 && nTrigger < gamePlayScene.ࢢ.Length)
+            if (nTrigger >= 0 && nTrigger < gamePlayScene.mobGateTriggers.Length)
             {
                 nAttack = 10;
             }
@@ -1087,7 +1087,7 @@ public partial class Player : Human
         int nSkillIndex = -1;
         for (int i = 0; i < hkp.bxk.Length; i++)
         {
-            if (skillData.bul == hkp.bxk[i].bvf)
+            if (skillData.nID == hkp.bxk[i].bvf)
             {
                 nSkillIndex = i;
                 break;
@@ -1120,7 +1120,7 @@ public partial class Player : Human
         int nSkillIndex = -1;
         for (int i = 0; i < hkp.bxk.Length; i++)
         {
-            if (skillData.bul == hkp.bxk[i].bvf)
+            if (skillData.nID == hkp.bxk[i].bvf)
             {
                 nSkillIndex = i;
                 break;
@@ -1151,7 +1151,7 @@ public partial class Player : Human
         int nSkillIndex = -1;
         for (int i = 0; i < hkp.bxk.Length; i++)
         {
-            if (skillData.bul == hkp.bxk[i].bvf)
+            if (skillData.nID == hkp.bxk[i].bvf)
             {
                 nSkillIndex = i;
                 break;

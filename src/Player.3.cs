@@ -30,14 +30,14 @@ public partial class Player : Human
 			return;
 		}
 
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		anim[0].speed = fPlayAttSpeed;
 		if (myMount != null)
 		{
 			myMount.Anim.speed = 1f;
-			if (!scene.dey.IsDrag() && !scene.dgr)
+			if (!scene.joystick.IsDrag() && !scene.isAutoPlaying)
 			{
-				myMount.Anim.Play(Attacker.ࠅ);
+				myMount.Anim.Play(Attacker.STATE_NAME_ATTACK1);
 			}
 		}
 		hky = false;
@@ -54,7 +54,7 @@ public partial class Player : Human
 		}
 		if (target != null)
 		{
-			if (!scene.dey.IsDrag())
+			if (!scene.joystick.IsDrag())
 			{
 				dir = target.transform.position - transform.position;
 			}
@@ -86,10 +86,10 @@ public partial class Player : Human
 			anim[0].speed = 1f;
 			if (DataManager.GetSkillData(nSkillIndex, out skillData))
 			{
-				int skillAni = Animator.StringToHash("Base Layer." + skillData.ࡍ);
-				if (skillData.ࢱ.Length > 0 && skillData.ࢱ != "NONE")
+				int skillAni = Animator.StringToHash("Base Layer." + skillData.strAnimation);
+				if (skillData.strFXArrow.Length > 0 && skillData.strFXArrow != "NONE")
 				{
-					ࢽ = MainController.ࡒ;
+					ࢽ = MainController.curTime;
 				}
 
 				bool bComboAttack = (weapon == DataManager.ࡐ || weapon == DataManager.cjn || weapon == DataManager.cjs) && (nAttack == 4 || nAttack == 8);
@@ -102,7 +102,7 @@ public partial class Player : Human
 					}
 					hkw = 0f;
 				}
-				else if (skillData.bul > 0 && skillData.buq == DataManager.GetStringDefine("INSTANT_MOVE"))
+				else if (skillData.nID > 0 && skillData.nMovement == DataManager.GetStringDefine("INSTANT_MOVE"))
 				{
 					ࢺ = 0;
 					// Skill numbers start at 1 from ࠕ; e.g. nAttack equal to ࠕ + 1 gives the
@@ -111,10 +111,10 @@ public partial class Player : Human
 					int voiceNo = UnityEngine.Random.Range(1, 3);
 					string sound = string.Format("{0}/{1}_{2}_Skill{3}_{4}", strCharKey, strCharKey, DataManager.cgi, skillNo, voiceNo);
 					DataManager.DebugLog("Skill Attack Sound : " + sound);
-					MainController.ࡊ.PlaySoundInResource(sound, 1f);
+					MainController.soundMgr.PlaySoundInResource(sound, 1f);
 					// If no instant-move target is found, the hkn targets are cleared and a plain
 					// attack animation plays instead of the skill.
-					if (!GetInstantMoveTarget(skillData.ࡅ, ࢺ))
+					if (!GetInstantMoveTarget(skillData.nAttackDistance, ࢺ))
 					{
 						for (int i = 0; i < hkn.Length; i++)
 						{
@@ -122,15 +122,15 @@ public partial class Player : Human
 						}
 						if (myMount != null)
 						{
-							anim[0].Play(Attacker.ࠅ);
+							anim[0].Play(Attacker.STATE_NAME_ATTACK1);
 						}
 						else if (anim[0].GetInteger("AttackType") == 0)
 						{
-							anim[0].Play(Attacker.ࠅ);
+							anim[0].Play(Attacker.STATE_NAME_ATTACK1);
 						}
 						else if (anim[0].GetInteger("AttackType") == 1)
 						{
-							anim[0].Play(Attacker.ࡃ);
+							anim[0].Play(Attacker.STATE_NAME_ATTACK5);
 						}
 					}
 					else
@@ -143,25 +143,25 @@ public partial class Player : Human
 					anim[0].Play(skillAni);
 				}
 
-				if (skillData.bva != "NONE")
+				if (skillData.strSpellSound != "NONE")
 				{
-					MainController.ࡊ.PlaySoundInResource(skillData.bva, 1f);
+					MainController.soundMgr.PlaySoundInResource(skillData.strSpellSound, 1f);
 				}
 				if (!bComboAttack)
 				{
-					tickSkillAttack = MainController.ࡒ;
-					termSkill = skillData.buw;
-					DataManager.DebugLog("Skill RimColor : " + skillData.ࢅ);
-					SetRim(skillData.ࢅ);
+					tickSkillAttack = MainController.curTime;
+					termSkill = skillData.fCoolTime;
+					DataManager.DebugLog("Skill RimColor : " + skillData.colRimColor);
+					SetRim(skillData.colRimColor);
 				}
-				if (skillData.ࢿ != "NONE")
+				if (skillData.strFXExtra != "NONE")
 				{
-					tickFXExtra = MainController.ࡒ;
+					tickFXExtra = MainController.curTime;
 				}
 				if (skillData.ࢇ != "NONE")
 				{
 					string fxName = skillData.ࢇ;
-					FXScript fxPrefab = MainController.ࡳ.LoadFX(fxName);
+					FXScript fxPrefab = MainController.dataMgr.LoadFX(fxName);
 					if (fxPrefab == null)
 					{
 						return;
@@ -216,7 +216,7 @@ public partial class Player : Human
 					SetTargetSpeed(0f);
 					emo = 0f;
 					anim[0].SetFloat("Speed", emo);
-					nMovement = skillData.bus;
+					nMovement = skillData.nMovement;
 				}
 				if (nMovement == DataManager.GetStringDefine("BACKWARD") && !CanGoBackward(4f))
 				{
@@ -228,7 +228,7 @@ public partial class Player : Human
 		{
 			// A plain attack clears bul so that the skill checks further down and the PVP packet
 			// treat it as a non-skill attack.
-			skillData.bul = 0;
+			skillData.nID = 0;
 			if (weapon == DataManager.ࡐ || weapon == DataManager.cjn)
 			{
 				nAttack = AdjustArcherAttackAni(nAttack);
@@ -276,19 +276,19 @@ public partial class Player : Human
 			int aniState = GetAniState();
 			if (nAttack == 1)
 			{
-				if (aniState != Attacker.bea && aniState != Attacker.ࣇ && aniState != Attacker.ࡡ)
+				if (aniState != Attacker.STATE_NAME_ATTACK4 && aniState != Attacker.STATE_NAME_ATTACK8 && aniState != Attacker.STATE_NAME_ATTACK9)
 				{
 					if (myMount != null)
 					{
-						anim[0].Play(Attacker.ࠅ);
+						anim[0].Play(Attacker.STATE_NAME_ATTACK1);
 					}
 					else if (anim[0].GetInteger("AttackType") == 0)
 					{
-						anim[0].Play(Attacker.ࠅ);
+						anim[0].Play(Attacker.STATE_NAME_ATTACK1);
 					}
 					else if (anim[0].GetInteger("AttackType") == 1)
 					{
-						anim[0].Play(Attacker.ࡃ);
+						anim[0].Play(Attacker.STATE_NAME_ATTACK5);
 					}
 				}
 			}
@@ -296,21 +296,21 @@ public partial class Player : Human
 			{
 				if (myMount != null)
 				{
-					anim[0].Play(Attacker.ࠅ);
+					anim[0].Play(Attacker.STATE_NAME_ATTACK1);
 				}
 				else
 				{
-					anim[0].Play(Attacker.ࢼ);
+					anim[0].Play(Attacker.STATE_NAME_ATTACK10);
 				}
 			}
-			else if (aniState == Attacker.ࠨ && nAttack > 1 && nAttack < ࠕ && nHumanControlType == 4)
+			else if (aniState == Attacker.STATE_NAME_READY && nAttack > 1 && nAttack < ࠕ && nHumanControlType == 4)
 			{
 				int attackAni = Animator.StringToHash("Base Layer.Attack" + nAttack.ToString());
 				anim[0].Play(attackAni);
 			}
 		}
 
-		tickAttack = MainController.ࡒ;
+		tickAttack = MainController.curTime;
 		// nAttack 0 stops here: no PVP send and no target lock, only the attack tick is updated.
 		if (nAttack == 0 || scene == null)
 		{
@@ -326,7 +326,7 @@ public partial class Player : Human
 		{
 			// Control type 1 sends its attack to the PVP opponent and uses the character position
 			// when vecTarget is zero.
-			dir = scene.dhc.hft[scene.dhc.hfw].transform.position - transform.position;
+			dir = scene.pvpRealTime.hft[scene.pvpRealTime.hfw].transform.position - transform.position;
 			dir.y = 0f;
 			if (nAttack != 10)
 			{
@@ -338,8 +338,8 @@ public partial class Player : Human
 				pos = transform.position;
 			}
 			Vector3 rot = anim[0].transform.rotation.eulerAngles;
-			string playerKey = "P_" + scene.dhc.ࠁ.ToString();
-			MainController.ࡳ.PVP_SendAttack(playerKey, nAttack, skillData.bul, pos.x, pos.y, pos.z, rot.x, rot.y, rot.z);
+			string playerKey = "P_" + scene.pvpRealTime.ࠁ.ToString();
+			MainController.dataMgr.PVP_SendAttack(playerKey, nAttack, skillData.nID, pos.x, pos.y, pos.z, rot.x, rot.y, rot.z);
 		}
 
 		if (target == null)
@@ -364,7 +364,7 @@ public partial class Player : Human
 		{
 			distance = 1f;
 		}
-		if (!scene.dey.IsDrag() && target != null && nAttack != 10)
+		if (!scene.joystick.IsDrag() && target != null && nAttack != 10)
 		{
 			SetCharDir(dir);
 		}
@@ -372,7 +372,7 @@ public partial class Player : Human
 		float maxRange = attackRange;
 		// Ranged weapons and skills with a ࢱ value use ArrowDistance instead, still with a floor
 		// of 2.8, but only when not mounted.
-		if ((weapon == DataManager.ࡐ || weapon == DataManager.cjn || (skillData.bul > 0 && skillData.ࢱ.Length > 0 && skillData.ࢱ != "NONE")) && myMount == null)
+		if ((weapon == DataManager.ࡐ || weapon == DataManager.cjn || (skillData.nID > 0 && skillData.strFXArrow.Length > 0 && skillData.strFXArrow != "NONE")) && myMount == null)
 		{
 			maxRange = ArrowDistance + fAttRangeUp;
 			if (maxRange < 2.8f)
@@ -410,7 +410,7 @@ public partial class Player : Human
 			{
 				anim[0].speed = fMoveSpeed * fPlayMoveSpeed;
 			}
-			if (stateInfo.nameHash == Attacker.ࠨ)
+			if (stateInfo.nameHash == Attacker.STATE_NAME_READY)
 			{
 				SetRim(colRim);
 			}
@@ -443,7 +443,7 @@ public partial class Player : Human
 		{
 			return false;
 		}
-		if (GetAniState() == Attacker.ࡐ)
+		if (GetAniState() == Attacker.STATE_NAME_KNOCKBACK)
 		{
 			return false;
 		}
@@ -462,15 +462,15 @@ public partial class Player : Human
 		ࡁ = anim[0].transform.forward;
 		ࡔ = anim[0].transform.right;
 		SetAttack(14, skillIndex);
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene != null)
 		{
 			// ࡒ + 1.33 gives the time that hkf holds; tickDeathBlow ends after the skill duration
 			// buw.
-			hkf = MainController.ࡒ + 1.33f;
+			hkf = MainController.curTime + 1.33f;
 			if (DataManager.GetSkillData(skillIndex, out skillData))
 			{
-				tickDeathBlow = MainController.ࡒ + skillData.buw;
+				tickDeathBlow = MainController.curTime + skillData.fCoolTime;
 			}
 			scene.SetDeathBlowCamera();
 			scene.DisableDeathBlowButton();
@@ -482,7 +482,7 @@ public partial class Player : Human
 		int voiceNo = UnityEngine.Random.Range(1, 3);
 		string sound = string.Format("{0}/{1}_{2}_Appear_{3}", strCharKey, strCharKey, DataManager.cgi, voiceNo);
 		DataManager.DebugLog("Skill Sound : " + sound);
-		return MainController.ࡊ.PlaySoundInResourceGetLength(sound, 1f);
+		return MainController.soundMgr.PlaySoundInResourceGetLength(sound, 1f);
 	}
 
 	public void PlayVictoryVoice()
@@ -490,7 +490,7 @@ public partial class Player : Human
 		int voiceNo = UnityEngine.Random.Range(1, 3);
 		string sound = string.Format("{0}/{1}_{2}_Victory_{3}", strCharKey, strCharKey, DataManager.cgi, voiceNo);
 		DataManager.DebugLog("Skill Sound : " + sound);
-		MainController.ࡊ.PlaySoundInResource(sound, 1f);
+		MainController.soundMgr.PlaySoundInResource(sound, 1f);
 	}
 
 	public void PlaySkill1()
@@ -523,7 +523,7 @@ public partial class Player : Human
 		// The effect is placed at the weapon and then re-parented to the body, so it keeps that
 		// spot but no longer follows the weapon.
 		fx.transform.parent = transform;
-		MainController.ࡊ.PlaySoundInResource("Defence", 1f);
+		MainController.soundMgr.PlaySoundInResource("Defence", 1f);
 	}
 
 	public override void HPSteal(int nDamage)
@@ -544,24 +544,24 @@ public partial class Player : Human
 		// Heal is the flat part plus a percent of the damage, truncated; e.g. base 10, rate 5 and
 		// damage 400 give 10 + 20 = 30.
 		int heal = (int)(baseSteal + nDamage * stealRate);
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
-		if (scene != null && GetHP() > 0 && this == scene.dez)
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
+		if (scene != null && GetHP() > 0 && this == scene.player)
 		{
 			scene.AddHP(heal);
 		}
 		// Unlike the check above, scene is not tested for null before this point.
-		if (scene.ࡉ != null)
+		if (scene.mobRaid != null)
 		{
-			for (int i = 0; i < scene.ࡉ.eux.Length; i++)
+			for (int i = 0; i < scene.mobRaid.eux.Length; i++)
 			{
-				if (scene.ࡉ.eux[i] != null && scene.ࡉ.eux[i].GetHP() > 0)
+				if (scene.mobRaid.eux[i] != null && scene.mobRaid.eux[i].GetHP() > 0)
 				{
 					float adjutantBase = hkp.GetEffect(DataManager.ࡢ);
 					float adjutantRate = hkp.GetEffect(DataManager.ࠍ) * 0.01f;
-					scene.ࡉ.eux[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
+					scene.mobRaid.eux[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
 				}
 			}
-			scene.ࡉ.UpdateAdjutantHP();
+			scene.mobRaid.UpdateAdjutantHP();
 		}
 		else
 		{
@@ -569,12 +569,12 @@ public partial class Player : Human
 			// to the scene.
 			for (int i = 0; i < 2; i++)
 			{
-				if (scene.dfa[i] != null && scene.dfa[i].GetHP() > 0)
+				if (scene.adjutants[i] != null && scene.adjutants[i].GetHP() > 0)
 				{
 					float adjutantBase = hkp.GetEffect(DataManager.ࡢ);
 					float adjutantRate = hkp.GetEffect(DataManager.ࠍ) * 0.01f;
-					scene.dfa[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
-					scene.OnAdjutantHP(scene.dfa[i].GetHP(), scene.dfa[i].nMaxHP, i);
+					scene.adjutants[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
+					scene.OnAdjutantHP(scene.adjutants[i].GetHP(), scene.adjutants[i].nMaxHP, i);
 				}
 			}
 		}
@@ -588,22 +588,22 @@ public partial class Player : Human
 		float percent = (100f + GetEffect(DataManager.ࡖ)) / 100f;
 		float bonus = GetEffect(DataManager.ࢊࠠ);
 		int adjutantDEF = 0;
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
-		if (scene != null && scene.dfa[0] != null && scene.dfa[0].GetHP() > 0)
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
+		if (scene != null && scene.adjutants[0] != null && scene.adjutants[0].GetHP() > 0)
 		{
-			stAdjutant adjutant = scene.dfa[0].GetAdjutant();
+			stAdjutant adjutant = scene.adjutants[0].GetAdjutant();
 			stAdjutantData adjutantData;
 			// If the adjutant data is missing, this returns before SetDEF, so the previous DEF and
 			// ࡲ stay unchanged.
-			if (!DataManager.GetAdjutantData(adjutant.bmt, out adjutantData))
+			if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 			{
-				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.bmt + "</color>");
+				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.strDefaultKey + "</color>");
 				return;
 			}
 			float linkEffect = hkp.GetEffect(DataManager.ckk);
 			// The rate is in percent; e.g. a link effect of 20 plus a stat percent of 30 gives 0.5
 			// of the adjutant's added DEF.
-			float rate = (linkEffect + hkp.GetStatPercent((int)adjutantData.blf)) / 100f;
+			float rate = (linkEffect + hkp.GetStatPercent((int)adjutantData.nBaseStat)) / 100f;
 			adjutantDEF = (int)(adjutant.GetAddCharDEF() * rate);
 		}
 		ࡲ = adjutantDEF;
@@ -622,19 +622,19 @@ public partial class Player : Human
 		float percent = (100f + GetEffect(DataManager.ࠔ)) / 100f;
 		float bonus = GetEffect(DataManager.ckj) + GetEffect(DataManager.ࠨ࣌);
 		int adjutantATT = 0;
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
-		if (scene != null && scene.dfa[0] != null && scene.dfa[0].GetHP() > 0)
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
+		if (scene != null && scene.adjutants[0] != null && scene.adjutants[0].GetHP() > 0)
 		{
-			stAdjutant adjutant = scene.dfa[0].GetAdjutant();
+			stAdjutant adjutant = scene.adjutants[0].GetAdjutant();
 			stAdjutantData adjutantData;
 			// As in UpdateDEF, missing adjutant data leaves the previous ATT and ࡽ unchanged.
-			if (!DataManager.GetAdjutantData(adjutant.bmt, out adjutantData))
+			if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 			{
-				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.bmt + "</color>");
+				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.strDefaultKey + "</color>");
 				return;
 			}
 			float linkEffect = hkp.GetEffect(DataManager.ckk);
-			float rate = (linkEffect + hkp.GetStatPercent((int)adjutantData.blf)) / 100f;
+			float rate = (linkEffect + hkp.GetStatPercent((int)adjutantData.nBaseStat)) / 100f;
 			adjutantATT = (int)(adjutant.GetAddCharATT() * rate);
 		}
 		ࡽ = adjutantATT;
@@ -682,9 +682,9 @@ public partial class Player : Human
 
 	public void SetHPNetwork(int nHP)
 	{
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		SetHP(nHP);
-		MainController.ࡊ.PlaySoundInResource("it_30049", 1f);
+		MainController.soundMgr.PlaySoundInResource("it_30049", 1f);
 		if (nHumanControlType == 1)
 		{
 			scene.OnHP(GetHP(), nMaxHP);
@@ -706,7 +706,7 @@ public partial class Player : Human
 			// e.g. ATT 1000 with 10 gives 100. Control type 1 gets it only when cjk is empty, and
 			// type 4 only when cjk is not empty.
 			int buffATT = (int)(ࢃ * buff[0] / 100f);
-			if (PVPRealTime.ࢊ == 1 && DataManager.cjk.Length == 0)
+			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length == 0)
 			{
 				defendedBuff = buffATT;
 			}
@@ -715,7 +715,7 @@ public partial class Player : Human
 		{
 			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
 			int buffATT = (int)(ࢃ * buff[0] / 100f);
-			if (PVPRealTime.ࢊ == 1 && DataManager.cjk.Length > 0)
+			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length > 0)
 			{
 				defendedBuff = buffATT;
 			}
@@ -738,7 +738,7 @@ public partial class Player : Human
 		{
 			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
 			int buffDEF = (int)(hkk * buff[1] / 100f);
-			if (PVPRealTime.ࢊ == 1 && DataManager.cjk.Length == 0)
+			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length == 0)
 			{
 				defendedBuff = buffDEF;
 			}
@@ -747,7 +747,7 @@ public partial class Player : Human
 		{
 			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
 			int buffDEF = (int)(hkk * buff[1] / 100f);
-			if (PVPRealTime.ࢊ == 1 && DataManager.cjk.Length > 0)
+			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length > 0)
 			{
 				defendedBuff = buffDEF;
 			}
@@ -768,39 +768,39 @@ public partial class Player : Human
 
 	public override void SetHP(int nHP)
 	{
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene == null)
 		{
 			return;
 		}
 		// Any positive HP set while in the ࢹ state plays ࠨ, which is how a revive brings the
 		// character out of that state.
-		if (GetAniState() == Attacker.ࢹ && nHP > 0)
+		if (GetAniState() == Attacker.STATE_NAME_DEATH && nHP > 0)
 		{
 			if (anim != null && anim[0] != null)
 			{
-				anim[0].Play(Attacker.ࠨ);
+				anim[0].Play(Attacker.STATE_NAME_READY);
 			}
 		}
 		else if (GetHP() == 0 && anim != null && anim[0] != null)
 		{
 			anim[0].speed = 1f;
-			if (GetAniState() != Attacker.ࡰ)
+			if (GetAniState() != Attacker.STATE_NAME_KNOCKDOWN)
 			{
 				if (myMount != null)
 				{
 					ReleaseMount();
-					anim[0].Play(Attacker.ࡰ);
+					anim[0].Play(Attacker.STATE_NAME_KNOCKDOWN);
 				}
 				else if (!Singleton<TutorialUIManager>.Instance.IsTutorial())
 				{
-					anim[0].Play(Attacker.ࢹ);
+					anim[0].Play(Attacker.STATE_NAME_DEATH);
 				}
 			}
 			int voiceNo = UnityEngine.Random.Range(1, 3);
 			string sound = string.Format("{0}/{1}_{2}_Death_{3}", strCharKey, strCharKey, DataManager.cgi, voiceNo);
 			DataManager.DebugLog("Die Sound : " + sound);
-			MainController.ࡊ.PlaySoundInResource(sound, 1f);
+			MainController.soundMgr.PlaySoundInResource(sound, 1f);
 		}
 
 		// Only when scene.ࡡ is null and the tutorial steps 3 and 7 are not running can HP actually
@@ -821,9 +821,9 @@ public partial class Player : Human
 				colRim = Color.black;
 				SetRim(colRim);
 			}
-			if ((nHumanControlType == 1 || nHumanControlType == 4) && scene.dhc != null)
+			if ((nHumanControlType == 1 || nHumanControlType == 4) && scene.pvpRealTime != null)
 			{
-				scene.dhc.UpdatePVPHP(this);
+				scene.pvpRealTime.UpdatePVPHP(this);
 			}
 			ࠀ = ࡾ;
 			return;
@@ -855,7 +855,7 @@ public partial class Player : Human
 		bStun = false;
 		bFreeze = false;
 		anim[0].Play(Attacker.beq);
-		hku = MainController.ࡒ;
+		hku = MainController.curTime;
 	}
 
 	private void SetVisibleMesh(bool bVisible)
@@ -885,13 +885,13 @@ public partial class Player : Human
 		}
 		// The blink after rebirth lasts 3 seconds, then the meshes are forced visible and hku
 		// returns to 0 so this method does nothing until the next DoRebirth.
-		if (MainController.ࡒ > hku + 3f)
+		if (MainController.curTime > hku + 3f)
 		{
 			hku = 0f;
 			SetVisibleMesh(true);
 			return;
 		}
-		float elapsed = MainController.ࡒ - hku;
+		float elapsed = MainController.curTime - hku;
 		// Elapsed seconds times 60 toggles visibility about every 1/60 s; e.g. 0.5 s gives 30, an
 		// even count, so the mesh is hidden on that frame.
 		int blink = (int)(elapsed * 60f);

@@ -5,7 +5,7 @@ public partial class Player : Human
 {
 	public override int CalcDamaged(int nDamage, out bool bCritical, Attacker pOffender, stSkillData pSkillData, bool bBypassCritical = false)
 	{
-		GamePlayScene pScene = MainController.SceneMgr.GetGamePlayScene();
+		GamePlayScene pScene = MainController.Instance.GetGamePlayScene();
 
 		bCritical = false;
 
@@ -262,7 +262,7 @@ public partial class Player : Human
 		if (null != pOffender && E_ATTACKER_TYPE.eAT_PLAYER == pOffender.GetAttackType())
 			pOffender.PlayHitSound();
 		else
-			MainController.SoundMgr.PlaySoundInResource( "it_30049", 1f );
+			MainController.soundMgr.PlaySoundInResource( "it_30049", 1f );
 
 
 		// Certain tutorial steps keep the player at 1 HP, so the death branch below never runs
@@ -286,11 +286,11 @@ public partial class Player : Human
 				if (null != myMount)
 				{
 					ReleaseMount();
-					anim[0].Play( Attacker.CONST_ANIM_MOUNTDEATH );
+					anim[0].Play( Attacker.STATE_NAME_MOUNTDEATH );
 				}
 				else
 				{
-					anim[0].Play( Attacker.CONST_ANIM_DEATH );
+					anim[0].Play( Attacker.STATE_NAME_DEATH );
 
                     // A death packet is sent only for control type 1 on a connected online
                     // session, and only when the player is not mounted.
@@ -298,7 +298,7 @@ public partial class Player : Human
                     {
                         DataManager.DebugLog("<color=red>Send Die packet to Server</color>");
                         string strMyHumanID = "P_" + pScene.pOnline.nHumanID.ToString();
-                        MainController.Instance.PVP_SendDie(strMyHumanID);
+                        MainController.dataMgr.PVP_SendDie(strMyHumanID);
                     }
                 }
 			}
@@ -313,7 +313,7 @@ public partial class Player : Human
 
 			DataManager.DebugLog("Die Sound : "+ myvoice);
 
-			MainController.SoundMgr.PlaySoundInResource( myvoice, 1f );
+			MainController.soundMgr.PlaySoundInResource( myvoice, 1f );
 
 			// This uses pOffender without a null check, and pOffender can be null when the death
 			// comes from a null-offender hit.
@@ -323,7 +323,7 @@ public partial class Player : Human
 				if (null != pMob && true == pMob.bBoss)
 				{
 					stMobData	pMobData	= pMob.GetMobData();
-					if ("Deungmu" == pMobData.strMob)
+					if ("Deungmu" == pMobData.code)
 					{
 						Singleton<GPGSManager>.Instance.Send_AchievementHidden02();
 					}
@@ -405,7 +405,7 @@ public partial class Player : Human
 		if (GetHP() <= 0)
 			return 0;
 
-		GamePlayScene		pScene		= MainController.SceneMgr.GetGamePlayScene();
+		GamePlayScene		pScene		= MainController.Instance.GetGamePlayScene();
 
 		if (null == pScene)
 			return 0;
@@ -459,7 +459,7 @@ public partial class Player : Human
 		}
 
 		//-- Shake
-		pScene.mainCamera.Shake(0.1f, 0);
+		pScene.playerCamera.Shake(0.1f, 0);
 
 		base.Damaged( pOffender, pSkillData );
 
@@ -534,7 +534,7 @@ public partial class Player : Human
 				0 < GetHP() )
 			{
 				this.anim[0].speed		= 1f;
-				this.anim[0].Play( Attacker.CONST_ANIM_HURT );
+				this.anim[0].Play( Attacker.STATE_NAME_WOUND );
 			}
 		}
 
@@ -617,9 +617,9 @@ public partial class Player : Human
 
 		if (true == GamePlayScene.bIsRain)
 		{
-			MainController.SoundMgr.PlaySoundInResource( "Rain_tile" );
+			MainController.soundMgr.PlaySoundInResource( "Rain_tile" );
 
-			GamePlayScene	pScene	= MainController.SceneMgr.GetGamePlayScene();
+			GamePlayScene	pScene	= MainController.Instance.GetGamePlayScene();
 			if (null != pScene)
 			{
 				Vector3		vec		= this.anim[0].transform.position;
@@ -636,7 +636,7 @@ public partial class Player : Human
 		}
 		else
 		{
-			MainController.SoundMgr.PlaySoundInResource( "FX/Character/Cha_Move" );
+			MainController.soundMgr.PlaySoundInResource( "FX/Character/Cha_Move" );
 		}
 	}	// public override void StepEvent( int nData )
 
@@ -645,14 +645,14 @@ public partial class Player : Human
 	{
 		if (true == GamePlayScene.bIsRain)
 		{
-			MainController.SoundMgr.PlaySoundInResource( "Rain_tile" );
+			MainController.soundMgr.PlaySoundInResource( "Rain_tile" );
 		}
 		else
 		{
-			MainController.SoundMgr.PlaySoundInResource("FX/Mount/Mount_Move");
+			MainController.soundMgr.PlaySoundInResource("FX/Mount/Mount_Move");
 		}
 
-		GamePlayScene			pScene		= MainController.SceneMgr.GetGamePlayScene();
+		GamePlayScene			pScene		= MainController.Instance.GetGamePlayScene();
 
 		if (null != pScene && null != myMount)
 		{
@@ -670,7 +670,7 @@ public partial class Player : Human
 
     public override void DotDamage(int nDamage, bool isEmptySkill = false, bool isSkill = false)
     {
-        GamePlayScene pScene = MainController.SceneMgr.GetGamePlayScene();
+        GamePlayScene pScene = MainController.Instance.GetGamePlayScene();
 
 		if (null != pScene.objDeathCam)
 			return;
@@ -697,7 +697,7 @@ public partial class Player : Human
 			strEffect		= string.Format("{0}{1:D2}", strEffect, nContainer );
 		}
 
-		FXScript	effectprefab	= MainController.Instance.LoadFX(strEffect);
+		FXScript	effectprefab	= MainController.dataMgr.LoadFX(strEffect);
 
 
 		if (null == effectprefab)
@@ -742,7 +742,7 @@ public partial class Player : Human
 
     public override void EffectSoundEvent(string strEffectSoundPath)
     {
-        MainController.SoundMgr.PlaySoundInResource(strEffectSoundPath);
+        MainController.soundMgr.PlaySoundInResource(strEffectSoundPath);
     }
 
 
@@ -757,7 +757,7 @@ public partial class Player : Human
 		// Range(1, 4) already excludes 4, so the index is always 1 to 3.
 		if (nIndex == 4) nIndex = 3;
 		string	strSoundKey		= string.Format("{0}{1}", strSound, nIndex);
-		MainController.SoundMgr.PlaySoundInResource( strSoundKey );
+		MainController.soundMgr.PlaySoundInResource( strSoundKey );
 	}
 
 	public override void AttackMoveSEvent( float fDistance )
@@ -775,12 +775,12 @@ public partial class Player : Human
 
 	protected override void SetSkillMovement(float fDuration = 0.2f)
 	{
-		GamePlayScene pScene = MainController.SceneMgr.GetGamePlayScene();
+		GamePlayScene pScene = MainController.Instance.GetGamePlayScene();
 
 		if (null == pScene) return;
 		if (4 == nHumanControlType) return; // 네트워크 적 캐릭일경우 로컬에서 움직임을 처리하지 않는다.
 
-		float fDistance = skillData.fMoveDistance;
+		float fDistance = skillData.fMoveLen;
 
 		Vector3 front = transform.forward;
 		front.y = 0;
@@ -803,7 +803,7 @@ public partial class Player : Human
 			vecBase = myMount.transform.position;
 		}
 
-		if (0 < skillData.nID && DataManager.GetStringDefine("FORWARD") == skillData.strMoveDir && 0f < fDistance)
+		if (0 < skillData.nID && DataManager.GetStringDefine("FORWARD") == skillData.nMovement && 0f < fDistance)
 		{
 			// 앞으로 이동함.
 			for (float fOffset = 1f; fOffset < fDistance; fOffset = fOffset + 0.5f)
@@ -818,7 +818,7 @@ public partial class Player : Human
 				vecAward = front * fOffset;
 			}
 		}
-		else if (0 < skillData.nID && DataManager.GetStringDefine("BACKWARD") == skillData.strMoveDir && 0f < fDistance)
+		else if (0 < skillData.nID && DataManager.GetStringDefine("BACKWARD") == skillData.nMovement && 0f < fDistance)
 		{
 			// 2015-06-02 : 가까이 붙어있을때 뒤로 이동시 슬라이딩 씨-_-;되어서 체크 하도록 수정.
 			float	fMinDistance	= this.fRadius * 1.2f + pScene.my_player.fRadius * 1.2f;
@@ -840,7 +840,7 @@ public partial class Player : Human
 		}
 
 		tickMoveDuration	= fDuration;
-		tickStartMoving		= MainController.tick;
+		tickStartMoving		= MainController.curTime;
 		vecMoveStart		= vecBase;
 		vecMoveEnd			= vecBase + vecAward;
 
@@ -852,14 +852,14 @@ public partial class Player : Human
 		if (null != pScene && null != pScene.pOnline)
 		{
             string strMyHumanID = "P_" + pScene.pOnline.nHumanID.ToString();
-            MainController.Instance.PVP_SendDash(strMyHumanID, vecMoveEnd.x, vecMoveEnd.y, vecMoveEnd.z, euAngle.x, euAngle.y, euAngle.z, tickMoveDuration);
+            MainController.dataMgr.PVP_SendDash(strMyHumanID, vecMoveEnd.x, vecMoveEnd.y, vecMoveEnd.z, euAngle.x, euAngle.y, euAngle.z, tickMoveDuration);
         }
 	}	// protected override void SetSkillMovement(float fDuration = 0.2f)
 
 
 	public override void AttackMoveEEvent(int nIndex)
 	{
-		GamePlayScene pScene = MainController.SceneMgr.GetGamePlayScene();
+		GamePlayScene pScene = MainController.Instance.GetGamePlayScene();
 
 		if (null == pScene) return;
 		DataManager.DebugLog("<color=green>AttackMoveEEvent</color>");
@@ -939,7 +939,7 @@ public partial class Player : Human
 
 		sceneffect.SetVisible(true);
 
-		GamePlayScene	scene	= MainController.SceneMgr.GetGamePlayScene();
+		GamePlayScene	scene	= MainController.Instance.GetGamePlayScene();
 
 		if (null == scene)
 		{
@@ -970,7 +970,7 @@ public partial class Player : Human
 
 		sceneffect.SetVisible(true);
 
-		GamePlayScene	scene	= MainController.SceneMgr.GetGamePlayScene();
+		GamePlayScene	scene	= MainController.Instance.GetGamePlayScene();
 
 		if (null == scene)
 		{
@@ -996,7 +996,7 @@ public partial class Player : Human
 		this.bEmptyHit		= false;
 		this.hks			= 0;
 
-		GamePlayScene pScene = MainController.SceneMgr.GetGamePlayScene();
+		GamePlayScene pScene = MainController.Instance.GetGamePlayScene();
 
 		if (null != pScene)
 		{
@@ -1084,7 +1084,7 @@ public partial class Player : Human
 		// it is cleared elsewhere.
 		if (IsCommonAttack() && 0f == hkw)
 		{
-			hkw		= MainController.tick + 0.2f;
+			hkw		= MainController.curTime + 0.2f;
 		}
 
 		// Events with a knockback distance outside 0 to 1 only apply root motion and deal no hit.
@@ -1094,10 +1094,10 @@ public partial class Player : Human
 			return;
 		}
 
-		if (0f != tickSkillAttack && "NONE" != skillData.strHitFX )
+		if (0f != tickSkillAttack && "NONE" != skillData.strFXHit )
 		{
-			string			strFXPath	= skillData.strHitFX;
-			FXScript		effectprefab	= MainController.Instance.LoadFX(strFXPath);
+			string			strFXPath	= skillData.strFXHit;
+			FXScript		effectprefab	= MainController.dataMgr.LoadFX(strFXPath);
 			FXScript		effects		= (FXScript)GameObject.Instantiate(effectprefab, Vector3.zero, Quaternion.identity);
 
 			if (null == effects)
@@ -1146,7 +1146,7 @@ public partial class Player : Human
 		}
 		else if (skillData.nID > 0 && nEffective == DataManager.CONST_INT_SELF)
 		{
-			AffectSkill( this, skillData.skillEffect );
+			AffectSkill( this, skillData.strFXDamage );
 		}
 		else if (skillData.nID > 0 && nEffective == DataManager.CONST_INT_ALLY)
 		{
@@ -1154,7 +1154,7 @@ public partial class Player : Human
 		}
 		else if (skillData.nID > 0 && nEffective == DataManager.CONST_INT_ALLYANDSELF)
 		{
-			AffectSkill( this, skillData.skillEffect );
+			AffectSkill( this, skillData.strFXDamage );
 			AffectSkillToAlly();
 		}
 		else if (skillData.nID > 0 && nEffective == DataManager.CONST_INT_GROUND)

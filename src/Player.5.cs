@@ -13,7 +13,7 @@ public partial class Player : Human
 		if (fRange < 2.8f)
 			fRange = 2.8f;
 		
-		GamePlayScene scene = MainController.instance.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene == null)
 			return;
 		
@@ -25,10 +25,10 @@ public partial class Player : Human
 		
 		// A skill code above zero means a skill is in use. Its range wins over the mount length
 		// because it is assigned last, and the hit centre is pushed out by the skill's fWolrdLen.
-		if (skillData.nCode > 0)
+		if (skillData.nID > 0)
 		{
-			colliderPos = GetWeaponCenter(skillData.fWolrdLen);
-			fRange = skillData.fAttackRange;
+			colliderPos = GetWeaponCenter(skillData.nAttackDistance);
+			fRange = skillData.nAttackDistance;
 		}
 		else
 		{
@@ -45,8 +45,8 @@ public partial class Player : Human
 		string sEffectResource = string.Empty;
 		// Unlike the local-only variants, a skill's effect name is copied even when it is "NONE",
 		// so the packet always carries some token in this field.
-		if (skillData.nCode > 0)
-			sEffectResource = skillData.sEffectResource;
+		if (skillData.nID > 0)
+			sEffectResource = skillData.strFXDamage;
 		else
 		{
 			if (ems != "NONE")
@@ -65,7 +65,7 @@ public partial class Player : Human
 			if (targetList[i].GetHP() == 0) continue;
 			if (targetList[i].IsCannotAttackAni() == true) continue;
 			if (targetList[i].GetClan() == myClan) continue;
-			if (targetList[i].GetAniState() == Attacker.nAniDeath) continue;
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
 			
 			// Height is not flattened here, so a vertical offset counts toward the distance,
 			// unlike the other variants.
@@ -131,7 +131,7 @@ public partial class Player : Human
 			}
 		}
 		// The skill code is appended even when it is 0, so the field count stays fixed.
-		strPacket += "\t" + skillData.nCode;
+		strPacket += "\t" + skillData.nID;
 		strPacket += "\n";
 		// Only a player-controlled character sends, only outside versus mode, and only when at
 		// least one target was hit. Otherwise the built packet is dropped.
@@ -140,7 +140,7 @@ public partial class Player : Human
 		if (scene.mMyRaidInfo.bVS == false)
 		{
 			DataManager.DebugLog("strPacket : " + strPacket);
-			MainController.instance.SendPVP(strPacket);
+			MainController.Instance.SendPVP(strPacket);
 		}
 	}
 
@@ -156,7 +156,7 @@ public partial class Player : Human
 		if (fRange < 2.8f)
 			fRange = 2.8f;
 		
-		GamePlayScene scene = MainController.instance.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene == null)
 			return;
 
@@ -173,10 +173,10 @@ public partial class Player : Human
 		if (myMount != null)
 			fRange = myMount.fWeaponLen;
 		
-		if (skillData.nCode > 0)
+		if (skillData.nID > 0)
 		{
-			colliderPos = GetWeaponCenter(skillData.fWolrdLen);
-			fRange = skillData.fAttackRange;
+			colliderPos = GetWeaponCenter(skillData.nAttackDistance);
+			fRange = skillData.nAttackDistance;
 		}
 		else
 		{
@@ -194,7 +194,7 @@ public partial class Player : Human
 			if (targetList[i].GetHP() == 0) continue;
 			if (targetList[i].IsCannotAttackAni() == true) continue;
 			if (targetList[i].GetClan() == myClan) continue;
-			if (targetList[i].GetAniState() == Attacker.nAniDeath) continue;
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
 			
 			vecD = colliderPos - targetList[i].transform.position;
 			// A mounted target is measured from its mount's position, and height is ignored.
@@ -214,9 +214,9 @@ public partial class Player : Human
 				string sEffectResource = string.Empty;
 				// The effect name stays empty when the chosen source says "NONE", so Damaged gets
 				// "" rather than the token.
-				if (skillData.nCode > 0 && skillData.sEffectResource != "NONE")
-					sEffectResource = skillData.sEffectResource;
-				else  if (skillData.nCode <= 0 && ems != "NONE")
+				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
+					sEffectResource = skillData.strFXDamage;
+				else  if (skillData.nID <= 0 && ems != "NONE")
 					sEffectResource = ems;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
@@ -281,7 +281,7 @@ public partial class Player : Human
 		if (fRange < 2.8f)
 			fRange = 2.8f;
 		
-		GamePlayScene scene = MainController.instance.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene == null)
 			return;
 		
@@ -298,10 +298,10 @@ public partial class Player : Human
 		if (myMount != null)
 			fRange = myMount.fWeaponLen;
 		
-		if (skillData.nCode > 0)
+		if (skillData.nID > 0)
 		{
-			colliderPos = GetWeaponCenter(skillData.fWolrdLen);
-			fRange = skillData.fAttackRange;
+			colliderPos = GetWeaponCenter(skillData.nAttackDistance);
+			fRange = skillData.nAttackDistance;
 		}
 		else
 		{
@@ -325,7 +325,7 @@ public partial class Player : Human
 			if (targetList[i].GetHP() == 0) continue;
 			if (targetList[i].IsCannotAttackAni() == true) continue;
 			if (targetList[i].GetClan() == myClan) continue;
-			if (targetList[i].GetAniState() == Attacker.nAniDeath) continue;
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
 			
 			vecD = colliderPos - targetList[i].transform.position;
 			if (targetList[i].myMount != null)
@@ -342,9 +342,9 @@ public partial class Player : Human
 			{
 				bHit = true;
 				string sEffectResource = string.Empty;
-				if (skillData.nCode > 0 && skillData.sEffectResource != "NONE")
-					sEffectResource = skillData.sEffectResource;
-				else  if (skillData.nCode <= 0 && ems != "NONE")
+				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
+					sEffectResource = skillData.strFXDamage;
+				else  if (skillData.nID <= 0 && ems != "NONE")
 					sEffectResource = ems;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
@@ -398,7 +398,7 @@ public partial class Player : Human
 		if (fRange < 2.8f)
 			fRange = 2.8f;
 		
-		GamePlayScene scene = MainController.instance.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene == null)
 			return;
 
@@ -415,10 +415,10 @@ public partial class Player : Human
 		if (myMount != null)
 			fRange = myMount.fWeaponLen;
 		
-		if (skillData.nCode > 0)
+		if (skillData.nID > 0)
 		{
-			colliderPos = GetWeaponCenter(skillData.fWolrdLen);
-			fRange = skillData.fAttackRange;
+			colliderPos = GetWeaponCenter(skillData.nAttackDistance);
+			fRange = skillData.nAttackDistance;
 		}
 		else
 		{
@@ -438,7 +438,7 @@ public partial class Player : Human
 			if (targetList[i].GetHP() == 0) continue;
 			if (targetList[i].IsCannotAttackAni() == true) continue;
 			if (targetList[i].GetClan() == myClan) continue;
-			if (targetList[i].GetAniState() == Attacker.nAniDeath) continue;
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
 			
 			vecD = colliderPos - targetList[i].transform.position;
 			if (targetList[i].myMount != null)
@@ -455,9 +455,9 @@ public partial class Player : Human
 			{
 				bHit = true;
 				string sEffectResource = string.Empty;
-				if (skillData.nCode > 0 && skillData.sEffectResource != "NONE")
-					sEffectResource = skillData.sEffectResource;
-				else  if (skillData.nCode <= 0 && ems != "NONE")
+				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
+					sEffectResource = skillData.strFXDamage;
+				else  if (skillData.nID <= 0 && ems != "NONE")
 					sEffectResource = ems;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
@@ -512,7 +512,7 @@ public partial class Player : Human
 		if (fRange < 2.8f)
 			fRange = 2.8f;
 		
-		GamePlayScene scene = MainController.instance.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene == null)
 			return;
 
@@ -522,10 +522,10 @@ public partial class Player : Human
 		if (myMount != null)
 			fRange = myMount.fWeaponLen;
 		
-		if (skillData.nCode > 0)
+		if (skillData.nID > 0)
 		{
-			colliderPos = GetWeaponCenter(skillData.fWolrdLen);
-			fRange = skillData.fAttackRange;
+			colliderPos = GetWeaponCenter(skillData.nAttackDistance);
+			fRange = skillData.nAttackDistance;
 		}
 		else
 		{
@@ -551,7 +551,7 @@ public partial class Player : Human
 			if (targetList[i].GetHP() == 0) continue;
 			if (targetList[i].IsCannotAttackAni() == true) continue;
 			if (targetList[i].GetClan() == myClan) continue;
-			if (targetList[i].GetAniState() == Attacker.nAniDeath) continue;
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
 			
 			vecD = colliderPos - targetList[i].transform.position;
 			if (targetList[i].myMount != null)
@@ -568,9 +568,9 @@ public partial class Player : Human
 			{
 				bHit = true;
 				string sEffectResource = string.Empty;
-				if (skillData.nCode > 0 && skillData.sEffectResource != "NONE")
-					sEffectResource = skillData.sEffectResource;
-				else  if (skillData.nCode <= 0 && ems != "NONE")
+				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
+					sEffectResource = skillData.strFXDamage;
+				else  if (skillData.nID <= 0 && ems != "NONE")
 					sEffectResource = ems;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
@@ -621,7 +621,7 @@ public partial class Player : Human
 		Vector3 centerPos = transform.position;
 		Vector3 vecD = Vector3.zero;				
 		
-		GamePlayScene scene = MainController.instance.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene == null)
 			return;
 		
@@ -645,8 +645,8 @@ public partial class Player : Human
 		string strPacket = "hit" + "\t" + sDamageData;
 		
 		string sEffectResource = string.Empty;
-		if (skillData.nCode > 0)
-			sEffectResource = skillData.sEffectResource;
+		if (skillData.nID > 0)
+			sEffectResource = skillData.strFXDamage;
 		else
 		{
 			if (ems != "NONE")
@@ -665,7 +665,7 @@ public partial class Player : Human
 			if (targetList[i].GetHP() == 0) continue;
 			if (targetList[i].IsCannotAttackAni() == true) continue;
 			if (targetList[i].GetClan() == myClan) continue;
-			if (targetList[i].GetAniState() == Attacker.nAniDeath) continue;
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
 			
 			vecD = centerPos - targetList[i].transform.position;
 			// Mounted targets are skipped, as in HitForwardNetwork, and height is not flattened.
@@ -719,7 +719,7 @@ public partial class Player : Human
 			}
 		}
 
-		strPacket += "\t" + skillData.nCode;
+		strPacket += "\t" + skillData.nID;
 		strPacket += "\n";
 		// Sent under the same three conditions as HitForwardNetwork.
 		if (bHit == true)
@@ -727,7 +727,7 @@ public partial class Player : Human
 		if (scene.mMyRaidInfo.bVS == false)
 		{
 			DataManager.DebugLog("strPacket : " + strPacket);
-			MainController.instance.SendPVP(strPacket);
+			MainController.Instance.SendPVP(strPacket);
 		}
 	}
 
@@ -739,7 +739,7 @@ public partial class Player : Human
 		Vector3 centerPos = transform.position;
 		Vector3 vecD = Vector3.zero;				
 		
-		GamePlayScene scene = MainController.instance.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene == null)
 			return;
 		
@@ -771,7 +771,7 @@ public partial class Player : Human
 			if (targetList[i].GetHP() == 0) continue;
 			if (targetList[i].IsCannotAttackAni() == true) continue;
 			if (targetList[i].GetClan() == myClan) continue;
-			if (targetList[i].GetAniState() == Attacker.nAniDeath) continue;
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
 			
 			vecD = centerPos - targetList[i].transform.position;
 			if (targetList[i].myMount != null)
@@ -787,9 +787,9 @@ public partial class Player : Human
 			if (fMagnitude < fRange + GetRadius())
 			{
 				string sEffectResource = string.Empty;
-				if (skillData.nCode > 0 && skillData.sEffectResource != "NONE")
-					sEffectResource = skillData.sEffectResource;
-				else  if (skillData.nCode <= 0 && ems != "NONE")
+				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
+					sEffectResource = skillData.strFXDamage;
+				else  if (skillData.nID <= 0 && ems != "NONE")
 					sEffectResource = ems;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
@@ -860,7 +860,7 @@ public partial class Player : Human
 		Vector3 centerPos = transform.position;
 		Vector3 vecD = Vector3.zero;				
 		
-		GamePlayScene scene = MainController.instance.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene == null)
 			return;
 		
@@ -889,7 +889,7 @@ public partial class Player : Human
 			if (targetList[i].GetHP() == 0) continue;
 			if (targetList[i].IsCannotAttackAni() == true) continue;
 			if (targetList[i].GetClan() == myClan) continue;
-			if (targetList[i].GetAniState() == Attacker.nAniDeath) continue;
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
 			
 			vecD = centerPos - targetList[i].transform.position;
 			if (targetList[i].myMount != null)
@@ -905,9 +905,9 @@ public partial class Player : Human
 			if (fMagnitude < fRange + GetRadius())
 			{
 				string sEffectResource = string.Empty;
-				if (skillData.nCode > 0 && skillData.sEffectResource != "NONE")
-					sEffectResource = skillData.sEffectResource;
-				else  if (skillData.nCode <= 0 && ems != "NONE")
+				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
+					sEffectResource = skillData.strFXDamage;
+				else  if (skillData.nID <= 0 && ems != "NONE")
 					sEffectResource = ems;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
@@ -970,7 +970,7 @@ public partial class Player : Human
 		Vector3 centerPos = transform.position;
 		Vector3 vecD = Vector3.zero;				
 		
-		GamePlayScene scene = MainController.instance.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene == null)
 			return;
 		
@@ -997,7 +997,7 @@ public partial class Player : Human
 			if (targetList[i].GetHP() == 0) continue;
 			if (targetList[i].IsCannotAttackAni() == true) continue;
 			if (targetList[i].GetClan() == myClan) continue;
-			if (targetList[i].GetAniState() == Attacker.nAniDeath) continue;
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH) continue;
 			
 			vecD = centerPos - targetList[i].transform.position;
 			if (targetList[i].myMount != null)
@@ -1013,9 +1013,9 @@ public partial class Player : Human
 			if (fMagnitude < fRange + GetRadius())
 			{
 				string sEffectResource = string.Empty;
-				if (skillData.nCode > 0 && skillData.sEffectResource != "NONE")
-					sEffectResource = skillData.sEffectResource;
-				else  if (skillData.nCode <= 0 && ems != "NONE")
+				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
+					sEffectResource = skillData.strFXDamage;
+				else  if (skillData.nID <= 0 && ems != "NONE")
 					sEffectResource = ems;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);

@@ -64,7 +64,7 @@ public partial class Player : Human
 			{
 				continue;
 			}
-			if (array[i].GetAniState() == Attacker.ANI_DIE)
+			if (array[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}
@@ -231,7 +231,7 @@ public partial class Player : Human
 			{
 				continue;
 			}
-			if (targetList[i].GetAniState() == Attacker.ANI_DIE)
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}
@@ -356,7 +356,7 @@ public partial class Player : Human
 			{
 				continue;
 			}
-			if (myMobList[i].GetAniState() == Attacker.ANI_DIE)
+			if (myMobList[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}
@@ -470,7 +470,7 @@ public partial class Player : Human
 			{
 				continue;
 			}
-			if (array[i].GetAniState() == Attacker.ANI_DIE)
+			if (array[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}
@@ -575,7 +575,7 @@ public partial class Player : Human
 			{
 				continue;
 			}
-			if (array[i].GetAniState() == Attacker.ANI_DIE)
+			if (array[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}
@@ -689,7 +689,7 @@ public partial class Player : Human
 			{
 				continue;
 			}
-			if (array[i].GetAniState() == Attacker.ANI_DIE)
+			if (array[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}
@@ -779,8 +779,8 @@ public partial class Player : Human
 		// overrides the mount length.
 		if (rangeSkill.nID > 0)
 		{
-			zero = GetWeaponCenter(rangeSkill.fRadius);
-			num = rangeSkill.nTouchCount;
+			zero = GetWeaponCenter(rangeSkill.nAttackRadius);
+			num = rangeSkill.nAttackCount;
 		}
 		else
 		{
@@ -809,7 +809,7 @@ public partial class Player : Human
 			{
 				continue;
 			}
-			if (targetList[i].GetAniState() == Attacker.ANI_DIE)
+			if (targetList[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}
@@ -897,8 +897,8 @@ public partial class Player : Human
 		}
 		if (rangeSkill.nID > 0)
 		{
-			zero = GetWeaponCenter(rangeSkill.fRadius);
-			num = rangeSkill.nTouchCount;
+			zero = GetWeaponCenter(rangeSkill.nAttackRadius);
+			num = rangeSkill.nAttackCount;
 		}
 		else
 		{
@@ -923,7 +923,7 @@ public partial class Player : Human
 			{
 				continue;
 			}
-			if (myMobList[i].GetAniState() == Attacker.ANI_DIE)
+			if (myMobList[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}
@@ -993,8 +993,8 @@ public partial class Player : Human
 		}
 		if (rangeSkill.nID > 0)
 		{
-			zero = GetWeaponCenter(rangeSkill.fRadius);
-			num = rangeSkill.nTouchCount;
+			zero = GetWeaponCenter(rangeSkill.nAttackRadius);
+			num = rangeSkill.nAttackCount;
 		}
 		else
 		{
@@ -1032,7 +1032,7 @@ public partial class Player : Human
 			{
 				continue;
 			}
-			if (array[i].GetAniState() == Attacker.ANI_DIE)
+			if (array[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}
@@ -1102,8 +1102,8 @@ public partial class Player : Human
 		}
 		if (rangeSkill.nID > 0)
 		{
-			zero = GetWeaponCenter(rangeSkill.fRadius);
-			num = rangeSkill.nTouchCount;
+			zero = GetWeaponCenter(rangeSkill.nAttackRadius);
+			num = rangeSkill.nAttackCount;
 		}
 		else
 		{
@@ -1133,7 +1133,7 @@ public partial class Player : Human
 			{
 				continue;
 			}
-			if (array[i].GetAniState() == Attacker.ANI_DIE)
+			if (array[i].GetAniState() == Attacker.STATE_NAME_DEATH)
 			{
 				continue;
 			}

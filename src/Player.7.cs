@@ -19,7 +19,7 @@ public partial class Player : Human {
             fRange = 2.8f;
         }
 
-        GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+        GamePlayScene sc = MainController.Instance.GetGamePlayScene();
         if (sc == null)
         {
             return;
@@ -40,8 +40,8 @@ public partial class Player : Human {
 
         if (skillData.nID > 0)
         {
-            vecTarget = GetWeaponCenter(skillData.fWaepanOffset);
-            fRange = skillData.fRange;
+            vecTarget = GetWeaponCenter(skillData.nAttackDistance);
+            fRange = skillData.nAttackDistance;
         }
         else
         {
@@ -177,7 +177,7 @@ public partial class Player : Human {
 			fRange = 2.8f;
 		}
 		
-		GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene sc = MainController.Instance.GetGamePlayScene();
 		if(sc == null)
 		{
 			return;
@@ -194,8 +194,8 @@ public partial class Player : Human {
 		
 		if(skillData.nID > 0)
 		{
-			vecTarget = GetWeaponCenter(skillData.fWaepanOffset);
-			fRange = skillData.fRange;
+			vecTarget = GetWeaponCenter(skillData.nAttackDistance);
+			fRange = skillData.nAttackDistance;
 		}
 		else
 		{
@@ -248,20 +248,20 @@ public partial class Player : Human {
 	/// </summary>
 	public void HitEnemy(int nForwardTarget)
 	{
-		GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene sc = MainController.Instance.GetGamePlayScene();
 		if(sc == null)
 		{
 			return;
 		}
 
 		bool bTriggered = false;
-		if(skillData.nID > 0 && string.IsNullOrEmpty(skillData.strMissel) == false && skillData.strMissel != "NONE")
+		if(skillData.nID > 0 && string.IsNullOrEmpty(skillData.strFXArrow) == false && skillData.strFXArrow != "NONE")
 		{			
 			bTriggered = true;
 
-			if(skillData.strActiveType == DataManager.GetStringDefine("RANGE"))
+			if(skillData.nAttackType == DataManager.GetStringDefine("RANGE"))
 			{
-				if(string.IsNullOrEmpty(skillData.strArrow) == false && skillData.strArrow != "NONE")
+				if(string.IsNullOrEmpty(skillData.strFXArrow) == false && skillData.strFXArrow != "NONE")
 				{
 					CreateRangeAttackerWithArrow(skillData);
 				}
@@ -270,16 +270,16 @@ public partial class Player : Human {
 					CreateRangeAttacker(skillData, false, null);
 				}
 			}
-			else if(skillData.strActiveType == DataManager.GetStringDefine("RANGE_ATTACH"))
+			else if(skillData.nAttackType == DataManager.GetStringDefine("RANGE_ATTACH"))
 			{
 				CreateRangeAttacker(skillData, true, null);
 			}
-			else if(skillData.strActiveType == DataManager.GetStringDefine("RANGE_ATTACH_FORWARD"))
+			else if(skillData.nAttackType == DataManager.GetStringDefine("RANGE_ATTACH_FORWARD"))
 			{
 				RangeAttachForward(skillData);
 			}
 		}
-		else if (skillData.nID > 0 && string.IsNullOrEmpty(skillData.strArrow) == false && skillData.strArrow != "NONE")
+		else if (skillData.nID > 0 && string.IsNullOrEmpty(skillData.strFXArrow) == false && skillData.strFXArrow != "NONE")
 		{
 			bTriggered = true;
 
@@ -287,7 +287,7 @@ public partial class Player : Human {
 			// an empty hit.
 			if(_6y == 0)
 			{
-				ShotArrow(skillData.nID, skillData.strArrow, skillData.strSimpleEffect, 0);
+				ShotArrow(skillData.nID, skillData.strFXArrow, skillData.strFXHit, 0);
 			}
 			else if (bEmptyHit)
 			{
@@ -318,7 +318,7 @@ public partial class Player : Human {
 		// hit is not empty.
 		if (bTriggered)
 		{
-			if (bEmptyHit == false && skillData.nID > 0 && skillData.strActiveType == DataManager.GetStringDefine("ALL"))
+			if (bEmptyHit == false && skillData.nID > 0 && skillData.nAttackType == DataManager.GetStringDefine("ALL"))
 			{
 				DataManager.DebugLog("skillData.nID : " + skillData.nID);
 				HitAll(nForwardTarget);
@@ -328,22 +328,22 @@ public partial class Player : Human {
 		{
 			HitForward(nForwardTarget);
 		}
-		else if(skillData.nID > 0 && skillData.strActiveType == DataManager.GetStringDefine("CENTER"))
+		else if(skillData.nID > 0 && skillData.nAttackType == DataManager.GetStringDefine("CENTER"))
 		{
 			DataManager.DebugLog("skillData.nID : " + skillData.nID);
-			HitCircle(skillData.fRange, nForwardTarget);
+			HitCircle(skillData.nAttackDistance, nForwardTarget);
 		}
-		else if(skillData.nID > 0 && skillData.strActiveType == DataManager.GetStringDefine("ALL"))
+		else if(skillData.nID > 0 && skillData.nAttackType == DataManager.GetStringDefine("ALL"))
 		{
 			DataManager.DebugLog("skillData.nID : " + skillData.nID);
 			HitAll(nForwardTarget);
 		}
-		else if(skillData.nID > 0 && skillData.strActiveType == DataManager.GetStringDefine("FORWARD") && bTriggered == false)
+		else if(skillData.nID > 0 && skillData.nAttackType == DataManager.GetStringDefine("FORWARD") && bTriggered == false)
 		{
 			DataManager.DebugLog("skillData.nID : " + skillData.nID);
 			HitForward(nForwardTarget);	
 		}
-		else if(skillData.nID > 0 && skillData.strActiveType == DataManager.GetStringDefine("INSTANT_MOVE"))
+		else if(skillData.nID > 0 && skillData.nAttackType == DataManager.GetStringDefine("INSTANT_MOVE"))
 		{
 			// Dash skills hit backward from the landing point, and only while _3q is a valid slot.
 			// The range is the larger of the skill range and the attack range, floored at 2.8.
@@ -356,9 +356,9 @@ public partial class Player : Human {
 				}
 
 				float fRange = fAttRange + fAttRangeUp;
-				if(skillData.fRange > fRange)
+				if(skillData.nAttackDistance > fRange)
 				{
-					fRange = skillData.fRange;
+					fRange = skillData.nAttackDistance;
 				}
 
 				if(fRange < 2.8f)
@@ -392,7 +392,7 @@ public partial class Player : Human {
             fRange = 2.8f;
         }
 
-        GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+        GamePlayScene sc = MainController.Instance.GetGamePlayScene();
         if (sc == null)
         {
             return false;
@@ -490,7 +490,7 @@ public partial class Player : Human {
             fRange = 2.8f;
         }
 
-        GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+        GamePlayScene sc = MainController.Instance.GetGamePlayScene();
         if (sc == null)
         {
             return false;
@@ -605,7 +605,7 @@ public partial class Player : Human {
             fRange = 2.8f;
         }
 
-        GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+        GamePlayScene sc = MainController.Instance.GetGamePlayScene();
         if (sc == null)
         {
             return false;
@@ -732,7 +732,7 @@ public partial class Player : Human {
 			fRange = 2.8f;
 		}
 		
-		GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene sc = MainController.Instance.GetGamePlayScene();
 		
 		if(sc == null)
 		{
@@ -824,7 +824,7 @@ public partial class Player : Human {
 	//스킬 모션 중간에 호출되어 공격시 그 적 옆으로 이동 처리.
 	public void SkillMoveEventNetwork(int nIndex)
 	{
-		GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene sc = MainController.Instance.GetGamePlayScene();
 		if(sc == null)
 		{
 			return;
@@ -857,7 +857,7 @@ public partial class Player : Human {
 		// offset, so this slot and the later ones are refilled before moving.
 		if(targetHuman.GetHP() == 0)
 		{
-			GetInstantMoveTarget(skillData.fWaepanOffset, (int)_3q);
+			GetInstantMoveTarget(skillData.nAttackDistance, (int)_3q);
 			targetHuman = arrInstantMoveTarget[(int)_3q];
 			
 			if(targetHuman == null)
@@ -922,7 +922,7 @@ public partial class Player : Human {
         string strTargetID = "P_" + sc.posPvp.target_player_key.ToString();
 
 		//즉시 스킬 이동 처리 패킷 전송, 대시로 이동하는 경우 SetInstantMovePosNetwork에서 처리.
-		MainController.m_TcpChannel.PVP_SendInstantMove(strTargetID, _9n.x, _9n.y, _9n.z, vecDir.x, vecDir.y, vecDir.z);
+		MainController.dataMgr.PVP_SendInstantMove(strTargetID, _9n.x, _9n.y, _9n.z, vecDir.x, vecDir.y, vecDir.z);
 
 		
 		// Advances to the next dash slot. Once past the last slot, the local camera goes back to
@@ -973,7 +973,7 @@ public partial class Player : Human {
 	//스킬 모션 중간에 호출되어 공격시 그 적 옆으로 이동 처리.
 	public override void SkillMoveEvent(int nIndex)
 	{
-		GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene sc = MainController.Instance.GetGamePlayScene();
 		if(sc == null)
 		{
 			return;
@@ -1011,7 +1011,7 @@ public partial class Player : Human {
 		
 		if(targetHuman.GetHP() == 0)
 		{
-			GetInstantMoveTarget(skillData.fWaepanOffset, (int)_3q);
+			GetInstantMoveTarget(skillData.nAttackDistance, (int)_3q);
 			targetHuman = arrInstantMoveTarget[(int)_3q];
 			
 			if(targetHuman == null)
@@ -1109,7 +1109,7 @@ public partial class Player : Human {
     //스킬 이펙트와 겹치게 하고 체크
     public int GetHitTrigger(bool bDefDungeon = false)
     {
-        GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+        GamePlayScene sc = MainController.Instance.GetGamePlayScene();
         if (sc == null)
         {
             return -1;
@@ -1232,7 +1232,7 @@ public partial class Player : Human {
             fRange = 2.8f;
         }
 
-        GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+        GamePlayScene sc = MainController.Instance.GetGamePlayScene();
         if (sc == null)
         {
             return false;
@@ -1304,7 +1304,7 @@ public partial class Player : Human {
 			fRange = 2.8f;
 		}
 		
-		GamePlayScene sc = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene sc = MainController.Instance.GetGamePlayScene();
 		if(sc == null)
 		{
 			return false;

@@ -6,22 +6,22 @@ public partial class Player : Human
 	{
 		// Each control type hands off to its own variant and returns. Only the local offline
 		// fighter falls through to the mob scan below.
-		if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER)
+		if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.ePLAYER)
 		{
 			HitForwardNetwork(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
 		{
 			HitForwardNetworkOther(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
 		{
 			HitForwardDominion(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
 		{
 			// This branch has no return, so after the dominion-other hit the local mob scan below
 			// also runs.
@@ -42,7 +42,7 @@ public partial class Player : Human
 		if( fAttackRange < 2.8f )
 			fAttackRange = 2.8f;
 		
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 			return;
 		// While a usable item is being picked up, the swing does nothing at all.
@@ -53,10 +53,10 @@ public partial class Player : Human
 		{
 			fAttackRange = myMount.fWeaponLen;
 		}
-		if( skillData.nbuff > 0 )
+		if( skillData.nID > 0 )
 		{
-			weaponcenter = GetWeaponCenter(skillData.fGenRange); // skill에서 range가져옴....
-			fAttackRange = skillData.fRange;
+			weaponcenter = GetWeaponCenter(skillData.nAttackDistance); // skill에서 range가져옴....
+			fAttackRange = skillData.nAttackDistance;
 		}
 		else
 		{
@@ -110,11 +110,11 @@ public partial class Player : Human
 
 				// The skill's motion is used only for buff skills, and the weapon motion only for
 				// plain hits. "NONE" on either side leaves the name empty.
-				if (skillData.nbuff > 0 && skillData.motionName != "NONE")
+				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 				{
-					skillMotionName = skillData.motionName;
+					skillMotionName = skillData.strFXDamage;
 				}
-				else if(skillData.nbuff <= 0 && ems != "NONE")
+				else if(skillData.nID <= 0 && ems != "NONE")
 				{
 					skillMotionName = ems;
 				}
@@ -170,22 +170,22 @@ public partial class Player : Human
 	/// </summary>
 	public void HitCircle(float fX = 0, int nseskillidx = 0)
 	{
-		if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER)
+		if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.ePLAYER)
 		{
 			HitCircleNetwork(fX, nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
 		{
 			HitCircleNetworkOther(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
 		{
 			HitCircleDominion(fX, nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
 		{
 			// This branch has no return, so the local circle scan below also runs after it.
 			HitCircleDominionOther(fX, nseskillidx);
@@ -201,7 +201,7 @@ public partial class Player : Human
 		Vector3 charcenter = this.transform.position;
 		Vector3 diffcenter = Vector3.zero;
 		
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 			return;
 		
@@ -251,11 +251,11 @@ public partial class Player : Human
 			{
 				string skillMotionName = string.Empty;
 
-				if (skillData.nbuff > 0 && skillData.motionName != "NONE")
+				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 				{
-					skillMotionName = skillData.motionName;
+					skillMotionName = skillData.strFXDamage;
 				}
-				else if(skillData.nbuff <= 0 && ems != "NONE")
+				else if(skillData.nID <= 0 && ems != "NONE")
 				{
 					skillMotionName = ems;
 				}
@@ -323,22 +323,22 @@ public partial class Player : Human
 	/// </summary>
 	public void HitBackward(float fX = 0, int nseskillidx = 0)
 	{
-		if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER)
+		if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.ePLAYER)
 		{
 			HitBackwardNetwork(fX, nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
 		{
 			HitBackwardNetworkOther(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
 		{
 			HitBackwardDominion(fX, nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
 		{
 			// This branch has no return, so the local backward scan below also runs after it.
 			HitBackwardDominionOther(fX, nseskillidx);
@@ -356,7 +356,7 @@ public partial class Player : Human
 		if( fAttackRange < 2.8f )
 			fAttackRange = 2.8f;
 		
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 			return;
 		if( myMount != null )
@@ -404,11 +404,11 @@ public partial class Player : Human
 				
 				string skillMotionName = string.Empty;
 
-				if (skillData.nbuff > 0 && skillData.motionName != "NONE")
+				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 				{
-					skillMotionName = skillData.motionName;
+					skillMotionName = skillData.strFXDamage;
 				}
-				else if(skillData.nbuff <= 0 && ems != "NONE")
+				else if(skillData.nID <= 0 && ems != "NONE")
 				{
 					skillMotionName = ems;
 				}
@@ -450,7 +450,7 @@ public partial class Player : Human
 	/// </summary>
 	protected void HitAllNetwork(int nseskillidx = 0)
 	{
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if ( gs == null )
 			return;
 		
@@ -463,9 +463,9 @@ public partial class Player : Human
 		string strSkillMotionName = string.Empty ;
 		// Unlike the other variants, a buff skill's motion name is sent as it is even when it is
 		// "NONE", and the fallback sends the literal "NONE".
-		if ( skillData.nbuff > 0 )
+		if ( skillData.nID > 0 )
 		{
-			strSkillMotionName = skillData.motionName ;
+			strSkillMotionName = skillData.strFXDamage ;
 		}
 		else if ( ems != "NONE" )
 		{
@@ -494,7 +494,7 @@ public partial class Player : Human
 			if( kTarget[i].GetClan() == m_nClanType )
 				continue;
 			
-			if( kTarget[i].GetAniState() == Attacker.ANISTATE_DIE )
+			if( kTarget[i].GetAniState() == Attacker.STATE_NAME_DEATH )
 				continue;
 
 			// Mounted targets are skipped in duels.
@@ -544,15 +544,15 @@ public partial class Player : Human
 			bAttacked = true;
 		}
 		
-		strPacket += "\t" + skillData.nbuff;
+		strPacket += "\t" + skillData.nID;
 		
 		strPacket += "\n";
 		
-		if ( bAttacked && nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER )
+		if ( bAttacked && nHumanControlType == (int)HUMAN_CONTROL_TYPE.ePLAYER )
 		{
 			DataManager.DebugLog( "strPacket : " + strPacket ) ;
 			
-			MainController.m_Instance.SendPVP( strPacket ) ;
+			MainController.Instance.SendPVP( strPacket ) ;
 		}
 	}
 	
@@ -562,7 +562,7 @@ public partial class Player : Human
 	/// </summary>
 	protected void HitAllNetworkOther(int nseskillidx = 0)
 	{
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 			return;
 		
@@ -593,17 +593,17 @@ public partial class Player : Human
 			if( kTargetList[i].GetClan() == m_nClanType )
 				continue;
 			
-			if( kTargetList[i].GetAniState() == Attacker.ANISTATE_DIE )
+			if( kTargetList[i].GetAniState() == Attacker.STATE_NAME_DEATH )
 				continue;
 			
 			bAttacked = true;
 			
 			string skillMotionName = string.Empty;
-			if (skillData.nbuff > 0 && skillData.motionName != "NONE")
+			if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 			{
-				skillMotionName = skillData.motionName;
+				skillMotionName = skillData.strFXDamage;
 			}
-			else if(skillData.nbuff <= 0 && ems != "NONE")
+			else if(skillData.nID <= 0 && ems != "NONE")
 			{
 				skillMotionName = ems;
 			}
@@ -644,7 +644,7 @@ public partial class Player : Human
 	
 	protected void HitAllDominion(int nseskillidx = 0)
 	{
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if ( gs == null )
 			return;
 		
@@ -682,18 +682,18 @@ public partial class Player : Human
 			if( kTargetList[i].GetClan() == m_nClanType )
 				continue;
 			
-			if( kTargetList[i].GetAniState() == Attacker.ANISTATE_DIE )
+			if( kTargetList[i].GetAniState() == Attacker.STATE_NAME_DEATH )
 				continue;
 			
 			bAttacked = true;
 			
 			string strSkillMotionName = string.Empty;
 			
-			if (skillData.nbuff > 0 && skillData.motionName != "NONE")
+			if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 			{
-				strSkillMotionName = skillData.motionName;
+				strSkillMotionName = skillData.strFXDamage;
 			}
-			else if(skillData.nbuff <= 0 && ems != "NONE")
+			else if(skillData.nID <= 0 && ems != "NONE")
 			{
 				strSkillMotionName = ems;
 			}
@@ -730,7 +730,7 @@ public partial class Player : Human
 	
 	protected void HitAllDominionOther(int nseskillidx = 0)
 	{
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if ( gs == null )
 			return;
 		
@@ -764,18 +764,18 @@ public partial class Player : Human
 			if( kTargetList[i].GetClan() == m_nClanType )
 				continue;
 			
-			if( kTargetList[i].GetAniState() == Attacker.ANISTATE_DIE )
+			if( kTargetList[i].GetAniState() == Attacker.STATE_NAME_DEATH )
 				continue;
 			
 			bAttacked = true;
 			
 			string skillMotionName = string.Empty;
 			
-			if (skillData.nbuff > 0 && skillData.motionName != "NONE")
+			if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 			{
-				skillMotionName = skillData.motionName;
+				skillMotionName = skillData.strFXDamage;
 			}
-			else if (skillData.nbuff <= 0 && ems != "NONE")
+			else if (skillData.nID <= 0 && ems != "NONE")
 			{
 				skillMotionName = ems;
 			}
@@ -817,7 +817,7 @@ public partial class Player : Human
 	
 	protected void HitAllGuildWar(int nseskillidx = 0)
 	{
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if ( gs == null )
 			return;
 		
@@ -850,18 +850,18 @@ public partial class Player : Human
 			if( kTargetList[i].GetClan() == m_nClanType )
 				continue;
 			
-			if( kTargetList[i].GetAniState() == Attacker.ANISTATE_DIE )
+			if( kTargetList[i].GetAniState() == Attacker.STATE_NAME_DEATH )
 				continue;
 			
 			bAttacked = true;
 			
 			string strSkillMotionName = string.Empty;
 			
-			if (skillData.nbuff > 0 && skillData.motionName != "NONE")
+			if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 			{
-				strSkillMotionName = skillData.motionName;
+				strSkillMotionName = skillData.strFXDamage;
 			}
-			else if(skillData.nbuff <= 0 && ems != "NONE")
+			else if(skillData.nID <= 0 && ems != "NONE")
 			{
 				strSkillMotionName = ems;
 			}
@@ -903,22 +903,22 @@ public partial class Player : Human
 	
 	public void HitAll(int nseskillidx = 0)
 	{
-		if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER)
+		if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.ePLAYER)
 		{
 			HitAllNetwork(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
 		{
 			HitAllNetworkOther(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
 		{
 			HitAllDominion(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHER_DOMINION_CHARACTER)
 		{
 			HitAllDominionOther(nseskillidx);
 		}
@@ -929,7 +929,7 @@ public partial class Player : Human
 		}
 		
 		DataManager.DebugLog("HitAll");
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 			return;
 		
@@ -952,11 +952,11 @@ public partial class Player : Human
 			
 			string skillMotionName = string.Empty;
 			
-			if (skillData.nbuff > 0 && skillData.motionName != "NONE")
+			if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 			{
-				skillMotionName = skillData.motionName;
+				skillMotionName = skillData.strFXDamage;
 			}
-			else if(skillData.nbuff <= 0 && ems != "NONE")
+			else if(skillData.nID <= 0 && ems != "NONE")
 			{
 				skillMotionName = ems;
 			}
@@ -995,7 +995,7 @@ public partial class Player : Human
 	public void HitTarget(int nMobIndex, int nseskillidx = 0)
 	{
 		DataManager.DebugLog("HitTarget : " + nMobIndex);
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 			return;
 		
@@ -1023,11 +1023,11 @@ public partial class Player : Human
 		
 		string skillMotionName = string.Empty;
 		
-		if (skillData.nbuff > 0 && skillData.motionName != "NONE")
+		if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 		{
-			skillMotionName = skillData.motionName;
+			skillMotionName = skillData.strFXDamage;
 		}
-		else if(skillData.nbuff <= 0 && ems != "NONE")
+		else if(skillData.nID <= 0 && ems != "NONE")
 		{
 			skillMotionName = ems;
 		}
@@ -1061,7 +1061,7 @@ public partial class Player : Human
 	/// </summary>
 	protected override int CanMove(Vector3 center, bool bForce = false)
 	{
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		if( gs == null )
 			return 0;
 		
@@ -1171,12 +1171,12 @@ public partial class Player : Human
 		fDistance = float.MaxValue;
 		
 		Vector3 diffcenter = Vector3.zero;
-		GamePlayScene gs = MainController.m_Instance.GetGamePlayScene();
+		GamePlayScene gs = MainController.Instance.GetGamePlayScene();
 		
 		if (gs == null)
 			return curEnemy;
 		
-		if( nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eMAIN_CHARACTER || nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDUNGEON_CHARACTER )
+		if( nHumanControlType == (int)HUMAN_CONTROL_TYPE.eMAIN_CHARACTER || nHumanControlType == (int)HUMAN_CONTROL_TYPE.eDUNGEON_CHARACTER )
 		{
 			for( int i = 0; i < gs.m_Mob.Length; i++ )
 			{
@@ -1210,11 +1210,11 @@ public partial class Player : Human
 				}
 			}
 		}
-		else if (nHumanControlType == (int)eHUMAN_CONTROL_TYPE.ePLAYER)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.ePLAYER)
 		{
 			curEnemy = gs.m_MyCharacterPacket.FindNearMob(this);
 		}
-		else if(nHumanControlType == (int)eHUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
+		else if(nHumanControlType == (int)HUMAN_CONTROL_TYPE.eDOMINION_CHARACTER)
 		{
 			if (gs.m_DominionOpponentPlayer != null)
 				curEnemy = gs.m_DominionOpponentPlayer.FindNearMob(this);

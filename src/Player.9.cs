@@ -11,23 +11,23 @@ public partial class Player:Human {
 		int output = -1;
 		nearestDistance = float.MaxValue;
 		Vector3 diff = Vector3.zero;
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		Vector3 weaponCenter = GetWeaponCenter();
 		if(scene == null) {
 			return output;
 		}
-		for(int i = 0; i < scene.ࢢ.Length; i++) {
-			if(scene.ࢢ[i]==null) {
+		for(int i = 0; i < scene.mobGateTriggers.Length; i++) {
+			if(scene.mobGateTriggers[i]==null) {
 				continue;
 			}
-			if(scene.ࢢ[i].gateObject==null) {
+			if(scene.mobGateTriggers[i].gateObject==null) {
 				continue;
 			}
-			if(scene.ࢢ[i].tickStartOpen > 0) {
+			if(scene.mobGateTriggers[i].tickStartOpen > 0) {
 				continue;
 			}
 			
-			diff = weaponCenter - scene.ࢢ[i].transform.position;
+			diff = weaponCenter - scene.mobGateTriggers[i].transform.position;
 			// Distance is measured on the ground plane only, so a gate above or below the weapon
 			// centre is not penalised for height.
 			diff.y = 0;
@@ -35,7 +35,7 @@ public partial class Player:Human {
 			// best, which avoids lookups for farther gates.
 			if(diff.magnitude < nearestDistance) {
 				stMobGroup mobGroup;
-				int mobGroupId = scene.ࢢ[i].nNeedClearMobGroup;
+				int mobGroupId = scene.mobGateTriggers[i].nNeedClearMobGroup;
 				// When no mob group is found for the id, the gate is not filtered by group state.
 				if(DataManager.GetMobGroup(mobGroupId,out mobGroup)){
 					if(mobGroup.ࠀ == false){
@@ -45,7 +45,7 @@ public partial class Player:Human {
 						continue;
 					}
 				}
-				if(scene.ࢢ[i].bOpenWithNoMob) {
+				if(scene.mobGateTriggers[i].bOpenWithNoMob) {
 					if(scene.GetAliveEnemyCount() > 0) {
 						continue;
 					}
@@ -136,7 +136,7 @@ public partial class Player:Human {
 	/// Does nothing outside a gameplay scene, so base.InitNavMesh is skipped there too.
 	/// </summary>
 	public override void InitNavMesh() {
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if(scene == null){
 			return;
 		}
@@ -258,7 +258,7 @@ public partial class Player:Human {
 	/// mesh update. Otherwise the nav mesh is disabled outright.
 	/// </summary>
 	protected void UpdateKnockback() {
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if(scene == null) {
 			return;
 		}
@@ -278,7 +278,7 @@ public partial class Player:Human {
 			old.y = scene.GetHeight(old);
 			// The lerp factor is frame delta times 24, so at 60 fps about 40% of the remaining gap
 			// closes each frame.
-			transform.position = Vector3.Lerp(transform.position,old,MainController.ࠀ * 24 * mul);
+			transform.position = Vector3.Lerp(transform.position,old,MainController.deltaTime * 24 * mul);
 		}
 	}
 
@@ -287,12 +287,12 @@ public partial class Player:Human {
 	/// fully, and a player at zero HP has the nav mesh disabled and no movement applied.
 	/// </summary>
 	protected void UpdateSpeedOtherPlayer() {
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
-		if(scene != null && scene.ࣈ == true) {
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
+		if(scene != null && scene.isGameOver == true) {
 			return;
 		}
 		AnimatorStateInfo stateInfo = GetAnimatorStateInfo();
-		if(stateInfo.nameHash == Attacker.ࡐ ||
+		if(stateInfo.nameHash == Attacker.STATE_NAME_KNOCKBACK ||
 			fKnockbackDistance < 0) {
 			UpdateKnockback();
 			return;
@@ -311,7 +311,7 @@ public partial class Player:Human {
 		if(animSpeed != emn) {
 			// The displayed speed eases toward emn and snaps to 0 below .01, so the animator can
 			// reach idle exactly.
-			emo = Mathf.Lerp(emo,emn,MainController.ࠀ * 24);
+			emo = Mathf.Lerp(emo,emn,MainController.deltaTime * 24);
 			if(emo < .01f) {
 				emo = 0;
 			}
@@ -324,7 +324,7 @@ public partial class Player:Human {
 				AnimatorStateInfo mountState = myMount.Anim.GetCurrentAnimatorStateInfo(0);
 				// A mount still in state ࢋ while speed is requested is forced into the run state.
 				if(mountState.nameHash == Mount.ࢋ && emn > 0) {
-					myMount.Anim.Play(Attacker.ࠨ);
+					myMount.Anim.Play(Attacker.STATE_NAME_READY);
 				}
 				myMount.Anim.SetFloat("Speed",emo);
 				if(emo == 0) {
@@ -375,7 +375,7 @@ public partial class Player:Human {
 		}
 		AnimatorStateInfo curState = anim[0].GetCurrentAnimatorStateInfo(0);
 		if(animSpeed != 0) {
-			if(Attacker.ࠨ == curState.nameHash || 
+			if(Attacker.STATE_NAME_READY == curState.nameHash || 
 				(myMount != null && IsAttack() == true)) {
 				float range = fAttRange + fAttRangeUp;
 				if(weapon == DataManager.ࡐ ||
@@ -403,8 +403,8 @@ public partial class Player:Human {
 	/// local logic below. Knockdown pins vecTarget to the current position.
 	/// </summary>
 	protected override void UpdateSpeed() {
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
-		if(scene != null && scene.ࣈ == true) {
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
+		if(scene != null && scene.isGameOver == true) {
 			return;
 		}
 		if(nHumanControlType == 4 && hkt == false) {
@@ -412,14 +412,14 @@ public partial class Player:Human {
 			return;
 		}
 		else if(nHumanControlType == 10 || (nHumanControlType == 4 && hkt == true)) {
-			if(scene.dhc != null && scene.dhc.hgs) {
+			if(scene.pvpRealTime != null && scene.pvpRealTime.hgs) {
 				UpdateSpeedOtherPlayer();
 			}
 			return;
 		}
 		else if(nHumanControlType == 23 ||
 		        nHumanControlType == 26) {
-			if(scene.dhe != null) {
+			if(scene.guildWarBattle != null) {
 				if(myMount != null) {
 					UpdateSpeedNetwork();
 				}
@@ -442,7 +442,7 @@ public partial class Player:Human {
 					old.y = scene.GetHeight(old);
 				}
 				if(transform != null) {
-					transform.position = Vector3.Lerp(transform.position,old,MainController.ࠀ * 24 * mul);
+					transform.position = Vector3.Lerp(transform.position,old,MainController.deltaTime * 24 * mul);
 				}
 			}
 			return;
@@ -451,7 +451,7 @@ public partial class Player:Human {
 		float animSpeed = anim[0].GetFloat("Speed");
 		float moveSpeed = fMoveSpeed * hjz * fPlayMoveSpeed;
 		if(animSpeed != emn) {
-			emo = Mathf.Lerp(emo,emn,MainController.ࠀ * 24);
+			emo = Mathf.Lerp(emo,emn,MainController.deltaTime * 24);
 			if(emo < .01f) {
 				emo = 0;
 			}
@@ -463,7 +463,7 @@ public partial class Player:Human {
 				}
 				AnimatorStateInfo mountState = myMount.Anim.GetCurrentAnimatorStateInfo(0);
 				if(mountState.nameHash == Mount.ࢋ && emn > 0) {
-					myMount.Anim.Play(Attacker.ࠨ);
+					myMount.Anim.Play(Attacker.STATE_NAME_READY);
 				}
 				myMount.Anim.SetFloat("Speed",emo);
 				if(emo == 0) {
@@ -517,11 +517,11 @@ public partial class Player:Human {
 			}
 		}
 		AnimatorStateInfo curState = anim[0].GetCurrentAnimatorStateInfo(0);
-		if(Attacker.ࠨ == curState.nameHash || 
+		if(Attacker.STATE_NAME_READY == curState.nameHash || 
 			(myMount != null && isAttack == true)) {
 			// While dragging, the character steps straight ahead only when CanMove allows it.
 			// Otherwise vecTarget stays unchanged.
-			if(scene != null && scene.dey != null && scene.dey.IsDrag()) {
+			if(scene != null && scene.joystick != null && scene.joystick.IsDrag()) {
 				if(animSpeed != 0f) {
 					Vector3 move = Vector3.zero;
 					
@@ -540,7 +540,7 @@ public partial class Player:Human {
 					}
 				}
 			}
-			else if(scene != null && this == scene.dez && scene.dgr && IsSkillAttack() == false) {
+			else if(scene != null && this == scene.player && scene.isAutoPlaying && IsSkillAttack() == false) {
 				float range = fAttRange + fAttRangeUp;
 				if(weapon == DataManager.ࡐ ||
 				   weapon == DataManager.cjn) {
@@ -572,16 +572,16 @@ public partial class Player:Human {
 	/// destination.
 	/// </summary>
 	protected void SetTargetPositionAutoMount(float stopDistance) {
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
-		if(scene != null && scene.ࣈ == true) {
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
+		if(scene != null && scene.isGameOver == true) {
 			return;
 		}
 		Vector3 dir = Vector3.zero;
 		if(scene.ࡓ != null && scene.ࡓ.IsCannotAttackAni() == false) {
 			SetTargetPositionAuto(scene.ࡓ.anim[0].transform.position,0);
 		}
-		else if(scene.ࠆ >= 0 && scene.ࠆ < scene.ࢢ.Length && scene.ࢢ[scene.ࠆ] != null) {
-			SetTargetPositionAuto(scene.ࢢ[scene.ࠆ].transform.position,0);
+		else if(scene.ࠆ >= 0 && scene.ࠆ < scene.mobGateTriggers.Length && scene.mobGateTriggers[scene.ࠆ] != null) {
+			SetTargetPositionAuto(scene.mobGateTriggers[scene.ࠆ].transform.position,0);
 		}
 		else if(scene.GetAliveEnemyCount() == 0) {
 			SetTargetPositionAuto(scene.ࠤ,0);
@@ -623,7 +623,7 @@ public partial class Player:Human {
 		}
 		dir = myMount.navMeshAgent.destination - myMount.Anim.transform.position;
 		Vector3 curForward = myMount.Anim.transform.forward;
-		dir = Vector3.Lerp(curForward, dir, MainController.ࠀ * 4);
+		dir = Vector3.Lerp(curForward, dir, MainController.deltaTime * 4);
 		dir.y = 0;
 		SetCharDir(dir);
 	}
@@ -633,8 +633,8 @@ public partial class Player:Human {
 	/// reach but without a clear shot shrinks the stop range to 2.8 so the player closes in.
 	/// </summary>
 	protected void SetTargetPositionAutoPC(float range) {
-		GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
-		if(scene != null && scene.ࣈ == true) {
+		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
+		if(scene != null && scene.isGameOver == true) {
 			return;
 		}
 		if(scene.dgu == StageType.Week_Blitz){
@@ -670,15 +670,15 @@ public partial class Player:Human {
 			}
 			SetTargetPositionAuto(scene.dgs.anim[0].transform.position,range);
 		}
-		else if(scene.ࠆ >= 0 && scene.ࠆ < scene.ࢢ.Length && scene.ࢢ[scene.ࠆ] != null){
-			SetTargetPositionAuto(scene.ࢢ[scene.ࠆ].transform.position,0);
+		else if(scene.ࠆ >= 0 && scene.ࠆ < scene.mobGateTriggers.Length && scene.mobGateTriggers[scene.ࠆ] != null){
+			SetTargetPositionAuto(scene.mobGateTriggers[scene.ࠆ].transform.position,0);
 		}
-		else if(GamePlayScene.dgi==ࠕ){
+		else if(GamePlayScene.nGamePlayType==ࠕ){
 			if(nHumanControlType == 23) {
-				SetTargetPositionAuto(scene.dhe.ego,0);
+				SetTargetPositionAuto(scene.guildWarBattle.ego,0);
 			}
 			else {
-				SetTargetPositionAuto(scene.dhe.egp,0);
+				SetTargetPositionAuto(scene.guildWarBattle.egp,0);
 			}
 		}else{
 			SetTargetPositionAuto(scene.ࠤ,0);
@@ -693,7 +693,7 @@ public partial class Player:Human {
 		if(emx == targetPos) {
 			return;
 		}
-		emv = MainController.ࡒ;
+		emv = MainController.curTime;
 		emw = transform.position;
 		emx = targetPos;
 		
@@ -715,7 +715,7 @@ public partial class Player:Human {
 		if(transform.rotation == rot) {
 			return;
 		}
-		ࢋ = MainController.ࡒ;
+		ࢋ = MainController.curTime;
 		emy = anim[0].transform.rotation;
 		emz = rot;
 	}
@@ -725,19 +725,19 @@ public partial class Player:Human {
 		if(emv == 0) {
 			return;
 		}
-		GamePlayScene scene = GamePlayScene.ࢀ;
+		GamePlayScene scene = GamePlayScene.instance;
 		if(scene == null) {
 			return;
 		}
 		if(ࠏ != 0) {
 			return;
 		}
-		float elapsed = MainController.ࡒ - emv;
+		float elapsed = MainController.curTime - emv;
 		float ratio = elapsed / ࡡ;
 		
 		Vector3 old = emx;
 		if(myMount != null) {
-			myMount.transform.position = Vector3.Lerp(myMount.transform.position,old,MainController.ࠀ * NetworkUpdate);
+			myMount.transform.position = Vector3.Lerp(myMount.transform.position,old,MainController.deltaTime * NetworkUpdate);
 			// The walk animation is kept until 20% past the expected duration, so late packets do
 			// not flicker into idle.
 			if(ratio > 1) {
@@ -755,9 +755,9 @@ public partial class Player:Human {
 			}
 		}
 		else {
-			transform.position = Vector3.Lerp(transform.position,old,MainController.ࠀ * NetworkUpdate);
+			transform.position = Vector3.Lerp(transform.position,old,MainController.deltaTime * NetworkUpdate);
 			int aniState = GetAniState();
-			if(aniState == Attacker.ࠨ) {
+			if(aniState == Attacker.STATE_NAME_READY) {
 				if(ratio > 1) {
 					if(ratio > 1.2f) {
 						anim[0].SetFloat("Speed", 0);
@@ -778,7 +778,7 @@ public partial class Player:Human {
 		if(emm.Equals(emz) == true) {
 			return;
 		}
-		float elapsed = MainController.ࡒ - ࢋ;
+		float elapsed = MainController.curTime - ࢋ;
 		// Rotation completes after 0.1 seconds, when it snaps to the target and clears ࢋ.
 		float ratio = elapsed / 0.1f;
 		if(ratio > 1) {
@@ -812,7 +812,7 @@ public partial class Player:Human {
 		if(anim == null || anim[0] == null) {
 			return false;
 		}
-		if(anim[0].GetCurrentAnimatorStateInfo(0).nameHash == Attacker.ࢢ) {
+		if(anim[0].GetCurrentAnimatorStateInfo(0).nameHash == Attacker.STATE_NAME_WOUND) {
 			return true;
 		}
 		return false;
@@ -823,7 +823,7 @@ public partial class Player:Human {
 			return true;
 		}
 		if(anim!=null && anim[0] != null){
-			if(anim[0].GetCurrentAnimatorStateInfo(0).nameHash == Attacker.ࢹ) {
+			if(anim[0].GetCurrentAnimatorStateInfo(0).nameHash == Attacker.STATE_NAME_DEATH) {
 				return true;
 			}
 		}
@@ -835,7 +835,7 @@ public partial class Player:Human {
 			return false;
 		}
 		AnimatorStateInfo stateInfo = anim[0].GetCurrentAnimatorStateInfo(0);
-		if(stateInfo.nameHash == Attacker.ࢲ || stateInfo.nameHash == Attacker.ࣄ || stateInfo.nameHash == Attacker.ࡦ) {
+		if(stateInfo.nameHash == Attacker.STATE_NAME_DEFENCEACT || stateInfo.nameHash == Attacker.STATE_NAME_DEFENCING || stateInfo.nameHash == Attacker.STATE_NAME_PREDEFENCE) {
 			return true;
 		}
 		return false;
@@ -851,11 +851,11 @@ public partial class Player:Human {
 			return;
 		}
 		Vector3 old = anim[0].targetPosition;
-		GamePlayScene scene = GamePlayScene.ࢀ;
+		GamePlayScene scene = GamePlayScene.instance;
 		if(scene == null) {
 			if(old != vecMecanimEndTarget) {
 				AnimatorStateInfo stateInfo = anim[0].GetCurrentAnimatorStateInfo(0);
-				tickStartChangeTargetPos = MainController.ࡒ;
+				tickStartChangeTargetPos = MainController.curTime;
 				termChangeTargetPos = stateInfo.length;
 				vecMecanimStartTarget = transform.position;
 				vecMecanimEndTarget = old;
@@ -883,7 +883,7 @@ public partial class Player:Human {
 		if(old != vecMecanimEndTarget ||
 			vecMecanimEndTarget == Vector3.zero) {
 			AnimatorStateInfo stateInfo = anim[0].GetCurrentAnimatorStateInfo(0);
-			tickStartChangeTargetPos = MainController.ࡒ;
+			tickStartChangeTargetPos = MainController.curTime;
 			termChangeTargetPos = stateInfo.length;
 			vecMecanimStartTarget = transform.position;
 			vecMecanimEndTarget = old;
@@ -908,8 +908,8 @@ public partial class Player:Human {
 	/// </summary>
 	public bool UpdateRideMount() {
 		AnimatorStateInfo stateInfo = anim[0].GetCurrentAnimatorStateInfo(0);
-		if(stateInfo.nameHash == Attacker.ࡢ || stateInfo.nameHash == Attacker.bek) {
-			GamePlayScene scene = MainController.ࢳ.GetGamePlayScene();
+		if(stateInfo.nameHash == Attacker.STATE_NAME_MOUNT_1 || stateInfo.nameHash == Attacker.STATE_NAME_MOUNT_2) {
+			GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 			Vector3 pos = myMount.Anim.transform.position;
 			if(scene != null) {
 				pos.y = scene.GetHeight(pos);

@@ -198,7 +198,7 @@ public partial class Player : Human {
 		// refilled on every weapon update.
 		if (fxEffectsPrefab == null) {
 			fxEffectsPrefab = new FXScript[3];
-			fxEffectsPrefab[2] = MainController.resourceManager.LoadFX("Defence");
+			fxEffectsPrefab[2] = MainController.dataMgr.LoadFX("Defence");
 		}
 		DataManager.DebugLog("Update Weapon");
 		// Existing weapon objects are always destroyed first, even when bWeaponInit is false and
@@ -234,34 +234,34 @@ public partial class Player : Human {
 		if (strCharKey == "Hwangwolyeong") {
 			strArrowBone = "Bip01 Prop1";
 		}
-		int itemIndex = stcharacter.equipItems[0].nItemIndex;
+		int itemIndex = stcharacter.curEquip[0].nItemIndex;
 		stItemList stitemList;
 		if (!DataManager.GetItemList(itemIndex, out stitemList)) {
 			DataManager.DebugLog("<color=lime>Can't find item " + itemIndex + " in itemlist</color>");
 			return;
 		}
-		weapon = stitemList.strWeaponType;
+		weapon = stitemList.nType;
 		// Enhance level maps to effect level by halving, rounding up from odd values: enhance 0
 		// gives 0, 1 and 2 give 1, 3 and 4 give 2, 7 gives 4. The effect level becomes a two-digit
 		// suffix, e.g. level 4 gives "04".
-		int effectLevel = (stcharacter.equipItems[0].nEnhance + 1) / 2;
-		if (stitemList.strWeaponType == DataManager.GetStringDefine("BOW") || stitemList.strWeaponType == DataManager.GetStringDefine("BOOK")) {
+		int effectLevel = (stcharacter.curEquip[0].nEnhance + 1) / 2;
+		if (stitemList.nType == DataManager.GetStringDefine("BOW") || stitemList.nType == DataManager.GetStringDefine("BOOK")) {
 			ArrowPrefab = new Arrow[1];
-			string arrowName = string.Format("{0}{1:D2}", stitemList.strArrowFX, effectLevel);
-			ArrowPrefab[0] = MainController.resourceManager.LoadFXArrow(arrowName);
+			string arrowName = string.Format("{0}{1:D2}", stitemList.strArrow, effectLevel);
+			ArrowPrefab[0] = MainController.dataMgr.LoadFXArrow(arrowName);
 			fAttRangeUp = stcharacter.GetEffect("EF_ATTRANGE_UP");
 			ArrowDistance = stitemList.fAttRange;
 		} else {
 			strHitFX = stitemList.strHitFX;
 			fAttRangeUp = stcharacter.GetEffect("EF_ATTRANGE_UP");
 			fAttRange = stitemList.fAttRange;
-			MainController.resourceManager.LoadFX(strHitFX);
+			MainController.dataMgr.LoadFX(strHitFX);
 		}
 		// Weapons with a part name are merged into the skinned mesh; others are spawned as
 		// separate objects on bones. A slash-separated bone list gives one weapon transform per
 		// bone, e.g. a dual-wield "L/R".
 		if (stitemList.strPartName.Length > 0 && stitemList.strPartName != "NONE") {
-			base.ChangePartFromPrefab("Mob/Weapon/" + stitemList.strPrefab, stitemList.strPartName, stitemList.strBone);
+			base.ChangePartFromPrefab("Mob/Weapon/" + stitemList.szPrefab, stitemList.strPartName, stitemList.strBone);
 			string[] array = stitemList.strBone.Split('/');
 			trWeapon = new Transform[array.Length];
 			for (int j = 0; j < array.Length; j++) {
@@ -273,7 +273,7 @@ public partial class Player : Human {
 			objWeapon = new GameObject[array2.Length];
 			trWeapon = new Transform[array2.Length];
 			usableItem = new UsableItem[array2.Length];
-			string[] array3 = stitemList.strPrefab.Split('/');
+			string[] array3 = stitemList.szPrefab.Split('/');
 			for (int k = 0; k < array2.Length; k++) {
 				int num = k;
 				// A single prefab name is reused for every bone; otherwise prefab and bone lists
@@ -282,7 +282,7 @@ public partial class Player : Human {
 					num = 0;
 				}
 				string relativePath = "Mob/Weapon/" + array3[num];
-				GameObject gameObject = MainController.resourceManager.LoadMobWeapon(relativePath);
+				GameObject gameObject = MainController.dataMgr.LoadMobWeapon(relativePath);
 				// A missing prefab stops here, leaving later slots null and skipping the FX setup
 				// below.
 				if (gameObject == null) {
@@ -297,14 +297,14 @@ public partial class Player : Human {
 			}
 		}
 		string text = string.Empty;
-		if (stitemList.strWeaponFX != "NONE") {
-			text = string.Format("{0}{1:D2}", stitemList.strWeaponFX, effectLevel);
-			fxEffectsPrefab[0] = MainController.resourceManager.LoadFX(text);
+		if (stitemList.szEffect != "NONE") {
+			text = string.Format("{0}{1:D2}", stitemList.szEffect, effectLevel);
+			fxEffectsPrefab[0] = MainController.dataMgr.LoadFX(text);
 		} else {
 			fxEffectsPrefab[0] = null;
 		}
 		text = string.Format("{0}{1:D2}", "kwanwoo_fxtrail", effectLevel);
-		fxEffectsPrefab[1] = MainController.resourceManager.LoadFX(text);
+		fxEffectsPrefab[1] = MainController.dataMgr.LoadFX(text);
 		// The arrow bone is looked up after the weapon is set up because it may have been changed
 		// for one character key above.
 		trArrow = FindBone(strArrowBone);
@@ -334,7 +334,7 @@ public partial class Player : Human {
 		}
 		string fxSize = item.strWeaponFXSize;
 		fxName += fxSize;
-		original = MainController.resourceManager.LoadFXObj(fxName);
+		original = MainController.dataMgr.LoadFXObj(fxName);
 		// One glow slot per weapon bone; for a shield only index 1 is filled and the other entries
 		// stay null.
 		objWeaponFX = new GameObject[trWeapon.Length];
@@ -389,7 +389,7 @@ public partial class Player : Human {
 		fStunResistRate = (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)(stCharData.GetEffect("EF_STUN_RESIST_RATE") * 0.01f);
 		fMoveSpeed = (float)stCharData.fMoveSpeed;
 		fAttRangeUp = stCharData.GetEffect("EF_ATTRANGE_UP");
-		fAttRange = (float)stCharData.fAttRange;
+		fAttRange = (float)stCharData.fAttackRange;
 		if (DataManager.GetBasicCharacter(stCharData.strKey, out stBasicData)) {
 			nClass = (int)stBasicData.nClass;
 			fRadius = (float)stBasicData.fRadius;
@@ -422,15 +422,15 @@ public partial class Player : Human {
 		array2[1] = GetEffect(DataManager.EF_SKILL2_COOL_DOWN_RATE);
 		array2[2] = GetEffect(DataManager.EF_SKILL3_COOL_DOWN_RATE);
 		for (int i = 0; i < 4; i++) {
-			int skillIndex = stCharData.skills[i].nSkillIndex;
+			int skillIndex = stCharData.Skill[i].nSkillIndex;
 			// Slot 3 of the cooldown arrays is filled from skills[6], not skills[3]; the skills
 			// array must therefore hold at least seven entries.
 			if (i == 3) {
-				skillIndex = stCharData.skills[6].nSkillIndex;
+				skillIndex = stCharData.Skill[6].nSkillIndex;
 			}
 			stSkillData stSkillData;
 			if (DataManager.GetSkillData(skillIndex, out stSkillData)) {
-				float minCool = stSkillData.fMinCool;
+				float minCool = stSkillData.fCoolTime;
 				// Cooldown scaling: with 20% global rate and 10% per-slot rate, a 10s cooldown
 				// becomes 10 * (1 - 0.30) = 7s, then flat reductions are subtracted and the result
 				// is floored at fMinCool.
@@ -442,7 +442,7 @@ public partial class Player : Human {
 			}
 		}
 		if (GetEffect(DataManager.EF_SILENT_COOL) > 0f && fSkillCoolRemain != null) {
-			GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+			GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 			gamePlayScene.StartSlientCool();
 		}
 	}
@@ -484,7 +484,7 @@ public partial class Player : Human {
 		SetATT(stCharData.GetATT());
 		SetDEF(stCharData.GetDEF());
 		// Stats are already updated, so a missing level-up effect only skips the visual.
-		GameObject original = MainController.resourceManager.LoadFXObj("common_fx_levelup");
+		GameObject original = MainController.dataMgr.LoadFXObj("common_fx_levelup");
 		if (original == null) {
 			return;
 		}
@@ -501,14 +501,14 @@ public partial class Player : Human {
 
 	public void SetAdjutantValue(stAdjutant data, bool bTutorial = false) {
 		stAdjutantData stAdjutantData;
-		if (!DataManager.GetAdjutantData(data.nAdjutantIndex, out stAdjutantData)) {
-			DataManager.DebugLog("<color=lime>Can't find adjutant : " + data.nAdjutantIndex + "</color>");
+		if (!DataManager.GetAdjutantData(data.strDefaultKey, out stAdjutantData)) {
+			DataManager.DebugLog("<color=lime>Can't find adjutant : " + data.strDefaultKey + "</color>");
 			return;
 		}
 		float num = stCharData.GetEffect(DataManager.EF_ADJUTANT_STAT_UP);
 		// Companion bonus factor: stat-up effect 10 plus stat percent 40 gives (10 + 40)/100 = 0.5
 		// times the companion's stats.
-		float num2 = (num + stCharData.GetStatPercent((int)stAdjutantData.nStatType)) / 100f;
+		float num2 = (num + stCharData.GetStatPercent((int)stAdjutantData.nBaseStat)) / 100f;
 		// In the tutorial max HP and current HP are left as they are; attack, defence and skill
 		// damage are still applied.
 		if (!bTutorial) {
@@ -553,7 +553,7 @@ public partial class Player : Human {
 			InitSkinMeshOtherParts();
 		}
 		if (shadow == null) {
-			GameObject original = MainController.resourceManager.LoadFXObj("Shadow");
+			GameObject original = MainController.dataMgr.LoadFXObj("Shadow");
 			shadow = (GameObject)Object.Instantiate(original, base.transform.position, Quaternion.identity);
 			shadow.transform.parent = base.transform;
 			shadow.transform.localPosition = new Vector3(0f, 0.1f, 0f);
@@ -575,11 +575,11 @@ public partial class Player : Human {
 			text = "Mob";
 		}
 		string text2 = text + string.Format("/Mount_{0}_Controller", strCharKey);
-		aniController[1] = MainController.resourceManager.LoadMobController(text2);
+		aniController[1] = MainController.dataMgr.LoadMobController(text2);
 		// Characters without their own mounted controller use the shared default.
 		if (aniController[1] == null) {
 			text2 = text + "/Mount_Kwanwoo_Controller";
-			aniController[1] = MainController.resourceManager.LoadMobController(text2);
+			aniController[1] = MainController.dataMgr.LoadMobController(text2);
 		}
 		SetRimPower(7f);
 	}
@@ -587,7 +587,7 @@ public partial class Player : Human {
 	public override void SetMount(Mount mount) {
 		DataManager.DebugLog("Set Mount");
 		DisableNavMesh();
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		vecTarget = base.transform.position;
 		Vector3 position = vecTarget;
 		// Root motion is turned off and the body snapped to ground height so the mount drives
@@ -603,10 +603,10 @@ public partial class Player : Human {
 		// These modes start already mounted and skip the mounting animation; MountEvent ignores
 		// the same modes.
 		if (GamePlayScene.gameMode == 1 || GamePlayScene.gameMode == 3 || GamePlayScene.gameMode == 4 || (GamePlayScene.gameMode == 0 && ScenarioMode.currDungeon == "MountScene02") || (GamePlayScene.gameMode == 6 && TutorialMode.spotName == "MountScene02") || GamePlayScene.gameMode == GAME_MODE_MOUNT_BATTLE) {
-			anim[0].Play(Attacker.STATE_MOUNTED);
+			anim[0].Play(Attacker.STATE_NAME_MOUNT_2);
 		} else {
 			anim[0].speed = 1f;
-			anim[0].Play(Attacker.STATE_MOUNTING);
+			anim[0].Play(Attacker.STATE_NAME_MOUNT_1);
 		}
 		if (gamePlayScene != null) {
 			gamePlayScene.SetMount(myMount);
@@ -624,7 +624,7 @@ public partial class Player : Human {
 		} else {
 			stCharacter = stCharData;
 		}
-		int itemIndex = stCharacter.equipItems[0].nItemIndex;
+		int itemIndex = stCharacter.curEquip[0].nItemIndex;
 		stItemList stItemList;
 		if (!DataManager.GetItemList(itemIndex, out stItemList)) {
 			DataManager.DebugLog("<color=lime>Can't find item " + itemIndex + " in itemlist</color>");
@@ -651,7 +651,7 @@ public partial class Player : Human {
 		// spear if there is one.
 		string text = "big";
 		fxName += text;
-		original = MainController.resourceManager.LoadFXObj(fxName);
+		original = MainController.dataMgr.LoadFXObj(fxName);
 		objWeaponFX = new GameObject[1];
 		for (int i = 0; i < objWeaponFX.Length; i++) {
 			objWeaponFX[i] = (GameObject)Object.Instantiate(original, Vector3.zero, Quaternion.identity);
@@ -672,7 +672,7 @@ public partial class Player : Human {
 		}
 		myMount = null;
 		anim[0].runtimeAnimatorController = aniController[0];
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (gamePlayScene != null) {
 			gamePlayScene.ReleaeMount();
 		}
@@ -686,7 +686,7 @@ public partial class Player : Human {
 
 	public override void MountEvent(int flag) {
 		DataManager.DebugLog("MountEvent : " + flag);
-		GamePlayScene gamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (GamePlayScene.gameMode == 1) {
 			return;
 		}
@@ -731,7 +731,7 @@ public partial class Player : Human {
 			return;
 		}
 		item.UseIt();
-		fUsableItemTime = MainController.gameTime;
+		fUsableItemTime = MainController.curTime;
 		GameObject gameObject = null;
 		GameObject original = null;
 		string text = item.strEffectSmall;
@@ -739,7 +739,7 @@ public partial class Player : Human {
 		if (weapon == DataManager.WEAPON_TYPE_BLADE) {
 			text = item.strEffectBig;
 		}
-		original = MainController.resourceManager.LoadFXObj(text);
+		original = MainController.dataMgr.LoadFXObj(text);
 		for (int i = 0; i < trWeapon.Length; i++) {
 			gameObject = (GameObject)Object.Instantiate(original, Vector3.zero, Quaternion.identity);
 			// usableItem must have at least as many entries as trWeapon; it is sized together with
@@ -774,33 +774,33 @@ public partial class Player : Human {
 
 	protected void PreloadSkillFX() {
 		stSkillData skillData = default(stSkillData);
-		for (int i = 0; i < stCharData.skills.Length; i++) {
-			if (DataManager.GetSkillData(stCharData.skills[i].nSkillIndex, out skillData)) {
+		for (int i = 0; i < stCharData.Skill.Length; i++) {
+			if (DataManager.GetSkillData(stCharData.Skill[i].nSkillIndex, out skillData)) {
 				// An empty name or "NONE" means the skill has no effect in that slot; the rest are
 				// loaded ahead so the first cast does not stall.
-				if (skillData.strCastFX.Length > 0 && skillData.strCastFX != "NONE") {
-					MainController.resourceManager.LoadFX(skillData.strCastFX);
+				if (skillData.strFXSpell.Length > 0 && skillData.strFXSpell != "NONE") {
+					MainController.dataMgr.LoadFX(skillData.strFXSpell);
 				}
 				if (skillData.strCastFX2.Length > 0 && skillData.strCastFX2 != "NONE") {
-					MainController.resourceManager.LoadFX(skillData.strCastFX2);
+					MainController.dataMgr.LoadFX(skillData.strCastFX2);
 				}
-				if (skillData.strFireFX.Length > 0 && skillData.strFireFX != "NONE") {
-					MainController.resourceManager.LoadFX(skillData.strFireFX);
+				if (skillData.strFXShot.Length > 0 && skillData.strFXShot != "NONE") {
+					MainController.dataMgr.LoadFX(skillData.strFXShot);
 				}
-				if (skillData.strProjectileFX.Length > 0 && skillData.strProjectileFX != "NONE") {
-					MainController.resourceManager.LoadFX(skillData.strProjectileFX);
+				if (skillData.strFXArrow.Length > 0 && skillData.strFXArrow != "NONE") {
+					MainController.dataMgr.LoadFX(skillData.strFXArrow);
 				}
-				if (skillData.strHitFX.Length > 0 && skillData.strHitFX != "NONE") {
-					MainController.resourceManager.LoadFX(skillData.strHitFX);
+				if (skillData.strFXHit.Length > 0 && skillData.strFXHit != "NONE") {
+					MainController.dataMgr.LoadFX(skillData.strFXHit);
 				}
-				if (skillData.strHitFX2.Length > 0 && skillData.strHitFX2 != "NONE") {
-					MainController.resourceManager.LoadFX(skillData.strHitFX2);
+				if (skillData.strFXDamage.Length > 0 && skillData.strFXDamage != "NONE") {
+					MainController.dataMgr.LoadFX(skillData.strFXDamage);
 				}
-				if (skillData.strAreaFX.Length > 0 && skillData.strAreaFX != "NONE") {
-					MainController.resourceManager.LoadFX(skillData.strAreaFX);
+				if (skillData.strFXAura.Length > 0 && skillData.strFXAura != "NONE") {
+					MainController.dataMgr.LoadFX(skillData.strFXAura);
 				}
-				if (skillData.strEndFX.Length > 0 && skillData.strEndFX != "NONE") {
-					MainController.resourceManager.LoadFX(skillData.strEndFX);
+				if (skillData.strFXExtra.Length > 0 && skillData.strFXExtra != "NONE") {
+					MainController.dataMgr.LoadFX(skillData.strFXExtra);
 				}
 			}
 		}

@@ -69,7 +69,7 @@ public class PlayerCamera : MonoBehaviour
 		Vector3 val2 = new Vector3(val.x + fXAdd, val.y + fYAdd, val.z + fZAdd);
 		// When dgi is 2 the camera looks at a point 4 units lower than usual (1 unit) for a
 		// steeper view. This ignores bLookTarget.
-		if (GamePlayScene.dgi == 2)
+		if (GamePlayScene.nGamePlayType == 2)
 		{
 			Vector3 val3 = val2;
 			val3.y -= 4f;
@@ -87,7 +87,7 @@ public class PlayerCamera : MonoBehaviour
 		{
 			// One full sine cycle over 0.1 s. At 0.025 s the offset reaches +fShakeLen, and at 0.1
 			// s it is back to 0.
-			float num = (MainController.ࡒ - tickShake) / 0.1f;
+			float num = (MainController.curTime - tickShake) / 0.1f;
 			float num2 = Mathf.Sin(num * Mathf.PI * 2f) * fShakeLen;
 			if (nShakeType == 0)
 			{
@@ -102,14 +102,14 @@ public class PlayerCamera : MonoBehaviour
 				val2.x += num2;
 				val2.y += num2;
 			}
-			if (MainController.ࡒ > tickShake + 0.1f)
+			if (MainController.curTime > tickShake + 0.1f)
 			{
 				tickShake = 0f;
 			}
 		}
 		if (human != null && human.anim != null && human.anim[0] != null && human.anim[0].applyRootMotion)
 		{
-			this.transform.position = Vector3.Lerp(this.transform.position, val2, MainController.ࠀ * dampingPosition);
+			this.transform.position = Vector3.Lerp(this.transform.position, val2, MainController.deltaTime * dampingPosition);
 		}
 		else
 		{
@@ -117,13 +117,13 @@ public class PlayerCamera : MonoBehaviour
 		}
 		if (tickZoom != 0f)
 		{
-			float num3 = (MainController.ࡒ - tickZoom) / 0.1f;
+			float num3 = (MainController.curTime - tickZoom) / 0.1f;
 			// FOV moves toward fZoomFOV and back within 0.1 s. In the second half the sine goes
 			// negative, so the FOV overshoots past the original before it snaps back to
 			// fOrigianlFOV.
 			float num4 = Mathf.Sin(num3 * Mathf.PI * 2f);
 			float num5 = (1f - num4) * fOrigianlFOV + num4 * fZoomFOV;
-			if (MainController.ࡒ > tickZoom + 0.1f)
+			if (MainController.curTime > tickZoom + 0.1f)
 			{
 				tickZoom = 0f;
 				num5 = fOrigianlFOV;
@@ -136,7 +136,7 @@ public class PlayerCamera : MonoBehaviour
 	{
 		nShakeType = nType;
 		fShakeLen = fLength;
-		tickShake = MainController.ࡒ;
+		tickShake = MainController.curTime;
 	}
 
 	/// <summary>
@@ -146,12 +146,12 @@ public class PlayerCamera : MonoBehaviour
 	{
 		nShakeType = nType;
 		fShakeLen = fLength;
-		tickShake = MainController.ࡒ;
+		tickShake = MainController.curTime;
 	}
 
 	public void Zoom(float fFOV)
 	{
 		fZoomFOV = fFOV;
-		tickZoom = MainController.ࡒ;
+		tickZoom = MainController.curTime;
 	}
 }

@@ -24,8 +24,8 @@ public class RangeAttacker : MonoBehaviour
 
 	private void Start()
 	{
-		tickCreate = MainController.ࡒ;
-		tickLastAttack = MainController.ࡒ;
+		tickCreate = MainController.curTime;
+		tickLastAttack = MainController.curTime;
 		Transform val = this.transform.FindChild("circle");
 		if (val != null)
 		{
@@ -42,10 +42,10 @@ public class RangeAttacker : MonoBehaviour
 		attacker = human;
 		// Life and radius are overridden only when the looked-up skill exists. Otherwise the
 		// inspector defaults stay.
-		if (DataManager.GetSkillData(skill.bul, out this.skillData))
+		if (DataManager.GetSkillData(skill.nID, out this.skillData))
 		{
-			fTermLife = this.skillData.buo;
-			fRadius = this.skillData.ࡣ;
+			fTermLife = this.skillData.nMovement;
+			fRadius = this.skillData.nAttackRadius;
 		}
 	}
 
@@ -65,7 +65,7 @@ public class RangeAttacker : MonoBehaviour
 		{
 			Object.Destroy(this.gameObject);
 		}
-		else if (!(MainController.ࡒ < tickCreate + fTermLife))
+		else if (!(MainController.curTime < tickCreate + fTermLife))
 		{
 			Object.Destroy(this.gameObject);
 		}
@@ -73,44 +73,44 @@ public class RangeAttacker : MonoBehaviour
 
 	private void UpdateAttack()
 	{
-		if (attacker != null && !(MainController.ࡒ < tickLastAttack + fTermAttack))
+		if (attacker != null && !(MainController.curTime < tickLastAttack + fTermAttack))
 		{
-			GamePlayScene gamePlayScene = MainController.ࢳ.GetGamePlayScene();
-			if (!(gamePlayScene == null) && (!(gamePlayScene != null) || !gamePlayScene.ࣈ))
+			GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
+			if (!(gamePlayScene == null) && (!(gamePlayScene != null) || !gamePlayScene.isGameOver))
 			{
 				// The timer is reset before the target checks, so an interval with no hits still
 				// uses up its turn.
-				tickLastAttack = MainController.ࡒ;
+				tickLastAttack = MainController.curTime;
 				if (!bNetwork)
 				{
 					Vector3 position = this.transform.position;
 					Vector3 zero = Vector3.zero;
 					string text = string.Empty;
-					if (skillData.bul > 0 && skillData.bvb != "NONE")
+					if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 					{
-						text = skillData.bvb;
+						text = skillData.strFXDamage;
 					}
 					// Type 0 and types 10 to 13 pick sides by identity. The player and both
 					// adjutants hit dfc, while enemies hit both the player side and dfc.
 					if (attacker.nHumanControlType == 0 || (attacker.nHumanControlType >= 10 && attacker.nHumanControlType < 14))
 					{
-						if (attacker == gamePlayScene.dez || attacker == gamePlayScene.dfa[0] || attacker == gamePlayScene.dfa[1])
+						if (attacker == gamePlayScene.player || attacker == gamePlayScene.adjutants[0] || attacker == gamePlayScene.adjutants[1])
 						{
-							for (int i = 0; i < gamePlayScene.dfc.Length; i++)
+							for (int i = 0; i < gamePlayScene.enemies.Length; i++)
 							{
-								if (!(gamePlayScene.dfc[i] == null) && !(gamePlayScene.dfc[i].gameObject == null) && gamePlayScene.dfc[i].gameObject.activeSelf && gamePlayScene.dfc[i].GetHP() != 0 && !gamePlayScene.dfc[i].IsCannotAttackAni() && attacker.GetClan() != gamePlayScene.dfc[i].GetClan())
+								if (!(gamePlayScene.enemies[i] == null) && !(gamePlayScene.enemies[i].gameObject == null) && gamePlayScene.enemies[i].gameObject.activeSelf && gamePlayScene.enemies[i].GetHP() != 0 && !gamePlayScene.enemies[i].IsCannotAttackAni() && attacker.GetClan() != gamePlayScene.enemies[i].GetClan())
 								{
-									zero = position - gamePlayScene.dfc[i].transform.position;
+									zero = position - gamePlayScene.enemies[i].transform.position;
 									if (!(zero.magnitude > fRadius))
 									{
-										gamePlayScene.dfc[i].Damaged(attacker, skillData, text, -1, false, 0, false, false, false, false);
+										gamePlayScene.enemies[i].Damaged(attacker, skillData, text, -1, false, 0, false, false, false, false);
 									}
 								}
 							}
 						}
 						else if (attacker.GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY)
 						{
-							Human[] array = new Human[3] { gamePlayScene.dez, gamePlayScene.dfa[0], gamePlayScene.dfa[1] };
+							Human[] array = new Human[3] { gamePlayScene.player, gamePlayScene.adjutants[0], gamePlayScene.adjutants[1] };
 							for (int i = 0; i < array.Length; i++)
 							{
 								if (!(array[i] == null) && !(array[i].gameObject == null) && array[i].gameObject.activeSelf && array[i].GetHP() != 0 && !array[i].IsCannotAttackAni() && attacker.GetClan() != array[i].GetClan())
@@ -122,14 +122,14 @@ public class RangeAttacker : MonoBehaviour
 									}
 								}
 							}
-							for (int i = 0; i < gamePlayScene.dfc.Length; i++)
+							for (int i = 0; i < gamePlayScene.enemies.Length; i++)
 							{
-								if (!(gamePlayScene.dfc[i] == null) && !(gamePlayScene.dfc[i].gameObject == null) && gamePlayScene.dfc[i].gameObject.activeSelf && gamePlayScene.dfc[i].GetHP() != 0 && !gamePlayScene.dfc[i].IsCannotAttackAni() && attacker.GetClan() != gamePlayScene.dfc[i].GetClan())
+								if (!(gamePlayScene.enemies[i] == null) && !(gamePlayScene.enemies[i].gameObject == null) && gamePlayScene.enemies[i].gameObject.activeSelf && gamePlayScene.enemies[i].GetHP() != 0 && !gamePlayScene.enemies[i].IsCannotAttackAni() && attacker.GetClan() != gamePlayScene.enemies[i].GetClan())
 								{
-									zero = position - gamePlayScene.dfc[i].transform.position;
+									zero = position - gamePlayScene.enemies[i].transform.position;
 									if (!(zero.magnitude > fRadius))
 									{
-										gamePlayScene.dfc[i].Damaged(attacker, skillData, text, -1, false, 0, false, false, false, false);
+										gamePlayScene.enemies[i].Damaged(attacker, skillData, text, -1, false, 0, false, false, false, false);
 									}
 								}
 							}
@@ -137,7 +137,7 @@ public class RangeAttacker : MonoBehaviour
 					}
 					else if (attacker.nHumanControlType >= 1 && attacker.nHumanControlType <= 3)
 					{
-						if (gamePlayScene.dhc == null)
+						if (gamePlayScene.pvpRealTime == null)
 						{
 							return;
 						}
@@ -148,12 +148,12 @@ public class RangeAttacker : MonoBehaviour
 						{
 							// Slot tags for the PvP message. The second adjutant's slot is offset
 							// by 3 from the first.
-							text2 = "P_" + gamePlayScene.dhc.ࠁ.ToString();
+							text2 = "P_" + gamePlayScene.pvpRealTime.ࠁ.ToString();
 						}
 						else if (attacker2.GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT)
 						{
-							int num = gamePlayScene.dhc.ࠁ;
-							if (attacker2 == gamePlayScene.dfa[1])
+							int num = gamePlayScene.pvpRealTime.ࠁ;
+							if (attacker2 == gamePlayScene.adjutants[1])
 							{
 								num += 3;
 							}
@@ -161,17 +161,17 @@ public class RangeAttacker : MonoBehaviour
 						}
 						else if (attacker2.GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY)
 						{
-							text2 = "M_" + gamePlayScene.dhc.GetMyMobSlot(attacker2);
+							text2 = "M_" + gamePlayScene.pvpRealTime.GetMyMobSlot(attacker2);
 						}
 						// Tab-separated line: "hit", attacker tag, effect, one
 						// "tag_damage_critical" entry per victim, then the skill id, ending in a
 						// newline.
 						string text3 = "hit\t" + text2;
-						if (skillData.bul > 0 && skillData.bvb != "NONE")
+						if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 						{
-							text3 = text3 + "\t" + skillData.bvb;
+							text3 = text3 + "\t" + skillData.strFXDamage;
 						}
-						else if (skillData.bul <= 0 && attacker2.GetDamageFX() != "NONE")
+						else if (skillData.nID <= 0 && attacker2.GetDamageFX() != "NONE")
 						{
 							text3 = text3 + "\t" + attacker2.GetDamageFX();
 						}
@@ -179,17 +179,17 @@ public class RangeAttacker : MonoBehaviour
 						{
 							text3 += "\tNONE";
 						}
-						Human[] targetList = gamePlayScene.dhc.GetTargetList();
+						Human[] targetList = gamePlayScene.pvpRealTime.GetTargetList();
 						for (int j = 0; j < targetList.Length; j++)
 						{
-							if (!(targetList[j] == null) && !(targetList[j].gameObject == null) && targetList[j].gameObject.activeSelf && targetList[j].GetHP() != 0 && !targetList[j].IsCannotAttackAni() && !(gamePlayScene.dfa[0] == targetList[j]) && !(gamePlayScene.dfa[1] == targetList[j]) && attacker.GetClan() != targetList[j].GetClan())
+							if (!(targetList[j] == null) && !(targetList[j].gameObject == null) && targetList[j].gameObject.activeSelf && targetList[j].GetHP() != 0 && !targetList[j].IsCannotAttackAni() && !(gamePlayScene.adjutants[0] == targetList[j]) && !(gamePlayScene.adjutants[1] == targetList[j]) && attacker.GetClan() != targetList[j].GetClan())
 							{
 								zero = position - targetList[j].transform.position;
 								if (!(zero.magnitude > fRadius))
 								{
 									bool flag2 = true;
 									// The last Damaged flag is cleared when hfk is set.
-									if (gamePlayScene.dhc.hfk)
+									if (gamePlayScene.pvpRealTime.hfk)
 									{
 										flag2 = false;
 									}
@@ -201,13 +201,13 @@ public class RangeAttacker : MonoBehaviour
 									}
 									if (targetList[j].GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER)
 									{
-										string text4 = string.Format("\tP_{0}_{1}_{2}", gamePlayScene.dhc.hfw, num2, num3);
+										string text4 = string.Format("\tP_{0}_{1}_{2}", gamePlayScene.pvpRealTime.hfw, num2, num3);
 										text3 += text4;
 									}
 									else if (targetList[j].GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT)
 									{
-										int num4 = gamePlayScene.dhc.hfw;
-										if (targetList[j] == gamePlayScene.dhc.hfu[gamePlayScene.dhc.hfw, 1])
+										int num4 = gamePlayScene.pvpRealTime.hfw;
+										if (targetList[j] == gamePlayScene.pvpRealTime.hfu[gamePlayScene.pvpRealTime.hfw, 1])
 										{
 											num4 += 3;
 										}
@@ -216,35 +216,35 @@ public class RangeAttacker : MonoBehaviour
 									}
 									else if (targetList[j].GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY)
 									{
-										string text4 = string.Format("\tM_{0}_{1}_{2}", gamePlayScene.dhc.GetVSMobSlot(targetList[j]), num2, num3);
+										string text4 = string.Format("\tM_{0}_{1}_{2}", gamePlayScene.pvpRealTime.GetVSMobSlot(targetList[j]), num2, num3);
 										text3 += text4;
 									}
 									flag = true;
 								}
 							}
 						}
-						text3 = text3 + "\t" + skillData.bul;
+						text3 = text3 + "\t" + skillData.nID;
 						text3 += "\n";
 						// The line is sent only if at least one target was in range.
 						if (flag)
 						{
-							MainController.ࢳ.SendPVP(text3);
+							MainController.Instance.SendPVP(text3);
 						}
 					}
 					else if (attacker.nHumanControlType >= 7 && attacker.nHumanControlType <= 9)
 					{
 						Human[] array2 = null;
-						if (gamePlayScene.dha != null)
+						if (gamePlayScene.dominionPlay != null)
 						{
-							array2 = gamePlayScene.dha.GetTargetList();
+							array2 = gamePlayScene.dominionPlay.GetTargetList();
 						}
-						else if (gamePlayScene.ࡼ != null)
+						else if (gamePlayScene.dominionRevolt != null)
 						{
-							array2 = gamePlayScene.ࡼ.GetTargetList();
+							array2 = gamePlayScene.dominionRevolt.GetTargetList();
 						}
 						for (int k = 0; k < array2.Length; k++)
 						{
-							if (!(array2[k] == null) && !(array2[k].gameObject == null) && array2[k].gameObject.activeSelf && array2[k].GetHP() != 0 && !array2[k].IsCannotAttackAni() && !(gamePlayScene.dfa[0] == array2[k]) && !(gamePlayScene.dfa[1] == array2[k]) && attacker.GetClan() != array2[k].GetClan())
+							if (!(array2[k] == null) && !(array2[k].gameObject == null) && array2[k].gameObject.activeSelf && array2[k].GetHP() != 0 && !array2[k].IsCannotAttackAni() && !(gamePlayScene.adjutants[0] == array2[k]) && !(gamePlayScene.adjutants[1] == array2[k]) && attacker.GetClan() != array2[k].GetClan())
 							{
 								zero = position - array2[k].transform.position;
 								if (!(zero.magnitude > fRadius))
@@ -256,23 +256,23 @@ public class RangeAttacker : MonoBehaviour
 					}
 					else if (attacker.nHumanControlType >= 8 && attacker.nHumanControlType <= 17)
 					{
-						if (gamePlayScene.ࡾ == null)
+						if (gamePlayScene.adjutantBattle == null)
 						{
 							return;
 						}
 						Human[] array2 = null;
 						if (attacker.nHumanControlType == 14 || attacker.nHumanControlType == 15)
 						{
-							array2 = gamePlayScene.ࡾ.GetTargetList();
+							array2 = gamePlayScene.adjutantBattle.GetTargetList();
 						}
 						else if (attacker.nHumanControlType == 16 || attacker.nHumanControlType == 17)
 						{
-							array2 = gamePlayScene.ࡾ.GetMyList();
+							array2 = gamePlayScene.adjutantBattle.GetMyList();
 						}
 						// array2 stays null for 10 to 13, but those types never reach here.
 						for (int k = 0; k < array2.Length; k++)
 						{
-							if (!(array2[k] == null) && !(array2[k].gameObject == null) && array2[k].gameObject.activeSelf && array2[k].GetHP() != 0 && !array2[k].IsCannotAttackAni() && !(gamePlayScene.dfa[0] == array2[k]) && !(gamePlayScene.dfa[1] == array2[k]) && attacker.GetClan() != array2[k].GetClan())
+							if (!(array2[k] == null) && !(array2[k].gameObject == null) && array2[k].gameObject.activeSelf && array2[k].GetHP() != 0 && !array2[k].IsCannotAttackAni() && !(gamePlayScene.adjutants[0] == array2[k]) && !(gamePlayScene.adjutants[1] == array2[k]) && attacker.GetClan() != array2[k].GetClan())
 							{
 								zero = position - array2[k].transform.position;
 								if (!(zero.magnitude > fRadius))
@@ -284,12 +284,12 @@ public class RangeAttacker : MonoBehaviour
 					}
 					else if (attacker.nHumanControlType >= 20 && attacker.nHumanControlType <= 22)
 					{
-						if (gamePlayScene.ࣆ == null)
+						if (gamePlayScene.adjutantWave == null)
 						{
 							return;
 						}
 						Human[] array2 = null;
-						array2 = ((attacker.nHumanControlType == 20 || attacker.nHumanControlType == 21) ? gamePlayScene.ࣆ.GetTargetList() : gamePlayScene.ࣆ.GetMyList());
+						array2 = ((attacker.nHumanControlType == 20 || attacker.nHumanControlType == 21) ? gamePlayScene.adjutantWave.GetTargetList() : gamePlayScene.adjutantWave.GetMyList());
 						for (int k = 0; k < array2.Length; k++)
 						{
 							if (!(array2[k] == null) && !(array2[k].gameObject == null) && array2[k].gameObject.activeSelf && array2[k].GetHP() != 0 && !array2[k].IsCannotAttackAni() && attacker.GetClan() != array2[k].GetClan())
@@ -308,13 +308,13 @@ public class RangeAttacker : MonoBehaviour
 						{
 							return;
 						}
-						if (gamePlayScene.dhe == null)
+						if (gamePlayScene.guildWarBattle == null)
 						{
 							return;
 						}
 						Human[] array2 = null;
 						// Types 23 to 25 hit GetTargetList, and 26 to 28 hit GetMyList.
-						array2 = ((attacker.nHumanControlType < 23 || attacker.nHumanControlType > 25) ? gamePlayScene.dhe.GetMyList() : gamePlayScene.dhe.GetTargetList());
+						array2 = ((attacker.nHumanControlType < 23 || attacker.nHumanControlType > 25) ? gamePlayScene.guildWarBattle.GetMyList() : gamePlayScene.guildWarBattle.GetTargetList());
 						for (int k = 0; k < array2.Length; k++)
 						{
 							if (!(array2[k] == null) && !(array2[k].gameObject == null) && array2[k].gameObject.activeSelf && array2[k].GetHP() != 0 && !array2[k].IsCannotAttackAni() && attacker.GetClan() != array2[k].GetClan())

@@ -106,7 +106,7 @@ public class RewardScene : UIController
 
 			MainController.Instance = _DataManager;
 			
-			MainController.Instance.ReadTablesFromBundleOrLocal(false);
+			MainController.dataMgr.ReadTablesFromBundleOrLocal(false);
 			
 			DataManager.SetEpisode(DataManager.E_SCENARIO_MODE.NORMAL, DataManager.m_nEpisode, 1);
 
@@ -182,7 +182,7 @@ public class RewardScene : UIController
 			// rewards are confirmed automatically.
 			if(itempUpTime != 0)
 			{
-				if(MainController.System_Timer - itempUpTime > DataManager.GetETC("Scenario", "AutoBoxRewardOnemoreTime"))
+				if(MainController.curTime - itempUpTime > DataManager.GetETC("Scenario", "AutoBoxRewardOnemoreTime"))
 				{
 					itempUpTime = 0.0f;
 
@@ -193,7 +193,7 @@ public class RewardScene : UIController
 				{
 					// The label shows the whole seconds left. For example, a limit of 10 with 3.7
 					// s elapsed shows 7.
-					rewardWidget.restartRemainTimeLabel.text = string.Format(DataManager.TEXT("Auto Box Onemore Time"), DataManager.GetETC("Scenario", "AutoBoxRewardOnemoreTime") - (int)(MainController.System_Timer - itempUpTime));
+					rewardWidget.restartRemainTimeLabel.text = string.Format(DataManager.TEXT("Auto Box Onemore Time"), DataManager.GetETC("Scenario", "AutoBoxRewardOnemoreTime") - (int)(MainController.curTime - itempUpTime));
 				}
 			}
 		}
@@ -295,7 +295,7 @@ public class RewardScene : UIController
 		
 		if(MainController.Instance != null)
 		{
-			MainController.Instance.PlaySoundInResource("FX/UI/Box_Item_Enter_Move", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("FX/UI/Box_Item_Enter_Move", 1.0f);
 		}
 	}
 
@@ -334,7 +334,7 @@ public class RewardScene : UIController
 		
 		if(MainController.Instance != null)
 		{
-			MainController.Instance.PlaySoundInResource("FX/UI/Box_Move", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("FX/UI/Box_Move", 1.0f);
 		}
 	}
 	
@@ -401,7 +401,7 @@ public class RewardScene : UIController
 	{
 		if(MainController.Instance != null)
 		{
-			MainController.Instance.PlaySoundInResource("FX/UI/Box_Get", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("FX/UI/Box_Get", 1.0f);
 		}
 		
 		rewardWidget.selectBoxLabel.gameObject.SetActive(false);
@@ -522,7 +522,7 @@ public class RewardScene : UIController
 
 		// 박스에서 보물 등장
 
-		boxFxObject = (GameObject)Instantiate( MainController.Instance.LoadFXObj(boxFx) as GameObject, Vector3.zero, Quaternion.identity );
+		boxFxObject = (GameObject)Instantiate( MainController.dataMgr.LoadFXObj(boxFx) as GameObject, Vector3.zero, Quaternion.identity );
 
 		boxFxObject.transform.parent 				=	tempItemlist[m_RewardIndex].transform;
 
@@ -554,7 +554,7 @@ public class RewardScene : UIController
 		{
 			if (null != effect[i])
 			{
-				GameObject tempEffectGo						= NGUITools.AddChild(gameObject, MainController.Instance.LoadFXObj(effect[i]));
+				GameObject tempEffectGo						= NGUITools.AddChild(gameObject, MainController.dataMgr.LoadFXObj(effect[i]));
 				tempEffectGo.transform.parent				= rewardWidget.boxOpenTexture[gamble_cnt].transform;
 				tempEffectGo.transform.localPosition		= new Vector3 (rewardWidget.boxOpenTexture[gamble_cnt].width * 0.5f, rewardWidget.boxOpenTexture[gamble_cnt].height * 0.5f, 0);
 
@@ -566,7 +566,7 @@ public class RewardScene : UIController
 
 		for (int i = 0; i < rewardEffect.Length; i++)
 		{
-			GameObject tempEffectGo						= NGUITools.AddChild(tempItemlist[m_RewardIndex].gameObject, MainController.Instance.LoadFXObj(rewardEffect[i]));
+			GameObject tempEffectGo						= NGUITools.AddChild(tempItemlist[m_RewardIndex].gameObject, MainController.dataMgr.LoadFXObj(rewardEffect[i]));
 			
 			tempEffectGo.AddComponent<NGUIRenderQueueModifier>().m_target	 = tempItemlist[m_RewardIndex].nameLabel;
 			
@@ -599,7 +599,7 @@ public class RewardScene : UIController
 				if(DataManager.tableScenario.bAutoReplay == true)
 				{
 					// Starts the auto-confirm countdown that Update watches.
-					itempUpTime = MainController.System_Timer;
+					itempUpTime = MainController.curTime;
 				}
 			}
 
@@ -683,11 +683,11 @@ public class RewardScene : UIController
 
 			if(gamble_cnt > 0)
 			{			
-				MainController.Instance.SCV_RequestScenarioOneMore(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceAgainCallback);
+				MainController.dataMgr.SCV_RequestScenarioOneMore(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceAgainCallback);
 			}
 			else
 			{
-				MainController.Instance.SCV_ChoiceRewardScenario(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceCallback);
+				MainController.dataMgr.SCV_ChoiceRewardScenario(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceCallback);
 			}
 		}
 	}
@@ -697,22 +697,22 @@ public class RewardScene : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if (coWWW.ErrorPacket != null)
+		if (coWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>DiceCallback : Server Error</color>");
 			
 			RetryConnectMessageBox(new EventDelegate(()=>
 			                                         {
-				MainController.Instance.SCV_RequestScenarioOneMore(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceAgainCallback);
+				MainController.dataMgr.SCV_RequestScenarioOneMore(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceAgainCallback);
 			}));
 		}
 		else
 		{
-			if (true == coWWW.Success)
+			if (true == coWWW.isDone)
 			{
-				DataManager.DebugLog("DiceCallback : " + coWWW.Response);
+				DataManager.DebugLog("DiceCallback : " + coWWW.text);
 				
-				JSONNode rootNode = JSON.Parse(coWWW.Response);
+				JSONNode rootNode = JSON.Parse(coWWW.text);
 				int nValue = int.Parse( (string)rootNode["result"] );
 				
 				DataManager.DebugLog("nValue : " + nValue);
@@ -804,23 +804,23 @@ public class RewardScene : UIController
 	{
 		NGUIWaitScreen.End();
 		
-		if (coWWW.ErrorPacket != null)
+		if (coWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>DiceCallback : Server Error</color>");
 			
 			RetryConnectMessageBox(new EventDelegate(()=>
 			                                         {
-				MainController.Instance.SCV_ChoiceRewardScenario(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceCallback);
+				MainController.dataMgr.SCV_ChoiceRewardScenario(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceCallback);
 			}));			
 		}
 		else
 		{		
-			if (true == coWWW.Success)
+			if (true == coWWW.isDone)
 			{
 
-				DataManager.DebugLog("DiceCallback : " + coWWW.Response);
+				DataManager.DebugLog("DiceCallback : " + coWWW.text);
 				
-				JSONNode rootNode = JSON.Parse(coWWW.Response);
+				JSONNode rootNode = JSON.Parse(coWWW.text);
 				int nValue = int.Parse( (string)rootNode["result"] );
 				
 				DataManager.DebugLog("nValue : " + nValue);
@@ -923,9 +923,9 @@ public class RewardScene : UIController
 				
 				adjutantInfo.m_strActorID 	= DataManager.gambleItem[i].m_strItem;
 				
-				adjutantInfo.m_nID 			= (DataManager.GetUniqueKey()).ToString(); // UID
+				adjutantInfo.strDefaultKey 			= (DataManager.GetUniqueKey()).ToString(); // UID
 				adjutantInfo.m_nEXP 		= 0;
-				adjutantInfo.m_nLevel 		= 1;
+				adjutantInfo.iLv 		= 1;
 				adjutantInfo.m_nSlotCount 	= 0;
 				adjutantInfo.m_tJoinDate 	= System.DateTime.MinValue;
 				
@@ -944,7 +944,7 @@ public class RewardScene : UIController
 					return ;
 				}
 				
-				equipItemInfo.m_nItemNo 	= itemInfo.m_nItemNo;
+				equipItemInfo.m_nItemNo 	= itemInfo.id;
 				
 				tempItemlist[i].SetEauipItem(equipItemInfo);
 			}
@@ -1104,7 +1104,7 @@ public class RewardScene : UIController
 					
 					// Equipment at or above _MIN_RANK_SERVER is broadcast to chat as
 					// "GAIN-nick/itemNo/event", where event is 5 in event mode and 0 otherwise.
-					if(itemInfo.m_nGrade >= DataManager._MIN_RANK_SERVER)
+					if(itemInfo.grade_default >= DataManager._MIN_RANK_SERVER)
 					{
 						int nEventNumber	= 0;
 						
@@ -1114,7 +1114,7 @@ public class RewardScene : UIController
 						}
 						
 						string strText = "GAIN-" + DataManager.Instance.nNickName + "/" + equipItem.m_nItemNo + "/" + nEventNumber;
-						MainController.Instance.CHAT_BroadCast(strText);	
+						MainController.dataMgr.CHAT_BroadCast(strText);	
 					}
 				}
 				
@@ -1129,7 +1129,7 @@ public class RewardScene : UIController
 				{
 					// Adjutants of grade 5 or higher are broadcast in the same GAIN format, using
 					// the actor ID.
-					if(adjutantInfo.m_nGrade >= 5)
+					if(adjutantInfo.grade >= 5)
 					{
 						int nEventNumber	= 0;
 						
@@ -1139,7 +1139,7 @@ public class RewardScene : UIController
 						}
 						
 						string strText = "GAIN-" + DataManager.Instance.nNickName + "/" + ((stRewardData)tempRewardInfo[temp]).m_kAdjutantInfo.m_strActorID + "/" + nEventNumber;
-						MainController.Instance.CHAT_BroadCast(strText);	
+						MainController.dataMgr.CHAT_BroadCast(strText);	
 					}
 				}
 			}
@@ -1153,12 +1153,12 @@ public class RewardScene : UIController
 
 	private void DaemonBinderCallbackOfAgain()
 	{
-		MainController.Instance.SCV_RequestScenarioOneMore(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceAgainCallback);
+		MainController.dataMgr.SCV_RequestScenarioOneMore(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceAgainCallback);
 	}
 
 	private void DaemonBinderCallbackOfDice()
 	{
-		MainController.Instance.SCV_ChoiceRewardScenario(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceCallback);
+		MainController.dataMgr.SCV_ChoiceRewardScenario(DataManager.m_nEpisode, DataManager.m_nChapter, m_Episode, retryType, DiceCallback);
 	}
 
 	#endregion DaemonBinderCallback

@@ -59,7 +59,7 @@ public class RollingStone : Attacker
 	// Use this for initialization
 	private void Start()
 	{
-		dustFx = MainController.fxMng.LoadFX("common_fxdust_rock");
+		dustFx = MainController.dataMgr.LoadFX("common_fxdust_rock");
 
 		mStartPosition = transform.position;
 		Vector3 v = mEndPosition - mStartPosition;
@@ -68,7 +68,7 @@ public class RollingStone : Attacker
 		// example, 20 units at 5 gives a 4 second roll.
 		mMoveTime = distance / attackIntervalSec;
 
-		mCreateTimer = MainController.tickCount;
+		mCreateTimer = MainController.curTime;
 		Vector3 vToward = Vector3.zero;
 		vToward = mEndPosition - mStartPosition;
 		// Flattening y makes the stone only turn left and right, so it never pitches toward a
@@ -87,7 +87,7 @@ public class RollingStone : Attacker
 
 		// Without filter support, materials that use LightProbeBump2 are switched to DiffuseAlpha.
 		// Other shaders are left alone.
-		if (MainController.IsSupportedFilter == false)
+		if (MainController.bHighQuality == false)
 		{
 			if (textureColorShader == null)
 			{
@@ -129,13 +129,13 @@ public class RollingStone : Attacker
 			return ;
 		}
 
-		GamePlayScene gamePlayScene = MainController.controller.GetGamePlayScene();
+		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 		if (gamePlayScene == null)
 		{
 			return;
 		}
 
-		float dtSec = MainController.tickCount - mCreateTimer;
+		float dtSec = MainController.curTime - mCreateTimer;
 		// Progress from 0 to 1 over the roll. For example, 2 s into a 4 s roll gives 0.5, halfway
 		// between start and end.
 		float percent = (float)dtSec / (float)mMoveTime;
@@ -168,17 +168,17 @@ public class RollingStone : Attacker
 	private void UpdateDust()
 	{
 		// Dust spawns at most once per tickSmokeSec.
-		if (MainController.tickCount < mLastSmokeTimer + tickSmokeSec)
+		if (MainController.curTime < mLastSmokeTimer + tickSmokeSec)
 		{
 			return;
 		}
-		mLastSmokeTimer = MainController.tickCount;
+		mLastSmokeTimer = MainController.curTime;
 
-		if (MainController.controller == null)
+		if (MainController.Instance == null)
 		{
 			return;
 		}
-		GamePlayScene gamePlay = MainController.controller.GetGamePlayScene();
+		GamePlayScene gamePlay = MainController.Instance.GetGamePlayScene();
 		if (gamePlay == null)
 		{
 			return;
@@ -197,17 +197,17 @@ public class RollingStone : Attacker
 
 	private void UpdateShake()
 	{
-		if (MainController.tickCount < mLastShakeTimer + tickCheckSec)
+		if (MainController.curTime < mLastShakeTimer + tickCheckSec)
 		{
 			return;
 		}
-		mLastShakeTimer = MainController.tickCount;
+		mLastShakeTimer = MainController.curTime;
 
-		if (MainController.controller == null)
+		if (MainController.Instance == null)
 		{
 			return;
 		}
-		GamePlayScene gamePlay = MainController.controller.GetGamePlayScene();
+		GamePlayScene gamePlay = MainController.Instance.GetGamePlayScene();
 		if (gamePlay == null)
 		{
 			return;
@@ -223,7 +223,7 @@ public class RollingStone : Attacker
 	}
 	private void AddSkill(Human Human)
 	{
-		GamePlayScene gamePlay = MainController.controller.GetGamePlayScene();
+		GamePlayScene gamePlay = MainController.Instance.GetGamePlayScene();
 		// Dead targets get no effect.
 		if ( Human.GetHP() == 0 )
 		{
@@ -237,11 +237,11 @@ public class RollingStone : Attacker
 		{
 			return;
 		}
-		if (nAniState == Attacker.knockdown)
+		if (nAniState == Attacker.STATE_NAME_KNOCKDOWN)
 		{
 			return;
 		}
-		if (nAniState == Attacker.knockup)
+		if (nAniState == Attacker.STATE_NAME_AIRBORNE)
 		{
 			return;
 		}
@@ -253,7 +253,7 @@ public class RollingStone : Attacker
 		{
 			return;
 		}
-		if (nAniState == Attacker.idle)
+		if (nAniState == Attacker.STATE_NAME_STAND)
 		{
 			return;
 		}
@@ -265,13 +265,13 @@ public class RollingStone : Attacker
 	{
 		// A hit can land at most once per timeToDestination. The timer resets only when damage is
 		// dealt.
-		if (MainController.tickCount > mLastAttackTimer + timeToDestination )
+		if (MainController.curTime > mLastAttackTimer + timeToDestination )
 		{
-			if (MainController.controller == null)
+			if (MainController.Instance == null)
 			{
 				return;
 			}
-			GamePlayScene gamePlay = MainController.controller.GetGamePlayScene();
+			GamePlayScene gamePlay = MainController.Instance.GetGamePlayScene();
 			if (gamePlay == null)
 			{
 				return;
@@ -287,15 +287,15 @@ public class RollingStone : Attacker
 				int ani = gamePlay.playerMine.GetAniState();
 				// A knocked down or up player is not hit, and the timer is not reset, so the check
 				// repeats next frame.
-				if (ani == Attacker.knockdown)
+				if (ani == Attacker.STATE_NAME_KNOCKDOWN)
 				{
 					return;
 				}
-				if (ani == Attacker.knockup)
+				if (ani == Attacker.STATE_NAME_AIRBORNE)
 				{
 					return;
 				}
-				mLastAttackTimer = MainController.tickCount;
+				mLastAttackTimer = MainController.curTime;
 
 				string empty = string.Empty;
 				// Damage is applied first, and AddSkill then filters on the animation state that

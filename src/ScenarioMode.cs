@@ -62,8 +62,8 @@ public class ScenarioMode
 
 		mStage = mGamePlayScene.SetStageInfo();
 
-		mDoneScenario = new bool[mStage.cBoss.Length];
-		mBossEnemy = new Enemy[mStage.cBoss.Length];
+		mDoneScenario = new bool[mStage.strBoss.Length];
+		mBossEnemy = new Enemy[mStage.strBoss.Length];
 		for ( int i = 0; i < mDoneScenario.Length; ++i )
 		{
 			mDoneScenario[i] = false;
@@ -94,7 +94,7 @@ public class ScenarioMode
 
 	public void InitDirArrow()
 	{
-		mGamePlayScene.dirArrowPrefab = MainController.fxMng.LoadFXObj("test_arrow");
+		mGamePlayScene.dirArrowPrefab = MainController.dataMgr.LoadFXObj("test_arrow");
 		_mDirArrowParent = (GameObject)UnityEngine.Object.Instantiate(mGamePlayScene.dirArrowPrefab, Vector3.zero, Quaternion.identity);
 		_mDirArrowParent.transform.parent = mGamePlayScene.playerMine.transform;
 		_mDirArrowParent.transform.localPosition = Vector3.zero;
@@ -104,11 +104,11 @@ public class ScenarioMode
 
 	public void SetCamera()
 	{
-		stStage dStageInfo = DataManager.GetStageInfo(MainController.currentStageIndex);
+		stStage dStageInfo = DataManager.GetStageInfo(MainController.m_nLoadingStageID);
 
 		if (dStageInfo.backgroundID > 0)
 		{
-			mGamePlayScene.tpsCamera.transform.position = new Vector3(dStageInfo.cameraX, dStageInfo.cameraHeight + 8f, dStageInfo.cameraZ);
+			mGamePlayScene.tpsCamera.transform.position = new Vector3(dStageInfo.fStartX, dStageInfo.fStartY + 8f, dStageInfo.fStartZ);
 		}
 	}
 
@@ -236,7 +236,7 @@ public class ScenarioMode
 		else
 		{
 			AnimatorStateInfo currentState = mGamePlayScene.playerMine.GetAnimatorStateInfo();
-			if ( currentState.nameHash == Attacker.run )
+			if ( currentState.nameHash == Attacker.STATE_NAME_RUN )
 			{
 				ShowDirArrow();
 			}
@@ -312,7 +312,7 @@ public class ScenarioMode
 			return;
 		}
 
-		if (MainController.tickCount < mMountSceneStartTime + SCENARIO_CAMERA_TIME)
+		if (MainController.curTime < mMountSceneStartTime + SCENARIO_CAMERA_TIME)
 		{
 			return;
 		}
@@ -341,7 +341,7 @@ public class ScenarioMode
 			mMounterCharacter = null;
 			mcMount = null;
 
-			mMountSceneStartTime = MainController.tickCount;
+			mMountSceneStartTime = MainController.curTime;
 			mMountEnterStartTime = 0f;
 		}
 	}
@@ -363,7 +363,7 @@ public class ScenarioMode
 
 		mGamePlayScene.playerMine.ReleaseMount();
 
-		mOldPlayerCharacter.anim[0].Play(Attacker.idle);
+		mOldPlayerCharacter.anim[0].Play(Attacker.STATE_NAME_STAND);
 		mOldPlayerCharacter.SetTargetSpeed(1f);
 
 		mGamePlayScene.KnockDownAllMob();
@@ -383,7 +383,7 @@ public class ScenarioMode
 
 	public void CheckBoss()
 	{
-		mLastEnemyCheckTime = MainController.tickCount;
+		mLastEnemyCheckTime = MainController.curTime;
 
 		for (int i = 0; i < mGamePlayScene.mob.Length; ++i)
 		{
@@ -397,9 +397,9 @@ public class ScenarioMode
 			}
 			if (mGamePlayScene.mob[i].bBoss)
 			{
-				for (int j = 0; j < mStage.cBoss.Length; ++j)
+				for (int j = 0; j < mStage.strBoss.Length; ++j)
 				{
-					if ( mGamePlayScene.mob[i].strCharKey == mStage.cBoss[j])
+					if ( mGamePlayScene.mob[i].strCharKey == mStage.strBoss[j])
 					{
 						mBossEnemy[j] = mGamePlayScene.mob[i];
 					}

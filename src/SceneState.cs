@@ -24,7 +24,7 @@ public class SceneState : MonoBehaviour
 	{
 		// Fog is enabled only with filter support. Without it, fog stays off even when bFog is
 		// set.
-		if (MainController.IsSupportedFilter == true)
+		if (MainController.bHighQuality == true)
 		{
 			RenderSettings.fog = bFog;
 		}
@@ -70,7 +70,7 @@ public class SceneState : MonoBehaviour
 				if ( (RimShader != null && arrayRenderer[u].materials[i].shader.name == RimShader.name)
 					|| (defaultShader != null && arrayRenderer[u].materials[i].shader.name == defaultShader.name))
 				{
-					if (MainController.IsSupportedFilter == true)
+					if (MainController.bHighQuality == true)
 					{
 						arrayRenderer[u].materials[i].SetColor("_RimColor", DEFAULT_RIM_COLOR);
 					}

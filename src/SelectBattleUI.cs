@@ -87,9 +87,9 @@ public class SelectBattleUI : UIController
 	
 	void	Start()
 	{
-		if ( null != NGUITopContainer.Instance )
+		if ( null != NGUITopContainer.ms_cInstance )
 		{
-			NGUITopContainer.Instance.SetMode( NGUITopContainer.EMode.SWORD ); 
+			NGUITopContainer.ms_cInstance.SetMode( NGUITopContainer.EMode.SWORD ); 
 		}
 
 		List<object> list = new List<object>();
@@ -227,7 +227,7 @@ public class SelectBattleUI : UIController
 			PVPScene scene = m_OverlapScene.GetComponent<PVPScene>();
 
 			// This assumes the PvP prefab carries a PVPScene component.
-			scene.bAutoMatch = true;
+			scene.m_bMatch = true;
 		}
 
 		// This menu's root stays hidden until ReturnPrevScene shows it again.
@@ -237,9 +237,9 @@ public class SelectBattleUI : UIController
 	public override bool ReturnPrevScene()
 	{
 		NGUITools.SetActive( NGUI.uiRoot.gameObject, true );
-		if ( null != NGUITopContainer.Instance )
+		if ( null != NGUITopContainer.ms_cInstance )
 		{
-			NGUITopContainer.Instance.SetMode( NGUITopContainer.EMode.SWORD ); 
+			NGUITopContainer.ms_cInstance.SetMode( NGUITopContainer.EMode.SWORD ); 
 		}
 
 		if ( null != m_OverlapScene )

@@ -269,7 +269,7 @@ public partial class SelectDominionScene3D : UIController
 
         NGUITools.SetActive(nguiWidget.protectedObject, false);
 
-        if (NGUITopContainer.Instance == null)
+        if (NGUITopContainer.ms_cInstance == null)
         {
             NGUITopContainer topContainer = NGUITools.AddChild(NGUITools.GetUIRoot(), nguiWidget.topContaninerPrefab).GetComponent<NGUITopContainer>();
             topContainer.SetMode(NGUITopContainer.EMode.DOMINION);
@@ -290,7 +290,7 @@ public partial class SelectDominionScene3D : UIController
 
     void Start()
     {
-        MainController.Instance.RefreshUserMoney();
+        MainController.dataMgr.RefreshUserMoney();
 
         // 완성한 state 를 가지고 있는다.
         foreach (KeyValuePair<int, stDominionState> item in DataManager.dominionStateData)
@@ -307,7 +307,7 @@ public partial class SelectDominionScene3D : UIController
                 // 내점령지
                 foreach (stDominionLand data in DataManager.myAccountData.dominionLandList)
                 {
-                    if (stateData.nDominionIDArr[i] == data.index)
+                    if (stateData.nDominionIDArr[i] == data.nLandIndex)
                         check++;
                 }
             }
@@ -409,7 +409,7 @@ public partial class SelectDominionScene3D : UIController
         CharacterStatsObserver.Instance.SetUIRootObject( gameObject);
 
         if(Singleton<TutorialUIManager>.Instance != null)
-            Singleton<TutorialUIManager>.Instance._dominionScene = this;
+            Singleton<TutorialUIManager>.Instance.selectDominionScene = this;
     }
 
     void OnDisable()
@@ -428,20 +428,20 @@ public partial class SelectDominionScene3D : UIController
         CharacterStatsObserver.Instance.SetUIRootObject(null);
 
         if(Singleton<TutorialUIManager>.Instance != null)
-            Singleton<TutorialUIManager>.Instance._dominionScene = null;
+            Singleton<TutorialUIManager>.Instance.selectDominionScene = null;
     }
 
     public void RestoreLightMapData()
     {
-        if (MainController.lightmapData != null)
+        if (MainController.tmpLightmap != null)
         {
             // The saved lightmaps are cloned into the settings and the saved copy is cleared, so
             // the restore runs once per saved set.
-            LightmapSettings.lightmaps = (LightmapData[])MainController.lightmapData.Clone();
-            MainController.lightmapData = null;
+            LightmapSettings.lightmaps = (LightmapData[])MainController.tmpLightmap.Clone();
+            MainController.tmpLightmap = null;
         }
 
-        MainController.lightmapSetting.Restore();
+        MainController.ms_ClassRenderMgr.Restore();
     }
 
     void Update()
@@ -455,7 +455,7 @@ public partial class SelectDominionScene3D : UIController
         // position is projected into the UI camera through viewport space.
         if (Singleton<TutorialUIManager>.Instance.IsTutorial(4, 4))
         {
-            if (Singleton<TutorialUIManager>.Instance.objectMoveCursor != null)
+            if (Singleton<TutorialUIManager>.Instance.iuq != null)
             {
                 if (_cursorObj_Capital == null)
                 {
@@ -469,12 +469,12 @@ public partial class SelectDominionScene3D : UIController
                 pos.y += 0.06f;
                 pos.z = 0f;
 
-                Singleton<TutorialUIManager>.Instance.objectMoveCursor.transform.position = pos;
+                Singleton<TutorialUIManager>.Instance.iuq.transform.position = pos;
             }
         }
         else if (Singleton<TutorialUIManager>.Instance.IsTutorial(10, 1))
         {
-            if (Singleton<TutorialUIManager>.Instance.objectMoveCursor != null)
+            if (Singleton<TutorialUIManager>.Instance.iuq != null)
             {
                 if (_cursorObj_PVP == null)
                 {
@@ -486,16 +486,16 @@ public partial class SelectDominionScene3D : UIController
                 pos.y += 0.06f;
                 pos.z = 0f;
 
-                Singleton<TutorialUIManager>.Instance.objectMoveCursor.transform.position = pos;
+                Singleton<TutorialUIManager>.Instance.iuq.transform.position = pos;
             }
         }
         else if (Singleton<TutorialUIManager>.Instance.IsTutorial(12, 2)
-            && Singleton<TutorialUIManager>.Instance.objectMoveCursor != null
+            && Singleton<TutorialUIManager>.Instance.iuq != null
             && Singleton<TutorialUIManager>.Instance.isMoveTutorial == true)
         {
             if (_cursorObj_Tutorial == null)
             {
-                string s = string.Format("Map_{0:D2}", tutorialDominion.index);
+                string s = string.Format("Map_{0:D2}", tutorialDominion.nLandIndex);
                 _cursorObj_Tutorial = GameObject.Find(s);
             }
 
@@ -503,7 +503,7 @@ public partial class SelectDominionScene3D : UIController
             pos.y += 0.06f;
             pos.z = 0f;
 
-            Singleton<TutorialUIManager>.Instance.objectMoveCursor.transform.position = pos;
+            Singleton<TutorialUIManager>.Instance.iuq.transform.position = pos;
         }
         
         InvasionManager.Instance.UpdateMessage(this);
@@ -536,7 +536,7 @@ public partial class SelectDominionScene3D : UIController
 
             NGUITools.SetActive(nguiWidget.protectedObject, true);
             if (myBuff != null)
-                updateTime = myBuff.expiredDate.ToLocalTime();
+                updateTime = myBuff.ExpireTime.ToLocalTime();
 
             if (updateTime < DataManager.serverTimeUTC)
             {
@@ -578,7 +578,7 @@ public partial class SelectDominionScene3D : UIController
                 return;
             }
 
-            if(MainController.chatPage != null && MainController.chatPage.gameObject.activeSelf)
+            if(MainController.m_cNGUIChat != null && MainController.m_cNGUIChat.gameObject.activeSelf)
             {
                 MainController.HideChatBox();
                 return;
@@ -694,11 +694,11 @@ public partial class SelectDominionScene3D : UIController
             {
                 stDominionLand land = (stDominionLand)DataManager.myAccountData.dominionLandList[i];
 
-                if (land.index > 0 && DataManager.GetDominionLandData(land.index, out data))
+                if (land.nLandIndex > 0 && DataManager.GetDominionLandData(land.nLandIndex, out data))
                 {
                     for (int j = 0; j < 7; j++)
                     {
-                        if (land.occupiedType != (int)stDominionLand.EOccupiedType.INVADER 
+                        if (land.nOccupied != (int)stDominionLand.EOccupiedType.INVADER 
                             && _selectList.Contains(data.aroundManageArray[j]) == false)
                         {
                             _selectList.Add(data.aroundManageArray[j]);
@@ -744,7 +744,7 @@ public partial class SelectDominionScene3D : UIController
     {
         DataManager.DebugLog("OnEventStart");
 
-        string s = string.Format("Map_{0:D2}", land.index);
+        string s = string.Format("Map_{0:D2}", land.nLandIndex);
         StartCoroutine(OnSelectedDominion(s, false));
     }
 
@@ -800,7 +800,7 @@ public partial class SelectDominionScene3D : UIController
 				stDominionLand aroundLand = DataManager.GetDominionLand(land.Value.aroundManageArray[i]);
 
 				// 빈땅일 경우 자기 수도가 아니면 침공 Map에 포함 하지 않는다.
-				if (aroundLand.index == 0 && land.Value.aroundManageArray[i] != DataManager.myAccountData._stDominionInfo.targetLand)
+				if (aroundLand.nLandIndex == 0 && land.Value.aroundManageArray[i] != DataManager.myAccountData._stDominionInfo.targetLand)
 					continue;
 
                 if (myDominionMap.ContainsKey(land.Value.aroundManageArray[i]))
@@ -840,12 +840,12 @@ public partial class SelectDominionScene3D : UIController
 
         foreach (stDominionLand land in DataManager.myAccountData.dominionLandList)
         {
-            if (!myDominionMap.ContainsKey(land.index))
+            if (!myDominionMap.ContainsKey(land.nLandIndex))
             {
                 continue;
             }
 
-            NGUIDominionPathFinder.DominionNode n = myDominionMap[land.index];
+            NGUIDominionPathFinder.DominionNode n = myDominionMap[land.nLandIndex];
             
             // Owned regions cut off from the capital add no attack targets.
             b = _pathFinder.FindPath(headquarters, n);
@@ -872,7 +872,7 @@ public partial class SelectDominionScene3D : UIController
         // 내 점령지랑 동일 한건 지운다.
         foreach (stDominionLand land in DataManager.myAccountData.dominionLandList)
         {
-            _dominionclip.Remove(land.index);
+            _dominionclip.Remove(land.nLandIndex);
         }
     }
 
@@ -894,7 +894,7 @@ public partial class SelectDominionScene3D : UIController
                 // 열려있는 영토가 있는지?
                 foreach (stDominionLand land in DataManager.myAccountData.dominionLandList)
                 {
-                    if (!string.IsNullOrEmpty(land.startDate) && land.index == 0)        // 빈땅이면
+                    if (!string.IsNullOrEmpty(land.startDate) && land.nLandIndex == 0)        // 빈땅이면
                     {
                         bResult = true;
                         break;
@@ -966,7 +966,7 @@ public partial class SelectDominionScene3D : UIController
                 {
 					// If the invaded region is no longer ours, the invasion state held by the
 					// manager is reset instead of showing the mark.
-					if(MainController.Instance.IsMyDominion(invaderLandIndex))
+					if(MainController.dataMgr.IsMyDominion(invaderLandIndex))
 					{
                     	_dominionLandRewardArray[i].GetComponent<NGUIDominionLandReward3D>().EnableUnderAttack(true, invaderReinforcement != 0);
 					}
@@ -1011,7 +1011,7 @@ public partial class SelectDominionScene3D : UIController
         DataManager.GetDominionLandData(targetIndex, out _myDominionLandData);
 
         // Any pick counts as the capital while no capital exists yet.
-        _isCapitalLand = (_myDominion.targetLand == 0 || targetIndex == _myDominion.targetLand) ? true : false;
+        _isCapitalLand = (_myDominion.nLandIndex == 0 || targetIndex == _myDominion.nLandIndex) ? true : false;
 
         if (_mode == EMode.SELECT)
         {
@@ -1022,7 +1022,7 @@ public partial class SelectDominionScene3D : UIController
 
             _popupStack.Push(controller);
 
-            if (MainController.Instance.IsMyDominion(targetIndex) && _myDominionLand.occupiedType != (int)stDominionLand.EOccupiedType.INVADER)
+            if (MainController.dataMgr.IsMyDominion(targetIndex) && _myDominionLand.nOccupied != (int)stDominionLand.EOccupiedType.INVADER)
             {
                 controller.SetLandInfo(_myDominion, _myDominionLand, _myDominionLandData,
                        _isCapitalLand, NGUIDominionLandInfoNew.EMode.INFO, false, 0,
@@ -1052,7 +1052,7 @@ public partial class SelectDominionScene3D : UIController
         {
             if (targetIndex == InvasionManager.Instance.invaderLandIndex)
             {
-                MainController.soundManager.PlaySoundInResource("FX/UI/Dominion_Battle", 1.0f);
+                MainController.soundMgr.PlaySoundInResource("FX/UI/Dominion_Battle", 1.0f);
             }
 
             // 새로 공격하는 경우.
@@ -1122,7 +1122,7 @@ public partial class SelectDominionScene3D : UIController
                 // Invasion unlocks after clearing past stage 2-1: any clearType above 2, or
                 // clearType 2 with clearStage above 1.
                 if (stChar.clearType > 2 || 
-                    (stChar.clearType == 2 && stChar.clearStage > 1))
+                    (stChar.clearType == 2 && stChar.nStageLevel > 1))
                 {
                     isInvasionPossibleStage = true;
                     break;
@@ -1167,11 +1167,11 @@ public partial class SelectDominionScene3D : UIController
                 return;
             }
         }
-        else if (InvasionManager.Instance.invaderLandIndex != 0 && InvasionManager.Instance.invaderLandIndex == _myDominionLand.index)
+        else if (InvasionManager.Instance.invaderLandIndex != 0 && InvasionManager.Instance.invaderLandIndex == _myDominionLand.nLandIndex)
         {
             // 점령지 || 수도
             NGUIDominionPathFinder.DominionNode tempCapital = myDominionMap[DataManager.myAccountData._stDominionInfo.targetLand];
-            NGUIDominionPathFinder.DominionNode tempTarget = myDominionMap[_myDominionLand.index];
+            NGUIDominionPathFinder.DominionNode tempTarget = myDominionMap[_myDominionLand.nLandIndex];
 
             bool retFind = _pathFinder.FindPath(tempCapital, tempTarget);
 
@@ -1251,9 +1251,9 @@ public partial class SelectDominionScene3D : UIController
 
     private void GoToShop( ShopScene.EShopKind eKind )
     {
-        if (NGUITopContainer.Instance != null)
+        if (NGUITopContainer.ms_cInstance != null)
         {
-            NGUITopContainer.Instance.OnClickShopButton(eKind);
+            NGUITopContainer.ms_cInstance.OnClickShopButton(eKind);
         }
     }
 
@@ -1316,7 +1316,7 @@ public partial class SelectDominionScene3D : UIController
             NGUIWaitScreen.End();
             DataManager.DebugLog("<color=red>StartInvasionBattleCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("StartInvasionBattleCallback : " + wp.text);
 
@@ -1346,7 +1346,7 @@ public partial class SelectDominionScene3D : UIController
             NGUIWaitScreen.End();
             DataManager.DebugLog("<color=red>DefencerDominionWarInfoCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("DefencerDominionWarInfoCallback : " + wp.text);
 
@@ -1393,7 +1393,7 @@ public partial class SelectDominionScene3D : UIController
         }
 
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_ReqDominionWarInfo(InvasionManager.Instance.invaderAccount, DataManager.myAccountData._stDominionInfo.dominionUid, DefencerDominionWarInfoCallback);
+        MainController.dataMgr.SCV_ReqDominionWarInfo(InvasionManager.Instance.invaderAccount, DataManager.myAccountData._stDominionInfo.dominionUid, DefencerDominionWarInfoCallback);
     }
 
     private void OnClickReinforcementDelegate()
@@ -1408,7 +1408,7 @@ public partial class SelectDominionScene3D : UIController
                 return;
         }
 
-        MainController.Instance.CHAT_SendSupport(InvasionManager.Instance.invaderAccount);
+        MainController.dataMgr.CHAT_SendSupport(InvasionManager.Instance.invaderAccount);
 
         NGUIInvasionNotification.Hide();
         NGUIToast.MakeText(DataManager.TEXT("Reinforcements were starting."), 3f);
@@ -1693,7 +1693,7 @@ public partial class SelectDominionScene3D : UIController
 
         // Spreading the fingers (positive delta) broadcasts ZoomOut and pinching broadcasts
         // ZoomIn, the opposite of the scroll-wheel mapping in Update.
-        if (pinchInfo.delta > 0)
+        if (pinchInfo.m_pinch > 0)
         {
             nguiWidget.mapCamera.GetComponent<DominionSceneCamera>().BroadcastMessage("ZoomOut");
         }
@@ -1723,9 +1723,9 @@ public partial class SelectDominionScene3D : UIController
             OnPopupClose();
         }
 
-        if(NGUITopContainer.Instance != null && NGUITopContainer.Instance.IsShopSceneEnable() == true)
+        if(NGUITopContainer.ms_cInstance != null && NGUITopContainer.ms_cInstance.IsShopSceneEnable() == true)
         {
-            NGUITopContainer.Instance.OnCloseShopScene();
+            NGUITopContainer.ms_cInstance.OnCloseShopScene();
         }
 
         OnClickBackButton();
@@ -1741,17 +1741,17 @@ public partial class SelectDominionScene3D : UIController
         if (Singleton<TutorialUIManager>.Instance.IsTutorial())
             return;
 
-        if(NGUITopContainer.Instance != null && NGUITopContainer.Instance.IsShopSceneEnable() == true)
+        if(NGUITopContainer.ms_cInstance != null && NGUITopContainer.ms_cInstance.IsShopSceneEnable() == true)
         {
-            NGUITopContainer.Instance.OnCloseShopScene();
+            NGUITopContainer.ms_cInstance.OnCloseShopScene();
             return;
         }
 
         if (firstSceneObject != null && firstSceneObject.e_SCENE == E_SCENE.eSCENE_LOBBY)
         {
             string lobbyBGM = "BGM/Lobby";
-            if (!MainController.soundManager.IsPlayingBGM() || MainController.soundManager.GetBGMFileName() != lobbyBGM)
-                MainController.soundManager.PlayBGMInResource("Lobby", true, 1.0f);
+            if (!MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != lobbyBGM)
+                MainController.soundMgr.PlayBGMInResource("Lobby", true, 1.0f);
 
             LobbyScene lobbyScene = (LobbyScene)firstSceneObject;
             if (lobbyScene.OnClickBackButton() == true)
@@ -1811,7 +1811,7 @@ public partial class SelectDominionScene3D : UIController
                 // 내점령지
                 foreach (stDominionLand data in DataManager.myAccountData.dominionLandList)
                 {
-                    if (stateData.nDominionIDArr[i] == data.index)
+                    if (stateData.nDominionIDArr[i] == data.nLandIndex)
                         check++;
                 }
             }
@@ -1882,8 +1882,8 @@ public partial class SelectDominionScene3D : UIController
     private void OnStart()
     {
         string dominionLandBGM = "BGM/DominionLand";
-        if (!MainController.soundManager.IsPlayingBGM() || MainController.soundManager.GetBGMFileName() != dominionLandBGM)
-            MainController.soundManager.PlayBGMInResource(BGM_DOMINION_LAND, true, 1.0f);
+        if (!MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != dominionLandBGM)
+            MainController.soundMgr.PlayBGMInResource(BGM_DOMINION_LAND, true, 1.0f);
 
         // 튜토리얼 테스트 관련.
         if (Singleton<TutorialUIManager>.Instance.IsTutorial(10, 1) == true)
@@ -1902,13 +1902,13 @@ public partial class SelectDominionScene3D : UIController
         }
 
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_ReqDominionList(DominionListCallback);
+        MainController.dataMgr.SCV_ReqDominionList(DominionListCallback);
     }
 
     public void OnProcessDominionList()
     {
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_ReqDominionList(DominionListCallback);
+        MainController.dataMgr.SCV_ReqDominionList(DominionListCallback);
     }
 
     private bool CheckProcessInvasion()
@@ -1921,12 +1921,12 @@ public partial class SelectDominionScene3D : UIController
         for (int i = 0; i < DataManager.myAccountData._stCharList.Count; i++)
         {
             stCharacter stChar = (stCharacter)DataManager.myAccountData._stCharList[i];
-            if (stChar.adjutantUIDArray != null)
+            if (stChar.Adjutant != null)
             {
                 for (int j = 0; j < 2; j++)
                 {
                     stAdjutant stAdjutant;
-                    if (DataManager.GetAdjutant(stChar.adjutantUIDArray[j], out stAdjutant) == false)
+                    if (DataManager.GetAdjutant(stChar.Adjutant[j], out stAdjutant) == false)
                     {
                         continue;
                     }
@@ -1952,16 +1952,16 @@ public partial class SelectDominionScene3D : UIController
 
         foreach (KeyValuePair<stCharacter, stAdjutant> filed in _listWoundAdjutant)
         {
-            string charName = DataManager.TEXT(filed.Key.classKey);
+            string charName = DataManager.TEXT(filed.Key.strKey);
 
             // Error
             stAdjutantData adjutantData;
-            if (DataManager.GetAdjutantData(filed.Value.adjutantKey, out adjutantData) == false)
+            if (DataManager.GetAdjutantData(filed.Value.strDefaultKey, out adjutantData) == false)
             {
                 continue;
             }
 
-            string adjutantName = DataManager.TEXT(adjutantData.pref_adjutantName);
+            string adjutantName = DataManager.TEXT(adjutantData.name);
 
             msg += string.Format(DataManager.TEXT("{0}'s Adjutant {1}"), charName, adjutantName);
             msg += "\n";
@@ -1988,7 +1988,7 @@ public partial class SelectDominionScene3D : UIController
             _listWoundAdjutant.RemoveAt(0);
 
             NGUIWaitScreen.Begin(true);
-            MainController.Instance.SCV_CureAdjutant(_woundAdjutant.adjutantUID, CureAdjutantCallback);
+            MainController.dataMgr.SCV_CureAdjutant(_woundAdjutant.strID, CureAdjutantCallback);
         }
         else
         {
@@ -2010,7 +2010,7 @@ public partial class SelectDominionScene3D : UIController
 
             DataManager.DebugLog("<color=red>CureAdjutantCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("CureAdjutantCallback : " + wp.text);
 
@@ -2037,18 +2037,18 @@ public partial class SelectDominionScene3D : UIController
                         DataManager.myAccountData.money -= minusMoney;
 
                         // 타이틀 치료비도 감소
-                        if (NGUITopContainer.Instance != null)
+                        if (NGUITopContainer.ms_cInstance != null)
                         {
-                            NGUITopContainer.Instance.Refresh();
+                            NGUITopContainer.ms_cInstance.Refresh();
                         }
                     }
 
-                    if (String.IsNullOrEmpty(_woundAdjutant.adjutantUID) == false)
+                    if (String.IsNullOrEmpty(_woundAdjutant.strID) == false)
                     {
                         _woundAdjutant.woundedCount = 0;
                         _woundAdjutant.expireTime = System.DateTime.MinValue;
 
-                        DataManager.SetAdjutant(_woundAdjutant.adjutantUID, _woundAdjutant);
+                        DataManager.SetAdjutant(_woundAdjutant.strID, _woundAdjutant);
                     }
 
                     if (_listWoundAdjutant.Count > 0)
@@ -2114,7 +2114,7 @@ public partial class SelectDominionScene3D : UIController
 	        NGUIWaitScreen.End();
 	        DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
 	    }
-	    else if (wp._responded)
+	    else if (wp.isDone)
 	    {
 	        DataManager.DebugLog("DominionListCallback : " + wp.text);
 
@@ -2128,7 +2128,7 @@ public partial class SelectDominionScene3D : UIController
 	            NGUIWaitScreen.End();
 
 	            // 데이터 세팅 후 OK.
-	            MainController.Instance.AddDominionList(itemNode["capital"], (JSONArray)itemNode["lands"]);
+	            MainController.dataMgr.AddDominionList(itemNode["capital"], (JSONArray)itemNode["lands"]);
 
 	            SelectMode();
 	            CheckConquestState();
@@ -2159,7 +2159,7 @@ public partial class SelectDominionScene3D : UIController
         _processDominionEventCheck = true;
 
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_ReqDominionList(DominionListCallbackForEvent);
+        MainController.dataMgr.SCV_ReqDominionList(DominionListCallbackForEvent);
     }
 
     private void DominionListCallbackForEvent(WWWProxy wp)
@@ -2170,7 +2170,7 @@ public partial class SelectDominionScene3D : UIController
         {
             DataManager.DebugLog("<color=red>DominionListCallbackForEvent : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("DominionListCallbackForEvent : " + wp.text);
 
@@ -2182,7 +2182,7 @@ public partial class SelectDominionScene3D : UIController
             if (error == E_ERROR_TYPE.SUCCESS)
             {
                 // 데이터 세팅 후 OK.
-                MainController.Instance.AddDominionList(itemNode["capital"], (JSONArray)itemNode["lands"]);
+                MainController.dataMgr.AddDominionList(itemNode["capital"], (JSONArray)itemNode["lands"]);
 
                 CollectEventDominionLandList();
 
@@ -2194,9 +2194,9 @@ public partial class SelectDominionScene3D : UIController
                     // compared after ToLocalTime against server UTC, and the new value is stored
                     // without conversion.
                     System.DateTime time120min = DataManager.serverTimeUTC.AddMinutes(120);
-                    if (land.dominionEvent.expireTime.ToLocalTime() < time120min)
+                    if (land.Event.nextEventTime.ToLocalTime() < time120min)
                     {
-                        land.dominionEvent.expireTime = time120min;
+                        land.Event.nextEventTime = time120min;
                     }
 
                     DataManager.SetDominionLand(land);
@@ -2223,7 +2223,7 @@ public partial class SelectDominionScene3D : UIController
         {
             DataManager.DebugLog("<color=red>DominionEventCheckCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("DominionEventCheckCallback : " + wp.text);
 
@@ -2238,10 +2238,10 @@ public partial class SelectDominionScene3D : UIController
 
                 stDominionLand newDominionLandData = new stDominionLand();
                 newDominionLandData.ParseSCV(root);
-                DataManager.DebugLog("myDominionLand Event = " + _myDominionLand.dominionEvent.eventDate);
+                DataManager.DebugLog("myDominionLand Event = " + _myDominionLand.Event.nextEventTime);
                 DataManager.SetDominionLand(newDominionLandData);
 
-                DataManager.DebugLog("new dominionLand Event = " + newDominionLandData.dominionEvent.eventDate);
+                DataManager.DebugLog("new dominionLand Event = " + newDominionLandData.Event.nextEventTime);
 
                 stDominion newDominionData = new stDominion();
                 newDominionData.ParseSCV(itemNode["capital"]);      // 이벤트 마다 점령지 정보를 새로 가져 온다( 독립 운동 타이머 시간 변화 ).
@@ -2253,14 +2253,14 @@ public partial class SelectDominionScene3D : UIController
                 _myDominion = DataManager.myAccountData._stDominionInfo;
                 _myDominionLand = DataManager.GetDominionLand(dominionIndex);
 
-                DataManager.DebugLog("new myDominionLand Event = " + _myDominionLand.dominionEvent.eventDate);
+                DataManager.DebugLog("new myDominionLand Event = " + _myDominionLand.Event.nextEventTime);
 
                 DataManager.GetDominionLandData(dominionIndex, out _myDominionLandData);
 
                 System.DateTime time120min = DataManager.serverTimeUTC.AddMinutes(120);
-                if (_myDominionLand.dominionEvent.expireTime.ToLocalTime() < time120min)
+                if (_myDominionLand.Event.nextEventTime.ToLocalTime() < time120min)
                 {
-                    _myDominionLand.dominionEvent.expireTime = time120min;
+                    _myDominionLand.Event.nextEventTime = time120min;
                 }
 
                 ShowDominionLandInfo(0);
@@ -2284,7 +2284,7 @@ public partial class SelectDominionScene3D : UIController
         {
             DataManager.DebugLog("<color=red>StartDefenceDominionCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("StartDefenceDominionCallback : " + wp.text);
 
@@ -2295,7 +2295,7 @@ public partial class SelectDominionScene3D : UIController
             E_ERROR_TYPE error = (E_ERROR_TYPE)nValue;
             if (error == E_ERROR_TYPE.SUCCESS)
             {
-                MainController.Instance.CHAT_GoDefence(InvasionManager.Instance.invaderAccount);
+                MainController.dataMgr.CHAT_GoDefence(InvasionManager.Instance.invaderAccount);
 
                 PVPRealTime.iDominionPVPDefence = true;
                 StartDominionPVP();
@@ -2320,7 +2320,7 @@ public partial class SelectDominionScene3D : UIController
 
         PVPRealTime.pvp_data = node;
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_StartDefenceDominion(new DataManager.HttpCallback(StartDefenceDominionCallback));
+        MainController.dataMgr.SCV_StartDefenceDominion(new DataManager.HttpCallback(StartDefenceDominionCallback));
     }
 
     public void OnPVPReceive(string text)
@@ -2329,11 +2329,11 @@ public partial class SelectDominionScene3D : UIController
 
         if (text.Contains("TIME : "))
         {
-            MainController.Instance.PVP_MakeRoomDominion();
+            MainController.dataMgr.PVP_MakeRoomDominion();
         }
         else if (text.Contains("MAKE_ROOM_DOMINION : "))
         {
-            MainController.Instance.SCV_StartDefenceDominion(new DataManager.HttpCallback(StartDefenceDominionCallback));
+            MainController.dataMgr.SCV_StartDefenceDominion(new DataManager.HttpCallback(StartDefenceDominionCallback));
         }
         else if (text.Contains("START_DOMININ_PVP : "))
         {
@@ -2405,7 +2405,7 @@ public partial class SelectDominionScene3D : UIController
 
         NGUIWaitScreen.Begin(true);
 
-        MainController.Instance.SCV_MatchDominionListByLand(popupTargetDominionIndex, MatchDominionListCallback);
+        MainController.dataMgr.SCV_MatchDominionListByLand(popupTargetDominionIndex, MatchDominionListCallback);
     }
 
     private void OnClickDominionListClose()
@@ -2433,7 +2433,7 @@ public partial class SelectDominionScene3D : UIController
         {
             DataManager.DebugLog("<color=red>MatchDominionListCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("MatchDominionListCallback : " + wp.text);
 
@@ -2520,7 +2520,7 @@ public partial class SelectDominionScene3D : UIController
 				NGUIMessageBox.CreateMessageBoxForNetworkError(error, new EventDelegate(delegate ()
 				{
 					NGUIWaitScreen.Begin(true);
-            		MainController.Instance.SCV_ReqDominionWarInfo(DataManager.myAccountData._stDominionInfo.account, DataManager.myAccountData._stDominionInfo.dominionUid, ReqDominionWarInfoCallback);
+            		MainController.dataMgr.SCV_ReqDominionWarInfo(DataManager.myAccountData._stDominionInfo.account, DataManager.myAccountData._stDominionInfo.dominionUid, ReqDominionWarInfoCallback);
 					OnPopupClose();
 				}));
             }
@@ -2538,7 +2538,7 @@ public partial class SelectDominionScene3D : UIController
         {
             DataManager.DebugLog("<color=red>ReqDominionWarInfoCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("ReqDominionWarInfoCallback : " + wp.text);
 
@@ -2583,7 +2583,7 @@ public partial class SelectDominionScene3D : UIController
         {
             DataManager.DebugLog("<color=red>MatchDominionListCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("MatchDominionListRefleshCallback : " + wp.text);
 
@@ -2668,7 +2668,7 @@ public partial class SelectDominionScene3D : UIController
             NGUIWaitScreen.End();
             DataManager.DebugLog("<color=red>SelectDominionInfoCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("SelectDominionInfoCallback : " + wp.text);
 
@@ -2725,7 +2725,7 @@ public partial class SelectDominionScene3D : UIController
                         DataManager.invasionAdjutantStats[ii].level = (ObscuredInt)(int.Parse((string)adjutantLookNode["level"]));
                 }
 
-                MainController.Instance.SCV_StartAttackDominion(DataManager.invasionInfo.dominionUid, DataManager._SelectedStatsChar.classKey, new DataManager.HttpCallback(StartAttackDominionCallback));
+                MainController.dataMgr.SCV_StartAttackDominion(DataManager.invasionInfo.dominionUid, DataManager._SelectedStatsChar.classKey, new DataManager.HttpCallback(StartAttackDominionCallback));
             }
             else
             {
@@ -2743,7 +2743,7 @@ public partial class SelectDominionScene3D : UIController
         {
             DataManager.DebugLog("<color=red>StartAttackDominionCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("StartAttackDominionCallback : " + wp.text);
 
@@ -2785,7 +2785,7 @@ public partial class SelectDominionScene3D : UIController
                 {
                     stAccountBuff buff = (stAccountBuff)DataManager.myAccountData.accountBuffList[i];
 
-                    if (String.Compare(buff.buffID, "EF_BUFF_DOMINION_PROTECT") == 0)
+                    if (String.Compare(buff.strBuffType, "EF_BUFF_DOMINION_PROTECT") == 0)
                     {
                         DataManager.myAccountData.accountBuffList.Remove(buff);
                         DataManager.DebugLog("account buff protected remove");
@@ -2822,7 +2822,7 @@ public partial class SelectDominionScene3D : UIController
         stAccountBuff buffProtectAccount;
         // A protection buff that is still active would be lost by attacking, so the player must
         // confirm first.
-        if (MainController.Instance.GetProtectBuff(out buffProtectAccount) == true)
+        if (MainController.dataMgr.GetProtectBuff(out buffProtectAccount) == true)
         { 
             string title = DataManager.TEXT("Dominion Looting");
             string msg = DataManager.TEXT("Your Dominion Protected Mode is disabled. Do you want to continue?");
@@ -2846,7 +2846,7 @@ public partial class SelectDominionScene3D : UIController
     {
         DominionLootingScene.SelectedDominionInfo = data;
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_AttackDominionInfo(data._id, targetIndex, AttackDominionInfoCallback);
+        MainController.dataMgr.SCV_AttackDominionInfo(data._id, targetIndex, AttackDominionInfoCallback);
     }
 
     private void TEST_INVASION_LIST()
@@ -2873,8 +2873,8 @@ public partial class SelectDominionScene3D : UIController
                 stDominionLand ld;
                 ld = new stDominionLand();
 
-                ld.index = tempInt;
-                ld.dominionEvent.expireTime = DateTime.MaxValue;
+                ld.nLandIndex = tempInt;
+                ld.Event.nextEventTime = DateTime.MaxValue;
                 DataManager.myAccountData.dominionLandList.Add(ld);
             }
 
@@ -2921,7 +2921,7 @@ public partial class SelectDominionScene3D : UIController
             // cannot be closed without retrying.
             RetryConnectMessageBox(new EventDelegate(delegate()
                 {
-                    MainController.Instance.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
+                    MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
                                                                               InvasionManager.Instance.invaderAccount,
                                                                               InvasionManager.Instance.winnerChar,
                                                                               InvasionManager.Instance.deadAdjutantCout,
@@ -2929,7 +2929,7 @@ public partial class SelectDominionScene3D : UIController
                 }));
             return;
         }
-        else if (wp._responded == true)
+        else if (wp.isDone == true)
         {
             DataManager.DebugLog("wwwDownload.text : " + wp.text);
             JSONNode root = JSON.Parse(wp.text);
@@ -2961,7 +2961,7 @@ public partial class SelectDominionScene3D : UIController
             DataManager.DebugLog("<color=red>FinishDominionDefenceFailCallback : Cannot Connect to Server</color>");
             RetryConnectMessageBox(new EventDelegate(delegate()
                 {
-                    MainController.Instance.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
+                    MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
                                                                               InvasionManager.Instance.invaderAccount,
                                                                               InvasionManager.Instance.winnerChar,
                                                                               InvasionManager.Instance.deadAdjutantCout,
@@ -2969,7 +2969,7 @@ public partial class SelectDominionScene3D : UIController
                 }));
             return;
         }
-        else if (wp._responded == true)
+        else if (wp.isDone == true)
         {
             DataManager.DebugLog("wwwDownload.text : " + wp.text);
             JSONNode root = JSON.Parse(wp.text);
@@ -3046,7 +3046,7 @@ public partial class SelectDominionScene3D : UIController
                 InvasionManager.Instance.winnerChar = 1;
                 InvasionManager.Instance.deadAdjutantCout = 0;
 
-                MainController.Instance.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
+                MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
                                                                               InvasionManager.Instance.invaderAccount,
                                                                               InvasionManager.Instance.winnerChar,
                                                                               InvasionManager.Instance.deadAdjutantCout,
@@ -3057,7 +3057,7 @@ public partial class SelectDominionScene3D : UIController
                 InvasionManager.Instance.winnerChar = 0;
                 InvasionManager.Instance.deadAdjutantCout = 0;
 
-                MainController.Instance.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
+                MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
                                                                               InvasionManager.Instance.invaderAccount,
                                                                               InvasionManager.Instance.winnerChar,
                                                                               InvasionManager.Instance.deadAdjutantCout,
@@ -3418,11 +3418,11 @@ public partial class SelectDominionScene3D : UIController
 
         yield return new WaitForSeconds(0.25f);
 
-        _worldReunificationEffect = NGUITools.AddChild(nguiWidget.effectPlace.gameObject, MainController.Instance.LoadFXObj(nguiWidget.worldUnifiedEffectPrefab));
+        _worldReunificationEffect = NGUITools.AddChild(nguiWidget.effectPlace.gameObject, MainController.dataMgr.LoadFXObj(nguiWidget.worldUnifiedEffectPrefab));
 
         //사운드 
         string strSound = "FX/UI/UI_Unify_01";
-        MainController.soundManager.PlaySoundInResource(strSound, 1f);
+        MainController.soundMgr.PlaySoundInResource(strSound, 1f);
 
         yield return new WaitForSeconds(2.5f);
 
@@ -3460,7 +3460,7 @@ public partial class SelectDominionScene3D : UIController
         int newPromotionGrade = 0;
         foreach (stDominionLand dominionLandData in DataManager.myAccountData.dominionLandList)
         {
-            if (dominionLandData.index != 0)
+            if (dominionLandData.nLandIndex != 0)
                 nLandCount++;
         }
         nLandCount++;           // 수도
@@ -3519,7 +3519,7 @@ public partial class SelectDominionScene3D : UIController
         DataManager.DebugLog("--- CheckInvasion");
         foreach (stDominionLand dominion in DataManager.myAccountData.dominionLandList)
         {
-            if (dominion.occupiedType == (int)stDominionLand.EOccupiedType.INVADER)
+            if (dominion.nOccupied == (int)stDominionLand.EOccupiedType.INVADER)
             {
                 haveLosableLand = true;
                 break;
@@ -3599,10 +3599,10 @@ public partial class SelectDominionScene3D : UIController
 
             foreach (stDominionLand dlp in DataManager.myAccountData.dominionLandList)
             {
-                if (dlp.occupiedType == (int)stDominionLand.EOccupiedType.INVADER)
-                    occupiedArray.Add(dlp.index);
-                else if (dlp.occupiedType == (int)stDominionLand.EOccupiedType.OCCUPIED)
-                    capitalArray.Add(dlp.index);
+                if (dlp.nOccupied == (int)stDominionLand.EOccupiedType.INVADER)
+                    occupiedArray.Add(dlp.nLandIndex);
+                else if (dlp.nOccupied == (int)stDominionLand.EOccupiedType.OCCUPIED)
+                    capitalArray.Add(dlp.nLandIndex);
             }
 
             foreach (int selectIndex in _selectList)
@@ -3656,10 +3656,10 @@ public partial class SelectDominionScene3D : UIController
                 // 소유한 점령지 색상 변경.
                 foreach (stDominionLand dlp in DataManager.myAccountData.dominionLandList)
                 {
-                    if (dlp.index == 0)
+                    if (dlp.nLandIndex == 0)
                         continue;
 
-                    UITweener tweener = TweenColor.Begin(_mapTransform[dlp.index - 1].gameObject, 1f, new Color(0.5f, 0.5f, 0.5f, 0.5f));
+                    UITweener tweener = TweenColor.Begin(_mapTransform[dlp.nLandIndex - 1].gameObject, 1f, new Color(0.5f, 0.5f, 0.5f, 0.5f));
                     tweener.style = UITweener.Style.PingPong;
                 }
             }
@@ -3675,16 +3675,16 @@ public partial class SelectDominionScene3D : UIController
                 // 점령지 색상 변경.
                 foreach (stDominionLand dlp in DataManager.myAccountData.dominionLandList)
                 {
-                    if (dlp.index == 0)
+                    if (dlp.nLandIndex == 0)
                         continue;
 
-                    int index = dlp.index - 1;
+                    int index = dlp.nLandIndex - 1;
 
-                    if (dlp.occupiedType == (int)stDominionLand.EOccupiedType.INVADER)
+                    if (dlp.nOccupied == (int)stDominionLand.EOccupiedType.INVADER)
                     {
                         _mapTransform[index].GetComponent<MeshRenderer>().material.SetColor("_Color", nguiWidget.dominionOccupiedColor);
                     }
-                    else if (dlp.occupiedType == (int)stDominionLand.EOccupiedType.OCCUPIED)
+                    else if (dlp.nOccupied == (int)stDominionLand.EOccupiedType.OCCUPIED)
                     {
                         _mapTransform[index].GetComponent<MeshRenderer>().material.SetColor("_Color", nguiWidget.dominionCapitalColor);
                     }
@@ -3724,18 +3724,18 @@ public partial class SelectDominionScene3D : UIController
         // tutorialDominion keeps its previous value.
         foreach (stDominionLand item in DataManager.myAccountData.dominionLandList)
         {
-            if (item.index == 0)
+            if (item.nLandIndex == 0)
             {
                 tutorialDominion = item;
 
-                tutorialDominion.index = targetIndex;
-                tutorialDominion.occupiedType = (int)stDominionLand.EOccupiedType.OCCUPIED;
+                tutorialDominion.nLandIndex = targetIndex;
+                tutorialDominion.nOccupied = (int)stDominionLand.EOccupiedType.OCCUPIED;
 
                 break;
             }
         }
 
-        if (tutorialDominion.index != 0)
+        if (tutorialDominion.nLandIndex != 0)
         {
             DataManager.SetDominionLand(tutorialDominion);
         }
@@ -3746,7 +3746,7 @@ public partial class SelectDominionScene3D : UIController
     public void OnTutorialDominionGotoTerritory()
     {
         _myDominionLand = tutorialDominion;
-        DataManager.GetDominionLandData(tutorialDominion.index, out _myDominionLandData);
+        DataManager.GetDominionLandData(tutorialDominion.nLandIndex, out _myDominionLandData);
 
         ShowDominionLandInfo(0);
     }
@@ -3785,8 +3785,8 @@ public partial class SelectDominionScene3D : UIController
         if (firstSceneObject != null && firstSceneObject.e_SCENE == E_SCENE.eSCENE_LOBBY)
         {
             string lobbyBGM = "BGM/Lobby";
-            if (!MainController.soundManager.IsPlayingBGM() || MainController.soundManager.GetBGMFileName() != lobbyBGM)
-                MainController.soundManager.PlayBGMInResource("Lobby", true, 1.0f);
+            if (!MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != lobbyBGM)
+                MainController.soundMgr.PlayBGMInResource("Lobby", true, 1.0f);
         }
 
         if (firstSceneObject == null || firstSceneObject.ReturnPrevScene() == false)
@@ -3998,7 +3998,7 @@ public partial class SelectDominionScene3D : UIController
     private void ConfirmInitDominion()
     {
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_ConfirmInitDominion(ConfirmInitDominionCallback);
+        MainController.dataMgr.SCV_ConfirmInitDominion(ConfirmInitDominionCallback);
     }
 
     public void ConfirmInitDominionCallback(WWWProxy wp)
@@ -4008,7 +4008,7 @@ public partial class SelectDominionScene3D : UIController
             NGUIWaitScreen.End();
             DataManager.DebugLog("<color=red>ConfirmInitDominionCallback : Cannot Connect to Server</color>");
         }
-        else if (wp._responded)
+        else if (wp.isDone)
         {
             DataManager.DebugLog("ConfirmInitDominionCallback : " + wp.text);
 
@@ -4035,20 +4035,20 @@ public partial class SelectDominionScene3D : UIController
     {
         stDominion myDominion = DataManager.myAccountData._stDominionInfo;
 
-        if (myDominion != null && myDominion.targetLand > 0 )
+        if (myDominion != null && myDominion.nLandIndex > 0 )
         {
             NGUIDominionLandReward3D controller;
-            controller = _dominionLandRewardArray[myDominion.targetLand - 1].GetComponent<NGUIDominionLandReward3D>();
+            controller = _dominionLandRewardArray[myDominion.nLandIndex - 1].GetComponent<NGUIDominionLandReward3D>();
             
 
             // 캐피탈
             controller.EnableExclam(false);
-            for (int i = 0; i < myDominion.targetLandAppointment.Length; ++i)
+            for (int i = 0; i < myDominion.strAdjutantUID.Length; ++i)
             {
                 // A missing appointment is either empty or the literal text "null"; either one
                 // shows the exclamation mark.
-                if (String.IsNullOrEmpty(myDominion.targetLandAppointment[i]) == true ||
-                    myDominion.targetLandAppointment[i] == "null")
+                if (String.IsNullOrEmpty(myDominion.strAdjutantUID[i]) == true ||
+                    myDominion.strAdjutantUID[i] == "null")
                 {
                     controller.EnableExclam(true);
                     break;
@@ -4060,18 +4060,18 @@ public partial class SelectDominionScene3D : UIController
         // 내 점령지들도 확인.
         foreach (stDominionLand item in DataManager.myAccountData.dominionLandList)
         {
-            if (item.occupiedType == (int)stDominionLand.EOccupiedType.OCCUPIED 
-                && item.index > 0)
+            if (item.nOccupied == (int)stDominionLand.EOccupiedType.OCCUPIED 
+                && item.nLandIndex > 0)
             {
                 NGUIDominionLandReward3D controller;
-                controller = _dominionLandRewardArray[item.index - 1].GetComponent<NGUIDominionLandReward3D>();
+                controller = _dominionLandRewardArray[item.nLandIndex - 1].GetComponent<NGUIDominionLandReward3D>();
                 
 
                 controller.EnableExclam(false);
-                for (int i = 0; i < item.appointment.Length; ++i)
+                for (int i = 0; i < item.strAdjutantUID.Length; ++i)
                 {
-                    if (String.IsNullOrEmpty(item.appointment[i]) == true ||
-                    item.appointment[i] == "null")
+                    if (String.IsNullOrEmpty(item.strAdjutantUID[i]) == true ||
+                    item.strAdjutantUID[i] == "null")
                     {
                         controller.EnableExclam(true);
                         break;

@@ -158,7 +158,7 @@ public class SelectMapScene : UIController
 		}
 
 		// Check TopContainer is instantiated
-		if(NGUITopContainer.You == null)
+		if(NGUITopContainer.ms_cInstance == null)
 		{
 			GameObject obUIRoot = NGUITools.GetUIRoot();
 
@@ -171,7 +171,7 @@ public class SelectMapScene : UIController
 		}
 		else
 		{
-			m_uiTopContainer = NGUITopContainer.You;			
+			m_uiTopContainer = NGUITopContainer.ms_cInstance;			
 			m_uiTopContainer.SetDepth(0);
 			m_uiTopContainer.SetMode(NGUITopContainer.EMode.TICKET);
 			m_uiTopContainer.Refresh();
@@ -191,8 +191,8 @@ public class SelectMapScene : UIController
 	void Start()
 	{
 		GamePlayScene.m_iCurrentBGM = 0;
-		if (MainController.You.IsPlayingBGM() == false || MainController.You.GetBGMFileName() != "BGM/Lobby") {
-			MainController.You.PlayBGMInResource("Lobby", true, 1.0f);
+		if (MainController.soundMgr.IsPlayingBGM() == false || MainController.soundMgr.GetBGMFileName() != "BGM/Lobby") {
+			MainController.soundMgr.PlayBGMInResource("Lobby", true, 1.0f);
 		}
 
 		if(m_vecOriginalMapPos == null)
@@ -207,7 +207,7 @@ public class SelectMapScene : UIController
 		RefreshScrollObject();
 
 		StageSlotInventoryOn = false;
-		MainController.You.RefreshUserMoney();
+		MainController.dataMgr.RefreshUserMoney();
 
 		if(CharacterStatsObserver.You != null)
 		{
@@ -275,13 +275,13 @@ public class SelectMapScene : UIController
 	void OnEnable()
 	{
 		if(CharacterStatsObserver.You) CharacterStatsObserver.You.SetUIRootObject(gameObject);
-		if(TutorialUIManager.Instance) TutorialUIManager.Instance.uiController = this;
+		if(TutorialUIManager.Instance) TutorialUIManager.Instance.selectMapScene = this;
 	}
 
 	void OnDisable()
 	{
 		if(CharacterStatsObserver.You) CharacterStatsObserver.You.SetUIRootObject(null);
-		if(TutorialUIManager.Instance) TutorialUIManager.Instance.uiController = null;
+		if(TutorialUIManager.Instance) TutorialUIManager.Instance.selectMapScene = null;
 	}
 
 	void OnDestroy()
@@ -370,7 +370,7 @@ public class SelectMapScene : UIController
 	private bool IsPossibleHardMode()
 	{
 		stCharacter character = DataManager.m_charData;
-		if(character.max_stage > 1)
+		if(character.nStageLevel > 1)
 		{
 			return true;
 		}
@@ -435,7 +435,7 @@ public class SelectMapScene : UIController
 				for(int j = 0; j < DataManager.m_accountInfo.m_arrayCharData.Count; j++)
 				{
 					stCharacter character = (stCharacter)DataManager.m_accountInfo.m_arrayCharData[j];
-					nMaxClearStage = Mathf.Max(nMaxClearStage, character.max_stage);
+					nMaxClearStage = Mathf.Max(nMaxClearStage, character.nStageLevel);
 				}
 
 				// A hard episode opens only if it is within the account's hard progress and its
@@ -465,9 +465,9 @@ public class SelectMapScene : UIController
 	{
 		if(!NGUIWaitScreen.IsWait() && prevScene == null && Input.GetKeyDown(KeyCode.Escape))
 		{
-			if(NGUITopContainer.You != null)
+			if(NGUITopContainer.ms_cInstance != null)
 			{
-				ShopScene shopScene = NGUITopContainer.You.m_shopScene;
+				ShopScene shopScene = NGUITopContainer.ms_cInstance.m_shopScene;
 				if(shopScene != null)
 				{
 					return;
@@ -491,12 +491,12 @@ public class SelectMapScene : UIController
 			RenderBoss();
 		}
 
-		if(NGUITopContainer.You != null)
+		if(NGUITopContainer.ms_cInstance != null)
 		{
 			bool bEnable = false;
 
-			bEnable = (!MainController.IsChatBoxEnable() && NGUITopContainer.You.IsShopSceneEnable() == false 
-				&& NGUITopContainer.You.m_messageBox == null);
+			bEnable = (!MainController.IsChatBoxEnable() && NGUITopContainer.ms_cInstance.IsShopSceneEnable() == false 
+				&& NGUITopContainer.ms_cInstance.m_messageBox == null);
 
 			if(nguiWidget.uiFrontCamera != null)
 			{
@@ -512,7 +512,7 @@ public class SelectMapScene : UIController
 			return;
 		}
 
-		float offTime = MainController.m_GameTimer - m_fOpenAnimTime;
+		float offTime = MainController.curTime - m_fOpenAnimTime;
 		float ratio = offTime / MAP_TWEEN_TIME;
 		// Once the tween finishes the timer is zeroed, so this branch fires exactly once. Page
 		// input stays blocked until CreateButtons reaches InitBoss.
@@ -550,7 +550,7 @@ public class SelectMapScene : UIController
 			return;
 		}
 
-		float offTime = MainController.m_GameTimer - m_fCloseAnimTime;
+		float offTime = MainController.curTime - m_fCloseAnimTime;
 		float ratio = offTime / MAP_TWEEN_TIME;
 		if(ratio > 1.0f)
 		{
@@ -652,9 +652,9 @@ public class SelectMapScene : UIController
 			return;
 		}
 
-		if(MainController.You != null)
+		if(MainController.Instance != null)
 		{
-			MainController.You.PlaySoundInResource("FX/UI/EP_DeaNamuOpen", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("FX/UI/EP_DeaNamuOpen", 1.0f);
 		}
 
 		NGUITools.SetActive(nguiWidget.difficultyFrameButton.gameObject, false);
@@ -662,7 +662,7 @@ public class SelectMapScene : UIController
 
 		DataManager.SetEpisode(DataManager.m_curChar.Index, m_nCurrentDifficulty, selectEpisode + 1);
 
-		m_fOpenAnimTime = MainController.m_GameTimer;
+		m_fOpenAnimTime = MainController.curTime;
 		m_nPickMapIndex = nPickIndex;
 
 		// ani
@@ -959,14 +959,14 @@ public class SelectMapScene : UIController
 				}
 			}
 
-			if(MainController.s_renderQuality == false)
+			if(MainController.bHighQuality == false)
 			{
 				m_enemy.SetDefaultShader("TK/NoLightProbeBump");
 			}
 
 			//default stand by
 			m_fBossRotAngle = Random.Range(2.0f, 5.0f);
-			m_enemy.anim[0].Play(Attacker.MOB_ANIM_STAND);
+			m_enemy.anim[0].Play(Attacker.STATE_NAME_STAND);
 		}
 
 		nguiWidget.bossTexture.gameObject.SetActive(true);
@@ -993,8 +993,8 @@ public class SelectMapScene : UIController
 
 			if(DataManager.GetMobData(stageInfo.m_nMobDataId[BossMobId], out mobData))
 			{
-				string path = "Mob/Enemy/" + mobData.model_name;
-				MainController.You.LoadMob(path, mobData, null, null, Vector3.zero, 0, 0, LoadBossCallback);
+				string path = "Mob/Enemy/" + mobData.strMeshName;
+				MainController.dataMgr.LoadMob(path, mobData, null, null, Vector3.zero, 0, 0, LoadBossCallback);
 			}
 			else
 			{
@@ -1021,7 +1021,7 @@ public class SelectMapScene : UIController
 		nguiWidget.bossTexture.gameObject.SetActive(false);
 		nguiWidget.stageRewardWidget.gameObject.SetActive(false);
 
-		m_fCloseAnimTime = MainController.m_GameTimer;
+		m_fCloseAnimTime = MainController.curTime;
 
 		objScroll[m_nPickMapIndex].animation.Play("Close");
 		
@@ -1044,9 +1044,9 @@ public class SelectMapScene : UIController
 		TweenAlpha.Begin(nguiWidget.prevButton.gameObject, 0.5f, 1.0f);
 		TweenAlpha.Begin(nguiWidget.nextButton.gameObject, 0.5f, 1.0f);
 
-		if(MainController.You != null)
+		if(MainController.Instance != null)
 		{
-			MainController.You.PlaySoundInResource("FX/UI/EP_DeaNamuOpen", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("FX/UI/EP_DeaNamuOpen", 1.0f);
 		}
 
 		if(IsPossibleHardMode())
@@ -1264,7 +1264,7 @@ public class SelectMapScene : UIController
 
 	void OnClickTutorialSkipYes()
 	{
-		MainController.You.Quit();
+		MainController.dataMgr.Quit();
 	}
 
 	void OnClickTutorialSkipNo()
@@ -1287,16 +1287,16 @@ public class SelectMapScene : UIController
 			return;
 		}
 
-		if(NGUITopContainer.You != null)
+		if(NGUITopContainer.ms_cInstance != null)
 		{
-			if(NGUITopContainer.You.IsShopSceneEnable())
+			if(NGUITopContainer.ms_cInstance.IsShopSceneEnable())
 			{
-				NGUITopContainer.You.OnCloseShopScene();
+				NGUITopContainer.ms_cInstance.OnCloseShopScene();
 				return;
 			}
-			else if(NGUITopContainer.You.m_option != null)
+			else if(NGUITopContainer.ms_cInstance.m_option != null)
 			{
-				NGUITopContainer.You.OnCloseOption();
+				NGUITopContainer.ms_cInstance.OnCloseOption();
 				return;
 			}
 		}
@@ -1352,19 +1352,19 @@ public class SelectMapScene : UIController
 			for(int i = 0; i < DataManager.m_accountInfo.m_nArrayDominionLandData.Count; i++)
 			{
 				stDominionLand data = (stDominionLand)DataManager.m_accountInfo.m_nArrayDominionLandData[i];
-				if(data.m_nLandID == landId)
+				if(data.nLandIndex == landId)
 				{
-					if(data.m_nLandState == 2)
+					if(data.nOccupied == 2)
 					{
 						//goto territory
 						NextScene(E_SCENE.eSCENE_DOMINION_TERRITORY);
 					}
-					else if(data.m_nLandState == 1)
+					else if(data.nOccupied == 1)
 					{
 						//goto dominion de
 						NextScene(E_SCENE.eSCENE_SELECT_DOMINION);
 
-						SelectDominionScene3D selectDominion = MainController.You.nextScene as SelectDominionScene3D;
+						SelectDominionScene3D selectDominion = MainController.eReserveSCENE as SelectDominionScene3D;
 						if(selectDominion)
 						{
 							selectDominion.SetNextState(SelectDominionScene3D.ENextState.SHOW_OCCUPIED_TERRITORY, landId - 1);
@@ -1463,7 +1463,7 @@ public class SelectMapScene : UIController
 		// The wait screen blocks input, including Escape in Update, until StartGameCallback ends
 		// it.
 		NGUIWaitScreen.Begin(true);
-		MainController.You.SCV_StartGameScenarioMode(DataManager.m_curDifficulty, DataManager.m_curEpisode, m_reservedStageForStartGame.m_nMissionNum, nPollution, StartGameCallback);
+		MainController.dataMgr.SCV_StartGameScenarioMode(DataManager.m_curDifficulty, DataManager.m_curEpisode, m_reservedStageForStartGame.m_nMissionNum, nPollution, StartGameCallback);
 	}
 
 	//--------------------------------------------------------------
@@ -1479,7 +1479,7 @@ public class SelectMapScene : UIController
         {
             DataManager.DebugLog ("<color=red>StartGameCallback : Server Error</color>");
         }
-        else if(response.success)
+        else if(response.isDone)
         {
             DataManager.DebugLog("StartGameCallback : " + response.text);
 
@@ -1515,14 +1515,14 @@ public class SelectMapScene : UIController
     	            DataManager.m_accountInfo.m_nGold = nGold;
     			}
     
-    	        if(NGUITopContainer.You != null)
+    	        if(NGUITopContainer.ms_cInstance != null)
     	        {
-    	            NGUITopContainer.You.Refresh();
+    	            NGUITopContainer.ms_cInstance.Refresh();
     	        }
 
                 // The stage bundle load is started before switching to the cutscene, which
                 // receives the mission number.
-                MainController.You.LoadSceneStageBundle(m_reservedStageForStartGame.assetBundleName);
+                MainController.dataMgr.LoadSceneStageBundle(m_reservedStageForStartGame.assetBundleName);
     			NextScene(E_SCENE.eSCENE_CUTSCENE, m_reservedStageForStartGame.m_nMissionNum);
 			}
 			else if(error_type == E_ERROR_TYPE.ADJUTANT_IS_WOUND)
@@ -1553,9 +1553,9 @@ public class SelectMapScene : UIController
 	
 	public void OnClickHomeButton()
 	{
-		if(NGUITopContainer.You != null && NGUITopContainer.You.IsShopSceneEnable())
+		if(NGUITopContainer.ms_cInstance != null && NGUITopContainer.ms_cInstance.IsShopSceneEnable())
 		{
-			NGUITopContainer.You.OnCloseShopScene();
+			NGUITopContainer.ms_cInstance.OnCloseShopScene();
 		}
 
 		OnClickBackButton(null);

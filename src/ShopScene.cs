@@ -116,8 +116,8 @@ public class ShopScene : MonoBehaviour
     {
         ReloadShopData();
 
-        if (NGUITopContainer.instance != null)
-            NGUITopContainer.instance.Refresh();
+        if (NGUITopContainer.ms_cInstance != null)
+            NGUITopContainer.ms_cInstance.Refresh();
 
         for (int i = 0; i < (int)EShopKind.MAX; i++)
         {
@@ -131,14 +131,14 @@ public class ShopScene : MonoBehaviour
         }
 
         // 구매 가능한 상품리스트 받아오기.
-        MainController.instnace.WEB_GetProductList(OnPurchaseComplete);
+        MainController.dataMgr.WEB_GetProductList(OnPurchaseComplete);
 
         if (!OpenEventPopup(new EventDelegate(CheckDailyPackagePopup)))
         {
             CheckDailyPackagePopup();
         }
 
-        MainController.instnace.RefreshUserMoney();
+        MainController.dataMgr.RefreshUserMoney();
     }
 
     // Update is called once per frame
@@ -171,45 +171,45 @@ public class ShopScene : MonoBehaviour
                     switch ((EShopKind)i)
                     {
                         case EShopKind.GOTCHA:
-                            if(NGUITopContainer.instance != null) NGUITopContainer.instance.SetMode(NGUITopContainer.EMode.SHOP_GOTCHA);
+                            if(NGUITopContainer.ms_cInstance != null) NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.SHOP_GOTCHA);
                             break;
                         case EShopKind.TICKET:
-                            if(NGUITopContainer.instance != null) NGUITopContainer.instance.SetMode(NGUITopContainer.EMode.SHOP_TICKET);
+                            if(NGUITopContainer.ms_cInstance != null) NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.SHOP_TICKET);
                             break;
                         case EShopKind.PACKAGE:
                             break;
                         default:
-                            if(NGUITopContainer.instance != null) NGUITopContainer.instance.SetMode(NGUITopContainer.EMode.DEFAULT);
+                            if(NGUITopContainer.ms_cInstance != null) NGUITopContainer.ms_cInstance.SetMode(NGUITopContainer.EMode.DEFAULT);
                             break;
                     }
                 }
             }
         }
-        LobbyScene lobbyScene = MainController.instance.GetLobbyScene();
-        if (lobbyScene == null && NGUITopContainer.instance != null)
+        LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
+        if (lobbyScene == null && NGUITopContainer.ms_cInstance != null)
         {
-            NGUITools.SetActive(NGUITopContainer.instance.nguiWidget.optionButton.gameObject, false);
-            NGUITools.SetActive(NGUITopContainer.instance.nguiWidget.lobbyButton.gameObject, true);
+            NGUITools.SetActive(NGUITopContainer.ms_cInstance.nguiWidget.optionButton.gameObject, false);
+            NGUITools.SetActive(NGUITopContainer.ms_cInstance.nguiWidget.lobbyButton.gameObject, true);
 
-            NGUITopContainer.instance.onClickHome = GotoLobby;
+            NGUITopContainer.ms_cInstance.onClickHome = GotoLobby;
         }
     }
 
     protected void GotoLobby()
     {
-        MainController.instance.OnChangeScene((int)E_SCENE.eSCENE_LOBBY, 0);
+        MainController.Instance.OnChangeScene((int)E_SCENE.eSCENE_LOBBY, 0);
     }
 
     public void InvenMove(InventoryScene.EStartState state = InventoryScene.EStartState.NONE)
     {
         if(GameObject.Find("NGUI_Inventory(Clone)") != null)
         {
-            if(NGUITopContainer.instance != null)  NGUITopContainer.instance.OnCloseShopScene();
+            if(NGUITopContainer.ms_cInstance != null)  NGUITopContainer.ms_cInstance.OnCloseShopScene();
             return ;
         }
-        if(NGUITopContainer.instance != null)
+        if(NGUITopContainer.ms_cInstance != null)
         {
-            NGUITopContainer.instance.OnCloseShopScene();
+            NGUITopContainer.ms_cInstance.OnCloseShopScene();
             GotoInventory(state);
         }
         else OnClickBackButton(null);
@@ -217,7 +217,7 @@ public class ShopScene : MonoBehaviour
 
     public void GotoInventory(InventoryScene.EStartState state = InventoryScene.EStartState.NONE)
     {
-        LobbyScene lobbyScene = MainController.instance.GetLobbyScene();
+        LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
         if (lobbyScene != null)
             lobbyScene.InvenSceneMove(state);
     }
@@ -238,10 +238,10 @@ public class ShopScene : MonoBehaviour
             stItem kItem = new stItem();
             kItem.ParseSCV(items[i]);
 
-            if (DataManager.instance.IsInEquip(kItem.idItem)) // 착용중인 장비는 추가하지 않음(Inventory에 별도 데이터 처리해준다.)
+            if (DataManager.instance.IsInEquip(kItem.ID)) // 착용중인 장비는 추가하지 않음(Inventory에 별도 데이터 처리해준다.)
                 continue;
 
-            if (kItem.countItem > 0)
+            if (kItem.count > 0)
                 DataManager.instance.accountGotchaSlotItem.Add(kItem);
         }
     }
@@ -290,18 +290,18 @@ public class ShopScene : MonoBehaviour
 
             NGUIShopItemData data = new NGUIShopItemData();
 
-            data.nIndex = _Shop.n64Index;
-            data.szName = _Shop.szName;
-            data.szDesc = _Shop.szDesc;
-            data.szImage = _Shop.szImage;
-            data.szType = _Shop.szType;
-            data.nPrice = _Shop.nPrice;
-            data.nPriceMin = _Shop.nPrice;
-            data.szProductCode = _Shop.szProductCode;
-            data.nPackageFlag = _Shop.nPackageFlag;
+            data.m_id = _Shop.nID;
+            data.m_itemName = _Shop.strNameKey;
+            data.m_spriteName = _Shop.strDescKey;
+            data.m_imagePath = _Shop.strIcon;
+            data.m_priceType = _Shop.szType;
+            data.m_price = _Shop.m_price;
+            data.m_originalPrice = _Shop.nPrice;
+            data.szProductCode = _Shop.strInAppID;
+            data.m_discountRate = _Shop.nPackageFlag;
             data.nBuffIndex = _Shop.nBuffIndex;
 
-            data.OnClickPrice = OnClickPrice;
+            data.OnClick = OnClickPrice;
 
 
             if (lists[_Shop.nTabIndex] == null)
@@ -355,19 +355,19 @@ public class ShopScene : MonoBehaviour
     {
         m_CurrentShopItemData = kShop;
 
-        if (kShop.szType == "TIME")
+        if (kShop.m_priceType == "TIME")
         {
             System.TimeSpan timeSpan = new System.TimeSpan();
-            if (kShop.nPackageFlag == 6)
+            if (kShop.m_discountRate == 6)
             {
-                if (kShop.nPrice == 48)
+                if (kShop.m_price == 48)
                     timeSpan = DataManager.instance.dtShopSerivce[0] - DataManager.now;
                 else
                     timeSpan = DataManager.instance.dtShopSerivce[2] - DataManager.now;
             }
-            else if (kShop.nPackageFlag == 7)
+            else if (kShop.m_discountRate == 7)
             {
-                if (kShop.nPrice == 48)
+                if (kShop.m_price == 48)
                     timeSpan = DataManager.instance.dtShopSerivce[1] - DataManager.now;
                 else
                     timeSpan = DataManager.instance.dtShopSerivce[3] - DataManager.now;
@@ -386,13 +386,13 @@ public class ShopScene : MonoBehaviour
         string szContents = string.Empty;
 
         stShopData kShop2;
-        if (!DataManager.GetShopData(m_CurrentShopItemData.nIndex, out kShop2))
+        if (!DataManager.GetShopData(m_CurrentShopItemData.m_id, out kShop2))
             return;
 
         if (m_shopTabName == "TabGotcha" ||
             m_shopTabName == "TabMileage")
         {
-            if (kShop2.nItemKind[0].ToString() == "ADJUTANT_EQUIP")
+            if (kShop2.ItemCode[0].ToString() == "ADJUTANT_EQUIP")
             {
                 if (DataManager.instance.nAdjutantEquipInventoryFullMaxSize <= DataManager.instance.listAdjutantItems.Count)
                 {
@@ -462,25 +462,25 @@ public class ShopScene : MonoBehaviour
         // 1.이 갖고 있는 버프를 체크해서 1-1.예비키일 상품일 경우 버프가 있는지 체크.
         // 1-2.보유한 버프중 동일타입 이면서 예비키인 상품 튕겨냄.
         // 2. 1번을 만족하다면 전체 버프 for문 돌리면서 예비악, 회복제, 빨리회복제.
-        if (m_CurrentShopItemData.nPrice != kShop2.nPrice)
+        if (m_CurrentShopItemData.m_price != kShop2.m_price)
         {
             bool tryBuyWhitAcceptBuff = false;
 
             for (int i = 0; i < DataManager.instance.listAccountBuff.Count; i++)
             {
                 stAccountBuff accountBuff = (stAccountBuff)DataManager.instance.listAccountBuff[i];
-                int cmpTime = DateTime.Compare(DataManager.now, accountBuff.expireTime);
+                int cmpTime = DateTime.Compare(DataManager.now, accountBuff.ExpireTime);
 
                 stAccountBuff result;
 
                 if (DataManager.dicAccountBuff.TryGetValue(kShop2.nBuffKey,out result))
                 {
-                    if (cmpTime < 0 && string.Compare(accountBuff.efType, "EF_ADJUTANT_PREMIUM_SALE") == 0 && accountBuff.efType.Equals(result.efType))
+                    if (cmpTime < 0 && string.Compare(accountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_SALE") == 0 && accountBuff.strBuffType.Equals(result.strBuffType))
                     {
                         tryBuyWhitAcceptBuff = true;
                         break;
                     }
-                    else if (string.Compare(accountBuff.efType, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0 && accountBuff.efType.Equals(result.efType))
+                    else if (string.Compare(accountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0 && accountBuff.strBuffType.Equals(result.strBuffType))
                     {
                         tryBuyWhitAcceptBuff = true;
                         break;
@@ -519,80 +519,80 @@ public class ShopScene : MonoBehaviour
         {
             string onlyName = string.Empty;
             string currency = string.Empty;
-            if (kShop2.nItemKind[0] == "GOLD" && kShop2.nItemKindCount == 1 && kShop2.nBuffIndex == 0 && kShop2.nBuffKey == 0)
+            if (kShop2.ItemCode[0] == "GOLD" && kShop2.nItemKindCount == 1 && kShop2.nBuffIndex == 0 && kShop2.nBuffKey == 0)
             {
                 currency = DataManager.TEXT("Gold");
-                onlyName = kShop2.nItemCount[0].ToString() + currency;
+                onlyName = kShop2.nProductNum[0].ToString() + currency;
             }
-            else if (kShop2.nItemKind[0] == "JEWEL" && kShop2.nItemKindCount == 1 && kShop2.nBuffIndex == 0 && kShop2.nBuffKey == 0)
+            else if (kShop2.ItemCode[0] == "JEWEL" && kShop2.nItemKindCount == 1 && kShop2.nBuffIndex == 0 && kShop2.nBuffKey == 0)
             {
                 currency = DataManager.TEXT("Ruby");
-                onlyName = kShop2.nItemCount[0].ToString() + currency;
+                onlyName = kShop2.nProductNum[0].ToString() + currency;
             }
             else
             {
-                onlyName = DataManager.TEXT(kShop2.szName);
+                onlyName = DataManager.TEXT(kShop2.strNameKey);
             }
 
-            if (m_CurrentShopItemData.szType == "GOLD")
+            if (m_CurrentShopItemData.m_priceType == "GOLD")
             {
                 szContents = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} gold?"),
-                    onlyName, kShop.nPrice);
+                    onlyName, kShop.m_price);
 
                 szContents = NGUIGameUtils.HangulUtil.Replace(szContents, "$NAME", onlyName);
             }
-            else if (m_CurrentShopItemData.szType == "JEWEL")
+            else if (m_CurrentShopItemData.m_priceType == "JEWEL")
             {
                 szContents = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} ruby?"),
-                    onlyName, kShop.nPrice);
+                    onlyName, kShop.m_price);
 
                 szContents = NGUIGameUtils.HangulUtil.Replace(szContents, "$NAME", onlyName);
             }
-            else if (m_CurrentShopItemData.szType == "ONLYJEWEL")
+            else if (m_CurrentShopItemData.m_priceType == "ONLYJEWEL")
             {
                 szContents = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} {2}?"),
-                    onlyName, kShop.nPrice, DataManager.TEXT("Ruby"));
+                    onlyName, kShop.m_price, DataManager.TEXT("Ruby"));
 
                 szContents = NGUIGameUtils.HangulUtil.Replace(szContents, "$NAME", onlyName);
             }
-            else if (m_CurrentShopItemData.szType == "FRIEND")
+            else if (m_CurrentShopItemData.m_priceType == "FRIEND")
             {
                 szContents = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} friend point?"),
-                    onlyName, kShop.nPrice);
+                    onlyName, kShop.m_price);
 
                 szContents = NGUIGameUtils.HangulUtil.Replace(szContents, "$NAME", onlyName);
             }
-            else if (m_CurrentShopItemData.szType == "CASH")
+            else if (m_CurrentShopItemData.m_priceType == "CASH")
             {
                 if (DataManager.szCurrencyType == "KRW")
                 {
                     szContents = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} won?"),
-                        onlyName, kShop.nPrice);
+                        onlyName, kShop.m_price);
                 }
                 else if (DataManager.szCurrencyType == "USD")
                 {
                     szContents = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] ${1:0.##}?"),
-                        onlyName, kShop.nPrice);
+                        onlyName, kShop.m_price);
                 }
                 szContents = NGUIGameUtils.HangulUtil.Replace(szContents, "$NAME", onlyName);
             }
-            else if (m_CurrentShopItemData.szType == "MILEAGE")
+            else if (m_CurrentShopItemData.m_priceType == "MILEAGE")
             {
                 szContents = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} {2}?"),
-                    onlyName, kShop.nPrice, DataManager.TEXT("Mileage"));
+                    onlyName, kShop.m_price, DataManager.TEXT("Mileage"));
                 szContents = NGUIGameUtils.HangulUtil.Replace(szContents, "$NAME", onlyName);
             }
-            else if (m_CurrentShopItemData.szType == "HONOR")
+            else if (m_CurrentShopItemData.m_priceType == "HONOR")
             {
                 szContents = string.Format(DataManager.TEXT("Are you sure want to buy [{0}] {1:n0} {2}?"),
-                    onlyName, kShop.nPrice, DataManager.TEXT("Honor"));
+                    onlyName, kShop.m_price, DataManager.TEXT("Honor"));
                 szContents = NGUIGameUtils.HangulUtil.Replace(szContents, "$NAME", onlyName);
             }
-            else if (m_CurrentShopItemData.szType == "TIME")
+            else if (m_CurrentShopItemData.m_priceType == "TIME")
             {
                 szContents = string.Format(DataManager.TEXT("Are you sure want to buy free?"),
-                    kShop2.szName, kShop2.nPrice);
-                szContents = NGUIGameUtils.HangulUtil.Replace(szContents, "$NAME", DataManager.TEXT(kShop2.szName));
+                    kShop2.strNameKey, kShop2.nPrice);
+                szContents = NGUIGameUtils.HangulUtil.Replace(szContents, "$NAME", DataManager.TEXT(kShop2.strNameKey));
             }
             else
             {
@@ -607,9 +607,9 @@ public class ShopScene : MonoBehaviour
             }
 
             if (kShop2.nEventFreeBonus == 1 &&
-                !DataManager.instance.listGotOneTimePackageItem.Contains(kShop2.n64Index))
+                !DataManager.instance.listGotOneTimePackageItem.Contains(kShop2.nID))
             {
-                bonusText = "\n" + string.Format(DataManager.TEXT("bonus {0}{1}"), currency, kShop2.nItemCount[0]);
+                bonusText = "\n" + string.Format(DataManager.TEXT("bonus {0}{1}"), currency, kShop2.nProductNum[0]);
             }
 
             szContents += bonusText;
@@ -635,13 +635,13 @@ public class ShopScene : MonoBehaviour
                 {
                     foreach (stShopData kShopData in DataManager.dicShopData.Values)
                     {
-                        if (kShopData.szProductCode == IAP.m_curIapCode && kShopData.szProductCode != "0")
+                        if (kShopData.strInAppID == IAP.m_curIapCode && kShopData.strInAppID != "0")
                         {
-                            Singleton<FacebookLogger>.instance.SendLoggerEvent_PURCHASED("1", kShopData.nTabIndex.ToString(), kShopData.szProductCode, DataManager.szCurrencyType);
+                            Singleton<FacebookLogger>.instance.SendLoggerEvent_PURCHASED("1", kShopData.nTabIndex.ToString(), kShopData.strInAppID, DataManager.szCurrencyType);
                             Singleton<FacebookLogger>.instance.SendLoggerPurchase(kShopData.nPrice, DataManager.szCurrencyType);
-                            if (!DataManager.instance.listGotOneTimePackageItem.Contains(kShopData.n64Index))
+                            if (!DataManager.instance.listGotOneTimePackageItem.Contains(kShopData.nID))
                             {
-                                DataManager.instance.listGotOneTimePackageItem.Add(kShopData.n64Index);
+                                DataManager.instance.listGotOneTimePackageItem.Add(kShopData.nID);
                                 break;
                             }
                         }
@@ -650,7 +650,7 @@ public class ShopScene : MonoBehaviour
 
                 RefreshData();
 
-                LobbyScene lobbyScene = MainController.instance.GetLobbyScene();
+                LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
                 if (lobbyScene != null)
                     lobbyScene.ReqMailList();
 
@@ -664,7 +664,7 @@ public class ShopScene : MonoBehaviour
             {
                 if (m_CurrentShopItemData != null)
                     szContents = string.Format(DataManager.TEXT("[{0}] bought failed."),
-                        DataManager.TEXT(m_CurrentShopItemData.szName));
+                        DataManager.TEXT(m_CurrentShopItemData.m_itemName));
 
                 NGUIMessageBox.CreateMessageBox(szTitle, szContents, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM,
                     false, null);
@@ -676,7 +676,7 @@ public class ShopScene : MonoBehaviour
         {
             if (m_CurrentShopItemData != null)
                 szContents = string.Format(DataManager.TEXT("[{0}] bought failed."),
-                    DataManager.TEXT(m_CurrentShopItemData.szName));
+                    DataManager.TEXT(m_CurrentShopItemData.m_itemName));
 
             NGUIMessageBox.CreateMessageBox(szTitle, szContents, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 
@@ -692,20 +692,20 @@ public class ShopScene : MonoBehaviour
 
         stAccountBuff result;
 
-        if (DataManager.GetShopData(m_CurrentShopItemData.nIndex, out m_kShop))
+        if (DataManager.GetShopData(m_CurrentShopItemData.m_id, out m_kShop))
         {
             if (m_kShop.nBuffKey > 0 && DataManager.dicAccountBuff.TryGetValue(m_kShop.nBuffKey, out result))
             {
                 for (int i = 0; i < DataManager.instance.listAccountBuff.Count; i++)
                 {
                     stAccountBuff accountBuff = (stAccountBuff)DataManager.instance.listAccountBuff[i];
-                    int cmpTime = DateTime.Compare(DataManager.now, accountBuff.expireTime);
-                    if (string.Compare(accountBuff.efType, result.efType) == 0)
+                    int cmpTime = DateTime.Compare(DataManager.now, accountBuff.ExpireTime);
+                    if (string.Compare(accountBuff.strBuffType, result.strBuffType) == 0)
                     {
-                        if (cmpTime < 0 && result.duplicateType == 3)
+                        if (cmpTime < 0 && result.OverlapType == 3)
                         {
-                            string format = accountBuff.efType;
-                            if (result.overlapRank == 5 || result.overlapRank == 6 || result.overlapRank == 7)
+                            string format = accountBuff.strBuffType;
+                            if (result.OverlapRank == 5 || result.OverlapRank == 6 || result.OverlapRank == 7)
                             {
                                 string formatRemainder = format.Substring(0, format.Length - 1);
                                 formatRemainder = formatRemainder + "{0}";
@@ -724,7 +724,7 @@ public class ShopScene : MonoBehaviour
         }
 
         // 보유한 뭍자원이 충분한가? Check
-        if (m_CurrentShopItemData.szType == "GOLD" && DataManager.instance.nGold < m_CurrentShopItemData.nPrice)
+        if (m_CurrentShopItemData.m_priceType == "GOLD" && DataManager.instance.nGold < m_CurrentShopItemData.m_price)
         {
             szContents = DataManager.TEXT("Not enough gold.");
 
@@ -734,7 +734,7 @@ public class ShopScene : MonoBehaviour
             return;
         }
 
-        if (m_CurrentShopItemData.szType == "JEWEL" && DataManager.instance.nGem < m_CurrentShopItemData.nPrice && DataManager.instance.nCrystal < m_CurrentShopItemData.nPrice)
+        if (m_CurrentShopItemData.m_priceType == "JEWEL" && DataManager.instance.nGem < m_CurrentShopItemData.m_price && DataManager.instance.nCrystal < m_CurrentShopItemData.m_price)
         {
             szContents = DataManager.TEXT("Not enough ruby.");
 
@@ -744,7 +744,7 @@ public class ShopScene : MonoBehaviour
             return;
         }
 
-        if (m_CurrentShopItemData.szType == "ONLYJEWEL" && DataManager.instance.nGem < m_CurrentShopItemData.nPrice)
+        if (m_CurrentShopItemData.m_priceType == "ONLYJEWEL" && DataManager.instance.nGem < m_CurrentShopItemData.m_price)
         {
             szContents = DataManager.TEXT("NO_NEED_ONLYRUBY");
 
@@ -754,7 +754,7 @@ public class ShopScene : MonoBehaviour
             return;
         }
 
-        if (m_CurrentShopItemData.szType == "FRIEND" && DataManager.instance.nFriendPoint < m_CurrentShopItemData.nPrice)
+        if (m_CurrentShopItemData.m_priceType == "FRIEND" && DataManager.instance.nFriendPoint < m_CurrentShopItemData.m_price)
         {
             szContents = DataManager.TEXT("Not enough friend point.");
 
@@ -764,7 +764,7 @@ public class ShopScene : MonoBehaviour
             return;
         }
 
-        if (m_CurrentShopItemData.szType == "MILEAGE" && DataManager.instance.nMileage < m_CurrentShopItemData.nPrice)
+        if (m_CurrentShopItemData.m_priceType == "MILEAGE" && DataManager.instance.nMileage < m_CurrentShopItemData.m_price)
         {
             szContents = DataManager.TEXT("Not enough mileage.");
 
@@ -773,7 +773,7 @@ public class ShopScene : MonoBehaviour
             return;
         }
 
-        if (m_CurrentShopItemData.szType == "HONOR" && DataManager.instance.nHonorPoint < m_CurrentShopItemData.nPrice)
+        if (m_CurrentShopItemData.m_priceType == "HONOR" && DataManager.instance.nHonorPoint < m_CurrentShopItemData.m_price)
         {
             szContents = DataManager.TEXT("Not enough honor.");
 
@@ -784,7 +784,7 @@ public class ShopScene : MonoBehaviour
 
         // 구매 과정.
 
-        if (m_CurrentShopItemData.szType == "CASH" )
+        if (m_CurrentShopItemData.m_priceType == "CASH" )
         {
             if (string.IsNullOrEmpty(m_CurrentShopItemData.szProductCode)
                 || m_CurrentShopItemData.szProductCode == "0")
@@ -798,7 +798,7 @@ public class ShopScene : MonoBehaviour
         }
         else
         {
-            OnProcessBuyItemAtStore(m_CurrentShopItemData.nIndex);
+            OnProcessBuyItemAtStore(m_CurrentShopItemData.m_id);
         }
     }
 
@@ -806,7 +806,7 @@ public class ShopScene : MonoBehaviour
     {
         NGUIWaitScreen.Begin(true);
 
-        MainController.instnace.SCV_CheckBuyGoods(m_CurrentShopItemData.szProductCode, OnBuyGoodsCallback);
+        MainController.dataMgr.SCV_CheckBuyGoods(m_CurrentShopItemData.szProductCode, OnBuyGoodsCallback);
     }
 
 
@@ -847,16 +847,16 @@ public class ShopScene : MonoBehaviour
             return;
         }
 
-        LobbyScene lobbyScene = MainController.instance.GetLobbyScene();
+        LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
         if (lobbyScene != null)
         {
             lobbyScene.RefreshNotice();
         }
 
         // 프레임 바 닫기
-        if (NGUITopContainer.instance != null)
+        if (NGUITopContainer.ms_cInstance != null)
         {
-            NGUITopContainer.instance.OnCloseShopScene();
+            NGUITopContainer.ms_cInstance.OnCloseShopScene();
         }
     }
 
@@ -895,22 +895,22 @@ public class ShopScene : MonoBehaviour
         // 사용자 Touch 비활성화
         NGUIWaitScreen.Begin(true);
 
-        MainController.instnace.SCV_BuyItemAtStore(nItemIDX, BuyItemAtStoreCallback);
+        MainController.dataMgr.SCV_BuyItemAtStore(nItemIDX, BuyItemAtStoreCallback);
     }
 
     void OnBuyGoodsCallback(WWWProxy _wwwAPI)
     {
         NGUIWaitScreen.End();
 
-        if (_wwwAPI.errorMessage != null)
+        if (_wwwAPI.error != null)
         {
             DataManager.DebugLog("<color=red>SCV_CheckBuyGoods : Cannot Get Info from Server</color>");
         }
         else if (_wwwAPI.isDone == true)
         {
-            DataManager.DebugLog("SCV_CheckBuyGoods : " + _wwwAPI.strApiReturn);
+            DataManager.DebugLog("SCV_CheckBuyGoods : " + _wwwAPI.text);
 
-            JSONNode json = JSON.Parse(_wwwAPI.strApiReturn);
+            JSONNode json = JSON.Parse(_wwwAPI.text);
             int nValue = int.Parse(json["result"]);
 
             DataManager.DebugLog("nValue : " + nValue);
@@ -920,7 +920,7 @@ public class ShopScene : MonoBehaviour
             DataManager.DebugLog("eValue : " + buyResult);
             if (buyResult == E_ERROR_TYPE.SUCCESS)
             {
-                MainController.instnace.WEB_PurchaseProduct(m_CurrentShopItemData.szProductCode, m_CurrentShopItemData.nPrice.ToString(), OnPurchaseComplete);
+                MainController.dataMgr.WEB_PurchaseProduct(m_CurrentShopItemData.szProductCode, m_CurrentShopItemData.m_price.ToString(), OnPurchaseComplete);
             }
             else if (buyResult == E_ERROR_TYPE.CANT_BUY_MONTH)
             {
@@ -973,18 +973,18 @@ public class ShopScene : MonoBehaviour
                             continue;
 
                         stAccountBuff itemPackage = new stAccountBuff();
-                        itemPackage.overlapRank = i;
-                        itemPackage.efLV = item["efValue"].AsInt;
-                        itemPackage.expireTime = item["expireTime"].AsDateTime;
-                        itemPackage.duplicateType = item["overlapTime"].AsInt;
-                        itemPackage.overlapType = item["overlapType"].AsInt;
-                        itemPackage.nOverlapRank = item["overlapRank"].AsInt;
-                        itemPackage.efType = (string)item["efType"];
+                        itemPackage.OverlapRank = i;
+                        itemPackage.EffectValue = item["efValue"].AsInt;
+                        itemPackage.ExpireTime = item["expireTime"].AsDateTime;
+                        itemPackage.OverlapType = item["overlapTime"].AsInt;
+                        itemPackage.OverlapType = item["overlapType"].AsInt;
+                        itemPackage.OverlapRank = item["overlapRank"].AsInt;
+                        itemPackage.strBuffType = (string)item["efType"];
 
                         DataManager.instance.listAccountBuff.Add(itemPackage);
                     }
 
-                    LobbyScene lobbyScene = MainController.instance.GetLobbyScene();
+                    LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
                     if (lobbyScene != null)
                         lobbyScene.OnDrawAccountBuffer();
                 }
@@ -1026,7 +1026,7 @@ public class ShopScene : MonoBehaviour
                         itemList[i].ParseSCV(adjutantItem[i]);
 
                         stAdjutantData data;
-                        if (DataManager.GetAdjutantData(itemList[i].szCode, out data))
+                        if (DataManager.GetAdjutantData(itemList[i].strDefaultKey, out data))
                         {
                             DataManager.instance.listAdjutants.Add(itemList[i]);
                         }
@@ -1133,22 +1133,22 @@ public class ShopScene : MonoBehaviour
             DataManager.instance.nTicketCounts[2] = nTicketEpic;
             DataManager.instance.nTicketCounts[3] = nTicketGuarantee;
 
-            if (NGUITopContainer.instance != null)
-                NGUITopContainer.instance.Refresh();
+            if (NGUITopContainer.ms_cInstance != null)
+                NGUITopContainer.ms_cInstance.Refresh();
 
             string szTitle = DataManager.TEXT("Shop");
             string szContents = string.Empty;
 
             if (m_CurrentShopItemData != null)
             {
-                string productName = DataManager.TEXT(m_CurrentShopItemData.szName);
+                string productName = DataManager.TEXT(m_CurrentShopItemData.m_itemName);
 
                 stShopData sh;
-                if (DataManager.GetShopData(m_CurrentShopItemData.nIndex, out sh))
+                if (DataManager.GetShopData(m_CurrentShopItemData.m_id, out sh))
                 {
-                    if (sh.nItemKind[0] == "GOLD")
+                    if (sh.ItemCode[0] == "GOLD")
                     {
-                        productName = sh.nItemCount[0].ToString() + DataManager.TEXT("Gold");
+                        productName = sh.nProductNum[0].ToString() + DataManager.TEXT("Gold");
                     }
                 }
 
@@ -1162,16 +1162,16 @@ public class ShopScene : MonoBehaviour
             {
                 foreach (stShopData data in DataManager.dicShopData.Values)
                 {
-                    if (iapCode == data.szProductCode)
+                    if (iapCode == data.strInAppID)
                     {
-                        szContents = string.Format(DataManager.TEXT("[{0}] purchase completed."), DataManager.TEXT(data.szName));
+                        szContents = string.Format(DataManager.TEXT("[{0}] purchase completed."), DataManager.TEXT(data.strNameKey));
 
                         string currency = string.Empty;
-                        if (data.nItemKind[0] == "GOLD")
+                        if (data.ItemCode[0] == "GOLD")
                         {
                             currency = DataManager.TEXT("Gold");
                         }
-                        else if (data.nItemKind[0] == "JEWEL")
+                        else if (data.ItemCode[0] == "JEWEL")
                         {
                             currency = DataManager.TEXT("Ruby");
                         }
@@ -1186,23 +1186,23 @@ public class ShopScene : MonoBehaviour
                         // 진열식 최초구매 200% 보너스
 
                         if (data.nEventFreeBonus == 1 &&
-                            !DataManager.instance.listGotOneTimePackageItem.Contains(data.n64Index))
+                            !DataManager.instance.listGotOneTimePackageItem.Contains(data.nID))
                         {
-                            bonusText = "\n" + string.Format(DataManager.TEXT("bonus {0}{1}"), currency, data.nItemCount[0]);
+                            bonusText = "\n" + string.Format(DataManager.TEXT("bonus {0}{1}"), currency, data.nProductNum[0]);
                         }
                         szContents += bonusText;
 
-                        if (data.nPackageFlag == 100 && !DataManager.instance.listPackage.Contains(data.n64Index))
+                        if (data.nPackageFlag == 100 && !DataManager.instance.listPackage.Contains(data.nID))
                         {
-                            DataManager.instance.listPackage.Add(data.n64Index);
+                            DataManager.instance.listPackage.Add(data.nID);
                         }
 
                         if (data.nPackageFlag != 0 && data.nPackageFlag != 100)
                         {
                             DataManager.DebugLog("package item buy");
                             stPackageIndex pkg = new stPackageIndex();
-                            pkg.index = int.Parse(data.szProductCode);
-                            pkg.nShopIndex = data.n64Index;
+                            pkg.index = int.Parse(data.strInAppID);
+                            pkg.nShopIndex = data.nID;
                             pkg.dtBuyDate = System.DateTime.Now;
 
                             for (int i = 0; i < DataManager.instance.packageIndex.Count; i++)
@@ -1240,7 +1240,7 @@ public class ShopScene : MonoBehaviour
     {
         NGUIWaitScreen.End();
 
-        if (_wwwAPI.errorMessage != null)
+        if (_wwwAPI.error != null)
         {
             NGUIWaitScreen.End();
 
@@ -1248,9 +1248,9 @@ public class ShopScene : MonoBehaviour
         }
         else if (_wwwAPI.isDone == true)
         {
-            DataManager.DebugLog("BuyItemAtStoreCallback : " + _wwwAPI.strApiReturn);
+            DataManager.DebugLog("BuyItemAtStoreCallback : " + _wwwAPI.text);
 
-            JSONNode json = JSON.Parse(_wwwAPI.strApiReturn);
+            JSONNode json = JSON.Parse(_wwwAPI.text);
             int nValue = int.Parse(json["result"]);
 
             DataManager.DebugLog("nValue : " + nValue);
@@ -1281,7 +1281,7 @@ public class ShopScene : MonoBehaviour
         m_Gotcha.SetDepth(100);
 
         stShopData _kShop;
-        if (!DataManager.GetShopData(m_CurrentShopItemData.nIndex, out _kShop))
+        if (!DataManager.GetShopData(m_CurrentShopItemData.m_id, out _kShop))
             return;
 
         int min = int.MaxValue;
@@ -1290,50 +1290,50 @@ public class ShopScene : MonoBehaviour
         string mainType = string.Empty;
         string subType = string.Empty;
 
-        if (_kShop.szCode != null && _kShop.szCode.Length > 0)
+        if (_kShop.ItemCode != null && _kShop.ItemCode.Length > 0)
         {
-            if (_kShop.szCode[0].Contains("ADJUTANT_EQUIP_"))
+            if (_kShop.ItemCode[0].Contains("ADJUTANT_EQUIP_"))
             {
                 mainType = string.Empty;
                 subType = "ADJUTANT_EQUIP_";
             }
-            else if (_kShop.szCode[0].Contains("REDBIRD_PACKAGE_"))
+            else if (_kShop.ItemCode[0].Contains("REDBIRD_PACKAGE_"))
             {
                 mainType = "REDBIRD";
                 subType = "REDBIRD_PACKAGE_";
             }
-            else if (_kShop.szCode[0].Contains("WHITETIGER_PACKAGE_"))
+            else if (_kShop.ItemCode[0].Contains("WHITETIGER_PACKAGE_"))
             {
                 mainType = "WHITETIGER";
                 subType = "WHITETIGER_PACKAGE_";
 
             }
-            else if (_kShop.szCode[0].Contains("BLACKTURTLE_PACKAGE_"))
+            else if (_kShop.ItemCode[0].Contains("BLACKTURTLE_PACKAGE_"))
             {
                 mainType = "BLACKTURTLE";
                 subType = "BLACKTURTLE_PACKAGE_";
 
             }
-            else if (_kShop.szCode[0].Contains("BLUEDRAGON_PACKAGE_"))
+            else if (_kShop.ItemCode[0].Contains("BLUEDRAGON_PACKAGE_"))
             {
                 mainType = "BLUEDRAGON";
                 subType = "BLUEDRAGON_PACKAGE_";
             }
         }
 
-        for (int i = 0; i < _kShop.szItemKind.Length; i++)
+        for (int i = 0; i < _kShop.ItemCode.Length; i++)
         {
-            if (_kShop.szCode[i].Contains(subType))
+            if (_kShop.ItemCode[i].Contains(subType))
             {
                 string itemKey = string.Empty;
 
-                if (_kShop.szCode[i].Contains("_PACKAGE_GUARDIAN"))
+                if (_kShop.ItemCode[i].Contains("_PACKAGE_GUARDIAN"))
                 {
                     itemKey = "GUARDIAN";
                 }
                 else
                 {
-                    itemKey = "RT_" + _kShop.szCode[i].Replace(subType, string.Empty);
+                    itemKey = "RT_" + _kShop.ItemCode[i].Replace(subType, string.Empty);
                 }
 
                 int itemStringDefineValue = DataManager.GetStringDefine(itemKey);
@@ -1362,7 +1362,7 @@ public class ShopScene : MonoBehaviour
 
         if (Singleton<GPGSManager>.instance != null)
         {
-            Singleton<GPGSManager>.instance.Send_AchievementHidden03(item.szCode);
+            Singleton<GPGSManager>.instance.Send_AchievementHidden03(item.strDefaultKey);
         }
 
         m_Gotcha =
@@ -1371,7 +1371,7 @@ public class ShopScene : MonoBehaviour
         m_Gotcha.SetDepth(100);
 
         stShopData _kShop;
-        if (!DataManager.GetShopData(m_CurrentShopItemData.nIndex, out _kShop))
+        if (!DataManager.GetShopData(m_CurrentShopItemData.m_id, out _kShop))
             return;
 
         int min = int.MaxValue;
@@ -1380,25 +1380,25 @@ public class ShopScene : MonoBehaviour
         string mainType = string.Empty;
         string subType = string.Empty;
 
-        if (_kShop.szCode != null && _kShop.szCode.Length > 0)
+        if (_kShop.ItemCode != null && _kShop.ItemCode.Length > 0)
         {
-            if (_kShop.szCode[0].Contains("ADJUTANT_STAR"))
+            if (_kShop.ItemCode[0].Contains("ADJUTANT_STAR"))
             {
                 subType = "ADJUTANT_STAR";
                 mainType = "ORIGINAL";
             }
-            else if (_kShop.szCode[0].Contains("SPECIAL_STAR"))
+            else if (_kShop.ItemCode[0].Contains("SPECIAL_STAR"))
             {
                 subType = "SPECIAL_STAR";
                 mainType = "HONOR";
             }
         }
 
-        for (int i = 0 ; i < _kShop.szItemKind.Length ; i++)
+        for (int i = 0 ; i < _kShop.ItemCode.Length ; i++)
         {
-            if (_kShop.szCode[i].Contains(subType))
+            if (_kShop.ItemCode[i].Contains(subType))
             {
-                string starTypeStr = _kShop.szCode[i].Replace(subType, string.Empty);
+                string starTypeStr = _kShop.ItemCode[i].Replace(subType, string.Empty);
 
                 int starType = 0;
                 if (!int.TryParse(starTypeStr, out starType))
@@ -1416,13 +1416,13 @@ public class ShopScene : MonoBehaviour
             effectFlag = false;
         }
 
-        m_Gotcha.SetInfoAdjutant(_kShop, item.szCode, min, max, mainType, effectFlag);
+        m_Gotcha.SetInfoAdjutant(_kShop, item.strDefaultKey, min, max, mainType, effectFlag);
     }
 
     void OnFinishedBuyItemAtStore(stAdjutant[] items)//10회 가챠
     {
         stShopData _kShop;
-        if (!DataManager.GetShopData(m_CurrentShopItemData.nIndex, out _kShop))
+        if (!DataManager.GetShopData(m_CurrentShopItemData.m_id, out _kShop))
             return;
 
         if (m_Gotcha10 != null)
@@ -1435,7 +1435,7 @@ public class ShopScene : MonoBehaviour
         {
             for (int i = 0; i < items.Length; i++)
             {
-                Singleton<GPGSManager>.instance.Send_AchievementHidden03(items[i].szCode);
+                Singleton<GPGSManager>.instance.Send_AchievementHidden03(items[i].strDefaultKey);
             }
         }
 
@@ -1449,7 +1449,7 @@ public class ShopScene : MonoBehaviour
     void OnFinishedBuyItemAtStore(stAdjutantEquipItem[] items)
     {
         stShopData _kShop;
-        if (!DataManager.GetShopData(m_CurrentShopItemData.nIndex, out _kShop))
+        if (!DataManager.GetShopData(m_CurrentShopItemData.m_id, out _kShop))
             return;
 
         if (m_Gotcha10 != null)
@@ -1477,7 +1477,7 @@ public class ShopScene : MonoBehaviour
             null);
 
         string bgm = "FX/UI/UI_AdjustantGachaSet_01";
-        MainController.instnace.PlaySoundInResource(bgm, 1.0f);
+        MainController.soundMgr.PlaySoundInResource(bgm, 1.0f);
     }
 
     protected bool OpenEventPopup(EventDelegate callBack)
@@ -1523,14 +1523,14 @@ public class ShopScene : MonoBehaviour
         for (int i = 0; i < DataManager.instance.listAccountBuff.Count; i++)
         {
             stAccountBuff accountBuff = (stAccountBuff)DataManager.instance.listAccountBuff[i];
-            Debug.Log("time : " + accountBuff.expireTime.ToString());
-            if (string.Compare(accountBuff.efType, "EF_JEWEL_FLATRATE_GAIN") == 0)
+            Debug.Log("time : " + accountBuff.ExpireTime.ToString());
+            if (string.Compare(accountBuff.strBuffType, "EF_JEWEL_FLATRATE_GAIN") == 0)
             {
-                int cmpTime = DateTime.Compare(DataManager.now, accountBuff.expireTime);
+                int cmpTime = DateTime.Compare(DataManager.now, accountBuff.ExpireTime);
 
                 if (cmpTime < 0)
                 {
-                    TimeSpan timeSpan = DataManager.now.Subtract(accountBuff.expireTime);
+                    TimeSpan timeSpan = DataManager.now.Subtract(accountBuff.ExpireTime);
 
                     int days = Mathf.Abs(timeSpan.Days);
 
@@ -1613,8 +1613,8 @@ public class ShopScene : MonoBehaviour
 
     public static bool IsTimeToSell(stShopData _Shop)
     {
-        int start = DateTime.Compare(DataManager.now, _Shop.activeTimeStart);
-        int end = DateTime.Compare(DataManager.now, _Shop.activeTimeEnd);
+        int start = DateTime.Compare(DataManager.now, _Shop.openStart);
+        int end = DateTime.Compare(DataManager.now, _Shop.openEnd);
 
         if (start > 0 && end < 0)
             return true;

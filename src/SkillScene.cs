@@ -105,12 +105,12 @@ public class SkillScene : UIController
 	/// </summary>
 	void OnEnable() {
 		if (Singleton<TutorialUIManager>.Instance) {
-			Singleton<TutorialUIManager>.Instance.uiController = this;
+			Singleton<TutorialUIManager>.Instance.skillScene = this;
 		}
 	}
 	void OnDisable() {
 		if (Singleton<TutorialUIManager>.Instance) {
-			Singleton<TutorialUIManager>.Instance.uiController = null;
+			Singleton<TutorialUIManager>.Instance.skillScene = null;
 		}
 	}
     
@@ -223,9 +223,9 @@ public class SkillScene : UIController
 			}
 		}
 
-		currentSkillSlotNeedPoint = currentSkillData[currentSelectSkillSlot].needP;
-		currentSkillSlotNeedMoney = currentSkillData[currentSelectSkillSlot].needGold;
-		ngui.needSkillPointLabel.text = currentSkillData[currentSelectSkillSlot].needP.ToString();
+		currentSkillSlotNeedPoint = currentSkillData[currentSelectSkillSlot].nNeedSkillPoint;
+		currentSkillSlotNeedMoney = currentSkillData[currentSelectSkillSlot].nNeedMoney;
+		ngui.needSkillPointLabel.text = currentSkillData[currentSelectSkillSlot].nNeedSkillPoint.ToString();
 		ngui.needMoneyLabel.text = currentSkillSlotNeedMoney.ToString();
 
 		// Label priority: missing skill points first. Then, for an owned skill (id not 0), whether
@@ -265,14 +265,14 @@ public class SkillScene : UIController
 
 		// The button needs an owned skill and enough points. It is also turned off when the next
 		// level's openLv is above the character level, and that case overwrites the label.
-		if (DataManager.gameCharData.skillDataList[currentSelectSkillSlot].id != 0 && (int)DataManager.gameCharData.skillPoint >= currentSkillData[currentSelectSkillSlot].needP) {
+		if (DataManager.gameCharData.skillDataList[currentSelectSkillSlot].id != 0 && (int)DataManager.gameCharData.skillPoint >= currentSkillData[currentSelectSkillSlot].nNeedSkillPoint) {
 			ngui.skillLevelUpButton.isEnabled = true;
 
 			stSkillData nextSkillData;
 			if (DataManager.GetSkillData(currentSkillData[currentSelectSkillSlot].nextLv, out nextSkillData)) {
-				if (nextSkillData.openLv > (int)DataManager.gameCharData.level) {
+				if (nextSkillData.nNeedLevel > (int)DataManager.gameCharData.level) {
 					ngui.skillLevelUpButton.isEnabled = false;
-					ngui.skillLevelUpLabel.text = DataManager.TEXT("Need Level") + "\n" + nextSkillData.openLv.ToString();
+					ngui.skillLevelUpLabel.text = DataManager.TEXT("Need Level") + "\n" + nextSkillData.nNeedLevel.ToString();
 				}				
 			}
 		}
@@ -343,8 +343,8 @@ public class SkillScene : UIController
 					openLevel = GetSkillOpenLevel(i-startSkillSlot); 
 
 				if (openLevel <= (int)DataManager.gameCharData.level) {
-					string imageName = skillData.iconfileName;
-					ngui.skillIconTexture[current].mainTexture = MainController.mInstance.LoadSkillImages(imageName);
+					string imageName = skillData.strIcon;
+					ngui.skillIconTexture[current].mainTexture = MainController.dataMgr.LoadSkillImages(imageName);
 
 					ngui.skillNeedGradeLabel[current].text = "";
 				}
@@ -355,8 +355,8 @@ public class SkillScene : UIController
 					ngui.skillNeedGradeLabel[current].text = DataManager.TEXT("Need Level") + "\n" + openLevel.ToString();
 				}
 
-				ngui.skillLevelLabel[current].text = DataManager.TEXT("Lv.") + " " + skillData.lvNum.ToString();
-				ngui.skillNameLabel[current].text = DataManager.TEXT(skillData.name);
+				ngui.skillLevelLabel[current].text = DataManager.TEXT("Lv.") + " " + skillData.nSkillLevel.ToString();
+				ngui.skillNameLabel[current].text = DataManager.TEXT(skillData.strSkillNameKey);
 			}
 			else {
 				ngui.skillContainer[current].gameObject.SetActive(false);
@@ -375,21 +375,21 @@ public class SkillScene : UIController
 			stSkillData skillData;
 			if (DataManager.GetSkillData(skillId, out skillData)) {
 				if (skillData.defaultSkillID != 0) {
-					ngui.skillDescNameLabel.text = DataManager.TEXT(skillData.name);
-					ngui.skillDescLabel.text = DataManager.GetSkillDescString(skillData.desc);
+					ngui.skillDescNameLabel.text = DataManager.TEXT(skillData.strSkillNameKey);
+					ngui.skillDescLabel.text = DataManager.GetSkillDescString(skillData.strSkillDescKey);
 					DataManager.DebugLog(string.Format("Skill LevelUp ID({0}, {1})", skillData.defaultSkillID, skillData.nextLv));
 				}
 
 				// "Prev" shows the current level's data. "Next" is left empty when nextLv has no
 				// data, which is the max level.
 				stSkillData baseSkillData = skillData;
-				ngui.prevSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + baseSkillData.lvNum.ToString();
-				ngui.prevSkillInfoLabel.text = DataManager.GetSkillDescString(baseSkillData.nextDescEx);
+				ngui.prevSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + baseSkillData.nSkillLevel.ToString();
+				ngui.prevSkillInfoLabel.text = DataManager.GetSkillDescString(baseSkillData.nID);
 
 				stSkillData nextSkillData;
 				if (DataManager.GetSkillData(skillData.nextLv, out nextSkillData)) {
-					ngui.nextSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + nextSkillData.lvNum.ToString();
-					ngui.nextSkillInfoLabel.text = DataManager.GetSkillDescString(nextSkillData.nextDescEx);
+					ngui.nextSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + nextSkillData.nSkillLevel.ToString();
+					ngui.nextSkillInfoLabel.text = DataManager.GetSkillDescString(nextSkillData.nID);
 				}
 				else {
 					ngui.nextSkillLevelLabel.text = string.Empty;
@@ -441,13 +441,13 @@ public class SkillScene : UIController
 					openLevel = GetSkillOpenLevel(specialSkillIndex); 
 
 				if (openLevel <= (int)DataManager.gameCharData.level) {
-					string imageName = skillData.iconfileName;
+					string imageName = skillData.strIcon;
 					// This icon name is replaced with the _01 icon before loading.
 					if(imageName == "Icon_Mountskill_02") {
 						imageName = "Icon_Mountskill_01";
 					}						
 
-					ngui.skillIconTexture[current].mainTexture = MainController.mInstance.LoadSkillImages(imageName);
+					ngui.skillIconTexture[current].mainTexture = MainController.dataMgr.LoadSkillImages(imageName);
 
 					ngui.skillNeedGradeLabel[current].text = "";
 				}
@@ -458,8 +458,8 @@ public class SkillScene : UIController
 					}
 				}
 
-				ngui.skillLevelLabel[current].text = DataManager.TEXT("Lv.") + " " + skillData.lvNum.ToString();
-				ngui.skillNameLabel[current].text = DataManager.TEXT(skillData.name);
+				ngui.skillLevelLabel[current].text = DataManager.TEXT("Lv.") + " " + skillData.nSkillLevel.ToString();
+				ngui.skillNameLabel[current].text = DataManager.TEXT(skillData.strSkillNameKey);
 			}
 			else {
 				ngui.skillContainer[current].gameObject.SetActive(false);
@@ -488,19 +488,19 @@ public class SkillScene : UIController
 		stSkillData skillData2;
 		if (DataManager.GetSkillData(skillId, out skillData2)) {
 			if (skillData2.defaultSkillID != 0) {
-				ngui.skillDescNameLabel.text = DataManager.TEXT(skillData2.name);
-				ngui.skillDescLabel.text = DataManager.GetSkillDescString(skillData2.desc);
+				ngui.skillDescNameLabel.text = DataManager.TEXT(skillData2.strSkillNameKey);
+				ngui.skillDescLabel.text = DataManager.GetSkillDescString(skillData2.strSkillDescKey);
 				DataManager.DebugLog(string.Format("Skill LevelUp ID({0}, {1})", skillData2.defaultSkillID, skillData2.nextLv));
 			}
 
 			stSkillData baseSkillData = skillData2;
-			ngui.prevSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + baseSkillData.lvNum.ToString();
-			ngui.prevSkillInfoLabel.text = DataManager.GetSkillDescString(baseSkillData.nextDescEx);
+			ngui.prevSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + baseSkillData.nSkillLevel.ToString();
+			ngui.prevSkillInfoLabel.text = DataManager.GetSkillDescString(baseSkillData.nID);
 
 			stSkillData nextSkillData;
 			if (DataManager.GetSkillData(skillData2.nextLv, out nextSkillData)) {
-				ngui.nextSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + nextSkillData.lvNum.ToString();
-				ngui.nextSkillInfoLabel.text = DataManager.GetSkillDescString(nextSkillData.nextDescEx);
+				ngui.nextSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + nextSkillData.nSkillLevel.ToString();
+				ngui.nextSkillInfoLabel.text = DataManager.GetSkillDescString(nextSkillData.nID);
 			}
 			else {
 				ngui.nextSkillLevelLabel.text = string.Empty;
@@ -590,12 +590,12 @@ public class SkillScene : UIController
 		if (!DataManager.GetSkillData(currentSkillData[currentSelectSkillSlot].nextLv, out nextSkillData))
 			return;
 
-		if (nextSkillData.openLv > (int)DataManager.gameCharData.level) {
+		if (nextSkillData.nNeedLevel > (int)DataManager.gameCharData.level) {
 			string msg = DataManager.TEXT("Not enough level");
 			NGUIMessageBox info = NGUIMessageBox.CreateMessageBox(title, msg);
 		}
 
-		if (currentSkillData[currentSelectSkillSlot].needGold > DataManager.myWallet.gold) {
+		if (currentSkillData[currentSelectSkillSlot].nNeedMoney > DataManager.myWallet.gold) {
 			string title2 = DataManager.TEXT("Error");
 			string msg2 = DataManager.TEXT("Not enough gold.");
 			NGUIMessageBox.CreateMessageBox(title2, msg2);
@@ -606,7 +606,7 @@ public class SkillScene : UIController
 
 		// nextLv of 0 marks the max level.
 		if (currentSkillData[currentSelectSkillSlot].nextLv != 0) {
-			string msg = string.Format(DataManager.TEXT("Are you sure you want to level up {0} skill?"), DataManager.TEXT(currentSkillData[currentSelectSkillSlot].name));
+			string msg = string.Format(DataManager.TEXT("Are you sure you want to level up {0} skill?"), DataManager.TEXT(currentSkillData[currentSelectSkillSlot].strSkillNameKey));
 			NGUIMessageBox info = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO);
 			EventDelegate yesButtonCallback = new EventDelegate(this, "OnLevelUpSkill");
 			info.registerEvent(yesButtonCallback);
@@ -647,7 +647,7 @@ public class SkillScene : UIController
 	/// </summary>
 	public void OnTutorialClickLevelUpSkill() {
 		string title = DataManager.TEXT("PopUp Title Skill Level Up");
-		string msg = string.Format(DataManager.TEXT("Are you sure you want to level up {0} skill?"), DataManager.TEXT(currentSkillData[currentSelectSkillSlot].name));
+		string msg = string.Format(DataManager.TEXT("Are you sure you want to level up {0} skill?"), DataManager.TEXT(currentSkillData[currentSelectSkillSlot].strSkillNameKey));
 		NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO);
 	}
 
@@ -665,7 +665,7 @@ public class SkillScene : UIController
 	/// </summary>
 	protected void OnSkillReset() {
 		NGUIWaitScreen.Begin(true);
-		MainController.mInstance.SCV_InitSkill(new DataManager.HttpCallback(InitSkillCallback));
+		MainController.dataMgr.SCV_InitSkill(new DataManager.HttpCallback(InitSkillCallback));
 	}
 
 	/// <summary>
@@ -698,7 +698,7 @@ public class SkillScene : UIController
 				DataManager.myWallet.gold = int.Parse(N["gold"]);
 
 				string title = DataManager.TEXT("Skill Reset");
-				string msg = string.Format(DataManager.TEXT("Skill reset complete."), currentSkillData[currentSelectSkillSlot].needP);
+				string msg = string.Format(DataManager.TEXT("Skill reset complete."), currentSkillData[currentSelectSkillSlot].nNeedSkillPoint);
 				NGUIMessageBox.CreateMessageBox(title, msg);
 
 				// Reloads the cached slot data from the reset ids before Refresh, which reads need
@@ -725,7 +725,7 @@ public class SkillScene : UIController
 	/// opened.
 	/// </summary>
 	protected void OnLevelUpSkill() {
-		if (currentSkillData[currentSelectSkillSlot].needP <= (int)DataManager.gameCharData.skillPoint) {
+		if (currentSkillData[currentSelectSkillSlot].nNeedSkillPoint <= (int)DataManager.gameCharData.skillPoint) {
 			SkillLevelUp();
 		}
 		else {
@@ -744,7 +744,7 @@ public class SkillScene : UIController
 		int nIndexSlot = currentSelectSkillSlot;
 
 		NGUIWaitScreen.Begin(true);
-		MainController.mInstance.SCV_SkillLevelUp(currentSkillData[nIndexSlot].defaultSkillID, new DataManager.HttpCallback(SkillLevelUpCallback));
+		MainController.dataMgr.SCV_SkillLevelUp(currentSkillData[nIndexSlot].defaultSkillID, new DataManager.HttpCallback(SkillLevelUpCallback));
 	}
 
 	public stSkillData GetCurrentSkillData(int index)
@@ -774,7 +774,7 @@ public class SkillScene : UIController
 
 				// needGold is read before currentSkillData is replaced with the next level below.
 				// Swapping these steps would charge the next level's cost.
-				DataManager.myWallet.gold -= currentSkillData[currentSelectSkillSlot].needGold;
+				DataManager.myWallet.gold -= currentSkillData[currentSelectSkillSlot].nNeedMoney;
 				
 				if(mMasterController) {
 					mMasterController.SendMessage("RefreshTopContainer", SendMessageOptions.DontRequireReceiver);

@@ -323,7 +323,7 @@ public class SoundManager : MonoBehaviour
 			// A slot is free only when it is not looping and its clip has ended by
 			// MainController.fCurTime; looping slots stay taken until StopSoundSource or
 			// SoundAllStop clears loop.
-			if( arySoundSource[i].audioSource.loop == false && MainController.fCurTime > arySoundSource[i].fStartTime + arySoundSource[i].fTime )
+			if( arySoundSource[i].audioSource.loop == false && MainController.curTime > arySoundSource[i].fStartTime + arySoundSource[i].fTime )
 				return i;
 		}
 		
@@ -343,7 +343,7 @@ public class SoundManager : MonoBehaviour
 		{
 			// Only copies still inside their play time are counted, matched by the full fileName
 			// passed in.
-			if( fileName == arySoundSource[i].strFileName && MainController.fCurTime < arySoundSource[i].fStartTime + arySoundSource[i].fTime )
+			if( fileName == arySoundSource[i].strFileName && MainController.curTime < arySoundSource[i].fStartTime + arySoundSource[i].fTime )
 				count++;
 		}
 		
@@ -395,7 +395,7 @@ public class SoundManager : MonoBehaviour
 				arySoundSource[channel].fTime = clip.length;
 				arySoundSource[channel].audioSource.loop = false;
 				arySoundSource[channel].audioSource.volume = volume;
-				arySoundSource[channel].fStartTime = MainController.fCurTime;
+				arySoundSource[channel].fStartTime = MainController.curTime;
 				arySoundSource[channel].audioSource.Play();
 			}
 		}
@@ -439,7 +439,7 @@ public class SoundManager : MonoBehaviour
 				arySoundSource[channel].fTime = clip.length;
 				arySoundSource[channel].audioSource.loop = false;
 				arySoundSource[channel].audioSource.volume = volume;
-				arySoundSource[channel].fStartTime = MainController.fCurTime;
+				arySoundSource[channel].fStartTime = MainController.curTime;
 				arySoundSource[channel].audioSource.Play();
 			}
 		}
@@ -483,7 +483,7 @@ public class SoundManager : MonoBehaviour
 				arySoundSource[channel].fTime = clip.length;
 				arySoundSource[channel].audioSource.loop = false;
 				arySoundSource[channel].audioSource.volume = volume;
-				arySoundSource[channel].fStartTime = MainController.fCurTime;
+				arySoundSource[channel].fStartTime = MainController.curTime;
 				arySoundSource[channel].audioSource.Play();
 				// Returns the clip length in seconds only when a channel was found; every other
 				// path returns 0.
@@ -524,7 +524,7 @@ public class SoundManager : MonoBehaviour
 				arySoundSource[channel].fTime = clip.length;
 				arySoundSource[channel].audioSource.loop = false;
 				arySoundSource[channel].audioSource.volume = volume;
-				arySoundSource[channel].fStartTime = MainController.fCurTime;
+				arySoundSource[channel].fStartTime = MainController.curTime;
 				arySoundSource[channel].audioSource.PlayDelayed(delay);
 			}
 		}

@@ -93,9 +93,9 @@ public class StageInfoScene : UIController {
         int laN = 0;
 
         // Only effects with a positive value are counted.
-        for (int laI = 0; laI < item.effects.Length; ++laI)
+        for (int laI = 0; laI < item.arrEffectType.Length; ++laI)
         {
-            if (item.effects[laI] > 0)
+            if (item.arrEffectType[laI] > 0)
                 laN += 1;
         }
 
@@ -108,9 +108,9 @@ public class StageInfoScene : UIController {
         if (!DataManager.GetAdjutant(DataManager.character.adjutantIds[0], out stAdjutant card))
             return 0;
 
-        if (!DataManager.GetAdjutantData(card.adjutantDataId, out stAdjutantData base_data))
+        if (!DataManager.GetAdjutantData(card.strDefaultKey, out stAdjutantData base_data))
         {
-            DataManager.DebugLog("<color=lime>Can't find adjutant : " + card.adjutantDataId + "</color>");
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + card.strDefaultKey + "</color>");
             return 0;
         }
 
@@ -166,10 +166,10 @@ public class StageInfoScene : UIController {
 		stageId = id;
 		stageInfo = DataManager.GetStageInfo(stageId);
 		// Id 0 means the stage was not found, and the screen is left as it was.
-		if (stageInfo.id == 0) return;
+		if (stageInfo.nIndex == 0) return;
 
-		widget.stageCaptionLabel.text = DataManager.TEXT(stageInfo.nameKey);
-		widget.stageDescLabel.text = DataManager.TEXT(stageInfo.descKey);
+		widget.stageCaptionLabel.text = DataManager.TEXT(stageInfo.strStageNameKey);
+		widget.stageDescLabel.text = DataManager.TEXT(stageInfo.strStageDescKey);
 		
 		CheckDifficulty();
 
@@ -213,7 +213,7 @@ public class StageInfoScene : UIController {
 				// keep the values from the previous call.
 				return;		
 			}
-			if (DataManager.GetAdjutantData(card.adjutantDataId, out stAdjutantData data) != true) 
+			if (DataManager.GetAdjutantData(card.strDefaultKey, out stAdjutantData data) != true) 
 			{
 				widget.adjutantSelectLabel.text = DataManager.TEXT("Select Adjutant");
 
@@ -258,15 +258,15 @@ public class StageInfoScene : UIController {
 		}
 		
 		int laRecommendLevel = 0;
-		int laStageRewardCount = stageInfo.rewardAdjutants.Length;
+		int laStageRewardCount = stageInfo.strRewardAdjutant.Length;
 		List<object> laRewards = new List<object>();
 		for (int laI = 0; laI < laStageRewardCount; ++laI)
 		{
-			if (DataManager.GetAdjutantData(stageInfo.rewardAdjutants[laI], out stAdjutantData laData))
+			if (DataManager.GetAdjutantData(stageInfo.strRewardAdjutant[laI], out stAdjutantData laData))
 			{
 				NGUIStageInfoRewardItemData laRIData = new NGUIStageInfoRewardItemData();
 				laRIData.itemType = NGUIStageInfoRewardItemData.EItemType.ADJUTANT;
-				laRIData.adjutantId = stageInfo.rewardAdjutants[laI];
+				laRIData.adjutantId = stageInfo.strRewardAdjutant[laI];
 				
 				laRewards.Add(laRIData);
 			}
@@ -284,19 +284,19 @@ public class StageInfoScene : UIController {
 				
 				// This is overwritten on every pass, so the label shows the level of the last mob
 				// found. Only mob indices below the reward-helper count are read.
-				laRecommendLevel = laMobData.level;
+				laRecommendLevel = laMobData.nLevel;
 			}
 		}
 		
-		int laSICount = stageInfo.rewardItems.Length;
+		int laSICount = stageInfo.nRewardItemId.Length;
 		for (int laI = 0; laI < laSICount; ++laI)
 		{
-			if (DataManager.GetItemList(stageInfo.rewardItems[laI], out stItemList laData) == false)
+			if (DataManager.GetItemList(stageInfo.nRewardItemId[laI], out stItemList laData) == false)
 				continue;
 			
 			NGUIStageInfoRewardItemData laRIData = new NGUIStageInfoRewardItemData();
 			laRIData.itemType = NGUIStageInfoRewardItemData.EItemType.ITEM;
-			laRIData.itemId = stageInfo.rewardItems[laI];
+			laRIData.itemId = stageInfo.nRewardItemId[laI];
 			
 			laRewards.Add(laRIData);		
 		}
@@ -306,7 +306,7 @@ public class StageInfoScene : UIController {
 		string laStr = "(" + DataManager.TEXT("Recommended Level") + " : " + laRecommendLevel + ")";
 		widget.recommendedLevelLabel.text = laStr;
 
-        int spendRice = stageInfo.riceCost;
+        int spendRice = stageInfo.nUseRice;
         if (NGUIAccountBuff.HasBuff(NGUIAccountBuff.EBuffType.DEDUCT_RICE))
             spendRice = (int)((float)(spendRice) / 2f + 0.5f);
 
@@ -374,7 +374,7 @@ public class StageInfoScene : UIController {
 			return;
 		}		
 
-        int spendRice = stageInfo.riceCost;
+        int spendRice = stageInfo.nUseRice;
         if (NGUIAccountBuff.HasBuff(NGUIAccountBuff.EBuffType.DEDUCT_RICE))
             spendRice = (int)((float)(spendRice) / 2f + 0.5f);
 
@@ -417,7 +417,7 @@ public class StageInfoScene : UIController {
 	{
 		NGUIWaitScreen.Begin(true);
 
-        MainController.instance.SCV_StartGameScenarioMode(DataManager.userId, DataManager.currentEpisodeId, stageId, 0, StartGameCallback);
+        MainController.dataMgr.SCV_StartGameScenarioMode(DataManager.userId, DataManager.currentEpisodeId, stageId, 0, StartGameCallback);
     }
 	
 	public void StartGameCallback(WWWProxy response)
@@ -429,18 +429,18 @@ public class StageInfoScene : UIController {
 		// another try.
 		widget.battleStateButton.isEnabled = true;
 
-		if (response.Error != null)
+		if (response.error != null)
 		{
 			DataManager.DebugLog("<color=red>StartGameCallback : Server Error</color>");
 			return;
 		}
 
 		// An unfinished response is dropped with no message.
-		if (!response.Complete)
+		if (!response.isDone)
 			return;
 
-		DataManager.DebugLog("StartGameCallback : " + response.Text);
-		JSONNode root = JSON.Parse(response.Text);
+		DataManager.DebugLog("StartGameCallback : " + response.text);
+		JSONNode root = JSON.Parse(response.text);
 
 		// The "result" field maps straight onto E_ERROR_TYPE.
 		int nValue = int.Parse(root["result"]);
@@ -473,8 +473,8 @@ public class StageInfoScene : UIController {
 				DataManager.userData.gold = nGold;
 			}
 
-            if (NGUITopContainer.instance != null)
-                NGUITopContainer.instance.Refresh();
+            if (NGUITopContainer.ms_cInstance != null)
+                NGUITopContainer.ms_cInstance.Refresh();
 
 			// When opened from another screen, the dialog is pushed so that screen stays
 			// underneath. Otherwise it replaces this scene.

@@ -12,9 +12,9 @@ public class T3FPS : MonoBehaviour
     {
         Camera mainCam = GetComponent(typeof(Camera)) as Camera;
         // The cast to int happens before doubling, so an orthographic size of 5.5 gives 10.
-        MainController.camOrthographicSize = (int)mainCam.orthographicSize * 2;
+        MainController.fUIHeight = (int)mainCam.orthographicSize * 2;
         // Integer arithmetic: a size of 10 on a 1920x1080 screen gives 10*1920/1080 = 17.
-        MainController.camOrthographicHalfSize = MainController.camOrthographicSize * Screen.width / Screen.height;
+        MainController.fUIWidth = MainController.fUIHeight * Screen.width / Screen.height;
 
         rtMainStr = new Rect(0f, 0f, 300f, 50f);  //FPS출력 위치.
         rtShdwStr = new Rect(1f, 1f, 300f, 50f);

@@ -16,7 +16,7 @@ public class TeleportTrigger : MonoBehaviour
 			transform.position.z - transform.localScale.y / 2f,  
 			transform.localScale.x, transform.localScale.y );
 
-		GamePlayScene pGamePlayScene = MainController.instance.GetGamePlayScene();
+		GamePlayScene pGamePlayScene = MainController.Instance.GetGamePlayScene();
 		if(pGamePlayScene != null) transform.parent = pGamePlayScene.transform; // for reset
 	}
 
@@ -63,7 +63,7 @@ public class TeleportTrigger : MonoBehaviour
 	private void UpdateWarp()
 	{
 		if(GamePlayScene.instance.fStageRemainTime_Perspective == 0f) return;
-		if(MainController.fTime < GamePlayScene.instance.fStageRemainTime_Perspective) return;
+		if(MainController.curTime < GamePlayScene.instance.fStageRemainTime_Perspective) return;
 
 		GamePlayScene.instance.fObjectiveTime = 0f;
 		GamePlayScene.instance.Warp( target.transform.position );

@@ -18,7 +18,7 @@ public class Thunder : MonoBehaviour
 
 	void Start()
 	{
-		fStartTime = MainController.fTime;
+		fStartTime = MainController.curTime;
 
 		tickSound = Random.Range( 0.3f , 2f );
 
@@ -29,7 +29,7 @@ public class Thunder : MonoBehaviour
 	{
 		if(fStartTime == 0f) return;
 
-		float fElapsedTime = MainController.fTime - fStartTime;
+		float fElapsedTime = MainController.curTime - fStartTime;
 		if(fElapsedTime <= TERM_FLASH) 
 		{
 			float fRatio = curve.Evaluate( fElapsedTime );
@@ -38,9 +38,9 @@ public class Thunder : MonoBehaviour
 			lightHuman.intensity = fRatio * LIGHT_INTENSITY;
 		}
 
-		if(tickSound > 0f && MainController.fTime > tickSound)
+		if(tickSound > 0f && MainController.curTime > tickSound)
 		{
-			MainController.Instance.PlaySoundInResource( "Thunder", 1f );
+			MainController.soundMgr.PlaySoundInResource( "Thunder", 1f );
 			tickSound = 0f;
 		}
 

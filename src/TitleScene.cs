@@ -265,7 +265,7 @@ public class TitleScene : UIController
 			DataManager.strGameCheckURL = DataManager.strGameCheckURL.Replace("http://apikp", "http://testapikp");
 		}
 		
-		MainController.instance.WEB_GameServiceCheck(GameServiceCheckCallback);
+		MainController.dataMgr.WEB_GameServiceCheck(GameServiceCheckCallback);
 	}
 	
 	private void StartRegisterGCM()
@@ -336,7 +336,7 @@ public class TitleScene : UIController
 	
 	private void OnClickYes()
 	{
-		MainController.instance.Quit();
+		MainController.dataMgr.Quit();
 	}
 	
 	private void OnClickNo()
@@ -434,8 +434,8 @@ public class TitleScene : UIController
 					string bgmName = "Patch_BGM";
 					string currentBGMFileName = "BGM/" + bgmName;
 					
-					if(MainController.Instance.IsPlayingBGM() == false || MainController.Instance.GetBGMFileName() != currentBGMFileName)
-						MainController.Instance.PlayBGMInApp(bgmName, true, 1f);
+					if(MainController.soundMgr.IsPlayingBGM() == false || MainController.soundMgr.GetBGMFileName() != currentBGMFileName)
+						MainController.soundMgr.PlayBGMInApp(bgmName, true, 1f);
 					
 					string titleString = DataManager.TEXT("Patch");
 					string messageString = DataManager.TEXT("Patch files exists.");
@@ -543,8 +543,8 @@ public class TitleScene : UIController
 				UnityEngine.Debug.Log("!!!! start register gcm !!!!!!!!!!!!!!!");
 				UnityEngine.Debug.Log("pushkey =" + mPushClientKey);
 				
-				mRegisteredGCMRequestTick = MainController.WEB_COOLTIME;
-				MainController.instance.SCV_RegistPushClientKey(mPushClientKey, RegisterPushClientKeyCallback);
+				mRegisteredGCMRequestTick = MainController.curTime;
+				MainController.dataMgr.SCV_RegistPushClientKey(mPushClientKey, RegisterPushClientKeyCallback);
 				
 				DataManager.DebugLog("tickRegisteredGCM == 0.0f && isGCMRegistered == false");
 			}
@@ -552,7 +552,7 @@ public class TitleScene : UIController
 			{
 				NGUIWaitScreen.Begin();
 				
-				mElpasedForGCMRegisteredTime += MainController.elaspetimeabstime;
+				mElpasedForGCMRegisteredTime += MainController.deltaTime;
 				
 				if(mElpasedForGCMRegisteredTime > 20.0f)
 				{
@@ -657,7 +657,7 @@ public class TitleScene : UIController
 	
 	private void RetryAuthenticateAccount()
 	{
-		MainController.instance.SCV_DeleteAccountData();
+		MainController.dataMgr.SCV_DeleteAccountData();
 		
 		if(DataManager.serverTypeID == (int)EServerType.SERVER_NAVER)
 		{		
@@ -689,7 +689,7 @@ public class TitleScene : UIController
 	{
 		NGUIWaitScreen.Begin();
 
-		MainController.instance.SCV_RetractWithdrawMember(RetractWithdrawMemeberCallback );
+		MainController.dataMgr.SCV_RetractWithdrawMember(RetractWithdrawMemeberCallback );
 	}
 	
 	private void RetryLogin()
@@ -701,12 +701,12 @@ public class TitleScene : UIController
 	
 	private void PatchForceQuit()
 	{
-		MainController.instance.Quit();
+		MainController.dataMgr.Quit();
 	}
 	
 	private void ForceQuit()
 	{
-		MainController.instance.Quit();
+		MainController.dataMgr.Quit();
 	}
 	
 	private bool IsValidNickname(string strName)
@@ -792,12 +792,12 @@ public class TitleScene : UIController
 		
 		mIsGameCheck = false;
 		
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			DataManager.DebugLog("<color=red>GameServiceCheckCallback : Cannot Connect to Server</color>");
 		}
 		// 정상 통신 유무 채크
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("GameServiceCheckCallback : " + a_kWWWProxy.www.text);
 			
@@ -889,17 +889,17 @@ public class TitleScene : UIController
 			return;
 		}
 		
-		MainController.instance.SCV_ReqInvenItem(ItemInvenCallback);
+		MainController.dataMgr.SCV_ReqInvenItem(ItemInvenCallback);
 	}
 	
 	private void LoadUserAchievementList()
 	{
-		MainController.instance.SCV_GetMyAchievementList(RequestMyAchievementListCallback);
+		MainController.dataMgr.SCV_GetMyAchievementList(RequestMyAchievementListCallback);
 	}
 	
 	private void RequestMyAchievementListCallback(WWWProxy a_kWWW)
 	{
-		if(a_kWWW.isError)
+		if(a_kWWW.error)
 		{
 			DataManager.DebugLog("<color=red>RequestMyAchievementListCallback : Cannot Connect to Server</color>");
 
@@ -907,7 +907,7 @@ public class TitleScene : UIController
 			nguiWidget.MsgPanel.text = DataManager.TEXT("Cannot Connect to Server");		
 			InitMessageLabel(0.25f);
 		}
-		else if(a_kWWW.isUrlLoaded)
+		else if(a_kWWW.isDone)
 		{
 
 			DataManager.DebugLog("RequestMyAchievementListCallback : " + a_kWWW.www.text);
@@ -943,7 +943,7 @@ public class TitleScene : UIController
 					}
 				}
 				
-				MainController.instance.SCV_ReqInvenItem(ItemInvenCallback);
+				MainController.dataMgr.SCV_ReqInvenItem(ItemInvenCallback);
 			}
 			else
 			{
@@ -1022,18 +1022,18 @@ public class TitleScene : UIController
 		nguiWidget.uiInput.isSelected = false;
 		
 		NGUIWaitScreen.Begin();
-		MainController.instance.SCV_ReqCreateNickName(nickname, NickNameCallback);
+		MainController.dataMgr.SCV_ReqCreateNickName(nickname, NickNameCallback);
 	}
 	
 	public void NickNameCallback(WWWProxy a_kWWW)
 	{		
 		NGUIWaitScreen.End();	
 				
-		if(a_kWWW.isError)
+		if(a_kWWW.error)
 		{
 			DataManager.DebugLog("<color=red>NickNameCallback : Server Error</color>");
 		}
-		else if(a_kWWW.isUrlLoaded)
+		else if(a_kWWW.isDone)
 		{
 			DataManager.DebugLog("NickNameCallback : " + a_kWWW.www.text);
 			
@@ -1103,12 +1103,12 @@ public class TitleScene : UIController
 		
 		string accountID = null;
 		
-		if(MainController.instance.SCV_ExistAccountData())
+		if(MainController.dataMgr.SCV_ExistAccountData())
 		{
-			accountID = MainController.instance.SCV_GetAccountID();
+			accountID = MainController.dataMgr.SCV_GetAccountID();
 		}
 		
-		mLoginRequestTick = MainController.WEB_COOLTIME;
+		mLoginRequestTick = MainController.curTime;
 		nguiWidget.MsgPanel.text = DataManager.TEXT("Now Login");
 		
 		if(string.IsNullOrEmpty(accountID))
@@ -1247,7 +1247,7 @@ public class TitleScene : UIController
 			DataManager.serverPassword = string.Empty;
 			DataManager.serverTypeID = (int)EServerType.SERVER_GAMECENTER;
 
-			MainController.instance.SCV_ReqLogin(LoginCallback, PlayerID, string.Empty, PublicKeyUrl, Salt, TimeStamp, Signature, string.Empty);
+			MainController.dataMgr.SCV_ReqLogin(LoginCallback, PlayerID, string.Empty, PublicKeyUrl, Salt, TimeStamp, Signature, string.Empty);
 		}
 	}
 	
@@ -1263,9 +1263,9 @@ public class TitleScene : UIController
 		
 		string accountID = string.Empty;
 
-		if(MainController.instance.SCV_ExistAccountData())
+		if(MainController.dataMgr.SCV_ExistAccountData())
 		{
-			accountID = MainController.instance.SCV_GetAccountID();
+			accountID = MainController.dataMgr.SCV_GetAccountID();
 		}
 
 		if(string.IsNullOrEmpty(accountID))
@@ -1284,7 +1284,7 @@ public class TitleScene : UIController
 			{
 				DataManager.serverTypeID = (int)EServerType.SERVER_GUEST;
 				NGUIWaitScreen.Begin();
-				MainController.instance.SCV_ReqSignup(SignUpCallback);
+				MainController.dataMgr.SCV_ReqSignup(SignUpCallback);
 			}), 
 			new EventDelegate(delegate 
 			{
@@ -1297,7 +1297,7 @@ public class TitleScene : UIController
 			DataManager.serverID =  DataManager.accountID;
 			DataManager.serverTypeID = (int)EServerType.SERVER_GUEST;
 			NGUIWaitScreen.Begin();
-			MainController.instance.SCV_ReqLogin(LoginCallback, string.Empty);
+			MainController.dataMgr.SCV_ReqLogin(LoginCallback, string.Empty);
 		}
 	}
 	
@@ -1324,7 +1324,7 @@ public class TitleScene : UIController
 			DataManager.serverID = mAccountID;
 			DataManager.serverPassword = string.Empty;
 			DataManager.serverTypeID = (int)EServerType.SERVER_GAMECENTER;
-			MainController.instance.SCV_ReqLogin(LoginCallback, PlayerID, string.Empty, PublicKeyUrl, Salt, TimeStamp, Signature, string.Empty);
+			MainController.dataMgr.SCV_ReqLogin(LoginCallback, PlayerID, string.Empty, PublicKeyUrl, Salt, TimeStamp, Signature, string.Empty);
 		}
 		else
 		{
@@ -1403,7 +1403,7 @@ public class TitleScene : UIController
 					DataManager.serverEmail = nodeEmail[0].InnerText ;
 				}
 				
-				MainController.instance.SCV_ReqLogin(LoginCallback);
+				MainController.dataMgr.SCV_ReqLogin(LoginCallback);
 			}
 			else
 			{
@@ -1465,7 +1465,7 @@ public class TitleScene : UIController
 				DataManager.serverID = Singleton<GPGSManager>.instance.GetIDGPGS();
 				DataManager.serverPassword = results[1];
 				DataManager.serverTypeID = (int)EServerType.SERVER_GOOGLEPLUS;
-				MainController.instance.SCV_ReqLogin(LoginCallback);
+				MainController.dataMgr.SCV_ReqLogin(LoginCallback);
 			}
 			else
 			{
@@ -1516,7 +1516,7 @@ public class TitleScene : UIController
 	
 	public void SignUpCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			if(TKClientConfig.isTest)
 			{
@@ -1543,8 +1543,8 @@ public class TitleScene : UIController
 
 				if(!string.IsNullOrEmpty(newUrl))
 				{
-					MainController.instance.strServerURL = newUrl;
-					MainController.instance.SCV_ReqSignup(SignUpCallback);
+					MainController.dataMgr.strServerURL = newUrl;
+					MainController.dataMgr.SCV_ReqSignup(SignUpCallback);
 				}
 				else
 				{
@@ -1567,7 +1567,7 @@ public class TitleScene : UIController
 				}
 			}
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("SignUpCallback : " + a_kWWWProxy.www.text);
 			
@@ -1591,9 +1591,9 @@ public class TitleScene : UIController
 						DataManager.serverTokenObsanorAuthToken = testArray[3];
 						DataManager.DebugLog("strAccountToken : " + DataManager.serverToken);
 						DataManager.DebugLog("strAccountObsanorAuthToken : " + DataManager.serverTokenObsanorAuthToken);
-						MainController.instance.SCV_SaveAccountID();
-						mLoginRequestTick = MainController.WEB_COOLTIME;
-						MainController.instance.SCV_ReqLogin(LoginCallback);
+						MainController.dataMgr.SCV_SaveAccountID();
+						mLoginRequestTick = MainController.curTime;
+						MainController.dataMgr.SCV_ReqLogin(LoginCallback);
 					}
 					else if(result == 11)
 					{
@@ -1607,7 +1607,7 @@ public class TitleScene : UIController
 			}
 			else if(error == E_ERROR_TYPE.FAILED_REGIST_MEMBER)
 			{
-				MainController.instance.SCV_ReqSignup(SignUpCallback);
+				MainController.dataMgr.SCV_ReqSignup(SignUpCallback);
 			}
 			else
 			{
@@ -1620,7 +1620,7 @@ public class TitleScene : UIController
 	{
 		DataManager. isIAPTokenValid = false;	
 		
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			if(TKClientConfig.isTest)
 			{
@@ -1643,14 +1643,14 @@ public class TitleScene : UIController
 			}
 			else
 			{
-				DataManager.DebugLogError(MainController.instance.strServerURL + " : " + a_kWWWProxy.www.error);
+				DataManager.DebugLogError(MainController.dataMgr.strServerURL + " : " + a_kWWWProxy.www.error);
 
 				string newUrl = GetRandomServerURL();
 
 				if(!string.IsNullOrEmpty(newUrl))
 				{
-					MainController.instance.strServerURL = newUrl;
-					MainController.instance.SCV_ReqLogin(LoginCallback);
+					MainController.dataMgr.strServerURL = newUrl;
+					MainController.dataMgr.SCV_ReqLogin(LoginCallback);
 				}
 				else
 				{
@@ -1673,7 +1673,7 @@ public class TitleScene : UIController
 				}	
 			}
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("LoginCallback : " + a_kWWWProxy.www.text);
 			
@@ -1706,13 +1706,13 @@ public class TitleScene : UIController
 				DataManager.DebugLog("strAccountToken : " + DataManager.serverToken);
 				DataManager.DebugLog("strAccountObsanorAuthToken : " + DataManager.serverTokenObsanorAuthToken);
 				
-				MainController.instance.SCV_ReqXignCodeSeed(ReqXignCodeSeedCallback);
+				MainController.dataMgr.SCV_ReqXignCodeSeed(ReqXignCodeSeedCallback);
 			}
 			else if(error == E_ERROR_TYPE.NOT_MATCH_ID_OR_PW) // 게스트인데 유저정보가 없을 경우, 새로 가입 시켜줌 
 			{
 				if(DataManager.serverTypeID == (int)EServerType.SERVER_GUEST)
 				{
-					MainController.instance.SCV_ReqSignup(SignUpCallback);
+					MainController.dataMgr.SCV_ReqSignup(SignUpCallback);
 				}
 				else
 				{
@@ -1826,14 +1826,14 @@ public class TitleScene : UIController
 	
 	private void ReqXignCodeSeedCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			NGUIWaitScreen.End();	
 			
 			DataManager.DebugLog("<color=red>ReqXignCodeSeedCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("ReqXignCodeSeedCallback : " + a_kWWWProxy.www.text);
 			
@@ -1854,7 +1854,7 @@ public class TitleScene : UIController
 				DataManager.DebugLog("seed : " + seed);
 				DataManager.DebugLog("cookie : " + cookie);
 				
-				MainController.instance.SCV_CheckValidCookie(cookie, CheckValidCookieCallback);
+				MainController.dataMgr.SCV_CheckValidCookie(cookie, CheckValidCookieCallback);
 			}
 			else
 			{
@@ -1878,14 +1878,14 @@ public class TitleScene : UIController
 	private void CheckValidCookieCallback(WWWProxy a_kWWWProxy)
 	{
 	
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			NGUIWaitScreen.End();	
 			
 			DataManager.DebugLog("<color=red>CheckValidCookieCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("CheckValidCookieCallback : " + a_kWWWProxy.www.text);
 			
@@ -1896,8 +1896,8 @@ public class TitleScene : UIController
 			
 			if(error == E_ERROR_TYPE.SUCCESS)
 			{
-				mLoginRequestTick = MainController.WEB_COOLTIME;
-				MainController.instance.SCV_ReqAccountInfo(AccountInfoCallback);
+				mLoginRequestTick = MainController.curTime;
+				MainController.dataMgr.SCV_ReqAccountInfo(AccountInfoCallback);
 			}
 			else
 			{
@@ -1920,7 +1920,7 @@ public class TitleScene : UIController
 	{
 		NGUIWaitScreen.End();	
 		
-		if(_kWWW.isError)
+		if(_kWWW.error)
 		{
 
 			nguiWidget.MsgPanel.text = DataManager.TEXT("Cannot Connect to Server");
@@ -1940,7 +1940,7 @@ public class TitleScene : UIController
 			InitMessageLabel(0.5f);
 			
 		}
-		else if(_kWWW.isUrlLoaded)
+		else if(_kWWW.isDone)
 		{
 			DataManager.DebugLog("RetractWithdrawMemeberCallback : " + _kWWW.www.text);
 			
@@ -1950,7 +1950,7 @@ public class TitleScene : UIController
 			E_ERROR_TYPE error = (E_ERROR_TYPE)nValue;
 			if(error == E_ERROR_TYPE.SUCCESS)
 			{
-				MainController.instance.SCV_ReqLogin(LoginCallback);
+				MainController.dataMgr.SCV_ReqLogin(LoginCallback);
 			}
 			else
 			{
@@ -1979,7 +1979,7 @@ public class TitleScene : UIController
 	{
 		NGUIWaitScreen.End();	
 		
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			DataManager.DebugLog("<color=red>AccountInfoCallback : Cannot Get Account Info from Server</color>");
 			nguiWidget.MsgPanel.text = DataManager.TEXT("Cannot Connect to Server");
@@ -1988,7 +1988,7 @@ public class TitleScene : UIController
 
 			InitMessageLabel(0.5f);
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("AccountInfoCallback : " + a_kWWWProxy.www.text);
 			
@@ -2061,14 +2061,14 @@ public class TitleScene : UIController
 	
 	public void EquipItemListCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			DataManager.DebugLog("<color=red>EquipItemListCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
 			
 			NGUIWaitScreen.End();	
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("EquipItemListCallback : " + a_kWWWProxy.www.text);
 			
@@ -2097,28 +2097,28 @@ public class TitleScene : UIController
 				if(_array[j] == null)
 					continue;
 				
-				if(nIndex >= character.equipList.Length)
+				if(nIndex >= character.curEquip.Length)
 					break;
 					
-				character.equipList[nIndex].ParseSCV(_array[j]);
+				character.curEquip[nIndex].ParseSCV(_array[j]);
 				
 				nIndex += 1;
 			}
 		}
 	
-		MainController.instance.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
+		MainController.dataMgr.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
 	}
 	
 	public void AdjutantInvenCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			DataManager.DebugLog("<color=red>AdjutantInvenCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
 			
 			NGUIWaitScreen.End();	
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("AdjutantInvenCallback : " + a_kWWWProxy.www.text);
 			
@@ -2146,14 +2146,14 @@ public class TitleScene : UIController
 	
 	public void AdjutantItemListCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			DataManager.DebugLog("<color=red>AdjutantItemListCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
 			
 			NGUIWaitScreen.End();	
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("AdjutantItemListCallback : " + a_kWWWProxy.www.text);
 			
@@ -2181,7 +2181,7 @@ public class TitleScene : UIController
 					}
 				}
 				
-				MainController.instance.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
+				MainController.dataMgr.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
 			}
 			else
 			{
@@ -2210,7 +2210,7 @@ public class TitleScene : UIController
 	public void ReqGuildJoinInfo()
 	{
 		DataManager.DebugLog("ReqGuildJoinInfo()");
-		MainController.instance.SCV_GuildJoinInfo(GuildJoinInfoCallback);
+		MainController.dataMgr.SCV_GuildJoinInfo(GuildJoinInfoCallback);
 		
 	}	
 	
@@ -2218,12 +2218,12 @@ public class TitleScene : UIController
 	{
 		NGUIWaitScreen.End();	
 		
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			DataManager.DebugLog("<color=red>GuildJoinInfoCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("GuildJoinInfoCallback : " + a_kWWWProxy.www.text);
 
@@ -2270,19 +2270,19 @@ public class TitleScene : UIController
 	public void ReqMyGuildDetailInfo(string GuildID)
 	{
 		DataManager.DebugLog("ReqMyGuildDetailInfo()");
-		MainController.instance.SCV_GuildDetailInfo(GuildID, MyGuildDetailInfoCallback);
+		MainController.dataMgr.SCV_GuildDetailInfo(GuildID, MyGuildDetailInfoCallback);
 	}		
 	
 	public void MyGuildDetailInfoCallback(WWWProxy a_kWWWProxy)
 	{
 		NGUIWaitScreen.End();	
 		
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			DataManager.DebugLog("<color=red>MyGuildDetailInfoCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("MyGuildDetailInfoCallback : " + a_kWWWProxy.www.text);
 
@@ -2313,19 +2313,19 @@ public class TitleScene : UIController
 	public void ReqDominionList()
 	{
 		DataManager.DebugLog("ReqDominionList()");
-		MainController.instance.SCV_ReqDominionList(DominionListCallback);		
+		MainController.dataMgr.SCV_ReqDominionList(DominionListCallback);		
 	}
 	
 	public void DominionListCallback(WWWProxy a_kWWWProxy)
 	{
 		NGUIWaitScreen.End();	
 		
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("DominionListCallback : " + a_kWWWProxy.www.text);
 			
@@ -2336,7 +2336,7 @@ public class TitleScene : UIController
 			
 			if(error == E_ERROR_TYPE.SUCCESS)
 			{
-				MainController.instance.AddDominionList(JSON["capital"], (JSONArray)JSON["lands"]);
+				MainController.dataMgr.AddDominionList(JSON["capital"], (JSONArray)JSON["lands"]);
 				
 				meState = EState.GOTO_LOBBY;
 			}
@@ -2355,14 +2355,14 @@ public class TitleScene : UIController
 	
 	public void ItemInvenCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			DataManager.DebugLog("<color=red>ItemInvenCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
 			
 			NGUIWaitScreen.End();	
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			DataManager.DebugLog("ItemInvenCallback : " + a_kWWWProxy.www.text);
 			
@@ -2377,7 +2377,7 @@ public class TitleScene : UIController
 			}
 			else if(error == E_ERROR_TYPE.NO_MY_ITEM_INFO)
 			{
-				MainController.instance.SCV_RequestAdjutantItemList(AdjutantItemListCallback);
+				MainController.dataMgr.SCV_RequestAdjutantItemList(AdjutantItemListCallback);
 			}
 			else
 			{
@@ -2406,16 +2406,16 @@ public class TitleScene : UIController
 			stItem item = new stItem();
 			item.ParseSCV(_array[i]); 
 			
-			if(DataManager.myAccountInfo.IsInEquip(item.itemIndex) == true)
+			if(DataManager.myAccountInfo.IsInEquip(item.ID) == true)
 				continue;
 			
-			if(item.itemCount > 0)
+			if(item.count > 0)
 			{
 				DataManager.myAccountInfo.itemInvenList.Add(item); 
 			}
 		}
 		
-		MainController.instance.SCV_RequestAdjutantItemList(AdjutantItemListCallback);
+		MainController.dataMgr.SCV_RequestAdjutantItemList(AdjutantItemListCallback);
 	}
 	
 	private void RegisterPushClientKeyCallback(WWWProxy a_kWWWProxy)
@@ -2424,11 +2424,11 @@ public class TitleScene : UIController
 		
 		mRegisteredGCMRequestTick = 0.0f;
 		
-		if(a_kWWWProxy.isError)
+		if(a_kWWWProxy.error)
 		{
 			Debug.Log("<color=red>RegisterPushClientKeyCallback : Cannot Connect to Server</color>");
 		}
-		else if(a_kWWWProxy.isUrlLoaded)
+		else if(a_kWWWProxy.isDone)
 		{
 			Debug.Log("RegisterPushClientKeyCallback : " + a_kWWWProxy.www.text);
 			
@@ -2492,7 +2492,7 @@ public class TitleScene : UIController
 	
 	private void OnClickQuit()
 	{
-		MainController.instance.Quit();
+		MainController.dataMgr.Quit();
 	}
 	
 	IEnumerator CheckDominionPVPState()
@@ -2619,7 +2619,7 @@ public class TitleScene : UIController
 					                                                    NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
 					
 					EventDelegate yesDelegate = new EventDelegate(this, "OnClickRedirectClientURL");
-					yesDelegate.parameters[0].valueStr = strLinkURL;
+					yesDelegate.parameters[0].value = strLinkURL;
 					
 					mb.registerEvent(yesDelegate, yesDelegate, yesDelegate, yesDelegate);
 					
@@ -2672,7 +2672,7 @@ public class TitleScene : UIController
 		
 		string strMovieClip = "Title_PRF_Ani_tai";
 			
-		GameObject ePrefab = MainController.instance.LoadFXObj("Title/" + strMovieClip);
+		GameObject ePrefab = MainController.dataMgr.LoadFXObj("Title/" + strMovieClip);
 	
 		if(ePrefab != null)
 		{
@@ -2741,12 +2741,12 @@ public class TitleScene : UIController
 	{		
 		if(MainController.Instance != null)
 		{
-			MainController.Instance.PlaySoundInResource("FX/UI/Title_FX", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("FX/UI/Title_FX", 1.0f);
 		}
 		
 		yield return new WaitForSeconds(6.0f);
 		
-		MainController.Instance.PlayBGMInResource(cStrMovieBGM, true, 1.0f);
+		MainController.soundMgr.PlayBGMInResource(cStrMovieBGM, true, 1.0f);
 	}
 	private void InitMessageLabel(float fDelayTime)
 	{
@@ -2814,7 +2814,7 @@ public class TitleScene : UIController
 			DataManager.serverProfileImageURL = (string)DataManager.serverAuthData.profile_image;
 		}
 		
-		MainController.instance.SCV_ReqLogin(
+		MainController.dataMgr.SCV_ReqLogin(
 			LoginCallback
 			, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty
 			, (string)DataManager.serverAuthData.id
@@ -2893,7 +2893,7 @@ public class TitleScene : UIController
 		DataManager.serverTypeID = (int)EServerType.SERVER_ZALVANOR;
 		int.TryParse(bindType, out DataManager.nZalvanorBindType);
 		DataManager.DebugLog("zalvanorBindType: " + bindType);
-		MainController.instance.SCV_ReqLogin(LoginCallback, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, bindType, zalvanorUID, isAdult);
+		MainController.dataMgr.SCV_ReqLogin(LoginCallback, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, bindType, zalvanorUID, isAdult);
         ZalvanorHelper.instance.SetXigncodeUserInfo(zalvanorID);
 	}
 

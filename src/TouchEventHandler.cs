@@ -87,6 +87,9 @@ public class TouchEventHandler : MonoBehaviour
 		public bool m_bRight;
 
 		public bool m_bDR;
+
+		// Movement since the previous drag event, in screen pixels; set by whoever raises the event.
+		public Vector2 delta;
 	}
 
 	public class DualFingerInfo
@@ -451,8 +454,8 @@ public class TouchEventHandler : MonoBehaviour
 		// This maps a screen position into the MainController.s_nScreenWidth by s_nScreenHeight
 		// space and truncates toward zero. E.g. x 960 on a 1920-wide screen with a reference width
 		// of 1280 gives 640.
-		resultPos.x = (int)(_pos.x * MainController.s_nScreenWidth / Screen.width);
-		resultPos.y = (int)(_pos.y * MainController.s_nScreenHeight / Screen.height);
+		resultPos.x = (int)(_pos.x * MainController.fUIWidth / Screen.width);
+		resultPos.y = (int)(_pos.y * MainController.fUIHeight / Screen.height);
 		return resultPos;
 	}
 

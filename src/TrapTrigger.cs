@@ -17,11 +17,11 @@ public class TrapTrigger : Attacker
 	// Update is called once per frame
 	private void Update()
 	{
-		if (MainController.s_fGameTime > m_fStartTime + frameInterval)
+		if (MainController.curTime > m_fStartTime + frameInterval)
 		{
 			// The timer restarts before the scene and player checks, so the animation keeps its
 			// period even when no player exists.
-			m_fStartTime = MainController.s_fGameTime;
+			m_fStartTime = MainController.curTime;
 
 			// 애니메이션
 			if (animation != null)
@@ -29,12 +29,12 @@ public class TrapTrigger : Attacker
 				animation.Play();
 			}
 
-			if (MainController.s_mainController == null)
+			if (MainController.Instance == null)
 			{
 				return;
 			}
 
-			GamePlayScene gamePlayScene = MainController.s_mainController.GetGamePlayScene();
+			GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 			if (gamePlayScene == null)
 			{
 				return;

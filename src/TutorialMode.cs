@@ -66,8 +66,8 @@ public class TutorialMode
 		stageInfo = scene.SetStageInfo();
 
 		// 곰 튜토리얼 변수 초기화
-		versusPlayed = new bool[stageInfo.ࢊ.Length];				// 보스 인스턴스 수만큼 배열 할당
-		bosses = new Enemy[stageInfo.ࢊ.Length];				// 보스 인스턴스 수만큼 배열 할당
+		versusPlayed = new bool[stageInfo.strBoss.Length];				// 보스 인스턴스 수만큼 배열 할당
+		bosses = new Enemy[stageInfo.strBoss.Length];				// 보스 인스턴스 수만큼 배열 할당
 
 		for (int i = 0; i < versusPlayed.Length; i++)
 		{
@@ -90,13 +90,13 @@ public class TutorialMode
 	/// </summary> 
 	public void InitDirArrow()
 	{
-		scene.ࡷ = MainController.ࡳ.LoadFXObj("test_arrow");
+		scene.ࡷ = MainController.dataMgr.LoadFXObj("test_arrow");
 
 		// 프리팹에 적용된 상태 그대로 생성한다.
 		dirArrow = (GameObject)Object.Instantiate(scene.ࡷ, Vector3.zero, Quaternion.identity);								// 프리팹 생성
 
 		// 프리팹을 적절한 object 의 자식으로 위치해 준다.
-		dirArrow.transform.parent = scene.dez.transform;						// 캐릭터의 child 로 위치 설정
+		dirArrow.transform.parent = scene.player.transform;						// 캐릭터의 child 로 위치 설정
 		dirArrow.transform.localPosition = Vector3.zero;
 		dirArrow.transform.localRotation = Quaternion.identity;						// 위치 초기화
 
@@ -109,12 +109,12 @@ public class TutorialMode
 	public void SetCamera()
 	{
 		// 마운트 카메라 의 세팅 값이 있으면 받아온다.. 
-		stStage temp = DataManager.GetStageInfo(MainController.ࠊ);
+		stStage temp = DataManager.GetStageInfo(MainController.m_nLoadingStageID);
 		// The stage position gets 8 added to its Y to set the camera height.
 		if (temp.bnn > 0)
 		{
 			// 직접 전달 받은 세팅 값으로 카메라를 설정해준다
-			scene.det.transform.position = new Vector3(temp.bnq, temp.ࡣ + 8f, temp.ࢆ);
+			scene.playerCamera.transform.position = new Vector3(temp.fStartX, temp.fStartY + 8f, temp.fStartZ);
 		}
 	}
 
@@ -154,9 +154,9 @@ public class TutorialMode
 		}
 		else
 		{
-			if (scene.ࠅ.PauseButton.gameObject.activeSelf == true)
+			if (scene.ui.PauseButton.gameObject.activeSelf == true)
 			{
-				scene.ࠅ.PauseButton.gameObject.SetActive(false);
+				scene.ui.PauseButton.gameObject.SetActive(false);
 			}
 
 			UpdateScenarioRideEnd();
@@ -171,13 +171,13 @@ public class TutorialMode
 	protected void UpdateDirArrow()
 	{
 		// 캐릭터 오브젝트가 무효하다면 처리하지 않는다.
-		if (scene.dez == null)
+		if (scene.player == null)
 			return;
 
-		if (scene.dez.anim == null)
+		if (scene.player.anim == null)
 			return;
 
-		if (scene.dez.anim[0] == null)
+		if (scene.player.anim[0] == null)
 			return;
 
 		// The arrow is created lazily and only positioned from the following frame on.
@@ -188,8 +188,8 @@ public class TutorialMode
 		}
 
 		// mount 에 올라탄 상태가 아니라면 비쥬얼 요소를 끈다.
-		AnimatorStateInfo info = scene.dez.GetAnimatorStateInfo();
-		if (info.nameHash == Attacker.ࠨ)
+		AnimatorStateInfo info = scene.player.GetAnimatorStateInfo();
+		if (info.nameHash == Attacker.STATE_NAME_READY)
 		{
 			ShowDirArrow();
 		}
@@ -207,7 +207,7 @@ public class TutorialMode
 		// The nearest mob is cached until it becomes null, so an invalid cached mob hides the
 		// arrow instead of being replaced.
 		if (nearestMob == null)
-			nearestMob = scene.dez.FindNearMob(out distance);
+			nearestMob = scene.player.FindNearMob(out distance);
 
 		if (nearestMob != null)
 		{
@@ -238,18 +238,18 @@ public class TutorialMode
 			targetPos = scene.ࠤ;
 
 			float distanceTrigger = float.MaxValue;
-			int iTriggerIdx = scene.dez.FindNearTrigger(out distanceTrigger, false);
+			int iTriggerIdx = scene.player.FindNearTrigger(out distanceTrigger, false);
 
-			if (0 <= iTriggerIdx && iTriggerIdx < scene.ࢢ.Length)
+			if (0 <= iTriggerIdx && iTriggerIdx < scene.mobGateTriggers.Length)
 			{
-				if (scene.ࢢ[iTriggerIdx] != null)
+				if (scene.mobGateTriggers[iTriggerIdx] != null)
 				{
-					if (scene.ࢢ[iTriggerIdx].nDropItem != null && scene.ࢢ[iTriggerIdx].nDropItem.Length > 0)
+					if (scene.mobGateTriggers[iTriggerIdx].nDropItem != null && scene.mobGateTriggers[iTriggerIdx].nDropItem.Length > 0)
 					{
 						// 몹이 없을 경우 = 몹이 잡혀도 보상 처리를 안시켜 주도록 하기 위해 몹이 남아있을때는 처리를 안하도록 한다.
 						if (scene.GetAliveEnemyCount() == 0)
 						{
-							targetPos = scene.ࢢ[iTriggerIdx].transform.position;
+							targetPos = scene.mobGateTriggers[iTriggerIdx].transform.position;
 						}
 					}
 				}
@@ -257,13 +257,13 @@ public class TutorialMode
 		}
 
 		// 항상 최신의 데이터를 바라보도록 한다.
-		if (dirArrow.transform.parent != scene.dez.anim[0].transform)
+		if (dirArrow.transform.parent != scene.player.anim[0].transform)
 		{
-			dirArrow.transform.parent = scene.dez.anim[0].transform;
+			dirArrow.transform.parent = scene.player.anim[0].transform;
 		}
 
 		// 몹과 화살표의 거리가 5m 보다 작으면 찾지 않는다.
-		Vector3 diff = targetPos - scene.dez.anim[0].transform.position;
+		Vector3 diff = targetPos - scene.player.anim[0].transform.position;
 		diff.y = 0.0f;
 
 		if (diff.magnitude < ArrowHideDistance)
@@ -289,8 +289,8 @@ public class TutorialMode
 	/// </summary>
 	public void SetMountTutorial(Mount aMount)
 	{
-		scene.det.enabled = false;
-		scene.deu.enabled = false;
+		scene.playerCamera.enabled = false;
+		scene.mainCamera.enabled = false;
 
 		scene.ࠔ = (SceneCamera)Object.Instantiate(scene.dev, Vector3.zero, Quaternion.identity);
 		scene.ࠔ.PlayAni(iaz);
@@ -310,7 +310,7 @@ public class TutorialMode
 			return;
 
 		// 마운트와 나누는 대화의 딜레이 처리가 끝났는가?
-		if (MainController.ࡒ < rideOnStartTime + RideOnMotionEndTime)
+		if (MainController.curTime < rideOnStartTime + RideOnMotionEndTime)
 			return;
 
 		rideOnStartTime = 0f;
@@ -338,24 +338,24 @@ public class TutorialMode
 
 	public void CheckBoss()
 	{
-		bossCheckTime = MainController.ࡒ;
+		bossCheckTime = MainController.curTime;
 
-		for (int i = 0; i < scene.dfc.Length; i++)
+		for (int i = 0; i < scene.enemies.Length; i++)
 		{
-			if (scene.dfc[i] == null)					// 기본 null 체크
+			if (scene.enemies[i] == null)					// 기본 null 체크
 				continue;
 
-			if (scene.dfc[i].GetHP() == 0)		// 전투불능 체크
+			if (scene.enemies[i].GetHP() == 0)		// 전투불능 체크
 				continue;
 
-			if (scene.dfc[i].bBoss)					// 보스가 출현하였는가 체크
+			if (scene.enemies[i].bBoss)					// 보스가 출현하였는가 체크
 			{
 				// 곰 튜토리얼 시작..
-				for (int j = 0; j < stageInfo.ࢊ.Length; j++)
+				for (int j = 0; j < stageInfo.strBoss.Length; j++)
 				{
-					if (scene.dfc[i].strCharKey == stageInfo.ࢊ[j])
+					if (scene.enemies[i].strCharKey == stageInfo.strBoss[j])
 					{
-						bosses[j] = scene.dfc[i];
+						bosses[j] = scene.enemies[i];
 					}
 				}
 			}
@@ -372,12 +372,12 @@ public class TutorialMode
 			return;
 
 		// 마운트 출격 시 연출을 하지 않아야 곰 튜토리얼 대사가 꼬이지 않는다.
-		if (scene.dez.myMount != null)
+		if (scene.player.myMount != null)
 		{
 			return;
 		}
 
-		bossCheckTime = MainController.ࡒ;
+		bossCheckTime = MainController.curTime;
 
 		// 곰 튜토리얼 : 출현한 보스 체크 및 보관
 		for (int i = 0; i < bosses.Length; i++)
@@ -407,24 +407,24 @@ public class TutorialMode
 			return;
 
 		// set flag
-		scene.ࣈ = true;
+		scene.isGameOver = true;
 		versusBattleIndex = idx;
 		// Clearing bossCheckTime stops further versus starts until CheckBoss runs again.
 		bossCheckTime = 0f;
 
 		// start time
-		versusStartTime = MainController.ࡒ;
+		versusStartTime = MainController.curTime;
 
 		// attacker
 		versusBoss = attacker;
-		versusBoss.anim[0].Play(Attacker.bel);			// 보스는 공격 포즈
+		versusBoss.anim[0].Play(Attacker.STATE_NAME_VERSUS);			// 보스는 공격 포즈
 
 		float fTutorialUnitDistance = RideOnMotionEndTime;
 
 		// The player is placed 3 units (2 × 1.5) in front of the boss.
-		scene.dez.transform.position = scene.dez.vecTarget = versusBoss.anim[0].transform.position + versusBoss.anim[0].transform.forward * fTutorialUnitDistance * 1.5f;
+		scene.player.transform.position = scene.player.vecTarget = versusBoss.anim[0].transform.position + versusBoss.anim[0].transform.forward * fTutorialUnitDistance * 1.5f;
 		scene.SetVisibleAllMobExceptBoss(false);
-		scene.dez.SetVisible(true);
+		scene.player.SetVisible(true);
 
 		Transform[] childs = versusBoss.GetComponentsInChildren<Transform>();
 
@@ -432,25 +432,25 @@ public class TutorialMode
 		{
 			if (child.gameObject.renderer != null)
 			{
-				child.gameObject.layer = scene.dez.gameObject.layer;
+				child.gameObject.layer = scene.player.gameObject.layer;
 			}
 		}
 
 		// char direction
-		Vector3 tempDir = versusBoss.transform.position - scene.dez.transform.position;
+		Vector3 tempDir = versusBoss.transform.position - scene.player.transform.position;
 		tempDir.y = 0; tempDir.Normalize();
 
-		scene.dez.SetCharDir(tempDir);
-		scene.dez.anim[0].Play(Attacker.bel);		// 유저는 pause
+		scene.player.SetCharDir(tempDir);
+		scene.player.anim[0].Play(Attacker.STATE_NAME_VERSUS);		// 유저는 pause
 
 		// 곰 튜토리얼
-		scene.dez.SetFXEffect(VersusFxName);
-		MainController.ࡊ.PlaySoundInResource(VersusSoundName, 1f);
+		scene.player.SetFXEffect(VersusFxName);
+		MainController.soundMgr.PlaySoundInResource(VersusSoundName, 1f);
 
 		// Random.Range with int bounds excludes the upper bound, so the voice variant is 1 or 2.
 		int after = Random.Range(1, 3);
-		string key = string.Format("{0}/{1}_{2}_Strength_{3}", scene.dez.strCharKey, scene.dez.strCharKey, DataManager.cgi, after);
-		MainController.ࡊ.PlaySoundInResource(key, 1f);
+		string key = string.Format("{0}/{1}_{2}_Strength_{3}", scene.player.strCharKey, scene.player.strCharKey, DataManager.cgi, after);
+		MainController.soundMgr.PlaySoundInResource(key, 1f);
 
 		// 곰 튜토리얼 : ui
 		scene.HideControlUI();
@@ -458,11 +458,11 @@ public class TutorialMode
 		// cam
 		if (versusSceneObj == null)
 		{
-			scene.det.enabled = false;
-			scene.deu.enabled = false;
+			scene.playerCamera.enabled = false;
+			scene.mainCamera.enabled = false;
 
 			versusSceneObj = (GameObject)Object.Instantiate(scene.ࠈ, Vector3.zero, Quaternion.identity);
-			versusSceneObj.transform.parent = scene.dez.transform;
+			versusSceneObj.transform.parent = scene.player.transform;
 			versusSceneObj.transform.localPosition = Vector3.zero;
 			versusSceneObj.transform.localRotation = Quaternion.identity;
 		}
@@ -480,7 +480,7 @@ public class TutorialMode
 		if (versusStartTime > 0f)
 		{
 			// The dialog comes 1 s after the start, and normal play resumes 16 s after that.
-			if (MainController.ࡒ < versusStartTime + VersusDialogDelay)			// 대사 이후 1초 후
+			if (MainController.curTime < versusStartTime + VersusDialogDelay)			// 대사 이후 1초 후
 			{
 				return;
 			}
@@ -490,13 +490,13 @@ public class TutorialMode
 
 			// transit to next state
 			versusStartTime = 0f;
-			versusEndStartTime = MainController.ࡒ;
+			versusEndStartTime = MainController.curTime;
 		}
 
 		if (versusEndStartTime > 0f)
 		{
 			// 보스 곰 튜토리얼이 끝났는가?
-			if (MainController.ࡒ < versusEndStartTime + VersusEndTime)
+			if (MainController.curTime < versusEndStartTime + VersusEndTime)
 			{
 				return;
 			}
@@ -508,11 +508,11 @@ public class TutorialMode
 
 		// end flow
 		scene.SetVisibleAllMobExceptBoss(true);
-		scene.det.enabled = true;
-		scene.deu.enabled = true;
+		scene.playerCamera.enabled = true;
+		scene.mainCamera.enabled = true;
 		Object.Destroy(versusSceneObj);
 		versusSceneObj = null;
-		scene.ࣈ = false;
+		scene.isGameOver = false;
 
 		// flag
 		versusStartTime = 0f;
@@ -521,8 +521,8 @@ public class TutorialMode
 		// ui
 		scene.ShowControlUI();
 
-		scene.dez.StartDeathBlow();
-		versusBoss.anim[0].Play(Attacker.ࠨ);
+		scene.player.StartDeathBlow();
+		versusBoss.anim[0].Play(Attacker.STATE_NAME_READY);
 	}
 
 	public void ReleaseMount()

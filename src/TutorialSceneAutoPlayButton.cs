@@ -9,7 +9,7 @@ public class TutorialSceneAutoPlayButton : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		gamePlayScene = MainController.ࢳ.GetGamePlayScene();
+		gamePlayScene = MainController.Instance.GetGamePlayScene();
 		gamePlayScene.EnableTutorialAutoPlayButton(buttonState);
 	}
 
@@ -27,12 +27,12 @@ public class TutorialSceneAutoPlayButton : MonoBehaviour
 			}
 			else if(buttonState == 1)
 			{
-				gamePlayScene.dgr = true;
+				gamePlayScene.isAutoPlaying = true;
 			}
 		}
 		else
 		{
-			gamePlayScene.dgr = false;
+			gamePlayScene.isAutoPlaying = false;
 		}
 	}
 }

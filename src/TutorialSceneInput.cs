@@ -67,7 +67,7 @@ public class TutorialSceneInput : TutorialSceneBase
 		}
 		else if (_state == EState.PROGRESS)
 		{
-			_touchAwaitTime += MainController.DeltaTime;
+			_touchAwaitTime += MainController.deltaTime;
 			
 			// Touches during the first second (AWAIT_TOUCH_TIME) are ignored so the tap that
 			// opened an entry does not skip it; after that a held finger or mouse button also

@@ -80,7 +80,7 @@ public class TutorialSceneShow : TutorialSceneBase
 		}
 		else if (_state == EState.PROGRESS)
 		{			
-			_touchTime += MainController.DeltaTime;
+			_touchTime += MainController.deltaTime;
 
 			// Only touches are read, never the mouse. KEY_UP advances on a touch ending and
 			// KEY_DOWN on a touch beginning; other phases are skipped.

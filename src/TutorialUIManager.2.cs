@@ -3,14 +3,26 @@ using UnityEngine;
 
 public partial class TutorialUIManager : Singleton<TutorialUIManager>
 {
+	// Tutorial 06/08: the equipped item that takes the gem, its index, and the gem item.
+	protected int currEquipItemIdx = -1;
+	protected stItem currEquipItem;
+	protected stItem tutorialGemItem;
+	// Set when the gem position was already filled; the equip step then skips the request.
+	protected bool skipEquipGemRequest;
+	// Tutorial 07: companions picked for fusion so far, and the name of the next target.
+	protected int fusionPickCount;
+	protected string fusionTargetName;
+	// Tutorial 08: how many gem positions the equipped item has.
+	protected int gemPositionCount;
+
 	public void TutorialEvent04_End()
 	{
 		DataManager.DebugLog("TutorialEvent04_End");
-		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.ࠐ.ࢼ[0]);
-		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.ࠕ.ࢣ.Count);
+		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.CheckSelectedChar.ࢼ[0]);
+		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.g_UserData.ࢣ.Count);
 		// The retry delegate is stored before EndTutorial so that a failure while ending reruns
 		// this same step.
-		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent04_End);
+		this.resumeFunc = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent04_End);
 		Singleton<TutorialUIManager>.Instance.EndTutorial();
 	}
 
@@ -23,7 +35,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialFinished04OK()
 	{
 		DataManager.DebugLog("TutorialFinished04OK");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		lobbyScene.StartTutorial();
 	}
 
@@ -38,15 +50,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent05_01()
 	{
 		DataManager.DebugLog("TutorialEvent05_01");
-		this.ࢆ = 0f;
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		this.requestTime = 0f;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		if (lobbyScene != null)
 		{
 			lobbyScene.GotoSkill(null);
 		}
 		else
 		{
-			GameResultUI gameResultUI = Singleton<TutorialUIManager>.Instance.ࢨ;
+			GameResultUI gameResultUI = Singleton<TutorialUIManager>.Instance.gameResultUI;
 			if (gameResultUI != null)
 			{
 				gameResultUI.OnTutorialGotoSkill();
@@ -57,10 +69,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	public void TutorialEvent05_01_02()
 	{
 		DataManager.DebugLog("TutorialEvent05_01_02");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		Singleton<TutorialUIManager>.Instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
 		stSkillData stSkillData;
-		DataManager.GetSkillData(DataManager.ࠐ.bxk[0].bvf, out stSkillData);
+		DataManager.GetSkillData(DataManager.CheckSelectedChar.bxk[0].bvf, out stSkillData);
 		// When field ࢼ of the first slot's skill data is above 1, the flow jumps straight to stage
 		// index 6 instead of advancing one stage.
 		if (stSkillData.ࢼ > 1)
@@ -76,7 +88,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent05_02()
 	{
 		DataManager.DebugLog("TutorialEvent05_02");
-		SkillScene skillScene = Singleton<TutorialUIManager>.Instance.ࡾ;
+		SkillScene skillScene = Singleton<TutorialUIManager>.Instance.skillScene;
 		skillScene.EnableDescriptionView(true);
 		Singleton<TutorialUIManager>.Instance.NextStage(null);
 		Singleton<TutorialUIManager>.Instance.FocusButton("UIDesciptionViewContainer", new EventDelegate.Callback(this.TutorialEvent05_03));
@@ -88,15 +100,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// This field holds the server's skillPoint value (see the level-up callback). At zero or
 		// below there is nothing to spend, so the tutorial ends here, with the retry pointing back
 		// at this step.
-		if ((int)DataManager.ࠐ.ࡑ <= 0)
+		if ((int)DataManager.CheckSelectedChar.ࡑ <= 0)
 		{
 			Singleton<TutorialUIManager>.Instance.ClearFocusButton();
-			this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_03);
+			this.resumeFunc = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_03);
 			Singleton<TutorialUIManager>.Instance.EndTutorial();
 		}
 		else
 		{
-			SkillScene skillScene = Singleton<TutorialUIManager>.Instance.ࡾ;
+			SkillScene skillScene = Singleton<TutorialUIManager>.Instance.skillScene;
 			skillScene.EnableDescriptionView(false);
 			Singleton<TutorialUIManager>.Instance.NextStage(null);
 			// Two calls advance past the stage between the description view and the level-up
@@ -116,7 +128,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent05_05()
 	{
 		DataManager.DebugLog("TutorialEvent05_05");
-		SkillScene skillScene = Singleton<TutorialUIManager>.Instance.ࡾ;
+		SkillScene skillScene = Singleton<TutorialUIManager>.Instance.skillScene;
 		skillScene.OnTutorialClickLevelUpSkill();
 		Singleton<TutorialUIManager>.Instance.NextStage(null);
 		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
@@ -129,19 +141,19 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent05_05_01()
 	{
 		DataManager.DebugLog("TutorialEvent05_05_01");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		SkillScene skillScene = lobbyScene.ࣅ as SkillScene;
 		if (skillScene != null)
 		{
-			this.hzq = skillScene.GetCurrentSkillData(0);
+			this.reservedSkillInfo = skillScene.GetCurrentSkillData(0);
 			// ࢆ is zero only while no skill level-up request is pending. It is set after sending
 			// and cleared in the callback, so repeated taps on ButtonYes cannot send a second
 			// request.
-			if (this.ࢆ == 0f)
+			if (this.requestTime == 0f)
 			{
 				NGUIWaitScreen.Begin(true);
-				MainController.ࡳ.SCV_SkillLevelUp(this.hzq.bul, new DataManager.HttpCallback(this.TutorialEvent05_SkillLevelUpCallback));
-				this.ࢆ = MainController.ࡒ;
+				MainController.dataMgr.SCV_SkillLevelUp(this.reservedSkillInfo.bul, new DataManager.HttpCallback(this.TutorialEvent05_SkillLevelUpCallback));
+				this.requestTime = MainController.curTime;
 			}
 		}
 		NGUIMessageBox.CloseCurrentMessageBox();
@@ -150,19 +162,19 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	private void TutorialEvent05_SkillLevelUpCallback(WWWProxy response)
 	{
-		this.ࢆ = 0f;
+		this.requestTime = 0f;
 		NGUIWaitScreen.End();
 		// A non-null iux is treated as a connection failure and reported with code -1. Any other
 		// failure passes the server's result code to TutorialNetworkError.
-		if (response.iux != null)
+		if (response.error != null)
 		{
 			DataManager.DebugLog("<color=red>TutorialEvent05_SkillLevelUpCallback : Cannot connect to Server</color>");
 			this.TutorialNetworkError(new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_05_01), -1);
 		}
-		else if (response.ࢠ)
+		else if (response.isDone)
 		{
-			DataManager.DebugLog("TutorialEvent05_SkillLevelUpCallback : " + response.iuy);
-			SimpleJSON.JSONNode jsonnode = SimpleJSON.JSON.Parse(response.iuy);
+			DataManager.DebugLog("TutorialEvent05_SkillLevelUpCallback : " + response.text);
+			SimpleJSON.JSONNode jsonnode = SimpleJSON.JSON.Parse(response.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
 			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
@@ -172,11 +184,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 				int num4 = int.Parse((string)jsonnode["skillPoint"]);
 				// hzq was captured before the request was sent, so the amount subtracted here
 				// comes from the skill data as it stood when the level-up was requested.
-				DataManager.ࠕ.byv -= this.hzq.ࡳ;
-				DataManager.ࠐ.bxk[num2].bvf = num3;
+				DataManager.g_UserData.byv -= this.reservedSkillInfo.ࡳ;
+				DataManager.CheckSelectedChar.bxk[num2].bvf = num3;
 				// The skill points are overwritten with the server's value rather than reduced
 				// locally. TutorialEvent05_03 reads this same field.
-				DataManager.ࠐ.ࡑ = num4;
+				DataManager.CheckSelectedChar.ࡑ = num4;
 				this.TutorialEvent05_06();
 			}
 			else
@@ -189,7 +201,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent05_06()
 	{
 		DataManager.DebugLog("TutorialEvent05_06");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		SkillScene skillScene = lobbyScene.ࣅ as SkillScene;
 		if (skillScene != null)
 		{
@@ -204,7 +216,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent05_07");
 		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
-		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_07);
+		this.resumeFunc = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_07);
 		Singleton<TutorialUIManager>.Instance.EndTutorial();
 	}
 
@@ -217,24 +229,24 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialFinished05OK()
 	{
 		DataManager.DebugLog("TutorialFinished05OK");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		lobbyScene.ReturnPrevScene();
 	}
 
 	private void TutorialEvent06_01()
 	{
 		DataManager.DebugLog("TutorialEvent06_01");
-		this.ࢆ = 0f;
+		this.requestTime = 0f;
 		// The list is copied before clearing so TutorialFinished06 can put it back. During this
 		// tutorial the list holds only the single item built below (ࢁ = 200001, ࠀ = 1).
-		this.hzi = new System.Collections.ArrayList(DataManager.ࠕ.bzd);
-		DataManager.ࠕ.bzd.Clear();
-		this.ࡋ = new stItem();
-		this.ࡋ.ࢁ = 200001;
-		this.ࡋ.ࠀ = 1;
-		DataManager.ࠕ.bzd.Add(this.ࡋ);
-		this.ࡔ = 0;
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		this.temporaryEquipItemList = new System.Collections.ArrayList(DataManager.g_UserData.bzd);
+		DataManager.g_UserData.bzd.Clear();
+		this.tutorialGemItem = new stItem();
+		this.tutorialGemItem.ࢁ = 200001;
+		this.tutorialGemItem.ࠀ = 1;
+		DataManager.g_UserData.bzd.Add(this.tutorialGemItem);
+		this.currGemsIdx = 0;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		lobbyScene.RunOverlapScene(lobbyScene.nguiWidget.InvenScenePrefab);
 		Singleton<TutorialUIManager>.Instance.NextStage(null);
 	}
@@ -242,9 +254,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent06_02()
 	{
 		DataManager.DebugLog("TutorialEvent06_02");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
-		stItem[] equippedItems = DataManager.ࠐ.ࢱ;
+		stItem[] equippedItems = DataManager.CheckSelectedChar.ࢱ;
 		for (int i = 0; i < equippedItems.Length; i++)
 		{
 			stItemList stItemList;
@@ -252,16 +264,16 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			{
 				for (int j = 0; j < stItemList.ࢡ.ࡔ.Length; j++)
 				{
-					if (stItemList.ࢡ.ࡔ[j] == this.ࡋ.ࢁ)
+					if (stItemList.ࢡ.ࡔ[j] == this.tutorialGemItem.ࢁ)
 					{
-						this.ࣁ = i;
+						this.currEquipItemIdx = i;
 						// If the matching gem position already holds a value, it is zeroed locally
 						// and hzr is set. The equip step then shows the result without calling the
 						// server.
 						if (equippedItems[i].ࡱ[j] != 0)
 						{
 							equippedItems[i].ࡱ[j] = 0;
-							this.hzr = true;
+							this.skipEquipGemRequest = true;
 						}
 						// Renaming the slot's GameObject gives FocusButton and SetArrow a fixed
 						// name to look up. The return means only the first equipped item with a
@@ -279,12 +291,12 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent06_02_01()
 	{
 		DataManager.DebugLog("TutorialEvent06_02_01");
-		this.ࢡ = DataManager.ࠐ.ࢱ[this.ࣁ];
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		this.currEquipItem = DataManager.CheckSelectedChar.ࢱ[this.currEquipItemIdx];
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene)
 		{
-			inventoryScene.OnClickEquipItem(this.ࢡ);
+			inventoryScene.OnClickEquipItem(this.currEquipItem);
 		}
 		Singleton<TutorialUIManager>.Instance.NextStage(null);
 		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
@@ -303,7 +315,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			// TutorialEvent06_04_01 and the equip request.
 			if (array[i].gkr != null)
 			{
-				this.ࡔ = array[i].gemSlotNumber;
+				this.currGemsIdx = array[i].gemSlotNumber;
 				Singleton<TutorialUIManager>.Instance.FocusButton(array[i].name, new EventDelegate.Callback(this.TutorialEvent06_04_01));
 				Singleton<TutorialUIManager>.Instance.SetArrow(array[i].name, Vector3.zero, true, true, -1);
 				break;
@@ -319,11 +331,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent06_04_01()
 	{
 		DataManager.DebugLog("TutorialEvent06_04_01");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
-			inventoryScene.invenGems.gemsEquipment.OnClickGemsSlot(this.ࡔ);
+			inventoryScene.invenGems.gemsEquipment.OnClickGemsSlot(this.currGemsIdx);
 		}
 		Singleton<TutorialUIManager>.Instance.NextStage(null);
 		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
@@ -334,7 +346,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent06_05()
 	{
 		DataManager.DebugLog("TutorialEvent06_05");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
@@ -348,24 +360,24 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent06_05_01()
 	{
 		DataManager.DebugLog("TutorialEvent06_05_01");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		// hzr means the gem position was emptied locally in TutorialEvent06_02. In that case the
 		// fake finish is shown instead of a server request.
-		if (this.hzr)
+		if (this.skipEquipGemRequest)
 		{
 			inventoryScene.invenGems.OnFinishedEquipGem_Fake();
 			NGUIMessageBox.CloseCurrentMessageBox();
 			inventoryScene.invenGems.OnCloseGemsInfo();
 			Singleton<TutorialUIManager>.Instance.NextStage(null);
 		}
-		else if (this.ࢆ == 0f)
+		else if (this.requestTime == 0f)
 		{
 			NGUIWaitScreen.Begin(true);
 			// This uses the slot number picked in TutorialEvent06_03, the item stored in
 			// TutorialEvent06_02_01 and the tutorial item from TutorialEvent06_01.
-			MainController.ࡳ.SCV_EquipGem(DataManager.ࠐ.bxc, this.ࡔ, this.ࢡ.ࢁ, this.ࡋ.ࢁ, new DataManager.HttpCallback(this.TutorialEvent06_EquipGemCallback));
-			this.ࢆ = MainController.ࡒ;
+			MainController.dataMgr.SCV_EquipGem(DataManager.CheckSelectedChar.bxc, this.currGemsIdx, this.currEquipItem.ࢁ, this.tutorialGemItem.ࢁ, new DataManager.HttpCallback(this.TutorialEvent06_EquipGemCallback));
+			this.requestTime = MainController.curTime;
 		}
 		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 		Singleton<TutorialUIManager>.Instance.EnableArrow(false);
@@ -373,29 +385,29 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	private void TutorialEvent06_EquipGemCallback(WWWProxy response)
 	{
-		this.ࢆ = 0f;
+		this.requestTime = 0f;
 		NGUIWaitScreen.End();
-		if (response.iux != null)
+		if (response.error != null)
 		{
 			DataManager.DebugLog("<color=red>TutorialEvent06_EquipGemCallback : Server Error</color>");
 			this.TutorialNetworkError(new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent06_05_01), -1);
 		}
-		else if (response.ࢠ)
+		else if (response.isDone)
 		{
-			DataManager.DebugLog("TutorialEvent06_EquipGemCallback : " + response.iuy);
-			SimpleJSON.JSONNode jsonnode = SimpleJSON.JSON.Parse(response.iuy);
+			DataManager.DebugLog("TutorialEvent06_EquipGemCallback : " + response.text);
+			SimpleJSON.JSONNode jsonnode = SimpleJSON.JSON.Parse(response.text);
 			int num = int.Parse((string)jsonnode["result"]);
 			DataManager.DebugLog("nValue : " + num);
 			E_ERROR_TYPE e_ERROR_TYPE = (E_ERROR_TYPE)num;
 			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
 			{
-				LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+				LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 				InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 				// Each entry of "data" is parsed into a fresh stItem, and the resulting list is
 				// handed to the gem view in server order.
 				SimpleJSON.JSONArray jsonarray = (SimpleJSON.JSONArray)jsonnode["data"];
 				System.Collections.Generic.List<stItem> list = new System.Collections.Generic.List<stItem>();
-				for (int i = 0; i < jsonarray.ࢭ; i++)
+				for (int i = 0; i < jsonarray.Count; i++)
 				{
 					SimpleJSON.JSONNode jsonnode2 = jsonarray[i];
 					stItem item = new stItem();
@@ -417,7 +429,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent06_06()
 	{
 		DataManager.DebugLog("TutorialEvent06_06");
-		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent06_06);
+		this.resumeFunc = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent06_06);
 		Singleton<TutorialUIManager>.Instance.EndTutorial();
 	}
 
@@ -426,8 +438,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.DebugLog("TutorialFinished06");
 		// This restores the list saved in TutorialEvent06_01. A new ArrayList is built so that
 		// later changes to the account list do not touch hzi.
-		DataManager.ࠕ.bzd = new System.Collections.ArrayList(this.hzi);
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		DataManager.g_UserData.bzd = new System.Collections.ArrayList(this.temporaryEquipItemList);
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		lobbyScene.ReturnPrevScene();
 	}
 
@@ -442,15 +454,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent07_01()
 	{
 		DataManager.DebugLog("TutorialEvent07_01");
-		this.ࢆ = 0f;
-		GameResultUI gameResultUI = Singleton<TutorialUIManager>.Instance.ࢨ;
+		this.requestTime = 0f;
+		GameResultUI gameResultUI = Singleton<TutorialUIManager>.Instance.gameResultUI;
 		if (gameResultUI != null)
 		{
 			gameResultUI.OnTutorialGotoInventory();
 		}
 		else
 		{
-			LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+			LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 			if (lobbyScene != null)
 			{
 				lobbyScene.GotoInventory(null);
@@ -475,7 +487,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent07_03_01()
 	{
 		DataManager.DebugLog("TutorialEvent07_03_01");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
@@ -491,7 +503,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	public void TutorialEvent07_03_02()
 	{
 		DataManager.DebugLog("TutorialEvent07_03_02");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
@@ -505,7 +517,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent07_03_03()
 	{
 		DataManager.DebugLog("TutorialEvent07_03_03");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
@@ -519,7 +531,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.DebugLog("TutorialEvent07_03_04");
 		// hzs counts the companions already picked for fusion. After three picks the flow moves on
 		// to the fusion button; otherwise it points at the next candidate.
-		if (this.hzs >= 3)
+		if (this.fusionPickCount >= 3)
 		{
 			this.TutorialEvent07_03_06();
 		}
@@ -533,10 +545,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		// The target name is built from the current count, for example hzs = 2 gives
 		// "TutorialAdjutantItem_Fusion_2".
-		this.ࢾ = "TutorialAdjutantItem_Fusion_" + this.hzs.ToString();
+		this.fusionTargetName = "TutorialAdjutantItem_Fusion_" + this.fusionPickCount.ToString();
 		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
-		Singleton<TutorialUIManager>.Instance.FocusButton(this.ࢾ, new EventDelegate.Callback(this.TutorialEvent07_03_05));
-		Singleton<TutorialUIManager>.Instance.SetArrow(this.ࢾ, new Vector3(0f, 0f, 0f), true, true, 100);
+		Singleton<TutorialUIManager>.Instance.FocusButton(this.fusionTargetName, new EventDelegate.Callback(this.TutorialEvent07_03_05));
+		Singleton<TutorialUIManager>.Instance.SetArrow(this.fusionTargetName, new Vector3(0f, 0f, 0f), true, true, 100);
 	}
 
 	private void TutorialEvent07_03_05()
@@ -544,12 +556,12 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.DebugLog("TutorialEvent07_03_05");
 		// The counter is raised before the click is forwarded, but ࢾ still holds the name built
 		// from the old value, so Find locates the item that was just tapped.
-		this.hzs++;
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		this.fusionPickCount++;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
-			GameObject gameObject = GameObject.Find(this.ࢾ);
+			GameObject gameObject = GameObject.Find(this.fusionTargetName);
 			NGUISelectAdjutantItem component = gameObject.GetComponent<NGUISelectAdjutantItem>();
 			inventoryScene.inventory_first_party_info.OnClickAdjutantItemFusion(component);
 		}
@@ -568,7 +580,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent07_04()
 	{
 		DataManager.DebugLog("TutorialEvent07_04");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
@@ -582,8 +594,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			stAdjutant stAdjutant = new stAdjutant();
 			// Random.Range with int arguments excludes the upper bound, so the index is always 0
 			// to 3.
-			stAdjutant.bmt = array[UnityEngine.Random.Range(0, array.Length)];
-			stAdjutant.ࠋ = "TutorialAdjutant_3";
+			stAdjutant.strDefaultKey = array[UnityEngine.Random.Range(0, array.Length)];
+			stAdjutant.strID = "TutorialAdjutant_3";
 			stAdjutant.bmu = 1;
 			inventoryScene.inventory_first_party_info.OnFinishedFusion(stAdjutant);
 		}
@@ -611,7 +623,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent07_06()
 	{
 		DataManager.DebugLog("TutorialEvent07_06");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null && inventoryScene.inventory_first_party_info != null)
 		{
@@ -619,18 +631,18 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 		// This puts back the values held in ࢸ, ࢿ and ࡁ. The log lines below print them for
 		// comparison with the ones logged in TutorialEvent04_End.
-		DataManager.ࠐ.ࢼ[0] = this.ࢸ;
-		DataManager.ࠐ.ࢼ[1] = this.ࢿ;
-		DataManager.ࠕ.ࢣ = new System.Collections.ArrayList(this.ࡁ);
-		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.ࠐ.ࢼ[0]);
-		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.ࠕ.ࢣ.Count);
+		DataManager.CheckSelectedChar.ࢼ[0] = this.oldEquipAdjutant00;
+		DataManager.CheckSelectedChar.ࢼ[1] = this.oldEquipAdjutant01;
+		DataManager.g_UserData.ࢣ = new System.Collections.ArrayList(this.tempAdjutantList);
+		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.CheckSelectedChar.ࢼ[0]);
+		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.g_UserData.ࢣ.Count);
 		this.TutorialEvent07_End();
 	}
 
 	private void TutorialEvent07_End()
 	{
 		DataManager.DebugLog("TutorialEvent07_End");
-		this.hzg = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent07_End);
+		this.resumeFunc = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent07_End);
 		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 		Singleton<TutorialUIManager>.Instance.EndTutorial();
 	}
@@ -644,20 +656,20 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialFinished07OK()
 	{
 		DataManager.DebugLog("TutorialFinished07OK");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		lobbyScene.ReturnPrevScene();
 	}
 
 	private void TutorialEvent08_01()
 	{
 		DataManager.DebugLog("TutorialEvent08_01");
-		this.ࢆ = 0f;
-		GameResultUI gameResultUI = Singleton<TutorialUIManager>.Instance.ࢨ;
+		this.requestTime = 0f;
+		GameResultUI gameResultUI = Singleton<TutorialUIManager>.Instance.gameResultUI;
 		if (gameResultUI != null)
 		{
 			gameResultUI.OnTutorialGotoLobby();
 		}
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		if (lobbyScene != null)
 		{
 			Singleton<TutorialUIManager>.Instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
@@ -669,63 +681,63 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent08_02()
 	{
 		DataManager.DebugLog("TutorialEvent08_02");
-		this.ࣁ = -1;
+		this.currEquipItemIdx = -1;
 		// Only the first equipped item that passes IsHavePromitionAllItem is used. If none pass,
 		// the step returns without advancing the stage.
-		for (int i = 0; i < DataManager.ࠐ.ࢱ.Length; i++)
+		for (int i = 0; i < DataManager.CheckSelectedChar.ࢱ.Length; i++)
 		{
-			stItem stItem = DataManager.ࠐ.ࢱ[i];
+			stItem stItem = DataManager.CheckSelectedChar.ࢱ[i];
 			if (DataManager.IsHavePromitionAllItem(stItem))
 			{
-				this.ࣁ = i;
+				this.currEquipItemIdx = i;
 				break;
 			}
 		}
-		if (this.ࣁ == -1)
+		if (this.currEquipItemIdx == -1)
 		{
 			return;
 		}
-		this.hzl = null;
+		this.tutorialEquipSlot = null;
 		// Indexes 0 to 3 map to the weapon, necklace, bracelet and ring slots. Any other index
 		// leaves hzl null, and the step stops below.
-		if (this.ࣁ == 0)
+		if (this.currEquipItemIdx == 0)
 		{
-			this.hzl = GameObject.Find("UIInvenEquipSlot_Weapon").GetComponentInChildren<NGUIInvenEquipSlot>();
+			this.tutorialEquipSlot = GameObject.Find("UIInvenEquipSlot_Weapon").GetComponentInChildren<NGUIInvenEquipSlot>();
 		}
-		else if (this.ࣁ == 1)
+		else if (this.currEquipItemIdx == 1)
 		{
-			this.hzl = GameObject.Find("UIInvenEquipSlot_Necklace").GetComponentInChildren<NGUIInvenEquipSlot>();
+			this.tutorialEquipSlot = GameObject.Find("UIInvenEquipSlot_Necklace").GetComponentInChildren<NGUIInvenEquipSlot>();
 		}
-		else if (this.ࣁ == 2)
+		else if (this.currEquipItemIdx == 2)
 		{
-			this.hzl = GameObject.Find("UIInvenEquipSlot_Bracelet").GetComponentInChildren<NGUIInvenEquipSlot>();
+			this.tutorialEquipSlot = GameObject.Find("UIInvenEquipSlot_Bracelet").GetComponentInChildren<NGUIInvenEquipSlot>();
 		}
-		else if (this.ࣁ == 3)
+		else if (this.currEquipItemIdx == 3)
 		{
-			this.hzl = GameObject.Find("UIInvenEquipSlot_Ring").GetComponentInChildren<NGUIInvenEquipSlot>();
+			this.tutorialEquipSlot = GameObject.Find("UIInvenEquipSlot_Ring").GetComponentInChildren<NGUIInvenEquipSlot>();
 		}
-		if (this.hzl == null)
+		if (this.tutorialEquipSlot == null)
 		{
 			return;
 		}
-		this.ࡇ = this.hzl.iss.ࢁ;
+		this.indexEngineeringList = this.tutorialEquipSlot.iss.ࢁ;
 		stItemList stItemList;
-		if (!DataManager.GetItemList(this.hzl.iss.ࢁ, out stItemList))
+		if (!DataManager.GetItemList(this.tutorialEquipSlot.iss.ࢁ, out stItemList))
 		{
 			return;
 		}
 		// hzm counts the non-zero entries of the item list's ࡔ array. For example, [5, 0, 7] gives
 		// 2, which is the number of gem positions the loop in TutorialEvent08_03_02 walks through.
-		this.hzm = 0;
+		this.gemPositionCount = 0;
 		for (int j = 0; j < stItemList.ࢡ.ࡔ.Length; j++)
 		{
 			if (stItemList.ࢡ.ࡔ[j] != 0)
 			{
-				this.hzm++;
+				this.gemPositionCount++;
 			}
 		}
 		// The fixed name lets TutorialEvent08_03 focus this slot by name.
-		this.hzl.name = "TutorialEquipSlot";
+		this.tutorialEquipSlot.name = "TutorialEquipSlot";
 		Singleton<TutorialUIManager>.Instance.NextStage(null);
 		this.TutorialEvent08_03();
 	}
@@ -741,22 +753,22 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent08_03_01()
 	{
 		DataManager.DebugLog("TutorialEvent08_03_01");
-		this.ࡔ = 0;
+		this.currGemsIdx = 0;
 		this.TutorialEvent08_03_02();
 	}
 
 	private void TutorialEvent08_03_02()
 	{
 		DataManager.DebugLog("TutorialEvent08_03_02");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.ࡑ;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
 			// On the first pass (ࡔ = 0) the item is opened. Each later pass comes back after a gem
 			// position and closes it with the fake finish.
-			if (this.ࡔ == 0)
+			if (this.currGemsIdx == 0)
 			{
-				inventoryScene.OnClickEquipItem(this.hzl.iss);
+				inventoryScene.OnClickEquipItem(this.tutorialEquipSlot.iss);
 			}
 			else
 			{
@@ -766,13 +778,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 		// This skips gem positions that already hold a value, and the length check keeps the index
 		// inside the array.
-		while (this.ࡔ < this.hzl.iss.ࡱ.Length && this.hzl.iss.ࡱ[this.ࡔ] != 0)
+		while (this.currGemsIdx < this.tutorialEquipSlot.iss.ࡱ.Length && this.tutorialEquipSlot.iss.ࡱ[this.currGemsIdx] != 0)
 		{
-			this.ࡔ++;
+			this.currGemsIdx++;
 		}
 		// Once the index reaches hzm, every counted gem position has been visited and the tutorial
 		// moves on.
-		if (this.ࡔ >= this.hzm)
+		if (this.currGemsIdx >= this.gemPositionCount)
 		{
 			Singleton<TutorialUIManager>.Instance.NextStage(null);
 			Singleton<TutorialUIManager>.Instance.ClearFocusButton();
@@ -782,7 +794,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			// D2 pads to two digits and the name is 1-based, so ࡔ = 0 gives
 			// "NGUI_PRF_Inven_GemsSlot_01".
-			string text = string.Format("NGUI_PRF_Inven_GemsSlot_{0:D2}", this.ࡔ + 1);
+			string text = string.Format("NGUI_PRF_Inven_GemsSlot_{0:D2}", this.currGemsIdx + 1);
 			Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 			Singleton<TutorialUIManager>.Instance.FocusButton(text, new EventDelegate.Callback(this.TutorialEvent08_03_03));
 			Singleton<TutorialUIManager>.Instance.SetArrow(text, new Vector3(0f, 0f, 0f), true, true, -1);

@@ -4,10 +4,22 @@ using SimpleJSON;
 
 public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 
+	// Tutorial 08: the gem position being filled and the gem chosen in the popup.
+	protected int currGemsIdx;
+	protected int currPosEquipGems;
+	// The item key of the equipped item that the promotion changes.
+	protected int indexEngineeringList;
+	// Zero while no request is in flight; else the time it was sent.
+	protected float requestTime;
+	protected int nClickCount;
+	// The equipped adjutants saved before a tutorial changes them, restored after.
+	protected string oldEquipAdjutant00;
+	protected string oldEquipAdjutant01;
+
 	private void TutorialEvent08_03_03()
 	{
 		DataManager.DebugLog("TutorialEvent08_03_03");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
@@ -22,7 +34,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	private void TutorialEvent08_03_04()
 	{
 		DataManager.DebugLog("TutorialEvent08_03_04");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
@@ -58,8 +70,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		if(requestTime == 0.0f)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.inst.SCV_EquipGem(DataManager.PlayerData.charIdx, currGemsIdx, currItem.itemInfo.strItemName, currPosEquipGems, TutorialEvent08_03_EquipGemCallback);
-			requestTime = MainController.currentTime;
+			MainController.dataMgr.SCV_EquipGem(DataManager.PlayerData.charIdx, currGemsIdx, tutorialEquipSlot.itemInfo.strItemName, currPosEquipGems, TutorialEvent08_03_EquipGemCallback);
+			requestTime = MainController.curTime;
 		}
 	}
 
@@ -67,7 +79,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		requestTime = 0.0f;
 		NGUIWaitScreen.End();
-		if(proxy.bRequestFailWWW)
+		if(proxy.has_error)
 		{
 			DataManager.DebugLog("<color=red>TutorialEvent08_03_EquipGemCallback : Server Error</color>");
 			// -1 marks a transport failure with no server result code. The retry calls step
@@ -75,10 +87,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 			// above.
 			TutorialNetworkError(TutorialEvent08_03_06, -1);
 		}
-		else if(proxy.bRequestSucceed)
+		else if(proxy.isDone)
 		{
-			DataManager.DebugLog("TutorialEvent08_03_EquipGemCallback : "+ proxy.responseString);
-			JSONNode jsonNode =  JSON.Parse(proxy.responseString);
+			DataManager.DebugLog("TutorialEvent08_03_EquipGemCallback : "+ proxy.text);
+			JSONNode jsonNode =  JSON.Parse(proxy.text);
 			int nValue = int.Parse(jsonNode["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
 			E_ERROR_TYPE eType = (E_ERROR_TYPE)nValue;
@@ -111,7 +123,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	private void TutorialEvent08_05()
 	{
 		DataManager.DebugLog("TutorialEvent08_05");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
@@ -119,9 +131,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 			// to the server, and the confirm and retry callbacks passed with it do nothing.
 			stItem fakeItem = new stItem();
 			stItemList itemList;
-			if(DataManager.GetItemList(currItem.itemInfo.strItemName, out itemList) == false)
+			if(DataManager.GetItemList(tutorialEquipSlot.itemInfo.strItemName, out itemList) == false)
 			{
-				DataManager.DebugLogError("ItemList not found = "+currItem.itemInfo.strItemName);
+				DataManager.DebugLogError("ItemList not found = "+tutorialEquipSlot.itemInfo.strItemName);
 				Singleton<TutorialUIManager>.instance.EndTutorial();
 				return;
 			}
@@ -129,8 +141,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 			
 			// Attach the tutorial dialog to the UI root of the promotion popup, so it draws in the
 			// same hierarchy as the popup.
-			mPromotionUI = refInventory.invenGems.gemsEquipment.OnFinishedUpgradeItem_Fake(fakeItem, TutorialEvent08_05_OnClickConfirm, TutorialEvent08_05_OnClickRetry);
-			GameObject uiRoot = NGUITools.GetUIRoot(mPromotionUI.bgTexture.transform).gameObject;
+			Promition = refInventory.invenGems.gemsEquipment.OnFinishedUpgradeItem_Fake(fakeItem, TutorialEvent08_05_OnClickConfirm, TutorialEvent08_05_OnClickRetry);
+			GameObject uiRoot = NGUITools.GetUIRoot(Promition.bgTexture.transform).gameObject;
 			Singleton<TutorialUIManager>.instance.Init(uiRoot);
 		}
 		
@@ -168,15 +180,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	private void TutorialEvent08_07()
 	{
 		DataManager.DebugLog("TutorialEvent08_07");
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
 			stItem fakeItem = new stItem();
 			stItemList itemList;
-			if(DataManager.GetItemList(currItem.itemInfo.strItemName, out itemList) == false)
+			if(DataManager.GetItemList(tutorialEquipSlot.itemInfo.strItemName, out itemList) == false)
 			{
-				DataManager.DebugLogError("ItemList not found = "+currItem.itemInfo.strItemName);
+				DataManager.DebugLogError("ItemList not found = "+tutorialEquipSlot.itemInfo.strItemName);
 				Singleton<TutorialUIManager>.instance.EndTutorial();
 				return;
 			}
@@ -198,8 +210,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 				
 				for(int j = 0; j < 2; ++j)
 				{
-					fakeItem.strOption[currIdx + j] = optionData.strOption[j];
-					fakeItem.nOptionValue[currIdx + j] = optionData.nOptionValue[j];
+					fakeItem.arrEffectType[currIdx + j] = optionData.strOption[j];
+					fakeItem.arrEffectValue[currIdx + j] = optionData.nOptionValue[j];
 				}
 				currIdx += 2;
 				
@@ -209,8 +221,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 					break;
 			}
 			
-			mPromotionUI = refInventory.invenGems.gemsEquipment.OnFinishedUpgradeItem_Fake(fakeItem, TutorialEvent08_05_OnClickConfirm, TutorialEvent08_05_OnClickRetry);
-			GameObject uiRoot = NGUITools.GetUIRoot(mPromotionUI.bgTexture.transform).gameObject;
+			Promition = refInventory.invenGems.gemsEquipment.OnFinishedUpgradeItem_Fake(fakeItem, TutorialEvent08_05_OnClickConfirm, TutorialEvent08_05_OnClickRetry);
+			GameObject uiRoot = NGUITools.GetUIRoot(Promition.bgTexture.transform).gameObject;
 			Singleton<TutorialUIManager>.instance.Init(uiRoot);
 		}
 		
@@ -230,7 +242,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent08_08");
 		
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		Singleton<TutorialUIManager>.instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
 		
 		Singleton<TutorialUIManager>.instance.ClearFocusButton();
@@ -243,7 +255,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		DataManager.DebugLog("TutorialEvent08_08_01");
 		
 		Singleton<TutorialUIManager>.instance.ClearFocusButton();
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
@@ -259,7 +271,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		// The log text names 08_09_01, not this step.
 		DataManager.DebugLog("TutorialEvent08_09_01");
 
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.CurrPanel as InventoryScene;
 		if(inventoryScene != null)
 		{
@@ -275,7 +287,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent08_09");
 		
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.CurrPanel as InventoryScene;
 		if(inventoryScene != null)
 		{
@@ -291,7 +303,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent08_09_01");
 		
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
@@ -337,7 +349,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent08_10");
 		
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		InventoryScene refInventory = lobbyScene.CurrPanel as InventoryScene;
 		if(refInventory != null)
 		{
@@ -366,7 +378,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		
 		// Save this step as the retry target before the promotion request starts, so a failure can
 		// run it again.
-		funcRetryTutorial = TutorialEvent08_11;
+		resumeFunc = TutorialEvent08_11;
 		
 		Singleton<TutorialUIManager>.instance.ClearFocusButton();
 		Singleton<TutorialUIManager>.instance.EndTutorialPromition(indexEngineeringList);
@@ -382,7 +394,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialFinished08OK");
 
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		
 		// Reload the players on the lobby before going back to the previous scene, so the result
 		// of the promotion is shown.
@@ -409,7 +421,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent09_02");
 		
-		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 		
 		lobbyScene.RunOverlapScene(lobbyScene.nguiWidget.HeroesScenePrefab);
 		
@@ -436,8 +448,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		if(requestTime == 0.0f)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.inst.SCV_CharacterPromotion(DataManager.PlayerData.charIdx, TutorialEvent09_CharacterPromotionCallback);
-			requestTime = MainController.currentTime;
+			MainController.dataMgr.SCV_CharacterPromotion(DataManager.PlayerData.charIdx, TutorialEvent09_CharacterPromotionCallback);
+			requestTime = MainController.curTime;
 		}
 	}
 	
@@ -446,22 +458,22 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		requestTime = 0.0f;
 		NGUIWaitScreen.End();
 		
-		if(proxy.bRequestFailWWW)
+		if(proxy.has_error)
 		{
 			DataManager.DebugLog("<color=red>TutorialEvent09_CharacterPromotionCallback : Cannot Connect to Server</color>");
 			TutorialNetworkError(TutorialEvent09_03, -1);
 		}
-		else if(proxy.bRequestSucceed)
+		else if(proxy.isDone)
 		{
 			{
-				DataManager.DebugLog("TutorialEvent09_CharacterPromotionCallback : "+ proxy.responseString);
-				JSONNode jsonNode =  JSON.Parse(proxy.responseString);
+				DataManager.DebugLog("TutorialEvent09_CharacterPromotionCallback : "+ proxy.text);
+				JSONNode jsonNode =  JSON.Parse(proxy.text);
 				int nValue = int.Parse(jsonNode["result"]);
 				DataManager.DebugLog("nValue : " + nValue);
 				E_ERROR_TYPE eType = (E_ERROR_TYPE)nValue;
 				if(eType == E_ERROR_TYPE.SUCCESS)
 				{
-					LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.refLobbyScene;
+					LobbyScene lobbyScene = Singleton<TutorialUIManager>.instance.lobbyScene;
 					HeroesScene refSceneHeroes = lobbyScene.CurrPanel as HeroesScene;
 					// The upgrade animation plays only if the heroes panel is still the current
 					// one. The tutorial moves on after 3 seconds either way.
@@ -511,7 +523,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		// The log text names tutorial 08, but this method starts Tutorial10.
 		DataManager.DebugLog("TutorialEvent08_Prepare");
 		
-		Singleton<TutorialUIManager>.instance.BeginTutorial(TutorialUIManager.E_NGUI_TUTORIAL_ID.Tutorial10);
+		Singleton<TutorialUIManager>.instance.BeginTutorial((int)TutorialUIManager.E_NGUI_TUTORIAL_ID.Tutorial10);
 		
 		Singleton<TutorialUIManager>.instance.NextStage();
 		
@@ -524,13 +536,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		
 		requestTime = 0.0f;
 		
-		GameResultUI refResultUI = Singleton<TutorialUIManager>.instance.refGameResultUI;
+		GameResultUI refResultUI = Singleton<TutorialUIManager>.instance.gameResultUI;
 		if(refResultUI != null)
 		{
 			refResultUI.OnTutorialGotoLobby();
 		}
 		
-		LobbyScene refLobby = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene refLobby = Singleton<TutorialUIManager>.instance.lobbyScene;
 		if(refLobby != null)
 		{
 			Singleton<TutorialUIManager>.instance.Init(refLobby.nguiWidget.tutorialDialogPlace.gameObject);
@@ -547,13 +559,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		
 		// Remove the lobby arrow before going to the dominion scene. 10_01_02 makes a new arrow
 		// only when ActorArrow is null.
-		if(ActorArrow != null)
+		if(m_MouseCursorImage != null)
 		{
-			NGUITools.DestroyImmediate(ActorArrow);
-			ActorArrow = null;
+			NGUITools.DestroyImmediate(m_MouseCursorImage);
+			m_MouseCursorImage = null;
 		}
 		
-		LobbyScene refLobby = Singleton<TutorialUIManager>.instance.refLobbyScene;
+		LobbyScene refLobby = Singleton<TutorialUIManager>.instance.lobbyScene;
 		refLobby.GotoDominion(null);
 	}
 	
@@ -561,7 +573,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent10_01_02");
 		
-		if(ActorArrow == null)
+		if(m_MouseCursorImage == null)
 		{
 			// Map objects are named with a two-digit index. For example, index 3 becomes "Map_03".
 			string strMapName = string.Format("Map_{0:D2}", DataManager.s_DominionManager.curMapData.nMapIndex);
@@ -572,16 +584,16 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 			GameObject UIRoot = GameObject.Find("UIRoot");
 			// The arrow is made under "UIRoot" and then moved to the UI layer, so the UI camera
 			// draws it.
-			NGUITools.SetLayer(ActorArrow, UIRoot.layer);
+			NGUITools.SetLayer(m_MouseCursorImage, UIRoot.layer);
 			
-			SelectDominionScene3D refSceneDominion = Singleton<TutorialUIManager>.instance.refDominionScene3D;
+			SelectDominionScene3D refSceneDominion = Singleton<TutorialUIManager>.instance.selectDominionScene;
 			// Turn the map object's 3D position into a UI position: mapCamera gives viewport
 			// coordinates, and uiCamera turns those back into world space. z is set to 0 so the
 			// arrow sits on the UI plane.
 			Vector3 vPos = refSceneDominion.nguiWidget.uiCamera.camera.ViewportToWorldPoint(refSceneDominion.nguiWidget.mapCamera.WorldToViewportPoint(SelectedCharMap.transform.position));
 			vPos.z = 0.0f;
 			
-			ActorArrow.transform.position = vPos;
+			m_MouseCursorImage.transform.position = vPos;
 		}
 		
 		// Keep both equipped adjutant slots and a copy of the adjutant list before anything is
@@ -589,7 +601,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		// and the temporary adjutants are then added into it.
 		oldEquipAdjutant00 = DataManager.PlayerData.equipAdjutant[0];
 		oldEquipAdjutant01 = DataManager.PlayerData.equipAdjutant[1];
-		oldAdjutantList = new System.Collections.ArrayList(DataManager.s_DominionManager.refAdjutantList);
+		tempAdjutantList = new System.Collections.ArrayList(DataManager.s_DominionManager.refAdjutantList);
 		
 		// Empty the player's equipped slots and the dominion adjutant list, so that only the five
 		// temporary adjutants added below can be chosen during this tutorial.
@@ -599,7 +611,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		
 		Debug.Log("oldEquipAdjutant00 = "+oldEquipAdjutant00);
 		Debug.Log("oldEquipAdjutant01 = "+oldEquipAdjutant01);
-		Debug.Log("oldAdjutantList = "+oldAdjutantList.Count);
+		Debug.Log("oldAdjutantList = "+tempAdjutantList.Count);
 		
 		// Five temporary adjutants are lent, each with level argument 10 and flag true. Their
 		// "TutorialAdjutant_N" names keep them apart from the player's own adjutants.
@@ -622,13 +634,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent10_01_03");
 		
-		SelectDominionScene3D refSceneDominion = Singleton<TutorialUIManager>.instance.refDominionScene3D;
+		SelectDominionScene3D refSceneDominion = Singleton<TutorialUIManager>.instance.selectDominionScene;
 		if(refSceneDominion != null)
 		{
 			refSceneDominion.OnTutorialDominionGotoCapital();
 		}
 		
-		DominionMainScene refDominionMain = Singleton<TutorialUIManager>.instance.refDominionMainScene;
+		DominionMainScene refDominionMain = Singleton<TutorialUIManager>.instance.dominionMainScene;
 		Singleton<TutorialUIManager>.instance.Init(refDominionMain.nguiWidget.tutorialPlace.gameObject);
 		Singleton<TutorialUIManager>.instance.ClearFocusButton();
 	}
@@ -645,7 +657,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent10_03");
 		
-		DominionMainScene refDominionMain = Singleton<TutorialUIManager>.instance.refDominionMainScene;
+		DominionMainScene refDominionMain = Singleton<TutorialUIManager>.instance.dominionMainScene;
 		refDominionMain.OnTutorialEnableTouchContainer(0);
 		
 		Singleton<TutorialUIManager>.instance.NextStage();
@@ -702,7 +714,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent10_04_02");
 		
-		DominionMainScene refDominionMain = Singleton<TutorialUIManager>.instance.refDominionMainScene;
+		DominionMainScene refDominionMain = Singleton<TutorialUIManager>.instance.dominionMainScene;
 		refDominionMain.OnTutorialEnableTouchContainer(1);
 		Singleton<TutorialUIManager>.instance.ClearFocusButton();
 		Singleton<TutorialUIManager>.instance.FocusButton("UITutorialTouchContainer02", TutorialEvent10_05);
@@ -713,7 +725,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent10_05");
 		
-		DominionMainScene refDominionMain = Singleton<TutorialUIManager>.instance.refDominionMainScene;
+		DominionMainScene refDominionMain = Singleton<TutorialUIManager>.instance.dominionMainScene;
 		refDominionMain.OnTutorialClickTouchMove();
 		
 		Singleton<TutorialUIManager>.instance.NextStage();
@@ -791,7 +803,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 	{
 		DataManager.DebugLog("TutorialEvent10_09");
 		
-		DominionMainScene refDominionMain = Singleton<TutorialUIManager>.instance.refDominionMainScene;
+		DominionMainScene refDominionMain = Singleton<TutorialUIManager>.instance.dominionMainScene;
 		refDominionMain.OnTutorialSelectAdjutant(false);
 		
 		Singleton<TutorialUIManager>.instance.NextStage();

@@ -5,6 +5,12 @@ using SimpleJSON;
 
 public partial class TutorialUIManager : Singleton< TutorialUIManager >
 {
+	// Set once tutorial 11 / 12 has been begun, so the lobby can carry it on.
+	public bool m_Tutorial11_Prepared;
+	public bool m_Tutorial12_Prepared;
+	protected int m_nTutorialFore30;
+	protected float m_fTouchButtonCheckBalanceTime;
+
 #region 구현부분
 	///-=-------------------------------------------------------
 	#region TUTORIAL 10
@@ -15,7 +21,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent10_10");
 		
-		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance._DominionMainScene;
+		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance.dominionMainScene;
 		
 		dominionMainScene.OnTutorialFinishedAppointAdjutant_Recommended(0);
 		
@@ -27,7 +33,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent10_11");
 		
-		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance._DominionMainScene;
+		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance.dominionMainScene;
 		dominionMainScene.OnTutorialEnableTouchContainer(3);
 		
 		EventDelegate ev = null;
@@ -101,7 +107,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent10_13_01");
 
-		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance._DominionMainScene;
+		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance.dominionMainScene;
 		dominionMainScene.OnTutorialSelectAdjutant(false);
 		
 		Singleton< TutorialUIManager >.instance.ClearFocusButton();
@@ -113,7 +119,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent10_13");
 		
-		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance._DominionMainScene;
+		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance.dominionMainScene;
 		dominionMainScene.OnTutorialSelectAdjutant(true);
 		
 		NGUIMessageBox.CloseCurrentMessageBox();
@@ -127,7 +133,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent10_13_03");
 		
-		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance._DominionMainScene;
+		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance.dominionMainScene;
 		
 		dominionMainScene.OnTutorialFinishedAppointAdjutant_RecommendedAll();
 		
@@ -141,16 +147,16 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		DataManager.DebugLog("TutorialEvent10_14");
 		
 
-		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance._DominionMainScene;
+		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance.dominionMainScene;
 		dominionMainScene.OnTutorialClearAdjutantSlot();
 		
 		// 튜토리얼 보상으로 장군과 분대장 다시설정
-		DataManager.instance.m_stGameData.m_arrAdjutantUseid[0] = m_strLeaderName;
-		DataManager.instance.m_stGameData.m_arrAdjutantUseid[1] = m_strMemberName;
+		DataManager.instance.m_stGameData.m_arrAdjutantUseid[0] = oldEquipAdjutant00;
+		DataManager.instance.m_stGameData.m_arrAdjutantUseid[1] = oldEquipAdjutant01;
 		
 		// Put back the adjutant list cached earlier, as a new ArrayList so later edits do not
 		// change the cache.
-		DataManager.instance.m_stUserData.m_arrCAdjutant = new ArrayList( m_cachedAdjutantList );
+		DataManager.instance.m_stUserData.m_arrCAdjutant = new ArrayList( tempAdjutantList );
 		
 		TutorialEvent10_14_01();
 		return;
@@ -167,7 +173,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		DataManager.instance.SetGold(DataManager.instance.GetGold() - 420);
 		// EndTutorial may talk to the server, and on failure the retry re-enters this method, so
 		// it has to be set before the call.
-		retryTutorialFunc = TutorialEvent10_14_01;
+		resumeFunc = TutorialEvent10_14_01;
 		Singleton< TutorialUIManager >.instance.EndTutorial();
 		
 		// Walk backwards so that RemoveAt does not shift the indices still to be visited; any
@@ -194,7 +200,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialFinished10OK");
 	
-		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance._DominionMainScene;
+		DominionMainScene dominionMainScene = Singleton< TutorialUIManager >.instance.dominionMainScene;
 		dominionMainScene.Refresh();
 	}
 	///-=-------------------------------------------------------
@@ -246,14 +252,14 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		}
 		else
 		{
-			GameResultUI gameResultUI = Singleton< TutorialUIManager >.instance._GameResutUI;
+			GameResultUI gameResultUI = Singleton< TutorialUIManager >.instance.gameResultUI;
 			if (gameResultUI != null)
 			{
 				gameResultUI.OnTutorialGotoLobby();
 			}
 			else
 			{
-				LobbyScene lobbyScene = Singleton< TutorialUIManager >.instance._LobbyScene;
+				LobbyScene lobbyScene = Singleton< TutorialUIManager >.instance.lobbyScene;
 				if (lobbyScene != null)
 				{
 					Singleton< TutorialUIManager >.instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
@@ -282,7 +288,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent11_02_01");
 		
-		LobbyScene lobbyScene = Singleton< TutorialUIManager >.instance._LobbyScene;
+		LobbyScene lobbyScene = Singleton< TutorialUIManager >.instance.lobbyScene;
 		lobbyScene.GotoScenario(null);
 		
 		Singleton< TutorialUIManager >.instance.Init(NGUITools.GetUIRoot());
@@ -314,7 +320,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent11_03_02");
 	
-		SelectMapScene selectMapScene  = Singleton< TutorialUIManager >.instance._SelectMapScene;
+		SelectMapScene selectMapScene  = Singleton< TutorialUIManager >.instance.selectMapScene;
 		selectMapScene.OnClickDifficultyFrame(null);
 
 		Singleton< TutorialUIManager >.instance.ClearFocusButton();
@@ -326,7 +332,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent11_03_03");
 		
-		SelectMapScene selectMapScene  = Singleton< TutorialUIManager >.instance._SelectMapScene;
+		SelectMapScene selectMapScene  = Singleton< TutorialUIManager >.instance.selectMapScene;
 		selectMapScene.OnClickDifficultyHard(null);
 		
 		Singleton< TutorialUIManager >.instance.NextStage();
@@ -350,7 +356,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		
 		Singleton<TutorialUIManager>.instance.EnableArrow(false);
 
-		SelectMapScene selectMapScene = Singleton< TutorialUIManager >.instance._SelectMapScene;
+		SelectMapScene selectMapScene = Singleton< TutorialUIManager >.instance.selectMapScene;
 		selectMapScene.SelectMap(0);
 		
 		Singleton< TutorialUIManager >.instance.ClearFocusButton();
@@ -362,7 +368,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent11_04_04");
 		
-		SelectMapScene selectMapScene = Singleton< TutorialUIManager >.instance._SelectMapScene;
+		SelectMapScene selectMapScene = Singleton< TutorialUIManager >.instance.selectMapScene;
 		
 		stStage stageInfo =	DataManager.GetStageInfo(1);
 		selectMapScene.OnClickStageButton(stageInfo);
@@ -385,7 +391,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		NGUIMessageBox.CloseCurrentMessageBox();
 		
 		NGUIWaitScreen.Begin();
-		MainController.instance.SCV_ReleaseAdjutant(DataManager.instance.m_stGameData.m_arrAdjutantUseid[0],
+		MainController.dataMgr.SCV_ReleaseAdjutant(DataManager.instance.m_stGameData.m_arrAdjutantUseid[0],
 		                                            0,
 		                                            TutorialEvent11_04_05_01ReleaseAdjutantCallback);
 	}
@@ -397,7 +403,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		NGUIMessageBox.CloseCurrentMessageBox();
 		
 		NGUIWaitScreen.Begin();
-		MainController.instance.SCV_ReleaseAdjutant(DataManager.instance.m_stGameData.m_arrAdjutantUseid[1],
+		MainController.dataMgr.SCV_ReleaseAdjutant(DataManager.instance.m_stGameData.m_arrAdjutantUseid[1],
 		                                            1,
 		                                            TutorialEvent11_04_05_02ReleaseAdjutantCallback);
 	}
@@ -408,7 +414,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		
 		// A transport error offers to retry the release request for slot 0; -1 stands for no
 		// server result code.
-		if ((wp.m_Error != null))
+		if ((wp.error != null))
 		{
 			DataManager.DebugLog("<color=red>TutorialEvent11_04_05_01ReleaseAdjutantCallback : Cannot Connect to Server</color>");
 			
@@ -418,7 +424,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 
 		// A reply that is not complete and has no error is ignored, and the wait screen has
 		// already been closed.
-		if (wp.complete == true)
+		if (wp.isDone == true)
 		{	
 			DataManager.DebugLog("TutorialEvent11_04_05_01ReleaseAdjutantCallback : " + wp.text);
 				
@@ -459,7 +465,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		NGUIWaitScreen.End();
 		
-		if ((wp.m_Error != null))
+		if ((wp.error != null))
 		{
 			DataManager.DebugLog("<color=red>TutorialEvent11_04_05_02ReleaseAdjutantCallback : Cannot Connect to Server</color>");
 			
@@ -467,7 +473,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 			return;
 		}
 
-		if (wp.complete == true)
+		if (wp.isDone == true)
 		{	
 			DataManager.DebugLog("TutorialEvent11_04_05_02ReleaseAdjutantCallback : " + wp.text);
 				
@@ -512,7 +518,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent11_04_05_04");
 		
-		SelectMapScene selectMapScene = Singleton< TutorialUIManager >.instance._SelectMapScene;
+		SelectMapScene selectMapScene = Singleton< TutorialUIManager >.instance.selectMapScene;
 		stStage stageInfo =	DataManager.GetStageInfo(1);
 		selectMapScene.OnClickStageInfoReady(stageInfo);
 
@@ -525,7 +531,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent11_04_06");
 		
-		SelectMapScene selectMapScene = Singleton< TutorialUIManager >.instance._SelectMapScene;
+		SelectMapScene selectMapScene = Singleton< TutorialUIManager >.instance.selectMapScene;
 		stStage stageInfo =	DataManager.GetStageInfo(1);
 		selectMapScene.OnClickStageStartBattleStart(stageInfo);
 		
@@ -536,7 +542,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent11_05");
 		
-		retryTutorialFunc = TutorialEvent11_05;
+		resumeFunc = TutorialEvent11_05;
 		Singleton< TutorialUIManager >.instance.EndTutorial();
 	}
 	
@@ -552,7 +558,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialFinished11OK");
 		
-		GameResultUI resultUI = Singleton< TutorialUIManager >.instance._GameResutUI;
+		GameResultUI resultUI = Singleton< TutorialUIManager >.instance.gameResultUI;
 		if (resultUI != null)
 		{
 			resultUI.OnClickOK();
@@ -593,14 +599,14 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		
 		m_fTouchButtonCheckBalanceTime = 0.0f;
 		
-		GameResultUI gameResultUI = Singleton< TutorialUIManager >.instance._GameResutUI;
+		GameResultUI gameResultUI = Singleton< TutorialUIManager >.instance.gameResultUI;
 		if (gameResultUI != null)
 		{
 			gameResultUI.OnTutorialGotoLobby();
 		}
 		else
 		{
-			LobbyScene lobbyScene = Singleton< TutorialUIManager >.instance._LobbyScene;
+			LobbyScene lobbyScene = Singleton< TutorialUIManager >.instance.lobbyScene;
 			if (lobbyScene != null)
 			{
 				Singleton< TutorialUIManager >.instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
@@ -622,7 +628,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 			m_MouseCursorImage = null;
 		}
 			
-		LobbyScene lobbyScene = Singleton< TutorialUIManager >.instance._LobbyScene;
+		LobbyScene lobbyScene = Singleton< TutorialUIManager >.instance.lobbyScene;
 		lobbyScene.GotoDominion(null);
 	}
 
@@ -652,7 +658,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent12_02_01");
 		
-		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance._SelectDominionScene3D;
+		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance.selectDominionScene;
 		if (selectDominionScene3D != null)
 		{
 			selectDominionScene3D.OnTutorialDominionLandInfoClose();
@@ -676,7 +682,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent12_02_03");
 		
-		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance._SelectDominionScene3D;
+		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance.selectDominionScene;
 		if (selectDominionScene3D != null)
 		{
 			selectDominionScene3D.OnTutorialDominionLandInfoLandDeclare();
@@ -689,7 +695,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent12_02_04");
 		
-		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance._SelectDominionScene3D;
+		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance.selectDominionScene;
 		
 		// The cursor marker is placed only once. It sits at the chosen map tile, converted from
 		// the map camera's viewport into UI camera world space, with z flattened so it stays on
@@ -724,13 +730,13 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent12_02_05");
 
-		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance._SelectDominionScene3D;
+		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance.selectDominionScene;
 		if (selectDominionScene3D != null)
 		{
 			selectDominionScene3D.OnTutorialDominionGotoTerritory();
 		}
 		
-		DominionTerritoryScene territory = Singleton< TutorialUIManager >.instance._DominionTerritoryScene;
+		DominionTerritoryScene territory = Singleton< TutorialUIManager >.instance.dominionTerritoryScene;
 		// If the territory scene opened, hand the tutorial over to its UI root. If not, the player
 		// is sent to close the popup and the land is claimed from here.
 		if (territory != null)
@@ -755,7 +761,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent12_02_06");
 		
-		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance._SelectDominionScene3D;
+		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance.selectDominionScene;
 		if (selectDominionScene3D != null)
 		{
 			selectDominionScene3D.OnTutorialPopupCloseAll();
@@ -770,14 +776,14 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		
 		NGUIWaitScreen.Begin();
 		
-		MainController.instance.SCV_SetDominionLand(SelectDominionScene3D.s_SelectDominionInfo.m_nLand, SelectDominionScene3D.s_SelectDominionInfo.m_nDominionLandIndex, TutorialEvent12_SetDominionLandCallback);
+		MainController.dataMgr.SCV_SetDominionLand(SelectDominionScene3D.s_SelectDominionInfo.m_nLand, SelectDominionScene3D.s_SelectDominionInfo.m_nDominionLandIndex, TutorialEvent12_SetDominionLandCallback);
 	}
 	
 	void TutorialEvent12_SetDominionLandCallback(WWWProxy wp)
 	{
 		NGUIWaitScreen.End();
 		
-		if ((wp.m_Error != null))
+		if ((wp.error != null))
 		{
 			DataManager.DebugLog("<color=red>TutorialEvent12_SetDominionLandCallback : Cannot Connect to Server</color>");
 			
@@ -785,7 +791,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 			return;
 		}
 
-		if ((wp.complete == true))
+		if ((wp.isDone == true))
 		{	
 			DataManager.DebugLog("TutorialEvent12_SetDominionLandCallback : " + wp.text);
 				
@@ -808,7 +814,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 					
 					DataManager.instance.SetDominionLand( SelectDominionScene3D.s_SelectDominionInfo);
 					
-					DominionTerritoryScene territory = Singleton< TutorialUIManager >.instance._DominionTerritoryScene;
+					DominionTerritoryScene territory = Singleton< TutorialUIManager >.instance.dominionTerritoryScene;
 					// Move one stage further only when the territory scene is up, to match where
 					// the flow arrived.
 					if (territory != null)
@@ -835,7 +841,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		Singleton< TutorialUIManager >.instance.ClearFocusButton();
 		
 		// Retry here repeats only the end of the tutorial; the land request is not sent again.
-		retryTutorialFunc = TutorialEvent12_04;
+		resumeFunc = TutorialEvent12_04;
 		Singleton< TutorialUIManager >.instance.EndTutorial();
 	}
 	
@@ -870,7 +876,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent13_Prepare");
 		
-		DominionTerritoryScene territory = Singleton< TutorialUIManager >.instance._DominionTerritoryScene;
+		DominionTerritoryScene territory = Singleton< TutorialUIManager >.instance.dominionTerritoryScene;
 		if (territory != null)
 		{
 			// 튜토리얼 진행사항 체크를 위해서 외성으로 보낸다.
@@ -880,7 +886,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		// The land step counter is reset to 0 before the promotion check.
 		DataManager.instance.m_stGameData.m_nDominionLandStep = 0;
 		
-		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance._SelectDominionScene3D;
+		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance.selectDominionScene;
 		selectDominionScene3D.CheckPromotion();
 		
 		Singleton< TutorialUIManager >.instance.FocusButton("TouchContainer", this.TutorialEvent13_00);
@@ -894,7 +900,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent13_00");
 		
-		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance._SelectDominionScene3D;
+		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance.selectDominionScene;
 		if (selectDominionScene3D != null)
 		{	
 			Singleton< TutorialUIManager >.instance.Init(selectDominionScene3D.nguiWidget.dominionUIPlace.gameObject);
@@ -912,10 +918,10 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent13_01");
 		
-		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance._SelectDominionScene3D;
+		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance.selectDominionScene;
 		if (selectDominionScene3D == null)
 		{
-			LobbyScene lobbyScene = Singleton< TutorialUIManager >.instance._LobbyScene;
+			LobbyScene lobbyScene = Singleton< TutorialUIManager >.instance.lobbyScene;
 			if (lobbyScene != null)
 			{
 				lobbyScene.GotoDominion(null);
@@ -924,7 +930,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		
 		// If the dominion scene did not exist, GotoDominion is expected to have created it,
 		// because it is used here without a null check.
-		Singleton< TutorialUIManager >.instance.Init(Singleton< TutorialUIManager >.instance._SelectDominionScene3D.nguiWidget.dominionUIPlace.gameObject);
+		Singleton< TutorialUIManager >.instance.Init(Singleton< TutorialUIManager >.instance.selectDominionScene.nguiWidget.dominionUIPlace.gameObject);
 	
 		Singleton< TutorialUIManager >.instance.NextStage();
 		
@@ -944,7 +950,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 	{
 		DataManager.DebugLog("TutorialEvent13_03");
 		
-		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance._SelectDominionScene3D;
+		SelectDominionScene3D selectDominionScene3D = Singleton< TutorialUIManager >.instance.selectDominionScene;
 		selectDominionScene3D.OnTutorialDominionEnableAttack(true);
 
 		Singleton< TutorialUIManager >.instance.NextStage();

@@ -8,23 +8,26 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class TutorialUIManager : Singleton<TutorialUIManager>
 {
+	// The adjutant item list saved before a tutorial changes it, restored after.
+	protected ArrayList oldAdjutantItemList;
+
     #region 사도-거점전
 	private void TutorialFinished18OK()
 	{
 		DataManager.DebugLog( "TutorialFinished18OK" );
 
 		//튜토리얼에서 변경한 계정, 영지 Stage에 대한 정보를 복원 시킨다.
-		DataManager.ࠕ.ࡼ = new ArrayList( hzj );
+		DataManager.g_UserData.ࡼ = new ArrayList( oldCharacterList );
 
-		for( int i = 0; i < DataManager.ࠕ.bzc.Length; ++i )
+		for( int i = 0; i < DataManager.g_UserData.bzc.Length; ++i )
 		{
-			DataManager.ࠕ.bzc[i] = hzk[i];
+			DataManager.g_UserData.bzc[i] = hzk[i];
 		}
 
 		RestoreAdjutant();
 		
 		// 튜토리얼 종료 후에 로비로 이동한다
-		MainController.ࢳ.OnMessage( eMESSAGE.eMSG_CHANGE_SCENE, 3, -400 );
+		MainController.Instance.OnMessage( eMESSAGE.eMSG_CHANGE_SCENE, 3, -400 );
 	}
     #endregion
 
@@ -33,7 +36,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog( "TutorialEvent19_01" );
 
-        ࢆ = 0;
+        requestTime = 0;
         NextStage();
     }
     #endregion
@@ -90,9 +93,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
 		DataManager.DebugLog("TutorialEvent19_05_02");
 
-        ࢆ = 0;
+        requestTime = 0;
 
-		hzg = TutorialEvent19_05_01;
+		resumeFunc = TutorialEvent19_05_01;
 		EndTutorial ();
     }
     #endregion
@@ -123,9 +126,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// 사도 생성
 		TutorialEvent20_CreateAdjutant25();
 
-        iag.OnTutorialRefreshStageName();
+        adjutantWave.OnTutorialRefreshStageName();
 
-		ࢆ = 0;
+		requestTime = 0;
 		NextStage();
 	}
 
@@ -161,7 +164,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		};
 
 		{
-			stAdjutant adjutant = null;
+			stAdjutant adjutant = new stAdjutant();
 
 			stAdjutantData adjutantData;
 
@@ -184,7 +187,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 					adjutant.ࢶ = (ObscuredInt)( (int)adjutantData.ࢪ * 20 );
 				}
 
-				DataManager.ࠕ.ࢣ.Add( adjutant );
+				DataManager.g_UserData.ࢣ.Add( adjutant );
 			}
 		}
 	}
@@ -195,16 +198,16 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.ࣀ.cca = 1;
 		DataManager.ࣀ.ccb = 0;
 
-		if( DataManager.ࣀ.ࢎ.Length != DataManager.ࠕ.ࢣ.Count )
+		if( DataManager.ࣀ.ࢎ.Length != DataManager.g_UserData.ࢣ.Count )
 		{
 			DataManager.DebugLogError( "DataManager.adjutantWaveInfo.myAdjutantList.Length != DataManager.account.listAdjutant.Count" );
 		}
 
 		List<stAdjutant> sortAdjutant = new List<stAdjutant>();
 
-		for( int i = 0; i < DataManager.ࠕ.ࢣ.Count; ++i )
+		for( int i = 0; i < DataManager.g_UserData.ࢣ.Count; ++i )
 		{
-			sortAdjutant.Add( (stAdjutant)DataManager.ࠕ.ࢣ[i] );
+			sortAdjutant.Add( (stAdjutant)DataManager.g_UserData.ࢣ[i] );
 		}
 
 		// Sorts strongest first: power = strength + floor(intellect * 1.3) + floor(dex / 40). For
@@ -288,7 +291,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent20_07");
 
-		iag.OnTutorialAutoSelect();
+		adjutantWave.OnTutorialAutoSelect();
 
 		NextStage();
 
@@ -302,7 +305,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent20_08");
 
-		iag.OnTutorialChangeTab( 1 );
+		adjutantWave.OnTutorialChangeTab( 1 );
 
 		NextStage();
 
@@ -316,7 +319,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent20_09");
 
-		iag.OnTutorialAutoSelect();
+		adjutantWave.OnTutorialAutoSelect();
 
 		NextStage();
 
@@ -330,7 +333,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent20_10");
 
-		iag.OnTutorialChangeTab( 2 );
+		adjutantWave.OnTutorialChangeTab( 2 );
 
 		NextStage();
 
@@ -344,7 +347,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent20_11");
 
-		iag.OnTutorialAutoSelect();
+		adjutantWave.OnTutorialAutoSelect();
 
 		NextStage();
 
@@ -358,7 +361,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent20_12");
 
-		iag.OnTutorialChangeTab( 3 );
+		adjutantWave.OnTutorialChangeTab( 3 );
 
 		NextStage();
 
@@ -372,7 +375,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent20_13");
 
-		iag.OnTutorialAutoSelect();
+		adjutantWave.OnTutorialAutoSelect();
 
 		NextStage();
 
@@ -386,7 +389,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent20_14");
 
-		iag.OnTutorialChangeTab( 4 );
+		adjutantWave.OnTutorialChangeTab( 4 );
 
 		NextStage();
 
@@ -400,7 +403,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent20_15");
 
-		iag.OnTutorialAutoSelect();
+		adjutantWave.OnTutorialAutoSelect();
 
 		NextStage();
 
@@ -426,7 +429,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent20_17");
 
-		iag.OnTutorialAdjutantWaveSaveDeck();
+		adjutantWave.OnTutorialAdjutantWaveSaveDeck();
 
 		NextStage();
 
@@ -450,9 +453,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	public void TutorialEvent20_19()
 	{
 		DataManager.DebugLog("TutorialEvent20_19");
-        ࢆ = 0;
+        requestTime = 0;
 
-		hzg = TutorialEvent20_19;
+		resumeFunc = TutorialEvent20_19;
 		EndTutorial ();
 	}
 
@@ -476,7 +479,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent21_01()
 	{
         DataManager.DebugLog("TutorialEvent21_01");
-		ࢆ = 0;
+		requestTime = 0;
 
 		NextStage();
 	}
@@ -506,7 +509,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
         DataManager.DebugLog("TutorialEvent21_05");
 
-		ࣄ.EnableTutorialView( true );
+		guardianBattleFriends.EnableTutorialView( true );
 
 		NextStage();
 	}
@@ -514,7 +517,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	public void TutorialEvent21_06()
 	{
         DataManager.DebugLog("TutorialEvent21_06");
-        ࣄ.EnableTutorialView( false );
+        guardianBattleFriends.EnableTutorialView( false );
 
 		NextStage();
 	}
@@ -523,9 +526,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
         DataManager.DebugLog("TutorialEvent21_07");
 	
-        ࢆ = 0;
+        requestTime = 0;
 
-		hzg = TutorialEvent21_07;
+		resumeFunc = TutorialEvent21_07;
 		EndTutorial ();
 	}
 
@@ -607,15 +610,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 		// Any earlier retry target is overwritten. A null callRetyFunc leads the confirm handler
 		// down the force-quit path.
-		hzg = callRetyFunc;
+		resumeFunc = callRetyFunc;
 		ClearFocusButton();
 	}
 
 	private void OnClickTutorialErrorRetryConifrm()
 	{
-		if (hzg != null)
+		if (resumeFunc != null)
 		{
-			hzg();
+			resumeFunc();
 		}
 		else
 		{
@@ -631,7 +634,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	private void ForceQuit()
 	{
-		MainController.ࡳ.Quit();
+		MainController.dataMgr.Quit();
 	}
 
 	public static string GetRewardString( string rewardType, string rewardValue )
@@ -648,7 +651,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 			if ( DataManager.GetAdjutantData( rewardValue, out adjutantData ) )
 			{
-				szRewardString = string.Format( "[{0}]", DataManager.TEXT( adjutantData.blv ) );
+				szRewardString = string.Format( "[{0}]", DataManager.TEXT( adjutantData.name ) );
 			}
 		}
 		else if ( rewardType == "ADJUTANT_RANDOM" )
@@ -657,9 +660,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 			// For the random-hero reward, rewardValue is ignored and the static ࢎ is looked up
 			// instead.
-			if ( DataManager.GetAdjutantData( TutorialUIManager.ࢎ, out adjutantData ) )
+			if ( DataManager.GetAdjutantData( TutorialUIManager.TutorialRewardAdjutantName, out adjutantData ) )
 			{
-				szRewardString = string.Format( "[{0}]", DataManager.TEXT( adjutantData.blv ) );
+				szRewardString = string.Format( "[{0}]", DataManager.TEXT( adjutantData.name ) );
 			}
 		}
 		else if ( rewardType == "ADJUTANT_GACHA" )
@@ -716,17 +719,17 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
     public void ItemInvenCallback(WWWProxy ptr)
     {
-        if (ptr.iux != null)
+        if (ptr.error != null)
         {
             NGUIWaitScreen.End();
 
             DataManager.DebugLog("<color=red>ItemInvenCallback : Cannot Connect to Server</color>");
         }
-        else if (ptr.ࢠ)
+        else if (ptr.isDone)
         {
-            DataManager.DebugLog("ItemInvenCallback : " + ptr.iuy);
+            DataManager.DebugLog("ItemInvenCallback : " + ptr.text);
 
-            JSONNode jsonNode = JSON.Parse(ptr.iuy);
+            JSONNode jsonNode = JSON.Parse(ptr.text);
 
             int nValue = int.Parse(jsonNode["result"]);
 
@@ -741,15 +744,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             else if (errorType == E_ERROR_TYPE.NO_MY_ITEM_INFO)
             {
                 NGUIWaitScreen.Begin(true);
-                MainController.ࡳ.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
+                MainController.dataMgr.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
             }
         }
     }
 
     private void AddItemInven(JSONArray obData)
     {
-        DataManager.ࠕ.bzd.Clear();
-        for (int i = 0; i < obData.ࢭ; i++)
+        DataManager.g_UserData.bzd.Clear();
+        for (int i = 0; i < obData.Count; i++)
         {
             if ( obData[i] == null)
             {
@@ -767,35 +770,35 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
             _obItem.ParseSCV(obData[i]);
 
-            if( DataManager.ࠕ.IsInEquip( _obItem.ࡨ ) )
+            if( DataManager.g_UserData.IsInEquip( _obItem.ࡨ ) )
             {
                 continue;
             }
 
             if ( _obItem.ࠀ> 0 )
             {
-                DataManager.ࠕ.bzd.Add(_obItem);
+                DataManager.g_UserData.bzd.Add(_obItem);
             }
         }
 
         NGUIWaitScreen.Begin(true);
-        MainController.ࡳ.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
+        MainController.dataMgr.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
     }
 
     void AdjutantInvenCallback(WWWProxy ptr)
     {
         NGUIWaitScreen.End();
 
-        if (ptr.iux != null)
+        if (ptr.error != null)
         {
             DataManager.DebugLog("<color=red>AdjutantInvenCallback : Cannot Connect to Server</color>");
         }
-        else if (ptr.ࢠ)
+        else if (ptr.isDone)
         {
 
-            DataManager.DebugLog("AdjutantInvenCallback : " + ptr.iuy);
+            DataManager.DebugLog("AdjutantInvenCallback : " + ptr.text);
 
-            JSONNode jsonNode = JSON.Parse(ptr.iuy);
+            JSONNode jsonNode = JSON.Parse(ptr.text);
 
             int nValue = int.Parse(jsonNode["result"]);
             DataManager.DebugLog("nValue : " + nValue);
@@ -808,29 +811,29 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             }
             else if (errorType == E_ERROR_TYPE.NO_MY_ADJUTANT_INFO)
             {
-                DataManager.ࠕ.ࢣ.Clear();
+                DataManager.g_UserData.ࢣ.Clear();
             }
         }
     }
 
     public void AddAdjutantInven(JSONArray listAdjutant)
     {
-        DataManager.ࠕ.ࢣ.Clear();
-        for (int i = 0; i < listAdjutant.ࢭ; i++)
+        DataManager.g_UserData.ࢣ.Clear();
+        for (int i = 0; i < listAdjutant.Count; i++)
         {
             stAdjutant adjutant;
 
             adjutant = new stAdjutant();
             adjutant.ParseSCV(listAdjutant[i]);
 
-            DataManager.ࠕ.ࢣ.Add( adjutant );
+            DataManager.g_UserData.ࢣ.Add( adjutant );
         }
     }
 
 	bool IsWoundAdjutant( int nFormationSlot, EventDelegate.Callback Event, bool bInstant = false )
 	{
         stAdjutant adjutant;
-        if (string.IsNullOrEmpty(DataManager.ࠐ.ࢼ[nFormationSlot]) == false && DataManager.GetAdjutant(DataManager.ࠐ.ࢼ[nFormationSlot], out adjutant))
+        if (string.IsNullOrEmpty(DataManager.CheckSelectedChar.ࢼ[nFormationSlot]) == false && DataManager.GetAdjutant(DataManager.CheckSelectedChar.ࢼ[nFormationSlot], out adjutant))
 		{
 			if( bInstant == true )
 			{
@@ -838,7 +841,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 				return true;
 			}
 
-            int nAdjutantState = DataManager.CheckAdjutantState(adjutant.ࠋ, false);
+            int nAdjutantState = DataManager.CheckAdjutantState(adjutant.strID, false);
 
             if (nAdjutantState != 0 && nAdjutantState != 1)
 			{
@@ -869,17 +872,17 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 		adjutant = new stAdjutant();
 		{
-			adjutant.ࠋ = szID;
-			adjutant.bmt = szID_Adjutant;
+			adjutant.strID = szID;
+			adjutant.strDefaultKey = szID_Adjutant;
 			adjutant.bmu = (ObscuredInt)Grade;
-			adjutant.bmy = (ObscuredBool)isWound;
-			adjutant.ࠓ = (ObscuredBool)isCoalition;
+			adjutant.isBind = (ObscuredBool)isWound;
+			adjutant.isBind2 = (ObscuredBool)isCoalition;
 			adjutant.ࢤ = (ObscuredBool)false;
-			adjutant.ࣅ = new stAdjutantEquipItem[2];
+			adjutant.EquipItem = new stAdjutantEquipItem[2];
 
-			for( int i = 0; i < adjutant.ࣅ.Length; ++i )
+			for( int i = 0; i < adjutant.EquipItem.Length; ++i )
 			{
-				adjutant.ࣅ[i] = new stAdjutantEquipItem();
+				adjutant.EquipItem[i] = new stAdjutantEquipItem();
 			}
 		}
 
@@ -902,46 +905,46 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	private void BackupAdjutant()
 	{
-		ࢸ		= DataManager.ࠐ.ࢼ[0];
-		ࢿ		= DataManager.ࠐ.ࢼ[1];
-		ࡁ		= new ArrayList( DataManager.ࠕ.ࢣ );
-		ࠍ		= new ArrayList( DataManager.ࠕ.bze );
+		oldEquipAdjutant00		= DataManager.CheckSelectedChar.ࢼ[0];
+		oldEquipAdjutant01		= DataManager.CheckSelectedChar.ࢼ[1];
+		tempAdjutantList		= new ArrayList( DataManager.g_UserData.ࢣ );
+		oldAdjutantItemList		= new ArrayList( DataManager.g_UserData.bze );
 
-		DataManager.ࠐ.ࢼ[0] = string.Empty;
-		DataManager.ࠐ.ࢼ[1] = string.Empty;
-		DataManager.ࠕ.ࢣ.Clear();
-		DataManager.ࠕ.bze.Clear();
+		DataManager.CheckSelectedChar.ࢼ[0] = string.Empty;
+		DataManager.CheckSelectedChar.ࢼ[1] = string.Empty;
+		DataManager.g_UserData.ࢣ.Clear();
+		DataManager.g_UserData.bze.Clear();
 
-		UnityEngine.Debug.Log( "oldEquipAdjutant00 = " + ࢸ );
-		UnityEngine.Debug.Log( "oldEquipAdjutant01 = " + ࢿ );
-		UnityEngine.Debug.Log( "oldAdjutantList = " + ࡁ.Count );
-		UnityEngine.Debug.Log( "oldAdjutantItemList = " + ࠍ.Count );
+		UnityEngine.Debug.Log( "oldEquipAdjutant00 = " + oldEquipAdjutant00 );
+		UnityEngine.Debug.Log( "oldEquipAdjutant01 = " + oldEquipAdjutant01 );
+		UnityEngine.Debug.Log( "oldAdjutantList = " + tempAdjutantList.Count );
+		UnityEngine.Debug.Log( "oldAdjutantItemList = " + oldAdjutantItemList.Count );
 	}
 
 	private void RestoreAdjutant()
 	{
-		DataManager.ࠐ.ࢼ[0] = ࢸ;
-		DataManager.ࠐ.ࢼ[1] = ࢿ;
-		DataManager.ࠕ.ࢣ = new ArrayList( ࡁ );
-		DataManager.ࠕ.bze = new ArrayList( ࠍ );
+		DataManager.CheckSelectedChar.ࢼ[0] = oldEquipAdjutant00;
+		DataManager.CheckSelectedChar.ࢼ[1] = oldEquipAdjutant01;
+		DataManager.g_UserData.ࢣ = new ArrayList( tempAdjutantList );
+		DataManager.g_UserData.bze = new ArrayList( oldAdjutantItemList );
 	}
 
 	private void BackupAdjutantWaveData()
 	{
 		if (DataManager.ࣀ != null)
 		{
-			ࢷ					= new AdjutantMobWaveInfo();
-			ࢷ.ࢾ			= DataManager.ࣀ.ࢾ;
-			ࢷ.cca			= DataManager.ࣀ.cca;
+			TestMobWaveInfo					= new AdjutantMobWaveInfo();
+			TestMobWaveInfo.ࢾ			= DataManager.ࣀ.ࢾ;
+			TestMobWaveInfo.cca			= DataManager.ࣀ.cca;
 			// The backup array is fixed at 25 slots, the same count as the boss list in
 			// TutorialEvent20_CreateAdjutant25. A live deck longer than 25 would overflow this
 			// copy.
-			ࢷ.ccb			= DataManager.ࣀ.ccb;
-			ࢷ.ࢎ			= new stAdjutant[25];
+			TestMobWaveInfo.ccb			= DataManager.ࣀ.ccb;
+			TestMobWaveInfo.ࢎ			= new stAdjutant[25];
 
 			for( int i = 0; i < DataManager.ࣀ.ࢎ.Length; ++i )
 			{
-				ࢷ.ࢎ[i] = DataManager.ࣀ.ࢎ[i];
+				TestMobWaveInfo.ࢎ[i] = DataManager.ࣀ.ࢎ[i];
 			}
 
 			DataManager.ࣀ = new AdjutantMobWaveInfo();
@@ -949,7 +952,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 		else
 		{
-			ࢷ = null;
+			TestMobWaveInfo = null;
 		}
 	}
 }

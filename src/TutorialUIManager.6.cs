@@ -6,6 +6,17 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 {
 	public delegate void RetryTutorialFunc();
 
+	// The running tutorial's number (TutorialStartNN, TutorialEventNN_MM).
+	private int currentTutorialIndex;
+	// The arrow object made by SetArrow, and the prefab it is made from.
+	private GameObject m_MouseCursorImage;
+	private GameObject arrowPrefab;
+	private bool arrowForceUpdatePos;
+	private bool enableSelectDominion3DClick;
+	private bool iusEnabled;
+	// The completion slot sent by EndTutorial; the reply marks it done.
+	private int endTutorialSlot;
+
 	/// <summary>
 	/// Copies the saved wave info back into DataManager.ࣀ, or sets it to null when nothing was
 	/// saved, then leaves ࢷ as an empty info with a fresh 25-slot array.
@@ -13,23 +24,23 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void RestoreAdjutantWaveData()
 	{
 		// data 복구
-		if(ࢷ != null)
+		if(TestMobWaveInfo != null)
 		{
 			DataManager.ࣀ = new AdjutantMobWaveInfo();
-			DataManager.ࣀ.ࢾ = ࢷ.ࢾ;
-			DataManager.ࣀ.cca = ࢷ.cca;
-			DataManager.ࣀ.ccb = ࢷ.ccb;
+			DataManager.ࣀ.ࢾ = TestMobWaveInfo.ࢾ;
+			DataManager.ࣀ.cca = TestMobWaveInfo.cca;
+			DataManager.ࣀ.ccb = TestMobWaveInfo.ccb;
 			// The copy loop assumes ࢷ.ࢎ holds at most 25 entries; a longer array throws
 			// IndexOutOfRangeException.
 			DataManager.ࣀ.ࢎ = new stAdjutant[25];
 
-			for(int i=0; i<ࢷ.ࢎ.Length; i++)
+			for(int i=0; i<TestMobWaveInfo.ࢎ.Length; i++)
 			{
-				DataManager.ࣀ.ࢎ[i] = ࢷ.ࢎ[i];
+				DataManager.ࣀ.ࢎ[i] = TestMobWaveInfo.ࢎ[i];
 			}
 
-			ࢷ = new AdjutantMobWaveInfo();
-			ࢷ.ࢎ = new stAdjutant[25];
+			TestMobWaveInfo = new AdjutantMobWaveInfo();
+			TestMobWaveInfo.ࢎ = new stAdjutant[25];
 		}
 		else
 		{
@@ -39,23 +50,23 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	public GameObject iuq
 	{
-		get { return hzx; }
+		get { return m_MouseCursorImage; }
 	}
 
 	public bool iur
 	{
-		get { return ࢦ; }
+		get { return arrowForceUpdatePos; }
 	}
 
 	public bool ࡻ
 	{
-		get { return hzy; }
+		get { return enableSelectDominion3DClick; }
 	}
 
 	public bool ius
 	{
-		get { return iak; }
-		set { iak = value; }
+		get { return iusEnabled; }
+		set { iusEnabled = value; }
 	}
 
 	void Update()
@@ -65,13 +76,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 		// A non-empty ian means an earlier SetArrow call could not find its target, so the call is
 		// retried every frame until the object exists.
-		if (string.IsNullOrEmpty(ࢫ.ian) == false)
+		if (string.IsNullOrEmpty(findUIObjectForArrow.ian) == false)
 		{
-			GameObject go = SetArrow(ࢫ.ian, (Vector3)ࢫ.ࠀ, ࢫ.iao, ࢫ.ࢋ, ࢫ.iap);
+			GameObject go = SetArrow(findUIObjectForArrow.ian, (Vector3)findUIObjectForArrow.ࠀ, findUIObjectForArrow.iao, findUIObjectForArrow.ࢋ, findUIObjectForArrow.iap);
 			if (go != null)
 			{
 				// set arrow 에 성공했다면 string 변수를 비워서 다음 튜토리얼 단계에서 사용할 수 있도록 돌린다.
-				ࢫ.ian = null;
+				findUIObjectForArrow.ian = null;
 			}
 		}
 	}
@@ -80,17 +91,17 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		// The callback runs once, on the first frame the countdown reaches zero; while it counts
 		// down, IgnoreInput returns true.
-		if (0f < iai)
+		if (0f < delayTime)
 		{
-			iai -= Time.deltaTime;
+			delayTime -= Time.deltaTime;
 
-			if (iai <= 0f)
+			if (delayTime <= 0f)
 			{
-				iai = 0f;
-				if(ࠂ != null)
+				delayTime = 0f;
+				if(delayCallback != null)
 				{
-					ࠂ();
-					ࠂ = null;
+					delayCallback();
+					delayCallback = null;
 				}
 			}
 		}
@@ -101,13 +112,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	// 현재 튜토리얼 순서가 몇번째인지 반환
 	public int GetTutorialIndex()
 	{
-		return ࢀ;
+		return currentTutorialIndex;
 	}
 
 	// 현재 튜토리얼 순서중 몇번째 단계인지 반환
 	public int GetStageIndex()
 	{
-		return hzw;
+		return currentDialogIndex;
 	}
 
 	// 현재 튜토리얼 단계를 몇 단계 뛰어넘는다.
@@ -115,14 +126,14 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		for (int i = 0; i < aStageIndex; i++)
 		{
-			if (ࢬ.Count == 0)
+			if (tutorialDialogList.Count == 0)
 				return false;
 
-			ࡲ = ࢬ[0];
-			ࢬ.RemoveAt(0);
-			hzw = ࡲ.btb;
+			currentDialog = tutorialDialogList[0];
+			tutorialDialogList.RemoveAt(0);
+			currentDialogIndex = currentDialog.btb;
 
-			if (hzw == aStageIndex)
+			if (currentDialogIndex == aStageIndex)
 			{
 				return NextStage();
 			}
@@ -136,7 +147,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		// BeginTutorial sets hzw to 0 and a successful SetTutorialCallback resets it to 0, so hzw
 		// stays 0 outside a running stage.
-		if (hzw == 0)
+		if (currentDialogIndex == 0)
 			return false;
 
 		return true;
@@ -146,7 +157,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	// 인수로 튜토리얼 인덱스와 단계 인덱스를 넣어줬을 때 역시 튜토리얼이고 두개가 같다면 true를 반환한다.
 	public bool IsTutorial(int aTutorialIndex, int aStageIndex)
 	{
-		if (aTutorialIndex == ࢀ && aStageIndex == hzw)
+		if (aTutorialIndex == currentTutorialIndex && aStageIndex == currentDialogIndex)
 			return true;
 
 		return false;
@@ -157,10 +168,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		// Completion flags are offset by one: tutorial 0 is read from bzr[1]. An index whose slot
 		// falls past the array end counts as not completed.
-		if (aIndex < 0 || aIndex + 1 >= DataManager.ࠕ.bzr.Length)
+		if (aIndex < 0 || aIndex + 1 >= DataManager.g_UserData.bzr.Length)
 			return false;
 
-		if (DataManager.ࠕ.bzr[aIndex+1] != 0)
+		if (DataManager.g_UserData.bzr[aIndex+1] != 0)
 			return true;
 
 		return false;
@@ -168,7 +179,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	public void Init(GameObject self)
 	{
-		ࢴ = self;
+		TutorialFocus = self;
 	}
 
 	// 튜토리얼 시작
@@ -176,21 +187,21 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		// Resets the stage to 0 and rebuilds the dialog queue from every entry whose tutorial
 		// index matches; the reward is the first entry keyed index+1.
-		ࢀ = index;
-		hzw = 0;
+		currentTutorialIndex = index;
+		currentDialogIndex = 0;
 
-		ࡲ = new stTutorialDialog();
-		ࡷ = new stTutorialReward();
+		currentDialog = new stTutorialDialog();
+		currentReward = new stTutorialReward();
 
 		// 대화 리스트를 초기화 한다.
-		ࢬ.Clear();
+		tutorialDialogList.Clear();
 
 		// 전체 대화 리스트에서 현재 튜토리얼에 해당하는 리스트를 추출해 낸다.
 		foreach (stTutorialDialog temp in DataManager.ࡤ)
 		{
 			if (temp.ࠍ == index)
 			{
-				ࢬ.Add(temp);
+				tutorialDialogList.Add(temp);
 			}
 		}
 
@@ -198,20 +209,20 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			if(temp.ࠁ == index+1)
 			{
-				ࡷ = temp;
+				currentReward = temp;
 				break;
 			}
 		}
 
 		// With no dialogs the call returns false and StartTutorialStage is never sent.
-		if (ࢬ.Count <= 0)
+		if (tutorialDialogList.Count <= 0)
 		{
 			DataManager.DebugLog("<color=rime>Tutorial Dialog not found.</color>");
 			return false;
 		}
 
 		// A missing reward is only logged, and the tutorial still starts.
-		if (ࡷ.ࠁ <= 0)
+		if (currentReward.ࠁ <= 0)
 		{
 			DataManager.DebugLogError("Tutorial Reward not found.");
 		}
@@ -228,37 +239,37 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		// The tutorial index advances even when BeginTutorial fails, so a failed call leaves ࢀ
 		// pointing at the missing tutorial.
-		ࢀ++;
+		currentTutorialIndex++;
 
-		return BeginTutorial(ࢀ);
+		return BeginTutorial(currentTutorialIndex);
 	}
 
 	public bool NextStage(EventDelegate aLinkEvent = null)
 	{
-		if (ࢬ.Count == 0)
+		if (tutorialDialogList.Count == 0)
 		{
-			DataManager.DebugLog("[NextStage Failed] Tutorial(" + ࢀ + ", " + hzw + ")");
+			DataManager.DebugLog("[NextStage Failed] Tutorial(" + currentTutorialIndex + ", " + currentDialogIndex + ")");
 			return false;
 		}
 
 		// 다이얼로그를 표시한다.
-		ࡲ = ࢬ[0];
-		ࢬ.RemoveAt(0);
-		hzw = ࡲ.btb;
+		currentDialog = tutorialDialogList[0];
+		tutorialDialogList.RemoveAt(0);
+		currentDialogIndex = currentDialog.btb;
 
 		// The text "NONE" or an empty text shows no dialog and hooks no confirm event; only the
 		// stage number advances.
-		if (string.IsNullOrEmpty(ࡲ.ࡦ) == false && ࡲ.ࡦ != "NONE")
+		if (string.IsNullOrEmpty(currentDialog.ࡦ) == false && currentDialog.ࡦ != "NONE")
 		{
-			CreateTutorialDialog(ࡲ.ࡦ, aLinkEvent);
+			CreateTutorialDialog(currentDialog.ࡦ, aLinkEvent);
 			
 			// Confirming the dialog sends TutorialEventNN_MM for the stage that is current at
 			// confirm time.
 			EventDelegate tempEvent = new EventDelegate(() => FinishedTutorialStage());
-			ࠌ.AddConfirmEvent(tempEvent);
+			tutorialUI.AddConfirmEvent(tempEvent);
 		}
 
-		DataManager.DebugLog("[NextStage Success] Tutorial(" + ࢀ + ", " + hzw + ")");
+		DataManager.DebugLog("[NextStage Success] Tutorial(" + currentTutorialIndex + ", " + currentDialogIndex + ")");
 		return true;
 	}
 
@@ -269,36 +280,36 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		// With ࢀ = 3 this sends "TutorialStart03". A missing receiver is allowed here, but the
 		// event and finished messages use the default options and require one.
-		string method = string.Format("TutorialStart{0:D2}", ࢀ);
+		string method = string.Format("TutorialStart{0:D2}", currentTutorialIndex);
 		SendMessage(method, SendMessageOptions.DontRequireReceiver);
 	}
 
 	private void FinishedTutorialStage()
 	{
-		string method = string.Format("TutorialEvent{0:D2}_{1:D2}", ࢀ, hzw);
+		string method = string.Format("TutorialEvent{0:D2}_{1:D2}", currentTutorialIndex, currentDialogIndex);
 		SendMessage(method);
 	}
 
 	private void FinishedTutorial()
 	{
-		string method = string.Format("TutorialFinished{0:D2}", ࢀ);
+		string method = string.Format("TutorialFinished{0:D2}", currentTutorialIndex);
 		SendMessage(method);
 	}
 
 	// 다이얼로그 생성
 	public void CreateTutorialDialog(string aText, EventDelegate aLinkEvent)
 	{
-		GameObject prefDialog = MainController.ࡳ.LoadNGUIPrefab("NGUI_PRF_Tutorial_Dialog");
-		GameObject go = NGUITools.AddChild(ࢴ, prefDialog);
+		GameObject prefDialog = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_Tutorial_Dialog");
+		GameObject go = NGUITools.AddChild(TutorialFocus, prefDialog);
 
-		ࠌ = go.GetComponent<NGUITutorialUIDialog>();
-		ࠌ.SetDialog(aText, aLinkEvent);
+		tutorialUI = go.GetComponent<NGUITutorialUIDialog>();
+		tutorialUI.SetDialog(aText, aLinkEvent);
 	}
 
 	// 튜토리얼 보상 정보를 넘겨준다.
 	public stTutorialReward GetTutorialReward()
 	{
-		return ࡷ;
+		return currentReward;
 	}
 
 	public void FocusButton(string aButtonName, EventDelegate.Callback aCallback)
@@ -306,17 +317,17 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		EventDelegate e = new EventDelegate(aCallback);
 		// The first callback registered for a name wins; later registrations for that name are
 		// ignored until it is pressed or cleared.
-		if (iah.ContainsKey(aButtonName) == false)
+		if (focusButtonList.ContainsKey(aButtonName) == false)
 		{
-			iah.Add(aButtonName, e);
+			focusButtonList.Add(aButtonName, e);
 		}
 	}
 
 	public void FocusButton(string aButtonName, EventDelegate aButtonDelegate)
 	{
-		if (iah.ContainsKey(aButtonName) == false)
+		if (focusButtonList.ContainsKey(aButtonName) == false)
 		{
-			iah.Add(aButtonName, aButtonDelegate);
+			focusButtonList.Add(aButtonName, aButtonDelegate);
 		}
 	}
 
@@ -326,11 +337,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	// arrow 를 활성화 시킨다.
 	public void EnableArrow(bool aEnable)
 	{
-		if (hzx == null)
+		if (m_MouseCursorImage == null)
 			return;
 
 		// SetActive() 는 transform 을 자동으로 업데이트 해주지 않는다.
-		NGUITools.SetActive(hzx.gameObject, aEnable);
+		NGUITools.SetActive(m_MouseCursorImage.gameObject, aEnable);
 	}
 
 	/// <summary> 튜토리얼 화살표를 원하는 위치에 세팅 해준다
@@ -340,7 +351,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	/// <param name="aUseArrow"> : true 일 때 Arrow 를 사용한다.</param>
 	/// <param name="aPanelDepth"> : FX 와 Arrow 의 sort order 를 역순으로 조정하려 할 때 aPanelDepth 값 을 조정한다.</param>
 	/// </summary>
-	public GameObject SetArrow(string aObjectName, Vector3 aPos, bool aUseFX = true, bool aUseArrow = true, int aPanelDepth = -1)
+	public GameObject SetArrow(string aObjectName, Vector3 aPos = default(Vector3), bool aUseFX = true, bool aUseArrow = true, int aPanelDepth = -1)
 	{
 		// When the target is missing the arguments are stashed in ࢫ and null is returned, so
 		// Update can retry later.
@@ -348,44 +359,44 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// gameobject find 가 실패했을 경우 return null
 		if (targetUI == null)
 		{
-			ࢫ.ian = aObjectName;
-			ࢫ.ࠀ = (Vector2)aPos;
-			ࢫ.iao = aUseFX;
-			ࢫ.ࢋ = aUseArrow;
-			ࢫ.iap = aPanelDepth;
+			findUIObjectForArrow.ian = aObjectName;
+			findUIObjectForArrow.ࠀ = (Vector2)aPos;
+			findUIObjectForArrow.iao = aUseFX;
+			findUIObjectForArrow.ࢋ = aUseArrow;
+			findUIObjectForArrow.iap = aPanelDepth;
 		}
 
 		if (targetUI != null)
 		{
 			// attach arrow prefab
 
-			if (ࠑ == null)
+			if (arrowPrefab == null)
 			{
-				ࠑ = MainController.ࡳ.LoadNGUIPrefab("NGUI_PRF_Tutorial_Arrow");
+				arrowPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_Tutorial_Arrow");
 			}
 
 			// Only one arrow exists at a time; the previous one is destroyed immediately before
 			// the new one is parented to the target.
-			if (hzx != null)
+			if (m_MouseCursorImage != null)
 			{
-				DestroyImmediate(hzx);
-				hzx = null;
+				DestroyImmediate(m_MouseCursorImage);
+				m_MouseCursorImage = null;
 			}
 
 
-			hzz.ian = aObjectName;
-			hzz.ࠀ = (Vector2)aPos;
-			hzz.iao = aUseFX;
-			hzz.ࢋ = aUseArrow;
-			hzz.iap = aPanelDepth;
+			ShortCut.ian = aObjectName;
+			ShortCut.ࠀ = (Vector2)aPos;
+			ShortCut.iao = aUseFX;
+			ShortCut.ࢋ = aUseArrow;
+			ShortCut.iap = aPanelDepth;
 
-			hzx = (GameObject)Instantiate(ࠑ);
-			hzx.transform.parent = targetUI.transform;
-			hzx.transform.localPosition = aPos;
-			hzx.transform.localRotation = Quaternion.identity;
-			hzx.transform.localScale = new Vector3(1f, 1f, 1f);
+			m_MouseCursorImage = (GameObject)Instantiate(arrowPrefab);
+			m_MouseCursorImage.transform.parent = targetUI.transform;
+			m_MouseCursorImage.transform.localPosition = aPos;
+			m_MouseCursorImage.transform.localRotation = Quaternion.identity;
+			m_MouseCursorImage.transform.localScale = new Vector3(1f, 1f, 1f);
 
-			NGUITutorialArrow cs = hzx.GetComponent<NGUITutorialArrow>();
+			NGUITutorialArrow cs = m_MouseCursorImage.GetComponent<NGUITutorialArrow>();
 			if (cs != null)
 			{
 				cs.EnableFX(aUseFX);
@@ -397,7 +408,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 				}
 			}
 
-			return hzx;
+			return m_MouseCursorImage;
 		}
 
 		return null;
@@ -406,35 +417,35 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	public void OnPressFocusButton(string aButtonName)
 	{
 		// Each registered callback fires once and is removed even when it is null.
-		if(iah.ContainsKey(aButtonName))
+		if(focusButtonList.ContainsKey(aButtonName))
 		{
-			EventDelegate callback = iah[aButtonName];
+			EventDelegate callback = focusButtonList[aButtonName];
 			if(callback != null)
 			{
 				callback.Execute();
 			}
-			iah.Remove(aButtonName);
+			focusButtonList.Remove(aButtonName);
 		}
 	}
 
 	public void ClearFocusButton()
 	{
-		iah.Clear();
+		focusButtonList.Clear();
 	}
 
 	public bool HasFocusButton()
 	{
-		return 0 < iah.Count && true;
+		return 0 < focusButtonList.Count && true;
 	}
 
 	public bool IsFocusButton(string aButtonName)
 	{
-		return iah.ContainsKey(aButtonName);
+		return focusButtonList.ContainsKey(aButtonName);
 	}
 
 	public bool IgnoreInput()
 	{
-		if (0f < iai)
+		if (0f < delayTime)
 		{
 			return true;
 		}
@@ -444,23 +455,23 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	public void Delay(float aDelayTime, EventDelegate.Callback aCallback)
 	{
-		iai = aDelayTime;
-		ࠂ = aCallback;
+		delayTime = aDelayTime;
+		delayCallback = aCallback;
 	}
 
 	public void EndTutorial()
 	{
 		// Records the completion slot index that the callback sets when the server sends no full
 		// tutorial array.
-		iaj = (ࢀ + 1);
+		endTutorialSlot = (currentTutorialIndex + 1);
 		NGUIWaitScreen.Begin(true);
 
-		MainController.ࡳ.SCV_SetTutorial(ࢀ + 1, SetTutorialCallback);
+		MainController.dataMgr.SCV_SetTutorial(currentTutorialIndex + 1, SetTutorialCallback);
 	}
 
 	public void EndTutorialPromition(int aChangeItemTKey)
 	{
-		iaj = (ࢀ + 1);
+		endTutorialSlot = (currentTutorialIndex + 1);
 		int itemPos = -1;
 
 		stItemList itemlist;
@@ -472,7 +483,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 		NGUIWaitScreen.Begin(true);
 
-		MainController.ࡳ.SCV_SetTutorial_And_Promotion(ࢀ + 1, itemPos, SetTutorialCallback);
+		MainController.dataMgr.SCV_SetTutorial_And_Promotion(currentTutorialIndex + 1, itemPos, SetTutorialCallback);
 	}
 
 	private void SetTutorialCallback(WWWProxy aProxy)
@@ -480,16 +491,16 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		NGUIWaitScreen.End();
 		// A transport error and a non-success result code both go to TutorialNetworkError; hzw is
 		// reset and the finished message sent only on SUCCESS.
-		if (aProxy.iux != null)
+		if (aProxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>SetTutorialCallback : Server Error</color>");
-			TutorialNetworkError(hzg, -1);
+			TutorialNetworkError(resumeFunc, -1);
 		}
-		else if (aProxy.ࢠ)
+		else if (aProxy.isDone)
 		{
-			DataManager.DebugLog("SetTutorialCallback : " + aProxy.iuy);
+			DataManager.DebugLog("SetTutorialCallback : " + aProxy.text);
 
-			JSONNode root = JSON.Parse(aProxy.iuy);
+			JSONNode root = JSON.Parse(aProxy.text);
 
 			int nValue  = int.Parse(root["result"]);
 			DataManager.DebugLog("nValue : " + nValue);
@@ -506,12 +517,12 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
                     {
                         // The server array overwrites flags from slot 0 and assumes it is no
                         // longer than bzr.
-                        DataManager.ࠕ.bzr[i] = tuts[i].AsInt;
+                        DataManager.g_UserData.bzr[i] = tuts[i].AsInt;
                     }
                 }
                 else
                 {
-                    DataManager.ࠕ.bzr[iaj] = 1;
+                    DataManager.g_UserData.bzr[endTutorialSlot] = 1;
                 }
                 
 
@@ -528,7 +539,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 					if (data[rewardType].Value == "GOLD")
 					{
-						DataManager.ࠕ.byv += data[reward].AsInt;
+						DataManager.g_UserData.byv += data[reward].AsInt;
 					}
 					else if (data[rewardType].Value == "ADJUTANT")
 					{
@@ -539,7 +550,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 					}
 					else if (data[rewardType].Value == "SKILLPOINT")
 					{
-						DataManager.ࠐ.ࡑ += data[reward].AsInt;
+						DataManager.CheckSelectedChar.ࡑ += data[reward].AsInt;
 					}
 					else if (data[rewardType].Value == "ADJUTANT_RANDOM")
 					{
@@ -554,7 +565,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 								adjutant.ParseSCV(node);
                                 DataManager.AddAdjutant(adjutant);
                                 // ࢎ keeps only the bmt of the last adjutant in the list.
-                                ࢎ = adjutant.bmt;
+                                TutorialRewardAdjutantName = adjutant.strDefaultKey;
 
 							}
 						}
@@ -565,12 +576,12 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 						if (node != null)
 						{
-							DataManager.ࠕ.byv += node["gold"].AsInt;
+							DataManager.g_UserData.byv += node["gold"].AsInt;
 
 							stItem myitem = new stItem();
 							myitem.ParseSCV(node["data"]);
 							myitem.ࢺ = 1;
-							DataManager.ࠐ.ࢱ[ࣁ] = myitem;
+							DataManager.CheckSelectedChar.ࢱ[currEquipItemIdx] = myitem;
 						}
 					}
 					else if (data[rewardType].Value == "JEWEL")
@@ -579,7 +590,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 						if (node != null)
 						{
-							DataManager.ࠕ.byw += node["rewardRuby"].AsInt;
+							DataManager.g_UserData.byw += node["rewardRuby"].AsInt;
 						}
 					}
 					else if (data[rewardType].Value == "ADJUTANT_GACHA")
@@ -605,10 +616,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 								for (int j = 0; j < riceList.Count; j++)
 								{
 									// Rice counts beyond the local array length are dropped.
-									if (j < DataManager.ࠕ.ࠋ.Length)
+									if (j < DataManager.g_UserData.ࠋ.Length)
 									{
 										JSONNode numberNode = riceList[j];
-										DataManager.ࠕ.ࠋ[j] = numberNode["count"].AsInt;
+										DataManager.g_UserData.ࠋ[j] = numberNode["count"].AsInt;
 									}
 								}
 							}
@@ -617,38 +628,38 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 				}
                 
 				// 튜토리얼 보상 data get 완료 후 튜토리얼 완료 이벤트 호출
-				hzw = 0;
+				currentDialogIndex = 0;
 				FinishedTutorial();
 
-                if (ࡑ != null)
+                if (lobbyScene != null)
                 {
-                    ࡑ.SendMessage("RefreshTopContainer");
+                    lobbyScene.SendMessage("RefreshTopContainer");
                 }
  			}
 			else
 			{
-				TutorialNetworkError(hzg, nValue);
+				TutorialNetworkError(resumeFunc, nValue);
 			}
 		}
     }
 
     public void SetTutorialDialogDepth(int depth)
 	{
-		if (ࠌ != null)
+		if (tutorialUI != null)
 		{
-			ࠌ.SetDepth(depth);
+			tutorialUI.SetDepth(depth);
 		}
 	}
 
 	public void SetArrowForceUpdatePos(bool aValue)
 	{
-		ࢦ = aValue;
+		arrowForceUpdatePos = aValue;
 	}
 
 
 	public void EnableSelectDominion3DClick(bool aEnable)
 	{
-		hzy = aEnable;
+		enableSelectDominion3DClick = aEnable;
 	}
 
 	public struct stFindUIObjectForArrow

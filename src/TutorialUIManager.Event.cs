@@ -4,6 +4,9 @@ using SimpleJSON;
 
 public partial class TutorialUIManager : Singleton<TutorialUIManager>
 {
+    // The character list saved before tutorial 15 changes it, restored after.
+    protected ArrayList oldCharacterList;
+
     // 튜토리얼 13 // 우상단 도미니언 정보창
     public void TutorialEvent13_04_03()
     {
@@ -23,7 +26,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
         // Slot 0 pairs key index 0 with argument 0. The second release uses index 1 with argument
         // 1, and the two must stay in step.
-        MainController.GetInstance().SCV_ReleaseAdjutant(DataManager.GetInstance().m_astrJangryoKeys[0], 0, TutorialEvent13_04_02_01ReleaseAdjutantCallback);
+        MainController.dataMgr.SCV_ReleaseAdjutant(DataManager.GetInstance().m_astrJangryoKeys[0], 0, TutorialEvent13_04_02_01ReleaseAdjutantCallback);
     }
 
     private void TutorialEvent13_04_02_02()
@@ -33,7 +36,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         NGUIMessageBox.CloseCurrentMessageBox();
         NGUIWaitScreen.Begin();
 
-        MainController.GetInstance().SCV_ReleaseAdjutant(DataManager.GetInstance().m_astrJangryoKeys[1], 1, TutorialEvent13_04_02_02ReleaseAdjutantCallback);
+        MainController.dataMgr.SCV_ReleaseAdjutant(DataManager.GetInstance().m_astrJangryoKeys[1], 1, TutorialEvent13_04_02_02ReleaseAdjutantCallback);
     }
 
     private void TutorialEvent13_04_02_01ReleaseAdjutantCallback(WWWProxy _Proxy)
@@ -42,18 +45,18 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         // a response that is neither a network error nor a success, releases it.
         NGUIWaitScreen.End();
 
-        if (_Proxy.IsNetworkError() == true)
+        if (_Proxy.has_error == true)
         {
             DataManager.DebugLog("<color=red>TutorialEvent13_04_02_01ReleaseAdjutantCallback : Cannot Connect to Server</color>");
             // -1 is passed as the error code for a connection failure. Server errors pass their
             // own result value instead. Both retry the same release step.
             TutorialNetworkError(TutorialEvent13_04_02_01, -1);
         }
-        else if (_Proxy.IsSuccess() == true)
+        else if (_Proxy.isDone == true)
         {
-            DataManager.DebugLog("TutorialEvent13_04_02_01ReleaseAdjutantCallback : " + _Proxy.getCoreString());
+            DataManager.DebugLog("TutorialEvent13_04_02_01ReleaseAdjutantCallback : " + _Proxy.text);
 
-            JSONNode node = JSON.Parse(_Proxy.getCoreString());
+            JSONNode node = JSON.Parse(_Proxy.text);
 
             // int.Parse throws if "result" is missing or not numeric. The wait screen has already
             // ended by then, and no retry path is reached.
@@ -90,16 +93,16 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         NGUIWaitScreen.End();
 
-        if (_Proxy.IsNetworkError() == true)
+        if (_Proxy.has_error == true)
         {
             DataManager.DebugLog("<color=red>TutorialEvent13_04_02_02ReleaseAdjutantCallback : Cannot Connect to Server</color>");
             TutorialNetworkError(TutorialEvent13_04_02_02, -1);
         }
-        else if (_Proxy.IsSuccess() == true)
+        else if (_Proxy.isDone == true)
         {
-            DataManager.DebugLog("TutorialEvent13_04_02_02ReleaseAdjutantCallback : " + _Proxy.getCoreString());
+            DataManager.DebugLog("TutorialEvent13_04_02_02ReleaseAdjutantCallback : " + _Proxy.text);
 
-            JSONNode node = JSON.Parse(_Proxy.getCoreString());
+            JSONNode node = JSON.Parse(_Proxy.text);
 
             int nValue = int.Parse(node["result"]);
 
@@ -133,7 +136,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent13_05");
 
-        SelectDominionScene3D kSelectDominionScene3D = TutorialUIManager.GetInstance().iab;
+        SelectDominionScene3D kSelectDominionScene3D = TutorialUIManager.GetInstance().selectDominionScene;
         kSelectDominionScene3D.OnTutorialDominionAttack();
 
         NextStage();
@@ -165,7 +168,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent13_05_02");
 
-        SelectDominionScene3D kSelectDominionScene3D = TutorialUIManager.GetInstance().iab;
+        SelectDominionScene3D kSelectDominionScene3D = TutorialUIManager.GetInstance().selectDominionScene;
         // The dialog is reparented under the dominion UI place.
         Init(kSelectDominionScene3D.nguiWidget.dominionUIPlace.gameObject);
 
@@ -184,7 +187,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
         // hzg is set to this step before EndTutorial. Every tutorial end step in this file follows
         // the same order.
-        hzg = TutorialEvent13_08;
+        resumeFunc = TutorialEvent13_08;
 
         EndTutorial();
     }
@@ -200,7 +203,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialFinished13_OK");
 
-        SelectDominionScene3D kSelectDominionScene3D = TutorialUIManager.GetInstance().iab;
+        SelectDominionScene3D kSelectDominionScene3D = TutorialUIManager.GetInstance().selectDominionScene;
         kSelectDominionScene3D.OnTutorialDominionAttackEnd();
     }
 
@@ -210,7 +213,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent14_01");
 
-        GuildScene kGuildScene = TutorialUIManager.GetInstance().iac;
+        GuildScene kGuildScene = TutorialUIManager.GetInstance().guildScene;
         kGuildScene.EnableDescriptionView(true);
 
         NextStage();
@@ -221,7 +224,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent14_02");
 
-        iac.EnableDescriptionView(false);
+        guildScene.EnableDescriptionView(false);
         
         NextStage();
     }
@@ -231,9 +234,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         DataManager.DebugLog("TutorialEvent14_03");
 
         // ࢆ is reset to 0 before the tutorial ends, as in the other end steps.
-        ࢆ = 0f;
+        requestTime = 0f;
 
-        hzg = TutorialEvent14_03;
+        resumeFunc = TutorialEvent14_03;
         EndTutorial();
     }
 
@@ -264,10 +267,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent15_02");
 
-        TutorialUIManager.GetInstance().ࡸ.OnClickPurchaseHero_Tutorial();
+        TutorialUIManager.GetInstance().heroesScene.OnClickPurchaseHero_Tutorial();
 
         // UITutorialDialog 를 유저쪽 상점 화면으로 옮겨준다.
-        Init(TutorialUIManager.GetInstance().iad.nguiWidget.tutorialDialogPlace.gameObject);
+        Init(TutorialUIManager.GetInstance().createCharacterScene.nguiWidget.tutorialDialogPlace.gameObject);
 
         ClearFocusButton();
         NextStage();
@@ -279,7 +282,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
         // The list is copied here, before RemoveRange and Add below change m_CharacterList.
         // TutorialEvent15_05 restores from this copy.
-        hzj = new ArrayList(DataManager.GetInstance().m_CharacterList);
+        oldCharacterList = new ArrayList(DataManager.GetInstance().m_CharacterList);
 
         // hzk must be at least as long as m_insCharacterSlot, or this loop throws.
         for (int nIndex = 0; nIndex < DataManager.GetInstance().m_insCharacterSlot.Length; ++nIndex)
@@ -290,7 +293,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         stCharacterBasic kStCharacterBasic;
         // If the basic info for the sample hero is missing, the tutorial ends before the character
         // list is changed.
-        if (DataManager.m_dicCharacterBasicInfoFromID.TryGetValue(TutorialUIManager.ࡹ, out kStCharacterBasic) == false)
+        if (DataManager.m_dicCharacterBasicInfoFromID.TryGetValue(TutorialUIManager.JangryoName, out kStCharacterBasic) == false)
         {
             TutorialEvent15_06();
             return;
@@ -299,8 +302,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         stCharacter kStCharacter = new stCharacter();
         kStCharacter.SetBasic(kStCharacterBasic);
         // The sample hero starts at level 7.
-        kStCharacter.m_nLevel = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)7;
-        kStCharacter.m_nExp_Cur = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)int.MaxValue;         // 튜토리얼 팝업에서 레벨업 하지 않도록 경험치를 높게 잡는다.
+        kStCharacter.nLevel = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)7;
+        kStCharacter.nExp = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)int.MaxValue;         // 튜토리얼 팝업에서 레벨업 하지 않도록 경험치를 높게 잡는다.
 
         if (DataManager.GetInstance().m_CharacterList.Count > 1)
         {
@@ -311,10 +314,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
         DataManager.GetInstance().m_CharacterList.Add(kStCharacter);
 
-        TutorialUIManager.GetInstance().iad.GotoHerosScene_Tutorial();
+        TutorialUIManager.GetInstance().createCharacterScene.GotoHerosScene_Tutorial();
 
         // 튜토리얼의 다이얼로그를 관리하는 객체가 바뀜.
-        HeroesScene kHeroesScene = TutorialUIManager.GetInstance().ࡸ;
+        HeroesScene kHeroesScene = TutorialUIManager.GetInstance().heroesScene;
         // After the scene change, the dialog is reparented under the heroes view's dialog place.
         Init(kHeroesScene.m_NGUIHeroesView.tutorialDialogPlace.gameObject);
 
@@ -325,7 +328,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent15_04");
 
-        HeroesScene kHeroesScene = TutorialUIManager.GetInstance().ࡸ;
+        HeroesScene kHeroesScene = TutorialUIManager.GetInstance().heroesScene;
         kHeroesScene.EnableTutorialView(true);
 
         SetArrow("TextureHeroSlot02", Vector3.zero, true, false);
@@ -350,7 +353,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         DataManager.DebugLog("TutorialEvent15_05");
 
         // 다른 튜토리얼을 준비해줘야 할 수도 있으니 데이터는 무조껀 돌려주자.
-        DataManager.GetInstance().m_CharacterList = new ArrayList(hzj);
+        DataManager.GetInstance().m_CharacterList = new ArrayList(oldCharacterList);
 
         // The slot array is written back element by element from hzk, matching the backup loop in
         // TutorialEvent15_03.
@@ -359,7 +362,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             DataManager.GetInstance().m_insCharacterSlot[nIndex] = hzk[nIndex];
         }
 
-        HeroesScene kHeroesScene = TutorialUIManager.GetInstance().ࡸ;
+        HeroesScene kHeroesScene = TutorialUIManager.GetInstance().heroesScene;
         kHeroesScene.EnableTutorialView(false);
 
         ClearFocusButton();
@@ -371,9 +374,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent15_06");
 
-        ࢆ = 0f;
+        requestTime = 0f;
 
-        hzg = TutorialEvent15_06;
+        resumeFunc = TutorialEvent15_06;
         EndTutorial();
     }
 
@@ -395,7 +398,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent16_01");
 
-        ࢆ = 0f;
+        requestTime = 0f;
 
         // The real adjutant data is backed up before any sample is added. Every exit from tutorial
         // 16 goes through TutorialEvent16_10, which restores it.
@@ -404,8 +407,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         stAdjutant kStAdjutant_2 = CreateTempAdjutant("TutorialAdjutant_1", "C_9Boss_Gong_Kwanwoo_Tier6", 1, false);
         // Both equip slots of the first sample are emptied so the sample item can be equipped in
         // the following steps.
-        kStAdjutant_2.astrEquip[0] = null;
-        kStAdjutant_2.astrEquip[1] = null;
+        kStAdjutant_2.strEquipItemUID[0] = null;
+        kStAdjutant_2.strEquipItemUID[1] = null;
 
         DataManager.AddAdjutant(kStAdjutant_2);
 
@@ -417,7 +420,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         stAdjutantEquipItem kStAdjutantEquipItem = CreateTempAdjutantItem("TutorialAdjutantEquipItem", 113);
         DataManager.GetInstance().m_AdjutantEquipList.Add(kStAdjutantEquipItem);
 
-        LobbyScene kLobbyScene = TutorialUIManager.GetInstance().ࡑ;
+        LobbyScene kLobbyScene = TutorialUIManager.GetInstance().lobbyScene;
         kLobbyScene.RunOverlapScene(kLobbyScene.nguiWidget.InvenScenePrefab);
 
         InventoryScene m_InventoryScene = kLobbyScene.m_CurrentScene as InventoryScene;
@@ -438,7 +441,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent16_02");
 
-        LobbyScene kLobbyScene = TutorialUIManager.GetInstance().ࡑ;
+        LobbyScene kLobbyScene = TutorialUIManager.GetInstance().lobbyScene;
         InventoryScene m_InventoryScene = kLobbyScene.m_CurrentScene as InventoryScene;
 
         if (m_InventoryScene != null)
@@ -460,7 +463,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent16_03");
 
-        LobbyScene kLobbyScene = TutorialUIManager.GetInstance().ࡑ;
+        LobbyScene kLobbyScene = TutorialUIManager.GetInstance().lobbyScene;
         InventoryScene m_InventoryScene = kLobbyScene.m_CurrentScene as InventoryScene;
 
         if (m_InventoryScene != null)
@@ -594,9 +597,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent16_10_01");
 
-        ࢆ = 0f;
+        requestTime = 0f;
 
-        hzg = TutorialEvent16_10;
+        resumeFunc = TutorialEvent16_10;
         EndTutorial();
     }
 
@@ -612,7 +615,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         // 뒤로가기 버튼을 클릭해서 메인 화면으로 이동시킨다.
         DataManager.DebugLog("TutorialFinished16OK");
 
-        LobbyScene kLobbyScene = TutorialUIManager.GetInstance().ࡑ;
+        LobbyScene kLobbyScene = TutorialUIManager.GetInstance().lobbyScene;
         InventoryScene m_InventoryScene = kLobbyScene.m_CurrentScene as InventoryScene;
 
         if (m_InventoryScene != null)
@@ -628,7 +631,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent17_01");
         
-        ࢆ = 0f;
+        requestTime = 0f;
 
         // The backup is taken before the five samples are added. TutorialEvent17_09 restores it.
         BackupAdjutant();
@@ -669,7 +672,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         ClearFocusButton();
         EnableArrow(false);
 
-        TutorialUIManager.GetInstance().ࠊ.OnClickTutorialTeamBuffInfo();
+        TutorialUIManager.GetInstance().adjutantPVPLobby.OnClickTutorialTeamBuffInfo();
 
         // 팝업이 Overlap 된 Scene 이 스택으로 묶인다.
         SetTutorialDialogDepth(110);
@@ -692,7 +695,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent17_06");
 
-        TutorialUIManager.GetInstance().ࠊ.OnClickTutorialTeamBuffInfoClose();
+        TutorialUIManager.GetInstance().adjutantPVPLobby.OnClickTutorialTeamBuffInfoClose();
 
         NextStage();
 
@@ -705,7 +708,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent17_07");
 
-        TutorialUIManager.GetInstance().ࠊ.OnClickTutorialBattleReady();
+        TutorialUIManager.GetInstance().adjutantPVPLobby.OnClickTutorialBattleReady();
 
         ClearFocusButton();
         // Auto select leads to TutorialEvent17_07_01 without a NextStage call here. The stage
@@ -718,7 +721,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent17_07_01");
 
-        TutorialUIManager.GetInstance().ࠊ.OnClickTutorialAutoSetting();
+        TutorialUIManager.GetInstance().adjutantPVPLobby.OnClickTutorialAutoSetting();
 
         NextStage();
 
@@ -735,7 +738,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
         // No NextStage call is made here. The flow continues through the public
         // TutorialEvent17_09.
-        TutorialUIManager.GetInstance().ࠊ.OnClickTutorialBattleStart();
+        TutorialUIManager.GetInstance().adjutantPVPLobby.OnClickTutorialBattleStart();
     }
 
     public void TutorialEvent17_09()
@@ -752,9 +755,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent17_09_01");
 
-        ࢆ = 0f;
+        requestTime = 0f;
 
-        hzg = TutorialEvent17_09;
+        resumeFunc = TutorialEvent17_09;
         EndTutorial();
     }
 
@@ -769,7 +772,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialFinished17OK");
 
-        MainController.GetInstance().OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 3, -300);
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 3, -300);
     }
 
     // 튜토리얼 18 // 전투화면 튜토리얼
@@ -778,11 +781,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent18_01");
 
-        ࢆ = 0f;
+        requestTime = 0f;
 
         // 보각이 1명일 때 팀 편성하는 튜토리얼을 넣기 때문에 Character 정보를 백업해야 한다.
         // 팀 편성하는 튜토리얼 이후에 튜토리얼 완료 서버 프로토콜에서 다시 돌려줌.
-        hzj    = new ArrayList(DataManager.GetInstance().m_CharacterList);
+        oldCharacterList    = new ArrayList(DataManager.GetInstance().m_CharacterList);
 
         // This is the same slot backup as in tutorial 15, so hzk must be at least as long as
         // m_insCharacterSlot.
@@ -894,7 +897,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent18_08");
 
-        TutorialUIManager.GetInstance().iaf.OnTutorialStartMatch();
+        TutorialUIManager.GetInstance().pvpScene.OnTutorialStartMatch();
     }
 
     public void TutorialEvent18_09()
@@ -907,7 +910,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         // delay runs out.
         Delay(2.0f, TutorialEvent18_09_01);
 
-        GamePlayScene m_GamePlayScene = TutorialUIManager.GetInstance().ࡪ;
+        GamePlayScene m_GamePlayScene = TutorialUIManager.GetInstance().gamePlayScene;
         if (m_GamePlayScene != null)
         {
             // The flag is set only when the game play scene exists.
@@ -919,9 +922,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent18_09_01");
 
-        ࢆ = 0f;
+        requestTime = 0f;
 
-        hzg = TutorialEvent18_09_01;
+        resumeFunc = TutorialEvent18_09_01;
         EndTutorial();
     }
 

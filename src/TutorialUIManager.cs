@@ -85,6 +85,33 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
     public static string TutorialRewardAdjutantName = "A_2Boss_Jungwonji_Tier2";
 
+    // Tutorial numbers (the index BeginTutorial and IsTutorial take) and stage numbers named by
+    // what they teach.
+    public enum TutorialType
+    {
+        HERO_UI = 15,           // tutorial 15: the heroes screen
+    }
+
+    public enum TUTORIAL_PART
+    {
+        BATTLE_RESULT = 20,     // tutorial 20: the adjutant wave and its result
+    }
+
+    public enum ETutorialState
+    {
+        ACQUIRED_GEM = 8,       // tutorial 08: equipping the acquired gem
+    }
+
+    public enum EStep_19
+    {
+        FORCE_GEM = 3,          // stage 3 of tutorial 08: the tutorial itself sends the equip request
+    }
+
+    public enum E_NGUI_TUTORIAL_ID
+    {
+        Tutorial10 = 10,
+    }
+
     private TutorialUIManager()
     {
     }
@@ -305,7 +332,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
                 {
                     stAdjutant adjutant = (stAdjutant)DataManager.Instance.SelectedAdjutant[0];
 
-                    DataManager.MyChar.strSelectedAdjutant[0] = adjutant.UID;
+                    DataManager.MyChar.strSelectedAdjutant[0] = adjutant.strID;
                 }
                 TutorialEvent02_06_01();
             }
@@ -332,8 +359,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         if (AttackedTime == 0.0f)
         {
             NGUIWaitScreen.Begin(true);
-            MainController.Instance.SCV_EquipAdjutant(DataManager.MyChar.strSelectedAdjutant[0], 0, TutorialEvent02_06_EquipAdjutantCallback);
-            AttackedTime = MainController.ProcessPeriod;
+            MainController.dataMgr.SCV_EquipAdjutant(DataManager.MyChar.strSelectedAdjutant[0], 0, TutorialEvent02_06_EquipAdjutantCallback);
+            AttackedTime = MainController.curTime;
         }
     }
     void TutorialEvent02_06_EquipAdjutantCallback(WWWProxy loader)
@@ -349,7 +376,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             TutorialNetworkError(new RetryTutorialFunc(TutorialEvent02_06_01), -1);
             return;
         }
-        if (loader.isSuccess == true)
+        if (loader.isDone == true)
         {
             DataManager.DebugLog("TutorialEvent02_06_EquipAdjutantCallback : " + loader.text);
             // The reply is read as comma-separated key/value text rather than JSON, unlike the
@@ -395,7 +422,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         {
             adjutant.CheckTutorialTip = true;
 
-            DataManager.SetAdjutant(adjutant.UID, adjutant);
+            DataManager.SetAdjutant(adjutant.strID, adjutant);
         }
 
         // Setting resumeFunc here lets a retry from EndTutorial re-run the whole ending, including
@@ -467,7 +494,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         SetArrow("ButtonPickMap", new Vector3(-410.0f, 0, 0), true, true);
 
         LobbyScene lb = Instance.lobbyScene;
-        lb.GotoScenario();
+        lb.GotoScenario(null);
     }
 
     void TutorialEvent03_03()
@@ -515,7 +542,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
         NGUIMessageBox.CloseCurrentMessageBox();
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_ReleaseAdjutant(DataManager.MyChar.strSelectedAdjutant[0], 0, TutorialEvent03_04_01ReleaseAdjutantCallback);
+        MainController.dataMgr.SCV_ReleaseAdjutant(DataManager.MyChar.strSelectedAdjutant[0], 0, TutorialEvent03_04_01ReleaseAdjutantCallback);
     }
 
     void TutorialEvent03_04_02()
@@ -523,7 +550,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         DataManager.DebugLog("TutorialEvent03_04_02");
         NGUIMessageBox.CloseCurrentMessageBox();
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_ReleaseAdjutant(DataManager.MyChar.strSelectedAdjutant[1], 1, TutorialEvent03_04_02ReleaseAdjutantCallback);
+        MainController.dataMgr.SCV_ReleaseAdjutant(DataManager.MyChar.strSelectedAdjutant[1], 1, TutorialEvent03_04_02ReleaseAdjutantCallback);
     }
 
     /// <summary>
@@ -544,7 +571,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             return;
         }
 
-        if (loader.isSuccess == true)
+        if (loader.isDone == true)
         {
             DataManager.DebugLog("TutorialEvent03_04_01ReleaseAdjutantCallback : " + loader.text);
 
@@ -591,7 +618,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             return;
         }
 
-        if (loader.isSuccess == true)
+        if (loader.isDone == true)
         {
             DataManager.DebugLog("TutorialEvent03_04_02ReleaseAdjutantCallback : " + loader.text);
 
@@ -734,7 +761,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         if (Prev_TutorialMDC == 0)
         {
             LobbyScene lb = Instance.lobbyScene;
-            lb.GotoDominion();
+            lb.GotoDominion(null);
 
             if (dominionOpenTutorialUI != null)
             {
@@ -924,8 +951,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             if (AttackedTime == 0.0f)
             {
                 NGUIWaitScreen.Begin(true);
-                MainController.Instance.SCV_SetCapital(DataManager.Instance.MyCharData.countryState, DataManager.Instance.MyCharData.localNum, Tutorial04_09_SetCapitalCallback);
-                AttackedTime = MainController.ProcessPeriod;
+                MainController.dataMgr.SCV_SetCapital(DataManager.Instance.MyCharData.countryState, DataManager.Instance.MyCharData.localNum, Tutorial04_09_SetCapitalCallback);
+                AttackedTime = MainController.curTime;
             }
         }
         else
@@ -948,7 +975,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             return;
         }
         
-        if (loader.isSuccess == true)
+        if (loader.isDone == true)
         {
             DataManager.DebugLog("Tutorial04_09_SetCapitalCallback : " + loader.text);
 

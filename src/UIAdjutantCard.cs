@@ -45,29 +45,29 @@ public class UIAdjutantCard : UIWindow
         _adjutantData = info;
         
         stAdjutantData adjData;
-        if (!DataManager.GetAdjutantData(_adjutantData.AdjSEQ, out adjData))
+        if (!DataManager.GetAdjutantData(_adjutantData.strDefaultKey, out adjData))
         {
-            DataManager.DebugLog("<color=lime>Can't find adjutant : " + _adjutantData.AdjSEQ + "</color>");
+            DataManager.DebugLog("<color=lime>Can't find adjutant : " + _adjutantData.strDefaultKey + "</color>");
             return;
         }
      
-        SetText(DataManager.TEXT(adjData.AdjutantName), LABEL_NAME);
+        SetText(DataManager.TEXT(adjData.name), LABEL_NAME);
         
         string faceName = "CardD";
         // An unlisted rarity keeps the default "CardD" background.
-        if (adjData.Rare == DataManager.Common)
+        if (adjData.grade == DataManager.Common)
         {
             faceName = "CardD";
         }
-        else if (adjData.Rare == DataManager.Rare)
+        else if (adjData.grade == DataManager.Rare)
         {
             faceName = "CardC";
         }
-        else if (adjData.Rare == DataManager.SRare)
+        else if (adjData.grade == DataManager.SRare)
         {
             faceName = "CardB";
         }
-        else if (adjData.Rare == DataManager.SSRare)
+        else if (adjData.grade == DataManager.SSRare)
         {
             faceName = "CardA";
         }
@@ -76,12 +76,12 @@ public class UIAdjutantCard : UIWindow
         
         // Star icons are objBG[4] to objBG[9]: the first Star are shown and the rest hidden.
         // Example: Star 3 shows 4..6 and hides 7..9. Star above 6 reaches past index 9.
-        for (int i = 0; i < adjData.Star; i++)
+        for (int i = 0; i < adjData.grade; i++)
         {
             objBG[BODY_RARITY + i].renderer.enabled = true;
         }
         
-        for (int i = adjData.Star; i < 6; i++)
+        for (int i = adjData.grade; i < 6; i++)
         {
             objBG[BODY_RARITY + i].renderer.enabled = false;
         }
@@ -107,18 +107,18 @@ public class UIAdjutantCard : UIWindow
         string limitText = _adjutantData.AdjLv + "/" + tmpMaxLv;
         SetText(limitText, 2);
 
-        string ldsText = adjData.GetFinalLDS((int)_adjutantData._nOverLimit).ToString();
+        string ldsText = adjData.GetFinalLDS((int)_adjutantData.iTranscendence).ToString();
         SetText(ldsText, 3);
 
-        string strText = adjData.GetFinalSTR((int)_adjutantData._nOverLimit).ToString();
+        string strText = adjData.GetFinalSTR((int)_adjutantData.iTranscendence).ToString();
         SetText(strText, 4);
 
-        string intText = adjData.GetFinalINT((int)_adjutantData._nOverLimit).ToString();
+        string intText = adjData.GetFinalINT((int)_adjutantData.iTranscendence).ToString();
         SetText(intText, 5);
 
-        string polText = adjData.GetFinalPOL((int)_adjutantData._nOverLimit).ToString();
+        string polText = adjData.GetFinalPOL((int)_adjutantData.iTranscendence).ToString();
         SetText(polText, 6);
         
-        objBG[BODY_FACE].renderer.material.mainTexture = MainController.ImageManager.LoadFaceImages(adjData.Portrate);
+        objBG[BODY_FACE].renderer.material.mainTexture = MainController.dataMgr.LoadFaceImages(adjData.icon);
     }
 }

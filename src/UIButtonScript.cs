@@ -247,12 +247,12 @@ public class UIButtonScript : UIScript {
                 {
                     if(fNextPressTime == 0 )
                     {
-                        fNextPressTime = MainController.fCurTime + PRESS_REPEAT_TIME;
+                        fNextPressTime = MainController.curTime + PRESS_REPEAT_TIME;
                         m_Parent.OnUIMessage(nID, 0, (int)BUTTON_MESSAGE.BTN_CLICK);
                     }
-                    else if(fNextPressTime != 0 && MainController.fCurTime > fNextPressTime )
+                    else if(fNextPressTime != 0 && MainController.curTime > fNextPressTime )
                     {
-                        fNextPressTime = MainController.fCurTime+PRESS_REPEAT_TIME;
+                        fNextPressTime = MainController.curTime+PRESS_REPEAT_TIME;
                         m_Parent.OnUIMessage(nID, 0, (int)BUTTON_MESSAGE.BTN_CLICK);
                     }
                 }                
@@ -277,7 +277,7 @@ public class UIButtonScript : UIScript {
 						Select(true);
 
 
-						float fN = MainController.fCurTime;
+						float fN = MainController.curTime;
 
 
 
@@ -551,7 +551,7 @@ public class UIButtonScript : UIScript {
         if (fSelectStartTime==0) {
             return;
         }
-        float dT = MainController.fUITime-fSelectStartTime;
+        float dT = MainController.curTime-fSelectStartTime;
         Vector3 vecScale = Vector3.zero;
         if (dT > SELECT_TIME){
             if (m_bSelect) {
@@ -690,7 +690,7 @@ public class UIButtonScript : UIScript {
 	public override void Select( bool bSelect ) {
         if (m_bSelect != bSelect)
         {
-            fSelectStartTime = MainController.fUITime;
+            fSelectStartTime = MainController.curTime;
         }
 		
 		m_bSelect = bSelect;

@@ -99,17 +99,17 @@ public class UIController : MonoBehaviour {
     /// </summary>
     public void NextScene(E_SCENE eSceneType, int taskCode = 0)
     {
-        MainController.instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)eSceneType, taskCode);
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)eSceneType, taskCode);
     }
 
     protected void PushScene(E_SCENE eSceneType, int taskCode = 0)
     {
-        MainController.instance.OnMessage(eMESSAGE.eMSG_PUSH_SCENE, (int)eSceneType, taskCode);
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_PUSH_SCENE, (int)eSceneType, taskCode);
     }
 
     protected void PopScene()
     {
-        MainController.instance.OnMessage(eMESSAGE.eMSG_POP_SCENE, 0, 0);
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_POP_SCENE, 0, 0);
     }	
 
 	public virtual void OnUIMessage( int nID, int nParam, int nButton) {

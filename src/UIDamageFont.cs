@@ -52,7 +52,7 @@ public class UIDamageFont : MonoBehaviour
 		vecTarget = vecPos;
 		vecTarget.y += 200;
 
-        fStartTime = MainController.fCurTime;
+        fStartTime = MainController.curTime;
     }
 
     // Update is called once per frame
@@ -62,7 +62,7 @@ public class UIDamageFont : MonoBehaviour
 
 		if(fStartTime == 0) return;
 
-        float dT = MainController.fCurTime - fStartTime;
+        float dT = MainController.curTime - fStartTime;
         // Rate goes from 0 to 1 over SHOW_TIME seconds; at 0.5 s alpha is 0.5, and at 1 s or later
         // the object is destroyed.
         float rate = dT / fGap;

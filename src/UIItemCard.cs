@@ -34,7 +34,7 @@ public class UIItemCard : UIWindow {
     public void SetMoney(int money)
     {
         // Requires objBG[0]; the amount is shown with group separators, e.g. 12345 as "12,345".
-        objBG[0].GetComponent<Renderer>().material.mainTexture = MainController.imageLoader.LoadItemImages("Icon_Gold");
+        objBG[0].GetComponent<Renderer>().material.mainTexture = MainController.dataMgr.LoadItemImages("Icon_Gold");
         String sMoney = String.Format("{0:n0}", money);
         SetText(sMoney, 0);
         m_nMoney = money;
@@ -50,8 +50,8 @@ public class UIItemCard : UIWindow {
         }
 
 
-        objBG[0].GetComponent<Renderer>().material.mainTexture = MainController.imageLoader.LoadItemImages(stItem.strIcon);
-        SetText(DataManager.TEXT(stItem.nNameID), 0);
+        objBG[0].GetComponent<Renderer>().material.mainTexture = MainController.dataMgr.LoadItemImages(stItem.strIcon);
+        SetText(DataManager.TEXT(stItem.strItemNameKey), 0);
 
         m_nItemCode = nItemCode;
     }

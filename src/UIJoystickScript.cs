@@ -47,17 +47,17 @@ public class UIJoystickScript : UIScript
 			m_TouchArea = objBG[JOYSTICK_EDGE].GetComponent<BoxCollider>();
 		}
 
-		UICamera.iScreenResize += UpdateRect;
+		UICamera.onScreenResize += UpdateRect;
 	}
 
 	public void OnDestroy()
 	{
-		UICamera.iScreenResize -= UpdateRect;
+		UICamera.onScreenResize -= UpdateRect;
 	}
 
 	public void UpdateBaseDir()
 	{
-		GamePlayScene _GamePlayScene = MainController.sc_Main.GetGamePlayScene() as GamePlayScene;
+		GamePlayScene _GamePlayScene = MainController.Instance.GetGamePlayScene() as GamePlayScene;
 		
 		if( _GamePlayScene != null )
 		{
@@ -81,7 +81,7 @@ public class UIJoystickScript : UIScript
 
 	protected void UpdateBaseDirMobRaid()
 	{
-		GamePlayScene _GamePlayScene = MainController.sc_Main.GetGamePlayScene() as GamePlayScene;
+		GamePlayScene _GamePlayScene = MainController.Instance.GetGamePlayScene() as GamePlayScene;
 
 		if (_GamePlayScene != null)
 		{

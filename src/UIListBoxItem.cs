@@ -15,12 +15,12 @@ public class UIListBoxItem : UIListBoxItemScript
 
 		stItemList _item_list;
 		// For an unknown ID the item is still stored, but the text and image are left unchanged.
-		if (DataManager.GetItemList(item.uItemID, out _item_list) == false) return;
+		if (DataManager.GetItemList(item.nItemID, out _item_list) == false) return;
 		
-		string strItemName = DataManager.TEXT (_item_list.ucItemType);
+		string strItemName = DataManager.TEXT (_item_list.strItemNameKey);
 		SetText (strItemName, 0);
 
-		objBG[0].renderer.material.mainTexture = (Texture)MainController.sc_ItemImage.LoadItemImages(_item_list.ucItemImageIndex);
+		objBG[0].renderer.material.mainTexture = (Texture)MainController.dataMgr.LoadItemImages(_item_list.strIcon);
 	}
 
 	public stItem GetItem()

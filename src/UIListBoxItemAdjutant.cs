@@ -17,20 +17,20 @@ public class UIListBoxItemAdjutant : UIListBoxItemScript
 
 		// On failure the adjutant is still stored, while the label and image keep their old
 		// content.
-		if (DataManager.GetAdjutantData (adjutant.ucID, out adjutantdata) == false) 
+		if (DataManager.GetAdjutantData (adjutant.strDefaultKey, out adjutantdata) == false) 
 		{
-			DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.ucID + "</color>");
+			DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.strDefaultKey + "</color>");
 			return;
 		}
 		
-		objBG[0].renderer.material.mainTexture = (Texture)MainController.sc_ItemImage.LoadFaceImages(adjutantdata.ucFaceIndex);
+		objBG[0].renderer.material.mainTexture = (Texture)MainController.dataMgr.LoadFaceImages(adjutantdata.icon);
 		
-		SetText(DataManager.TEXT(adjutantdata.lName), 0);
+		SetText(DataManager.TEXT(adjutantdata.name), 0);
 		
 		string strLevel = string.Empty;
 
 		// One star per ucStars, so 3 gives three stars. A value of 0 sets an empty level text.
-		for (int i=0;i<adjutantdata.ucStars;i++)
+		for (int i=0;i<adjutantdata.grade;i++)
 		{
             strLevel += DataManager.TEXT("★");
 		}

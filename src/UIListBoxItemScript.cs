@@ -37,8 +37,8 @@ public class UIListBoxItemScript : UIScript
 
 		if (objBG.Length > 0 && EdgeIndex < objBG.Length)
 		{
-			vtemp2 = MainController.sc_3DCamera.WorldToScreenPoint(objBG [EdgeIndex].transform.position - vTemp);
-			vtemp3 = MainController.sc_3DCamera.WorldToScreenPoint(objBG [EdgeIndex].transform.position + vTemp);
+			vtemp2 = MainController.uiCamera.WorldToScreenPoint(objBG [EdgeIndex].transform.position - vTemp);
+			vtemp3 = MainController.uiCamera.WorldToScreenPoint(objBG [EdgeIndex].transform.position + vTemp);
 		}
 		
 		// Min and Abs keep the size positive whichever corner projects lower.

@@ -97,8 +97,8 @@ public class UIListBoxScript : UIScript
 
 		if( objBG.Length > 0 && EdgeIndex < objBG.Length )	
 		{		
-			vecLT = MainController.pMainCamera.WorldToScreenPoint(objBG[EdgeIndex].transform.position - vecOffset);
-			vecRB = MainController.pMainCamera.WorldToScreenPoint(objBG[EdgeIndex].transform.position + vecOffset);
+			vecLT = MainController.uiCamera.WorldToScreenPoint(objBG[EdgeIndex].transform.position - vecOffset);
+			vecRB = MainController.uiCamera.WorldToScreenPoint(objBG[EdgeIndex].transform.position + vecOffset);
 		}
 		
 		// Min and Abs make the rect valid even when the camera flips an axis between world and
@@ -132,7 +132,7 @@ public class UIListBoxScript : UIScript
 				m_vecOrgChildPos = objBG[1].transform.localPosition;
 				m_bTouched = true;
 				
-				m_fTouchTime = MainController.fTotalTime;				
+				m_fTouchTime = MainController.curTime;				
 				m_fUnTouchedTime = 0.0f;
 				m_fReleasedChlidPosY = 0.0f;
 				m_fChildMouseEnded = 0.0f;
@@ -153,7 +153,7 @@ public class UIListBoxScript : UIScript
 		else if( Input.GetMouseButtonUp( 0 ) && m_bTouched == true )
 		{
 			// touch up immediatly
-			m_fUnTouchedTime = MainController.fTotalTime;
+			m_fUnTouchedTime = MainController.curTime;
 			m_fReleasedChlidPosY = objBG[1].transform.localPosition.y;
 			// Positive when the finger moved down; used as the flick distance in the glide below.
 			m_fChildMouseEnded = (m_vecMouseTouchBegan.y - vecMousePos.y);
@@ -169,7 +169,7 @@ public class UIListBoxScript : UIScript
 			if( fTouchInputTime > TOUCH_FLICKING_TIME )
 			{
 				// check elapsed time
-				float fElapsedTime = MainController.fTotalTime - m_fUnTouchedTime;
+				float fElapsedTime = MainController.curTime - m_fUnTouchedTime;
 						
 				// Spring-back takes TOUCH_SLIDE_TIME; resetting m_fUnTouchedTime to 0 ends the
 				// glide on the next frame.
@@ -213,7 +213,7 @@ public class UIListBoxScript : UIScript
 				// Time Calculate
 				float fRatio = m_fChildMouseEnded / fTouchInputTime;
 										
-				float fElapsedRealtime = MainController.fTotalTime - m_fUnTouchedTime;
+				float fElapsedRealtime = MainController.curTime - m_fUnTouchedTime;
 				float fRealRatio = fElapsedRealtime / TOUCH_EASING_TIME;
 				
 				float fSpeedMagnification = 0.5f;

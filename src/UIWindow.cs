@@ -49,8 +49,8 @@ public class UIWindow : UIScript
 		
 		Vector3 vecOffset = new Vector3(xS, yS, 0.0f);
 		
-		Vector3 vecLT = MainController.pMainCamera.WorldToScreenPoint(objBG[EdgeIndex].transform.position - vecOffset);
-		Vector3 vecRB = MainController.pMainCamera.WorldToScreenPoint(objBG[EdgeIndex].transform.position + vecOffset);
+		Vector3 vecLT = MainController.uiCamera.WorldToScreenPoint(objBG[EdgeIndex].transform.position - vecOffset);
+		Vector3 vecRB = MainController.uiCamera.WorldToScreenPoint(objBG[EdgeIndex].transform.position + vecOffset);
 		
 		float xx = Mathf.Min(vecLT.x, vecRB.x);
 		float yy = Mathf.Min(vecLT.y, vecRB.y);

@@ -58,7 +58,7 @@ public class UpgradeResultScene : UIController
 			tempDMGR.ReadCharacterFactor(false);
 			tempDMGR.ReadMobDataTable(false);
 			
-			MainController._DataManager = tempDMGR;
+			MainController.dataMgr = tempDMGR;
 			string RS = "Kwanwoo";
 			
 			
@@ -148,7 +148,7 @@ public class UpgradeResultScene : UIController
 		
 		// The sound plays only outside the test flow; the path is still logged.
 		if(bRewardScene == false)
-			MainController.gSoundManager.PlaySoundInResource(strVoice, 1.0f);
+			MainController.soundMgr.PlaySoundInResource(strVoice, 1.0f);
 		
 		
 	}
@@ -176,7 +176,7 @@ public class UpgradeResultScene : UIController
 		aryShowMesh = new GameObject[aryShowMeshFX.Length];
 		for( int i = 0 ; i < aryShowFX.Length ; ++i )	
 		{
-			aryShowEffect[i] = NGUITools.AddChild(playerAvatar.gameObject, MainController._DataManager.LoadFXObj(aryShowFX[i]));
+			aryShowEffect[i] = NGUITools.AddChild(playerAvatar.gameObject, MainController.dataMgr.LoadFXObj(aryShowFX[i]));
 			
 			// Only the first effect gets an offset and tilt; the rest sit at the avatar's origin.
 			if(i == 0)
@@ -188,12 +188,12 @@ public class UpgradeResultScene : UIController
 		
 		for( int i = 0 ; i < aryShowMeshFX.Length ; ++i )	
 		{
-			aryShowMesh[i] = NGUITools.AddChild(SPT_Portrait.gameObject, MainController._DataManager.LoadFXObj(aryShowMeshFX[i]));
+			aryShowMesh[i] = NGUITools.AddChild(SPT_Portrait.gameObject, MainController.dataMgr.LoadFXObj(aryShowMeshFX[i]));
 		}
 		
-		if(MainController.gSoundManager != null)
+		if(MainController.soundMgr != null)
 		{
-			MainController.gSoundManager.PlaySoundInResource("FX/UI/Cha_Gradeup", 1.0f);
+			MainController.soundMgr.PlaySoundInResource("FX/UI/Cha_Gradeup", 1.0f);
 		}
 		
 		
@@ -217,9 +217,9 @@ public class UpgradeResultScene : UIController
 		}
 		stCharacter chr = DataManager.myCharacter;			
 		// Example: S_Char "A" at grade 3 loads "Mob/A/A_parts_03".
-		string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", chr.S_Char, "parts_", chr.n_GRADE);
+		string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", chr.strKey, "parts_", chr.nGrade);
 		DataManager.DebugLog("Player::Init() strResourceName : " + strResourceName);			
-		MainController._DataManager.LoadMob(strResourceName, DataManager.myCharacter.S_Char, string.Empty, null, 0, new DataManager.LoadMobCallback(LoadPlayerCallback));
+		MainController.dataMgr.LoadMob(strResourceName, DataManager.myCharacter.S_Char, string.Empty, null, 0, new DataManager.LoadMobCallback(LoadPlayerCallback));
 	}
 	
 	void Update()
@@ -294,14 +294,14 @@ public class UpgradeResultScene : UIController
 			
 			for( int i = 0 ; i < aryShowFX.Length ; ++i )	
 			{
-				aryShowEffect[i] = NGUITools.AddChild(this.SPT_Center.gameObject, MainController._DataManager.LoadFXObj(aryShowFX[i]));
+				aryShowEffect[i] = NGUITools.AddChild(this.SPT_Center.gameObject, MainController.dataMgr.LoadFXObj(aryShowFX[i]));
 				
 				
 			}
 			
 			for( int i = 0 ; i < this.aryShowMeshFX.Length ; ++i )	
 			{
-				aryShowMesh[i] = NGUITools.AddChild(this.SPT_Portrait.gameObject, MainController._DataManager.LoadFXObj(aryShowMeshFX[i]));
+				aryShowMesh[i] = NGUITools.AddChild(this.SPT_Portrait.gameObject, MainController.dataMgr.LoadFXObj(aryShowMeshFX[i]));
 			}
 		}
 	}

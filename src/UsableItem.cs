@@ -37,7 +37,7 @@ public class UsableItem : MonoBehaviour
 		// tickStartOpen stays 0 until UseIt, so unused items never move or die.
 		if (bDestroySelf && tickStartOpen > 0)
 		{
-			if ( MainController.CurrentTime > tickStartOpen + FADEOUT_TIME)
+			if ( MainController.curTime > tickStartOpen + FADEOUT_TIME)
 			{
 				Vector3 pos = transform.position;
 				// Moves one gPixelYPerUnit step per frame, so the sink speed depends on frame
@@ -45,7 +45,7 @@ public class UsableItem : MonoBehaviour
 				pos.y -= MainController.gPixelYPerUnit;
 				transform.position = pos;
 			}
-			if ( MainController.CurrentTime > tickStartOpen + DESTROY_TIME)
+			if ( MainController.curTime > tickStartOpen + DESTROY_TIME)
 			{			
 	            Destroy(this.gameObject);
                 return;
@@ -56,7 +56,7 @@ public class UsableItem : MonoBehaviour
 	public void UseIt()
 	{
 		bUsed = true;
-		tickStartOpen = MainController.CurrentTime;
+		tickStartOpen = MainController.curTime;
 		
 		//Play Disappear Animation.
 		animation.Play();

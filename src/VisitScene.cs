@@ -74,7 +74,7 @@ public class VisitScene : UIController
 	{
 		// The loading screen is created first, because LoadScene in Start drives it and
 		// OnLoadBGComplete destroys it once the background is in.
-		VisitLoading						= (LoadingUI)Instantiate(MainController.Instance().uiScenePrefab[8], new Vector3(0, 0, 0), Quaternion.identity);
+		VisitLoading						= (LoadingUI)Instantiate(MainController.Instance.uiScenePrefab[8], new Vector3(0, 0, 0), Quaternion.identity);
 		// The scene object outlives the level load, because LoadScene brings in the lobby
 		// background level after this object already exists.
 		DontDestroyOnLoad(gameObject);
@@ -98,7 +98,7 @@ public class VisitScene : UIController
 
 		// With no public characters there is nothing to show on the right, so the info panels are
 		// hidden instead of read from a null m_VisitChar.
-		if (DataManager.Instance().PUBLIC_CHARACTER.Count > 0)
+		if (DataManager.GetInstance().PUBLIC_CHARACTER.Count > 0)
 		{
 			InitPlayers();
 			UpdateCharInfo();
@@ -168,7 +168,7 @@ public class VisitScene : UIController
 		// Helpers that loaded before the background are put back into their wait animation here.
 		for(int i = 0; i<m_AdjPlayer.Length; i++){			
 			if(m_AdjPlayer[i] != null)
-				m_AdjPlayer[i].anim[0].Play(Attacker.strWaitAnimName);
+				m_AdjPlayer[i].anim[0].Play(Attacker.STATE_NAME_STAND);
 		}
 
 		if(VisitLoading != null)
@@ -190,28 +190,28 @@ public class VisitScene : UIController
 		}
 		// Sized to the slot array so that LoadPlayerCallback can index by slot; only index 0 is
 		// ever filled with a model.
-		m_CharList = new Player[DataManager.Instance().PUBLIC_CHARACTER_SLOT.Length];
-		for (int i = 0; i < DataManager.Instance().PUBLIC_CHARACTER_SLOT.Length; ++i)
+		m_CharList = new Player[DataManager.GetInstance().PUBLIC_CHARACTER_SLOT.Length];
+		for (int i = 0; i < DataManager.GetInstance().PUBLIC_CHARACTER_SLOT.Length; ++i)
 		{
 			// Only slot 0 gets a 3D model; slots 1 and 2 only fill the face buttons, with button
 			// index = slot - 1.
 			if ( i == 0 )
 			{
-				int nCharIndex = GetCharSlot (DataManager.Instance ().PUBLIC_CHARACTER_SLOT [i]);
+				int nCharIndex = GetCharSlot (DataManager.GetInstance().PUBLIC_CHARACTER_SLOT [i]);
 				// A slot key with no matching character skips the model, leaving m_VisitChar as it
 				// was.
 				if (nCharIndex < 0) continue;
 
-				stCharacter kChar = DataManager.Instance().PUBLIC_CHARACTER[nCharIndex];
+				stCharacter kChar = DataManager.GetInstance().PUBLIC_CHARACTER[nCharIndex];
 				m_VisitChar					= kChar;
-				string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", kChar.CLASS_KEY, "parts_", kChar.GRADE);
+				string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", kChar.strKey, "parts_", kChar.nGrade);
 				DataManager.DebugLog("Player::Init() strResourceName : " + strResourceName);
-				MainController.Instance().LoadMob(strResourceName, kChar.CLASS_KEY, string.Empty, null, i, LoadPlayerCallback);
+				MainController.dataMgr.LoadMob(strResourceName, kChar.strKey, string.Empty, null, i, LoadPlayerCallback);
 			}
 			else
 			{
 				int nIndex				= i - 1;
-				if(string.IsNullOrEmpty (DataManager.Instance().PUBLIC_CHARACTER_SLOT[i]))
+				if(string.IsNullOrEmpty (DataManager.GetInstance().PUBLIC_CHARACTER_SLOT[i]))
 				{
 					NGUITools.SetActive( nguiWidget.characterButton[nIndex].gameObject, false );
 				}
@@ -220,9 +220,9 @@ public class VisitScene : UIController
 					NGUITools.SetActive(nguiWidget.characterButton[nIndex].gameObject, true);
 					
 					stCharacterBasic charBasic;
-					if( DataManager.GetBasicCharacter(DataManager.Instance().PUBLIC_CHARACTER_SLOT[i], out charBasic ) == false )
+					if( DataManager.GetBasicCharacter(DataManager.GetInstance().PUBLIC_CHARACTER_SLOT[i], out charBasic ) == false )
 					{
-						DataManager.DebugLogWarning("CharacterBasic not founds. = " + DataManager.Instance().PUBLIC_CHARACTER_SLOT[i] );
+						DataManager.DebugLogWarning("CharacterBasic not founds. = " + DataManager.GetInstance().PUBLIC_CHARACTER_SLOT[i] );
 						// A missing basic entry stops the whole setup here, so the grid
 						// reposition, helper spawn and profile fallback below are skipped too.
 						return;
@@ -234,9 +234,9 @@ public class VisitScene : UIController
 						// Each button gets its own material copy, so setting face textures does
 						// not change the shared material of the other buttons.
 						Material NGUIFaceMaterial				= new Material(nguiWidget.characterFace[nIndex].material );
-						NGUIFaceMaterial.SetTexture("_MainTex", MainController.Instance().LoadFaceImages(charFace.MAIN_TEXTURE_NAME));
-						NGUIFaceMaterial.SetTexture("_AlphaMaskTex1", MainController.Instance().LoadFaceImages(charFace.MASK_TEXTURE_NAME));
-						NGUIFaceMaterial.SetFloat("_AlphaIndex", (float)charFace.INDEX);
+						NGUIFaceMaterial.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(charFace.m_strFaceImage));
+						NGUIFaceMaterial.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(charFace.m_strAlphaImage));
+						NGUIFaceMaterial.SetFloat("_AlphaIndex", (float)charFace.m_nAlphaIndex);
 						
 						nguiWidget.characterFace[nIndex].material = NGUIFaceMaterial;
 					}	
@@ -249,9 +249,9 @@ public class VisitScene : UIController
 
 		// With no profile URL, or the "NONE" marker, the hero's face is used as the profile
 		// picture instead.
-		if (string.IsNullOrEmpty(DataManager.Instance().strProfileImage) || DataManager.Instance().strProfileImage == "NONE")
+		if (string.IsNullOrEmpty(DataManager.GetInstance().strProfileImage) || DataManager.GetInstance().strProfileImage == "NONE")
 		{
-			SetMaterial(m_VisitChar.CLASS_KEY);
+			SetMaterial(m_VisitChar.strKey);
 		}
 	}
 
@@ -284,9 +284,9 @@ public class VisitScene : UIController
 			m_CharList[nIndexPos].Init(true);
 			
 			if(0 == nIndexPos) {
-				m_CharList[nIndexPos].anim[0].Play(Attacker.strIdleAnimName);
+				m_CharList[nIndexPos].anim[0].Play(Attacker.STATE_NAME_STAND);
 			} else {
-				m_CharList[nIndexPos].anim[0].Play(Attacker.strVictoryAnimName);
+				m_CharList[nIndexPos].anim[0].Play(Attacker.STATE_NAME_VICTORY);
 			}
 		}
 	}
@@ -299,8 +299,8 @@ public class VisitScene : UIController
 		stCharacter charValue = m_VisitChar;
 		stAdjutant AdjutantData;
 		stAdjutantData AdjDetailData;
-		if(GetAdjutant(charValue.ADJUTANT[nIndexPos],out AdjutantData) && 
-		   DataManager.GetAdjutantData(AdjutantData.DATA_KEY, out AdjDetailData))
+		if(GetAdjutant(charValue.Adjutant[nIndexPos],out AdjutantData) && 
+		   DataManager.GetAdjutantData(AdjutantData.strDefaultKey, out AdjDetailData))
 		{
 			GameObject goClone			= (GameObject)Instantiate(_object, Vector3.zero, Quaternion.identity);
 			m_AdjPlayer[nIndexPos]		= goClone.AddComponent<Adjutant>();
@@ -319,7 +319,7 @@ public class VisitScene : UIController
 			collider_.radius	= 0.8f;
 			collider_.height	= 3.8f;
 			
-			m_AdjPlayer[nIndexPos].anim[0].Play(Attacker.strWaitAnimName);
+			m_AdjPlayer[nIndexPos].anim[0].Play(Attacker.STATE_NAME_STAND);
 		}	
 	}
 
@@ -328,7 +328,7 @@ public class VisitScene : UIController
 		
 		// The clear loop runs over the hero's ADJUTANT length, while m_AdjPlayer holds two
 		// entries, so a longer list would index past it.
-		for(int i = 0; i<charValue.ADJUTANT.Length; i++)
+		for(int i = 0; i<charValue.Adjutant.Length; i++)
 		{
 			if(m_AdjPlayer[i] != null){
 				DestroyImmediate(m_AdjPlayer[i].gameObject);
@@ -338,18 +338,18 @@ public class VisitScene : UIController
 		
 		if(_enable)
 		{
-			for(int i = 0; i<charValue.ADJUTANT.Length; i++){
+			for(int i = 0; i<charValue.Adjutant.Length; i++){
 				stAdjutant AdjutantData;				
 				stAdjutantData AdjDetailData;
 
-				if(GetAdjutant(charValue.ADJUTANT[i],out AdjutantData) && 
-					DataManager.GetAdjutantData(AdjutantData.DATA_KEY, out AdjDetailData))
+				if(GetAdjutant(charValue.Adjutant[i],out AdjutantData) && 
+					DataManager.GetAdjutantData(AdjutantData.strDefaultKey, out AdjDetailData))
 				{
 					// Helper meshes are stored under the enemy folder; the animation set comes
 					// from CLASS_ANIM.
-					string strMeshName = "Mob/Enemy/" + AdjDetailData.MESH_NAME;
+					string strMeshName = "Mob/Enemy/" + AdjDetailData.skin;
 					DataManager.DebugLog("strMeshName : " + strMeshName);
-					MainController.Instance().LoadMob(strMeshName, AdjDetailData.CLASS_ANIM, string.Empty, null, i, LoadAdjutantCallback);
+					MainController.dataMgr.LoadMob(strMeshName, AdjDetailData.strKey, string.Empty, null, i, LoadAdjutantCallback);
 				}
 			}
 		}
@@ -358,12 +358,12 @@ public class VisitScene : UIController
 	protected void UpdateUserInfo()
 	{
 		
-		nguiWidget.accountNameLabel.text		=  DataManager.Instance().strUserName;
-		nguiWidget.accountLevelLabel.text		= "Lv." + DataManager.Instance().PublicUserLevel;
+		nguiWidget.accountNameLabel.text		=  DataManager.GetInstance().strUserName;
+		nguiWidget.accountLevelLabel.text		= "Lv." + DataManager.GetInstance().PublicUserLevel;
 
-		if (!string.IsNullOrEmpty(DataManager.Instance().strProfileImage) && DataManager.Instance().strProfileImage != "NONE")
+		if (!string.IsNullOrEmpty(DataManager.GetInstance().strProfileImage) && DataManager.GetInstance().strProfileImage != "NONE")
 		{
-			StartCoroutine(LoadProfile(DataManager.Instance().strProfileImage));
+			StartCoroutine(LoadProfile(DataManager.GetInstance().strProfileImage));
 		}
 	}
 
@@ -388,7 +388,7 @@ public class VisitScene : UIController
 
 	protected void UpdateCharInfo()
 	{
-		nguiWidget.characterNameTexture.mainTexture	= (Texture)Resources.Load("Images/UI/UI_Name_" + m_VisitChar.CLASS_KEY + "_Tw", typeof(Texture2D));
+		nguiWidget.characterNameTexture.mainTexture	= (Texture)Resources.Load("Images/UI/UI_Name_" + m_VisitChar.strKey + "_Tw", typeof(Texture2D));
 		if (null != nguiWidget.characterNameTexture.mainTexture)
 		{
 			nguiWidget.characterNameTexture.width	= nguiWidget.characterNameTexture.mainTexture.width;
@@ -401,14 +401,14 @@ public class VisitScene : UIController
 			nguiWidget.characterLevelLabel.transform.localPosition	= vec;
 		}
 		
-		string strCharLevel				= DataManager.TEXT("Lv.") + " " + m_VisitChar.LEVEL.ToString();
+		string strCharLevel				= DataManager.TEXT("Lv.") + " " + m_VisitChar.nLevel.ToString();
 		nguiWidget.characterLevelLabel.text			= strCharLevel;
 		
 		// Grades from 8 show big stars: grade 8 gives 1 big star and 8 % 5 = 3 small ones; below 8
 		// the grade is the small-star count.
-		int nBigStar					= (m_VisitChar.GRADE >= 8) ? m_VisitChar.GRADE / 8 : 0;
-		int nStar						= m_VisitChar.GRADE;
-		nStar							= (m_VisitChar.GRADE >= 8) ? m_VisitChar.GRADE % 5 : nStar;
+		int nBigStar					= (m_VisitChar.nGrade >= 8) ? m_VisitChar.nGrade / 8 : 0;
+		int nStar						= m_VisitChar.nGrade;
+		nStar							= (m_VisitChar.nGrade >= 8) ? m_VisitChar.nGrade % 5 : nStar;
 		
 		if (null != nguiWidget.bigStarTexture)
 		{
@@ -473,19 +473,19 @@ public class VisitScene : UIController
 		if (null != kCharacter)
 		{
 			string strLabel			= string.Empty;
-			for (int i = 0; i < kCharacter.ADJUTANT.Length; ++i)
+			for (int i = 0; i < kCharacter.Adjutant.Length; ++i)
 			{
-				if (false == string.IsNullOrEmpty(m_VisitChar.ADJUTANT[i]))
+				if (false == string.IsNullOrEmpty(m_VisitChar.Adjutant[i]))
 				{
 					stAdjutant adjutant;
 					bool adjFind	= false;
 					string strDataKey		= string.Empty;
-					foreach( stAdjutant adjIndex in DataManager.Instance().PUBLIC_ADJUTANT )
+					foreach( stAdjutant adjIndex in DataManager.GetInstance().PUBLIC_ADJUTANT )
 					{
-						if (adjIndex.UID == m_VisitChar.ADJUTANT[i])
+						if (adjIndex.strID == m_VisitChar.Adjutant[i])
 						{
 							adjutant = adjIndex;
-							strDataKey = adjIndex.DATA_KEY;
+							strDataKey = adjIndex.strDefaultKey;
 							adjFind = true;
 							break;
 						}
@@ -496,9 +496,9 @@ public class VisitScene : UIController
 					if(!adjFind)
 					{
 						adjutant			= new stAdjutant();
-						adjutant.UID		= string.Empty;
-						adjutant.DATA_KEY	= string.Empty;
-						strDataKey			= adjutant.DATA_KEY;
+						adjutant.strID		= string.Empty;
+						adjutant.strDefaultKey	= string.Empty;
+						strDataKey			= adjutant.strDefaultKey;
 					}
 					
 					stAdjutantData data;
@@ -509,7 +509,7 @@ public class VisitScene : UIController
 					float fPercent			= kCharacter.GetEffect(DataManager.KEY_CAHRACTER_LEADERSHIP);
 					// Leadership is the character's leadership effect plus the helper's stat
 					// percent, cut to a whole number; for example 12.7 + 30 shows as 42%.
-					int nLeadership			= (int)(fPercent + kCharacter.GetStatPercent((int)data.LEADERSHIP));
+					int nLeadership			= (int)(fPercent + kCharacter.GetStatPercent((int)data.LDS));
 					// Slot 0 is the staff helper and gets a line break; the other slots are
 					// generals.
 					strLabel				+= ((0 == i) ? DataManager.TEXT("Leadership(Staff)") : DataManager.TEXT("Leadership(General)"));
@@ -563,12 +563,12 @@ public class VisitScene : UIController
 		
 		if (false == _bShowCharacterInfo)
 		{
-			_tpCharacterInfo.style					= UITweener.Method.EaseOut;
+			_tpCharacterInfo.method				= UITweener.Method.EaseOut;
 			_tpCharacterInfo.PlayForward();
 		}
 		else
 		{
-			_tpCharacterInfo.style					= UITweener.Method.EaseOut;
+			_tpCharacterInfo.method				= UITweener.Method.EaseOut;
 			_tpCharacterInfo.PlayReverse();
 		}
 		
@@ -593,7 +593,7 @@ public class VisitScene : UIController
 			Player ch = m_CharList[i];
 			// Matches by class key, so it finds the hero model in slot 0; the empty slots 1 and 2
 			// in m_CharList are only reached if no model matches.
-			if ( ch.charInfo.CLASS_KEY == m_VisitChar.CLASS_KEY )
+			if ( ch.charInfo.CLASS_KEY == m_VisitChar.strKey )
 			{
 				_charDetailInfo.SetCharDetailInfo( ch );
 				break;
@@ -625,21 +625,21 @@ public class VisitScene : UIController
 		nguiWidget.charInfoHPLabel.text			= nHP.ToString();
 		nguiWidget.charInfoLeadershipLabel.text	= "0%";
 		
-		for (int i = 0; i < m_VisitChar.ADJUTANT.Length; ++i)
+		for (int i = 0; i < m_VisitChar.Adjutant.Length; ++i)
 		{
-			if (false == string.IsNullOrEmpty(m_VisitChar.ADJUTANT[i]))
+			if (false == string.IsNullOrEmpty(m_VisitChar.Adjutant[i]))
 			{
 				stAdjutant adjutant;
-				if (false == GetAdjutant(m_VisitChar.ADJUTANT[i], out adjutant))
+				if (false == GetAdjutant(m_VisitChar.Adjutant[i], out adjutant))
 					continue;
 				
 				stAdjutantData data;
-				if (false == DataManager.GetAdjutantData(adjutant.DATA_KEY, out data))
+				if (false == DataManager.GetAdjutantData(adjutant.strDefaultKey, out data))
 					continue;
 				
 				
 				float fPercent			= m_VisitChar.GetEffect(DataManager.KEY_CAHRACTER_LEADERSHIP);
-				int nLeadership			= (int)(fPercent + m_VisitChar.GetStatPercent((int)data.LEADERSHIP));
+				int nLeadership			= (int)(fPercent + m_VisitChar.GetStatPercent((int)data.LDS));
 				// Each helper overwrites the label, so the last valid helper's value is the one
 				// shown.
 				nguiWidget.charInfoLeadershipLabel.text	= string.Format("{0:f1}%", nLeadership);
@@ -658,7 +658,7 @@ public class VisitScene : UIController
 				m_invenEquipSlots[i]					= NGUITools.AddChild(nguiWidget.slotGrid.gameObject, nguiWidget.slotPrefab).GetComponent( typeof(NGUIInvenEquipSlot) ) as NGUIInvenEquipSlot;
 			}
 			
-			stItem item				= m_VisitChar.ITEM[i];
+			stItem item				= m_VisitChar.curEquip[i];
 			m_invenEquipSlots[i].SetEquipItem( i, item );
 			m_invenEquipSlots[i].EnableNotice(false);
 			m_invenEquipSlots[i].onClickEquipItem			= OnClickEquipItem;
@@ -694,11 +694,11 @@ public class VisitScene : UIController
 	
 	void ChangeCharacter()
 	{
-		string strHeroSlot		= DataManager.Instance().PUBLIC_CHARACTER_SLOT[0];
+		string strHeroSlot		= DataManager.GetInstance().PUBLIC_CHARACTER_SLOT[0];
 		// Swaps the chosen helper slot with the hero slot in the shared data, then rebuilds
 		// everything around the new slot 0.
-		DataManager.Instance().PUBLIC_CHARACTER_SLOT[0]	= DataManager.Instance().PUBLIC_CHARACTER_SLOT[m_nChangeChar];
-		DataManager.Instance().PUBLIC_CHARACTER_SLOT[m_nChangeChar]	= strHeroSlot;
+		DataManager.GetInstance().PUBLIC_CHARACTER_SLOT[0]	= DataManager.GetInstance().PUBLIC_CHARACTER_SLOT[m_nChangeChar];
+		DataManager.GetInstance().PUBLIC_CHARACTER_SLOT[m_nChangeChar]	= strHeroSlot;
 		
 		InitPlayers();
 		UpdateCharInfo();
@@ -708,8 +708,8 @@ public class VisitScene : UIController
 	
 	bool GetAdjutant(string strAdjUID, out stAdjutant adjutant)
 	{
-		foreach( stAdjutant adj in DataManager.Instance().PUBLIC_ADJUTANT ) {
-			if( adj.UID == strAdjUID )
+		foreach( stAdjutant adj in DataManager.GetInstance().PUBLIC_ADJUTANT ) {
+			if( adj.strID == strAdjUID )
 			{
 				adjutant = adj;
 				return true;
@@ -717,8 +717,8 @@ public class VisitScene : UIController
 		}
 		
 		adjutant					= new stAdjutant();
-		adjutant.UID				= string.Empty;
-		adjutant.DATA_KEY			= string.Empty;
+		adjutant.strID				= string.Empty;
+		adjutant.strDefaultKey			= string.Empty;
 		
 		// "null" as a string counts as an empty slot and is not logged.
 		if(!string.IsNullOrEmpty(strAdjUID) && strAdjUID != "null")
@@ -730,10 +730,10 @@ public class VisitScene : UIController
 	
 	public static int GetCharSlot( string charKey )
 	{
-		for ( int ch = 0; ch < DataManager.Instance().PUBLIC_CHARACTER.Count; ++ch )
+		for ( int ch = 0; ch < DataManager.GetInstance().PUBLIC_CHARACTER.Count; ++ch )
 		{
-			stCharacter c = DataManager.Instance().PUBLIC_CHARACTER[ch];
-			if ( c.CLASS_KEY == charKey )
+			stCharacter c = DataManager.GetInstance().PUBLIC_CHARACTER[ch];
+			if ( c.strKey == charKey )
 			{
 				return ch;
 			}
@@ -807,7 +807,7 @@ public class VisitScene : UIController
 		{
 			// Half a degree of yaw per unit of horizontal drag, the opposite way; a 100-unit drag
 			// gives -50 degrees.
-			m_HeroCharacter.transform.Rotate(0f, -di.distance.x * 0.5f, 0f);
+			m_HeroCharacter.transform.Rotate(0f, -di.delta.x * 0.5f, 0f);
 		}
 	}
 
@@ -835,9 +835,9 @@ public class VisitScene : UIController
 		DataManager.GetFaceAlphaData(charBasic.FACE_KEY, out charFace );
 		
 		Material currentProfileImage	 = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material );
-		currentProfileImage.SetTexture("_MainTex", MainController.Instance().LoadFaceImages(charFace.MAIN_TEXTURE_NAME));
-        currentProfileImage.SetTexture("_AlphaMaskTex1", MainController.Instance().LoadFaceImages(charFace.MASK_TEXTURE_NAME));
-        currentProfileImage.SetFloat("_AlphaIndex", (float)charFace.INDEX);
+		currentProfileImage.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(charFace.m_strFaceImage));
+        currentProfileImage.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(charFace.m_strAlphaImage));
+        currentProfileImage.SetFloat("_AlphaIndex", (float)charFace.m_nAlphaIndex);
 		
 		nguiWidget.profileImage.material = currentProfileImage;
 		// The texture is cleared so the face material draws instead of any downloaded picture.

@@ -17,6 +17,10 @@ public class WWWProxy
         {
             return _www;
         }
+        set
+        {
+            _www = value;
+        }
     }
 
     public bool isDone
@@ -59,6 +63,15 @@ public class WWWProxy
         set
         {
             this._text = value;
+        }
+    }
+
+    // True when the request failed: the error is set.
+    public bool has_error
+    {
+        get
+        {
+            return this.error != null;
         }
     }
 

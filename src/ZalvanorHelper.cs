@@ -205,6 +205,6 @@ public class ZalvanorHelper : MonoBehaviour
 
     void OnExitGame(string dialog_id)
     {
-        MainController.Instance.Quit();
+        MainController.dataMgr.Quit();
     }
 }

@@ -88,7 +88,7 @@ public class stDominion
 	{
 		for (int i = 0; i < QuestList.Count; i++)
 		{
-			if (((stQuest)QuestList[i]).nQuest == nQuest)
+			if (((stQuest)QuestList[i]).eKind == nQuest)
 			{
 				QuestList.RemoveAt(i);
 				break;
@@ -100,7 +100,7 @@ public class stDominion
 	{
 		foreach (stQuest quest in QuestList)
 		{
-			if (quest.nQuest == nQuest)
+			if (quest.eKind == nQuest)
 			{
 				return quest;
 			}
@@ -119,7 +119,7 @@ public class stDominion
 	{
 		for (int i = 0; i < QuestList.Count; i++)
 		{
-			if (((stQuest)QuestList[i]).nQuest == quest.nQuest)
+			if (((stQuest)QuestList[i]).eKind == quest.eKind)
 			{
 				QuestList[i] = quest;
 				return;
@@ -147,40 +147,40 @@ public class stDominion
 		//조정 UID
 		strInvaderUID = scvJson["strInvaderUID"];
 
-		CreateTime = scvJson["CreateTime"].GetDate;
-		TaxCheckTime = scvJson["TaxCheckTime"].GetDate;
-		FarmCheckTime = scvJson["FarmCheckTime"].GetDate;
-		CommerceCheckTime = scvJson["CommerceCheckTime"].GetDate;
-		ForgeCompleteTime = scvJson["ForgeCompleteTime"].GetDate;
-		QuestTime = scvJson["QuestTime"].GetDate;
-		UnderAttackTime = scvJson["UnderAttackTime"].GetDate;
+		CreateTime = scvJson["CreateTime"].AsDateTime;
+		TaxCheckTime = scvJson["TaxCheckTime"].AsDateTime;
+		FarmCheckTime = scvJson["FarmCheckTime"].AsDateTime;
+		CommerceCheckTime = scvJson["CommerceCheckTime"].AsDateTime;
+		ForgeCompleteTime = scvJson["ForgeCompleteTime"].AsDateTime;
+		QuestTime = scvJson["QuestTime"].AsDateTime;
+		UnderAttackTime = scvJson["UnderAttackTime"].AsDateTime;
 		// A missing DefenceTime is set to DateTime.MinValue explicitly, so a value from an earlier
 		// parse does not survive.
 		if (scvJson["DefenceTime"] != null)
 		{
-			DefenceTime = scvJson["DefenceTime"].GetDate;
+			DefenceTime = scvJson["DefenceTime"].AsDateTime;
 		}
 		else
 		{
 			DefenceTime = DateTime.MinValue;
 		}
-		ProtectTime = scvJson["ProtectTime"].GetDate;
-		timeCheckScout = scvJson["timeCheckScout"].GetDate;
-		nStoreRoomLevel = scvJson["nStoreRoomLevel"].GetInt;
-		nTaxSum = scvJson["nTaxSum"].GetInt;
-		nMaxTax = scvJson["nMaxTax"].GetInt;
-		nLostTaxSum = scvJson["nLostTaxSum"].GetInt;
-		nDefenceCount = scvJson["nDefenceCount"].GetInt;
-		ForgeCount = scvJson["ForgeCount"].GetInt;
-		ForgeLevel = scvJson["ForgeLevel"].GetInt;
-		Farm = scvJson["Farm"].GetInt;
-		FarmLevel = scvJson["FarmLevel"].GetInt;
-		FarmMax = scvJson["FarmMax"].GetInt;
-		Commerce = scvJson["Commerce"].GetInt;
-		CommerceLevel = scvJson["CommerceLevel"].GetInt;
-		CommerceMax = scvJson["CommerceMax"].GetInt;
-		landCountGroup = scvJson["landCountGroup"].GetInt;
-		initDominion = scvJson["initDominion"].GetInt;
+		ProtectTime = scvJson["ProtectTime"].AsDateTime;
+		timeCheckScout = scvJson["timeCheckScout"].AsDateTime;
+		nStoreRoomLevel = scvJson["nStoreRoomLevel"].AsInt;
+		nTaxSum = scvJson["nTaxSum"].AsInt;
+		nMaxTax = scvJson["nMaxTax"].AsInt;
+		nLostTaxSum = scvJson["nLostTaxSum"].AsInt;
+		nDefenceCount = scvJson["nDefenceCount"].AsInt;
+		ForgeCount = scvJson["ForgeCount"].AsInt;
+		ForgeLevel = scvJson["ForgeLevel"].AsInt;
+		Farm = scvJson["Farm"].AsInt;
+		FarmLevel = scvJson["FarmLevel"].AsInt;
+		FarmMax = scvJson["FarmMax"].AsInt;
+		Commerce = scvJson["Commerce"].AsInt;
+		CommerceLevel = scvJson["CommerceLevel"].AsInt;
+		CommerceMax = scvJson["CommerceMax"].AsInt;
+		landCountGroup = scvJson["landCountGroup"].AsInt;
+		initDominion = scvJson["initDominion"].AsInt;
 
 		//부관 리스트
 		if (scvJson["strAdjutantUID"] != null)
@@ -268,7 +268,7 @@ public class stDominion
 					quest.ParseSCV(jsonTemp[i]);
 					// Quests with number 0 are dropped, matching the "not found" value GetQuest
 					// returns.
-					if (quest.nQuest != 0)
+					if (quest.eKind != 0)
 					{
 						QuestList.Add(quest);
 					}
@@ -291,6 +291,13 @@ public struct stDominionLand
 	public int nOccupied;					//현재 점유 상태 (Land의 bEnemyOccupied가 true일때 값을 삽입, 조정 제외)
 	public DateTime CheckTime;				//체크 시간
 	public int newEventIndex;				//이벤트 번호
+
+	public enum EOccupiedType				//nOccupied 값
+	{
+		NONE = 0,
+		INVADER = 1,
+		OCCUPIED = 2,
+	}
 
 	public stEventInfo Event;				//이벤트 정보
 	public struct stEventInfo
@@ -328,7 +335,7 @@ public struct stDominionLand
 					{
 						var jInfo = tmpj[i];
 						strType[i] = jInfo["type"];
-						nOption[i] = jInfo["value"].GetInt;
+						nOption[i] = jInfo["value"].AsInt;
 					}
 				}
 			}
@@ -353,11 +360,11 @@ public struct stDominionLand
 			// The remaining event fields only change when present, so missing ones keep values
 			// from an earlier parse.
 			if (j["nextEventTime"] != null)
-				nextEventTime = j["nextEventTime"].GetDate;
+				nextEventTime = j["nextEventTime"].AsDateTime;
 			if (j["confirmEvent"] != null)
-				confirmEvent = j["confirmEvent"].GetInt;
+				confirmEvent = j["confirmEvent"].AsInt;
 			if (j["invasionIndex"] != null)
-				nInvasionIndex = j["invasionIndex"].GetInt;
+				nInvasionIndex = j["invasionIndex"].AsInt;
 			if (j["invasionKey"] != null)
 				strInvasionKey = j["invasionKey"];
 		}
@@ -371,8 +378,8 @@ public struct stDominionLand
 
 		public void ParseSCV(JSONNode j)
 		{
-			nVal = j["value"].GetInt;    //세금 수치
-			strAdjName = j["adjutant"].GetJSString;    //퀘스트 실행 부관 이름
+			nVal = j["value"].AsInt;    //세금 수치
+			strAdjName = j["adjutant"].Value;    //퀘스트 실행 부관 이름
 		}
 	}
 
@@ -386,15 +393,15 @@ public struct stDominionLand
 
 		_id = j["_id"];
 
-		nLandIndex = j["landIndex"].GetInt;
+		nLandIndex = j["landIndex"].AsInt;
 
-		fAutoProgress = j["progress"].GetFloat;
+		fAutoProgress = j["progress"].AsFloat;
 
-		nOccupied = j["occupied"].GetInt;
+		nOccupied = j["occupied"].AsInt;
 
-		CheckTime = j["checkTime"].GetDate;
+		CheckTime = j["checkTime"].AsDateTime;
 
-		newEventIndex = j["newEventIndex"].GetInt;
+		newEventIndex = j["newEventIndex"].AsInt;
 
 		//부관리스
 		if (j["strAdjutantUID"] != null)
@@ -413,7 +420,7 @@ public struct stDominionLand
 		//세금정보
 		if (j["tax"] != null)
 		{
-			JSONArray jtmp = j["tax"].GetJSArray;
+			JSONArray jtmp = j["tax"].AsArray;
 
 			for (int i = 0; i < jtmp.Count; i++)
 			{
@@ -706,7 +713,7 @@ public class stUserPreference
 		JSONNode plist = JSON.Parse(str);
 		if (plist == null) return;
 
-		JSONArray jsonArray = plist.GetJSArray;
+		JSONArray jsonArray = plist.AsArray;
 
 		if (jsonArray != null)
 		{
@@ -717,14 +724,14 @@ public class stUserPreference
 				string key = jsonNode["key"];
 				stPreferenceData preference = new stPreferenceData();
 				// An unknown type number is still added, but with neither value set.
-				preference.type = (EValueType)jsonNode["type"].GetInt;
+				preference.type = (EValueType)jsonNode["type"].AsInt;
 				if (preference.type == EValueType.STRING)
 				{
 					preference.stringValue = jsonNode["value"];
 				}
 				else if (preference.type == EValueType.INT)
 				{
-					preference.intValue = jsonNode["value"].GetInt;
+					preference.intValue = jsonNode["value"].AsInt;
 				}
 				// Add throws on a repeated key, so a file that lists one key twice fails partway
 				// through loading with only the earlier entries kept.
@@ -902,6 +909,31 @@ public struct stItemList
 	public string strItemDescKey;		//아이템 설명 키
 	public string strSetKey;
 
+	// ItemList table columns (ReadItemListTable)
+	public stAbility ability;
+	public int nSkillID;
+	public int[] aryValue;
+	public int iMaxStarGrade;
+	public float fCooltime;
+	public int iCategory1;
+	public int iCategoryValue1;
+	public int iCategory2;
+	public int iCategoryValue2;
+	public int iBasicKitRank;
+	public string szPrefab;
+	public string szEffect;
+	public string szSound;
+	public string szText;
+
+	public struct stAbility
+	{
+		public int[] aryStat;
+		public int[] aryOptionType;
+		public int[] aryOptionValue;
+		public int[] aryBonusType;
+		public int[] aryBonusValue;
+	}
+
 	public void DebugString()
 	{
 		DataManager.DebugLog("nID : " + nID);
@@ -999,7 +1031,7 @@ public struct stSkillData
 	public int nSkillType;			//스킬 타입
 	public int nAttackType;			//공격 타입
 	public int nAttackCount;
-	public int nAttackDistance;			//공격 거리
+	public float nAttackDistance;			//공격 거리
 	public int nAttackRadius;			//공격범위
 	public int nDamage;			//대미지
 	public int nMovement;			//움직임 방향
@@ -1034,6 +1066,37 @@ public struct stSkillData
 	public string strSkillNameKey;		//스킬 이름 키
 	public string strSkillDescKey;		//스킬 설명 키
 	public string strSkillTipKey;
+
+	// SkillData table columns (ReadSkillDataTable)
+	public int iCategory1;
+	public int iMaxStackLevel;
+	public int iValue1;
+	public int iValue2;
+	public int iValue3;
+	public int nCooperationPoint;
+	public int iCooperationApply;
+	public int iReUseType;
+	public int iGuideDirectionCursorActive;
+	public float fThrowingSpeed;
+	public int iNcumbency;
+	public int nTargetCount;
+	public int nMaxCount;
+	public int iCancelNextSkillEnableFrame;
+	public int firstHitMovingSpeedRate;
+	public int lastHitMovingSpeedRate;
+	public int nextSkillStartPercentTime;
+	public string guideDirectionCursorRadius;
+	public float skillTime;
+	public string szCastingNameBoxPath;
+	public string szGrade;
+	public string szSpecialEfdDefine;
+	public float fStartCoolTime;
+	public string szPrefabName;
+	public string szNGUITextColorVariableDefine;
+	public Color gradeColor;
+	public string szAIBehaviorTree;
+	public string szLangName;
+	public string szLangToolTip;
 
 	public void DebugString()
 	{

@@ -799,12 +799,12 @@ public class stAccount
 		if( DataManager.GetShopData(800, out stGrowupData ) == true )
 		{
 			GrowupPakage_KAKAO tGrowupInfo;
-			for( int i = 0 ; i < stGrowupData.rewardItemId.Length ; ++i )
+			for( int i = 0 ; i < stGrowupData.strItemID.Length ; ++i )
 			{
 				tGrowupInfo = new GrowupPakage_KAKAO();
-				tGrowupInfo.Kind = stGrowupData.rewardCategory[i];
-				tGrowupInfo.Index = stGrowupData.rewardItemId[i];
-				tGrowupInfo.Count = stGrowupData.freeCount[i];
+				tGrowupInfo.Kind = stGrowupData.ItemCode[i];
+				tGrowupInfo.Index = stGrowupData.strItemID[i];
+				tGrowupInfo.Count = stGrowupData.nProductNum[i];
 				tGrowupInfo.Check = 0;
 
 				string[] arrayString = tGrowupInfo.Index.Split( new char[] { '_' } );
@@ -1066,4 +1066,14 @@ public class stAccountBuff
 	public int OverlapRank;
 	public int runtime;
 	public DateTime ExpireTime;
+	// Row index in the reply's buff list, and the columns of the account buff table (DataManager).
+	public int nIndex;
+	public int Idx;
+	public int cost;
+	public string executeValueKey;
+	public int minAccountLevel;
+	public int maxAccountLevel;
+	public int chargeCount;
+	public int rechargeCooltime;
+	public int rechargeRubyCost;
 }

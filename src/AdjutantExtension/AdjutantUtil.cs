@@ -20,12 +20,12 @@ namespace AdjutantExtension
 		public static bool IsFusion(this stAdjutant a)
 		{
 			stAdjutantData adjutantData;
-			if(DataManager.GetAdjutantData(a._adjutantID, out adjutantData))
+			if(DataManager.GetAdjutantData(a.strDefaultKey, out adjutantData))
 			{
 				// Grades up to 5 fuse at level 10 regardless of transcendence; higher grades need
 				// full transcendence and their raised level cap.
-				if(adjutantData.adjutantGrade <= 5
-				&& a._get_adjutantLevel == 10)
+				if(adjutantData.grade <= 5
+				&& a.iLv == 10)
 				{
 					//5성급 이하는 레벨 10에서 합성이 가능하다.
 					return true;
@@ -42,7 +42,7 @@ namespace AdjutantExtension
 							int maxFusionGrade = DataManager.GetETC("Account", "AdjutantFusionLimit");
 							
 							// Grades at or above the account fusion limit can never fuse.
-							if(adjutantData.adjutantGrade < maxFusionGrade)
+							if(adjutantData.grade < maxFusionGrade)
 								return true;
 							else
 								return false;
@@ -73,10 +73,10 @@ namespace AdjutantExtension
 				}
 
 				stAdjutantData adjutantData;
-				if(DataManager.GetAdjutantData(a._adjutantID, out adjutantData))
+				if(DataManager.GetAdjutantData(a.strDefaultKey, out adjutantData))
 				{
 					// Only grade 6 and above at their raised level cap can transcend.
-					if (adjutantData.adjutantGrade >= 6
+					if (adjutantData.grade >= 6
 					&& a.IsMaxLevel2()) //level max
 					{
 						return true;
@@ -94,7 +94,7 @@ namespace AdjutantExtension
 			int transcendence = DataManager.GetETC("Adjutant", "AdjutantTranscendenceNumber");
 			
 			// Exact equality, so a count above the configured maximum does not report as max.
-			if(a._get_adjutantTranscendence == transcendence) //transcendence level
+			if(a.iTranscendence == transcendence) //transcendence level
 			{
 				return true; //최대치
 			}
@@ -106,7 +106,7 @@ namespace AdjutantExtension
 		/// </summary>
 		public static int GetTranscendenceLevel(this stAdjutant a)
 		{
-			return a._get_adjutantTranscendence;
+			return a.iTranscendence;
 		}
 		
 		/// <summary>
@@ -115,10 +115,10 @@ namespace AdjutantExtension
 		public static int GetMaxLevel(this stAdjutant a)
 		{
 			stAdjutantData adjutantData;
-			if(DataManager.GetAdjutantData(a._adjutantID, out adjutantData))
+			if(DataManager.GetAdjutantData(a.strDefaultKey, out adjutantData))
 			{
 				//[근본] 등급에 따른 최대 레벨을 세팅한다.
-				int grade = adjutantData.adjutantGrade;
+				int grade = adjutantData.grade;
 				int tran_level = a.GetTranscendenceLevel();
 				
 				int extraLv = 0;
@@ -152,10 +152,10 @@ namespace AdjutantExtension
 		public static bool IsMaxLevel(this stAdjutant a)
 		{
 			stAdjutantData adjutantData;
-			if(DataManager.GetAdjutantData(a._adjutantID, out adjutantData))
+			if(DataManager.GetAdjutantData(a.strDefaultKey, out adjutantData))
 			{
 				//[근본] 등급에 따른 최대 레벨을 세팅한다.
-				int grade = adjutantData.adjutantGrade;
+				int grade = adjutantData.grade;
 				List<int> MaxLevelList = DataManager.GetETC<int>("Adjutant", "AdjutantMaxLevel");
 				int gradeIndex = grade - 1; //등급에 따른 인덱스
 				
@@ -164,7 +164,7 @@ namespace AdjutantExtension
 				
 				int levelValue = MaxLevelList[gradeIndex];
 				
-				if(a._get_adjutantLevel == levelValue)
+				if(a.iLv == levelValue)
 				{
 					return true;
 				}
@@ -178,10 +178,10 @@ namespace AdjutantExtension
 		public static bool IsMaxLevel2(this stAdjutant a)
 		{
 			stAdjutantData adjutantData;
-			if(DataManager.GetAdjutantData(a._adjutantID, out adjutantData))
+			if(DataManager.GetAdjutantData(a.strDefaultKey, out adjutantData))
 			{
 				//[근본] 등급에 따른 최대 레벨을 세팅한다.
-				int grade = adjutantData.adjutantGrade;
+				int grade = adjutantData.grade;
 				int tran_level = a.GetTranscendenceLevel();
 				
 				int extraLv = 0;
@@ -202,7 +202,7 @@ namespace AdjutantExtension
 				
 				int levelValue = MaxLevelList[gradeIndex] + extraLv;
 				
-				if(a._get_adjutantLevel == levelValue)
+				if(a.iLv == levelValue)
 				{
 					return true;
 				}
@@ -223,14 +223,14 @@ namespace AdjutantExtension
 			
 			// A count above the number of configured terms is logged and treated as no bonus
 			// rather than read past the list.
-			if(a._get_adjutantTranscendence > TranscendenceTerms.Count)
+			if(a.iTranscendence > TranscendenceTerms.Count)
 			{
-				DataManager.DebugLogError("adjutant transcendence value error : " + a._get_adjutantTranscendence);
+				DataManager.DebugLogError("adjutant transcendence value error : " + a.iTranscendence);
 				return 0;
 			}
 			
 			//진행한 초월 횟수만큼 최대 레벨 증가값을 합산해 가져온다.
-			for(int i=0; i<a._get_adjutantTranscendence; ++i)
+			for(int i=0; i<a.iTranscendence; ++i)
 			{
 				extraLv += TranscendenceTerms[i];
 			}
@@ -255,7 +255,7 @@ namespace AdjutantExtension
 			
 			// Indexed by the current transcendence count, so the list needs one entry per step; a
 			// count equal to the list length throws.
-			price = TranscendenceGold[a._get_adjutantTranscendence];
+			price = TranscendenceGold[a.iTranscendence];
 
 			return price;
 		}
@@ -272,23 +272,23 @@ namespace AdjutantExtension
 			int searchGrade = 0;
 			
 			stAdjutantData searchData;
-			if(DataManager.GetAdjutantData(a._adjutantID, out searchData))
+			if(DataManager.GetAdjutantData(a.strDefaultKey, out searchData))
 			{
-				searchGrade = searchData.adjutantGrade;
+				searchGrade = searchData.grade;
 			}
 			
 			foreach(stAdjutant adjutantData in DataManager._instance.AdjutantList)
 			{
 				stAdjutantData materialData;
-				if(!DataManager.GetAdjutantData(adjutantData._adjutantID, out materialData))
+				if(!DataManager.GetAdjutantData(adjutantData.strDefaultKey, out materialData))
 					continue;
 
-				if(materialData.adjutantGrade != searchGrade)
+				if(materialData.grade != searchGrade)
 					continue;
 				
 				// Materials must share the grade, be unequipped, idle, unwounded, not new, and not
 				// the adjutant itself.
-				if(DataManager.IsEquipedAdjutant(adjutantData._adjutantIID))
+				if(DataManager.IsEquipedAdjutant(adjutantData.strID))
 					continue;
 				else if(adjutantData._get_adjutantMode != Adjutant_Mode.NORMAL)
 					continue;
@@ -300,7 +300,7 @@ namespace AdjutantExtension
 					continue;
 				else if(adjutantData.IsWound() == true)
 					continue;
-				else if(adjutantData._adjutantIID == a._adjutantIID)
+				else if(adjutantData.strID == a.strID)
 					continue;
 				else
 					adjutantDataList.Add(adjutantData);

@@ -17,15 +17,9 @@ public static class IAP
 {
     /// <summary>The code of the product last bought; empty while nothing is bought.</summary>
     public static string m_curIapCode = string.Empty;
-    public static string productId { get { return m_curIapCode; } set { m_curIapCode = value; } }
-    public static string m_ProductID { get { return m_curIapCode; } set { m_curIapCode = value; } }
-    public static string AdbrixProductID { get { return m_curIapCode; } set { m_curIapCode = value; } }
 
     /// <summary>The game server's reply to the last charge; null while nothing is bought.</summary>
     public static JSONNode ObsanorChargeResult;
-    public static JSONNode chargeResult { get { return ObsanorChargeResult; } set { ObsanorChargeResult = value; } }
-    public static JSONNode JSONNode { get { return ObsanorChargeResult; } set { ObsanorChargeResult = value; } }
-    public static JSONNode m_Data { get { return ObsanorChargeResult; } set { ObsanorChargeResult = value; } }
 
     private static string publicKey;
     private static Action<bool, string> purchaseCompletionAction;

@@ -121,6 +121,7 @@ namespace UnityEngine
                     Send(mb, "Start");
                 }
             ForLive("Update");
+            NavMeshAgent.StepAll(Time.deltaTime);
             RunInvokes();
             AdvanceLoads();
             ResumeCoroutines(Phase.Update);
