@@ -43,7 +43,7 @@ public class AdminInfoState : MonoBehaviour
 		stDominionLandData dominionData;
 		if( DataManager.DominionLandDataDic.TryGetValue( dominion_, out dominionData ) )
 		{
-			stateNameLabel.text = DataManager.TEXT( dominionData.Name );
+			stateNameLabel.text = DataManager.TEXT( dominionData.landName );
 		}
 
 		// SetInfo only turns textures on, never off, so calling it twice on one tile leaves both

@@ -272,7 +272,7 @@ public class CreateCharacterScene : UIController
         {
             // GetNaionType returns eNT_MAX (3) for an unknown unit type, and 3 is out of range for
             // these three-element arrays.
-            int nation = (int)GetNaionType(chars.Value.strUnitType);
+            int nation = (int)GetNaionType(chars.Value.strNation);
 
             if (listCharBasic[nation] == null)
                 listCharBasic[nation] = new List<stCharacterBasic>();
@@ -280,7 +280,7 @@ public class CreateCharacterScene : UIController
             // The real "Yubang" entry is skipped here, because that key is used only for the
             // padding slots added below. The list is created before the skip, so a nation whose
             // only entry is Yubang still gets an empty list that can be padded.
-            if (chars.Value.strCharKey == "Yubang")
+            if (chars.Value.strID == "Yubang")
                 continue;
 
             // Non-placeholder heroes go in alternately: the odd-numbered ones append and the
@@ -303,7 +303,7 @@ public class CreateCharacterScene : UIController
             for (int j = 0; j < count; ++j)
             {
                 stCharacterBasic chars = new stCharacterBasic();
-                chars.strCharKey = "Yubang";
+                chars.strID = "Yubang";
                 chars.strDialogImage = "Dialog_Yubang";
                 ++halfCount[i];
                 if (halfCount[i] % 2 == 0)
@@ -361,13 +361,13 @@ public class CreateCharacterScene : UIController
                 charSlot.SetInfo(j, listCharBasic[i][j], new NGUICreateCharSlot.OnClickCharacterSlot_Delegate(OnClickCreateCharSlot), false);
                 charSlot.transform.localPosition = localPosition;
 
-                if (listCharBasic[i][j].nHide == 1)
+                if (listCharBasic[i][j].nCreateCharacterClose == 1)
                     charSlot.SetHide(true);
                 else
                     charSlot.SetHide(false);
 
 
-                if (listCharBasic[i][j].strCharKey == "Yubang")
+                if (listCharBasic[i][j].strID == "Yubang")
                     charSlot.EnableSilhouette(false);
 
                 // The selected slot is made fully transparent, because the 3D model stands in its
@@ -447,7 +447,7 @@ public class CreateCharacterScene : UIController
         NGUITools.SetActive(nguiWidget.createCharPriceContainer.gameObject, true);
 
         //capacity info
-        nguiWidget.levelLabel.text = DataManager.TEXT("Lv.") + createCharBasic.nLevel.ToString();
+        nguiWidget.levelLabel.text = DataManager.TEXT("Lv.") + createCharBasic.nCreateLv.ToString();
         nguiWidget.gradeLabel.text = DataManager.TEXT("Grade "+ DataManager.selectCharacter.nGrade.ToString());
         nguiWidget.hpLabel.text = DataManager.selectCharacter.GetMaxHP().ToString();
         nguiWidget.attLabel.text = DataManager.selectCharacter.GetATT().ToString();
@@ -620,7 +620,7 @@ public class CreateCharacterScene : UIController
 
         stCharacterBasic charBasic;
         if (DataManager.GetBasicCharacter(ms_Player.ctCharTable.strCharKey, out charBasic))
-            curBuyCharBasePrice = (charBasic.nPrice == 0) ? needBaseGold[buyCharCount] : charBasic.nPrice;
+            curBuyCharBasePrice = (charBasic.CreateNeedGold == 0) ? needBaseGold[buyCharCount] : charBasic.CreateNeedGold;
 
         return curBuyCharBasePrice;
     }
@@ -639,7 +639,7 @@ public class CreateCharacterScene : UIController
             nNeedBuyCharType = 0;
             stCharacterBasic charBasic;
             if (DataManager.GetBasicCharacter(ms_Player.ctCharTable.strCharKey, out charBasic))
-                curBuyCharBasePrice = (charBasic.nPrice == 0) ? needBaseGold[buyCharCount] : charBasic.nPrice;
+                curBuyCharBasePrice = (charBasic.CreateNeedGold == 0) ? needBaseGold[buyCharCount] : charBasic.CreateNeedGold;
 
             nguiWidget.buyCharTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Gold");
         }
@@ -650,7 +650,7 @@ public class CreateCharacterScene : UIController
             List<int> needJewel = DataManager.GetETC<int>("Account", "CharacterNeedJewel");
             stCharacterBasic charBasic;
             if (DataManager.GetBasicCharacter(ms_Player.ctCharTable.strCharKey, out charBasic))
-                curBuyCharBasePrice = (charBasic.nPrice == 0) ? needJewel[buyCharCount] : charBasic.nPrice;
+                curBuyCharBasePrice = (charBasic.CreateNeedGold == 0) ? needJewel[buyCharCount] : charBasic.CreateNeedGold;
 
             nguiWidget.buyCharTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Ruby");
         }
@@ -709,10 +709,10 @@ public class CreateCharacterScene : UIController
         }
         else
         {
-            ENationType type = GetNaionType(character.strUnitType);
+            ENationType type = GetNaionType(character.strNation);
             if (type == ENationType.eNT_MAX)
             {
-                DataManager.DebugLogError("Character nation not founds. = " + character.strUnitType);
+                DataManager.DebugLogError("Character nation not founds. = " + character.strNation);
                 return;
             }
 

@@ -62,12 +62,12 @@ public partial class DataManager : MonoBehaviour {
 
             stCharacterBasic charData = new stCharacterBasic();
             charData.strID = arrCharBasicGroup[0];
-            charData.nEleID = (ObscuredInt)( GetStringDefine( arrCharBasicGroup[1].Trim( '"' ) ) );
-            charData.strName = arrCharBasicGroup[2].Trim( '"' );
-            charData.strRaceID = arrCharBasicGroup[3].Trim( '"' );
+            charData.nClass = (ObscuredInt)( GetStringDefine( arrCharBasicGroup[1].Trim( '"' ) ) );
+            charData.strNickName = arrCharBasicGroup[2].Trim( '"' );
+            charData.strNation = arrCharBasicGroup[3].Trim( '"' );
             // float.Parse uses the current culture, so the decimal separator in the table must
             // match it.
-            charData.fAttackRange = (ObscuredFloat)( float.Parse( arrCharBasicGroup[4] ) );
+            charData.fAttRange = (ObscuredFloat)( float.Parse( arrCharBasicGroup[4] ) );
             // Stat grades are indexed by star level 0 to 10, and are filled by
             // ReadCharacterFactor.
             charData.nStatGradeBase_Normal = new ObscuredInt[11];
@@ -82,10 +82,10 @@ public partial class DataManager : MonoBehaviour {
             charData.fStatBase_Crit = (ObscuredFloat)( float.Parse( arrCharBasicGroup[5] ) );
             charData.fStatBase_CritPct = (ObscuredFloat)( float.Parse( arrCharBasicGroup[6] ) );
 
-            charData.nSkillArr = new ObscuredInt[8];
+            charData.nDefaultSkill = new ObscuredInt[8];
             for ( int i = 0; i < 8; i++ )
             {
-                charData.nSkillArr[i] = (ObscuredInt)( int.Parse( arrCharBasicGroup[7 + i] ) );
+                charData.nDefaultSkill[i] = (ObscuredInt)( int.Parse( arrCharBasicGroup[7 + i] ) );
             }
 
             charData.nNormalSkillArr = new ObscuredInt[10];

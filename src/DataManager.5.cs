@@ -481,8 +481,19 @@ public partial class DataManager : MonoBehaviour
     {
         return TEXT("Episode" + episode + "_Name");
     }
+    // Level ceilings of the experience tables: every grade's own maximum (the ETC lists
+    // "GradeMaxLevel" and "AdjutantMaxLevel") lies below them.
+    public const int CHARACTER_MAX_LEVEL = 100;
+    public const int ADJUTANT_MAX_LEVEL = 100;
+    // Experience that reaches each character level, read from ExpTable.
+    public static int[] DataCharacterExp = new int[CHARACTER_MAX_LEVEL + 1];
+    public int[] AbilityExps { get { return DataCharacterExp; } }
+    // Experience per adjutant star (first index, 10 columns) and level, read from AdjutantExpTable.
+    public static int[,] ADJUTANT_NEED_EXP = new int[10, ADJUTANT_MAX_LEVEL + 1];
+    public int[,] AdjutantStartExpsPerStar { get { return ADJUTANT_NEED_EXP; } }
+
     /// <summary>
-    /// Writes the experience value for each level into ࢼ by index. Levels outside the array are
+    /// Writes the experience value for each level into DataCharacterExp by index. Levels outside the array are
     /// skipped without a log, and levels missing from the file keep their previous values.
     /// </summary>
     void ReadExpTable(bool isRelease)
@@ -530,9 +541,9 @@ public partial class DataManager : MonoBehaviour
 
             int level = int.Parse(columns[0]);
             int exp = int.Parse(columns[1]);
-            if (level >= 0 && level < ࢼ.Length)
+            if (level >= 0 && level < DataCharacterExp.Length)
             {
-                ࢼ[level] = exp;
+                DataCharacterExp[level] = exp;
             }
         }
 
@@ -540,7 +551,7 @@ public partial class DataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Each row holds a level followed by 10 values stored as ࢍ[i, level]. Levels at or beyond cio
+    /// Each row holds a level followed by 10 values stored as ADJUTANT_NEED_EXP[i, level]. Levels at or beyond its second length
     /// are skipped without a log.
     /// </summary>
     void ReadAdjutantExpTable(bool isRelease)
@@ -587,11 +598,11 @@ public partial class DataManager : MonoBehaviour
             }
 
             int level = int.Parse(columns[0]);
-            if (level >= 0 && level < cio)
+            if (level >= 0 && level < ADJUTANT_NEED_EXP.GetLength(1))
             {
                 for (int i = 0; i < 10; i++)
                 {
-                    ࢍ[i, level] = int.Parse(columns[1 + i]);
+                    ADJUTANT_NEED_EXP[i, level] = int.Parse(columns[1 + i]);
                 }
             }
         }

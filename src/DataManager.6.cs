@@ -387,31 +387,31 @@ public partial class DataManager : MonoBehaviour
                 if (buffer[0].Length == 0)
                     continue;
                 stDominionLandData data = new stDominionLandData();
-                data.aden = new int[7];
-                data.astuff = new string[12];
-                data.armystuff_percent = new int[12];
-                data.soldier_count = new int[12];
-                data.key = int.Parse(buffer[0]);
-                data.defender_id = int.Parse(buffer[2]);
-                data.occupate_id = int.Parse(buffer[3]);
-                data.name = int.Parse(buffer[4]);
-                data.aprstuff = int.Parse(buffer[5]);
+                data.m_DefaultStat = new int[7];
+                data.m_Garison_StructID = new string[12];
+                data.m_Garison_NormalCount = new int[12];
+                data.m_Garison_HeroCount = new int[12];
+                data.m_Id = int.Parse(buffer[0]);
+                data.m_Type = int.Parse(buffer[2]);
+                data.m_IsStruct = int.Parse(buffer[3]);
+                data.m_Type_Id = int.Parse(buffer[4]);
+                data.m_DefaultTax = int.Parse(buffer[5]);
                 for (int i = 0; i < 7; i++)
                 {
-                    data.aden[i] = int.Parse(buffer[6 + i]);
+                    data.m_DefaultStat[i] = int.Parse(buffer[6 + i]);
                 }
-                data.punish = new Vector2(float.Parse(buffer[13]), float.Parse(buffer[14]));
+                data.m_LandPos = new Vector2(float.Parse(buffer[13]), float.Parse(buffer[14]));
                 for (int i = 0; i < 12; i++)
                 {
                     // Triplet i starts at 15 + 3*i. The last one (i = 11) uses columns 48, 49 and
                     // 50.
-                    data.astuff[i] = buffer[15 + i * 3];
-                    data.armystuff_percent[i] = int.Parse(buffer[16 + i * 3]);
-                    data.soldier_count[i] = int.Parse(buffer[17 + i * 3]);
+                    data.m_Garison_StructID[i] = buffer[15 + i * 3];
+                    data.m_Garison_NormalCount[i] = int.Parse(buffer[16 + i * 3]);
+                    data.m_Garison_HeroCount[i] = int.Parse(buffer[17 + i * 3]);
                 }
-                data.dominiontype = buffer[51];
+                data.m_ModelName = buffer[51];
                 // Dictionary.Add throws on a duplicate key, which aborts the rest of the load.
-                DominionLandDatas.Add(data.key, data);
+                DominionLandDatas.Add(data.m_Id, data);
             }
         }
     }

@@ -10,6 +10,9 @@ using System.Globalization;
 
 public partial class DataManager : MonoBehaviour
 {
+    // One row per account level (0..m_AccountMaxLevel), read from AccountExpTable.
+    public static stAccountExp[] AccountLevelInfo = new stAccountExp[0];
+
   private void ReadTutorialDialog(bool a)
     {
         DebugLog("ReadTutorialDialog()");

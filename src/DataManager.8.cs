@@ -287,7 +287,7 @@ public partial class DataManager : MonoBehaviour
                 if (GetAdjutantData(ajd.strDefaultKey, out data))
                 {
                     // 장착중이지 않은 모든 부관 중 레벨이 0인 부관 체크
-                    if ((int)data.grade == minTier && IsEquipedAdjutant(ajd.strID) == false && (int)ajd.iLv == 0 && (int)ajd.iExp == 0 && (int)ajd.iStar == 0 && !(bool)ajd.bLock && !ajd.IsWound() )
+                    if ((int)data.grade == minTier && IsEquipedAdjutant(ajd.strID) == false && (int)ajd.iLv == 0 && (int)ajd.iExp == 0 && (int)ajd.iStar == 0 && !(bool)ajd.isBind && !ajd.IsWound() )
                     {
                         // 단, 잠금설정 되어있는 부관은 선택 불가
                         if (string.IsNullOrEmpty(except))

@@ -554,17 +554,17 @@ public class stCharacter
 		nAttack = data.nAttack[0];
 		nDefence = data.nDefence[0];
 		fMoveSpeed = data.fMoveSpeed;
-		fAttackRange = data.fAttackRange;
+		fAttackRange = data.fAttRange;
 
 		for (int i = 0; i < stCharacter.MAX_CHARACTER_SKILL; ++i)
 		{
 			Skill[i].nSkillGroupID = (int)data.arrSkill[i];
 		}
 
-		curEquip[0].nItemID = (int)data.nInitWeapon;
-		curEquip[1].nItemID = (int)data.nInitNecklace;
-		curEquip[2].nItemID = (int)data.nInitBracelet;
-		curEquip[3].nItemID = (int)data.nInitRing;
+		curEquip[0].nItemID = (int)data.nWeapon;
+		curEquip[1].nItemID = (int)data.nNecklace;
+		curEquip[2].nItemID = (int)data.nBracelet;
+		curEquip[3].nItemID = (int)data.nRing;
 	}
 
 	public int GetStatPercent(int nStat)

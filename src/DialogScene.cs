@@ -263,7 +263,7 @@ public class DialogScene : UIController {
 			TweenScale.Begin( NGUI.face2texture.gameObject, 0.25f, smallScale);
 
 			if( m_stDialog.LeftName == "PLAYER") {
-				NGUI.nameLabel.text 	= DataManager.TEXT( characterBasic.strNameStringTableID);	
+				NGUI.nameLabel.text 	= DataManager.TEXT( characterBasic.strNickName);	
 			}			
 			else {
 				NGUI.nameLabel.text 	= DataManager.TEXT( m_stDialog.LeftName);			
@@ -278,7 +278,7 @@ public class DialogScene : UIController {
 
 
 			if( m_stDialog.RightName == "PLAYER") {
-				NGUI.nameLabel.text 	= DataManager.TEXT( characterBasic.strNameStringTableID);	
+				NGUI.nameLabel.text 	= DataManager.TEXT( characterBasic.strNickName);	
 			}
 			else {
 				NGUI.nameLabel.text 	= DataManager.TEXT( m_stDialog.RightName);			
@@ -294,7 +294,7 @@ public class DialogScene : UIController {
 		if( m_stDialog.SubDialog[nPos].STRARGUMENT == "NAME") {
 			string 	strNameID = m_stDialog.RightName;
 			if( m_stDialog.RightName == "PLAYER") {
-				strNameID = characterBasic.strNameStringTableID;
+				strNameID = characterBasic.strNickName;
 			}
 				
 			strText = string.Format( DataManager.TEXT( m_stDialog.SubDialog[ nPos].STRTEXTID), DataManager.TEXT( strNameID));
@@ -304,7 +304,7 @@ public class DialogScene : UIController {
             string nickName = m_stDialog.RightName;
             if (m_stDialog.RightName == "PLAYER")
             {
-                nickName = characterBasic.strNameStringTableID;
+                nickName = characterBasic.strNickName;
             }
 
             // The nickname is looked up under the key "<name ID> Nickname", built from the
@@ -357,12 +357,12 @@ public class DialogScene : UIController {
 		string strLeftFace = m_stDialog.LeftFace;
 		// "PLAYER" faces use the player character's face resource.
 		if( m_stDialog.LeftFace == "PLAYER") {
-			strLeftFace 	= characterBasic.strFaceResource;
+			strLeftFace 	= characterBasic.strIcon;
 		}
 
 		string strRightFace = m_stDialog.RightFace;
 		if( m_stDialog.RightFace == "PLAYER") {
-			strRightFace 	= characterBasic.strFaceResource;			
+			strRightFace 	= characterBasic.strIcon;			
 		}
 
 		stFaceAlpha left;

@@ -94,7 +94,7 @@ public class DominionListItem : MonoBehaviour
 		stDominionLandData stLandData;
 		if (DataManager.GetDominionLandData(m_Dominion.nLandIndex, out stLandData) == true)
 		{
-			m_StateName = stLandData.stateName;
+			m_StateName = stLandData.landName;
 
 			if (riceLabel != null)	riceLabel.text	= stLandData.riceCount.ToString();
 			if (goldLabel != null)	goldLabel.text	= stLandData.goldCount.ToString();
@@ -139,7 +139,7 @@ public class DominionListItem : MonoBehaviour
 		stDominionLandData stLandData;
 		if (DataManager.GetDominionLandData(m_DominionLand.nLandIndex, out stLandData) == true)
 		{
-			m_StateName = stLandData.stateName;
+			m_StateName = stLandData.landName;
 
 			if (riceLabel != null)	riceLabel.text	= stLandData.riceCount.ToString();
 			if (goldLabel != null)	goldLabel.text	= stLandData.goldCount.ToString();

@@ -365,8 +365,8 @@ public class DominionLootingScene : UIController {
 				GamePlayScene.missionType = 3;
 				/********/
 
-				DataManager.DominionTarget.uniqId = (string)jsonNode["_id"];
-				DataManager.DominionTarget.dominionIndex = int.Parse((string)jsonNode["dominionIndex"]);
+				DataManager.DominionTarget._id = (string)jsonNode["_id"];
+				DataManager.DominionTarget.nLandIndex = int.Parse((string)jsonNode["dominionIndex"]);
 
 				// Six barrack levels; missing entries stay 0 and extra ones are dropped.
 				DataManager.DominionTarget.barrackLevel = new int[6];
@@ -390,15 +390,15 @@ public class DominionLootingScene : UIController {
 					var jsonNode2 = jsonArray3[i];
 					DataManager.DominionTargetAdjutants[i] = new stAdjutant();
 					if (jsonNode2["adjutantIndex"] != null) {
-						DataManager.DominionTargetAdjutants[i].adjutantIndex = jsonNode2["adjutantIndex"].AsInt;
+						DataManager.DominionTargetAdjutants[i].strDefaultKey = jsonNode2["adjutantIndex"].AsInt;
 					}
 
 					if (jsonNode2["level"] != null) {						
-						DataManager.DominionTargetAdjutants[i].nLevel = (ObscuredInt)(int.Parse((string)jsonNode2["level"]));
+						DataManager.DominionTargetAdjutants[i].iLv = (ObscuredInt)(int.Parse((string)jsonNode2["level"]));
 					}
 				}
 
-				MainController.dataMgr.SCV_StartAttackDominion(DataManager.DominionTarget.uniqId, DataManager.SelectedBasicCharacter.uiBasicCharIndex, new DataManager.HttpCallback(StartAttackDominionCallback));
+				MainController.dataMgr.SCV_StartAttackDominion(DataManager.DominionTarget._id, DataManager.SelectedBasicCharacter.uiBasicCharIndex, new DataManager.HttpCallback(StartAttackDominionCallback));
 			}
 			else 
 			{
@@ -432,9 +432,9 @@ public class DominionLootingScene : UIController {
 				stDominionData stDomnData;
 				// A target index missing from the local data stops the attack without a scene
 				// change.
-				if (DataManager.GetDominionData(DataManager.DominionTarget.dominionIndex, out stDomnData) == false)
+				if (DataManager.GetDominionData(DataManager.DominionTarget.nLandIndex, out stDomnData) == false)
 				{
-					DataManager.DebugLogError("Can't find Dominion : " + DataManager.DominionTarget.dominionIndex);
+					DataManager.DebugLogError("Can't find Dominion : " + DataManager.DominionTarget.nLandIndex);
 					return;
 				}
 

@@ -561,7 +561,7 @@ public class DominionMainScene : UIController
 		}
 		if (NGUITopContainer.ms_cInstance != null)
 		{
-			ShopScene shopScene = NGUITopContainer.ms_cInstance.ࡶ;
+			ShopScene shopScene = NGUITopContainer.ms_cInstance._ShopScene;
 			if (shopScene != null && NGUITopContainer.ms_cInstance.IsShopSceneEnable())
 			{
 				NGUITopContainer.ms_cInstance.OnCloseShopScene();
@@ -1119,7 +1119,7 @@ public class DominionMainScene : UIController
 			stDominionLandData landData;
 			if (DataManager.GetDominionLandData(dominion.nLandIndex, out landData))
 			{
-				dominionNameLabel.text = DataManager.TEXT(landData.bpg);
+				dominionNameLabel.text = DataManager.TEXT(landData.landName);
 			}
 			savedTaxLabel.text = DataManager.TEXT("Saved Tax") + " : 0";
 			collectTexLabel.text = DataManager.TEXT("Collect Tax") + " : 0";
@@ -1144,7 +1144,7 @@ public class DominionMainScene : UIController
 		stDominionLandData landData2;
 		if (DataManager.GetDominionLandData(dominion.nLandIndex, out landData2))
 		{
-			dominionNameLabel.text = DataManager.TEXT(landData2.bpg);
+			dominionNameLabel.text = DataManager.TEXT(landData2.landName);
 		}
 		int savedTax = dominion.nTaxSum;
 		if (savedTax < 0)
@@ -1239,7 +1239,7 @@ public class DominionMainScene : UIController
 
 	private void RefreshNotice()
 	{
-		bool enable = MainController.ࡳ.IsHaveCompletedQuest();
+		bool enable = MainController.dataMgr.IsHaveCompletedQuest();
 		officeButtons[0].EnableExclam(enable);
 		// The exclamation mark on the attack record shows when the stored record count differs
 		// from the current one, or when the last attacker's nickname differs from the stored one.
@@ -1305,7 +1305,7 @@ public class DominionMainScene : UIController
 			}
 			// Appoint is enabled only when the adjutant's state check returns 0, a slot is
 			// selected, and the adjutant is not already in that slot.
-			if (selectedItemData != null && DataManager.CheckAdjutantState(selectedItemData.ࡅ.ࠋ, false) == 0 && selectedSlot >= 0 && selectedItemData.ࡅ.ࠋ != dominion.strAdjutantUID[selectedSlot])
+			if (selectedItemData != null && DataManager.CheckAdjutantState(selectedItemData.ࡅ.strID, false) == 0 && selectedSlot >= 0 && selectedItemData.ࡅ.strID != dominion.strAdjutantUID[selectedSlot])
 			{
 				mainAdjutant.EnableAppointButton(true);
 			}
@@ -1745,7 +1745,7 @@ public class DominionMainScene : UIController
 			bool found = false;
 			foreach (NGUISelectAdjutantItemData data in mainAdjutant.GetDataList())
 			{
-				if (data.ࡅ.ࠋ == recommendedAdjutants[selectedSlot].strID)
+				if (data.ࡅ.strID == recommendedAdjutants[selectedSlot].strID)
 				{
 					found = true;
 					selectedItemData = data;
@@ -1785,7 +1785,7 @@ public class DominionMainScene : UIController
 	{
 		// Appoints only when the shared rules allow it. An adjutant already placed in another
 		// dominion also needs this slot to be empty or its current holder to be movable.
-		if (selectedItemData != null && NGUIGameUtils.OnDominionMainAdjutantAppoint(selectedSlot, dominion.strAdjutantUID, selectedItemData.ࡅ.ࠋ) && (!NGUIGameUtils.IsOccupiedDominionAdjutant(selectedItemData.ࡅ.ࠋ) || slotAdjutants[selectedSlot].strID.Length <= 0 || NGUIGameUtils.AppointableOccupiedDominionAdjutant(slotAdjutants[selectedSlot].strID)))
+		if (selectedItemData != null && NGUIGameUtils.OnDominionMainAdjutantAppoint(selectedSlot, dominion.strAdjutantUID, selectedItemData.ࡅ.strID) && (!NGUIGameUtils.IsOccupiedDominionAdjutant(selectedItemData.ࡅ.strID) || slotAdjutants[selectedSlot].strID.Length <= 0 || NGUIGameUtils.AppointableOccupiedDominionAdjutant(slotAdjutants[selectedSlot].strID)))
 		{
 			OnProcessAppointAdjutant();
 		}
@@ -1838,7 +1838,7 @@ public class DominionMainScene : UIController
 		{
 			// A single appointment first asks about binding; runs skip that because they confirmed
 			// once at the start.
-			NGUIGameUtils.CreateBindsAdjutantMessageBox(selectedItemData.ࡅ.ࠋ, new EventDelegate(OnClickProcessAppointAdjutantOK), null);
+			NGUIGameUtils.CreateBindsAdjutantMessageBox(selectedItemData.ࡅ.strID, new EventDelegate(OnClickProcessAppointAdjutantOK), null);
 		}
 		else
 		{
@@ -1860,7 +1860,7 @@ public class DominionMainScene : UIController
 		}
 		// The effect warning is shown only when the chosen adjutant is already the current
 		// governor.
-		if (effectType > 0 && DataManager.g_UserData.ࡺ != null && DataManager.g_UserData.ࡺ.brx.Length > 0 && selectedItemData.ࡅ.ࠋ.Equals(DataManager.g_UserData.ࡺ.brx[0]))
+		if (effectType > 0 && DataManager.g_UserData.ࡺ != null && DataManager.g_UserData.ࡺ.brx.Length > 0 && selectedItemData.ࡅ.strID.Equals(DataManager.g_UserData.ࡺ.brx[0]))
 		{
 			string title = DataManager.TEXT("Notice_title");
 			string empty = string.Empty;
@@ -1892,7 +1892,7 @@ public class DominionMainScene : UIController
 			mainAdjutant = null;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_SetDominionAdjutant(dominion._id, selectedItemData.ࡅ.ࠋ, selectedSlot, SetDominionAdjutantCallback);
+		MainController.dataMgr.SCV_SetDominionAdjutant(dominion._id, selectedItemData.ࡅ.strID, selectedSlot, SetDominionAdjutantCallback);
 	}
 
 	private void OnProcessRemoveAdjutant()
@@ -2282,7 +2282,7 @@ public class DominionMainScene : UIController
 					stAdjutant adjutant;
 					// The local state changes only if the reply matches the slot and adjutant that
 					// were requested, so a late reply is ignored.
-					if (DataManager.GetAdjutant(adjutantId, out adjutant) && slot == selectedSlot && adjutant.strID == selectedItemData.ࡅ.ࠋ)
+					if (DataManager.GetAdjutant(adjutantId, out adjutant) && slot == selectedSlot && adjutant.strID == selectedItemData.ࡅ.strID)
 					{
 						OnFinishedAppointAdjutant(slot);
 					}
@@ -3509,17 +3509,17 @@ public class DominionMainScene : UIController
 		stAdjutant recommended;
 		FindRecommndedAdjutant(slotIndex, out recommended);
 		stAdjutant adjutant;
-		if (DataManager.GetAdjutant(selectedItemData.ࡅ.ࠋ, out adjutant))
+		if (DataManager.GetAdjutant(selectedItemData.ࡅ.strID, out adjutant))
 		{
 			adjutant.iDomination = 1;
-			DataManager.SetAdjutant(selectedItemData.ࡅ.ࠋ, adjutant);
+			DataManager.SetAdjutant(selectedItemData.ࡅ.strID, adjutant);
 		}
 		if (!string.IsNullOrEmpty(slotAdjutants[slotIndex].strDefaultKey))
 		{
 			slotAdjutants[slotIndex].iDomination = 0;
 			DataManager.SetAdjutant(slotAdjutants[slotIndex].strID, slotAdjutants[slotIndex]);
 		}
-		dominion.strAdjutantUID[selectedSlot] = selectedItemData.ࡅ.ࠋ;
+		dominion.strAdjutantUID[selectedSlot] = selectedItemData.ࡅ.strID;
 		selectedSlot = -1;
 		selectedItemData = null;
 		Refresh();
@@ -3543,17 +3543,17 @@ public class DominionMainScene : UIController
 				continue;
 			}
 			stAdjutant adjutant;
-			if (DataManager.GetAdjutant(selectedItemData.ࡅ.ࠋ, out adjutant))
+			if (DataManager.GetAdjutant(selectedItemData.ࡅ.strID, out adjutant))
 			{
 				adjutant.iDomination = 1;
-				DataManager.SetAdjutant(selectedItemData.ࡅ.ࠋ, adjutant);
+				DataManager.SetAdjutant(selectedItemData.ࡅ.strID, adjutant);
 			}
 			if (!string.IsNullOrEmpty(slotAdjutants[i].strDefaultKey))
 			{
 				slotAdjutants[i].iDomination = 0;
 				DataManager.SetAdjutant(slotAdjutants[i].strID, slotAdjutants[i]);
 			}
-			dominion.strAdjutantUID[selectedSlot] = selectedItemData.ࡅ.ࠋ;
+			dominion.strAdjutantUID[selectedSlot] = selectedItemData.ࡅ.strID;
 			selectedSlot = -1;
 			selectedItemData = null;
 		}
@@ -3567,7 +3567,7 @@ public class DominionMainScene : UIController
 		{
 			return;
 		}
-		NGUIGameUtils.OnFinishedAppointAdjutant(slotAdjutants[slot].strID, selectedItemData.ࡅ.ࠋ, dominion.strAdjutantUID, slot);
+		NGUIGameUtils.OnFinishedAppointAdjutant(slotAdjutants[slot].strID, selectedItemData.ࡅ.strID, dominion.strAdjutantUID, slot);
 		selectedSlot = -1;
 		selectedItemData = null;
 		Refresh();

@@ -330,9 +330,9 @@ public class DominionPlay
         }
 
         stDominionData dominionData;
-        if (!DataManager.GetDominionData(DataManager.dominionInfo.dominionIndex, out dominionData))
+        if (!DataManager.GetDominionData(DataManager.dominionInfo.nLandIndex, out dominionData))
         {
-            DataManager.DebugLogError("Can't find Dominion : " + DataManager.dominionInfo.dominionIndex);
+            DataManager.DebugLogError("Can't find Dominion : " + DataManager.dominionInfo.nLandIndex);
             return mob;
         }
 

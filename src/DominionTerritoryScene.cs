@@ -174,7 +174,7 @@ public class DominionTerritoryScene : UIController
 		stDominionLandData landData;
 		if( DataManager.GetDominionLandData( info.nLandIndex, out landData ) )
 		{
-			_MainCaption.text = DataManager.TEXT( landData.doulnm );
+			_MainCaption.text = DataManager.TEXT( landData.landName );
 		}
 
 		// Created and filled only once. Later refreshes go through RefreshCapitalReward and do not
@@ -420,7 +420,7 @@ public class DominionTerritoryScene : UIController
 
 		// Appointing is enabled only for a selected adjutant whose state check returns 0 and who
 		// is not already in this post.
-		if( SelectAdjutantItemData != null && DataManager.CheckAdjutantState( SelectAdjutantItemData.adjutant.adid, false ) == 0 &&	nAdjutantSlot >= 0 && SelectAdjutantItemData.adjutant.adid != Dominion.strAdjutantUID[ nAdjutantSlot ] )
+		if( SelectAdjutantItemData != null && DataManager.CheckAdjutantState( SelectAdjutantItemData.adjutant.strID, false ) == 0 &&	nAdjutantSlot >= 0 && SelectAdjutantItemData.adjutant.strID != Dominion.strAdjutantUID[ nAdjutantSlot ] )
 		{
 			SelectAdjutant.EnableAppointButton( true );
 		}
@@ -535,7 +535,7 @@ public class DominionTerritoryScene : UIController
 
 		this.dominion = DataManager.instance.my_dominion;
 
-		if( nBindString > 0 && this.dominion.strAdjutantUID[ 0 ] == SelectAdjutantItemData.adjutant.adid )
+		if( nBindString > 0 && this.dominion.strAdjutantUID[ 0 ] == SelectAdjutantItemData.adjutant.strID )
 		{
 			string messageTitle	= DataManager.TEXT( "Notice_title" );
 			string messageBody	= string.Empty;
@@ -549,7 +549,7 @@ public class DominionTerritoryScene : UIController
 		}
 		else
 		{
-			NGUIGameUtils.CreateBindsAdjutantMessageBox( SelectAdjutantItemData.adjutant.adid, new EventDelegate( OnClickProcessAppointAdjutantOK ), null );
+			NGUIGameUtils.CreateBindsAdjutantMessageBox( SelectAdjutantItemData.adjutant.strID, new EventDelegate( OnClickProcessAppointAdjutantOK ), null );
 		}
 	}
 
@@ -564,7 +564,7 @@ public class DominionTerritoryScene : UIController
 		}
 		else
 		{
-			NGUIGameUtils.CreateBindsAdjutantMessageBox( SelectAdjutantItemData.adjutant.adid, new EventDelegate( OnClickProcessAppointAdjutantOK ), null );
+			NGUIGameUtils.CreateBindsAdjutantMessageBox( SelectAdjutantItemData.adjutant.strID, new EventDelegate( OnClickProcessAppointAdjutantOK ), null );
 		}
 	}
 
@@ -606,7 +606,7 @@ public class DominionTerritoryScene : UIController
 
 			// The bind prompt is shown after any server reply, even an error. On a connection
 			// error it is not shown.
-			NGUIGameUtils.CreateBindsAdjutantMessageBox( SelectAdjutantItemData.adjutant.adid, new EventDelegate( OnClickProcessAppointAdjutantOK ), null );
+			NGUIGameUtils.CreateBindsAdjutantMessageBox( SelectAdjutantItemData.adjutant.strID, new EventDelegate( OnClickProcessAppointAdjutantOK ), null );
 		}
 	}
 
@@ -615,7 +615,7 @@ public class DominionTerritoryScene : UIController
 		if( SelectAdjutantItemData == null )	return;
 
 		NGUIWaitScreen.Begin( true );
-		MainController.dataMgr.SCV_SetSubDominionAdjutant( Dominion._id, SelectAdjutantItemData.adjutant.adid, nAdjutantSlot, SetSubDominionAdjutantCallback );
+		MainController.dataMgr.SCV_SetSubDominionAdjutant( Dominion._id, SelectAdjutantItemData.adjutant.strID, nAdjutantSlot, SetSubDominionAdjutantCallback );
 	}
 
 	private void OnProcessRemoveAdjutant()
@@ -664,7 +664,7 @@ public class DominionTerritoryScene : UIController
 					// The result is applied only if it matches the pending post and adjutant. A
 					// late or mismatched reply changes nothing and leaves the chain waiting with
 					// the wait screen up.
-					if( DataManager.GetAdjutant( adjutantID, out adjutant ) && nSlot == nAdjutantSlot && adjutant.strID == SelectAdjutantItemData.adjutant.adid )
+					if( DataManager.GetAdjutant( adjutantID, out adjutant ) && nSlot == nAdjutantSlot && adjutant.strID == SelectAdjutantItemData.adjutant.strID )
 					{
 						OnFinishedAppointAdjutant( nSlot );
 					}
@@ -764,7 +764,7 @@ public class DominionTerritoryScene : UIController
 	private void OnFinishedAppointAdjutant( int nSlot )
 	{
 		if( nAdjutantSlot >= Dominion.strAdjutantUID.Length )		return;
-		NGUIGameUtils.OnFinishedAppointAdjutant( SelectedAdjutant[ nSlot ].strID, SelectAdjutantItemData.adjutant.adid, Dominion.strAdjutantUID, nSlot );
+		NGUIGameUtils.OnFinishedAppointAdjutant( SelectedAdjutant[ nSlot ].strID, SelectAdjutantItemData.adjutant.strID, Dominion.strAdjutantUID, nSlot );
 
 		nAdjutantSlot = -1;
 		SelectAdjutantItemData = null;
@@ -956,7 +956,7 @@ public class DominionTerritoryScene : UIController
 			NGUISelectAdjutantItemData kItemData = (NGUISelectAdjutantItemData)kItemDataList[ i ];
 
 			// found adjutant
-			if( kItemData.adjutant.adid == m_RecommendedAdjutantList[ nAdjutantSlot ].strID )
+			if( kItemData.adjutant.strID == m_RecommendedAdjutantList[ nAdjutantSlot ].strID )
 			{
 				bFoundSelectItem = true;
 
@@ -994,10 +994,10 @@ public class DominionTerritoryScene : UIController
 	private void OnClickDominionMainAdjutantAppoint()
 	{
 		if( SelectAdjutantItemData == null )	return;
-		if( NGUIGameUtils.OnDominionMainAdjutantAppoint( nAdjutantSlot, Dominion.strAdjutantUID, SelectAdjutantItemData.adjutant.adid ) == false )	return;
+		if( NGUIGameUtils.OnDominionMainAdjutantAppoint( nAdjutantSlot, Dominion.strAdjutantUID, SelectAdjutantItemData.adjutant.strID ) == false )	return;
 
 		//#### 이미 배치된 중복으로 배치된 호족일 경우 허가를 받음.
-		if( NGUIGameUtils.IsOccupiedDominionAdjutant( SelectAdjutantItemData.adjutant.adid ) )
+		if( NGUIGameUtils.IsOccupiedDominionAdjutant( SelectAdjutantItemData.adjutant.strID ) )
 		{
 			if( SelectedAdjutant[ nAdjutantSlot ].strID.Length > 0 )
 			{

@@ -15,7 +15,7 @@ public partial class GamePlayScene : UIController
 		if (!string.IsNullOrEmpty(_unityChanId) && DataManager.GetBasicCharacter(_unityChanId, out stCharacterBasic))
 		{
 			stFaceAlpha faceAlphaData;
-			if (DataManager.GetFaceAlphaData(stCharacterBasic.FaceBasicId, out faceAlphaData) && _spriteTexture != null)
+			if (DataManager.GetFaceAlphaData(stCharacterBasic.strIcon, out faceAlphaData) && _spriteTexture != null)
 			{
 				// A new Material copied from the current one, so the face textures change only on
 				// this widget and not on every widget sharing the original material.
@@ -68,7 +68,7 @@ public partial class GamePlayScene : UIController
 			NGUIGuildWarBattleUnitData nguiguildWarBattleUnitData = new NGUIGuildWarBattleUnitData();
 			nguiguildWarBattleUnitData.m_pSoldierInfo = arrayAdjutant[i];
 			nguiguildWarBattleUnitData.mOnClickUnitCallback = new NGUIGuildWarBattleUnitData.OnClickUnitCallback(this.OnClickUnit);
-			if (arrayAdjutant[i].ADJUTANT_SLOT == 0 || arrayAdjutant[i].nDeadTime > 0L)
+			if (arrayAdjutant[i].nTeam == 0 || arrayAdjutant[i].nDeadTime > 0L)
 			{
 				nguiguildWarBattleUnitData.m_bIsDied = true;
 				list2.Add(nguiguildWarBattleUnitData);
@@ -217,12 +217,12 @@ public partial class GamePlayScene : UIController
 		foreach (object obj in dataList)
 		{
 			NGUIGuildWarBattleUnitData nguiguildWarBattleUnitData = (NGUIGuildWarBattleUnitData)obj;
-			if (nguiguildWarBattleUnitData != null && !string.IsNullOrEmpty(nguiguildWarBattleUnitData.m_pSoldierInfo.UserAdjutantId))
+			if (nguiguildWarBattleUnitData != null && !string.IsNullOrEmpty(nguiguildWarBattleUnitData.m_pSoldierInfo.strUid))
 			{
 				// Dictionary.Add throws on a repeated key, so two entries with the same
 				// UserAdjutantId would abort the loop before isDataInitialized is set. Entries
 				// with an empty id are left out of the map.
-				this.nguiWidget.guildWarUI.guildWarUnitItemsMap.Add(nguiguildWarBattleUnitData.m_pSoldierInfo.UserAdjutantId, nguiguildWarBattleUnitData);
+				this.nguiWidget.guildWarUI.guildWarUnitItemsMap.Add(nguiguildWarBattleUnitData.m_pSoldierInfo.strUid, nguiguildWarBattleUnitData);
 			}
 		}
 		this.nguiWidget.guildWarUI.isDataInitialized = true;

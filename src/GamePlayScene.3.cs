@@ -155,7 +155,7 @@ public partial class GamePlayScene : UIController
 
       //캐릭터 알파테스트
       stFaceAlpha faceAlpha;
-      DataManager.GetFaceAlphaData(char_basic.jobFace, out faceAlpha);
+      DataManager.GetFaceAlphaData(char_basic.strIcon, out faceAlpha);
 
       // The material is copied so the shared material keeps its textures.
       Material tempMt = new Material(m_Windows.CharFace.m_VisibleMaterial);
@@ -279,8 +279,8 @@ public partial class GamePlayScene : UIController
               return;
             }
 
-            faceImage = char_basic.jobFace;
-            nameText = char_basic.jobName;
+            faceImage = char_basic.strIcon;
+            nameText = char_basic.strNickName;
             material = m_Windows.playerFaceMaterial;
           }
         }
@@ -360,8 +360,8 @@ public partial class GamePlayScene : UIController
               return;
             }
 
-            faceImage = char_basic.jobFace;
-            nameText = char_basic.jobName;
+            faceImage = char_basic.strIcon;
+            nameText = char_basic.strNickName;
             material = m_Windows.playerFaceMaterial;
           }
         }

@@ -195,7 +195,7 @@ public class GameResultUI : UIController
 		}
 		
 		stFaceAlpha data;
-		DataManager.GetFaceAlphaData(pInfo.nFaceAlphaKey, out data);
+		DataManager.GetFaceAlphaData(pInfo.strIcon, out data);
 		
 		Material	shader = new Material(TheUI.faceTexture.material);
 		
@@ -324,7 +324,7 @@ public class GameResultUI : UIController
 					listReData.Add(d);
 				}
 				
-				DataManager.DebugLog("[GameresultUI] Collect RewardItem =" + dropItemData.money + ", " + dropItemData.itemAmount + ", " + dropItemData.adjutant.m_strKey );
+				DataManager.DebugLog("[GameresultUI] Collect RewardItem =" + dropItemData.money + ", " + dropItemData.itemAmount + ", " + dropItemData.adjutant.strDefaultKey );
 			}
 			
 			if ( Singleton<GPGSManager>.instance != null ) {
@@ -747,7 +747,7 @@ public class GameResultUI : UIController
 			// 마지막으로 클리어한 스테이지인지 체크.
 			if ( nextEpisodeIndex == data.eworld && nStageIndex == data.chapter ) {
 				_stReviewCheck = data;
-				MainController.theInstance.Send_RewardReviewCheck(data.value, ReviewCheckCallback);
+				MainController.dataMgr.Send_RewardReviewCheck(data.value, ReviewCheckCallback);
 			}
 		}
 	}
@@ -774,7 +774,7 @@ public class GameResultUI : UIController
 						delegate() 
 						{
 							if ( !String.IsNullOrEmpty(_stReviewCheck.storeURL) ) {
-								MainController.theInstance.Send_RewardReview(_stReviewCheck.value, ReviewCallback);
+								MainController.dataMgr.Send_RewardReview(_stReviewCheck.value, ReviewCallback);
 							}
 						}), null);
 				
@@ -1449,11 +1449,11 @@ public class GameResultUI : UIController
 				break;
 			case ENextScene.INVENTORY:
 				NextScene(E_SCENE.eSCENE_LOBBY, nStageIndex);
-				MainController.Instance.m_lobbyUI.SendMessage("GotoInventoryImmediate");
+				MainController.Instance.uiCurrentScene.SendMessage("GotoInventoryImmediate");
 				break;
 			case ENextScene.SKILL:
 				NextScene(E_SCENE.eSCENE_LOBBY, nStageIndex);
-				MainController.Instance.m_lobbyUI.SendMessage("GotoSkillImmediate");
+				MainController.Instance.uiCurrentScene.SendMessage("GotoSkillImmediate");
 				break;
 			case ENextScene.SELECT_DOMINION:
 				NextScene(E_SCENE.eSCENE_SELECT_DOMINION, 0);

@@ -594,6 +594,22 @@ public struct stDominionLandData
     public int[] m_Garison_HeroCount;
 
     public string m_ModelName;
+    // Read by the dominion screens; no column of the land table sets these.
+    public int[] aroundManageArray;
+    public string landName;
+    public int goldCount;
+    public int hammerCount;
+    public int bookCount;
+    public int riceCount;
+    public string[] messages;
+    public int capital_regular_reward_state_id;
+    public int capital_special_reward_id;
+    public int capital_regular_reward_item_id;
+    public int capital_regular_reward_item_num;
+    public string strDialogID;
+    public int defencePersonCount;
+    public int quantity;
+    public int m_nOriginRequirement;
 };
 
 /// <summary>

@@ -228,7 +228,7 @@ public class GuildDominionScene3D : UIController
                 return;
             }
 
-            if (MainController.instance != null && MainController.instance.gameObject.activeSelf)
+            if (MainController.m_cNGUIChat != null && MainController.m_cNGUIChat.gameObject.activeSelf)
             {
                 MainController.HideChatBox();
                 return;
@@ -426,7 +426,7 @@ public class GuildDominionScene3D : UIController
 
                         if (DataManager.GetDominionLandData(selectedLandIndex, out landData))
                         {
-                            strContent = string.Format(DataManager.TEXT("GuildDominion_StartGuildWar?"), DataManager.TEXT(landData.name_));
+                            strContent = string.Format(DataManager.TEXT("GuildDominion_StartGuildWar?"), DataManager.TEXT(landData.landName));
 
                             NGUIMessageBox mm = NGUIMessageBox.CreateMessageBox(strTitle, strContent, NGUIMessageBox.EMessageBoxType.eMBT_YESNO);
 
@@ -765,28 +765,28 @@ public class GuildDominionScene3D : UIController
         foreach (KeyValuePair<int, stDominionLandData> kvp in DataManager.dominionLandData_)
         {
             NGUIDominionPathFinder.DominionNode node = new NGUIDominionPathFinder.DominionNode();
-            node.index = kvp.Value.index_;
+            node.index = kvp.Value.m_Id;
             AllNodeList.Add(node.index, node);
         }
 
         foreach (KeyValuePair<int, stDominionLandData> kvp in DataManager.dominionLandData_)
         {
-            NGUIDominionPathFinder.DominionNode node = AllNodeList[kvp.Value.index_];
+            NGUIDominionPathFinder.DominionNode node = AllNodeList[kvp.Value.m_Id];
 
-            for (int i = 0; i < kvp.Value.connectLandIndex_.Length; ++i)
+            for (int i = 0; i < kvp.Value.aroundManageArray.Length; ++i)
             {
                 // Connection slots with a value of 0 or less are empty and are skipped.
-                if (kvp.Value.connectLandIndex_[i] <= 0)
+                if (kvp.Value.aroundManageArray[i] <= 0)
                     continue;
 
-                stDominionLand connectLand = DataManager.GetDominionLand(kvp.Value.connectLandIndex_[i]);
+                stDominionLand connectLand = DataManager.GetDominionLand(kvp.Value.aroundManageArray[i]);
 
                 // Only open lands, plus the capital even when it is closed, become graph edges.
                 // Pathfinding therefore cannot pass through closed lands.
-                if (connectLand.openStat_ != 0 || kvp.Value.connectLandIndex_[i] == guildMap.guildMemberCapitalIndex_)
+                if (connectLand.openStat_ != 0 || kvp.Value.aroundManageArray[i] == guildMap.guildMemberCapitalIndex_)
                 {
-                    if (AllNodeList.ContainsKey(kvp.Value.connectLandIndex_[i]))
-                        node.nodes.Add(AllNodeList[kvp.Value.connectLandIndex_[i]]);
+                    if (AllNodeList.ContainsKey(kvp.Value.aroundManageArray[i]))
+                        node.nodes.Add(AllNodeList[kvp.Value.aroundManageArray[i]]);
                 }
             }
         }
@@ -801,13 +801,13 @@ public class GuildDominionScene3D : UIController
         // Lands next to the capital can always be attacked, whether or not a path exists.
         if (DataManager.GetDominionLandData(captialNode.index, out dominionLandData))
         {
-            for (int i = 0; i < dominionLandData.connectLandIndex_.Length; ++i)
+            for (int i = 0; i < dominionLandData.aroundManageArray.Length; ++i)
             {
-                if (dominionLandData.connectLandIndex_[i] <= 0)
+                if (dominionLandData.aroundManageArray[i] <= 0)
                     continue;
 
-                if (!attackableLandIndex.Contains(dominionLandData.connectLandIndex_[i]))
-                    attackableLandIndex.Add(dominionLandData.connectLandIndex_[i]);
+                if (!attackableLandIndex.Contains(dominionLandData.aroundManageArray[i]))
+                    attackableLandIndex.Add(dominionLandData.aroundManageArray[i]);
             }
         }
 
@@ -830,13 +830,13 @@ public class GuildDominionScene3D : UIController
 
                 if (find && DataManager.GetDominionLandData(endNode.index, out dominionLandData))
                 {
-                    for (int i = 0; i < dominionLandData.connectLandIndex_.Length; ++i)
+                    for (int i = 0; i < dominionLandData.aroundManageArray.Length; ++i)
                     {
-                        if (dominionLandData.connectLandIndex_[i] <= 0)
+                        if (dominionLandData.aroundManageArray[i] <= 0)
                             continue;
 
-                        if (!attackableLandIndex.Contains(dominionLandData.connectLandIndex_[i]))
-                            attackableLandIndex.Add(dominionLandData.connectLandIndex_[i]);
+                        if (!attackableLandIndex.Contains(dominionLandData.aroundManageArray[i]))
+                            attackableLandIndex.Add(dominionLandData.aroundManageArray[i]);
                     }
                 }
             }
@@ -2257,7 +2257,7 @@ public class GuildDominionScene3D : UIController
             {
                 // The reward marker sits at the land's configured map coordinate. It is placed at
                 // local z 15 so it is offset from the land mesh it is parented to.
-                dominionMapReward[i - 1].transform.localPosition = new Vector3(dominionLandData.mapCoordinate_.x, dominionLandData.mapCoordinate_.y, 15.0f);
+                dominionMapReward[i - 1].transform.localPosition = new Vector3(dominionLandData.m_LandPos.x, dominionLandData.m_LandPos.y, 15.0f);
                 dominionMapReward[i - 1].transform.FindChild("TextureEventFlag").gameObject.SetActive(false);
             }
         }

@@ -1111,14 +1111,14 @@ public class GuildScene : UIController
 				stDominionLandData landData;
 				if(DataManager.GetDominionLandData(int.Parse(DataManager.m_MyGuild.dmnNews[i].Misc1), out landData) == true)
 				{
-					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_GiveDominion"), DataManager.m_MyGuild.dmnNews[i].User1, DataManager.TEXT(landData.name)));
+					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_GiveDominion"), DataManager.m_MyGuild.dmnNews[i].User1, DataManager.TEXT(landData.landName)));
 				}
 				break;
 			case stGuildNews.ENewsType.REMOVE_CORPS_LAND:
 				stDominionLandData landData2;
 				if(DataManager.GetDominionLandData(int.Parse(DataManager.m_MyGuild.dmnNews[i].Misc1), out landData2) == true)
 				{
-					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_ForfeitDominion"), DataManager.m_MyGuild.dmnNews[i].User1, DataManager.TEXT(landData2.name)));
+					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_ForfeitDominion"), DataManager.m_MyGuild.dmnNews[i].User1, DataManager.TEXT(landData2.landName)));
 				}
 				break;
 			case stGuildNews.ENewsType.WIN_CORPS_WAR:

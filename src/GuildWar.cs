@@ -241,6 +241,16 @@ public struct stGuildWarAdjutant {
 	public bool bDie;
 	public int nState;   //0대기중, 1출전중, 2사망
 
+	public int nTeam;           // the unit's team slot; 0: not in a team (dead or removed)
+	public long nDeadTime;      // when the unit died; 0 while alive
+	public int _statWarrior;
+	public int _statIntelligence;
+	public int _statPolitics;
+	public int soldierCount;
+	public int leadership;
+	public int battlePower;
+	public int attributePower;
+
 	public void Parse(SimpleJSON.JSONNode node)
 	{
 		if (node["uid"] != null)
@@ -277,6 +287,8 @@ public struct stGuildWarAdjutant {
 		{
 			nState = node["State"].AsInt;
 		}
+		// A unit in state 2 is dead.
+		bDie = (nState == 2);
 	}
 
 }

@@ -241,15 +241,15 @@ public class GuildWarBattle : GameContentsBasic
 
                 // Only living adjutants are penalised. The HP removed is a percentage of max HP,
                 // with the result floored and kept at 1 or more, so the penalty never kills.
-                if (adjutant.ࠌ > 0)
+                if (adjutant.nHP > 0)
                 {
                     // Example: max HP 1000, HP 300, penalty 40%. The HP becomes FloorToInt(300 -
                     // 400) = -100, which is then raised to 1.
-                    adjutant.ࠌ = Mathf.FloorToInt(adjutant.ࠌ - adjutant.ࣅ * (myHpPenaltyRate / 100f));
+                    adjutant.nHP = Mathf.FloorToInt(adjutant.nHP - adjutant.nMaxHP * (myHpPenaltyRate / 100f));
 
-                    if (adjutant.ࠌ < 1)
+                    if (adjutant.nHP < 1)
                     {
-                        adjutant.ࠌ = 1;
+                        adjutant.nHP = 1;
                     }
 
                     // stGuildWarAdjutant is written back by index. The local copy alone would not
@@ -265,13 +265,13 @@ public class GuildWarBattle : GameContentsBasic
             {
                 stGuildWarAdjutant adjutant = troops.Value.eea[i];
 
-                if (adjutant.ࠌ > 0)
+                if (adjutant.nHP > 0)
                 {
-                    adjutant.ࠌ = Mathf.FloorToInt(adjutant.ࠌ - adjutant.ࣅ * (otherHpPenaltyRate / 100f));
+                    adjutant.nHP = Mathf.FloorToInt(adjutant.nHP - adjutant.nMaxHP * (otherHpPenaltyRate / 100f));
 
-                    if (adjutant.ࠌ < 1)
+                    if (adjutant.nHP < 1)
                     {
-                        adjutant.ࠌ = 1;
+                        adjutant.nHP = 1;
                     }
 
                     otherUserInfo.eed[troops.Key].eea[i] = adjutant;
@@ -561,12 +561,12 @@ public class GuildWarBattle : GameContentsBasic
                 stGuildWarAdjutant info = troops.eea[i];
                 // Stats are matched by adjutant id, so only the first roster entry with that id is
                 // used.
-                if (info.ࡆ == adjutantData.strID)
+                if (info.strUid == adjutantData.strID)
                 {
-                    myAdjutants[slot].SetATT((int)(info.edw * (adjutantAttRate / 100f)));
-                    myAdjutants[slot].SetDEF((int)(info.edx * (adjutantDefRate / 100f)));
-                    myAdjutants[slot].nMaxHP = info.ࣅ;
-                    myAdjutants[slot].SetHP(info.ࠌ);
+                    myAdjutants[slot].SetATT((int)(info.nAtt * (adjutantAttRate / 100f)));
+                    myAdjutants[slot].SetDEF((int)(info.nDef * (adjutantDefRate / 100f)));
+                    myAdjutants[slot].nMaxHP = info.nMaxHP;
+                    myAdjutants[slot].SetHP(info.nHP);
                     break;
                 }
             }
@@ -715,17 +715,17 @@ public class GuildWarBattle : GameContentsBasic
                 }
 
                 stGuildWarAdjutant adjutant = troops.eea[i];
-                if (string.IsNullOrEmpty(adjutant.ࡆ))
+                if (string.IsNullOrEmpty(adjutant.strUid))
                 {
                     continue;
                 }
 
-                if (adjutant.ࢩ)
+                if (adjutant.bDie)
                 {
                     continue;
                 }
 
-                if (adjutant.ࠌ == 0)
+                if (adjutant.nHP == 0)
                 {
                     continue;
                 }
@@ -763,12 +763,12 @@ public class GuildWarBattle : GameContentsBasic
             for (int i = 0; i < troops.eea.Length; i++)
             {
                 stGuildWarAdjutant info = troops.eea[i];
-                if (info.ࡆ == adjutantData.strID)
+                if (info.strUid == adjutantData.strID)
                 {
-                    otherAdjutants[slot].SetATT(info.edw);
-                    otherAdjutants[slot].SetDEF(info.edx);
-                    otherAdjutants[slot].nMaxHP = info.ࣅ;
-                    otherAdjutants[slot].SetHP(info.ࠌ);
+                    otherAdjutants[slot].SetATT(info.nAtt);
+                    otherAdjutants[slot].SetDEF(info.nDef);
+                    otherAdjutants[slot].nMaxHP = info.nMaxHP;
+                    otherAdjutants[slot].SetHP(info.nHP);
                     break;
                 }
             }
@@ -865,17 +865,17 @@ public class GuildWarBattle : GameContentsBasic
                 }
 
                 stGuildWarAdjutant adjutant = troops.eea[i];
-                if (string.IsNullOrEmpty(adjutant.ࡆ))
+                if (string.IsNullOrEmpty(adjutant.strUid))
                 {
                     continue;
                 }
 
-                if (adjutant.ࠌ == 0)
+                if (adjutant.nHP == 0)
                 {
                     continue;
                 }
 
-                if (adjutant.ࢩ)
+                if (adjutant.bDie)
                 {
                     continue;
                 }
@@ -1322,17 +1322,17 @@ public class GuildWarBattle : GameContentsBasic
                 }
 
                 stGuildWarAdjutant adjutant = troops.eea[i];
-                if (string.IsNullOrEmpty(adjutant.ࡆ))
+                if (string.IsNullOrEmpty(adjutant.strUid))
                 {
                     continue;
                 }
 
-                if (adjutant.ࢩ)
+                if (adjutant.bDie)
                 {
                     continue;
                 }
 
-                if (adjutant.ࠌ == 0)
+                if (adjutant.nHP == 0)
                 {
                     continue;
                 }
@@ -1353,17 +1353,17 @@ public class GuildWarBattle : GameContentsBasic
                 }
 
                 stGuildWarAdjutant adjutant = troops.eea[i];
-                if (string.IsNullOrEmpty(adjutant.ࡆ))
+                if (string.IsNullOrEmpty(adjutant.strUid))
                 {
                     continue;
                 }
 
-                if (adjutant.ࢩ)
+                if (adjutant.bDie)
                 {
                     continue;
                 }
 
-                if (adjutant.ࠌ == 0)
+                if (adjutant.nHP == 0)
                 {
                     continue;
                 }
@@ -2139,29 +2139,29 @@ public class GuildWarBattle : GameContentsBasic
             for (int i = 0; i < troops.eea.Length; i++)
             {
                 stGuildWarAdjutant info = troops.eea[i];
-                if (string.IsNullOrEmpty(info.ࡆ))
+                if (string.IsNullOrEmpty(info.strUid))
                 {
                     continue;
                 }
 
-                if (adjutant.ࢫ != 0)
+                if (adjutant.nState != 0)
                 {
                     continue;
                 }
 
-                if (adjutant.ࠌ == 0)
+                if (adjutant.nHP == 0)
                 {
                     continue;
                 }
 
-                if (adjutant.ࡆ == info.ࡆ)
+                if (adjutant.strUid == info.strUid)
                 {
                     myUserInfo.eed[myTroopsIndex].eea[i].ࢩ = true;
         
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
-                    adjutantData.strID = adjutant.ࡆ;
-                    adjutantData.strDefaultKey = adjutant.edv;
+                    adjutantData.strID = adjutant.strUid;
+                    adjutantData.strDefaultKey = adjutant.strAdjutantKey;
 
                     dcw.InitAdjutant(null, adjutantData, slot, LoadMyAdjCallback, 24);
                     break;
@@ -2184,29 +2184,29 @@ public class GuildWarBattle : GameContentsBasic
             for (int i = 0; i < troops.eea.Length; i++)
             {
                 stGuildWarAdjutant info = troops.eea[i];
-                if (string.IsNullOrEmpty(info.ࡆ))
+                if (string.IsNullOrEmpty(info.strUid))
                 {
                     continue;
                 }
 
-                if (adjutant.ࢫ != 0)
+                if (adjutant.nState != 0)
                 {
                     continue;
                 }
 
-                if (adjutant.ࠌ == 0)
+                if (adjutant.nHP == 0)
                 {
                     continue;
                 }
 
-                if (adjutant.ࡆ == info.ࡆ)
+                if (adjutant.strUid == info.strUid)
                 {
                     otherUserInfo.eed[otherTroopsIndex].eea[i].ࢩ = true;
 
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
-                    adjutantData.strID = adjutant.ࡆ;
-                    adjutantData.strDefaultKey = adjutant.edv;
+                    adjutantData.strID = adjutant.strUid;
+                    adjutantData.strDefaultKey = adjutant.strAdjutantKey;
 
                     dcw.InitAdjutant(null, adjutantData, slot, LoadVSAdjCallback, 27);
                     break;
@@ -2277,7 +2277,7 @@ public class GuildWarBattle : GameContentsBasic
             for (int i = 0; i < troops.eea.Length; i++)
             {
                 stGuildWarAdjutant adjutant = troops.eea[i];
-                if (string.IsNullOrEmpty(adjutant.ࡆ) || adjutant.ࢩ)
+                if (string.IsNullOrEmpty(adjutant.strUid) || adjutant.bDie)
                 {
                     continue;
                 }
@@ -2308,7 +2308,7 @@ public class GuildWarBattle : GameContentsBasic
             for (int i = 0; i < troops.eea.Length; i++)
             {
                 stGuildWarAdjutant adjutant = troops.eea[i];
-                if (string.IsNullOrEmpty(adjutant.ࡆ) || adjutant.ࢩ)
+                if (string.IsNullOrEmpty(adjutant.strUid) || adjutant.bDie)
                 {
                     continue;
                 }

@@ -2377,10 +2377,10 @@ public class GuildWarTactics : UIController
 			for(int i = 0; i < pair.Value.adjutants.Length; i++)
 			{
 				stGuildWarAdjutant info = pair.Value.adjutants[i];
-				if(string.IsNullOrEmpty(info.adjutantCode))
+				if(string.IsNullOrEmpty(info.strUid))
 					continue;
 				
-				if(string.IsNullOrEmpty(info.baseAdjutantCode))
+				if(string.IsNullOrEmpty(info.strAdjutantKey))
 					continue;
 	
 				// Only deputies with no soldiers left and state 1 count, and the one with the
@@ -2389,9 +2389,9 @@ public class GuildWarTactics : UIController
 				if(info.soldierCount > 0)
 					continue;
 				
-				if(info.state == 1)
+				if(info.nState == 1)
 				{
-					if(string.IsNullOrEmpty(targetInfo.adjutantCode))
+					if(string.IsNullOrEmpty(targetInfo.strUid))
 					{
 						targetInfo = info;
 					}
@@ -2408,13 +2408,13 @@ public class GuildWarTactics : UIController
 			}
 		}
 		
-		if(string.IsNullOrEmpty(targetInfo.adjutantCode) == false && string.IsNullOrEmpty(targetInfo.baseAdjutantCode) == false)
+		if(string.IsNullOrEmpty(targetInfo.strUid) == false && string.IsNullOrEmpty(targetInfo.strAdjutantKey) == false)
 		{
 			// enabled (the component), not isEnabled, is toggled around the request. It is turned
 			// back on only when a response arrives without a network error.
 			NGUI.usePotionButton.enabled = false;
 			NGUIWaitScreen.Begin();
-			MainController.dataMgr.SCV_UseBattleFieldPotion(CorpsID, targetInfo.adjutantCode, myPotion.troopsPotionData.kind, OnCompleteUsePotion);
+			MainController.dataMgr.SCV_UseBattleFieldPotion(CorpsID, targetInfo.strUid, myPotion.troopsPotionData.kind, OnCompleteUsePotion);
 		}
 		else 
 		{
@@ -2533,10 +2533,10 @@ public class GuildWarTactics : UIController
 							for(int i = 0; i < pair.Value.adjutants.Length; i++)
 							{
 								stGuildWarAdjutant info2 = pair.Value.adjutants[i];
-								if(info2.state == 1)
+								if(info2.nState == 1)
 								{
 									// Add throws if two state-1 deputies share a code.
-									prevTargetDic.Add(info2.adjutantCode, info2);
+									prevTargetDic.Add(info2.strUid, info2);
 								}
 							}
 						}
@@ -2548,19 +2548,19 @@ public class GuildWarTactics : UIController
 							for(int i = 0; i < pair.Value.adjutants.Length; i++)
 							{
 								stGuildWarAdjutant info2 = pair.Value.adjutants[i];
-								if(string.IsNullOrEmpty(info2.adjutantCode))
+								if(string.IsNullOrEmpty(info2.strUid))
 									continue;
 								
-								if(info2.state == 1)
+								if(info2.nState == 1)
 									continue;
 								
 								stAdjutantData ajd;
 								// A deputy that was in state 1 before and is no longer in state 1
 								// is taken as the one healed. Only the first one found is
 								// announced.
-								if(prevTargetDic.Remove(info2.adjutantCode) == true)
+								if(prevTargetDic.Remove(info2.strUid) == true)
 								{
-									if(DataManager.GetAdjutantData (info2.baseAdjutantCode, out ajd))
+									if(DataManager.GetAdjutantData (info2.strAdjutantKey, out ajd))
 									{
 										string strTemp = string.Empty;
 										if(string.IsNullOrEmpty(ajd.strTitle) == false)

@@ -956,7 +956,7 @@ public class Human : Attacker
 			if (effect.elk > 0)
 			{
 				DataManager.DebugLog("effect.nSkillIndex : " + effect.elk);
-				fSlow += DataManager.GetSkillEffect(effect.elk, DataManager.ࡱ);
+				fSlow += DataManager.GetSkillEffect(effect.elk, DataManager.m_nEF_SLOW);
 				fSubMovSpd += DataManager.GetSkillEffect(effect.elk, DataManager.ࡉ);
 				fSubAtkSpd += DataManager.GetSkillEffect(effect.elk, DataManager.ࢎ);
 			}
@@ -1476,7 +1476,7 @@ public class Human : Attacker
 		
 		int nSummonMobIndex_1 = (int)skill.GetEffect( DataManager.ckp );
 		int nSummonMobIndex_2 = (int)skill.GetEffect( DataManager.ckq );
-		int nSummonMount = (int)skill.GetEffect( DataManager.ࢺࠓ );
+		int nSummonMount = (int)skill.GetEffect( DataManager.m_nEF_MOUNT );
 
 		int nSummonMobCount = (int)skill.GetEffect( DataManager.ckr );
 		
@@ -2147,7 +2147,7 @@ public class Human : Attacker
             return;
 		}
 		
-		float fTargeting = DataManager.GetSkillEffect( skill, DataManager.ࡐࢪ );
+		float fTargeting = DataManager.GetSkillEffect( skill, DataManager.m_nEF_PROVOCATION );
 		if (fTargeting > 0 && enemy != null)
 		{
 			SetTargetObject(enemy.gameObject);
@@ -2300,13 +2300,13 @@ public class Human : Attacker
 
 		// The damage-over-time and heal-over-time amounts depend on the caster's stats, so they
 		// need a non-null enemy. Otherwise the static cjx value is kept.
-		int fDotRateDamage = (int)DataManager.GetSkillEffect( skill, DataManager.ࢫ );
+		int fDotRateDamage = (int)DataManager.GetSkillEffect( skill, DataManager.m_nEF_DOT_RATE );
 		if( fDotRateDamage > 0 && enemy != null )
 		{
 			effect2.ell = enemy.GetSkillDotRateDamage( skill );
 		}
 		
-		int fDotRateHeal = (int)DataManager.GetSkillEffect( skill, DataManager.ࠆ );
+		int fDotRateHeal = (int)DataManager.GetSkillEffect( skill, DataManager.m_nEF_DOT_RATE_HEAL );
 		if( fDotRateHeal > 0 && enemy != null )
 		{
 			// A heal is stored as a negative tick. The cmd effect flips it back into damage,
@@ -2319,7 +2319,7 @@ public class Human : Attacker
 			}
 		}
 
-		int fRateHeal = (int) DataManager.GetSkillEffect( skill, DataManager.ࣂ );
+		int fRateHeal = (int) DataManager.GetSkillEffect( skill, DataManager.m_nEF_HP_RECOVERY_RATE );
 		if( fRateHeal > 0 )
 		{
 			// The heal is a percent of max HP. With a max of 1000 and a rate of 15, addHP is 150,
@@ -2341,7 +2341,7 @@ public class Human : Attacker
 
 		// Freeze stretches any running stun or knockdown to the freeze duration plus 0.5 s, so
 		// those do not end while the target is still frozen.
-		if( DataManager.GetSkillEffect( skill, DataManager.ࢅ ) != 0.0f )
+		if( DataManager.GetSkillEffect( skill, DataManager.m_nEF_FREEZE ) != 0.0f )
 		{
 			if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 			{
@@ -2356,7 +2356,7 @@ public class Human : Attacker
 		
 		// Knockdown is skipped while frozen. The same immunity roll applies, with the
 		// crowd-control resistance ckt added.
-		if (DataManager.GetSkillEffect( skill, DataManager.ࡥ ) != 0.0f && bFreeze == false )
+		if (DataManager.GetSkillEffect( skill, DataManager.m_nEF_KNOCKDOWN ) != 0.0f && bFreeze == false )
 		{
 			if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
 			{
@@ -2408,7 +2408,7 @@ public class Human : Attacker
 			DoStun();
 		}
 		
-		float fKnockbackDistance = DataManager.GetSkillEffect( skill, DataManager.ࡌ );
+		float fKnockbackDistance = DataManager.GetSkillEffect( skill, DataManager.m_nEF_KNOCKBACK );
 		// Knockback is skipped under any stronger state. The distance is stored even when a
 		// Dominion boss then returns early.
 		if( fKnockbackDistance != 0.0f && bFreeze == false && bKnockDown == false && bStun == false )
@@ -2543,7 +2543,7 @@ public class Human : Attacker
 		// whole list.
 		listSkillEffect.Add(effect2);
 		
-		float fScale = DataManager.GetSkillEffect(skill, DataManager.ࢁ࣪);
+		float fScale = DataManager.GetSkillEffect(skill, DataManager.m_nEF_GROW);
 		if (fScale != 0)
 		{
 			// The current scale is stored so it can be restored when the effect expires. A second
@@ -2604,42 +2604,42 @@ public class Human : Attacker
 		}
 		
 		if (DataManager.GetSkillEffect( skill, DataManager.ckz ) != 0.0f ||
-		    DataManager.GetSkillEffect( skill, DataManager.ࠔࡠ ) != 0.0f ||
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILLAP_UP ) != 0.0f ||
 		    DataManager.GetSkillEffect( skill, DataManager.cla ) != 0.0f ||
-		    DataManager.GetSkillEffect( skill, DataManager.ࣃࡄ ) != 0.0f ||
-		    DataManager.GetSkillEffect( skill, DataManager.ࡽࡉ ) != 0.0f ||
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL2_AP_UP ) != 0.0f ||
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL3_AP_UP ) != 0.0f ||
 		    DataManager.GetSkillEffect( skill, DataManager.clb ) != 0.0f ||
 		    DataManager.GetSkillEffect( skill, DataManager.clc ) != 0.0f ||
-		    DataManager.GetSkillEffect( skill, DataManager.ࣈ࢟ ) != 0.0f )
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL3_AP_UP_RATE ) != 0.0f )
 		{
 			// The cached skill bonuses are totals over every active effect, not only this skill.
 			// Percent values are stored as fractions.
 			fSkillAPUpRate = GetEffect( DataManager.ckz ) * 0.01f;
-			fSkillAPUp = GetEffect( DataManager.ࠔࡠ );
+			fSkillAPUp = GetEffect( DataManager.m_nEF_SKILLAP_UP );
 			fSkillAPUps[ 0 ] = GetEffect( DataManager.cla );
-			fSkillAPUps[ 1 ] = GetEffect( DataManager.ࣃࡄ );
-			fSkillAPUps[ 2 ] = GetEffect( DataManager.ࡽࡉ );
+			fSkillAPUps[ 1 ] = GetEffect( DataManager.m_nEF_SKILL2_AP_UP );
+			fSkillAPUps[ 2 ] = GetEffect( DataManager.m_nEF_SKILL3_AP_UP );
 			fSkillAPUpRates[ 0 ] = GetEffect( DataManager.clb ) * 0.01f;
 			fSkillAPUpRates[ 1 ] = GetEffect( DataManager.clc ) * 0.01f;
-			fSkillAPUpRates[ 2 ] = GetEffect( DataManager.ࣈ࢟ ) * 0.01f;
+			fSkillAPUpRates[ 2 ] = GetEffect( DataManager.m_nEF_SKILL3_AP_UP_RATE ) * 0.01f;
 		}
 		
-		if( DataManager.GetSkillEffect( skill, DataManager.ࢮࡥ ) != 0.0f ||
+		if( DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL_DP_UP ) != 0.0f ||
 		    DataManager.GetSkillEffect( skill, DataManager.ckm ) != 0.0f )
 		{
-			fSkillDPUp = GetEffect( DataManager.ࢮࡥ );
+			fSkillDPUp = GetEffect( DataManager.m_nEF_SKILL_DP_UP );
 			fSkillDPUpRate = GetEffect( DataManager.ckm ) * 0.01f;
 		}
 		
-		if( DataManager.GetSkillEffect( skill, DataManager.ࢊࠠ ) != 0.0f ||
-		    DataManager.GetSkillEffect( skill, DataManager.ࡖ ) != 0.0f )
+		if( DataManager.GetSkillEffect( skill, DataManager.m_nEF_DP_UP ) != 0.0f ||
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_DP_UP_RATE ) != 0.0f )
 		{
 			UpdateDEF();
 		}
 		
-		if( DataManager.GetSkillEffect( skill, DataManager.ࠨ࣌ ) != 0.0f ||
+		if( DataManager.GetSkillEffect( skill, DataManager.m_nEF_AP_UP ) != 0.0f ||
 		    DataManager.GetSkillEffect( skill, DataManager.ckj ) != 0.0f || 
-		    DataManager.GetSkillEffect( skill, DataManager.ࠔ ) != 0.0f )
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_AP_UP_INT ) != 0.0f )
 		{
 			UpdateATT();
 		}
@@ -2650,9 +2650,9 @@ public class Human : Attacker
 			DataManager.DebugLog( "[add] EF_CRITICAL_CHANCE_RATE : " + nCritcalChanceRate );
 		}
 
-		if (DataManager.GetSkillEffect( skill, DataManager.ࢥ࣡ ) != 0.0f)
+		if (DataManager.GetSkillEffect( skill, DataManager.m_nEF_CRITICAL_DAMAGE_UP ) != 0.0f)
 		{
-			fCritcalDamUp = GetEffect(DataManager.ࢥ࣡);
+			fCritcalDamUp = GetEffect(DataManager.m_nEF_CRITICAL_DAMAGE_UP);
 		}
 		
 		if (DataManager.GetSkillEffect( skill, DataManager.cld ) != 0.0f)
@@ -2667,7 +2667,7 @@ public class Human : Attacker
 			// 60, and a reduction of 100 or more brings it to 0.
 			int addHP = (int)(nMaxHP * eleHPRatePercentage * 0.01f);
 			
-			int subIncreaseHP = (int)GetEffect(DataManager.ࡒࠖ);
+			int subIncreaseHP = (int)GetEffect(DataManager.m_nEF_HEAL_DECREASE);
 			if (subIncreaseHP > 0)
 			{
 				addHP = (int)(addHP * Mathf.Max(0f, 1f - subIncreaseHP / 100f));
@@ -2699,7 +2699,7 @@ public class Human : Attacker
 		{
 			int addHP = (int)eleValue;
 
-			int subIncreaseHP = (int)GetEffect(DataManager.ࡒࠖ);
+			int subIncreaseHP = (int)GetEffect(DataManager.m_nEF_HEAL_DECREASE);
 			if (subIncreaseHP > 0)
 			{
 				addHP = (int)(addHP * Mathf.Max(0f, 1f - subIncreaseHP / 100f));
@@ -2763,7 +2763,7 @@ public class Human : Attacker
 		UpdateCoolEF();
 		
 		// Only speed-related effects trigger a speed recompute.
-		if (DataManager.GetSkillEffect(skill, DataManager.ࡱ) != 0.0f ||
+		if (DataManager.GetSkillEffect(skill, DataManager.m_nEF_SLOW) != 0.0f ||
         DataManager.GetSkillEffect(skill, DataManager.ࡉ) != 0.0f ||
         DataManager.GetSkillEffect(skill, DataManager.ࢎ) != 0.0f )
 		{
@@ -2901,7 +2901,7 @@ public class Human : Attacker
 			stSkillEffect effect2 = (stSkillEffect)listSkillEffect[ i ];
 			int nSkillIndex = effect2.elk;
 
-			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.ࡥ ) != 0.0f )
+			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.m_nEF_KNOCKDOWN ) != 0.0f )
 			{
 				effect2.ࣀ = fLifeTime;
 				effect2.eln = MainController.curTime;
@@ -2937,7 +2937,7 @@ public class Human : Attacker
 			stSkillEffect effect2 = (stSkillEffect)listSkillEffect[ i ];
 			int nSkillIndex = effect2.elk;
 			
-			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.ࡌ ) != 0.0f )
+			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.m_nEF_KNOCKBACK ) != 0.0f )
 			{
 				listSkillEffect.Remove( effect2 );
 				if (bFreeze == false && anim != null && anim[0] != null)
@@ -2994,7 +2994,7 @@ public class Human : Attacker
 					}
 				}
 
-				if( bKnockDown == true && DataManager.GetSkillEffect( effect.elk, DataManager.ࡥ ) != 0.0f )
+				if( bKnockDown == true && DataManager.GetSkillEffect( effect.elk, DataManager.m_nEF_KNOCKDOWN ) != 0.0f )
 				{
 					if( GetHP() > 0 )
 					{
@@ -3021,7 +3021,7 @@ public class Human : Attacker
 					}
 				}
 				
-				if( DataManager.GetSkillEffect( effect.elk, DataManager.ࡌ ) != 0.0f && GetHP() > 0 && GetAniState() == Attacker.ࢫ)
+				if( DataManager.GetSkillEffect( effect.elk, DataManager.m_nEF_KNOCKBACK ) != 0.0f && GetHP() > 0 && GetAniState() == Attacker.ࢫ)
 				{
 					vecTarget = transform.position;
 					if ( bFreeze == false && anim != null && anim[0] != null)
@@ -3044,7 +3044,7 @@ public class Human : Attacker
 					EnableNavMesh();
 				}
 				
-				if (bFreeze == true && DataManager.GetSkillEffect( effect.elk, DataManager.ࢅ ) != 0.0f )
+				if (bFreeze == true && DataManager.GetSkillEffect( effect.elk, DataManager.m_nEF_FREEZE ) != 0.0f )
 				{
 					UnFreeze();
 					EnableNavMesh();
@@ -3100,14 +3100,14 @@ public class Human : Attacker
 				// the list.
 				listSkillEffect.Remove( effect );
 				
-				if (DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࡱ ) != 0.0f ||
+				if (DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SLOW ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࡉ ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࢎ ) != 0.0f )
 				{
 					UpdatePlaySpeed();
 				}
 				
-				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.ࢁ࣪) != 0.0f)
+				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_GROW) != 0.0f)
 				{
 					transform.localScale = new Vector3(fOriginalScale, fOriginalScale, fOriginalScale);
 				}
@@ -3136,22 +3136,22 @@ public class Human : Attacker
 				}
 				
 				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ckz ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࠔࡠ ) != 0.0f ||
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILLAP_UP ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.cla ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࣃࡄ ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࡽࡉ ) != 0.0f ||
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL2_AP_UP ) != 0.0f ||
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL3_AP_UP ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.clb ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.clc ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࣈ࢟ ) != 0.0f )
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL3_AP_UP_RATE ) != 0.0f )
 				{
 					fSkillAPUpRate = GetEffect( DataManager.ckz ) * 0.01f;
-					fSkillAPUp = GetEffect( DataManager.ࠔࡠ );
+					fSkillAPUp = GetEffect( DataManager.m_nEF_SKILLAP_UP );
 					fSkillAPUps[ 0 ] = GetEffect( DataManager.cla );
-					fSkillAPUps[ 1 ] = GetEffect( DataManager.ࣃࡄ );
-					fSkillAPUps[ 2 ] = GetEffect( DataManager.ࡽࡉ );
+					fSkillAPUps[ 1 ] = GetEffect( DataManager.m_nEF_SKILL2_AP_UP );
+					fSkillAPUps[ 2 ] = GetEffect( DataManager.m_nEF_SKILL3_AP_UP );
 					fSkillAPUpRates[ 0 ] = GetEffect( DataManager.clb ) * 0.01f;
 					fSkillAPUpRates[ 1 ] = GetEffect( DataManager.clc ) * 0.01f;
-					fSkillAPUpRates[ 2 ] = GetEffect( DataManager.ࣈ࢟ ) * 0.01f;
+					fSkillAPUpRates[ 2 ] = GetEffect( DataManager.m_nEF_SKILL3_AP_UP_RATE ) * 0.01f;
 				}
 
 				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cle) != 0.0f ||
@@ -3166,22 +3166,22 @@ public class Human : Attacker
 					UpdateCoolEF();
 				}
 				
-				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࢮࡥ ) != 0.0f ||
+				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL_DP_UP ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ckm ) != 0.0f )
 				{
-					fSkillDPUp = GetEffect( DataManager.ࢮࡥ );
+					fSkillDPUp = GetEffect( DataManager.m_nEF_SKILL_DP_UP );
 					fSkillDPUpRate = GetEffect( DataManager.ckm ) * 0.01f;
 				}
 				
-				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࢊࠠ ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࡖ ) != 0.0f )
+				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_DP_UP ) != 0.0f ||
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_DP_UP_RATE ) != 0.0f )
 				{
 					UpdateDEF();
 				}
 				
-				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࠨ࣌ ) != 0.0f ||
+				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_AP_UP ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ckj ) != 0.0f || 
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࠔ ) != 0.0f )
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_AP_UP_INT ) != 0.0f )
 				{
 					UpdateATT();
 				}
@@ -3192,9 +3192,9 @@ public class Human : Attacker
 					DataManager.DebugLog( "[remove] EF_CRITICAL_CHANCE_RATE : " + nCritcalChanceRate );
 				}
 				
-				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.ࢥ࣡) != 0.0f)
+				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_CRITICAL_DAMAGE_UP) != 0.0f)
 				{
-					fCritcalDamUp = GetEffect(DataManager.ࢥ࣡);
+					fCritcalDamUp = GetEffect(DataManager.m_nEF_CRITICAL_DAMAGE_UP);
 				}
 				
 				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cld) != 0.0f)
@@ -3202,7 +3202,7 @@ public class Human : Attacker
 					fCritcalDamUpRate = GetEffect(DataManager.cld) * 0.01f;
 				}
 				
-				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.ࡌ) != 0.0f)
+				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_KNOCKBACK) != 0.0f)
 				{
 					fKnockbackDistance = 1.0f;
 					EnableNavMesh();	
@@ -3406,7 +3406,7 @@ public class Human : Attacker
 		}
 		
 		// The ࢍ࡙ effect cancels damage but still lets healing through.
-		if (GetEffect(DataManager.ࢍ࡙) > 0.0f)
+		if (GetEffect(DataManager.m_nEF_INVINCIBLE) > 0.0f)
 		{
 			if (nDamage > 0)
 			{
@@ -3566,8 +3566,8 @@ public class Human : Attacker
 	
 	protected void DoHPStealActive( Attacker enemy, int nDamage )
 	{
-		float fAddValue = DataManager.GetSkillEffect( enemy.skillData, DataManager.ࢨ );
-		float fRate = DataManager.GetSkillEffect( enemy.skillData, DataManager.ࢸ ) * 0.01f;
+		float fAddValue = DataManager.GetSkillEffect( enemy.skillData, DataManager.m_nEF_HP_ACTIVE_STEAL );
+		float fRate = DataManager.GetSkillEffect( enemy.skillData, DataManager.m_nEF_HP_ACTIVE_STEAL_RATE ) * 0.01f;
 		int nHP = (int)(fAddValue + (float)nDamage * fRate);
 
 		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();

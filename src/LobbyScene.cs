@@ -1043,7 +1043,7 @@ public class LobbyScene : UIController
 					} 
 					else {
 						stFaceAlpha faceAlphaData;
-						if( DataManager.GetFaceAlphaData(characterBasicInfo.faceAlphaIdx, out faceAlphaData) ) {
+						if( DataManager.GetFaceAlphaData(characterBasicInfo.strIcon, out faceAlphaData) ) {
 							// Material Copy
 							Material newMaterial = new Material(nguiWidget.characterFace[sub].material);
 							newMaterial.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strFaceImage));
@@ -1166,7 +1166,7 @@ public class LobbyScene : UIController
 			// topcontainer shop 열려있는지 체크..
 			if (NGUITopContainer.ms_cInstance != null)
 			{
-				ShopScene shop = NGUITopContainer.ms_cInstance.shopInstance;
+				ShopScene shop = NGUITopContainer.ms_cInstance._ShopScene;
 				if (shop != null)
 				{
 					return;
@@ -1329,7 +1329,7 @@ public class LobbyScene : UIController
 							NGUITopContainer.ms_cInstance.OnCloseShopScene();
 							return true;
 						}
-						else if(NGUITopContainer.ms_cInstance.optionInstance != null) {
+						else if(NGUITopContainer.ms_cInstance._NGUIOption != null) {
 							NGUITopContainer.ms_cInstance.OnCloseOption();
 							return true;
 						}
@@ -2045,7 +2045,7 @@ public class LobbyScene : UIController
 
 					stDominionLandData locationData;
 					if(DataManager.GetDominionLandData(land.nLandIndex, out locationData)) {
-						string invasionLand = DataManager.TEXT(locationData.locTitleCode);
+						string invasionLand = DataManager.TEXT(locationData.landName);
 						
 						stInvasionEvent invasionData = DataManager.DataInvasionEvent[land.Event.strInvasionKey];
 						string __strInvationEventTitle = DataManager.TEXT( invasionData.invationEventTitleCode );
@@ -2069,7 +2069,7 @@ public class LobbyScene : UIController
 				stDominionLandData mem_LandData;
 				if(DataManager.GetDominionLandData(land.nLandIndex, out mem_LandData) == true) {
 					string message1 = land.Event.attackerName;
-					string __invasionMessage = string.Format ( DataManager.TEXT("Invasion_DESC"), DataManager.TEXT(mem_LandData.locTitleCode), DataManager.TEXT(message1) );
+					string __invasionMessage = string.Format ( DataManager.TEXT("Invasion_DESC"), DataManager.TEXT(mem_LandData.landName), DataManager.TEXT(message1) );
 
 					// 시간이 넘었을땐 배너 다시 띄우지마
 					var interval = (land.Event.nextEventTime.ToLocalTime() - DataManager.m_NowDateTime);
@@ -2108,11 +2108,11 @@ public class LobbyScene : UIController
 		if(currLevel < 1) {
 			currLevel = 1;
 		}
-		if(currLevel > DataManager.DataAccountExp.Length - 1) {
-			currLevel = DataManager.DataAccountExp.Length - 1;
+		if(currLevel > DataManager.AccountLevelInfo.Length - 1) {
+			currLevel = DataManager.AccountLevelInfo.Length - 1;
 		}
-		int maxExp = DataManager.DataAccountExp[currLevel].expSum - DataManager.DataAccountExp[currLevel - 1].expSum;
-		int currExp = DataManager.AccountData.AccountExp - DataManager.DataAccountExp[currLevel - 1].expSum;
+		int maxExp = DataManager.AccountLevelInfo[currLevel].m_TotalExp - DataManager.AccountLevelInfo[currLevel - 1].m_TotalExp;
+		int currExp = DataManager.AccountData.AccountExp - DataManager.AccountLevelInfo[currLevel - 1].m_TotalExp;
 		
 		float expRatio = (float)currExp / (float)maxExp;
 		if(expRatio < 0.0f) {
@@ -2183,7 +2183,7 @@ public class LobbyScene : UIController
 		}
 
 		if(nguiWidget.dominionButton.isEnabled
-		   && (MainController.Instance.IsHaveCompletedQuest() 
+		   && (MainController.dataMgr.IsHaveCompletedQuest() 
 		   || DataManager.AccountData.AccountInfo.NoticeNewItemCount > 0 
 		   || DataManager.AccountData.AccountInfo.NoticeAdjutantSkillCount > 0
 		   || DataManager.AccountData.AccountInfo.NoticeAdjutantGradeUpCount > 0)
@@ -2936,7 +2936,7 @@ public class LobbyScene : UIController
 					if(DataManager.GetDominionLandData(InvasionManager.Instance.TargetLandIndex, out mem_LandData) == false) {
 						DataManager.DebugLog("Can't find landdata : " + InvasionManager.Instance.TargetLandIndex);
 					} else {
-						string __invasionMessage = string.Format(DataManager.TEXT("UnderAttack"), DataManager.TEXT( mem_LandData.locTitleCode ), InvasionManager.Instance.AttackerName);
+						string __invasionMessage = string.Format(DataManager.TEXT("UnderAttack"), DataManager.TEXT( mem_LandData.landName ), InvasionManager.Instance.AttackerName);
 						NGUIInvasionNotification.Show(__invasionMessage, NGUIInvasionNotification.ENotiType.INVATION);
 					}
 					

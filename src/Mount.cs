@@ -472,7 +472,7 @@ public class Mount : MonoBehaviour {
 			stCharacterBasic	basic;
 			if( DataManager.GetBasicCharacter( humanMaster.strCharKey, out basic ) == true )
 			{
-				objSpear.transform.parent		= humanMaster.FindBone( basic.szWeaponBone );
+				objSpear.transform.parent		= humanMaster.FindBone( basic.strRightHandBone );
 				objSpear.transform.localRotation	= Quaternion.identity;
 				objSpear.transform.localPosition	= Vector3.zero;
 				humanMaster.objMountWeapon		= objSpear;

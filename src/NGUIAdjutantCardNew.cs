@@ -432,8 +432,8 @@ public class NGUIAdjutantCardNew : MonoBehaviour
             m_CardInfoView.onClickClose = Close;
 
             // Inside the book scene the popup's fusion and bottom controls are hidden.
-            if (MainController.instance.SceneMgr.GetCurScene() != null &&
-                MainController.instance.SceneMgr.GetCurScene().GetComponent<AdjutantBookScene>() != null)
+            if (MainController.Instance.uiCurrentScene != null &&
+                MainController.Instance.uiCurrentScene.GetComponent<AdjutantBookScene>() != null)
             {
                 m_CardInfoView.bottomButtonGrid.gameObject.SetActive(false);
                 m_CardInfoView.toggleFusion.gameObject.SetActive(false);

@@ -646,7 +646,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
         }
 
         stFaceAlpha faceAlphaData;
-        if (DataManager.GetFaceAlphaData(basicChar.face_alpha_no, out faceAlphaData) == true)
+        if (DataManager.GetFaceAlphaData(basicChar.strIcon, out faceAlphaData) == true)
         {
             // A new Material is made each call, so portraits do not share the face and mask
             // textures set below.

@@ -1732,7 +1732,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				data.bCheck = false;
 				for(int i = 0 ; i < m_adjutantSlot.Length ; ++i)
 				{
-					if(data.Adjutant.adjutantKey == m_adjutantSlot[i].GetAdjutant().strDefaultKey)
+					if(data.Adjutant.strDefaultKey == m_adjutantSlot[i].GetAdjutant().strDefaultKey)
 					{
 						data.bCheck = true;
 					}

@@ -327,7 +327,7 @@ public class NGUIChat : MonoBehaviour
 
 				MainController.Instance.DisconnectGuild();
 
-				MainController.Instance.sceneLoader.NextScene(E_SCENE.eSCENE_TITLE, 0);
+				MainController.Instance.uiCurrentScene.NextScene(E_SCENE.eSCENE_TITLE, 0);
 			}
 			else if (array5[0].Contains(GAIN))
 			{

@@ -37,7 +37,7 @@ public class NGUICreateCharSlot : MonoBehaviour
 		mHide = isHide;
 		
 		stFaceAlpha faceAlpha;
-		DataManager.GetFaceAlphaData(inData.faceID, out faceAlpha);
+		DataManager.GetFaceAlphaData(inData.strIcon, out faceAlpha);
 		// A new material per slot so the face textures set here don't change other slots sharing
 		// the base material.
 		Material curMaterial = new Material(characterTexture.material);

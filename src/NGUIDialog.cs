@@ -201,7 +201,7 @@ public class NGUIDialog : MonoBehaviour
 			TweenScale.Begin(this.face2texture.gameObject, 0.25f, this.m_smallVector);
 			if (this.m_dialog.Face1Name == "PLAYER")
 			{
-				this.nameLabel.text = DataManager.TEXT(stCharacterBasic.fullNameKey);
+				this.nameLabel.text = DataManager.TEXT(stCharacterBasic.strNickName);
 			}
 			else
 			{
@@ -216,7 +216,7 @@ public class NGUIDialog : MonoBehaviour
 			TweenScale.Begin(this.face2texture.gameObject, 0.25f, this.m_bigVector);
 			if (this.m_dialog.Face2Name == "PLAYER")
 			{
-				this.nameLabel.text = DataManager.TEXT(stCharacterBasic.fullNameKey);
+				this.nameLabel.text = DataManager.TEXT(stCharacterBasic.strNickName);
 			}
 			else
 			{
@@ -232,7 +232,7 @@ public class NGUIDialog : MonoBehaviour
 			string text = this.m_dialog.Face2Name;
 			if (this.m_dialog.Face2Name == "PLAYER")
 			{
-				text = stCharacterBasic.fullNameKey;
+				text = stCharacterBasic.strNickName;
 			}
 			strTargetText = string.Format(DataManager.TEXT(this.m_dialog.DialogArray[pNum].DialogText), DataManager.TEXT(text));
 		}
@@ -241,7 +241,7 @@ public class NGUIDialog : MonoBehaviour
 			string text2 = this.m_dialog.Face2Name;
 			if (this.m_dialog.Face2Name == "PLAYER")
 			{
-				text2 = stCharacterBasic.fullNameKey;
+				text2 = stCharacterBasic.strNickName;
 			}
 			strTargetText = string.Format(DataManager.TEXT(this.m_dialog.DialogArray[pNum].DialogText), DataManager.TEXT(text2 + " Nickname"));
 		}
@@ -271,12 +271,12 @@ public class NGUIDialog : MonoBehaviour
 		string faceKey = this.m_dialog.Face1Name;
 		if (this.m_dialog.Face1Name == "PLAYER")
 		{
-			faceKey = stCharacterBasic.faceName;
+			faceKey = stCharacterBasic.strIcon;
 		}
 		string faceKey2 = this.m_dialog.Face2Name;
 		if (this.m_dialog.Face2Name == "PLAYER")
 		{
-			faceKey2 = stCharacterBasic.faceName;
+			faceKey2 = stCharacterBasic.strIcon;
 		}
 		stFaceAlpha stFaceAlpha;
 		DataManager.GetFaceAlphaData(faceKey, out stFaceAlpha);

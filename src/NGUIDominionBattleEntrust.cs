@@ -280,7 +280,7 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 		}
 
 		stFaceAlpha tableFaceInfo;
-		DataManager.GetFaceAlphaData (tableCharInfo.nFaceType, out tableFaceInfo);
+		DataManager.GetFaceAlphaData (tableCharInfo.strIcon, out tableFaceInfo);
 		
 		Material tempFace = new Material (m_FaceMaterial);
 		tempFace.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strFaceImage));
@@ -323,7 +323,7 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 				}
 				
 				stFaceAlpha tableFaceInfo;
-				DataManager.GetFaceAlphaData (tableCharInfo.nFaceType, out tableFaceInfo);
+				DataManager.GetFaceAlphaData (tableCharInfo.strIcon, out tableFaceInfo);
 
 				// Each call consumes one name. A padded empty slot is consumed too and leaves the
 				// code empty, so OnFinishedEnd01 returns early.
@@ -378,7 +378,7 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 				}
 				
 				stFaceAlpha tableFaceInfo;
-				DataManager.GetFaceAlphaData (tableCharInfo.nFaceType, out tableFaceInfo);
+				DataManager.GetFaceAlphaData (tableCharInfo.strIcon, out tableFaceInfo);
 
 				m_EnemyCharCode = m_ltEnemyName[0];
 				m_ltEnemyName.RemoveAt(0);
@@ -422,7 +422,7 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 		}
 		
 		stFaceAlpha tableFaceInfo;
-		DataManager.GetFaceAlphaData (tableCharInfo.nFaceType, out tableFaceInfo);
+		DataManager.GetFaceAlphaData (tableCharInfo.strIcon, out tableFaceInfo);
 		
 		Material tempFace = new Material (playerFaceTexture01.material);
 		tempFace.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strFaceImage));
@@ -452,7 +452,7 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 		}
 		
 		stFaceAlpha tableFaceInfo;
-		DataManager.GetFaceAlphaData (tableCharInfo.nFaceType, out tableFaceInfo);
+		DataManager.GetFaceAlphaData (tableCharInfo.strIcon, out tableFaceInfo);
 		
 		Material tempFace = new Material (playerFaceTexture02.material);
 		tempFace.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages (tableFaceInfo.m_strFaceImage));

@@ -77,10 +77,10 @@ public class NGUIDominionCapitalReward : MonoBehaviour
 	{
 		_bUseRefresher = false;
 
-		_LandData.Rice = _riceValue;
-		_LandData.Gold = _goldValue;
-		_LandData.Hammer = _hammerValue;
-		_LandData.Book = _bookValue;
+		_LandData.riceCount = _riceValue;
+		_LandData.goldCount = _goldValue;
+		_LandData.hammerCount = _hammerValue;
+		_LandData.bookCount = _bookValue;
 
 		riceLabel.text = _riceValue.ToString();
 		goldLabel.text = _goldValue.ToString();
@@ -95,16 +95,16 @@ public class NGUIDominionCapitalReward : MonoBehaviour
 	/// _LandData.
 	/// </summary>
 	public int GetLandRice()
-	{ return _LandData.Rice; }
+	{ return _LandData.riceCount; }
 
 	public int GetLandGold()
-	{ return _LandData.Gold; }
+	{ return _LandData.goldCount; }
 
 	public int GetLandHammer()
-	{ return _LandData.Hammer; }
+	{ return _LandData.hammerCount; }
 	
 	public int GetLandBook()
-	{ return _LandData.Book; }
+	{ return _LandData.bookCount; }
 
 	public void SetCellWidth(int cellWidth)
 	{

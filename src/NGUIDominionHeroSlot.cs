@@ -27,7 +27,7 @@ public class NGUIDominionHeroSlot : MonoBehaviour
 
         stFaceAlpha faceAlpha;
 
-        if (DataManager.GetFaceAlphaData(m_stCharacterBasic.szFaceAlphaName, out faceAlpha) == false)
+        if (DataManager.GetFaceAlphaData(m_stCharacterBasic.strIcon, out faceAlpha) == false)
             return;
 
         // Works on a copy of the material so that swapping textures does not change other widgets
@@ -46,6 +46,6 @@ public class NGUIDominionHeroSlot : MonoBehaviour
         }
 
         heroNameLabel.text = level > 0 ? "Lv." + level.ToString() : string.Empty;
-        heroNameLabel.text = DataManager.TEXT(m_stCharacterBasic.szName);
+        heroNameLabel.text = DataManager.TEXT(m_stCharacterBasic.strNickName);
     }
 }

@@ -428,7 +428,7 @@ public class NGUIDominionInvasionPopup : TKPopup
 
                    // The battle only starts if the current scene is the dominion map. Otherwise a
                    // successful response has no visible effect here.
-                   SelectDominionScene3D dominionScene = MainController.Instance.CurrentSceneController as SelectDominionScene3D;
+                   SelectDominionScene3D dominionScene = MainController.Instance.uiCurrentScene as SelectDominionScene3D;
                    if (dominionScene != null)
                        dominionScene.StartBarbarianInvasion(nEpisode, landUid, nInvasionType);
                }               

@@ -458,7 +458,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( MainController.dataMgr.IsMyDominion ( dominionLand.landIndex ) == false )
+        if ( MainController.dataMgr.IsMyDominion ( dominionLand.m_Id ) == false )
         {
             return;
         }
@@ -1061,7 +1061,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             stDominion dominionInfo = DataManager.Instance.CurrentDominionInfo;
 
             NGUIWaitScreen.Begin ( true );
-            MainController.dataMgr.SCV_SetCapital ( dominionInfo._id, dominionLand.landIndex, SetCapitalCallback );
+            MainController.dataMgr.SCV_SetCapital ( dominionInfo._id, dominionLand.m_Id, SetCapitalCallback );
 			fSendRequestCapitalTime = MainController.realTimeSinceStartup;
         }
         else
@@ -1076,7 +1076,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
                 if ( eachLand.nOccupied == 0 )
                 {
                     emptyLand = eachLand;
-                    emptyLand.nOccupied = dominionLand.landIndex;
+                    emptyLand.nOccupied = dominionLand.m_Id;
                     break;
                 }
             }
@@ -1084,7 +1084,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             if ( string.IsNullOrEmpty ( emptyLand._id ) == false )
             {
                 NGUIWaitScreen.Begin ( true );
-                MainController.dataMgr.SCV_SetDominionLand ( emptyLand._id, dominionLand.landIndex, SetDominionLandCallback );
+                MainController.dataMgr.SCV_SetDominionLand ( emptyLand._id, dominionLand.m_Id, SetDominionLandCallback );
 				fSendRequestCapitalTime = MainController.realTimeSinceStartup;
             }
             else
@@ -1124,7 +1124,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
         if ( eType == E_ERROR_TYPE.SUCCESS )
         {
-            DataManager.Instance.CurrentDominionInfo.iLandIndex = dominionLand.landIndex;
+            DataManager.Instance.CurrentDominionInfo.nLandIndex = dominionLand.m_Id;
             OnFinishedDominionLand();
         }
         else
@@ -1576,7 +1576,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
     void OnFinishedDominionLand()
     {
-        SendMessageUpwards ( "OnSetDominionLand", dominionLand.landIndex, SendMessageOptions.RequireReceiver );
+        SendMessageUpwards ( "OnSetDominionLand", dominionLand.m_Id, SendMessageOptions.RequireReceiver );
     }
 
 

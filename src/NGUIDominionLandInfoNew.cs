@@ -391,7 +391,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 						DataManager.DominionTargetAdjutants[j] = default(stAdjutant);
 						if (jsonnode3["adjutantIndex"] != null)
 						{
-							DataManager.DominionTargetAdjutants[j].bmt = jsonnode3["adjutantIndex"].AsInt;
+							DataManager.DominionTargetAdjutants[j].strDefaultKey = jsonnode3["adjutantIndex"].AsInt;
 						}
 						if (jsonnode3["level"] != null)
 						{
@@ -517,7 +517,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			}
 			stDominion ctv = DataManager.Instance.ࡺ;
 			NGUIWaitScreen.Begin(true);
-			MainController.dataMgr.SCV_SetCapital(ctv._id, this.m_DominionLandConfig.boz, new DataManager.HttpCallback(this.SetCapitalCallback));
+			MainController.dataMgr.SCV_SetCapital(ctv._id, this.m_DominionLandConfig.m_Id, new DataManager.HttpCallback(this.SetCapitalCallback));
 			this.m_fEventCoolTime = MainController.curTime;
 		}
 		else
@@ -541,7 +541,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				if (!string.IsNullOrEmpty(this.m_DeclareDominionLand._id) && this.m_DeclareDominionLand.nLandIndex == 0)
 				{
 					NGUIWaitScreen.Begin(true);
-					MainController.dataMgr.SCV_SetDominionLand(this.m_DeclareDominionLand._id, this.m_DominionLandConfig.boz, new DataManager.HttpCallback(this.SetDominionLandCallback));
+					MainController.dataMgr.SCV_SetDominionLand(this.m_DeclareDominionLand._id, this.m_DominionLandConfig.m_Id, new DataManager.HttpCallback(this.SetDominionLandCallback));
 					this.m_fEventCoolTime = MainController.curTime;
 				}
 			}
@@ -572,7 +572,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
 				// The local capital is set only after the server confirms it, so a failed request
 				// leaves local state unchanged.
-				DataManager.Instance.ࡺ.brk = this.m_DominionLandConfig.boz;
+				DataManager.Instance.ࡺ.brk = this.m_DominionLandConfig.m_Id;
                 this.OnFinishedDominionLand();
 			}
 			else
@@ -602,7 +602,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
                 // Marks the chosen entry with this land's id and stores it, mirroring the server
                 // change.
-                this.m_DeclareDominionLand.nLandIndex = this.m_DominionLandConfig.boz;
+                this.m_DeclareDominionLand.nLandIndex = this.m_DominionLandConfig.m_Id;
 				DataManager.SetDominionLand(this.m_DeclareDominionLand);
 				this.OnFinishedDominionLand();
 
@@ -618,7 +618,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	{
 		// Asks for confirmation because the selected adjutant may become bound by the appointment.
 		// The request is sent only on OK.
-		NGUIGameUtils.CreateBindsAdjutantMessageBox(this.m_SelectItemData.ࡅ.ࠋ, new EventDelegate(new EventDelegate.Callback(this.OnClickProcessAppointAdjutantOK)), null);
+		NGUIGameUtils.CreateBindsAdjutantMessageBox(this.m_SelectItemData.ࡅ.strID, new EventDelegate(new EventDelegate.Callback(this.OnClickProcessAppointAdjutantOK)), null);
 	}
 
 	private void OnClickProcessAppointAdjutantOK()
@@ -629,7 +629,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			return;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_SetSubDominionAdjutant(this.m_DominionLandData._id, this.m_SelectItemData.ࡅ.ࠋ, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
+		MainController.dataMgr.SCV_SetSubDominionAdjutant(this.m_DominionLandData._id, this.m_SelectItemData.ࡅ.strID, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
 	}
 
 	private void OnClickProcessAppointAdjutant()
@@ -641,7 +641,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			this.m_pNGUIDominionMainAdjutant = null;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_SetSubDominionAdjutant(this.m_DominionLandData._id, this.m_SelectItemData.ࡅ.ࠋ, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
+		MainController.dataMgr.SCV_SetSubDominionAdjutant(this.m_DominionLandData._id, this.m_SelectItemData.ࡅ.strID, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
 	}
 
 	private void OnClickRemoveAndChangeAdjutant()
@@ -727,7 +727,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					stAdjutant stAdjutant;
 					// The appointment is confirmed only when the server echoes both the slot and
 					// the adjutant that were requested.
-					if (DataManager.GetAdjutant(key, out stAdjutant) && num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.ࡅ.ࠋ)
+					if (DataManager.GetAdjutant(key, out stAdjutant) && num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.ࡅ.strID)
 					{
 						this.OnFinishedSetAdjutant();
 					}
@@ -773,7 +773,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					stAdjutant stAdjutant;
 					if (DataManager.GetAdjutant(key, out stAdjutant))
 					{
-						if (num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.ࡅ.ࠋ)
+						if (num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.ࡅ.strID)
 						{
 							this.OnFinishedSetAdjutant();
 						}
@@ -926,7 +926,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 						DataManager.DominionTargetAdjutants[j] = default(stAdjutant);
 						if (jsonnode3["adjutantIndex"] != null)
 						{
-							DataManager.DominionTargetAdjutants[j].bmt = jsonnode3["adjutantIndex"].AsInt;
+							DataManager.DominionTargetAdjutants[j].strDefaultKey = jsonnode3["adjutantIndex"].AsInt;
 						}
 						if (jsonnode3["level"] != null)
 						{
@@ -1000,13 +1000,13 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	{
 		// RequireReceiver makes a missing parent handler show up as an error instead of passing
 		// silently.
-		base.SendMessageUpwards("OnSetDominionLand", this.m_DominionLandConfig.boz, SendMessageOptions.RequireReceiver);
+		base.SendMessageUpwards("OnSetDominionLand", this.m_DominionLandConfig.m_Id, SendMessageOptions.RequireReceiver);
 	}
 
 	private void OnFinishedSetAdjutant()
 	{
 		// Uses m_currentIndex before it is reset below, so the order of these lines matters.
-		NGUIGameUtils.OnFinishedAppointAdjutant(this.m_DominionLandData.strAdjutantUID[this.m_currentIndex], this.m_SelectItemData.ࡅ.ࠋ, this.m_DominionLandData.strAdjutantUID, this.m_currentIndex);
+		NGUIGameUtils.OnFinishedAppointAdjutant(this.m_DominionLandData.strAdjutantUID[this.m_currentIndex], this.m_SelectItemData.ࡅ.strID, this.m_DominionLandData.strAdjutantUID, this.m_currentIndex);
 		this.EnableAdjutantAppointLabel(this.m_currentIndex, false);
 		this.m_currentIndex = -1;
 		this.m_SelectItemData = null;
@@ -1181,7 +1181,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		{
 			return;
 		}
-		bool flag = MainController.dataMgr.IsMyDominion(this.m_DominionLandConfig.boz);
+		bool flag = MainController.dataMgr.IsMyDominion(this.m_DominionLandConfig.m_Id);
 		if (!flag)
 		{
 			return;
@@ -1417,7 +1417,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		}
 		
 		// Appointing is allowed only when the selected adjutant's state check returns 0.
-		if (this.m_SelectItemData != null && DataManager.CheckAdjutantState(this.m_SelectItemData.ࡅ.ࠋ, false) == 0)
+		if (this.m_SelectItemData != null && DataManager.CheckAdjutantState(this.m_SelectItemData.ࡅ.strID, false) == 0)
 		{
 			this.m_pNGUIDominionMainAdjutant.EnableAppointButton(true);
 		}
@@ -1433,7 +1433,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		{
 			return;
 		}
-		if (!NGUIGameUtils.OnDominionMainAdjutantAppoint(this.m_currentIndex, this.m_DominionLandData.strAdjutantUID, this.m_SelectItemData.ࡅ.ࠋ))
+		if (!NGUIGameUtils.OnDominionMainAdjutantAppoint(this.m_currentIndex, this.m_DominionLandData.strAdjutantUID, this.m_SelectItemData.ࡅ.strID))
 		{
 			return;
 		}
@@ -1600,7 +1600,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		bool flag = true;
 		foreach (NGUISelectAdjutantItemData current in this.m_pNGUIDominionMainAdjutant.GetDataList())
 		{
-			if (current.ࡅ.ࠋ == this.m_CollectAdjutantRecommndedList[this.m_currentIndex].strID)
+			if (current.ࡅ.strID == this.m_CollectAdjutantRecommndedList[this.m_currentIndex].strID)
 			{
 				flag = true;
 				this.m_SelectItemData = current;

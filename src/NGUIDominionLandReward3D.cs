@@ -48,10 +48,10 @@ public class NGUIDominionLandReward3D : MonoBehaviour
 
 	public void SetLandRewardInfo( stDominionLandData _dominionLandData)
 	{
-		int _ricePoint  = _dominionLandData.riceA;
-		int _goldPoint  = _dominionLandData.goldB;
-		int _bookPoint = _dominionLandData.bookC;
-		int _hammerPoint = _dominionLandData.hammerD;
+		int _ricePoint  = _dominionLandData.riceCount;
+		int _goldPoint  = _dominionLandData.goldCount;
+		int _bookPoint = _dominionLandData.bookCount;
+		int _hammerPoint = _dominionLandData.hammerCount;
 
 		for( int i = 0; i < this.rewardContainer.Length; ++i )
 		{
@@ -107,7 +107,7 @@ public class NGUIDominionLandReward3D : MonoBehaviour
 		mapObj.transform.parent=this.transform;
 		mapObj.transform.localPosition=new Vector3(0,0,0);
 		
-		int idx=_dominionLandData.landId;
+		int idx=_dominionLandData.m_Id;
 		
 		// Ids below 10 get a leading zero: land 7 becomes "Map_07".
 		mapObj.name="Map_"+(((idx<10)? "0":string.Empty)+idx.ToString());		

@@ -544,9 +544,9 @@ public class NGUIDominionListPopup : TKPopup {
 
         // Appoint is enabled only for a selected, selectable officer who is not already in the
         // target slot.
-        if ( m_SelectItemData != null && DataManager.CheckAdjutantState(m_SelectItemData.m_kAdjutant.gID) == DataManager.SELCTABLE_TYPE.SELECTABLE
+        if ( m_SelectItemData != null && DataManager.CheckAdjutantState(m_SelectItemData.m_kAdjutant.strDefaultKey) == DataManager.SELCTABLE_TYPE.SELECTABLE
             && m_nSelectAdjutantSlot >= 0
-            && m_SelectItemData.m_kAdjutant.gID != adjutantIDs[m_nSelectAdjutantSlot])
+            && m_SelectItemData.m_kAdjutant.strDefaultKey != adjutantIDs[m_nSelectAdjutantSlot])
 		{
             m_AdjutantPopup.EnableAppointButton(true);
 		}
@@ -574,7 +574,7 @@ public class NGUIDominionListPopup : TKPopup {
         }
 		
         // The shared check can veto the appointment before any server call is made.
-        if (!NGUIGameUtils.OnDominionMainAdjutantAppoint(nSlot, adjutantIDs, m_SelectItemData.m_kAdjutant.gID))
+        if (!NGUIGameUtils.OnDominionMainAdjutantAppoint(nSlot, adjutantIDs, m_SelectItemData.m_kAdjutant.strDefaultKey))
             return;
 
         stAdjutant prev;
@@ -759,7 +759,7 @@ public class NGUIDominionListPopup : TKPopup {
     {
         // The binding confirmation runs before the request; the request is sent only from its OK
         // handler.
-        NGUIGameUtils.CreateBindsAdjutantMessageBox(m_SelectItemData.m_kAdjutant.gID, new EventDelegate(OnClickProcessAppointAdjutantOK));
+        NGUIGameUtils.CreateBindsAdjutantMessageBox(m_SelectItemData.m_kAdjutant.strDefaultKey, new EventDelegate(OnClickProcessAppointAdjutantOK));
     }
 
     void OnClickProcessAppointAdjutantOK()
@@ -773,11 +773,11 @@ public class NGUIDominionListPopup : TKPopup {
 
         if (m_bState)
         {
-            MainController.dataMgr.SCV_SetDominionAdjutant(m_stateInfo._id, m_SelectItemData.m_kAdjutant.gID, m_nSelectAdjutantSlot, SetSubDominionAdjutantCallback);
+            MainController.dataMgr.SCV_SetDominionAdjutant(m_stateInfo._id, m_SelectItemData.m_kAdjutant.strDefaultKey, m_nSelectAdjutantSlot, SetSubDominionAdjutantCallback);
         }
         else
         {
-            MainController.dataMgr.SCV_SetSubDominionAdjutant(m_landInfo._id, m_SelectItemData.m_kAdjutant.gID, m_nSelectAdjutantSlot, SetSubDominionAdjutantCallback);
+            MainController.dataMgr.SCV_SetSubDominionAdjutant(m_landInfo._id, m_SelectItemData.m_kAdjutant.strDefaultKey, m_nSelectAdjutantSlot, SetSubDominionAdjutantCallback);
         }
     }
 	
@@ -819,7 +819,7 @@ public class NGUIDominionListPopup : TKPopup {
 
                                 stAdjutant info;
                                 if (DataManager.GetAdjutant(adjutantID, out info) &&
-                                    slot == m_nSelectAdjutantSlot && info.strDefaultKey == m_SelectItemData.m_kAdjutant.gID)
+                                    slot == m_nSelectAdjutantSlot && info.strDefaultKey == m_SelectItemData.m_kAdjutant.strDefaultKey)
                                 {
                                     OnFinishedAppointAdjutant(slot);
                                 }
@@ -857,14 +857,14 @@ public class NGUIDominionListPopup : TKPopup {
             if (m_nSelectAdjutantSlot >= m_stateInfo.strAdjutantUID.Length)
                 return;
 
-            NGUIGameUtils.OnFinishedAppointAdjutant(m_stateInfo.strAdjutantUID[nSlot], m_SelectItemData.m_kAdjutant.gID, m_stateInfo.strAdjutantUID, nSlot);
+            NGUIGameUtils.OnFinishedAppointAdjutant(m_stateInfo.strAdjutantUID[nSlot], m_SelectItemData.m_kAdjutant.strDefaultKey, m_stateInfo.strAdjutantUID, nSlot);
         }
         else
         {
             if (m_nSelectAdjutantSlot >= m_landInfo.strAdjutantUID.Length)
                 return;
 
-            NGUIGameUtils.OnFinishedAppointAdjutant(m_landInfo.strAdjutantUID[nSlot], m_SelectItemData.m_kAdjutant.gID, m_landInfo.strAdjutantUID, nSlot);
+            NGUIGameUtils.OnFinishedAppointAdjutant(m_landInfo.strAdjutantUID[nSlot], m_SelectItemData.m_kAdjutant.strDefaultKey, m_landInfo.strAdjutantUID, nSlot);
         }
 
         m_nSelectAdjutantSlot = -1;
@@ -921,7 +921,7 @@ public class NGUIDominionListPopup : TKPopup {
 
         foreach (NGUISelectAdjutantItemData data in m_AdjutantPopup.GetDataList())
         {
-            if (data.m_kAdjutant.gID == m_RecommendedAdjutantList[m_nSelectAdjutantSlot].strDefaultKey)
+            if (data.m_kAdjutant.strDefaultKey == m_RecommendedAdjutantList[m_nSelectAdjutantSlot].strDefaultKey)
             {
                 bFound = true;
                 m_SelectItemData = data;

@@ -155,7 +155,7 @@ public class NGUIDominionLootingList : TKPopup
 			// found.
 			if (DataManager.GetDominionLandData(SelectDominionScene3D._selectedLandID, out stDominionLandData))
 			{
-				this.titleLabel.text = DataManager.TEXT(stDominionLandData.pszLandName) + " " + DataManager.TEXT("Conquest War");
+				this.titleLabel.text = DataManager.TEXT(stDominionLandData.landName) + " " + DataManager.TEXT("Conquest War");
 			}
 		}
 	}

@@ -167,7 +167,7 @@ public class NGUIDominionLootingStart : MonoBehaviour
 			return;
 		}
 		stFaceAlpha stFaceAlpha;
-		DataManager.GetFaceAlphaData(stCharacterBasic.xFaceIDAlphaMask, out stFaceAlpha);
+		DataManager.GetFaceAlphaData(stCharacterBasic.strIcon, out stFaceAlpha);
 		// Uses a new material instance so the face and mask textures don't change the shared
 		// asset.
 		Material material = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material);

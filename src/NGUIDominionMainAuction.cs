@@ -297,8 +297,8 @@ public class NGUIDominionMainAuction : MonoBehaviour
 			NGUIMessageBox.CreateMessageBox(text, text2, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 			return;
 		}
-		string text3 = DataManager.TEXT(data.stageAdjutantStatusData.name);
-		text2 = text3 + "\n" + DataManager.TEXT("AdjutantBook_Reward_Ruby") + " " + string.Format(DataManager.TEXT("Package2"), data.auctionAdjutantData.bidPrice.ToString());
+		string text3 = DataManager.TEXT(data.ksData.name);
+		text2 = text3 + "\n" + DataManager.TEXT("AdjutantBook_Reward_Ruby") + " " + string.Format(DataManager.TEXT("Package2"), data.productData.bidPrice.ToString());
 		NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBox(text, text2, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 		nguimessageBox.registerEvent(new EventDelegate(new EventDelegate.Callback(this.PurchaseItemBuy)), null, null, null);
 		// Kept so PurchaseItemBuy and the buy callback know which listing was confirmed. It is
@@ -310,9 +310,9 @@ public class NGUIDominionMainAuction : MonoBehaviour
 	{
         // Analytics event sent before the request, so it is logged whether or not the purchase
         // succeeds.
-        IgaworksUnityPluginAOS.Adbrix.retention("AuctionBuy", this.purchaseItemData.auctionAdjutantData.adjutantForSale.index);
+        IgaworksUnityPluginAOS.Adbrix.retention("AuctionBuy", this.purchaseItemData.productData.adjutantForSale.index);
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_AuctionBuy(this.purchaseItemData.auctionAdjutantData.adjutantForSale.uniqe, new DataManager.HttpCallback(this.AuctionBuyCallback));
+		MainController.dataMgr.SCV_AuctionBuy(this.purchaseItemData.productData.adjutantForSale.uniqe, new DataManager.HttpCallback(this.AuctionBuyCallback));
 	}
 
 	private void OnClickPurchaseItemView(string adjutantIndex)
@@ -335,7 +335,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 	private void OnClickPurchaseMarketPrice(NGUIAuctionPurchaseItemData data)
 	{
 		// Opens the market price panel for this listing's name, grade, start price and timing.
-		this.OnFinishedAuctionMarketPrice(DataManager.TEXT(data.stageAdjutantStatusData.name), (int)data.stageAdjutantStatusData.grade, data.auctionAdjutantData.startBidPrice, data.auctionAdjutantData.elapsedTime, data.auctionAdjutantData.nowTime);
+		this.OnFinishedAuctionMarketPrice(DataManager.TEXT(data.ksData.name), (int)data.ksData.grade, data.productData.startBidPrice, data.productData.elapsedTime, data.productData.nowTime);
 	}
 
 	/// <summary>
@@ -685,7 +685,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 			return;
 		}
 		stAdjutantData stAdjutantData;
-		if (!DataManager.GetAdjutantData(this.purchaseItemData.auctionAdjutantData.adjutantForSale.index, out stAdjutantData))
+		if (!DataManager.GetAdjutantData(this.purchaseItemData.productData.adjutantForSale.index, out stAdjutantData))
 		{
 			return;
 		}
@@ -814,14 +814,14 @@ public class NGUIDominionMainAuction : MonoBehaviour
 				for (int i = 0; i < jsonarray.Count; i++)
 				{
 					NGUIAuctionPurchaseItemData nguiauctionPurchaseItemData = new NGUIAuctionPurchaseItemData();
-					nguiauctionPurchaseItemData.auctionAdjutantData.ParseSCV(jsonarray[i]);
-					if (!DataManager.GetAdjutantData(nguiauctionPurchaseItemData.auctionAdjutantData.adjutantForSale.index, out nguiauctionPurchaseItemData.stageAdjutantStatusData))
+					nguiauctionPurchaseItemData.productData.ParseSCV(jsonarray[i]);
+					if (!DataManager.GetAdjutantData(nguiauctionPurchaseItemData.productData.adjutantForSale.index, out nguiauctionPurchaseItemData.ksData))
 					{
 						continue;
 					}
-					nguiauctionPurchaseItemData.onClickBuyButton = new NGUIAuctionPurchaseItemData.OnClickBuyButton(this.OnClickPurchaseItemBuy);
-					nguiauctionPurchaseItemData.onClickViewButton = new NGUIAuctionPurchaseItemData.OnClickViewButton(this.OnClickPurchaseItemView);
-					nguiauctionPurchaseItemData.onClickMarketPriceButton = new NGUIAuctionPurchaseItemData.OnClickMarketPriceButton(this.OnClickPurchaseMarketPrice);
+					nguiauctionPurchaseItemData.backFunc = new NGUIAuctionPurchaseItemData.OnClickBuyButton(this.OnClickPurchaseItemBuy);
+					nguiauctionPurchaseItemData.cashbackFunc = new NGUIAuctionPurchaseItemData.OnClickViewButton(this.OnClickPurchaseItemView);
+					nguiauctionPurchaseItemData.clickMarketPrice = new NGUIAuctionPurchaseItemData.OnClickMarketPriceButton(this.OnClickPurchaseMarketPrice);
 					this.purchaseLists.Add(nguiauctionPurchaseItemData);
 				}
 				// The token for the following page is appended, so pageQueue[curPage + 1] holds it
@@ -1073,41 +1073,41 @@ public class NGUIDominionMainAuction : MonoBehaviour
 			switch (this.ePurchaseSortType)
 			{
 			case NGUIDominionMainAuction.EPurchaseSortType.RATING:
-				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.stageAdjutantStatusData.rating).CompareTo((int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.rating);
+				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.ksData.rating).CompareTo((int)nguiauctionPurchaseItemData2.ksData.rating);
 				break;
 			case NGUIDominionMainAuction.EPurchaseSortType.LDS:
-				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.stageAdjutantStatusData.LTW).CompareTo((int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.LTW);
+				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.ksData.LTW).CompareTo((int)nguiauctionPurchaseItemData2.ksData.LTW);
 				break;
 			case NGUIDominionMainAuction.EPurchaseSortType.STR:
-				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.stageAdjutantStatusData.ATK).CompareTo((int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.ATK);
+				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.ksData.ATK).CompareTo((int)nguiauctionPurchaseItemData2.ksData.ATK);
 				break;
 			case NGUIDominionMainAuction.EPurchaseSortType.INT:
-				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.stageAdjutantStatusData.SPC).CompareTo((int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.SPC);
+				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.ksData.SPC).CompareTo((int)nguiauctionPurchaseItemData2.ksData.SPC);
 				break;
 			case NGUIDominionMainAuction.EPurchaseSortType.POL:
-				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.stageAdjutantStatusData.POW).CompareTo((int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.POW);
+				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.ksData.POW).CompareTo((int)nguiauctionPurchaseItemData2.ksData.POW);
 				break;
 			case NGUIDominionMainAuction.EPurchaseSortType.TOTAL_ABILITY:
 			{
 				// Total ability is LTW + ATK + SPC + POW. For example, 80 + 70 + 60 + 50 = 260.
-				int num2 = (int)nguiauctionPurchaseItemData.stageAdjutantStatusData.LTW + (int)nguiauctionPurchaseItemData.stageAdjutantStatusData.ATK + (int)nguiauctionPurchaseItemData.stageAdjutantStatusData.SPC + (int)nguiauctionPurchaseItemData.stageAdjutantStatusData.POW;
-				int num3 = (int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.LTW + (int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.ATK + (int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.SPC + (int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.POW;
+				int num2 = (int)nguiauctionPurchaseItemData.ksData.LTW + (int)nguiauctionPurchaseItemData.ksData.ATK + (int)nguiauctionPurchaseItemData.ksData.SPC + (int)nguiauctionPurchaseItemData.ksData.POW;
+				int num3 = (int)nguiauctionPurchaseItemData2.ksData.LTW + (int)nguiauctionPurchaseItemData2.ksData.ATK + (int)nguiauctionPurchaseItemData2.ksData.SPC + (int)nguiauctionPurchaseItemData2.ksData.POW;
 				num = this.nOrderCount * num2.CompareTo(num3);
 				break;
 			}
 			case NGUIDominionMainAuction.EPurchaseSortType.PRICE_HIGH:
-				num = this.nOrderCount * nguiauctionPurchaseItemData.auctionAdjutantData.bidPrice.CompareTo(nguiauctionPurchaseItemData2.auctionAdjutantData.bidPrice);
+				num = this.nOrderCount * nguiauctionPurchaseItemData.productData.bidPrice.CompareTo(nguiauctionPurchaseItemData2.productData.bidPrice);
 				break;
 			case NGUIDominionMainAuction.EPurchaseSortType.PRICE_LOW:
 				// The extra * -1 makes PRICE_LOW the reverse of PRICE_HIGH in the same direction.
 				// In the default descending state (nOrderCount -1), PRICE_HIGH puts 500 before
 				// 300, while PRICE_LOW puts 300 before 500.
-				num = this.nOrderCount * nguiauctionPurchaseItemData.auctionAdjutantData.bidPrice.CompareTo(nguiauctionPurchaseItemData2.auctionAdjutantData.bidPrice) * -1;
+				num = this.nOrderCount * nguiauctionPurchaseItemData.productData.bidPrice.CompareTo(nguiauctionPurchaseItemData2.productData.bidPrice) * -1;
 				break;
 			default:
 			{
-				string x2 = DataManager.TEXT(nguiauctionPurchaseItemData.stageAdjutantStatusData.name);
-				string y2 = DataManager.TEXT(nguiauctionPurchaseItemData2.stageAdjutantStatusData.name);
+				string x2 = DataManager.TEXT(nguiauctionPurchaseItemData.ksData.name);
+				string y2 = DataManager.TEXT(nguiauctionPurchaseItemData2.ksData.name);
 				num = this.nOrderCount * x2.CompareTo(y2);
 				break;
 			}
@@ -1117,38 +1117,38 @@ public class NGUIDominionMainAuction : MonoBehaviour
 			// fixed order.
 			if (num == 0)
 			{
-				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.stageAdjutantStatusData.rating).CompareTo((int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.rating);
+				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.ksData.rating).CompareTo((int)nguiauctionPurchaseItemData2.ksData.rating);
 			}
 			if (num == 0)
 			{
-				int num4 = (int)nguiauctionPurchaseItemData.stageAdjutantStatusData.LTW + (int)nguiauctionPurchaseItemData.stageAdjutantStatusData.ATK + (int)nguiauctionPurchaseItemData.stageAdjutantStatusData.SPC + (int)nguiauctionPurchaseItemData.stageAdjutantStatusData.POW;
-				int num5 = (int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.LTW + (int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.ATK + (int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.SPC + (int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.POW;
+				int num4 = (int)nguiauctionPurchaseItemData.ksData.LTW + (int)nguiauctionPurchaseItemData.ksData.ATK + (int)nguiauctionPurchaseItemData.ksData.SPC + (int)nguiauctionPurchaseItemData.ksData.POW;
+				int num5 = (int)nguiauctionPurchaseItemData2.ksData.LTW + (int)nguiauctionPurchaseItemData2.ksData.ATK + (int)nguiauctionPurchaseItemData2.ksData.SPC + (int)nguiauctionPurchaseItemData2.ksData.POW;
 				num = this.nOrderCount * num4.CompareTo(num5);
 			}
 			if (num == 0)
 			{
-				num = this.nOrderCount * nguiauctionPurchaseItemData.auctionAdjutantData.bidPrice.CompareTo(nguiauctionPurchaseItemData2.auctionAdjutantData.bidPrice) * -1;
+				num = this.nOrderCount * nguiauctionPurchaseItemData.productData.bidPrice.CompareTo(nguiauctionPurchaseItemData2.productData.bidPrice) * -1;
 			}
 			if (num == 0)
 			{
-				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.stageAdjutantStatusData.LTW).CompareTo((int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.LTW);
+				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.ksData.LTW).CompareTo((int)nguiauctionPurchaseItemData2.ksData.LTW);
 			}
 			if (num == 0)
 			{
-				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.stageAdjutantStatusData.ATK).CompareTo((int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.ATK);
+				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.ksData.ATK).CompareTo((int)nguiauctionPurchaseItemData2.ksData.ATK);
 			}
 			if (num == 0)
 			{
-				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.stageAdjutantStatusData.SPC).CompareTo((int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.SPC);
+				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.ksData.SPC).CompareTo((int)nguiauctionPurchaseItemData2.ksData.SPC);
 			}
 			if (num == 0)
 			{
-				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.stageAdjutantStatusData.POW).CompareTo((int)nguiauctionPurchaseItemData2.stageAdjutantStatusData.POW);
+				num = this.nOrderCount * ((int)nguiauctionPurchaseItemData.ksData.POW).CompareTo((int)nguiauctionPurchaseItemData2.ksData.POW);
 			}
 			if (num == 0)
 			{
-				string x3 = DataManager.TEXT(nguiauctionPurchaseItemData.stageAdjutantStatusData.name);
-				string y3 = DataManager.TEXT(nguiauctionPurchaseItemData2.stageAdjutantStatusData.name);
+				string x3 = DataManager.TEXT(nguiauctionPurchaseItemData.ksData.name);
+				string y3 = DataManager.TEXT(nguiauctionPurchaseItemData2.ksData.name);
 				num = this.nOrderCount * x3.CompareTo(y3);
 			}
 			return num;

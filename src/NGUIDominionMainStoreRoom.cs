@@ -120,7 +120,7 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
                 itemData.bCapital = false;
                 itemData.nTax = stTaxInfo.nVal;
                 itemData.strAdjutantName = stTaxInfo.strAdjName;
-                itemData.strDominionLandName = dominionLandData.strDominionName;
+                itemData.strDominionLandName = dominionLandData.landName;
 
                 dataList.Add(itemData);
             }

@@ -48,7 +48,7 @@ public class NGUIDominionMessenger : MonoBehaviour
         }
         else {
             DataManager.GetDominionLandData(a_stLand.nLandIndex, out m_stLandData);
-            this.m_strMessage = DataManager.TEXT("Dominion" + m_stLandData.m_strDescInfo[m_stLand.newEventIndex]);
+            this.m_strMessage = DataManager.TEXT("Dominion" + m_stLandData.messages[m_stLand.newEventIndex]);
         }
     }
 

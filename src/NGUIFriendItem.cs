@@ -885,7 +885,7 @@ public class NGUIFriendItem : BaseListItem
 		stFaceAlpha faceAlpha ;
 		// The return value is not checked, so a missing face record leaves faceAlpha at its
 		// default values.
-		DataManager.GetFaceAlphaData( chaBasic.nFaceAlphaID , out faceAlpha) ;
+		DataManager.GetFaceAlphaData( chaBasic.strIcon , out faceAlpha) ;
 		
 		// Each call creates a new Material from the shared asset so cells do not change one
 		// another's textures.

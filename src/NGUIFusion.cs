@@ -174,7 +174,7 @@ public class NGUIFusion : MonoBehaviour
         _mod.m_target = _widget;
         _mod.m_type = NGUIRenderQueueModifier.RenderType.BACK;
 
-        if( MainController.BGM != null )
+        if( MainController.soundMgr != null )
         {
             MainController.soundMgr.PlaySoundInResource("FX/UI/Adjutant_Gradeup", 1);
         }

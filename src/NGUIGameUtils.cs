@@ -533,7 +533,7 @@ public class NGUIGameUtils
 							if (DataManager.GetDominionLandData(landId, out landData))
 							{
 								message += "\n\n";
-								message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(landData.bpg), NGUIGameUtils.GetDominionOfficerName(k), DataManager.TEXT(appointedData.name));
+								message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(landData.landName), NGUIGameUtils.GetDominionOfficerName(k), DataManager.TEXT(appointedData.name));
 							}
 							NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 							return;
@@ -997,9 +997,9 @@ public class NGUIGameUtils
 										}
 										string message = DataManager.TEXT("Already exist same adjutant name.");
 										message += "\n\n";
-										message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(currentLandData.bpg), NGUIGameUtils.GetDominionOfficerName(slotIndex), DataManager.TEXT(currentData.name));
+										message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(currentLandData.landName), NGUIGameUtils.GetDominionOfficerName(slotIndex), DataManager.TEXT(currentData.name));
 										message += "\n";
-										message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(landData.bpg), NGUIGameUtils.GetDominionOfficerName(j), DataManager.TEXT(appointedData.name));
+										message += string.Format(DataManager.TEXT("Dominion {0}'s {1} {2}"), DataManager.TEXT(landData.landName), NGUIGameUtils.GetDominionOfficerName(j), DataManager.TEXT(appointedData.name));
 										NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 										return false;
 									}
@@ -1102,20 +1102,20 @@ public class NGUIGameUtils
 		{
 			// Candidates must be in state 0, bound, unappointed, unequipped and not excluded. They
 			// also must not share a uid, bmt or blv with any excluded or appointed adjutant.
-			int state = DataManager.CheckAdjutantState(item.ࡅ.ࠋ, false);
+			int state = DataManager.CheckAdjutantState(item.ࡅ.strID, false);
 			if (state != 0)
 			{
 				continue;
 			}
-			if (!item.ࡅ.bmy && !item.ࡅ.ࠓ)
+			if (!item.ࡅ.isBind && !item.ࡅ.isBind2)
 			{
 				continue;
 			}
-			if ((int)item.ࡅ.ࡅ > 0)
+			if ((int)item.ࡅ.iDomination > 0)
 			{
 				continue;
 			}
-			if (DataManager.IsEquipedAdjutant(item.ࡅ.ࠋ))
+			if (DataManager.IsEquipedAdjutant(item.ࡅ.strID))
 			{
 				continue;
 			}
@@ -1124,12 +1124,12 @@ public class NGUIGameUtils
 			{
 				foreach (stAdjutant excludedAdjutant in excludedAdjutants)
 				{
-					if (excludedAdjutant.strID == item.ࡅ.ࠋ)
+					if (excludedAdjutant.strID == item.ࡅ.strID)
 					{
 						excluded = true;
 						break;
 					}
-					if (excludedAdjutant.strDefaultKey == item.ࡅ.bmt)
+					if (excludedAdjutant.strDefaultKey == item.ࡅ.strDefaultKey)
 					{
 						excluded = true;
 						break;
@@ -1142,7 +1142,7 @@ public class NGUIGameUtils
 						break;
 					}
 					stAdjutantData itemData;
-					if (!DataManager.GetAdjutantData(item.ࡅ.bmt, out itemData))
+					if (!DataManager.GetAdjutantData(item.ࡅ.strDefaultKey, out itemData))
 					{
 						excluded = true;
 						break;
@@ -1162,7 +1162,7 @@ public class NGUIGameUtils
 			{
 				if (!string.IsNullOrEmpty(appointedUids[i]))
 				{
-					if (appointedUids[i] == item.ࡅ.ࠋ)
+					if (appointedUids[i] == item.ࡅ.strID)
 					{
 						excluded = true;
 						break;
@@ -1170,7 +1170,7 @@ public class NGUIGameUtils
 					stAdjutant appointedAdjutant;
 					if (DataManager.GetAdjutant(appointedUids[i], out appointedAdjutant))
 					{
-						if (appointedAdjutant.strDefaultKey == item.ࡅ.bmt)
+						if (appointedAdjutant.strDefaultKey == item.ࡅ.strDefaultKey)
 						{
 							excluded = true;
 							break;
@@ -1180,7 +1180,7 @@ public class NGUIGameUtils
 						// the out parameters hold.
 						DataManager.GetAdjutantData(appointedAdjutant.strDefaultKey, out appointedData);
 						stAdjutantData candidateData;
-						DataManager.GetAdjutantData(item.ࡅ.bmt, out candidateData);
+						DataManager.GetAdjutantData(item.ࡅ.strDefaultKey, out candidateData);
 						if (appointedData.name == candidateData.name)
 						{
 							excluded = true;
@@ -1200,12 +1200,12 @@ public class NGUIGameUtils
 			else
 			{
 				stAdjutantData bestData;
-				if (!DataManager.GetAdjutantData(bestItem.ࡅ.bmt, out bestData))
+				if (!DataManager.GetAdjutantData(bestItem.ࡅ.strDefaultKey, out bestData))
 				{
 					continue;
 				}
 				stAdjutantData itemData;
-				if (!DataManager.GetAdjutantData(item.ࡅ.bmt, out itemData))
+				if (!DataManager.GetAdjutantData(item.ࡅ.strDefaultKey, out itemData))
 				{
 					continue;
 				}
@@ -1216,8 +1216,8 @@ public class NGUIGameUtils
 				int itemScore = 0;
 				if (slotIndex == 0)
 				{
-					int bestLevel = (int)bestItem.ࡅ.ࡱ;
-					int itemLevel = (int)item.ࡅ.ࡱ;
+					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
+					int itemLevel = (int)item.ࡅ.iTranscendence;
 					bestScore += (int)bestItem.ࡅ.bmv + (int)bestData.GetFinalLDS(bestLevel);
 					bestScore += (int)bestItem.ࡅ.bmw + (int)bestData.GetFinalSTR(bestLevel);
 					bestScore += (int)bestItem.ࡅ.ࢱ + (int)bestData.GetFinalINT(bestLevel);
@@ -1229,29 +1229,29 @@ public class NGUIGameUtils
 				}
 				else if (slotIndex == 1)
 				{
-					int bestLevel = (int)bestItem.ࡅ.ࡱ;
-					int itemLevel = (int)item.ࡅ.ࡱ;
+					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
+					int itemLevel = (int)item.ࡅ.iTranscendence;
 					bestScore += (int)bestItem.ࡅ.bmw + (int)bestData.GetFinalSTR(bestLevel);
 					itemScore += (int)item.ࡅ.bmw + (int)itemData.GetFinalSTR(itemLevel);
 				}
 				else if (slotIndex == 2)
 				{
-					int bestLevel = (int)bestItem.ࡅ.ࡱ;
-					int itemLevel = (int)item.ࡅ.ࡱ;
+					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
+					int itemLevel = (int)item.ࡅ.iTranscendence;
 					bestScore += (int)bestItem.ࡅ.ࡂ + (int)bestData.GetFinalPOL(bestLevel);
 					itemScore += (int)item.ࡅ.ࡂ + (int)itemData.GetFinalPOL(itemLevel);
 				}
 				else if (slotIndex == 3)
 				{
-					int bestLevel = (int)bestItem.ࡅ.ࡱ;
-					int itemLevel = (int)item.ࡅ.ࡱ;
+					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
+					int itemLevel = (int)item.ࡅ.iTranscendence;
 					bestScore += (int)bestItem.ࡅ.ࢱ + (int)bestData.GetFinalINT(bestLevel);
 					itemScore += (int)item.ࡅ.ࢱ + (int)itemData.GetFinalINT(itemLevel);
 				}
 				else if (slotIndex == 4)
 				{
-					int bestLevel = (int)bestItem.ࡅ.ࡱ;
-					int itemLevel = (int)item.ࡅ.ࡱ;
+					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
+					int itemLevel = (int)item.ࡅ.iTranscendence;
 					bestScore += (int)bestItem.ࡅ.bmv + (int)bestData.GetFinalLDS(bestLevel);
 					itemScore += (int)item.ࡅ.bmv + (int)itemData.GetFinalLDS(itemLevel);
 				}

@@ -288,7 +288,7 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 			return;
 		}
 		stFaceAlpha FASD;
-		DataManager.GetFaceAlphaData( BCSD.faceAlphaMapID, out FASD);
+		DataManager.GetFaceAlphaData( BCSD.strIcon, out FASD);
 
 		// A new Material instance per row, so rows with different faces do not overwrite one
 		// shared asset.

@@ -74,7 +74,7 @@ public class NGUIGuildDominionCapital : TKPopup
 		stDominionLandData DominionLandData;
 		if(uiWidget.caption != null && DataManager.GetDominionLandData(stGuildWarLand_Data.landIndex, out DominionLandData))
 		{
-			uiWidget.caption.text = string.Format("{0}",DataManager.TEXT(DominionLandData.landTextKey));
+			uiWidget.caption.text = string.Format("{0}",DataManager.TEXT(DominionLandData.landName));
 		}
 
 		if(uiWidget.captainName != null)

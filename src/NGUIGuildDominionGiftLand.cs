@@ -71,7 +71,7 @@ public class NGUIGuildDominionGiftLand : TKPopup
 		stDominionLandData dominionlandData;
 		if(DataManager.GetDominionLandData(a_guildLandData.dominionLandIndex, out dominionlandData)) {
 			if(null != widget.captionLabel) {
-				widget.captionLabel.text = String.Format(DataManager.TEXT("GuildDominion_{0}SelectCaptain"), DataManager.TEXT(dominionlandData.m_HalidomLandName));
+				widget.captionLabel.text = String.Format(DataManager.TEXT("GuildDominion_{0}SelectCaptain"), DataManager.TEXT(dominionlandData.landName));
 			}
 		}
 
@@ -138,7 +138,7 @@ public class NGUIGuildDominionGiftLand : TKPopup
 
 		stDominionLandData dominionlandData;
 		if(DataManager.GetDominionLandData(m_GuildLand.dominionLandIndex, out dominionlandData)) {
-			landname = DataManager.TEXT(dominionlandData.m_HalidomLandName);
+			landname = DataManager.TEXT(dominionlandData.landName);
 		}
 
 		// When the land already has a holder, the prompt names both the old holder and the new
@@ -178,7 +178,7 @@ public class NGUIGuildDominionGiftLand : TKPopup
 
 		stDominionLandData dominionlandData;
 		if(DataManager.GetDominionLandData(m_GuildLand.dominionLandIndex, out dominionlandData)) {
-			landname = DataManager.TEXT(dominionlandData.m_HalidomLandName);
+			landname = DataManager.TEXT(dominionlandData.landName);
 		}
 
 		string title = DataManager.TEXT("Notice_title");
@@ -269,7 +269,7 @@ public class NGUIGuildDominionGiftLand : TKPopup
 				MainController.Instance.noRetryConnectChat = true;
 				MainController.Instance.DisconnectChat();
 				MainController.Instance.DisconnectGuild();
-				MainController.CHAT.m_stateMachine.NextScene(E_SCENE.eSCENE_TITLE, 0);
+				MainController.Instance.uiCurrentScene.NextScene(E_SCENE.eSCENE_TITLE, 0);
 			}
 			else if (temp[0].Contains(NGUIChat.aaNotice))
 			{

@@ -60,7 +60,7 @@ public class NGUIGuildDominionLand : TKPopup
 		stDominionLandData dominionlandData;
 		if (null != widget.caption && DataManager.GetDominionLandData (a_guildLandData.dominionLandIndex, out dominionlandData))
 		{
-			widget.caption.text = String.Format("{0}", DataManager.TEXT(dominionlandData.m_HalidomLandName));
+			widget.caption.text = String.Format("{0}", DataManager.TEXT(dominionlandData.landName));
 		}
 
 		m_GuildLand = a_guildLandData;

@@ -39,10 +39,10 @@ public class NGUIGuildDominionLandListItem : BaseListItem
 		stDominionLandData dominionlandData;
 		if (null != landName && DataManager.GetDominionLandData (itemData.landInfo.dominionLandIndex, out dominionlandData)) {
 			if(a_itemData.isCapital) {
-				landName.text = DataManager.TEXT(dominionlandData.m_HalidomLandName) + String.Format("\n({0})", DataManager.TEXT("GuildDominion_Capital"));
+				landName.text = DataManager.TEXT(dominionlandData.landName) + String.Format("\n({0})", DataManager.TEXT("GuildDominion_Capital"));
 			}
 			else {
-				landName.text = DataManager.TEXT(dominionlandData.m_HalidomLandName);
+				landName.text = DataManager.TEXT(dominionlandData.landName);
 			}
 		}
 

@@ -305,7 +305,7 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 			return;
 		}
 		stFaceAlpha stFaceAlpha;
-		DataManager.GetFaceAlphaData(stCharacterBasic.bvm, out stFaceAlpha);
+		DataManager.GetFaceAlphaData(stCharacterBasic.strIcon, out stFaceAlpha);
 		UnityEngine.Object @object = Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material));
 		Material material = new Material(@object as Material);
 		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.ࢶ));

@@ -403,7 +403,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 			return;
 		}
 		stFaceAlpha stFaceAlpha;
-		DataManager.GetFaceAlphaData(stCharacterBasic.bvm, out stFaceAlpha);
+		DataManager.GetFaceAlphaData(stCharacterBasic.strIcon, out stFaceAlpha);
 		UnityEngine.Object @object = Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material));
 		Material material = new Material(@object as Material);
 		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.ࢶ));

@@ -48,7 +48,7 @@ public class NGUIGuildWarBattleDominionResult : TKPopup
 			{
 				if(widget.DominionGainLabel != null)
 				{
-					widget.DominionGainLabel.text = DataManager.TEXT(landInfo.szName) + DataManager.TEXT("GuildWarResultGainDominion");
+					widget.DominionGainLabel.text = DataManager.TEXT(landInfo.landName) + DataManager.TEXT("GuildWarResultGainDominion");
 				}
 			}
 		}

@@ -178,7 +178,7 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 			
 			// 얼굴 텍스쳐 변경
 			stFaceAlpha alphaData;
-			bool bAlpha = DataManager.GetFaceAlphaData(basicTemp.iFaceAlpha, out alphaData);
+			bool bAlpha = DataManager.GetFaceAlphaData(basicTemp.strIcon, out alphaData);
 			if (bAlpha == true && leftPlayerFace != null )
 			{
 				// A copy of the material is made so the face textures change only on this widget
@@ -204,7 +204,7 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 			
 			// 얼굴 텍스쳐 변경
 			stFaceAlpha alphaData;
-			bool bAlpha = DataManager.GetFaceAlphaData(basicTemp.iFaceAlpha, out alphaData);
+			bool bAlpha = DataManager.GetFaceAlphaData(basicTemp.strIcon, out alphaData);
 			if (bAlpha == true && rightPlayerFace != null)
 			{
 				Material newMat = new Material(rightPlayerFace.material);

@@ -63,7 +63,7 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 	{
         // Binding the same fighter again is ignored; a rebind with an equal id keeps the old data
         // object and its callbacks.
-        if (_unitData != null && !string.IsNullOrEmpty(_unitData.m_pSoldierInfo._adjID_str) && _unitData.m_pSoldierInfo._adjID_str.Equals(_data.m_pSoldierInfo._adjID_str))
+        if (_unitData != null && !string.IsNullOrEmpty(_unitData.m_pSoldierInfo.strUid) && _unitData.m_pSoldierInfo.strUid.Equals(_data.m_pSoldierInfo.strUid))
 		{
 			return;
 		}
@@ -73,14 +73,14 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 		_unitData.m_pListItem = this;
 
 		// Data with an empty id is still stored, but the item shows as an empty slot.
-		if (string.IsNullOrEmpty(_unitData.m_pSoldierInfo._adjID_str))
+		if (string.IsNullOrEmpty(_unitData.m_pSoldierInfo.strUid))
 		{
 			ClearData();
 			return;
 		}
 
 		// Team 0 or any leave state counts as dead; this only sets the flag and never clears it.
-		if(_unitData.m_pSoldierInfo._team == 0 || _unitData.m_pSoldierInfo._leaveState > 0)
+		if(_unitData.m_pSoldierInfo.nTeam == 0 || _unitData.m_pSoldierInfo.nState > 0)
 		{
 			_unitData.m_bIsDied = true;
 		}
@@ -116,9 +116,9 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 		if(_unitData == null) return;
 
 		stAdjutantData adjData;
-		if(!DataManager.GetAdjutantData(_unitData.m_pSoldierInfo._baseAdjutantID, out adjData))
+		if(!DataManager.GetAdjutantData(_unitData.m_pSoldierInfo.strAdjutantKey, out adjData))
 		{
-			DataManager.DebugLog("<color=lime>Can't find adjutant : " + _unitData.m_pSoldierInfo._baseAdjutantID + "</color>");
+			DataManager.DebugLog("<color=lime>Can't find adjutant : " + _unitData.m_pSoldierInfo.strAdjutantKey + "</color>");
 			return;
 		}
 

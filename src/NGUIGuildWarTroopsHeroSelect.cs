@@ -112,7 +112,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
                 {
                     troop _member = new troop();
                     _member.nIndex = idx;
-                    _member.lstUnit = new List<stGuildWarAdjutant>();
+                    _member.units = new List<stGuildWarAdjutant>();
 
                     for (int _idx = 0; _idx < parse[idx].Count; _idx++)
                     {
@@ -132,7 +132,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
                         else
                         {
                             var _strID = _objNode["uid"];
-                            _adjutant.adjutantUID = _strID;
+                            _adjutant.strUid = _strID;
 
                             stAdjutant _stAdj;
                             // Adjutants the local data does not know are dropped, so lstUnit can
@@ -141,22 +141,22 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
                             {
                                 if (_objNode["HP"] != null)
                                 {
-                                    _adjutant.hp = _objNode["HP"].AsInt;
+                                    _adjutant.nHP = _objNode["HP"].AsInt;
                                 }
                                 if (_objNode["MaxHP"] != null)
                                 {
-                                    _adjutant.maxhp = _objNode["MaxHP"].AsInt;
+                                    _adjutant.nMaxHP = _objNode["MaxHP"].AsInt;
                                 }
                                 if (_objNode["ATT"] != null)
                                 {
-                                    _adjutant.att = _objNode["ATT"].AsInt;
+                                    _adjutant.nAtt = _objNode["ATT"].AsInt;
                                 }
                                 if (_objNode["DEF"] != null)
                                 {
-                                    _adjutant.def = _objNode["DEF"].AsInt;
+                                    _adjutant.nDef = _objNode["DEF"].AsInt;
                                 }
                                 _adjutant.bJob = _stAdj.nJob;
-                                _member.lstUnit.Add(_adjutant);
+                                _member.units.Add(_adjutant);
                             }
 
                         }
@@ -175,7 +175,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
                     troop _member = new troop();
                     _member.nIndex = (5 - _dummy) + idx;
                     _member.uid = string.Empty;
-                    _member.lstUnit = new List<stGuildWarAdjutant>();
+                    _member.units = new List<stGuildWarAdjutant>();
 
                     troopList.Add(_member);
                 }
@@ -232,7 +232,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
                 _member.nIndex = idx;
                 _member.uid = string.Empty;
                 _member.name = (idx + 1).ToString() + strNotice; ;
-                _member.lstUnit = new List<stGuildWarAdjutant>();
+                _member.units = new List<stGuildWarAdjutant>();
                 troopList.Add(_member);
             }
             InitHeroesList();
@@ -352,6 +352,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
                     // The level shown is converted for the guild war by GetCorpsWarCharacterLevel,
                     // not the raw character level.
                     troopList[i].lv = DataManager.GetCorpsWarCharacterLevel((int)t.nLevel); //추가 전략부대 캐릭터 레벨(최초의 캐릭터 레벨 *0.9 - 추가레벨[30기준1.3]) -> 엔진에서 변환. 
+                    troopList[i].leaderCharacter = t.strBasicID;
                     break;
                 }
             }
@@ -414,11 +415,11 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
 
         List<string> Movejob = new List<string>();
         for( int i = 0; i < troopList.Count; ++i ) {
-            for( int o = 0; o < troopList[i].lstUnit.Count; ++o ) {
+            for( int o = 0; o < troopList[i].units.Count; ++o ) {
                 // These are the adjutants already used by the other troops, so the selection popup
                 // can tell which ones are taken.
                 if( i != iSelectTroopIdx ) {
-                    Movejob.Add( troopList[i].lstUnit[o].adjutantUID );
+                    Movejob.Add( troopList[i].units[o].adjutantUID );
                 }
             }
         }
@@ -549,7 +550,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
         }else {
 
             troop NewmemberSlots = new troop();
-            NewmemberSlots.lstUnit = new List<stGuildWarAdjutant>();
+            NewmemberSlots.units = new List<stGuildWarAdjutant>();
             NewmemberSlots.nIndex = nTargetGroupNum;
             NewmemberSlots.uid = nIndex;
             NewmemberSlots.name = string.Empty;
@@ -617,26 +618,26 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
             // blank GuildWarTroopsInfo so the key for every index is still present.
             if( !string.IsNullOrEmpty( troopList[i].uid ) ) {
                 troopsinfo.strMainCharUid = DataManager.GetSelectedChar( troopList[i].uid );
-                troopsinfo.lstSubCharUid = new stGuildWarAdjutant[troopList[i].lstUnit.Count];
+                troopsinfo.lstSubCharUid = new stGuildWarAdjutant[troopList[i].units.Count];
                 // An empty name falls back to the default label, as it does on load.
                 if( string.IsNullOrEmpty( troopList[i].name ) )
                     troopsinfo.teanName = ( i + 1 ).ToString() + strNotice;
                 else
                     troopsinfo.teanName = troopList[i].name;
 
-                for( int o = 0; o < troopList[i].lstUnit.Count; ++o ) {
+                for( int o = 0; o < troopList[i].units.Count; ++o ) {
                     stAdjutant Adjutant;
-                    if( DataManager.GetAdjutant( troopList[i].lstUnit[o].adjutantUID, out Adjutant ) ) {
+                    if( DataManager.GetAdjutant( troopList[i].units[o].adjutantUID, out Adjutant ) ) {
                         int nAttakpoint;
                         int nDefpoint;
                         int nhealthPoint;
                         // Adjutant stats are recomputed with equipment included before sending,
                         // replacing the values loaded from the server.
                         NGUISelectAdjutant.GetAddEquipStat( Adjutant , out nAttakpoint , out nDefpoint , out nhealthPoint , true );
-                        stGuildWarAdjutant tempUnit = troopList[i].lstUnit[o];
-                        tempUnit.att = nAttakpoint;
-                        tempUnit.def = nDefpoint;
-                        tempUnit.hp = nhealthPoint;
+                        stGuildWarAdjutant tempUnit = troopList[i].units[o];
+                        tempUnit.nAtt = nAttakpoint;
+                        tempUnit.nDef = nDefpoint;
+                        tempUnit.nHP = nhealthPoint;
                         troopsinfo.lstSubCharUid[o] = tempUnit;
                     }
                 }

@@ -150,7 +150,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		
 		foreach(NGUISelectAdjutantItemData item in listData) 
 		{
-			if(item.Adjutant.uid == target.adjutant.uid)
+			if(item.Adjutant.strID == target.adjutant.uid)
 			{
 				item.bCheck =false;
 			}
@@ -185,7 +185,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
 			foreach(NGUISelectAdjutantItemData item in listData) 
 			{
-                if(item.Adjutant.uid == target.adjutant.uid)
+                if(item.Adjutant.strID == target.adjutant.uid)
 				{
 					item.bCheck =true;
 				}
@@ -196,7 +196,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		{
 			foreach(NGUISelectAdjutantItemData item in listData) 
 			{
-				if(item.Adjutant.uid == oldSelectedAdjutantList[i])
+				if(item.Adjutant.strID == oldSelectedAdjutantList[i])
 				{
 
 					item.bCheck =true;
@@ -218,11 +218,11 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 	{
 		selectedAdjutantList2.Clear();
 
-		for(int i = 0 ; i < data.adjutantList.Count ; ++i)
+		for(int i = 0 ; i < data.units.Count ; ++i)
 		{
 			NGUIGuildWarListCardItemData itemData = new NGUIGuildWarListCardItemData();
 
-			var Adjutantdata = data.adjutantList[i];
+			var Adjutantdata = data.units[i];
             stAdjutant targetData = null;
             if (DataManager.GetAdjutant(Adjutantdata.uid, out targetData)) 
             {
@@ -279,7 +279,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
 			for(int i = 0; i< oldSelectedAdjutantList.Count; ++i)
 			{
-				if(item.GetData().Adjutant.uid == oldSelectedAdjutantList[i])
+				if(item.GetData().Adjutant.strID == oldSelectedAdjutantList[i])
 				{
 					string title	= DataManager.TEXT("Notice_title");
                     string message = DataManager.TEXT("CorpsSettingAdjutantNotice_team");
@@ -293,7 +293,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
             for(int i =0; i < selectedAdjutantList2.Count; ++i)
             {
-                if(((NGUIGuildWarListCardItemData)selectedAdjutantList2[i]).adjutant.uid == item.GetData().Adjutant.uid)
+                if(((NGUIGuildWarListCardItemData)selectedAdjutantList2[i]).adjutant.uid == item.GetData().Adjutant.strID)
                 {
                     OnClickDelete((NGUIGuildWarListCardItemData)selectedAdjutantList2[i]);
                 }
@@ -610,7 +610,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		{
 			foreach(NGUISelectAdjutantItemData item2 in allList) 
 			{
-				if(item2.Adjutant.uid == ((NGUIGuildWarListCardItemData)item).adjutant.uid)
+				if(item2.Adjutant.strID == ((NGUIGuildWarListCardItemData)item).adjutant.uid)
 				{
 					item2.bCheck =false;
 					nguiWidget.troopsContent.RemoveDataImmediate(item);
@@ -669,13 +669,13 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
             return;
         }
 
-		targetTroop.adjutantList.Clear();
+		targetTroop.units.Clear();
 		for(int i = 0; i  < selectedAdjutantList2.Count; ++i)
 		{
 		    stAdjutant data = ((NGUIGuildWarListCardItemData)selectedAdjutantList2[i]).adjutant;
 		    stGuildWarAdjutant tData = new stGuildWarAdjutant();
-		    tData.dataKey = data.strDefaultKey;
-		    tData.uid = data.strID;
+		    tData.strAdjutantKey = data.strDefaultKey;
+		    tData.strUid = data.strID;
 			int power = (int)data.attack;
 			int defence = (int)data.defence;
 			int lp = (int)data.life;
@@ -684,14 +684,14 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 			// The raw attack, defence and life loaded above are overwritten by GetAddEquipStat, so
 			// the saved stats are the equipped totals.
 			NGUISelectAdjutant.GetAddEquipStat( data, out power, out defence, out lp, true );
-			tData.attack = power;
-			tData.defence = defence;
+			tData.nAtt = power;
+			tData.nDef = defence;
 			// A saved unit starts at full life, with life equal to maxLife.
-			tData.maxLife = tData.life = lp;
+			tData.nMaxHP = tData.nHP = lp;
 
 
 
-		    targetTroop.adjutantList.Add(tData);
+		    targetTroop.units.Add(tData);
 
 		}
 

@@ -269,9 +269,9 @@ public class NGUIHeroesInfo : MonoBehaviour
 			int nSkillNumber = 0;
 			// Only the first three skill ids are read; any further buttons get skill 0 and hide
 			// unless that id exists.
-			if(i==0) nSkillNumber = (int)m_stCharacterBasic.skillIds[0];
-			else if(i==1) nSkillNumber = (int)m_stCharacterBasic.skillIds[1];
-			else if(i==2) nSkillNumber = (int)m_stCharacterBasic.skillIds[2];
+			if(i==0) nSkillNumber = (int)m_stCharacterBasic.nDefaultSkill[0];
+			else if(i==1) nSkillNumber = (int)m_stCharacterBasic.nDefaultSkill[1];
+			else if(i==2) nSkillNumber = (int)m_stCharacterBasic.nDefaultSkill[2];
 			
 			stSkillData skillData;
         	if (DataManager.GetSkillData(nSkillNumber, out skillData))
@@ -305,9 +305,9 @@ public class NGUIHeroesInfo : MonoBehaviour
 			return;
 		
 		int nSkillNumber = 0;
-		if(skillIndex == 0) nSkillNumber = (int)m_stCharacterBasic.skillIds[0];
-		else if(skillIndex == 1) nSkillNumber = (int)m_stCharacterBasic.skillIds[1];
-		else if(skillIndex == 2) nSkillNumber = (int)m_stCharacterBasic.skillIds[2];
+		if(skillIndex == 0) nSkillNumber = (int)m_stCharacterBasic.nDefaultSkill[0];
+		else if(skillIndex == 1) nSkillNumber = (int)m_stCharacterBasic.nDefaultSkill[1];
+		else if(skillIndex == 2) nSkillNumber = (int)m_stCharacterBasic.nDefaultSkill[2];
 		
 		// The third skill is the special one and gets the extra frame.
 		if(skillIndex == 2)

@@ -47,7 +47,7 @@ public class NGUIHeroesSlot : MonoBehaviour
 		
 		// Initialize Face Texture
 		stFaceAlpha alphaInfo;
-		if(DataManager.GetFaceAlphaData(m_myCharacterBasic.icon, out alphaInfo))
+		if(DataManager.GetFaceAlphaData(m_myCharacterBasic.strIcon, out alphaInfo))
 		{
 			// A copy of the material, so changing this face does not change other slots that share
 			// the material.

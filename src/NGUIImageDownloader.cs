@@ -135,7 +135,7 @@ public class NGUIImageDownloader : MonoBehaviour
 
         stFaceAlpha alpha;
 
-        DataManager.GetFaceAlphaData(xCharInfo.shFaceID, out alpha);
+        DataManager.GetFaceAlphaData(xCharInfo.strIcon, out alpha);
 
 		// A new material instance per call, so each widget has its own face and mask textures.
 		Material mat = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material);

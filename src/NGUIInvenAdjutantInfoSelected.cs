@@ -184,7 +184,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 				// the generic placement text is shown.
 				if(data.quantity > 0)
 				{
-					stateLabel.text = DataManager.TEXT(data.name) + " " + stateLabel.text;
+					stateLabel.text = DataManager.TEXT(data.landName) + " " + stateLabel.text;
 				}
 
 				if(stateTexture != null)
@@ -536,7 +536,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
 				DataManager.GetDominionLandData(this.myLand.nLandIndex, out data);
 			}
 			string title = DataManager.TEXT("Adjutant Info");
-			string msg = string.Format(DataManager.TEXT("Are you sure want to move to [{0}] dominion?"), DataManager.TEXT(data.name));
+			string msg = string.Format(DataManager.TEXT("Are you sure want to move to [{0}] dominion?"), DataManager.TEXT(data.landName));
 			NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO);
 			messageBox.registerEvent(new EventDelegate(this, "OnClickGotoDominionOK"), null, null, null);
 		}

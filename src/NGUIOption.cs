@@ -212,7 +212,7 @@ public class NGUIOption : MonoBehaviour
     {
         MainController.Instance.DisconnectChat();
         MainController.Instance.DisconnectGuild();
-        MainController.Instance.m_GameState.NextScene(E_SCENE.eSCENE_TITLE, 0);
+        MainController.Instance.uiCurrentScene.NextScene(E_SCENE.eSCENE_TITLE, 0);
     }
 
     /// <summary>
@@ -578,7 +578,7 @@ public class NGUIOption : MonoBehaviour
         }
 
         // Save comes before Load so the reloaded option data matches what was just written.
-        MainController.DataMgr.SaveOptionData();
+        MainController.dataMgr.SaveOptionData();
 
         MainController.dataMgr.LoadOptionData();
 

@@ -577,7 +577,7 @@ public class NGUIPvPWaitLoading : UIController
 		}
 
 		stFaceAlpha mspFaice_08;
-		DataManager.GetFaceAlphaData(basicChar.stringAlphaID, out mspFaice_08);
+		DataManager.GetFaceAlphaData(basicChar.strIcon, out mspFaice_08);
 		
 		Material material = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material);
 		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(mspFaice_08.m_strFaceImage));

@@ -185,7 +185,7 @@ public class NGUIRankItem : BaseListItem
         }
 
         stFaceAlpha face;
-        DataManager.GetFaceAlphaData(basicData.nfaceAlphaIndex, out face);
+        DataManager.GetFaceAlphaData(basicData.strIcon, out face);
 
         // Copies the shared material so each row sets its own textures.
         Material material = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material);

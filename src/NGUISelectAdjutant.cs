@@ -241,11 +241,11 @@ public class NGUISelectAdjutant : MonoBehaviour
 			{
 				// An advisor already marked as a partner is skipped as a base. It can still be
 				// added as a partner to a later base, because the inner loops do not check hsDone.
-				if(hsDone.Contains(data.adjutantData.uiIDX))
+				if(hsDone.Contains(data.adjutantData.strID))
 					continue;
 
 				stAdjutantData dataBase;
-				if(!DataManager.GetAdjutantData(data.adjutantData.nBaseIDX, out dataBase))
+				if(!DataManager.GetAdjutantData(data.adjutantData.strDefaultKey, out dataBase))
 					continue;
 	
 				if(!data.adjutantData.IsFusion())
@@ -260,14 +260,14 @@ public class NGUISelectAdjutant : MonoBehaviour
 					{
 						stAdjutant adjutant = item.adjutantData;
 
-						if(adjutant.strID == data.adjutantData.uiIDX)
+						if(adjutant.strID == data.adjutantData.strID)
 							continue;
 
 						if (!adjutant.IsMaxLevel2() || !adjutant.IsMaxTranscendence())
 							continue;
 
 						stAdjutantData temp;
-						if(!DataManager.GetAdjutantData(item.adjutantData.nBaseIDX, out temp))
+						if(!DataManager.GetAdjutantData(item.adjutantData.strDefaultKey, out temp))
 							continue;
 
 						if(dataBase.grade == temp.grade)
@@ -293,28 +293,28 @@ public class NGUISelectAdjutant : MonoBehaviour
 					if(listNotMax.Count >= nMaterialCount)
 					{
 						data.bFusionPossible = bFusionPossibleSlot;
-						hsDone.Add(data.adjutantData.uiIDX);
+						hsDone.Add(data.adjutantData.strID);
 
 						foreach(NGUISelectAdjutantItemData item in listNotMax)
 						{
 							item.bFusionPossible = bFusionPossibleSlot;
-							hsDone.Add(item.adjutantData.uiIDX);
+							hsDone.Add(item.adjutantData.strID);
 						}
 					}
 				}
-				else if((int)data.adjutantData.uiLevel >= 10)
+				else if((int)data.adjutantData.iLv >= 10)
 				{
 					listNotMax.Clear();
 
 					foreach(NGUISelectAdjutantItemData item in dataList)
 					{
-						if(item.adjutantData.uiIDX == data.adjutantData.uiIDX)
+						if(item.adjutantData.strID == data.adjutantData.strID)
 							continue;
 
-						if((int)item.adjutantData.uiLevel >= 10)
+						if((int)item.adjutantData.iLv >= 10)
 						{
 							stAdjutantData temp;
-							if(!DataManager.GetAdjutantData(item.adjutantData.nBaseIDX, out temp))
+							if(!DataManager.GetAdjutantData(item.adjutantData.strDefaultKey, out temp))
 								continue;
 							
 							if(dataBase.grade == temp.grade)
@@ -336,12 +336,12 @@ public class NGUISelectAdjutant : MonoBehaviour
 					if(listNotMax.Count >= nMaterialCount)
 					{
 						data.bFusionPossible = bFusionPossibleSlot;
-						hsDone.Add(data.adjutantData.uiIDX);
+						hsDone.Add(data.adjutantData.strID);
 
 						foreach(NGUISelectAdjutantItemData item in listNotMax)
 						{
 							item.bFusionPossible = bFusionPossibleSlot;
-							hsDone.Add(item.adjutantData.uiIDX);
+							hsDone.Add(item.adjutantData.strID);
 						}
 					}
 				}
@@ -513,7 +513,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 			if (isKeepCheck)
 			{
 				data.bCheck = false;
-				if (m_sacrificeIDList.Contains(data.adjutantData.uiIDX))
+				if (m_sacrificeIDList.Contains(data.adjutantData.strID))
 				{
 					data.bCheck = true;
 				}
@@ -542,7 +542,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 				}
 				else
 				{
-					string strIDX = data.adjutantData.uiIDX;
+					string strIDX = data.adjutantData.strID;
 					if(strIDX.Contains("Tutorial") == true)
 					{
 						var tempKeys = strIDX.Split('_');
@@ -1362,7 +1362,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 		List<object> objList = nguiWidget.scrollViewContent.GetDataList();
 		for (int i = 0; i < objList.Count; i++)
 		{
-			if (((NGUISelectAdjutantItemData)objList[i]).adjutantData.uiIDX == removingData.adjutantData.uiIDX)
+			if (((NGUISelectAdjutantItemData)objList[i]).adjutantData.strID == removingData.adjutantData.strID)
 			{
 				nguiWidget.scrollViewContent.RemoveData(objList[i]);
 			}
@@ -1389,7 +1389,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 				if(__Data == null)
 					continue;
 
-				if (removingList[j] != null && __Data.adjutantData.uiIDX.Equals(removingList[j].adjutantData.uiIDX))
+				if (removingList[j] != null && __Data.adjutantData.strID.Equals(removingList[j].adjutantData.strID))
 				{
 					_removingList.Add(__Data);
 				}
@@ -1424,7 +1424,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 				// a default stAdjutant, are not matched by them.
 				if (!string.IsNullOrEmpty(removingList[j].strID))
                 {
-                    if (__Data.adjutantData.uiIDX.Equals(removingList[j].strID))
+                    if (__Data.adjutantData.strID.Equals(removingList[j].strID))
                     {
                         _removingList.Add(__Data);
                     }

@@ -175,16 +175,16 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             stAdjutantEquipItem a = (stAdjutantEquipItem)_a;
             stAdjutantEquipItem b = (stAdjutantEquipItem)_b;
 
-            float a_val = a.GetEffect( DataManager.ࢊࠠ, false );
-            float b_val = b.GetEffect( DataManager.ࢊࠠ, false );
+            float a_val = a.GetEffect( DataManager.m_nEF_DP_UP, false );
+            float b_val = b.GetEffect( DataManager.m_nEF_DP_UP, false );
 
             stAdjutantItem a_item;
             if ( false == DataManager.GetAdjutantItem( a.ࡎ, out a_item ) ) return 0;
             stAdjutantItem b_item;
             if ( false == DataManager.GetAdjutantItem( b.ࡎ, out b_item ) ) return 0;
 
-            a_val += a_item.GetEffect( DataManager.ࢊࠠ, false );
-            b_val += b_item.GetEffect( DataManager.ࢊࠠ, false );
+            a_val += a_item.GetEffect( DataManager.m_nEF_DP_UP, false );
+            b_val += b_item.GetEffect( DataManager.m_nEF_DP_UP, false );
 
             int ret = NGUISelectAdjutantEquip.SortFirstStub( this.sign, a, b );
 

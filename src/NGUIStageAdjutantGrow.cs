@@ -446,7 +446,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 			{
 				foreach (NGUISelectAdjutantItemData data in NguiTemp) 
 				{
-					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.Adjutant.nUnique.Equals(currentSelect.strDefaultKey))
+					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.Adjutant.strDefaultKey.Equals(currentSelect.strDefaultKey))
 					{
 						listGrowAdjutantData.Add(data);
 					}	
@@ -466,7 +466,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 			{
 				foreach (NGUISelectAdjutantItemData data in NguiTemp) 
 				{
-					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.Adjutant.nUnique.Equals(currentSelect.strDefaultKey))
+					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.Adjutant.strDefaultKey.Equals(currentSelect.strDefaultKey))
 					{
 						listGrowAdjutantData.Remove(data);
 					}	

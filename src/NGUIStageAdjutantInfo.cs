@@ -990,7 +990,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				this.BtnActive(true, this.stateVisitTexture);
 				if (stDominionLandData.m_nOriginRequirement > 0)
 				{
-					this.stateLabel.text = DataManager.TEXT(stDominionLandData.m_RequirementDominionName_Key) + " " + this.stateLabel.text;
+					this.stateLabel.text = DataManager.TEXT(stDominionLandData.landName) + " " + this.stateLabel.text;
 				}
 			}
 			else
@@ -1615,7 +1615,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				DataManager.GetDominionLandData(this.myLandSelectedAdjutantInfo.nLandIndex, out stDominionLandData);
 			}
 			string title = DataManager.TEXT("Adjutant Info");
-			string msg = string.Format(DataManager.TEXT("Are you sure want to move to [{0}] dominion?"), DataManager.TEXT(stDominionLandData.m_RequirementDominionName_Key));
+			string msg = string.Format(DataManager.TEXT("Are you sure want to move to [{0}] dominion?"), DataManager.TEXT(stDominionLandData.landName));
 			NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 			nguimessageBox.registerEvent(new EventDelegate(this, "OnClickGotoDominionOK"), null, null, null);
 			nguimessageBox.transform.parent = this.nameCam.transform;

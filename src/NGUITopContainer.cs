@@ -130,6 +130,16 @@ public class NGUITopContainer : MonoBehaviour
         }
     }
 
+    // The bar's panel depth as drawn now; the resting depth when there is no panel.
+    public int              depth
+    {
+        get
+        {
+            if (myPanel == null) return m_nZIndex;
+            return myPanel.depth;
+        }
+    }
+
     private GameObject      m_goShop = null;
 	private GameObject		m_goOption = null;
 

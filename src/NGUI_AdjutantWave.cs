@@ -83,7 +83,7 @@ public class NGUI_AdjutantWave : UIController
     void LoadAdjutantWaveInfo()
     {
         NGUIWaitScreen.Begin(true);
-        MainController.Instance.SCV_GetAdjutantWaveMyInfo
+        MainController.dataMgr.SCV_GetAdjutantWaveMyInfo
             (
                 OnCompletedLoadInfo
             );
@@ -431,7 +431,7 @@ public class NGUI_AdjutantWave : UIController
                 currentSelectStage = key;
 
                 NGUIWaitScreen.Begin(true);
-                MainController.Instance.SCV_AdjutantWaveStart
+                MainController.dataMgr.SCV_AdjutantWaveStart
                     (
                         key,
                         OnCompletedWaveStart
@@ -515,7 +515,7 @@ public class NGUI_AdjutantWave : UIController
             delegate ()
             {
                 NGUIWaitScreen.Begin(true);
-                MainController.Instance.SCV_AdjutantWaveReset
+                MainController.dataMgr.SCV_AdjutantWaveReset
                     (
                         OnCompletedStageInfoReset
                     );
@@ -644,7 +644,7 @@ public class NGUI_AdjutantWave : UIController
             {
                 for (int i = 0; i < DataManager.adjutantMobWaveInfo.arrAdjutant.Length; ++i)
                 {
-                    if (!string.IsNullOrEmpty(DataManager.adjutantMobWaveInfo.arrAdjutant[i].strUID))
+                    if (!string.IsNullOrEmpty(DataManager.adjutantMobWaveInfo.arrAdjutant[i].strID))
                         return;
                 }
 

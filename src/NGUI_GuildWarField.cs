@@ -404,7 +404,7 @@ public class NGUI_GuildWarField : UIController
 
 		stGuildWarAdjutant f = new stGuildWarAdjutant();
 		f.nNo = DataManager.myDeck.leaderAdjutantNo;
-		f.nAtk = 100;
+		f.nAtt = 100;
 		f.nDef = 50;
 		f.nHP = 1000;
 		f.nMaxHP = 1000;
@@ -415,7 +415,7 @@ public class NGUI_GuildWarField : UIController
 		stAdjutant fff = (stAdjutant)DataManager.myUserData.adjList[0];
 		stGuildWarAdjutant f2 = new stGuildWarAdjutant();
 		f2.nNo = fff.iLv;
-		f2.nAtk = (int)fff.fAtkPoint;
+		f2.nAtt = (int)fff.fAtkPoint;
 		f2.nDef = (int)fff.fDefPoint;
 		f2.nHP = 10000;
 		f2.nMaxHP = 10000;

@@ -86,7 +86,7 @@ public partial class Player : Human
             int nNumber = 0;
             if (skillData.nID > 0) 
             {
-                int way = (int)DataManager.GetSkillEffect(skillData, DataManager.ࡔ);
+                int way = (int)DataManager.GetSkillEffect(skillData, DataManager.m_nEF_BUCKSHOT);
                 if (way > 0)
                 {
                     nWay = way;
@@ -1136,7 +1136,7 @@ public partial class Player : Human
             fAPBySkill = fSkillAPUps[nSkillIndex];
         }
 
-        int nRate = (int)DataManager.GetSkillEffect(skillData, DataManager.ࢫ);
+        int nRate = (int)DataManager.GetSkillEffect(skillData, DataManager.m_nEF_DOT_RATE);
         // The dot base uses ATT without the skill percent; the effect's rate is applied
         // afterwards, and both casts truncate, so small values can round down to 0.
         int temp = (int)((hkp.GetATT()) * (1.0f + (fSkillAPUpRate + fRateBySkill)) + fSkillAPUp + ࡿ + fAPBySkill);
@@ -1167,7 +1167,7 @@ public partial class Player : Human
             fAPBySkill = fSkillAPUps[nSkillIndex];
         }
 
-        int nRate = (int)DataManager.GetSkillEffect(skillData, DataManager.ࠆ);
+        int nRate = (int)DataManager.GetSkillEffect(skillData, DataManager.m_nEF_DOT_RATE_HEAL);
         // Heal uses the same base as dot damage; only the effect key read for the rate is
         // different.
         int temp = (int)((hkp.GetATT()) * (1.0f + (fSkillAPUpRate + fRateBySkill)) + fSkillAPUp + ࡿ + fAPBySkill);

@@ -539,7 +539,7 @@ public partial class Player : Human
 		{
 			return;
 		}
-		float baseSteal = hkp.GetEffect(DataManager.ࠅ);
+		float baseSteal = hkp.GetEffect(DataManager.m_nEF_HP_PASSIVE_STEAL);
 		float stealRate = hkp.GetEffect(DataManager.ckd) * 0.01f;
 		// Heal is the flat part plus a percent of the damage, truncated; e.g. base 10, rate 5 and
 		// damage 400 give 10 + 20 = 30.
@@ -556,8 +556,8 @@ public partial class Player : Human
 			{
 				if (scene.mobRaid.eux[i] != null && scene.mobRaid.eux[i].GetHP() > 0)
 				{
-					float adjutantBase = hkp.GetEffect(DataManager.ࡢ);
-					float adjutantRate = hkp.GetEffect(DataManager.ࠍ) * 0.01f;
+					float adjutantBase = hkp.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL);
+					float adjutantRate = hkp.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL_RATE) * 0.01f;
 					scene.mobRaid.eux[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
 				}
 			}
@@ -571,8 +571,8 @@ public partial class Player : Human
 			{
 				if (scene.adjutants[i] != null && scene.adjutants[i].GetHP() > 0)
 				{
-					float adjutantBase = hkp.GetEffect(DataManager.ࡢ);
-					float adjutantRate = hkp.GetEffect(DataManager.ࠍ) * 0.01f;
+					float adjutantBase = hkp.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL);
+					float adjutantRate = hkp.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL_RATE) * 0.01f;
 					scene.adjutants[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
 					scene.OnAdjutantHP(scene.adjutants[i].GetHP(), scene.adjutants[i].nMaxHP, i);
 				}
@@ -584,9 +584,9 @@ public partial class Player : Human
 	{
 		stCharacterBasic basic;
 		DataManager.GetBasicCharacter(hkp.bxc, out basic);
-		int baseDEF = (int)((int)basic.bvo[(int)hkp.bxd] + (float)basic.bvr[nLevel]);
-		float percent = (100f + GetEffect(DataManager.ࡖ)) / 100f;
-		float bonus = GetEffect(DataManager.ࢊࠠ);
+		int baseDEF = (int)((int)basic.bvo[(int)hkp.bxd] + (float)basic.fStatBase_DEF[nLevel]);
+		float percent = (100f + GetEffect(DataManager.m_nEF_DP_UP_RATE)) / 100f;
+		float bonus = GetEffect(DataManager.m_nEF_DP_UP);
 		int adjutantDEF = 0;
 		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene != null && scene.adjutants[0] != null && scene.adjutants[0].GetHP() > 0)
@@ -618,9 +618,9 @@ public partial class Player : Human
 	{
 		stCharacterBasic basic;
 		DataManager.GetBasicCharacter(hkp.bxc, out basic);
-		int baseATT = (int)((int)basic.ࡃ[(int)hkp.bxd] + (float)basic.bvq[nLevel]);
-		float percent = (100f + GetEffect(DataManager.ࠔ)) / 100f;
-		float bonus = GetEffect(DataManager.ckj) + GetEffect(DataManager.ࠨ࣌);
+		int baseATT = (int)((int)basic.ࡃ[(int)hkp.bxd] + (float)basic.fStatBase_ATK[nLevel]);
+		float percent = (100f + GetEffect(DataManager.m_nEF_AP_UP_INT)) / 100f;
+		float bonus = GetEffect(DataManager.ckj) + GetEffect(DataManager.m_nEF_AP_UP);
 		int adjutantATT = 0;
 		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene != null && scene.adjutants[0] != null && scene.adjutants[0].GetHP() > 0)

@@ -783,14 +783,14 @@ public partial class SelectDominionScene3D : UIController
         {
             _dominionNode = new NGUIDominionPathFinder.DominionNode();
 
-            _dominionNode._index = land.Value.index;
+            _dominionNode._index = land.Value.m_Id;
             myDominionMap.Add(_dominionNode._index, _dominionNode);
         }
 
         // 점령지 연결
         foreach (KeyValuePair<int, stDominionLandData> land in DataManager.dominionLandDataTable)
         {
-            NGUIDominionPathFinder.DominionNode current = myDominionMap[land.Value.index];
+            NGUIDominionPathFinder.DominionNode current = myDominionMap[land.Value.m_Id];
 
             for (int i = 0; i < land.Value.aroundManageArray.Length; i++)
 			{
@@ -1267,7 +1267,7 @@ public partial class SelectDominionScene3D : UIController
             DataManager.GetDominionLandData(targetIndex, out dominionLandData);
 
             string title = DataManager.TEXT("Conquest War");
-            string msg = string.Format(DataManager.TEXT("Attack {0} Dominion?"), DataManager.TEXT(dominionLandData.pref_dominionName));
+            string msg = string.Format(DataManager.TEXT("Attack {0} Dominion?"), DataManager.TEXT(dominionLandData.landName));
                 NGUIMessageBox confirmMsg = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false);
 
                 confirmMsg.registerEvent( new EventDelegate(this,"OnRefreshDominionMatchList"),
@@ -2249,7 +2249,7 @@ public partial class SelectDominionScene3D : UIController
 
                 // The index is taken before the cached fields are replaced, so the region's land
                 // record and data are reloaded after the update.
-                int dominionIndex = _myDominionLandData.index;
+                int dominionIndex = _myDominionLandData.m_Id;
                 _myDominion = DataManager.myAccountData._stDominionInfo;
                 _myDominionLand = DataManager.GetDominionLand(dominionIndex);
 
@@ -2565,7 +2565,7 @@ public partial class SelectDominionScene3D : UIController
                     }
                     else
                     {
-                        string s = string.Format(DataManager.TEXT("UnderAttack"), DataManager.TEXT(dominionLandData.pref_dominionName), InvasionManager.Instance.invaderNickName);
+                        string s = string.Format(DataManager.TEXT("UnderAttack"), DataManager.TEXT(dominionLandData.landName), InvasionManager.Instance.invaderNickName);
                         NGUIInvasionNotification.Show(s, NGUIInvasionNotification.ENotiType.INVATION);
                     }
 
@@ -2685,7 +2685,7 @@ public partial class SelectDominionScene3D : UIController
                 GamePlayScene.fromWhereScene = (int)GamePlayScene.EFromWhereScene.INVASION;
 
                 DataManager.invasionInfo.dominionUid = (string)curDominion["_id"];
-                DataManager.invasionInfo.dominionIndex = int.Parse((string)curDominion["dominionIndex"]);
+                DataManager.invasionInfo.nLandIndex = int.Parse((string)curDominion["dominionIndex"]);
                 // Barracks levels always have six slots. Slots beyond the server's array keep 0.
                 DataManager.invasionInfo.barracksLevel = new int[6];
 
@@ -2712,7 +2712,7 @@ public partial class SelectDominionScene3D : UIController
                     JSONNode adjutantLookNode = adjutantLookArray[ii];
                     DataManager.invasionAdjutantStats[ii] = new stAdjutant();
                     if (adjutantLookNode["adjutantIndex"] != null)
-                        DataManager.invasionAdjutantStats[ii].adjutantKey = adjutantLookNode["adjutantIndex"].Value;
+                        DataManager.invasionAdjutantStats[ii].strDefaultKey = adjutantLookNode["adjutantIndex"].Value;
                     if (adjutantLookNode["LEADERSHIP"] != null)
                         DataManager.invasionAdjutantStats[ii].leadership = (ObscuredInt)(int.Parse((string)adjutantLookNode["LEADERSHIP"]));
                     if (adjutantLookNode["FORCE"] != null)
@@ -2722,7 +2722,7 @@ public partial class SelectDominionScene3D : UIController
                     if (adjutantLookNode["POLITICS"] != null)
                         DataManager.invasionAdjutantStats[ii].charm = (ObscuredInt)(int.Parse((string)adjutantLookNode["POLITICS"]));
                     if (adjutantLookNode["level"] != null)
-                        DataManager.invasionAdjutantStats[ii].level = (ObscuredInt)(int.Parse((string)adjutantLookNode["level"]));
+                        DataManager.invasionAdjutantStats[ii].iLv = (ObscuredInt)(int.Parse((string)adjutantLookNode["level"]));
                 }
 
                 MainController.dataMgr.SCV_StartAttackDominion(DataManager.invasionInfo.dominionUid, DataManager._SelectedStatsChar.classKey, new DataManager.HttpCallback(StartAttackDominionCallback));
@@ -2755,9 +2755,9 @@ public partial class SelectDominionScene3D : UIController
             if (error == E_ERROR_TYPE.SUCCESS)
             {
                 stDominionData dominionLandData;
-                if (DataManager.GetDominionData(DataManager.invasionInfo.dominionIndex, out dominionLandData) == false)
+                if (DataManager.GetDominionData(DataManager.invasionInfo.nLandIndex, out dominionLandData) == false)
                 {
-                    DataManager.DebugLogError("Can't find Dominion : " + DataManager.invasionInfo.dominionIndex);
+                    DataManager.DebugLogError("Can't find Dominion : " + DataManager.invasionInfo.nLandIndex);
                     return;
                 }
 
@@ -3004,7 +3004,7 @@ public partial class SelectDominionScene3D : UIController
             }
             else
             {
-                string s = string.Format(DataManager.TEXT("UnderAttack"), DataManager.TEXT(dominionLandData.pref_dominionName), InvasionManager.Instance.invaderNickName);
+                string s = string.Format(DataManager.TEXT("UnderAttack"), DataManager.TEXT(dominionLandData.landName), InvasionManager.Instance.invaderNickName);
                 
                 NGUIToast.MakeText(s, 5f);
                 NGUIToast.Show();
@@ -3649,7 +3649,7 @@ public partial class SelectDominionScene3D : UIController
                 stDominionLandData capitalLandData;
                 if (DataManager.GetDominionLandData(DataManager.myAccountData._stDominionInfo.targetLand, out capitalLandData) == true)
                 {
-                    UITweener tweener = TweenColor.Begin(_mapTransform[capitalLandData.index - 1].gameObject, 1f, new Color(0.5f, 0.5f, 0.5f, 0.5f));
+                    UITweener tweener = TweenColor.Begin(_mapTransform[capitalLandData.m_Id - 1].gameObject, 1f, new Color(0.5f, 0.5f, 0.5f, 0.5f));
                     tweener.style = UITweener.Style.PingPong;
 
                 }
@@ -3669,7 +3669,7 @@ public partial class SelectDominionScene3D : UIController
                 stDominionLandData capitalLandData;
                 if (DataManager.GetDominionLandData(DataManager.myAccountData._stDominionInfo.targetLand, out capitalLandData) == true)
                 {
-                    _mapTransform[capitalLandData.index - 1].GetComponent<MeshRenderer>().material.SetColor("_Color", nguiWidget.dominionCapitalColor);
+                    _mapTransform[capitalLandData.m_Id - 1].GetComponent<MeshRenderer>().material.SetColor("_Color", nguiWidget.dominionCapitalColor);
                 }
                 
                 // 점령지 색상 변경.
@@ -3814,7 +3814,7 @@ public partial class SelectDominionScene3D : UIController
 
         DominionLootingScene.SelectedDominionInfo = tutorialAttackDominionInfo;
         DataManager.invasionInfo.dominionUid = tutorialAttackDominionInfo._id;
-        DataManager.invasionInfo.dominionIndex = tutorialAttackDominionInfo.dominionIndex;
+        DataManager.invasionInfo.nLandIndex = tutorialAttackDominionInfo.dominionIndex;
         DataManager.invasionOccupied = 0;
 
         if( DataManager.invasionInfo.barracksLevel == null )
@@ -3830,14 +3830,14 @@ public partial class SelectDominionScene3D : UIController
         DataManager.invasionAdjutantStats = new stAdjutant[5];
 
         DataManager.invasionAdjutantStats[0] = new stAdjutant();
-        DataManager.invasionAdjutantStats[0].adjutantKey = "B_5Boss_Dongmin_Tier1";
-        DataManager.invasionAdjutantStats[0].level = 1;
+        DataManager.invasionAdjutantStats[0].strDefaultKey = "B_5Boss_Dongmin_Tier1";
+        DataManager.invasionAdjutantStats[0].iLv = 1;
         DataManager.invasionAdjutantStats[0].hasLevel = 1;
 
         stDominionData dominionLandData;
-        if (DataManager.GetDominionData(DataManager.invasionInfo.dominionIndex, out dominionLandData) == false)
+        if (DataManager.GetDominionData(DataManager.invasionInfo.nLandIndex, out dominionLandData) == false)
         {
-            DataManager.DebugLogError("Can't find Dominion : " + DataManager.invasionInfo.dominionIndex);
+            DataManager.DebugLogError("Can't find Dominion : " + DataManager.invasionInfo.nLandIndex);
         }
 
         DataManager._SelectedStatsChar = DataManager.GetSelectedChar(0);

@@ -467,7 +467,7 @@ public class SelectMapScene : UIController
 		{
 			if(NGUITopContainer.ms_cInstance != null)
 			{
-				ShopScene shopScene = NGUITopContainer.ms_cInstance.m_shopScene;
+				ShopScene shopScene = NGUITopContainer.ms_cInstance._ShopScene;
 				if(shopScene != null)
 				{
 					return;
@@ -1294,7 +1294,7 @@ public class SelectMapScene : UIController
 				NGUITopContainer.ms_cInstance.OnCloseShopScene();
 				return;
 			}
-			else if(NGUITopContainer.ms_cInstance.m_option != null)
+			else if(NGUITopContainer.ms_cInstance._NGUIOption != null)
 			{
 				NGUITopContainer.ms_cInstance.OnCloseOption();
 				return;

@@ -415,7 +415,7 @@ public class ShopScene : MonoBehaviour
             {
                 if (DataManager.instance.nAdjutantInventoryFullMaxSize <= (int)DataManager.instance.listAdjutants.Count)
                 {
-                    if (MainController.instance.sceneInfo.lastScene == E_SCENE.eSCENE_LOBBY)
+                    if (MainController.eCurSCENE == E_SCENE.eSCENE_LOBBY)
                     {
                         NGUIMessageBox msg = NGUIMessageBox.CreateMessageBox(
                             DataManager.TEXT("Notice_title"),

@@ -152,7 +152,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			if (this.requestTime == 0f)
 			{
 				NGUIWaitScreen.Begin(true);
-				MainController.dataMgr.SCV_SkillLevelUp(this.reservedSkillInfo.bul, new DataManager.HttpCallback(this.TutorialEvent05_SkillLevelUpCallback));
+				MainController.dataMgr.SCV_SkillLevelUp(this.reservedSkillInfo.nID, new DataManager.HttpCallback(this.TutorialEvent05_SkillLevelUpCallback));
 				this.requestTime = MainController.curTime;
 			}
 		}

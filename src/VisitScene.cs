@@ -229,7 +229,7 @@ public class VisitScene : UIController
 					}
 					
 					stFaceAlpha charFace;
-					if( DataManager.GetFaceAlphaData(charBasic.FACE_KEY, out charFace ) == true)
+					if( DataManager.GetFaceAlphaData(charBasic.strIcon, out charFace ) == true)
 					{
 						// Each button gets its own material copy, so setting face textures does
 						// not change the shared material of the other buttons.
@@ -832,7 +832,7 @@ public class VisitScene : UIController
 		stFaceAlpha charFace;
 		// The lookup result is ignored, so a missing face entry still builds a material from the
 		// default values.
-		DataManager.GetFaceAlphaData(charBasic.FACE_KEY, out charFace );
+		DataManager.GetFaceAlphaData(charBasic.strIcon, out charFace );
 		
 		Material currentProfileImage	 = new Material(Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material)) as Material );
 		currentProfileImage.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(charFace.m_strFaceImage));

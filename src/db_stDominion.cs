@@ -1238,6 +1238,35 @@ public struct stCharacterBasic
 	public ObscuredInt nCreateEpisode;
 	public ObscuredInt CreateNeedGold;
 
+	// CharacterBasic / CharacterFactor / CharacterLvBonus table columns (ReadCharacterBasicTable)
+	public ObscuredInt[] nStatGradeBase_Normal;
+	public ObscuredInt[] nStatGradeBase_Hard;
+	public ObscuredInt[] nStatGradeBase_Hell;
+	public ObscuredFloat[] fStatBase_HP;
+	public ObscuredFloat[] fStatBase_DEF;
+	public ObscuredFloat[] fStatBase_ATK;
+	public ObscuredInt[,] nNormalSkillGroupID;
+	public ObscuredFloat fStatBase_Crit;
+	public ObscuredFloat fStatBase_CritPct;
+	public ObscuredInt[] nNormalSkillArr;
+	public ObscuredInt nSkill1GroupID;
+	public ObscuredInt nSkill2GroupID;
+	public ObscuredInt nSkill3GroupID;
+	public ObscuredInt nSkill4GroupID;
+	public ObscuredInt nAngerGaugeMax;
+	public ObscuredInt[] nSuperArmerSorceryCondition;
+	public string BossFase;
+	public ObscuredFloat BossDeathSkillDelay;
+	public string BossDeathSkillEffect;
+	public string sSummonCost;
+	public ObscuredInt nSummonDia;
+	public ObscuredInt nSummonCan;
+	public ObscuredInt nSummonSemi;
+	public ObscuredInt nSummonStage;
+	public ObscuredInt nSummonLuna;
+	public ObscuredInt nSummonHonor;
+	public ObscuredInt nLanguageTextID;
+
 	public void DebugString()
 	{
 		DataManager.DebugLog("strID : " + strID);
