@@ -300,7 +300,7 @@ public class Adjutant : Enemy {
         if (pAdjutant.EquipItem[0] == null) {
             return;
         }
-        int nItemID				= pAdjutant.EquipItem[0].nID;
+        int nItemID				= pAdjutant.EquipItem[0].id;
         stAdjutantItem item;
         int nEquip              = 0;
         if (DataManager.GetAdjutantItem (nItemID, out item) == false)
@@ -1083,11 +1083,11 @@ public class Adjutant : Enemy {
         float nValue = 0.0f;
         for (int i = 0; i < listDeckBuff.Count; ++i) {
             stTeamBuff deckEffect = ((stTeamBuff)listDeckBuff [i]);
-            for (int j = 0; j < deckEffect.aryDeckBuff.Length; ++j) {
-                int nDefine	= DataManager.GetStringDefine(deckEffect.aryDeckBuff [j]);
+            for (int j = 0; j < deckEffect.m_BuffType.Length; ++j) {
+                int nDefine	= DataManager.GetStringDefine(deckEffect.m_BuffType [j]);
                 if (code == nDefine) {
                     // Values of the same code across buffs and entries are summed.
-                    nValue += deckEffect.aryDeckValue [j];
+                    nValue += deckEffect.m_BuffValue [j];
                 }
             }
         }
@@ -1112,7 +1112,7 @@ public class Adjutant : Enemy {
 
             bool isMatch = false;
             stAdjutantItem item;
-            if (DataManager.GetAdjutantItem (pAdjutant.EquipItem [i].nID, out item) == false) {
+            if (DataManager.GetAdjutantItem (pAdjutant.EquipItem [i].id, out item) == false) {
                 // A failed item lookup stops the scan and returns the sum so far, so the items
                 // after it are not counted.
                 return nValue;

@@ -219,7 +219,7 @@ public class AdjutantBattle
 		}
 		RemoveAllSummonMob();
 		m_GamePlayScene.PlayPVPBGM();
-		DataManager.myData.currentAdjutantBattleRoundNum++;
+		DataManager.myAdjutantPVPInfo.currentAdjutantBattleRoundNum++;
 		myDeck.Clear();
 		otherDeck.Clear();
 		InitBattle();
@@ -229,17 +229,17 @@ public class AdjutantBattle
 	private bool IncludedAdjutant(stTeamBuff deck, stAdjutant[] adjs)
 	{
 		int num = 0;
-		for (int i = 0; i < deck.adjutants.Length; i++)
+		for (int i = 0; i < deck.m_MemberName.Length; i++)
 		{
 			// Counts the non-empty adjutant slots in the deck. Empty strings, "NONE" and null are
 			// skipped.
-			if (!(deck.adjutants[i] == string.Empty) && !(deck.adjutants[i] == "NONE") && deck.adjutants[i] != null)
+			if (!(deck.m_MemberName[i] == string.Empty) && !(deck.m_MemberName[i] == "NONE") && deck.m_MemberName[i] != null)
 			{
 				num++;
 			}
 		}
 		int num2 = 0;
-		for (int j = 0; j < deck.adjutants.Length; j++)
+		for (int j = 0; j < deck.m_MemberName.Length; j++)
 		{
 			for (int k = 0; k < adjs.Length; k++)
 			{
@@ -247,7 +247,7 @@ public class AdjutantBattle
 				// A deck applies only if every named member appears in the given roster. A deck
 				// with no members always matches because 0 == 0, and duplicate matches could also
 				// make the counts equal.
-				if (DataManager.GetAdjutantData(adjs[k].strID, out data) && deck.adjutants[j] == data.strUniqueID)
+				if (DataManager.GetAdjutantData(adjs[k].strID, out data) && deck.m_MemberName[j] == data.strUniqueID)
 				{
 					num2++;
 				}
@@ -335,7 +335,7 @@ public class AdjutantBattle
 				// Both rosters are flat arrays holding 5 slots per round, so round r reads entries
 				// r*5 through r*5+4; for example round 2 reads 10 to 14.
 				int num = currentRound * 5 + j;
-				array[j] = DataManager.myData.myAdjArray[num];
+				array[j] = DataManager.myAdjutantPVPInfo.myAdjArray[num];
 			}
 			component.SetDeck(array);
 			GetDeck(myDeck, array);
@@ -355,7 +355,7 @@ public class AdjutantBattle
 			pvpDialog = UnityEngine.Object.Instantiate(gameObject, Vector3.zero, Quaternion.identity) as GameObject;
 			pvpDialog.transform.parent = m_GamePlayScene.transform;
 			NGUIDialogAdjutantPVP component = pvpDialog.GetComponent<NGUIDialogAdjutantPVP>();
-			component.Init(DataManager.myData.vsRosterData, this);
+			component.Init(DataManager.myAdjutantPVPInfo.vsRosterData, this);
 			stAdjutant[] array = new stAdjutant[5];
 			for (int i = 0; i < array.Length; i++)
 			{
@@ -364,7 +364,7 @@ public class AdjutantBattle
 			for (int j = 0; j < 5; j++)
 			{
 				int num = currentRound * 5 + j;
-				array[j] = DataManager.myData.vsAdjArray[num];
+				array[j] = DataManager.myAdjutantPVPInfo.vsAdjArray[num];
 			}
 			component.SetDeck(array);
 			GetDeck(otherDeck, array);
@@ -429,7 +429,7 @@ public class AdjutantBattle
 
 	public void SetMyLeadership(stSkillData skilldata, Adjutant adj)
 	{
-		int num = DataManager.myData.currentAdjutantBattleRoundNum;
+		int num = DataManager.myAdjutantPVPInfo.currentAdjutantBattleRoundNum;
 		// The buff arrays have one slot per round, so indexes outside 0 to MAX_ROUND_COUNT-1 are
 		// ignored.
 		if (num < 0 || num >= myLeadershipInfo.Length)
@@ -438,15 +438,15 @@ public class AdjutantBattle
 		}
 		// The first leadership skill of a round starts the timer; a later one only replaces the
 		// duration, so the effect still counts from the first start time.
-		if (myLeadershipInfo[num].applyCheck == 0)
+		if (myLeadershipInfo[num].nSkillIndex == 0)
 		{
-			myLeadershipInfo[num].applyCheck = skilldata.nID;
-			myLeadershipInfo[num].applyTime = skilldata.fEffectLifeTime;
-			myLeadershipInfo[num].applyStart = MainController.curTime;
+			myLeadershipInfo[num].nSkillIndex = skilldata.nID;
+			myLeadershipInfo[num].mStayTime = skilldata.fEffectLifeTime;
+			myLeadershipInfo[num].fStartTime = MainController.curTime;
 		}
 		else
 		{
-			myLeadershipInfo[num].applyTime = skilldata.fEffectLifeTime;
+			myLeadershipInfo[num].mStayTime = skilldata.fEffectLifeTime;
 		}
 		float skillEffect = DataManager.GetSkillEffect(skilldata, DataManager.UPSTATUS_ATTACK);
 		// The value is stored as a multiplier: an effect of 20 gives 0.8. The refresh below runs
@@ -465,20 +465,20 @@ public class AdjutantBattle
 
 	public void SetOtherLeadership(stSkillData skilldata, Adjutant adj)
 	{
-		int num = DataManager.myData.currentAdjutantBattleRoundNum;
+		int num = DataManager.myAdjutantPVPInfo.currentAdjutantBattleRoundNum;
 		if (num < 0 || num >= vsLeadershipInfo.Length)
 		{
 			return;
 		}
-		if (vsLeadershipInfo[num].applyCheck == 0)
+		if (vsLeadershipInfo[num].nSkillIndex == 0)
 		{
-			vsLeadershipInfo[num].applyCheck = skilldata.nID;
-			vsLeadershipInfo[num].applyTime = skilldata.fEffectLifeTime;
-			vsLeadershipInfo[num].applyStart = MainController.curTime;
+			vsLeadershipInfo[num].nSkillIndex = skilldata.nID;
+			vsLeadershipInfo[num].mStayTime = skilldata.fEffectLifeTime;
+			vsLeadershipInfo[num].fStartTime = MainController.curTime;
 		}
 		else
 		{
-			vsLeadershipInfo[num].applyTime = skilldata.fEffectLifeTime;
+			vsLeadershipInfo[num].mStayTime = skilldata.fEffectLifeTime;
 		}
 		float skillEffect = DataManager.GetSkillEffect(skilldata, DataManager.UPSTATUS_ATTACK);
 		vsLeadership[num] = 1f - skillEffect / 100f;
@@ -495,17 +495,17 @@ public class AdjutantBattle
 
 	public void UpdateMyLeadership()
 	{
-		int num = DataManager.myData.currentAdjutantBattleRoundNum;
+		int num = DataManager.myAdjutantPVPInfo.currentAdjutantBattleRoundNum;
 		// The buff expires once currentTime reaches applyStart + applyTime; then the multiplier
 		// resets to 1 and stats are recalculated.
-		if (num < 0 || num >= myLeadershipInfo.Length || myLeadershipInfo[num].applyCheck == 0 || !(MainController.curTime >= myLeadershipInfo[num].applyTime + myLeadershipInfo[num].applyStart))
+		if (num < 0 || num >= myLeadershipInfo.Length || myLeadershipInfo[num].nSkillIndex == 0 || !(MainController.curTime >= myLeadershipInfo[num].mStayTime + myLeadershipInfo[num].fStartTime))
 		{
 			return;
 		}
 		pvpLeadership[num] = 1f;
-		myLeadershipInfo[num].applyCheck = 0;
-		myLeadershipInfo[num].applyTime = 0f;
-		myLeadershipInfo[num].applyStart = 0f;
+		myLeadershipInfo[num].nSkillIndex = 0;
+		myLeadershipInfo[num].mStayTime = 0f;
+		myLeadershipInfo[num].fStartTime = 0f;
 		for (int i = 0; i < myAdjutants.Length; i++)
 		{
 			if (!(myAdjutants[i] == null) && myAdjutants[i].nHP != 0)
@@ -519,15 +519,15 @@ public class AdjutantBattle
 
 	public void UpdateOtherLeadership()
 	{
-		int num = DataManager.myData.currentAdjutantBattleRoundNum;
-		if (num < 0 || num >= vsLeadershipInfo.Length || vsLeadershipInfo[num].applyCheck == 0 || !(MainController.curTime >= vsLeadershipInfo[num].applyTime + vsLeadershipInfo[num].applyStart))
+		int num = DataManager.myAdjutantPVPInfo.currentAdjutantBattleRoundNum;
+		if (num < 0 || num >= vsLeadershipInfo.Length || vsLeadershipInfo[num].nSkillIndex == 0 || !(MainController.curTime >= vsLeadershipInfo[num].mStayTime + vsLeadershipInfo[num].fStartTime))
 		{
 			return;
 		}
 		vsLeadership[num] = 1f;
-		vsLeadershipInfo[num].applyCheck = 0;
-		vsLeadershipInfo[num].applyTime = 0f;
-		vsLeadershipInfo[num].applyStart = 0f;
+		vsLeadershipInfo[num].nSkillIndex = 0;
+		vsLeadershipInfo[num].mStayTime = 0f;
+		vsLeadershipInfo[num].fStartTime = 0f;
 		for (int i = 0; i < vsAdjutants.Length; i++)
 		{
 			if (!(vsAdjutants[i] == null) && vsAdjutants[i].nHP != 0)
@@ -558,9 +558,9 @@ public class AdjutantBattle
 	{
 		for (int i = 0; i < 5; i++)
 		{
-			if (!string.IsNullOrEmpty(DataManager.myData.myAdjArray[currentRound * 5 + i].uid) && DataManager.myData.myAdjArray[currentRound * 5 + i].uid != "null")
+			if (!string.IsNullOrEmpty(DataManager.myAdjutantPVPInfo.myAdjArray[currentRound * 5 + i].uid) && DataManager.myAdjutantPVPInfo.myAdjArray[currentRound * 5 + i].uid != "null")
 			{
-				m_GamePlayScene.InitAdjutant(null, DataManager.myData.myAdjArray[currentRound * 5 + i], i, LoadMyAdjCallback, 14);
+				m_GamePlayScene.InitAdjutant(null, DataManager.myAdjutantPVPInfo.myAdjArray[currentRound * 5 + i], i, LoadMyAdjCallback, 14);
 			}
 		}
 	}
@@ -601,7 +601,7 @@ public class AdjutantBattle
 	{
 		for (int i = 0; i < 5; i++)
 		{
-			if (!string.IsNullOrEmpty(DataManager.myData.vsAdjArray[currentRound * 5 + i].calc_unique_id) && DataManager.myData.vsAdjArray[currentRound * 5 + i].calc_unique_id != "NONE")
+			if (!string.IsNullOrEmpty(DataManager.myAdjutantPVPInfo.vsAdjArray[currentRound * 5 + i].calc_unique_id) && DataManager.myAdjutantPVPInfo.vsAdjArray[currentRound * 5 + i].calc_unique_id != "NONE")
 			{
 				lastAdjVSIndex = i;
 			}
@@ -613,9 +613,9 @@ public class AdjutantBattle
 		int num = 0;
 		for (int i = 0; i < 5; i++)
 		{
-			if (!string.IsNullOrEmpty(DataManager.myData.vsAdjArray[currentRound * 5 + i].uid) && DataManager.myData.vsAdjArray[currentRound * 5 + i].uid != "null")
+			if (!string.IsNullOrEmpty(DataManager.myAdjutantPVPInfo.vsAdjArray[currentRound * 5 + i].uid) && DataManager.myAdjutantPVPInfo.vsAdjArray[currentRound * 5 + i].uid != "null")
 			{
-				m_GamePlayScene.InitAdjutant(null, DataManager.myData.vsAdjArray[currentRound * 5 + i], i, LoadVSAdjCallback, 16);
+				m_GamePlayScene.InitAdjutant(null, DataManager.myAdjutantPVPInfo.vsAdjArray[currentRound * 5 + i], i, LoadVSAdjCallback, 16);
 			}
 			else
 			{
@@ -1417,8 +1417,8 @@ public class AdjutantBattle
 		saveGameStart = 0f;
 		bUIForceOut = true;
 		NGUIWaitScreen.Begin(true);
-		int myTotal = DataManager.myData.GetMyTotal();
-		int otherTotal = DataManager.myData.GetOtherTotal();
+		int myTotal = DataManager.myAdjutantPVPInfo.GetMyTotal();
+		int otherTotal = DataManager.myAdjutantPVPInfo.GetOtherTotal();
 		switch (ms_roundMode)
 		{
 		case 0:
@@ -1430,17 +1430,17 @@ public class AdjutantBattle
 			}
 			else
 			{
-				MainController.dataMgr.SCV_AdjutantPVPEnd(DataManager.myData.battleKey, checkResult, myTotal, otherTotal, OnEndBattleCallback);
+				MainController.dataMgr.SCV_AdjutantPVPEnd(DataManager.myAdjutantPVPInfo.battleKey, checkResult, myTotal, otherTotal, OnEndBattleCallback);
 			}
 			break;
 		case 1:
 			switch (ms_style)
 			{
 			case 0:
-				MainController.dataMgr.SCV_AdjutantPVP15End(DataManager.myData.battleKey, checkResult, myTotal, otherTotal, OnEndBattleCallback);
+				MainController.dataMgr.SCV_AdjutantPVP15End(DataManager.myAdjutantPVPInfo.battleKey, checkResult, myTotal, otherTotal, OnEndBattleCallback);
 				break;
 			case 1:
-				MainController.dataMgr.SCV_EndFriendAdjutantWar(DataManager.myData.battleKey, checkResult, OnEndBattleCallback);
+				MainController.dataMgr.SCV_EndFriendAdjutantWar(DataManager.myAdjutantPVPInfo.battleKey, checkResult, OnEndBattleCallback);
 				break;
 			}
 			break;
@@ -1481,21 +1481,21 @@ public class AdjutantBattle
 			RetryConnectMessageBox(new EventDelegate(delegate
 			{
 				NGUIWaitScreen.Begin(true);
-				int myTotal = DataManager.myData.GetMyTotal();
-				int otherTotal2 = DataManager.myData.GetOtherTotal();
+				int myTotal = DataManager.myAdjutantPVPInfo.GetMyTotal();
+				int otherTotal2 = DataManager.myAdjutantPVPInfo.GetOtherTotal();
 				switch (ms_roundMode)
 				{
 				case 0:
-					MainController.dataMgr.SCV_AdjutantPVPEnd(DataManager.myData.battleKey, checkResult, myTotal, otherTotal2, OnEndBattleCallback);
+					MainController.dataMgr.SCV_AdjutantPVPEnd(DataManager.myAdjutantPVPInfo.battleKey, checkResult, myTotal, otherTotal2, OnEndBattleCallback);
 					break;
 				case 1:
 					switch (ms_style)
 					{
 					case 0:
-						MainController.dataMgr.SCV_AdjutantPVP15End(DataManager.myData.battleKey, checkResult, myTotal, otherTotal2, OnEndBattleCallback);
+						MainController.dataMgr.SCV_AdjutantPVP15End(DataManager.myAdjutantPVPInfo.battleKey, checkResult, myTotal, otherTotal2, OnEndBattleCallback);
 						break;
 					case 1:
-						MainController.dataMgr.SCV_EndFriendAdjutantWar(DataManager.myData.battleKey, checkResult, OnEndBattleCallback);
+						MainController.dataMgr.SCV_EndFriendAdjutantWar(DataManager.myAdjutantPVPInfo.battleKey, checkResult, OnEndBattleCallback);
 						break;
 					}
 					break;
@@ -1531,11 +1531,11 @@ public class AdjutantBattle
 							int num2 = jSONNode2["upScore"].AsInt;
 							DataManager.DebugLog($"battle result : {num2}");
 							NGUIAdjutantPVPResult.stAdjutantPVPResultData stAdjutantPVPResultData = default(NGUIAdjutantPVPResult.stAdjutantPVPResultData);
-							stAdjutantPVPResultData.winFlag = num2 > 0;
+							stAdjutantPVPResultData.win = num2 > 0;
 							stAdjutantPVPResultData.playTime = (int)ResultTime;
 							if (jSONNode2["nowRank"] != null)
 							{
-								stAdjutantPVPResultData.nowRank = jSONNode2["nowRank"].AsInt;
+								stAdjutantPVPResultData.currentRank = jSONNode2["nowRank"].AsInt;
 							}
 							if (jSONNode2["preRank"] != null)
 							{
@@ -1543,19 +1543,19 @@ public class AdjutantBattle
 							}
 							if (jSONNode2["nowScore"] != null)
 							{
-								stAdjutantPVPResultData.score = jSONNode2["nowScore"].AsInt;
+								stAdjutantPVPResultData.battlePoint = jSONNode2["nowScore"].AsInt;
 							}
 							if (jSONNode2["preScore"] != null)
 							{
-								stAdjutantPVPResultData.preScore = jSONNode2["preScore"].AsInt;
+								stAdjutantPVPResultData.beforeBP = jSONNode2["preScore"].AsInt;
 							}
 							if (jSONNode2["rewardGold"] != null)
 							{
-								stAdjutantPVPResultData.rewardGold = jSONNode2["rewardGold"].AsInt;
+								stAdjutantPVPResultData.gainGold = jSONNode2["rewardGold"].AsInt;
 							}
 							if (jSONNode2["winningStreak"] != null)
 							{
-								stAdjutantPVPResultData.nWinningStreak = jSONNode2["winningStreak"].AsInt;
+								stAdjutantPVPResultData.winningStreak = jSONNode2["winningStreak"].AsInt;
 							}
 							if (jSONNode2["preRank"] != null)
 							{
@@ -1563,7 +1563,7 @@ public class AdjutantBattle
 							}
 							if (jSONNode2["getHonor"] != null)
 							{
-								stAdjutantPVPResultData.getHonor = jSONNode2["getHonor"].AsInt;
+								stAdjutantPVPResultData.expPoint = jSONNode2["getHonor"].AsInt;
 							}
 							NGUIAdjutantPVPResult nGUIAdjutantPVPResult = battleUI.LoadResult(stAdjutantPVPResultData, NGUIAdjutantPVPResult.ResultUIType.TYPE_COMMON);
 							nGUIAdjutantPVPResult.onConfirm = m_GamePlayScene.AdjutantBattleEnd;
@@ -1578,14 +1578,14 @@ public class AdjutantBattle
 					{
 						NGUITools.SetActive(((Component)m_GamePlayScene.SceneUI.EffectPanel).gameObject, false);
 						NGUIAdjutantPVPResult.stAdjutantPVPResultData stAdjutantPVPResultData2 = default(NGUIAdjutantPVPResult.stAdjutantPVPResultData);
-						stAdjutantPVPResultData2.winFlag = CheckResult() == 1;
+						stAdjutantPVPResultData2.win = CheckResult() == 1;
 						stAdjutantPVPResultData2.playTime = (int)ResultTime;
 						if (jSONNode3["myFriendPoint"] != null)
 						{
 							// The server sends the new friend-point total, so the reward shown is
 							// that total minus the value stored on the client, for example 120 -
 							// 100 = 20.
-							stAdjutantPVPResultData2.friendPointAdd = jSONNode3["myFriendPoint"].AsInt - DataManager.myGameInfo.MyFriendPoint;
+							stAdjutantPVPResultData2.friendPointAdd = jSONNode3["myFriendPoint"].AsInt - DataManager.myGameInfo.friendPoint;
 						}
 						NGUIAdjutantPVPResult nGUIAdjutantPVPResult2 = battleUI.LoadResult(stAdjutantPVPResultData2, NGUIAdjutantPVPResult.ResultUIType.TYPE_FRIENDADJUTANTPVP);
 						nGUIAdjutantPVPResult2.onConfirm = m_GamePlayScene.FriendAdjutantBattleEnd;
@@ -1609,7 +1609,7 @@ public class AdjutantBattle
 		NGUIMessageBox nGUIMessageBox = NGUIMessageBox.CreateMessageBox(title, desc, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 		nGUIMessageBox.EnableCloseButton(false);
 		// The retry box stays open for a very long time, so the player has to choose retry or end.
-		nGUIMessageBox.durationDelay = 60000;
+		nGUIMessageBox.waitTimeByMilliseconds = 60000;
 		nGUIMessageBox.registerEvent(null, null, eventConfirm, new EventDelegate(m_GamePlayScene.AdjutantBattleEnd));
 	}
 

@@ -6,6 +6,7 @@ using UnityEngine;
 
 public class AdjutantBookScene : UIController
 {
+	private UIController scenePrev { get { return parentController; } set { parentController = value; } }
 	[Serializable]
 	public class NGUIWidget
 	{
@@ -182,7 +183,7 @@ public class AdjutantBookScene : UIController
 	{
 		// Escape first closes any card's open info panel. Only when none is open does it act as
 		// the back button.
-		if (!NGUIWaitScreen.IsWait() && mNGUIAdjutantStageCardInfo == null && Input.GetKeyDown(KeyCode.Escape))
+		if (!NGUIWaitScreen.IsWait() && childController == null && Input.GetKeyDown(KeyCode.Escape))
 		{
 			for (int i = 0; i < nguiWidget.CardContainer.Length; i++)
 			{
@@ -452,7 +453,7 @@ public class AdjutantBookScene : UIController
 		// The box has no close button, so the only way out is the retry action.
 		nGUIMessageBox.EnableCloseButton(false);
 		// This is a large overlap value, so the retry box stays above other popups.
-		nGUIMessageBox.mnReservedOverlap = 60000;
+		nGUIMessageBox.waitTimeByMilliseconds = 60000;
 		nGUIMessageBox.registerEvent(null, null, okEvent);
 	}
 
@@ -1053,7 +1054,7 @@ public class AdjutantBookScene : UIController
 	public void SetEpisodeAdjutantList(List<UICard> mSearchName)
 	{
 		TabFillterNum = 0;
-		epsodeList[0].NotifyButton.GetComponent<UIToggle>().value = true;
+		epsodeList[0].AdjutantTabUI.GetComponent<UIToggle>().value = true;
 		nguiWidget.searchUnActiveBG.gameObject.SetActive(value: true);
 		_currentEpisodeAdjutant.Clear();
 		totalCards = 0;
@@ -1189,7 +1190,7 @@ public class AdjutantBookScene : UIController
 		TabFillterNum = int.Parse(mEvent.name);
 		// The tab's new marker is cleared locally, and the server is told once per episode while
 		// its notice status is still 0.
-		if (TabFillterNum != 0 && epsodeList[TabFillterNum].EpisodeNoticeStatus == 0)
+		if (TabFillterNum != 0 && epsodeList[TabFillterNum].iNotifyShotCheck == 0)
 		{
 			epsodeList[TabFillterNum].SetiNotifyNewCheck(1);
 			NGUIWaitScreen.Begin(true);
@@ -1293,8 +1294,8 @@ public class AdjutantBookScene : UIController
 			flag = scenePrev.ReturnPrevScene();
 			if (!flag)
 			{
-				((LobbyScene)m_SceneCurr).nguiWidget.m_topUI.gameObject.SetActive(true);
-				((LobbyScene)m_SceneCurr).AdjutantNoticeAlarmCheck();
+				((LobbyScene)parentController).nguiWidget.m_topUI.gameObject.SetActive(true);
+				((LobbyScene)parentController).AdjutantNoticeAlarmCheck();
 				NextScene(E_SCENE.eSCENE_LOBBY);
 			}
 		}

@@ -23,7 +23,7 @@ public class AdjutantScene : UIController
 	public override void Awake( )
 	{
 		DataManager.DebugLog("AdjutantScene Awake");
-		SCENE = E_SCENE.eSCENE_SELECT_ADJUTANT;
+		m_eSceneType = E_SCENE.eSCENE_SELECT_ADJUTANT;
 		InitLocalize();
 	}
 
@@ -104,7 +104,7 @@ public class AdjutantScene : UIController
 	public void OnClickClose(GameObject argBtnObj) {
 		// Falls back to the stage info scene for the stage passed to SetInfo when there is no
 		// previous scene to return to.
-		if ( ucsNGUI == null || !ucsNGUI.ReturnPrevScene() )
+		if ( parentController == null || !parentController.ReturnPrevScene() )
 			NextScene(E_SCENE.eSCENE_STAGE_INFO, _getStageNumber);
 		
 		PlayEndTween ();

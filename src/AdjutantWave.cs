@@ -240,7 +240,7 @@ public class AdjutantWave : GameContentsBasic
 			stAdjutant[] deck = new stAdjutant[NUM_ADJUTANT];
 			for(int j=0;j<deck.Length;j++)
 			{
-				deck[j].EquipItem_ = new stAdjutantEquipItem[2];
+				deck[j].EquipItem = new stAdjutantEquipItem[2];
 			}
 
 			for(int j=0;j<NUM_ADJUTANT;j++)
@@ -408,7 +408,7 @@ public class AdjutantWave : GameContentsBasic
 			int index = nSlotIndex*NUM_ADJUTANT + j;
 			
 			stAdjutant myAdjutant = DataManager.Inst.myDeck[index];
-			if((int)myAdjutant.Hp_ > 0)
+			if((int)myAdjutant.iTotalHP > 0)
 			{
 				liveCount++;
 			}
@@ -440,19 +440,19 @@ public class AdjutantWave : GameContentsBasic
 			return false;
 		}
 		// This count is overwritten by each group, not added to.
-		numLiveEnemy = mobGroup.list.Count;
+		numLiveEnemy = mobGroup.mList.Count;
 
-		for(int i=0;i<mobGroup.list.Count;i++)
+		for(int i=0;i<mobGroup.mList.Count;i++)
 		{
-			stMobPosition pos = (stMobPosition)mobGroup.list[i];
+			stMobPosition pos = (stMobPosition)mobGroup.mList[i];
 			if(pos.isSummon == 0)
 			{
 				// Mob data is looked up again only when the name changes, so runs of the same mob
 				// type reuse one lookup.
-				if(pos.name != strMobType)
+				if(pos.m_Name != strMobType)
 				{
-					strMobType = pos.name;
-					if(DataManager.GetMobData(pos.name, out expandedMob) == false)
+					strMobType = pos.m_Name;
+					if(DataManager.GetMobData(pos.m_Name, out expandedMob) == false)
 					{
 						DataManager.DebugLogError("Can Get Mob : " + strMobType);
 						// Mobs whose data cannot be found are skipped, but they still count toward
@@ -468,7 +468,7 @@ public class AdjutantWave : GameContentsBasic
 		// Moves the mobList offset past this group, so the next group's mobs take new indices
 		// instead of overwriting this one's. With groups of 4 and 3, the second group uses indices
 		// 4 to 6.
-		emptySlotIndex += mobGroup.list.Count;
+		emptySlotIndex += mobGroup.mList.Count;
 		
 		mobGroup.isClear = true;
 
@@ -483,7 +483,7 @@ public class AdjutantWave : GameContentsBasic
 	{
 		string strPrefabName = "Mob/Enemy/" + moTableData.strMeshName;
 		DataManager.DebugLog("GenMob : " + strPrefabName);
-		_info.pos.y = _gamePlayScene.GetHeight(_info.pos);
+		_info.m_Pos.y = _gamePlayScene.GetHeight(_info.m_Pos);
 
 		GameObject pObject = null;
 		if(_gamePlayScene.GetMobPrefab().TryGetValue(strPrefabName, out pObject) == false)
@@ -500,7 +500,7 @@ public class AdjutantWave : GameContentsBasic
 
 	public void LoadGenMobCallback(GameObject LoadingObj, stMobData _expMobData, stMobPosition info,int _index,int _mobIndex)
 	{
-		GameObject obj = (GameObject)GameObject.Instantiate(LoadingObj, info.pos, Quaternion.identity);
+		GameObject obj = (GameObject)GameObject.Instantiate(LoadingObj, info.m_Pos, Quaternion.identity);
 		_gamePlayScene.mobList[_mobIndex] = obj.AddComponent<Enemy>();
 
 		_gamePlayScene.mobList[_mobIndex].InitMesh();
@@ -508,7 +508,7 @@ public class AdjutantWave : GameContentsBasic
 		
 		_gamePlayScene.mobList[_mobIndex].targetRotationIndex = _index;
 
-		_gamePlayScene.mobList[_mobIndex].transform.rotation = Quaternion.Euler(info.rot);
+		_gamePlayScene.mobList[_mobIndex].transform.rotation = Quaternion.Euler(info.m_Rotation);
 
 		_gamePlayScene.mobList[_mobIndex].transform.parent = _gamePlayScene.transform;
 		_gamePlayScene.mobList[_mobIndex].nHumanControlType = (int)HUMAN_CONTROL_TYPE.COMPUTER_ADJUTANT_WAVE;
@@ -855,7 +855,7 @@ public class AdjutantWave : GameContentsBasic
 
 				// Writing 0 HP to the deck makes GetLiveCount exclude this team when the next team
 				// is chosen.
-				myAdjutant.Hp_ = (ObscuredInt)0;
+				myAdjutant.iTotalHP = (ObscuredInt)0;
 			
 				DataManager.Inst.myDeck[firstSlot * NUM_ADJUTANT + j] = myAdjutant;
 			}
@@ -1310,7 +1310,7 @@ public class AdjutantWave : GameContentsBasic
 				continue;
 			}
 
-			myAdjutant.Hp_ = (ObscuredInt)myAdjutants[i].GetHP();
+			myAdjutant.iTotalHP = (ObscuredInt)myAdjutants[i].GetHP();
 			
 			DataManager.Inst.myDeck[firstSlot*NUM_ADJUTANT + i] = myAdjutant;
 		}
@@ -1644,7 +1644,7 @@ public class AdjutantWave : GameContentsBasic
 		msgBox.EnableCloseButton(false);
 		// The message box closes automatically after 60*1000 (60000) in its own time unit. The
 		// close button is hidden, so the confirm button is the only way to trigger the callback.
-		msgBox.closeAfter = 60*1000;
+		msgBox.waitTimeByMilliseconds = 60*1000;
 
 		msgBox.registerEvent(null, null, callback, null);
 	}

@@ -47,7 +47,7 @@ public class AdventureCreatorTester : MonoBehaviour {
 		go.name = "TEST_DATAMANAGER";
 		go.transform.parent = this.transform;
 		DataManager dm = go.AddComponent<DataManager>();
-		MainController.Instance = dm;
+		MainController.dataMgr = dm;
 		if(MainController.Instance == null)
 			MainController.Instance = go.AddComponent<MainController>();
 		

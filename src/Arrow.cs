@@ -160,9 +160,9 @@ public class Arrow : MonoBehaviour
 	/// </summary>
 	private void CheckEFDamage( Human target, bool bForce )
 	{
-		float fDamage = DataManager.GetSkillEffect(skillData.nID, DataManager.EF_DOT_HP);
-		float fDamagePer = DataManager.GetSkillEffect( skillData.nID, DataManager.EF_DOT_HP_PER );
-		float fAttackPower = DataManager.GetSkillEffect( skillData.nID, DataManager.EF_ADD_ATT_POWER );
+		float fDamage = DataManager.GetSkillEffect(skillData.nID, DataManager.GetStringDefine("EF_DOT_HP"));
+		float fDamagePer = DataManager.GetSkillEffect( skillData.nID, DataManager.GetStringDefine("EF_DOT_HP_PER") );
+		float fAttackPower = DataManager.GetSkillEffect( skillData.nID, DataManager.GetStringDefine("EF_ADD_ATT_POWER") );
 		if(fDamage > 0.0f)
 		{
 			target.DotDamage( (int)fDamage, bForce, true );

@@ -399,7 +399,7 @@ public class AttackRangeIndicator
 
 		    // One decal is made per arrow way, with at least 1. UpdatePosition fans only indices 0
 		    // to 4, so later ones overlap the centre.
-		    int nWayCnt = (int)DataManager.GetSkillEffect( m_SkillData, DataManager.EF_WAY_CNT);
+		    int nWayCnt = (int)DataManager.GetSkillEffect( m_SkillData, DataManager.GetStringDefine("EF_WAY_CNT"));
 		    if( nWayCnt > 0 )
 		    {
 		        nWayCount = nWayCnt;

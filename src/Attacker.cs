@@ -209,4 +209,20 @@ public class Attacker : MonoBehaviour
 
     protected E_ATTACKER_TYPE m_AttackerType;
     protected E_CALN m_CalnType;
+
+    // Other names the code reads the same values under.
+    public E_CALN nClan { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN m_nClanType { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN myClan { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN m_btClan { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN ClanType { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN eMyClan { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN clanForm { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN byCampType { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN nCaliness { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN bdw { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_ATTACKER_TYPE eAttackerType { get { return m_AttackerType; } set { m_AttackerType = value; } }
+    public E_ATTACKER_TYPE attackerType { get { return m_AttackerType; } set { m_AttackerType = value; } }
+    public E_ATTACKER_TYPE nAttackerType { get { return m_AttackerType; } set { m_AttackerType = value; } }
+    public E_ATTACKER_TYPE bdv { get { return m_AttackerType; } set { m_AttackerType = value; } }
 }

@@ -60,10 +60,10 @@ public class CartPointTrigger : MonoBehaviour {
                     // spawning waits; the timer is not reset.
                     if (DataManager.GetMobGroup(nNeedClearMobGroup, out st) == true)
                     {
-                        if (st.bDone == false)
+                        if (st.isClear == false)
                             return;
 
-                        if (st.nMobCount > 0)
+                        if (st.nCount > 0)
                             return;
                     }
                 }

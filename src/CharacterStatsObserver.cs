@@ -157,7 +157,7 @@ public class CharacterStatsObserver : MonoBehaviour {
 	/// </summary>
 	public void GetStats(stCharacter c, out int nHP, out int nATT, out int nDEF, out float fRNG) {
         stAdjutant adjutant = new stAdjutant();
-        adjutant.cEquipItems = new stAdjutantEquipItem[2];
+        adjutant.EquipItem = new stAdjutantEquipItem[2];
 
         stAdjutantData adjutantData = new stAdjutantData();
 

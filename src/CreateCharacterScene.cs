@@ -105,7 +105,7 @@ public class CreateCharacterScene : UIController
     public override void Awake()
     {
         DataManager.DebugLog("CreateCharScene Awake");
-        m_eSceneType = UIController.E_SCENE.eSCENE_CREATE_PLAYER;
+        m_eSceneType = E_SCENE.eSCENE_CREATE_PLAYER;
         InitLocalize();
         Init();
         nguiWidget.TabWei.onChange.Add(new EventDelegate(this, "OnChangeTab"));
@@ -409,7 +409,7 @@ public class CreateCharacterScene : UIController
         createChar.nGrade = nGrade;
         // If the player already owns this hero, the owned record replaces the template, so level,
         // grade and stats come from the player's own copy.
-        foreach (stCharacter character in DataManager.userInfo.listCharacter)
+        foreach (stCharacter character in DataManager.userInfo.arrChar)
         {
             if (character.strKey == createChar.strKey)
             {
@@ -469,7 +469,7 @@ public class CreateCharacterScene : UIController
 
         button.isEnabled = true;
 
-        foreach (stCharacter character in DataManager.userInfo.listCharacter)
+        foreach (stCharacter character in DataManager.userInfo.arrChar)
         {
             if (character.strKey == strHeroKey)
             {
@@ -487,7 +487,7 @@ public class CreateCharacterScene : UIController
             // account-level requirement.
             int limit = Mathf.Max(GetLimitAccountLevel(), GetCharNeedAccountLevel(createCharBasic));
 
-            if(DataManager.userInfo.nAccountLevel < limit)
+            if(DataManager.userInfo.accountLevel < limit)
             {
                 nguiWidget.buyLimitAccountLabel.text = string.Format(DataManager.TEXT("Need Account Level {0}"), limit);
                 button.isEnabled = false;
@@ -508,8 +508,8 @@ public class CreateCharacterScene : UIController
 
         // This is indexed by how many heroes are owned. Once the count passes the end of the list,
         // the last entry keeps applying.
-        if (DataManager.userInfo.listCharacter.Count < charNeedAccountLevelList.Count)
-            limit = charNeedAccountLevelList[DataManager.userInfo.listCharacter.Count];
+        if (DataManager.userInfo.arrChar.Count < charNeedAccountLevelList.Count)
+            limit = charNeedAccountLevelList[DataManager.userInfo.arrChar.Count];
         else
             limit = charNeedAccountLevelList[charNeedAccountLevelList.Count - 1];
 
@@ -615,7 +615,7 @@ public class CreateCharacterScene : UIController
     private int GetNeedBuyCharGold()
     {
         List<int> needBaseGold = DataManager.GetETC<int>("Account", "CharacterNeedGold");
-        int buyCharCount = DataManager.userInfo.listCharacter.Count;
+        int buyCharCount = DataManager.userInfo.arrChar.Count;
         int curBuyCharBasePrice = 0;
 
         stCharacterBasic charBasic;
@@ -630,7 +630,7 @@ public class CreateCharacterScene : UIController
         nguiWidget.createCharButtonLabel.text = DataManager.TEXT("Buy Character");
         List<int> needBaseGold = DataManager.GetETC<int>("Account", "CharacterNeedGold");
         int curBuyCharBasePrice = 0;
-        int buyCharCount = DataManager.userInfo.listCharacter.Count;
+        int buyCharCount = DataManager.userInfo.arrChar.Count;
         // While the owned-hero count is below the length of the gold price list, heroes cost gold.
         // After that the jewel list is indexed by the count beyond it. A hero's nonzero nPrice
         // overrides the list in either currency.
@@ -691,7 +691,7 @@ public class CreateCharacterScene : UIController
             return;
         }
 
-        if(DataManager.userInfo.nAccountLevel < (int)character.nNeedAccountLevel)
+        if(DataManager.userInfo.accountLevel < (int)character.nNeedAccountLevel)
         {
             string title = DataManager.TEXT("Buy Character");
             string message = DataManager.TEXT("Not enough account level.");
@@ -718,7 +718,7 @@ public class CreateCharacterScene : UIController
 
             if (nNeedBuyCharType == 0)
             {
-                if (DataManager.userInfo.nGold < nNeedBuyCharPrice)
+                if (DataManager.userInfo.gold < nNeedBuyCharPrice)
                 {
                     string title = DataManager.TEXT("Buy Character");
                     string message = DataManager.TEXT("Not enough gold.");
@@ -733,7 +733,7 @@ public class CreateCharacterScene : UIController
             }
             else
             {
-                if (DataManager.userInfo.nRuby < nNeedBuyCharPrice)
+                if (DataManager.userInfo.ruby < nNeedBuyCharPrice)
                 {
                     string title = DataManager.TEXT("Buy Character");
                     string message = DataManager.TEXT("Not enough ruby.");
@@ -758,7 +758,7 @@ public class CreateCharacterScene : UIController
     {
         // Closing does nothing until at least one hero is owned, which keeps a first-time player
         // on this screen.
-        if (DataManager.userInfo.listCharacter.Count == 0)
+        if (DataManager.userInfo.arrChar.Count == 0)
             return;
 
         for (int i = 0; i < nguiWidget.selectPlayerPanel.Length; ++i)
@@ -822,7 +822,7 @@ public class CreateCharacterScene : UIController
     private void OnFinisheCameraMove()
     {
         // Escape and the close button also do nothing while the player owns no heroes.
-        if (DataManager.userInfo.listCharacter.Count == 0)
+        if (DataManager.userInfo.arrChar.Count == 0)
             return;
 
         foreach (System.Collections.Generic.KeyValuePair<string, Player> each in dicHeroModel)
@@ -841,7 +841,7 @@ public class CreateCharacterScene : UIController
         Resources.UnloadUnusedAssets();
         System.GC.Collect();
 
-        if (m_SceneManager == null || !m_SceneManager.ReturnPrevScene())
+        if (parentController == null || !parentController.ReturnPrevScene())
         {
             NextScene(E_SCENE.eSCENE_LOBBY, 0);
         }
@@ -879,9 +879,9 @@ public class CreateCharacterScene : UIController
             // The local gold or ruby balance is lowered by the cached price once the server
             // reports success, before the top bar is refreshed.
             if (nNeedBuyCharType == 0)
-                DataManager.userInfo.nGold -= nNeedBuyCharPrice;
+                DataManager.userInfo.gold -= nNeedBuyCharPrice;
             else
-                DataManager.userInfo.nRuby -= nNeedBuyCharPrice;
+                DataManager.userInfo.ruby -= nNeedBuyCharPrice;
 
             if(NGUITopContainer.ms_cInstance != null)
             {
@@ -890,7 +890,7 @@ public class CreateCharacterScene : UIController
 
             // The first-creation event is sent only while no hero is owned yet, which is before
             // SCV_CreateCharData is called.
-            if (DataManager.userInfo.listCharacter.Count == 0)
+            if (DataManager.userInfo.arrChar.Count == 0)
                 IgaworksUnityPluginAOS.Adbrix.firstTimeExperience("FirstCreateCharacter");
 
             MainController.dataMgr.SCV_CreateCharData(proxy.text.Trim(new char[] { '\n' }));
@@ -907,7 +907,7 @@ public class CreateCharacterScene : UIController
 
     public void GotoHerosScene_Tutorial()
     {
-        if (m_SceneManager == null || !m_SceneManager.ReturnPrevScene())
+        if (parentController == null || !parentController.ReturnPrevScene())
         {
             NextScene(E_SCENE.eSCENE_LOBBY, 0);
         }

@@ -13,7 +13,7 @@ public class CutsceneScene : UIController
 	{		
 
 		DataManager.DebugLog("CutsceneScene Awake");
-		this.sceneType = E_SCENE.eSCENE_CUTSCENE;
+		this.m_eSceneType = E_SCENE.eSCENE_CUTSCENE;
 
 	}
 	public override void SetInfo(int sceneInfo)

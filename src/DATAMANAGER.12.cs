@@ -3,6 +3,8 @@ using System.Collections.Generic;
 
 public partial class DataManager : MonoBehaviour
 {
+    // The mail tab shown (0 normal, 1 war), sent as "goodKind" by the mail requests.
+    public static int m_nCurMailKind;
 
 
     // 정찰(골드소비)
@@ -602,6 +604,16 @@ public partial class DataManager : MonoBehaviour
 
         RequestPOST(strServerURL, dicPost, ptfCallback, true);
     }
+
+    // The user being visited (filled by the screen that reads the SCV_VisitUser reply), under the
+    // names the screens use.
+    public static VisitUserData visitUserData;
+    public static VisitUserData m_VisitUserData { get { return visitUserData; } set { visitUserData = value; } }
+    public static VisitUserData m_visitUserData { get { return visitUserData; } set { visitUserData = value; } }
+    public static VisitUserData VISIT_INFO_DATA { get { return visitUserData; } set { visitUserData = value; } }
+    public static VisitUserData s_Visit { get { return visitUserData; } set { visitUserData = value; } }
+    public static VisitUserData ࡕ { get { return visitUserData; } set { visitUserData = value; } }
+    public VisitUserData MyVisitUserData { get { return visitUserData; } set { visitUserData = value; } }
 
     // 친구 방문
     public void SCV_VisitUser(string strFriendId, HttpCallback ptfCallback )

@@ -57,6 +57,9 @@ public static int[] m_nBuffList { get { return UseBuffIndex; } }
 // Season of the heroes' gate, sent with every hero-gate request.
 public static int nCurrentHerosSeason;
 
+// Raised once the login request is posted, so the login is sent only once.
+bool bPacket_Flag_Login;
+
 //..
 public void SCV_ReqLogin(HttpCallback callback, string IOSGCBundleId = "", string IOSGCName = "", string IOSGCPublicKeyUrl = "", string IOSGCSignature = "", string IOSGCSalt = "", string IOSGCTimestamp = "", string KakaoID = "", string KakaoServiceID = "", 
             string KakaoUUID = "", string KakaoThumbImageURL = "", string KakaoProfileImageURL = "", string ZalvanorBindType = "", string ZalvanorBindID = "", string ZalvanorOemType = "")
@@ -276,7 +279,7 @@ public void SCV_ReqChangeNickName(string nickName, string authtoken, HttpCallbac
 	public void SCV_CreateCharData(string response) 
 	{
 		// Parses a CREATE_CHARACTER response. It expects the character under "characterData" and
-		// adds it to g_Character.
+		// adds it to the account's characters.
 		DebugLog( "SCV_CreateCharData : " + response );
 
 		JSONNode jsonNode_Base = JSON.Parse( response );
@@ -286,20 +289,20 @@ public void SCV_ReqChangeNickName(string nickName, string authtoken, HttpCallbac
 
 		character.ParseSCV(jsonNode);
 
-		g_Character.Add(character);
+		g_UserData.arrChar.Add(character);
 
 		// Shifts the three-name slot list down by one, so the newest character is at index 0 and
 		// the name that was at index 2 is dropped. Example: ["B","A",""] plus new "C" gives
 		// ["C","B","A"].
-		DataManagerMy.szChar[2] = DataManagerMy.szChar[1];
-		DataManagerMy.szChar[1] = DataManagerMy.szChar[0];
-		DataManagerMy.szChar[0] = character.strKey;
+		g_UserData.SelectedPlayerCharIds[2] = g_UserData.SelectedPlayerCharIds[1];
+		g_UserData.SelectedPlayerCharIds[1] = g_UserData.SelectedPlayerCharIds[0];
+		g_UserData.SelectedPlayerCharIds[0] = character.strKey;
 		
 		// Sends SELECT_CHARACTER by itself only for the first character, with a null callback.
 		// Later characters are left for the caller to select.
-		if(g_Character.Count == 1)
+		if(g_UserData.arrChar.Count == 1)
 		{
-            SCV_SelectCharacter(null, DataManagerMy.szChar[0], DataManagerMy.szChar[1], DataManagerMy.szChar[2]);
+            SCV_SelectCharacter(null, g_UserData.SelectedPlayerCharIds[0], g_UserData.SelectedPlayerCharIds[1], g_UserData.SelectedPlayerCharIds[2]);
         }
 	}
 	//..

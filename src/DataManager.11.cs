@@ -6,6 +6,8 @@ using System.Xml.Serialization;
 
 public partial class DataManager : MonoBehaviour
 {
+    // The market (store) kind that requests send as "goodKind".
+    public static int nGoodKind { get { return (int)eGoodKind; } }
 
     /// <summary>
     /// All promotion-of-old-item requests share the same fields and differ only in protocolNo.

@@ -5,6 +5,8 @@ using System.Xml.Serialization;
 
 public partial class DataManager : MonoBehaviour
 {
+    // The market (store) kind that requests send as "goodKind".
+    public static int m_intToolType { get { return (int)eGoodKind; } }
     ///===============================================================
     /// 영내 시설 
 

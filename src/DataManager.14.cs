@@ -6,9 +6,14 @@ using System.Collections.Generic;
 
 public partial class DataManager : MonoBehaviour
 {
+    // Market number and user (sign-in) type sent by the requests made without a session.
+    public static int m_nMarketNum { get { return (int)eGoodKind; } }
+    public static int m_nUserType { get { return (int)eUserType; } }
     // The guild the player belongs to, as last parsed from the server (Init clears it).
     public static stGuildData g_GuildData = new stGuildData();
     public stGuildData GuildInfo { get { return g_GuildData; } }
+    // This game's key at the publisher's web services (game service check, hot issues).
+    public const string GAME_KEY = "YOUR_GAME_KEY";
 
     public void SCV_GuildRemove( string strCorpsUid, DataManager.HttpCallback function )
     {
@@ -710,7 +715,7 @@ public partial class DataManager : MonoBehaviour
 		kData.Add("authToken"	, m_strAuthToken);
 		kData.Add("id"			, m_strUserKey);
 		
-		Dictionary<int, GuildWarTroopsInfo> platoonInfo = Platoon.dicGuildWarTroopsInfo;
+		Dictionary<int, GuildWarTroopsInfo> platoonInfo = Platoon.Soldiers;
 		string nName = string.Empty;
 		string myDeck = "[";
 		int nAddedCount = 0;
@@ -834,12 +839,12 @@ public partial class DataManager : MonoBehaviour
 			
 			myDeck += "[";
 
-			for(int j = 0; j < info.m_slGuildSquadMember.Count; j++)
+			for(int j = 0; j < info.m_Members.Count; j++)
 			{
 				// The cast to stSquadMember implies m_slGuildSquadMember holds elements typed more
 				// loosely than that struct. Every element must be a stSquadMember or the cast
 				// throws.
-				stSquadMember memberInfo = (stSquadMember)info.m_slGuildSquadMember[j];
+				stSquadMember memberInfo = (stSquadMember)info.m_Members[j];
 				
 				if(j > 0)
 					myDeck += ",";

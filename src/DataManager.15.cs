@@ -29,9 +29,9 @@ public partial class DataManager : MonoBehaviour
         // [{"id":"a1","PosX":3,"PosY":5},{"id":"b2","PosX":0,"PosY":1}]. The id is quoted and the
         // positions are written as bare numbers. An empty member list gives "[]".
         string strDeck = "[";
-        for( int i = 0 ; i < myMemberList.vMemberList.Count ; ++i){
+        for( int i = 0 ; i < myMemberList.m_Members.Count ; ++i){
             // The cast throws if an entry in vMemberList is not a stSquadMember.
-            stSquadMember sm = (stSquadMember)myMemberList.vMemberList[i];
+            stSquadMember sm = (stSquadMember)myMemberList.m_Members[i];
             // The comma goes before every element except the first, so the array never gets a
             // trailing comma.
             if( i > 0 )
@@ -48,8 +48,8 @@ public partial class DataManager : MonoBehaviour
         // The other squad uses exactly the same element format, so both arrays can be read the
         // same way.
         string strDeck2 = "[";
-        for( int i = 0 ; i < otherMemberList.vMemberList.Count ; ++i){
-            stSquadMember sm = (stSquadMember)otherMemberList.vMemberList[i];
+        for( int i = 0 ; i < otherMemberList.m_Members.Count ; ++i){
+            stSquadMember sm = (stSquadMember)otherMemberList.m_Members[i];
             if( i > 0 )
                 strDeck2 += ",";
 
@@ -696,7 +696,7 @@ public partial class DataManager : MonoBehaviour
         // runs. Changing it would also make foreach throw.
         foreach( stAdjutantEquipItem item in lstSubItem){
             count++;
-            strSubItems += item.strUid;
+            strSubItems += item._id;
             if( count < lstSubItem.Count)
                 strSubItems += ", ";
         }
@@ -735,7 +735,7 @@ public partial class DataManager : MonoBehaviour
         // For a single item the result is just its uid with no separator.
         foreach( stAdjutantEquipItem item in lstAdjutantItem){
             count++;
-            strUids += item.strUid;
+            strUids += item._id;
             if( count < lstAdjutantItem.Count)
                 strUids += ", ";
         }

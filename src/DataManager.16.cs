@@ -9,6 +9,26 @@ using System.Globalization;
 
 public partial class DataManager : MonoBehaviour
 {
+	// Reward, ranking, guild war and team buff tables filled by the readers in this piece.
+	public static Dictionary<int, stRankingReward> m_AdjutantBattleReward5Table = new Dictionary<int, stRankingReward>();
+	public static Dictionary<int, stRankingReward> m_AdjutantBattleReward15Table = new Dictionary<int, stRankingReward>();
+	public static Dictionary<int, stRankingReward> m_GeneralBattleReward = new Dictionary<int, stRankingReward>();
+	public static Dictionary<int, stRankingReward> m_GuildRanking = new Dictionary<int, stRankingReward>();
+	public static Dictionary<int, stRankingReward> m_GuildWarSeasonRewardTable = new Dictionary<int, stRankingReward>();
+	public static List<stGuardianFriendReward> m_GuardianFriendReward = new List<stGuardianFriendReward>();
+	public static List<stGuildWarDailyRewardList> m_GuildWarDailyRewardList = new List<stGuildWarDailyRewardList>();
+	public static Dictionary<string, GuildWarTimeData> m_GuildWarTimeTable = new Dictionary<string, GuildWarTimeData>();
+	public static Dictionary<int, stTeamBuff> m_TeamBuffTable = new Dictionary<int, stTeamBuff>();
+	public static Dictionary<int, stGuildFlag> m_GuildFlagList = new Dictionary<int, stGuildFlag>();
+	// The guardian friends' ranking rewards, searched by GetGuardianFriendsRankingReward.
+	public static List<stGuardianFriendReward> m_listGuardianFriendReward { get { return m_GuardianFriendReward; } }
+	// Promotion grades (ReadPromotionTable fills it), also read as PromotionDataTable.
+	public static Dictionary<int, stPromotionData> PromotionTable = new Dictionary<int, stPromotionData>();
+	public static Dictionary<int, stPromotionData> PromotionDataTable { get { return PromotionTable; } }
+	// The market (store) kind that requests send as "goodKind".
+	public static int m_eGoodsKind { get { return (int)eGoodKind; } }
+	// The downloaded table bundle, which the table readers load from when asked to.
+	public AssetBundle m_cContentsDataBundle { get { return bundleTable; } }
 	//--------------------------------------
 	// 수령 확인 요청
 	public void SCV_RewardReviewCheck( int nIndex, HttpCallback fnCallback )
@@ -112,15 +132,15 @@ public partial class DataManager : MonoBehaviour
 							
 							// Count and time are bounded separately in case the two arrays differ
 							// in length.
-							if( i < DataManager.Instance.m_rAccountData.BasicTicketCount.Length )
-								DataManager.Instance.m_rAccountData.BasicTicketCount[i] = nCount;
-							if( i < DataManager.Instance.m_rAccountData.BasicTicketTime.Length )
-								DataManager.Instance.m_rAccountData.BasicTicketTime[i] = kTime;
+							if( i < DataManager.Instance.m_rAccountData.tickets.Length )
+								DataManager.Instance.m_rAccountData.tickets[i] = nCount;
+							if( i < DataManager.Instance.m_rAccountData.ticketTime.Length )
+								DataManager.Instance.m_rAccountData.ticketTime[i] = kTime;
 							
-							if( i < DataManager.Instance.m_rAccountData.BasicTicketCount.Length )
-								DataManager.Instance.m_rAccountData.BasicTicketCount[i] = nCount;
-							if( i < DataManager.Instance.m_rAccountData.BasicTicketTime.Length )
-								DataManager.Instance.m_rAccountData.BasicTicketTime[i] = kTime;
+							if( i < DataManager.Instance.m_rAccountData.tickets.Length )
+								DataManager.Instance.m_rAccountData.tickets[i] = nCount;
+							if( i < DataManager.Instance.m_rAccountData.ticketTime.Length )
+								DataManager.Instance.m_rAccountData.ticketTime[i] = kTime;
 						}
 					}
 				}
@@ -347,13 +367,13 @@ public partial class DataManager : MonoBehaviour
 		{
 			stPromotionData data = new stPromotionData();
 		
-			data.ushGrade = (ushort)i;
-			data.sName = "Grade"+data.ushGrade.ToString(); 
+			data.m_Level = (ushort)i;
+			data.m_Name = "Grade"+data.m_Level.ToString(); 
 			data.nNeedLand = Tempdata[i]; 
 			// An existing grade is kept as it is, so calling this twice does not replace grade
 			// entries; the reward loops below still overwrite their fields.
-			if(!PromotionTable.ContainsKey(data.ushGrade))
-				PromotionTable.Add( data.ushGrade, data );
+			if(!PromotionTable.ContainsKey(data.m_Level))
+				PromotionTable.Add( data.m_Level, data );
 		}
 		Tempdata.Clear();	
 		Tempdata = GetETC<int>("Account", "PromotionRewardJewel");
@@ -365,11 +385,11 @@ public partial class DataManager : MonoBehaviour
 			// throws.
 			if (PromotionTable.TryGetValue((ushort)(i+1), out data))
 			{
-				data.nRewardJewel = Tempdata[i+1];
+				data.reward_ruby = Tempdata[i+1];
 				
 				// Writing the entry back under its own grade keeps the table consistent whether
 				// stPromotionData is a class or a struct.
-				PromotionTable[data.ushGrade] = data;
+				PromotionTable[data.m_Level] = data;
 			}
 		}	
 		Tempdata.Clear();	
@@ -379,9 +399,9 @@ public partial class DataManager : MonoBehaviour
 			stPromotionData data = null;
 			if (PromotionTable.TryGetValue((ushort)(i+1), out data))
 			{
-				data.nRewardGold = Tempdata[i+1];
+				data.reward_gold = Tempdata[i+1];
 				
-				PromotionTable[data.ushGrade] = data;
+				PromotionTable[data.m_Level] = data;
 			}
 		}
 			
@@ -394,7 +414,7 @@ public partial class DataManager : MonoBehaviour
 			{
 				data.nIncomeUp = Tempdata[i+1];
 				
-				PromotionTable[data.ushGrade] = data;
+				PromotionTable[data.m_Level] = data;
 			}
 		}
 			
@@ -421,11 +441,11 @@ public partial class DataManager : MonoBehaviour
 		cOut = null;
 		// Returns the first account buff of the dominion protect type; cOut stays null when none
 		// exists.
-		for(int i = 0; i < m_rAccountData.AccountBuffData.Count; i++)
+		for(int i = 0; i < m_rAccountData.arrAccountBuff.Count; i++)
 		{
-			if( ((stAccountBuff)m_rAccountData.AccountBuffData[i]).strEffectType == "EF_BUFF_DOMINION_PROTECT")
+			if( ((stAccountBuff)m_rAccountData.arrAccountBuff[i]).strEffectType == "EF_BUFF_DOMINION_PROTECT")
 			{
-				cOut = ((stAccountBuff)m_rAccountData.AccountBuffData[i]);
+				cOut = ((stAccountBuff)m_rAccountData.arrAccountBuff[i]);
 				return true;
 			}
 		}
@@ -433,11 +453,17 @@ public partial class DataManager : MonoBehaviour
 	}
 	#region 부하PVP
 
+	// The adjutant PVP battle being set up: the opponent's uid and both sides' adjutants.
+	public static AdjutantPVPInfo adjutantPVPInfo;
+
 	// PVP 부하 정보 반환
 	public AdjutantPVPInfo GetAdjutantPVPInfo()
 	{
-		return m_cAdjutantPVPInfo;
+		return adjutantPVPInfo;
 	}
+
+	// Orders adjutants by rarity; built on first use by SetAdjutantPVPList.
+	static Comparison<stAdjutant> AdjutantSort;
 
 	// PVP 부하 리스트 설정
 	public void SetAdjutantPVPList(List<stAdjutant> cAdjList, bool bAttack)
@@ -451,10 +477,10 @@ public partial class DataManager : MonoBehaviour
 			AdjutantSort = delegate(stAdjutant stData1, stAdjutant stData2)
 			{
 				stAdjutantData stAdjData1 = null;
-				if (!GetAdjutantData(stData1.nDataIndex, out stAdjData1))
+				if (!GetAdjutantData(stData1.strDefaultKey, out stAdjData1))
 					return 0;
 				stAdjutantData stAdjData2 = null;
-				if (!GetAdjutantData(stData2.nDataIndex, out stAdjData2))
+				if (!GetAdjutantData(stData2.strDefaultKey, out stAdjData2))
 					return 0;
 				return stAdjData1.ushRare.CompareTo(stAdjData2.ushRare);
 			};
@@ -546,17 +572,17 @@ public partial class DataManager : MonoBehaviour
 			if (strArr[0].Length == 0)
 				continue;
 			stRankingReward stData = new stRankingReward();
-			stData.nIndex = int.Parse(strArr[0]);
-			stData.nStartRank = int.Parse(strArr[1]);
-			stData.nEndRank = int.Parse(strArr[2]);
-			stData.nRiceS = int.Parse(strArr[3]);
-            stData.nRubyS = int.Parse(strArr[4]);
-            stData.nRiceA = int.Parse(strArr[5]);
-            stData.nRubyA = int.Parse(strArr[6]);
-			stData.strTitle = strArr[7];
+			stData.id = int.Parse(strArr[0]);
+			stData.rank_min = int.Parse(strArr[1]);
+			stData.rank_max = int.Parse(strArr[2]);
+			stData.item_1 = int.Parse(strArr[3]);
+            stData.item_1_count = int.Parse(strArr[4]);
+            stData.item_2 = int.Parse(strArr[5]);
+            stData.item_2_count = int.Parse(strArr[6]);
+			stData.main_title = strArr[7];
 			// Dictionary.Add throws on a repeated index, so each index must be unique in the file;
 			// int.Parse throws on a non-number and stops the whole load.
-			m_AdjutantBattleReward5Table.Add(stData.nIndex, stData);
+			m_AdjutantBattleReward5Table.Add(stData.id, stData);
 		}
 
 		cSR.Close();
@@ -604,15 +630,15 @@ public partial class DataManager : MonoBehaviour
 			if (strArr[0].Length == 0)
 				continue;
 			stRankingReward stData = new stRankingReward();
-			stData.nIndex = int.Parse(strArr[0]);
-			stData.nStartRank = int.Parse(strArr[1]);
-			stData.nEndRank = int.Parse(strArr[2]);
-			stData.nRiceS = int.Parse(strArr[3]);
-            stData.nRubyS = int.Parse(strArr[4]);
-            stData.nRiceA = int.Parse(strArr[5]);
-            stData.nRubyA = int.Parse(strArr[6]);
-			stData.strTitle = strArr[7];
-			m_AdjutantBattleReward15Table.Add(stData.nIndex, stData);
+			stData.id = int.Parse(strArr[0]);
+			stData.rank_min = int.Parse(strArr[1]);
+			stData.rank_max = int.Parse(strArr[2]);
+			stData.item_1 = int.Parse(strArr[3]);
+            stData.item_1_count = int.Parse(strArr[4]);
+            stData.item_2 = int.Parse(strArr[5]);
+            stData.item_2_count = int.Parse(strArr[6]);
+			stData.main_title = strArr[7];
+			m_AdjutantBattleReward15Table.Add(stData.id, stData);
 		}
 
 		cSR.Close();
@@ -660,15 +686,15 @@ public partial class DataManager : MonoBehaviour
 			if (strArr[0].Length == 0)
 				continue;
 			stRankingReward stData = new stRankingReward();
-			stData.nIndex = int.Parse(strArr[0]);
-			stData.nStartRank = int.Parse(strArr[1]);
-			stData.nEndRank = int.Parse(strArr[2]);
-			stData.nRiceS = int.Parse(strArr[3]);
-            stData.nRubyS = int.Parse(strArr[4]);
-            stData.nRiceA = int.Parse(strArr[5]);
-            stData.nRubyA = int.Parse(strArr[6]);
-			stData.strTitle = strArr[7];
-			m_GeneralBattleReward.Add(stData.nIndex, stData);
+			stData.id = int.Parse(strArr[0]);
+			stData.rank_min = int.Parse(strArr[1]);
+			stData.rank_max = int.Parse(strArr[2]);
+			stData.item_1 = int.Parse(strArr[3]);
+            stData.item_1_count = int.Parse(strArr[4]);
+            stData.item_2 = int.Parse(strArr[5]);
+            stData.item_2_count = int.Parse(strArr[6]);
+			stData.main_title = strArr[7];
+			m_GeneralBattleReward.Add(stData.id, stData);
 		}
 		cSR.Close();
 	}
@@ -715,15 +741,15 @@ public partial class DataManager : MonoBehaviour
 			if (strArr[0].Length == 0)
 				continue;
 			stRankingReward stData = new stRankingReward();
-			stData.nIndex = int.Parse(strArr[0]);
-			stData.nStartRank = int.Parse(strArr[1]);
-			stData.nEndRank = int.Parse(strArr[2]);
-			stData.nRiceS = int.Parse(strArr[3]);
-            stData.nRubyS = int.Parse(strArr[4]);
-            stData.nRiceA = int.Parse(strArr[5]);
-            stData.nRubyA = int.Parse(strArr[6]);
-			stData.strTitle = strArr[7];
-			m_GuildRanking.Add(stData.nIndex, stData);
+			stData.id = int.Parse(strArr[0]);
+			stData.rank_min = int.Parse(strArr[1]);
+			stData.rank_max = int.Parse(strArr[2]);
+			stData.item_1 = int.Parse(strArr[3]);
+            stData.item_1_count = int.Parse(strArr[4]);
+            stData.item_2 = int.Parse(strArr[5]);
+            stData.item_2_count = int.Parse(strArr[6]);
+			stData.main_title = strArr[7];
+			m_GuildRanking.Add(stData.id, stData);
 		}
 
 		cSR.Close();
@@ -842,17 +868,17 @@ public partial class DataManager : MonoBehaviour
 			if (strArr[0].Length == 0)
 				continue;
 			stRankingReward stData = new stRankingReward();
-			stData.nIndex = int.Parse(strArr[0]);
-			stData.nStartRank = int.Parse(strArr[1]);
-			stData.nEndRank = int.Parse(strArr[2]);
-			stData.nRiceS = int.Parse(strArr[3]);
-			stData.nRubyS = int.Parse(strArr[4]);
-			stData.nRiceA = int.Parse(strArr[5]);
+			stData.id = int.Parse(strArr[0]);
+			stData.rank_min = int.Parse(strArr[1]);
+			stData.rank_max = int.Parse(strArr[2]);
+			stData.item_1 = int.Parse(strArr[3]);
+			stData.item_1_count = int.Parse(strArr[4]);
+			stData.item_2 = int.Parse(strArr[5]);
 			// This table has 11 columns; columns 6, 8 and 9 are not read, and the title comes from
 			// column 10 rather than 7.
-			stData.nRubyA = int.Parse(strArr[7]);
-			stData.strTitle = strArr[10];
-			m_GuildWarSeasonRewardTable.Add(stData.nIndex, stData);
+			stData.item_2_count = int.Parse(strArr[7]);
+			stData.main_title = strArr[10];
+			m_GuildWarSeasonRewardTable.Add(stData.id, stData);
 		}
 		cSR.Close();
 	}
@@ -1018,23 +1044,23 @@ public partial class DataManager : MonoBehaviour
 			if (strArr[0].Length == 0)
 				continue;
 			stTeamBuff cData = new stTeamBuff();
-			cData.nTeamBuffIndex = int.Parse(strArr[0]);
-			cData.EFFECT_DESCRIPTION = strArr[1];
+			cData.m_Id = int.Parse(strArr[0]);
+			cData.m_Desc = strArr[1];
 			// Columns 2 to 6 hold the five deck effect methods.
-			cData.DeckEffectMethod = new string[5];
-			for(int i = 0; i < cData.DeckEffectMethod.Length; i ++)
+			cData.m_MemberName = new string[5];
+			for(int i = 0; i < cData.m_MemberName.Length; i ++)
 			{
-				cData.DeckEffectMethod[i] = strArr[i+2];
+				cData.m_MemberName[i] = strArr[i+2];
 			}
-			cData.EF_TYPE = new string[5];
-			cData.fEffectValue = new int[5];
-			for(int i = 0; i < cData.EF_TYPE.Length; i ++)
+			cData.m_BuffType = new string[5];
+			cData.m_BuffValue = new int[5];
+			for(int i = 0; i < cData.m_BuffType.Length; i ++)
 			{
 				// Effect type and value alternate in columns 7 to 16: slot i reads type from
 				// column 2i+7 and value from 2i+8, so slot 0 uses columns 7 and 8 and slot 4 uses
 				// 15 and 16.
-				cData.EF_TYPE[i] = strArr[i + (i*1) + 7];
-				cData.fEffectValue[i] = int.Parse(strArr[i + (i*1) + 8]);
+				cData.m_BuffType[i] = strArr[i + (i*1) + 7];
+				cData.m_BuffValue[i] = int.Parse(strArr[i + (i*1) + 8]);
 			}
 			// Columns 17 to 19 follow the five type and value pairs, which together with the index
 			// and description make the 20 columns checked above.
@@ -1042,7 +1068,7 @@ public partial class DataManager : MonoBehaviour
 			cData.MOVE_TYPE_ID = strArr[18];
 			cData.EFFECT_RANGE_ID = strArr[19];
 
-			m_TeamBuffTable.Add(cData.nTeamBuffIndex,cData);
+			m_TeamBuffTable.Add(cData.m_Id,cData);
 		}
 		cSR.Close();
 	}
@@ -1056,12 +1082,12 @@ public partial class DataManager : MonoBehaviour
 	{
         // Returns the value of the first slot whose type maps to the same define; a type that
         // appears in no slot gives 0.
-        for (int i = 0; i< TeamBuffTable.EF_TYPE.Length; i++)
+        for (int i = 0; i< TeamBuffTable.m_BuffType.Length; i++)
 		{
-			int nDTempIndex = DataManager.GetStringDefine(TeamBuffTable.EF_TYPE[i]);
+			int nDTempIndex = DataManager.GetStringDefine(TeamBuffTable.m_BuffType[i]);
 			if(nDTempIndex == nEF_TYPEId)
 			{
-				return TeamBuffTable.fEffectValue[i];
+				return TeamBuffTable.m_BuffValue[i];
 			}
  		}
 		return 0;

@@ -7,9 +7,34 @@ using Random = UnityEngine.Random;
 
 public partial class DataManager : MonoBehaviour
 {
-	// The adjutant wave battle the player is in (stage, play state, adjutants), made by the wave
-	// screen from the server's reply; null until that screen first reads one.
-	public static AdjutantMobWaveInfo adjutantMobWaveInfo;
+	// The tables this piece reads, keyed by their first column.
+	public static System.Collections.Generic.Dictionary<string, stGuardianBuff> _tableTableGuardianBuff = new System.Collections.Generic.Dictionary<string, stGuardianBuff>();
+	public static System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData> _tableTableAdjutantWaveTable = new System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData>();
+	public static System.Collections.Generic.Dictionary<int, stAttentEvent> _tableAttendEventReward = new System.Collections.Generic.Dictionary<int, stAttentEvent>();
+	public static System.Collections.Generic.Dictionary<int, stAttendEventAccum> _tableAttendEventAccumulation = new System.Collections.Generic.Dictionary<int, stAttendEventAccum>();
+	public static System.Collections.Generic.Dictionary<int, stBattleModeInfoData> _tableBattleModeInfoTable = new System.Collections.Generic.Dictionary<int, stBattleModeInfoData>();
+	public static System.Collections.Generic.Dictionary<int, CorpsWarCharacterLevelData> _tableTableCorpsWarCharacterLevel = new System.Collections.Generic.Dictionary<int, CorpsWarCharacterLevelData>();
+	public static System.Collections.Generic.Dictionary<int, stTroopsItemData> _tableTableTroopItemData = new System.Collections.Generic.Dictionary<int, stTroopsItemData>();
+	public static System.Collections.Generic.Dictionary<int, stCorpsWarWinReward> _tableTableCorpsWarReward = new System.Collections.Generic.Dictionary<int, stCorpsWarWinReward>();
+	public static System.Collections.Generic.Dictionary<int, stCorpsBuff> _tableTableCorpsBuff = new System.Collections.Generic.Dictionary<int, stCorpsBuff>();
+	public static System.Collections.Generic.Dictionary<int, stCorpsLandBuff> _tableTableCorpsLandBuff = new System.Collections.Generic.Dictionary<int, stCorpsLandBuff>();
+	public static System.Collections.Generic.Dictionary<int, stKakaoRewardData> _tableTableKakaoReward = new System.Collections.Generic.Dictionary<int, stKakaoRewardData>();
+	public static System.Collections.Generic.Dictionary<int, stEndPopup> _tableTableEndPopup = new System.Collections.Generic.Dictionary<int, stEndPopup>();
+	public static System.Collections.Generic.Dictionary<int, stReview> _tableTableReview = new System.Collections.Generic.Dictionary<int, stReview>();
+	public static System.Collections.Generic.Dictionary<int, stPackageManage> _tableTablePackageManage = new System.Collections.Generic.Dictionary<int, stPackageManage>();
+	public static System.Collections.Generic.Dictionary<int, stCouponEventData> _tableTableCouponEventData = new System.Collections.Generic.Dictionary<int, stCouponEventData>();
+	public static System.Collections.Generic.Dictionary<int, GuildWarFieldData> _tableTableGuildWarFieldData = new System.Collections.Generic.Dictionary<int, GuildWarFieldData>();
+	public static System.Collections.Generic.List<string> _tableTableAdjutantChoice = new System.Collections.Generic.List<string>();
+	public static System.Collections.Generic.List<stGuildAttend> _tableGuildAttendReward = new System.Collections.Generic.List<stGuildAttend>();
+	// Cutscene table rows, searched by mode.
+	public static System.Collections.Generic.List<stCutscene> _tableCutsceneList = new System.Collections.Generic.List<stCutscene>();
+	// The same tables under the names the screens read them by.
+	public static System.Collections.Generic.List<stGuildAttend> tkGuildAttendRewardDB { get { return _tableGuildAttendReward; } }
+	public static System.Collections.Generic.Dictionary<int, stCouponEventData> mCouponEventData { get { return _tableTableCouponEventData; } }
+	public static System.Collections.Generic.Dictionary<string, stGuardianBuff> m_dicGuardianBuff { get { return _tableTableGuardianBuff; } }
+	public static System.Collections.Generic.Dictionary<int, stAttendEventAccum> ms_astAttendEventAccum { get { return _tableAttendEventAccumulation; } }
+	// The adjutant wave battle the player is in, under the name the wave screen uses.
+	public static AdjutantMobWaveInfo adjutantMobWaveInfo { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
 
 	/// <summary>
 	/// Reads GuardianBuff into a dictionary keyed by the string in column 0. Column 1 is never
@@ -239,15 +264,15 @@ public partial class DataManager : MonoBehaviour
 			if (tokens[0].Length == 0)
 				continue;
 			var data = new stAttentEvent();
-			data.ResetDay = int.Parse(tokens[0]);
-			data.Description = tokens[2];
-			data.RewardID = tokens[3];
+			data.m_Day = int.Parse(tokens[0]);
+			data.m_Title = tokens[2];
+			data.m_RewardName = tokens[3];
 			data.RewardLevel = int.Parse(tokens[4]);
-			data.RewardQuantity = int.Parse(tokens[5]);
-			data.RewardType = tokens[6];
+			data.m_RewardCount = int.Parse(tokens[5]);
+			data.m_RewardType = tokens[6];
 			data.DepentCheckpoint = int.Parse(tokens[7]);
 			data.Rate = int.Parse(tokens[8]);
-			_tableAttendEventReward.Add(data.ResetDay, data);
+			_tableAttendEventReward.Add(data.m_Day, data);
 		}
 		reader.Close();
 	}
@@ -288,15 +313,15 @@ public partial class DataManager : MonoBehaviour
 			if (tokens[0].Length == 0)
 				continue;
 			var data = new stAttendEventAccum();
-			data.GotCount = int.Parse(tokens[0]);
+			data.m_Day = int.Parse(tokens[0]);
 			data.FirstCheckpoint = int.Parse(tokens[2]);
 			data.RewardInfoString = tokens[3];
-			data.RewardQuantity = int.Parse(tokens[4]);
+			data.m_RewardCount = int.Parse(tokens[4]);
 			data.SecondCheckpoint = int.Parse(tokens[5]);
 			data.RewardID = tokens[6];
 			data.RewardLevel = int.Parse(tokens[7]);
 			data.RewardRate = int.Parse(tokens[8]);
-			_tableAttendEventAccumulation.Add(data.GotCount, data);
+			_tableAttendEventAccumulation.Add(data.m_Day, data);
 		}
 		reader.Close();
 	}
@@ -446,10 +471,10 @@ public partial class DataManager : MonoBehaviour
 			if (tokens[0].Length == 0)
 				continue;
 			stTroopsItemData data = new stTroopsItemData();
-			data.SlotNum = int.Parse(tokens[0]);
-			data.ItemName = tokens[1];
+			data.m_Id = int.Parse(tokens[0]);
+			data.m_Name = tokens[1];
 			data.NeediFTN = tokens[2];
-			data.Grade = tokens[3];
+			data.m_Grade = tokens[3];
 			data.Passive = tokens[4];
 			// Column 5 is stored as the value GetStringDefine returns for that name, not as the
 			// raw string.
@@ -460,13 +485,13 @@ public partial class DataManager : MonoBehaviour
 			data.ElementValue = float.Parse(tokens[9]);
 			data.AI_Type = float.Parse(tokens[10]);
 			data.Crystal = int.Parse(tokens[11]);
-			data.AddHP = int.Parse(tokens[12]);
-			data.AddPower = float.Parse(tokens[13]);
-			data.ImageFile = tokens[14];
+			data.m_Hp = int.Parse(tokens[12]);
+			data.m_Attack = float.Parse(tokens[13]);
+			data.m_Icon = tokens[14];
 			data.Equipable = int.Parse(tokens[15]);
 			data.CouponCode = tokens[16];
 			data.NeedMeat = tokens[17];
-			_tableTableTroopItemData.Add(data.SlotNum, data);
+			_tableTableTroopItemData.Add(data.m_Id, data);
 		}
 		reader.Close();
 	}
@@ -977,16 +1002,16 @@ public partial class DataManager : MonoBehaviour
 			if (tokens[0].Length == 0)
 				continue;
 			var data = new stCouponEventData();
-			data.Index = int.Parse(tokens[0]);
-			data.Icon = tokens[1];
+			data.m_Id = int.Parse(tokens[0]);
+			data.couponIcon = tokens[1];
 			data.RequireRank = int.Parse(tokens[2]);
 			data.RequireDiamond = int.Parse(tokens[3]);
 			data.RequireGold = int.Parse(tokens[4]);	
-			data.RewardID = int.Parse(tokens[5]);
-			data.Message = tokens[6];
+			data.m_RewardId = int.Parse(tokens[5]);
+			data.m_Desc = tokens[6];
 			// Only 1 opens the event, and any other number means closed.
 			data.OpenEvent = int.Parse(tokens[7]) == 1 ? true : false;
-			_tableTableCouponEventData.Add(data.Index, data);
+			_tableTableCouponEventData.Add(data.m_Id, data);
 		}
 		reader.Close();
 	}

@@ -10,8 +10,8 @@ public partial class DataManager : MonoBehaviour
 	// title screen): every request is posted here.
 	public string strServerURL = string.Empty;
 
-	// Rows of the server list table, by kind (filled by the server list reader below).
-	public List<stServerList> m_serverList = new List<stServerList>();
+	// Rows of the server list table: all by name, and by kind (filled by the server list reader below).
+	public Dictionary<string, stServerList> m_serverList = new Dictionary<string, stServerList>();
 	public List<stServerList> m_chatServerList = new List<stServerList>();
 	public List<stServerList> m_pvpGeneralValueList = new List<stServerList>();
 	public List<stServerList> m_pvpValueList = new List<stServerList>();
@@ -358,7 +358,7 @@ public partial class DataManager : MonoBehaviour
 		{
 			assetName = "ServerAddressTAIWAN";
 		}
-		this.DebugLog("ReadServerList()");
+		DebugLog("ReadServerList()");
 		if (TKClientConfig.bKakao_Test)
 		{
 			assetName = "ServerAddressKakaoTest";
@@ -380,7 +380,7 @@ public partial class DataManager : MonoBehaviour
 		}
 		catch
 		{
-			this.DebugLogError("FileError");
+			DebugLogError("FileError");
 		}
 		TextAsset textAsset = null;
 		if (isBundle)
@@ -389,11 +389,11 @@ public partial class DataManager : MonoBehaviour
 		}
 		else
 		{
-			textAsset = (this.ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
+			textAsset = (ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
 		}
 		if (textAsset == null)
 		{
-			this.DebugLog("<color=orange>Can't read : " + assetName + "</color>");
+			DebugLog("<color=orange>Can't read : " + assetName + "</color>");
 			return;
 		}
 		this.m_serverList.Clear();
@@ -416,92 +416,92 @@ public partial class DataManager : MonoBehaviour
 					'\t'
 				});
 				stServerList stServerList;
-				stServerList.strServerName = array[0];
-				stServerList.strServerIP = array[1];
+				stServerList.m_ServerName = array[0];
+				stServerList.m_ServerIP = array[1];
 				stServerList.nPort = int.Parse(array[2]);
 				stServerList.nPvPType = int.Parse(array[3]);
-				stServerList.nCCU = 0;
+				stServerList.m_CurrentLoad = 0;
 				// The exact "GameServer" match is tested before the Contains checks. Names such as
 				// "RealGameServer1" therefore fall through to the next branch and do not set the
 				// URL.
-				if (stServerList.strServerName == "GameServer")
+				if (stServerList.m_ServerName == "GameServer")
 				{
 					if (TKClientConfig.bRootDir)
 					{
 						if (this.bHTTPS)
 						{
-							this.strServerURL = "https://" + stServerList.strServerIP + ":" + stServerList.nPort.ToString() + "/index";
+							this.strServerURL = "https://" + stServerList.m_ServerIP + ":" + stServerList.nPort.ToString() + "/index";
 						}
 						else
 						{
-							this.strServerURL = "http://" + stServerList.strServerIP + ":" + stServerList.nPort.ToString() + "/index";
+							this.strServerURL = "http://" + stServerList.m_ServerIP + ":" + stServerList.nPort.ToString() + "/index";
 						}
 					}
 					else if (this.bHTTPS)
 					{
-						this.strServerURL = "https://" + ClientSocket.getHostByName(stServerList.strServerIP) + ":" + stServerList.nPort.ToString() + "/index";
+						this.strServerURL = "https://" + ClientSocket.getHostByName(stServerList.m_ServerIP) + ":" + stServerList.nPort.ToString() + "/index";
 					}
 					else
 					{
-						this.strServerURL = "http://" + ClientSocket.getHostByName(stServerList.strServerIP) + ":" + stServerList.nPort.ToString() + "/index";
+						this.strServerURL = "http://" + ClientSocket.getHostByName(stServerList.m_ServerIP) + ":" + stServerList.nPort.ToString() + "/index";
 					}
-					this.DebugLog("<color=lime>strServerURL = " + this.strServerURL + "</color>");
+					DebugLog("<color=lime>strServerURL = " + this.strServerURL + "</color>");
 				}
-				else if (stServerList.strServerName.Contains("RealGameServer"))
+				else if (stServerList.m_ServerName.Contains("RealGameServer"))
 				{
 					stRealGameServer item = default(stRealGameServer);
-					item.strServerIP = stServerList.strServerIP;
+					item.strServerIP = stServerList.m_ServerIP;
 					item.nPort = stServerList.nPort;
 					// m_aryRGServer is not among the lists cleared above, so it is appended to on
 					// each call.
 					this.m_aryRGServer.Add(item);
 				}
-				else if (stServerList.strServerName.Contains("ChattingServer"))
+				else if (stServerList.m_ServerName.Contains("ChattingServer"))
 				{
 					this.m_chatServerList.Add(stServerList);
 					// For chat servers the fourth column is stored as the chat room base rather
 					// than a PvP type. ChattingServer1 becomes the default chat server.
-					if (stServerList.strServerName == "ChattingServer1")
+					if (stServerList.m_ServerName == "ChattingServer1")
 					{
-						this.m_chatServerName = stServerList.strServerName;
-						this.m_chatServerIP = stServerList.strServerIP;
+						this.m_chatServerName = stServerList.m_ServerName;
+						this.m_chatServerIP = stServerList.m_ServerIP;
 						this.m_chatServerPort = stServerList.nPort;
 						this.m_chatRoomBase = stServerList.nPvPType;
 					}
 				}
-				else if (stServerList.strServerName.Contains("PVPServer"))
+				else if (stServerList.m_ServerName.Contains("PVPServer"))
 				{
 					// Within each type the last row read sets the current name. PVPServer1, if
 					// present, then overrides it through SetPVPServer, whichever type it has.
 					if (stServerList.nPvPType == 1)
 					{
 						this.m_pvpGeneralValueList.Add(stServerList);
-						this.m_pvpGeneralServerName = stServerList.strServerName;
+						this.m_pvpGeneralServerName = stServerList.m_ServerName;
 					}
 					else if (stServerList.nPvPType == 0)
 					{
 						this.m_pvpValueList.Add(stServerList);
-						this.m_curGeneralPVPServerName = stServerList.strServerName;
+						this.m_curGeneralPVPServerName = stServerList.m_ServerName;
 					}
 					else if (stServerList.nPvPType == 2)
 					{
 						this.m_pvpGeneralFriendList.Add(stServerList);
-						this.m_pvpGeneralFriendServerName = stServerList.strServerName;
+						this.m_pvpGeneralFriendServerName = stServerList.m_ServerName;
 					}
-					if (stServerList.strServerName == "PVPServer1")
+					if (stServerList.m_ServerName == "PVPServer1")
 					{
-						this.SetPVPServer(stServerList.strServerName);
+						this.SetPVPServer(stServerList.m_ServerName);
 					}
 				}
 				// On a duplicate name the first row is kept in m_serverList. The per-kind lists
 				// above have already taken the duplicate.
-				if (!this.m_serverList.ContainsKey(stServerList.strServerName))
+				if (!this.m_serverList.ContainsKey(stServerList.m_ServerName))
 				{
-					this.m_serverList.Add(stServerList.strServerName, stServerList);
+					this.m_serverList.Add(stServerList.m_ServerName, stServerList);
 				}
 				else
 				{
-					this.DebugLogError("[ReadServerList] Same Key : " + stServerList.strServerName);
+					DebugLogError("[ReadServerList] Same Key : " + stServerList.m_ServerName);
 				}
 			}
 		}
@@ -513,7 +513,7 @@ public partial class DataManager : MonoBehaviour
 		for (int i = 0; i < this.m_chatServerList.Count; i++)
 		{
 			stServerList stServerList = (stServerList)this.m_chatServerList[i];
-			if (this.m_chatServerName == stServerList.strServerName)
+			if (this.m_chatServerName == stServerList.m_ServerName)
 			{
 				return i;
 			}
@@ -532,10 +532,10 @@ public partial class DataManager : MonoBehaviour
 		for (int i = 0; i < this.m_chatServerList.Count; i++)
 		{
 			stServerList stServerList = (stServerList)this.m_chatServerList[i];
-			if (stServerList.nCCU < num && stServerList.nCCU >= 0)
+			if (stServerList.m_CurrentLoad < num && stServerList.m_CurrentLoad >= 0)
 			{
 				result = i;
-				num = stServerList.nCCU;
+				num = stServerList.m_CurrentLoad;
 			}
 		}
 		return result;
@@ -561,7 +561,7 @@ public partial class DataManager : MonoBehaviour
 			i++;
 			i %= this.m_chatServerList.Count;
 			stServerList = (stServerList)this.m_chatServerList[i];
-			if (stServerList.nCCU < 3000)
+			if (stServerList.m_CurrentLoad < 3000)
 			{
 				flag = true;
 				break;
@@ -573,11 +573,11 @@ public partial class DataManager : MonoBehaviour
 			i = this.GetMinChatServerIndex();
 			stServerList = (stServerList)this.m_chatServerList[i];
 		}
-		int eTC = this.GetETC("Chat", "ServerChattingRoom");
-		this.SetChattingServer(stServerList.strServerName);
+		int eTC = GetETC("Chat", "ServerChattingRoom");
+		this.SetChattingServer(stServerList.m_ServerName);
 		// Strips the 14-character "ChattingServer" prefix and keeps the trailing number. For
 		// "ChattingServer3" this gives "3". A name without a numeric suffix makes int.Parse throw.
-		string text = stServerList.strServerName.Substring(14);
+		string text = stServerList.m_ServerName.Substring(14);
 		int nNum = int.Parse(text);
 		// Each server owns a block of eTC room numbers. With eTC = 10 and server 3, nMin = 20 and
 		// nMax = 29.
@@ -593,11 +593,11 @@ public partial class DataManager : MonoBehaviour
 		stServerList stServerList;
 		if (!this.m_serverList.TryGetValue(strServerName, out stServerList))
 		{
-			this.DebugLog("Can't Set Chatting Server : " + strServerName);
+			DebugLog("Can't Set Chatting Server : " + strServerName);
 			return;
 		}
 		this.m_chatServerName = strServerName;
-		this.m_chatServerIP = stServerList.strServerIP;
+		this.m_chatServerIP = stServerList.m_ServerIP;
 		this.m_chatServerPort = stServerList.nPort;
 		this.m_chatRoomBase = stServerList.nPvPType;
 	}
@@ -607,7 +607,7 @@ public partial class DataManager : MonoBehaviour
 		for (int i = 0; i < this.m_pvpGeneralValueList.Count; i++)
 		{
 			stServerList stServerList = (stServerList)this.m_pvpGeneralValueList[i];
-			if (this.m_pvpGeneralServerName == stServerList.strServerName)
+			if (this.m_pvpGeneralServerName == stServerList.m_ServerName)
 			{
 				return i;
 			}
@@ -625,10 +625,10 @@ public partial class DataManager : MonoBehaviour
 		for (int i = 0; i < this.m_pvpGeneralValueList.Count; i++)
 		{
 			stServerList stServerList = (stServerList)this.m_pvpGeneralValueList[i];
-			if (stServerList.nCCU < num && stServerList.nCCU >= 0)
+			if (stServerList.m_CurrentLoad < num && stServerList.m_CurrentLoad >= 0)
 			{
 				result = i;
-				num = stServerList.nCCU;
+				num = stServerList.m_CurrentLoad;
 			}
 		}
 		return result;
@@ -642,7 +642,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		int minDominionPVPServerIndex = this.GetMinDominionPVPServerIndex();
 		stServerList stServerList = (stServerList)this.m_pvpGeneralValueList[minDominionPVPServerIndex];
-		this.SetPVPServer(stServerList.strServerName);
+		this.SetPVPServer(stServerList.m_ServerName);
 	}
 
 	protected int GetMinGeneralPVPServerIndex()
@@ -652,10 +652,10 @@ public partial class DataManager : MonoBehaviour
 		for (int i = 0; i < this.m_pvpValueList.Count; i++)
 		{
 			stServerList stServerList = (stServerList)this.m_pvpValueList[i];
-			if (stServerList.nCCU < num && stServerList.nCCU >= 0)
+			if (stServerList.m_CurrentLoad < num && stServerList.m_CurrentLoad >= 0)
 			{
 				result = i;
-				num = stServerList.nCCU;
+				num = stServerList.m_CurrentLoad;
 			}
 		}
 		return result;
@@ -666,7 +666,7 @@ public partial class DataManager : MonoBehaviour
 		for (int i = 0; i < this.m_pvpValueList.Count; i++)
 		{
 			stServerList stServerList = (stServerList)this.m_pvpValueList[i];
-			if (this.m_curGeneralPVPServerName == stServerList.strServerName)
+			if (this.m_curGeneralPVPServerName == stServerList.m_ServerName)
 			{
 				return i;
 			}
@@ -687,8 +687,8 @@ public partial class DataManager : MonoBehaviour
 			return 0;
 		}
 		stServerList stServerList = (stServerList)this.m_pvpValueList[minGeneralPVPServerIndex];
-		this.SetPVPServer(stServerList.strServerName);
-		if (stServerList.nCCU > 500)
+		this.SetPVPServer(stServerList.m_ServerName);
+		if (stServerList.m_CurrentLoad > 500)
 		{
 			return -1;
 		}
@@ -702,10 +702,10 @@ public partial class DataManager : MonoBehaviour
 		for (int i = 0; i < this.m_pvpGeneralFriendList.Count; i++)
 		{
 			stServerList stServerList = (stServerList)this.m_pvpGeneralFriendList[i];
-			if (stServerList.nCCU < num && stServerList.nCCU >= 0)
+			if (stServerList.m_CurrentLoad < num && stServerList.m_CurrentLoad >= 0)
 			{
 				result = i;
-				num = stServerList.nCCU;
+				num = stServerList.m_CurrentLoad;
 			}
 		}
 		return result;
@@ -723,8 +723,8 @@ public partial class DataManager : MonoBehaviour
 			return 0;
 		}
 		stServerList stServerList = (stServerList)this.m_pvpGeneralFriendList[minFriendGeneralPVPServerIndex];
-		this.SetPVPServer(stServerList.strServerName);
-		if (stServerList.nCCU > 500)
+		this.SetPVPServer(stServerList.m_ServerName);
+		if (stServerList.m_CurrentLoad > 500)
 		{
 			return -1;
 		}
@@ -749,19 +749,19 @@ public partial class DataManager : MonoBehaviour
 		stServerList stServerList;
 		if (!this.m_serverList.TryGetValue(strServerName, out stServerList))
 		{
-			this.DebugLog("Can't Find Server : " + strServerName);
+			DebugLog("Can't Find Server : " + strServerName);
 			return;
 		}
 		// Every server-selection method reads nCCU. A negative value removes a server from the
 		// least-loaded search.
-		stServerList.nCCU = nCCU;
+		stServerList.m_CurrentLoad = nCCU;
 		this.m_serverList[strServerName] = stServerList;
 		for (int i = 0; i < this.m_chatServerList.Count; i++)
 		{
 			stServerList = (stServerList)this.m_chatServerList[i];
-			if (stServerList.strServerName == strServerName)
+			if (stServerList.m_ServerName == strServerName)
 			{
-				stServerList.nCCU = nCCU;
+				stServerList.m_CurrentLoad = nCCU;
 				this.m_chatServerList[i] = stServerList;
 				break;
 			}
@@ -769,9 +769,9 @@ public partial class DataManager : MonoBehaviour
 		for (int j = 0; j < this.m_pvpGeneralValueList.Count; j++)
 		{
 			stServerList = (stServerList)this.m_pvpGeneralValueList[j];
-			if (stServerList.strServerName == strServerName)
+			if (stServerList.m_ServerName == strServerName)
 			{
-				stServerList.nCCU = nCCU;
+				stServerList.m_CurrentLoad = nCCU;
 				this.m_pvpGeneralValueList[j] = stServerList;
 				break;
 			}
@@ -779,9 +779,9 @@ public partial class DataManager : MonoBehaviour
 		for (int k = 0; k < this.m_pvpValueList.Count; k++)
 		{
 			stServerList = (stServerList)this.m_pvpValueList[k];
-			if (stServerList.strServerName == strServerName)
+			if (stServerList.m_ServerName == strServerName)
 			{
-				stServerList.nCCU = nCCU;
+				stServerList.m_CurrentLoad = nCCU;
 				this.m_pvpValueList[k] = stServerList;
 				break;
 			}
@@ -789,9 +789,9 @@ public partial class DataManager : MonoBehaviour
 		for (int l = 0; l < this.m_pvpGeneralFriendList.Count; l++)
 		{
 			stServerList = (stServerList)this.m_pvpGeneralFriendList[l];
-			if (stServerList.strServerName == strServerName)
+			if (stServerList.m_ServerName == strServerName)
 			{
-				stServerList.nCCU = nCCU;
+				stServerList.m_CurrentLoad = nCCU;
 				this.m_pvpGeneralFriendList[l] = stServerList;
 				break;
 			}
@@ -805,11 +805,11 @@ public partial class DataManager : MonoBehaviour
 	/// </summary>
 	public void SetPVPServer(string strServerName)
 	{
-		this.DebugLog("<color=white>SetPVPServer : " + strServerName + "</color>");
+		DebugLog("<color=white>SetPVPServer : " + strServerName + "</color>");
 		stServerList stServerList;
 		if (!this.m_serverList.TryGetValue(strServerName, out stServerList))
 		{
-			this.DebugLog("Can't Set PVP Server : " + strServerName);
+			DebugLog("Can't Set PVP Server : " + strServerName);
 			return;
 		}
 		if (stServerList.nPvPType == 1)
@@ -824,7 +824,7 @@ public partial class DataManager : MonoBehaviour
 		{
 			this.m_curGeneralPVPServerName = strServerName;
 		}
-		this.m_PVPServerIP = stServerList.strServerIP;
+		this.m_PVPServerIP = stServerList.m_ServerIP;
 		this.m_PVPServerPort = stServerList.nPort;
 	}
 
@@ -835,7 +835,7 @@ public partial class DataManager : MonoBehaviour
 	public void ReadStageBuffTable(bool isBundle)
 	{
 		string assetName = "StageBuff";
-		this.DebugLog("ReadStageBuffTable()");
+		DebugLog("ReadStageBuffTable()");
 		this.m_stageBuffTable.Clear();
 		TextAsset textAsset = null;
 		if (isBundle)
@@ -844,11 +844,11 @@ public partial class DataManager : MonoBehaviour
 		}
 		else
 		{
-			textAsset = (this.ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
+			textAsset = (ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
 		}
 		if (textAsset == null)
 		{
-			this.DebugLog("<color=orange>Can't read : " + assetName + "</color>");
+			DebugLog("<color=orange>Can't read : " + assetName + "</color>");
 			return;
 		}
 		StringReader stringReader = new StringReader(textAsset.text);
@@ -881,7 +881,7 @@ public partial class DataManager : MonoBehaviour
 					stageBuff.strValueType = array[3];
 					// The define name must already be loaded, so this table has to be read after
 					// ReadStringDefineTable.
-					stageBuff.nStringIndex = this.GetStringDefine(array[4].Trim(new char[]
+					stageBuff.nStringIndex = GetStringDefine(array[4].Trim(new char[]
 					{
 						'"'
 					}));
@@ -903,7 +903,7 @@ public partial class DataManager : MonoBehaviour
 	public void ReadSlangWordTable(bool isBundle)
 	{
 		string assetName = "SlangWordTable";
-		this.DebugLog("ReadSlangWordTable()");
+		DebugLog("ReadSlangWordTable()");
 		this.m_slangList.Clear();
 		TextAsset textAsset = null;
 		if (isBundle)
@@ -912,11 +912,11 @@ public partial class DataManager : MonoBehaviour
 		}
 		else
 		{
-			textAsset = (this.ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
+			textAsset = (ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
 		}
 		if (textAsset == null)
 		{
-			this.DebugLog("<color=orange>Can't read : " + assetName + "</color>");
+			DebugLog("<color=orange>Can't read : " + assetName + "</color>");
 			return;
 		}
 		StringReader stringReader = new StringReader(textAsset.text);
@@ -940,7 +940,7 @@ public partial class DataManager : MonoBehaviour
 				string text2 = array[1].Replace("\\n", "\n");
 				if (this.m_slangList.Contains(text2))
 				{
-					this.DebugLogError("Already exists slang word = " + text2);
+					DebugLogError("Already exists slang word = " + text2);
 				}
 				else
 				{
@@ -957,12 +957,12 @@ public partial class DataManager : MonoBehaviour
 	public void ReadLoadingStringTable()
 	{
 		string path = "LoadingString";
-		this.DebugLog("ReadLoadingStringTable()");
+		DebugLog("ReadLoadingStringTable()");
 		this.m_loadingStringTable.Clear();
 		TextAsset textAsset = (TextAsset)Resources.Load(path, typeof(TextAsset));
 		if (textAsset == null)
 		{
-			this.DebugLog("<color=orange>Can't read : " + path + "</color>");
+			DebugLog("<color=orange>Can't read : " + path + "</color>");
 			return;
 		}
 		StringReader stringReader = new StringReader(textAsset.text);
@@ -988,7 +988,7 @@ public partial class DataManager : MonoBehaviour
 				string value = array[(int)this.currentLanguage].Replace("\\n", "\n");
 				if (this.m_loadingStringTable.ContainsKey(array[0]))
 				{
-					this.DebugLogError("Already exists string key = " + array[0]);
+					DebugLogError("Already exists string key = " + array[0]);
 				}
 				else
 				{
@@ -1012,7 +1012,7 @@ public partial class DataManager : MonoBehaviour
 	public void ReadStringTable(bool isBundle)
 	{
 		string assetName = "StringTable";
-		this.DebugLog("ReadStringTable()");
+		DebugLog("ReadStringTable()");
 		this.m_multiLanStringTable.Clear();
 		TextAsset textAsset = null;
 		if (isBundle)
@@ -1021,11 +1021,11 @@ public partial class DataManager : MonoBehaviour
 		}
 		else
 		{
-			textAsset = (this.ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
+			textAsset = (ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
 		}
 		if (textAsset == null)
 		{
-			this.DebugLog("<color=orange>Can't read : " + assetName + "</color>");
+			DebugLog("<color=orange>Can't read : " + assetName + "</color>");
 			return;
 		}
 		StringReader stringReader = new StringReader(textAsset.text);
@@ -1053,7 +1053,7 @@ public partial class DataManager : MonoBehaviour
 				}
 				else
 				{
-					this.DebugLogError(string.Concat(new string[]
+					DebugLogError(string.Concat(new string[]
 					{
 						"'",
 						array[0],
@@ -1066,7 +1066,7 @@ public partial class DataManager : MonoBehaviour
 				// the stored key has its quotes trimmed.
 				if (this.m_multiLanStringTable.ContainsKey(array[0]))
 				{
-					this.DebugLogError("Already exists string key = " + array[0]);
+					DebugLogError("Already exists string key = " + array[0]);
 				}
 				else
 				{
@@ -1089,7 +1089,7 @@ public partial class DataManager : MonoBehaviour
 	public void ReadGuardianRankingReward(bool isBundle)
 	{
 		string assetName = "GuardianReward_Damage";
-		this.DebugLog("ReadGuardianRankingReward()");
+		DebugLog("ReadGuardianRankingReward()");
 		this.m_guardRankingReward.Clear();
 		TextAsset textAsset = null;
 		if (isBundle)
@@ -1098,11 +1098,11 @@ public partial class DataManager : MonoBehaviour
 		}
 		else
 		{
-			textAsset = (this.ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
+			textAsset = (ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
 		}
 		if (textAsset == null)
 		{
-			this.DebugLog("<color=orange>Can't read : " + assetName + "</color>");
+			DebugLog("<color=orange>Can't read : " + assetName + "</color>");
 			return;
 		}
 		StringReader stringReader = new StringReader(textAsset.text);
@@ -1157,7 +1157,7 @@ public partial class DataManager : MonoBehaviour
 	public void ReadGuardianRewardPerDamage(bool isBundle)
 	{
 		string assetName = "GuardianReward_PerDamage";
-		this.DebugLog("ReadGuardianRewardPerDamage()");
+		DebugLog("ReadGuardianRewardPerDamage()");
 		this.m_guardRewardPerDamage.Clear();
 		TextAsset textAsset = null;
 		if (isBundle)
@@ -1166,11 +1166,11 @@ public partial class DataManager : MonoBehaviour
 		}
 		else
 		{
-			textAsset = (this.ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
+			textAsset = (ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
 		}
 		if (textAsset == null)
 		{
-			this.DebugLog("<color=orange>Can't read : " + assetName + "</color>");
+			DebugLog("<color=orange>Can't read : " + assetName + "</color>");
 			return;
 		}
 		StringReader stringReader = new StringReader(textAsset.text);
@@ -1227,7 +1227,7 @@ public partial class DataManager : MonoBehaviour
 	public void ReadAdjutantBookReward(bool isBundle)
 	{
 		string assetName = "AdjutantBookReward";
-		this.DebugLog("ReadAdjutantBookReward()");
+		DebugLog("ReadAdjutantBookReward()");
 		this.briefingRewardInfoDic.Clear();
 		TextAsset textAsset = null;
 		if (isBundle)
@@ -1236,11 +1236,11 @@ public partial class DataManager : MonoBehaviour
 		}
 		else
 		{
-			textAsset = (this.ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
+			textAsset = (ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
 		}
 		if (textAsset == null)
 		{
-			this.DebugLog("<color=orange>Can't read : " + assetName + "</color>");
+			DebugLog("<color=orange>Can't read : " + assetName + "</color>");
 			return;
 		}
 		StringReader stringReader = new StringReader(textAsset.text);
@@ -1295,7 +1295,7 @@ public partial class DataManager : MonoBehaviour
 	public void ReadHerosGate(bool isBundle)
 	{
 		string assetName = "HerosGate";
-		this.DebugLog("ReadHerosGate()");
+		DebugLog("ReadHerosGate()");
 		this.m_aryHerosGate.Clear();
 		TextAsset textAsset = null;
 		if (isBundle)
@@ -1304,11 +1304,11 @@ public partial class DataManager : MonoBehaviour
 		}
 		else
 		{
-			textAsset = (this.ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
+			textAsset = (ResourcesLoadTableAtPath(assetName, typeof(TextAsset)) as TextAsset);
 		}
 		if (textAsset == null)
 		{
-			this.DebugLog("<color=orange>Can't read : " + assetName + "</color>");
+			DebugLog("<color=orange>Can't read : " + assetName + "</color>");
 			return;
 		}
 		StringReader stringReader = new StringReader(textAsset.text);

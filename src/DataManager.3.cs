@@ -5,6 +5,16 @@ using System.Collections.Generic;
 
 public partial class DataManager : MonoBehaviour
 {
+    // The string define table (define name to code) and the item and skill tables, filled by the
+    // readers in this piece.
+    public static Dictionary<string, int> m_dicStringDefine = new Dictionary<string, int>();
+    public static Dictionary<int, stItemList> m_dicItemList = new Dictionary<int, stItemList>();
+    public static Dictionary<int, stItemList> m_dicItemListBySkillID = new Dictionary<int, stItemList>();
+    public static Dictionary<int, stSkillData> m_dicSkillData = new Dictionary<int, stSkillData>();
+    // Heroes' gate tables.
+    public static List<stHerosGateMapRate> m_dicHerosGateMapRate = new List<stHerosGateMapRate>();
+    public static List<stHerosGate> m_dicHerosGate2 = new List<stHerosGate>();
+    public static List<stHerosGateMapRate> m_dicHerosMapGate2 = new List<stHerosGateMapRate>();
 	public void ReadHerosMapGate(bool bFromBundle)
     {
         const string szPath = "HerosGateMapRate";
@@ -15,7 +25,7 @@ public partial class DataManager : MonoBehaviour
         TextAsset textAsset = null;
         if (bFromBundle)
         {
-            textAsset = (TextAsset)gManager.Load(szPath, typeof(TextAsset));
+            textAsset = (TextAsset)bundleTable.Load(szPath, typeof(TextAsset));
         }
         else
         {
@@ -87,7 +97,7 @@ public partial class DataManager : MonoBehaviour
         TextAsset textAsset = null;
         if (bFromBundle)
         {
-            textAsset = (TextAsset)gManager.Load(szPath, typeof(TextAsset));
+            textAsset = (TextAsset)bundleTable.Load(szPath, typeof(TextAsset));
         }
         else
         {
@@ -155,7 +165,7 @@ public partial class DataManager : MonoBehaviour
         TextAsset textAsset = null;
         if (bFromBundle)
         {
-            textAsset = (TextAsset)gManager.Load(szPath, typeof(TextAsset));
+            textAsset = (TextAsset)bundleTable.Load(szPath, typeof(TextAsset));
         }
         else
         {
@@ -219,7 +229,7 @@ public partial class DataManager : MonoBehaviour
         TextAsset textAsset = null;
         if (bFromBundle)
         {
-            textAsset = (TextAsset)gManager.Load(szPath, typeof(TextAsset));
+            textAsset = (TextAsset)bundleTable.Load(szPath, typeof(TextAsset));
         }
         else
         {
@@ -586,6 +596,9 @@ public partial class DataManager : MonoBehaviour
         m_nBOOST_PASSIVE                 = GetStringDefine("PASSIVE");
     }
 
+    // Set when the logout under way is for quitting the game.
+    public bool bIsApplicationQuit;
+
     public void Quit()
     {
         // On the title screen the game logs out first and leaves quitting to LogoutCallback. The
@@ -673,7 +686,7 @@ public partial class DataManager : MonoBehaviour
         TextAsset textAsset = null;
         if (bFromBundle)
         {
-            textAsset = (TextAsset)gManager.Load(szPath, typeof(TextAsset));
+            textAsset = (TextAsset)bundleTable.Load(szPath, typeof(TextAsset));
         }
         else
         {
@@ -824,7 +837,7 @@ public partial class DataManager : MonoBehaviour
         TextAsset textAsset = null;
         if (bFromBundle)
         {
-            textAsset = (TextAsset)gManager.Load(szPath, typeof(TextAsset));
+            textAsset = (TextAsset)bundleTable.Load(szPath, typeof(TextAsset));
         }
         else
         {

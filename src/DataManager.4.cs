@@ -7,6 +7,24 @@ using System.Security.Cryptography;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class DataManager : MonoBehaviour {
+    // Monster wave raid rows (five raids), read by the wave raid table reader.
+    public static stMonsterWaveRaidInfo[] sMobWaveRaidInfo = new stMonsterWaveRaidInfo[5];
+    // Tables read by this piece, kept for the static lookups below (GetBasicCharacter,
+    // GetHerosGate, TEXT, GetMobGroup, GetEpisode, ...).
+    public static Dictionary<string, stCharacterBasic> dicCharacterBasic = new Dictionary<string, stCharacterBasic>();
+    public static List<stHerosGate> listElfHerosGate = new List<stHerosGate>();
+    public static List<stHerosGate> listHumanHerosGate = new List<stHerosGate>();
+    public static Dictionary<string, string> dicUITextData = new Dictionary<string, string>();
+    public static Dictionary<string, string> dicLoadingString = new Dictionary<string, string>();
+    public static Dictionary<int, StageBuff> dicStageBuffData = new Dictionary<int, StageBuff>();
+    public static Dictionary<int, AdjutantBookReward> dicAdjutantReward = new Dictionary<int, AdjutantBookReward>();
+    public static Dictionary<int, stMobGroup> dicMobGroup = new Dictionary<int, stMobGroup>();
+    public static Dictionary<string, Dictionary<KeyValuePair<int, int>, stEpisode>> dicEpisodeDatas = new Dictionary<string, Dictionary<KeyValuePair<int, int>, stEpisode>>();
+    public static List<stMonsterWave> listMobWave = new List<stMonsterWave>();
+    public static List<stMonsterRaid> dicMobRaid = new List<stMonsterRaid>();
+    // Shown where a text key has no entry in the text tables.
+    public const string DEFINE_ERROR_TEXT = "[NO TEXT]";
+
     //[# CharacterBasic #]
     public void ReadCharacterBasicTable( bool bUseAssetBundle )
     {
@@ -479,9 +497,9 @@ public partial class DataManager : MonoBehaviour {
             // '}'.
             if ( arrListMobGroup[0] == "[GROUP]" )
             {
-                stMobGroup mobGroup;
-                mobGroup.nGroupID = int.Parse( arrListMobGroup[1] );
-                mobGroup.listMon = new ArrayList();
+                stMobGroup mobGroup = new stMobGroup();
+                mobGroup.m_Idx = int.Parse( arrListMobGroup[1] );
+                mobGroup.mList = new ArrayList();
                 mobGroup.nCount = 0;
                 mobGroup.bGiveUp = false;
 
@@ -492,10 +510,10 @@ public partial class DataManager : MonoBehaviour {
                 {
                     if ( strLineInfo[0] == '}' )
                     {
-                        mobGroup.nCount = mobGroup.listMon.Count;
+                        mobGroup.nCount = mobGroup.mList.Count;
                         // The group is stored only when its closing '}' is reached. Dictionary.Add
                         // throws if the same group ID appears twice.
-                        dicMobGroup.Add( mobGroup.nGroupID, mobGroup );
+                        dicMobGroup.Add( mobGroup.m_Idx, mobGroup );
                         break;
                     }
 
@@ -507,10 +525,10 @@ public partial class DataManager : MonoBehaviour {
                     // added, left with default values.
                     if ( arrListMobPosition[0].Length == 0 || arrListMobPosition[0] == "MOB" )
                     {
-                        mobPosition.MapObjType = 0;
-                        mobPosition.MonsterCol = arrListMobPosition[1];
-                        mobPosition.pos = new Vector3( float.Parse( arrListMobPosition[2] ), float.Parse( arrListMobPosition[3] ), float.Parse( arrListMobPosition[4] ) );
-                        mobPosition.rot = new Vector3( float.Parse( arrListMobPosition[5] ), float.Parse( arrListMobPosition[6] ), float.Parse( arrListMobPosition[7] ) );
+                        mobPosition.m_Type = 0;
+                        mobPosition.m_Name = arrListMobPosition[1];
+                        mobPosition.m_Pos = new Vector3( float.Parse( arrListMobPosition[2] ), float.Parse( arrListMobPosition[3] ), float.Parse( arrListMobPosition[4] ) );
+                        mobPosition.m_Rotation = new Vector3( float.Parse( arrListMobPosition[5] ), float.Parse( arrListMobPosition[6] ), float.Parse( arrListMobPosition[7] ) );
                         // Optional columns 8 and 9 hold posId and side. They are read only when
                         // there are at least 10 columns; otherwise posId is -1 and side is 1.
                         if ( arrListMobPosition.Length > 9 )
@@ -524,29 +542,29 @@ public partial class DataManager : MonoBehaviour {
                             mobPosition.side = 1;
                         }
 
-                        mobPosition.NextWaveTime = 1.0f;
+                        mobPosition.m_SpawnDelay = 1.0f;
                         mobPosition.MoveType = 0;
                     }
                     else if ( arrListMobPosition[0] == "ROLLING_STONE" )
                     {
                         DebugLog( "list2 Len : " + arrListMobPosition.Length );
 
-                        mobPosition.MapObjType = 1;
-                        mobPosition.MonsterCol = arrListMobPosition[1];
-                        mobPosition.pos = new Vector3( float.Parse( arrListMobPosition[2] ), float.Parse( arrListMobPosition[3] ), float.Parse( arrListMobPosition[4] ) );
-                        mobPosition.rot = new Vector3( float.Parse( arrListMobPosition[5] ), float.Parse( arrListMobPosition[6] ), float.Parse( arrListMobPosition[7] ) );
+                        mobPosition.m_Type = 1;
+                        mobPosition.m_Name = arrListMobPosition[1];
+                        mobPosition.m_Pos = new Vector3( float.Parse( arrListMobPosition[2] ), float.Parse( arrListMobPosition[3] ), float.Parse( arrListMobPosition[4] ) );
+                        mobPosition.m_Rotation = new Vector3( float.Parse( arrListMobPosition[5] ), float.Parse( arrListMobPosition[6] ), float.Parse( arrListMobPosition[7] ) );
                         mobPosition.posId = -1;
                         mobPosition.side = 1;
 
                         // Rolling stones use columns 8 and 9 for the wave delay and move type
                         // instead of posId and side.
-                        mobPosition.NextWaveTime = float.Parse( arrListMobPosition[8] );
+                        mobPosition.m_SpawnDelay = float.Parse( arrListMobPosition[8] );
                         mobPosition.MoveType = int.Parse( arrListMobPosition[9] );
                     }
 
                 
 
-                    mobGroup.listMon.Add( mobPosition );
+                    mobGroup.mList.Add( mobPosition );
                 }
             }
         }
@@ -940,8 +958,8 @@ public partial class DataManager : MonoBehaviour {
            
             
 
-            wave.nWaveID = int.Parse( arrWaveGroup[0] );
-            wave.strMob = arrWaveGroup[1].Trim( '"' );
+            wave.nIndex = int.Parse( arrWaveGroup[0] );
+            wave.strMobGenScript = arrWaveGroup[1].Trim( '"' );
             // Each wave holds four mob/timing pairs, read from columns 2 to 9.
             wave.arrMobs = new int[4];
             wave.arrMobSpawnTiming = new int[4];
@@ -1010,14 +1028,14 @@ public partial class DataManager : MonoBehaviour {
             if ( arrMobRaid[0].Length == 0 )
                 continue;
             
-            stMonsterRaid raid;
-            raid.nObjIndex = int.Parse( arrMobRaid[0] );
+            stMonsterRaid raid = new stMonsterRaid();
+            raid.nIndex = int.Parse( arrMobRaid[0] );
             raid.strMob = arrMobRaid[1].Trim( '"' );
             raid.strWalkType = arrMobRaid[2].Trim( '"' );
-            raid.fSpawnPos_X = float.Parse( arrMobRaid[3] );
-            raid.fSpawnPos_Z = float.Parse( arrMobRaid[4] );
+            raid.fStartX = float.Parse( arrMobRaid[3] );
+            raid.fStartZ = float.Parse( arrMobRaid[4] );
             raid.fSpawnRot_Y = float.Parse( arrMobRaid[5] );
-            raid.strSubType = arrMobRaid[6].Trim( '"' );
+            raid.strType = arrMobRaid[6].Trim( '"' );
             
             dicMobRaid.Add( raid );
         }

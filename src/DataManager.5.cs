@@ -7,6 +7,39 @@ using SimpleJSON;
 
 public partial class DataManager : MonoBehaviour
 {
+    // The scenario stage picked on the map screen (SelectMapScene sets the difficulty before it
+    // starts the stage), under the names the result and reward screens read.
+    public static int m_curDifficulty;
+    public static int m_curEpisode;
+    public static int m_nChapter;
+    public static int m_nSelDifficulty { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
+    public static int m_nEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
+
+    // Auto play: the game result screen collects rewards while a replay batch runs, and ends it.
+    public bool m_bAutoPlay { get { return autoReplay.bReplaying; } }
+    public void Stop(bool bInitStageReward) { autoReplay.Stop(bInitStageReward); }
+
+    // The mob raid (guardian) row found by GetMobRaidInfo for the raid being fought.
+    public static stMonsterRaid stMobRaidInfo;
+
+    // The adjutant mob wave being played (its AI deck and state).
+    public static AdjutantMobWaveInfo m_AdjutantMobWaveInfo;
+    public static AdjutantMobWaveInfo ࣀ { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
+
+    // The downloaded table bundle, which the table readers load from when asked to.
+    public AssetBundle ࡊ { get { return bundleTable; } }
+    // Upgrade table: per item class type, the 11 grade rows (ReadUpgradeTable fills it).
+    public static Dictionary<string, stUpgrade[]> m_dicUpgradeTable = new Dictionary<string, stUpgrade[]>();
+    public static Dictionary<string, stUpgrade[]> ࠉ { get { return m_dicUpgradeTable; } }
+    // Mob index to mob key (ReadMobDataTable fills it beside dicMobData).
+    public static Dictionary<int, string> m_dicMobIndexKey = new Dictionary<int, string>();
+    public static Dictionary<int, string> ࢳ { get { return m_dicMobIndexKey; } }
+    // The mob raid table searched by GetMobRaidInfo.
+    public static List<stMonsterRaid> ࡦ { get { return dicMobRaid; } }
+
+    // The guild data under the name the guild attendance screens read.
+    public static ref stGuildData tkPlayerGuildInfo { get { return ref g_GuildData; } }
+
     /// <summary>
     /// Reads the box table into per-nation episode maps keyed by (month, raid series). Only each
     /// episode's m_arrAge list is filled here; m_arrStage is created empty and filled elsewhere.
@@ -77,10 +110,10 @@ public partial class DataManager : MonoBehaviour
             }
 
             Dictionary<KeyValuePair<int, int>, stEpisode> DicEpisodeOfNation;
-            if( !ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+            if( !dicEpisodeDatas.TryGetValue(nation, out DicEpisodeOfNation))
             {
                 DicEpisodeOfNation = new Dictionary<KeyValuePair<int, int>, stEpisode>();
-                ࡸ.Add(nation, DicEpisodeOfNation);
+                dicEpisodeDatas.Add(nation, DicEpisodeOfNation);
             }
 
             int raidseriesid                = int.Parse( columns[ 0] );
@@ -101,11 +134,11 @@ public partial class DataManager : MonoBehaviour
             stStageItemDrop stageItemDrop   = new stStageItemDrop();
 
 			stageItemDrop.m_index           = int.Parse( columns[1] );
-            stageItemDrop.m_rate_grade[0]   = int.Parse( columns[4] );
-            stageItemDrop.m_rate_grade[1]   = int.Parse( columns[5] );
-            stageItemDrop.m_rate_grade[2]   = int.Parse( columns[6] );
-            stageItemDrop.m_rate_candidate[0] = int.Parse( columns[7] );
-            stageItemDrop.m_rate_candidate[1] = int.Parse( columns[8] );
+            stageItemDrop.MobCount[0]   = int.Parse( columns[4] );
+            stageItemDrop.MobCount[1]   = int.Parse( columns[5] );
+            stageItemDrop.MobCount[2]   = int.Parse( columns[6] );
+            stageItemDrop.MobLvCount[0] = int.Parse( columns[7] );
+            stageItemDrop.MobLvCount[1] = int.Parse( columns[8] );
 
 			// Each grade takes 15 columns and each slot takes 3. For example, grade 1, slot 2
 			// starts at 9 + 6 + 15 = 30, giving item id 30, number 31 and rate 32. The last slot,
@@ -114,9 +147,9 @@ public partial class DataManager : MonoBehaviour
 			{
                 for (int slot_index = 0; slot_index < 5; slot_index++)  // 슬롯 인덱스 
                 {
-                    stageItemDrop.m_box_info[gradeIndex, slot_index].itemid     = int.Parse( columns[ 9 + slot_index * 3 + gradeIndex * 3 * 5] );
-                    stageItemDrop.m_box_info[gradeIndex, slot_index].itemnumber = columns[10 + slot_index *  3 + gradeIndex *  3 * 5].Trim('"');
-                    stageItemDrop.m_box_info[gradeIndex, slot_index].itemRate   = int.Parse( columns[11 + slot_index * 3 + gradeIndex * 3 * 5] );
+                    stageItemDrop.sData[gradeIndex, slot_index].itemid     = int.Parse( columns[ 9 + slot_index * 3 + gradeIndex * 3 * 5] );
+                    stageItemDrop.sData[gradeIndex, slot_index].itemnumber = columns[10 + slot_index *  3 + gradeIndex *  3 * 5].Trim('"');
+                    stageItemDrop.sData[gradeIndex, slot_index].itemRate   = int.Parse( columns[11 + slot_index * 3 + gradeIndex * 3 * 5] );
                 }
 			}
             _stEpisode.m_arrAge.Add(stageItemDrop);
@@ -134,7 +167,7 @@ public partial class DataManager : MonoBehaviour
     {
         DebugLog("ReadDialog()");
 
-		cie.Clear();
+		dicDialog.Clear();
 		
 		string path = "Dialog";
 		
@@ -194,17 +227,17 @@ public partial class DataManager : MonoBehaviour
             stDialog data = new stDialog();
             data.talkStartIndex = columns[0].Trim('"');
             data.talkEndIndex   = columns[1].Trim('"');
-            data.talkStreamIndex= columns[2].Trim('"');
-            data.aStreams       = new stDialogItem[dataCount];
+            data.m_Name= columns[2].Trim('"');
+            data.m_Items       = new stDialogItem[dataCount];
             for (int i=0;i<dataCount;i++)
             {
                 stDialogItem item = new stDialogItem();
-                item.talkerIndex    = int.Parse( columns[i*3+3] );
-                item.talkString     = columns[i*3+4].Trim('"');
+                item.m_Index    = int.Parse( columns[i*3+3] );
+                item.m_Text     = columns[i*3+4].Trim('"');
                 item.talkNextStream = columns[i*3+5].Trim('"');
-                data.aStreams[i] = item;
+                data.m_Items[i] = item;
             }
-            cie.Add(data.talkStreamIndex, data);
+            dicDialog.Add(data.m_Name, data);
 		}
 		
 		sr.Close();
@@ -212,7 +245,7 @@ public partial class DataManager : MonoBehaviour
 
 	public static bool GetDialog( string talkStreamIndex, out stDialog talker )
     {
-		if ( cie.TryGetValue( talkStreamIndex, out talker ) )
+		if ( dicDialog.TryGetValue( talkStreamIndex, out talker ) )
         {
 			return true;
 		}
@@ -228,9 +261,9 @@ public partial class DataManager : MonoBehaviour
 	{
 		for (int i = 0; i < ࡦ.Count; i++)
 		{
-			if ( ( (stMonsterRaid)ࡦ[i] ).monster_name == raidMonsterName )
+			if ( ( (stMonsterRaid)ࡦ[i] ).strMob == raidMonsterName )
 			{
-				if ( ( (stMonsterRaid)ࡦ[i] ).monID == raidMonsterID )
+				if ( ( (stMonsterRaid)ࡦ[i] ).nIndex == raidMonsterID )
 				{
 					stData = (stMonsterRaid)ࡦ[i];
 					return true;
@@ -244,14 +277,14 @@ public partial class DataManager : MonoBehaviour
 
 
 	/// <summary>
-	/// Searches only the stage list chosen by the last SetEpisode. It throws if that call left cib
+	/// Searches only the stage list chosen by the last SetEpisode. It throws if that call left arrCurrentStage
 	/// null.
 	/// </summary>
 	public static stStage GetStageInfo( int stage )
 	{
-		for(int i = 0; i < cib.Count; i++)
+		for(int i = 0; i < arrCurrentStage.Count; i++)
 		{
-			stStage stageInfo = (stStage)cib[i];
+			stStage stageInfo = (stStage)arrCurrentStage[i];
 			if( stageInfo.nIndex == stage )
 			{
 				return stageInfo;
@@ -259,21 +292,21 @@ public partial class DataManager : MonoBehaviour
 		}
 
 		//NOTE : 해당 스테이지 정보를 찾지 못했을 경우 초기화
-		cif.mstage = 0;
-		cif.mstageID = 0;
-		cif.mstageType = 0;
-		cif.raidName = string.Empty;
-		cif.onlystageName = string.Empty;
-		cif.script_ID = string.Empty;
+		emptyStage.nIndex = 0;
+		emptyStage.nSceneIndex = 0;
+		emptyStage.nStageType = 0;
+		emptyStage.raidName = string.Empty;
+		emptyStage.strStageNameKey = string.Empty;
+		emptyStage.strMobGenScript = string.Empty;
 
 		DebugLog("<color=lime>Can't find stage : " + stage + "</color>");
 		
-		return cif;
+		return emptyStage;
 	}
 
     /// <summary>
     /// Selects the current series and its stage and drop lists. On any miss both lists are set to
-    /// null, while cia keeps its old value.
+    /// null, while currentEpisode keeps its old value.
     /// </summary>
     public static void SetEpisode(string nation, int month, int serise)
     {
@@ -288,14 +321,14 @@ public partial class DataManager : MonoBehaviour
         Dictionary<KeyValuePair<int, int>, stEpisode> DicEpisodeOfNation;
         // An unknown nation falls back to "NONE". Only if that is also missing does the lookup
         // fail.
-        if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+        if (!DataManager.dicEpisodeDatas.TryGetValue(nation, out DicEpisodeOfNation))
         {
             nation= "NONE";
 
-            if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+            if (!DataManager.dicEpisodeDatas.TryGetValue(nation, out DicEpisodeOfNation))
             {
-                cib = null;
-                cic = null;
+                arrCurrentStage = null;
+                arrCurrentItemDrop = null;
                 return;
             }
         }
@@ -305,13 +338,13 @@ public partial class DataManager : MonoBehaviour
         KeyValuePair<int, int> _key = new KeyValuePair<int, int>(month,serise);
         if (!DicEpisodeOfNation.TryGetValue(_key, out _stEpisode))
         {
-            cib = null;
-            cic = null;
+            arrCurrentStage = null;
+            arrCurrentItemDrop = null;
             return;
         }
-        cia = serise;
-        cib       = _stEpisode.m_arrStage;
-        cic  = _stEpisode.m_arrAge;
+        currentEpisode = serise;
+        arrCurrentStage       = _stEpisode.m_arrStage;
+        arrCurrentItemDrop  = _stEpisode.m_arrAge;
     }
 
     /// <summary>
@@ -327,11 +360,11 @@ public partial class DataManager : MonoBehaviour
         }
 
         Dictionary<KeyValuePair<int, int>, stEpisode> DicEpisodeOfNation;
-        if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+        if (!DataManager.dicEpisodeDatas.TryGetValue(nation, out DicEpisodeOfNation))
         {
             nation = "NONE";
 
-            if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+            if (!DataManager.dicEpisodeDatas.TryGetValue(nation, out DicEpisodeOfNation))
             {
                 _out = new stEpisode();
                 return false;
@@ -348,7 +381,7 @@ public partial class DataManager : MonoBehaviour
     public static bool GetNation(string nation, out Dictionary<KeyValuePair<int, int>, stEpisode> _out)
     {
 
-        if (!DataManager.ࡸ.TryGetValue(nation, out _out))
+        if (!DataManager.dicEpisodeDatas.TryGetValue(nation, out _out))
         {
             return false;
         }
@@ -356,14 +389,14 @@ public partial class DataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Searches only the drop list chosen by SetEpisode. It throws if cic is null. On a miss it
-    /// returns the shared cig with m_index 0.
+    /// Searches only the drop list chosen by SetEpisode. It throws if arrCurrentItemDrop is null. On a miss it
+    /// returns the shared emptyStageItemDrop with m_index 0.
     /// </summary>
     public static stStageItemDrop GetStageItemDrop( int stageDropIndex )
 	{
-		for ( int i = 0; i < cic.Count; i++ )
+		for ( int i = 0; i < arrCurrentItemDrop.Count; i++ )
 		{
-			stStageItemDrop stageItemDrop = (stStageItemDrop)cic[i];
+			stStageItemDrop stageItemDrop = (stStageItemDrop)arrCurrentItemDrop[i];
 			
 			if ( stageItemDrop.m_index == stageDropIndex )
 			{
@@ -372,9 +405,9 @@ public partial class DataManager : MonoBehaviour
 		}
 		
 		//NOTE : 해당 스테이지 드랍 정보를 찾지 못했을 경우 초기화
-		cig.m_index = 0;
+		emptyStageItemDrop.m_index = 0;
 		
-		return cig;
+		return emptyStageItemDrop;
 	}
 
     /// <summary>
@@ -389,10 +422,10 @@ public partial class DataManager : MonoBehaviour
             nation = "NONE";
         }
         Dictionary<KeyValuePair<int, int>, stEpisode> DicEpisodeOfNation;
-        if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+        if (!DataManager.dicEpisodeDatas.TryGetValue(nation, out DicEpisodeOfNation))
         {
             nation = "NONE";
-            if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+            if (!DataManager.dicEpisodeDatas.TryGetValue(nation, out DicEpisodeOfNation))
             {
                 DebugLogError("[GetStageName] Nation not found = " + nation + ", " + episode + ", " + stageID);
                 return string.Empty;
@@ -431,10 +464,10 @@ public partial class DataManager : MonoBehaviour
             nation = "NONE";
         }
         Dictionary<KeyValuePair<int, int>, stEpisode> DicEpisodeOfNation;
-        if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+        if (!DataManager.dicEpisodeDatas.TryGetValue(nation, out DicEpisodeOfNation))
         {
             nation = "NONE";
-            if (!DataManager.ࡸ.TryGetValue(nation, out DicEpisodeOfNation))
+            if (!DataManager.dicEpisodeDatas.TryGetValue(nation, out DicEpisodeOfNation))
             {
                 DebugLogError("[GetStageName] Nation not found = " + nation + ", " + episode + ", " + stageID);
                 return -1;
@@ -481,6 +514,19 @@ public partial class DataManager : MonoBehaviour
     {
         return TEXT("Episode" + episode + "_Name");
     }
+    // The series SetEpisode picked last, with its stage list and item drop list (both null when
+    // the pick failed); GetStageInfo and GetStageItemDrop search them and answer a cleared entry
+    // on a miss.
+    public static int currentEpisode;
+    public static ArrayList arrCurrentStage;
+    public static ArrayList arrCurrentItemDrop;
+    static stStage emptyStage = new stStage();
+    static stStageItemDrop emptyStageItemDrop = new stStageItemDrop();
+    // Tables read by this piece: dialogs by talk stream, monsters by code, mounts by index.
+    public static Dictionary<string, stDialog> dicDialog = new Dictionary<string, stDialog>();
+    public static Dictionary<string, stMobData> dicMobData = new Dictionary<string, stMobData>();
+    public static Dictionary<int, stMount> dicMountData = new Dictionary<int, stMount>();
+
     // Level ceilings of the experience tables: every grade's own maximum (the ETC lists
     // "GradeMaxLevel" and "AdjutantMaxLevel") lies below them.
     public const int CHARACTER_MAX_LEVEL = 100;
@@ -682,7 +728,7 @@ public partial class DataManager : MonoBehaviour
 				continue;
 			}
 				
-			arrUpgrade[idx].index	= idx;
+			arrUpgrade[idx].nGrade	= idx;
 			arrUpgrade[idx].grade	= columns[2].Trim( new char[] { ' ', '"' } );
 			arrUpgrade[idx].gradeExp= int.Parse( columns[3] );
 
@@ -693,13 +739,13 @@ public partial class DataManager : MonoBehaviour
 			arrUpgrade[idx].value_dec_0 = int.Parse( columns[7] );
 
 			//NOTE : 조건 추가
-			arrUpgrade[idx].condition_up = new int[10];
-            arrUpgrade[idx].condition_down = new int[10];
+			arrUpgrade[idx].nItem = new int[10];
+            arrUpgrade[idx].nItemCount = new int[10];
 
             for ( int i = 0; i < 10; i++ )
             {
-                arrUpgrade[idx].condition_up[i]   = int.Parse( columns[8 + i * 2] );
-                arrUpgrade[idx].condition_down[i] = int.Parse( columns[9 + i * 2] );
+                arrUpgrade[idx].nItem[i]   = int.Parse( columns[8 + i * 2] );
+                arrUpgrade[idx].nItemCount[i] = int.Parse( columns[9 + i * 2] );
             }
 		}
 		
@@ -771,7 +817,7 @@ public partial class DataManager : MonoBehaviour
 				continue;
 			}
 			
-			stSummonTargetAbility data;
+			stSummonTargetAbility data = new stSummonTargetAbility();
 			
 			data.id             = columns[0].Trim( new char[] { ' ', '"' } );
 			data.customTurn     = int.Parse( columns[1] );
@@ -792,7 +838,7 @@ public partial class DataManager : MonoBehaviour
     {
         DebugLog("ReadMobDataTable()");
 
-        cgw.Clear();
+        dicMobData.Clear();
 		ࢳ.Clear();
 		
 		string path = "MobTable";
@@ -887,7 +933,7 @@ public partial class DataManager : MonoBehaviour
 
 			// A repeated key throws here, before the index check. A repeated index only logs, and
 			// the first key stays mapped.
-			cgw.Add(data.code, data);
+			dicMobData.Add(data.code, data);
 
 			if ( !ࢳ.ContainsKey( data.m_index ) )
 			{
@@ -913,7 +959,7 @@ public partial class DataManager : MonoBehaviour
 
 	public static bool GetMobData( string key, out stMobData data )
 	{
-		if ( !cgw.TryGetValue( key, out data ) )
+		if ( !dicMobData.TryGetValue( key, out data ) )
 		{
 			return false;
 		}
@@ -922,7 +968,7 @@ public partial class DataManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Resolves an index to a key and then to data. If the key is missing from cgw, data is left as
+    /// Resolves an index to a key and then to data. If the key is missing from dicMobData, data is left as
     /// the dictionary's default.
     /// </summary>
     public static bool GetMobData(int key, out stMobData data)
@@ -934,7 +980,7 @@ public partial class DataManager : MonoBehaviour
             return false;
         }
 		
-		if ( !cgw.TryGetValue( mobType, out data ) )
+		if ( !dicMobData.TryGetValue( mobType, out data ) )
 		{
 			return false;
 		}        
@@ -949,7 +995,7 @@ public partial class DataManager : MonoBehaviour
     {
 		string meshNameLower = meshName.ToLower();
 
-		foreach ( KeyValuePair<string, stMobData> kp in cgw )
+		foreach ( KeyValuePair<string, stMobData> kp in dicMobData )
         {
 			stMobData value = kp.Value;
 			
@@ -972,7 +1018,7 @@ public partial class DataManager : MonoBehaviour
     {
 		DebugLog( "ReadMountDataTable()" );
 	
-		cgx.Clear();
+		dicMountData.Clear();
 		
 		string path = "MountTable";
 		
@@ -1013,7 +1059,7 @@ public partial class DataManager : MonoBehaviour
 				continue;
 			}
 			
-			stMount data;
+			stMount data = new stMount();
 
 			data.m_index                = int.Parse( columns[0] );
 			data.m_name					= columns[1].Trim( new char[] { ' ', '"' } );
@@ -1028,7 +1074,7 @@ public partial class DataManager : MonoBehaviour
 			data.m_posY					= float.Parse( columns[10] );
 			data.m_posZ					= float.Parse( columns[11] );
 
-			cgx.Add(data.m_index, data);
+			dicMountData.Add(data.m_index, data);
 		}
 				
 		sr.Close();
@@ -1036,7 +1082,7 @@ public partial class DataManager : MonoBehaviour
 	
 	public static bool GetMountData( int key, out stMount data )
 	{
-		if ( !cgx.TryGetValue( key, out data ) )
+		if ( !dicMountData.TryGetValue( key, out data ) )
 		{
 			return false;
 		}

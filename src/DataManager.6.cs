@@ -1,7 +1,17 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public partial class DataManager : MonoBehaviour
 {
+    // Scout, quest and option tables, filled by the readers in this piece.
+    public static Dictionary<int, stScoutData> Scoutdatas = new Dictionary<int, stScoutData>();
+    public static Dictionary<int, stQuestData> questDatas = new Dictionary<int, stQuestData>();
+    public static List<stOptionData> OptionDatas = new List<stOptionData>();
+    public static List<stOptionData> OptionList { get { return OptionDatas; } }
+    public static List<stOptionData> optionDataList { get { return OptionDatas; } }
+    public static List<stOptionData> optionList { get { return OptionDatas; } }
+    // The downloaded table bundle, which the table readers load from when asked to.
+    public AssetBundle tabledata { get { return bundleTable; } }
     // The dominion an attack, invasion or looting goes against, as the server described it when
     // the target was picked, and that dominion's defending adjutants. dominionAttackUID is the
     // uid of the attack under way; it stays empty outside a dominion attack.
@@ -9,12 +19,32 @@ public partial class DataManager : MonoBehaviour
     public static stDominion invasionInfo { get { return DominionTarget; } set { DominionTarget = value; } }
     public static stDominion dominionInfo { get { return DominionTarget; } set { DominionTarget = value; } }
     public static stDominion dominionAttack { get { return DominionTarget; } set { DominionTarget = value; } }
+    public static stDominion kindomInfo { get { return DominionTarget; } }
     public static stAdjutant[] DominionTargetAdjutants = new stAdjutant[0];
     public static stAdjutant[] invasionAdjutantStats { get { return DominionTargetAdjutants; } set { DominionTargetAdjutants = value; } }
     public static stAdjutant[] _DominionDefAdjutant { get { return DominionTargetAdjutants; } }
     public static string dominionAttackUID = string.Empty;
     // The player's own dominion, part of the account.
     public stDominion CurrentDominionInfo { get { return g_UserData.sDominion; } set { g_UserData.sDominion = value; } }
+    public stDominion HomeData { get { return g_UserData.sDominion; } }
+
+    // Dominion tables read by this piece (the static lookups below search them).
+    public static Dictionary<int, stDominionData> dominions { get { return m_mapDominionData; } }
+    public static Dictionary<int, stDominionLandData> DominionLandDatas = new Dictionary<int, stDominionLandData>();
+    public static Dictionary<string, stDominionEvent> DominionEvents = new Dictionary<string, stDominionEvent>();
+    public static Dictionary<int, stDominionForge> DominionForges = new Dictionary<int, stDominionForge>();
+    public static Dictionary<int, stDominionState> dStates = new Dictionary<int, stDominionState>();
+    public static Dictionary<int, stAdjutantItem> AdjutantItemDatas = new Dictionary<int, stAdjutantItem>();
+    // Who a land was last based for: a land held as DEFENDER adds its adjutant to the dominion's
+    // ability totals.
+    public enum BASETYPE
+    {
+        NONE = 0,
+        DEFENDER,
+    }
+    // Item kinds of adjutant items (their "type" column).
+    public const string IT_ADJUTANT = "IT_ADJUTANT";
+    public const string IT_EXCLUSIVE_ADJUTANT = "IT_EXCLUSIVE_ADJUTANT";
 
     /// <summary>
     /// The "2" formulas give an officer's full stat at its level. They are used for the
@@ -114,14 +144,14 @@ public partial class DataManager : MonoBehaviour
         stAdjutant adj;
         stAdjutantData data;
         //내 영지의 영지장
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
+        if (myDominion.sDominion.aprStuff != null && myDominion.sDominion.aprStuff[0] != null && myDominion.sDominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.sDominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             // Truncation happens twice, first on the stat and then on the 40% share. A stat of 57
             // gives 22 (22.8 truncated).
             int iCalcAtt = (int)((int)data.GetFinalDom_ATT((int)adj.iLv) * 4f / 10f);
             att += iCalcAtt;
         }
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[1] != null && myDominion.mydominion.aprStuff[1].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[1], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
+        if (myDominion.sDominion.aprStuff != null && myDominion.sDominion.aprStuff[1] != null && myDominion.sDominion.aprStuff[1].Length > 0 && GetAdjutant(myDominion.sDominion.aprStuff[1], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             att += (int)data.GetFinalDom_ATT((int)adj.iLv);
         }
@@ -161,12 +191,12 @@ public partial class DataManager : MonoBehaviour
         stAdjutant adj;
         stAdjutantData data;
         //내 영지의 영지장
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
+        if (myDominion.sDominion.aprStuff != null && myDominion.sDominion.aprStuff[0] != null && myDominion.sDominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.sDominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             int iCalcHP = (int)((int)data.GetFinalDom_HP((int)adj.iLv) * 4f / 10f);
             att += iCalcHP;
         }
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[2] != null && myDominion.mydominion.aprStuff[2].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[2], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
+        if (myDominion.sDominion.aprStuff != null && myDominion.sDominion.aprStuff[2] != null && myDominion.sDominion.aprStuff[2].Length > 0 && GetAdjutant(myDominion.sDominion.aprStuff[2], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             att += (int)data.GetFinalDom_HP((int)adj.iLv);
         }
@@ -200,12 +230,12 @@ public partial class DataManager : MonoBehaviour
         stAdjutant adj;
         stAdjutantData data;
         //내 영지의 영지장
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
+        if (myDominion.sDominion.aprStuff != null && myDominion.sDominion.aprStuff[0] != null && myDominion.sDominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.sDominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             int iCalcSkill = (int)((int)data.GetFinalDom_Skill((int)adj.iLv) * 4f / 10f);
             att += iCalcSkill;
         }
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[3] != null && myDominion.mydominion.aprStuff[3].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[3], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
+        if (myDominion.sDominion.aprStuff != null && myDominion.sDominion.aprStuff[3] != null && myDominion.sDominion.aprStuff[3].Length > 0 && GetAdjutant(myDominion.sDominion.aprStuff[3], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             att += (int)data.GetFinalDom_Skill((int)adj.iLv);
         }
@@ -239,12 +269,12 @@ public partial class DataManager : MonoBehaviour
         stAdjutant adj;
         stAdjutantData data;
         //내 영지의 영지장
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[0] != null && myDominion.mydominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
+        if (myDominion.sDominion.aprStuff != null && myDominion.sDominion.aprStuff[0] != null && myDominion.sDominion.aprStuff[0].Length > 0 && GetAdjutant(myDominion.sDominion.aprStuff[0], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             int iCalcSkill = (int)((int)data.GetFinalDom_DEF((int)adj.iLv) * 4f / 10f);
             att += iCalcSkill;
         }
-        if (myDominion.mydominion.aprStuff != null && myDominion.mydominion.aprStuff[4] != null && myDominion.mydominion.aprStuff[4].Length > 0 && GetAdjutant(myDominion.mydominion.aprStuff[4], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
+        if (myDominion.sDominion.aprStuff != null && myDominion.sDominion.aprStuff[4] != null && myDominion.sDominion.aprStuff[4].Length > 0 && GetAdjutant(myDominion.sDominion.aprStuff[4], out adj) && GetAdjutantData(adj.strDefaultKey, out data))
         {
             att += (int)data.GetFinalDom_DEF((int)adj.iLv);
         }
@@ -447,7 +477,7 @@ public partial class DataManager : MonoBehaviour
     /// </summary>
     public void AddDominionList(SimpleJSON.JSONNode node, SimpleJSON.JSONArray oLands)
     {
-        myDominion.mydominion.ParseSCV(node);
+        myDominion.sDominion.ParseSCV(node);
 
         myDominion.dominionlands.Clear();
         for (int i = 0; i < oLands.Count; i++)
@@ -463,7 +493,7 @@ public partial class DataManager : MonoBehaviour
     /// </summary>
     public bool IsMyDominion(int regionid)
     {
-        if (regionid == myDominion.mydominion.region_id)
+        if (regionid == myDominion.sDominion.region_id)
             return true;
         foreach (stDominionLand v in myDominion.dominionlands)
         {
@@ -475,10 +505,10 @@ public partial class DataManager : MonoBehaviour
 
     public bool IsProtectedMode()
     {
-        stDominion dominion = myDominion.mydominion;
+        stDominion dominion = myDominion.sDominion;
         // starttime is converted to local time before being compared with iprotet. Both sides of
         // the comparison must be in the same time basis.
-        System.DateTime dt = dominion.starttime.ToLocalTime();
+        System.DateTime dt = dominion.CreateTime.ToLocalTime();
         if (dt >= iprotet)
         {
             return true;
@@ -528,7 +558,7 @@ public partial class DataManager : MonoBehaviour
                 if (buffer[0].Length == 0)
                     continue;
                 stQuestData data = new stQuestData();
-                data.key = int.Parse(buffer[0]);
+                data.nQuestIndex = int.Parse(buffer[0]);
                 int outKey;
                 // A non-numeric quest number is logged here. The int.Parse on the next line still
                 // throws for the same value.
@@ -536,7 +566,7 @@ public partial class DataManager : MonoBehaviour
                 {
                     Debug.Log(buffer[2]);
                 }
-                data.questnumber = int.Parse(buffer[2]);
+                data.nIndex = int.Parse(buffer[2]);
                 data.maxtime = int.Parse(buffer[3]);
                 data.minuitime = int.Parse(buffer[4]);
                 data.legendlevel = int.Parse(buffer[5]);
@@ -546,8 +576,8 @@ public partial class DataManager : MonoBehaviour
                 data.hint_num = int.Parse(buffer[7]);
                 data.hint_string_id = int.Parse(buffer[8]);
                 data.script_id = int.Parse(buffer[9]);
-                data.questtype = GetStringDefine(buffer[10].Trim('"'));
-                data.gold = int.Parse(buffer[11]);
+                data.nType = GetStringDefine(buffer[10].Trim('"'));
+                data.nGoldReward = int.Parse(buffer[11]);
                 data.leadership = int.Parse(buffer[12]);
                 // The stuff cell is a comma list. Spaces and quotes are trimmed from each entry,
                 // and empty entries and "NONE" are dropped, so a cell of NONE yields an empty
@@ -569,9 +599,9 @@ public partial class DataManager : MonoBehaviour
                 data.itemeffect = buffer[21].Trim('"');
                 data.monstereffect = buffer[22].Trim('"');
                 data.banner_effect = buffer[23].Trim('"');
-                data.desc = buffer[24].Trim('"');
-                data.banner = buffer[25].Trim('"');
-                questDatas.Add(data.key, data);
+                data.strDescText = buffer[24].Trim('"');
+                data.strImage = buffer[25].Trim('"');
+                questDatas.Add(data.nQuestIndex, data);
             }
         }
         sr.Close();
@@ -823,7 +853,7 @@ public partial class DataManager : MonoBehaviour
                 if (buffer[0].Length == 0)
                     continue;
                 stDominionState data = new stDominionState();
-                data.key = int.Parse(buffer[0].Trim('"'));
+                data.mIndex = int.Parse(buffer[0].Trim('"'));
                 data.questid = int.Parse(buffer[2].Trim('"'));
                 data.unke_aplus = int.Parse(buffer[3].Trim('"'));
                 int retensourccount = 0;
@@ -853,7 +883,7 @@ public partial class DataManager : MonoBehaviour
                 // Turns the literal two-character sequence \n from the table text into a real
                 // newline.
                 data.iActionIconText = buffer[14].Trim('"').Replace("\\n", "\n");
-                dStates.Add(data.key, data);
+                dStates.Add(data.mIndex, data);
             }
         }
 
@@ -1001,15 +1031,15 @@ public partial class DataManager : MonoBehaviour
                 if (buffer[0].Length == 0)
                     continue;
                 stOptionData data = new stOptionData();
-                data.optionType = new int[3];
-                data.count = new float[3];
-                data.optionType[0] = GetStringDefine(buffer[1]); //stat
-                data.count[0] = float.Parse(buffer[2]);
-                data.optionType[1] = GetStringDefine(buffer[3]); //stat
-                data.count[1] = float.Parse(buffer[4]);
-                data.optionType[2] = GetStringDefine(buffer[5]); //stat
-                data.count[2] = float.Parse(buffer[6]);
-                data.desc = buffer[7];
+                data.EffectValue = new int[3];
+                data.fEffectValue = new float[3];
+                data.EffectValue[0] = GetStringDefine(buffer[1]); //stat
+                data.fEffectValue[0] = float.Parse(buffer[2]);
+                data.EffectValue[1] = GetStringDefine(buffer[3]); //stat
+                data.fEffectValue[1] = float.Parse(buffer[4]);
+                data.EffectValue[2] = GetStringDefine(buffer[5]); //stat
+                data.fEffectValue[2] = float.Parse(buffer[6]);
+                data.strDesc = buffer[7];
                 // Options go into a list, so they keep file order. Duplicate rows are kept rather
                 // than rejected.
                 OptionDatas.Add(data);

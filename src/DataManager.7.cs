@@ -10,8 +10,31 @@ using System.Globalization;
 
 public partial class DataManager : MonoBehaviour
 {
+    // Tables read by this piece.
+    public static List<stTutorialDialog> m_listTutorialDialogTable = new List<stTutorialDialog>();
+    public static List<stTutorialReward> m_listTutorialRewardTable = new List<stTutorialReward>();
+    public static Dictionary<int, stAchievementBasic> stAchivementTable = new Dictionary<int, stAchievementBasic>();
+    public static Dictionary<int, stAccountBuff> stAccountTable = new Dictionary<int, stAccountBuff>();
+    public static Dictionary<int, stAttendRewardBasic>[] stAttendRewardBasicArray = new Dictionary<int, stAttendRewardBasic>[Enum.GetValues(typeof(stAttendRewardBasic.EAttendType)).Length];
+    public static List<stEventPopup> stEventPopupTable = new List<stEventPopup>();
+    public static List<GrowupPakageTry_KAKAO> m_listGrwothPakageTry = new List<GrowupPakageTry_KAKAO>();
+    public static Dictionary<int, ScoutPackage> m_listScoutPakageTry = new Dictionary<int, ScoutPackage>();
+    public static Dictionary<int, PaymentEventPackage> paymentEventList = new Dictionary<int, PaymentEventPackage>();
+    public static Dictionary<int, stInvasionEvent> stInvasionEventTable = new Dictionary<int, stInvasionEvent>();
+    public static Dictionary<int, stDonkeyReward> stDonkeyRewardTable = new Dictionary<int, stDonkeyReward>();
+    // Highest account level, from the ETC table ("Account", "AccountMaxLevel").
+    public static int m_AccountMaxLevel;
+    // The string table converted to JSON: parsed (client form) and as text (grouped form).
+    public static SimpleJSON.JSONNode m_pkJET;
+    public static string strJSONWrite = string.Empty;
+    // The downloaded table bundle, which the table readers load from when asked to.
+    public AssetBundle m_resourceLoader { get { return bundleTable; } }
     // One row per account level (0..m_AccountMaxLevel), read from AccountExpTable.
     public static stAccountExp[] AccountLevelInfo = new stAccountExp[0];
+    // Package tables: scout packages by achieve step (ScoutPackageReward) and payment event
+    // packages by id; the account's ParseSCV updates their progress in place.
+    public static Dictionary<int, ScoutPackage> dicScoutPackage { get { return m_listScoutPakageTry; } }
+    public static Dictionary<int, PaymentEventPackage> dicEventPackageDB { get { return paymentEventList; } }
 
   private void ReadTutorialDialog(bool a)
     {
@@ -312,7 +335,7 @@ public partial class DataManager : MonoBehaviour
         strJSONWrite = szJSON;
 
         //========================================================================
-        stUpgrade.MaxLevel = GetETC("Account", "MaximumGrade");
+        stUpgrade.LEVEL_MAX = GetETC("Account", "MaximumGrade");
 
         // 계정 최대 레벨
         m_AccountMaxLevel = GetETC("Account", "AccountMaxLevel");
@@ -742,7 +765,7 @@ public partial class DataManager : MonoBehaviour
 
     private void ReadScoutPackageTable(bool bEditor_ = false)
     {
-        m_listScoutPakageTry.Clear();
+        dicScoutPackage.Clear();
 
         string pszFileName_ = "ScoutPackageReward";
         TextAsset pkTextAsset_ = null;
@@ -800,7 +823,7 @@ public partial class DataManager : MonoBehaviour
             pkbTable_.Scout = int.Parse(splited[4]);
             pkbTable_.AccumScout_KET = int.Parse(splited[5]);
 
-            m_listScoutPakageTry.Add(pkbTable_.Achieve, pkbTable_);
+            dicScoutPackage.Add(pkbTable_.Achieve, pkbTable_);
         }
 
         // Close
@@ -809,7 +832,7 @@ public partial class DataManager : MonoBehaviour
 
     private void ReadPaymentEventPackageTable(bool bEditor_ = false)
     {
-        paymentEventList.Clear();
+        dicEventPackageDB.Clear();
 
         string pszFileName_ = "PayEventReward";
         TextAsset pkTextAsset_ = null;
@@ -871,7 +894,7 @@ public partial class DataManager : MonoBehaviour
             pkbTable_.Button_Type = int.Parse(splited[8]);
             pkbTable_.Reward_Value_KET = splited[9];
 
-            paymentEventList.Add(pkbTable_.ID, pkbTable_);
+            dicEventPackageDB.Add(pkbTable_.ID, pkbTable_);
         }
 
         // Close
@@ -963,20 +986,20 @@ public partial class DataManager : MonoBehaviour
             stAchievementBasic stData;
             stData = new stAchievementBasic();
 
-            stData.Idx = int.Parse(splited[0]);
-            stData.Category = splited[1];
+            stData.m_Id = int.Parse(splited[0]);
+            stData.m_Category = splited[1];
             stData.Category_KET = splited[2];
-            stData.Type = int.Parse(splited[3]);
+            stData.m_Type = int.Parse(splited[3]);
             stData.OldType = int.Parse(splited[4]);
             stData.AchieveType = int.Parse(splited[5]);
-            stData.Achieve_Icon = splited[6];
-            stData.Achieve_Title = splited[7];
+            stData.m_Icon = splited[6];
+            stData.m_Title = splited[7];
             stData.KetTitle = splited[8];
             stData.KetTitle2 = splited[9];
-            stData.KetDesc = splited[10];
+            stData.m_Desc = splited[10];
             stData.pointBuff = int.Parse(splited[11]);
 
-            stAchivementTable.Add(stData.Idx, stData);
+            stAchivementTable.Add(stData.m_Id, stData);
         }
 
         // Close
@@ -1046,20 +1069,20 @@ public partial class DataManager : MonoBehaviour
             stAchievementBasic stData;
             stData = new stAchievementBasic();
 
-            stData.Idx = int.Parse(splited[0]);
-            stData.Category = splited[1];
+            stData.m_Id = int.Parse(splited[0]);
+            stData.m_Category = splited[1];
             stData.Category_KET = splited[2];
-            stData.TypeValue = int.Parse(splited[3]);
-            stData.Type = int.Parse(splited[4]);
+            stData.m_Goal = int.Parse(splited[3]);
+            stData.m_Type = int.Parse(splited[4]);
             stData.OldType = int.Parse(splited[5]);
             stData.AchieveType = int.Parse(splited[6]);
-            stData.Achieve_Icon = splited[7];
-            stData.Achieve_Title = splited[8];
+            stData.m_Icon = splited[7];
+            stData.m_Title = splited[8];
             stData.KetTitle = splited[9];
             stData.KetTitle2 = splited[10];
-            stData.KetDesc = splited[11];
+            stData.m_Desc = splited[11];
             stData.pointBuff = int.Parse(splited[12]);
-            stAchivementTable.Add(stData.Idx, stData);
+            stAchivementTable.Add(stData.m_Id, stData);
         }
 
         // Close
@@ -1074,7 +1097,7 @@ public partial class DataManager : MonoBehaviour
     {
         if (stAchivementTable.TryGetValue(_nKey, out _stResult))
         {
-            return _stResult.Idx;
+            return _stResult.m_Id;
         }
 
         return 0;
@@ -1229,20 +1252,20 @@ public partial class DataManager : MonoBehaviour
             stEventPopup stData;
             stData = new stEventPopup();
 
-            stData.unitAchieveID = new int[3];
+            stData.m_LinkValue = new int[3];
 
             // Columns 1, 6 to 11 and 17 are present but never read.
-            stData.Idx = int.Parse(splited[0]);
+            stData.m_Id = int.Parse(splited[0]);
             stData.unitType = splited[2];
-            stData.unitAchieveID[0] = int.Parse(splited[3]);
-            stData.unitAchieveID[1] = int.Parse(splited[4]);
-            stData.unitAchieveID[2] = int.Parse(splited[5]);
+            stData.m_LinkValue[0] = int.Parse(splited[3]);
+            stData.m_LinkValue[1] = int.Parse(splited[4]);
+            stData.m_LinkValue[2] = int.Parse(splited[5]);
             // Only the value 1 counts as true; any other integer counts as false.
             stData.isBuyButton = int.Parse(splited[12]) == 1 ? true : false;
             stData.isSaleButton = int.Parse(splited[13]) == 1 ? true : false;
             stData.isRewardButton = int.Parse(splited[14]) == 1 ? true : false;
             stData.isViewOnly = int.Parse(splited[15]) == 1 ? true : false;
-            stData.typeImagePath = splited[16].Trim('"');
+            stData.m_ImageName = splited[16].Trim('"');
 
             String NoticeStartDate = splited[18];
             String NoticeEstimateDate = splited[19];
@@ -1260,16 +1283,16 @@ public partial class DataManager : MonoBehaviour
                 DateTime.TryParseExact(NoticeStartDate, "yyyy-MM-dd_HH:mm:ss", provider, DateTimeStyles.None, out sSet);
                 DateTime eLimt;
                 DateTime.TryParseExact(NoticeEstimateDate, "yyyy-MM-dd_HH:mm:ss", provider, DateTimeStyles.None, out eLimt);
-                stData.NoticeStartDate = sSet;
-                stData.NoticeEstimateDate = eLimt;
+                stData.m_StartTime = sSet;
+                stData.m_EndTime = eLimt;
             }
             else
             {
-                stData.NoticeStartDate = DateTime.MinValue;
-                stData.NoticeEstimateDate = DateTime.MaxValue;
+                stData.m_StartTime = DateTime.MinValue;
+                stData.m_EndTime = DateTime.MaxValue;
             }
 
-            DebugLog("read eventPopup id = " + stData.Idx + ", isSaleButton = " + stData.isSaleButton);
+            DebugLog("read eventPopup id = " + stData.m_Id + ", isSaleButton = " + stData.isSaleButton);
 
             // Popups go into a list, so repeated Idx values are kept, not rejected.
             stEventPopupTable.Add(stData);
@@ -1339,18 +1362,18 @@ public partial class DataManager : MonoBehaviour
             stEventPopup stData;
             stData = new stEventPopup();
 
-            stData.unitAchieveID = new int[3];
+            stData.m_LinkValue = new int[3];
 
-            stData.Idx = int.Parse(splited[0]);
+            stData.m_Id = int.Parse(splited[0]);
             stData.unitType = splited[2];
-            stData.unitAchieveID[0] = int.Parse(splited[3]);
-            stData.unitAchieveID[1] = int.Parse(splited[4]);
-            stData.unitAchieveID[2] = int.Parse(splited[5]);
+            stData.m_LinkValue[0] = int.Parse(splited[3]);
+            stData.m_LinkValue[1] = int.Parse(splited[4]);
+            stData.m_LinkValue[2] = int.Parse(splited[5]);
             stData.isBuyButton = int.Parse(splited[12]) == 1 ? true : false;
             stData.isSaleButton = int.Parse(splited[13]) == 1 ? true : false;
             stData.isRewardButton = int.Parse(splited[14]) == 1 ? true : false;
             stData.isViewOnly = int.Parse(splited[15]) == 1 ? true : false;
-            stData.typeImagePath = splited[16].Trim('"');
+            stData.m_ImageName = splited[16].Trim('"');
 
             String NoticeStartDate = splited[18];
             String NoticeEstimateDate = splited[19];
@@ -1363,16 +1386,16 @@ public partial class DataManager : MonoBehaviour
                 DateTime.TryParseExact(NoticeStartDate, "yyyy-MM-dd_HH:mm:ss", provider, DateTimeStyles.None, out sSet);
                 DateTime eLimt;
                 DateTime.TryParseExact(NoticeEstimateDate, "yyyy-MM-dd_HH:mm:ss", provider, DateTimeStyles.None, out eLimt);
-                stData.NoticeStartDate = sSet;
-                stData.NoticeEstimateDate = eLimt;
+                stData.m_StartTime = sSet;
+                stData.m_EndTime = eLimt;
             }
             else
             {
-                stData.NoticeStartDate = DateTime.MinValue;
-                stData.NoticeEstimateDate = DateTime.MaxValue;
+                stData.m_StartTime = DateTime.MinValue;
+                stData.m_EndTime = DateTime.MaxValue;
             }
 
-            DebugLog("read eventPopup id = " + stData.Idx + ", isSaleButton = " + stData.isSaleButton);
+            DebugLog("read eventPopup id = " + stData.m_Id + ", isSaleButton = " + stData.isSaleButton);
             stData.isCannable = int.Parse(splited[20]) == 1 ? true : false;
             stEventPopupTable.Add(stData);
 

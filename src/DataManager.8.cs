@@ -34,6 +34,10 @@ public partial class DataManager : MonoBehaviour
     public static stAccount DataInfo { get { return g_UserData; } }
     public static stAccount CurrentUser { get { return g_UserData; } }
     public static stAccount characterObj { get { return g_UserData; } }
+    public static stAccount heroCharacterInfo { get { return g_UserData; } }
+
+    // Event notices to show at start, read from the EventPopup table.
+    public static List<stEventPopup> dsEventPopup { get { return stEventPopupTable; } }
 
     // The account's money, tickets, lists and checks as read through the running DataManager.
     public int Gold { get { return g_UserData.gold; } set { g_UserData.gold = value; } }
@@ -57,6 +61,8 @@ public partial class DataManager : MonoBehaviour
     public ArrayList arrAccountBuffInfo { get { return g_UserData.arrAccountBuff; } }
     public ArrayList arrAccountBuff { get { return g_UserData.arrAccountBuff; } }
     public Dictionary<int, stAchievementData> AchievementPageList { get { return g_UserData.dicAchievementHistory; } }
+    public DateTime[] dtShopSerivce { get { return g_UserData.ShopServiceTickets; } }
+    public List<int> listGotOneTimePackageItem { get { return g_UserData.arrOneOnePackage; } }
     public bool CheckRuby(int usecash) { return g_UserData.CheckRuby(usecash); }
     public bool IsInEquip(string strItemID) { return g_UserData.IsInEquip(strItemID); }
 
@@ -73,8 +79,33 @@ public partial class DataManager : MonoBehaviour
     public static stCharacter CurrentCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter CurrentCharInfo { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter gameCharData { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter currentPlayCharacterBasic { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     // Basic table row of the selected hero, filled by GetBasicCharacter(..., out ...).
     public static stCharacterBasic CurrentCharacterData;
+    // The adjutant equipment item table (filled by ReadAdjutantItemTable).
+    public static Dictionary<int, stAdjutantItem> m_dicAdjutantEquipItemList { get { return AdjutantItemDatas; } }
+    // The event popup table.
+    public static List<stEventPopup> m_listEventPopup { get { return stEventPopupTable; } }
+    // Basic table row of the hero being set up, filled by GetBasicCharacter(..., out ...).
+    public static ref stCharacterBasic m_curCharBasicData { get { return ref CurrentCharacterData; } }
+    public static ref stCharacterBasic ࡍ { get { return ref CurrentCharacterData; } }
+    public static ref stCharacterBasic _SelectedChar { get { return ref CurrentCharacterData; } }
+    // Last number handed out by the unique key counter (kept in the prefs as "UNIQUE_KEY").
+    public static int m_n32UniqueKey;
+    // Language code picked from the device language ("KR", "CN", or empty for the default).
+    public static string szSelectedLanguage = string.Empty;
+    // Whether DebugLog and the other log calls print.
+    public static bool m_DebugShowLog = true;
+    // Extra headers sent with every request.
+    public static Dictionary<string, string> m_dicHeader = new Dictionary<string, string>();
+    // Difference between the server clock and the device clock, set by SetSyncTime.
+    public static TimeSpan m_tsCorrectTime;
+    // File (in the documents folder) the option settings are saved to.
+    public static string m_strOptionDataFile = "TKOptionData.dat";
+    // Frame rate of the lowest frame rate setting.
+    public static int m_iTargetFrameLow = 30;
+    // The option settings (saved by SaveOptionData, read back on load).
+    public static stGameOption m_Setting { get { return DB_Option; } }
     // The account under the names other screens read it by.
     public static stAccount myAccountData { get { return g_UserData; } set { g_UserData = value; } }
     public static stAccount userInfo { get { return g_UserData; } set { g_UserData = value; } }
@@ -103,13 +134,20 @@ public partial class DataManager : MonoBehaviour
     public static stAccount ProfileData { get { return g_UserData; } set { g_UserData = value; } }
     public static stAccount UserData { get { return g_UserData; } set { g_UserData = value; } }
     public static stAccount PlayerData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount MyUserData { get { return g_UserData; } set { g_UserData = value; } }
+    // Read through the instance (DataManager.Instance.myData and the like).
+    public stAccount myData { get { return g_UserData; } set { g_UserData = value; } }
+    public stAccount m_myInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public stAccount MyData { get { return g_UserData; } set { g_UserData = value; } }
+    public stAccount m_stGameData { get { return g_UserData; } set { g_UserData = value; } }
+    // The account's heroes.
+    public ArrayList m_CharacterList { get { return g_UserData.arrChar; } set { g_UserData.arrChar = value; } }
     // The selected hero under the names other screens keep it by.
     public static stCharacter _SelectedStatsChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter SelectedChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter myCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter MyChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter stMyChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
-    public static stCharacter _SelectedChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter MyCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter selectCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter SelectedBasicCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
@@ -122,14 +160,14 @@ public partial class DataManager : MonoBehaviour
     public static stCharacter m_charData { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
 
     /// <summary>
-    /// Fills m_listEventPopup from a tab-separated table, either built in or loaded from the table
+    /// Fills dsEventPopup from a tab-separated table, either built in or loaded from the table
     /// path. Any flag column that is not exactly 1 reads as false.
     /// </summary>
     private void ReadEventPopupTableNSTORE(bool bLocal)
     {
         // The list is cleared first, so a reload replaces the entries instead of adding to them.
         // If the file is missing, the list stays empty.
-        m_listEventPopup.Clear();
+        dsEventPopup.Clear();
         string Filename = "EventPopup_Nstore";
         TextAsset txt = null;
         if (bLocal)
@@ -169,20 +207,20 @@ public partial class DataManager : MonoBehaviour
                 continue;
 
             stEventPopup EventPopup = new stEventPopup();
-            EventPopup.StageOpenInfo = new int[3];
+            EventPopup.m_LinkValue = new int[3];
 
-            EventPopup.iID = int.Parse(strArr[0]);
-            EventPopup.strFullName = strArr[2];
+            EventPopup.m_Id = int.Parse(strArr[0]);
+            EventPopup.m_Title = strArr[2];
 
-            EventPopup.StageOpenInfo[0] = int.Parse(strArr[3]);
-            EventPopup.StageOpenInfo[1] = int.Parse(strArr[4]);
-            EventPopup.StageOpenInfo[2] = int.Parse(strArr[5]);
+            EventPopup.m_LinkValue[0] = int.Parse(strArr[3]);
+            EventPopup.m_LinkValue[1] = int.Parse(strArr[4]);
+            EventPopup.m_LinkValue[2] = int.Parse(strArr[5]);
 
             EventPopup.bUseOpenScoreLimit = int.Parse(strArr[6]) == 1 ? true : false;
-            EventPopup.bSaleButton = int.Parse(strArr[7]) == 1 ? true : false;
+            EventPopup.isSaleButton = int.Parse(strArr[7]) == 1 ? true : false;
             EventPopup.bBuyStar = int.Parse(strArr[8]) == 1 ? true : false;
             EventPopup.bRollingAble = int.Parse(strArr[9]) == 1 ? true : false;
-            EventPopup.strImageName = strArr[10].Trim('"');
+            EventPopup.m_ImageName = strArr[10].Trim('"');
 
             string strStartDate = strArr[11];
             string strEndDate = strArr[12];
@@ -191,8 +229,8 @@ public partial class DataManager : MonoBehaviour
             // column is ignored.
             if (strEndDate == "0")
             {
-                EventPopup.StartDateTime = DateTime.MinValue;
-                EventPopup.EndDateTime = DateTime.MaxValue;
+                EventPopup.m_StartTime = DateTime.MinValue;
+                EventPopup.m_EndTime = DateTime.MaxValue;
             }
             else
             {
@@ -205,12 +243,12 @@ public partial class DataManager : MonoBehaviour
                 DateTime dtEnd;
                 DateTime.TryParseExact(strEndDate, "yyyy-MM-dd_HH:mm:ss", provider, System.Globalization.DateTimeStyles.None, out dtEnd);
 
-                EventPopup.StartDateTime = dtStart;
-                EventPopup.EndDateTime = dtEnd;
+                EventPopup.m_StartTime = dtStart;
+                EventPopup.m_EndTime = dtEnd;
             }
-            DebugLog("read eventPopup id = " + EventPopup.iID + ", isSaleButton = " + EventPopup.bSaleButton);
+            DebugLog("read eventPopup id = " + EventPopup.m_Id + ", isSaleButton = " + EventPopup.isSaleButton);
 
-            m_listEventPopup.Add(EventPopup);
+            dsEventPopup.Add(EventPopup);
         }
         sr.Close();
     }
@@ -239,7 +277,7 @@ public partial class DataManager : MonoBehaviour
     public static int GetItemCount(int itemID)
     {
         int nCnt = 0;
-        foreach (stItem item in g_UserData.m_listItem)
+        foreach (stItem item in g_UserData.arrItem)
         {
             if (item.iID == itemID)
             {
@@ -253,7 +291,7 @@ public partial class DataManager : MonoBehaviour
     public static int GetUpgradeItemCount(int block)
     {
         int nCnt = 0;
-        foreach (stItem item in g_UserData.m_listItem)
+        foreach (stItem item in g_UserData.arrItem)
         {
             stItemList itemList;
             if (GetItemList(item.iID, out itemList) == false)
@@ -287,7 +325,7 @@ public partial class DataManager : MonoBehaviour
                 if (GetAdjutantData(ajd.strDefaultKey, out data))
                 {
                     // 장착중이지 않은 모든 부관 중 레벨이 0인 부관 체크
-                    if ((int)data.grade == minTier && IsEquipedAdjutant(ajd.strID) == false && (int)ajd.iLv == 0 && (int)ajd.iExp == 0 && (int)ajd.iStar == 0 && !(bool)ajd.isBind && !ajd.IsWound() )
+                    if ((int)data.grade == minTier && IsEquipedAdjutant(ajd.strID) == false && (int)ajd.iLv == 0 && (int)ajd.iExp == 0 && (int)ajd.iTranscendence == 0 && !(bool)ajd.isBind && !ajd.IsWound() )
                     {
                         // 단, 잠금설정 되어있는 부관은 선택 불가
                         if (string.IsNullOrEmpty(except))
@@ -315,10 +353,10 @@ public partial class DataManager : MonoBehaviour
         int minTier = DataManager.GetETC("Adjutant_Item", "AdjutantItemRefusionTier");
         if (minTier > 0)
         {
-            foreach (stAdjutantEquipItem ajd in g_UserData.m_listAdjutantEquipItem)
+            foreach (stAdjutantEquipItem ajd in g_UserData.arrAdjutantItem)
             {
                 stAdjutantItem data;
-                if (GetAdjutantItem(ajd.iID, out data))
+                if (GetAdjutantItem(ajd.id, out data))
                 {
                     if (data.grade_default == minTier)
                     {
@@ -326,7 +364,7 @@ public partial class DataManager : MonoBehaviour
                         {
                             list.Add(ajd);
                         }
-                        else if (ajd.strGUID != except)
+                        else if (ajd._id != except)
                         {
                             list.Add(ajd);
                         }
@@ -511,7 +549,7 @@ public partial class DataManager : MonoBehaviour
     //보유한 젬을 조합해야하는지를 체크
     public static bool FindEquipGem(stItemList table)
     {
-        foreach (stItem item in g_UserData.m_listItem)
+        foreach (stItem item in g_UserData.arrItem)
         {
             if (item.iID == table.nID)
             {
@@ -564,7 +602,7 @@ public partial class DataManager : MonoBehaviour
             ++required_index;
             //보유한 아이템으로 합성이 가능한지 검사
             bool has_item = false;
-            foreach (stItem item in g_UserData.m_listItem)
+            foreach (stItem item in g_UserData.arrItem)
             {
                 if (item.iID == table.m_Defence.iGetMaterials[i] && item.iCount >= table.m_Defence.icost[i])
                 {
@@ -590,10 +628,10 @@ public partial class DataManager : MonoBehaviour
     //special start까지 클리어했는지.
     public static bool IsClearStage5()
     {
-        foreach ( stCharacter charData in g_UserData.m_listChar )
+        foreach ( stCharacter charData in g_UserData.arrChar )
         {
-            if ((int)charData.iEpisode > 1
-                || ((int)charData.iEpisode == 1 && (int)charData.iStage > 5))
+            if ((int)charData.nEpisodeLevel > 1
+                || ((int)charData.nEpisodeLevel == 1 && (int)charData.nStageLevel > 5))
             {
                 return true;
             }  
@@ -609,7 +647,7 @@ public partial class DataManager : MonoBehaviour
     /// </summary>
     public static void GetETC<T>(string _strFileName, string _key, ref T[] _valueGetArray)
     {
-        JSONNode node = etc[_strFileName];
+        JSONNode node = m_pkJET[_strFileName];
         var val = node[_key];
         var valArr = val.AsArray;
         if (valArr == null)
@@ -658,7 +696,7 @@ public partial class DataManager : MonoBehaviour
     public static List<T> GetETC<T>(string _strFileName, string _key)
     {
         List<T> valueGetArray = new List<T>();
-        JSONNode node = etc[_strFileName];
+        JSONNode node = m_pkJET[_strFileName];
         var val = node[_key];
         var valArr = val.AsArray;
 
@@ -809,11 +847,11 @@ public partial class DataManager : MonoBehaviour
     public static bool CheckCharExist(string strCharID)
     {
         DebugLog("CheckCharExist : " + strCharID);
-        foreach (stCharacter charData in g_UserData.m_listChar)
+        foreach (stCharacter charData in g_UserData.arrChar)
         {
-            if (charData.strBasicID == strCharID)
+            if (charData.strKey == strCharID)
             {
-                DebugLog("Exist Char : " + charData.strBasicID);
+                DebugLog("Exist Char : " + charData.strKey);
                 return true;
             }
         }
@@ -823,10 +861,10 @@ public partial class DataManager : MonoBehaviour
     public static int GetCharIndex(string strCharID)
     {
         DebugLog("CheckCharExist : " + strCharID);
-        for (int i = 0; i < g_UserData.m_listChar.Count; ++i)
+        for (int i = 0; i < g_UserData.arrChar.Count; ++i)
         {
-            stCharacter charData = (stCharacter)g_UserData.m_listChar[i];
-            if (charData.strBasicID == strCharID)
+            stCharacter charData = (stCharacter)g_UserData.arrChar[i];
+            if (charData.strKey == strCharID)
             {
                 return i;
             }
@@ -836,18 +874,18 @@ public partial class DataManager : MonoBehaviour
 
     public static stCharacter GetSelectedChar(int iPosition = (int)PlayerID.HERO1) 	// 현재 선택한 플레이어 정보 추출
     {
-        if (iPosition < 0 || iPosition >= g_UserData.strSelectedPlayer.Length)
+        if (iPosition < 0 || iPosition >= g_UserData.SelectedPlayerCharIds.Length)
         {
             DataManager.DebugLogError("[GetSelectedChar] Out of Index array = " + iPosition);
             return null;
         }
-        string strTarget = g_UserData.strSelectedPlayer[iPosition];
+        string strTarget = g_UserData.SelectedPlayerCharIds[iPosition];
         DebugLog("[GetSelectedChar] strSelectedPlayer[" + iPosition + "] = " + strTarget);
 
-        for (int i = 0; i < g_UserData.m_listChar.Count; ++i)
+        for (int i = 0; i < g_UserData.arrChar.Count; ++i)
         {
-            stCharacter charData = (stCharacter)g_UserData.m_listChar[i];
-            if (charData.strBasicID == strTarget)
+            stCharacter charData = (stCharacter)g_UserData.arrChar[i];
+            if (charData.strKey == strTarget)
             {
                 return charData;
             }
@@ -857,10 +895,10 @@ public partial class DataManager : MonoBehaviour
 
     public static stCharacter GetSelectedChar(string strCharID)
     {
-        for (int i = 0; i < g_UserData.m_listChar.Count; ++i)
+        for (int i = 0; i < g_UserData.arrChar.Count; ++i)
         {
-            stCharacter charData = (stCharacter)g_UserData.m_listChar[i];
-            if (charData.strBasicID == strCharID)
+            stCharacter charData = (stCharacter)g_UserData.arrChar[i];
+            if (charData.strKey == strCharID)
             {
                 return charData;
             }
@@ -871,9 +909,9 @@ public partial class DataManager : MonoBehaviour
     public static int GetSelectedPlayerCount()
     {
         int cnt = 0;
-        for (int i = 0; i < g_UserData.strSelectedPlayer.Length; ++i)
+        for (int i = 0; i < g_UserData.SelectedPlayerCharIds.Length; ++i)
         {
-            if (string.IsNullOrEmpty(g_UserData.strSelectedPlayer[i]) == false)
+            if (string.IsNullOrEmpty(g_UserData.SelectedPlayerCharIds[i]) == false)
             {
                 ++cnt;
             }
@@ -916,18 +954,18 @@ public partial class DataManager : MonoBehaviour
 
     public static bool GetSkillData(int SkillID, out stSkillData stSkillData)
     {
-        if ( m_dicSkillList.TryGetValue(SkillID, out stSkillData) == false ) return false;
+        if ( m_dicSkillData.TryGetValue(SkillID, out stSkillData) == false ) return false;
         return true;
     }
     public static bool GetCorpsItem(int iItem, out stTroopsItemData stCorpsItem )
     {
-        if ( m_dicCorpsItemList.TryGetValue(iItem, out stCorpsItem) == false ) return false;
+        if ( _tableTableTroopItemData.TryGetValue(iItem, out stCorpsItem) == false ) return false;
         return true;
     }
 
     public static bool GetCorpsWarWinReward(int iID, out stCorpsWarWinReward stCorpsReward)
     {
-        if (m_dicCorpsWarWinReward.TryGetValue(iID, out stCorpsReward) == false) return false;
+        if (_tableTableCorpsWarReward.TryGetValue(iID, out stCorpsReward) == false) return false;
         return true;
     }
 
@@ -1007,6 +1045,54 @@ public partial class DataManager : MonoBehaviour
         return 0;
     }
 
+    // Control types (Human.nHumanControlType, see HUMAN_CONTROL_TYPE) that pick the targeting of a
+    // skill: the own side's and the other side's unit in real-time PVP and in the dominion, and the
+    // ranges of the adjutant battle, the adjutant wave and the guild war.
+    public const int TYPE_PVP_0 = (int)HUMAN_CONTROL_TYPE.NetworkTarget;
+    public const int TYPE_PVP_1 = (int)HUMAN_CONTROL_TYPE.NetworkTarget_TITLERUN;
+    public const int TYPE_DOMINION_0 = (int)HUMAN_CONTROL_TYPE.DominionTarget;
+    public const int TYPE_DOMINION_1 = (int)HUMAN_CONTROL_TYPE.DominionTarget_TITLERUN;
+    public const int TYPE_ADJUTANT_BATTLE_0 = (int)HUMAN_CONTROL_TYPE.eHCT_AI_LIMITED_ADJ;
+    public const int TYPE_ADJUTANT_BATTLE_1 = TYPE_ADJUTANT_BATTLE_0 + 1;
+    public const int TYPE_ADJUTANT_BATTLE_2 = TYPE_ADJUTANT_BATTLE_0 + 2;
+    public const int TYPE_ADJUTANT_BATTLE_3 = (int)HUMAN_CONTROL_TYPE.eHCT_USER_SPECIAL_ADJUTANT;
+    public const int TYPE_ADJUTANT_WAVE_0 = (int)HUMAN_CONTROL_TYPE.eHCT_AI_WAVE_BATTLE;
+    public const int TYPE_ADJUTANT_WAVE_1 = TYPE_ADJUTANT_WAVE_0 + 1;
+    public const int TYPE_ADJUTANT_WAVE_2 = (int)HUMAN_CONTROL_TYPE.eHCT_USER_WAVE_ADJUTANT;
+    public const int TYPE_GUILD_WAR_0 = (int)HUMAN_CONTROL_TYPE.eHCT_AI_GUILD_WAR_ATTACK;
+    public const int TYPE_GUILD_WAR_1 = TYPE_GUILD_WAR_0 + 1;
+    public const int TYPE_GUILD_WAR_2 = TYPE_GUILD_WAR_0 + 2;
+    public const int TYPE_GUILD_WAR_3 = TYPE_GUILD_WAR_0 + 3;
+    public const int TYPE_GUILD_WAR_4 = (int)HUMAN_CONTROL_TYPE.eHCT_USER_GUILD_WAR_DEFENSE_ADJUTANT;
+
+    // Weapon kinds (the string define codes read by InitStringDefine) under the names the fight
+    // code compares weapons with.
+    public static int WEAPON_BOW { get { return m_nItemWeaponTypeBow; } }
+    public static int WEAPON_CROSSBOW { get { return m_nItemWeaponTypeCrossbow; } }
+    public static int WEAPON_STAFF { get { return m_nItemWeaponTypeWand; } }
+    public static int WEAPON_TYPE_SPEAR { get { return m_nItemWeaponTypeSpear; } }
+
+    // Skill effect codes under the names the fight code reads them by.
+    public static int nKnockback { get { return m_nEF_KNOCKBACK; } }
+    public static int nBuff_Knockback { get { return m_nEF_KNOCKBACK; } }
+    public static int ࠐࣽ { get { return m_nEF_HPRATE_ENEMY_DAMAGE; } }
+
+    /// <summary>
+    /// Skill effects looked up by their define name (the string overloads of GetSkillEffect): each
+    /// is the "EF_" key of the string define table. A key the table lacks reads as no effect.
+    /// </summary>
+    public static class TYPE_SKILL_EFFECT
+    {
+        public const string eSE_ADJUTANT_HIT_CNT = "EF_ADJUTANT_HIT_CNT";
+        public const string eSE_DOT_DAMAGED_MASTER_FIXED = "EF_DOT_DAMAGED_MASTER_FIXED";
+        public const string eSE_DOT_DAMAGED_MASTER_PERCENT = "EF_DOT_DAMAGED_MASTER_PERCENT";
+        public const string eSE_DOT_DAMAGED_OTHER_ADJUTANT_FIXED = "EF_DOT_DAMAGED_OTHER_ADJUTANT_FIXED";
+        public const string eSE_DOT_DAMAGED_OTHER_ADJUTANT_PERCENT = "EF_DOT_DAMAGED_OTHER_ADJUTANT_PERCENT";
+        public const string eSE_DOT_DAMAGED_OTHER_MAIN_AND_ADJUTANT_FIXED = "EF_DOT_DAMAGED_OTHER_MAIN_AND_ADJUTANT_FIXED";
+        public const string eSE_DOT_DAMAGED_OTHER_MAIN_AND_ADJUTANT_PERCENT = "EF_DOT_DAMAGED_OTHER_MAIN_AND_ADJUTANT_PERCENT";
+        public const string eSE_SKILL_DAMAGE_SELF = "EF_SKILL_DAMAGE_SELF";
+    }
+
     public static float GetSkillEffect(stSkillData skill, string strEffect)
     {
         int effectID = GetStringDefine(strEffect);
@@ -1057,7 +1143,7 @@ public partial class DataManager : MonoBehaviour
             stQuest quest = (stQuest)g_UserData.m_QuestInfo.m_listCurQuestSpot[i];
             stQuestData data;
                 
-            if(quest.iStatus == 1 && DataManager.GetQuestData(quest.n32Id, out data))
+            if(quest.nState == 1 && DataManager.GetQuestData(quest.eKind, out data))
             {
                 //하나라도 완료조건에 있는 게 있는지 체크. 복수개 완료체크되면 된다.
                 if (data.iCondItem > 0 && GetItemCount(data.iCondItem) < data.iCondItemCnt)
@@ -1107,10 +1193,10 @@ public partial class DataManager : MonoBehaviour
 
     public static int GetCharSlot(string strCharID)
     {
-        for (int i = 0; i < g_UserData.m_listChar.Count; ++i)
+        for (int i = 0; i < g_UserData.arrChar.Count; ++i)
         {
-            stCharacter charData = (stCharacter)g_UserData.m_listChar[i];
-            if (charData.strBasicID == strCharID)
+            stCharacter charData = (stCharacter)g_UserData.arrChar[i];
+            if (charData.strKey == strCharID)
             {
                 return i;
             }
@@ -1133,13 +1219,13 @@ public partial class DataManager : MonoBehaviour
         charData.SetBasic(m_curCharBasicData);
 
         g_UserData.strUserID = "TestAccount";
-        charData.iEpisode = 1;
-        charData.iStage = 1;
-        g_UserData.strSelectedPlayer[2] = g_UserData.strSelectedPlayer[1];
-        g_UserData.strSelectedPlayer[1] = g_UserData.strSelectedPlayer[0];
-        g_UserData.strSelectedPlayer[0] = charID;
+        charData.nEpisodeLevel = 1;
+        charData.nStageLevel = 1;
+        g_UserData.SelectedPlayerCharIds[2] = g_UserData.SelectedPlayerCharIds[1];
+        g_UserData.SelectedPlayerCharIds[1] = g_UserData.SelectedPlayerCharIds[0];
+        g_UserData.SelectedPlayerCharIds[0] = charID;
 		
-        g_UserData.m_listChar.Add(charData);
+        g_UserData.arrChar.Add(charData);
     }
 
     public string AddPlatformBundleName(string filename)
@@ -1320,11 +1406,11 @@ public partial class DataManager : MonoBehaviour
             return 0;
         }
         int price = 0;
-        if ((int)adjutant.iWoundLevel == (int)Global.eWoundLevel.WOUND)
+        if ((int)adjutant.iState == (int)Global.eWoundLevel.WOUND)
         {
             price = DataManager.GetETC("Account", "WoundAdjutant");
         }
-        else if ((int)adjutant.iWoundLevel == (int)Global.eWoundLevel.BADWOUND)
+        else if ((int)adjutant.iState == (int)Global.eWoundLevel.BADWOUND)
         {
             price = DataManager.GetETC("Account", "VeryWoundAdjutant");
         }

@@ -25,6 +25,17 @@ public partial class DataManager : MonoBehaviour
 	// options (graphics, frame rate, sound, vibration, alarms).
 	public static stUserPreference DB_Preference = new stUserPreference();
 	public static stGameOption DB_Option = new stGameOption();
+	// The language whose column the text tables are read from: the option's choice, where the
+	// "device" choice (2) and any unknown value read as Korean.
+	public Define.Language.LanguageKind currentLanguage
+	{
+		get
+		{
+			if (DB_Option.language == (int)Define.Language.LanguageKind.LANGUAGE_CN)
+				return Define.Language.LanguageKind.LANGUAGE_CN;
+			return Define.Language.LanguageKind.LANGUAGE_KR;
+		}
+	}
 
 	// Extra headers sent with every request (the "cookie" entry among them).
 	Dictionary<string, string> dicSendProtocolHeader = new Dictionary<string, string>();
@@ -32,6 +43,41 @@ public partial class DataManager : MonoBehaviour
 	// per frame; emptyResQ is true while the queue has nothing for Update.
 	List<HTTPResponseData> _HTTPResQ = new List<HTTPResponseData>();
 	bool emptyResQ = true;
+
+	// The store this build sells through; its number is the "marketNum" of the login cookie.
+	public enum ECountry
+	{
+		KOR = 0,
+		KOR_ONE_STORE,
+		KOR_N_STORE,
+	}
+	// What the login tells the server about this client: the platform number (eGameOS), the
+	// sign-in kind (eUserType, an EServerType, kept with the stored id) and the market
+	// (eGoodKind, an ECountry).
+	public static int eGameOS { get { return (int)Application.platform; } }
+	public static int eUserType = (int)EServerType.SERVER_GUEST;
+	public static int eGoodKind = (int)ECountry.KOR;
+
+	/// <summary>
+	/// A friend battle being arranged over the PvP server: who is invited, on which server, in
+	/// which room (-1 until the room is made), and whether this client sent the invite.
+	/// </summary>
+	public class MultiPlayMatch
+	{
+		public bool IsMatching;
+		public string MatchingUser = string.Empty;
+		public string MatchingServerName = string.Empty;
+		public int MatchingRoomIdx = -1;
+
+		public void Clear()
+		{
+			IsMatching = false;
+			MatchingUser = string.Empty;
+			MatchingServerName = string.Empty;
+			MatchingRoomIdx = -1;
+		}
+	}
+	public static MultiPlayMatch GameMultiPlay = new MultiPlayMatch();
 
 	public void RequestGetSSL(string _URL, HttpCallbackSSL _callback)
 	{
@@ -185,18 +231,18 @@ public partial class DataManager : MonoBehaviour
 					// Unity calls are allowed.
 					HTTPResponseData _res = _HTTPResQ[0];					
                     try {
-                        if (_res._callback != null) {
+                        if (_res.resultCallback != null) {
                             WWWProxy _wwwP = new WWWProxy(null);
-                            _wwwP.error = _res._strHost;
+                            _wwwP.error = _res.errorMessage;
                             // An empty host string means success, and the same string is exposed
                             // as the error text.
-                            _wwwP.isDone = string.IsNullOrEmpty(_res._strHost);
-                            _wwwP.text = _res._resString;
-                            _res._callback(_wwwP);
+                            _wwwP.isDone = string.IsNullOrEmpty(_res.errorMessage);
+                            _wwwP.text = _res.data;
+                            _res.resultCallback(_wwwP);
                             _wwwP = null;
                         }
                         else {
-							DebugLogWarning("[Callback is NULL] Result : " + _res._resString);
+							DebugLogWarning("[Callback is NULL] Result : " + _res.data);
                         }
 
 					}
@@ -241,10 +287,10 @@ public partial class DataManager : MonoBehaviour
 			// The tag is the HTTPResponseData built in RequestPOST, so the reply text and any
 			// error string travel with the caller's callback.
 			HTTPResponseData _res = (HTTPResponseData)result._tag;
-			_res._resString = strData;
+			_res.data = strData;
 			// A non-null host value is treated as the error text: Update sets isSuccess only when
 			// this is null or empty.
-			_res._strHost = (result._strURLHost != null) ? result._strURLHost.ToString() : null;
+			_res.errorMessage = (result._strURLHost != null) ? result._strURLHost.ToString() : null;
 			// This runs on the async response thread, so the queue is only touched under this
 			// lock. emptyResQ is raised after adding so that Update will look at the queue.
 			lock (_HTTPResQ) {
@@ -262,7 +308,7 @@ public partial class DataManager : MonoBehaviour
     {
 		HttpCallback _callback = callback;
 
-		if( TKClientConfig.IsSupportAsyncDataRequest ){
+		if( TKClientConfig.bHTTPAsync ){
 
             StringBuilder _SBpostData = new StringBuilder();
 			foreach (KeyValuePair<string, string> post_arg in _dicPostData) {
@@ -276,7 +322,7 @@ public partial class DataManager : MonoBehaviour
 
             HTTPResponseData _HTTPTag = new HTTPResponseData();
             _HTTPTag.postParam = _SBpostData.ToString();
-            _HTTPTag._callback = _callback;
+            _HTTPTag.resultCallback = _callback;
 			
 			try {
 				// dicSendProtocolHeader supplies the extra headers, including any "cookie" entry set by
@@ -333,7 +379,7 @@ public partial class DataManager : MonoBehaviour
 		get
 		{
 			int count = 0;
-			foreach (string strName in cgl.Keys)
+			foreach (string strName in m_serverList.Keys)
 			{
 				if (strName.StartsWith("GuildServer")) count++;
 			}
@@ -345,7 +391,7 @@ public partial class DataManager : MonoBehaviour
 		int index = 0;
 		// Spreads users over guild servers by server number. On the test server only two are used.
 		// For example, _serverNum 5 with a divisor of 2 gives index 1, which is "GuildServer2".
-		if (TKClientConfig.IsRunTesterServer) {
+		if (TKClientConfig.bQAServer) {
 			index = cjc._serverNum%2;
 		} else {
 			index = cjc._serverNum%m_nGuildServerCount;
@@ -354,16 +400,16 @@ public partial class DataManager : MonoBehaviour
 		stServerList tempServerList;
 		// Falls back to GuildServer1 when the chosen entry is absent. The method returns null only
 		// when neither entry exists.
-		if (cgl.TryGetValue(serverIP, out tempServerList) == false) {
+		if (m_serverList.TryGetValue(serverIP, out tempServerList) == false) {
 			serverIP = string.Format("GuildServer{0}", 1);
-			if (cgl.TryGetValue(serverIP, out tempServerList) == false) {
+			if (m_serverList.TryGetValue(serverIP, out tempServerList) == false) {
 				return null;
 			}
 		}
 		// Caches the ip and port so that ConnectGuildServerAsync and GUILD_Port use the entry that
 		// was chosen.
-		m_guildServerIP = tempServerList._ip;
-		m_guildServerPort = tempServerList._port;
+		m_guildServerIP = tempServerList.m_ServerIP;
+		m_guildServerPort = tempServerList.nPort;
 
 		return m_guildServerIP;
 	}
@@ -438,12 +484,12 @@ public partial class DataManager : MonoBehaviour
 
     public void ConnectChatServerAsync(ClientSocket._delegateConnected connect_callback)
     {
-		ClientSocketManager.ConnectAsync("TKChat", ciq, m_chatServerPort, connect_callback, MainController.Instance.OnChatDisconnected, MainController.Instance.OnChatReceive);
+		ClientSocketManager.ConnectAsync("TKChat", m_chatServerIP, m_chatServerPort, connect_callback, MainController.Instance.OnChatDisconnected, MainController.Instance.OnChatReceive);
     }
 
     public string CHAT_URL()
     {
-        return ciq;
+        return m_chatServerIP;
     }
 
     public int CHAT_Port()
@@ -465,7 +511,7 @@ public partial class DataManager : MonoBehaviour
 
 	public string CHAT_ChangeNick()
 	{
-		string strMsg = "changeNick" + "\t" + strAccountID + "\t" + strAuthToken + "\t" + g_UserData._strNickName +"\n";
+		string strMsg = "changeNick" + "\t" + strAccountID + "\t" + strAuthToken + "\t" + g_UserData.nickname +"\n";
 		return strMsg;
 	}
 
@@ -489,7 +535,7 @@ public partial class DataManager : MonoBehaviour
 
 	public void CHAT_AttackDominion(string _attackGuildNum, string _defenceGuildNum, int _dominionSeq)
     {
-		string strMsg = "ATTACK_DOMINION" + "\t" + _attackGuildNum + "\t" + _defenceGuildNum + "\t" + g_UserData._userNum + "\t" + g_UserData._strNickName + "\t" + _dominionSeq.ToString();
+		string strMsg = "ATTACK_DOMINION" + "\t" + _attackGuildNum + "\t" + _defenceGuildNum + "\t" + g_UserData.strAccountID + "\t" + g_UserData.nickname + "\t" + _dominionSeq.ToString();
 		strMsg += "\n";
 		MainController.Instance.SendChat (strMsg);
 		DebugLog (strMsg);        
@@ -505,7 +551,7 @@ public partial class DataManager : MonoBehaviour
 
     public void CHAT_SendSupport(string _dominionSeq)
     {
-		string strMsg = "SEND_SUPPORT" + "\t" + _dominionSeq + "\t" + g_UserData._userNum;
+		string strMsg = "SEND_SUPPORT" + "\t" + _dominionSeq + "\t" + g_UserData.strAccountID;
         strMsg += "\n";
 		MainController.Instance.SendChat (strMsg);
         DebugLog(strMsg);
@@ -518,7 +564,7 @@ public partial class DataManager : MonoBehaviour
 		// An empty stored dialog text falls back to the default player dialog.
 		if( string.IsNullOrEmpty(strPreferMessage) ) strPreferMessage = _strDefaultPlayerDialog;
 
-    	string strMsg = "GO_DEFENCE" + "\t" + _dominionSeq + "\t" + g_UserData._userNum + "\t" + g_UserData._strNickName + "\t"+strPreferMessage;
+    	string strMsg = "GO_DEFENCE" + "\t" + _dominionSeq + "\t" + g_UserData.strAccountID + "\t" + g_UserData.nickname + "\t"+strPreferMessage;
         strMsg += "\n";
 		MainController.Instance.SendChat (strMsg);
         DebugLog(strMsg);
@@ -526,7 +572,7 @@ public partial class DataManager : MonoBehaviour
 
     public void CHAT_RefreshDominion(string _dominionSeq, bool _bRefreshed)
     {
-		string strMsg = "REFRESH_DOMINION" + "\t" + _dominionSeq + "\t" + g_UserData._userNum + "\t"+_bRefreshed.ToString();
+		string strMsg = "REFRESH_DOMINION" + "\t" + _dominionSeq + "\t" + g_UserData.strAccountID + "\t"+_bRefreshed.ToString();
         strMsg += "\n";
 		MainController.Instance.SendChat (strMsg);
         DebugLog(strMsg);
@@ -578,7 +624,7 @@ public partial class DataManager : MonoBehaviour
 
     public int PVP_Port()
     {
-        return cir;
+        return m_PVPServerPort;
     }
 
     public string PVP_MakeLogin()
@@ -801,8 +847,8 @@ public partial class DataManager : MonoBehaviour
 	public string SCV_GetAccountID()
 	{
 		strAccountID = ObscuredPrefs.GetString("id");
-		civ = ObscuredPrefs.GetString("pw");
-		ciw = ObscuredPrefs.GetString("token");
+		strAccountPW = ObscuredPrefs.GetString("pw");
+		strAccountObsanorAuthToken = ObscuredPrefs.GetString("token");
 		string type = ObscuredPrefs.GetString("type");
 		// The type is left at its current value when nothing is stored. A stored non-numeric value
 		// throws.
@@ -824,10 +870,10 @@ public partial class DataManager : MonoBehaviour
 		}
 		
 		ObscuredPrefs.SetString("id", strAccountID);
-		ObscuredPrefs.SetString("pw", civ);
-		ObscuredPrefs.SetString("token", ciw);
+		ObscuredPrefs.SetString("pw", strAccountPW);
+		ObscuredPrefs.SetString("token", strAccountObsanorAuthToken);
 		ObscuredPrefs.SetString("type", eUserType.ToString());
-		ObscuredPrefs.SetString("aid", ciu);
+		ObscuredPrefs.SetString("aid", g_UserData.strAccountID);
 		ObscuredPrefs.Save();
 
 
@@ -857,10 +903,10 @@ public partial class DataManager : MonoBehaviour
 		ObscuredPrefs.Save();
 
 		strAccountID = string.Empty;
-		ciu = string.Empty;
-		civ = string.Empty;
+		g_UserData.strAccountID = string.Empty;
+		strAccountPW = string.Empty;
 		strAuthToken = string.Empty;
-		ciw = string.Empty;
+		strAccountObsanorAuthToken = string.Empty;
 		
 	}
 
@@ -914,16 +960,16 @@ public partial class DataManager : MonoBehaviour
 		// The id and password are generated and stored in fields before the request is sent.
 		// SCV_SaveAccountID is what persists them.
 		strAccountID = SCV_GenRandomString("ID");
-		civ = SCV_GenSecureRandomString("PW");
+		strAccountPW = SCV_GenSecureRandomString("PW");
 		strAccountEmail = strAccountID+"@signup.example";
 		
 		strPost.Add("protocolNo", "SIGN_UP");
 		strPost.Add("id", strAccountID);
-		strPost.Add("pw", civ);
+		strPost.Add("pw", strAccountPW);
 		strPost.Add("userType", eUserType.ToString());
 		strPost.Add("os", eGameOS.ToString());
 		strPost.Add("email", strAccountEmail);
-		strPost.Add("deviceID", ciy);
+		strPost.Add("deviceID", strDeviceID);
 		// Sends 1 when the device is reported as rooted, and 0 otherwise.
 		int rootChk = CheckRoot.IsRoot () ? 1 : 0;
 		strPost.Add( "rootCheck", rootChk.ToString());

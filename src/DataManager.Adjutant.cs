@@ -498,6 +498,15 @@ public struct stAdjutantData
 
 
 	
+
+	// Other names the game reads these values under.
+	public ObscuredInt rating { get { return grade; } set { grade = value; } }
+	public ObscuredInt adjutantStar { get { return grade; } set { grade = value; } }
+	public ObscuredInt ushRare { get { return grade; } set { grade = value; } }
+	public ObscuredInt ATK { get { return DOM_ATT; } set { DOM_ATT = value; } }
+	public ObscuredInt POW { get { return STR; } set { STR = value; } }
+	public ObscuredInt SPC { get { return DOM_SKILL; } set { DOM_SKILL = value; } }
+	public ObscuredInt LTW { get { return LDS; } set { LDS = value; } }
 }
 
 
@@ -647,6 +656,21 @@ public class stAdjutantEquipItem
 
 	public string name;
 	public string state = string.Empty;
+	// Set by the equip and reward code, not by ParseSCV.
+	public string equipAdjutantID = string.Empty;
+	public int Amount;
+	public int nIndex;
+
+	/// <summary>
+	/// A blank record (no instance id, item 0) for a slot that holds no item.
+	/// </summary>
+	public static stAdjutantEquipItem getNullData()
+	{
+		stAdjutantEquipItem item = new stAdjutantEquipItem();
+		item._id = string.Empty;
+		item.id = 0;
+		return item;
+	}
 
 	public float GetEffect(string effectName, bool applyBonus)
 	{
@@ -743,4 +767,13 @@ public class stAdjutantEquipItem
 
 	}
 
+
+	// Other names the game reads these values under.
+	public string instanceID { get { return _id; } set { _id = value; } }
+	public string iid { get { return _id; } set { _id = value; } }
+	public string ownerUid { get { return equipAdjutantID; } set { equipAdjutantID = value; } }
+	public int adjutantItemID { get { return id; } set { id = value; } }
+	public string itemkey { get { return _id; } set { _id = value; } }
+	public int ࡎ { get { return id; } set { id = value; } }
+	public string ࢢ { get { return equipAdjutantID; } set { equipAdjutantID = value; } }
 }

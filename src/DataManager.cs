@@ -39,6 +39,8 @@ public partial class DataManager : MonoBehaviour
     // Set once the table bundle or the ETC scene bundle has been read again from storage.
     public bool isDBReload;
     public bool isETCSceneReload;
+    // Folder (under the working folder) of loose image files read without a bundle.
+    const string IMAGE_DEFAULT_ROOT_PATH = "Images/";
 
     public bool LoadSceneStageBundle(int sceneId)
     {

@@ -10,6 +10,24 @@ using AssetBundles;
 
 public partial class DataManager : MonoBehaviour
 {
+	// Tables filled by the readers in this piece.
+	public static Dictionary<string, stAdjutantData> m_mapAdjutant = new Dictionary<string, stAdjutantData>();
+	public static Dictionary<string, stFaceAlpha> m_mapFaceAlpha = new Dictionary<string, stFaceAlpha>();
+	public static Dictionary<int, stShopData> m_mapShopList = new Dictionary<int, stShopData>();
+	public static Dictionary<int, stDominionData> m_mapDominionData = new Dictionary<int, stDominionData>();
+	// The team buff table (read by the deck code in DataManager.16).
+	public static Dictionary<int, stTeamBuff> m_mapTeamBuff { get { return m_TeamBuffTable; } }
+	// The selected hero, and the server-synced clock.
+	public static stCharacter m_charaMe { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+	public static DateTime m_timeServer { get { return dtNow; } }
+	// Adjutant and item grades by their card colour, from grade 1 (white) to grade 5 (light
+	// purple).
+	public const int GRADE_1_WHITE = 1;
+	public const int GRADE_2_GREEN = 2;
+	public const int GRADE_3_BLUE = 3;
+	public const int GRADE_4_PURPLE = 4;
+	public const int GRADE_5_LPURPLE = 5;
+
 
 	/// <summary>
 	/// Parses the helper table into m_mapAdjutant, keyed by column 0. The first two lines are
@@ -222,9 +240,9 @@ public partial class DataManager : MonoBehaviour
 	/// </summary>
 	public static bool IsEquipedAdjutant(string strAdjutantKey)
 	{
-		for (int i = 0; i < Me.m_listCharacter.Count; i++)
+		for (int i = 0; i < Me.arrChar.Count; i++)
 		{
-			stCharacter stData = (stCharacter)Me.m_listCharacter[i];
+			stCharacter stData = (stCharacter)Me.arrChar[i];
 
 			for (int j = 0; j < stData.Adjutant.Length; j++)
 			{
@@ -246,9 +264,9 @@ public partial class DataManager : MonoBehaviour
 	{
 		outCharData = null;
 		outSlot = -1;
-		for (int i = 0; i < Me.m_listCharacter.Count; i++)
+		for (int i = 0; i < Me.arrChar.Count; i++)
 		{
-			stCharacter stData = (stCharacter)Me.m_listCharacter[i];
+			stCharacter stData = (stCharacter)Me.arrChar[i];
 
 			for (int j = 0; j < stData.Adjutant.Length; j++)
 			{
@@ -270,7 +288,7 @@ public partial class DataManager : MonoBehaviour
 	/// </summary>
 	public static int GetAdjutantSlot(string adjutantKey)
 	{
-		foreach (stCharacter stData in Me.m_listCharacter)
+		foreach (stCharacter stData in Me.arrChar)
 		{
 			for (int j = 0; j < stData.Adjutant.Length; j++)
 			{
@@ -307,9 +325,9 @@ public partial class DataManager : MonoBehaviour
 	/// </summary>
 	public static bool ReleaseAdjutant(string strAdjutantKey)
 	{
-		for (int i = 0; i < Me.m_listCharacter.Count; i++)
+		for (int i = 0; i < Me.arrChar.Count; i++)
 		{
-			stCharacter stData = (stCharacter)Me.m_listCharacter[i];
+			stCharacter stData = (stCharacter)Me.arrChar[i];
 
 			for (int j = 0; j < stData.Adjutant.Length; j++)
 			{
@@ -448,9 +466,9 @@ public partial class DataManager : MonoBehaviour
 		{
 			foreach (stTeamBuff buffData in m_mapTeamBuff.Values)
 			{
-				for (int i = 0; i < buffData.memberNameKeys.Length; ++i)
+				for (int i = 0; i < buffData.m_MemberName.Length; ++i)
 				{
-					string buffName = buffData.memberNameKeys[i];
+					string buffName = buffData.m_MemberName[i];
 					if (buffName == adjutantData.name)
 					{
 						// 버프 멤버로 쓰이는 이름인 경우 
@@ -485,12 +503,12 @@ public partial class DataManager : MonoBehaviour
 		{
 			int nMatchingCount = 0;
 			int nTargetCount = 0;
-			for (int i = 0; i < buffData.memberNameKeys.Length; ++i)
+			for (int i = 0; i < buffData.m_MemberName.Length; ++i)
 			{
-				if (buffData.memberNameKeys[i] != "NONE" && !string.IsNullOrEmpty(buffData.memberNameKeys[i]))
+				if (buffData.m_MemberName[i] != "NONE" && !string.IsNullOrEmpty(buffData.m_MemberName[i]))
 				{
 					++nTargetCount;
-					if (listAdjutantName_01.Contains(buffData.memberNameKeys[i]))
+					if (listAdjutantName_01.Contains(buffData.m_MemberName[i]))
 					{
 						++nMatchingCount;
 					}
@@ -500,7 +518,7 @@ public partial class DataManager : MonoBehaviour
 			// included.
 			if (nMatchingCount == nTargetCount)
 			{
-				listBuffName.Add(TEXT(buffData.buffName));
+				listBuffName.Add(TEXT(buffData.m_Desc));
 			}
 		}
 
@@ -515,7 +533,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		for (int i = 0; i < Me.m_listAdjutant.Count; i++)
 		{
-			if (((stAdjutant)Me.m_listAdjutant[i]).id == strAdjutantID)
+			if (((stAdjutant)Me.m_listAdjutant[i]).strID == strAdjutantID)
 			{
 				Me.m_listAdjutant[i] = stData;
 				return;
@@ -539,7 +557,7 @@ public partial class DataManager : MonoBehaviour
 				{
 					continue;
 				}
-				if (data.EquipItem[i].iid == strAdjutantEquipID)
+				if (data.EquipItem[i]._id == strAdjutantEquipID)
 				{
 					return true;
 				}
@@ -565,7 +583,7 @@ public partial class DataManager : MonoBehaviour
 				{
 					if (stData.EquipItem[j] != null)
 					{
-						RemoveAdjutantEquipItem(stData.EquipItem[j].iid);
+						RemoveAdjutantEquipItem(stData.EquipItem[j]._id);
 					}
 				}
 
@@ -595,31 +613,31 @@ public partial class DataManager : MonoBehaviour
 					return 2;
 				}
 
-				if ((int)data.adjutantState == 1)
+				if ((int)data.iState == 1)
 				{
 					return 4;
 				}
-				else if ((int)data.adjutantCedeState == 1)
+				else if ((int)data.isPromotion == 1)
 				{
 					return 5;
 				}
-				else if (data.timeAdjunctMax.ToLocalTime() > m_timeServer)
+				else if (data.timeCheck.ToLocalTime() > m_timeServer)
 				{
 					return 6;
 				}
-				else if ((bool)data.isResting)
+				else if ((bool)data.isAuctionOn)
 				{
 					return 7;
 				}
-				else if ((bool)data.isSupport)
+				else if ((bool)data.isAttribute)
 				{
 					return 8;
 				}
-				else if ((bool)data.isMissionUse)
+				else if ((bool)data.isCorpsWar)
 				{
 					return 9;
 				}
-				else if (data.timeMember.ToLocalTime() > m_timeServer && bQuestUpgradeAdj == true)
+				else if (data.timeInnRest.ToLocalTime() > m_timeServer && bQuestUpgradeAdj == true)
 				{
 					return 10;
 				}
@@ -668,12 +686,12 @@ public partial class DataManager : MonoBehaviour
 				for (int j = 0; j < 2; j++)
 				{
 					stAdjutantEquipItem stItem = temp.EquipItem[j];
-					if (stItem != null && stItem.iid == stData.iid)
+					if (stItem != null && stItem._id == stData._id)
 					{
 						// The item's back-reference is cleared as well as the slot, so the item no
 						// longer names this helper.
 						stItem.equipAdjutantID = string.Empty;
-						((stAdjutant)Me.m_listAdjutant[i]).equiped[j] = null;
+						((stAdjutant)Me.m_listAdjutant[i]).EquipItem[j] = null;
 						return j;
 					}
 				}
@@ -691,14 +709,14 @@ public partial class DataManager : MonoBehaviour
 	/// </summary>
 	public static void RemoveAdjutantEquipItem(string strAdjutantEquipID)
 	{
-		for (int i = 0; i < Me.m_listAdjutantEquipItem.Count; i++)
+		for (int i = 0; i < Me.arrAdjutantItem.Count; i++)
 		{
-			stAdjutantEquipItem stData = (stAdjutantEquipItem)Me.m_listAdjutantEquipItem[i];
+			stAdjutantEquipItem stData = (stAdjutantEquipItem)Me.arrAdjutantItem[i];
 
-			if (stData.iid == strAdjutantEquipID)
+			if (stData._id == strAdjutantEquipID)
 			{
 				stData.equipAdjutantID = string.Empty;
-				Me.m_listAdjutantEquipItem.RemoveAt(i);
+				Me.arrAdjutantItem.RemoveAt(i);
 				break;
 			}
 		}
@@ -711,11 +729,11 @@ public partial class DataManager : MonoBehaviour
 	/// </summary>
 	public static void SetAdjutantEquipItem(string strAdjutantID, stAdjutantEquipItem stItem)
 	{
-		for (int i = 0; i < Me.m_listAdjutantEquipItem.Count; i++)
+		for (int i = 0; i < Me.arrAdjutantItem.Count; i++)
 		{
-			if (((stAdjutantEquipItem)Me.m_listAdjutantEquipItem[i]).iid == stItem.iid)
+			if (((stAdjutantEquipItem)Me.arrAdjutantItem[i]).iid == stItem._id)
 			{
-				Me.m_listAdjutantEquipItem[i] = stItem;
+				Me.arrAdjutantItem[i] = stItem;
 				break;
 			}
 		}
@@ -738,7 +756,7 @@ public partial class DataManager : MonoBehaviour
 						continue;
 					}
 
-					if(stAdj.EquipItem[j].iid.Equals(stItem.iid) == true)
+					if(stAdj.EquipItem[j]._id.Equals(stItem._id) == true)
 					{
 						stAdj.EquipItem[j] = stItem;
 					}
@@ -751,11 +769,11 @@ public partial class DataManager : MonoBehaviour
 
 	public static void SetAdjutantEquipItemState(string strAdjutantEquipID, string strAdjutantEquipNewState)
 	{
-		for (int i = 0; i < Me.m_listAdjutantEquipItem.Count; i++)
+		for (int i = 0; i < Me.arrAdjutantItem.Count; i++)
 		{
-			if (((stAdjutantEquipItem)Me.m_listAdjutantEquipItem[i]).iid == strAdjutantEquipID)
+			if (((stAdjutantEquipItem)Me.arrAdjutantItem[i]).iid == strAdjutantEquipID)
 			{
-				((stAdjutantEquipItem)Me.m_listAdjutantEquipItem[i]).state = strAdjutantEquipNewState;
+				((stAdjutantEquipItem)Me.arrAdjutantItem[i]).state = strAdjutantEquipNewState;
 				break;
 			}
 		}
@@ -1132,21 +1150,21 @@ public partial class DataManager
 
 			stDominionData stData = new stDominionData();
 
-			stData.nEnemyGroup = int.Parse(casting[0]);
-			stData.nEnemyRank = int.Parse(casting[1]);
-			stData.nEnemyLv = int.Parse(casting[2]);
-			stData.nEnemyATT = int.Parse(casting[4]);
-			stData.nEnemyDEF = int.Parse(casting[5]);
-			stData.nEnemyHP = int.Parse(casting[6]);
-			stData.nEnemyCRI = int.Parse(casting[7]);
-			stData.nEnemyDOM = int.Parse(casting[8]);
-			stData.nEnemyPOSITION = int.Parse(casting[9]);
-			stData.strClassNames = new string[2];
-			stData.strClassNames[0] = casting[10].Trim(new char[] { ' ', '"' });
-			stData.strClassNames[1] = casting[11].Trim(new char[] { ' ', '"' });
-			stData.strGroupName = casting[12].Trim(new char[] { ' ', '"' });
+			stData.m_Id = int.Parse(casting[0]);
+			stData.m_Region = int.Parse(casting[1]);
+			stData.m_TotalTax = int.Parse(casting[2]);
+			stData.m_Icon = int.Parse(casting[4]);
+			stData.m_Struct_Nut = int.Parse(casting[5]);
+			stData.m_Struct_Wall = int.Parse(casting[6]);
+			stData.m_Struct_Tower = int.Parse(casting[7]);
+			stData.m_Bairain_Nee = int.Parse(casting[8]);
+			stData.m_Bairain_Wood = int.Parse(casting[9]);
+			stData.mModelName = new string[2];
+			stData.mModelName[0] = casting[10].Trim(new char[] { ' ', '"' });
+			stData.mModelName[1] = casting[11].Trim(new char[] { ' ', '"' });
+			stData.m_DamageIndex = casting[12].Trim(new char[] { ' ', '"' });
 
-			m_mapDominionData.Add(stData.nEnemyGroup, stData);
+			m_mapDominionData.Add(stData.m_Id, stData);
 		}
 	}
 }
@@ -1157,6 +1175,6 @@ public partial class DataManager
 	{
 		// Takes 40 percent of the final value, then truncates. For example, 25 times 4 divided by
 		// 10 gives 10.0.
-		return ((int)stData.GetFinalDom_ATT((int)stAdj.extra_dom) * 4.0f / 10.0f);
+		return ((int)stData.GetFinalDom_ATT((int)stAdj.iTranscendence) * 4.0f / 10.0f);
 	}
 }

@@ -57,6 +57,22 @@ public struct stAdjutant
     public stAdjutantEquipItem[] EquipItem;
     public ObscuredInt iTranscendence;
 
+    public enum Status
+    {
+        STATUS_NORMAL = STATE_NORMAL,
+        STATUS_DISPATCH = STATE_DISPATCH,
+        STATUS_WOUND = STATE_WOUND,
+    }
+
+    // Other names the scenes use for the fields above
+    public Status adjutantStatus { get { return (Status)(int)iState; } set { iState = (int)value; } }
+    public string AdjutantID { get { return strID; } set { strID = value; } }
+    public string username { get { return strID; } set { strID = value; } }
+    public string index { get { return strDefaultKey; } set { strDefaultKey = value; } }
+    public string adjutantIndex { get { return strDefaultKey; } set { strDefaultKey = value; } }
+    public ObscuredBool Equipped { get { return isEquip; } set { isEquip = value; } }
+    public ObscuredInt DominationWar_State { get { return iDomination; } set { iDomination = value; } }
+
     // json
     public override string ToString()
     {
@@ -465,7 +481,7 @@ public struct stAdjutant
             // The state is held for 30 seconds past timeEnable before it lapses, and timeEnable is
             // treated as UTC and converted to local time to match CurrentTimeAfterConnect.
             DateTime timeSrc = timeEnable.ToLocalTime().AddSeconds(30);
-            if (timeSrc < DataManager.CurrentTimeAfterConnect)
+            if (timeSrc < DataManager.dtNow)
             {
                 // This call changes state: once the time has passed it resets iState to normal.
                 // Because this is a struct, the reset only sticks on the copy the call was made
@@ -486,9 +502,9 @@ public struct stAdjutant
     /// </summary>
     public int EquipAdjutantItem(string uid, string AdjutantId)
     {
-        for (int i = 0; i < DataManager.adjutantExtension.adjutantEquipItem.Count; i++)
+        for (int i = 0; i < DataManager.g_UserData.arrAdjutantItem.Count; i++)
         {
-            stAdjutantEquipItem equipItem = (stAdjutantEquipItem)DataManager.adjutantExtension.adjutantEquipItem[i];
+            stAdjutantEquipItem equipItem = (stAdjutantEquipItem)DataManager.g_UserData.arrAdjutantItem[i];
             if (equipItem._id == uid)
             {
                 return EquipAdjutantItem(equipItem, AdjutantId);
@@ -551,6 +567,9 @@ public struct stAdjutantAuction
 
     public bool isRegLog;
 
+    public stAdjutant adjutantForSale { get { return sAdjutant; } set { sAdjutant = value; } }
+    public int bidPrice { get { return iSaleRuby; } set { iSaleRuby = value; } }
+
     public void ParseSCV(JSONNode json)
     {
         if (json == null)
@@ -592,6 +611,7 @@ public class stStageItemDrop
     public const int MOB_DROP_COUNT = 5;
 
     public int iDropItemCount;
+    public int m_index;
     public int[] MobCount = new int[MOB_COUNT];
     /// <summary>
     /// One fewer level bucket than MOB_LV_COUNT, which fits thresholds between levels.
@@ -643,6 +663,11 @@ public struct stStage
     public int[] nClearBonus;
     public int[] nClearBonusProbability;
     public int nUseRice;
+
+    // Other names the scenes use for the stage's boss mob keys
+    public string[] m_nMobDataId { get { return strBoss; } set { strBoss = value; } }
+    public string[] mobIds { get { return strBoss; } set { strBoss = value; } }
+    public string[] mobs_ { get { return strBoss; } set { strBoss = value; } }
 
     // Stage table columns (ReadStageTable)
     public string strTestID;
@@ -751,6 +776,11 @@ public struct stMonsterRaid
     public float fStartZ;
     public string strRaidName;
 
+    // MobRaid table columns (ReadMobRaidTable)
+    public string strMob;
+    public string strWalkType;
+    public float fSpawnRot_Y;
+
     public void DebugString()
     {
         DataManager.DebugLog("nIndex : " + nIndex);
@@ -801,6 +831,13 @@ public struct stMonsterWave
     public string strStageName;
     public string strStageDesc;
 
+    // MobWave table columns (ReadMobWaveTable)
+    public int[] arrMobs;
+    public int[] arrMobSpawnTiming;
+    public int bonusWaveCount;
+    public string cMonType;
+    public string cAddUp;
+
     public void DebugString()
     {
         DataManager.DebugLog("nIndex : " + nIndex);
@@ -843,6 +880,27 @@ public class stQuestData
     public string strClearDescText;
 
     public System.Collections.ArrayList arrPreQuestData = new System.Collections.ArrayList();
+
+    // Quest table columns (ReadQuestTable)
+    public int maxtime;
+    public int minuitime;
+    public int legendlevel;
+    public string hint_desc_string;
+    public int hint_num;
+    public int hint_string_id;
+    public int script_id;
+    public int leadership;
+    public System.Collections.Generic.List<string> stuff = new System.Collections.Generic.List<string>();
+    public int ss_reward;
+    public int emblem_reward;
+    public int sp_reward;
+    public string fundsmin;
+    public string fundsmax;
+    public int userlevel;
+    public int groupid;
+    public string itemeffect;
+    public string monstereffect;
+    public string banner_effect;
 }
 
 public class stScoutInfo_Deprecated
@@ -861,6 +919,15 @@ public class stScoutData
     public int nStageIndex;
     public int gold;
     public int grade;
+
+    // Scout table columns (ReadScoutTable)
+    public int key;
+    public string scouttype;
+    public int text_id;
+    public int pureworkTime;
+    public int description_index1;
+    public int description_index2;
+    public int description_index3;
 }
 public struct stQuest
 {
@@ -928,7 +995,7 @@ public struct stQuest
     {
         // Uses the same 30-second grace as stAdjutant.IsWound, so dispatch counts as complete 30
         // seconds after timeFinishDispatch.
-        TimeSpan RunTime = timeFinishDispatch.AddSeconds(30).ToLocalTime() - DataManager.CurrentTimeAfterConnect;
+        TimeSpan RunTime = timeFinishDispatch.AddSeconds(30).ToLocalTime() - DataManager.dtNow;
         if (RunTime.TotalSeconds < 0)
         {
             return true;

@@ -311,7 +311,7 @@ public class stItem
 		if (!DataManager.GetItemList(nItemID, out itemList))
 			return nAttack;
 
-		return itemList.attack + nAttack;
+		return itemList.nATT + nAttack;
 	}
 
 	public int GetDEF()
@@ -320,7 +320,7 @@ public class stItem
 		if (!DataManager.GetItemList(nItemID, out itemList))
 			return nDefence;
 
-		return itemList.defence + nDefence;
+		return itemList.nDEF + nDefence;
 	}
 
 	public int GetHP()
@@ -329,7 +329,7 @@ public class stItem
 		if (!DataManager.GetItemList(nItemID, out itemList))
 			return nHP;
 
-		return itemList.maxhp + nHP;
+		return itemList.nHP + nHP;
 	}
 
 	int JsonIntParser(SimpleJSON.JSONNode _instance, string _param)
@@ -471,6 +471,23 @@ public class stItem
 
 		return nIndex;
 	}
+
+	// Other names the game reads these values under.
+	public int iID { get { return nItemID; } set { nItemID = value; } }
+	public int equip_id { get { return nItemID; } set { nItemID = value; } }
+	public int id { get { return nItemID; } set { nItemID = value; } }
+	public int itemNum { get { return nItemID; } set { nItemID = value; } }
+	public int nItemIndex { get { return nItemID; } set { nItemID = value; } }
+	public int itemId { get { return nItemID; } set { nItemID = value; } }
+	public int ࢁ { get { return nItemID; } set { nItemID = value; } }
+	public int iCount { get { return count; } set { count = value; } }
+	public int ࠀ { get { return count; } set { count = value; } }
+	public float exp { get { return fExp; } set { fExp = value; } }
+	public float reinforceExp { get { return fExp; } set { fExp = value; } }
+	public int rf { get { return nRefine; } set { nRefine = value; } }
+	public int plus { get { return nRefine; } set { nRefine = value; } }
+	public int nEnhance { get { return nRefine; } set { nRefine = value; } }
+	public string ࡨ { get { return ID; } set { ID = value; } }
 };
 
 public class stCharacter
@@ -546,7 +563,7 @@ public class stCharacter
 
 	public void SetBasic(stCharacterBasic data)
 	{
-		strKey = data.strKey;
+		strKey = data.strID;
 		nGrade = data.nGrade;
 		nLevel = 1;
 		nExp = 0;
@@ -558,7 +575,7 @@ public class stCharacter
 
 		for (int i = 0; i < stCharacter.MAX_CHARACTER_SKILL; ++i)
 		{
-			Skill[i].nSkillGroupID = (int)data.arrSkill[i];
+			Skill[i].nID = (int)data.nDefaultSkill[i];
 		}
 
 		curEquip[0].nItemID = (int)data.nWeapon;
@@ -602,16 +619,16 @@ public class stCharacter
 
 	protected float GetGuildDominionBuffEffect(int nEffect)
 	{
-		if (!DataManager.MyGuildInfo.recvGuildDominionBuff)
+		if (!DataManager.g_GuildData.recvGuildDominionBuff)
 			return 0.0f;
-		if (DataManager.MyGuildInfo._guildDominionBuffInfo.nCount < 1)
+		if (DataManager.g_GuildData._guildDominionBuffInfo.nCount < 1)
 			return 0.0f;
 
-		for (int i = 0; i < DataManager.MyGuildInfo._guildDominionBuffInfo.bufTypes.Length; ++i)
+		for (int i = 0; i < DataManager.g_GuildData._guildDominionBuffInfo.bufTypes.Length; ++i)
 		{
-			int nBuffID = DataManager.MyGuildInfo._guildDominionBuffInfo.bufTypes[i];
+			int nBuffID = DataManager.g_GuildData._guildDominionBuffInfo.bufTypes[i];
 			if (nBuffID > 0 && nBuffID == nEffect)
-				return DataManager.MyGuildInfo._guildDominionBuffInfo.fBufValues[i];
+				return DataManager.g_GuildData._guildDominionBuffInfo.fBufValues[i];
 		}
 
 		return 0.0f;
@@ -632,7 +649,7 @@ public class stCharacter
 		// Level growth is added to the grade base before the rate applies. Example: base 1000 plus
 		// growth 200 with EF_HP_UP_RATE 10 gives floor(1200 * 1.1) = 1320, then the flat EF_HP_UP
 		// and equipment HP are added unscaled. The rate never touches equipment HP.
-		nHP = (int)(charInfo.nMaxHP[nGrade] + (float)charInfo.nMaxHP_GrowUp[nLevel]);
+		nHP = (int)(charInfo.nMaxHP[nGrade] + (float)charInfo.fStatBase_HP[nLevel]);
 
 		//전체 HP 보정
 		float fRate = (100.0f + GetEffect("EF_HP_UP_RATE")) / 100.0f;
@@ -663,9 +680,9 @@ public class stCharacter
 		// here.
 		for (int i = MAX_BATTLE_AUTOSKILL; i < MAX_CHARACTER_SKILL; ++i)
 		{
-			if (Skill[i].nSkillGroupID <= 0)
+			if (Skill[i].nID <= 0)
 				continue;
-			value += DataManager.GetSkillEffect(Skill[i].nSkillGroupID, nEffectCode);
+			value += DataManager.GetSkillEffect(Skill[i].nID, nEffectCode);
 		}
 
 		value += GetStageEffect(nEffectCode);
@@ -692,7 +709,7 @@ public class stCharacter
 		DataManager.GetBasicCharacter(strKey, out charInfo);
 		// Unlike GetMaxHP, the lookup result is not checked, so an unknown key leaves charInfo at
 		// its default value before it is indexed by grade and level.
-		nAttack = (int)(charInfo.nAttack[nGrade] + (float)charInfo.nAttack_GrowUp[nLevel]);
+		nAttack = (int)(charInfo.nAttack[nGrade] + (float)charInfo.fStatBase_ATK[nLevel]);
 
 		float fRate = (100.0f + GetEffect("EF_AP_UP_RATE")) / 100.0f;
 		float fValue = GetEffect("EF_AP_UP");
@@ -764,7 +781,7 @@ public class stCharacter
 
 		stCharacterBasic charInfo;
 		DataManager.GetBasicCharacter(strKey, out charInfo);
-		nDefence = (int)(charInfo.nDefence[nGrade] + (float)charInfo.nDefence_GrowUp[nLevel]);
+		nDefence = (int)(charInfo.nDefence[nGrade] + (float)charInfo.fStatBase_DEF[nLevel]);
 
 		float fRate = (100.0f + GetEffect("EF_DP_UP_RATE")) / 100.0f;
 		float fValue = GetEffect("EF_DP_UP");
@@ -783,7 +800,7 @@ public class stCharacter
 			stItemList item;
 			if (!DataManager.GetItemList(curEquip[WEAPON].nItemID, out item))
 				return 0.0f;
-			fRange = (float)item.attackrange;
+			fRange = (float)item.fAttRange;
 		}
 		
 		return (float)fRange;
@@ -815,7 +832,7 @@ public class stCharacter
 		for (int i = 0; i < MAX_CRITICAL_SKILL; ++i)
 		{
 			 stSkillData skill;
-			bool bResult = DataManager.GetSkillData(Skill[MAX_BATTLE_AUTOSKILL + i].nSkillGroupID, out skill);
+			bool bResult = DataManager.GetSkillData(Skill[MAX_BATTLE_AUTOSKILL + i].nID, out skill);
 			if (bResult == false)
 				continue;
 
@@ -835,7 +852,7 @@ public class stCharacter
 		for (int i = 0; i < MAX_CRITICAL_SKILL; ++i)
 		{
 			stSkillData skill;
-			bool bResult = DataManager.GetSkillData(Skill[MAX_BATTLE_AUTOSKILL + i].nSkillGroupID, out skill);
+			bool bResult = DataManager.GetSkillData(Skill[MAX_BATTLE_AUTOSKILL + i].nID, out skill);
 			if (bResult == false)
 				continue;
 			
@@ -854,7 +871,7 @@ public class stCharacter
 		for (int i = 0; i < MAX_CRITICAL_SKILL; ++i)
 		{
 			stSkillData skill;
-			bool bResult = DataManager.GetSkillData(Skill[MAX_BATTLE_AUTOSKILL + i].nSkillGroupID, out skill);
+			bool bResult = DataManager.GetSkillData(Skill[MAX_BATTLE_AUTOSKILL + i].nID, out skill);
 			if (bResult == false)
 				continue;
 			
@@ -873,7 +890,7 @@ public class stCharacter
 		for (int i = 0; i < MAX_CRITICAL_SKILL; ++i)
 		{
 			stSkillData skill;
-			bool bResult = DataManager.GetSkillData(Skill[MAX_BATTLE_AUTOSKILL + i].nSkillGroupID, out skill);
+			bool bResult = DataManager.GetSkillData(Skill[MAX_BATTLE_AUTOSKILL + i].nID, out skill);
 			if (bResult == false)
 				continue;
 
@@ -1022,7 +1039,7 @@ public class stCharacter
 			for (int i = 0; i < MAX_CHARACTER_SKILL; ++i)
 			{
 				SimpleJSON.JSONNode skill = skillData[i];
-				Skill[i].nSkillGroupID = int.Parse(skill["id"]);
+				Skill[i].nID = int.Parse(skill["id"]);
 				Skill[i].nSkillPoint = int.Parse(skill["skillPoint"]);
 			}
 		}
@@ -1091,6 +1108,13 @@ public class stCharacter
 		else
 			dicClearStage[strKey] = nCount;
 	}
+
+	// Other names the game reads these values under.
+	public string bxc { get { return strKey; } set { strKey = value; } }
+	public stSkill[] bxk { get { return Skill; } set { Skill = value; } }
+	public long iUId { get { return key; } set { key = value; } }
+	public long m_lCharac32ID { get { return key; } set { key = value; } }
+	public ObscuredInt exp { get { return nExp; } set { nExp = value; } }
 };
 
 public class stGameOption
@@ -1106,6 +1130,7 @@ public class stGameOption
 	public int nAlarmFlag;				//0 = OFF / 1 = ON
 	public int nChatOnOff;
 	public int nCustomProfile;
+	public int language;				// Define.Language.LanguageKind; not kept in the option file
 
 	public const int nAlarm_Off = 0;
 	public const int nAlarm_On = 1;
@@ -1151,6 +1176,23 @@ public class stGameOption
 		nChatOnOff = temp["chat"].AsInt;
 		nCustomProfile = temp["profile"].AsInt;
 	}
+
+	// Other names the game reads these options under.
+	public int FPS { get { return nFrameLevel; } set { nFrameLevel = value; } }
+	public int targetFPS { get { return nFrameLevel; } set { nFrameLevel = value; } }
+	public int kakaoProfile { get { return nCustomProfile; } set { nCustomProfile = value; } }
+	public int Grp { get { return nGraphicLevel; } set { nGraphicLevel = value; } }
+	public int screenRes { get { return nGraphicLevel; } set { nGraphicLevel = value; } }
+	public int Bgm { get { return nBGM; } set { nBGM = value; } }
+	public int soundBGMOn { get { return nBGM; } set { nBGM = value; } }
+	public int Sfx { get { return nEffectSound; } set { nEffectSound = value; } }
+	public int soundSEOn { get { return nEffectSound; } set { nEffectSound = value; } }
+	public int Vib { get { return nVibration; } set { nVibration = value; } }
+	public int Alm { get { return nAlarmFlag; } set { nAlarmFlag = value; } }
+	public int chatAlarm { get { return nChatOnOff; } set { nChatOnOff = value; } }
+	public int Cam { get { return nCameraAngle; } set { nCameraAngle = value; } }
+	public int Pic { get { return nViewPicture; } set { nViewPicture = value; } }
+	public int Vce { get { return nVoice; } set { nVoice = value; } }
 };
 
 public class StageBuff

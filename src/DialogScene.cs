@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class DialogScene : UIController {
+	private UIController uiController { get { return childController; } set { childController = value; } }
 	[System.Serializable]
 	public class NGUIWidget {
 		public UILabel captionLabel;
@@ -231,7 +232,7 @@ public class DialogScene : UIController {
 	void SetPage( int nPos) {
 		DataManager.DebugLog( "SetPage : " + nPos);
 		// Without pages this returns without a transition, leaving only Escape or the skip button.
-		if( m_stDialog.SubDialog == null ) {
+		if( m_stDialog.m_Items == null ) {
 			return;
 		}
 
@@ -241,7 +242,7 @@ public class DialogScene : UIController {
 			return;
 		}
 		// Going past the last page is how the dialog ends, by handing over to gameplay.
-		if( nPos >= m_stDialog.SubDialog.Length ) {
+		if( nPos >= m_stDialog.m_Items.Length ) {
 			GotoNextScene( E_SCENE.eSCENE_GAME_PLAY, m_nNextArgument);
 			return;
 		}
@@ -256,7 +257,7 @@ public class DialogScene : UIController {
 		}
 
 		// DialogPos 1 brings the left face forward. Any other value brings the right face forward.
-		if( m_stDialog.SubDialog[nPos].DialogPos == 1 ) {
+		if( m_stDialog.m_Items[nPos].DialogPos == 1 ) {
 			NGUI.face1texture.mChecker = 3;
 			NGUI.face2texture.mChecker = -1;
 			TweenScale.Begin( NGUI.face1texture.gameObject, 0.25f, normalScale);
@@ -286,20 +287,20 @@ public class DialogScene : UIController {
 		}
 
 
-		DataManager.DebugLog( "strArgument : " + m_stDialog.SubDialog[nPos].STRARGUMENT); 
+		DataManager.DebugLog( "strArgument : " + m_stDialog.m_Items[nPos].STRARGUMENT); 
 		string			strText = string.Empty;
 
 		// NAME always fills {0} with the right-hand speaker's name, whichever side is speaking. A
 		// "PLAYER" speaker becomes the player's character name ID.
-		if( m_stDialog.SubDialog[nPos].STRARGUMENT == "NAME") {
+		if( m_stDialog.m_Items[nPos].STRARGUMENT == "NAME") {
 			string 	strNameID = m_stDialog.RightName;
 			if( m_stDialog.RightName == "PLAYER") {
 				strNameID = characterBasic.strNickName;
 			}
 				
-			strText = string.Format( DataManager.TEXT( m_stDialog.SubDialog[ nPos].STRTEXTID), DataManager.TEXT( strNameID));
+			strText = string.Format( DataManager.TEXT( m_stDialog.m_Items[ nPos].STRTEXTID), DataManager.TEXT( strNameID));
 		}
-        else if (m_stDialog.SubDialog[nPos].STRARGUMENT == "NICKNAME")
+        else if (m_stDialog.m_Items[nPos].STRARGUMENT == "NICKNAME")
         {
             string nickName = m_stDialog.RightName;
             if (m_stDialog.RightName == "PLAYER")
@@ -309,16 +310,16 @@ public class DialogScene : UIController {
 
             // The nickname is looked up under the key "<name ID> Nickname", built from the
             // right-hand speaker.
-            strText = string.Format(DataManager.TEXT(m_stDialog.SubDialog[nPos].STRTEXTID), DataManager.TEXT(nickName + " Nickname"));
+            strText = string.Format(DataManager.TEXT(m_stDialog.m_Items[nPos].STRTEXTID), DataManager.TEXT(nickName + " Nickname"));
         }
-        else if( m_stDialog.SubDialog[nPos].STRARGUMENT != "NONE") {
+        else if( m_stDialog.m_Items[nPos].STRARGUMENT != "NONE") {
 			// Any other argument besides NONE is itself a text ID, and its text fills {0}.
-			strText = string.Format( DataManager.TEXT( m_stDialog.SubDialog[ nPos].STRTEXTID), DataManager.TEXT( m_stDialog.SubDialog[nPos].STRARGUMENT));
+			strText = string.Format( DataManager.TEXT( m_stDialog.m_Items[ nPos].STRTEXTID), DataManager.TEXT( m_stDialog.m_Items[nPos].STRARGUMENT));
 		}
 		else {
 			// With no argument the text still goes through string.Format, so it must contain no
 			// {0}, and any literal brace must be doubled, or Format throws.
-			strText = string.Format( DataManager.TEXT( m_stDialog.SubDialog[ nPos].STRTEXTID));
+			strText = string.Format( DataManager.TEXT( m_stDialog.m_Items[ nPos].STRTEXTID));
 		}
 
 		NGUI.textLabel.text 	=  strText;
@@ -327,8 +328,8 @@ public class DialogScene : UIController {
 	void Update() {
 		// This runs once, after RunOverlapScene sets uiController. It links the gameplay scene
 		// back to this dialog.
-		if( uiController != null && uiController.m_PrevScene == null) {
-			uiController.m_PrevScene = this;
+		if( uiController != null && uiController.parentController == null) {
+			uiController.parentController = this;
 			m_GamePlayScene = uiController as GamePlayScene;
 			if( m_GamePlayScene != null) {
 				m_GamePlayScene.InitWithDialogScene();

@@ -95,12 +95,12 @@ public class DominionInvasion : DominionPlay
 	protected void GenVSMob()
 	{
 		stMobPosition _tmpst = new stMobPosition();		
-		_tmpst.pos = Vector3.zero;
+		_tmpst.m_Pos = Vector3.zero;
 		// The enemy spawn reads map entry 2 instead of currentMapIndex, unlike the mount
 		// positions.
-		_tmpst.pos.x = DataManager.mapInfos[2].enemyPosX;
-		_tmpst.pos.z = DataManager.mapInfos[2].enemyPosZ;
-		_tmpst.pos.y = gameScene.GetHeight( _tmpst.pos );
+		_tmpst.m_Pos.x = DataManager.mapInfos[2].enemyPosX;
+		_tmpst.m_Pos.z = DataManager.mapInfos[2].enemyPosZ;
+		_tmpst.m_Pos.y = gameScene.GetHeight( _tmpst.m_Pos );
 		
 		string fileName = "Mob/Enemy/" + this.mobDatas[ vsSlot ].strMeshName;
 		// Loading is asynchronous: enemies[vsSlot] stays null until LoadGenMobCallback runs.
@@ -110,7 +110,7 @@ public class DominionInvasion : DominionPlay
 	
 	public void LoadGenMobCallback( GameObject obj, stMobData data, stMobPosition mobPos, int nCategory, int nIndex )
 	{		
-		GameObject obj2 = (GameObject)GameObject.Instantiate( obj, mobPos.pos, Quaternion.identity );		
+		GameObject obj2 = (GameObject)GameObject.Instantiate( obj, mobPos.m_Pos, Quaternion.identity );		
 		
 		enemies[ nIndex ] = obj2.AddComponent<Enemy>();		
 		
@@ -308,7 +308,7 @@ public class DominionInvasion : DominionPlay
 				strPlayerDialogText = DataManager.DEFAULT_PLAYER_DIALOG;
 			}
 			
-			gameScene.SetPVPDialog( 1, DataManager.userInfo.nickName, players[ mySlot ].charData.strKey, strPlayerDialogText );			
+			gameScene.SetPVPDialog( 1, DataManager.userInfo.nickname, players[ mySlot ].charData.strKey, strPlayerDialogText );			
 		}		
 	}
 		
@@ -381,7 +381,7 @@ public class DominionInvasion : DominionPlay
 			return 100;
 		}
 		
-		float effVal1 = other.GetEffect( DataManager.EFFECT_MOUNT_DAMAGE );
+		float effVal1 = other.GetEffect( DataManager.GetStringDefine("EF_MOUNT_DAMAGE") );
 		int nDamage = other.GetSkillDamage( skillData );
 		// The mount-damage effect is a percentage bonus. With effVal1 = 20 and base damage 50, the
 		// result is (int)(50*1.2) = 60.
@@ -409,13 +409,13 @@ public class DominionInvasion : DominionPlay
 		stSkillData atkSkillData = new stSkillData();
 		
 		//내것은 스킬 4번! --> 우선 3번으로! 2014/09/09
-		if( false == DataManager.GetSkillData( mine.charData.skillSlots[ 6 ].skillKey, out atkSkillData ) )
+		if( false == DataManager.GetSkillData( mine.charData.Skill[ 6 ].skillKey, out atkSkillData ) )
 		{
 			return 100;
 		}
 		
 		//본인이 가지고 있는 버프의 효과만 적용된다( 데이터가 기본공격력 + 120% 의 데미지가 나온다는것이였음. )
-		float effVal1 = mine.GetEffect( DataManager.EFFECT_MOUNT_DAMAGE );		
+		float effVal1 = mine.GetEffect( DataManager.GetStringDefine("EF_MOUNT_DAMAGE") );		
 		int nDamage = mine.GetSkillDamage( atkSkillData );
 		nDamage = (int)( nDamage * ( 1.0f + ( effVal1 / 100.0f ) ) );
 		

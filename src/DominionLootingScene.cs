@@ -19,12 +19,24 @@ public class DominionLootingScene : UIController {
 		public int nDominionIndex;			// 점령지 인덱스
 		public int nLevel;					// 점령지 레벨
 		public string strVillageName;		// 마을 이름
+		public int accountLevel;			// the player's account level
+		public string profileImgURL;		// the player's profile image; "NONE" for none
+
+		public string _id { get { return uidDominion; } set { uidDominion = value; } }
+		public int dominionIndex { get { return nDominionIndex; } set { nDominionIndex = value; } }
+		public string account { get { return playerAccount; } set { playerAccount = value; } }
+		public string userKey { get { return playerAccount; } set { playerAccount = value; } }
+		public string nickname { get { return playerNickName; } set { playerNickName = value; } }
+		public int nDefenceCount { get { return nTotalDef; } set { nTotalDef = value; } }
+		public string stageName { get { return strState; } set { strState = value; } }
 	} // stDominionInfo
 
 	/// <summary>
 	/// Last chosen raid target, kept static so it survives the scene change into the attack.
 	/// </summary>
 	public static stDominionInfo sTarget = new stDominionInfo();
+	public static ref stDominionInfo targetInfo { get { return ref sTarget; } }
+	public static ref stDominionInfo lootingDominionInfo { get { return ref sTarget; } }
 
 	/*************************************************/
 		
@@ -61,7 +73,7 @@ public class DominionLootingScene : UIController {
 
 	// Use this for initialization
 	public override void Awake () {
-		eScene = E_SCENE.eSCENE_DOMINION_LOOTING;
+		m_eSceneType = E_SCENE.eSCENE_DOMINION_LOOTING;
 		
         m_Rank = NGUITools.AddChild(ru.uiRoot.gameObject, ru.rankPrefab).GetComponent<NGUIRank>();
 
@@ -102,7 +114,7 @@ public class DominionLootingScene : UIController {
 	public void OnClickBackButton(GameObject go)
 	{
 		// Falls back to the lobby when there is no bridge or it has no earlier scene.
-		if (bridge == null || bridge.ReturnPrevScene() == false)
+		if (parentController == null || parentController.ReturnPrevScene() == false)
 			NextScene(E_SCENE.eSCENE_LOBBY, 0);
 	}
 
@@ -288,10 +300,18 @@ public class DominionLootingScene : UIController {
 						toTarget.nTotalDef = jsonNode["nDefenceCount"].AsInt;
 					}
 
+					if (jsonNode["accountLevel"] != null) {
+						toTarget.accountLevel = jsonNode["accountLevel"].AsInt;
+					}
+
+					if (jsonNode["profileImgURL"] != null) {
+						toTarget.profileImgURL = (string)jsonNode["profileImgURL"];
+					}
+
 					stDominionData dominionData;
 					if (DataManager.GetDominionData(toTarget.nDominionIndex, out dominionData))
 					{
-						toTarget.strState = DataManager.GetStageName(DataManager.CurrentBasicCharacter.charType, 0, dominionData.stateIndex, dominionData.missionID);
+						toTarget.strState = DataManager.GetStageName(DataManager.CurrentCharacterData.charType, 0, dominionData.episode, dominionData.stageNum);
 					}
 
 					lootingList.Add(toTarget);
@@ -390,7 +410,7 @@ public class DominionLootingScene : UIController {
 					var jsonNode2 = jsonArray3[i];
 					DataManager.DominionTargetAdjutants[i] = new stAdjutant();
 					if (jsonNode2["adjutantIndex"] != null) {
-						DataManager.DominionTargetAdjutants[i].strDefaultKey = jsonNode2["adjutantIndex"].AsInt;
+						DataManager.DominionTargetAdjutants[i].strDefaultKey = jsonNode2["adjutantIndex"].Value;
 					}
 
 					if (jsonNode2["level"] != null) {						
@@ -441,8 +461,8 @@ public class DominionLootingScene : UIController {
 				/*** 점령지 규칙 ***/
 				DataManager.SelectedBasicCharacter = DataManager.GetSelectedChar(0);
 
-				DataManager.GetBasicCharacter(DataManager.SelectedBasicCharacter.uiBasicCharIndex, out DataManager.CurrentBasicCharacter);
-				DataManager.SetEpisode(DataManager.CurrentBasicCharacter.charType, 0, stDomnData.stateIndex);
+				DataManager.GetBasicCharacter(DataManager.SelectedBasicCharacter.uiBasicCharIndex, out DataManager.CurrentCharacterData);
+				DataManager.SetEpisode(DataManager.CurrentCharacterData.charType, 0, stDomnData.episode);
 
 				var jsonArray = (SimpleJSON.JSONNode)node["data"];
 				int nTicket = 0;
@@ -456,7 +476,7 @@ public class DominionLootingScene : UIController {
 				}
 				/*****************/
 
-				PushScene(E_SCENE.eSCENE_DIALOG, stDomnData.missionID);
+				PushScene(E_SCENE.eSCENE_DIALOG, stDomnData.stageNum);
 			}
 			else 
 			{

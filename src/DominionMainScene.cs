@@ -258,7 +258,7 @@ public class DominionMainScene : UIController
 	public override void Awake()
 	{
 		DataManager.DebugLog("DominionMainScene Awake");
-		icq = E_SCENE.eSCENE_DOMINION_MAIN;
+		m_eSceneType = E_SCENE.eSCENE_DOMINION_MAIN;
 		base.InitLocalize();
 		LoadBG();
 		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
@@ -795,7 +795,7 @@ public class DominionMainScene : UIController
 		DominionMainComponent.EOffice eOffice = (DominionMainComponent.EOffice)officeIndex;
 		List<int> entranceLevels = DataManager.GetETC<int>(PROFILER_TAG, "StructureEntranceLevel");
 		int requiredLevel = entranceLevels[officeIndex];
-		if (DataManager.g_UserData.ࣂ < requiredLevel)
+		if (DataManager.g_UserData.accountLevel < requiredLevel)
 		{
 			return;
 		}
@@ -933,7 +933,7 @@ public class DominionMainScene : UIController
 				continue;
 			}
 			stQuestData questData;
-			if (!DataManager.GetQuestData(quest.ࠀ, out questData))
+			if (!DataManager.GetQuestData(quest.eKind, out questData))
 			{
 				continue;
 			}
@@ -980,7 +980,7 @@ public class DominionMainScene : UIController
 			}
 			else
 			{
-				DataManager.DebugLog("<color=lime>[QuestComponent] Quest NPC not Found. = " + quest.ࠀ + ", name = " + questData.bqb + "</color>");
+				DataManager.DebugLog("<color=lime>[QuestComponent] Quest NPC not Found. = " + quest.eKind + ", name = " + questData.bqb + "</color>");
 			}
 		}
 		foreach (GameObject item4 in questObjects)
@@ -1027,7 +1027,7 @@ public class DominionMainScene : UIController
 		}
 		stQuest quest = nGUIQuestComponent.GetCurrentQuest();
 		stQuestData questData;
-		if (DataManager.GetQuestData(quest.ࠀ, out questData))
+		if (DataManager.GetQuestData(quest.eKind, out questData))
 		{
 			mainQuest = NGUITools.AddChild(NGUITools.GetUIRoot(), dominionMainQuest).GetComponent<NGUIDominionMainQuest>();
 			mainQuest.SetQuestInfo(dominion, quest, nGUIQuestComponent);
@@ -1467,8 +1467,8 @@ public class DominionMainScene : UIController
 			NGUIMessageBox nGUIMessageBox = NGUIMessageBox.CreateMessageBox(title, text, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false);
 			// Yes removes, No swaps, the close button does nothing.
 			nGUIMessageBox.registerEvent(new EventDelegate(this, "OnClickRemoveEfSkillAdjutantCheck"), new EventDelegate(this, "OnClickSwapAdjutant"), null, new EventDelegate(this, "OnClickCloseAdjutant"));
-			nGUIMessageBox.itc = DataManager.TEXT("Remove Adjutant Short");
-			nGUIMessageBox.ࡉ = DataManager.TEXT("Swap Adjutant Short");
+			nGUIMessageBox._ButtonYesText = DataManager.TEXT("Remove Adjutant Short");
+			nGUIMessageBox._ButtonNoText = DataManager.TEXT("Swap Adjutant Short");
 		}
 	}
 
@@ -1518,7 +1518,7 @@ public class DominionMainScene : UIController
 	/// </summary>
 	private void OnClickRemoveAndChangeAdjutant()
 	{
-		if (!string.IsNullOrEmpty(dominion.AdjutantSchool[2].ࣃ))
+		if (!string.IsNullOrEmpty(dominion.AdjutantSchool[2].uid))
 		{
 			NGUIWaitScreen.Begin(true);
 			MainController.dataMgr.SCV_AdjutantCancelReinforce(2, AdjutantCancelReinforceCallback);
@@ -1648,7 +1648,7 @@ public class DominionMainScene : UIController
 			stAdjutant adjutant = recommendedAdjutants[i];
 			// One confirmation is enough for the whole batch; the loop stops at the first locked
 			// or binding adjutant.
-			if (adjutant.bmz)
+			if (adjutant.isBind)
 			{
 				string title2 = DataManager.TEXT("Notice_title");
 				string des2 = DataManager.TEXT("Adjutant_Lock_Notice");
@@ -2489,7 +2489,7 @@ public class DominionMainScene : UIController
 					stQuest quest = default(stQuest);
 					quest.ParseSCV(questNode);
 					// Entries with quest id 0 are dropped.
-					if (quest.ࠀ != 0)
+					if (quest.eKind != 0)
 					{
 						dominion.QuestList.Add(quest);
 					}
@@ -2522,8 +2522,8 @@ public class DominionMainScene : UIController
 				int gold = costInfo["gold"].AsInt;
 				int ruby = costInfo["ruby"].AsInt;
 				int crystal = costInfo["crystal"].AsInt;
-				DataManager.g_UserData.byv = gold;
-				DataManager.g_UserData.byw = ruby;
+				DataManager.g_UserData.gold = gold;
+				DataManager.g_UserData.ruby = ruby;
 				DataManager.g_UserData.ࠃ = crystal;
 				if (NGUITopContainer.ms_cInstance != null)
 				{
@@ -2554,82 +2554,82 @@ public class DominionMainScene : UIController
 					SimpleJSON.JSONNode talentNode = talentArray[i];
 					if (talentNode["workerUID"] != null)
 					{
-						talentInfos[i].ࠐ = talentNode["workerUID"].Value;
+						talentInfos[i].workerUID = talentNode["workerUID"].Value;
 					}
 					if (talentNode["tierIndex"] != null)
 					{
-						talentInfos[i].ࠒ = talentNode["tierIndex"].AsInt;
+						talentInfos[i].searchingTier = talentNode["tierIndex"].AsInt;
 					}
 					if (talentNode["adjutantIndex"] != null)
 					{
-						talentInfos[i].bqe = talentNode["adjutantIndex"].Value;
+						talentInfos[i].adjutantID = talentNode["adjutantIndex"].Value;
 					}
 					if (talentNode["persuasionCount"] != null)
 					{
-						talentInfos[i].ࡓ = talentNode["persuasionCount"].AsInt;
+						talentInfos[i].recruitatbleCount = talentNode["persuasionCount"].AsInt;
 					}
 					if (talentNode["persuasionCost"] != null)
 					{
-						talentInfos[i].ࢮ = talentNode["persuasionCost"].AsInt;
+						talentInfos[i].recruitCost = talentNode["persuasionCost"].AsInt;
 					}
 					if (talentNode["price"] != null)
 					{
-						talentInfos[i].ࢊ = talentNode["price"].AsInt;
+						talentInfos[i].m_Cost = talentNode["price"].AsInt;
 					}
 					if (talentNode["state"] != null)
 					{
-						talentInfos[i].bqf = talentNode["state"].AsInt;
+						talentInfos[i].talentState = talentNode["state"].AsInt;
 					}
 					if (talentNode["completeTime"] != null)
 					{
-						talentInfos[i].bqg = talentNode["completeTime"].AsUtcTime;
+						talentInfos[i].m_EndTime = talentNode["completeTime"].AsUtcTime;
 					}
 					if (talentNode["stayTime"] != null)
 					{
-						talentInfos[i].bqh = talentNode["stayTime"].AsUtcTime;
+						talentInfos[i].timeOut = talentNode["stayTime"].AsUtcTime;
 					}
 				}
 			}
 			if (myInn["isPackman"] != null)
 			{
-				packmanInfo.bqj = myInn["isPackman"].AsInt == 1;
+				packmanInfo.m_IsOpen = myInn["isPackman"].AsInt == 1;
 			}
 			if (myInn["packmanCheckTime"] != null)
 			{
-				packmanInfo.bqk = myInn["packmanCheckTime"].AsUtcTime;
+				packmanInfo.m_StartTime = myInn["packmanCheckTime"].AsUtcTime;
 			}
 			if (myInn["packmanEndTime"] != null)
 			{
-				packmanInfo.ࢁ = myInn["packmanEndTime"].AsUtcTime;
+				packmanInfo.m_EndTime = myInn["packmanEndTime"].AsUtcTime;
 			}
 			SimpleJSON.JSONArray packmanArray = myInn["packmanInfo"].AsArray;
 			if (packmanArray != null && packmanArray.Count > 0)
 			{
 				// The packman array is rebuilt with 4 entries for every reply that has one; more
 				// than 4 would throw.
-				packmanInfo.ࢅ = new stPackmanInfo.stPackmanItem[4];
+				packmanInfo.m_Items = new stPackmanInfo.stPackmanItem[4];
 				for (int j = 0; j < packmanArray.Count; j++)
 				{
 					SimpleJSON.JSONNode packmanNode = packmanArray[j];
 					if (packmanNode["itemIndex"] != null)
 					{
-						packmanInfo.ࢅ[j].bql = packmanNode["itemIndex"].AsInt;
+						packmanInfo.m_Items[j].bql = packmanNode["itemIndex"].AsInt;
 					}
 					if (packmanNode["haggleCount"] != null)
 					{
-						packmanInfo.ࢅ[j].ࣇ = packmanNode["haggleCount"].AsInt;
+						packmanInfo.m_Items[j].ࣇ = packmanNode["haggleCount"].AsInt;
 					}
 					if (packmanNode["haggleCost"] != null)
 					{
-						packmanInfo.ࢅ[j].ࡧ = packmanNode["haggleCost"].AsInt;
+						packmanInfo.m_Items[j].ࡧ = packmanNode["haggleCost"].AsInt;
 					}
 					if (packmanNode["price"] != null)
 					{
-						packmanInfo.ࢅ[j].ࠤ = packmanNode["price"].AsInt;
+						packmanInfo.m_Items[j].ࠤ = packmanNode["price"].AsInt;
 					}
 					if (packmanNode["state"] != null)
 					{
-						packmanInfo.ࢅ[j].bqm = packmanNode["state"].AsInt;
+						packmanInfo.m_Items[j].bqm = packmanNode["state"].AsInt;
 					}
 				}
 			}
@@ -2696,11 +2696,11 @@ public class DominionMainScene : UIController
 				ParseMyAdjutant(json["data"]);
 				// A packman check time more than 30 s in the past is treated as bad and pushed 2
 				// hours ahead, so the inn does not refresh again and again.
-				TimeSpan timeSpan = packmanInfo.bqk.AddSeconds(30.0).Subtract(DataManager.dtNow);
+				TimeSpan timeSpan = packmanInfo.m_StartTime.AddSeconds(30.0).Subtract(DataManager.dtNow);
 				if (timeSpan.TotalSeconds < 0.0)
 				{
-					DataManager.DebugLogError("Wrong packmanCheckTime !!!!! : " + packmanInfo.bqk.ToString("u"));
-					packmanInfo.bqk = DataManager.dtNow.AddMinutes(120.0);
+					DataManager.DebugLogError("Wrong packmanCheckTime !!!!! : " + packmanInfo.m_StartTime.ToString("u"));
+					packmanInfo.m_StartTime = DataManager.dtNow.AddMinutes(120.0);
 					if (mainInn != null)
 					{
 						mainInn.SetInnInfo(dominion, dominionData, talentInfos, packmanInfo);
@@ -2934,7 +2934,7 @@ public class DominionMainScene : UIController
 				yield break;
 			}
 			string haggledPrice = string.Format("{0:n0}", NGUIDominionMainInnPackman.fns);
-			string originPrice = string.Format("{0:n0}", packmanInfo.ࢅ[NGUIDominionMainInnPackman.ࡘ].ࠤ);
+			string originPrice = string.Format("{0:n0}", packmanInfo.m_Items[NGUIDominionMainInnPackman.ࡘ].ࠤ);
 			// The haggled price is placed first and the original price second.
 			empty = string.Format(DataManager.TEXT("Haggle succeeded. {0} to {1}"), haggledPrice, originPrice);
 		}
@@ -3324,8 +3324,8 @@ public class DominionMainScene : UIController
 						dominion.FarmCheckTime = checkTime;
 					}
 				}
-				int gained = ticket - DataManager.g_UserData.ࠋ[0];
-				DataManager.g_UserData.ࠋ[0] = ticket;
+				int gained = ticket - DataManager.g_UserData.tickets[0];
+				DataManager.g_UserData.tickets[0] = ticket;
 				ShowFarmCount(gained);
 				RefreshCollectIcons();
 			}
@@ -4011,7 +4011,7 @@ public class DominionMainScene : UIController
 
 	public void OnClickHealingOK(stAdjutant adjutant)
 	{
-		if (DataManager.g_UserData.byv < DataManager.GetHealingPrice(adjutant))
+		if (DataManager.g_UserData.gold < DataManager.GetHealingPrice(adjutant))
 		{
 			string title = DataManager.TEXT("Adjutan Info");
 			string s = DataManager.TEXT("Go to the shop");
@@ -4062,8 +4062,8 @@ public class DominionMainScene : UIController
 					if (data["minusMoney"] != null)
 					{
 						minusMoney = data["minusMoney"].AsInt;
-						DataManager.g_UserData.byv -= minusMoney;
-						healingAdjutant.ࢹ = 0;
+						DataManager.g_UserData.gold -= minusMoney;
+						healingAdjutant.iState = 0;
 						healingAdjutant.timeEnable = DateTime.MinValue;
 						DataManager.SetAdjutant(healingAdjutant.strID, healingAdjutant);
 						if (mainAdjutant != null)
@@ -4122,7 +4122,7 @@ public class DominionMainScene : UIController
 					stAdjutant adjutant;
 					if (DataManager.GetAdjutant(adjutantId, out adjutant))
 					{
-						adjutant.ࡊ = 0;
+						adjutant.iState = 0;
 						DataManager.SetAdjutant(adjutant.strID, adjutant);
 					}
 				}

@@ -58,11 +58,14 @@ public class DominionPlay
     public bool isPVP = false;
     protected int nextSkill = SKILL1;
     public Player[] vsPlayers;
+    public Player[] m_OtherPlayer { get { return vsPlayers; } set { vsPlayers = value; } }
     public Adjutant[,] vsAdjutants;
     public Enemy[] vsMobs;
     protected stCharacter[] vsChars;
     protected stAdjutant[,] vsAdjutantInfos;
     public int vsSlot = 0;
+    public int myIndex { get { return mySlot; } }
+    public bool isStart = false;                  // set once StartDominion has run
     protected int vsAddATT = 0;
     protected int vsAddDEF = 0;
     protected int vsAddSkill = 0;
@@ -121,6 +124,7 @@ public class DominionPlay
     public void StartDominion()
     {
         myPlayers[mySlot] = gameScene.player;
+        isStart = true;
     }
 
     /// <summary>
@@ -141,7 +145,7 @@ public class DominionPlay
         }
         DataManager.SetEpisode(DataManager.episodeInfo.chapter, 0, dominionData.episode);
 
-        stageInfo = DataManager.GetStageInfo(dominionData.stageIndex);
+        stageInfo = DataManager.GetStageInfo(dominionData.stageNum);
 
         // Slots with an empty key are skipped, so unassigned officer seats add nothing.
         for (int i = 0; i < dominionAdjutants.Length; i++)
@@ -173,11 +177,11 @@ public class DominionPlay
             }
             leadership += (int)dominionAdjutants[0].iTotalLDS;
             leadership += (int)_AdjInfo.GetFinalLDS((int)dominionAdjutants[0].iLv);
-            strength += (int)dominionAdjutants[0].addSTR;
+            strength += (int)dominionAdjutants[0].iTotalFOR;
             strength += (int)_AdjInfo.GetFinalSTR((int)dominionAdjutants[0].iLv);
-            intelligence += (int)dominionAdjutants[0].addINT;
+            intelligence += (int)dominionAdjutants[0].iTotalINT;
             intelligence += (int)_AdjInfo.GetFinalINT((int)dominionAdjutants[0].iLv);
-            politics += (int)dominionAdjutants[0].addPOL;
+            politics += (int)dominionAdjutants[0].iTotalPOL;
             politics += (int)_AdjInfo.GetFinalPOL((int)dominionAdjutants[0].iLv);
         }
 
@@ -388,6 +392,8 @@ public class DominionPlay
 
         return mob;
     }
+
+    public Human[] GetMyAdjutants() { return GetMyList(); }
 
     public stAdjutant[] GetDominionAdjutants()
     {
@@ -621,9 +627,9 @@ public class DominionPlay
 
                 for (int i = 0; i < 3; i++)
                 {
-                    if (i < DataManager.myInfo.selectedChars.Length)
+                    if (i < DataManager.myInfo.SelectedPlayerCharIds.Length)
                     {
-                        data += "\t" + DataManager.myInfo.selectedChars[i];
+                        data += "\t" + DataManager.myInfo.SelectedPlayerCharIds[i];
                     }
                     else
                     {
@@ -693,7 +699,7 @@ public class DominionPlay
         for (int i = 0; i < 4; i++)
         {
             // Slots without skill data keep their previous cooldown value.
-            if (DataManager.GetSkillData(vsChars[vsSlot].Skill[i].skillIndex, out _SkillInfo) == false) continue;
+            if (DataManager.GetSkillData(vsChars[vsSlot].Skill[i].nID, out _SkillInfo) == false) continue;
 
             float tempCool = _SkillInfo.fCoolTime;
             float property = (100.0f - (tempCoolPercent + rate[i])) / 100.0f;
@@ -955,9 +961,9 @@ public class DominionPlay
     {
         // 데이터 테이블의 캐릭터 수를 구한다.
         int nMaxPlayerCount = 0;
-        for (int slot = 0; slot < DataManager.myInfo.selectedChars.Length; slot++)
+        for (int slot = 0; slot < DataManager.myInfo.SelectedPlayerCharIds.Length; slot++)
         {
-            if (DataManager.myInfo.selectedChars[slot] != null && DataManager.myInfo.selectedChars[slot].Length > 0) nMaxPlayerCount++;
+            if (DataManager.myInfo.SelectedPlayerCharIds[slot] != null && DataManager.myInfo.SelectedPlayerCharIds[slot].Length > 0) nMaxPlayerCount++;
         }
 
         // 사용자의 캐릭터 수만큼 새로운 배열을 할당한다.
@@ -967,7 +973,7 @@ public class DominionPlay
         // 임시 배열에 데이터 테이블의 캐릭터 정보를 복사한다.
         for (int i = 0; i < nMaxPlayerCount; i++)
         {
-            selectedChars[i] = DataManager.myInfo.selectedChars[i];
+            selectedChars[i] = DataManager.myInfo.SelectedPlayerCharIds[i];
         }
 
         for (int i = 0; i < nMaxPlayerCount; i++)
@@ -1286,9 +1292,9 @@ public class DominionPlay
         stSkillData _SkillInfo;
         // Slot index 0 or below means no skill is equipped. The cooldown check compares game time
         // against the last use plus the precomputed cooldown from GenVSPlayer.
-        if (vsChars[vsSlot].Skill[skillindex].skillIndex > 0 && MainController.curTime > skillUseTime[skillindex] + skillCoolTime[skillindex])
+        if (vsChars[vsSlot].Skill[skillindex].nID > 0 && MainController.curTime > skillUseTime[skillindex] + skillCoolTime[skillindex])
         {
-            if (DataManager.GetSkillData(vsChars[vsSlot].Skill[skillindex].skillIndex, out _SkillInfo) == false) return false;
+            if (DataManager.GetSkillData(vsChars[vsSlot].Skill[skillindex].nID, out _SkillInfo) == false) return false;
 
             Vector3 v = gameScene.player.transform.position - vsPlayers[vsSlot].transform.position;
             float dist = _SkillInfo.nAttackDistance;
@@ -2136,7 +2142,7 @@ public class DominionPlay
                 dialog = DataManager.defaultDialog;
             }
 
-            gameScene.SetPVPDialog(1, DataManager.myInfo.nickName, dialogPlayer.charInfo.strKey, dialog);
+            gameScene.SetPVPDialog(1, DataManager.myInfo.nickname, dialogPlayer.charInfo.strKey, dialog);
         }
         else
         {
@@ -2248,7 +2254,7 @@ public class DominionPlay
                     dialog = DataManager.defaultDialog;
                 }
 
-                gameScene.SetPVPDialog(1, DataManager.myInfo.nickName, ridePlayer.charInfo.strKey, dialog);
+                gameScene.SetPVPDialog(1, DataManager.myInfo.nickname, ridePlayer.charInfo.strKey, dialog);
             }
             else
             {
@@ -2362,7 +2368,7 @@ public class DominionPlay
         stSkillData _SkillInfo;
         if (DataManager.GetSkillData(attacker.charInfo.skills[6].skillIndex, out _SkillInfo) == false) return 100;
 
-        float effect = target.GetEffect(DataManager.EF_MOUNT_DAMAGE);
+        float effect = target.GetEffect(DataManager.GetStringDefine("EF_MOUNT_DAMAGE"));
 
         int damage = attacker.GetSkillDamage(_SkillInfo);
         damage = (int)(damage * (1f + effect / 100));

@@ -56,7 +56,7 @@ public class DominionTerritoryScene : UIController
 	{
 		DataManager.DebugLog( "DominionTerritoryScene Awake" );
 		
-		m_SceneType = E_SCENE.eSCENE_DOMINION_MAIN;
+		m_eSceneType = E_SCENE.eSCENE_DOMINION_MAIN;
 		
 		InitLocalize();
 		LoadBG();
@@ -199,7 +199,7 @@ public class DominionTerritoryScene : UIController
 	{
 		if( NGUIWaitScreen.IsWait() )		return;
 
-		if( m_PopupObject == null )
+		if( SelectAdjutant == null )
 		{
 			if( Input.GetKeyDown( KeyCode.Escape ) )
 			{
@@ -398,8 +398,8 @@ public class DominionTerritoryScene : UIController
 				new EventDelegate( this, "OnClickCloseAdjutant" )
 				);
 
-			kMsgBox.ButtonTitleOK = DataManager.TEXT( "Remove Adjutant Short" );
-			kMsgBox.ButtonTitleCANCEL = DataManager.TEXT( "Swap Adjutant Short" );
+			kMsgBox._ButtonYesText = DataManager.TEXT( "Remove Adjutant Short" );
+			kMsgBox._ButtonNoText = DataManager.TEXT( "Swap Adjutant Short" );
 		}
 	}
 
@@ -557,7 +557,7 @@ public class DominionTerritoryScene : UIController
 	{
 		// If douhmac[2] has a doudlid, its reinforcement is cancelled before the bind prompt.
 		// Otherwise the prompt is shown right away.
-		if( !string.IsNullOrEmpty( dominion.AdjutantSchool[ 2 ].doudlid ) )
+		if( !string.IsNullOrEmpty( dominion.AdjutantSchool[ 2 ].uid ) )
 		{
 			NGUIWaitScreen.Begin( true );
 			MainController.dataMgr.SCV_AdjutantCancelReinforce( 2, AdjutantCancelReinforceCallback );

@@ -1188,7 +1188,7 @@ public partial class Enemy : Human
 				{
 					if (gs.compDominionManager != null)
 					{
-						SetTargetObject(gs.compDominionManager.myHeroes[gs.compDominionManager.myIndex].gameObject);
+						SetTargetObject(gs.compDominionManager.myPlayers[gs.compDominionManager.myIndex].gameObject);
 					}else if (gs.clientzone != null)
 					{
 						SetTargetObject(gs.clientzone.myHeroes[gs.compDominionManager.myIndex].gameObject);

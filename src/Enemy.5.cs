@@ -936,7 +936,7 @@ public partial class Enemy : Human
         Human[] array = null;
         if (gamePlayScene.m_cMyRaid != null)
         {
-            array = gamePlayScene.m_cMyRaid.GetTargetList();
+            array = gamePlayScene.m_cMyRaid.GetMyAdjutants();
         }
         else if (gamePlayScene.m_cCompetition != null)
         {

@@ -22,6 +22,11 @@ public partial class Enemy : Human
 	public	float		m_delayAct			= 0.0f;
 	protected bool		IsHide				= false;
 	public	GameObject targetObject			= null;
+    // Other names the code reads the same values under.
+    public GameObject target { get { return targetObject; } set { targetObject = value; } }
+    public GameObject m_EnemyObject { get { return targetObject; } set { targetObject = value; } }
+    public GameObject objTarget { get { return targetObject; } set { targetObject = value; } }
+    public GameObject enemyTarget { get { return targetObject; } set { targetObject = value; } }
 	protected Vector3	m_hold				= Vector3.zero;
 
     public	float		m_StartAttackTimer;
@@ -129,7 +134,7 @@ public partial class Enemy : Human
     {
         // While the stun-invincible effect is active a new target is refused, but clearing the
         // target with null is still allowed.
-        float staggering = GetEffect(DataManager.EF_STUN_INVINCIBLE);
+        float staggering = GetEffect(DataManager.GetStringDefine("EF_STUN_INVINCIBLE"));
         if (staggering > 0 && obj != null)
             return;
 
@@ -343,7 +348,7 @@ public partial class Enemy : Human
 
         if(skillData.nID > 0)
         {
-            int splashCount = (int)DataManager.GetSkillEffect(skillData, DataManager.EF_BUCKSHOT);
+            int splashCount = (int)DataManager.GetSkillEffect(skillData, DataManager.m_nEF_BUCKSHOT);
             if(splashCount > 0)
             {
                 shotCount = splashCount;
@@ -688,7 +693,7 @@ public partial class Enemy : Human
         // GetSkillEffect returns for default data.
         for (int i = 0; i < skillReservationCount.Length; i++)
         {
-            skillReservationCount[i] = (int)DataManager.GetSkillEffect(skillInfo[i], DataManager.EF_SKILLHIT);
+            skillReservationCount[i] = (int)DataManager.GetSkillEffect(skillInfo[i], DataManager.GetStringDefine("EF_SKILLHIT"));
         }
     }
 
@@ -696,19 +701,19 @@ public partial class Enemy : Human
     {
         // fTermSkillCool is allocated in Awake; a call before that is skipped.
         if (fTermSkillCool == null) return;
-        float cooltime_dec_rate = GetEffect(DataManager.EF_COOLTIME_DEC_RATE);
-        float cooltime_dec = GetEffect(DataManager.EF_COOLTIME_DEC);
+        float cooltime_dec_rate = GetEffect(DataManager.m_nEF_COOLTIME_DOWN_RATE);
+        float cooltime_dec = GetEffect(DataManager.m_nEF_COOLTIME_DOWN);
 
         float[] active_cooltime_dec = new float[4];
         float[] active_cooltime_dec_rate = new float[4];
 
-        active_cooltime_dec[0] = GetEffect(DataManager.EF_COOLTIME_DEC_ACTIVE0);
-        active_cooltime_dec[1] = GetEffect(DataManager.EF_COOLTIME_DEC_ACTIVE1);
-        active_cooltime_dec[2] = GetEffect(DataManager.EF_COOLTIME_DEC_ACTIVE2);
+        active_cooltime_dec[0] = GetEffect(DataManager.m_nEF_SKILL1_COOLTIME);
+        active_cooltime_dec[1] = GetEffect(DataManager.m_nEF_SKILL2_COOLTIME);
+        active_cooltime_dec[2] = GetEffect(DataManager.m_nEF_SKILL3_COOLTIME);
 
-        active_cooltime_dec_rate[0] = GetEffect(DataManager.EF_COOLTIME_DEC_RATE_ACTIVE0);
-        active_cooltime_dec_rate[1] = GetEffect(DataManager.EF_COOLTIME_DEC_RATE_ACTIVE1);
-        active_cooltime_dec_rate[2] = GetEffect(DataManager.EF_COOLTIME_DEC_RATE_ACTIVE2);
+        active_cooltime_dec_rate[0] = GetEffect(DataManager.m_nEF_SKILL1_COOLTIME_RATE);
+        active_cooltime_dec_rate[1] = GetEffect(DataManager.m_nEF_SKILL2_COOLTIME_RATE);
+        active_cooltime_dec_rate[2] = GetEffect(DataManager.m_nEF_SKILL3_COOLTIME_RATE);
 
         // Only slots 0..3 get the general and per-active cooldown cuts. Slot 3 has no ACTIVE
         // effect, so its per-active entries stay 0. Example: nMaxTime 10, rate 20 (percent), dec 1
@@ -808,7 +813,7 @@ public partial class Enemy : Human
 
         // Silence or an invalid slot falls back to a normal attack. A used skill slot is cleared
         // so it fires once.
-        if (sel_skill < 0 || sel_skill >= MAX_MOB_SKILL || GetEffect(DataManager.EF_SILENCE) > 0)
+        if (sel_skill < 0 || sel_skill >= MAX_MOB_SKILL || GetEffect(DataManager.m_nEF_SKILL_SILENCE) > 0)
         {
             if (hate_type == E_ATTACKER_TYPE.eAT_ADJUTANT)
                 DataManager.DebugLog("SetAttack common");
@@ -845,7 +850,7 @@ public partial class Enemy : Human
         targetDir.y = 0f;
 
         // Swing skills dash the full distance to the target instead of the skill's moving range.
-        if (skillData.GetEffect(DataManager.EF_SWING) != 0)
+        if (skillData.GetEffect(DataManager.GetStringDefine("EF_SWING")) != 0)
             range = targetDir.magnitude;
 
         targetDir.Normalize();

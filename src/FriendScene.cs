@@ -4,6 +4,7 @@ using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class FriendScene : UIController{
+	private UIController pvpWaitScene { get { return childController; } set { childController = value; } }
 	public const int DELETE_PANEL					= -100;	
 	public const string KAKAO_INVITE_TEMPLATE_ID	= "225";
 	
@@ -82,7 +83,7 @@ public class FriendScene : UIController{
 	{
 		DataManager.DebugLog( "FriendScene Awake" );
 		
-		SCENE_STATE = E_SCENE.eSCENE_FRIEND;
+		m_eSceneType = E_SCENE.eSCENE_FRIEND;
 		
 		if(kakaoUI.kakaoTab != null)
 			kakaoUI.kakaoTab.gameObject.SetActive(false);
@@ -1135,7 +1136,7 @@ public class FriendScene : UIController{
 					{
 						DataManager.GameMultiPlay.IsMatching = true;
 						DataManager.GameMultiPlay.MatchingUser = this.otherUserInfo.id;
-						DataManager.GameMultiPlay.MatchingServerName = MainController.Instance.cur_pvp_serverlist_name;
+						DataManager.GameMultiPlay.MatchingServerName = MainController.dataMgr.strCurFriendGeneralPVPServerName;
 						// -1 until the MAKE_ROOM reply supplies the real room index.
 						DataManager.GameMultiPlay.MatchingRoomIdx = -1; 
 						

@@ -28,6 +28,8 @@ public class GCMManager : MonoBehaviour
         }
     }
 
+    public static GCMManager API { get { return instance; } }
+
     private void Awake()
     {
         // The last instance to run Awake becomes Instance. Instance stays null until some Awake

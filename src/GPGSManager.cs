@@ -259,7 +259,7 @@ public class GPGSManager : Singleton<GPGSManager>
             // Inside a group the tiers form an else-if chain, so one open tier is examined per
             // pass. A later tier is reached only once earlier tiers are marked 1. Tier 1 needs ࢆ
             // >= 1000 and ࣂ >= 5.
-            if (DataManager.g_UserData.ࢆ >= 1000 && DataManager.g_UserData.ࣂ >= 5)
+            if (DataManager.g_UserData.ࢆ >= 1000 && DataManager.g_UserData.accountLevel >= 5)
             {
                 // The state turns 1 only on success. A failed report leaves it at 0, so the next
                 // pass tries again.
@@ -278,7 +278,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! accountDevelopNationalPower2
         else if (achievementStates.ContainsKey(ach_accountDevelopNationalPower2) && achievementStates[ach_accountDevelopNationalPower2] == 0)
         {
-            if(DataManager.g_UserData.ࢆ >= 2500 && DataManager.g_UserData.ࣂ >= 10)
+            if(DataManager.g_UserData.ࢆ >= 2500 && DataManager.g_UserData.accountLevel >= 10)
             {
                 Social.ReportProgress(ach_accountDevelopNationalPower2, 100f, (success) =>
                 {
@@ -295,7 +295,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! accountDevelopNationalPower3
         else if (achievementStates.ContainsKey(ach_accountDevelopNationalPower3) && achievementStates[ach_accountDevelopNationalPower3] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 5000 && DataManager.g_UserData.ࣂ >= 15)
+            if (DataManager.g_UserData.ࢆ >= 5000 && DataManager.g_UserData.accountLevel >= 15)
             {
                 Social.ReportProgress(ach_accountDevelopNationalPower3, 100f, (success) =>
                 {
@@ -312,7 +312,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! accountDevelopNationalPower4
         else if (achievementStates.ContainsKey(ach_accountDevelopNationalPower4) && achievementStates[ach_accountDevelopNationalPower4] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 10000 && DataManager.g_UserData.ࣂ >= 20)
+            if (DataManager.g_UserData.ࢆ >= 10000 && DataManager.g_UserData.accountLevel >= 20)
             {
                 Social.ReportProgress(ach_accountDevelopNationalPower4, 100f, (success) =>
                 {
@@ -408,7 +408,7 @@ public class GPGSManager : Singleton<GPGSManager>
         {
             // The gold tiers test ࢆ together with byv. For example, the first tier needs ࢆ >= 1500
             // and byv >= 3000.
-            if (DataManager.g_UserData.ࢆ >= 1500 && DataManager.g_UserData.byv >= 3000)
+            if (DataManager.g_UserData.ࢆ >= 1500 && DataManager.g_UserData.gold >= 3000)
             {
                 Social.ReportProgress(ach_goldMercyOfMe, 100f, (m_bool) =>
                 {
@@ -425,7 +425,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! goldNoMorePity
         else if (achievementStates.ContainsKey(ach_goldNoMorePity) && achievementStates[ach_goldNoMorePity] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 3500 && DataManager.g_UserData.byv >= 10000)
+            if (DataManager.g_UserData.ࢆ >= 3500 && DataManager.g_UserData.gold >= 10000)
             {
                 Social.ReportProgress(ach_goldNoMorePity, 100f, (m_bool) =>
                 {
@@ -442,7 +442,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! goldBeARich
         else if (achievementStates.ContainsKey(ach_goldBeARich) && achievementStates[ach_goldBeARich] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 10000 && DataManager.g_UserData.byv >= 100000)
+            if (DataManager.g_UserData.ࢆ >= 10000 && DataManager.g_UserData.gold >= 100000)
             {
                 Social.ReportProgress(ach_goldBeARich, 100f, (m_bool) =>
                 {

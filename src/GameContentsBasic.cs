@@ -31,10 +31,10 @@ public class GameContentsBasic {
 	protected bool IncludedAdjutant( stTeamBuff kDeck, stAdjutant[] akAdjutant )
 	{
 		int	iValidAdjutantCount = 0;
-		for( int iDeckOp = 0 ; iDeckOp < kDeck.aszAdjutantKey.Length ; iDeckOp++ )
+		for( int iDeckOp = 0 ; iDeckOp < kDeck.m_MemberName.Length ; iDeckOp++ )
 		{
 			//none이면 체크하지 않고도 통과시킴.
-			if( kDeck.aszAdjutantKey[iDeckOp] == string.Empty || kDeck.aszAdjutantKey[iDeckOp] == "NONE" || kDeck.aszAdjutantKey[iDeckOp] == null )
+			if( kDeck.m_MemberName[iDeckOp] == string.Empty || kDeck.m_MemberName[iDeckOp] == "NONE" || kDeck.m_MemberName[iDeckOp] == null )
 				continue;
 				
 			// Empty, null and "NONE" keys are not counted, so decks with fewer than the maximum
@@ -44,14 +44,14 @@ public class GameContentsBasic {
 		
 		stAdjutantData	stData;
 		int	iMatch = 0;
-		for( int iDeckOp = 0 ; iDeckOp < kDeck.aszAdjutantKey.Length ; iDeckOp++ )
+		for( int iDeckOp = 0 ; iDeckOp < kDeck.m_MemberName.Length ; iDeckOp++ )
 		{
 			for( int iAdjutant = 0 ; iAdjutant < akAdjutant.Length ; iAdjutant++ )
 			{
 				// Adjutants with no data entry are ignored rather than failing the whole check.
 				if( DataManager.GetAdjutantData( akAdjutant[iAdjutant].strDefaultKey, out stData ) )
 				{
-					if( kDeck.aszAdjutantKey[iDeckOp] == stData.strKey )
+					if( kDeck.m_MemberName[iDeckOp] == stData.strKey )
 					{
  						iMatch++;
 					}

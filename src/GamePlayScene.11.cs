@@ -60,7 +60,7 @@ public partial class GamePlayScene : UIController
 							{
 								// The result panel is created once and reused, so repeated
 								// callbacks update one instance instead of stacking copies.
-								revoltGameResult = NGUITools.AddChild(ingameMainUIRoot.RevlotGameResultPlace.gameObject, ingameMainUIRoot.RevoltGameResultPrefab).GetComponent<NGUIRevoltGameResult>();
+								revoltGameResult = NGUITools.AddChild(ui.RevlotGameResultPlace.gameObject, ui.RevoltGameResultPrefab).GetComponent<NGUIRevoltGameResult>();
 							}
 							stScoutData currentScoutData;
 							DataManager.GetScoutData(nScoutIndex, out currentScoutData);
@@ -138,7 +138,7 @@ public partial class GamePlayScene : UIController
 							// leaves the struct's default value in place.
 							if( data["nowRank"] != null)
 							{
-								pvpResultData.nowRank = data["nowRank"].AsInt;
+								pvpResultData.currentRank = data["nowRank"].AsInt;
 							}
 
 							if( data["preRank"] != null)
@@ -148,17 +148,17 @@ public partial class GamePlayScene : UIController
 
 							if( data["nowScore"] != null)
 							{
-								pvpResultData.nowScore = data["nowScore"].AsInt;
+								pvpResultData.battlePoint = data["nowScore"].AsInt;
 							}
 
 							if( data["preScore"] != null)
 							{
-								pvpResultData.preScore = data["preScore"].AsInt;
+								pvpResultData.beforeBP = data["preScore"].AsInt;
 							}
 
 							if( data["rewardGold"] != null)
 							{
-								pvpResultData.rewardGold = data["rewardGold"].AsInt;
+								pvpResultData.gainGold = data["rewardGold"].AsInt;
 							}
 
 							if( data["winningStreak"] != null)
@@ -173,7 +173,7 @@ public partial class GamePlayScene : UIController
 
 							if( data["getHonor"] != null)
 							{
-								pvpResultData.getHONOR = data["getHonor"].AsInt;
+								pvpResultData.expPoint = data["getHonor"].AsInt;
 							}
 						}
 					}
@@ -233,7 +233,7 @@ public partial class GamePlayScene : UIController
 
 						if( data["upHonorPoint"] != null)
 						{
-							pvpResultData.getHONOR = data["upHonorPoint"].AsInt;
+							pvpResultData.expPoint = data["upHonorPoint"].AsInt;
 						}
 
 						if( data["winningStreak"] != null)
@@ -243,7 +243,7 @@ public partial class GamePlayScene : UIController
 
 						if( data["generalWin"] != null)
 						{
-							pvpResultData.generalWin = data["generalWin"].AsInt;
+							pvpResultData.winCount = data["generalWin"].AsInt;
 						}
 
 						if( data["myHonorPoint"] != null)
@@ -338,27 +338,27 @@ public partial class GamePlayScene : UIController
 
 	protected void EanbleInputImmediateButtons( bool aEnable )
 	{
-		if( ingameMainUIRoot.SkillButtonContainer == null )
+		if( ui.SkillButtonContainer == null )
 			return;
 		
-		for( int i = 0; i < ingameMainUIRoot.SkillButtonContainer.Length; i++ )
+		for( int i = 0; i < ui.SkillButtonContainer.Length; i++ )
 		{
-			if( ingameMainUIRoot.SkillButtonContainer[i] != null )
-				ingameMainUIRoot.SkillButtonContainer[i].GetComponent<NGUIInputImmediate>().isEnable = aEnable;
+			if( ui.SkillButtonContainer[i] != null )
+				ui.SkillButtonContainer[i].GetComponent<NGUIInputImmediate>().isEnable = aEnable;
 		}
-		ingameMainUIRoot.DeathblowButton.GetComponent<NGUIInputImmediate>().isEnable = aEnable;
+		ui.DeathblowButton.GetComponent<NGUIInputImmediate>().isEnable = aEnable;
 		
 		// In battle types 4 and 2, pause is always off and the auto-play button follows aEnable;
 		// in every other type it is the other way round.
 		if( m_nBattleType == 4 || m_nBattleType == 2 )
 		{
-			ingameMainUIRoot.PauseButton.GetComponent<NGUIInputImmediate>().isEnable = false;
-			ingameMainUIRoot.AutoPlayButton.GetComponent<NGUIInputImmediate>().isEnable = aEnable;
+			ui.PauseButton.GetComponent<NGUIInputImmediate>().isEnable = false;
+			ui.AutoPlayButton.GetComponent<NGUIInputImmediate>().isEnable = aEnable;
 		}
 		else
 		{
-			ingameMainUIRoot.PauseButton.GetComponent<NGUIInputImmediate>().isEnable = aEnable;
-			ingameMainUIRoot.AutoPlayButton.GetComponent<NGUIInputImmediate>().isEnable = false;
+			ui.PauseButton.GetComponent<NGUIInputImmediate>().isEnable = aEnable;
+			ui.AutoPlayButton.GetComponent<NGUIInputImmediate>().isEnable = false;
 		}
 		
 		skillButtonController.isActiveSkillButton = aEnable;
@@ -397,14 +397,14 @@ public partial class GamePlayScene : UIController
 			return;
 		}
 		
-		if( ingameMainUIRoot.PVPPauseScene != null )
+		if( ui.PVPPauseScene != null )
 		{
 			// While the PvP pause screen is up, the normal pause is refused, so the two pauses
 			// never overlap.
-			if( ingameMainUIRoot.PVPPauseScene.gameObject.activeSelf )
+			if( ui.PVPPauseScene.gameObject.activeSelf )
 				return;
 			else
-				ingameMainUIRoot.PauseScene.gameObject.SetActive( true );
+				ui.PauseScene.gameObject.SetActive( true );
 		}
 		
 		// The current time scale is saved before it is set to 0, so OnClickContinue can bring back
@@ -430,10 +430,10 @@ public partial class GamePlayScene : UIController
 		}
 		
 		// PVPPauseScene is read here with no null check, unlike OnClickPause.
-		if( ingameMainUIRoot.PVPPauseScene.gameObject.activeSelf )
+		if( ui.PVPPauseScene.gameObject.activeSelf )
 			return;
 		
-		ingameMainUIRoot.PauseScene.gameObject.SetActive( false );
+		ui.PauseScene.gameObject.SetActive( false );
 		m_bIsPause = false;
 		Time.timeScale = savedTimeScale;
 		EanbleInputImmediateButtons( true );
@@ -441,28 +441,28 @@ public partial class GamePlayScene : UIController
 
 	public void OnPVPPause()
 	{
-		NGUITools.SetActive(ingameMainUIRoot.PVPPauseScene.gameObject,true);
-		ingameMainUIRoot.PVPPauseScene.BroadcastMessage("OnLocalize",SendMessageOptions.DontRequireReceiver);
+		NGUITools.SetActive(ui.PVPPauseScene.gameObject,true);
+		ui.PVPPauseScene.BroadcastMessage("OnLocalize",SendMessageOptions.DontRequireReceiver);
 		savedPVPPlayTime = MainController.curTime;
 		// Every PvP pause uses up one of the remaining pauses; the counter is not checked here, so
 		// the caller must stop pausing once it reaches zero.
 		pvPPauseRemainCount -= 1;
 		m_bIsPause = true;
 		Time.timeScale = 0.0f;
-		ingameMainUIRoot.PVPPauseCountLabel.text = string.Format(DataManager.TEXT("(Remain Count : {0})") ,pvPPauseRemainCount);
+		ui.PVPPauseCountLabel.text = string.Format(DataManager.TEXT("(Remain Count : {0})") ,pvPPauseRemainCount);
 		// The pause allows 10 seconds minus pvPPauseTime, rounded down and never below 0; e.g. 3.7
 		// seconds already used shows 6.
 		int nRemainTime = Mathf.FloorToInt( 10.0f - pvPPauseTime );
 		if( nRemainTime < 0 )
 			nRemainTime = 0;
-		ingameMainUIRoot.PVPPauseTimeLabel.text = nRemainTime.ToString();
+		ui.PVPPauseTimeLabel.text = nRemainTime.ToString();
 		
 		EanbleInputImmediateButtons( false );
 	}
 
 	public void OnPVPContinue()
 	{
-		NGUITools.SetActive(ingameMainUIRoot.PVPPauseScene.gameObject,false);
+		NGUITools.SetActive(ui.PVPPauseScene.gameObject,false);
 		savedPVPPlayTime = 0;
 		m_bIsPause = false;
 		// This always resumes at 1x, not at a saved scale.
@@ -708,7 +708,7 @@ public partial class GamePlayScene : UIController
 		{
 			if( uiDialogPVP == null )
 			{
-				uiDialogPVP = NGUITools.AddChild( ingameMainUIRoot.uiPVPWidgetPlace.gameObject, ingameMainUIRoot.prefabPVPDialog ).GetComponent<NGUIDialogPVP>();
+				uiDialogPVP = NGUITools.AddChild( ui.uiPVPWidgetPlace.gameObject, ui.prefabPVPDialog ).GetComponent<NGUIDialogPVP>();
 			}
 			uiDialogPVP.SetDialogInfo( name, skillName, pvpSkillName );
 		}
@@ -716,7 +716,7 @@ public partial class GamePlayScene : UIController
 		{
 			if( uiDialogPVP == null )
 			{
-				uiDialogPVP = NGUITools.AddChild( ingameMainUIRoot.uiPVPWidgetPlace.gameObject, ingameMainUIRoot.prefabPVPDialog ).GetComponent<NGUIDialogPVP>();
+				uiDialogPVP = NGUITools.AddChild( ui.uiPVPWidgetPlace.gameObject, ui.prefabPVPDialog ).GetComponent<NGUIDialogPVP>();
 			}
 			return;
 		}
@@ -724,7 +724,7 @@ public partial class GamePlayScene : UIController
 		{
 			if( uiDialogPVP == null )
 			{
-				uiDialogPVP = NGUITools.AddChild( ingameMainUIRoot.uiPVPWidgetPlace.gameObject, ingameMainUIRoot.prefabPVPDialog ).GetComponent<NGUIDialogPVP>();
+				uiDialogPVP = NGUITools.AddChild( ui.uiPVPWidgetPlace.gameObject, ui.prefabPVPDialog ).GetComponent<NGUIDialogPVP>();
 			}
 			uiDialogPVP.SetShowdownInfo( 3.0f );
 		}
@@ -779,7 +779,7 @@ public partial class GamePlayScene : UIController
 	{
 		if( uiPVPRound == null )
 		{
-			uiPVPRound = NGUITools.AddChild( ingameMainUIRoot.uiPVPWidgetPlace.gameObject, ingameMainUIRoot.prefabPVPRound ).GetComponent<NGUIPVPRound>();
+			uiPVPRound = NGUITools.AddChild( ui.uiPVPWidgetPlace.gameObject, ui.prefabPVPRound ).GetComponent<NGUIPVPRound>();
 		}
 		
 		// The round counter goes up before it is shown, so the first call shows round 1.
@@ -802,7 +802,7 @@ public partial class GamePlayScene : UIController
 		
 		if(m_NGUIDominionMessenger == null)
 		{
-			m_NGUIDominionMessenger =  NGUITools.AddChild( ingameMainUIRoot.uiPVPWidgetPlace.gameObject, ingameMainUIRoot.prefabDominionMessenger ).GetComponent<NGUIDominionMessenger>();
+			m_NGUIDominionMessenger =  NGUITools.AddChild( ui.uiPVPWidgetPlace.gameObject, ui.prefabDominionMessenger ).GetComponent<NGUIDominionMessenger>();
 			m_NGUIDominionMessenger.SetDialogInfo( DataManager.TEXT("Lord! Enemy reinforcements arrived.") );
 		}
 	}
@@ -811,14 +811,14 @@ public partial class GamePlayScene : UIController
 	#region Retry ConnectServer 
 	private void RetryConnectMessageBox( EventDelegate delegateCheck )
 	{
-		NGUITools.SetActive( ingameMainUIRoot.EffectPanel.gameObject, false);
+		NGUITools.SetActive( ui.EffectPanel.gameObject, false);
 		string title = DataManager.TEXT("Error");
 		string msg = DataManager.TEXT("Disconnect server. retry connect.");
 		NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox( title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM ,false,null);
 		messageBox.EnableCloseButton( false );
 		// The retry box closes itself after 60000 in the message box's own units; only the confirm
 		// slot runs the retry delegate.
-		messageBox.autoCloseTime = 60000;
+		messageBox.waitTimeByMilliseconds = 60000;
 		messageBox.registerEvent( null, null, delegateCheck, null );
 	}
 	#endregion
@@ -833,8 +833,8 @@ public partial class GamePlayScene : UIController
 		
 		if( !DataManager.autoReplay.isAutoPlay )
 		{
-			ingameMainUIRoot.autoReplayUI.autoReplayBtn.gameObject.SetActive( false );
-			ingameMainUIRoot.autoReplayBtn.gameObject.SetActive( false );
+			ui.autoReplayUI.autoReplayBtn.gameObject.SetActive( false );
+			ui.autoReplayBtn.gameObject.SetActive( false );
 			ShowAutoReplayState( false );
 			DataManager.autoReplay.Stop( false );
 		}
@@ -847,10 +847,10 @@ public partial class GamePlayScene : UIController
 
 	private void ShowAutoReplayState( bool bShow )
 	{
-		if( ingameMainUIRoot.autoReplayUI.stateTexture == null )
+		if( ui.autoReplayUI.stateTexture == null )
 			return;
 
-		NGUITools.SetActive(ingameMainUIRoot.autoReplayUI.stateTexture.gameObject, bShow );
+		NGUITools.SetActive(ui.autoReplayUI.stateTexture.gameObject, bShow );
 	}
 
 	private void ShowAutoReplayRewardList()
@@ -859,7 +859,7 @@ public partial class GamePlayScene : UIController
 		if( popupStack.Count > 0 )
 			return;
 
-		NGUIAutoPlayRewardList popup = NGUITools.AddChild( NGUITools.GetUIRoot(), ingameMainUIRoot.autoReplayUI.rewardListPrefab ).GetComponent<NGUIAutoPlayRewardList>();
+		NGUIAutoPlayRewardList popup = NGUITools.AddChild( NGUITools.GetUIRoot(), ui.autoReplayUI.rewardListPrefab ).GetComponent<NGUIAutoPlayRewardList>();
 		popup._btnDelegate = OnPopupClose;
 
 		popupStack.Push( popup );
@@ -869,9 +869,9 @@ public partial class GamePlayScene : UIController
 	#region Show PVPResult Function
 	public void ShowPVPResult()
 	{
-		NGUITools.SetActive(ingameMainUIRoot.EffectPanel.gameObject, false);
+		NGUITools.SetActive(ui.EffectPanel.gameObject, false);
 
-		pvpBattleUI = ingameMainUIRoot.AdjutantPVPContainer.GetComponent<NGUIAdjutantPVPGameUI>();
+		pvpBattleUI = ui.AdjutantPVPContainer.GetComponent<NGUIAdjutantPVPGameUI>();
 
 		if( PVPRealTime.pvpType == 2 ) // 시범경기
 		{
@@ -918,9 +918,9 @@ public partial class GamePlayScene : UIController
 	public void InitGuildWarUIDetail()
 	{
 		// "99:99" stays shown until the first UpdateGuildWarTimer call.
-		ingameMainUIRoot.guildWarUI.gameTime.text = "99:99";
-		ingameMainUIRoot.guildWarUI.unlimitTime.gameObject.SetActive(false); // 운영진 귀환 메세지 삭제요청
-		ingameMainUIRoot.guildWarUI.timerActive = true;
+		ui.guildWarUI.gameTime.text = "99:99";
+		ui.guildWarUI.unlimitTime.gameObject.SetActive(false); // 운영진 귀환 메세지 삭제요청
+		ui.guildWarUI.timerActive = true;
 
 		// 포션 쿨타임 UI 초기화
 		UpdatePotionCoolTime( 0.0f );
@@ -928,14 +928,14 @@ public partial class GamePlayScene : UIController
 		// 자동 배치, 수동 배치 UI 초기화
 		UpdateAutoAssignState();
 
-		if( ingameMainUIRoot.LabelContinue != null )
+		if( ui.LabelContinue != null )
 		{
-			ingameMainUIRoot.LabelContinue.text = DataManager.TEXT("Continue");
+			ui.LabelContinue.text = DataManager.TEXT("Continue");
 		}
 
-		if( ingameMainUIRoot.LabelQuitGame != null )
+		if( ui.LabelQuitGame != null )
 		{
-			ingameMainUIRoot.LabelQuitGame.text = DataManager.TEXT("Retreat");
+			ui.LabelQuitGame.text = DataManager.TEXT("Retreat");
 		}
 	}
 
@@ -947,44 +947,44 @@ public partial class GamePlayScene : UIController
 	                                      string profileImageUrlOther )
 	{
 		if( !string.IsNullOrEmpty( profileImageUrlMy ) )
-			ingameMainUIRoot.guildWarUI.player01Profile.DownloadImage( profileImageUrlMy );
-		ingameMainUIRoot.guildWarUI.mySCVIndex = userSCVIndex;
-		ingameMainUIRoot.guildWarUI.player01Name.text = userName;
+			ui.guildWarUI.player01Profile.DownloadImage( profileImageUrlMy );
+		ui.guildWarUI.mySCVIndex = userSCVIndex;
+		ui.guildWarUI.player01Name.text = userName;
 		if( !string.IsNullOrEmpty( profileImageUrlOther ) )
-			ingameMainUIRoot.guildWarUI.player02Profile.DownloadImage( profileImageUrlOther );
-		ingameMainUIRoot.guildWarUI.otherSCVIndex = otherSCVIndex;
-		ingameMainUIRoot.guildWarUI.player02Name.text = otherName;
+			ui.guildWarUI.player02Profile.DownloadImage( profileImageUrlOther );
+		ui.guildWarUI.otherSCVIndex = otherSCVIndex;
+		ui.guildWarUI.player02Name.text = otherName;
 	}
 
 	public void InitGuildWarPlayerRemainTroopsUI( int remainHumanCount, int remainNonHumanCount )
 	{
-		ingameMainUIRoot.guildWarUI.remainHumanCount = remainHumanCount;
-		ingameMainUIRoot.guildWarUI.remainNonHumanCount = remainNonHumanCount;
+		ui.guildWarUI.remainHumanCount = remainHumanCount;
+		ui.guildWarUI.remainNonHumanCount = remainNonHumanCount;
 		UpdateGuildWarPlayerRemainTroopsUI();
 	}
 
 	public void InitGuildWarMyCommanerInfoUI( string Pattern )
 	{
-		SetGuildWarCommanderFaceUI( ingameMainUIRoot.guildWarUI.conmander01Face, Pattern );
+		SetGuildWarCommanderFaceUI( ui.guildWarUI.conmander01Face, Pattern );
 		SetMyCommanderHpRate( 1.0f );
 	}
 
 	public void InitGuildWarOtherCommanerInfoUI( string Pattern )
 	{
-		SetGuildWarCommanderFaceUI( ingameMainUIRoot.guildWarUI.conmander02Face, Pattern );
+		SetGuildWarCommanderFaceUI( ui.guildWarUI.conmander02Face, Pattern );
 		SetOtherCommanderHpRate( 1.0f );
 	}
 
 	public void DecreaseGuildWarPlayerRemainTroopsUI( int nHumanRemainCount, int nNonHumanRemainCount )
 	{
 		// The arguments are amounts to subtract, not remaining totals; each count stops at 0.
-		ingameMainUIRoot.guildWarUI.remainHumanCount -= nHumanRemainCount;
-		ingameMainUIRoot.guildWarUI.remainNonHumanCount -= nNonHumanRemainCount;
+		ui.guildWarUI.remainHumanCount -= nHumanRemainCount;
+		ui.guildWarUI.remainNonHumanCount -= nNonHumanRemainCount;
 
-		if( 0 > ingameMainUIRoot.guildWarUI.remainHumanCount )
-			ingameMainUIRoot.guildWarUI.remainHumanCount = 0;
-		if( 0 > ingameMainUIRoot.guildWarUI.remainNonHumanCount )
-			ingameMainUIRoot.guildWarUI.remainNonHumanCount = 0;
+		if( 0 > ui.guildWarUI.remainHumanCount )
+			ui.guildWarUI.remainHumanCount = 0;
+		if( 0 > ui.guildWarUI.remainNonHumanCount )
+			ui.guildWarUI.remainNonHumanCount = 0;
 
 		UpdateGuildWarPlayerRemainTroopsUI();
 	}
@@ -995,9 +995,9 @@ public partial class GamePlayScene : UIController
 			remainTime = 0;
 		// Remaining seconds are shown as mm:ss, and negative values show as 00:00; e.g. 125 gives
 		// 02:05.
-		ingameMainUIRoot.guildWarUI.gameTime.text = string.Format("{0:D2}:{1:D2}", remainTime/60, remainTime%60 );
-		ingameMainUIRoot.guildWarUI.gameTime.fontSize = 20;
-		ingameMainUIRoot.guildWarUI.gameTime.AssumeNaturalSize();
+		ui.guildWarUI.gameTime.text = string.Format("{0:D2}:{1:D2}", remainTime/60, remainTime%60 );
+		ui.guildWarUI.gameTime.fontSize = 20;
+		ui.guildWarUI.gameTime.AssumeNaturalSize();
 	}
 
 	public void OnClickShowGuildChat()
@@ -1007,43 +1007,43 @@ public partial class GamePlayScene : UIController
 
 	public void UpdateAdjutantHPRate( string SCVIndex, float f_HP_Rate )
 	{
-		if( ingameMainUIRoot.guildWarUI.dicUnitListData == null )
+		if( ui.guildWarUI.guildWarUnitItemsMap == null )
 			return;
-		if( ingameMainUIRoot.guildWarUI.dicUnitListData.Count == 0 )
+		if( ui.guildWarUI.guildWarUnitItemsMap.Count == 0 )
 			return;
-		if( ingameMainUIRoot.guildWarUI.dicUnitListData.ContainsKey( SCVIndex ) )
-			ingameMainUIRoot.guildWarUI.dicUnitListData[SCVIndex].SetUnitHpRate( f_HP_Rate );
+		if( ui.guildWarUI.guildWarUnitItemsMap.ContainsKey( SCVIndex ) )
+			ui.guildWarUI.guildWarUnitItemsMap[SCVIndex].SetUnitHpRate( f_HP_Rate );
 	}
 
 	public void SetFightingAdjutantUI( string SCVIndex )
 	{
 		// 아직 초기화 전 일때
-		if( ingameMainUIRoot.guildWarUI.bInit == false )
+		if( ui.guildWarUI.bInit == false )
 		{
 			// 초기화 전에 전투를 한 데이터 잠시 리스트에 보관후 함께 인터페이스에 반영
-			if( ingameMainUIRoot.guildWarUI.listPreFightingUnitSCVIndex != null )
-				ingameMainUIRoot.guildWarUI.listPreFightingUnitSCVIndex.Add( SCVIndex );
+			if( ui.guildWarUI.listPreFightingUnitSCVIndex != null )
+				ui.guildWarUI.listPreFightingUnitSCVIndex.Add( SCVIndex );
 			return;
 		}
 
-		if( ingameMainUIRoot.guildWarUI.dicUnitListData.ContainsKey( SCVIndex ) )
-			ingameMainUIRoot.guildWarUI.dicUnitListData[SCVIndex].StartFight();
+		if( ui.guildWarUI.guildWarUnitItemsMap.ContainsKey( SCVIndex ) )
+			ui.guildWarUI.guildWarUnitItemsMap[SCVIndex].StartFight();
 	}
 
 	public void SetDieAdjutantUI( string SCVIndex )
 	{
-		if( ingameMainUIRoot.guildWarUI.dicUnitListData == null )
+		if( ui.guildWarUI.guildWarUnitItemsMap == null )
 			return;
-		if( ingameMainUIRoot.guildWarUI.dicUnitListData.Count == 0 )
+		if( ui.guildWarUI.guildWarUnitItemsMap.Count == 0 )
 			return;
-		if( ingameMainUIRoot.guildWarUI.dicUnitListData.ContainsKey( SCVIndex ) )
+		if( ui.guildWarUI.guildWarUnitItemsMap.ContainsKey( SCVIndex ) )
 		{
-			NGUIGuildWarBattleUnitData changeTargetData = ingameMainUIRoot.guildWarUI.dicUnitListData[SCVIndex];
+			NGUIGuildWarBattleUnitData changeTargetData = ui.guildWarUI.guildWarUnitItemsMap[SCVIndex];
 			// 맨 뒤 인덱스가 마지막에 있는것이 정상, 가장 앞에 있을경우 판별 미스의 소지가 있어 리셋 보정
-			ingameMainUIRoot.guildWarUI.unitScrollView.RemoveDataImmediate(changeTargetData);
-			ingameMainUIRoot.guildWarUI.unitScrollView.GetDataList().Add(changeTargetData);
+			ui.guildWarUI.unitScrollView.RemoveDataImmediate(changeTargetData);
+			ui.guildWarUI.unitScrollView.GetDataList().Add(changeTargetData);
 			changeTargetData.SetDieState();
-			ingameMainUIRoot.guildWarUI.unitScrollView.Refresh();
+			ui.guildWarUI.unitScrollView.Refresh();
 			// 데이터리스트도 재배치
 			MakeBattleUnitItemsData();
 		}
@@ -1051,9 +1051,9 @@ public partial class GamePlayScene : UIController
 
 	public void SetBattleTroopsName( string strTroopsName )
 	{
-		if( ingameMainUIRoot.guildWarUI.troopsName == null )
+		if( ui.guildWarUI.troopsName == null )
 			return;
-		ingameMainUIRoot.guildWarUI.troopsName.text = strTroopsName;
+		ui.guildWarUI.troopsName.text = strTroopsName;
 	}
 	#endregion
 }

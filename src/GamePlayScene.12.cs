@@ -290,14 +290,14 @@ public partial class GamePlayScene : UIController
 		// Resets the result struct before filling it, so no field carries over from an earlier
 		// result. Clear time is measured from percentTime, and every reward count is zero.
 		this.adjutantPVPResultData = default(NGUIAdjutantPVPResult.stAdjutantPVPResultData);
-		this.adjutantPVPResultData.nClearTime = (int)(MainController.curTime - this.playTime);
-		this.adjutantPVPResultData.nGold = 0;
-		this.adjutantPVPResultData.nHonorGet = 0;
+		this.adjutantPVPResultData.battleTime = (int)(MainController.curTime - this.playTime);
+		this.adjutantPVPResultData.gainGold = 0;
+		this.adjutantPVPResultData.expPoint = 0;
 		this.adjutantPVPResultData.nAP = 0;
 		this.adjutantPVPResultData.nSubGold = 0;
-		this.adjutantPVPResultData.nVittoryCnt = 0;
+		this.adjutantPVPResultData.winCount = 0;
 		this.adjutantPVPResultData.nHonorLoss = 0;
-		this.adjutantPVPResultData.nHonorGet = 0;
+		this.adjutantPVPResultData.expPoint = 0;
 		this.adjutantPVPResultData.nMaxCombo = 0;
 	}
 

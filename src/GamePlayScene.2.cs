@@ -178,14 +178,14 @@ public partial class GamePlayScene : UIController
 		stMobData mobData = new stMobData();
 		foreach (KeyValuePair<int, stMobGroup> group in DataManager.m_dicMobGroup) {
 			stMobGroup mobGroup = group.Value;
-			for (int j = 0; j < mobGroup.vMobPosition.Count; ++j) {
-				stMobPosition mobPos = mobGroup.vMobPosition[j];
+			for (int j = 0; j < mobGroup.mList.Count; ++j) {
+				stMobPosition mobPos = (stMobPosition)mobGroup.mList[j];
 				if (mobPos.nBossType == 0) {
-					if (mobPos.strMobName != preMobName)
+					if (mobPos.m_Name != preMobName)
 					{
-						preMobName = mobPos.strMobName;
-						DataManager.DebugLog("mobPos.MobName : " + mobPos.strMobName);
-						if (DataManager.GetMobData(mobPos.strMobName, out mobData)) {
+						preMobName = mobPos.m_Name;
+						DataManager.DebugLog("mobPos.MobName : " + mobPos.m_Name);
+						if (DataManager.GetMobData(mobPos.m_Name, out mobData)) {
 							string mobPath = "Mob/Enemy/" + mobData.strMeshName;
 							if (!m_dicPreloadMobs.TryGetValue(mobPath, out obj))
 							{								
@@ -486,7 +486,7 @@ public partial class GamePlayScene : UIController
 		} else if (m_nTypeOfScene == GameScene.Dominion) {
 			m_objDominionAttack.SetCamera();
 			m_objDominionLootingStart = NGUITools.AddChild(this.gameObject, uiControls.DominionStartPrefab).GetComponent<NGUIDominionLootingStart>();
-			m_objDominionLootingStart.SetInfo(DominionLootingScene.m_nDominionLootingType);
+			m_objDominionLootingStart.SetInfo(DominionLootingScene.sTarget);
 			m_objDominionLootingStart.EnableCamera(false);
 		} else if (m_nTypeOfScene == GameScene.Revolt) {
 			m_objRevolt.SetCamera();
@@ -542,7 +542,7 @@ public partial class GamePlayScene : UIController
             fRate = 1f;
         }
         if (fRate>1f) fRate = 1f;
-		uiControls.CharExp.T_CurrentExp = fRate;
+		uiControls.CharExp.value = fRate;
 		
 		// Only one broadcast object is kept alive. The old static instance is destroyed before the
 		// local one is attached to the UI root.
@@ -593,7 +593,7 @@ public partial class GamePlayScene : UIController
 		if (m_nTypeOfScene != GameScene.AdjutantBattle
 			&& m_nTypeOfScene != GameScene.AdjutantWave
 			&& m_nTypeOfScene != GameScene.GuildWar) {
-			InitPlayer (DataManager.m_stPlayer, out m_hmPlayer, 0);
+			InitPlayer (DataManager.m_stPlayer, out player, 0);
 			if (m_vNavMesh != null && m_vNavMesh.Length > 0) {
 				// The hero faces the first nav point. y is cleared after normalizing, so the
 				// vector may not be unit length, but LookRotation accepts that.
@@ -794,7 +794,7 @@ public partial class GamePlayScene : UIController
 		}
 		// Skill slot 3 supplies the base values. Each companion's passive then lowers the hit
 		// count needed and raises the maximum hit count.
-		m_nDefaultDeathHitCount = (int)DataManager.GetSkillEffect(m_hmPlayer.m_stPlayer.stSkillID[3].nIndex, DataManager.INT_DEATHBLOW_HIT_REDUCE);
+		m_nDefaultDeathHitCount = (int)DataManager.GetSkillEffect(m_hmPlayer.m_stPlayer.Skill[3].nIndex, DataManager.INT_DEATHBLOW_HIT_REDUCE);
 		if (m_vtPlayerAdjutant[0] != null) {
 			m_nDefaultDeathHitCount -= (int)m_vtPlayerAdjutant[0].GetPassiveEffect(DataManager.PASSIVE_INDEX.PASSIVE_REDUCE_DEATHBLOW_TIME);
 		}
@@ -802,7 +802,7 @@ public partial class GamePlayScene : UIController
 			m_nDefaultDeathHitCount -= (int)m_vtPlayerAdjutant[1].GetPassiveEffect(DataManager.PASSIVE_INDEX.PASSIVE_REDUCE_DEATHBLOW_TIME);
 		}
 
-		m_nMaxDeathHitCount = (int)DataManager.GetSkillEffect(m_hmPlayer.m_stPlayer.stSkillID[3].nIndex, DataManager.INT_DEATHBLOW_HIT);
+		m_nMaxDeathHitCount = (int)DataManager.GetSkillEffect(m_hmPlayer.m_stPlayer.Skill[3].nIndex, DataManager.INT_DEATHBLOW_HIT);
 		if (m_vtPlayerAdjutant[0] != null) {
 			m_nMaxDeathHitCount += (int)m_vtPlayerAdjutant[0].GetPassiveEffect(DataManager.PASSIVE_INDEX.PASSIVE_ADD_DEATHBLOW_TIME);
 		}

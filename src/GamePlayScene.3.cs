@@ -158,12 +158,12 @@ public partial class GamePlayScene : UIController
       DataManager.GetFaceAlphaData(char_basic.strIcon, out faceAlpha);
 
       // The material is copied so the shared material keeps its textures.
-      Material tempMt = new Material(m_Windows.CharFace.m_VisibleMaterial);
+      Material tempMt = new Material(m_Windows.CharFace.material);
       tempMt.SetTexture("_MainTex", (Texture2D)MainController.dataMgr.LoadFaceImages(faceAlpha.m_strFaceImage));
       tempMt.SetTexture("_AlphaMaskTex1", (Texture2D)MainController.dataMgr.LoadFaceImages(faceAlpha.m_strAlphaImage));
       tempMt.SetFloat("_AlphaIndex", faceAlpha.m_nAlphaIndex);
 
-      m_Windows.CharFace.m_VisibleMaterial = tempMt;
+      m_Windows.CharFace.material = tempMt;
     }
   }
 
@@ -271,9 +271,9 @@ public partial class GamePlayScene : UIController
           if (chr != null)
           {
             //캐릭터(직업) 베이직 정보 불러오기
-            if (DataManager.GetBasicCharacter(chr.m_CurrentCharacter.jobCode, out char_basic) == false)
+            if (DataManager.GetBasicCharacter(chr.m_CurrentCharacter.strKey, out char_basic) == false)
             {
-              DataManager.DebugLogWarning("CharacterBasic not founds. = " + chr.m_CurrentCharacter.jobCode);
+              DataManager.DebugLogWarning("CharacterBasic not founds. = " + chr.m_CurrentCharacter.strKey);
               // On a failed lookup this returns from the whole method, so player2's face and HP
               // bar are not updated either.
               return;
@@ -354,9 +354,9 @@ public partial class GamePlayScene : UIController
           if (chr != null)
           {
             //캐릭터(직업) 베이직 정보 불러오기
-            if (DataManager.GetBasicCharacter(chr.m_CurrentCharacter.jobCode, out char_basic) == false)
+            if (DataManager.GetBasicCharacter(chr.m_CurrentCharacter.strKey, out char_basic) == false)
             {
-              DataManager.DebugLogWarning("CharacterBasic not founds. = " + chr.m_CurrentCharacter.jobCode);
+              DataManager.DebugLogWarning("CharacterBasic not founds. = " + chr.m_CurrentCharacter.strKey);
               return;
             }
 
@@ -575,7 +575,7 @@ public partial class GamePlayScene : UIController
         continue;
       }
 
-      int nSkillID = CurrentCharacter.Skill[i].skillCode;
+      int nSkillID = CurrentCharacter.Skill[i].nID;
 
       // NOTE : 마운트 스킬 포지션
       if (i == ((int)SKILL_TYPE.SKILL_TYPE_MOUNT))
@@ -933,7 +933,7 @@ public partial class GamePlayScene : UIController
 
     foreach (KeyValuePair<int, stMobGroup> entry in DataManager.m_dicMobGroup)
     {
-      nCount += entry.Value.mobList.Count;
+      nCount += entry.Value.mList.Count;
     }
 
     // Adds 40 spare slots on top of the mob-group total, and GetEmptySummonIndex searches exactly
@@ -990,23 +990,23 @@ public partial class GamePlayScene : UIController
       return false;
     }
 
-    for (int i = 0; i < mobgroup.mobList.Count; ++i)
+    for (int i = 0; i < mobgroup.mList.Count; ++i)
     {
-      stMobPosition mobpos = (stMobPosition)mobgroup.mobList[i];
+      stMobPosition mobpos = (stMobPosition)mobgroup.mList[i];
 
       if (mobpos.enemyType == 0)
       {
         // Mob data is looked up again only when the monster code changes from the previous entry.
         // Consecutive entries with the same code reuse mobInfo, including any dominion conversion
         // already applied to it.
-        if (mobpos.monCode != strMobName)
+        if (mobpos.m_Name != strMobName)
         {
-          strMobName = mobpos.monCode;
+          strMobName = mobpos.m_Name;
 
           // When the lookup fails, strMobName has already been updated to the new code. The next
           // entry with the same code therefore skips the lookup and spawns with whatever mobInfo
           // holds from before.
-          if (!DataManager.GetMobData(mobpos.monCode, out mobInfo))
+          if (!DataManager.GetMobData(mobpos.m_Name, out mobInfo))
           {
             DataManager.DebugLogError("Can Get Mob : " + strMobName);
             continue;
@@ -1043,7 +1043,7 @@ public partial class GamePlayScene : UIController
     }
     else
     {
-      m_iAllowIndex += mobgroup.mobList.Count;
+      m_iAllowIndex += mobgroup.mList.Count;
       mobgroup.bGenCompleted = true;
     }
 

@@ -178,7 +178,7 @@ public partial class GamePlayScene : UIController
     /// </summary>
     public void LoadGenMobCallback(UnityEngine.GameObject obj, stMobData data, global::stMobPosition pos, int genType, int index)
     {
-        UnityEngine.GameObject initGO = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(obj, pos.vPos, UnityEngine.Quaternion.identity);
+        UnityEngine.GameObject initGO = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(obj, pos.m_Pos, UnityEngine.Quaternion.identity);
 
         mobs[index] = initGO.AddComponent<Enemy>();
         mobs[index].InitMesh();
@@ -187,7 +187,7 @@ public partial class GamePlayScene : UIController
         mobs[index].SetMobID(index);
         mobs[index].nGenType = genType;
 
-        mobs[index].transform.rotation = UnityEngine.Quaternion.Euler(pos.vTarget);
+        mobs[index].transform.rotation = UnityEngine.Quaternion.Euler(pos.m_Rotation);
         mobs[index].transform.parent = this.transform;
 
         // 모델링및 능력치 
@@ -302,7 +302,7 @@ public partial class GamePlayScene : UIController
         }
         
 		DataManager.DebugLog("GenMob : " + directory);
-        s.vPos.y = GetHeight(s.vPos);
+        s.m_Pos.y = GetHeight(s.m_Pos);
 
         // mobIndexBase offsets the group-local index into the shared mobs array.
         MainController.dataMgr.LoadMob(directory, data, s, genType, mobIndexBase + index, LoadGenMobCallback);
@@ -315,28 +315,28 @@ public partial class GamePlayScene : UIController
         float x = UnityEngine.Random.Range(-2, 2);
         float z = UnityEngine.Random.Range(-2, 2);
 
-        p.vPos.x += x;
-        p.vPos.z += z;
+        p.m_Pos.x += x;
+        p.m_Pos.z += z;
 
         // Start and target shift by the same offset, so the rolling path stays parallel to the
         // configured one.
-        p.vTarget.x += x;
-        p.vTarget.z += z;
+        p.m_Rotation.x += x;
+        p.m_Rotation.z += z;
 
         float fFirstPer = UnityEngine.Random.Range(-0.5f, 0.5f);
         // The stone starts 10 units above the ground so it drops in. Its speed varies by up to
         // ±0.5 from the configured value.
-        p.vPos.y = GetHeight(p.vPos) + 10.0f;
+        p.m_Pos.y = GetHeight(p.m_Pos) + 10.0f;
 
         string directory = "BG/BG_Triggers/Trigger_Objects/" + p.strTrigger;
 
         UnityEngine.GameObject obj = MainController.dataMgr.LoadTrigger(directory);
-        UnityEngine.GameObject initGO = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(obj, p.vPos, UnityEngine.Quaternion.identity);
+        UnityEngine.GameObject initGO = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(obj, p.m_Pos, UnityEngine.Quaternion.identity);
 
         RollingStone stone = initGO.AddComponent<RollingStone>();
         stone.transform.parent = this.transform;
 
-        stone.targetPosition = p.vTarget;
+        stone.targetPosition = p.m_Rotation;
         stone.iDir = iDir;
         stone.speed = p.fSpeed + fFirstPer;
         stone.iFriendlyType = p.nFriendlyType;
@@ -568,7 +568,7 @@ public partial class GamePlayScene : UIController
             {
                 NextScene(E_SCENE.eSCENE_LOBBY, -200);
             }
-            else if (!MainController.m_SceneStack.IsSceneStackEmpty())
+            else if (!MainController.Instance.IsSceneStackEmpty())
             {
                 this.PopScene();
             }
@@ -1115,7 +1115,7 @@ public partial class GamePlayScene : UIController
 			strChat += '\t' + "EndBattle";
 			strChat += '\t' + "false";
 			strChat += '\n';
-			MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.m_sctErrand.cityID, strChat);
+			MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.sTarget.playerAccount, strChat);
 		}
         
 		// m_bDQuit stops this failure path from running again on later frames.

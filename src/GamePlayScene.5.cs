@@ -853,11 +853,11 @@ public partial class GamePlayScene : UIController
 		stMobGroup info;
 		if (DataManager.GetMobGroup(slotIndex, out info))
 		{
-			info.m_nLeftMobCount--;
+			info.remainCount--;
 			DataManager.m_stMobGroup[slotIndex] = info;
 			// Group clearing is acted on only when the count reaches exactly zero, so further
 			// kills in an already cleared group do nothing more.
-			if (info.m_nLeftMobCount == 0)
+			if (info.remainCount == 0)
 			{
 				if (m_nSceneIndex == 0 || m_nSceneIndex == 3 || m_nSceneIndex == 5)
 				{

@@ -71,7 +71,7 @@ public partial class GamePlayScene : UIController {
     // Flat and percentage healing add together; with EF_HP_RECOVERY 100, max HP 2000 and ratio
     // 0.1, the total is 300.
     int nPerHP = (int)DataManager.GetItemEffect(itemData, "EF_HP_RECOVERY") + (int)(myChar.nMaxHP * fRatio);
-    int nReduceIncreaseRecoveryRate = (int)myChar.GetEffect(DataManager.EFFECT_REDUCE_RECOVERY);
+    int nReduceIncreaseRecoveryRate = (int)myChar.GetEffect(DataManager.GetStringDefine("EF_REDUCE_RECOVERY"));
     if (nReduceIncreaseRecoveryRate > 0) {
       // The reduction is a percentage taken from the total; 300 healing with a reduction of 40
       // becomes 180. A reduction of 100 or more brings it to zero or below.
@@ -723,13 +723,13 @@ public partial class GamePlayScene : UIController {
     if (nHP == 0) {
       if (nGameMode == 2) {
         // A companion with the protect passive does not trigger AdjutantDie when it falls.
-        if (raidMode.adjutants[nIndex].GetPassiveEffect(DataManager.EFFECT_ADJUTANT_PROTECT) == 0f) {
+        if (raidMode.adjutants[nIndex].GetPassiveEffect(DataManager.GetStringDefine("EF_ADJUTANT_PROTECT")) == 0f) {
           myChar.AdjutantDie();
           myChar.UpdateAddDominionEffect(true);
         }
       }
       else if (nGameMode != nTrainingMode) {
-        if (adjutants[nIndex].GetPassiveEffect(DataManager.EFFECT_ADJUTANT_PROTECT) == 0f) {
+        if (adjutants[nIndex].GetPassiveEffect(DataManager.GetStringDefine("EF_ADJUTANT_PROTECT")) == 0f) {
           myChar.AdjutantDie();
           myChar.UpdateAddDominionEffect(true);
         }

@@ -137,7 +137,7 @@ public partial class GamePlayScene : UIController
                     if (jsonNode["gold"] != null)
                         DataManager.ࠂ.ceg = jsonNode["gold"].AsInt;
                     if (jsonNode["curGold"] != null)
-                        DataManager.g_UserData.byv = jsonNode["curGold"].AsInt;
+                        DataManager.g_UserData.gold = jsonNode["curGold"].AsInt;
                 }
                 // Clearing these after a success means a later call would send zeros.
                 this.mobRaid.ࢭ = 0;
@@ -353,8 +353,8 @@ public partial class GamePlayScene : UIController
         this.EnableAutoPlayButton(GamePlayScene.EAutoPlayType.HIDE);
         stAdjutant adjData = new stAdjutant();
         adjData.strDefaultKey = "Tuto_Jangryang_Tier6";
-        adjData.bmu = (ObscuredInt)10;
-        adjData.ࡍ = (ObscuredInt)381947;
+        adjData.iLv = (ObscuredInt)10;
+        adjData.iExp = (ObscuredInt)381947;
         // A null face index skips the face and HP setup.
         string faceFileIndex = this.InitAdjutant(this.player, adjData, 0, new DataManager.LoadAdjutantCallback(this.LoadTutorialAdjCallback), 0);
         if (faceFileIndex == null)
@@ -525,7 +525,7 @@ public partial class GamePlayScene : UIController
         }
         this.messageBox = NGUIMessageBox.CreateMessageBox(DataManager.TEXT("Cannot Connect to Server"), DataManager.TEXT("Cannot Connect to Server"), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, (GameObject)null);
         EventDelegate ed = new EventDelegate((MonoBehaviour)this, "OnClickMessageBoxGameOver");
-        ed.ࢣ[0].ihw = this.messageBox.ࢴ;
+        ed.parameters[0].value = this.messageBox.ࢴ;
         // The same handler is registered for both button slots, so either one ends the game over
         // flow.
         this.messageBox.transform.GetComponent<NGUIMessageBox>().registerEvent((EventDelegate.Callback)null, (EventDelegate.Callback)null, ed, ed);

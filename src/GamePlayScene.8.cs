@@ -105,16 +105,16 @@ public partial class GamePlayScene : UIController
 								// ahead of local progress, comparing episode first and stage
 								// second. For example local 3-5 and reply 3-6 sets the flag, while
 								// reply 3-5 or 2-9 does not.
-								if(DataManager.m_kHeroInfo.m_nGameEpisode < nEpisodeID || 
-								   (DataManager.m_kHeroInfo.m_nGameEpisode == nEpisodeID && DataManager.m_kHeroInfo.m_nGameStage < nStageID))
+								if(DataManager.m_kHeroInfo.nEpisodeLevel < nEpisodeID || 
+								   (DataManager.m_kHeroInfo.nEpisodeLevel == nEpisodeID && DataManager.m_kHeroInfo.nStageLevel < nStageID))
 								{
 									m_bNewEpisodeStage = true;
 								}
 								
 								// Local progress is overwritten with the reply even when it is not
 								// ahead, so a lower value from the server also lowers it here.
-								DataManager.m_kHeroInfo.m_nGameEpisode = nEpisodeID;
-								DataManager.m_kHeroInfo.m_nGameStage = nStageID;		
+								DataManager.m_kHeroInfo.nEpisodeLevel = nEpisodeID;
+								DataManager.m_kHeroInfo.nStageLevel = nStageID;		
 							}
 							else
 							{
@@ -172,7 +172,7 @@ public partial class GamePlayScene : UIController
 										// leaves the earlier items added.
 										DataManager.m_kAdjutantEquipItem.AdjutantEquipment.Add(item);
 
-										m_gambleItem[i] = item.nEquipmentID;
+										m_gambleItem[i] = item.id;
 									}	
 								}
 							}
@@ -180,7 +180,7 @@ public partial class GamePlayScene : UIController
 						
 						//스킬 포인트 정보 파싱
 						if ( jsonData["skillPoint"] != null ) {
-							DataManager.m_kHeroInfo.m_nSkillPoint = jsonData["skillPoint"].AsInt;
+							DataManager.m_kHeroInfo.nSkillPoint = jsonData["skillPoint"].AsInt;
 						}
 
 						int nSkillSecond =0;
@@ -201,12 +201,12 @@ public partial class GamePlayScene : UIController
 						// nonzero value overwrites slots 1 and 2.
 						if(nSkillSecond != 0)
 						{
-							DataManager.m_kHeroInfo.CAC_SkillInfo[1].m_nSkillStep = nSkillSecond;
+							DataManager.m_kHeroInfo.Skill[1].nSkillPoint = nSkillSecond;
 						}
 						
 						if(nSkillThird != 0)
 						{
-							DataManager.m_kHeroInfo.CAC_SkillInfo[2].m_nSkillStep = nSkillThird;
+							DataManager.m_kHeroInfo.Skill[2].nSkillPoint = nSkillThird;
 						}
 						
 						//경험치 정보 파싱
@@ -218,7 +218,7 @@ public partial class GamePlayScene : UIController
 						// m_nExp is overwritten below. For example 1500 from the server and 1200
 						// locally gives 300. When "buffUpExp" is present it replaces this
 						// difference.
-						m_nAddExp = (ObscuredInt)(m_nNextExp - DataManager.m_kHeroInfo.m_nExp);
+						m_nAddExp = (ObscuredInt)(m_nNextExp - DataManager.m_kHeroInfo.nExp);
 						if ( jsonData["buffUpExp"] != null ) 
 						{
 							m_nAddExp = (ObscuredInt)(int.Parse( jsonData["buffUpExp"] ));
@@ -254,7 +254,7 @@ public partial class GamePlayScene : UIController
 
 						// Ticket changes apply only on an account level-up. The new level is
 						// clamped to 1..Length-1 so it indexes m_kAccountLevelInfo safely.
-						if(nLevel > DataManager.m_kMemberSinglePlayInfo.AccountLevel)
+						if(nLevel > DataManager.m_kMemberSinglePlayInfo.accountLevel)
 						{
 							if(nLevel < 1)
 								nLevel = 1;
@@ -264,7 +264,7 @@ public partial class GamePlayScene : UIController
 									nLevel = DataManager.m_kAccountLevelInfo.Length-1;
 								}
 
-							int oldTicketMax = DataManager.m_kAccountLevelInfo[DataManager.m_kMemberSinglePlayInfo.AccountLevel].m_TicketMax;
+							int oldTicketMax = DataManager.m_kAccountLevelInfo[DataManager.m_kMemberSinglePlayInfo.accountLevel].m_TicketMax;
 							int nTicketMax = DataManager.m_kAccountLevelInfo[nLevel].m_TicketMax;						
 							if(nTicketMax > oldTicketMax)
 							{
@@ -280,34 +280,34 @@ public partial class GamePlayScene : UIController
 							// On level-up the bronze tickets are refilled to the configured
 							// default plus the new level's cap, and the next charge time is
 							// restarted from server time.
-							DataManager.m_kMemberSinglePlayInfo.m_nTicket[(int)eTICKET.TICKET_BRONZE] = iDeafultTicket[(int)eTICKET.TICKET_BRONZE] + nTicketMax;
+							DataManager.m_kMemberSinglePlayInfo.tickets[(int)eTICKET.TICKET_BRONZE] = iDeafultTicket[(int)eTICKET.TICKET_BRONZE] + nTicketMax;
 
 							List<int> iTicketCharge = DataManager.GetETC<int>("Account", "TicketCharge");
 							DataManager.m_kMemberSinglePlayInfo.m_iLastTicketChargeDate[(int)eTICKET.TICKET_BRONZE] = DataManager.m_kSvrTime.AddMinutes(iTicketCharge[(int)eTICKET.TICKET_BRONZE]);
 						}			
 						// Written even when the level did not rise. A missing "accountLevel"
 						// leaves nLevel at 0 and sets the account level to 0.
-						DataManager.m_kMemberSinglePlayInfo.AccountLevel = nLevel;					
+						DataManager.m_kMemberSinglePlayInfo.accountLevel = nLevel;					
 
 						if(jsonData["accountExp"] != null)
 						{
-							DataManager.m_kMemberSinglePlayInfo.AccountExp = int.Parse(jsonData["accountExp"]);	
+							DataManager.m_kMemberSinglePlayInfo.accountExp = int.Parse(jsonData["accountExp"]);	
 						}						
 						
 						if(jsonData["gold"] != null)
 						{
-							DataManager.m_kMemberSinglePlayInfo.Gold = jsonData["gold"].AsInt;	
+							DataManager.m_kMemberSinglePlayInfo.gold = jsonData["gold"].AsInt;	
 						}						
 
 						// The old hero experience and level are saved for the result screen before
 						// they are overwritten with the new values.
-						GameResultUI.m_nOrigExp = (int)DataManager.m_kHeroInfo.m_nExp;
-						GameResultUI.m_nOrigLevel = (int)DataManager.m_kHeroInfo.m_nLevel;
+						GameResultUI.m_nOrigExp = (int)DataManager.m_kHeroInfo.nExp;
+						GameResultUI.m_nOrigLevel = (int)DataManager.m_kHeroInfo.nLevel;
 
-						DataManager.m_kHeroInfo.m_nExp = m_nNextExp;
-						DataManager.m_kHeroInfo.m_nLevel = m_nNextLevel;
+						DataManager.m_kHeroInfo.nExp = m_nNextExp;
+						DataManager.m_kHeroInfo.nLevel = m_nNextLevel;
 
-						DataManager.DebugLog("[ScenarioResultCallback] Exp = " + DataManager.m_kHeroInfo.m_nExp + ", Level = " + DataManager.m_kHeroInfo.m_nLevel );			
+						DataManager.DebugLog("[ScenarioResultCallback] Exp = " + DataManager.m_kHeroInfo.nExp + ", Level = " + DataManager.m_kHeroInfo.nLevel );			
 
 
 						// Only companion slots 0 and 1 are checked. Array entry i of
@@ -336,7 +336,7 @@ public partial class GamePlayScene : UIController
 										// "timeEnable" is cast with no null check, so a reply that
 										// has companions but lacks this field throws here.
 										SimpleJSON.JSONArray arryAdjutantTimeEnable = (SimpleJSON.JSONArray)jsonData["timeEnable"];
-										System.DateTime.TryParse(arryAdjutantTimeEnable[i], out(stInfo.dtTimeEnbled));
+										System.DateTime.TryParse(arryAdjutantTimeEnable[i], out(stInfo.timeEnable));
 
 										DataManager.SetAdjutant(stInfo.strDefaultKey, stInfo);
 										
@@ -621,7 +621,7 @@ public partial class GamePlayScene : UIController
 					msgText += "\t" + "false";
 					msgText += "\n";
 
-					MainController.dataMgr.CHAT_NoticeDominionWar((int)DominionLootingScene.m_incenclickType, msgText);
+					MainController.dataMgr.CHAT_NoticeDominionWar(DominionLootingScene.sTarget.playerAccount, msgText);
 				}
 			}
 			else if(m_nPlayMode == (int)E_GAME_LOOT_TYPE.GAME_LOOT_INVASION)
@@ -976,8 +976,8 @@ public partial class GamePlayScene : UIController
 	protected void AskRebirth() {
 		// Revival is refused only when both ruby and crystal are below the price; enough of either
 		// one allows the request.
-		if ( DataManager.m_kMemberSinglePlayInfo.m_nRuby < GetRebirthPrice() &&
-		     DataManager.m_kMemberSinglePlayInfo.m_nCrystal < GetRebirthPrice() ) {
+		if ( DataManager.m_kMemberSinglePlayInfo.ruby < GetRebirthPrice() &&
+		     DataManager.m_kMemberSinglePlayInfo.crystal < GetRebirthPrice() ) {
 			string title = DataManager.TEXT("Continue Game");
 			string content = DataManager.TEXT("Failed to continue game because not enough ruby.");
 			NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox( title, content, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
@@ -1022,7 +1022,7 @@ public partial class GamePlayScene : UIController
 
 					// 루비 처리
 					if ( data["ruby"] != null ) {
-						DataManager.m_kMemberSinglePlayInfo.m_nRuby = data["ruby"].AsInt;
+						DataManager.m_kMemberSinglePlayInfo.ruby = data["ruby"].AsInt;
 					}
 
 					// 실루비 처리
@@ -1037,7 +1037,7 @@ public partial class GamePlayScene : UIController
 
 					// 크리스탈 처리	
 					if ( data["crystal"] != null ) {
-						DataManager.m_kMemberSinglePlayInfo.m_nCrystal = data["crystal"].AsInt;
+						DataManager.m_kMemberSinglePlayInfo.crystal = data["crystal"].AsInt;
 					}
 				}
 

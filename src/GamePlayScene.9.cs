@@ -696,8 +696,8 @@ public partial class GamePlayScene : UIController
 
 		Color c = new Color(0, 0, 0, destAlpha * 0.5f);
 
-		if (myUIWidgets.FadeScene.fadeMat != null && myUIWidgets.FadeScene.fadeMat.material != null)
-			myUIWidgets.FadeScene.fadeMat.material.SetColor("_TintColor", c);
+		if (myUIWidgets.FadeScene != null && myUIWidgets.FadeScene.material != null)
+			myUIWidgets.FadeScene.material.SetColor("_TintColor", c);
 
 		// The move happens at the midpoint, when the screen is darkest, so the jump is hidden.
 		if (MainController.curTime > warpTime + 1.0f)

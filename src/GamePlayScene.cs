@@ -564,7 +564,154 @@ public partial class GamePlayScene : UIController
     /// <summary>Soul count from the hero battle reply, shown by the hero result.</summary>
     protected int soulCount;
 
+    /// <summary>The kind of stage being played, as the result screen tells them apart.</summary>
+    public enum eStageType
+    {
+        STAGE,
+        LOOTTING,
+        SADAMAL,
+        GUARD_BATTLE,
+        MOBRAID_WAVE,
+    }
+
+    public static eStageType stageType;
+
+    /// <summary>The screen a battle was entered from (fromWhereScene holds it as an int, 0 none).</summary>
+    public enum EFromWhereScene
+    {
+        NONE,
+        DOMINION,
+        DOMINION_PVP,
+        INVASION,
+    }
+
+    public static int fromWhereScene;
+
+    public enum SELECTED_SCENARIO_TYPE
+    {
+        NORMAL,
+        EVENT,
+    }
+
+    public static SELECTED_SCENARIO_TYPE selectedScenarioType;
+
+    /// <summary>What the cut scene after the battle leads to (nextSceneInfo holds it as an int).</summary>
+    public enum eNextSceneMode
+    {
+        NORMAL,
+        OPENING,
+    }
+
+    public static int nextSceneInfo;
+
+    /// <summary>The world zone the next battle takes place in.</summary>
+    public static int worldZone;
+
+    /// <summary>True when this battle cleared its stage for the first time.</summary>
+    public static bool isFirstClear;
+
+    /// <summary>The camera prefab sceneCamera is made from.</summary>
+    public SceneCamera sceneCameraPrefab;
+
+    /// <summary>The camera prefab of the PVP dialogue shot.</summary>
+    public GameObject pvpDialogCam;
+
+    /// <summary>The direction arrow effect shown in scenario and dominion modes.</summary>
+    public GameObject dirArrowPrefab;
+
+    /// <summary>Real-time PVP: seconds left on the battle clock, and when they were last counted.</summary>
+    public int fease_t;
+
+    public float prev_tick_s;
+
+    /// <summary>Real-time PVP: whether the battle socket is still in use.</summary>
+    public bool bPVPSocket;
+
+    /// <summary>Real-time PVP: the skill being sent, -1 for none.</summary>
+    public int bSkill = -1;
+
+    /// <summary>The kind of scene this battle is played as.</summary>
+    protected GameScene m_nTypeOfScene;
+
+    /// <summary>The stage being played, and the path its auto play follows: the node positions and
+    /// the index of the node being walked to.</summary>
+    protected int m_nStage;
+
+    protected Vector3[] m_vPathNode;
+
+    protected int m_nTargetPathNodeIndex;
+
+    /// <summary>When the auto skill check last ran; 0 before the first.</summary>
+    protected float m_fAutoSkillCheckTime;
+
+    /// <summary>Reward boxes and gambles of the scenario result.</summary>
+    protected int[] m_aBoxReward;
+
+    protected int m_nGambleCount;
+
+    /// <summary>The scene's "RootObject".</summary>
+    protected GameObject m_goRootObject;
+
+    /// <summary>True when the dominion result has been shown.</summary>
+    protected bool bIsResultDomination;
+
+    /// <summary>The camera of the mount scene, made from sceneCameraPrefab.</summary>
+    protected SceneCamera mountSceneCamera;
+
     // Other names the code reads the same values under.
+    public Player myChar { get { return player; } set { player = value; } }
+    public Player m_vPlayer { get { return player; } set { player = value; } }
+    public Player m_hmPlayer { get { return player; } set { player = value; } }
+    public Player m_MyPlayer { get { return player; } set { player = value; } }
+    public Player m_sp_Player { get { return player; } set { player = value; } }
+    public Player m_CAC_Default { get { return player; } set { player = value; } }
+    public Enemy bossMob { get { return boss; } set { boss = value; } }
+    public Adjutant[] m_Hero { get { return adjutants; } set { adjutants = value; } }
+    public Adjutant[] m_Adjutants { get { return adjutants; } set { adjutants = value; } }
+    public Adjutant[] m_vtPlayerAdjutant { get { return adjutants; } set { adjutants = value; } }
+    public NGUIWidget m_Windows { get { return ui; } set { ui = value; } }
+    public NGUIWidget myUIWidgets { get { return ui; } set { ui = value; } }
+    public NGUIWidget NGUITools_AllActiveFalse { get { return ui; } set { ui = value; } }
+    public NGUIWidget uiControls { get { return ui; } set { ui = value; } }
+    public NGUIWidget m_kUIWidget { get { return ui; } set { ui = value; } }
+    public NGUIWidget cpThis { get { return ui; } set { ui = value; } }
+    public NGUIWidget m_vGamePlaySceneUI { get { return ui; } set { ui = value; } }
+    public MobGateTrigger[] m_vMobGateTrigger { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
+    public MobGateTrigger[] m_trigger { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
+    public TutorialMode m_vTutorial { get { return tutorialMode; } set { tutorialMode = value; } }
+    protected NGUIDialogPVP uiDialogPVP { get { return pvpDialog; } set { pvpDialog = value; } }
+    protected ref NGUIAdjutantPVPResult.stAdjutantPVPResultData pvpResultData { get { return ref adjutantPVPResultData; } }
+    private EResultState m_eResultState { get { return resultState; } set { resultState = value; } }
+    protected int dic { get { return resultScenario.nGameResult; } set { resultScenario.nGameResult = value; } }
+    protected ObscuredInt m_nGold { get { return gainedGold; } set { gainedGold = value; } }
+    protected ObscuredInt m_Exp { get { return gainedExp; } set { gainedExp = value; } }
+    protected int m_nPlayMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    protected bool m_bIsAutoSkill { get { return isAutoSkill; } set { isAutoSkill = value; } }
+    protected bool m_bIsAutoPlay { get { return isAutoPlaying; } set { isAutoPlaying = value; } }
+    protected bool m_bIsPause { get { return isPaused; } set { isPaused = value; } }
+    public bool bPause { get { return isPaused; } set { isPaused = value; } }
+    protected float m_fEndGameWaitTime { get { return endTime; } set { endTime = value; } }
+    public static ObscuredInt nRewardExp { get { return gainedExp; } set { gainedExp = value; } }
+    public static ObscuredInt nGetGold { get { return gainedGold; } set { gainedGold = value; } }
+    public static GamePlayScene Instance { get { return instance; } set { instance = value; } }
+    public PVPRealTime mMyRaidInfo { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public GuildWarBattle m_GuildWarPlayer { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public GuildWarBattle guildWar { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public DominionPlay m_DominionPlayer { get { return dominionPlay; } set { dominionPlay = value; } }
+    public UICamera uiCamera { get { return ui.uiCamera; } set { ui.uiCamera = value; } }
+    public NGUIWidget NGUI { get { return ui; } set { ui = value; } }
+    public NGUIWidget m_pUI_InGame { get { return ui; } set { ui = value; } }
+    public PlayerCamera _cGamePlayCam { get { return playerCamera; } set { playerCamera = value; } }
+    public PlayerCamera cameraData { get { return playerCamera; } set { playerCamera = value; } }
+    public PlayerCamera tpsCamera { get { return playerCamera; } set { playerCamera = value; } }
+    public bool bGameOver { get { return isGameOver; } set { isGameOver = value; } }
+    public bool isPlaying { get { return isStarted; } set { isStarted = value; } }
+    public SceneCamera m_SceneCam { get { return sceneCamera; } set { sceneCamera = value; } }
+    public SceneCamera ScenarioCamera { get { return sceneCamera; } set { sceneCamera = value; } }
+    public SceneCamera ࠔ { get { return sceneCamera; } set { sceneCamera = value; } }
+    public SceneCamera m_fixedSceneCam { get { return sceneCameraPrefab; } set { sceneCameraPrefab = value; } }
+    public SceneCamera dev { get { return sceneCameraPrefab; } set { sceneCameraPrefab = value; } }
+    public GameObject ࡷ { get { return dirArrowPrefab; } set { dirArrowPrefab = value; } }
     public static int enmPlayType { get { return nGamePlayType; } set { nGamePlayType = value; } }
     public static int gamePlayMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
     public static int gameMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
@@ -622,6 +769,8 @@ public partial class GamePlayScene : UIController
     public Camera m_MainCamera { get { return mainCamera; } set { mainCamera = value; } }
     public NGUIWidget nguiWidget { get { return ui; } set { ui = value; } }
     public NGUIWidget SceneUI { get { return ui; } set { ui = value; } }
+    public NGUIWidget ࠅ { get { return ui; } set { ui = value; } }
+    public PlayerCamera det { get { return playerCamera; } set { playerCamera = value; } }
     public Player playerTarget { get { return player; } set { player = value; } }
     public Player playerHuman { get { return player; } set { player = value; } }
     public Player hMine { get { return player; } set { player = value; } }
@@ -836,7 +985,7 @@ public partial class GamePlayScene : UIController
         dominionPlay.Init(this);
         // The land index, stage id and owner come from DataManager and must be filled in before
         // this scene loads.
-        dominionPlay.SetDominionPlayInfo(DataManager.dominionInfo.landIndex, DataManager.dominionStageId, DataManager.dominionInfo.ownerId);
+        dominionPlay.SetDominionPlayInfo(DataManager.dominionInfo.nLandIndex, DataManager.dominionStageId, DataManager.dominionInfo.strOwnerUID);
         SetStageInfo();
         // autoPlayLevel is set to 2 even though auto-play is disabled just below. The value is
         // kept for code that reads it later.
@@ -864,7 +1013,7 @@ public partial class GamePlayScene : UIController
     {
         dominionRevolt = new DominionRevolt();
         dominionRevolt.Init(this);
-        dominionRevolt.SetDominionPlayInfo(DataManager.dominionInfo.landIndex, DataManager.dominionStageId, DataManager.dominionInfo.ownerId);
+        dominionRevolt.SetDominionPlayInfo(DataManager.dominionInfo.nLandIndex, DataManager.dominionStageId, DataManager.dominionInfo.strOwnerUID);
         SetStageInfo();
         autoPlayLevel = 2;
         NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);

@@ -244,8 +244,8 @@ public class GameResultUI : UIController
 				if ( GamePlayScene.DropAdjuItems[i] == 0 ) {
 					continue;
 				}
-				foreach(stAdjutantEquipItem data in DataManager.Inst.myData.m_listAdjutantEquipItem) {
-					if ( data.nEquipKey == GamePlayScene.DropAdjuItems[i] ) {
+				foreach(stAdjutantEquipItem data in DataManager.Inst.myData.arrAdjutantItem) {
+					if ( data.id == GamePlayScene.DropAdjuItems[i] ) {
 						dropItemData = new NGUIGameResultDropItemData();
 						dropItemData.eRewardType = NGUIRewardItem.ERewardType.EQUIPITEM;
 						dropItemData.itemAmount = GamePlayScene.DropAdjuItems[i];
@@ -394,7 +394,7 @@ public class GameResultUI : UIController
 				else {
 					NGUITools.SetActive(TheUI.adjutantContainer[i].gameObject, false);
 					isAdjActive[i] = false;
-					DataManager.DebugLogError("Selected adjutant exists, but adjutant id not found. [" + m_cAdjutant[i].m_nId + "]");
+					DataManager.DebugLogError("Selected adjutant exists, but adjutant id not found. [" + m_cAdjutant[i].strDefaultKey + "]");
 				}
 			}
 		}
@@ -419,7 +419,7 @@ public class GameResultUI : UIController
 			     Singleton<TutorialUIManager>.instance.IsCompletedTutorial(3) == true &&
                  Singleton<TutorialUIManager>.instance.IsCompletedTutorial(12) == true ) {
 				string strTitle = DataManager.TEXT("Game Result");
-				string strMessage = String.Format(DataManager.TEXT("You have conquered dominion."), DataManager.GetStageName(DataManager.Inst.myData.m_nWorldKey, DataManager.nEpisodeMode, data.nEpisodeIndex, data.nStageIndex));
+				string strMessage = String.Format(DataManager.TEXT("You have conquered dominion."), DataManager.GetStageName(DataManager.Inst.myData.m_nWorldKey, DataManager.nEpisodeMode, data.episode, data.stageNum));
 				NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(strTitle, strMessage, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 				messageBox.registerEvent(null, null, new EventDelegate(this, "OnClickGoToDominionOK"), new EventDelegate(this, "OnClickGoToDominionOK"));
 			}
@@ -460,7 +460,7 @@ public class GameResultUI : UIController
 				else if ( Singleton<TutorialUIManager>.instance.GetTutorialIndex() == 11 &&
 					      DataManager.Inst.myData.m_nSelectWorldKey > 1 &&
 					      DataManager.Inst.myData.m_nSelectChapterKey >= 1 &&
-					      DataManager.Inst.myData.m_anTicket[0] >= 3 ) {
+					      DataManager.Inst.myData.tickets[0] >= 3 ) {
 					if ( Singleton<TutorialUIManager>.instance.IsTutorial(11, 4) == true ) {
 						Singleton<TutorialUIManager>.instance.Init(TheUI.tutorialDialogPlace.gameObject);
 						Singleton<TutorialUIManager>.instance.NextStage(null);
@@ -482,7 +482,7 @@ public class GameResultUI : UIController
 			}
 	
 			MainController.soundMgr.StopSoundSource(audioPlayExp);
-			audioPlayExp.audioClass = null;
+			audioPlayExp.m_Source = null;
 
 			// m_isResultCheck makes the auto-replay decision run only once per result screen, even
 			// if EnableResultButton(true) is called again.
@@ -493,14 +493,14 @@ public class GameResultUI : UIController
 				if ( DataManager.instance.IsNextAutoPlay() == true ) {
 					// The ticket and gold checks stop auto play before a restart is asked for, and
 					// the return skips the button layout below.
-					if ( DataManager.Inst.myData.m_anTicket[0] <= 0 ) {
+					if ( DataManager.Inst.myData.tickets[0] <= 0 ) {
 						string strTitle = DataManager.TEXT("Notice_title");
 						string strMessage = DataManager.TEXT("AutoRePlay_TicketLimit");
 						NGUIMessageBox.CreateMessageBox(strTitle, strMessage, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 						AutoPlayStop();
 						return;
 					}
-					else if ( DataManager.Inst.myData.m_nGold < DataManager.GetETC("Scenario", "AutoNeedGold") ) {
+					else if ( DataManager.Inst.myData.gold < DataManager.GetETC("Scenario", "AutoNeedGold") ) {
 						string strTitle = DataManager.TEXT("Notice_title");
 						string strMessage = DataManager.TEXT("AutoRePlay_GoldLimit");
 						NGUIMessageBox.CreateMessageBox(strTitle, strMessage, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
@@ -654,13 +654,13 @@ public class GameResultUI : UIController
 		// The loop sound plays only while the bar is strictly between empty and full. It stops at
 		// either end so it does not keep looping.
 		if ( fPecentageExp > 0.0f && fPecentageExp < 1.0f ) {
-			if ( audioPlayExp.audioClass == null ) {
+			if ( audioPlayExp.m_Source == null ) {
 				audioPlayExp = MainController.soundMgr.PlaySoundInResourceLoop("FX/UI/Result_Up");
 			}
 		}
 		else {
 			MainController.soundMgr.StopSoundSource(audioPlayExp);
-			audioPlayExp.audioClass = null;
+			audioPlayExp.m_Source = null;
 		}
 		
 		int nPercentage = (int)(fPecentageExp * 100);
@@ -705,13 +705,13 @@ public class GameResultUI : UIController
 		}
 		
 		if ( fPecentageExp != 0.0f && fPecentageExp < 1.0f ) {
-			if ( audioPlayExp.audioClass == null ) {
+			if ( audioPlayExp.m_Source == null ) {
 				audioPlayExp = MainController.soundMgr.PlaySoundInResourceLoop("FX/UI/Result_Up");
 			}
 		}
 		else {
 			MainController.soundMgr.StopSoundSource(audioPlayExp);
-			audioPlayExp.audioClass = null;
+			audioPlayExp.m_Source = null;
 		}
 		
 		int nPercentage = (int)(fPecentageExp * 100);
@@ -853,7 +853,7 @@ public class GameResultUI : UIController
 				TheUI.goldLabel.text += string.Format("[febf00]+{0:n0}({1})[-]",data.m_nAddGold, DataManager.TEXT("First Clear"));
 
 				// 첫 시나리오 클리어
-				if ( TKClientConfig.useReview == true ) {
+				if ( TKClientConfig.bShowReview == true ) {
 					foreach(stReview review in DataManager.Inst.m_mapReview.Values ) {
 						if ( review.platform == "ALL" ) {
 							// 값이 있을때만 처리
@@ -925,7 +925,7 @@ public class GameResultUI : UIController
 			TheUI.lotting_LootedGoldLabel.text = GamePlayScene.recordInfo.nLootedGold.ToString();
 			TheUI.lotting_AccumLootedLabel.text = GamePlayScene.recordInfo.nTotalLootedGold.ToString();
 			TheUI.lotting_LootingCountLabel.text = GamePlayScene.recordInfo.nLootCount.ToString();
-			TheUI.lotting_RankAbobeLabel.text = DominionLootingScene.s_cDominionData.nRank.ToString();
+			TheUI.lotting_RankAbobeLabel.text = DominionLootingScene.sMyInfo.rank.ToString();
 			
 			TheUI.playTimeLabel.text = strPlayTime;
 			
@@ -1104,7 +1104,7 @@ public class GameResultUI : UIController
 						}
 
 						MainController.soundMgr.StopSoundSource(audioPlayExp);
-						audioPlayExp.audioClass = null;
+						audioPlayExp.m_Source = null;
 					}
 					else {
 						bResult = true;
@@ -1116,7 +1116,7 @@ public class GameResultUI : UIController
 		UpdateExp(nCurrExp);
 		
 		if ( nGold > 0 ) {
-			if ( audioPlayExp.audioClass == null ) {
+			if ( audioPlayExp.m_Source == null ) {
 				audioPlayExp = MainController.soundMgr.PlaySoundInResourceLoop("FX/UI/Result_Up");
 			}
 			if ( GamePlayScene.isFirstClear == true ) {
@@ -1181,7 +1181,7 @@ public class GameResultUI : UIController
 					}
 
 					MainController.soundMgr.StopSoundSource(audioPlayExp);
-					audioPlayExp.audioClass = null;
+					audioPlayExp.m_Source = null;
 				}
 				else {
 					EnableResultButton(true);			
@@ -1542,14 +1542,14 @@ public class GameResultUI : UIController
 						nTicket = int.Parse(ticket["count"]);
 						dtUpdate = DateTime.Parse(ticket["time"]);
 						
-						DataManager.Inst.myData.m_anTicket[0] = nTicket;
+						DataManager.Inst.myData.tickets[0] = nTicket;
 						DataManager.Inst.myData.m_adtTicket[0] = dtUpdate;
 					}
 				}
 				
 				if( respone["gold"] != null ) {
 					int nGold = respone["gold"].AsInt;
-					DataManager.Inst.myData.m_nGold = nGold;
+					DataManager.Inst.myData.gold = nGold;
 				}
 				
 				if ( NGUITopContainer.ms_cInstance != null ) {
@@ -1591,7 +1591,7 @@ public class GameResultUI : UIController
 		NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(strTitle, strMessage, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 		
 		messageBox.EnableCloseButton(false);
-		messageBox._nTimeOutDuration = 60000;
+		messageBox.waitTimeByMilliseconds = 60000;
 		messageBox.registerEvent(null, null, eventDelegate, null);
 	}
 	
@@ -1738,7 +1738,7 @@ public class GameResultUI : UIController
 		}
 		
 		// 티켓이 있나
-		if ( DataManager.Inst.myData.m_anTicket[0] < nTicketNeed ) {
+		if ( DataManager.Inst.myData.tickets[0] < nTicketNeed ) {
 			string strTitle = DataManager.TEXT("Stage Info");
 			string strMessage = DataManager.TEXT("Not enough ticket.");
 			
@@ -1767,7 +1767,7 @@ public class GameResultUI : UIController
 		}
 		
 		// 용기 최대 수량 체크
-		if ( DataManager.Inst.myData.m_nAdjutant_Item_Slot <= DataManager.Inst.myData.m_listAdjutantEquipItem.Count ) {
+		if ( DataManager.Inst.myData.m_nAdjutant_Item_Slot <= DataManager.Inst.myData.arrAdjutantItem.Count ) {
 			//생산가능한 슬롯
 			string strTitle = DataManager.TEXT("Notice_title");
 			string strMessage = DataManager.TEXT("AdjutantItemSlot_Limit");
@@ -1878,7 +1878,7 @@ public class GameResultUI : UIController
 				AddItemInven( respone["data"].AsArray );
 			}
 			else if ( eResult == E_ERROR_TYPE.NO_MY_ITEM_INFO ) {
-				DataManager.Inst.myData.m_listItem.Clear();
+				DataManager.Inst.myData.arrItem.Clear();
 				MainController.dataMgr.SCV_ReqInvenAdjutant(AdjutantInvenCallback);
 			}
 			else {
@@ -1896,7 +1896,7 @@ public class GameResultUI : UIController
 	public void AddItemInven(JSONArray jsonArray)
 	{
 		// 기존 아이템을 비운다.
-		DataManager.Inst.myData.m_listItem.Clear();
+		DataManager.Inst.myData.arrItem.Clear();
 		for ( int i=0; i<jsonArray.Count; ++i ) {
 			// Null entries and entries with the literal text "null" are skipped before parsing.
 			if ( jsonArray[i] == null ) {
@@ -1917,7 +1917,7 @@ public class GameResultUI : UIController
 			}
 			
 			if ( item.count > 0 ) {
-				DataManager.Inst.myData.m_listItem.Add(item);
+				DataManager.Inst.myData.arrItem.Add(item);
 			}
 		}
 

@@ -85,6 +85,9 @@ public struct soundSource
     public float m_Volume;
     public float m_Pitch;
     public AudioSource m_Source;
+    // Set when the clip starts playing (start time and clip length).
+    public float fStartTime;
+    public float fTime;
 }
 
 public struct stAccountExp
@@ -109,6 +112,20 @@ public struct stAchievementBasic
     public string m_Link;
     public int m_Order;
     public int m_NextId;
+    // Further columns of the achievement tables (DataManager), then members read with no column found.
+    public string strPage;
+    public string strReward;
+    public string strMainAchieve;
+    public string Category_KET;
+    public int OldType;
+    public int AchieveType;
+    public string KetTitle;
+    public string KetTitle2;
+    public int pointBuff;
+    public int nPageIndex;
+    public int nMissionCountAddValue;
+    public int nRewardStringDefine;
+    public int nLevelCount;
 }
 
 public struct stAchievementData
@@ -130,6 +147,14 @@ public struct stAttendEventAccum
     public string m_Icon;
     public int m_StartDay;
     public int m_EndDay;
+    // Further columns of the accumulated attendance table (DataManager), then the day key the list reads.
+    public string m_strDayCount;
+    public int FirstCheckpoint;
+    public string RewardInfoString;
+    public int SecondCheckpoint;
+    public string RewardID;
+    public int RewardLevel;
+    public int RewardRate;
 }
 
 public struct stAttendRewardBasic
@@ -167,6 +192,15 @@ public struct stAttentEvent
     public string m_Icon;
     public int m_StartDay;
     public int m_EndDay;
+    // Further columns of the attend event table (DataManager), then the second reward the event item shows.
+    public string reward2;
+    public string date;
+    public int RewardLevel;
+    public int DepentCheckpoint;
+    public int Rate;
+    public int num2;
+    public string msgnum2;
+    public string msgnum;
 }
 
 public struct stBattleModeInfoData
@@ -230,6 +264,15 @@ public struct stCouponEventData
     public string m_Desc;
     public bool m_Used;
     public int m_UseCount;
+    // Columns of the coupon event table (DataManager), then members read with no column found.
+    public string couponIcon;
+    public bool isRandomBox;
+    public int couponCount;
+    public int shopIndex;
+    public int RequireRank;
+    public int RequireDiamond;
+    public int RequireGold;
+    public bool OpenEvent;
 }
 
 public struct stCutscene
@@ -252,6 +295,13 @@ public struct stDialog
     public string m_Speaker;
     public string m_Portrait;
     public stDialogItem[] m_Items;
+    // First two columns of the dialog table (DataManager), then the faces the dialog scene reads.
+    public string talkStartIndex;
+    public string talkEndIndex;
+    public string LeftName;
+    public string RightName;
+    public string LeftFace;
+    public string RightFace;
 }
 
 public struct stDialogItem
@@ -259,6 +309,11 @@ public struct stDialogItem
     public int m_Index;
     public string m_Speaker;
     public string m_Text;
+    // Next stream column of the dialog table, then values the dialog scene reads.
+    public string talkNextStream;
+    public string STRARGUMENT;
+    public int DialogPos;
+    public int FaceNum;
 }
 
 /// <summary>
@@ -361,6 +416,9 @@ public struct stServerList
     public int m_MaxLoad;
     public int m_CurrentLoad;
     public int m_ServerID;
+    // Set from the server list text (port and PvP type columns).
+    public int nPort;
+    public int nPvPType;
 
     //
     // Const
@@ -405,6 +463,20 @@ public struct stMobPosition
     public int m_RespawnTime;
     public float m_SpawnDelay;
     public int m_SpawnCount;
+    // Set by the mob position table parser (posId, side, MoveType); the rest is read with no column found.
+    public int posId;
+    public int side;
+    public int MoveType;
+    public int enemyType;
+    public int isSummon;
+    public float scale;
+    public int isGrow;
+    public int nBossType;
+    public int nGroup;
+    public int nStandAroundType;
+    public string strTrigger;
+    public float fSpeed;
+    public int nFriendlyType;
 }
 
 /// <summary>
@@ -418,6 +490,17 @@ public struct stMobGroup
 
 
     public System.Collections.ArrayList mList;
+    // nCount is set by the mob group table parser (the group's mob count); the rest by the battle code.
+    public int nCount;
+    public bool bGenCompleted;
+    public bool bMonti;
+    public int remainCount;
+    public bool bAttackAll;
+    public bool isClear;
+    public bool bRegen_Boss;
+    public bool bGiveUp;
+    public bool bActive;
+    public bool bBoss;
 }
 
 public struct stKillMob
@@ -456,6 +539,11 @@ public struct stSkillEffect
 	
 	public FXScript[] m_FX;
 	public string		mStrVal;
+	// Set by the skill code when the effect is applied (skill id, per-tick value, start time).
+	public int		nSkillIndex;
+	public int		nEffectIndex;
+	public int		nEffectValue;
+	public float	fStartTime;
 };
 
 public struct stItemDrop
@@ -535,6 +623,18 @@ public struct stDominionData
 
     public string[] mModelName;
     public string m_DamageIndex;
+    // Read by the dominion battle code; no column of the table above sets these.
+    public int episode;
+    public int stageNum;
+    public int level;
+    public string[] arIDTroop;
+    public string[] generalKeys;
+    public int MaxReinforceBarrack;
+    public int commerce_MaxLevel;
+    public int farm_MaxLevel;
+    public int nMaxForgeLevel;
+    public int MaxStoreroomLv;
+    public string strMobGenerator;
 };
 
 public struct stDominionEvent
@@ -660,6 +760,23 @@ public struct stEventPopup
     public bool m_IsOnce;
     public System.DateTime m_StartTime;
     public System.DateTime m_EndTime;
+    // Columns of the event popup tables (DataManager), then flags read with no column found.
+    public bool isSaleButton;
+    public int checkValue;
+    public string unitType;
+    public bool isBuyButton;
+    public bool isRewardButton;
+    public bool isViewOnly;
+    public bool bShop;
+    public bool bIngame;
+    public int[] listShopTableIndex;
+    public bool bOpenOnMainFirst;
+    public int[] Item_Count;
+    public bool isCannable;
+    public bool bUseOpenScoreLimit;
+    public bool bBuyStar;
+    public bool bRollingAble;
+    public bool Is_Use;
 }
 
 /// <summary>
@@ -741,6 +858,8 @@ public struct stDominionRankData
     public int m_userLv;
     public int m_influencePoint;
     public OnClickVisit m_visitClicked;
+    // Read by the rank list; no reply key found for it.
+    public int _winrate;
 }
 
 public struct stDominionState
@@ -755,6 +874,28 @@ public struct stDominionState
     public int mPropertyNumber; // 선택된 속성 개수
     public int mLevel; 
     public string mGuildName;
+    // Columns of the dominion state table (DataManager), then members read with no column found.
+    public int[] nDominionIDArr;
+    public int[] UIndexList;
+    public int[] resource;
+    public int costRice;
+    public int costGold;
+    public int costWorkForce;
+    public int costLibrary;
+    public int _curNum;
+    public int _curLimit;
+    public int gold;
+    public int exp;
+    public int questid;
+    public int unke_aplus;
+    public int occupationTime;
+    public int honour;
+    public int isPotion;
+    public int potionprob;
+    public string iActionIconText;
+    public string strStateName;
+    public string desc;
+    public int conquestStep;
 
 }
 
@@ -851,7 +992,7 @@ public struct stPackmanInfo
     }
 }
 
-public struct stPromotionData
+public class stPromotionData
 {
     public int m_Id;
     public string m_Name;
@@ -860,12 +1001,27 @@ public struct stPromotionData
     public int m_RewardId;
     public int m_RewardCount;
     public int m_Price;
+    // Rewards and effects per grade from the promotion tables (DataManager), then members read with no column found.
+    public int reward_value;
+    public int recoveryTimeMax;
+    public int nNeedLand;
+    public int nIncomeUp;
+    public int nJewelProductUp;
+    public int limitCount;
+    public int promotionRate;
+    public int reward_gold;
+    public int reward_ruby;
+    public int nNeedCount;
+    public int requirementLand;
 }
 
 public struct stSquadMemberList
 {
     public int m_Index;
     public System.Collections.ArrayList m_Members;
+    // Set by the squad and corps war code.
+    public string clanId;
+    public int nCorpsWarStep;
 }
 
 public struct stSummonTargetAbility
@@ -888,6 +1044,14 @@ public struct stTalentInfo
     public int m_Time;
     public System.DateTime m_StartTime;
     public System.DateTime m_EndTime;
+    // Set from the talent reply (workerUID, tierIndex, adjutantIndex, persuasion count and cost, state, stayTime).
+    public int talentState;
+    public int recruitatbleCount;
+    public string adjutantID;
+    public System.DateTime timeOut;
+    public int searchingTier;
+    public int recruitCost;
+    public string workerUID;
 }
 
 public struct stTeamBuff
@@ -900,6 +1064,12 @@ public struct stTeamBuff
     public string m_Icon;
     public string m_Desc;
     public string m_Condition;
+    // Last three columns of the team buff table (DataManager).
+    public string EFFECT_BASE_TABLE;
+    public string MOVE_TYPE_ID;
+    public string EFFECT_RANGE_ID;
+    // Weapon classes the buff applies to; no column sets it.
+    public string[] aryClass;
 }
 
 public struct stTroopsItemData
@@ -919,6 +1089,30 @@ public struct stTroopsItemData
     public int m_Price;
     public float m_Speed;
     public string m_PriceType;
+    // Further columns of the troops item table (DataManager), then members read with no column found.
+    public string WeaponType;
+    public int bowPower;
+    public string NeediFTN;
+    public string Passive;
+    public int SkillID;
+    public float SkillPower;
+    public string Description;
+    public int Element;
+    public float ElementValue;
+    public float AI_Type;
+    public int Crystal;
+    public int Equipable;
+    public string CouponCode;
+    public string NeedMeat;
+    public string ITEM_TYPE_Lobby;
+    public string TroopItemGroup_Key;
+    public string kind;
+    public float spearFitValue;
+    public float bowFitValue;
+    public float cavalryFitValue;
+    public float swordFitValue;
+    public string subCategory;
+    public int spearPower;
     public int m_MaxCount;
     public string m_Effect;
     public string m_Desc;

@@ -13,6 +13,18 @@ public class GuardianInfo
     public string image = string.Empty;
     public stMonsterRaid data;
     public stMobData mobData;
+
+    /// <summary>The guardian's id as the server gives it ("guardianID"), and its current and full HP.</summary>
+    public string ID = string.Empty;
+    public int nHP;
+    public int nHPMax;
+
+    // Other names the code reads the same values under.
+    public int nLevel { get { return lv; } set { lv = value; } }
+    public stMonsterRaid stMobRaidInfo { get { return data; } set { data = value; } }
+    public stMobData stMobDataInfo { get { return mobData; } set { mobData = value; } }
+    public int m_nBossHP { get { return nHP; } set { nHP = value; } }
+    public int m_nMaxBossHP { get { return nHPMax; } set { nHPMax = value; } }
 }
 
 // ============================================================
@@ -23,6 +35,11 @@ public class MyDeckInfo
 {
     public int count;
     public stAdjutant[] deck = new stAdjutant[15];
+
+    /// <summary>The deck slot being chosen.</summary>
+    public int nSelectedIndex;
+
+    public stAdjutant[] aryAdjutant { get { return deck; } set { deck = value; } }
 
     public void SetAdjutant(stAdjutant data)
     {

@@ -242,9 +242,9 @@ public class GuildDominionScene3D : UIController
 
             // The lobby gets the back key before this screen's popups when it is the current
             // scene.
-            if (m_currScene != null && m_currScene.m_nEScene == E_SCENE.eSCENE_LOBBY)
+            if (parentController != null && parentController.GetSceneType() == E_SCENE.eSCENE_LOBBY)
             {
-                LobbyScene lobby = (LobbyScene)m_currScene;
+                LobbyScene lobby = (LobbyScene)parentController;
                 if (lobby.OnClickBackButton())
                     return;
             }
@@ -415,7 +415,7 @@ public class GuildDominionScene3D : UIController
                 if (bAttackableLand)
                 {
                     // Any duty at TeamLeader rank or above may start a war.
-                    bool bLeader = (TeamLeaderData.duty_ >= (int)emCorpsDuty.TeamLeader) ? true : false;
+                    bool bLeader = (TeamLeaderData.grade >= (int)emCorpsDuty.TeamLeader) ? true : false;
 
                     if (bLeader)
                     {
@@ -658,7 +658,7 @@ public class GuildDominionScene3D : UIController
 
             stDominionLandData dominionLandData;
 
-            if (DataManager.dominionLandData_.TryGetValue(landIndex, out dominionLandData))
+            if (DataManager.DominionLandDatas.TryGetValue(landIndex, out dominionLandData))
             {
                 NGUIDominionLandReward3D landReward = dominionMapReward[i].GetComponent<NGUIDominionLandReward3D>();
                 landReward.SetLandRewardInfo(dominionLandData);
@@ -762,14 +762,14 @@ public class GuildDominionScene3D : UIController
 
         // Creates one graph node per configured land first, so the second pass can link nodes by
         // index in any order.
-        foreach (KeyValuePair<int, stDominionLandData> kvp in DataManager.dominionLandData_)
+        foreach (KeyValuePair<int, stDominionLandData> kvp in DataManager.DominionLandDatas)
         {
             NGUIDominionPathFinder.DominionNode node = new NGUIDominionPathFinder.DominionNode();
             node.index = kvp.Value.m_Id;
             AllNodeList.Add(node.index, node);
         }
 
-        foreach (KeyValuePair<int, stDominionLandData> kvp in DataManager.dominionLandData_)
+        foreach (KeyValuePair<int, stDominionLandData> kvp in DataManager.DominionLandDatas)
         {
             NGUIDominionPathFinder.DominionNode node = AllNodeList[kvp.Value.m_Id];
 
@@ -1091,7 +1091,7 @@ public class GuildDominionScene3D : UIController
 
                                     // The enter button appears only for a player who has a squad
                                     // and when the battle land exists in the land table.
-                                    if (myCorpsSquad && DataManager.dominionLandData_.TryGetValue(capitalLandIndex, out dominionLandData))
+                                    if (myCorpsSquad && DataManager.DominionLandDatas.TryGetValue(capitalLandIndex, out dominionLandData))
                                     {
                                         if (m_nguiWidget.enterGuildWarButton != null)
                                         {
@@ -1971,7 +1971,7 @@ public class GuildDominionScene3D : UIController
 
                     foreach (stSquadMemberList memberList in corpsSquadInfo.corpsSquad_.Values)
                     {
-                        if (memberList.members_ == null || memberList.members_.Count < DataManager.GetETC("CorpsWar", "CorpsTaticsUserMin"))
+                        if (memberList.m_Members == null || memberList.m_Members.Count < DataManager.GetETC("CorpsWar", "CorpsTaticsUserMin"))
                         {
                             bEnoughMemebers = false;
                             break;
@@ -2253,7 +2253,7 @@ public class GuildDominionScene3D : UIController
 
             stDominionLandData dominionLandData;
 
-            if (DataManager.dominionLandData_.TryGetValue(i, out dominionLandData))
+            if (DataManager.DominionLandDatas.TryGetValue(i, out dominionLandData))
             {
                 // The reward marker sits at the land's configured map coordinate. It is placed at
                 // local z 15 so it is offset from the land mesh it is parented to.
@@ -2589,7 +2589,7 @@ public class GuildDominionScene3D : UIController
         Vector3 tempPicCross = landTransform.position;
         stDominionLandData dominionLandData;
 
-        if (DataManager.dominionLandData_.TryGetValue(i, out dominionLandData))
+        if (DataManager.DominionLandDatas.TryGetValue(i, out dominionLandData))
         {
             // For a land with table data, the camera aims at the land's first child instead of the
             // land's own pivot. The prefab is expected to keep its capital image as child 0.

@@ -5,6 +5,7 @@ using SimpleJSON;
 
 public class GuildScene : UIController
 {
+	private UIController m_SubScene { get { return childController; } set { childController = value; } }
 	[System.Serializable]
 	public class NGUIWidget
 	{
@@ -109,7 +110,7 @@ public class GuildScene : UIController
 	public override void Awake()
 	{
 		DataManager.DebugLog("GuildScene:Awake");
-		m_Type = E_SCENE.eSCENE_GUILD;
+		m_eSceneType = E_SCENE.eSCENE_GUILD;
 
 		NGUITools.SetActive(m_Widget.tutorialDescriptionView.gameObject, true);
 		if(m_Widget.guildDominionButton != null)
@@ -143,10 +144,10 @@ public class GuildScene : UIController
 	{
 		NGUIWaitScreen.Begin(true);
 
-		if(DataManager.m_MyGuild.IsJoin)
+		if(DataManager.g_GuildData.IsJoin)
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.dataMgr.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback);
+			MainController.dataMgr.SCV_GuildDetailInfo(DataManager.g_GuildData.guildId, RequestMyGuildDetailCallback);
 			DataManager.DebugLog("GuildScene:Start -> RequestMyGuildDetailCallback");
 		}
 		else
@@ -163,7 +164,7 @@ public class GuildScene : UIController
 			DataManager.DebugLog("GuildScene:Start -> RequestGuildListCallback");
 		}
 
-		if(!DataManager.m_MyGuild.IsJoin && !TutorialUIManager.Instance.IsTutorial() 
+		if(!DataManager.g_GuildData.IsJoin && !TutorialUIManager.Instance.IsTutorial() 
 		   && !TutorialUIManager.Instance.IsCompletedTutorial(14) )
 		{
 			TutorialUIManager.Instance.Init(m_Widget.tutorialDialogPlace.gameObject);
@@ -249,7 +250,7 @@ public class GuildScene : UIController
 		if(m_Widget.bottomButtonGrid != null)
 			m_Widget.bottomButtonGrid.Reposition();
 
-		SetMyGuildInfo(DataManager.m_MyGuild);
+		SetMyGuildInfo(DataManager.g_GuildData);
 	}
 
 	public void InitGuildInfo()
@@ -290,13 +291,13 @@ public class GuildScene : UIController
 		if(m_Widget.guildRubyBGTexture != null)
 			NGUITools.SetActive(m_Widget.guildRubyBGTexture.gameObject, true);
 
-		m_Widget.guildName.text = pInfo.name;
-		m_Widget.guildMasterName.text = pInfo.masterNickname;
-		m_Widget.guildRanking.text = string.Format(DataManager.TEXT("rank {0}"), pInfo.rankNo);
-		m_Widget.guildMemberCount.text = string.Format(DataManager.TEXT("Person_Num"), pInfo.nowUserCount, pInfo.maxUserCount);
+		m_Widget.guildName.text = pInfo.guildName;
+		m_Widget.guildMasterName.text = pInfo.masterName;
+		m_Widget.guildRanking.text = string.Format(DataManager.TEXT("rank {0}"), pInfo.rank);
+		m_Widget.guildMemberCount.text = string.Format(DataManager.TEXT("Person_Num"), pInfo.memberCount, pInfo.maxMemberCount);
 		m_Widget.guildMonthlyCost.text = string.Format(DataManager.TEXT("MyGuild_Tax2"), 0);
 		m_Widget.guildFlagTexture.mainTexture = null;
-		m_Widget.guildLevel.text = string.Format(DataManager.TEXT("Guild_Level"), pInfo.level);
+		m_Widget.guildLevel.text = string.Format(DataManager.TEXT("Guild_Level"), pInfo.guildLevel);
 		m_Widget.guildGold.text = pInfo.gold.ToString();
 		m_Widget.guildCrystal.text = pInfo.crystal.ToString();
 		m_Widget.guildRuby.text = pInfo.ruby.ToString();
@@ -308,16 +309,16 @@ public class GuildScene : UIController
 		m_Widget.guildMasterName.transform.localPosition = new Vector3 (m_Widget.guildMasterName.transform.localPosition.x + 10.0f, m_Widget.guildMasterName.transform.localPosition.y, m_Widget.guildMasterName.transform.localPosition.z);
 
 		stGuildFlag stData;
-		if(DataManager.GuildFlagTable.TryGetValue(pInfo.guildFlagID, out stData) == true)
+		if(DataManager.GuildFlagTable.TryGetValue(pInfo.emblem, out stData) == true)
 		{
 			m_Widget.guildFlagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(stData.imgPath);
 		}
 
-		m_Widget.guildNotice.text = pInfo.directorWords;
+		m_Widget.guildNotice.text = pInfo.notice;
 
 		List<object> aMemberList = new List<object>();
 
-		foreach(KeyValuePair<string, stGuildMemberData> pair in pInfo.dicMemberList)
+		foreach(KeyValuePair<string, stGuildMemberData> pair in pInfo.members)
 		{
 			if(pair.Value.valid == 1)
 				aMemberList.Add(pair.Value);
@@ -331,11 +332,11 @@ public class GuildScene : UIController
 		});
 		m_Widget.memberScrollView.setData(aMemberList);
 
-		DataManager.DebugLog(string.Format("SetMyGuildInfo UID : {0}",  pInfo.uid));
+		DataManager.DebugLog(string.Format("SetMyGuildInfo UID : {0}",  pInfo.guildId));
 
 		stGuildMemberData myinfo;
 
-		if(DataManager.m_MyGuild.dicMemberList.TryGetValue(DataManager.Inst.MyXignCode,out myinfo) == false)
+		if(DataManager.g_GuildData.members.TryGetValue(DataManager.Inst.MyXignCode,out myinfo) == false)
 		{
 			return;
 		}
@@ -351,7 +352,7 @@ public class GuildScene : UIController
 			NGUIGuildManagement pNGUIGuildManagement = NGUITools.AddChild(m_Widget.uiRoot, m_Widget.guildManagementPref).GetComponent<NGUIGuildManagement>();
 			stGuildMemberData pInfo;
 
-			if(DataManager.m_MyGuild.dicMemberList.TryGetValue(DataManager.Inst.MyXignCode, out pInfo) == true)
+			if(DataManager.g_GuildData.members.TryGetValue(DataManager.Inst.MyXignCode, out pInfo) == true)
 			{
 				if(pInfo.rate == 4)
 				{
@@ -418,7 +419,7 @@ public class GuildScene : UIController
 	public void OnClickManageButton(GameObject Button)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback_GoGuildManagement);
+		MainController.dataMgr.SCV_GuildDetailInfo(DataManager.g_GuildData.guildId, RequestMyGuildDetailCallback_GoGuildManagement);
 	}
 
 	public void OnClickRankingButton(GameObject Button)
@@ -432,7 +433,7 @@ public class GuildScene : UIController
 	public void OnClickAttendButton(GameObject sender)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback_GoGuildAttend);
+		MainController.dataMgr.SCV_GuildDetailInfo(DataManager.g_GuildData.guildId, RequestMyGuildDetailCallback_GoGuildAttend);
 	}
 
 	public void OnClickSubscriptionButton(GameObject obj)
@@ -512,13 +513,13 @@ public class GuildScene : UIController
 			DataManager.DebugLog("GuildScene:New Popup Close!");
 		}
 
-		if(!DataManager.m_MyGuild.IsJoin)
+		if(!DataManager.g_GuildData.IsJoin)
 		{
 			NextScene(E_SCENE.eSCENE_LOBBY);
 			return;
 		}
 
-		SetMyGuildInfo(DataManager.m_MyGuild);
+		SetMyGuildInfo(DataManager.g_GuildData);
 	}
 
 	public void JoinSubscription()
@@ -539,7 +540,7 @@ public class GuildScene : UIController
 	public void UpdateGuildInfo()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_GuildDetailInfo(DataManager.m_MyGuild.uid, RequestMyGuildDetailCallback);
+		MainController.dataMgr.SCV_GuildDetailInfo(DataManager.g_GuildData.guildId, RequestMyGuildDetailCallback);
 	}
 
 	void UpdateGuildList()
@@ -646,7 +647,7 @@ public class GuildScene : UIController
 					NGUIMessageBox pMessage = NGUIMessageBox.CreateMessageBox(string.Empty, DataManager.TEXT("Join_Subscription_PopUp5"), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
 					pMessage.registerEvent(null, null, new EventDelegate(this, "MoveLobby"), new EventDelegate(this, "MoveLobby"));
 
-					DataManager.m_MyGuild.uid = m_CurGuildData.m_stGuildData.uid;
+					DataManager.g_GuildData.guildId = m_CurGuildData.m_stGuildData.uid;
 				}
 			}
 			else
@@ -725,8 +726,8 @@ public class GuildScene : UIController
 							JSONNode guilds = guildList[i];
 							NGUIGuildDetailInfoData pGuildInfo = new NGUIGuildDetailInfoData();
 							pGuildInfo.m_stGuildData.ParseSCV(guilds);
-							pGuildInfo.OnClickInfoButtonEvent = onGuildInfo;
-							pGuildInfo.OnClickDetailButtonEvent = onGuildDetailInfo;
+							pGuildInfo.OnClickInfoCallback = onGuildInfo;
+							pGuildInfo.OnClickDetailCallback = onGuildDetailInfo;
 							
 							m_oGuildList.Add(pGuildInfo);
 						}
@@ -819,7 +820,7 @@ public class GuildScene : UIController
 
 				if(nodeData != null)
 				{
-					DataManager.m_MyGuild.ParseSCV(nodeData, true);
+					DataManager.g_GuildData.ParseSCV(nodeData, true);
 
 					NGUIWaitScreen.End();
 					ActiveMyGuild();
@@ -857,7 +858,7 @@ public class GuildScene : UIController
 	
 				if(nodeData != null)
 				{
-					DataManager.m_MyGuild.ParseSCV(nodeData, true);
+					DataManager.g_GuildData.ParseSCV(nodeData, true);
 					GoGuildManagement();
 				}
 			}
@@ -892,7 +893,7 @@ public class GuildScene : UIController
 				
 				if(nodeData != null)
 				{
-					DataManager.m_MyGuild.ParseSCV(nodeData, true);
+					DataManager.g_GuildData.ParseSCV(nodeData, true);
 					GoGuildAttend();
 				}
 			}
@@ -1059,82 +1060,82 @@ public class GuildScene : UIController
 
 	void SetGuildNotice()
 	{
-		if(DataManager.m_MyGuild.dmnNews == null || m_Widget.guildMessage == null)
+		if(DataManager.g_GuildData.dmnNews == null || m_Widget.guildMessage == null)
 			return;
 		
 		m_Widget.guildMessage.Clear();
-		for(int i = DataManager.m_MyGuild.dmnNews.Count - 1 ; i >= 0; --i)
+		for(int i = DataManager.g_GuildData.dmnNews.Count - 1 ; i >= 0; --i)
 		{
-			switch(DataManager.m_MyGuild.dmnNews[i].rule)
+			switch(DataManager.g_GuildData.dmnNews[i].rule)
 			{
 			case stGuildNews.ENewsType.JOIN:
-				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Join"), DataManager.m_MyGuild.dmnNews[i].User1));
+				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Join"), DataManager.g_GuildData.dmnNews[i].User1));
 				break;
 			case stGuildNews.ENewsType.WITHDRAW:
-				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Withdrawal"), DataManager.m_MyGuild.dmnNews[i].User1));
+				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Withdrawal"), DataManager.g_GuildData.dmnNews[i].User1));
 				break;
 			case stGuildNews.ENewsType.COERCION_WITHDRAW:
-				string[] kickUser = DataManager.m_MyGuild.dmnNews[i].Misc1.Split(',');
+				string[] kickUser = DataManager.g_GuildData.dmnNews[i].Misc1.Split(',');
 				if(kickUser.Length > 1)
 				{
-					m_Widget.guildMessage.Add(string.Format( DataManager.TEXT("Guild_News_CoercionWithdrawal_Many"), DataManager.TEXT(DataManager.m_MyGuild.dmnNews[i].User1), kickUser[0], kickUser.Length - 1));
+					m_Widget.guildMessage.Add(string.Format( DataManager.TEXT("Guild_News_CoercionWithdrawal_Many"), DataManager.TEXT(DataManager.g_GuildData.dmnNews[i].User1), kickUser[0], kickUser.Length - 1));
 				}
 				else
 				{
-					m_Widget.guildMessage.Add(string.Format( DataManager.TEXT("Guild_News_CoercionWithdrawal"), DataManager.TEXT(DataManager.m_MyGuild.dmnNews[i].User1), kickUser[0]));
+					m_Widget.guildMessage.Add(string.Format( DataManager.TEXT("Guild_News_CoercionWithdrawal"), DataManager.TEXT(DataManager.g_GuildData.dmnNews[i].User1), kickUser[0]));
 				}
 				break;
 			case stGuildNews.ENewsType.SET_DEPUTY_DIRECTOR:
-				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Master"), DataManager.m_MyGuild.dmnNews[i].User1));
+				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Master"), DataManager.g_GuildData.dmnNews[i].User1));
 				break;
 			case stGuildNews.ENewsType.SET_DIRECTOR:
-				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Boss"), DataManager.m_MyGuild.dmnNews[i].User1));
+				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Boss"), DataManager.g_GuildData.dmnNews[i].User1));
 				break;
 			case stGuildNews.ENewsType.KILL_GUARDIAN:
-				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_GuardianWin"), DataManager.TEXT(DataManager.m_MyGuild.dmnNews[i].Misc1)));
+				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_GuardianWin"), DataManager.TEXT(DataManager.g_GuildData.dmnNews[i].Misc1)));
 				break;
 			case stGuildNews.ENewsType.GET_ADJUTANT_STAR6:
 				stAdjutantData stAdjData;
-				if(DataManager.GetAdjutantData(DataManager.m_MyGuild.dmnNews[i].Misc1, out stAdjData) == true)
+				if(DataManager.GetAdjutantData(DataManager.g_GuildData.dmnNews[i].Misc1, out stAdjData) == true)
 				{
-					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Card"), DataManager.m_MyGuild.dmnNews[i].User1, DataManager.TEXT(stAdjData.name)));
+					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Card"), DataManager.g_GuildData.dmnNews[i].User1, DataManager.TEXT(stAdjData.name)));
 				}
 				break;
 			case stGuildNews.ENewsType.GET_ADJUTANT_ITEM_S:
 				stAdjutantItem stItemData;
-				if(DataManager.GetAdjutantItem(int.Parse(DataManager.m_MyGuild.dmnNews[i].Misc1), out stItemData) == true)
+				if(DataManager.GetAdjutantItem(int.Parse(DataManager.g_GuildData.dmnNews[i].Misc1), out stItemData) == true)
 				{
-					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Weapon"), DataManager.m_MyGuild.dmnNews[i].User1, DataManager.TEXT(stItemData.name)));
+					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_Weapon"), DataManager.g_GuildData.dmnNews[i].User1, DataManager.TEXT(stItemData.name)));
 				}
 				break;
 			case stGuildNews.ENewsType.SET_CORPS_LAND:
 				stDominionLandData landData;
-				if(DataManager.GetDominionLandData(int.Parse(DataManager.m_MyGuild.dmnNews[i].Misc1), out landData) == true)
+				if(DataManager.GetDominionLandData(int.Parse(DataManager.g_GuildData.dmnNews[i].Misc1), out landData) == true)
 				{
-					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_GiveDominion"), DataManager.m_MyGuild.dmnNews[i].User1, DataManager.TEXT(landData.landName)));
+					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_GiveDominion"), DataManager.g_GuildData.dmnNews[i].User1, DataManager.TEXT(landData.landName)));
 				}
 				break;
 			case stGuildNews.ENewsType.REMOVE_CORPS_LAND:
 				stDominionLandData landData2;
-				if(DataManager.GetDominionLandData(int.Parse(DataManager.m_MyGuild.dmnNews[i].Misc1), out landData2) == true)
+				if(DataManager.GetDominionLandData(int.Parse(DataManager.g_GuildData.dmnNews[i].Misc1), out landData2) == true)
 				{
-					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_ForfeitDominion"), DataManager.m_MyGuild.dmnNews[i].User1, DataManager.TEXT(landData2.landName)));
+					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_ForfeitDominion"), DataManager.g_GuildData.dmnNews[i].User1, DataManager.TEXT(landData2.landName)));
 				}
 				break;
 			case stGuildNews.ENewsType.WIN_CORPS_WAR:
-				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_WarWin"), DataManager.m_MyGuild.dmnNews[i].User1));
+				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_WarWin"), DataManager.g_GuildData.dmnNews[i].User1));
 				break;
 			case stGuildNews.ENewsType.LOSE_CORPS_WAR:
-				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_WarLose"), DataManager.m_MyGuild.dmnNews[i].User1));
+				m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_News_WarLose"), DataManager.g_GuildData.dmnNews[i].User1));
 				break;
 			case stGuildNews.ENewsType.REWARD_GUARDIAN_PIECE:
-				m_Widget.guildMessage.Add (string.Format (DataManager.TEXT("Guild_News_GuardianPiece"), (int.Parse (DataManager.m_MyGuild.dmnNews [i].Misc1))));
+				m_Widget.guildMessage.Add (string.Format (DataManager.TEXT("Guild_News_GuardianPiece"), (int.Parse (DataManager.g_GuildData.dmnNews [i].Misc1))));
 				break;
 			case stGuildNews.ENewsType.REWARD_GUARDIAN_SOUL:
 				stItemList stData;
-				if(DataManager.GetItemList(int.Parse(DataManager.m_MyGuild.dmnNews[i].Misc1), out stData) == true)
+				if(DataManager.GetItemList(int.Parse(DataManager.g_GuildData.dmnNews[i].Misc1), out stData) == true)
 				{
-					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_New_RewardGuardianSoul"), DataManager.m_MyGuild.dmnNews[i].User1, DataManager.TEXT(stData.g_Name)));
+					m_Widget.guildMessage.Add(string.Format(DataManager.TEXT("Guild_New_RewardGuardianSoul"), DataManager.g_GuildData.dmnNews[i].User1, DataManager.TEXT(stData.strItemNameKey)));
 				}
 				break;
 			}
@@ -1171,7 +1172,7 @@ public class GuildScene : UIController
 				if(DataManager.GetAdjutantData(sKey, out stData) == true)
 				{
 					nItemType = (int)stData.grade;
-					if(DataManager.m_MyGuild.IsGuildMember(sNickname) == true)
+					if(DataManager.g_GuildData.IsGuildMember(sNickname) == true)
 					{
 						if(nItemType == 6)
 						{
@@ -1185,7 +1186,7 @@ public class GuildScene : UIController
 					stAdjutantItem stItemData;
 					if(int.TryParse(sKey,out itemkey) == true && DataManager.GetAdjutantItem(itemkey, out stItemData) == true)
 					{
-						if(DataManager.m_MyGuild.IsGuildMember(sNickname) == true)
+						if(DataManager.g_GuildData.IsGuildMember(sNickname) == true)
 						{
 							if(stItemData.type == DataManager.c_nAccessory || stItemData.type == DataManager.c_nArmor)
 							{
@@ -1209,9 +1210,9 @@ public class GuildScene : UIController
 
 		for(int i = 0; i < DataManager.GuildAttendList.Count; ++i)
 		{
-			if(DataManager.m_MyGuild.rankPoint >= DataManager.GuildAttendList[i].askRank)
+			if(DataManager.g_GuildData.fame >= DataManager.GuildAttendList[i].askRank)
 			{
-				if(DataManager.m_MyGuild.diff_atd.Contains(DataManager.GuildAttendList[i].itmNo) == false)
+				if(DataManager.g_GuildData.diff_atd.Contains(DataManager.GuildAttendList[i].itmNo) == false)
 				{
 					NGUITools.SetActive(m_Widget.attendNoticeTexture.gameObject, true);
 					return;

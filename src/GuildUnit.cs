@@ -261,7 +261,7 @@ public class GuildUnit : MonoBehaviour {
 				kItemName = "horse_";
 			}
 			
-			fSpeed = tivo.Speed;
+			fSpeed = tivo.m_Speed;
 		}
 		strMeshName += kItemName;
 		

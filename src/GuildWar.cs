@@ -15,6 +15,18 @@ public struct stGuildWarLand
 
 	public stGuildMemberData guildData;
 
+	// Other names the code reads the same values under.
+	public int dominionLandIndex { get { return nIndex; } set { nIndex = value; } }
+	public int index_ { get { return nIndex; } set { nIndex = value; } }
+	public int landIndex { get { return nIndex; } set { nIndex = value; } }
+	public string ownerUID_ { get { return strGuild; } set { strGuild = value; } }
+	public string corpsOwner { get { return strGuild; } set { strGuild = value; } }
+	public stGuildMemberData corpsOwnerData { get { return guildData; } set { guildData = value; } }
+	public DateTime lastDeployBuffTime { get { return setTime; } set { setTime = value; } }
+	public DateTime dominionLandInvokeBuff { get { return setTime; } set { setTime = value; } }
+	public DateTime buffCoolTime { get { return timeEnable; } set { timeEnable = value; } }
+	public DateTime dominionLandInvokeBuffRetryTime { get { return timeEnable; } set { timeEnable = value; } }
+
 	/// <summary>
 	/// Missing fields fall back to 0, empty or MinValue. guildData stays unchanged when the owner
 	/// is not in the member map, which includes an empty owner.
@@ -80,6 +92,14 @@ public struct stGuildDominion {
 
 	public int nAttReserved;
 	public bool bSubmitTime;
+
+	// Other names the code reads the same values under.
+	public stGuildWarLand[] landOwner_ { get { return kData; } set { kData = value; } }
+	public stGuildWarLand[] landInfo { get { return kData; } set { kData = value; } }
+	public stGuildWarLand[] aCorpsLand { get { return kData; } set { kData = value; } }
+	public int guildWarApplyTime_ { get { return nAttReserved; } set { nAttReserved = value; } }
+	public bool messageUse_ { get { return bNotice; } set { bNotice = value; } }
+	public string noticeMessageSS_ { get { return strNotice; } set { strNotice = value; } }
 
 	// json parser
 	public void ParseSCV( SimpleJSON.JSONNode objData, SimpleJSON.JSONNode jsonMyGuildInfo ) {
@@ -251,6 +271,11 @@ public struct stGuildWarAdjutant {
 	public int battlePower;
 	public int attributePower;
 
+	// Other names the code reads the same values under.
+	public string ࡆ { get { return strUid; } set { strUid = value; } }
+	public bool ࢩ { get { return bDie; } set { bDie = value; } }
+	public string edv { get { return strAdjutantKey; } set { strAdjutantKey = value; } }
+
 	public void Parse(SimpleJSON.JSONNode node)
 	{
 		if (node["uid"] != null)
@@ -300,6 +325,11 @@ public struct GuildWarTroopsInfo
 
 
 	public stGuildWarAdjutant[] adjutant;
+
+	// Other names the code reads the same values under.
+	public stGuildWarAdjutant[] eea { get { return adjutant; } set { adjutant = value; } }
+	public stGuildWarAdjutant[] adjutants { get { return adjutant; } set { adjutant = value; } }
+	public stCharacter edz { get { return main; } set { main = value; } }
 
 
 	public string strTroopsName;
@@ -481,6 +511,31 @@ public struct stSquadMember
 	public int  BattleState;
 	public DateTime _rebattleTime;
 	public int _getReward;
+
+	// Other names the code reads the same values under.
+	public string pid { get { return guild; } set { guild = value; } }
+	public string userID { get { return guild; } set { guild = value; } }
+	public string PlayerUID { get { return guild; } set { guild = value; } }
+	public string strUid { get { return guild; } set { guild = value; } }
+	public string m_strUserKey { get { return guild; } set { guild = value; } }
+	public string name { get { return nick; } set { nick = value; } }
+	public string m_strNickname { get { return nick; } set { nick = value; } }
+	public float fPosX { get { return PosX; } set { PosX = value; } }
+	public float fPosZ { get { return PosY; } set { PosY = value; } }
+	public float m_fPosX { get { return PosX; } set { PosX = value; } }
+	public float m_fPosY { get { return PosY; } set { PosY = value; } }
+	public int nTroopCount { get { return SumSoldiers; } set { SumSoldiers = value; } }
+	public int nSoldierCount { get { return SumSoldiers; } set { SumSoldiers = value; } }
+	public int totalSoldierCount { get { return SumSoldiers; } set { SumSoldiers = value; } }
+	public int totalTroopCount { get { return SumSoldiers; } set { SumSoldiers = value; } }
+	public int nMaxHp { get { return SumHP; } set { SumHP = value; } }
+	public int nHp { get { return BattleHP; } set { BattleHP = value; } }
+	public int HP { get { return BattleHP; } set { BattleHP = value; } }
+	public int nAttackPower { get { return SumATT; } set { SumATT = value; } }
+	public int attack { get { return SumATT; } set { SumATT = value; } }
+	public int def { get { return SumDEF; } set { SumDEF = value; } }
+	public string type { get { return State; } set { State = value; } }
+	public string RacingState { get { return State; } set { State = value; } }
 
 	/// <summary>
 	/// Only keys that are present overwrite fields. "battleState" wins over "battle", and sumHP

@@ -65,6 +65,10 @@ public class GuildWarBattle : GameContentsBasic
     protected int[] roundResults = new int[5];
     protected List<NGUIGuildWarBattlePVP.eCommandType> commandList = new List<NGUIGuildWarBattlePVP.eCommandType>();
     private int myMaxBlowHP = 100;
+
+    // Other names the code reads the same values under.
+    protected GamePlayScene dcw { get { return m_kGamePlayScene; } set { m_kGamePlayScene = value; } }
+    protected System.Collections.ArrayList dcx { get { return m_kActiveAdjutantDeck; } set { m_kActiveAdjutantDeck = value; } }
     private int myBlowHP = 100;
     private int otherMaxBlowHP = 100;
     private int otherBlowHP = 100;
@@ -233,7 +237,7 @@ public class GuildWarBattle : GameContentsBasic
         LoadMyMountPlayer();
         LoadOtherMountPlayer();
         
-        foreach (var troops in myUserInfo.eed)
+        foreach (var troops in myUserInfo.Soldiers)
         {
             for (int i = 0; i < troops.Value.eea.Length; i++)
             {
@@ -254,12 +258,12 @@ public class GuildWarBattle : GameContentsBasic
 
                     // stGuildWarAdjutant is written back by index. The local copy alone would not
                     // change the stored troop.
-                    myUserInfo.eed[troops.Key].eea[i] = adjutant;
+                    myUserInfo.Soldiers[troops.Key].eea[i] = adjutant;
                 }
             }
         }
 
-        foreach (var troops in otherUserInfo.eed)
+        foreach (var troops in otherUserInfo.Soldiers)
         {
             for (int i = 0; i < troops.Value.eea.Length; i++)
             {
@@ -274,7 +278,7 @@ public class GuildWarBattle : GameContentsBasic
                         adjutant.nHP = 1;
                     }
 
-                    otherUserInfo.eed[troops.Key].eea[i] = adjutant;
+                    otherUserInfo.Soldiers[troops.Key].eea[i] = adjutant;
                 }
             }
         }
@@ -285,18 +289,18 @@ public class GuildWarBattle : GameContentsBasic
         NGUITools.SetActive(dcw.ࠅ.GuildWarContainer.gameObject, true);
         dcw.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
 
-        dcw.InitGuildWarPlayerInfoUI(myUserInfo.eec, myUserInfo.ࡣ, DataManager.ciz, otherUserInfo.eec, otherUserInfo.ࡣ, string.Empty);
+        dcw.InitGuildWarPlayerInfoUI(myUserInfo.uid, myUserInfo.Nick, DataManager.ciz, otherUserInfo.uid, otherUserInfo.Nick, string.Empty);
         dcw.InitGuildWarPlayerRemainTroopsUI(myUserInfo.GetTotalRemainTroopsCount(), otherUserInfo.GetTotalRemainTroopsCount());
 
 
         GuildWarTroopsInfo trpInfo = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out trpInfo))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out trpInfo))
         {
-            string troopsName = DataManager.TEXT(trpInfo.edz.bxc);
+            string troopsName = DataManager.TEXT(trpInfo.main.bxc);
 
-            if (!string.IsNullOrEmpty(trpInfo.eeb))
+            if (!string.IsNullOrEmpty(trpInfo.strTroopsName))
             {
-                troopsName = trpInfo.eeb; // 사용자 지정 
+                troopsName = trpInfo.strTroopsName; // 사용자 지정 
             }
 
             dcw.SetBattleTroopsName(string.Format(DataManager.TEXT("{0} Troops"), troopsName));
@@ -391,20 +395,20 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        int troopsIndex = UnityEngine.Random.Range(0, myUserInfo.eed.Count - 1);
+        int troopsIndex = UnityEngine.Random.Range(0, myUserInfo.Soldiers.Count - 1);
         GuildWarTroopsInfo troops = null;
-        if (myUserInfo.eed.TryGetValue(troopsIndex, out troops))
+        if (myUserInfo.Soldiers.TryGetValue(troopsIndex, out troops))
         {
-            stCharacter character = troops.edz;
+            stCharacter character = troops.main;
 
             dcw.InitPlayer(character, out myMountPlayer, 0);
-            dcw.dez = myMountPlayer;
+            dcw.player = myMountPlayer;
             myMountPlayer.nHumanControlType = 23;
             myMountPlayer.name = "mountPlayerMine";
             myMountPlayer.SetClan(E_CALN.eCL_PLAYER);
-            myMountPlayer.SetATT((int)character.ࡪ);
-            myMountPlayer.SetDEF((int)character.ࠨ);
-            myMountPlayer.SetHP((int)character.ࢩ);
+            myMountPlayer.SetATT((int)character.nAttack);
+            myMountPlayer.SetDEF((int)character.nDefence);
+            myMountPlayer.SetHP((int)character.nHP);
 
             Quaternion rotation = Quaternion.Euler(new Vector3(0f, 90f, 0f));
             myMountPlayer.transform.position = myMountPosition;
@@ -418,19 +422,19 @@ public class GuildWarBattle : GameContentsBasic
 
     private void LoadOtherMountPlayer()
     {
-        int troopsIndex = UnityEngine.Random.Range(0, otherUserInfo.eed.Count - 1);
+        int troopsIndex = UnityEngine.Random.Range(0, otherUserInfo.Soldiers.Count - 1);
         GuildWarTroopsInfo troops = null;
-        if (otherUserInfo.eed.TryGetValue(troopsIndex, out troops))
+        if (otherUserInfo.Soldiers.TryGetValue(troopsIndex, out troops))
         {
-            stCharacter character = troops.edz;
+            stCharacter character = troops.main;
 
             dcw.InitPlayer(character, out otherMountPlayer, 0);
             otherMountPlayer.nHumanControlType = 26;
             otherMountPlayer.name = "mountPlayerAdversary";
             otherMountPlayer.SetClan(E_CALN.eCL_ENEMY);
-            otherMountPlayer.SetATT((int)character.ࡪ);
-            otherMountPlayer.SetDEF((int)character.ࠨ);
-            otherMountPlayer.SetHP((int)character.ࢩ);
+            otherMountPlayer.SetATT((int)character.nAttack);
+            otherMountPlayer.SetDEF((int)character.nDefence);
+            otherMountPlayer.SetHP((int)character.nHP);
 
             Quaternion rotation = Quaternion.Euler(new Vector3(0f, -90f, 0f));
             otherMountPlayer.transform.position = otherMountPosition;
@@ -453,18 +457,18 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         GuildWarTroopsInfo troops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out troops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
-            stCharacter character = troops.edz;
+            stCharacter character = troops.main;
 
             dcw.InitPlayer(character, out myLeaders[myTroopsIndex], 0);
             myLeaders[myTroopsIndex].nHumanControlType = 23;
             myLeaders[myTroopsIndex].name = "playerMine"+myTroopsIndex;
             myLeaders[myTroopsIndex].SetClan(E_CALN.eCL_PLAYER);
             myLeaders[myTroopsIndex].hkt = true;
-            myLeaders[myTroopsIndex].SetATT((int)character.ࡪ);
-            myLeaders[myTroopsIndex].SetDEF((int)character.ࠨ);
-            myLeaders[myTroopsIndex].nHP = (int)character.ࢩ;
+            myLeaders[myTroopsIndex].SetATT((int)character.nAttack);
+            myLeaders[myTroopsIndex].SetDEF((int)character.nDefence);
+            myLeaders[myTroopsIndex].nHP = (int)character.nHP;
 
             Quaternion rotation = Quaternion.Euler(new Vector3(0f, 90f, 0f));
             myLeaders[myTroopsIndex].transform.position = myLeaderPosition;
@@ -495,18 +499,18 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         GuildWarTroopsInfo troops = null;
-        if (otherUserInfo.eed.TryGetValue(otherTroopsIndex, out troops))
+        if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
-            stCharacter character = troops.edz;
+            stCharacter character = troops.main;
 
             dcw.InitPlayer(character, out otherLeaders[otherTroopsIndex], 0);
             otherLeaders[otherTroopsIndex].nHumanControlType = 26;
             otherLeaders[otherTroopsIndex].name = "playerAdversary"+otherTroopsIndex;
             otherLeaders[otherTroopsIndex].SetClan(E_CALN.eCL_ENEMY);
             otherLeaders[otherTroopsIndex].hkt = true;
-            otherLeaders[otherTroopsIndex].SetATT((int)character.ࡪ);
-            otherLeaders[otherTroopsIndex].SetDEF((int)character.ࠨ);
-            otherLeaders[otherTroopsIndex].nHP = (int)character.ࢩ;
+            otherLeaders[otherTroopsIndex].SetATT((int)character.nAttack);
+            otherLeaders[otherTroopsIndex].SetDEF((int)character.nDefence);
+            otherLeaders[otherTroopsIndex].nHP = (int)character.nHP;
 
             Quaternion rotation = Quaternion.Euler(new Vector3(0f, -90f, 0f));
             otherLeaders[otherTroopsIndex].transform.position = otherLeaderPosition;
@@ -554,11 +558,11 @@ public class GuildWarBattle : GameContentsBasic
         adjutantData = myAdjutants[slot].GetAdjutant();
 
         GuildWarTroopsInfo troops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out troops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
-            for (int i = 0; i < troops.eea.Length; i++)
+            for (int i = 0; i < troops.adjutant.Length; i++)
             {
-                stGuildWarAdjutant info = troops.eea[i];
+                stGuildWarAdjutant info = troops.adjutant[i];
                 // Stats are matched by adjutant id, so only the first roster entry with that id is
                 // used.
                 if (info.strUid == adjutantData.strID)
@@ -663,7 +667,7 @@ public class GuildWarBattle : GameContentsBasic
 
                 stTeamBuff teamBuff = ((stTeamBuff)dcx[i]);
                 {
-                    buffText += DataManager.TEXT(teamBuff.ࠉ);
+                    buffText += DataManager.TEXT(teamBuff.m_Desc);
                 }
             }
 
@@ -703,18 +707,18 @@ public class GuildWarBattle : GameContentsBasic
     {
         dcx.Clear();
         GuildWarTroopsInfo troops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out troops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
-            dcw.MakeBattleUnitList(troops.eea);
+            dcw.MakeBattleUnitList(troops.adjutant);
 
-            for (int i = 0; i < troops.eea.Length; i++)
+            for (int i = 0; i < troops.adjutant.Length; i++)
             {
                 if (CheckLiveAdjutantCount(myAdjutants) == 10)
                 {
                     break;
                 }
 
-                stGuildWarAdjutant adjutant = troops.eea[i];
+                stGuildWarAdjutant adjutant = troops.adjutant[i];
                 if (string.IsNullOrEmpty(adjutant.strUid))
                 {
                     continue;
@@ -758,11 +762,11 @@ public class GuildWarBattle : GameContentsBasic
         stAdjutant adjutantData = adjutant.GetAdjutant();
 
         GuildWarTroopsInfo troops = null;
-        if (otherUserInfo.eed.TryGetValue(otherTroopsIndex, out troops))
+        if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
-            for (int i = 0; i < troops.eea.Length; i++)
+            for (int i = 0; i < troops.adjutant.Length; i++)
             {
-                stGuildWarAdjutant info = troops.eea[i];
+                stGuildWarAdjutant info = troops.adjutant[i];
                 if (info.strUid == adjutantData.strID)
                 {
                     otherAdjutants[slot].SetATT(info.nAtt);
@@ -837,19 +841,19 @@ public class GuildWarBattle : GameContentsBasic
     {
         dcy.Clear();
         GuildWarTroopsInfo troops = null;
-        if (otherUserInfo.eed.TryGetValue(otherTroopsIndex, out troops))
+        if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
             {
                 // 덱 버프 체크
                 stAdjutant[] deckList;
-                deckList = new stAdjutant[troops.eea.Length];
+                deckList = new stAdjutant[troops.adjutant.Length];
 
 
-                for (int i = 0; i < troops.eea.Length; i++)
+                for (int i = 0; i < troops.adjutant.Length; i++)
                 {
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
-                    adjutantData.strDefaultKey = troops.eea[i].edv;
+                    adjutantData.strDefaultKey = troops.adjutant[i].edv;
 
                     deckList[i] = adjutantData;
                 }
@@ -857,14 +861,14 @@ public class GuildWarBattle : GameContentsBasic
                 GetDeck(dcy, deckList);
             }
 
-            for (int i = 0; i < troops.eea.Length; i++)
+            for (int i = 0; i < troops.adjutant.Length; i++)
             {
                 if (CheckLiveAdjutantCount(otherAdjutants) == 10)
                 {
                     break;
                 }
 
-                stGuildWarAdjutant adjutant = troops.eea[i];
+                stGuildWarAdjutant adjutant = troops.adjutant[i];
                 if (string.IsNullOrEmpty(adjutant.strUid))
                 {
                     continue;
@@ -1312,16 +1316,16 @@ public class GuildWarBattle : GameContentsBasic
     protected void FirstLoadAdjutant()
     {
         GuildWarTroopsInfo troops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out troops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
-            for (int i = 0; i < troops.eea.Length; i++)
+            for (int i = 0; i < troops.adjutant.Length; i++)
             {
                 if (CheckLiveAdjutantCount(myAdjutants) == 10)
                 {
                     break;
                 }
 
-                stGuildWarAdjutant adjutant = troops.eea[i];
+                stGuildWarAdjutant adjutant = troops.adjutant[i];
                 if (string.IsNullOrEmpty(adjutant.strUid))
                 {
                     continue;
@@ -1343,16 +1347,16 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         // 상대방
-        if (otherUserInfo.eed.TryGetValue(otherTroopsIndex, out troops))
+        if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
-            for (int i = 0; i < troops.eea.Length; i++)
+            for (int i = 0; i < troops.adjutant.Length; i++)
             {
                 if (CheckLiveAdjutantCount(otherAdjutants) == 10)
                 {
                     break;
                 }
 
-                stGuildWarAdjutant adjutant = troops.eea[i];
+                stGuildWarAdjutant adjutant = troops.adjutant[i];
                 if (string.IsNullOrEmpty(adjutant.strUid))
                 {
                     continue;
@@ -1409,7 +1413,7 @@ public class GuildWarBattle : GameContentsBasic
 
         GuildWarTroopsInfo myTroops, otherTroops;
 
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out myTroops) == false || otherUserInfo.eed.TryGetValue(otherTroopsIndex, out otherTroops) == false)
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out myTroops) == false || otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out otherTroops) == false)
         {
             // 위에서 군단전 점령에 대한 조건이 틀림
             saveDataTime = MainController.curTime;
@@ -1632,7 +1636,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             Vector3 toTarget = myLeaders[myTroopsIndex].ࠍ.transform.position - myLeaders[myTroopsIndex].transform.position;
             float attackRange = 0f;
-            if (myLeaders[myTroopsIndex].weapon == DataManager.ࡐ || myLeaders[myTroopsIndex].weapon == DataManager.cjn)
+            if (myLeaders[myTroopsIndex].weapon == DataManager.ࡐ || myLeaders[myTroopsIndex].weapon == DataManager.m_nItemWeaponTypeCrossbow)
             {
                 attackRange = myLeaders[myTroopsIndex].ArrowDistance + myLeaders[myTroopsIndex].fAttRangeUp;
             }
@@ -1729,7 +1733,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             Vector3 toTarget = otherLeaders[otherTroopsIndex].ࠍ.transform.position - otherLeaders[otherTroopsIndex].transform.position;
             float attackRange = 0f;
-            if (otherLeaders[otherTroopsIndex].weapon == DataManager.ࡐ || otherLeaders[otherTroopsIndex].weapon == DataManager.cjn)
+            if (otherLeaders[otherTroopsIndex].weapon == DataManager.ࡐ || otherLeaders[otherTroopsIndex].weapon == DataManager.m_nItemWeaponTypeCrossbow)
             {
                 attackRange = otherLeaders[otherTroopsIndex].ArrowDistance + otherLeaders[otherTroopsIndex].fAttRangeUp;
             }
@@ -1804,13 +1808,13 @@ public class GuildWarBattle : GameContentsBasic
         int skillIndex = mySkillIndex;
 
         GuildWarTroopsInfo troops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out troops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
-            if (troops.edz.bxk[skillIndex].bvf > 0)
+            if (troops.main.bxk[skillIndex].bvf > 0)
             {
                 if (MainController.curTime > mySkillUseTimes[skillIndex] + mySkillCoolTimes[skillIndex])
                 {
-                    if (DataManager.GetSkillData(troops.edz.bxk[skillIndex].bvf, out skillData) == false)
+                    if (DataManager.GetSkillData(troops.main.bxk[skillIndex].bvf, out skillData) == false)
                     {
                         return false;
                     }
@@ -1842,13 +1846,13 @@ public class GuildWarBattle : GameContentsBasic
                         mySkillIndex++;
                         mySkillIndex %= 3;
 
-                        if (troops.edz.bxk[mySkillIndex].bvf == 0)
+                        if (troops.main.bxk[mySkillIndex].bvf == 0)
                         {
                             mySkillIndex++;
                             mySkillIndex %= 3;
                         }
 
-                        if (troops.edz.bxk[mySkillIndex].bvf == 0)
+                        if (troops.main.bxk[mySkillIndex].bvf == 0)
                         {
                             mySkillIndex++;
                             mySkillIndex %= 3;
@@ -1879,13 +1883,13 @@ public class GuildWarBattle : GameContentsBasic
         int skillIndex = otherSkillIndex;
 
         GuildWarTroopsInfo troops = null;
-        if (otherUserInfo.eed.TryGetValue(otherTroopsIndex, out troops))
+        if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
-            if (troops.edz.bxk[skillIndex].bvf > 0)
+            if (troops.main.bxk[skillIndex].bvf > 0)
             {
                 if (MainController.curTime > otherSkillUseTimes[skillIndex] + otherSkillCoolTimes[skillIndex])
                 {
-                    if (DataManager.GetSkillData(troops.edz.bxk[skillIndex].bvf, out skillData) == false)
+                    if (DataManager.GetSkillData(troops.main.bxk[skillIndex].bvf, out skillData) == false)
                     {
                         return false;
                     }
@@ -1915,13 +1919,13 @@ public class GuildWarBattle : GameContentsBasic
                         otherSkillIndex++;
                         otherSkillIndex %= 3;
 
-                        if (troops.edz.bxk[otherSkillIndex].bvf == 0)
+                        if (troops.main.bxk[otherSkillIndex].bvf == 0)
                         {
                             otherSkillIndex++;
                             otherSkillIndex %= 3;
                         }
 
-                        if (troops.edz.bxk[otherSkillIndex].bvf == 0)
+                        if (troops.main.bxk[otherSkillIndex].bvf == 0)
                         {
                             otherSkillIndex++;
                             otherSkillIndex %= 3;
@@ -2134,11 +2138,11 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         GuildWarTroopsInfo troops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out troops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
-            for (int i = 0; i < troops.eea.Length; i++)
+            for (int i = 0; i < troops.adjutant.Length; i++)
             {
-                stGuildWarAdjutant info = troops.eea[i];
+                stGuildWarAdjutant info = troops.adjutant[i];
                 if (string.IsNullOrEmpty(info.strUid))
                 {
                     continue;
@@ -2156,7 +2160,7 @@ public class GuildWarBattle : GameContentsBasic
 
                 if (adjutant.strUid == info.strUid)
                 {
-                    myUserInfo.eed[myTroopsIndex].eea[i].ࢩ = true;
+                    myUserInfo.Soldiers[myTroopsIndex].eea[i].ࢩ = true;
         
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
@@ -2179,11 +2183,11 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         GuildWarTroopsInfo troops = null;
-        if (otherUserInfo.eed.TryGetValue(otherTroopsIndex, out troops))
+        if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
-            for (int i = 0; i < troops.eea.Length; i++)
+            for (int i = 0; i < troops.adjutant.Length; i++)
             {
-                stGuildWarAdjutant info = troops.eea[i];
+                stGuildWarAdjutant info = troops.adjutant[i];
                 if (string.IsNullOrEmpty(info.strUid))
                 {
                     continue;
@@ -2201,7 +2205,7 @@ public class GuildWarBattle : GameContentsBasic
 
                 if (adjutant.strUid == info.strUid)
                 {
-                    otherUserInfo.eed[otherTroopsIndex].eea[i].ࢩ = true;
+                    otherUserInfo.Soldiers[otherTroopsIndex].eea[i].ࢩ = true;
 
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
@@ -2271,12 +2275,12 @@ public class GuildWarBattle : GameContentsBasic
         mySummonDelayTime = 0f;
 
         GuildWarTroopsInfo troops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out troops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
 
-            for (int i = 0; i < troops.eea.Length; i++)
+            for (int i = 0; i < troops.adjutant.Length; i++)
             {
-                stGuildWarAdjutant adjutant = troops.eea[i];
+                stGuildWarAdjutant adjutant = troops.adjutant[i];
                 if (string.IsNullOrEmpty(adjutant.strUid) || adjutant.bDie)
                 {
                     continue;
@@ -2303,11 +2307,11 @@ public class GuildWarBattle : GameContentsBasic
         otherSummonDelayTime = 0f;
 
         GuildWarTroopsInfo troops = null;
-        if (otherUserInfo.eed.TryGetValue(otherTroopsIndex, out troops))
+        if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
-            for (int i = 0; i < troops.eea.Length; i++)
+            for (int i = 0; i < troops.adjutant.Length; i++)
             {
-                stGuildWarAdjutant adjutant = troops.eea[i];
+                stGuildWarAdjutant adjutant = troops.adjutant[i];
                 if (string.IsNullOrEmpty(adjutant.strUid) || adjutant.bDie)
                 {
                     continue;
@@ -2360,7 +2364,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (dcw.ࢷ)
+        if (dcw.IsPaused)
         {
             return;
         }
@@ -2397,7 +2401,7 @@ public class GuildWarBattle : GameContentsBasic
 
         if (myLeaders[myTroopsIndex] != null)
         {
-            myUserInfo.eed[myTroopsIndex].edz.ࢩ = myLeaders[myTroopsIndex].nHP;
+            myUserInfo.Soldiers[myTroopsIndex].edz.nHP = myLeaders[myTroopsIndex].nHP;
 
             if (myLeaders[myTroopsIndex].GetHP() <= 0 && myLeaders[myTroopsIndex].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
@@ -2408,7 +2412,7 @@ public class GuildWarBattle : GameContentsBasic
 
         if (otherLeaders[otherTroopsIndex] != null)
         {
-            otherUserInfo.eed[otherTroopsIndex].edz.ࢩ = otherLeaders[otherTroopsIndex].nHP;
+            otherUserInfo.Soldiers[otherTroopsIndex].edz.nHP = otherLeaders[otherTroopsIndex].nHP;
 
             if (otherLeaders[otherTroopsIndex].GetHP() <= 0 && otherLeaders[otherTroopsIndex].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
@@ -2475,13 +2479,13 @@ public class GuildWarBattle : GameContentsBasic
 
                 // 저장
                 GuildWarTroopsInfo troops = null;
-                if (myUserInfo.eed.TryGetValue(myTroopsIndex, out troops))
+                if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
                 {
-                    for (int j = 0; j < troops.eea.Length; j++)
+                    for (int j = 0; j < troops.adjutant.Length; j++)
                     {
-                        if (troops.eea[j].ࡆ == myAdjutants[i].GetAdjutant().strID && troops.eea[j].ࢩ == true)
+                        if (troops.adjutant[j].ࡆ == myAdjutants[i].GetAdjutant().strID && troops.adjutant[j].ࢩ == true)
                         {
-                            myUserInfo.eed[myTroopsIndex].eea[j].ࠌ = myAdjutants[i].GetHP();
+                            myUserInfo.Soldiers[myTroopsIndex].eea[j].ࠌ = myAdjutants[i].GetHP();
                             break;
                         }
                     }
@@ -2501,13 +2505,13 @@ public class GuildWarBattle : GameContentsBasic
 
                 // 저장
                 GuildWarTroopsInfo troops = null;
-                if (otherUserInfo.eed.TryGetValue(otherTroopsIndex, out troops))
+                if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
                 {
-                    for (int j = 0; j < troops.eea.Length; j++)
+                    for (int j = 0; j < troops.adjutant.Length; j++)
                     {
-                        if (troops.eea[j].ࡆ == otherAdjutants[i].GetAdjutant().strID && troops.eea[j].ࢩ == true)
+                        if (troops.adjutant[j].ࡆ == otherAdjutants[i].GetAdjutant().strID && troops.adjutant[j].ࢩ == true)
                         {
-                            otherUserInfo.eed[otherTroopsIndex].eea[j].ࠌ = otherAdjutants[i].GetHP();
+                            otherUserInfo.Soldiers[otherTroopsIndex].eea[j].ࠌ = otherAdjutants[i].GetHP();
                             break;
                         }
                     }
@@ -2601,16 +2605,16 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         GuildWarTroopsInfo troops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out troops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
-            myUserInfo.eed[myTroopsIndex].edz.ࢩ = 0;
+            myUserInfo.Soldiers[myTroopsIndex].edz.nHP = 0;
         }
 
         GuildWarTroopsInfo myTroops = null;
         GuildWarTroopsInfo otherTroops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out myTroops) && otherUserInfo.eed.TryGetValue(otherTroopsIndex, out otherTroops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out myTroops) && otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out otherTroops))
         {
-            MainController.dataMgr.SCV_CalcCorpsLandPCBattle(otherUserInfo.eec, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedSaveData));
+            MainController.dataMgr.SCV_CalcCorpsLandPCBattle(otherUserInfo.uid, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedSaveData));
         }
         int nextIndex = myTroopsSeq;
         nextIndex++;
@@ -2624,7 +2628,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             myTroopsSeq = nextIndex;
 
-            if (myUserInfo.eed.TryGetValue(nextIndex, out troops))
+            if (myUserInfo.Soldiers.TryGetValue(nextIndex, out troops))
             {
                 myTroopsIndex = nextIndex;
 
@@ -2658,13 +2662,13 @@ public class GuildWarBattle : GameContentsBasic
 
                     myTroopsDieTime = 0f;
 
-                    if (myUserInfo.eed.TryGetValue(nextIndex, out troops))
+                    if (myUserInfo.Soldiers.TryGetValue(nextIndex, out troops))
                     {
-                        string troopsName = DataManager.TEXT(troops.edz.bxc);
+                        string troopsName = DataManager.TEXT(troops.main.bxc);
 
-                        if (!string.IsNullOrEmpty(troops.eeb))
+                        if (!string.IsNullOrEmpty(troops.strTroopsName))
                         {
-                            troopsName = troops.eeb; // 사용자 지정 
+                            troopsName = troops.strTroopsName; // 사용자 지정 
                         }
 
                         dcw.SetBattleTroopsName(string.Format(DataManager.TEXT("{0} Troops"), troopsName));
@@ -2672,7 +2676,7 @@ public class GuildWarBattle : GameContentsBasic
                 }
                 else
                 {
-                    myUserInfo.eed[nextIndex].edz.ࢩ = 0;
+                    myUserInfo.Soldiers[nextIndex].edz.nHP = 0;
                     myTroopsDieTime = MainController.curTime;
                 }
             }
@@ -2715,16 +2719,16 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         GuildWarTroopsInfo troops = null;
-        if (otherUserInfo.eed.TryGetValue(otherTroopsIndex, out troops))
+        if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
-            otherUserInfo.eed[otherTroopsIndex].edz.ࢩ = 0;
+            otherUserInfo.Soldiers[otherTroopsIndex].edz.nHP = 0;
         }
 
         GuildWarTroopsInfo myTroops = null;
         GuildWarTroopsInfo otherTroops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out myTroops) && otherUserInfo.eed.TryGetValue(otherTroopsIndex, out otherTroops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out myTroops) && otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out otherTroops))
         {
-            MainController.dataMgr.SCV_CalcCorpsLandPCBattle(otherUserInfo.eec, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedSaveData));
+            MainController.dataMgr.SCV_CalcCorpsLandPCBattle(otherUserInfo.uid, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedSaveData));
         }
 
         int nextIndex = otherTroopsSeq;
@@ -2739,7 +2743,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             otherTroopsSeq = nextIndex;
 
-            if (otherUserInfo.eed.TryGetValue(nextIndex, out troops))
+            if (otherUserInfo.Soldiers.TryGetValue(nextIndex, out troops))
             {
                 otherTroopsIndex = nextIndex;
 
@@ -2773,7 +2777,7 @@ public class GuildWarBattle : GameContentsBasic
                 }
                 else
                 {
-                    otherUserInfo.eed[nextIndex].edz.ࢩ = 0;
+                    otherUserInfo.Soldiers[nextIndex].edz.nHP = 0;
                     otherTroopsDieTime = MainController.curTime;
                 }
             }
@@ -2983,9 +2987,9 @@ public class GuildWarBattle : GameContentsBasic
 
         GuildWarTroopsInfo myTroops = null;
         GuildWarTroopsInfo otherTroops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out myTroops) && otherUserInfo.eed.TryGetValue(otherTroopsIndex, out otherTroops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out myTroops) && otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out otherTroops))
         {
-            MainController.dataMgr.SCV_CalcCorpsLandPCBattle(otherUserInfo.eec, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedCalcBattle));
+            MainController.dataMgr.SCV_CalcCorpsLandPCBattle(otherUserInfo.uid, myTroops, otherTroops, new DataManager.HttpCallback(OnCompletedCalcBattle));
         }
     }
 
@@ -3155,7 +3159,7 @@ public class GuildWarBattle : GameContentsBasic
             dialogCamObj = null;
         }
         
-        dialogCamObj = UnityEngine.Object.Instantiate(dcw.dfs, player.anim[0].transform.position, player.anim[0].transform.rotation) as GameObject;
+        dialogCamObj = UnityEngine.Object.Instantiate(dcw.pvpDialogCam, player.anim[0].transform.position, player.anim[0].transform.rotation) as GameObject;
         SmoothLookAtCam lookAtCam = dialogCamObj.GetComponentInChildren<SmoothLookAtCam>();
 
         Transform neckBone = player.FindBone("Bip01 Neck");
@@ -3195,7 +3199,7 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         SetDialogCam(otherMountPlayer, 1);
-        dcw.SetPVPDialog(1, otherUserInfo.ࡣ, otherMountPlayer.hkp.bxc, string.Empty);
+        dcw.SetPVPDialog(1, otherUserInfo.Nick, otherMountPlayer.hkp.bxc, string.Empty);
 
         myDialogTime = 0f;
         otherDialogTime = MainController.curTime;
@@ -3299,7 +3303,7 @@ public class GuildWarBattle : GameContentsBasic
             startDialogTime = 0f;
 
             SetDialogCam(myMountPlayer, 0);
-            dcw.SetPVPDialog(1, myUserInfo.ࡣ, myMountPlayer.hkp.bxc, string.Empty);
+            dcw.SetPVPDialog(1, myUserInfo.Nick, myMountPlayer.hkp.bxc, string.Empty);
         }
     }
 
@@ -3439,7 +3443,7 @@ public class GuildWarBattle : GameContentsBasic
         mount.nMountIndex = mountIndex;
 
         // The scene's mount list is refreshed so the new mount gets an id.
-        dcw.dfe = dcw.GetComponentsInChildren<Mount>();
+        dcw.mounts = dcw.GetComponentsInChildren<Mount>();
         dcw.InitMountID();
 
         string soundPath = "FX/InGAME/Get_Jing";
@@ -4395,7 +4399,7 @@ public class GuildWarBattle : GameContentsBasic
         battleStartTime = MainController.curTime;
 
         GuildWarTroopsInfo myTroops = null;
-        if (myUserInfo.eed.TryGetValue(myTroopsIndex, out myTroops))
+        if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out myTroops))
         {
             // A troop with nothing left to field is marked dead right away, so UpdateNextTroops
             // moves on to the next troop instead of loading this one.
@@ -4410,7 +4414,7 @@ public class GuildWarBattle : GameContentsBasic
             }
         }
         GuildWarTroopsInfo otherTroops = null;
-        if (otherUserInfo.eed.TryGetValue(otherTroopsIndex, out otherTroops))
+        if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out otherTroops))
         {
             if (otherTroops.GetRemainTroopsCount() == 0)
             {
@@ -4538,7 +4542,7 @@ public class GuildWarBattle : GameContentsBasic
 
         NGUIMessageBox messgae = NGUIMessageBox.CreateMessageBox(title, detailView, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
         messgae.EnableCloseButton(false);
-        messgae.ita = 60000;
+        messgae.waitTimeByMilliseconds = 60000;
         messgae.registerEvent(null, null, onRetry);
     }
 
@@ -4549,7 +4553,7 @@ public class GuildWarBattle : GameContentsBasic
 
         NGUIMessageBox messgae = NGUIMessageBox.CreateMessageBox(title, detailView, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
         messgae.EnableCloseButton(false);
-        messgae.ita = 60000;
+        messgae.waitTimeByMilliseconds = 60000;
         messgae.registerEvent(null, null, new EventDelegate(delegate()
         {
             // 시작
@@ -4636,7 +4640,7 @@ public class GuildWarBattle : GameContentsBasic
                     isRetreat = true;
                 }
 
-                MainController.dataMgr.SCV_EndCorpsLandBattle(otherUserInfo.eec, isRetreat, new DataManager.HttpCallback(OnCompletedBattleEnd));
+                MainController.dataMgr.SCV_EndCorpsLandBattle(otherUserInfo.uid, isRetreat, new DataManager.HttpCallback(OnCompletedBattleEnd));
             }
             else
             {

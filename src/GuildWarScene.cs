@@ -35,7 +35,7 @@ public class GuildWarScene : UIController
 	// Use this for initialization
 	public override void Awake ()
 	{
-		icq = E_SCENE.eSCENE_ADJUTENT_PVP;
+		m_eSceneType = E_SCENE.eSCENE_ADJUTENT_PVP;
 
 		GameObject gameObject = NGUITools.AddChild(eid.uiRoot.gameObject, eid.rankPrefab);
 		ࢁ = gameObject.GetComponent<NGUIGuildRankMode>();
@@ -135,7 +135,7 @@ public class GuildWarScene : UIController
 
 	public void OnClickBackButton (GameObject sender)
 	{
-		if (ics == null || !ics.ReturnPrevScene ())
+		if (parentController == null || !parentController.ReturnPrevScene ())
 		{
 			NextScene(E_SCENE.eSCENE_LOBBY, 0);
 		}
@@ -169,7 +169,7 @@ public class GuildWarScene : UIController
 	public void onGuildDetailInfo(NGUIGuildDetailInfoData data)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_OtherGuildDetailInfo(data.ࠈ.cci, new DataManager.HttpCallback (RequestGuildDetailCallback));
+		MainController.dataMgr.SCV_OtherGuildDetailInfo(data.data.cci, new DataManager.HttpCallback (RequestGuildDetailCallback));
 	}
 
 	private void RequestGuildDetailCallback(WWWProxy proxy){
@@ -221,7 +221,7 @@ public class GuildWarScene : UIController
 	protected void RunOverlapScene(GameObject prefab)
 	{
 		ࣅ = NGUITools.AddChild(base.gameObject, prefab).GetComponent<UIController>();
-		ࣅ.ics = this;
+		ࣅ.parentController = this;
 		NGUITools.SetActive(eid.uiRoot.gameObject, false);
 	}
 }

@@ -230,7 +230,7 @@ public class GuildWarTactics : UIController
 			//ID
 			string pid;
 			if(i == 0)
-				pid = DataManager.myUserInfo.pid;
+				pid = DataManager.myUserInfo.strAccountID;
 			else
 				pid = "TEST-my123456" + i.ToString();
 			myMember.pid = pid;
@@ -238,7 +238,7 @@ public class GuildWarTactics : UIController
 			//Name
 			string nickName;
 			if(i == 0)
-				nickName = DataManager.myUserInfo.nickName;
+				nickName = DataManager.myUserInfo.nickname;
 			else
 				nickName = "우리편" + i.ToString();
 			myMember.name = nickName; 
@@ -452,7 +452,7 @@ public class GuildWarTactics : UIController
 					OnTouchFX(hit.point);
 					
 					//채팅으로 기습 공격 알림
-					string strNotice = SEEK + "-" + DataManager.myUserInfo.nickName + "-" + target.squad.name;
+					string strNotice = SEEK + "-" + DataManager.myUserInfo.nickname + "-" + target.squad.name;
 					MainController.dataMgr.GUILD_SendGuildWarNotice(CorpsID, strNotice);
 				}
 				else			
@@ -894,7 +894,7 @@ public class GuildWarTactics : UIController
 		_myGuildDic.Add(squad.pid, unit);
 		
 		// If the player's own squad is already dead, the war ends at once and _myUnit stays unset.
-		if(squad.pid == DataManager.myUserInfo.pid)
+		if(squad.pid == DataManager.myUserInfo.strAccountID)
 		{
 			if(squad.IsDie() == true)
 			{
@@ -917,7 +917,7 @@ public class GuildWarTactics : UIController
 			// announced.
 			if(squad.type == "AI")
 			{
-				string strNotice = ENTER + "-" + DataManager.myUserInfo.nickName + "-" + DataManager.myUserInfo.pid;
+				string strNotice = ENTER + "-" + DataManager.myUserInfo.nickname + "-" + DataManager.myUserInfo.strAccountID;
 				MainController.dataMgr.GUILD_SendGuildWarNotice(CorpsID, strNotice);
 			}
 		}
@@ -1511,7 +1511,7 @@ public class GuildWarTactics : UIController
 									if(_isHost == true)
 									{
 										//AI, host 자신은 가만히 있는다.
-										if(pid != DataManager.myUserInfo.pid &&
+										if(pid != DataManager.myUserInfo.strAccountID &&
 										   squad.type == "PC")
 										{
 											nextPos.x = squad.fPosX;
@@ -1532,7 +1532,7 @@ public class GuildWarTactics : UIController
 									}
 									else
 									{
-										if(pid != DataManager.myUserInfo.pid)
+										if(pid != DataManager.myUserInfo.strAccountID)
 										{
 											nextPos.x = squad.fPosX;
 											nextPos.z = squad.fPosZ;
@@ -1615,7 +1615,7 @@ public class GuildWarTactics : UIController
 					{
 						_hostName = name;
 						// Host status is recomputed only when the host name changes.
-						_isHost = _hostName == DataManager.myUserInfo.pid ? true : false;
+						_isHost = _hostName == DataManager.myUserInfo.strAccountID ? true : false;
 					}
 					
 					DateTime time = hostNode["time"].AsDateTime;
@@ -1669,19 +1669,19 @@ public class GuildWarTactics : UIController
 		//나
 		stSquadMemberList myTroops = new stSquadMemberList();
 		myTroops.clanId = CorpsID;
-		myTroops.info = new System.Collections.ArrayList( );
+		myTroops.m_Members = new System.Collections.ArrayList( );
 		foreach(stSquadMember stat in mySquadDic.Values) 
 		{
-			myTroops.info.Add( stat );
+			myTroops.m_Members.Add( stat );
 		}
 		
 		//상대
 		stSquadMemberList otherTroops = new stSquadMemberList();
 		otherTroops.clanId = CorpsID;
-		otherTroops.info = new System.Collections.ArrayList( );
+		otherTroops.m_Members = new System.Collections.ArrayList( );
 		foreach(stSquadMember stat in otherSquadDic.Values) 
 		{
-			otherTroops.info.Add( stat );
+			otherTroops.m_Members.Add( stat );
 		}
 
 		if(CorpsID == INVALID_ID)
@@ -2036,10 +2036,10 @@ public class GuildWarTactics : UIController
 			}
 		}
 		
-		if(me.squad.pid == DataManager.myUserInfo.pid)
+		if(me.squad.pid == DataManager.myUserInfo.strAccountID)
 		{
 		}
-		else if(target.squad.pid == DataManager.myUserInfo.pid)
+		else if(target.squad.pid == DataManager.myUserInfo.strAccountID)
 		{
 			
 		}
@@ -2105,7 +2105,7 @@ public class GuildWarTactics : UIController
 					{
 						myInfo.Parse(myNode);
 					}
-					myInfo.nickName = DataManager.myUserInfo.nickName;
+					myInfo.Nick = DataManager.myUserInfo.nickname;
 					GuildWarBattle.myInfo = myInfo;
 				}
 				
@@ -2120,7 +2120,7 @@ public class GuildWarTactics : UIController
 					GuildUnit target;
 					if(_otherGuildDic.TryGetValue(secondPid, out target) == true)
 					{					
-						otherInfo.nickName = target.squad.name;
+						otherInfo.Nick = target.squad.name;
 					}
 					
 					GuildWarBattle.otherInfo = otherInfo;
@@ -2130,12 +2130,12 @@ public class GuildWarTactics : UIController
 				{
 					// When the player is in the fight, the two sides are swapped so that myInfo is
 					// always the player's, and the game then leaves for the battle scene.
-					if(firstPid == DataManager.myUserInfo.pid || secondPid == DataManager.myUserInfo.pid)
+					if(firstPid == DataManager.myUserInfo.strAccountID || secondPid == DataManager.myUserInfo.strAccountID)
 					{
 						GuildWarBattle.MyDamage = 0;
 						GuildWarBattle.OtherDamage = 0;
 						
-						if(firstPid == DataManager.myUserInfo.pid)
+						if(firstPid == DataManager.myUserInfo.strAccountID)
 						{
 							GuildWarBattle.myInfo = myInfo;
 							GuildWarBattle.otherInfo = otherInfo;
@@ -2157,7 +2157,7 @@ public class GuildWarTactics : UIController
 							GuildWarBattle.OtherDamage = otherDamage;
 						}
 						
-						string strNotice = BATTLE + "-" + DataManager.myUserInfo.nickName + "-" + GuildWarBattle.otherInfo.nickName;
+						string strNotice = BATTLE + "-" + DataManager.myUserInfo.nickname + "-" + GuildWarBattle.otherInfo.nickName;
 						MainController.dataMgr.GUILD_SendGuildWarNotice(CorpsID, strNotice);
 						
 						GoBattleScene();
@@ -2369,7 +2369,7 @@ public class GuildWarTactics : UIController
 			return ;
 		
 		stGuildWarAdjutant targetInfo = new stGuildWarAdjutant();
-		foreach(var pair in _userInfo.troopInfoDic)
+		foreach(var pair in _userInfo.Soldiers)
 		{
 			if(pair.Value.GetRemainTroopsCount() == 0)
 				continue;
@@ -2528,7 +2528,7 @@ public class GuildWarTactics : UIController
 						//신규, 이전 비교하여, 채워진것 찾기
 						Dictionary<string, stGuildWarAdjutant> prevTargetDic = new Dictionary<string, stGuildWarAdjutant>();
 						//이전
-						foreach(var pair in _userInfo.troopInfoDic)
+						foreach(var pair in _userInfo.Soldiers)
 						{
 							for(int i = 0; i < pair.Value.adjutants.Length; i++)
 							{
@@ -2542,7 +2542,7 @@ public class GuildWarTactics : UIController
 						}
 						
 						//찾기
-						foreach(var pair in info.troopInfoDic)
+						foreach(var pair in info.Soldiers)
 						{
 							bool bCheck = false;
 							for(int i = 0; i < pair.Value.adjutants.Length; i++)
@@ -2668,7 +2668,7 @@ public class GuildWarTactics : UIController
 								if(_hostName != name)
 								{
 									_hostName = name;
-									_isHost = _hostName == DataManager.myUserInfo.pid ? true : false;
+									_isHost = _hostName == DataManager.myUserInfo.strAccountID ? true : false;
 								}
 								
 								DateTime time = nodeData["time"].AsDateTime;
@@ -2719,7 +2719,7 @@ public class GuildWarTactics : UIController
 									
 									// The player is master only when they are the first entry of
 									// their corps' squad list. Only the master sees the sub-menu.
-									if(i == 0 && squad.pid == DataManager.myUserInfo.pid)
+									if(i == 0 && squad.pid == DataManager.myUserInfo.strAccountID)
 										_isMaster = true;
 								}
 							}
@@ -2782,7 +2782,7 @@ public class GuildWarTactics : UIController
 					// once, without units being loaded here.
 					if(state == 2)
 					{
-						MainController.dataMgr.SCV_GetRealCorpsWarPlatoon(CorpsID, DataManager.myUserInfo.pid, OnCompletedMyPlatoonCallback);
+						MainController.dataMgr.SCV_GetRealCorpsWarPlatoon(CorpsID, DataManager.myUserInfo.strAccountID, OnCompletedMyPlatoonCallback);
 					}
 					else 
 					{

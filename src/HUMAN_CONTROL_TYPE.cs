@@ -115,4 +115,17 @@ public enum HUMAN_CONTROL_TYPE
     DominionPlayer = 7,
     PVPPlayer = 10,
     PUPlayer = 13,
+
+    // as Player's network and guild war code names them: P the own side, F the other side
+    CLIENT_HUMAN_P_NETWORK = 1,
+    CLIENT_HUMAN_F_NETWORK = 4,
+    CLIENT_HUMAN_DOMINION_AI_P = 7,
+    CLIENT_HUMAN_DOMINION_AI_F = 10,
+    CLIENT_HUMAN_GUILDWAR = 23,
+    CLIENT_HUMAN_GUILDWAR_ENEMY = 26,
+    E_MY_GUILDWAR = 23,
+    E_ENEMY_GUILDWAR = 26,
+    eCT_PLAYER = 1,
+    eCT_CHARACTER_GW_A = 23,
+    eCT_CHARACTER_GW_B = 26,
 }

@@ -65,7 +65,7 @@ public class HeroesScene : UIController
 		}
 		this.InitHeroesList();
 		this.RefreshHeroesDragDropPlace();
-		DataManager.DebugLog(string.Format("<color=lime>Player Level = {0}, EXP = {1}</color>", DataManager.SelectedHero.level, DataManager.SelectedHero.curExp));
+		DataManager.DebugLog(string.Format("<color=lime>Player Level = {0}, EXP = {1}</color>", DataManager.SelectedHero.nLevel, DataManager.SelectedHero.nExp));
 		NGUITools.SetActive(this.widget.confirmBtn.gameObject, false);
 		NGUITools.SetActive(this.widget.tutorialViewContainer.gameObject, false);
 	}
@@ -88,12 +88,12 @@ public class HeroesScene : UIController
 	
 	private void Start()
 	{
-		for (int i = 0; i < DataManager.Info.currSelectHeroes.Length; i++)
+		for (int i = 0; i < DataManager.Info.SelectedPlayerCharIds.Length; i++)
 		{
-			this.prevHeroesSelect.Add(DataManager.Info.currSelectHeroes[i]);
+			this.prevHeroesSelect.Add(DataManager.Info.SelectedPlayerCharIds[i]);
 		}
 		// Starts the character tutorial only for a player who owns a single hero.
-		if (DataManager.Info.characters.Count == 1)
+		if (DataManager.Info.arrChar.Count == 1)
 		{
 			LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 			if (lobbyScene != null)
@@ -116,12 +116,12 @@ public class HeroesScene : UIController
 	
 	private void InitHeroesList()
 	{
-		for (int i = 0; i < DataManager.Info.currSelectHeroes.Length; i++)
+		for (int i = 0; i < DataManager.Info.SelectedPlayerCharIds.Length; i++)
 		{
-			this.currHeroesSelect[i] = DataManager.Info.currSelectHeroes[i];
+			this.currHeroesSelect[i] = DataManager.Info.SelectedPlayerCharIds[i];
 		}
 		List<object> list = new List<object>();
-		foreach (stCharacter stCharacter in DataManager.Info.characters)
+		foreach (stCharacter stCharacter in DataManager.Info.arrChar)
 		{
 			NGUIHeroesItemData nguiheroesItemData = new NGUIHeroesItemData(stCharacter.strKey);
 			nguiheroesItemData.onClickHeroItem = new NGUIHeroesItemData.OnClickHeroItem(this.OnClickHeroItem);
@@ -162,9 +162,9 @@ public class HeroesScene : UIController
 		for (int i = 0; i < this.currHeroesSelect.Length; i++)
 		{
 			stCharacter info = null;
-			for (int j = 0; j < DataManager.Info.characters.Count; j++)
+			for (int j = 0; j < DataManager.Info.arrChar.Count; j++)
 			{
-				stCharacter stCharacter = (stCharacter)DataManager.Info.characters[j];
+				stCharacter stCharacter = (stCharacter)DataManager.Info.arrChar[j];
 				if (this.currHeroesSelect[i] == stCharacter.strKey)
 				{
 					info = stCharacter;
@@ -249,7 +249,7 @@ public class HeroesScene : UIController
 				// selectedPlayer list when one is present.
 				for (int i = 0; i < this.currHeroesSelect.Length; i++)
 				{
-					DataManager.Info.currSelectHeroes[i] = this.currHeroesSelect[i];
+					DataManager.Info.SelectedPlayerCharIds[i] = this.currHeroesSelect[i];
 				}
 				JSONNode jsonnode2 = jsonnode["data"];
 				if (jsonnode2 != null)
@@ -259,7 +259,7 @@ public class HeroesScene : UIController
 					{
 						for (int j = 0; j < jsonarray.Count; j++)
 						{
-							DataManager.Info.currSelectHeroes[j] = (string)jsonarray[j];
+							DataManager.Info.SelectedPlayerCharIds[j] = (string)jsonarray[j];
 						}
 					}
 				}
@@ -267,7 +267,7 @@ public class HeroesScene : UIController
 				// Start.
 				for (int k = 0; k < this.prevHeroesSelect.Count; k++)
 				{
-					if (this.prevHeroesSelect[k] != DataManager.Info.currSelectHeroes[k])
+					if (this.prevHeroesSelect[k] != DataManager.Info.SelectedPlayerCharIds[k])
 					{
 						this.pScene.SendMessage("InitPlayers");
 						break;
@@ -355,7 +355,7 @@ public class HeroesScene : UIController
 		{
 			// The hero in slot 0 becomes the selected hero before the scene leaves.
 			int charSlot = DataManager.GetCharSlot(this.currHeroesSelect[0]);
-			DataManager.SelectedHero = (stCharacter)DataManager.Info.characters[charSlot];
+			DataManager.SelectedHero = (stCharacter)DataManager.Info.arrChar[charSlot];
 			flag = this.pScene.ReturnPrevScene();
 			if (flag && this.isChangedHeroesSelect)
 			{
@@ -388,7 +388,7 @@ public class HeroesScene : UIController
 			}
 		}
 		// With two heroes, slot 2 is treated as slot 1.
-		if (DataManager.Info.characters.Count == 2 && num == 2)
+		if (DataManager.Info.arrChar.Count == 2 && num == 2)
 		{
 			num = 1;
 		}
@@ -399,7 +399,7 @@ public class HeroesScene : UIController
 		if (i >= 0)
 		{
 			// The only hero can't be moved.
-			if (DataManager.Info.characters.Count == 1)
+			if (DataManager.Info.arrChar.Count == 1)
 			{
 				return;
 			}
@@ -429,11 +429,11 @@ public class HeroesScene : UIController
 		}
 		if (num2 >= 0)
 		{
-			if (DataManager.Info.characters.Count == 1)
+			if (DataManager.Info.arrChar.Count == 1)
 			{
 				return;
 			}
-			if (DataManager.Info.characters.Count == 2 && num2 == 2)
+			if (DataManager.Info.arrChar.Count == 2 && num2 == 2)
 			{
 				return;
 			}

@@ -164,7 +164,14 @@ public class Human : Attacker
 
 	protected NavMeshAgent agent;
 
+	// Other names the code reads the same values under.
+	protected NavMeshAgent ena { get { return agent; } set { agent = value; } }
+	protected NavMeshAgent navMeshAgent { get { return agent; } set { agent = value; } }
+
 	public int nLastBuckShot = 0;
+
+	/// <summary>The index of the target an instant-move skill jumps to.</summary>
+	public int nMoveIndex;
 
 	public float tickDeathBlow = 0.0f;
 
@@ -190,6 +197,7 @@ public class Human : Attacker
 	protected float fShadowScale = 6f;
 	public ArrayList listSkillEffect = new ArrayList();
 	protected string strDamageFX = string.Empty;
+	protected string ems { get { return strDamageFX; } set { strDamageFX = value; } }
 	public float fPlayAttSpeed = 1f;
 	public float fPlayMoveSpeed = 1f;
 	protected float fHeightScale = 1f;
@@ -953,12 +961,12 @@ public class Human : Attacker
 		float fSubAtkSpd = 0f;
 		foreach (stSkillEffect effect in listSkillEffect)
 		{
-			if (effect.elk > 0)
+			if (effect.nSkillIndex > 0)
 			{
-				DataManager.DebugLog("effect.nSkillIndex : " + effect.elk);
-				fSlow += DataManager.GetSkillEffect(effect.elk, DataManager.m_nEF_SLOW);
-				fSubMovSpd += DataManager.GetSkillEffect(effect.elk, DataManager.ࡉ);
-				fSubAtkSpd += DataManager.GetSkillEffect(effect.elk, DataManager.ࢎ);
+				DataManager.DebugLog("effect.nSkillIndex : " + effect.nSkillIndex);
+				fSlow += DataManager.GetSkillEffect(effect.nSkillIndex, DataManager.m_nEF_SLOW);
+				fSubMovSpd += DataManager.GetSkillEffect(effect.nSkillIndex, DataManager.ࡉ);
+				fSubAtkSpd += DataManager.GetSkillEffect(effect.nSkillIndex, DataManager.ࢎ);
 			}
 		}
 		
@@ -1967,7 +1975,7 @@ public class Human : Attacker
 		
 		for (int i=0; i<listSkillEffect.Count; i++)
 		{
-			if(((stSkillEffect)listSkillEffect[i]).elk == nSkillIndex )
+			if(((stSkillEffect)listSkillEffect[i]).nSkillIndex == nSkillIndex )
 			{
 				return i;
 			}
@@ -1995,7 +2003,7 @@ public class Human : Attacker
 			nSkillRateAdd = (int)DataManager.GetSkillEffect( _nSkillId, DataManager.cmf );
 		}
 		
-		nCritcalChanceRate = (int)GetEffect(DataManager.ckh);
+		nCritcalChanceRate = (int)GetEffect(DataManager.m_nEF_CRITICAL_CHANCE_RATE);
 		int rate = UnityEngine.Random.Range( 0, 100 );
 		if( rate < nCritcalChanceRate + nSubRate + nSkillRateAdd)
 		{
@@ -2030,9 +2038,9 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ i ];
-			if (effect.elk == skill.nID )
+			if (effect.nSkillIndex == skill.nID )
 			{
-				effect.ࣀ = 0f;
+				effect.mStayTime = 0f;
 				listSkillEffect[i] = effect;
 			}
 		}
@@ -2048,11 +2056,11 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ i ];
-			if( DataManager.GetSkillData( effect.elk, out skill ) == true )
+			if( DataManager.GetSkillData( effect.nSkillIndex, out skill ) == true )
 			{
 				if( skill.nSkillType == DataManager.GetStringDefine( "SK_DEBUFF" ) )
 				{
-					effect.ࣀ = 0f;
+					effect.mStayTime = 0f;
 					listSkillEffect[i] = effect;
 				}
 			}
@@ -2066,11 +2074,11 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ i ];
-			if( DataManager.GetSkillData( effect.elk, out skill ) == true )
+			if( DataManager.GetSkillData( effect.nSkillIndex, out skill ) == true )
 			{
 				if( skill.nSkillType == DataManager.GetStringDefine( "SK_BUFF" ) )
 				{
-					effect.ࣀ = 0f;
+					effect.mStayTime = 0f;
 					listSkillEffect[i] = effect;
 				}
 			}
@@ -2249,7 +2257,7 @@ public class Human : Attacker
 		if( nIndex >= 0 && nIndex < listSkillEffect.Count)
 		{
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ nIndex ];
-			effect.eln = MainController.curTime;
+			effect.fStartTime = MainController.curTime;
 			listSkillEffect[nIndex] = effect;
 
 			if( GetEffect( DataManager.ࡑࣇ ) > 0.0f )
@@ -2278,7 +2286,7 @@ public class Human : Attacker
 
 				for (int i= 0; i < listSkillEffect.Count ; i++)
 				{
-					DataManager.DebugLog("[EF_STATE_IMMUNE_RATE] listSkillEffect[" + i + "] = " + ((stSkillEffect)listSkillEffect[i]).elk);
+					DataManager.DebugLog("[EF_STATE_IMMUNE_RATE] listSkillEffect[" + i + "] = " + ((stSkillEffect)listSkillEffect[i]).nSkillIndex);
 				}
 			}
 
@@ -2295,27 +2303,27 @@ public class Human : Attacker
 		}
 		
 		stSkillEffect effect2 = new stSkillEffect();
-		effect2.elk = skill.nID;
-		effect2.ell = (int)DataManager.GetSkillEffect( skill, DataManager.cjx );
+		effect2.nSkillIndex = skill.nID;
+		effect2.nEffectValue = (int)DataManager.GetSkillEffect( skill, DataManager.cjx );
 
 		// The damage-over-time and heal-over-time amounts depend on the caster's stats, so they
 		// need a non-null enemy. Otherwise the static cjx value is kept.
 		int fDotRateDamage = (int)DataManager.GetSkillEffect( skill, DataManager.m_nEF_DOT_RATE );
 		if( fDotRateDamage > 0 && enemy != null )
 		{
-			effect2.ell = enemy.GetSkillDotRateDamage( skill );
+			effect2.nEffectValue = enemy.GetSkillDotRateDamage( skill );
 		}
 		
 		int fDotRateHeal = (int)DataManager.GetSkillEffect( skill, DataManager.m_nEF_DOT_RATE_HEAL );
 		if( fDotRateHeal > 0 && enemy != null )
 		{
-			// A heal is stored as a negative tick. The cmd effect flips it back into damage,
+			// A heal is stored as a negative tick. The change-heal-state effect flips it back into damage,
 			// except on bosses.
-			effect2.ell = -enemy.GetSkillDotRateHeal( skill );
+			effect2.nEffectValue = -enemy.GetSkillDotRateHeal( skill );
 			
-			if( bBoss == false && GetEffect(DataManager.cmd) > 0.0f )
+			if( bBoss == false && GetEffect(DataManager.m_nEF_CHANGE_HEAL_STATE) > 0.0f )
 			{
-				effect2.ell = -effect2.ell;
+				effect2.nEffectValue = -effect2.nEffectValue;
 			}
 		}
 
@@ -2325,19 +2333,19 @@ public class Human : Attacker
 			// The heal is a percent of max HP. With a max of 1000 and a rate of 15, addHP is 150,
 			// stored as ell = -150.
 			int addHP = (int)( nMaxHP * fRateHeal / 100.0f );
-			effect2.ell = -addHP;
+			effect2.nEffectValue = -addHP;
 
-			if( bBoss == false && GetEffect(DataManager.cmd) > 0.0f )
+			if( bBoss == false && GetEffect(DataManager.m_nEF_CHANGE_HEAL_STATE) > 0.0f )
 			{
-				effect2.ell = -effect2.ell;
+				effect2.nEffectValue = -effect2.nEffectValue;
 			}
 		}
 		
 		effect2.ࡼ = DataManager.GetSkillEffect( skill, DataManager.cjy );
-		effect2.ࣀ = skill.nMovement;
-		effect2.ࢱ = MainController.curTime;
-		effect2.eln = MainController.curTime;
-		effect2.elo = skill.ࢵ;
+		effect2.mStayTime = skill.nMovement;
+		effect2.fStartTime = MainController.curTime;
+		effect2.fStartTime = MainController.curTime;
+		effect2.mStrVal = skill.ࢵ;
 
 		// Freeze stretches any running stun or knockdown to the freeze duration plus 0.5 s, so
 		// those do not end while the target is still frozen.
@@ -2349,8 +2357,8 @@ public class Human : Attacker
 			}
 			
 			RemoveKnockback();
-			DelayStun( effect2.ࣀ + 0.5f);
-			DelayKnockDown( effect2.ࣀ + 0.5f);
+			DelayStun( effect2.mStayTime + 0.5f);
+			DelayKnockDown( effect2.mStayTime + 0.5f);
 			DoFreeze();
 		}
 		
@@ -2370,7 +2378,7 @@ public class Human : Attacker
 				
 				for (int i= 0; i < listSkillEffect.Count ; i++)
 				{
-					DataManager.DebugLog("[EF_STATE_IMMUNE_RATE] listSkillEffect[" + i + "] = " + ((stSkillEffect)listSkillEffect[i]).elk);
+					DataManager.DebugLog("[EF_STATE_IMMUNE_RATE] listSkillEffect[" + i + "] = " + ((stSkillEffect)listSkillEffect[i]).nSkillIndex);
 				}
 			}
 
@@ -2389,7 +2397,7 @@ public class Human : Attacker
 		
 		// Stun is skipped while frozen or knocked down. For players, the duration passes through
 		// GetStunLifeTime.
-		if (DataManager.GetSkillEffect( skill, DataManager.cka ) != 0.0f && bFreeze == false && bKnockDown == false )
+		if (DataManager.GetSkillEffect( skill, DataManager.m_nEF_STUN ) != 0.0f && bFreeze == false && bKnockDown == false )
 		{
 			DataManager.DebugLog("skill " + skill.nID + " stun");
 
@@ -2401,7 +2409,7 @@ public class Human : Attacker
 			if (bdv == E_ATTACKER_TYPE.eAT_PLAYER)
 			{
 				Player player = (Player)this;
-				effect2.ࣀ = player.GetStunLifeTime(effect2.ࣀ);
+				effect2.mStayTime = player.GetStunLifeTime(effect2.mStayTime);
 			}
 
 			RemoveKnockback();
@@ -2488,14 +2496,14 @@ public class Human : Attacker
 
 		// The avoidance scale is applied here, after the stun lifetime adjustment, so both act on
 		// the duration.
-		effect2.ࣀ *= fStatic;
+		effect2.mStayTime *= fStatic;
 
 		if (skill.strSpellSound.Length > 0 && skill.strSpellSound != "NONE")
 		{
 			MainController.soundMgr.PlaySoundInResource(skill.strSpellSound, 1.0f);
 		}
 
-		effect2.ࡊ = null;
+		effect2.m_FX = null;
 		if( skill.strFXSpell.Length > 0 && skill.strFXSpell != "NONE" )
 		{
 			FXScript fx = MainController.dataMgr.LoadFX(skill.strFXSpell);
@@ -2503,11 +2511,11 @@ public class Human : Attacker
 			{
 				if (fx.strParentBone.Length == 0)
 				{
-					effect2.ࡊ = new FXScript[1];
-					effect2.ࡊ[0] = (FXScript)Instantiate(fx);
-					effect2.ࡊ[0].transform.parent = transform;
-					effect2.ࡊ[0].transform.localPosition = Vector3.zero;
-					effect2.ࡊ[0].transform.localRotation = Quaternion.identity;
+					effect2.m_FX = new FXScript[1];
+					effect2.m_FX[0] = (FXScript)Instantiate(fx);
+					effect2.m_FX[0].transform.parent = transform;
+					effect2.m_FX[0].transform.localPosition = Vector3.zero;
+					effect2.m_FX[0].transform.localRotation = Quaternion.identity;
 				}
 				else
 				{
@@ -2515,16 +2523,16 @@ public class Human : Attacker
 					// its own FX instance, and missing bones leave null slots.
 					string [] splitEffect = fx.strParentBone.Split('/');
 
-					effect2.ࡊ = new FXScript[splitEffect.Length];
+					effect2.m_FX = new FXScript[splitEffect.Length];
 					for (int nEffIndex = 0; nEffIndex < splitEffect.Length; ++nEffIndex)
 					{
 						Transform v = FindBone(splitEffect[nEffIndex]);
 						if (v != null)
 						{
-							effect2.ࡊ[nEffIndex] = (FXScript)Instantiate(fx);
-							effect2.ࡊ[nEffIndex].transform.parent = v;
-							effect2.ࡊ[nEffIndex].transform.localPosition = Vector3.zero;
-							effect2.ࡊ[nEffIndex].transform.localRotation = Quaternion.identity;
+							effect2.m_FX[nEffIndex] = (FXScript)Instantiate(fx);
+							effect2.m_FX[nEffIndex].transform.parent = v;
+							effect2.m_FX[nEffIndex].transform.localPosition = Vector3.zero;
+							effect2.m_FX[nEffIndex].transform.localRotation = Quaternion.identity;
 						}
 					}
 				}
@@ -2552,9 +2560,9 @@ public class Human : Attacker
 			transform.localScale *= fScale;
 		}
 		
-		if (DataManager.GetSkillEffect(skill, DataManager.cki) != 0.0f)
+		if (DataManager.GetSkillEffect(skill, DataManager.m_nEF_ATTRANGE_UP) != 0.0f)
 		{
-			fAttRangeUp = (int)GetEffect(DataManager.cki);
+			fAttRangeUp = (int)GetEffect(DataManager.m_nEF_ATTRANGE_UP);
 		}
 
 		if ( DataManager.GetSkillEffect(skill, DataManager.clj) != 0.0f)
@@ -2603,32 +2611,32 @@ public class Human : Attacker
 			}
 		}
 		
-		if (DataManager.GetSkillEffect( skill, DataManager.ckz ) != 0.0f ||
+		if (DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILLAP_UP_RATE ) != 0.0f ||
 		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILLAP_UP ) != 0.0f ||
-		    DataManager.GetSkillEffect( skill, DataManager.cla ) != 0.0f ||
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL1_AP_UP ) != 0.0f ||
 		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL2_AP_UP ) != 0.0f ||
 		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL3_AP_UP ) != 0.0f ||
-		    DataManager.GetSkillEffect( skill, DataManager.clb ) != 0.0f ||
-		    DataManager.GetSkillEffect( skill, DataManager.clc ) != 0.0f ||
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL1_AP_UP_RATE ) != 0.0f ||
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL2_AP_UP_RATE ) != 0.0f ||
 		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL3_AP_UP_RATE ) != 0.0f )
 		{
 			// The cached skill bonuses are totals over every active effect, not only this skill.
 			// Percent values are stored as fractions.
-			fSkillAPUpRate = GetEffect( DataManager.ckz ) * 0.01f;
+			fSkillAPUpRate = GetEffect( DataManager.m_nEF_SKILLAP_UP_RATE ) * 0.01f;
 			fSkillAPUp = GetEffect( DataManager.m_nEF_SKILLAP_UP );
-			fSkillAPUps[ 0 ] = GetEffect( DataManager.cla );
+			fSkillAPUps[ 0 ] = GetEffect( DataManager.m_nEF_SKILL1_AP_UP );
 			fSkillAPUps[ 1 ] = GetEffect( DataManager.m_nEF_SKILL2_AP_UP );
 			fSkillAPUps[ 2 ] = GetEffect( DataManager.m_nEF_SKILL3_AP_UP );
-			fSkillAPUpRates[ 0 ] = GetEffect( DataManager.clb ) * 0.01f;
-			fSkillAPUpRates[ 1 ] = GetEffect( DataManager.clc ) * 0.01f;
+			fSkillAPUpRates[ 0 ] = GetEffect( DataManager.m_nEF_SKILL1_AP_UP_RATE ) * 0.01f;
+			fSkillAPUpRates[ 1 ] = GetEffect( DataManager.m_nEF_SKILL2_AP_UP_RATE ) * 0.01f;
 			fSkillAPUpRates[ 2 ] = GetEffect( DataManager.m_nEF_SKILL3_AP_UP_RATE ) * 0.01f;
 		}
 		
 		if( DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL_DP_UP ) != 0.0f ||
-		    DataManager.GetSkillEffect( skill, DataManager.ckm ) != 0.0f )
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_SKILL_DP_UP_RATE ) != 0.0f )
 		{
 			fSkillDPUp = GetEffect( DataManager.m_nEF_SKILL_DP_UP );
-			fSkillDPUpRate = GetEffect( DataManager.ckm ) * 0.01f;
+			fSkillDPUpRate = GetEffect( DataManager.m_nEF_SKILL_DP_UP_RATE ) * 0.01f;
 		}
 		
 		if( DataManager.GetSkillEffect( skill, DataManager.m_nEF_DP_UP ) != 0.0f ||
@@ -2638,15 +2646,15 @@ public class Human : Attacker
 		}
 		
 		if( DataManager.GetSkillEffect( skill, DataManager.m_nEF_AP_UP ) != 0.0f ||
-		    DataManager.GetSkillEffect( skill, DataManager.ckj ) != 0.0f || 
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_AP_UP_RATE ) != 0.0f || 
 		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_AP_UP_INT ) != 0.0f )
 		{
 			UpdateATT();
 		}
 
-		if (DataManager.GetSkillEffect( skill, DataManager.ckh ) != 0.0f )
+		if (DataManager.GetSkillEffect( skill, DataManager.m_nEF_CRITICAL_CHANCE_RATE ) != 0.0f )
 		{
-			nCritcalChanceRate = (int)GetEffect(DataManager.ckh);
+			nCritcalChanceRate = (int)GetEffect(DataManager.m_nEF_CRITICAL_CHANCE_RATE);
 			DataManager.DebugLog( "[add] EF_CRITICAL_CHANCE_RATE : " + nCritcalChanceRate );
 		}
 
@@ -2655,9 +2663,9 @@ public class Human : Attacker
 			fCritcalDamUp = GetEffect(DataManager.m_nEF_CRITICAL_DAMAGE_UP);
 		}
 		
-		if (DataManager.GetSkillEffect( skill, DataManager.cld ) != 0.0f)
+		if (DataManager.GetSkillEffect( skill, DataManager.m_nEF_CRITICAL_DAMAGE_UP_RATE ) != 0.0f)
 		{
-			fCritcalDamUpRate = GetEffect(DataManager.cld) * 0.01f;
+			fCritcalDamUpRate = GetEffect(DataManager.m_nEF_CRITICAL_DAMAGE_UP_RATE) * 0.01f;
 		}
 
 		float eleHPRatePercentage = DataManager.GetSkillEffect( skill, DataManager.ࠅࡥ );
@@ -2673,7 +2681,7 @@ public class Human : Attacker
 				addHP = (int)(addHP * Mathf.Max(0f, 1f - subIncreaseHP / 100f));
 			}
 
-			if (bBoss == false && GetEffect(DataManager.cmd) > 0.0f)
+			if (bBoss == false && GetEffect(DataManager.m_nEF_CHANGE_HEAL_STATE) > 0.0f)
 			{
 				addHP = -addHP;
 			}
@@ -2705,7 +2713,7 @@ public class Human : Attacker
 				addHP = (int)(addHP * Mathf.Max(0f, 1f - subIncreaseHP / 100f));
 			}
 			
-			if (bBoss == false && GetEffect(DataManager.cmd) > 0.0f)
+			if (bBoss == false && GetEffect(DataManager.m_nEF_CHANGE_HEAL_STATE) > 0.0f)
 			{
 				addHP = -addHP;
 			}
@@ -2724,7 +2732,7 @@ public class Human : Attacker
 			}
 		}
 
-		float fProtector1 = DataManager.GetSkillEffect(skill, DataManager.ckv);		// static value
+		float fProtector1 = DataManager.GetSkillEffect(skill, DataManager.m_nEF_PROTECTIVE);		// static value
 		if( fProtector1 != 0.0f )
 		{
 			// A flat shield replaces any percent shield. The percent branch below first clears
@@ -2734,7 +2742,7 @@ public class Human : Attacker
 			nProtective = (int)fProtector1;
 		}
 
-		float fProtector2 = DataManager.GetSkillEffect(skill, DataManager.ckw);		//rate%
+		float fProtector2 = DataManager.GetSkillEffect(skill, DataManager.m_nEF_PROTECTIVE_HP);		//rate%
 		if( fProtector2 != 0.0f )
 		{
 			RemoveProtective();
@@ -2824,7 +2832,7 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ i ];
-			value += DataManager.GetSkillEffect( effect.elk, nIndex );
+			value += DataManager.GetSkillEffect( effect.nSkillIndex, nIndex );
 		}
 		
 		return value;
@@ -2836,7 +2844,7 @@ public class Human : Attacker
 		{
 			stSkillData skill;
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ i ];
-			if( DataManager.GetSkillData( effect.elk, out skill ) == true )
+			if( DataManager.GetSkillData( effect.nSkillIndex, out skill ) == true )
 			{
 				if( skill.nSkillType == DataManager.GetStringDefine( "SK_DEBUFF" ) )
 				{
@@ -2852,10 +2860,10 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect2 = (stSkillEffect)listSkillEffect[ i ];
-			int nSkillIndex = effect2.elk;
-			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.ckv ) != 0.0f )
+			int nSkillIndex = effect2.nSkillIndex;
+			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.m_nEF_PROTECTIVE ) != 0.0f )
 			{
-				effect2.ࣀ = 0.0f;
+				effect2.mStayTime = 0.0f;
 				listSkillEffect[i] = effect2;
 				nProtective = 0;
 			}
@@ -2867,11 +2875,11 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect2 = (stSkillEffect)listSkillEffect[ i ];
-			int nSkillIndex = effect2.elk;
+			int nSkillIndex = effect2.nSkillIndex;
 			
-			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.ckw ) != 0.0f )
+			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.m_nEF_PROTECTIVE_HP ) != 0.0f )
 			{
-				effect2.ࣀ = 0.0f;
+				effect2.mStayTime = 0.0f;
 				listSkillEffect[i] = effect2;
 				nProtective = 0;
 			}
@@ -2883,12 +2891,12 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect2 = (stSkillEffect)listSkillEffect[ i ];
-			int nSkillIndex = effect2.elk;
+			int nSkillIndex = effect2.nSkillIndex;
 			
-			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.cka ) != 0.0f )
+			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.m_nEF_STUN ) != 0.0f )
 			{
-				effect2.ࣀ = fLifeTime;
-				effect2.eln = MainController.curTime;
+				effect2.mStayTime = fLifeTime;
+				effect2.fStartTime = MainController.curTime;
 				listSkillEffect[i] = effect2;
 			}
 		}
@@ -2899,12 +2907,12 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect2 = (stSkillEffect)listSkillEffect[ i ];
-			int nSkillIndex = effect2.elk;
+			int nSkillIndex = effect2.nSkillIndex;
 
 			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.m_nEF_KNOCKDOWN ) != 0.0f )
 			{
-				effect2.ࣀ = fLifeTime;
-				effect2.eln = MainController.curTime;
+				effect2.mStayTime = fLifeTime;
+				effect2.fStartTime = MainController.curTime;
 				listSkillEffect[i] = effect2;
 			}
 		}
@@ -2919,9 +2927,9 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect2 = (stSkillEffect)listSkillEffect[ i ];
-			int nSkillIndex = effect2.elk;
+			int nSkillIndex = effect2.nSkillIndex;
 			
-			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.cka ) != 0.0f )
+			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.m_nEF_STUN ) != 0.0f )
 			{
 				// Removing while indexing forward skips the next entry.
 				listSkillEffect.Remove( effect2 );
@@ -2935,7 +2943,7 @@ public class Human : Attacker
 		for( int i = 0; i < listSkillEffect.Count; i++ )
 		{
 			stSkillEffect effect2 = (stSkillEffect)listSkillEffect[ i ];
-			int nSkillIndex = effect2.elk;
+			int nSkillIndex = effect2.nSkillIndex;
 			
 			if( DataManager.GetSkillEffect( nSkillIndex, DataManager.m_nEF_KNOCKBACK ) != 0.0f )
 			{
@@ -2967,13 +2975,13 @@ public class Human : Attacker
 
 			// An effect expires once the time passes eln + ࣀ. Refreshing an effect resets eln, and
 			// the remove helpers set ࣀ to 0, so those entries expire on the next update.
-			if( MainController.curTime > effect.eln + effect.ࣀ )
+			if( MainController.curTime > effect.fStartTime + effect.mStayTime )
 			{
-				if( effect.elo.Length > 0 && effect.elo != "NONE" )
+				if( effect.mStrVal.Length > 0 && effect.mStrVal != "NONE" )
 				{
 					// An expired effect can spawn its end FX from elo before its attached FX in ࡊ
 					// are destroyed.
-					FXScript fxPrefab = MainController.dataMgr.LoadFX( effect.elo );
+					FXScript fxPrefab = MainController.dataMgr.LoadFX( effect.mStrVal );
 					if( fxPrefab != null )
 					{
 						FXScript fx = ( FXScript )Instantiate( fxPrefab );
@@ -2983,18 +2991,18 @@ public class Human : Attacker
 					}
 				}
 
-				if( effect.ࡊ != null )
+				if( effect.m_FX != null )
 				{
-					for( int j = 0; j < effect.ࡊ.Length; ++j )
+					for( int j = 0; j < effect.m_FX.Length; ++j )
 					{
-						if( effect.ࡊ[ j ] != null && effect.ࡊ[ j ].gameObject != null )
+						if( effect.m_FX[ j ] != null && effect.m_FX[ j ].gameObject != null )
 						{
-							Destroy( effect.ࡊ[ j ].gameObject );
+							Destroy( effect.m_FX[ j ].gameObject );
 						}
 					}
 				}
 
-				if( bKnockDown == true && DataManager.GetSkillEffect( effect.elk, DataManager.m_nEF_KNOCKDOWN ) != 0.0f )
+				if( bKnockDown == true && DataManager.GetSkillEffect( effect.nSkillIndex, DataManager.m_nEF_KNOCKDOWN ) != 0.0f )
 				{
 					if( GetHP() > 0 )
 					{
@@ -3021,7 +3029,7 @@ public class Human : Attacker
 					}
 				}
 				
-				if( DataManager.GetSkillEffect( effect.elk, DataManager.m_nEF_KNOCKBACK ) != 0.0f && GetHP() > 0 && GetAniState() == Attacker.ࢫ)
+				if( DataManager.GetSkillEffect( effect.nSkillIndex, DataManager.m_nEF_KNOCKBACK ) != 0.0f && GetHP() > 0 && GetAniState() == Attacker.ࢫ)
 				{
 					vecTarget = transform.position;
 					if ( bFreeze == false && anim != null && anim[0] != null)
@@ -3034,7 +3042,7 @@ public class Human : Attacker
 					}
 				}
 				
-				if( bStun == true && DataManager.GetSkillEffect( effect.elk, DataManager.cka ) != 0.0f )
+				if( bStun == true && DataManager.GetSkillEffect( effect.nSkillIndex, DataManager.m_nEF_STUN ) != 0.0f )
 				{
 					if( GetHP() > 0 )
 					{
@@ -3044,13 +3052,13 @@ public class Human : Attacker
 					EnableNavMesh();
 				}
 				
-				if (bFreeze == true && DataManager.GetSkillEffect( effect.elk, DataManager.m_nEF_FREEZE ) != 0.0f )
+				if (bFreeze == true && DataManager.GetSkillEffect( effect.nSkillIndex, DataManager.m_nEF_FREEZE ) != 0.0f )
 				{
 					UnFreeze();
 					EnableNavMesh();
 				}
 				
-				if( DataManager.GetSkillEffect( effect.elk, DataManager.ckn ) != 0.0f )
+				if( DataManager.GetSkillEffect( effect.nSkillIndex, DataManager.ckn ) != 0.0f )
 				{
 					DataManager.DebugLog("Before Remove Charm: " + bdw);
 					if (nHumanControlType >= 14 &&
@@ -3094,7 +3102,7 @@ public class Human : Attacker
 					SetMeshColor(new Color(0.5f, 0.5f, 0.5f, 1f));
 				}
 				
-				int nRemoveSkillIndex = effect.elk;
+				int nRemoveSkillIndex = effect.nSkillIndex;
 				
 				// Removal matches by value, so the effect struct must be the one just read from
 				// the list.
@@ -3112,9 +3120,9 @@ public class Human : Attacker
 					transform.localScale = new Vector3(fOriginalScale, fOriginalScale, fOriginalScale);
 				}
 				
-				if(DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cki) != 0.0f)
+				if(DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_ATTRANGE_UP) != 0.0f)
 				{
-					fAttRangeUp = (int)GetEffect(DataManager.cki);
+					fAttRangeUp = (int)GetEffect(DataManager.m_nEF_ATTRANGE_UP);
 				}
 				
 				if( bdv == E_ATTACKER_TYPE.eAT_PLAYER )
@@ -3135,22 +3143,22 @@ public class Human : Attacker
 					}
 				}
 				
-				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ckz ) != 0.0f ||
+				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILLAP_UP_RATE ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILLAP_UP ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.cla ) != 0.0f ||
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL1_AP_UP ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL2_AP_UP ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL3_AP_UP ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.clb ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.clc ) != 0.0f ||
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL1_AP_UP_RATE ) != 0.0f ||
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL2_AP_UP_RATE ) != 0.0f ||
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL3_AP_UP_RATE ) != 0.0f )
 				{
-					fSkillAPUpRate = GetEffect( DataManager.ckz ) * 0.01f;
+					fSkillAPUpRate = GetEffect( DataManager.m_nEF_SKILLAP_UP_RATE ) * 0.01f;
 					fSkillAPUp = GetEffect( DataManager.m_nEF_SKILLAP_UP );
-					fSkillAPUps[ 0 ] = GetEffect( DataManager.cla );
+					fSkillAPUps[ 0 ] = GetEffect( DataManager.m_nEF_SKILL1_AP_UP );
 					fSkillAPUps[ 1 ] = GetEffect( DataManager.m_nEF_SKILL2_AP_UP );
 					fSkillAPUps[ 2 ] = GetEffect( DataManager.m_nEF_SKILL3_AP_UP );
-					fSkillAPUpRates[ 0 ] = GetEffect( DataManager.clb ) * 0.01f;
-					fSkillAPUpRates[ 1 ] = GetEffect( DataManager.clc ) * 0.01f;
+					fSkillAPUpRates[ 0 ] = GetEffect( DataManager.m_nEF_SKILL1_AP_UP_RATE ) * 0.01f;
+					fSkillAPUpRates[ 1 ] = GetEffect( DataManager.m_nEF_SKILL2_AP_UP_RATE ) * 0.01f;
 					fSkillAPUpRates[ 2 ] = GetEffect( DataManager.m_nEF_SKILL3_AP_UP_RATE ) * 0.01f;
 				}
 
@@ -3167,10 +3175,10 @@ public class Human : Attacker
 				}
 				
 				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL_DP_UP ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ckm ) != 0.0f )
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SKILL_DP_UP_RATE ) != 0.0f )
 				{
 					fSkillDPUp = GetEffect( DataManager.m_nEF_SKILL_DP_UP );
-					fSkillDPUpRate = GetEffect( DataManager.ckm ) * 0.01f;
+					fSkillDPUpRate = GetEffect( DataManager.m_nEF_SKILL_DP_UP_RATE ) * 0.01f;
 				}
 				
 				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_DP_UP ) != 0.0f ||
@@ -3180,15 +3188,15 @@ public class Human : Attacker
 				}
 				
 				if( DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_AP_UP ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ckj ) != 0.0f || 
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_AP_UP_RATE ) != 0.0f || 
 				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_AP_UP_INT ) != 0.0f )
 				{
 					UpdateATT();
 				}
 
-				if (DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ckh ) != 0.0f)
+				if (DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_CRITICAL_CHANCE_RATE ) != 0.0f)
 				{
-					nCritcalChanceRate = (int)GetEffect( DataManager.ckh );
+					nCritcalChanceRate = (int)GetEffect( DataManager.m_nEF_CRITICAL_CHANCE_RATE );
 					DataManager.DebugLog( "[remove] EF_CRITICAL_CHANCE_RATE : " + nCritcalChanceRate );
 				}
 				
@@ -3197,9 +3205,9 @@ public class Human : Attacker
 					fCritcalDamUp = GetEffect(DataManager.m_nEF_CRITICAL_DAMAGE_UP);
 				}
 				
-				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cld) != 0.0f)
+				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_CRITICAL_DAMAGE_UP_RATE) != 0.0f)
 				{
-					fCritcalDamUpRate = GetEffect(DataManager.cld) * 0.01f;
+					fCritcalDamUpRate = GetEffect(DataManager.m_nEF_CRITICAL_DAMAGE_UP_RATE) * 0.01f;
 				}
 				
 				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_KNOCKBACK) != 0.0f)
@@ -3214,12 +3222,12 @@ public class Human : Attacker
 					EnableNavMesh();
 				}
 
-				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.ckv) != 0.0f )
+				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_PROTECTIVE) != 0.0f )
 				{
 					nProtective = 0;
 				}
 				
-				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.ckw) != 0.0f)
+				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_PROTECTIVE_HP) != 0.0f)
 				{
 					nProtective = 0;
 				}
@@ -3230,9 +3238,9 @@ public class Human : Attacker
 			
 			// A nonzero ell ticks once every ࡼ seconds. A positive ell is damage and a negative
 			// ell is healing, because DotDamage subtracts it.
-			if( effect.ell != 0 )
+			if( effect.nEffectValue != 0 )
 			{
-				if( MainController.curTime > effect.ࢱ + effect.ࡼ )
+				if( MainController.curTime > effect.fStartTime + effect.ࡼ )
 				{
 					bool bSend = false;
 					if (nHumanControlType > 0 &&
@@ -3240,11 +3248,11 @@ public class Human : Attacker
 					{
 						bSend = true;
 					}
-					DotDamage( effect.ell, bSend );
+					DotDamage( effect.nEffectValue, bSend );
 					
 					// stSkillEffect is copied out of the list, so the new tick time has to be
 					// written back.
-					effect.ࢱ = MainController.curTime;
+					effect.fStartTime = MainController.curTime;
 					listSkillEffect[i] = effect;
 				}
 			}

@@ -112,6 +112,49 @@ public class InvasionManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>The invasion this player's dominion is under, as the dominion-war packet gave it.</summary>
+	public class InvasionInfo
+	{
+		public string strInvaderUserID = string.Empty;
+
+		public string strInvaderNickname = string.Empty;
+
+		public int im_nDominionUniqueID;
+
+		public bool im_bDefenceSuccess;
+	}
+
+	public static InvasionInfo myInvasionInfo = new InvasionInfo();
+
+	/// <summary>The land the invader attacks from, and the reinforcement land (0 while the land is
+	/// held here).</summary>
+	public int invaderLandIndex;
+
+	public int invaderReinforcement;
+
+	/// <summary>The account of the dominion's owner being invaded.</summary>
+	public string invaderAccount = string.Empty;
+
+	public bool isMyDominion;
+
+	/// <summary>Outcome of the delegated battle: 1 when the winner is the player's character, and the
+	/// number of adjutants lost.</summary>
+	public int winnerChar;
+
+	public int deadAdjutantCout;
+
+	/// <summary>The land an invasion is started on, whether invading is allowed, and the land's
+	/// name.</summary>
+	public int TargetLandIndex;
+
+	public bool EnableInvasion;
+
+	public string InvasionLandName = string.Empty;
+
+	// Other names the code reads the same values under.
+	public string InvaderUID { get { return myInvasionInfo.strInvaderUserID; } set { myInvasionInfo.strInvaderUserID = value; } }
+	public string invaderNickName { get { return myInvasionInfo.strInvaderNickname; } set { myInvasionInfo.strInvaderNickname = value; } }
+
 	public string[] InfoStrings;
 
 	public int InfoStringIndex;
@@ -120,7 +163,7 @@ public class InvasionManager : MonoBehaviour
 
 	public int StatueIndex;
 
-	private static InvasionManager instance;
+	public static InvasionManager instance;
 
 	private string defender;
 
@@ -247,13 +290,13 @@ public class InvasionManager : MonoBehaviour
 		this.value1 = 0;
 		this.value2 = 0;
 		this.invasionFlag = false;
-		if (DataManager.Instance.MyUserData == null)
+		if (DataManager.MyUserData == null)
 		{
 			return;
 		}
 		// DateTime.MinValue and an empty string are what the stored user data holds once no
 		// invasion is active.
-		DataManager.Instance.MyUserData.InvasionTime = DateTime.MinValue;
-		DataManager.Instance.MyUserData.InvasionJson = string.Empty;
+		DataManager.MyUserData.InvasionTime = DateTime.MinValue;
+		DataManager.MyUserData.InvasionJson = string.Empty;
 	}
 }

@@ -226,7 +226,7 @@ public class InventoryScene : UIController
 		if (itemList == null)
 			return removed;
 
-		ArrayList inven = DataManager.account.arrayInvenEquip;
+		ArrayList inven = DataManager.account.arrItem;
 
 		for (int i = inven.Count - 1; i >= 0; i--)
 		{
@@ -294,7 +294,7 @@ public class InventoryScene : UIController
 		case EStartState.ADJUTANT_INFO:
 			SelectTab(0);
 			// The newest adjutant (the one just made) is shown.
-			ArrayList adjutants = new ArrayList(DataManager.account.listAdjutant);
+			ArrayList adjutants = new ArrayList(DataManager.account.m_listAdjutant);
 			if (adjutants != null && adjutants.Count > 0)
 				CreateAdjutantInfoSelected((stAdjutant)adjutants[adjutants.Count - 1]);
 			break;
@@ -345,7 +345,7 @@ public class InventoryScene : UIController
 			m_SelectAdjutant.RegisterCallback(OnClickAdjutantItem, null);
 		}
 		if (m_SelectAdjutant != null)
-			m_SelectAdjutant.MakeList(new ArrayList(DataManager.account.listAdjutant), true);
+			m_SelectAdjutant.MakeList(new ArrayList(DataManager.account.m_listAdjutant), true);
 	}
 
 	/// <summary>
@@ -447,7 +447,7 @@ public class InventoryScene : UIController
 			m_SelectAdjutantEquip = NGUITools.AddChild(nguiWidget.selectAdjutantEquipPlace.gameObject, nguiWidget.selectAdjutantEquipPrefab).GetComponent<NGUISelectAdjutantEquip>();
 		}
 		if (m_SelectAdjutantEquip != null)
-			m_SelectAdjutantEquip.MakeList(new ArrayList(DataManager.inventory.adjutantItems));
+			m_SelectAdjutantEquip.MakeList(new ArrayList(DataManager.inventory.arrAdjutantItem));
 	}
 
 	/// <summary>
@@ -485,7 +485,7 @@ public class InventoryScene : UIController
 			return;
 
 		List<object> list = new List<object>();
-		ArrayList inven = DataManager.account.arrayInvenEquip;
+		ArrayList inven = DataManager.account.arrItem;
 		for (int i = 0; i < inven.Count; i++)
 		{
 			stItem item = (stItem)inven[i];
@@ -493,6 +493,7 @@ public class InventoryScene : UIController
 			data.item = item;
 			DataManager.GetItemList(item.nItemID, out data.itemInfo);
 			data.isEquiping = IsEquipped(item);
+			data.scene = gameObject;
 			list.Add(data);
 		}
 		nguiWidget.itemScrollView.setData(list, keepPosition, true);
@@ -550,7 +551,7 @@ public class InventoryScene : UIController
 			DataManager.account.arrayUnit[pos] = item;
 		}
 
-		ArrayList inven = DataManager.account.arrayInvenEquip;
+		ArrayList inven = DataManager.account.arrItem;
 		for (int i = 0; i < inven.Count; i++)
 		{
 			if (((stItem)inven[i]).ID == item.ID)

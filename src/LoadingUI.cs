@@ -41,7 +41,7 @@ public class LoadingUI : UIController
 
 	public override void Awake()
 	{
-		eState = E_SCENE.eSCENE_LOADING;
+		m_eSceneType = E_SCENE.eSCENE_LOADING;
 
 		InitLocalize();
 

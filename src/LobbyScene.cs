@@ -7,6 +7,10 @@ using UnityEngine;
 
 public class LobbyScene : UIController
 {
+	private UIController uiScene { get { return childController; } set { childController = value; } }
+	public UIController CurrPanel { get { return childController; } set { childController = value; } }
+	public UIController m_CurrentScene { get { return childController; } set { childController = value; } }
+	public UIController baseScript { get { return childController; } set { childController = value; } }
 	public const int BTN_STATE_CHAR = -100;
 	public const int BTN_STATE_INVEN = -200;
 	public const int BTN_STATE_ADJUTANT_PVP = -300;
@@ -297,7 +301,7 @@ public class LobbyScene : UIController
 		uiLoading = (LoadingUI)Instantiate(MainController.Instance.uiScenePrefab[8], new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
 		DontDestroyOnLoad(gameObject);
 		DataManager.DebugLog("LobbyScene Awake");
-        _CurrentScene = E_SCENE.eSCENE_LOBBY;
+        m_eSceneType = E_SCENE.eSCENE_LOBBY;
 		SetActiveButton();        
 		InitLocalize();
 		UpdateStarting();
@@ -312,7 +316,7 @@ public class LobbyScene : UIController
 		}
 		else
 		{
-			nguiWidget.profileImage.SetMaterial(DataManager.CheckSelectedChar.characterCode);
+			nguiWidget.profileImage.SetMaterial(DataManager.CheckSelectedChar.strKey);
 		}
 
 		IAP.init("YOUR_IAP_PUBLIC_KEY", DataManager.WWW_STRING_MARKET_URL);
@@ -533,7 +537,7 @@ public class LobbyScene : UIController
 		if(DataManager.CheckSelectedChar == null) {
 			GotoCreateChar(null);
 		} else {
-			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
+			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
 
 			InitPlayers();
 			UpdateCharInfo();
@@ -596,18 +600,18 @@ public class LobbyScene : UIController
 
 	IEnumerator SetAllTutorialComplete()
 	{
-		for(int i = 0;i < DataManager.AccountData.DataTutorial.Length;i++)
+		for(int i = 0;i < DataManager.AccountData.tutorials.Length;i++)
 		{
 			if(i == 9 
 			   || i >= 15
-			   || i >= DataManager.AccountData.DataTutorial.Length)
+			   || i >= DataManager.AccountData.tutorials.Length)
 				continue;
 			
-			if(DataManager.AccountData.DataTutorial[i] == 0)
+			if(DataManager.AccountData.tutorials[i] == 0)
 			{
 				int tutorialIndex = i;
 				MainController.dataMgr.SCV_SetTutorial(tutorialIndex, delegate( WWWProxy networkInfo ) { 
-					DataManager.AccountData.DataTutorial[tutorialIndex] = 1;
+					DataManager.AccountData.tutorials[tutorialIndex] = 1;
 				});
 			}
 			
@@ -620,8 +624,8 @@ public class LobbyScene : UIController
 			return;
 		}
 		
-		if(DataManager.AccountData.DataTutorial[1] == 0) {
-			DataManager.AccountData.DataTutorial[1] = 1;
+		if(DataManager.AccountData.tutorials[1] == 0) {
+			DataManager.AccountData.tutorials[1] = 1;
 		}
 		
 		TutorialUIManager.Instance.Init(nguiWidget.tutorialDialogPlace.gameObject);
@@ -642,17 +646,17 @@ public class LobbyScene : UIController
 		}
 		if(!TutorialUIManager.Instance.IsCompletedTutorial(4)) {
 			TutorialUIManager.Instance.BeginTutorial(4);
-			if(	(int)DataManager.CheckSelectedChar.CurChapterProgress == 1 && 
-				(int)DataManager.CheckSelectedChar.CurStageProgress > 1) {
+			if(	(int)DataManager.CheckSelectedChar.nEpisodeLevel == 1 && 
+				(int)DataManager.CheckSelectedChar.nStageLevel > 1) {
 				TutorialUIManager.Instance.NextStage();
 				return;
 			}
 		}
 		else if(!TutorialUIManager.Instance.IsCompletedTutorial(5)) {
 			TutorialUIManager.Instance.BeginTutorial(5);
-			if((int)DataManager.CheckSelectedChar.CurChapterProgress == 1 
-			   && (int)DataManager.CheckSelectedChar.CurStageProgress > 2
-			   && (int)DataManager.CheckSelectedChar.SkillPoint > 0)
+			if((int)DataManager.CheckSelectedChar.nEpisodeLevel == 1 
+			   && (int)DataManager.CheckSelectedChar.nStageLevel > 2
+			   && (int)DataManager.CheckSelectedChar.nSkillPoint > 0)
 			{
 				TutorialUIManager.Instance.NextStage();
 				return;
@@ -666,8 +670,8 @@ public class LobbyScene : UIController
 			}
 			if(!TutorialUIManager.Instance.IsCompletedTutorial(7)) {
 				TutorialUIManager.Instance.BeginTutorial(7);
-				if((int)DataManager.CheckSelectedChar.CurChapterProgress == 1 
-				   && (int)DataManager.CheckSelectedChar.CurStageProgress > 3)
+				if((int)DataManager.CheckSelectedChar.nEpisodeLevel == 1 
+				   && (int)DataManager.CheckSelectedChar.nStageLevel > 3)
 				{
 					TutorialUIManager.Instance.NextStage();
 					return;
@@ -675,8 +679,8 @@ public class LobbyScene : UIController
 			}
 			else if(!TutorialUIManager.Instance.IsCompletedTutorial(10)) {
 				TutorialUIManager.Instance.BeginTutorial(10);
-				if((int)DataManager.CheckSelectedChar.CurChapterProgress == 1 
-				   && (int)DataManager.CheckSelectedChar.CurStageProgress > 5)
+				if((int)DataManager.CheckSelectedChar.nEpisodeLevel == 1 
+				   && (int)DataManager.CheckSelectedChar.nStageLevel > 5)
 				{
 					TutorialUIManager.Instance.NextStage();
 					return;
@@ -684,8 +688,8 @@ public class LobbyScene : UIController
 			}
 			else if(!TutorialUIManager.Instance.IsCompletedTutorial(11)) {
 				TutorialUIManager.Instance.BeginTutorial(11);
-				if((int)DataManager.CheckSelectedChar.CurChapterProgress > 1 
-				   && (int)DataManager.CheckSelectedChar.CurStageProgress >= 1
+				if((int)DataManager.CheckSelectedChar.nEpisodeLevel > 1 
+				   && (int)DataManager.CheckSelectedChar.nStageLevel >= 1
 				   && DataManager.AccountData.SelectedAdjutantIndexList[0] >= 3)
 				{
 					TutorialUIManager.Instance.NextStage();
@@ -722,7 +726,7 @@ public class LobbyScene : UIController
 		   && !TutorialUIManager.Instance.IsCompletedTutorial(12)
 		   ) 
 		{
-			if((int)DataManager.CheckSelectedChar.CurChapterProgress == 2 && (int)DataManager.CheckSelectedChar.CurStageProgress > 1)
+			if((int)DataManager.CheckSelectedChar.nEpisodeLevel == 2 && (int)DataManager.CheckSelectedChar.nStageLevel > 1)
 			{
 				TutorialUIManager.Instance.BeginTutorial(12);
 				TutorialUIManager.Instance.NextStage();
@@ -735,7 +739,7 @@ public class LobbyScene : UIController
 		   )
 		{
 			bool bComplete = true;
-			foreach(stDominionLand dominionLand in DataManager.AccountData.DominionInfo.dominionLandList) {
+			foreach(stDominionLand dominionLand in DataManager.AccountData.sDominion.dominionLandList) {
 				if(dominionLand.nLandIndex == 0) {
 					bComplete = false;
 					break;
@@ -751,7 +755,7 @@ public class LobbyScene : UIController
 		
 		if(!TutorialUIManager.Instance.IsTutorial() 
 		   && !TutorialUIManager.Instance.IsCompletedTutorial(16)
-		   && DataManager.AccountData.ItemAdjutantList.Count > 0
+		   && DataManager.AccountData.arrAdjutantItem.Count > 0
 		   ) 
 		{
 			TutorialUIManager.Instance.BeginTutorial(16);
@@ -763,9 +767,9 @@ public class LobbyScene : UIController
 	
 	public static bool CheckItemPromotion(out int _promotedItemIndex)
 	{
-		for (int j = 0; j < DataManager.CheckSelectedChar.characterItems.Length; j++)
+		for (int j = 0; j < DataManager.CheckSelectedChar.curEquip.Length; j++)
 		{
-			stItem itemInfo = DataManager.CheckSelectedChar.characterItems[j];
+			stItem itemInfo = DataManager.CheckSelectedChar.curEquip[j];
 
 			bool _promotedItem = true;
 			
@@ -787,7 +791,7 @@ public class LobbyScene : UIController
 					break;
 				}
 
-                if ((int)DataManager.CheckSelectedChar.characterLevel < itemList.nNeedLevel)
+                if ((int)DataManager.CheckSelectedChar.nLevel < itemList.nNeedLevel)
 				{
 					_promotedItem = false;
 					break;
@@ -1013,8 +1017,8 @@ public class LobbyScene : UIController
 			}
 		}
 
-		playerList = new Player[DataManager.AccountData.CharacterList.Count];
-		selectedChars = new string[3]{ DataManager.AccountData.SelectedCharacterCodeList[0], DataManager.AccountData.SelectedCharacterCodeList[1], DataManager.AccountData.SelectedCharacterCodeList[2] };
+		playerList = new Player[DataManager.AccountData.arrChar.Count];
+		selectedChars = new string[3]{ DataManager.AccountData.SelectedPlayerCharIds[0], DataManager.AccountData.SelectedPlayerCharIds[1], DataManager.AccountData.SelectedPlayerCharIds[2] };
 
 		for(int i = 0; i < selectedChars.Length; i++) {
 			if(i == 0) {
@@ -1024,7 +1028,7 @@ public class LobbyScene : UIController
 					continue;
 				}
 				
-				stCharacter main = (stCharacter)DataManager.AccountData.CharacterList[nCharSlot];
+				stCharacter main = (stCharacter)DataManager.AccountData.arrChar[nCharSlot];
 				
 				string resourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", main.strKey, "parts_", main.nGrade);
 				
@@ -1403,7 +1407,7 @@ public class LobbyScene : UIController
 			UpdateSelectedChar();
 			
 			DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
+			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
 
 			UpdateCharInfo();
 			
@@ -1482,9 +1486,9 @@ public class LobbyScene : UIController
 			{
 			case E_ERROR_TYPE.SUCCESS:
 				{
-					DataManager.AccountData.SelectedCharacterCodeList[0] = selectedChars[0];
-					DataManager.AccountData.SelectedCharacterCodeList[1] = selectedChars[1];
-					DataManager.AccountData.SelectedCharacterCodeList[2] = selectedChars[2];
+					DataManager.AccountData.SelectedPlayerCharIds[0] = selectedChars[0];
+					DataManager.AccountData.SelectedPlayerCharIds[1] = selectedChars[1];
+					DataManager.AccountData.SelectedPlayerCharIds[2] = selectedChars[2];
 					
 					JSONNode resultData = returnJson["data"];
 
@@ -1492,13 +1496,13 @@ public class LobbyScene : UIController
 						JSONArray selectedPlayer = resultData["selectedPlayer"].AsArray;
 						if(selectedPlayer != null) {
 							for(int i = 0; i < selectedPlayer.Count; i++) {
-								DataManager.AccountData.SelectedCharacterCodeList[i] = (string)selectedPlayer[i];
+								DataManager.AccountData.SelectedPlayerCharIds[i] = (string)selectedPlayer[i];
 							}
 						}
 					}
 					
 					DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-					DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
+					DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
 					
 					InitPlayers();
 					UpdateCharInfo();
@@ -1507,7 +1511,7 @@ public class LobbyScene : UIController
 
 					if(string.IsNullOrEmpty(DataManager.DefaultCharacter))
 					{
-						nguiWidget.profileImage.SetMaterial(DataManager.CheckSelectedChar.characterCode);
+						nguiWidget.profileImage.SetMaterial(DataManager.CheckSelectedChar.strKey);
 					}
 					
 					m_iSkillAtkSoundIndex++;
@@ -1544,7 +1548,7 @@ public class LobbyScene : UIController
 		
 		networkCheckMB = NGUIMessageBox.CreateMessageBox(__strTitle, __strMessage, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 		networkCheckMB.EnableCloseButton(false);
-		networkCheckMB.nRetryCount = 60000;
+		networkCheckMB.waitTimeByMilliseconds = 60000;
 
 		networkCheckMB.registerEvent(null, null, retry, null);
 	}
@@ -1668,7 +1672,7 @@ public class LobbyScene : UIController
 
 	protected void UpdateCharInfo() {
 		
-		nguiWidget.characterNameTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/UI_Name_" + DataManager.CheckSelectedChar.characterCode + "_Tw");
+		nguiWidget.characterNameTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/UI_Name_" + DataManager.CheckSelectedChar.strKey + "_Tw");
 		
 		if( nguiWidget.characterNameTexture.mainTexture != null ) {
 			nguiWidget.characterNameTexture.width = nguiWidget.characterNameTexture.mainTexture.width;
@@ -1681,14 +1685,14 @@ public class LobbyScene : UIController
 			nguiWidget.characterLevelLabel.transform.localPosition = vec;
 		}
 		
-		string strGrade = "Grade " + DataManager.CheckSelectedChar.characterGrade.ToString();
+		string strGrade = "Grade " + DataManager.CheckSelectedChar.nGrade.ToString();
 		nguiWidget.gradeLabel.text = DataManager.TEXT(strGrade);
 		
-		string txtLevel = string.Format("Lv.{0}", DataManager.CheckSelectedChar.characterLevel);
+		string txtLevel = string.Format("Lv.{0}", DataManager.CheckSelectedChar.nLevel);
 		nguiWidget.levelLabel.text = txtLevel;
 		
-		int maxLevel = (int)DataManager.CheckSelectedChar.characterLevel;
-		int currentExp = (int)DataManager.CheckSelectedChar.characterExp;
+		int maxLevel = (int)DataManager.CheckSelectedChar.nLevel;
+		int currentExp = (int)DataManager.CheckSelectedChar.nExp;
 		if(maxLevel < DataManager.DataCharacterExp.Length) {
 			int currentLevelIndex = maxLevel - 1;
 			if(currentLevelIndex < 0) {
@@ -1707,19 +1711,19 @@ public class LobbyScene : UIController
 		int def = DataManager.CheckSelectedChar.GetDEF();
 		
 		stAdjutant mainAdjutant = null;
-		if(string.IsNullOrEmpty( DataManager.CheckSelectedChar.adjutantCodeList[0] ) == false && DataManager.CheckSelectedChar.adjutantCodeList[0] != "null"
-		&& DataManager.GetAdjutant(DataManager.CheckSelectedChar.adjutantCodeList[0], out mainAdjutant) == true) {
+		if(string.IsNullOrEmpty( DataManager.CheckSelectedChar.Adjutant[0] ) == false && DataManager.CheckSelectedChar.Adjutant[0] != "null"
+		&& DataManager.GetAdjutant(DataManager.CheckSelectedChar.Adjutant[0], out mainAdjutant) == true) {
 			maxHP += mainAdjutant.GetAddCharMaxHP();
 			att += mainAdjutant.GetAddCharATT();
 			def += mainAdjutant.GetAddCharDEF();
 		}
 		
 		int _upgradeCount1 = 0;
-		if ((int)DataManager.CheckSelectedChar.characterGrade >= 8)
+		if ((int)DataManager.CheckSelectedChar.nGrade >= 8)
 		{
-			_upgradeCount1 = (int)DataManager.CheckSelectedChar.characterGrade / 8;
+			_upgradeCount1 = (int)DataManager.CheckSelectedChar.nGrade / 8;
 		}
-		int _tempValue2 = (int)DataManager.CheckSelectedChar.characterGrade;
+		int _tempValue2 = (int)DataManager.CheckSelectedChar.nGrade;
 		int _upgradeCount2 = _tempValue2;
 		if( _tempValue2 >= 8)
 		{
@@ -1780,10 +1784,10 @@ public class LobbyScene : UIController
 			string strLeaderShip = string.Empty;
 
 			for(int i = 0; i < main.Adjutant.Length; i++) {
-				if(!string.IsNullOrEmpty(DataManager.CheckSelectedChar.adjutantCodeList[i])) 
+				if(!string.IsNullOrEmpty(DataManager.CheckSelectedChar.Adjutant[i])) 
                 {
                     stAdjutant _adjutant;
-                    if (DataManager.GetAdjutant(DataManager.CheckSelectedChar.adjutantCodeList[i], out _adjutant) == false)
+                    if (DataManager.GetAdjutant(DataManager.CheckSelectedChar.Adjutant[i], out _adjutant) == false)
                     {
                         continue;
                     }
@@ -1818,35 +1822,35 @@ public class LobbyScene : UIController
 			return false;
 
 		stUpgrade tempUpgrade = DataManager.GetUpgradeTable(sourceCharacter.strKey, (int)sourceCharacter.nGrade);
-		if( tempUpgrade.upgradeBossIDList.Length > 0 && tempUpgrade.upgradeBossIDList != "NONE")
+		if( tempUpgrade.strBoss1.Length > 0 && tempUpgrade.strBoss1 != "NONE")
 		{
-			int nKillCount1 = DataManager.GetKillCount(tempUpgrade.upgradeBossIDList);
+			int nKillCount1 = DataManager.GetKillCount(tempUpgrade.strBoss1);
 			
-			string strKillName1 = DataManager.TEXT(tempUpgrade.upgradeBossIDList);
+			string strKillName1 = DataManager.TEXT(tempUpgrade.strBoss1);
 			if(strKillName1 == "NO Text String\nCHECK StringTable") {
-				strKillName1 = tempUpgrade.upgradeBossIDList;
+				strKillName1 = tempUpgrade.strBoss1;
 			}
 			
-			promotionText[countTextIndex] = string.Format(DataManager.TEXT("Kill the boss"), strKillName1) + " : " + nKillCount1.ToString() + "/" + tempUpgrade.upgradeBossIDCount.ToString();
+			promotionText[countTextIndex] = string.Format(DataManager.TEXT("Kill the boss"), strKillName1) + " : " + nKillCount1.ToString() + "/" + tempUpgrade.nBoss1KillCount.ToString();
 			
 			countTextIndex++;
-			if( nKillCount1 >= tempUpgrade.upgradeBossIDCount )
+			if( nKillCount1 >= tempUpgrade.nBoss1KillCount )
 				countPromotionEnable++;
         }
 
-		if( tempUpgrade.upgradeBossIDList1.Length > 0 && tempUpgrade.upgradeBossIDList1 != "NONE")
+		if( tempUpgrade.strBoss2.Length > 0 && tempUpgrade.strBoss2 != "NONE")
 		{
-			int nKillCount2 = DataManager.GetKillCount(tempUpgrade.upgradeBossIDList1);
+			int nKillCount2 = DataManager.GetKillCount(tempUpgrade.strBoss2);
 			
-			string strKillName2 = DataManager.TEXT(tempUpgrade.upgradeBossIDList1);
+			string strKillName2 = DataManager.TEXT(tempUpgrade.strBoss2);
 			if(strKillName2 == "NO Text String\nCHECK StringTable") {
-				strKillName2 = tempUpgrade.upgradeBossIDList1;
+				strKillName2 = tempUpgrade.strBoss2;
 			}
 			
-			promotionText[countTextIndex] = string.Format(DataManager.TEXT("Kill the boss"), strKillName2) + " : " + nKillCount2.ToString() + "/" + tempUpgrade.upgradeBossIDCount1.ToString();
+			promotionText[countTextIndex] = string.Format(DataManager.TEXT("Kill the boss"), strKillName2) + " : " + nKillCount2.ToString() + "/" + tempUpgrade.nBoss2KillCount.ToString();
 
 			countTextIndex++;
-			if( nKillCount2 >= tempUpgrade.upgradeBossIDCount1 )
+			if( nKillCount2 >= tempUpgrade.nBoss2KillCount )
 				countPromotionEnable++;
 		}
 
@@ -1865,15 +1869,15 @@ public class LobbyScene : UIController
 				countPromotionEnable++;
 		}
 		
-		if(tempUpgrade.upgradeCostGold > 0)
+		if(tempUpgrade.nGold > 0)
 		{
-			string strCurrentGold = string.Format("{0:n0}", DataManager.AccountData.zGold);
-			string strRequestGold = string.Format("{0:n0}", tempUpgrade.upgradeCostGold);
+			string strCurrentGold = string.Format("{0:n0}", DataManager.AccountData.gold);
+			string strRequestGold = string.Format("{0:n0}", tempUpgrade.nGold);
 			
 			promotionText[countTextIndex] = DataManager.TEXT("Gold") + " : " + strCurrentGold + "/" + strRequestGold;
 			
 			countTextIndex++;
-			if(DataManager.AccountData.zGold >= tempUpgrade.upgradeCostGold)
+			if(DataManager.AccountData.gold >= tempUpgrade.nGold)
 				countPromotionEnable++;
 		}
 
@@ -1881,24 +1885,24 @@ public class LobbyScene : UIController
 			int itemCount = 0; // equip + inven
 			stItemList _tempScrollItemList;
 
-			if(tempUpgrade.upgradeItems[i] > 0 && DataManager.GetUpgradeItemList(tempUpgrade.upgradeItems[i], out _tempScrollItemList))
+			if(tempUpgrade.nItem[i] > 0 && DataManager.GetUpgradeItemList(tempUpgrade.nItem[i], out _tempScrollItemList))
 			{
 				// 1. 장착하고 있는 개수 찾기
 				for(int j = 0;j < sourceCharacter.curEquip.Length;j++) {
 					stItemList itemList;
 
-					if(sourceCharacter.curEquip[j].itemNum > 0 && DataManager.GetItemList(sourceCharacter.curEquip[j].itemNum, out itemList) && itemList.itemUpgradeIdx == tempUpgrade.upgradeItems[i] )
+					if(sourceCharacter.curEquip[j].itemNum > 0 && DataManager.GetItemList(sourceCharacter.curEquip[j].itemNum, out itemList) && itemList.itemUpgradeIdx == tempUpgrade.nItem[i] )
 					{
 						itemCount++;
 					}
 				}
 				// 2. 소유템으로 찾기
-				itemCount += DataManager.GetUpgradeItemCount( tempUpgrade.upgradeItems[i] );
+				itemCount += DataManager.GetUpgradeItemCount( tempUpgrade.nItem[i] );
 				
-				promotionText[countTextIndex] = DataManager.TEXT(_tempScrollItemList.strItemNameKey) + " : " + itemCount.ToString() + "/" + tempUpgrade.upgradeItemCount[i].ToString();
+				promotionText[countTextIndex] = DataManager.TEXT(_tempScrollItemList.strItemNameKey) + " : " + itemCount.ToString() + "/" + tempUpgrade.nItemCount[i].ToString();
 				
 				countTextIndex++;
-				if( itemCount >= tempUpgrade.upgradeItemCount[i])
+				if( itemCount >= tempUpgrade.nItemCount[i])
 					countPromotionEnable++;
 			}
 		}
@@ -1916,7 +1920,7 @@ public class LobbyScene : UIController
 			t.SetUnActive();
 			return;
 		}
-		if( (int)DataManager.CheckSelectedChar.characterGrade >= stUpgrade.MAX_GRADE ) {
+		if( (int)DataManager.CheckSelectedChar.nGrade >= stUpgrade.MAX_GRADE ) {
 			string __strTitle = DataManager.TEXT("Popup Upgrade Info");
 			string __strMessage = DataManager.TEXT("No more grade");
 			
@@ -1948,12 +1952,12 @@ public class LobbyScene : UIController
 	}
 	
 	public void DoUpgrade() {
-		stUpgrade mem_tempData = DataManager.GetUpgradeTable(DataManager.CheckSelectedChar.characterCode, (int)DataManager.CheckSelectedChar.characterGrade);
-		DataManager.AccountData.zGold -= mem_tempData.upgradeCostGold;
-		if( DataManager.AccountData.zGold < 0 )
-			DataManager.AccountData.zGold = 0;
+		stUpgrade mem_tempData = DataManager.GetUpgradeTable(DataManager.CheckSelectedChar.strKey, (int)DataManager.CheckSelectedChar.nGrade);
+		DataManager.AccountData.gold -= mem_tempData.nGold;
+		if( DataManager.AccountData.gold < 0 )
+			DataManager.AccountData.gold = 0;
 
-		DataManager.CheckSelectedChar.characterGrade++;
+		DataManager.CheckSelectedChar.nGrade++;
 		RefreshTopContainer();
 
 		NextScene(E_SCENE.eSCENE_UPGRADE_RESULT, 0);
@@ -2030,8 +2034,8 @@ public class LobbyScene : UIController
 	}
 	
 	void CheckBarbarianInvasion() {
-		for(int i = 0; i < DataManager.AccountData.DominionInfo.dominionLandList.Count; i++) {
-			stDominionLand land = (stDominionLand)DataManager.AccountData.DominionInfo.dominionLandList[i];
+		for(int i = 0; i < DataManager.AccountData.sDominion.dominionLandList.Count; i++) {
+			stDominionLand land = (stDominionLand)DataManager.AccountData.sDominion.dominionLandList[i];
 			if(land.Event.strKey == "Invasion" && land.Event.isStillPlaying == 1) {
 				if(! NGUIDominionLandEvent.IsExistEventData(land)) {
 					// 침략 대상 노티
@@ -2102,9 +2106,9 @@ public class LobbyScene : UIController
 	
 	public void RefreshAccountInfo() {
 		nguiWidget.accountNameLabel.text = DataManager.AccountData.NickName;
-		nguiWidget.accountLevelLabel.text = "Lv." + DataManager.AccountData.AccountLevel;
+		nguiWidget.accountLevelLabel.text = "Lv." + DataManager.AccountData.accountLevel;
 		
-		int currLevel = DataManager.AccountData.AccountLevel;
+		int currLevel = DataManager.AccountData.accountLevel;
 		if(currLevel < 1) {
 			currLevel = 1;
 		}
@@ -2112,7 +2116,7 @@ public class LobbyScene : UIController
 			currLevel = DataManager.AccountLevelInfo.Length - 1;
 		}
 		int maxExp = DataManager.AccountLevelInfo[currLevel].m_TotalExp - DataManager.AccountLevelInfo[currLevel - 1].m_TotalExp;
-		int currExp = DataManager.AccountData.AccountExp - DataManager.AccountLevelInfo[currLevel - 1].m_TotalExp;
+		int currExp = DataManager.AccountData.accountExp - DataManager.AccountLevelInfo[currLevel - 1].m_TotalExp;
 		
 		float expRatio = (float)currExp / (float)maxExp;
 		if(expRatio < 0.0f) {
@@ -2145,7 +2149,7 @@ public class LobbyScene : UIController
 
 		// skill
 		if(nguiWidget.skillNoticeTexture != null) {
-			nguiWidget.skillNoticeTexture.gameObject.SetActive(DataManager.CheckSelectedChar.SkillPoint > 0 && true);
+			nguiWidget.skillNoticeTexture.gameObject.SetActive(DataManager.CheckSelectedChar.nSkillPoint > 0 && true);
 		}
 
 		// dominion
@@ -2278,7 +2282,7 @@ public class LobbyScene : UIController
 		if (DataManager.AccountData.AccountInfo.NoticeNewItemCount > 0)
 		{
 			_level = _levelList[7];
-			if (DataManager.AccountData.AccountLevel >= _level)
+			if (DataManager.AccountData.accountLevel >= _level)
 			{
 				_bnotice = true;
 			}
@@ -2286,7 +2290,7 @@ public class LobbyScene : UIController
 		if (DataManager.AccountData.AccountInfo.NoticeAdjutantSkillCount > 0)
 		{
 			_level = _levelList[5];
-			if (DataManager.AccountData.AccountLevel >= _level)
+			if (DataManager.AccountData.accountLevel >= _level)
 			{
 				_bnotice = true;
 			}
@@ -2294,7 +2298,7 @@ public class LobbyScene : UIController
 		if (DataManager.AccountData.AccountInfo.NoticeAdjutantGradeUpCount > 0)
 		{
 			_level = _levelList[6];
-			if (DataManager.AccountData.AccountLevel >= _level)
+			if (DataManager.AccountData.accountLevel >= _level)
 			{
 				_bnotice = true;
 			}
@@ -2341,7 +2345,7 @@ public class LobbyScene : UIController
 			{
 				for (int i = 0; i < DataManager.AccountData.GrowUpPackageInfo.Count; i++)
 				{
-					if (DataManager.AccountData.GrowUpPackageInfo[i].bBuy == 0 && DataManager.AccountData.GrowUpPackageInfo[i].nLevel <= DataManager.AccountData.AccountLevel)
+					if (DataManager.AccountData.GrowUpPackageInfo[i].bBuy == 0 && DataManager.AccountData.GrowUpPackageInfo[i].nLevel <= DataManager.AccountData.accountLevel)
 						nCount++;
 				}
 			}
@@ -2536,7 +2540,7 @@ public class LobbyScene : UIController
 		UIRightEnabled(false);
 
 		uiScene = NGUITools.AddChild(this.gameObject, scene).GetComponent<UIController>();
-		uiScene.instance = this;
+		uiScene.parentController = this;
 
 		if(scene == nguiWidget.ScenarioModePrefab) {
 			EnableLoobyBG(false);
@@ -2689,7 +2693,7 @@ public class LobbyScene : UIController
 	}
 
 	public void GotoDominionLand(int landIndex) {
-		if(uiScene != null && uiScene.uiSceneKind == E_SCENE.eSCENE_INVEN) {
+		if(uiScene != null && uiScene.GetSceneType() == E_SCENE.eSCENE_INVEN) {
 			InventoryScene invenScene = (InventoryScene)uiScene;
 			invenScene.OnClickBackButton(null);
 		}
@@ -2698,8 +2702,8 @@ public class LobbyScene : UIController
 			NextScene(E_SCENE.eSCENE_DOMINION_MAIN, 0);
 		}
 		else {
-			for(int i = 0;i < DataManager.AccountData.DominionInfo.dominionLandList.Count;i++) {
-				stDominionLand land = (stDominionLand)DataManager.AccountData.DominionInfo.dominionLandList[i];
+			for(int i = 0;i < DataManager.AccountData.sDominion.dominionLandList.Count;i++) {
+				stDominionLand land = (stDominionLand)DataManager.AccountData.sDominion.dominionLandList[i];
 				if(land.nLandIndex == landIndex) {
 					if(land.nOccupied == 2) {//점령지
 						NextScene(E_SCENE.eSCENE_SELECT_DOMINION, 0);
@@ -2842,7 +2846,7 @@ public class LobbyScene : UIController
 	}
 
 	public void AddItemInven(JSONArray arrJsonItem) {
-		DataManager.AccountData.AccountInventoryItem.Clear();
+		DataManager.AccountData.arrItem.Clear();
 		for(int i = 0; i < arrJsonItem.Count; i++) {
 			if(arrJsonItem[i] == null) {
 				continue;
@@ -2861,7 +2865,7 @@ public class LobbyScene : UIController
 				continue;
 			
 			if(__tempItem.count > 0)
-				DataManager.AccountData.AccountInventoryItem.Add(__tempItem);
+				DataManager.AccountData.arrItem.Add(__tempItem);
 		}
 		RunOverlapScene(nguiWidget.InvenScenePrefab);
 	}
@@ -2870,7 +2874,7 @@ public class LobbyScene : UIController
 	{
 		CloseUpgradeInfo();
 
-		if( (int)DataManager.CheckSelectedChar.characterGrade >= stUpgrade.MAX_GRADE ) {
+		if( (int)DataManager.CheckSelectedChar.nGrade >= stUpgrade.MAX_GRADE ) {
 			string __strTitle = DataManager.TEXT("Popup Upgrade Info");
 			string __strMessage = DataManager.TEXT("No more grade");
 			
@@ -2878,7 +2882,7 @@ public class LobbyScene : UIController
 		}
 		else {
 			NGUIWaitScreen.Begin(true);
-			MainController.dataMgr.SCV_CharacterPromotion(DataManager.CheckSelectedChar.characterCode, new DataManager.HttpCallback(CharacterPromotionCallback));
+			MainController.dataMgr.SCV_CharacterPromotion(DataManager.CheckSelectedChar.strKey, new DataManager.HttpCallback(CharacterPromotionCallback));
 		}
 	}
 
@@ -3053,7 +3057,7 @@ public class LobbyScene : UIController
 
 	public void GotoSkill(GameObject obj) {
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
+		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
 		RunOverlapScene(nguiWidget.SkillScenePrefab);
 	}
 	
@@ -3077,7 +3081,7 @@ public class LobbyScene : UIController
 
 	public void GotoScenario(GameObject obj) {
 		
-		if(!TutorialUIManager.Instance.IsTutorial() && DataManager.AccountData.AdjutantParty <= DataManager.AccountData.AdjutantList.Count)
+		if(!TutorialUIManager.Instance.IsTutorial() && DataManager.AccountData.AdjutantParty <= DataManager.AccountData.m_listAdjutant.Count)
 		{
 			string __strTitle = DataManager.TEXT("Notice_title");
 			string __strMessage = DataManager.TEXT("AdjutantSlot_GameStart");
@@ -3096,7 +3100,7 @@ public class LobbyScene : UIController
 			return;
 		}
 
-		if(DataManager.AccountData.MaxFreeEquipSlotNumber <= DataManager.AccountData.ItemAdjutantList.Count)
+		if(DataManager.AccountData.MaxFreeEquipSlotNumber <= DataManager.AccountData.arrAdjutantItem.Count)
 		{
 			string __strTitle = DataManager.TEXT("Notice_title");
 			string __strMessage = DataManager.TEXT("GotoAdjutantItemSlot");
@@ -3128,14 +3132,14 @@ public class LobbyScene : UIController
 	{
 		NGUITools.SetActive(nguiWidget.UIRightTexture.gameObject, false);
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
+		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
 		
 		// tutorial
 		if(DataManager.TutorialMode == 0) 
 		{
-			if((int)DataManager.CheckSelectedChar.CurStageProgress == 0)
+			if((int)DataManager.CheckSelectedChar.nStageLevel == 0)
 			{
-				DataManager.CheckSelectedChar.CurStageProgress = 1;
+				DataManager.CheckSelectedChar.nStageLevel = 1;
 			}
 		}else{
 			if(DataManager.AccountData.CurAccountProgress == 0) DataManager.AccountData.CurAccountProgress = 1;
@@ -3145,7 +3149,7 @@ public class LobbyScene : UIController
 
 	public void GotoBattleMode(GameObject obj) {
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
+		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
 		RunOverlapScene(nguiWidget.ChallengeModePrefab);
 	}
 	
@@ -3194,7 +3198,7 @@ public class LobbyScene : UIController
 			
 			TouchEnable();
 			
-			if(selectedChars[0] != DataManager.CheckSelectedChar.characterCode) {
+			if(selectedChars[0] != DataManager.CheckSelectedChar.strKey) {
 				InitPlayers();
 			}
 
@@ -3207,7 +3211,7 @@ public class LobbyScene : UIController
 	}
 	
 	public static bool IsExistEquipGem() {
-		stItem[] ___equipList = DataManager.CheckSelectedChar.characterItems;
+		stItem[] ___equipList = DataManager.CheckSelectedChar.curEquip;
 		for(int i = 0; i < ___equipList.Length; i++) {
 			if(DataManager.IsExistEquipGem(___equipList[i])) {
 				return true;
@@ -3217,7 +3221,7 @@ public class LobbyScene : UIController
 	}
 	
 	public static bool IsExistPromotionEquipItem() {
-		stItem[] ___equipList = DataManager.CheckSelectedChar.characterItems;
+		stItem[] ___equipList = DataManager.CheckSelectedChar.curEquip;
 		for(int i = 0; i < ___equipList.Length; i++) {
 			if(DataManager.IsPossbilePromotion(___equipList[i])) {
 				return true;
@@ -3250,8 +3254,8 @@ public class LobbyScene : UIController
 		}
 
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
-		DataManager.SetEpisode(DataManager.CurrentCharacterData.StageGroup, 0, dominionData.StageIdx);
+		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
+		DataManager.SetEpisode(DataManager.CurrentCharacterData.StageGroup, 0, dominionData.episode);
 
 		NextScene(E_SCENE.eSCENE_DIALOG, nLoadIndex);
 	}
@@ -3270,7 +3274,7 @@ public class LobbyScene : UIController
 		HerosGate.SetHerosGate(currHeroGate);
 
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
+		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
 		NextScene(E_SCENE.eSCENE_DIALOG, nLoadIndex);
 
 		return true;
@@ -3281,7 +3285,7 @@ public class LobbyScene : UIController
 		stAdjutant[] adjutantList = new stAdjutant[15];
 		
 		for(int i = 0; i < 15; i++)
-			adjutantList[i] = (stAdjutant)DataManager.AccountData.AdjutantList[i];
+			adjutantList[i] = (stAdjutant)DataManager.AccountData.m_listAdjutant[i];
 		
 		MobRaidAdjuantInfo _info = new MobRaidAdjuantInfo();
 		_info.SetAdjutantList(adjutantList); // 부관리스트 
@@ -3291,7 +3295,7 @@ public class LobbyScene : UIController
 		if(DataManager.GetMobRaidInfo("Guardian_RedBird_Lv1", 1, out DataManager.CurrentMobRaidInfo) == true )
 		{
 			DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.characterCode, out DataManager.CurrentCharacterData);
+			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
 			GamePlayScene.worldZone = 2;
 			NextScene(E_SCENE.eSCENE_DIALOG, -3);
 			return true;
@@ -3355,7 +3359,7 @@ public class LobbyScene : UIController
 		int cnt = 0;
 		int _promotionNum = 0;
 		
-		foreach(stDominionLand _t in DataManager.AccountData.DominionInfo.dominionLandList) {
+		foreach(stDominionLand _t in DataManager.AccountData.sDominion.dominionLandList) {
 			if(_t.nLandIndex != 0) cnt++;
 		}
         
@@ -3370,7 +3374,7 @@ public class LobbyScene : UIController
 			if(cnt >= pair.Value.limitCount) {
 				___bNomal = true;
 				
-				nguiWidget.promotionLabel.text = DataManager.TEXT(pair.Value.agentPromotionCode);
+				nguiWidget.promotionLabel.text = DataManager.TEXT(pair.Value.m_Name);
 				_promotionNum = pair.Value.promotionRate;
 			}
         }
@@ -3415,9 +3419,9 @@ public class LobbyScene : UIController
 			Destroy(_childitem.gameObject);
         }
 
-		for(int i = 0; i < DataManager.AccountData.AccountBuffList.Count; i++)
+		for(int i = 0; i < DataManager.AccountData.arrAccountBuff.Count; i++)
 		{
-			stAccountBuff _TmpAccountBuff = (stAccountBuff)DataManager.AccountData.AccountBuffList[i];
+			stAccountBuff _TmpAccountBuff = (stAccountBuff)DataManager.AccountData.arrAccountBuff[i];
 
 			Debug.Log("time : " + _TmpAccountBuff.runtime.ToString());
 			NGUIAccountBuff.EBuffType _eType = NGUIAccountBuff.EBuffType.NONE;
@@ -3488,7 +3492,7 @@ public class LobbyScene : UIController
 		foreach(var pair in DataManager.DataAchievementBasic)
 		{
 			stAchievementData data;
-			if (DataManager.AccountData.AchievementDataInfo.TryGetValue(pair.Value.achievementIDX, out data))
+			if (DataManager.AccountData.dicAchievementHistory.TryGetValue(pair.Value.achievementIDX, out data))
 			{
 				int maxCount = pair.Value.initialCount + ((int)pair.Value.increaseCount * ((int)data.missionLevel - 1));
 				if ((int)data.completedCount >= maxCount && ! data.isGetReward)
@@ -3538,7 +3542,7 @@ public class LobbyScene : UIController
                 if (resultData != null)
                 {
                     JSONArray missionList = (JSONArray)resultData["mission"];
-                    DataManager.AccountData.AchievementDataInfo.Clear();
+                    DataManager.AccountData.dicAchievementHistory.Clear();
                     for (int i = 0; i < missionList.Count; i++)
                     {
                         
@@ -3551,7 +3555,7 @@ public class LobbyScene : UIController
                         newData.completedCount = nodes["count"].AsInt;
                         newData.missionLevel = nodes["missionLv"].AsInt;
                         newData.isGetReward = (nodes["reward"]).AsInt == 0 ? false : true;
-                        DataManager.AccountData.AchievementDataInfo[newData.achievementID] = newData;
+                        DataManager.AccountData.dicAchievementHistory[newData.achievementID] = newData;
                     }
                 }
             }
@@ -3901,8 +3905,8 @@ public class LobbyScene : UIController
 		OnCloseEventPopup();
 		// daily package exist
 		bool __bExist = false;
-		for(int i = 0; i < DataManager.AccountData.AccountBuffList.Count; i++) {
-			stAccountBuff _TmpAccountBuff = (stAccountBuff)DataManager.AccountData.AccountBuffList[i];
+		for(int i = 0; i < DataManager.AccountData.arrAccountBuff.Count; i++) {
+			stAccountBuff _TmpAccountBuff = (stAccountBuff)DataManager.AccountData.arrAccountBuff[i];
 			Debug.Log("time : " + _TmpAccountBuff.runtime.ToString());
 			if(string.Compare(_TmpAccountBuff.strBuffType, "EF_JEWEL_FLATRATE_GAIN") == 0) {
 				int compare = System.DateTime.Compare(DataManager.m_NowDateTime, _TmpAccountBuff.runtime);
@@ -3950,9 +3954,9 @@ public class LobbyScene : UIController
 		}
 		
 		if(!__bOneTimePopup) {
-			for(int i = 0;i < DataManager.DataEventPopup.Count;i++) {
-				stEventPopup currPackage = DataManager.DataEventPopup[i];
-				if(currPackage.eventIDX == DailyPackage[0]) {
+			for(int i = 0;i < DataManager.dsEventPopup.Count;i++) {
+				stEventPopup currPackage = DataManager.dsEventPopup[i];
+				if(currPackage.m_Id == DailyPackage[0]) {
 					EventPopup = NGUITools.AddChild(nguiWidget.webViewPlace.gameObject, nguiWidget.EventPopupPrefab).GetComponent<NGUIEventPopup>();
 					if(EventPopup.SetIfno(currPackage) == false) {
 						NGUITools.DestroyImmediate(EventPopup.gameObject);

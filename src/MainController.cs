@@ -27,6 +27,8 @@ public class MainController : MonoBehaviour
 	public static NGUIChat m_cNGUIChat = null;
 	// High quality rendering (effects, filters, blur); set from the saved screen option.
 	public static bool bHighQuality = true;
+	// The tutorial phase the title scene hands to the dialog scene as its parameter.
+	public static int tutorialPhase = 0;
 	public MainController.OnChatConnect_Delegate onChatConnect;
 	public MainController.OnChatDisconnected_Delegate onChatDisconnect;
 	public MainController.OnChatReceive_Delegate onChatReceive;
@@ -369,7 +371,7 @@ public class MainController : MonoBehaviour
 						// Only buffs whose expiry is later than server time are kept. For each
 						// efType only the first such entry in array order is kept, and later
 						// duplicates are dropped.
-						int num = DateTime.Compare(DataManager.dtServerTime, stAccountBuff.ExpireTime);
+						int num = DateTime.Compare(DataManager.dtNow, stAccountBuff.ExpireTime);
 						if (num < 0)
 						{
 							if (!dictionary.ContainsKey(stAccountBuff.strBuffType))
@@ -1311,7 +1313,7 @@ public class MainController : MonoBehaviour
 			}));
 			// The deadline is based on server time, so the countdown follows the server clock
 			// rather than the device clock.
-			this.m_tmInviteFriendGeneralWarWaitTime = DataManager.dtServerTime.AddSeconds((double)DataManager.GetETC("Battle", "FriendHeroBattle_InviteTime"));
+			this.m_tmInviteFriendGeneralWarWaitTime = DataManager.dtNow.AddSeconds((double)DataManager.GetETC("Battle", "FriendHeroBattle_InviteTime"));
 		}
 		else
 		{
@@ -1423,7 +1425,7 @@ public class MainController : MonoBehaviour
 		}
 		// This shows only minutes and seconds, so a wait of an hour or more would lose the hour
 		// part.
-		TimeSpan timeSpan = this.m_tmInviteFriendGeneralWarWaitTime.Subtract(DataManager.dtServerTime);
+		TimeSpan timeSpan = this.m_tmInviteFriendGeneralWarWaitTime.Subtract(DataManager.dtNow);
 		string im_strText = string.Format(DataManager.TEXT("FriendHeroBattle_RequestCheck"), new object[]
 		{
 			PVPScene.MyRankData.WinCount,
@@ -1434,7 +1436,7 @@ public class MainController : MonoBehaviour
 		this.ms_cInviteFriendGeneralWar.SetText(im_strText);
 		// The popup text is refreshed once more before expiry is checked. After expiry the timeout
 		// popup takes its place.
-		if (this.m_tmInviteFriendGeneralWarWaitTime < DataManager.dtServerTime)
+		if (this.m_tmInviteFriendGeneralWarWaitTime < DataManager.dtNow)
 		{
 			this.m_tmInviteFriendGeneralWarWaitTime = DateTime.MinValue;
 			this.ms_cInviteFriendGeneralWar.Close(null);

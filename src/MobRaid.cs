@@ -9,6 +9,7 @@ public class MobRaid
 
 	public	static	int				g_nTotalBossHP = 0;
 	public	static	int				g_nBossStartHP = 0;
+	public	static	int				iGuardianMaxHp = 0;		// the guardian's full HP, set when its battle is entered
 
 	protected const	float			ROTATE_SPEED = 200.0f;
 
@@ -29,12 +30,14 @@ public class MobRaid
 	protected	GamePlayScene		m_MainScene;
 
 	public		Adjutant[]			m_arrayMyAdjutants;
+	public		Adjutant[]			eux { get { return m_arrayMyAdjutants; } set { m_arrayMyAdjutants = value; } }
 
 	private		int					m_nLastAdjutantIndex;
 
 	protected	Vector2[]			m_vAdjutantPosition;
 
 	public		int					m_nTotalDamage;
+	public		int					ࢽ { get { return m_nTotalDamage; } set { m_nTotalDamage = value; } }
 	public		int					m_nCurrentRoundDamage;
 	public		int					m_nRaidScore;
 
@@ -380,9 +383,9 @@ public class MobRaid
 	{
 		int nNum = 0;
 
-		for (int i = 0; i < buff.AdjutantDeckNeed.Length; i++)
+		for (int i = 0; i < buff.m_MemberName.Length; i++)
 		{
-			if (buff.AdjutantDeckNeed[i] == string.Empty || buff.AdjutantDeckNeed[i] == "NONE" || buff.AdjutantDeckNeed[i]== null)
+			if (buff.m_MemberName[i] == string.Empty || buff.m_MemberName[i] == "NONE" || buff.m_MemberName[i]== null)
 			{
 				continue;
 			}
@@ -394,7 +397,7 @@ public class MobRaid
 
 		stAdjutantData	adjutantData;
 
-		for (int i = 0; i < buff.AdjutantDeckNeed.Length; i++)
+		for (int i = 0; i < buff.m_MemberName.Length; i++)
 		{
 			for (int j = 0; j < _arr.Length; j++)
 			{
@@ -403,7 +406,7 @@ public class MobRaid
 					continue;
 				}
 
-				if (buff.AdjutantDeckNeed[i] == adjutantData.name)
+				if (buff.m_MemberName[i] == adjutantData.name)
 				{
 					// Matches are counted per pair, so a buff needing one name passes whenever
 					// exactly one team member has that name. Two members with the same name give
@@ -883,7 +886,7 @@ public class MobRaid
 		msgBox.EnableCloseButton(false);
 		// The box hides itself after 60000 ms (one minute). It has no close button, so retry is
 		// the only action.
-		msgBox.m_nAutoHideTimeMS	= 60000;
+		msgBox.waitTimeByMilliseconds	= 60000;
 		msgBox.registerEvent(null, null, retryEvent);
 
 	}

@@ -64,26 +64,26 @@ public class MobWave
 		}
 		m_nWaveIndex	= nWaveIndex;
 
-		if (nWaveIndex >= DataManager.g_RoundMonsterWave.Count)
+		if (nWaveIndex >= DataManager.listMobWave.Count)
 		{
-			nWaveIndex = DataManager.g_RoundMonsterWave.Count - 1;
+			nWaveIndex = DataManager.listMobWave.Count - 1;
 		}
 
-		stMonsterWave waveInfo = (stMonsterWave)DataManager.g_RoundMonsterWave[nWaveIndex];
+		stMonsterWave waveInfo = (stMonsterWave)DataManager.listMobWave[nWaveIndex];
 
 		// Weather flags are only ever set here, never cleared, so rain or snow stays on in later
 		// waves.
-		if (waveInfo.pcWeatherType == DataManager.GetStringDefine("W_RAINY"))
+		if (waveInfo.nWeather == DataManager.GetStringDefine("W_RAINY"))
 		{
 			GamePlayScene.m_bRaining	= true;
 		}
 
-		if (waveInfo.pcWeatherType == DataManager.GetStringDefine("W_SNOWY"))
+		if (waveInfo.nWeather == DataManager.GetStringDefine("W_SNOWY"))
 		{
 			GamePlayScene.m_bSnowing	= true;
 		}
 
-		string strMobAreaString = waveInfo.szMobGenerator;
+		string strMobAreaString = waveInfo.strMobGenScript;
 
 		DataManager.DebugLog("strMobGenerator : " + strMobAreaString);
 
@@ -216,12 +216,12 @@ public class MobWave
 
 		int nWaveIndex = m_nWaveIndex;
 
-		if (nWaveIndex >= DataManager.g_RoundMonsterWave.Count)
+		if (nWaveIndex >= DataManager.listMobWave.Count)
 		{
-			nWaveIndex = DataManager.g_RoundMonsterWave.Count - 1;
+			nWaveIndex = DataManager.listMobWave.Count - 1;
 		}
 
-		stMonsterWave waveInfo = (stMonsterWave)DataManager.g_RoundMonsterWave[nWaveIndex];
+		stMonsterWave waveInfo = (stMonsterWave)DataManager.listMobWave[nWaveIndex];
 
 		Vector3 vAppearPos = new Vector3(DataManager.g_RoundGenData[DataManager.g_nRoundIndex].xPos, DataManager.g_RoundGenData[DataManager.g_nRoundIndex].yPos, DataManager.g_RoundGenData[DataManager.g_nRoundIndex].zPos);
 
@@ -234,13 +234,13 @@ public class MobWave
 		// item ID 0 is dropped.
 		int rand = UnityEngine.Random.Range(0, 99);
 
-		for (int i = 0; i < waveInfo.dropItem_ratio.Length; i++)
+		for (int i = 0; i < waveInfo.nDropRatioAdjust.Length; i++)
 		{
-			rangeMaxValue += waveInfo.dropItem_ratio[i];
+			rangeMaxValue += waveInfo.nDropRatioAdjust[i];
 
 			if (rand <= rangeMaxValue)
 			{
-				dropItemID = waveInfo.dropItem_ID [i];
+				dropItemID = waveInfo.nDropItem [i];
 				break;
 			}
 		}

@@ -101,28 +101,28 @@ public class MyGuildWarData
 					if (arSCVData["count"] != null)
 						itemCount = arSCVData["count"].AsInt;
 
-					if (itemData.category.Equals("EQUIPMENT")) // 장비. 무기
+					if (itemData.m_Type.Equals("EQUIPMENT")) // 장비. 무기
 					{
 						stTroopsWeapon Weapon = new stTroopsWeapon();
 						// The existing entry is removed and re-added because stored values are
 						// copies; with isAdd false the new count replaces the old.
-						if (m_dicArms.ContainsKey(itemData.inventoryID))
+						if (m_dicArms.ContainsKey(itemData.m_Id))
 						{
 							if (isAdd)
 							{
-								Weapon = MyGuildWarData.m_dicArms[itemData.inventoryID];
+								Weapon = MyGuildWarData.m_dicArms[itemData.m_Id];
 								itemCount += Weapon.m_iArmCount;
 							}
 
-							m_dicArms.Remove(itemData.inventoryID);
+							m_dicArms.Remove(itemData.m_Id);
 						}
 
 						Weapon.m_iArmCount = itemCount;
 						Weapon.m_strMongoArmID = itemMongoID;
 						Weapon.m_ItemData = itemData;
-						m_dicArms.Add(itemData.inventoryID, Weapon);
+						m_dicArms.Add(itemData.m_Id, Weapon);
 					}
-					else if (itemData.category.Equals("EXPENDABLES")) // 소모품. 물약
+					else if (itemData.m_Type.Equals("EXPENDABLES")) // 소모품. 물약
 					{
 						stTroopsPotion itemPotion = new stTroopsPotion();
 
@@ -131,21 +131,21 @@ public class MyGuildWarData
 						{
 							case "POTION" :
 							{
-								if (m_dicPotion.ContainsKey(itemData.inventoryID))
+								if (m_dicPotion.ContainsKey(itemData.m_Id))
 								{
 									if (isAdd)
 									{
-										itemPotion = MyGuildWarData.m_dicPotion[itemData.inventoryID];
+										itemPotion = MyGuildWarData.m_dicPotion[itemData.m_Id];
 										itemCount += itemPotion.m_iPotionCount;
 									}
 
-									m_dicPotion.Remove(itemData.inventoryID);
+									m_dicPotion.Remove(itemData.m_Id);
 								}
 
 								itemPotion.m_iPotionCount = itemCount;
 								itemPotion.m_strMongoPotionID = itemMongoID;
 								itemPotion.m_ItemData = itemData;
-								m_dicPotion.Add(itemData.inventoryID, itemPotion);
+								m_dicPotion.Add(itemData.m_Id, itemPotion);
 							}
 							break;
 						}

@@ -87,12 +87,12 @@ public class NGUIAWSelectGroupIconNew : MonoBehaviour {
 
 				// The bar shows current HP over the maximum including equipment. For example, 50 /
 				// 200 gives 0.25.
-				AdjutantHP[i].value	= (float)adjutant.nHP / (float)nMaxHp;
+				AdjutantHP[i].value	= (float)adjutant.iTotalHP / (float)nMaxHp;
 
 				NGUITools.SetActive( slots[i], true );
 
 				// Zero HP marks the companion as defeated.
-				if( adjutant.nHP == 0 )
+				if( adjutant.iTotalHP == 0 )
 				{
 					if( defeatTexture[i] != null )
 					{

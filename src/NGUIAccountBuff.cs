@@ -150,9 +150,9 @@ public class NGUIAccountBuff : MonoBehaviour
 
   public static bool HasBuff(EBuffType type)
   {
-    for( int i=0; i<DataManager.AccData.arrBuffs.Count; ++i )
+    for( int i=0; i<DataManager.AccData.arrAccountBuff.Count; ++i )
     {
-      stAccountBuff buff = (stAccountBuff)DataManager.AccData.arrBuffs[i];
+      stAccountBuff buff = (stAccountBuff)DataManager.AccData.arrAccountBuff[i];
 
       // Any uid not listed below stays NONE, so HasBuff(NONE) returns true whenever the account
       // holds an unrecognised buff.

@@ -162,21 +162,21 @@ public class NGUIAchievement : MonoBehaviour
 		{
 			int num = 0;
 			stAchievementData stAchievementData;
-			if (DataManager.GetInstance().AchievementPageList.TryGetValue(keyValuePair.Value.nID, out stAchievementData))
+			if (DataManager.GetInstance().AchievementPageList.TryGetValue(keyValuePair.Value.m_Id, out stAchievementData))
 			{
 				// The server's missionLv is 1-based and num is 0-based. With no server entry, num
 				// stays 0, which is the first level.
 				num = stAchievementData.nMissionLevel - 1;
 			}
 			NGUIAchievement.stAchievementListData stAchievementListData = default(NGUIAchievement.stAchievementListData);
-			stAchievementListData.nID = keyValuePair.Value.nID;
+			stAchievementListData.nID = keyValuePair.Value.m_Id;
 			stAchievementListData.nPageIndex = keyValuePair.Value.nPageIndex;
 			// Each level raises the target by the add value. For example, base 10, add value 5 and
 			// missionLv 3 give num 2, so the target is 10 + 5*2 = 20.
-			stAchievementListData.nMissionCount = keyValuePair.Value.nMissionCount + keyValuePair.Value.nMissionCountAddValue * num;
+			stAchievementListData.nMissionCount = keyValuePair.Value.m_Goal + keyValuePair.Value.nMissionCountAddValue * num;
 			stAchievementListData.nMyCount = stAchievementData.nCount;
 			stAchievementListData.nRewardStringDefine = keyValuePair.Value.nRewardStringDefine;
-			stAchievementListData.strRewardType = keyValuePair.Value.strRewardType;
+			stAchievementListData.strRewardType = keyValuePair.Value.m_RewardType;
 			stAchievementListData.strRewardIndex = keyValuePair.Value.strReward;
 			stAchievementListData.bIsComplete = stAchievementData.bReward;
 			stAchievementListData.nMissionLevel = num;
@@ -186,23 +186,23 @@ public class NGUIAchievement : MonoBehaviour
 			{
 				stAchievementListData.nMyCount = stAchievementListData.nMissionCount;
 			}
-			if (!(keyValuePair.Value.strTitle == "Mission_Capture"))
+			if (!(keyValuePair.Value.m_Title == "Mission_Capture"))
 			{
-				if (keyValuePair.Value.strTitle.Contains("Mission_") && keyValuePair.Value.strTitle.Contains("_Grade"))
+				if (keyValuePair.Value.m_Title.Contains("Mission_") && keyValuePair.Value.m_Title.Contains("_Grade"))
 				{
 					// Titles of the form "Mission_..._Grade" get the target plus one as their
 					// second argument, while other titles get the raw target (line 205).
-					stAchievementListData.strTitle = string.Format(DataManager.TEXT(keyValuePair.Value.strTitle), stAchievementListData.nMissionLevel + 1, stAchievementListData.nMissionCount + 1);
+					stAchievementListData.strTitle = string.Format(DataManager.TEXT(keyValuePair.Value.m_Title), stAchievementListData.nMissionLevel + 1, stAchievementListData.nMissionCount + 1);
 				}
-				else if (keyValuePair.Value.strTitle == "Mission_AccountGrade")
+				else if (keyValuePair.Value.m_Title == "Mission_AccountGrade")
 				{
 					foreach (KeyValuePair<int, stPromotionData> keyValuePair2 in DataManager.DicPromotionData)
 					{
 						// For account-grade missions, the target is a promotion level. The title
 						// shows that grade's name, and the mission becomes a 1/1 done-or-not item.
-						if (keyValuePair2.Value.nLevel == stAchievementListData.nMissionCount)
+						if (keyValuePair2.Value.m_Level == stAchievementListData.nMissionCount)
 						{
-							stAchievementListData.strTitle = string.Format(DataManager.TEXT(keyValuePair.Value.strTitle), stAchievementListData.nMissionLevel + 1, DataManager.TEXT(keyValuePair2.Value.strGradeName));
+							stAchievementListData.strTitle = string.Format(DataManager.TEXT(keyValuePair.Value.m_Title), stAchievementListData.nMissionLevel + 1, DataManager.TEXT(keyValuePair2.Value.m_Name));
 							stAchievementListData.nMissionCount = 1;
 							if (stAchievementListData.nMyCount >= stAchievementListData.nMissionCount)
 							{
@@ -222,7 +222,7 @@ public class NGUIAchievement : MonoBehaviour
 				}
 				else
 				{
-					stAchievementListData.strTitle = string.Format(DataManager.TEXT(keyValuePair.Value.strTitle), stAchievementListData.nMissionLevel + 1, stAchievementListData.nMissionCount);
+					stAchievementListData.strTitle = string.Format(DataManager.TEXT(keyValuePair.Value.m_Title), stAchievementListData.nMissionLevel + 1, stAchievementListData.nMissionCount);
 				}
 			}
 			else
@@ -234,7 +234,7 @@ public class NGUIAchievement : MonoBehaviour
 				stDominionState stDominionState;
 				if (DataManager.DicDominionInfo.TryGetValue(key, out stDominionState))
 				{
-					stAchievementListData.strTitle = string.Format(DataManager.TEXT(keyValuePair.Value.strTitle), DataManager.TEXT(stDominionState.strStateName));
+					stAchievementListData.strTitle = string.Format(DataManager.TEXT(keyValuePair.Value.m_Title), DataManager.TEXT(stDominionState.strStateName));
 				}
 				stAchievementListData.nMissionCount = 1;
 				if (stAchievementListData.nMyCount >= stAchievementListData.nMissionCount)
@@ -262,7 +262,7 @@ public class NGUIAchievement : MonoBehaviour
 			{
 				NGUIAchievementItemData ngUIAchievementItemData = new NGUIAchievementItemData();
 				ngUIAchievementItemData.achievementData = stAchievementListData;
-				ngUIAchievementItemData.OnAchievementButtonCallback = new NGUIAchievementItemData.OnClickAchievementButton(this.OnClickAchievementButton);
+				ngUIAchievementItemData.OnAchievementButton = new NGUIAchievementItemData.OnClickAchievementButton(this.OnClickAchievementButton);
 				if (keyValuePair.Value.strPage == "DAY")
 				{
 					// The main achievement of the day, week or month goes into the fixed top slot
@@ -317,7 +317,7 @@ public class NGUIAchievement : MonoBehaviour
 				ArrayList arrayList2 = this.CalcGroupMission(keyValuePair3.Value);
 				NGUIAchievementItemData ngUIAchievementItemData2 = new NGUIAchievementItemData();
 				ngUIAchievementItemData2.achievementData = this.CheckMission(arrayList2);
-				ngUIAchievementItemData2.OnAchievementButtonCallback = new NGUIAchievementItemData.OnClickAchievementButton(this.OnClickAchievementButton);
+				ngUIAchievementItemData2.OnAchievementButton = new NGUIAchievementItemData.OnClickAchievementButton(this.OnClickAchievementButton);
 				stAchievementBasic stAchievementBasic;
 				if (DataManager.DicAchievementBasic.TryGetValue(ngUIAchievementItemData2.achievementData.nID, out stAchievementBasic))
 				{
@@ -684,7 +684,7 @@ public class NGUIAchievement : MonoBehaviour
 							{
 								stAdjutantEquipItem.ParseSCV(jSONArray3[0]);
 								stAdjutantItem stAdjutantItem;
-								if (DataManager.GetAdjutantItem(stAdjutantEquipItem.nItemIndex, out stAdjutantItem))
+								if (DataManager.GetAdjutantItem(stAdjutantEquipItem.id, out stAdjutantItem))
 								{
 									DataManager.GetInstance().AdjutantEquipItemList.Add(stAdjutantEquipItem);
 									stAchievementBasic a_basic2;
@@ -783,7 +783,7 @@ public class NGUIAchievement : MonoBehaviour
 							else
 							{
 								stAchievementData.bReward = true;
-								stAchievementData.nCount = stAchievementBasic.nMissionCount;
+								stAchievementData.nCount = stAchievementBasic.m_Goal;
 							}
 							DataManager.GetInstance().AchievementPageList[this.currentAchievement] = stAchievementData;
 						}

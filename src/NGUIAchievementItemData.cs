@@ -3,6 +3,7 @@ using UnityEngine;
 public class NGUIAchievementItemData
 {
 	public NGUIAchievement.stAchievementListData listData;
+	public ref NGUIAchievement.stAchievementListData achievementData { get { return ref listData; } }
 
 	/// <summary>
 	/// Called with the clicked row's data so one handler can serve every row.

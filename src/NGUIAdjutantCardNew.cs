@@ -316,7 +316,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
         nguiWidget.lvLabel.text = "Lv." + m_adjutant.iLv.ToString();
         // The colour is set only when byTranscend is above zero, so a reused card keeps its
         // earlier colour otherwise.
-        if (m_adjutant.byTranscend > 0)
+        if (m_adjutant.iTranscendence > 0)
         {
             nguiWidget.lvLabel.color = AdjutantUtil.TranscendenceColor(m_adjutant);
         }
@@ -355,7 +355,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
         if (nguiWidget.bindLockTexture != null)
         {
             // The bind lock mark is hidden for bound or cash adjutants and shown for all others.
-            if (m_adjutant.bBind || m_adjutant.bCash) // 바운드 이거나 캐시 이면 고정
+            if (m_adjutant.isBind || m_adjutant.bCash) // 바운드 이거나 캐시 이면 고정
                 NGUITools.SetActive(nguiWidget.bindLockTexture.gameObject, false);
             else
                 NGUITools.SetActive(nguiWidget.bindLockTexture.gameObject, true);

@@ -168,7 +168,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
 
         stAdjutantItem itemData;
 
-        if (DataManager.GetAdjutantItem(target.AdjutantItem_Idx, out itemData))
+        if (DataManager.GetAdjutantItem(target.id, out itemData))
         {
             nguiwidget.adjutantEquipItemName.text = DataManager.TEXT(itemData.name);
 
@@ -248,7 +248,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
                 {
                     stAdjutant adjutant = (stAdjutant)DataManager.AdjutantTable.DataList[i];
 
-                    if (adjutant.arrAdjutantItem_Idx == null)
+                    if (adjutant.strEquipItemUID == null)
                     {
                         continue;
                     }
@@ -257,7 +257,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
                     // must hold at least two entries for any adjutant that passes the null check.
                     for (int j = 0; j < 2; j++)
                     {
-                        if (adjutant.arrAdjutantItem_Idx[j] == null)
+                        if (adjutant.strEquipItemUID[j] == null)
                         {
                             continue;
                         }
@@ -284,7 +284,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
 
                 float value1 = itemData.StatAmount[i];
 
-                for (int j = 0; j < target.Reinforce; j++)
+                for (int j = 0; j < target.RF; j++)
                 {
                     value1 += itemData.StatAmount[i] * itemData.plusRate / 100f;
                 }
@@ -336,9 +336,9 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
 
             nguiwidget.defaultEfGrid.Reposition();
 
-            if (target.Reinforce > 0)
+            if (target.RF > 0)
             {
-                nguiwidget.LabelReinForceCount.text = "[ff6224]" + DataManager.TEXT("Reinforce") + " +" + target.Reinforce.ToString();
+                nguiwidget.LabelReinForceCount.text = "[ff6224]" + DataManager.TEXT("Reinforce") + " +" + target.RF.ToString();
             }
             else
             {
@@ -349,16 +349,16 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
             // or less means the slot is empty, and at most three slots are read.
             for (int i = 0; i < c_nMaxOnlyAdjutant; i++)
             {
-                if (target.nPlusType[i] <= 0)
+                if (target.EV[i] <= 0)
                 {
                     continue;
                 }
 
                 string option2;
 
-                option2 = DataManager.TEXT(target.strPlus[i]) + "+ " + target.nPlusValue[i].ToString();
+                option2 = DataManager.TEXT(target.ET[i]) + "+ " + target.EF[i].ToString();
 
-                if (target.strPlus[i].Contains("RATE"))
+                if (target.ET[i].Contains("RATE"))
                 {
                     option2 += "%";
                 }
@@ -482,7 +482,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
 
             // The wearer button is shown only when a wearer name is set and is not the "NONE"
             // marker.
-            if (string.IsNullOrEmpty(target.EquipAdjutantName) == false && target.EquipAdjutantName.Equals("NONE") == false)
+            if (string.IsNullOrEmpty(target.equipAdjutantID) == false && target.equipAdjutantID.Equals("NONE") == false)
             {
                 NGUITools.SetActive(nguiwidget.EquipAdjutantBtn.gameObject, true);
             }
@@ -502,7 +502,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
         // The info panel is built only once. While stageAdjutantInfoPanel is still set, another
         // click does nothing. After the panel is created, this popup closes, and the panel belongs
         // to the UI root.
-        if (DataManager.GetAdjutant(adjutantEquipItemData.AdjutantName, out targetAdjutant))
+        if (DataManager.GetAdjutant(adjutantEquipItemData.equipAdjutantID, out targetAdjutant))
         {
             if (stageAdjutantInfoPanel == null)
             {
@@ -573,7 +573,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
                 // At enhancement level 5 or above, reinforce is swapped for fusion. Fusion stays
                 // enabled only for rarities below ONLY and only when this instance is not
                 // currently equipped.
-                if (adjutantEquipItemData.Reinforce >= 5)
+                if (adjutantEquipItemData.RF >= 5)
                 {
                     if (nguiwidget.reinForceButton != null)
                     {
@@ -587,11 +587,11 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
 
                     stAdjutantItem targetAdjutantItem;
 
-                    if (DataManager.GetAdjutantItem(adjutantEquipItemData.AdjutantItem_Idx, out targetAdjutantItem))
+                    if (DataManager.GetAdjutantItem(adjutantEquipItemData.id, out targetAdjutantItem))
                     {
                         if (nguiwidget.fusionButton != null)
                         {
-                            nguiwidget.fusionButton.isEnabled = DataManager.ADJUTANT_ITEM_RARITY_ONLY > targetAdjutantItem.grade_default && DataManager.IsEquipAdjutantItem(adjutantEquipItemData.cInstanceID) == false;
+                            nguiwidget.fusionButton.isEnabled = DataManager.ADJUTANT_ITEM_RARITY_ONLY > targetAdjutantItem.grade_default && DataManager.IsEquipAdjutantItem(adjutantEquipItemData._id) == false;
                         }
                     }
                 }
@@ -611,7 +611,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
                 // SetMode checks AdjutantName here, while Init checks EquipAdjutantName. In SELL
                 // mode, calling SetMode after Init decides the final visibility of the wearer
                 // button.
-                if (string.IsNullOrEmpty(adjutantEquipItemData.AdjutantName) == false)
+                if (string.IsNullOrEmpty(adjutantEquipItemData.equipAdjutantID) == false)
                 {
                     NGUITools.SetActive(nguiwidget.EquipAdjutantBtn.gameObject, true);
                 }
@@ -957,9 +957,9 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
 
         foreach (stOptionData data in DataManager.OptionList)
         {
-            if (data.Type[0] == type)
+            if (data.EffectValue[0] == type)
             {
-                string description = DataManager.TEXT(data.DescKey);
+                string description = DataManager.TEXT(data.strDesc);
 
                 if (description.Contains("@Effect1_Value"))
                 {

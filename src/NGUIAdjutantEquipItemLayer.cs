@@ -89,10 +89,10 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 		System.Collections.ArrayList list = new System.Collections.ArrayList();
 
 		// Items whose template or class item list cannot be found are skipped rather than shown.
-		foreach (stAdjutantEquipItem item in DataManager._userData.adjutantEuqipItemList)
+		foreach (stAdjutantEquipItem item in DataManager._userData.arrAdjutantItem)
 		{
 			stAdjutantItem adjutantItem = null;
-			if(DataManager.GetAdjutantItem(item.adjutantItemID, out adjutantItem) == false)
+			if(DataManager.GetAdjutantItem(item.id, out adjutantItem) == false)
 			        continue;
 
 			stItemList itemList = null;
@@ -102,9 +102,9 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 			// An item already worn by a different companion is hidden; one worn by this companion
 			// stays listed so it can be released.
 			bool isSameEquip = false;
-			for(int j = 0; j < DataManager._userData.adjutantList.Count; j++)
+			for(int j = 0; j < DataManager._userData.m_listAdjutant.Count; j++)
 			{
-				stAdjutant iEquip = (stAdjutant)DataManager._userData.adjutantList[j];
+				stAdjutant iEquip = (stAdjutant)DataManager._userData.m_listAdjutant[j];
 
 				if(iEquip.EquipItem == null)
 			                continue;
@@ -114,7 +114,7 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 					if(iEquip.EquipItem[iEquipValue] == null)
 				                continue;
 
-					if(iEquip.EquipItem[iEquipValue].idGUID == item.idGUID && iEquip.strID != _adjutant.strID)
+					if(iEquip.EquipItem[iEquipValue]._id == item._id && iEquip.strID != _adjutant.strID)
 					{
 						isSameEquip = true;
 						break;
@@ -134,8 +134,8 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 			{
 				// Weapon slot accepts items whose use or equip type matches the class slot name,
 				// or that are usable by ALL, but never pure armour.
-				if(DataManager.GetStringDefine(adjutantItem.idxItemUseType) == itemList.strSlot || 
-				   DataManager.GetStringDefine(adjutantItem.type) == itemList.strSlot ||
+				if(DataManager.GetStringDefine(adjutantItem.idxItemUseType) == itemList.strPosition || 
+				   DataManager.GetStringDefine(adjutantItem.type) == itemList.strPosition ||
 				   adjutantItem.idxItemUseType == "ALL")
 				{
 					if(adjutantItem.idxItemUseType != "ARMOR" && 
@@ -205,7 +205,7 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 					if(_adjutant.EquipItem[j] == null)
 						continue;
 
-					if(_adjutant.EquipItem[j].idGUID == item.idGUID)
+					if(_adjutant.EquipItem[j]._id == item._id)
 					{
 						isEquipedItem = true;
 						break;

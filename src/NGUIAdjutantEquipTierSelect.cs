@@ -53,10 +53,10 @@ public class NGUIAdjutantEquipTierSelect : MonoBehaviour
 				if (item.itemLimitCount > 0)
 				{
 					stAdjutantEquipItem addItem = new stAdjutantEquipItem();
-					addItem.adjutantItemID = item.itemIndex;
+					addItem.id = item.itemIndex;
 					// These entries are catalogue items, not owned ones, so the item index stands
 					// in as the GUID.
-					addItem.idGUID = item.itemIndex.ToString();
+					addItem._id = item.itemIndex.ToString();
 					_listItemData.Add(addItem);
 				}
 			}			
@@ -160,7 +160,7 @@ public class NGUIAdjutantEquipTierSelect : MonoBehaviour
 
 		// When the owned item count has reached the slot capacity, the player is offered a jump to
 		// the inventory item tab instead of a selection.
-		if(DataManager._userData.adjutantEuqipItemCount <= DataManager._userData.adjutantEuqipItemList.Count)
+		if(DataManager._userData.adjutantEuqipItemCount <= DataManager._userData.arrAdjutantItem.Count)
 		{
 			string title = DataManager.TEXT("Notice_title");
 			string msg = DataManager.TEXT("GotoAdjutantItemSlot");
@@ -175,7 +175,7 @@ public class NGUIAdjutantEquipTierSelect : MonoBehaviour
 			return;
 		}
 
-		string strEquipItemID = _selectedData.itemData.adjutantItemID.ToString();
+		string strEquipItemID = _selectedData.equipItem.adjutantItemID.ToString();
 
 		// The callback fires only with a non-empty slot and item ID; the popup closes either way.
 		if(onSelectedCallback != null && string.IsNullOrEmpty(strEquipItemID) == false && string.IsNullOrEmpty(mstrSelectedSlot) == false)

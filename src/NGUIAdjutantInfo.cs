@@ -94,7 +94,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	public void SetCardInfo(stAdjutant adjutant)
 	{
 		// With no companions left the popup removes itself at once.
-		if(DataManager._userData.adjutantList.Count == 0)
+		if(DataManager._userData.m_listAdjutant.Count == 0)
 		{
 			Terminate();
 			return;
@@ -202,7 +202,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 
 		// Gold is checked locally before the request so the server is not asked to cure what
 		// cannot be paid for.
-		if(DataManager._userData.money < DataManager.GetHealingPrice(_curAdjutant))
+		if(DataManager._userData.gold < DataManager.GetHealingPrice(_curAdjutant))
 		{
 			String title = DataManager.TEXT("Adjutan Info");
 			String message = DataManager.TEXT("Not enough gold.");
@@ -344,7 +344,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 		// healed.
 		_curAdjutant.timeEnable = DateTime.MinValue;
 
-		DataManager._userData.money -= price;
+		DataManager._userData.gold -= price;
 		DataManager.SetAdjutant(_curAdjutant.strID, _curAdjutant);			
 		
 		Close();

@@ -288,14 +288,14 @@ public class NGUIAdjutantItemAllSale : MonoBehaviour
                        stAdjutantEquipItem adjutantEquipItem = (stAdjutantEquipItem)DataManager.Instance.myAdjutantEquipItemInfo[j];
                        stAdjutantItem adjutantItemInfo;
                        
-                       if (DataManager.GetAdjutantItem(adjutantEquipItem.ItemCode, out adjutantItemInfo))
+                       if (DataManager.GetAdjutantItem(adjutantEquipItem.id, out adjutantItemInfo))
                        {
                             if(adjutantItemInfo.grade_default == SellCheckBoxList[i].Rating &&
-                                adjutantEquipItem.Locked.Equals("NONE"))
+                                adjutantEquipItem.state.Equals("NONE"))
                             {
                                 itemCount++;
                                 allGold += adjutantItemInfo.Sell;
-                                strSaleItemLog += adjutantEquipItem.SN + ",";
+                                strSaleItemLog += adjutantEquipItem._id + ",";
                                 // This assumes the RT_ constants rise with grade, so >= RT_A
                                 // covers A and above.
                                 if(adjutantItemInfo.grade_default >= DataManager.RT_A)

@@ -43,7 +43,7 @@ public class NGUIAdjutantItemSlot : MonoBehaviour {
 		if(m_stAdjutantInfo != null)
 		{
             stAdjutantItem _stAdjutantItemInfo;
-            if (DataManager.GetAdjutantItem(_sTmpAdjutantInfo.ItemCode, out _stAdjutantItemInfo))
+            if (DataManager.GetAdjutantItem(_sTmpAdjutantInfo.id, out _stAdjutantItemInfo))
             {
                 // SS shares the S artwork.
                 if (_stAdjutantItemInfo.grade_default == DataManager.RT_S || _stAdjutantItemInfo.grade_default == DataManager.RT_SS)

@@ -184,18 +184,18 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
 
         this.leftName.text = DataManager.myUserData.gl_nickname;
         this.leftName.AssumeNaturalSize();
-        this.leftLv.text = "Lv." + DataManager.myUserData.level;
+        this.leftLv.text = "Lv." + DataManager.myUserData.accountLevel;
         this.leftLv.AssumeNaturalSize();
         // Empty leader: my side hides the whole parent of the name label, while the other side
         // hides only the label itself.
-        if (string.IsNullOrEmpty(DataManager.myUserData.characters[leaderIndex]))
+        if (string.IsNullOrEmpty(DataManager.myUserData.SelectedPlayerCharIds[leaderIndex]))
 		{
             NGUITools.SetActive(this.leftLeaderName.transform.parent.gameObject, false);
 		}
         else
         {
             stCharacter mychar = DataManager.GetSelectedChar(leaderIndex);
-            this.leftLeaderName.text = DataManager.TEXT(DataManager.myUserData.characters[leaderIndex]);
+            this.leftLeaderName.text = DataManager.TEXT(DataManager.myUserData.SelectedPlayerCharIds[leaderIndex]);
             this.leftLeaderName.AssumeNaturalSize();
             this.leftLeaderTier.text = mychar.nGrade.ToString();
         }

@@ -100,7 +100,7 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
                     // replaces the local total rather than being subtracted.
                     if (type == "Gold")
                     {
-                        DataManager.Account.Gold = count;
+                        DataManager.Account.gold = count;
                     }
                 }
                 				
@@ -170,7 +170,7 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 	{
         int price = DataManager.GetETC("Battle", "AdjutantMatchingGold");
         // Only a local check; the server's costInfo in the reply sets the real balance.
-        if (DataManager.Account.Gold < price)
+        if (DataManager.Account.gold < price)
         {
             string title = DataManager.TEXT("Shop");
 
@@ -246,11 +246,11 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 					}
 					else if(type == "Ruby")
 					{
-						DataManager.Account.Ruby = count;
+						DataManager.Account.ruby = count;
 					}
                     else if (type == "Gold")
                     {
-                        DataManager.Account.Gold = count;
+                        DataManager.Account.gold = count;
                     }
                     else if(type == "Rice")
                     {
@@ -321,10 +321,10 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 								// A new GUID key keeps rival characters from colliding with the
 								// player's own keys in any lookup by key.
 								active_adjutant.strID = "otherAdjutant" + System.Guid.NewGuid().ToString();
-								active_adjutant.Att = adjuItem ["att"].AsInt;
-								active_adjutant.Def = adjuItem ["def"].AsInt;
-								active_adjutant.Hp = adjuItem ["hp"].AsInt;
-								active_adjutant.Transcendence = adjuItem["nTranscendence"].AsInt;
+								active_adjutant.iTotalATK = adjuItem ["att"].AsInt;
+								active_adjutant.iTotalDEF = adjuItem ["def"].AsInt;
+								active_adjutant.iTotalHP = adjuItem ["hp"].AsInt;
+								active_adjutant.iTranscendence = adjuItem["nTranscendence"].AsInt;
 							} 
 							else 
 							{

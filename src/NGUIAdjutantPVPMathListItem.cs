@@ -119,7 +119,7 @@ public class NGUIAdjutantPVPMathListItem : BaseListItem
 
         // When the jewel balance is below the ticket price, the player is sent toward the shop
         // instead of into battle.
-        if (DataManager.myInfo.jewel < rubyForBattleTicket)
+        if (DataManager.myInfo.ruby < rubyForBattleTicket)
         {
             string tShop = DataManager.TEXT("Shop");
             string tMessage = DataManager.TEXT("Go to the shop");

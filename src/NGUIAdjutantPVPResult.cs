@@ -254,7 +254,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 	{
 		// Ticket[2] is the battle ticket that CostParse refreshes from "BattleTicket". With none
 		// left, the message box's confirm sends the player back through OnClickConfirm.
-		if (DataManager.GameData.Ticket[2] > 0)
+		if (DataManager.GameData.tickets[2] > 0)
 		{
 			// pvpMode 0 takes the general PVP server route; any other value restarts an adjutant
 			// PVP match.
@@ -433,20 +433,20 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 		int asInt = node["count"].AsInt;
 		if (a == "BattleTicket")
 		{
-			DataManager.GameData.Ticket[2] = asInt;
+			DataManager.GameData.tickets[2] = asInt;
 			DataManager.GameData.nextChargeTimeDic[2] = node["time"].AsLong;
 		}
 		else if (a == "Ruby")
 		{
-			DataManager.GameData.Ruby = asInt;
+			DataManager.GameData.ruby = asInt;
 		}
 		else if (a == "Gold")
 		{
-			DataManager.GameData.Gold = asInt;
+			DataManager.GameData.gold = asInt;
 		}
 		else if (a == "Rice")
 		{
-			DataManager.GameData.Ticket[0] = asInt;
+			DataManager.GameData.tickets[0] = asInt;
 		}
 		if (NGUITopContainer.ms_cInstance != null)
 		{
@@ -486,7 +486,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 				stAdjutantEquipItem.ParseSCV(json);
 				// Dictionary.Add throws on a repeated itemId, so a duplicate in adjuItemList
 				// aborts the rest of the rival parse.
-				dictionary.Add(stAdjutantEquipItem.itemId, stAdjutantEquipItem);
+				dictionary.Add(stAdjutantEquipItem._id, stAdjutantEquipItem);
 			}
 		}
 		if (jsonRankInfo["playAdju"] != null)
@@ -572,7 +572,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 				SimpleJSON.JSONNode json = jsonarray3[k];
 				stAdjutantEquipItem stAdjutantEquipItem = new stAdjutantEquipItem();
 				stAdjutantEquipItem.ParseSCV(json);
-				dictionary.Add(stAdjutantEquipItem.itemId, stAdjutantEquipItem);
+				dictionary.Add(stAdjutantEquipItem._id, stAdjutantEquipItem);
 			}
 		}
 		if (jsonRankInfo["playAdju"] != null)
@@ -801,5 +801,14 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 		public int winCount;
 		public int expPoint;
 		public bool win;
+		public int friendPointAdd;			// friend points gained by a friend battle
+		public bool isSucceedStealing;		// a won battle took at least one general
+		public int nAP;
+		public int nSubGold;
+		public int nHonorLoss;
+		public int nMaxCombo;
+
+		public int playTime { get { return battleTime; } set { battleTime = value; } }
+		public int preRank { get { return beforeRank; } set { beforeRank = value; } }
 	}
 }

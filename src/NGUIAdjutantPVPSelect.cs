@@ -662,7 +662,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	{
 		// Gold is checked on the client before the heal request is sent; the server's minusMoney
 		// is what actually gets deducted.
-		if( DataManager.Instance.MyData.stGold < DataManager.GetHealingPrice( adjutantInfo ) )
+		if( DataManager.Instance.MyData.gold < DataManager.GetHealingPrice( adjutantInfo ) )
 		{
 			string message = DataManager.TEXT("Adjutan Info");
 			string message2 = DataManager.TEXT("Not enough gold.");
@@ -703,12 +703,12 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 						{
 							nMinus = data[ "minusMoney"].AsInt;
 
-							DataManager.Instance.MyData.stGold = DataManager.Instance.MyData.stGold - nMinus;
+							DataManager.Instance.MyData.gold = DataManager.Instance.MyData.gold - nMinus;
 							// A successful heal subtracts the charged gold, resets the heal timer,
 							// and stores the unit again before the slots are reloaded from the
 							// deck.
 							m_healAdjutant.iTotalHP = 0;
-							m_healAdjutant.dtHealRemainTime = System.DateTime.MinValue;
+							m_healAdjutant.timeEnable = System.DateTime.MinValue;
 
 							DataManager.SetAdjutant( m_healAdjutant.strDefaultKey, m_healAdjutant );
 							OnClickStageAdjutantInfo_ChangeAdjutant();
@@ -949,7 +949,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			return;
 		}
 
-		if(DataManager.Instance.MyData.m_ticketCount[ (int)eTicketType.ADJUTANT ] > 0)
+		if(DataManager.Instance.MyData.tickets[ (int)eTicketType.ADJUTANT ] > 0)
 		{
 			StartBattle();
 		}
@@ -1157,7 +1157,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					// In 15v15, enemy deck info entry i is filled from the player's selected
 					// character i, for each of the player's deck characters; slots with no
 					// character are left as they were.
-					for( int i = 0; i < DataManager.Instance.MyData.m_kMyCharDeck.Length; i++ )
+					for( int i = 0; i < DataManager.Instance.MyData.SelectedPlayerCharIds.Length; i++ )
 					{
 						stCharacter charInfo = ( stCharacter )DataManager.GetSelectedChar( i );
 						if( charInfo != null )
@@ -1203,7 +1203,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 
 		if( costType == "BattleTicket" )
 		{
-			DataManager.Instance.MyData.m_ticketCount[ (int)(eTicketType.ADJUTANT) ] = costCount;
+			DataManager.Instance.MyData.tickets[ (int)(eTicketType.ADJUTANT) ] = costCount;
 			DataManager.Instance.MyData.m_ticketTime[ (int)(eTicketType.ADJUTANT) ] = node["time"].AsLong;
 		}
 		else if( costType == "Ruby" )
@@ -1212,11 +1212,11 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		}
 		else if( costType == "Gold" )
 		{
-			DataManager.Instance.MyData.stGold = costCount;
+			DataManager.Instance.MyData.gold = costCount;
 		}
 		else if( costType == "Rice" )
 		{
-			DataManager.Instance.MyData.m_ticketCount[ 0 ] = costCount;
+			DataManager.Instance.MyData.tickets[ 0 ] = costCount;
 		}
 
 		if(NGUITopContainer.ms_cInstance != null)
@@ -1269,7 +1269,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				eqItem.ParseSCV( itemData );
 				// Dictionary.Add throws if two items share a key, so the item list must have
 				// unique keys.
-				tempAdjutantEquipItem.Add( eqItem.key, eqItem );
+				tempAdjutantEquipItem.Add( eqItem._id, eqItem );
 			}
 		}
 
@@ -1372,7 +1372,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				JSONNode itemData = itemList[ i ];
 				stAdjutantEquipItem eqItem = new stAdjutantEquipItem();
 				eqItem.ParseSCV( itemData );
-				tempAdjutantEquipItem.Add( eqItem.key, eqItem );
+				tempAdjutantEquipItem.Add( eqItem._id, eqItem );
 			}
 		}
 		
@@ -1456,7 +1456,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 						SetFriendAdjutantPVP15RivalInfo( rivalDataNode );
 					}
 					
-					for( int i = 0; i < DataManager.Instance.MyData.m_kMyCharDeck.Length; i++ )
+					for( int i = 0; i < DataManager.Instance.MyData.SelectedPlayerCharIds.Length; i++ )
 					{
 						stCharacter charInfo = ( stCharacter )DataManager.GetSelectedChar( i );
 						if( charInfo != null )
@@ -1537,7 +1537,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				JSONNode itemData = itemList[ i ];
 				stAdjutantEquipItem eqItem = new stAdjutantEquipItem();
 				eqItem.ParseSCV( itemData );
-				tempAdjutantEquipItem.Add( eqItem.key, eqItem );
+				tempAdjutantEquipItem.Add( eqItem._id, eqItem );
 			}
 		}
 		
@@ -2061,11 +2061,11 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	protected bool IncludedAdjutant( stTeamBuff buff, stAdjutant[] adjutant )
 	{
 		int buffableValuesCount = 0;
-		for( int i = 0; i < buff.requireAdjutant.Length; i++ )
+		for( int i = 0; i < buff.m_MemberName.Length; i++ )
 		{
-			if( buff.requireAdjutant[ i ] == string.Empty ||
-			   buff.requireAdjutant[ i ] == "NONE" ||
-			   buff.requireAdjutant[ i ] == null )
+			if( buff.m_MemberName[ i ] == string.Empty ||
+			   buff.m_MemberName[ i ] == "NONE" ||
+			   buff.m_MemberName[ i ] == null )
 				continue;
 
 			buffableValuesCount++;
@@ -2073,13 +2073,13 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 
 		stAdjutantData tdata;
 		int compareCount = 0;
-		for( int i = 0; i < buff.requireAdjutant.Length; i++ )
+		for( int i = 0; i < buff.m_MemberName.Length; i++ )
 		{
 			for( int j = 0; j < adjutant.Length; j++ )
 			{
 				if( DataManager.GetAdjutantData( adjutant[ j ].strDefaultKey, out tdata ) )
 				{
-					if( buff.requireAdjutant[ i ] == tdata.name )
+					if( buff.m_MemberName[ i ] == tdata.name )
 					{
 						compareCount++;
 					}

@@ -735,7 +735,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 			}
 		}
 
-		if( adjutant.bDisptach == 1)
+		if( adjutant.iDispatch == 1)
 		{
 			AddState( EState.DISPATCH, DataManager.TEXT( "Dispatch"));
 		}

@@ -57,7 +57,7 @@ public class NGUIAdjutantTierSelect : MonoBehaviour
 			// ID, so the picked base UUID is the data ID.
 			stAdjutant _adj = new stAdjutant();
 
-			_adj.m_strUUID = _data.strKey;
+			_adj.strDefaultKey = _data.strKey;
 			_adj.m_iCount = new ObscuredInt(1);
 			_adj.strID = _data.strKey;
 			_adj.m_bActive = new ObscuredBool(true);

@@ -151,7 +151,7 @@ public class NGUIAdjutantWaveTeamSelect : MonoBehaviour
 			int nSlotIndex = (nIndex * ADJUTANT_PAGE_COUNT) + i;
 			stAdjutant adjutant = DataManager.ms_adjutantWaveData.m_akAdjutantList[nSlotIndex];
 
-			if (adjutant.m_iCurrentHP > 0)
+			if (adjutant.iTotalHP > 0)
 				nCount++;
 		}
 

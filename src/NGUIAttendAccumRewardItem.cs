@@ -44,7 +44,7 @@ public class NGUIAttendAccumRewardItem : BaseListItem
 	public void SetInfo(stAttendEventAccum info)
 	{
 		// A repeat of the same non-zero log ID does nothing, so list refreshes don't redraw rows.
-		if (attend_info.m_nRewardLogID != 0 && attend_info.m_nRewardLogID == info.m_nRewardLogID)
+		if (attend_info.m_Id != 0 && attend_info.m_Id == info.m_Id)
 			return;
 
 		attend_info = info;
@@ -55,7 +55,7 @@ public class NGUIAttendAccumRewardItem : BaseListItem
 			maxDayValue.text = string.Format(DataManager.TEXT("AttendAccumulation_Day"), attend_info.m_strDayCount);
 		}
 
-		SetRewardInfo(attend_info.m_strRewardType, attend_info.m_iValue, attend_info.m_iRewardCount);
+		SetRewardInfo(attend_info.m_RewardType, attend_info.m_RewardId, attend_info.m_RewardCount);
 	
 		SetRewardState();
 	}

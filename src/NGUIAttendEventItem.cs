@@ -26,7 +26,7 @@ public class NGUIAttendEventItem : BaseListItem {
 	public void OnClickGetReward()
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_ReqEventAttendReward(m_kAttendEvent.usindex, new DataManager.HttpCallback(HttpCallbackRequestGetReward));
+		MainController.dataMgr.SCV_ReqEventAttendReward(m_kAttendEvent.m_Day, new DataManager.HttpCallback(HttpCallbackRequestGetReward));
 	}
 	#endregion
 
@@ -57,7 +57,7 @@ public class NGUIAttendEventItem : BaseListItem {
 		if (rewardGrid == null) {
 			return;
 		}
-		else if (m_kAttendEvent.usindex != 0 && m_kAttendEvent.usindex == _AttendEvent.usindex) {
+		else if (m_kAttendEvent.m_Day != 0 && m_kAttendEvent.m_Day == _AttendEvent.m_Day) {
 			return;
 		}
 
@@ -88,12 +88,12 @@ public class NGUIAttendEventItem : BaseListItem {
 		    
 		// A reward slot holding the text "NONE" or null is left empty, so a day can show zero, one
 		// or two icons.
-		if (_AttendEvent.reward1 != null && !_AttendEvent.reward1.Equals("NONE")) {
+		if (_AttendEvent.m_RewardName != null && !_AttendEvent.m_RewardName.Equals("NONE")) {
 			GameObject item = null;
 			item = NGUITools.AddChild(rewardGrid.gameObject, rewardItemPrefab);
 			
 			NGUIAttendEventRewardItem Event = item.GetComponent<NGUIAttendEventRewardItem>();
-			Event.SetInfo(_AttendEvent.reward1, _AttendEvent.num1, _AttendEvent.msgnum);
+			Event.SetInfo(_AttendEvent.m_RewardName, _AttendEvent.m_RewardCount, _AttendEvent.msgnum);
 		}
 
 		if (_AttendEvent.reward2 != null && !_AttendEvent.reward2.Equals("NONE")) {
@@ -177,14 +177,14 @@ public class NGUIAttendEventItem : BaseListItem {
 			return false;
 		}
 
-		return DataManager.DescriptObjectData.AttendEventDictionary.ContainsKey (m_kAttendEvent.usindex);
+		return DataManager.DescriptObjectData.AttendEventDictionary.ContainsKey (m_kAttendEvent.m_Day);
 	}
 
 	bool CheckGetReward()
 	{
 		// Has no null check of its own, so it relies on CheckAttend having returned true first.
-		if (DataManager.DescriptObjectData.AttendEventDictionary.ContainsKey (m_kAttendEvent.usindex)) {
-			return DataManager.DescriptObjectData.AttendEventDictionary [m_kAttendEvent.usindex];
+		if (DataManager.DescriptObjectData.AttendEventDictionary.ContainsKey (m_kAttendEvent.m_Day)) {
+			return DataManager.DescriptObjectData.AttendEventDictionary [m_kAttendEvent.m_Day];
 		}
 
 		return false;
@@ -246,8 +246,8 @@ public class NGUIAttendEventItem : BaseListItem {
 
 				// Marks the day as claimed only if it is already listed, so the local state never
 				// adds days the server did not report.
-				if (DataManager.DescriptObjectData.AttendEventDictionary.ContainsKey (m_kAttendEvent.usindex)) {
-					DataManager.DescriptObjectData.AttendEventDictionary[m_kAttendEvent.usindex] = true;
+				if (DataManager.DescriptObjectData.AttendEventDictionary.ContainsKey (m_kAttendEvent.m_Day)) {
+					DataManager.DescriptObjectData.AttendEventDictionary[m_kAttendEvent.m_Day] = true;
 				}
 			}
 			else {

@@ -60,7 +60,7 @@ public class NGUIAuctionPurchaseItem : BaseListItem {
 		speciesLabel.text = data.ksData.species.ToString();
 		uniqueLabel.text = data.ksData.unique.ToString();
 		forceLabel.text = data.ksData.STR.ToString();
-		priceLabel.text = string.Format( "{0:n0}", data.productData.piPrice );
+		priceLabel.text = string.Format( "{0:n0}", data.productData.iSaleRuby );
 	}
 	
 	

@@ -31,14 +31,14 @@ public class NGUIAuctionSaleItem : BaseListItem {
 		// Skips the rebuild when the same hero table ID is already shown, unless forced; Refresh
 		// always forces.
 		if( !bForce && m_AuctionSaleItemData != null && 
-		   m_AuctionSaleItemData.registerData.adjutant.AdjutantTableID == saleItemData.registerData.adjutant.AdjutantTableID)
+		   m_AuctionSaleItemData.registerData.sAdjutant.strDefaultKey == saleItemData.registerData.sAdjutant.strDefaultKey)
 			return;
 
 		m_AuctionSaleItemData = saleItemData;
 
 		// A slot with an empty hero table ID is shown as empty whatever its register type.
 		if(saleItemData.registerType == NGUIAuctionSaleItemData.ERegisterType.EMPTY ||
-		   string.IsNullOrEmpty(saleItemData.registerData.adjutant.AdjutantTableID))
+		   string.IsNullOrEmpty(saleItemData.registerData.sAdjutant.strDefaultKey))
 		{
 			m_objPrice.text = "0";
 			m_objTime.text = string.Empty;
@@ -55,14 +55,14 @@ public class NGUIAuctionSaleItem : BaseListItem {
 		}
 		else
 		{
-			m_objPrice.text = string.Format("{0:n0}",saleItemData.registerData.jewelCost);
+			m_objPrice.text = string.Format("{0:n0}",saleItemData.registerData.iSaleRuby);
 
 			UpdateTime();
 
 			if(m_cardNew == null)
 				m_cardNew = NGUITools.AddChild(m_objAdjutantWidget.gameObject, m_goAdjutantCardNew.gameObject).GetComponent<NGUIAdjutantCardNew>();
 					
-			m_cardNew.SetInfo(saleItemData.registerData.adjutant, false, false);
+			m_cardNew.SetInfo(saleItemData.registerData.sAdjutant, false, false);
 			m_cardNew.EnableInput(false);
 			m_cardNew.SetAuctionStyle();
 
@@ -90,7 +90,7 @@ public class NGUIAuctionSaleItem : BaseListItem {
 		{
 			// A sale lasts 7 days from its register date, measured against server time.
 			TimeSpan days7 = TimeSpan.FromDays(7);
-			TimeSpan timeRemain = m_AuctionSaleItemData.registerData.registerDate.Add(days7) - DataManager.serverTime;
+			TimeSpan timeRemain = m_AuctionSaleItemData.registerData.timeAuctionOn.Add(days7) - DataManager.serverTime;
 			if(timeRemain.TotalSeconds <= 0)
 			{
 				timeString = DataManager.TEXT("Trade Timeout");
@@ -139,7 +139,7 @@ public class NGUIAuctionSaleItem : BaseListItem {
 	{
 		if( m_AuctionSaleItemData != null &&
 			m_AuctionSaleItemData.registerType != NGUIAuctionSaleItemData.ERegisterType.EMPTY &&
-			!string.IsNullOrEmpty(m_AuctionSaleItemData.registerData.adjutant.AdjutantTableID))
+			!string.IsNullOrEmpty(m_AuctionSaleItemData.registerData.sAdjutant.strDefaultKey))
 		{
 			UpdateTime();
 		}

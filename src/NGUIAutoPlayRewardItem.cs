@@ -253,7 +253,7 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 	public void SetAdjutant(string code)
 	{
 		stAdjutant data = new stAdjutant();
-		data._uniqueCode = string.Empty;
+		data.strID = string.Empty;
 		data.strDefaultKey = code;
 		
 		SetAdjutant(data);
@@ -417,7 +417,7 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 	{
 		_type = NGUIRewardItem.ERewardType.TROOPSWEAPON;
 		
-		itemIcon.mainTexture = MainController.dataMgr.LoadCorpsItemImages(data._imgPath);
+		itemIcon.mainTexture = MainController.dataMgr.LoadCorpsItemImages(data.m_Icon);
 		NGUITools.SetActive(inventoryIcon.gameObject, true);
 		if (itemIcon.mainTexture != null)
 		{

@@ -68,7 +68,7 @@ public class NGUIBuffSelectUI : MonoBehaviour
 		}
 		// The total includes the toggle just switched on; it is unchecked again and the shop
 		// prompt is offered.
-		if (DataManager.currentAccountData.Gold < num2)
+		if (DataManager.currentAccountData.gold < num2)
 		{
 			toggle.value = false;
 			string caption = DataManager.TEXT("Shop");

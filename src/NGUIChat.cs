@@ -309,9 +309,9 @@ public class NGUIChat : MonoBehaviour
 			// and returns to the title scene.
 			if (array5[0].Contains(REBOOT))
 			{
-				if (DataManager.currentAccountData.Adjutants != null)
+				if (DataManager.currentAccountData.m_listAdjutant != null)
 				{
-					DataManager.currentAccountData.Adjutants.Clear();
+					DataManager.currentAccountData.m_listAdjutant.Clear();
 				}
 				if (DataManager.currentAccountData.NetworkUser != null)
 				{
@@ -447,11 +447,11 @@ public class NGUIChat : MonoBehaviour
 					string gradeText = string.Empty;
 
 					// Grades S and R share one label and colour; other grades get no prefix.
-					if (equipData.grade_default == DataManager.GRADE_S || equipData.grade_default == DataManager.GRADE_R)
+					if (equipData.grade_default == DataManager.m_nRT_S || equipData.grade_default == DataManager.GRADE_R)
 					{
 						gradeText = DataManager.TEXT("AdjutantItem_Grade_S") + "[EDDE4B]";
 					}
-					else if (equipData.grade_default == DataManager.GRADE_A)
+					else if (equipData.grade_default == DataManager.m_nRT_A)
 					{
 						gradeText = DataManager.TEXT("AdjutantItem_Grade_A") + "[7E20BD]";
 					}

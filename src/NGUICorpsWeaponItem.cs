@@ -40,37 +40,37 @@ public class NGUICorpsWeaponItem : BaseListItem
 		string path = string.Empty;
 		string path2 = string.Empty;
 		// An unknown grade leaves both paths empty, and the loaders are called with empty names.
-		if (itemData.Grade == "RT_C")
+		if (itemData.m_Grade == "RT_C")
 		{
 			path2 = "ItemPanel_C";
 			path = "ItemPanel_C_Frame";
 		}
-		else if (itemData.Grade == "RT_B")
+		else if (itemData.m_Grade == "RT_B")
 		{
 			path2 = "ItemPanel_B";
 			path = "ItemPanel_B_Frame";
 		}
-		else if (itemData.Grade == "RT_A")
+		else if (itemData.m_Grade == "RT_A")
 		{
 			path2 = "ItemPanel_A";
 			path = "ItemPanel_A_Frame";
 		}
-		else if (itemData.Grade == "RT_D")
+		else if (itemData.m_Grade == "RT_D")
 		{
 			path2 = "ItemPanel_D";
 			path = "ItemPanel_D_Frame";
 		}
-		else if (itemData.Grade == "RT_S")
+		else if (itemData.m_Grade == "RT_S")
 		{
 			path2 = "ItemPanel_S";
 			// Grade S uses the G frame image.
 			path = "ItemPanel_G_Frame";
 		}
 		this.labelCount.text = "x" + troops.Count.ToString();
-		this.labelName.text = DataManager.TEXT(itemData.Name);
+		this.labelName.text = DataManager.TEXT(itemData.m_Name);
 		this.texPanel.mainTexture = MainController.dataMgr.LoadItemImages(path2);
 		this.texFrame.mainTexture = MainController.dataMgr.LoadItemImages(path);
-		this.texTroops.mainTexture = MainController.dataMgr.LoadCorpsItemImages(itemData.Image);
+		this.texTroops.mainTexture = MainController.dataMgr.LoadCorpsItemImages(itemData.m_Icon);
 		// The image is sized to its texture and moved slightly forward in z so it draws in front
 		// of the panel.
 		if (this.texTroops.mainTexture != null)

@@ -254,7 +254,7 @@ public class NGUICouponShop : TKPopup
 			stCouponEventData stData = DataManager.mCouponEventData[nIndex];
 			// stCouponEventData is handled as a value here, so the changed copy has to be written
 			// back into the dictionary.
-			stData.couponEventCount = nCount;
+			stData.m_UseCount = nCount;
 			DataManager.mCouponEventData.Remove(nIndex);
 			DataManager.mCouponEventData.Add(nIndex, stData);
 		}
@@ -293,7 +293,7 @@ public class NGUICouponShop : TKPopup
 		if(DataManager.mCouponEventData.ContainsKey(selectIndex))
 			eventData = DataManager.mCouponEventData[selectIndex];
 
-		if(eventData.eventNO == 0)
+		if(eventData.m_Id == 0)
 			return;
 
 		DataManager.DebugLog(string.Format("---- reward info : {0}, {1}, {2}", rewardType, rewardIndex, rewardCount));

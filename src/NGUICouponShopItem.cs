@@ -33,7 +33,7 @@ public class NGUICouponShopItem : MonoBehaviour
 	{
 		// Entries with eventNO 0 or less leave the row unset, and both click handlers then ignore
 		// taps.
-		if(inCouponEventData.eventNO <= 0)
+		if(inCouponEventData.m_Id <= 0)
 			return;
 
 		eventData = inCouponEventData;
@@ -41,11 +41,11 @@ public class NGUICouponShopItem : MonoBehaviour
 		if(buyCouponCountLabel != null)
 			buyCouponCountLabel.text = inCouponEventData.couponCount.ToString();
 		if(exchangeLimitCountLabel != null)
-			exchangeLimitCountLabel.text = string.Format("{0}/{1}", inCouponEventData.couponEventCount, inCouponEventData.couponEventLimitCount);
+			exchangeLimitCountLabel.text = string.Format("{0}/{1}", inCouponEventData.m_UseCount, inCouponEventData.m_Limit);
 		if(exchageButton != null)
 		{
 			// Exchange is turned off once the exchange count reaches the limit, for example 3/3.
-			if(inCouponEventData.couponEventCount >= inCouponEventData.couponEventLimitCount)
+			if(inCouponEventData.m_UseCount >= inCouponEventData.m_Limit)
 				exchageButton.isEnabled = false;
 			else
 				exchageButton.isEnabled = true;
@@ -59,25 +59,25 @@ public class NGUICouponShopItem : MonoBehaviour
 			{
 				rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Gold_20000");
 				if(nameLabel != null)
-					nameLabel.text = string.Format(DataManager.TEXT(eventData.nameKey), eventData.couponItemCount);
+					nameLabel.text = string.Format(DataManager.TEXT(eventData.m_Desc), eventData.m_RewardCount);
 			}
 			else if(eventData.couponIcon.Equals("RICE"))
 			{
 				rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Rice_Big");
 				if(nameLabel != null)
-					nameLabel.text = string.Format(DataManager.TEXT(eventData.nameKey), eventData.couponItemCount);
+					nameLabel.text = string.Format(DataManager.TEXT(eventData.m_Desc), eventData.m_RewardCount);
 			}
 			else if(eventData.couponIcon.Equals("JEWEL"))
 			{
 				rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Jewel_100");
 				if(nameLabel != null)
-					nameLabel.text = string.Format(DataManager.TEXT(eventData.nameKey), eventData.couponItemCount);
+					nameLabel.text = string.Format(DataManager.TEXT(eventData.m_Desc), eventData.m_RewardCount);
 			}
 			else if(eventData.couponIcon.Equals("CRYSTAL"))
 			{
 				rewardTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Crystal_Icon");
 				if(nameLabel != null)
-					nameLabel.text = string.Format(DataManager.TEXT(eventData.nameKey), eventData.couponItemCount);
+					nameLabel.text = string.Format(DataManager.TEXT(eventData.m_Desc), eventData.m_RewardCount);
 			}
 			else if(eventData.couponIcon.Equals("SHOP"))
 			{
@@ -87,7 +87,7 @@ public class NGUICouponShopItem : MonoBehaviour
 				{
 					rewardTexture.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
 					if(nameLabel != null)
-						nameLabel.text = DataManager.TEXT(eventData.nameKey);
+						nameLabel.text = DataManager.TEXT(eventData.m_Desc);
 				}
 			}
 
@@ -112,19 +112,19 @@ public class NGUICouponShopItem : MonoBehaviour
 
 	public void OnClickExchange()
 	{
-		if(eventData.eventNO <= 0)
+		if(eventData.m_Id <= 0)
 			return;
 
 		if(onExchageCouponItem != null)
-			onExchageCouponItem(eventData.eventNO);
+			onExchageCouponItem(eventData.m_Id);
 	}
 
 	public void OnClickDetailInfo()
 	{
-		if(eventData.eventNO <= 0)
+		if(eventData.m_Id <= 0)
 			return;
 
 		if(onDetailCouponItem != null)
-			onDetailCouponItem(eventData.eventNO);
+			onDetailCouponItem(eventData.m_Id);
 	}
 }

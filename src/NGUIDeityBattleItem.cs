@@ -151,7 +151,7 @@ public class NGUIDeityBattleItem : BaseListItem
 				string text = (string)jsonNode["profileImgURL"];
 				if (!string.IsNullOrEmpty(text) && text != "NONE")
 				{
-					DataManager.m_visitUserData.strProfileImgURL = text;
+					DataManager.m_visitUserData.profileImgURL = text;
 				}
 			}
 			// Each selected player is written by index, so the array in VisitUserData has to be at
@@ -161,7 +161,7 @@ public class NGUIDeityBattleItem : BaseListItem
 			{
 				for (int i = 0; i < jsonArray.Count; i++)
 				{
-					DataManager.m_visitUserData.selectedPlayers[i] = (string)jsonArray[i];
+					DataManager.m_visitUserData.arrPlayerId[i] = (string)jsonArray[i];
 				}
 			}
 		}
@@ -178,7 +178,7 @@ public class NGUIDeityBattleItem : BaseListItem
 				{
 					stCharacter item = new stCharacter();
 					item.ParseSCV(jsonNode2);
-					DataManager.m_visitUserData.characterList.Add(item);
+					DataManager.m_visitUserData.myCharArray.Add(item);
 				}
 			}
 			DataManager.DebugLog("AFTER jsonCharArray.Count : " + jsonArray2.Count);
@@ -195,7 +195,7 @@ public class NGUIDeityBattleItem : BaseListItem
 					{
 						stAdjutant stAdjutant = new stAdjutant();
 						stAdjutant.ParseSCV(jsonNode3);
-						DataManager.m_visitUserData.adjutantList.Add(stAdjutant);
+						DataManager.m_visitUserData.myAdjutantArray.Add(stAdjutant);
 					}
 				}
 				DataManager.DebugLog("AFTER jsonAdjutantArray.Count : " + jsonArray3.Count);

@@ -168,7 +168,7 @@ public class NGUIDialog : MonoBehaviour
 	private void SetPage(int pNum)
 	{
 		DataManager.DebugLog("SetPage : " + pNum);
-		if (this.m_dialog.DialogArray == null)
+		if (this.m_dialog.m_Items == null)
 		{
 			this.m_bComplete = true;
 			return;
@@ -179,7 +179,7 @@ public class NGUIDialog : MonoBehaviour
 			this.m_bComplete = true;
 			return;
 		}
-		if (pNum >= this.m_dialog.DialogArray.Length)
+		if (pNum >= this.m_dialog.m_Items.Length)
 		{
 			this.m_bComplete = true;
 			return;
@@ -193,19 +193,19 @@ public class NGUIDialog : MonoBehaviour
 		}
 		// The active speaker is drawn in front at 0.9 scale and the other sits behind at 0.8
 		// scale. Any FaceNum other than 1 counts as face 2.
-		if (this.m_dialog.DialogArray[pNum].FaceNum == 1)
+		if (this.m_dialog.m_Items[pNum].FaceNum == 1)
 		{
 			this.face1texture.depth = 3;
 			this.face2texture.depth = -1;
 			TweenScale.Begin(this.face1texture.gameObject, 0.25f, this.m_bigVector);
 			TweenScale.Begin(this.face2texture.gameObject, 0.25f, this.m_smallVector);
-			if (this.m_dialog.Face1Name == "PLAYER")
+			if (this.m_dialog.LeftName == "PLAYER")
 			{
 				this.nameLabel.text = DataManager.TEXT(stCharacterBasic.strNickName);
 			}
 			else
 			{
-				this.nameLabel.text = DataManager.TEXT(this.m_dialog.Face1Name);
+				this.nameLabel.text = DataManager.TEXT(this.m_dialog.LeftName);
 			}
 		}
 		else
@@ -214,44 +214,44 @@ public class NGUIDialog : MonoBehaviour
 			this.face2texture.depth = 3;
 			TweenScale.Begin(this.face1texture.gameObject, 0.25f, this.m_smallVector);
 			TweenScale.Begin(this.face2texture.gameObject, 0.25f, this.m_bigVector);
-			if (this.m_dialog.Face2Name == "PLAYER")
+			if (this.m_dialog.RightName == "PLAYER")
 			{
 				this.nameLabel.text = DataManager.TEXT(stCharacterBasic.strNickName);
 			}
 			else
 			{
-				this.nameLabel.text = DataManager.TEXT(this.m_dialog.Face2Name);
+				this.nameLabel.text = DataManager.TEXT(this.m_dialog.RightName);
 			}
 		}
-		DataManager.DebugLog("strArgument : " + this.m_dialog.DialogArray[pNum].DialogArguments);
+		DataManager.DebugLog("strArgument : " + this.m_dialog.m_Items[pNum].DialogArguments);
 		string strTargetText = string.Empty;
 		// "NAME" and "NICKNAME" always insert the face 2 speaker, whichever face is talking.
 		// "NONE" still goes through string.Format, so literal braces in the text must be escaped.
-		if (this.m_dialog.DialogArray[pNum].DialogArguments == "NAME")
+		if (this.m_dialog.m_Items[pNum].DialogArguments == "NAME")
 		{
-			string text = this.m_dialog.Face2Name;
-			if (this.m_dialog.Face2Name == "PLAYER")
+			string text = this.m_dialog.RightName;
+			if (this.m_dialog.RightName == "PLAYER")
 			{
 				text = stCharacterBasic.strNickName;
 			}
-			strTargetText = string.Format(DataManager.TEXT(this.m_dialog.DialogArray[pNum].DialogText), DataManager.TEXT(text));
+			strTargetText = string.Format(DataManager.TEXT(this.m_dialog.m_Items[pNum].DialogText), DataManager.TEXT(text));
 		}
-		else if (this.m_dialog.DialogArray[pNum].DialogArguments == "NICKNAME")
+		else if (this.m_dialog.m_Items[pNum].DialogArguments == "NICKNAME")
 		{
-			string text2 = this.m_dialog.Face2Name;
-			if (this.m_dialog.Face2Name == "PLAYER")
+			string text2 = this.m_dialog.RightName;
+			if (this.m_dialog.RightName == "PLAYER")
 			{
 				text2 = stCharacterBasic.strNickName;
 			}
-			strTargetText = string.Format(DataManager.TEXT(this.m_dialog.DialogArray[pNum].DialogText), DataManager.TEXT(text2 + " Nickname"));
+			strTargetText = string.Format(DataManager.TEXT(this.m_dialog.m_Items[pNum].DialogText), DataManager.TEXT(text2 + " Nickname"));
 		}
-		else if (this.m_dialog.DialogArray[pNum].DialogArguments != "NONE")
+		else if (this.m_dialog.m_Items[pNum].DialogArguments != "NONE")
 		{
-			strTargetText = string.Format(DataManager.TEXT(this.m_dialog.DialogArray[pNum].DialogText), DataManager.TEXT(this.m_dialog.DialogArray[pNum].DialogArguments));
+			strTargetText = string.Format(DataManager.TEXT(this.m_dialog.m_Items[pNum].DialogText), DataManager.TEXT(this.m_dialog.m_Items[pNum].DialogArguments));
 		}
 		else
 		{
-			strTargetText = string.Format(DataManager.TEXT(this.m_dialog.DialogArray[pNum].DialogText), new object[0]);
+			strTargetText = string.Format(DataManager.TEXT(this.m_dialog.m_Items[pNum].DialogText), new object[0]);
 		}
 		// Clearing the shown text restarts the typewriter for the new page, and the timeout is
 		// reset as well.
@@ -268,13 +268,13 @@ public class NGUIDialog : MonoBehaviour
 		{
 			DataManager.DebugLogWarning("CharacterBasic not faounds = " + DataManager.SelectSchedule.ScenarioCharacterUNID);
 		}
-		string faceKey = this.m_dialog.Face1Name;
-		if (this.m_dialog.Face1Name == "PLAYER")
+		string faceKey = this.m_dialog.LeftName;
+		if (this.m_dialog.LeftName == "PLAYER")
 		{
 			faceKey = stCharacterBasic.strIcon;
 		}
-		string faceKey2 = this.m_dialog.Face2Name;
-		if (this.m_dialog.Face2Name == "PLAYER")
+		string faceKey2 = this.m_dialog.RightName;
+		if (this.m_dialog.RightName == "PLAYER")
 		{
 			faceKey2 = stCharacterBasic.strIcon;
 		}
@@ -282,7 +282,7 @@ public class NGUIDialog : MonoBehaviour
 		DataManager.GetFaceAlphaData(faceKey, out stFaceAlpha);
 		stFaceAlpha stFaceAlpha2;
 		DataManager.GetFaceAlphaData(faceKey2, out stFaceAlpha2);
-		if (!string.IsNullOrEmpty(this.m_dialog.Face1Name))
+		if (!string.IsNullOrEmpty(this.m_dialog.LeftName))
 		{
 			// Each portrait gets its own copy of the material, so changing its textures does not
 			// touch the shared material.
@@ -299,7 +299,7 @@ public class NGUIDialog : MonoBehaviour
 		{
 			NGUITools.SetActive(this.face1texture.gameObject, false);
 		}
-		if (!string.IsNullOrEmpty(this.m_dialog.Face2Name))
+		if (!string.IsNullOrEmpty(this.m_dialog.RightName))
 		{
 			Material material2 = new Material(this.face2texture.material);
 			material2.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha2.m_strFaceImage));

@@ -276,8 +276,8 @@ public class NGUIDominionInvasionPopup : TKPopup
 		strMessage += DataManager.TEXT("You can't do Invasion because the adjutant is in injury.");
 
         NGUIMessageBox msgbox = NGUIMessageBox.CreateMessageBox(strTitle, strMessage, NGUIMessageBox.EMessageBoxType.eMBT_YESNO);
-        msgbox.yesText = DataManager.TEXT("Healing");
-        msgbox.noText = DataManager.TEXT("Close");
+        msgbox._ButtonYesText = DataManager.TEXT("Healing");
+        msgbox._ButtonNoText = DataManager.TEXT("Close");
         msgbox.registerEvent(new EventDelegate(OnClickHealingWhenLooting));
 
         return false;
@@ -358,7 +358,7 @@ public class NGUIDominionInvasionPopup : TKPopup
                     if (!string.IsNullOrEmpty(m_curHealAdjutant.strID))
                     {
                         m_curHealAdjutant.leftProcessTime = 0;
-                        m_curHealAdjutant.healEnableTime = System.DateTime.MinValue;
+                        m_curHealAdjutant.timeEnable = System.DateTime.MinValue;
                         DataManager.SetAdjutant(m_curHealAdjutant.strID, m_curHealAdjutant);
                     }
 
@@ -448,7 +448,7 @@ public class NGUIDominionInvasionPopup : TKPopup
         // The close button is hidden, so confirming, which retries, is the only way to dismiss
         // this box by hand.
         msgBox.EnableCloseButton(false);
-        msgBox.closeTime = 60000;
+        msgBox.waitTimeByMilliseconds = 60000;
         msgBox.registerEvent(null, null, evtOK);
     }
 

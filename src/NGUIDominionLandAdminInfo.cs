@@ -95,7 +95,7 @@ public class NGUIDominionLandAdminInfo : TKPopup
 
             foreach (stDominionLand dominion in DataManager.instance.stateDominion)
             {
-                if (dominion._id == state.UIndexList[i] )
+                if (dominion.nLandIndex == state.UIndexList[i] )
                 {
                     go.GetComponent<AdminInfoState>().SetInfo(AdminInfoState.EState.OccupyState, state.UIndexList[i]);
                     added = true;

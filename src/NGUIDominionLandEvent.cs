@@ -300,7 +300,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
         else
         {
             NGUIWaitScreen.Begin(true);
-            MainController.dataMgr.SCV_ConfirmDominionEvent(mStrDominionLandEvent._id, mStrDominionLandEvent.Event.strKey, ConfirmDominionEventCallback);
+            MainController.dataMgr.SCV_ConfirmDominionEvent(mStrDominionLandEvent.nLandIndex, mStrDominionLandEvent.Event.strKey, ConfirmDominionEventCallback);
         }
     }
 

@@ -745,11 +745,11 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
         }
 
         // The chosen target is stored before the request, so the later attack scene can read it.
-        DominionLootingScene.currentDominionInfo = dominionInfo;
+        DominionLootingScene.sTarget = dominionInfo;
         NGUIWaitScreen.Begin ( true );
         // The wait screen stays up through the next step. AttackDominionInfoCallback closes it
         // only on failure, and StartAttackDominionCallback closes it otherwise.
-        MainController.dataMgr.SCV_AttackDominionInfo ( dominionInfo.strUid, SelectDominionScene3D.landIndex, AttackDominionInfoCallback );
+        MainController.dataMgr.SCV_AttackDominionInfo ( dominionInfo.uidDominion, SelectDominionScene3D.landIndex, AttackDominionInfoCallback );
     }
 
 
@@ -816,7 +816,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             PVPRealTime.s_pvp_startedRoomInfo = JSON.Parse ( strJSON );
 
 			GamePlayScene.sSCENE_MODE = EGamePlayMode.INVASION;
-			int enermyIndex = DataManager.Instance.CurrentDominionInfo.iDominionIndex;
+			int enermyIndex = DataManager.Instance.CurrentDominionInfo.nDominionIndex;
 			stDominionData enermyDominionData;
 			if ( true != DataManager.GetDominionData ( enermyIndex, out enermyDominionData ) )
 			{
@@ -825,9 +825,9 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 			}
 			// Side 1 is set for the defending player before the scene starts.
 			PVPRealTime.s_nSideType = 1;
-            DataManager.SetEpisode ( DataManager.CurrentCharacterData.iSequenceEpisode, 0, enermyDominionData.iStartStage );
+            DataManager.SetEpisode ( DataManager.CurrentCharacterData.iSequenceEpisode, 0, enermyDominionData.episode );
 
-			SendMessageUpwards("StartDefencePVP", enermyDominionData.eDifficulty);
+			SendMessageUpwards("StartDefencePVP", enermyDominionData.stageNum);
         }
     }
 
@@ -926,8 +926,8 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
                 return;
             }
 
-            DataManager.SetEpisode ( DataManager.CurrentCharacterData.iSequenceEpisode, 0, dominionData.iStartStage );
-            SendMessageUpwards ( "StartSuppressRevolt", dominionData.eDifficulty );
+            DataManager.SetEpisode ( DataManager.CurrentCharacterData.iSequenceEpisode, 0, dominionData.episode );
+            SendMessageUpwards ( "StartSuppressRevolt", dominionData.stageNum );
         }
         else
         {
@@ -984,44 +984,44 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
                 if ( dataInfo ["_id"] != null )
                 {
-                    eachInfo.strUid = ( string ) dataInfo ["_id"];
+                    eachInfo.uidDominion = ( string ) dataInfo ["_id"];
                 }
 
                 if ( dataInfo ["dominionIndex"] != null )
                 {
-                    eachInfo.iDominionIndex = dataInfo ["dominionIndex"].AsInt;
+                    eachInfo.nDominionIndex = dataInfo ["dominionIndex"].AsInt;
                 }
 
                 if ( dataInfo ["account"] != null )
                 {
-                    eachInfo.strAccount = ( string ) dataInfo ["account"];
+                    eachInfo.playerAccount = ( string ) dataInfo ["account"];
                 }
 
                 if ( dataInfo ["nickname"] != null )
                 {
-                    eachInfo.strNickname = ( string ) dataInfo ["nickname"];
+                    eachInfo.playerNickName = ( string ) dataInfo ["nickname"];
                 }
 
                 if ( dataInfo ["accountLevel"] != null )
                 {
-                    eachInfo.iHonor = dataInfo ["accountLevel"].AsInt;
+                    eachInfo.accountLevel = dataInfo ["accountLevel"].AsInt;
                 }
                 
                 if ( dataInfo ["nTaxSum"] != null )
                 {
-                    eachInfo.iRewardGold = dataInfo ["nTaxSum"].AsInt;
+                    eachInfo.nTaxSum = dataInfo ["nTaxSum"].AsInt;
                 }
 
                 if ( dataInfo ["nDefenceCount"] != null )
                 {
-                    eachInfo.iDefenceCount = dataInfo ["nDefenceCount"].AsInt;
+                    eachInfo.nTotalDef = dataInfo ["nDefenceCount"].AsInt;
                 }
 
                 stDominionData dominionData;
 
-                if ( DataManager.GetDominionData ( eachInfo.iDominionIndex, out dominionData ) )
+                if ( DataManager.GetDominionData ( eachInfo.nDominionIndex, out dominionData ) )
                 {
-                    eachInfo.iPlayStage = DataManager.GetStageName ( DataManager.CurrentCharacterData.iSequenceEpisode, 0, dominionData.iStartStage, dominionData.eDifficulty );
+                    eachInfo.strState = DataManager.GetStageName ( DataManager.CurrentCharacterData.iSequenceEpisode, 0, dominionData.episode, dominionData.stageNum );
                 }
 
                 dominionList.Add ( eachInfo );
@@ -1539,7 +1539,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
             DataManager.CurrentCharInfo = DataManager.GetSelectedChar ( 0 );
             DataManager.GetBasicCharacter ( DataManager.CurrentCharInfo.iUId, out DataManager.CurrentCharacterData );
-            DataManager.SetEpisode ( DataManager.CurrentCharacterData.iSequenceEpisode, 0, dominionData.iStartStage );
+            DataManager.SetEpisode ( DataManager.CurrentCharacterData.iSequenceEpisode, 0, dominionData.episode );
 
             JSONNode dataInfo = N ["data"];
             int ticketPlay = 0;
@@ -1557,7 +1557,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             // This flag makes the parent refresh its dominion list when the panel returns from the
             // attack scene.
             m_isDestroyScene = true;
-            SendMessageUpwards ( "StartInvasionAttack", dominionData.eDifficulty );
+            SendMessageUpwards ( "StartInvasionAttack", dominionData.stageNum );
         }
         else
         {

@@ -269,9 +269,9 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		}
 		// Stored before the request so the looting scene can read the chosen target once the
 		// attack begins.
-		DominionLootingScene.ctp = a_dominionInfo;
+		DominionLootingScene.sTarget = a_dominionInfo;
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_AttackDominionInfo(a_dominionInfo.ࡸ, SelectDominionScene3D.hoh, new DataManager.HttpCallback(this.AttackDominionInfoCallback));
+		MainController.dataMgr.SCV_AttackDominionInfo(a_dominionInfo.uidDominion, SelectDominionScene3D.hoh, new DataManager.HttpCallback(this.AttackDominionInfoCallback));
 	}
 
 	private void OnGoDefence()
@@ -336,8 +336,8 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				return;
 			}
 			PVPRealTime.ࢊ = 1;
-			DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.ࢄ);
-			base.SendMessageUpwards("StartDefencePVP", stDominionData.bou);
+			DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.episode);
+			base.SendMessageUpwards("StartDefencePVP", stDominionData.stageNum);
 		}
 	}
 
@@ -391,11 +391,11 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 						DataManager.DominionTargetAdjutants[j] = default(stAdjutant);
 						if (jsonnode3["adjutantIndex"] != null)
 						{
-							DataManager.DominionTargetAdjutants[j].strDefaultKey = jsonnode3["adjutantIndex"].AsInt;
+							DataManager.DominionTargetAdjutants[j].strDefaultKey = jsonnode3["adjutantIndex"].Value;
 						}
 						if (jsonnode3["level"] != null)
 						{
-							DataManager.DominionTargetAdjutants[j].bmu = int.Parse(jsonnode3["level"]);
+							DataManager.DominionTargetAdjutants[j].iLv = int.Parse(jsonnode3["level"]);
 						}
 					}
 				}
@@ -408,8 +408,8 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					DataManager.DebugLogError("Can't find Dominion : " + DataManager.ࡡ.ࠓ);
 					return;
 				}
-				DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.ࢄ);
-				base.SendMessageUpwards("StartSuppressRevolt", stDominionData.bou);
+				DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.episode);
+				base.SendMessageUpwards("StartSuppressRevolt", stDominionData.stageNum);
 			}
 			else
 			{
@@ -451,36 +451,36 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					DominionLootingScene.stDominionInfo stDominionInfo = default(DominionLootingScene.stDominionInfo);
 					if (jsonnode2["_id"] != null)
 					{
-						stDominionInfo.ࡸ = jsonnode2["_id"];
+						stDominionInfo.uidDominion = jsonnode2["_id"];
 					}
 					if (jsonnode2["dominionIndex"] != null)
 					{
-						stDominionInfo.ctw = jsonnode2["dominionIndex"].AsInt;
+						stDominionInfo.nDominionIndex = jsonnode2["dominionIndex"].AsInt;
 					}
 					if (jsonnode2["account"] != null)
 					{
-						stDominionInfo.ࠄ = jsonnode2["account"];
+						stDominionInfo.playerAccount = jsonnode2["account"];
 					}
 					if (jsonnode2["nickname"] != null)
 					{
-						stDominionInfo.ࡣ = jsonnode2["nickname"];
+						stDominionInfo.playerNickName = jsonnode2["nickname"];
 					}
 					if (jsonnode2["accountLevel"] != null)
 					{
-						stDominionInfo.ࢋ = jsonnode2["accountLevel"].AsInt;
+						stDominionInfo.accountLevel = jsonnode2["accountLevel"].AsInt;
 					}
 					if (jsonnode2["nTaxSum"] != null)
 					{
-						stDominionInfo.ࡶ = jsonnode2["nTaxSum"].AsInt;
+						stDominionInfo.nTaxSum = jsonnode2["nTaxSum"].AsInt;
 					}
 					if (jsonnode2["nDefenceCount"] != null)
 					{
-						stDominionInfo.ctu = jsonnode2["nDefenceCount"].AsInt;
+						stDominionInfo.nTotalDef = jsonnode2["nDefenceCount"].AsInt;
 					}
 					stDominionData stDominionData;
-					if (DataManager.GetDominionData(stDominionInfo.ctw, out stDominionData))
+					if (DataManager.GetDominionData(stDominionInfo.nDominionIndex, out stDominionData))
 					{
-						stDominionInfo.ctv = DataManager.GetStageName(DataManager.ࡍ.ࠌ, 0, stDominionData.ࢄ, stDominionData.bou);
+						stDominionInfo.strState = DataManager.GetStageName(DataManager.ࡍ.ࠌ, 0, stDominionData.episode, stDominionData.stageNum);
 					}
 					listDominionInfo.Add(stDominionInfo);
 				}
@@ -648,7 +648,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	{
 		// If school slot 2 holds an entry, its reinforcement is cancelled first. The appointment
 		// follows from AdjutantCancelReinforceCallback, so the two requests never run at once.
-		if (!string.IsNullOrEmpty(this.m_DominionData.AdjutantSchool[2].ࣃ))
+		if (!string.IsNullOrEmpty(this.m_DominionData.AdjutantSchool[2].uid))
 		{
 			NGUIWaitScreen.Begin(true);
 			MainController.dataMgr.SCV_AdjutantCancelReinforce(2, new DataManager.HttpCallback(this.AdjutantCancelReinforceCallback));
@@ -684,7 +684,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					{
 						// The cancelled adjutant's local state is cleared to match the server
 						// before slot 2 is emptied.
-						stAdjutant.ࡊ = 0;
+						stAdjutant.iState = 0;
 						DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
 					}
 				}
@@ -926,11 +926,11 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 						DataManager.DominionTargetAdjutants[j] = default(stAdjutant);
 						if (jsonnode3["adjutantIndex"] != null)
 						{
-							DataManager.DominionTargetAdjutants[j].strDefaultKey = jsonnode3["adjutantIndex"].AsInt;
+							DataManager.DominionTargetAdjutants[j].strDefaultKey = jsonnode3["adjutantIndex"].Value;
 						}
 						if (jsonnode3["level"] != null)
 						{
-							DataManager.DominionTargetAdjutants[j].bmu = int.Parse(jsonnode3["level"]);
+							DataManager.DominionTargetAdjutants[j].iLv = int.Parse(jsonnode3["level"]);
 						}
 					}
 				}
@@ -972,7 +972,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				}
 				DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
                 DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.bxc, out DataManager.ࡍ);
-				DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.ࢄ);
+				DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.episode);
 				JSONNode jsonnode2 = jsonnode["data"];
 				// The ticket count and time are updated only when the server sends both.
 				int num = 0;
@@ -986,7 +986,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				// Makes OnClickDominionListClose ask the parent to refresh its list when the
 				// player comes back from the battle.
 				this.m_bRefreshDominionMatchList = true;
-				base.SendMessageUpwards("StartInvasionAttack", stDominionData.bou);
+				base.SendMessageUpwards("StartInvasionAttack", stDominionData.stageNum);
 			}
 			else
 			{
@@ -1354,8 +1354,8 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			// Yes removes, the No button swaps, and the remaining buttons just close. The captions
 			// below are relabelled to match.
 			this.m_pMessageBox.registerEvent(onClickCallback, onClickCallback3, onClickCallback2, onClickCallback2);
-			this.m_pMessageBox.m_buttonYesButtonCaption = DataManager.TEXT("Remove Adjutant Short");
-			this.m_pMessageBox.m_buttonNoButtonCaption = DataManager.TEXT("Swap Adjutant Short");
+			this.m_pMessageBox._ButtonYesText = DataManager.TEXT("Remove Adjutant Short");
+			this.m_pMessageBox._ButtonNoText = DataManager.TEXT("Swap Adjutant Short");
 		}
 	}
 

@@ -73,8 +73,8 @@ public class NGUIDominionLandStateReward : TKPopup
 
 		// The county name and the format string are both passed through DataManager.TEXT before
 		// formatting.
-		this.actionLabel.text = string.Format( DataManager.TEXT( "{0} Conquest" ), DataManager.TEXT( dominionState._countyType ) );
+		this.actionLabel.text = string.Format( DataManager.TEXT( "{0} Conquest" ), DataManager.TEXT( dominionState.strStateName ) );
 		
-		this.descLabel.text = string.Format( DataManager.TEXT( "You have taken over the whole region of {0}." ), DataManager.TEXT( dominionState._countyType ) );
+		this.descLabel.text = string.Format( DataManager.TEXT( "You have taken over the whole region of {0}." ), DataManager.TEXT( dominionState.strStateName ) );
 	}
 }

@@ -450,8 +450,8 @@ public class NGUIDominionListPopup : TKPopup {
 
         messageBox.registerEvent(ok, swap, cancel, close);
 
-        messageBox.m_strOK = DataManager.TEXT("Remove Adjutant Short");
-        messageBox.m_strYes = DataManager.TEXT("Swap Adjutant Short");
+        messageBox._ButtonYesText = DataManager.TEXT("Remove Adjutant Short");
+        messageBox._ButtonNoText = DataManager.TEXT("Swap Adjutant Short");
 
     }
 

@@ -25,7 +25,7 @@ public class NGUIDominionLootingListItem : BaseListItem
 	public void SetInfo(NGUIDominionLootingListItemData sData)
 	{
 		this.data = sData;
-		this.nameLabel.text = string.Format("[FE6021]Lv.{0}[-] {1}", sData.item.iLevel, sData.item.pszUserName);
+		this.nameLabel.text = string.Format("[FE6021]Lv.{0}[-] {1}", sData.item.accountLevel, sData.item.playerNickName);
 		// This first check is overwritten by the else branch below, so LOOTING rows end up titled
 		// "Attack".
 		if (this.data.type == NGUIDominionLootingList.EDominionListType.LOOTING)

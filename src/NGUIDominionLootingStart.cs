@@ -36,8 +36,8 @@ public class NGUIDominionLootingStart : MonoBehaviour
 		this._TargetInfo = info;
 		this.myLevelLabel.text = "Lv. " + DataManager.PlayerData.Level;
 		this.myNameLabel.text = DataManager.PlayerData.UserName;
-		this.targetLevelLabel.text = "Lv. " + this._TargetInfo.iLevel;
-		this.targetNameLabel.text = this._TargetInfo.pszUserName;
+		this.targetLevelLabel.text = "Lv. " + this._TargetInfo.accountLevel;
+		this.targetNameLabel.text = this._TargetInfo.playerNickName;
 		// With no previous dominion character ID, or "NONE", the portrait comes from the local
 		// character; otherwise Update loads it by URL.
 		if (string.IsNullOrEmpty(DataManager._PreDominionCharacID) || DataManager._PreDominionCharacID == "NONE")
@@ -48,7 +48,7 @@ public class NGUIDominionLootingStart : MonoBehaviour
 		stAdjutantData stAdjutantData;
 		// The target face comes from the last defending adjutant; when that gives nothing, it
 		// falls back to the last troop in the current dominion.
-		if (DataManager._DominionDefAdjutant != null && DataManager._DominionDefAdjutant.Length > 0 && DataManager.GetAdjutantData(DataManager._DominionDefAdjutant[DataManager._DominionDefAdjutant.Length - 1].sId, out stAdjutantData))
+		if (DataManager._DominionDefAdjutant != null && DataManager._DominionDefAdjutant.Length > 0 && DataManager.GetAdjutantData(DataManager._DominionDefAdjutant[DataManager._DominionDefAdjutant.Length - 1].strDefaultKey, out stAdjutantData))
 		{
 			externalFaceID = stAdjutantData.szDesc;
 		}
@@ -81,10 +81,10 @@ public class NGUIDominionLootingStart : MonoBehaviour
 			this._IsImageLoaded = true;
 			base.StartCoroutine(this.LoadMyProfile(DataManager._PreDominionCharacID));
 		}
-		if (!this._IsImageLoaded2 && !string.IsNullOrEmpty(this._TargetInfo.sCharacID) && this._TargetInfo.sCharacID != "NONE")
+		if (!this._IsImageLoaded2 && !string.IsNullOrEmpty(this._TargetInfo.profileImgURL) && this._TargetInfo.profileImgURL != "NONE")
 		{
 			this._IsImageLoaded2 = true;
-			base.StartCoroutine(this.LoadProfile(this._TargetInfo.sCharacID));
+			base.StartCoroutine(this.LoadProfile(this._TargetInfo.profileImgURL));
 		}
 	}
 

@@ -312,7 +312,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
         // succeeds.
         IgaworksUnityPluginAOS.Adbrix.retention("AuctionBuy", this.purchaseItemData.productData.adjutantForSale.index);
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_AuctionBuy(this.purchaseItemData.productData.adjutantForSale.uniqe, new DataManager.HttpCallback(this.AuctionBuyCallback));
+		MainController.dataMgr.SCV_AuctionBuy(this.purchaseItemData.productData.adjutantForSale.strID, new DataManager.HttpCallback(this.AuctionBuyCallback));
 	}
 
 	private void OnClickPurchaseItemView(string adjutantIndex)

@@ -111,9 +111,9 @@ public class NGUIDominionMainDispatch : MonoBehaviour {
         }
 
         ArrayList showAdjutant = new ArrayList();
-        for (int i = 0; i < DataManager.myUserData.adjutants.Count; i++)
+        for (int i = 0; i < DataManager.myUserData.m_listAdjutant.Count; i++)
         {
-            stAdjutant adjutant = (stAdjutant)DataManager.myUserData.adjutants[i];
+            stAdjutant adjutant = (stAdjutant)DataManager.myUserData.m_listAdjutant[i];
             //진행 중인 작전, 부상당한 부장, 이미 보낸 부장은 제외.
             if (adjutant.quest != 0 || adjutant.training != 0 || adjutant.dominionQuestIdx != 0 || adjutant.IsWound() == true || DataManager.IsEquipedAdjutant(adjutant.strID) == true)
             {
@@ -205,7 +205,7 @@ public class NGUIDominionMainDispatch : MonoBehaviour {
 
         // Rate 0.5 gives the base time; rate 1 halves it and rate 0 takes 1.5 times. Example: 3600
         // s at rate 1 gives 1800 s.
-        time = TimeSpan.FromSeconds(dominionData.second - (int)(dominionData.second * (rate - 0.5f)));
+        time = TimeSpan.FromSeconds(dominionData.maxtime - (int)(dominionData.maxtime * (rate - 0.5f)));
         if(time.TotalSeconds < 0)
         {
             time = TimeSpan.FromSeconds(0);

@@ -45,10 +45,10 @@ public class NGUIDominionMainDispatchResult : MonoBehaviour {
         SetupWidget();
 
         List<stAdjutant> adjutantList = new List<stAdjutant>();
-        for (int i = 0; i < _Quest.adjutant_id.Length; i++)
+        for (int i = 0; i < _Quest.strAdjutantUID.Length; i++)
         {
             stAdjutant adjutant;
-            if (DataManager.GetAdjutant(_Quest.adjutant_id[i], out adjutant) == true)
+            if (DataManager.GetAdjutant(_Quest.strAdjutantUID[i], out adjutant) == true)
             {
                 // Helpers no longer found locally are left out, which can lower the shown rate
                 // below the one seen at dispatch.

@@ -154,7 +154,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 	{
 		_talentInfo[idx].talentState = -1;
 		_talentInfo[idx].adjutantID = string.Empty;
-		_talentInfo[idx].serAdjutant = string.Empty;
+		_talentInfo[idx].adjutantID = string.Empty;
 	}
 	#endregion
 
@@ -178,7 +178,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 		_dominionData = dominionData;
 		// 뽑기에 대한 인터페이스 설정
 		SetupWidget();
-		EnablePackmanButton(_packmanInfo.isNewPackman);
+		EnablePackmanButton(_packmanInfo.m_IsOpen);
 		
 		for (int i = 0; i < NUM_MAIN_INN; i++)
 		{
@@ -258,7 +258,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 		{
 		    if (_talentInfo[i].talentState == 0)
 		    {
-		        TimeSpan spanTime = _talentInfo[i].completeTime.Subtract(DataManager.dtNow);
+		        TimeSpan spanTime = _talentInfo[i].m_EndTime.Subtract(DataManager.dtNow);
 
 		        if (spanTime.TotalSeconds < 0.0)
 		        {
@@ -268,9 +268,9 @@ public class NGUIDominionMainInn : MonoBehaviour
 		            _talentInfo[i].talentState = 1;
 
 					stAdjutant adjutant;
-					if (!string.IsNullOrEmpty(_talentInfo[i].serAdjutant))
+					if (!string.IsNullOrEmpty(_talentInfo[i].adjutantID))
 					{
-						if (DataManager.GetAdjutant(_talentInfo[i].serAdjutant, out adjutant))
+						if (DataManager.GetAdjutant(_talentInfo[i].adjutantID, out adjutant))
 						{
 							adjutant.eQuipStatus = 0;
 							DataManager.SetAdjutant(adjutant.strID, adjutant);
@@ -327,16 +327,16 @@ public class NGUIDominionMainInn : MonoBehaviour
 
 		// Once the reset time passes, the packman button is hidden. This is checked again every
 		// frame.
-		if (_packmanInfo.resetTime.Subtract(DataManager.dtNow).TotalSeconds <= 0)
+		if (_packmanInfo.m_EndTime.Subtract(DataManager.dtNow).TotalSeconds <= 0)
 		{
-			_packmanInfo.isNewPackman = false;
-			EnablePackmanButton(_packmanInfo.isNewPackman);
+			_packmanInfo.m_IsOpen = false;
+			EnablePackmanButton(_packmanInfo.m_IsOpen);
 		}
 
 		// Thirty seconds after refreshTime the parent is asked to reload. Nothing here moves
 		// refreshTime forward, so the request repeats every frame until the parent calls
 		// SetInnInfo with a newer value.
-		TimeSpan diffTime = _packmanInfo.refreshTime.AddSeconds(30).Subtract(DataManager.dtNow);
+		TimeSpan diffTime = _packmanInfo.m_StartTime.AddSeconds(30).Subtract(DataManager.dtNow);
 		if (diffTime.TotalSeconds < 0 )
 		{
 			SendMessageUpwards("OnProcessUpdateInnInfo");
@@ -385,7 +385,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 
 	int GetCompleteSearch(int idx)
 	{
-		TimeSpan spanTime = _talentInfo[idx].completeTime.Subtract(DataManager.dtNow);
+		TimeSpan spanTime = _talentInfo[idx].m_EndTime.Subtract(DataManager.dtNow);
 		int needJewel = DataManager.GetETC("Dominion", "SearchingNeedJewel");
 		// Cost is remaining minutes times the per-minute price, rounded up. Example: 2.1 minutes
 		// left at 3 per minute gives ceil(6.3) = 7. If the search is already past due, the result
@@ -396,7 +396,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 
 	int GetAppointPrice(int idx)
 	{
-		return _talentInfo[idx].searchCost;
+		return _talentInfo[idx].m_Cost;
 	}
 
 	int GetPersuadeGold(stTalentInfo info)
@@ -426,7 +426,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 
 	bool CheckComeplteTime(int idx)
 	{
-		TimeSpan spanTime = _talentInfo[idx].completeTime.Subtract(DataManager.dtNow);
+		TimeSpan spanTime = _talentInfo[idx].m_EndTime.Subtract(DataManager.dtNow);
 		// When the search is already done, this marks the slot as found and returns true so the
 		// caller aborts.
 		if (spanTime.TotalSeconds < 0.0)
@@ -659,7 +659,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 			return;
 
 		int talentIdx = _appointIdx;
-		string serialNo = _talentInfo[_appointIdx].serAdjutant;
+		string serialNo = _talentInfo[_appointIdx].adjutantID;
 
 		List<object> parameter = new List<object>();
 		parameter.Add(talentIdx);
@@ -700,7 +700,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 			return;
 
 		int talentIdx = _appointIdx;
-		string serialNo = _talentInfo[_appointIdx].serAdjutant;
+		string serialNo = _talentInfo[_appointIdx].adjutantID;
 
 		List<object> parameter = new List<object>();
 		parameter.Add(talentIdx);

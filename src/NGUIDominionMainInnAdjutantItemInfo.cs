@@ -285,8 +285,8 @@ public class NGUIDominionMainInnAdjutantItemInfo : MonoBehaviour
 		}
 
 		foreach (stOptionData optionData in DataManager.optionDataList) {
-			if (optionData.optionValue[0] == option) {
-				string desc = DataManager.TEXT(optionData.desc);
+			if (optionData.EffectValue[0] == option) {
+				string desc = DataManager.TEXT(optionData.strDesc);
 				if (desc.Contains("@Effect1_Value"))
 					desc = desc.Replace("@Effect1_Value", string.Format("{0:G}", val));
 				return desc;

@@ -88,10 +88,10 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 		SetupWidget();
 		// Fills one slot per trade item; more than MAX_TRADEITEM items would go past the container
 		// array.
-		for( int i=0; i<packmanInfo.tradeitem.Length; ++i)
+		for( int i=0; i<packmanInfo.m_Items.Length; ++i)
 		{
 			stAdjutantEquipItem tempAdjutantEquipItem = new stAdjutantEquipItem();
-			tempAdjutantEquipItem.equipAdjutantID = packmanInfo.tradeitem[i].itemid;
+			tempAdjutantEquipItem.equipAdjutantID = packmanInfo.m_Items[i].itemid;
 			tempAdjutantEquipItem.Amount =1;
 
 			var foo = NGUITools.AddChild(packmanItemContainer[i].UIAdjutantItemPlace.gameObject, selectAdjutantEquipItemPrefab);
@@ -99,12 +99,12 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 			itemInfo.SetAdjutantEquipItem(tempAdjutantEquipItem , NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM , OnAdjutantItemClick , null);
 			itemInfo.state = NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM;
 
-			packmanItemContainer[i].LabelPriceGold.text = string.Format("{0:n0}", packmanInfo.tradeitem[i].goldPrice);
-			packmanItemContainer[i].LabelPriceRuby.text = string.Format("{0:n0}", packmanInfo.tradeitem[i].rubyPrice);
-			packmanItemContainer[i].LabelHaggle.text = DataManager.TEXT("Haggle") + "(" + packmanInfo.tradeitem[i].hagglecount + ")";
+			packmanItemContainer[i].LabelPriceGold.text = string.Format("{0:n0}", packmanInfo.m_Items[i].goldPrice);
+			packmanItemContainer[i].LabelPriceRuby.text = string.Format("{0:n0}", packmanInfo.m_Items[i].rubyPrice);
+			packmanItemContainer[i].LabelHaggle.text = DataManager.TEXT("Haggle") + "(" + packmanInfo.m_Items[i].hagglecount + ")";
 			
 			// A state of 0 puts the cover over the slot.
-			NGUITools.SetActive( packmanItemContainer[i].ItemCover.gameObject , packmanInfo.tradeitem[i].state == 0 &&  true );			
+			NGUITools.SetActive( packmanItemContainer[i].ItemCover.gameObject , packmanInfo.m_Items[i].state == 0 &&  true );			
 		}
 		
 		BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);				
@@ -115,7 +115,7 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 		// Hours only covers 0-23, so a countdown of a day or more shows without its days. When
 		// time runs out, the message box is created once and the screen asks to close on every
 		// frame until the parent removes it.
-		TimeSpan timeDifference = packmanInfo.last_time.Subtract(DataManager.currentTime);
+		TimeSpan timeDifference = packmanInfo.m_EndTime.Subtract(DataManager.dtNow);
 		string timeText = string.Format("{0:D2}:{1:D2}:{2:D2}",timeDifference.Hours,timeDifference.Minutes,timeDifference.Seconds); 
 		LabelRemainTime.text = string.Format(DataManager.TEXT("Packman trade remain time {0}"),timeText);
 		if(timeDifference.TotalSeconds <= 0) 
@@ -153,7 +153,7 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 		string title = string.Empty;
 		string msg = string.Empty;
 		
-		if( packmanInfo.tradeitem[selectTradeItemIndex].hagglecount <= 0)
+		if( packmanInfo.m_Items[selectTradeItemIndex].hagglecount <= 0)
 		{
 			title = DataManager.TEXT("Packman");
 			msg = DataManager.TEXT("No more haggle.");
@@ -162,14 +162,14 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 		}
 		
 		title = DataManager.TEXT("Packman");
-		msg = string.Format(DataManager.TEXT("Are you sure want to haggle at {0} gold?"), packmanInfo.tradeitem[selectTradeItemIndex].goldPrice );
+		msg = string.Format(DataManager.TEXT("Are you sure want to haggle at {0} gold?"), packmanInfo.m_Items[selectTradeItemIndex].goldPrice );
 		NGUIMessageBox info = NGUIMessageBox.CreateMessageBox(title , msg , NGUIMessageBox.EMessageBoxType.eMBT_YESNO , false, null);
 		info.registerEvent(new EventDelegate(this , "OnClickHaggleOK"), null,null ,null );
 	}
 	private void OnClickHaggleOK()
 	{
 		// Works on the slot that OnClickHaggle stored in the shared static index.
-		int myPrice = (int)packmanInfo.tradeitem[selectTradeItemIndex].goldPrice;
+		int myPrice = (int)packmanInfo.m_Items[selectTradeItemIndex].goldPrice;
 		if(DataManager.m_accountData.gold < myPrice)
 		{
 			string title = DataManager.TEXT("Packman");
@@ -179,7 +179,7 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 		}
 		
 		
-		TimeSpan timeDifference = packmanInfo.last_time.Subtract(DataManager.currentTime);
+		TimeSpan timeDifference = packmanInfo.m_EndTime.Subtract(DataManager.dtNow);
 		if(timeDifference.TotalSeconds <=0) 
 		{
 			string title = DataManager.TEXT("Packman");
@@ -193,7 +193,7 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 		m_slotMachine.ShowSelectAdjutant( selectTradeItemIndex, "SendHagglePackmanAtInn" , DataManager.TEXT("Packman") ,DataManager.TEXT("Haggle"), 
 		                                 DataManager.TEXT("The more POL is high, haggle probability will increase."), NGUISelectAdjutant.ESortType.POL , true);
 		
-		selectedRubyPrice = packmanInfo.tradeitem[selectTradeItemIndex].rubyPrice;
+		selectedRubyPrice = packmanInfo.m_Items[selectTradeItemIndex].rubyPrice;
 		
 	}
 	
@@ -215,7 +215,7 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 		}
 		
 		string title = DataManager.TEXT("Packman");
-		string msg = string.Format(DataManager.TEXT("Are yoy sure want to buy {0} ruby or crystal?"), packmanInfo.tradeitem[selectTradeItemIndex].rubyPrice);
+		string msg = string.Format(DataManager.TEXT("Are yoy sure want to buy {0} ruby or crystal?"), packmanInfo.m_Items[selectTradeItemIndex].rubyPrice);
 		NGUIMessageBox info = NGUIMessageBox.CreateMessageBox(title , msg , NGUIMessageBox.EMessageBoxType.eMBT_YESNO , false, null);
 		info.registerEvent(new EventDelegate(this , "OnClickBuyOK"), null,null ,null );
 		
@@ -223,7 +223,7 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 	private void OnClickBuyOK()
 	{
 		// CheckRuby takes the price as a whole number; the ruby price is cast to an int here.
-		int myPrice = (int)packmanInfo.tradeitem[selectTradeItemIndex].rubyPrice;
+		int myPrice = (int)packmanInfo.m_Items[selectTradeItemIndex].rubyPrice;
 		if(!DataManager.m_accountData.CheckRuby(myPrice))
 		{
 			string title = DataManager.TEXT("Packman");
@@ -232,7 +232,7 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 			return;
 		}
 		
-		TimeSpan timeDifference = packmanInfo.last_time.Subtract(DataManager.currentTime);
+		TimeSpan timeDifference = packmanInfo.m_EndTime.Subtract(DataManager.dtNow);
 		if(timeDifference.TotalSeconds <=0) 
 		{
 			

@@ -40,8 +40,8 @@ public class NGUIDominionMainInnSelectAdjutant : MonoBehaviour
 //		모험을 이미 등록하였거나 리스팅을 이미 등록하였거나 출전중인 모험동료는 표시하지 않음.
 //		온천여관에 출전중인 모함동료는 표시되지 않는다.
 		ArrayList adjutantList = new ArrayList();
-		for(int i = 0; i < DataManager.m_accountData.stAdjutants.Count; ++i) {
-			stAdjutant adjutant = (stAdjutant)DataManager.m_accountData.stAdjutants[i];
+		for(int i = 0; i < DataManager.m_accountData.m_listAdjutant.Count; ++i) {
+			stAdjutant adjutant = (stAdjutant)DataManager.m_accountData.m_listAdjutant[i];
 			// Lists only companions whose A, R and D indexes are all 0, who are not wounded, and
 			// who are not already equipped.
 			if (adjutant.ouAIndex == 0 &&
@@ -102,7 +102,7 @@ public class NGUIDominionMainInnSelectAdjutant : MonoBehaviour
 	{
 		// A companion with neither bind flag set gets a warning first; the callback runs only if
 		// the player says yes.
-		if(!(bool)selectedAdjutant.bind && !(bool)selectedAdjutant.binditem)
+		if(!(bool)selectedAdjutant.isBind && !(bool)selectedAdjutant.isBind2)
 		{
 			string title = captionLabel.text;
 			string msg = string.Format(DataManager.TEXT("The Adjutant is binds when {0}. Do you want to continue?") ,confirmButtonLabel.text );

@@ -111,7 +111,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		myDominionData = dominionData;
 
 		DataManager.DebugLog ("[SetSchoolInfo] myDominion = " + myDominion._id);
-		DataManager.DebugLog ("[SetSchoolInfo] myDominionData = " + myDominionData.name);
+		DataManager.DebugLog ("[SetSchoolInfo] myDominionData = " + myDominionData.m_Id);
 
 
 		for(int i=0; i<schoolAdjutantInfo.Length; i++)
@@ -396,9 +396,9 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 		uiSelectAdjutant.gameObject.SetActive(true);
 
 		ArrayList allAdjutant = new ArrayList();
-		for(var i = 0; i < DataManager.myGameInfo.adjutantList.Count; i++)
+		for(var i = 0; i < DataManager.myGameInfo.m_listAdjutant.Count; i++)
 		{
-			stAdjutant adjutant = (stAdjutant)DataManager.myGameInfo.adjutantList[i];
+			stAdjutant adjutant = (stAdjutant)DataManager.myGameInfo.m_listAdjutant[i];
 
 			// Only adjutants in state 0 are offered. Locked, equipped and already-reinforcing
 			// adjutants are left out.
@@ -1628,10 +1628,10 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				// Builds the slot record from the server's reply. timeComplete is parsed from its
 				// text and later turned into local time with ToLocalTime.
 				newInfo.uid = nodeData ["adjutantUID"].Value;
-				newInfo.Price = nodeData ["Price"].AsInt;
-				newInfo.typeIndex = nodeData ["typeIndex"].AsInt;
-				newInfo.min = nodeData ["min"].AsInt;
-				newInfo.max = nodeData ["max"].AsInt;
+				newInfo.iPrice = nodeData ["Price"].AsInt;
+				newInfo.iType = nodeData ["typeIndex"].AsInt;
+				newInfo.iMinAttr = nodeData ["min"].AsInt;
+				newInfo.iMaxAttr = nodeData ["max"].AsInt;
 				newInfo.timeComplete = System.DateTime.Parse((string)nodeData["timeComplete"]);
 
 
@@ -1647,7 +1647,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 				
 				// Gold is deducted locally using the price the server reported, not the price
 				// shown before.
-				DataManager.myGameInfo.gold -= newInfo.Price;
+				DataManager.myGameInfo.gold -= newInfo.iPrice;
 				
 				SendMessageUpwards ("RefreshTopContainer");
 				

@@ -101,7 +101,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		{
 			// Recomputed every frame so the ruby price in the open box tracks the shrinking time.
 			// This uses the raw completion time, without the 30 seconds added for the display.
-			TimeSpan changeSkillLimitTime = adjutantSchool[immediatlyCompleteIndex].changeSkillCompleteTime.ToLocalTime()
+			TimeSpan changeSkillLimitTime = adjutantSchool[immediatlyCompleteIndex].timeComplete.ToLocalTime()
 				- DataManager.dtNow;
 			// 방어
 			if(changeSkillLimitTime.TotalSeconds <= 0)
@@ -127,7 +127,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		this.myDominionData = myDominionData;
 
 		DataManager.DebugLog("[SetSchoolInfo] myDominion = " + this.myDominion._id);
-		DataManager.DebugLog("[SetSchoolInfo] myDominionData = " + this.myDominionData.orderNo);
+		DataManager.DebugLog("[SetSchoolInfo] myDominionData = " + this.myDominionData.m_Id);
 
 		for(int i = 0; i < adjschool.Length; i++)
 		{
@@ -141,7 +141,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				}
 				else
 				{
-					prevAdjutantUID[i] = adjschool[i].adjutantUID;
+					prevAdjutantUID[i] = adjschool[i].uid;
 				}
 			}
 		}
@@ -156,9 +156,9 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		for(int i = 0; i < adjutantSchool.Length; i++)
 		{
 			// Empty slots keep default equipAdj and equipAdjData entries.
-			if(string.IsNullOrEmpty(adjutantSchool[i].adjutantUID))
+			if(string.IsNullOrEmpty(adjutantSchool[i].uid))
 				continue;
-			if(!DataManager.GetAdjutant(adjutantSchool[i].adjutantUID, out equipAdj[i]))
+			if(!DataManager.GetAdjutant(adjutantSchool[i].uid, out equipAdj[i]))
 				continue;
 			DataManager.GetAdjutantData(equipAdj[i].strDefaultKey, out equipAdjData[i]);
 		}
@@ -178,12 +178,12 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		if(changeSkillIndex >= adjutantSchool.Length)
 			return;
 
-		if(!string.IsNullOrEmpty (adjutantSchool[changeSkillIndex].adjutantUID) && adjutantSchool[changeSkillIndex].adjutantUID != "null")
+		if(!string.IsNullOrEmpty (adjutantSchool[changeSkillIndex].uid) && adjutantSchool[changeSkillIndex].uid != "null")
 		{
 				// The countdown and RefreshAdjutantFrame both add the same 30 seconds to the
 				// completion time, so a slot still reads as running for 30 seconds after the
 				// server time.
-				System.DateTime changeSkillCompleteTime = adjutantSchool[changeSkillIndex].changeSkillCompleteTime.ToLocalTime().AddSeconds(30);
+				System.DateTime changeSkillCompleteTime = adjutantSchool[changeSkillIndex].timeComplete.ToLocalTime().AddSeconds(30);
 				TimeSpan changeSkillLimitTime = changeSkillCompleteTime.Subtract(DataManager.dtNow);
 
 				if (changeSkillLimitTime.Seconds < 0)
@@ -392,7 +392,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			return;
 		// The price is worked out again on OK, so the shown price and the charged price can differ
 		// by the time the player waits.
-		TimeSpan changeSkillLimitTime = adjutantSchool[immediatlyCompleteIndex].changeSkillCompleteTime.ToLocalTime()
+		TimeSpan changeSkillLimitTime = adjutantSchool[immediatlyCompleteIndex].timeComplete.ToLocalTime()
 			- DataManager.dtNow;
 		int gem = GetChangeSkillImmediatlyPrice(changeSkillLimitTime);
 		string titleStr = DataManager.TEXT("School");
@@ -405,7 +405,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 
 	void OnClickCompleteImmeidatlyOK()
 	{
-		TimeSpan changeSkillLimitTime = adjutantSchool[immediatlyCompleteIndex].changeSkillCompleteTime.ToLocalTime()
+		TimeSpan changeSkillLimitTime = adjutantSchool[immediatlyCompleteIndex].timeComplete.ToLocalTime()
 			- DataManager.dtNow;
 		// Stored in the field because AdjutantChangeSkill charges this amount after the server
 		// confirms.
@@ -555,7 +555,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		// Closing the picker without starting drops the tentative pick, so the slot falls back to
 		// the selectable state.
 		equipAdj[ChangeSkillIndex].strID = string.Empty;
-		adjutantSchool[ChangeSkillIndex].adjutantUID = string.Empty;
+		adjutantSchool[ChangeSkillIndex].uid = string.Empty;
 		RefreshAdjutantFrame(ChangeSkillIndex);
 		ChangeSkillIndex = -1;
 	}
@@ -611,7 +611,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			return;
 		
 		equipAdj[releaseIndex].strID = string.Empty;
-		adjutantSchool[releaseIndex].adjutantUID = string.Empty;
+		adjutantSchool[releaseIndex].uid = string.Empty;
 		RefreshAdjutantFrame(releaseIndex);
 	}
 
@@ -647,7 +647,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 					selectAdjutant.SetChangeSkillInfo(skillData1);
 			}
 			// Setting the UID makes the slot count as occupied for RefreshAdjutantFrame.
-			adjutantSchool[ChangeSkillIndex].adjutantUID = equipAdj[ChangeSkillIndex].strID;
+			adjutantSchool[ChangeSkillIndex].uid = equipAdj[ChangeSkillIndex].strID;
             selectAdjutant.SetChangeSkillButton( true, GetChangeSkillPriceFromETC((int)equipAdjData[ChangeSkillIndex].requiredAbilityChangeTime));
 		}
 		else
@@ -711,7 +711,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		EAdjutantFrameState state = EAdjutantFrameState.CHANGESKILL;
 		
 		// A UID that is null, empty or the literal "null" means no adjutant in the slot.
-		if(string.IsNullOrEmpty(adjutantSchool[refreshIndex].adjutantUID) || adjutantSchool[refreshIndex].adjutantUID == "null")
+		if(string.IsNullOrEmpty(adjutantSchool[refreshIndex].uid) || adjutantSchool[refreshIndex].uid == "null")
 		{
 			if (refreshIndex == 0)
 			{
@@ -723,7 +723,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				// For slot 1, an empty string marks an open slot, while null or "null" marks one
 				// still to be bought. Buying, cancelling and finishing all write string.Empty so
 				// the slot stays open.
-				if (adjutantSchool[refreshIndex].adjutantUID != null && adjutantSchool[refreshIndex].adjutantUID == string.Empty)
+				if (adjutantSchool[refreshIndex].uid != null && adjutantSchool[refreshIndex].uid == string.Empty)
 				{
 					state = EAdjutantFrameState.SELECT_ADJUTANT;
 				}
@@ -809,7 +809,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			selectAdjutantCard[refreshIndex].SetInfo(equipAdj[refreshIndex], true, false);
 			selectAdjutantCard[refreshIndex].SetDepth(10);
 
-			System.DateTime changeSkillCompleteTime = adjutantSchool[refreshIndex].changeSkillCompleteTime.ToLocalTime().AddSeconds(30);
+			System.DateTime changeSkillCompleteTime = adjutantSchool[refreshIndex].timeComplete.ToLocalTime().AddSeconds(30);
 			TimeSpan changeSkillLimitTime = changeSkillCompleteTime.Subtract(DataManager.dtNow);
 			// True while the change is still running. It turns false when the seconds part of the
 			// remaining time goes negative.
@@ -836,7 +836,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			
 			// Compared with the server-confirmed record. A confirmed change that has ended shows
 			// the complete button. A pick not yet started shows release and its gold price.
-			bool bExistAdjSchool = (!string.IsNullOrEmpty(myDominion.AdjutantSchool[refreshIndex].adjutantUID) && myDominion.AdjutantSchool[refreshIndex].adjutantUID != "null");
+			bool bExistAdjSchool = (!string.IsNullOrEmpty(myDominion.AdjutantSchool[refreshIndex].uid) && myDominion.AdjutantSchool[refreshIndex].uid != "null");
 			if(bExistAdjSchool && !timeOver)
 			{
 				NGUITools.SetActive(adjSchoolWidgetArr[refreshIndex].changeSkillCompleteBtn.gameObject, true);
@@ -980,7 +980,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				adjutantSchool[cancelProcessIndex] = new stAdjutantSchool();
 				equipAdj[cancelProcessIndex] = new stAdjutant();
 				prevAdjutantUID[cancelProcessIndex] = string.Empty;
-				adjutantSchool[cancelProcessIndex].adjutantUID = prevAdjutantUID[cancelProcessIndex];
+				adjutantSchool[cancelProcessIndex].uid = prevAdjutantUID[cancelProcessIndex];
 				RefreshAdjutantFrame(cancelProcessIndex);
 
 				adjSchoolWidgetArr[cancelProcessIndex].progressChangeSkill.value = 0f;
@@ -1022,12 +1022,12 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 			{
 				// The new slot gets an empty UID, which RefreshAdjutantFrame treats as selectable.
 				myDominion.AdjutantSchool[addSlotIndex] = new stAdjutantSchool();
-				myDominion.AdjutantSchool[addSlotIndex].adjutantUID = string.Empty;
+				myDominion.AdjutantSchool[addSlotIndex].uid = string.Empty;
 				adjutantSchool[addSlotIndex] = new stAdjutantSchool();
-				adjutantSchool[addSlotIndex].adjutantUID = string.Empty;
+				adjutantSchool[addSlotIndex].uid = string.Empty;
 				equipAdj[addSlotIndex] = new stAdjutant();
 				prevAdjutantUID[addSlotIndex] = string.Empty;
-				adjutantSchool[addSlotIndex].adjutantUID = prevAdjutantUID[addSlotIndex];
+				adjutantSchool[addSlotIndex].uid = prevAdjutantUID[addSlotIndex];
 				RefreshAdjutantFrame(addSlotIndex);
 				addSlotIndex = -1;
 				
@@ -1100,7 +1100,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		adjutantSchool[immediatlyCompleteIndex] = new stAdjutantSchool();
 		equipAdj[immediatlyCompleteIndex] = new stAdjutant();
 		prevAdjutantUID[immediatlyCompleteIndex] = string.Empty;
-		adjutantSchool[immediatlyCompleteIndex].adjutantUID = prevAdjutantUID[immediatlyCompleteIndex];
+		adjutantSchool[immediatlyCompleteIndex].uid = prevAdjutantUID[immediatlyCompleteIndex];
 		RefreshAdjutantFrame(immediatlyCompleteIndex);
 		stAdjutant activeAdj;
 		// The cached copy is re-read so its school flag drops to 0 after the server copy has been
@@ -1158,12 +1158,12 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				JSONNode data = jsonNode["data"];
 				stAdjutantSchool refAS;
 				refAS = new stAdjutantSchool();
-				refAS.adjutantUID = data["adjutantUID"].Value;
-				refAS.needJewel = data["Price"].AsInt;
-				refAS.changeSkillCompleteTime = System.DateTime.Parse((string)data["timeComplete"]);
+				refAS.uid = data["adjutantUID"].Value;
+				refAS.iPrice = data["Price"].AsInt;
+				refAS.timeComplete = System.DateTime.Parse((string)data["timeComplete"]);
 				
 				stAdjutant recv;
-				if(DataManager.GetAdjutant(refAS.adjutantUID, out recv))
+				if(DataManager.GetAdjutant(refAS.uid, out recv))
 				{
 					// School 1 hides the adjutant from the picker while its change runs.
 					recv.school = 1;
@@ -1172,7 +1172,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				}
 				
 				// Gold is reduced by the server's "Price" value, which is stored in needJewel.
-				DataManager.myDominion.gold -= refAS.needJewel;
+				DataManager.myDominion.gold -= refAS.iPrice;
 				SendMessageUpwards("RefreshTopContainer");
 				
 				List<object> refAS_param = new List<object>();

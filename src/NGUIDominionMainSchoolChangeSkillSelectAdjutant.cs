@@ -101,7 +101,7 @@ public class NGUIDominionMainSchoolChangeSkillSelectAdjutant : MonoBehaviour
             currentSkillNameLabel.text = DataManager.TEXT(skill.strSkillNameKey);
 
         if (currentSkillDetailLabel != null)
-            currentSkillDetailLabel.text = DataManager.GetSkillDescString(skill.nID);
+            currentSkillDetailLabel.text = DataManager.GetSkillDescString(skill.strSkillDescKey);
     }
 
     public void SetChangeSkillInfo(stSkillData skill)
@@ -110,7 +110,7 @@ public class NGUIDominionMainSchoolChangeSkillSelectAdjutant : MonoBehaviour
             changeSkillNameLabel.text = DataManager.TEXT(skill.strSkillNameKey);
 
         if (changeSkillDetailLabel != null)
-            changeSkillDetailLabel.text = DataManager.GetSkillDescString(skill.nID);
+            changeSkillDetailLabel.text = DataManager.GetSkillDescString(skill.strSkillDescKey);
     }
 
     public void SetChangeSkillButton(bool isEnable, int changePrice)

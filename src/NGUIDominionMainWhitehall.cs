@@ -164,7 +164,7 @@ public class NGUIDominionMainWhitehall : UIController
         m_nStartStage = a_nStage;
 
         DataManager.m_curCharacter = DataManager.GetSelectedChar(0);
-        DataManager.GetBasicCharacter(DataManager.m_curCharacter.m_nBasicName, out DataManager.m_stageCharBasic);
+        DataManager.GetBasicCharacter(DataManager.m_curCharacter.strKey, out DataManager.m_stageCharBasic);
         DataManager.SetEpisode(DataManager.m_stageCharBasic.m_nBasicName, 0, a_nEpisode);
 
         NGUIWaitScreen.Begin(true);
@@ -207,7 +207,7 @@ public class NGUIDominionMainWhitehall : UIController
                     {
                         nTicketCount = int.Parse(ticket["count"]);
                         System.DateTime dtTicketTime = System.DateTime.Parse(ticket["time"]);
-                        DataManager.m_stUserInfo.m_nTicket[0] = nTicketCount;
+                        DataManager.m_stUserInfo.tickets[0] = nTicketCount;
                         DataManager.m_stUserInfo.m_dtTicketTime[0] = dtTicketTime;
                     }
                 }
@@ -215,7 +215,7 @@ public class NGUIDominionMainWhitehall : UIController
                 if( root["gold"] != null )
                 {
                     int nGold = root["gold"].AsInt;
-                    DataManager.m_stUserInfo.m_nGold = nGold;
+                    DataManager.m_stUserInfo.gold = nGold;
                 }
 
                 if( NGUITopContainer.ms_cInstance != null )
@@ -298,11 +298,11 @@ public class NGUIDominionMainWhitehall : UIController
             stQuest stQuest = this.m_stDominion.GetQuest( itemData.m_stQuest.m_nIndex );
 
             // An index of 0 means the dominion has no such quest, and that row is left as it is.
-            if( stQuest.m_nIndex != 0 ) {
-                itemData.m_stQuest.m_nIndex = stQuest.m_nIndex;
+            if( stQuest.eKind != 0 ) {
+                itemData.m_stQuest.m_nIndex = stQuest.eKind;
                 itemData.m_stQuest.m_nIsSucceeded = stQuest.m_nIsSucceeded;
                 itemData.m_stQuest.m_bRewarded = stQuest.m_bRewarded;
-                itemData.m_stQuest.m_nState = stQuest.m_nState;
+                itemData.m_stQuest.m_nState = stQuest.nState;
             }
         }
 
@@ -342,7 +342,7 @@ public class NGUIDominionMainWhitehall : UIController
                 stAdjutant stAdjutant;
                 if( DataManager.GetAdjutant(this.m_ItemLastClicked.m_Data.m_stQuest.m_nDispatches[i], out stAdjutant) )
                 {
-                    stAdjutant.m_nIsDispatched = 0;
+                    stAdjutant.iDispatch = 0;
                     DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
                 }
             }
@@ -351,7 +351,7 @@ public class NGUIDominionMainWhitehall : UIController
         // Loyalty and gold are added before the item reward, and m_ItemLastClicked is cleared
         // before the item branch, which does not need it.
         this.m_stDominion.m_nLoyalty += a_nRewardLoyalty;
-        DataManager.m_stUserInfo.m_nGold += a_nRewardGold;
+        DataManager.m_stUserInfo.gold += a_nRewardGold;
 
         this.m_ItemLastClicked.m_Data.m_stQuest.m_nState = 2;
         this.m_ItemLastClicked.Refresh();
@@ -365,7 +365,7 @@ public class NGUIDominionMainWhitehall : UIController
             if( stItemInfo.nType == DataManager.GetStringDefine("GOLD") )
             {
                 a_nRewardGold = (int)DataManager.GetItemEffect( stItemInfo, "EF_GOLD" );
-                DataManager.m_stUserInfo.m_nGold += a_nRewardGold;
+                DataManager.m_stUserInfo.gold += a_nRewardGold;
             }
             else
             {

@@ -33,28 +33,28 @@ public class NGUIDominionRankItem : BaseListItem
 
         // The visit button shows only for other players' rows, since visiting one's own account
         // makes no sense.
-        NGUITools.SetActive(VisitButton.gameObject, data._account_id != DataManager.ACCOUNT_DATA.a_id);
+        NGUITools.SetActive(VisitButton.gameObject, data.m_userUid != DataManager.ACCOUNT_DATA.strAccountID);
 
         _data = data;
 
         // Ranks 1 to 3 show a medal texture instead of the number label. A rank of 0 or below also
         // takes this branch and loads an empty path, leaving no texture.
-        if (_data._rank < 4)
+        if (_data.m_rank < 4)
         {
             Texture_first.gameObject.SetActive(true);
             Label_Count.gameObject.SetActive(false);
 
             string texturePath = string.Empty;
 
-            if (_data._rank == 1)
+            if (_data.m_rank == 1)
             {
                 texturePath = "Images/UI/New/UI_Rank_1st";
             }
-            else if (_data._rank == 2)
+            else if (_data.m_rank == 2)
             {
                 texturePath = "Images/UI/New/UI_Rank_2nd";
             }
-            else if (_data._rank == 3)
+            else if (_data.m_rank == 3)
             {
                 texturePath = "Images/UI/New/UI_Rank_3rd";
             }
@@ -66,10 +66,10 @@ public class NGUIDominionRankItem : BaseListItem
             Label_Count.gameObject.SetActive(true);
             // The localized "rank {0}" text gets the number, so rank 12 becomes the translated
             // form of "rank 12".
-            Label_Count.text = string.Format(DataManager.TEXT("rank {0}"), _data._rank);
+            Label_Count.text = string.Format(DataManager.TEXT("rank {0}"), _data.m_rank);
         }
-        Label_Name.text = _data._nickname;
-        Label_Score.text = _data._score.ToString();
+        Label_Name.text = _data.m_userName;
+        Label_Score.text = _data.m_influencePoint.ToString();
         // The color tag keeps the percent sign white whatever color the number has, so 57 shows as
         // "57%".
         Label_WinRate.text = _data._winrate + "[FFFFFF]%";
@@ -107,7 +107,7 @@ public class NGUIDominionRankItem : BaseListItem
         // 대기 스크린.
         NGUIWaitScreen.Begin(true);
         // 타 유저의 정보를 요청한다.
-        MainController.dataMgr.SCV_VisitUser(_data._account_id, OnCompletedVisitCallback);
+        MainController.dataMgr.SCV_VisitUser(_data.m_userUid, OnCompletedVisitCallback);
     }
 
     // scv방문시도 했을 때 발생하는 이벤트.
@@ -147,8 +147,8 @@ public class NGUIDominionRankItem : BaseListItem
                 {                
                     // A player with no profile image URL, or the value "NONE", keeps the default
                     // profile set by VisitUserData.
-                    DataManager.VISIT_INFO_DATA._UserName = (string)jsonAccount["nickname"];
-                    DataManager.VISIT_INFO_DATA._UserLevel = jsonAccount["accountLevel"].AsInt;
+                    DataManager.VISIT_INFO_DATA.nickname = (string)jsonAccount["nickname"];
+                    DataManager.VISIT_INFO_DATA.accountLevel = jsonAccount["accountLevel"].AsInt;
 
                     // 프로필이미지가 NULL일 경우엔 노 드랍. 그대로 사용.
                     if (jsonAccount["profileImgURL"] != null)
@@ -156,7 +156,7 @@ public class NGUIDominionRankItem : BaseListItem
                         string tempProfile = (string)jsonAccount["profileImgURL"];
                         if (!string.IsNullOrEmpty(tempProfile) && (tempProfile != "NONE"))
                         {
-                            DataManager.VISIT_INFO_DATA._UserProfile = tempProfile;
+                            DataManager.VISIT_INFO_DATA.profileImgURL = tempProfile;
                         }
                     }
 
@@ -168,7 +168,7 @@ public class NGUIDominionRankItem : BaseListItem
                         {
                             // Writes by index into _UserSelectChar, so that array must be at least
                             // as long as the server's selectedPlayer list.
-                            DataManager.VISIT_INFO_DATA._UserSelectChar[startOct] = (string)jsonSelectedArray[startOct];
+                            DataManager.VISIT_INFO_DATA.arrPlayerId[startOct] = (string)jsonSelectedArray[startOct];
                         }
                     }
 
@@ -198,7 +198,7 @@ public class NGUIDominionRankItem : BaseListItem
 
                             charTemp.ParseSCV(jsonDataChar);
 
-                            DataManager.VISIT_INFO_DATA._ListCharacter.Add(charTemp);
+                            DataManager.VISIT_INFO_DATA.myCharArray.Add(charTemp);
 
                         }
                         DataManager.DebugLog("AFTER jsonCharArray.Count : " + jsonCharArray.Count);
@@ -223,7 +223,7 @@ public class NGUIDominionRankItem : BaseListItem
 
                                 adjuTemp.ParseSCV(jsonChildAdju);
 
-                                DataManager.VISIT_INFO_DATA._ListAdjut.Add(adjuTemp);
+                                DataManager.VISIT_INFO_DATA.myAdjutantArray.Add(adjuTemp);
                             }
                             DataManager.DebugLog("AFTER jsonAdjutantArray.Count : " + jsonAdjutantArray.Count);
                         }
@@ -231,11 +231,11 @@ public class NGUIDominionRankItem : BaseListItem
                 }
 
                 //sample 방문 성공.
-                if (_data._visit != null)
+                if (_data.m_visitClicked != null)
                 {
                     // The callback runs only after VISIT_INFO_DATA is fully filled, because the
                     // ranking screen changes scene with that data.
-                    _data._visit(_data);
+                    _data.m_visitClicked(_data);
                 }
             }
             else

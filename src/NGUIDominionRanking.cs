@@ -102,10 +102,10 @@ public class NGUIDominionRanking : TKPopup
                 item = new stDominionRankData();
                 JSONNode myRankinfo = json["myRank"];
                 _myRank = myRankinfo["myRank"].AsInt;
-                item._rank = _myRank;
-                item._account_id = DataManager.ACCOUNT_DATA.a_id;
-                item._nickname = DataManager.ACCOUNT_DATA._nickName;
-                item._score = myRankinfo["dominionAttackScore"].AsInt;
+                item.m_rank = _myRank;
+                item.m_userUid = DataManager.ACCOUNT_DATA.strAccountID;
+                item.m_userName = DataManager.ACCOUNT_DATA._nickName;
+                item.m_influencePoint = myRankinfo["dominionAttackScore"].AsInt;
                 item._winrate = myRankinfo["dominionWinRate"].AsInt;
                 _myInfo = item;
                 // The own row is drawn before the lists so it shows even if list parsing fails
@@ -116,14 +116,14 @@ public class NGUIDominionRanking : TKPopup
                 {
                     JSONNode jn = list[i];
                     item = new stDominionRankData();
-                    item._account_id = (string)jn["id"];
-                    item._nickname = (string)jn["nickname"];
-                    item._score = jn["dominionAttackScore"].AsInt;
+                    item.m_userUid = (string)jn["id"];
+                    item.m_userName = (string)jn["nickname"];
+                    item.m_influencePoint = jn["dominionAttackScore"].AsInt;
                     item._winrate = jn["dominionWinRate"].AsInt;
-                    item._rank = jn["rank"].AsInt;
+                    item.m_rank = jn["rank"].AsInt;
                     // Each row gets the callback that closes this popup and starts the visit
                     // scene.
-                    item._visit = this.OnClickVisit;
+                    item.m_visitClicked = this.OnClickVisit;
                     _arrList.Add(item);
                 }
 
@@ -133,12 +133,12 @@ public class NGUIDominionRanking : TKPopup
                 {
                     JSONNode jn = friendlist[i];
                     item = new stDominionRankData();
-                    item._account_id = (string)jn["id"];
-                    item._nickname = (string)jn["nickname"];
-                    item._score = jn["dominionAttackScore"].AsInt;
+                    item.m_userUid = (string)jn["id"];
+                    item.m_userName = (string)jn["nickname"];
+                    item.m_influencePoint = jn["dominionAttackScore"].AsInt;
                     item._winrate = jn["dominionWinRate"].AsInt;
-                    item._rank = jn["rank"].AsInt;
-                    item._visit = this.OnClickVisit;
+                    item.m_rank = jn["rank"].AsInt;
+                    item.m_visitClicked = this.OnClickVisit;
                     _friendList.Add(item);
                 }
 
@@ -146,9 +146,9 @@ public class NGUIDominionRanking : TKPopup
                 {
                     // Finds the player's own entry in the friends list to get the rank for the
                     // friends tab. If the player is not in that list, _friendRank stays 0.
-                    if (item1._account_id.Equals(_myInfo._account_id))
+                    if (item1.m_userUid.Equals(_myInfo.m_userUid))
                     {
-                        _friendRank = item1._rank;
+                        _friendRank = item1.m_rank;
                     }
                 }
                 
@@ -213,11 +213,11 @@ public class NGUIDominionRanking : TKPopup
         {
             // The tab is picked by GameObject name, so renaming "TabFriendsRank" in the scene
             // breaks this switch.
-            _myInfo._rank = _friendRank;
+            _myInfo.m_rank = _friendRank;
         }
         else
         {
-            _myInfo._rank = _myRank;
+            _myInfo.m_rank = _myRank;
         }
         MyUserInfo();
     }

@@ -95,7 +95,7 @@ public class NGUIEventPopup : MonoBehaviour
             {
                 ls.Add(pd1);
             }
-            else if(type == EShowType.SALE_BUTTON && pd1.bSaleButton)
+            else if(type == EShowType.SALE_BUTTON && pd1.isSaleButton)
             {
                 ls.Add(pd1);
             }
@@ -124,7 +124,7 @@ public class NGUIEventPopup : MonoBehaviour
         if (!CheckOneTimePopup(pd2))
             return false;
 
-        oneTimePopup = pd2.bOneTimePopup;
+        oneTimePopup = pd2.m_IsOnce;
 
         int[] checkElem = pd2.listShopTableIndex;
 
@@ -167,7 +167,7 @@ public class NGUIEventPopup : MonoBehaviour
         if (page <= 0)
             return false;
 
-        url = ImageServerURL + pd2.strURL;
+        url = ImageServerURL + pd2.m_Url;
 
         return true;
     }
@@ -186,7 +186,7 @@ public class NGUIEventPopup : MonoBehaviour
             {
                 count++;
             }
-            else if(type == EShowType.SALE_BUTTON && pd1.bSaleButton)
+            else if(type == EShowType.SALE_BUTTON && pd1.isSaleButton)
             {
                 count++;
             }
@@ -210,7 +210,7 @@ public class NGUIEventPopup : MonoBehaviour
     /// </summary>
     public static bool CheckOneTimePopup(stEventPopup pd)
     {
-        if (!pd.bOneTimePopup)
+        if (!pd.m_IsOnce)
             return true;
 
         string _pPrefText = PlayerPrefs.GetString("OneTimePopup", string.Empty);
@@ -258,13 +258,13 @@ public class NGUIEventPopup : MonoBehaviour
     /// </summary>
     public bool SetIfno(stEventPopup pd)
     {
-        string url = ImageServerURL + pd.strURL;
+        string url = ImageServerURL + pd.m_Url;
         DownloadImage(url);
 
         CheckOneTimePopup(pd);
-        bOneTimePopup = pd.bOneTimePopup;
+        bOneTimePopup = pd.m_IsOnce;
 
-        Adbrix.retention("OpenEventPopup", pd.strName);
+        Adbrix.retention("OpenEventPopup", pd.m_Title);
 
         // Cleared before filling so that buttons[i] matches _lSD[i]. An early false return can
         // leave _lSD partly filled.
@@ -391,9 +391,9 @@ public class NGUIEventPopup : MonoBehaviour
             if (sd.nEffectIndex > 0 &&
                 DataManager.dsAccountBuffDecTable.TryGetValue(sd.nEffectIndex, out accBuff))
             {
-                for (int i = 0; i < DataManager.dsAccount.akAccountBuff.Count; ++i)
+                for (int i = 0; i < DataManager.dsAccount.arrAccountBuff.Count; ++i)
                 {
-                    stAccountBuff pd = (stAccountBuff)DataManager.dsAccount.akAccountBuff[i];
+                    stAccountBuff pd = (stAccountBuff)DataManager.dsAccount.arrAccountBuff[i];
                     int compareVal = DateTime.Compare(DataManager.serverDate, pd.ExpireTime);
                     if (string.Compare(pd.strBuffType, accBuff.strBuffType) == 0 &&
                         compareVal < 0 && accBuff.OverlapType == 3)
@@ -500,9 +500,9 @@ public class NGUIEventPopup : MonoBehaviour
         if (sd.nPackageIndex > 0 && sd.nEffectIndex > 0 &&
             DataManager.dsAccountBuffDecTable.TryGetValue(sd.nEffectIndex, out accBuff))
         {
-            for (int i = 0; i < DataManager.dsAccount.akAccountBuff.Count; ++i)
+            for (int i = 0; i < DataManager.dsAccount.arrAccountBuff.Count; ++i)
             {
-                stAccountBuff pd = (stAccountBuff)DataManager.dsAccount.akAccountBuff[i];
+                stAccountBuff pd = (stAccountBuff)DataManager.dsAccount.arrAccountBuff[i];
                 int compareVal = DateTime.Compare(DataManager.serverDate, pd.ExpireTime);
                 if (string.Compare(pd.strBuffType, accBuff.strBuffType) == 0 &&
                     compareVal < 0 && accBuff.OverlapType == 3)
@@ -523,7 +523,7 @@ public class NGUIEventPopup : MonoBehaviour
             }
         }
 
-        foreach (stPackageIndex pd in DataManager.dsAccount.list_package)
+        foreach (stPackageIndex pd in DataManager.dsAccount.arrPackageIndex)
         {
             if (pd.shPackageIndex == sd.nPackageIndex)
             {
@@ -647,7 +647,7 @@ public class NGUIEventPopup : MonoBehaviour
                         {
                             // The whole buff list is replaced only when the response contains at
                             // least one buff.
-                            DataManager.dsAccount.akAccountBuff.Clear();            
+                            DataManager.dsAccount.arrAccountBuff.Clear();            
                             for(int i = 0; i < accArr.Count; ++i)
                             {
                                 JSONNode node = accArr[i];
@@ -665,7 +665,7 @@ public class NGUIEventPopup : MonoBehaviour
                                 gd.OverlapRank = node["overlapRank"].AsInt;                            
                                 gd.strBuffType = (string)node["efType"];
                                 
-                                DataManager.dsAccount.akAccountBuff.Add(gd);
+                                DataManager.dsAccount.arrAccountBuff.Add(gd);
                             }
                             
                             // 로비에 있는 계정버프 UI갱신
@@ -697,15 +697,15 @@ public class NGUIEventPopup : MonoBehaviour
                         bonusRuby = jsonNode["bonusRuby"].AsInt;
                     }
 
-                DataManager.dsAccount.Gold = gold;
-                DataManager.dsAccount.Ruby = ruby;
+                DataManager.dsAccount.gold = gold;
+                DataManager.dsAccount.ruby = ruby;
                 DataManager.dsAccount.realRuby = realRuby;
                 DataManager.dsAccount.bonusRuby = bonusRuby;
                 DataManager.dsAccount.FriendPoint = friendPoint;
 
-                DataManager.dsAccount.lTicketCount[0] = ticket0;
-                DataManager.dsAccount.lTicketCount[1] = ticket1;
-                DataManager.dsAccount.lTicketCount[2] = ticket2;
+                DataManager.dsAccount.tickets[0] = ticket0;
+                DataManager.dsAccount.tickets[1] = ticket1;
+                DataManager.dsAccount.tickets[2] = ticket2;
 
                 if (NGUITopContainer.ms_cInstance != null)
                     NGUITopContainer.ms_cInstance.Refresh();
@@ -758,23 +758,23 @@ public class NGUIEventPopup : MonoBehaviour
                                         // Keeps a single record per package. The count goes up
                                         // within the same month and starts again at 1 in a new
                                         // month. Example: 2 earlier this month makes 3.
-                                        for (int i = 0; i < DataManager.dsAccount.list_package.Count; ++i)
+                                        for (int i = 0; i < DataManager.dsAccount.arrPackageIndex.Count; ++i)
                                         {
-                                            if (kore.byPackageID == DataManager.dsAccount.list_package[i].byPackageID)
+                                            if (kore.byPackageID == DataManager.dsAccount.arrPackageIndex[i].byPackageID)
                                             {
-                                                DateTime tempTime = DataManager.dsAccount.list_package[i].tTimePackage.ToLocalTime();
+                                                DateTime tempTime = DataManager.dsAccount.arrPackageIndex[i].tTimePackage.ToLocalTime();
 
                                                 if (Mathf.Abs(tempTime.Month) == Mathf.Abs(DataManager.serverDate.Month))
-                                                    kore.byBuyCnt = DataManager.dsAccount.list_package[i].byBuyCnt + 1;
+                                                    kore.byBuyCnt = DataManager.dsAccount.arrPackageIndex[i].byBuyCnt + 1;
                                                 else
                                                     kore.byBuyCnt = 1;
 
-                                                DataManager.dsAccount.list_package.RemoveAt(i);
+                                                DataManager.dsAccount.arrPackageIndex.RemoveAt(i);
                                                 break;
                                             }
                                         }
 
-                                        DataManager.dsAccount.list_package.Add(kore);
+                                        DataManager.dsAccount.arrPackageIndex.Add(kore);
                                     }
                                 }
                         }

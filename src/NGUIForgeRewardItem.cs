@@ -238,7 +238,7 @@ public class NGUIForgeRewardItem : BaseListItem
 			adjutantEquipItem.Init();
 			adjutantEquipItem.SetAdjutantEquipItem(item, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM, null, null);
 			stAdjutantItem adjutantItem;
-			if (DataManager.GetAdjutantItem(item.itemID, out adjutantItem))
+			if (DataManager.GetAdjutantItem(item.id, out adjutantItem))
 			{
 				nameLabel.text = DataManager.TEXT(adjutantItem.name);
 			}

@@ -482,14 +482,14 @@ public class NGUIFriendItem : BaseListItem
                 var jsonNode = root["accountData"];
                 if (jsonNode != null)
                 {
-                    DataManager.visitUserData.strNickname = jsonNode["nickname"];
-                    DataManager.visitUserData.nLevel = jsonNode["accountLevel"].AsInt;
+                    DataManager.visitUserData.nickname = jsonNode["nickname"];
+                    DataManager.visitUserData.accountLevel = jsonNode["accountLevel"].AsInt;
                     
                     if( jsonNode["profileImgURL"] != null ) {
                         string szURL = jsonNode["profileImgURL"];
                         // "NONE" is the server's marker for no profile image, as in SetInfo.
                         if( !string.IsNullOrEmpty(szURL) && szURL != "NONE" ) {
-                            DataManager.visitUserData.szProfileImageURL = szURL;
+                            DataManager.visitUserData.profileImgURL = szURL;
                         }
                     }
 
@@ -501,7 +501,7 @@ public class NGUIFriendItem : BaseListItem
                         {
                             // Entries are copied by position, so selectedStageCharaData must hold
                             // at least as many slots as the server sends.
-                            DataManager.visitUserData.selectedStageCharaData[i] = jsonSelectedArray[i];
+                            DataManager.visitUserData.arrPlayerId[i] = jsonSelectedArray[i];
                         }
                     }
                 }
@@ -519,7 +519,7 @@ public class NGUIFriendItem : BaseListItem
 
                         stCharacter data = new stCharacter();
                         data.ParseSCV(jsonChar);
-                        DataManager.visitUserData.arrCharacter.Add(data);
+                        DataManager.visitUserData.myCharArray.Add(data);
                     }   
                     DataManager.DebugLog("AFTER jsonCharArray.Count : " + jsonCharArray.Count);
 
@@ -538,7 +538,7 @@ public class NGUIFriendItem : BaseListItem
 
                             stAdjutant data = new stAdjutant();
                             data.ParseSCV(jsonAdjutant);
-                            DataManager.visitUserData.arrAdjutant.Add(data);
+                            DataManager.visitUserData.myAdjutantArray.Add(data);
                         }
                         DataManager.DebugLog("AFTER jsonAdjutantArray.Count : " + jsonAdjutantArray.Count);
                     }
@@ -573,7 +573,7 @@ public class NGUIFriendItem : BaseListItem
         
         // At or above the point cap, the player must confirm before sending, since points received
         // may not be kept.
-        if (DataManager.UserData.nFriendShipPoint >= FriendScene.MAX_FRIENDSHIP_POINT)
+        if (DataManager.UserData.friendPoint >= FriendScene.MAX_FRIENDSHIP_POINT)
         {
             NGUIMessageBox msg = NGUIMessageBox.CreateMessageBox(DataManager.TEXT("Full friendshippoint1"), DataManager.TEXT("Full friendshippoint2"), NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
             msg.registerEvent(new EventDelegate(() =>
@@ -612,7 +612,7 @@ public class NGUIFriendItem : BaseListItem
             if (errorCode == E_ERROR_TYPE.SUCCESS)
             {
                 int myFSPoint = root["friendPoint"].AsInt;
-                DataManager.UserData.nFriendShipPoint = myFSPoint;
+                DataManager.UserData.friendPoint = myFSPoint;
                 
                 // The send time is stored locally so the countdown starts at once without
                 // reloading the list.

@@ -281,7 +281,7 @@ public class NGUIFusion : MonoBehaviour
             {
                 DataManager.RemoveAdjutant(adjutantMaterial[i].strID);
             }
-            DataManager.userData.adjutants.Add( resultMainAdjutant );
+            DataManager.userData.m_listAdjutant.Add( resultMainAdjutant );
         }
 
         // nGiveupGrade is never negative after the clamp, so this effect plays whenever the result

@@ -217,7 +217,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 		tp.AddOnFinished(callback_card04);
 
 		stAdjutantItem tmpAInfo;
-		if(DataManager.GetAdjutantItem(fusionResult.aid, out tmpAInfo))
+		if(DataManager.GetAdjutantItem(fusionResult.id, out tmpAInfo))
 		{
 			// The card face switches to the result while the white overlay still hides it.
 			myCard.SetAdjutantEquipItem(fusionResult, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM, null, null);
@@ -263,7 +263,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 
 		stAdjutantItem resultA;
 		if(!Singleton<TutorialUIManager>.Instance.IsTutorial()
-			&& DataManager.GetAdjutantItem(fusionResult.aid, out resultA)
+			&& DataManager.GetAdjutantItem(fusionResult.id, out resultA)
 			&& resultA.grade_default >= DataManager.cAdjutantEquipMergeGradeGold)
 		{
 			// Slot is 1 by default, 2 when material 1 was gold and 3 when material 2 was gold;
@@ -277,7 +277,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 				slot = 3;
 			
 			// The chat payload has the form GAIN-name/aid/slot.
-			string chattingDesc = "GAIN-" + DataManager.GetUserData().userName + "/" + fusionResult.aid + "/" +slot;
+			string chattingDesc = "GAIN-" + DataManager.GetUserData().userName + "/" + fusionResult.id + "/" +slot;
 			// This guard ensures a single broadcast per screen instance.
 			if(!resultShowd)
 			{
@@ -327,7 +327,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 		}
 
 		stAdjutantItem tmpAInfo;
-		if(DataManager.GetAdjutantItem(a_myItemInfo.aid, out tmpAInfo))
+		if(DataManager.GetAdjutantItem(a_myItemInfo.id, out tmpAInfo))
 		{
 			if(tmpAInfo.grade_default < DataManager.cAdjutantEquipMergeGradeGold)
 			{
@@ -362,7 +362,7 @@ public class NGUIFusionAdjutantEquipItem : MonoBehaviour
 		if(!Singleton<TutorialUIManager>.Instance.IsTutorial(7, 4) &&
 			!Singleton<TutorialUIManager>.Instance.IsTutorial(7, 5) &&
 			!Singleton<TutorialUIManager>.Instance.IsTutorial(7, 6) &&
-			DataManager.GetAdjutantItem(fusionResult.aid, out baseAItem))
+			DataManager.GetAdjutantItem(fusionResult.id, out baseAItem))
 		{
 			int fustionPrice = 0;
 			// The cost comes from the result item's data. Money is deducted locally and the

@@ -88,7 +88,7 @@ public class NGUIGameResultDropItem : BaseListItem
 	}
 	public override void OnSetItemData(int index, object data)
 	{
-		ItemIndex = index;
+		this.index = index;
 		// data must be an NGUIGameResultDropItemData. Any other type throws here, and null fails
 		// in Refresh.
 		mData = (NGUIGameResultDropItemData)data;

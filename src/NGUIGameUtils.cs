@@ -141,7 +141,7 @@ public class NGUIGameUtils
 		stAdjutantData otherData;
 		// The other slot may hold the same adjutant being moved. That case is allowed; only a
 		// different adjutant with the same blv is refused.
-		if (DataManager.GetAdjutant(character.ࢼ[otherSlot], out otherAdjutant) && DataManager.GetAdjutantData(otherAdjutant.strDefaultKey, out otherData) && otherAdjutant.strID != adjutant.strID && otherData.name == adjutantData.name)
+		if (DataManager.GetAdjutant(character.Adjutant[otherSlot], out otherAdjutant) && DataManager.GetAdjutantData(otherAdjutant.strDefaultKey, out otherData) && otherAdjutant.strID != adjutant.strID && otherData.name == adjutantData.name)
 		{
 			string message2 = DataManager.TEXT("Already exist same adjutant name.");
 			NGUIMessageBox.CreateMessageBox(caption, message2, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
@@ -299,10 +299,10 @@ public class NGUIGameUtils
 				{
 					return 1;
 				}
-				for (int j = 0; j < checkCharacter.ࢼ.Length; j++)
+				for (int j = 0; j < checkCharacter.Adjutant.Length; j++)
 				{
 					stAdjutant equippedAdjutant;
-					if (DataManager.GetAdjutant(checkCharacter.ࢼ[j], out equippedAdjutant))
+					if (DataManager.GetAdjutant(checkCharacter.Adjutant[j], out equippedAdjutant))
 					{
 						stAdjutantData equippedData;
 						if (DataManager.GetAdjutantData(equippedAdjutant.strDefaultKey, out equippedData))
@@ -339,24 +339,24 @@ public class NGUIGameUtils
 		// The cost is simulated on a copy so the real character's slots are untouched when the
 		// check fails.
 		stCharacter simulated = new stCharacter();
-		simulated.ࢼ = new string[character.ࢼ.Length];
-		for (int i = 0; i < character.ࢼ.Length; i++)
+		simulated.Adjutant = new string[character.Adjutant.Length];
+		for (int i = 0; i < character.Adjutant.Length; i++)
 		{
-			simulated.ࢼ[i] = character.ࢼ[i];
+			simulated.Adjutant[i] = character.Adjutant[i];
 		}
 		simulated.bxc = character.bxc;
 		simulated.bxe = character.bxe;
 		simulated.bxd = character.bxd;
-		for (int j = 0; j < simulated.ࢼ.Length; j++)
+		for (int j = 0; j < simulated.Adjutant.Length; j++)
 		{
-			if (simulated.ࢼ[j] == removedUid)
+			if (simulated.Adjutant[j] == removedUid)
 			{
 				// Within the same character the slots only reorder, so the total cost is unchanged
 				// and the removed uid is left in place. If removedUid is not found, the current
 				// cost is checked unchanged.
 				if (character != otherCharacter)
 				{
-					simulated.ࢼ[j] = addedUid;
+					simulated.Adjutant[j] = addedUid;
 				}
 				break;
 			}
@@ -386,7 +386,7 @@ public class NGUIGameUtils
 		// A negative slotIndex means an empty target, with nothing to swap back.
 		if (slotIndex >= 0)
 		{
-			currentUid = character.ࢼ[slotIndex];
+			currentUid = character.Adjutant[slotIndex];
 		}
 		else
 		{
@@ -435,10 +435,10 @@ public class NGUIGameUtils
 				message += "\n\n";
 				if (character != null)
 				{
-					for (int i = 0; i < character.ࢼ.Length; i++)
+					for (int i = 0; i < character.Adjutant.Length; i++)
 					{
 						stAdjutant slotAdjutant;
-						if (DataManager.GetAdjutant(character.ࢼ[i], out slotAdjutant))
+						if (DataManager.GetAdjutant(character.Adjutant[i], out slotAdjutant))
 						{
 							stAdjutantData slotData;
 							if (DataManager.GetAdjutantData(slotAdjutant.strDefaultKey, out slotData))
@@ -451,10 +451,10 @@ public class NGUIGameUtils
 				}
 				if (equippedCharacter != null)
 				{
-					for (int j = 0; j < equippedCharacter.ࢼ.Length; j++)
+					for (int j = 0; j < equippedCharacter.Adjutant.Length; j++)
 					{
 						stAdjutant otherSlotAdjutant;
-						if (DataManager.GetAdjutant(equippedCharacter.ࢼ[j], out otherSlotAdjutant))
+						if (DataManager.GetAdjutant(equippedCharacter.Adjutant[j], out otherSlotAdjutant))
 						{
 							stAdjutantData otherSlotData;
 							if (DataManager.GetAdjutantData(otherSlotAdjutant.strDefaultKey, out otherSlotData))
@@ -584,7 +584,7 @@ public class NGUIGameUtils
 	{
 		// The previous occupant of the target slot is what moves into the vacated dominion post or
 		// character slot.
-		string previousUid = character.ࢼ[slotIndex];
+		string previousUid = character.Adjutant[slotIndex];
 		stAdjutant adjutant;
 		stCharacter equippedCharacter;
 		int equippedSlot;
@@ -609,7 +609,7 @@ public class NGUIGameUtils
 					if (DataManager.g_UserData.ࡺ.brx[i] == adjutantUid)
 					{
 						DataManager.g_UserData.ࡺ.brx[i] = previousUid;
-						character.ࢼ[slotIndex] = adjutantUid;
+						character.Adjutant[slotIndex] = adjutantUid;
 						appointIndex = i;
 						dominion = DataManager.g_UserData.ࡺ;
 						break;
@@ -627,7 +627,7 @@ public class NGUIGameUtils
 							if (land.strAdjutantUID[j] == adjutantUid)
 							{
 								land.strAdjutantUID[j] = previousUid;
-								character.ࢼ[slotIndex] = adjutantUid;
+								character.Adjutant[slotIndex] = adjutantUid;
 								DataManager.SetDominionLand(land);
 								dominionLand = land;
 								appointIndex = j;
@@ -688,10 +688,10 @@ public class NGUIGameUtils
 		{
 			// This path is for an unappointed adjutant: a plain swap between two characters, or a
 			// simple equip when it was unequipped.
-			character.ࢼ[slotIndex] = adjutantUid;
+			character.Adjutant[slotIndex] = adjutantUid;
 			if (equippedCharacter != null && equippedSlot >= 0)
 			{
-				equippedCharacter.ࢼ[equippedSlot] = previousUid;
+				equippedCharacter.Adjutant[equippedSlot] = previousUid;
 			}
 		}
 		// The adjutant is fetched again so the binding flag lands on the latest stored copy, after
@@ -750,7 +750,7 @@ public class NGUIGameUtils
 			{
 				// The adjutant leaves a character slot and the displaced adjutant takes that slot,
 				// so the displaced one is no longer appointed.
-				character.ࢼ[equippedSlot] = swappedUid;
+				character.Adjutant[equippedSlot] = swappedUid;
 				stAdjutant swappedAdjutant;
 				if (!string.IsNullOrEmpty(swappedUid) && DataManager.GetAdjutant(swappedUid, out swappedAdjutant))
 				{
@@ -1060,10 +1060,10 @@ public class NGUIGameUtils
 						NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 						return false;
 					}
-					for (int k = 0; k < equippedCharacter.ࢼ.Length; k++)
+					for (int k = 0; k < equippedCharacter.Adjutant.Length; k++)
 					{
 						stAdjutant equippedAdjutant;
-						if (DataManager.GetAdjutant(equippedCharacter.ࢼ[k], out equippedAdjutant))
+						if (DataManager.GetAdjutant(equippedCharacter.Adjutant[k], out equippedAdjutant))
 						{
 							stAdjutantData equippedData;
 							if (DataManager.GetAdjutantData(equippedAdjutant.strDefaultKey, out equippedData))
@@ -1218,42 +1218,42 @@ public class NGUIGameUtils
 				{
 					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
 					int itemLevel = (int)item.ࡅ.iTranscendence;
-					bestScore += (int)bestItem.ࡅ.bmv + (int)bestData.GetFinalLDS(bestLevel);
-					bestScore += (int)bestItem.ࡅ.bmw + (int)bestData.GetFinalSTR(bestLevel);
-					bestScore += (int)bestItem.ࡅ.ࢱ + (int)bestData.GetFinalINT(bestLevel);
-					bestScore += (int)bestItem.ࡅ.ࡂ + (int)bestData.GetFinalPOL(bestLevel);
-					itemScore += (int)item.ࡅ.bmv + (int)itemData.GetFinalLDS(itemLevel);
-					itemScore += (int)item.ࡅ.bmw + (int)itemData.GetFinalSTR(itemLevel);
-					itemScore += (int)item.ࡅ.ࢱ + (int)itemData.GetFinalINT(itemLevel);
-					itemScore += (int)item.ࡅ.ࡂ + (int)itemData.GetFinalPOL(itemLevel);
+					bestScore += (int)bestItem.ࡅ.iTotalLDS + (int)bestData.GetFinalLDS(bestLevel);
+					bestScore += (int)bestItem.ࡅ.iTotalFOR + (int)bestData.GetFinalSTR(bestLevel);
+					bestScore += (int)bestItem.ࡅ.iTotalINT + (int)bestData.GetFinalINT(bestLevel);
+					bestScore += (int)bestItem.ࡅ.iTotalPOL + (int)bestData.GetFinalPOL(bestLevel);
+					itemScore += (int)item.ࡅ.iTotalLDS + (int)itemData.GetFinalLDS(itemLevel);
+					itemScore += (int)item.ࡅ.iTotalFOR + (int)itemData.GetFinalSTR(itemLevel);
+					itemScore += (int)item.ࡅ.iTotalINT + (int)itemData.GetFinalINT(itemLevel);
+					itemScore += (int)item.ࡅ.iTotalPOL + (int)itemData.GetFinalPOL(itemLevel);
 				}
 				else if (slotIndex == 1)
 				{
 					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
 					int itemLevel = (int)item.ࡅ.iTranscendence;
-					bestScore += (int)bestItem.ࡅ.bmw + (int)bestData.GetFinalSTR(bestLevel);
-					itemScore += (int)item.ࡅ.bmw + (int)itemData.GetFinalSTR(itemLevel);
+					bestScore += (int)bestItem.ࡅ.iTotalFOR + (int)bestData.GetFinalSTR(bestLevel);
+					itemScore += (int)item.ࡅ.iTotalFOR + (int)itemData.GetFinalSTR(itemLevel);
 				}
 				else if (slotIndex == 2)
 				{
 					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
 					int itemLevel = (int)item.ࡅ.iTranscendence;
-					bestScore += (int)bestItem.ࡅ.ࡂ + (int)bestData.GetFinalPOL(bestLevel);
-					itemScore += (int)item.ࡅ.ࡂ + (int)itemData.GetFinalPOL(itemLevel);
+					bestScore += (int)bestItem.ࡅ.iTotalPOL + (int)bestData.GetFinalPOL(bestLevel);
+					itemScore += (int)item.ࡅ.iTotalPOL + (int)itemData.GetFinalPOL(itemLevel);
 				}
 				else if (slotIndex == 3)
 				{
 					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
 					int itemLevel = (int)item.ࡅ.iTranscendence;
-					bestScore += (int)bestItem.ࡅ.ࢱ + (int)bestData.GetFinalINT(bestLevel);
-					itemScore += (int)item.ࡅ.ࢱ + (int)itemData.GetFinalINT(itemLevel);
+					bestScore += (int)bestItem.ࡅ.iTotalINT + (int)bestData.GetFinalINT(bestLevel);
+					itemScore += (int)item.ࡅ.iTotalINT + (int)itemData.GetFinalINT(itemLevel);
 				}
 				else if (slotIndex == 4)
 				{
 					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
 					int itemLevel = (int)item.ࡅ.iTranscendence;
-					bestScore += (int)bestItem.ࡅ.bmv + (int)bestData.GetFinalLDS(bestLevel);
-					itemScore += (int)item.ࡅ.bmv + (int)itemData.GetFinalLDS(itemLevel);
+					bestScore += (int)bestItem.ࡅ.iTotalLDS + (int)bestData.GetFinalLDS(bestLevel);
+					itemScore += (int)item.ࡅ.iTotalLDS + (int)itemData.GetFinalLDS(itemLevel);
 				}
 				if (itemScore > bestScore)
 				{
@@ -1543,7 +1543,7 @@ public class NGUIGameUtils
 						stAdjutant adjutant;
 						if (DataManager.GetAdjutant(adjutantUid, out adjutant))
 						{
-							adjutant.ࡊ = 0;
+							adjutant.iState = 0;
 							DataManager.SetAdjutant(adjutant.strID, adjutant);
 						}
 					}

@@ -394,18 +394,18 @@ public class NGUIGotcha : MonoBehaviour
 
             if (child == gotchaItem)
             {
-                resultEquipItem.itemIdx = _adjutantEquipItemData.itemIdx;
+                resultEquipItem.id = _adjutantEquipItemData.id;
                 resultAdjutantItemData = _adjutantEquipItemData;
             }
             else if (randomIndex == i)
             {
                 int _index = UnityEngine.Random.Range(0, adjutantItemList_.Count);
-                resultEquipItem.itemIdx = adjutantItemList_[_index];
+                resultEquipItem.id = adjutantItemList_[_index];
             }
             else
             {
                 int _index = UnityEngine.Random.Range(0, itemList_.Count);
-                resultEquipItem.itemIdx = itemList_[_index];
+                resultEquipItem.id = itemList_[_index];
             }
             adjutantEquipItemScript.SetAdjutantEquipItem(resultEquipItem, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM);
             NGUITools.SetActive(adjutantEquipItemScript.m_BackGround.gameObject, false);
@@ -420,9 +420,9 @@ public class NGUIGotcha : MonoBehaviour
     private void RefreshRetryPrice(stShopData _shopData)
     {
         retryPrice = _shopData.nPrice;
-        for (int i = 0; i < DataManager.userInfo.accountBuffs.Count; ++i)
+        for (int i = 0; i < DataManager.userInfo.arrAccountBuff.Count; ++i)
         {
-            stAccountBuff itemAccountBuff = (stAccountBuff)DataManager.userInfo.accountBuffs[i];
+            stAccountBuff itemAccountBuff = (stAccountBuff)DataManager.userInfo.arrAccountBuff[i];
             stShopData SduShopData;
             stAccountBuff SDurefAccountBuff;
             // The shop row and its buff-table entry do not depend on i, so the lookup is repeated
@@ -648,7 +648,7 @@ public class NGUIGotcha : MonoBehaviour
                 if ((int)resultAdjutantResourceData.grade >= 5)
                 {
                     int goods_idx = shopData.nID;
-                    string result2 = "GAIN-" + DataManager.userInfo.nickName + "/" + resultAdjutantData.strDefaultKey + "/" + goods_idx;
+                    string result2 = "GAIN-" + DataManager.userInfo.nickname + "/" + resultAdjutantData.strDefaultKey + "/" + goods_idx;
                     MainController.dataMgr.CHAT_BroadCast(result2);
                 }
             }
@@ -712,12 +712,12 @@ public class NGUIGotcha : MonoBehaviour
 
             #region 빅뉴스를 위한 CHAT_BroadCast
             stAdjutantItem resultAdjutantItemInfoData;
-            if (DataManager.GetAdjutantItem(resultAdjutantItemData.itemIdx, out resultAdjutantItemInfoData) == true)
+            if (DataManager.GetAdjutantItem(resultAdjutantItemData.id, out resultAdjutantItemInfoData) == true)
             {
                 if ((int)resultAdjutantItemInfoData.grade_default >= DataManager.broadcastItemGrade)
                 {
                     int goods_idx = shopData.nID;
-                    string result2 = "GAIN-" + DataManager.userInfo.nickName + "/" + resultAdjutantItemInfoData.name + "/" + goods_idx;
+                    string result2 = "GAIN-" + DataManager.userInfo.nickname + "/" + resultAdjutantItemInfoData.name + "/" + goods_idx;
                     MainController.dataMgr.CHAT_BroadCast(result2);
                 }
             }
@@ -782,7 +782,7 @@ public class NGUIGotcha : MonoBehaviour
             // Only the first item type of the shop entry decides which limit applies.
             if (shopData.ItemCode[0].ToString() == "ADJUTANT_EQUIP")
             {
-                if (DataManager.userInfo.adjutantEquipSlotMax <= DataManager.userInfo.adjutantEquipItems.Count)
+                if (DataManager.userInfo.adjutantEquipSlotMax <= DataManager.userInfo.arrAdjutantItem.Count)
                 {
                     NGUIMessageBox.CreateMessageBox(DataManager.TEXT("Notice_title"), DataManager.TEXT("AdjutantEquip Slot is Full"), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, LastUile);
                     return;
@@ -790,7 +790,7 @@ public class NGUIGotcha : MonoBehaviour
             }
             else
             {
-                if (DataManager.userInfo.adjutantSlotMax <= DataManager.userInfo.adjutants.Count)
+                if (DataManager.userInfo.adjutantSlotMax <= DataManager.userInfo.m_listAdjutant.Count)
                 {
                     LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 
@@ -1021,7 +1021,7 @@ public class NGUIGotcha : MonoBehaviour
                         // empty or missing array leaves the current buffs in place.
                         if (accountBuff_data != null && accountBuff_data.Count > 0)
                         {
-                            DataManager.userInfo.accountBuffs.Clear();
+                            DataManager.userInfo.arrAccountBuff.Clear();
                             for (int i = 0; i < accountBuff_data.Count; ++i)
                             {
                                 SimpleJSON.JSONNode accounttBuffData = accountBuff_data[i];
@@ -1036,7 +1036,7 @@ public class NGUIGotcha : MonoBehaviour
                                 accountBuff.OverlapType = accounttBuffData["overlapType"].AsInt;
                                 accountBuff.OverlapRank = accounttBuffData["overlapRank"].AsInt;
                                 accountBuff.strBuffType = (string)accounttBuffData["efType"];
-                                DataManager.userInfo.accountBuffs.Add(accountBuff);
+                                DataManager.userInfo.arrAccountBuff.Add(accountBuff);
                             }
 
                             LobbyScene lobbyScene1 = MainController.Instance.GetLobbyScene();
@@ -1101,7 +1101,7 @@ public class NGUIGotcha : MonoBehaviour
                             // table. An unknown name is dropped from the local state.
                             if (DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantInfo))
                             {
-                                DataManager.userInfo.adjutants.Add(adjutant);
+                                DataManager.userInfo.m_listAdjutant.Add(adjutant);
                                 OnFinishedBuyItemAtStore(adjutant);
                             }
                         }
@@ -1115,9 +1115,9 @@ public class NGUIGotcha : MonoBehaviour
                             stAdjutantEquipItem adjutantItemData = new stAdjutantEquipItem();
                             adjutantItemData.ParseSCV(adjutant_data[0]);
                             stAdjutantItem _temp;
-                            if (DataManager.GetAdjutantItem(adjutantItemData.itemIdx, out _temp))
+                            if (DataManager.GetAdjutantItem(adjutantItemData.id, out _temp))
                             {
-                                DataManager.userInfo.adjutantEquipItems.Add(adjutantItemData);
+                                DataManager.userInfo.arrAdjutantItem.Add(adjutantItemData);
                                 OnFinishedBuyItemAtStore(adjutantItemData);
                             }
                         }

@@ -79,7 +79,7 @@ public class NGUIGotcha10 : MonoBehaviour
 				for( int i = 0; i < test.Length; ++i )
 				{
 					test[i] = default(stAdjutant);
-					test[i]._nAdjutantID = "123";
+					test[i].strID = "123";
 					test[i].strDefaultKey = adjutants[UnityEngine.Random.Range(0, adjutants.Length - 1)];
 				}
 
@@ -527,7 +527,7 @@ public class NGUIGotcha10 : MonoBehaviour
 				{
 					int currentPurchasePrice =	this.shopInfo.nPrice;
 					
-					string szMessage = "GAIN-" + DataManager.CurrentUser._szNickName + "/" + adjutantList[idx].strDefaultKey + "/" + currentPurchasePrice;
+					string szMessage = "GAIN-" + DataManager.CurrentUser.nickname + "/" + adjutantList[idx].strDefaultKey + "/" + currentPurchasePrice;
 					MainController.dataMgr.CHAT_BroadCast( szMessage );
 				}
 			}
@@ -582,7 +582,7 @@ public class NGUIGotcha10 : MonoBehaviour
 			{
 				int currentPurchasePrice =	this.shopInfo.nPrice;
 				
-				string szMessage = "GAIN-" + DataManager.CurrentUser._szNickName + "/" + itemData.id + "/" + currentPurchasePrice;
+				string szMessage = "GAIN-" + DataManager.CurrentUser.nickname + "/" + itemData.id + "/" + currentPurchasePrice;
 				MainController.dataMgr.CHAT_BroadCast( szMessage );
 			}
 		}

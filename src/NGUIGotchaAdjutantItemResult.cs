@@ -64,7 +64,7 @@ public class NGUIGotchaAdjutantItemResult : MonoBehaviour
 
         stAdjutantEquipItem equip = new stAdjutantEquipItem();
         equip.ukiACUID = iResultAdjutantUID;
-        equip.ukiCount = 1;
+        equip.Amount = 1;
 
         obj.SetAdjutantEquipItem(equip, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM, null);
 
@@ -124,7 +124,7 @@ public class NGUIGotchaAdjutantItemResult : MonoBehaviour
 
             arrayEquip[i] = new stAdjutantEquipItem();
             arrayEquip[i].ukiACUID = (int)iArrayResultAdjutantUID[i];
-            arrayEquip[i].ukiCount = 1;
+            arrayEquip[i].Amount = 1;
             arrayAdjutantCard[i].SetAdjutantEquipItem(arrayEquip[i], NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM, null);
 
             TweenScale tween = TweenScale.Begin(arrayAdjutantCard[i].gameObject, 0f, new Vector3(0.75f, 0.75f, 0.75f));

@@ -360,9 +360,9 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 			DataManager.instance.m_myInfo.friPoint = friPoint;
 			DataManager.instance.m_myInfo.mileage = exArena;
 			DataManager.instance.m_myInfo.honorPoint = HonorRuby;
-			DataManager.instance.m_myInfo.ticket[0] = nObscureTicket;
-			DataManager.instance.m_myInfo.ticket[1] = nArenaTicket;
-			DataManager.instance.m_myInfo.ticket[2] = nAdvenceTicket;
+			DataManager.instance.m_myInfo.tickets[0] = nObscureTicket;
+			DataManager.instance.m_myInfo.tickets[1] = nArenaTicket;
+			DataManager.instance.m_myInfo.tickets[2] = nAdvenceTicket;
 
 		if(NGUITopContainer.ms_cInstance != null)
 			{

@@ -111,7 +111,7 @@ public class NGUIGrowthPakageItem : BaseListItem
                 case 0:
                     // Kind 0 also needs mainStage[0].ID to be 1 besides the level; both flags move
                     // together, so the row is either claimable or shown completed.
-                    if (DataManager.instance.m_myInfo.level >= DataItem.m_ShopValue && DataManager.instance.m_Stage.mainStage[0].ID == 1)
+                    if (DataManager.instance.m_myInfo.accountLevel >= DataItem.m_ShopValue && DataManager.instance.m_Stage.mainStage[0].ID == 1)
                     {
                         bCheck = true;
                         bCheck2 = true;

@@ -74,7 +74,7 @@ public class NGUIGrowthPakageScout : NGUIGrowthPakageBase
 
         NGUIGrowthPakageItemData InsertItem;
         List<object> listData = new List<object>();
-        foreach (ScoutPackage pakage in DataManager.instance.mDicScoutPackage.Values)
+        foreach (ScoutPackage pakage in DataManager.dicScoutPackage.Values)
         {
             InsertItem                  = new NGUIGrowthPakageItemData();
             InsertItem.m_Index          = pakage.index;
@@ -213,17 +213,17 @@ public class NGUIGrowthPakageScout : NGUIGrowthPakageBase
                         NGUITopContainer.ms_cInstance.Refresh();
                     }
 
-                    if (DataManager.instance.mDicScoutPackage.ContainsKey(nSelectID))
+                    if (DataManager.dicScoutPackage.ContainsKey(nSelectID))
                     {
                         // Any nonzero mail index marks the tier claimed, so 1 is enough for
                         // SetData to show it as received.
-                        DataManager.instance.mDicScoutPackage[nSelectID].receivedMailIndex = 1;
+                        DataManager.dicScoutPackage[nSelectID].receivedMailIndex = 1;
                         SetData();
 
-                        if (DataManager.instance.mDicScoutPackage[nSelectID].rewardKind == "JEWEL")
+                        if (DataManager.dicScoutPackage[nSelectID].rewardKind == "JEWEL")
                         {
                             string strTitle = DataManager.TEXT("Notice_title");
-                            string strText = string.Format(DataManager.TEXT("Growup Jewel {0}"), DataManager.instance.mDicScoutPackage[nSelectID].value.ToString());
+                            string strText = string.Format(DataManager.TEXT("Growup Jewel {0}"), DataManager.dicScoutPackage[nSelectID].value.ToString());
 
                             NGUIMessageBox.CreateMessageBox(strTitle, strText,
                                 NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
@@ -232,7 +232,7 @@ public class NGUIGrowthPakageScout : NGUIGrowthPakageBase
                         {
                             ///상점 추가형 
                             stShopData shopData;
-                            if (DataManager.GetShopData(DataManager.instance.mDicScoutPackage[nSelectID].shopIndex, out shopData))
+                            if (DataManager.GetShopData(DataManager.dicScoutPackage[nSelectID].shopIndex, out shopData))
                             {
                                 string strTitle = DataManager.TEXT("Notice_title");
                                 string strText = DataManager.TEXT("AdjutantBook_Reward_Mail");

@@ -48,11 +48,11 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 	public void SetData()
 	{
 		// Entry 0 carries the package's purchase state, so growupList must not be empty here.
-		GrowupPakage_KAKAO growupPakage_KAKAO = DataManager.AccountInfo.growupList[0];
+		GrowupPakage_KAKAO growupPakage_KAKAO = DataManager.AccountInfo.listGrowupPackage[0];
 		// Buying is offered only while unbought and the account level is at or under the
 		// configured limit. For example, with a limit of 10, level 10 can still buy and level 11
 		// cannot.
-		if (growupPakage_KAKAO.state == 0 && DataManager.AccountInfo.level <= DataManager.GetETC("Account", "GrowupPackageLevelLimit"))
+		if (growupPakage_KAKAO.state == 0 && DataManager.AccountInfo.accountLevel <= DataManager.GetETC("Account", "GrowupPackageLevelLimit"))
 		{
 			NGUITools.SetActive(this.widget.BuyButton.gameObject, true);
 		}
@@ -62,21 +62,21 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 			NGUITools.SetActive(this.widget.visibleTexture.gameObject, false);
 		}
 		List<object> list = new List<object>();
-		for (int i = 0; i < DataManager.AccountInfo.growupList.Count; i++)
+		for (int i = 0; i < DataManager.AccountInfo.listGrowupPackage.Count; i++)
 		{
 			NGUIGrowthPakageItemData nguigrowthPakageItemData = new NGUIGrowthPakageItemData();
-			nguigrowthPakageItemData.packageTxType = DataManager.AccountInfo.growupList[i].rewardType;
-			nguigrowthPakageItemData.packageTxCorrectedScore = DataManager.AccountInfo.growupList[i].level;
-			nguigrowthPakageItemData.packageTxValue = DataManager.AccountInfo.growupList[i].reward;
+			nguigrowthPakageItemData.packageTxType = DataManager.AccountInfo.listGrowupPackage[i].rewardType;
+			nguigrowthPakageItemData.packageTxCorrectedScore = DataManager.AccountInfo.listGrowupPackage[i].level;
+			nguigrowthPakageItemData.packageTxValue = DataManager.AccountInfo.listGrowupPackage[i].reward;
 			nguigrowthPakageItemData.OnClick = new NGUIGrowthPakageItemData.OnReceiveClick(this.OnClickItemReceive);
-			nguigrowthPakageItemData.packageTxState = DataManager.AccountInfo.growupList[i].state;
+			nguigrowthPakageItemData.packageTxState = DataManager.AccountInfo.listGrowupPackage[i].state;
 			// A zero reward stops the build before setData and before the focus callback is set.
 			if (nguigrowthPakageItemData.packageTxValue == 0)
 			{
 				return;
 			}
 			list.Add(nguigrowthPakageItemData);
-			if (DataManager.AccountInfo.growupList[i].state == 0 && this.fxj == -1)
+			if (DataManager.AccountInfo.listGrowupPackage[i].state == 0 && this.fxj == -1)
 			{
 				this.fxj = i;
 			}
@@ -92,7 +92,7 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 	
 	protected override void OnFinishPurchase()
 	{
-		DataManager.AccountInfo.growupList[0].state = 1;
+		DataManager.AccountInfo.listGrowupPackage[0].state = 1;
 		this.SetData();
 		stShopData stShopData;
 		if (DataManager.GetShopData(this.m_productKey, out stShopData))
@@ -151,17 +151,17 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 			{
 				NGUITopContainer.ms_cInstance.Refresh();
 			}
-			for (int i = 0; i < DataManager.AccountInfo.growupList.Count; i++)
+			for (int i = 0; i < DataManager.AccountInfo.listGrowupPackage.Count; i++)
 			{
-				if (DataManager.AccountInfo.growupList[i].level == this.fxk)
+				if (DataManager.AccountInfo.listGrowupPackage[i].level == this.fxk)
 				{
-					DataManager.AccountInfo.growupList[i].state = 1;
+					DataManager.AccountInfo.listGrowupPackage[i].state = 1;
 					this.SetData();
 					stShopData stShopData;
 					if (DataManager.GetShopData(this.m_productKey, out stShopData))
 					{
 						string title = DataManager.TEXT("Notice_title");
-						string msg = string.Format(DataManager.TEXT("Account Level attained {0} paid {1} Jewel"), this.fxk.ToString(), DataManager.AccountInfo.growupList[i].reward.ToString());
+						string msg = string.Format(DataManager.TEXT("Account Level attained {0} paid {1} Jewel"), this.fxk.ToString(), DataManager.AccountInfo.listGrowupPackage[i].reward.ToString());
 						NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 					}
 					base.SendMessageUpwards("PackageAlarmCheck");

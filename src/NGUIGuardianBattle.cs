@@ -163,7 +163,7 @@ public class NGUIGuardianBattle : UIController
 				{
 					if (_infoGuardian["guardianCondition"] != null)
 					{
-						DataManager.stGuildData.guardianCondition = _infoGuardian["guardianCondition"].AsInt;
+						DataManager.g_GuildData.guardianCondition = _infoGuardian["guardianCondition"].AsInt;
 					}
 					if (_infoGuardian["guardianStartDate"] != null)
 					{
@@ -328,7 +328,7 @@ public class NGUIGuardianBattle : UIController
 						// Only the first row matching the user's ID is kept as the user's own
 						// rank, because m_MyRankData was reset just above and its id is filled by
 						// the first match.
-						if (stUserAR.id.Equals(DataManager.stUserInfo.ID) && string.IsNullOrEmpty(m_MyRankData.id))
+						if (stUserAR.id.Equals(DataManager.stUserInfo.strAccountID) && string.IsNullOrEmpty(m_MyRankData.id))
 						{
 							m_MyRankData = stUserAR;
 						}
@@ -417,7 +417,7 @@ public class NGUIGuardianBattle : UIController
 				{
 					// If the mob data is missing, the whole screen update below is skipped, so the
 					// UI keeps its previous state.
-					if(!DataManager.GetMobData(m_stGuardianInfo.stMobRaidInfo.strMobID, out m_stGuardianInfo.stMobDataInfo))
+					if(!DataManager.GetMobData(m_stGuardianInfo.stMobRaidInfo.strMobID, out m_stGuardianInfo.mobData))
 						return;
 					m_stGuardianInfo.nHPMax = m_stGuardianInfo.stMobDataInfo.build;
 				}
@@ -481,7 +481,7 @@ public class NGUIGuardianBattle : UIController
 				{
 					if (_infoGuardian["guardianCondition"] != null)
 					{
-						DataManager.stGuildData.guardianCondition = _infoGuardian["guardianCondition"].AsInt;
+						DataManager.g_GuildData.guardianCondition = _infoGuardian["guardianCondition"].AsInt;
 					}
 					if (_infoGuardian["startDate"] != null)
 					{
@@ -619,7 +619,7 @@ public class NGUIGuardianBattle : UIController
 						// Unlike the guild callback, every row whose id matches the user
 						// overwrites the stored rank, so if the user appears twice the last row
 						// wins rather than the first.
-						if (stUserAR.id.Equals(DataManager.stUserInfo.ID))
+						if (stUserAR.id.Equals(DataManager.stUserInfo.strAccountID))
 						{
 							m_MyRankData = stUserAR;
 						}
@@ -639,7 +639,7 @@ public class NGUIGuardianBattle : UIController
 				// 가디언 정보를 설정합니다.
 				if (m_stGuardianInfo.stMobRaidInfo.strMobID != null)
 				{
-					if (!DataManager.GetMobData(m_stGuardianInfo.stMobRaidInfo.strMobID, out m_stGuardianInfo.stMobDataInfo))
+					if (!DataManager.GetMobData(m_stGuardianInfo.stMobRaidInfo.strMobID, out m_stGuardianInfo.mobData))
 						return;
 					m_stGuardianInfo.nHPMax = m_stGuardianInfo.stMobDataInfo.build;
 				}
@@ -678,16 +678,16 @@ public class NGUIGuardianBattle : UIController
 	{
 		// Any condition value at or above MAX is treated as closed; values not listed here, for
 		// example DONE_WAIT or DONE, only reach State_End through that check.
-		if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.CLOSED) ||
-		    DataManager.stGuildData.guardianCondition >= (int)(E_GUARDIANBATTLE_CONDITION.MAX))
+		if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.CLOSED) ||
+		    DataManager.g_GuildData.guardianCondition >= (int)(E_GUARDIANBATTLE_CONDITION.MAX))
 			State_End();
-		else if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.OPEN))
+		else if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.OPEN))
 			State_Greate();
-		else if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.WAITING))
+		else if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.WAITING))
 			State_Ready();
-		else if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.FAILED))
+		else if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.FAILED))
 			State_Rebirth();
-		else if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.BEFORESTART))
+		else if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.BEFORESTART))
 			State_CreateReady();
 
 		m_pUIGrid_bottom.Reposition();
@@ -723,20 +723,20 @@ public class NGUIGuardianBattle : UIController
 		NGUITools.SetActive(m_pLabel_TimerText.gameObject, false);
 		NGUITools.SetActive(m_pButton_Rebirth.gameObject, false);
 		UILabel BepleteText = m_pBeTextureOldGuardian.gameObject.GetComponentInChildren<UILabel>();
-		if (DataManager.stGuildData.guardianCondition == (int)E_GUARDIANBATTLE_CONDITION.CLOSED)
+		if (DataManager.g_GuildData.guardianCondition == (int)E_GUARDIANBATTLE_CONDITION.CLOSED)
 		{
 			NGUITools.SetActive(m_pButton_Intro.gameObject, false);
 		}
 		else
 		{
 			NGUITools.SetActive(m_pButton_Intro.gameObject, true);
-			if (DataManager.stGuildData.guardianCondition == (int)E_GUARDIANBATTLE_CONDITION.DONE_WAIT)
+			if (DataManager.g_GuildData.guardianCondition == (int)E_GUARDIANBATTLE_CONDITION.DONE_WAIT)
 			{
 				m_pButton_Intro.isEnabled = true;
 				m_pButton_Intro.gameObject.GetComponentInChildren<UILabel>().text = DataManager.TEXT("Get Reward");
 				NGUITools.SetActive(m_pButton_Intro.gameObject, true);
 			}
-			else if (DataManager.stGuildData.guardianCondition == (int)E_GUARDIANBATTLE_CONDITION.DONE)
+			else if (DataManager.g_GuildData.guardianCondition == (int)E_GUARDIANBATTLE_CONDITION.DONE)
 			{
 				// In DONE the end time is replaced with the friend result time, so the timer
 				// counts down to the result calculation instead of the battle end.
@@ -792,15 +792,15 @@ public class NGUIGuardianBattle : UIController
 		if (guardianBattleMode == GuardianBattle_MODE.GUILD)
 		{
 			stGuildMemberData guildMemberData;
-			if (DataManager.stGuildData.cachedGuildMembers.TryGetValue(DataManager.stUserInfo.ID, out guildMemberData) == false)
+			if (DataManager.g_GuildData.members.TryGetValue(DataManager.stUserInfo.strAccountID, out guildMemberData) == false)
 				return;
 
 			// Only these four guild grades see the summon button; OnClickGuardianBattle checks the
 			// range 10 to 90 instead.
-			if (guildMemberData.GuildGrade == (int)(E_GUILD_GRADE.E_GUILD_GRADE_10) ||
-				guildMemberData.GuildGrade == (int)(E_GUILD_GRADE.E_GUILD_GRADE_30) ||
-				guildMemberData.GuildGrade == (int)(E_GUILD_GRADE.E_GUILD_GRADE_50) ||
-				guildMemberData.GuildGrade == (int)(E_GUILD_GRADE.E_GUILD_GRADE_90))
+			if (guildMemberData.grade == (int)(E_GUILD_GRADE.E_GUILD_GRADE_10) ||
+				guildMemberData.grade == (int)(E_GUILD_GRADE.E_GUILD_GRADE_30) ||
+				guildMemberData.grade == (int)(E_GUILD_GRADE.E_GUILD_GRADE_50) ||
+				guildMemberData.grade == (int)(E_GUILD_GRADE.E_GUILD_GRADE_90))
 				NGUITools.SetActive(m_pButton_Create.gameObject, true);
 		}
 	}
@@ -912,7 +912,7 @@ public class NGUIGuardianBattle : UIController
 		// 수호신 정보 입력
 		m_pLabel_Info.text = (m_stGuardianInfo.stMobRaidInfo.strMobID != null) ? DataManager.TEXT(m_stGuardianInfo.stMobRaidInfo.strMobName) : " ";
 		m_pLabel_HP.text = (m_stGuardianInfo.stMobRaidInfo.strMobID != null) ? m_stGuardianInfo.nHP.ToString() + " / " + m_stGuardianInfo.nHPMax.ToString() : string.Empty;
-		if (m_bIsMaxHp && DataManager.stGuildData.guardianCondition != (int)E_GUARDIANBATTLE_CONDITION.BEFORESTART)
+		if (m_bIsMaxHp && DataManager.g_GuildData.guardianCondition != (int)E_GUARDIANBATTLE_CONDITION.BEFORESTART)
 		{
 			m_pLabel_HP.text = DataManager.TEXT("ERRORCODE_472");
 		}
@@ -1125,20 +1125,20 @@ public class NGUIGuardianBattle : UIController
 	/// </summary>
 	public void OnClickGuardianBattle()
 	{
-		if (DataManager.stGuildData.guardianCondition != (int)(E_GUARDIANBATTLE_CONDITION.OPEN))
+		if (DataManager.g_GuildData.guardianCondition != (int)(E_GUARDIANBATTLE_CONDITION.OPEN))
 			return;
 
 		stGuildMemberData guildMemberData;
-		if (DataManager.stGuildData.cachedGuildMembers.TryGetValue(DataManager.stUserInfo.ID, out guildMemberData) == false)
+		if (DataManager.g_GuildData.members.TryGetValue(DataManager.stUserInfo.strAccountID, out guildMemberData) == false)
 		{
 			DataManager.DebugLogError("[NGUIGuardianBattle] not guild memeber");
 			return;
 		}
 	
 		// The OPEN check repeats the early return above; the grade range 10 to 90 is inclusive.
-		if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.OPEN) && 
-	    	 guildMemberData.GuildGrade >= (int)(E_GUILD_GRADE.E_GUILD_GRADE_10) && 
-	    	 guildMemberData.GuildGrade <= (int)(E_GUILD_GRADE.E_GUILD_GRADE_90))
+		if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.OPEN) && 
+	    	 guildMemberData.grade >= (int)(E_GUILD_GRADE.E_GUILD_GRADE_10) && 
+	    	 guildMemberData.grade <= (int)(E_GUILD_GRADE.E_GUILD_GRADE_90))
 		{
 			NGUIMessageBox msgBox = NGUIMessageBox.CreateMessageBox(string.Empty, 
 			                             string.Format(DataManager.TEXT("Guild_GuardianWar_Open_Popup"),new object[] {}),
@@ -1308,11 +1308,11 @@ public class NGUIGuardianBattle : UIController
 				// Assumes costInfo is present in every successful response.
 				if (_Informations["ruby"] != null)
 				{
-					DataManager.stUserInfo.Ruby = _Informations["ruby"].AsInt;
+					DataManager.stUserInfo.ruby = _Informations["ruby"].AsInt;
 				}
 				if (_Informations["crystal"] != null)
 				{
-					DataManager.stUserInfo.Crystal = _Informations["crystal"].AsInt;
+					DataManager.stUserInfo.crystal = _Informations["crystal"].AsInt;
 				}
 
 				if (NGUITopContainer.ms_cInstance != null)
@@ -1336,7 +1336,7 @@ public class NGUIGuardianBattle : UIController
 	/// </summary>
 	void LateUpdate()
 	{
-		if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.BEFORESTART))
+		if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.BEFORESTART))
 		{
 			// countDown is negative while the start time is still ahead; the tick keeps calling
 			// UpdateTime until one second past the start, and UpdateTime then refreshes once the
@@ -1347,9 +1347,9 @@ public class NGUIGuardianBattle : UIController
 				UpdateTime();
 			}
 		}
-		if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.WAITING) ||
-		    DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.FAILED) ||
-		    DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.DONE))
+		if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.WAITING) ||
+		    DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.FAILED) ||
+		    DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.DONE))
 		{
 			TimeSpan countDown = DataManager.serverTime.Subtract(m_dtEnd); //종료 시간 출력
 			// The end countdown only ticks while the end time is still ahead; once it passes, the
@@ -1363,7 +1363,7 @@ public class NGUIGuardianBattle : UIController
 		// DONE also satisfies the check above, so before the end time UpdateTime runs twice in one
 		// frame; this block keeps it running for up to 2 seconds past the end, so the refresh at
 		// the one second mark is reached.
-		if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.DONE))
+		if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.DONE))
 		{
 			TimeSpan countDown = DataManager.serverTime.Subtract(m_dtEnd); //종료 시간 출력
 			if (countDown.TotalSeconds < 2)
@@ -1384,7 +1384,7 @@ public class NGUIGuardianBattle : UIController
 		int sec = 0;
 
 		{			
-			if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.FAILED))
+			if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.FAILED))
 			{
 				DateTime TimePresent = DataManager.serverTime;
 				// Negative while revival is pending; after more than one second past the revive
@@ -1414,8 +1414,8 @@ public class NGUIGuardianBattle : UIController
 			}
 		}
 
-		if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.WAITING) ||
-		    DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.FAILED))
+		if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.WAITING) ||
+		    DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.FAILED))
 		{
 			countDown = DataManager.serverTime.Subtract(m_dtEnd);
 			// Refresh after the end time passes by more than a second; the return stops the
@@ -1440,7 +1440,7 @@ public class NGUIGuardianBattle : UIController
 		}
 		
 		// 친구가 REWARD일때 시간 갱신시킴
-		if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.DONE))
+		if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.DONE))
 		{
 			countDown = DataManager.serverTime.Subtract(m_dtEnd);
 			// When the friend result time arrives, the button label changes before the refresh, so
@@ -1466,7 +1466,7 @@ public class NGUIGuardianBattle : UIController
 			}
 		}
 		
-		if (DataManager.stGuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.BEFORESTART))
+		if (DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.BEFORESTART))
 		{
 			countDown = DataManager.serverTime.Subtract(m_dtStart);
 			if (countDown.TotalSeconds >= 1)
@@ -1500,7 +1500,7 @@ public class NGUIGuardianBattle : UIController
 		popup.EnableCloseButton(false);
 		// The retry box has no close button, so the only way out is the retry delegate passed in;
 		// TimerMS of 60000 is the box's timer in milliseconds, that is 60 seconds.
-		popup.TimerMS = 60000;
+		popup.waitTimeByMilliseconds = 60000;
 		popup.registerEvent(null, null, _delButton);
 	}
 
@@ -1539,7 +1539,7 @@ public class NGUIGuardianBattle : UIController
 				JSONNode _infoGuardian = _Root["guardianInfo"];
 				if (_infoGuardian != null)
 				{
-					DataManager.stGuildData.ParseSCV(_infoGuardian, false);
+					DataManager.g_GuildData.ParseSCV(_infoGuardian, false);
 					
 					m_pButton_Create.gameObject.SetActive(false);
 					NGUIMessageBox.CreateMessageBox(string.Empty, DataManager.TEXT("Guild_GuardianWar_Success_Popup"),NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false);
@@ -1636,7 +1636,7 @@ public class NGUIGuardianBattle : UIController
 			{
 				if (_Root["curGold"] != null)
 				{
-					DataManager.stUserInfo.Gold = _Root["curGold"].AsInt;
+					DataManager.stUserInfo.gold = _Root["curGold"].AsInt;
 				}
 
 				if (guardianBattleMode == GuardianBattle_MODE.FRIENDS)
@@ -1660,9 +1660,9 @@ public class NGUIGuardianBattle : UIController
 						{
 							// Sets the Index flag on each deck adjutant that does not have it yet
 							// and writes it back, before the stage scene loads.
-							if ((bool)charAdjutant.strDefaultKey == false)
+							if ((bool)charAdjutant.Index == false)
 							{
-								charAdjutant.strDefaultKey = true;
+								charAdjutant.Index = true;
 								DataManager.SetAdjutant(charAdjutant.strID, charAdjutant);
 							}
 						}
@@ -1671,7 +1671,7 @@ public class NGUIGuardianBattle : UIController
 
 					DataManager.stChar = DataManager.GetSelectedChar(0);
 
-					if (DataManager.GetBasicCharacter(DataManager.stChar.BasicTableIndex, out DataManager.stBasicCharinfo))
+					if (DataManager.GetBasicCharacter(DataManager.stChar.strKey, out DataManager.stBasicCharinfo))
 					{
 						GamePlayScene.nCurStageType = (int)GamePlayScene.StageType.GUARDIAN;
 						MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_MAKE_STAGE, -3);

@@ -140,15 +140,15 @@ public class NGUIGuardianBattleFriends : UIController {
                                 if(GuardianInfoJson["guardianHP"]               != null)
                                     GuardianItemData.rGuardianData.CurHP        = (int)GuardianInfoJson["guardianHP"];
                                 if(GuardianInfoJson["summonerNickname"]         != null)
-                                    GuardianItemData.strSummonerGuild           = (string)GuardianInfoJson["summonerNickname"];
+                                    GuardianItemData._strSummonID           = (string)GuardianInfoJson["summonerNickname"];
                                 if(GuardianInfoJson["summonerID"]               != null)
-                                    GuardianItemData.strSummonerID              = (string)GuardianInfoJson["summonerID"];
+                                    GuardianItemData._strTID              = (string)GuardianInfoJson["summonerID"];
                                 if(GuardianInfoJson["killedDate"]               != null)
                                     GuardianItemData.ulDefeatedTime             = (ulong)GuardianInfoJson["killedDate"];
                                 if(GuardianInfoJson["deleteTime"]               != null)
                                     GuardianItemData.ulEndTime                  = (ulong)GuardianInfoJson["deleteTime"];
                                 JSONArray inviteMembers      =(JSONArray)GuardianInfoJson["inviteInfo"];
-                                GuardianItemData.inviteMemberList.Clear();
+                                GuardianItemData.m_listFriend.Clear();
 
                                 if (inviteMembers != null)
                                 {
@@ -159,7 +159,7 @@ public class NGUIGuardianBattleFriends : UIController {
                                         stFriendData fdata = new stFriendData();
                                         fdata.userid = (string)mebersJson;
 
-                                        GuardianItemData.inviteMemberList.Add(fdata);
+                                        GuardianItemData.m_listFriend.Add(fdata);
                                     }
                                 }
                                 if(GuardianInfoJson["endDate"]                  != null)
@@ -188,11 +188,11 @@ public class NGUIGuardianBattleFriends : UIController {
 
                                     GuardianItemData.rGuardianData.SummonerLv = GuardianItemData.rGuardianData.rMobData.bySummonerLv;
                                 }
-                                GuardianItemData.guardianClick = new NGUIGuardianFriendsItemData.OnEnterClick(OnClickEnter);
-                                GuardianItemData.inviteClick = new NGUIGuardianFriendsItemData.OnInviteClick(OnClickInvite);
+                                GuardianItemData.OnClick = new NGUIGuardianFriendsItemData.OnEnterClick(OnClickEnter);
+                                GuardianItemData.OnClickedInviteButton = new NGUIGuardianFriendsItemData.OnInviteClick(OnClickInvite);
                                 if (GuardianInfoJson["attemptCount"] != null)
-                                    GuardianItemData.byAttemptCount             = (int)GuardianInfoJson["attemptCount"];
-                                GuardianItemData.byMaxMemberCount = DataManager.GetETC("Guardian", "MaxMember");
+                                    GuardianItemData._nCurPlayer             = (int)GuardianInfoJson["attemptCount"];
+                                GuardianItemData._nMaxPlayer = DataManager.GetETC("Guardian", "MaxMember");
 
                                 // Conditions 0 and 2 both go to the result list, 10 to participate
                                 // and 11 to invite; any other value is parsed but shown nowhere.
@@ -521,7 +521,7 @@ public class NGUIGuardianBattleFriends : UIController {
         mbPopUp.EnableCloseButton(false);
         // The retry box uses a 60000 actionTime and no close button, so the player can only
         // confirm the retry.
-        mbPopUp.actionTime = 60000;
+        mbPopUp.waitTimeByMilliseconds = 60000;
         mbPopUp.registerEvent(null, null, _event);
     }
 

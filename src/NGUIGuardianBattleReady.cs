@@ -217,7 +217,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 	{
 		for(int i=0; i < heroSlot.Length; i++)
 		{
-			int slot = DataManager.GetCharSlot(DataManager.characterObj.choicedTeam[i]);
+			int slot = DataManager.GetCharSlot(DataManager.characterObj.SelectedPlayerCharIds[i]);
 			// A negative slot means the hero is not found; that slot keeps whatever it showed
 			// before.
 			if(slot < 0)
@@ -225,7 +225,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 				continue;
 			}	
 			
-			stCharacter s = (stCharacter)DataManager.characterObj.characterInfo[slot];
+			stCharacter s = (stCharacter)DataManager.characterObj.arrChar[slot];
 			heroSlot[i].SetInfo(s);
 			heroSlot[i].EnableState(false);
 		}		
@@ -238,7 +238,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 		
 		for(int i=0; i < heroSlot.Length; i++)
 		{
-			int slot = DataManager.GetCharSlot(DataManager.characterObj.choicedTeam[i]);
+			int slot = DataManager.GetCharSlot(DataManager.characterObj.SelectedPlayerCharIds[i]);
 			// Unlike RefrashHeroList, a missing hero here clears the slot, since the team may have
 			// changed in the hero manager.
 			if(slot < 0)
@@ -247,7 +247,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 				continue;
 			}	
 			
-			stCharacter s = (stCharacter)DataManager.characterObj.characterInfo[slot];
+			stCharacter s = (stCharacter)DataManager.characterObj.arrChar[slot];
 			heroSlot[i].SetInfo(s);
 			heroSlot[i].EnableState(false);
 		}
@@ -420,7 +420,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 		NGUIMessageBox msgBox = NGUIMessageBox.CreateMessageBox(title, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false);
 		msgBox.EnableCloseButton(false);
 		// Delay set to 60000 on the retry box.
-		msgBox.postDelayTime = 60000;
+		msgBox.waitTimeByMilliseconds = 60000;
 		msgBox.registerEvent(null, null, EDRetry, null);
 	}
 

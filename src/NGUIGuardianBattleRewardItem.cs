@@ -363,7 +363,7 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 	{
 		rewardType = NGUIRewardItem.ERewardType.TROOPSWEAPON;
 	
-		texture.mainTexture = MainController.dataMgr.LoadCorpsItemImages( troopsData.icontype);
+		texture.mainTexture = MainController.dataMgr.LoadCorpsItemImages( troopsData.m_Icon);
 		
 		NGUITools.SetActive(textureShop.gameObject, true);
 		if(texture.mainTexture != null)

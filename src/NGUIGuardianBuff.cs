@@ -52,7 +52,7 @@ public class NGUIGuardianBuff : TKPopup
 			nGUIGuardianBuffItemData.m_dtExpireDate = DateTime.MinValue;
 			nGUIGuardianBuffItemData.m_Data = value2;
 			stGuildBuff value;
-			if (DataManager.m_myGuild.m_mapGuildBuff.TryGetValue(value2.strBuffString, out value))
+			if (DataManager.g_GuildData.buffs.TryGetValue(value2.strBuffString, out value))
 			{
 				// Clears the effect first, so an expired buff falls back to its idle widget even
 				// though it is still in the guild map.
@@ -69,7 +69,7 @@ public class NGUIGuardianBuff : TKPopup
 			list.Add(nGUIGuardianBuffItemData);
 		}
 		m_kScrollView.setData(list, false, true);
-		m_lbLastPiece.text = DataManager.m_myGuild.m_nLastPiece.ToString();
+		m_lbLastPiece.text = DataManager.g_GuildData.pieceCount.ToString();
 	}
 
 	/// <summary>
@@ -124,13 +124,13 @@ public class NGUIGuardianBuff : TKPopup
 		{
 			return;
 		}
-		DataManager.m_myGuild.m_nLastPiece = jSONNode["curPiece"].AsInt;
-		m_lbLastPiece.text = DataManager.m_myGuild.m_nLastPiece.ToString();
+		DataManager.g_GuildData.pieceCount = jSONNode["curPiece"].AsInt;
+		m_lbLastPiece.text = DataManager.g_GuildData.pieceCount.ToString();
 		if (jSONNode["guardianBuff"] != null)
 		{
 			// The server list replaces the whole map, so buffs missing from the reply are dropped
 			// locally.
-			DataManager.m_myGuild.m_mapGuildBuff.Clear();
+			DataManager.g_GuildData.buffs.Clear();
 			SimpleJSON.JSONArray jSONArray = (SimpleJSON.JSONArray)jSONNode["guardianBuff"];
 			for (int i = 0; i < jSONArray.Count; i++)
 			{
@@ -143,7 +143,7 @@ public class NGUIGuardianBuff : TKPopup
 				stGuildBuff.dtExpireDate = jSONNode2["expireDate"].AsDateTime;
 				// Add throws on a duplicate buffString in the reply. Clear above keeps earlier
 				// entries from colliding.
-				DataManager.m_myGuild.m_mapGuildBuff.Add(stGuildBuff.strBuffString, stGuildBuff);
+				DataManager.g_GuildData.buffs.Add(stGuildBuff.strBuffString, stGuildBuff);
 			}
 			List<object> list = new List<object>();
 			foreach (stGuardianBuff value2 in DataManager.m_dicGuardianBuff.Values)
@@ -153,7 +153,7 @@ public class NGUIGuardianBuff : TKPopup
 				nGUIGuardianBuffItemData.m_dtExpireDate = DateTime.MinValue;
 				nGUIGuardianBuffItemData.m_Data = value2;
 				stGuildBuff value;
-				if (DataManager.m_myGuild.m_mapGuildBuff.TryGetValue(value2.strBuffString, out value))
+				if (DataManager.g_GuildData.buffs.TryGetValue(value2.strBuffString, out value))
 				{
 					EnableFX(value2.strBuffString, false);
 					if (value.dtExpireDate > DataManager.NOW)
@@ -201,7 +201,7 @@ public class NGUIGuardianBuff : TKPopup
 		DataManager.DebugLog("BEFORE jsonBuffArray.Count : " + jSONArray.Count);
 		// Cleared before parsing, so a reply with an empty array leaves the player with no account
 		// buffs.
-		DataManager.m_kMyPlayer.m_arrAccountBuff.Clear();
+		DataManager.m_kMyPlayer.arrAccountBuff.Clear();
 		Dictionary<string, stAccountBuff> dictionary = new Dictionary<string, stAccountBuff>();
 		for (int i = 0; i < jSONArray.Count; i++)
 		{
@@ -227,7 +227,7 @@ public class NGUIGuardianBuff : TKPopup
 		}
 		foreach (stAccountBuff value in dictionary.Values)
 		{
-			DataManager.m_kMyPlayer.m_arrAccountBuff.Add(value);
+			DataManager.m_kMyPlayer.arrAccountBuff.Add(value);
 		}
 		LobbyScene lobbyScene = MainController.Instance.GetLobbyScene();
 		if (lobbyScene != null)
@@ -273,7 +273,7 @@ public class NGUIGuardianBuff : TKPopup
 		foreach (stGuardianBuff value2 in DataManager.m_dicGuardianBuff.Values)
 		{
 			stGuildBuff value;
-			if (DataManager.m_myGuild.m_mapGuildBuff.TryGetValue(value2.strBuffString, out value))
+			if (DataManager.g_GuildData.buffs.TryGetValue(value2.strBuffString, out value))
 			{
 				EnableFX(value2.strBuffString, false);
 				if (value.dtExpireDate > DataManager.NOW)
@@ -295,7 +295,7 @@ public class NGUIGuardianBuff : TKPopup
 		int num = 0;
 		foreach (stGuardianBuff value in DataManager.m_dicGuardianBuff.Values)
 		{
-			if (value.nPricePiece <= DataManager.m_myGuild.m_nLastPiece && value.nPricePiece > num)
+			if (value.nPricePiece <= DataManager.g_GuildData.pieceCount && value.nPricePiece > num)
 			{
 				result = value.strBuffString;
 				num = value.nPricePiece;

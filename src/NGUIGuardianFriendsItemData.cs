@@ -46,4 +46,18 @@ public class NGUIGuardianFriendsItemData
 	public string _strTID = string.Empty;
 
 	public List<stFriendData> m_listFriend = new List<stFriendData>();
+
+	// The server's guardian times as it sends them ("killedDate", "deleteTime", "endDate").
+	public ulong ulDefeatedTime;
+
+	public ulong ulEndTime;
+
+	public ulong ulRemainingTime;
+
+	// The server's "guardianCondition": 0 and 2 finished, 10 joined, 11 invited.
+	public int nGuardianCondition;
+
+	public GuardianInfo rGuardianData { get { return m_Guardian; } set { m_Guardian = value; } }
+
+	public NGUIGuardianFriendsItem.EItemState eGuardian { get { return _eItemState; } set { _eItemState = value; } }
 }

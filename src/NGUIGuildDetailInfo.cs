@@ -40,13 +40,13 @@ public class NGUIGuildDetailInfo : TKPopup
         // guild's image.
         uiWidget.flagTexture.mainTexture = null;
 
-        uiWidget.guildNameLabel.text = guildInfo.name;
-        uiWidget.MasterNameLabel.text = string.Format(DataManager.TEXT("Guild_Boss_Name_Value"), guildInfo.boss);
-        uiWidget.PersonCountLabel.text = string.Format(DataManager.TEXT("Guild_Now_Person"), guildInfo.cur_member, guildInfo.max_member);
+        uiWidget.guildNameLabel.text = guildInfo.guildName;
+        uiWidget.MasterNameLabel.text = string.Format(DataManager.TEXT("Guild_Boss_Name_Value"), guildInfo.masterName);
+        uiWidget.PersonCountLabel.text = string.Format(DataManager.TEXT("Guild_Now_Person"), guildInfo.memberCount, guildInfo.maxMemberCount);
 
         stGuildFlag flag;
 
-        if (DataManager.tkGuildFlagDB.TryGetValue(guildInfo.flag, out flag))
+        if (DataManager.tkGuildFlagDB.TryGetValue(guildInfo.emblem, out flag))
         {
             uiWidget.flagTexture.mainTexture = MainController.dataMgr.LoadGuildImages( flag.field_list );
         }
@@ -55,16 +55,16 @@ public class NGUIGuildDetailInfo : TKPopup
         foreach (KeyValuePair<string, stGuildMemberData> data in guildInfo.members)
         {
             // Only members with is_online equal to 1 go into the list.
-            if (data.Value.is_online == 1)
+            if (data.Value.isOnline == 1)
             {
                 list.Add(data.Value);
             }
             
             // Rank 3 is shown as sub-master. If several members have it, the last one enumerated
             // wins, and if none do the name is empty.
-            if (data.Value.rank == 3)
+            if (data.Value.grade == 3)
             {
-                subMasterName = data.Value.nick_name;
+                subMasterName = data.Value.nickname;
             }
         }
 

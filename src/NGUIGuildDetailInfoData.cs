@@ -12,4 +12,9 @@ public class NGUIGuildDetailInfoData
     public stGuildData data;
     public OnClickDetailButton OnClickDetailCallback;
     public OnClickInfoButton OnClickInfoCallback;
+
+    public ref stGuildData m_stGuildData { get { return ref data; } }
+    public ref stGuildData basicInfo { get { return ref data; } }
+    public ref stGuildData sInfo { get { return ref data; } }
+    public OnClickDetailButton onClickButton { get { return OnClickDetailCallback; } set { OnClickDetailCallback = value; } }
 }

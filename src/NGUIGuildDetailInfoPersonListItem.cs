@@ -41,19 +41,19 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 	{
 		// Skip when the row is rebound to the same account, so a recycled row does not reload its
 		// portrait on every scroll.
-		if (myData.accountID != null && myData.accountID == memberData.accountID)
+		if (myData.memberId != null && myData.memberId == memberData.memberId)
 			return;
 
 		// An empty or "NONE" URL means no uploaded photo: use the character face if one is named,
 		// otherwise the default portrait image.
 		if( string.IsNullOrEmpty(memberData.accountProfileURL) || memberData.accountProfileURL == "NONE" ) {
-			if( string.IsNullOrEmpty( memberData.facePreviewName ) ) {
+			if( string.IsNullOrEmpty( memberData.mainCharacter ) ) {
 				Texture2D texture = Resources.Load( "Images/UI/New/UI_Common_User_Profile_Image" ) as Texture2D;
 				if( texture != null && profileTexture != null ) {
 					profileTexture.mainTexture = texture;
 				}
 			} else {
-				SetMaterial( memberData.facePreviewName );
+				SetMaterial( memberData.mainCharacter );
 			}
 		} else if( myData.accountProfileURL != memberData.accountProfileURL ) 	// 기존 URL과 다르면 
 		{
@@ -66,7 +66,7 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 		myData = memberData;
 
 		// A player cannot visit themselves, so the button is disabled on their own row.
-		visitBtn.isEnabled = memberData.accountID != DataManager.Instance.MyUserAccount;
+		visitBtn.isEnabled = memberData.memberId != DataManager.Instance.MyUserAccount;
 
 		if( levelLabel != null )
 		{
@@ -85,7 +85,7 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 		NGUIWaitScreen.Begin(true);
 		// The wait screen stays up until OnCompletedVisitCallback ends it, whether the request
 		// succeeds or fails.
-		MainController.dataMgr.SCV_VisitUser( myData.accountID, OnCompletedVisitCallback);
+		MainController.dataMgr.SCV_VisitUser( myData.memberId, OnCompletedVisitCallback);
 	}
 	
 	private void OnCompletedVisitCallback(WWWProxy wwwProxy)
@@ -118,7 +118,7 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 				JSONNode jsonUserInfo = jsonNode["accountData"];
 				if( jsonUserInfo != null )
 				{
-					DataManager.Instance.MyVisitUserData.VisitNickName = jsonUserInfo["nickname"];
+					DataManager.Instance.MyVisitUserData.nickname = jsonUserInfo["nickname"];
 					DataManager.Instance.MyVisitUserData.accountLevel  = jsonUserInfo["accountLevel"].AsInt;
 					
 					if( jsonUserInfo["profileImgURL"] != null )
@@ -140,7 +140,7 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 						{
 							// Assumes SelectCharacterId already has at least as many slots as the
 							// server list; a longer list throws.
-							DataManager.Instance.MyVisitUserData.SelectCharacterId[i] = jsonSelectList[i];
+							DataManager.Instance.MyVisitUserData.arrPlayerId[i] = jsonSelectList[i];
 						}
 					}
 					
@@ -165,7 +165,7 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 						stCharacter myCharacter = new stCharacter();
 						myCharacter.ParseSCV(jsonChar);
 						
-						DataManager.Instance.MyVisitUserData.myCharacterList.Add(myCharacter);
+						DataManager.Instance.MyVisitUserData.myCharArray.Add(myCharacter);
 					}
 					
 					DataManager.DebugLog("AFTER jsonCharArray.Count : "+jsonCharArray.Count);
@@ -188,7 +188,7 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 							
 							stAdjutant myAdjutatnChar = new stAdjutant();
 							myAdjutatnChar.ParseSCV(jsonAdjutantChar);
-							DataManager.Instance.MyVisitUserData.myAdjutantList.Add(myAdjutatnChar);
+							DataManager.Instance.MyVisitUserData.myAdjutantArray.Add(myAdjutatnChar);
 						}
 						
 						DataManager.DebugLog("AFTER jsonAdjutantArray.Count : "+jsonAdjutantArray.Count);

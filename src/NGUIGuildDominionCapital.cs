@@ -65,7 +65,7 @@ public class NGUIGuildDominionCapital : TKPopup
 		}
 		stGuildMemberData memberData;
 		// Stops if the player is not in the member list, so nothing below runs for a non-member.
-		if(DataManager.Instance.GuildInfo.GuildMemberList.TryGetValue(DataManager.Instance.MyUserAccount, out memberData) == false)
+		if(DataManager.Instance.GuildInfo.members.TryGetValue(DataManager.Instance.MyUserAccount, out memberData) == false)
 		{
 			DataManager.DebugLogError("[NGUIGuardianBattle] not guild memeber");	
 			return;
@@ -84,7 +84,7 @@ public class NGUIGuildDominionCapital : TKPopup
 		
 		if(uiWidget.guildMasterName != null)
 		{
-			uiWidget.guildMasterName.text = string.Format(DataManager.TEXT("GuildDominion_Master:{0}"),DataManager.Instance.GuildInfo.GuildMasterName);
+			uiWidget.guildMasterName.text = string.Format(DataManager.TEXT("GuildDominion_Master:{0}"),DataManager.Instance.GuildInfo.masterName);
 		}
 
 		if(uiWidget.buffExplain != null && DataManager.Instance.DominionLandBuffData.ContainsKey(stGuildWarLand_Data.landIndex) == true)
@@ -92,7 +92,7 @@ public class NGUIGuildDominionCapital : TKPopup
 			uiWidget.buffExplain.text = DataManager.TEXT(DataManager.Instance.DominionLandBuffData[stGuildWarLand_Data.landIndex].buffExplain);
 		}
 		
-		bool IsMaster = DataManager.Instance.MyUserAccount.Equals(DataManager.Instance.GuildInfo.MasterID);
+		bool IsMaster = DataManager.Instance.MyUserAccount.Equals(DataManager.Instance.GuildInfo.masterId);
 		// Reset both timer flags on each call so a timer from an earlier phase stops updating in
 		// LateUpdate.
 		UsingRemainGuildWarTime = false;

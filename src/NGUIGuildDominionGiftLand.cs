@@ -63,7 +63,7 @@ public class NGUIGuildDominionGiftLand : TKPopup
 		stGuildMemberData selectData;
 		// Only a viewer listed in the guild member table may continue; otherwise nothing below is
 		// set.
-		if(false == DataManager.Instance.m_GuildDicMemberData.TryGetValue(DataManager.m_AccountData.PV31AccountNo, out selectData)) {
+		if(false == DataManager.Instance.m_GuildDicMemberData.TryGetValue(DataManager.m_AccountData.strAccountID, out selectData)) {
 			DataManager.DebugLogError("[NGUIGuardianBattle] not guild memeber");
 			return;
 		}
@@ -106,7 +106,7 @@ public class NGUIGuildDominionGiftLand : TKPopup
 		}
 
 		foreach (stGuildMemberData itemData in DataManager.Instance.m_GuildDicMemberData.Values) {
-			if(!landMemberSet.Contains(itemData.accountNo)) {
+			if(!landMemberSet.Contains(itemData.memberId)) {
 				NGUIGuildDominionGiftLandItemData itemUpdate = new NGUIGuildDominionGiftLandItemData ();
 				itemUpdate.guildMemberData = itemData;
 				itemUpdate.giftLandItemDelegate = OnClickMemberItem;
@@ -132,8 +132,8 @@ public class NGUIGuildDominionGiftLand : TKPopup
 		string landname = string.Empty;
 
 		stGuildMemberData giftMemberData;
-		if(DataManager.Instance.m_GuildDicMemberData.TryGetValue(clickData.guildMemberData.accountNo, out giftMemberData)) {
-			nick = giftMemberData.userNickname;
+		if(DataManager.Instance.m_GuildDicMemberData.TryGetValue(clickData.guildMemberData.memberId, out giftMemberData)) {
+			nick = giftMemberData.nickname;
 		}
 
 		stDominionLandData dominionlandData;
@@ -146,7 +146,7 @@ public class NGUIGuildDominionGiftLand : TKPopup
 		if(!string.IsNullOrEmpty(m_GuildLand.oldCorpsOwner) && false == m_GuildLand.oldCorpsOwner.Equals("null")) {
 			string memberNick = string.Empty;
 			if(DataManager.Instance.m_GuildDicMemberData.TryGetValue(m_GuildLand.oldCorpsOwner, out giftMemberData)) {
-				memberNick = giftMemberData.userNickname;
+				memberNick = giftMemberData.nickname;
 			}
 			message = String.Format(DataManager.TEXT("GuildDominion_GetAndGiftLand?"), landname, memberNick, nick);
 		} else {
@@ -157,7 +157,7 @@ public class NGUIGuildDominionGiftLand : TKPopup
 		// The callback fires only on the YES answer and reads m_GuildLand at that moment, so a
 		// later SetGuildLandInfo call changes which land is sent.
 		ngui.registerEvent (new EventDelegate(delegate(){
-			giftLandDelegate(m_GuildLand.dominionLandIndex, clickData.guildMemberData.accountNo);
+			giftLandDelegate(m_GuildLand.dominionLandIndex, clickData.guildMemberData.memberId);
 		}));
 	}
 
@@ -173,7 +173,7 @@ public class NGUIGuildDominionGiftLand : TKPopup
 		stGuildMemberData memberData;
 		// A holder who has left the guild is not found, so the prompt shows an empty nickname.
 		if(DataManager.Instance.m_GuildDicMemberData.TryGetValue(m_GuildLand.oldCorpsOwner, out memberData)) {
-			oldnick = memberData.userNickname;
+			oldnick = memberData.nickname;
 		}
 
 		stDominionLandData dominionlandData;

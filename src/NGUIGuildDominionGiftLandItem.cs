@@ -24,19 +24,19 @@ public class NGUIGuildDominionGiftLandItem : BaseListItem
 	void SetMemberInfo(NGUIGuildDominionGiftLandItemData a_itemData)
 	{
 		// Skips redrawing when the row is handed the same member again.
-		if(null != itemData && null != itemData.guildMemberData.accountNo && itemData.guildMemberData.accountNo.Equals(a_itemData.guildMemberData.accountNo)) {
+		if(null != itemData && null != itemData.guildMemberData.memberId && itemData.guildMemberData.memberId.Equals(a_itemData.guildMemberData.memberId)) {
 			return;
 		}
 
 		itemData = a_itemData;
 
 		if(null != guildMemberNick) {
-			guildMemberNick.text = itemData.guildMemberData.userNickname;
+			guildMemberNick.text = itemData.guildMemberData.nickname;
 		}
 
 		if(null != guildMemberLastLogin) {
 			// Shows the last login as year-month-day, for example 2023-04-07.
-			guildMemberLastLogin.text = String.Format("{0:D4}-{1:D2}-{2:D2}", itemData.guildMemberData.lastLodinDate.Year, itemData.guildMemberData.lastLodinDate.Month, itemData.guildMemberData.lastLodinDate.Day);
+			guildMemberLastLogin.text = String.Format("{0:D4}-{1:D2}-{2:D2}", itemData.guildMemberData.lastLoginDate.Year, itemData.guildMemberData.lastLoginDate.Month, itemData.guildMemberData.lastLoginDate.Day);
 		}
 	}
 

@@ -50,7 +50,7 @@ public class NGUIGuildDominionLand : TKPopup
 		}
 
 		stGuildMemberData selectData;
-		if (false == DataManager.Instance.m_GuildDicMemberData.TryGetValue(DataManager.m_AccountData.PV31AccountNo, out selectData))
+		if (false == DataManager.Instance.m_GuildDicMemberData.TryGetValue(DataManager.m_AccountData.strAccountID, out selectData))
 		{
 			DataManager.DebugLogError("[NGUIGuardianBattle] not guild memeber");
 			return;
@@ -64,8 +64,8 @@ public class NGUIGuildDominionLand : TKPopup
 		}
 
 		m_GuildLand = a_guildLandData;
-		bool isMasterGuild = DataManager.m_AccountData.PV31AccountNo.Equals(DataManager.Instance.m_CorpsLandOwner);
-		bool isCaptain = (false == String.IsNullOrEmpty(a_guildLandData.corpsOwner) && DataManager.m_AccountData.PV31AccountNo.Equals(a_guildLandData.corpsOwner));
+		bool isMasterGuild = DataManager.m_AccountData.strAccountID.Equals(DataManager.Instance.m_CorpsLandOwner);
+		bool isCaptain = (false == String.IsNullOrEmpty(a_guildLandData.corpsOwner) && DataManager.m_AccountData.strAccountID.Equals(a_guildLandData.corpsOwner));
 
 		// 대사 지명
 		if(null != widget.captainButton) {

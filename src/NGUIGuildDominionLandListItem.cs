@@ -65,7 +65,7 @@ public class NGUIGuildDominionLandListItem : BaseListItem
 			}
 		}
 
-		bool isMasterGuild = DataManager.m_AccountData.PV31AccountNo.Equals(DataManager.Instance.m_CorpsLandOwner);
+		bool isMasterGuild = DataManager.m_AccountData.strAccountID.Equals(DataManager.Instance.m_CorpsLandOwner);
 		if(null != manageButton) {
 			// The capital cannot be managed, and only the owner of the guild's lands may manage
 			// the others.

@@ -41,11 +41,11 @@ public class NGUIGuildDominionTacticsBattlefield : MonoBehaviour
 		battlefieldData = newBattlefieldData;
 		int BattlePowerVal=0;
 
-		if ( newBattlefieldData.stMyTeam.members != null )
+		if ( newBattlefieldData.stMyTeam.m_Members != null )
 		{
-			for ( int i = 0; i < newBattlefieldData.stMyTeam.members.Count; i++ )
+			for ( int i = 0; i < newBattlefieldData.stMyTeam.m_Members.Count; i++ )
 			{
-				stSquadMember szMember = (stSquadMember)newBattlefieldData.stMyTeam.members[i];
+				stSquadMember szMember = (stSquadMember)newBattlefieldData.stMyTeam.m_Members[i];
 				if ( string.IsNullOrEmpty( szMember.heroId ) ) {
 					continue;
 				}

@@ -524,7 +524,7 @@ public class NGUIGuildDominionTacticsSquad : TKPopup {
             // A new stSquadMember is built with the name taken from the current guild member data.
             stSquadMember squadMember = new stSquadMember();
             squadMember.charNo = curData.squadMemberData.charNo;
-            squadMember.name = curData.guildMemberData.name;
+            squadMember.name = curData.guildMemberData.nickname;
 			squadMember.str = curData.squadMemberData.str;
 			squadMember.def = curData.squadMemberData.def;
 			squadMember.crt = curData.squadMemberData.crt;
@@ -538,8 +538,8 @@ public class NGUIGuildDominionTacticsSquad : TKPopup {
         // stored and the delegate is not called.
         if (m_squadData.m_assignSquadPerBattleField.ContainsKey(battleGroupIndex)) {
             stSquadMemberList assignSquadData = new stSquadMemberList();
-            assignSquadData.battleFieldIndex = battleGroupIndex;
-            assignSquadData.m_squadMemberList = squadMemberList;
+            assignSquadData.m_Index = battleGroupIndex;
+            assignSquadData.m_Members = squadMemberList;
         
             m_squadData.m_assignSquadPerBattleField.Remove(battleGroupIndex);
             m_squadData.m_assignSquadPerBattleField.Add(battleGroupIndex, assignSquadData);

@@ -40,7 +40,7 @@ public class NGUIGuildDominionTacticsSquadItem : BaseListItem {
         m_squadData = squadData;
 
 		if (memberNameLabel != null) {
-			memberNameLabel.text =	m_squadData.guildMemberData.name;
+			memberNameLabel.text =	m_squadData.guildMemberData.nickname;
 		}
 
 		// Battle power = str + floor(def*1.3) + floor(dex/40). For example str 100, def 50, dex 85

@@ -133,8 +133,8 @@ public class NGUIGuildGuildListItem : BaseListItem {
             return;
         }
 
-        if (m_detailInfo.detailDelegate != null) {
-            m_detailInfo.detailDelegate(m_detailInfo);
+        if (m_detailInfo.OnClickDetailCallback != null) {
+            m_detailInfo.OnClickDetailCallback(m_detailInfo);
         }
     }
 
@@ -143,8 +143,8 @@ public class NGUIGuildGuildListItem : BaseListItem {
             return;
         }
 
-        if (m_detailInfo.rankingDelegate != null) {
-            m_detailInfo.rankingDelegate(m_detailInfo);
+        if (m_detailInfo.OnClickInfoCallback != null) {
+            m_detailInfo.OnClickInfoCallback(m_detailInfo);
         }
     }
 

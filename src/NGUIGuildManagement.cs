@@ -129,10 +129,10 @@ public class NGUIGuildManagement : TKPopup
 	public void SetGuildInfo() // 참조 : 2017, Sep 13
 	{
 		stGuildMemberData kGuildMember = new stGuildMemberData();
-		if(!DataManager.g_GuildData.guildMembers.TryGetValue(DataManager.instance.AccountID, out kGuildMember))
+		if(!DataManager.g_GuildData.members.TryGetValue(DataManager.instance.AccountID, out kGuildMember))
 			return;
 
-		nMemberKind = kGuildMember.managementCode;
+		nMemberKind = kGuildMember.grade;
 		// Only managementCode 4 takes this branch.
 		bool bCheckGuildOwner = nMemberKind == 4;
 		if(bCheckGuildOwner)
@@ -146,19 +146,19 @@ public class NGUIGuildManagement : TKPopup
 			NGUIGuildManagementWidget.dissolutionButton.isEnabled = false;
 		}
 
-		NGUIGuildManagementWidget.joinTermLabel.text					= DataManager.g_GuildData.autoJoinConditionMatch.ToString();
-		NGUIGuildManagementWidget.noticeLabel.text						= DataManager.g_GuildData.noticeMessage;
-		NGUIGuildManagementWidget.introductionLabel.text				= DataManager.g_GuildData.introductionMessage;
+		NGUIGuildManagementWidget.joinTermLabel.text					= DataManager.g_GuildData.limitLevel.ToString();
+		NGUIGuildManagementWidget.noticeLabel.text						= DataManager.g_GuildData.notice;
+		NGUIGuildManagementWidget.introductionLabel.text				= DataManager.g_GuildData.introduce;
 		// Counts characters of the cached text. A 42-character notice is formatted with 42 and
 		// 100.
-		NGUIGuildManagementWidget.noticeMaxLabel.text					= string.Format(DataManager.TEXT("Limit_Letter_Num"), DataManager.g_GuildData.noticeMessage.Length, kMaxNoticeLength);
-		NGUIGuildManagementWidget.introductionMaxLabel.text				= string.Format(DataManager.TEXT("Limit_Letter_Num"), DataManager.g_GuildData.introductionMessage.Length, kMaxIntroductionLength);
+		NGUIGuildManagementWidget.noticeMaxLabel.text					= string.Format(DataManager.TEXT("Limit_Letter_Num"), DataManager.g_GuildData.notice.Length, kMaxNoticeLength);
+		NGUIGuildManagementWidget.introductionMaxLabel.text				= string.Format(DataManager.TEXT("Limit_Letter_Num"), DataManager.g_GuildData.introduce.Length, kMaxIntroductionLength);
 		// Clears tab toggles and selection, and refills IsSlotEnable, which the deputy tab checks
 		// read.
 		ResetManageWindow();
 
 		List<object> kSubscriptionList = new List<object>();
-		foreach (KeyValuePair<string, stGuildMemberData> member in DataManager.g_GuildData.guildMembers)
+		foreach (KeyValuePair<string, stGuildMemberData> member in DataManager.g_GuildData.members)
 		{
 			// Members whose joinState is 1 go to the member list. Any other state is listed here
 			// with accept and reject buttons.
@@ -278,11 +278,11 @@ public class NGUIGuildManagement : TKPopup
 			IsSlotEnable[nIndex] = false;
 
         List<object> kDataList = new List<object>();        
-        foreach(KeyValuePair<string, stGuildMemberData> member in DataManager.g_GuildData.guildMembers)
+        foreach(KeyValuePair<string, stGuildMemberData> member in DataManager.g_GuildData.members)
 		{
 			// Runs before the NONE check, so ResetManageWindow refreshes the flags even when
 			// nothing is listed.
-			IsSlotEnable[member.Value.managementCode] = true;
+			IsSlotEnable[member.Value.grade] = true;
 		
 			bool bCheckSelectWindow = CurrentMemberSelect == ESelectType.NONE;
 			if(bCheckSelectWindow)
@@ -292,11 +292,11 @@ public class NGUIGuildManagement : TKPopup
 			if(bCheckJoinState)
 			{
 				// The current account is never listed as a target.
-				bool bCheckProcess = member.Value.accountID != DataManager.instance.AccountID;
+				bool bCheckProcess = member.Value.memberId != DataManager.instance.AccountID;
 				if(bCheckProcess)
 				{
 					// Master mode lists only members with code 3.
-					bool bCanInclude = CurrentMemberSelect == ESelectType.SELECT_MASTER && member.Value.managementCode != 3;
+					bool bCanInclude = CurrentMemberSelect == ESelectType.SELECT_MASTER && member.Value.grade != 3;
 					if(bCanInclude)
 						continue;
 
@@ -304,7 +304,7 @@ public class NGUIGuildManagement : TKPopup
 					if(bCheckProcess)
 					{
 						// Deputy slot 1 lists codes 0..2.
-						bCanInclude = member.Value.managementCode < 0 || member.Value.managementCode >= 3;
+						bCanInclude = member.Value.grade < 0 || member.Value.grade >= 3;
 						if(bCanInclude)
 							continue;
 					}
@@ -313,7 +313,7 @@ public class NGUIGuildManagement : TKPopup
 					if(bCheckProcess)
 					{
 						// Deputy slot 2 lists codes 0..1.
-						bCanInclude = member.Value.managementCode < 0 || member.Value.managementCode >= 2;
+						bCanInclude = member.Value.grade < 0 || member.Value.grade >= 2;
 						if(bCanInclude)
 							continue;
 					}
@@ -322,7 +322,7 @@ public class NGUIGuildManagement : TKPopup
 					if(bCheckProcess)
 					{
 						// Deputy slot 3 lists only code 0.
-						bCanInclude = member.Value.managementCode != 0;
+						bCanInclude = member.Value.grade != 0;
 						if(bCanInclude)
 							continue;
 					}
@@ -331,7 +331,7 @@ public class NGUIGuildManagement : TKPopup
 					if(bCheckProcess)
 					{
 						// Deputy dismissal lists codes 1..3.
-						bCanInclude = member.Value.managementCode < 1 || member.Value.managementCode >= 4;
+						bCanInclude = member.Value.grade < 1 || member.Value.grade >= 4;
 						if(bCanInclude)
 							continue;
 					}
@@ -340,7 +340,7 @@ public class NGUIGuildManagement : TKPopup
 					if(bCheckProcess)
 					{
 						// Kick mode lists only code 0.
-						bCanInclude = member.Value.managementCode != 0;
+						bCanInclude = member.Value.grade != 0;
 						if(bCanInclude)
 							continue;
 					}
@@ -361,7 +361,7 @@ public class NGUIGuildManagement : TKPopup
 		{
 			NGUIGuildManagementData _data = (NGUIGuildManagementData)_this;
 			NGUIGuildManagementData _other = (NGUIGuildManagementData)r;
-			return _other.Target.managementCode.CompareTo(_data.Target.managementCode);
+			return _other.Target.grade.CompareTo(_data.Target.grade);
 		});
 		
 		NGUIGuildManagementWidget.memberScrollView.setData(kDataList, false, true);
@@ -373,7 +373,7 @@ public class NGUIGuildManagement : TKPopup
 
 		// Accept and reject hit the same endpoint with "APPROVAL" or "DENIED", and share one
 		// callback.
-		MainController.dataMgr.SCV_GuildUserAcceptJoin(DataManager.g_GuildData.guildContinentID, "APPROVAL", _target.Target.accountID, 
+		MainController.dataMgr.SCV_GuildUserAcceptJoin(DataManager.g_GuildData.guildId, "APPROVAL", _target.Target.memberId, 
 														new DataManager.HttpCallback(RequestGuildUserAcceptJoinCallback));	
     }
     
@@ -381,7 +381,7 @@ public class NGUIGuildManagement : TKPopup
     {
 		NGUIWaitScreen.Begin(true);
 
-		MainController.dataMgr.SCV_GuildUserAcceptJoin(DataManager.g_GuildData.guildContinentID, "DENIED", _target.Target.accountID, 
+		MainController.dataMgr.SCV_GuildUserAcceptJoin(DataManager.g_GuildData.guildId, "DENIED", _target.Target.memberId, 
 														new DataManager.HttpCallback(RequestGuildUserAcceptJoinCallback));
     }
 
@@ -412,7 +412,7 @@ public class NGUIGuildManagement : TKPopup
 			}
 
 			NGUIWaitScreen.Begin(true);
-			MainController.dataMgr.SCV_GuildSetting(DataManager.g_GuildData.guildContinentID, nResultMatchValue, 
+			MainController.dataMgr.SCV_GuildSetting(DataManager.g_GuildData.guildId, nResultMatchValue, 
 													 NGUIGuildManagementWidget.introductionLabel.text, NGUIGuildManagementWidget.noticeLabel.text,
 													 new DataManager.HttpCallback(RequestGuildSaveSettingCallback));
 		}
@@ -468,7 +468,7 @@ public class NGUIGuildManagement : TKPopup
 		// With picks A and B, the label reads the notice text followed by "A, B".
 		for(int nIndex = 0; nIndex < TargetList.Count; nIndex++)
 		{
-			strWithDrawalMessage += TargetList[nIndex].Target.nickName + (nIndex == TargetList.Count - 1 ? string.Empty : ", ");
+			strWithDrawalMessage += TargetList[nIndex].Target.nickname + (nIndex == TargetList.Count - 1 ? string.Empty : ", ");
 		}
 
 		if(NGUIGuildManagementWidget.selectMemberLabel != null)
@@ -478,7 +478,7 @@ public class NGUIGuildManagement : TKPopup
     public void OnClickLeaveGuild()
     {
 		// Leadership here is judged by firstGuildMasterAccountID, not by managementCode.
-		bool bCheckMaster = DataManager.instance.AccountID.Equals(DataManager.g_GuildData.firstGuildMasterAccountID);
+		bool bCheckMaster = DataManager.instance.AccountID.Equals(DataManager.g_GuildData.masterId);
 		if(bCheckMaster)
         {
 			// Only a sole remaining member is offered disbanding. With others present, only a
@@ -543,11 +543,11 @@ public class NGUIGuildManagement : TKPopup
 			if(bCheckFull)
 				break;
 
-			strtargetAccountIDs += data.Target.accountID;
+			strtargetAccountIDs += data.Target.memberId;
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_GuildMemberChangePosition(DataManager.g_GuildData.guildContinentID, strtargetAccountIDs, strCommand,
+		MainController.dataMgr.SCV_GuildMemberChangePosition(DataManager.g_GuildData.guildId, strtargetAccountIDs, strCommand,
 															new DataManager.HttpCallback(RequestChangePositionCallback));
     }
 
@@ -565,12 +565,12 @@ public class NGUIGuildManagement : TKPopup
 			if(bCheckData)
 				strtargetAccountIDs += ",";
 
-			strtargetAccountIDs += data.Target.accountID;
+			strtargetAccountIDs += data.Target.memberId;
 		}
 	
 		NGUIWaitScreen.Begin(true);
 
-		MainController.dataMgr.SCV_GuildKickUsers(DataManager.g_GuildData.guildContinentID, strtargetAccountIDs, 
+		MainController.dataMgr.SCV_GuildKickUsers(DataManager.g_GuildData.guildId, strtargetAccountIDs, 
 												   new DataManager.HttpCallback(RequestKickGuildMembersCallback));
 	}
 	
@@ -578,14 +578,14 @@ public class NGUIGuildManagement : TKPopup
     {
 		NGUIWaitScreen.Begin(true);
   
-        MainController.dataMgr.SCV_GuildLeave(DataManager.g_GuildData.guildContinentID, new DataManager.HttpCallback(RequestGuildLeaveCallback));      
+        MainController.dataMgr.SCV_GuildLeave(DataManager.g_GuildData.guildId, new DataManager.HttpCallback(RequestGuildLeaveCallback));      
     }
 
     public void RemoveGuild()
     {
 		NGUIWaitScreen.Begin(true);
 
-		MainController.dataMgr.SCV_GuildRemove(DataManager.g_GuildData.guildContinentID, new DataManager.HttpCallback(RequestGuildRemoveCallback));
+		MainController.dataMgr.SCV_GuildRemove(DataManager.g_GuildData.guildId, new DataManager.HttpCallback(RequestGuildRemoveCallback));
     }
 
 
@@ -625,7 +625,7 @@ public class NGUIGuildManagement : TKPopup
     {
         NGUIWaitScreen.Begin(true);  
         
-        MainController.dataMgr.SCV_GuildDetailInfo(DataManager.g_GuildData.guildContinentID, new DataManager.HttpCallback(RequestMyGuildDetailCallbackAndClosePopup));    
+        MainController.dataMgr.SCV_GuildDetailInfo(DataManager.g_GuildData.guildId, new DataManager.HttpCallback(RequestMyGuildDetailCallbackAndClosePopup));    
     }
 
     private void RequestGuildUserAcceptJoinCallback(WWWProxy _proxy)

@@ -20,4 +20,7 @@ public class NGUIGuildManagementData
 	/// Set by NGUIGuildManagement.OnClickGuildMember as the pick limit is reached or freed.
 	/// </summary>
 	public bool									bEnableClick = true;
+
+	public ref stGuildMemberData				gdl { get { return ref Target; } }
+	public bool									gdo { get { return bSelect; } set { bSelect = value; } }
 }

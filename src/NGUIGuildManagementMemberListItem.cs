@@ -139,7 +139,7 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 		{
 			this.selectBGTexture.gameObject.SetActive(true);
 			this.selectButton.enabled = true;
-			if (!this.m_kMemberData.gdp && !this.m_kMemberData.gdo)
+			if (!this.m_kMemberData.bEnableClick && !this.m_kMemberData.gdo)
 			{
 				this.selectBGTexture.gameObject.SetActive(false);
 				this.selectButton.enabled = false;
@@ -220,9 +220,9 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 		// callback so the owning screen can count selections.
 		this.m_kMemberData.gdo = !this.m_kMemberData.gdo;
 		this.selectTexture.gameObject.SetActive(this.m_kMemberData.gdo);
-		if (this.m_kMemberData.ࢠ != null)
+		if (this.m_kMemberData.OnSelectMemeberButton != null)
 		{
-			this.m_kMemberData.ࢠ(this.m_kMemberData, this.m_kMemberData.gdo);
+			this.m_kMemberData.OnSelectMemeberButton(this.m_kMemberData, this.m_kMemberData.gdo);
 		}
 	}
 

@@ -56,9 +56,9 @@ public class NGUIGuildManagementSubscriptionListItem : BaseListItem
 		{
 			return;
 		}
-		if (this.m_kData.ࠃ != null)
+		if (this.m_kData.OnAcceptButton != null)
 		{
-			this.m_kData.ࠃ(this.m_kData);
+			this.m_kData.OnAcceptButton(this.m_kData);
 		}
 	}
 
@@ -68,9 +68,9 @@ public class NGUIGuildManagementSubscriptionListItem : BaseListItem
 		{
 			return;
 		}
-		if (this.m_kData.gdm != null)
+		if (this.m_kData.OnRejectButton != null)
 		{
-			this.m_kData.gdm(this.m_kData);
+			this.m_kData.OnRejectButton(this.m_kData);
 		}
 	}
 

@@ -51,11 +51,11 @@ public class NGUIGuildMemberListItem : BaseListItem
 	private void SetMemberInfo(stGuildMemberData _memberData)
 	{
 		// A null ccx means nothing is bound yet, so the first binding is always drawn.
-		if (this.m_kMemberData.ccx != null && this.m_kMemberData.ccx.Equals(_memberData.ccx))
+		if (this.m_kMemberData.memberId != null && this.m_kMemberData.memberId.Equals(_memberData.memberId))
 		{
 			return;
 		}
-		if (string.IsNullOrEmpty(_memberData.ccy) || _memberData.ccy == "NONE")
+		if (string.IsNullOrEmpty(_memberData.accountProfileURL) || _memberData.accountProfileURL == "NONE")
 		{
 			if (string.IsNullOrEmpty(_memberData.ccz))
 			{
@@ -70,27 +70,27 @@ public class NGUIGuildMemberListItem : BaseListItem
 				this.SetMaterial(_memberData.ccz);
 			}
 		}
-		else if (this.m_kMemberData.ccy != _memberData.ccy)
+		else if (this.m_kMemberData.accountProfileURL != _memberData.accountProfileURL)
 		{
 			this.profileTexture.material = null;
-			base.StartCoroutine(this.LoadProfile(_memberData.ccy));
+			base.StartCoroutine(this.LoadProfile(_memberData.accountProfileURL));
 		}
 		this.m_kMemberData = _memberData;
 		// flag is always false here, so the position label is shown and the position input is
 		// hidden.
 		bool flag = false;
 		// Visiting is disabled on the local player's own row.
-		this.visitBtn.isEnabled = (_memberData.ccx != DataManager.g_UserData.byt);
+		this.visitBtn.isEnabled = (_memberData.memberId != DataManager.g_UserData.byt);
 		if (this.gradeTexture != null)
 		{
 			Texture2D mainTexture = null;
 			// Only the boss (4) and the first officer tier (3) get an icon. Every other rank
 			// clears it.
-			if (_memberData.ࢇ == 4)
+			if (_memberData.grade == 4)
 			{
 				mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_GuildMaster_Icon");
 			}
-			else if (_memberData.ࢇ == 3)
+			else if (_memberData.grade == 3)
 			{
 				mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_SubguildMaster_Icon");
 			}
@@ -102,27 +102,27 @@ public class NGUIGuildMemberListItem : BaseListItem
 		}
 		if (this.levelLabel != null)
 		{
-			this.levelLabel.text = string.Format(DataManager.TEXT("Guild_Level"), _memberData.ࡌ);
+			this.levelLabel.text = string.Format(DataManager.TEXT("Guild_Level"), _memberData.level);
 		}
 		if (this.nameLabel != null)
 		{
-			this.nameLabel.text = _memberData.cda;
+			this.nameLabel.text = _memberData.nickname;
 		}
 		if (this.positionLabel != null)
 		{
-			if (_memberData.ࢇ == 4)
+			if (_memberData.grade == 4)
 			{
 				this.positionLabel.text = DataManager.TEXT("Boss");
 			}
-			else if (_memberData.ࢇ == 3)
+			else if (_memberData.grade == 3)
 			{
 				this.positionLabel.text = DataManager.TEXT("Master1");
 			}
-			else if (_memberData.ࢇ == 2)
+			else if (_memberData.grade == 2)
 			{
 				this.positionLabel.text = DataManager.TEXT("Master2");
 			}
-			else if (_memberData.ࢇ == 1)
+			else if (_memberData.grade == 1)
 			{
 				this.positionLabel.text = DataManager.TEXT("Master3");
 			}
@@ -141,7 +141,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 		}
 		if (this.fameLabel != null)
 		{
-			this.fameLabel.text = _memberData.ࡂ.ToString();
+			this.fameLabel.text = _memberData.fame.ToString();
 		}
 		if (this.armyLabel != null)
 		{
@@ -149,19 +149,19 @@ public class NGUIGuildMemberListItem : BaseListItem
 		}
 		if (this.positionInput != null)
 		{
-			if (_memberData.ࢇ == 4)
+			if (_memberData.grade == 4)
 			{
 				this.positionInput.value = DataManager.TEXT("Boss");
 			}
-			else if (_memberData.ࢇ == 3)
+			else if (_memberData.grade == 3)
 			{
 				this.positionInput.value = DataManager.TEXT("Master1");
 			}
-			else if (_memberData.ࢇ == 2)
+			else if (_memberData.grade == 2)
 			{
 				this.positionInput.value = DataManager.TEXT("Master2");
 			}
-			else if (_memberData.ࢇ == 1)
+			else if (_memberData.grade == 1)
 			{
 				this.positionInput.value = DataManager.TEXT("Master3");
 			}
@@ -180,7 +180,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 		}
 		if (this.attendTexture != null)
 		{
-			NGUITools.SetActive(this.attendTexture.gameObject, _memberData.cdc);
+			NGUITools.SetActive(this.attendTexture.gameObject, _memberData.isAttendToday);
 		}
 	}
 
@@ -201,7 +201,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 	/// </summary>
 	public void UpdateTime()
 	{
-		TimeSpan timeSpan = DataManager.dtNow.Subtract(this.m_kMemberData.ࡇ.ToLocalTime());
+		TimeSpan timeSpan = DataManager.dtNow.Subtract(this.m_kMemberData.lastLoginDate.ToLocalTime());
 		int num = Mathf.Abs(timeSpan.Days);
 		int num2 = Mathf.Abs(timeSpan.Hours);
 		int num3 = Mathf.Abs(timeSpan.Minutes);
@@ -233,7 +233,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 	{
 		// The wait screen stays up until OnCompletedVisitCallback runs.
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_VisitUser(this.m_kMemberData.ccx, new DataManager.HttpCallback(this.OnCompletedVisitCallback));
+		MainController.dataMgr.SCV_VisitUser(this.m_kMemberData.memberId, new DataManager.HttpCallback(this.OnCompletedVisitCallback));
 	}
 
 	public void OnSumitChangePositionName()
@@ -266,8 +266,8 @@ public class NGUIGuildMemberListItem : BaseListItem
 				JSONNode jSONNode2 = jSONNode["accountData"];
 				if (jSONNode2 != null)
 				{
-					DataManager.ࡕ.ࢵ = (string)jSONNode2["nickname"];
-					DataManager.ࡕ.cbr = jSONNode2["accountLevel"].AsInt;
+					DataManager.ࡕ.nickname = (string)jSONNode2["nickname"];
+					DataManager.ࡕ.accountLevel = jSONNode2["accountLevel"].AsInt;
 					if (jSONNode2["profileImgURL"] != null)
 					{
 						string text = (string)jSONNode2["profileImgURL"];
@@ -275,7 +275,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 						// keeps its default value.
 						if (!string.IsNullOrEmpty(text) && text != "NONE")
 						{
-							DataManager.ࡕ.cbq = text;
+							DataManager.ࡕ.profileImgURL = text;
 						}
 					}
 					JSONArray jSONArray = (JSONArray)jSONNode2["selectedPlayer"];
@@ -285,7 +285,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 						{
 							// Writes by index into cbs, so the array must already hold at least as
 							// many slots as the server sends.
-							DataManager.ࡕ.cbs[i] = (string)jSONArray[i];
+							DataManager.ࡕ.arrPlayerId[i] = (string)jSONArray[i];
 						}
 					}
 				}
@@ -304,7 +304,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 							{
 								stCharacter stCharacter = new stCharacter();
 								stCharacter.ParseSCV(jSONNode3);
-								DataManager.ࡕ.cbt.Add(stCharacter);
+								DataManager.ࡕ.myCharArray.Add(stCharacter);
 							}
 						}
 					}
@@ -324,7 +324,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 									{
 										stAdjutant stAdjutant = new stAdjutant();
 										stAdjutant.ParseSCV(jSONNode4);
-										DataManager.ࡕ.cbu.Add(stAdjutant);
+										DataManager.ࡕ.myAdjutantArray.Add(stAdjutant);
 									}
 								}
 							}

@@ -278,15 +278,15 @@ public class NGUIGuildRankMode : MonoBehaviour {
 					JSONNode visitUserInfoNode = jsonNode["accountData"];
 					if(visitUserInfoNode != null)
 					{
-						DataManager.s_Visit.Nick = visitUserInfoNode["nickname"];
-						DataManager.s_Visit.Lv = visitUserInfoNode["accountLevel"].AsInt;
+						DataManager.s_Visit.nickname = visitUserInfoNode["nickname"];
+						DataManager.s_Visit.accountLevel = visitUserInfoNode["accountLevel"].AsInt;
 						
 						if(visitUserInfoNode["profileImgURL"] != null)
 						{
 							string url = visitUserInfoNode["profileImgURL"];
 							if(!string.IsNullOrEmpty(url) && url != "NONE")
 							{
-								DataManager.s_Visit.imgURL = url;
+								DataManager.s_Visit.profileImgURL = url;
 							}
 						}
 						
@@ -297,7 +297,7 @@ public class NGUIGuildRankMode : MonoBehaviour {
 							{
 								// Writes by index into S, so S must already hold at least as many
 								// slots as the server sends players.
-								DataManager.s_Visit.S[i] = selectedPlayerNode[i];
+								DataManager.s_Visit.arrPlayerId[i] = selectedPlayerNode[i];
 							}
 						}
 					}
@@ -318,7 +318,7 @@ public class NGUIGuildRankMode : MonoBehaviour {
 							stCharacter stCharData = new stCharacter();
 							stCharData.ParseSCV(jsonCharData);
 							
-							DataManager.s_Visit.Characters.Add(stCharData);
+							DataManager.s_Visit.myCharArray.Add(stCharData);
 						}
 						DataManager.DebugLog("AFTER jsonCharArray.Count : " + jsonCharArray.Count);
 						
@@ -339,7 +339,7 @@ public class NGUIGuildRankMode : MonoBehaviour {
 								stAdjutant stAdjutantData = new stAdjutant();
 								stAdjutantData.ParseSCV(jsonAdjutantData);
 								
-								DataManager.s_Visit.Adjutants.Add(stAdjutantData);
+								DataManager.s_Visit.myAdjutantArray.Add(stAdjutantData);
 							}
 							DataManager.DebugLog("AFTER jsonAdjutantArray.Count : " + jsonAdjutantArray.Count);
 						}

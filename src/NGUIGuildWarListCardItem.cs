@@ -86,9 +86,9 @@ public class NGUIGuildWarListCardItem : BaseListItem
 		int enhanceStr, enhanceInt, enhancePol; 
 		NGUISelectAdjutant.GetAddEquipStat (_adjdata, out enhanceStr, out enhanceInt, out enhancePol, true);
 		// Writes the equipment bonuses back into the card's copy of the fighter.
-		_adjdata._upAbilityWarrior = enhanceStr;
-		_adjdata._upAbilityPolitics = enhancePol;
-		_adjdata._upAbilityIntelligence = enhanceInt;
+		_adjdata.iTotalFOR = enhanceStr;
+		_adjdata.iTotalPOL = enhancePol;
+		_adjdata.iTotalINT = enhanceInt;
 		
 		// Same power formula as the battle list, using the equipment-adjusted stats.
 		int war = (int)enhanceStr + (int)Mathf.FloorToInt(enhanceInt*1.3f) + Mathf.FloorToInt(enhancePol/40f);

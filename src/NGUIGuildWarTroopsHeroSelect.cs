@@ -286,7 +286,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
     {
         List<object> Heroes = new List<object>();
 
-        foreach( stCharacter _character in DataManager.AccountCharacterData__characters.characters ) {
+        foreach( stCharacter _character in DataManager.AccountCharacterData__characters.arrChar ) {
             var data = new NGUIHeroesItemData( _character.uid );
 			data.corpType = true;
             Heroes.Add( data );
@@ -343,16 +343,16 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
         for (int i = 0; i < troopList.Count; i++)
         {
             stCharacter _struserinfo = null;
-            for (int o = 0; o < DataManager.AccountCharacterData__characters.characters.Count; o++)
+            for (int o = 0; o < DataManager.AccountCharacterData__characters.arrChar.Count; o++)
             {
-                stCharacter t = (stCharacter)DataManager.AccountCharacterData__characters.characters[o];
+                stCharacter t = (stCharacter)DataManager.AccountCharacterData__characters.arrChar[o];
                 if (troopList[i].uid == t.uid)
                 {
                     _struserinfo = t;
                     // The level shown is converted for the guild war by GetCorpsWarCharacterLevel,
                     // not the raw character level.
                     troopList[i].lv = DataManager.GetCorpsWarCharacterLevel((int)t.nLevel); //추가 전략부대 캐릭터 레벨(최초의 캐릭터 레벨 *0.9 - 추가레벨[30기준1.3]) -> 엔진에서 변환. 
-                    troopList[i].leaderCharacter = t.strBasicID;
+                    troopList[i].leaderCharacter = t.strKey;
                     break;
                 }
             }
@@ -463,10 +463,10 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
         if( nChangeGroupNum >= 0) {
             // Swapping is refused when the account has only one hero, and for target slot 2 when
             // it has two.
-            if( DataManager.AccountCharacterData__characters.characters.Count == 1 ) {
+            if( DataManager.AccountCharacterData__characters.arrChar.Count == 1 ) {
                 return;
             }
-            if(DataManager.AccountCharacterData__characters.characters.Count == 2 && nChangeGroupNum == 2) {
+            if(DataManager.AccountCharacterData__characters.arrChar.Count == 2 && nChangeGroupNum == 2) {
                 return;
             }
             if(string.IsNullOrEmpty(troopList[nInterChangeGroupNum].uid) || string.IsNullOrEmpty(troopList[nChangeGroupNum].uid)) {
@@ -921,7 +921,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
         // With the close button disabled, confirm is the only way out, and it re-sends the
         // request. The timeout is 60 * 1000 = 60000.
         msgBox.EnableCloseButton( false );
-        msgBox.TimeOutTime = 60*1000;
+        msgBox.waitTimeByMilliseconds = 60*1000;
         msgBox.registerEvent( null , null , retryFunc , null );
     }
 }

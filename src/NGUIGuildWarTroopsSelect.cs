@@ -676,9 +676,9 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		    stGuildWarAdjutant tData = new stGuildWarAdjutant();
 		    tData.strAdjutantKey = data.strDefaultKey;
 		    tData.strUid = data.strID;
-			int power = (int)data.attack;
-			int defence = (int)data.defence;
-			int lp = (int)data.life;
+			int power = (int)data.iTotalATK;
+			int defence = (int)data.iTotalDEF;
+			int lp = (int)data.iTotalHP;
 
 
 			// The raw attack, defence and life loaded above are overwritten by GetAddEquipStat, so
@@ -746,7 +746,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		var message_box = NGUIMessageBox.CreateMessageBox(title, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
         message_box.EnableCloseButton(false);
         // The retry box cannot be closed by hand and times out after 60 seconds.
-        message_box.timeOutMilliSeconds = 60000;
+        message_box.waitTimeByMilliseconds = 60000;
         message_box.registerEvent(null, null, callback, null);
 	}
 

@@ -44,9 +44,9 @@ public class NGUIGuildWarWeaponInfo : MonoBehaviour {
         + items.bowPower.ToString() + "%[-]" + DataManager.TEXT("Increase");
 
         // speed is a fraction shown as a percent. For example, 0.15 shows as 15%.
-        nguiWidget.LabelSpeed.text = DataManager.TEXT("CorpsInfoSpeed") + " :[ff2525]" + (items.speed*100f).ToString() + "%";
+        nguiWidget.LabelSpeed.text = DataManager.TEXT("CorpsInfoSpeed") + " :[ff2525]" + (items.m_Speed*100f).ToString() + "%";
 
-        nguiWidget.LabelDec.text = DataManager.TEXT(items.strDesc);
+        nguiWidget.LabelDec.text = DataManager.TEXT(items.Description);
 
         nguiWidget.LabelTitle.text = DataManager.TEXT("CorpsInfoTItle");
         nguiWidget.LabelDecTitle.text = DataManager.TEXT("CorpsInfoDec");

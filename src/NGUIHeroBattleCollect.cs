@@ -163,7 +163,7 @@ public class NGUIHeroBattleCollect : MonoBehaviour
 		messageBox.EnableCloseButton(false);
 		// Keeps the retry box on screen long enough for the player to confirm; the close button is
 		// disabled so the only way out is the retry.
-		messageBox.nTimeToShow = 60000;
+		messageBox.waitTimeByMilliseconds = 60000;
 		messageBox.registerEvent(null, null, OkDelegate, null);
 	}
 

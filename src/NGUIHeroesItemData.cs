@@ -28,9 +28,9 @@ public class NGUIHeroesItemData {
 		// Empty or null keys leave Character unset (null) instead of matching anything.
 		if(string.IsNullOrEmpty(myCharacterKey))	return;
 		
-		for(int i=0; i<DataManager.DataInfo.m_listCharacter.Count; ++i)
+		for(int i=0; i<DataManager.DataInfo.arrChar.Count; ++i)
 		{
-			stCharacter character = (stCharacter)DataManager.DataInfo.m_listCharacter[i];
+			stCharacter character = (stCharacter)DataManager.DataInfo.arrChar[i];
 			// Takes the first matching key; Character stays as before when nothing matches.
 			if(myCharacterKey == character.strKey)
 			{

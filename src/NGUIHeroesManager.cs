@@ -77,7 +77,7 @@ public class NGUIHeroesManager : MonoBehaviour
 		// Must run after InitHeroesList, which copies the saved team into participationHeroes.
 		RefreshHeroesDragDropPlace();
 		
-		DataManager.DebugLog(string.Format("<color=lime>Player Level = {0}, EXP = {1}</color>", DataManager.CurrentCharacter.level, DataManager.CurrentCharacter.exp));
+		DataManager.DebugLog(string.Format("<color=lime>Player Level = {0}, EXP = {1}</color>", DataManager.CurrentCharacter.nLevel, DataManager.CurrentCharacter.nExp));
 		
 		NGUITools.SetActive(nguiWidget.confirmBtn.gameObject, false);
 	}
@@ -91,14 +91,14 @@ public class NGUIHeroesManager : MonoBehaviour
 	{		
 		// Copies the saved team; if the saved array holds more than three keys this throws, and if
 		// it holds fewer the remaining slots stay null.
-		for(int i = 0; i < DataManager.ActiveMainUser.choiceCharacterArray.Length; ++i)
+		for(int i = 0; i < DataManager.ActiveMainUser.SelectedPlayerCharIds.Length; ++i)
 		{
-			participationHeroes[i] =DataManager.ActiveMainUser.choiceCharacterArray[i];
+			participationHeroes[i] =DataManager.ActiveMainUser.SelectedPlayerCharIds[i];
 		}		
 		
 		List<object> array = new List<object>();
 				
-		foreach(stCharacter myCharacter in DataManager.ActiveMainUser.characterArray)
+		foreach(stCharacter myCharacter in DataManager.ActiveMainUser.arrChar)
 		{
 			NGUIHeroesItemData data = new NGUIHeroesItemData(myCharacter.key);
 			data.onClickHeroItem = new NGUIHeroesItemData.OnClickHeroItem(OnClickHeroItem);
@@ -135,9 +135,9 @@ public class NGUIHeroesManager : MonoBehaviour
 			// A key that is not found in the roster leaves data null, and the slot then shows as
 			// empty.
 			stCharacter data = null;
-	 		for(int k = 0; k < DataManager.ActiveMainUser.characterArray.Count; ++k)
+	 		for(int k = 0; k < DataManager.ActiveMainUser.arrChar.Count; ++k)
 			{
-				stCharacter myCharacter = (stCharacter)DataManager.ActiveMainUser.characterArray[k];
+				stCharacter myCharacter = (stCharacter)DataManager.ActiveMainUser.arrChar[k];
 				if(participationHeroes[i] == myCharacter.key)
 				{					
 					data = myCharacter;
@@ -517,15 +517,15 @@ public class NGUIHeroesManager : MonoBehaviour
 				if( E_ERROR_TYPE.SUCCESS == errorValue ) {
 					// The local team is written only after success; if the server sends its own
 					// selectedPlayer list, that list takes its place.
-					DataManager.ActiveMainUser.choiceCharacterArray [0] = participationHeroes [0];
-					DataManager.ActiveMainUser.choiceCharacterArray [1] = participationHeroes [1];
-					DataManager.ActiveMainUser.choiceCharacterArray [2] = participationHeroes [2];
+					DataManager.ActiveMainUser.SelectedPlayerCharIds [0] = participationHeroes [0];
+					DataManager.ActiveMainUser.SelectedPlayerCharIds [1] = participationHeroes [1];
+					DataManager.ActiveMainUser.SelectedPlayerCharIds [2] = participationHeroes [2];
 					JSONNode rankNode = jsonResult ["data"];
 					if( rankNode != null ) {
 						JSONArray nodeList = rankNode ["selectedPlayer"].AsArray;
 						if( nodeList != null ) {
 							for( int i = 0; i < nodeList.Count; ++i ) {						
-								DataManager.ActiveMainUser.choiceCharacterArray [i] = nodeList [i];
+								DataManager.ActiveMainUser.SelectedPlayerCharIds [i] = nodeList [i];
 							}
 						}
 					}
@@ -537,7 +537,7 @@ public class NGUIHeroesManager : MonoBehaviour
 					// Makes slot 0 the current character; this relies on slot 0 being filled,
 					// which the gap-closing and the never-empty rule keep true.
 					int nowCharacterIndex = DataManager.GetCharSlot(participationHeroes [0]);
-					DataManager.CurrentCharacter = (stCharacter)DataManager.ActiveMainUser.characterArray[nowCharacterIndex];
+					DataManager.CurrentCharacter = (stCharacter)DataManager.ActiveMainUser.arrChar[nowCharacterIndex];
 					DestroyImmediate( gameObject );
 				}
 				else {
@@ -557,7 +557,7 @@ public class NGUIHeroesManager : MonoBehaviour
 		onCloseManager();
 		
 		int nowCharacterIndex = DataManager.GetCharSlot(participationHeroes[0]);
-		DataManager.CurrentCharacter = (stCharacter)DataManager.ActiveMainUser.characterArray[nowCharacterIndex];
+		DataManager.CurrentCharacter = (stCharacter)DataManager.ActiveMainUser.arrChar[nowCharacterIndex];
 		DestroyImmediate(gameObject);
 	}
 }

@@ -73,9 +73,9 @@ public class NGUIHeroesSlot : MonoBehaviour
 		// State
 		NGUITools.SetActive(stateTexture.gameObject, false);
 		// Shows the state marker when the hero is in the saved team, not in the team being edited.
-		for(int i=0; i<DataManager.ActiveMainUser.choiceCharacterArray.Length; ++i)
+		for(int i=0; i<DataManager.ActiveMainUser.SelectedPlayerCharIds.Length; ++i)
 		{
-			if( DataManager.ActiveMainUser.choiceCharacterArray[i] == m_myCharacter.key)
+			if( DataManager.ActiveMainUser.SelectedPlayerCharIds[i] == m_myCharacter.key)
 			{
 				NGUITools.SetActive(stateTexture.gameObject, true);
 				stateLabel.text = DataManager.TEXT("Mounting");

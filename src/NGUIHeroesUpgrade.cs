@@ -382,35 +382,35 @@ public class NGUIHeroesUpgrade : MonoBehaviour
 
         // At the top grade the table has no next step, so nothing is listed and promotion is
         // refused.
-        if ((int)DataManager.SelectedChar.btGrade >= stUpgrade.MAX_GRADE)
+        if ((int)DataManager.SelectedChar.nGrade >= stUpgrade.MAX_GRADE)
         {
             return false;
         }
 
-        var upgradeData = DataManager.GetUpgradeTable(DataManager.SelectedChar.strKey, (int)DataManager.SelectedChar.btGrade);
+        var upgradeData = DataManager.GetUpgradeTable(DataManager.SelectedChar.strKey, (int)DataManager.SelectedChar.nGrade);
 
         for (int i = 0; i < 10; ++i)
         {
             int nHaveCount = 0;
 
             // 필요한 아이템 존재
-            if (upgradeData.iID[i] > 0 && DataManager.GetUpgradeItemList(upgradeData.iID[i], out cond[i]))
+            if (upgradeData.nItem[i] > 0 && DataManager.GetUpgradeItemList(upgradeData.nItem[i], out cond[i]))
             {
                 // Equipped items whose ID matches count toward the requirement along with the
                 // stored count below.
-                for (int j = 0; j < DataManager.SelectedChar.equipItems.Length; ++j)
+                for (int j = 0; j < DataManager.SelectedChar.curEquip.Length; ++j)
                 {
                     stItemList xItemList;
 
-                    if (DataManager.SelectedChar.equipItems[j] > 0 && DataManager.GetItemList(DataManager.SelectedChar.equipItems[j], out xItemList) && xItemList.nID == upgradeData.iID[i])
+                    if (DataManager.SelectedChar.curEquip[j] > 0 && DataManager.GetItemList(DataManager.SelectedChar.curEquip[j], out xItemList) && xItemList.nID == upgradeData.nItem[i])
                     {
                         ++nHaveCount;
                     }
                 }
-                nHaveCount += DataManager.GetUpgradeItemCount(upgradeData.iID[i]);
+                nHaveCount += DataManager.GetUpgradeItemCount(upgradeData.nItem[i]);
 
                 // 보유 아이템 갯수가 필요갯수보다 같거나 클때
-                if (nHaveCount >= upgradeData.iCount[i])
+                if (nHaveCount >= upgradeData.nItemCount[i])
                 {
                     strCondText[nCondCnt] += "[00ff00]";
                 }
@@ -419,31 +419,31 @@ public class NGUIHeroesUpgrade : MonoBehaviour
                     strCondText[nCondCnt] += "[ff0000]";
                 }
 
-                strCondText[nCondCnt] += DataManager.TEXT(cond[i].strItemNameKey) + nHaveCount.ToString() + "/" + upgradeData.iCount[i].ToString();
+                strCondText[nCondCnt] += DataManager.TEXT(cond[i].strItemNameKey) + nHaveCount.ToString() + "/" + upgradeData.nItemCount[i].ToString();
                 strCondText[nCondCnt] += "[-]";
 
                 // nCondCnt indexes strCondText, so it advances only for listed items, not for
                 // every table slot i.
                 nCondCnt++;
 
-                if (nHaveCount >= upgradeData.iCount[i])
+                if (nHaveCount >= upgradeData.nItemCount[i])
                 {
                     ++nOk;
                 }
             }
         }
 
-        nUpgradeCoin = upgradeData.iCoin;
+        nUpgradeCoin = upgradeData.nGold;
 
         // Gold counts as a condition only when the cost is above zero.
-        if (upgradeData.iCoin > 0)
+        if (upgradeData.nGold > 0)
         {
             string strHave = string.Format("{0:n0}", DataManager.Account.iCoin);
-            string strReq = string.Format("{0:n0}", upgradeData.iCoin);
+            string strReq = string.Format("{0:n0}", upgradeData.nGold);
 
             strCondText[nCondCnt++] = DataManager.TEXT("Gold") + " : " + strHave + "/" + strReq;
 
-            if (DataManager.Account.iCoin >= upgradeData.iCoin)
+            if (DataManager.Account.iCoin >= upgradeData.nGold)
             {
                 ++nOk;
             }
@@ -533,9 +533,9 @@ public class NGUIHeroesUpgrade : MonoBehaviour
         string soundName = "FX/UI/UI_CharacterGradeUp_01";
         MainController.soundMgr.PlaySoundInResource(soundName, 1.0f);
 
-        stUpgrade upgradeData = DataManager.GetUpgradeTable(DataManager.SelectedChar.strKey, (int)DataManager.SelectedChar.btGrade);
+        stUpgrade upgradeData = DataManager.GetUpgradeTable(DataManager.SelectedChar.strKey, (int)DataManager.SelectedChar.nGrade);
 
-        DataManager.Account.iCoin -= upgradeData.iCoin;
+        DataManager.Account.iCoin -= upgradeData.nGold;
 
         // Clamped so the displayed gold never goes negative.
         if (DataManager.Account.iCoin < 0)
@@ -543,7 +543,7 @@ public class NGUIHeroesUpgrade : MonoBehaviour
             DataManager.Account.iCoin = 0;
         }
 
-        DataManager.SelectedChar.btGrade++;
+        DataManager.SelectedChar.nGrade++;
 
         SendMessageUpwards("RefreshTopContainer");
 

@@ -15,13 +15,13 @@ public class NGUIInGameAccount : MonoBehaviour
 
     public void Init(stAccount xInfo)
     {
-        accountNameLabel.text = xInfo.strName;
+        accountNameLabel.text = xInfo.nickname;
         accountNameLabel.AssumeNaturalSize();
-        lvLabel.text = string.Format("Lv.{0}", xInfo.iLevel);
+        lvLabel.text = string.Format("Lv.{0}", xInfo.accountLevel);
         lvLabel.AssumeNaturalSize();
 
         // An empty first key hides the leader name; the tier label is left as it was.
-        if (string.IsNullOrEmpty(xInfo.charKeyList[0]))
+        if (string.IsNullOrEmpty(xInfo.SelectedPlayerCharIds[0]))
         {
             NGUITools.SetActive(leaderNameLabel.gameObject, false);
         }
@@ -31,7 +31,7 @@ public class NGUIInGameAccount : MonoBehaviour
             // charKeyList[0].
             stCharacter character = DataManager.GetSelectedChar(0);
 
-            leaderNameLabel.text = DataManager.TEXT(xInfo.charKeyList[0]);
+            leaderNameLabel.text = DataManager.TEXT(xInfo.SelectedPlayerCharIds[0]);
             leaderNameLabel.AssumeNaturalSize();
 
             leaderTierLabel.text = character.nGrade.ToString();

@@ -35,7 +35,7 @@ void Start () {
 // Update is called once per frame
 void Update () {
 	// Healing countdown ends 30 s after the last wound decrease, compared against server time.
-	System.DateTime remainTime = myAdjutant.lastDecreaseWoundedTime.ToLocalTime().AddSeconds(30);
+	System.DateTime remainTime = myAdjutant.timeEnable.ToLocalTime().AddSeconds(30);
 	if(  remainTime > DataManager.ServerTime ) {
 		TimeSpan span = remainTime.Subtract(DataManager.ServerTime);
 		// Abs guards the fields against a negative span; hours over 24 drop the day part.

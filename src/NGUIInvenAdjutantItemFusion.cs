@@ -38,7 +38,7 @@ public class NGUIInvenAdjutantItemFusion : MonoBehaviour
         stAdjutantItem item;
         // If the item is unknown or already at ADJUTANT_ITEM_MAX_GRADE, nothing changes, and an
         // earlier item and its slots stay on screen.
-        if (!DataManager.GetAdjutantItem(info.item_id, out item))
+        if (!DataManager.GetAdjutantItem(info.id, out item))
         {
             return;
         }

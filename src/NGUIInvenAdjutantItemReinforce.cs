@@ -88,13 +88,13 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
     {
         // Setting up takes the stored reinforce level as the baseline that previews are compared
         // against.
-        Debug.Log("=======================reinforceItem.nExp:: " + itemInfo.nExp + "reinforceItem.nReinforce:: " + itemInfo.nReinforce);
+        Debug.Log("=======================reinforceItem.nExp:: " + itemInfo.reinforceExp + "reinforceItem.nReinforce:: " + itemInfo.RF);
         _curItem = itemInfo;
-        _originReinForceCount = _curItem.nReinforce;
+        _originReinForceCount = _curItem.RF;
 
         // If the item data is not found, the method stops here and the labels and threshold table
         // from any earlier item remain.
-        if (!DataManager.GetAdjutantItem(_curItem.idNum, out _curAdjutantItem))
+        if (!DataManager.GetAdjutantItem(_curItem.id, out _curAdjutantItem))
             return;
 
         string itemRareString = string.Empty;
@@ -127,9 +127,9 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
                 
         neededExp = DataManager.GetETC<int>("AdjutantItemExpUpgrade", itemRareString);
         equipmentLabel.text = DataManager.TEXT(_curAdjutantItem.name);
-        _sumReinforceExp = itemInfo.nExp;
+        _sumReinforceExp = itemInfo.reinforceExp;
         equipmentLabel.text = DataManager.TEXT(_curAdjutantItem.name);
-        equipmentLabel.text += _curItem.nReinforce > 0 ? "[ff6224]+" + _curItem.nReinforce + "[-]" : string.Empty;;
+        equipmentLabel.text += _curItem.RF > 0 ? "[ff6224]+" + _curItem.RF + "[-]" : string.Empty;;
         if( _itemUI == null )
         	_itemUI = NGUITools.AddChild(itemPlace.gameObject,equipmentItemPrefab).GetComponent<NGUISelectAdjutantEquipItem>();
         	
@@ -137,7 +137,7 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
         _itemUI.SetAdjutantEquipItem(_curItem, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM, null, null);
         _itemUI.CheckVisible(false);
         _levelUp = 0;
-		_reinForceCount = _curItem.nReinforce;
+		_reinForceCount = _curItem.RF;
         // The sum is reset here; RefreshReinforceExp recomputes it from the stored experience plus
         // any gained experience.
         _sumReinforceExp = 0.0f;
@@ -200,7 +200,7 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
     {
         // This writes _reinForceCount as well, so every check below sees the previewed level, not
         // the stored one. _originReinForceCount keeps the stored level for comparison.
-        GetResultReinforce(_curItem.nExp + _gainReinforceExp, out _sumReinforceExp, out _reinForceCount );
+        GetResultReinforce(_curItem.reinforceExp + _gainReinforceExp, out _sumReinforceExp, out _reinForceCount );
         float progress = 0.0f;
         float nowDis = 0.0f;
         int idxEachItem = 0;
@@ -309,7 +309,7 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
             {
                 // Options with a zero enchant value are skipped without being hidden, so their
                 // labels keep whatever they showed before.
-                if(_curItem.nEnchant[i] == 0)
+                if(_curItem.EV[i] == 0)
                     continue;
 			    //추가 옵션정보 텍스트 세팅
                 string optionString = DataManager.TEXT (_curAdjutantItem.StatType[i]) + "+ "+_curAdjutantItem.StatAmount [i];
@@ -322,7 +322,7 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
                 //성공시 보너스
                 if(reinforceBonusLabel != null)
                 {
-                    reinforceBonusLabel.text = string.Format( DataManager.TEXT("UpgradeBonusRate"), _curItem.nPercent);
+                    reinforceBonusLabel.text = string.Format( DataManager.TEXT("UpgradeBonusRate"), _curItem.plusRate);
                 }
                 if(optionString != null)
                 {
@@ -333,10 +333,10 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
                 
                     // This is the option value at the stored level. Example: base 10, levelup 20%,
                     // stored level 2 gives 10 + 10*0.2*2 = 14.
-                    float plusValue = _curAdjutantItem.StatAmount[i] +_curAdjutantItem.StatAmount[i] * (_curAdjutantItem.plusRate/100f )* _curItem.nReinforce;
+                    float plusValue = _curAdjutantItem.StatAmount[i] +_curAdjutantItem.StatAmount[i] * (_curAdjutantItem.plusRate/100f )* _curItem.RF;
                     // This is the extra gained from the previewed levels only. With the same
                     // numbers and a preview of 3, it is 10*0.2*1 = 2, so the label shows "14(+2)".
-                    float bonusValue = _curAdjutantItem.StatAmount[i] * (_curAdjutantItem.plusRate/100f) * (_reinForceCount - _curItem.nReinforce);
+                    float bonusValue = _curAdjutantItem.StatAmount[i] * (_curAdjutantItem.plusRate/100f) * (_reinForceCount - _curItem.RF);
                 //이펙트적용
                     if(defaultEFValue[i] != null){
                         defaultEFValue[i].text = (int)plusValue +"[00ff00](+"+(int)bonusValue+")[-]";
@@ -474,26 +474,26 @@ public class NGUIInvenCharInfo : MonoBehaviour
         // percentage that includes the all-status bonus.
         for( int i = 0; i < 7; i++)
         {
-            float nAllstat = cData.GetEffect(DataManager.EF_ALL_STATUS_UP );
+            float nAllstat = cData.GetEffect(DataManager.GetStringDefine("EF_ALL_STATUS_UP") );
             int a = (int)(nAllstat + cData.GetStatPercent(i+1));
             info[i+(int)EStat.LEADER1] = string.Format("{0}%",a);
         }
         info[(int)EStat.RANGE] = fRange;
-        info[(int)EStat.CRI] = player.GetEffect(DataManager.EF_CRITICAL) + "%";
+        info[(int)EStat.CRI] = player.GetEffect(DataManager.GetStringDefine("EF_CRITICAL")) + "%";
 
-        float fFull = player.GetEffect(DataManager.EF_FULL_CHARGE_DAMAGE_RATE)*0.01f;
-        info[(int)EStat.CRIDAMAGE] = (cData.GetATT()*fFull) + player.GetEffect(DataManager.EF_FULL_CHARGE_DAMAGE);
+        float fFull = player.GetEffect(DataManager.GetStringDefine("EF_FULL_CHARGE_DAMAGE_RATE"))*0.01f;
+        info[(int)EStat.CRIDAMAGE] = (cData.GetATT()*fFull) + player.GetEffect(DataManager.GetStringDefine("EF_FULL_CHARGE_DAMAGE"));
         info[(int)EStat.SPEED] = cData.fMoveSpeed;
         info[(int)EStat.ABSORB] = cData.GetLifeStealRate().ToString("F1") + "%";
         info[(int)EStat.ABSORBRATE] = cData.GetLifeSteal();
         float[] fMiss = new float[4];
         float[] fEff = new float[4];
-        fMiss[0] = cData.GetEffect(DataManager.EF_RIDER_MISSILE_TIME_REDUCE);
-        fMiss[1] = cData.GetEffect(DataManager.EF_WARRIOR_BUFF_TIME_INCREASE);
-        fMiss[2] = cData.GetEffect(DataManager.EF_BOW_EFFECT_TIME_UP);
-        fEff[0] = cData.GetEffect(DataManager.EF_RIDER_MISSILE_EFFECT_TIME_REDUCE);
-        fEff[1] = cData.GetEffect(DataManager.EF_GUARDIAN_BUFF_EFFECT_TIME_INCREASE);
-        fEff[2] = cData.GetEffect(DataManager.EF_SPEAR_EFFECT_TIME_UP);
+        fMiss[0] = cData.GetEffect(DataManager.GetStringDefine("EF_RIDER_MISSILE_TIME_REDUCE"));
+        fMiss[1] = cData.GetEffect(DataManager.GetStringDefine("EF_WARRIOR_BUFF_TIME_INCREASE"));
+        fMiss[2] = cData.GetEffect(DataManager.GetStringDefine("EF_BOW_EFFECT_TIME_UP"));
+        fEff[0] = cData.GetEffect(DataManager.GetStringDefine("EF_RIDER_MISSILE_EFFECT_TIME_REDUCE"));
+        fEff[1] = cData.GetEffect(DataManager.GetStringDefine("EF_GUARDIAN_BUFF_EFFECT_TIME_INCREASE"));
+        fEff[2] = cData.GetEffect(DataManager.GetStringDefine("EF_SPEAR_EFFECT_TIME_UP"));
         for (int i = 0; i < 3; i++)
         {
             info[(int)EStat.SCOOL1+i] = (fMiss[i]+fEff[i]) + DataManager.TEXT("sec");
@@ -506,7 +506,7 @@ public class NGUIInvenCharInfo : MonoBehaviour
              && DataManager.GetAdjutant(cData.Adjutant[0], out adj_info)
              && DataManager.GetAdjutantData(adj_info.strDefaultKey, out adj_data))
         {
-            float nAllstat = cData.GetEffect(DataManager.EF_ALL_STATUS_UP );
+            float nAllstat = cData.GetEffect(DataManager.GetStringDefine("EF_ALL_STATUS_UP") );
             int a = (int)(nAllstat + cData.GetStatPercent((int)adj_data.nBaseStat));
             int rate = adj_info.GetAddCharSkillDam() * a / 100;
             adj_skill_dam = rate;
@@ -516,7 +516,7 @@ public class NGUIInvenCharInfo : MonoBehaviour
         {
             stSkill skillInst = cData.Skill[i];
             stSkillData outSkillData;
-            if (DataManager.GetSkillData(skillInst.skillNum, out outSkillData))
+            if (DataManager.GetSkillData(skillInst.nID, out outSkillData))
             {
                 int skill_damage = player.GetSkillDamage(outSkillData);
                 

@@ -13,6 +13,12 @@ public class NGUIInvenEquipItemData
     
     public GameObject itemObject;
     public NGUIInvenEquipmentItem equipItem;
+
+    // The screen that owns the list: row clicks and closing the info are sent to it.
+    public GameObject scene;
+
+    // Ticked in the list (for a multi-pick such as reinforcement materials).
+    public bool isChecked;
     
     /// <summary>
     /// This flag marks whether the item is currently equipped; it is only stored here.

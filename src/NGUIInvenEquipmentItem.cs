@@ -192,7 +192,7 @@ public class NGUIInvenEquipmentItem : BaseListItem
         SetItemData(dataItem.item);
 
         // list Link 용
-        dataItem.parsObj = this;
+        dataItem.equipItem = this;
     }
 
 	public override void OnStopedList()

@@ -193,9 +193,9 @@ public class NGUIInvenGems : MonoBehaviour
 
 		int		nMaterialCount	= 0;
 
-		for(int j = 0;j < stItemInfo.GemInfo.materialIds.Length; j++)
+		for(int j = 0;j < stItemInfo.GemInfo.nMaterial.Length; j++)
 		{
-			if(stItemInfo.GemInfo.materialIds[j] != 0)
+			if(stItemInfo.GemInfo.nMaterial[j] != 0)
 			{
 				nMaterialCount++;
 			}
@@ -351,7 +351,7 @@ public class NGUIInvenGems : MonoBehaviour
 			}
 
 			// gemSlotNumber is used as an index into slotGemIds, so it must be within that array.
-			int		nItemId	= stItemInfo.GemInfo.slotGemIds[gemsSlot.gemSlotNumber];
+			int		nItemId	= stItemInfo.GemInfo.nGemIndex[gemsSlot.gemSlotNumber];
 
 			if(nItemId != 0)
 			{
@@ -392,7 +392,7 @@ public class NGUIInvenGems : MonoBehaviour
 			return;
 		}
 
-		int		nItemId	= stItemInfo.GemInfo.slotGemIds[gemsSlot.gemSlotNumber];
+		int		nItemId	= stItemInfo.GemInfo.nGemIndex[gemsSlot.gemSlotNumber];
 
 		SetGemsInfo(nItemId);
 		gemsInfo.SetGemsButton(NGUIInvenGemsInfo.EButtonType.CLOSE);
@@ -435,7 +435,7 @@ public class NGUIInvenGems : MonoBehaviour
 
 		// The level check is done on the client before any request, so too low a level never
 		// reaches the server.
-		if((int)DataManager.userInfo.level < stInfo.nNeedLevel)
+		if((int)DataManager.userInfo.accountLevel < stInfo.nNeedLevel)
 		{
 			string		strTitle	= DataManager.TEXT("Equip Gems");
 			string		strMsg		= DataManager.TEXT("Not enough level.");
@@ -449,14 +449,14 @@ public class NGUIInvenGems : MonoBehaviour
 		// on every path.
 		NGUIWaitScreen.Begin(true);
 
-		MainController.dataMgr.SCV_EquipGem(DataManager.userInfo.userId, currGemsSlot.gemSlotNumber, equipmentItem.nItemID, currGemsItem.nItemID, new DataManager.HttpCallback(EquipGemCallback));
+		MainController.dataMgr.SCV_EquipGem(DataManager.userInfo.strAccountID, currGemsSlot.gemSlotNumber, equipmentItem.nItemID, currGemsItem.nItemID, new DataManager.HttpCallback(EquipGemCallback));
 	}
 
 	private void	OnClickGemsInfoReleaseGems()
 	{
 		NGUIWaitScreen.Begin(true);
 
-		MainController.dataMgr.SCV_ReleaseGem(DataManager.userInfo.userId, currGemsSlot.gemSlotNumber, equipmentItem.ID, new DataManager.HttpCallback(ReleaseGemCallback));
+		MainController.dataMgr.SCV_ReleaseGem(DataManager.userInfo.strAccountID, currGemsSlot.gemSlotNumber, equipmentItem.ID, new DataManager.HttpCallback(ReleaseGemCallback));
 	}
 
 	public void		EquipGemCallback(WWWProxy www)
@@ -924,7 +924,7 @@ public class NGUIInvenGems : MonoBehaviour
 			return;
 		}
 		//어드젼
-		if (DataManager.inventory.adjutantSlotCount <= DataManager.inventory.adjutantItems.Count)
+		if (DataManager.inventory.adjutantSlotCount <= DataManager.inventory.arrAdjutantItem.Count)
 		{
 			string str1 = DataManager.TEXT("Notice_title");
 			string str2 = DataManager.TEXT("AdjutantItemSlot_Limit");
@@ -1116,9 +1116,9 @@ public class NGUIInvenGems : MonoBehaviour
 		int		nMeterialCount	= 0;
 		int		nFindCount		= 0;
 
-		for(int i = 0;i < stItemInfo.GemInfo.materialIds.Length;i++)
+		for(int i = 0;i < stItemInfo.GemInfo.nMaterial.Length;i++)
 		{
-			int		nMaterialId	= stItemInfo.GemInfo.materialIds[i];
+			int		nMaterialId	= stItemInfo.GemInfo.nMaterial[i];
 
 			if(nMaterialId != 0)
 			{
@@ -1127,7 +1127,7 @@ public class NGUIInvenGems : MonoBehaviour
 				// A material that is present but short is not searched recursively, so it fails
 				// the whole gem.
 				if(stockMaterials.ContainsKey(nMaterialId) &&
-					(stockMaterials[nMaterialId] >= stItemInfo.GemInfo.materialCounts[i]))
+					(stockMaterials[nMaterialId] >= stItemInfo.GemInfo.nMatCount[i]))
 				{
 					nFindCount++;
 				}

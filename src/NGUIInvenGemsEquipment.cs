@@ -643,7 +643,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		int gold = 0;
 		int ruby = 0;
 		GetPromotionOldPrice(itemPrev.nItemID, itemPrev.naddPromotionCount, out gold, out ruby);
-		if (DataManager.account.nGold < gold)
+		if (DataManager.account.gold < gold)
 		{
 			string title = DataManager.TEXT("Upgrade");
 			string message = DataManager.TEXT("Not enough gold.");
@@ -768,7 +768,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		{
 			// Not enough of the chosen currency offers the matching shop tab instead of sending
 			// the request.
-			if (DataManager.account.nGold < GetResetOptionAllNeedGold())
+			if (DataManager.account.gold < GetResetOptionAllNeedGold())
 			{
 				string title = DataManager.TEXT("Reset Option");
 				string message = DataManager.TEXT("Go to the shop");
@@ -856,7 +856,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 		// 옵션초기화 금액처리
 		if (nPriceType == 1)
-			DataManager.account.nGold -= GetResetOptionAllNeedGold();
+			DataManager.account.gold -= GetResetOptionAllNeedGold();
 		else if (nPriceType == 2)
 			DataManager.account.UseRuby(GetResetOptionAllNeedRuby());
 
@@ -1077,10 +1077,10 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		
 		DataManager.DebugLog("[OnFinishedUpgradeItem] gold = " + gold + ", ruby = " + ruby);
 		
-		DataManager.account.nGold -= gold;
+		DataManager.account.gold -= gold;
 		DataManager.account.UseRuby(ruby);
 		
-		DataManager.DebugLog("[OnFinishedUpgradeItem]  DataManager.account.nGold = " + DataManager.account.nGold + ", DataManager.account.nRuby = " + DataManager.account.nRuby);
+		DataManager.DebugLog("[OnFinishedUpgradeItem]  DataManager.account.nGold = " + DataManager.account.gold + ", DataManager.account.nRuby = " + DataManager.account.ruby);
 		
 		SendMessageUpwards("RefreshTopContainer");
 		
@@ -1116,7 +1116,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		int ruby = 0;
 		GetPromotionPrice(itemCurr.nItemID, itemCurr.naddPromotionCount, out gold, out ruby);
 
-		if (DataManager.account.nGold < gold)
+		if (DataManager.account.gold < gold)
 		{
 			string title = DataManager.TEXT("Upgrade");
 			string message = DataManager.TEXT("Not enough gold.");
@@ -1357,7 +1357,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 					HashSet<int> hasRealOwnedSet = new HashSet<int>();
 					for (int gemIdx = 0; gemIdx < itemPrevList.gems.arrayItemId.Length; ++gemIdx)
 					{
-						foreach (stItem itemInfo in DataManager.account.arrayInvenEquip)
+						foreach (stItem itemInfo in DataManager.account.arrItem)
 						{
 							if (itemInfo.nItemID == itemPrevList.gems.arrayItemId[gemIdx] && !hasRealOwnedSet.Contains(itemInfo.nItemID))
 							{
@@ -1463,7 +1463,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 						for (int gemIdx = 0; gemIdx < itemPrevList.gems.arrayItemId.Length; ++gemIdx)
 						{
-							foreach (stItem itemInfo in DataManager.account.arrayInvenEquip)
+							foreach (stItem itemInfo in DataManager.account.arrItem)
 							{
 								if (itemInfo.nItemID == itemPrevList.gems.arrayItemId[gemIdx] && !hasRealOwnedSet.Contains(itemInfo.nItemID))
 								{
@@ -1629,7 +1629,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 					HashSet<int> hasRealOwnedSet = new HashSet<int>();
 					for (int gemIdx = 0; gemIdx < itemPrevList.gems.arrayItemId.Length; ++gemIdx)
 					{
-						foreach (stItem itemInfo in DataManager.account.arrayInvenEquip)
+						foreach (stItem itemInfo in DataManager.account.arrItem)
 						{
 							if (itemInfo.nItemID == itemPrevList.gems.arrayItemId[gemIdx] && !hasRealOwnedSet.Contains(itemInfo.nItemID))
 							{
@@ -1687,9 +1687,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		foreach (stItem itemInfo in changedItemList)
 		{
 			bool bAddItem = false;
-			for (int index = 0; index < DataManager.account.arrayInvenEquip.Count; ++index)
+			for (int index = 0; index < DataManager.account.arrItem.Count; ++index)
 			{
-				stItem item = (stItem)DataManager.account.arrayInvenEquip[index];
+				stItem item = (stItem)DataManager.account.arrItem[index];
 				
 				if (item.ID == itemInfo.ID)
 				{
@@ -1699,7 +1699,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			}
 			
 			if (!bAddItem)
-				DataManager.account.arrayInvenEquip.Add(itemInfo);
+				DataManager.account.arrItem.Add(itemInfo);
 		}
 		
 		SendMessageUpwards("RefreshContents");
@@ -1760,8 +1760,8 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 
 		GetPromotionOldPrice(DataManager.account.arrayPrevUnit[equipIndex].nId, oldPromotionCount, out gold, out ruby);
 
-		DataManager.account.nGold -= gold;
-		DataManager.account.nRuby -= ruby;
+		DataManager.account.gold -= gold;
+		DataManager.account.ruby -= ruby;
 
 		SendMessageUpwards("RefreshTopContainer");
 
@@ -1843,11 +1843,11 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 					// deducted a moment earlier.
 					if (money != null)
 					{
-						DataManager.account.nRuby = money["ruby"].AsInt;
-						DataManager.account.nRealRuby = money["realRuby"].AsInt;
-						DataManager.account.nBonusRuby = money["bonusRuby"].AsInt;
+						DataManager.account.ruby = money["ruby"].AsInt;
+						DataManager.account.realRuby = money["realRuby"].AsInt;
+						DataManager.account.bonusRuby = money["bonusRuby"].AsInt;
 
-						DataManager.account.nCrystal = money["crystal"].AsInt;
+						DataManager.account.crystal = money["crystal"].AsInt;
 
 						if (NGUITopContainer.ms_cInstance != null)
 							NGUITopContainer.ms_cInstance.Refresh();
@@ -1887,8 +1887,8 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			// value of that pool.
 			int Rand = Random.Range(0, DataManager.ms_Options.Count);
 			stOptionData slot = (stOptionData)DataManager.ms_Options[Rand];
-			itemAfter.arrEffectType[i] = slot.pool[0];
-			itemAfter.arrEffectValue[i] = slot.value[0];
+			itemAfter.arrEffectType[i] = slot.EffectValue[0];
+			itemAfter.arrEffectValue[i] = slot.fEffectValue[0];
 		}
 		
 		// promotion window

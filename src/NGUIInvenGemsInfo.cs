@@ -87,7 +87,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		// 5 holding 3 and 4 the label shows 3.
 		if(gemsItemInfo == null)
 		{
-			foreach(stItem gem in DataManager.myServerUserInfo.gems)
+			foreach(stItem gem in DataManager.myServerUserInfo.arrItem)
 			{
 				if(gemsIndex == gem.nItemID)
 				{
@@ -126,7 +126,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 		gemsAbilityLabel.text	= abilityString;
 
 		//레벨
-		string needLevelColor = (DataManager.myUserInfo.level < itemList.nNeedLevel) ? "[ff0000]" : "[ffffff]";
+		string needLevelColor = (DataManager.myUserInfo.accountLevel < itemList.nNeedLevel) ? "[ff0000]" : "[ffffff]";
 		string needLevelString = needLevelColor;
 			needLevelString += DataManager.TEXT("Req Level") + " : " + itemList.nNeedLevel.ToString() + "[-]";
 		needLevelLabel.text = needLevelString;
@@ -163,7 +163,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 				equipGemsButton.gameObject.SetActive(true);
 				// Equip stays visible but disabled when the player's level is below the gem's
 				// required level.
-				equipGemsButton.isEnabled = DataManager.myUserInfo.level >= itemList.nNeedLevel;
+				equipGemsButton.isEnabled = DataManager.myUserInfo.accountLevel >= itemList.nNeedLevel;
 				break;
 			case EButtonType.RELEASE:
 				releaseGemsButton.gameObject.SetActive(true);
@@ -386,7 +386,7 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 						}
 						if (jsonParse["ruby"] != null)
 						{
-							DataManager.myServerUserInfo.jewel = jsonParse["ruby"].AsInt;
+							DataManager.myServerUserInfo.ruby = jsonParse["ruby"].AsInt;
 						}
 						if (jsonParse["crystal"] != null)
 						{

@@ -147,7 +147,7 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 		Dictionary<int, int> myItemList = new Dictionary<int, int>();
 		// Owned counts are summed across all stacks of the same ID, unlike the info window, which
 		// reads only the first stack.
-		foreach(stItem item in DataManager.myServerUserInfo.gems)
+		foreach(stItem item in DataManager.myServerUserInfo.arrItem)
 		{
 			
 			//없을 경우 추가
@@ -426,7 +426,7 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 					continue;
 
 				_materialCnt++;
-				foreach(stItem item in DataManager.myServerUserInfo.gems)
+				foreach(stItem item in DataManager.myServerUserInfo.arrItem)
 				{
 					if(item.nItemID == materialIndexList[i])
 					{
@@ -451,7 +451,7 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 				
 				
 				
-				DataManager.myServerUserInfo.gems.Add(craftItem);
+				DataManager.myServerUserInfo.arrItem.Add(craftItem);
 				
 				SendMessageUpwards("OnClickGemsRecipeCraft", craftItem);
 			}

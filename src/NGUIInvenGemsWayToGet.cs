@@ -243,7 +243,7 @@ public static void FindWayToGet( int itemIndex, ref List<stWayToGetData> lstWayT
 {
 	// Walks every stage of every episode; the result follows dictionary iteration order, which is
 	// what decides the first three rows.
-	foreach( KeyValuePair<string, Dictionary<KeyValuePair<int,int>, stEpisode>> episodeByType in DataManager.Episodes )
+	foreach( KeyValuePair<string, Dictionary<KeyValuePair<int,int>, stEpisode>> episodeByType in DataManager.dicEpisodeDatas )
 	{
 		foreach( KeyValuePair<KeyValuePair<int,int>, stEpisode> episodeByNum in episodeByType.Value )
 		{

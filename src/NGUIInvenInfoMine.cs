@@ -51,7 +51,7 @@ public void SetInfo( NGUIInvenEquipItemData data )
 {
 	this.equipItemData					=	data;
 	
-	stItem	item			=	data.data;
+	stItem	item			=	data.item;
 	
 	stItemList	itemList;
 	if( !DataManager.GetItemList( item.itemKind, out itemList ) )
@@ -60,9 +60,9 @@ public void SetInfo( NGUIInvenEquipItemData data )
 		return;
 	}
 	
-	data.itemList				=	itemList;
+	data.itemInfo				=	itemList;
 	
-	reinforceExp		=	(int)data.data.exp;
+	reinforceExp		=	(int)data.item.exp;
 
 	this.reinfoceLabel.gameObject.SetActive( true );
 	
@@ -93,7 +93,7 @@ public void SetInfo( NGUIInvenEquipItemData data )
 	int		step				=	0;
 	float	progress			=	0.0f;
 	
-    GetReinforceValue( ItemData.itemList, reinforceExp, out step, out progress );
+    GetReinforceValue( ItemData.itemInfo, reinforceExp, out step, out progress );
 	// Shows the stored plus value, not the computed step; it is only used to decide whether the
 	// label is empty.
 	this.reinfoceLabel.text		=	( step == 0 ) ? string.Empty : "+" + item.nRefine.ToString();
@@ -129,10 +129,10 @@ public void SetCompareInfo( NGUIInvenEquipItemData item )
 	
 	
 	
-	int		att_				=	(int)equipItemData.itemList.att	-	(int)item.itemList.att;
-	int		def_				=	(int)equipItemData.itemList.def	-	(int)item.itemList.def;
-	int		hp_					=	(int)equipItemData.itemList.hp		-	(int)item.itemList.hp;
-	float	rng_				=	equipItemData.itemList.rng			-	item.itemList.rng;
+	int		att_				=	(int)equipItemData.itemInfo.nATT	-	(int)item.itemInfo.nATT;
+	int		def_				=	(int)equipItemData.itemInfo.nDEF	-	(int)item.itemInfo.nDEF;
+	int		hp_					=	(int)equipItemData.itemInfo.nHP		-	(int)item.itemInfo.nHP;
+	float	rng_				=	equipItemData.itemInfo.fAttRange			-	item.itemInfo.fAttRange;
 	
 	
 	const string	upText		=	"[00ff00]▲ ";
@@ -141,10 +141,10 @@ public void SetCompareInfo( NGUIInvenEquipItemData item )
 	
 	// The shown value is the absolute stat of this item; only the colour and arrow come from the
 	// difference.
-	attLabel.text				=	(( att_ > 0 ) ? upText : ((att_ < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemList.att) + "[-]";
-	defLabel.text				=	(( def_ > 0 ) ? upText : ((def_ < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemList.def) + "[-]";
-	hpLabel.text				=	(( hp_  > 0 ) ? upText : ((hp_  < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemList.hp) + "[-]";
-	rngLabel.text				=	(( rng_ > 0 ) ? upText : ((rng_ < 0) ? downText : sameText)) + string.Format( "{0:f1}", Mathf.Abs(equipItemData.itemList.rng).ToString() ) + "[-]";
+	attLabel.text				=	(( att_ > 0 ) ? upText : ((att_ < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemInfo.nATT) + "[-]";
+	defLabel.text				=	(( def_ > 0 ) ? upText : ((def_ < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemInfo.nDEF) + "[-]";
+	hpLabel.text				=	(( hp_  > 0 ) ? upText : ((hp_  < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemInfo.nHP) + "[-]";
+	rngLabel.text				=	(( rng_ > 0 ) ? upText : ((rng_ < 0) ? downText : sameText)) + string.Format( "{0:f1}", Mathf.Abs(equipItemData.itemInfo.fAttRange).ToString() ) + "[-]";
 }
 protected void enabledCompareIcon( bool flag )
 {
@@ -156,8 +156,8 @@ protected void enabledCompareIcon( bool flag )
 public void OnClickClose()
 {
 	// 비교창 지워고
-	if( this.equipItemData != null && equipItemData.inventory != null )
-		this.equipItemData.inventory.SendMessage( "CloseEquipmentInfo", SendMessageOptions.DontRequireReceiver );
+	if( this.equipItemData != null && equipItemData.scene != null )
+		this.equipItemData.scene.SendMessage( "CloseEquipmentInfo", SendMessageOptions.DontRequireReceiver );
 }
 
 public void SetReinfroceMode( bool enable )
@@ -216,7 +216,7 @@ public void SetReinforceExp( float point )
 	addedReinforceExp						+=	(int)point;
 
 	float	progress		=	0.0f;
-	GetReinforceValue( ItemData.itemList, reinforceExp + addedReinforceExp, out reinforceStep, out progress );
+	GetReinforceValue( ItemData.itemInfo, reinforceExp + addedReinforceExp, out reinforceStep, out progress );
 	this.reinfoceLabel.text		=	( reinforceStep == 0 ) ? string.Empty : "+" + reinforceStep.ToString();
 	
 	reinfoceProgress.value		=	progress;
@@ -228,7 +228,7 @@ public void SetReinforceExp( float point )
 public void ApplyReinforce()
 {
 	// reinforceStep is set only by SetReinforceExp, so it stays at its default until that has run.
-	ItemData.data.plus			=	reinforceStep;
-    ItemData.data.exp		            =   reinforceExp + addedReinforceExp;
+	ItemData.item.plus			=	reinforceStep;
+    ItemData.item.exp		            =   reinforceExp + addedReinforceExp;
 }
 }

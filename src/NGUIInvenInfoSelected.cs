@@ -76,7 +76,7 @@ public bool SetInfo( NGUIInvenEquipItemData data )
 
     equipItemData					=	data;
 	
-	stItem	item		=	data.data;
+	stItem	item		=	data.item;
 	
 	stItemList	itemList;
 	if( !DataManager.GetItemList( item.itemKind, out itemList ) )
@@ -85,7 +85,7 @@ public bool SetInfo( NGUIInvenEquipItemData data )
         return false;
 	}
 	
-	reinforceExp				=	(int)data.data.exp;
+	reinforceExp				=	(int)data.item.exp;
 	
 	reinfoceLabel.gameObject.SetActive( true );
 	
@@ -94,13 +94,13 @@ public bool SetInfo( NGUIInvenEquipItemData data )
 	for( int i = 0;i < kMaxStep;++i )
 	{
 		int		multiplier;
-		if( data.itemList.reinforceType == DataManager.ReinforceTypeOwnedSingle )			multiplier	=	1;
-		else if( data.itemList.reinforceType == DataManager.ReinforceTypeOwnedMulti )		multiplier	=	2;
-		else if( data.itemList.reinforceType == DataManager.ReinforceTypeNoneSingle )		multiplier	=	3;
-		else if( data.itemList.reinforceType == DataManager.ReinforceTypeNoneMulti )		multiplier	=	5;
+		if( data.itemInfo.reinforceType == DataManager.ReinforceTypeOwnedSingle )			multiplier	=	1;
+		else if( data.itemInfo.reinforceType == DataManager.ReinforceTypeOwnedMulti )		multiplier	=	2;
+		else if( data.itemInfo.reinforceType == DataManager.ReinforceTypeNoneSingle )		multiplier	=	3;
+		else if( data.itemInfo.reinforceType == DataManager.ReinforceTypeNoneMulti )		multiplier	=	5;
 		else																				multiplier	=	5;
 		
-        stepExp[i] = multiplier * 30 * (i + 1) * data.itemList.minLevel;
+        stepExp[i] = multiplier * 30 * (i + 1) * data.itemInfo.nNeedLevel;
 	}
 
 
@@ -120,7 +120,7 @@ public bool SetInfo( NGUIInvenEquipItemData data )
 	bool	available		=	false;
 	// Equippable when the class is CL_NONE or matches the character, and minLevel is at or below
 	// the character level.
-	if( itemList.nNeedClass == DataManager.GetStringDefine( "CL_NONE" ) || itemList.nNeedClass == (int)characterBasic.characterclass )		// 빈칸이거나 같은 클래스 무기
+	if( itemList.nNeedClass == DataManager.GetStringDefine( "CL_NONE" ) || itemList.nNeedClass == (int)characterBasic.nClass )		// 빈칸이거나 같은 클래스 무기
 	{
 		if( itemList.nNeedLevel <= (int)character.nLevel )	// 장착가능레벨이 되는지
 			available		=	true;
@@ -150,7 +150,7 @@ public bool SetInfo( NGUIInvenEquipItemData data )
 	int		step				=	0;
 	float	progress			=	0.0f;
 	
-	NGUIInvenInfoMine.GetReinforceValue( ItemData.itemList, reinforceExp, out step, out progress );
+	NGUIInvenInfoMine.GetReinforceValue( ItemData.itemInfo, reinforceExp, out step, out progress );
 	this.reinfoceLabel.text		=	( step == 0 ) ? string.Empty : "+" + step.ToString();
 	
 	reinfoceProgress.value		=	progress;
@@ -182,20 +182,20 @@ public void SetCompareInfo( NGUIInvenEquipItemData item )
 	this.compareItemData					=	item;
 	
 	
-	int		att_				=	equipItemData.itemList.att - item.itemList.att;
-	int		def_				=	equipItemData.itemList.def - item.itemList.def;
-	int		hp_					=	equipItemData.itemList.hp  - item.itemList.hp;
-	float	rng_				=	equipItemData.itemList.rng - item.itemList.rng;
+	int		att_				=	equipItemData.itemInfo.nATT - item.itemInfo.nATT;
+	int		def_				=	equipItemData.itemInfo.nDEF - item.itemInfo.nDEF;
+	int		hp_					=	equipItemData.itemInfo.nHP  - item.itemInfo.nHP;
+	float	rng_				=	equipItemData.itemInfo.fAttRange - item.itemInfo.fAttRange;
 	
 	
 	const string	upText		=	"[00ff00]▲ ";
 	const string	downText	=	"[ff0000]▼ ";
 	const string	sameText	=	"[aaaaaa]";
 	
-	attLabel.text				=	(( att_ > 0 ) ? upText : ((att_ < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemList.att) + "[-]";
-	defLabel.text				=	(( def_ > 0 ) ? upText : ((def_ < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemList.def) + "[-]";
-	hpLabel.text				=	(( hp_  > 0 ) ? upText : ((hp_  < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemList.hp) + "[-]";
-	rngLabel.text				=	(( rng_ > 0 ) ? upText : ((rng_ < 0) ? downText : sameText)) + string.Format( "{0:f1}", Mathf.Abs(equipItemData.itemList.rng).ToString() ) + "[-]";
+	attLabel.text				=	(( att_ > 0 ) ? upText : ((att_ < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemInfo.nATT) + "[-]";
+	defLabel.text				=	(( def_ > 0 ) ? upText : ((def_ < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemInfo.nDEF) + "[-]";
+	hpLabel.text				=	(( hp_  > 0 ) ? upText : ((hp_  < 0) ? downText : sameText)) + Mathf.Abs(equipItemData.itemInfo.nHP) + "[-]";
+	rngLabel.text				=	(( rng_ > 0 ) ? upText : ((rng_ < 0) ? downText : sameText)) + string.Format( "{0:f1}", Mathf.Abs(equipItemData.itemInfo.fAttRange).ToString() ) + "[-]";
 }
 protected void enabledCompareIcon( bool flag )
 {
@@ -208,6 +208,6 @@ public void OnClickClose()
 {
 	// 비교창 지워고
 	
-	equipItemData.inventory.SendMessage( "CloseEquipmentInfo", SendMessageOptions.DontRequireReceiver );
+	equipItemData.scene.SendMessage( "CloseEquipmentInfo", SendMessageOptions.DontRequireReceiver );
 }
 }

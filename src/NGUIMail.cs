@@ -751,7 +751,7 @@ public class NGUIMail : MonoBehaviour
 
 							DataManager.Instance.listUserAdjutantEquipItems.Add(oItem);
 							stAdjutantItem stAdjutantInfo_E;
-							if (DataManager.GetAdjutantItem(oItem.equipItemIndex, out stAdjutantInfo_E))
+							if (DataManager.GetAdjutantItem(oItem.id, out stAdjutantInfo_E))
 							{
 								//	Draw Result
 								string rt_strTitle = DataManager.TEXT("Mail");
@@ -1397,7 +1397,7 @@ public class NGUIMail : MonoBehaviour
 			kUserAdjutantInfo.slotActived = false;
 			kUserAdjutantInfo.wasExistEquipItem = false;
 			// A new unit from mail starts at tier 1, inactive, with two empty equipment slots.
-			kUserAdjutantInfo.listAdjutantEquipItem = new stAdjutantEquipItem[2];
+			kUserAdjutantInfo.EquipItem = new stAdjutantEquipItem[2];
 
 			DataManager.Instance.mListUserAdjutantInfo.Add(kUserAdjutantInfo);
 			this.SendMessageUpwards("AdjutantNoticeAlarmCheck");

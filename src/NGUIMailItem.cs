@@ -52,39 +52,39 @@ public class NGUIMailItem : BaseListItem
 		NGUITools.SetActive(this.m_UITexture_Slot.gameObject, true);
 		// Cleared before the kind-specific setup because only some reward types write a name.
 		this.m_UILabel_Name.text = string.Empty;
-		if (a.info.kind == NGUIMail.EMailKind.MAIL)
+		if (a.info.eEMailKind == NGUIMail.EMailKind.MAIL)
 		{
 			this.TYPE_MAIL();
 		}
-		else if (a.info.kind == NGUIMail.EMailKind.RATION)
+		else if (a.info.eEMailKind == NGUIMail.EMailKind.RATION)
 		{
 			this.TYPE_RATION();
 		}
-		else if (a.info.kind == NGUIMail.EMailKind.GOTCHA)
+		else if (a.info.eEMailKind == NGUIMail.EMailKind.GOTCHA)
 		{
 			this.TYPE_GOTCHA();
 		}
-		else if (a.info.kind == NGUIMail.EMailKind.AUCTION)
+		else if (a.info.eEMailKind == NGUIMail.EMailKind.AUCTION)
 		{
 			this.TYPE_AUCTION();
 		}
-		else if (a.info.kind == NGUIMail.EMailKind.FRIENDSHIP)
+		else if (a.info.eEMailKind == NGUIMail.EMailKind.FRIENDSHIP)
 		{
 			this.TYPE_FRIENDSHIP();
 		}
 		// Shop-item rewards get their text from the shop entry's name; if the lookup fails, the
 		// text from the kind-specific setup stays.
-		if (a.info.type == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM)
+		if (a.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM)
 		{
-			if (DataManager.GetShopData(a.info.itemNo, out var shopData))
+			if (DataManager.GetShopData(a.info.itemIndex, out var shopData))
 			{
 				this.m_UILabel_Contents.text = HangulUtil.Replace(DataManager.TEXT("GET_MAIL_BY_ITEM_REWARD"), "$NAME", DataManager.TEXT(shopData.strNameKey));
 			}
 		}
-		else if (a.info.kind != NGUIMail.EMailKind.FRIENDSHIP && a.info.mailType != NGUIMail.EMailType.PROFIT_AUCTION && a.info.mailType != NGUIMail.EMailType.ADJUTANT_AUCTION)
+		else if (a.info.eEMailKind != NGUIMail.EMailKind.FRIENDSHIP && a.info.eEMailType != NGUIMail.EMailType.PROFIT_AUCTION && a.info.eEMailType != NGUIMail.EMailType.ADJUTANT_AUCTION)
 		{
 			string key = string.Empty;
-			int mailTypeIndex = (int)a.info.mailType;
+			int mailTypeIndex = (int)a.info.eEMailType;
 			// Values outside 0..103 fall back to the unknown key; in range, the key is built from
 			// the enum name, e.g. "GET_MAIL_BY_" plus the name of mailType.
 			if (mailTypeIndex < 0 || mailTypeIndex >= 104)
@@ -93,7 +93,7 @@ public class NGUIMailItem : BaseListItem
 			}
 			else
 			{
-				key = "GET_MAIL_BY_" + a.info.mailType.ToString();
+				key = "GET_MAIL_BY_" + a.info.eEMailType.ToString();
 			}
 			this.m_UILabel_Contents.text = DataManager.TEXT(key);
 		}
@@ -106,37 +106,37 @@ public class NGUIMailItem : BaseListItem
 		// Cleared when a face image is set up with its own cached size and scale, so the generic
 		// sizing below does not override it.
 		bool flag = true;
-		if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_GOLD)
+		if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_GOLD)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Gold");
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_RUBY)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_RUBY)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Ruby");
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_CRYSTAL)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_CRYSTAL)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Crystal_Icon");
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_TICKET_0)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_TICKET_0)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Icon_Rice");
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_TICKET_1)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_TICKET_1)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Icon_Scroll");
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_TICKET_2)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_TICKET_2)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Icon_Sword");
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_HONOR_POINT)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_HONOR_POINT)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Honor");
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_ADJUTANT || this.m_data.info.type == NGUIMail.EMailRewardType.BOOK_ADJUTANT)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_ADJUTANT || this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.BOOK_ADJUTANT)
 		{
-			if (DataManager.GetAdjutantData(this.m_data.info.adjutantNo, out var data))
+			if (DataManager.GetAdjutantData(this.m_data.info.adjutantIndex, out var data))
 			{
 				this.m_UILabel_Name.text = DataManager.TEXT(data.name);
 				if (DataManager.GetFaceAlphaData(data.illustration, out var data2))
@@ -157,17 +157,17 @@ public class NGUIMailItem : BaseListItem
 				}
 			}
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_ITEM)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_ITEM)
 		{
-			if (DataManager.GetItemList(this.m_data.info.itemNo, out var itemData))
+			if (DataManager.GetItemList(this.m_data.info.itemIndex, out var itemData))
 			{
 				this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadItemImages(itemData.strIcon);
 				this.m_UILabel_Name.text = DataManager.TEXT(itemData.strItemNameKey);
 			}
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM)
 		{
-			if (DataManager.GetShopData(this.m_data.info.itemNo, out var shopData))
+			if (DataManager.GetShopData(this.m_data.info.itemIndex, out var shopData))
 			{
 				this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadShopImages(shopData.strIcon);
 				this.m_UILabel_Name.text = string.Empty;
@@ -184,11 +184,11 @@ public class NGUIMailItem : BaseListItem
 		{
 			this.m_UITexture_Adjutant.width = this.m_UITexture_Adjutant.mainTexture.width;
 			this.m_UITexture_Adjutant.height = this.m_UITexture_Adjutant.mainTexture.height;
-			if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_ITEM)
+			if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_ITEM)
 			{
 				this.m_UITexture_Adjutant.transform.localScale = new Vector3(0.65f, 0.65f, 1f);
 			}
-			else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM || this.m_data.info.type == NGUIMail.EMailRewardType.BOUGHT_ADJUTANT || this.m_data.info.type == NGUIMail.EMailRewardType.BOOK_ADJUTANT)
+			else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM || this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.BOUGHT_ADJUTANT || this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.BOOK_ADJUTANT)
 			{
 				this.m_UITexture_Adjutant.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
 			}
@@ -199,20 +199,20 @@ public class NGUIMailItem : BaseListItem
 		}
 		// Always written last, so it overrides the empty count set in the fallback branch; the n0
 		// format adds group separators, e.g. 12345 shows as "x 12,345".
-		this.m_UILabel_Count.text = $"x {this.m_data.info.gained:n0}";
+		this.m_UILabel_Count.text = $"x {this.m_data.info.rewardValue:n0}";
 	}
 
 	private void TYPE_RATION()
 	{
-		if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_TICKET_0)
+		if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_TICKET_0)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Icon_Rice");
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_TICKET_1)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_TICKET_1)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Icon_Scroll");
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_TICKET_2)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_TICKET_2)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Icon_Sword");
 		}
@@ -224,33 +224,33 @@ public class NGUIMailItem : BaseListItem
 			this.m_UITexture_Adjutant.height = this.m_UITexture_Adjutant.mainTexture.height;
 			this.m_UITexture_Adjutant.transform.localScale = new Vector3(1f, 1f, 1f);
 		}
-		this.m_UILabel_Count.text = $"x {this.m_data.info.gained:n0}";
+		this.m_UILabel_Count.text = $"x {this.m_data.info.rewardValue:n0}";
 	}
 
 	private void TYPE_FRIENDSHIP()
 	{
-		if (this.m_data.info.mailType != NGUIMail.EMailType.ADJUTANT_BOOK_REWARD)
+		if (this.m_data.info.eEMailType != NGUIMail.EMailType.ADJUTANT_BOOK_REWARD)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Friendship");
 			this.m_UILabel_Name.text = "+";
-			this.m_UILabel_Count.text = $"x {this.m_data.info.gained:n0}";
+			this.m_UILabel_Count.text = $"x {this.m_data.info.rewardValue:n0}";
 			string key = "Friendship_Point_Mail";
-			if (this.m_data.info.mailType == NGUIMail.EMailType.FRIEND_PVP_WIN_REWARD)
+			if (this.m_data.info.eEMailType == NGUIMail.EMailType.FRIEND_PVP_WIN_REWARD)
 			{
 				key = "FriendBattle_Point_Win_Mail";
 			}
-			else if (this.m_data.info.mailType == NGUIMail.EMailType.FRIEND_PVP_LOSE_REWARD)
+			else if (this.m_data.info.eEMailType == NGUIMail.EMailType.FRIEND_PVP_LOSE_REWARD)
 			{
 				key = "FriendBattle_Point_Lose_Mail";
 			}
 			// Format slot {0} is the friend's name and {1} is the amount gained.
-			this.m_UILabel_Contents.text = string.Format(DataManager.TEXT(key), this.m_data.info.friendName, this.m_data.info.gained);
+			this.m_UILabel_Contents.text = string.Format(DataManager.TEXT(key), this.m_data.info.senderName, this.m_data.info.rewardValue);
 		}
 		else
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Friendship");
 			this.m_UILabel_Contents.text = DataManager.TEXT("GET_MAIL_BY_ADJUTANT_BOOK_REWARD");
-			this.m_UILabel_Count.text = $"x {this.m_data.info.gained:n0}";
+			this.m_UILabel_Count.text = $"x {this.m_data.info.rewardValue:n0}";
 		}
 	}
 
@@ -258,9 +258,9 @@ public class NGUIMailItem : BaseListItem
 	{
 		// When the shop lookup fails, the premium shop icon is shown instead, so the row still has
 		// an image.
-		if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM)
+		if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM)
 		{
-			if (DataManager.GetShopData(this.m_data.info.itemNo, out var data))
+			if (DataManager.GetShopData(this.m_data.info.itemIndex, out var data))
 			{
 				this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadShopImages(data.strIcon);
 				this.m_UILabel_Name.text = string.Empty;
@@ -273,7 +273,7 @@ public class NGUIMailItem : BaseListItem
 				this.m_UILabel_Count.text = string.Empty;
 			}
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.BOUGHT_ADJUTANT)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.BOUGHT_ADJUTANT)
 		{
 			this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Adjutant_Premium");
 			this.m_UILabel_Name.text = string.Empty;
@@ -288,7 +288,7 @@ public class NGUIMailItem : BaseListItem
 		{
 			this.m_UITexture_Adjutant.width = this.m_UITexture_Adjutant.mainTexture.width;
 			this.m_UITexture_Adjutant.height = this.m_UITexture_Adjutant.mainTexture.height;
-			if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM || this.m_data.info.type == NGUIMail.EMailRewardType.BOUGHT_ADJUTANT)
+			if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_SHOP_ITEM || this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.BOUGHT_ADJUTANT)
 			{
 				this.m_UITexture_Adjutant.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
 			}
@@ -297,14 +297,14 @@ public class NGUIMailItem : BaseListItem
 
 	private void TYPE_AUCTION()
 	{
-		if (this.m_data.info.type == NGUIMail.EMailRewardType.BOUGHT_ADJUTANT)
+		if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.BOUGHT_ADJUTANT)
 		{
 			this.m_UITexture_Adjutant.mainTexture = MainController.dataMgr.LoadShopImages("Shop_Adjutant_Premium");
 			this.m_UILabel_Name.text = string.Empty;
 			// The premium icon and scale are set first, so they remain if the card or face data
 			// cannot be found.
 			this.m_UITexture_Adjutant.transform.localScale = new Vector3(0.3f, 0.3f, 1f);
-			if (DataManager.GetAdjutantData(this.m_data.info.adjutantNo, out var data))
+			if (DataManager.GetAdjutantData(this.m_data.info.adjutantIndex, out var data))
 			{
 				this.m_UILabel_Name.text = DataManager.TEXT(data.name);
 				if (DataManager.GetFaceAlphaData(data.illustration, out var data2))
@@ -323,7 +323,7 @@ public class NGUIMailItem : BaseListItem
 			}
 			this.m_UILabel_Count.text = string.Empty;
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_RUBY)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_RUBY)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Ruby");
 			if (this.m_UITexture_Adjutant.mainTexture != null)
@@ -332,9 +332,9 @@ public class NGUIMailItem : BaseListItem
 				this.m_UITexture_Adjutant.height = this.m_UITexture_Adjutant.mainTexture.height;
 			}
 			this.m_UITexture_Adjutant.transform.localScale = new Vector3(1f, 1f, 1f);
-			this.m_UILabel_Count.text = $"x {this.m_data.info.gained:n0}";
+			this.m_UILabel_Count.text = $"x {this.m_data.info.rewardValue:n0}";
 		}
-		else if (this.m_data.info.type == NGUIMail.EMailRewardType.REWARD_CRYSTAL)
+		else if (this.m_data.info.eEMailRewardType == NGUIMail.EMailRewardType.REWARD_CRYSTAL)
 		{
 			this.m_UITexture_Adjutant.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Crystal_Icon");
 			if (this.m_UITexture_Adjutant.mainTexture != null)
@@ -343,7 +343,7 @@ public class NGUIMailItem : BaseListItem
 				this.m_UITexture_Adjutant.height = this.m_UITexture_Adjutant.mainTexture.height;
 			}
 			this.m_UITexture_Adjutant.transform.localScale = new Vector3(1f, 1f, 1f);
-			this.m_UILabel_Count.text = $"x {this.m_data.info.gained:n0}";
+			this.m_UILabel_Count.text = $"x {this.m_data.info.rewardValue:n0}";
 		}
 		else
 		{
@@ -353,11 +353,11 @@ public class NGUIMailItem : BaseListItem
 		}
 		// These two mail types are excluded from the generic text in SetInfo, so their text is set
 		// only here. If the card lookup fails, the text is left as it was.
-		if (this.m_data.info.mailType == NGUIMail.EMailType.PROFIT_AUCTION)
+		if (this.m_data.info.eEMailType == NGUIMail.EMailType.PROFIT_AUCTION)
 		{
-			this.m_UILabel_Contents.text = string.Format(DataManager.TEXT("Get {0} rubys from the auction."), this.m_data.info.gained);
+			this.m_UILabel_Contents.text = string.Format(DataManager.TEXT("Get {0} rubys from the auction."), this.m_data.info.rewardValue);
 		}
-		else if (this.m_data.info.mailType == NGUIMail.EMailType.ADJUTANT_AUCTION && DataManager.GetAdjutantData(this.m_data.info.adjutantNo, out var data3))
+		else if (this.m_data.info.eEMailType == NGUIMail.EMailType.ADJUTANT_AUCTION && DataManager.GetAdjutantData(this.m_data.info.adjutantIndex, out var data3))
 		{
 			this.m_UILabel_Contents.text = string.Format(DataManager.TEXT("Get {0} star {1} adjutant from the auction."), data3.grade, DataManager.TEXT(data3.name));
 		}
@@ -379,7 +379,7 @@ public class NGUIMailItem : BaseListItem
 	{
 		// expiredDate is converted to local time before the difference is taken, so it is compared
 		// on the same basis as DataManager.CurrentTime.
-		TimeSpan timeSpan = this.m_data.info.expiredDate.ToLocalTime().Subtract(DataManager.CurrentTime);
+		TimeSpan timeSpan = this.m_data.info.expireDate.ToLocalTime().Subtract(DataManager.CurrentTime);
 		int days = timeSpan.Days;
 		int hours = timeSpan.Hours;
 		int minutes = timeSpan.Minutes;

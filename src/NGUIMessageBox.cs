@@ -65,6 +65,11 @@ public class NGUIMessageBox : MonoBehaviour
 	private UITweener _closeTween;
 	private EventDelegate _closeTweenEvent;
 
+	// A box given a wait time closes by itself once that many milliseconds have passed since the
+	// time was set; 0 waits for a button.
+	private int _nWaitTimeMS = 0;
+	private float _fWaitStart = 0f;
+
 	//-------------------  Unity Function  ------------------
 
 	void Awake()
@@ -83,6 +88,17 @@ public class NGUIMessageBox : MonoBehaviour
 			{
 				_uiPanelMB.depth += 1000;
 			}
+		}
+	}
+	//---------------------------------------------------------
+
+	void Update()
+	{
+		if (_nWaitTimeMS > 0 && _objMessageBox != null && _closeTween == null
+			&& (Time.realtimeSinceStartup - _fWaitStart) * 1000f >= _nWaitTimeMS)
+		{
+			_nWaitTimeMS = 0;
+			Close();
 		}
 	}
 	//---------------------------------------------------------
@@ -408,6 +424,14 @@ public class NGUIMessageBox : MonoBehaviour
 	
 	public string _ButtonYesText 	{ set { lblYes.text = value; } }
 	public string _ButtonNoText 	{ set { lblNo.text = value; } }
+
+	public UILabel label 	{ get { return _lblDesc; } }
+
+	public int waitTimeByMilliseconds
+	{
+		get { return _nWaitTimeMS; }
+		set { _nWaitTimeMS = value; _fWaitStart = Time.realtimeSinceStartup; }
+	}
 
 	internal static bool IsShowMessageBox()
 	{

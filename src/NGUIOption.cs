@@ -147,7 +147,7 @@ public class NGUIOption : MonoBehaviour
         UIButton[] buttons = GetComponentsInChildren<UIButton>();
         foreach (UIButton b in buttons)
         {
-            if (!TKClientConfig.bCouponEnable && b.name == "ButtonCouponInput")
+            if (!TKClientConfig.bShowCoupon && b.name == "ButtonCouponInput")
                 NGUITools.SetActive(b.gameObject, false);
 
             if (!TKClientConfig.bSupportTaiwan && b.name == "ButtonTaiwanWebSite")

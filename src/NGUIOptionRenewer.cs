@@ -318,7 +318,7 @@ public class NGUIOptionRenewer : MonoBehaviour
 		{
 			int index = UnityEngine.Random.Range(0, DataManager.listOptionData.Count - 1);
 			stOptionData optionData = (stOptionData)DataManager.listOptionData[index];
-			string original = stOptionData.GetDescription(optionData.iOptionID[0], optionData.fOptionValue[0], optionData.iOptionID[1], optionData.fOptionValue[1]);
+			string original = stOptionData.GetDescription(optionData.EffectValue[0], optionData.fEffectValue[0], optionData.EffectValue[1], optionData.fEffectValue[1]);
 			string[] array = this.SplitOptionText(original);
 			this.wrap[0].transform.GetChild(i).GetComponent<UILabel>().text = array[0];
 			this.wrap[1].transform.GetChild(i).GetComponent<UILabel>().text = array[1];

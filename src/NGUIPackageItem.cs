@@ -26,7 +26,7 @@ public class NGUIPackageItem : MonoBehaviour
 		this.goodData = _goodData;
 		if (this.nameLabel != null)
 		{
-			this.nameLabel.text = DataManager.TEXT(this.goodData.shopName);
+			this.nameLabel.text = DataManager.TEXT(this.goodData.m_Title);
 			this.nameLabel.maxLineCount = 31;
 			this.nameLabel.AssumeNaturalSize();
 		}

@@ -12,15 +12,15 @@ public class NGUIPromotionListPopup : TKPopup {
 		int lv = DataManager.AccountData.Lv;
 
 		foreach (KeyValuePair<int, stPromotionData> data in DataManager.PromotionDataTable) {
-			Debug.Log("idx : " + data.Value.idx + 
-				" name : " + data.Value.kind + 
-				" need : " + data.Value.need_level + 
+			Debug.Log("idx : " + data.Value.m_Id + 
+				" name : " + data.Value.m_Type + 
+				" need : " + data.Value.m_Level + 
 				" gold : " + data.Value.reward_gold + 
 				" ruby : " + data.Value.reward_ruby);
 
 			GameObject emptyObject = NGUITools.AddChild(mainGrid.gameObject, cellObject);
 			// The row whose idx equals the account level is marked as the current one.
-			emptyObject.GetComponent<NGUIpromotionlistItem>().SetInfo(data.Value, (lv == data.Value.idx && true));
+			emptyObject.GetComponent<NGUIpromotionlistItem>().SetInfo(data.Value, (lv == data.Value.m_Id && true));
 		}
 		
 		// maxIndex is how many rows fit in half the view. For example, a 600-high view with

@@ -33,11 +33,11 @@ public class NGUIPromotionReward : TKPopup
 
 		// The rank-up text names the new rank. The values show the old reward on the left and the
 		// new one on the right.
-		NGUIWidgets.mainTextLabel.text = string.Format(DataManager.TEXT("PromotionUpText"), DataManager.TEXT(afterData.kind));
+		NGUIWidgets.mainTextLabel.text = string.Format(DataManager.TEXT("PromotionUpText"), DataManager.TEXT(afterData.m_Type));
 		
 		SetValue(beforeData.reward_value, afterData.reward_value);
 		
-		NGUIWidgets.innerTitleLabel.text = string.Format(DataManager.TEXT("PromotionUpRewardTitle"), DataManager.TEXT(afterData.kind));
+		NGUIWidgets.innerTitleLabel.text = string.Format(DataManager.TEXT("PromotionUpRewardTitle"), DataManager.TEXT(afterData.m_Type));
 
 		// This refreshes the top bar when it exists, so currency values shown there are redrawn.
 		NGUITopContainer	topContainer = NGUITopContainer.ms_cInstance;
@@ -61,7 +61,7 @@ public class NGUIPromotionReward : TKPopup
 		NGUIWidgets.mainTextLabel.text = string.Format(DataManager.TEXT("PromotionDownText"), 
 		                                               string.Format(DataManager.TEXT("Date"), year, month, day),
 		                                               strName,
-		                                               DataManager.TEXT(beforeData.kind));
+		                                               DataManager.TEXT(beforeData.m_Type));
 		
 		SetValue(beforeData.reward_value, afterData.reward_value);
 

@@ -353,13 +353,13 @@ public class NGUIPvPWaitLoading : UIController
 			
 			if(PVPScene.PvPInfo.myCharacters[i] != null)
 			{
-				stAdjutant[] adju = new stAdjutant[PVPScene.PvPInfo.myCharacters[i].adju.Length];
+				stAdjutant[] adju = new stAdjutant[PVPScene.PvPInfo.myCharacters[i].Adjutant.Length];
 				
 				// The loop length comes from the character's adjutant count; only adjutants that
 				// GetAdjutant finds are added.
 				for(int k = 0; k < adju.Length; k++)
 				{
-					if(DataManager.GetAdjutant(PVPScene.PvPInfo.myCharacters[i].adju[k], out currAdjutant) == true)
+					if(DataManager.GetAdjutant(PVPScene.PvPInfo.myCharacters[i].Adjutant[k], out currAdjutant) == true)
 					{
 						tempAdjArray.Add(currAdjutant);
 					}

@@ -506,7 +506,7 @@ public class NGUIQuestList : MonoBehaviour
 		// three at zero gets rate 0. The rate is not clamped, so holding more than needed gives a
 		// value above 1.
 		if( 0 < quest.TBamout )	//채우기 해야 하는 타입
-			fRate = (float)(kMyQuest.nProgress) / (float)(quest.TBamout);
+			fRate = (float)(kMyQuest.nClearEnemyCount) / (float)(quest.TBamout);
 		else if( 0 < quest.TBctrhad )	//하나 가지고 있어야 하는 타입
 			fRate = (float)(DataManager.GetItemCount(quest.TBiteno)) / (float)(quest.TBctrhad);
 		else if( 0 < quest.TBctyuse )
@@ -528,7 +528,7 @@ public class NGUIQuestList : MonoBehaviour
         int c = fT1.CompareTo(fT2);
 		if (c == 0)
 		{
-			c = t1.myQuest.eStat.CompareTo(t2.myQuest.eStat);
+			c = t1.myQuest.nState.CompareTo(t2.myQuest.nState);
 		}
         
        return c;
@@ -545,7 +545,7 @@ public class NGUIQuestList : MonoBehaviour
 		{
 			stQuest kMyQuest = (stQuest)kDominion.QuestList[i];
 			// A quest with state 0 is left out of the list.
-			if( kMyQuest.eStat == 0 )
+			if( kMyQuest.nState == 0 )
 				continue;
 
 			//퀘스트 정보 읽어옴
@@ -614,7 +614,7 @@ public class NGUIQuestListItem : BaseListItem
 
 		if(originData != null)
 		{
-			if( originData.myQuest.eStat == (int)NGUIDominionQuestInfo.QUEST_STATE.DISPATCH )
+			if( originData.myQuest.nState == (int)NGUIDominionQuestInfo.QUEST_STATE.DISPATCH )
 			{
 				if ( originData.myQuest.IsDisptachComplete() == true )
 				{
@@ -634,7 +634,7 @@ public class NGUIQuestListItem : BaseListItem
 				else
 				{
 					// 완료 시간
-					DateTime kReq_Time = originData.myQuest.dtDispatchDateTime.AddSeconds(30.0);
+					DateTime kReq_Time = originData.myQuest.timeGetQuest.AddSeconds(30.0);
 					// The finish time is the dispatch start plus a fixed 30 seconds, compared
 					// against server time after converting to local time; the same 30 seconds is
 					// added to the denominator below so the bar spans the whole wait.
@@ -771,7 +771,7 @@ public class NGUIQuestListItem : BaseListItem
 		else
 		{
 			//퀘스트 진행도
-			count 		= myQuest.nProgress;
+			count 		= myQuest.nClearEnemyCount;
 			needCount 	= kData.TBamout;
 		}
 
@@ -781,7 +781,7 @@ public class NGUIQuestListItem : BaseListItem
 		if( rate > 1.0f )
 			rate = 1.0f;
 
-		if( myQuest.eStat != (int)NGUIDominionQuestInfo.QUEST_STATE.DISPATCH )						//파견 중이 아니면 진행도를 보여줌
+		if( myQuest.nState != (int)NGUIDominionQuestInfo.QUEST_STATE.DISPATCH )						//파견 중이 아니면 진행도를 보여줌
 		{
 			questProgressbar.value = rate;
 			rewardLabel.text = count.ToString() + "/" + needCount.ToString();
@@ -790,7 +790,7 @@ public class NGUIQuestListItem : BaseListItem
 		// The ACTION state with its goal reached is tested before the general MINE/ACTION branch,
 		// so a finished ACTION quest shows the reward button and never the in-progress and move
 		// buttons.
-		if( myQuest.eStat == (int)NGUIDominionQuestInfo.QUEST_STATE.ACTION && count >= needCount )	//진행 중 경우 시나리오 타입이고, 퀘스트 해결 조건을 만족한 경우, 보상 확인 버튼 추가
+		if( myQuest.nState == (int)NGUIDominionQuestInfo.QUEST_STATE.ACTION && count >= needCount )	//진행 중 경우 시나리오 타입이고, 퀘스트 해결 조건을 만족한 경우, 보상 확인 버튼 추가
 		{
 			inProgressButton.gameObject.SetActive(false);
 			moveButton.gameObject.SetActive(false);
@@ -800,16 +800,16 @@ public class NGUIQuestListItem : BaseListItem
 			getRewardButtonLabel.text = DataManager.TEXT("Get Reward");
 			mimicTexture.gameObject.SetActive(false);
 		}
-		else if( myQuest.eStat == (int)NGUIDominionQuestInfo.QUEST_STATE.MINE		//목록 형태인 경우, 받기/이동
-				|| myQuest.eStat == (int)NGUIDominionQuestInfo.QUEST_STATE.ACTION )	//시나리오 타입인 경우 진행중
+		else if( myQuest.nState == (int)NGUIDominionQuestInfo.QUEST_STATE.MINE		//목록 형태인 경우, 받기/이동
+				|| myQuest.nState == (int)NGUIDominionQuestInfo.QUEST_STATE.ACTION )	//시나리오 타입인 경우 진행중
 		{
 			inProgressButton.gameObject.SetActive(true);
 
 			// The level check compares the level first and, only when the levels are equal, the
 			// percent within that level. Example: with TBsla 10 and TBslaodet 50, level 10 at 40%
 			// is still short, while level 11 passes at any percent.
-			if((int)DataManager.userInfo.userLevel < kData.TBsla
-			|| ((int)DataManager.userInfo.userLevel == kData.TBsla && (int)DataManager.userInfo.userLevelPercent < kData.TBslaodet))
+			if((int)DataManager.userInfo.accountLevel < kData.TBsla
+			|| ((int)DataManager.userInfo.accountLevel == kData.TBsla && (int)DataManager.userInfo.userLevelPercent < kData.TBslaodet))
 			{
 				//레벨 부족
 				inProgressButton.isEnabled = false;
@@ -825,7 +825,7 @@ public class NGUIQuestListItem : BaseListItem
 			getRewardButton.gameObject.SetActive(false);
 			mimicTexture.gameObject.SetActive(false);
 		}
-		else if( myQuest.eStat == (int)NGUIDominionQuestInfo.QUEST_STATE.COMPLETE )					//완료
+		else if( myQuest.nState == (int)NGUIDominionQuestInfo.QUEST_STATE.COMPLETE )					//완료
 		{
 			inProgressButton.gameObject.SetActive(false);
 			moveButton.gameObject.SetActive(false);
@@ -835,7 +835,7 @@ public class NGUIQuestListItem : BaseListItem
 			getRewardButtonLabel.text = DataManager.TEXT("Mission Complete");
 			mimicTexture.gameObject.SetActive(true);
 		}
-		else if( myQuest.eStat == (int)NGUIDominionQuestInfo.QUEST_STATE.DISPATCH )					//파견 중
+		else if( myQuest.nState == (int)NGUIDominionQuestInfo.QUEST_STATE.DISPATCH )					//파견 중
 		{
 			//이건 Update에서 처리 함
 		}

@@ -130,7 +130,7 @@ public class NGUIRank : MonoBehaviour
     /// </summary>
     void RefreshTicket()
     {
-        labelValue02[0].text = string.Format("{0:n0} / {1:n0}", DataManager.m_UserData.ticketCount[1], c_nTicketMax[1]);
+        labelValue02[0].text = string.Format("{0:n0} / {1:n0}", DataManager.m_UserData.tickets[1], c_nTicketMax[1]);
         // Ticket time is shifted to local time and pushed 30 seconds later before being compared
         // with server time.
         DateTime dateTimeTicket = DataManager.m_UserData.ticketTime[1].ToLocalTime();
@@ -141,7 +141,7 @@ public class NGUIRank : MonoBehaviour
         var strTime = string.Format("{0:00}:{1:00}", Mathf.Abs(tsticket.Minutes), Mathf.Abs(tsticket.Seconds));
         // At or above the limit the timer gives way to a red MAX, so the countdown only shows
         // while tickets can still be gained.
-        labelValue02[1].text = (DataManager.m_UserData.ticketCount[1] >= c_nTicketMax[1]) ? "[ff0000]MAX[-]" : "[ffffff]" + strTime + "[-]";        
+        labelValue02[1].text = (DataManager.m_UserData.tickets[1] >= c_nTicketMax[1]) ? "[ff0000]MAX[-]" : "[ffffff]" + strTime + "[-]";        
     }
 
     void Update()
@@ -179,14 +179,14 @@ public class NGUIRank : MonoBehaviour
 			
 			rankData.eMode = this.m_BattleMode;
 
-            rankData.nRanking = serverRankData.nRank;
+            rankData.nRanking = serverRankData.rank;
 		    rankData.strProfileURL = string.Empty;
-		    rankData.strName = serverRankData.strName;
+		    rankData.strName = serverRankData.nickName;
             // Win count is stored in the best-rank field and loot amount in the point field, so
             // the item cell reads them under those names.
-            rankData.nBestRank = serverRankData.nWinCount;
+            rankData.nBestRank = serverRankData.conquestCount;
 
-			rankData.strPoint = serverRankData.nLootAmount;
+			rankData.strPoint = serverRankData.money;
 
 		    // Loot count is always zero here; no profile URL is given either.
 		    rankData.nLootCount = 0;
@@ -239,7 +239,7 @@ public class NGUIRank : MonoBehaviour
                     // Fields absent from an entry keep their current local values.
                     if (obj["count"] != null)
                     {
-                        DataManager.m_UserData.ticketCount[i] = int.Parse(obj["count"]);
+                        DataManager.m_UserData.tickets[i] = int.Parse(obj["count"]);
                     }
                     if (obj["time"] != null)
                     {

@@ -133,10 +133,10 @@ public class NGUIRankMode : MonoBehaviour
             // unlike OnCloseHeroesManager, which empties it.
             for (int i = 0; i < heroSlot.Length; ++i)
             {
-                int nIndex = DataManager.GetCharSlot(DataManager.m_UserData.arTeamSelect[i]);
+                int nIndex = DataManager.GetCharSlot(DataManager.m_UserData.SelectedPlayerCharIds[i]);
                 if (nIndex < 0) continue;
 				
-                stCharacter heroData = (stCharacter)DataManager.m_UserData.arHero[nIndex]; 
+                stCharacter heroData = (stCharacter)DataManager.m_UserData.arrChar[nIndex]; 
 				heroSlot[i].SetInfo(heroData, true);
                 heroSlot[i].EnableState(false);
             }
@@ -359,15 +359,15 @@ public class NGUIRankMode : MonoBehaviour
                 SimpleJSON.JSONNode jsonAccount = query["accountData"];
                 if (jsonAccount != null)
                 {
-                    DataManager.m_VisitUserData.strNickname = (string)jsonAccount["nickname"];
-                    DataManager.m_VisitUserData.nAccountLv = jsonAccount["accountLevel"].AsInt;
+                    DataManager.m_VisitUserData.nickname = (string)jsonAccount["nickname"];
+                    DataManager.m_VisitUserData.accountLevel = jsonAccount["accountLevel"].AsInt;
 
                     if (jsonAccount["profileImgURL"] != null)
                     {
                         string strProfileURL = (string)jsonAccount["profileImgURL"];
                         // A "NONE" or empty profile URL leaves the default value.
                         if (!string.IsNullOrEmpty(strProfileURL) && strProfileURL != "NONE")
-                            DataManager.m_VisitUserData.strProfileURL = strProfileURL;
+                            DataManager.m_VisitUserData.profileImgURL = strProfileURL;
                     }
 
                     SimpleJSON.JSONArray jsonArTeamSelect = (SimpleJSON.JSONArray)jsonAccount["selectedPlayer"];
@@ -377,7 +377,7 @@ public class NGUIRankMode : MonoBehaviour
                         {
                             // Writes by index into arTeamSelect, so the reply must not list more
                             // team entries than that array holds.
-                            DataManager.m_VisitUserData.arTeamSelect[i] = (string)jsonArTeamSelect[i];
+                            DataManager.m_VisitUserData.arrPlayerId[i] = (string)jsonArTeamSelect[i];
                         }
                     }
                 }
@@ -397,7 +397,7 @@ public class NGUIRankMode : MonoBehaviour
                         stCharacter info = new stCharacter();
                         info.ParseSCV(obj);
 
-                        DataManager.m_VisitUserData.arHero.Add(info);
+                        DataManager.m_VisitUserData.myCharArray.Add(info);
                     }
 
                     DataManager.DebugLog("AFTER jsonCharArray.Count : " + jsonCharArray.Count);
@@ -418,7 +418,7 @@ public class NGUIRankMode : MonoBehaviour
                             info = new stAdjutant();
                             info.ParseSCV(obj);
 
-                            DataManager.m_VisitUserData.arAdjutant.Add(info);
+                            DataManager.m_VisitUserData.myAdjutantArray.Add(info);
                         }
                         DataManager.DebugLog("AFTER jsonAdjutantArray.Count : " + jsonAdjutantArray.Count);
                     }
@@ -449,10 +449,10 @@ public class NGUIRankMode : MonoBehaviour
         {
             for (int i = 0; i < heroSlot.Length; ++i)
             {
-                int nIndex = DataManager.GetCharSlot(DataManager.m_UserData.arTeamSelect[i]);
+                int nIndex = DataManager.GetCharSlot(DataManager.m_UserData.SelectedPlayerCharIds[i]);
                 if (0 <= nIndex)
                 {
-                    stCharacter heroData = (stCharacter)DataManager.m_UserData.arHero[nIndex];
+                    stCharacter heroData = (stCharacter)DataManager.m_UserData.arrChar[nIndex];
                     heroSlot[i].SetInfo(heroData, true);
                     heroSlot[i].EnableState(false);
                 }

@@ -250,7 +250,7 @@ public class NGUIReinforce : MonoBehaviour
         currentSelectAdjutantData = curItemData;
         dataCount = dataList.Count;
         CallBack_Adjutant = callback;
-        reinforceAdjutantItemResult.SetReinforceInfo(currentSelectAdjutantData.ࢣ);
+        reinforceAdjutantItemResult.SetReinforceInfo(currentSelectAdjutantData.equipItem);
 
         if (dataCount > 0)
         {
@@ -260,7 +260,7 @@ public class NGUIReinforce : MonoBehaviour
             {
                 GameObject obj = (GameObject)GameObject.Instantiate(equipmentAdjutantItemPrefab.gameObject);
                 dataEquipAdjutantItemList[i] = obj.GetComponent<NGUISelectAdjutantEquipItem>();
-                dataEquipAdjutantItemList[i].SetAdjutantEquipItem(dataList[i].ࢣ, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM, null, null);
+                dataEquipAdjutantItemList[i].SetAdjutantEquipItem(dataList[i].equipItem, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM, null, null);
                 dataEquipAdjutantItemList[i].CheckVisible(false);
                 dataEquipAdjutantItemList[i].transform.parent = cardPlace.transform;
                 // Cards are placed 158 apart (0, 158, 316 and so on), and each is then moved by
@@ -295,7 +295,7 @@ public class NGUIReinforce : MonoBehaviour
         changedItem = changedItemData;
         dataCount = dataList.Count;
         CallBack = callback;
-        reinforceResult.SetReinforceInfo(currentEquipItemData.ࡣ);
+        reinforceResult.SetReinforceInfo(currentEquipItemData.item);
         if (dataCount > 0)
         {
             dataEquipItemList = new NGUIInvenEquipmentItem[dataCount];
@@ -305,12 +305,12 @@ public class NGUIReinforce : MonoBehaviour
                 GameObject obj = (GameObject)GameObject.Instantiate(equipmentItemPrefab.gameObject);
                 dataEquipItemList[i] = obj.GetComponent<NGUIInvenEquipmentItem>();
 
-                dataEquipItemList[i].SetItemData(dataList[i].ࡣ, false);
+                dataEquipItemList[i].SetItemData(dataList[i].item, false);
 
                 dataEquipItemList[i].transform.parent = cardPlace.transform;
                 dataEquipItemList[i].transform.localPosition = new Vector3(i * 158, 0, 0);
-                dataEquipItemList[i].transform.localRotation = dataList[i].ࡢ.transform.localRotation;
-                dataEquipItemList[i].transform.localScale = dataList[i].ࡢ.transform.localScale;
+                dataEquipItemList[i].transform.localRotation = dataList[i].itemObject.transform.localRotation;
+                dataEquipItemList[i].transform.localScale = dataList[i].itemObject.transform.localScale;
                 dataEquipItemList[i].transform.localPosition += cardPositionOffset;
 
                 NGUITools.AddChild(obj, MainController.dataMgr.LoadFXObj(cardEffect));
@@ -418,11 +418,11 @@ public class NGUIReinforce : MonoBehaviour
     {
         if (iCurMode == 0)
         {
-            currentEquipItemData.ࡣ.bwt = changedItem.bwt;
-            currentEquipItemData.ࡣ.ࢱ = changedItem.ࢱ;
-            currentEquipItemData.ࡣ.bwu = changedItem.bwu;
-            currentEquipItemData.ࡣ.ࢷ = changedItem.ࢷ;
-            currentEquipItemData.ࡣ.bwv = changedItem.bwv;
+            currentEquipItemData.item.bwt = changedItem.bwt;
+            currentEquipItemData.item.ࢱ = changedItem.ࢱ;
+            currentEquipItemData.item.bwu = changedItem.bwu;
+            currentEquipItemData.item.ࢷ = changedItem.ࢷ;
+            currentEquipItemData.item.bwv = changedItem.bwv;
 
             if (CallBack != null)
             {

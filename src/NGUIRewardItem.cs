@@ -307,7 +307,7 @@ public class NGUIRewardItem : MonoBehaviour {
 
 
             stAdjutantItem itemData;
-            if (DataManager.GetAdjutantItem(equipItem.itemID, out itemData))
+            if (DataManager.GetAdjutantItem(equipItem.id, out itemData))
             {
                 nameLabel.text = DataManager.TEXT(itemData.name);
             }
@@ -373,7 +373,7 @@ public class NGUIRewardItem : MonoBehaviour {
         if (!DataManager.GetCorpsItem(troopsWeapon.grid.grid_enchant, out data))
             return;
 
-        nameLabel.text = DataManager.TEXT(data.name);
+        nameLabel.text = DataManager.TEXT(data.m_Name);
 
         _reward_troopsWeapon = troopsWeapon;
     }
@@ -386,7 +386,7 @@ public class NGUIRewardItem : MonoBehaviour {
     {
         _reward_type = ERewardType.TROOPSWEAPON;
 
-        goldTexture.mainTexture = MainController.dataMgr.LoadCorpsItemImages(data.type_icon);
+        goldTexture.mainTexture = MainController.dataMgr.LoadCorpsItemImages(data.m_Icon);
 
         NGUITools.SetActive(goldFrameTexture.gameObject, true);
         if (goldTexture.mainTexture != null)
@@ -397,7 +397,7 @@ public class NGUIRewardItem : MonoBehaviour {
 
         string s = string.Format("x {0:n0}", count);
         goldLabel.text = s;
-        nameLabel.text = DataManager.TEXT(data.name);
+        nameLabel.text = DataManager.TEXT(data.m_Name);
         position = nameLabel.transform.localPosition;
         position.y = -35f;
         nameLabel.transform.localPosition = position;

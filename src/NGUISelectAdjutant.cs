@@ -1316,7 +1316,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 					{
 						bool flg_bineffect = false;
 						stAdjutantItem item;
-						if(DataManager.GetAdjutantItem(adjutant.EquipItem[k].uiItemIdx, out item))
+						if(DataManager.GetAdjutantItem(adjutant.EquipItem[k].id, out item))
 						{
 							for( int i = 0; i < item.arrayCode.Length; ++i )
 							{
@@ -1331,13 +1331,13 @@ public class NGUISelectAdjutant : MonoBehaviour
 								}
 							}
 
-							addATT1 += adjutant.EquipItem[k].GetEffect(DataManager.EF_ATT_UP, flg_bineffect);
-							addDEF1 += adjutant.EquipItem[k].GetEffect(DataManager.EF_DEF_UP, flg_bineffect);
+							addATT1 += adjutant.EquipItem[k].GetEffect(DataManager.m_nEF_AP_UP, flg_bineffect);
+							addDEF1 += adjutant.EquipItem[k].GetEffect(DataManager.m_nEF_DP_UP, flg_bineffect);
 							addHP1 += adjutant.EquipItem[k].GetEffect(DataManager.GetStringDefine("EF_HP_UP"), flg_bineffect);
 							// Rate effects are percentages and are scaled by 0.01. The rates from
 							// both items are summed before being applied once.
-							addALLATT1 += adjutant.EquipItem[k].GetEffect(DataManager.EF_ATT_UP_RATE, flg_bineffect) * 0.01f;
-							addALLDEF1 += adjutant.EquipItem[k].GetEffect(DataManager.EF_DEF_UP_RATE, flg_bineffect) * 0.01f;
+							addALLATT1 += adjutant.EquipItem[k].GetEffect(DataManager.m_nEF_AP_UP_RATE, flg_bineffect) * 0.01f;
+							addALLDEF1 += adjutant.EquipItem[k].GetEffect(DataManager.m_nEF_DP_UP_RATE, flg_bineffect) * 0.01f;
 							addALLHP1 += adjutant.EquipItem[k].GetEffect(DataManager.GetStringDefine("EF_HP_UP_RATE"), flg_bineffect) * 0.01f;
 						}
 					}

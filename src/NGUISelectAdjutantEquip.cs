@@ -19,15 +19,15 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
         // COMPARE_FIRST has no branch here and behaves like NONE.
         if ( NGUISelectAdjutantEquip.firstSortType == NGUISelectAdjutantEquip.EFirstSortType.EQUIP_FIRST ) {
             // Equip 된 것이 먼저 오도록.
-            if ( string.IsNullOrEmpty( DataManager.CheckSelectedChar.ࢼ[ 0 ] ) && DataManager.CheckSelectedChar.ࢼ[ 1 ].Equals( _a.ࢢ ) ) {
+            if ( string.IsNullOrEmpty( DataManager.CheckSelectedChar.Adjutant[ 0 ] ) && DataManager.CheckSelectedChar.Adjutant[ 1 ].Equals( _a.ࢢ ) ) {
                 // When the first slot is empty and the second holds _a, the result stays 0 and the
                 // equipped item is not pulled forward.
                 ret = 0; // No need to change.
             }
             else {
-                if ( DataManager.CheckSelectedChar.ࢼ[ 0 ].Equals( _a.ࢢ ) || DataManager.CheckSelectedChar.ࢼ[ 1 ].Equals( _a.ࢢ ) ) ret = -1;
+                if ( DataManager.CheckSelectedChar.Adjutant[ 0 ].Equals( _a.ࢢ ) || DataManager.CheckSelectedChar.Adjutant[ 1 ].Equals( _a.ࢢ ) ) ret = -1;
                 // Checked after _a, so if both are equipped this overrides to 1 and _b goes first.
-                if ( DataManager.CheckSelectedChar.ࢼ[ 0 ].Equals( _b.ࢢ ) || DataManager.CheckSelectedChar.ࢼ[ 1 ].Equals( _b.ࢢ ) ) ret = 1;
+                if ( DataManager.CheckSelectedChar.Adjutant[ 0 ].Equals( _b.ࢢ ) || DataManager.CheckSelectedChar.Adjutant[ 1 ].Equals( _b.ࢢ ) ) ret = 1;
             }
         }
 
@@ -138,16 +138,16 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             stAdjutantEquipItem a = (stAdjutantEquipItem)_a;
             stAdjutantEquipItem b = (stAdjutantEquipItem)_b;
 
-            float a_val = a.GetEffect( DataManager.ckj, false );
-            float b_val = b.GetEffect( DataManager.ckj, false );
+            float a_val = a.GetEffect( DataManager.m_nEF_AP_UP_RATE, false );
+            float b_val = b.GetEffect( DataManager.m_nEF_AP_UP_RATE, false );
 
             stAdjutantItem a_item;
             if ( false == DataManager.GetAdjutantItem( a.ࡎ, out a_item ) ) return 0;
             stAdjutantItem b_item;
             if ( false == DataManager.GetAdjutantItem( b.ࡎ, out b_item ) ) return 0;
 
-            a_val += a_item.GetEffect( DataManager.ckj, false );
-            b_val += b_item.GetEffect( DataManager.ckj, false );
+            a_val += a_item.GetEffect( DataManager.m_nEF_AP_UP_RATE, false );
+            b_val += b_item.GetEffect( DataManager.m_nEF_AP_UP_RATE, false );
 
             int ret = NGUISelectAdjutantEquip.SortFirstStub( this.sign, a, b );
 
@@ -730,7 +730,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
     {
         int chargedCount = 0;
         foreach ( stAdjutantEquipItem equip in DataManager.g_UserData.bze ) {
-            if ( equip.ࢀ.Equals( "NONE" ) ) chargedCount++;
+            if ( equip.state.Equals( "NONE" ) ) chargedCount++;
         }
         chargedCount--;
 

@@ -147,7 +147,7 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 			stAdjutantItem item;
 			// An unknown item id stops here with name, grade and frame left as they were; the worn
 			// marker and upgrade badge are not updated either.
-			if (false == DataManager.GetAdjutantItem(st.nUnique, out item))
+			if (false == DataManager.GetAdjutantItem(st.id, out item))
 			{
 				return;
 			}
@@ -155,19 +155,19 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 			string itemIcon = "ItemPanel_D";
 
 			// Any grade not listed, including D, keeps the ItemPanel_D art.
-			if (item.grade_default == DataManager.GRADE_C)
+			if (item.grade_default == DataManager.m_nRT_C)
 			{
 				itemIcon = "ItemPanel_C";
 			}
-			else if (item.grade_default == DataManager.GRADE_B)
+			else if (item.grade_default == DataManager.m_nRT_B)
 			{
 				itemIcon = "ItemPanel_B";
 			}
-			else if (item.grade_default == DataManager.GRADE_A)
+			else if (item.grade_default == DataManager.m_nRT_A)
 			{
 				itemIcon = "ItemPanel_A";
 			}
-			else if (item.grade_default == DataManager.GRADE_S || item.grade_default == DataManager.GRADE_SS)
+			else if (item.grade_default == DataManager.m_nRT_S || item.grade_default == DataManager.m_nRT_SS)
 			{
 				itemIcon = "ItemPanel_S";
 			}
@@ -175,7 +175,7 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
             string itemFrameIcon = itemIcon + "_Frame";
             // S and SS share the ItemPanel_S panel but use the ItemPanel_G_Frame frame instead of
             // a "_Frame" variant.
-            if (item.grade_default == DataManager.GRADE_S || item.grade_default == DataManager.GRADE_SS)
+            if (item.grade_default == DataManager.m_nRT_S || item.grade_default == DataManager.m_nRT_SS)
             {
                 itemFrameIcon = "ItemPanel_G_Frame";
             }
@@ -202,23 +202,23 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 			name.text = DataManager.TEXT(item.name);
 			// Starts from the D text so an unlisted grade still shows a label.
 			string gradeText = DataManager.TEXT("AdjutantItem_Grade_D");
-			if (item.grade_default == DataManager.GRADE_D)
+			if (item.grade_default == DataManager.m_nRT_D)
 			{
 				gradeText = DataManager.TEXT("AdjutantItem_Grade_D");
 			}
-			else if (item.grade_default == DataManager.GRADE_C)
+			else if (item.grade_default == DataManager.m_nRT_C)
 			{
 				gradeText = DataManager.TEXT("AdjutantItem_Grade_C");
 			}
-			else if (item.grade_default == DataManager.GRADE_B)
+			else if (item.grade_default == DataManager.m_nRT_B)
 			{
 				gradeText = DataManager.TEXT("AdjutantItem_Grade_B");
 			}
-			else if (item.grade_default == DataManager.GRADE_A)
+			else if (item.grade_default == DataManager.m_nRT_A)
 			{
 				gradeText = DataManager.TEXT("AdjutantItem_Grade_A");
 			}
-			else if (item.grade_default == DataManager.GRADE_S || item.grade_default == DataManager.GRADE_SS)
+			else if (item.grade_default == DataManager.m_nRT_S || item.grade_default == DataManager.m_nRT_SS)
 			{
 				gradeText = DataManager.TEXT("AdjutantItem_Grade_S");
 			}
@@ -229,7 +229,7 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 			// Worn check: the gear counts as worn if any helper owned by the user has an equip
 			// with the same instanceID; the scan stops at the first match.
 			isLimit = false;
-			foreach (stAdjutant adj in DataManager.MY_USER_DATA.Adjutants)
+			foreach (stAdjutant adj in DataManager.MY_USER_DATA.m_listAdjutant)
 			{
 				if (adj.EquipItem == null)
 				{
@@ -243,7 +243,7 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 						continue;
 					}
 					
-					if (adj.EquipItem[i].instanceID == st.instanceID)
+					if (adj.EquipItem[i]._id == st._id)
 					{
 						isLimit = true;
 						break;
@@ -257,10 +257,10 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 			NGUITools.SetActive (nguiAdjutantequipTexture.gameObject, isLimit && true);
 
 			// The badge shows only for upgrade levels above zero, e.g. 3 becomes "+3".
-			if (st.upgradeNo > 0) 
+			if (st.RF > 0) 
 			{
 				NGUITools.SetActive(eqipStep.gameObject, true);
-				equipStepLabel.text = string.Format("+{0}", st.upgradeNo);
+				equipStepLabel.text = string.Format("+{0}", st.RF);
 			}
 			else
 			{
@@ -315,16 +315,16 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 		// Rebinding the same non-empty instanceID returns early and skips the full redraw.
 		if (adjutantEquipData != null && adjutantEquipData.adjutantEquip != null && adjutantEquip != null)
 		{
-			if (adjutantEquipData.adjutantEquip.instanceID == adjutantEquip.instanceID &&
-			    !string.IsNullOrEmpty (adjutantEquip.instanceID))
+			if (adjutantEquipData.adjutantEquip.instanceID == adjutantEquip._id &&
+			    !string.IsNullOrEmpty (adjutantEquip._id))
 			{
 				return;
 			}
 		}
 
-		if (adjutantEquipData.strNameOverride != null)
+		if (adjutantEquipData.objectName != null)
 		{
-			base.name = adjutantEquipData.strNameOverride;
+			base.name = adjutantEquipData.objectName;
 		}
 
 		// Back-reference so the data object can reach the row currently showing it.
@@ -459,9 +459,9 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 				if (costNode != null)
 				{
 					if(costNode ["ruby"] != null)
-						DataManager.MY_USER_DATA.nRuby = costNode["ruby"].AsInt;
+						DataManager.MY_USER_DATA.ruby = costNode["ruby"].AsInt;
 					if(costNode ["crystal"] != null)
-						DataManager.MY_USER_DATA.nCrystal = costNode["crystal"].AsInt;
+						DataManager.MY_USER_DATA.crystal = costNode["crystal"].AsInt;
 					
 					// The top bar is refreshed and the parents notified only when costInfo is
 					// present in the reply.

@@ -251,13 +251,13 @@ public class NGUISelectAdjutantItem : BaseListItem
 					if(infoNode ["adjutantSlot"] !=null)
 						DataManager.MY_USER_DATA.nMaxAdjutantSlot = infoNode["adjutantSlot"].AsInt;
 					if(infoNode ["ruby"] !=null)
-						DataManager.MY_USER_DATA.nRuby = infoNode["ruby"].AsInt;
+						DataManager.MY_USER_DATA.ruby = infoNode["ruby"].AsInt;
 					if(infoNode ["realRuby"] !=null)
-						DataManager.MY_USER_DATA.nRealRuby = infoNode["realRuby"].AsInt;
+						DataManager.MY_USER_DATA.realRuby = infoNode["realRuby"].AsInt;
 					if(infoNode ["bonusRuby"] !=null)
-						DataManager.MY_USER_DATA.nBonusRuby = infoNode["bonusRuby"].AsInt;
+						DataManager.MY_USER_DATA.bonusRuby = infoNode["bonusRuby"].AsInt;
 					if(infoNode ["crystal"] !=null)
-						DataManager.MY_USER_DATA.nCrystal = infoNode["crystal"].AsInt;
+						DataManager.MY_USER_DATA.crystal = infoNode["crystal"].AsInt;
 
 					if( NGUITopContainer.ms_cInstance != null )
 						NGUITopContainer.ms_cInstance.Refresh();

@@ -308,9 +308,9 @@ public class NGUIShopItem : BaseListItem
 	{
 		// Resetting first keeps repeated calls from stacking discounts.
 		this.m_data.m_price = this.m_data.m_originalPrice;
-		for (int i = 0; i < DataManager.m_accountData.buffList.Count; i++)
+		for (int i = 0; i < DataManager.m_accountData.arrAccountBuff.Count; i++)
 		{
-			stAccountBuff stAccountBuff = (stAccountBuff)DataManager.m_accountData.buffList[i];
+			stAccountBuff stAccountBuff = (stAccountBuff)DataManager.m_accountData.arrAccountBuff[i];
 			stShopData stShopData;
 			stAccountBuff stAccountBuff2;
 			if (DataManager.GetShopData(this.m_data.m_id, out stShopData) && DataManager.effectList.TryGetValue(stShopData.nBuffKey, out stAccountBuff2) && ((string.Compare(stAccountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_SALE") == 0 && stAccountBuff.strBuffType.Equals(stAccountBuff2.strBuffType)) || (string.Compare(stAccountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0 && stAccountBuff.strBuffType.Equals(stAccountBuff2.strBuffType))) && System.DateTime.Compare(DataManager.dtNow, stAccountBuff.ExpireTime) < 0)

@@ -770,7 +770,7 @@ int nLV5TempState = 0;
 				if(tempAdjutant.EquipItem[nCount] == null)
 					continue;
 				
-				if(string.IsNullOrEmpty(tempAdjutant.EquipItem[nCount].s_nUnique) == false)
+				if(string.IsNullOrEmpty(tempAdjutant.EquipItem[nCount]._id) == false)
 				{
 					bDATA = true;
 				}
@@ -920,7 +920,7 @@ int nLV5TempState = 0;
 									continue;
 								
 								stAdjutantEquipItem DestroyItem = item.EquipItem[nCount];
-								DataManager.RemoveAdjutantEquipItem(DestroyItem.s_nUnique);
+								DataManager.RemoveAdjutantEquipItem(DestroyItem._id);
 							}
 						}
 						

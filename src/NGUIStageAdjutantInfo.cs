@@ -482,11 +482,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			for (int i = 0; i < this.mySelectedAdjutantInfo.QuestList.Count; i++)
 			{
 				stQuest stQuest = (stQuest)this.mySelectedAdjutantInfo.QuestList[i];
-				if (stQuest.m_strCharacter != null)
+				if (stQuest.strAdjutantUID != null)
 				{
-					for (int j = 0; j < stQuest.m_strCharacter.Length; j++)
+					for (int j = 0; j < stQuest.strAdjutantUID.Length; j++)
 					{
-						if (adjutant.strID == stQuest.m_strCharacter[j])
+						if (adjutant.strID == stQuest.strAdjutantUID[j])
 						{
 							this.myQuest = stQuest;
 							break;
@@ -602,7 +602,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					bool bBonus = false;
 					stAdjutantItem stAdjutantItem;
-					if (DataManager.GetAdjutantItem(adjutant.EquipItem[l].m_nID, out stAdjutantItem))
+					if (DataManager.GetAdjutantItem(adjutant.EquipItem[l].id, out stAdjutantItem))
 					{
 						for (int m = 0; m < stAdjutantItem.arrayCode.Length; m++)
 						{
@@ -616,13 +616,13 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 								break;
 							}
 						}
-						num12 += adjutant.EquipItem[l].GetEffect(DataManager.EF_STAT_ADD_ATT, bBonus);
-						num13 += adjutant.EquipItem[l].GetEffect(DataManager.EF_STAT_ADD_DEF, bBonus);
+						num12 += adjutant.EquipItem[l].GetEffect(DataManager.GetStringDefine("EF_STAT_ADD_ATT"), bBonus);
+						num13 += adjutant.EquipItem[l].GetEffect(DataManager.GetStringDefine("EF_STAT_ADD_DEF"), bBonus);
 						num14 += adjutant.EquipItem[l].GetEffect(DataManager.GetStringDefine("EF_HP_UP"), bBonus);
 						// Rate effects come in percent and are turned into fractions here: 15
 						// becomes 0.15.
-						num15 += adjutant.EquipItem[l].GetEffect(DataManager.EF_STAT_RATE_ATT, bBonus) * 0.01f;
-						num16 += adjutant.EquipItem[l].GetEffect(DataManager.EF_STAT_RATE_DEF, bBonus) * 0.01f;
+						num15 += adjutant.EquipItem[l].GetEffect(DataManager.GetStringDefine("EF_STAT_RATE_ATT"), bBonus) * 0.01f;
+						num16 += adjutant.EquipItem[l].GetEffect(DataManager.GetStringDefine("EF_STAT_RATE_DEF"), bBonus) * 0.01f;
 						num17 += adjutant.EquipItem[l].GetEffect(DataManager.GetStringDefine("EF_HP_UP_RATE"), bBonus) * 0.01f;
 					}
 				}
@@ -1565,11 +1565,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	/// </summary>
 	private int CheckDispatchTime()
 	{
-		if (this.mySelectedAdjutantInfo == null || this.myQuest.m_nState <= 0)
+		if (this.mySelectedAdjutantInfo == null || this.myQuest.nState <= 0)
 		{
 			return -1;
 		}
-		DateTime t = this.myQuest.m_DispatchStartTime.ToLocalTime().AddSeconds(30.0);
+		DateTime t = this.myQuest.timeGetQuest.ToLocalTime().AddSeconds(30.0);
 		if (t < DataManager.serverTime)
 		{
 			return 1;
@@ -1584,11 +1584,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	/// </summary>
 	private int CheckReinforceTime()
 	{
-		if (this.mySelectedAdjutantInfo == null || string.IsNullOrEmpty(this.mySchoolSelectedAdjutantInfo.m_strAdjutant) || this.mySchoolSelectedAdjutantInfo.m_strAdjutant == "null")
+		if (this.mySelectedAdjutantInfo == null || string.IsNullOrEmpty(this.mySchoolSelectedAdjutantInfo.uid) || this.mySchoolSelectedAdjutantInfo.uid == "null")
 		{
 			return -1;
 		}
-		DateTime t = this.mySchoolSelectedAdjutantInfo.m_tFinishTime.ToLocalTime().AddSeconds(30.0);
+		DateTime t = this.mySchoolSelectedAdjutantInfo.timeComplete.ToLocalTime().AddSeconds(30.0);
 		if (t < DataManager.serverTime)
 		{
 			return 1;
@@ -1619,7 +1619,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 			nguimessageBox.registerEvent(new EventDelegate(this, "OnClickGotoDominionOK"), null, null, null);
 			nguimessageBox.transform.parent = this.nameCam.transform;
-			nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+			nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 		}
 		else if (this.viewAdjutant.iDispatch == 1)
 		{
@@ -1668,7 +1668,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			string title = DataManager.TEXT("Adjutant Info");
 			this.timeCheckMessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 			this.timeCheckMessageBox.transform.parent = this.nameCam.transform;
-			this.timeCheckMessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+			this.timeCheckMessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 		}
 		else
 		{
@@ -1684,7 +1684,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			string title = DataManager.TEXT("Adjutant Info");
 			this.timeCheckMessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 			this.timeCheckMessageBox.transform.parent = this.nameCam.transform;
-			this.timeCheckMessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+			this.timeCheckMessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 		}
 		else
 		{
@@ -1701,7 +1701,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			this.timeCheckMessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 			this.timeCheckMessageBox.registerEvent(new EventDelegate(this, "OnClickGotoWhitehallOK"), null, null, null);
 			this.timeCheckMessageBox.transform.parent = this.nameCam.transform;
-			this.timeCheckMessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+			this.timeCheckMessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 		}
 	}
 
@@ -1714,7 +1714,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			this.timeCheckMessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 			this.timeCheckMessageBox.registerEvent(new EventDelegate(this, "OnClickGotoSchoolOK"), null, null, null);
 			this.timeCheckMessageBox.transform.parent = this.nameCam.transform;
-			this.timeCheckMessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+			this.timeCheckMessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 		}
 	}
 
@@ -1848,7 +1848,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			}
 		}
 		this.skillNameLabel.text = DataManager.TEXT(stSkillData.strSkillDescKey);
-		this.skillDescLabel.text = DataManager.GetSkillDescString(stSkillData.nID);
+		this.skillDescLabel.text = DataManager.GetSkillDescString(stSkillData.strSkillDescKey);
 		int stateNameHash = Animator.StringToHash("Base Layer." + stSkillData.strAnimation);
 		this.adjutantCtrl.anim[0].Play(stateNameHash);
 	}
@@ -1970,7 +1970,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 	private void OnClickCancelReinforceOK()
 	{
-		if (this.mySelectedAdjutantInfo == null || string.IsNullOrEmpty(this.mySchoolSelectedAdjutantInfo.m_strAdjutant))
+		if (this.mySelectedAdjutantInfo == null || string.IsNullOrEmpty(this.mySchoolSelectedAdjutantInfo.uid))
 		{
 			return;
 		}
@@ -2068,7 +2068,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 		nguimessageBox.registerEvent(new EventDelegate(this, "OnClickHealingOK"), null, null, null);
 		nguimessageBox.transform.parent = this.nameCam.transform;
-		nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+		nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 	}
 
 	/// <summary>
@@ -2082,7 +2082,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			string msg = DataManager.TEXT("Not enough gold.");
 			NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 			nguimessageBox.transform.parent = this.nameCam.transform;
-			nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+			nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 		}
 		else
 		{
@@ -2189,7 +2189,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				}
 				for (int j = 0; j < this.mySelectedAdjutantInfo.AdjutantSchool.Length; j++)
 				{
-					if (this.mySelectedAdjutantInfo.AdjutantSchool[j].m_strAdjutant == this.viewAdjutant.strID)
+					if (this.mySelectedAdjutantInfo.AdjutantSchool[j].uid == this.viewAdjutant.strID)
 					{
 						this.nSchoolSlot = j;
 						this.mySchoolSelectedAdjutantInfo = this.mySelectedAdjutantInfo.AdjutantSchool[j];
@@ -2202,7 +2202,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
 					nguimessageBox.transform.parent = this.nameCam.transform;
-					nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+					nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 					break;
 				}
 			}
@@ -2242,7 +2242,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
 					nguimessageBox.transform.parent = this.nameCam.transform;
-					nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+					nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 					break;
 				}
 			}
@@ -2281,7 +2281,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
 					nguimessageBox.transform.parent = this.nameCam.transform;
-					nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+					nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 					break;
 				}
 			}
@@ -2318,10 +2318,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 					}
 				}
 				// Every adjutant in the cancelled quest goes back to not dispatched.
-				for (int j = 0; j < this.myQuest.m_strCharacter.Length; j++)
+				for (int j = 0; j < this.myQuest.strAdjutantUID.Length; j++)
 				{
 					stAdjutant stAdjutant;
-					if (DataManager.GetAdjutant(this.myQuest.m_strCharacter[j], out stAdjutant))
+					if (DataManager.GetAdjutant(this.myQuest.strAdjutantUID[j], out stAdjutant))
 					{
 						stAdjutant.iDispatch = 0;
 						DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
@@ -2335,7 +2335,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			{
 				NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
 				nguimessageBox.transform.parent = this.nameCam.transform;
-				nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+				nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 				break;
 			}
 			}
@@ -2378,7 +2378,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
 					nguimessageBox.transform.parent = this.nameCam.transform;
-					nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+					nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 					break;
 				}
 			}
@@ -2412,7 +2412,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			{
 				NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
 				nguimessageBox.transform.parent = this.nameCam.transform;
-				nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+				nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 
                     // After a failed request the fusion button is enabled again, since
                     // OnClickFusionOK turned it off.
@@ -2454,7 +2454,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			{
 				NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
 				nguimessageBox.transform.parent = this.nameCam.transform;
-				nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+				nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 
                     if (this.fusionButton != null)
                     {
@@ -2588,7 +2588,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 					continue;
 				}
 				stAdjutantEquipItem stAdjutantEquipItem = stAdjutant.EquipItem[i];
-				DataManager.RemoveAdjutantEquipItem(stAdjutantEquipItem.m_strOID);
+				DataManager.RemoveAdjutantEquipItem(stAdjutantEquipItem._id);
 			}
 		}
 
@@ -2715,7 +2715,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 			nguimessageBox.registerEvent(new EventDelegate(this, "FusionCheckMessage"), null, null, null);
 			nguimessageBox.transform.parent = this.nameCam.transform;
-			nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+			nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 		}
 		else
 		{
@@ -2748,7 +2748,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 		nguimessageBox.registerEvent(new EventDelegate(this, "OnCheckFusionAdjutantEquip"), null, null, null);
 		nguimessageBox.transform.parent = this.nameCam.transform;
-		nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+		nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 	}
 
 	/// <summary>
@@ -2770,7 +2770,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j].m_strOID))
+				if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j]._id))
 				{
 					bHave = true;
 				}
@@ -2783,7 +2783,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			{
 				continue;
 			}
-			if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[i].m_strOID))
+			if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[i]._id))
 			{
 				bHave = true;
 			}
@@ -2838,7 +2838,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false, null);
 		nguimessageBox.registerEvent(new EventDelegate(this, "OnCheckEvolutionAdjutantEquip"), null, null, null);
 		nguimessageBox.transform.parent = this.nameCam.transform;
-		nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+		nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 	}
 
 	private void OnCheckEvolutionAdjutantEquip()
@@ -2857,7 +2857,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j].m_strOID))
+				if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j]._id))
 				{
 					bHave = true;
 				}
@@ -2869,7 +2869,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			{
 				continue;
 			}
-			if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[i].m_strOID))
+			if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[i]._id))
 			{
 				bHave = true;
 			}
@@ -3071,7 +3071,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j].m_strOID))
+				if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j]._id))
 				{
 					bHave = true;
 				}
@@ -3124,7 +3124,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			{
 				NGUIMessageBox nguimessageBox = NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
 				nguimessageBox.transform.parent = this.nameCam.transform;
-				nguimessageBox.m_Transfrom.transform.localPosition = new Vector3(0f, 0f, 0f);
+				nguimessageBox._Object.transform.localPosition = new Vector3(0f, 0f, 0f);
 				break;
 			}
 			}
@@ -3508,7 +3508,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					return 5;
 				}
-				if (stAdjutant.m_pFaceExhausted.ToLocalTime() > DataManager.serverTime)
+				if (stAdjutant.timeInnRest.ToLocalTime() > DataManager.serverTime)
 				{
 					return 6;
 				}
@@ -3580,7 +3580,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(this.staffUILeft[0].EquipItem[i].m_strOID))
+				if (!string.IsNullOrEmpty(this.staffUILeft[0].EquipItem[i]._id))
 				{
 					bHave = true;
 				}
@@ -3594,7 +3594,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[j].m_strOID))
+				if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[j]._id))
 				{
 					bHave = true;
 				}
@@ -3719,7 +3719,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					continue;
 				}
-				if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[i].m_strOID))
+				if (!string.IsNullOrEmpty(this.viewAdjutant.EquipItem[i]._id))
 				{
 					bHave = true;
 				}
@@ -3809,7 +3809,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 							continue;
 						}
 						stAdjutantEquipItem stAdjutantEquipItem = this.viewAdjutant.EquipItem[j];
-						DataManager.RemoveAdjutantEquipItem(stAdjutantEquipItem.m_strOID);
+						DataManager.RemoveAdjutantEquipItem(stAdjutantEquipItem._id);
 					}
 
 					DataManager.RemoveAdjutant(this.viewAdjutant.strID);
@@ -3833,7 +3833,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		DataManager.DebugLog("OnAdjutantEquipItemEquip");
 		this.curAdjutantEquipItem = _equipItem;
 		stAdjutantItem stAdjutantItem;
-		if (!DataManager.GetAdjutantItem(_equipItem.m_nID, out stAdjutantItem))
+		if (!DataManager.GetAdjutantItem(_equipItem.id, out stAdjutantItem))
 		{
 			return;
 		}
@@ -3894,7 +3894,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_EquipAdjutantEquipItem(this.curAdjutantEquipItem.m_strOID, this.viewAdjutant.strID, new DataManager.HttpCallback(this.OnCompletedAdjutantEquip));
+		MainController.dataMgr.SCV_EquipAdjutantEquipItem(this.curAdjutantEquipItem._id, this.viewAdjutant.strID, new DataManager.HttpCallback(this.OnCompletedAdjutantEquip));
 	}
 
 	private void OnAdjutantEquipItemRelease(stAdjutantEquipItem _equipItem)
@@ -3902,7 +3902,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		DataManager.DebugLog("OnAdjutantEquipItemRelease");
 		this.curAdjutantEquipItem = _equipItem;
 		stAdjutantItem stAdjutantItem;
-		if (!DataManager.GetAdjutantItem(_equipItem.m_nID, out stAdjutantItem))
+		if (!DataManager.GetAdjutantItem(_equipItem.id, out stAdjutantItem))
 		{
 			return;
 		}
@@ -3968,7 +3968,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			return;
 		}
 		stAdjutantItem stAdjutantItem;
-		if (!DataManager.GetAdjutantItem(this.curAdjutantEquipItem.m_nID, out stAdjutantItem))
+		if (!DataManager.GetAdjutantItem(this.curAdjutantEquipItem.id, out stAdjutantItem))
 		{
 			return;
 		}
@@ -4010,7 +4010,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				stAdjutantEquipItem equipItem = this.adjutantItemSlot[num2].GetEquipItem();
 				if (equipItem != null)
 				{
-					DataManager.RemoveAdjutantEquipItem(equipItem.m_strOID);
+					DataManager.RemoveAdjutantEquipItem(equipItem._id);
 				}
 				this.adjutantItemSlot[num2].Init(this.curAdjutantEquipItem, num2);
 				if (this.selectAdjutantItem != null)
@@ -4025,7 +4025,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				stAdjutantData adjutantData;
 				if (DataManager.GetAdjutantData(this.viewAdjutant.strDefaultKey, out adjutantData))
 				{
-					DataManager.SetAdjutantEquipItemState(this.curAdjutantEquipItem.m_strOID, adjutantData.name);
+					DataManager.SetAdjutantEquipItemState(this.curAdjutantEquipItem._id, adjutantData.name);
 				}
 				break;
 			}
@@ -4085,7 +4085,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					NGUITools.SetActive(this.selectAdjutantItem.gameObject, false);
 				}
-				DataManager.SetAdjutantEquipItemState(this.curAdjutantEquipItem.m_strOID, "NONE");
+				DataManager.SetAdjutantEquipItemState(this.curAdjutantEquipItem._id, "NONE");
 				this.InitAdjutant();
 				this.OnRefreshAdjutantEquipItemWithStat();
 				break;
@@ -4134,7 +4134,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 				{
 					bool bBonus = false;
 					stAdjutantItem stAdjutantItem;
-					if (DataManager.GetAdjutantItem(this.viewAdjutant.EquipItem[i].m_nID, out stAdjutantItem))
+					if (DataManager.GetAdjutantItem(this.viewAdjutant.EquipItem[i].id, out stAdjutantItem))
 					{
 						for (int j = 0; j < stAdjutantItem.arrayCode.Length; j++)
 						{
@@ -4148,11 +4148,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 								break;
 							}
 						}
-						num11 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.EF_STAT_ADD_ATT, bBonus);
-						num12 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.EF_STAT_ADD_DEF, bBonus);
+						num11 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.GetStringDefine("EF_STAT_ADD_ATT"), bBonus);
+						num12 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.GetStringDefine("EF_STAT_ADD_DEF"), bBonus);
 						num13 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.GetStringDefine("EF_HP_UP"), bBonus);
-						num14 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.EF_STAT_RATE_ATT, bBonus) * 0.01f;
-						num15 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.EF_STAT_RATE_DEF, bBonus) * 0.01f;
+						num14 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.GetStringDefine("EF_STAT_RATE_ATT"), bBonus) * 0.01f;
+						num15 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.GetStringDefine("EF_STAT_RATE_DEF"), bBonus) * 0.01f;
 						num16 += this.viewAdjutant.EquipItem[i].GetEffect(DataManager.GetStringDefine("EF_HP_UP_RATE"), bBonus) * 0.01f;
 					}
 				}
@@ -4262,7 +4262,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 					{
 						continue;
 					}
-					if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j].m_strOID))
+					if (!string.IsNullOrEmpty(stAdjutant.EquipItem[j]._id))
 					{
 						string title2 = DataManager.TEXT("Equipment destroyed");
 						string msg2 = DataManager.TEXT("All equipment is equipped with extinction. Do you want to continue?");

@@ -67,7 +67,7 @@ public class NGUIStageInfoRewardItem : BaseListItem
 			m_equipAdjutantItem = obj.GetComponent<NGUISelectAdjutantEquipItem>();
 			
 			stAdjutantEquipItem itemData = new stAdjutantEquipItem();
-			itemData.equipItemId_ = m_rewardData.itemId_;
+			itemData.id = m_rewardData.itemId_;
 			
 			// Init runs before SetAdjutantEquipItem so the item is ready to take data.
 			m_equipAdjutantItem.Init();

@@ -84,7 +84,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// 개척지 부관 선물.
-		if (currentAdjutantInfo.mnLV > 0 && DataManager.Instance.HomeData != null && DataManager.Instance.HomeData.deployment != null)
+		if (currentAdjutantInfo.iLv > 0 && DataManager.Instance.HomeData != null && DataManager.Instance.HomeData.deployment != null)
 		{
 			bool bFind = false;
 			for (int i = 0; i < DataManager.Instance.HomeData.deployment.Length; i++)

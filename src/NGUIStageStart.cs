@@ -266,13 +266,13 @@ public class NGUIStageStart : MonoBehaviour
 			}
 
 			// With no adjutants owned, each slot only shows a label and no card.
-			if(DataManager.MyPlayInfo.myAdjutant.Count <= 0)
+			if(DataManager.MyPlayInfo.m_listAdjutant.Count <= 0)
 			{
 				adjutantSelectLabel[i].text = DataManager.TEXT("No Adjutant");
 				
 				continue;
 			}
-			if(string.IsNullOrEmpty(DataManager.Character.rgAdjutantKey[i]))
+			if(string.IsNullOrEmpty(DataManager.Character.Adjutant[i]))
 			{
 				adjutantSelectLabel[i].text = DataManager.TEXT(i == 0 ? "Select Staff" : "Select General");
 				continue;
@@ -280,7 +280,7 @@ public class NGUIStageStart : MonoBehaviour
 			stAdjutant				stCurrAdjutant;
 			// A failed lookup returns from SetInfo entirely. The labels, render texture, model,
 			// equipment, buff UI and auto button below are then not refreshed for this call.
-			if(DataManager.GetAdjutant(DataManager.Character.rgAdjutantKey[i], out stCurrAdjutant) == false)
+			if(DataManager.GetAdjutant(DataManager.Character.Adjutant[i], out stCurrAdjutant) == false)
 			{
 				DataManager.DebugLog("[StageInfoScene.cs] Adjutant not found.");
 				return;
@@ -325,7 +325,7 @@ public class NGUIStageStart : MonoBehaviour
 				stCharacter stChar = DataManager.Character;
 				if(stChar != null)
 				{
-					attBuffPercent = stChar.GetEffect(DataManager.EF_AP_UP_RATE);
+					attBuffPercent = stChar.GetEffect(DataManager.m_nEF_AP_UP_RATE);
 					rateFactor = (attBuffPercent + stChar.GetStatPercent((int)stCurrAdjutantData.nBaseStat)) / 100f;
 				}
 				int nATTTempValue = Mathf.FloorToInt(stCurrAdjutant.GetAddCharATT() * rateFactor);
@@ -342,7 +342,7 @@ public class NGUIStageStart : MonoBehaviour
 
 		for(int i = 0; i < 2; ++i)
 		{
-			if(string.IsNullOrEmpty(DataManager.Character.rgAdjutantKey[i]) == false)
+			if(string.IsNullOrEmpty(DataManager.Character.Adjutant[i]) == false)
 			{
 				changeAdjutantLabel[i].text = DataManager.TEXT(i == 0 ? "Change Staff" : "Change General");
 			}
@@ -789,7 +789,7 @@ public class NGUIStageStart : MonoBehaviour
 
 			// The compare key must be set before SetChangeIndex, which is why ClearCompareAdjutant
 			// runs first.
-			NGUIStageAdjutantInfo.CompareAdjutantKey = DataManager.Character.rgAdjutantKey[changeAdjutantIndex];
+			NGUIStageAdjutantInfo.CompareAdjutantKey = DataManager.Character.Adjutant[changeAdjutantIndex];
 			mSelectAdjutant.SetChangeIndex(changeAdjutantIndex);
 			mSelectAdjutant.SetDepth(24);
 		}
@@ -847,11 +847,11 @@ public class NGUIStageStart : MonoBehaviour
 	public void GameStartCheck()
 	{
 		lackRateMessageStaffs_.Clear();
-		for(int i = 0; i < DataManager.Character.rgAdjutantKey.Length; ++i)
+		for(int i = 0; i < DataManager.Character.Adjutant.Length; ++i)
 		{
 
 			stAdjutant eAdjutant;
-			if(DataManager.GetAdjutant(DataManager.Character.rgAdjutantKey[i], out eAdjutant) == false)
+			if(DataManager.GetAdjutant(DataManager.Character.Adjutant[i], out eAdjutant) == false)
 			{
 				continue;
 			}
@@ -866,8 +866,8 @@ public class NGUIStageStart : MonoBehaviour
 			string msgTitle = DataManager.TEXT("Stage Info");
 			string msgText = DataManager.TEXT("The adjutant was wounded.");
 			   NGUIMessageBox    msgBox = NGUIMessageBox.CreateMessageBox(msgTitle, msgText, NGUIMessageBox.EMessageBoxType.eMBT_YESNO);
-			msgBox.button1Text = DataManager.TEXT("Healing");
-			msgBox.button2Text = DataManager.TEXT("Close");
+			msgBox._ButtonYesText = DataManager.TEXT("Healing");
+			msgBox._ButtonNoText = DataManager.TEXT("Close");
 			msgBox.registerEvent(new EventDelegate(OnClickHealingOnStart));
 			// During auto-play the tracking type is set to 1 instead of stopping, unlike the other
 			// failures.
@@ -900,7 +900,7 @@ public class NGUIStageStart : MonoBehaviour
 
 		selectGoldSum = mBuffSelectUI.GetSelectGoldSum();
 
-		if(selectGoldSum > DataManager.MyPlayInfo.nGold)
+		if(selectGoldSum > DataManager.MyPlayInfo.gold)
 		{
 			string title = DataManager.TEXT("gold_Lack_title");
 			string content = DataManager.TEXT("gold_Lack_text");
@@ -912,7 +912,7 @@ public class NGUIStageStart : MonoBehaviour
 
 		// Once the owned adjutant count reaches the slot count, a warning is shown. Answering yes
 		// still starts the battle.
-		if(DataManager.MyPlayInfo.rgHavingSlot <= DataManager.MyPlayInfo.myAdjutant.Count)
+		if(DataManager.MyPlayInfo.rgHavingSlot <= DataManager.MyPlayInfo.m_listAdjutant.Count)
 		{
 			string title = DataManager.TEXT("Notice_title");
 			string content = DataManager.TEXT("AdjutantSlot_Limit");
@@ -994,7 +994,7 @@ public class NGUIStageStart : MonoBehaviour
 					if(jsonInfo["minusMoney"] != null)
 					{
 						money = jsonInfo["minusMoney"].AsInt;
-						DataManager.MyPlayInfo.nGold -= money;
+						DataManager.MyPlayInfo.gold -= money;
 						
 						if(NGUITopContainer.ms_cInstance != null)
 						{
@@ -1005,7 +1005,7 @@ public class NGUIStageStart : MonoBehaviour
 					if(string.IsNullOrEmpty(curHealingAdjutant.strID) == false)
 					{
 						curHealingAdjutant.nWoundTime = 0;
-						curHealingAdjutant.dateWoundSetTime = DateTime.MinValue;
+						curHealingAdjutant.timeEnable = DateTime.MinValue;
 						
 						DataManager.SetAdjutant(curHealingAdjutant.strID, curHealingAdjutant);
 					}

@@ -60,9 +60,9 @@ public class NGUITeamBuffInfo : MonoBehaviour
 
             foreach( stTeamBuff info in DataManager.dicTeamBuff.Values )
             {
-                for( int i = 0; i < info.arBuffDeck.Length; i++ )
+                for( int i = 0; i < info.m_MemberName.Length; i++ )
                 {
-                    if( info.arBuffDeck[ i ] == adjData.buffKey )
+                    if( info.m_MemberName[ i ] == adjData.buffKey )
                     {
                         list.Add( (object)info );
                         break;

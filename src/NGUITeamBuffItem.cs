@@ -36,19 +36,19 @@ public class NGUITeamBuffItem : BaseListItem
     public void Init( stTeamBuff info )
     {
         // A row reused for the same buff key skips the rebuild.
-        if( m_info.key == info.key ){ return; }
+        if( m_info.m_Id == info.m_Id ){ return; }
 
         m_info = info;
 
-        lbTitle.text = DataManager.TEXT( info.nameKey );
+        lbTitle.text = DataManager.TEXT( info.m_Desc );
 
         // arBuffDeck and arBuffValue must not be longer than the five slots and labels, or
         // indexing goes out of range.
-        for( int i = 0; i < info.arBuffDeck.Length; i++ )
+        for( int i = 0; i < info.m_MemberName.Length; i++ )
         {
-            if( !string.IsNullOrEmpty( info.arBuffDeck[ i ] ) && info.arBuffDeck[ i ] != "NONE" )
+            if( !string.IsNullOrEmpty( info.m_MemberName[ i ] ) && info.m_MemberName[ i ] != "NONE" )
             {
-                List<stAdjutantData> buff = DataManager.GetAdjutantByNameKey( info.arBuffDeck[ i ] );
+                List<stAdjutantData> buff = DataManager.GetAdjutantByNameKey( info.m_MemberName[ i ] );
                 // When no character matches the name, the slot is left showing whatever it held
                 // before.
                 if( buff.Count > 0 )
@@ -70,9 +70,9 @@ public class NGUITeamBuffItem : BaseListItem
             }
         }
 
-        for( int i = 0; i < info.arBuffValue.Length; i++ )
+        for( int i = 0; i < info.m_BuffValue.Length; i++ )
         {
-            if( info.arBuffValue[ i ] == "NONE" || string.IsNullOrEmpty( info.arBuffValue[ i ] ) )
+            if( info.m_BuffType[ i ] == "NONE" || string.IsNullOrEmpty( info.m_BuffType[ i ] ) )
             {
                 NGUITools.SetActive( buffDes[ i ].gameObject, false );
             }
@@ -83,9 +83,9 @@ public class NGUITeamBuffItem : BaseListItem
                 string mark = " ";
                 // Negative values already carry their own minus sign, so only non-negative values
                 // get " + ".
-                if( info.intValue[ i ] >= 0 ) mark = " + ";
+                if( info.m_BuffValue[ i ] >= 0 ) mark = " + ";
 
-                buffDes[ i ].text = DataManager.TEXT( info.arBuffValue[ i ] ) + mark + info.intValue[ i ] + "%";
+                buffDes[ i ].text = DataManager.TEXT( info.m_BuffType[ i ] ) + mark + info.m_BuffValue[ i ] + "%";
             }
         }
 

@@ -275,36 +275,36 @@ public class NGUITopContainer : MonoBehaviour
         // shows while no refresh is requested, or the reverse.
         int nMaxRiceCount = (m_nMaximumCount[0] + nDecreaseMinute);
 
-		if (DataManager.ClientUserData.Ticket  != null && DataManager.ClientUserData.Ticket[0] < nMaxRiceCount)
+		if (DataManager.ClientUserData.tickets  != null && DataManager.ClientUserData.tickets[0] < nMaxRiceCount)
         {
 			// A 30-second margin past the charge time lets the server's own recharge land before
 			// the client asks; the displayed countdown uses the same margin.
-			DateTime ticketChargeTime = DataManager.ClientUserData.TicketChargeTime[0].AddSeconds(30);
+			DateTime ticketChargeTime = DataManager.ClientUserData.ticketTime[0].AddSeconds(30);
             if (ticketChargeTime.ToLocalTime() < DataManager.serverTime && !m_isCallTicketProcess)
 			{
                 // The charge time is pushed forward locally before the request, so the next frame
                 // does not fire again if the response is slow.
-                DataManager.ClientUserData.TicketChargeTime[0] = DataManager.ClientUserData.TicketChargeTime[0].AddSeconds(m_nChargeMinute[0]);
+                DataManager.ClientUserData.ticketTime[0] = DataManager.ClientUserData.ticketTime[0].AddSeconds(m_nChargeMinute[0]);
                 OnProcessUpdateTicket();
             }
         }
 
-        if (DataManager.ClientUserData.Ticket != null && DataManager.ClientUserData.Ticket[1] < m_nMaximumCount[1])
+        if (DataManager.ClientUserData.tickets != null && DataManager.ClientUserData.tickets[1] < m_nMaximumCount[1])
         {
-			DateTime ticketChargeTime = DataManager.ClientUserData.TicketChargeTime[1].AddSeconds(30);
+			DateTime ticketChargeTime = DataManager.ClientUserData.ticketTime[1].AddSeconds(30);
             if (ticketChargeTime.ToLocalTime() < DataManager.serverTime && !m_isCallTicketProcess)
             {
-                DataManager.ClientUserData.TicketChargeTime[1] = DataManager.ClientUserData.TicketChargeTime[1].AddSeconds(m_nChargeMinute[1]);
+                DataManager.ClientUserData.ticketTime[1] = DataManager.ClientUserData.ticketTime[1].AddSeconds(m_nChargeMinute[1]);
                 OnProcessUpdateTicket();
             }
         }
 
-        if (DataManager.ClientUserData.Ticket != null && DataManager.ClientUserData.Ticket[2] < m_nMaximumCount[2])
+        if (DataManager.ClientUserData.tickets != null && DataManager.ClientUserData.tickets[2] < m_nMaximumCount[2])
         {
-			DateTime ticketChargeTime = DataManager.ClientUserData.TicketChargeTime[2].AddSeconds(30);
+			DateTime ticketChargeTime = DataManager.ClientUserData.ticketTime[2].AddSeconds(30);
             if (ticketChargeTime.ToLocalTime() < DataManager.serverTime && !m_isCallTicketProcess)
             {
-                DataManager.ClientUserData.TicketChargeTime[2] = DataManager.ClientUserData.TicketChargeTime[2].AddSeconds(m_nChargeMinute[2]);
+                DataManager.ClientUserData.ticketTime[2] = DataManager.ClientUserData.ticketTime[2].AddSeconds(m_nChargeMinute[2]);
                 OnProcessUpdateTicket();
             }
         }
@@ -367,22 +367,22 @@ public class NGUITopContainer : MonoBehaviour
                     {
 						SimpleJSON.JSONNode cJSON = cJSONArr[i];
                         if (cJSON["count"] != null)
-                            DataManager.ClientUserData.Ticket[i] = int.Parse((string)cJSON["count"]);
+                            DataManager.ClientUserData.tickets[i] = int.Parse((string)cJSON["count"]);
                         if (cJSON["time"] != null)
                         {
-                            DataManager.ClientUserData.TicketChargeTime[i] = DateTime.Parse((string)cJSON["time"]);
+                            DataManager.ClientUserData.ticketTime[i] = DateTime.Parse((string)cJSON["time"]);
                             // A charge time the server returns that is already past would
                             // retrigger the request every frame; it is moved ahead by the
                             // configured minutes, or 10 when the table has no entry for this
                             // index.
-                            if (DataManager.ClientUserData.TicketChargeTime[i] <= DataManager.serverTime)
+                            if (DataManager.ClientUserData.ticketTime[i] <= DataManager.serverTime)
                             {
-                                DataManager.DebugLog("<color=lime>Ticket charge failed. tikcetTime = [" + i + "]" + DataManager.ClientUserData.TicketChargeTime[i].ToLocalTime() + ", serverTime = " + DataManager.serverTime.ToLocalTime() + "</color>");
+                                DataManager.DebugLog("<color=lime>Ticket charge failed. tikcetTime = [" + i + "]" + DataManager.ClientUserData.ticketTime[i].ToLocalTime() + ", serverTime = " + DataManager.serverTime.ToLocalTime() + "</color>");
 								List<int> ticketCharge = DataManager.GetETC<int>("Account", "TicketCharge");
 								if(i < ticketCharge.Count){
-									DataManager.ClientUserData.TicketChargeTime[i] = DataManager.serverTime.AddMinutes(ticketCharge[i]);
+									DataManager.ClientUserData.ticketTime[i] = DataManager.serverTime.AddMinutes(ticketCharge[i]);
 								}else{
-									DataManager.ClientUserData.TicketChargeTime[i] = DataManager.serverTime.AddMinutes(10);
+									DataManager.ClientUserData.ticketTime[i] = DataManager.serverTime.AddMinutes(10);
 								}
                             }
                         }
@@ -415,7 +415,7 @@ public class NGUITopContainer : MonoBehaviour
     /// </summary>
     public void RefreshCoin(int nValue = -1)
     {
-        if (DataManager.ClientUserData.Ticket == null)
+        if (DataManager.ClientUserData.tickets == null)
             return;
 
         int nDecreaseMinute = 0;
@@ -429,13 +429,13 @@ public class NGUITopContainer : MonoBehaviour
         }
 
         int nMaxRiceCount = (m_nMaximumCount[0] + nDecreaseMinute);
-        int nTicketValue = (nValue < 0) ? DataManager.ClientUserData.Ticket[0] : nValue;
+        int nTicketValue = (nValue < 0) ? DataManager.ClientUserData.tickets[0] : nValue;
 
         // 수
         nguiWidget.riceCountLabel.text = nTicketValue + "/" + nMaxRiceCount;
 
         // 시간
-		DateTime localTicketChargeTime = DataManager.ClientUserData.TicketChargeTime[0].ToLocalTime();
+		DateTime localTicketChargeTime = DataManager.ClientUserData.ticketTime[0].ToLocalTime();
 		localTicketChargeTime = localTicketChargeTime.AddSeconds(30);
         TimeSpan travelTime = DataManager.serverTime.Subtract(localTicketChargeTime);
         // Only the minutes and seconds parts are shown, so a wait of an hour or more wraps; for
@@ -449,16 +449,16 @@ public class NGUITopContainer : MonoBehaviour
 
     public void RefreshSword(int nValue = -1)
     {
-        if (DataManager.ClientUserData.Ticket == null)
+        if (DataManager.ClientUserData.tickets == null)
             return;
 
-        int nTicketValue = (nValue < 0) ? DataManager.ClientUserData.Ticket[2] : nValue;
+        int nTicketValue = (nValue < 0) ? DataManager.ClientUserData.tickets[2] : nValue;
 
         // 수
         nguiWidget.swordCountLabel.text = nTicketValue + "/" + m_nMaximumCount[2];
 
         // 시간
-		DateTime localTicketChargeTime = DataManager.ClientUserData.TicketChargeTime[2].ToLocalTime();
+		DateTime localTicketChargeTime = DataManager.ClientUserData.ticketTime[2].ToLocalTime();
 		localTicketChargeTime = localTicketChargeTime.AddSeconds(30);
         TimeSpan travelTime = DataManager.serverTime.Subtract(localTicketChargeTime);
         string strTime = string.Format("{0:00}:{1:00}", Mathf.Abs(travelTime.Minutes), Mathf.Abs(travelTime.Seconds));
@@ -469,16 +469,16 @@ public class NGUITopContainer : MonoBehaviour
 
     public void RefreshScroll(int nValue = -1)
     {
-        if (DataManager.ClientUserData.Ticket == null)
+        if (DataManager.ClientUserData.tickets == null)
             return;
 
-        int nTicketValue = (nValue < 0) ? DataManager.ClientUserData.Ticket[1] : nValue;
+        int nTicketValue = (nValue < 0) ? DataManager.ClientUserData.tickets[1] : nValue;
 
         // 수
         nguiWidget.scrollCountLabel.text = nTicketValue + "/" + m_nMaximumCount[1];
 
         // 시간
-		DateTime localTicketChargeTime = DataManager.ClientUserData.TicketChargeTime[1].ToLocalTime();
+		DateTime localTicketChargeTime = DataManager.ClientUserData.ticketTime[1].ToLocalTime();
 		localTicketChargeTime = localTicketChargeTime.AddSeconds(30);
         TimeSpan travelTime = DataManager.serverTime.Subtract(localTicketChargeTime);
         // The scroll timer also shows hours, but TimeSpan.Hours drops whole days.
@@ -491,7 +491,7 @@ public class NGUITopContainer : MonoBehaviour
     public void RefreshRuby(int nValue = -1)
     {
         if (nValue < 0)
-            nguiWidget.rubyLabel.text = string.Format("{0:n0}", DataManager.ClientUserData.Ruby);
+            nguiWidget.rubyLabel.text = string.Format("{0:n0}", DataManager.ClientUserData.ruby);
         else
             nguiWidget.rubyLabel.text = string.Format("{0:n0}", nValue);
     }
@@ -499,7 +499,7 @@ public class NGUITopContainer : MonoBehaviour
     public void RefreshCrystal(int nValue = -1)
     {
         if (nValue < 0)
-            nguiWidget.crystalLabel.text = string.Format("{0:n0}", DataManager.ClientUserData.Crystal);
+            nguiWidget.crystalLabel.text = string.Format("{0:n0}", DataManager.ClientUserData.crystal);
         else
             nguiWidget.crystalLabel.text = string.Format("{0:n0}", nValue);
     }
@@ -507,7 +507,7 @@ public class NGUITopContainer : MonoBehaviour
 	public void RefreshGold(int nValue = -1)
 	{
 		if (nValue < 0)
-			nguiWidget.goldLabel.text = string.Format("{0:n0}", DataManager.ClientUserData.Gold);
+			nguiWidget.goldLabel.text = string.Format("{0:n0}", DataManager.ClientUserData.gold);
 		else
 			nguiWidget.goldLabel.text = string.Format("{0:n0}", nValue);
 	}

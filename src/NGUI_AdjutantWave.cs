@@ -156,9 +156,9 @@ public class NGUI_AdjutantWave : UIController
                                         if (adjutantInfo["hp"] != null)
                                             nHP = adjutantInfo["hp"].AsInt;
 
-                                        stData.DisplayAtk         = nAtt;
-                                        stData.DisplayDef         = nDef;
-                                        stData.DisplayHp          = nHP;
+                                        stData.iTotalATK         = nAtt;
+                                        stData.iTotalDEF         = nDef;
+                                        stData.iTotalHP          = nHP;
                                         // Slot i of the local deck follows position i in the
                                         // server array, so a skipped entry (empty uid or unknown
                                         // helper) leaves whatever that slot held before; it is not
@@ -376,7 +376,7 @@ public class NGUI_AdjutantWave : UIController
 
                 // Empty slots add their DisplayHp too, so the total is zero only if every slot,
                 // filled or not, holds zero HP.
-                nCurrentHP += stData.DisplayHp;
+                nCurrentHP += stData.iTotalHP;
             }
 
             // A deck with every slot empty, or a play state of 0 (not started), sends the player

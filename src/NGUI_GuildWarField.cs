@@ -359,7 +359,7 @@ public class NGUI_GuildWarField : UIController
 						mine.Parse(myPlatoon);
 					}
 
-					mine.sNickname = DataManager.myUserData.m_sUserNicname;
+					mine.Nick = DataManager.myUserData.m_sUserNicname;
 					GuildWarBattle.UserInfo = mine;
 				}				
 
@@ -370,7 +370,7 @@ public class NGUI_GuildWarField : UIController
 					{
 						enemy.Parse(bottomPlatoon);
 					}
-					enemy.sNickname = (string)bottomPlatoon["nickname"];
+					enemy.Nick = (string)bottomPlatoon["nickname"];
 					GuildWarBattle.EnemyInfo = enemy;
 				}
 
@@ -393,8 +393,8 @@ public class NGUI_GuildWarField : UIController
 		GuildWarUserInfo mine = new GuildWarUserInfo();
 		GuildWarUserInfo rival = new GuildWarUserInfo();
 		
-		mine.sGuildMark = DataManager.myGuildData.m_ncurGuildMark;
-		mine.sNickname = DataManager.myGuildData.m_sCurGuildName;
+		mine.sGuildMark = DataManager.g_GuildData.emblem;
+		mine.Nick = DataManager.g_GuildData.guildName;
 		mine.troops = new Dictionary<int, GuildWarTroopsInfo>();
 
 		GuildWarTroopsInfo _mine1 = new GuildWarTroopsInfo();
@@ -415,8 +415,8 @@ public class NGUI_GuildWarField : UIController
 		stAdjutant fff = (stAdjutant)DataManager.myUserData.adjList[0];
 		stGuildWarAdjutant f2 = new stGuildWarAdjutant();
 		f2.nNo = fff.iLv;
-		f2.nAtt = (int)fff.fAtkPoint;
-		f2.nDef = (int)fff.fDefPoint;
+		f2.nAtt = (int)fff.iTotalATK;
+		f2.nDef = (int)fff.iTotalDEF;
 		f2.nHP = 10000;
 		f2.nMaxHP = 10000;
 		f2.nIndex = fff.listIndex;
@@ -464,12 +464,12 @@ public class NGUI_GuildWarField : UIController
 		DataManager.DebugLog("OnClickGuildWarProgress");
 
 		stSimpleGuildInfo myGuildInfo = new stSimpleGuildInfo();
-		myGuildInfo.sGuildName = DataManager.myGuildData.m_sCurGuildName;
-		myGuildInfo.nGuildIndex = DataManager.myGuildData.m_eGuildIndex;
+		myGuildInfo.sGuildName = DataManager.g_GuildData.guildName;
+		myGuildInfo.nGuildIndex = DataManager.g_GuildData.seqUid;
 
 		stSimpleGuildInfo enemyGuildInfo = new stSimpleGuildInfo();
-		enemyGuildInfo.sGuildName = DataManager.myGuildData.m_sCurGuildName;
-		enemyGuildInfo.nGuildIndex = DataManager.myGuildData.m_eGuildIndex;
+		enemyGuildInfo.sGuildName = DataManager.g_GuildData.guildName;
+		enemyGuildInfo.nGuildIndex = DataManager.g_GuildData.seqUid;
 
 		// A new popup is instantiated under uiRoot on every click; it is not pushed onto m_popups,
 		// so Escape does not close it.

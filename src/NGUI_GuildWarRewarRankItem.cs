@@ -32,16 +32,16 @@ public class NGUI_GuildWarRewarRankItem : MonoBehaviour
 
 	public void SetInfo(stRankingReward data)
 	{
-		rankLabel.text = DataManager.TEXT(data.rankMsgKey);
+		rankLabel.text = DataManager.TEXT(data.main_title);
 
 		rewardValue[0].text = string.Format(DataManager.TEXT("Count{0}"), data._rank_1st);
 		rewardValue[1].text = string.Format(DataManager.TEXT("Count{0}"), data._rank_2nd);
 
 		// Single-rank rows use a badge image for ranks 1 to 3; for any other single rank the
 		// texture is left as it was but still shown.
-		if(data.nRankStart == data.nRankEnd)
+		if(data.rank_min == data.rank_max)
 		{
-			switch(data.nRankStart)
+			switch(data.rank_min)
 			{
 				case 1:
 					rankTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Rank_1st");

@@ -451,7 +451,7 @@ public class NGUI_HeroBattle : UIController
 				}
 				HerosGate.SetHerosGate(info);
 				DataManager.m_Character = DataManager.GetSelectedChar(0);
-				DataManager.GetBasicCharacter(DataManager.m_Character.m_characterId, out DataManager.m_CurrentBasicChar);
+				DataManager.GetBasicCharacter(DataManager.m_Character.strKey, out DataManager.m_CurrentBasicChar);
 				NextScene(E_SCENE.eSCENE_DIALOG, stage_index);
 			}
 			else
@@ -469,7 +469,7 @@ public class NGUI_HeroBattle : UIController
 		msgbox.EnableCloseButton(false);
 		// 60000 ms keeps the retry box up for 60 seconds. Its close button is disabled, so retry
 		// is the only way out.
-		msgbox.m_DisplayTimeMilliSeconds = 60000;
+		msgbox.waitTimeByMilliseconds = 60000;
 		msgbox.registerEvent(null, null, onRetry);
 	}
 

@@ -298,7 +298,7 @@ public class NGUI_HeroResultUI : MonoBehaviour
 				// Gate and character globals are set before the scene change message is sent.
 				HerosGate.SetHerosGate(gateinfo);
 				DataManager.m_selectedChar = DataManager.GetSelectedChar(0);
-				DataManager.GetBasicCharacter(DataManager.m_selectedChar.nCharacterTableIndex, out DataManager.m_selectedBasicChar);
+				DataManager.GetBasicCharacter(DataManager.m_selectedChar.strKey, out DataManager.m_selectedBasicChar);
 
 				
 				MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_GAME, nSelectedMapIndex);
@@ -324,7 +324,7 @@ public class NGUI_HeroResultUI : MonoBehaviour
 		string strDesc = DataManager.TEXT("Disconnect server. retry connect.");
 		NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(strTitle, strDesc, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
 		messageBox.EnableCloseButton(false);
-		messageBox.buttonTimer = 60000;
+		messageBox.waitTimeByMilliseconds = 60000;
 		
 		messageBox.registerEvent(null, null, eventDelegate);
 	}

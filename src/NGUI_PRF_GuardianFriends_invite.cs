@@ -50,9 +50,9 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 		m_friendList.Clear ();
 		m_FriendData = fData;
 
-		for(int i=0; i<fData.m_InviteList.Count;++i)
+		for(int i=0; i<fData.m_listFriend.Count;++i)
 		{
-			m_friendList.Add(fData.m_InviteList[i]);
+			m_friendList.Add(fData.m_listFriend[i]);
 		}
 		LoadFriendList ();
 	}
@@ -184,7 +184,7 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 	void OnProcessInvite()
 	{
 		NGUIWaitScreen.Begin (true);
-		MainController.dataMgr.SCV_GuardianFriendInvite (GuardianFriendInviteCallback, m_FriendData.m_GuardianData.nGuardianLaterIdx, m_SelectedItem.m_InviteItemData.userId);
+		MainController.dataMgr.SCV_GuardianFriendInvite (GuardianFriendInviteCallback, m_FriendData.m_Guardian.nGuardianLaterIdx, m_SelectedItem.m_InviteItemData.userId);
 
 	}
 	void GuardianFriendInviteCallback(WWWProxy proxy)
@@ -282,7 +282,7 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 		}
 
 		NGUIWaitScreen.Begin (true);
-		MainController.dataMgr.SCV_GuardianFriendTotalInvite (GuardianFriendInviteTotalCallback, m_FriendData.m_GuardianData.nGuardianLaterIdx, Senduser);
+		MainController.dataMgr.SCV_GuardianFriendTotalInvite (GuardianFriendInviteTotalCallback, m_FriendData.m_Guardian.nGuardianLaterIdx, Senduser);
 
 	}
 	void GuardianFriendInviteTotalCallback(WWWProxy proxy)

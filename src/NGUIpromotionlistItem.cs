@@ -26,16 +26,16 @@ public class NGUIpromotionlistItem : MonoBehaviour {
 
 	public void SetInfo(stPromotionData data, bool isnow )
 	{
-		nguiWidget.name.text = DataManager.TEXT (data.sContentName);;
+		nguiWidget.name.text = DataManager.TEXT (data.m_Name);;
 
 		nguiWidget.needCnt.text = data.nNeedCount.ToString ();
 		// Gold is shown when positive. Otherwise the ruby amount is shown, even when it is 0.
-		if(data.nGold > 0)
+		if(data.reward_gold > 0)
 		{
-			nguiWidget.rewardCnt.text = data.nGold.ToString ();
+			nguiWidget.rewardCnt.text = data.reward_gold.ToString ();
 			NGUITools.SetActive (nguiWidget.goldTexture.gameObject, true);
 		}else{
-			nguiWidget.rewardCnt.text = data.nRuby.ToString ();
+			nguiWidget.rewardCnt.text = data.reward_ruby.ToString ();
 			NGUITools.SetActive (nguiWidget.rubyTexture.gameObject, true);
 			Texture2D texture1 = Resources.Load<Texture2D>("Images/UI/New/UI_Common_icon_Ruby");
 			// If loading fails, the ruby icon is still shown with its previous texture.

@@ -5,6 +5,12 @@ public class UIUserAdjutant
 {
 	public stAdjutant stAdjutant;
 
+	public stAdjutant mStageAdjutant { get { return stAdjutant; } set { stAdjutant = value; } }
+
+	public int Confirm;		// the server's "confirm": 0 until the player has seen this adjutant in the book
+
+	public int GetReward;	// the server's "getReward": 0 until the book reward is taken
+
 	public int filterLevel;
 
 	public int filterRank;
@@ -15,6 +21,14 @@ public class UICard
 	public int category;
 
 	public stAdjutantData nAdjutantData;
+
+	public stAdjutantData AdjutantData { get { return nAdjutantData; } set { nAdjutantData = value; } }
+
+	public int Data;		// the level shown on the card
+
+	public int Owned;		// how many of this adjutant the player owns
+
+	public int Confirm = 1;	// 0 while the owned adjutant is still unseen in the book
 
 	public int filterLevel = 1;
 
@@ -32,6 +46,16 @@ public class EpisodeAbjutant
 	public AdjutantEpisodeTabUI AdjutantTabUI;
 
 	public List<UICard> stAdjutantDataList = new List<UICard>();
+
+	public List<UICard> EpisodeList { get { return stAdjutantDataList; } set { stAdjutantDataList = value; } }
+
+	public int EpisodeIndex;			// the episode's number; special episodes count from 10000
+
+	public int OwnAdjutantCount;		// cards of this episode the player owns
+
+	public int SpecialNotiStatus = 1;	// 0 while a special episode has something unseen
+
+	public int specialNotiAvailable;	// owned cards of a special episode whose reward is not taken
 
 	public int iNotifyShotCheck = 1;
 

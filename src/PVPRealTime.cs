@@ -114,6 +114,61 @@ public class PVPRealTime
 	private int tagPlayerSlot = -1;
 	public static bool bStartAIMode = false;
 
+	/// <summary>How a real-time PVP battle was started: by matching or by an invitation.</summary>
+	public enum PVP_START_MODE
+	{
+		MATCH,
+		INVITE,
+	}
+
+	/// <summary>The event PVP kinds m_CheckPVP can hold.</summary>
+	public enum PVPType
+	{
+		NONE,
+		CHERRY_FEVER,
+		CHERRY_GRAB,
+	}
+
+	public static PVP_START_MODE pvpStartMode = PVP_START_MODE.MATCH;
+
+	/// <summary>The kind of PVP being played: 1 a dominion PVP, 2 an exhibition match, 3 a friendly
+	/// match; 0 none.</summary>
+	public static int nPVPType;
+
+	/// <summary>The event PVP kind (a PVPType value), 0 for none.</summary>
+	public static int m_CheckPVP;
+
+	/// <summary>The opponent's account data as the matching reply gave it.</summary>
+	public static SimpleJSON.JSONNode oppPlayerInfo;
+
+	/// <summary>Set while a PVP battle is entered from the world PVP item scene.</summary>
+	public static bool bNeedCompCheck;
+
+	/// <summary>Set while a dominion battle waits for the server's answer.</summary>
+	public static bool m_bDominionWaitRecv;
+
+	/// <summary>The side the player fights on (1 or 2).</summary>
+	public static int m_nMyTeam;
+
+	/// <summary>True when the battle runs without a connection to the other player.</summary>
+	public bool bOfflineMode;
+
+	// Other names the code reads the same values under.
+	public static int IsPVP { get { return nPVPType; } set { nPVPType = value; } }
+	public static int pvpType { get { return nPVPType; } set { nPVPType = value; } }
+	public static int ࢊ { get { return nPVPType; } set { nPVPType = value; } }
+	public int ࠁ { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int nMyIndex { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int nMySlot { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int myID { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int mid { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int nPosX { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int hfw { get { return currSubPlayer; } set { currSubPlayer = value; } }
+	public int nTargetIndex { get { return currSubPlayer; } set { currSubPlayer = value; } }
+	public Adjutant[,] hfu { get { return adjutantVS; } set { adjutantVS = value; } }
+	public Player[] hft { get { return playerVS; } set { playerVS = value; } }
+	public bool hfk { get { return bAIMode; } set { bAIMode = value; } }
+
 	public void Init(GamePlayScene pScene)
 	{
 		if(Singleton<TutorialUIManager>.Instance.IsTutorial(18,8))
@@ -476,7 +531,7 @@ public class PVPRealTime
 		{
 			if(gamePlayScene.player != null) {
 				stAdjutant xAdj;
-				if(DataManager.GetAdjutant(gamePlayScene.player.playerData.adjutant[i], out xAdj)) {
+				if(DataManager.GetAdjutant(gamePlayScene.player.playerData.Adjutant[i], out xAdj)) {
 					gamePlayScene.EnableAdjutantContainer(i, true);
 					string icon_image = gamePlayScene.InitAdjutant(gamePlayScene.player, xAdj, i, new DataManager.LoadAdjutantCallback(LoadMyAdjCallback), 0);
 					if(icon_image != null) {
@@ -602,7 +657,7 @@ public class PVPRealTime
 			mePlayer = player[currMyPlayer];
 			vsPlayer = playerVS[currSubPlayer];
 
-			MainController.dataMgr.PVP_StartPVPDominion(player[currMyPlayer].playerData.pickKey);
+			MainController.dataMgr.PVP_StartPVPDominion(player[currMyPlayer].playerData.strKey);
 			
 			OnItemSummonMount(xWeapon, playerVS[currSubPlayer].transform.position, out mountVS);
 			OnItemSummonMount(xWeapon, gamePlayScene.player.transform.position, out mountMine);
@@ -1087,8 +1142,8 @@ public class PVPRealTime
 		int nnn = -1;
 		float fDist = float.MaxValue;
 		
-		if(DataManager.ARROW_1 == gamePlayScene.player.weapon
-		   || DataManager.ARROW_2 == gamePlayScene.player.weapon)
+		if(DataManager.m_nItemWeaponTypeBow == gamePlayScene.player.weapon
+		   || DataManager.m_nItemWeaponTypeCrossbow == gamePlayScene.player.weapon)
 		{
 			return false;
 		}
@@ -2083,11 +2138,11 @@ public class PVPRealTime
 				if(string.IsNullOrEmpty(strChatText)) {
 					strChatText = DataManager.dialog;
 				}
-				gamePlayScene.SetPVPDialog(1, DataManager.instance.strNickname, vsPlayer.playerData.pickKey, strChatText);
+				gamePlayScene.SetPVPDialog(1, DataManager.instance.strNickname, vsPlayer.playerData.strKey, strChatText);
 			}
 			else
 			{
-				gamePlayScene.SetPVPDialog(1, strVSName, vsPlayer.playerData.pickKey, saveData);
+				gamePlayScene.SetPVPDialog(1, strVSName, vsPlayer.playerData.strKey, saveData);
 			}
 		}
 		else
@@ -2258,11 +2313,11 @@ public class PVPRealTime
 				if(string.IsNullOrEmpty(strChatText)) {
 					strChatText = DataManager.dialog;
 				}
-				gamePlayScene.SetPVPDialog(1, DataManager.instance.strNickname, mePlayer.playerData.pickKey, strChatText);
+				gamePlayScene.SetPVPDialog(1, DataManager.instance.strNickname, mePlayer.playerData.strKey, strChatText);
 			}
 			else
 			{
-				gamePlayScene.SetPVPDialog(1, strVSName, mePlayer.playerData.pickKey, saveData);
+				gamePlayScene.SetPVPDialog(1, strVSName, mePlayer.playerData.strKey, saveData);
 			}
 		}
 		else
@@ -3740,7 +3795,7 @@ public class PVPRealTime
 		UpdateAfterFirstHitSkill();
 		Vector3 vecDist2 = gamePlayScene.player.transform.position - playerVS[currSubPlayer].transform.position;
 		float fAttRange = 0;
-		if(playerVS[currSubPlayer].weapon == DataManager.ARROW_1 || playerVS[currSubPlayer].weapon == DataManager.ARROW_2)
+		if(playerVS[currSubPlayer].weapon == DataManager.m_nItemWeaponTypeBow || playerVS[currSubPlayer].weapon == DataManager.m_nItemWeaponTypeCrossbow)
 		{
 			fAttRange = playerVS[currSubPlayer].ArrowDistance + playerVS[currSubPlayer].fAttRangeUp;
 		}
@@ -3815,7 +3870,7 @@ public class PVPRealTime
 			{
 				fDelay = 0;
 			}
-			if(aryStCharVS[currSubPlayer].Skill[i].index > 0 && MainController.curTime > arySkillTick[i] + fDelay) {
+			if(aryStCharVS[currSubPlayer].Skill[i].nID > 0 && MainController.curTime > arySkillTick[i] + fDelay) {
 				bResult = true;
 			}
 		}
@@ -3825,7 +3880,7 @@ public class PVPRealTime
 	protected int CalcMountVSHP(Player pMineSelf, Player pVSSelf)
 	{
 		stSkillData skillData;
-		if(!DataManager.GetSkillData(pVSSelf.playerData.skillslot[6].index, out skillData))
+		if(!DataManager.GetSkillData(pVSSelf.playerData.Skill[6].nID, out skillData))
 		{
 			return 100;
 		}
@@ -4129,9 +4184,9 @@ public class PVPRealTime
 		}
 		stSkillData ssk;
 		int nSkillSlot = currSkill;
-		if(aryStCharVS[currSubPlayer].Skill[nSkillSlot].index > 0 && MainController.curTime > arySkillTick[nSkillSlot] + arySkillDelay[nSkillSlot])
+		if(aryStCharVS[currSubPlayer].Skill[nSkillSlot].nID > 0 && MainController.curTime > arySkillTick[nSkillSlot] + arySkillDelay[nSkillSlot])
 		{
-			if(!DataManager.GetSkillData(aryStCharVS[currSubPlayer].Skill[nSkillSlot].index, out ssk))
+			if(!DataManager.GetSkillData(aryStCharVS[currSubPlayer].Skill[nSkillSlot].nID, out ssk))
 			{
 				return false;
 			}
@@ -4151,12 +4206,12 @@ public class PVPRealTime
 				}
 				currSkill++;
 				currSkill %= 3;
-				if(aryStCharVS[currSubPlayer].Skill[currSkill].index == 0)
+				if(aryStCharVS[currSubPlayer].Skill[currSkill].nID == 0)
 				{
 					currSkill++;
 					currSkill %= 3;
 				}
-				if(aryStCharVS[currSubPlayer].Skill[currSkill].index == 0)
+				if(aryStCharVS[currSubPlayer].Skill[currSkill].nID == 0)
 				{
 					currSkill++;
 					currSkill %= 3;

@@ -10,6 +10,7 @@ using SimpleJSON;
 /// </summary>
 public class PVPScene : UIController
 {
+	private UIController m_uiController { get { return childController; } set { childController = value; } }
 	#region member variable
 	[SerializeField]
 	public NGUIWidget m_oWidget;
@@ -112,7 +113,7 @@ public class PVPScene : UIController
             return;
 
         //	현재 하부 scene을 닫고 Prev Scene을 호출한다.
-        if(m_prevScene == null || m_prevScene.ReturnPrevScene() == false)
+        if(parentController == null || parentController.ReturnPrevScene() == false)
         {
             //	Top에 없으므로 lobby를 호출한다.
             NextScene(E_SCENE.eSCENE_LOBBY, 0);
@@ -415,7 +416,7 @@ public class PVPScene : UIController
         // Only one overlay is tracked at a time. Opening another replaces the reference without
         // destroying the first one.
         m_uiController = NGUITools.AddChild(this.gameObject, prefab).GetComponent<UIController>();
-        m_uiController.m_prevScene = this;
+        m_uiController.parentController = this;
         // The main UI is hidden while an overlay is up. ReturnPrevScene shows it again.
         NGUITools.SetActive(m_oWidget.uiRoot.gameObject, false);
 

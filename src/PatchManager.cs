@@ -891,7 +891,7 @@ public class PatchManager : MonoBehaviour
                         }
                     }
                 }
-                if (TKClientConfig.IS_CHECK_CRC)
+                if (TKClientConfig.bCheckCRC)
                 {
                     string crc = cs.HashString.ToString("x8");
                     Debug.Log("CRC : " + crc);

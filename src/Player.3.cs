@@ -60,7 +60,7 @@ public partial class Player : Human
 			}
 			// These two weapon types keep the current target at any distance; the others search
 			// again once the target is out of range or no longer valid.
-			if ((weapon != DataManager.ࡐ && weapon != DataManager.cjn && dir.magnitude - target.GetRadius() > attackRange) || !target.IsValidMob())
+			if ((weapon != DataManager.ࡐ && weapon != DataManager.m_nItemWeaponTypeCrossbow && dir.magnitude - target.GetRadius() > attackRange) || !target.IsValidMob())
 			{
 				target = FindNearMob(out nearDistance);
 			}
@@ -92,7 +92,7 @@ public partial class Player : Human
 					ࢽ = MainController.curTime;
 				}
 
-				bool bComboAttack = (weapon == DataManager.ࡐ || weapon == DataManager.cjn || weapon == DataManager.cjs) && (nAttack == 4 || nAttack == 8);
+				bool bComboAttack = (weapon == DataManager.ࡐ || weapon == DataManager.m_nItemWeaponTypeCrossbow || weapon == DataManager.cjs) && (nAttack == 4 || nAttack == 8);
 				if (bComboAttack)
 				{
 					ࡏ++;
@@ -229,7 +229,7 @@ public partial class Player : Human
 			// A plain attack clears bul so that the skill checks further down and the PVP packet
 			// treat it as a non-skill attack.
 			skillData.nID = 0;
-			if (weapon == DataManager.ࡐ || weapon == DataManager.cjn)
+			if (weapon == DataManager.ࡐ || weapon == DataManager.m_nItemWeaponTypeCrossbow)
 			{
 				nAttack = AdjustArcherAttackAni(nAttack);
 			}
@@ -372,7 +372,7 @@ public partial class Player : Human
 		float maxRange = attackRange;
 		// Ranged weapons and skills with a ࢱ value use ArrowDistance instead, still with a floor
 		// of 2.8, but only when not mounted.
-		if ((weapon == DataManager.ࡐ || weapon == DataManager.cjn || (skillData.nID > 0 && skillData.strFXArrow.Length > 0 && skillData.strFXArrow != "NONE")) && myMount == null)
+		if ((weapon == DataManager.ࡐ || weapon == DataManager.m_nItemWeaponTypeCrossbow || (skillData.nID > 0 && skillData.strFXArrow.Length > 0 && skillData.strFXArrow != "NONE")) && myMount == null)
 		{
 			maxRange = ArrowDistance + fAttRangeUp;
 			if (maxRange < 2.8f)
@@ -620,7 +620,7 @@ public partial class Player : Human
 		DataManager.GetBasicCharacter(hkp.bxc, out basic);
 		int baseATT = (int)((int)basic.ࡃ[(int)hkp.bxd] + (float)basic.fStatBase_ATK[nLevel]);
 		float percent = (100f + GetEffect(DataManager.m_nEF_AP_UP_INT)) / 100f;
-		float bonus = GetEffect(DataManager.ckj) + GetEffect(DataManager.m_nEF_AP_UP);
+		float bonus = GetEffect(DataManager.m_nEF_AP_UP_RATE) + GetEffect(DataManager.m_nEF_AP_UP);
 		int adjutantATT = 0;
 		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene != null && scene.adjutants[0] != null && scene.adjutants[0].GetHP() > 0)

@@ -87,7 +87,7 @@ public partial class Player : Human
 			else if (nCalcDamage < 1)
 				nCalcDamage = 1;
 
-			if (GetEffect(DataManager.CONST_FLOAT_INVINCIBLE) > 0 && nCalcDamage > 0)	// Invincible : merge to Mount.
+			if (GetEffect(DataManager.m_nEF_INVINCIBLE) > 0 && nCalcDamage > 0)	// Invincible : merge to Mount.
 				nCalcDamage = 0;
 
 			myMount.DecreaseHP(nCalcDamage);
@@ -113,14 +113,14 @@ public partial class Player : Human
 
 			if (null != pOffender)
 			{
-				if (pOffender.weapon == DataManager.CONST_STRING_SWORD || pOffender.weapon == DataManager.CONST_STRING_AXE)
+				if (pOffender.weapon == DataManager.m_nItemWeaponTypeSword || pOffender.weapon == DataManager.m_nItemWeaponTypeAxe)
 				{
 					fDefatePoint += hkq;
 					fDefateRate += ࢉ;
 				}
 			}
 
-			if (null != pOffender && pOffender.weapon == DataManager.CONST_STRING_BOW)
+			if (null != pOffender && pOffender.weapon == DataManager.m_nItemWeaponTypeBow)
 			{
 				fDefatePoint += ࡀ;
 				fDefateRate += hkr;
@@ -180,7 +180,7 @@ public partial class Player : Human
 					nCalcDamage		= 1;
 			}
 
-			if (GetEffect(DataManager.CONST_FLOAT_INVINCIBLE) > 0 && nCalcDamage > 0)						// Invincible : merge to Mount.
+			if (GetEffect(DataManager.m_nEF_INVINCIBLE) > 0 && nCalcDamage > 0)						// Invincible : merge to Mount.
 				nCalcDamage		= 0;
 
 			// 2015-02-03 : 지정된 적(Barrier)에게 공격당할때 데미지를 대신 받게 해주는 코드.
@@ -1133,31 +1133,31 @@ public partial class Player : Human
 		}
 
 		// Basic attacks always target enemies. Skills use their own target type.
-		int nEffective	= DataManager.CONST_INT_ENEMY;
+		int nEffective	= DataManager.m_nTARGET_ENEMY;
 
 		if( skillData.nID > 0 )
 		{
 			nEffective		= skillData.nTargetType;
 		}
 
-		if( nEffective == DataManager.CONST_INT_ENEMY )
+		if( nEffective == DataManager.m_nTARGET_ENEMY )
 		{
 			HitEnemy( nData );
 		}
-		else if (skillData.nID > 0 && nEffective == DataManager.CONST_INT_SELF)
+		else if (skillData.nID > 0 && nEffective == DataManager.m_nTARGET_ME)
 		{
 			AffectSkill( this, skillData.strFXDamage );
 		}
-		else if (skillData.nID > 0 && nEffective == DataManager.CONST_INT_ALLY)
+		else if (skillData.nID > 0 && nEffective == DataManager.m_nTARGET_ALLY)
 		{
 			AffectSkillToAlly();
 		}
-		else if (skillData.nID > 0 && nEffective == DataManager.CONST_INT_ALLYANDSELF)
+		else if (skillData.nID > 0 && nEffective == DataManager.m_nTARGET_ME_ALLY)
 		{
 			AffectSkill( this, skillData.strFXDamage );
 			AffectSkillToAlly();
 		}
-		else if (skillData.nID > 0 && nEffective == DataManager.CONST_INT_GROUND)
+		else if (skillData.nID > 0 && nEffective == DataManager.m_nTARGET_GROUND)
 		{
 			UseSkillToGround( this );
 		}

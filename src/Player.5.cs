@@ -1,4 +1,5 @@
 using UnityEngine;
+using CharacterControlType = HUMAN_CONTROL_TYPE;
 using System;
 
 public partial class Player : Human

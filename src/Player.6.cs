@@ -101,7 +101,7 @@ public partial class Player : Human
 				if (nEffectSkillID > 0 && DataManager.GetSkillData(nEffectSkillID, out stSkilldata))
 				{
 					array[i].AddSkillEffect(stSkilldata, this);
-					if (stSkilldata.GetEffect(DataManager.EFFECT_KNOCKBACK) != 0f)
+					if (stSkilldata.GetEffect(DataManager.m_nEF_KNOCKBACK) != 0f)
 					{
 						// Knockback is applied along -zero, which points from the attacker toward
 						// the target. y is zeroed after normalizing, so on slopes the horizontal
@@ -143,7 +143,7 @@ public partial class Player : Human
 					{
 						continue;
 					}
-					if (stMobGroup.nAliveCount > 0)
+					if (stMobGroup.remainCount > 0)
 					{
 						continue;
 					}
@@ -389,7 +389,7 @@ public partial class Player : Human
 				if (nEffectSkillID > 0 && DataManager.GetSkillData(nEffectSkillID, out stSkilldata))
 				{
 					myMobList[i].AddSkillEffect(stSkilldata, this);
-					if (stSkilldata.GetEffect(DataManager.EFFECT_KNOCKBACK) != 0f)
+					if (stSkilldata.GetEffect(DataManager.m_nEF_KNOCKBACK) != 0f)
 					{
 						zero = base.transform.position - myMobList[i].transform.position;
 						zero.Normalize();
@@ -503,7 +503,7 @@ public partial class Player : Human
 				if (nEffectSkillID > 0 && DataManager.GetSkillData(nEffectSkillID, out stSkilldata))
 				{
 					array[i].AddSkillEffect(stSkilldata, this);
-					if (stSkilldata.GetEffect(DataManager.EFFECT_KNOCKBACK) != 0f)
+					if (stSkilldata.GetEffect(DataManager.m_nEF_KNOCKBACK) != 0f)
 					{
 						zero = base.transform.position - array[i].transform.position;
 						zero.Normalize();
@@ -608,7 +608,7 @@ public partial class Player : Human
 				if (nEffectSkillID > 0 && DataManager.GetSkillData(nEffectSkillID, out stSkilldata))
 				{
 					array[i].AddSkillEffect(stSkilldata, this);
-					if (stSkilldata.GetEffect(DataManager.EFFECT_KNOCKBACK) != 0f)
+					if (stSkilldata.GetEffect(DataManager.m_nEF_KNOCKBACK) != 0f)
 					{
 						zero = base.transform.position - array[i].transform.position;
 						zero.Normalize();
@@ -722,7 +722,7 @@ public partial class Player : Human
 				if (nEffectSkillID > 0 && DataManager.GetSkillData(nEffectSkillID, out stSkilldata))
 				{
 					array[i].AddSkillEffect(stSkilldata, this);
-					if (stSkilldata.GetEffect(DataManager.EFFECT_KNOCKBACK) != 0f)
+					if (stSkilldata.GetEffect(DataManager.m_nEF_KNOCKBACK) != 0f)
 					{
 						zero = base.transform.position - array[i].transform.position;
 						zero.Normalize();

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using eHumanControlType = HUMAN_CONTROL_TYPE;
 
 public partial class Player : Human {
 

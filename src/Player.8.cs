@@ -1,4 +1,5 @@
 using UnityEngine;
+using eCHARACTER_CONTROL_TYPE = HUMAN_CONTROL_TYPE;
 
 public partial class Player : Human
 {

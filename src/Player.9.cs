@@ -379,7 +379,7 @@ public partial class Player:Human {
 				(myMount != null && IsAttack() == true)) {
 				float range = fAttRange + fAttRangeUp;
 				if(weapon == DataManager.ࡐ ||
-				   weapon == DataManager.cjn) {
+				   weapon == DataManager.m_nItemWeaponTypeCrossbow) {
 					range = ArrowDistance + fAttRangeUp;
 				}
 				// A melee range under 2.8 is raised to 2.8 so the stop distance is never closer
@@ -543,7 +543,7 @@ public partial class Player:Human {
 			else if(scene != null && this == scene.player && scene.isAutoPlaying && IsSkillAttack() == false) {
 				float range = fAttRange + fAttRangeUp;
 				if(weapon == DataManager.ࡐ ||
-				   weapon == DataManager.cjn) {
+				   weapon == DataManager.m_nItemWeaponTypeCrossbow) {
 					range = ArrowDistance + fAttRangeUp;
 				}
 				if(range < 2.8f) {
@@ -642,7 +642,7 @@ public partial class Player:Human {
 		}
 		else if(ࠍ!=null && ࠍ.IsValidMob() == true){
 			if(weapon == DataManager.ࡐ ||
-			   weapon == DataManager.cjn) {
+			   weapon == DataManager.m_nItemWeaponTypeCrossbow) {
 				Vector3 diff = ࠍ.anim[0].transform.position - transform.position;
 				float distance = diff.magnitude - ࠍ.GetRadius();
 				// The gap is clamped to at least 1. This does not change the comparison, since
@@ -658,7 +658,7 @@ public partial class Player:Human {
 		}
 		else if(scene.dgs != null && scene.dgs.IsValidMob() == true){
 			if(weapon == DataManager.ࡐ ||
-			   weapon == DataManager.cjn) {
+			   weapon == DataManager.m_nItemWeaponTypeCrossbow) {
 				Vector3 diff = scene.dgs.anim[0].transform.position - transform.position;
 				float distance = diff.magnitude - scene.dgs.fRadius;
 				if(distance < 1) {

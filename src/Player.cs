@@ -91,6 +91,41 @@ public partial class Player : Human {
 
 	public bool bControlLock;
 
+	/// <summary>Set while the player is driven by the AI (auto battle, or the other side of a PVP
+	/// battle).</summary>
+	public bool bAIMode;
+
+	/// <summary>True while the current attack accepts the next attack of the combo.</summary>
+	public bool canCombo;
+
+	// Other names the code reads the same values under.
+	public bool hkt { get { return bAIMode; } set { bAIMode = value; } }
+	public bool isAIActive { get { return bAIMode; } set { bAIMode = value; } }
+	public bool hky { get { return canCombo; } set { canCombo = value; } }
+	public bool canNextAttackByInputManager { get { return canCombo; } set { canCombo = value; } }
+	public bool bValidAni { get { return canCombo; } set { canCombo = value; } }
+	public Human ࠍ { get { return lastTarget; } set { lastTarget = value; } }
+	public stCharacter hkp { get { return stCharData; } set { stCharData = value; } }
+	public stCharacter m_CurrentCharacter { get { return stCharData; } set { stCharData = value; } }
+	public stCharacter charData { get { return stCharData; } set { stCharData = value; } }
+	public stCharacter m_stCharacter { get { return stCharData; } set { stCharData = value; } }
+	public stCharacter curCharacter { get { return stCharData; } set { stCharData = value; } }
+	public stCharacter m_stPlayer { get { return stCharData; } set { stCharData = value; } }
+	public stCharacter playerData { get { return stCharData; } set { stCharData = value; } }
+	protected float hkc { get { return fDashTime; } set { fDashTime = value; } }
+	protected Vector3 hkd { get { return vecDashStart; } set { vecDashStart = value; } }
+	protected Vector3 hke { get { return vecDashEnd; } set { vecDashEnd = value; } }
+	protected int ࡾ { get { return nHP; } set { nHP = value; } }
+	protected int hkk { get { return nDEF; } set { nDEF = value; } }
+	protected int ࡏ { get { return nCombo; } set { nCombo = value; } }
+	protected Human[] hkn { get { return targets; } set { targets = value; } }
+	protected Human[] arrInstantMoveTarget { get { return targets; } set { targets = value; } }
+	protected int _3q { get { return nMoveIndex; } set { nMoveIndex = value; } }
+	public float ࠏ { get { return dodgeCoolTime; } set { dodgeCoolTime = value; } }
+
+	/// <summary>When the last roll (dodge) started; 0 before the first.</summary>
+	public float dodgeCoolTime;
+
 	public float fAttackDelay = 0.5f;
 
 	public float fAnimSpeed = 1f;
@@ -229,7 +264,7 @@ public partial class Player : Human {
 			if (charIndex < 0) {
 				return;
 			}
-			stcharacter = (stCharacter)DataManager.userInfo.listCharacter[charIndex];
+			stcharacter = (stCharacter)DataManager.userInfo.arrChar[charIndex];
 		}
 		if (strCharKey == "Hwangwolyeong") {
 			strArrowBone = "Bip01 Prop1";
@@ -368,23 +403,23 @@ public partial class Player : Human {
 		SetDEF(stCharData.GetDEF());
 		// Effects named _RATE are stored as percent and are scaled here by 0.01, so 15 becomes
 		// 0.15; flat effects are kept as they are.
-		fSkillAPUpRate = stCharData.GetEffect(DataManager.EF_SKILL_AP_UP_RATE) * 0.01f;
-		fSkillAPUp = stCharData.GetEffect(DataManager.EF_SKILL_AP_UP);
-		fSkillAPUps[0] = stCharData.GetEffect(DataManager.EF_SKILL1_AP_UP);
-		fSkillAPUps[1] = stCharData.GetEffect(DataManager.EF_SKILL2_AP_UP);
-		fSkillAPUps[2] = stCharData.GetEffect(DataManager.EF_SKILL3_AP_UP);
-		fSkillAPUpRates[0] = stCharData.GetEffect(DataManager.EF_SKILL1_AP_UP_RATE) * 0.01f;
-		fSkillAPUpRates[1] = stCharData.GetEffect(DataManager.EF_SKILL2_AP_UP_RATE) * 0.01f;
-		fSkillAPUpRates[2] = stCharData.GetEffect(DataManager.EF_SKILL3_AP_UP_RATE) * 0.01f;
-		fSkillDPUp = stCharData.GetEffect(DataManager.EF_SKILL_DP_UP);
-		fSkillDPUpRate = stCharData.GetEffect(DataManager.EF_SKILL_DP_UP_RATE) * 0.01f;
+		fSkillAPUpRate = stCharData.GetEffect(DataManager.m_nEF_SKILLAP_UP_RATE) * 0.01f;
+		fSkillAPUp = stCharData.GetEffect(DataManager.m_nEF_SKILLAP_UP);
+		fSkillAPUps[0] = stCharData.GetEffect(DataManager.m_nEF_SKILL1_AP_UP);
+		fSkillAPUps[1] = stCharData.GetEffect(DataManager.m_nEF_SKILL2_AP_UP);
+		fSkillAPUps[2] = stCharData.GetEffect(DataManager.m_nEF_SKILL3_AP_UP);
+		fSkillAPUpRates[0] = stCharData.GetEffect(DataManager.m_nEF_SKILL1_AP_UP_RATE) * 0.01f;
+		fSkillAPUpRates[1] = stCharData.GetEffect(DataManager.m_nEF_SKILL2_AP_UP_RATE) * 0.01f;
+		fSkillAPUpRates[2] = stCharData.GetEffect(DataManager.m_nEF_SKILL3_AP_UP_RATE) * 0.01f;
+		fSkillDPUp = stCharData.GetEffect(DataManager.m_nEF_SKILL_DP_UP);
+		fSkillDPUpRate = stCharData.GetEffect(DataManager.m_nEF_SKILL_DP_UP_RATE) * 0.01f;
 		fBowDPUp = (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)stCharData.GetEffect("EF_BOW_DP_UP");
 		fBowDPUpRate = (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)(stCharData.GetEffect("EF_BOW_DP_UP_RATE") * 0.01f);
 		fSpearDPUp = (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)stCharData.GetEffect("EF_SPEAR_DP_UP");
 		fSpearDPUpRate = (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)(stCharData.GetEffect("EF_SPEAR_DP_UP_RATE") * 0.01f);
-		nCritcalChanceRate = (int)stCharData.GetEffect(DataManager.EF_CRITICAL_CHANCE_RATE);
-		fCritcalDamUp = stCharData.GetEffect(DataManager.EF_CRITICAL_DAM_UP);
-		fCritcalDamUpRate = stCharData.GetEffect(DataManager.EF_CRITICAL_DAM_UP_RATE) * 0.01f;
+		nCritcalChanceRate = (int)stCharData.GetEffect(DataManager.m_nEF_CRITICAL_CHANCE_RATE);
+		fCritcalDamUp = stCharData.GetEffect(DataManager.m_nEF_CRITICAL_DAMAGE_UP);
+		fCritcalDamUpRate = stCharData.GetEffect(DataManager.m_nEF_CRITICAL_DAMAGE_UP_RATE) * 0.01f;
 		fStunResist = (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)stCharData.GetEffect("EF_STUN_RESIST");
 		fStunResistRate = (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)(stCharData.GetEffect("EF_STUN_RESIST_RATE") * 0.01f);
 		fMoveSpeed = (float)stCharData.fMoveSpeed;
@@ -409,24 +444,24 @@ public partial class Player : Human {
 		if (fTermSkillCool == null) {
 			return;
 		}
-		float effect = GetEffect(DataManager.EF_SKILL_COOL_DOWN_RATE);
-		float effect2 = GetEffect(DataManager.EF_SKILL_COOL_DOWN);
+		float effect = GetEffect(DataManager.m_nEF_COOLTIME_DOWN_RATE);
+		float effect2 = GetEffect(DataManager.m_nEF_COOLTIME_DOWN);
 		// Per-slot flat and rate arrays have four entries but only the first three are set, so
 		// slot 3 gets the global reductions only.
 		float[] array = new float[4];
 		float[] array2 = new float[4];
-		array[0] = GetEffect(DataManager.EF_SKILL1_COOL_DOWN);
-		array[1] = GetEffect(DataManager.EF_SKILL2_COOL_DOWN);
-		array[2] = GetEffect(DataManager.EF_SKILL3_COOL_DOWN);
-		array2[0] = GetEffect(DataManager.EF_SKILL1_COOL_DOWN_RATE);
-		array2[1] = GetEffect(DataManager.EF_SKILL2_COOL_DOWN_RATE);
-		array2[2] = GetEffect(DataManager.EF_SKILL3_COOL_DOWN_RATE);
+		array[0] = GetEffect(DataManager.m_nEF_SKILL1_COOLTIME);
+		array[1] = GetEffect(DataManager.m_nEF_SKILL2_COOLTIME);
+		array[2] = GetEffect(DataManager.m_nEF_SKILL3_COOLTIME);
+		array2[0] = GetEffect(DataManager.m_nEF_SKILL1_COOLTIME_RATE);
+		array2[1] = GetEffect(DataManager.m_nEF_SKILL2_COOLTIME_RATE);
+		array2[2] = GetEffect(DataManager.m_nEF_SKILL3_COOLTIME_RATE);
 		for (int i = 0; i < 4; i++) {
-			int skillIndex = stCharData.Skill[i].nSkillIndex;
+			int skillIndex = stCharData.Skill[i].nID;
 			// Slot 3 of the cooldown arrays is filled from skills[6], not skills[3]; the skills
 			// array must therefore hold at least seven entries.
 			if (i == 3) {
-				skillIndex = stCharData.Skill[6].nSkillIndex;
+				skillIndex = stCharData.Skill[6].nID;
 			}
 			stSkillData stSkillData;
 			if (DataManager.GetSkillData(skillIndex, out stSkillData)) {
@@ -441,7 +476,7 @@ public partial class Player : Human {
 				}
 			}
 		}
-		if (GetEffect(DataManager.EF_SILENT_COOL) > 0f && fSkillCoolRemain != null) {
+		if (GetEffect(DataManager.GetStringDefine("EF_SILENT_COOL")) > 0f && fSkillCoolRemain != null) {
 			GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
 			gamePlayScene.StartSlientCool();
 		}
@@ -457,15 +492,15 @@ public partial class Player : Human {
 	}
 
 	public override void UpdatePlaySpeed() {
-		float effect = stCharData.GetEffect(DataManager.EF_SPEED_DOWN);
-		float effect2 = stCharData.GetEffect(DataManager.EF_MOVE_SPEED_UP);
-		float effect3 = stCharData.GetEffect(DataManager.EF_ATT_SPEED_UP);
+		float effect = stCharData.GetEffect(DataManager.m_nEF_SLOW);
+		float effect2 = stCharData.GetEffect(DataManager.m_nEF_MOVE_SPEED_UP_RATE);
+		float effect3 = stCharData.GetEffect(DataManager.m_nEF_ATTACK_SPEED_UP_RATE);
 		// Only entries with a positive effect index add to the character's base values.
 		foreach (stSkillEffect stSkillEffect in listSkillEffect) {
 			if (stSkillEffect.nEffectIndex > 0) {
-				effect += DataManager.GetSkillEffect(stSkillEffect.nEffectIndex, DataManager.EF_SPEED_DOWN);
-				effect2 += DataManager.GetSkillEffect(stSkillEffect.nEffectIndex, DataManager.EF_MOVE_SPEED_UP);
-				effect3 += DataManager.GetSkillEffect(stSkillEffect.nEffectIndex, DataManager.EF_ATT_SPEED_UP);
+				effect += DataManager.GetSkillEffect(stSkillEffect.nEffectIndex, DataManager.m_nEF_SLOW);
+				effect2 += DataManager.GetSkillEffect(stSkillEffect.nEffectIndex, DataManager.m_nEF_MOVE_SPEED_UP_RATE);
+				effect3 += DataManager.GetSkillEffect(stSkillEffect.nEffectIndex, DataManager.m_nEF_ATTACK_SPEED_UP_RATE);
 			}
 		}
 		// Play speeds are percentages around 1: move +20 and slow 5 give 1 + (20 - 5)/100 = 1.15.
@@ -505,7 +540,7 @@ public partial class Player : Human {
 			DataManager.DebugLog("<color=lime>Can't find adjutant : " + data.strDefaultKey + "</color>");
 			return;
 		}
-		float num = stCharData.GetEffect(DataManager.EF_ADJUTANT_STAT_UP);
+		float num = stCharData.GetEffect(DataManager.GetStringDefine("EF_ADJUTANT_STAT_UP"));
 		// Companion bonus factor: stat-up effect 10 plus stat percent 40 gives (10 + 40)/100 = 0.5
 		// times the companion's stats.
 		float num2 = (num + stCharData.GetStatPercent((int)stAdjutantData.nBaseStat)) / 100f;
@@ -775,7 +810,7 @@ public partial class Player : Human {
 	protected void PreloadSkillFX() {
 		stSkillData skillData = default(stSkillData);
 		for (int i = 0; i < stCharData.Skill.Length; i++) {
-			if (DataManager.GetSkillData(stCharData.Skill[i].nSkillIndex, out skillData)) {
+			if (DataManager.GetSkillData(stCharData.Skill[i].nID, out skillData)) {
 				// An empty name or "NONE" means the skill has no effect in that slot; the rest are
 				// loaded ahead so the first cast does not stall.
 				if (skillData.strFXSpell.Length > 0 && skillData.strFXSpell != "NONE") {

@@ -88,7 +88,7 @@ public class RewardScene : UIController
 
 		DataManager.DebugLog("GambleUI Awake");
 
-		sceneType = E_SCENE.eSCENE_GAMBLE;
+		m_eSceneType = E_SCENE.eSCENE_GAMBLE;
 
 		m_ItemInfo = new stItemDrop[3];
 
@@ -104,7 +104,7 @@ public class RewardScene : UIController
 			
 			DataManager _DataManager = Obj.AddComponent< DataManager >();
 
-			MainController.Instance = _DataManager;
+			MainController.dataMgr = _DataManager;
 			
 			MainController.dataMgr.ReadTablesFromBundleOrLocal(false);
 			
@@ -788,7 +788,7 @@ public class RewardScene : UIController
 		
 		// The retry box is given a countdown of 60000, one minute if it is counted in
 		// milliseconds. It cannot be closed, so only the retry callback moves on.
-		_msgBox.m_nCountdownNextScene	= 1000 * 60;
+		_msgBox.waitTimeByMilliseconds	= 1000 * 60;
 		
 		_msgBox.registerEvent(null, null, p_callback, null);
 	}
@@ -921,15 +921,15 @@ public class RewardScene : UIController
 					return ;
 				}
 				
-				adjutantInfo.m_strActorID 	= DataManager.gambleItem[i].m_strItem;
+				adjutantInfo.strDefaultKey 	= DataManager.gambleItem[i].m_strItem;
 				
 				adjutantInfo.strDefaultKey 			= (DataManager.GetUniqueKey()).ToString(); // UID
-				adjutantInfo.m_nEXP 		= 0;
+				adjutantInfo.iExp 		= 0;
 				adjutantInfo.iLv 		= 1;
 				adjutantInfo.m_nSlotCount 	= 0;
 				adjutantInfo.m_tJoinDate 	= System.DateTime.MinValue;
 				
-				adjutantInfo.m_adjutantItem	= new stAdjutantEquipItem[2];
+				adjutantInfo.EquipItem	= new stAdjutantEquipItem[2];
 				
 				tempItemlist[i].SetAdjutant(adjutantInfo);
 			}
@@ -944,7 +944,7 @@ public class RewardScene : UIController
 					return ;
 				}
 				
-				equipItemInfo.m_nItemNo 	= itemInfo.id;
+				equipItemInfo.id 	= itemInfo.id;
 				
 				tempItemlist[i].SetEauipItem(equipItemInfo);
 			}
@@ -1092,13 +1092,13 @@ public class RewardScene : UIController
 			}
 			else if(equipItem != null)
 			{			
-				if(equipItem.m_nItemNo <= 0)
+				if(equipItem.id <= 0)
 				{
 					break;
 				}
 				
 				stAdjutantItem itemInfo;
-				if(DataManager.GetAdjutantItem(equipItem.m_nItemNo,out itemInfo))
+				if(DataManager.GetAdjutantItem(equipItem.id,out itemInfo))
 				{
 					DataManager.Instance.m_lPreviewBox.Add(equipItem);
 					
@@ -1113,7 +1113,7 @@ public class RewardScene : UIController
 							nEventNumber = 5;
 						}
 						
-						string strText = "GAIN-" + DataManager.Instance.nNickName + "/" + equipItem.m_nItemNo + "/" + nEventNumber;
+						string strText = "GAIN-" + DataManager.Instance.nNickName + "/" + equipItem.id + "/" + nEventNumber;
 						MainController.dataMgr.CHAT_BroadCast(strText);	
 					}
 				}

@@ -125,7 +125,7 @@ public class SelectBattleUI : UIController
 	public void GotoMobWave(GameObject obj)
 	{
 		DataManager.SelectedChar = DataManager.GetSelectedChar(0);
-		DataManager.GetBasicCharacter(DataManager.SelectedChar.nCharIndex, out DataManager.SelectedPlayer);
+		DataManager.GetBasicCharacter(DataManager.SelectedChar.strKey, out DataManager.SelectedPlayer);
 
 		GamePlayScene.cGameMode	= MainController.eGameMode.ePractice;
 		NextScene(E_SCENE.eSCENE_DIALOG, -2);

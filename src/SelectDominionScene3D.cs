@@ -7,6 +7,7 @@ using SimpleJSON;
 
 public partial class SelectDominionScene3D : UIController
 {
+    private UIController secondSceneObject { get { return childController; } set { childController = value; } }
     //*** NGUI
     [System.Serializable]
     public class NGUIWidget
@@ -250,7 +251,7 @@ public partial class SelectDominionScene3D : UIController
         // parented under it later.
         DontDestroyOnLoad(gameObject);
 
-        scene = E_SCENE.eSCENE_SELECT_DOMINION;
+        m_eSceneType = E_SCENE.eSCENE_SELECT_DOMINION;
        
         _enterWorldUnifiedTime = 0f;
 
@@ -301,7 +302,7 @@ public partial class SelectDominionScene3D : UIController
             for (int i = 0; i < stateData.nDominionIDArr.Length; i++)
             {
                 // 점령지
-                if (DataManager.myAccountData._stDominionInfo.targetLand == stateData.nDominionIDArr[i])
+                if (DataManager.myAccountData.sDominion.targetLand == stateData.nDominionIDArr[i])
                     check++;
 
                 // 내점령지
@@ -372,7 +373,7 @@ public partial class SelectDominionScene3D : UIController
 
         // needInit is cleared only after ConfirmInitDominionCallback succeeds, so this notice
         // appears again on every visit until the server accepts the confirmation.
-        if (DataManager.myAccountData._stDominionInfo.needInit == 1 && Singleton<TutorialUIManager>.Instance.IsTutorial() == false)
+        if (DataManager.myAccountData.sDominion.initDominion == 1 && Singleton<TutorialUIManager>.Instance.IsTutorial() == false)
         {
             string strTitle = DataManager.TEXT("Notice_title");
             string strDetail = DataManager.TEXT("DominionPVP Start");
@@ -459,7 +460,7 @@ public partial class SelectDominionScene3D : UIController
             {
                 if (_cursorObj_Capital == null)
                 {
-                    string s = string.Format("Map_{0:D2}", DataManager.myAccountData._stDominionInfo.targetLand);
+                    string s = string.Format("Map_{0:D2}", DataManager.myAccountData.sDominion.targetLand);
                     _cursorObj_Capital = GameObject.Find(s);
                 }
 
@@ -478,7 +479,7 @@ public partial class SelectDominionScene3D : UIController
             {
                 if (_cursorObj_PVP == null)
                 {
-                    string s = string.Format("Map_{0:D2}", DataManager.myAccountData._stDominionInfo.targetLand);
+                    string s = string.Format("Map_{0:D2}", DataManager.myAccountData.sDominion.targetLand);
                     _cursorObj_PVP = GameObject.Find(s);
                 }
 
@@ -491,7 +492,7 @@ public partial class SelectDominionScene3D : UIController
         }
         else if (Singleton<TutorialUIManager>.Instance.IsTutorial(12, 2)
             && Singleton<TutorialUIManager>.Instance.iuq != null
-            && Singleton<TutorialUIManager>.Instance.isMoveTutorial == true)
+            && Singleton<TutorialUIManager>.Instance.iur == true)
         {
             if (_cursorObj_Tutorial == null)
             {
@@ -520,19 +521,19 @@ public partial class SelectDominionScene3D : UIController
         // 보호모드.
         stAccountBuff myBuff = null;
         // If the buff list holds several protection buffs, the last one wins.
-        for (int i = 0; i < DataManager.myAccountData.accountBuffList.Count; ++i)
+        for (int i = 0; i < DataManager.myAccountData.arrAccountBuff.Count; ++i)
         {
-            if (String.Compare(((stAccountBuff)DataManager.myAccountData.accountBuffList[i]).buffID, "EF_BUFF_DOMINION_PROTECT") == 0)
+            if (String.Compare(((stAccountBuff)DataManager.myAccountData.arrAccountBuff[i]).buffID, "EF_BUFF_DOMINION_PROTECT") == 0)
             {
-                myBuff = (stAccountBuff)DataManager.myAccountData.accountBuffList[i];
+                myBuff = (stAccountBuff)DataManager.myAccountData.arrAccountBuff[i];
             }
         }
 
-        if (DataManager.myAccountData._stDominionInfo != null)
+        if (DataManager.myAccountData.sDominion != null)
         {
             // The shield end time comes from the dominion info unless a protection buff exists, in
             // which case the buff's expiry is used and the second texture is shown.
-            System.DateTime updateTime = DataManager.myAccountData._stDominionInfo.shieldUpdateDate.ToLocalTime();
+            System.DateTime updateTime = DataManager.myAccountData.sDominion.ProtectTime.ToLocalTime();
 
             NGUITools.SetActive(nguiWidget.protectedObject, true);
             if (myBuff != null)
@@ -672,7 +673,7 @@ public partial class SelectDominionScene3D : UIController
             string strDebug = string.Empty;
 
             stDominionLandData data;
-            if (DataManager.myAccountData._stDominionInfo.targetLand > 0 && DataManager.GetDominionLandData(DataManager.myAccountData._stDominionInfo.targetLand, out data))
+            if (DataManager.myAccountData.sDominion.targetLand > 0 && DataManager.GetDominionLandData(DataManager.myAccountData.sDominion.targetLand, out data))
             {
                 // Only the first seven entries of aroundManageArray are read here, while
                 // MakeInvasionMap reads the whole array.
@@ -708,15 +709,15 @@ public partial class SelectDominionScene3D : UIController
             }
 
             // The capital is removed last because its neighbours' neighbours can include it.
-            if (_selectList.Contains(DataManager.myAccountData._stDominionInfo.targetLand))
+            if (_selectList.Contains(DataManager.myAccountData.sDominion.targetLand))
             {
-                _selectList.Remove(DataManager.myAccountData._stDominionInfo.targetLand);
+                _selectList.Remove(DataManager.myAccountData.sDominion.targetLand);
             }
 
             NGUITools.SetActive(nguiWidget.selectDominionLabel.gameObject, true);
 
             // With no capital yet (targetLand 0), the first pick chooses the capital.
-            if (DataManager.myAccountData._stDominionInfo.targetLand == 0)
+            if (DataManager.myAccountData.sDominion.targetLand == 0)
             {
                 nguiWidget.selectDominionLabel.text = DataManager.TEXT("Select Dominion Capital");
             }
@@ -800,7 +801,7 @@ public partial class SelectDominionScene3D : UIController
 				stDominionLand aroundLand = DataManager.GetDominionLand(land.Value.aroundManageArray[i]);
 
 				// 빈땅일 경우 자기 수도가 아니면 침공 Map에 포함 하지 않는다.
-				if (aroundLand.nLandIndex == 0 && land.Value.aroundManageArray[i] != DataManager.myAccountData._stDominionInfo.targetLand)
+				if (aroundLand.nLandIndex == 0 && land.Value.aroundManageArray[i] != DataManager.myAccountData.sDominion.targetLand)
 					continue;
 
                 if (myDominionMap.ContainsKey(land.Value.aroundManageArray[i]))
@@ -812,12 +813,12 @@ public partial class SelectDominionScene3D : UIController
 
         // With no capital in the graph, _dominionclip keeps whatever it held before, because it is
         // never cleared here.
-        if (myDominionMap.ContainsKey(DataManager.myAccountData._stDominionInfo.targetLand) == false)
+        if (myDominionMap.ContainsKey(DataManager.myAccountData.sDominion.targetLand) == false)
         {
             return;
         }
 
-        NGUIDominionPathFinder.DominionNode headquarters = myDominionMap[DataManager.myAccountData._stDominionInfo.targetLand];
+        NGUIDominionPathFinder.DominionNode headquarters = myDominionMap[DataManager.myAccountData.sDominion.targetLand];
 
         // 수도에 연결된 연결 점령지 리스트를 만든다.
         stDominionLandData ldata;
@@ -867,7 +868,7 @@ public partial class SelectDominionScene3D : UIController
 
         // Owned regions and the capital are removed after all neighbours have been added, so a
         // region next to another owned region never shows as a target.
-        _dominionclip.Remove(DataManager.myAccountData._stDominionInfo.targetLand);
+        _dominionclip.Remove(DataManager.myAccountData.sDominion.targetLand);
 
         // 내 점령지랑 동일 한건 지운다.
         foreach (stDominionLand land in DataManager.myAccountData.dominionLandList)
@@ -883,7 +884,7 @@ public partial class SelectDominionScene3D : UIController
 
         // SELECT mode is chosen when there is no capital, or when some land slot has a start date
         // but no region (index 0), meaning a region can still be claimed.
-        if (DataManager.myAccountData._stDominionInfo.targetLand == 0) // 수도가 없을때.
+        if (DataManager.myAccountData.sDominion.targetLand == 0) // 수도가 없을때.
         {
             bResult = true;
         }
@@ -1005,7 +1006,7 @@ public partial class SelectDominionScene3D : UIController
         // arrayIndex is zero-based; the region index stored in targetIndex is one-based.
         targetIndex = arrayIndex + 1;
 
-        _myDominion = DataManager.myAccountData._stDominionInfo;
+        _myDominion = DataManager.myAccountData.sDominion;
         _myDominionLand = DataManager.GetDominionLand(targetIndex);
 
         DataManager.GetDominionLandData(targetIndex, out _myDominionLandData);
@@ -1117,7 +1118,7 @@ public partial class SelectDominionScene3D : UIController
             popupTargetDominionIndex = targetIndex;
 
             bool isInvasionPossibleStage = false;
-            foreach (stCharacter stChar in DataManager.myAccountData._stCharList)
+            foreach (stCharacter stChar in DataManager.myAccountData.arrChar)
             {
                 // Invasion unlocks after clearing past stage 2-1: any clearType above 2, or
                 // clearType 2 with clearStage above 1.
@@ -1170,7 +1171,7 @@ public partial class SelectDominionScene3D : UIController
         else if (InvasionManager.Instance.invaderLandIndex != 0 && InvasionManager.Instance.invaderLandIndex == _myDominionLand.nLandIndex)
         {
             // 점령지 || 수도
-            NGUIDominionPathFinder.DominionNode tempCapital = myDominionMap[DataManager.myAccountData._stDominionInfo.targetLand];
+            NGUIDominionPathFinder.DominionNode tempCapital = myDominionMap[DataManager.myAccountData.sDominion.targetLand];
             NGUIDominionPathFinder.DominionNode tempTarget = myDominionMap[_myDominionLand.nLandIndex];
 
             bool retFind = _pathFinder.FindPath(tempCapital, tempTarget);
@@ -1261,7 +1262,7 @@ public partial class SelectDominionScene3D : UIController
     private void PopupAskInvasion( int targetIndex )
     {
         // Element 1 of accountTicket holds the war tickets; at least one is needed to attack.
-        if( DataManager.myAccountData.accountTicket[1] > 0)
+        if( DataManager.myAccountData.tickets[1] > 0)
         {
             stDominionLandData dominionLandData;
             DataManager.GetDominionLandData(targetIndex, out dominionLandData);
@@ -1298,7 +1299,7 @@ public partial class SelectDominionScene3D : UIController
         DominionInvasion._eventID = nEventID;
         
         DataManager._SelectedStatsChar = DataManager.GetSelectedChar(0);
-        DataManager.GetBasicCharacter(DataManager._SelectedStatsChar.classKey, out DataManager._SelectedChar);
+        DataManager.GetBasicCharacter(DataManager._SelectedStatsChar.strKey, out DataManager._SelectedChar);
         // Sets the episode from the argument and goes to the dialog scene with the negated
         // source-scene value as its argument.
         DataManager.SetEpisode(DataManager._SelectedChar.episodeType, 0, nValue);
@@ -1382,10 +1383,10 @@ public partial class SelectDominionScene3D : UIController
 
         // When the selected character has a first adjutant, that adjutant must pass the
         // battle-entry check first.
-        if (string.IsNullOrEmpty(DataManager._SelectedStatsChar.adjutantUIDArray[0]) == false)
+        if (string.IsNullOrEmpty(DataManager._SelectedStatsChar.Adjutant[0]) == false)
         {
             stAdjutant outAdjutant;
-            if (DataManager.GetAdjutant(DataManager._SelectedStatsChar.adjutantUIDArray[0], out outAdjutant) == false)
+            if (DataManager.GetAdjutant(DataManager._SelectedStatsChar.Adjutant[0], out outAdjutant) == false)
                 return;
 
             if (NGUIGameUtils.CheckAdjutantPossibleEnterTheBattle(outAdjutant, DataManager.TEXT("Dominion"), new EventDelegate(OnTopView)) == false)
@@ -1393,15 +1394,15 @@ public partial class SelectDominionScene3D : UIController
         }
 
         NGUIWaitScreen.Begin(true);
-        MainController.dataMgr.SCV_ReqDominionWarInfo(InvasionManager.Instance.invaderAccount, DataManager.myAccountData._stDominionInfo.dominionUid, DefencerDominionWarInfoCallback);
+        MainController.dataMgr.SCV_ReqDominionWarInfo(InvasionManager.Instance.invaderAccount, DataManager.myAccountData.sDominion.dominionUid, DefencerDominionWarInfoCallback);
     }
 
     private void OnClickReinforcementDelegate()
     {
-        if (string.IsNullOrEmpty(DataManager._SelectedStatsChar.adjutantUIDArray[0]) == false)
+        if (string.IsNullOrEmpty(DataManager._SelectedStatsChar.Adjutant[0]) == false)
         {
             stAdjutant outAdjutant;
-            if (DataManager.GetAdjutant(DataManager._SelectedStatsChar.adjutantUIDArray[0], out outAdjutant) == false)
+            if (DataManager.GetAdjutant(DataManager._SelectedStatsChar.Adjutant[0], out outAdjutant) == false)
                 return;
 
             if (NGUIGameUtils.CheckAdjutantPossibleEnterTheBattle(outAdjutant, DataManager.TEXT("Dominion"), new EventDelegate(OnTopView)) == false)
@@ -1509,7 +1510,7 @@ public partial class SelectDominionScene3D : UIController
                         {
                             if (Singleton<TutorialUIManager>.Instance.IsTutorial(4, 4))
                             {
-                                string str = string.Format("Map_{0:D2}", DataManager.myAccountData._stDominionInfo.targetLand);
+                                string str = string.Format("Map_{0:D2}", DataManager.myAccountData.sDominion.targetLand);
 
                                 if (str != s)
                                 {
@@ -1525,7 +1526,7 @@ public partial class SelectDominionScene3D : UIController
 
                             if (Singleton<TutorialUIManager>.Instance.IsTutorial(10, 1))
                             {
-                                string str = string.Format("Map_{0:D2}", DataManager.myAccountData._stDominionInfo.targetLand);
+                                string str = string.Format("Map_{0:D2}", DataManager.myAccountData.sDominion.targetLand);
 
                                 if (str != s)
                                 {
@@ -1541,7 +1542,7 @@ public partial class SelectDominionScene3D : UIController
 
                             if (Singleton<TutorialUIManager>.Instance.IsTutorial(12, 2))
                             {
-                                if (Singleton<TutorialUIManager>.Instance._blindDlg == true)
+                                if (Singleton<TutorialUIManager>.Instance.ࡻ == true)
                                 {
                                     if (s == "Map_Tutorial_Territory")
                                     {
@@ -1805,7 +1806,7 @@ public partial class SelectDominionScene3D : UIController
             for (int i = 0; i < stateData.nDominionIDArr.Length; i++)
             {
                 // 점령지
-                if (DataManager.myAccountData._stDominionInfo.targetLand == stateData.nDominionIDArr[i])
+                if (DataManager.myAccountData.sDominion.targetLand == stateData.nDominionIDArr[i])
                     check++;
 
                 // 내점령지
@@ -1918,9 +1919,9 @@ public partial class SelectDominionScene3D : UIController
         _listWoundAdjutant.Clear();     // 부상 리스트.
 
         // 부상 체크
-        for (int i = 0; i < DataManager.myAccountData._stCharList.Count; i++)
+        for (int i = 0; i < DataManager.myAccountData.arrChar.Count; i++)
         {
-            stCharacter stChar = (stCharacter)DataManager.myAccountData._stCharList[i];
+            stCharacter stChar = (stCharacter)DataManager.myAccountData.arrChar[i];
             if (stChar.Adjutant != null)
             {
                 for (int j = 0; j < 2; j++)
@@ -1971,8 +1972,8 @@ public partial class SelectDominionScene3D : UIController
         msg += DataManager.TEXT("You can't do Invasion because the adjutant is in injury.");
 
         NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false);
-        messageBox.btnYesLabel = DataManager.TEXT("Healing");
-        messageBox.btnNoLabel = DataManager.TEXT("Close");
+        messageBox._ButtonYesText = DataManager.TEXT("Healing");
+        messageBox._ButtonNoText = DataManager.TEXT("Close");
 		messageBox.registerEvent(new EventDelegate(OnClickHealingWhenLooting), null, null, null);
 
         return false;
@@ -2034,7 +2035,7 @@ public partial class SelectDominionScene3D : UIController
                     {
                         minusMoney = curAdjutantNode["minusMoney"].AsInt;
 
-                        DataManager.myAccountData.money -= minusMoney;
+                        DataManager.myAccountData.gold -= minusMoney;
 
                         // 타이틀 치료비도 감소
                         if (NGUITopContainer.ms_cInstance != null)
@@ -2046,7 +2047,7 @@ public partial class SelectDominionScene3D : UIController
                     if (String.IsNullOrEmpty(_woundAdjutant.strID) == false)
                     {
                         _woundAdjutant.woundedCount = 0;
-                        _woundAdjutant.expireTime = System.DateTime.MinValue;
+                        _woundAdjutant.timeEnable = System.DateTime.MinValue;
 
                         DataManager.SetAdjutant(_woundAdjutant.strID, _woundAdjutant);
                     }
@@ -2245,12 +2246,12 @@ public partial class SelectDominionScene3D : UIController
 
                 stDominion newDominionData = new stDominion();
                 newDominionData.ParseSCV(itemNode["capital"]);      // 이벤트 마다 점령지 정보를 새로 가져 온다( 독립 운동 타이머 시간 변화 ).
-                DataManager.myAccountData._stDominionInfo = newDominionData;
+                DataManager.myAccountData.sDominion = newDominionData;
 
                 // The index is taken before the cached fields are replaced, so the region's land
                 // record and data are reloaded after the update.
                 int dominionIndex = _myDominionLandData.m_Id;
-                _myDominion = DataManager.myAccountData._stDominionInfo;
+                _myDominion = DataManager.myAccountData.sDominion;
                 _myDominionLand = DataManager.GetDominionLand(dominionIndex);
 
                 DataManager.DebugLog("new myDominionLand Event = " + _myDominionLand.Event.nextEventTime);
@@ -2350,7 +2351,7 @@ public partial class SelectDominionScene3D : UIController
     private void StartDominionPVP()
     {
         GamePlayScene.fromWhereScene = (int)GamePlayScene.EFromWhereScene.DOMINION_PVP;
-        int dominionLandIndex = DataManager.myAccountData._stDominionInfo.dominionIndex;
+        int dominionLandIndex = DataManager.myAccountData.sDominion.nLandIndex;
 
         stDominionData dominionLandData;
         if (DataManager.GetDominionData(dominionLandIndex, out dominionLandData) == false)
@@ -2393,10 +2394,10 @@ public partial class SelectDominionScene3D : UIController
     {
         DataManager.DebugLog("OnRefreshDominionMatchList");
     
-        if (string.IsNullOrEmpty(DataManager._SelectedStatsChar.adjutantUIDArray[0]) == false)
+        if (string.IsNullOrEmpty(DataManager._SelectedStatsChar.Adjutant[0]) == false)
         {
             stAdjutant outAdjutant;
-            if (DataManager.GetAdjutant(DataManager._SelectedStatsChar.adjutantUIDArray[0], out outAdjutant) == false)
+            if (DataManager.GetAdjutant(DataManager._SelectedStatsChar.Adjutant[0], out outAdjutant) == false)
                 return;
         
             if (NGUIGameUtils.CheckAdjutantPossibleEnterTheBattle(outAdjutant, DataManager.TEXT("Dominion"), new EventDelegate(OnTopView)) == false)
@@ -2520,7 +2521,7 @@ public partial class SelectDominionScene3D : UIController
 				NGUIMessageBox.CreateMessageBoxForNetworkError(error, new EventDelegate(delegate ()
 				{
 					NGUIWaitScreen.Begin(true);
-            		MainController.dataMgr.SCV_ReqDominionWarInfo(DataManager.myAccountData._stDominionInfo.account, DataManager.myAccountData._stDominionInfo.dominionUid, ReqDominionWarInfoCallback);
+            		MainController.dataMgr.SCV_ReqDominionWarInfo(DataManager.myAccountData.sDominion.strOwnerUID, DataManager.myAccountData.sDominion.dominionUid, ReqDominionWarInfoCallback);
 					OnPopupClose();
 				}));
             }
@@ -2555,7 +2556,7 @@ public partial class SelectDominionScene3D : UIController
                 {
                     InvasionManager.Instance.invaderLandIndex = root["targetLand"].AsInt;
                     InvasionManager.Instance.isMyDominion = false;
-                    InvasionManager.Instance.invaderAccount = DataManager.myAccountData._stDominionInfo.account;
+                    InvasionManager.Instance.invaderAccount = DataManager.myAccountData.sDominion.strOwnerUID;
 
                     stDominionLandData dominionLandData;
 
@@ -2714,18 +2715,18 @@ public partial class SelectDominionScene3D : UIController
                     if (adjutantLookNode["adjutantIndex"] != null)
                         DataManager.invasionAdjutantStats[ii].strDefaultKey = adjutantLookNode["adjutantIndex"].Value;
                     if (adjutantLookNode["LEADERSHIP"] != null)
-                        DataManager.invasionAdjutantStats[ii].leadership = (ObscuredInt)(int.Parse((string)adjutantLookNode["LEADERSHIP"]));
+                        DataManager.invasionAdjutantStats[ii].iTotalLDS = (ObscuredInt)(int.Parse((string)adjutantLookNode["LEADERSHIP"]));
                     if (adjutantLookNode["FORCE"] != null)
-                        DataManager.invasionAdjutantStats[ii].power = (ObscuredInt)(int.Parse((string)adjutantLookNode["FORCE"]));
+                        DataManager.invasionAdjutantStats[ii].iTotalFOR = (ObscuredInt)(int.Parse((string)adjutantLookNode["FORCE"]));
                     if (adjutantLookNode["INT"] != null)
-                        DataManager.invasionAdjutantStats[ii].inteli = (ObscuredInt)(int.Parse((string)adjutantLookNode["INT"]));
+                        DataManager.invasionAdjutantStats[ii].iTotalINT = (ObscuredInt)(int.Parse((string)adjutantLookNode["INT"]));
                     if (adjutantLookNode["POLITICS"] != null)
-                        DataManager.invasionAdjutantStats[ii].charm = (ObscuredInt)(int.Parse((string)adjutantLookNode["POLITICS"]));
+                        DataManager.invasionAdjutantStats[ii].iTotalPOL = (ObscuredInt)(int.Parse((string)adjutantLookNode["POLITICS"]));
                     if (adjutantLookNode["level"] != null)
                         DataManager.invasionAdjutantStats[ii].iLv = (ObscuredInt)(int.Parse((string)adjutantLookNode["level"]));
                 }
 
-                MainController.dataMgr.SCV_StartAttackDominion(DataManager.invasionInfo.dominionUid, DataManager._SelectedStatsChar.classKey, new DataManager.HttpCallback(StartAttackDominionCallback));
+                MainController.dataMgr.SCV_StartAttackDominion(DataManager.invasionInfo.dominionUid, DataManager._SelectedStatsChar.strKey, new DataManager.HttpCallback(StartAttackDominionCallback));
             }
             else
             {
@@ -2762,7 +2763,7 @@ public partial class SelectDominionScene3D : UIController
                 }
 
                 DataManager._SelectedStatsChar = DataManager.GetSelectedChar(0);
-                DataManager.GetBasicCharacter(DataManager._SelectedStatsChar.classKey, out DataManager._SelectedChar);
+                DataManager.GetBasicCharacter(DataManager._SelectedStatsChar.strKey, out DataManager._SelectedChar);
                 DataManager.SetEpisode(DataManager._SelectedChar.episodeType, 0, dominionLandData.episode);
 
                 JSONNode curAttackTicket = itemNode["data"];
@@ -2774,20 +2775,20 @@ public partial class SelectDominionScene3D : UIController
                     ticketCount = int.Parse(curAttackTicket["ticketCount"]);
                     DateTime ticketTime = DateTime.Parse(curAttackTicket["ticketTime"]);
 
-                    DataManager.myAccountData.accountTicket[1] = ticketCount;
+                    DataManager.myAccountData.tickets[1] = ticketCount;
                     DataManager.myAccountData.accountTicketTime[1] = ticketTime;
                 }
 
                 OnPopupClose();
 
                 // 보호모드 가져가지.
-                for (int i = 0; i < DataManager.myAccountData.accountBuffList.Count; ++i)
+                for (int i = 0; i < DataManager.myAccountData.arrAccountBuff.Count; ++i)
                 {
-                    stAccountBuff buff = (stAccountBuff)DataManager.myAccountData.accountBuffList[i];
+                    stAccountBuff buff = (stAccountBuff)DataManager.myAccountData.arrAccountBuff[i];
 
                     if (String.Compare(buff.strBuffType, "EF_BUFF_DOMINION_PROTECT") == 0)
                     {
-                        DataManager.myAccountData.accountBuffList.Remove(buff);
+                        DataManager.myAccountData.arrAccountBuff.Remove(buff);
                         DataManager.DebugLog("account buff protected remove");
                     }
                 }
@@ -2808,7 +2809,7 @@ public partial class SelectDominionScene3D : UIController
 
     private void OnEnterDominion(DominionLootingScene.stDominionInfo data)
     {
-        if (DataManager.myAccountData.accountTicket[1] <= 0)
+        if (DataManager.myAccountData.tickets[1] <= 0)
         {
             string title = DataManager.TEXT("Dominion Looting");
             string msg = DataManager.TEXT("Not enough warticket.");
@@ -2844,7 +2845,7 @@ public partial class SelectDominionScene3D : UIController
 
     private void GoEnterDominion(DominionLootingScene.stDominionInfo data)
     {
-        DominionLootingScene.SelectedDominionInfo = data;
+        DominionLootingScene.sTarget = data;
         NGUIWaitScreen.Begin(true);
         MainController.dataMgr.SCV_AttackDominionInfo(data._id, targetIndex, AttackDominionInfoCallback);
     }
@@ -2866,7 +2867,7 @@ public partial class SelectDominionScene3D : UIController
 
             if (i == 0)       // 수도.
             {
-                DataManager.myAccountData._stDominionInfo.targetLand = tempInt;
+                DataManager.myAccountData.sDominion.targetLand = tempInt;
             }
             else
             {
@@ -2921,7 +2922,7 @@ public partial class SelectDominionScene3D : UIController
             // cannot be closed without retrying.
             RetryConnectMessageBox(new EventDelegate(delegate()
                 {
-                    MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
+                    MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData.sDominion.dominionUid,
                                                                               InvasionManager.Instance.invaderAccount,
                                                                               InvasionManager.Instance.winnerChar,
                                                                               InvasionManager.Instance.deadAdjutantCout,
@@ -2961,7 +2962,7 @@ public partial class SelectDominionScene3D : UIController
             DataManager.DebugLog("<color=red>FinishDominionDefenceFailCallback : Cannot Connect to Server</color>");
             RetryConnectMessageBox(new EventDelegate(delegate()
                 {
-                    MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
+                    MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData.sDominion.dominionUid,
                                                                               InvasionManager.Instance.invaderAccount,
                                                                               InvasionManager.Instance.winnerChar,
                                                                               InvasionManager.Instance.deadAdjutantCout,
@@ -3017,7 +3018,7 @@ public partial class SelectDominionScene3D : UIController
                 temp.RefreshNotice();
 
             InvasionManager.Instance.AddMessage(InvasionManager.stMessage.EMessgeType.ATTACK, null, null, null, null);
-            DataManager.myAccountData._stDominionInfo.invasionUpdateTime = DataManager.serverTimeUTC;
+            DataManager.myAccountData.sDominion.invasionUpdateTime = DataManager.serverTimeUTC;
         }
         else if (strArray[0].Contains("REFRESH_DOMINION"))        // 침공 방어전 끝났을때.
         {
@@ -3046,7 +3047,7 @@ public partial class SelectDominionScene3D : UIController
                 InvasionManager.Instance.winnerChar = 1;
                 InvasionManager.Instance.deadAdjutantCout = 0;
 
-                MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
+                MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData.sDominion.dominionUid,
                                                                               InvasionManager.Instance.invaderAccount,
                                                                               InvasionManager.Instance.winnerChar,
                                                                               InvasionManager.Instance.deadAdjutantCout,
@@ -3057,7 +3058,7 @@ public partial class SelectDominionScene3D : UIController
                 InvasionManager.Instance.winnerChar = 0;
                 InvasionManager.Instance.deadAdjutantCout = 0;
 
-                MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData._stDominionInfo.dominionUid,
+                MainController.dataMgr.SCV_FinishDominionDefencerAI(DataManager.myAccountData.sDominion.dominionUid,
                                                                               InvasionManager.Instance.invaderAccount,
                                                                               InvasionManager.Instance.winnerChar,
                                                                               InvasionManager.Instance.deadAdjutantCout,
@@ -3234,7 +3235,7 @@ public partial class SelectDominionScene3D : UIController
 
         _eInfoType = EInfoType.NONE;
 
-        int capitalIndex = DataManager.myAccountData._stDominionInfo.targetLand;
+        int capitalIndex = DataManager.myAccountData.sDominion.targetLand;
         if (capitalIndex > 0)
         {
             string s = "Map_";
@@ -3275,7 +3276,7 @@ public partial class SelectDominionScene3D : UIController
 
         nguiWidget.dominionListLabel.text = DataManager.TEXT("DominionLandList");
         _stateNamePlace.SetActive(false);       // 국가 이름 visible.
-        if (DataManager.myAccountData._stDominionInfo.targetLand > 0 && DataManager.myAccountData._stDominionInfo.targetLand <= _mapTransform.Length )
+        if (DataManager.myAccountData.sDominion.targetLand > 0 && DataManager.myAccountData.sDominion.targetLand <= _mapTransform.Length )
         {
             CollectDominionEvent();
         }
@@ -3473,8 +3474,8 @@ public partial class SelectDominionScene3D : UIController
             if (nLandCount >= item.Value.requirementLand)
             {
                 haveNewLevel = true;
-                nguiWidget.promotionLabel.text = DataManager.TEXT(item.Value.localizedLevelText);
-                newPromotionGrade = item.Value.level;
+                nguiWidget.promotionLabel.text = DataManager.TEXT(item.Value.m_Name);
+                newPromotionGrade = item.Value.m_Level;
             }
         }
 
@@ -3526,7 +3527,7 @@ public partial class SelectDominionScene3D : UIController
             }
         }
 
-        int myMatchGroup = DataManager.myAccountData._stDominionInfo.matchGroup;
+        int myMatchGroup = DataManager.myAccountData.sDominion.matchGroup;
         int limitMatchGroup = DataManager.GetETC("Dominion", "SuppressPosibleGroup");
 
         DataManager.DebugLog("--- haveLosableLand : " + haveLosableLand);
@@ -3589,9 +3590,9 @@ public partial class SelectDominionScene3D : UIController
 
         if (_mode == EMode.SELECT)
         {
-            if (DataManager.myAccountData._stDominionInfo.targetLand > 0)          // 수도 visible.
+            if (DataManager.myAccountData.sDominion.targetLand > 0)          // 수도 visible.
             {
-                _mapTransform[DataManager.myAccountData._stDominionInfo.targetLand - 1].GetComponent<MeshRenderer>().material.SetColor("_Color", nguiWidget.dominionCapitalColor);
+                _mapTransform[DataManager.myAccountData.sDominion.targetLand - 1].GetComponent<MeshRenderer>().material.SetColor("_Color", nguiWidget.dominionCapitalColor);
             }
 
             List<int> occupiedArray = new List<int>();
@@ -3647,7 +3648,7 @@ public partial class SelectDominionScene3D : UIController
 
                 // 수도 색상 변경.
                 stDominionLandData capitalLandData;
-                if (DataManager.GetDominionLandData(DataManager.myAccountData._stDominionInfo.targetLand, out capitalLandData) == true)
+                if (DataManager.GetDominionLandData(DataManager.myAccountData.sDominion.targetLand, out capitalLandData) == true)
                 {
                     UITweener tweener = TweenColor.Begin(_mapTransform[capitalLandData.m_Id - 1].gameObject, 1f, new Color(0.5f, 0.5f, 0.5f, 0.5f));
                     tweener.style = UITweener.Style.PingPong;
@@ -3667,7 +3668,7 @@ public partial class SelectDominionScene3D : UIController
             {
                 // 수도 색상 변경.
                 stDominionLandData capitalLandData;
-                if (DataManager.GetDominionLandData(DataManager.myAccountData._stDominionInfo.targetLand, out capitalLandData) == true)
+                if (DataManager.GetDominionLandData(DataManager.myAccountData.sDominion.targetLand, out capitalLandData) == true)
                 {
                     _mapTransform[capitalLandData.m_Id - 1].GetComponent<MeshRenderer>().material.SetColor("_Color", nguiWidget.dominionCapitalColor);
                 }
@@ -3711,9 +3712,9 @@ public partial class SelectDominionScene3D : UIController
     public void OnTutorialDominionLandInfoCapitalDeclare()
     {
         // In the tutorial the capital is set only locally, without a server request.
-        DataManager.myAccountData._stDominionInfo.targetLand = targetIndex;
+        DataManager.myAccountData.sDominion.targetLand = targetIndex;
 
-        _dominionLandRewardArray[DataManager.myAccountData._stDominionInfo.targetLand - 1].GetComponent<NGUIDominionLandReward3D>().EnableCapitalCastle(true);
+        _dominionLandRewardArray[DataManager.myAccountData.sDominion.targetLand - 1].GetComponent<NGUIDominionLandReward3D>().EnableCapitalCastle(true);
 
         OnSetDominionLand(targetIndex);
     }
@@ -3812,7 +3813,7 @@ public partial class SelectDominionScene3D : UIController
 
         GamePlayScene.fromWhereScene = (int)GamePlayScene.EFromWhereScene.INVASION;
 
-        DominionLootingScene.SelectedDominionInfo = tutorialAttackDominionInfo;
+        DominionLootingScene.sTarget = tutorialAttackDominionInfo;
         DataManager.invasionInfo.dominionUid = tutorialAttackDominionInfo._id;
         DataManager.invasionInfo.nLandIndex = tutorialAttackDominionInfo.dominionIndex;
         DataManager.invasionOccupied = 0;
@@ -3841,7 +3842,7 @@ public partial class SelectDominionScene3D : UIController
         }
 
         DataManager._SelectedStatsChar = DataManager.GetSelectedChar(0);
-        DataManager.GetBasicCharacter(DataManager._SelectedStatsChar.classKey, out DataManager._SelectedChar);
+        DataManager.GetBasicCharacter(DataManager._SelectedStatsChar.strKey, out DataManager._SelectedChar);
         DataManager.SetEpisode(DataManager._SelectedChar.episodeType, 0, dominionLandData.episode);
 
         _goDominionList = true;             //  해당지역에 공격중일때 스타트 보다는 맵보기를 고려.
@@ -3934,7 +3935,7 @@ public partial class SelectDominionScene3D : UIController
         NGUIMessageBox confirmMsg = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false);
         confirmMsg.EnableCloseButton(false);
         // The retry box times out after 60000, on the message box's own timeout scale.
-        confirmMsg.timeout = 60000;
+        confirmMsg.waitTimeByMilliseconds = 60000;
         confirmMsg.registerEvent(null, null, onCallBack, null);
     }
 
@@ -3948,21 +3949,21 @@ public partial class SelectDominionScene3D : UIController
         if (Singleton<TutorialUIManager>.Instance.IsTutorial())
             return;
 
-        if (DataManager.myAccountData._stDominionInfo != null)
+        if (DataManager.myAccountData.sDominion != null)
         {
             // Invasion times at or before 1899-12-31 count as unset. An invasion ends locally 30
             // minutes after its last update unless protection started later.
-            if (DataManager.myAccountData._stDominionInfo.invasionUpdateTime > DateTime.Parse("1899-12-31T00:00:00.000Z"))
+            if (DataManager.myAccountData.sDominion.invasionUpdateTime > DateTime.Parse("1899-12-31T00:00:00.000Z"))
             {
-                TimeSpan remainTime = DataManager.serverTimeUTC.Subtract(DataManager.myAccountData._stDominionInfo.invasionUpdateTime);
+                TimeSpan remainTime = DataManager.serverTimeUTC.Subtract(DataManager.myAccountData.sDominion.invasionUpdateTime);
                 if (remainTime > TimeSpan.FromMinutes(30))
                 {
-                    if (DataManager.myAccountData._stDominionInfo.protectedUpdateTime > DataManager.myAccountData._stDominionInfo.invasionUpdateTime)
+                    if (DataManager.myAccountData.sDominion.ProtectTime > DataManager.myAccountData.sDominion.invasionUpdateTime)
                     {
                         return;
                     }
 
-                    DataManager.myAccountData._stDominionInfo.invasionUpdateTime = DateTime.MinValue;
+                    DataManager.myAccountData.sDominion.invasionUpdateTime = DateTime.MinValue;
 
                     InvasionManager.Instance.EndInvasion();
                     RefreshInvasionNotice(InvasionManager.Instance.invaderLandIndex, 0);
@@ -3978,12 +3979,12 @@ public partial class SelectDominionScene3D : UIController
                 // protection started later.
                 if (InvasionManager.Instance.IsInvasion() == true)
                 {
-                    if (DataManager.myAccountData._stDominionInfo.protectedUpdateTime > DataManager.myAccountData._stDominionInfo.invasionUpdateTime)
+                    if (DataManager.myAccountData.sDominion.ProtectTime > DataManager.myAccountData.sDominion.invasionUpdateTime)
                     {
                         return;
                     }
 
-                    DataManager.myAccountData._stDominionInfo.invasionUpdateTime = DateTime.MinValue;
+                    DataManager.myAccountData.sDominion.invasionUpdateTime = DateTime.MinValue;
                     InvasionManager.Instance.EndInvasion();
                     RefreshInvasionNotice(InvasionManager.Instance.invaderLandIndex, 0);
 
@@ -4021,7 +4022,7 @@ public partial class SelectDominionScene3D : UIController
             {
                 NGUIWaitScreen.End();
 
-                DataManager.myAccountData._stDominionInfo.needInit = 0;
+                DataManager.myAccountData.sDominion.initDominion = 0;
             }
             else
             {
@@ -4033,7 +4034,7 @@ public partial class SelectDominionScene3D : UIController
 
     public void RefreshLandAppointState()
     {
-        stDominion myDominion = DataManager.myAccountData._stDominionInfo;
+        stDominion myDominion = DataManager.myAccountData.sDominion;
 
         if (myDominion != null && myDominion.nLandIndex > 0 )
         {

@@ -4,6 +4,7 @@ using SimpleJSON;
 
 public class SelectMapScene : UIController
 {
+	private UIController prevScene { get { return childController; } set { childController = value; } }
 	public Vector3[] vecInitMapPos = new Vector3[]{	new Vector3(0.3f, 0.0f, 0.0f),	new Vector3(1.1f, 0.0f, 0.0f), new Vector3(1.9f, 0.0f, 0.0f) };
 	private int m_nNumEpisode = 5;
 	public Camera camMap;
@@ -117,7 +118,7 @@ public class SelectMapScene : UIController
 	{
 		DataManager.DebugLog("SelectMapScene Awake");
 
-		m_enScene = E_SCENE.eSCENE_SELECT_MAP;
+		m_eSceneType = E_SCENE.eSCENE_SELECT_MAP;
 		
 		InitLocalize();
 
@@ -233,9 +234,9 @@ public class SelectMapScene : UIController
 
 		nguiWidget.accountNameLabel.text = DataManager.m_accountInfo.m_strPlayerName;
 	
-		nguiWidget.accountLevelLabel.text = "Lv." + DataManager.m_accountInfo.m_level;
+		nguiWidget.accountLevelLabel.text = "Lv." + DataManager.m_accountInfo.accountLevel;
 
-		int level = DataManager.m_accountInfo.m_level;
+		int level = DataManager.m_accountInfo.accountLevel;
 		if(level < 1)
 		{
 			level = 1;
@@ -335,10 +336,10 @@ public class SelectMapScene : UIController
 			{
 				// Normal mode, past episode 1, and only stage 1 playable means an episode was just
 				// finished, which unlocks hard mode for the previous episode.
-				if(m_nCurrentDifficulty == 0 && DataManager.m_charData.max_stage > 1
-				   && DataManager.m_charData.max_playable_stage == 1 && GameResultUI.m_bStageClearScreen)
+				if(m_nCurrentDifficulty == 0 && DataManager.m_charData.nStageLevel > 1
+				   && DataManager.m_charData.nStageLevel == 1 && GameResultUI.m_bStageClearScreen)
 				{
-					string episodeName = DataManager.GetEpisodeName(DataManager.m_charData.max_stage - 1);
+					string episodeName = DataManager.GetEpisodeName(DataManager.m_charData.nStageLevel - 1);
 
 					string titleMessage = DataManager.TEXT("HardMode");
 					string bodyMessage = string.Format(DataManager.TEXT("Open HardMode."), episodeName);
@@ -409,7 +410,7 @@ public class SelectMapScene : UIController
 			
 			if(m_nCurrentDifficulty == 0)
 			{	
-				if(realIndex < DataManager.m_charData.max_stage)
+				if(realIndex < DataManager.m_charData.nStageLevel)
 				{
 					objScroll[i].SetOpen(true, realIndex, m_nCurrentDifficulty);
 				}
@@ -418,7 +419,7 @@ public class SelectMapScene : UIController
 					objScroll[i].SetOpen(false, realIndex, m_nCurrentDifficulty);
 				}
 
-				if(realIndex < DataManager.m_charData.max_stage - 1)
+				if(realIndex < DataManager.m_charData.nStageLevel - 1)
 				{
 					objScroll[i].SetComplete(true);
 				}
@@ -432,9 +433,9 @@ public class SelectMapScene : UIController
 				int nMaxClearStage = 0;
 				// Hard mode unlocks per episode from the furthest normal-mode progress across all
 				// of the account's characters, not just the current one.
-				for(int j = 0; j < DataManager.m_accountInfo.m_arrayCharData.Count; j++)
+				for(int j = 0; j < DataManager.m_accountInfo.arrChar.Count; j++)
 				{
-					stCharacter character = (stCharacter)DataManager.m_accountInfo.m_arrayCharData[j];
+					stCharacter character = (stCharacter)DataManager.m_accountInfo.arrChar[j];
 					nMaxClearStage = Mathf.Max(nMaxClearStage, character.nStageLevel);
 				}
 
@@ -496,7 +497,7 @@ public class SelectMapScene : UIController
 			bool bEnable = false;
 
 			bEnable = (!MainController.IsChatBoxEnable() && NGUITopContainer.ms_cInstance.IsShopSceneEnable() == false 
-				&& NGUITopContainer.ms_cInstance.m_messageBox == null);
+				&& NGUIMessageBox.IsShowMessageBox() == false);
 
 			if(nguiWidget.uiFrontCamera != null)
 			{
@@ -825,19 +826,19 @@ public class SelectMapScene : UIController
 					if(m_nCurrentDifficulty == 0)
 					{
 						//Easy
-						if(selectEpisode + 1 < DataManager.m_charData.max_stage)
+						if(selectEpisode + 1 < DataManager.m_charData.nStageLevel)
 						{
 						    state = NGUIStageButton.EStageState.eSS_CLEAR;
 						}
 
-						if(selectEpisode + 1 == DataManager.m_charData.max_stage)
+						if(selectEpisode + 1 == DataManager.m_charData.nStageLevel)
 						{
-							if(i < DataManager.m_charData.max_playable_stage)
+							if(i < DataManager.m_charData.nStageLevel)
 							{
 								state = NGUIStageButton.EStageState.eSS_CLEAR;
 							}
 
-							if(i == DataManager.m_charData.max_playable_stage - 1)
+							if(i == DataManager.m_charData.nStageLevel - 1)
 							{
 								state = NGUIStageButton.EStageState.eSS_NORMAL;
 
@@ -1317,7 +1318,7 @@ public class SelectMapScene : UIController
 		else if(m_nPickMapIndex == -1)
 		{
 			//맵 밖
-			if(nextScene != null && nextScene.m_enScene == E_SCENE.eSCENE_LOBBY)
+			if(nextScene != null && nextScene.GetSceneType() == E_SCENE.eSCENE_LOBBY)
 			{
 				LobbyScene tempScene = (LobbyScene)nextScene;
 				if(tempScene.OnClickBackButton() == true)
@@ -1512,7 +1513,7 @@ public class SelectMapScene : UIController
     	        if (N["gold"] != null)
     	        {
     	            int nGold = N["gold"].AsInt;
-    	            DataManager.m_accountInfo.m_nGold = nGold;
+    	            DataManager.m_accountInfo.gold = nGold;
     			}
     
     	        if(NGUITopContainer.ms_cInstance != null)

@@ -88,7 +88,7 @@ public class ShopScene : MonoBehaviour
 
         if (nguiWidget.webButton != null)
         {
-            NGUITools.SetActive(nguiWidget.webButton, TKClientConfig.USE_TAIWAN_SHOP);
+            NGUITools.SetActive(nguiWidget.webButton, TKClientConfig.bShowWebShop);
         }
 
         GameObject packageButton = GameObject.Find("TabPackage");
@@ -1051,7 +1051,7 @@ public class ShopScene : MonoBehaviour
                         itemList[i].ParseSCV(adjutantItem[i]);
 
                         stAdjutantItem data;
-                        if (DataManager.GetAdjutantItem(itemList[i].itemCode, out data))
+                        if (DataManager.GetAdjutantItem(itemList[i].id, out data))
                         {
                             DataManager.instance.listAdjutantItems.Add(itemList[i]);
                         }
@@ -1085,7 +1085,7 @@ public class ShopScene : MonoBehaviour
                         stTroopsItemData iTroopsItemData;
                         iTroopsItemData = new stTroopsItemData();
 
-                        if (DataManager.GetCorpsItem(id, out iTroopsItemData) && iTroopsItemData.m_szItemCategory.Equals("EQUIPMENT"))
+                        if (DataManager.GetCorpsItem(id, out iTroopsItemData) && iTroopsItemData.m_Type.Equals("EQUIPMENT"))
                         {
                             myTroopsWeapon.odlIDX = string.Empty;
                             myTroopsWeapon.nWeaponItemCount = cnt;
@@ -1581,7 +1581,7 @@ public class ShopScene : MonoBehaviour
             for (int i = 0; i < DataManager.listEventPopup.Count; i++)
             {
                 stEventPopup eventPopup = DataManager.listEventPopup[i];
-                if (eventPopup.nIndex == index[1])
+                if (eventPopup.m_Id == index[1])
                 {
                     m_DailyPopup = NGUITools.AddChild(nguiWidget.gotchaPlace.gameObject, nguiWidget.eventPopupPrefab).GetComponent<NGUIEventPopup>();
 

@@ -7,6 +7,7 @@ using SimpleJSON;
 //! 스킬 씬
 public class SkillScene : UIController
 {
+	private UIController mMasterController { get { return parentController; } set { parentController = value; } }
 	/// <summary>
 	/// Each value is an index into both the character's skillDataList and currentSkillData.
 	/// MAX_SKILL is 7 and sizes currentSkillData.
@@ -93,7 +94,7 @@ public class SkillScene : UIController
     {
 		DataManager.DebugLog("SkillScene Awake");
 
-		m_CurrentScene = E_SCENE.eSCENE_SKILL;
+		m_eSceneType = E_SCENE.eSCENE_SKILL;
 
 		InitLocalize();
 		EnableDescriptionView(false);
@@ -176,7 +177,7 @@ public class SkillScene : UIController
 		// The loop runs to 8, but the Length check keeps it within the seven ESkillSlot entries.
 		for (int i = 0; i < 8; i++) {
 			if (i < currentSkillData.Length) {
-				DataManager.GetSkillData(DataManager.gameCharData.skillDataList[i].id, out currentSkillData[i]);
+				DataManager.GetSkillData(DataManager.gameCharData.Skill[i].id, out currentSkillData[i]);
 			}
 		}
 	}
@@ -189,11 +190,11 @@ public class SkillScene : UIController
 	{
 		for (int i = 0; i < 8; i++) {
 			if (i < currentSkillData.Length) {
-				DataManager.GetSkillData(DataManager.gameCharData.skillDataList[i].id, out currentSkillData[i]);
+				DataManager.GetSkillData(DataManager.gameCharData.Skill[i].id, out currentSkillData[i]);
 			}
 		}
 
-		ngui.remainSkillPointLabel.text = DataManager.gameCharData.skillPoint.ToString();
+		ngui.remainSkillPointLabel.text = DataManager.gameCharData.nSkillPoint.ToString();
 
 		for (int i = 0; i < 3; i++) {
 			ngui.skillSelectFXTexture[i].gameObject.SetActive(false);
@@ -230,10 +231,10 @@ public class SkillScene : UIController
 
 		// Label priority: missing skill points first. Then, for an owned skill (id not 0), whether
 		// it is at max level. For an unowned active slot, its unlock level.
-		if (currentSkillSlotNeedPoint <= (int)DataManager.gameCharData.skillPoint) {
-			if (DataManager.gameCharData.skillDataList[currentSelectSkillSlot].id != 0) {
+		if (currentSkillSlotNeedPoint <= (int)DataManager.gameCharData.nSkillPoint) {
+			if (DataManager.gameCharData.Skill[currentSelectSkillSlot].id != 0) {
 				stSkillData nextSkillData;
-				if (!DataManager.GetSkillData(DataManager.gameCharData.skillDataList[currentSelectSkillSlot].id, out nextSkillData) || nextSkillData.nextLv == 0) {
+				if (!DataManager.GetSkillData(DataManager.gameCharData.Skill[currentSelectSkillSlot].id, out nextSkillData) || nextSkillData.nextLv == 0) {
 					ngui.skillLevelUpLabel.text = DataManager.TEXT("Already max skill level.");
 				}
 				else {
@@ -265,12 +266,12 @@ public class SkillScene : UIController
 
 		// The button needs an owned skill and enough points. It is also turned off when the next
 		// level's openLv is above the character level, and that case overwrites the label.
-		if (DataManager.gameCharData.skillDataList[currentSelectSkillSlot].id != 0 && (int)DataManager.gameCharData.skillPoint >= currentSkillData[currentSelectSkillSlot].nNeedSkillPoint) {
+		if (DataManager.gameCharData.Skill[currentSelectSkillSlot].id != 0 && (int)DataManager.gameCharData.nSkillPoint >= currentSkillData[currentSelectSkillSlot].nNeedSkillPoint) {
 			ngui.skillLevelUpButton.isEnabled = true;
 
 			stSkillData nextSkillData;
 			if (DataManager.GetSkillData(currentSkillData[currentSelectSkillSlot].nextLv, out nextSkillData)) {
-				if (nextSkillData.nNeedLevel > (int)DataManager.gameCharData.level) {
+				if (nextSkillData.nNeedLevel > (int)DataManager.gameCharData.nLevel) {
 					ngui.skillLevelUpButton.isEnabled = false;
 					ngui.skillLevelUpLabel.text = DataManager.TEXT("Need Level") + "\n" + nextSkillData.nNeedLevel.ToString();
 				}				
@@ -287,10 +288,10 @@ public class SkillScene : UIController
 		// The reset button is shown only if some owned skill (id > 0) differs from the class
 		// default in the same slot, meaning something has been leveled.
 		bool isDiffSkill = false;
-		for (int i = 0; i < DataManager.gameCharData.skillDataList.Length; i++) {
-			if (DataManager.gameCharData.skillDataList[i].id <= 0) continue;
+		for (int i = 0; i < DataManager.gameCharData.Skill.Length; i++) {
+			if (DataManager.gameCharData.Skill[i].id <= 0) continue;
 
-			if (DataManager.gameCharData.skillDataList[i].id != (int)DataManager.gameCharClassData.defaultSkillDataList[i]) {
+			if (DataManager.gameCharData.Skill[i].id != (int)DataManager.gameCharClassData.defaultSkillDataList[i]) {
 				isDiffSkill = true;
 				break;
 			}
@@ -342,7 +343,7 @@ public class SkillScene : UIController
 				if(startSkillSlot==(int)ESkillSlot.ACTIVE01 || startSkillSlot==(int)ESkillSlot.ACTIVE02 || startSkillSlot==(int)ESkillSlot.ACTIVE03 )
 					openLevel = GetSkillOpenLevel(i-startSkillSlot); 
 
-				if (openLevel <= (int)DataManager.gameCharData.level) {
+				if (openLevel <= (int)DataManager.gameCharData.nLevel) {
 					string imageName = skillData.strIcon;
 					ngui.skillIconTexture[current].mainTexture = MainController.dataMgr.LoadSkillImages(imageName);
 
@@ -384,12 +385,12 @@ public class SkillScene : UIController
 				// data, which is the max level.
 				stSkillData baseSkillData = skillData;
 				ngui.prevSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + baseSkillData.nSkillLevel.ToString();
-				ngui.prevSkillInfoLabel.text = DataManager.GetSkillDescString(baseSkillData.nID);
+				ngui.prevSkillInfoLabel.text = DataManager.GetSkillDescString(baseSkillData.strSkillDescKey);
 
 				stSkillData nextSkillData;
 				if (DataManager.GetSkillData(skillData.nextLv, out nextSkillData)) {
 					ngui.nextSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + nextSkillData.nSkillLevel.ToString();
-					ngui.nextSkillInfoLabel.text = DataManager.GetSkillDescString(nextSkillData.nID);
+					ngui.nextSkillInfoLabel.text = DataManager.GetSkillDescString(nextSkillData.strSkillDescKey);
 				}
 				else {
 					ngui.nextSkillLevelLabel.text = string.Empty;
@@ -440,7 +441,7 @@ public class SkillScene : UIController
 				if(specialSkillIndex==(int)ESkillSlot.ACTIVE01 || specialSkillIndex==(int)ESkillSlot.ACTIVE02 || specialSkillIndex==(int)ESkillSlot.ACTIVE03 )
 					openLevel = GetSkillOpenLevel(specialSkillIndex); 
 
-				if (openLevel <= (int)DataManager.gameCharData.level) {
+				if (openLevel <= (int)DataManager.gameCharData.nLevel) {
 					string imageName = skillData.strIcon;
 					// This icon name is replaced with the _01 icon before loading.
 					if(imageName == "Icon_Mountskill_02") {
@@ -495,12 +496,12 @@ public class SkillScene : UIController
 
 			stSkillData baseSkillData = skillData2;
 			ngui.prevSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + baseSkillData.nSkillLevel.ToString();
-			ngui.prevSkillInfoLabel.text = DataManager.GetSkillDescString(baseSkillData.nID);
+			ngui.prevSkillInfoLabel.text = DataManager.GetSkillDescString(baseSkillData.strSkillDescKey);
 
 			stSkillData nextSkillData;
 			if (DataManager.GetSkillData(skillData2.nextLv, out nextSkillData)) {
 				ngui.nextSkillLevelLabel.text = DataManager.TEXT("Lv.") + " " + nextSkillData.nSkillLevel.ToString();
-				ngui.nextSkillInfoLabel.text = DataManager.GetSkillDescString(nextSkillData.nID);
+				ngui.nextSkillInfoLabel.text = DataManager.GetSkillDescString(nextSkillData.strSkillDescKey);
 			}
 			else {
 				ngui.nextSkillLevelLabel.text = string.Empty;
@@ -553,7 +554,7 @@ public class SkillScene : UIController
 			string title = DataManager.TEXT("Skill Reset");
 			string msg = string.Format(DataManager.TEXT("Are you sure you want to reset the skill to {0:n0} gold?"), hint_cost);
 			NGUIMessageBox info = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
-			info.confirmString = DataManager.TEXT("Reset");
+			info._ButtonConfirmText = DataManager.TEXT("Reset");
 			info.registerEvent(null, null, new EventDelegate(this, "OnSkillReset"));
 		}
 		else {
@@ -571,7 +572,7 @@ public class SkillScene : UIController
 		if (DataManager.myWallet.CheckRuby(hint_cost) ) {
 			string msg = string.Format(DataManager.TEXT("Are you sure you want to buy the skill point to {0:n0} ruby?"), 10);
 			NGUIMessageBox info = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
-			info.confirmString = DataManager.TEXT("Buy");
+			info._ButtonConfirmText = DataManager.TEXT("Buy");
 			info.registerEvent(null, null, new EventDelegate(this, "OnBuySkillPoint"));
 		}
 		else {
@@ -590,7 +591,7 @@ public class SkillScene : UIController
 		if (!DataManager.GetSkillData(currentSkillData[currentSelectSkillSlot].nextLv, out nextSkillData))
 			return;
 
-		if (nextSkillData.nNeedLevel > (int)DataManager.gameCharData.level) {
+		if (nextSkillData.nNeedLevel > (int)DataManager.gameCharData.nLevel) {
 			string msg = DataManager.TEXT("Not enough level");
 			NGUIMessageBox info = NGUIMessageBox.CreateMessageBox(title, msg);
 		}
@@ -622,7 +623,7 @@ public class SkillScene : UIController
 	{
 		// In the lobby, the lobby's own back handling gets the first chance. If it consumes the
 		// press, nothing else happens.
-		if (mMasterController != null && mMasterController.mCurScene == E_SCENE.eSCENE_LOBBY) {
+		if (mMasterController != null && mMasterController.GetSceneType() == E_SCENE.eSCENE_LOBBY) {
 			LobbyScene lobbyScene = (LobbyScene)mMasterController;
 			if (lobbyScene.OnClickBackButton() == true)
 				return;
@@ -686,14 +687,14 @@ public class SkillScene : UIController
 			int result = int.Parse(N["result"]);
 			E_ERROR_TYPE errorType = (E_ERROR_TYPE)result;
 			if (errorType == E_ERROR_TYPE.SUCCESS) {
-				DataManager.gameCharData.skillPoint = int.Parse(N["skillPoint"]);
+				DataManager.gameCharData.nSkillPoint = int.Parse(N["skillPoint"]);
 				// Only owned slots (id > 0) are reset to the class default. Unowned slots keep id
 				// 0 and stay locked.
-				for (int i = 0; i < DataManager.gameCharData.skillDataList.Length; i++) {
-					if (DataManager.gameCharData.skillDataList[i].id > 0) {
-						DataManager.gameCharData.skillDataList[i].id = (int)DataManager.gameCharClassData.defaultSkillDataList[i];
+				for (int i = 0; i < DataManager.gameCharData.Skill.Length; i++) {
+					if (DataManager.gameCharData.Skill[i].id > 0) {
+						DataManager.gameCharData.Skill[i].id = (int)DataManager.gameCharClassData.defaultSkillDataList[i];
 					}
-					DataManager.gameCharData.skillDataList[0].level = 0;
+					DataManager.gameCharData.Skill[0].nSkillPoint = 0;
 				}
 				DataManager.myWallet.gold = int.Parse(N["gold"]);
 
@@ -705,7 +706,7 @@ public class SkillScene : UIController
 				// points from this cache.
 				for (int i = 0; i < 8; i++) {
 					if (i < currentSkillData.Length) {
-						DataManager.GetSkillData(DataManager.gameCharData.skillDataList[i].id, out currentSkillData[i]);
+						DataManager.GetSkillData(DataManager.gameCharData.Skill[i].id, out currentSkillData[i]);
 					}
 				}
 
@@ -725,7 +726,7 @@ public class SkillScene : UIController
 	/// opened.
 	/// </summary>
 	protected void OnLevelUpSkill() {
-		if (currentSkillData[currentSelectSkillSlot].nNeedSkillPoint <= (int)DataManager.gameCharData.skillPoint) {
+		if (currentSkillData[currentSelectSkillSlot].nNeedSkillPoint <= (int)DataManager.gameCharData.nSkillPoint) {
 			SkillLevelUp();
 		}
 		else {
@@ -779,8 +780,8 @@ public class SkillScene : UIController
 				if(mMasterController) {
 					mMasterController.SendMessage("RefreshTopContainer", SendMessageOptions.DontRequireReceiver);
 				}
-				DataManager.gameCharData.skillDataList[slot].id = idSkill;
-				DataManager.gameCharData.skillPoint = skillPoint;
+				DataManager.gameCharData.Skill[slot].id = idSkill;
+				DataManager.gameCharData.nSkillPoint = skillPoint;
 
 				// Advances the cached slot to its next level. Refresh runs only if that data is
 				// found.

@@ -39,7 +39,7 @@ public class SoundManager : MonoBehaviour
 		// together beside the BGM and the two loop sources.
 		for( int i=0; i<arySoundSource.Length; i++ )
 		{
-			arySoundSource[i].audioSource = ( AudioSource )gameObject.AddComponent( typeof( AudioSource ));
+			arySoundSource[i].m_Source = ( AudioSource )gameObject.AddComponent( typeof( AudioSource ));
 		}
 	}
 	
@@ -199,7 +199,7 @@ public class SoundManager : MonoBehaviour
 		string[] splitPath = strBGMFileName.Split(new char[] { '/' });
 		string LastName = splitPath[splitPath.Length - 1];
 
-		AudioClip clip= ( AudioClip ) MainController.Instance.bundleBGM.Load(LastName);
+		AudioClip clip= ( AudioClip ) MainController.dataMgr.bundleBGM.Load(LastName);
 		audioBGM.clip = clip;
 		audioBGM.loop = repeat;
 		audioBGM.volume = volume;
@@ -220,7 +220,7 @@ public class SoundManager : MonoBehaviour
 		string[] splitPath = strBGMFileName.Split(new char[] { '/' });
 		string LastName = splitPath[splitPath.Length - 1];
 		
-		AudioClip clip= ( AudioClip ) MainController.Instance.bundleBGM.Load(LastName);
+		AudioClip clip= ( AudioClip ) MainController.dataMgr.bundleBGM.Load(LastName);
 		audioBGM.clip = clip;
 		
 		DataManager.DebugLog("Load BGM in Resource: " + strBGMFileName);
@@ -323,7 +323,7 @@ public class SoundManager : MonoBehaviour
 			// A slot is free only when it is not looping and its clip has ended by
 			// MainController.fCurTime; looping slots stay taken until StopSoundSource or
 			// SoundAllStop clears loop.
-			if( arySoundSource[i].audioSource.loop == false && MainController.curTime > arySoundSource[i].fStartTime + arySoundSource[i].fTime )
+			if( arySoundSource[i].m_Source.loop == false && MainController.curTime > arySoundSource[i].fStartTime + arySoundSource[i].fTime )
 				return i;
 		}
 		
@@ -343,7 +343,7 @@ public class SoundManager : MonoBehaviour
 		{
 			// Only copies still inside their play time are counted, matched by the full fileName
 			// passed in.
-			if( fileName == arySoundSource[i].strFileName && MainController.curTime < arySoundSource[i].fStartTime + arySoundSource[i].fTime )
+			if( fileName == arySoundSource[i].m_Name && MainController.curTime < arySoundSource[i].fStartTime + arySoundSource[i].fTime )
 				count++;
 		}
 		
@@ -357,10 +357,10 @@ public class SoundManager : MonoBehaviour
 	{
 		// soundSource is copied by value, so a default one from a failed play has a null
 		// audioSource and is skipped here.
-		if( src.audioSource != null )
+		if( src.m_Source != null )
 		{
-			src.audioSource.Stop();
-			src.audioSource.loop = false;
+			src.m_Source.Stop();
+			src.m_Source.loop = false;
 		}
 	}
 	
@@ -389,14 +389,14 @@ public class SoundManager : MonoBehaviour
 			
 			if( channel >= 0 && channel < SOUND_CHANNEL )
 			{
-				arySoundSource[channel].strFileName = fileName;
-				arySoundSource[channel].audioSource.clip = clip;
+				arySoundSource[channel].m_Name = fileName;
+				arySoundSource[channel].m_Source.clip = clip;
 				// fTime and fStartTime together mark when the slot becomes free again.
 				arySoundSource[channel].fTime = clip.length;
-				arySoundSource[channel].audioSource.loop = false;
-				arySoundSource[channel].audioSource.volume = volume;
+				arySoundSource[channel].m_Source.loop = false;
+				arySoundSource[channel].m_Source.volume = volume;
 				arySoundSource[channel].fStartTime = MainController.curTime;
-				arySoundSource[channel].audioSource.Play();
+				arySoundSource[channel].m_Source.Play();
 			}
 		}
 	}
@@ -409,7 +409,7 @@ public class SoundManager : MonoBehaviour
 		string[] splitPath = fileName.Split(new char[] { '/' });
 		string LastName = splitPath[splitPath.Length - 1];
 		// The clip is loaded and thrown away; nothing is stored or played.
-		AudioClip clip = ( AudioClip ) MainController.Instance.bundleSound.Load(LastName);
+		AudioClip clip = ( AudioClip ) MainController.dataMgr.bundleSound.Load(LastName);
 	}
 	
 	/// <summary>
@@ -419,7 +419,7 @@ public class SoundManager : MonoBehaviour
 	{
 		string[] splitPath = fileName.Split(new char[] { '/' });
 		string LastName = splitPath[splitPath.Length - 1];
-		AudioClip clip= ( AudioClip ) MainController.Instance.bundleSound.Load(LastName);
+		AudioClip clip= ( AudioClip ) MainController.dataMgr.bundleSound.Load(LastName);
 		
 		if( clip == null ) return;
 		
@@ -434,13 +434,13 @@ public class SoundManager : MonoBehaviour
 			int channel = GetEmptySoundChannel();				
 			if( channel >= 0 && channel < SOUND_CHANNEL )
 			{
-				arySoundSource[channel].strFileName = fileName;
-				arySoundSource[channel].audioSource.clip = clip;
+				arySoundSource[channel].m_Name = fileName;
+				arySoundSource[channel].m_Source.clip = clip;
 				arySoundSource[channel].fTime = clip.length;
-				arySoundSource[channel].audioSource.loop = false;
-				arySoundSource[channel].audioSource.volume = volume;
+				arySoundSource[channel].m_Source.loop = false;
+				arySoundSource[channel].m_Source.volume = volume;
 				arySoundSource[channel].fStartTime = MainController.curTime;
-				arySoundSource[channel].audioSource.Play();
+				arySoundSource[channel].m_Source.Play();
 			}
 		}
 	}
@@ -448,10 +448,10 @@ public class SoundManager : MonoBehaviour
 	public void SoundAllStop( ) {
 		for( int i=0; i<SOUND_CHANNEL; i++ )
 		{
-			if( arySoundSource[i].audioSource == null )	continue;
+			if( arySoundSource[i].m_Source == null )	continue;
 			
-			arySoundSource[i].audioSource.Stop();
-			arySoundSource[i].audioSource.loop = false;
+			arySoundSource[i].m_Source.Stop();
+			arySoundSource[i].m_Source.loop = false;
 		}		
 	}
 	
@@ -462,7 +462,7 @@ public class SoundManager : MonoBehaviour
 	{
 		string[] splitPath = fileName.Split(new char[] { '/' });
 		string LastName = splitPath[splitPath.Length - 1];
-		AudioClip clip= ( AudioClip ) MainController.Instance.bundleSound.Load(LastName);
+		AudioClip clip= ( AudioClip ) MainController.dataMgr.bundleSound.Load(LastName);
 		
 		if( clip == null ) return 0;
 		
@@ -478,13 +478,13 @@ public class SoundManager : MonoBehaviour
 			
 			if( channel >= 0 && channel < SOUND_CHANNEL )
 			{
-				arySoundSource[channel].strFileName = fileName;
-				arySoundSource[channel].audioSource.clip = clip;
+				arySoundSource[channel].m_Name = fileName;
+				arySoundSource[channel].m_Source.clip = clip;
 				arySoundSource[channel].fTime = clip.length;
-				arySoundSource[channel].audioSource.loop = false;
-				arySoundSource[channel].audioSource.volume = volume;
+				arySoundSource[channel].m_Source.loop = false;
+				arySoundSource[channel].m_Source.volume = volume;
 				arySoundSource[channel].fStartTime = MainController.curTime;
-				arySoundSource[channel].audioSource.Play();
+				arySoundSource[channel].m_Source.Play();
 				// Returns the clip length in seconds only when a channel was found; every other
 				// path returns 0.
 				return clip.length;
@@ -501,7 +501,7 @@ public class SoundManager : MonoBehaviour
 	{
 		string[] splitPath = fileName.Split(new char[] { '/' });
 		string LastName = splitPath[splitPath.Length - 1];
-		AudioClip clip= ( AudioClip ) MainController.Instance.bundleSound.Load(LastName);
+		AudioClip clip= ( AudioClip ) MainController.dataMgr.bundleSound.Load(LastName);
 		
 		if( clip == null ) return;
 		
@@ -517,15 +517,15 @@ public class SoundManager : MonoBehaviour
 
 			if( channel >= 0 && channel < SOUND_CHANNEL )
 			{
-				arySoundSource[channel].strFileName = fileName;
-				arySoundSource[channel].audioSource.clip = clip;
+				arySoundSource[channel].m_Name = fileName;
+				arySoundSource[channel].m_Source.clip = clip;
 				// The free time does not include delay, so the slot may look free again before a
 				// long delayed sound ends.
 				arySoundSource[channel].fTime = clip.length;
-				arySoundSource[channel].audioSource.loop = false;
-				arySoundSource[channel].audioSource.volume = volume;
+				arySoundSource[channel].m_Source.loop = false;
+				arySoundSource[channel].m_Source.volume = volume;
 				arySoundSource[channel].fStartTime = MainController.curTime;
-				arySoundSource[channel].audioSource.PlayDelayed(delay);
+				arySoundSource[channel].m_Source.PlayDelayed(delay);
 			}
 		}
 	}
@@ -538,7 +538,7 @@ public class SoundManager : MonoBehaviour
 	{
 		string[] splitPath = fileName.Split(new char[] { '/' });
 		string LastName = splitPath[splitPath.Length - 1];
-		AudioClip clip= ( AudioClip ) MainController.Instance.bundleSound.Load(LastName);
+		AudioClip clip= ( AudioClip ) MainController.dataMgr.bundleSound.Load(LastName);
 		
 		if( clip == null ) return default( soundSource );
 		
@@ -556,12 +556,12 @@ public class SoundManager : MonoBehaviour
 			{
 				// fStartTime is left as it was, so the slot counts as busy through its loop flag
 				// only.
-				arySoundSource[channel].strFileName = fileName;
-				arySoundSource[channel].audioSource.clip = clip;
+				arySoundSource[channel].m_Name = fileName;
+				arySoundSource[channel].m_Source.clip = clip;
 				arySoundSource[channel].fTime = clip.length;
-				arySoundSource[channel].audioSource.loop = true;
-				arySoundSource[channel].audioSource.volume = volume;
-				arySoundSource[channel].audioSource.Play();
+				arySoundSource[channel].m_Source.loop = true;
+				arySoundSource[channel].m_Source.volume = volume;
+				arySoundSource[channel].m_Source.Play();
 				// The returned copy shares its AudioSource with the slot, so passing it to
 				// StopSoundSource frees that channel.
 				return arySoundSource[channel];
@@ -577,7 +577,7 @@ public class SoundManager : MonoBehaviour
 	{
 		string[] splitPath = fileName.Split(new char[] { '/' });
 		string LastName = splitPath[splitPath.Length - 1];
-		AudioClip clip= ( AudioClip ) MainController.Instance.bundleSound.Load(LastName);
+		AudioClip clip= ( AudioClip ) MainController.dataMgr.bundleSound.Load(LastName);
 		audioLoop1.clip = clip;
 		audioLoop1.loop = repeat;
 
@@ -594,7 +594,7 @@ public class SoundManager : MonoBehaviour
 	{
 		string[] splitPath = fileName.Split(new char[] { '/' });
 		string LastName = splitPath[splitPath.Length - 1];
-		AudioClip clip= ( AudioClip ) MainController.Instance.bundleSound.Load(LastName);
+		AudioClip clip= ( AudioClip ) MainController.dataMgr.bundleSound.Load(LastName);
 		audioLoop2.clip = clip;
 		audioLoop2.loop = repeat;
 		

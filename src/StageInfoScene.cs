@@ -9,6 +9,7 @@ using System.Linq;
 using SimpleJSON;
 
 public class StageInfoScene : UIController {
+	private UIController overlapScene { get { return childController; } set { childController = value; } }
 	[System.Serializable]
 	public class NGUIWidget {
         public UITexture[] riceTextures;
@@ -61,7 +62,7 @@ public class StageInfoScene : UIController {
     public override void Awake()
 	{
 		DataManager.DebugLog("StageInfoScene Awake");
-        sceneType = UIController.E_SCENE.eSCENE_STAGE_INFO;
+        m_eSceneType = E_SCENE.eSCENE_STAGE_INFO;
         InitLocalize();
 	}
 	
@@ -105,7 +106,7 @@ public class StageInfoScene : UIController {
     private int GetAdjutantLevel()
     {
         // Slot 0 holds the helper taken into battle. With no helper, its level counts as 0.
-        if (!DataManager.GetAdjutant(DataManager.character.adjutantIds[0], out stAdjutant card))
+        if (!DataManager.GetAdjutant(DataManager.character.Adjutant[0], out stAdjutant card))
             return 0;
 
         if (!DataManager.GetAdjutantData(card.strDefaultKey, out stAdjutantData base_data))
@@ -120,17 +121,17 @@ public class StageInfoScene : UIController {
 	private void CheckDifficulty()
 	{
 		//난이도 판단 기준
-        int liADY_NEPSC = (int)DataManager.character.level + GetAdjutantLevel();
+        int liADY_NEPSC = (int)DataManager.character.nLevel + GetAdjutantLevel();
 
 		// This expects at least four equipped slots. A slot whose item has no list data adds
 		// nothing.
 		for (int laI = 0; laI < 4; ++laI) 
 		{							
-			if (DataManager.GetItemList(DataManager.character.equippedItems[laI].itemId, out stItemList liItemListData) == false)
+			if (DataManager.GetItemList(DataManager.character.curEquip[laI].itemId, out stItemList liItemListData) == false)
 				continue;
 
 			liADY_NEPSC += liItemListData.level;
-            int liEffectCount = GetItemEffectCount(DataManager.character.equippedItems[laI]);
+            int liEffectCount = GetItemEffectCount(DataManager.character.curEquip[laI]);
             liADY_NEPSC += liEffectCount * 2;
         }		
 		
@@ -189,11 +190,11 @@ public class StageInfoScene : UIController {
 		int liAddAtt = 0, liAddHP = 0, liAddDef = 0;
 		float lfTotalEffect;
 
-		if (DataManager.userData.adjutants.Count == 0)
+		if (DataManager.userData.m_listAdjutant.Count == 0)
 		{
 			widget.adjutantSelectLabel.text = DataManager.TEXT("No Adjutant");
         }
-		else if (DataManager.character.adjutantIds[0] == null || DataManager.character.adjutantIds[0].Length == 0) 
+		else if (DataManager.character.Adjutant[0] == null || DataManager.character.Adjutant[0].Length == 0) 
 		{
 			widget.adjutantSelectLabel.text = DataManager.TEXT("Select Adjutant");			
 		}
@@ -203,7 +204,7 @@ public class StageInfoScene : UIController {
             adjutantSlotObject = NGUITools.AddChild(widget.adjutantCardPlace.gameObject, widget.adjutantSlotPrefab);
 
 			NGUIAdjutantSlot laASlot = adjutantSlotObject.GetComponent<NGUIAdjutantSlot>();
-			if (DataManager.GetAdjutant(DataManager.character.adjutantIds[0], out stAdjutant card) != true) 
+			if (DataManager.GetAdjutant(DataManager.character.Adjutant[0], out stAdjutant card) != true) 
 			{
 				widget.adjutantSelectLabel.text = DataManager.TEXT("Select Adjutant");
 
@@ -331,7 +332,7 @@ public class StageInfoScene : UIController {
         // the caller is notified.
         fromWayToGet = true;
         wayToGetObject = caller;
-        prevEpisodeId = DataManager.currentEpisodeId;
+        prevEpisodeId = DataManager.currentEpisode;
 
         DataManager.SetEpisode(DataManager.episode.chapterId, 0, stageNumber);
 
@@ -366,7 +367,7 @@ public class StageInfoScene : UIController {
 	{
 		// The server also rejects wounded helpers (ADJUTANT_IS_WOUND), so this only saves a
 		// request.
-		if (DataManager.GetAdjutant(DataManager.character.adjutantIds[0], out stAdjutant laAdjutant) && laAdjutant.IsWound())
+		if (DataManager.GetAdjutant(DataManager.character.Adjutant[0], out stAdjutant laAdjutant) && laAdjutant.IsWound())
 		{
 			string laTitle = DataManager.TEXT("Stage Info");
 			string laMsg = DataManager.TEXT("The wounded adjutant can not be fought.");
@@ -417,7 +418,7 @@ public class StageInfoScene : UIController {
 	{
 		NGUIWaitScreen.Begin(true);
 
-        MainController.dataMgr.SCV_StartGameScenarioMode(DataManager.userId, DataManager.currentEpisodeId, stageId, 0, StartGameCallback);
+        MainController.dataMgr.SCV_StartGameScenarioMode(DataManager.userId, DataManager.currentEpisode, stageId, 0, StartGameCallback);
     }
 	
 	public void StartGameCallback(WWWProxy response)
@@ -480,11 +481,11 @@ public class StageInfoScene : UIController {
 			// underneath. Otherwise it replaces this scene.
 			if (wayToGetObject == null)
 			{
-				NextScene(UIController.E_SCENE.eSCENE_DIALOG, stageId);
+				NextScene(E_SCENE.eSCENE_DIALOG, stageId);
 			}
 			else
 			{
-                PushScene(UIController.E_SCENE.eSCENE_DIALOG, stageId);
+                PushScene(E_SCENE.eSCENE_DIALOG, stageId);
 
             }            
 
@@ -575,7 +576,7 @@ public class StageInfoScene : UIController {
 	protected void RunOverlapScene(GameObject prefab, int id)
 	{
 		overlapScene = NGUITools.AddChild(null, prefab).GetComponent<UIController>();
-		overlapScene.parentScene = this;
+		overlapScene.parentController = this;
 		overlapScene.SetInfo(id);
 
         AdjutantScene laScene = overlapScene.GetComponent<AdjutantScene>();
@@ -625,8 +626,8 @@ public class StageInfoScene : UIController {
 		// notifies the caller and destroys this object.
 		if (fromWayToGet == false)
 		{
-			if (parentScene == null || parentScene.ReturnPrevScene() == false) {
-                NextScene(UIController.E_SCENE.eSCENE_SELECT_MAP, 0);
+			if (parentController == null || parentController.ReturnPrevScene() == false) {
+                NextScene(E_SCENE.eSCENE_SELECT_MAP, 0);
             }
 				
 		}
@@ -637,7 +638,7 @@ public class StageInfoScene : UIController {
 	public void OnClickInfoView(GameObject button)
 	{
 		// With a helper equipped, this opens its info panel. Otherwise it opens the picker.
-		if (DataManager.GetAdjutant(DataManager.character.adjutantIds[0], out stAdjutant laADATA) == true) {
+		if (DataManager.GetAdjutant(DataManager.character.Adjutant[0], out stAdjutant laADATA) == true) {
             GameObject lsInfoPanel = NGUITools.AddChild(NGUITools.GetUIRoot(widget.adjutantCardPlace.transform).gameObject, widget.adjutantInfoPrefab.gameObject);
             NGUIAdjutantInfo card_info = lsInfoPanel.GetComponent<NGUIAdjutantInfo>();
             if (card_info)

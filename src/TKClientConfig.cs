@@ -29,6 +29,31 @@ public class TKClientConfig : MonoBehaviour
 	public static string[] strTaiwanEventURLs = null;
 	
 	public static System.Action onConfigLoaded;
+
+	// Build settings, off in a release build: the server address table of the IDC (else the
+	// Taiwan one), the Kakao test server table, debug functions and their bundle folder, encoded
+	// bundles, and the option screen's Taiwan web site, customer service and cafe buttons.
+	public static bool bRootDir;
+	public static bool bKakao_Test;
+	public static bool USE_DEBUG_FUNC;
+	public static bool ENCODE_BUNDLE;
+	public static bool bSupportTaiwan;
+	public static bool bSupportCustomerServices;
+	public static bool bSupportCafe;
+
+	// What the lobby's check reply switches on ("checkReview", "checkShop", "checkNotice",
+	// "checkCoupon", "checkCCC", "checkFacebook", "checkHomepage").
+	public static bool IS_CHECK_REVIEW;
+	public static bool IS_CHECK_SHOP;
+	public static bool IS_CHECK_BULLETIN;
+	public static bool IS_CHECK_COUPON;
+	public static bool IS_CHECK_CCC;
+	public static bool IS_CHECK_FACEBOOK;
+	public static bool IS_CHECK_HOMEPAGE;
+
+	public static bool isTest { get { return bQAServer; } set { bQAServer = value; } }
+	public static bool IS_TEST { get { return bQAServer; } set { bQAServer = value; } }
+	public static string[] SERVICE_URLS { get { return strTaiwanEventURLs; } set { strTaiwanEventURLs = value; } }
 	
 	protected string strPatchURL = "http://203.0.113.10/patch_aws/";
 	

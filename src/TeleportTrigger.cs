@@ -49,7 +49,7 @@ public class TeleportTrigger : MonoBehaviour
 				stMobGroup stGroup;
 				if(DataManager.dicMobGroup.TryGetValue( nMobGroup, out stGroup ) == false) return;
 				
-				if(stGroup.bDie == true)
+				if(stGroup.isClear == true)
 				{
 					GamePlayScene.instance.fObjectiveTime = 0f;
 					GamePlayScene.instance.Warp( target.transform.position );

@@ -142,7 +142,7 @@ public class TitleScene : UIController
 	{
 		DataManager.DebugLog("TitleScene Awake");
 		
-		currScene = E_SCENE.eSCENE_TITLE;
+		m_eSceneType = E_SCENE.eSCENE_TITLE;
 		
 		InitLocalize();
 		
@@ -253,7 +253,7 @@ public class TitleScene : UIController
 		DataManager.strHotIssueChkExistURL = DataManager.TEXT("URL_HOTISSUECHKEXIST");
 		DataManager.strHotIssueURL = DataManager.TEXT("URL_HOTISSUE");
 		
-		if(TKClientConfig.isTestApi)
+		if(TKClientConfig.bPublisherOnTest)
 		{
 			DataManager.strAgreementURL = DataManager.strAgreementURL.Replace("http://apikp", "http://testapikp");
 			DataManager.strGetParURL = DataManager.strGetParURL.Replace("http://apikp", "http://testapikp");
@@ -300,7 +300,7 @@ public class TitleScene : UIController
 			GCMManager.API.onGCMRegistered += OnGCMRegistered;
 		}
 		
-		TKClientConfig.OnDownloadTKClientConfigComplete += DownloadClientConfigComplete;
+		TKClientConfig.onConfigLoaded += DownloadClientConfigComplete;
 		
 		ZalvanorHelper.OnLoginSuccess += OnZalvanorLoginSuccess;
 		ZalvanorHelper.OnLoginFailed += OnZalvanorLoginFailed;
@@ -314,7 +314,7 @@ public class TitleScene : UIController
 			GCMManager.API.onGCMRegistered -= OnGCMRegistered;
 		}		
 		
-		TKClientConfig.OnDownloadTKClientConfigComplete -= DownloadClientConfigComplete;
+		TKClientConfig.onConfigLoaded -= DownloadClientConfigComplete;
 		
 		ZalvanorHelper.OnLoginSuccess -= OnZalvanorLoginSuccess;
 		ZalvanorHelper.OnLoginFailed -= OnZalvanorLoginFailed;
@@ -766,7 +766,7 @@ public class TitleScene : UIController
 		{
 			DataManager.DebugLogError("Can't find char : " + stringClassType + string.Empty);
 			
-			if(DataManager.myAccountInfo.charList.Count == 0)
+			if(DataManager.myAccountInfo.arrChar.Count == 0)
 			{
 				meState = EState.GOTO_CREATECHAR;
 			}
@@ -873,7 +873,7 @@ public class TitleScene : UIController
 				DataManager.DebugLog("pushClientKey = " + accountData["pushClientKey"].Value);
 		}
 		
-		if(DataManager.myAccountInfo.charList.Count == 0)
+		if(DataManager.myAccountInfo.arrChar.Count == 0)
 		{	
 			NGUIWaitScreen.End();
 			
@@ -1293,8 +1293,8 @@ public class TitleScene : UIController
 		}
 		else
 		{
-			DataManager.serverEmail = DataManager.accountID + "@players.example";
-			DataManager.serverID =  DataManager.accountID;
+			DataManager.serverEmail = DataManager.strAccountID + "@players.example";
+			DataManager.serverID =  DataManager.strAccountID;
 			DataManager.serverTypeID = (int)EServerType.SERVER_GUEST;
 			NGUIWaitScreen.Begin();
 			MainController.dataMgr.SCV_ReqLogin(LoginCallback, string.Empty);
@@ -1317,7 +1317,7 @@ public class TitleScene : UIController
 			
 			if(string.IsNullOrEmpty(DataManager.serverID) == false && DataManager.serverID != mAccountID)
 			{
-				DataManager.accountID = string.Empty;
+				DataManager.strAccountID = string.Empty;
 				DataManager.serverTokenObsanorAuthToken = string.Empty;
 			}
 
@@ -1586,7 +1586,7 @@ public class TitleScene : UIController
 				{
 					if(result == 0)
 					{
-						DataManager.accountID = testArray[2];
+						DataManager.strAccountID = testArray[2];
 						DataManager.serverToken = testArray[3];
 						DataManager.serverTokenObsanorAuthToken = testArray[3];
 						DataManager.DebugLog("strAccountToken : " + DataManager.serverToken);
@@ -1688,7 +1688,7 @@ public class TitleScene : UIController
 				isEnterAccount = true;
 				
 				JSONNode data = result["data"];
-				DataManager.accountID = data["id"];
+				DataManager.strAccountID = data["id"];
 				DataManager.serverToken = data["authToken"];
 				DataManager.serverTokenObsanorAuthToken = data["authToken"];
 				
@@ -1701,7 +1701,7 @@ public class TitleScene : UIController
 				if(data["todayAttendEvent"] != null)
 					DataManager.myAccountInfo.TodayAttendEvent = data["todayAttendEvent"].AsInt == 0 ? true : false;
 				
-				DataManager.DebugLog("strAccountID : " + DataManager.accountID);
+				DataManager.DebugLog("strAccountID : " + DataManager.strAccountID);
 				DataManager.DebugLog("strAccountAuthID : " + DataManager.serverID);
 				DataManager.DebugLog("strAccountToken : " + DataManager.serverToken);
 				DataManager.DebugLog("strAccountObsanorAuthToken : " + DataManager.serverTokenObsanorAuthToken);
@@ -1742,7 +1742,7 @@ public class TitleScene : UIController
 			{
 				NGUIWaitScreen.End();
 				
-				DataManager.accountID = result["id"].Value;
+				DataManager.strAccountID = result["id"].Value;
 				
 				
 				string titleText = DataManager.TEXT("Login");	
@@ -2086,11 +2086,11 @@ public class TitleScene : UIController
 	
 	public void AddEquipItem(JSONArray _array)
 	{
-		for(int i=0; i<DataManager.myAccountInfo.charList.Count; ++i)
+		for(int i=0; i<DataManager.myAccountInfo.arrChar.Count; ++i)
 		{
 			int nStart = i * (int)EEquipSlotIndex.E_MAX;
 			int nIndex = 0;
-			stCharacter character = (stCharacter)DataManager.myAccountInfo.charList[i];
+			stCharacter character = (stCharacter)DataManager.myAccountInfo.arrChar[i];
 			
 			for(int j=nStart; j<nStart+(int)EEquipSlotIndex.E_MAX; ++j)
 			{
@@ -2133,12 +2133,12 @@ public class TitleScene : UIController
 			}
 			else if(error == E_ERROR_TYPE.NO_MY_ADJUTANT_INFO)
 			{
-				DataManager.myAccountInfo.adjutantList.Clear();
+				DataManager.myAccountInfo.m_listAdjutant.Clear();
 				ReqGuildJoinInfo();				
 			}
 			else
 			{
-				DataManager.myAccountInfo.adjutantList.Clear();
+				DataManager.myAccountInfo.m_listAdjutant.Clear();
 				ReqGuildJoinInfo();
 			}
 		}
@@ -2164,7 +2164,7 @@ public class TitleScene : UIController
 			
 			if(error == E_ERROR_TYPE.SUCCESS)
 			{
-				DataManager.myAccountInfo.adjutantItemList.Clear();
+				DataManager.myAccountInfo.arrAdjutantItem.Clear();
 
 				if(JSON["adjuItemData"] != null)
 				{
@@ -2177,7 +2177,7 @@ public class TitleScene : UIController
 						stAdjutantEquipItem adjutantEquipItem = new stAdjutantEquipItem();
 						adjutantEquipItem.ParseSCV(node);
 						
-						DataManager.myAccountInfo.adjutantItemList.Add(adjutantEquipItem);
+						DataManager.myAccountInfo.arrAdjutantItem.Add(adjutantEquipItem);
 					}
 				}
 				
@@ -2194,14 +2194,14 @@ public class TitleScene : UIController
 	
 	public void AddAdjutantInven(JSONArray _array)
 	{
-		DataManager.myAccountInfo.adjutantList.Clear();
+		DataManager.myAccountInfo.m_listAdjutant.Clear();
 		// 참모 리스트
 		for(int i=0; i<_array.Count; ++i)
 		{
 			stAdjutant adjutant = new stAdjutant();
 			adjutant.ParseSCV(_array[i]);
 			
-			DataManager.myAccountInfo.adjutantList.Add(adjutant);
+			DataManager.myAccountInfo.m_listAdjutant.Add(adjutant);
 		}
 		
 		ReqGuildJoinInfo();				
@@ -2390,7 +2390,7 @@ public class TitleScene : UIController
 	
 	public void AddItemInven(JSONArray _array)
 	{
-		DataManager.myAccountInfo.itemInvenList.Clear();
+		DataManager.myAccountInfo.arrItem.Clear();
 		
 		// 재화 리스트
 		for(int i=0; i<_array.Count; ++i)
@@ -2411,7 +2411,7 @@ public class TitleScene : UIController
 			
 			if(item.count > 0)
 			{
-				DataManager.myAccountInfo.itemInvenList.Add(item); 
+				DataManager.myAccountInfo.arrItem.Add(item); 
 			}
 		}
 		
@@ -2480,7 +2480,7 @@ public class TitleScene : UIController
 				mWebViewPanel = null;
 			}
 			
-			DataManager.mySaveFile.SetString("Agreements", DataManager.accountID);
+			DataManager.mySaveFile.SetString("Agreements", DataManager.strAccountID);
 			ShowCreateNikcname();
 		}
 	}
@@ -2719,7 +2719,7 @@ public class TitleScene : UIController
 		DataManager.strHotIssueChkExistURL = DataManager.TEXT("URL_HOTISSUECHKEXIST");
 		DataManager.strHotIssueURL = DataManager.TEXT("URL_HOTISSUE");
 
-		if(TKClientConfig.isTestApi)
+		if(TKClientConfig.bPublisherOnTest)
 		{	
 			DataManager.strAgreementURL = DataManager.strAgreementURL.Replace("http://app", "http://testapp");
 			DataManager.strGetParURL = DataManager.strGetParURL.Replace("http://app", "http://testapp");

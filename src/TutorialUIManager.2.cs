@@ -18,7 +18,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	public void TutorialEvent04_End()
 	{
 		DataManager.DebugLog("TutorialEvent04_End");
-		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.CheckSelectedChar.ࢼ[0]);
+		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.CheckSelectedChar.Adjutant[0]);
 		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.g_UserData.ࢣ.Count);
 		// The retry delegate is stored before EndTutorial so that a failure while ending reruns
 		// this same step.
@@ -184,7 +184,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 				int num4 = int.Parse((string)jsonnode["skillPoint"]);
 				// hzq was captured before the request was sent, so the amount subtracted here
 				// comes from the skill data as it stood when the level-up was requested.
-				DataManager.g_UserData.byv -= this.reservedSkillInfo.ࡳ;
+				DataManager.g_UserData.gold -= this.reservedSkillInfo.nNeedMoney;
 				DataManager.CheckSelectedChar.bxk[num2].bvf = num3;
 				// The skill points are overwritten with the server's value rather than reduced
 				// locally. TutorialEvent05_03 reads this same field.
@@ -256,7 +256,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.DebugLog("TutorialEvent06_02");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
-		stItem[] equippedItems = DataManager.CheckSelectedChar.ࢱ;
+		stItem[] equippedItems = DataManager.CheckSelectedChar.curEquip;
 		for (int i = 0; i < equippedItems.Length; i++)
 		{
 			stItemList stItemList;
@@ -291,7 +291,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent06_02_01()
 	{
 		DataManager.DebugLog("TutorialEvent06_02_01");
-		this.currEquipItem = DataManager.CheckSelectedChar.ࢱ[this.currEquipItemIdx];
+		this.currEquipItem = DataManager.CheckSelectedChar.curEquip[this.currEquipItemIdx];
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene)
@@ -521,7 +521,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
 		if (inventoryScene != null)
 		{
-			inventoryScene.inventory_first_party_info.toggleFusion.ࠉ = true;
+			inventoryScene.inventory_first_party_info.toggleFusion.value = true;
 		}
 		this.TutorialEvent07_03_04();
 	}
@@ -596,7 +596,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			// to 3.
 			stAdjutant.strDefaultKey = array[UnityEngine.Random.Range(0, array.Length)];
 			stAdjutant.strID = "TutorialAdjutant_3";
-			stAdjutant.bmu = 1;
+			stAdjutant.iLv = 1;
 			inventoryScene.inventory_first_party_info.OnFinishedFusion(stAdjutant);
 		}
 		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
@@ -631,10 +631,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 		// This puts back the values held in ࢸ, ࢿ and ࡁ. The log lines below print them for
 		// comparison with the ones logged in TutorialEvent04_End.
-		DataManager.CheckSelectedChar.ࢼ[0] = this.oldEquipAdjutant00;
-		DataManager.CheckSelectedChar.ࢼ[1] = this.oldEquipAdjutant01;
+		DataManager.CheckSelectedChar.Adjutant[0] = this.oldEquipAdjutant00;
+		DataManager.CheckSelectedChar.Adjutant[1] = this.oldEquipAdjutant01;
 		DataManager.g_UserData.ࢣ = new System.Collections.ArrayList(this.tempAdjutantList);
-		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.CheckSelectedChar.ࢼ[0]);
+		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.CheckSelectedChar.Adjutant[0]);
 		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.g_UserData.ࢣ.Count);
 		this.TutorialEvent07_End();
 	}
@@ -684,9 +684,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		this.currEquipItemIdx = -1;
 		// Only the first equipped item that passes IsHavePromitionAllItem is used. If none pass,
 		// the step returns without advancing the stage.
-		for (int i = 0; i < DataManager.CheckSelectedChar.ࢱ.Length; i++)
+		for (int i = 0; i < DataManager.CheckSelectedChar.curEquip.Length; i++)
 		{
-			stItem stItem = DataManager.CheckSelectedChar.ࢱ[i];
+			stItem stItem = DataManager.CheckSelectedChar.curEquip[i];
 			if (DataManager.IsHavePromitionAllItem(stItem))
 			{
 				this.currEquipItemIdx = i;

@@ -210,8 +210,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 				
 				for(int j = 0; j < 2; ++j)
 				{
-					fakeItem.arrEffectType[currIdx + j] = optionData.strOption[j];
-					fakeItem.arrEffectValue[currIdx + j] = optionData.nOptionValue[j];
+					fakeItem.arrEffectType[currIdx + j] = optionData.EffectValue[j];
+					fakeItem.arrEffectValue[currIdx + j] = optionData.fEffectValue[j];
 				}
 				currIdx += 2;
 				

@@ -21,7 +21,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 		for( int i = 0; i < DataManager.g_UserData.bzc.Length; ++i )
 		{
-			DataManager.g_UserData.bzc[i] = hzk[i];
+			DataManager.g_UserData.bzc[i] = oldCharacterSlot[i];
 		}
 
 		RestoreAdjutant();
@@ -176,15 +176,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 				if( DataManager.GetAdjutantData( szID_Boss[i], out adjutantData ) == true)
 				{
-					adjutant.ࢾ = adjutantData.ࡑ;
-					adjutant.ࠐ = adjutantData.ࢹ;
-					adjutant.bmv = adjutantData.ࢆ;
-					adjutant.bmw = adjutantData.ࡌ;
-					adjutant.ࢱ = adjutantData.blg;
-					adjutant.ࡂ = adjutantData.ࡤ;
+					adjutant.iTotalATK = adjutantData.ࡑ;
+					adjutant.iTotalDEF = adjutantData.ࢹ;
+					adjutant.iTotalLDS = adjutantData.ࢆ;
+					adjutant.iTotalFOR = adjutantData.ࡌ;
+					adjutant.iTotalINT = adjutantData.blg;
+					adjutant.iTotalPOL = adjutantData.ࡤ;
 					// Stored as a protected int. The source value is multiplied by 20, so a table
 					// value of 7 becomes 140.
-					adjutant.ࢶ = (ObscuredInt)( (int)adjutantData.ࢪ * 20 );
+					adjutant.iTotalHP = (ObscuredInt)( (int)adjutantData.ࢪ * 20 );
 				}
 
 				DataManager.g_UserData.ࢣ.Add( adjutant );
@@ -693,7 +693,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 				if ( DataManager.GetItemList( nIndex, out itemList ) )
 				{
-					szRewardString = string.Format( "[{0}]", DataManager.TEXT( itemList.buj ) );
+					szRewardString = string.Format( "[{0}]", DataManager.TEXT( itemList.strItemNameKey ) );
 				}
 			}
 		}
@@ -833,7 +833,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	bool IsWoundAdjutant( int nFormationSlot, EventDelegate.Callback Event, bool bInstant = false )
 	{
         stAdjutant adjutant;
-        if (string.IsNullOrEmpty(DataManager.CheckSelectedChar.ࢼ[nFormationSlot]) == false && DataManager.GetAdjutant(DataManager.CheckSelectedChar.ࢼ[nFormationSlot], out adjutant))
+        if (string.IsNullOrEmpty(DataManager.CheckSelectedChar.Adjutant[nFormationSlot]) == false && DataManager.GetAdjutant(DataManager.CheckSelectedChar.Adjutant[nFormationSlot], out adjutant))
 		{
 			if( bInstant == true )
 			{
@@ -874,10 +874,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			adjutant.strID = szID;
 			adjutant.strDefaultKey = szID_Adjutant;
-			adjutant.bmu = (ObscuredInt)Grade;
+			adjutant.iLv = (ObscuredInt)Grade;
 			adjutant.isBind = (ObscuredBool)isWound;
 			adjutant.isBind2 = (ObscuredBool)isCoalition;
-			adjutant.ࢤ = (ObscuredBool)false;
+			adjutant.isAuctionOn = (ObscuredBool)false;
 			adjutant.EquipItem = new stAdjutantEquipItem[2];
 
 			for( int i = 0; i < adjutant.EquipItem.Length; ++i )
@@ -896,7 +896,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			item.ࢢ = "TutorialAdjutantEquipItem";
 			item.ࡎ = nCount;
-			item.ࢀ = "NONE";
+			item.state = "NONE";
 		}
 
 		return item;
@@ -905,13 +905,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	private void BackupAdjutant()
 	{
-		oldEquipAdjutant00		= DataManager.CheckSelectedChar.ࢼ[0];
-		oldEquipAdjutant01		= DataManager.CheckSelectedChar.ࢼ[1];
+		oldEquipAdjutant00		= DataManager.CheckSelectedChar.Adjutant[0];
+		oldEquipAdjutant01		= DataManager.CheckSelectedChar.Adjutant[1];
 		tempAdjutantList		= new ArrayList( DataManager.g_UserData.ࢣ );
 		oldAdjutantItemList		= new ArrayList( DataManager.g_UserData.bze );
 
-		DataManager.CheckSelectedChar.ࢼ[0] = string.Empty;
-		DataManager.CheckSelectedChar.ࢼ[1] = string.Empty;
+		DataManager.CheckSelectedChar.Adjutant[0] = string.Empty;
+		DataManager.CheckSelectedChar.Adjutant[1] = string.Empty;
 		DataManager.g_UserData.ࢣ.Clear();
 		DataManager.g_UserData.bze.Clear();
 
@@ -923,8 +923,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	private void RestoreAdjutant()
 	{
-		DataManager.CheckSelectedChar.ࢼ[0] = oldEquipAdjutant00;
-		DataManager.CheckSelectedChar.ࢼ[1] = oldEquipAdjutant01;
+		DataManager.CheckSelectedChar.Adjutant[0] = oldEquipAdjutant00;
+		DataManager.CheckSelectedChar.Adjutant[1] = oldEquipAdjutant01;
 		DataManager.g_UserData.ࢣ = new ArrayList( tempAdjutantList );
 		DataManager.g_UserData.bze = new ArrayList( oldAdjutantItemList );
 	}

@@ -11,8 +11,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	// The arrow object made by SetArrow, and the prefab it is made from.
 	private GameObject m_MouseCursorImage;
 	private GameObject arrowPrefab;
-	private bool arrowForceUpdatePos;
-	private bool enableSelectDominion3DClick;
+	// The arrow keeps following its map tile, and the 3D map takes clicks, until a step turns
+	// them off.
+	private bool arrowForceUpdatePos = true;
+	private bool enableSelectDominion3DClick = true;
 	private bool iusEnabled;
 	// The completion slot sent by EndTutorial; the reply marks it done.
 	private int endTutorialSlot;
@@ -539,7 +541,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 					if (data[rewardType].Value == "GOLD")
 					{
-						DataManager.g_UserData.byv += data[reward].AsInt;
+						DataManager.g_UserData.gold += data[reward].AsInt;
 					}
 					else if (data[rewardType].Value == "ADJUTANT")
 					{
@@ -576,12 +578,12 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 						if (node != null)
 						{
-							DataManager.g_UserData.byv += node["gold"].AsInt;
+							DataManager.g_UserData.gold += node["gold"].AsInt;
 
 							stItem myitem = new stItem();
 							myitem.ParseSCV(node["data"]);
 							myitem.ࢺ = 1;
-							DataManager.CheckSelectedChar.ࢱ[currEquipItemIdx] = myitem;
+							DataManager.CheckSelectedChar.curEquip[currEquipItemIdx] = myitem;
 						}
 					}
 					else if (data[rewardType].Value == "JEWEL")
@@ -590,7 +592,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 						if (node != null)
 						{
-							DataManager.g_UserData.byw += node["rewardRuby"].AsInt;
+							DataManager.g_UserData.ruby += node["rewardRuby"].AsInt;
 						}
 					}
 					else if (data[rewardType].Value == "ADJUTANT_GACHA")
@@ -616,10 +618,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 								for (int j = 0; j < riceList.Count; j++)
 								{
 									// Rice counts beyond the local array length are dropped.
-									if (j < DataManager.g_UserData.ࠋ.Length)
+									if (j < DataManager.g_UserData.tickets.Length)
 									{
 										JSONNode numberNode = riceList[j];
-										DataManager.g_UserData.ࠋ[j] = numberNode["count"].AsInt;
+										DataManager.g_UserData.tickets[j] = numberNode["count"].AsInt;
 									}
 								}
 							}

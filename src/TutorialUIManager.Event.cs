@@ -6,6 +6,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 {
     // The character list saved before tutorial 15 changes it, restored after.
     protected ArrayList oldCharacterList;
+    // The character slots (the selected character of each slot) saved with it.
+    protected string[] oldCharacterSlot = new string[3];
 
     // 튜토리얼 13 // 우상단 도미니언 정보창
     public void TutorialEvent13_04_03()
@@ -284,10 +286,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         // TutorialEvent15_05 restores from this copy.
         oldCharacterList = new ArrayList(DataManager.GetInstance().m_CharacterList);
 
-        // hzk must be at least as long as m_insCharacterSlot, or this loop throws.
+        // oldCharacterSlot must be at least as long as m_insCharacterSlot, or this loop throws.
         for (int nIndex = 0; nIndex < DataManager.GetInstance().m_insCharacterSlot.Length; ++nIndex)
         {
-            hzk[nIndex] = DataManager.GetInstance().m_insCharacterSlot[nIndex];
+            oldCharacterSlot[nIndex] = DataManager.GetInstance().m_insCharacterSlot[nIndex];
         }
 
         stCharacterBasic kStCharacterBasic;
@@ -355,11 +357,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         // 다른 튜토리얼을 준비해줘야 할 수도 있으니 데이터는 무조껀 돌려주자.
         DataManager.GetInstance().m_CharacterList = new ArrayList(oldCharacterList);
 
-        // The slot array is written back element by element from hzk, matching the backup loop in
+        // The slot array is written back element by element from oldCharacterSlot, matching the backup loop in
         // TutorialEvent15_03.
         for (int nIndex = 0; nIndex < DataManager.GetInstance().m_insCharacterSlot.Length; ++nIndex)
         {
-            DataManager.GetInstance().m_insCharacterSlot[nIndex] = hzk[nIndex];
+            DataManager.GetInstance().m_insCharacterSlot[nIndex] = oldCharacterSlot[nIndex];
         }
 
         HeroesScene kHeroesScene = TutorialUIManager.GetInstance().heroesScene;
@@ -787,11 +789,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         // 팀 편성하는 튜토리얼 이후에 튜토리얼 완료 서버 프로토콜에서 다시 돌려줌.
         oldCharacterList    = new ArrayList(DataManager.GetInstance().m_CharacterList);
 
-        // This is the same slot backup as in tutorial 15, so hzk must be at least as long as
+        // This is the same slot backup as in tutorial 15, so oldCharacterSlot must be at least as long as
         // m_insCharacterSlot.
         for (int nIndex = 0; nIndex < DataManager.GetInstance().m_insCharacterSlot.Length; ++nIndex)
         {
-            hzk[nIndex] = DataManager.GetInstance().m_insCharacterSlot[nIndex];
+            oldCharacterSlot[nIndex] = DataManager.GetInstance().m_insCharacterSlot[nIndex];
         }
 
         // Adjutants are backed up together with characters, since both are restored after the team

@@ -155,15 +155,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         // Stashes both equipped-slot UIDs and a copy of the selected list before they are blanked.
         // TutorialEvent02_06 restores from these fields, so they must be filled before the slots
         // are cleared below.
-        strEquipAdjutantArray = DataManager.MyChar.strSelectedAdjutant[0];
-        strSelectedAdjutantArray = DataManager.MyChar.strSelectedAdjutant[1];
+        strEquipAdjutantArray = DataManager.MyChar.Adjutant[0];
+        strSelectedAdjutantArray = DataManager.MyChar.Adjutant[1];
 
         // This is a copy and not a reference, because the next lines clear the live list that it
         // was taken from.
         SelectedAdjutant = new ArrayList(DataManager.Instance.SelectedAdjutant);
 
-        DataManager.MyChar.strSelectedAdjutant[0] = string.Empty;
-        DataManager.MyChar.strSelectedAdjutant[1] = string.Empty;
+        DataManager.MyChar.Adjutant[0] = string.Empty;
+        DataManager.MyChar.Adjutant[1] = string.Empty;
 
         // 비매몽 가짜 장수카드 생성
         DataManager.Instance.SelectedAdjutant.Clear();
@@ -323,8 +323,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
             if (invenUI != null)
             {
-                DataManager.MyChar.strSelectedAdjutant[0] = strEquipAdjutantArray;
-                DataManager.MyChar.strSelectedAdjutant[1] = strSelectedAdjutantArray;
+                DataManager.MyChar.Adjutant[0] = strEquipAdjutantArray;
+                DataManager.MyChar.Adjutant[1] = strSelectedAdjutantArray;
 
                 DataManager.Instance.SelectedAdjutant = new ArrayList(SelectedAdjutant);
 
@@ -332,7 +332,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
                 {
                     stAdjutant adjutant = (stAdjutant)DataManager.Instance.SelectedAdjutant[0];
 
-                    DataManager.MyChar.strSelectedAdjutant[0] = adjutant.strID;
+                    DataManager.MyChar.Adjutant[0] = adjutant.strID;
                 }
                 TutorialEvent02_06_01();
             }
@@ -341,8 +341,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         {
             // A real hero was stashed, so both slot strings and the selected list are copied back
             // as they were and no equip request is sent.
-            DataManager.MyChar.strSelectedAdjutant[0] = strEquipAdjutantArray;
-            DataManager.MyChar.strSelectedAdjutant[1] = strSelectedAdjutantArray;
+            DataManager.MyChar.Adjutant[0] = strEquipAdjutantArray;
+            DataManager.MyChar.Adjutant[1] = strSelectedAdjutantArray;
 
             DataManager.Instance.SelectedAdjutant = new ArrayList(SelectedAdjutant);
             TutorialEvent02_End();
@@ -359,7 +359,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         if (AttackedTime == 0.0f)
         {
             NGUIWaitScreen.Begin(true);
-            MainController.dataMgr.SCV_EquipAdjutant(DataManager.MyChar.strSelectedAdjutant[0], 0, TutorialEvent02_06_EquipAdjutantCallback);
+            MainController.dataMgr.SCV_EquipAdjutant(DataManager.MyChar.Adjutant[0], 0, TutorialEvent02_06_EquipAdjutantCallback);
             AttackedTime = MainController.curTime;
         }
     }
@@ -411,14 +411,14 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent02_End");
 
-        Debug.Log("DataManager.stMyChar.strSelectedAdjutant = " + DataManager.MyChar.strSelectedAdjutant[0]);
+        Debug.Log("DataManager.stMyChar.strSelectedAdjutant = " + DataManager.MyChar.Adjutant[0]);
         Debug.Log("DataManager.account.listAdjutant = " + DataManager.Instance.SelectedAdjutant.Count);
 
         stAdjutant adjutant;
 
         // The tip flag is set only when slot 0 holds a UID that DataManager can find. An empty
         // slot skips this step.
-        if (DataManager.GetAdjutant(DataManager.MyChar.strSelectedAdjutant[0], out adjutant))
+        if (DataManager.GetAdjutant(DataManager.MyChar.Adjutant[0], out adjutant))
         {
             adjutant.CheckTutorialTip = true;
 
@@ -542,7 +542,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
         NGUIMessageBox.CloseCurrentMessageBox();
         NGUIWaitScreen.Begin(true);
-        MainController.dataMgr.SCV_ReleaseAdjutant(DataManager.MyChar.strSelectedAdjutant[0], 0, TutorialEvent03_04_01ReleaseAdjutantCallback);
+        MainController.dataMgr.SCV_ReleaseAdjutant(DataManager.MyChar.Adjutant[0], 0, TutorialEvent03_04_01ReleaseAdjutantCallback);
     }
 
     void TutorialEvent03_04_02()
@@ -550,7 +550,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         DataManager.DebugLog("TutorialEvent03_04_02");
         NGUIMessageBox.CloseCurrentMessageBox();
         NGUIWaitScreen.Begin(true);
-        MainController.dataMgr.SCV_ReleaseAdjutant(DataManager.MyChar.strSelectedAdjutant[1], 1, TutorialEvent03_04_02ReleaseAdjutantCallback);
+        MainController.dataMgr.SCV_ReleaseAdjutant(DataManager.MyChar.Adjutant[1], 1, TutorialEvent03_04_02ReleaseAdjutantCallback);
     }
 
     /// <summary>
@@ -589,7 +589,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
                     // Slot 0 is blanked locally only after the server confirms the release. Slot 1
                     // is checked next, passing true instead of the false used in
                     // TutorialEvent03_04.
-                    DataManager.MyChar.strSelectedAdjutant[0] = string.Empty;
+                    DataManager.MyChar.Adjutant[0] = string.Empty;
 
                     if (IsWoundAdjutant(1, new EventDelegate.Callback(TutorialEvent03_04_02), true) == false)
                     {
@@ -632,7 +632,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
                 case E_ERROR_TYPE.SUCCESS:
                     // After slot 1 is released there is nothing left to check, so the flow moves
                     // to the battle-ready step.
-                    DataManager.MyChar.strSelectedAdjutant[1] = string.Empty;
+                    DataManager.MyChar.Adjutant[1] = string.Empty;
 
                     TutorialEvent03_04_03();
                     break;

@@ -104,7 +104,7 @@ public class UIAdjutantCard : UIWindow
 
         // The maximum level shown is always 300, whatever the adjutant's data.
         int tmpMaxLv = 300;
-        string limitText = _adjutantData.AdjLv + "/" + tmpMaxLv;
+        string limitText = _adjutantData.iLv + "/" + tmpMaxLv;
         SetText(limitText, 2);
 
         string ldsText = adjData.GetFinalLDS((int)_adjutantData.iTranscendence).ToString();

@@ -16,6 +16,23 @@ public class UIController : MonoBehaviour {
     public const float DELAY_SHORT = 0.2f;
     public UIController childController;              //UIController를 쌓아서 쓰기 위하여
     public UIController parentController;             //상위 UIController의 포인트 
+    // What a pushed VisitScene gets in SetInfo: the scene it was opened from, for its back button.
+    public enum BACK_TYPE
+    {
+        E_CHANGE_COMMON = (int)E_SCENE.eSCENE_FRIEND,
+        EC_SELECTSTAGE = (int)E_SCENE.eSCENE_SELECT_DOMINION,
+        E_CHANGE_GUILD = (int)E_SCENE.eSCENE_GUILD,
+        eBT_ADJUTANT_PVP = (int)E_SCENE.eSCENE_ADJUTENT_PVP,
+    }
+    // Other names the screens use for the same links and the same scene type.
+    public UIController uiChildScene { get { return childController; } set { childController = value; } }
+    public UIController ࣅ { get { return childController; } set { childController = value; } }
+    public UIController prevSceneController { get { return parentController; } set { parentController = value; } }
+    public UIController m_ParenetScene { get { return parentController; } set { parentController = value; } }
+    public UIController firstSceneObject { get { return parentController; } set { parentController = value; } }
+    public UIController nextScene { get { return parentController; } set { parentController = value; } }
+    public E_SCENE m_eScene { get { return m_eSceneType; } set { m_eSceneType = value; } }
+    public E_SCENE e_SCENE { get { return m_eSceneType; } set { m_eSceneType = value; } }
 	
 	public E_SCENE GetSceneType() {
         return m_eSceneType;

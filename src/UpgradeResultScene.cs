@@ -39,7 +39,7 @@ public class UpgradeResultScene : UIController
 	public override void Awake()
 	{
 		DataManager.DebugLog("UpgradeResultScene Awake");
-		m_NowScene = E_SCENE.eSCENE_UPGRADE_RESULT;
+		m_eSceneType = E_SCENE.eSCENE_UPGRADE_RESULT;
 		InitLocalize();
 	}
 	
@@ -72,7 +72,7 @@ public class UpgradeResultScene : UIController
 			}
 			
 			// Random.Range with ints excludes the upper bound, so the test grade is 2 or 3.
-			DataManager.myCharacter.n_GRADE = UnityEngine.Random.Range(2,4);
+			DataManager.myCharacter.nGrade = UnityEngine.Random.Range(2,4);
 			
 			
 			InitLocalize();
@@ -84,14 +84,14 @@ public class UpgradeResultScene : UIController
 		
 		// Grades below 8 give row 0. Example: grade 13 gives 13 / 8 = 1 row and 13 % 5 = 3 lit
 		// gems.
-		int jewelRow = DataManager.myCharacter.n_GRADE / 8;
-		if(DataManager.myCharacter.n_GRADE < 8)
+		int jewelRow = DataManager.myCharacter.nGrade / 8;
+		if(DataManager.myCharacter.nGrade < 8)
 			jewelRow = 0;
 		
 		
 		// Below 8 the grade is used as is, so up to 7 active gems can show.
-		int jewelColumn = DataManager.myCharacter.n_GRADE;
-		if(DataManager.myCharacter.n_GRADE >= 8)
+		int jewelColumn = DataManager.myCharacter.nGrade;
+		if(DataManager.myCharacter.nGrade >= 8)
 			jewelColumn %= 5;
 					
 		if(TEX_DeActiveSkill != null)
@@ -140,8 +140,8 @@ public class UpgradeResultScene : UIController
 	{
 		// Int Range excludes the maximum, so the voice variant is 1 or 2.
 		int rand = UnityEngine.Random.Range(1, 3);
-		string strVoice = string.Format("{0}/{1}_{2}_Appear_{3}", DataManager.myCharacter.S_Char, 
-				DataManager.myCharacter.S_Char, DataManager.MySelectedCharacter, rand);
+		string strVoice = string.Format("{0}/{1}_{2}_Appear_{3}", DataManager.myCharacter.strKey, 
+				DataManager.myCharacter.strKey, DataManager.MySelectedCharacter, rand);
 		
 		
 		DataManager.DebugLog("Skill Sound : " + strVoice);
@@ -219,7 +219,7 @@ public class UpgradeResultScene : UIController
 		// Example: S_Char "A" at grade 3 loads "Mob/A/A_parts_03".
 		string strResourceName = string.Format("Mob/{0}/{0}_{1}{2:D2}", chr.strKey, "parts_", chr.nGrade);
 		DataManager.DebugLog("Player::Init() strResourceName : " + strResourceName);			
-		MainController.dataMgr.LoadMob(strResourceName, DataManager.myCharacter.S_Char, string.Empty, null, 0, new DataManager.LoadMobCallback(LoadPlayerCallback));
+		MainController.dataMgr.LoadMob(strResourceName, DataManager.myCharacter.strKey, string.Empty, null, 0, new DataManager.LoadMobCallback(LoadPlayerCallback));
 	}
 	
 	void Update()
@@ -259,7 +259,7 @@ public class UpgradeResultScene : UIController
 				}
 			}
 			// This character has its own upgrade win state; all others play the first attack.
-			if(DataManager.myCharacter.S_Char == "Hwangwolyeong")
+			if(DataManager.myCharacter.strKey == "Hwangwolyeong")
 			{
 				int winAnim = Animator.StringToHash("Base Layer.Win_Upgrade");
 				playerAvatar.anim[0].Play(winAnim);

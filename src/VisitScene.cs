@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using E_CHANGE = UIController.BACK_TYPE;
 
 /// <summary>
 /// Profile viewer for the lead hero in PUBLIC_CHARACTER_SLOT[0], with its two helpers, grade stars,
@@ -80,7 +81,7 @@ public class VisitScene : UIController
 		DontDestroyOnLoad(gameObject);
 
 		DataManager.DebugLog("VisitScene Awake");
-		_CurScene							= E_SCENE.eSCENE_VISIT;
+		m_eSceneType							= E_SCENE.eSCENE_VISIT;
 
 		InitLocalize();
 
@@ -143,7 +144,7 @@ public class VisitScene : UIController
 	{
 		// Escape is ignored while a wait screen or another active UI is up, so it can't leave the
 		// scene under a modal.
-		if ( NGUIWaitScreen.IsWait() == false && null == _ActiveUI )
+		if ( NGUIWaitScreen.IsWait() == false && null == childController )
 		{
 			if ( Input.GetKeyDown( KeyCode.Escape ) == true )
 				OnClickBackButton();

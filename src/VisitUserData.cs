@@ -11,6 +11,8 @@ public class VisitUserData
 	public string userId			= string.Empty;
 	public string nickname			= string.Empty;
 	public int honorPoint;
+	public int accountLevel;
+	public string profileImgURL		= string.Empty;
 	public string[] arrPlayerId		= new string[3] { string.Empty, string.Empty, string.Empty };
 	public List<stCharacter> myCharArray	= new List<stCharacter>();
 	public List<stAdjutant> myAdjutantArray = new List<stAdjutant>();

@@ -66,6 +66,17 @@ public class WWWProxy
         }
     }
 
+    // The response body as bytes: the request's own bytes, else the stored text in UTF-8.
+    public byte[] DataBytes
+    {
+        get
+        {
+            if( www != null )
+                return www.bytes;
+            return System.Text.Encoding.UTF8.GetBytes( this.text ?? string.Empty );
+        }
+    }
+
     // True when the request failed: the error is set.
     public bool has_error
     {

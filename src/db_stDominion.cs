@@ -80,6 +80,15 @@ public class stDominion
 
 	public int initDominion;				//개척 완료 여부
 
+	// Other names the scenes use for the fields above
+	public string strUID { get { return _id; } set { _id = value; } }
+	public string dominionUid { get { return _id; } set { _id = value; } }
+	public int[] barracksLevel { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
+	public int[] barrackLevel { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
+	public int targetLand { get { return nLandIndex; } set { nLandIndex = value; } }
+	public string[] aprStuff { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
+	public DateTime invasionUpdateTime { get { return UnderAttackTime; } set { UnderAttackTime = value; } }
+
 	/// <summary>
 	/// Removes only the first quest with this number; ParseSCV and SetQuest keep numbers unique,
 	/// but entries added to QuestList directly may not be.
@@ -459,6 +468,15 @@ public struct stUpgrade
 	public int nGold;			// 업그레이드 골드
 	public int[] nItem;			// 업그레이드 아이템
 	public int[] nItemCount;			// 업그레이드 아이템 수
+
+	// Upgrade table columns (ReadUpgradeTable); the table holds grades 0..10
+	public const int MAX_GRADE = 10;
+	public string grade;
+	public int gradeExp;
+	public string type_inc_0;
+	public int value_inc_0;
+	public string type_dec_0;
+	public int value_dec_0;
 
 
 	public void DebugString()
@@ -847,6 +865,8 @@ public struct stGemInfo
 	public int[] nMaterial;	//제작에 필요한 재료
 	public int[] nMatCount;	//재료 수량
 
+	public int[] arrayItemId { get { return nGemIndex; } set { nGemIndex = value; } }
+
 	public void DebugString()
 	{
 		for (int i = 0; i < nGemIndex.Length; i++)
@@ -908,6 +928,11 @@ public struct stItemList
 	public string strItemNameKey;		//아이템 이름 키
 	public string strItemDescKey;		//아이템 설명 키
 	public string strSetKey;
+
+	// Other names the scenes use for the fields above
+	public stGemInfo gems { get { return GemInfo; } set { GemInfo = value; } }
+	public int nGrade { get { return nNeedGrade; } set { nNeedGrade = value; } }
+	public int level { get { return nNeedLevel; } set { nNeedLevel = value; } }
 
 	// ItemList table columns (ReadItemListTable)
 	public stAbility ability;
@@ -1066,6 +1091,11 @@ public struct stSkillData
 	public string strSkillNameKey;		//스킬 이름 키
 	public string strSkillDescKey;		//스킬 설명 키
 	public string strSkillTipKey;
+	public int nextLv;				//다음 레벨 스킬 인덱스
+	public int defaultSkillID;		//기본 스킬 인덱스
+	public string strAttackLinkData;
+	public int addSkillIndex;
+	public string strCastFX2;
 
 	// SkillData table columns (ReadSkillDataTable)
 	public int iCategory1;
@@ -1176,6 +1206,7 @@ public struct stSkill
 {
 	public int nID;
 	public int nSkillPoint;
+	public int id { get { return nID; } set { nID = value; } }
 	public override string ToString()
 	{
 		// Writes a compact JSON object, e.g. nID 7 and nSkillPoint 3 give {"ID": 7,"SP": 3}.

@@ -164,6 +164,8 @@ public class stAccount
 	public ArrayList arrChar = new ArrayList();
 	public ArrayList arrItem = new ArrayList();
 	public ArrayList arrAdjutantItem = new ArrayList();
+	// The account's adjutants; filled by the adjutant replies and battle rewards, not by ParseSCV.
+	public List<stAdjutant> m_listAdjutant = new List<stAdjutant>();
 	public ArrayList arrEtcItem = new ArrayList();
 	public stDominion sDominion = new stDominion();
 	public ArrayList arrMail = new ArrayList();

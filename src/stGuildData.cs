@@ -57,6 +57,16 @@ public struct stGuildData
     public bool isAttendToday;       // 출석 정보
     public DateTime myAttendDate;
     public List<int> receivedAttendRewards;
+    // Read by the guardian battle screens; the guild reply sets none of it.
+    public int guardianCondition;
+
+    /// <summary>
+    /// True once the player's guild is known (a guild id has been set).
+    /// </summary>
+    public bool IsJoin
+    {
+        get { return !string.IsNullOrEmpty( guildId ); }
+    }
     /// <summary>
     /// 데이터 초기화
     /// </summary>
@@ -418,6 +428,24 @@ public struct stGuildData
             }
         }
     }
+
+    // Other names the game reads these values under.
+    public string name { get { return guildName; } set { guildName = value; } }
+    public string uid { get { return guildId; } set { guildId = value; } }
+    public string cci { get { return guildId; } set { guildId = value; } }
+    public int maxUserCount { get { return maxMemberCount; } set { maxMemberCount = value; } }
+    public int nowUserCount { get { return memberCount; } set { memberCount = value; } }
+    public int recentUserCount { get { return memberCount; } set { memberCount = value; } }
+    public string masterNickname { get { return masterName; } set { masterName = value; } }
+    public int joinRestrictValue { get { return limitLevel; } set { limitLevel = value; } }
+    public string guildIntroduction { get { return introduce; } set { introduce = value; } }
+    public int guildFlagID { get { return emblem; } set { emblem = value; } }
+    public int flag { get { return emblem; } set { emblem = value; } }
+    public int guildIndex { get { return seqUid; } set { seqUid = value; } }
+    public int guildNo { get { return rank; } set { rank = value; } }
+    public int scorePoint { get { return fame; } set { fame = value; } }
+    public int guild_attend_count { get { return attendCount; } set { attendCount = value; } }
+    public bool today_attend { get { return isAttendToday; } set { isAttendToday = value; } }
 }
 
 public struct stGuildMemberData
@@ -447,6 +475,12 @@ public struct stGuildMemberData
     public DateTime lastLoginDate;            // <마지막 접속일>
     public DateTime joinDate;           // 길드 가입 날짜
     public bool isAttendToday;            // 오늘 출석 여부
+    public string accountProfileURL;      // profile image URL ("NONE" when unset)
+    // Read by the member lists; the member reply sets none of these.
+    public int isOnline;                  // 1 while the member is logged in
+    public int rate;
+    public int joinState;
+    public int valid;
     /// <summary>
     /// Simple Json Member List
     /// </summary>
@@ -476,6 +510,11 @@ public struct stGuildMemberData
         if ( null != refMemberJson[ "grade" ] )
         {
             grade = refMemberJson[ "grade" ].AsInt;
+        }
+
+        if ( null != refMemberJson[ "profileImgURL" ] )
+        {
+            accountProfileURL = (string)refMemberJson[ "profileImgURL" ];
         }
 
         if ( null != refMemberJson[ "level" ] )
@@ -517,6 +556,17 @@ public struct stGuildMemberData
                 isAttendToday = false;
         }
     }
+
+    // Other names the game reads these values under.
+    public string ccx { get { return memberId; } set { memberId = value; } }
+    public string ccy { get { return accountProfileURL; } set { accountProfileURL = value; } }
+    public string userNickname { get { return nickname; } set { nickname = value; } }
+    public DateTime lastLodinDate { get { return lastLoginDate; } set { lastLoginDate = value; } }
+    public int ࢇ { get { return grade; } set { grade = value; } }
+    public string cda { get { return nickname; } set { nickname = value; } }
+    public int ࡌ { get { return level; } set { level = value; } }
+    public DateTime ࡇ { get { return lastLoginDate; } set { lastLoginDate = value; } }
+    public int ࡂ { get { return fame; } set { fame = value; } }
 };
 
 public struct stGuildNews

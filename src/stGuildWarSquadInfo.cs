@@ -24,15 +24,15 @@ public struct stGuildWarSquadInfo
 
 		foreach (stSquadMemberList memberList in SquadInfo.Values)
 		{
-			for (Int32 i = 0; i < memberList.m_kMemberList.Count; i++)
+			for (Int32 i = 0; i < memberList.m_Members.Count; i++)
 			{
-				stSquadMember member = (stSquadMember)memberList.m_kMemberList[i];
+				stSquadMember member = (stSquadMember)memberList.m_Members[i];
 
 				if (String.IsNullOrEmpty(member.m_MongoMemberID))
 					continue;
 
 				if (member.m_MongoMemberID.Equals(member_id))
-					return memberList.m_iListIndex;
+					return memberList.m_Index;
 			}
 		}
 
@@ -83,8 +83,8 @@ public struct stGuildWarSquadInfo
 					SquadInfo.Remove(i);
 
                 stSquadMemberList newList = new stSquadMemberList();
-                newList.m_iListIndex = i;
-                newList.m_kMemberList = memberList;
+                newList.m_Index = i;
+                newList.m_Members = memberList;
 				SquadInfo.Add(i, newList);
 			}
 		}
@@ -103,9 +103,9 @@ public struct stGuildWarSquadInfo
 		for (int i = 0; i < stGuildWarSquadInfo.SQUAD_COUNT; i++)
 		{
             stSquadMemberList newSet = new stSquadMemberList();
-            newSet.m_iListIndex = i;
-            newSet.m_kMemberList = new ArrayList();
-			SquadInfo.Add(newSet.m_iListIndex, newSet);
+            newSet.m_Index = i;
+            newSet.m_Members = new ArrayList();
+			SquadInfo.Add(newSet.m_Index, newSet);
 		}
 	}
 
@@ -117,12 +117,12 @@ public struct stGuildWarSquadInfo
 		Int32 count = 0;
 		foreach (stSquadMemberList memberList in SquadInfo.Values)
 		{
-			if (memberList.m_kMemberList == null)
+			if (memberList.m_Members == null)
 				continue;
 
-			for (int i = 0; i < memberList.m_kMemberList.Count; i++)
+			for (int i = 0; i < memberList.m_Members.Count; i++)
 			{
-				if (String.IsNullOrEmpty(((stSquadMember)memberList.m_kMemberList[i]).m_MongoMemberID))
+				if (String.IsNullOrEmpty(((stSquadMember)memberList.m_Members[i]).m_MongoMemberID))
 					continue;
 
 				count++;
@@ -136,12 +136,12 @@ public struct stGuildWarSquadInfo
 		Int32 count = 0;
 		foreach (stSquadMemberList memberList in SquadInfo.Values)
 		{
-			if (memberList.m_kMemberList == null)
+			if (memberList.m_Members == null)
 				continue;
 
-			for (int i = 0; i < memberList.m_kMemberList.Count; i++)
+			for (int i = 0; i < memberList.m_Members.Count; i++)
 			{
-				stSquadMember squadMember = (stSquadMember)memberList.m_kMemberList[i];
+				stSquadMember squadMember = (stSquadMember)memberList.m_Members[i];
 
 				if (String.IsNullOrEmpty(squadMember.m_MongoMemberID))
 					continue;

@@ -11,4 +11,8 @@ public class UIProgressBar : MonoBehaviour
         get { return mValue; }
         set { mValue = value < 0f ? 0f : value > 1f ? 1f : value; }
     }
+
+    // The bar's value under the names the game's bars use (its fill, its current fill).
+    public float fillAmount { get { return this.value; } set { this.value = value; } }
+    public float curFill { get { return this.value; } set { this.value = value; } }
 }

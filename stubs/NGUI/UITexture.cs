@@ -36,6 +36,22 @@ public class UITexture : UIBasicSprite
         set { mRect = value; }
     }
 
+    // The shown part's offset into the texture (uvRect's x and y).
+    public float offsetX
+    {
+        get { return mRect.x; }
+        set { mRect.x = value; }
+    }
+
+    public float offsetY
+    {
+        get { return mRect.y; }
+        set { mRect.y = value; }
+    }
+
+    // The drawing order as the game's dialog faces set it (the widget's depth).
+    public int mChecker { get { return depth; } set { depth = value; } }
+
     // The widget takes the pixel size of the shown part of its texture.
     public override void MakePixelPerfect()
     {
