@@ -21,6 +21,14 @@ public class Adjutant : Enemy {
     public ObscuredInt            nHP                 = 0;
     public ObscuredInt            nATT                = 0;
     public ObscuredInt            nDEF                = 0;
+    protected stSkillData[]       skillList { get { return skillInfo; } set { skillInfo = value; } }         // skill slots 0-7
+    protected float[]             arrayPower { get { return skillLastUsed; } set { skillLastUsed = value; } } // when each slot was last used
+    protected int[]               arrayUpDamageDefine = new int[MAX_MOB_SKILL];  // each slot's damage-up effect
+    protected float               enmCarefulRange     = 0.0f;    // how near an enemy must come to be noticed
+    protected int                 nUseSkill           = -1;      // the skill slot waiting to be cast; -1 none
+    protected int                 nPreActiveSkill     = -1;      // the slot the next attack casts; -1 none
+    protected Quaternion          quatTargetDir;                 // facing towards the current target
+    private bool                  isDeathPosition     = false;   // the death effect has played
     protected ArrayList           listDeckBuff        = new ArrayList();
 
 
@@ -36,7 +44,7 @@ public class Adjutant : Enemy {
         RefreshShader();
         SetTargetSpeed(0.0f);
         SetDefaultShader(null);
-        shadow.transform.localScale = new Vector3(nShadowRadius, nShadowRadius, 1.0f);
+        shadow.transform.localScale = new Vector3(fShadowScale, fShadowScale, 1.0f);
 
         InitNavMesh();
     }

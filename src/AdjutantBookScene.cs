@@ -1281,7 +1281,7 @@ public class AdjutantBookScene : UIController
 			{
 				LobbyScene lobbyScene = (LobbyScene)scenePrev;
 				lobbyScene.AdjutantNoticeAlarmCheck();
-				lobbyScene.nguiWidget.m_topUI.gameObject.SetActive(true);
+				lobbyScene.nguiWidget.topContainer.gameObject.SetActive(true);
 				if (lobbyScene.OnClickBackButton())
 				{
 					return;
@@ -1294,7 +1294,7 @@ public class AdjutantBookScene : UIController
 			flag = scenePrev.ReturnPrevScene();
 			if (!flag)
 			{
-				((LobbyScene)parentController).nguiWidget.m_topUI.gameObject.SetActive(true);
+				((LobbyScene)parentController).nguiWidget.topContainer.gameObject.SetActive(true);
 				((LobbyScene)parentController).AdjutantNoticeAlarmCheck();
 				NextScene(E_SCENE.eSCENE_LOBBY);
 			}

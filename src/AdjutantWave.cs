@@ -65,6 +65,8 @@ public class AdjutantWave : GameContentsBasic
 	protected const float TIME_RESULT_SCENE = 2.0f;
 	protected float timeResult;
 
+	protected GamePlayScene _gamePlayScene { get { return m_kGamePlayScene; } set { m_kGamePlayScene = value; } }
+
 	public override void Init(GamePlayScene script)
 	{
 		_gamePlayScene = script;

@@ -41,7 +41,7 @@ public class AdminInfoState : MonoBehaviour
 		mDominionNumber = dominion_;
 
 		stDominionLandData dominionData;
-		if( DataManager.DominionLandDataDic.TryGetValue( dominion_, out dominionData ) )
+		if( DataManager.DominionLandDatas.TryGetValue( dominion_, out dominionData ) )
 		{
 			stateNameLabel.text = DataManager.TEXT( dominionData.landName );
 		}

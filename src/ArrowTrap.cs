@@ -22,7 +22,7 @@ public class ArrowTrap : Attacker
     {
         m_AttackerType = E_ATTACKER_TYPE.eAT_TRAP;
 
-        weapon = DataManager.cBow;
+        weapon = DataManager.m_nItemWeaponTypeBow;
     }
 
     // Use this for initialization

@@ -160,32 +160,32 @@ public class Attacker : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Picks the hit sound by weapon type. Any unlisted weapon, including the default cWeapon,
+	/// Picks the hit sound by weapon type. Any unlisted weapon, including the default sword,
 	/// plays the sword sound.
 	/// </summary>
 	public void PlayHitSound()
 	{
-		if( weapon == DataManager.cDagger )
+		if( weapon == DataManager.m_nItemWeaponTypeShuriken )
 		{
 			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Dagger/Weapon_Dagger_Hit" );
 		}
-		else if( weapon == DataManager.cCrescent )
+		else if( weapon == DataManager.m_nItemWeaponTypeGuisarme )
 		{
 			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/CrescentSpear/Weapon_CrescentSpear_Hit" );
 		}
-		else if( weapon == DataManager.cAxhammer )
+		else if( weapon == DataManager.m_nItemWeaponTypeMace )
 		{
 			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Mace/Weapon_Mace_Hit" );
 		}
-		else if( weapon == DataManager.cLance )
+		else if( weapon == DataManager.m_nItemWeaponTypeSpear )
 		{
 			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Spear/Weapon_Spear_Hit" );
 		}
-		else if( weapon == DataManager.cBow )
+		else if( weapon == DataManager.m_nItemWeaponTypeBow )
 		{
 			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Bow/Weapon_Bow_Hit" );
 		}
-		else if( weapon == DataManager.cDialytic )
+		else if( weapon == DataManager.m_nItemWeaponTypeDagger )
 		{
 			MainController.soundMgr.PlaySoundInResource( "FX/Weapon/Book/Weapon_Book_Hit" );
 		}
@@ -200,8 +200,8 @@ public class Attacker : MonoBehaviour
 	/// <summary>
 	/// Subclasses override this in Awake, as ArrowTrap does with the bow.
 	/// </summary>
-	public int weapon = DataManager.cWeapon;
-	public int nClass = DataManager.cCharacter;
+	public int weapon = DataManager.m_nItemWeaponTypeSword;
+	public int nClass = DataManager.m_nCL_NONE;
 
     public const float DEF_STAT_D_AVOID_RATE		= 2.8f;
     public const float DEF_STAT_BASE_AVOID_RATE    = 10;

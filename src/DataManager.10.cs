@@ -34,10 +34,28 @@ public static string serverTokenObsanorAuthToken { get { return strAccountObsano
 public static string strReqToken { get { return strAuthToken; } set { strAuthToken = value; } }
 public static string m_strAuthToken { get { return strAuthToken; } set { strAuthToken = value; } }
 public static string serverToken { get { return strAuthToken; } set { strAuthToken = value; } }
+// Kakao sign-in reply (id and profile pictures), parsed on the title screen.
+public static stMyKakaoInfo serverAuthData;
 // Profile picture of the platform account, shown on the title and profile screens.
 public static string serverProfileImageURL = string.Empty;
+// Bind type of the Zalvanor sign-in, read from its reply on the title screen.
+public static int nZalvanorBindType;
 // Sign-in kind (EServerType) of this account, sent as the user type.
 public static int serverTypeID { get { return eUserType; } set { eUserType = value; } }
+
+// Web pages of the service (notice, events, customer service, terms...), set on the title screen
+// from the text table.
+public static string strAgreementURL = string.Empty;
+public static string strCustomserviceURL = string.Empty;
+public static string strEventURL = string.Empty;
+public static string strGetParURL = string.Empty;
+public static string strHotIssueChkExistURL = string.Empty;
+public static string strHotIssueURL = string.Empty;
+public static string strNoticeURL = string.Empty;
+public static string strGameCheckURL = string.Empty;
+public static string m_strEventURL { get { return strEventURL; } }
+public static string m_strHotIssueChkURL { get { return strHotIssueChkExistURL; } }
+public static string m_strServiceChkUrl { get { return strGameCheckURL; } }
 
 // Cookie header of every request ("os=..;userType=..;marketNum=.."), rebuilt before login.
 public static string strURLCookie = string.Empty;

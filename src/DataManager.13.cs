@@ -5,6 +5,9 @@ using System.Xml.Serialization;
 
 public partial class DataManager : MonoBehaviour
 {
+    // The user (sign-in) type some requests send, and the hero whose name they send.
+    public static int m_wdType_1 { get { return (int)eUserType; } }
+    public static stCharacter m_myCharacter { get { return CheckSelectedChar; } }
     // The market (store) kind that requests send as "goodKind".
     public static int m_intToolType { get { return (int)eGoodKind; } }
     ///===============================================================

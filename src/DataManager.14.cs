@@ -12,8 +12,11 @@ public partial class DataManager : MonoBehaviour
     // The guild the player belongs to, as last parsed from the server (Init clears it).
     public static stGuildData g_GuildData = new stGuildData();
     public stGuildData GuildInfo { get { return g_GuildData; } }
+    public static stGuildData CorpsInfo { get { return g_GuildData; } }
     // This game's key at the publisher's web services (game service check, hot issues).
     public const string GAME_KEY = "YOUR_GAME_KEY";
+    // Guild attendance rewards (rank asked and item), as the guild data parser last read them.
+    public static List<stGuildAttend> guildAttendList = new List<stGuildAttend>();
 
     public void SCV_GuildRemove( string strCorpsUid, DataManager.HttpCallback function )
     {

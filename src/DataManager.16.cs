@@ -453,6 +453,9 @@ public partial class DataManager : MonoBehaviour
 	}
 	#region 부하PVP
 
+	// Index of the battle map in use (its spawn positions and map info entries).
+	public static int currentMapIndex;
+
 	// The adjutant PVP battle being set up: the opponent's uid and both sides' adjutants.
 	public static AdjutantPVPInfo adjutantPVPInfo;
 
@@ -511,6 +514,10 @@ public partial class DataManager : MonoBehaviour
 		else
 			return GetAdjutantPVPInfo().adjutantList;
 	}
+
+	// The player's adjutant PVP state (deck, opponent and battle progress); the PVP lobby renews it
+	// for each match.
+	public static AdjutantPVPInfo myAdjutantPVPInfo = new AdjutantPVPInfo();
 
 	// 군단장 부하 리스트 반환
 	public stAdjutant[] GetAdjutantWaveList()

@@ -14,6 +14,8 @@ public partial class DataManager : MonoBehaviour
     public static int m_nChapter;
     public static int m_nSelDifficulty { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     public static int m_nEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
+    // The scenario mode index sent with the stage start is the difficulty picked.
+    public static int nEpisodeMode { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
 
     // Auto play: the game result screen collects rewards while a replay batch runs, and ends it.
     public bool m_bAutoPlay { get { return autoReplay.bReplaying; } }
@@ -24,6 +26,8 @@ public partial class DataManager : MonoBehaviour
 
     // The adjutant mob wave being played (its AI deck and state).
     public static AdjutantMobWaveInfo m_AdjutantMobWaveInfo;
+    public AdjutantMobWaveInfo m_adjutantWaveDeckPlayInfo { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
+    public static AdjutantMobWaveInfo stResult_DungeonBattleRequest { get { return m_AdjutantMobWaveInfo; } }
     public static AdjutantMobWaveInfo ࣀ { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
 
     // The downloaded table bundle, which the table readers load from when asked to.
@@ -31,6 +35,9 @@ public partial class DataManager : MonoBehaviour
     // Upgrade table: per item class type, the 11 grade rows (ReadUpgradeTable fills it).
     public static Dictionary<string, stUpgrade[]> m_dicUpgradeTable = new Dictionary<string, stUpgrade[]>();
     public static Dictionary<string, stUpgrade[]> ࠉ { get { return m_dicUpgradeTable; } }
+    // Summon target abilities by id (the summon ability reader fills it).
+    public static Dictionary<string, stSummonTargetAbility> m_dicSummonTargetAbility = new Dictionary<string, stSummonTargetAbility>();
+    public static Dictionary<string, stSummonTargetAbility> ࢶ { get { return m_dicSummonTargetAbility; } }
     // Mob index to mob key (ReadMobDataTable fills it beside dicMobData).
     public static Dictionary<int, string> m_dicMobIndexKey = new Dictionary<int, string>();
     public static Dictionary<int, string> ࢳ { get { return m_dicMobIndexKey; } }

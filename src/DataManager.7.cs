@@ -31,6 +31,10 @@ public partial class DataManager : MonoBehaviour
     public AssetBundle m_resourceLoader { get { return bundleTable; } }
     // One row per account level (0..m_AccountMaxLevel), read from AccountExpTable.
     public static stAccountExp[] AccountLevelInfo = new stAccountExp[0];
+    // The exp each level needs, in level order, as the growth screens index it.
+    public static int[] m_nCharMaxExp { get { return Array.ConvertAll(AccountLevelInfo, row => row.m_Exp); } }
+    public static int[] m_rgExpTable { get { return m_nCharMaxExp; } }
+    public static int[] s_nUserLevelup { get { return m_nCharMaxExp; } }
     // Package tables: scout packages by achieve step (ScoutPackageReward) and payment event
     // packages by id; the account's ParseSCV updates their progress in place.
     public static Dictionary<int, ScoutPackage> dicScoutPackage { get { return m_listScoutPakageTry; } }

@@ -35,6 +35,11 @@ public partial class DataManager : MonoBehaviour
     public static stAccount CurrentUser { get { return g_UserData; } }
     public static stAccount characterObj { get { return g_UserData; } }
     public static stAccount heroCharacterInfo { get { return g_UserData; } }
+    public static stAccount AccountData__myInfo { get { return g_UserData; } }
+    public static stAccount currentUserData { get { return g_UserData; } }
+    public static stAccount dataUser { get { return g_UserData; } }
+    public static stAccount Goodsinfo { get { return g_UserData; } }
+    public static stAccount GetUserData() { return g_UserData; }
 
     // Event notices to show at start, read from the EventPopup table.
     public static List<stEventPopup> dsEventPopup { get { return stEventPopupTable; } }
@@ -63,6 +68,14 @@ public partial class DataManager : MonoBehaviour
     public Dictionary<int, stAchievementData> AchievementPageList { get { return g_UserData.dicAchievementHistory; } }
     public DateTime[] dtShopSerivce { get { return g_UserData.ShopServiceTickets; } }
     public List<int> listGotOneTimePackageItem { get { return g_UserData.arrOneOnePackage; } }
+    public int AdjutantSlotCount { get { return g_UserData.adjutantSlot; } set { g_UserData.adjutantSlot = value; } }
+    public int AdjutantEquipItemSlotCount { get { return g_UserData.adjutantItemSlot; } set { g_UserData.adjutantItemSlot = value; } }
+    // The account's package progress: achievement, scout and payment event packages, and the shop
+    // purchase history.
+    public AchivePackage GetEventAchive() { return g_UserData.achivePackage; }
+    public ScoutPackageAccountInfo GetEventScout() { return g_UserData.scoutPackage; }
+    public PaymentEventPackageAccountInfo GetEventPayment() { return g_UserData.paymentEvent; }
+    public List<stPackageIndex> GetPackageIndex() { return g_UserData.arrPackageIndex; }
     public bool CheckRuby(int usecash) { return g_UserData.CheckRuby(usecash); }
     public bool IsInEquip(string strItemID) { return g_UserData.IsInEquip(strItemID); }
 
@@ -90,6 +103,11 @@ public partial class DataManager : MonoBehaviour
     public static ref stCharacterBasic m_curCharBasicData { get { return ref CurrentCharacterData; } }
     public static ref stCharacterBasic ࡍ { get { return ref CurrentCharacterData; } }
     public static ref stCharacterBasic _SelectedChar { get { return ref CurrentCharacterData; } }
+    public static ref stCharacterBasic stBasicCharinfo { get { return ref CurrentCharacterData; } }
+    public static ref stCharacterBasic m_stageCharBasic { get { return ref CurrentCharacterData; } }
+    public static ref stCharacterBasic m_selectedBasicChar { get { return ref CurrentCharacterData; } }
+    public static ref stCharacterBasic m_CurrentBasicChar { get { return ref CurrentCharacterData; } }
+    public static ref stCharacterBasic SelectedPlayer { get { return ref CurrentCharacterData; } }
     // Last number handed out by the unique key counter (kept in the prefs as "UNIQUE_KEY").
     public static int m_n32UniqueKey;
     // Language code picked from the device language ("KR", "CN", or empty for the default).
@@ -142,6 +160,13 @@ public partial class DataManager : MonoBehaviour
     public stAccount m_stGameData { get { return g_UserData; } set { g_UserData = value; } }
     // The account's heroes.
     public ArrayList m_CharacterList { get { return g_UserData.arrChar; } set { g_UserData.arrChar = value; } }
+    public static stAccount myWallet { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount _player { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount _playerInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_stPlayer { get { return g_UserData; } set { g_UserData = value; } }
+    // The account's gold and ruby, changed through the instance.
+    public int nGold { get { return g_UserData.gold; } set { g_UserData.gold = value; } }
+    public int Ruby { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
     // The selected hero under the names other screens keep it by.
     public static stCharacter _SelectedStatsChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter SelectedChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
@@ -158,6 +183,9 @@ public partial class DataManager : MonoBehaviour
     public static stCharacter SelectedHero { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter m_kHeroInfo { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter m_charData { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter myCharData { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter m_stMyCharacterInfo { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public stCharacter MyCharData { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
 
     /// <summary>
     /// Fills dsEventPopup from a tab-separated table, either built in or loaded from the table
@@ -774,6 +802,8 @@ public partial class DataManager : MonoBehaviour
     public static DateTime serverDate { get { return dtNow; } }
     public static DateTime m_CurrentDate { get { return dtNow; } }
     public static DateTime serverTimeUTC { get { return dtNow.ToUniversalTime(); } }
+    public static DateTime ServerNow { get { return dtNow; } }
+    public DateTime OP_Time { get { return dtNow; } }
 
     /// <summary>
     /// Stores the difference between server time and device time. For example, if the server is 10
@@ -948,7 +978,7 @@ public partial class DataManager : MonoBehaviour
 
     public static bool GetUpgradeItemList(int iID, out stItemList m_ItemUpgradeList)
     {
-        if (m_dicItemUpgradeList.TryGetValue(iID, out m_ItemUpgradeList) == false) return false;
+        if (m_dicItemList.TryGetValue(iID, out m_ItemUpgradeList) == false) return false;
         return true;
     }
 
@@ -1071,6 +1101,7 @@ public partial class DataManager : MonoBehaviour
     public static int WEAPON_CROSSBOW { get { return m_nItemWeaponTypeCrossbow; } }
     public static int WEAPON_STAFF { get { return m_nItemWeaponTypeWand; } }
     public static int WEAPON_TYPE_SPEAR { get { return m_nItemWeaponTypeSpear; } }
+    public static int ࡐ { get { return m_nItemWeaponTypeBow; } }
 
     // Skill effect codes under the names the fight code reads them by.
     public static int nKnockback { get { return m_nEF_KNOCKBACK; } }
@@ -1481,6 +1512,47 @@ public partial class DataManager : MonoBehaviour
             }
         }
         return false;
+    }
+
+    /// <summary>
+    /// Waits for the GET request to finish and hands it to the callback; an error is logged and
+    /// the callback still gets the request, with its error set.
+    /// </summary>
+    IEnumerator RequestingGET(string url, HttpCallback callback)
+    {
+        WWW www = new WWW(url);
+        while (!www.isDone)
+        {
+            yield return null;
+        }
+        if (www.error != null)
+        {
+            DebugLogError("RequestingGET : " + url + " : " + www.error);
+        }
+        if (callback != null)
+        {
+            callback(new WWWProxy(www));
+        }
+    }
+
+    /// <summary>
+    /// Waits for the POST request to finish and hands it to the callback; an error is logged and
+    /// the callback still gets the request, with its error set.
+    /// </summary>
+    IEnumerator RequestingPOST(WWW www, HttpCallback callback)
+    {
+        while (!www.isDone)
+        {
+            yield return null;
+        }
+        if (www.error != null)
+        {
+            DebugLogError("RequestingPOST : " + www.error);
+        }
+        if (callback != null)
+        {
+            callback(new WWWProxy(www));
+        }
     }
 
     public void RequestGET(string url, HttpCallback Callback)

@@ -352,6 +352,35 @@ public partial class DataManager : MonoBehaviour
 		}
     }
 
+    /// <summary>
+    /// Reads the server list table again (from the table bundle once it is loaded) and, while no
+    /// PvP address is set, points the PvP connection at the current general PvP server. The
+    /// connect loops call it until the address they wait on is set.
+    /// </summary>
+    public IEnumerator RequestServerList()
+    {
+		ReadServerList(bundleTable != null);
+		if (m_PVPServerIP == null && !string.IsNullOrEmpty(m_curGeneralPVPServerName))
+		{
+			SetPVPServer(m_curGeneralPVPServerName);
+		}
+		yield return null;
+    }
+
+    /// <summary>
+    /// Reads the server list table again; its "ChattingServer1" row sets the chat address.
+    /// </summary>
+    public IEnumerator RequestChatServerList()
+    {
+		ReadServerList(bundleTable != null);
+		yield return null;
+    }
+
+    // The chat room picked by SwitchChatServer (kept on the MainController).
+    public int m_chatRoom { get { return MainController.Instance.m_chatRoom; } }
+    // Message sent with the dominion logins when the player has set none.
+    public static string _strDefaultPlayerDialog = string.Empty;
+
     public IEnumerator ConnectGuildServer(ConnectCallback _callback)
     {
 		// Keeps requesting the server list until a guild address resolves. This never ends if the

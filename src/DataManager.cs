@@ -29,6 +29,8 @@ public partial class DataManager : MonoBehaviour
     public AssetBundle bundleCutscene;
     public Dictionary<string, AssetBundle> dicBundles = new Dictionary<string, AssetBundle>();
     public bool bLoadSceneStage;
+    // Name of the stage scene bundle loaded last (before the platform suffix).
+    public string strSceneStageName = string.Empty;
     public bool bLoadMob;
     public bool bLoadFX;
     public bool bLoadImages;

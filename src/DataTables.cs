@@ -57,6 +57,12 @@ public struct stAdjutant
     public stAdjutantEquipItem[] EquipItem;
     public ObscuredInt iTranscendence;
 
+    // Client-side marks, set and read by the scenes (not sent by the server)
+    public bool isInDeckMine;           // PVP: in my deck
+    public bool isInDeckRival;          // PVP: in the rival's deck
+    public int school;                  // school skill change: 1 while this adjutant is the one being changed
+    public bool Index;                  // guardian battle: deck entry already flagged before the stage loads
+
     public enum Status
     {
         STATUS_NORMAL = STATE_NORMAL,
@@ -781,6 +787,8 @@ public struct stMonsterRaid
     public string strWalkType;
     public float fSpawnRot_Y;
 
+    public string strMobID { get { return strMob; } set { strMob = value; } }
+
     public void DebugString()
     {
         DataManager.DebugLog("nIndex : " + nIndex);
@@ -806,6 +814,19 @@ public struct stMonsterWaveRaidInfo
     public float fBossX;
     public float fBossY;
     public float fBossZ;
+
+    // MonsterWaveRaidInfo table columns (ReadMobWaveRaidInfo)
+    public int nWaveValue;
+    public string sMonsterSkinCol;
+    public float fHpRatio;
+    public float fAtkRatio;
+    public float fDefRatio;
+    public string sMobEffectCol;
+    public string sFindTargetColor;
+    public string sAttackTargetColor;
+    public float fUnitSpawnInterval;
+    public float fMaxF;
+    public float fMinF;
 
     public void DebugString()
     {

@@ -1206,10 +1206,30 @@ public class StageBuff
 	public int m_nPrice;
 	public string m_strUsingIconPath;
 	public string m_UnusingIconPath;
+// Columns of the stage buff table (DataManager).
+	public int nID;
+	public string nContinentsID;
+	public string nStageTerrain;
+	public string strValueType;
+	public int nRCode;
+	public string strIconColor;
 
 	public StageBuff()
 	{
 	}
+
+	// Other names the game reads these values under.
+	public int nStringIndex { get { return nEffect; } set { nEffect = value; } }
+	public int strEffect { get { return nEffect; } set { nEffect = value; } }
+	public float fValue { get { return nValue; } set { nValue = value; } }
+	public float Value { get { return nValue; } set { nValue = value; } }
+	public int GoldPrice { get { return m_nPrice; } set { m_nPrice = value; } }
+	public string strIconName { get { return m_strIcon; } set { m_strIcon = value; } }
+	public string imgSpr { get { return m_strIcon; } set { m_strIcon = value; } }
+	public string Desc { get { return m_strDesc; } set { m_strDesc = value; } }
+	public int m_nBuffIndex { get { return nID; } set { nID = value; } }
+	public int buffId { get { return nID; } set { nID = value; } }
+	public int nIndex { get { return nID; } set { nID = value; } }
 };
 
 public class stFriendHelpInfo

@@ -6,6 +6,18 @@ public class DominionInvasion : DominionPlay
 	protected stInvasionEvent invasionEvent;
 	protected stMobData[] mobDatas;
 
+	// The invasion's names for DominionPlay's duel state.
+	protected Player[] players { get { return myPlayers; } set { myPlayers = value; } }
+	protected Enemy[] enemies { get { return vsMobs; } set { vsMobs = value; } }
+	protected ref Vector3 myResPos { get { return ref myStartPos; } }
+	protected ref Vector3 otherResPos { get { return ref vsStartPos; } }
+	protected int playerCount { get { return myCharCount; } set { myCharCount = value; } }
+	protected int playerChangeCount { get { return mySelectedCount; } set { mySelectedCount = value; } }
+	protected int mobCount { get { return vsCharCount; } set { vsCharCount = value; } }
+	protected int mobChangeCount { get { return vsSelectedCount; } set { vsSelectedCount = value; } }
+	protected int mountVSResult { get { return vsResult; } set { vsResult = value; } }
+	protected bool isMountAttack { get { return isMountRunning; } set { isMountRunning = value; } }
+
 	public override void Init( GamePlayScene scene )
 	{
 		gameScene = scene;
@@ -29,7 +41,7 @@ public class DominionInvasion : DominionPlay
 	
 	public void SetInvasionInfo( int invasionID )
 	{
-		if( false == DataManager.invasionEvents.TryGetValue( invasionID, out invasionEvent ) )
+		if( false == DataManager.stInvasionEventTable.TryGetValue( invasionID, out invasionEvent ) )
 		{
 			return;
 		}
@@ -305,7 +317,7 @@ public class DominionInvasion : DominionPlay
 			string strPlayerDialogText = DataManager.userPrefs.GetString( "PlayerDialogText" );
 			if( true == string.IsNullOrEmpty( strPlayerDialogText ) )
 			{
-				strPlayerDialogText = DataManager.DEFAULT_PLAYER_DIALOG;
+				strPlayerDialogText = DataManager._strDefaultPlayerDialog;
 			}
 			
 			gameScene.SetPVPDialog( 1, DataManager.userInfo.nickname, players[ mySlot ].charData.strKey, strPlayerDialogText );			
@@ -409,7 +421,7 @@ public class DominionInvasion : DominionPlay
 		stSkillData atkSkillData = new stSkillData();
 		
 		//내것은 스킬 4번! --> 우선 3번으로! 2014/09/09
-		if( false == DataManager.GetSkillData( mine.charData.Skill[ 6 ].skillKey, out atkSkillData ) )
+		if( false == DataManager.GetSkillData( mine.charData.Skill[ 6 ].nID, out atkSkillData ) )
 		{
 			return 100;
 		}

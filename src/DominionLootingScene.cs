@@ -29,6 +29,10 @@ public class DominionLootingScene : UIController {
 		public string nickname { get { return playerNickName; } set { playerNickName = value; } }
 		public int nDefenceCount { get { return nTotalDef; } set { nTotalDef = value; } }
 		public string stageName { get { return strState; } set { strState = value; } }
+		public string ownerName { get { return playerNickName; } set { playerNickName = value; } }
+		public string nickName { get { return playerNickName; } set { playerNickName = value; } }
+		public int lootGold { get { return nTaxSum; } set { nTaxSum = value; } }
+		public string dominionKey { get { return uidDominion; } set { uidDominion = value; } }
 	} // stDominionInfo
 
 	/// <summary>
@@ -311,7 +315,7 @@ public class DominionLootingScene : UIController {
 					stDominionData dominionData;
 					if (DataManager.GetDominionData(toTarget.nDominionIndex, out dominionData))
 					{
-						toTarget.strState = DataManager.GetStageName(DataManager.CurrentCharacterData.charType, 0, dominionData.episode, dominionData.stageNum);
+						toTarget.strState = DataManager.GetStageName(DataManager.CurrentCharacterData.strNation, 0, dominionData.episode, dominionData.stageNum);
 					}
 
 					lootingList.Add(toTarget);
@@ -462,7 +466,7 @@ public class DominionLootingScene : UIController {
 				DataManager.SelectedBasicCharacter = DataManager.GetSelectedChar(0);
 
 				DataManager.GetBasicCharacter(DataManager.SelectedBasicCharacter.uiBasicCharIndex, out DataManager.CurrentCharacterData);
-				DataManager.SetEpisode(DataManager.CurrentCharacterData.charType, 0, stDomnData.episode);
+				DataManager.SetEpisode(DataManager.CurrentCharacterData.strNation, 0, stDomnData.episode);
 
 				var jsonArray = (SimpleJSON.JSONNode)node["data"];
 				int nTicket = 0;

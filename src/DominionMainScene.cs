@@ -3436,7 +3436,7 @@ public class DominionMainScene : UIController
 		foreach (KeyValuePair<string, stUserPreference.stPreferenceData> item in containsKeyList)
 		{
 			DateTime result;
-			if (!DateTime.TryParse(item.Value.ࣂ, out result))
+			if (!DateTime.TryParse(item.Value.stringValue, out result))
 			{
 				continue;
 			}

@@ -98,7 +98,7 @@ public class DominionPlay
     protected float otherNextSlotTime = 0f;
     protected bool rimEnabled = false;
     private string vsUserName = DominionLootingScene.targetInfo.nickName;
-    private string vsDialog = DataManager.defaultDialog;
+    private string vsDialog = DataManager._strDefaultPlayerDialog;
     public DominionPlay()
     {
 
@@ -2139,7 +2139,7 @@ public class DominionPlay
             string dialog = DataManager.prefs.GetString("PlayerDialogText");
             if (string.IsNullOrEmpty(dialog))
             {
-                dialog = DataManager.defaultDialog;
+                dialog = DataManager._strDefaultPlayerDialog;
             }
 
             gameScene.SetPVPDialog(1, DataManager.myInfo.nickname, dialogPlayer.charInfo.strKey, dialog);
@@ -2251,7 +2251,7 @@ public class DominionPlay
                 string dialog = DataManager.prefs.GetString("PlayerDialogText");
                 if (string.IsNullOrEmpty(dialog))
                 {
-                    dialog = DataManager.defaultDialog;
+                    dialog = DataManager._strDefaultPlayerDialog;
                 }
 
                 gameScene.SetPVPDialog(1, DataManager.myInfo.nickname, ridePlayer.charInfo.strKey, dialog);

@@ -511,8 +511,8 @@ public partial class Enemy : Human
 		{
 			bool bShot = false;
 			// Bow and gun wielders shoot on a plain attack instead of striking in melee.
-			if(weapon == DataManager.BOW || 
-			   weapon == DataManager.GUN)
+			if(weapon == DataManager.m_nItemWeaponTypeBow || 
+			   weapon == DataManager.m_nItemWeaponTypeCrossbow)
 		    {
 				if(skillData.nID <= 0)
 				{

@@ -886,7 +886,7 @@ public partial class Enemy : Human
 			{
 				// none
 			}
-			else if(weapon == DataManager.BOW_WEAPON || weapon == DataManager.Crossbow_WEAPON)		// Archer is not intersted in close enemies.
+			else if(weapon == DataManager.m_nItemWeaponTypeBow || weapon == DataManager.m_nItemWeaponTypeCrossbow)		// Archer is not intersted in close enemies.
 			{
 				// none
 			}

@@ -27,6 +27,13 @@ public partial class Enemy : Human
     public GameObject m_EnemyObject { get { return targetObject; } set { targetObject = value; } }
     public GameObject objTarget { get { return targetObject; } set { targetObject = value; } }
     public GameObject enemyTarget { get { return targetObject; } set { targetObject = value; } }
+    public GameObject ࠔ { get { return targetObject; } set { targetObject = value; } }
+    public stSkillData[] enemySkillData { get { return skillInfo; } set { skillInfo = value; } }
+    protected int nLastSkill { get { return sel_skill; } set { sel_skill = value; } }
+    protected int nSkillSlot { get { return readySkill; } set { readySkill = value; } }
+
+    /// <summary>When the network target check last ran.</summary>
+    protected float fCheckTargetTime;
 	protected Vector3	m_hold				= Vector3.zero;
 
     public	float		m_StartAttackTimer;
@@ -284,7 +291,7 @@ public partial class Enemy : Human
         SetCharDir(dir);
     }
 
-    protected void ShotArrow(int arrType, string strExt = "", string strWeaponType = "", int nSkillID = 0)
+    protected void ShotArrow(int arrType = 0, string strExt = "", string strWeaponType = "", int nSkillID = 0)
     {
         LookTarget();
 

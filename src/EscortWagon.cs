@@ -6,6 +6,8 @@ using UnityEngine;
 /// </summary>
 public class EscortWagon : Human 
 {
+	protected NavMeshAgent navMesh { get { return agent; } set { agent = value; } }
+
 	public const float HOLD_TIME = 5.0f;
 	public const float RUSH_TIME = 1.0f;
 	

@@ -22,6 +22,8 @@ public class FriendScene : UIController{
 	
 	public static int MAX_FRIEND				= 50;		//friend count
 	public static int MAX_FRIEND_LOVE           = 999;		
+	public static int MAX_FRIEND_COUNT { get { return MAX_FRIEND; } }
+	public static int MAX_FRIENDSHIP_POINT { get { return MAX_FRIEND_LOVE; } }
 	
 	//===============================================	
 	[System.Serializable]
@@ -76,6 +78,10 @@ public class FriendScene : UIController{
 	
 	Dictionary<string, DateTime> dicInvite = new Dictionary<string, DateTime>();
 	public Dictionary<string, Texture2D> dicKakaoFriendTexture = new Dictionary<string, Texture2D>();	
+	// Other names the list items use for this profile picture cache, keyed by picture URL.
+	public Dictionary<string, Texture2D> dicMobProfileImage { get { return dicKakaoFriendTexture; } }
+	public Dictionary<string, Texture2D> profiles { get { return dicKakaoFriendTexture; } }
+	public Dictionary<string, Texture2D> das { get { return dicKakaoFriendTexture; } }
 	
 	//============================================================
 	
@@ -800,7 +806,7 @@ public class FriendScene : UIController{
 	
 	void OnClickVisit(stFriendData ofriend)
 	{		
-		if(DataManager.ItemTable == null)
+		if(DataManager.m_dicItemList == null)
 		{
 			return;
 		}

@@ -47,6 +47,7 @@ public class GameCutScene : MonoBehaviour
         set { m_async = value; }
     }
     private AsyncOperation m_async;
+    public AsyncOperation operation { get { return m_async; } set { m_async = value; } }
     private TKCutscene.stRenderSetting m_stRenderSetting;
     
     private bool m_bAutoStart = true;
@@ -263,7 +264,7 @@ public class GameCutScene : MonoBehaviour
             {
                 stMobData kMobData;
                 // Mobs whose mesh name has no data entry are skipped without a message.
-                if( DataManager.GetMobDataByMeshname( m_aMobObjects[iCountOp].m_strMeshName, out kMobData ) )
+                if( DataManager.GetMobDataByMeshname( m_aMobObjects[iCountOp].strMobName, out kMobData ) )
                 {
                     string strMeshName = "Mob/Enemy/" + kMobData.strMeshName;
                     DataManager.DebugLog( "strMeshName : " + strMeshName );
@@ -283,7 +284,7 @@ public class GameCutScene : MonoBehaviour
                 {
                     kCharacterData = new stCharacter();
 
-                    strCharKey = m_aNpcObjects[nActorOp].m_strMeshName;
+                    strCharKey = m_aNpcObjects[nActorOp].strMobName;
 
                     stCharacterBasic	kCharacterBasic;
                     if( GetPlayerCharKeyFromMeshName( strCharKey, out kCharacterBasic ) == false )
@@ -352,21 +353,21 @@ public class GameCutScene : MonoBehaviour
         npc.animationEngine = AC.AnimationEngine.Mecanim;
         npc.talkParameter = string.Empty;
         npc.speechLabel = ( data.szSpeechLabel != "NONE" ? DataManager.TEXT( data.szSpeechLabel ) : "NONE" );
-        npc.walkSpeedScale = cutsceneObj.m_fWalkSpeedScale;
-        npc.runSpeedScale = cutsceneObj.m_fRunSpeedScale;
-        npc.turnSpeed = cutsceneObj.m_fTurnSpeed;
-        npc.acceleration = cutsceneObj.m_fAcceleration;
-        npc.deceleration = cutsceneObj.m_fDeceleration;
-        npc.runDistanceThreshold = cutsceneObj.m_fRunDistanceThreshold;
-        npc.turnBeforeWalking = cutsceneObj.m_bTurnBeforeWalking;
+        npc.walkSpeedScale = cutsceneObj.fWalkSpeedScale;
+        npc.runSpeedScale = cutsceneObj.fRunSpeedScale;
+        npc.turnSpeed = cutsceneObj.fTurnSpeed;
+        npc.acceleration = cutsceneObj.fAcceleration;
+        npc.deceleration = cutsceneObj.fDeceleration;
+        npc.runDistanceThreshold = cutsceneObj.fMinimumRunDistance;
+        npc.turnBeforeWalking = cutsceneObj.bTurnBeforeWalking;
         npc.Init();
         
         Enemy enemy = go.AddComponent<Enemy>();
         enemy.InitMesh();
-        if( cutsceneObj.m_bSetWeapon == true )
+        if( cutsceneObj.bEquipWeapon == true )
         {
             enemy.SetWeapon( data.nWeaponType );
-            enemy.SetWeaponTransform( cutsceneObj.m_weapon, cutsceneObj.m_bUseLWeapon, cutsceneObj.m_bDoNotLinkAnimation );
+            enemy.SetWeaponTransform( cutsceneObj.v3WeaponPos, cutsceneObj.qWeaponRot, cutsceneObj.v3WeaponScale );
         }
         else
         {
@@ -415,19 +416,19 @@ public class GameCutScene : MonoBehaviour
         player.talkParameter = string.Empty;
         player.doingAct = string.Empty;
         player.speechLabel = DataManager.TEXT( _strPCClass );
-        player.walkSpeedScale = _stCutsceneObj.m_fWalkSpeedScale;
-        player.runSpeedScale = _stCutsceneObj.m_fRunSpeedScale;
-        player.turnSpeed = _stCutsceneObj.m_fTurnSpeed;
-        player.acceleration = _stCutsceneObj.m_fAcceleration;
-        player.deceleration = _stCutsceneObj.m_fDeceleration;
-        player.runDistanceThreshold = _stCutsceneObj.m_fRunDistanceThreshold;
-        player.turnBeforeWalking = _stCutsceneObj.m_bTurnBeforeWalking;
+        player.walkSpeedScale = _stCutsceneObj.fWalkSpeedScale;
+        player.runSpeedScale = _stCutsceneObj.fRunSpeedScale;
+        player.turnSpeed = _stCutsceneObj.fTurnSpeed;
+        player.acceleration = _stCutsceneObj.fAcceleration;
+        player.deceleration = _stCutsceneObj.fDeceleration;
+        player.runDistanceThreshold = _stCutsceneObj.fMinimumRunDistance;
+        player.turnBeforeWalking = _stCutsceneObj.bTurnBeforeWalking;
         player.Init();
         
         Player add_player = go.AddComponent<Player>();
         add_player.name = _strPCClass;
         add_player.strCharKey = _strPCClass;
-        add_player.Init( _stCutsceneObj.m_bSetWeapon );
+        add_player.Init( _stCutsceneObj.bEquipWeapon );
         
         AnimEventHandler oldAnimEventHandler = objAnimator.GetComponent<AnimEventHandler>();
         if( oldAnimEventHandler != null )
@@ -443,9 +444,9 @@ public class GameCutScene : MonoBehaviour
     /// </summary>
     private Animator SetDefaultComponent( GameObject _a, TKCutscene.stCutsceneObject cutsceneObj, GameObject _goNPCParentObj ) {
         _a.transform.parent = _goNPCParentObj.transform;
-        _a.transform.localPosition = cutsceneObj.m_position;
-        _a.transform.localRotation = cutsceneObj.m_rotation;
-        _a.transform.localScale = cutsceneObj.m_scale;
+        _a.transform.localPosition = cutsceneObj.v3Pos;
+        _a.transform.localRotation = cutsceneObj.qRot;
+        _a.transform.localScale = cutsceneObj.v3Scale;
 
         // Animation
         Animator objAnimator = _a.GetComponentInChildren<Animator>();
@@ -464,14 +465,14 @@ public class GameCutScene : MonoBehaviour
                 }
             }
 
-            objAnimator.applyRootMotion = cutsceneObj.m_bRootMotion;
+            objAnimator.applyRootMotion = cutsceneObj.bApplyRootmotion;
         }
 
         // A ConstantID above zero lets Adventure Creator actions refer to this spawned object.
-        if( cutsceneObj.m_nConstantID > 0 )
+        if( cutsceneObj.nConstantID > 0 )
         {
             AC.ConstantID constantID = objAnimator.gameObject.AddComponent<AC.ConstantID>();
-            constantID.constantID = cutsceneObj.m_nConstantID;
+            constantID.constantID = cutsceneObj.nConstantID;
             constantID.autoManual = AC.AutoManual.Manual;
             constantID.retainInPrefab = false;
         }

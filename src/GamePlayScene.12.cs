@@ -937,5 +937,22 @@ public partial class GamePlayScene : UIController
 		public UIWidget autoReplayContainer;
 
 		public GamePlayScene.AutoReplayUI autoReplayUI;
+
+		/// <summary>The effect shown on the deathblow button while a deathblow is ready.</summary>
+		public GameObject fxDeathBlowButton;
+
+		// Other names the code reads the same widgets under.
+		public UITexture[] ButtonSkill { get { return SkillButton; } set { SkillButton = value; } }
+		public UITexture[] skillButton { get { return SkillButton; } set { SkillButton = value; } }
+		public UITexture[] btnSkill { get { return SkillButton; } set { SkillButton = value; } }
+		public UITexture[] ButtonSkillGray { get { return SkillButton_Greyscale; } set { SkillButton_Greyscale = value; } }
+		public UITexture[] skillCoolTimeThumb { get { return SkillIconCoolTimeThumb; } set { SkillIconCoolTimeThumb = value; } }
+		public UITexture[] SkillCoolThumb { get { return SkillIconCoolTimeThumb; } set { SkillIconCoolTimeThumb = value; } }
+		public UILabel[] skillCoolTimeLabel { get { return SkillIconCoolTimeLabel; } set { SkillIconCoolTimeLabel = value; } }
+		public UIProgressBar[] skillCoolTime { get { return SkillIconCoolTime; } set { SkillIconCoolTime = value; } }
+		public UIProgressBar[] ProgressSkillCool { get { return SkillIconCoolTime; } set { SkillIconCoolTime = value; } }
+		public UITexture[] AdjutantFace { get { return AdjutantTexture; } set { AdjutantTexture = value; } }
+		public UIProgressBar[] AdjutantHP { get { return m_progAdjutantHP; } set { m_progAdjutantHP = value; } }
+		public UIButton DeathblowButton { get { return deathBlowButtonPlace; } set { deathBlowButtonPlace = value; } }
 	}
 }

@@ -794,7 +794,7 @@ public partial class GamePlayScene : UIController
 		}
 		// Skill slot 3 supplies the base values. Each companion's passive then lowers the hit
 		// count needed and raises the maximum hit count.
-		m_nDefaultDeathHitCount = (int)DataManager.GetSkillEffect(m_hmPlayer.m_stPlayer.Skill[3].nIndex, DataManager.INT_DEATHBLOW_HIT_REDUCE);
+		m_nDefaultDeathHitCount = (int)DataManager.GetSkillEffect(m_hmPlayer.m_stPlayer.Skill[3].nID, DataManager.INT_DEATHBLOW_HIT_REDUCE);
 		if (m_vtPlayerAdjutant[0] != null) {
 			m_nDefaultDeathHitCount -= (int)m_vtPlayerAdjutant[0].GetPassiveEffect(DataManager.PASSIVE_INDEX.PASSIVE_REDUCE_DEATHBLOW_TIME);
 		}
@@ -802,7 +802,7 @@ public partial class GamePlayScene : UIController
 			m_nDefaultDeathHitCount -= (int)m_vtPlayerAdjutant[1].GetPassiveEffect(DataManager.PASSIVE_INDEX.PASSIVE_REDUCE_DEATHBLOW_TIME);
 		}
 
-		m_nMaxDeathHitCount = (int)DataManager.GetSkillEffect(m_hmPlayer.m_stPlayer.Skill[3].nIndex, DataManager.INT_DEATHBLOW_HIT);
+		m_nMaxDeathHitCount = (int)DataManager.GetSkillEffect(m_hmPlayer.m_stPlayer.Skill[3].nID, DataManager.INT_DEATHBLOW_HIT);
 		if (m_vtPlayerAdjutant[0] != null) {
 			m_nMaxDeathHitCount += (int)m_vtPlayerAdjutant[0].GetPassiveEffect(DataManager.PASSIVE_INDEX.PASSIVE_ADD_DEATHBLOW_TIME);
 		}

@@ -73,7 +73,7 @@ public partial class GamePlayScene : UIController
     {
       stEpisode episode;
       // The stage index is 0-based, but the episode's stage list is looked up 1-based.
-      int nStageListIndex = SelectMapScene.m_StageIndex + 1;
+      int nStageListIndex = SelectMapScene.EnableMapIndex + 1;
 
       if (DataManager.GetEpisode(DataManager.currentProgress.difficulty, DataManager.m_nLastStageType, nStageListIndex, out episode) == true)
       {

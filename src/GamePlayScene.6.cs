@@ -314,17 +314,17 @@ public partial class GamePlayScene : UIController {
           DominionResultScene(2);
           nBattleWin = 1;
           nBattleEndType = 2;
-          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
+          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.DominionTarget.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
         }
         else if (nDestroyedCount > 0) {
           nBattleWin = 1;
           nBattleEndType = 3;
-          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
+          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.DominionTarget.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
         }
         else {
           nBattleWin = 1;
           nBattleEndType = 0;
-          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionData.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
+          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.DominionTarget.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
         }
       }
       else if (nGameMode == 7) {

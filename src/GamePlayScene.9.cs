@@ -102,6 +102,44 @@ public partial class GamePlayScene : UIController
         }
     }
 
+    /// <summary>
+    /// A scenario result held back during the tutorial, sent again by
+    /// OnTutorialSendResultScenraioRetry once the tutorial ends.
+    /// </summary>
+    protected struct stRetrySendData
+    {
+        public int retry_Send_MyWin;
+        public int retry_Send_HighestCombo_MINE;
+        public int retry_Send_nDmTotalAdd_MINE;
+        public int retry_Send_KillMonster_MINE;
+        public int retry_Send_GainGold_MINE;
+        public int retry_Send_GainExp_MINE;
+        public int[] retry_Send_GainItemSkill;
+        public int retry_Send_GainItemSkillCount;
+        public string retry_Send_strItemKey;
+        public string retry_Send_strRewardKey;
+        public int retry_Send_PvpWin;
+        public int retry_Send_PvpRank;
+        public int retry_Send_PvpGold;
+        public int retry_Send_PvpExp;
+        public int retry_Send_AttackType;
+        public int retry_Send_AdjutantSkillID;
+        public int retry_Send_ReservedValue;
+        public int retry_Send_TimeOut_Limit;
+        public DataManager.HttpCallback retry_funcCallback;
+    }
+
+    protected stRetrySendData retrySendData;
+
+    /// <summary>The dominion result sent to the server: 1 won, 0 lost, and the last wave reached
+    /// (1 in a real-time battle, 3 against the AI).</summary>
+    protected int nWin;
+
+    protected int lastWave;
+
+    /// <summary>Set on the defender's side once the dominion battle is decided.</summary>
+    protected bool captureDominion;
+
     public void SendResultScenario(int myWin,
                                     int highestCombo_MINE,
                                     int nDmTotalAdd_MINE,
@@ -294,8 +332,8 @@ public partial class GamePlayScene : UIController
 
 		// Stage types 3 and 4 skip the clear effect but still get the fog, stamina and end-time
 		// updates.
-		if( stageType != 3 &&
-			stageType != 4 )
+		if( (int)stageType != 3 &&
+			(int)stageType != 4 )
 		{
 			// Clear Effect 재생
 			GameObject goFinish = MainController.dataMgr.LoadFXObj( animName );
@@ -903,7 +941,7 @@ public partial class GamePlayScene : UIController
 			return;
 
 		// 설정 : 일부 스테이지에서는 죽음의 일격 버튼 넣지 않는다.
-		if (stageType == 4 || stageType == 7)
+		if ((int)stageType == 4 || (int)stageType == 7)
 		{
 			return;
 		}

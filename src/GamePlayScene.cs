@@ -658,7 +658,43 @@ public partial class GamePlayScene : UIController
     /// <summary>The camera of the mount scene, made from sceneCameraPrefab.</summary>
     protected SceneCamera mountSceneCamera;
 
+    /// <summary>The kind of mob generation this stage uses.</summary>
+    protected GenerateMobEventType mobEventType;
+
+    /// <summary>The index of the scene the result screen returns to.</summary>
+    protected int m_nSceneIndex;
+
+    /// <summary>The revive effect prefab and its instance on the player.</summary>
+    public GameObject m_pReviveEffect;
+
+    protected GameObject m_pReviveEffectClone;
+
+    /// <summary>
+    /// Every fighter of the battle, for scans over all of them: the player, then the adjutants,
+    /// then the enemies. Empty slots stay null, so callers skip nulls.
+    /// </summary>
+    public Human[] listHumans
+    {
+        get
+        {
+            int nAdjutant = (adjutants != null) ? adjutants.Length : 0;
+            int nEnemy = (enemies != null) ? enemies.Length : 0;
+            Human[] list = new Human[1 + nAdjutant + nEnemy];
+            list[0] = player;
+            for (int i = 0; i < nAdjutant; i++)
+            {
+                list[1 + i] = adjutants[i];
+            }
+            for (int i = 0; i < nEnemy; i++)
+            {
+                list[1 + nAdjutant + i] = enemies[i];
+            }
+            return list;
+        }
+    }
+
     // Other names the code reads the same values under.
+    public Human[] kHumanList { get { return listHumans; } }
     public Player myChar { get { return player; } set { player = value; } }
     public Player m_vPlayer { get { return player; } set { player = value; } }
     public Player m_hmPlayer { get { return player; } set { player = value; } }
@@ -769,6 +805,16 @@ public partial class GamePlayScene : UIController
     public Camera m_MainCamera { get { return mainCamera; } set { mainCamera = value; } }
     public NGUIWidget nguiWidget { get { return ui; } set { ui = value; } }
     public NGUIWidget SceneUI { get { return ui; } set { ui = value; } }
+    public Terrain[] m_Terrains { get { return terrains; } set { terrains = value; } }
+    public Terrain[] m_arrTerrains { get { return terrains; } set { terrains = value; } }
+    public Mount[] mount { get { return mounts; } set { mounts = value; } }
+    public ScenarioMode scenarioManager { get { return scenarioMode; } set { scenarioMode = value; } }
+    public PVPRealTime m_objPVPRealTime { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    protected ObscuredInt m_nPlayerGold { get { return gainedGold; } set { gainedGold = value; } }
+    protected int m_nEpisode { get { return DataManager.m_kScenarioModeInfo.m_nEpisodeID; } }
+    public Enemy[] m_vEnemyList { get { return enemies; } set { enemies = value; } }
+    protected bool isMyWin { get { return isWin; } set { isWin = value; } }
+    protected float[] fSkillStartTime { get { return skillCoolTimes; } set { skillCoolTimes = value; } }
     public NGUIWidget ࠅ { get { return ui; } set { ui = value; } }
     public PlayerCamera det { get { return playerCamera; } set { playerCamera = value; } }
     public Player playerTarget { get { return player; } set { player = value; } }

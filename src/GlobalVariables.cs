@@ -134,6 +134,20 @@ public struct stAchievementData
     public int m_Count;
     public int m_Step;
     public bool m_IsReward;
+
+    // Names the achievement replies set these under (index, count, missionLv, reward).
+    public int nIndex { get { return m_Id; } set { m_Id = value; } }
+    public int achievementID { get { return m_Id; } set { m_Id = value; } }
+    public int index { get { return m_Id; } set { m_Id = value; } }
+    public int nCount { get { return m_Count; } set { m_Count = value; } }
+    public int completedCount { get { return m_Count; } set { m_Count = value; } }
+    public int count { get { return m_Count; } set { m_Count = value; } }
+    public int nMissionLevel { get { return m_Step; } set { m_Step = value; } }
+    public int missionLevel { get { return m_Step; } set { m_Step = value; } }
+    public int rank { get { return m_Step; } set { m_Step = value; } }
+    public bool bReward { get { return m_IsReward; } set { m_IsReward = value; } }
+    public bool isGetReward { get { return m_IsReward; } set { m_IsReward = value; } }
+    public bool reward { get { return m_IsReward; } set { m_IsReward = value; } }
 }
 
 public struct stAttendEventAccum
@@ -165,6 +179,10 @@ public struct stAttendRewardBasic
     public int m_RewardId;
     public int m_RewardCount;
     public string m_Desc;
+    // Further columns of the attend reward table (DataManager), and the count type the daily list reads.
+    public string month_KET;
+    public int length;
+    public string strCountType;
 
     /// <summary>
     /// MAX equals the count of real attend types, 4, so it can size arrays indexed by EAttendType
@@ -178,6 +196,16 @@ public struct stAttendRewardBasic
         COMBACK = 3,
         MAX = 4,
     }
+
+    // Other names the attend reward table and list use for these values.
+    public int AttendID { get { return m_Day; } set { m_Day = value; } }
+    public int day { get { return m_Day; } set { m_Day = value; } }
+    public int Day { get { return m_Day; } set { m_Day = value; } }
+    public string rewardType { get { return m_RewardType; } set { m_RewardType = value; } }
+    public string RewardType { get { return m_RewardType; } set { m_RewardType = value; } }
+    public int rewardID { get { return m_RewardId; } set { m_RewardId = value; } }
+    public int RewardValue { get { return m_RewardId; } set { m_RewardId = value; } }
+    public int RewardCount { get { return m_RewardCount; } set { m_RewardCount = value; } }
 }
 
 public struct stAttentEvent
@@ -211,6 +239,21 @@ public struct stBattleModeInfoData
     public string m_Desc;
     public string m_Icon;
     public int m_Scene;
+    // Columns of the battle mode table (DataManager), then members read with no column found.
+    public int stageNumber;
+    public string clearCondition;
+    public string monsterSoul;
+    public string incomeType;
+    public string income;
+    public int killCount;
+    public int nType;
+    public int nLvCondition;
+    public int itemParent;
+    public int nIconControl;
+    public int nIconChange_0;
+    public int txt_L;
+    public int txt_R;
+    public int commonData;
 }
 
 /// <summary>
@@ -226,6 +269,19 @@ public struct stCorpsBuff
     public string[] m_BuffType;
     public int[] m_BuffTarget;
     public float[] m_BuffValue;
+    // Cost column of the corps buff table (DataManager), then values read with no column found.
+    public int strOccupyNum;
+    public int buffLandCount;
+    public int Cost;
+
+    // Other names the game reads these values under.
+    public int ID { get { return m_Id; } set { m_Id = value; } }
+    public string Name { get { return m_Name; } set { m_Name = value; } }
+    public string[] SkillID { get { return m_BuffType; } set { m_BuffType = value; } }
+    public string[] buffKindList { get { return m_BuffType; } set { m_BuffType = value; } }
+    public int[] Skill { get { return m_BuffTarget; } set { m_BuffTarget = value; } }
+    public float[] SkillPower { get { return m_BuffValue; } set { m_BuffValue = value; } }
+    public float[] buffValueList { get { return m_BuffValue; } set { m_BuffValue = value; } }
 }
 
 public struct stCorpsLandBuff
@@ -339,6 +395,23 @@ public struct stRewardResult
     public string[] m_AddNormalKeyName;//loc
     public int[] m_AddNormalKeyValue;
     public int[] m_AddNormalKeyGold;
+    // Set from the battle and corps war result replies (keys at the sites that set them).
+    public int[] RewardCount;
+    public int guildWarResult_;
+    public string[] rewardKindList_;
+    public int[] rewardIndexList_;
+    public int[] rewardValueList_;
+    public int[] RewardItemKey;
+    public string[] RewardItem;
+    public int remainTroopCount_;
+    public int enemyTroopCount_;
+    public int landIndex_;
+    public int rewardPreservation_;
+    public int nAnnihilateCount;
+    public int nRemainCount;
+    public int nTerritoryReward;
+    public int nTerritoryID;
+    public int nFameScore;
 }
 
 public struct stRankData
@@ -442,6 +515,21 @@ public struct stReview
     public int m_Count;
     public string m_Text;
     public string m_Url;
+    // Further columns of the review table (DataManager), then members read with no column found.
+    public int eworld;
+    public int chapter;
+    public string platform;
+    public string Type;
+    public int SortingNum;
+    public int United;
+    public string Receive;
+
+    // Other names the game reads these values under.
+    public int ClientMessage { get { return m_Id; } set { m_Id = value; } }
+    public int value { get { return m_Id; } set { m_Id = value; } }
+    public string storeURL { get { return m_Url; } set { m_Url = value; } }
+    public string text { get { return m_Text; } set { m_Text = value; } }
+    public string Message { get { return m_Text; } set { m_Text = value; } }
 }
 
 /// <summary>
@@ -523,6 +611,34 @@ public struct stMount
     public float m_Speed;
     public float m_Scale;
     public float m_Height;
+    // Further columns of the mount table (DataManager), then riding values read with no column found.
+    public int m_sellGoldType;
+    public int m_sellRes;
+    public int m_costItemType;
+    public int m_costItemNum;
+    public int m_speedCost;
+    public int m_speedGrade;
+    public float m_posX;
+    public float m_posY;
+    public float m_posZ;
+    public int nSmashDam;
+    public float fWeaponLen;
+    public float fRideTerm;
+    public int nWeaponIndex;
+
+    // Names the mount table parser and the riding code use for these values.
+    public int m_index { get { return m_Id; } set { m_Id = value; } }
+    public string m_name { get { return m_Name; } set { m_Name = value; } }
+    public string strName { get { return m_Name; } set { m_Name = value; } }
+    public string m_resAssetBundle { get { return m_ModelName; } set { m_ModelName = value; } }
+    public string meshName { get { return m_ModelName; } set { m_ModelName = value; } }
+    public string strPrefab { get { return m_ModelName; } set { m_ModelName = value; } }
+    public string prefab { get { return m_ModelName; } set { m_ModelName = value; } }
+    public string ࢍ { get { return m_ModelName; } set { m_ModelName = value; } }
+    public int nHP { get { return m_Hp; } set { m_Hp = value; } }
+    public int nATT { get { return m_Attack; } set { m_Attack = value; } }
+    public int nDEF { get { return m_Defense; } set { m_Defense = value; } }
+    public float fMoveSpeed { get { return m_Speed; } set { m_Speed = value; } }
 }
 
 public struct stSkillEffect
@@ -551,6 +667,15 @@ public struct stItemDrop
     public int mLevel;
     public string mDropList;
     public int mGoldValue;
+    // Set from the reward replies and the stage drop table (keys at the sites that set them).
+    public int nKind;
+    public string strName;
+    public string strItem;
+    public int itemid;
+    public int itemnumber;
+    public int itemRate;
+    public int nDur;
+    public int AdjutantEquipItemID;
 };
 
 
@@ -570,6 +695,27 @@ public struct stAdjutantMobWaveData
     public string[] m_MobName;
     public int[] m_MobLevel;
     public int[] m_Count;
+    // Columns of the adjutant wave table (DataManager), then members read with no column found.
+    public string WaveType;
+    public string MonsterGrade;
+    public int OrangeMobCount;
+    public string[] RequireLoot;
+    public string[] MeatId;
+    public int[] MeatCount;
+    public int[] Rate;
+    public string strBG;
+    public string generatorGroupId;
+    public string[] m_strRewardItem;
+    public int[] m_iRewardItemType;
+    public int[] m_iRewardItemCount;
+    public int specialAutoExecution;
+
+    // Other names the wave screens use for these values.
+    public int m_iStageNum { get { return m_StageId; } set { m_StageId = value; } }
+    public int nStageIndex { get { return m_StageId; } set { m_StageId = value; } }
+    public int Wave { get { return m_StageId; } set { m_StageId = value; } }
+    public int wave { get { return m_StageId; } set { m_StageId = value; } }
+    public string[] m_strBossTable { get { return m_MobName; } set { m_MobName = value; } }
 };
 
 public struct stHerosGate
@@ -585,6 +731,39 @@ public struct stHerosGate
     public int m_Star_Condition_Time;
     public string m_Star_Condition_Type;
     public string m_AddMobFile;  // 추가몹 파일
+    // Columns of the heroes gate tables (DataManager), then members read with no column found.
+    public int nType;
+    public int nDifficult;
+    public string strType;
+    public string nDifficultName;
+    public int nLimitCount;
+    public int nDayCount;
+    public int nExcutionHP;
+    public string strStageEvent;
+    public string strDropItemText;
+    public int nRewardID;
+    public string strTitleString;
+    public string strFXRes;
+    public string szID;
+    public string szGrade;
+    public int nLv;
+    public int nPointCost;
+    public int nAchieveReward;
+    public string targetCardID;
+    public string szReward1;
+    public int nReward1Count;
+    public string szReward2;
+    public string szReward3;
+    public int nLobbyTopic;
+    public string strHerosGateID;
+    public float zStart;
+    public float xStart;
+    public float yStart;
+    public int hard;
+    public string strPlacePosition;
+    public string strBgPath;
+    public string nAdjutantIdx;
+    public int nHeroBattleAdjutantGainNumber;
 };
 
 public struct stHerosGateMapRate
@@ -599,6 +778,17 @@ public struct stHerosGateMapRate
     public int mBarrainFire;
     public int mBarrainNet;
     public int mBarrainEarth;
+
+    // Column names of the map rate table (DataManager), in column order.
+    public string szGroup { get { return m_Name; } set { m_Name = value; } }
+    public int nRate01 { get { return mChange; } set { mChange = value; } }
+    public int nRate02 { get { return mBarrainNotEquip; } set { mBarrainNotEquip = value; } }
+    public int nRate03 { get { return mBarrainNee; } set { mBarrainNee = value; } }
+    public int nRate04 { get { return mBarrainWood; } set { mBarrainWood = value; } }
+    public int nRate05 { get { return mBarrainMetal; } set { mBarrainMetal = value; } }
+    public int nRate06 { get { return mBarrainFire; } set { mBarrainFire = value; } }
+    public int nRate07 { get { return mBarrainNet; } set { mBarrainNet = value; } }
+    public int nRate08 { get { return mBarrainEarth; } set { mBarrainEarth = value; } }
 };
 
 /// <summary>
@@ -650,6 +840,21 @@ public struct stDominionEvent
     public int[] m_RewardValue;
     public string m_StartTime;
     public string m_EndTime;
+    // Further columns of the dominion event table (DataManager), then members read with no column found.
+    public string Event;
+    public string state;
+    public int chapterCode;
+    public int prob;
+    public string ATTown;
+    public string ATTattack;
+    public string strEventType;
+
+    // Other names the game reads these values under.
+    public string strKey { get { return m_Name; } set { m_Name = value; } }
+    public string stringid { get { return m_Title; } set { m_Title = value; } }
+    public string Caption { get { return m_Title; } set { m_Title = value; } }
+    public string[] stuff { get { return m_RewardType; } set { m_RewardType = value; } }
+    public int[] stuffProb { get { return m_RewardValue; } set { m_RewardValue = value; } }
 }
 
 
@@ -742,6 +947,15 @@ public struct stEpisode
 {
     public System.Collections.ArrayList m_Stages;
     public System.Collections.ArrayList m_Rewards;
+    // Read by the episode screens; no table column sets these.
+    public System.Collections.ArrayList m_arrAge;
+    public System.Collections.ArrayList listTestCol;
+
+    // Other names the stage lists read this under.
+    public System.Collections.ArrayList cStageList { get { return m_Stages; } set { m_Stages = value; } }
+    public System.Collections.ArrayList m_arrStage { get { return m_Stages; } set { m_Stages = value; } }
+    public System.Collections.ArrayList stageList { get { return m_Stages; } set { m_Stages = value; } }
+    public System.Collections.ArrayList listStage { get { return m_Stages; } set { m_Stages = value; } }
 }
 
 public struct stEventPopup
@@ -907,6 +1121,25 @@ public struct stGuildAttend
     public int m_RewardId;
     public int m_RewardCount;
     public string m_Desc;
+    public int Rate;
+
+    // Other names the attend tables and reply use for these values.
+    public int index { get { return m_Day; } set { m_Day = value; } }
+    public int data_number { get { return m_Day; } set { m_Day = value; } }
+    public int Level { get { return m_Day; } set { m_Day = value; } }
+    public int attendMember { get { return m_Count; } set { m_Count = value; } }
+    public int reward_member_num { get { return m_Count; } set { m_Count = value; } }
+    public string rewardType { get { return m_RewardType; } set { m_RewardType = value; } }
+    public string reward_type { get { return m_RewardType; } set { m_RewardType = value; } }
+    public string RewardType { get { return m_RewardType; } set { m_RewardType = value; } }
+    public int shopIndex { get { return m_RewardId; } set { m_RewardId = value; } }
+    public int reward_value { get { return m_RewardId; } set { m_RewardId = value; } }
+    public int Reward { get { return m_RewardId; } set { m_RewardId = value; } }
+    public int rewardCount { get { return m_RewardCount; } set { m_RewardCount = value; } }
+    public int RewardQuantity { get { return m_RewardCount; } set { m_RewardCount = value; } }
+    public string nameKey { get { return m_Desc; } set { m_Desc = value; } }
+    public string reward_name { get { return m_Desc; } set { m_Desc = value; } }
+    public string Tip { get { return m_Desc; } set { m_Desc = value; } }
 }
 
 public struct stGuildBuff
@@ -915,6 +1148,17 @@ public struct stGuildBuff
     public int m_Level;
     public string m_Value;
     public System.DateTime m_EndTime;
+    // Set from the guild buff reply (buffIndex).
+    public int buffIndex;
+
+    // Names the guild buff replies set these under (buffString, expireDate, buffIndex, efType).
+    public string buffString { get { return m_Name; } set { m_Name = value; } }
+    public string strBuffString { get { return m_Name; } set { m_Name = value; } }
+    public System.DateTime dtExpireDate { get { return m_EndTime; } set { m_EndTime = value; } }
+    public System.DateTime expireDate { get { return m_EndTime; } set { m_EndTime = value; } }
+    public int nBuffIndex { get { return buffIndex; } set { buffIndex = value; } }
+    public string effectType { get { return m_Value; } set { m_Value = value; } }
+    public string strEFType { get { return m_Value; } set { m_Value = value; } }
 }
 
 public struct stGuildFlag
@@ -923,6 +1167,20 @@ public struct stGuildFlag
     public int m_Type;
     public int m_Price;
     public string m_ImageName;
+    // Further columns of the guild flag table (DataManager).
+    public int nRound;
+    public int nLevel;
+    public string strName;
+
+    // Other names the game reads these values under.
+    public int nIndex { get { return m_Id; } set { m_Id = value; } }
+    public int data_number { get { return m_Id; } set { m_Id = value; } }
+    public string Image { get { return m_ImageName; } set { m_ImageName = value; } }
+    public string field_list { get { return m_ImageName; } set { m_ImageName = value; } }
+    public string imageName { get { return m_ImageName; } set { m_ImageName = value; } }
+    public string imgPath { get { return m_ImageName; } set { m_ImageName = value; } }
+    public string sImageResourceName { get { return m_ImageName; } set { m_ImageName = value; } }
+    public string nBgFlag { get { return m_ImageName; } set { m_ImageName = value; } }
 }
 
 public struct stKakaoRewardData
@@ -932,6 +1190,20 @@ public struct stKakaoRewardData
     public string m_RewardType;
     public int m_RewardId;
     public int m_RewardCount;
+    // Further columns of the invite reward table (DataManager).
+    public string Description;
+    public int Supply;
+
+    // Other names the game reads these values under.
+    public int Index { get { return m_Id; } set { m_Id = value; } }
+    public int nInvitationCount { get { return m_Count; } set { m_Count = value; } }
+    public int Diamond { get { return m_RewardCount; } set { m_RewardCount = value; } }
+    public int nRubyCount { get { return m_RewardCount; } set { m_RewardCount = value; } }
+    public int value { get { return m_RewardCount; } set { m_RewardCount = value; } }
+    public string type { get { return m_RewardType; } set { m_RewardType = value; } }
+    public string strRewardKind { get { return m_RewardType; } set { m_RewardType = value; } }
+    public int shopIDX { get { return m_RewardId; } set { m_RewardId = value; } }
+    public int nRewardKindValue { get { return m_RewardId; } set { m_RewardId = value; } }
 }
 
 public struct stPackageIndex
@@ -940,6 +1212,23 @@ public struct stPackageIndex
     public int m_Type;
     public int m_BuyCount;
     public System.DateTime m_EndTime;
+    // Set from the reply's packageIndex list (itemIndex, regDate keys) in stAccount.ParseSCV.
+    public int itemIndex;
+    public System.DateTime regDate;
+
+    // Other names the purchase history is read under.
+    public int index { get { return m_Id; } set { m_Id = value; } }
+    public int byPackageID { get { return m_Id; } set { m_Id = value; } }
+    public int shPackageIndex { get { return m_Id; } set { m_Id = value; } }
+    public int iBuyPackageid { get { return m_Id; } set { m_Id = value; } }
+    public int buyCount { get { return m_BuyCount; } set { m_BuyCount = value; } }
+    public int byBuyCnt { get { return m_BuyCount; } set { m_BuyCount = value; } }
+    public int purchaseCount { get { return m_BuyCount; } set { m_BuyCount = value; } }
+    public System.DateTime tTimePackage { get { return regDate; } set { regDate = value; } }
+    public System.DateTime packageTime { get { return regDate; } set { regDate = value; } }
+    public System.DateTime dtBuyDate { get { return regDate; } set { regDate = value; } }
+    public int nShopIndex { get { return itemIndex; } set { itemIndex = value; } }
+    public int shopItemCode { get { return itemIndex; } set { itemIndex = value; } }
 }
 
 /// <summary>
@@ -1031,6 +1320,20 @@ public struct stSummonTargetAbility
     public float m_Hp;
     public float m_Attack;
     public float m_Defense;
+
+    // Names the summon ability table (DataManager, in column order) and the battle code use.
+    public string id { get { return m_Name; } set { m_Name = value; } }
+    public int customTurn { get { return m_Level; } set { m_Level = value; } }
+    public float rate { get { return m_Hp; } set { m_Hp = value; } }
+    public float critical { get { return m_Attack; } set { m_Attack = value; } }
+    public float active_used { get { return m_Defense; } set { m_Defense = value; } }
+    public float percentHp { get { return m_Hp; } set { m_Hp = value; } }
+    public float bjb { get { return m_Hp; } set { m_Hp = value; } }
+    public float ratio_ { get { return m_Hp; } set { m_Hp = value; } }
+    public float ffSummonHPRatio { get { return m_Hp; } set { m_Hp = value; } }
+    public float hp { get { return m_Hp; } set { m_Hp = value; } }
+    public float attRate { get { return m_Attack; } set { m_Attack = value; } }
+    public float defRate { get { return m_Defense; } set { m_Defense = value; } }
 }
 
 public struct stTalentInfo
@@ -1133,6 +1436,20 @@ public struct stTroopsWeapon
     public int m_Id;
     public string m_Name;
     public stTroopsItemData m_Data;
+    // Set by the troops inventory code.
+    public string UID;
+    public int m_iArmCount;
+    public string m_strMongoArmID;
+    public string odlIDX;
+
+    // Other names the game reads these values under.
+    public stTroopsItemData WeaponInfo { get { return m_Data; } set { m_Data = value; } }
+    public stTroopsItemData CommonTroops { get { return m_Data; } set { m_Data = value; } }
+    public stTroopsItemData itemInfo { get { return m_Data; } set { m_Data = value; } }
+    public stTroopsItemData m_ItemData { get { return m_Data; } set { m_Data = value; } }
+    public stTroopsItemData data { get { return m_Data; } set { m_Data = value; } }
+    public int Count { get { return m_iArmCount; } set { m_iArmCount = value; } }
+    public int nWeaponItemCount { get { return m_iArmCount; } set { m_iArmCount = value; } }
 }
 
 public struct stTutorialDialog
@@ -1150,4 +1467,12 @@ public struct stTutorialReward
     public string m_RewardName;
     public string m_Icon;
     public string m_Desc;
+    // Further columns of the tutorial reward table (DataManager).
+    public string Func;
+    public string Value;
+
+    // Other names the game reads these values under.
+    public int TutorialID { get { return m_Id; } set { m_Id = value; } }
+    public string Type { get { return m_RewardType; } set { m_RewardType = value; } }
+    public string Key { get { return m_RewardName; } set { m_RewardName = value; } }
 }

@@ -87,6 +87,11 @@ public class GuildScene : UIController
 		public string corpsName;
 		public string regDate;
 		public int approval;
+		// Names the list item uses for these fields.
+		public string Name { get { return corpsName; } set { corpsName = value; } }
+		public string IconIndex { get { return regDate; } set { regDate = value; } }
+		public int CharType { get { return approval; } set { approval = value; } }
+		public OnClickCancelJoinButton SubscriptionCallback { get { return OnClickCancelJoinButtonEvent; } set { OnClickCancelJoinButtonEvent = value; } }
 	}
 
 	Stack<TKPopup> m_aPopup = new Stack<TKPopup>();
@@ -309,7 +314,7 @@ public class GuildScene : UIController
 		m_Widget.guildMasterName.transform.localPosition = new Vector3 (m_Widget.guildMasterName.transform.localPosition.x + 10.0f, m_Widget.guildMasterName.transform.localPosition.y, m_Widget.guildMasterName.transform.localPosition.z);
 
 		stGuildFlag stData;
-		if(DataManager.GuildFlagTable.TryGetValue(pInfo.emblem, out stData) == true)
+		if(DataManager.m_GuildFlagList.TryGetValue(pInfo.emblem, out stData) == true)
 		{
 			m_Widget.guildFlagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(stData.imgPath);
 		}
@@ -478,7 +483,7 @@ public class GuildScene : UIController
 		m_Widget.guildInfoFlagTexture.mainTexture = null;
 
 		stGuildFlag stData;
-		if(DataManager.GuildFlagTable.TryGetValue(pInfo.m_stGuildData.guildFlagID, out stData) == true)
+		if(DataManager.m_GuildFlagList.TryGetValue(pInfo.m_stGuildData.guildFlagID, out stData) == true)
 		{
 			m_Widget.guildInfoFlagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(stData.imgPath);
 		}
@@ -1208,11 +1213,11 @@ public class GuildScene : UIController
 		if(m_Widget.attendNoticeTexture == null)
 			return;
 
-		for(int i = 0; i < DataManager.GuildAttendList.Count; ++i)
+		for(int i = 0; i < DataManager.guildAttendList.Count; ++i)
 		{
-			if(DataManager.g_GuildData.fame >= DataManager.GuildAttendList[i].askRank)
+			if(DataManager.g_GuildData.fame >= DataManager.guildAttendList[i].askRank)
 			{
-				if(DataManager.g_GuildData.diff_atd.Contains(DataManager.GuildAttendList[i].itmNo) == false)
+				if(DataManager.g_GuildData.diff_atd.Contains(DataManager.guildAttendList[i].itmNo) == false)
 				{
 					NGUITools.SetActive(m_Widget.attendNoticeTexture.gameObject, true);
 					return;

@@ -1034,6 +1034,43 @@ public class GuildWarBattle : GameContentsBasic
         return list;
     }
 
+    public Human[] GetMyMobList()
+    {
+        return GetMyList();
+    }
+
+    /// <summary>
+    /// The slot of one of this side's summoned mobs in myMobs, -1 when it is not one of them.
+    /// </summary>
+    public int GetMyMobSlot(Human human)
+    {
+        return GetMobSlot(myMobs, human);
+    }
+
+    /// <summary>
+    /// The slot of one of the other side's summoned mobs in otherMobs, -1 when it is not one of them.
+    /// </summary>
+    public int GetVSMobSlot(Human human)
+    {
+        return GetMobSlot(otherMobs, human);
+    }
+
+    protected int GetMobSlot(Enemy[] mobs, Human human)
+    {
+        if (mobs == null || human == null)
+        {
+            return -1;
+        }
+        for (int i = 0; i < mobs.Length; i++)
+        {
+            if (mobs[i] != null && mobs[i] == human)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
     public Human[] GetOtherAdjutants()
     {
         Human[] list = new Human[otherAdjutants.Length];

@@ -36,6 +36,13 @@ public struct stSimpleGuildInfo
     public string guild_name;
     public int max_member;
     public int guild_point;
+    // Set by the guild war screens.
+    public int nGuildIndex;
+    public int nRemain;
+
+    // Other names the game reads these values under.
+    public string sGuildName { get { return guild_name; } set { guild_name = value; } }
+    public int nMaxNum { get { return max_member; } set { max_member = value; } }
 }
 
 /// <summary>
@@ -70,6 +77,18 @@ public struct GuildWarFieldData
     public int player_am;
     public string tmp_end;
     public int type;
+    // Columns of the guild war field table (DataManager), then the slot position the field screen reads.
+    public int FirstTurn;
+    public float posX;
+    public float posY;
+    public int RemainTurnFirst;
+    public int SecondTurn;
+    public string BonusText;
+    public int RemainTurnSecond;
+    public string ThirdBonus;
+    public int RemainTurnThird;
+    public string BossBonus;
+    public int BossTurn;
 }
 
 public struct GuildWarFieldUnitData
@@ -108,6 +127,26 @@ public struct GuardRankingReward
     public int three_max;
     public string subTitle;
     public int gold;
+    // Columns of the guardian ranking reward table (DataManager), then members read with no column found.
+    public int eItemID;
+    public string strBalanceKey;
+    public int nRank;
+    public string strTitle;
+    public int nGuardID;
+    public int nDamageMaxLowerLimit;
+    public int nDamageMaxUpperLimit;
+    public int nRewardType1;
+    public string strRewardIcon1;
+    public int nRewardValue1;
+    public int nItemIdx1;
+    public string strPopupText1;
+    public int nRewardType2;
+    public int nRewardValue2;
+    public string strRewardIcon2;
+    public int nRewardType3;
+    public int m_Spot;
+    public int m_iRank;
+    public int RewardQty;
 }
 
 /// <summary>
@@ -132,6 +171,25 @@ public struct stGuardianRewardPerDamage
     public int minReward_count;
     public string noBattleText;
     public int noBattle_Gold;
+    // Columns of the guardian damage reward table (DataManager), then members read with no column found.
+    public int nUnitID;
+    public string strTitle;
+    public int nDamgeMin;
+    public int nRewardType1;
+    public int nRewardValue1;
+    public string strRewardIcon1;
+    public int nRewardType2;
+    public int nRewardValue2;
+    public string strRewardIcon2;
+    public int nRewardType3;
+    public int nRewardValue3;
+    public string strRewardIcon3;
+    public int nRewardType4;
+    public int nRewardValue4;
+    public string strRewardIcon4;
+    public int nDamageMax;
+    public int m_Spot;
+    public int m_iDamageLimit;
 }
 
 public struct stGuardianBuff
@@ -140,6 +198,16 @@ public struct stGuardianBuff
     public int target_packge;
     public int grade;
     public string buff_value;
+    // Columns of the guardian buff table (DataManager), then members read with no column found.
+    public int nPricePiece;
+    public string Key;
+    public int Rate;
+    public int Time;
+    public string Buff;
+    public string strBuffDesc;
+
+    // The buff id the guild's buff list is keyed by.
+    public string strBuffString { get { return Buff; } set { Buff = value; } }
 }
 
 public struct stGuardianFriendReward
@@ -158,6 +226,25 @@ public struct stGuardianFriendReward
     public int value2;				//버프 값 2
     public string buffChangeTarget;	//버프교체 대상선정
     public int buffChangeTargetValue;//버프교체 대상선정 값
+    // Columns of the guardian friend reward table (DataManager), then members read with no column found.
+    public int nItemID;
+    public string strKey;
+    public int nFriendIndex;
+    public string RewardType;
+    public int nValue;
+    public int nTurningValue;
+    public int nRewardValue;
+    public int nRewardTurningValue;
+    public string RewardType_2;
+    public int nValue_2;
+    public int nTurningValue_2;
+    public string RewardValueType_2;
+    public int nRewardValue_2;
+    public int nRewardTurningValue_2;
+    public string RecommendState;
+    public int RewardText;
+    public int m_Spot;
+    public int m_iRank;
 }
 
 /// <summary>

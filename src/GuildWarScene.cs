@@ -50,10 +50,10 @@ public class GuildWarScene : UIController
 		eid.detailInfoPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildDetailInfo");
         eid.guildWarRewardPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildWarReward");
 
-        GuildWarReadyBegin = DataManager.chq["ReadyCorpswar"].cfk;
-        GuildWarReadyEnd = DataManager.chq["ReadyCorpswar"].cfl;
-        GuildWarOpenBegin = DataManager.chq["BeginCorpswar"].cfk;
-        GuildWarOpenEnd = DataManager.chq["BeginCorpswar"].cfl;
+        GuildWarReadyBegin = DataManager.m_GuildWarTimeTable["ReadyCorpswar"].cfk;
+        GuildWarReadyEnd = DataManager.m_GuildWarTimeTable["ReadyCorpswar"].cfl;
+        GuildWarOpenBegin = DataManager.m_GuildWarTimeTable["BeginCorpswar"].cfk;
+        GuildWarOpenEnd = DataManager.m_GuildWarTimeTable["BeginCorpswar"].cfl;
     }
 
 	// Update is called once per frame

@@ -312,11 +312,11 @@ public class GuildWarTactics : UIController
 		NGUI.killCount[1].text = string.Format("{0:n0}", 0);
 		
 		stGuildFlag stGuildFlagInfo;
-		if (DataManager.CorpsFlagInfoDic.TryGetValue(DataManager.CorpsInfo.corpsCode, out stGuildFlagInfo)) 
+		if (DataManager.m_GuildFlagList.TryGetValue(DataManager.CorpsInfo.corpsCode, out stGuildFlagInfo)) 
 		{
 			NGUI.flagTextures[0].mainTexture = MainController.dataMgr.LoadGuildImages(stGuildFlagInfo.Image);
 		}
-		if (DataManager.CorpsFlagInfoDic.TryGetValue(2, out stGuildFlagInfo)) 
+		if (DataManager.m_GuildFlagList.TryGetValue(2, out stGuildFlagInfo)) 
 		{
 			NGUI.flagTextures[1].mainTexture = MainController.dataMgr.LoadGuildImages(stGuildFlagInfo.Image);
 		}
@@ -2643,12 +2643,12 @@ public class GuildWarTactics : UIController
 						vsCorpsImage = corpsLandWar["vsCorpsImage"].AsInt;
 					
 					stGuildFlag flagInfo;
-					if(DataManager.CorpsFlagInfoDic.TryGetValue(corpsImage, out flagInfo))
+					if(DataManager.m_GuildFlagList.TryGetValue(corpsImage, out flagInfo))
 					{
 						NGUI.flagTextures[0].mainTexture = MainController.dataMgr.LoadGuildImages(flagInfo.Image);
 					}
 					
-					if(DataManager.CorpsFlagInfoDic.TryGetValue(vsCorpsImage, out flagInfo))
+					if(DataManager.m_GuildFlagList.TryGetValue(vsCorpsImage, out flagInfo))
 					{
 						NGUI.flagTextures[1].mainTexture = MainController.dataMgr.LoadGuildImages(flagInfo.Image);
 					}
@@ -2681,7 +2681,7 @@ public class GuildWarTactics : UIController
 						_beginTime = corpsLandWar["StartTime"].AsDateTime;
 						// Seconds from the client's base time to the start. A start already in the
 						// past clamps to 0, which makes the wait phase end on the first frame.
-						TimeSpan cst = _beginTime - DataManager.dtBase;
+						TimeSpan cst = _beginTime - DataManager.dtNow;
 						_cBeginTime = (float)cst.TotalSeconds;
 						if(_cBeginTime <= 0)
 							_cBeginTime = 0;
@@ -2691,7 +2691,7 @@ public class GuildWarTactics : UIController
 					if(corpsLandWar["EndTime"] != null)
 					{
 						_endTime = corpsLandWar["EndTime"].AsDateTime;
-						TimeSpan cst = _endTime - DataManager.dtBase;
+						TimeSpan cst = _endTime - DataManager.dtNow;
 						// The war length counts from the start, not from the base time. Example:
 						// start 60 s and end 1260 s after the base time give _cstTime = 1200.
 						_cstTime = (float)cst.TotalSeconds - _cBeginTime;

@@ -9,6 +9,7 @@ using UnityEngine;
 /// </summary>
 public class HeroesScene : UIController
 {
+	private UIController pScene { get { return parentController; } set { parentController = value; } }
 	private const int HERO_MAX = 3;
 	private const int HERO_MIN = 2;
 	private const int HERO_ONE = 0;

@@ -4,6 +4,11 @@ public class HerosGate
 {
 	protected GamePlayScene _scene;
 	public static stHerosGate pInfo;
+	// Other names callers use for the current gate in pInfo.
+	public static stHerosGate m_HeroBattleData { get { return pInfo; } set { pInfo = value; } }
+	public static stHerosGate elj { get { return pInfo; } set { pInfo = value; } }
+	public static stHerosGate m_SelectedData { get { return pInfo; } set { pInfo = value; } }
+	public static stHerosGate stHerosGateData { get { return pInfo; } set { pInfo = value; } }
 	
 	public void Init(GamePlayScene a_Scene)
 	{

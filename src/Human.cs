@@ -112,7 +112,9 @@ public class Human : Attacker
 	protected Vector3 vLastPos;
 	protected Vector3 vOldPosition;
 	protected Quaternion qRotation;
+	protected Quaternion qtAng { get { return qRotation; } set { qRotation = value; } }
 	protected float mSpeed = 0.0f;
+	protected float fSpeed { get { return mSpeed; } set { mSpeed = value; } }
 	protected float fOldSpeed = 0.0f;
 
 	public float tickDamaged = 0.0f;

@@ -19,6 +19,10 @@ public class LoadingUI : UIController
 
 	public static AsyncOperation s_async;
 	public static bool async_done;
+	// Other names callers use for the load in progress and its end.
+	public static AsyncOperation asyncOperation { get { return s_async; } set { s_async = value; } }
+	public static AsyncOperation asyncOp { get { return s_async; } set { s_async = value; } }
+	public static bool isLoadingDone { get { return async_done; } set { async_done = value; } }
 
 	string _strSceneName;
 

@@ -286,6 +286,8 @@ public class LobbyScene : UIController
 
 	protected TweenPosition charInfoTweener;
 	protected bool isCharInfoOpen = false;
+	// Asks the heroes screen to stay out of its tutorial; nothing sets it to true yet.
+	public bool bPopupCharacterView = false;
 
 	public int nArg = 0;
 
@@ -2051,7 +2053,7 @@ public class LobbyScene : UIController
 					if(DataManager.GetDominionLandData(land.nLandIndex, out locationData)) {
 						string invasionLand = DataManager.TEXT(locationData.landName);
 						
-						stInvasionEvent invasionData = DataManager.DataInvasionEvent[land.Event.strInvasionKey];
+						stInvasionEvent invasionData = DataManager.stInvasionEventTable[land.Event.strInvasionKey];
 						string __strInvationEventTitle = DataManager.TEXT( invasionData.invationEventTitleCode );
 
 						msg = string.Format(DataManager.TEXT("{0} barbarian invasion at {1}"), __strInvationEventTitle, invasionLand);
@@ -2093,7 +2095,7 @@ public class LobbyScene : UIController
 		List<KeyValuePair<string, stUserPreference.stPreferenceData>> _gettedDatas = DataManager.DB_Preference.GetContainsKeyList("WebView");
 		foreach(var _gettedData in _gettedDatas) {
 			string __strDate = DateTime.Today.ToLocalTime().ToShortDateString();
-			if(_gettedData.Value.thisIsShortDate != __strDate) {
+			if(_gettedData.Value.stringValue != __strDate) {
 				items.Add(_gettedData.Key);
 			}
 		}
@@ -2241,7 +2243,7 @@ public class LobbyScene : UIController
 		}
 
 		NGUITools.SetActive(nguiWidget.ShopFreeNoticeTexture.gameObject, false);
-		foreach(stShopData shopData in DataManager.DataShopInfo.Values) {
+		foreach(stShopData shopData in DataManager.m_mapShopList.Values) {
 			if(NGUIGameUtils.IsBuyableFreeGotchaItem(shopData)) {
 				NGUITools.SetActive(nguiWidget.ShopFreeNoticeTexture.gameObject, true);
 				break;
@@ -2708,14 +2710,14 @@ public class LobbyScene : UIController
 					if(land.nOccupied == 2) {//점령지
 						NextScene(E_SCENE.eSCENE_SELECT_DOMINION, 0);
 						
-						SelectDominionScene3D _dom = MainController.eReserveSCENE as SelectDominionScene3D;
+						SelectDominionScene3D _dom = MainController.Instance.GetSelectDominionScene();
 						if(_dom) {
 							_dom.SetNextState(SelectDominionScene3D.ENextState.SHOW_OCCUPIED_TERRITORY, landIndex-1);
 						}
 					}
 					else if(land.nOccupied == 1) {//수호지
 						NextScene(E_SCENE.eSCENE_SELECT_DOMINION, 0);
-						SelectDominionScene3D _dom = MainController.eReserveSCENE as SelectDominionScene3D;
+						SelectDominionScene3D _dom = MainController.Instance.GetSelectDominionScene();
 						if(_dom) {
 							_dom.SetNextState(SelectDominionScene3D.ENextState.SHOW_OCCUPIED_TERRITORY, landIndex-1);
 						}
@@ -3255,7 +3257,7 @@ public class LobbyScene : UIController
 
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
 		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
-		DataManager.SetEpisode(DataManager.CurrentCharacterData.StageGroup, 0, dominionData.episode);
+		DataManager.SetEpisode(DataManager.CurrentCharacterData.strNation, 0, dominionData.episode);
 
 		NextScene(E_SCENE.eSCENE_DIALOG, nLoadIndex);
 	}
@@ -3369,7 +3371,7 @@ public class LobbyScene : UIController
         }
     
 		cnt++;
-        foreach(KeyValuePair<int, stPromotionData> pair in DataManager.DataAccountPromotion)
+        foreach(KeyValuePair<int, stPromotionData> pair in DataManager.PromotionTable)
 		{
 			if(cnt >= pair.Value.limitCount) {
 				___bNomal = true;
@@ -3489,7 +3491,7 @@ public class LobbyScene : UIController
 	// 성과 업적 체크
 	public void CheckAchievement()
 	{
-		foreach(var pair in DataManager.DataAchievementBasic)
+		foreach(var pair in DataManager.stAchivementTable)
 		{
 			stAchievementData data;
 			if (DataManager.AccountData.dicAchievementHistory.TryGetValue(pair.Value.achievementIDX, out data))

@@ -426,7 +426,7 @@ public class MobRaid
 
 	protected void GetDeck(ArrayList deckData, stAdjutant[] _arr)
 	{
-		foreach (stTeamBuff buff in DataManager.g_dicTeamBuff.Values)
+		foreach (stTeamBuff buff in DataManager.m_TeamBuffTable.Values)
 		{
 			if (IncludedAdjutant(buff, _arr) == true)
 			{

@@ -100,13 +100,13 @@ public class NGUIAccountBuff : MonoBehaviour
 
   void UpdateRemainTime()
   {
-    int result = DateTime.Compare(DataManager.InGameTime, endDate);
+    int result = DateTime.Compare(DataManager.dtNow, endDate);
     // An in-game time equal to the end date counts as expired.
     if(result < 0)
     {
       // The current time is before the end date here, so every component of this span is zero or
       // negative. Mathf.Abs turns the components into positive remaining amounts.
-      System.TimeSpan diff = DataManager.InGameTime.Subtract(endDate);
+      System.TimeSpan diff = DataManager.dtNow.Subtract(endDate);
 
       int remainDays = Mathf.Abs(diff.Days);
       int remainHours = Mathf.Abs(diff.Hours);

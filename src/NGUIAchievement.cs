@@ -158,7 +158,7 @@ public class NGUIAchievement : MonoBehaviour
 			this.lisAchievementData[i] = new List<object>();
 		}
 		Dictionary<int, ArrayList> dictionary = new Dictionary<int, ArrayList>();
-		foreach (KeyValuePair<int, stAchievementBasic> keyValuePair in DataManager.DicAchievementBasic)
+		foreach (KeyValuePair<int, stAchievementBasic> keyValuePair in DataManager.stAchivementTable)
 		{
 			int num = 0;
 			stAchievementData stAchievementData;
@@ -196,7 +196,7 @@ public class NGUIAchievement : MonoBehaviour
 				}
 				else if (keyValuePair.Value.m_Title == "Mission_AccountGrade")
 				{
-					foreach (KeyValuePair<int, stPromotionData> keyValuePair2 in DataManager.DicPromotionData)
+					foreach (KeyValuePair<int, stPromotionData> keyValuePair2 in DataManager.PromotionTable)
 					{
 						// For account-grade missions, the target is a promotion level. The title
 						// shows that grade's name, and the mission becomes a 1/1 done-or-not item.
@@ -319,7 +319,7 @@ public class NGUIAchievement : MonoBehaviour
 				ngUIAchievementItemData2.achievementData = this.CheckMission(arrayList2);
 				ngUIAchievementItemData2.OnAchievementButton = new NGUIAchievementItemData.OnClickAchievementButton(this.OnClickAchievementButton);
 				stAchievementBasic stAchievementBasic;
-				if (DataManager.DicAchievementBasic.TryGetValue(ngUIAchievementItemData2.achievementData.nID, out stAchievementBasic))
+				if (DataManager.stAchivementTable.TryGetValue(ngUIAchievementItemData2.achievementData.nID, out stAchievementBasic))
 				{
 					if (stAchievementBasic.strPage == "DAY")
 					{
@@ -1009,6 +1009,12 @@ public class NGUIAchievement : MonoBehaviour
 		public string strRewardIndex;
 
 		public int nRewardStringDefine;
+
+		public string _reward_type { get { return strRewardType; } set { strRewardType = value; } }
+		public string _reward_value { get { return strRewardIndex; } set { strRewardIndex = value; } }
+		public string _locTitle { get { return strTitle; } set { strTitle = value; } }
+		public int _clear_count { get { return nMyCount; } set { nMyCount = value; } }
+		public int _clear_rule_value { get { return nMissionCount; } set { nMissionCount = value; } }
 	}
 
 	/// <summary>

@@ -172,7 +172,7 @@ public class NGUIAchievementItem : BaseListItem
 
 		// Claimed shows a disabled button, reached goal an enabled one, otherwise the placeholder
 		// with no button.
-		if (achievementItemData.listData._got_reward)
+		if (achievementItemData.listData.bIsComplete)
 		{
 			NGUITools.SetActive(TFX.gameObject, true);
 			NGUITools.SetActive(TIconPlaceBack.gameObject, false);

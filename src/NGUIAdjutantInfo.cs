@@ -59,9 +59,9 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	{
 		// Update reads _curAdjutant every frame, so SetCardInfo must run before the first frame.
 		DateTime endTime = _curAdjutant.timeEnable.ToLocalTime().AddSeconds(30.0f);
-		if(endTime > DataManager.GetCurrentTime())
+		if(endTime > DataManager.dtNow)
 		{
-			TimeSpan diffTime = endTime.Subtract(DataManager.GetCurrentTime());
+			TimeSpan diffTime = endTime.Subtract(DataManager.dtNow);
 
 			// Mathf.Abs keeps each field non-negative, e.g. 25 seconds left shows 00:00:25.
 			healingRemainLabel.text = String.Format("{0:00}:{1:00}:{2:00}", Mathf.Abs(diffTime.Hours), Mathf.Abs(diffTime.Minutes), Mathf.Abs(diffTime.Seconds));

@@ -454,7 +454,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
 			}
 
 			//이벤트 시간보다 시청한 시간이 더 크거나 같은 경우
-			if (oldDate.ToLocalTime() <= DataManager._EventReqTime.ToLocalTime())
+			if (oldDate.ToLocalTime() <= DataManager.dtNow.ToLocalTime())
 			{
 				remove_keys.Add(oneKey.Key);
 			}
@@ -539,7 +539,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
                 oneBuff.OverlapRank            = oneNode["overlapRank"];
                 oneBuff.strBuffType    = oneNode["efType"];
 
-                int dtCompareResult = System.DateTime.Compare(DataManager._EventReqTime, oneBuff.ExpireTime);
+                int dtCompareResult = System.DateTime.Compare(DataManager.dtNow, oneBuff.ExpireTime);
 
                 // Buffs that have already expired by the request time are dropped. For each effect
                 // type only the first one in the array is kept.

@@ -383,7 +383,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
                 {
                     stDominionEvent bcEvent;
 
-                    if ( DataManager.DominionEventTable.TryGetValue ( selectedLandInfo.Event.strKey, out bcEvent ) )
+                    if ( DataManager.DominionEvents.TryGetValue ( selectedLandInfo.Event.strKey, out bcEvent ) )
                     {
                         eventLabel.text = DataManager.TEXT ( bcEvent.Caption );
                         eventLabel.text += "\n";
@@ -749,7 +749,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
         NGUIWaitScreen.Begin ( true );
         // The wait screen stays up through the next step. AttackDominionInfoCallback closes it
         // only on failure, and StartAttackDominionCallback closes it otherwise.
-        MainController.dataMgr.SCV_AttackDominionInfo ( dominionInfo.uidDominion, SelectDominionScene3D.landIndex, AttackDominionInfoCallback );
+        MainController.dataMgr.SCV_AttackDominionInfo ( dominionInfo.uidDominion, SelectDominionScene3D.targetIndex, AttackDominionInfoCallback );
     }
 
 

@@ -271,7 +271,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		// attack begins.
 		DominionLootingScene.sTarget = a_dominionInfo;
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_AttackDominionInfo(a_dominionInfo.uidDominion, SelectDominionScene3D.hoh, new DataManager.HttpCallback(this.AttackDominionInfoCallback));
+		MainController.dataMgr.SCV_AttackDominionInfo(a_dominionInfo.uidDominion, SelectDominionScene3D.targetIndex, new DataManager.HttpCallback(this.AttackDominionInfoCallback));
 	}
 
 	private void OnGoDefence()

@@ -153,7 +153,7 @@ public class NGUIDominionLootingList : TKPopup
 			stDominionLandData stDominionLandData;
 			// The conquest title gets the selected land's name added only when that land's data is
 			// found.
-			if (DataManager.GetDominionLandData(SelectDominionScene3D._selectedLandID, out stDominionLandData))
+			if (DataManager.GetDominionLandData(SelectDominionScene3D.targetIndex, out stDominionLandData))
 			{
 				this.titleLabel.text = DataManager.TEXT(stDominionLandData.landName) + " " + DataManager.TEXT("Conquest War");
 			}

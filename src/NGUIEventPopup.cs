@@ -389,7 +389,7 @@ public class NGUIEventPopup : MonoBehaviour
         {
             stAccountBuff accBuff;
             if (sd.nEffectIndex > 0 &&
-                DataManager.dsAccountBuffDecTable.TryGetValue(sd.nEffectIndex, out accBuff))
+                DataManager.stAccountTable.TryGetValue(sd.nEffectIndex, out accBuff))
             {
                 for (int i = 0; i < DataManager.dsAccount.arrAccountBuff.Count; ++i)
                 {
@@ -498,7 +498,7 @@ public class NGUIEventPopup : MonoBehaviour
     {
         stAccountBuff accBuff;
         if (sd.nPackageIndex > 0 && sd.nEffectIndex > 0 &&
-            DataManager.dsAccountBuffDecTable.TryGetValue(sd.nEffectIndex, out accBuff))
+            DataManager.stAccountTable.TryGetValue(sd.nEffectIndex, out accBuff))
         {
             for (int i = 0; i < DataManager.dsAccount.arrAccountBuff.Count; ++i)
             {
@@ -562,7 +562,7 @@ public class NGUIEventPopup : MonoBehaviour
                 ProcessBuyItem(IAP.ObsanorChargeResult);
                 if (!string.IsNullOrEmpty(IAP.m_curIapCode))
                 {
-                    foreach (stShopData pd in DataManager.dsShopTable.Values)
+                    foreach (stShopData pd in DataManager.m_mapShopList.Values)
                     {
                         // Records the first purchase of this package, which the first-purchase
                         // bonus message depends on.
@@ -720,7 +720,7 @@ public class NGUIEventPopup : MonoBehaviour
                 string productKey = IAP.m_curIapCode;
                 if (!string.IsNullOrEmpty(productKey))
                     {
-                        foreach (stShopData pd in DataManager.dsShopTable.Values)
+                        foreach (stShopData pd in DataManager.m_mapShopList.Values)
                         {
                             if (productKey == pd.strInAppID)
                                 {

@@ -427,7 +427,7 @@ public class NGUIGotcha : MonoBehaviour
             stAccountBuff SDurefAccountBuff;
             // The shop row and its buff-table entry do not depend on i, so the lookup is repeated
             // unchanged for every buff the user holds.
-            if (DataManager.GetShopData(_shopData.nID, out SduShopData) && DataManager.accountBuffTable.TryGetValue(SduShopData.nBuffKey, out SDurefAccountBuff))
+            if (DataManager.GetShopData(_shopData.nID, out SduShopData) && DataManager.stAccountTable.TryGetValue(SduShopData.nBuffKey, out SDurefAccountBuff))
             {
                 if (string.Compare(itemAccountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_SALE") == 0 && itemAccountBuff.strBuffType.Equals(SDurefAccountBuff.strBuffType)
                     || string.Compare(itemAccountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_EQUIP_SALE") == 0 && itemAccountBuff.strBuffType.Equals(SDurefAccountBuff.strBuffType))
@@ -474,7 +474,7 @@ public class NGUIGotcha : MonoBehaviour
     {
         // Appends to itemList_ and does not clear it first, so calling a SetInfo method twice
         // merges both ranges.
-        foreach (KeyValuePair<int, stItemList> i_Var in DataManager.itemListTable)
+        foreach (KeyValuePair<int, stItemList> i_Var in DataManager.m_dicItemList)
         {
             if (i_Var.Value.group >= groupId)
             {
@@ -510,7 +510,7 @@ public class NGUIGotcha : MonoBehaviour
     // 해당 아이템 그룹안에 지정된 랭크범위의 신물을 셋팅
     private void CollectAdjutantItemList(int rank_min, int rank_max, string itemType)
     {
-        foreach (KeyValuePair<int, stAdjutantItem> keyValuePair in DataManager.adjutantItemTable)
+        foreach (KeyValuePair<int, stAdjutantItem> keyValuePair in DataManager.AdjutantItemDatas)
         {
             // When an item type is given, matching GUARDIAN-grade items go to adjutantItemList_
             // for the single guardian decoy. This ignores the grade range and the probability.

@@ -910,7 +910,7 @@ public class NGUIGuardianBattle : UIController
 		}
 
 		// 수호신 정보 입력
-		m_pLabel_Info.text = (m_stGuardianInfo.stMobRaidInfo.strMobID != null) ? DataManager.TEXT(m_stGuardianInfo.stMobRaidInfo.strMobName) : " ";
+		m_pLabel_Info.text = (m_stGuardianInfo.stMobRaidInfo.strMobID != null) ? DataManager.TEXT(m_stGuardianInfo.stMobRaidInfo.strRaidName) : " ";
 		m_pLabel_HP.text = (m_stGuardianInfo.stMobRaidInfo.strMobID != null) ? m_stGuardianInfo.nHP.ToString() + " / " + m_stGuardianInfo.nHPMax.ToString() : string.Empty;
 		if (m_bIsMaxHp && DataManager.g_GuildData.guardianCondition != (int)E_GUARDIANBATTLE_CONDITION.BEFORESTART)
 		{
@@ -1650,7 +1650,7 @@ public class NGUIGuardianBattle : UIController
 
 
 				// SCV_GuardianBattleStart 로 넘어간 정보대로 게임 시작합니다.
-				if (DataManager.GetMobRaidInfo(DataManager.stMobRaidInfo.strMobID, DataManager.stMobRaidInfo.nLevel, out DataManager.stMobRaidInfo))
+				if (DataManager.GetMobRaidInfo(DataManager.stMobRaidInfo.strMobID, DataManager.stMobRaidInfo.nIndex, out DataManager.stMobRaidInfo))
 				{
 					for (int i = 0; i < DataManager.stMobRaidAdjuantInfo.mobRaidAdjuantInfo.Length; i++)
 					{

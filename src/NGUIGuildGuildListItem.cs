@@ -78,8 +78,8 @@ public class NGUIGuildGuildListItem : BaseListItem {
 
         if (guildFlagTexture != null) {
             guildFlagTexture.mainTexture = null;
-            if (DataManager.g_guildFlag.ContainsKey(m_detailInfo.basicInfo.flag)) {
-                guildFlagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(DataManager.g_guildFlag[m_detailInfo.basicInfo.flag].icon);
+            if (DataManager.m_GuildFlagList.ContainsKey(m_detailInfo.basicInfo.flag)) {
+                guildFlagTexture.mainTexture = MainController.dataMgr.LoadGuildImages(DataManager.m_GuildFlagList[m_detailInfo.basicInfo.flag].icon);
             }
         }
 

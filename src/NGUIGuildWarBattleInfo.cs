@@ -60,7 +60,7 @@ public class NGUIGuildWarBattleInfo : UIController
 			stGuildFlag userFlagData;
 			// Every slot first gets the flag stored under key 1. The reply later sets each guild's
 			// own flag when its image ID is found.
-			if (DataManager.GuildFlagDic.TryGetValue(1, out userFlagData) == true)
+			if (DataManager.m_GuildFlagList.TryGetValue(1, out userFlagData) == true)
 			{
 				if (guild.guildFlag)
 				{
@@ -191,14 +191,14 @@ public class NGUIGuildWarBattleInfo : UIController
 					}
 
 					stGuildFlag userFlagData;
-					if (DataManager.GuildFlagDic.TryGetValue(myImage, out userFlagData) == true
+					if (DataManager.m_GuildFlagList.TryGetValue(myImage, out userFlagData) == true
 					    && uiGuild[0].guildFlag != null)
 					{
 						myGuildUI.guildFlag.mainTexture = (Texture)MainController.dataMgr.LoadGuildImages(userFlagData.imageName);
 					}
 
 					stGuildFlag userFlagData2;
-					if (DataManager.GuildFlagDic.TryGetValue(vsImage, out userFlagData2) == true
+					if (DataManager.m_GuildFlagList.TryGetValue(vsImage, out userFlagData2) == true
 					    && uiGuild[1].guildFlag != null)
 					{
 						vsGuildUI.guildFlag.mainTexture = (Texture)MainController.dataMgr.LoadGuildImages(userFlagData2.imageName);

@@ -58,7 +58,7 @@ public class NGUIGuildWarReward : TKPopup
 		if(itemPrefab != null && dailyRewardGrid != null)
 		{
 			// One item per daily reward entry, in list order; Reposition then lays out the grid.
-			for(int i = 0; i < DataManager._corps_dayileReward.Count; i++)
+			for(int i = 0; i < DataManager.m_GuildWarDailyRewardList.Count; i++)
 			{
 				GameObject item = NGUITools.AddChild(dailyRewardGrid.gameObject, itemPrefab);
 				if(item != null)
@@ -66,7 +66,7 @@ public class NGUIGuildWarReward : TKPopup
 					NGUIAttendEventRewardItem itemScript = item.GetComponent<NGUIAttendEventRewardItem>();
 					if(itemScript != null)
 					{
-						itemScript.SetInfo(DataManager._corps_dayileReward[i].idx, DataManager._corps_dayileReward[i]._itemIdx, 0);
+						itemScript.SetInfo(DataManager.m_GuildWarDailyRewardList[i].idx, DataManager.m_GuildWarDailyRewardList[i]._itemIdx, 0);
 						itemScript.EnableBG(false);
 					}
 				}	

@@ -378,8 +378,8 @@ public class NGUIMailItem : BaseListItem
 	private void UpdateRemainTime()
 	{
 		// expiredDate is converted to local time before the difference is taken, so it is compared
-		// on the same basis as DataManager.CurrentTime.
-		TimeSpan timeSpan = this.m_data.info.expireDate.ToLocalTime().Subtract(DataManager.CurrentTime);
+		// on the same basis as DataManager.dtNow.
+		TimeSpan timeSpan = this.m_data.info.expireDate.ToLocalTime().Subtract(DataManager.dtNow);
 		int days = timeSpan.Days;
 		int hours = timeSpan.Hours;
 		int minutes = timeSpan.Minutes;

@@ -768,7 +768,7 @@ public class NGUIOption : MonoBehaviour
             // The date string is culture dependent; saved and compared values match only while the
             // device culture stays the same.
             string DBTodate = DateTime.Today.ToLocalTime().ToShortDateString();
-            if (kv.Value.curDate != DBTodate)
+            if (kv.Value.stringValue != DBTodate)
             {
                 refresh.Add(kv.Key);
             }

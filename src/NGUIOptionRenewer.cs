@@ -316,8 +316,8 @@ public class NGUIOptionRenewer : MonoBehaviour
 		// means the last entry of listOptionData is never picked.
 		for (int i = 0; i < 10; i++)
 		{
-			int index = UnityEngine.Random.Range(0, DataManager.listOptionData.Count - 1);
-			stOptionData optionData = (stOptionData)DataManager.listOptionData[index];
+			int index = UnityEngine.Random.Range(0, DataManager.OptionDatas.Count - 1);
+			stOptionData optionData = (stOptionData)DataManager.OptionDatas[index];
 			string original = stOptionData.GetDescription(optionData.EffectValue[0], optionData.fEffectValue[0], optionData.EffectValue[1], optionData.fEffectValue[1]);
 			string[] array = this.SplitOptionText(original);
 			this.wrap[0].transform.GetChild(i).GetComponent<UILabel>().text = array[0];

@@ -129,7 +129,7 @@ public class NGUIPackagePopup : MonoBehaviour
 					DataManager.DebugLog("package time" + dateTime.ToString());
 					// Only the month is compared, so purchases made in the same month of a
 					// different year also count.
-					if (Mathf.Abs(dateTime.Month) == Mathf.Abs(DataManager.baseTime.Month) && stPackageIndex.purchaseCount >= this.goodsData.nMaxCount)
+					if (Mathf.Abs(dateTime.Month) == Mathf.Abs(DataManager.dtNow.Month) && stPackageIndex.purchaseCount >= this.goodsData.nMaxCount)
 					{
 						string text3 = DataManager.TEXT("Shop");
 						string text4 = string.Format(DataManager.TEXT("package limit message"), this.goodsData.nMaxCount);

@@ -301,7 +301,7 @@ public class NGUIPvPWaitLoading : UIController
 		}
 		else
 		{
-			SetMaterial(leftProfile, DataManager.GetSelectedCharacter().key);
+			SetMaterial(leftProfile, DataManager.GetSelectedChar().key);
 		}
 
 		if(data.nWinningStreak > 0)

@@ -98,8 +98,8 @@ public class NGUISaleSelectMode : MonoBehaviour {
 	/// </summary>
 	protected bool IsTimeToSell (stEventPopup data)
 	{
-		int _SaleStartTime = DateTime.Compare(DataManager.curServerTime, data.m_StartTime);
-		int _SaleEndTime = DateTime.Compare (DataManager.curServerTime, data.m_EndTime);
+		int _SaleStartTime = DateTime.Compare(DataManager.dtNow, data.m_StartTime);
+		int _SaleEndTime = DateTime.Compare (DataManager.dtNow, data.m_EndTime);
 
 		if (_SaleStartTime > 0 && _SaleEndTime < 0)
 		{

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using AdjutantExtension;
 
 /// <summary>
 /// Detail screen for one owned adjutant: shows level, stats, skills, biography and equipment, and

@@ -78,7 +78,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 		BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
 		// Awake sets the character from the global current one; SetCurrentCharacter and
 		// SetChangeIndex must be called before Start for their values to be used.
-		currentCharacter = DataManager.CurrentCharacterInfo;
+		currentCharacter = DataManager.CheckSelectedChar;
 	}
 
 	// Use this for initialization
@@ -314,7 +314,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 	{
 		// School slot 2 is the assignment that gets cancelled before equipping; if it is empty,
 		// equipping goes ahead at once.
-		if (!string.IsNullOrEmpty(DataManager.Instance.HomeData.schoolslot[2].hsAdjutantID))
+		if (!string.IsNullOrEmpty(DataManager.Instance.HomeData.AdjutantSchool[2].hsAdjutantID))
 		{
 			NGUIWaitScreen.Begin(true);
 			MainController.dataMgr.SCV_AdjutantCancelReinforce(2, AdjutantCancelReinforceCallback);
@@ -443,7 +443,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 				
 				// Clears slot 2 locally before the equip flow starts, so a second pass through
 				// OnClickRemoveAndChangeAdjutant goes straight to equipping.
-				DataManager.Instance.HomeData.schoolslot[2] = new stAdjutantSchool();
+				DataManager.Instance.HomeData.AdjutantSchool[2] = new stAdjutantSchool();
 				
 				NGUIGameUtils.AdjutantEnterTheBattle(adjutantSlotIndex, selectedAdjutantInfo.strID, currentCharacter, OnClickEnterTheBattleOK);
 			}

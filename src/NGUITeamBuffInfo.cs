@@ -38,7 +38,7 @@ public class NGUITeamBuffInfo : MonoBehaviour
     {
         List<object> list = new List<object>();
 
-        foreach( stTeamBuff info in DataManager.dicTeamBuff.Values )
+        foreach( stTeamBuff info in DataManager.m_TeamBuffTable.Values )
         {
             list.Add( (object)info );
         }
@@ -58,7 +58,7 @@ public class NGUITeamBuffInfo : MonoBehaviour
         {
             List<object> list = new List<object>();
 
-            foreach( stTeamBuff info in DataManager.dicTeamBuff.Values )
+            foreach( stTeamBuff info in DataManager.m_TeamBuffTable.Values )
             {
                 for( int i = 0; i < info.m_MemberName.Length; i++ )
                 {

@@ -107,7 +107,7 @@ public class PVPRealTime
 	
 	protected string myObjectName = string.Empty;
 	public string strVSName = string.Empty;
-	public string saveData = DataManager.dialog;
+	public string saveData = DataManager._strDefaultPlayerDialog;
 	public string strVSProfileURL = string.Empty;
 	protected string strMessageMy = string.Empty;
 	protected float tickMountReleaseTerm = 4f;
@@ -2136,7 +2136,7 @@ public class PVPRealTime
 			{
 				string strChatText = DataManager.tblText.GetString("PlayerDialogText");
 				if(string.IsNullOrEmpty(strChatText)) {
-					strChatText = DataManager.dialog;
+					strChatText = DataManager._strDefaultPlayerDialog;
 				}
 				gamePlayScene.SetPVPDialog(1, DataManager.instance.strNickname, vsPlayer.playerData.strKey, strChatText);
 			}
@@ -2311,7 +2311,7 @@ public class PVPRealTime
 			{
 				string strChatText = DataManager.tblText.GetString("PlayerDialogText");
 				if(string.IsNullOrEmpty(strChatText)) {
-					strChatText = DataManager.dialog;
+					strChatText = DataManager._strDefaultPlayerDialog;
 				}
 				gamePlayScene.SetPVPDialog(1, DataManager.instance.strNickname, mePlayer.playerData.strKey, strChatText);
 			}

@@ -78,6 +78,7 @@ public class RewardScene : UIController
 	int 											CardAutoPlayCnt			=	0;
 
 	public static ArrayList							tempRewardInfo			=	new ArrayList();
+	public static ArrayList rewardItemList { get { return tempRewardInfo; } }
 
 	List<NGUIRewardItem> 							tempItemlist 			= new List<NGUIRewardItem>();
 

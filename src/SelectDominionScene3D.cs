@@ -241,6 +241,15 @@ public partial class SelectDominionScene3D : UIController
     /// plus one.
     /// </summary>
     public static int targetIndex = -1;
+    // Other names callers use for the picked region in targetIndex.
+    public static int dominionLandSelectedID { get { return targetIndex; } set { targetIndex = value; } }
+    public static int _iSelectedDominion { get { return targetIndex; } set { targetIndex = value; } }
+    // The land the tutorial has the player choose, under the tutorial's name for it.
+    public static ref stDominionLand s_SelectDominionInfo { get { return ref tutorialDominion; } }
+    // Set by the battle on its way back here; nothing in this scene reads them yet.
+    public static bool bLoadInvasionDatas = false;
+    public static bool bInvasionScene = false;
+    public static float rotateAngle = 0f;
 
     public override void Awake()
     {
@@ -294,7 +303,7 @@ public partial class SelectDominionScene3D : UIController
         MainController.dataMgr.RefreshUserMoney();
 
         // 완성한 state 를 가지고 있는다.
-        foreach (KeyValuePair<int, stDominionState> item in DataManager.dominionStateData)
+        foreach (KeyValuePair<int, stDominionState> item in DataManager.dStates)
         {
             stDominionState stateData = item.Value;
 
@@ -780,7 +789,7 @@ public partial class SelectDominionScene3D : UIController
         NGUIDominionPathFinder.DominionNode _dominionNode;
 
         // 점령지 추가
-        foreach (KeyValuePair<int, stDominionLandData> land in DataManager.dominionLandDataTable)
+        foreach (KeyValuePair<int, stDominionLandData> land in DataManager.DominionLandDatas)
         {
             _dominionNode = new NGUIDominionPathFinder.DominionNode();
 
@@ -789,7 +798,7 @@ public partial class SelectDominionScene3D : UIController
         }
 
         // 점령지 연결
-        foreach (KeyValuePair<int, stDominionLandData> land in DataManager.dominionLandDataTable)
+        foreach (KeyValuePair<int, stDominionLandData> land in DataManager.DominionLandDatas)
         {
             NGUIDominionPathFinder.DominionNode current = myDominionMap[land.Value.m_Id];
 
@@ -1798,7 +1807,7 @@ public partial class SelectDominionScene3D : UIController
     /// </summary>
     private void CheckConquestState()
     {
-        foreach (KeyValuePair<int, stDominionState> item in DataManager.dominionStateData)
+        foreach (KeyValuePair<int, stDominionState> item in DataManager.dStates)
         {
             stDominionState stateData = item.Value;
 
@@ -3634,7 +3643,7 @@ public partial class SelectDominionScene3D : UIController
             // 국가 상태 확인
             if (_eInfoType == EInfoType.STATE)
             {
-                foreach (KeyValuePair<int, stDominionState> item in DataManager.dominionStateData)
+                foreach (KeyValuePair<int, stDominionState> item in DataManager.dStates)
                 {
                     for (int i = 0; i < item.Value.nDominionIDArr.Length; i++)
                     {

@@ -45,6 +45,11 @@ public class SelectMapScene : UIController
 	protected NGUIMessageBox m_messageBox;
 
 	public static bool StageSlotInventoryOn;
+	// Other names callers use for the zero-based episode index in EnableMapIndex.
+	public static int nEpisodeIndex { get { return m_nEnableMapIndex; } set { m_nEnableMapIndex = value; } }
+	public static int m_stageCount { get { return m_nEnableMapIndex; } set { m_nEnableMapIndex = value; } }
+	// True while the map shows an event episode; nothing in the code sets it yet.
+	public static bool isEventMapMode = false;
 
 	[System.Serializable]
 	public class NGUIWidget
@@ -1365,7 +1370,7 @@ public class SelectMapScene : UIController
 						//goto dominion de
 						NextScene(E_SCENE.eSCENE_SELECT_DOMINION);
 
-						SelectDominionScene3D selectDominion = MainController.eReserveSCENE as SelectDominionScene3D;
+						SelectDominionScene3D selectDominion = MainController.Instance.GetSelectDominionScene();
 						if(selectDominion)
 						{
 							selectDominion.SetNextState(SelectDominionScene3D.ENextState.SHOW_OCCUPIED_TERRITORY, landId - 1);

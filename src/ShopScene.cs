@@ -265,7 +265,7 @@ public class ShopScene : MonoBehaviour
 
         List<object>[] lists = new List<object>[nguiWidget.scrollViewContent.Length];
 
-        foreach (stShopData kShop in DataManager.dicShopData.Values)
+        foreach (stShopData kShop in DataManager.m_mapShopList.Values)
         {
             stShopData _Shop = kShop;
             if (_Shop.nTabIndex >= nguiWidget.scrollViewContent.Length)
@@ -473,7 +473,7 @@ public class ShopScene : MonoBehaviour
 
                 stAccountBuff result;
 
-                if (DataManager.dicAccountBuff.TryGetValue(kShop2.nBuffKey,out result))
+                if (DataManager.stAccountTable.TryGetValue(kShop2.nBuffKey,out result))
                 {
                     if (cmpTime < 0 && string.Compare(accountBuff.strBuffType, "EF_ADJUTANT_PREMIUM_SALE") == 0 && accountBuff.strBuffType.Equals(result.strBuffType))
                     {
@@ -633,7 +633,7 @@ public class ShopScene : MonoBehaviour
                 ProcessBuyItem(IAP.ObsanorChargeResult);
                 if (!string.IsNullOrEmpty(IAP.m_curIapCode))
                 {
-                    foreach (stShopData kShopData in DataManager.dicShopData.Values)
+                    foreach (stShopData kShopData in DataManager.m_mapShopList.Values)
                     {
                         if (kShopData.strInAppID == IAP.m_curIapCode && kShopData.strInAppID != "0")
                         {
@@ -694,7 +694,7 @@ public class ShopScene : MonoBehaviour
 
         if (DataManager.GetShopData(m_CurrentShopItemData.m_id, out m_kShop))
         {
-            if (m_kShop.nBuffKey > 0 && DataManager.dicAccountBuff.TryGetValue(m_kShop.nBuffKey, out result))
+            if (m_kShop.nBuffKey > 0 && DataManager.stAccountTable.TryGetValue(m_kShop.nBuffKey, out result))
             {
                 for (int i = 0; i < DataManager.instance.listAccountBuff.Count; i++)
                 {
@@ -1160,7 +1160,7 @@ public class ShopScene : MonoBehaviour
             DataManager.DebugLog("strCode : " + iapCode);
             if (!string.IsNullOrEmpty(iapCode))
             {
-                foreach (stShopData data in DataManager.dicShopData.Values)
+                foreach (stShopData data in DataManager.m_mapShopList.Values)
                 {
                     if (iapCode == data.strInAppID)
                     {

@@ -55,6 +55,16 @@ public class StageInfoScene : UIController {
 	public static bool fromWayToGet = false;
 	public static GameObject wayToGetObject;
     public static int prevEpisodeId = -1;
+	// Other names callers use for the way-to-get state above.
+	public static bool m_isVisibility { get { return fromWayToGet; } set { fromWayToGet = value; } }
+	public static GameObject m_callbackGameObject { get { return wayToGetObject; } set { wayToGetObject = value; } }
+	// Where the game returns after a stage; nothing in the code sets these to true yet.
+	public static bool isDominionReservation = false;
+	public static bool isGotoLobby = false;
+	public static bool isDominionMainMode = false;
+	public static bool isDominionForAdjuItem = false;
+	// The stage info screen while one is open, else null.
+	public static StageInfoScene instance = null;
 
 	protected float riceBasePositionY;
     private NGUITopContainer topContainer;
@@ -64,6 +74,13 @@ public class StageInfoScene : UIController {
 		DataManager.DebugLog("StageInfoScene Awake");
         m_eSceneType = E_SCENE.eSCENE_STAGE_INFO;
         InitLocalize();
+        instance = this;
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+			instance = null;
 	}
 	
 	void Start()
@@ -339,7 +356,7 @@ public class StageInfoScene : UIController {
         SetInfo(id);
 
         // selectedStage is zero-based, while stageNumber is one-based.
-        SelectMapScene.selectedStage = (stageNumber - 1);
+        SelectMapScene.EnableMapIndex = (stageNumber - 1);
 
         /// NGUI 객체의 그림자가 보이지 않는 버그가 있다 판단하여
         /// 배틀화면에서 사용되는 카메라 지우고 단순 draw call을 추가함

@@ -30,6 +30,8 @@ public class TKCutscene : MonoBehaviour
 		public Vector3 v3WeaponPos;
 		public Quaternion qWeaponRot;
 		public Vector3 v3WeaponScale;
+
+		public string m_strAnimCtlFilename { get { return strControllerName; } set { strControllerName = value; } }
 	}
 	
 	public struct stRenderSetting

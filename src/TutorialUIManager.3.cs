@@ -479,7 +479,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 					// one. The tutorial moves on after 3 seconds either way.
 					if(refSceneHeroes)
 					{
-						refSceneHeroes.upgradeInfoPanel.DoUpgrade();
+						refSceneHeroes.HeroesUpgradePanel.DoUpgrade();
 					}
 					Singleton<TutorialUIManager>.instance.Delay(3.0f, TutorialEvent09_03_01);
 				}

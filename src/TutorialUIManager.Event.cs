@@ -321,7 +321,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
         // 튜토리얼의 다이얼로그를 관리하는 객체가 바뀜.
         HeroesScene kHeroesScene = TutorialUIManager.GetInstance().heroesScene;
         // After the scene change, the dialog is reparented under the heroes view's dialog place.
-        Init(kHeroesScene.m_NGUIHeroesView.tutorialDialogPlace.gameObject);
+        Init(kHeroesScene.widget.tutorialDialogPlace.gameObject);
 
         NextStage();
     }

@@ -31,6 +31,16 @@ public class UIScript : MonoBehaviour
 	protected bool 						bTouchEnable = true;
 	
 	protected UIController 				ParentUI = null;
+
+	// The names the derived scripts use for the fields above.
+	protected UIController				m_Parent { get { return ParentUI; } set { ParentUI = value; } }
+	protected bool						m_bClick { get { return m_bPrePaintClicked; } set { m_bPrePaintClicked = value; } }
+	protected bool						m_bSelect { get { return selected; } set { selected = value; } }
+	protected bool						m_bVisible { get { return bVisible; } set { bVisible = value; } }
+	protected bool						m_IsVisible { get { return bVisible; } set { bVisible = value; } }
+	protected Rect						rectButton { get { return m_rcCollider; } set { m_rcCollider = value; } }
+	protected Rect						m_Rect { get { return m_rcCollider; } set { m_rcCollider = value; } }
+	protected Vector2					m_vecClickPos { get { return m_copyVecOfInitialOnePointPos; } set { m_copyVecOfInitialOnePointPos = value; } }
 	
 	public int							nUIType = (int)UI_TYPE.NONE;
 	

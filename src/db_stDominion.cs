@@ -88,6 +88,14 @@ public class stDominion
 	public int targetLand { get { return nLandIndex; } set { nLandIndex = value; } }
 	public string[] aprStuff { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
 	public DateTime invasionUpdateTime { get { return UnderAttackTime; } set { UnderAttackTime = value; } }
+	public string[] deployment { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
+	public string nDominionconst { get { return _id; } set { _id = value; } }
+	public string strDominionUID { get { return _id; } set { _id = value; } }
+	public string brj { get { return _id; } set { _id = value; } }
+	public int iDominionIndex { get { return nDominionIndex; } set { nDominionIndex = value; } }
+	public int ࠓ { get { return nDominionIndex; } set { nDominionIndex = value; } }
+	public int[] iBarrackLv { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
+	public int[] ࠋ { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
 
 	/// <summary>
 	/// Removes only the first quest with this number; ParseSCV and SetQuest keep numbers unique,
@@ -300,6 +308,7 @@ public struct stDominionLand
 	public int nOccupied;					//현재 점유 상태 (Land의 bEnemyOccupied가 true일때 값을 삽입, 조정 제외)
 	public DateTime CheckTime;				//체크 시간
 	public int newEventIndex;				//이벤트 번호
+	public int iEventState;					//토지 정보 화면의 이벤트 상태 (2 : 진행중)
 
 	public enum EOccupiedType				//nOccupied 값
 	{
@@ -866,6 +875,12 @@ public struct stGemInfo
 	public int[] nMatCount;	//재료 수량
 
 	public int[] arrayItemId { get { return nGemIndex; } set { nGemIndex = value; } }
+	public int[] GemsForm { get { return nGemIndex; } set { nGemIndex = value; } }
+	public int[] iOpenCardTypeHP { get { return nGemIndex; } set { nGemIndex = value; } }
+	public int[] materialItem { get { return nMaterial; } set { nMaterial = value; } }
+	public int[] iGetMaterials { get { return nMaterial; } set { nMaterial = value; } }
+	public int[] needCount { get { return nMatCount; } set { nMatCount = value; } }
+	public int[] icost { get { return nMatCount; } set { nMatCount = value; } }
 
 	public void DebugString()
 	{
@@ -931,6 +946,9 @@ public struct stItemList
 
 	// Other names the scenes use for the fields above
 	public stGemInfo gems { get { return GemInfo; } set { GemInfo = value; } }
+	public stGemInfo craftData { get { return GemInfo; } set { GemInfo = value; } }
+	public stGemInfo upgrage { get { return GemInfo; } set { GemInfo = value; } }
+	public stGemInfo m_Defence { get { return GemInfo; } set { GemInfo = value; } }
 	public int nGrade { get { return nNeedGrade; } set { nNeedGrade = value; } }
 	public int level { get { return nNeedLevel; } set { nNeedLevel = value; } }
 
@@ -1207,6 +1225,8 @@ public struct stSkill
 	public int nID;
 	public int nSkillPoint;
 	public int id { get { return nID; } set { nID = value; } }
+	public int nId { get { return nID; } set { nID = value; } }
+	public int bvf { get { return nID; } set { nID = value; } }
 	public override string ToString()
 	{
 		// Writes a compact JSON object, e.g. nID 7 and nSkillPoint 3 give {"ID": 7,"SP": 3}.
@@ -1297,6 +1317,11 @@ public struct stCharacterBasic
 	public ObscuredInt nSummonLuna;
 	public ObscuredInt nSummonHonor;
 	public ObscuredInt nLanguageTextID;
+
+	// Other names the scenes use for the nation key (SetEpisode / GetStageName)
+	public string episodeType { get { return strNation; } set { strNation = value; } }
+	public string iSequenceEpisode { get { return strNation; } set { strNation = value; } }
+	public string m_nBasicName { get { return strNation; } set { strNation = value; } }
 
 	public void DebugString()
 	{

@@ -16,6 +16,12 @@ public class GrowupPakage_KAKAO
 	public int Check;
 
 	public int unlockLevel;
+
+	// Other names the game reads these values under.
+	public int state { get { return Check; } set { Check = value; } }
+	public int level { get { return unlockLevel; } set { unlockLevel = value; } }
+	public int reward { get { return Count; } set { Count = value; } }
+	public string rewardType { get { return Kind; } set { Kind = value; } }
 }
 
 /// <summary>
@@ -30,7 +36,7 @@ public class AchivePackage
 	public int achiveMaxCount;
 
 	/// <summary>
-	/// This list is filled in the order of DataManager.g_AchivePackageRewardData. Server entries
+	/// This list is filled in the order of DataManager.m_listGrwothPakageTry. Server entries
 	/// then overwrite it by position.
 	/// </summary>
 	public List<AchivePackageReward> listReward;
@@ -53,6 +59,13 @@ public class GrowupPakageTry_KAKAO
 	public int ItemType;
 	public int ItemID;
 	public string Date = string.Empty;
+// Columns of the growth package table (DataManager).
+	public int ID;
+	public int Achieve_KET;
+	public int Reward_KET;
+	public string Channel;
+	public int Reward;
+	public int Scout;
 }
 
 [System.Serializable]
@@ -94,6 +107,22 @@ public class ScoutPackage
 	public int check;
 
 	public string DisplayString	= string.Empty;
+// Columns of the scout package table (DataManager), then members the package list reads.
+	public int Achieve;
+	public string rewardKind;
+	public int Reward;
+	public int Reward_KET;
+	public string Channel;
+	public int Scout;
+	public int AccumScout_KET;
+	public int maxValue;
+
+	// Other names the game reads these values under.
+	public int index { get { return uniqueIndex; } set { uniqueIndex = value; } }
+	public int needScore { get { return unlockCount; } set { unlockCount = value; } }
+	public int value { get { return rewordValue; } set { rewordValue = value; } }
+	public int shopIndex { get { return rewordIndex; } set { rewordIndex = value; } }
+	public int receivedMailIndex { get { return check; } set { check = value; } }
 }
 
 [System.Serializable]
@@ -133,6 +162,29 @@ public class PaymentEventPackage
 	public string packageName	= string.Empty;
 	public string startTime		= string.Empty;
 	public string endTime		= string.Empty;
+// Columns of the payment event table (DataManager), then members the event list reads.
+	public int ID;
+	public int Package_ID;
+	public int Occasion_ID;
+	public string Occasion_Type;
+	public int Occasion_Value;
+	public int Occasion_Name;
+	public string Reward_Size;
+	public int Reward_Type;
+	public int Button_Type;
+	public string Reward_Value_KET;
+	public float usdPayment;
+	public int rewardValue_1;
+	public string rewardType_0;
+	public int rewardValue_0;
+	public int rewardValue_3;
+	public string rewardType_1;
+	public int rewardValue_2;
+
+	// Other names the event list reads these values under.
+	public int id { get { return uniqueIndex; } set { uniqueIndex = value; } }
+	public int receiveState { get { return check; } set { check = value; } }
+	public int payment { get { return unlockAccumul; } set { unlockAccumul = value; } }
 }
 
 /// <summary>
@@ -742,12 +794,12 @@ public class stAccount
 
 		this.achivePackage.listReward = new List<AchivePackageReward>();
 		AchivePackageReward tReward;
-		for( int i = 0 ; i < DataManager.g_AchivePackageRewardData.Count ; ++i )
+		for( int i = 0 ; i < DataManager.m_listGrwothPakageTry.Count ; ++i )
 		{
 			tReward = new AchivePackageReward();
-			tReward.index = DataManager.g_AchivePackageRewardData[i].index;
-			tReward.reward = DataManager.g_AchivePackageRewardData[i].rewardCategory;
-			tReward.categoryId = DataManager.g_AchivePackageRewardData[i].rewardIndex;
+			tReward.index = DataManager.m_listGrwothPakageTry[i].index;
+			tReward.reward = DataManager.m_listGrwothPakageTry[i].rewardCategory;
+			tReward.categoryId = DataManager.m_listGrwothPakageTry[i].rewardIndex;
 			tReward.check = 0;
 			tReward.date = string.Empty;
 
@@ -954,6 +1006,10 @@ public class stAccount
 		}
 		return false;
 	}
+
+	// Other names the game reads the account's gold under.
+	public int nMoney { get { return gold; } set { gold = value; } }
+	public int _gold { get { return gold; } set { gold = value; } }
 }
 
 
@@ -1035,6 +1091,9 @@ public class stInvasionEvent
 	public const int LEVEL_COUNT		= 3;		// 준비된 쓰나미 타입별 레벨 개수
 	public const int STAGE_COUNT		= 5;		// 하나의 쓰나미에 사용되는 스테이지 개수
 
+	public int Idx;						// 쓰나미 테이블 번호
+	public string[] mobKeys;			// 출현 몹 key (no column sets it)
+	public string[] arHeroID;			// (no column sets it)
 	public int Activate_Rate;			// 쓰나미 출현율
 
 	public int progress_time;				// 쓰나미 진행시간
@@ -1050,6 +1109,19 @@ public class stInvasionEvent
 
 	public string[,] strStage = new string[TYPE_COUNT, STAGE_COUNT];		// 쓰나미 스테이지
 	public int[,] fight_time = new int[TYPE_COUNT, STAGE_COUNT];			// 쓰나미 전투시간
+
+	// Names the invasion table parser and screens use for these values.
+	public string[,] TextKeys { get { return strStage; } set { strStage = value; } }
+	public int[,] TextCounts { get { return fight_time; } set { fight_time = value; } }
+	public string[] FxKeys { get { return strRecordKey; } set { strRecordKey = value; } }
+	public int[] MinInvasionCount { get { return min_level; } set { min_level = value; } }
+	public int[] MaxInvasionCount { get { return rateUp_level; } set { rateUp_level = value; } }
+	public int MinComeTime { get { return progress_time; } set { progress_time = value; } }
+	public int MaxComeTime { get { return progress_check_time; } set { progress_check_time = value; } }
+	public string AddDescKey { get { return strWaveSubject; } set { strWaveSubject = value; } }
+	public string invationEventTitleCode { get { return strWaveSubject; } set { strWaveSubject = value; } }
+	public string SkipEventBonus { get { return strWaveBody; } set { strWaveBody = value; } }
+	public string dialogText { get { return strWaveBody; } set { strWaveBody = value; } }
 }
 
 /// <summary>
