@@ -63,10 +63,10 @@ public class AdjutantBookFilterUI : MonoBehaviour
 		uiLabel.text = string.Empty;
 	}
 
-	public void StarActive(int Index, bool State)
+	public void StarActive(int Index, bool state)
 	{
 		stTogle = starList[Index].gameObject.GetComponent<UIToggle>();
-		stTogle.value = State;
+		stTogle.value = state;
 	}
 
 	public void StarTotalUnActive()
@@ -96,7 +96,7 @@ public class AdjutantBookFilterUI : MonoBehaviour
 
 	public void SearchStart()
 	{
-		mAdjutantBookScene.bSearchStart = true;
+		mAdjutantBookScene.bSerchingName = true;
 		stAdjutantDataList.Clear();
 		trimbatchimchim.Clear();
 		batchimchim.Clear();

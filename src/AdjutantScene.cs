@@ -39,7 +39,7 @@ public class AdjutantScene : UIController
 		Vector3 	curPosition 	= _selectAdjutant.transform.localPosition;
 		// Shifts the instantiated selection list down 27 units from its prefab position.
 		_selectAdjutant.transform.localPosition 	= new Vector3( curPosition.x, curPosition.y -27.0f , curPosition.z );
-		_selectAdjutant.MakeList (DataManager._instance.AdjutantList , true );
+		_selectAdjutant.MakeList (DataManager.Instance.AdjutantList , true );
 		
 		// SetWayToGet lowers this scene's panel to depth 32, so the list panels are raised above
 		// it to stay visible.

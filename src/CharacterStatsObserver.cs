@@ -28,6 +28,9 @@ public class CharacterStatsObserver : MonoBehaviour {
     {
         get { return _singleton; }
     }
+    public static CharacterStatsObserver Instance { get { return _singleton; } }
+    public static CharacterStatsObserver instance { get { return _singleton; } }
+    public static CharacterStatsObserver You { get { return _singleton; } }
 
     protected CharacterStatsObserver()
 	{
@@ -138,7 +141,7 @@ public class CharacterStatsObserver : MonoBehaviour {
         }
     }
 
-    public void SetUIRootObject(UnityEngine.GameObject parent)
+    public void SetUIRootObject(UnityEngine.GameObject parent = null)
 	{
         _uiRootObject = parent;
     }

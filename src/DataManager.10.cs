@@ -57,6 +57,10 @@ public static string m_strEventURL { get { return strEventURL; } }
 public static string m_strHotIssueChkURL { get { return strHotIssueChkExistURL; } }
 public static string m_strServiceChkUrl { get { return strGameCheckURL; } }
 
+// Market (store) number the debug store checks compare against.
+public static int m_nDebugStoreVersion { get { return (int)eGoodKind; } }
+public static int ࠀ { get { return (int)eGoodKind; } }
+
 // Cookie header of every request ("os=..;userType=..;marketNum=.."), rebuilt before login.
 public static string strURLCookie = string.Empty;
 // Client version sent at login (the same number the option screen shows).

@@ -20,6 +20,7 @@ public partial class DataManager : MonoBehaviour
 	public static Dictionary<string, GuildWarTimeData> m_GuildWarTimeTable = new Dictionary<string, GuildWarTimeData>();
 	public static Dictionary<int, stTeamBuff> m_TeamBuffTable = new Dictionary<int, stTeamBuff>();
 	public static Dictionary<int, stGuildFlag> m_GuildFlagList = new Dictionary<int, stGuildFlag>();
+	public static Dictionary<int, stGuildFlag> tkGuildFlagDB { get { return m_GuildFlagList; } }
 	// The guardian friends' ranking rewards, searched by GetGuardianFriendsRankingReward.
 	public static List<stGuardianFriendReward> m_listGuardianFriendReward { get { return m_GuardianFriendReward; } }
 	// Promotion grades (ReadPromotionTable fills it), also read as PromotionDataTable.

@@ -33,6 +33,7 @@ public partial class DataManager : MonoBehaviour
 	public static System.Collections.Generic.Dictionary<int, stCouponEventData> mCouponEventData { get { return _tableTableCouponEventData; } }
 	public static System.Collections.Generic.Dictionary<string, stGuardianBuff> m_dicGuardianBuff { get { return _tableTableGuardianBuff; } }
 	public static System.Collections.Generic.Dictionary<int, stAttendEventAccum> ms_astAttendEventAccum { get { return _tableAttendEventAccumulation; } }
+	public static System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData> MapAdjutantWaveData { get { return _tableTableAdjutantWaveTable; } }
 	// The adjutant wave battle the player is in, under the name the wave screen uses.
 	public static AdjutantMobWaveInfo adjutantMobWaveInfo { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
 

@@ -9,6 +9,8 @@ using CodeStage.AntiCheat.ObscuredTypes;
 public partial class DataManager : MonoBehaviour {
     // Monster wave raid rows (five raids), read by the wave raid table reader.
     public static stMonsterWaveRaidInfo[] sMobWaveRaidInfo = new stMonsterWaveRaidInfo[5];
+    // The mob group table under the name the wave screens read.
+    public static Dictionary<int, stMobGroup> m_dicMobGroup { get { return dicMobGroup; } }
     // Tables read by this piece, kept for the static lookups below (GetBasicCharacter,
     // GetHerosGate, TEXT, GetMobGroup, GetEpisode, ...).
     public static Dictionary<string, stCharacterBasic> dicCharacterBasic = new Dictionary<string, stCharacterBasic>();

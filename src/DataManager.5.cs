@@ -14,6 +14,8 @@ public partial class DataManager : MonoBehaviour
     public static int m_nChapter;
     public static int m_nSelDifficulty { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     public static int m_nEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
+    public static int m_nCurrentEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
+    public static int m_nCurrentChapter { get { return m_nChapter; } set { m_nChapter = value; } }
     // The scenario mode index sent with the stage start is the difficulty picked.
     public static int nEpisodeMode { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
 

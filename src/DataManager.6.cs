@@ -24,10 +24,14 @@ public partial class DataManager : MonoBehaviour
     public static stAdjutant[] invasionAdjutantStats { get { return DominionTargetAdjutants; } set { DominionTargetAdjutants = value; } }
     public static stAdjutant[] _DominionDefAdjutant { get { return DominionTargetAdjutants; } }
     public static string dominionAttackUID = string.Empty;
+    // Whether the invasion target is occupied (the server's "occupied" value for it).
+    public static int invasionOccupied;
     // The same target dominion and its adjutants under the names the land info screens use.
     public static stDominion SelectDominionInfo { get { return DominionTarget; } set { DominionTarget = value; } }
     public static stDominion ࡡ { get { return DominionTarget; } set { DominionTarget = value; } }
     public static stAdjutant[] SelectDominionAdjutants { get { return DominionTargetAdjutants; } set { DominionTargetAdjutants = value; } }
+    // The player's own dominion under the name the land info screen reads it by.
+    public stDominion ࡺ { get { return CurrentDominionInfo; } set { CurrentDominionInfo = value; } }
     // The player's own dominion, part of the account.
     public stDominion CurrentDominionInfo { get { return g_UserData.sDominion; } set { g_UserData.sDominion = value; } }
     public stDominion HomeData { get { return g_UserData.sDominion; } }

@@ -20,8 +20,9 @@ public partial class DataManager : MonoBehaviour
     public static List<GrowupPakageTry_KAKAO> m_listGrwothPakageTry = new List<GrowupPakageTry_KAKAO>();
     public static Dictionary<int, ScoutPackage> m_listScoutPakageTry = new Dictionary<int, ScoutPackage>();
     public static Dictionary<int, PaymentEventPackage> paymentEventList = new Dictionary<int, PaymentEventPackage>();
+    public static Dictionary<int, PaymentEventPackage> m_paymentEventPackages { get { return paymentEventList; } }
     public static Dictionary<int, stInvasionEvent> stInvasionEventTable = new Dictionary<int, stInvasionEvent>();
-    public static Dictionary<int, stDonkeyReward> stDonkeyRewardTable = new Dictionary<int, stDonkeyReward>();
+    public static Dictionary<string, stDonkeyReward> stDonkeyRewardTable = new Dictionary<string, stDonkeyReward>();
     // Highest account level, from the ETC table ("Account", "AccountMaxLevel").
     public static int m_AccountMaxLevel;
     // The string table converted to JSON: parsed (client form) and as text (grouped form).

@@ -93,8 +93,10 @@ public partial class DataManager : MonoBehaviour
     public static stCharacter CurrentCharInfo { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter gameCharData { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter currentPlayCharacterBasic { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter curCommander { get { return CheckSelectedChar; } }
     // Basic table row of the selected hero, filled by GetBasicCharacter(..., out ...).
     public static stCharacterBasic CurrentCharacterData;
+    public static stCharacterBasic gameCharClassData { get { return CurrentCharacterData; } }
     // The adjutant equipment item table (filled by ReadAdjutantItemTable).
     public static Dictionary<int, stAdjutantItem> m_dicAdjutantEquipItemList { get { return AdjutantItemDatas; } }
     // The event popup table.
@@ -167,6 +169,44 @@ public partial class DataManager : MonoBehaviour
     // The account's gold and ruby, changed through the instance.
     public int nGold { get { return g_UserData.gold; } set { g_UserData.gold = value; } }
     public int Ruby { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
+    public int nGem { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
+    public int[] nTicketCounts { get { return g_UserData.tickets; } set { g_UserData.tickets = value; } }
+    public void UseRuby(int useCash) { g_UserData.UseRuby(useCash); }
+    public int PlayerRuby { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
+    public int rubyNum { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
+    public int RealRuby { get { return g_UserData.realRuby; } set { g_UserData.realRuby = value; } }
+    public int PaidRuby { get { return g_UserData.realRuby; } set { g_UserData.realRuby = value; } }
+    public int OtherRuby { get { return g_UserData.bonusRuby; } set { g_UserData.bonusRuby = value; } }
+    public int nCrystal { get { return g_UserData.crystal; } set { g_UserData.crystal = value; } }
+    public int nFriendPoint { get { return g_UserData.friendPoint; } set { g_UserData.friendPoint = value; } }
+    public int nHonorPoint { get { return g_UserData.honorPoint; } set { g_UserData.honorPoint = value; } }
+    public int nMileage { get { return g_UserData.mileage; } set { g_UserData.mileage = value; } }
+    public int m_Money { get { return g_UserData.gold; } set { g_UserData.gold = value; } }
+    public int mkGold { get { return g_UserData.gold; } set { g_UserData.gold = value; } }
+    public int PlayerUserLevel { get { return g_UserData.accountLevel; } set { g_UserData.accountLevel = value; } }
+    public string my_account { get { return strAccountID; } }
+    public string nNickName { get { return g_UserData.nickname; } }
+    public ArrayList m_ListAccountBuff { get { return g_UserData.arrAccountBuff; } }
+    public static stAccount _UserInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount user_info { get { return g_UserData; } set { g_UserData = value; } }
+    public static stCharacter m_CurrentCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    public static stCharacter s_kCurrentCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    // The saved preferences under the names the dialog code reads them by.
+    public static stUserPreference prefs { get { return DB_Preference; } }
+    public static stUserPreference tblText { get { return DB_Preference; } }
+    // The adjutant equipment item a reply last described (reward and achievement screens).
+    public static stAdjutantEquipItem m_stAdjutantEquipItem;
+    // The player's nickname and account id, read through the instance.
+    public string strNickname { get { return g_UserData.nickname; } }
+    public string MyUserAccount { get { return strAccountID; } }
+    public string strProfileImage { get { return serverProfileImageURL; } }
+    public static stAccount UserInfo { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount Userinfo { get { return g_UserData; } set { g_UserData = value; } }
+    // Count of mails in the mailbox, as the last mail list reply gave it.
+    public int MailCount;
+    // The account level table under the names the level screens read.
+    public static stAccountExp[] m_kAccountLevelInfo { get { return AccountLevelInfo; } }
+    public static stAccountExp[] m_expData { get { return AccountLevelInfo; } }
     // The selected hero under the names other screens keep it by.
     public static stCharacter _SelectedStatsChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter SelectedChar { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
@@ -803,6 +843,8 @@ public partial class DataManager : MonoBehaviour
     public static DateTime m_CurrentDate { get { return dtNow; } }
     public static DateTime serverTimeUTC { get { return dtNow.ToUniversalTime(); } }
     public static DateTime ServerNow { get { return dtNow; } }
+    public static DateTime m_timeServerTime { get { return dtNow; } }
+    public static DateTime serverTodayDate { get { return dtNow; } }
     public DateTime OP_Time { get { return dtNow; } }
 
     /// <summary>
@@ -1102,10 +1144,18 @@ public partial class DataManager : MonoBehaviour
     public static int WEAPON_STAFF { get { return m_nItemWeaponTypeWand; } }
     public static int WEAPON_TYPE_SPEAR { get { return m_nItemWeaponTypeSpear; } }
     public static int ࡐ { get { return m_nItemWeaponTypeBow; } }
+    // Rarity code of the adjutant item table.
+    public static int RT_A { get { return m_nRT_A; } }
+    public static int RT_B { get { return m_nRT_B; } }
+    public static int RT_C { get { return m_nRT_C; } }
+    public static int RT_D { get { return m_nRT_D; } }
+    public static int RT_S { get { return m_nRT_S; } }
+    public static int RT_SS { get { return m_nRT_SS; } }
 
     // Skill effect codes under the names the fight code reads them by.
     public static int nKnockback { get { return m_nEF_KNOCKBACK; } }
     public static int nBuff_Knockback { get { return m_nEF_KNOCKBACK; } }
+    public static int ࡑࣇ { get { return m_nEF_DASH; } }
     public static int ࠐࣽ { get { return m_nEF_HPRATE_ENEMY_DAMAGE; } }
 
     /// <summary>

@@ -43,6 +43,9 @@ public partial class DataManager : MonoBehaviour
 	// per frame; emptyResQ is true while the queue has nothing for Update.
 	List<HTTPResponseData> _HTTPResQ = new List<HTTPResponseData>();
 	bool emptyResQ = true;
+	// Whether game server addresses are built as https (false: plain http).
+	public static bool isHttps;
+	public bool bHTTPS { get { return isHttps; } }
 
 	// The store this build sells through; its number is the "marketNum" of the login cookie.
 	public enum ECountry
@@ -57,6 +60,12 @@ public partial class DataManager : MonoBehaviour
 	public static int eGameOS { get { return (int)Application.platform; } }
 	public static int eUserType = (int)EServerType.SERVER_GUEST;
 	public static int eGoodKind = (int)ECountry.KOR;
+	// The store platform of this build (which shop entries it offers).
+	public enum ePlatformType
+	{
+		Android_Google = 0,
+		Android_OneStore,
+	}
 
 	/// <summary>
 	/// A friend battle being arranged over the PvP server: who is invited, on which server, in

@@ -46,6 +46,7 @@ public struct stMobData
 	public string gResist;
 	// Columns of the mob table and values copied from the helper table (DataManager), then members read with no parser found.
 	public int attack;
+	public int m_index;
 	public string arrDropItem;
 	public string strPlayAni;
 	public string strMountMesh;
@@ -161,6 +162,12 @@ public struct stMobData
 	}
 
 
+
+	// Other names the game reads these values under.
+	public int build { get { return MaxHP; } set { MaxHP = value; } }
+	public string faceImage { get { return illustration; } set { illustration = value; } }
+	public string strName { get { return nameCode; } set { nameCode = value; } }
+	public string ࠁ { get { return nTargetSkillAbility; } set { nTargetSkillAbility = value; } }
 }
 
 
@@ -635,6 +642,9 @@ public struct stAdjutantItem
         ALL		
 	}
 
+	// The name key, under the name the item list sorts by.
+	public string bmd { get { return name; } set { name = value; } }
+	public string Name { get { return name; } set { name = value; } }
 }
 
 public class stAdjutantEquipItem
@@ -776,4 +786,6 @@ public class stAdjutantEquipItem
 	public string itemkey { get { return _id; } set { _id = value; } }
 	public int ࡎ { get { return id; } set { id = value; } }
 	public string ࢢ { get { return equipAdjutantID; } set { equipAdjutantID = value; } }
+	public int Enhance { get { return RF; } set { RF = value; } }
+	public string[] Option { get { return ET; } set { ET = value; } }
 }

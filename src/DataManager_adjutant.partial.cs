@@ -14,6 +14,7 @@ public partial class DataManager : MonoBehaviour
 	public static Dictionary<string, stAdjutantData> m_mapAdjutant = new Dictionary<string, stAdjutantData>();
 	public static Dictionary<string, stFaceAlpha> m_mapFaceAlpha = new Dictionary<string, stFaceAlpha>();
 	public static Dictionary<int, stShopData> m_mapShopList = new Dictionary<int, stShopData>();
+	public static Dictionary<int, stShopData> m_ShopTable { get { return m_mapShopList; } }
 	public static Dictionary<int, stDominionData> m_mapDominionData = new Dictionary<int, stDominionData>();
 	// The team buff table (read by the deck code in DataManager.16).
 	public static Dictionary<int, stTeamBuff> m_mapTeamBuff { get { return m_TeamBuffTable; } }

@@ -62,6 +62,99 @@ public struct stAdjutant
     public bool isInDeckRival;          // PVP: in the rival's deck
     public int school;                  // school skill change: 1 while this adjutant is the one being changed
     public bool Index;                  // guardian battle: deck entry already flagged before the stage loads
+    public int woundEffect;             // slot: 1 minor wound, 2 major wound, 0 none (the server sends no key for it)
+    public int charges;
+    public bool appendFromServer;       // school: the server's reply has been applied to this copy
+    public int m_nHealingPrice;
+    public bool isMain;                 // PVP: the main adjutant of the deck
+    public int healingRemainSec;
+    public int woundPoint;
+    public int tier;
+    public bool slotActived;
+    public int nStoneSlotValue;
+    public int nComparisonCommandNum;
+    public int m_nCompareBoost;
+    public int jumsu;
+    public int grow;
+    public bool bGuildWarGeneral;
+    public bool bDominionAdjutant;
+    public int adjtbt;
+    public int adjtrf;
+    public bool adjtbd;
+    public bool adbp;
+    public int woundedCount;
+    public bool wasExistEquipItem;
+    public int training;
+    public string strName;
+    public string strFT;                // skill speech text
+    public string slot_no;
+    public int schoolSkill;
+    public int returned;
+    public int quest;
+    public int push;
+    public bool ownerd;
+    public int ouAIndex;
+    public int ouDIndex;
+    public int ouRIndex;
+    public int nWoundTime;
+    public int nJob;
+    public string myDeckNum;
+    public int mnReinforceLV;
+    public DateTime m_tJoinDate;
+    public int m_nSlotCount;
+    public int m_nSkillChange;
+    public bool m_isEquipStat;
+    public ObscuredInt m_iCount;
+    public ObscuredBool m_bActive;
+    public int lockState;
+    public int listIndex;
+    public int leftProcessTime;
+    public bool isWearable;
+    public bool isStock;
+    public bool isUsedCostumeItem;
+    public bool isShelter;
+    public bool isSell;
+    public bool isSecretary;
+    public bool isRaid;
+    public bool isPosted;
+    public bool isMercenaryField;
+    public bool fellow;
+    public bool isOpen;
+    public bool isLock;
+    public bool isNameLock;
+    public bool isAssignment;
+    public bool isFusionEvolution;
+    public bool isFree;
+    public bool isChanged;
+    public bool isBattleWave;
+    public bool isAuto;
+    public bool isAdjutantPieceHaving;
+    public bool deleteState;
+    public int injuryType;
+    public int hasLevel;
+    public int eQuipStatus;
+    public int dominionQuestIdx;
+    public int dominionCount;
+    public int custody;                 // 1 while kept in storage
+    public JSONNode conditionData;
+    public int companyLV;
+    public int capacity;
+    public DateTime clearWaitingTime;
+    public DateTime CreatedDateTime;
+    public int change_class;
+    public string changeAdjutantKey;
+    public bool bSale;
+    public int bReinForce;
+    public int bCompare;
+    public bool bIsWaveUseDeck;
+    public bool bGuildWar;
+    public bool bEquip;
+    public bool bCurrentAssignSchool;
+    public bool bCash;
+    public int adjutantSkillLevel;
+    public string EventTag;
+    public bool CheckTutorialTip;
+    public string Adjutant_FileName;
 
     public enum Status
     {
@@ -78,6 +171,22 @@ public struct stAdjutant
     public string adjutantIndex { get { return strDefaultKey; } set { strDefaultKey = value; } }
     public ObscuredBool Equipped { get { return isEquip; } set { isEquip = value; } }
     public ObscuredInt DominationWar_State { get { return iDomination; } set { iDomination = value; } }
+    public ObscuredInt iLevel { get { return iLv; } set { iLv = value; } }
+    public ObscuredInt slotLevel { get { return iLv; } set { iLv = value; } }
+    public ObscuredInt _currLevelExp { get { return iExp; } set { iExp = value; } }
+    public ObscuredInt state { get { return iState; } set { iState = value; } }
+    public ObscuredInt reinForce { get { return isPromotion; } set { isPromotion = value; } }
+    public ObscuredBool grab { get { return isBind; } set { isBind = value; } }
+    public bool isDispatched { get { return iState == STATE_DISPATCH; } }
+    public bool IsDispatching() { return iState == STATE_DISPATCH; }
+    public bool IsHold() { return isBind; }
+    public bool IsDeposit() { return custody == 1; }
+    public int adjutant_atk_type { get { stAdjutantData d; return DataManager.GetAdjutantData(strDefaultKey, out d) ? d.nAtkType : 0; } }
+
+    // The level-up part of the attack, defence and HP (GetAdjutantATT/DEF/HP without the base and the added stats)
+    public int m_nLevelATT { get { stAdjutantData d; return DataManager.GetAdjutantData(strDefaultKey, out d) ? (int)(((int)iLv - 1) * d.fAttLvUp) : 0; } }
+    public int m_nLevelDEF { get { stAdjutantData d; return DataManager.GetAdjutantData(strDefaultKey, out d) ? (int)(((int)iLv - 1) * d.fDefLvUp) : 0; } }
+    public int m_nLevelHP { get { stAdjutantData d; return DataManager.GetAdjutantData(strDefaultKey, out d) ? (int)(((int)iLv - 1) * d.fhpLvUp) : 0; } }
 
     // json
     public override string ToString()

@@ -39,6 +39,9 @@ public struct stFaceAlpha
 		DataManager.DebugLog( "UVRect_Y : " + m_UVRect_Y);
 		DataManager.DebugLog( "UVRect_Height : " + m_UVRect_Height);
 	}
+
+	public string ࢶ { get { return m_strFaceImage; } set { m_strFaceImage = value; } }
+	public string ࠄ { get { return m_strAlphaImage; } set { m_strAlphaImage = value; } }
 }
 
 public struct stShopData
@@ -157,6 +160,13 @@ public struct stShopData
 		DataManager.DebugLog( "nTabIndex : " + nTabIndex);
 		DataManager.DebugLog( "dPrice : " + dPrice);
 	}
+
+	// Other names the game reads these values under.
+	public int m_price { get { return nPrice; } set { nPrice = value; } }
+	public string productId { get { return strInAppID; } set { strInAppID = value; } }
+	public double price_krw { get { return dPrice; } set { dPrice = value; } }
+	public int limitation { get { return nMaxCount; } set { nMaxCount = value; } }
+	public string ࡰ { get { return strNameKey; } set { strNameKey = value; } }
 };
 
 public class stItem
@@ -1115,6 +1125,12 @@ public class stCharacter
 	public long iUId { get { return key; } set { key = value; } }
 	public long m_lCharac32ID { get { return key; } set { key = value; } }
 	public ObscuredInt exp { get { return nExp; } set { nExp = value; } }
+	public string nCharacterBasicID { get { return strKey; } set { strKey = value; } }
+	public string strCharKey { get { return strKey; } set { strKey = value; } }
+	public string Name { get { return strKey; } set { strKey = value; } }
+	public string localNum { get { return strKey; } set { strKey = value; } }
+	public string[] board { get { return Adjutant; } set { Adjutant = value; } }
+	public ObscuredInt initLevel { get { return nLevel; } set { nLevel = value; } }
 };
 
 public class stGameOption

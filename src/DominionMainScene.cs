@@ -1345,7 +1345,7 @@ public class DominionMainScene : UIController
 				if (DataManager.GetAdjutantData(slotAdjutants[i].strDefaultKey, out adjutantData))
 				{
 					slotAdjutants[i].strID = dominion.strAdjutantUID[i];
-					slotAdjutants[i].strDefaultKey = adjutantData.bky;
+					slotAdjutants[i].strDefaultKey = adjutantData.strKey;
 				}
 			}
 		}

@@ -93,7 +93,7 @@ public class DominionTerritoryScene : UIController
 	void Start()
 	{
 		string bgmFileName = string.Format( "BGM/{0}", DEFAULT_PLAY_BGM );
-		if( !MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != bgmFileName )	MainController.soundMgr.PlayBGMInResource( DEFAULT_PLAY_BGM );
+		if( !MainController.soundMgr.IsPlayingBGM() || MainController.soundMgr.GetBGMFileName() != bgmFileName )	MainController.soundMgr.PlayBGMInResource( DEFAULT_PLAY_BGM, true );
 	}
 
 	public void OnChangeCharacterStats( CharacterStatsObserver.stChangeStats info )

@@ -658,6 +658,14 @@ public partial class GamePlayScene : UIController
     /// <summary>The camera of the mount scene, made from sceneCameraPrefab.</summary>
     protected SceneCamera mountSceneCamera;
 
+    /// <summary>The message boxes of the tutorial and of the event popup flow.</summary>
+    protected NGUIMessageBox tutorialMessageBox;
+
+    protected NGUIMessageBox nMessageBox;
+
+    /// <summary>Where auto play is heading (a monster box or a path node).</summary>
+    protected Vector3 m_vTargetPos;
+
     /// <summary>The kind of mob generation this stage uses.</summary>
     protected GenerateMobEventType mobEventType;
 
@@ -694,7 +702,7 @@ public partial class GamePlayScene : UIController
     }
 
     // Other names the code reads the same values under.
-    public Human[] kHumanList { get { return listHumans; } }
+    public Enemy[] kHumanList { get { return enemies; } set { enemies = value; } }
     public Player myChar { get { return player; } set { player = value; } }
     public Player m_vPlayer { get { return player; } set { player = value; } }
     public Player m_hmPlayer { get { return player; } set { player = value; } }
@@ -805,6 +813,11 @@ public partial class GamePlayScene : UIController
     public Camera m_MainCamera { get { return mainCamera; } set { mainCamera = value; } }
     public NGUIWidget nguiWidget { get { return ui; } set { ui = value; } }
     public NGUIWidget SceneUI { get { return ui; } set { ui = value; } }
+    protected EAutoPlayType autoPlayState { get { return autoPlayType; } set { autoPlayType = value; } }
+    protected int m_nBattleType { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    protected NGUIMessageBox m_uiMessageBox { get { return resultMessageBox; } set { resultMessageBox = value; } }
+    public GameObject objDeathBlowCam { get { return deathBlowInstance; } set { deathBlowInstance = value; } }
+    public GameObject objDeathCam { get { return deathBlowInstance; } set { deathBlowInstance = value; } }
     public Terrain[] m_Terrains { get { return terrains; } set { terrains = value; } }
     public Terrain[] m_arrTerrains { get { return terrains; } set { terrains = value; } }
     public Mount[] mount { get { return mounts; } set { mounts = value; } }

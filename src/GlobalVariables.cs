@@ -46,6 +46,10 @@ public enum E_SCENE
     /// The trailing comma is legal C#, so a new member can go after this line without editing it.
     /// </summary>
     eSCENE_GUILDWARFIELD = 36,
+    eSCENE_MOON_TOWER = 37,
+    eSCENE_LOADING_IN_BATTLE = 38,
+    eSCENE_GUESTBOOK = 39,
+    eSCENE_MAKE_STAGE = 40,
 }
 
 public enum E_VIEWTYPE
@@ -95,6 +99,14 @@ public struct stAccountExp
     public int m_Level;
     public int m_Exp;
     public int m_TotalExp;
+    // Further columns of the account level table (DataManager).
+    public int m_TicketMax;
+    public int nMaxRubyExp;
+    public int nMaxCitizenCount;
+    public int nStartingRuby;
+
+    // Other names the game reads these values under.
+    public int m_exp { get { return m_Exp; } set { m_Exp = value; } }
 }
 
 public struct stAchievementBasic
@@ -126,6 +138,12 @@ public struct stAchievementBasic
     public int nMissionCountAddValue;
     public int nRewardStringDefine;
     public int nLevelCount;
+    // Goal added per mission level; no column sets it.
+    public int increaseCount;
+
+    // Other names the game reads these values under.
+    public int achievementIDX { get { return m_Id; } set { m_Id = value; } }
+    public int initialCount { get { return m_Goal; } set { m_Goal = value; } }
 }
 
 public struct stAchievementData
@@ -293,6 +311,16 @@ public struct stCorpsLandBuff
     public int m_Count;
     public int m_Type;
     public string m_Desc;
+    // Further columns of the corps land buff table (DataManager).
+    public int Waitcount;
+    public int GatheringMultipleValue;
+    public int TrainingMultipleValue;
+    public int ConcubineMultipleValue;
+    public string level;
+
+    // Other names the game reads these values under.
+    public int ID { get { return m_Id; } set { m_Id = value; } }
+    public string Name { get { return m_Name; } set { m_Name = value; } }
 }
 
 public struct stCorpsWarWinReward
@@ -307,6 +335,18 @@ public struct stCorpsWarWinReward
     public string m_Reward2Type;
     public int m_Reward2Id;
     public int m_Reward2Count;
+    // Columns of the corps war win reward table (DataManager), then members read with no column found.
+    public int Rank;
+    public string RewardInfoString;
+    public int Level;
+    public int RewardQuantity;
+    public string Description;
+    public int Diamond;
+    public int Supply;
+    public string RewardType;
+    public int Chip;
+    public int Gold;
+    public int nComboReward_;
 }
 
 public struct stCouponEventData
@@ -339,6 +379,17 @@ public struct stCutscene
     public string m_SceneName;
     public string m_Trigger;
     public string m_Desc;
+    // Columns of the cutscene table (DataManager), then the music the cutscene plays.
+    public int Mode;
+    public int Filter1;
+    public int Filter2;
+    public string Character;
+    public string bgm;
+    public string Naration;
+
+    // Other names the game reads these values under.
+    public string cutscene { get { return m_SceneName; } set { m_SceneName = value; } }
+    public string Cutscene { get { return m_SceneName; } set { m_SceneName = value; } }
 }
 
 /// <summary>
@@ -370,6 +421,11 @@ public struct stDialogItem
     public string STRARGUMENT;
     public int DialogPos;
     public int FaceNum;
+
+    // Other names the game reads these values under.
+    public string DialogArguments { get { return STRARGUMENT; } set { STRARGUMENT = value; } }
+    public string STRTEXTID { get { return m_Text; } set { m_Text = value; } }
+    public string DialogText { get { return m_Text; } set { m_Text = value; } }
 }
 
 /// <summary>
@@ -476,6 +532,11 @@ public struct stRankingReward
     public int item_2_count;
     public string main_title;
 
+
+    // Other names the game reads these values under.
+    public string car { get { return main_title; } set { main_title = value; } }
+    public int _rank_1st { get { return item_1_count; } set { item_1_count = value; } }
+    public int _rank_2nd { get { return item_2_count; } set { item_2_count = value; } }
 }
 
 /// <summary>
@@ -505,6 +566,12 @@ public struct stRealGameServer
 {
     public string m_ServerIP;
     public int m_Port;
+
+    // Other names the game reads these values under.
+    public string serverIP { get { return m_ServerIP; } set { m_ServerIP = value; } }
+    public string strServerIP { get { return m_ServerIP; } set { m_ServerIP = value; } }
+    public int serverPort { get { return m_Port; } set { m_Port = value; } }
+    public int nPort { get { return m_Port; } set { m_Port = value; } }
 }
 
 public struct stReview
@@ -595,6 +662,12 @@ public struct stKillMob
 {
     public string m_MobName;
     public int m_Count;
+
+    // Other names the game reads these values under.
+    public string strMobName { get { return m_MobName; } set { m_MobName = value; } }
+    public string brc { get { return m_MobName; } set { m_MobName = value; } }
+    public int nKillCount { get { return m_Count; } set { m_Count = value; } }
+    public int brd { get { return m_Count; } set { m_Count = value; } }
 }
 
 public struct stMount
@@ -865,6 +938,9 @@ public struct stDominionForge
     public int m_Level;
 
     public stDominionItemBS[] m_Item;
+    // Columns of the forge table (DataManager).
+    public int[] addOption;
+    public int openBox;
 };
 
 public struct stDominionItemBS
@@ -932,6 +1008,15 @@ public struct stDonkeyReward
     public int m_Exp;
     public int[] m_ItemId;
     public int[] m_ItemCount;
+    // Columns of the donkey reward table (DataManager).
+    public int[] MinRubyUnit;
+    public string Type;
+    public int[] minScoreFactor;
+    public int MinRubyValue;
+    public int MaxRubyValue;
+    public int RubyValueUnit;
+    public int MinGame;
+    public int MinScore;
 }
 
 public struct stEndPopup
@@ -941,6 +1026,14 @@ public struct stEndPopup
     public string m_Text;
     public System.DateTime m_StartTime;
     public System.DateTime m_EndTime;
+    // Type and start time text columns of the end popup table (DataManager).
+    public string Type;
+    public string StartTime;
+
+    // Other names the game reads these values under.
+    public int Index { get { return m_Id; } set { m_Id = value; } }
+    public System.DateTime startTime { get { return m_StartTime; } set { m_StartTime = value; } }
+    public System.DateTime EndTime { get { return m_EndTime; } set { m_EndTime = value; } }
 }
 
 public struct stEpisode
@@ -1122,6 +1215,9 @@ public struct stGuildAttend
     public int m_RewardCount;
     public string m_Desc;
     public int Rate;
+    // Read by the guild attend list; no column or key sets these.
+    public int askRank;
+    public int itmNo;
 
     // Other names the attend tables and reply use for these values.
     public int index { get { return m_Day; } set { m_Day = value; } }
@@ -1181,6 +1277,7 @@ public struct stGuildFlag
     public string imgPath { get { return m_ImageName; } set { m_ImageName = value; } }
     public string sImageResourceName { get { return m_ImageName; } set { m_ImageName = value; } }
     public string nBgFlag { get { return m_ImageName; } set { m_ImageName = value; } }
+    public string icon { get { return m_ImageName; } set { m_ImageName = value; } }
 }
 
 public struct stKakaoRewardData
@@ -1241,6 +1338,15 @@ public struct stPackageManage
     public string m_Name;
     public string m_ProductId;
     public bool m_IsBuy;
+    // Columns of the package manage table (DataManager), then members read with no column found.
+    public string sFrom;
+    public string BundleType;
+    public bool HasPopup;
+    public string Message;
+    public bool _bState;
+    public int _acPackageUI;
+    public bool bUse;
+    public string eventType;
 
     public enum E_PACKAGE_CATEGORY
     {
@@ -1257,6 +1363,9 @@ public struct stPackageManage
         PAY = 3,
         MAX = 4,
     }
+
+    // Other names the game reads these values under.
+    public int Index { get { return m_Id; } set { m_Id = value; } }
 }
 
 /// <summary>
@@ -1302,6 +1411,8 @@ public class stPromotionData
     public int reward_ruby;
     public int nNeedCount;
     public int requirementLand;
+
+    public int ushGrade { get { return m_Level; } set { m_Level = value; } }
 }
 
 public struct stSquadMemberList
@@ -1419,6 +1530,10 @@ public struct stTroopsItemData
     public int m_MaxCount;
     public string m_Effect;
     public string m_Desc;
+
+    // Other names the game reads these values under.
+    public int ItemCode { get { return m_Id; } set { m_Id = value; } }
+    public string m_szItemName { get { return m_Name; } set { m_Name = value; } }
 }
 
 /// <summary>
@@ -1429,6 +1544,14 @@ public struct stTroopsPotion
     public int m_Id;
     public string m_Name;
     public stTroopsItemData m_Data;
+    // Set by the troops inventory code.
+    public int m_iPotionCount;
+    public string m_strMongoPotionID;
+
+    // Other names the game reads these values under.
+    public int nCount { get { return m_iPotionCount; } set { m_iPotionCount = value; } }
+    public stTroopsItemData troopsPotionData { get { return m_Data; } set { m_Data = value; } }
+    public stTroopsItemData m_ItemData { get { return m_Data; } set { m_Data = value; } }
 }
 
 public struct stTroopsWeapon
@@ -1458,6 +1581,12 @@ public struct stTutorialDialog
     public int m_Step;
     public int m_Order;
     public string m_Text;
+
+    // Names the tutorial dialog table (DataManager) uses for these columns.
+    public int idx { get { return m_Id; } set { m_Id = value; } }
+    public int TutorialID { get { return m_Step; } set { m_Step = value; } }
+    public int order { get { return m_Order; } set { m_Order = value; } }
+    public string Key { get { return m_Text; } set { m_Text = value; } }
 }
 
 public struct stTutorialReward

@@ -236,7 +236,7 @@ public class GuildDominionScene3D : UIController
 
             if (popupTroopsHeroSelect != null)
             {
-                popupTroopsHeroSelect.OnClickBackButton();
+                popupTroopsHeroSelect.OnClickBackButton(null);
                 return;
             }
 

@@ -10,6 +10,13 @@ public struct GuildWarTimeData
     public string pre_params;
     public System.DateTime week_start_time;
     public System.DateTime week_end_time;
+
+    // Other names the game reads these values under.
+    public string strTimeName { get { return pre_params; } set { pre_params = value; } }
+    public System.DateTime nStartTime { get { return week_start_time; } set { week_start_time = value; } }
+    public System.DateTime cfk { get { return week_start_time; } set { week_start_time = value; } }
+    public System.DateTime nEndTime { get { return week_end_time; } set { week_end_time = value; } }
+    public System.DateTime cfl { get { return week_end_time; } set { week_end_time = value; } }
 }
 /// <summary>
 /// Every field is a plain value, so a default instance holds zeros and DateTime.MinValue rather
@@ -100,6 +107,19 @@ public struct GuildWarFieldUnitData
     public string guild_end;        //── 상대편 종료시각
     public int sub_am;    //── 상대편 출전인원
     public int toleranceLevel; //── 국력차이
+    // Set from the guild war unit reply (pid, Nick, sumHP, sumHP_MAX) and the battle power sum.
+    public string _sPid;
+    public string _sNickname;
+    public int battlePower;
+    public int _curHp;
+    public int _maxHp;
+
+    // Other names the game reads these values under.
+    public string UID { get { return _sPid; } set { _sPid = value; } }
+    public string NickName { get { return _sNickname; } set { _sNickname = value; } }
+    public int HP { get { return _curHp; } set { _curHp = value; } }
+    public int HPMax { get { return _maxHp; } set { _maxHp = value; } }
+    public int BattlePoint { get { return battlePower; } set { battlePower = value; } }
 }
 
 /// <summary>
@@ -264,6 +284,11 @@ public struct stGuildWarDailyRewardList
 {
     public string name;
     public int count;
+    // Columns of the daily reward table (DataManager), then members the reward list reads.
+    public string szJobName;
+    public int ushValue;
+    public int _itemIdx;
+    public int idx;
 }
 
 public struct stGuildWarProgressData
@@ -272,4 +297,10 @@ public struct stGuildWarProgressData
     public string my_guild_thumb;
     public bool is_win;
     public int state;
+    // Set by the guild war progress list.
+    public int nIndex;
+    public string sGuildName;
+    public string sNicname;
+
+    public bool bVictory { get { return is_win; } set { is_win = value; } }
 }

@@ -3511,7 +3511,7 @@ public class Human : Attacker
 				
 				// Random.Range(1, 3) on ints picks 1 or 2.
 				int randomSound = UnityEngine.Random.Range( 1, 3 );
-				string strAnimSound = string.Format( "{0}/{1}_{2}_Death_{3}", strCharKey, strCharKey, DataManager.cgi, randomSound );
+				string strAnimSound = string.Format( "{0}/{1}_{2}_Death_{3}", strCharKey, strCharKey, DataManager.szSelectedLanguage, randomSound );
 
 				DataManager.DebugLog( "Die Sound : " + strAnimSound );
 				MainController.soundMgr.PlaySoundInResource( strAnimSound, 1.0f );

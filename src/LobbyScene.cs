@@ -426,8 +426,8 @@ public class LobbyScene : UIController
     
 		MainController.dataMgr.RefreshUserMoney();
 
-		if (CharacterStatsObserver.g_pkInstance != null)
-			CharacterStatsObserver.g_pkInstance.EnableCheckChracterState(true);
+		if (CharacterStatsObserver.iow != null)
+			CharacterStatsObserver.iow.EnableCheckChracterState(true);
 	}
 	public override void SetInfo(int a)
 	{
@@ -1712,7 +1712,7 @@ public class LobbyScene : UIController
 		int att = DataManager.CheckSelectedChar.GetATT();
 		int def = DataManager.CheckSelectedChar.GetDEF();
 		
-		stAdjutant mainAdjutant = null;
+		stAdjutant mainAdjutant = default(stAdjutant);
 		if(string.IsNullOrEmpty( DataManager.CheckSelectedChar.Adjutant[0] ) == false && DataManager.CheckSelectedChar.Adjutant[0] != "null"
 		&& DataManager.GetAdjutant(DataManager.CheckSelectedChar.Adjutant[0], out mainAdjutant) == true) {
 			maxHP += mainAdjutant.GetAddCharMaxHP();

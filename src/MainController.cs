@@ -693,7 +693,7 @@ public class MainController : MonoBehaviour
 		}
 		if (GamePlayScene.eGameMode == 1)
 		{
-			base.StartCoroutine(this.LoadingScene(nStageID, DataManager.dicRaidData[DataManager.nMobWaveRaidIdx].strBgBundlePath));
+			base.StartCoroutine(this.LoadingScene(nStageID, DataManager.dicMobRaid[DataManager.nMobWaveRaidIdx].strBgBundlePath));
 			return;
 		}
 		if (GamePlayScene.eGameMode == 2)
@@ -704,17 +704,17 @@ public class MainController : MonoBehaviour
 		if (GamePlayScene.eGameMode == 4)
 		{
 			MainController.dataMgr.LoadSceneStageBundle(0);
-			base.StartCoroutine(this.LoadingScene(nStageID, DataManager.dicRaidData[DataManager.nRaidIDx].strBgBundlePath));
+			base.StartCoroutine(this.LoadingScene(nStageID, DataManager.dicMobRaid[DataManager.nRaidIDx].strBgBundlePath));
 			return;
 		}
 		if (GamePlayScene.eGameMode == 8)
 		{
-			base.StartCoroutine(this.LoadingScene(nStageID, DataManager.dicRaidData[DataManager.nEctypeIdx].strBgBundlePath));
+			base.StartCoroutine(this.LoadingScene(nStageID, DataManager.dicMobRaid[DataManager.nEctypeIdx].strBgBundlePath));
 			return;
 		}
 		if (GamePlayScene.eGameMode == 7)
 		{
-			base.StartCoroutine(this.LoadingScene(nStageID, DataManager.dicRaidData[DataManager.nRaidIDx].strBgBundlePath));
+			base.StartCoroutine(this.LoadingScene(nStageID, DataManager.dicMobRaid[DataManager.nRaidIDx].strBgBundlePath));
 			return;
 		}
 		if (GamePlayScene.eGameMode == 9)
@@ -724,7 +724,7 @@ public class MainController : MonoBehaviour
 		}
 		if (GamePlayScene.eGameMode == 10)
 		{
-			base.StartCoroutine(this.LoadingScene(nStageID, DataManager.dicRaidData[DataManager.nEvtDungeonRaidIdx].strBgBundlePath));
+			base.StartCoroutine(this.LoadingScene(nStageID, DataManager.dicMobRaid[DataManager.nEvtDungeonRaidIdx].strBgBundlePath));
 			return;
 		}
 		if (GamePlayScene.eGameMode == 11)
@@ -773,7 +773,7 @@ public class MainController : MonoBehaviour
 	}
 	public void LoadPVPStage()
 	{
-		base.StartCoroutine(this.LoadingScene2(DataManager.dicRaidData[DataManager.nRaidIDx].strBgBundlePath));
+		base.StartCoroutine(this.LoadingScene2(DataManager.dicMobRaid[DataManager.nRaidIDx].strBgBundlePath));
 	}
 	private IEnumerator LoadingScene2(string strSceneStagePath)
 	{
@@ -1178,13 +1178,13 @@ public class MainController : MonoBehaviour
 				"\", \"dialog\": \"",
 				text2,
 				"\", \"team\": \"B\", \"x\": ",
-				DataManager.dicRaidData[DataManager.nRaidIDx].fGoalX,
+				DataManager.dicMobRaid[DataManager.nRaidIDx].fGoalX,
 				", \"z\": ",
-				DataManager.dicRaidData[DataManager.nRaidIDx].fGoalZ,
+				DataManager.dicMobRaid[DataManager.nRaidIDx].fGoalZ,
 				", \"mX\": ",
-				DataManager.dicRaidData[DataManager.nRaidIDx].fMoveRangeX,
+				DataManager.dicMobRaid[DataManager.nRaidIDx].fMoveRangeX,
 				", \"mZ\": ",
-				DataManager.dicRaidData[DataManager.nRaidIDx].fMoveRangeZ,
+				DataManager.dicMobRaid[DataManager.nRaidIDx].fMoveRangeZ,
 				" }"
 			});
 			PVPRealTime.m_jsonReadyDefenser = JSONNode.Parse(text3);

@@ -463,7 +463,7 @@ public class MobRaid
 	{
 		stMobData mob = new stMobData();
 
-		string strMobName =DataManager.g_RaidDetailData.szBossMobName;
+		string strMobName =DataManager.stMobRaidInfo.szBossMobName;
 
 
 		DataManager.GetMobData(strMobName, out mob);
@@ -500,7 +500,7 @@ public class MobRaid
 	{
 		stMobData mob = new stMobData();
 
-		string strMobName = DataManager.g_RaidDetailData.szBossMobName;
+		string strMobName = DataManager.stMobRaidInfo.szBossMobName;
 
 		DataManager.GetMobData(strMobName, out mob);
 
@@ -533,7 +533,7 @@ public class MobRaid
 	//	인트로 끝나고 카메라 연출
 	public void SetCamera()
 	{
-		m_MainScene.m_CameraController.transform.position = new Vector3(DataManager.g_RaidDetailData.xPos + INTRO_FXADD, DataManager.g_RaidDetailData.yPos + INTRO_FYADD , DataManager.g_RaidDetailData.zPos - INTRO_FXADD);
+		m_MainScene.m_CameraController.transform.position = new Vector3(DataManager.stMobRaidInfo.xPos + INTRO_FXADD, DataManager.stMobRaidInfo.yPos + INTRO_FYADD , DataManager.stMobRaidInfo.zPos - INTRO_FXADD);
 		m_MainScene.m_CameraController.fXAdd	= INTRO_FXADD;
 		m_MainScene.m_CameraController.fYAdd	= INTRO_FYADD;
 		m_MainScene.m_CameraController.fZAdd	= -INTRO_FXADD;

@@ -95,7 +95,7 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 			if(DataManager.GetAdjutantItem(item.id, out adjutantItem) == false)
 			        continue;
 
-			stItemList itemList = null;
+			stItemList itemList = default(stItemList);
 			if(DataManager.GetItemList(adjutantData.classID, out itemList) == false)
 			        continue;
 

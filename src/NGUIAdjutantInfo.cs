@@ -24,7 +24,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 
 	protected NGUIAdjutantCard _curCard;
 
-	protected stAdjutant _curAdjutant = null;
+	protected stAdjutant _curAdjutant = default(stAdjutant);
 	protected stAdjutantData _curAdjutantData = null;
 
 	protected bool _isRefresh = false;

@@ -8,6 +8,9 @@ public class NGUIAdjutantItemReinforceResult : NGUIInvenAdjutantItemReinforce {
 
     public UILabel resultLabel;
 
+    protected stAdjutantItem _adjutantItemInfo { get { return _curAdjutantItem; } }
+    protected stAdjutantEquipItem m_AdjutantEquipItemInfo { get { return _curItem; } }
+
     public override void SetReinforceInfo(stAdjutantEquipItem _stAdjutantItem)
     {
         base.SetReinforceInfo(_stAdjutantItem);

@@ -156,7 +156,7 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 			m_ltOwnDie.Clear ();
 			m_ltOwnDie.Add (strOwnSoundName + "Die");
 
-			strOwnSoundName = strOwnSoundName + DataManager.LanguageCode.ToString() + "_";
+			strOwnSoundName = strOwnSoundName + DataManager.szSelectedLanguage.ToString() + "_";
 			m_ltOwnLose.Clear ();
 			m_ltOwnLose.Add (strOwnSoundName + "Death_1");
 			m_ltOwnLose.Add (strOwnSoundName + "Death_2");
@@ -184,7 +184,7 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 			m_ltEnemyDie.Clear();
 			m_ltEnemyDie.Add(strEnemySoundName + "Die");
 
-			strEnemySoundName = strEnemySoundName + DataManager.LanguageCode.ToString() + "_";
+			strEnemySoundName = strEnemySoundName + DataManager.szSelectedLanguage.ToString() + "_";
 			m_ltEnemyLose.Clear();
 			m_ltEnemyLose.Add(strEnemySoundName + "Death_1");
 			m_ltEnemyLose.Add(strEnemySoundName + "Death_2");

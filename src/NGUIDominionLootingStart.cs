@@ -50,7 +50,7 @@ public class NGUIDominionLootingStart : MonoBehaviour
 		// falls back to the last troop in the current dominion.
 		if (DataManager._DominionDefAdjutant != null && DataManager._DominionDefAdjutant.Length > 0 && DataManager.GetAdjutantData(DataManager._DominionDefAdjutant[DataManager._DominionDefAdjutant.Length - 1].strDefaultKey, out stAdjutantData))
 		{
-			externalFaceID = stAdjutantData.szDesc;
+			externalFaceID = stAdjutantData.illustration;
 		}
 		stDominionData stDominionData;
 		stMobData stMobData;

@@ -134,7 +134,7 @@ public class NGUIDominionMainButton : MonoBehaviour
                     this.timeLabel.text = string.Format("{0:00}:{1:00}:{2:00}", (object)Mathf.Abs(timeSpan.Hours), (object)Mathf.Abs(timeSpan.Minutes), (object)Mathf.Abs(timeSpan.Seconds));
                     // Once overdue, asks the parent to check the farm until the scene flag is set,
                     // so the message is sent every frame until then.
-                    if (timeSpan.TotalSeconds < 0.0 && !DominionMainScene._bcut)
+                    if (timeSpan.TotalSeconds < 0.0 && !DominionMainScene.isCheckingFarm)
                         this.SendMessageUpwards("OnProcessFarmCheckTime");
                 }
             }
@@ -148,7 +148,7 @@ public class NGUIDominionMainButton : MonoBehaviour
                 {
                     System.TimeSpan timeSpan = this._dominion.CommerceCheckTime.ToLocalTime().AddSeconds(30.0).Subtract(DataManager.dtNow);
                     this.timeLabel.text = string.Format("{0:00}:{1:00}:{2:00}", (object)Mathf.Abs(timeSpan.Hours), (object)Mathf.Abs(timeSpan.Minutes), (object)Mathf.Abs(timeSpan.Seconds));
-                    if (timeSpan.TotalSeconds < 0.0 && !DominionMainScene._bcuu)
+                    if (timeSpan.TotalSeconds < 0.0 && !DominionMainScene.isCheckingCommerce)
                         this.SendMessageUpwards("OnProcessCommerceCheckTime");
                 }
             }
@@ -165,7 +165,7 @@ public class NGUIDominionMainButton : MonoBehaviour
                 {
                     System.TimeSpan timeSpan = this._dominion.ForgeCompleteTime.ToLocalTime().AddSeconds(30.0).Subtract(DataManager.dtNow);
                     this.timeLabel.text = string.Format("{0:00}:{1:00}:{2:00}", (object)Mathf.Abs(timeSpan.Hours), (object)Mathf.Abs(timeSpan.Minutes), (object)Mathf.Abs(timeSpan.Seconds));
-                    if (timeSpan.TotalSeconds < 0.0 && !DominionMainScene._bDominionForge)
+                    if (timeSpan.TotalSeconds < 0.0 && !DominionMainScene.isCheckingForge)
                         this.SendMessageUpwards("OnProcessForgeCheckTime");
                 }
             }

@@ -10,7 +10,7 @@ public class NGUIGameResultDropItemData
 	public int									itemAmount = 0;
 	public stAdjutantEquipItem					adjutantEquipItem = null;
 	public stTroopsItemData						troopsItemData;
-	public stAdjutant							adjutant = null;
+	public stAdjutant							adjutant = default(stAdjutant);
 	public stShopData							shopData = null;
 
 	public int									crystal = 0;

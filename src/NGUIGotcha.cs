@@ -49,7 +49,7 @@ public class NGUIGotcha : MonoBehaviour
 
     protected float                randomDistance_;
     protected stItem                resultItemData = null;
-    protected stAdjutant            resultAdjutantData = null;
+    protected stAdjutant            resultAdjutantData = default(stAdjutant);
     protected stAdjutantEquipItem   resultAdjutantItemData = null;
     protected GameObject            equipItemObj = null;
     protected stShopData            shopData = null;
@@ -621,7 +621,7 @@ public class NGUIGotcha : MonoBehaviour
                 }
             }
         }
-        else if (resultAdjutantData != null && !string.IsNullOrEmpty(resultAdjutantData.strDefaultKey))
+        else if (resultAdjutantData.strDefaultKey != null && !string.IsNullOrEmpty(resultAdjutantData.strDefaultKey))
         {
             // Stop before isReplaceResult is set, so closing without a result does not trigger a
             // collection refresh.

@@ -858,7 +858,7 @@ public class NGUIGuardianBattle : UIController
 	{
 		GameObject GUI = NGUITools.AddChild(gameObject, _goPrefab);
 		childScene = GUI.GetComponent<UIController>();
-		childScene.parentScene = this;
+		childScene.parentController = this;
 		NGUITools.SetActive(m_pUIRootPanel.gameObject, false);
 	}
 

@@ -466,7 +466,7 @@ public class NGUIGuardianBattleFriends : UIController {
         // The overlay becomes a child of this screen and gets this as its ics, so its own back
         // action calls ReturnPrevScene here.
         activeController = NGUITools.AddChild(this.gameObject, obj).GetComponent<UIController>();
-        activeController.ics = this;
+        activeController.parentController = this;
 
         if (obj == guardianBattle_ObjectStarter)
         {

@@ -5,6 +5,18 @@ public partial class NGUIGuardianPlaceItem : BaseListItem
 {
 	protected bool _SelectButtonEnable;
 
+	// Whether the row can be picked: kept, and the select button switched with it.
+	public bool SelectButtonEnable
+	{
+		get { return _SelectButtonEnable; }
+		set
+		{
+			_SelectButtonEnable = value;
+			if (SelectButton != null)
+				SelectButton.isEnabled = value;
+		}
+	}
+
 	protected NGUIGuardianPlaceItemData _Data;
 
 	public GuardianInfo m_kGuardian;

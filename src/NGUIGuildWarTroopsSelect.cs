@@ -223,7 +223,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 			NGUIGuildWarListCardItemData itemData = new NGUIGuildWarListCardItemData();
 
 			var Adjutantdata = data.units[i];
-            stAdjutant targetData = null;
+            stAdjutant targetData = default(stAdjutant);
             if (DataManager.GetAdjutant(Adjutantdata.uid, out targetData)) 
             {
                 itemData.adjutant = targetData;
@@ -344,7 +344,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
                         NGUIGuildWarListCardItemData itemData = new NGUIGuildWarListCardItemData();
 
-                        stAdjutant targetData = null;
+                        stAdjutant targetData = default(stAdjutant);
                         // The row is already checked when this lookup fails, so an early return
                         // leaves it checked with no card added.
                         if (DataManager.GetAdjutant(adjutant.strID, out targetData) == false) return;
@@ -627,7 +627,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
         {
             NGUIGuildWarListCardItemData itemData = new NGUIGuildWarListCardItemData();
 
-            stAdjutant targetData = null;
+            stAdjutant targetData = default(stAdjutant);
             if (DataManager.GetAdjutant(totalList[i].strID, out targetData) == false) return;
 
             itemData.adjutant = targetData;

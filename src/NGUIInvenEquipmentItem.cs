@@ -127,7 +127,7 @@ public class NGUIInvenEquipmentItem : BaseListItem
 
         // A blank stItemList stands in when nothing is worn or the worn item has no table entry,
         // so the differences equal this item's own stats.
-        stItemList originItem = null;
+        stItemList originItem = default(stItemList);
         if( origin == null )
             originItem = new stItemList();
         else {

@@ -54,12 +54,12 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	protected UIButton[] arrayPriceItemType = null;
 
 	protected stItem itemCurr = null;
-	protected stItemList itemCurrList = null;
+	protected stItemList itemCurrList = default(stItemList);
 
 	protected UIToggle tabPrevCurrent = null;
 
 	protected stItem itemPrev = null;
-	protected stItemList itemPrevList = null;
+	protected stItemList itemPrevList = default(stItemList);
 
 	protected int prevEquipId = 0;
 	protected int oldEquipPos = 0;

@@ -23,7 +23,7 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 							RNGLabel;
 	
 	protected stItem		selItem = null;
-	protected stItemList	itemList = null;
+	protected stItemList	itemList = default(stItemList);
 	protected NGUIInvenEquipmentItem equipItem;
 	protected float			sumReinforceExp = 0.0f;
 	protected int			oldReinforceCount = 0;

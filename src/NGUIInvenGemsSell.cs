@@ -26,7 +26,7 @@ public class NGUIInvenGemsSell : MonoBehaviour
 	
 	
 	private stItem			selItem = null;
-	private stItemList		itemList = null;	
+	private stItemList		itemList = default(stItemList);	
 	
 	private	int gemsCount = 0;
 	

@@ -17,8 +17,8 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
 	public	UITexture		lockTexture;
 	public	OnClickGemsSlot onClickGemsSlot;
 	
-	protected	stItemList			targetItemList = null;
-	protected	stItemList			gemsItemList = null;	
+	protected	stItemList			targetItemList = default(stItemList);
+	protected	stItemList			gemsItemList = default(stItemList);	
 	
 	public		stItem				myGemsItem = null;		
 	public		int					myGemsItemNo = 0;

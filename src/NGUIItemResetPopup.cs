@@ -37,7 +37,7 @@ public class NGUIItemResetPopup : MonoBehaviour
 	/// </summary>
 	protected int _resetEffectPos = -1;	
 
-	protected stItemList _vol = null;
+	protected stItemList _vol = default(stItemList);
 
 	/// <summary>
 	/// Currency of the reset in flight, compared with E_OPTION_RESET_TYPE values; cleared to -1

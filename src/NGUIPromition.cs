@@ -175,7 +175,7 @@ public class NGUIPromition : MonoBehaviour
 		materialGemNum = 0;
 		for(int socket = 0 ; socket < item.arrGemID.Length ; socket++)
 		{
-			stItemList tempItemList = null;
+			stItemList tempItemList = default(stItemList);
 			if(DataManager.GetItemList(item.arrGemID[socket], out tempItemList) == false)
 				continue;
 			materialGemNum++;

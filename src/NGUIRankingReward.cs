@@ -33,7 +33,7 @@ public class NGUIRankingReward : TKPopup
     }
     void RankingGeneralBattleReward()
     {
-        foreach(stRankingReward data in DataManager.ࡶ.Values)
+        foreach(stRankingReward data in DataManager.m_GeneralBattleReward.Values)
         {
             stRankingReward reward = data;
             GameObject obj = NGUITools.AddChild(grid.gameObject, gra);
@@ -68,7 +68,7 @@ public class NGUIRankingReward : TKPopup
 
     void RankingGuild()
     {
-        foreach (stRankingReward data in DataManager.ࡀ.Values)
+        foreach (stRankingReward data in DataManager.m_GuildRanking.Values)
         {
             stRankingReward reward = data;
             GameObject obj = NGUITools.AddChild(grid.gameObject, gra);

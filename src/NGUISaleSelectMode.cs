@@ -19,9 +19,9 @@ public class NGUISaleSelectMode : MonoBehaviour {
 	{
 		// An event package is listed only if it is in use, has at least one item count above zero,
 		// and is inside its sale window.
-		for ( int i=0;i<DataManager.eventPopup.Count;i++ )
+		for ( int i=0;i<DataManager.stEventPopupTable.Count;i++ )
 		{
-			stEventPopup data = DataManager.eventPopup[i];
+			stEventPopup data = DataManager.stEventPopupTable[i];
 
 			if (data.Is_Use == false)
                 continue;

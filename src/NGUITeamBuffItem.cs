@@ -55,7 +55,7 @@ public class NGUITeamBuffItem : BaseListItem
                 {
                     stAdjutant st = new stAdjutant();
                     stAdjutantData data = buff[ 0 ];
-                    st.strDefaultKey = data.kind;
+                    st.strDefaultKey = data.strKey;
                     // The display copy is marked locked and open so the slot renders it as an
                     // owned character.
                     st.isLock = st.isOpen = true;

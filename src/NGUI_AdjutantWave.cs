@@ -296,7 +296,7 @@ public class NGUI_AdjutantWave : UIController
         // The overlapping scene hides this screen's root but keeps this object alive, and
         // ReturnPrevScene on this controller shows it again.
         overlap_scene = NGUITools.AddChild(gameObject, _loaded).GetComponent<UIController>();
-        overlap_scene.scene_parent = this;
+        overlap_scene.parentController = this;
         NGUITools.SetActive(widget.uiRoot.gameObject, false);
     }
 

@@ -528,9 +528,9 @@ public class NGUI_HeroBattle : UIController
     protected void RunOverlapScene(GameObject obj, int nValue)
     {
 		// The intro's UI root is set up before the overlay is added.
-		CharacterStatsObserver.m_intro.SetUIRootObject();
+		CharacterStatsObserver.iow.SetUIRootObject();
         m_Overlap = NGUITools.AddChild(gameObject, obj).GetComponent<UIController>();
-        m_Overlap.ics = this;
+        m_Overlap.parentController = this;
         m_Overlap.SetInfo(nValue);
     }
 

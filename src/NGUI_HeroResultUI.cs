@@ -301,7 +301,7 @@ public class NGUI_HeroResultUI : MonoBehaviour
 				DataManager.GetBasicCharacter(DataManager.m_selectedChar.strKey, out DataManager.m_selectedBasicChar);
 
 				
-				MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_GAME, nSelectedMapIndex);
+				MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_GAME_PLAY, nSelectedMapIndex);
 				
 				
 			}

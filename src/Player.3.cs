@@ -109,7 +109,7 @@ public partial class Player : Human
 					// "Skill2" voice. Random.Range(1, 3) picks voice 1 or 2.
 					int skillNo = nAttack - ࠕ + 1;
 					int voiceNo = UnityEngine.Random.Range(1, 3);
-					string sound = string.Format("{0}/{1}_{2}_Skill{3}_{4}", strCharKey, strCharKey, DataManager.cgi, skillNo, voiceNo);
+					string sound = string.Format("{0}/{1}_{2}_Skill{3}_{4}", strCharKey, strCharKey, DataManager.szSelectedLanguage, skillNo, voiceNo);
 					DataManager.DebugLog("Skill Attack Sound : " + sound);
 					MainController.soundMgr.PlaySoundInResource(sound, 1f);
 					// If no instant-move target is found, the hkn targets are cleared and a plain
@@ -480,7 +480,7 @@ public partial class Player : Human
 	public float PlayAppearVoice()
 	{
 		int voiceNo = UnityEngine.Random.Range(1, 3);
-		string sound = string.Format("{0}/{1}_{2}_Appear_{3}", strCharKey, strCharKey, DataManager.cgi, voiceNo);
+		string sound = string.Format("{0}/{1}_{2}_Appear_{3}", strCharKey, strCharKey, DataManager.szSelectedLanguage, voiceNo);
 		DataManager.DebugLog("Skill Sound : " + sound);
 		return MainController.soundMgr.PlaySoundInResourceGetLength(sound, 1f);
 	}
@@ -488,7 +488,7 @@ public partial class Player : Human
 	public void PlayVictoryVoice()
 	{
 		int voiceNo = UnityEngine.Random.Range(1, 3);
-		string sound = string.Format("{0}/{1}_{2}_Victory_{3}", strCharKey, strCharKey, DataManager.cgi, voiceNo);
+		string sound = string.Format("{0}/{1}_{2}_Victory_{3}", strCharKey, strCharKey, DataManager.szSelectedLanguage, voiceNo);
 		DataManager.DebugLog("Skill Sound : " + sound);
 		MainController.soundMgr.PlaySoundInResource(sound, 1f);
 	}
@@ -798,7 +798,7 @@ public partial class Player : Human
 				}
 			}
 			int voiceNo = UnityEngine.Random.Range(1, 3);
-			string sound = string.Format("{0}/{1}_{2}_Death_{3}", strCharKey, strCharKey, DataManager.cgi, voiceNo);
+			string sound = string.Format("{0}/{1}_{2}_Death_{3}", strCharKey, strCharKey, DataManager.szSelectedLanguage, voiceNo);
 			DataManager.DebugLog("Die Sound : " + sound);
 			MainController.soundMgr.PlaySoundInResource(sound, 1f);
 		}

@@ -309,7 +309,7 @@ public partial class Player : Human
 			// 1 or 2.
 			int	nSound = UnityEngine.Random.Range(1, 3);
 
-			string	myvoice = string.Format("{0}/{1}_{2}_Death_{3}", strCharKey, strCharKey, DataManager.CONST_CHAR_SOUND_PATH, nSound);
+			string	myvoice = string.Format("{0}/{1}_{2}_Death_{3}", strCharKey, strCharKey, DataManager.szSelectedLanguage, nSound);
 
 			DataManager.DebugLog("Die Sound : "+ myvoice);
 

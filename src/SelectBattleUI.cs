@@ -192,7 +192,7 @@ public class SelectBattleUI : UIController
 		}
 		else
 		{
-			if ( null != m_CallController && m_CallController.eScene == E_SCENE.eSCENE_LOBBY ) 
+			if ( null != m_CallController && m_CallController.GetSceneType() == E_SCENE.eSCENE_LOBBY ) 
 			{
 				LobbyScene lobbyScene = (LobbyScene)m_CallController;
 				// The lobby gets the first chance to consume the back action.

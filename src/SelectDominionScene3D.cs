@@ -2164,6 +2164,51 @@ public partial class SelectDominionScene3D : UIController
 	    }
 	}
 
+    /// <summary>
+    /// Gathers into _dominionEventList the player's lands whose next event time has come, so
+    /// Update can ask the server for their new state. Times are compared after ToLocalTime
+    /// against server UTC, as DominionListCallbackForEvent does.
+    /// </summary>
+    private void CollectEventDominionLandList()
+    {
+        _dominionEventList.Clear();
+
+        foreach (stDominionLand land in DataManager.myAccountData.dominionLandList)
+        {
+            if (land.Event.nextEventTime.ToLocalTime() <= DataManager.serverTimeUTC)
+            {
+                _dominionEventList.Add(land);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Opens the region event popup for the player's lands that carry an event the player has
+    /// not confirmed yet; OnEventStart, OnEventEnd and OnEventAllEnd follow its queue.
+    /// </summary>
+    private void CollectDominionEvent()
+    {
+        List<stDominionLand> eventLands = new List<stDominionLand>();
+
+        foreach (stDominionLand land in DataManager.myAccountData.dominionLandList)
+        {
+            if (string.IsNullOrEmpty(land.Event.strKey) == false && land.Event.confirmEvent == 0)
+            {
+                eventLands.Add(land);
+            }
+        }
+
+        if (eventLands.Count == 0)
+            return;
+
+        if (_landEvent == null)
+        {
+            _landEvent = NGUITools.AddChild(gameObject.GetComponentInChildren<UIRoot>().gameObject, nguiWidget.dominionLandEventPrefab).GetComponent<NGUIDominionLandEvent>();
+        }
+
+        _landEvent.SetInfo(eventLands, OnEventStart, OnEventEnd, OnEventAllEnd);
+    }
+
     private void OnProcessDominionEventCheck()
     {
         _processDominionEventCheck = true;

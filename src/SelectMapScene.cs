@@ -918,7 +918,7 @@ public class SelectMapScene : UIController
 			// over from a longer episode do not show.
 			for(int i = nCreateStageCount; i < m_curSelectStage.stageButtons.Length; i++)
 			{
-				m_curSelectStage.stageButtons[i].SetStage(default(stStage), 0, 0, NGUIStageButton.EStageState.eSS_NONE);
+				m_curSelectStage.stageButtons[i].SetStage(default(stStage), 0, 0, NGUIStageButton.EStageState.eSS_NONE, null);
 				yield return null;
 			}
 		}

@@ -1578,9 +1578,9 @@ public class ShopScene : MonoBehaviour
 
         if (!ignore)
         {
-            for (int i = 0; i < DataManager.listEventPopup.Count; i++)
+            for (int i = 0; i < DataManager.stEventPopupTable.Count; i++)
             {
-                stEventPopup eventPopup = DataManager.listEventPopup[i];
+                stEventPopup eventPopup = DataManager.stEventPopupTable[i];
                 if (eventPopup.m_Id == index[1])
                 {
                     m_DailyPopup = NGUITools.AddChild(nguiWidget.gotchaPlace.gameObject, nguiWidget.eventPopupPrefab).GetComponent<NGUIEventPopup>();

@@ -96,6 +96,13 @@ public class T3DynamicFont : MonoBehaviour {
 	
 	public void ClearStringBuffer() { _stringBuffer = string.Empty; }
 
+	public string m_strText { get { return Text; } set { Text = value; } }
+
+	// One colour for the letters (top and bottom alike), and the colour of the outline or shadow.
+	public Color colorFont { get { return _topColor; } set { _topColor = value; _botColor = value; } }
+	public Color colorOutline { get { return _outlineColor; } set { _outlineColor = value; } }
+	public Color colorShadow { get { return _outlineColor; } set { _outlineColor = value; } }
+
 	void Awake() {
 		_meshFilter = GetComponent<MeshFilter>();
 		_fontStyle = FontStyle.Normal;

@@ -137,12 +137,22 @@ public class TitleScene : UIController
 	public static bool isEnterAccount = false;
 	#endregion //variable
 
+	// The title screen while it is up, else null.
+	public static TitleScene Instance = null;
+
+	void OnDestroy()
+	{
+		if (Instance == this)
+			Instance = null;
+	}
+
 	#region override
 	public override void Awake()
 	{
 		DataManager.DebugLog("TitleScene Awake");
 		
 		m_eSceneType = E_SCENE.eSCENE_TITLE;
+		Instance = this;
 		
 		InitLocalize();
 		
@@ -758,7 +768,7 @@ public class TitleScene : UIController
 		
 		string stringClassType = "Yubang";
 		
-		stCharacterBasic basic = null;
+		stCharacterBasic basic = default(stCharacterBasic);
 		
 		bool isExist = DataManager.GetBasicCharacter(stringClassType, out basic);
 		
@@ -792,7 +802,7 @@ public class TitleScene : UIController
 		
 		mIsGameCheck = false;
 		
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>GameServiceCheckCallback : Cannot Connect to Server</color>");
 		}
@@ -899,7 +909,7 @@ public class TitleScene : UIController
 	
 	private void RequestMyAchievementListCallback(WWWProxy a_kWWW)
 	{
-		if(a_kWWW.error)
+		if(a_kWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>RequestMyAchievementListCallback : Cannot Connect to Server</color>");
 
@@ -1029,7 +1039,7 @@ public class TitleScene : UIController
 	{		
 		NGUIWaitScreen.End();	
 				
-		if(a_kWWW.error)
+		if(a_kWWW.error != null)
 		{
 			DataManager.DebugLog("<color=red>NickNameCallback : Server Error</color>");
 		}
@@ -1516,7 +1526,7 @@ public class TitleScene : UIController
 	
 	public void SignUpCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			if(TKClientConfig.isTest)
 			{
@@ -1620,7 +1630,7 @@ public class TitleScene : UIController
 	{
 		DataManager. isIAPTokenValid = false;	
 		
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			if(TKClientConfig.isTest)
 			{
@@ -1826,7 +1836,7 @@ public class TitleScene : UIController
 	
 	private void ReqXignCodeSeedCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			NGUIWaitScreen.End();	
 			
@@ -1878,7 +1888,7 @@ public class TitleScene : UIController
 	private void CheckValidCookieCallback(WWWProxy a_kWWWProxy)
 	{
 	
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			NGUIWaitScreen.End();	
 			
@@ -1920,7 +1930,7 @@ public class TitleScene : UIController
 	{
 		NGUIWaitScreen.End();	
 		
-		if(_kWWW.error)
+		if(_kWWW.error != null)
 		{
 
 			nguiWidget.MsgPanel.text = DataManager.TEXT("Cannot Connect to Server");
@@ -1979,7 +1989,7 @@ public class TitleScene : UIController
 	{
 		NGUIWaitScreen.End();	
 		
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>AccountInfoCallback : Cannot Get Account Info from Server</color>");
 			nguiWidget.MsgPanel.text = DataManager.TEXT("Cannot Connect to Server");
@@ -2061,7 +2071,7 @@ public class TitleScene : UIController
 	
 	public void EquipItemListCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>EquipItemListCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
@@ -2088,11 +2098,11 @@ public class TitleScene : UIController
 	{
 		for(int i=0; i<DataManager.myAccountInfo.arrChar.Count; ++i)
 		{
-			int nStart = i * (int)EEquipSlotIndex.E_MAX;
+			int nStart = i * (int)InventoryScene.EquipPos.MAX;
 			int nIndex = 0;
 			stCharacter character = (stCharacter)DataManager.myAccountInfo.arrChar[i];
 			
-			for(int j=nStart; j<nStart+(int)EEquipSlotIndex.E_MAX; ++j)
+			for(int j=nStart; j<nStart+(int)InventoryScene.EquipPos.MAX; ++j)
 			{
 				if(_array[j] == null)
 					continue;
@@ -2111,7 +2121,7 @@ public class TitleScene : UIController
 	
 	public void AdjutantInvenCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>AdjutantInvenCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
@@ -2146,7 +2156,7 @@ public class TitleScene : UIController
 	
 	public void AdjutantItemListCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>AdjutantItemListCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
@@ -2218,7 +2228,7 @@ public class TitleScene : UIController
 	{
 		NGUIWaitScreen.End();	
 		
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>GuildJoinInfoCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
@@ -2239,17 +2249,17 @@ public class TitleScene : UIController
 				{
 					if(null == dataNode["corpsUid"] || dataNode.Count == 0)
 					{
-						DataManager.DominionGuildPVPInfo.isWaitingGuild = false;
+						DataManager.g_GuildData.isWaitingGuild = false;
 						ReqDominionList();																		
 					}
 					else if(dataNode["approval"].AsInt == 1)
 					{
-						DataManager.DominionGuildPVPInfo.isWaitingGuild = true;
+						DataManager.g_GuildData.isWaitingGuild = true;
 						ReqMyGuildDetailInfo((string)dataNode["corpsUid"]);
 					}
 					else
 					{
-						DataManager.DominionGuildPVPInfo.isWaitingGuild = false;
+						DataManager.g_GuildData.isWaitingGuild = false;
 						ReqDominionList();																		
 					}
 				}
@@ -2277,7 +2287,7 @@ public class TitleScene : UIController
 	{
 		NGUIWaitScreen.End();	
 		
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>MyGuildDetailInfoCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
@@ -2296,7 +2306,7 @@ public class TitleScene : UIController
 				JSONNode dataNode = JSON["data"];
 				if(dataNode != null)
 				{
-					DataManager.DominionGuildPVPInfo.ParseSCV(dataNode, true);
+					DataManager.g_GuildData.ParseSCV(dataNode, true);
 				}
 				
 				ReqDominionList();
@@ -2320,7 +2330,7 @@ public class TitleScene : UIController
 	{
 		NGUIWaitScreen.End();	
 		
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
@@ -2355,7 +2365,7 @@ public class TitleScene : UIController
 	
 	public void ItemInvenCallback(WWWProxy a_kWWWProxy)
 	{
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>ItemInvenCallback : Cannot Connect to Server</color>");
 			mLoginRequestTick = 0.0f;
@@ -2424,7 +2434,7 @@ public class TitleScene : UIController
 		
 		mRegisteredGCMRequestTick = 0.0f;
 		
-		if(a_kWWWProxy.error)
+		if(a_kWWWProxy.error != null)
 		{
 			Debug.Log("<color=red>RegisterPushClientKeyCallback : Cannot Connect to Server</color>");
 		}

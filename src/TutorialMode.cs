@@ -449,7 +449,7 @@ public class TutorialMode
 
 		// Random.Range with int bounds excludes the upper bound, so the voice variant is 1 or 2.
 		int after = Random.Range(1, 3);
-		string key = string.Format("{0}/{1}_{2}_Strength_{3}", scene.player.strCharKey, scene.player.strCharKey, DataManager.cgi, after);
+		string key = string.Format("{0}/{1}_{2}_Strength_{3}", scene.player.strCharKey, scene.player.strCharKey, DataManager.szSelectedLanguage, after);
 		MainController.soundMgr.PlaySoundInResource(key, 1f);
 
 		// 곰 튜토리얼 : ui

@@ -741,7 +741,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		// is sent to close the popup and the land is claimed from here.
 		if (territory != null)
 		{
-			Singleton< TutorialUIManager >.instance.Init(territory.uiRoot.gameObject);
+			Singleton< TutorialUIManager >.instance.Init(territory.gameObject);
 			Singleton< TutorialUIManager >.instance.EnableArrow(false);
 		}
 		else

@@ -176,15 +176,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 				if( DataManager.GetAdjutantData( szID_Boss[i], out adjutantData ) == true)
 				{
-					adjutant.iTotalATK = adjutantData.ࡑ;
-					adjutant.iTotalDEF = adjutantData.ࢹ;
-					adjutant.iTotalLDS = adjutantData.ࢆ;
-					adjutant.iTotalFOR = adjutantData.ࡌ;
-					adjutant.iTotalINT = adjutantData.blg;
-					adjutant.iTotalPOL = adjutantData.ࡤ;
+					adjutant.iTotalATK = adjutantData.DOM_ATT;
+					adjutant.iTotalDEF = adjutantData.DOM_DEF;
+					adjutant.iTotalLDS = adjutantData.LDS;
+					adjutant.iTotalFOR = adjutantData.STR;
+					adjutant.iTotalINT = adjutantData.INT;
+					adjutant.iTotalPOL = adjutantData.POL;
 					// Stored as a protected int. The source value is multiplied by 20, so a table
 					// value of 7 becomes 140.
-					adjutant.iTotalHP = (ObscuredInt)( (int)adjutantData.ࢪ * 20 );
+					adjutant.iTotalHP = (ObscuredInt)( (int)adjutantData.Dom_HP * 20 );
 				}
 
 				DataManager.g_UserData.ࢣ.Add( adjutant );

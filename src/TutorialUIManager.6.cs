@@ -199,7 +199,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		tutorialDialogList.Clear();
 
 		// 전체 대화 리스트에서 현재 튜토리얼에 해당하는 리스트를 추출해 낸다.
-		foreach (stTutorialDialog temp in DataManager.ࡤ)
+		foreach (stTutorialDialog temp in DataManager.m_listTutorialDialogTable)
 		{
 			if (temp.ࠍ == index)
 			{

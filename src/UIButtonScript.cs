@@ -33,7 +33,7 @@ public class UIButtonScript : UIScript {
 	public bool bCircleShape;
 	// Use this for initialization
 	public override void Awake () {
-        nUIType = (int)eUI_TYPE.eUI_BUTTON;
+        nUIType = (int)UI_TYPE.BUTTON;
 	}
 	
     void Start() {

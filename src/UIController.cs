@@ -31,6 +31,12 @@ public class UIController : MonoBehaviour {
     public UIController m_ParenetScene { get { return parentController; } set { parentController = value; } }
     public UIController firstSceneObject { get { return parentController; } set { parentController = value; } }
     public UIController nextScene { get { return parentController; } set { parentController = value; } }
+    public UIController m_CallController { get { return parentController; } set { parentController = value; } }
+    protected UIController activeController { get { return childController; } set { childController = value; } }
+    protected UIController m_OverlapScene { get { return childController; } set { childController = value; } }
+    protected UIController overlap_scene { get { return childController; } set { childController = value; } }
+    protected UIController m_Overlap { get { return childController; } set { childController = value; } }
+    protected UIController childScene { get { return childController; } set { childController = value; } }
     public E_SCENE m_eScene { get { return m_eSceneType; } set { m_eSceneType = value; } }
     public E_SCENE e_SCENE { get { return m_eSceneType; } set { m_eSceneType = value; } }
 	

@@ -8,7 +8,7 @@ public class UIItemCard : UIWindow {
 
     public override void Awake()
     {
-        nUIType = (int)eUI_TYPE.ePOP_ITEM;
+        nUIType = (int)UI_TYPE.POP_ITEM;
     }   
 
     private void Start()

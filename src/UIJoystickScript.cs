@@ -9,6 +9,7 @@ public class UIJoystickScript : UIScript
     const int JOYSTICK			= 0;
     const int JOYSTICK_TARGET	= 1;
     const int JOYSTICK_EDGE		= 2;
+    protected int m_iTouchIndex = -1;	// the finger steering the stick; -1 none
 
 	public E_VIEWTYPE eViewType;
 	public Vector3 m_vBaseDir;
@@ -21,13 +22,13 @@ public class UIJoystickScript : UIScript
 
 	public override void Awake()
 	{
-		nUIType = (int)UITYPE.JOYSTICK;
+		nUIType = (int)UI_TYPE.JOYSTICK;
 	}
 
 	void Start()
 	{
 		EdgeIndex = JOYSTICK;
-		if (eViewType == E_VIEWTYPE.eVIEW_QUARTER)
+		if (eViewType == E_VIEWTYPE.eVIEW_QUATER)
 		{
 			m_vBaseDir = new Vector3(1, 0, 1);
 		}

@@ -11,7 +11,7 @@ public class UILabelScript : UIScript
 
 	public override void Awake()
 	{
-		nUIType = (int)UITYPE.LABEL;
+		nUIType = (int)UI_TYPE.LABEL;
 	}
 
 	void Start()

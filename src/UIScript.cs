@@ -1,6 +1,18 @@
 using UnityEngine;
 using System;
 
+// The kind of a UI script (its nUIType).
+public enum UI_TYPE
+{
+	NONE,
+	BUTTON,
+	LABEL,
+	LISTBOX,
+	WINDOW,
+	JOYSTICK,
+	POP_ITEM
+}
+
 /// <summary>
 /// Base widget: holds the sprites, fonts, particles and child widgets, and forwards press and
 /// release to the parent controller by nID.

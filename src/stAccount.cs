@@ -40,6 +40,11 @@ public class AchivePackage
 	/// then overwrite it by position.
 	/// </summary>
 	public List<AchivePackageReward> listReward;
+
+	// Other names the game reads these values under.
+	public List<AchivePackageReward> m_AchiveItemArray { get { return listReward; } set { listReward = value; } }
+	public int AchiveStatus { get { return achiveActive; } set { achiveActive = value; } }
+	public int CurAchiveCount { get { return achiveCount; } set { achiveCount = value; } }
 }
 
 public class AchivePackageReward
@@ -66,6 +71,11 @@ public class GrowupPakageTry_KAKAO
 	public string Channel;
 	public int Reward;
 	public int Scout;
+
+	// Other names the game reads these values under.
+	public int index { get { return ActiveIndex; } set { ActiveIndex = value; } }
+	public int rewardCategory { get { return ItemType; } set { ItemType = value; } }
+	public int rewardIndex { get { return ItemID; } set { ItemID = value; } }
 }
 
 [System.Serializable]
@@ -1007,9 +1017,38 @@ public class stAccount
 		return false;
 	}
 
-	// Other names the game reads the account's gold under.
+	// Other names the game reads these account values under.
 	public int nMoney { get { return gold; } set { gold = value; } }
 	public int _gold { get { return gold; } set { gold = value; } }
+	public Dictionary<int, bool> AttendEventDictionary { get { return DicDateCheck; } set { DicDateCheck = value; } }
+	public Dictionary<int, bool> AccumAttendEventDictionary { get { return DicAccumulationResult; } set { DicAccumulationResult = value; } }
+	public List<GrowupPakage_KAKAO> GrowUpPackageInfo { get { return listGrowupPackage; } set { listGrowupPackage = value; } }
+	public int Level { get { return accountLevel; } set { accountLevel = value; } }
+	public int nLevel { get { return accountLevel; } set { accountLevel = value; } }
+	public int m_nLevel { get { return accountLevel; } set { accountLevel = value; } }
+	public int MyAccountLevel { get { return accountLevel; } set { accountLevel = value; } }
+	public int nExp { get { return accountExp; } set { accountExp = value; } }
+	public int m_nAbilityExp { get { return accountExp; } set { accountExp = value; } }
+	public string Nickname { get { return nickname; } set { nickname = value; } }
+	public string NickName { get { return nickname; } set { nickname = value; } }
+	public string gl_nickname { get { return nickname; } set { nickname = value; } }
+	public string NICKNAME { get { return nickname; } set { nickname = value; } }
+	public string UserNum { get { return strAccountID; } set { strAccountID = value; } }
+	public string strUserID { get { return strAccountID; } set { strAccountID = value; } }
+	public string userKey { get { return strAccountID; } set { strAccountID = value; } }
+	public int m_nRealRuby { get { return realRuby; } set { realRuby = value; } }
+	public int m_nBonusRuby { get { return bonusRuby; } set { bonusRuby = value; } }
+	public int ࠃ { get { return crystal; } set { crystal = value; } }
+	public int m_nAdjutant_Slot { get { return adjutantSlot; } set { adjutantSlot = value; } }
+	public int AdjutantParty { get { return adjutantSlot; } set { adjutantSlot = value; } }
+	public int m_nAdjutant_Item_Slot { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
+	public int MaxFreeEquipSlotNumber { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
+	public int adjutantEuqipItemCount { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
+	public int[] m_nTutorialStage { get { return tutorials; } set { tutorials = value; } }
+	public DateTime[] m_adtTicket { get { return ticketTime; } set { ticketTime = value; } }
+	public DateTime[] m_iLastTicketChargeDate { get { return ticketTime; } set { ticketTime = value; } }
+	public int[] Rice { get { return tickets; } set { tickets = value; } }
+	public int[] arrEnergy { get { return tickets; } set { tickets = value; } }
 }
 
 
@@ -1026,6 +1065,8 @@ public struct stMyKakaoInfo
 	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString ProfileImagePath;
 	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString ThumbnailImagePath;
 	public CodeStage.AntiCheat.ObscuredTypes.ObscuredInt RemainingInviteCount;
+// Read by the sign-in handling; the profile reply sets it nowhere.
+	public string birthday;
 
 	/// <summary>
 	/// A struct, so Parse on a copy leaves the original unchanged. Each field is set only when its
@@ -1078,6 +1119,12 @@ public struct stMyKakaoInfo
 			this.RemainingInviteCount	=   ( int )jsonMessage["RemainingInviteCount"].AsInt;
 		}
 	}
+
+	// Names the sign-in reply handling reads these under.
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString id { get { return Id; } set { Id = value; } }
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString profile_image { get { return ProfileImagePath; } set { ProfileImagePath = value; } }
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString thumb_image { get { return ThumbnailImagePath; } set { ThumbnailImagePath = value; } }
+	public CodeStage.AntiCheat.ObscuredTypes.ObscuredString thumbnail_image_url { get { return ThumbnailImagePath; } set { ThumbnailImagePath = value; } }
 }
 
 /// <summary>
@@ -1150,4 +1197,8 @@ public class stAccountBuff
 	public int chargeCount;
 	public int rechargeCooltime;
 	public int rechargeRubyCost;
+
+	// Other names the game reads these values under.
+	public string strEffectType { get { return strBuffType; } set { strBuffType = value; } }
+	public string buffID { get { return strBuffType; } set { strBuffType = value; } }
 }

@@ -446,6 +446,8 @@ public struct stGuildData
     public int scorePoint { get { return fame; } set { fame = value; } }
     public int guild_attend_count { get { return attendCount; } set { attendCount = value; } }
     public bool today_attend { get { return isAttendToday; } set { isAttendToday = value; } }
+    public List<int> AttendArray { get { return receivedAttendRewards; } set { receivedAttendRewards = value; } }
+    public bool is_mark_attend { get { return isAttendToday; } set { isAttendToday = value; } }
 }
 
 public struct stGuildMemberData

@@ -277,7 +277,7 @@ namespace AdjutantExtension
 				searchGrade = searchData.grade;
 			}
 			
-			foreach(stAdjutant adjutantData in DataManager._instance.AdjutantList)
+			foreach(stAdjutant adjutantData in DataManager.Instance.AdjutantList)
 			{
 				stAdjutantData materialData;
 				if(!DataManager.GetAdjutantData(adjutantData.strDefaultKey, out materialData))
