@@ -22,6 +22,9 @@ public class AdjutantPVPInfo {
     public stCommanderInfo[] OtherCommander = new stCommanderInfo[3];
     public stAdjutant[] OtherAdjutant = new stAdjutant[15];
 
+    public stAdjutant[] myAdjArray { get { return MyAdjutant; } set { MyAdjutant = value; } }
+    public stAdjutant[] vsAdjArray { get { return OtherAdjutant; } set { OtherAdjutant = value; } }
+
 
     public int sUserSlot;           // 나에게 보여줄 지휘관상태 
     public string szNickName;

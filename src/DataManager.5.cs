@@ -22,9 +22,18 @@ public partial class DataManager : MonoBehaviour
     // Auto play: the game result screen collects rewards while a replay batch runs, and ends it.
     public bool m_bAutoPlay { get { return autoReplay.bReplaying; } }
     public void Stop(bool bInitStageReward) { autoReplay.Stop(bInitStageReward); }
+    public static AutoReplay m_kReplayManager { get { return autoReplay; } }
+    // Number of the current run in the replay batch.
+    public int nReStartCount { get { return autoReplay.nReplayCount; } set { autoReplay.nReplayCount = value; } }
 
     // The mob raid (guardian) row found by GetMobRaidInfo for the raid being fought.
     public static stMonsterRaid stMobRaidInfo;
+    // The guardian raid being fought, as the server described it, and the adjutants sent to it.
+    public static MobRaidInfo stMobRaidInfoPVP;
+    public static MobRaidInfo GuardianFriendRaidInfo { get { return stMobRaidInfoPVP; } set { stMobRaidInfoPVP = value; } }
+    public static MobRaidInfo ࠂ { get { return stMobRaidInfoPVP; } set { stMobRaidInfoPVP = value; } }
+    public static MobRaidAdjuantInfo stMobRaidAdjuantInfo;
+    public static MobRaidAdjuantInfo MobRaidAdjuantInfo { get { return stMobRaidAdjuantInfo; } set { stMobRaidAdjuantInfo = value; } }
 
     // The adjutant mob wave being played (its AI deck and state).
     public static AdjutantMobWaveInfo m_AdjutantMobWaveInfo;

@@ -171,6 +171,8 @@ public partial class DataManager : MonoBehaviour
     public int Ruby { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
     public int nGem { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
     public int[] nTicketCounts { get { return g_UserData.tickets; } set { g_UserData.tickets = value; } }
+    public int[] TicketCount { get { return g_UserData.tickets; } }
+    public static int[] WarTicket { get { return g_UserData.tickets; } }
     public void UseRuby(int useCash) { g_UserData.UseRuby(useCash); }
     public int PlayerRuby { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
     public int rubyNum { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
@@ -189,6 +191,15 @@ public partial class DataManager : MonoBehaviour
     public ArrayList m_ListAccountBuff { get { return g_UserData.arrAccountBuff; } }
     public static stAccount _UserInfo { get { return g_UserData; } set { g_UserData = value; } }
     public static stAccount user_info { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount ms_userData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_Manager { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_information { get { return g_UserData; } set { g_UserData = value; } }
+    public stAccount m_stUserData { get { return g_UserData; } set { g_UserData = value; } }
+    public stAccount myStatus { get { return g_UserData; } set { g_UserData = value; } }
+    public ArrayList myItemInven { get { return g_UserData.arrItem; } }
+    // The player's profile picture, as the PvP screens read it.
+    public static string userProfile { get { return serverProfileImageURL; } }
+    public static string strProfile { get { return serverProfileImageURL; } }
     public static stCharacter m_CurrentCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter s_kCurrentCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     // The saved preferences under the names the dialog code reads them by.
@@ -1144,6 +1155,9 @@ public partial class DataManager : MonoBehaviour
     public static int WEAPON_STAFF { get { return m_nItemWeaponTypeWand; } }
     public static int WEAPON_TYPE_SPEAR { get { return m_nItemWeaponTypeSpear; } }
     public static int ࡐ { get { return m_nItemWeaponTypeBow; } }
+    // The archer weapons (they shoot from ArrowDistance).
+    public static int m_nArcherValue { get { return m_nItemWeaponTypeBow; } }
+    public static int m_nArcherBossValue { get { return m_nItemWeaponTypeCrossbow; } }
     // Rarity code of the adjutant item table.
     public static int RT_A { get { return m_nRT_A; } }
     public static int RT_B { get { return m_nRT_B; } }

@@ -642,9 +642,10 @@ public struct stAdjutantItem
         ALL		
 	}
 
-	// The name key, under the name the item list sorts by.
+	// Other names the item screens read these values under.
 	public string bmd { get { return name; } set { name = value; } }
 	public string Name { get { return name; } set { name = value; } }
+	public string[] Property { get { return StatType; } set { StatType = value; } }
 }
 
 public class stAdjutantEquipItem

@@ -171,6 +171,9 @@ public struct stAdjutant
     public string adjutantIndex { get { return strDefaultKey; } set { strDefaultKey = value; } }
     public ObscuredBool Equipped { get { return isEquip; } set { isEquip = value; } }
     public ObscuredInt DominationWar_State { get { return iDomination; } set { iDomination = value; } }
+    public string uid { get { return strID; } set { strID = value; } }
+    public string calc_unique_id { get { return strID; } set { strID = value; } }
+    public string m_strActorID { get { return strDefaultKey; } set { strDefaultKey = value; } }
     public ObscuredInt iLevel { get { return iLv; } set { iLv = value; } }
     public ObscuredInt slotLevel { get { return iLv; } set { iLv = value; } }
     public ObscuredInt _currLevelExp { get { return iExp; } set { iExp = value; } }

@@ -1131,6 +1131,8 @@ public class stCharacter
 	public string localNum { get { return strKey; } set { strKey = value; } }
 	public string[] board { get { return Adjutant; } set { Adjutant = value; } }
 	public ObscuredInt initLevel { get { return nLevel; } set { nLevel = value; } }
+	public ObscuredInt level { get { return nLevel; } set { nLevel = value; } }
+	public ObscuredInt curExp { get { return nExp; } set { nExp = value; } }
 };
 
 public class stGameOption

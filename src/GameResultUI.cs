@@ -134,7 +134,7 @@ public class GameResultUI : UIController
 	public override void Awake()
 	{
 		DataManager.DebugLog("GameResultUI Awake");
-		this.eComponentType = E_SCENE.eSCENE_GAME_RESULT;
+		this.m_eSceneType = E_SCENE.eSCENE_GAME_RESULT;
 
 		InitLocalize();
 
@@ -288,13 +288,13 @@ public class GameResultUI : UIController
 				dropItemData = new NGUIGameResultDropItemData();
 				dropItemData.eRewardType = data.eRewardType;
 				if ( data.eRewardType == NGUIRewardItem.ERewardType.NONE ) {
-					dropItemData.money = data.nValue;
+					dropItemData.money = data.money;
 					if ( DataManager.instance.m_bAutoPlay ) {
-						bonusGold += data.nValue;
+						bonusGold += data.money;
 					}
 				}
 				else if ( data.eRewardType == NGUIRewardItem.ERewardType.ITEM ) {
-					dropItemData.itemAmount = data.nItemKey;
+					dropItemData.itemAmount = data.item;
 					// Each reward with this item key is counted and reported as one total to the
 					// achievement service below.
 					if ( dropItemData.itemAmount == 200001 ) {
@@ -302,10 +302,10 @@ public class GameResultUI : UIController
 					}
 				}
 				else if ( data.eRewardType == NGUIRewardItem.ERewardType.ADJUTANT ) {
-					dropItemData.adjutant = data.cAdjutant;
+					dropItemData.adjutant = data.adjutant;
 				}
 				else if ( data.eRewardType == NGUIRewardItem.ERewardType.EQUIPITEM ) {
-					dropItemData.adjutantEquipItem = data.cEquipItem;
+					dropItemData.adjutantEquipItem = data.adjutantEquip;
 				}
 				
 				dropItemList.Add(dropItemData);
@@ -1471,7 +1471,7 @@ public class GameResultUI : UIController
 		}
 		else if ( nStageIndex >= 0 ) {
 			// 현재 선택된 챕터 또는 이벤트 번호, 총격퇴 모르니 무조건 클리어의 경우에도 맵 선택으로 보낸다.
-			NextScene(E_SCENE.eSCENE_SELECT_MAP, (int)this.eComponentType);
+			NextScene(E_SCENE.eSCENE_SELECT_MAP, (int)this.m_eSceneType);
 		}
 		else {
 			NextScene(E_SCENE.eSCENE_LOBBY, nStageIndex);

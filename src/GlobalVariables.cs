@@ -519,6 +519,8 @@ public struct stRankData
     public object characterInfo;
     public string strFaceAlphaImg;
     public int matching;
+    // Name of the last attacked rival, set by the PVP screens.
+    public string rivalName;
 }
 
 public struct stRankingReward
@@ -837,6 +839,14 @@ public struct stHerosGate
     public string strBgPath;
     public string nAdjutantIdx;
     public int nHeroBattleAdjutantGainNumber;
+    // Hero battle values the heroes gate slots read; no column sets them.
+    public float needSoul;
+    public string adjutantKey;
+
+    // Other names the heroes gate slots read these values under.
+    public string m_Hero { get { return adjutantKey; } set { adjutantKey = value; } }
+    public string difficulty { get { return nDifficultName; } set { nDifficultName = value; } }
+    public string m_Type { get { return strType; } set { strType = value; } }
 };
 
 public struct stHerosGateMapRate
@@ -1412,6 +1422,7 @@ public class stPromotionData
     public int nNeedCount;
     public int requirementLand;
 
+    // The grade, under the name the promotion tables are read with.
     public int ushGrade { get { return m_Level; } set { m_Level = value; } }
 }
 

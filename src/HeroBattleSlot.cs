@@ -4,6 +4,11 @@ public class HeroBattleSlot
 {
 	public stHerosGate heroGateData;
 	public int rwrdId;
+	public int remainSoul;			// the server's "remainSoul": souls gathered towards the hero
+	public int m_AdjutantNewFlag;	// the server's "count" for the hero; above 0 marks it new
+
+	public stHerosGate heroBattleInfo { get { return heroGateData; } set { heroGateData = value; } }
+	public stHerosGate m_HerosGate { get { return heroGateData; } set { heroGateData = value; } }
 
 	/// <summary>
 	/// True only when rwrdId is non-zero and equals the gate's hard value; 0 never counts as a

@@ -288,8 +288,8 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 				JSONNode enemyObj = node["rivalInfo"];
 				if(enemyObj != null)
 				{
-					DataManager.myAdjutantPVPInfo.Rival_UserKey = (string)enemyObj["id"];
-					DataManager.myAdjutantPVPInfo.Rival_Nickname = (string)enemyObj["nickname"];
+					DataManager.myAdjutantPVPInfo.sukey = (string)enemyObj["id"];
+					DataManager.myAdjutantPVPInfo.szNickName = (string)enemyObj["nickname"];
 					DataManager.myAdjutantPVPInfo.Rival_AccountLevel = enemyObj["accountLevel"].AsInt;
 
                     if (enemyObj["profileImgURL"] != null)

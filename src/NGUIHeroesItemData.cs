@@ -8,6 +8,8 @@ public class NGUIHeroesItemData {
 	{
 		get { return m_Character; }
 	}
+	public stCharacter characterInfo { get { return m_Character; } set { m_Character = value; } }
+	public stCharacter myCharacter { get { return m_Character; } set { m_Character = value; } }
 
 	public string itemName;
 	public string myCharacterKey;

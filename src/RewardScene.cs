@@ -740,7 +740,7 @@ public class RewardScene : UIController
 					
 					// An equipment reward takes its concrete item from the server's adjutantItem
 					// array. A literal "null" there drops this reward from tempRewardInfo.
-					if(tempRewardData.m_eType == NGUIRewardItem.ERewardType.EQUIPITEM)
+					if(tempRewardData.rewardType == NGUIRewardItem.ERewardType.EQUIPITEM)
 					{
 						string itemInfo = (string)retData["adjutantItem"];
 						
@@ -849,7 +849,7 @@ public class RewardScene : UIController
 
 					stRewardData	tempRewardData	= new stRewardData(pRewardItem);
 
-					if(tempRewardData.m_eType == NGUIRewardItem.ERewardType.EQUIPITEM)
+					if(tempRewardData.rewardType == NGUIRewardItem.ERewardType.EQUIPITEM)
 					{
 						string itemInfo = (string)retData["adjutantItem"];
 						
@@ -1068,7 +1068,7 @@ public class RewardScene : UIController
 		// and an equipment item number of 0 or less ends the loop.
 		for(int temp = 0; temp < tempRewardInfo.Count; temp++)
 		{	
-			int gold			= ((stRewardData)tempRewardInfo[temp]).m_nGold;
+			int gold			= ((stRewardData)tempRewardInfo[temp]).money;
 			int crystal			= ((stRewardData)tempRewardInfo[temp]).m_nCrystal;
 			
 			if(GamePlayScene.selectedScenarioType == GamePlayScene.SELECTED_SCENARIO_TYPE.EVENT)

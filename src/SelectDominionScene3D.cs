@@ -955,6 +955,48 @@ public partial class SelectDominionScene3D : UIController
         OnStart();
     }
 
+    /// <summary>
+    /// Binds the loaded map: the 40 region transforms ("Map_01" to "Map_40", region N at
+    /// element N-1), one reward marker on each region showing its land rewards, event flag and
+    /// capital castle, and the state name place. Run again (after an invasion notice) it
+    /// refreshes the same markers and then the under-attack marks.
+    /// </summary>
+    private void InitMap()
+    {
+        if (_mapTransform == null)
+            _mapTransform = new Transform[TOTAL_MAP_INDEX];
+        if (_dominionLandRewardArray == null)
+            _dominionLandRewardArray = new GameObject[TOTAL_MAP_INDEX];
+
+        for (int i = 0; i < TOTAL_MAP_INDEX; ++i)
+        {
+            _mapTransform[i] = FindDominionAtIndex(i + 1);
+            if (_mapTransform[i] == null)
+            {
+                DataManager.DebugLogError("[InitMap] region not found : " + (i + 1));
+                continue;
+            }
+
+            if (_dominionLandRewardArray[i] == null)
+                _dominionLandRewardArray[i] = NGUITools.AddChild(_mapTransform[i].gameObject, nguiWidget.dominionLandRewardPrefab);
+
+            NGUIDominionLandReward3D controller = _dominionLandRewardArray[i].GetComponent<NGUIDominionLandReward3D>();
+
+            stDominionLandData landData;
+            if (DataManager.GetDominionLandData(i + 1, out landData))
+                controller.SetLandRewardInfo(landData);
+
+            stDominionLand land = DataManager.GetDominionLand(i + 1);
+            controller.EnableEventFlag(string.IsNullOrEmpty(land.Event.strKey) == false);
+            controller.EnableCapitalCastle(DataManager.myAccountData.sDominion.targetLand == i + 1);
+        }
+
+        if (_stateNamePlace == null && dominionStateNamePrefab != null)
+            _stateNamePlace = NGUITools.AddChild(_mapRootObject, dominionStateNamePrefab);
+
+        RefreshInvasionNotice(InvasionManager.Instance.invaderLandIndex, InvasionManager.Instance.invaderReinforcement);
+    }
+
     public void Refresh()
     {
         SetInfo((int)_mode);
@@ -3408,6 +3450,31 @@ public partial class SelectDominionScene3D : UIController
     public void OnBackGroundCollider()
     {
         DataManager.DebugLog("UI Background Collider");
+    }
+
+    /// <summary>
+    /// Selects the region whose map object is named s ("Map_NN", NN the one-based region index)
+    /// and opens its info through PickDominion. With bAnimate the camera first moves over the
+    /// region, with input blocked meanwhile. A name without a region number selects nothing.
+    /// </summary>
+    private IEnumerator OnSelectedDominion(string s, bool bAnimate)
+    {
+        int regionIndex;
+        Transform region = FindDominion(s);
+        if (region == null || s.StartsWith("Map_") == false || int.TryParse(s.Substring(4), out regionIndex) == false)
+        {
+            yield break;
+        }
+
+        if (bAnimate && nguiWidget.mapCamera != null)
+        {
+            _enableRotateSelectState = true;
+            nguiWidget.mapCamera.GetComponent<DominionSceneCamera>().MoveCamera(region);
+            yield return null;
+            _enableRotateSelectState = false;
+        }
+
+        PickDominion(regionIndex - 1);
     }
 
     private IEnumerator MoveMap(Transform trn, Vector3 target, float fTime)

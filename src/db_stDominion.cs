@@ -951,6 +951,50 @@ public struct stItemList
 	public stGemInfo m_Defence { get { return GemInfo; } set { GemInfo = value; } }
 	public int nGrade { get { return nNeedGrade; } set { nNeedGrade = value; } }
 	public int level { get { return nNeedLevel; } set { nNeedLevel = value; } }
+	public int nLevel { get { return nNeedLevel; } set { nNeedLevel = value; } }
+	public int baseLevel_ { get { return nNeedLevel; } set { nNeedLevel = value; } }
+	public int bty { get { return nType; } set { nType = value; } }
+	public int defaultIndex { get { return nID; } set { nID = value; } }
+	public string strKey { get { return nID.ToString(); } }
+	public int itemUpgradeIdx { get { return nUpgradeID; } set { nUpgradeID = value; } }
+	public string meshName { get { return strMesh; } set { strMesh = value; } }
+	public string strPartName { get { return strMesh; } set { strMesh = value; } }
+	public string strBone { get { return strPosition; } set { strPosition = value; } }
+	public string strBoneConnectTarget { get { return strPosition; } set { strPosition = value; } }
+	public float nArrowDistance { get { return fAttRange; } set { fAttRange = value; } }
+	public int itemPriceKind { get { return sellkind; } set { sellkind = value; } }
+	public int nCount { get { return nOptionCount; } }
+	// options the item carries: the option slots with a type set
+	public int nOptionCount
+	{
+		get
+		{
+			int count = 0;
+			if (ability.aryOptionType != null)
+			{
+				for (int i = 0; i < ability.aryOptionType.Length; ++i)
+				{
+					if (ability.aryOptionType[i] != 0)
+						count++;
+				}
+			}
+			return count;
+		}
+	}
+	// Not columns of the item table read by ReadItemListTable; set by the code that builds such items
+	public int sellkind;			// currency the item sells for (a string define: GOLD, JEWEL, CRYSTAL, RICE)
+	public int reinforceType;
+	public int bud;
+	public int group;
+	public int reinforcelink;
+	public int nUpgradeMiddleCount;
+	public int iOpenCardType_1;
+	public int[] iEquipRebelIcon;
+	public int iBlock;
+	public string[] strListItem;
+	public string strArrowBone;
+	public string strWeaponFXSize;
+	public string strTrigger;
 
 	// ItemList table columns (ReadItemListTable)
 	public stAbility ability;

@@ -22,6 +22,7 @@ public class GrowupPakage_KAKAO
 	public int level { get { return unlockLevel; } set { unlockLevel = value; } }
 	public int reward { get { return Count; } set { Count = value; } }
 	public string rewardType { get { return Kind; } set { Kind = value; } }
+	public int nLevel { get { return unlockLevel; } set { unlockLevel = value; } }
 }
 
 /// <summary>

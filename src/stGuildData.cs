@@ -59,6 +59,10 @@ public struct stGuildData
     public List<int> receivedAttendRewards;
     // Read by the guardian battle screens; the guild reply sets none of it.
     public int guardianCondition;
+    public bool isWaitingGuild;           // a join request is waiting for approval
+    // The guild's dominion buffs and whether they have been received; no reply handler sets them yet.
+    public bool recvGuildDominionBuff;
+    public stGuildDominionBuffInfo _guildDominionBuffInfo;
 
     /// <summary>
     /// True once the player's guild is known (a guild id has been set).
@@ -448,6 +452,8 @@ public struct stGuildData
     public bool today_attend { get { return isAttendToday; } set { isAttendToday = value; } }
     public List<int> AttendArray { get { return receivedAttendRewards; } set { receivedAttendRewards = value; } }
     public bool is_mark_attend { get { return isAttendToday; } set { isAttendToday = value; } }
+    public string corpsName { get { return guildName; } set { guildName = value; } }
+    public int corpsCode { get { return emblem; } set { emblem = value; } }
 }
 
 public struct stGuildMemberData
@@ -651,4 +657,14 @@ public class MobRaidInfo
     public MobRaidInfo()
     {
     }
+}
+
+/// <summary>
+/// The dominion buffs a guild holds: nCount entries of buff effect code and value, by index.
+/// </summary>
+public struct stGuildDominionBuffInfo
+{
+    public int nCount;
+    public int[] bufTypes;
+    public float[] fBufValues;
 }

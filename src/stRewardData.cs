@@ -10,6 +10,10 @@ public class stRewardData
 
 	public stAdjutantEquipItem adjutantEquip;
 
+	public NGUIRewardItem.ERewardType eRewardType { get { return rewardType; } set { rewardType = value; } }
+	public stAdjutantEquipItem m_kEquipItemInfo { get { return adjutantEquip; } set { adjutantEquip = value; } }
+	public stAdjutant m_kAdjutantInfo { get { return adjutant; } set { adjutant = value; } }
+
 	/// <summary>
 	/// Copies every reward field regardless of rewardType; the type tells readers which one
 	/// applies.
