@@ -22,4 +22,6 @@ public class AdjutantMobWaveInfo
 	public int ࢾ	{ get { return nCurrentStage; } set { nCurrentStage = value; } }
 	public int cca	{ get { return nPlayState; } set { nPlayState = value; } }
 	public int ccb	{ get { return nInitCount; } set { nInitCount = value; } }
+	public int playState	{ get { return nPlayState; } set { nPlayState = value; } }
+	public stAdjutant[] m_MyAdjutants	{ get { return arrAdjutant; } set { arrAdjutant = value; } }
 }

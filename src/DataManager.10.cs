@@ -61,6 +61,7 @@ public static string m_strServiceChkUrl { get { return strGameCheckURL; } }
 public static int m_nDebugStoreVersion { get { return (int)eGoodKind; } }
 public static int ࠀ { get { return (int)eGoodKind; } }
 public static int m_MarketNum { get { return (int)eGoodKind; } }
+public static int m_ServerType { get { return (int)eUserType; } }
 
 // Cookie header of every request ("os=..;userType=..;marketNum=.."), rebuilt before login.
 public static string strURLCookie = string.Empty;

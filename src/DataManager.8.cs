@@ -1170,6 +1170,13 @@ public partial class DataManager : MonoBehaviour
     public static int nKnockback { get { return m_nEF_KNOCKBACK; } }
     public static int nBuff_Knockback { get { return m_nEF_KNOCKBACK; } }
     public static int ࡑࣇ { get { return m_nEF_DASH; } }
+    // An adjutant weapon skill's area hit: the cap on targets, and its fixed, max-HP and attack
+    // based damage.
+    public const string sCircle_Count = TYPE_SKILL_EFFECT.eSE_ADJUTANT_HIT_CNT;
+    public const string nAffectType3N = TYPE_SKILL_EFFECT.eSE_ADJUTANT_HIT_CNT;
+    public static int sCircle_Damg_Num { get { return m_nEF_ENEMY_DAMAGE; } }
+    public static int sCircle_Per_Max_HP { get { return m_nEF_HPRATE_ENEMY_DAMAGE; } }
+    public static int sCircle_Per_AP { get { return m_nEF_ATTRATE_ENEMY_DAMAGE; } }
     public static int ࠐࣽ { get { return m_nEF_HPRATE_ENEMY_DAMAGE; } }
 
     /// <summary>

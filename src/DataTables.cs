@@ -786,6 +786,38 @@ public struct stStage
     public string[] m_nMobDataId { get { return strBoss; } set { strBoss = value; } }
     public string[] mobIds { get { return strBoss; } set { strBoss = value; } }
     public string[] mobs_ { get { return strBoss; } set { strBoss = value; } }
+    public int m_nMissionNum { get { return nIndex; } set { nIndex = value; } }
+    public int stage { get { return nIndex; } set { nIndex = value; } }
+    public int stageNum { get { return nIndex; } set { nIndex = value; } }
+    public int Deck { get { return nIndex; } set { nIndex = value; } }
+    public int episode_ { get { return nIndex; } set { nIndex = value; } }
+    public int InChapter { get { return nEpisode; } set { nEpisode = value; } }
+    public int stage_ { get { return nEpisode; } set { nEpisode = value; } }
+    public int storyNum { get { return nEpisode; } set { nEpisode = value; } }
+    public int episode_ID { get { return nEpisode; } set { nEpisode = value; } }
+    public int Kind { get { return nDifficulty; } set { nDifficulty = value; } }
+    public int chapter_ { get { return nDifficulty; } set { nDifficulty = value; } }
+    public int ChapterID { get { return nDifficulty; } set { nDifficulty = value; } }
+    public int mode { get { return nDifficulty; } set { nDifficulty = value; } }
+    public int StageType { get { return nStageType; } set { nStageType = value; } }
+    public int[] rewardItemKind { get { return nRewardItemId; } set { nRewardItemId = value; } }
+    public string enemyLevel { get { return strCutScene; } set { strCutScene = value; } }
+    public int PaymentCount { get { return nUseRice; } set { nUseRice = value; } }
+    public int m_nNeedTiket { get { return nUseRice; } set { nUseRice = value; } }
+    public int recommendedLv_ { get { return recommendedPower; } set { recommendedPower = value; } }
+    public int bnn { get { return cameraMode; } set { cameraMode = value; } }
+    public int backgroundID { get { return cameraMode; } set { cameraMode = value; } }
+    // clear conditions of the stage, one quest each
+    public int nQuestNum { get { return sConditionCheckKind != null ? sConditionCheckKind.Length : 0; } }
+    // Not columns of the stage table read by ReadStageTable
+    public int cameraMode;              // > 0: the camera starts at the stage's start point
+    public int recommendedPower;
+    public int m_nAddGold;              // first clear bonus
+    public int m_nAddExp;
+    public int[] adjutantItems_;
+    public int[] nMusic;
+    public string raidName;
+    public string assetBundleName;
 
     // Stage table columns (ReadStageTable)
     public string strTestID;
@@ -1034,6 +1066,21 @@ public class stQuestData
     public string itemeffect;
     public string monstereffect;
     public string banner_effect;
+    public int TBigres { get { return nGoldReward; } set { nGoldReward = value; } }
+    public int TBsla { get { return userlevel; } set { userlevel = value; } }
+    public int ap { get { return leadership; } set { leadership = value; } }
+
+    // Not columns of the quest table read by ReadQuestTable
+    public int TBiteno;             // item the quest counts
+    public int TBctrhad;            // count of that item to hold
+    public int TBamout;             // count to fill
+    public int TBctyuse;            // stage clear progress to reach
+    public int TBslaodet;           // level percent needed at TBsla
+    public string TBsri;            // name key
+    public string TBiritye;         // reward kind: "ITEM" or "SHOP"
+    public int TBiresug;            // reward item / shop index
+    public int TBiresuc;            // reward count
+    public long lDispatchTime;
 }
 
 public class stScoutInfo_Deprecated

@@ -18,7 +18,7 @@ public partial class GamePlayScene : UIController
 			RetryConnectMessageBox(new EventDelegate(delegate() {
 				// The retry passes the boss HP and max HP where the quit paths pass the second
 				// hero's HP, so a timeout retry does not resend exactly what the quit path sent.
-				SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, m_strAdjutantState, m_strAdjutantTimeEnable, m_Boss.GetHP(), m_Boss.nMaxHP, m_Hero[0].GetHP(), m_Hero[0].nMaxHP, m_Boss.GetATT(), m_Boss.GetDEF(), m_Boss.GetHP(), m_Boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
+				SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, m_strAdjutantState, m_strAdjutantTimeEnable, boss.GetHP(), boss.nMaxHP, m_Hero[0].GetHP(), m_Hero[0].nMaxHP, boss.GetATT(), boss.GetDEF(), boss.GetHP(), boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
 			}));
 		}
 		else {
@@ -38,7 +38,7 @@ public partial class GamePlayScene : UIController
 					else
 					{
 						RetryConnectMessageBox(new EventDelegate(delegate() {
-							SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, m_strAdjutantState, m_strAdjutantTimeEnable, m_Boss.GetHP(), m_Boss.nMaxHP, m_Hero[0].GetHP(), m_Hero[0].nMaxHP, m_Boss.GetATT(), m_Boss.GetDEF(), m_Boss.GetHP(), m_Boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
+							SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, m_strAdjutantState, m_strAdjutantTimeEnable, boss.GetHP(), boss.nMaxHP, m_Hero[0].GetHP(), m_Hero[0].nMaxHP, boss.GetATT(), boss.GetDEF(), boss.GetHP(), boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
 						}));
 					}
 
@@ -575,7 +575,7 @@ public partial class GamePlayScene : UIController
 				// Quitting a scenario sends its result with dic set to 0 and empty companion state
 				// strings.
 				dic = 0;
-				SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, m_Boss.GetATT(), m_Boss.GetDEF(), m_Boss.GetHP(), m_Boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
+				SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, boss.GetATT(), boss.GetDEF(), boss.GetHP(), boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
 				}
 			else if(m_nPlayMode == (int)E_GAME_LOOT_TYPE.GAME_LOOT_DOMINION)
 			{
@@ -889,7 +889,7 @@ public partial class GamePlayScene : UIController
 					}
 						
 					dic = 0;
-					SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, m_Boss.GetATT(), m_Boss.GetDEF(), m_Boss.GetHP(), m_Boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
+					SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, boss.GetATT(), boss.GetDEF(), boss.GetHP(), boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
 				}
 				else if ( IsPossibleRebirth() ) {
 				    m_eResultState = EResultState.LOSE;

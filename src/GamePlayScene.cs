@@ -194,6 +194,12 @@ public partial class GamePlayScene : UIController
 
     protected Enemy boss;
 
+    /// <summary>The raid boss slots; MobRaid spawns its boss into slot 0.</summary>
+    public Enemy[] m_Boss = new Enemy[1];
+
+    /// <summary>The reconnect watcher of a real-time PVP battle (MainController restarts and counts its reconnects).</summary>
+    public DisConnectReconniction cDisConnect;
+
     public GameObject warningEffect;
 
     protected GameObject warningInstance;
@@ -849,6 +855,23 @@ public partial class GamePlayScene : UIController
     public AdjutantBattle sceneAdjutantBattle { get { return adjutantBattle; } set { adjutantBattle = value; } }
     public Camera myCam { get { return mainCamera; } set { mainCamera = value; } }
     public PlayerCamera battleCam { get { return playerCamera; } set { playerCamera = value; } }
+    public Enemy[] mobList { get { return enemies; } set { enemies = value; } }
+    public NGUIWidget myUI { get { return ui; } set { ui = value; } }
+    public NGUIWidget m_uiManager { get { return ui; } set { ui = value; } }
+    public NGUIWidget gameUI { get { return ui; } set { ui = value; } }
+    public static int eGameMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public PVPRealTime pOnline { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public PVPRealTime m_CNetwork { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public PVPRealTime pvpMode { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public DominionInvasion clientzone { get { return dominionInvasion; } set { dominionInvasion = value; } }
+    public DominionInvasion dominionWatcher { get { return dominionInvasion; } set { dominionInvasion = value; } }
+    public DominionInvasion m_DominionOpponentPlayer { get { return dominionInvasion; } set { dominionInvasion = value; } }
+    public DominionInvasion mDominionDefenseInfo { get { return dominionInvasion; } set { dominionInvasion = value; } }
+    public DominionPlay mDominionAttackInfo { get { return dominionPlay; } set { dominionPlay = value; } }
+    public DominionPlay pVss { get { return dominionPlay; } set { dominionPlay = value; } }
+    public Adjutant[] hAssist { get { return adjutants; } set { adjutants = value; } }
+    public MobRaid raidBossAdjutant { get { return mobRaid; } set { mobRaid = value; } }
+    public GuildWarBattle guildWarAdjutant { get { return guildWarBattle; } set { guildWarBattle = value; } }
 
     /// <summary>
     /// Runs once when the scene object loads. It publishes this object as the static instance,

@@ -8,5 +8,8 @@ public class NGUICorpsWeaponItemData
 	public bool bSelectItemImage;
 	public NGUICorpsWeaponItemData.OnClickSlot onClickSlot;
 
+	public stTroopsWeapon weapon { get { return troops; } set { troops = value; } }
+	public bool bUse { get { return bSelectItemImage; } set { bSelectItemImage = value; } }
+
 	public delegate void OnClickSlot(NGUICorpsWeaponItem item);
 }

@@ -13,5 +13,10 @@ public class NGUIGuardianFriendInviteItemData
 
 	public int m_NumInvite;
 
+	public int m_Active;	// 1 while the friend is picked for the invite
+
+	public string userId { get { return m_FriendTID; } set { m_FriendTID = value; } }
+	public string userNickName { get { return m_FriendName; } set { m_FriendName = value; } }
+
 	public OnInviteClick OnClick;
 }

@@ -10,4 +10,7 @@ public class NGUIGuildWarListCardItemData
 
 	public delegate void OnClickDelete(NGUIGuildWarListCardItemData data);
 	public OnClickDelete _onClickDelete;
+
+	public stAdjutant adjutant { get { return _adjutant; } set { _adjutant = value; } }
+	public OnClickDelete OnPosClick { get { return _onClickDelete; } set { _onClickDelete = value; } }
 }

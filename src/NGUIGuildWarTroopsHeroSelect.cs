@@ -764,7 +764,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
 			weaponItemData = new NGUICorpsWeaponItemData();
 			weaponItemData.weapon = weapon;
 			weaponItemData.bUse = StrSelectWeaponUID.Equals(weapon.UID);
-			weaponItemData.onClickSlotCallback = onClickSlot;
+			weaponItemData.onClickSlot = onClickSlot;
 			scrollItemList.Add (weaponItemData);		
 		}
 		nguiWidget.scrollViewContentWeapon.setData( scrollItemList, false, true );
@@ -853,7 +853,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
 					weaponItemData = new NGUICorpsWeaponItemData();
 					weaponItemData.weapon = weapon;
 					weaponItemData.bUse = weapon.UID.Equals(StrSelectWeaponUID);
-					weaponItemData.onClickSlotCallback = onClickSlot;
+					weaponItemData.onClickSlot = onClickSlot;
 					sortedItemList.Add (weaponItemData);
 				} // if end									
 		} // end for

@@ -54,8 +54,8 @@ public class NGUIGuildWarWeaponInfo : MonoBehaviour {
         var PrefabInstance = NGUITools.AddChild(nguiWidget.slotPlace.gameObject, weaponItemPrefeb.gameObject).GetComponent<NGUICorpsWeaponItem>();
         // data2 is filled but never passed on; SetItemData receives the raw arguments.
         NGUICorpsWeaponItemData data2 = new NGUICorpsWeaponItemData();
-        data2.weaponData = data;
-        data2.bEquipment = bEqipment;
+        data2.troops = data;
+        data2.bSelectItemImage = bEqipment;
         PrefabInstance.SetItemData(data, bEqipment, false);
         PrefabInstance.InfoType();
 

@@ -189,7 +189,7 @@ public class NGUIMail : MonoBehaviour
 		{
 			NGUIMailItemData itemData = new NGUIMailItemData();
 			itemData.mailInfo = oInfo;
-			itemData.onClickMail = new NGUIMailItemData.OnClickMailButton(OnClickMailButton);
+			itemData.clickFunc = new NGUIMailItemData.OnClickMailButton(OnClickMailButton);
 			// eEMailKind indexes _MailDataLists directly; every value assigned during parsing must
 			// stay below EMailKind.MAX or this throws.
 			_MailDataLists[(int)oInfo.eEMailKind].Add(itemData);
@@ -225,9 +225,9 @@ public class NGUIMail : MonoBehaviour
 	//	확인 버튼 눌렀을 경우 발생, 개별 우편을 눌렀을 때를 말함.
 	public void OnClickMailButton(NGUIMailItemData a_MailItem)
 	{
-		if (a_MailItem.UITaken != null)
+		if (a_MailItem.refListItem != null)
 		{
-			a_MailItem.UITaken.isNotice = false;
+			a_MailItem.refListItem.isNotice = false;
 		}
 
 		// Shop-item mails may need a player choice first; only CHOICEADJUTANT, CHOICEEQUIP and

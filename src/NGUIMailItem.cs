@@ -451,4 +451,6 @@ public class NGUIMailItemData
 	public OnClickMailButton clickFunc;
 
 	public NGUIMailItem refListItem;
+
+	public ref NGUIMail.stMailInfo mailInfo { get { return ref info; } }
 }

@@ -137,7 +137,7 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 			NGUIGuardianFriendInviteItemData temp = new NGUIGuardianFriendInviteItemData();
 
 			stFriendData temp2 = (stFriendData)DataManager.Instance.m_friends[i];
-			temp.onClick = new NGUIGuardianFriendInviteItemData.OnInviteClick(OnClickInvite);
+			temp.OnClick = new NGUIGuardianFriendInviteItemData.OnInviteClick(OnClickInvite);
 
 			temp.userId = temp2.userid;
 

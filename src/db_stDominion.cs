@@ -96,6 +96,13 @@ public class stDominion
 	public int ࠓ { get { return nDominionIndex; } set { nDominionIndex = value; } }
 	public int[] iBarrackLv { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
 	public int[] ࠋ { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
+	public int nDominionID { get { return nDominionIndex; } set { nDominionIndex = value; } }
+	public int _Level { get { return nDominionLevel; } set { nDominionLevel = value; } }
+	public int matchGroup { get { return landCountGroup; } set { landCountGroup = value; } }
+	public int m_nLoyalty;					//충성도 (the "loyalty" key of the loyalty update reply)
+	public DateTime LoyaltyCheckTime;		//충성도 갱신 시간 ("LoyaltyCheckTime")
+	public int brl { get { return m_nLoyalty; } set { m_nLoyalty = value; } }
+	public DateTime ࢠ { get { return LoyaltyCheckTime; } set { LoyaltyCheckTime = value; } }
 
 	/// <summary>
 	/// Removes only the first quest with this number; ParseSCV and SetQuest keep numbers unique,
@@ -163,6 +170,12 @@ public class stDominion
 
 		//조정 UID
 		strInvaderUID = scvJson["strInvaderUID"];
+
+		if (scvJson["loyalty"] != null)
+			m_nLoyalty = Int32.Parse(scvJson["loyalty"]);
+
+		if (scvJson["LoyaltyCheckTime"] != null)
+			LoyaltyCheckTime = scvJson["LoyaltyCheckTime"].AsDateTime;
 
 		CreateTime = scvJson["CreateTime"].AsDateTime;
 		TaxCheckTime = scvJson["TaxCheckTime"].AsDateTime;
@@ -1189,6 +1202,15 @@ public struct stSkillData
 	public string szAIBehaviorTree;
 	public string szLangName;
 	public string szLangToolTip;
+	public int SkillCode { get { return nID; } set { nID = value; } }
+	public int SkillType { get { return nSkillType; } set { nSkillType = value; } }
+	public float SkillRange { get { return nAttackDistance; } set { nAttackDistance = value; } }
+	public int nEffectValue { get { return nDamage; } set { nDamage = value; } }
+	public float nMaxTime { get { return fCoolTime; } set { fCoolTime = value; } }
+	public string effectName { get { return strFXSpell; } set { strFXSpell = value; } }
+	// the first effect of the skill (nEffect_Type[0]), 0 when it has none
+	public int nEffectType { get { return (nEffect_Type != null && nEffect_Type.Length > 0) ? nEffect_Type[0] : 0; } }
+	public float nMinTime;			// lower bound of the cooldown after the cuts; not a column of the skill table
 
 	public void DebugString()
 	{
