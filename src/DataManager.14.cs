@@ -12,6 +12,8 @@ public partial class DataManager : MonoBehaviour
     // The guild the player belongs to, as last parsed from the server (Init clears it).
     public static stGuildData g_GuildData = new stGuildData();
     public stGuildData GuildInfo { get { return g_GuildData; } }
+    // The guild's members by account id.
+    public Dictionary<string, stGuildMemberData> m_GuildDicMemberData { get { return g_GuildData.members; } }
     public static stGuildData CorpsInfo { get { return g_GuildData; } }
     // This game's key at the publisher's web services (game service check, hot issues).
     public const string GAME_KEY = "YOUR_GAME_KEY";

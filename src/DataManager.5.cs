@@ -18,6 +18,10 @@ public partial class DataManager : MonoBehaviour
     public static int m_nCurrentChapter { get { return m_nChapter; } set { m_nChapter = value; } }
     // The scenario mode index sent with the stage start is the difficulty picked.
     public static int nEpisodeMode { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
+    // The three reward boxes of the scenario result (GamePlayScene.SetGambleInfo fills them from
+    // box1..box3 of the reply; the reward screen opens them).
+    public static stItemDrop[] gambleItem = new stItemDrop[3];
+    public static stItemDrop[] m_Gamble { get { return gambleItem; } }
 
     // Auto play: the game result screen collects rewards while a replay batch runs, and ends it.
     public bool m_bAutoPlay { get { return autoReplay.bReplaying; } }
@@ -34,6 +38,13 @@ public partial class DataManager : MonoBehaviour
     public static MobRaidInfo ࠂ { get { return stMobRaidInfoPVP; } set { stMobRaidInfoPVP = value; } }
     public static MobRaidAdjuantInfo stMobRaidAdjuantInfo;
     public static MobRaidAdjuantInfo MobRaidAdjuantInfo { get { return stMobRaidAdjuantInfo; } set { stMobRaidAdjuantInfo = value; } }
+    // Data the server shares with every player of a service-wide mode: the totem spirit raid's
+    // adjutants, five a raid round (MobRaid reads round n from entries n*5 to n*5+4).
+    public class GlobalServiceData
+    {
+        public stAdjutant[] arrayTotemAdjutantInfo = new stAdjutant[0];
+    }
+    public static GlobalServiceData g_GlobalServiceData = new GlobalServiceData();
 
     // The adjutant mob wave being played (its AI deck and state).
     public static AdjutantMobWaveInfo m_AdjutantMobWaveInfo;

@@ -31,6 +31,10 @@ public partial class DataManager : MonoBehaviour
     public static stAccount GameData { get { return g_UserData; } }
     public static stAccount DescriptObjectData { get { return g_UserData; } }
     public static stAccount GuildJoinInfo { get { return g_UserData; } }
+    public static stAccount g_serverData { get { return g_UserData; } }
+    public static stAccount charData { get { return g_UserData; } }
+    // The player's guild (corps), as the guild dominion screens read it.
+    public static stGuildData corpsData { get { return g_GuildData; } }
     public static stAccount DataInfo { get { return g_UserData; } }
     public static stAccount CurrentUser { get { return g_UserData; } }
     public static stAccount characterObj { get { return g_UserData; } }
@@ -70,6 +74,18 @@ public partial class DataManager : MonoBehaviour
     public List<int> listGotOneTimePackageItem { get { return g_UserData.arrOneOnePackage; } }
     public int AdjutantSlotCount { get { return g_UserData.adjutantSlot; } set { g_UserData.adjutantSlot = value; } }
     public int AdjutantEquipItemSlotCount { get { return g_UserData.adjutantItemSlot; } set { g_UserData.adjutantItemSlot = value; } }
+    // The account's lists under the names the screens read them by.
+    public ArrayList arDominionLands { get { return g_UserData.dominionLandList; } }
+    public ArrayList DominionLandList { get { return g_UserData.dominionLandList; } }
+    public ArrayList LandData { get { return g_UserData.dominionLandList; } }
+    public ArrayList AdjutantDic { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
+    public List<stAdjutant> dicAdjutant { get { return g_UserData.m_listAdjutant; } }
+    public List<stAdjutant> adjutant { get { return g_UserData.m_listAdjutant; } }
+    public ArrayList dicAdjutantItem { get { return g_UserData.arrAdjutantItem; } }
+    public ArrayList AdjutantEquipItemList { get { return g_UserData.arrAdjutantItem; } }
+    public ArrayList listAdjutantItems { get { return g_UserData.arrAdjutantItem; } }
+    public ArrayList listUserAdjutantEquipItems { get { return g_UserData.arrAdjutantItem; } }
+    public ArrayList arrUserItem { get { return g_UserData.arrItem; } }
     // The account's package progress: achievement, scout and payment event packages, and the shop
     // purchase history.
     public AchivePackage GetEventAchive() { return g_UserData.achivePackage; }
@@ -197,6 +213,9 @@ public partial class DataManager : MonoBehaviour
     public stAccount m_stUserData { get { return g_UserData; } set { g_UserData = value; } }
     public stAccount myStatus { get { return g_UserData; } set { g_UserData = value; } }
     public ArrayList myItemInven { get { return g_UserData.arrItem; } }
+    public static stAccount myCookieData { get { return g_UserData; } set { g_UserData = value; } }
+    // The account's shop purchase history.
+    public List<stPackageIndex> packageIndex { get { return g_UserData.arrPackageIndex; } }
     // The player's profile picture, as the PvP screens read it.
     public static string userProfile { get { return serverProfileImageURL; } }
     public static string strProfile { get { return serverProfileImageURL; } }
@@ -205,6 +224,7 @@ public partial class DataManager : MonoBehaviour
     // The saved preferences under the names the dialog code reads them by.
     public static stUserPreference prefs { get { return DB_Preference; } }
     public static stUserPreference tblText { get { return DB_Preference; } }
+    public static stUserPreference _PreferenceDominion { get { return DB_Preference; } }
     // The adjutant equipment item a reply last described (reward and achievement screens).
     public static stAdjutantEquipItem m_stAdjutantEquipItem;
     // The player's nickname and account id, read through the instance.
@@ -1155,6 +1175,11 @@ public partial class DataManager : MonoBehaviour
     public static int WEAPON_STAFF { get { return m_nItemWeaponTypeWand; } }
     public static int WEAPON_TYPE_SPEAR { get { return m_nItemWeaponTypeSpear; } }
     public static int ࡐ { get { return m_nItemWeaponTypeBow; } }
+    // The basic adjutant kinds (stAdjutantData.nProduct) by the weapon they carry.
+    public static int ADJUTANT_BASIC_SABER { get { return m_nItemWeaponTypeSword; } }
+    public static int ADJUTANT_BASIC_PIKE { get { return m_nItemWeaponTypeSpear; } }
+    public static int ADJUTANT_BASIC_MISSILE { get { return m_nItemWeaponTypeBow; } }
+    public static int ADJUTANT_BASIC_MAGIC { get { return m_nItemWeaponTypeWand; } }
     // The archer weapons (they shoot from ArrowDistance).
     public static int m_nArcherValue { get { return m_nItemWeaponTypeBow; } }
     public static int m_nArcherBossValue { get { return m_nItemWeaponTypeCrossbow; } }
@@ -1165,6 +1190,42 @@ public partial class DataManager : MonoBehaviour
     public static int RT_D { get { return m_nRT_D; } }
     public static int RT_S { get { return m_nRT_S; } }
     public static int RT_SS { get { return m_nRT_SS; } }
+    // The same rarity codes under the colours of the item frames (C green, B blue, A purple).
+    public static int ADJUTANT_ITEM_RARITY_GREEN { get { return m_nRT_C; } }
+    public static int ADJUTANT_ITEM_RARITY_BLUE { get { return m_nRT_B; } }
+    public static int ADJUTANT_ITEM_RARITY_PURPLE { get { return m_nRT_A; } }
+    public static int ADJUTANT_ITEM_RARITY_ONLY { get { return m_nRT_S; } }
+    public static int ADJUTANT_ITEM_RARITY_ONLY_ALL { get { return m_nRT_SS; } }
+    public static int ADJUTANT_ITEM_MAX_GRADE { get { return m_nRT_SS; } }
+    public static int GRADE_R { get { return m_nRT_SS; } }
+    // Items at or above this rarity are gold fusion results and are announced in chat.
+    public static int cAdjutantEquipMergeGradeGold { get { return m_nRT_S; } }
+    public static int broadcastItemGrade { get { return m_nRT_S; } }
+    // Numbered grades (1 white to 5 light purple) under the names of the card and item screens.
+    public const int Common = GRADE_1_WHITE;
+    public const int Rare = GRADE_2_GREEN;
+    public const int SRare = GRADE_3_BLUE;
+    public const int SSRare = GRADE_4_PURPLE;
+    public const int LR = GRADE_4_PURPLE;
+    public const int GRADE_COMMON = GRADE_2_GREEN;
+    public const int GRADE_RARE = GRADE_3_BLUE;
+    public const int GRADE_UNIQUE = GRADE_4_PURPLE;
+    public const int ITEM_GRADE_D = GRADE_1_WHITE;
+    public const int ITEM_GRADE_C = GRADE_2_GREEN;
+    public const int ITEM_GRADE_B = GRADE_3_BLUE;
+    public const int ITEM_GRADE_A = GRADE_4_PURPLE;
+    // Rarity names of the adjutant table's grade column (stAdjutantData.strGrade).
+    public const string ARARERITYCOMMONSTRING = "RT_C";
+    public const string ARARERITYRAREUNIQUESTRING = "RT_B";
+    public const string ARARERITYLEGENDARYSTRING = "RT_A";
+    public const string ARARERITYEVENTSTRING = "RT_S";
+    public const string ARARERITYGOLDLEGENDARYSTRING = "RT_SS";
+    // Skill targets (stSkillData.strTarget, the target define of the skill table).
+    public const string ADJUTANT_SELF = "TARGET_ME";
+    public const string ADJUTANT_SIDE = "TARGET_OTHER_ADJUTANT";
+    public const string ADJUTANT_MASTER = "TARGET_CHARACTER";
+    public const string ADJUTANT_HERO = "TARGET_ENEMY";
+    public const string ADJUTANT_MINE = "TARGET_ADJ_CHA";
 
     // Skill effect codes under the names the fight code reads them by.
     public static int nKnockback { get { return m_nEF_KNOCKBACK; } }
@@ -1178,6 +1239,88 @@ public partial class DataManager : MonoBehaviour
     public static int sCircle_Per_Max_HP { get { return m_nEF_HPRATE_ENEMY_DAMAGE; } }
     public static int sCircle_Per_AP { get { return m_nEF_ATTRATE_ENEMY_DAMAGE; } }
     public static int ࠐࣽ { get { return m_nEF_HPRATE_ENEMY_DAMAGE; } }
+    public static int BUFF_DAMAGE_DOWN { get { return m_nEF_DAMAGE_DECREASE; } }
+    public static int BUFF_ID_CANNOT_SKILL { get { return m_nEF_SKILL_SILENCE; } }
+    public static int DEBUFF_DRAIN_RECOVERY_RATE { get { return m_nEF_HEAL_DECREASE; } }
+    public static int DEBUFF_IMMUNE_NORMAL_DAMAGE { get { return m_nEF_NORMALATTACK_INVINCIBLE; } }
+    public static int DEBUFF_IMMUNE_ALL_DAMAGE { get { return m_nEF_INVINCIBLE; } }
+    public static int DEBUFF_RAISE_DAMAGE_RATE { get { return m_nEF_DAMAGE_INCREASE; } }
+    // Heal the hit unit's companions (other adjutants) or its side's units by the value.
+    public static int DEBUFF_RAISE_DAMAGE_ON_BOSS { get { return m_nEF_DAMAGE_OTHERADJ_RECOVERY; } }
+    public static int DEBUFF_RAISE_DAMAGE_OTHER { get { return m_nEF_DAMAGE_ALLY_RECOVERY; } }
+    // The attacker's percent cut of the target's defence.
+    public static int ATTACK_DEBUFF_EFFECT { get { return m_nEF_PENETRATION; } }
+    public static int CONST_FLOAT_DEBUFFDEF { get { return m_nEF_PENETRATION; } }
+    public static int _EFFECT_IGNORE_DEF { get { return m_nEF_PENETRATION; } }
+    public static int ATTR_ALL_STAT { get { return GetStringDefine("EF_ALL_STATUS_UP"); } }
+    public static int CONST_FLOAT_GUARD { get { return m_nEF_NORMALATTACK_INVINCIBLE; } }
+    public static int _EFFECT_NORMAL_ATTACK_IMMUNE { get { return m_nEF_NORMALATTACK_INVINCIBLE; } }
+    public static int _EFFECT_SPECIALILIMIT { get { return m_nEF_INVINCIBLE; } }
+    public static int CONST_FLOAT_BARRIER { get { return m_nEF_PLAYER_PROTECTIVE; } }
+    public static int CONST_FLOAT_POINTDOWN { get { return m_nEF_DAMAGE_DECREASE; } }
+    public static int CONST_FLOAT_POINTUP { get { return m_nEF_DAMAGE_INCREASE; } }
+    public static int _EFFECT_ATTACKED_RATE_UP { get { return m_nEF_DAMAGE_INCREASE; } }
+    public static int _EFFECT_REDUCE_DAMAGE { get { return m_nEF_DAMAGE_DECREASE; } }
+    public static int _EFFECT_HEALBLOCK { get { return m_nEF_DAMAGE_CHARACTER_RECOVERY; } }
+    public static int CONST_FLOAT_EFFHEAL { get { return m_nEF_HP_RECOVERY; } }
+    public static int CONST_FLOAT_ALLYHEAL { get { return m_nEF_DAMAGE_ALLY_RECOVERY; } }
+    public static int CONST_FLOAT_MOVELENGTH { get { return m_nEF_DASH; } }
+    // Extra damage on a target in a debuff state.
+    public static int CONST_INT_BDEBUFF { get { return m_nEF_DEBUFF_DAMAGE; } }
+    public static int INT_DEATHBLOW_HIT { get { return m_nEF_DEATHBLOW_HIT; } }
+    public static int INT_DEATHBLOW_HIT_REDUCE { get { return m_nEF_DEATHBLOW_HIT_DOWN; } }
+    public static int fDotDamageN { get { return m_nEF_DOT; } }
+    public static int fDotPerHPN { get { return GetStringDefine("EF_DOT_HP_PER"); } }
+    public static int fDotPerATTN { get { return m_nEF_DOT_RATE; } }
+    // The leader's bonus to its adjutants' stat ratio (added to the stat percent).
+    public static int cnAddStatRate { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
+    public static int KEY_CAHRACTER_LEADERSHIP { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
+    public static int LEADERSHIP_OFFSET { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
+    public static int leadershipEffect { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
+    public static int leadershipEffectType { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
+    public static int boostEffectType { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
+    // A player effect that cuts the adjutants' stat ratio by a percent.
+    public static int cnAdeProhib { get { return m_nEF_LEADERSHIP_DOWN_RATE; } }
+    public static int cnFixSkillPow { get { return GetStringDefine("EF_FIX_SKILL_POWER"); } }
+    public static int cnFixSkillCool { get { return GetStringDefine("EF_FIX_SKILL_COOLTIME"); } }
+    // The passive whose value is the skill that an adjutant's active skill links to.
+    public static int cnSelfActiveSkill { get { return m_nEF_CALL_SKILLID; } }
+    // Skill types (stSkillData.nSkillType) of the adjutant skills.
+    public static int cnBuff { get { return GetStringDefine("SK_BUFF"); } }
+    public static int cnDebuff { get { return GetStringDefine("SK_DEBUFF"); } }
+    public static int cnSpecial { get { return GetStringDefine("SK_DISTURB"); } }
+    public static int cnSelf { get { return GetStringDefine("SK_SELF"); } }
+    public static int cnHpRecover { get { return GetStringDefine("SK_HEAL"); } }
+    public static int cnUpDamageDefine { get { return m_nEF_DAMAGE_INCREASE; } }
+    public static int cnAddSkillPow { get { return m_nEF_SKILLAP_UP_RATE; } }
+    public static int cnSkillPow { get { return m_nEF_SKILLAP_UP; } }
+    public static int cnSkill1Power { get { return m_nEF_SKILL1_AP_UP; } }
+    public static int cnSkill2Power { get { return m_nEF_SKILL2_AP_UP; } }
+    public static int cnSkill3Power { get { return m_nEF_SKILL3_AP_UP; } }
+    public static int cnAddSkillPowSkill1 { get { return m_nEF_SKILL1_AP_UP_RATE; } }
+    public static int cnAddSkillPowSkill2 { get { return m_nEF_SKILL2_AP_UP_RATE; } }
+    public static int cnAddSkillPowSkill3 { get { return m_nEF_SKILL3_AP_UP_RATE; } }
+    public static int cnSkillResist { get { return m_nEF_SKILL_DP_UP; } }
+    public static int cnPlusSkillResist { get { return m_nEF_SKILL_DP_UP_RATE; } }
+    public static int cnAtkRange { get { return m_nEF_ATTRANGE_UP; } }
+    public static int cnPlusAbsorb { get { return m_nEF_DP_UP; } }
+    public static int cnAbsorbPer { get { return m_nEF_DP_UP_RATE; } }
+    public static int cnAddDmgValue { get { return GetStringDefine("EF_ADD_ATT_POWER"); } }
+    public static int cnDmgValue { get { return m_nEF_AP_UP; } }
+    public static int cnDmgPer { get { return m_nEF_AP_UP_RATE; } }
+    public static int cnAddCritPer { get { return m_nEF_CRITICAL_CHANCE_RATE; } }
+    public static int cnAddCritRatePer { get { return m_nEF_CRITICAL_DAMAGE_UP; } }
+    public static int cnAddCritPerRate { get { return m_nEF_CRITICAL_DAMAGE_UP_RATE; } }
+    // Deck effects that change HP each attack: a share of max HP, and a flat amount.
+    public static int cnDamagePer { get { return GetStringDefine("EF_DOT_HP_PER"); } }
+    public static int cnDamage { get { return GetStringDefine("EF_DOT_HP"); } }
+    public static int cnMinusHealingPower { get { return m_nEF_HEAL_DECREASE; } }
+    // Turns a heal into damage.
+    public static int cnIgnoreAbsorbDamage { get { return m_nEF_CHANGE_HEAL_STATE; } }
+    public static int cnShieldDamage { get { return m_nEF_PROTECTIVE; } }
+    public static int cnAniSpeed { get { return m_nEF_SLOW; } }
+    public static int cnMoveSpeed { get { return m_nEF_MOVE_SPEED_UP_RATE; } }
+    public static int cnEvolutionAbleBattle { get { return m_nEF_ATTACK_SPEED_UP_RATE; } }
 
     /// <summary>
     /// Skill effects looked up by their define name (the string overloads of GetSkillEffect): each

@@ -57,6 +57,23 @@ public class DominionLootingScene : UIController {
 	/// Player's own ranking values; static so they outlast this scene instance.
 	/// </summary>
 	public static stRankData sMyInfo = new stRankData();
+
+	/// <summary>
+	/// The player's nickname and group sent with the chat login (DataManager.CHAT_MakeLogin); nothing fills it yet.
+	/// </summary>
+	public struct stWorldData {
+		public string _strNickName;
+		public int _iTopGroup;
+	} // stWorldData
+	public static stWorldData _World_Data = new stWorldData();
+
+	/// <summary>
+	/// The reward key of the current looting mission; cleared when the tutorial ends the battle. Nothing fills it yet.
+	/// </summary>
+	public struct stMissionReward {
+		public string strRewardKey;
+	} // stMissionReward
+	public static stMissionReward missionReward = new stMissionReward();
 	/*************************************************/
 
     [Serializable]

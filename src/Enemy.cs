@@ -483,7 +483,7 @@ public partial class Enemy : Human
         nMaxHP = m_Data.MaxHP;
         SetHP(nMaxHP);
         SetATT(m_Data.attack);
-        SetDEF(m_Data.defense);
+        SetDEF((int)m_Data.defense);
         fMoveSpeed = m_Data.move_speed;
         fPlayAttSpeed = m_Data.attack_speed;
         fAttRange = m_Data.fAttRange;

@@ -3,6 +3,17 @@ using SimpleJSON;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The death blow camera effect of the player's character.</summary>
+	protected GameObject fxCameraDeathBlow;
+
+	/// <summary>When the last dash attack began.</summary>
+	protected float fDashAttackTime;
+
+	/// <summary>The sprite text of the damage font being shown (e.g. "Critical Attack").</summary>
+	protected string strFontSpriteLabel = string.Empty;
+
+	protected NGUIMessageBox myMessageBox;
+
 	/// <summary>
 	/// Moves every child renderer of each non-null enemy onto the given layer. Null slots in
 	/// aEnemys are skipped.

@@ -566,6 +566,15 @@ public partial class GamePlayScene : UIController
 		public int nRank;
 
 		public int nLootGold;
+
+		/// <summary>From the dominion finish reply: money earned ("EarnMoney"), money taken ("getMoney"), conquests ("conquerCount") and attack score ("attackScore").</summary>
+		public int issueMoney;
+
+		public int getMoney;
+
+		public int conquerCount;
+
+		public int conquerScore;
 	}
 
 	public struct stResultScenario

@@ -3,6 +3,22 @@ using System.Collections.Generic;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The stage's navigation points and their link indices, read from its path node script.</summary>
+	protected Vector3[] m_vNavMesh;
+
+	protected stStage m_stStageData;
+
+	/// <summary>Mob prefabs loaded ahead of the battle, by path.</summary>
+	protected Dictionary<string, GameObject> m_dicPreloadMobs = new Dictionary<string, GameObject>();
+
+	/// <summary>The player's level when the battle started.</summary>
+	protected int m_nCurLevel;
+
+	protected Enemy[] m_hmEnemys { get { return enemies; } set { enemies = value; } }
+	protected TerrainData[] m_hmTerrainData { get { return terrainDatas; } set { terrainDatas = value; } }
+	protected GuildWarBattle m_goGuildWar { get { return guildWarBattle; } set { guildWarBattle = value; } }
+	protected DominionPlay m_objDominionAttack { get { return dominionPlay; } set { dominionPlay = value; } }
+
 	/// <summary>
 	/// Skill index, autoplay index, play time and pause flag are reset after the mode-specific UI
 	/// setup.

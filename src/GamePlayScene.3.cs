@@ -3,6 +3,17 @@ using System.Collections.Generic;
 
 public partial class GamePlayScene : UIController
 {
+  /// <summary>Effect rates are stored in hundredths of a percent.</summary>
+  protected const float RATE_DENOM = 0.0001f;
+
+  /// <summary>Per skill button: whether its cool-time-end effect is pending, and when silence started.</summary>
+  protected bool[] m_bFXSkillCool = new bool[5];
+
+  protected float[] m_fSlientCool = new float[5];
+
+  protected Enemy[] m_Mobs { get { return enemies; } set { enemies = value; } }
+  protected Vector3 m_ptStartPosition { get { return startPosition; } set { startPosition = value; } }
+
   private void PlayBGM()
   {
     if (m_nEpisode == (int)Episode_Type.EPISODE_TUTORIAL)

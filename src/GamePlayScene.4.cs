@@ -3,6 +3,21 @@ using System;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The in-game event popup while it is shown (null once closed).</summary>
+	protected NGUIEventPopup event_popup;
+
+	/// <summary>The main character's icon object, destroyed when the battle ends.</summary>
+	protected UnityEngine.GameObject pobjMainCharIcon;
+
+	/// <summary>Set once the player has died, so the death path runs once.</summary>
+	protected bool m_bDie;
+
+	/// <summary>When the next thunder strike of a rainy stage falls (0: not scheduled).</summary>
+	protected float thunderGenTime;
+
+	/// <summary>Set once the battle has been quit, so the failure path runs once.</summary>
+	protected bool m_bDQuit;
+
 	public UnityEngine.Vector3 GetNoBlockPlace(UnityEngine.Vector3 p)
 	{
 		if (IsBlockMask(p) == false && GetOverlapMob(p, 1) == null)
@@ -1099,10 +1114,10 @@ public partial class GamePlayScene : UIController
 
 		if (mobEventType == GenerateMobEventType.ArmyDominion)
         {
-            dominionResult = 0;
+            dominionResult.nResult = 0;
             dominionAbortType = nAbortBossBattle;
             MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.g_ChallengeDominionInfo.bootyIndex,
-                                                            DataManager.currentDominion.sid, dominionResult, dominionAbortType,
+                                                            DataManager.currentDominion.sid, dominionResult.nResult, dominionAbortType,
                                                             FinishAttackDominionCallback);
         }
 		

@@ -6,6 +6,25 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The auto-play heading while it walks toward a target (zero: none).</summary>
+	protected Vector3 m_vTargetDir;
+
+	/// <summary>The level-up effect while it shows, and when it was shown (0: none).</summary>
+	protected GameObject m_vLevelupFX;
+
+	protected float m_fTimeCheckLevelup;
+
+	/// <summary>The mob auto play is heading for.</summary>
+	protected Human m_eMacroMob;
+
+	/// <summary>When the next mob group spawns.</summary>
+	protected float m_fNextSpawnTime;
+
+	/// <summary>Set once the lost-dominion dialog has been shown.</summary>
+	protected bool m_bDieProcess;
+
+	protected PVPRealTime m_vPVP { get { return pvpRealTime; } set { pvpRealTime = value; } }
+
 	/// <summary>
 	/// Handles the server reply that ends an invasion battle. Every outcome ends in a retry, the
 	/// gamble scene, or quitting the battle.
@@ -998,7 +1017,7 @@ public partial class GamePlayScene : UIController
 		{
 			if (m_vPVP != null)
 			{
-				m_vPVP.OnKillMob();
+				m_vPVP.OnKillMob(eEnemy);
 			}
 		}
 		else if (m_nSceneIndex == 4)

@@ -1,6 +1,27 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 public partial class GamePlayScene : UIController {
+  /// <summary>When the player died (0: alive); the death fade runs from it.</summary>
+  protected float fDeathTime;
+
+  /// <summary>The win flag and end type sent with a dominion attacker's result.</summary>
+  protected int nBattleWin;
+
+  protected int nBattleEndType;
+
+  /// <summary>When the slow motion started (0: not slowed).</summary>
+  protected float fSlowStartTime;
+
+  /// <summary>The nGameMode of a training (practice) battle, which never clears; none of the types 0-11.</summary>
+  public const int nTrainingMode = 12;
+
+  /// <summary>The bosses still alive in this battle.</summary>
+  protected int nBossCount;
+
+  protected DominionPlay dominionMode { get { return dominionPlay; } set { dominionPlay = value; } }
+  protected MobRaid raidMode { get { return mobRaid; } set { mobRaid = value; } }
+  public PlayerCamera cameraFollow { get { return playerCamera; } set { playerCamera = value; } }
+
   /// <summary>
   /// Looks up the item, loads its trigger prefab from the trigger folder, and spawns it at goPos as
   /// a child of this scene; an unknown item index spawns nothing.

@@ -5,6 +5,21 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>Dominion points and the win/lose type sent with a dominion attack result.</summary>
+	protected int m_nGetDominionPoint;
+
+	protected int m_nWinLoseType;
+
+	/// <summary>Experience added by the result reply.</summary>
+	protected ObscuredInt m_nAddExp;
+
+	/// <summary>The message boxes of the result flow's failures.</summary>
+	protected NGUIMessageBox m_kUnknownErrorMessage;
+
+	protected NGUIMessageBox m_kTutorialNoticeUI;
+
+	protected NGUITutorialResult m_kTutorialResultUI { get { return tutorialResult; } set { tutorialResult = value; } }
+
 	/// <summary>
 	/// Handles the server reply to a finished scenario stage: on success it applies progress,
 	/// rewards, experience, gold, account level, tickets and companion states, then branches on the
@@ -684,7 +699,7 @@ public partial class GamePlayScene : UIController
 			DataManager.DebugLog("type : " + strKey + " box : " + strBox);
 			DataManager.DebugLog("value : " + ((string)jsonBox[strKey]));
 			
-			stItemDrop item;
+			stItemDrop item = new stItemDrop();
 			item.nKind = int.Parse( jsonBox[strKey] );
 			item.strItem = jsonBox[strBox];
 			item.AdjutantEquipItemID = 0;

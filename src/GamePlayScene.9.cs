@@ -4,6 +4,22 @@ using System.Security.Cryptography;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>When the current warp fade started (0: no warp), and where the warp moves the party.</summary>
+	protected float warpTime;
+
+	protected Vector3 warpPos;
+
+	/// <summary>Per skill button: when the skill was last used, and when its cool time was last reached.</summary>
+	protected float[] skillEndTimes = new float[5];
+
+	protected float[] skillAchieveTimes = new float[5];
+
+	/// <summary>When the PVP battle's end was stamped (0: not ended).</summary>
+	protected float pvpEndTime;
+
+	public Adjutant[] dragonKnight { get { return adjutants; } set { adjutants = value; } }
+	protected Vector3[] pathNode { get { return m_vPathNode; } set { m_vPathNode = value; } }
+
     //----------------------------------------------------------------------
     public void SendFinishAttackDominionWin()
     {

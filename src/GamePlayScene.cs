@@ -926,13 +926,13 @@ public partial class GamePlayScene : UIController
         {
             // Character-state checks are turned off for the whole battle. They are turned on again
             // elsewhere.
-            CharacterStatsObserver.Instance.EnableCheckChracterState(value: false);
+            CharacterStatsObserver.Instance.EnableCheckChracterState(false);
         }
         if (Singleton<GPGSManager>.Instance != null)
         {
             // Achievement checks are paused during play. OnEnable pauses them again and OnDisable
             // resumes them, so each enable and disable cycle stays balanced.
-            Singleton<GPGSManager>.Instance.EnableCheckAchievement(bActive: false);
+            Singleton<GPGSManager>.Instance.EnableCheckAchievement(false);
         }
         if (ui.accountContainer != null)
         {
@@ -964,7 +964,7 @@ public partial class GamePlayScene : UIController
         }
         if (Singleton<GPGSManager>.Instance != null)
         {
-            Singleton<GPGSManager>.Instance.EnableCheckAchievement(bActive: false);
+            Singleton<GPGSManager>.Instance.EnableCheckAchievement(false);
         }
     }
 
@@ -980,7 +980,7 @@ public partial class GamePlayScene : UIController
         }
         if (Singleton<GPGSManager>.Instance != null)
         {
-            Singleton<GPGSManager>.Instance.EnableCheckAchievement(bActive: true);
+            Singleton<GPGSManager>.Instance.EnableCheckAchievement(true);
         }
     }
 
@@ -1047,7 +1047,7 @@ public partial class GamePlayScene : UIController
             // The localized template receives the current count and the maximum count as arguments
             // {0} and {1}, for example 3 and 10.
             ui.autoReplayUI.stateLabel.text = string.Format(DataManager.TEXT("Auto Battle Count"), DataManager.autoReplay.currentCount, DataManager.autoReplay.maxCount);
-            ShowAutoReplayState(show: true);
+            ShowAutoReplayState(true);
         }
         // canAutoPlay must be true and autoPlayType must be NONE before the simulated click.
         // OnClickAutoPlay works out the next state from these two values, so changing this order

@@ -1159,6 +1159,25 @@ public struct stFriendData
     public OnClickAdjutantWar m_OnClickAdjutantWar;
     public OnClickGeneralWar m_OnClickGeneralWar;
     public OnClickInvite m_OnClickInvite;
+
+    public eGameLoginState eGameLogin { get { return (eGameLoginState)loginState; } set { loginState = (int)value; } }
+    public eListType eListType { get { return (eListType)current; } set { current = (int)value; } }
+}
+
+// stFriendData.loginState as the server sends it ("loginState", "ResultIsLogin").
+public enum eGameLoginState
+{
+    LOGOUT = 0,
+    LOGIN = 1,
+}
+
+// stFriendData.current: which list a row belongs to, as FriendScene tags it.
+public enum eListType
+{
+    FRIEND = 0,                 // friend
+    APPLICATION_REQUEST = 1,    // pending: someone applied to be a friend
+    RECEIVE_REQUEST = 2,        // recommend or search result
+    RECOMMAND = 3,              // messenger invite
 }
 
 /// <summary>

@@ -1217,7 +1217,7 @@ public class GuildScene : UIController
 		{
 			if(DataManager.g_GuildData.fame >= DataManager.guildAttendList[i].askRank)
 			{
-				if(DataManager.g_GuildData.diff_atd.Contains(DataManager.guildAttendList[i].itmNo) == false)
+				if(DataManager.g_GuildData.receivedAttendRewards.Contains(DataManager.guildAttendList[i].itmNo) == false)
 				{
 					NGUITools.SetActive(m_Widget.attendNoticeTexture.gameObject, true);
 					return;

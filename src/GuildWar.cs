@@ -100,6 +100,14 @@ public struct stGuildDominion {
 	public int guildWarApplyTime_ { get { return nAttReserved; } set { nAttReserved = value; } }
 	public bool messageUse_ { get { return bNotice; } set { bNotice = value; } }
 	public string noticeMessageSS_ { get { return strNotice; } set { strNotice = value; } }
+	public DateTime submitTime_ { get { return timeEndDate; } set { timeEndDate = value; } }
+	public int corpsCapital { get { return guildMemberCapitalIndex_; } set { guildMemberCapitalIndex_ = value; } }
+	// Not read from the lands reply; set by the guild dominion screen
+	public int guildMemberCapitalIndex_;	// land index of the guild's capital, 0 for none
+	public bool corpsLandOwning_;
+	public int corpsLandOwnerMaxCount_;
+	public DateTime nextSignUpPeriod;
+	public DateTime deployBuffPeriod;
 
 	// json parser
 	public void ParseSCV( SimpleJSON.JSONNode objData, SimpleJSON.JSONNode jsonMyGuildInfo ) {
@@ -318,7 +326,7 @@ public struct stGuildWarAdjutant {
 
 }
 
-public struct GuildWarTroopsInfo
+public class GuildWarTroopsInfo
 {
 	public int nIndex;
 	public stCharacter main;
@@ -536,6 +544,21 @@ public struct stSquadMember
 	public int def { get { return SumDEF; } set { SumDEF = value; } }
 	public string type { get { return State; } set { State = value; } }
 	public string RacingState { get { return State; } set { State = value; } }
+	public string charNo { get { return guild; } set { guild = value; } }
+	public string m_MongoMemberID { get { return guild; } set { guild = value; } }
+	public int str { get { return SumATT; } set { SumATT = value; } }
+	public int sLeader { get { return SumATT; } set { SumATT = value; } }
+	public int fSkill { get { return SumHP; } set { SumHP = value; } }
+	public int troopId { get { return WeaponIndex; } set { WeaponIndex = value; } }
+	// Not sent in the squad reply; set by the screens that show the squad
+	public int power;
+	public int nWarpState;
+	public int dex;
+	public int crt;
+	public int level;
+	public int heroGrade;
+	public string heroId;
+	public int m_iMemberCount;
 
 	/// <summary>
 	/// Only keys that are present overwrite fields. "battleState" wins over "battle", and sumHP

@@ -3294,7 +3294,7 @@ public class LobbyScene : UIController
 		
 		DataManager.MobRaidAdjuantInfo = _info;
 		
-		if(DataManager.GetMobRaidInfo("Guardian_RedBird_Lv1", 1, out DataManager.CurrentMobRaidInfo) == true )
+		if(DataManager.GetMobRaidInfo("Guardian_RedBird_Lv1", 1, out DataManager.stMobRaidInfo) == true )
 		{
 			DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
 			DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);

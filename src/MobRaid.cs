@@ -736,7 +736,7 @@ public class MobRaid
 
 		stCharacter selectedChar =  DataManager.GetSelectedChar(m_nRaidIndex);
 
-		m_MainScene.InitPlayer(selectedChar, out m_MainScene.m_CharPlayer, 0);
+		m_MainScene.InitPlayer(selectedChar, out m_MainScene.player, 0);
 
 		int nATT = DataManager.GetAddDominionATT();
 		int nDEF = DataManager.GetAddDominionDEF();

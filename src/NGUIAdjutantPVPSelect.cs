@@ -230,15 +230,15 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		// The sort type and its direction are read from PlayerPrefs under ADJUTANT_SORT; the
 		// defaults are sort type 3 and descending.
 		int bSort = PlayerPrefs.GetInt( ADJUTANT_SORT, 3 );
-		nguiAdjutantList.m_currentSortType = (NGUISelectAdjutant.ESortType)bSort;
-		nguiAdjutantList.m_sortKey = ADJUTANT_SORT;
+		nguiAdjutantList.sorttype = (NGUISelectAdjutant.ESortType)bSort;
+		nguiAdjutantList.m_strRegKeyName = ADJUTANT_SORT;
 		nguiAdjutantList.EnableSortButton(true);
 		nguiAdjutantList.SetSortButtonPos(270f,210f,0f);
 		nguiAdjutantList.RegisterCallback( OnAdjutantItemClick );
 		nguiAdjutantList.SetScrollViewRect( 0f, 0f, 700, 425f );
 		int nSortASC = PlayerPrefs.GetInt( ADJUTANT_SORT+"_ASC", (int)0 );
 		nguiAdjutantList.SetAccending(nSortASC == (int)1?true:false);
-		NGUISelectAdjutant.gsm = NGUISelectAdjutant.EFirstSortType.NONE;
+		NGUISelectAdjutant.m_sortFirstType = NGUISelectAdjutant.EFirstSortType.NONE;
 		nguiAdjutantList.MakeList( DataManager.Instance.m_adjutants, true );
 		// This is assigned after MakeList, so a list that finishes building synchronously does not
 		// trigger ToggleCheck.

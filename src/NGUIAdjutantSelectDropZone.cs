@@ -12,7 +12,7 @@ public class NGUIAdjutantSelectDropZone : MonoBehaviour
             {
                 string slotUpdate = string.Empty;
                 // Message format is "draggedSlot/targetSlot", e.g. "2/5".
-                slotUpdate = dragNslot._slot + "/" + dropSlot._slot;
+                slotUpdate = dragNslot.slotName + "/" + dropSlot.slotName;
                 SendMessageUpwards("ChangeSlot", slotUpdate);            
                 SendMessageUpwards("RePositionMyArrow");
             }
@@ -32,7 +32,7 @@ public class NGUIAdjutantSelectDropZone : MonoBehaviour
             else
             {                   
                 NGUIAdjutantSlot slot = gameObject.GetComponent<NGUIAdjutantSlot>();
-                SendMessageUpwards("RemoveSlotContainer", slot._slot);
+                SendMessageUpwards("RemoveSlotContainer", slot.slotName);
                 
             }
         }

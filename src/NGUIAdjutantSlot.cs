@@ -214,6 +214,11 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		get { return _bBlock; }
 	}
 
+	public bool IsCheck { get { return bCheck; } set { bCheck = value; } }
+
+	// The key (strDefaultKey) of the adjutant shown in the slot.
+	public string key { get { return _adjutant.strDefaultKey; } }
+
 	public bool bSelected
 	{
 		get { return _bSelect; }

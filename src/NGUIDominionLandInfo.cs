@@ -479,7 +479,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
             return;
         }
 
-        if ( adjutantSlotList[appointedAdjutantID].isLocked == true )
+        if ( adjutantSlotList[appointedAdjutantID].isLock == true )
         {
             return;
         }

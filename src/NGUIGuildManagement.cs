@@ -483,7 +483,7 @@ public class NGUIGuildManagement : TKPopup
         {
 			// Only a sole remaining member is offered disbanding. With others present, only a
 			// notice is shown.
-			bool bCheckGuildMemberCount = DataManager.g_GuildData.getGuildMemberCount == 1;
+			bool bCheckGuildMemberCount = DataManager.g_GuildData.memberCount == 1;
 			if(bCheckGuildMemberCount)
 			{
 				NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox(string.Empty, string.Format(DataManager.TEXT("Guild_Breakup_PopUp2")),

@@ -93,7 +93,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
         // The stored sort type defaults to 3 when nothing has been saved under prefKey yet.
         int saveSortType = PlayerPrefs.GetInt(prefKey, 3);
         selectAdjutant.sortType = (NGUISelectAdjutant.ESortType)saveSortType ;
-        selectAdjutant.sortPrefKey = prefKey;
+        selectAdjutant.m_strRegKeyName = prefKey;
 
         selectAdjutant.EnableSortButton(true);
         selectAdjutant.SetSortButtonPos(270.0f, 210.0f, 0.0f);
@@ -103,7 +103,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 
         int saveSortValue = PlayerPrefs.GetInt("GuildWarSort_ASC", 0);
         selectAdjutant.SetAccending(((saveSortValue == 1) ? true : false));
-        NGUISelectAdjutant.firstSortType = NGUISelectAdjutant.EFirstSortType.NONE;
+        NGUISelectAdjutant.m_sortFirstType = NGUISelectAdjutant.EFirstSortType.NONE;
 
 		selectAdjutant.MakeList(DataManager.Instance.AdjutantList, true);
         // The callback is registered after MakeList. If MakeList finishes synchronously,

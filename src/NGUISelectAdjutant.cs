@@ -70,6 +70,11 @@ public class NGUISelectAdjutant : MonoBehaviour
 	}
 
 	protected ESortType m_sortType	= ESortType.NONE;
+	public ESortType m_eSortType { get { return m_sortType; } set { m_sortType = value; } }
+	public ESortType sortType { get { return m_sortType; } set { m_sortType = value; } }
+
+	// The PlayerPrefs key the chosen sort type is kept under; none keeps nothing.
+	public string m_strRegKeyName;
 	
 	public bool LockCheck = false;
 
@@ -749,6 +754,8 @@ public class NGUISelectAdjutant : MonoBehaviour
 		// m_sortType must be assigned after the comparison above, because the toggle test reads
 		// the previous value.
 		m_sortType = sortType;
+		if (!string.IsNullOrEmpty(m_strRegKeyName))
+			PlayerPrefs.SetInt(m_strRegKeyName, (int)m_sortType);
 		switch (m_sortType)
 		{
 			case ESortType.LEVEL :

@@ -326,7 +326,7 @@ public class NGUISelectAdjutantItem : BaseListItem
 
         if (null != nguiAdjutantSlot)
         {
-            nguiAdjutantSlot.IsSelected = adjutantItemData.bSelected;
+            nguiAdjutantSlot.bSelected = adjutantItemData.bSelected;
         }		
 		return adjutantItemData.bSelected;
 	}
@@ -347,7 +347,7 @@ public class NGUISelectAdjutantItem : BaseListItem
 
 		if (null != nguiAdjutantSlot)
 		{
-			nguiAdjutantSlot.IsSelected = false;
+			nguiAdjutantSlot.bSelected = false;
 		}
 	}
 

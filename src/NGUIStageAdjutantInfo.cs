@@ -1367,7 +1367,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		NGUISelectAdjutant.ESortType sortType = (NGUISelectAdjutant.ESortType)PlayerPrefs.GetInt(ADJUTANT_FUSION_SORT_KEY, 3);
 		this.selectAdjutant.sortType = sortType;
 
-		this.selectAdjutant.sortKey = ADJUTANT_FUSION_SORT_KEY;
+		this.selectAdjutant.m_strRegKeyName = ADJUTANT_FUSION_SORT_KEY;
 		int accending = PlayerPrefs.GetInt(ADJUTANT_FUSION_SORT_ASC_KEY, 0);
 		this.selectAdjutant.SetAccending(accending == 1 && true);
 
@@ -2105,7 +2105,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			DataManager.SetAdjutant(stAdjutant.strID, stAdjutant);
 		}
 		NGUIStageAdjutantInfo.mySelectedAdjutant = string.Empty;
-		NGUISelectAdjutant.eFirstSortType = NGUISelectAdjutant.EFirstSortType.EQUIP_FIRST;
+		NGUISelectAdjutant.m_sortFirstType = NGUISelectAdjutant.EFirstSortType.EQUIP_FIRST;
 	}
 
 	/// <summary>
@@ -2118,7 +2118,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		NGUIStageAdjutantInfo.mySelectedAdjutant = this.viewAdjutant.strID;
 		this.viewAdjutant.m_nCompareBoost = 1;
 		DataManager.SetAdjutant(this.viewAdjutant.strID, this.viewAdjutant);
-		NGUISelectAdjutant.eFirstSortType = NGUISelectAdjutant.EFirstSortType.COMPARE_FIRST;
+		NGUISelectAdjutant.m_sortFirstType = NGUISelectAdjutant.EFirstSortType.COMPARE_FIRST;
 		UnityEngine.Object.Destroy(base.gameObject);
 		SendMessageUpwards("OnClickStageAdjutantInfoCompare");
 	}

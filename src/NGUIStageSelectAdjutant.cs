@@ -56,7 +56,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 		selectAdjutant.onFinishedMakeList = OnFinishedMakeList;
 		// The list writes its sort choices back under the same key that is read here, so the
 		// setting survives between openings.
-		selectAdjutant.sort_prefs = characterAdjutantSortKey;
+		selectAdjutant.m_strRegKeyName = characterAdjutantSortKey;
 		// The sort type and direction persist in PlayerPrefs under this key; when nothing is
 		// stored the defaults are sort type 4 and descending (ASC flag 0).
 		int nSortType = PlayerPrefs.GetInt(characterAdjutantSortKey, 4);

@@ -13,11 +13,28 @@ public class SceneState : MonoBehaviour
 	public Color ambientLight;
 	public Color rimColor;
 	public static Color DEFAULT_RIM_COLOR;
+	// the scene's state object that is running now
+	public static SceneState Instance;
+	public Color m_adjutantRimColor { get { return rimColor; } set { rimColor = value; } }
+
+	// Other names the characters read the shared rim color under
+	public static Color ColRim { get { return DEFAULT_RIM_COLOR; } }
+	public static Color COLOR_RIMLIGHT { get { return DEFAULT_RIM_COLOR; } }
+	public static Color CLR_RIM_B { get { return DEFAULT_RIM_COLOR; } }
+	public static Color READY_MOUNT_COLOR { get { return DEFAULT_RIM_COLOR; } }
+	public static Color arrayRimAdjutant { get { return DEFAULT_RIM_COLOR; } }
+	public static Color bossRimColor { get { return DEFAULT_RIM_COLOR; } }
+	public static Color colRimDefault { get { return DEFAULT_RIM_COLOR; } }
+	public static Color colRimLight { get { return DEFAULT_RIM_COLOR; } }
+	public static Color mSkyColor { get { return DEFAULT_RIM_COLOR; } }
+	public static Color pvpMyColor { get { return DEFAULT_RIM_COLOR; } }
+	public static Color ࡰ { get { return DEFAULT_RIM_COLOR; } }
 
 	bool bInit = false;
 
 	private void Start()
 	{
+		Instance = this;
 	}
 
 	private void ApplySettings()

@@ -97,6 +97,7 @@ public class stDominion
 	public int[] iBarrackLv { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
 	public int[] ࠋ { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
 	public int nDominionID { get { return nDominionIndex; } set { nDominionIndex = value; } }
+	public string[] activeSkillType { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
 	public int _Level { get { return nDominionLevel; } set { nDominionLevel = value; } }
 	public int matchGroup { get { return landCountGroup; } set { landCountGroup = value; } }
 	public int m_nLoyalty;					//충성도 (the "loyalty" key of the loyalty update reply)
@@ -322,6 +323,9 @@ public struct stDominionLand
 	public DateTime CheckTime;				//체크 시간
 	public int newEventIndex;				//이벤트 번호
 	public int iEventState;					//토지 정보 화면의 이벤트 상태 (2 : 진행중)
+	public string[] fieldEffectType { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
+	public int m_nDominionLandIndex { get { return nLandIndex; } set { nLandIndex = value; } }
+	public DataManager.BASETYPE lastbasetype;	//DEFENDER: the land adds its adjutant to the dominion's abilities (the land reply carries no key for it)
 
 	public enum EOccupiedType				//nOccupied 값
 	{

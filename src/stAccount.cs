@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using SimpleJSON;
 
@@ -23,6 +24,7 @@ public class GrowupPakage_KAKAO
 	public int reward { get { return Count; } set { Count = value; } }
 	public string rewardType { get { return Kind; } set { Kind = value; } }
 	public int nLevel { get { return unlockLevel; } set { unlockLevel = value; } }
+	public int bBuy { get { return Check; } set { Check = value; } }
 }
 
 /// <summary>
@@ -46,6 +48,12 @@ public class AchivePackage
 	public List<AchivePackageReward> m_AchiveItemArray { get { return listReward; } set { listReward = value; } }
 	public int AchiveStatus { get { return achiveActive; } set { achiveActive = value; } }
 	public int CurAchiveCount { get { return achiveCount; } set { achiveCount = value; } }
+	public int nTotalRuby { get { return achiveActive; } set { achiveActive = value; } }
+	public int _iReceiveRewardStep { get { return achiveActive; } set { achiveActive = value; } }
+	public int nAccumulateRuby { get { return achiveCount; } set { achiveCount = value; } }
+	public int _iCurCompleteStep { get { return achiveCount; } set { achiveCount = value; } }
+	public List<AchivePackageReward> RewardInfo { get { return listReward; } set { listReward = value; } }
+	public List<AchivePackageReward> _lstRewardInfo { get { return listReward; } set { listReward = value; } }
 }
 
 public class AchivePackageReward
@@ -55,6 +63,30 @@ public class AchivePackageReward
 	public int check;
 	public int categoryId;
 	public string date	= string.Empty;
+
+	// Other names the package screens read these values under.
+	public int nMissionIndex { get { return index; } set { index = value; } }
+	public int _iPackageID { get { return index; } set { index = value; } }
+	public int nRewardRuby { get { return check; } set { check = value; } }
+	public int _iState { get { return check; } set { check = value; } }
+}
+
+/// <summary>
+/// The farm (nojang) package: whether it was bought, the total score, and one entry per reward
+/// step with its score and whether it was received (rcv 1).
+/// </summary>
+public class NojangInfo
+{
+	public int buyNojang;
+	public int tPoint;
+	public List<NojangReward> rcvlist = new List<NojangReward>();
+}
+
+public class NojangReward
+{
+	public int idx;
+	public int point;
+	public int rcv;
 }
 
 public class GrowupPakageTry_KAKAO
@@ -141,6 +173,8 @@ public class PaymentEventPackageAccountInfo
 {
 	public int totalAmount;
 	public int maxAmount;
+
+	public int accumPayment { get { return totalAmount; } set { totalAmount = value; } }
 
 	/// <summary>
 	/// Same rule as the scout package, but there is no active flag. With totalAmount 0, any entry
@@ -1050,6 +1084,177 @@ public class stAccount
 	public DateTime[] m_iLastTicketChargeDate { get { return ticketTime; } set { ticketTime = value; } }
 	public int[] Rice { get { return tickets; } set { tickets = value; } }
 	public int[] arrEnergy { get { return tickets; } set { tickets = value; } }
+
+	// Account values no reply handler sets yet (no key for them is evident in the code): the
+	// screens that show or change them set them.
+	public List<object> friendList = new List<object>();		// FriendScene fills it from the friend list reply
+	public ArrayList dominionLandList = new ArrayList();		// the account's dominion lands; DataManager and SelectDominionScene3D fill it
+	public NojangInfo nojangInfo = new NojangInfo();
+	public DateTime LastLoginTime;
+	public DateTime LastLogoutTime;
+	public DateTime InvasionTime;
+	public string invasionPassword = string.Empty;
+	public string invasionInfoSCVText = string.Empty;
+	public int NoticeNewItemCount;
+	public int NoticeAdjutantSkillCount;
+	public int NoticeAdjutantGradeUpCount;
+	public int NewArrivalCount;
+	public int promotionLevel;
+	public bool worldUnifiedFlag;
+	public bool HaveGuildAccount;
+	public string strMyCorpsUid = string.Empty;
+	public List<int> ProhibitGuildIdList = new List<int>();
+	public List<int> BuyPackageID = new List<int>();
+	public List<int> buyProductList = new List<int>();
+	public List<int> ownedPkgGradeList = new List<int>();
+	public int AttendEventVisible;
+	public bool TodayAttendEvent;
+	public bool isAttendEventPopup;
+	public int CurAccountProgress;
+	public bool DontDoesShowBuyStarterPackage;
+
+	// Sub-records the screens read through these names are kept on the account itself.
+	public stAccount AccountInfo { get { return this; } }
+	public stAccount MailListInfo { get { return this; } }
+	public int dominionIndex { get { return sDominion.nDominionIndex; } set { sDominion.nDominionIndex = value; } }
+	public int dominionLandIndex { get { return sDominion.nLandIndex; } set { sDominion.nLandIndex = value; } }
+	public string InvasionJson { get { return invasionInfoSCVText; } set { invasionInfoSCVText = value; } }
+	public int PromotionState { get { return promotionLevel; } set { promotionLevel = value; } }
+	public bool bCorpsJoin { get { return HaveGuildAccount; } set { HaveGuildAccount = value; } }
+	public string guildUID { get { return strMyCorpsUid; } set { strMyCorpsUid = value; } }
+	public AchivePackage GrowupAchive { get { return achivePackage; } set { achivePackage = value; } }
+	public AchivePackage _growthAchiveInfo { get { return achivePackage; } set { achivePackage = value; } }
+	public ScoutPackageAccountInfo GrowPackageInfo { get { return scoutPackage; } set { scoutPackage = value; } }
+	public PaymentEventPackageAccountInfo EventPackageInfo { get { return paymentEvent; } set { paymentEvent = value; } }
+	public PaymentEventPackageAccountInfo payment { get { return paymentEvent; } set { paymentEvent = value; } }
+	public Dictionary<int, stAchievementData> myAchievementList { get { return dicAchievementHistory; } set { dicAchievementHistory = value; } }
+	public List<stPackageIndex> ownedPkgs { get { return arrPackageIndex; } set { arrPackageIndex = value; } }
+	public List<int> ownedPackagesSetGrade { get { return ownedPkgGradeList; } set { ownedPkgGradeList = value; } }
+
+	// Other names for the lists above.
+	public stDominion ࡺ { get { return sDominion; } set { sDominion = value; } }
+	public stDominion captialDominion { get { return sDominion; } set { sDominion = value; } }
+	public ArrayList ࡼ { get { return arrChar; } set { arrChar = value; } }
+	public ArrayList MyCharList { get { return arrChar; } set { arrChar = value; } }
+	public ArrayList m_listString { get { return arrChar; } set { arrChar = value; } }
+	public ArrayList bzd { get { return arrItem; } set { arrItem = value; } }
+	public ArrayList items { get { return arrItem; } set { arrItem = value; } }
+	public ArrayList InventoryData { get { return arrItem; } set { arrItem = value; } }
+	public ArrayList goodslist { get { return arrItem; } set { arrItem = value; } }
+	public ArrayList m_liItemList { get { return arrItem; } set { arrItem = value; } }
+	public ArrayList bze { get { return arrAdjutantItem; } set { arrAdjutantItem = value; } }
+	public ArrayList m_listAdjutantEquipItem { get { return arrAdjutantItem; } set { arrAdjutantItem = value; } }
+	public ArrayList _currencyList { get { return arrEtcItem; } set { arrEtcItem = value; } }
+	public ArrayList buffs { get { return arrAccountBuff; } set { arrAccountBuff = value; } }
+	public ArrayList userBuffList { get { return arrAccountBuff; } set { arrAccountBuff = value; } }
+	// A live ArrayList view of m_listAdjutant for the code that handles it as an ArrayList.
+	public ArrayList ࢣ { get { return ArrayList.Adapter(m_listAdjutant); } set { m_listAdjutant = new List<stAdjutant>(value.Cast<stAdjutant>()); } }
+	public ArrayList m_arrCAdjutant { get { return ArrayList.Adapter(m_listAdjutant); } set { m_listAdjutant = new List<stAdjutant>(value.Cast<stAdjutant>()); } }
+	public List<stAdjutant> m_pAdjutantList { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
+	public List<stAdjutant> listAdjutants { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
+	public List<stAdjutant> adjList { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
+	public List<object> ࡦ { get { return friendList; } set { friendList = value; } }
+	public List<object> listFriendData { get { return friendList; } set { friendList = value; } }
+	public List<object> NetworkUser { get { return friendList; } set { friendList = value; } }
+	public int FriendCount { get { return friendList.Count; } }
+	public ArrayList bzf { get { return dominionLandList; } set { dominionLandList = value; } }
+	public ArrayList dominionlands { get { return dominionLandList; } set { dominionLandList = value; } }
+	public ArrayList m_listDominionLand { get { return dominionLandList; } set { dominionLandList = value; } }
+	public ArrayList m_arrDominionLand { get { return dominionLandList; } set { dominionLandList = value; } }
+	public ArrayList m_nArrayDominionLandData { get { return dominionLandList; } set { dominionLandList = value; } }
+	public string[] bzc { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
+	public string[] dominionBattleCharKey { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
+	public int[] bzr { get { return tutorials; } set { tutorials = value; } }
+	public DateTime[] bzn { get { return ShopServiceTickets; } set { ShopServiceTickets = value; } }
+	public DateTime[] giantJewelFreeTime { get { return ShopServiceTickets; } set { ShopServiceTickets = value; } }
+
+	// Other names for the account's scalar values.
+	public int iCoin { get { return gold; } set { gold = value; } }
+	public int nGold { get { return gold; } set { gold = value; } }
+	public int Money { get { return gold; } set { gold = value; } }
+	public int userMoney { get { return gold; } set { gold = value; } }
+	public int rubyCnt { get { return ruby; } set { ruby = value; } }
+	public int stRuby { get { return ruby; } set { ruby = value; } }
+	public int infinityGem { get { return crystal; } set { crystal = value; } }
+	public int FriendPoint { get { return friendPoint; } set { friendPoint = value; } }
+	public int friPoint { get { return friendPoint; } set { friendPoint = value; } }
+	public int Honor { get { return honorPoint; } set { honorPoint = value; } }
+	public int Mileage { get { return mileage; } set { mileage = value; } }
+	public long i64gold { get { return gold; } set { gold = (int)value; } }
+	public long i64ruby { get { return ruby; } set { ruby = (int)value; } }
+	public long i64realRuby { get { return realRuby; } set { realRuby = (int)value; } }
+	public long i64bonusRuby { get { return bonusRuby; } set { bonusRuby = (int)value; } }
+	public long i64friendpoint { get { return friendPoint; } set { friendPoint = (int)value; } }
+	public long i64crystal { get { return crystal; } set { crystal = (int)value; } }
+	public long i64mileage { get { return mileage; } set { mileage = (int)value; } }
+	public long i64houseHonorPoint { get { return honorPoint; } set { honorPoint = (int)value; } }
+	public int Lv { get { return accountLevel; } set { accountLevel = value; } }
+	public int _level { get { return accountLevel; } set { accountLevel = value; } }
+	public int m_exp { get { return accountExp; } set { accountExp = value; } }
+	public string UserName { get { return nickname; } set { nickname = value; } }
+	public string userName { get { return nickname; } set { nickname = value; } }
+	public string name { get { return nickname; } set { nickname = value; } }
+	public string _nickName { get { return nickname; } set { nickname = value; } }
+	public string m_strPlayerName { get { return nickname; } set { nickname = value; } }
+	public string m_sUserNicname { get { return nickname; } set { nickname = value; } }
+	public string szCurrUID { get { return strAccountID; } set { strAccountID = value; } }
+	public string myUdid { get { return strAccountID; } set { strAccountID = value; } }
+	public string byt { get { return strAccountID; } set { strAccountID = value; } }
+	public string userRegEmail { get { return strAccountID; } set { strAccountID = value; } }
+	public int[] energy { get { return tickets; } set { tickets = value; } }
+	public int[] m_Ticket { get { return tickets; } set { tickets = value; } }
+	public int[] rgBattleTickets { get { return tickets; } set { tickets = value; } }
+	public DateTime[] accountTicketTime { get { return ticketTime; } set { ticketTime = value; } }
+	public DateTime[] m_dtTicketTime { get { return ticketTime; } set { ticketTime = value; } }
+	public DateTime[] RiceTime { get { return ticketTime; } set { ticketTime = value; } }
+	public DateTime[] m_TicketTime { get { return ticketTime; } set { ticketTime = value; } }
+	public DateTime[] ticketTimes { get { return ticketTime; } set { ticketTime = value; } }
+	public int m_nDiffMaxStage { get { return nHardEpisode; } set { nHardEpisode = value; } }
+	public int m_availableStage { get { return HardStage; } set { HardStage = value; } }
+	public int bzu { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
+	public int nMaxAdjutantItemSlot { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
+	public int adjutantEquipSlotMax { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
+	public int nMaxAdjutantSlot { get { return adjutantSlot; } set { adjutantSlot = value; } }
+	public int adjutantSlotMax { get { return adjutantSlot; } set { adjutantSlot = value; } }
+	public int adjutantSlotCount { get { return adjutantSlot; } set { adjutantSlot = value; } }
+	public int m_iAdjutantMaxCount { get { return adjutantSlot; } set { adjutantSlot = value; } }
+	public int rgHavingSlot { get { return adjutantSlot; } set { adjutantSlot = value; } }
+	public int m_UserState { get { return logonState; } set { logonState = value; } }
+	public int nBattlePointSum { get { return waveCount; } set { waveCount = value; } }
+	// The play-progress achievements are gated on the account's kill count.
+	public int ࢆ { get { return killCount; } set { killCount = value; } }
+	public bool bAttendEventVisited { get { return bEventChecked; } set { bEventChecked = value; } }
+	public bool bDailyCheckVisisted { get { return attendComplete; } set { attendComplete = value; } }
+	public string kakaoUUID { get { return DataManager.serverAuthData.UUID; } }
+	// The tutorial is over once no step is left open.
+	public int nIsTutorialEnd { get { return ( tutorials != null && GetLastTutorial() == 0 ) ? 1 : 0; } }
+
+	// Values of the selected character, read through the account.
+	public stItem[] arrayUnit { get { return DataManager.CheckSelectedChar.curEquip; } set { DataManager.CheckSelectedChar.curEquip = value; } }
+	public stItem[] arrayPrevUnit { get { return DataManager.CheckSelectedChar.oldEquip; } set { DataManager.CheckSelectedChar.oldEquip = value; } }
+	public string[] Adjutant { get { return DataManager.CheckSelectedChar.Adjutant; } set { DataManager.CheckSelectedChar.Adjutant = value; } }
+	public string[] m_astrAdju { get { return DataManager.CheckSelectedChar.Adjutant; } set { DataManager.CheckSelectedChar.Adjutant = value; } }
+	public string[] equipAdjutant { get { return DataManager.CheckSelectedChar.Adjutant; } set { DataManager.CheckSelectedChar.Adjutant = value; } }
+	public string[] m_arrAdjutantUseid { get { return DataManager.CheckSelectedChar.Adjutant; } set { DataManager.CheckSelectedChar.Adjutant = value; } }
+	public string[] adjutantEquipList { get { return DataManager.CheckSelectedChar.Adjutant; } set { DataManager.CheckSelectedChar.Adjutant = value; } }
+	public string[] nAdjutantType { get { return DataManager.CheckSelectedChar.Adjutant; } set { DataManager.CheckSelectedChar.Adjutant = value; } }
+	public string[] _strUserAdjutantData { get { return DataManager.CheckSelectedChar.Adjutant; } set { DataManager.CheckSelectedChar.Adjutant = value; } }
+	public int m_nSelectWorldKey { get { return DataManager.CheckSelectedChar.m_nSelectWorldKey; } set { DataManager.CheckSelectedChar.m_nSelectWorldKey = value; } }
+	public int m_nWorldKey { get { return DataManager.CheckSelectedChar.m_nSelectWorldKey; } set { DataManager.CheckSelectedChar.m_nSelectWorldKey = value; } }
+	public int curWorld { get { return DataManager.CheckSelectedChar.m_nSelectWorldKey; } set { DataManager.CheckSelectedChar.m_nSelectWorldKey = value; } }
+	public int m_nSelectChapterKey { get { return DataManager.CheckSelectedChar.m_nSelectChapterKey; } set { DataManager.CheckSelectedChar.m_nSelectChapterKey = value; } }
+	public int m_nOpenedLandmarkCount { get { return DataManager.CheckSelectedChar.m_nOpenedLandmarkCount; } set { DataManager.CheckSelectedChar.m_nOpenedLandmarkCount = value; } }
+	public int m_nCurCharUsedLandmarkCount { get { return DataManager.CheckSelectedChar.m_nCurCharUsedLandmarkCount; } set { DataManager.CheckSelectedChar.m_nCurCharUsedLandmarkCount = value; } }
+	public int hcrWorld { get { return DataManager.CheckSelectedChar.nBestWorld; } set { DataManager.CheckSelectedChar.nBestWorld = value; } }
+	public int hcrLevel { get { return DataManager.CheckSelectedChar.nBestLevel; } set { DataManager.CheckSelectedChar.nBestLevel = value; } }
+	public int lastChapter { get { return DataManager.CheckSelectedChar.nEpisodeLevel; } set { DataManager.CheckSelectedChar.nEpisodeLevel = value; } }
+	public int lastStage { get { return DataManager.CheckSelectedChar.nStageLevel; } set { DataManager.CheckSelectedChar.nStageLevel = value; } }
+	public int nChangeJoblevel { get { return DataManager.CheckSelectedChar.nGrade; } set { DataManager.CheckSelectedChar.nGrade = value; } }
+	public string m_strCharKey { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
+	public string szIndex { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
+	public string charIdx { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
+	public string nFaceID { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
+	public string CharacID { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
 }
 
 

@@ -63,6 +63,8 @@ public struct stGuildData
     // The guild's dominion buffs and whether they have been received; no reply handler sets them yet.
     public bool recvGuildDominionBuff;
     public stGuildDominionBuffInfo _guildDominionBuffInfo;
+    // Set when the guild settings changed so that closing the management popup fetches fresh details; no reply handler sets it yet.
+    public bool changeGuildSetting;
 
     /// <summary>
     /// True once the player's guild is known (a guild id has been set).
@@ -454,6 +456,7 @@ public struct stGuildData
     public bool is_mark_attend { get { return isAttendToday; } set { isAttendToday = value; } }
     public string corpsName { get { return guildName; } set { guildName = value; } }
     public int corpsCode { get { return emblem; } set { emblem = value; } }
+    public List<stGuildNews> dmnNews { get { return newsList; } set { newsList = value; } }
 }
 
 public struct stGuildMemberData
@@ -602,6 +605,10 @@ public struct stGuildNews
     public string subject; // 뉴스 주체
     public string target;           // 뉴스 처리 대상
     public ENewsType newsType;
+
+    public ENewsType rule { get { return newsType; } set { newsType = value; } }
+    public string User1 { get { return subject; } set { subject = value; } }
+    public string Misc1 { get { return target; } set { target = value; } }
 
     public void ParseSCV( SimpleJSON.JSONNode refNewsJson )
     {
