@@ -225,4 +225,5 @@ public class Attacker : MonoBehaviour
     public E_ATTACKER_TYPE attackerType { get { return m_AttackerType; } set { m_AttackerType = value; } }
     public E_ATTACKER_TYPE nAttackerType { get { return m_AttackerType; } set { m_AttackerType = value; } }
     public E_ATTACKER_TYPE bdv { get { return m_AttackerType; } set { m_AttackerType = value; } }
+    public E_ATTACKER_TYPE bAttackType { get { return m_AttackerType; } set { m_AttackerType = value; } }
 }

@@ -614,6 +614,12 @@ public partial class DataManager : MonoBehaviour
     public static VisitUserData s_Visit { get { return visitUserData; } set { visitUserData = value; } }
     public static VisitUserData ࡕ { get { return visitUserData; } set { visitUserData = value; } }
     public VisitUserData MyVisitUserData { get { return visitUserData; } set { visitUserData = value; } }
+    // The visited user's heroes, hero slots, adjutants, level and name, as the visit screen reads them.
+    public List<stCharacter> PUBLIC_CHARACTER { get { return visitUserData.myCharArray; } }
+    public string[] PUBLIC_CHARACTER_SLOT { get { return visitUserData.arrPlayerId; } }
+    public List<stAdjutant> PUBLIC_ADJUTANT { get { return visitUserData.myAdjutantArray; } }
+    public int PublicUserLevel { get { return visitUserData.accountLevel; } }
+    public string strUserName { get { return visitUserData.nickname; } }
 
     // 친구 방문
     public void SCV_VisitUser(string strFriendId, HttpCallback ptfCallback )

@@ -457,6 +457,37 @@ public partial class DataManager : MonoBehaviour
 	// Index of the battle map in use (its spawn positions and map info entries).
 	public static int currentMapIndex;
 
+	// Start positions of the real-time PVP arenas: the own side's (x, z, at height) and the other
+	// side's (vsX, vsZ). No table or reply in the code fills them.
+	public struct stPVPScenePosition
+	{
+		public float x;
+		public float z;
+		public float height;
+		public float vsX;
+		public float vsZ;
+		public float myX { get { return x; } set { x = value; } }
+		public float myZ { get { return z; } set { z = value; } }
+		public float playerPosX { get { return x; } set { x = value; } }
+		public float playerPosZ { get { return z; } set { z = value; } }
+		public float myPosX { get { return x; } set { x = value; } }
+		public float myPosZ { get { return z; } set { z = value; } }
+		public float enemyPosX { get { return vsX; } set { vsX = value; } }
+		public float enemyPosZ { get { return vsZ; } set { vsZ = value; } }
+		public float vsPosX { get { return vsX; } set { vsX = value; } }
+		public float vsPosZ { get { return vsZ; } set { vsZ = value; } }
+	}
+	public static stPVPScenePosition[] ArrayScene = new stPVPScenePosition[3];
+	// The same start positions under the names the dominion, invasion and adjutant battles read.
+	public static stPVPScenePosition[] pvpPositions { get { return ArrayScene; } }
+	public static stPVPScenePosition[] mapInfos { get { return ArrayScene; } }
+	public static stPVPScenePosition[] mapSpawnPositions { get { return ArrayScene; } }
+	// The arena of ArrayScene a real-time PVP or dominion fight starts in. Nothing in the code
+	// picks another, so it stays on the first.
+	public static int pvpSceneNum;
+	public static int sceneNum { get { return pvpSceneNum; } set { pvpSceneNum = value; } }
+	public static int pvpPositionIndex { get { return pvpSceneNum; } set { pvpSceneNum = value; } }
+
 	// The adjutant PVP battle being set up: the opponent's uid and both sides' adjutants.
 	public static AdjutantPVPInfo adjutantPVPInfo;
 
@@ -519,6 +550,12 @@ public partial class DataManager : MonoBehaviour
 	// The player's adjutant PVP state (deck, opponent and battle progress); the PVP lobby renews it
 	// for each match.
 	public static AdjutantPVPInfo myAdjutantPVPInfo = new AdjutantPVPInfo();
+	// The same match under the names the random PVP result screen and the battle UI read it by.
+	public static AdjutantPVPInfo RandomPvpData { get { return myAdjutantPVPInfo; } set { myAdjutantPVPInfo = value; } }
+	public static AdjutantPVPInfo otherUserData { get { return myAdjutantPVPInfo; } set { myAdjutantPVPInfo = value; } }
+	// The rival of the adjutant PVP match, as the deck select screen fills it.
+	public string m_PvpEnemyUID { get { return myAdjutantPVPInfo.sukey; } set { myAdjutantPVPInfo.sukey = value; } }
+	public string m_PvpEnemyName { get { return myAdjutantPVPInfo.szNickName; } set { myAdjutantPVPInfo.szNickName = value; } }
 
 	// 군단장 부하 리스트 반환
 	public stAdjutant[] GetAdjutantWaveList()

@@ -21,6 +21,9 @@ public partial class DataManager : MonoBehaviour {
     public static Dictionary<int, StageBuff> dicStageBuffData = new Dictionary<int, StageBuff>();
     public static Dictionary<int, AdjutantBookReward> dicAdjutantReward = new Dictionary<int, AdjutantBookReward>();
     public static Dictionary<int, stMobGroup> dicMobGroup = new Dictionary<int, stMobGroup>();
+    // The generator groups (rounds) of a wave stage, under the names the wave modes read.
+    public static Dictionary<int, stMobGroup> dicMobGenerator { get { return dicMobGroup; } }
+    public static Dictionary<int, stMobGroup> g_MobGenerateInfos { get { return dicMobGroup; } }
     public static Dictionary<string, Dictionary<KeyValuePair<int, int>, stEpisode>> dicEpisodeDatas = new Dictionary<string, Dictionary<KeyValuePair<int, int>, stEpisode>>();
     public static List<stMonsterWave> listMobWave = new List<stMonsterWave>();
     public static List<stMonsterRaid> dicMobRaid = new List<stMonsterRaid>();

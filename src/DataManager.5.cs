@@ -38,6 +38,9 @@ public partial class DataManager : MonoBehaviour
     public static MobRaidInfo ࠂ { get { return stMobRaidInfoPVP; } set { stMobRaidInfoPVP = value; } }
     public static MobRaidAdjuantInfo stMobRaidAdjuantInfo;
     public static MobRaidAdjuantInfo MobRaidAdjuantInfo { get { return stMobRaidAdjuantInfo; } set { stMobRaidAdjuantInfo = value; } }
+    public static MobRaidAdjuantInfo guardianAdjutantInfo { get { return stMobRaidAdjuantInfo; } set { stMobRaidAdjuantInfo = value; } }
+    // The guardian deck the battle start and deck save requests send.
+    public static MobRaidAdjuantInfo cjh { get { return stMobRaidAdjuantInfo; } }
     // Data the server shares with every player of a service-wide mode: the totem spirit raid's
     // adjutants, five a raid round (MobRaid reads round n from entries n*5 to n*5+4).
     public class GlobalServiceData
@@ -65,6 +68,12 @@ public partial class DataManager : MonoBehaviour
     public static Dictionary<int, string> ࢳ { get { return m_dicMobIndexKey; } }
     // The mob raid table searched by GetMobRaidInfo.
     public static List<stMonsterRaid> ࡦ { get { return dicMobRaid; } }
+    // Position in dicMobRaid of the raid being played (the row GetMobRaidInfo picked), under the
+    // names of the raid modes that load its background.
+    public static int nRaidIDx { get { return dicMobRaid.FindIndex(r => r.nIndex == stMobRaidInfo.nIndex); } }
+    public static int nMobWaveRaidIdx { get { return nRaidIDx; } }
+    public static int nEctypeIdx { get { return nRaidIDx; } }
+    public static int nEvtDungeonRaidIdx { get { return nRaidIDx; } }
 
     // The guild data under the name the guild attendance screens read.
     public static ref stGuildData tkPlayerGuildInfo { get { return ref g_GuildData; } }
@@ -337,6 +346,13 @@ public partial class DataManager : MonoBehaviour
     /// Selects the current series and its stage and drop lists. On any miss both lists are set to
     /// null, while currentEpisode keeps its old value.
     /// </summary>
+    // Scenario modes by the nation key SetEpisode takes: the normal scenario's episodes are the
+    // nation-free ones.
+    public static class E_SCENARIO_MODE
+    {
+        public const string NORMAL = "NONE";
+    }
+
     public static void SetEpisode(string nation, int month, int serise)
     {
         // 각국 임시 무료 AI 스테이지
@@ -548,6 +564,7 @@ public partial class DataManager : MonoBehaviour
     // on a miss.
     public static int currentEpisode;
     public static ArrayList arrCurrentStage;
+    public static ArrayList m_curStageList { get { return arrCurrentStage; } }
     public static ArrayList arrCurrentItemDrop;
     static stStage emptyStage = new stStage();
     static stStageItemDrop emptyStageItemDrop = new stStageItemDrop();

@@ -360,6 +360,17 @@ public partial class DataManager : MonoBehaviour
     /// effects are ignored. Callers check that arregionRate is loaded first, and grade indexes that
     /// array directly.
     /// </summary>
+    // The region rate table by dominion grade (base ability percent of the region). No reader in
+    // the code fills it; while it is null the dominion formulas use a rate of 1.
+    public struct stRegionRate
+    {
+        public int region_ability;
+    }
+    public static stRegionRate[] arregionRate;
+    // Dominions created at or after this local time are in protected mode. No reply in the code
+    // sets it, so by default none is.
+    public static System.DateTime iprotet = System.DateTime.MaxValue;
+
     public static float GetDominionAbilityRate()
     {
         int rate = 0;

@@ -86,6 +86,9 @@ public partial class DataManager : MonoBehaviour
     public ArrayList listAdjutantItems { get { return g_UserData.arrAdjutantItem; } }
     public ArrayList listUserAdjutantEquipItems { get { return g_UserData.arrAdjutantItem; } }
     public ArrayList arrUserItem { get { return g_UserData.arrItem; } }
+    public ArrayList m_Adjutants { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
+    public List<stAdjutant> myAdjutantInven { get { return g_UserData.m_listAdjutant; } }
+    public ArrayList my_dominion_list { get { return g_UserData.dominionLandList; } }
     // The account's package progress: achievement, scout and payment event packages, and the shop
     // purchase history.
     public AchivePackage GetEventAchive() { return g_UserData.achivePackage; }
@@ -97,6 +100,8 @@ public partial class DataManager : MonoBehaviour
 
     // Repeated play of a stage and the rewards gathered over the repeats.
     public static AutoReplay autoReplay = new AutoReplay();
+    public static AutoReplay scenarioSystem { get { return autoReplay; } }
+    public static AutoReplay tableScenario { get { return autoReplay; } }
     public static AutoReplay autoPlayTracking { get { return autoReplay; } }
     public void AddStageReward(stStageReward reward) { autoReplay.AddStageReward(reward); }
     public bool IsNextAutoPlay() { return autoReplay.IsNextAutoPlay(); }
@@ -1175,6 +1180,13 @@ public partial class DataManager : MonoBehaviour
     public static int WEAPON_STAFF { get { return m_nItemWeaponTypeWand; } }
     public static int WEAPON_TYPE_SPEAR { get { return m_nItemWeaponTypeSpear; } }
     public static int ࡐ { get { return m_nItemWeaponTypeBow; } }
+    public static int WEAPON_TYPE_BLADE { get { return m_nItemWeaponTypeSword; } }
+    public static int WEAPON_TYPE_SHIELD { get { return m_nItemWeaponTypeGreatSword; } }
+    public static int WEAPON_TYPE_HALBERD { get { return m_nItemWeaponTypeGuisarme; } }
+    // The ranged mob weapons: the bow and the crossbow.
+    public static int MOB_RANGED_BOW { get { return m_nItemWeaponTypeBow; } }
+    public static int MOB_RANGED_GUN { get { return m_nItemWeaponTypeCrossbow; } }
+    public static int WEAPON_GUN { get { return m_nItemWeaponTypeCrossbow; } }
     // The basic adjutant kinds (stAdjutantData.nProduct) by the weapon they carry.
     public static int ADJUTANT_BASIC_SABER { get { return m_nItemWeaponTypeSword; } }
     public static int ADJUTANT_BASIC_PIKE { get { return m_nItemWeaponTypeSpear; } }
@@ -1190,6 +1202,24 @@ public partial class DataManager : MonoBehaviour
     public static int RT_D { get { return m_nRT_D; } }
     public static int RT_S { get { return m_nRT_S; } }
     public static int RT_SS { get { return m_nRT_SS; } }
+    // The rarity codes under the rank names of the adjutant frames (G: guardian, SP: SS).
+    public static int RANK_D { get { return m_nRT_D; } }
+    public static int RANK_C { get { return m_nRT_C; } }
+    public static int RANK_B { get { return m_nRT_B; } }
+    public static int RANK_A { get { return m_nRT_A; } }
+    public static int RANK_G { get { return m_nRT_SR; } }
+    public static int RANK_SP { get { return m_nRT_SS; } }
+    public static int RARE_D { get { return m_nRT_D; } }
+    public static int RARE_C { get { return m_nRT_C; } }
+    public static int RARE_B { get { return m_nRT_B; } }
+    public static int RARE_A { get { return m_nRT_A; } }
+    public static int RARE_S { get { return m_nRT_S; } }
+    public static int RARE_SS { get { return m_nRT_SS; } }
+    // Gacha result grades, highest first (UR, LR, SSR, SR, R).
+    public const int UR = GRADE_5_LPURPLE;
+    public const int SSR = GRADE_3_BLUE;
+    public const int SR = GRADE_2_GREEN;
+    public const int R = GRADE_1_WHITE;
     // The same rarity codes under the colours of the item frames (C green, B blue, A purple).
     public static int ADJUTANT_ITEM_RARITY_GREEN { get { return m_nRT_C; } }
     public static int ADJUTANT_ITEM_RARITY_BLUE { get { return m_nRT_B; } }
@@ -1214,6 +1244,13 @@ public partial class DataManager : MonoBehaviour
     public const int ITEM_GRADE_C = GRADE_2_GREEN;
     public const int ITEM_GRADE_B = GRADE_3_BLUE;
     public const int ITEM_GRADE_A = GRADE_4_PURPLE;
+    // Gem frames: platinum C, gold B, special A.
+    public static class gem_grade
+    {
+        public const int PLATINUM = GRADE_2_GREEN;
+        public const int GOLD = GRADE_3_BLUE;
+        public const int SPEACILA = GRADE_4_PURPLE;
+    }
     // Rarity names of the adjutant table's grade column (stAdjutantData.strGrade).
     public const string ARARERITYCOMMONSTRING = "RT_C";
     public const string ARARERITYRAREUNIQUESTRING = "RT_B";
@@ -1320,6 +1357,8 @@ public partial class DataManager : MonoBehaviour
     public static int cnShieldDamage { get { return m_nEF_PROTECTIVE; } }
     public static int cnAniSpeed { get { return m_nEF_SLOW; } }
     public static int cnMoveSpeed { get { return m_nEF_MOVE_SPEED_UP_RATE; } }
+    public static int ࡉ { get { return m_nEF_MOVE_SPEED_UP_RATE; } }
+    public static int ࢎ { get { return m_nEF_ATTACK_SPEED_UP_RATE; } }
     public static int cnEvolutionAbleBattle { get { return m_nEF_ATTACK_SPEED_UP_RATE; } }
 
     /// <summary>

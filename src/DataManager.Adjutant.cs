@@ -644,6 +644,7 @@ public struct stAdjutantItem
 
 	// Other names the item screens read these values under.
 	public string bmd { get { return name; } set { name = value; } }
+	public int bmb { get { return grade_default; } set { grade_default = value; } }
 	public string Name { get { return name; } set { name = value; } }
 	public string[] Property { get { return StatType; } set { StatType = value; } }
 }

@@ -174,6 +174,9 @@ public struct stAdjutant
     public string uid { get { return strID; } set { strID = value; } }
     public string calc_unique_id { get { return strID; } set { strID = value; } }
     public string m_strActorID { get { return strDefaultKey; } set { strDefaultKey = value; } }
+    public string dataKey { get { return strDefaultKey; } set { strDefaultKey = value; } }
+    public string m_strTableID { get { return strDefaultKey; } set { strDefaultKey = value; } }
+    public string szAdjutantName { get { return strName; } set { strName = value; } }
     public ObscuredInt iLevel { get { return iLv; } set { iLv = value; } }
     public ObscuredInt slotLevel { get { return iLv; } set { iLv = value; } }
     public ObscuredInt _currLevelExp { get { return iExp; } set { iExp = value; } }
@@ -932,6 +935,11 @@ public struct stMonsterRaid
     public float fSpawnRot_Y;
 
     public string strMobID { get { return strMob; } set { strMob = value; } }
+    public string szBossMobName { get { return strMob; } set { strMob = value; } }
+    public string strBgBundlePath { get { return strSceneName; } set { strSceneName = value; } }
+    public float xPos { get { return fStartX; } set { fStartX = value; } }
+    public float yPos { get { return fStartY; } set { fStartY = value; } }
+    public float zPos { get { return fStartZ; } set { fStartZ = value; } }
 
     public void DebugString()
     {
@@ -1126,6 +1134,14 @@ public struct stQuest
     public const int QUEST_STATE_RESULT = 3;
 
     public string[] strAdjutantUID;
+    public int m_nIndex { get { return eKind; } set { eKind = value; } }
+    public int bqw { get { return nState; } set { nState = value; } }
+    // Not keys of the quest reply; set by the dominion screens
+    public int m_nIsSucceeded;
+    public bool m_bRewarded;
+    public int dominion_level;
+    public int m_nState { get { return nState; } set { nState = value; } }
+    public string[] m_nDispatches { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
 
     public void ParseSCV(JSONNode json)
     {

@@ -1133,6 +1133,12 @@ public class stCharacter
 	public ObscuredInt initLevel { get { return nLevel; } set { nLevel = value; } }
 	public ObscuredInt level { get { return nLevel; } set { nLevel = value; } }
 	public ObscuredInt curExp { get { return nExp; } set { nExp = value; } }
+	public ObscuredInt bxd { get { return nGrade; } set { nGrade = value; } }
+	public ObscuredInt bxe { get { return nLevel; } set { nLevel = value; } }
+	public stSkill[] mypassiveskill { get { return Skill; } set { Skill = value; } }
+	public string hairMeshName { get { return strMeshKey; } set { strMeshKey = value; } }
+	public ObscuredInt ࡑ { get { return nSkillPoint; } set { nSkillPoint = value; } }
+	public string uiBasicCharIndex { get { return strKey; } set { strKey = value; } }
 };
 
 public class stGameOption

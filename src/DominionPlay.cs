@@ -143,7 +143,7 @@ public class DominionPlay
             DataManager.DebugLogError("Can't get Donimion : " + dominionIndex);
             return;
         }
-        DataManager.SetEpisode(DataManager.episodeInfo.chapter, 0, dominionData.episode);
+        DataManager.SetEpisode(DataManager.CurrentCharacterData.strNation, 0, dominionData.episode);
 
         stageInfo = DataManager.GetStageInfo(dominionData.stageNum);
 

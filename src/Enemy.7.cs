@@ -2,6 +2,21 @@ using UnityEngine;
 
 public partial class Enemy : Human
 {
+	/// <summary>A networked mob's move: the position it came from and goes to, when it started and how long it takes.</summary>
+	protected Vector3 vecPosNetworkStart;
+	protected Vector3 vecNetworkPos;
+	protected float tickPosNetwork;
+	protected float fTime;
+
+	/// <summary>A networked mob's turn: when it started (0: none) and the rotations it goes between.</summary>
+	protected float speedLast;
+	protected Quaternion speedQurStart;
+	protected Quaternion speedQurEnd;
+
+	/// <summary>When the current off-mesh link crossing started (0: none) and how long it takes.</summary>
+	protected float tickOffMeshLinkStart;
+	protected float fOffMeshLinkTick;
+
 	/// <summary>
 	/// Per-frame chase and attack decision. Distances are taken from the mount when there is one.
 	/// The target's radius is subtracted, so fDist runs from the target's edge.

@@ -31,6 +31,20 @@ public partial class Enemy : Human
     public stSkillData[] enemySkillData { get { return skillInfo; } set { skillInfo = value; } }
     protected int nLastSkill { get { return sel_skill; } set { sel_skill = value; } }
     protected int nSkillSlot { get { return readySkill; } set { readySkill = value; } }
+    protected E_ATTACKER_TYPE hate_type { get { return m_AttackerType; } set { m_AttackerType = value; } }
+    protected float curSkillIdx { get { return moveSecond; } set { moveSecond = value; } }
+    protected Vector3 startPos { get { return backMovingPos; } set { backMovingPos = value; } }
+    protected Vector3 targetPos { get { return endMovingPos; } set { endMovingPos = value; } }
+    protected static int ANIM_ATTACK { get { return STATE_NAME_ATTACK1; } }
+    protected static int ANIM_ATTACK_NEXT { get { return STATE_NAME_ATTACK2; } }
+
+    /// <summary>A dash attack's move: its duration, start and end (UpdateMovingAttack plays it).</summary>
+    protected float moveSecond;
+    protected Vector3 backMovingPos;
+    protected Vector3 endMovingPos;
+
+    /// <summary>The attack animation played last, so normal attacks alternate between the two swings.</summary>
+    protected int nLastSkillIndex;
 
     /// <summary>When the network target check last ran.</summary>
     protected float fCheckTargetTime;

@@ -3,6 +3,11 @@ using SimpleJSON;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>Combo hits of the death blow, and how long the combo count has shown.</summary>
+	protected int iPlayComboCount;
+
+	protected float fShowCombolTime;
+
 	/// <summary>The death blow camera effect of the player's character.</summary>
 	protected GameObject fxCameraDeathBlow;
 

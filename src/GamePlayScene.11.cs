@@ -4,6 +4,11 @@ using SimpleJSON;
 
 public partial class GamePlayScene : UIController
 {
+	protected NGUIRevoltGameResult revoltGameResult { get { return revoltResult; } set { revoltResult = value; } }
+	protected NGUIAdjutantPVPGameUI pvpBattleUI { get { return adjutantPVPGameUI; } set { adjutantPVPGameUI = value; } }
+	protected NGUIPVPRound uiPVPRound { get { return pvpRound; } set { pvpRound = value; } }
+	protected int m_nPVPRound { get { return pvpRoundIndex; } set { pvpRoundIndex = value; } }
+
 	#region Delegate Callback Function ( WWW Callback Function )
 	public void FinishSuppressRevoltCallback( WWWProxy www )
 	{

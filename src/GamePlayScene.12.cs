@@ -962,6 +962,32 @@ public partial class GamePlayScene : UIController
 		public UIProgressBar[] ProgressSkillCool { get { return SkillIconCoolTime; } set { SkillIconCoolTime = value; } }
 		public UITexture[] AdjutantFace { get { return AdjutantTexture; } set { AdjutantTexture = value; } }
 		public UIProgressBar[] AdjutantHP { get { return m_progAdjutantHP; } set { m_progAdjutantHP = value; } }
+		public UIProgressBar[] uiSkillButton { get { return SkillIconCoolTime; } set { SkillIconCoolTime = value; } }
+		public UITexture[] adjutantFaces { get { return AdjutantTexture; } set { AdjutantTexture = value; } }
+
+		/// <summary>Found by name under the HUD when the buttons are set up (InitGameButtons).</summary>
+		public UITexture ButtonCommonAttack;
+
+		public UITexture ButtonDefence;
+
+		public UITexture ButtonDefencePVP;
+
+		public UILabel[] AdjutantLvLabel;
+
+		public UILabel[] LabelSkillTime;
+
+		public UITexture[] SkillButtonFXTexture;
+
+		public UITexture[] SkillButtonLockTexture;
+
+		/// <summary>The PVP time and player panels, and the battle and stage info panels.</summary>
+		public UIWidget[] PVPTimeInfo;
+
+		public UIWidget[] PVPPlayerInfo;
+
+		public UIWidget battleInfoContainer;
+
+		public UIWidget stageInfoContainer;
 		public UIButton DeathblowButton { get { return deathBlowButtonPlace; } set { deathBlowButtonPlace = value; } }
 	}
 }

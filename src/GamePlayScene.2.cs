@@ -3,6 +3,19 @@ using System.Collections.Generic;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The stage's quest count.</summary>
+	protected int m_nQuestNum;
+
+	/// <summary>The death blow's hit count limits, from the skill and the adjutant's passives.</summary>
+	protected int m_nMaxDeathHitCount;
+
+	protected int m_nDefaultDeathHitCount;
+
+	/// <summary>Set once the stage has started.</summary>
+	protected bool m_bStarted;
+
+	protected NGUIDominionLootingStart m_objDominionLootingStart;
+
 	/// <summary>The stage's navigation points and their link indices, read from its path node script.</summary>
 	protected Vector3[] m_vNavMesh;
 

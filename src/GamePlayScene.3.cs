@@ -3,6 +3,15 @@ using System.Collections.Generic;
 
 public partial class GamePlayScene : UIController
 {
+  /// <summary>The character's gold and experience bonuses (flat, and as a multiplier).</summary>
+  protected float m_fGoldUp;
+
+  protected float m_fGoldUpRate = 1f;
+
+  protected float m_fExpUp;
+
+  protected float m_fExpUpRate = 1f;
+
   /// <summary>Effect rates are stored in hundredths of a percent.</summary>
   protected const float RATE_DENOM = 0.0001f;
 

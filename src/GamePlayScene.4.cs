@@ -3,6 +3,20 @@ using System;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>When the dominion quit count down started (0: not counting).</summary>
+	protected float dominionQuitCountDown;
+
+	/// <summary>When the battle began (0: the start wait is over).</summary>
+	protected float timeGamePlayStart;
+
+	/// <summary>When the next mob group is generated (0: none pending), and which group (-1: none).</summary>
+	protected float nextGroupGenTime;
+
+	protected int mnThisGroup = -1;
+
+	/// <summary>The pause message box of a PVP battle.</summary>
+	protected NGUIMessageBox pvpPauseMsgBox;
+
 	/// <summary>The in-game event popup while it is shown (null once closed).</summary>
 	protected NGUIEventPopup event_popup;
 

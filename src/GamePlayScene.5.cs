@@ -6,6 +6,14 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The player's experience during the battle, and the experience gained from kills.</summary>
+	protected int m_nCurrentExp;
+
+	protected int m_nAccKillExp;
+
+	protected Adjutant[] m_vAdjutant { get { return adjutants; } set { adjutants = value; } }
+	protected UIJoystickScript m_vJoyStick { get { return joystick; } set { joystick = value; } }
+
 	/// <summary>The auto-play heading while it walks toward a target (zero: none).</summary>
 	protected Vector3 m_vTargetDir;
 

@@ -1,6 +1,11 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 public partial class GamePlayScene : UIController {
+  /// <summary>When the clear UI showed (0: not shown).</summary>
+  protected float fClearUITime;
+
+  protected Item3D dropItem { get { return item3D; } set { item3D = value; } }
+
   /// <summary>When the player died (0: alive); the death fade runs from it.</summary>
   protected float fDeathTime;
 

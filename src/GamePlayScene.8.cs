@@ -5,6 +5,16 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The light ball and box breath effects of the box reward, removed with it.</summary>
+	protected GameObject m_Lightball;
+
+	protected GameObject m_BoxesBreath;
+
+	/// <summary>The hero's experience and the gold added, from the result reply ("exp", "buffUpGold").</summary>
+	protected int m_nNextExp;
+
+	protected ObscuredInt m_nAddGold;
+
 	/// <summary>Dominion points and the win/lose type sent with a dominion attack result.</summary>
 	protected int m_nGetDominionPoint;
 

@@ -4,6 +4,12 @@ using System.Security.Cryptography;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>Set once the general PVP result was sent.</summary>
+	protected bool doGeneralPVPResult;
+
+	/// <summary>A full turn in radians: the cool time thumb goes round once as the share fills.</summary>
+	protected const float RADIAN = (float)(Math.PI * 2.0);
+
 	/// <summary>When the current warp fade started (0: no warp), and where the warp moves the party.</summary>
 	protected float warpTime;
 

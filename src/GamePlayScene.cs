@@ -872,6 +872,15 @@ public partial class GamePlayScene : UIController
     public Adjutant[] hAssist { get { return adjutants; } set { adjutants = value; } }
     public MobRaid raidBossAdjutant { get { return mobRaid; } set { mobRaid = value; } }
     public GuildWarBattle guildWarAdjutant { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public GuildWarBattle posGuildWar { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public GuildWarBattle mGuildWarInfo { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public PVPRealTime posPvp { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public DominionPlay posDominion { get { return dominionPlay; } set { dominionPlay = value; } }
+    public DominionInvasion posDominionMulti { get { return dominionInvasion; } set { dominionInvasion = value; } }
+    public AdjutantBattle pvpModeBattle { get { return adjutantBattle; } set { adjutantBattle = value; } }
+    public AdjutantWave pvpModeNext { get { return adjutantWave; } set { adjutantWave = value; } }
+    public Player mMasterChief { get { return player; } set { player = value; } }
+    public static int scenario { get { return nGamePlayType; } set { nGamePlayType = value; } }
 
     /// <summary>
     /// Runs once when the scene object loads. It publishes this object as the static instance,

@@ -539,6 +539,10 @@ public struct stRankingReward
     public string car { get { return main_title; } set { main_title = value; } }
     public int _rank_1st { get { return item_1_count; } set { item_1_count = value; } }
     public int _rank_2nd { get { return item_2_count; } set { item_2_count = value; } }
+    public int cap { get { return item_1_count; } set { item_1_count = value; } }
+    public int caq { get { return item_2_count; } set { item_2_count = value; } }
+    public int ࡹ { get { return item_1; } set { item_1 = value; } }
+    public int nRewardType { get { return item_1; } set { item_1 = value; } }
 }
 
 /// <summary>
@@ -735,6 +739,11 @@ public struct stSkillEffect
 	public int		nEffectIndex;
 	public int		nEffectValue;
 	public float	fStartTime;
+	public float	fTickInterval;		// seconds between ticks of nEffectValue (Human: the skill's tick effect)
+	public bool		bChangeColor;		// the effect tinted the mesh; the tint is reset when it expires
+
+	public float ࡼ { get { return fTickInterval; } set { fTickInterval = value; } }
+	public bool elm { get { return bChangeColor; } set { bChangeColor = value; } }
 };
 
 public struct stItemDrop
@@ -1416,6 +1425,20 @@ public struct stPackmanInfo
         public int m_Type;
         public int m_Count;
         public int m_Price;
+        // From the inn reply's packmanInfo (DominionMainScene): itemIndex, haggleCount, haggleCost (gold), price (ruby), state.
+        public int m_HaggleCost;
+        public int m_State;
+
+        public int itemid { get { return m_Id; } set { m_Id = value; } }
+        public int bql { get { return m_Id; } set { m_Id = value; } }
+        public int hagglecount { get { return m_Count; } set { m_Count = value; } }
+        public int ࣇ { get { return m_Count; } set { m_Count = value; } }
+        public int goldPrice { get { return m_HaggleCost; } set { m_HaggleCost = value; } }
+        public int ࡧ { get { return m_HaggleCost; } set { m_HaggleCost = value; } }
+        public int rubyPrice { get { return m_Price; } set { m_Price = value; } }
+        public int ࠤ { get { return m_Price; } set { m_Price = value; } }
+        public int state { get { return m_State; } set { m_State = value; } }
+        public int bqm { get { return m_State; } set { m_State = value; } }
     }
 }
 
@@ -1564,6 +1587,11 @@ public struct stTroopsItemData
     // Other names the game reads these values under.
     public int ItemCode { get { return m_Id; } set { m_Id = value; } }
     public string m_szItemName { get { return m_Name; } set { m_Name = value; } }
+    public int ees { get { return m_Id; } set { m_Id = value; } }
+    public int _itemCode { get { return m_Id; } set { m_Id = value; } }
+    public int ࢍ { get { return SkillID; } set { SkillID = value; } }
+    public float ࠉ { get { return SkillPower; } set { SkillPower = value; } }
+    public string code { get { return WeaponType; } set { WeaponType = value; } }
 }
 
 /// <summary>
@@ -1582,6 +1610,7 @@ public struct stTroopsPotion
     public int nCount { get { return m_iPotionCount; } set { m_iPotionCount = value; } }
     public stTroopsItemData troopsPotionData { get { return m_Data; } set { m_Data = value; } }
     public stTroopsItemData m_ItemData { get { return m_Data; } set { m_Data = value; } }
+    public stTroopsItemData efd { get { return m_Data; } set { m_Data = value; } }
 }
 
 public struct stTroopsWeapon
@@ -1603,6 +1632,8 @@ public struct stTroopsWeapon
     public stTroopsItemData data { get { return m_Data; } set { m_Data = value; } }
     public int Count { get { return m_iArmCount; } set { m_iArmCount = value; } }
     public int nWeaponItemCount { get { return m_iArmCount; } set { m_iArmCount = value; } }
+    public stTroopsItemData WeaponItem { get { return m_Data; } set { m_Data = value; } }
+    public stTroopsItemData _troopsData { get { return m_Data; } set { m_Data = value; } }
 }
 
 public struct stTutorialDialog
@@ -1617,6 +1648,8 @@ public struct stTutorialDialog
     public int TutorialID { get { return m_Step; } set { m_Step = value; } }
     public int order { get { return m_Order; } set { m_Order = value; } }
     public string Key { get { return m_Text; } set { m_Text = value; } }
+    public int btb { get { return m_Order; } set { m_Order = value; } }
+    public string ࡦ { get { return m_Text; } set { m_Text = value; } }
 }
 
 public struct stTutorialReward
@@ -1634,4 +1667,10 @@ public struct stTutorialReward
     public int TutorialID { get { return m_Id; } set { m_Id = value; } }
     public string Type { get { return m_RewardType; } set { m_RewardType = value; } }
     public string Key { get { return m_RewardName; } set { m_RewardName = value; } }
+    // The four columns after the id follow the tutorial reply's reward1Type, reward1, reward2Type, reward2.
+    public int ࠁ { get { return m_Id; } set { m_Id = value; } }
+    public string ࡽ { get { return Func; } set { Func = value; } }
+    public string ࠕ { get { return m_RewardType; } set { m_RewardType = value; } }
+    public string ࡢ { get { return m_RewardName; } set { m_RewardName = value; } }
+    public string btc { get { return Value; } set { Value = value; } }
 }

@@ -31,6 +31,7 @@ public class MobRaid
 
 	public		Adjutant[]			m_arrayMyAdjutants;
 	public		Adjutant[]			eux { get { return m_arrayMyAdjutants; } set { m_arrayMyAdjutants = value; } }
+	public		Adjutant[]			adjutants { get { return m_arrayMyAdjutants; } set { m_arrayMyAdjutants = value; } }
 
 	private		int					m_nLastAdjutantIndex;
 

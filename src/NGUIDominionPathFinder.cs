@@ -12,6 +12,10 @@ public class NGUIDominionPathFinder
         public int                  nodeIndex;
         public DominionNode         parent;
         public HashSet<DominionNode> neighborDominionNode = new HashSet<DominionNode>();
+        public int _index { get { return nodeIndex; } set { nodeIndex = value; } }
+        public int index { get { return nodeIndex; } set { nodeIndex = value; } }
+        public HashSet<DominionNode> bridgeSet { get { return neighborDominionNode; } }
+        public HashSet<DominionNode> nodes { get { return neighborDominionNode; } }
 
         /// <summary>
         /// The neighbor set is shared and not copied, so clones link to the same graph while their

@@ -17,6 +17,17 @@ public class NGUIGrowthPakageItemData
     public string m_strReward = string.Empty;
     public string m_strRewardKind = string.Empty;
     public string m_strProductID = string.Empty;
+
+    // Other names the package screens fill the fields above under
+    public OnReceiveClick OnClick { get { return m_OnClick; } set { m_OnClick = value; } }
+    public int packageTxIdx { get { return m_Index; } set { m_Index = value; } }
+    public int packageTxCategory { get { return m_ReceiveKind; } set { m_ReceiveKind = value; } }
+    public string packageTxType { get { return m_strRewardKind; } set { m_strRewardKind = value; } }
+    public int packageTxCorrectedScore { get { return m_ShopValue; } set { m_ShopValue = value; } }
+    public int packageTxValue { get { return m_ExteraValue; } set { m_ExteraValue = value; } }
+    public int packageTxState { get { return m_nMailIndex; } set { m_nMailIndex = value; } }
+    public string packageTxValueNameKey { get { return m_strReward; } set { m_strReward = value; } }
+    public string packageTxProductKey { get { return m_strProductID; } set { m_strProductID = value; } }
 }
 
 public class NGUIGrowthPakageItem : BaseListItem

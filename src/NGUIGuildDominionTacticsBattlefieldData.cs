@@ -24,4 +24,7 @@ public class NGUIGuildDominionTacticsBattlefieldData
 	/// </summary>
 	public stSquadMemberList stMyTeam;
 	public List<stSquadMember> memberList;
+
+	public ref stSquadMemberList m_battleFieldData { get { return ref stMyTeam; } }
+	public List<stSquadMember> m_assignableMemberList { get { return memberList; } set { memberList = value; } }
 }

@@ -484,7 +484,7 @@ public class NGUIGuildDominionTacticsSquad : TKPopup {
     /// 저장 버튼
     /// </summary>
     public void OnClickSaveAssignMember() {
-        if (m_assignBattleFieldData == null || m_assignBattleFieldData.m_assignSquadDelegate == null) {
+        if (m_assignBattleFieldData == null || m_assignBattleFieldData.OnClickSaveTeamCallBack == null) {
             return;
         }
 
@@ -543,7 +543,7 @@ public class NGUIGuildDominionTacticsSquad : TKPopup {
         
             m_squadData.m_assignSquadPerBattleField.Remove(battleGroupIndex);
             m_squadData.m_assignSquadPerBattleField.Add(battleGroupIndex, assignSquadData);
-            m_assignBattleFieldData.m_assignSquadDelegate();
+            m_assignBattleFieldData.OnClickSaveTeamCallBack();
         }
 
         widget.assignScrollView.Refresh();

@@ -27,6 +27,14 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
 	
     protected bool isLockGems;
 
+	// Other names the gem screens use for the slot's items
+	public stItem equipmentItem { get { return myGemsItem; } set { myGemsItem = value; } }
+	public stItem gemItem { get { return slotGemsItem; } set { slotGemsItem = value; } }
+	public stItem gems { get { return slotGemsItem; } set { slotGemsItem = value; } }
+	public stItem gkr { get { return slotGemsItem; } set { slotGemsItem = value; } }
+	public int recipeGemId { get { return myGemsItemNo; } set { myGemsItemNo = value; } }
+	public int lockState { get { return isLockGems ? 1 : 0; } }
+
     /// <summary>
     /// 잠금여부
     /// </summary>

@@ -281,6 +281,10 @@ public struct stWayToGetData
 	public int		storyNum;
 	public int		stageNum;
 	public int		mode;
+
+	public int		episode { get { return storyNum; } set { storyNum = value; } }
+	public int		stage { get { return stageNum; } set { stageNum = value; } }
+	public int		chapter { get { return mode; } set { mode = value; } }
 }
 
 	

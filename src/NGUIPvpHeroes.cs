@@ -601,6 +601,7 @@ public class NGUIQuestListItem : BaseListItem
 	protected NGUIDominionMainQuest.stRewardContent[] rewardContents;
 
 	public NGUIQuestListItemData        itd    { get { return originData; } }
+	public NGUIQuestListItemData        m_Data { get { return originData; } }
 
 	
 	void Awake()
@@ -917,4 +918,6 @@ public class NGUIQuestListItemData
 {
 	public stQuest			myQuest;
 	public stQuestData		quest;
+	public ref stQuest		m_stQuest { get { return ref myQuest; } }
+	public stQuestData		m_stQuestData { get { return quest; } set { quest = value; } }
 };

@@ -96,7 +96,7 @@ public class NGUIRevoltGameResult : MonoBehaviour
 			dataManager.transform.parent = base.transform;
 			DataManager dm = dataManager.AddComponent<DataManager>();
 			dm.ReadTablesFromBundleOrLocal( false );
-			DataManager.SetEpisode( DataManager.DataPath, DataManager.CurrentLanguage, 1 );
+			DataManager.SetEpisode( DataManager.CurrentCharacterData.strNation, DataManager.nEpisodeMode, 1 );
 
 			stScoutData rewardInfo = new stScoutData();
 			rewardInfo.itemBundleID = 74;	// yeopo

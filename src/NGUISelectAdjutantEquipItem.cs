@@ -39,6 +39,21 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 	public bool				isLimit = false;
 
 	public int				grade = 0;
+
+	// Other names the screens use for the widgets and values above
+	public UITexture AdjutantItemTexture { get { return nguiAdjutantequipTexture; } }
+	public UITexture iconTexture { get { return nguiAdjutantequipTexture; } }
+	public UITexture mainTexture { get { return nguiAdjutantequipTexture; } }
+	public UITexture cardBack { get { return Boarder; } }
+	public UITexture m_BackGround { get { return Boarder; } }
+	public UITexture mainBackTexture { get { return Boarder; } }
+	public UITexture m_kTransform { get { return Boarder; } }
+	public UITexture rareBackSprite { get { return grayBoarder; } }
+	public UITexture glowSprite { get { return selectionMark; } }
+	public UILabel m_widgetGrade { get { return Grade; } }
+	public EItemState m_State { get { return itemState; } set { itemState = value; } }
+	public EItemState state { get { return itemState; } set { itemState = value; } }
+	public stAdjutantEquipItem gtEquipItem { get { return adjutantEquip; } set { adjutantEquip = value; } }
 	
 	private void Awake()
 	{

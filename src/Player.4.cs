@@ -690,7 +690,7 @@ public partial class Player : Human
 		if (strEffect == "kwanwoo_speartrail_" || strEffect == "hahudon_speartrail_" )
 		{
 			// nWeaponBigStep
-			int nContainer		= hkp.myAssembly[0].nWeaponBigStep;
+			int nContainer		= hkp.curEquip[0].nRefine;
 			// The weapon step is rounded up to half and used as a two-digit suffix. For example,
 			// step 3 gives 2, so the name ends in "02".
 			nContainer			= (++nContainer) / 2;

@@ -85,6 +85,16 @@ public partial class Player : Human {
 
 	public float fDashTime;
 
+	/// <summary>How long the current dash lasts: its distance at 50 units a second, at least 0.1s.</summary>
+	protected float fDashDuration;
+
+	/// <summary>The skill movement's start and end points and its duration (SetSkillMovement).</summary>
+	protected Vector3 vecMoveStart;
+
+	protected Vector3 vecMoveEnd;
+
+	protected float tickMoveDuration;
+
 	protected int nDashCount;
 
 	protected stCharacterBasic stBasicData;
@@ -115,6 +125,11 @@ public partial class Player : Human {
 	protected float hkc { get { return fDashTime; } set { fDashTime = value; } }
 	protected Vector3 hkd { get { return vecDashStart; } set { vecDashStart = value; } }
 	protected Vector3 hke { get { return vecDashEnd; } set { vecDashEnd = value; } }
+	protected float ࡉ { get { return fDashDuration; } set { fDashDuration = value; } }
+	protected float hkb { get { return dodgeCoolTime; } set { dodgeCoolTime = value; } }
+	protected Vector3 ࡷ { get { return vecRollStart; } set { vecRollStart = value; } }
+	protected Vector3 hka { get { return vecRollEnd; } set { vecRollEnd = value; } }
+	public float hku { get { return fRebirthBlinkTime; } set { fRebirthBlinkTime = value; } }
 	protected int ࡾ { get { return nHP; } set { nHP = value; } }
 	protected int hkk { get { return nDEF; } set { nDEF = value; } }
 	protected int ࡏ { get { return nCombo; } set { nCombo = value; } }
@@ -122,9 +137,20 @@ public partial class Player : Human {
 	protected Human[] arrInstantMoveTarget { get { return targets; } set { targets = value; } }
 	protected int _3q { get { return nMoveIndex; } set { nMoveIndex = value; } }
 	public float ࠏ { get { return dodgeCoolTime; } set { dodgeCoolTime = value; } }
+	/// <summary>The animator's shown "Speed", easing toward the move speed factor (emn).</summary>
+	protected float emo { get { return fAnimSpeed; } set { fAnimSpeed = value; } }
+	protected float emn { get { return fSpeed; } set { fSpeed = value; } }
 
 	/// <summary>When the last roll (dodge) started; 0 before the first.</summary>
 	public float dodgeCoolTime;
+
+	/// <summary>Where the current roll started and where it ends.</summary>
+	protected Vector3 vecRollStart;
+
+	protected Vector3 vecRollEnd;
+
+	/// <summary>When the blink after a rebirth started (0: not blinking; it lasts 3 seconds).</summary>
+	protected float fRebirthBlinkTime;
 
 	public float fAttackDelay = 0.5f;
 

@@ -351,7 +351,7 @@ public class StageInfoScene : UIController {
         wayToGetObject = caller;
         prevEpisodeId = DataManager.currentEpisode;
 
-        DataManager.SetEpisode(DataManager.episode.chapterId, 0, stageNumber);
+        DataManager.SetEpisode(DataManager.CurrentCharacterData.strNation, 0, stageNumber);
 
         SetInfo(id);
 

@@ -98,6 +98,10 @@ public class stDominion
 	public int[] ࠋ { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
 	public int nDominionID { get { return nDominionIndex; } set { nDominionIndex = value; } }
 	public string[] activeSkillType { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
+	public string[] brx { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
+	public stAdjutantSchool[] bry { get { return AdjutantSchool; } set { AdjutantSchool = value; } }
+	public DateTime ࡇ { get { return TaxCheckTime; } set { TaxCheckTime = value; } }
+	public int brk { get { return nLandIndex; } set { nLandIndex = value; } }
 	public int _Level { get { return nDominionLevel; } set { nDominionLevel = value; } }
 	public int matchGroup { get { return landCountGroup; } set { landCountGroup = value; } }
 	public int m_nLoyalty;					//충성도 (the "loyalty" key of the loyalty update reply)

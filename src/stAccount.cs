@@ -72,6 +72,17 @@ public class AchivePackageReward
 }
 
 /// <summary>
+/// A guild dominion leader: nickname (empty for an unset slot) and stats by stat index.
+/// </summary>
+public class GuildDominionLeader
+{
+	public const int MAX_LEADER = 3;
+
+	public string strNickName = string.Empty;
+	public float[] aryStats = new float[0];
+}
+
+/// <summary>
 /// The farm (nojang) package: whether it was bought, the total score, and one entry per reward
 /// step with its score and whether it was received (rcv 1).
 /// </summary>
@@ -1112,6 +1123,27 @@ public class stAccount
 	public bool isAttendEventPopup;
 	public int CurAccountProgress;
 	public bool DontDoesShowBuyStarterPackage;
+	public int bTitleGetDaily;
+	public List<int> SelectedAdjutantIndexList = new List<int>();
+	public stAdjutant[] _expedition = new stAdjutant[0];
+	public int waveExpeditionType;
+	public int BlockUID;
+	// Index into DataManager.ClientUseItemData of the ticket item in use; -1 while none is.
+	public int ticketItemCardKeyNo = -1;
+	public int equipPromotionCardKeyNo;
+	public int m_nTutorialState;
+	public int m_nTutorialStep;
+	public int m_nDominionLandStep;
+	public int AdjutantPVPPlayCount_;
+	public int campaignID;
+	public int m_nDominionSlot;
+	public Dictionary<string, GuardianInfo> m_kGuardianData = new Dictionary<string, GuardianInfo>();
+	public Dictionary<string, GuardianRewardList> m_mapGuardianReward = new Dictionary<string, GuardianRewardList>();
+	public string nTID = string.Empty;				// TID of the guardian this player summoned
+	public string m_strCode = string.Empty;			// this player's summon code
+	// The guild dominion leaders whose stats a battle can borrow, and which one is in use.
+	public GuildDominionLeader[] arrayGuildDominionLeader = new GuildDominionLeader[GuildDominionLeader.MAX_LEADER] { new GuildDominionLeader(), new GuildDominionLeader(), new GuildDominionLeader() };
+	public int nUsedGuildDominionLeader;
 
 	// Sub-records the screens read through these names are kept on the account itself.
 	public stAccount AccountInfo { get { return this; } }
@@ -1134,6 +1166,9 @@ public class stAccount
 	// Other names for the lists above.
 	public stDominion ࡺ { get { return sDominion; } set { sDominion = value; } }
 	public stDominion captialDominion { get { return sDominion; } set { sDominion = value; } }
+	public stDominion kindomInfo { get { return sDominion; } set { sDominion = value; } }
+	public stDominion DominionLand { get { return sDominion; } set { sDominion = value; } }
+	public stDominion m_dominionCharacterData { get { return sDominion; } set { sDominion = value; } }
 	public ArrayList ࡼ { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList MyCharList { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList m_listString { get { return arrChar; } set { arrChar = value; } }
@@ -1167,6 +1202,41 @@ public class stAccount
 	public int[] bzr { get { return tutorials; } set { tutorials = value; } }
 	public DateTime[] bzn { get { return ShopServiceTickets; } set { ShopServiceTickets = value; } }
 	public DateTime[] giantJewelFreeTime { get { return ShopServiceTickets; } set { ShopServiceTickets = value; } }
+	public string[] Commanders { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
+	public string ntIndexAccount { get { return strAccountID; } set { strAccountID = value; } }
+	public ArrayList gleaningBuff { get { return arrAccountBuff; } set { arrAccountBuff = value; } }
+	public ArrayList adjutant { get { return ArrayList.Adapter(m_listAdjutant); } set { m_listAdjutant = new List<stAdjutant>(value.Cast<stAdjutant>()); } }
+	public string FacebookImgURL { get { return DataManager.serverAuthData.ProfileImagePath; } }
+	public string playerUID_ { get { return strAccountID; } set { strAccountID = value; } }
+	public ArrayList buffLists_ { get { return arrAccountBuff; } set { arrAccountBuff = value; } }
+	public bool isJoinGuild { get { return HaveGuildAccount; } set { HaveGuildAccount = value; } }
+	public string guildID { get { return strMyCorpsUid; } set { strMyCorpsUid = value; } }
+	public int accessToken_ { get { return logonState; } set { logonState = value; } }
+	// The account's guild, as DataManager holds it.
+	public stGuildData guildData { get { return DataManager.g_GuildData; } }
+	public string EmpireName { get { return DataManager.g_GuildData.guildName; } }
+	public int nCurrentMemberCount { get { return DataManager.g_GuildData.maxMemberCount; } }
+	public int szCorpsIcon { get { return DataManager.g_GuildData.emblem; } }
+
+	/// <summary>
+	/// The account's adjutants by strID, built from m_listAdjutant on each read (the first of a
+	/// repeated strID wins).
+	/// </summary>
+	public Dictionary<string, stAdjutant> Adjutantlist
+	{
+		get
+		{
+			Dictionary<string, stAdjutant> dicAdjutant = new Dictionary<string, stAdjutant>();
+			for( int i = 0 ; i < m_listAdjutant.Count ; ++i )
+			{
+				if( string.IsNullOrEmpty( m_listAdjutant[i].strID ) == false && dicAdjutant.ContainsKey( m_listAdjutant[i].strID ) == false )
+				{
+					dicAdjutant.Add( m_listAdjutant[i].strID, m_listAdjutant[i] );
+				}
+			}
+			return dicAdjutant;
+		}
+	}
 
 	// Other names for the account's scalar values.
 	public int iCoin { get { return gold; } set { gold = value; } }
@@ -1216,7 +1286,11 @@ public class stAccount
 	public int adjutantEquipSlotMax { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
 	public int nMaxAdjutantSlot { get { return adjutantSlot; } set { adjutantSlot = value; } }
 	public int adjutantSlotMax { get { return adjutantSlot; } set { adjutantSlot = value; } }
-	public int adjutantSlotCount { get { return adjutantSlot; } set { adjutantSlot = value; } }
+	public int adjutantSlotCount { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
+	public int guardianSlotCount { get { return adjutantSlot; } set { adjutantSlot = value; } }
+	public List<stAdjutant> guardians { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
+	public int m_Rice { get { return tickets[0]; } set { tickets[0] = value; } }
+	public string myProfile { get { return nickname; } set { nickname = value; } }
 	public int m_iAdjutantMaxCount { get { return adjutantSlot; } set { adjutantSlot = value; } }
 	public int rgHavingSlot { get { return adjutantSlot; } set { adjutantSlot = value; } }
 	public int m_UserState { get { return logonState; } set { logonState = value; } }
@@ -1240,8 +1314,11 @@ public class stAccount
 	public string[] nAdjutantType { get { return DataManager.CheckSelectedChar.Adjutant; } set { DataManager.CheckSelectedChar.Adjutant = value; } }
 	public string[] _strUserAdjutantData { get { return DataManager.CheckSelectedChar.Adjutant; } set { DataManager.CheckSelectedChar.Adjutant = value; } }
 	public int m_nSelectWorldKey { get { return DataManager.CheckSelectedChar.m_nSelectWorldKey; } set { DataManager.CheckSelectedChar.m_nSelectWorldKey = value; } }
-	public int m_nWorldKey { get { return DataManager.CheckSelectedChar.m_nSelectWorldKey; } set { DataManager.CheckSelectedChar.m_nSelectWorldKey = value; } }
-	public int curWorld { get { return DataManager.CheckSelectedChar.m_nSelectWorldKey; } set { DataManager.CheckSelectedChar.m_nSelectWorldKey = value; } }
+	// The stage tables are keyed by the selected character's nation.
+	public string m_nWorldKey { get { return DataManager.CurrentCharacterData.strNation; } set { DataManager.CurrentCharacterData.strNation = value; } }
+	public string curWorld { get { return DataManager.CurrentCharacterData.strNation; } set { DataManager.CurrentCharacterData.strNation = value; } }
+	public int m_nSelectStageKey { get { return DataManager.m_curEpisode; } set { DataManager.m_curEpisode = value; } }
+	public int Select_Character { get { return DataManager.CheckSelectedChar.index; } set { DataManager.CheckSelectedChar.index = value; } }
 	public int m_nSelectChapterKey { get { return DataManager.CheckSelectedChar.m_nSelectChapterKey; } set { DataManager.CheckSelectedChar.m_nSelectChapterKey = value; } }
 	public int m_nOpenedLandmarkCount { get { return DataManager.CheckSelectedChar.m_nOpenedLandmarkCount; } set { DataManager.CheckSelectedChar.m_nOpenedLandmarkCount = value; } }
 	public int m_nCurCharUsedLandmarkCount { get { return DataManager.CheckSelectedChar.m_nCurCharUsedLandmarkCount; } set { DataManager.CheckSelectedChar.m_nCurCharUsedLandmarkCount = value; } }
@@ -1255,6 +1332,31 @@ public class stAccount
 	public string charIdx { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
 	public string nFaceID { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
 	public string CharacID { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
+	public string myFamilyCommonData { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
+
+	/// <summary>
+	/// Percent of the way from the current level's exp threshold to the next one, 0 to 100, by the
+	/// same rule as the map screen's exp bar (level clamped to 1..Length-1).
+	/// </summary>
+	public int userLevelPercent
+	{
+		get
+		{
+			stAccountExp[] expData = DataManager.m_expData;
+			if( expData == null || expData.Length < 2 )
+			{
+				return 0;
+			}
+			int level = Mathf.Clamp( accountLevel, 1, expData.Length - 1 );
+			int totalExp = expData[level].m_exp - expData[level - 1].m_exp;
+			if( totalExp <= 0 )
+			{
+				return 0;
+			}
+			float pos = Mathf.Clamp01( (float)( accountExp - expData[level - 1].m_exp ) / (float)totalExp );
+			return Mathf.FloorToInt( pos * 100.0f );
+		}
+	}
 }
 
 

@@ -578,6 +578,8 @@ public struct stGuildMemberData
     public int ࡌ { get { return level; } set { level = value; } }
     public DateTime ࡇ { get { return lastLoginDate; } set { lastLoginDate = value; } }
     public int ࡂ { get { return fame; } set { fame = value; } }
+    public string ccz { get { return mainCharacter; } set { mainCharacter = value; } }
+    public int ࢯ { get { return winCount; } set { winCount = value; } }
 };
 
 public struct stGuildNews
@@ -660,6 +662,23 @@ public class MobRaidInfo
     public int returnTime;                // 타임어택 리턴 타임.
     public int enterable;                           // 입장가능여부
     public string bossImage = string.Empty;    // 보스 이미지.
+    // The guardian battle being fought (NGUIGuardianBattle: mode is GuardianBattle_MODE) and what its end reply's gainValue gave.
+    public int eMobRaidMode;
+    public string strGuardianID;
+    public int damage;
+    public int attempt;
+    public int piece;
+    public int honor;
+    public int fame;
+
+    public int nType { get { return eMobRaidMode; } set { eMobRaidMode = value; } }
+    public string cee { get { return strGuardianID; } set { strGuardianID = value; } }
+    public int ࠊ { get { return damage; } set { damage = value; } }
+    public int ࠀ { get { return attempt; } set { attempt = value; } }
+    public int cef { get { return piece; } set { piece = value; } }
+    public int ࡌ { get { return honor; } set { honor = value; } }
+    public int ࣇ { get { return fame; } set { fame = value; } }
+    public int ceg { get { return rewardGold; } set { rewardGold = value; } }
 
     public MobRaidInfo()
     {
