@@ -226,4 +226,7 @@ public class Attacker : MonoBehaviour
     public E_ATTACKER_TYPE nAttackerType { get { return m_AttackerType; } set { m_AttackerType = value; } }
     public E_ATTACKER_TYPE bdv { get { return m_AttackerType; } set { m_AttackerType = value; } }
     public E_ATTACKER_TYPE bAttackType { get { return m_AttackerType; } set { m_AttackerType = value; } }
+    public E_CALN stat_type { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN clan { get { return m_CalnType; } set { m_CalnType = value; } }
+    public E_CALN bdwClan { get { return m_CalnType; } set { m_CalnType = value; } }
 }

@@ -355,6 +355,7 @@ public void SCV_ReqChangeNickName(string nickName, string authtoken, HttpCallbac
 	public void SCV_StartGameScenarioMode( int modeIndex, int episode, int stage, int isAuto, HttpCallback callback)
 	{
 		DebugLog( "<color=white>SCV_StartGameScenarioMode</color>" );
+		m_kScenarioModeInfo.m_nStageID = stage;
 
 		Dictionary<string, string> args = new Dictionary<string, string>();
 

@@ -19,6 +19,7 @@ public partial class DataManager : MonoBehaviour
 	public static List<stGuildWarDailyRewardList> m_GuildWarDailyRewardList = new List<stGuildWarDailyRewardList>();
 	public static Dictionary<string, GuildWarTimeData> m_GuildWarTimeTable = new Dictionary<string, GuildWarTimeData>();
 	public static Dictionary<int, stTeamBuff> m_TeamBuffTable = new Dictionary<int, stTeamBuff>();
+	public static Dictionary<int, stTeamBuff> deckCalcs { get { return m_TeamBuffTable; } }
 	public static Dictionary<int, stGuildFlag> m_GuildFlagList = new Dictionary<int, stGuildFlag>();
 	public static Dictionary<int, stGuildFlag> tkGuildFlagDB { get { return m_GuildFlagList; } }
 	// The guardian friends' ranking rewards, searched by GetGuardianFriendsRankingReward.
@@ -556,6 +557,9 @@ public partial class DataManager : MonoBehaviour
 	// The rival of the adjutant PVP match, as the deck select screen fills it.
 	public string m_PvpEnemyUID { get { return myAdjutantPVPInfo.sukey; } set { myAdjutantPVPInfo.sukey = value; } }
 	public string m_PvpEnemyName { get { return myAdjutantPVPInfo.szNickName; } set { myAdjutantPVPInfo.szNickName = value; } }
+	public AdjutantPVPInfo.stCommanderInfo[] m_PvpEnemyCharList { get { return myAdjutantPVPInfo.OtherCommander; } }
+	// The account that a guild war reinforcement message named (the defender to summon).
+	public static string strReinforcementsAccount = string.Empty;
 
 	// 군단장 부하 리스트 반환
 	public stAdjutant[] GetAdjutantWaveList()

@@ -34,6 +34,15 @@ public partial class DataManager : MonoBehaviour
 	public static System.Collections.Generic.Dictionary<string, stGuardianBuff> m_dicGuardianBuff { get { return _tableTableGuardianBuff; } }
 	public static System.Collections.Generic.Dictionary<int, stAttendEventAccum> ms_astAttendEventAccum { get { return _tableAttendEventAccumulation; } }
 	public static System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData> MapAdjutantWaveData { get { return _tableTableAdjutantWaveTable; } }
+	public static System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData> dicAdjutantMobWaveData { get { return _tableTableAdjutantWaveTable; } }
+	public static System.Collections.Generic.Dictionary<int, stBattleModeInfoData> dicBattleModeInfoData { get { return _tableBattleModeInfoTable; } }
+	public static System.Collections.Generic.Dictionary<int, stPackageManage> dicPackageManage { get { return _tableTablePackageManage; } }
+	public static System.Collections.Generic.Dictionary<int, stPackageManage> _dicPackageInfo { get { return _tableTablePackageManage; } }
+	public static System.Collections.Generic.Dictionary<int, stKakaoRewardData> dicKakaoReward { get { return _tableTableKakaoReward; } }
+	public System.Collections.Generic.Dictionary<int, stCorpsBuff> DominionCorpsBuff { get { return _tableTableCorpsBuff; } }
+	// The land buffs by land index (their text is the land's bonus explanation).
+	public static System.Collections.Generic.Dictionary<int, stCorpsLandBuff> DicDominionStatusBonus { get { return _tableTableCorpsLandBuff; } }
+	public System.Collections.Generic.Dictionary<int, stCorpsLandBuff> DominionLandBuffData { get { return _tableTableCorpsLandBuff; } }
 	// The adjutant wave battle the player is in, under the name the wave screen uses.
 	public static AdjutantMobWaveInfo adjutantMobWaveInfo { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
 

@@ -45,7 +45,21 @@ public partial class DataManager : MonoBehaviour
         public String key;
         public string errorMessage;
         public string data;
+        // The form body the request posted ("a=1&b=2").
+        public string postParam;
     }
+
+	// Download steps of the title screen; it starts the game when all of them are done. Nothing
+	// in the code sets them yet besides the client config step, which the title screen keeps in
+	// its own flag.
+	public static bool isDownloadDominionPVPStateFile;
+	public static bool isDownloadClientConfig;
+	public static bool isDownloadLocalize;
+	public static bool isDownloadGameResouceDB;
+	public static bool isDownloadGameResouceTable;
+	public static bool isDownloadPatchDBManager;
+	public static bool isDownloadUIPrefab;
+	public static bool isDownloadBGMSoungFile;
 
 	/// <summary>
 	/// Reads the table bundle from local storage, then re-reads the tables from it; the flag set

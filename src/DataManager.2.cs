@@ -13,6 +13,7 @@ public partial class DataManager : MonoBehaviour
 	// Rows of the server list table: all by name, and by kind (filled by the server list reader below).
 	public Dictionary<string, stServerList> m_serverList = new Dictionary<string, stServerList>();
 	public List<stServerList> m_chatServerList = new List<stServerList>();
+	public static List<stServerList> iChatIP { get { return instance.m_chatServerList; } }
 	public List<stServerList> m_pvpGeneralValueList = new List<stServerList>();
 	public List<stServerList> m_pvpValueList = new List<stServerList>();
 	public List<stServerList> m_pvpGeneralFriendList = new List<stServerList>();

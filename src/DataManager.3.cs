@@ -14,6 +14,21 @@ public partial class DataManager : MonoBehaviour
     // Heroes' gate tables.
     public static List<stHerosGateMapRate> m_dicHerosGateMapRate = new List<stHerosGateMapRate>();
     public static List<stHerosGate> m_dicHerosGate2 = new List<stHerosGate>();
+    // The heroes gate tables by difficulty: HerosGate (easy) and HerosGate2 (normal).
+    public static List<stHerosGate> m_HGateEasy { get { return Inst.m_aryHerosGate; } }
+    public static List<stHerosGate> m_HGateNormal { get { return m_dicHerosGate2; } }
+    // The heroes gate difficulty picked (1 normal, else easy) and the gate entered.
+    public static int m_serverGateType;
+    public static string m_HeroBattleGate = string.Empty;
+    public static string m_nHerosGateCurDay { get { return m_HeroBattleGate; } }
+    // The heroes gate counters of the server's HerosGateInfo: tickets left, plays paid by ticket
+    // and plays made.
+    public static int m_nHerosGateTicket;
+    public static int m_nHerosGateTicketPlay;
+    public static int m_nHerosGatePlayCount;
+    public static int m_Ticket { get { return m_nHerosGateTicket; } set { m_nHerosGateTicket = value; } }
+    public static int m_TicketPlay { get { return m_nHerosGateTicketPlay; } set { m_nHerosGateTicketPlay = value; } }
+    public static int m_PlayCount { get { return m_nHerosGatePlayCount; } set { m_nHerosGatePlayCount = value; } }
     public static List<stHerosGateMapRate> m_dicHerosMapGate2 = new List<stHerosGateMapRate>();
 	public void ReadHerosMapGate(bool bFromBundle)
     {

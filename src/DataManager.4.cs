@@ -16,6 +16,9 @@ public partial class DataManager : MonoBehaviour {
     public static Dictionary<string, stCharacterBasic> dicCharacterBasic = new Dictionary<string, stCharacterBasic>();
     public static List<stHerosGate> listElfHerosGate = new List<stHerosGate>();
     public static List<stHerosGate> listHumanHerosGate = new List<stHerosGate>();
+    // The race whose heroes gate list GetHerosGate searches: 1 elf, else human. Nothing in the
+    // code picks the elf race, so the human list is used.
+    public static int nStageSelectRaceType;
     public static Dictionary<string, string> dicUITextData = new Dictionary<string, string>();
     public static Dictionary<string, string> dicLoadingString = new Dictionary<string, string>();
     public static Dictionary<int, StageBuff> dicStageBuffData = new Dictionary<int, StageBuff>();

@@ -18,6 +18,41 @@ public partial class DataManager : MonoBehaviour
     public static int m_nCurrentChapter { get { return m_nChapter; } set { m_nChapter = value; } }
     // The scenario mode index sent with the stage start is the difficulty picked.
     public static int nEpisodeMode { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
+    // The scenario stage being played: its episode (the one picked on the map) and the stage that
+    // SCV_StartGameScenarioMode asked the server to start.
+    public class ScenarioModeInfo
+    {
+        public int m_nEpisodeID { get { return m_curEpisode; } set { m_curEpisode = value; } }
+        public int m_nStageID;
+    }
+    public static ScenarioModeInfo m_kScenarioModeInfo = new ScenarioModeInfo();
+    // The furthest scenario episode and stage cleared, as the last stage result reported them.
+    public class CampaignMode
+    {
+        public int m_nEpisodeMax;
+        public int m_nStageMax;
+    }
+    public static CampaignMode m_kCampaignMode = new CampaignMode();
+    // A friend's invitation to a general (adjutant) battle, as the chat message carried it:
+    // sender account and nickname, the PVP server to meet on and the deck the sender picked.
+    public class InviteInfo
+    {
+        public bool bHandled;
+        public string strSenderAccount = string.Empty;
+        public string strSenderNickname = string.Empty;
+        public string strPVPServer = string.Empty;
+        public int nSelectedDeck;
+
+        public void Clear()
+        {
+            bHandled = false;
+            strSenderAccount = string.Empty;
+            strSenderNickname = string.Empty;
+            strPVPServer = string.Empty;
+            nSelectedDeck = 0;
+        }
+    }
+    public static InviteInfo myInviteInfo = new InviteInfo();
     // The three reward boxes of the scenario result (GamePlayScene.SetGambleInfo fills them from
     // box1..box3 of the reply; the reward screen opens them).
     public static stItemDrop[] gambleItem = new stItemDrop[3];
@@ -52,6 +87,8 @@ public partial class DataManager : MonoBehaviour
     // The adjutant mob wave being played (its AI deck and state).
     public static AdjutantMobWaveInfo m_AdjutantMobWaveInfo;
     public AdjutantMobWaveInfo m_adjutantWaveDeckPlayInfo { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
+    // The player's wave deck, team by team (sent to the server as "myDeck").
+    public stAdjutant[] myDeck { get { return m_AdjutantMobWaveInfo.arrAdjutant; } }
     public static AdjutantMobWaveInfo stResult_DungeonBattleRequest { get { return m_AdjutantMobWaveInfo; } }
     public static AdjutantMobWaveInfo ࣀ { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
 

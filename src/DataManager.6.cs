@@ -10,6 +10,7 @@ public partial class DataManager : MonoBehaviour
     public static List<stOptionData> OptionList { get { return OptionDatas; } }
     public static List<stOptionData> optionDataList { get { return OptionDatas; } }
     public static List<stOptionData> optionList { get { return OptionDatas; } }
+    public static List<stOptionData> listGemOptionData { get { return OptionDatas; } }
     // The downloaded table bundle, which the table readers load from when asked to.
     public AssetBundle tabledata { get { return bundleTable; } }
     // The dominion an attack, invasion or looting goes against, as the server described it when
@@ -24,6 +25,14 @@ public partial class DataManager : MonoBehaviour
     public static stAdjutant[] invasionAdjutantStats { get { return DominionTargetAdjutants; } set { DominionTargetAdjutants = value; } }
     public static stAdjutant[] _DominionDefAdjutant { get { return DominionTargetAdjutants; } }
     public static string dominionAttackUID = string.Empty;
+    // The land of the dominion under attack ("targetLand" of the attack replies) and whether it is
+    // occupied ("occupied").
+    public static int attackLandIndex;
+    public static int AttackTargetLand { get { return attackLandIndex; } set { attackLandIndex = value; } }
+    public static int DominionTargetLand { get { return attackLandIndex; } set { attackLandIndex = value; } }
+    public static int invasionTargetLand { get { return attackLandIndex; } set { attackLandIndex = value; } }
+    public static int DominionTargetOccupied;
+    public static int AttackOccupied { get { return DominionTargetOccupied; } set { DominionTargetOccupied = value; } }
     // Whether the invasion target is occupied (the server's "occupied" value for it).
     public static int invasionOccupied;
     // The same target dominion and its adjutants under the names the land info screens use.
@@ -42,7 +51,9 @@ public partial class DataManager : MonoBehaviour
     public static Dictionary<string, stDominionEvent> DominionEvents = new Dictionary<string, stDominionEvent>();
     public static Dictionary<int, stDominionForge> DominionForges = new Dictionary<int, stDominionForge>();
     public static Dictionary<int, stDominionState> dStates = new Dictionary<int, stDominionState>();
+    public static Dictionary<int, stDominionState> DicDominionInfo { get { return dStates; } }
     public static Dictionary<int, stAdjutantItem> AdjutantItemDatas = new Dictionary<int, stAdjutantItem>();
+    public static Dictionary<int, stAdjutantItem> _itemAdjutantData { get { return AdjutantItemDatas; } }
     // Who a land was last based for: a land held as DEFENDER adds its adjutant to the dominion's
     // ability totals.
     public enum BASETYPE

@@ -15,6 +15,7 @@ public partial class DataManager : MonoBehaviour
     public static List<stTutorialReward> m_listTutorialRewardTable = new List<stTutorialReward>();
     public static Dictionary<int, stAchievementBasic> stAchivementTable = new Dictionary<int, stAchievementBasic>();
     public static Dictionary<int, stAccountBuff> stAccountTable = new Dictionary<int, stAccountBuff>();
+    public static Dictionary<int, stAccountBuff> effectList { get { return stAccountTable; } }
     public static Dictionary<int, stAttendRewardBasic>[] stAttendRewardBasicArray = new Dictionary<int, stAttendRewardBasic>[Enum.GetValues(typeof(stAttendRewardBasic.EAttendType)).Length];
     public static List<stEventPopup> stEventPopupTable = new List<stEventPopup>();
     public static List<GrowupPakageTry_KAKAO> m_listGrwothPakageTry = new List<GrowupPakageTry_KAKAO>();
@@ -1114,7 +1115,7 @@ public partial class DataManager : MonoBehaviour
     private void ReadAttendRewardTable(stAttendRewardBasic.EAttendType _eType, bool bEdit)
     {
         // Types at or beyond MAX_DIV have no array slot and are ignored.
-        if (_eType >= stAttendRewardBasic.EAttendType.MAX_DIV) return;
+        if (_eType >= stAttendRewardBasic.EAttendType.MAX) return;
         if (stAttendRewardBasicArray[(int)_eType] == null) stAttendRewardBasicArray[(int)_eType] = new Dictionary<int, stAttendRewardBasic>();
 
         stAttendRewardBasicArray[(int)_eType].Clear();

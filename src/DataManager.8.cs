@@ -224,6 +224,9 @@ public partial class DataManager : MonoBehaviour
     // The player's profile picture, as the PvP screens read it.
     public static string userProfile { get { return serverProfileImageURL; } }
     public static string strProfile { get { return serverProfileImageURL; } }
+    public static string profileImgUrl { get { return serverProfileImageURL; } }
+    public static string SteamAvatarUrl { get { return serverProfileImageURL; } }
+    public static string _PreDominionCharacID { get { return serverProfileImageURL; } }
     public static stCharacter m_CurrentCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter s_kCurrentCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     // The saved preferences under the names the dialog code reads them by.
@@ -1244,6 +1247,9 @@ public partial class DataManager : MonoBehaviour
     public const int ITEM_GRADE_C = GRADE_2_GREEN;
     public const int ITEM_GRADE_B = GRADE_3_BLUE;
     public const int ITEM_GRADE_A = GRADE_4_PURPLE;
+    // The top adjutant grade, which the "IntMax" rank marker of the school stands for.
+    public const int IntMax = int.MaxValue;
+    public const int intMaxRank = GRADE_5_LPURPLE;
     // Gem frames: platinum C, gold B, special A.
     public static class gem_grade
     {

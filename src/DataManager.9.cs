@@ -37,6 +37,24 @@ public partial class DataManager : MonoBehaviour
 		}
 	}
 
+	// The same choice as the screens compare it (no English text table: English is never chosen).
+	public static E_LANGUAGE language
+	{
+		get
+		{
+			if (DB_Option.language == (int)Define.Language.LanguageKind.LANGUAGE_CN)
+				return E_LANGUAGE.E_NONE;
+			return E_LANGUAGE.E_KOREAN;
+		}
+	}
+	public static bool ENGLISH { get { return language == E_LANGUAGE.E_ENGLISH; } }
+	// The log file is written only in test builds.
+	public static bool isTestMode { get { return TKClientConfig.isTest; } }
+	// In-app purchases go to the store's test environment in test builds.
+	public static bool isIAPSandbox { get { return TKClientConfig.isTest; } }
+	// Cleared when the store's purchase token is to be fetched again.
+	public static bool isIAPTokenValid;
+
 	// Extra headers sent with every request (the "cookie" entry among them).
 	Dictionary<string, string> dicSendProtocolHeader = new Dictionary<string, string>();
 	// Replies of asynchronous requests, queued by the response thread and handled by Update one
@@ -60,11 +78,23 @@ public partial class DataManager : MonoBehaviour
 	public static int eGameOS { get { return (int)Application.platform; } }
 	public static int eUserType = (int)EServerType.SERVER_GUEST;
 	public static int eGoodKind = (int)ECountry.KOR;
+	public static int nCountry { get { return eGoodKind; } set { eGoodKind = value; } }
+	// The currency code of the store's prices ("KRW", "USD"). Nothing in the code sets it (the
+	// store lists no products here), so it stays empty and prices show without a currency sign.
+	public static string szCurrencyType = string.Empty;
+	public static string SelectMarketingCurrencyName { get { return szCurrencyType; } }
+	public static string m_AssetName { get { return szCurrencyType; } }
+	public static string sCurrency { get { return szCurrencyType; } }
 	// The store platform of this build (which shop entries it offers).
 	public enum ePlatformType
 	{
 		Android_Google = 0,
 		Android_OneStore,
+	}
+	// The store platform follows the market this build sells through.
+	public static ePlatformType PlatformType
+	{
+		get { return eGoodKind == (int)ECountry.KOR_ONE_STORE ? ePlatformType.Android_OneStore : ePlatformType.Android_Google; }
 	}
 
 	/// <summary>

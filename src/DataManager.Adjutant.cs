@@ -785,6 +785,7 @@ public class stAdjutantEquipItem
 	public string iid { get { return _id; } set { _id = value; } }
 	public string ownerUid { get { return equipAdjutantID; } set { equipAdjutantID = value; } }
 	public int adjutantItemID { get { return id; } set { id = value; } }
+	public int ukiACUID { get { return id; } set { id = value; } }
 	public string itemkey { get { return _id; } set { _id = value; } }
 	public int ࡎ { get { return id; } set { id = value; } }
 	public string ࢢ { get { return equipAdjutantID; } set { equipAdjutantID = value; } }

@@ -498,6 +498,17 @@ public class stItem
 	public int plus { get { return nRefine; } set { nRefine = value; } }
 	public int nEnhance { get { return nRefine; } set { nRefine = value; } }
 	public string ࡨ { get { return ID; } set { ID = value; } }
+	public int nId { get { return nItemID; } set { nItemID = value; } }
+	public int[] arrayGemsId { get { return arrGemID; } set { arrGemID = value; } }
+	public int[] ࡱ { get { return arrGemID; } set { arrGemID = value; } }
+	public int nPromotionCount { get { return naddPromotionCount; } set { naddPromotionCount = value; } }
+	public short ࢺ { get { return equipped; } set { equipped = value; } }
+	// The five values a reinforce changes (NGUIReinforce copies them onto the shown item).
+	public int bwt { get { return nRefine; } set { nRefine = value; } }
+	public float ࢱ { get { return fExp; } set { fExp = value; } }
+	public int bwu { get { return nAttack; } set { nAttack = value; } }
+	public int ࢷ { get { return nDefence; } set { nDefence = value; } }
+	public int bwv { get { return nHP; } set { nHP = value; } }
 };
 
 public class stCharacter
@@ -1278,4 +1289,8 @@ public class stFriendHelpInfo
 		strFriendName= (string)temp["friendNickname"] ;
 		regDate = temp["regDate"].AsDateTime ;
 	}
+
+	public string userID { get { return strFriendID; } set { strFriendID = value; } }
+	public string nickName { get { return strFriendName; } set { strFriendName = value; } }
+	public DateTime requestTime { get { return regDate; } set { regDate = value; } }
 };

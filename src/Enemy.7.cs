@@ -17,6 +17,24 @@ public partial class Enemy : Human
 	protected float tickOffMeshLinkStart;
 	protected float fOffMeshLinkTick;
 
+	/// <summary>How long a summoned mob lives (0: no limit), counted from its creation.</summary>
+	protected float fLifeTime;
+	protected float tickStartLifeTime { get { return tickCreated; } set { tickCreated = value; } }
+
+	/// <summary>Set once the death effect has played.</summary>
+	protected bool bDieEffect;
+
+	/// <summary>The skill slot the last move check chose.</summary>
+	protected int nLastUsedSkillSlot = -1;
+
+	/// <summary>The position a restricted mob was last held to.</summary>
+	protected Vector3 vecRestrictTarget;
+
+	protected stSkillData[] pSkillData { get { return skillInfo; } set { skillInfo = value; } }
+
+	/// <summary>The facing of the last hit effect, turned away from the attacker.</summary>
+	protected Quaternion targetRotation;
+
 	/// <summary>
 	/// Per-frame chase and attack decision. Distances are taken from the mount when there is one.
 	/// The target's radius is subtracted, so fDist runs from the target's edge.

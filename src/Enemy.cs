@@ -37,6 +37,7 @@ public partial class Enemy : Human
     protected Vector3 targetPos { get { return endMovingPos; } set { endMovingPos = value; } }
     protected static int ANIM_ATTACK { get { return STATE_NAME_ATTACK1; } }
     protected static int ANIM_ATTACK_NEXT { get { return STATE_NAME_ATTACK2; } }
+    protected stMobData ࣇ { get { return m_Data; } set { m_Data = value; } }
 
     /// <summary>A dash attack's move: its duration, start and end (UpdateMovingAttack plays it).</summary>
     protected float moveSecond;
@@ -45,6 +46,9 @@ public partial class Enemy : Human
 
     /// <summary>The attack animation played last, so normal attacks alternate between the two swings.</summary>
     protected int nLastSkillIndex;
+
+    /// <summary>The weapon's hit effect, from its item data ("NONE": none); arrows use it without a skill.</summary>
+    protected string strWeaponFX = "NONE";
 
     /// <summary>When the network target check last ran.</summary>
     protected float fCheckTargetTime;

@@ -3,6 +3,28 @@ using SimpleJSON;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>When the guild war result was last checked.</summary>
+	protected float fWarResultCheckTimer;
+
+	/// <summary>Whether the domain battle may take the next character, and auto attack may stop.</summary>
+	protected bool DomainBattle_CanGetNextChar;
+
+	protected bool canStopAndAutoAttack;
+
+	/// <summary>The text of the damage font being shown.</summary>
+	protected string strFontLabel = string.Empty;
+
+	/// <summary>Set while the combo shows, once options changed, and flags of the result flow.</summary>
+	protected bool isShowingCombo;
+
+	protected bool isSetChangedOption;
+
+	protected bool isBossKillExit;
+
+	protected bool isCallResultWebService;
+
+	protected bool isPVP_Retry;
+
 	/// <summary>Combo hits of the death blow, and how long the combo count has shown.</summary>
 	protected int iPlayComboCount;
 

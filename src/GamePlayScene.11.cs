@@ -4,6 +4,26 @@ using SimpleJSON;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>PVP pauses left, when the PVP play time was saved, and the time scale saved over a pause.</summary>
+	protected int pvPPauseRemainCount = 3;
+
+	protected float savedPVPPlayTime;
+
+	protected float savedTimeScale = 1f;
+
+	/// <summary>When quitting began (0: not quitting), and set once the quit runs.</summary>
+	protected float gameQuitTime;
+
+	protected bool isRunQuit;
+
+	/// <summary>Set once the result was sent.</summary>
+	protected bool resultSendAlready;
+
+	/// <summary>The fog timer and the stop watch of the battle.</summary>
+	protected float m_fTimeCntFog;
+
+	protected float m_fStopWatch;
+
 	protected NGUIRevoltGameResult revoltGameResult { get { return revoltResult; } set { revoltResult = value; } }
 	protected NGUIAdjutantPVPGameUI pvpBattleUI { get { return adjutantPVPGameUI; } set { adjutantPVPGameUI = value; } }
 	protected NGUIPVPRound uiPVPRound { get { return pvpRound; } set { pvpRound = value; } }

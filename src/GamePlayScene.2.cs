@@ -3,6 +3,50 @@ using System.Collections.Generic;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The play time of the stage.</summary>
+	protected double m_dPlayTime;
+
+	/// <summary>The shader of the blood overlay.</summary>
+	protected Shader m_hmBloodShader;
+
+	protected MainController m_objTracker;
+
+	protected SoundManager m_objSoundController;
+
+	/// <summary>The stage's music count, and the player's experience and level when it started.</summary>
+	protected int m_nStageMusicArraySize;
+
+	protected int m_nTempExp;
+
+	protected int m_nTempLevel;
+
+	/// <summary>Per quest of the stage: its clear info and status.</summary>
+	protected int[] m_nQuestClearInfo;
+
+	protected int[] m_nQuestClearStatus;
+
+	/// <summary>The stage's weather, and whether play may be recorded, the pause is ready and the auto button shows.</summary>
+	protected bool m_bRainyDay;
+
+	protected bool m_bSnowDay;
+
+	protected bool m_bCanRecordPlay;
+
+	protected bool m_bPauseReady;
+
+	protected bool m_bShowAutoButton;
+
+	/// <summary>The skill slots auto play and the player use.</summary>
+	protected int m_nAutoPlaySkillIndex;
+
+	protected int m_nCurrentSkillIndex;
+
+	protected bool m_bInitialized { get { return isInitialized; } set { isInitialized = value; } }
+	protected HeightCollider[] m_arrHeightCollider { get { return heightColliders; } set { heightColliders = value; } }
+	protected UsableItem[] m_arrUsableItem { get { return usableItems; } set { usableItems = value; } }
+	protected Camera m_hmMainCamera { get { return mainCamera; } set { mainCamera = value; } }
+	protected stStage stageInfo { get { return m_stStageData; } set { m_stStageData = value; } }
+
 	/// <summary>The stage's quest count.</summary>
 	protected int m_nQuestNum;
 

@@ -3,6 +3,27 @@ using System.Collections.Generic;
 
 public partial class GamePlayScene : UIController
 {
+  /// <summary>Per skill slot: the cool time left.</summary>
+  protected float[] m_fSkillCool = new float[5];
+
+  /// <summary>The block centre and whether it is set.</summary>
+  protected Vector3 m_ptBlockCenter;
+
+  protected bool m_bBlockCenter;
+
+  /// <summary>The dust or rain spray effect of the stage.</summary>
+  protected FXScript m_fxDust;
+
+  /// <summary>The two PVP players' names.</summary>
+  protected string m_strPlayer01Name = string.Empty;
+
+  protected string m_strPlayer02Name = string.Empty;
+
+  /// <summary>How many mob indices the mob groups so far have taken.</summary>
+  protected int m_iAllowIndex;
+
+  protected CartTrigger m_tCartTrigger { get { return cartTrigger; } set { cartTrigger = value; } }
+
   /// <summary>The character's gold and experience bonuses (flat, and as a multiplier).</summary>
   protected float m_fGoldUp;
 

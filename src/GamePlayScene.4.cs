@@ -3,6 +3,29 @@ using System;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>When the clear wait ends (0: not clearing).</summary>
+	protected float ClearTime;
+
+	/// <summary>The abort type sent with a dominion boss battle's result.</summary>
+	protected int dominionAbortType;
+
+	/// <summary>The boss appearance effect while it plays.</summary>
+	protected GameObject effectBossAppearObj;
+
+	/// <summary>The invasion battle's result sent to the server.</summary>
+	protected int invasionResult;
+
+	/// <summary>Set once the start wait is over and the battle takes input.</summary>
+	protected bool gameStartAfterWait268Sec;
+
+	/// <summary>The event boss's image id, from its data.</summary>
+	protected string EventBossImageID;
+
+	/// <summary>Set once the game end was checked, and once the player chose to quit.</summary>
+	protected bool m_bGameEndCheck;
+
+	protected bool isQuit;
+
 	/// <summary>When the dominion quit count down started (0: not counting).</summary>
 	protected float dominionQuitCountDown;
 

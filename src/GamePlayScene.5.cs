@@ -6,6 +6,19 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The auto play state and the trigger it heads for.</summary>
+	protected int m_nMacroState;
+
+	protected int m_nMacroTrigger;
+
+	/// <summary>The trigger the dying enemy opens next.</summary>
+	protected int m_nNextSpawnTrigger;
+
+	/// <summary>The mob auto play targets.</summary>
+	protected Human m_vTargetMob;
+
+	protected float m_fAutoSkillTime { get { return m_fAutoSkillCheckTime; } set { m_fAutoSkillCheckTime = value; } }
+
 	/// <summary>The player's experience during the battle, and the experience gained from kills.</summary>
 	protected int m_nCurrentExp;
 

@@ -1,6 +1,38 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 public partial class GamePlayScene : UIController {
+  /// <summary>The boss scene object while it shows.</summary>
+  protected GameObject bossSceneObj;
+
+  /// <summary>The blood overlay's current colour.</summary>
+  protected Color colorDeathBlood = Color.clear;
+
+  /// <summary>The boss drop item of this battle (read by the result screen).</summary>
+  public static int nBossDropItem;
+
+  /// <summary>The participation effect shown on the HUD.</summary>
+  protected GameObject participationEffect;
+
+  /// <summary>The mount summoned by an item (null: none).</summary>
+  protected Mount summonedMount;
+
+  /// <summary>The invasion battle's result (1: won).</summary>
+  protected int nInvasionResult;
+
+  /// <summary>Set while a mount scene plays, and when a PVP battle was cleared or lost by dying.</summary>
+  protected bool bMountScene;
+
+  protected bool bPVPClear;
+
+  protected bool bPVPDie;
+
+  /// <summary>When the boss was generated, when the game end began (0: not yet), and how long the slow motion lasts.</summary>
+  protected float fBossGenTime;
+
+  protected float fEndGameTime;
+
+  protected float fSlowDuration;
+
   /// <summary>When the clear UI showed (0: not shown).</summary>
   protected float fClearUITime;
 

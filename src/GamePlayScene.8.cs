@@ -5,6 +5,30 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The colour the rebirth fade goes to.</summary>
+	protected Color m_RebirthFadeColor = Color.black;
+
+	/// <summary>The gamble reward item ids from the result reply.</summary>
+	protected int[] m_gambleItem;
+
+	/// <summary>The invasion result sent to the server.</summary>
+	protected int m_nInvasionResult;
+
+	/// <summary>The hero's level from the result reply ("level"), and the tickets the level-up added.</summary>
+	protected int m_nNextLevel;
+
+	protected int m_nTicketAddByLevelup;
+
+	/// <summary>Set when a new episode's stage was opened, and once the player quit the game or the dominion battle.</summary>
+	protected bool m_bNewEpisodeStage;
+
+	protected bool m_bIsquitGame;
+
+	protected bool m_bIsQuitDominionGame;
+
+	/// <summary>When the revive fade-in started (0: none).</summary>
+	protected float m_fReviveFadeinTime;
+
 	/// <summary>The light ball and box breath effects of the box reward, removed with it.</summary>
 	protected GameObject m_Lightball;
 

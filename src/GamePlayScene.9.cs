@@ -4,6 +4,18 @@ using System.Security.Cryptography;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The path node auto play heads for.</summary>
+	protected int autoPlayTargetIndex = -1;
+
+	protected Vector3 autoPlayTargetPos;
+
+	/// <summary>When the end delay began, and set once the game ended or the dominion result was accepted.</summary>
+	protected float endDelayTime;
+
+	protected bool isEndGame;
+
+	protected bool isDominionResultOk;
+
 	/// <summary>Set once the general PVP result was sent.</summary>
 	protected bool doGeneralPVPResult;
 

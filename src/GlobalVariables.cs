@@ -662,6 +662,9 @@ public struct stMobGroup
     public bool bGiveUp;
     public bool bActive;
     public bool bBoss;
+
+    public bool ࠀ { get { return bGenCompleted; } set { bGenCompleted = value; } }
+    public int ࡃ { get { return remainCount; } set { remainCount = value; } }
 }
 
 public struct stKillMob
@@ -760,6 +763,9 @@ public struct stItemDrop
     public int itemRate;
     public int nDur;
     public int AdjutantEquipItemID;
+
+    public int m_iKind { get { return nKind; } set { nKind = value; } }
+    public string m_strItem { get { return strItem; } set { strItem = value; } }
 };
 
 
@@ -856,6 +862,8 @@ public struct stHerosGate
     public string m_Hero { get { return adjutantKey; } set { adjutantKey = value; } }
     public string difficulty { get { return nDifficultName; } set { nDifficultName = value; } }
     public string m_Type { get { return strType; } set { strType = value; } }
+    public string ࢠ { get { return nDifficultName; } set { nDifficultName = value; } }
+    public int bsm { get { return m_Map_id; } set { m_Map_id = value; } }
 };
 
 public struct stHerosGateMapRate
@@ -1475,6 +1483,9 @@ public struct stSquadMemberList
     // Set by the squad and corps war code.
     public string clanId;
     public int nCorpsWarStep;
+
+    public int m_battleFieldIndex { get { return m_Index; } set { m_Index = value; } }
+    public System.Collections.ArrayList m_squadMemberList { get { return m_Members; } set { m_Members = value; } }
 }
 
 public struct stSummonTargetAbility
@@ -1589,6 +1600,7 @@ public struct stTroopsItemData
     public string m_szItemName { get { return m_Name; } set { m_Name = value; } }
     public int ees { get { return m_Id; } set { m_Id = value; } }
     public int _itemCode { get { return m_Id; } set { m_Id = value; } }
+    public int itemNo { get { return m_Id; } set { m_Id = value; } }
     public int ࢍ { get { return SkillID; } set { SkillID = value; } }
     public float ࠉ { get { return SkillPower; } set { SkillPower = value; } }
     public string code { get { return WeaponType; } set { WeaponType = value; } }
@@ -1634,6 +1646,7 @@ public struct stTroopsWeapon
     public int nWeaponItemCount { get { return m_iArmCount; } set { m_iArmCount = value; } }
     public stTroopsItemData WeaponItem { get { return m_Data; } set { m_Data = value; } }
     public stTroopsItemData _troopsData { get { return m_Data; } set { m_Data = value; } }
+    public stTroopsItemData itemNo { get { return m_Data; } set { m_Data = value; } }
 }
 
 public struct stTutorialDialog
@@ -1649,6 +1662,7 @@ public struct stTutorialDialog
     public int order { get { return m_Order; } set { m_Order = value; } }
     public string Key { get { return m_Text; } set { m_Text = value; } }
     public int btb { get { return m_Order; } set { m_Order = value; } }
+    public int ࠍ { get { return m_Step; } set { m_Step = value; } }
     public string ࡦ { get { return m_Text; } set { m_Text = value; } }
 }
 

@@ -22,6 +22,8 @@ public struct stGuildWarLand
 	public string ownerUID_ { get { return strGuild; } set { strGuild = value; } }
 	public string corpsOwner { get { return strGuild; } set { strGuild = value; } }
 	public stGuildMemberData corpsOwnerData { get { return guildData; } set { guildData = value; } }
+	public stGuildMemberData landCaptain { get { return guildData; } set { guildData = value; } }
+	public string oldCorpsOwner;		// the land's owner before the last change (set by the code that moves the land)
 	public DateTime lastDeployBuffTime { get { return setTime; } set { setTime = value; } }
 	public DateTime dominionLandInvokeBuff { get { return setTime; } set { setTime = value; } }
 	public DateTime buffCoolTime { get { return timeEnable; } set { timeEnable = value; } }
@@ -282,6 +284,13 @@ public struct stGuildWarAdjutant {
 	// Other names the code reads the same values under.
 	public string ࡆ { get { return strUid; } set { strUid = value; } }
 	public bool ࢩ { get { return bDie; } set { bDie = value; } }
+	public string adjutantUID { get { return strUid; } set { strUid = value; } }
+	public string uid { get { return strUid; } set { strUid = value; } }
+	public int ࠌ { get { return nHP; } set { nHP = value; } }
+	// Set by the troop screens, not sent by the server
+	public int nIndex;
+	public int nNo;
+	public int bJob;
 	public string edv { get { return strAdjutantKey; } set { strAdjutantKey = value; } }
 
 	public void Parse(SimpleJSON.JSONNode node)

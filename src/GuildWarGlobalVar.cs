@@ -277,6 +277,7 @@ public enum REWARD_TYPE
     RUBY,
     ITME,
     CRYSTAL,
+    GASA,           // a gacha draw
     NONE
 }
 

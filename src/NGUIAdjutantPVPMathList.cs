@@ -33,6 +33,8 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
         /// </summary>
         public delegate void OnClickBattle(string ID);
         public OnClickBattle _onClickBattle;
+        public OnClickBattle battleCallBack { get { return _onClickBattle; } set { _onClickBattle = value; } }
+        public stRankData matchUser { get { return userInfo; } set { userInfo = value; } }
     }	
 		
 	void Awake()

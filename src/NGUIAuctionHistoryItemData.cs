@@ -19,4 +19,10 @@ public class NGUIAuctionHistoryItemData {
 	public string price;
 	public string basePrice;
 	public DateTime endTime;
+	public string sellerName;
+	public string buyerName;
+
+	public ETraderType eTraderType { get { return traderType; } set { traderType = value; } }
+	public ref stAdjutantData stageAdjutantStatusData { get { return ref stData; } }
+	public int ruby { get { return resultPrice; } set { resultPrice = value; } }
 }

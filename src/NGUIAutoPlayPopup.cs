@@ -41,7 +41,7 @@ public class NGUIAutoPlayPopup : TKPopup {
 		m_CallbackOK = callbackOK;
 
 		if(stageLabel != null)
-			stageLabel.text = string.Format(DataManager.TEXT("Auto pop-up Description"), DataManager.GetStageName(DataManager.continueData.player, selectStage.ChapterID, selectStage.StageType, selectStage.nIndex), maxValue);
+			stageLabel.text = string.Format(DataManager.TEXT("Auto pop-up Description"), DataManager.GetStageName(DataManager.CurrentCharacterData.strNation, selectStage.ChapterID, selectStage.StageType, selectStage.nIndex), maxValue);
 		
 		if(battleCountLabel != null)
 			battleCountLabel.text = string.Format(DataManager.TEXT("Auto pop-up Battle Count"), maxValue);

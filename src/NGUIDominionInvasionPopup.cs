@@ -267,7 +267,7 @@ public class NGUIDominionInvasionPopup : TKPopup
             if (DataManager.GetAdjutantData(kvc.Value.strDefaultKey, out AdjutantData) == false)
                 continue;
 
-            string woundAdjutantName = DataManager.TEXT(AdjutantData.stAdjutMISC.szName);
+            string woundAdjutantName = DataManager.TEXT(AdjutantData.name);
             strMessage += string.Format(DataManager.TEXT("{0}'s Adjutant {1}"), characterName, woundAdjutantName);
             strMessage += "\n";
         }

@@ -42,7 +42,7 @@ public class NGUIStageInfo : MonoBehaviour
 		m_selectedStage = stageData;
 		
 		// name.
-		stageNameLabel.text = DataManager.GetStageName(DataManager.Instance.lanType_, m_selectedStage.chapter_, m_selectedStage.stage_, m_selectedStage.episode_);
+		stageNameLabel.text = DataManager.GetStageName(DataManager.CurrentCharacterData.strNation, m_selectedStage.chapter_, m_selectedStage.stage_, m_selectedStage.episode_);
 		stageDescLabel.text = DataManager.TEXT(m_selectedStage.strStageDescKey);
 		stageDescLabel.alignment = NGUIText.Alignment.Left;
 		// Raises depth on every call, so repeated SetInfo calls keep stacking it.

@@ -122,6 +122,7 @@ public partial class Player : Human {
 	public stCharacter curCharacter { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter m_stPlayer { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter playerData { get { return stCharData; } set { stCharData = value; } }
+	public stCharacter charInfo { get { return stCharData; } set { stCharData = value; } }
 	protected float hkc { get { return fDashTime; } set { fDashTime = value; } }
 	protected Vector3 hkd { get { return vecDashStart; } set { vecDashStart = value; } }
 	protected Vector3 hke { get { return vecDashEnd; } set { vecDashEnd = value; } }

@@ -8,6 +8,11 @@ internal struct SumSameTickDamageFont
 	public float nSumSameTickDamage;
 	
 	public int sumCnt;
+
+	public float elq;		// the tick (MainController.curTime) whose damage is being summed
+
+	public NGUIDamageFont elp { get { return damageFont; } set { damageFont = value; } }
+	public int elr { get { return (int)nSumSameTickDamage; } set { nSumSameTickDamage = value; } }
 	
 	public void Clear()
 	{

@@ -45,7 +45,7 @@ public class TutorialSceneBase : MonoBehaviour
 	protected GamePlayScene gamePlayScene;
 
 	// The names the tutorial scenes use: the state (changes go through ࢺ) and the play scene.
-	protected EState _state { get { return ࢺ; } set { ࢺ = value; } }
+	public EState _state { get { return ࢺ; } set { ࢺ = value; } }
 	protected GamePlayScene _gamePlayScene { get { return gamePlayScene; } set { gamePlayScene = value; } }
 	
 	protected virtual void Awake()

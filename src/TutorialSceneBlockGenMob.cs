@@ -3,6 +3,7 @@ using UnityEngine;
 public class TutorialSceneBlockGenMob : TutorialSceneBase 
 {
 	public int ࢋ;
+	public int mobSEQ { get { return ࢋ; } set { ࢋ = value; } }		// the mob sequence the step waits on
 
 	protected override void Update()
 	{

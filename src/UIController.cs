@@ -14,6 +14,8 @@ public class UIController : MonoBehaviour {
     //--
     public const float DELAY_LONG = 0.5f;
     public const float DELAY_SHORT = 0.2f;
+    // Delay before the boss gold sound (GamePlayScene.DropCoin), so it follows the coin effect; no code changes it.
+    public static float m_fBossGoldSoundDelay = DELAY_LONG;
     public UIController childController;              //UIController를 쌓아서 쓰기 위하여
     public UIController parentController;             //상위 UIController의 포인트 
     // What a pushed VisitScene gets in SetInfo: the scene it was opened from, for its back button.

@@ -102,6 +102,9 @@ public class stDominion
 	public stAdjutantSchool[] bry { get { return AdjutantSchool; } set { AdjutantSchool = value; } }
 	public DateTime ࡇ { get { return TaxCheckTime; } set { TaxCheckTime = value; } }
 	public int brk { get { return nLandIndex; } set { nLandIndex = value; } }
+	public int m_nCurrentLandIndex { get { return nLandIndex; } set { nLandIndex = value; } }
+	public string strInvaderUserID { get { return strInvaderUID; } set { strInvaderUID = value; } }
+	public DateTime dtDominionWarNotifyStartTime;	// when the dominion war notice began to show (client-side)
 	public int _Level { get { return nDominionLevel; } set { nDominionLevel = value; } }
 	public int matchGroup { get { return landCountGroup; } set { landCountGroup = value; } }
 	public int m_nLoyalty;					//충성도 (the "loyalty" key of the loyalty update reply)
@@ -328,6 +331,7 @@ public struct stDominionLand
 	public int newEventIndex;				//이벤트 번호
 	public int iEventState;					//토지 정보 화면의 이벤트 상태 (2 : 진행중)
 	public string[] fieldEffectType { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
+	public string id { get { return _id; } set { _id = value; } }
 	public int m_nDominionLandIndex { get { return nLandIndex; } set { nLandIndex = value; } }
 	public DataManager.BASETYPE lastbasetype;	//DEFENDER: the land adds its adjutant to the dominion's abilities (the land reply carries no key for it)
 
@@ -1213,6 +1217,7 @@ public struct stSkillData
 	public int SkillCode { get { return nID; } set { nID = value; } }
 	public int SkillType { get { return nSkillType; } set { nSkillType = value; } }
 	public float SkillRange { get { return nAttackDistance; } set { nAttackDistance = value; } }
+	public float fRange { get { return nAttackDistance; } set { nAttackDistance = value; } }
 	public int nEffectValue { get { return nDamage; } set { nDamage = value; } }
 	public float nMaxTime { get { return fCoolTime; } set { fCoolTime = value; } }
 	public string effectName { get { return strFXSpell; } set { strFXSpell = value; } }
@@ -1396,6 +1401,9 @@ public struct stCharacterBasic
 	public string episodeType { get { return strNation; } set { strNation = value; } }
 	public string iSequenceEpisode { get { return strNation; } set { strNation = value; } }
 	public string m_nBasicName { get { return strNation; } set { strNation = value; } }
+	public string nameKey { get { return strID; } set { strID = value; } }
+	public string bvk { get { return strID; } set { strID = value; } }
+	public string strDialogImage;		//대화창 이미지 (set when the character is created)
 
 	public void DebugString()
 	{

@@ -1169,6 +1169,7 @@ public class stAccount
 	public stDominion kindomInfo { get { return sDominion; } set { sDominion = value; } }
 	public stDominion DominionLand { get { return sDominion; } set { sDominion = value; } }
 	public stDominion m_dominionCharacterData { get { return sDominion; } set { sDominion = value; } }
+	public stDominion m_QuestInfo { get { return sDominion; } set { sDominion = value; } }
 	public ArrayList ࡼ { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList MyCharList { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList m_listString { get { return arrChar; } set { arrChar = value; } }
@@ -1290,6 +1291,13 @@ public class stAccount
 	public int guardianSlotCount { get { return adjutantSlot; } set { adjutantSlot = value; } }
 	public List<stAdjutant> guardians { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
 	public int m_Rice { get { return tickets[0]; } set { tickets[0] = value; } }
+	// Slot 2 of tickets is the battle ticket (the PVP screens read and write it there).
+	public int Ticket { get { return tickets[2]; } set { tickets[2] = value; } }
+	public int[] shopItemCount { get { return tickets; } set { tickets = value; } }
+	public int nSpecialStageIndex { get { return nHardEpisode; } set { nHardEpisode = value; } }
+	public int nSpecialStageLevel { get { return HardStage; } set { HardStage = value; } }
+	public int nCastleGrade { get { return sDominion.nDominionLevel; } set { sDominion.nDominionLevel = value; } }
+	public int grade { get { return sDominion.nDominionLevel; } set { sDominion.nDominionLevel = value; } }
 	public string myProfile { get { return nickname; } set { nickname = value; } }
 	public int m_iAdjutantMaxCount { get { return adjutantSlot; } set { adjutantSlot = value; } }
 	public int rgHavingSlot { get { return adjutantSlot; } set { adjutantSlot = value; } }
@@ -1332,6 +1340,7 @@ public class stAccount
 	public string charIdx { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
 	public string nFaceID { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
 	public string CharacID { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
+	public int GetMaxLevel() { return DataManager.CheckSelectedChar.GetMaxLevel(); }
 	public string myFamilyCommonData { get { return DataManager.CheckSelectedChar.strKey; } set { DataManager.CheckSelectedChar.strKey = value; } }
 
 	/// <summary>

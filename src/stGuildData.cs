@@ -457,6 +457,26 @@ public struct stGuildData
     public string corpsName { get { return guildName; } set { guildName = value; } }
     public int corpsCode { get { return emblem; } set { emblem = value; } }
     public List<stGuildNews> dmnNews { get { return newsList; } set { newsList = value; } }
+    public Dictionary<string, stGuildMemberData> m_memberList { get { return members; } set { members = value; } }
+    public Dictionary<string, stGuildMemberData> member_ { get { return members; } set { members = value; } }
+    public string captainUID_ { get { return masterId; } set { masterId = value; } }
+    public int member_Count_ { get { return memberCount; } set { memberCount = value; } }
+
+    /// <summary>
+    /// The player's grade (stGuildMemberData.grade) in this guild; 0 when the player is not among the members.
+    /// </summary>
+    public int myPosition
+    {
+        get
+        {
+            stGuildMemberData me;
+            if ( null == members || false == members.TryGetValue( DataManager.instance.AccountID, out me ) )
+            {
+                return 0;
+            }
+            return me.grade;
+        }
+    }
 }
 
 public struct stGuildMemberData

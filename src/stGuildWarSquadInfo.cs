@@ -12,6 +12,10 @@ public struct stGuildWarSquadInfo
 	public const Int32 SQUAD_COUNT = 3;
 
 	public Dictionary<Int32, stSquadMemberList> SquadInfo;
+	public Dictionary<Int32, stSquadMemberList> squadList { get { return SquadInfo; } set { SquadInfo = value; } }
+	public Dictionary<Int32, stSquadMemberList> corpsSquad_ { get { return SquadInfo; } set { SquadInfo = value; } }
+	public Dictionary<Int32, stSquadMemberList> m_slGuildSquadList { get { return SquadInfo; } set { SquadInfo = value; } }
+	public Dictionary<Int32, stSquadMemberList> m_assignSquadPerBattleField { get { return SquadInfo; } set { SquadInfo = value; } }
 
 	/// <summary>
 	/// Returns the m_iListIndex of the first squad holding member_id, or -1 when SquadInfo is null
