@@ -30,6 +30,17 @@ public class Adjutant : Enemy {
     protected Quaternion          quatTargetDir;                 // facing towards the current target
     private bool                  isDeathPosition     = false;   // the death effect has played
     protected ArrayList           listDeckBuff        = new ArrayList();
+    // The find range under the names the battle modes set it by on spawn (and 0 to stop looking).
+    public float                  AI_Sight { get { return enmCarefulRange; } set { enmCarefulRange = value; } }
+    public float                  czd { get { return enmCarefulRange; } set { enmCarefulRange = value; } }
+    public stAdjutantData         m_Adjutant { get { return adjutantData; } }
+    // How high above the unit its speech dialog sits.
+    public float                  dialogOffset;
+    // How a companion picks its targets: GamePlayScene.SEARCH_ENEMY or SEARCH_COUNTERATTACK.
+    public struct stAISetting {
+        public int searchType;
+    }
+    public stAISetting            aiSetting;
 
 
     // -------------------------------------------------------------------------

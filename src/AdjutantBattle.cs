@@ -355,7 +355,7 @@ public class AdjutantBattle
 			pvpDialog = UnityEngine.Object.Instantiate(gameObject, Vector3.zero, Quaternion.identity) as GameObject;
 			pvpDialog.transform.parent = m_GamePlayScene.transform;
 			NGUIDialogAdjutantPVP component = pvpDialog.GetComponent<NGUIDialogAdjutantPVP>();
-			component.Init(DataManager.myAdjutantPVPInfo.vsRosterData, this);
+			component.Init(DataManager.myAdjutantPVPInfo.szNickName, this);
 			stAdjutant[] array = new stAdjutant[5];
 			for (int i = 0; i < array.Length; i++)
 			{

@@ -753,7 +753,7 @@ public class AdjutantBookScene : UIController
 		for (int i = starListMin; i < starListMax; i++)
 		{
 			mNGUIAdjutantCard = NGUITools.AddChild(nguiWidget.CardContainer[num].gameObject, mAdjutantPref.gameObject).GetComponent<NGUIAdjutantCardNew>();
-			mNGUIAdjutantCard.SetInfo(SetAdjutant(_currentEpisodeAdjutant[i].AdjutantData), wEff: true, wAdjM: false);
+			mNGUIAdjutantCard.SetInfo(SetAdjutant(_currentEpisodeAdjutant[i].AdjutantData), true, false);
 			// Unowned cards get an overlay whose texture colour is set to black.
 			if (_currentEpisodeAdjutant[i].Owned == 0)
 			{

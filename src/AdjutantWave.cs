@@ -252,8 +252,8 @@ public class AdjutantWave : GameContentsBasic
 				deck[j] = DataManager.Inst.myDeck[index];
 			}
 
-			GetDeck(_gamePlayScene, deck);
-			SetDeck(_gamePlayScene, myAdjutants);
+			GetDeck(m_kActiveAdjutantDeck, deck);
+			SetDeck(m_kActiveAdjutantDeck, myAdjutants);
 
 			SetDeckBuffString(deck);
 
@@ -736,6 +736,12 @@ public class AdjutantWave : GameContentsBasic
 		}
 
 		return humanList;
+	}
+
+	// The other side's units: in the adjutant wave these are the wave's mobs.
+	public Human[] GetOtherAdjutants()
+	{
+		return GetTargetList();
 	}
 
 	public Human[] GetMyAdjutants()

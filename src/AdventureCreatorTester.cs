@@ -59,7 +59,7 @@ public class AdventureCreatorTester : MonoBehaviour {
 	void Start () 
 	{
         // Passes Finish, an empty callback, so nothing happens when the cutscene ends.
-        gameCutscene.Init(null, null, string.Empty, Finish, newcam: false, run_on_awake: true, caller_attached: true);
+        gameCutscene.Init(null, null, string.Empty, Finish, _bLoadScene: false, _bLoadNPC: false, isAutoStart: true);
 	}
 
     void Finish()

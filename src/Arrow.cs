@@ -21,6 +21,8 @@ public class Arrow : MonoBehaviour
 	public int nSplashCount = 0;
 	protected int currentDamagedMobCount;
 	public static int tempDotIndex = 1;
+	// The number the next buckshot volley takes (nBuckShot); from 1, as 0 marks no volley.
+	public static int buckShotIndex = 1;
 	public ParticleSystem[] partFX;
 	
 	protected stSkillData skillData;

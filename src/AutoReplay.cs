@@ -8,6 +8,8 @@ public struct stStageReward
     public int m_nScenarioIndex;
     private List<NGUIAutoPlayRewardItemData> m_listAutoPlayRewardItemData;
     private int m_nAddExp;
+    public int _stage { get { return m_nScenarioIndex; } set { m_nScenarioIndex = value; } }
+    public List<NGUIAutoPlayRewardItemData> _dataList { get { return m_listAutoPlayRewardItemData; } }
 
     public stStageReward(int nScenarioIndex, int nAddExp, List<NGUIAutoPlayRewardItemData> listAutoPlayRewardItemData)
     {
@@ -54,6 +56,13 @@ public class AutoReplay
     public bool bReplaying = false;
     public int nMaxReplayCount = 0;
     public int nReplayCount = 0;
+    // 1 when a replay run could not start (the adjutant was wounded); 0 otherwise.
+    public int type;
+
+    // The names the battle, stage and reward screens ask whether replaying is on by.
+    public bool bAutoReplay { get { return bReplaying; } }
+    public bool isPlaying { get { return bReplaying; } }
+    public bool isAutoPlay { get { return bReplaying; } set { bReplaying = value; } }
 
     private List<stStageReward> listStageReward = new List<stStageReward>();
 
@@ -61,6 +70,8 @@ public class AutoReplay
     {
         listStageReward.Add(reward);
     }
+
+    public List<stStageReward> _rewardList { get { return listStageReward; } }
 
     public List<stStageReward> ListStageReward
     {

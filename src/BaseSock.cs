@@ -176,7 +176,7 @@ public class BaseSock
         }
         catch(SocketException se)
         {
-            FileLogger.Instance.Log(se.ToString());
+            FileLogger.getInstance.Log(se.ToString());
         }
     }
 
@@ -199,11 +199,11 @@ public class BaseSock
 				
 			// This also runs when the socket did not connect. RemoteEndPoint may then throw, and
 			// the throw is logged by the catch below.
-			FileLogger.Instance.Log(string.Format("Socket connected to {0}", tempSocket.RemoteEndPoint.ToString()));
+			FileLogger.getInstance.Log(string.Format("Socket connected to {0}", tempSocket.RemoteEndPoint.ToString()));
         }
         catch(Exception e)
         {
-			FileLogger.Instance.Log(e.ToString());
+			FileLogger.getInstance.Log(e.ToString());
         }
     }
 

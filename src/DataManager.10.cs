@@ -38,6 +38,8 @@ public static string serverToken { get { return strAuthToken; } set { strAuthTok
 public static stMyKakaoInfo serverAuthData;
 // Profile picture of the platform account, shown on the title and profile screens.
 public static string serverProfileImageURL = string.Empty;
+// The lobby shows the profile picture when there is one, else the selected character's face.
+public static string DefaultCharacter { get { return serverProfileImageURL; } }
 // Bind type of the Zalvanor sign-in, read from its reply on the title screen.
 public static int nZalvanorBindType;
 // Sign-in kind (EServerType) of this account, sent as the user type.
@@ -54,6 +56,13 @@ public static string strHotIssueURL = string.Empty;
 public static string strNoticeURL = string.Empty;
 public static string strGameCheckURL = string.Empty;
 public static string m_strEventURL { get { return strEventURL; } }
+public static string EVENT_URL { get { return strEventURL; } }
+public static string URL_NOTICE { get { return strNoticeURL; } }
+public static string NOTICT_URL { get { return strNoticeURL; } }
+public static string URL_HOT_ISSUE { get { return strHotIssueURL; } }
+public static string cmd_String { get { return strEventURL; } }
+// The store's publisher key for in-app purchases; this build holds none, so the store refuses.
+public static string IAP_PUBLISHERKEY = string.Empty;
 public static string m_strHotIssueChkURL { get { return strHotIssueChkExistURL; } }
 public static string m_strServiceChkUrl { get { return strGameCheckURL; } }
 

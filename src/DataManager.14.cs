@@ -15,8 +15,13 @@ public partial class DataManager : MonoBehaviour
     // The guild's members by account id.
     public Dictionary<string, stGuildMemberData> m_GuildDicMemberData { get { return g_GuildData.members; } }
     public static stGuildData CorpsInfo { get { return g_GuildData; } }
+    public static ref stGuildData myGuildInfo { get { return ref g_GuildData; } }
     // The guild whose number picks the guild chat server and logs in to it.
     public static stGuildData cjc { get { return g_GuildData; } }
+    // The player's guild in the guild war (its members and the blessing buff it holds).
+    public static ref stGuildData guildWar { get { return ref g_GuildData; } }
+    // The guild member grade of the guild master.
+    public const int GUILD_USER_ABILITY_PRESIDENT = (int)stGuildMemberData.EGuildMemberType.MASTER;
     // This game's key at the publisher's web services (game service check, hot issues).
     public const string GAME_KEY = "YOUR_GAME_KEY";
     // Guild attendance rewards (rank asked and item), as the guild data parser last read them.

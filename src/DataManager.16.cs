@@ -15,6 +15,7 @@ public partial class DataManager : MonoBehaviour
 	public static Dictionary<int, stRankingReward> m_GeneralBattleReward = new Dictionary<int, stRankingReward>();
 	public static Dictionary<int, stRankingReward> m_GuildRanking = new Dictionary<int, stRankingReward>();
 	public static Dictionary<int, stRankingReward> m_GuildWarSeasonRewardTable = new Dictionary<int, stRankingReward>();
+	public static Dictionary<int, stRankingReward> _rankingRewardTable { get { return m_GuildWarSeasonRewardTable; } }
 	public static List<stGuardianFriendReward> m_GuardianFriendReward = new List<stGuardianFriendReward>();
 	public static List<stGuildWarDailyRewardList> m_GuildWarDailyRewardList = new List<stGuildWarDailyRewardList>();
 	public static Dictionary<string, GuildWarTimeData> m_GuildWarTimeTable = new Dictionary<string, GuildWarTimeData>();
@@ -27,6 +28,8 @@ public partial class DataManager : MonoBehaviour
 	// Promotion grades (ReadPromotionTable fills it), also read as PromotionDataTable.
 	public static Dictionary<int, stPromotionData> PromotionTable = new Dictionary<int, stPromotionData>();
 	public static Dictionary<int, stPromotionData> PromotionDataTable { get { return PromotionTable; } }
+	public static Dictionary<int, stPromotionData> mPromotionInfo { get { return PromotionTable; } }
+	public static Dictionary<int, stPromotionData> promotionDataTable { get { return PromotionTable; } }
 	// The market (store) kind that requests send as "goodKind".
 	public static int m_eGoodsKind { get { return (int)eGoodKind; } }
 	// The downloaded table bundle, which the table readers load from when asked to.
@@ -512,10 +515,10 @@ public partial class DataManager : MonoBehaviour
 		{
 			AdjutantSort = delegate(stAdjutant stData1, stAdjutant stData2)
 			{
-				stAdjutantData stAdjData1 = null;
+				stAdjutantData stAdjData1 = default(stAdjutantData);
 				if (!GetAdjutantData(stData1.strDefaultKey, out stAdjData1))
 					return 0;
-				stAdjutantData stAdjData2 = null;
+				stAdjutantData stAdjData2 = default(stAdjutantData);
 				if (!GetAdjutantData(stData2.strDefaultKey, out stAdjData2))
 					return 0;
 				return stAdjData1.ushRare.CompareTo(stAdjData2.ushRare);
@@ -558,6 +561,12 @@ public partial class DataManager : MonoBehaviour
 	public string m_PvpEnemyUID { get { return myAdjutantPVPInfo.sukey; } set { myAdjutantPVPInfo.sukey = value; } }
 	public string m_PvpEnemyName { get { return myAdjutantPVPInfo.szNickName; } set { myAdjutantPVPInfo.szNickName = value; } }
 	public AdjutantPVPInfo.stCommanderInfo[] m_PvpEnemyCharList { get { return myAdjutantPVPInfo.OtherCommander; } }
+	// The rival's deck, one entry a commander (the PVP select screen fills it from the rival info).
+	public PvpDeckInfo[] m_PvpEnemyDeckInfo = new PvpDeckInfo[3] { new PvpDeckInfo(), new PvpDeckInfo(), new PvpDeckInfo() };
+	// My deck of the adjutant PVP match (its 15 slots).
+	public stAdjutant[] MyPvpAdjutantDeck { get { return myAdjutantPVPInfo.MyAdjutant; } set { myAdjutantPVPInfo.MyAdjutant = value; } }
+	// The guardian (mob raid) deck the PVP select screen edits in guardian mode.
+	public MobRaidAdjuantInfo m_guardianBattleData { get { return stMobRaidAdjuantInfo; } }
 	// The account that a guild war reinforcement message named (the defender to summon).
 	public static string strReinforcementsAccount = string.Empty;
 
@@ -566,7 +575,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		// Returns null until a dungeon battle result has been received.
 		if (stResult_DungeonBattleRequest != null)
-			return stResult_DungeonBattleRequest.adjutantList;
+			return stResult_DungeonBattleRequest.arrAdjutant;
 		return null;
 	}
 	#endregion 부하PVP

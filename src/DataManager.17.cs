@@ -36,6 +36,8 @@ public partial class DataManager : MonoBehaviour
 	public static System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData> MapAdjutantWaveData { get { return _tableTableAdjutantWaveTable; } }
 	public static System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData> dicAdjutantMobWaveData { get { return _tableTableAdjutantWaveTable; } }
 	public static System.Collections.Generic.Dictionary<int, stBattleModeInfoData> dicBattleModeInfoData { get { return _tableBattleModeInfoTable; } }
+	public static System.Collections.Generic.Dictionary<int, stBattleModeInfoData> m_dicBattleModeData { get { return _tableBattleModeInfoTable; } }
+	public static System.Collections.Generic.Dictionary<int, stCorpsBuff> _mapDataBlessing { get { return _tableTableCorpsBuff; } }
 	public static System.Collections.Generic.Dictionary<int, stPackageManage> dicPackageManage { get { return _tableTablePackageManage; } }
 	public static System.Collections.Generic.Dictionary<int, stPackageManage> _dicPackageInfo { get { return _tableTablePackageManage; } }
 	public static System.Collections.Generic.Dictionary<int, stKakaoRewardData> dicKakaoReward { get { return _tableTableKakaoReward; } }

@@ -18,6 +18,7 @@ public partial class DataManager : MonoBehaviour
 	public List<stServerList> m_pvpValueList = new List<stServerList>();
 	public List<stServerList> m_pvpGeneralFriendList = new List<stServerList>();
 	public List<stRealGameServer> m_aryRGServer = new List<stRealGameServer>();
+	public static List<stRealGameServer> realGameServerList { get { return instance.m_aryRGServer; } }
 
 	// The chat server in use (null until the list is read: CHAT_URL() waits on it) and the base
 	// of its room numbers.
@@ -258,7 +259,7 @@ public partial class DataManager : MonoBehaviour
 	/// resolves its text column through GetStringDefine. ReadPromotionTable and
 	/// ReadLoadingStringTable take no isBundle flag, so they ignore the bundle choice.
 	/// </summary>
-	public void ReadTablesFromBundleOrLocal(bool isBundle)
+	public void ReadTablesFromBundleOrLocal(bool isBundle = false)
 	{
 		this.ReadStringTable(isBundle);
 		this.ReadStringDefineTable(isBundle);
@@ -416,7 +417,7 @@ public partial class DataManager : MonoBehaviour
 				{
 					'\t'
 				});
-				stServerList stServerList;
+				stServerList stServerList = new stServerList();
 				stServerList.m_ServerName = array[0];
 				stServerList.m_ServerIP = array[1];
 				stServerList.nPort = int.Parse(array[2]);

@@ -14,6 +14,7 @@ public partial class DataManager : MonoBehaviour {
     // Tables read by this piece, kept for the static lookups below (GetBasicCharacter,
     // GetHerosGate, TEXT, GetMobGroup, GetEpisode, ...).
     public static Dictionary<string, stCharacterBasic> dicCharacterBasic = new Dictionary<string, stCharacterBasic>();
+    public static Dictionary<string, stCharacterBasic> m_dicCharacterBasicInfoFromID { get { return dicCharacterBasic; } }
     public static List<stHerosGate> listElfHerosGate = new List<stHerosGate>();
     public static List<stHerosGate> listHumanHerosGate = new List<stHerosGate>();
     // The race whose heroes gate list GetHerosGate searches: 1 elf, else human. Nothing in the
@@ -23,6 +24,8 @@ public partial class DataManager : MonoBehaviour {
     public static Dictionary<string, string> dicLoadingString = new Dictionary<string, string>();
     public static Dictionary<int, StageBuff> dicStageBuffData = new Dictionary<int, StageBuff>();
     public static Dictionary<int, AdjutantBookReward> dicAdjutantReward = new Dictionary<int, AdjutantBookReward>();
+    // The same table as the book reward reader fills it.
+    public Dictionary<int, AdjutantBookReward> briefingRewardInfoDic { get { return dicAdjutantReward; } }
     public static Dictionary<int, stMobGroup> dicMobGroup = new Dictionary<int, stMobGroup>();
     // The generator groups (rounds) of a wave stage, under the names the wave modes read.
     public static Dictionary<int, stMobGroup> dicMobGenerator { get { return dicMobGroup; } }
@@ -390,6 +393,10 @@ public partial class DataManager : MonoBehaviour {
     {
         return dicAdjutantReward;
     }
+
+    // The text table as an object, for the code that asks it for a text by key.
+    public static DataManager m_StringTable { get { return Inst; } }
+    public string GetText( string _strKeyName ) { return TEXT(_strKeyName); }
 
     public static string TEXT( string _strKeyName )
     {

@@ -62,6 +62,7 @@ public partial class DataManager : MonoBehaviour
     public bool m_bAutoPlay { get { return autoReplay.bReplaying; } }
     public void Stop(bool bInitStageReward) { autoReplay.Stop(bInitStageReward); }
     public static AutoReplay m_kReplayManager { get { return autoReplay; } }
+    public static AutoReplay curAutoReward { get { return autoReplay; } }
     // Number of the current run in the replay batch.
     public int nReStartCount { get { return autoReplay.nReplayCount; } set { autoReplay.nReplayCount = value; } }
 
@@ -70,6 +71,7 @@ public partial class DataManager : MonoBehaviour
     // The guardian raid being fought, as the server described it, and the adjutants sent to it.
     public static MobRaidInfo stMobRaidInfoPVP;
     public static MobRaidInfo GuardianFriendRaidInfo { get { return stMobRaidInfoPVP; } set { stMobRaidInfoPVP = value; } }
+    public static MobRaidInfo raidInfo { get { return stMobRaidInfoPVP; } set { stMobRaidInfoPVP = value; } }
     public static MobRaidInfo ࠂ { get { return stMobRaidInfoPVP; } set { stMobRaidInfoPVP = value; } }
     public static MobRaidAdjuantInfo stMobRaidAdjuantInfo;
     public static MobRaidAdjuantInfo MobRaidAdjuantInfo { get { return stMobRaidAdjuantInfo; } set { stMobRaidAdjuantInfo = value; } }
@@ -89,6 +91,7 @@ public partial class DataManager : MonoBehaviour
     public AdjutantMobWaveInfo m_adjutantWaveDeckPlayInfo { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
     // The player's wave deck, team by team (sent to the server as "myDeck").
     public stAdjutant[] myDeck { get { return m_AdjutantMobWaveInfo.arrAdjutant; } }
+    public static AdjutantMobWaveInfo ms_adjutantWaveData { get { return m_AdjutantMobWaveInfo; } }
     public static AdjutantMobWaveInfo stResult_DungeonBattleRequest { get { return m_AdjutantMobWaveInfo; } }
     public static AdjutantMobWaveInfo ࣀ { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
 
@@ -223,7 +226,7 @@ public partial class DataManager : MonoBehaviour
                 for (int slot_index = 0; slot_index < 5; slot_index++)  // 슬롯 인덱스 
                 {
                     stageItemDrop.sData[gradeIndex, slot_index].itemid     = int.Parse( columns[ 9 + slot_index * 3 + gradeIndex * 3 * 5] );
-                    stageItemDrop.sData[gradeIndex, slot_index].itemnumber = columns[10 + slot_index *  3 + gradeIndex *  3 * 5].Trim('"');
+                    stageItemDrop.sData[gradeIndex, slot_index].itemnumber = int.Parse( columns[10 + slot_index *  3 + gradeIndex *  3 * 5].Trim('"') );
                     stageItemDrop.sData[gradeIndex, slot_index].itemRate   = int.Parse( columns[11 + slot_index * 3 + gradeIndex * 3 * 5] );
                 }
 			}
@@ -617,6 +620,7 @@ public partial class DataManager : MonoBehaviour
     // Experience that reaches each character level, read from ExpTable.
     public static int[] DataCharacterExp = new int[CHARACTER_MAX_LEVEL + 1];
     public int[] AbilityExps { get { return DataCharacterExp; } }
+    public static int[] m_Player_Level { get { return DataCharacterExp; } }
     // Experience per adjutant star (first index, 10 columns) and level, read from AdjutantExpTable.
     public static int[,] ADJUTANT_NEED_EXP = new int[10, ADJUTANT_MAX_LEVEL + 1];
     public int[,] AdjutantStartExpsPerStar { get { return ADJUTANT_NEED_EXP; } }

@@ -8,6 +8,7 @@ public partial class DataManager : MonoBehaviour
     public static Dictionary<int, stQuestData> questDatas = new Dictionary<int, stQuestData>();
     public static List<stOptionData> OptionDatas = new List<stOptionData>();
     public static List<stOptionData> OptionList { get { return OptionDatas; } }
+    public static List<stOptionData> ms_Options { get { return OptionDatas; } }
     public static List<stOptionData> optionDataList { get { return OptionDatas; } }
     public static List<stOptionData> optionList { get { return OptionDatas; } }
     public static List<stOptionData> listGemOptionData { get { return OptionDatas; } }
@@ -31,6 +32,7 @@ public partial class DataManager : MonoBehaviour
     public static int AttackTargetLand { get { return attackLandIndex; } set { attackLandIndex = value; } }
     public static int DominionTargetLand { get { return attackLandIndex; } set { attackLandIndex = value; } }
     public static int invasionTargetLand { get { return attackLandIndex; } set { attackLandIndex = value; } }
+    public static int ࣉ { get { return attackLandIndex; } set { attackLandIndex = value; } }
     public static int DominionTargetOccupied;
     public static int AttackOccupied { get { return DominionTargetOccupied; } set { DominionTargetOccupied = value; } }
     // Whether the invasion target is occupied (the server's "occupied" value for it).

@@ -17,6 +17,7 @@ public partial class DataManager : MonoBehaviour
     public static Dictionary<int, stAccountBuff> stAccountTable = new Dictionary<int, stAccountBuff>();
     public static Dictionary<int, stAccountBuff> effectList { get { return stAccountTable; } }
     public static Dictionary<int, stAttendRewardBasic>[] stAttendRewardBasicArray = new Dictionary<int, stAttendRewardBasic>[Enum.GetValues(typeof(stAttendRewardBasic.EAttendType)).Length];
+    public static Dictionary<int, stAttendRewardBasic>[] mAttendRewardInfo { get { return stAttendRewardBasicArray; } }
     public static List<stEventPopup> stEventPopupTable = new List<stEventPopup>();
     public static List<GrowupPakageTry_KAKAO> m_listGrwothPakageTry = new List<GrowupPakageTry_KAKAO>();
     public static Dictionary<int, ScoutPackage> m_listScoutPakageTry = new Dictionary<int, ScoutPackage>();
@@ -28,6 +29,7 @@ public partial class DataManager : MonoBehaviour
     public static int m_AccountMaxLevel;
     // The string table converted to JSON: parsed (client form) and as text (grouped form).
     public static SimpleJSON.JSONNode m_pkJET;
+    public static SimpleJSON.JSONNode etcData { get { return m_pkJET; } }
     public static string strJSONWrite = string.Empty;
     // The downloaded table bundle, which the table readers load from when asked to.
     public AssetBundle m_resourceLoader { get { return bundleTable; } }
@@ -491,7 +493,7 @@ public partial class DataManager : MonoBehaviour
             if (splited[0].Length == 0)
                 continue;
 
-            stDonkeyReward stData;
+            stDonkeyReward stData = new stDonkeyReward();
             stData.Type = splited[0].Trim(' ', '\"');
             stData.MinRubyValue = int.Parse(splited[1]);
             stData.MaxRubyValue = int.Parse(splited[2]);

@@ -33,6 +33,10 @@ public partial class DataManager : MonoBehaviour
     public static stAccount GuildJoinInfo { get { return g_UserData; } }
     public static stAccount g_serverData { get { return g_UserData; } }
     public static stAccount charData { get { return g_UserData; } }
+    // The account's characters and the three picked for battle, as the newbie wave reads them.
+    public static stAccount g_NewbieStartData { get { return g_UserData; } }
+    // The player's guild, as the guild war units compare theirs with.
+    public static string Guild { get { return g_UserData.strMyCorpsUid; } }
     // The player's guild (corps), as the guild dominion screens read it.
     public static stGuildData corpsData { get { return g_GuildData; } }
     public static stAccount DataInfo { get { return g_UserData; } }
@@ -43,6 +47,12 @@ public partial class DataManager : MonoBehaviour
     public static stAccount currentUserData { get { return g_UserData; } }
     public static stAccount dataUser { get { return g_UserData; } }
     public static stAccount Goodsinfo { get { return g_UserData; } }
+    public static stAccount mspPlay { get { return g_UserData; } }
+    // The account's daily attendance (count pair, reward type), as the daily check popup reads it.
+    public static stAccount mDailyCheckData { get { return g_UserData; } }
+    // The dominion war ticket refill times (slot 1).
+    public static DateTime[] WarTicketUpdate { get { return g_UserData.ticketTime; } }
+    public static ArrayList m_AdjutantStorageItemList { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
     public static stAccount GetUserData() { return g_UserData; }
 
     // Event notices to show at start, read from the EventPopup table.
@@ -72,12 +82,18 @@ public partial class DataManager : MonoBehaviour
     public Dictionary<int, stAchievementData> AchievementPageList { get { return g_UserData.dicAchievementHistory; } }
     public DateTime[] dtShopSerivce { get { return g_UserData.ShopServiceTickets; } }
     public List<int> listGotOneTimePackageItem { get { return g_UserData.arrOneOnePackage; } }
+    // The display packages (flag 100) the shop has listed; only the first one listed shows its bonus.
+    public List<int> listPackage = new List<int>();
+    // Friends' help requests (stFriendHelpInfo.Parse reads one entry); no reply handler in the code
+    // fills the list yet.
+    public List<stFriendHelpInfo> friendHelpInfoList = new List<stFriendHelpInfo>();
     public int AdjutantSlotCount { get { return g_UserData.adjutantSlot; } set { g_UserData.adjutantSlot = value; } }
     public int AdjutantEquipItemSlotCount { get { return g_UserData.adjutantItemSlot; } set { g_UserData.adjutantItemSlot = value; } }
     // The account's lists under the names the screens read them by.
     public ArrayList arDominionLands { get { return g_UserData.dominionLandList; } }
     public ArrayList DominionLandList { get { return g_UserData.dominionLandList; } }
     public ArrayList LandData { get { return g_UserData.dominionLandList; } }
+    public ArrayList bzf { get { return g_UserData.dominionLandList; } }
     public ArrayList AdjutantDic { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
     public List<stAdjutant> dicAdjutant { get { return g_UserData.m_listAdjutant; } }
     public List<stAdjutant> adjutant { get { return g_UserData.m_listAdjutant; } }
@@ -86,13 +102,44 @@ public partial class DataManager : MonoBehaviour
     public ArrayList listAdjutantItems { get { return g_UserData.arrAdjutantItem; } }
     public ArrayList listUserAdjutantEquipItems { get { return g_UserData.arrAdjutantItem; } }
     public ArrayList arrUserItem { get { return g_UserData.arrItem; } }
+    public ArrayList accountGotchaSlotItem { get { return g_UserData.arrItem; } }
+    public string[] describeHeroes { get { return g_UserData.SelectedPlayerCharIds; } }
     public ArrayList m_Adjutants { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
     public List<stAdjutant> myAdjutantInven { get { return g_UserData.m_listAdjutant; } }
     public ArrayList my_dominion_list { get { return g_UserData.dominionLandList; } }
+    public string[] m_insCharacterSlot { get { return g_UserData.SelectedPlayerCharIds; } }
+    public ArrayList m_adjutants { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
+    // The account's friend list (filled from the friend list replies).
+    public List<object> m_friends { get { return g_UserData.friendList; } }
+    public ArrayList m_AdjutantEquipList { get { return g_UserData.arrAdjutantItem; } }
+    public List<stStageReward> m_listStageReward { get { return autoReplay.ListStageReward; } }
+    public int m_caseLeadership { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
+    // Adjutants received (mail rewards add them to the account's list).
+    public List<stAdjutant> mListUserAdjutantInfo { get { return g_UserData.m_listAdjutant; } }
+    // The dominion the tutorial walks through is the account's own.
+    public stDominion m_TutorialDominion { get { return g_UserData.sDominion; } }
+    public ArrayList ࢣ { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
+    // The account's tickets (slot 1: the dominion war ticket).
+    public int[] ࠋ { get { return g_UserData.tickets; } }
+    public ArrayList myAdjutantEquipItemInfo { get { return g_UserData.arrAdjutantItem; } }
+    // The adjutants picked on the inventory screen (the tutorial keeps and restores them).
+    public ArrayList SelectedAdjutant = new ArrayList();
+    // The keys of the two sample adjutants the tutorial releases again (emptied once released).
+    // Nothing in the code fills them.
+    public string[] m_astrJangryoKeys = new string[2] { string.Empty, string.Empty };
     // The account's package progress: achievement, scout and payment event packages, and the shop
     // purchase history.
     public AchivePackage GetEventAchive() { return g_UserData.achivePackage; }
     public ScoutPackageAccountInfo GetEventScout() { return g_UserData.scoutPackage; }
+    public ScoutPackageAccountInfo m_ScoutTotalReward { get { return g_UserData.scoutPackage; } }
+    public NojangInfo m_FreeNojang { get { return g_UserData.nojangInfo; } }
+    // The growth package reward rows that the receive list (nojangInfo.rcvlist) refers to by id.
+    // No table or reply in the code fills them.
+    public static List<NojangRewardData> m_alnojangList = new List<NojangRewardData>();
+    // The accumulated attendance rewards received, by day count. No reply in the code fills it.
+    public static UserAttendInfo ms_userAttend = new UserAttendInfo();
+    // The player's guardian battle record for the result screen. No reply in the code fills it.
+    public GuardianBattleInfo m_stGuardianBattleInfo = new GuardianBattleInfo();
     public PaymentEventPackageAccountInfo GetEventPayment() { return g_UserData.paymentEvent; }
     public List<stPackageIndex> GetPackageIndex() { return g_UserData.arrPackageIndex; }
     public bool CheckRuby(int usecash) { return g_UserData.CheckRuby(usecash); }
@@ -109,12 +156,18 @@ public partial class DataManager : MonoBehaviour
     // The hero the current screen works on, taken from GetSelectedChar when the screen opens.
     public static stCharacter CheckSelectedChar;
     public static stCharacter Character { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    // The selected hero, whose equipment slots the item screens compare with.
+    public static stCharacter Equipments { get { return CheckSelectedChar; } }
     public static stCharacter character { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter CurrentCharacter { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter CurrentCharInfo { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter gameCharData { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter currentPlayCharacterBasic { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
     public static stCharacter curCommander { get { return CheckSelectedChar; } }
+    // The first hero of the selected party, who leads it.
+    public static stCharacter mainCommander { get { return GetSelectedChar(0); } }
+    // The effects the lead hero brings to a dominion fight (its skill cool time cuts).
+    public static stCharacter userEffect { get { return GetSelectedChar(0); } }
     // Basic table row of the selected hero, filled by GetBasicCharacter(..., out ...).
     public static stCharacterBasic CurrentCharacterData;
     public static stCharacterBasic gameCharClassData { get { return CurrentCharacterData; } }
@@ -235,9 +288,41 @@ public partial class DataManager : MonoBehaviour
     public static stUserPreference _PreferenceDominion { get { return DB_Preference; } }
     // The adjutant equipment item a reply last described (reward and achievement screens).
     public static stAdjutantEquipItem m_stAdjutantEquipItem;
+    // The equipment item an event box gave, which the reward screen shows in place of the box's
+    // own. Nothing in the code sets it.
+    public static stAdjutantEquipItem mBoxEquipItem;
     // The player's nickname and account id, read through the instance.
     public string strNickname { get { return g_UserData.nickname; } }
     public string MyUserAccount { get { return strAccountID; } }
+    public string Nickname { get { return g_UserData.nickname; } }
+    public string NickName { get { return g_UserData.nickname; } }
+    public string MyXignCode { get { return strAccountID; } }
+    // How many adjutants the account can hold.
+    public int MaxAdjutant { get { return g_UserData.adjutantSlot; } }
+    public int RowAdjucatntSlotCount { get { return g_UserData.adjutantSlot; } }
+    public int nAdjutantMaxCount { get { return g_UserData.adjutantSlot; } }
+    public int nAdjutantInventoryFullMaxSize { get { return g_UserData.adjutantSlot; } }
+    public int nAdjutantItemMaxCount { get { return g_UserData.adjutantItemSlot; } }
+    public int nAdjutantEquipInventoryFullMaxSize { get { return g_UserData.adjutantItemSlot; } }
+    // The account's rubies (paid and bonus), crystals and gold under the names the shop, reward
+    // and popup screens use.
+    public int mnRuby { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
+    public int nCash { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
+    public int nRuBy { get { return g_UserData.ruby; } set { g_UserData.ruby = value; } }
+    public int mnRealRuby { get { return g_UserData.realRuby; } set { g_UserData.realRuby = value; } }
+    public int nRealGem { get { return g_UserData.realRuby; } set { g_UserData.realRuby = value; } }
+    public int PlayerRealRuby { get { return g_UserData.realRuby; } set { g_UserData.realRuby = value; } }
+    public int nRubyFromPlatform { get { return g_UserData.realRuby; } set { g_UserData.realRuby = value; } }
+    public int mnBonusRuby { get { return g_UserData.bonusRuby; } set { g_UserData.bonusRuby = value; } }
+    public int nBonusGem { get { return g_UserData.bonusRuby; } set { g_UserData.bonusRuby = value; } }
+    public int PlayerBonusRuby { get { return g_UserData.bonusRuby; } set { g_UserData.bonusRuby = value; } }
+    public int mnCrystal { get { return g_UserData.crystal; } set { g_UserData.crystal = value; } }
+    public void SetGold(int nGold) { g_UserData.gold = nGold; }
+    public int userLevel_ { get { return g_UserData.accountLevel; } }
+    public List<stAdjutant> myAdjutantList { get { return g_UserData.m_listAdjutant; } }
+    public ArrayList my_adjutant_list { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
+    public stDominion my_dominion { get { return g_UserData.sDominion; } }
+    public DateTime[] TicketTime { get { return g_UserData.ticketTime; } }
     public string strProfileImage { get { return serverProfileImageURL; } }
     public static stAccount UserInfo { get { return g_UserData; } set { g_UserData = value; } }
     public static stAccount Userinfo { get { return g_UserData; } set { g_UserData = value; } }
@@ -872,6 +957,11 @@ public partial class DataManager : MonoBehaviour
 
     // The same server-synced clock under the names other screens read it by.
     public static DateTime serverTime { get { return dtNow; } }
+    public static DateTime NowSvrTime { get { return dtNow; } }
+    public static DateTime NetworkTime { get { return dtNow; } }
+    public static DateTime OnlineNowUTC { get { return dtNow; } }
+    public static DateTime serverCurrDate { get { return dtNow; } }
+    public static DateTime m_kSvrTime { get { return dtNow; } }
     public static DateTime now { get { return dtNow; } }
     public static DateTime NOW { get { return dtNow; } }
     public static DateTime s_ServerTime { get { return dtNow; } }
@@ -1190,6 +1280,7 @@ public partial class DataManager : MonoBehaviour
     public static int MOB_RANGED_BOW { get { return m_nItemWeaponTypeBow; } }
     public static int MOB_RANGED_GUN { get { return m_nItemWeaponTypeCrossbow; } }
     public static int WEAPON_GUN { get { return m_nItemWeaponTypeCrossbow; } }
+    public static int WEAPON_ARROW_RAIN { get { return m_nItemWeaponTypeCrossbow; } }
     // The basic adjutant kinds (stAdjutantData.nProduct) by the weapon they carry.
     public static int ADJUTANT_BASIC_SABER { get { return m_nItemWeaponTypeSword; } }
     public static int ADJUTANT_BASIC_PIKE { get { return m_nItemWeaponTypeSpear; } }
@@ -1218,6 +1309,9 @@ public partial class DataManager : MonoBehaviour
     public static int RARE_A { get { return m_nRT_A; } }
     public static int RARE_S { get { return m_nRT_S; } }
     public static int RARE_SS { get { return m_nRT_SS; } }
+    // Adjutants and items of this rarity or above are announced to the server's world chat.
+    public static int MINIMUM_WORLDCHAT_TIER { get { return m_nRT_S; } }
+    public static int _MIN_RANK_SERVER { get { return m_nRT_S; } }
     // Gacha result grades, highest first (UR, LR, SSR, SR, R).
     public const int UR = GRADE_5_LPURPLE;
     public const int SSR = GRADE_3_BLUE;
@@ -1365,6 +1459,48 @@ public partial class DataManager : MonoBehaviour
     public static int cnMoveSpeed { get { return m_nEF_MOVE_SPEED_UP_RATE; } }
     public static int ࡉ { get { return m_nEF_MOVE_SPEED_UP_RATE; } }
     public static int ࢎ { get { return m_nEF_ATTACK_SPEED_UP_RATE; } }
+    // The divine weapon's third stat scale (the OH weapon; WI and CHOCK scale attack and defence).
+    public static int ࢱ { get { return m_nEF_OH_BUFF; } }
+    // Heal by a percent of max HP.
+    public static int ࠅࡥ { get { return m_nEF_HP_RECOVERY_RATE; } }
+    // Extra critical chance of normal attacks.
+    public static int ࠕࢫ { get { return m_nEF_NORMALATT_CRITICAL_CHANCE_RATE; } }
+    // Cool time effects (a change of any of them recomputes the cool times).
+    public static int ࡰ࣯ { get { return m_nEF_SKILL1_COOLTIME; } }
+    public static int ࡡࣱ { get { return m_nEF_SKILL2_COOLTIME_RATE; } }
+    public static int ࡔࠄ { get { return m_nEF_SKILL3_COOLTIME_RATE; } }
+    // Targets of a linked passive skill: the hero itself, and the hero with its adjutant.
+    public static int ࡕࢍ { get { return GetStringDefine("TARGET_CHARACTER"); } }
+    public static int ࡘࡍ { get { return GetStringDefine("TARGET_ADJ_CHA"); } }
+    // The buffs of the guild that won a dominion land war (string define codes of the buff keys):
+    // the first five are percent cuts, the last three are in seconds.
+    public static int WINCORPSBUFF_Atk { get { return GetStringDefine("WINCORPSBUFF_Atk"); } }
+    public static int WINCORPSBUFF_Def { get { return GetStringDefine("WINCORPSBUFF_Def"); } }
+    public static int WINCORPSBUFF_InDef { get { return GetStringDefine("WINCORPSBUFF_InDef"); } }
+    public static int WINCORPSBUFF_RW { get { return GetStringDefine("WINCORPSBUFF_RW"); } }
+    public static int WINCORPSBUFF_LOST { get { return GetStringDefine("WINCORPSBUFF_LOST"); } }
+    public static int WINCORPSBUFF_EXP { get { return GetStringDefine("WINCORPSBUFF_EXP"); } }
+    public static int WINCORPSBUFF_Min { get { return GetStringDefine("WINCORPSBUFF_Min"); } }
+    public static int WINCORPSBUFF_Max { get { return GetStringDefine("WINCORPSBUFF_Max"); } }
+    // The skill effects under the names the monster fight code reads them by.
+    public static int SKILL_EFFECT_TYPE_ATT_UP { get { return m_nEF_AP_UP; } }
+    public static int SKILL__ATT__UP_N { get { return m_nEF_AP_UP_INT; } }
+    public static int SKILL_EFFECT_TYPE_ATT_UP_N_PERCENT { get { return m_nEF_AP_UP_RATE; } }
+    public static int SKILL_EFFECT_TYPE_DEF_UP_AMOUNT { get { return m_nEF_DP_UP; } }
+    public static int SKILL_EFFECT_TYPE_DEF_UP_N_PERCENT { get { return m_nEF_DP_UP_RATE; } }
+    public static int SKILL_EFFECT_TYPE_DEF_DOWN_N_PERCENT { get { return m_nEF_PENETRATION; } }
+    public static int SKILL_EFFECT_TYPE_DOT_RATE_HP_DAM { get { return m_nEF_DOT_RATE; } }
+    public static int SKILL_EFFECT_TYPE_DOT_RATE_HP_HEAL { get { return m_nEF_DOT_RATE_HEAL; } }
+    public static int PASSIVE_EFFECT_TYPE_INCREASE_N_DAMAGE_ON_DEBUFF_STATE { get { return m_nEF_DEBUFF_DAMAGE; } }
+    public static int _PASSIVE_DEBUFF_DAMAGE { get { return m_nEF_DEBUFF_DAMAGE; } }
+    public static int STAT_NAME_TYPE_ADJUTANT { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
+    // Passive effects an adjutant brings to the death blow gauge: fewer hits to fill it, more
+    // hits it can hold.
+    public static class PASSIVE_INDEX
+    {
+        public static int PASSIVE_REDUCE_DEATHBLOW_TIME { get { return m_nEF_DEATHBLOW_HIT_DOWN; } }
+        public static int PASSIVE_ADD_DEATHBLOW_TIME { get { return m_nEF_DEATHBLOW_COUNT_UP; } }
+    }
     public static int cnEvolutionAbleBattle { get { return m_nEF_ATTACK_SPEED_UP_RATE; } }
 
     /// <summary>

@@ -50,6 +50,8 @@ public partial class DataManager : MonoBehaviour
 	public static bool ENGLISH { get { return language == E_LANGUAGE.E_ENGLISH; } }
 	// The log file is written only in test builds.
 	public static bool isTestMode { get { return TKClientConfig.isTest; } }
+	// Test builds offer the guild chat reconnect button.
+	public static bool DebugConnect { get { return TKClientConfig.isTest; } }
 	// In-app purchases go to the store's test environment in test builds.
 	public static bool isIAPSandbox { get { return TKClientConfig.isTest; } }
 	// Cleared when the store's purchase token is to be fetched again.
@@ -79,6 +81,7 @@ public partial class DataManager : MonoBehaviour
 	public static int eUserType = (int)EServerType.SERVER_GUEST;
 	public static int eGoodKind = (int)ECountry.KOR;
 	public static int nCountry { get { return eGoodKind; } set { eGoodKind = value; } }
+	public static int MARKET_NUM { get { return eGoodKind; } }
 	// The currency code of the store's prices ("KRW", "USD"). Nothing in the code sets it (the
 	// store lists no products here), so it stays empty and prices show without a currency sign.
 	public static string szCurrencyType = string.Empty;
@@ -307,7 +310,7 @@ public partial class DataManager : MonoBehaviour
 		}
 		catch (Exception ex)
 		{
-			FileLogger.Instance.Log("[HTTPAsyncCallback] exception: " + ex);
+			FileLogger.getInstance.Log("[HTTPAsyncCallback] exception: " + ex);
 			throw ex;
 		}
 		finally
@@ -325,11 +328,11 @@ public partial class DataManager : MonoBehaviour
 
 			// The tag is the HTTPResponseData built in RequestPOST, so the reply text and any
 			// error string travel with the caller's callback.
-			HTTPResponseData _res = (HTTPResponseData)result._tag;
+			HTTPResponseData _res = (HTTPResponseData)result.UserState;
 			_res.data = strData;
 			// A non-null host value is treated as the error text: Update sets isSuccess only when
 			// this is null or empty.
-			_res.errorMessage = (result._strURLHost != null) ? result._strURLHost.ToString() : null;
+			_res.errorMessage = (result.Exception != null) ? result.Exception.ToString() : null;
 			// This runs on the async response thread, so the queue is only touched under this
 			// lock. emptyResQ is raised after adding so that Update will look at the queue.
 			lock (_HTTPResQ) {

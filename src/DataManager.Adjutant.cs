@@ -168,6 +168,10 @@ public struct stMobData
 	public string faceImage { get { return illustration; } set { illustration = value; } }
 	public string strName { get { return nameCode; } set { nameCode = value; } }
 	public string ࠁ { get { return nTargetSkillAbility; } set { nTargetSkillAbility = value; } }
+	public string mobID { get { return nTargetSkillAbility; } set { nTargetSkillAbility = value; } }
+	public string strCode { get { return code; } set { code = value; } }
+	public float def { get { return defense; } set { defense = value; } }
+	public int att { get { return attack; } set { attack = value; } }
 }
 
 
@@ -408,7 +412,7 @@ public struct stAdjutantData
 	public string EpisodeNum;
 	public string buffKey;
 	public string jobCode;
-	public int adjutantIndex;
+	public string adjutantIndex { get { return strKey; } set { strKey = value; } }
     
     /// <summary>
     /// Tiers 1 to 3 read the tier array; 0 or anything out of range gives the base *_First value.
@@ -507,6 +511,8 @@ public struct stAdjutantData
 	
 
 	// Other names the game reads these values under.
+	public string jobFace { get { return illustration; } set { illustration = value; } }
+	public string jobKname { get { return name; } set { name = value; } }
 	public ObscuredInt rating { get { return grade; } set { grade = value; } }
 	public ObscuredInt adjutantStar { get { return grade; } set { grade = value; } }
 	public ObscuredInt ushRare { get { return grade; } set { grade = value; } }
@@ -645,6 +651,9 @@ public struct stAdjutantItem
 	// Other names the item screens read these values under.
 	public string bmd { get { return name; } set { name = value; } }
 	public int bmb { get { return grade_default; } set { grade_default = value; } }
+	public int itemTier { get { return grade_default; } set { grade_default = value; } }
+	public int itemLimitCount { get { return iMaxNum; } set { iMaxNum = value; } }
+	public int itemIndex { get { return id; } set { id = value; } }
 	public string Name { get { return name; } set { name = value; } }
 	public string[] Property { get { return StatType; } set { StatType = value; } }
 }

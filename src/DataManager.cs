@@ -101,6 +101,46 @@ public partial class DataManager : MonoBehaviour
     }
 
     /// <summary>
+    /// Opens the bundles the game reads its assets from, once the patch has brought them up to
+    /// date. A bundle whose file is missing is logged and left closed.
+    /// </summary>
+    public void LoadBundles()
+    {
+        DebugLog("LoadBundles()");
+        LoadMobBundle();
+        LoadMobWeaponBundle();
+        LoadMobMountBundle();
+        LoadFXBundle();
+        LoadETCMob();
+        LoadImagesBundle();
+        LoadLoadingImagesBundle();
+        LoadSoundBundle();
+    }
+
+    /// <summary>
+    /// The raid, mob wave and guild war scenes come from the ETC scene bundle rather than a stage
+    /// bundle: it is opened on first use and the scene at the path is read from it, as the stage
+    /// scenes are read from bundleSceneStage.
+    /// </summary>
+    public bool LoadETCSceneBundle(string strScenePath)
+    {
+        DebugLog("LoadETCSceneBundle() : " + strScenePath);
+        if (bundleETCScene == null)
+        {
+            string strBundleName = AddPlatformBundleName("ETCScene");
+            string sName = GetDataPath() + GetBundlePath() + strBundleName;
+            if (!File.Exists(sName))
+            {
+                DebugLog("LoadETCSceneBundle : Can't find " + strBundleName);
+                return false;
+            }
+            bundleETCScene = AssetBundle.CreateFromFile(sName);
+        }
+        bundleETCScene.Load(strScenePath);
+        return true;
+    }
+
+    /// <summary>
     /// Coroutine variant: it waits on the cache-or-download request, and on an empty result it logs
     /// the error and leaves the flag unset.
     /// </summary>

@@ -13,6 +13,8 @@ public partial class DataManager : MonoBehaviour
 	// Tables filled by the readers in this piece.
 	public static Dictionary<string, stAdjutantData> m_mapAdjutant = new Dictionary<string, stAdjutantData>();
 	public static Dictionary<string, stAdjutantData> adjutantResource { get { return m_mapAdjutant; } }
+	public static Dictionary<string, stAdjutantData> mapAdjutants { get { return m_mapAdjutant; } }
+	public static Dictionary<string, stAdjutantData> m_arrAdjutantData { get { return m_mapAdjutant; } }
 	public static Dictionary<string, stAdjutantData> GetAllData() { return m_mapAdjutant; }
 	public static Dictionary<string, stFaceAlpha> m_mapFaceAlpha = new Dictionary<string, stFaceAlpha>();
 	public static Dictionary<int, stShopData> m_mapShopList = new Dictionary<int, stShopData>();
@@ -20,6 +22,7 @@ public partial class DataManager : MonoBehaviour
 	public static Dictionary<int, stShopData> ShopDatas { get { return m_mapShopList; } }
 	public static Dictionary<int, stShopData> shopData { get { return m_mapShopList; } }
 	public static Dictionary<int, stShopData> shopDataDic { get { return m_mapShopList; } }
+	public static Dictionary<int, stShopData> m_DicShopList { get { return m_mapShopList; } }
 	public static Dictionary<int, stDominionData> m_mapDominionData = new Dictionary<int, stDominionData>();
 	// The team buff table (read by the deck code in DataManager.16).
 	public static Dictionary<int, stTeamBuff> m_mapTeamBuff { get { return m_TeamBuffTable; } }

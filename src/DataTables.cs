@@ -175,6 +175,12 @@ public struct stAdjutant
     public string calc_unique_id { get { return strID; } set { strID = value; } }
     public string m_strActorID { get { return strDefaultKey; } set { strDefaultKey = value; } }
     public string dataKey { get { return strDefaultKey; } set { strDefaultKey = value; } }
+    public string uniqe { get { return strID; } set { strID = value; } }
+    public string ID_ { get { return strID; } set { strID = value; } }
+    public string nID { get { return strDefaultKey; } set { strDefaultKey = value; } }
+    public int Att_ { get { return GetAdjutantATT(); } }
+    public int Def_ { get { return GetAdjutantDEF(); } }
+    public int Hp_ { get { return GetAdjutantHP(); } }
     public string m_strTableID { get { return strDefaultKey; } set { strDefaultKey = value; } }
     public string szAdjutantName { get { return strName; } set { strName = value; } }
     public ObscuredInt iLevel { get { return iLv; } set { iLv = value; } }
@@ -690,6 +696,7 @@ public struct stAdjutantAuction
 
     public stAdjutant adjutantForSale { get { return sAdjutant; } set { sAdjutant = value; } }
     public int bidPrice { get { return iSaleRuby; } set { iSaleRuby = value; } }
+    public DateTime startTime { get { return timeAuctionOn; } set { timeAuctionOn = value; } }
 
     public void ParseSCV(JSONNode json)
     {
@@ -790,6 +797,7 @@ public struct stStage
     public string[] mobIds { get { return strBoss; } set { strBoss = value; } }
     public string[] mobs_ { get { return strBoss; } set { strBoss = value; } }
     public int m_nMissionNum { get { return nIndex; } set { nIndex = value; } }
+    public int index { get { return nIndex; } set { nIndex = value; } }
     public int stage { get { return nIndex; } set { nIndex = value; } }
     public int stageNum { get { return nIndex; } set { nIndex = value; } }
     public int Deck { get { return nIndex; } set { nIndex = value; } }

@@ -167,6 +167,15 @@ public struct stShopData
 	public double price_krw { get { return dPrice; } set { dPrice = value; } }
 	public int limitation { get { return nMaxCount; } set { nMaxCount = value; } }
 	public string ࡰ { get { return strNameKey; } set { strNameKey = value; } }
+	// Names the black market list reads (BlackMarket.ReloadShopData).
+	public int page { get { return nTabIndex; } set { nTabIndex = value; } }
+	public string platform { get { return nObsanorKind; } set { nObsanorKind = value; } }
+	public string goods_name { get { return strNameKey; } set { strNameKey = value; } }
+	public string goods_desc { get { return strDescKey; } set { strDescKey = value; } }
+	public string image { get { return strIcon; } set { strIcon = value; } }
+	public double cash_price { get { return dPrice; } set { dPrice = value; } }
+	public int discount_percent { get { return m_discountRate; } set { m_discountRate = value; } }
+	public string bwl { get { return priceType; } set { priceType = value; } }
 };
 
 public class stItem
@@ -549,7 +558,7 @@ public class stCharacter
 	public bool bIsLock;
 	public int btEquipItemSlopCount;
 	public int clearType;
-	public int[] aUsingItem;
+	public stItem[] aUsingItem = new stItem[1];	// tools in use; slot 0 is the vehicle (GameCutScene)
 	public int m_nSelectChapterKey;
 	public int _auth;
 	public int _levelup;
@@ -558,6 +567,9 @@ public class stCharacter
 	public string characterindex;
 	public int nBestWorld;
 	public int nBestLevel;
+	// The character's country and home territory (capital land number, 0 while none is set), as the tutorial's SetCapital step reads them; no reply handler sets them yet.
+	public string countryState;	// dominion id
+	public int localNum;
 
 	public const int MAX_SELECTED_ADJUTANT = 2;
 	public const int MAX_CHARACTER_SKILL = 8;
@@ -1139,7 +1151,6 @@ public class stCharacter
 	public string nCharacterBasicID { get { return strKey; } set { strKey = value; } }
 	public string strCharKey { get { return strKey; } set { strKey = value; } }
 	public string Name { get { return strKey; } set { strKey = value; } }
-	public string localNum { get { return strKey; } set { strKey = value; } }
 	public string[] board { get { return Adjutant; } set { Adjutant = value; } }
 	public ObscuredInt initLevel { get { return nLevel; } set { nLevel = value; } }
 	public ObscuredInt level { get { return nLevel; } set { nLevel = value; } }
@@ -1150,6 +1161,10 @@ public class stCharacter
 	public string hairMeshName { get { return strMeshKey; } set { strMeshKey = value; } }
 	public ObscuredInt ࡑ { get { return nSkillPoint; } set { nSkillPoint = value; } }
 	public string uiBasicCharIndex { get { return strKey; } set { strKey = value; } }
+	public string CLASS_KEY { get { return strKey; } set { strKey = value; } }
+	public string[] adjutants { get { return Adjutant; } set { Adjutant = value; } }
+	public stSkill[] skills { get { return Skill; } set { Skill = value; } }
+	public stItem[] Items { get { return curEquip; } set { curEquip = value; } }
 };
 
 public class stGameOption

@@ -17,6 +17,16 @@ public class DominionInvasion : DominionPlay
 	protected int mobChangeCount { get { return vsSelectedCount; } set { vsSelectedCount = value; } }
 	protected int mountVSResult { get { return vsResult; } set { vsResult = value; } }
 	protected bool isMountAttack { get { return isMountRunning; } set { isMountRunning = value; } }
+	protected float dialog1Time { get { return dialogTime1; } set { dialogTime1 = value; } }
+	protected float dialog2Time { get { return dialogTime2; } set { dialogTime2 = value; } }
+	protected float mountVSTime { get { return vsMountTime; } set { vsMountTime = value; } }
+	protected float mountReleaseDelay { get { return mountReleaseTerm; } set { mountReleaseTerm = value; } }
+	protected bool isRimEffect { get { return rimEnabled; } set { rimEnabled = value; } }
+	protected GameObject mountEffectMine { get { return myFX; } set { myFX = value; } }
+	protected GameObject mountEffectOther { get { return vsFX; } set { vsFX = value; } }
+	protected Adjutant[,] adjutants { get { return vsAdjutants; } set { vsAdjutants = value; } }
+	protected bool isVersus { get { return isPVP; } set { isPVP = value; } }
+	protected int[] selectedChars { get { return charSlots; } set { charSlots = value; } }
 
 	public override void Init( GamePlayScene scene )
 	{

@@ -2219,7 +2219,7 @@ public class DominionMainScene : UIController
 								}
 								if (itemNode["item"] != null)
 								{
-									item.fmg = itemNode["item"].AsInt;
+									item.mID = itemNode["item"].AsInt;
 								}
 							}
 							else if (kind == "JEWEL")
@@ -2235,7 +2235,7 @@ public class DominionMainScene : UIController
 								item.fmh = NGUIDominionMainForgeResult.EKind.ADJUTANT;
 								if (itemNode["strAdjutantKey"] != null)
 								{
-									item.fmi = (string)itemNode["strAdjutantKey"];
+									item.adjutant = (string)itemNode["strAdjutantKey"];
 								}
 							}
 							list.Add(item);

@@ -65,6 +65,9 @@ public class DominionPlay
     protected stAdjutant[,] vsAdjutantInfos;
     public int vsSlot = 0;
     public int myIndex { get { return mySlot; } }
+    public Player[] cwx { get { return vsPlayers; } set { vsPlayers = value; } }
+    public Adjutant[,] cwy { get { return vsAdjutants; } set { vsAdjutants = value; } }
+    public int ࠋ { get { return vsSlot; } set { vsSlot = value; } }
     public bool isStart = false;                  // set once StartDominion has run
     protected int vsAddATT = 0;
     protected int vsAddDEF = 0;

@@ -1,8 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Adds nothing to DominionPlay; every member comes from the base class.
+/// Adds nothing to DominionPlay but another name for the opponents; every other member comes
+/// from the base class.
 /// </summary>
 public class DominionRevolt : DominionPlay
 {
+    public Player[] cwz { get { return vsPlayers; } set { vsPlayers = value; } }
 }

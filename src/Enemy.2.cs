@@ -1191,7 +1191,7 @@ public partial class Enemy : Human
 						SetTargetObject(gs.compDominionManager.myPlayers[gs.compDominionManager.myIndex].gameObject);
 					}else if (gs.clientzone != null)
 					{
-						SetTargetObject(gs.clientzone.myHeroes[gs.compDominionManager.myIndex].gameObject);
+						SetTargetObject(gs.clientzone.myPlayers[gs.compDominionManager.myIndex].gameObject);
 					}
 				}
 			}else if (enemySkillData[nLastSkill].strTarget == DataManager.ADJUTANT_SELF){

@@ -2,17 +2,6 @@ using UnityEngine;
 
 public partial class Enemy : Human
 {
-	/// <summary>A networked mob's move: the position it came from and goes to, when it started and how long it takes.</summary>
-	protected Vector3 vecPosNetworkStart;
-	protected Vector3 vecNetworkPos;
-	protected float tickPosNetwork;
-	protected float fTime;
-
-	/// <summary>A networked mob's turn: when it started (0: none) and the rotations it goes between.</summary>
-	protected float speedLast;
-	protected Quaternion speedQurStart;
-	protected Quaternion speedQurEnd;
-
 	/// <summary>When the current off-mesh link crossing started (0: none) and how long it takes.</summary>
 	protected float tickOffMeshLinkStart;
 	protected float fOffMeshLinkTick;
@@ -670,7 +659,7 @@ public partial class Enemy : Human
 			}
 
 			AnimatorStateInfo mountState = myMount.Anim.GetCurrentAnimatorStateInfo(0);
-			if (mountState.nameHash == Mount.ANIID_MOVING_HASH
+			if (mountState.nameHash == Mount.ANIM_RIDE
 				&& speedZ > 0)
 			{
 				myMount.Anim.Play(Attacker.STATE_NAME_READY);

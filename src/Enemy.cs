@@ -38,11 +38,7 @@ public partial class Enemy : Human
     protected static int ANIM_ATTACK { get { return STATE_NAME_ATTACK1; } }
     protected static int ANIM_ATTACK_NEXT { get { return STATE_NAME_ATTACK2; } }
     protected stMobData ࣇ { get { return m_Data; } set { m_Data = value; } }
-
-    /// <summary>A dash attack's move: its duration, start and end (UpdateMovingAttack plays it).</summary>
-    protected float moveSecond;
-    protected Vector3 backMovingPos;
-    protected Vector3 endMovingPos;
+    protected stSkillData[] ࢉ { get { return skillInfo; } set { skillInfo = value; } }
 
     /// <summary>The attack animation played last, so normal attacks alternate between the two swings.</summary>
     protected int nLastSkillIndex;

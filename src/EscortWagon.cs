@@ -10,6 +10,11 @@ public class EscortWagon : Human
 
 	public const float HOLD_TIME = 5.0f;
 	public const float RUSH_TIME = 1.0f;
+	// The wagon's animator states (and the boss's rush), by their state names.
+	public static int IDLE00 = Animator.StringToHash("Base Layer.Idle00");
+	public static int WALK00 = Animator.StringToHash("Base Layer.Walk00");
+	public static int DEATH00 = Animator.StringToHash("Base Layer.Death00");
+	public static int RUSH00 = Animator.StringToHash("Base Layer.Rush00");
 	
 	public CartPointTrigger[] cartPoint;
 	
@@ -177,7 +182,7 @@ public class EscortWagon : Human
 	
 	protected override void UpdateSpeed()
 	{
-		fSpeed = fTargetSpeed;
+		fSpeed = mSpeed;
 		
 		anim[0].SetFloat("Speed", fSpeed);
 		
@@ -266,7 +271,7 @@ public class EscortWagon : Human
 		
 		if(anim != null && anim[0] != null)
 		{
-			anim[0].Play(E_COMMON_ANIM_NAME);
+			anim[0].Play(STATE_NAME_WOUND);
 		}
 		
 		if(src != null && src.GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER)
@@ -390,7 +395,7 @@ public class EscortWagon : Human
 			
 		// Defence ratio tends toward 1 as nDef grows, so damage falls toward 0.125 of raw; with
 		// nDef equal to CONST_DEF the multiplier is 0.625.
-		float fDef = (float)nDef / (float)(nDef + CONST_DEF);
+		float fDef = (float)nDef / (float)(nDef + Human.ARMOR_FACTOR);
 		
 		int rawdmg = finalDamage;
 		finalDamage = (int)(rawdmg * (1.125f - fDef));
@@ -481,7 +486,7 @@ public class EscortWagon : Human
 		else if(_data.nID > 0 && src.GetClan() != GetClan())
 		{
 			anim[0].speed = 1.0f;
-			anim[0].Play(E_COMMON_ANIM_NAME);
+			anim[0].Play(STATE_NAME_WOUND);
 		}
 		
 		if(eAttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT)

@@ -328,11 +328,11 @@ public partial class GamePlayScene : UIController
 					this.escortWagon.SetWagonSpeed(this.cartTrigger.fWagonSpeed);
 					this.escortWagon.SetWagonDef(this.cartTrigger.nWagonDef);
 				}
-				if (this.escortWagon != null && this.escortWagon.pathTargetList != null && this.escortWagon.pathTargetList.Length > 0)
+				if (this.escortWagon != null && this.escortWagon.cartPoint != null && this.escortWagon.cartPoint.Length > 0)
 				{
 					// The wagon faces the last path target from its spawn position when it first
 					// appears.
-					Vector3 v = this.escortWagon.pathTargetList[this.escortWagon.pathTargetList.Length - 1].transform.position - gameObject2.transform.position;
+					Vector3 v = this.escortWagon.cartPoint[this.escortWagon.cartPoint.Length - 1].transform.position - gameObject2.transform.position;
 					gameObject2.transform.rotation = Quaternion.LookRotation(v, Vector3.up);
 				}
 				GameObject original2 = Resources.Load("NGUIPrefabs/NGUI_PRF_MiniProgressBar") as GameObject;
@@ -477,7 +477,7 @@ public partial class GamePlayScene : UIController
 
 	private void OnTouchEndlessRewardHighWindowUIButton()
 	{
-		MainController.dataMgr.SCV_EndInvasionBattle(GamePlayScene.m_dominionInvasionInfo.szSelfDominion, DominionInvasion.CurrentSelfMapIndex, this.m_nMultiplierRatio, new DataManager.HttpCallback(this.EndInvasionBattleCallback));
+		MainController.dataMgr.SCV_EndInvasionBattle(GamePlayScene.m_dominionInvasionInfo.szSelfDominion, DominionInvasion.invasionIndex, this.m_nMultiplierRatio, new DataManager.HttpCallback(this.EndInvasionBattleCallback));
 	}
 
 	private void OnTouchEndlessRewardLowWindowUIButton()
@@ -543,7 +543,8 @@ public partial class GamePlayScene : UIController
 		NONE,
 		AUTOPLAY,
 		AUTOSKILL,
-		HIDE
+		HIDE,
+		DISABLE
 	}
 
 	/// <summary>
@@ -630,6 +631,11 @@ public partial class GamePlayScene : UIController
 		public UILabel player01RemainCount;
 
 		public int nPlayer01_RemainCount;
+
+		/// <summary>The player's remaining human (hero) and non-human troops (InitGuildWarPlayerRemainTroopsUI).</summary>
+		public int remainHumanCount;
+
+		public int remainNonHumanCount;
 
 		public NGUIImageDownloader player02Profile;
 

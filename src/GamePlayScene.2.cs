@@ -758,7 +758,7 @@ public partial class GamePlayScene : UIController
 		}
 		if (m_nTypeOfScene == GameScene.Invasion) {
 			m_objInvasion.StartInvasion();
-			m_objInvasion.SetInvasionInfo(DominionInvasion.m_timeInvasionTimer);
+			m_objInvasion.SetInvasionInfo(DominionInvasion.invasionIndex);
 		}
 		if (m_nTypeOfScene == GameScene.HeroBattle) {
 			m_objHerosGate.Init(this);
@@ -815,7 +815,7 @@ public partial class GamePlayScene : UIController
 
 		InitDeathBlowHitCount ();
 
-		m_objTracker = MainController.m_instMainController;
+		m_objTracker = MainController.Instance;
 
 		m_bStarted = true;
 	}

@@ -116,7 +116,7 @@ public partial class GamePlayScene : UIController
       // The stage index is 0-based, but the episode's stage list is looked up 1-based.
       int nStageListIndex = SelectMapScene.EnableMapIndex + 1;
 
-      if (DataManager.GetEpisode(DataManager.currentProgress.difficulty, DataManager.m_nLastStageType, nStageListIndex, out episode) == true)
+      if (DataManager.GetEpisode(DataManager.CurrentCharacterData.strNation, DataManager.m_nLastStageType, nStageListIndex, out episode) == true)
       {
         int nLastIndex = episode.stageList.Count - 1;
         stStage stage = (stStage)episode.stageList[nLastIndex];

@@ -10,7 +10,7 @@ public partial class GamePlayScene : UIController
 	protected int dominionAbortType;
 
 	/// <summary>The boss appearance effect while it plays.</summary>
-	protected GameObject effectBossAppearObj;
+	protected UnityEngine.GameObject effectBossAppearObj;
 
 	/// <summary>The invasion battle's result sent to the server.</summary>
 	protected int invasionResult;
@@ -1198,7 +1198,7 @@ public partial class GamePlayScene : UIController
         m_bDie = true;
         invasionResult = 0;
         MainController.dataMgr.SCV_EndInvasionBattle(stageSelect.selectedDidx, 
-                                               DominionInvasion.cityID,
+                                               DominionInvasion.invasionIndex,
                                                invasionResult,
                                                EndInvasionBattleCallback);
 		m_bDQuit = true;

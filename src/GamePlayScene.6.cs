@@ -388,7 +388,7 @@ public partial class GamePlayScene : UIController {
       else if (nGameMode == 7) {
         nInvasionResult = 1;
         NGUIWaitScreen.Begin(false);
-        MainController.dataMgr.SCV_EndInvasionBattle(invasionData.nInvasionID, DominionInvasion.nInvasionIndex, nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
+        MainController.dataMgr.SCV_EndInvasionBattle(invasionData.nInvasionID, DominionInvasion.invasionIndex, nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
       }
       else if (nGameMode == 5) {
         RevoltResultScene();
@@ -513,7 +513,7 @@ public partial class GamePlayScene : UIController {
       mountSceneCamera.PlayAni("MountScene01");
     }
     myChar.myMount.Anim.speed = 1f;
-    myChar.myMount.Anim.Play(Mount.nRideAniHash);
+    myChar.myMount.Anim.Play(Mount.ANIM_RIDE);
     myChar.PlayAppearVoice();
     MainController.soundMgr.PlaySoundInResource("horse", 1f);
     ui.DialogNameLabel.text = string.Empty;

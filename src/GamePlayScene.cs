@@ -556,6 +556,14 @@ public partial class GamePlayScene : UIController
     /// <summary>nGamePlayType of a guild war battle.</summary>
     public const int GAMEMODE_GUILD_WAR = 11;
 
+    /// <summary>A companion's target search (Adjutant.aiSetting.searchType): any enemy (the default), or only who attacked.</summary>
+    public const int SEARCH_ENEMY = 0;
+
+    public const int SEARCH_COUNTERATTACK = 1;
+
+    /// <summary>Set while the adjutant battle's fighters change clothes between rounds.</summary>
+    public bool isChangeCloth;
+
     /// <summary>Kills of this battle by mob name (stKillMob entries), sent with the scenario result.</summary>
     public static ArrayList m_vKillMob = new ArrayList();
 
@@ -881,6 +889,29 @@ public partial class GamePlayScene : UIController
     public AdjutantWave pvpModeNext { get { return adjutantWave; } set { adjutantWave = value; } }
     public Player mMasterChief { get { return player; } set { player = value; } }
     public static int scenario { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    protected MobWave waveMode { get { return mobWave; } set { mobWave = value; } }
+    protected MobWave m_objMobWave { get { return mobWave; } set { mobWave = value; } }
+    protected MobWave m_vInfiniteWave { get { return mobWave; } set { mobWave = value; } }
+    protected MobRaid m_objMobRaid { get { return mobRaid; } set { mobRaid = value; } }
+    protected DominionInvasion m_objInvasion { get { return dominionInvasion; } set { dominionInvasion = value; } }
+    protected TutorialMode m_objTutorial { get { return tutorialMode; } set { tutorialMode = value; } }
+    protected NGUIDominionMessenger m_NGUIDominionMessenger { get { return dominionMessenger; } set { dominionMessenger = value; } }
+    protected PlayerCamera m_cMainCamera { get { return playerCamera; } set { playerCamera = value; } }
+    protected Mount[] m_arrMountList { get { return mounts; } set { mounts = value; } }
+    protected Adjutant[] vMyAdjutant { get { return adjutants; } set { adjutants = value; } }
+    protected Adjutant[] m_kAdjutant { get { return adjutants; } set { adjutants = value; } }
+    protected bool m_bAutoMacro { get { return isAutoPlaying; } set { isAutoPlaying = value; } }
+    protected int nRebirthCount { get { return rebirthCount; } set { rebirthCount = value; } }
+    public Vector3 ࠤ { get { return m_vTargetPos; } set { m_vTargetPos = value; } }
+    public int ࠆ { get { return m_nMacroTrigger; } set { m_nMacroTrigger = value; } }
+    public Human ࡓ { get { return m_vTargetMob; } set { m_vTargetMob = value; } }
+    public Human dgs { get { return m_eMacroMob; } set { m_eMacroMob = value; } }
+    public Enemy[] mobGameUnit { get { return enemies; } set { enemies = value; } }
+    public Adjutant[] adjGameUnit { get { return adjutants; } set { adjutants = value; } }
+    public DominionPlay dominion { get { return dominionPlay; } set { dominionPlay = value; } }
+    public DominionInvasion dominionChallenge { get { return dominionInvasion; } set { dominionInvasion = value; } }
+    public Adjutant[] m_ArrayRaidTarget { get { return adjutants; } set { adjutants = value; } }
+    protected PVPRealTime m_objPVPController { get { return pvpRealTime; } set { pvpRealTime = value; } }
 
     /// <summary>
     /// Runs once when the scene object loads. It publishes this object as the static instance,
@@ -1050,12 +1081,12 @@ public partial class GamePlayScene : UIController
         // singleton exists.
         NGUITools.SetActive(ui.ChatButton.gameObject, !Singleton<TutorialUIManager>.Instance.IsTutorial());
         NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);
-        if (DataManager.autoReplay.isEnabled)
+        if (DataManager.autoReplay.bReplaying)
         {
             NGUITools.SetActive(ui.autoReplayContainer.gameObject, state: true);
             // The localized template receives the current count and the maximum count as arguments
             // {0} and {1}, for example 3 and 10.
-            ui.autoReplayUI.stateLabel.text = string.Format(DataManager.TEXT("Auto Battle Count"), DataManager.autoReplay.currentCount, DataManager.autoReplay.maxCount);
+            ui.autoReplayUI.stateLabel.text = string.Format(DataManager.TEXT("Auto Battle Count"), DataManager.autoReplay.nReplayCount, DataManager.autoReplay.nMaxReplayCount);
             ShowAutoReplayState(true);
         }
         // canAutoPlay must be true and autoPlayType must be NONE before the simulated click.

@@ -127,6 +127,23 @@ public class GameResultUI : UIController
 	protected soundSource	audioPlayExp = new soundSource();
 	public	static	int	ResultNextExp;
 	public	static	int	ResultNextLevel;
+	// The stage the map screen returns to after a result is the one chosen for retry or next.
+	public static int m_nStageMapIndex { get { return nSelectStageID; } set { nSelectStageID = value; } }
+	// The 1-based map (page) of that stage, and whether the clear screen was shown; nothing sets
+	// them yet, so the map screen keeps its own position.
+	public static int m_nMapIndex = -1;
+	public static bool m_bStageClearScreen;
+	// Left by the battle for the result: its outcome (-1 none yet), the scene index and heap
+	// point when the hero fell, the dominion points won, the hero's exp and level before the
+	// reward, and the kill counts (-1 none).
+	public static int m_nResult = -1;
+	public static int m_nSceneIndex;
+	public static int m_nCurHeapPoint;
+	public static int m_nGetDominionPoint;
+	public static int m_nOrigExp;
+	public static int m_nOrigLevel;
+	public static int m_nDefaultKillCount = -1;
+	public static int m_nKillCurrent = -1;
 	
 	stReview			_stReviewCheck;
 	private Stack<TKPopup> _popupStack = new Stack<TKPopup>();
@@ -1956,7 +1973,7 @@ public class GameResultUI : UIController
 				AddAdjutantInven( respone["data"].AsArray );
 			}
 			else if ( eResult == E_ERROR_TYPE.NO_MY_ADJUTANT_INFO ) {
-				DataManager.Log("E_ERROR_TYPE.NO_MY_ADJUTANT_INFO");
+				DataManager.DebugLog("E_ERROR_TYPE.NO_MY_ADJUTANT_INFO");
 				DataManager.Inst.myData.m_listAdjutant.Clear();
 				ChangeScene();
 			}

@@ -321,6 +321,8 @@ public struct stCorpsLandBuff
     // Other names the game reads these values under.
     public int ID { get { return m_Id; } set { m_Id = value; } }
     public string Name { get { return m_Name; } set { m_Name = value; } }
+    public string buffExplain { get { return m_Desc; } set { m_Desc = value; } }
+    public string statusBonusExplanation { get { return m_Desc; } set { m_Desc = value; } }
 }
 
 public struct stCorpsWarWinReward
@@ -521,6 +523,13 @@ public struct stRankData
     public int matching;
     // Name of the last attacked rival, set by the PVP screens.
     public string rivalName;
+
+    // Names the adjutant PVP match list reads (NGUIAdjutantPVPMathList sets id, m_Name, nLevel, nRank, PlayAdju).
+    public string uid { get { return id; } set { id = value; } }
+    public string nickName { get { return m_Name; } set { m_Name = value; } }
+    public int level { get { return nLevel; } set { nLevel = value; } }
+    public int rank { get { return nRank; } set { nRank = value; } }
+    public System.Collections.ArrayList adjutants { get { return PlayAdju; } set { PlayAdju = value; } }
 }
 
 public struct stRankingReward
@@ -1018,6 +1027,8 @@ public struct stDominionLandData
     public int defencePersonCount;
     public int quantity;
     public int m_nOriginRequirement;
+
+    public string[] ࡡ { get { return messages; } set { messages = value; } }
 };
 
 /// <summary>
@@ -1153,7 +1164,7 @@ public struct stFriendData
     public OnClickVisit onVisit;
     public OnClickDelete onDelete;
     public int loginState;
-    public string friendIndex;
+    public int friendIndex;       // index into the messenger's friend list (KakaoHelper)
     public int talkOsType;
     public bool isReward;
     public ulong previousReceivedDate;
@@ -1601,6 +1612,7 @@ public struct stTroopsItemData
     public int ees { get { return m_Id; } set { m_Id = value; } }
     public int _itemCode { get { return m_Id; } set { m_Id = value; } }
     public int itemNo { get { return m_Id; } set { m_Id = value; } }
+    public int grid_enchant { get { return m_Id; } set { m_Id = value; } }
     public int ࢍ { get { return SkillID; } set { SkillID = value; } }
     public float ࠉ { get { return SkillPower; } set { SkillPower = value; } }
     public string code { get { return WeaponType; } set { WeaponType = value; } }
@@ -1647,6 +1659,7 @@ public struct stTroopsWeapon
     public stTroopsItemData WeaponItem { get { return m_Data; } set { m_Data = value; } }
     public stTroopsItemData _troopsData { get { return m_Data; } set { m_Data = value; } }
     public stTroopsItemData itemNo { get { return m_Data; } set { m_Data = value; } }
+    public stTroopsItemData grid { get { return m_Data; } set { m_Data = value; } }
 }
 
 public struct stTutorialDialog

@@ -25,6 +25,33 @@ public class GuardianInfo
     public stMobData stMobDataInfo { get { return mobData; } set { mobData = value; } }
     public int m_nBossHP { get { return nHP; } set { nHP = value; } }
     public int m_nMaxBossHP { get { return nHPMax; } set { nHPMax = value; } }
+    public int Lv { get { return lv; } set { lv = value; } }
+    public stMonsterRaid rMobRaidInfo { get { return data; } set { data = value; } }
+    // The guardian's mob row, which names it and gives its face.
+    public stMobData friendData { get { return mobData; } }
+    public stMobData guardianData { get { return mobData; } }
+
+    /// <summary>The guardian's uid as the server gives it ("guardianUID"); invites name the guardian by it.</summary>
+    public string UID;
+    public string nGuardianLaterIdx { get { return UID; } }
+    /// <summary>The summoner level its mob row asks for.</summary>
+    public int SummonerLv;
+    /// <summary>When the guardian can be chosen again (MinValue: no cooldown).</summary>
+    public System.DateTime CoolTimeSpan = System.DateTime.MinValue;
+
+    /// <summary>How many friends joined the guardian and how many may join (friends and others).</summary>
+    public struct stGuardianStat
+    {
+        public int nFriend;
+        public int nMaxFriend;
+        public int nOutSideMemberMax;
+    }
+    public stGuardianStat stat;
+
+    public stGuardianStat GetStat()
+    {
+        return stat;
+    }
 }
 
 // ============================================================

@@ -415,7 +415,7 @@ public class GuildDominionScene3D : UIController
                 if (bAttackableLand)
                 {
                     // Any duty at TeamLeader rank or above may start a war.
-                    bool bLeader = (TeamLeaderData.grade >= (int)emCorpsDuty.TeamLeader) ? true : false;
+                    bool bLeader = (TeamLeaderData.grade >= (int)stGuildMemberData.EGuildMemberType.SUBMASTER3) ? true : false;
 
                     if (bLeader)
                     {

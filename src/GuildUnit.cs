@@ -360,7 +360,7 @@ public class GuildUnit : MonoBehaviour {
 			return;
 		}
 		
-		if (scene._isReady) {
+		if (scene.state == GuildWarTactics.EState.WAIT) {
 			return;
 		}
 		

@@ -672,11 +672,11 @@ public class GuildWarBattle : GameContentsBasic
             }
 
             NGUITools.SetActive(dcw.ࠅ.MessagePanelText.gameObject, true);
-            dcw.ࠅ.MessagePanelText.ilt = buffText;
-            dcw.ࠅ.MessagePanelText.ࣅ = 35;
+            dcw.ࠅ.MessagePanelText.text = buffText;
+            dcw.ࠅ.MessagePanelText.fontSize = 35;
             dcw.ࠅ.MessagePanelText.AssumeNaturalSize();
 
-            dcw.ࠅ.MessagePanelText.ijd = 1f;
+            dcw.ࠅ.MessagePanelText.alpha = 1f;
 
             UITweener tweener = TweenAlpha.Begin(dcw.ࠅ.MessagePanelText.gameObject, 2f, 0f);
             tweener.delay = 2f;

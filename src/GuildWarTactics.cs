@@ -135,6 +135,11 @@ public class GuildWarTactics : UIController
 	public bool _isWarEnd;
 	public bool _isHost;
 	public bool _isMaster;
+	// The background, triggers and data are loaded (set at the end of OnLoadBGComplete).
+	public bool _isInit;
+	// Each side's own deploy area, which the AI units do not wander into. Nothing sets them yet.
+	public Bounds _AttackerArea;
+	public Bounds _DefenderArea;
 	private float scanRange = 2000f;
 
 	#region init
@@ -189,6 +194,8 @@ public class GuildWarTactics : UIController
 	/// 초기화시 호출
 	/// </summary>
 	public static int CorpsID;
+	// The squad of the guild dominion list the tactics scene opens for (-1: none picked).
+	public static int selectedSquadIndex = -1;
 	#endregion
 
 	#region unity
@@ -565,6 +572,8 @@ public class GuildWarTactics : UIController
 		LoadTrigger();
 		
 		LoadData();
+
+		_isInit = true;
 	}
 
 	/// <summary>
@@ -1668,7 +1677,7 @@ public class GuildWarTactics : UIController
 
 		//나
 		stSquadMemberList myTroops = new stSquadMemberList();
-		myTroops.clanId = CorpsID;
+		myTroops.clanId = CorpsID.ToString();
 		myTroops.m_Members = new System.Collections.ArrayList( );
 		foreach(stSquadMember stat in mySquadDic.Values) 
 		{
@@ -1677,7 +1686,7 @@ public class GuildWarTactics : UIController
 		
 		//상대
 		stSquadMemberList otherTroops = new stSquadMemberList();
-		otherTroops.clanId = CorpsID;
+		otherTroops.clanId = CorpsID.ToString();
 		otherTroops.m_Members = new System.Collections.ArrayList( );
 		foreach(stSquadMember stat in otherSquadDic.Values) 
 		{

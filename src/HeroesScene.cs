@@ -18,6 +18,8 @@ public class HeroesScene : UIController
 	private const int HERO_TAB_LEVEL = 3;
 	private const int HERO_TAB_COUNT = 4;
 	public const string TUTORIAL_HERO = "TutorialHero";
+	// How far below the second hero slot (in world units, as the tween runs in world space) the tutorial finger points.
+	private const float FINGER_OFFSET = 0.05f;
 	public HeroesScene.NGUIWidget widget;
 	public Vector3[] heroSlotPosition = new Vector3[3];
 	protected Player[] heroPlayers = new Player[3];

@@ -81,6 +81,7 @@ public class HttpWebRequestCallbackState
         get { return _responseStream; }
         private set { _responseStream = value; }
     }
+    public Stream respnoseStream { get { return _responseStream; } }
 
     public Exception Exception
     {

@@ -117,6 +117,25 @@ public class Human : Attacker
 	protected float fSpeed { get { return mSpeed; } set { mSpeed = value; } }
 	protected float fOldSpeed = 0.0f;
 
+	/// <summary>A networked fighter's move: the position it came from and goes to, when it started (0: none) and how long it takes.</summary>
+	protected Vector3 vecPosNetworkStart;
+	protected Vector3 vecNetworkPos;
+	protected float tickPosNetwork;
+	protected float fTime;
+
+	/// <summary>A networked fighter's turn: when it started (0: none) and the rotations it goes between.</summary>
+	protected float speedLast;
+	protected Quaternion speedQurStart;
+	protected Quaternion speedQurEnd;
+
+	/// <summary>A skill's dash move: its duration (0: none), start and end; UpdateMovingAttack plays it from tickStartMoving.</summary>
+	protected float moveSecond;
+	protected Vector3 backMovingPos;
+	protected Vector3 endMovingPos;
+	protected Vector3 ࡘ { get { return backMovingPos; } set { backMovingPos = value; } }
+	protected Vector3 eml { get { return endMovingPos; } set { endMovingPos = value; } }
+	protected float ࡇ { get { return moveSecond; } set { moveSecond = value; } }
+
 	public float tickDamaged = 0.0f;
 	
 	public Animator[] anim;

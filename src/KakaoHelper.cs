@@ -297,6 +297,74 @@ public class KakaoHelper : Singleton<KakaoHelper>
 
 		return authObject.Call<bool>("GetFriendInfo_AppRegistered", index);
 	}
+#else
+	// Away from the phone plug-in the sign-in service is not there: each request is answered at
+	// once through OnKakaoCallback as the plug-in answers a failed one, and nobody is signed in.
+	void AnswerAway(string msg)
+	{
+		OnKakaoCallback("{\"msg\":\"" + msg + "\",\"result\":\"unavailable\"}");
+	}
+
+	public void Login()
+	{
+		AnswerAway("onSessionOpenFailed");
+	}
+
+	public void Logout()
+	{
+		AnswerAway("onCompleteLogout");
+	}
+
+	public string GetAccessToken()
+	{
+		return string.Empty;
+	}
+
+	public void RequestMe()
+	{
+		AnswerAway("onRequestMeFailure");
+	}
+
+	public void RequestKakaoTalkProfile()
+	{
+		AnswerAway("onKakaoTalkProfileFailure");
+	}
+
+	public void RequestUnlink()
+	{
+		AnswerAway("onUnLinkResponseFailure");
+	}
+
+	public void RequestInvitableFriends(int nPage, int nPerPage)
+	{
+		AnswerAway("onInvitableFriendsFailure");
+	}
+
+	public void RequestSendMessageByIndex(int nIndex, string strTitle, string strImageURL)
+	{
+		AnswerAway("onSendMessageFailure");
+	}
+
+	// No friend list was received, so no index names a friend.
+	public string GetFriendInfo_UUID(int index)
+	{
+		return null;
+	}
+
+	public string GetFriendInfo_Nickname(int index)
+	{
+		return null;
+	}
+
+	public string GetFriendInfo_ProfileThumbImage(int index)
+	{
+		return null;
+	}
+
+	public string GetFriendInfo_TalkOS(int index)
+	{
+		return null;
+	}
 #endif
 
 	public void OnKakaoCallback( string jsonResult )

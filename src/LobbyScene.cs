@@ -2053,7 +2053,7 @@ public class LobbyScene : UIController
 					if(DataManager.GetDominionLandData(land.nLandIndex, out locationData)) {
 						string invasionLand = DataManager.TEXT(locationData.landName);
 						
-						stInvasionEvent invasionData = DataManager.stInvasionEventTable[land.Event.strInvasionKey];
+						stInvasionEvent invasionData = DataManager.stInvasionEventTable[int.Parse(land.Event.strInvasionKey)];
 						string __strInvationEventTitle = DataManager.TEXT( invasionData.invationEventTitleCode );
 
 						msg = string.Format(DataManager.TEXT("{0} barbarian invasion at {1}"), __strInvationEventTitle, invasionLand);
@@ -2082,7 +2082,7 @@ public class LobbyScene : UIController
 					if(interval.TotalSeconds <= 0) {
 						InvasionManager.Instance.TargetLandIndex = land.nLandIndex;
 						InvasionManager.Instance.EnableInvasion = true;
-						DominionInvasion.invasionTitleIndexOnServer = land.Event.strInvasionKey;
+						DominionInvasion.invasionIndex = int.Parse(land.Event.strInvasionKey);
 						NGUIInvasionNotification.Show(__invasionMessage, NGUIInvasionNotification.ENotiType.INVATION);
 					}
 				}
@@ -3786,7 +3786,7 @@ public class LobbyScene : UIController
 		if (IterationOneTime == false)
 			return false;
 
-		if (GPGSManager.Instance.login == false)
+		if (GPGSManager.Instance.IsLogined_GPGS == false)
 		{
 			IterationOneTime = false;
 			GPGSManager.Instance.LoginGPGPS(

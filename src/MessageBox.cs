@@ -28,6 +28,8 @@ public class MessageBox :  UIScript {
 	public int m_nMsgId;	
 	public float m_tickClose;
 	public eMsgBoxType m_msgType = eMsgBoxType.eMB_YES_NO;
+	// The screen the box answers to (UIScript's ParentUI).
+	protected UIController m_parent { get { return ParentUI; } }
 	// Use this for initialization
 	void Start () {
 	

@@ -9,6 +9,8 @@ public class MyGuildWarData
 {
 	public static Dictionary<Int32, stTroopsWeapon> m_dicArms = new Dictionary<Int32, stTroopsWeapon>();
 	public static Dictionary<Int32, stTroopsPotion> m_dicPotion = new Dictionary<Int32, stTroopsPotion>();
+	public static Dictionary<Int32, stTroopsWeapon> WeaponList { get { return m_dicArms; } }
+	public static Dictionary<Int32, stTroopsPotion> PotionList { get { return m_dicPotion; } }
 
 	public static Int32 GetTotalPotionCount()
 	{

@@ -244,9 +244,9 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
             // most once.
             if (!string.IsNullOrEmpty(value))
             {
-                for (int i = 0; i < DataManager.AdjutantTable.DataList.Count; i++)
+                for (int i = 0; i < DataManager.g_UserData.m_listAdjutant.Count; i++)
                 {
-                    stAdjutant adjutant = (stAdjutant)DataManager.AdjutantTable.DataList[i];
+                    stAdjutant adjutant = (stAdjutant)DataManager.g_UserData.m_listAdjutant[i];
 
                     if (adjutant.strEquipItemUID == null)
                     {
@@ -778,7 +778,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
     /// Only non-null arguments replace the stored handlers, so a later call with null keeps any
     /// handler registered earlier.
     /// </summary>
-    public void RegisterCallback(OnSell onSell, OnEquip onEquip, OnRelease onRelease, OnReinForce onReinForce, OnFusion onFusion, OnDisassemble onDisassemble)
+    public void RegisterCallback(OnSell onSell, OnEquip onEquip, OnRelease onRelease, OnReinForce onReinForce = null, OnFusion onFusion = null, OnDisassemble onDisassemble = null)
     {
         if (onSell != null)
         {

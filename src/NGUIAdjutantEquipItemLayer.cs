@@ -81,7 +81,7 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 		_selectAdjutantEquip.SetAccending(false);
 		_selectAdjutantEquip.RegisterCallback(OnClickAdjutantEquipItem);
 
-		stAdjutantData adjutantData = null;
+		stAdjutantData adjutantData = default(stAdjutantData);
 		// adjutantData is read below without a null check, so the companion's adjutantID must
 		// resolve in DataManager.
 		DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData);

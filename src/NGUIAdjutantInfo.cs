@@ -25,7 +25,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	protected NGUIAdjutantCard _curCard;
 
 	protected stAdjutant _curAdjutant = default(stAdjutant);
-	protected stAdjutantData _curAdjutantData = null;
+	protected stAdjutantData _curAdjutantData = default(stAdjutantData);
 
 	protected bool _isRefresh = false;
 	protected bool _isBind = false;
@@ -313,7 +313,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 				E_ERROR_TYPE errorType = (E_ERROR_TYPE)nValue;
 				if(errorType == E_ERROR_TYPE.SUCCESS)
 				{
-					JSONArray data = (JSONArray)seraverData[DataManager.GetData(EDataType.E_DATA_DATA)];
+					JSONArray data = (JSONArray)seraverData["data"];
 					JSONNode node = data[0];
 					
 					if(node != null)

@@ -201,7 +201,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
         }
         this.rightName.text = DataManager.otherUserData.name;
         this.rightName.AssumeNaturalSize();
-        this.rightLv.text = "Lv." + DataManager.otherUserData.level;
+        this.rightLv.text = "Lv." + DataManager.otherUserData.otherRank;
         this.rightLv.AssumeNaturalSize();
         string otherLeaderName = DataManager.otherUserData.squads[leaderIndex].leaderName;
         if (string.IsNullOrEmpty(otherLeaderName))
@@ -212,7 +212,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
         {
             this.rightLeaderName.text = DataManager.TEXT(DataManager.otherUserData.squads[leaderIndex].leaderName);
             this.rightLeaderName.AssumeNaturalSize();
-            this.rightLeaderTier.text = DataManager.otherUserData.squads[leaderIndex].leaderTIER.ToString();
+            this.rightLeaderTier.text = DataManager.otherUserData.squads[leaderIndex].character_grade.ToString();
 		}
 
         // Bars from a previous Init are destroyed and slots cleared so that a repeat Init starts
@@ -331,7 +331,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
                 this.otherIngameHPBar[i] = null;
             }
 
-            stAdjutant adjutant = DataManager.otherUserData.otherAdjutants[(mySquadIndex * MAX_ADJUTANT_COUNT) + i];
+            stAdjutant adjutant = DataManager.otherUserData.OtherAdjutant[(mySquadIndex * MAX_ADJUTANT_COUNT) + i];
             if (string.IsNullOrEmpty(adjutant.strDefaultKey) == true || adjutant.strDefaultKey == "null")
             {
                 this.rightAdjutants[i].SetEmpty();
@@ -492,7 +492,7 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
 
         for (int i = 0; i < 5; i++)
         {
-			stAdjutant adjutant = DataManager.otherUserData.otherAdjutants[(mySquadIndex * MAX_ADJUTANT_COUNT) + i];
+			stAdjutant adjutant = DataManager.otherUserData.OtherAdjutant[(mySquadIndex * MAX_ADJUTANT_COUNT) + i];
             if (string.IsNullOrEmpty(adjutant.strDefaultKey) == true || adjutant.strDefaultKey == "null")
             {
                 continue;

@@ -292,15 +292,15 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 				{
 					DataManager.myAdjutantPVPInfo.sukey = (string)enemyObj["id"];
 					DataManager.myAdjutantPVPInfo.szNickName = (string)enemyObj["nickname"];
-					DataManager.myAdjutantPVPInfo.Rival_AccountLevel = enemyObj["accountLevel"].AsInt;
+					DataManager.myAdjutantPVPInfo.otherRank = enemyObj["accountLevel"].AsInt;
 
                     if (enemyObj["profileImgURL"] != null)
                     {
-                        DataManager.myAdjutantPVPInfo.Rival_FacebookImgURL = (string)enemyObj["profileImgURL"];
+                        DataManager.myAdjutantPVPInfo.otherCharacterImage = (string)enemyObj["profileImgURL"];
                     }
 
-					DataManager.myAdjutantPVPInfo._rival_charanim[0].Character = (string)enemyObj["mainCharacter"];
-					DataManager.myAdjutantPVPInfo._rival_charanim[0].Grade= enemyObj["charGrade"].AsInt;
+					DataManager.myAdjutantPVPInfo.OtherCommander[0].charid = (string)enemyObj["mainCharacter"];
+					DataManager.myAdjutantPVPInfo.OtherCommander[0].character_grade= enemyObj["charGrade"].AsInt;
 					
 					JSONArray leadershipObj = (JSONArray)enemyObj["leadership"];
 					if( leadershipObj != null) 
@@ -336,7 +336,7 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 								active_adjutant.strID = string.Empty;
 							}
 							
-							DataManager.myAdjutantPVPInfo._rival_adjutantlist [j] = active_adjutant;
+							DataManager.myAdjutantPVPInfo.OtherAdjutant [j] = active_adjutant;
 						}
 					}
 					

@@ -282,13 +282,13 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 		string[] array = new string[15];
 		for (int i = 0; i < 15; i++)
 		{
-			if (DataManager.RandomPvpData.myAdjutantGroup[i].al_index == null)
+			if (DataManager.RandomPvpData.MyAdjutant[i].strID == null)
 			{
 				array[i] = "NONE";
 			}
 			else
 			{
-				array[i] = DataManager.RandomPvpData.myAdjutantGroup[i].al_index;
+				array[i] = DataManager.RandomPvpData.MyAdjutant[i].strID;
 			}
 		}
 		int myTotal = DataManager.RandomPvpData.GetMyTotal();
@@ -338,7 +338,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 				}
 				// Slot 0 of AI is the player's own main commander in the single-commander mode.
 				DataManager.RandomPvpData.AI[0].nCharIndex = DataManager.mainCommander.index;
-				DataManager.RandomPvpData.AI[0].grade = (int)DataManager.mainCommander.c_grade;
+				DataManager.RandomPvpData.AI[0].grade = (int)DataManager.mainCommander.nGrade;
 				DataManager.RandomPvpData.AI[0].lv_idx = this.CalculatorLeadership(DataManager.mainCommander);
 				this.PlayMatchSound();
 				GamePlayScene.eBattleUserState = 8;
@@ -456,12 +456,12 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 
 	private void SetAdjutantPVPRivalInfo(SimpleJSON.JSONNode jsonRankInfo)
 	{
-		DataManager.RandomPvpData.otherUID = (string)jsonRankInfo["id"];
+		DataManager.RandomPvpData.sukey = (string)jsonRankInfo["id"];
 		DataManager.RandomPvpData.name = (string)jsonRankInfo["nickname"];
 		DataManager.RandomPvpData.otherRank = jsonRankInfo["accountLevel"].AsInt;
 		if (jsonRankInfo["mainCharacter"] != null)
 		{
-			DataManager.RandomPvpData.Leaders[0].strIndex = (string)jsonRankInfo["mainCharacter"];
+			DataManager.RandomPvpData.Leaders[0].charid = (string)jsonRankInfo["mainCharacter"];
 		}
 		DataManager.RandomPvpData.Leaders[0].grade = jsonRankInfo["charGrade"].AsInt;
 		// The explicit cast to JSONArray yields null when "leadership" is absent, which keeps
@@ -532,14 +532,14 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 					stAdjutant.strDefaultKey = "null";
 					stAdjutant.strID = string.Empty;
 				}
-				DataManager.RandomPvpData.adjutantGroup[k] = stAdjutant;
+				DataManager.RandomPvpData.OtherAdjutant[k] = stAdjutant;
 			}
 		}
 	}
 
 	private void SetAdjutantPVP15RivalInfo(SimpleJSON.JSONNode jsonRankInfo)
 	{
-		DataManager.RandomPvpData.otherUID = (string)jsonRankInfo["id"];
+		DataManager.RandomPvpData.sukey = (string)jsonRankInfo["id"];
 		DataManager.RandomPvpData.name = (string)jsonRankInfo["nickname"];
 		DataManager.RandomPvpData.otherRank = jsonRankInfo["accountLevel"].AsInt;
 		// No null check here: a response without "commander" makes jsonarray null and fails on
@@ -550,7 +550,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 			SimpleJSON.JSONNode jsonnode = jsonarray[i];
 			if (jsonnode["mainCharacter"] != null)
 			{
-				DataManager.RandomPvpData.Leaders[i].strIndex = (string)jsonnode["mainCharacter"];
+				DataManager.RandomPvpData.Leaders[i].charid = (string)jsonnode["mainCharacter"];
 			}
 			DataManager.RandomPvpData.Leaders[i].grade = jsonnode["charGrade"].AsInt;
 			SimpleJSON.JSONArray jsonarray2 = (SimpleJSON.JSONArray)jsonnode["leadership"];
@@ -618,7 +618,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 					// lands at l * 5 + m; for example the third group's second entry goes to slot
 					// 11. More than five entries per group would spill into the next group's
 					// slots.
-					DataManager.RandomPvpData.adjutantGroup[l * 5 + m] = stAdjutant;
+					DataManager.RandomPvpData.OtherAdjutant[l * 5 + m] = stAdjutant;
 				}
 			}
 		}

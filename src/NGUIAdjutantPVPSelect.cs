@@ -978,7 +978,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 
 		// The deck total is sent with the 5v5 and 15v15 start requests; the friend request does
 		// not take it.
-		int time = DataManager.Instance.MyPvpAdjutantDeck.GetMyTotal();
+		int time = DataManager.myAdjutantPVPInfo.GetMyTotal();
 
 		if(m_mode == AdjutantBattleMode.BATTLEMODE_5VS5)
 		{

@@ -73,7 +73,7 @@ public class NGUIAdjutantWaveStageInfo : MonoBehaviour
 		}
 
 		// Only the last stage can be started; any other stage shows a disabled button.
-		if(nTableID != DataManager.ms_adjutantWaveData.m_iLastStageId)
+		if(nTableID != DataManager.ms_adjutantWaveData.nCurrentStage)
 		{
 			battleStartButton.enabled = false;
 			battleStartButton.collider.enabled = false;

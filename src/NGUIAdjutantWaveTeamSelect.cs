@@ -149,7 +149,7 @@ public class NGUIAdjutantWaveTeamSelect : MonoBehaviour
 		for (int i = 0; i < ADJUTANT_PAGE_COUNT; ++i)
 		{
 			int nSlotIndex = (nIndex * ADJUTANT_PAGE_COUNT) + i;
-			stAdjutant adjutant = DataManager.ms_adjutantWaveData.m_akAdjutantList[nSlotIndex];
+			stAdjutant adjutant = DataManager.ms_adjutantWaveData.arrAdjutant[nSlotIndex];
 
 			if (adjutant.iTotalHP > 0)
 				nCount++;

@@ -6,6 +6,17 @@ using System;
 
 [System.Serializable]
 public class NGUIAuctionSaleAdjutant : MonoBehaviour {
+	// adjutant grades (stars) that set the minimum price
+	public enum EGrowthType
+	{
+		ONE = 1,
+		TWO,
+		THREE,
+		FOUR,
+		FIVE,
+		SIX,
+	}
+
 	public GameObject 	selectAdjutantPrefab = null;
 	public UIWidget 	uiSelectAdjutantPlace = null;
 	public UILabel		adjutantCaptionLabel = null;

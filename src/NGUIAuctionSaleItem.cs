@@ -20,6 +20,7 @@ public class NGUIAuctionSaleItem : BaseListItem {
 	protected NGUIAdjutantCardNew 	m_cardNew = null;
 	protected NGUIAuctionSaleItemData		m_AuctionSaleItemData = null;
 	public NGUIAuctionSaleItemData AuctionSaleData{ get { return m_AuctionSaleItemData;}}
+	public NGUIAuctionSaleItemData auctionSaleData{ get { return m_AuctionSaleItemData;}}
 
 	void Awake()
 	{

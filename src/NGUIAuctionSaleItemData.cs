@@ -14,6 +14,8 @@ public class NGUIAuctionSaleItemData {
 
 	public ERegisterType registerType;
 	public stAdjutantAuction registerData;
+	public ref stAdjutantAuction stageAdjutant { get { return ref registerData; } }
+	public ERegisterType currentRegisterType { get { return registerType; } set { registerType = value; } }
 
 	public OnClickSaleRegister	onClickSaleRegister;
 	public OnClickSaleConfirm	onClickSaleConfirm;

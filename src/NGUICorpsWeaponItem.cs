@@ -139,4 +139,6 @@ public class NGUICorpsWeaponItem : BaseListItem
 	public stTroopsWeapon m_Troops;
 
 	protected NGUICorpsWeaponItemData m_itemData;
+	public NGUICorpsWeaponItemData _Info { get { return m_itemData; } }
+	public UITexture mainTexture { get { return texTroops; } }
 }

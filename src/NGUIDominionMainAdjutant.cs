@@ -33,6 +33,12 @@ public class NGUIDominionMainAdjutant : MonoBehaviour
 
 
 	protected NGUISelectAdjutant m_selectAdjutant;
+	// Other names the dominion screens use for the adjutant list
+	public NGUISelectAdjutant m_ScrollView { get { return m_selectAdjutant; } }
+	public NGUISelectAdjutant m_grid { get { return m_selectAdjutant; } }
+	public NGUISelectAdjutant m_ceRecruitButton { get { return m_selectAdjutant; } }
+	public NGUISelectAdjutant screarea { get { return m_selectAdjutant; } }
+	public NGUISelectAdjutant ࣀ { get { return m_selectAdjutant; } }
 	protected NGUIAdjutantSlot m_adjutantSlot;
 
 	private ArrayList m_filteredAdjutantList = new ArrayList();
@@ -290,7 +296,7 @@ public class NGUIDominionMainAdjutant : MonoBehaviour
 
 	public void GetDataList(ref System.Collections.Generic.List<object> itemList)
 	{
-		m_selectAdjutant.nguiWidget.scrollViewContent.GetDataList(ref itemList);
+		itemList = m_selectAdjutant.nguiWidget.scrollViewContent.GetDataList();
 	}
 
 	/// <summary>

@@ -707,7 +707,7 @@ public class NGUIDominionMainAuction : MonoBehaviour
 		{
 			return;
 		}
-		if (!DataManager.GetAdjutant(adjutant.strID, out this.auctionSaleItem.auctionSaleData.stageAdjutant.adjutantForSale))
+		if (!DataManager.GetAdjutant(adjutant.strID, out this.auctionSaleItem.auctionSaleData.stageAdjutant.sAdjutant))
 		{
 			return;
 		}
@@ -731,8 +731,8 @@ public class NGUIDominionMainAuction : MonoBehaviour
 		{
 			return;
 		}
-		this.auctionSaleItem.auctionSaleData.stageAdjutant.adjutantForSale.uniqe = string.Empty;
-		this.auctionSaleItem.auctionSaleData.stageAdjutant.adjutantForSale.index = string.Empty;
+		this.auctionSaleItem.auctionSaleData.stageAdjutant.sAdjutant.uniqe = string.Empty;
+		this.auctionSaleItem.auctionSaleData.stageAdjutant.sAdjutant.index = string.Empty;
 		this.auctionSaleItem.auctionSaleData.stageAdjutant.bidPrice = 0;
 		this.auctionSaleItem.auctionSaleData.currentRegisterType = NGUIAuctionSaleItemData.ERegisterType.EMPTY;
 		this.auctionSaleItem.Refresh();

@@ -23,6 +23,8 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 	/// </summary>
 	public static int	selectTradeItemIndex = -1;
 	public static int	selectedRubyPrice	= -1;
+	public static int	ࡘ { get { return selectTradeItemIndex; } set { selectTradeItemIndex = value; } }
+	public static int	fns { get { return selectedRubyPrice; } set { selectedRubyPrice = value; } }
 	
 	private stPackmanInfo packmanInfo;
 	private	NGUIDominionMainInn	m_slotMachine;
@@ -91,7 +93,7 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 		for( int i=0; i<packmanInfo.m_Items.Length; ++i)
 		{
 			stAdjutantEquipItem tempAdjutantEquipItem = new stAdjutantEquipItem();
-			tempAdjutantEquipItem.equipAdjutantID = packmanInfo.m_Items[i].itemid;
+			tempAdjutantEquipItem.id = packmanInfo.m_Items[i].itemid;
 			tempAdjutantEquipItem.Amount =1;
 
 			var foo = NGUITools.AddChild(packmanItemContainer[i].UIAdjutantItemPlace.gameObject, selectAdjutantEquipItemPrefab);

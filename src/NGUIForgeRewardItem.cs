@@ -295,7 +295,7 @@ public class NGUIForgeRewardItem : BaseListItem
 		// Kinds other than item, gold, ruby and adjutant leave the row unchanged.
 		if (forgeItem.kind == NGUIDominionMainForgeResult.EKind.ITEM)
 		{
-			SetItem(forgeItem.itemID, forgeItem.count);
+			SetItem(forgeItem.mID, forgeItem.count);
 		}
 		else if (forgeItem.kind == NGUIDominionMainForgeResult.EKind.GOLD)
 		{

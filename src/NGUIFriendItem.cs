@@ -792,7 +792,7 @@ public class NGUIFriendItem : BaseListItem
                 DataManager.adjutantPVPInfo = null;
                 DataManager.adjutantPVPInfo = new AdjutantPVPInfo();
                 
-                DataManager.adjutantPVPInfo.strUID = friendData.userid;
+                DataManager.adjutantPVPInfo.sukey = friendData.userid;
                 
                 if (root["myDeckInfo"] != null)
                 {
@@ -823,7 +823,7 @@ public class NGUIFriendItem : BaseListItem
                                 basicAdjutant.strID = "NGUI_PRF_AdjutantSlot" + (i * 5 + j + 1).ToString();
                             }
 
-                            DataManager.adjutantPVPInfo.arrAdjutantData[i * 5 + j] = basicAdjutant;
+                            DataManager.adjutantPVPInfo.MyAdjutant[i * 5 + j] = basicAdjutant;
                         }
                     }
                 }

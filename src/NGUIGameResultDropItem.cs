@@ -11,7 +11,7 @@ public class NGUIGameResultDropItemData
 	public stAdjutantEquipItem					adjutantEquipItem = null;
 	public stTroopsItemData						troopsItemData;
 	public stAdjutant							adjutant = default(stAdjutant);
-	public stShopData							shopData = null;
+	public stShopData							shopData = default(stShopData);
 
 	public int									crystal = 0;
 	public int									rice = 0;

@@ -1303,7 +1303,7 @@ public class NGUIGameUtils
 		}
 		return officerName;
 	}
-	public static void CheckChangeAdjutantLandPosition(stAdjutant fromAdjutant, stAdjutant toAdjutant, bool swap, int position, EventDelegate onComplete, EventDelegate onCancel)
+	public static void CheckChangeAdjutantLandPosition(stAdjutant fromAdjutant, stAdjutant toAdjutant, bool swap, int position, EventDelegate onComplete, EventDelegate onCancel = null)
 	{
 		// Only one check chain can be live, because the enumerator is kept in one static field.
 		// Starting a new chain replaces the old one. The first MoveNext runs until the first step

@@ -52,7 +52,7 @@ public class NGUIGotcha : MonoBehaviour
     protected stAdjutant            resultAdjutantData = default(stAdjutant);
     protected stAdjutantEquipItem   resultAdjutantItemData = null;
     protected GameObject            equipItemObj = null;
-    protected stShopData            shopData = null;
+    protected stShopData            shopData = default(stShopData);
 
     private RouletteFormula formula;
     protected NGUIGotchaAdjutantResult gotchaAdjutantResult = null;

@@ -35,7 +35,7 @@ public class NGUIGotchaAdjutantResult : MonoBehaviour
         itemScale = NGUIGameUtils.RecalcCameraSize(fxCamera);
 	}
 
-    public void SetResult(stAdjutant iResultAdjutant, OnClickCloseAdjutantResult onClickCloseAdjutantResult)
+    public void SetResult(stAdjutant iResultAdjutant, OnClickCloseAdjutantResult onClickCloseAdjutantResult = null)
     {
         delegateOnClickCloseAdjutantResult = onClickCloseAdjutantResult;
         // The close button is shown only when a callback is given; "&& true" has no effect on the

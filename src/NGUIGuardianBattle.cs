@@ -1254,8 +1254,8 @@ public class NGUIGuardianBattle : UIController
 			
 			// Falls back to the lobby when there is no parent scene or the parent does not take
 			// the return.
-			if (parentScene == null ||
-			(!parentScene.ReturnPrevScene()))
+			if (parentController == null ||
+			(!parentController.ReturnPrevScene()))
 				NextScene(E_SCENE.eSCENE_LOBBY);
 		}
 	}
@@ -1652,11 +1652,11 @@ public class NGUIGuardianBattle : UIController
 				// SCV_GuardianBattleStart 로 넘어간 정보대로 게임 시작합니다.
 				if (DataManager.GetMobRaidInfo(DataManager.stMobRaidInfo.strMobID, DataManager.stMobRaidInfo.nIndex, out DataManager.stMobRaidInfo))
 				{
-					for (int i = 0; i < DataManager.stMobRaidAdjuantInfo.mobRaidAdjuantInfo.Length; i++)
+					for (int i = 0; i < DataManager.stMobRaidAdjuantInfo.ArData.Length; i++)
 					{
 						stAdjutant charAdjutant;
 
-						if (DataManager.GetAdjutant(DataManager.stMobRaidAdjuantInfo.mobRaidAdjuantInfo[i].strAdjutantID, out charAdjutant))
+						if (DataManager.GetAdjutant(DataManager.stMobRaidAdjuantInfo.ArData[i].strID, out charAdjutant))
 						{
 							// Sets the Index flag on each deck adjutant that does not have it yet
 							// and writes it back, before the stage scene loads.

@@ -138,7 +138,7 @@ public class NGUIGuardianBattleFriends : UIController {
                                 if(GuardianInfoJson["guardianID"]               != null)
                                     GuardianItemData.rGuardianData.ID           =(string)GuardianInfoJson["guardianID"];
                                 if(GuardianInfoJson["guardianHP"]               != null)
-                                    GuardianItemData.rGuardianData.CurHP        = (int)GuardianInfoJson["guardianHP"];
+                                    GuardianItemData.rGuardianData.nHP        = (int)GuardianInfoJson["guardianHP"];
                                 if(GuardianInfoJson["summonerNickname"]         != null)
                                     GuardianItemData._strSummonID           = (string)GuardianInfoJson["summonerNickname"];
                                 if(GuardianInfoJson["summonerID"]               != null)
@@ -183,10 +183,10 @@ public class NGUIGuardianBattleFriends : UIController {
 
                                 if (GuardianItemData.rGuardianData.rMobRaidInfo.strID != null)
                                 {
-                                    if (!DataManager.GetMobData(GuardianItemData.rGuardianData.rMobRaidInfo.strID, out GuardianItemData.rGuardianData.rMobData))
+                                    if (!DataManager.GetMobData(GuardianItemData.rGuardianData.rMobRaidInfo.strID, out GuardianItemData.rGuardianData.mobData))
                                         return;
 
-                                    GuardianItemData.rGuardianData.SummonerLv = GuardianItemData.rGuardianData.rMobData.bySummonerLv;
+                                    GuardianItemData.rGuardianData.SummonerLv = GuardianItemData.rGuardianData.mobData.bySummonerLv;
                                 }
                                 GuardianItemData.OnClick = new NGUIGuardianFriendsItemData.OnEnterClick(OnClickEnter);
                                 GuardianItemData.OnClickedInviteButton = new NGUIGuardianFriendsItemData.OnInviteClick(OnClickInvite);

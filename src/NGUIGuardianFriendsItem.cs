@@ -17,6 +17,7 @@ public class NGUIGuardianFriendsItem : BaseListItem
 	protected EItemState m_eItemState;
 
 	public NGUIGuardianFriendsItemData m_Data;
+	public NGUIGuardianFriendsItemData item { get { return m_Data; } set { m_Data = value; } }
 
 	public UITexture Name;
 

@@ -19,6 +19,9 @@ public class NGUIGuardianFriendsItemData
 
 	public OnEnterClick OnClick;
 
+	// friends picked to invite to this battle (filled by the friends screen)
+	public List<stFriendData> inviteMemberList = new List<stFriendData>();
+
 	public DateTime _dt;
 
 	public DateTime Enddate;

@@ -104,7 +104,7 @@ public partial class NGUIGuardianPlaceItem : BaseListItem
 			DataManager.DebugLogError("[NGUIGuardianPlaceItem] [Data.strName] = " + _Data.strName);
 		}
 		GuardianName.text = DataManager.TEXT(_Data.strName);
-		NameTexture.mainTexture = MainController.dataMgr.LoadBossName(_Data.strName);
+		NameTexture.mainTexture = MainController.dataMgr.LoadNameImages(_Data.strName);
 		NGUITools.SetActive(NameTexture.gameObject, true);
 		m_kGuardian.GetStat();
 		// Per-row copy of the material, so each face texture stays on its own row.

@@ -33,7 +33,7 @@ public class NGUIGuildDominionTacticsSquad : TKPopup {
 	/// the data length.
 	/// </summary>
 	private const int MAX_ASSIGN_SCROLLVIEW_ITEM_COUNT = 4;										// assign member scroll 최대 갯수
-    private stGuildWarSquadInfo m_squadData = null;							        // 선택한 squad 데이터
+    private stGuildWarSquadInfo m_squadData = default(stGuildWarSquadInfo);							        // 선택한 squad 데이터
     private NGUIGuildDominionTacticsBattlefieldData m_assignBattleFieldData = null; 	    			// AssignSquad 창에 표시할 squadData 및 Assign Member Scroll 동작할 Delegate
     #endregion
 

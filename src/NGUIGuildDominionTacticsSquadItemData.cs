@@ -9,8 +9,10 @@ public class NGUIGuildDominionTacticsSquadItemData {
     public OnClickAssignGeneral assignGeneralDelegate = null;       // 부관 버튼 클릭 처리
 
     public NGUIGuildDominionTacticsSquadDragDropPlace.ePlaceType placeType = NGUIGuildDominionTacticsSquadDragDropPlace.ePlaceType.NONE;	// drag-drop place 타입
-    public stGuildMemberData guildMemberData = null;           // 멤버 상세 정보
-    public stSquadMember squadMemberData = null;               // Squad 장수 정보
+    public stGuildMemberData guildMemberData = default(stGuildMemberData);           // 멤버 상세 정보
+    public stSquadMember squadMemberData = default(stSquadMember);               // Squad 장수 정보
+    public stSquadMember stMember { get { return squadMemberData; } set { squadMemberData = value; } }
+    public stSquadMember stSquadMemberData { get { return squadMemberData; } set { squadMemberData = value; } }
 
     /// <summary>
     /// -1 means the member is not placed in any battlefield.

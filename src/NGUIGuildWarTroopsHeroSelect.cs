@@ -429,7 +429,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
 		m_objGuildWarTroopSelect.SetTeamInfo(troopList[iSelectTroopIdx], Movejob);
     }
 
-    public void OnClickBackButton(GameObject _go)
+    public void OnClickBackButton(GameObject _go = null)
     {
         // Back closes the topmost layer first: the weapon info, then the troop select, and only
         // then this screen.

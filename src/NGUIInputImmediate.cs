@@ -41,6 +41,7 @@ protected float onPressTime;	//BTN_ON_OFF에서 사용할 변수
 
 public Vector2 extraSize = new Vector2();
 public bool enableInput = true;
+public bool isEnable { get { return enableInput; } set { enableInput = value; } }
 
 private UICamera cacheCamera;
 
@@ -121,7 +122,7 @@ public bool Contains( Vector2 pos ) {
 protected void SendMessageToParent( int eType ) {
 	if( MessageEvent != null ) {
 		MessageEvent.parameters[0].obj = gameObject;
-		MessageEvent.parameters[1].obj = eType;
+		MessageEvent.parameters[1].value = eType;
 		MessageEvent.Execute();
 	}
 }

@@ -58,6 +58,7 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
 
     public float sumReinforceExp{
         get{return _sumReinforceExp;}
+        set{_sumReinforceExp = value;}
     }
 
     void Awake()

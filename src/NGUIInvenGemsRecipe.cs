@@ -268,7 +268,7 @@ public class NGUIInvenGemsRecipe : MonoBehaviour
 	/// <summary>
 	/// Clears all recipe state and icons so a later SetGemsInfo starts from empty slots.
 	/// </summary>
-	public void OnClickClose(GameObject obj)
+	public void OnClickClose(GameObject obj = null)
 	{
 		skillIndex = 0;
 		gems = new stItemList();

@@ -127,7 +127,7 @@ public void SetGemsInfo( int equipmentItemKind )
 					if( wayToGet[i].mode > 0 )
 					{
 						// 하드모드 몇단계까지 갔는지도 체크해야 한다
-						if( (int)DataManager.Current.maxStage <= wayToGet[i].storyNum )		// 아직 해당 하드 스테이지까지 가지 않았다
+						if( (int)DataManager.g_UserData.nHardEpisode <= wayToGet[i].storyNum )		// 아직 해당 하드 스테이지까지 가지 않았다
 							isClear		=	false;
 					}
 				}
@@ -223,7 +223,7 @@ public void RefreshWayToGet()
 /// <summary>
 /// Resets state and tells a parent to close; the parent owns removing this panel.
 /// </summary>
-public void OnClickClose( GameObject slf )
+public void OnClickClose( GameObject slf = null )
 {
 	gemsItemKind		=	0;
 	

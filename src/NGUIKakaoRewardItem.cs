@@ -12,7 +12,7 @@ public class NGUIKakaoRewardItem : MonoBehaviour
 	public UILabel				invitationLabel;
 	public UITexture			rewardCompleted;
 	
-	protected stKakaoRewardData	_tVO = null;
+	protected stKakaoRewardData	_tVO = default(stKakaoRewardData);
 	
 	public void SetInfo(stKakaoRewardData vo, int nCount)
 	{

@@ -419,6 +419,10 @@ public class NGUIMessageBox : MonoBehaviour
 	public int _PanelDepth 	{	get { return _nPanelDepth; } set { _nPanelDepth = value; }	}
 
 	public GameObject _Object 	{ get { return _objMessageBox; } }
+	public GameObject objOwner 	{ get { return _objMessageBox; } }
+	public GameObject GetButtonLayer() { return _objMessageBox; }
+	// the box is up and showing
+	public bool Activated 	{ get { return _objMessageBox != null && _objMessageBox.activeSelf; } }
 
 	public string _ButtonConfirmText 	{ set { lblConfirm.text = value; } }
 	

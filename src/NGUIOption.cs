@@ -172,8 +172,8 @@ public class NGUIOption : MonoBehaviour
         }
         // Both handlers are removed in OnDisable; adding one here without removing it there would
         // leave the destroyed screen subscribed.
-        ZalvanorHelper.Event_UserLogin += OnZalvanorLogout;
-        ZalvanorHelper.Event_UserLogout += OnZalvanorLogout;
+        ZalvanorHelper._onLoginSuccess += OnZalvanorLogout;
+        ZalvanorHelper._onLogout += OnZalvanorLogout;
     }
 
     private void OnDisable()
@@ -183,8 +183,8 @@ public class NGUIOption : MonoBehaviour
             GCMManager.Instance.onGCMError -= OnGCMError;
             GCMManager.Instance.onGCMUnregistered -= OnGCMUnregistered;
         }
-        ZalvanorHelper.Event_UserLogin -= OnZalvanorLogout;
-		ZalvanorHelper.Event_UserLogout -= OnZalvanorLogout;
+        ZalvanorHelper._onLoginSuccess -= OnZalvanorLogout;
+		ZalvanorHelper._onLogout -= OnZalvanorLogout;
     }
 
     // GCM error: go back to the title scene.
@@ -889,7 +889,7 @@ public class NGUIOption : MonoBehaviour
     /// </summary>
     private void OnClickLogoutOK_Taiwan()
     {
-        ZalvanorHelper.wasabiAuth.LoginZalvanor(false, 2);
+        ZalvanorHelper.instance.LoginZalvanor(false, 2);
     }
 
     /// <summary>

@@ -73,6 +73,8 @@ public class NGUIPromition : MonoBehaviour
 	public stItemList	itemList;
 
 	public stItem		targetItem = null;
+	public stItem		itemCurrent { get { return item; } }
+	public stItem		itemNext { get { return targetItem; } }
 
 	// 이전 장비인가?
 	// 상황에 따라 버튼모습이 변하고 처리도 달라진다. 

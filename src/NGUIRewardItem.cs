@@ -338,7 +338,7 @@ public class NGUIRewardItem : MonoBehaviour {
 			box.enabled = false;
 		}
 
-		stAdjutantData data = null;
+		stAdjutantData data = default(stAdjutantData);
 		// If the adjutant data is missing, the card keeps the type ADJUTANT but GetAdjutant
 		// returns the previous value.
 		if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out data))

@@ -130,7 +130,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 	
 
 	public void RegisterCallback(NGUISelectAdjutantItemData.OnAdjutantItemClick callbackOnAdjutantItemClick,
-								 NGUISelectAdjutantItemData.OnExpandAdjutantSlot callbackOnExpandAdjutantSlot)
+								 NGUISelectAdjutantItemData.OnExpandAdjutantSlot callbackOnExpandAdjutantSlot = null)
 	{
 		_cbOnAdjutantItemClick = callbackOnAdjutantItemClick;
 		_cbOnExpandAdjutantSlot = callbackOnExpandAdjutantSlot;
@@ -505,7 +505,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 
 		// Free slots = max capacity - owned count, e.g. 50 - 42 = 8 empty slots. If the list is
 		// larger than capacity the result is negative and the loop adds no empty slots.
-		int nExpandSlotCount = DataManager.gstAdjutantBase.uiInventoryMaxExpansionCount - m_arList.Count;
+		int nExpandSlotCount = DataManager.g_UserData.adjutantSlot - m_arList.Count;
 		for ( int i = 0; i < m_arList.Count; ++i)
 		{
 			NGUISelectAdjutantItemData data = new NGUISelectAdjutantItemData();
@@ -596,7 +596,7 @@ public class NGUISelectAdjutant : MonoBehaviour
 		nguiWidget.scrollViewContent.onFinishedMakeList = onFinishedMakeList;
 		nguiWidget.scrollViewContent.setData(dataList, false, m_bNoEffect);
 	
-		nguiWidget.ownedAdjutantLabel.text = DataManager.TEXT("Owned Adjs") + " " + string.Format("[00ff00]{0}[-]/{1}", m_arList.Count, DataManager.gstAdjutantBase.uiInventoryMaxExpansionCount);
+		nguiWidget.ownedAdjutantLabel.text = DataManager.TEXT("Owned Adjs") + " " + string.Format("[00ff00]{0}[-]/{1}", m_arList.Count, DataManager.g_UserData.adjutantSlot);
 
 		// Waits one frame so the list built by setData exists before the tutorial arrow is placed
 		// on it.

@@ -317,7 +317,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
         this.sortSaveKey = string.Empty;
     }
 
-    public void RegisterCallback( NGUISelectAdjutantEquipData.OnAdjutantItemClick clickCallback, NGUISelectAdjutantEquipData.OnExpandAdjutantSlot expandCallback )
+    public void RegisterCallback( NGUISelectAdjutantEquipData.OnAdjutantItemClick clickCallback, NGUISelectAdjutantEquipData.OnExpandAdjutantSlot expandCallback = null )
     {
         this.onItemClick = clickCallback;
         this.onExpandSlot = expandCallback;

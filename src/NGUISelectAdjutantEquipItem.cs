@@ -137,7 +137,7 @@ public class NGUISelectAdjutantEquipItem : BaseListItem
 		NGUITools.SetActive (eqipStep.gameObject, false);
 	}
 
-	public void SetAdjutantEquipItem(stAdjutantEquipItem st, EItemState state, NGUISelectAdjutantEquipData.OnAdjutantItemClick eventOnClickCallback, NGUISelectAdjutantEquipData.OnExpandAdjutantSlot eventExpandCallback) 
+	public void SetAdjutantEquipItem(stAdjutantEquipItem st, EItemState state, NGUISelectAdjutantEquipData.OnAdjutantItemClick eventOnClickCallback = null, NGUISelectAdjutantEquipData.OnExpandAdjutantSlot eventExpandCallback = null) 
 	{ 
 		NGUITools.SetActive(imgCheckTexture.gameObject, false);
 		NGUITools.SetActive(selectionMark.gameObject, false);

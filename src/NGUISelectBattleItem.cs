@@ -17,6 +17,7 @@ public class SelectBattleItemData
 
     public delegate void OnClickEnter(int nIndex);
     public OnClickEnter eventOnClickEnter;
+    public OnClickEnter cbEnter { get { return eventOnClickEnter; } set { eventOnClickEnter = value; } }
 }
 
 public class NGUISelectBattleItem : BaseListItem 

@@ -10,6 +10,12 @@ using System;
 /// </summary>
 public class NGUIStageAdjutantGrow : MonoBehaviour {
 
+	// layers the grow screen puts its 3D models on
+	static class UILayers
+	{
+		public static readonly int LAYER_UI_INVEN = LayerMask.NameToLayer("UI_INVEN");
+	}
+
 	const int					STAR_LIMIT_GRADE = 10;
 	const int					maxLevel = 15;
 	/// <summary>

@@ -4671,4 +4671,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	/// OID of the adjutant marked for comparison, shared across instances; empty when none.
 	/// </summary>
 	public static string mySelectedAdjutant = string.Empty;
+	public static string CompareAdjutantKey { get { return mySelectedAdjutant; } set { mySelectedAdjutant = value; } }
+	public static string selectAdjutant_sID { get { return mySelectedAdjutant; } set { mySelectedAdjutant = value; } }
+	public static string hSelectedAdjutantHeroID { get { return mySelectedAdjutant; } set { mySelectedAdjutant = value; } }
 }

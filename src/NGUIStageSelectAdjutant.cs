@@ -40,7 +40,7 @@ public class NGUIStageSelectAdjutant : MonoBehaviour {
 	public  bool					enableChangeButton = false;
 	
 	protected stDominion hpdominion = null;
-	protected stDominionLand hpDominionLand = null;
+	protected stDominionLand hpDominionLand = default(stDominionLand);
 	
 	// Use this for initialization
 	void Awake () {

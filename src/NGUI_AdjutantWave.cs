@@ -284,7 +284,7 @@ public class NGUI_AdjutantWave : UIController
         }
         else
         {
-            if (scene_parent == null || false == scene_parent.ReturnPrevScene() )
+            if (parentController == null || false == parentController.ReturnPrevScene() )
             {
                 NextScene(E_SCENE.eSCENE_LOBBY, 0);
             }

@@ -440,7 +440,7 @@ public class NGUI_GuildWarField : UIController
 	public void GoBattleScene()
 	{
 		MainController.soundMgr.PlaySoundInResource("FX/UI/Dominion_Battle");
-		if( DataManager.GameConfig.eVibrate == GameConfig.E_OPTION.ON ) 
+		if( DataManager.DB_Option.nVibration == 0 ) 
 		{
 			Handheld.Vibrate();
 		}

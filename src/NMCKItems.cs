@@ -20,6 +20,38 @@ public struct AdjutantBookReward
     public string itemUniq2;
     public string itemUniq3;
     public string itemUniq4;
+
+    // The AdjutantBookReward table's columns, in the order DataManager.ReadAdjutantBookReward
+    // reads them; nRank is the row key.
+    public int nRank;
+    public string strTitle;
+    public int nRewardType1;
+    public int nRewardValue1;
+    public string strRewardIcon1;
+    public int nRewardType2;
+    public string strRewardIcon2;
+    public int nRewardValue2;
+    public string strRewardIcon3;
+    public int nItemIdx1;
+    public string strRewardIcon4;
+    public string strPopupText1;
+    public string strPopupText2;
+    public string strPopupText3;
+    // The episode the row rewards is its key (10000 and up: the special rewards).
+    public int mEpisode { get { return nRank; } set { nRank = value; } }
+    // What the book screen and its reward popup show: the quest type (1: open), the open label
+    // and description text keys, the adjutant card given, and three currency rewards (type name
+    // such as "GOLD", and count). No table reader sets these yet.
+    public int mQuestType;
+    public string mAdjutantRewardOpenLabel;
+    public string mDesc;
+    public string nNftid;
+    public string szcurrentType1;
+    public int value1;
+    public string szcurrentType2;
+    public int value2;
+    public string szcurrentType3;
+    public int value3;
 }
 
 /// <summary>
@@ -61,6 +93,9 @@ public struct CorpsWarCharacterLevelData
 {
     public int characterLevel; 
     public int box;
+    // The table's names: the level region (the key) and the box it gives.
+    public int Region { get { return characterLevel; } set { characterLevel = value; } }
+    public int Value { get { return box; } set { box = value; } }
 }
 
 /// <summary>
@@ -140,7 +175,8 @@ public enum E_ATTACKER_TYPE
 public enum E_CALN
 {
     eCL_ENEMY		= 0,
-    eCL_PLAYER
+    eCL_PLAYER,
+    eCL_NONE,		// on no side (charmed units between sides)
 }
 
 /// <summary>

@@ -167,6 +167,11 @@ public class PVPRealTime
 	public int nTargetIndex { get { return currSubPlayer; } set { currSubPlayer = value; } }
 	public Adjutant[,] hfu { get { return adjutantVS; } set { adjutantVS = value; } }
 	public Player[] hft { get { return playerVS; } set { playerVS = value; } }
+	public int nHumanID { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int myPlyIndex { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int m_nControllPlayerSlot { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int m_nMobID { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public Adjutant[,] m_HPlayerAdjutant { get { return adjutantVS; } set { adjutantVS = value; } }
 	public bool hfk { get { return bAIMode; } set { bAIMode = value; } }
 
 	public void Init(GamePlayScene pScene)
@@ -1338,9 +1343,9 @@ public class PVPRealTime
 			
 			int nSlotSkill = -1;
 			if(nSkill > 0) {
-				for(int i=0; i<adjutantVS[currSubPlayer,nSlot].skill.Length; i++)
+				for(int i=0; i<adjutantVS[currSubPlayer,nSlot].skillInfo.Length; i++)
 				{
-					if(adjutantVS[currSubPlayer,nSlot].skill[i].bul == nSkill)
+					if(adjutantVS[currSubPlayer,nSlot].skillInfo[i].bul == nSkill)
 					{
 						nSlotSkill = i;
 						break;

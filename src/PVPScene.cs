@@ -180,7 +180,7 @@ public class PVPScene : UIController
                     if(!string.IsNullOrEmpty(DataManager.SteamAvatarUrl))
                         MyRankData.strProfile = DataManager.SteamAvatarUrl;
 
-                    MyRankData.strMainCharacter = DataManager.DataGameOption.m_sLeaderName;
+                    MyRankData.strMainCharacter = DataManager.CheckSelectedChar.strKey;
                     m_oRankMode.SetMyInfo(MyRankData);
                 }
 

@@ -92,7 +92,7 @@ public partial class Player : Human
                     nWay = way;
                     // All arrows in one multi-way volley share the same buckshot number from a
                     // global counter.
-                    nNumber = Arrow.bdh++;
+                    nNumber = Arrow.buckShotIndex++;
                 }
             }
             

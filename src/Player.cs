@@ -88,13 +88,6 @@ public partial class Player : Human {
 	/// <summary>How long the current dash lasts: its distance at 50 units a second, at least 0.1s.</summary>
 	protected float fDashDuration;
 
-	/// <summary>The skill movement's start and end points and its duration (SetSkillMovement).</summary>
-	protected Vector3 vecMoveStart;
-
-	protected Vector3 vecMoveEnd;
-
-	protected float tickMoveDuration;
-
 	protected int nDashCount;
 
 	protected stCharacterBasic stBasicData;
@@ -133,6 +126,35 @@ public partial class Player : Human {
 	public float hku { get { return fRebirthBlinkTime; } set { fRebirthBlinkTime = value; } }
 	protected int ࡾ { get { return nHP; } set { nHP = value; } }
 	protected int hkk { get { return nDEF; } set { nDEF = value; } }
+	protected int ࢃ { get { return nATT; } set { nATT = value; } }
+	protected string strDefaultAttackLink { get { return strHitFX; } set { strHitFX = value; } }
+	protected Vector3 vecMoveStart { get { return backMovingPos; } set { backMovingPos = value; } }
+	protected Vector3 vecMoveEnd { get { return endMovingPos; } set { endMovingPos = value; } }
+	protected float tickMoveDuration { get { return moveSecond; } set { moveSecond = value; } }
+	protected Vector3 emw { get { return vecPosNetworkStart; } set { vecPosNetworkStart = value; } }
+	protected Vector3 emx { get { return vecNetworkPos; } set { vecNetworkPos = value; } }
+	protected float emv { get { return tickPosNetwork; } set { tickPosNetwork = value; } }
+	protected float ࡡ { get { return fTime; } set { fTime = value; } }
+	protected float ࢋ { get { return speedLast; } set { speedLast = value; } }
+	protected Quaternion emy { get { return speedQurStart; } set { speedQurStart = value; } }
+	protected Quaternion emz { get { return speedQurEnd; } set { speedQurEnd = value; } }
+	protected Quaternion emm { get { return qRotation; } set { qRotation = value; } }
+	protected int hkl { get { return nTotalATT; } set { nTotalATT = value; } }
+	protected int hkm { get { return nTotalDEF; } set { nTotalDEF = value; } }
+	protected int ࡽ { get { return nAdjutantATT; } set { nAdjutantATT = value; } }
+	protected int ࡲ { get { return nAdjutantDEF; } set { nAdjutantDEF = value; } }
+	protected const int ࠕ = ATTACK_SKILL_FIRST;
+
+	/// <summary>The nAttack value of the first skill slot (skills 1 to 3 are 11 to 13).</summary>
+	protected const int ATTACK_SKILL_FIRST = 11;
+
+	/// <summary>The last computed ATT and DEF with all bonuses.</summary>
+	protected int nTotalATT;
+
+	protected int nTotalDEF;
+
+	/// <summary>The weapon's hit effect ("NONE": none), used for hits without a skill.</summary>
+	protected string strHitFX = "NONE";
 	protected int ࡏ { get { return nCombo; } set { nCombo = value; } }
 	protected Human[] hkn { get { return targets; } set { targets = value; } }
 	protected Human[] arrInstantMoveTarget { get { return targets; } set { targets = value; } }

@@ -1347,7 +1347,7 @@ public partial class SelectDominionScene3D : UIController
             return;
 
         
-        DominionInvasion._eventID = nEventID;
+        DominionInvasion.invasionIndex = nEventID;
         
         DataManager._SelectedStatsChar = DataManager.GetSelectedChar(0);
         DataManager.GetBasicCharacter(DataManager._SelectedStatsChar.strKey, out DataManager._SelectedChar);

@@ -312,8 +312,8 @@ public class TitleScene : UIController
 		
 		TKClientConfig.onConfigLoaded += DownloadClientConfigComplete;
 		
-		ZalvanorHelper.OnLoginSuccess += OnZalvanorLoginSuccess;
-		ZalvanorHelper.OnLoginFailed += OnZalvanorLoginFailed;
+		ZalvanorHelper._onLoginSuccess += OnZalvanorLoginSuccess;
+		ZalvanorHelper._onLoginFailed += OnZalvanorLoginFailed;
 	}
 	
 	private void OnDisable()
@@ -326,8 +326,8 @@ public class TitleScene : UIController
 		
 		TKClientConfig.onConfigLoaded -= DownloadClientConfigComplete;
 		
-		ZalvanorHelper.OnLoginSuccess -= OnZalvanorLoginSuccess;
-		ZalvanorHelper.OnLoginFailed -= OnZalvanorLoginFailed;
+		ZalvanorHelper._onLoginSuccess -= OnZalvanorLoginSuccess;
+		ZalvanorHelper._onLoginFailed -= OnZalvanorLoginFailed;
 	}
 	
 	private void OnGCMError(string _Msg)
@@ -1171,7 +1171,7 @@ public class TitleScene : UIController
 	{
 		EnableLoginContainer(false);
 		
-		if(Singleton<GPGSManager>.instance.isLogin == false)
+		if(Singleton<GPGSManager>.instance.IsLogined_GPGS == false)
 		{
 			NGUIWaitScreen.Begin();
 

@@ -812,7 +812,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 					// data.
 					SelectDominionScene3D.s_SelectDominionInfo.m_nState = (int)DOMINIONLAND_STATE.BATTLE;
 					
-					DataManager.instance.SetDominionLand( SelectDominionScene3D.s_SelectDominionInfo);
+					DataManager.SetDominionLand( SelectDominionScene3D.s_SelectDominionInfo);
 					
 					DominionTerritoryScene territory = Singleton< TutorialUIManager >.instance.dominionTerritoryScene;
 					// Move one stage further only when the territory scene is up, to match where

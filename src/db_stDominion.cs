@@ -103,6 +103,7 @@ public class stDominion
 	public DateTime ࡇ { get { return TaxCheckTime; } set { TaxCheckTime = value; } }
 	public int brk { get { return nLandIndex; } set { nLandIndex = value; } }
 	public int m_nCurrentLandIndex { get { return nLandIndex; } set { nLandIndex = value; } }
+	public int m_nDominionLandNo { get { return nLandIndex; } set { nLandIndex = value; } }
 	public string strInvaderUserID { get { return strInvaderUID; } set { strInvaderUID = value; } }
 	public DateTime dtDominionWarNotifyStartTime;	// when the dominion war notice began to show (client-side)
 	public int _Level { get { return nDominionLevel; } set { nDominionLevel = value; } }
@@ -977,6 +978,7 @@ public struct stItemList
 	public int nGrade { get { return nNeedGrade; } set { nNeedGrade = value; } }
 	public int level { get { return nNeedLevel; } set { nNeedLevel = value; } }
 	public int nLevel { get { return nNeedLevel; } set { nNeedLevel = value; } }
+	public int grade { get { return nRating; } set { nRating = value; } }
 	public int baseLevel_ { get { return nNeedLevel; } set { nNeedLevel = value; } }
 	public int bty { get { return nType; } set { nType = value; } }
 	public int defaultIndex { get { return nID; } set { nID = value; } }
@@ -1224,6 +1226,7 @@ public struct stSkillData
 	// the first effect of the skill (nEffect_Type[0]), 0 when it has none
 	public int nEffectType { get { return (nEffect_Type != null && nEffect_Type.Length > 0) ? nEffect_Type[0] : 0; } }
 	public float nMinTime;			// lower bound of the cooldown after the cuts; not a column of the skill table
+	public string strTarget;		// target define (DataManager.ADJUTANT_*); the skill table reader sets no column for it (column 3 is unread)
 
 	public void DebugString()
 	{

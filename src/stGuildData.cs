@@ -61,6 +61,8 @@ public struct stGuildData
     public int guardianCondition;
     public bool isWaitingGuild;           // a join request is waiting for approval
     // The guild's dominion buffs and whether they have been received; no reply handler sets them yet.
+    // The latest guild attend notice number from the guild socket (MainController); only a larger one refreshes the lobby.
+    public int attendNotice;
     public bool recvGuildDominionBuff;
     public stGuildDominionBuffInfo _guildDominionBuffInfo;
     // Set when the guild settings changed so that closing the management popup fetches fresh details; no reply handler sets it yet.
@@ -461,6 +463,13 @@ public struct stGuildData
     public Dictionary<string, stGuildMemberData> member_ { get { return members; } set { members = value; } }
     public string captainUID_ { get { return masterId; } set { masterId = value; } }
     public int member_Count_ { get { return memberCount; } set { memberCount = value; } }
+    // The guild socket (DataManager.GUILD_*) picks the server and room by the guild's number and id.
+    public int _nGuildNum { get { return seqUid; } set { seqUid = value; } }
+    public int _serverNum { get { return seqUid; } set { seqUid = value; } }
+    public string _guildpw { get { return guildId; } set { guildId = value; } }
+    public string nId { get { return guildId; } set { guildId = value; } }
+    public bool bIsGuildBelonged { get { return IsJoin; } }
+    public stCorpsBuff vBuff { get { return corpsBuff; } set { corpsBuff = value; } }
 
     /// <summary>
     /// The player's grade (stGuildMemberData.grade) in this guild; 0 when the player is not among the members.

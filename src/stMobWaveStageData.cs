@@ -9,7 +9,7 @@ using UnityEngine;
 public class stMobWaveStageData
 {
 	public int wave;
-	public stAdjutantMobWaveData mSTWaveList = null;
+	public stAdjutantMobWaveData mSTWaveList = default(stAdjutantMobWaveData);
 
 	public delegate void OnClickStage(int nWave);
 	public OnClickStage m_onClickStage = null;

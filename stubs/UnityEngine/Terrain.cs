@@ -9,5 +9,10 @@ namespace UnityEngine
 
     public class Terrain : Behaviour
     {
+        // how far away the rough base map replaces full detail, and how far details and trees
+        // are drawn (nothing is drawn here; the settings are kept)
+        public float basemapDistance { get; set; }
+        public float detailObjectDistance { get; set; }
+        public float treeDistance { get; set; }
     }
 }
