@@ -21,6 +21,8 @@ public partial class DataManager : MonoBehaviour
 	public static Dictionary<string, GuildWarTimeData> m_GuildWarTimeTable = new Dictionary<string, GuildWarTimeData>();
 	public static Dictionary<int, stTeamBuff> m_TeamBuffTable = new Dictionary<int, stTeamBuff>();
 	public static Dictionary<int, stTeamBuff> deckCalcs { get { return m_TeamBuffTable; } }
+	public static Dictionary<int, stTeamBuff> m_tableTeamBuff { get { return m_TeamBuffTable; } }
+	public static Dictionary<int, stTeamBuff> s_dicTeamBuff { get { return m_TeamBuffTable; } }
 	public static Dictionary<int, stGuildFlag> m_GuildFlagList = new Dictionary<int, stGuildFlag>();
 	public static Dictionary<int, stGuildFlag> tkGuildFlagDB { get { return m_GuildFlagList; } }
 	// The guardian friends' ranking rewards, searched by GetGuardianFriendsRankingReward.

@@ -11,6 +11,7 @@ public partial class DataManager : MonoBehaviour
 	public static System.Collections.Generic.Dictionary<string, stGuardianBuff> _tableTableGuardianBuff = new System.Collections.Generic.Dictionary<string, stGuardianBuff>();
 	public static System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData> _tableTableAdjutantWaveTable = new System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData>();
 	public static System.Collections.Generic.Dictionary<int, stAttentEvent> _tableAttendEventReward = new System.Collections.Generic.Dictionary<int, stAttentEvent>();
+	public static System.Collections.Generic.Dictionary<int, stAttentEvent> s_kRemoteData { get { return _tableAttendEventReward; } }
 	public static System.Collections.Generic.Dictionary<int, stAttendEventAccum> _tableAttendEventAccumulation = new System.Collections.Generic.Dictionary<int, stAttendEventAccum>();
 	public static System.Collections.Generic.Dictionary<int, stBattleModeInfoData> _tableBattleModeInfoTable = new System.Collections.Generic.Dictionary<int, stBattleModeInfoData>();
 	public static System.Collections.Generic.Dictionary<int, CorpsWarCharacterLevelData> _tableTableCorpsWarCharacterLevel = new System.Collections.Generic.Dictionary<int, CorpsWarCharacterLevelData>();

@@ -15,6 +15,7 @@ public partial class DataManager : MonoBehaviour {
     // GetHerosGate, TEXT, GetMobGroup, GetEpisode, ...).
     public static Dictionary<string, stCharacterBasic> dicCharacterBasic = new Dictionary<string, stCharacterBasic>();
     public static Dictionary<string, stCharacterBasic> m_dicCharacterBasicInfoFromID { get { return dicCharacterBasic; } }
+    public static Dictionary<string, stCharacterBasic> s_dicCharacter { get { return dicCharacterBasic; } }
     public static List<stHerosGate> listElfHerosGate = new List<stHerosGate>();
     public static List<stHerosGate> listHumanHerosGate = new List<stHerosGate>();
     // The race whose heroes gate list GetHerosGate searches: 1 elf, else human. Nothing in the

@@ -16,6 +16,8 @@ public partial class DataManager : MonoBehaviour
     public static int m_nEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
     public static int m_nCurrentEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
     public static int m_nCurrentChapter { get { return m_nChapter; } set { m_nChapter = value; } }
+    public static int m_nSelectedEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
+    public static int nDifficulty { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     // The scenario mode index sent with the stage start is the difficulty picked.
     public static int nEpisodeMode { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     // The scenario stage being played: its episode (the one picked on the map) and the stage that
@@ -57,6 +59,9 @@ public partial class DataManager : MonoBehaviour
     // box1..box3 of the reply; the reward screen opens them).
     public static stItemDrop[] gambleItem = new stItemDrop[3];
     public static stItemDrop[] m_Gamble { get { return gambleItem; } }
+    public static stItemDrop[] m_bIVBoxItem { get { return gambleItem; } }
+    // Which of the boxes holds the reward the server picked.
+    public static int m_bIVBoxSelectIndex;
 
     // Auto play: the game result screen collects rewards while a replay batch runs, and ends it.
     public bool m_bAutoPlay { get { return autoReplay.bReplaying; } }

@@ -22,6 +22,10 @@ public partial class DataManager : MonoBehaviour
     public static stDominion dominionInfo { get { return DominionTarget; } set { DominionTarget = value; } }
     public static stDominion dominionAttack { get { return DominionTarget; } set { DominionTarget = value; } }
     public static stDominion kindomInfo { get { return DominionTarget; } }
+    public static stDominion m_stDominionData { get { return DominionTarget; } }
+    public static stDominion m_AttackDominioninfo { get { return DominionTarget; } }
+    // The owner of the dominion under attack (whose generals the attacker fights).
+    public static string targetUserKey { get { return DominionTarget.strOwnerUID; } }
     public static stAdjutant[] DominionTargetAdjutants = new stAdjutant[0];
     public static stAdjutant[] invasionAdjutantStats { get { return DominionTargetAdjutants; } set { DominionTargetAdjutants = value; } }
     public static stAdjutant[] _DominionDefAdjutant { get { return DominionTargetAdjutants; } }

@@ -103,6 +103,9 @@ public partial class DataManager : MonoBehaviour
     public ArrayList listUserAdjutantEquipItems { get { return g_UserData.arrAdjutantItem; } }
     public ArrayList arrUserItem { get { return g_UserData.arrItem; } }
     public ArrayList accountGotchaSlotItem { get { return g_UserData.arrItem; } }
+    public static ArrayList _inventory { get { return g_UserData.arrItem; } }
+    // The ticket refill times (the invasion reply's "ticketTime" goes to slot 1).
+    public DateTime[] byu { get { return g_UserData.ticketTime; } }
     public string[] describeHeroes { get { return g_UserData.SelectedPlayerCharIds; } }
     public ArrayList m_Adjutants { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
     public List<stAdjutant> myAdjutantInven { get { return g_UserData.m_listAdjutant; } }
@@ -166,6 +169,9 @@ public partial class DataManager : MonoBehaviour
     public static stCharacter curCommander { get { return CheckSelectedChar; } }
     // The first hero of the selected party, who leads it.
     public static stCharacter mainCommander { get { return GetSelectedChar(0); } }
+    // The hero whose stats the adjutant select screen simulates (its adjutant pair and stat
+    // percents).
+    public static stCharacter StatSimulObj { get { return CheckSelectedChar; } }
     // The effects the lead hero brings to a dominion fight (its skill cool time cuts).
     public static stCharacter userEffect { get { return GetSelectedChar(0); } }
     // Basic table row of the selected hero, filled by GetBasicCharacter(..., out ...).
@@ -200,6 +206,11 @@ public partial class DataManager : MonoBehaviour
     public static int m_iTargetFrameLow = 30;
     // The option settings (saved by SaveOptionData, read back on load).
     public static stGameOption m_Setting { get { return DB_Option; } }
+    public static stGameOption userSettingData { get { return DB_Option; } }
+    public static stGameOption playerSetting { get { return DB_Option; } }
+    // The saved preferences, as the title and invasion screens store and read texts in them.
+    public static stUserPreference mySaveFile { get { return DB_Preference; } }
+    public static stUserPreference userPrefs { get { return DB_Preference; } }
     // The account under the names other screens read it by.
     public static stAccount myAccountData { get { return g_UserData; } set { g_UserData = value; } }
     public static stAccount userInfo { get { return g_UserData; } set { g_UserData = value; } }
@@ -296,6 +307,8 @@ public partial class DataManager : MonoBehaviour
     public string MyUserAccount { get { return strAccountID; } }
     public string Nickname { get { return g_UserData.nickname; } }
     public string NickName { get { return g_UserData.nickname; } }
+    public string m_szName { get { return g_UserData.nickname; } }
+    public ArrayList stateDominion { get { return g_UserData.dominionLandList; } }
     public string MyXignCode { get { return strAccountID; } }
     // How many adjutants the account can hold.
     public int MaxAdjutant { get { return g_UserData.adjutantSlot; } }

@@ -15,6 +15,7 @@ public partial class DataManager : MonoBehaviour
 	public static Dictionary<string, stAdjutantData> adjutantResource { get { return m_mapAdjutant; } }
 	public static Dictionary<string, stAdjutantData> mapAdjutants { get { return m_mapAdjutant; } }
 	public static Dictionary<string, stAdjutantData> m_arrAdjutantData { get { return m_mapAdjutant; } }
+	public static Dictionary<string, stAdjutantData> ms_dicAdjutants { get { return m_mapAdjutant; } }
 	public static Dictionary<string, stAdjutantData> GetAllData() { return m_mapAdjutant; }
 	public static Dictionary<string, stFaceAlpha> m_mapFaceAlpha = new Dictionary<string, stFaceAlpha>();
 	public static Dictionary<int, stShopData> m_mapShopList = new Dictionary<int, stShopData>();

@@ -24,6 +24,8 @@ public partial class GamePlayScene : UIController
 
 	protected int m_nAccKillExp;
 
+	protected int m_nCurrentLevel { get { return m_nCurLevel; } set { m_nCurLevel = value; } }
+
 	protected Adjutant[] m_vAdjutant { get { return adjutants; } set { adjutants = value; } }
 	protected UIJoystickScript m_vJoyStick { get { return joystick; } set { joystick = value; } }
 

@@ -564,6 +564,9 @@ public partial class GamePlayScene : UIController
     /// <summary>Set while the adjutant battle's fighters change clothes between rounds.</summary>
     public bool isChangeCloth;
 
+    /// <summary>The scene object that keeps the character and camera across a scene change (set in the scene).</summary>
+    public GameObject dontDestroy;
+
     /// <summary>Kills of this battle by mob name (stKillMob entries), sent with the scenario result.</summary>
     public static ArrayList m_vKillMob = new ArrayList();
 
@@ -912,6 +915,8 @@ public partial class GamePlayScene : UIController
     public DominionInvasion dominionChallenge { get { return dominionInvasion; } set { dominionInvasion = value; } }
     public Adjutant[] m_ArrayRaidTarget { get { return adjutants; } set { adjutants = value; } }
     protected PVPRealTime m_objPVPController { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    protected PlayerCamera sharedGUIController { get { return playerCamera; } set { playerCamera = value; } }
+    protected MobGateTrigger[] goTriggers { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
 
     /// <summary>
     /// Runs once when the scene object loads. It publishes this object as the static instance,

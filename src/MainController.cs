@@ -29,6 +29,10 @@ public class MainController : MonoBehaviour
 	public static bool bHighQuality = true;
 	// The tutorial phase the title scene hands to the dialog scene as its parameter.
 	public static int tutorialPhase = 0;
+	// The game runs the NGUI interface; the old GUI's shader fallbacks are for the other case.
+	public static bool useNewNGUI = true;
+	// The server's clock now, in milliseconds since 1970.
+	public static long serverTimeMilliseconds { get { return (long)(DataManager.dtNow - new DateTime(1970, 1, 1)).TotalMilliseconds; } }
 	public MainController.OnChatConnect_Delegate onChatConnect;
 	public MainController.OnChatDisconnected_Delegate onChatDisconnect;
 	public MainController.OnChatReceive_Delegate onChatReceive;

@@ -91,7 +91,7 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 		// Items whose template or class item list cannot be found are skipped rather than shown.
 		foreach (stAdjutantEquipItem item in DataManager._userData.arrAdjutantItem)
 		{
-			stAdjutantItem adjutantItem = null;
+			stAdjutantItem adjutantItem = default(stAdjutantItem);
 			if(DataManager.GetAdjutantItem(item.id, out adjutantItem) == false)
 			        continue;
 

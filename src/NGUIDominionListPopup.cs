@@ -374,8 +374,8 @@ public class NGUIDominionListPopup : TKPopup {
         if (m_panelMessenger != null && panel != null)
         {
             panel.depth = m_panelMessenger.depth + 1;
-            m_AdjutantPopup.m_ScrollView.nguiWidget.uiPanel.ink = m_panelMessenger.depth + 2;
-            m_AdjutantPopup.m_ScrollView.nguiWidget.uiScrollViewPanel.ink = m_panelMessenger.depth + 3;
+            m_AdjutantPopup.m_ScrollView.nguiWidget.uiPanel.depth = m_panelMessenger.depth + 2;
+            m_AdjutantPopup.m_ScrollView.nguiWidget.uiScrollViewPanel.depth = m_panelMessenger.depth + 3;
         }
 
     }

@@ -402,7 +402,7 @@ public class NGUIHeroesUpgrade : MonoBehaviour
                 {
                     stItemList xItemList;
 
-                    if (DataManager.SelectedChar.curEquip[j] > 0 && DataManager.GetItemList(DataManager.SelectedChar.curEquip[j], out xItemList) && xItemList.nID == upgradeData.nItem[i])
+                    if (DataManager.SelectedChar.curEquip[j].nItemID > 0 && DataManager.GetItemList(DataManager.SelectedChar.curEquip[j].nItemID, out xItemList) && xItemList.nID == upgradeData.nItem[i])
                     {
                         ++nHaveCount;
                     }

@@ -15,6 +15,7 @@ public class NGUIRenderQueueModifier : MonoBehaviour
 
 	public UIWidget m_target = null;
 	public RenderType m_type = RenderType.FRONT;
+	public int m_addQueueCount = 1;		// how far in front of (or behind) the target's queue the renderers go
 
 	private int m_nLastQueue = int.MinValue;
 
@@ -25,7 +26,7 @@ public class NGUIRenderQueueModifier : MonoBehaviour
 
 		UIPanel panel = NGUITools.FindInParents<UIPanel>(m_target.gameObject);
 		int baseQueue = (panel != null) ? panel.startingRenderQueue : 3000;
-		int queue = baseQueue + m_target.depth + (m_type == RenderType.FRONT ? 1 : -1);
+		int queue = baseQueue + m_target.depth + (m_type == RenderType.FRONT ? m_addQueueCount : -m_addQueueCount);
 		if (queue == m_nLastQueue)
 			return;
 

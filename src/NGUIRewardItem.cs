@@ -367,7 +367,7 @@ public class NGUIRewardItem : MonoBehaviour {
             box.enabled = false;
         }
 
-        stTroopsItemData data = null;
+        stTroopsItemData data = default(stTroopsItemData);
         // The name comes from grid.grid_enchant. A failed lookup returns before
         // _reward_troopsWeapon is stored.
         if (!DataManager.GetCorpsItem(troopsWeapon.grid.grid_enchant, out data))

@@ -205,7 +205,7 @@ public class NGUIStageInfo : MonoBehaviour
 		stAdjutant adjutant;
 		// Only the first account adjutant counts toward power; accountAdjutants_ must not be
 		// empty.
-		if (true == DataManager.GetAdjutant(DataManager.Instance.accountAdjutants_[0], out adjutant))
+		if (true == DataManager.GetAdjutant(DataManager.g_UserData.m_listAdjutant[0].strID, out adjutant))
 		{
 			stAdjutantData adjutantData;
 			if (false == DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))

@@ -128,6 +128,11 @@ public partial class Player : Human {
 	protected int hkk { get { return nDEF; } set { nDEF = value; } }
 	protected int ࢃ { get { return nATT; } set { nATT = value; } }
 	protected string strDefaultAttackLink { get { return strHitFX; } set { strHitFX = value; } }
+	protected float hkf { get { return fDeathBlowCamTime; } set { fDeathBlowCamTime = value; } }
+	protected Vector3 ࡁ { get { return vecDeathBlowForward; } set { vecDeathBlowForward = value; } }
+	protected Vector3 ࡔ { get { return vecDeathBlowRight; } set { vecDeathBlowRight = value; } }
+	protected float ࠑ { get { return fHitStopTime; } set { fHitStopTime = value; } }
+	protected float hkw { get { return fCommonHitWindow; } set { fCommonHitWindow = value; } }
 	protected Vector3 vecMoveStart { get { return backMovingPos; } set { backMovingPos = value; } }
 	protected Vector3 vecMoveEnd { get { return endMovingPos; } set { endMovingPos = value; } }
 	protected float tickMoveDuration { get { return moveSecond; } set { moveSecond = value; } }
@@ -155,6 +160,20 @@ public partial class Player : Human {
 
 	/// <summary>The weapon's hit effect ("NONE": none), used for hits without a skill.</summary>
 	protected string strHitFX = "NONE";
+
+	/// <summary>When the death blow hands the camera back and shows the mobs again (0: none).</summary>
+	protected float fDeathBlowCamTime;
+
+	/// <summary>The forward and right axes saved when the death blow starts.</summary>
+	protected Vector3 vecDeathBlowForward;
+
+	protected Vector3 vecDeathBlowRight;
+
+	/// <summary>When the last hit-stop began (0: none pending; it lasts 0.1 seconds).</summary>
+	protected float fHitStopTime;
+
+	/// <summary>The end of the 0.2 second window the first basic-attack hit opens (0: none).</summary>
+	protected float fCommonHitWindow;
 	protected int ࡏ { get { return nCombo; } set { nCombo = value; } }
 	protected Human[] hkn { get { return targets; } set { targets = value; } }
 	protected Human[] arrInstantMoveTarget { get { return targets; } set { targets = value; } }
