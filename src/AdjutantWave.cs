@@ -1341,7 +1341,7 @@ public class AdjutantWave : GameContentsBasic
 				DataManager.Inst.myStatus.AdjutantPVPPlayCount_++;
 
 				_gamePlayScene.OnAdjutantPVPWinFx();
-				MainController.soundMgr.PlayBGMInResource("ResultVictory");
+				MainController.soundMgr.PlayBGMInResource("ResultVictory", false);
 				timeResult = MainController.curTime;
 
 				return;
@@ -1542,7 +1542,7 @@ public class AdjutantWave : GameContentsBasic
 				DataManager.Inst.myStatus.AdjutantPVPPlayCount_++;
 
 				_gamePlayScene.OnAdjutantPVPWinFx();
-				MainController.soundMgr.PlayBGMInResource("ResultVictory");
+				MainController.soundMgr.PlayBGMInResource("ResultVictory", false);
 				timeResult = MainController.curTime;
 			} 
 			else 
@@ -1597,7 +1597,7 @@ public class AdjutantWave : GameContentsBasic
 				m_stWaveResult.m_nWin = waveWinOrLose;
 
 				_gamePlayScene.OnAdjutantPVPLose();
-				MainController.soundMgr.PlayBGMInResource("ResultLose");
+				MainController.soundMgr.PlayBGMInResource("ResultLose", false);
 				timeResult = MainController.curTime;
 			} 
 			else 

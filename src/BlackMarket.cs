@@ -144,7 +144,7 @@ public class BlackMarket : ShopScene {
         // The tab is switched on directly; the stored name lets later tab changes compare against
         // it.
         nguiWidget.TabShopToggle[(int)kind].value = true;
-        _prevTabToggleName = nguiWidget.TabShopToggle[(int)kind].name;
+        m_shopTabName = nguiWidget.TabShopToggle[(int)kind].name;
         Debug.Log("kind=================================" + kind);
     }
 

@@ -25,6 +25,7 @@ public partial class DataManager : MonoBehaviour
 	public static Dictionary<int, stTeamBuff> s_dicTeamBuff { get { return m_TeamBuffTable; } }
 	public static Dictionary<int, stGuildFlag> m_GuildFlagList = new Dictionary<int, stGuildFlag>();
 	public static Dictionary<int, stGuildFlag> tkGuildFlagDB { get { return m_GuildFlagList; } }
+	public static Dictionary<int, stGuildFlag> s_GuildFlagList { get { return m_GuildFlagList; } }
 	// The guardian friends' ranking rewards, searched by GetGuardianFriendsRankingReward.
 	public static List<stGuardianFriendReward> m_listGuardianFriendReward { get { return m_GuardianFriendReward; } }
 	// Promotion grades (ReadPromotionTable fills it), also read as PromotionDataTable.

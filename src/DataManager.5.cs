@@ -18,6 +18,7 @@ public partial class DataManager : MonoBehaviour
     public static int m_nCurrentChapter { get { return m_nChapter; } set { m_nChapter = value; } }
     public static int m_nSelectedEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
     public static int nDifficulty { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
+    public static int m_nLastStageType { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     // The scenario mode index sent with the stage start is the difficulty picked.
     public static int nEpisodeMode { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     // The scenario stage being played: its episode (the one picked on the map) and the stage that

@@ -50,6 +50,7 @@ public partial class DataManager : MonoBehaviour
     public static stAccount mspPlay { get { return g_UserData; } }
     // The account's daily attendance (count pair, reward type), as the daily check popup reads it.
     public static stAccount mDailyCheckData { get { return g_UserData; } }
+    public static stAccount s_kAccountInfo { get { return g_UserData; } }
     // The dominion war ticket refill times (slot 1).
     public static DateTime[] WarTicketUpdate { get { return g_UserData.ticketTime; } }
     public static ArrayList m_AdjutantStorageItemList { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
@@ -1325,6 +1326,10 @@ public partial class DataManager : MonoBehaviour
     // Adjutants and items of this rarity or above are announced to the server's world chat.
     public static int MINIMUM_WORLDCHAT_TIER { get { return m_nRT_S; } }
     public static int _MIN_RANK_SERVER { get { return m_nRT_S; } }
+    // The sell ranks of dropped items by the colour of their soul effect (green, blue, purple).
+    public static int m_nItemRank_Middle { get { return m_nRT_C; } }
+    public static int m_nItemRank_High { get { return m_nRT_B; } }
+    public static int m_nItemRank_Specialty { get { return m_nRT_A; } }
     // Gacha result grades, highest first (UR, LR, SSR, SR, R).
     public const int UR = GRADE_5_LPURPLE;
     public const int SSR = GRADE_3_BLUE;
@@ -1506,6 +1511,19 @@ public partial class DataManager : MonoBehaviour
     public static int SKILL_EFFECT_TYPE_DOT_RATE_HP_HEAL { get { return m_nEF_DOT_RATE_HEAL; } }
     public static int PASSIVE_EFFECT_TYPE_INCREASE_N_DAMAGE_ON_DEBUFF_STATE { get { return m_nEF_DEBUFF_DAMAGE; } }
     public static int _PASSIVE_DEBUFF_DAMAGE { get { return m_nEF_DEBUFF_DAMAGE; } }
+    // The conditions and specials of monster skills: use chance, HP threshold, count limit,
+    // revive, shield, and the death blow they open.
+    public static int SD_CONT3 { get { return m_nEF_USE_SKILL_RATE; } }
+    public static int SD_CONT1 { get { return m_nEF_HP_CHECK; } }
+    public static int SD_SPEC5 { get { return m_nEF_SKILL_COUNT; } }
+    public static int SD_SPEC2 { get { return m_nEF_REVIVE; } }
+    public static int SD_SPEC4 { get { return m_nEF_PROTECTIVE; } }
+    public static int SD_CONT18 { get { return m_nEF_ACTIVE_DEATHBLOW; } }
+    // A skill that fires when its user kills; a hit that heals the player's hero; a cut of the
+    // rival's leadership in the adjutant PVP.
+    public static int SKILL_EFFECT_TYPE_EACH_KILL { get { return m_nEF_DYING; } }
+    public static int SKILL_EFFECT_TYPE_HP_BOMB { get { return m_nEF_DAMAGE_CHARACTER_RECOVERY; } }
+    public static int UPSTATUS_ATTACK { get { return m_nEF_LEADERSHIP_DOWN_RATE; } }
     public static int STAT_NAME_TYPE_ADJUTANT { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
     // Passive effects an adjutant brings to the death blow gauge: fewer hits to fill it, more
     // hits it can hold.

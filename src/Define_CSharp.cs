@@ -1165,6 +1165,7 @@ public class stCharacter
 	public string[] adjutants { get { return Adjutant; } set { Adjutant = value; } }
 	public stSkill[] skills { get { return Skill; } set { Skill = value; } }
 	public stItem[] Items { get { return curEquip; } set { curEquip = value; } }
+	public string[] STAT_SIMUL_ADJUTANT_ID { get { return Adjutant; } set { Adjutant = value; } }
 };
 
 public class stGameOption
@@ -1184,6 +1185,8 @@ public class stGameOption
 
 	public const int nAlarm_Off = 0;
 	public const int nAlarm_On = 1;
+
+	public int vibration { get { return nVibration; } set { nVibration = value; } }
 
 	public stGameOption()
 	{

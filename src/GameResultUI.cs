@@ -927,7 +927,7 @@ public class GameResultUI : UIController
 
 			TheUI.playTimeLabel.text = strPlayTime;
 			
-			TheUI.mobRaid_CurrentKillLabel.text = MobWave.s_nKillCount.ToString();
+			TheUI.mobRaid_CurrentKillLabel.text = MobWave.m_nKillCount.ToString();
 			TheUI.mobRaid_AccumKillLabel.text = "0";
 			TheUI.mobRaid_MaxKillLabel.text = "0"; 
 		}

@@ -1188,6 +1188,7 @@ public struct stFriendData
     public OnClickGeneralWar m_OnClickGeneralWar;
     public OnClickInvite m_OnClickInvite;
 
+    public string strUID { get { return userid; } set { userid = value; } }
     public eGameLoginState eGameLogin { get { return (eGameLoginState)loginState; } set { loginState = (int)value; } }
     public eListType eListType { get { return (eListType)current; } set { current = (int)value; } }
 }

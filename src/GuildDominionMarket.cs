@@ -149,7 +149,7 @@ public class GuildDominionMarket : ShopScene
     public void SetTapToggle(EShopKind a_eKind)
     {
         nguiWidget.TabShopToggle[(int)a_eKind].value = true;
-        s_mState = nguiWidget.TabShopToggle[(int)a_eKind].name;
+        m_shopTabName = nguiWidget.TabShopToggle[(int)a_eKind].name;
         Debug.Log("kind=================================" + a_eKind);
     }
     public void OnClickHelpBtn()
@@ -167,7 +167,7 @@ public class GuildDominionMarket : ShopScene
         if( !CheckBuyPotionWhenBuyPotion() )
             return;
 
-        m_nBuyIndex = price;
+        m_nOfferwallActiveIndex = price;
         NGUIWaitScreen.Begin(true);
         MainController.dataMgr.SCV_BuyItemLandWarStore(price, this.BuyItemLandWarStoreCallback);
     }

@@ -298,7 +298,7 @@ public class GuildWarTactics : UIController
 		if( !MainController.soundMgr.IsPlayingBGM() ||
 		   (MainController.soundMgr.GetBGMFileName() != path) )
 		{
-			MainController.soundMgr.PlayBGMInResource(FILE_NAME);
+			MainController.soundMgr.PlayBGMInResource(FILE_NAME, true);
 			MainController.soundMgr.PlaySoundInResourceLoop("FX/Environment/En_Battlefield", 1f);
 		}
 	}

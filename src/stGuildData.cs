@@ -701,6 +701,7 @@ public class MobRaidInfo
     public int fame;
 
     public int nType { get { return eMobRaidMode; } set { eMobRaidMode = value; } }
+    public int raidMode { get { return eMobRaidMode; } set { eMobRaidMode = value; } }
     public string cee { get { return strGuardianID; } set { strGuardianID = value; } }
     public int ࠊ { get { return damage; } set { damage = value; } }
     public int ࠀ { get { return attempt; } set { attempt = value; } }
