@@ -494,6 +494,8 @@ public partial class DataManager : MonoBehaviour
 	public static int pvpSceneNum;
 	public static int sceneNum { get { return pvpSceneNum; } set { pvpSceneNum = value; } }
 	public static int pvpPositionIndex { get { return pvpSceneNum; } set { pvpSceneNum = value; } }
+	// The room of the live duel on the PVP server (empty when none).
+	public static string pvpRoomId = string.Empty;
 
 	// The adjutant PVP battle being set up: the opponent's uid and both sides' adjutants.
 	public static AdjutantPVPInfo adjutantPVPInfo;

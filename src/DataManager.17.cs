@@ -36,6 +36,7 @@ public partial class DataManager : MonoBehaviour
 	public static System.Collections.Generic.Dictionary<int, stAttendEventAccum> ms_astAttendEventAccum { get { return _tableAttendEventAccumulation; } }
 	public static System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData> MapAdjutantWaveData { get { return _tableTableAdjutantWaveTable; } }
 	public static System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData> dicAdjutantMobWaveData { get { return _tableTableAdjutantWaveTable; } }
+	public static System.Collections.Generic.Dictionary<int, stAdjutantMobWaveData> ms_astAdjutantMobWaveData { get { return _tableTableAdjutantWaveTable; } }
 	public static System.Collections.Generic.Dictionary<int, stBattleModeInfoData> dicBattleModeInfoData { get { return _tableBattleModeInfoTable; } }
 	public static System.Collections.Generic.Dictionary<int, stBattleModeInfoData> m_dicBattleModeData { get { return _tableBattleModeInfoTable; } }
 	public static System.Collections.Generic.Dictionary<int, stCorpsBuff> _mapDataBlessing { get { return _tableTableCorpsBuff; } }

@@ -26,6 +26,9 @@ public partial class DataManager : MonoBehaviour
     public static stDominion m_AttackDominioninfo { get { return DominionTarget; } }
     // The owner of the dominion under attack (whose generals the attacker fights).
     public static string targetUserKey { get { return DominionTarget.strOwnerUID; } }
+    // The dominion PVP hot time as the title screen read it: its state and the server's time tick.
+    public static int nHotTimeDominionPVPState;
+    public static int nCurrentTimeTickHotTimeDominionPVP;
     public static stAdjutant[] DominionTargetAdjutants = new stAdjutant[0];
     public static stAdjutant[] invasionAdjutantStats { get { return DominionTargetAdjutants; } set { DominionTargetAdjutants = value; } }
     public static stAdjutant[] _DominionDefAdjutant { get { return DominionTargetAdjutants; } }

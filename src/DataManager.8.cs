@@ -1326,10 +1326,10 @@ public partial class DataManager : MonoBehaviour
     // Adjutants and items of this rarity or above are announced to the server's world chat.
     public static int MINIMUM_WORLDCHAT_TIER { get { return m_nRT_S; } }
     public static int _MIN_RANK_SERVER { get { return m_nRT_S; } }
-    // The sell ranks of dropped items by the colour of their soul effect (green, blue, purple).
+    // The sell ranks of dropped items by the colour of their soul effect (green, blue, orange).
     public static int m_nItemRank_Middle { get { return m_nRT_C; } }
     public static int m_nItemRank_High { get { return m_nRT_B; } }
-    public static int m_nItemRank_Specialty { get { return m_nRT_A; } }
+    public static int m_nItemRank_Specialty { get { return m_nRT_S; } }
     // Gacha result grades, highest first (UR, LR, SSR, SR, R).
     public const int UR = GRADE_5_LPURPLE;
     public const int SSR = GRADE_3_BLUE;

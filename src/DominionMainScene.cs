@@ -799,7 +799,7 @@ public class DominionMainScene : UIController
 		{
 			return;
 		}
-		if (eOffice == DominionMainComponent.EOffice.CASTLE)
+		if (eOffice == DominionMainComponent.EOffice.WHITEHALL)
 		{
 			OnProcessWhitehall();
 			IgaworksUnityPluginAOS.Adbrix.retention("Open_WHITEHALL");

@@ -46,6 +46,15 @@ public partial class Enemy : Human
     /// <summary>The weapon's hit effect, from its item data ("NONE": none); arrows use it without a skill.</summary>
     protected string strWeaponFX = "NONE";
 
+    /// <summary>How the mob was generated (the spawn group's type; -1: summoned) and its mob group (-1: none).</summary>
+    public int nGenType;
+    public int nGroupIndex = -1;
+    public int spawnIndex { get { return nGenType; } set { nGenType = value; } }
+    public int triggerIndex { get { return nGroupIndex; } set { nGroupIndex = value; } }
+
+    /// <summary>Set for mobs of the stand-still type: they keep their place while they have a threat.</summary>
+    public bool bStandWhileThreat;
+
     /// <summary>When the network target check last ran.</summary>
     protected float fCheckTargetTime;
 	protected Vector3	m_hold				= Vector3.zero;

@@ -567,6 +567,9 @@ public partial class GamePlayScene : UIController
     /// <summary>The scene object that keeps the character and camera across a scene change (set in the scene).</summary>
     public GameObject dontDestroy;
 
+    /// <summary>When the next enemy summon of a dominion battle is due (0: none; an arriving defender cancels it).</summary>
+    public float fEnemySummonWaitTime;
+
     /// <summary>Kills of this battle by mob name (stKillMob entries), sent with the scenario result.</summary>
     public static ArrayList m_vKillMob = new ArrayList();
 
@@ -917,6 +920,8 @@ public partial class GamePlayScene : UIController
     protected PVPRealTime m_objPVPController { get { return pvpRealTime; } set { pvpRealTime = value; } }
     protected PlayerCamera sharedGUIController { get { return playerCamera; } set { playerCamera = value; } }
     protected MobGateTrigger[] goTriggers { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
+    public DominionPlay uiAIDirector { get { return dominionPlay; } set { dominionPlay = value; } }
+    public Player human { get { return player; } set { player = value; } }
 
     /// <summary>
     /// Runs once when the scene object loads. It publishes this object as the static instance,

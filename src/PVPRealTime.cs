@@ -147,6 +147,13 @@ public class PVPRealTime
 	/// <summary>Set while a dominion battle waits for the server's answer.</summary>
 	public static bool m_bDominionWaitRecv;
 
+	/// <summary>The defender joining a dominion battle as reinforcement (the START_DOMININ_PVP data), the join step, and whether the battle goes on with it.</summary>
+	public static SimpleJSON.JSONNode m_jsonReadyDefenser;
+
+	public static int m_nCurrentStep;
+
+	public static bool m_bPVPContinue;
+
 	/// <summary>The side the player fights on (1 or 2).</summary>
 	public static int m_nMyTeam;
 

@@ -1464,7 +1464,7 @@ public class TitleScene : UIController
 	{
 		DataManager.DebugLog("GoogleauthCallback: " + result + ", " + msgString);
 		
-		if(result == GooglePlusAuth.EGooglePlusAuthResponse.LOGIN_COMPLETE)
+		if(result == GooglePlusAuth.EGooglePlusAuthResponse.TOKEN)
 		{
 			NGUIWaitScreen.End();	
 			
