@@ -70,6 +70,8 @@ public partial class DataManager : MonoBehaviour
 		
 		RequestPOST(strServerURL, requestData, fnCallback);
 	}
+	public void Send_RewardReviewCheck( int nIndex, HttpCallback fnCallback ) { SCV_RewardReviewCheck(nIndex, fnCallback); }
+	public void Send_RewardReview( int nIndex, HttpCallback fnCallback ) { SCV_RewardReview(nIndex, fnCallback); }
 	
 	
 	public static void UserMoneyCallback(WWWProxy a_cProxy)

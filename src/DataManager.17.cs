@@ -22,6 +22,7 @@ public partial class DataManager : MonoBehaviour
 	public static System.Collections.Generic.Dictionary<int, stKakaoRewardData> _tableTableKakaoReward = new System.Collections.Generic.Dictionary<int, stKakaoRewardData>();
 	public static System.Collections.Generic.Dictionary<int, stEndPopup> _tableTableEndPopup = new System.Collections.Generic.Dictionary<int, stEndPopup>();
 	public static System.Collections.Generic.Dictionary<int, stReview> _tableTableReview = new System.Collections.Generic.Dictionary<int, stReview>();
+	public System.Collections.Generic.Dictionary<int, stReview> m_mapReview { get { return _tableTableReview; } }
 	public static System.Collections.Generic.Dictionary<int, stPackageManage> _tableTablePackageManage = new System.Collections.Generic.Dictionary<int, stPackageManage>();
 	public static System.Collections.Generic.Dictionary<int, stCouponEventData> _tableTableCouponEventData = new System.Collections.Generic.Dictionary<int, stCouponEventData>();
 	public static System.Collections.Generic.Dictionary<int, GuildWarFieldData> _tableTableGuildWarFieldData = new System.Collections.Generic.Dictionary<int, GuildWarFieldData>();

@@ -309,6 +309,23 @@ public partial class DataManager : MonoBehaviour
     public string Nickname { get { return g_UserData.nickname; } }
     public string NickName { get { return g_UserData.nickname; } }
     public string m_szName { get { return g_UserData.nickname; } }
+    // The account's heroes by slot, as an array (the heroes themselves, not copies).
+    public stCharacter[] myCharacters { get { return (stCharacter[])g_UserData.arrChar.ToArray(typeof(stCharacter)); } }
+    // The heroes of the selected party, in slot order (empty slots left out).
+    public ArrayList selectedCharDataSlot
+    {
+        get
+        {
+            ArrayList party = new ArrayList();
+            for (int i = 0; i < g_UserData.SelectedPlayerCharIds.Length; ++i)
+            {
+                stCharacter c = GetSelectedChar(i);
+                if (c != null)
+                    party.Add(c);
+            }
+            return party;
+        }
+    }
     public ArrayList stateDominion { get { return g_UserData.dominionLandList; } }
     public string MyXignCode { get { return strAccountID; } }
     // How many adjutants the account can hold.
@@ -1330,6 +1347,19 @@ public partial class DataManager : MonoBehaviour
     public static int m_nItemRank_Middle { get { return m_nRT_C; } }
     public static int m_nItemRank_High { get { return m_nRT_B; } }
     public static int m_nItemRank_Specialty { get { return m_nRT_S; } }
+    // The stat tiers of adjutant items, lowest (F1) to highest (A), are the six rarities D to SS.
+    public static int STAT_TIER_F1 { get { return m_nRT_D; } }
+    public static int STAT_TIER_E { get { return m_nRT_C; } }
+    public static int STAT_TIER_D { get { return m_nRT_B; } }
+    public static int STAT_TIER_C { get { return m_nRT_A; } }
+    public static int STAT_TIER_B { get { return m_nRT_S; } }
+    public static int STAT_TIER_A { get { return m_nRT_SS; } }
+    // The soldiers of the random confrontation of the rebel mode (the image path of item type
+    // 174): front and rear melee, front and rear ranged.
+    public const int PK_1121 = 1121;
+    public const int PK_1101 = 1101;
+    public const int PK_1111 = 1111;
+    public const int PK_1112 = 1112;
     // Gacha result grades, highest first (UR, LR, SSR, SR, R).
     public const int UR = GRADE_5_LPURPLE;
     public const int SSR = GRADE_3_BLUE;

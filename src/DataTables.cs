@@ -172,6 +172,7 @@ public struct stAdjutant
     public ObscuredBool Equipped { get { return isEquip; } set { isEquip = value; } }
     public ObscuredInt DominationWar_State { get { return iDomination; } set { iDomination = value; } }
     public string uid { get { return strID; } set { strID = value; } }
+    public string StrAssignUID { get { return strID; } set { strID = value; } }	// uid of the adjutant set in a deck slot (null: empty slot)
     public string calc_unique_id { get { return strID; } set { strID = value; } }
     public string m_strActorID { get { return strDefaultKey; } set { strDefaultKey = value; } }
     public string dataKey { get { return strDefaultKey; } set { strDefaultKey = value; } }
@@ -795,6 +796,7 @@ public struct stStage
     // Other names the scenes use for the stage's boss mob keys
     public string[] m_nMobDataId { get { return strBoss; } set { strBoss = value; } }
     public string[] mobIds { get { return strBoss; } set { strBoss = value; } }
+    public int strWeather { get { return iEffect; } set { iEffect = value; } }	// weather define (W_RAINY, W_SNOWY...)
     public string[] mobs_ { get { return strBoss; } set { strBoss = value; } }
     public int m_nMissionNum { get { return nIndex; } set { nIndex = value; } }
     public int index { get { return nIndex; } set { nIndex = value; } }
@@ -1219,6 +1221,8 @@ public struct stAdjutantSchool
     public int iMaxAttr; // 능력치 최대
 
     public DateTime timeComplete;
+    public string _Key { get { return uid; } set { uid = value; } }
+    public DateTime _NextCompleteTime { get { return timeComplete; } set { timeComplete = value; } }
 
     public void ParseSCV(JSONNode json)
     {

@@ -481,7 +481,7 @@ public partial class Enemy : Human
 		// Skills with a real ability type go by that type: ranged, or ranged with a projectile
 		// when strKind is set, then attached or forward-attached. Any other ability type does
 		// nothing here.
-		if(skillData.nID > 0 && !String.IsNullOrEmpty(skillData.strAbilityType) && skillData.strAbilityType != "NONE")
+		if(skillData.nID > 0 && !String.IsNullOrEmpty(DataManager.GetStringDefineFromValue(skillData.strAbilityType)) && DataManager.GetStringDefineFromValue(skillData.strAbilityType) != "NONE")
 		{
 			if(skillData.strAbilityType == DataManager.GetStringDefine("RANGE"))
 			{

@@ -124,6 +124,11 @@ public partial class Player : Human {
 	protected Vector3 ࡷ { get { return vecRollStart; } set { vecRollStart = value; } }
 	protected Vector3 hka { get { return vecRollEnd; } set { vecRollEnd = value; } }
 	public float hku { get { return fRebirthBlinkTime; } set { fRebirthBlinkTime = value; } }
+	protected Vector3 _9l { get { return vecRollStart; } set { vecRollStart = value; } }
+	protected Vector3 _az { get { return vecRollEnd; } set { vecRollEnd = value; } }
+
+	/// <summary>The index in anim of the body's animator (the one the weapon points follow).</summary>
+	protected const int humanAniRoot = 0;
 	protected int ࡾ { get { return nHP; } set { nHP = value; } }
 	protected int hkk { get { return nDEF; } set { nDEF = value; } }
 	protected int ࢃ { get { return nATT; } set { nATT = value; } }

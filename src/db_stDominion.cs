@@ -104,6 +104,11 @@ public class stDominion
 	public int brk { get { return nLandIndex; } set { nLandIndex = value; } }
 	public int m_nCurrentLandIndex { get { return nLandIndex; } set { nLandIndex = value; } }
 	public int m_nDominionLandNo { get { return nLandIndex; } set { nLandIndex = value; } }
+	// School slots (the School button's timers): the stat school and the skill school
+	public stAdjutantSchool[] _Vilage { get { return AdjutantSchool; } set { AdjutantSchool = value; } }
+	public stAdjutantSchool[] _Dorm { get { return AdjutantSchoolSkill; } set { AdjutantSchoolSkill = value; } }
+	// the account's lands (stAccount keeps them; only the account's own dominion reads them here)
+	public ArrayList dominionLandList { get { return DataManager.g_UserData.dominionLandList; } }
 	public string strInvaderUserID { get { return strInvaderUID; } set { strInvaderUID = value; } }
 	public DateTime dtDominionWarNotifyStartTime;	// when the dominion war notice began to show (client-side)
 	public int _Level { get { return nDominionLevel; } set { nDominionLevel = value; } }
@@ -503,6 +508,7 @@ public struct stUpgrade
 	public int nGold;			// 업그레이드 골드
 	public int[] nItem;			// 업그레이드 아이템
 	public int[] nItemCount;			// 업그레이드 아이템 수
+	public string upgradeAdjutantBossIDList;	// adjutant to scout for the upgrade ("NONE": none); no reader of the upgrade table was found
 
 	// Upgrade table columns (ReadUpgradeTable); the table holds grades 0..10
 	public const int MAX_GRADE = 10;
@@ -902,6 +908,7 @@ public struct stGemInfo
 
 	public int[] arrayItemId { get { return nGemIndex; } set { nGemIndex = value; } }
 	public int[] GemsForm { get { return nGemIndex; } set { nGemIndex = value; } }
+	public int[] ࡔ { get { return nGemIndex; } set { nGemIndex = value; } }
 	public int[] iOpenCardTypeHP { get { return nGemIndex; } set { nGemIndex = value; } }
 	public int[] materialItem { get { return nMaterial; } set { nMaterial = value; } }
 	public int[] iGetMaterials { get { return nMaterial; } set { nMaterial = value; } }
@@ -975,6 +982,7 @@ public struct stItemList
 	public stGemInfo craftData { get { return GemInfo; } set { GemInfo = value; } }
 	public stGemInfo upgrage { get { return GemInfo; } set { GemInfo = value; } }
 	public stGemInfo m_Defence { get { return GemInfo; } set { GemInfo = value; } }
+	public stGemInfo ࢡ { get { return GemInfo; } set { GemInfo = value; } }
 	public int nGrade { get { return nNeedGrade; } set { nNeedGrade = value; } }
 	public int level { get { return nNeedLevel; } set { nNeedLevel = value; } }
 	public int nLevel { get { return nNeedLevel; } set { nNeedLevel = value; } }
@@ -1220,6 +1228,7 @@ public struct stSkillData
 	public int SkillType { get { return nSkillType; } set { nSkillType = value; } }
 	public float SkillRange { get { return nAttackDistance; } set { nAttackDistance = value; } }
 	public float fRange { get { return nAttackDistance; } set { nAttackDistance = value; } }
+	public int strAbilityType { get { return nAttackType; } set { nAttackType = value; } }	// attack define (RANGE, RANGE_ATTACH, CENTER, ALL...)
 	public int nEffectValue { get { return nDamage; } set { nDamage = value; } }
 	public float nMaxTime { get { return fCoolTime; } set { fCoolTime = value; } }
 	public string effectName { get { return strFXSpell; } set { strFXSpell = value; } }
@@ -1406,6 +1415,8 @@ public struct stCharacterBasic
 	public string m_nBasicName { get { return strNation; } set { strNation = value; } }
 	public string nameKey { get { return strID; } set { strID = value; } }
 	public string bvk { get { return strID; } set { strID = value; } }
+	public string ࠌ { get { return strNation; } set { strNation = value; } }	// nation key: "WI", "CHOCK", "OH"
+	public ObscuredInt[] defaultSkillDataList { get { return nDefaultSkill; } set { nDefaultSkill = value; } }
 	public string strDialogImage;		//대화창 이미지 (set when the character is created)
 
 	public void DebugString()

@@ -1280,6 +1280,10 @@ public class stAccount
 	public DateTime[] RiceTime { get { return ticketTime; } set { ticketTime = value; } }
 	public DateTime[] m_TicketTime { get { return ticketTime; } set { ticketTime = value; } }
 	public DateTime[] ticketTimes { get { return ticketTime; } set { ticketTime = value; } }
+	public DateTime[] dateTickets { get { return ticketTime; } set { ticketTime = value; } }
+	public int[] nTickets { get { return tickets; } set { tickets = value; } }
+	public string[] characters { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }	// keys of the selected characters
+	public ArrayList mspChar { get { return arrChar; } set { arrChar = value; } }
 	public int m_nDiffMaxStage { get { return nHardEpisode; } set { nHardEpisode = value; } }
 	public int m_availableStage { get { return HardStage; } set { HardStage = value; } }
 	public int bzu { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
