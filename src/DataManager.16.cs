@@ -576,6 +576,9 @@ public partial class DataManager : MonoBehaviour
 	public MobRaidAdjuantInfo m_guardianBattleData { get { return stMobRaidAdjuantInfo; } }
 	// The account that a guild war reinforcement message named (the defender to summon).
 	public static string strReinforcementsAccount = string.Empty;
+	public static string strBonusReceiverAccount { get { return strReinforcementsAccount; } }
+	// The dungeon mode picked on the PVP screen (0 when it opens).
+	public static int m_iCurSelectDungeonMode;
 
 	// 군단장 부하 리스트 반환
 	public stAdjutant[] GetAdjutantWaveList()

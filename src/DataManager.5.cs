@@ -19,6 +19,11 @@ public partial class DataManager : MonoBehaviour
     public static int m_nSelectedEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
     public static int nDifficulty { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     public static int m_nLastStageType { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
+    // The stage kind played (0 normal, 1 hard: Global.eMainStage) and its episode, as the auto play
+    // check passes them to IsClearEpisodeStage; the cutscene screen reads the episode as currentStageType.
+    public static int CurStageType { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
+    public static int CurStageTopNumber { get { return m_curEpisode; } set { m_curEpisode = value; } }
+    public static int currentStageType { get { return m_curEpisode; } set { m_curEpisode = value; } }
     // The scenario mode index sent with the stage start is the difficulty picked.
     public static int nEpisodeMode { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     // The scenario stage being played: its episode (the one picked on the map) and the stage that
@@ -118,6 +123,9 @@ public partial class DataManager : MonoBehaviour
     // names of the raid modes that load its background.
     public static int nRaidIDx { get { return dicMobRaid.FindIndex(r => r.nIndex == stMobRaidInfo.nIndex); } }
     public static int nMobWaveRaidIdx { get { return nRaidIDx; } }
+    // The mob wave's spawn rows (the raid table) and the row of the wave being played.
+    public static List<stMonsterRaid> g_RoundGenData { get { return dicMobRaid; } }
+    public static int g_nRoundIndex { get { return nMobWaveRaidIdx; } }
     public static int nEctypeIdx { get { return nRaidIDx; } }
     public static int nEvtDungeonRaidIdx { get { return nRaidIDx; } }
 

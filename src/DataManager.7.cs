@@ -20,6 +20,10 @@ public partial class DataManager : MonoBehaviour
     public static Dictionary<int, stAttendRewardBasic>[] mAttendRewardInfo { get { return stAttendRewardBasicArray; } }
     public static List<stEventPopup> stEventPopupTable = new List<stEventPopup>();
     public static List<GrowupPakageTry_KAKAO> m_listGrwothPakageTry = new List<GrowupPakageTry_KAKAO>();
+    // The achieve package reward table under the names the package screens read it by.
+    public static List<GrowupPakageTry_KAKAO> DataGrowupPackageList { get { return m_listGrwothPakageTry; } }
+    public static List<GrowupPakageTry_KAKAO> _arrGrowthAchiveInfo { get { return m_listGrwothPakageTry; } }
+    public static List<GrowupPakageTry_KAKAO> listEventAchiveData { get { return m_listGrwothPakageTry; } }
     public static Dictionary<int, ScoutPackage> m_listScoutPakageTry = new Dictionary<int, ScoutPackage>();
     public static Dictionary<int, PaymentEventPackage> paymentEventList = new Dictionary<int, PaymentEventPackage>();
     public static Dictionary<int, PaymentEventPackage> m_paymentEventPackages { get { return paymentEventList; } }

@@ -20,6 +20,14 @@ public partial class DataManager : MonoBehaviour
     public static stAccount Account { get { return g_UserData; } }
     public static stAccount AccountInfo { get { return g_UserData; } set { g_UserData = value; } }
     public static stAccount ClientUserData { get { return g_UserData; } }
+    // The use items the client knows (ticketItemCardKeyNo indexes it): the minutes each adds to the
+    // rice ticket maximum. No table or reply fills it yet, so no item is in use.
+    public struct stClientUseItem { public int startFillTime; }
+    public static stClientUseItem[] ClientUseItemData = new stClientUseItem[0];
+    // The dominion quest state the adjutant screens check: its capital is the home dominion, whose
+    // deployed adjutants and school slots they read.
+    public struct stDominionQuestState { public stDominion capital { get { return g_UserData.sDominion; } } }
+    public static stDominionQuestState curQuest;
     public static stAccount dsAccount { get { return g_UserData; } }
     public static stAccount currentAccountData { get { return g_UserData; } set { g_UserData = value; } }
     public static stAccount AccData { get { return g_UserData; } }
@@ -51,6 +59,9 @@ public partial class DataManager : MonoBehaviour
     // The account's daily attendance (count pair, reward type), as the daily check popup reads it.
     public static stAccount mDailyCheckData { get { return g_UserData; } }
     public static stAccount s_kAccountInfo { get { return g_UserData; } }
+    // The account's adjutants and adjutant equipment, as the scenario reward code reads them.
+    public static stAccount m_kAdjutantInfo { get { return g_UserData; } }
+    public static stAccount m_kAdjutantEquipItem { get { return g_UserData; } }
     // The dominion war ticket refill times (slot 1).
     public static DateTime[] WarTicketUpdate { get { return g_UserData.ticketTime; } }
     public static ArrayList m_AdjutantStorageItemList { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
@@ -993,6 +1004,7 @@ public partial class DataManager : MonoBehaviour
     public static DateTime OnlineNowUTC { get { return dtNow; } }
     public static DateTime serverCurrDate { get { return dtNow; } }
     public static DateTime m_kSvrTime { get { return dtNow; } }
+    public static DateTime sampleDate { get { return dtNow; } }
     public static DateTime now { get { return dtNow; } }
     public static DateTime NOW { get { return dtNow; } }
     public static DateTime s_ServerTime { get { return dtNow; } }
@@ -1302,6 +1314,9 @@ public partial class DataManager : MonoBehaviour
     public static int WEAPON_BOW { get { return m_nItemWeaponTypeBow; } }
     public static int WEAPON_CROSSBOW { get { return m_nItemWeaponTypeCrossbow; } }
     public static int WEAPON_STAFF { get { return m_nItemWeaponTypeWand; } }
+    // The two ranged weapons whose hits on the network and dominion modes start no stiffness.
+    public static int buriedTreasure { get { return m_nItemWeaponTypeBow; } }
+    public static int dominionTreasure { get { return m_nItemWeaponTypeWand; } }
     public static int WEAPON_TYPE_SPEAR { get { return m_nItemWeaponTypeSpear; } }
     public static int ࡐ { get { return m_nItemWeaponTypeBow; } }
     public static int WEAPON_TYPE_BLADE { get { return m_nItemWeaponTypeSword; } }

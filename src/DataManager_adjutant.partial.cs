@@ -605,6 +605,12 @@ public partial class DataManager : MonoBehaviour
 
 
 
+	// The state code of CheckAdjutantState for an adjutant free to be picked.
+	public static class SELCTABLE_TYPE
+	{
+		public const int SELECTABLE = 0;
+	}
+
 	/// <summary>
 	/// Returns a state code for the helper. The checks run in priority order: 2 for wounded, then
 	/// 4, 5, 6, 7, 8 and 9, and 10 only when bQuestUpgradeAdj is set. 0 means the id was not found

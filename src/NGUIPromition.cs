@@ -136,8 +136,8 @@ public class NGUIPromition : MonoBehaviour
 	// itemTo	: idx = 0으로 넘어온다. 
 	//			  인벤업데이트된 아이템을 실어서 넘어오는 것이 중요하다. 
 	public void SetInfo(stItem itemFrom, stItem itemTo, 
-				OnClickPromotionConfirm cbOnClickPromotionConfirm, OnClickPromotionRetry cbOnClickPromotionRetry, bool bOldEquip, 
-				OnClickPromotionOldItemDesassemble cbOnClickPromotionOldItemDesassemble, OnClickPromotionConfirm cbOnClickPromotionOldItemEquip)
+				OnClickPromotionConfirm cbOnClickPromotionConfirm, OnClickPromotionRetry cbOnClickPromotionRetry, bool bOldEquip = false, 
+				OnClickPromotionOldItemDesassemble cbOnClickPromotionOldItemDesassemble = null, OnClickPromotionConfirm cbOnClickPromotionOldItemEquip = null)
 	{
 		item = itemFrom;
 		targetItem = itemTo;
