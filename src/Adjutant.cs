@@ -36,6 +36,9 @@ public class Adjutant : Enemy {
     public stAdjutantData         m_Adjutant { get { return adjutantData; } }
     // How high above the unit its speech dialog sits.
     public float                  dialogOffset;
+    // How fast the unit turns, in degrees a second; the battle modes set it when they spawn one.
+    public float                  m_fRotateSpeed;
+    public float                  fFrozen { get { return m_fRotateSpeed; } set { m_fRotateSpeed = value; } }
     // How a companion picks its targets: GamePlayScene.SEARCH_ENEMY or SEARCH_COUNTERATTACK.
     public struct stAISetting {
         public int searchType;

@@ -101,6 +101,9 @@ public class AutoReplay
         }
     }
 
+    // The reward screen passes each run's gold (with its gold drops) as the stage's added amount.
+    public int _totalMoney { get { return nTotalAddExp; } }
+
     public void Start(int nCount)
     {
         bReplaying = true;

@@ -178,7 +178,7 @@ public partial class DataManager : MonoBehaviour
 		
 		// The result is null when the bundle has no GameObject of that name; the callback receives
 		// it unchecked.
-		UnityEngine.Object rst = (dicBundles[assetName].Load(szMName, typeof(UnityEngine.GameObject)) as GameObject);
+		GameObject rst = (dicBundles[assetName].Load(szMName, typeof(UnityEngine.GameObject)) as GameObject);
 		OnResultCallback(rst, mPrefab, mName, groupParent, nKind);
 	}
 

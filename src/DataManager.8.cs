@@ -59,6 +59,8 @@ public partial class DataManager : MonoBehaviour
     // The account's daily attendance (count pair, reward type), as the daily check popup reads it.
     public static stAccount mDailyCheckData { get { return g_UserData; } }
     public static stAccount s_kAccountInfo { get { return g_UserData; } }
+    // The player's account as the PVP screen reads it (its id and ticket counts).
+    public static stAccount MyPlayerData { get { return g_UserData; } }
     // The account's adjutants and adjutant equipment, as the scenario reward code reads them.
     public static stAccount m_kAdjutantInfo { get { return g_UserData; } }
     public static stAccount m_kAdjutantEquipItem { get { return g_UserData; } }

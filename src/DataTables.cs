@@ -1099,6 +1099,11 @@ public class stQuestData
     public int TBiresug;            // reward item / shop index
     public int TBiresuc;            // reward count
     public long lDispatchTime;
+    // completion conditions (DataManager's quest check)
+    public int iCondItem { get { return TBiteno; } set { TBiteno = value; } }
+    public int iCondItemCnt { get { return TBctrhad; } set { TBctrhad = value; } }
+    public int iCondScore { get { return TBamout; } set { TBamout = value; } }
+    public int iCondCastle { get { return TBctyuse; } set { TBctyuse = value; } }
 }
 
 public class stScoutInfo_Deprecated

@@ -1115,7 +1115,7 @@ public partial class Enemy : Human
 		
 		// A slot outside the skill range means a normal attack, which alternates between the two
 		// attack animations.
-		if (slot < 0 || slot >= Enemy.enemySkillMaxCount)
+		if (slot < 0 || slot >= Enemy.MAX_MOB_SKILL)
 		{
 			// A normal attack is dropped when the target is enemyHero of this fighter's own clan.
 			if (gs.enemyHero != null
@@ -1299,7 +1299,7 @@ public partial class Enemy : Human
 			bool bStart = SetSkillAttack(skillData, nLastSkill);
 			
 			// The slot's tick is stamped even when the roll failed.
-			enemyTickSkill[nLastSkill] = MainController.curTime;
+			skillLastUsed[nLastSkill] = MainController.curTime;
 
 			//	Adjutant	skill	dialog
 			 if (bStart && gs.compBattleUI.compAdjutantSpeechBubble != null

@@ -13,6 +13,12 @@ public partial class Enemy : Human
 	/// <summary>Set once the death effect has played.</summary>
 	protected bool bDieEffect;
 
+	/// <summary>The local height the mob died at; a dead mob sinks from there.</summary>
+	protected float fFirstChiefX;
+
+	/// <summary>The NavMesh avoidance priority for this mob (0 or less: the regular 49).</summary>
+	public int nAvoidancePriority;
+
 	/// <summary>The skill slot the last move check chose.</summary>
 	protected int nLastUsedSkillSlot = -1;
 
@@ -87,7 +93,7 @@ public partial class Enemy : Human
 			if ( weapon == DataManager.WEAPON_BOW || weapon == DataManager.WEAPON_ARROW_RAIN )		fDistRange		= ArrowDistance;
 			// A valid skill slot overrides the bow range. fAttRangeUp is added next, and the
 			// result is never below 2.8: skill range 1.5 + 0.5 gives 2.0, which is raised to 2.8.
-			if ( nSkillSlot >= 0 && nSkillSlot < MaxSkillSlot )
+			if ( nSkillSlot >= 0 && nSkillSlot < pSkillData.Length )
 			{
 				fDistRange		= pSkillData[nSkillSlot].fRange;
 			}
@@ -128,7 +134,7 @@ public partial class Enemy : Human
 			}
 		}
 		else
-		if ( fDist < fPlayerSearch )
+		if ( fDist < AGRO_DISTANCE )
 		{
 			Vector3					vecNormalize		= vecDir;
 			vecNormalize.Normalize ();
@@ -644,7 +650,7 @@ public partial class Enemy : Human
 
 		if ( GetHP () > 0 )		EnableNavMesh();
 
-		fSpeed = speedZ;
+		fSpeed = mSpeed;
 		anim[0].SetFloat( "Speed", fSpeed );
 
 		if ( myMount != null )
@@ -660,7 +666,7 @@ public partial class Enemy : Human
 
 			AnimatorStateInfo mountState = myMount.Anim.GetCurrentAnimatorStateInfo(0);
 			if (mountState.nameHash == Mount.ANIM_RIDE
-				&& speedZ > 0)
+				&& mSpeed > 0)
 			{
 				myMount.Anim.Play(Attacker.STATE_NAME_READY);
 			}

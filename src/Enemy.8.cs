@@ -7,7 +7,7 @@ public partial class Enemy : Human
 	{
 		// Retargeting is throttled: it runs again only after the ࢍ interval since the last check
 		// (czf).
-		if(MainController.curTime < czf + ࢍ)
+		if(MainController.curTime < fCheckTargetTime + SelectAttackInterval)
 			return;
 
 		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
@@ -52,7 +52,7 @@ public partial class Enemy : Human
 		}
 		
 		// General Enemy, Monster, NPC, Summoned Monster,
-		czf = MainController.curTime;
+		fCheckTargetTime = MainController.curTime;
 
 		// Enemies in the player's clan fight mobs. In mode 4 the nearest mob comes from the
 		// network manager, which must exist there.
@@ -281,7 +281,7 @@ public partial class Enemy : Human
 			this.transform.position = pos;	    
 		}
 
-		ࠎ = this.transform.localPosition.y;
+		fFirstChiefX = this.transform.localPosition.y;
 		
 		if(nHumanControlType > 0)
 		{
@@ -464,7 +464,7 @@ public partial class Enemy : Human
 		// Divides by (nTargetDef + COEFFICIENT); if COEFFICIENT is an integer this is integer
 		// division, so reductionDmgPercent is 0 until the sum overflows or the defence term alone
 		// reaches the divisor.
-		float reductionDmgPercent = nTargetDef / (nTargetDef + COEFFICIENT);
+		float reductionDmgPercent = nTargetDef / (nTargetDef + fReflectDefBase);
 		int dam = originalDamage;
 		
 		// Defence scales damage by (1.125 - reduction); with reduction 0 a hit of 100 becomes 112,

@@ -37,6 +37,12 @@ public partial class Enemy : Human
     protected Vector3 targetPos { get { return endMovingPos; } set { endMovingPos = value; } }
     protected static int ANIM_ATTACK { get { return STATE_NAME_ATTACK1; } }
     protected static int ANIM_ATTACK_NEXT { get { return STATE_NAME_ATTACK2; } }
+    protected static int anim_attack01 { get { return STATE_NAME_ATTACK1; } }
+    protected static int anim_attack02 { get { return STATE_NAME_ATTACK2; } }
+    protected static int anim_idle { get { return STATE_NAME_READY; } }
+    protected static int anim_run { get { return STATE_NAME_RUN; } }
+    /// <summary>The walk state, the run of a mob that is not fighting.</summary>
+    protected static readonly int anim_run_peaceful = Animator.StringToHash("Base Layer.Walk");
     protected stMobData ࣇ { get { return m_Data; } set { m_Data = value; } }
     protected stSkillData[] ࢉ { get { return skillInfo; } set { skillInfo = value; } }
 
@@ -51,6 +57,8 @@ public partial class Enemy : Human
     public int nGroupIndex = -1;
     public int spawnIndex { get { return nGenType; } set { nGenType = value; } }
     public int triggerIndex { get { return nGroupIndex; } set { nGroupIndex = value; } }
+    public int cza { get { return nGroupIndex; } set { nGroupIndex = value; } }
+    public int czb { get { return nGenType; } set { nGenType = value; } }
 
     /// <summary>Set for mobs of the stand-still type: they keep their place while they have a threat.</summary>
     public bool bStandWhileThreat;
@@ -79,6 +87,10 @@ public partial class Enemy : Human
     public stSkillData[] skillInfo = new stSkillData[MAX_MOB_SKILL];
     public float[] skillLastUsed = new float[8];
     public int[] skillReservationCount = new int[MAX_MOB_SKILL];
+    /// <summary>Uses left per skill slot for skills limited by SD_SPEC5 (set in SetSkill).</summary>
+    public int[] remainSkillCount = new int[MAX_MOB_SKILL];
+    /// <summary>The facing set when the mob starts.</summary>
+    protected Quaternion test_eneRotation;
 
     protected Human[] targetHumans = new Human[5];
 
@@ -120,7 +132,7 @@ public partial class Enemy : Human
 
         if (shadow != null)
         {
-            mShadowStartScaling = shadow.transform.lossyScale.x;
+            fShadowScale = shadow.transform.lossyScale.x;
         }
     }
 
@@ -146,7 +158,7 @@ public partial class Enemy : Human
             shadow = shadowObj.gameObject;
         }
 
-        anim[0].SetFloat("Speed", test_speed);
+        anim[0].SetFloat("Speed", mSpeed);
 
         aniController = new RuntimeAnimatorController[2];
         aniController[0] = anim[0].runtimeAnimatorController;
@@ -724,6 +736,7 @@ public partial class Enemy : Human
         for (int i = 0; i < skillReservationCount.Length; i++)
         {
             skillReservationCount[i] = (int)DataManager.GetSkillEffect(skillInfo[i], DataManager.GetStringDefine("EF_SKILLHIT"));
+            remainSkillCount[i] = (int)DataManager.GetSkillEffect(skillInfo[i], DataManager.SD_SPEC5);
         }
     }
 

@@ -231,6 +231,8 @@ public class Human : Attacker
 	private SumSameTickDamageFont[] atckrDmgFnt = new SumSameTickDamageFont[6];
 
 	public static float fReflectDefBase = 300f;
+	// The defence curve's base: damage rate = 1.125 - DEF / (DEF + base).
+	public static float ARMOR_FACTOR { get { return fReflectDefBase; } }
 
 	private void Start()
 	{

@@ -516,7 +516,7 @@ public class LobbyScene : UIController
 	private bool UpdateStarting() {
 		if (DataManager.IsServerLoading == false)
             return false;
-        if (DataManager.IsLoadLocalize == false)
+        if (DataManager.isDownloadLocalize == false)
             return false;
 
 		if (mbRefreshNotice) {

@@ -34,6 +34,18 @@ public class NGUIChat : MonoBehaviour
 
 	public static string COMPLETE_MISSION = "COMPLETE_MISSION";
 
+	// Other names the guild screens use for the reply headers above
+	public static string aaMessagegroup { get { return CHAT; } }
+	public static string aaSuccess { get { return MOVE_SERVER_YES; } }
+	public static string aaManagerId { get { return MOVE_SERVER_NO; } }
+	public static string aaSystem { get { return BROAD_CAST; } }
+	public static string aaSuspend { get { return REBOOT; } }
+	public static string aaNotice { get { return NOTICE; } }
+	public static string COMMAND_DIRECT_TYPE { get { return BROAD_CAST; } }
+	public static string COMMAND_ACHIEVE { get { return GAIN; } }
+	public static string NORMAL { get { return GUILD_WAR; } }			// guild war chat ("battleChat" sent)
+	public static string SYSTEM { get { return GUILD_WAR_NOTICE; } }	// guild war notice ("gwNotice" sent)
+
 	/// <summary>
 	/// These ids are separate from EChatType, which only has the common and guild values.
 	/// </summary>

@@ -683,6 +683,10 @@ public enum E_ERROR_TYPE
     OPTION_SLOT_CONFIG_ERROR                    = 1100,
     FAILED_HTTP_HANDLER                         = 1101,
     FAILED_RECEIVE_FROM_HANBITON                = 1102, //게이트웨이 서버에서 받아오지 못함
+    // The code names these three without their numbers; each has a number of its own here.
+    FAILED_RECEIVE_FROM_CALVALOR                = 1105, // the coupon reply from the platform server
+    DOMINION_INVASION_TARGET_ALREADY_FAILED     = 373,  // the invasion target already failed
+    TUTORIAL_PVP_DATA_ERROR                     = 187,  // the tutorial battle result was not accepted
     FAILED_SEND_PUSH_MSG                        = 1103, //푸시메시지를 보낼 수 없습니다.
     OCCURED_ERROR_SEND_PUSH_MSG                 = 1104  //푸시메시지 보내기 도중 오류가 발생함.
 }

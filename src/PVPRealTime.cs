@@ -3908,7 +3908,7 @@ public class PVPRealTime
 		}
 		int nDamage = pVSSelf.GetSkillDamage(skillData);
 		
-		float fDefPercent = fMyDef / (fMyDef + Human.DEFENCE_BASE_VALUE);
+		float fDefPercent = fMyDef / (fMyDef + Human.fReflectDefBase);
 		int nResultDamage = (int)Mathf.Floor(nDamage * (1.125f - fDefPercent));
 		
 		int nResultHP = pMineSelf.GetHP() - nResultDamage;

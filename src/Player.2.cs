@@ -227,7 +227,7 @@ public partial class Player : Human
 
         // Reduction applies a percentage first and then a flat amount. Example: 2.0s with 0.2 and
         // 0.5 gives 2.0 × 0.8 − 0.5 = 1.1s, which is above the 0.9s floor.
-        lifeTime = lifeTime * (1.0f - (float)hkv) - (float)ࢆ;
+        lifeTime = lifeTime * (1.0f - (float)fStunResistRate) - (float)fStunResist;
 
         if (lifeTime  < minStunLifeTime)
         {

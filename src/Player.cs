@@ -253,6 +253,12 @@ public partial class Player : Human {
 
 	public CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat fStunRemain = (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)0f;
 
+	/// <summary>Cool time left per skill slot (allocated in Awake, like fTermSkillCool).</summary>
+	public float[] fSkillCoolRemain;
+
+	/// <summary>When a usable item was last used.</summary>
+	public float fUsableItemTime;
+
 	public float BowDPUp {
 		get {
 			return (float)fBowDPUp;
@@ -273,13 +279,13 @@ public partial class Player : Human {
 
 	private void Awake() {
 		attackerType = E_ATTACKER_TYPE.eAT_PLAYER;
-		clanType = E_CALN.eCL_PLAYER;
+		m_CalnType = E_CALN.eCL_PLAYER;
 		fTermSkillCool = new float[5];
 		fSkillCoolRemain = new float[5];
 	}
 
 	private void Start() {
-		rotTarget = Quaternion.identity;
+		qtAng = Quaternion.identity;
 		Init();
 		InitNavMesh();
 	}

@@ -276,9 +276,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             ChangeStat = new CharacterStatsObserver.stChangeStats();
             // These are fixed display deltas that are shown as the stat change for the lent card.
             // They are not computed from the card.
-            ChangeStat.So = 14;
-            ChangeStat.Str = 8;
-            ChangeStat.Int = 136;
+            ChangeStat.nDEF = 14;
+            ChangeStat.nATT = 8;
+            ChangeStat.nHP = 136;
 
             InvenUI.OnChangeCharacterStats(ChangeStat);
 

@@ -104,6 +104,9 @@ public class stDominion
 	public int brk { get { return nLandIndex; } set { nLandIndex = value; } }
 	public int m_nCurrentLandIndex { get { return nLandIndex; } set { nLandIndex = value; } }
 	public int m_nDominionLandNo { get { return nLandIndex; } set { nLandIndex = value; } }
+	public int region_id { get { return nLandIndex; } set { nLandIndex = value; } }
+	public string DominionID { get { return _id; } set { _id = value; } }
+	public ArrayList m_listCurQuestSpot { get { return QuestList; } set { QuestList = value; } }
 	// School slots (the School button's timers): the stat school and the skill school
 	public stAdjutantSchool[] _Vilage { get { return AdjutantSchool; } set { AdjutantSchool = value; } }
 	public stAdjutantSchool[] _Dorm { get { return AdjutantSchoolSkill; } set { AdjutantSchoolSkill = value; } }
@@ -1229,6 +1232,9 @@ public struct stSkillData
 	public float SkillRange { get { return nAttackDistance; } set { nAttackDistance = value; } }
 	public float fRange { get { return nAttackDistance; } set { nAttackDistance = value; } }
 	public int strAbilityType { get { return nAttackType; } set { nAttackType = value; } }	// attack define (RANGE, RANGE_ATTACH, CENTER, ALL...)
+	public int ࣀ { get { return nTargetType; } set { nTargetType = value; } }		// target define (TARGET_CHARACTER...)
+	public int bur { get { return nDamage; } set { nDamage = value; } }			// skill damage percent
+	public int ࢼ { get { return nSkillLevel; } set { nSkillLevel = value; } }
 	public int nEffectValue { get { return nDamage; } set { nDamage = value; } }
 	public float nMaxTime { get { return fCoolTime; } set { fCoolTime = value; } }
 	public string effectName { get { return strFXSpell; } set { strFXSpell = value; } }

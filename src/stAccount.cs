@@ -67,6 +67,8 @@ public class AchivePackageReward
 	// Other names the package screens read these values under.
 	public int nMissionIndex { get { return index; } set { index = value; } }
 	public int _iPackageID { get { return index; } set { index = value; } }
+	public int AchiveId { get { return index; } set { index = value; } }
+	public int Status { get { return check; } set { check = value; } }		// 0: reward not taken
 	public int nRewardRuby { get { return check; } set { check = value; } }
 	public int _iState { get { return check; } set { check = value; } }
 }
@@ -91,6 +93,8 @@ public class NojangInfo
 	public int buyNojang;
 	public int tPoint;
 	public List<NojangReward> rcvlist = new List<NojangReward>();
+	public int isOpen { get { return buyNojang; } set { buyNojang = value; } }
+	public int count { get { return tPoint; } set { tPoint = value; } }
 }
 
 public class NojangReward
@@ -129,6 +133,8 @@ public class ScoutPackageAccountInfo
 	
 	public int scoutCount;
 	public int scoutMaxCount;
+	public int isOpen { get { return scoutActive; } set { scoutActive = value; } }		// 0: the package is not bought
+	public int totalScore { get { return scoutCount; } set { scoutCount = value; } }
 
 	/// <summary>
 	/// Reads the shared DataManager.dicScoutPackage, which ParseSCV updates, so call it only after
