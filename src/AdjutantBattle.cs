@@ -139,7 +139,7 @@ public class AdjutantBattle
 			new Vector2(-2f, 0f),
 			new Vector2(-2f, 8f)
 		};
-		DataManager.gameMode = 1;
+		GamePlayScene.gameMode = 1;
 		InitBattle();
 	}
 

@@ -1633,7 +1633,7 @@ public class AdjutantWave : GameContentsBasic
 				GamePlayScene.instance.BackState(GamePlayScene.eNextContentScene);
 
 				MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 
-				                              (int)GameState.GS_ADJUTANT_PVP, 
+				                              (int)E_SCENE.eSCENE_ADJUTENT_PVP, 
 				                              StageNumber+1);
 			} 
 			else 

@@ -106,7 +106,7 @@ public class BlackMarket : ShopScene {
         {
             // Only the toggle that is both the active one in the shop group and switched on
             // selects the top bar mode.
-            if (nguiWidget.TabShopToggle[i] == UIToggle.GetActiveToggle((int)ETOGGLE_GROUP.SHOP_TAB) &&
+            if (nguiWidget.TabShopToggle[i] == UIToggle.GetActiveToggle(TOGGLE_COUNT) &&
                 nguiWidget.TabShopToggle[i].value)
             {
 

@@ -136,7 +136,7 @@ public class OptionCouponInput : MonoBehaviour
                             rewardItem._volume = _Volume;
                             // The server sends the new total, so the local balance is overwritten
                             // rather than incremented.
-                            DataManager.ServerData.playerData.ruby = item["totalRuby"].AsInt;
+                            DataManager.g_UserData.ruby = item["totalRuby"].AsInt;
                             _itemReward.Add(rewardItem);
                             break;
                         case "crystal":
@@ -145,7 +145,7 @@ public class OptionCouponInput : MonoBehaviour
                             var crystalItem = new ItemReward();
                             crystalItem._Reward = _RewardType;
                             crystalItem._volume = _Volume;
-                            DataManager.ServerData.playerData.crystal = item["totalCrystal"].AsInt;
+                            DataManager.g_UserData.crystal = item["totalCrystal"].AsInt;
                             _itemReward.Add(crystalItem);
                             break;
                         case "shopItem":

@@ -71,6 +71,7 @@ public static int m_nDebugStoreVersion { get { return (int)eGoodKind; } }
 public static int ࠀ { get { return (int)eGoodKind; } }
 public static int m_MarketNum { get { return (int)eGoodKind; } }
 public static int m_ServerType { get { return (int)eUserType; } }
+public static int PLAYRE_DATA_INDEX { get { return (int)eUserType; } }
 
 // Cookie header of every request ("os=..;userType=..;marketNum=.."), rebuilt before login.
 public static string strURLCookie = string.Empty;

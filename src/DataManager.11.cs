@@ -467,6 +467,8 @@ public partial class DataManager : MonoBehaviour
         sendData.Add ("id", strUserUID);
         sendData.Add ("dominionID", strDominionID);
         sendData.Add ("charKey", charKey);
+        // This player attacks: the battle's finish goes out on the attacker's side.
+        dominionAttackUID = strDominionID;
 
         RequestPOST (strServerURL, sendData, cb);
     }
@@ -478,6 +480,8 @@ public partial class DataManager : MonoBehaviour
         sendData.Add ("protocolNo", "START_DEFENCE_DOMINION");
         sendData.Add ("authToken", strAuthToken);
         sendData.Add ("id", strUserUID);
+        // This player defends: no attack of its own is under way.
+        dominionAttackUID = string.Empty;
 
         RequestPOST (strServerURL, sendData, cb);
     }

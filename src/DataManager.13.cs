@@ -347,6 +347,9 @@ public partial class DataManager : MonoBehaviour
     ///===============================================================
     /// 숙청전
 
+    // The province of the revolt being suppressed (SCV_StartSuppressRevolt sets it).
+    public string currentSuppressRevolt = string.Empty;
+
         /// <summary>
     /// 숙청 시작 - 서버호출.
         /// </summary>
@@ -364,6 +367,8 @@ public partial class DataManager : MonoBehaviour
         param.Add("id", strAccountID);												            // ID
         // The province id goes out under the key landID.
         param.Add("landID", _province);
+        // Kept for the finish report, which must name the same province.
+        currentSuppressRevolt = _province;
 
         RequestPOST(strServerURL, param, callback, true);
     }

@@ -463,8 +463,9 @@ public partial class DataManager : MonoBehaviour
 	}
 	#region 부하PVP
 
-	// Index of the battle map in use (its spawn positions and map info entries).
-	public static int currentMapIndex;
+	// Index of the battle map in use (its spawn positions and map info entries): the arena
+	// pvpSceneNum picks below.
+	public static int currentMapIndex { get { return pvpSceneNum; } set { pvpSceneNum = value; } }
 
 	// Start positions of the real-time PVP arenas: the own side's (x, z, at height) and the other
 	// side's (vsX, vsZ). No table or reply in the code fills them.

@@ -303,6 +303,11 @@ public partial class DataManager : MonoBehaviour
     public static int m_nItemWeaponTypeGuisarme = -1;
     public static int m_nItemWeaponTypeShuriken = -1;
     public static int m_nItemWeaponTypeCrossbow = -1;
+    // Reinforce types of an item (stItemList.reinforceType): owned or not, single or multiple.
+    public const int ReinforceTypeOwnedSingle = 1;
+    public const int ReinforceTypeOwnedMulti = 2;
+    public const int ReinforceTypeNoneSingle = 3;
+    public const int ReinforceTypeNoneMulti = 4;
     public static int m_nEF_DOT_RATE_HEAL = -1;
     public static int m_nEF_DEBUFF_REMOVE = -1;
     public static int m_nEF_LEADERSHIP_DOWN_RATE = -1;
@@ -433,6 +438,15 @@ public partial class DataManager : MonoBehaviour
     public static int m_nTARGET_OTHER_ADJUTANT = -1;
     public static int m_nTARGET_CHARACTER = -1;
     public static int m_nTARGET_ADJ_CHA = -1;
+    // Skill apply types (Enemy.3: N hits enemies, A the caster, R the other adjutants, AR both,
+    // O the next adjutants, P the player, G the ground) are the target defines above.
+    public static int nNormalN { get { return m_nTARGET_ENEMY; } }
+    public static int nNormalA { get { return m_nTARGET_ME; } }
+    public static int nNormalR { get { return m_nTARGET_ALLY; } }
+    public static int nNormalAR { get { return m_nTARGET_ME_ALLY; } }
+    public static int nNormalO { get { return m_nTARGET_OTHER_ADJUTANT; } }
+    public static int nNormalP { get { return m_nTARGET_CHARACTER; } }
+    public static int nNormalG { get { return m_nTARGET_GROUND; } }
     public static int m_nMOB_WAVE = -1;
     public static int m_nMOB_RAID = -1;
     public static int m_nPVP_REALTIME = -1;

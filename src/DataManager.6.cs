@@ -29,6 +29,10 @@ public partial class DataManager : MonoBehaviour
     // The dominion PVP hot time as the title screen read it: its state and the server's time tick.
     public static int nHotTimeDominionPVPState;
     public static int nCurrentTimeTickHotTimeDominionPVP;
+    // The dominion map reads them as the mode of dominion PVP (1: closed) and the time shown with
+    // the "DominionPVP End" notice.
+    public static int accountModeType { get { return nHotTimeDominionPVPState; } }
+    public static int DominionPVPDisableTime { get { return nCurrentTimeTickHotTimeDominionPVP; } }
     public static stAdjutant[] DominionTargetAdjutants = new stAdjutant[0];
     public static stAdjutant[] invasionAdjutantStats { get { return DominionTargetAdjutants; } set { DominionTargetAdjutants = value; } }
     public static stAdjutant[] _DominionDefAdjutant { get { return DominionTargetAdjutants; } }

@@ -173,6 +173,9 @@ public partial class DataManager : MonoBehaviour
     // The hero the current screen works on, taken from GetSelectedChar when the screen opens.
     public static stCharacter CheckSelectedChar;
     public static stCharacter Character { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
+    // The battle reads the level ceiling (GetMaxLevel) of the selected character.
+    public static stCharacter levelTable { get { return CheckSelectedChar; } }
+    public static stCharacter m_Table { get { return CheckSelectedChar; } }
     // The selected hero, whose equipment slots the item screens compare with.
     public static stCharacter Equipments { get { return CheckSelectedChar; } }
     public static stCharacter character { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }
@@ -1316,6 +1319,7 @@ public partial class DataManager : MonoBehaviour
     public static int WEAPON_BOW { get { return m_nItemWeaponTypeBow; } }
     public static int WEAPON_CROSSBOW { get { return m_nItemWeaponTypeCrossbow; } }
     public static int WEAPON_STAFF { get { return m_nItemWeaponTypeWand; } }
+    public static int WEAPON_SNIPING { get { return m_nItemWeaponTypeBow; } }
     // The two ranged weapons whose hits on the network and dominion modes start no stiffness.
     public static int buriedTreasure { get { return m_nItemWeaponTypeBow; } }
     public static int dominionTreasure { get { return m_nItemWeaponTypeWand; } }
@@ -1337,6 +1341,11 @@ public partial class DataManager : MonoBehaviour
     // The archer weapons (they shoot from ArrowDistance).
     public static int m_nArcherValue { get { return m_nItemWeaponTypeBow; } }
     public static int m_nArcherBossValue { get { return m_nItemWeaponTypeCrossbow; } }
+    // The ranged weapons: their plain attack shoots the default arrow and a hit starts no stiffness.
+    public static int m_NoWeapon { get { return m_nItemWeaponTypeBow; } }
+    public static int m_DefaultSpellWeapon { get { return m_nItemWeaponTypeCrossbow; } }
+    public static int nFistID { get { return m_nItemWeaponTypeBow; } }
+    public static int nOhtahKnifeID { get { return m_nItemWeaponTypeCrossbow; } }
     // Rarity code of the adjutant item table.
     public static int RT_A { get { return m_nRT_A; } }
     public static int RT_B { get { return m_nRT_B; } }

@@ -945,6 +945,7 @@ public struct stMonsterRaid
     public float fSpawnRot_Y;
 
     public string strMobID { get { return strMob; } set { strMob = value; } }
+    public string strID { get { return strMob; } set { strMob = value; } }
     public string szBossMobName { get { return strMob; } set { strMob = value; } }
     public string strBgBundlePath { get { return strSceneName; } set { strSceneName = value; } }
     public float xPos { get { return fStartX; } set { fStartX = value; } }
@@ -1227,6 +1228,8 @@ public struct stAdjutantSchool
 
     public DateTime timeComplete;
     public string _Key { get { return uid; } set { uid = value; } }
+    public string hsAdjutantID { get { return uid; } set { uid = value; } }
+    public string ࣃ { get { return uid; } set { uid = value; } }
     public DateTime _NextCompleteTime { get { return timeComplete; } set { timeComplete = value; } }
 
     public void ParseSCV(JSONNode json)

@@ -1152,6 +1152,7 @@ public class stCharacter
 	public string strCharKey { get { return strKey; } set { strKey = value; } }
 	public string Name { get { return strKey; } set { strKey = value; } }
 	public string[] board { get { return Adjutant; } set { Adjutant = value; } }
+	public string[] TBint { get { return Adjutant; } set { Adjutant = value; } }
 	public ObscuredInt initLevel { get { return nLevel; } set { nLevel = value; } }
 	public ObscuredInt level { get { return nLevel; } set { nLevel = value; } }
 	public ObscuredInt curExp { get { return nExp; } set { nExp = value; } }

@@ -313,10 +313,10 @@ public class DominionInvasion : DominionPlay
 			players[ mySlot ].anim[ 0 ].SetFloat( "Speed", 0.0f );
 			enemies[ vsSlot ].anim[ 0 ].SetFloat( "Speed", 0.0f );
 							
-			players[ mySlot ].colRim = SceneState.rimColor * 0.85f;
+			players[ mySlot ].colRim = SceneState.DEFAULT_RIM_COLOR * 0.85f;
 			players[ mySlot ].SetRim( players[ mySlot ].colRim );
 			
-			enemies[ vsSlot ].colRim = SceneState.rimColor * 0.85f;				
+			enemies[ vsSlot ].colRim = SceneState.DEFAULT_RIM_COLOR * 0.85f;				
 			enemies[ vsSlot ].SetRim( enemies[ vsSlot ].colRim );
 			
 			// Cleared before the dialog opens so this setup runs once. UpdatePVPDialog1 takes over

@@ -2369,7 +2369,7 @@ public class DominionPlay
     protected int CalcMountVSHP(Player target, Player attacker)
     {
         stSkillData _SkillInfo;
-        if (DataManager.GetSkillData(attacker.charInfo.skills[6].skillIndex, out _SkillInfo) == false) return 100;
+        if (DataManager.GetSkillData(attacker.charInfo.skills[6].nID, out _SkillInfo) == false) return 100;
 
         float effect = target.GetEffect(DataManager.GetStringDefine("EF_MOUNT_DAMAGE"));
 

@@ -28,6 +28,9 @@ public partial class Enemy : Human
     public GameObject objTarget { get { return targetObject; } set { targetObject = value; } }
     public GameObject enemyTarget { get { return targetObject; } set { targetObject = value; } }
     public GameObject ࠔ { get { return targetObject; } set { targetObject = value; } }
+    public Human targetHuman { get { return targetObject == null ? null : targetObject.GetComponent<Human>(); } set { targetObject = value == null ? null : value.gameObject; } }
+    public Human targetCharacter { get { return targetHuman; } set { targetHuman = value; } }
+    public E_ATTACKER_TYPE charType { get { return m_AttackerType; } set { m_AttackerType = value; } }
     public stSkillData[] enemySkillData { get { return skillInfo; } set { skillInfo = value; } }
     protected int nLastSkill { get { return sel_skill; } set { sel_skill = value; } }
     protected int nSkillSlot { get { return readySkill; } set { readySkill = value; } }

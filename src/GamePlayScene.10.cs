@@ -3,6 +3,45 @@ using SimpleJSON;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The enemies, as the death blow's layer change walks them.</summary>
+	protected Enemy[] aEnemys { get { return enemies; } set { enemies = value; } }
+
+	/// <summary>The human's joystick input and its animation driver, stopped while the death blow camera plays.</summary>
+	protected UIJoystickScript cnEventInputManager { get { return joystick; } set { joystick = value; } }
+
+	public MonoBehaviour cnAninimationController;
+
+	/// <summary>The full-screen death blow image, hidden while the death blow camera plays.</summary>
+	public UIWidget cnFullScreenImage;
+
+	/// <summary>The game-play time taken again when the death blow ends.</summary>
+	protected float curTime;
+
+	/// <summary>The auto play button's own shader, put back when the button is enabled.</summary>
+	protected Shader defaultShader { get { return originalShader; } set { originalShader = value; } }
+
+	/// <summary>The combo count at which the death blow button is enabled.</summary>
+	public int runDeathBlow;
+
+	/// <summary>The portal being walked into; input is ignored while it stands.</summary>
+	protected GameObject goToPortal { get { return portalInstance; } }
+
+	/// <summary>The real-time PVP battle, which decides dashes itself.</summary>
+	protected PVPRealTime localHuman2 { get { return pvpRealTime; } }
+
+	/// <summary>The distance each skill slot needs to its target (0: none).</summary>
+	protected float[] fSkillDistance = new float[5];
+
+	/// <summary>The dominion result request's game mode (nGamePlayType: 3 a dominion battle, 4 real-time PVP).</summary>
+	protected int nDomGameMode { get { return nGamePlayType; } }
+
+	/// <summary>The dominion result and last wave as sent (and resent on retry) to the server.</summary>
+	protected int nOtherDominionNo { get { return nWin; } set { nWin = value; } }
+
+	protected int nDontAcceptForceAI { get { return lastWave; } set { lastWave = value; } }
+
+	protected bool isWinner { get { return isWin; } }
+
 	/// <summary>When the guild war result was last checked.</summary>
 	protected float fWarResultCheckTimer;
 

@@ -4,6 +4,27 @@ using SimpleJSON;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>How the battle ended as sent to the server (1 won, 0 lost): the result GeneralPVPResultScene sends, resent on retry.</summary>
+	protected int gameEndType { get { return nWin; } set { nWin = value; } }
+
+	/// <summary>When the PVP battle clock started.</summary>
+	protected float pvpStartTime { get { return m_fPVPStartTime; } set { m_fPVPStartTime = value; } }
+
+	/// <summary>The PVP pause seconds already used of the ten allowed.</summary>
+	protected float pvPPauseTime { get { return pvpPauseUsedTime; } set { pvpPauseUsedTime = value; } }
+
+	/// <summary>The stage being played.</summary>
+	protected stStage m_CurrentStage { get { return stage; } set { stage = value; } }
+
+	/// <summary>The player, who runs the death blow.</summary>
+	protected Player hero { get { return player; } }
+
+	/// <summary>m_nBattleType (nGamePlayType) of a guild war battle.</summary>
+	protected const int BATTLETYPE_GUILDWAR = GAMEMODE_GUILD_WAR;
+
+	/// <summary>The task code handed to the scene the game over box returns to.</summary>
+	public int moveStageIndex;
+
 	/// <summary>PVP pauses left, when the PVP play time was saved, and the time scale saved over a pause.</summary>
 	protected int pvPPauseRemainCount = 3;
 

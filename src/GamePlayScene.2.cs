@@ -3,6 +3,32 @@ using System.Collections.Generic;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The adjutant wave played on an invasion stage.</summary>
+	protected AdjutantWave m_goAdjutantInvasion { get { return adjutantWave; } set { adjutantWave = value; } }
+
+	/// <summary>The path node links read with the navigation mesh points.</summary>
+	protected System.Collections.ArrayList m_vNavPos;
+
+	/// <summary>The loading effects of the scene change, let go when the battle starts.</summary>
+	protected List<GameObject> m_arrLoadingFX = new List<GameObject>();
+
+	/// <summary>The mode objects that set the camera of each kind of scene.</summary>
+	protected ScenarioMode m_objScenario { get { return scenarioMode; } set { scenarioMode = value; } }
+
+	protected DominionRevolt m_objRevolt { get { return dominionRevolt; } set { dominionRevolt = value; } }
+
+	protected HerosGate m_objHerosGate { get { return herosGate; } set { herosGate = value; } }
+
+	/// <summary>The scene's broadcast banner, attached to the UI root.</summary>
+	public NGUIBroadCast m_cBroadCast;
+
+	/// <summary>Shows every adjutant slot even when no adjutant was loaded (debug).</summary>
+	public bool m_bDebugLoadChar;
+
+	protected BlockMask[] m_arrBlockMask { get { return blockMasks; } set { blockMasks = value; } }
+
+	protected Mount[] m_arrMount { get { return mounts; } set { mounts = value; } }
+
 	/// <summary>The play time of the stage.</summary>
 	protected double m_dPlayTime;
 

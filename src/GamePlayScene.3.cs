@@ -3,6 +3,43 @@ using System.Collections.Generic;
 
 public partial class GamePlayScene : UIController
 {
+  /// <summary>The boss and last-boss music keys of the stage.</summary>
+  protected string m_strStageBossBGMKey { get { return BOSS_BGM; } }
+
+  protected string m_strStageLastBossBGMKey { get { return LAST_BOSS_BGM; } }
+
+  /// <summary>1 while the stage's boss is out.</summary>
+  protected int m_bBoss { get { return isBossAppeared ? 1 : 0; } }
+
+  /// <summary>When the PVP battle clock started (0: not yet).</summary>
+  protected float m_fPVPStartTime;
+
+  /// <summary>The real-time PVP battle, which ends the battle when its time is over.</summary>
+  protected PVPRealTime m_PVPResultController { get { return pvpRealTime; } }
+
+  /// <summary>The HP labels of the two PVP players.</summary>
+  protected UILabel m_PVPHPText01 { get { return player01HpLabel; } set { player01HpLabel = value; } }
+
+  protected UILabel m_PVPHPText02 { get { return player02HpLabel; } set { player02HpLabel = value; } }
+
+  /// <summary>Weather of the wave being played, set by MobWave from the wave table.</summary>
+  public static bool m_bRaining;
+
+  public static bool m_bSnowing;
+
+  public static bool bIsRain { get { return m_bRaining; } }
+
+  protected bool IsRainField()
+  {
+    return m_bRaining;
+  }
+
+  /// <summary>The joystick, hidden while the PVP result shows.</summary>
+  protected UIJoystickScript m_GameController { get { return joystick; } }
+
+  /// <summary>True once every mob of the stage's groups has been generated.</summary>
+  protected bool m_bAllGenerateMob;
+
   /// <summary>Per skill slot: the cool time left.</summary>
   protected float[] m_fSkillCool = new float[5];
 

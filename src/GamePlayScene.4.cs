@@ -3,6 +3,82 @@ using System;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The enemy HP and DEF cut of the stage buff, in percent (0: none).</summary>
+	protected int sbEnemyHP;
+
+	protected int sbEnemyDEF;
+
+	/// <summary>The first mob index a generated group's mobs are numbered from.</summary>
+	protected int mobIndexBase;
+
+	/// <summary>Loaded summon mob prefabs by their path.</summary>
+	protected System.Collections.Generic.Dictionary<string, UnityEngine.GameObject> mobPrefabCache = new System.Collections.Generic.Dictionary<string, UnityEngine.GameObject>();
+
+	/// <summary>With m_blockFar set, places farther than 30 units from m_charPos count as blocked.</summary>
+	protected bool m_blockFar;
+
+	protected UnityEngine.Vector3 m_charPos;
+
+	/// <summary>The zones no one may walk into: the stage's block masks.</summary>
+	protected BlockMask[] m_CantGoZone { get { return blockMasks; } set { blockMasks = value; } }
+
+	/// <summary>The focus and GUI bridge cameras, turned off while the boss appears.</summary>
+	public UnityEngine.Camera C_Focus_Camera;
+
+	public UnityEngine.Camera GUIBridgeCamera2;
+
+	/// <summary>The effect put on the boss when it appears.</summary>
+	public UnityEngine.GameObject preBossEffectPutPos;
+
+	/// <summary>True on a stage with thunder; scpfThunder is the thunder prefab.</summary>
+	public bool thunderMesh;
+
+	protected Thunder scpfThunder { get { return thunder; } set { thunder = value; } }
+
+	/// <summary>The stage's difficulty, handed to the map scene the battle returns to.</summary>
+	protected int GameStageDiff { get { return stage.nDifficulty; } }
+
+	/// <summary>The box asking whether to skip the tutorial.</summary>
+	protected NGUIMessageBox tutorialSkipBox;
+
+	/// <summary>The start animation; the battle waits while it plays.</summary>
+	protected UnityEngine.GameObject g_aniStartWait8Sec;
+
+	/// <summary>The tutorial, which takes the back key and runs each frame.</summary>
+	protected TutorialMode spthMasterTuto { get { return tutorialMode; } set { tutorialMode = value; } }
+
+	/// <summary>Waits that block the back key and input while above 0.</summary>
+	protected float GameStartDelay;
+
+	protected float buttonDelay;
+
+	protected float reviveTime;
+
+	protected float inputLockTime;
+
+	/// <summary>The popups waiting to be closed by the back key.</summary>
+	protected System.Collections.Generic.Stack<TKPopup> _queueMessageBox { get { return popupStack; } }
+
+	/// <summary>When the PVP pause began (0: not paused), and the pause seconds used of the ten allowed.</summary>
+	protected float pvpPauseStartTime;
+
+	protected float pvpPauseUsedTime;
+
+	/// <summary>The dynamic loader; the battle waits while it stands.</summary>
+	protected UnityEngine.GameObject g_scpDynamicLoad;
+
+	/// <summary>An object that blocks player input while it stands.</summary>
+	protected UnityEngine.GameObject inputBlocker;
+
+	/// <summary>Set when the game has ended; UpdateEndGame reads it once.</summary>
+	protected bool m_bGameEnd;
+
+	/// <summary>True in an adjutant battle (nGamePlayType 8).</summary>
+	protected bool bAdjutantPVP { get { return nGamePlayType == 8; } }
+
+	/// <summary>The move distance of the debug attack move (key L).</summary>
+	protected float pick_target;
+
 	/// <summary>When the clear wait ends (0: not clearing).</summary>
 	protected float ClearTime;
 
@@ -1153,8 +1229,8 @@ public partial class GamePlayScene : UIController
         {
             dominionResult.nResult = 0;
             dominionAbortType = nAbortBossBattle;
-            MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.g_ChallengeDominionInfo.bootyIndex,
-                                                            DataManager.currentDominion.sid, dominionResult.nResult, dominionAbortType,
+            MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.dominionAttack.strUID,
+                                                            DataManager.stMyChar.strKey, dominionResult.nResult, dominionAbortType,
                                                             FinishAttackDominionCallback);
         }
 		

@@ -1,4 +1,4 @@
-using UnityEngine;
+﻿using UnityEngine;
 using System;
 using System.Collections.Generic;
 using SimpleJSON;
@@ -6,6 +6,51 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The path nodes auto play must pass (indices into m_vPathNode), each taken off on arrival.</summary>
+	protected System.Collections.ArrayList m_MustGoGoal = new System.Collections.ArrayList();
+
+	/// <summary>The monster box auto play heads for, when there is one.</summary>
+	protected Enemy m_eMonsterBoxTarget;
+
+	/// <summary>The debug label over the battle, taken away when the game ends.</summary>
+	protected UILabel m_testLabel;
+
+	/// <summary>Auto play waits while the player dashes or holds a delayed attack.</summary>
+	protected bool m_bDash;
+
+	protected bool m_bDelayAttack;
+
+	protected bool m_bAutoSkill { get { return isAutoSkill; } set { isAutoSkill = value; } }
+
+	/// <summary>True while the last wave is being fought.</summary>
+	protected bool m_bLastWaveFight;
+
+	/// <summary>The clear reward and victory image waits before the result.</summary>
+	protected bool m_bClearReward;
+
+	protected float m_fVictoryImageWaitTime;
+
+	/// <summary>The gold and exp rates and bonuses of the player's items and buffs, applied to each kill.</summary>
+	protected float m_mbItemStatR = 1f;
+
+	protected int m_nItemCoinDropR;
+
+	protected float m_fExpPlus = 1f;
+
+	protected int m_nBuffExp;
+
+	/// <summary>The items dropped by mobs, one slot each, and the next free slot.</summary>
+	protected int[] m_bMobDropSlot { get { if (DropItems == null) { DropItems = new int[MAX_COUNT]; } return DropItems; } }
+
+	protected int m_nDropItemIndex;
+
+	protected int m_nMaxDropSlot { get { return m_bMobDropSlot.Length; } }
+
+	protected int m_nMaxLevel { get { return maxLevel; } set { maxLevel = value; } }
+
+	/// <summary>The hero's gate, told of each boss kill.</summary>
+	protected HerosGate m_vHerosBattle { get { return herosGate; } }
+
 	/// <summary>The auto play state and the trigger it heads for.</summary>
 	protected int m_nMacroState;
 

@@ -1,6 +1,38 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 public partial class GamePlayScene : UIController {
+  /// <summary>The slow-motion time scale of the clear ramp (and the HP recovery rate's factor).</summary>
+  protected float fSlowTimeScale { get { return SLOW_MOTION_SCALE; } }
+
+  /// <summary>The camera's field of view the clear ramp returns to.</summary>
+  public float fDefaultFOV = 60f;
+
+  /// <summary>Where a summoned mount appears before it walks to the character.</summary>
+  public Vector3 vecMountSpawn;
+
+  /// <summary>The things the attacker destroyed in a dominion battle.</summary>
+  protected int nDestroyedCount;
+
+  /// <summary>The rebirth popup, and whether the player declined it.</summary>
+  protected NGUIMessageBox rebirthPopup;
+
+  protected bool bGiveUpRebirth;
+
+  /// <summary>The skill used to knock the player down.</summary>
+  public int nKnockDownSkill;
+
+  /// <summary>The character's level before the mode changed it, put back on death.</summary>
+  protected int nOriginalLevel;
+
+  /// <summary>The invasion battle, told of the player's death.</summary>
+  protected DominionInvasion invasionMode { get { return dominionInvasion; } }
+
+  /// <summary>Where the boss container stands.</summary>
+  protected Vector3 vecBossContainerPos { get { return bossContainerPosition; } set { bossContainerPosition = value; } }
+
+  /// <summary>The boss face materials, built once per face key.</summary>
+  protected System.Collections.Generic.Dictionary<string, Material> bossFaceMaterials = new System.Collections.Generic.Dictionary<string, Material>();
+
   /// <summary>The boss scene object while it shows.</summary>
   protected GameObject bossSceneObj;
 
@@ -372,17 +404,17 @@ public partial class GamePlayScene : UIController {
           DominionResultScene(2);
           nBattleWin = 1;
           nBattleEndType = 2;
-          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.DominionTarget.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
+          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.DominionTarget.nDominionID.ToString(), DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
         }
         else if (nDestroyedCount > 0) {
           nBattleWin = 1;
           nBattleEndType = 3;
-          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.DominionTarget.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
+          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.DominionTarget.nDominionID.ToString(), DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
         }
         else {
           nBattleWin = 1;
           nBattleEndType = 0;
-          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.DominionTarget.nDominionID, DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
+          MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.DominionTarget.nDominionID.ToString(), DataManager.myCharData.strCharKey, nBattleWin, nBattleEndType, new DataManager.HttpCallback(FinishAttackDominionCallback));
         }
       }
       else if (nGameMode == 7) {

@@ -528,6 +528,6 @@ public partial class GamePlayScene : UIController
         ed.parameters[0].value = this.messageBox.ࢴ;
         // The same handler is registered for both button slots, so either one ends the game over
         // flow.
-        this.messageBox.transform.GetComponent<NGUIMessageBox>().registerEvent((EventDelegate.Callback)null, (EventDelegate.Callback)null, ed, ed);
+        this.messageBox.transform.GetComponent<NGUIMessageBox>().registerEvent((EventDelegate)null, (EventDelegate)null, ed, ed);
     }
 }

@@ -5,6 +5,22 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The missions cleared in this scenario stage, sent with its result and reward request.</summary>
+	protected int m_eMissionCompleted;
+
+	/// <summary>The adjutants' states and time-enable flags sent with the scenario result.</summary>
+	protected string m_strAdjutantState = string.Empty;
+
+	protected string m_strAdjutantTimeEnable = string.Empty;
+
+	protected int m_rebirthCount { get { return rebirthCount; } set { rebirthCount = value; } }
+
+	/// <summary>The monsters still to be created in this stage.</summary>
+	protected int m_nCreateMonsterCnt;
+
+	/// <summary>The share of the dominion score won, in percent (above 0: a partial win).</summary>
+	protected int m_DominionScorePercent;
+
 	/// <summary>The colour the rebirth fade goes to.</summary>
 	protected Color m_RebirthFadeColor = Color.black;
 
@@ -647,13 +663,13 @@ public partial class GamePlayScene : UIController
 				{
 					m_nGetDominionPoint = 0;
 					m_nWinLoseType = (int)E_DOMINIONWARLOOT_RESULT.DOMINIONWAR_WIN;
-					MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.m_AttackDominioninfo.DominionID, DataManager.m_kHeroInfo.m_lCharac32ID, m_nGetDominionPoint, m_nWinLoseType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
+					MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.m_AttackDominioninfo.DominionID, DataManager.m_kHeroInfo.m_lCharac32ID.ToString(), m_nGetDominionPoint, m_nWinLoseType, new DataManager.HttpCallback(FinishAttackDominionAttackerCallback));
 				}
 				else
 				{
 					m_nGetDominionPoint = 0;
 					m_nWinLoseType = nResult;
-					MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.m_AttackDominioninfo.DominionID, DataManager.m_kHeroInfo.m_lCharac32ID, m_nGetDominionPoint, m_nWinLoseType, new DataManager.HttpCallback(FinishAttackDominionCallback));
+					MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.m_AttackDominioninfo.DominionID, DataManager.m_kHeroInfo.m_lCharac32ID.ToString(), m_nGetDominionPoint, m_nWinLoseType, new DataManager.HttpCallback(FinishAttackDominionCallback));
 				}
 
 				// Set after the request has been sent; the reply can only arrive in a later frame,

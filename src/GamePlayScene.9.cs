@@ -4,6 +4,24 @@ using System.Security.Cryptography;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The mobs the overlap test walks when no stage manager takes it.</summary>
+	protected Enemy[] audience { get { return enemies; } }
+
+	/// <summary>True while the target indicator is being pressed; skill buttons wait meanwhile.</summary>
+	protected bool isIndicatorClicked;
+
+	/// <summary>Per skill button: true once its cooldown has been checked and it may fire.</summary>
+	protected bool[] skillCoolCheck = new bool[5];
+
+	/// <summary>The death blows left in this battle.</summary>
+	protected int deathBlowCount;
+
+	/// <summary>The looting start screen, taken away when the result shows.</summary>
+	protected NGUIDominionLootingStart looting { get { return lootingStart; } set { lootingStart = value; } }
+
+	/// <summary>The task code handed to the scene the battle ends into.</summary>
+	protected int inGameFadeTime;
+
 	/// <summary>The path node auto play heads for.</summary>
 	protected int autoPlayTargetIndex = -1;
 

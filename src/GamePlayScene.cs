@@ -6,6 +6,50 @@ using UnityEngine;
 
 public partial class GamePlayScene : UIController
 {
+    /// <summary>The battle kind as the screens that start a battle set it before the dialog scene (nGamePlayType).</summary>
+    public static int IsAdjutantBattleInner { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static int eBattleUserState { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static int DebugNextSceneType { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static int m_nSelectedMap { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static int missionType { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static GamePlayScene ins { get { return instance; } }
+
+    /// <summary>The adjutant battle, whose two sides share an adjutant's debuff.</summary>
+    public AdjutantBattle sceneWorldDespair { get { return adjutantBattle; } set { adjutantBattle = value; } }
+
+    /// <summary>The real-time PVP battle, which removes a fallen unit's summons and finds its targets.</summary>
+    public PVPRealTime worldAreaController { get { return pvpRealTime; } set { pvpRealTime = value; } }
+
+    public EscortWagon cCart { get { return escortWagon; } set { escortWagon = value; } }
+
+    /// <summary>The items (and adjutant equipment) dropped in the stage, one slot each (0: empty), read by the result screen.</summary>
+    public static int[] DropItems;
+
+    public static int[] DropAdjuItems;
+
+    /// <summary>When the stage's timed warp is due (0: none), and the objective's time.</summary>
+    public float fStageRemainTime_Perspective;
+
+    public float fObjectiveTime;
+
+    public UsableItem[] m_Item { get { return usableItems; } set { usableItems = value; } }
+    public MobGateTrigger[] m_GateTrigger { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
+    public Enemy[] enemy { get { return enemies; } set { enemies = value; } }
+    public Camera cam { get { return mainCamera; } set { mainCamera = value; } }
+    public GameObject goCamera { get { return mainCamera != null ? mainCamera.gameObject : null; } }
+    public PlayerCamera cameraController { get { return playerCamera; } set { playerCamera = value; } }
+    public UIJoystickScript _cFollowCamera { get { return joystick; } set { joystick = value; } }
+    public Player Leader { get { return player; } }
+    public bool isPause { get { return isPaused; } set { isPaused = value; } }
+    public float pausedTime { get { return pauseTime; } set { pauseTime = value; } }
+    public Enemy myEnemyBoss { get { return boss; } set { boss = value; } }
+
+    /// <summary>The rain effect put at the player's feet in the rain.</summary>
+    public GameObject prefabFXRain;
+
+    /// <summary>The scene this controller shows.</summary>
+    protected E_SCENE currentScene { get { return m_eSceneType; } set { m_eSceneType = value; } }
+
     public const int POPUP_TYPE_1 = 1001;
 
     public const int POPUP_TYPE_2 = 1002;

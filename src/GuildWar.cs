@@ -72,7 +72,7 @@ public struct stGuildWarLand
         }
 
 		stGuildMemberData gmd;
-		if (DataManager.guildWar._mapDataGuildMemberData.TryGetValue( strGuild, out gmd )) {
+		if (DataManager.guildWar.members.TryGetValue( strGuild, out gmd )) {
 			guildData = gmd;
 		}
 	}
@@ -347,6 +347,15 @@ public class GuildWarTroopsInfo
 	public stGuildWarAdjutant[] eea { get { return adjutant; } set { adjutant = value; } }
 	public stGuildWarAdjutant[] adjutants { get { return adjutant; } set { adjutant = value; } }
 	public stCharacter edz { get { return main; } set { main = value; } }
+	public int nTeamIndex { get { return nIndex; } set { nIndex = value; } }
+	public stGuildWarAdjutant[] lstSubCharUid { get { return adjutant; } set { adjutant = value; } }
+	public stGuildWarAdjutant[] arAdjs { get { return adjutant; } set { adjutant = value; } }
+	public string teanName { get { return strTroopsName; } set { strTroopsName = value; } }
+	// The main character's uid; setting it on an empty troop creates its main character.
+	public string strMainCharUid { get { return main == null ? null : main._uid; } set { if (main == null) main = new stCharacter(); main._uid = value; } }
+
+	public string sClass;		// the troop's class label ("A", ...)
+	public int iTribe;			// the troop's tribe
 
 
 	public string strTroopsName;
@@ -395,6 +404,13 @@ public struct GuildWarUserInfo
 	public string Nick;      //닉네임
 	public Dictionary<int, GuildWarTroopsInfo> Soldiers;    //병사
 	public string Rank;     //계급
+
+	public string guildUID;		// the corps (guild) the platoon belongs to
+	public int nCampaignID;		// the campaign the platoon is registered for
+	public string WeaponUID;	// the corps weapon equipped ("NONE": none)
+	public string platoonCode;	// the platoon the member is in (empty: none)
+	public int sGuildMark;		// the guild's emblem
+	public Dictionary<int, GuildWarTroopsInfo> troops { get { return Soldiers; } set { Soldiers = value; } }
 
 	public int GetTotalRemainTroopsCount() {
 		int nTotalCount = 0;

@@ -1343,7 +1343,7 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         pingTime = 0f;
-        MainController.dataMgr.SCV_PingCorpsLandBattle(GuildWarTactics.ejm, new DataManager.HttpCallback(OnCompletedPing));
+        MainController.dataMgr.SCV_PingCorpsLandBattle(GuildWarTactics.CorpsID, new DataManager.HttpCallback(OnCompletedPing));
     }
 
     /// <summary>

@@ -201,7 +201,7 @@ public class GuildWarTactics : UIController
 	#region unity
 	public override void Awake ()
 	{
-		curScene = E_SCENE.eSCENE_GUILD_WAR_TACTICS;
+		m_eSceneType = E_SCENE.eSCENE_GUILD_WAR_TACTICS;
 		
 		loadingUI = (LoadingUI)GameObject.Instantiate(MainController.Instance.uiScenePrefab[(int)E_SCENE.eSCENE_LOADING_IN_BATTLE], new Vector3(0, 0, 0), Quaternion.identity);
 		GameObject.DontDestroyOnLoad(this.gameObject);
@@ -2423,7 +2423,7 @@ public class GuildWarTactics : UIController
 			// back on only when a response arrives without a network error.
 			NGUI.usePotionButton.enabled = false;
 			NGUIWaitScreen.Begin();
-			MainController.dataMgr.SCV_UseBattleFieldPotion(CorpsID, targetInfo.strUid, myPotion.troopsPotionData.kind, OnCompleteUsePotion);
+			MainController.dataMgr.SCV_UseBattleFieldPotion(CorpsID, targetInfo.strUid, myPotion.troopsPotionData.m_Id, OnCompleteUsePotion);
 		}
 		else 
 		{

@@ -31,6 +31,10 @@ public class MainController : MonoBehaviour
 	public static int tutorialPhase = 0;
 	// The game runs the NGUI interface; the old GUI's shader fallbacks are for the other case.
 	public static bool useNewNGUI = true;
+	// How far a sinking mob gate moves down each frame while it opens, in world units.
+	public static float climbSpeed = 0.02f;
+	// How far a used item on the ground sinks each frame before it is removed, in world units.
+	public static float gPixelYPerUnit = 0.01f;
 	// The server's clock now, in milliseconds since 1970.
 	public static long serverTimeMilliseconds { get { return (long)(DataManager.dtNow - new DateTime(1970, 1, 1)).TotalMilliseconds; } }
 	public MainController.OnChatConnect_Delegate onChatConnect;
@@ -68,6 +72,17 @@ public class MainController : MonoBehaviour
 	private NGUIMessageBox ms_cRejectFriendGeneralWarPopup;
 	private NGUIMessageBox ms_cInviteFriendGeneralWarTimeout;
 	private DateTime m_tmInviteFriendGeneralWarWaitTime = DateTime.MinValue;
+	// Writes the locally kept settings: the plain and the obscured prefs go to their store, and
+	// with bWithOptions the option file (DataManager.SaveOptionData) too.
+	public static void Save_Local_To_PlayerPrefs(bool bWithOptions)
+	{
+		PlayerPrefs.Save();
+		ObscuredPrefs.Save();
+		if (bWithOptions && MainController.dataMgr != null)
+		{
+			MainController.dataMgr.SaveOptionData();
+		}
+	}
 	public bool IsSceneStackEmpty()
 	{
 		return this.m_SceneStack.Count == 0;

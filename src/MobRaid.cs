@@ -40,6 +40,9 @@ public class MobRaid
 	public		int					m_nTotalDamage;
 	public		int					ࢽ { get { return m_nTotalDamage; } set { m_nTotalDamage = value; } }
 	public		int					m_nCurrentRoundDamage;
+	public		int					ࢭ { get { return m_nCurrentRoundDamage; } set { m_nCurrentRoundDamage = value; } }
+	/// <summary>1 when the player gave the guardian battle up (sent as GiveUp with the result).</summary>
+	public		int					evb;
 	public		int					m_nRaidScore;
 
 	public		int					m_nSlotCount;

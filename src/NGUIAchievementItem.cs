@@ -204,7 +204,7 @@ public class NGUIAchievementItem : BaseListItem
 
 	public override void OnSetItemData(int _index, object l_data)
 	{
-		asIndex = _index;
+		index = _index;
 		this.SetInfo((NGUIAchievementItemData)l_data);
 	}
 

@@ -62,7 +62,7 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 	/// </summary>
 	public override void OnSetItemData(int index, object data)
 	{
-		mIndex = index;
+		this.index = index;
 		_cache = (NGUIAutoPlayRewardItemData)data;
 		SetInfo();		
 	}

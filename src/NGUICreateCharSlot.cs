@@ -27,6 +27,8 @@ public class NGUICreateCharSlot : MonoBehaviour
 	
 	public stCharacterBasic chaData { get { return mCharData; } }
 	public int index { get { return slotIndex; } }
+	public stCharacterBasic bOver { get { return mCharData; } }
+	public int nSlotIndex { get { return slotIndex; } }
 	
 	public void SetInfo(int inIndex, stCharacterBasic inData, OnClickCharacterSlot_Delegate onClickCharacterButton = null, bool isHide = false )
 	{

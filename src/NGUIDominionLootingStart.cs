@@ -54,7 +54,7 @@ public class NGUIDominionLootingStart : MonoBehaviour
 		}
 		stDominionData stDominionData;
 		stMobData stMobData;
-		if (string.IsNullOrEmpty(externalFaceID) && DataManager.GetDominionData(DataManager.DominionPlayData.sCurrentDominionID, out stDominionData) && stDominionData.arIDTroop != null && stDominionData.arIDTroop.Length > 0 && DataManager.GetMobData(stDominionData.arIDTroop[stDominionData.arIDTroop.Length - 1], out stMobData))
+		if (string.IsNullOrEmpty(externalFaceID) && DataManager.GetDominionData(DataManager.DominionTarget.nLandIndex, out stDominionData) && stDominionData.arIDTroop != null && stDominionData.arIDTroop.Length > 0 && DataManager.GetMobData(stDominionData.arIDTroop[stDominionData.arIDTroop.Length - 1], out stMobData))
 		{
 			externalFaceID = stMobData.illustration;
 		}

@@ -41,7 +41,7 @@ public class NGUIFriendKakaoInviteItem : BaseListItem
 
     public override void OnSetItemData(int _nItemIndex, object _info)
     {
-        m_nItemIdx = _nItemIndex;
+        index = _nItemIndex;
         SetInfo((NGUIFriendKakaoInviteItemData)_info);
     }
 

@@ -131,7 +131,7 @@ public class NGUIFriendKakaoItem : BaseListItem
 
     public override void OnSetItemData(int _nItemIndex, object _info)
     {
-        m_nItemIdx = _nItemIndex;
+        index = _nItemIndex;
         SetInfo((NGUIFriendKakaoItemData)_info);
     }
 

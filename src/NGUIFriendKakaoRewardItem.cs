@@ -93,7 +93,7 @@ public class NGUIFriendKakaoRewardItem : BaseListItem
 
     public override void OnSetItemData(int _nItemIndex, object _info)
     {
-        m_nItemIdx = _nItemIndex;
+        index = _nItemIndex;
         SetInfo((NGUIFriendKakaoRewardItemData)_info);
     }
 

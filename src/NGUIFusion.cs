@@ -105,7 +105,7 @@ public class NGUIFusion : MonoBehaviour
             DataManager _dataManager = goDataMan.AddComponent<DataManager>();
             MainController.dataMgr = _dataManager;
             _dataManager.ReadTablesFromBundleOrLocal(false);
-            DataManager.SetEpisode((int)Defines.Episode_type.EPISODE_FIRST, DataManager.nDifficulty, 1);
+            DataManager.SetEpisode(DataManager.E_SCENARIO_MODE.NORMAL, DataManager.nDifficulty, 1);
 
             // TEST
             stAdjutant _main;

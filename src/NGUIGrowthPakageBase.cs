@@ -13,6 +13,7 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 {
 	//<------------- 패키지 ------------->
 	protected int m_ShopTableIdx;//상점리스트의 인덱스
+	protected int m_productKey { get { return m_ShopTableIdx; } }
 	public System.Action OnCloseEvent;//닫기를 대신 처리할 곳 (none: the package closes itself)
 	/// <summary>
 	/// Nonzero while a check or purchase is in flight; every exit path of the purchase flow must

@@ -40,6 +40,7 @@ public class NGUIGrowthPakageItem : BaseListItem
     public UITexture CompletedLabel;
     public UILabel ItemRewardLabel;
     public NGUIGrowthPakageItemData DataItem;
+    public NGUIGrowthPakageItemData _Data { get { return DataItem; } set { DataItem = value; } }
     
 
     void Awake()

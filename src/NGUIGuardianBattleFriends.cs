@@ -532,9 +532,9 @@ public class NGUIGuardianBattleFriends : UIController {
         if (uid == "TOTAL")
         {
             GuardianRefItem.item.inviteMemberList.Clear();
-            for (int i = 0; i < DataManager.FriendList_Controller.enableFriendDatas.Count; i++)
+            for (int i = 0; i < DataManager.g_UserData.friendList.Count; i++)
             {
-                GuardianRefItem.item.inviteMemberList.Add((stFriendData)DataManager.FriendList_Controller.enableFriendDatas[i]);
+                GuardianRefItem.item.inviteMemberList.Add((stFriendData)DataManager.g_UserData.friendList[i]);
             }
         }
         else

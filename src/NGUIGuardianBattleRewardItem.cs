@@ -49,7 +49,7 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 
 	public override void OnSetItemData (int index, object dat)
 	{
-		this.smIndex = index;
+		this.index = index;
 		data = (NGUIGameResultDropItemData)dat;
 		SetInfo();
 	}

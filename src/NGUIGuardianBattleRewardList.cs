@@ -17,6 +17,7 @@ public struct stGuardianBattleReward
 	public int slotNum;
 	public string id;
 	public System.Collections.Generic.List<object> rewardData;
+	public System.Collections.Generic.List<object> listRewardData { get { return rewardData; } set { rewardData = value; } }
 
 	public stGuardianBattleReward(int slotNumValue, string idValue, System.Collections.Generic.List<object> rewardValue)
 	{

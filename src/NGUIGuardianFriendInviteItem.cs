@@ -12,6 +12,7 @@ public class NGUIGuardianFriendInviteItem : BaseListItem
 	public UILabel m_FriendName;
 
 	public NGUIGuardianFriendInviteItemData _Data;
+	public NGUIGuardianFriendInviteItemData m_InviteItemData { get { return _Data; } set { _Data = value; } }
 
 	private void Awake()
 	{

@@ -56,8 +56,8 @@ public class NGUIGuildRankMode : MonoBehaviour {
 		m_DailyCnt	= m_MaxPlay;
 		// Both dates come from the "BeginCorpswar" entry, so the countdown in Update spans exactly
 		// this window.
-		m_pBeginDate = DataManager.s_GuildWarInfoList["BeginCorpswar"].dtBeginCorpswar;
-		m_pEndDate	= DataManager.s_GuildWarInfoList["BeginCorpswar"].dtEndCorpswar;
+		m_pBeginDate = DataManager.m_GuildWarTimeTable["BeginCorpswar"].week_start_time;
+		m_pEndDate	= DataManager.m_GuildWarTimeTable["BeginCorpswar"].week_end_time;
 
 		m_GuildWarMemberDataList.Clear();
 

@@ -97,7 +97,7 @@ public class NGUIGuildWarListCardItem : BaseListItem
 
 	public override void OnSetItemData(int index, object obj)
 	{
-		idx = index;
+		this.index = index;
 		
 		NGUIGuildWarListCardItemData data = (NGUIGuildWarListCardItemData)obj;
 		

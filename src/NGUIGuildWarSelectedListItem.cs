@@ -31,7 +31,7 @@ public class NGUIGuildWarSelectedListItem : BaseListItem
 
 	public override void OnSetItemData(int index, object obj)
 	{
-		idx = index;
+		this.index = index;
 		SetInfo ((stAdjutant)obj);
 	}
 

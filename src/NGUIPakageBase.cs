@@ -5,6 +5,8 @@ public abstract class NGUIPakageBase : MonoBehaviour {
 	// 패키지 매니져 객체
 	protected NGUIPackageManage.OnClickCloseButton onClickClose = null;
 	protected NGUIPackageManage packageManage;
+	protected NGUIPackageManage m_Owner { get { return packageManage; } }
+	protected NGUIPackageManage m_Package { get { return packageManage; } }
 
 	// 이미지 로딩
 	protected abstract void SetPackageImage();

@@ -21,4 +21,8 @@ public class NGUIStageInfoRewardItemData
 	/// Used only for ADJUTANT entries; itemId_ serves ITEM and ADJUTANTITEM.
 	/// </summary>
 	public string		accountadjutant_;
+
+	public EItemType itemType { get { return type_; } set { type_ = value; } }
+	public int itemId { get { return itemId_; } set { itemId_ = value; } }
+	public string adjutantId { get { return accountadjutant_; } set { accountadjutant_ = value; } }
 }

@@ -97,7 +97,7 @@ public class NGUITeamBuffItem : BaseListItem
 
     public override void OnSetItemData( int index, object val )
     {
-        m_index = index;
+        this.index = index;
         Init( ( stTeamBuff )val );
     }
 }

@@ -180,6 +180,25 @@ public class PVPRealTime
 	public int m_nMobID { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public Adjutant[,] m_HPlayerAdjutant { get { return adjutantVS; } set { adjutantVS = value; } }
 	public bool hfk { get { return bAIMode; } set { bAIMode = value; } }
+	// The room info the battle starts from (team, nickname, account...), set before the scene loads.
+	public static SimpleJSON.JSONNode ndoc { get { return recvData; } set { recvData = value; } }
+	public static SimpleJSON.JSONNode pvp_data { get { return recvData; } set { recvData = value; } }
+	public static SimpleJSON.JSONNode ࢤ { get { return recvData; } set { recvData = value; } }
+	public static SimpleJSON.JSONNode s_pvp_startedRoomInfo { get { return recvData; } set { recvData = value; } }
+	public static SimpleJSON.JSONNode recvTable { get { return recvData; } set { recvData = value; } }
+	public static int tableType { get { return nPVPType; } set { nPVPType = value; } }
+	// Each player slot's two adjutants, [slot, 0..1].
+	public Adjutant[,] humanSlots { get { return adjutantVS; } set { adjutantVS = value; } }
+	public Adjutant[,] mSlotHumans { get { return adjutantVS; } set { adjutantVS = value; } }
+	public Adjutant[,] NearSquad { get { return adjutantVS; } set { adjutantVS = value; } }
+	public Adjutant[,] m_kAdjutant { get { return adjutantVS; } set { adjutantVS = value; } }
+	public Adjutant[,] sideHero { get { return adjutantVS; } set { adjutantVS = value; } }
+	public int plyCount { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int nP { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int nIndex { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	// The battle goes on against the AI once the connection is lost.
+	public bool bDisconnected { get { return bAIMode; } set { bAIMode = value; } }
+	public bool isEnemyAIOn { get { return bAIMode; } set { bAIMode = value; } }
 
 	public void Init(GamePlayScene pScene)
 	{

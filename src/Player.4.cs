@@ -115,15 +115,15 @@ public partial class Player : Human
 			{
 				if (pOffender.weapon == DataManager.m_nItemWeaponTypeSword || pOffender.weapon == DataManager.m_nItemWeaponTypeAxe)
 				{
-					fDefatePoint += hkq;
-					fDefateRate += ࢉ;
+					fDefatePoint += fSpearDPUp;
+					fDefateRate += fSpearDPUpRate;
 				}
 			}
 
 			if (null != pOffender && pOffender.weapon == DataManager.m_nItemWeaponTypeBow)
 			{
-				fDefatePoint += ࡀ;
-				fDefateRate += hkr;
+				fDefatePoint += fBowDPUp;
+				fDefateRate += fBowDPUpRate;
 			}
 
 			// The rate bonuses scale the base DEF from GetDEF, and the flat points are added
@@ -894,7 +894,7 @@ public partial class Player : Human
 		// added together.
 		for (int i=4; i<hkp.mypassiveskill.Length; ++i)
 		{
-			fEffect		+= DataManager.GetSkillEffect( hkp.mypassiveskill[i].nType, nBit );
+			fEffect		+= DataManager.GetSkillEffect( hkp.mypassiveskill[i].nID, nBit );
 		}
 
 		return fEffect;
@@ -908,7 +908,7 @@ public partial class Player : Human
 		// with a point of 0 if none has one.
 		for (int i=4; i<hkp.mypassiveskill.Length; ++i)
 		{
-			float		f	= DataManager.GetSkillEffect( hkp.mypassiveskill[i].nType, nBit );
+			float		f	= DataManager.GetSkillEffect( hkp.mypassiveskill[i].nID, nBit );
 			if ( 0f != f ) {
 				fPoint		= f;
 				return i;

@@ -108,6 +108,7 @@ public partial class Player : Human {
 	public bool canNextAttackByInputManager { get { return canCombo; } set { canCombo = value; } }
 	public bool bValidAni { get { return canCombo; } set { canCombo = value; } }
 	public Human ࠍ { get { return lastTarget; } set { lastTarget = value; } }
+	public Human targetHuman { get { return lastTarget; } set { lastTarget = value; } }
 	public stCharacter hkp { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter m_CurrentCharacter { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter charData { get { return stCharData; } set { stCharData = value; } }
@@ -153,6 +154,19 @@ public partial class Player : Human {
 	protected int hkm { get { return nTotalDEF; } set { nTotalDEF = value; } }
 	protected int ࡽ { get { return nAdjutantATT; } set { nAdjutantATT = value; } }
 	protected int ࡲ { get { return nAdjutantDEF; } set { nAdjutantDEF = value; } }
+	protected int hki { get { return nDominionATT; } set { nDominionATT = value; } }
+	protected int ࡧ { get { return nDominionDEF; } set { nDominionDEF = value; } }
+	protected GameObject[] ࡺ { get { return objWeaponFX; } set { objWeaponFX = value; } }
+	/// <summary>The ATT a normal attack was started with: the damage it deals (GetDamage).</summary>
+	protected int hkh;
+	/// <summary>The attack step (nAttack) last started; DamAttackCount reads its hit count.</summary>
+	protected int ࢅ;
+	/// <summary>The HP as last set.</summary>
+	protected int ࠀ;
+	/// <summary>When the last skill with an arrow effect started.</summary>
+	protected float ࢽ;
+	/// <summary>The target index an instant-move skill starts its search with.</summary>
+	protected int ࢺ;
 	protected const int ࠕ = ATTACK_SKILL_FIRST;
 
 	/// <summary>The nAttack value of the first skill slot (skills 1 to 3 are 11 to 13).</summary>

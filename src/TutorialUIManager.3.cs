@@ -430,7 +430,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		{			
 			//---- 승급 인포 화면을 UI 상에서 생성해낸다. 
 			
-			refSceneHeroes.CreateHeroesUpgradePanel(DataManager.PlayerData);
+			refSceneHeroes.CreateHeroesUpgradePanel(DataManager.CheckSelectedChar);
 			
 			Singleton<TutorialUIManager>.instance.NextStage();
 			

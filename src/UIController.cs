@@ -41,6 +41,12 @@ public class UIController : MonoBehaviour {
     protected UIController childScene { get { return childController; } set { childController = value; } }
     public E_SCENE m_eScene { get { return m_eSceneType; } set { m_eSceneType = value; } }
     public E_SCENE e_SCENE { get { return m_eSceneType; } set { m_eSceneType = value; } }
+    protected E_SCENE eScene { get { return m_eSceneType; } set { m_eSceneType = value; } }
+    protected E_SCENE scenekind { get { return m_eSceneType; } set { m_eSceneType = value; } }
+    // the controller that opened this one as an overlay (its back action returns there)
+    protected UIController ics { get { return parentController; } set { parentController = value; } }
+    protected UIController scenePrev { get { return parentController; } set { parentController = value; } }
+    protected UIController pop { get { return parentController; } set { parentController = value; } }
 	
 	public E_SCENE GetSceneType() {
         return m_eSceneType;

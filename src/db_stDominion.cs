@@ -110,6 +110,8 @@ public class stDominion
 	// School slots (the School button's timers): the stat school and the skill school
 	public stAdjutantSchool[] _Vilage { get { return AdjutantSchool; } set { AdjutantSchool = value; } }
 	public stAdjutantSchool[] _Dorm { get { return AdjutantSchoolSkill; } set { AdjutantSchoolSkill = value; } }
+	public stAdjutantSchool[] schools { get { return AdjutantSchool; } set { AdjutantSchool = value; } }
+	public string[] reinforces { get { return strAdjutantKey; } set { strAdjutantKey = value; } }	// training adjutants' UIDs
 	// the account's lands (stAccount keeps them; only the account's own dominion reads them here)
 	public ArrayList dominionLandList { get { return DataManager.g_UserData.dominionLandList; } }
 	public string strInvaderUserID { get { return strInvaderUID; } set { strInvaderUID = value; } }
@@ -622,6 +624,7 @@ public class stUserPreference
 		public EValueType type;
 		public string stringValue;
 		public int intValue;
+		public string Value { get { return stringValue; } set { stringValue = value; } }
 	}
 
 	public void SetString(string key, string value)
@@ -1422,6 +1425,7 @@ public struct stCharacterBasic
 	public string nameKey { get { return strID; } set { strID = value; } }
 	public string bvk { get { return strID; } set { strID = value; } }
 	public string ࠌ { get { return strNation; } set { strNation = value; } }	// nation key: "WI", "CHOCK", "OH"
+	public string strUnitType { get { return strNation; } set { strNation = value; } }
 	public ObscuredInt[] defaultSkillDataList { get { return nDefaultSkill; } set { nDefaultSkill = value; } }
 	public string strDialogImage;		//대화창 이미지 (set when the character is created)
 

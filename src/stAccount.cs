@@ -124,6 +124,8 @@ public class GrowupPakageTry_KAKAO
 	public int index { get { return ActiveIndex; } set { ActiveIndex = value; } }
 	public int rewardCategory { get { return ItemType; } set { ItemType = value; } }
 	public int rewardIndex { get { return ItemID; } set { ItemID = value; } }
+	public int iID { get { return ID; } set { ID = value; } }
+	public int iCount { get { return Achieve_KET; } set { Achieve_KET = value; } }		// achieve count the step needs
 }
 
 [System.Serializable]
@@ -1088,6 +1090,8 @@ public class stAccount
 	public string UserNum { get { return strAccountID; } set { strAccountID = value; } }
 	public string strUserID { get { return strAccountID; } set { strAccountID = value; } }
 	public string userKey { get { return strAccountID; } set { strAccountID = value; } }
+	public string ID { get { return strAccountID; } set { strAccountID = value; } }
+	public int[] COUNT { get { return tickets; } set { tickets = value; } }
 	public int m_nRealRuby { get { return realRuby; } set { realRuby = value; } }
 	public int m_nBonusRuby { get { return bonusRuby; } set { bonusRuby = value; } }
 	public int ࠃ { get { return crystal; } set { crystal = value; } }

@@ -60,6 +60,7 @@ public struct stGuildData
     // Read by the guardian battle screens; the guild reply sets none of it.
     public int guardianCondition;
     public bool isWaitingGuild;           // a join request is waiting for approval
+    public bool is_guildjoin;             // the player belongs to this guild (set on creating/joining it)
     // The guild's dominion buffs and whether they have been received; no reply handler sets them yet.
     // The latest guild attend notice number from the guild socket (MainController); only a larger one refreshes the lobby.
     public int attendNotice;

@@ -290,11 +290,11 @@ namespace AdjutantExtension
 				// the adjutant itself.
 				if(DataManager.IsEquipedAdjutant(adjutantData.strID))
 					continue;
-				else if(adjutantData._get_adjutantMode != Adjutant_Mode.NORMAL)
+				else if(adjutantData.adjutantStatus != stAdjutant.Status.STATUS_NORMAL)
 					continue;
-				else if(adjutantData._get_adjutantWounded != Wounded_Mode.NORMAL)
+				else if(adjutantData.woundEffect != 0)
 					continue;
-				else if(adjutantData._get_adjutantAssaulter != Assaulter_Mode.NORMAL)
+				else if(adjutantData.iDomination != 0)
 					continue;
 				else if(adjutantData._get_adjutantNew == true)
 					continue;
