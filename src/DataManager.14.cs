@@ -8,10 +8,16 @@ public partial class DataManager : MonoBehaviour
 {
     // Market number and user (sign-in) type sent by the requests made without a session.
     public static int m_nMarketNum { get { return (int)eGoodKind; } }
+    // The market, whose cash currency names the price icon (UI_Common_icon_Money_<market>).
+    public static int m_nMarketType { get { return (int)eGoodKind; } }
+    public static int m_currency { get { return (int)eGoodKind; } }
     public static int m_nUserType { get { return (int)eUserType; } }
     // The guild the player belongs to, as last parsed from the server (Init clears it).
     public static stGuildData g_GuildData = new stGuildData();
     public stGuildData GuildInfo { get { return g_GuildData; } }
+    // The guild master, who owns and manages the guild's dominion lands.
+    public string m_CorpsLandOwner { get { return g_GuildData.masterId; } }
+    public string m_CorpsMasterName { get { return g_GuildData.masterName; } }
     // The guild's members by account id.
     public Dictionary<string, stGuildMemberData> m_GuildDicMemberData { get { return g_GuildData.members; } }
     public static stGuildData CorpsInfo { get { return g_GuildData; } }

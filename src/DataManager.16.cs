@@ -33,6 +33,7 @@ public partial class DataManager : MonoBehaviour
 	public static Dictionary<int, stPromotionData> PromotionDataTable { get { return PromotionTable; } }
 	public static Dictionary<int, stPromotionData> mPromotionInfo { get { return PromotionTable; } }
 	public static Dictionary<int, stPromotionData> promotionDataTable { get { return PromotionTable; } }
+	public Dictionary<int, stPromotionData> PromotionList { get { return PromotionTable; } }
 	// The market (store) kind that requests send as "goodKind".
 	public static int m_eGoodsKind { get { return (int)eGoodKind; } }
 	// The downloaded table bundle, which the table readers load from when asked to.
@@ -568,6 +569,7 @@ public partial class DataManager : MonoBehaviour
 	// The rival of the adjutant PVP match, as the deck select screen fills it.
 	public string m_PvpEnemyUID { get { return myAdjutantPVPInfo.sukey; } set { myAdjutantPVPInfo.sukey = value; } }
 	public string m_PvpEnemyName { get { return myAdjutantPVPInfo.szNickName; } set { myAdjutantPVPInfo.szNickName = value; } }
+	public int m_PvpEnemyAccountLevel { get { return myAdjutantPVPInfo.otherRank; } set { myAdjutantPVPInfo.otherRank = value; } }
 	public AdjutantPVPInfo.stCommanderInfo[] m_PvpEnemyCharList { get { return myAdjutantPVPInfo.OtherCommander; } }
 	// The rival's deck, one entry a commander (the PVP select screen fills it from the rival info).
 	public PvpDeckInfo[] m_PvpEnemyDeckInfo = new PvpDeckInfo[3] { new PvpDeckInfo(), new PvpDeckInfo(), new PvpDeckInfo() };

@@ -26,6 +26,7 @@ public partial class DataManager : MonoBehaviour
     public static int currentStageType { get { return m_curEpisode; } set { m_curEpisode = value; } }
     // The scenario mode index sent with the stage start is the difficulty picked.
     public static int nEpisodeMode { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
+    public static int m_nScenarioMode { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     // The scenario stage being played: its episode (the one picked on the map) and the stage that
     // SCV_StartGameScenarioMode asked the server to start.
     public class ScenarioModeInfo
@@ -34,6 +35,9 @@ public partial class DataManager : MonoBehaviour
         public int m_nStageID;
     }
     public static ScenarioModeInfo m_kScenarioModeInfo = new ScenarioModeInfo();
+    // The scenario episode and stage that the result and reward requests name.
+    public static int szScenarioType { get { return m_kScenarioModeInfo.m_nEpisodeID; } }
+    public static int szScenarioId { get { return m_kScenarioModeInfo.m_nStageID; } }
     // The furthest scenario episode and stage cleared, as the last stage result reported them.
     public class CampaignMode
     {

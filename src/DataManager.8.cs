@@ -135,6 +135,8 @@ public partial class DataManager : MonoBehaviour
     public List<stAdjutant> mListUserAdjutantInfo { get { return g_UserData.m_listAdjutant; } }
     // The dominion the tutorial walks through is the account's own.
     public stDominion m_TutorialDominion { get { return g_UserData.sDominion; } }
+    // The player's own dominion, whose school the school screen works on.
+    public stDominion SelectedSchool { get { return g_UserData.sDominion; } }
     public ArrayList ࢣ { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
     // The account's tickets (slot 1: the dominion war ticket).
     public int[] ࠋ { get { return g_UserData.tickets; } }
@@ -176,6 +178,8 @@ public partial class DataManager : MonoBehaviour
     // The battle reads the level ceiling (GetMaxLevel) of the selected character.
     public static stCharacter levelTable { get { return CheckSelectedChar; } }
     public static stCharacter m_Table { get { return CheckSelectedChar; } }
+    // The selected hero's equipped parts.
+    public stItem[] parts_ { get { return CheckSelectedChar.curEquip; } }
     // The selected hero, whose equipment slots the item screens compare with.
     public static stCharacter Equipments { get { return CheckSelectedChar; } }
     public static stCharacter character { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }

@@ -2240,9 +2240,9 @@ public class DominionPlay
 
             myPlayers[mySlot].anim[0].SetFloat("Speed", 0f);
             vsPlayers[vsSlot].anim[0].SetFloat("Speed", 0f);
-            myPlayers[mySlot].colRim = SceneState.rimColor * 0.85f;
+            myPlayers[mySlot].colRim = SceneState.DEFAULT_RIM_COLOR * 0.85f;
             myPlayers[mySlot].SetRim(myPlayers[mySlot].colRim);
-            vsPlayers[vsSlot].colRim = SceneState.rimColor * 0.85f;
+            vsPlayers[vsSlot].colRim = SceneState.DEFAULT_RIM_COLOR * 0.85f;
             vsPlayers[vsSlot].SetRim(vsPlayers[vsSlot].colRim);
             startDialogTime = 0;
             // Opens the first speech on ridePlayer. The follow-up speech and the charge are then

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -690,6 +690,19 @@ public partial class GamePlayScene : UIController
 		public string Player02_Name = string.Empty;
 
 		public bool isDataInitialized;
+
+		public bool bInit { get { return isDataInitialized; } set { isDataInitialized = value; } }
+
+		/// <summary>Units that fought before the list was made, shown once it is.</summary>
+		public List<string> listPreFightingUnitSCVIndex = new List<string>();
+
+		/// <summary>The two players' SCV indices.</summary>
+		public string mySCVIndex = string.Empty;
+
+		public string otherSCVIndex = string.Empty;
+
+		/// <summary>True while the guild war clock runs.</summary>
+		public bool timerActive;
 	}
 
 	[Serializable]
@@ -995,5 +1008,20 @@ public partial class GamePlayScene : UIController
 
 		public UIWidget stageInfoContainer;
 		public UIButton DeathblowButton { get { return deathBlowButtonPlace; } set { deathBlowButtonPlace = value; } }
+		public NGUIAdjutantPVPGameUI m_AdjutantPVPGameUIController { get { return adjutantPVPGameUI; } set { adjutantPVPGameUI = value; } }
+		public UILabel[] AdjutantLv { get { return AdjutantLvLabel; } set { AdjutantLvLabel = value; } }
+		public UITexture AttackButton { get { return ButtonCommonAttack; } set { ButtonCommonAttack = value; } }
+
+		/// <summary>The "on" textures of the PVP players' sub slots.</summary>
+		public UITexture[] m_txPVP01 = new UITexture[3];
+
+		public UITexture[] m_txPVP02 = new UITexture[3];
+
+		public UIWidget PVP_ResultContainer;
+
+		/// <summary>The running command's begin and end buttons.</summary>
+		public UIWidget RunningCommandBegin;
+
+		public UIWidget RunningCommandEnd;
 	}
 }

@@ -402,6 +402,7 @@ public struct GuildWarUserInfo
 {
 	public string uid;      //아이디
 	public string Nick;      //닉네임
+	public string nickName { get { return Nick; } set { Nick = value; } }
 	public Dictionary<int, GuildWarTroopsInfo> Soldiers;    //병사
 	public string Rank;     //계급
 

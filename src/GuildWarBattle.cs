@@ -100,6 +100,10 @@ public class GuildWarBattle : GameContentsBasic
     protected Vector3 zoomInPosition = new Vector3(0, 17f, -39f);
     public static GuildWarUserInfo myUserInfo;
     public static GuildWarUserInfo otherUserInfo;
+    public static GuildWarUserInfo myInfo { get { return myUserInfo; } set { myUserInfo = value; } }
+    public static GuildWarUserInfo UserInfo { get { return myUserInfo; } set { myUserInfo = value; } }
+    public static GuildWarUserInfo otherInfo { get { return otherUserInfo; } set { otherUserInfo = value; } }
+    public static GuildWarUserInfo EnemyInfo { get { return otherUserInfo; } set { otherUserInfo = value; } }
     protected float zoomInSpeed = 0.4f;
     protected FadeScene fadeScene;
     protected float vsMountTime = 0f;
@@ -112,6 +116,7 @@ public class GuildWarBattle : GameContentsBasic
     protected float endGameTime = 0f;
     protected float startDialogTime = 0f;
     public static int myHpPenaltyRate;
+    public float Progresstime { get { return BattleElapsedTime; } }
     public float BattleElapsedTime
     {
         get
@@ -128,6 +133,7 @@ public class GuildWarBattle : GameContentsBasic
     public Vector3 otherLeaderPosition;
     private Vector3 myMountPosition;
     private Vector3 otherMountPosition;
+    public bool bIntroFinished { get { return isBattleStarted; } }
     public bool IsBattleStarted
     {
         get

@@ -68,7 +68,7 @@ public class NGUIAWSelectGroupIconNew : MonoBehaviour {
 			// is entry 13.
 			int nAdjutant  = nGroupIndex * VALUE_ADJUTANTSLOT_COUNT + i;
 
-			stAdjutant	adjutant	= DataManager.instance.sAdjutant[nAdjutant];
+			stAdjutant	adjutant	= DataManager.instance.myDeck[nAdjutant];
 
 			// A key that is empty or the literal text "null" marks an empty slot, and that slot is
 			// hidden.

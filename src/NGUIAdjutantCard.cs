@@ -56,6 +56,8 @@ public class NGUIAdjutantCard : MonoBehaviour
 	protected bool mbSimple;
 
 	public NGUIAdjutantCardNew nguiCardNew;
+	public NGUIAdjutantCardNew cardBase { get { return nguiCardNew; } }
+	public NGUIAdjutantCardNew imgFace { get { return nguiCardNew; } }
 	
 
 	enum ECardGrade

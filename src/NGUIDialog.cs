@@ -58,6 +58,8 @@ public class NGUIDialog : MonoBehaviour
 
 	private Vector3 m_smallVector = new Vector3(0.8f, 0.8f, 0.8f);
 
+	public bool isEndTouched { get { return m_bComplete; } }	// the player has gone through (or skipped) every page
+
 	public bool IsComplete
 	{
 		get

@@ -356,7 +356,7 @@ public class NGUIFriendItem : BaseListItem
     /// </summary>
     public override void OnSetItemData(int index/*cell index*/, object item)
     {
-        this.nListItemIndex = index;
+        this.index = index;
         SetInfo((stFriendData)item);
     }
     

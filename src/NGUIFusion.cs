@@ -87,6 +87,8 @@ public class NGUIFusion : MonoBehaviour
     /// </summary>
     public static bool              bGameGull = false;
     public static bool              bGameGull1 = false;
+    public static bool isEvo { get { return bGameGull; } set { bGameGull = value; } }			// evolution (GAIN place 2)
+    public static bool isRefusion { get { return bGameGull1; } set { bGameGull1 = value; } }	// re-fusion (GAIN place 3)
 
     protected bool                  bChatBroadcast = false;
 

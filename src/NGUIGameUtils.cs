@@ -2,6 +2,10 @@ public class NGUIGameUtils
 {
 	public static UnityEngine.Color defaultItemOptionColor = new UnityEngine.Color(147f / 255f, 0f, 197f / 255f);
 	public static UnityEngine.Color defaultItemOptionColor2 = new UnityEngine.Color(1f, 180f / 255f, 0f);
+	// grade colours after white, green and blue: grade 6 purple, grade 7 orange (the option colours above)
+	public static UnityEngine.Color hexToDec { get { return defaultItemOptionColor; } }
+	public static UnityEngine.Color starGreenTextcolor { get { return defaultItemOptionColor; } }
+	public static UnityEngine.Color decToHex { get { return defaultItemOptionColor2; } }
 	private static string[] slangWords = new string[]
 	{
 		"*",

@@ -20,6 +20,7 @@ public class NGUIGuildCreate : TKPopup
 
     public NGUIWidget uiWidget;
     public GuildScene guildScene;
+    public GuildScene m_Scene { get { return guildScene; } set { guildScene = value; } }
     int mSelectedFlagIdx;
 
     #region MonoBehaviour functions...

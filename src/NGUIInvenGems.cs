@@ -870,10 +870,10 @@ public class NGUIInvenGems : MonoBehaviour
 	private void BuffCheck()
 	{
 		// This is the count shown beside the confirm text for the target stage.
-		int i_Count = DataManager.GetStageRiceCount(DataManager.playInfo.playMode, targetEpisode, targetChapter, targetStage);
+		int i_Count = DataManager.GetStageRiceCount(DataManager.CurrentCharacterData.strNation, targetEpisode, targetChapter, targetStage);
 
 		string Title_str = DataManager.TEXT("Move");
-		string Text_str = string.Format(DataManager.TEXT("Move to {0} to get item immediately?"), DataManager.GetStageName(DataManager.playInfo.playMode, targetEpisode, targetChapter, targetStage));
+		string Text_str = string.Format(DataManager.TEXT("Move to {0} to get item immediately?"), DataManager.GetStageName(DataManager.CurrentCharacterData.strNation, targetEpisode, targetChapter, targetStage));
 
 		buffTitleLabel.text = Title_str;
 		buffTextLabel.text = Text_str;

@@ -435,7 +435,7 @@ public class StageInfoScene : UIController {
 	{
 		NGUIWaitScreen.Begin(true);
 
-        MainController.dataMgr.SCV_StartGameScenarioMode(DataManager.userId, DataManager.currentEpisode, stageId, 0, StartGameCallback);
+        MainController.dataMgr.SCV_StartGameScenarioMode(DataManager.nEpisodeMode, DataManager.currentEpisode, stageId, 0, StartGameCallback);
     }
 	
 	public void StartGameCallback(WWWProxy response)

@@ -126,6 +126,10 @@ public class GrowupPakageTry_KAKAO
 	public int rewardIndex { get { return ItemID; } set { ItemID = value; } }
 	public int iID { get { return ID; } set { ID = value; } }
 	public int iCount { get { return Achieve_KET; } set { Achieve_KET = value; } }		// achieve count the step needs
+	public int nMissionIndex { get { return ID; } set { ID = value; } }
+	public int _iGrowth_Package_id { get { return ID; } set { ID = value; } }
+	public int nCount { get { return Achieve_KET; } set { Achieve_KET = value; } }
+	public int _iAchieve_Step { get { return Achieve_KET; } set { Achieve_KET = value; } }
 }
 
 [System.Serializable]
