@@ -43,6 +43,15 @@ public class AdjutantBattle
 
 	public static int ms_roundMode = 0;
 
+	// ms_roundMode: 0 the single-round 5 vs 5 battle, 1 the 15 vs 15 battle in rounds.
+	public enum Mode { ePVP_5VS5 = 0, ePVP_15VS15 = 1 }
+	// ms_style (in the 15 vs 15 battle): 0 a ranked battle, 1 a battle with a friend.
+	public enum SubMode { ePVP_Normal = 0, ePVP_Friend = 1 }
+	public static int GameMode { get { return ms_roundMode; } set { ms_roundMode = value; } }
+	public static int GameSubMode { get { return ms_style; } set { ms_style = value; } }
+	public static int battleType { get { return ms_roundMode; } set { ms_roundMode = value; } }
+	public static int nSelectedAdjutantType { get { return ms_roundMode; } set { ms_roundMode = value; } }
+
 	protected Vector2[] adjutantOffset;
 
 	protected Adjutant[] myAdjutants;

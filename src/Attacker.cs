@@ -62,6 +62,11 @@ public class Attacker : MonoBehaviour
     public static int STATE_NAME_KNOCKDOWN    = Animator.StringToHash ("Base Layer.Knockdown");
     public static int STATE_NAME_STANDUP    = Animator.StringToHash ("Base Layer.Standup");
     public static int STATE_NAME_STUN    = Animator.StringToHash ("Base Layer.Stun");
+    // Other names the code plays and tests the same states under.
+    public static int ber { get { return STATE_NAME_STUN; } }
+    public static int ࣂ { get { return STATE_NAME_KNOCKDOWNING; } }		// knocked down without a mount
+    public static int beq { get { return STATE_NAME_STANDUP; } }		// getting up: after a knockdown, a rebirth
+    public static int eAS_COME_TO_LIFE { get { return STATE_NAME_STANDUP; } }
 	public static int STATE_NAME_KNOCKBACK    = Animator.StringToHash ("Base Layer.Knockback");
     public static int STATE_NAME_GuardOpen    = Animator.StringToHash ("Base Layer.GuardOpen");
     public static int STATE_NAME_MOUNTDEATH    = Animator.StringToHash ("Base Layer.Mountdeath");

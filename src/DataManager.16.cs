@@ -566,6 +566,8 @@ public partial class DataManager : MonoBehaviour
 	// The same match under the names the random PVP result screen and the battle UI read it by.
 	public static AdjutantPVPInfo RandomPvpData { get { return myAdjutantPVPInfo; } set { myAdjutantPVPInfo = value; } }
 	public static AdjutantPVPInfo otherUserData { get { return myAdjutantPVPInfo; } set { myAdjutantPVPInfo = value; } }
+	// The name of the rival this match attacked.
+	public static string savedAttackRivalName { get { return myAdjutantPVPInfo.szNickName; } }
 	// The rival of the adjutant PVP match, as the deck select screen fills it.
 	public string m_PvpEnemyUID { get { return myAdjutantPVPInfo.sukey; } set { myAdjutantPVPInfo.sukey = value; } }
 	public string m_PvpEnemyName { get { return myAdjutantPVPInfo.szNickName; } set { myAdjutantPVPInfo.szNickName = value; } }

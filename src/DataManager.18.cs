@@ -49,17 +49,18 @@ public partial class DataManager : MonoBehaviour
         public string postParam;
     }
 
-	// Download steps of the title screen; it starts the game when all of them are done. Nothing
-	// in the code sets them yet besides the client config step, which the title screen keeps in
-	// its own flag.
+	// Download steps of the title screen; it starts the game when all of them are done. The
+	// title sets the config, PVP state and patch (PatchManager.bComplete) steps, the table reader
+	// the table step; the others read the flag their loader sets (string table, table bundle, the
+	// FX bundle that holds the title's prefab, the BGM bundle).
 	public static bool isDownloadDominionPVPStateFile;
 	public static bool isDownloadClientConfig;
-	public static bool isDownloadLocalize;
-	public static bool isDownloadGameResouceDB;
+	public static bool isDownloadLocalize { get { return dicUITextData.Count > 0; } }
+	public static bool isDownloadGameResouceDB { get { return MainController.dataMgr != null && MainController.dataMgr.isDBReload; } }
 	public static bool isDownloadGameResouceTable;
 	public static bool isDownloadPatchDBManager;
-	public static bool isDownloadUIPrefab;
-	public static bool isDownloadBGMSoungFile;
+	public static bool isDownloadUIPrefab { get { return MainController.dataMgr != null && MainController.dataMgr.bLoadFX; } }
+	public static bool isDownloadBGMSoungFile { get { return MainController.dataMgr != null && MainController.dataMgr.isLoadBGMBundle; } }
 
 	/// <summary>
 	/// Reads the table bundle from local storage, then re-reads the tables from it; the flag set

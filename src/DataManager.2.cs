@@ -340,6 +340,7 @@ public partial class DataManager : MonoBehaviour
 		this.ReadKakaoInvateTable(isBundle);
 		this.ReadGuildAttendRewardTable(isBundle);
 		this.ReadReviewTable(isBundle);
+		isDownloadGameResouceTable = true;
 	}
 
 	/// <summary>

@@ -12,6 +12,13 @@ public partial class DataManager : MonoBehaviour
     public static int m_curDifficulty;
     public static int m_curEpisode;
     public static int m_nChapter;
+    // The elite dominion stage played from difficulty 3 up: its grade names the mob generator and
+    // trigger files ("<script>_<grade>"). No table or reply in the code fills it yet.
+    public class EliteDominionData
+    {
+        public string strGrade = string.Empty;
+    }
+    public static EliteDominionData m_stEliteDominionData = new EliteDominionData();
     public static int m_nSelDifficulty { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     public static int m_nEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
     public static int m_nCurrentEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }

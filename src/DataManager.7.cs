@@ -18,12 +18,24 @@ public partial class DataManager : MonoBehaviour
     public static Dictionary<int, stAccountBuff> effectList { get { return stAccountTable; } }
     public static Dictionary<int, stAttendRewardBasic>[] stAttendRewardBasicArray = new Dictionary<int, stAttendRewardBasic>[Enum.GetValues(typeof(stAttendRewardBasic.EAttendType)).Length];
     public static Dictionary<int, stAttendRewardBasic>[] mAttendRewardInfo { get { return stAttendRewardBasicArray; } }
+    // Today's schedule as the daily board and the scenario dialog read it: the attendance day
+    // reached and whether its stamp is already taken (the account's "attendCount" reply), and the
+    // hero the scenario is played with.
+    public class ScheduleInfo
+    {
+        public int Day { get { return g_UserData.attendCount[1]; } }
+        public bool AlreadyAttended { get { return !g_UserData.attendEventStampable; } }
+        public string ScenarioCharacterUNID { get { return CheckSelectedChar == null ? string.Empty : CheckSelectedChar.strKey; } }
+    }
+    public static ScheduleInfo SelectSchedule = new ScheduleInfo();
     public static List<stEventPopup> stEventPopupTable = new List<stEventPopup>();
     public static List<GrowupPakageTry_KAKAO> m_listGrwothPakageTry = new List<GrowupPakageTry_KAKAO>();
     // The achieve package reward table under the names the package screens read it by.
     public static List<GrowupPakageTry_KAKAO> DataGrowupPackageList { get { return m_listGrwothPakageTry; } }
     public static List<GrowupPakageTry_KAKAO> _arrGrowthAchiveInfo { get { return m_listGrwothPakageTry; } }
     public static List<GrowupPakageTry_KAKAO> listEventAchiveData { get { return m_listGrwothPakageTry; } }
+    // The growth packages whose purchase this session has already logged (by id).
+    public List<int> m_listMaintainStage = new List<int>();
     public static Dictionary<int, ScoutPackage> m_listScoutPakageTry = new Dictionary<int, ScoutPackage>();
     public static Dictionary<int, PaymentEventPackage> paymentEventList = new Dictionary<int, PaymentEventPackage>();
     public static Dictionary<int, PaymentEventPackage> m_paymentEventPackages { get { return paymentEventList; } }

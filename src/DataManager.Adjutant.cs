@@ -172,6 +172,8 @@ public struct stMobData
 	public string strCode { get { return code; } set { code = value; } }
 	public float def { get { return defense; } set { defense = value; } }
 	public int att { get { return attack; } set { attack = value; } }
+	public string resPath { get { return strMeshName; } set { strMeshName = value; } }
+	public int bySummonerLv { get { return nLevel; } set { nLevel = value; } }
 }
 
 

@@ -176,6 +176,8 @@ public struct stShopData
 	public double cash_price { get { return dPrice; } set { dPrice = value; } }
 	public int discount_percent { get { return m_discountRate; } set { m_discountRate = value; } }
 	public string bwl { get { return priceType; } set { priceType = value; } }
+	public int ࠌ { get { return nItemType; } set { nItemType = value; } }
+	public double ࡶ { get { return nItemTag; } set { nItemTag = value; } }
 };
 
 public class stItem
@@ -207,6 +209,7 @@ public class stItem
 	public string strKey;
 	public string MailIndex;
 	public int _boostLevel;
+	public int itemID_ { get { return nItemID; } set { nItemID = value; } }
 
 	public const int MAX_EFFECT = 8;
 	public const int MAX_GEM = 6;
@@ -570,6 +573,7 @@ public class stCharacter
 	// The character's country and home territory (capital land number, 0 while none is set), as the tutorial's SetCapital step reads them; no reply handler sets them yet.
 	public string countryState;	// dominion id
 	public int localNum;
+	public int nStamina;	// stamina left when the battle UI is cleared (GamePlayScene.ClearGameUI)
 
 	public const int MAX_SELECTED_ADJUTANT = 2;
 	public const int MAX_CHARACTER_SKILL = 8;

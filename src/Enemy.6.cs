@@ -906,7 +906,7 @@ public partial class Enemy : Human {
 		
 		int		n_state = GetAniState ();
 		// Revive is tried only from animation state ࢹ or ࠍ.
-		if ( n_state != ࢹ && n_state != ࠍ ) 		return ;
+		if ( n_state != Attacker.STATE_NAME_DEATH && n_state != Attacker.STATE_NAME_MOUNTDEATH ) 		return ;
 		
 		int		n_skill_index = -1 ;
 		// Picks the first skill slot with a nonzero clm effect. If there is none, nothing happens.
@@ -921,10 +921,10 @@ public partial class Enemy : Human {
 			return;
 		
 		SetSkillSlot ( n_skill_index ) ;
-		SetAttack ( 0, cze ) ;
+		SetAttack ( 0, sel_skill ) ;
 		// cze is used once by SetAttack and then cleared to -1, so it is not reused by the next
 		// attack.
-		cze = -1 ;
+		sel_skill = -1 ;
 		
 	} // void TryRevive ()	
 

@@ -32,6 +32,7 @@ public partial class Enemy : Human
     public Human targetCharacter { get { return targetHuman; } set { targetHuman = value; } }
     public E_ATTACKER_TYPE charType { get { return m_AttackerType; } set { m_AttackerType = value; } }
     public stSkillData[] enemySkillData { get { return skillInfo; } set { skillInfo = value; } }
+    public stSkillData[] skill { get { return skillInfo; } set { skillInfo = value; } }
     protected int nLastSkill { get { return sel_skill; } set { sel_skill = value; } }
     protected int nSkillSlot { get { return readySkill; } set { readySkill = value; } }
     protected E_ATTACKER_TYPE hate_type { get { return m_AttackerType; } set { m_AttackerType = value; } }
@@ -62,6 +63,8 @@ public partial class Enemy : Human
     public int triggerIndex { get { return nGroupIndex; } set { nGroupIndex = value; } }
     public int cza { get { return nGroupIndex; } set { nGroupIndex = value; } }
     public int czb { get { return nGenType; } set { nGenType = value; } }
+    public int nAcCount { get { return nGroupIndex; } set { nGroupIndex = value; } }
+    public int nResetAITime { get { return nGenType; } set { nGenType = value; } }
 
     /// <summary>Set for mobs of the stand-still type: they keep their place while they have a threat.</summary>
     public bool bStandWhileThreat;

@@ -3,6 +3,9 @@ using System;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The start wait screen; until it stands, the first frame runs Starting.</summary>
+	protected UnityEngine.GameObject startWaitUI;
+
 	/// <summary>The enemy HP and DEF cut of the stage buff, in percent (0: none).</summary>
 	protected int sbEnemyHP;
 

@@ -1,6 +1,9 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 public partial class GamePlayScene : UIController {
+  /// <summary>When the slow motion began (0: none); the PVP mount duel clears it when it ends.</summary>
+  public float slowTime { get { return fSlowStartTime; } set { fSlowStartTime = value; } }
+
   /// <summary>The slow-motion time scale of the clear ramp (and the HP recovery rate's factor).</summary>
   protected float fSlowTimeScale { get { return SLOW_MOTION_SCALE; } }
 

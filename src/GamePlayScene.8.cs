@@ -5,6 +5,13 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>The result scene's character stand and the two character models put on it.</summary>
+	public GameObject m_kResultKuzan;
+
+	public GameObject CAC_KuzanMale;
+
+	public GameObject CAC_KuzanMale_Alexa;
+
 	/// <summary>The missions cleared in this scenario stage, sent with its result and reward request.</summary>
 	protected int m_eMissionCompleted;
 

@@ -4,6 +4,9 @@ using System.Security.Cryptography;
 
 public partial class GamePlayScene : UIController
 {
+	/// <summary>True while the player is being warped (no damage is taken meanwhile).</summary>
+	public bool bTeleporting { get { return warpTime != 0f; } }
+
 	/// <summary>The mobs the overlap test walks when no stage manager takes it.</summary>
 	protected Enemy[] audience { get { return enemies; } }
 

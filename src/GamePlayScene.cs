@@ -6,6 +6,66 @@ using UnityEngine;
 
 public partial class GamePlayScene : UIController
 {
+    /// <summary>The clear condition of the stage about to be played (an EStageConditionResult).</summary>
+    public static int currentPlayCondition;
+
+    /// <summary>The player, whom dropped items fly to.</summary>
+    public Player _playerCtrl { get { return player; } }
+
+    /// <summary>The battle modes that find the nearest target for the network-driven and AI units.</summary>
+    public PVPRealTime ClientHandler { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    public DominionPlay mDominionClientHandler { get { return dominionPlay; } set { dominionPlay = value; } }
+    public AdjutantBattle mAdjutantBattleClientHandler { get { return adjutantBattle; } set { adjutantBattle = value; } }
+    public AdjutantWave mAdjutantWaveClientHandler { get { return adjutantWave; } set { adjutantWave = value; } }
+    public GuildWarBattle mGuildWarClientHandler { get { return guildWarBattle; } set { guildWarBattle = value; } }
+
+    /// <summary>The death blow camera; while it stands, a finished raid ends the death blow first.</summary>
+    public GameObject m_DeathBlowEffect { get { return deathBlowInstance; } set { deathBlowInstance = value; } }
+
+    /// <summary>Real-time PVP: when the opponent last picked a target, and where the dodging opponent heads.</summary>
+    public float tick;
+
+    public Vector3 vecGoto;
+
+    /// <summary>The battle UI, whose boss container the HP bar uses.</summary>
+    public NGUIWidget m_pHpBarControl { get { return ui; } }
+
+    /// <summary>The dialog and mount camera prefabs of the dominion and PVP duels.</summary>
+    public GameObject dialogCamPrefab;
+
+    public GameObject mountCamPrefab;
+
+    public static int m_Wave { get { return nGamePlayType; } set { nGamePlayType = value; } }
+
+    /// <summary>The dominion land a battle entered from the dominion screen is about.</summary>
+    public static stDominionLand tempDominionLand { get { return dominionLand; } set { dominionLand = value; } }
+
+    /// <summary>The stage BGM being played (0: none yet), the scenario start retries, and the scene a guild war battle returns to.</summary>
+    public static int m_iCurrentBGM;
+
+    public static int m_nRetryCount;
+
+    public static int destinationScene;
+
+    /// <summary>The fixed skill power and cooldown an adjutant's passive sets for the battle.</summary>
+    public int nFixSkillPow;
+
+    public int nFixSkillCool;
+
+    /// <summary>Failed heaven tower chat sends in this battle.</summary>
+    public int nHeavenTowerChatFailCount;
+
+    /// <summary>Set while the tutorial waits for the attack event.</summary>
+    public bool m_bWaitAttackEventTutorial;
+
+    /// <summary>Set once the wave has moved on to its next area.</summary>
+    public bool m_bIsWaveMove;
+
+    /// <summary>Set when the player is given up for dead, and when the death check last ran.</summary>
+    protected bool bPlayerDead;
+
+    protected float fDeathCheckTime;
+
     /// <summary>The battle kind as the screens that start a battle set it before the dialog scene (nGamePlayType).</summary>
     public static int IsAdjutantBattleInner { get { return nGamePlayType; } set { nGamePlayType = value; } }
     public static int eBattleUserState { get { return nGamePlayType; } set { nGamePlayType = value; } }

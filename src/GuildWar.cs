@@ -292,6 +292,12 @@ public struct stGuildWarAdjutant {
 	public int nNo;
 	public int bJob;
 	public string edv { get { return strAdjutantKey; } set { strAdjutantKey = value; } }
+	public string strSIAdjutantUID { get { return strUid; } set { strUid = value; } }
+	public string ClientTroopID { get { return strUid; } set { strUid = value; } }
+	public string nKeyAdjutantBook { get { return strAdjutantKey; } set { strAdjutantKey = value; } }
+	public int nATK { get { return nAtt; } set { nAtt = value; } }
+	public int nDEF { get { return nDef; } set { nDef = value; } }
+	public int CurHP { get { return nHP; } set { nHP = value; } }
 
 	public void Parse(SimpleJSON.JSONNode node)
 	{
@@ -350,6 +356,11 @@ public class GuildWarTroopsInfo
 	public int nTeamIndex { get { return nIndex; } set { nIndex = value; } }
 	public stGuildWarAdjutant[] lstSubCharUid { get { return adjutant; } set { adjutant = value; } }
 	public stGuildWarAdjutant[] arAdjs { get { return adjutant; } set { adjutant = value; } }
+	public stGuildWarAdjutant[] subInfo { get { return adjutant; } set { adjutant = value; } }
+	public stGuildWarAdjutant[] toSubTroops { get { return adjutant; } set { adjutant = value; } }
+	public stCharacter cmdInfo { get { return main; } set { main = value; } }
+	public stCharacter toMainTroops { get { return main; } set { main = value; } }
+	public string strNickName { get { return strTroopsName; } set { strTroopsName = value; } }
 	public string teanName { get { return strTroopsName; } set { strTroopsName = value; } }
 	// The main character's uid; setting it on an empty troop creates its main character.
 	public string strMainCharUid { get { return main == null ? null : main._uid; } set { if (main == null) main = new stCharacter(); main._uid = value; } }

@@ -69,6 +69,7 @@ public class GuildWarBattle : GameContentsBasic
     // Other names the code reads the same values under.
     protected GamePlayScene dcw { get { return m_kGamePlayScene; } set { m_kGamePlayScene = value; } }
     protected System.Collections.ArrayList dcx { get { return m_kActiveAdjutantDeck; } set { m_kActiveAdjutantDeck = value; } }
+    protected System.Collections.ArrayList dcy = new System.Collections.ArrayList();   // the opponent's active deck buffs
     private int myBlowHP = 100;
     private int otherMaxBlowHP = 100;
     private int otherBlowHP = 100;

@@ -154,6 +154,7 @@ public class InvasionManager : MonoBehaviour
 	// Other names the code reads the same values under.
 	public string InvaderUID { get { return myInvasionInfo.strInvaderUserID; } set { myInvasionInfo.strInvaderUserID = value; } }
 	public string invaderNickName { get { return myInvasionInfo.strInvaderNickname; } set { myInvasionInfo.strInvaderNickname = value; } }
+	public string AttackerName { get { return invaderNickName; } }
 
 	public string[] InfoStrings;
 

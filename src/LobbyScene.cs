@@ -3457,7 +3457,7 @@ public class LobbyScene : UIController
 			if(_eType != NGUIAccountBuff.EBuffType.NONE)
 			{
 				GameObject buffinfo = NGUITools.AddChild(_thisUIGrid.gameObject, nguiWidget.accountBuffItem);
-				buffinfo.GetComponent<NGUIAccountBuff>().SetInfo(_TmpAccountBuff.runtime, _eType);
+				buffinfo.GetComponent<NGUIAccountBuff>().SetInfo(_TmpAccountBuff.ExpireTime, _eType);
 			}
 
         }
@@ -3911,11 +3911,11 @@ public class LobbyScene : UIController
 			stAccountBuff _TmpAccountBuff = (stAccountBuff)DataManager.AccountData.arrAccountBuff[i];
 			Debug.Log("time : " + _TmpAccountBuff.runtime.ToString());
 			if(string.Compare(_TmpAccountBuff.strBuffType, "EF_JEWEL_FLATRATE_GAIN") == 0) {
-				int compare = System.DateTime.Compare(DataManager.m_NowDateTime, _TmpAccountBuff.runtime);
+				int compare = System.DateTime.Compare(DataManager.m_NowDateTime, _TmpAccountBuff.ExpireTime);
 
 				if(compare < 0)
 				{
-					System.TimeSpan diff = DataManager.m_NowDateTime.Subtract(_TmpAccountBuff.runtime);
+					System.TimeSpan diff = DataManager.m_NowDateTime.Subtract(_TmpAccountBuff.ExpireTime);
 					
 					int iDiffDay = Mathf.Abs(diff.Days);
 					

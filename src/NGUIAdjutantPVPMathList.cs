@@ -242,9 +242,9 @@ public class NGUIAdjutantPVPMathList : MonoBehaviour
 					if(type == "BattleTicket")
 					{
 						DataManager.m_information.Ticket = count;
-						// Index 2 of _startTime holds the ticket recharge timer returned with the
+						// Index 2 of ticketTime holds the ticket recharge timer returned with the
 						// new ticket count.
-						DataManager.m_information._startTime[2] = costObj["time"].AsULong;
+						DataManager.m_information.ticketTime[2] = costObj["time"].AsDateTime;
 					}
 					else if(type == "Ruby")
 					{

@@ -434,7 +434,7 @@ public class NGUIAdjutantPVPResult : MonoBehaviour
 		if (a == "BattleTicket")
 		{
 			DataManager.GameData.tickets[2] = asInt;
-			DataManager.GameData.nextChargeTimeDic[2] = node["time"].AsLong;
+			DataManager.GameData.ticketTime[2] = node["time"].AsDateTime;
 		}
 		else if (a == "Ruby")
 		{

@@ -1204,7 +1204,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		if( costType == "BattleTicket" )
 		{
 			DataManager.Instance.MyData.tickets[ (int)(eTicketType.ADJUTANT) ] = costCount;
-			DataManager.Instance.MyData.m_ticketTime[ (int)(eTicketType.ADJUTANT) ] = node["time"].AsLong;
+			DataManager.Instance.MyData.ticketTime[ (int)(eTicketType.ADJUTANT) ] = node["time"].AsDateTime;
 		}
 		else if( costType == "Ruby" )
 		{

@@ -215,6 +215,17 @@ public class NGUIAdjutantSlot : MonoBehaviour
 	}
 
 	public bool IsCheck { get { return bCheck; } set { bCheck = value; } }
+	// whether the check mark may show at all (the select list turns it off for some rows)
+	bool _bCheckShow = true;
+	public bool IsCheckShow
+	{
+		get { return _bCheckShow; }
+		set
+		{
+			_bCheckShow = value;
+			checkTexture.gameObject.SetActive( _bCheckShow && _bCheck );
+		}
+	}
 
 	// The key (strDefaultKey) of the adjutant shown in the slot.
 	public string key { get { return _adjutant.strDefaultKey; } }

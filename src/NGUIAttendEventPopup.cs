@@ -20,6 +20,8 @@ public class NGUIAttendEventPopup : TKPopup {
 	public UITexture bgTexture;
 	public GameObject rewardPopupPrefab;
 	public OnCloseCallback onCloseCallback;
+	public OnCloseCallback onClose { get { return onCloseCallback; } set { onCloseCallback = value; } }
+	public OnCloseCallback m_Callback { get { return onCloseCallback; } set { onCloseCallback = value; } }
 
 	public void SetInfo()
 	{

@@ -24,6 +24,8 @@ public class NGUIDamageFont : MonoBehaviour
 	public static Color CriticalColor = new Color(1f, 0.3764706f, 0f, 1f);
 
 	public static Color OutlineColor = new Color(0f, 0f, 0f, 1f);
+	public static Color defaultPrimaryColor { get { return InfoColor; } }		// text colour when no damage kind picks another
+	public static Color defaultSecondaryColor { get { return OutlineColor; } }	// outline colour
 
 	/// <summary>
 	/// Lifetime in seconds, counted from SetText.

@@ -274,7 +274,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 		GameObject go = NGUITools.AddChild(transform.parent.transform.gameObject, adjutantSelectPrefab);
 		adjutantSelectInstance = go.GetComponent<NGUIAdjutantPVPSelect>();
 		adjutantSelectInstance.SetGuardianBattleMode(this);
-		adjutantSelectInstance.SetInfo((int)NGUIAdjutantPVPSelect.MODE.GUARDIAN);
+		adjutantSelectInstance.SetInfo((int)NGUIAdjutantPVPSelect.AdjutantBattleMode.BATTLEMODE_GUARDIAN);
 	}
 	
 	public void OnClickGameStart()

@@ -21,6 +21,7 @@ public class NGUIGuildDominionTacticsSquadItemData {
     public bool isShowAssignButton = false;                    // assgin general 버튼 표시
 	public bool isHideItem = false;                            // 멤버 배치되어 있으면 표시 안함            
     public bool generalType = false;                           // 장전 / 일반 장수 타입 판별
+    public bool bIsCaptain { get { return generalType; } set { generalType = value; } }
 
     public NGUIGuildDominionTacticsSquad squadCaller = null;    	// squad data 에 대한 Report 받기위한 Caller
 

@@ -339,6 +339,7 @@ public class NGUIQuestComponent : MonoBehaviour
 		get { return uiTalk; }
 		set { uiTalk = value; }
 	}
+	public NGUIDominionNPCTalk ࠏ { get { return uiTalk; } set { uiTalk = value; } }
 
 
 	/// <summary>

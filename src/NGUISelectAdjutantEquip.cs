@@ -297,6 +297,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
     protected List<string> checkedItemIds = new List<string>();
 
     public ESortType SortType { set { this.sortType = value; } }
+    public ESortType curSortMode { get { return this.sortType; } set { this.sortType = value; } }
     public string SortSaveKey { set { this.sortSaveKey = value; } }
 
     protected bool selectMode = false;

@@ -400,7 +400,7 @@ public class PVPScene : UIController
 
     public void GoVisit()
     {
-        if(DataManager.VisitCharacter == null)
+        if(DataManager.m_visitUserData == null)
             return;
 
         PushScene(E_SCENE.eSCENE_VISIT, 26);    //  방문

@@ -69,6 +69,7 @@ public class PatchManager : MonoBehaviour
     }
     public static int PATCHBUNDLE_VERSION = 1;
     public static bool FORCE_UPDATE = false;
+    public static bool bComplete { get { return DataManager.isDownloadPatchDBManager; } set { DataManager.isDownloadPatchDBManager = value; } }
     public static int APP_VERSION = 0;
     private void ReadBundleVersion()
     {
@@ -550,7 +551,7 @@ public class PatchManager : MonoBehaviour
             }
         }
         DataManager.DebugLog("End MergeBundlesAll Time : " + Time.realtimeSinceStartup + " term : " + (Time.realtimeSinceStartup - fStartTime));
-        LoadBundle.Initialize(MainController.dataMgr.GetDataPath() + outFolderName + "/");
+        NoticeCtrl(true, E_PATCH_STATE.E_PATCH_COMPLETED);
     }
 
     private bool MergeBinaryFile(string dest, string src)

@@ -78,7 +78,7 @@ public partial class Player : Human {
             if (arrayTarget[i].GetClan() == m_btClan)
                 continue;
 
-            if (arrayTarget[i].GetAniState() == AniType.AniState.ACT_DEAD)
+            if (arrayTarget[i].GetAniState() == Attacker.STATE_NAME_DEATH)
                 continue;
 
             vecDir = vecTarget - arrayTarget[i].transform.position;

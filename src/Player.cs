@@ -62,6 +62,7 @@ public partial class Player : Human {
 	public float fTargetDistance;
 
 	public Transform trPelvis;
+	protected Transform hkg { get { return trPelvis; } set { trPelvis = value; } }
 
 	public int nAutoMode;
 
@@ -97,6 +98,9 @@ public partial class Player : Human {
 	/// <summary>Set while the player is driven by the AI (auto battle, or the other side of a PVP
 	/// battle).</summary>
 	public bool bAIMode;
+	// The character is fighting by itself (its attacks fire here, not from the network).
+	public bool bAutoAttacking { get { return bAIMode; } set { bAIMode = value; } }
+	public bool bNetworkAIFire { get { return bAIMode; } set { bAIMode = value; } }
 
 	/// <summary>True while the current attack accepts the next attack of the combo.</summary>
 	public bool canCombo;
@@ -109,6 +113,9 @@ public partial class Player : Human {
 	public bool bValidAni { get { return canCombo; } set { canCombo = value; } }
 	public Human ࠍ { get { return lastTarget; } set { lastTarget = value; } }
 	public Human targetHuman { get { return lastTarget; } set { lastTarget = value; } }
+	public Human pickUpChar { get { return lastTarget; } set { lastTarget = value; } }
+	/// <summary>The hit data of the last empty hit (0 after a real hit).</summary>
+	protected int hks;
 	public stCharacter hkp { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter m_CurrentCharacter { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter charData { get { return stCharData; } set { stCharData = value; } }
@@ -156,6 +163,7 @@ public partial class Player : Human {
 	protected int ࡲ { get { return nAdjutantDEF; } set { nAdjutantDEF = value; } }
 	protected int hki { get { return nDominionATT; } set { nDominionATT = value; } }
 	protected int ࡧ { get { return nDominionDEF; } set { nDominionDEF = value; } }
+	protected int ࡿ { get { return nDominionSkillDam; } set { nDominionSkillDam = value; } }
 	protected GameObject[] ࡺ { get { return objWeaponFX; } set { objWeaponFX = value; } }
 	/// <summary>The ATT a normal attack was started with: the damage it deals (GetDamage).</summary>
 	protected int hkh;

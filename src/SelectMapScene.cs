@@ -666,7 +666,7 @@ public class SelectMapScene : UIController
 		NGUITools.SetActive(nguiWidget.difficultyFrameButton.gameObject, false);
 		NGUITools.SetActive(nguiWidget.difficultyContainer.gameObject, false);
 
-		DataManager.SetEpisode(DataManager.m_curChar.Index, m_nCurrentDifficulty, selectEpisode + 1);
+		DataManager.SetEpisode(DataManager.CurrentCharacterData.strNation, m_nCurrentDifficulty, selectEpisode + 1);
 
 		m_fOpenAnimTime = MainController.curTime;
 		m_nPickMapIndex = nPickIndex;
@@ -702,7 +702,7 @@ public class SelectMapScene : UIController
 		NGUITools.SetActive(nguiWidget.difficultyFrameButton.gameObject, false);
 		NGUITools.SetActive(nguiWidget.difficultyContainer.gameObject, false);
 		
-		DataManager.SetEpisode(DataManager.m_curChar.Index, m_nCurrentDifficulty, selectEpisode + 1);
+		DataManager.SetEpisode(DataManager.CurrentCharacterData.strNation, m_nCurrentDifficulty, selectEpisode + 1);
 
 		m_fOpenAnimTime = 0.0f;
 		m_nPickMapIndex = nIndex;

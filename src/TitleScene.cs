@@ -121,7 +121,7 @@ public class TitleScene : UIController
 	
 	private float mElapsedConfigDownloadTime = 0.0f;
 	
-	private bool mIsDownloadClientConfig = false;
+	private bool mIsDownloadClientConfig { get { return DataManager.isDownloadClientConfig; } set { DataManager.isDownloadClientConfig = value; } }
 	
 	private static string PublicKeyUrl;
 	private static string Signature;
@@ -1359,7 +1359,7 @@ public class TitleScene : UIController
 	{
 		DataManager.DebugLog("NaverAuthCallback: " + result + ", " + msgString);
 		
-		if(result == NaverAuth.ENaverAuthResponse.LOGIN_COMPLETE)
+		if(result == NaverAuth.ENaverAuthResponse.LOGIN)
 		{
 			string[] results = msgString.Split('|');
 			
@@ -2521,6 +2521,7 @@ public class TitleScene : UIController
 		WWW www = new WWW(currentURL);
 		
 		yield return www;
+		DataManager.isDownloadDominionPVPStateFile = true;
 		
 		string strError = string.Empty;
 		

@@ -23,6 +23,7 @@ public class TutorialMode
 	protected int versusBattleIndex;
 	protected bool[] versusPlayed;
 	protected Enemy[] bosses;
+	public Enemy[] m_vBossEnemy { get { return bosses; } }
 	
 	protected const float RideOnMotionEndTime = 2.0f;							// ride on motion end time
 

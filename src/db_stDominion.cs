@@ -917,6 +917,7 @@ public struct stGemInfo
 	public int[] ࡔ { get { return nGemIndex; } set { nGemIndex = value; } }
 	public int[] iOpenCardTypeHP { get { return nGemIndex; } set { nGemIndex = value; } }
 	public int[] materialItem { get { return nMaterial; } set { nMaterial = value; } }
+	public int[] itemNeed { get { return nMaterial; } set { nMaterial = value; } }
 	public int[] iGetMaterials { get { return nMaterial; } set { nMaterial = value; } }
 	public int[] needCount { get { return nMatCount; } set { nMatCount = value; } }
 	public int[] icost { get { return nMatCount; } set { nMatCount = value; } }
@@ -989,6 +990,7 @@ public struct stItemList
 	public stGemInfo upgrage { get { return GemInfo; } set { GemInfo = value; } }
 	public stGemInfo m_Defence { get { return GemInfo; } set { GemInfo = value; } }
 	public stGemInfo ࢡ { get { return GemInfo; } set { GemInfo = value; } }
+	public stGemInfo itemInfo { get { return GemInfo; } set { GemInfo = value; } }
 	public int nGrade { get { return nNeedGrade; } set { nNeedGrade = value; } }
 	public int level { get { return nNeedLevel; } set { nNeedLevel = value; } }
 	public int nLevel { get { return nNeedLevel; } set { nNeedLevel = value; } }

@@ -1187,6 +1187,8 @@ public class stAccount
 	public ArrayList ࡼ { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList MyCharList { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList m_listString { get { return arrChar; } set { arrChar = value; } }
+	public ArrayList liCharacter { get { return arrChar; } set { arrChar = value; } }
+	public ArrayList rewardBattleChar { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList bzd { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList items { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList InventoryData { get { return arrItem; } set { arrItem = value; } }
@@ -1194,6 +1196,7 @@ public class stAccount
 	public ArrayList m_liItemList { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList bze { get { return arrAdjutantItem; } set { arrAdjutantItem = value; } }
 	public ArrayList m_listAdjutantEquipItem { get { return arrAdjutantItem; } set { arrAdjutantItem = value; } }
+	public ArrayList AdjutantEquipment { get { return arrAdjutantItem; } set { arrAdjutantItem = value; } }
 	public ArrayList _currencyList { get { return arrEtcItem; } set { arrEtcItem = value; } }
 	public ArrayList buffs { get { return arrAccountBuff; } set { arrAccountBuff = value; } }
 	public ArrayList userBuffList { get { return arrAccountBuff; } set { arrAccountBuff = value; } }
@@ -1203,6 +1206,7 @@ public class stAccount
 	public List<stAdjutant> m_pAdjutantList { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
 	public List<stAdjutant> listAdjutants { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
 	public List<stAdjutant> adjList { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
+	public ArrayList AdjutantList { get { return ArrayList.Adapter(m_listAdjutant); } }
 	public List<object> ࡦ { get { return friendList; } set { friendList = value; } }
 	public List<object> listFriendData { get { return friendList; } set { friendList = value; } }
 	public List<object> NetworkUser { get { return friendList; } set { friendList = value; } }
@@ -1218,6 +1222,11 @@ public class stAccount
 	public DateTime[] bzn { get { return ShopServiceTickets; } set { ShopServiceTickets = value; } }
 	public DateTime[] giantJewelFreeTime { get { return ShopServiceTickets; } set { ShopServiceTickets = value; } }
 	public string[] Commanders { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
+	public string[] strRewardBattleChar { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
+	// The daily check board: its current day, reward table and whether it has been shown.
+	public int[] nItemIndex { get { return attendCount; } set { attendCount = value; } }
+	public int nRewardType { get { return attendType; } set { attendType = value; } }
+	public bool updateCheckDone { get { return attendComplete; } set { attendComplete = value; } }
 	public string ntIndexAccount { get { return strAccountID; } set { strAccountID = value; } }
 	public ArrayList gleaningBuff { get { return arrAccountBuff; } set { arrAccountBuff = value; } }
 	public ArrayList adjutant { get { return ArrayList.Adapter(m_listAdjutant); } set { m_listAdjutant = new List<stAdjutant>(value.Cast<stAdjutant>()); } }
