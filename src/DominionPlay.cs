@@ -69,6 +69,8 @@ public class DominionPlay
     public Adjutant[,] cwy { get { return vsAdjutants; } set { vsAdjutants = value; } }
     public int ࠋ { get { return vsSlot; } set { vsSlot = value; } }
     public bool isStart = false;                  // set once StartDominion has run
+    public bool battleOn { get { return isStart; } set { isStart = value; } }
+    public bool ࢼ { get { return isStart; } set { isStart = value; } }
     protected int vsAddATT = 0;
     protected int vsAddDEF = 0;
     protected int vsAddSkill = 0;

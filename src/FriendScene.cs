@@ -866,7 +866,7 @@ public class FriendScene : UIController{
 		data2.lastLogin = data.lastLogin;
 		
 		// 받기 가능으로 한다.(24시간 전으로 설정)
-		data2.previousReceivedDate = DataManager.ServerNow.AddHours(-24);
+		data2.previousReceivedDate = (ulong)(DataManager.ServerNow.AddHours(-24) - new System.DateTime(1970, 1, 1)).TotalMilliseconds;
 		data2.current = 0;
 		data2.onDelete = new stFriendData.OnClickDelete(OnClickDelete);
 		data2.onVisit = new stFriendData.OnClickVisit(OnClickVisit);

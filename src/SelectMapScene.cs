@@ -1528,7 +1528,7 @@ public class SelectMapScene : UIController
 
                 // The stage bundle load is started before switching to the cutscene, which
                 // receives the mission number.
-                MainController.dataMgr.LoadSceneStageBundle(m_reservedStageForStartGame.assetBundleName);
+                MainController.dataMgr.LoadSceneStageBundle(m_reservedStageForStartGame.nEpisode);
     			NextScene(E_SCENE.eSCENE_CUTSCENE, m_reservedStageForStartGame.m_nMissionNum);
 			}
 			else if(error_type == E_ERROR_TYPE.ADJUTANT_IS_WOUND)
