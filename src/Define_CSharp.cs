@@ -543,8 +543,8 @@ public class stCharacter
 	public CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat fAttackRange;
 	public ObscuredInt nSkillPoint;
 	public Dictionary<string, int> dicClearStage = new Dictionary<string, int>();
-	// Read by the game; key is set from the reply's "key" in FriendScene, the rest from no parser found.
-	public long key;
+	// key is the character's table key (strKey), as the battle replies send it under "key"; the rest are read with no parser found.
+	public string key { get { return strKey; } set { strKey = value; } }
 	public string strPCClassType;
 	public string strMeshKey;
 	public int m_nSelectWorldKey;

@@ -1424,7 +1424,7 @@ public class FriendScene : UIController{
 					SimpleJSON.JSONNode node = nodeArray[i];					
 					stCharacter scharacter = new stCharacter();
 					
-					scharacter.key						= node["key"].AsLong;
+					scharacter.key						= node["key"].Value;
 					scharacter.nLevel					= (ObscuredInt)node["level"].AsInt;
 					scharacter.nGrade					= (ObscuredInt)node["grade"].AsInt;
 					scharacter.nHP						= (ObscuredInt)node["hp"].AsInt;

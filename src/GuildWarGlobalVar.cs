@@ -164,7 +164,7 @@ public struct GuardRankingReward
     public int nRewardValue2;
     public string strRewardIcon2;
     public int nRewardType3;
-    public int m_Spot;
+    public string m_Spot; // the mob id (spot) the reward belongs to
     public int m_iRank;
     public int RewardQty;
 }
@@ -208,7 +208,7 @@ public struct stGuardianRewardPerDamage
     public int nRewardValue4;
     public string strRewardIcon4;
     public int nDamageMax;
-    public int m_Spot;
+    public string m_Spot; // the mob id (spot) the reward belongs to
     public int m_iDamageLimit;
 }
 
@@ -263,7 +263,7 @@ public struct stGuardianFriendReward
     public int nRewardTurningValue_2;
     public string RecommendState;
     public int RewardText;
-    public int m_Spot;
+    public string m_Spot; // the mob id (spot) the reward belongs to
     public int m_iRank;
 }
 
