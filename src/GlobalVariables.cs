@@ -974,8 +974,8 @@ public struct stDominionForge
     public int m_Level;
 
     public stDominionItemBS[] m_Item;
-    // Columns of the forge table (DataManager).
-    public int[] addOption;
+    // Columns of the forge table (DataManager): ten groups of key, type, value and percent.
+    public stDominionItemBS[] addOption;
     public int openBox;
 };
 
@@ -985,6 +985,11 @@ public struct stDominionItemBS
     public string m_HeroClassType;
     public int m_HeroCount;
     public int m_HeroMaxCount;
+    // One option group of a forge table row (DataManager.ReadDominionBoxTable).
+    public string key;
+    public string type;
+    public int val;
+    public int percent;
 };
 
 

@@ -534,7 +534,7 @@ public class NGUIDominionLandEvent : MonoBehaviour
                 oneBuff.nIndex = i;
                 
                 oneBuff.EffectValue     = oneNode["efValue"];
-                oneBuff.ExpireTime     = oneNode["expireTime"];
+                oneBuff.ExpireTime     = oneNode["expireTime"].AsDateTime;
                 oneBuff.OverlapType     = oneNode["overlapType"];
                 oneBuff.OverlapRank            = oneNode["overlapRank"];
                 oneBuff.strBuffType    = oneNode["efType"];

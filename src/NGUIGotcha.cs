@@ -1031,7 +1031,7 @@ public class NGUIGotcha : MonoBehaviour
                                 stAccountBuff accountBuff = new stAccountBuff();
                                 accountBuff.nIndex = i;
                                 accountBuff.EffectValue = accounttBuffData["efValue"].AsInt;
-                                accountBuff.ExpireTime = accounttBuffData["expireTime"].AsDouble;
+                                accountBuff.ExpireTime = accounttBuffData["expireTime"].AsDateTime;
                                 accountBuff.runtime = accounttBuffData["overlapTime"].AsInt;
                                 accountBuff.OverlapType = accounttBuffData["overlapType"].AsInt;
                                 accountBuff.OverlapRank = accounttBuffData["overlapRank"].AsInt;

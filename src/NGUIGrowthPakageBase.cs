@@ -294,7 +294,7 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 						// id is the array position, so skipped null entries leave gaps in the ids.
 						accBuf.nIndex = i;
 						accBuf.EffectValue = temp["efValue"].AsInt;
-						accBuf.ExpireTime = temp["expireTime"].AsLong;
+						accBuf.ExpireTime = temp["expireTime"].AsDateTime;
 						accBuf.runtime = temp["overlapTime"].AsInt;
 						accBuf.OverlapType = temp["overlapType"].AsInt;
 						accBuf.OverlapRank = temp["overlapRank"].AsInt;

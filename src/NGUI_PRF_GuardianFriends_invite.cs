@@ -110,8 +110,8 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 						row.m_Level = node ["level"].AsInt;
 						row.profileURL = string.Empty;
 						row.m_Name = (string)node ["nickname"];
-						row.lastLogin = node ["lastLogin"].Value;
-						row.previousReceivedDate = node ["sendPointDate"].Value;
+						row.lastLogin = node ["lastLogin"].AsULong;
+						row.previousReceivedDate = node ["sendPointDate"].AsULong;
 						DataManager.Instance.m_friends.Add (row);
 
 					}

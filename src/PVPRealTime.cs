@@ -199,6 +199,7 @@ public class PVPRealTime
 	// The battle goes on against the AI once the connection is lost.
 	public bool bDisconnected { get { return bAIMode; } set { bAIMode = value; } }
 	public bool isEnemyAIOn { get { return bAIMode; } set { bAIMode = value; } }
+	public bool IsFlag { get { return bAIMode; } set { bAIMode = value; } }
 
 	public void Init(GamePlayScene pScene)
 	{

@@ -1243,8 +1243,8 @@ public struct stSkillData
 	public int nEffectValue { get { return nDamage; } set { nDamage = value; } }
 	public float nMaxTime { get { return fCoolTime; } set { fCoolTime = value; } }
 	public string effectName { get { return strFXSpell; } set { strFXSpell = value; } }
-	// the first effect of the skill (nEffect_Type[0]), 0 when it has none
-	public int nEffectType { get { return (nEffect_Type != null && nEffect_Type.Length > 0) ? nEffect_Type[0] : 0; } }
+	// buff/debuff/disturb kind of the skill (compared with DataManager.cnBuff/cnDebuff/cnSpecial = SK_*)
+	public int nEffectType { get { return nSkillType; } set { nSkillType = value; } }
 	public float nMinTime;			// lower bound of the cooldown after the cuts; not a column of the skill table
 	public string strTarget;		// target define (DataManager.ADJUTANT_*); the skill table reader sets no column for it (column 3 is unread)
 
