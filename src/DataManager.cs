@@ -115,6 +115,9 @@ public partial class DataManager : MonoBehaviour
         LoadImagesBundle();
         LoadLoadingImagesBundle();
         LoadSoundBundle();
+        LoadBGMBundle();
+        LoadTriggerBundle();
+        LoadCutsceneBundle();
     }
 
     /// <summary>

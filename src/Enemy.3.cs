@@ -97,7 +97,7 @@ public partial class Enemy : Human
         // holds.
         if(skillData.nID > 0)
         {
-            apliType = skillData.nApliTypeN;
+            apliType = skillData.nTargetType;
         }
 			
         if(apliType == DataManager.nNormalN)

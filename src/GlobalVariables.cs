@@ -245,8 +245,8 @@ public struct stAttentEvent
     public int DepentCheckpoint;
     public int Rate;
     public int num2;
-    public string msgnum2;
-    public string msgnum;
+    public int msgnum2;
+    public int msgnum;
 }
 
 public struct stBattleModeInfoData
@@ -1471,7 +1471,7 @@ public class stPromotionData
 {
     public int m_Id;
     public string m_Name;
-    public int m_Type;
+    public string m_Type { get { return m_Name; } set { m_Name = value; } } // the grade's text key
     public int m_Level;
     public int m_RewardId;
     public int m_RewardCount;

@@ -412,7 +412,7 @@ public class NGUIAdjutantPVPLobby : UIController
 
                         if (item["mainCharacter"] != null)
                         {
-                            data.MainCharIndex = (string)item["mainCharacter"];
+                            data.strMainCharacter = (string)item["mainCharacter"];
                         }						
 			
 			JSONArray playAdjuArray = item["playAdju"].AsArray;
@@ -466,7 +466,7 @@ public class NGUIAdjutantPVPLobby : UIController
 
                         if (item["mainCharacter"] != null)
                         {
-                            data.MainCharIndex = (string)item["mainCharacter"];
+                            data.strMainCharacter = (string)item["mainCharacter"];
                         }
 						
 			JSONArray playAdjuArray = item["playAdju"].AsArray;

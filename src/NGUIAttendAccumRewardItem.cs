@@ -205,7 +205,7 @@ public class NGUIAttendAccumRewardItem : BaseListItem
 	{
 		// The wait screen stays up until the server answers, which blocks a repeat claim.
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_GetAccumulationReward(attend_info.m_strDayCount, new DataManager.HttpCallback(OnGetAccumulationReward));
+		MainController.dataMgr.SCV_GetAccumulationReward(int.Parse(attend_info.m_strDayCount), new DataManager.HttpCallback(OnGetAccumulationReward));
 	}
 
 	private void OnGetAccumulationReward(WWWProxy proxy)

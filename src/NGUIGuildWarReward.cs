@@ -66,7 +66,7 @@ public class NGUIGuildWarReward : TKPopup
 					NGUIAttendEventRewardItem itemScript = item.GetComponent<NGUIAttendEventRewardItem>();
 					if(itemScript != null)
 					{
-						itemScript.SetInfo(DataManager.m_GuildWarDailyRewardList[i].idx, DataManager.m_GuildWarDailyRewardList[i]._itemIdx, 0);
+						itemScript.SetInfo(DataManager.m_GuildWarDailyRewardList[i].szJobName, DataManager.m_GuildWarDailyRewardList[i].ushValue, 0);
 						itemScript.EnableBG(false);
 					}
 				}	

@@ -1372,7 +1372,7 @@ public class PVPRealTime
 			if(nSkill > 0) {
 				for(int i=0; i<adjutantVS[currSubPlayer,nSlot].skillInfo.Length; i++)
 				{
-					if(adjutantVS[currSubPlayer,nSlot].skillInfo[i].bul == nSkill)
+					if(adjutantVS[currSubPlayer,nSlot].skillInfo[i].nID == nSkill)
 					{
 						nSlotSkill = i;
 						break;
@@ -1395,7 +1395,7 @@ public class PVPRealTime
 			if(nSkill > 0) {
 				for(int i=0; i<enemyVS[nSlot].skill.Length; i++)
 				{
-					if(enemyVS[nSlot].skill[i].bul == nSkill)
+					if(enemyVS[nSlot].skill[i].nID == nSkill)
 					{
 						nSlotSkill = i;
 						break;
@@ -2787,7 +2787,7 @@ public class PVPRealTime
 		{
 			int nIndex = i % areaList.Length;
 			float fGap = (i/areaList.Length + 1) * 1.5f;
-			GenMob(pSender, pSender.transform.position + areaList[nIndex] * fGap, mobData, bMine, -1,(int)skillData.aafoc);
+			GenMob(pSender, pSender.transform.position + areaList[nIndex] * fGap, mobData, bMine, -1,(int)skillData.fEffectLifeTime);
 		}
 	}
 	
@@ -2869,7 +2869,7 @@ public class PVPRealTime
 			vecPos.x = mob["x"].AsFloat;
 			vecPos.z = mob["z"].AsFloat;
 			vecPos.y = 0;
-			GenMob(pMaster, vecPos, mobData, bMine, nSlot,(int)skillData.aafoc);
+			GenMob(pMaster, vecPos, mobData, bMine, nSlot,(int)skillData.fEffectLifeTime);
 		}
 	}
 	

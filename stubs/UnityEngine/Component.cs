@@ -31,6 +31,7 @@ namespace UnityEngine
         public Collider collider { get { return owner.collider; } }
         public Animation animation { get { return owner.animation; } }
         public Camera camera { get { return owner.camera; } }
+        public ParticleSystem particleSystem { get { return owner.GetComponent<ParticleSystem>(); } }
 
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
