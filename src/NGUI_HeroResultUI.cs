@@ -208,7 +208,7 @@ public class NGUI_HeroResultUI : MonoBehaviour
 	{
 		NGUIWaitScreen.Begin(true);
 		// The restart uses the battle type of the battle that just ended.
-		MainController.dataMgr.SCV_ReqHerosBattleStart(HerosGate.m_HeroBattleData.nType, HerosBattleStartCallback);
+		MainController.dataMgr.SCV_ReqHerosBattleStart(HerosGate.m_HeroBattleData.strType, HerosBattleStartCallback);
 	}
 	
 	public void HerosBattleStartCallback(WWWProxy proxy)
@@ -219,7 +219,7 @@ public class NGUI_HeroResultUI : MonoBehaviour
 		{
 			DataManager.DebugLog ("<color=red>HerosBattleStartCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(delegate(){
-				MainController.dataMgr.SCV_ReqHerosBattleStart(HerosGate.m_HeroBattleData.nType, HerosBattleStartCallback);
+				MainController.dataMgr.SCV_ReqHerosBattleStart(HerosGate.m_HeroBattleData.strType, HerosBattleStartCallback);
 			}));
 			return;
 		}
@@ -352,7 +352,7 @@ public class NGUI_HeroResultUI : MonoBehaviour
 		else
 		{
 			NGUIWaitScreen.Begin(true);
-			MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.m_HeroBattleData.nType, HerosGate.m_HeroBattleData.nDifficult , 0, HerosBattleEndCallback);
+			MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.m_HeroBattleData.strType, HerosGate.m_HeroBattleData.nDifficult , 0, HerosBattleEndCallback);
 		}
 	}
 
@@ -366,7 +366,7 @@ public class NGUI_HeroResultUI : MonoBehaviour
 			DataManager.DebugLog ("<color=red>HerosBattleEndCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(delegate(){
 
-				MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.m_HeroBattleData.nType, HerosGate.m_HeroBattleData.nDifficult, 0, HerosBattleEndCallback);
+				MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.m_HeroBattleData.strType, HerosGate.m_HeroBattleData.nDifficult, 0, HerosBattleEndCallback);
 			}));
 			return;
 		}

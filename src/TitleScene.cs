@@ -314,6 +314,11 @@ public class TitleScene : UIController
 		
 		ZalvanorHelper._onLoginSuccess += OnZalvanorLoginSuccess;
 		ZalvanorHelper._onLoginFailed += OnZalvanorLoginFailed;
+
+		KakaoHelper._mDelegateSessionOpend += OnKakaoLoginSuccess;
+		KakaoHelper._mDelegateSessionOpenFaild += OnKakaoLoginFailed;
+		KakaoHelper._mDelegateRequestMeSuccess += OnKakaoRequestMeSuccess;
+		KakaoHelper._mDelegateKakaoTalkProfileSuccess += OnKakaoRequestKakaoTalkProfileSuccess;
 	}
 	
 	private void OnDisable()
@@ -328,6 +333,11 @@ public class TitleScene : UIController
 		
 		ZalvanorHelper._onLoginSuccess -= OnZalvanorLoginSuccess;
 		ZalvanorHelper._onLoginFailed -= OnZalvanorLoginFailed;
+
+		KakaoHelper._mDelegateSessionOpend -= OnKakaoLoginSuccess;
+		KakaoHelper._mDelegateSessionOpenFaild -= OnKakaoLoginFailed;
+		KakaoHelper._mDelegateRequestMeSuccess -= OnKakaoRequestMeSuccess;
+		KakaoHelper._mDelegateKakaoTalkProfileSuccess -= OnKakaoRequestKakaoTalkProfileSuccess;
 	}
 	
 	private void OnGCMError(string _Msg)
