@@ -31,6 +31,7 @@ public partial class DataManager : MonoBehaviour {
     // The generator groups (rounds) of a wave stage, under the names the wave modes read.
     public static Dictionary<int, stMobGroup> dicMobGenerator { get { return dicMobGroup; } }
     public static Dictionary<int, stMobGroup> g_MobGenerateInfos { get { return dicMobGroup; } }
+    public static Dictionary<int, stMobGroup> m_stMobGroup { get { return dicMobGroup; } }
     public static Dictionary<string, Dictionary<KeyValuePair<int, int>, stEpisode>> dicEpisodeDatas = new Dictionary<string, Dictionary<KeyValuePair<int, int>, stEpisode>>();
     public static List<stMonsterWave> listMobWave = new List<stMonsterWave>();
     public static List<stMonsterRaid> dicMobRaid = new List<stMonsterRaid>();

@@ -46,6 +46,7 @@ public partial class DataManager : MonoBehaviour
     public static int ࣉ { get { return attackLandIndex; } set { attackLandIndex = value; } }
     public static int DominionTargetOccupied;
     public static int AttackOccupied { get { return DominionTargetOccupied; } set { DominionTargetOccupied = value; } }
+    public static int cje { get { return DominionTargetOccupied; } set { DominionTargetOccupied = value; } }
     // Whether the invasion target is occupied (the server's "occupied" value for it).
     public static int invasionOccupied;
     // The same target dominion and its adjutants under the names the land info screens use.

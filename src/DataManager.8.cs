@@ -1550,6 +1550,41 @@ public partial class DataManager : MonoBehaviour
     // Targets of a linked passive skill: the hero itself, and the hero with its adjutant.
     public static int ࡕࢍ { get { return GetStringDefine("TARGET_CHARACTER"); } }
     public static int ࡘࡍ { get { return GetStringDefine("TARGET_ADJ_CHA"); } }
+    public static int cml { get { return GetStringDefine("TARGET_ME"); } }
+    public static int cmm { get { return GetStringDefine("TARGET_OTHER_ADJUTANT"); } }
+    // The adjutant area hit (Enemy.6): the cap on targets, its fixed and attack based damage.
+    public const string cko = sCircle_Count;
+    public static int clw { get { return m_nEF_ENEMY_DAMAGE; } }
+    public static int cma { get { return m_nEF_ATTRATE_ENEMY_DAMAGE; } }
+    // More skill effect codes under the names the fight code (Human, Player) reads them by.
+    public static int cjt { get { return m_nEF_DEBUFF_REMOVE; } }
+    public static int cmb { get { return m_nEF_BUFF_REMOVE; } }
+    public static int cmg { get { return m_nEF_NOT_DEBUFF; } }
+    public static int clm { get { return m_nEF_REVIVE; } }
+    public static int cju { get { return m_nEF_LEADERSHIP_DOWN_RATE; } }
+    public static int ckf { get { return m_nEF_STATE_IMMUNE_RATE; } }
+    public static int ckg { get { return m_nEF_STATE_RESIST_RATE; } }
+    public static int ckt { get { return m_nEF_KNOCKDOWN_IMMUNE_RATE; } }
+    public static int cjx { get { return m_nEF_DOT; } }
+    public static int cjy { get { return m_nEF_DOT_TERM; } }
+    public static int cjz { get { return m_nEF_PULL; } }
+    public static int ckn { get { return m_nEF_CHARMING; } }
+    public static int clj { get { return m_nEF_COOLTIME_RETURN; } }
+    public static int cjv { get { return m_nEF_WI_BUFF; } }
+    public static int cjw { get { return m_nEF_CHOCK_BUFF; } }
+    public static int cku { get { return m_nEF_HP_RECOVERY; } }
+    public static int cle { get { return m_nEF_COOLTIME_DOWN; } }
+    public static int clf { get { return m_nEF_COOLTIME_DOWN_RATE; } }
+    public static int clg { get { return m_nEF_SKILL1_COOLTIME_RATE; } }
+    public static int clh { get { return m_nEF_SKILL2_COOLTIME; } }
+    public static int cli { get { return m_nEF_SKILL3_COOLTIME; } }
+    public static int ckb { get { return m_nEF_ADJUTANTHP_ACTIVE_STEAL; } }
+    public static int ckc { get { return m_nEF_ADJUTANTHP_ACTIVE_STEAL_RATE; } }
+    public static int ckd { get { return m_nEF_HP_PASSIVE_STEAL_RATE; } }
+    public static int cmf { get { return m_nEF_SKILL_CRITICAL; } }
+    public static int ckp { get { return m_nEF_SUMMONS; } }
+    public static int ckq { get { return m_nEF_SUMMONS2; } }
+    public static int ckr { get { return m_nEF_SUMMONS_COUNT; } }
     // The buffs of the guild that won a dominion land war (string define codes of the buff keys):
     // the first five are percent cuts, the last three are in seconds.
     public static int WINCORPSBUFF_Atk { get { return GetStringDefine("WINCORPSBUFF_Atk"); } }
@@ -1671,7 +1706,7 @@ public partial class DataManager : MonoBehaviour
                 {
                     continue;
                 }
-                if (data.iCondScore > 0 && quest.n32Score < data.iCondScore)
+                if (data.iCondScore > 0 && quest.nClearEnemyCount < data.iCondScore)
                 {
                     continue;
                 }

@@ -801,5 +801,5 @@ public class stAdjutantEquipItem
 	public int ࡎ { get { return id; } set { id = value; } }
 	public string ࢢ { get { return equipAdjutantID; } set { equipAdjutantID = value; } }
 	public int Enhance { get { return RF; } set { RF = value; } }
-	public string[] Option { get { return ET; } set { ET = value; } }
+	public int[] Option { get { return EV; } set { EV = value; } }
 }

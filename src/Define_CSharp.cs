@@ -1149,8 +1149,13 @@ public class stCharacter
 	// Other names the game reads these values under.
 	public string bxc { get { return strKey; } set { strKey = value; } }
 	public stSkill[] bxk { get { return Skill; } set { Skill = value; } }
-	public long iUId { get { return key; } set { key = value; } }
-	public long m_lCharac32ID { get { return key; } set { key = value; } }
+	public string iUId { get { return key; } set { key = value; } }
+	public string m_lCharac32ID { get { return key; } set { key = value; } }
+	// The guild war deck and HP replies name a troop's main character by its uid, table key and HP.
+	public string Uid { get { return _uid; } set { _uid = value; } }
+	public string strTroopUid { get { return _uid; } set { _uid = value; } }
+	public string nAdjutantKey { get { return strKey; } set { strKey = value; } }
+	public int nCurHP { get { return nHP; } set { nHP = value; } }
 	public ObscuredInt exp { get { return nExp; } set { nExp = value; } }
 	public string nCharacterBasicID { get { return strKey; } set { strKey = value; } }
 	public string strCharKey { get { return strKey; } set { strKey = value; } }

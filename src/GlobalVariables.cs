@@ -1407,7 +1407,7 @@ public struct stPackageManage
     public bool HasPopup;
     public string Message;
     public bool _bState;
-    public int _acPackageUI;
+    public string _acPackageUI { get { return BundleType; } set { BundleType = value; } }
     public bool bUse;
     public string eventType;
 

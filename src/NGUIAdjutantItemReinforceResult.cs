@@ -32,7 +32,7 @@ public class NGUIAdjutantItemReinforceResult : NGUIInvenAdjutantItemReinforce {
             if (_adjutantItemInfo.Property[i].Equals("NONE"))
                 continue;
 
-            string text = DataManager.TEXT(_adjutantItemInfo.Property[i]) + "+ " + m_AdjutantEquipItemInfo.Amount[i].ToString();
+            string text = DataManager.TEXT(_adjutantItemInfo.Property[i]) + "+ " + m_AdjutantEquipItemInfo.Option[i].ToString();
             
             // Rate-type properties are shown as percentages.
             if(_adjutantItemInfo.Property[i].Contains("RATE"))

@@ -78,7 +78,7 @@ public class NGUIDominionMainInnAdjutantItemInfo : MonoBehaviour
 			myAdjutantItem = adjutantItem;
 			nguiwidget.LabelEquipItemName.text = DataManager.TEXT(myData.name);
 			stAdjutantEquipItem myAdjutantEquipItem = new stAdjutantEquipItem();
-			myAdjutantEquipItem.equipAdjutantID = myAdjutantItem.id;
+			myAdjutantEquipItem.id = myAdjutantItem.id;
 			myAdjutantEquipItem.Amount =1;
 			var foo = NGUITools.AddChild(nguiwidget.UIAdjutantItemPlace.gameObject, nguiwidget.selectAdjutantEquipItemPrefab);
 			NGUISelectAdjutantEquipItem itemInfo = foo.GetComponent<NGUISelectAdjutantEquipItem>();

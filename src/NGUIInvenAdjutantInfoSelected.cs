@@ -317,7 +317,7 @@ public class NGUIInvenAdjutantInfoSelected : MonoBehaviour
     {
         // A set return_datetime on school slot 2 means a reinforcement is running there. It is
         // cancelled on the server first, and equipping resumes in the callback.
-        if (!string.IsNullOrEmpty(DataManager.curQuest.capital.schools[2].return_datetime))
+        if (!string.IsNullOrEmpty(DataManager.curQuest.capital.schools[2].uid))
         {
 			NGUIWaitScreen.Begin( true );
 			MainController.dataMgr.SCV_AdjutantCancelReinforce(2, new DataManager.HttpCallback(AdjutantCancelReinforceCallback));

@@ -234,7 +234,7 @@ public class NGUIItemResetPopup : MonoBehaviour
 		_resetType = nValue;
 		NGUIWaitScreen.Begin(true);
 		
-		MainController.dataMgr.SCV_ResetItemOption(DataManager.CheckSelectedChar.strKey, _resetEffectPos, _vo.ID, nValue, ResetItemOptionCallback);
+		MainController.dataMgr.SCV_ResetItemOption(DataManager.CheckSelectedChar.strKey, _resetEffectPos, _vo.nItemID, nValue, ResetItemOptionCallback);
 	}
 	
 	/// <summary>

@@ -641,7 +641,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		// touch.
 		if( DataManager.instance.m_stGameData.m_arrDominionLand.Count > 0 )
 		{
-			if( ((stDominionLand)DataManager.instance.m_stGameData.m_arrDominionLand[0]).m_nUnitLeaderID != 0 )
+			if( ((stDominionLand)DataManager.instance.m_stGameData.m_arrDominionLand[0]).HasLeader() )
 			{
 				if( Singleton< TutorialUIManager >.instance.NextStageIndex(3))
 				{
@@ -776,7 +776,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		
 		NGUIWaitScreen.Begin();
 		
-		MainController.dataMgr.SCV_SetDominionLand(SelectDominionScene3D.s_SelectDominionInfo.m_nLand, SelectDominionScene3D.s_SelectDominionInfo.m_nDominionLandIndex, TutorialEvent12_SetDominionLandCallback);
+		MainController.dataMgr.SCV_SetDominionLand(SelectDominionScene3D.s_SelectDominionInfo._id, SelectDominionScene3D.s_SelectDominionInfo.m_nDominionLandIndex, TutorialEvent12_SetDominionLandCallback);
 	}
 	
 	void TutorialEvent12_SetDominionLandCallback(WWWProxy wp)
@@ -810,7 +810,7 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 				{
 					// Mark the chosen land as in battle on the client and save it to the local
 					// data.
-					SelectDominionScene3D.s_SelectDominionInfo.m_nState = (int)DOMINIONLAND_STATE.BATTLE;
+					SelectDominionScene3D.s_SelectDominionInfo.nOccupied = (int)stDominionLand.EOccupiedType.INVADER;
 					
 					DataManager.SetDominionLand( SelectDominionScene3D.s_SelectDominionInfo);
 					

@@ -6,6 +6,8 @@ public class UIListBoxItemAdjutant : UIListBoxItemScript
 
 	protected stAdjutantData adjutantdata;
 
+	public bool m_bEnableNPC;	// shows the NPC mark (objBG[2]); set on the list item in the scene
+
     void Start()
     {
 		UpdateLanguage ();

@@ -331,6 +331,17 @@ public class stDominion
 //////////////////////////////////////////////////////////////////////
 //struct description : 영지별 토지 정보
 //////////////////////////////////////////////////////////////////////
+// build state of a dominion land (stDominionLand.dominionState)
+public class DominionState
+{
+	public enum EState
+	{
+		NONE = 0,
+		PROGRESS = 1,
+		COMPLETE = 2,
+	}
+}
+
 public struct stDominionLand
 {
 	public string _id;						//id
@@ -345,6 +356,14 @@ public struct stDominionLand
 	public string id { get { return _id; } set { _id = value; } }
 	public int m_nDominionLandIndex { get { return nLandIndex; } set { nLandIndex = value; } }
 	public DataManager.BASETYPE lastbasetype;	//DEFENDER: the land adds its adjutant to the dominion's abilities (the land reply carries no key for it)
+	public DominionState.EState dominionState;	//build state: COMPLETE opens every adjutant slot (the land reply carries no evident key for it)
+	public int buildState { get { return (int)dominionState; } set { dominionState = (DominionState.EState)value; } }
+
+	// true when the land's first adjutant slot (its leader) holds an adjutant; "null" counts as empty
+	public bool HasLeader()
+	{
+		return strAdjutantUID != null && strAdjutantUID.Length > 0 && !string.IsNullOrEmpty(strAdjutantUID[0]) && strAdjutantUID[0] != "null";
+	}
 
 	public enum EOccupiedType				//nOccupied 값
 	{
@@ -981,6 +1000,7 @@ public struct stItemList
 	public string strHitFX;
 
 	public string strItemNameKey;		//아이템 이름 키
+	public int strItemName { get { return nID; } set { nID = value; } }	// the item id, as the tutorial passes it to GetItemList/SCV_EquipGem
 	public string strItemDescKey;		//아이템 설명 키
 	public string strSetKey;
 

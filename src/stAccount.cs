@@ -121,7 +121,7 @@ public class GrowupPakageTry_KAKAO
 	public int Scout;
 
 	// Other names the game reads these values under.
-	public int index { get { return ActiveIndex; } set { ActiveIndex = value; } }
+	public int index { get { return ID; } set { ID = value; } }
 	public int rewardCategory { get { return ItemType; } set { ItemType = value; } }
 	public int rewardIndex { get { return ItemID; } set { ItemID = value; } }
 	public int iID { get { return ID; } set { ID = value; } }
