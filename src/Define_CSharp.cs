@@ -176,8 +176,10 @@ public struct stShopData
 	public double cash_price { get { return dPrice; } set { dPrice = value; } }
 	public int discount_percent { get { return m_discountRate; } set { m_discountRate = value; } }
 	public string bwl { get { return priceType; } set { priceType = value; } }
-	public int ࠌ { get { return nItemType; } set { nItemType = value; } }
-	public double ࡶ { get { return nItemTag; } set { nItemTag = value; } }
+	// The free draw check (NGUIGameUtils.IsBuyableFreeGotchaItem) reads what ShopScene hands the shop item as tab, discount rate and price.
+	public int bwk { get { return nTabIndex; } set { nTabIndex = value; } }
+	public int ࠌ { get { return nPackageFlag; } set { nPackageFlag = value; } }
+	public int ࡶ { get { return nPrice; } set { nPrice = value; } }
 };
 
 public class stItem
@@ -209,7 +211,6 @@ public class stItem
 	public string strKey;
 	public string MailIndex;
 	public int _boostLevel;
-	public int itemID_ { get { return nItemID; } set { nItemID = value; } }
 
 	public const int MAX_EFFECT = 8;
 	public const int MAX_GEM = 6;
@@ -501,6 +502,7 @@ public class stItem
 	public int itemNum { get { return nItemID; } set { nItemID = value; } }
 	public int nItemIndex { get { return nItemID; } set { nItemID = value; } }
 	public int itemId { get { return nItemID; } set { nItemID = value; } }
+	public int itemID_ { get { return nItemID; } set { nItemID = value; } }
 	public int ࢁ { get { return nItemID; } set { nItemID = value; } }
 	public int iCount { get { return count; } set { count = value; } }
 	public int ࠀ { get { return count; } set { count = value; } }

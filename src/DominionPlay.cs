@@ -59,6 +59,7 @@ public class DominionPlay
     protected int nextSkill = SKILL1;
     public Player[] vsPlayers;
     public Player[] m_OtherPlayer { get { return vsPlayers; } set { vsPlayers = value; } }
+    public Player[] AlivePlayer { get { return vsPlayers; } set { vsPlayers = value; } }
     public Adjutant[,] vsAdjutants;
     public Enemy[] vsMobs;
     protected stCharacter[] vsChars;

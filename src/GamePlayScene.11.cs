@@ -954,7 +954,7 @@ public partial class GamePlayScene : UIController
 	public void GuardianBattleGiveUp()
 	{
 		// Giving up sets nIsVictory to 1 before the raid is ended and saved.
-		raidBattleResult.nIsVictory = 1;
+		mobRaid.evb = 1;
 		OnEndRaid();
 		GuardianResultSave();
 	}

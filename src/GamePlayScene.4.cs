@@ -552,6 +552,7 @@ public partial class GamePlayScene : UIController
     public void BossScene(Enemy spMobBoss, stMobData data)
     {
         bossMob = spMobBoss;
+        isBossAppeared = true;
 
 		if (mobEventType != GenerateMobEventType.EventBossMode)
 		{

@@ -559,6 +559,8 @@ public partial class GamePlayScene : UIController {
   }
   public void EndMountScene () {
     bMountScene = false;
+    // The PVP clock runs from the end of the mount scene, when the fight starts.
+    m_fPVPStartTime = MainController.curTime;
     DataManager.DebugLog("EndMountScene()");
     SetVisibleAllMobExceptMyChar(true);
     // mountSceneCamera is destroyed only when it exists, then cleared, so the method can run even

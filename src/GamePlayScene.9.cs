@@ -161,7 +161,7 @@ public partial class GamePlayScene : UIController
     /// A scenario result held back during the tutorial, sent again by
     /// OnTutorialSendResultScenraioRetry once the tutorial ends.
     /// </summary>
-    protected struct stRetrySendData
+    public struct stRetrySendData
     {
         public int retry_Send_MyWin;
         public int retry_Send_HighestCombo_MINE;
@@ -182,9 +182,31 @@ public partial class GamePlayScene : UIController
         public int retry_Send_ReservedValue;
         public int retry_Send_TimeOut_Limit;
         public DataManager.HttpCallback retry_funcCallback;
+        // The names the tutorial reads the held-back result under, in SendResultScenario's order.
+        public int Win { get { return retry_Send_MyWin; } }
+        public int ClearedMission { get { return retry_Send_HighestCombo_MINE; } }
+        public int killed { get { return retry_Send_nDmTotalAdd_MINE; } }
+        public int ClearedTime { get { return retry_Send_KillMonster_MINE; } }
+        public int RemainingTime { get { return retry_Send_GainGold_MINE; } }
+        public int maxHpPer { get { return retry_Send_GainExp_MINE; } }
+        public int[] moreHp { get { return retry_Send_GainItemSkill; } }
+        public int killMonster { get { return retry_Send_GainItemSkillCount; } }
+        public string noDamage { get { return retry_Send_strItemKey; } }
+        public string noDamageData { get { return retry_Send_strRewardKey; } }
+        public int moreAttack { get { return retry_Send_PvpWin; } }
+        public int moreAttackData { get { return retry_Send_PvpRank; } }
+        public int moneyHas { get { return retry_Send_PvpGold; } }
+        public int moneyHasData { get { return retry_Send_PvpExp; } }
+        public int freeContinueCount { get { return retry_Send_AttackType; } }
+        public int itemContinueCount { get { return retry_Send_AdjutantSkillID; } }
+        public int resultMob { get { return retry_Send_ReservedValue; } }
+        public int gatSpecialCode { get { return retry_Send_TimeOut_Limit; } }
+        public DataManager.HttpCallback gatSpecialCount { get { return retry_funcCallback; } }
     }
 
     protected stRetrySendData retrySendData;
+    /// <summary>The scenario result held back during the tutorial, re-sent when tutorial 3 ends.</summary>
+    public stRetrySendData battleResult { get { return retrySendData; } }
 
     /// <summary>The dominion result sent to the server: 1 won, 0 lost, and the last wave reached
     /// (1 in a real-time battle, 3 against the AI).</summary>

@@ -922,7 +922,7 @@ public partial class GamePlayScene : UIController
     public AdjutantBattle cs_AdjutantBattle_Enemy { get { return adjutantBattle; } set { adjutantBattle = value; } }
     public AdjutantBattle compAdjBattleManager { get { return adjutantBattle; } set { adjutantBattle = value; } }
     public AdjutantBattle m_AdjBattle { get { return adjutantBattle; } set { adjutantBattle = value; } }
-    public GuildWarBattle gvg { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public PVPRealTime gvg { get { return pvpRealTime; } set { pvpRealTime = value; } }
     public GuildWarBattle cs_GuildWar_Clan_Enemy { get { return guildWarBattle; } set { guildWarBattle = value; } }
     public GuildWarBattle compGuildWarManager { get { return guildWarBattle; } set { guildWarBattle = value; } }
     public GuildWarBattle guildWarManager { get { return guildWarBattle; } set { guildWarBattle = value; } }
@@ -987,6 +987,10 @@ public partial class GamePlayScene : UIController
     public DominionInvasion mDominionDefenseInfo { get { return dominionInvasion; } set { dominionInvasion = value; } }
     public DominionPlay mDominionAttackInfo { get { return dominionPlay; } set { dominionPlay = value; } }
     public DominionPlay pVss { get { return dominionPlay; } set { dominionPlay = value; } }
+    public DominionInvasion pWorldBossManager { get { return dominionInvasion; } set { dominionInvasion = value; } }
+    public GuildWarBattle pPartyManager { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    /// <summary>The raid's other players (the dominion battle's opponents) that enemy arrows can hit.</summary>
+    public DominionPlay EnemyGroup { get { return dominionPlay; } set { dominionPlay = value; } }
     public Adjutant[] hAssist { get { return adjutants; } set { adjutants = value; } }
     public MobRaid raidBossAdjutant { get { return mobRaid; } set { mobRaid = value; } }
     public GuildWarBattle guildWarAdjutant { get { return guildWarBattle; } set { guildWarBattle = value; } }

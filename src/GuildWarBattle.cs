@@ -96,6 +96,9 @@ public class GuildWarBattle : GameContentsBasic
     public bool isMountDialog = false;
     public bool isBattleEnd = false;
     public bool isMountBattle = false;
+    // The names Player's hit event reads them under: the first hit ends the mount dialog, later hits land in the mount battle.
+    public bool bNpcEnable { get { return isMountDialog; } set { isMountDialog = value; } }
+    public bool bMountEnable { get { return isMountBattle; } set { isMountBattle = value; } }
     public bool isFreeSortie = false;
     protected Vector3 zoomOutPosition = new Vector3(0, 53.4f, -75.5f);
     protected Vector3 zoomInPosition = new Vector3(0, 17f, -39f);

@@ -134,8 +134,8 @@ public class NGUIAdjutantEquipItemLayer : MonoBehaviour
 			{
 				// Weapon slot accepts items whose use or equip type matches the class slot name,
 				// or that are usable by ALL, but never pure armour.
-				if(DataManager.GetStringDefine(adjutantItem.idxItemUseType) == itemList.strPosition || 
-				   DataManager.GetStringDefine(adjutantItem.type) == itemList.strPosition ||
+				if(DataManager.GetStringDefine(adjutantItem.idxItemUseType) == DataManager.GetStringDefine(itemList.strPosition) || 
+				   DataManager.GetStringDefine(adjutantItem.type) == DataManager.GetStringDefine(itemList.strPosition) ||
 				   adjutantItem.idxItemUseType == "ALL")
 				{
 					if(adjutantItem.idxItemUseType != "ARMOR" && 

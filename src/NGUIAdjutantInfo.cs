@@ -219,7 +219,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	{
 		NGUIWaitScreen.End ();		
 
-		if (_sender.error)
+		if (_sender.error != null)
 		{
 			// 서버 에러.
 			DataManager.DebugLog("<color=red>EquipAdjutantcallback : Server Error</color>");
@@ -258,7 +258,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 
-		if(_sender.error)
+		if(_sender.error != null)
 		{
 			// 서버 에러.
 			DataManager.DebugLog("<color=red>ReleaseAdjutantcallback : Server Error</color>");
@@ -294,7 +294,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 
-		if (_sender.error)
+		if (_sender.error != null)
 		{
 			// 서버 에러.
 			DataManager.DebugLog("<color=red>CureAdjutantCallback : Cannot Connect to Server</color>");

@@ -636,7 +636,7 @@ public class NGUIInvenGems : MonoBehaviour
 
 		stItem	itemData	= null;
 
-		foreach(var item in DataManager.inventory.items)
+		foreach(stItem item in DataManager.inventory.items)
 		{
 			if(item.itemId == nGemItemId)
 			{
@@ -690,7 +690,7 @@ public class NGUIInvenGems : MonoBehaviour
 
 			List<stItem>	OutGemsItems	= new List<stItem>();
 
-			foreach(var item in DataManager.inventory.items)
+			foreach(stItem item in DataManager.inventory.items)
 			{
 				if(item.itemId == firstStageItem.nItemID)
 				{

@@ -72,6 +72,8 @@ public class NGUIRewardItem : MonoBehaviour {
 
 	int _reward_ruby = 0;
 
+	int _reward_crystal = 0;
+
 	ERewardType _reward_type = ERewardType.TYPE_MAX;
 
 	void Awake()
@@ -89,6 +91,11 @@ public class NGUIRewardItem : MonoBehaviour {
 	public int GetRuby()
 	{
 		return _reward_ruby;
+	}
+
+	public int GetCrystal()
+	{
+		return _reward_crystal;
 	}
 
 	public int GetItem()
@@ -276,6 +283,7 @@ public class NGUIRewardItem : MonoBehaviour {
     public void SetCrystalItem(int _Rice)
     {
         _reward_type = ERewardType.CRYSTAL;
+        _reward_crystal = _Rice;
 
         goldTexture.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Crystal_Icon");
         NGUITools.SetActive(goldFrameTexture.gameObject, true);

@@ -171,6 +171,16 @@ public class PVPRealTime
 	public int mid { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int nPosX { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int hfw { get { return currSubPlayer; } set { currSubPlayer = value; } }
+	public int myMapIdx { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int vsMapIdx { get { return currSubPlayer; } set { currSubPlayer = value; } }
+	public Adjutant[,] playerMobs { get { return adjutantVS; } set { adjutantVS = value; } }
+	public bool bVS { get { return bAIMode; } set { bAIMode = value; } }
+	public bool m_bIsFinished { get { return bMountEnd; } set { bMountEnd = value; } }
+	public static int nPVPMode { get { return testPVPMode; } set { testPVPMode = value; } }
+	/// <summary>The fight is under way: the mount scene is over and time has not run out.</summary>
+	public bool isPlaying { get { return bMountEnd && !bTimeOver; } }
+	/// <summary>Set for a boss raid fought over the real-time link: hits are then resolved here.</summary>
+	public bool m_bBossRaid = false;
 	public int nTargetIndex { get { return currSubPlayer; } set { currSubPlayer = value; } }
 	public Adjutant[,] hfu { get { return adjutantVS; } set { adjutantVS = value; } }
 	public Player[] hft { get { return playerVS; } set { playerVS = value; } }

@@ -4,6 +4,8 @@ public class stRewardData
 
 	public int money;
 
+	public int m_nCrystal;
+
 	public int item;
 
 	public stAdjutant adjutant;
@@ -24,6 +26,7 @@ public class stRewardData
 		this.item = 0;
 		adjutant = default(stAdjutant);
 		money = item.GetMoney();
+		m_nCrystal = item.GetCrystal();
 		this.item = item.GetItem();
 		adjutantEquip = item.GetEquipItem();
 		adjutant = item.GetAdjutant();
