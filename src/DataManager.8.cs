@@ -1552,6 +1552,11 @@ public partial class DataManager : MonoBehaviour
     public static int ࡘࡍ { get { return GetStringDefine("TARGET_ADJ_CHA"); } }
     public static int cml { get { return GetStringDefine("TARGET_ME"); } }
     public static int cmm { get { return GetStringDefine("TARGET_OTHER_ADJUTANT"); } }
+    public static int cmp { get { return GetStringDefine("TARGET_ALLY"); } }
+    // The linked passive (Player.InitPassiveSkillLink*): the skill id it calls, and the rate of
+    // the adjutant's stats passed to the hero.
+    public static int cln { get { return m_nEF_CALL_SKILLID; } }
+    public static int ckk { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
     // The adjutant area hit (Enemy.6): the cap on targets, its fixed and attack based damage.
     public const string cko = sCircle_Count;
     public static int clw { get { return m_nEF_ENEMY_DAMAGE; } }

@@ -92,6 +92,10 @@ public class DominionPlay
     protected float vsSlowTime = 0f;
     public bool isMountRunning = false;
     public float mountReleaseTime = 0f;
+    // The names Player's hit event reads them under: the mount charge is running (the next hit is
+    // the mount clash), and a clash was resolved and the release is pending (further hits drop).
+    public bool bReceivedSetupPlayer { get { return isMountRunning; } set { isMountRunning = value; } }
+    public float tickDelayHitEvent { get { return mountReleaseTime; } set { mountReleaseTime = value; } }
     protected float mountReleaseTerm = 4f;
     protected Vector3 myStartPos;
     protected Vector3 vsStartPos;

@@ -170,7 +170,7 @@ public class NGUIAdjutantInfo : MonoBehaviour
 		if(_isReleaseState)
 		{
 			String title = DataManager.TEXT("Adjutant Info");
-			bool success = NGUIGameUtils.CheckEquipAdjutant(adjutantSlot, DataManager._userData, _curAdjutant, title);
+			bool success = NGUIGameUtils.CheckEquipAdjutant(adjutantSlot, DataManager.curCommander, _curAdjutant, title);
 
 
 			if(success)

@@ -190,7 +190,7 @@ public class NGUIAdjutantPVPLobby : UIController
             {
                 if (node["resetDate"] != null)
                 {
-                    rankMode.SetRemainTime(node["resetDate"].AsULong);
+                    rankMode.SetRemainTime(node["resetDate"].AsDateTime);
                 }
 
                 JSONNode myInfo = node["adjuwarInfo"];
@@ -287,7 +287,7 @@ public class NGUIAdjutantPVPLobby : UIController
             {
                 if (node["resetDate"] != null)
                 {
-                    rankMode.SetRemainTime(node["resetDate"].AsULong);
+                    rankMode.SetRemainTime(node["resetDate"].AsDateTime);
                 }
 
                 JSONNode myInfo = node["adjuwarInfo"];

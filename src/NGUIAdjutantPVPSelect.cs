@@ -1087,7 +1087,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					// player's own landmark and leadership values.
 					DataManager.Instance.m_PvpEnemyDeckInfo[ 0 ].nOpenedLandmarkCount = DataManager.Instance.MyData.m_nOpenedLandmarkCount;
 					DataManager.Instance.m_PvpEnemyDeckInfo[ 0 ].m_nCurrentCommanderLandmarkCount = ( int )DataManager.Instance.MyData.m_nCurCharUsedLandmarkCount;
-					DataManager.Instance.m_PvpEnemyDeckInfo[ 0 ].m_AddLeaderShip = CalculatorLeadership(DataManager.Instance.MyData );
+					DataManager.Instance.m_PvpEnemyDeckInfo[ 0 ].m_AddLeaderShip = CalculatorLeadership(DataManager.mainCommander );
 
 					// Every unit that was sent is flagged isInDeckRival and written back. This
 					// must run before selectedAdjutantList is cleared on the next line.

@@ -73,6 +73,6 @@ public class NGUIDominionMainAuctionItem : BaseListItem
     {
         if (this._data.onClickView == null)
             return;
-        this._data.onClickView(this._data._data.NO);
+        this._data.onClickView(this._data._data.NO.ToString());
     }
 }

@@ -408,7 +408,7 @@ public class NGUIQuestComponent : MonoBehaviour
 	{
 		foreach(stQuest temp in possibleQuestList)
 		{
-			if(temp.nQuestIndex == questIndex)
+			if(temp.eKind == questIndex)
 				return true;
 		}
 
@@ -445,7 +445,7 @@ public class NGUIQuestComponent : MonoBehaviour
 
 		// Only a quest index above zero shows the "!" marker; an existing marker is reused rather
 		// than created again.
-		if(possibleQuest.nQuestIndex > 0)
+		if(possibleQuest.eKind > 0)
 		{
 			//없으면 생성
 			if(uiQuestExclam == null)
@@ -551,7 +551,7 @@ public class NGUIQuestList : MonoBehaviour
 
 			//퀘스트 정보 읽어옴
 			stQuestData kQuest;
-			if( false == DataManager.GetQuestData( kMyQuest.nQuestIndex, out kQuest ) )
+			if( false == DataManager.GetQuestData( kMyQuest.eKind, out kQuest ) )
 			{
 				DataManager.DebugLogError("QuestData not found. index = " + kMyQuest.nQuestIndex);
 				continue;

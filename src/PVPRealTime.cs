@@ -181,6 +181,10 @@ public class PVPRealTime
 	public bool isPlaying { get { return bMountEnd && !bTimeOver; } }
 	/// <summary>Set for a boss raid fought over the real-time link: hits are then resolved here.</summary>
 	public bool m_bBossRaid = false;
+	// The names Player's hit event reads them under: the mount charge is running (the next hit is
+	// the mount clash), and a clash was resolved and the release is pending (further hits drop).
+	public bool bReceivedSetupPlayer { get { return bWaitingMountVSEvent; } set { bWaitingMountVSEvent = value; } }
+	public float tickDelayHitEvent { get { return tickMountResult; } set { tickMountResult = value; } }
 	public int nTargetIndex { get { return currSubPlayer; } set { currSubPlayer = value; } }
 	public Adjutant[,] hfu { get { return adjutantVS; } set { adjutantVS = value; } }
 	public Player[] hft { get { return playerVS; } set { playerVS = value; } }
