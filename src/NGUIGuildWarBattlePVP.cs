@@ -24,6 +24,7 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 		PIERCE	= 0x1,
 		COUNTER	= 0x2,
 		MAX	= 0x3,
+		RIDING	= SLASH,	// the mounted charge command (GuildWarBattle plays it as choice 2)
 	}
 	
 	public enum eRoundResult

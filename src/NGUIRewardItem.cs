@@ -24,7 +24,9 @@ public class NGUIRewardItem : MonoBehaviour {
 		/// <summary>
 		/// TYPE_MAX doubles as the "nothing set yet" value that _reward_type starts with.
 		/// </summary>
-		TYPE_MAX = 11
+		TYPE_MAX = 11,
+
+		NONE = TYPE_MAX
 	}
 
 	public GameObject equipmentItemPrefab;
