@@ -777,6 +777,7 @@ public struct stStage
     public int iWarpY;
     public int iClearCountRT;
     public string[] strBoss;
+    public int[] nBossVersusIndex;	// per boss of strBoss: the versus scene it plays in the mount tutorial (0: none); the stage table reader sets no column for it
     public int[] iRewardExp;
     public string strTriggers;
     public string strMobGenScript;
@@ -1132,6 +1133,15 @@ public class stScoutData
     public int description_index1;
     public int description_index2;
     public int description_index3;
+
+    public int nGoldReward { get { return gold; } set { gold = value; } }      // gold of one try (doubled per retry)
+    public int nAdjutantTier { get { return grade; } set { grade = value; } }
+    // Reward shown by the revolt result screen; only its test path sets them (no table column)
+    public int itemBundleID;
+    public string itemResource;
+    public float fTryRate;
+    public int nRecruitGold;
+    public int m_nIntelligenceAmount;
 }
 public struct stQuest
 {

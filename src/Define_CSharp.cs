@@ -149,7 +149,7 @@ public struct stShopData
 	public int m_jewel;
 	public int m_Multiple;
 	public int[] m_additionalAmount;
-	public string szType;
+	public string szType { get { return priceType; } set { priceType = value; } }   // the price kind ("GOLD", "JEWEL"...), as ShopScene reads it
 	public string szLimitCountKind;
 
 	public void DebugString()
@@ -175,6 +175,8 @@ public struct stShopData
 	public string image { get { return strIcon; } set { strIcon = value; } }
 	public double cash_price { get { return dPrice; } set { dPrice = value; } }
 	public int discount_percent { get { return m_discountRate; } set { m_discountRate = value; } }
+	// The black market row's image id; no table column or reply key sets it yet (ReadShopTable has none).
+	public int image_id;
 	public string bwl { get { return priceType; } set { priceType = value; } }
 	// The free draw check (NGUIGameUtils.IsBuyableFreeGotchaItem) reads what ShopScene hands the shop item as tab, discount rate and price.
 	public int bwk { get { return nTabIndex; } set { nTabIndex = value; } }

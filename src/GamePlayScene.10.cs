@@ -1153,9 +1153,9 @@ public partial class GamePlayScene : UIController
 			// The retry captures the dominion number and account now. The kingdom name is used
 			// when InvasionManager has no account.
 			string strDominionNo = DataManager.heroCharacterInfo.kindomInfo.nDominionconst;
-			string strAccount = InvasionManager.instance.myAccount;
+			string strAccount = InvasionManager.instance.invaderAccount;
 			if (string.IsNullOrEmpty(strAccount))
-				strAccount = DataManager.heroCharacterInfo.kindomInfo.sName;
+				strAccount = DataManager.heroCharacterInfo.kindomInfo.strOwnerUID;
 
 			RetryConnectMessageBox(new EventDelegate(delegate()
 			{

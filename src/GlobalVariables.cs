@@ -1152,7 +1152,8 @@ public struct stFriendData
     public string m_GuildUID;
     public string m_HeroUID;
     public int m_HeroIndex;
-    public System.DateTime m_LastLogin;
+    // lastLogin as a time: the reply's milliseconds since 1970 (FriendScene, MainController's convention).
+    public System.DateTime m_LastLogin { get { return new System.DateTime(1970, 1, 1).AddMilliseconds(lastLogin); } set { lastLogin = (ulong)(value - new System.DateTime(1970, 1, 1)).TotalMilliseconds; } }
     public System.DateTime m_StartTime;
     public int m_ProfileIndex;
     public int m_ProfileLevel;
@@ -1163,25 +1164,17 @@ public struct stFriendData
     public string userid;
     public string profileURL;
     public ulong lastLogin;
-    public System.DateTime friendshipSendTime;
+    // previousReceivedDate ("sendPointDate", ms since 1970) as a time.
+    public System.DateTime friendshipSendTime { get { return new System.DateTime(1970, 1, 1).AddMilliseconds(previousReceivedDate); } set { previousReceivedDate = (ulong)(value - new System.DateTime(1970, 1, 1)).TotalMilliseconds; } }
     public int current;
     public string mainCharacter;
-    public OnClickVisit onVisit;
-    public OnClickDelete onDelete;
     public int loginState;
     public int friendIndex;       // index into the messenger's friend list (KakaoHelper)
     public int talkOsType;
     public bool isReward;
     public ulong previousReceivedDate;
-    public OnClickSend onSend;
-    public OnClickGeneralWar onGeneralWar;
-    public OnClickApplication onApplication;
-    public OnClickInvite onInvite;
     public int adjutantWar;
     public int generalWar;
-    public OnClickAdjutantWar onAdjutantWar;
-    public OnClickRefusal onRefusal;
-    public OnClickAcceptance onAcceptance;
     public bool bKakaoFriend;
     public OnClickRefusal m_OnClickRefusal;
     public OnClickDelete m_OnClickDelete;
@@ -1193,6 +1186,16 @@ public struct stFriendData
     public OnClickGeneralWar m_OnClickGeneralWar;
     public OnClickInvite m_OnClickInvite;
 
+    // The list's click handlers under the names FriendScene sets them by: the m_OnClick* fields.
+    public OnClickVisit onVisit { get { return m_OnClickVisit; } set { m_OnClickVisit = value; } }
+    public OnClickDelete onDelete { get { return m_OnClickDelete; } set { m_OnClickDelete = value; } }
+    public OnClickSend onSend { get { return m_OnClickSend; } set { m_OnClickSend = value; } }
+    public OnClickGeneralWar onGeneralWar { get { return m_OnClickGeneralWar; } set { m_OnClickGeneralWar = value; } }
+    public OnClickApplication onApplication { get { return m_OnClickApplication; } set { m_OnClickApplication = value; } }
+    public OnClickInvite onInvite { get { return m_OnClickInvite; } set { m_OnClickInvite = value; } }
+    public OnClickAdjutantWar onAdjutantWar { get { return m_OnClickAdjutantWar; } set { m_OnClickAdjutantWar = value; } }
+    public OnClickRefusal onRefusal { get { return m_OnClickRefusal; } set { m_OnClickRefusal = value; } }
+    public OnClickAcceptance onAcceptance { get { return m_OnClickAcceptance; } set { m_OnClickAcceptance = value; } }
     public string strUID { get { return userid; } set { userid = value; } }
     public eGameLoginState eGameLogin { get { return (eGameLoginState)loginState; } set { loginState = (int)value; } }
     public eListType eListType { get { return (eListType)current; } set { current = (int)value; } }

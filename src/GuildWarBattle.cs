@@ -100,6 +100,8 @@ public class GuildWarBattle : GameContentsBasic
     public bool bNpcEnable { get { return isMountDialog; } set { isMountDialog = value; } }
     public bool bMountEnable { get { return isMountBattle; } set { isMountBattle = value; } }
     public bool isFreeSortie = false;
+    /// <summary>The auto-assign toggle of the battle UI (GamePlayScene.OnClickAutoAssign); on at the start.</summary>
+    public bool bAutoSummon = true;
     protected Vector3 zoomOutPosition = new Vector3(0, 53.4f, -75.5f);
     protected Vector3 zoomInPosition = new Vector3(0, 17f, -39f);
     public static GuildWarUserInfo myUserInfo;
@@ -159,6 +161,10 @@ public class GuildWarBattle : GameContentsBasic
     protected float mountAniTime = 0;
     protected float autoSettingTime = 0;
     public static int otherHpPenaltyRate = 0;
+    // The crash damage the tactics map works out when two squads meet: what this side deals is the
+    // other side's HP penalty in the battle, and the other way round.
+    public static int MyDamage { get { return otherHpPenaltyRate; } set { otherHpPenaltyRate = value; } }
+    public static int OtherDamage { get { return myHpPenaltyRate; } set { myHpPenaltyRate = value; } }
     protected float saveDataTime = 0f;
     protected float pingTime = 0f;
 

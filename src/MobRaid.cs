@@ -32,6 +32,8 @@ public class MobRaid
 	public		Adjutant[]			m_arrayMyAdjutants;
 	public		Adjutant[]			eux { get { return m_arrayMyAdjutants; } set { m_arrayMyAdjutants = value; } }
 	public		Adjutant[]			adjutants { get { return m_arrayMyAdjutants; } set { m_arrayMyAdjutants = value; } }
+	/// <summary>How many companions the raid fields: the slots of m_arrayMyAdjutants.</summary>
+	public		int					nAdjutantCount { get { return (m_arrayMyAdjutants != null) ? m_arrayMyAdjutants.Length : RAID_ADJUTANT_NUM; } }
 
 	private		int					m_nLastAdjutantIndex;
 

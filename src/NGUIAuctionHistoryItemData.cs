@@ -19,6 +19,7 @@ public class NGUIAuctionHistoryItemData {
 	public string price;
 	public string basePrice;
 	public DateTime endTime;
+	public long transTime;	// the sale's "regDate" as the server sends it; the history is sorted on it
 	public string sellerName;
 	public string buyerName;
 

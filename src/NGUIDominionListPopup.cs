@@ -30,6 +30,7 @@ public class NGUIDominionListPopup : TKPopup {
     {
         get { return m_nViewState; }
     }
+    public eViewState eCurViewState { get { return m_nViewState; } }
 
     public enum Type
     {

@@ -816,7 +816,7 @@ public class NGUIFriendItem : BaseListItem
 
                             // Locked adjutants, and adjutants in any state other than eAS_NONE,
                             // are replaced by an empty placeholder slot, just like unknown ones.
-                            if (basicAdjutant.isBind == true || basicAdjutant.eState != eAdjutantState.eAS_NONE)
+                            if (basicAdjutant.isBind == true || basicAdjutant.adjutantStatus != stAdjutant.Status.STATUS_NORMAL)
                             {
                                 basicAdjutant = new stAdjutant();
                                 basicAdjutant.strDefaultKey = "null";

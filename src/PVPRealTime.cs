@@ -175,6 +175,8 @@ public class PVPRealTime
 	public int vsMapIdx { get { return currSubPlayer; } set { currSubPlayer = value; } }
 	public Adjutant[,] playerMobs { get { return adjutantVS; } set { adjutantVS = value; } }
 	public bool bVS { get { return bAIMode; } set { bAIMode = value; } }
+	public bool bIsMastery { get { return bAIMode; } set { bAIMode = value; } }
+	public static SimpleJSON.JSONNode m_pvpPacket { get { return recvData; } set { recvData = value; } }
 	public bool m_bIsFinished { get { return bMountEnd; } set { bMountEnd = value; } }
 	public static int nPVPMode { get { return testPVPMode; } set { testPVPMode = value; } }
 	/// <summary>The fight is under way: the mount scene is over and time has not run out.</summary>
@@ -185,6 +187,10 @@ public class PVPRealTime
 	// the mount clash), and a clash was resolved and the release is pending (further hits drop).
 	public bool bReceivedSetupPlayer { get { return bWaitingMountVSEvent; } set { bWaitingMountVSEvent = value; } }
 	public float tickDelayHitEvent { get { return tickMountResult; } set { tickMountResult = value; } }
+	public bool Observer { get { return bWaitingMountVSEvent; } set { bWaitingMountVSEvent = value; } }
+	public float fDelayApplyRemote { get { return tickMountResult; } set { tickMountResult = value; } }
+	public int nAlly { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	public int target_player_key { get { return currSubPlayer; } set { currSubPlayer = value; } }
 	public int nTargetIndex { get { return currSubPlayer; } set { currSubPlayer = value; } }
 	public Adjutant[,] hfu { get { return adjutantVS; } set { adjutantVS = value; } }
 	public Player[] hft { get { return playerVS; } set { playerVS = value; } }
@@ -1861,6 +1867,24 @@ public class PVPRealTime
 		}
 	}
 	
+	/// <summary>
+	/// A unit on the other side changed its HP (hp of maxHP): the versus HP bars are redrawn from
+	/// the two current players.
+	/// </summary>
+	public void OnOtherPlayerHP(int hp, int maxHP) {
+		if(player == null || playerVS == null) {
+			return;
+		}
+		if(currMyPlayer < 0 || currMyPlayer >= player.Length || currSubPlayer < 0 || currSubPlayer >= playerVS.Length) {
+			return;
+		}
+		if(player[currMyPlayer] == null || playerVS[currSubPlayer] == null) {
+			return;
+		}
+		DataManager.DebugLog("OnOtherPlayerHP " + hp + "/" + maxHP);
+		gamePlayScene.UpdatePVPHP(player[currMyPlayer], playerVS[currSubPlayer], false);
+	}
+
 	public void UpdatePVPHP(Player p) {
 		if(player == null) {
 			return;

@@ -256,6 +256,9 @@ public partial class Player : Human
     }
 
 
+    /// <summary>The default cooldown between two rolls: a roll can be used again after 0.7 seconds.</summary>
+    public static float ࠃ = 0.7f;
+
     // 구르기 가능한지 체크하는 함수.
     public bool CanRolling()
     {

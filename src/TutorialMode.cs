@@ -394,10 +394,10 @@ public class TutorialMode
 
 			// A battle index greater than 0 marks a boss as a versus target; each boss plays the
 			// scene at most once.
-			if (stageInfo.ࠊ[i] > 0)		// 곰 튜토리얼 대상인가 체크
+			if (stageInfo.nBossVersusIndex[i] > 0)		// 곰 튜토리얼 대상인가 체크
 			{
 				versusPlayed[i] = true;							// 연출을 하였다.
-				StartVersusMode(bosses[i], stageInfo.ࠊ[i]);		// battle idx
+				StartVersusMode(bosses[i], stageInfo.nBossVersusIndex[i]);		// battle idx
 			}
 		}
 	}

@@ -1192,6 +1192,8 @@ public class stAccount
 	public ArrayList bzd { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList items { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList InventoryData { get { return arrItem; } set { arrItem = value; } }
+	// The account's chosen-server entries, cleared on a suspend notice (NGUIGuildDominionGiftLand); no reply key fills it yet.
+	public ArrayList SelectServerData;
 	public ArrayList goodslist { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList m_liItemList { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList bze { get { return arrAdjutantItem; } set { arrAdjutantItem = value; } }
