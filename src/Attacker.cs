@@ -67,6 +67,9 @@ public class Attacker : MonoBehaviour
     public static int ࣂ { get { return STATE_NAME_KNOCKDOWNING; } }		// knocked down without a mount
     public static int beq { get { return STATE_NAME_STANDUP; } }		// getting up: after a knockdown, a rebirth
     public static int eAS_COME_TO_LIFE { get { return STATE_NAME_STANDUP; } }
+    // The mounted charge of a versus clash, played once the pre-clash dialog is over.
+    public static int ANINAME_HorseCamMountVS    = Animator.StringToHash ("Base Layer.HorseCamMountVS");
+    public static int bem { get { return ANINAME_HorseCamMountVS; } }
 	public static int STATE_NAME_KNOCKBACK    = Animator.StringToHash ("Base Layer.Knockback");
     public static int STATE_NAME_GuardOpen    = Animator.StringToHash ("Base Layer.GuardOpen");
     public static int STATE_NAME_MOUNTDEATH    = Animator.StringToHash ("Base Layer.Mountdeath");

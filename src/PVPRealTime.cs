@@ -2178,7 +2178,7 @@ public class PVPRealTime
 
 		if(p.myMount != null)
 		{
-			p.anim[0].Play(Attacker.ANINAME_RootLandingIdle);
+			p.anim[0].Play(Attacker.STATE_NAME_VERSUS);
 		}
 		
 		if(nType == 0)
