@@ -45,6 +45,20 @@ public class Adjutant : Enemy {
     }
     public stAISetting            aiSetting;
 
+    // The side of the battle the companion's master is on: GamePlayScene.HERO_LEFT for the local
+    // player's (or no master), HERO_RIGHT for another player's.
+    public struct stPlayerInfo {
+        public int iSide;
+    }
+    public stPlayerInfo playerInfo {
+        get {
+            stPlayerInfo info;
+            GamePlayScene scene = MainController.Instance.GetGamePlayScene();
+            info.iSide = (scene != null && player != null && player != scene.my_player) ? GamePlayScene.HERO_RIGHT : GamePlayScene.HERO_LEFT;
+            return info;
+        }
+    }
+
 
     // -------------------------------------------------------------------------
     void Awake() {

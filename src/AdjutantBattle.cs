@@ -51,6 +51,15 @@ public class AdjutantBattle
 	public static int GameSubMode { get { return ms_style; } set { ms_style = value; } }
 	public static int battleType { get { return ms_roundMode; } set { ms_roundMode = value; } }
 	public static int nSelectedAdjutantType { get { return ms_roundMode; } set { ms_roundMode = value; } }
+	public static int adjudantType { get { return ms_roundMode; } set { ms_roundMode = value; } }
+	/// <summary>How the battle was entered: 1 from the friend screen (SubMode.ePVP_Friend).</summary>
+	public static int adjutantBattleEnterType { get { return ms_style; } set { ms_style = value; } }
+
+	/// <summary>The step the start request resets (0) before the battle begins; nothing reads it yet.</summary>
+	public static int battleStep;
+
+	/// <summary>1 shows both sides' win marks in the game UI whatever the result; a debugging switch, off.</summary>
+	public static int ALLWAYS_RESULT;
 
 	protected Vector2[] adjutantOffset;
 
@@ -123,6 +132,11 @@ public class AdjutantBattle
 	protected int checkResult = -1;
 
 	public int focusAdjutantIndex = -1;
+	// The UI's names: the squad (round) fighting now, the adjutant picked for the camera, and the
+	// round the dialog is shown for (past the first it hides the name texture).
+	public int squadnum { get { return currentRound; } set { currentRound = value; } }
+	public int selectAdjutant { get { return focusAdjutantIndex; } set { focusAdjutantIndex = value; } }
+	public int leaderIndex { get { return currentRound; } }
 
 	protected ArrayList myDeck = new ArrayList();
 

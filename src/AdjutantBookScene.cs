@@ -501,7 +501,7 @@ public class AdjutantBookScene : UIController
 	{
 		int num = 0;
 		int num2 = 0;
-		ArrayList listIndex = DataManager.adjutantPieceData.listIndex;
+		ArrayList listIndex = DataManager.m_AdjutantStorageItemList;
 		foreach (KeyValuePair<string, stAdjutantData> allDatum in DataManager.GetAllData())
 		{
 			num = 0;

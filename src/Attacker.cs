@@ -86,6 +86,41 @@ public class Attacker : MonoBehaviour
     public static int STATE_NAME_ARROW_ATTACK4    = Animator.StringToHash ("Base Layer.ArrowAttack4");
     public static int STATE_NAME_FRONTJUMP    = Animator.StringToHash ("Base Layer.FrontJump");
     public static int STATE_NAME_BACKJUMP    = Animator.StringToHash ("Base Layer.BackJump");
+    // States no code plays: the animator controllers enter them by their own transitions. A
+    // held or thrown target, a dying audience mob's cry, a unit acting in a scenario or forced
+    // hidden; the battle code only tests for them.
+    public static int hold    = Animator.StringToHash ("Base Layer.Hold");
+    public static int throwdown    = Animator.StringToHash ("Base Layer.Throwdown");
+    public static int AS_UNDERCRY    = Animator.StringToHash ("Base Layer.UnderCry");
+    public static int m_ScenarioAni    = Animator.StringToHash ("Base Layer.Scenario");
+    public static int m_IntForceHideAni    = Animator.StringToHash ("Base Layer.ForceHide");
+    // Other names the code plays and tests the same states under.
+    public static int ANIM_A { get { return STATE_NAME_FRONTJUMP; } }		// lobby: the picked hero jumps to the front
+    public static int ANIM_B { get { return STATE_NAME_BACKJUMP; } }		// lobby: the old front hero jumps back
+    public static int ATTACK00 { get { return STATE_NAME_ATTACK1; } }		// the first attack
+    public static int ATTACK04_DELAY { get { return STATE_NAME_READY; } }	// the attack-ready pose
+    public static int HASH_MOVE_RIDE_WAIT { get { return STATE_NAME_MOUNT_1; } }
+    public static int m_IntSkillAni { get { return STATE_NAME_SKILL1; } }
+    public static int ࢫ { get { return STATE_NAME_KNOCKBACK; } }		// knocked back by a skill
+    // States in which a unit is no target (IsCannotAttackAni): lost, won (as the PVP target
+    // searches skip them), a scenario act, forced hidden.
+    public static int beo { get { return STATE_NAME_LOSE; } }
+    public static int bep { get { return STATE_NAME_VICTORY; } }
+    public static int ࠊ { get { return m_ScenarioAni; } }
+    public static int ࢋ { get { return m_IntForceHideAni; } }
+
+    /// <summary>The poses the screens show a model in (an adjutant on the equip screen).</summary>
+    public static class AnimSet
+    {
+        public static int IDLE { get { return STATE_NAME_STAND; } }
+        public static int EQUIP { get { return STATE_NAME_READY; } }
+    }
+
+    /// <summary>States the screens play by name (Animator.Play(string)).</summary>
+    public enum eAnimation
+    {
+        Ready,
+    }
     
     // Use this for initialization
     void Start ()

@@ -931,7 +931,48 @@ public partial class DataManager : MonoBehaviour
         // skipping, this method passes _nPage through unchanged.
         param.Add("skipCount", _nPage.ToString());
 
-        RequestPOST(strServerURL, param, callback, true);
+        // The guilds of the reply are kept (page 0 starts the list again) before the caller's
+        // callback runs, so the lobby can check which guilds the player may join.
+        HttpCallback keepList = delegate (WWWProxy www)
+        {
+            KeepGuildList(_nPage, www);
+            if (callback != null)
+            {
+                callback(www);
+            }
+        };
+        RequestPOST(strServerURL, param, keepList, true);
+    }
+
+    // The guilds the last guild list replies gave (their join level and id).
+    public static List<stGuildData> DataGuildList = new List<stGuildData>();
+
+    static void KeepGuildList(int nPage, WWWProxy www)
+    {
+        if (www == null || www.error != null || !www.isDone)
+        {
+            return;
+        }
+        SimpleJSON.JSONNode doc = SimpleJSON.JSON.Parse(www.text);
+        if (doc == null || doc["result"] == null || doc["result"].AsInt != (int)E_ERROR_TYPE.SUCCESS)
+        {
+            return;
+        }
+        if (nPage == 0)
+        {
+            DataGuildList.Clear();
+        }
+        SimpleJSON.JSONArray guilds = doc["data"] != null ? doc["data"].AsArray : null;
+        if (guilds == null)
+        {
+            return;
+        }
+        for (int i = 0; i < guilds.Count; i++)
+        {
+            stGuildData guild = new stGuildData();
+            guild.ParseSCV(guilds[i]);
+            DataGuildList.Add(guild);
+        }
     }
 
 

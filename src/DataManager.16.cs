@@ -582,6 +582,49 @@ public partial class DataManager : MonoBehaviour
 	public stAdjutant[] MyPvpAdjutantDeck { get { return myAdjutantPVPInfo.MyAdjutant; } set { myAdjutantPVPInfo.MyAdjutant = value; } }
 	// The guardian (mob raid) deck the PVP select screen edits in guardian mode.
 	public MobRaidAdjuantInfo m_guardianBattleData { get { return stMobRaidAdjuantInfo; } }
+	// The guardian raid as the guardian screens read it: the guardian network state, the friend
+	// whose guardian is fought (the visit button needs one), and the raid entry whose GUID names
+	// the raid dialog.
+	public static GuardianNetMgr guardianObj { get { return GuardianNetMgr.Instance; } }
+	public static MobRaidInfo stEtcData { get { return stMobRaidInfoPVP; } }
+	public static MobRaidInfo m_SelectedMobRaidEntry { get { return stMobRaidInfoPVP; } }
+	// The guardian battle entry tickets the player holds (0: the battle is entered with rice).
+	// No reply in the code sets it yet.
+	public int Ticket;
+	// The dialog numbers (passed negated to the dialog scene) of the adjutant PVP start and of the
+	// friend's adjutant battle: 4 is the number the real-time PVP start uses; the adjutant battle's
+	// number is not in the code, so it takes the next free one.
+	public const int PVP_START_DIALOGNO = 4;
+	public const int MAP_ID_ADJUTANT_BATTLE = 5;
+	// The scene parameter the adjutant PVP is opened with (passed negated). Nothing sets it yet.
+	public static int m_fAutoPopupTime;
+	// The character whose stats a colosseum adjutant takes (its jobCode names the hero). Nothing
+	// in the code sets it yet.
+	public static stAdjutantData m_AdjutantBattlePlayer;
+	// The indices of generals appended (stolen) in the last PVP battle. Nothing fills it yet.
+	public static List<int> AppendGeneralIndices = new List<int>();
+	// Advisors created before this time count as resting. Nothing in the code sets it yet.
+	public static DateTime AdjutantRestCheck = DateTime.MinValue;
+	// The wave stages and the one picked; no table reader in the code fills the list yet. The
+	// wave screen's reset reply sets the account's balances left through waveStageItem.
+	public static List<stAdjutantMobWaveData> m_listWaveStage = new List<stAdjutantMobWaveData>();
+	public static int m_nSelWaveStage;
+	public static stAccount waveStageItem { get { return g_UserData; } }
+	// The Russian roulette stage picked (its start position). Nothing sets it yet.
+	public static stHerosGate m_SelectedRussianRoulette;
+	// The reward box chosen for the player in event mode. Nothing sets it yet.
+	public static int nJJBManCount;
+	// Values kept for one battle, cleared when the battle scene closes.
+	public static int[] tempValues = new int[8];
+	// The adjutant picked for the next stage (with its pollution cure), stopped when the stage
+	// can't start.
+	public static AdjutantStageSelection m_adjutantData = new AdjutantStageSelection();
+	// The squad open type under which the corps squad member list is requested first.
+	public const string OPEN_TYPE_ALL = "ALL";
+	// The store page of the game, given to the in-app purchase setup. This build names none.
+	public static string WWW_STRING_MARKET_URL = string.Empty;
+	// Whether the server list has been read (the game server address is known).
+	public static bool IsServerLoading { get { return instance != null && !string.IsNullOrEmpty(instance.strServerURL); } }
 	// The account that a guild war reinforcement message named (the defender to summon).
 	public static string strReinforcementsAccount = string.Empty;
 	public static string strBonusReceiverAccount { get { return strReinforcementsAccount; } }

@@ -58,6 +58,22 @@ public partial class DataManager : MonoBehaviour
     // The player's own dominion, part of the account.
     public stDominion CurrentDominionInfo { get { return g_UserData.sDominion; } set { g_UserData.sDominion = value; } }
     public stDominion HomeData { get { return g_UserData.sDominion; } }
+    // The dominion the attack result is sent for, and the one chosen for the attack, as the
+    // result handlers read them; the dominion's defending adjutants as the dominion play reads them.
+    public string UserIndex { get { return DominionTarget.strUID; } }
+    public static stDominion m_dominionSelectInfo { get { return DominionTarget; } }
+    public static stAdjutant[] dominionStageId { get { return DominionTargetAdjutants; } }
+    // The days of the counter-attack so far (the stats grow with the days past the first).
+    // Nothing in the code fills it yet.
+    public static List<int> counterAttackDays = new List<int>();
+    // The dominion player's rival in the entrusted battle. Nothing in the code sets it yet.
+    public static stCharacter enemyInfo;
+    // Dominion PVP results: the dominions of the match, the join members, the shield item
+    // durability results, and the heap points gained. No reply in the code fills them yet.
+    public static string[] pvpDominionList = new string[0];
+    public static string[] m_v_join_member = new string[0];
+    public static string[] m_nShieldItemDurResult = new string[0];
+    public static int m_nHeapPoint;
 
     // Dominion tables read by this piece (the static lookups below search them).
     public static Dictionary<int, stDominionData> dominions { get { return m_mapDominionData; } }
@@ -78,6 +94,10 @@ public partial class DataManager : MonoBehaviour
     // Item kinds of adjutant items (their "type" column).
     public const string IT_ADJUTANT = "IT_ADJUTANT";
     public const string IT_EXCLUSIVE_ADJUTANT = "IT_EXCLUSIVE_ADJUTANT";
+    // The accessory and armor kinds, whose gains the guild news reports (named like the kinds
+    // above; the table's exact keys are not in the code).
+    public const string c_nAccessory = "IT_ACCESSORY";
+    public const string c_nArmor = "IT_ARMOR";
 
     /// <summary>
     /// The "2" formulas give an officer's full stat at its level. They are used for the

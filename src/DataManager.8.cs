@@ -198,6 +198,64 @@ public partial class DataManager : MonoBehaviour
     // Basic table row of the selected hero, filled by GetBasicCharacter(..., out ...).
     public static stCharacterBasic CurrentCharacterData;
     public static stCharacterBasic gameCharClassData { get { return CurrentCharacterData; } }
+    // The class (CL_ define) of the hero being played: the range warning shows only for its skills.
+    public static int cPlayerCharacter { get { return CurrentCharacterData.nClass; } }
+    // The grade of the selected hero, part of the name of its appear voice.
+    public static int MySelectedCharacter { get { return CheckSelectedChar.nGrade; } }
+    // The account's heroes as an array, and the place in it of the party leader (the first
+    // selected hero), whose world position the dominion map starts from.
+    public static stCharacter[] charList { get { return (stCharacter[])g_UserData.arrChar.ToArray(typeof(stCharacter)); } }
+    public static int representationCharIndex { get { return g_UserData.arrChar.IndexOf(GetSelectedChar(0)); } }
+    // The hero whose key the dominion attack result sends as the attacker.
+    public static stCharacter worldObjectList { get { return CheckSelectedChar; } }
+    // The selected hero's equipment slots (the tutorial keeps one item id for each).
+    public stItem[] equipItems { get { return CheckSelectedChar != null ? CheckSelectedChar.curEquip : new stItem[stCharacter.MAX_EQUIP]; } }
+    // The hero whose adjutant pair the league screen shows.
+    public stCharacter inputData { get { return CheckSelectedChar; } }
+    // The stage the selected hero has cleared up to (the quest progress of stage-clear quests).
+    public int iCurrentStageClearProgress { get { return CheckSelectedChar.nStageLevel; } }
+    // The account under the names the option, money, login, chat, gem, tutorial and hero battle
+    // screens read it by.
+    public static stAccount PLAYERDATA { get { return g_UserData; } }
+    public static stAccount pData { get { return g_UserData; } }
+    public static stAccount loginData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount mLoginData { get { return g_UserData; } }
+    public static stAccount m_StageData { get { return g_UserData; } set { g_UserData = value; } }
+    public static stAccount m_LocalUserData { get { return g_UserData; } }
+    public static stAccount gItemData { get { return g_UserData; } }
+    public static stAccount m_SelectedDominion { get { return g_UserData; } }
+    public static stAccount s_DominionManager { get { return g_UserData; } }
+    public stAccount m_Stage { get { return g_UserData; } }
+    // The heroes of the account as the adjutant PVP deck indexes them.
+    public ArrayList m_kGameDeck { get { return g_UserData.arrChar; } }
+    // 0 while a tutorial step is still open (GetLastTutorial), else the first open step.
+    public static int TutorialMode { get { return g_UserData.GetLastTutorial(); } }
+    // The game and vibration/alarm options, under the names the lobby, PVP and dominion screens
+    // read them by.
+    public static stGameOption cja { get { return DB_Option; } }
+    public static MultiPlayMatch mspFlaf { get { return GameMultiPlay; } }
+    public static stGameOption AdPopcornConfigInfo { get { return DB_Option; } }
+    // The player's own dialog line, saved by the option screen, sent with a PVP match.
+    public static string strDialog { get { return DB_Preference.GetString("PlayerDialogText"); } }
+    // The profile picture the guild war shows for the player.
+    public static string ciz { get { return serverProfileImageURL; } }
+    // The chapter and episode of the scenario whose result is sent.
+    public static int chz { get { return m_nCurrentChapter; } }
+    public static int cia { get { return m_nCurrentEpisode; } }
+    // The previous scene, to which the adjutant PVP result returns.
+    public static int preSceneIndex { get { return GamePlayScene.fromWhereScene; } }
+    // The PVP mode being played (0: the general PVP server route).
+    public static int pvpMode { get { return GamePlayScene.giPvPMode; } }
+    // The stage being played, as the scenario mode and the result screen read it.
+    public static stStage SelectedStage { get { return GetStageInfo(MainController.m_nLoadingStageID); } }
+    public static stStage STAGE { get { return GetStageInfo(MainController.m_nLoadingStageID); } }
+    // The heroes gate rows, the one picked for the hero battle, and its state as the loading
+    // reads it. Nothing in the code sets useHeroIndex yet.
+    public static List<stHerosGate> m_HeroList { get { return instance.m_aryHerosGate; } }
+    public static int useHeroIndex;
+    public static stHerosGate myHeroTowerState { get { return m_HeroList[useHeroIndex]; } }
+    // The equipment gained from reward boxes, kept for the preview.
+    public List<stAdjutantEquipItem> m_lPreviewBox = new List<stAdjutantEquipItem>();
     // The adjutant equipment item table (filled by ReadAdjutantItemTable).
     public static Dictionary<int, stAdjutantItem> m_dicAdjutantEquipItemList { get { return AdjutantItemDatas; } }
     // The event popup table.
@@ -1329,6 +1387,8 @@ public partial class DataManager : MonoBehaviour
     public static int dominionTreasure { get { return m_nItemWeaponTypeWand; } }
     public static int WEAPON_TYPE_SPEAR { get { return m_nItemWeaponTypeSpear; } }
     public static int ࡐ { get { return m_nItemWeaponTypeBow; } }
+    // The other weapon whose combo steps 4 and 8 use the stored skill.
+    public static int cjs { get { return m_nItemWeaponTypeShuriken; } }
     public static int WEAPON_TYPE_BLADE { get { return m_nItemWeaponTypeSword; } }
     public static int WEAPON_TYPE_SHIELD { get { return m_nItemWeaponTypeGreatSword; } }
     public static int WEAPON_TYPE_HALBERD { get { return m_nItemWeaponTypeGuisarme; } }
@@ -1619,6 +1679,13 @@ public partial class DataManager : MonoBehaviour
     public static int SD_SPEC2 { get { return m_nEF_REVIVE; } }
     public static int SD_SPEC4 { get { return m_nEF_PROTECTIVE; } }
     public static int SD_CONT18 { get { return m_nEF_ACTIVE_DEATHBLOW; } }
+    // The minimum target distance and the retarget-to-ally flag of monster skills, looked up by
+    // their define name (a define the table lacks reads as no effect).
+    public static int SD_CONT2 { get { return GetStringDefine("SD_CONT2"); } }
+    public static int SD_TARGET2 { get { return GetStringDefine("SD_TARGET2"); } }
+    // The auto-target effect of a player skill, and the chance of the HP steal.
+    public static int clo { get { return GetStringDefine("EF_AUTO_TARGET"); } }
+    public static int cke { get { return m_nEF_SKILL_APPLY_RATE; } }
     // A skill that fires when its user kills; a hit that heals the player's hero; a cut of the
     // rival's leadership in the adjutant PVP.
     public static int SKILL_EFFECT_TYPE_EACH_KILL { get { return m_nEF_DYING; } }

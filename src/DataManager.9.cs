@@ -110,6 +110,8 @@ public partial class DataManager : MonoBehaviour
 		public string MatchingUser = string.Empty;
 		public string MatchingServerName = string.Empty;
 		public int MatchingRoomIdx = -1;
+		// Sent as the friend battle's invitation flag: this client asked for the match.
+		public bool PvPCharRankViewOn { get { return IsMatching; } }
 
 		public void Clear()
 		{

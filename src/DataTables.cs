@@ -195,6 +195,9 @@ public struct stAdjutant
     public bool IsHold() { return isBind; }
     public bool IsDeposit() { return custody == 1; }
     public int adjutant_atk_type { get { stAdjutantData d; return DataManager.GetAdjutantData(strDefaultKey, out d) ? d.nAtkType : 0; } }
+    // attribute (magic) attack type of the adjutant's table row, beside adjutant_atk_type
+    public int adjutant_attr { get { stAdjutantData d; return DataManager.GetAdjutantData(strDefaultKey, out d) ? d.nMatkType : 0; } }
+    public bool _get_adjutantNew;       // newly gained and not yet looked at: kept out of the material picks (no reply key found)
 
     // The level-up part of the attack, defence and HP (GetAdjutantATT/DEF/HP without the base and the added stats)
     public int m_nLevelATT { get { stAdjutantData d; return DataManager.GetAdjutantData(strDefaultKey, out d) ? (int)(((int)iLv - 1) * d.fAttLvUp) : 0; } }
@@ -698,6 +701,11 @@ public struct stAdjutantAuction
     public stAdjutant adjutantForSale { get { return sAdjutant; } set { sAdjutant = value; } }
     public int bidPrice { get { return iSaleRuby; } set { iSaleRuby = value; } }
     public DateTime startTime { get { return timeAuctionOn; } set { timeAuctionOn = value; } }
+    public bool isSold;             // my listing has been bought (the sale list shows it as END)
+    // The market price panel's max / min / average prices (NGUIAuctionMarketPrice.SetInfo)
+    public int startBidPrice { get { return iMaxRuby; } set { iMaxRuby = value; } }
+    public int elapsedTime { get { return iMinRuby; } set { iMinRuby = value; } }
+    public int nowTime { get { return iAvgRuby; } set { iAvgRuby = value; } }
 
     public void ParseSCV(JSONNode json)
     {
@@ -725,6 +733,8 @@ public struct stAdjutantAuction
 
         if (json["avgRuby"] != null)
             iAvgRuby = (int)json["avgRuby"].AsFloat;
+        if (json["isSold"] != null)
+            isSold = json["isSold"].AsInt == 1;
 
         // A listing without "auctionDate" is treated as a registration log entry.
         isRegLog = json["auctionDate"] == null && true;
@@ -798,6 +808,7 @@ public struct stStage
     public string[] m_nMobDataId { get { return strBoss; } set { strBoss = value; } }
     public string[] mobIds { get { return strBoss; } set { strBoss = value; } }
     public int strWeather { get { return iEffect; } set { iEffect = value; } }	// weather define (W_RAINY, W_SNOWY...)
+    public int nStageNum { get { return nIndex; } set { nIndex = value; } }	// stage number within its episode (IsClearEpisodeStage's level)
     public string[] mobs_ { get { return strBoss; } set { strBoss = value; } }
     public int m_nMissionNum { get { return nIndex; } set { nIndex = value; } }
     public int index { get { return nIndex; } set { nIndex = value; } }
@@ -823,6 +834,8 @@ public struct stStage
     public int backgroundID { get { return cameraMode; } set { cameraMode = value; } }
     // clear conditions of the stage, one quest each
     public int nQuestNum { get { return sConditionCheckKind != null ? sConditionCheckKind.Length : 0; } }
+    // the player's side of the stage: the chosen characters' keys, filled slots first
+    public string[] sLeft { get { return DataManager.g_UserData.SelectedPlayerCharIds; } }
     // Not columns of the stage table read by ReadStageTable
     public int cameraMode;              // > 0: the camera starts at the stage's start point
     public int recommendedPower;
@@ -952,6 +965,11 @@ public struct stMonsterRaid
     public float xPos { get { return fStartX; } set { fStartX = value; } }
     public float yPos { get { return fStartY; } set { fStartY = value; } }
     public float zPos { get { return fStartZ; } set { fStartZ = value; } }
+    // where the raid defender stands (its spawn point) and how far it may move from there
+    public float fGoalX { get { return fStartX; } set { fStartX = value; } }
+    public float fGoalZ { get { return fStartZ; } set { fStartZ = value; } }
+    public float fMoveRangeX;       // not a column of the MobRaid table
+    public float fMoveRangeZ;
 
     public void DebugString()
     {
@@ -1089,6 +1107,10 @@ public class stQuestData
     public int TBigres { get { return nGoldReward; } set { nGoldReward = value; } }
     public int TBsla { get { return userlevel; } set { userlevel = value; } }
     public int ap { get { return leadership; } set { leadership = value; } }
+    public int m_nMap { get { return nChapter; } set { nChapter = value; } }        // episode (map) of the quest's stage
+    public int m_nStage { get { return nSpotIndex; } set { nSpotIndex = value; } }  // the quest's stage in that episode
+    public string strNpcName;       // name of the NPC that gives the quest (matched with NGUIQuestComponent.NPC_Name); ReadQuestTable leaves column 1 unread
+    public string bqb { get { return strNpcName; } set { strNpcName = value; } }
 
     // Not columns of the quest table read by ReadQuestTable
     public int TBiteno;             // item the quest counts
@@ -1114,6 +1136,15 @@ public class stScoutInfo_Deprecated
     public string strScoutDescKey;
     public int nScoutCondi0;
     public int nScoutCondi1;
+    // scout state of the dominion (SCOUT_INFO reply: ScoutIndex, AdjutantIndex, TryCount, State)
+    public int nScoutIndex;
+    public string strAdjutantIndex;
+    public int nTryCount;
+    public int nState;
+    public int bqn { get { return nScoutIndex; } set { nScoutIndex = value; } }
+    public string ࠇ { get { return strAdjutantIndex; } set { strAdjutantIndex = value; } }
+    public int bqo { get { return nTryCount; } set { nTryCount = value; } }
+    public int bqp { get { return nState; } set { nState = value; } }
 }
 public class stScoutData
 {

@@ -515,6 +515,7 @@ public class stItem
 	public int nEnhance { get { return nRefine; } set { nRefine = value; } }
 	public string ࡨ { get { return ID; } set { ID = value; } }
 	public int nId { get { return nItemID; } set { nItemID = value; } }
+	public int itemNo { get { return nItemID; } set { nItemID = value; } }
 	public int[] arrayGemsId { get { return arrGemID; } set { arrGemID = value; } }
 	public int[] ࡱ { get { return arrGemID; } set { arrGemID = value; } }
 	public int nPromotionCount { get { return naddPromotionCount; } set { naddPromotionCount = value; } }
@@ -578,6 +579,17 @@ public class stCharacter
 	public string countryState;	// dominion id
 	public int localNum;
 	public int nStamina;	// stamina left when the battle UI is cleared (GamePlayScene.ClearGameUI)
+	// Where the character stands on the dominion field (macro: the region map, x/z: within it), sent as
+	// team A's place when it defends a dominion (SelectDominionScene3D.GoDefence); no reply handler sets them yet.
+	public float macroX;
+	public float macroZ;
+	public float x;
+	public float z;
+	// The adjutants the character takes along, by key; the character's table key as the dominion AI
+	// result sends it (charKey); its shown name.
+	public string[] adjutantKeys { get { return Adjutant; } set { Adjutant = value; } }
+	public string sDuniverseConst { get { return strKey; } set { strKey = value; } }
+	public string strCharName { get { return DataManager.TEXT(strKey); } }
 
 	public const int MAX_SELECTED_ADJUTANT = 2;
 	public const int MAX_CHARACTER_SKILL = 8;
@@ -1256,6 +1268,9 @@ public class stGameOption
 	public int soundSEOn { get { return nEffectSound; } set { nEffectSound = value; } }
 	public int Vib { get { return nVibration; } set { nVibration = value; } }
 	public int Alm { get { return nAlarmFlag; } set { nAlarmFlag = value; } }
+	public int bxr { get { return nAlarmFlag; } set { nAlarmFlag = value; } }
+	public int Mode { get { return nAlarmFlag; } set { nAlarmFlag = value; } }
+	public int bxp { get { return nVibration; } set { nVibration = value; } }
 	public int chatAlarm { get { return nChatOnOff; } set { nChatOnOff = value; } }
 	public int Cam { get { return nCameraAngle; } set { nCameraAngle = value; } }
 	public int Pic { get { return nViewPicture; } set { nViewPicture = value; } }

@@ -26,6 +26,8 @@ public class DominionInvasion : DominionPlay
 	protected GameObject mountEffectOther { get { return vsFX; } set { vsFX = value; } }
 	protected Adjutant[,] adjutants { get { return vsAdjutants; } set { vsAdjutants = value; } }
 	protected bool isVersus { get { return isPVP; } set { isPVP = value; } }
+	/// <summary>The opponents are players (the versus phase), so hits on them count.</summary>
+	public bool bPlayerControlled { get { return isPVP; } set { isPVP = value; } }
 	protected int[] selectedChars { get { return charSlots; } set { charSlots = value; } }
 
 	public override void Init( GamePlayScene scene )

@@ -72,6 +72,20 @@ public class DominionPlay
     public bool isStart = false;                  // set once StartDominion has run
     public bool battleOn { get { return isStart; } set { isStart = value; } }
     public bool ࢼ { get { return isStart; } set { isStart = value; } }
+    // The battle runs on this client once started: hits, range attacks and the mobs' target
+    // search are resolved here only then.
+    public bool IsFlag { get { return isStart; } set { isStart = value; } }
+    public bool bIsMaster { get { return isStart; } set { isStart = value; } }
+    public bool bAttack { get { return isStart; } set { isStart = value; } }
+    public bool bTest { get { return isStart; } set { isStart = value; } }
+    /// <summary>The yellow-turban effect: non-boss mobs take a random side's model.</summary>
+    public bool bRandomConfront { get { return hasHwangEffect; } set { hasHwangEffect = value; } }
+    /// <summary>The player surrendered the dominion battle, and the battle is the boss battle; no
+    /// producer sets them yet.</summary>
+    public bool bSurrender;
+    public bool bBossBattle;
+    /// <summary>Leaving now loses: the boss battle is on.</summary>
+    public bool m_bIsLoseState { get { return bBossBattle; } set { bBossBattle = value; } }
     protected int vsAddATT = 0;
     protected int vsAddDEF = 0;
     protected int vsAddSkill = 0;

@@ -1126,6 +1126,11 @@ public partial class Enemy : Human
 			}
 			anim[0].speed = fPlayAttSpeed;
 
+			// A new swing starts: the hits counted in the one before are what DamAttackCount gives.
+			if (nSwingHits > 0)
+				nLastSwingHits = nSwingHits;
+			nSwingHits = 0;
+
 			skillData.addSkillIndex = 0;
 			if (nLastSkillIndex != ANIM_ATTACK)
 			{

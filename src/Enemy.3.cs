@@ -102,6 +102,8 @@ public partial class Enemy : Human
 			
         if(apliType == DataManager.nNormalN)
         {
+			if (skillData.nID <= 0)
+				nSwingHits++;
 			//일반형
 			HitEnemy( hitKey );
         }
@@ -138,7 +140,7 @@ public partial class Enemy : Human
 			//대상지정 형
 			UseSkillToGround(this);
 		}
-        else if (skillData.nID > 0 && skillData.nMovement == DataManager.GetStringDefine("INSTANT_MOVE") && czk >= 0 && czk < ࢷ.Length)
+        else if (skillData.nID > 0 && skillData.nMovement == DataManager.GetStringDefine("INSTANT_MOVE") && nMoveIndex >= 0 && nMoveIndex < targetHumans.Length)
         {
 			//순간 이동(뒤에서부터 타격)
 			float fAtk = fAttRange + fAttRangeUp;

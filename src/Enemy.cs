@@ -65,6 +65,37 @@ public partial class Enemy : Human
     public int czb { get { return nGenType; } set { nGenType = value; } }
     public int nAcCount { get { return nGroupIndex; } set { nGroupIndex = value; } }
     public int nResetAITime { get { return nGenType; } set { nGenType = value; } }
+    public int targetRotationIndex { get { return nGenType; } set { nGenType = value; } }
+    public int mobCategory { get { return nGenType; } set { nGenType = value; } }
+    public int m_nMobIndex { get { return mobID; } set { mobID = value; } }
+    /// <summary>The attack cool time under the name the counter-attack mode scales it by.</summary>
+    public float fCoolTimeRange { get { return fAttCoolTime; } set { fAttCoolTime = value; } }
+    /// <summary>How far off a target is still taken (the aggro range), and the skill slots.</summary>
+    public float targetMaxDistance { get { return fAggroRange; } set { fAggroRange = value; } }
+    public stSkillData[] skillDatas { get { return skillInfo; } set { skillInfo = value; } }
+    /// <summary>Where a follow-up area attack lands (CreateRangeAttacker with _bNetCrePos).</summary>
+    public Vector3 vecDestPosition { get { return vecNetworkCirclePos; } set { vecNetworkCirclePos = value; } }
+    /// <summary>The rider's move speed: a mount copies a normal attack only while it is 0.</summary>
+    protected float animSkillEx { get { return mSpeed; } }
+
+    /// <summary>The spawn trigger to fire when this mob dies (-1: none), and whether it fires only
+    /// once the mob's group is cleared (last wave). No spawn data sets them yet.</summary>
+    public int nNextSpawnTriger = -1;
+    public bool bLastWaveKill;
+    /// <summary>The summon queue slot the mob was summoned for (SummonMob's qIndex).</summary>
+    public int nQueueIndex;
+    /// <summary>Set from the wave position data: its scale (-1 for summons) and its grow flag.</summary>
+    public float targetMinDistance;
+    public bool bIsGrow;
+    /// <summary>The scripted event the mob walks (-1: none) and whether it is walking it now.</summary>
+    public int eventIndex = -1;
+    public bool isEventMove;
+    /// <summary>The HP bar width the PVP summons start with.</summary>
+    public float fHPBarWidth;
+
+    /// <summary>Hit frames of the normal swing now running, and of the last finished one.</summary>
+    protected int nSwingHits;
+    protected int nLastSwingHits;
 
     /// <summary>Set for mobs of the stand-still type: they keep their place while they have a threat.</summary>
     public bool bStandWhileThreat;
@@ -505,6 +536,18 @@ public partial class Enemy : Human
     void CreateRangeAttackerWithArrow(stSkillData skill)
     {
         ShotArrow(0, skill.strFXArrow, string.Empty, skill.nID);
+    }
+
+    /// <summary>
+    /// How many hits the normal swing deals its damage over: the hit frames the last finished
+    /// swing had (1 before any swing finished).
+    /// </summary>
+    public int DamAttackCount()
+    {
+        if (nLastSwingHits <= 0)
+            return 1;
+
+        return nLastSwingHits;
     }
 
     public stMobData GetMobData()

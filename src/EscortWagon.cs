@@ -29,6 +29,8 @@ public class EscortWagon : Human
 	public int nWagonMaxHP = 100;
 	
 	public float fWagonSpeed = 5.0f;
+	/// <summary>The wagon's current move speed (0: standing).</summary>
+	public float _fCurSpeed { get { return mSpeed; } }
 	
 	// Use this for initialization
 	void Start ()

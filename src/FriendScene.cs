@@ -926,6 +926,7 @@ public class FriendScene : UIController{
 		GameObject obj =  NGUITools.AddChild( this.NGUI.uiRoot.gameObject, NGUI.adjutantPvpSelectPrefab);
 		
 		adjutantPVPSelect = obj.GetComponent<NGUIAdjutantPVPSelect>();
+		adjutantPVPSelect.m_RivalFriend = data;
 		adjutantPVPSelect.SetInfo(4);
 	}
 	

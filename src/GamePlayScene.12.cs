@@ -477,7 +477,7 @@ public partial class GamePlayScene : UIController
 
 	private void OnTouchEndlessRewardHighWindowUIButton()
 	{
-		MainController.dataMgr.SCV_EndInvasionBattle(GamePlayScene.m_dominionInvasionInfo.szSelfDominion, DominionInvasion.invasionIndex, this.m_nMultiplierRatio, new DataManager.HttpCallback(this.EndInvasionBattleCallback));
+		MainController.dataMgr.SCV_EndInvasionBattle(this.m_nInvasionIndex, DominionInvasion.invasionIndex, this.m_nInvasionResult, new DataManager.HttpCallback(this.EndInvasionBattleCallback));
 	}
 
 	private void OnTouchEndlessRewardLowWindowUIButton()
@@ -487,7 +487,7 @@ public partial class GamePlayScene : UIController
 
 	private void OnTouchGuardianRewardHighWindowUIButton()
 	{
-		MainController.dataMgr.SCV_GuardianBattleEnd(this.m_pGuardianRaidUI.iHighReward, this.m_pGuardianRaidUI.iGoldReward, DataManager.instance.UserIndex, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
+		MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.ࠂ.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
 	}
 
 	private void OnTouchGuardianRewardLowWindowUIButton()
@@ -513,12 +513,12 @@ public partial class GamePlayScene : UIController
 
 	private void OnFinishAttackDominionMode()
 	{
-		MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.instance.UserIndex, DataManager.m_dominionSelectInfo.szDominionName, GamePlayScene.dominionResult.nBonusLogIndex, GamePlayScene.dominionResult.nRank, new DataManager.HttpCallback(this.FinishAttackDominionCallback));
+		MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.instance.UserIndex, DataManager.worldObjectList.sDuniverseConst, GamePlayScene.dominionResult.nBonusLogIndex, GamePlayScene.dominionResult.nRank, new DataManager.HttpCallback(this.FinishAttackDominionCallback));
 	}
 
 	private void OnFinishAttackDominionModeAttacker()
 	{
-		MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.instance.UserIndex, DataManager.m_dominionSelectInfo.szDominionName, GamePlayScene.dominionResult.nBonusLogIndex, GamePlayScene.dominionResult.nRank, new DataManager.HttpCallback(this.FinishAttackDominionAttackerCallback));
+		MainController.dataMgr.SCV_FinishDominionAttackerAI(DataManager.instance.UserIndex, DataManager.worldObjectList.sDuniverseConst, GamePlayScene.dominionResult.nBonusLogIndex, GamePlayScene.dominionResult.nRank, new DataManager.HttpCallback(this.FinishAttackDominionAttackerCallback));
 	}
 
 	private void OnFinishSuppressRevoltMode()
@@ -576,6 +576,11 @@ public partial class GamePlayScene : UIController
 		public int conquerCount;
 
 		public int conquerScore;
+
+		/// <summary>As the looting result screen names them: the gold looted, the money taken in all, the conquests.</summary>
+		public int nLootedGold { get { return nLootGold; } }
+		public int nTotalLootedGold { get { return getMoney; } }
+		public int nLootCount { get { return conquerCount; } }
 	}
 
 	public struct stResultScenario
@@ -1023,5 +1028,58 @@ public partial class GamePlayScene : UIController
 		public UIWidget RunningCommandBegin;
 
 		public UIWidget RunningCommandEnd;
+
+		/// <summary>The area the dash attack is touched in: the control container.</summary>
+		public UIWidget djk { get { return ContolContainer; } set { ContolContainer = value; } }
+
+		/// <summary>Whether the pause button takes taps (its input is turned off while input is locked).</summary>
+		public bool isEnableButton
+		{
+			get
+			{
+				if (PauseButton == null)
+					return false;
+				NGUIInputImmediate input = PauseButton.GetComponent<NGUIInputImmediate>();
+				return input != null && input.isEnable;
+			}
+		}
+
+		/// <summary>Whether the skill buttons were last turned on or off (GamePlayScene.SetInputEnable).</summary>
+		public bool isActiveSkillButton;
+
+		/// <summary>One adjutant slot's face: the slot's texture, whose material carries the face image and alpha mask.</summary>
+		public class AdjutantFaceSlot
+		{
+			public UITexture face;
+
+			public AdjutantFaceSlot(UITexture tex)
+			{
+				face = tex;
+			}
+
+			public Material m_AdjutantFaceMaterial { get { return face.material; } set { face.material = value; } }
+			public Material lbFaceMarterial { get { return face.material; } set { face.material = value; } }
+			public Material ijk { get { return face.material; } set { face.material = value; } }
+			public Texture texAdjutant { get { return face.mainTexture; } set { face.mainTexture = value; } }
+		}
+
+		/// <summary>The adjutant slots' faces, one for each AdjutantTexture.</summary>
+		public AdjutantFaceSlot[] arrayMyAdjutantSlot
+		{
+			get
+			{
+				AdjutantFaceSlot[] slots = new AdjutantFaceSlot[AdjutantTexture == null ? 0 : AdjutantTexture.Length];
+				for (int i = 0; i < slots.Length; i++)
+					slots[i] = new AdjutantFaceSlot(AdjutantTexture[i]);
+				return slots;
+			}
+		}
+
+		public AdjutantFaceSlot[] uiPVPResult { get { return arrayMyAdjutantSlot; } }
+		public AdjutantFaceSlot[] djh { get { return arrayMyAdjutantSlot; } }
+		public AdjutantFaceSlot[] m_stAdjutantIcon { get { return arrayMyAdjutantSlot; } }
+
+		/// <summary>The adjutant PVP UI, whose speech bubble shows an adjutant's skill line.</summary>
+		public NGUIAdjutantPVPGameUI compAdjutantSpeechBubble { get { return adjutantPVPGameUI; } set { adjutantPVPGameUI = value; } }
 	}
 }

@@ -347,6 +347,15 @@ public partial class GamePlayScene : UIController
 		}
 	}
 
+	/// <summary>
+	/// Clears the field before a mode rebuilds its side (the adjutant wave's next team): the
+	/// remaining enemies are removed.
+	/// </summary>
+	public void Clear()
+	{
+		RemoveAllEnemy();
+	}
+
 	public void RemoveAllTrigger()
 	{
 		for (int i = 0; i < m_trigger.Length; ++i) {
@@ -692,7 +701,7 @@ public partial class GamePlayScene : UIController
 		if (m_nTypeOfScene != GameScene.AdjutantBattle
 			&& m_nTypeOfScene != GameScene.AdjutantWave
 			&& m_nTypeOfScene != GameScene.GuildWar) {
-			InitPlayer (DataManager.m_stPlayer, out player, 0);
+			InitPlayer (DataManager.m_CurrentCharacter, out player, 0);
 			if (m_vNavMesh != null && m_vNavMesh.Length > 0) {
 				// The hero faces the first nav point. y is cleared after normalizing, so the
 				// vector may not be unit length, but LookRotation accepts that.

@@ -14,6 +14,9 @@ public partial class GamePlayScene : UIController
   /// <summary>When the PVP battle clock started (0: not yet).</summary>
   protected float m_fPVPStartTime;
 
+  /// <summary>How long a real-time PVP battle lasts, in seconds (three minutes; the number is not in the code).</summary>
+  protected const float PVP_PLAY_TIME = 180f;
+
   /// <summary>The real-time PVP battle, which ends the battle when its time is over.</summary>
   protected PVPRealTime m_PVPResultController { get { return pvpRealTime; } }
 

@@ -41,6 +41,30 @@ public partial class GamePlayScene : UIController
 	/// <summary>The stage's difficulty, handed to the map scene the battle returns to.</summary>
 	protected int GameStageDiff { get { return stage.nDifficulty; } }
 
+	/// <summary>
+	/// The stage contents run beside the battle modes (null: not in this stage). No stage set-up
+	/// creates them yet; each runs when one is set.
+	/// </summary>
+	protected RaidWarManager raidWarManager;
+
+	protected MudamBossManager mudamBossManager;
+
+	protected CounterAttackManager counterAttackManager;
+
+	protected AssistantManager assistantManager;
+
+	protected BossModeManager bossModeManager;
+
+	protected CampaignManager campaignManager;
+
+	protected PKModeManager pkModeManager;
+
+	protected TrialsInvestigateManager trialsInvestigateManager;
+
+	protected TrialsRaidManager trialsRaidManager;
+
+	protected OptionalMissionManager optionalMissionManager;
+
 	/// <summary>The box asking whether to skip the tutorial.</summary>
 	protected NGUIMessageBox tutorialSkipBox;
 
@@ -1277,7 +1301,7 @@ public partial class GamePlayScene : UIController
 
         m_bDie = true;
         invasionResult = 0;
-        MainController.dataMgr.SCV_EndInvasionBattle(stageSelect.selectedDidx, 
+        MainController.dataMgr.SCV_EndInvasionBattle(m_nInvasionIndex, 
                                                DominionInvasion.invasionIndex,
                                                invasionResult,
                                                EndInvasionBattleCallback);

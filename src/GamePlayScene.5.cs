@@ -107,7 +107,7 @@ public partial class GamePlayScene : UIController
 			// callback, so a failure can repeat the request any number of times.
 			RetryConnectMessageBox(new EventDelegate(delegate
 			{
-				MainController.dataMgr.SCV_EndInvasionBattle(m_nInvasionIndex, DominionInvasion.invasionIndex, m_sbInvasionFriendData.ToString(), new DataManager.HttpCallback(EndInvasionBattleCallback));
+				MainController.dataMgr.SCV_EndInvasionBattle(m_nInvasionIndex, DominionInvasion.invasionIndex, m_nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
 			}));
 		}
 		else if (p.isDone)

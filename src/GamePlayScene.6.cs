@@ -87,6 +87,9 @@ public partial class GamePlayScene : UIController {
   /// <summary>The nGameMode of a training (practice) battle, which never clears; none of the types 0-11.</summary>
   public const int nTrainingMode = 12;
 
+  /// <summary>The nGameMode of an event battle, whose mounts the tutorial does not take; none of the types 0-12 (the number is not in the code).</summary>
+  public const int nEventMode = 13;
+
   /// <summary>The bosses still alive in this battle.</summary>
   protected int nBossCount;
 
@@ -423,7 +426,7 @@ public partial class GamePlayScene : UIController {
       else if (nGameMode == 7) {
         nInvasionResult = 1;
         NGUIWaitScreen.Begin(false);
-        MainController.dataMgr.SCV_EndInvasionBattle(invasionData.nInvasionID, DominionInvasion.invasionIndex, nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
+        MainController.dataMgr.SCV_EndInvasionBattle(m_nInvasionIndex, DominionInvasion.invasionIndex, nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
       }
       else if (nGameMode == 5) {
         RevoltResultScene();
@@ -791,8 +794,8 @@ public partial class GamePlayScene : UIController {
       }
     }
     else if (nGameMode == nTrainingMode) {
-      for (int i = 0; i < trainingMode.adjutants.Length; ++i) {
-        if (target == trainingMode.adjutants[i]) {
+      for (int i = 0; i < adjutants.Length; ++i) {
+        if (target == adjutants[i]) {
           index = i;
           break;
         }

@@ -92,7 +92,7 @@ public partial class GamePlayScene : UIController
         NGUIWaitScreen.Begin(true);
         // The server call reads ࡉ.ࢽ and ࡉ.evb. They are cleared only after a successful reply, so
         // a retry sends the same values again.
-        MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.ࠂ.cee, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
+        MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.ࠂ.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
     }
 
     public void GuardianBattleEndCallback(WWWProxy proxy)
@@ -106,7 +106,7 @@ public partial class GamePlayScene : UIController
             DataManager.DebugLog("<color=red>GuardianBattleEndCallback : Cannot Connect to Server</color>");
             // The retry reissues the identical request with this same callback and repeats until
             // the server answers.
-            this.RetryConnectMessageBox(new EventDelegate((EventDelegate.Callback)(() => MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.ࠂ.cee, new DataManager.HttpCallback(this.GuardianBattleEndCallback)))));
+            this.RetryConnectMessageBox(new EventDelegate((EventDelegate.Callback)(() => MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.ࠂ.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback)))));
         }
         else
         {
@@ -525,7 +525,7 @@ public partial class GamePlayScene : UIController
         }
         this.messageBox = NGUIMessageBox.CreateMessageBox(DataManager.TEXT("Cannot Connect to Server"), DataManager.TEXT("Cannot Connect to Server"), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, (GameObject)null);
         EventDelegate ed = new EventDelegate((MonoBehaviour)this, "OnClickMessageBoxGameOver");
-        ed.parameters[0].value = this.messageBox.ࢴ;
+        ed.parameters[0].value = this.messageBox.gameObject;
         // The same handler is registered for both button slots, so either one ends the game over
         // flow.
         this.messageBox.transform.GetComponent<NGUIMessageBox>().registerEvent((EventDelegate)null, (EventDelegate)null, ed, ed);

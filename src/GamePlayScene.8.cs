@@ -704,7 +704,7 @@ public partial class GamePlayScene : UIController
 				NGUIWaitScreen.Begin(false );
 
 				//침략전 패배시 
-				MainController.dataMgr.SCV_EndInvasionBattle(m_InvasionAttackerInfo.m_InvasionDominionIndex, DominionInvasion.invasionIndex, m_nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
+				MainController.dataMgr.SCV_EndInvasionBattle(m_nInvasionIndex, DominionInvasion.invasionIndex, m_nInvasionResult, new DataManager.HttpCallback(EndInvasionBattleCallback));
 			}
 			else if(m_nPlayMode == (int)E_GAME_LOOT_TYPE.GAME_LOOT_SUPPRESS_REVOLT)
 			{

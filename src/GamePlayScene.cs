@@ -1031,6 +1031,287 @@ public partial class GamePlayScene : UIController
     public DominionPlay uiAIDirector { get { return dominionPlay; } set { dominionPlay = value; } }
     public Player human { get { return player; } set { player = value; } }
 
+    /// <summary>The battle kind under the names the lobby, PVP and guild screens set and test it (nGamePlayType's numbers, see DialogScene.Start).</summary>
+    public enum EGAME_TYPE
+    {
+        eGAME_TYPE_ADJUTANT_PVP = 8,
+    }
+
+    public enum PVP_MODE
+    {
+        eTYPE_PVP_REAL_TIME = 4,
+    }
+
+    /// <summary>The kinds whose stage buffs count (Define_CSharp): a scenario episode and a raid.</summary>
+    public enum Mode
+    {
+        Episode = 0,
+        Raid = 2,
+    }
+
+    public static int GameMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static int giPvPMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static Mode eCurMode { get { return (Mode)nGamePlayType; } set { nGamePlayType = (int)value; } }
+    public static int MAP_SERVER_INDEX { get { return nGamePlayType; } set { nGamePlayType = value; } }
+    public static EGamePlayMode sSCENE_MODE { get { return (EGamePlayMode)nGamePlayType; } set { nGamePlayType = (int)value; } }
+
+    /// <summary>A stage kind the guardian battle starts with before the stage maker scene (nCurStageType).</summary>
+    public enum StageType
+    {
+        GUARDIAN,
+    }
+
+    public static int nCurStageType;
+
+    /// <summary>The kind of the stage being played where it has one (the weekly blitz); null for every other stage. Nothing sets it yet (noted).</summary>
+    public global::StageType? dgu;
+
+    /// <summary>Where the stage being entered was picked (the stage info screen sets it).</summary>
+    public static StageData.GetType stageGetType;
+
+    /// <summary>The companion AI kinds (stAdjutantData.nAI): the string-define ids Awake reads.</summary>
+    public static int EN_AI_ATTACKER { get { return attackTypeId; } }
+    public static int EN_AI_DEFENCER { get { return defenceTypeId; } }
+    public static int EN_AI_ASSIST { get { return assistTypeId; } }
+
+    /// <summary>The two sides of an adjutant battle (an adjutant's playerInfo.iSide).</summary>
+    public const int HERO_LEFT = 0;
+
+    public const int HERO_RIGHT = 1;
+
+    /// <summary>The scene a content battle returns to (destinationScene), and the next scene's info.</summary>
+    public static int eNextContentScene { get { return nextSceneInfo; } set { nextSceneInfo = value; } }
+
+    public void BackState(int nScene)
+    {
+        destinationScene = nScene;
+    }
+
+    /// <summary>The battle modes that give a unit its targets and nearest enemy, under the names the units use.</summary>
+    public DominionInvasion AttackerInfo { get { return dominionInvasion; } set { dominionInvasion = value; } }
+    public DominionInvasion cs_Test { get { return dominionInvasion; } set { dominionInvasion = value; } }
+    public GuildWarBattle m_AdjGuild { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public GuildWarBattle pvpByGuildMatch { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public GuildWarBattle battleContext { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public GuildWarBattle mFrontlineClientHandler { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public GuildWarBattle sceneGuildDominion { get { return guildWarBattle; } set { guildWarBattle = value; } }
+    public DominionPlay m_cCompetition { get { return dominionPlay; } set { dominionPlay = value; } }
+    public DominionPlay m_pkOnlineMode { get { return dominionPlay; } set { dominionPlay = value; } }
+    public MobRaid compMobRaidManager { get { return mobRaid; } set { mobRaid = value; } }
+    public AdjutantWave m_kAILeader { get { return adjutantWave; } set { adjutantWave = value; } }
+    public CartTrigger data { get { return cartTrigger; } set { cartTrigger = value; } }
+
+    /// <summary>The enemy hero's AI (an Enemy), whose own target a dash clears.</summary>
+    public Enemy enemyAI { get { return enemyHuman as Enemy; } }
+
+    /// <summary>The mount being ridden to, which the tutorial's arrow points at until it is used.</summary>
+    public Mount dff { get { return currentMount; } set { currentMount = value; } }
+
+    /// <summary>The object the direction arrow points at, cleared when the player warps.</summary>
+    public GameObject ࡣ { get { return targetMarker; } set { targetMarker = value; } }
+
+    /// <summary>The tutorial, while it runs (the player cannot die in it).</summary>
+    public TutorialMode ࡡ { get { return tutorialMode; } set { tutorialMode = value; } }
+
+    /// <summary>The damage (blood) shader the hit flash needs.</summary>
+    public Shader ࠂ { get { return m_hmBloodShader; } set { m_hmBloodShader = value; } }
+
+    /// <summary>The result and reward screens, taken down before the connection-failure box.</summary>
+    public GameObject ࡏ { get { return resultObject; } set { resultObject = value; } }
+    public GameObject dgn { get { return rewardObject; } set { rewardObject = value; } }
+
+    /// <summary>When the running warp started (0: none); units keep their nav mesh off meanwhile.</summary>
+    public float dga { get { return warpTime; } }
+
+    /// <summary>The next path point GotoPath picked, which the scenario and dominion walkers head for.</summary>
+    public Vector3 vActPathPos { get { return m_vTargetPos; } }
+    public Vector3 pathTarget { get { return m_vTargetPos; } }
+
+    /// <summary>The player, whose move speed the tutorial scenes stop and restore.</summary>
+    public Player inGameSpeedManager { get { return player; } }
+
+    public bool bCutscene { get { return isCutScenePlaying; } set { isCutScenePlaying = value; } }
+    public bool bTempPause { get { return isPaused; } set { isPaused = value; } }
+
+    /// <summary>The dominion an invasion battle is fought over: the one the land info screen picked (CurrentDominionInfo).</summary>
+    protected int m_nInvasionIndex { get { return DataManager.Instance.CurrentDominionInfo.nDominionIndex; } }
+
+    /// <summary>The camera the raid fixes its field of view on.</summary>
+    public Camera m_fixedCam { get { return mainCamera; } set { mainCamera = value; } }
+
+    /// <summary>Player.Update runs the player's frame only while the battle plays (or outside a battle).</summary>
+    public bool dhi { get { return isStarted; } set { isStarted = value; } }
+
+    /// <summary>How a scenario ends and a hero's gate checks its losers: after the end-game ramp started nothing more is checked.</summary>
+    public float scenarioEndTimer { get { return fEndGameTime; } set { fEndGameTime = value; } }
+    public float nGameTime { get { return fEndGameTime; } set { fEndGameTime = value; } }
+
+    /// <summary>The revive wait (0: none); enemies hold still while the player revives.</summary>
+    public float fTimeResurrection { get { return reviveTime; } set { reviveTime = value; } }
+
+    /// <summary>The units that hold or guard this battle's targets: the gate's owners, the player's buff target and its summons, an incubator, the player's own mob.</summary>
+    public Human[] myGateOwner = new Human[2];
+
+    public Human m_PlayerBuffTargetMob;
+
+    public Human[] m_PlayerBuffSummonMob = new Human[2];
+
+    public Human incubatorHuman;
+
+    public Enemy m_cMyMob;
+
+    /// <summary>
+    /// Timers and flags the units test while the scene plays a special moment (0 / false: none):
+    /// the chief's count-down, an event or fade being played, a cutscene, the battle's start
+    /// invincibility, a dash's no-damage window, a fixed delay, a summon form or step delay.
+    /// Nothing in the game sets them yet; they stay at rest (noted for the lead).
+    /// </summary>
+    public float MasterChiefCountDownTime;
+
+    public bool m_bPlayEvent;
+
+    public bool m_bFadePlay = true;
+
+    public bool bExceptionalLogic;
+
+    public bool bPlayMode;
+
+    public float battleInvincibilityTime;
+
+    public float fDashDamagableTick;
+
+    public float fFixDelay;
+
+    public float gamePlayCutScene;
+
+    public float timeSummonForm;
+
+    public float timerStepdelay;
+
+    public bool isAttacking;
+
+    public bool isMoveAvailable = true;
+
+    public bool isObjState;
+
+    public bool isUISummon;
+
+    public bool bIgnoreArrow;
+
+    /// <summary>Two input states of the player cleared when it is knocked down.</summary>
+    public bool ࣂ;
+
+    public bool dgq;
+
+    /// <summary>Results the result screens and the dominion screens read after a battle (no producer found yet: noted).</summary>
+    public static bool bGiveupDominion;
+
+    public static bool isPlayerWinToInvasion;
+
+    public static int m_usDrama;
+
+    public static float fAllLastSec;
+
+    public static float fTime;
+
+    public static int nMaxNeeds;
+
+    public static int nRaidLevel;
+
+    public static int s_nBattleFieldType;
+
+    /// <summary>The hero's gate mode, whose end the player's death starts.</summary>
+    public HerosGate herosGateMode { get { return herosGate; } set { herosGate = value; } }
+
+    /// <summary>The mob converters of a dominion's raid boss and of the wand of season event (both the dominion battle's own conversion).</summary>
+    protected DominionPlay m_BossRaidController { get { return dominionPlay; } set { dominionPlay = value; } }
+    protected DominionInvasion m_WandOfSeasonController { get { return dominionInvasion; } set { dominionInvasion = value; } }
+
+    /// <summary>The escorted wagon, revived with the player.</summary>
+    protected EscortWagon m_CHEulA { get { return escortWagon; } set { escortWagon = value; } }
+
+    /// <summary>The dominion battle whose raid boss decides a loss when the player leaves.</summary>
+    protected DominionPlay m_DominionRaidBossHero { get { return dominionPlay; } set { dominionPlay = value; } }
+
+    /// <summary>The guild war the player retreats from when leaving it.</summary>
+    protected GuildWarBattle m_kGuildWarHeroBattle { get { return guildWarBattle; } set { guildWarBattle = value; } }
+
+    /// <summary>The play modes (nGamePlayType) of a guild war and of real-time PVP.</summary>
+    protected const int m_nGuildWarFieldMode = GAMEMODE_GUILD_WAR;
+
+    protected const int m_nPVPIndex = 4;
+
+    /// <summary>The control scripts turned off while the fallen hero floats in the revive effect: the joystick and the camera.</summary>
+    protected UIJoystickScript m_scHero { get { return joystick; } set { joystick = value; } }
+    protected PlayerCamera m_scAdjutant { get { return playerCamera; } set { playerCamera = value; } }
+
+    /// <summary>The character's stamina as the battle leaves it.</summary>
+    protected int stamina { get { return DataManager.stMyChar.nStamina; } }
+
+    /// <summary>The battle UI, whose pause and skill buttons the input lock turns on and off.</summary>
+    protected NGUIWidget pauseManager { get { return ui; } }
+    protected NGUIWidget skillButtonController { get { return ui; } }
+
+    /// <summary>The result screen learns that the game ended with the player down.</summary>
+    protected bool GameEndFlag { get { return m_bDie; } }
+
+    /// <summary>The other guild dominion's mode, which finds an adjutant's nearest enemy (the dominion battle's).</summary>
+    public DominionPlay sceneNewGuildDominion { get { return dominionPlay; } set { dominionPlay = value; } }
+
+    /// <summary>The versus camera the tutorial's duel puts on the player.</summary>
+    public GameObject ࠈ { get { return dialogCamPrefab; } set { dialogCamPrefab = value; } }
+
+    /// <summary>The tutorial's data set: whether it lets attacks hit (bTuto_AttEn).</summary>
+    public TutorialMode cs_DataSet { get { return tutorialMode; } set { tutorialMode = value; } }
+
+    /// <summary>The network play that summons run under; the units wait while it is not playing.</summary>
+    public PVPRealTime pSummonController { get { return pvpRealTime; } set { pvpRealTime = value; } }
+
+    /// <summary>The battle UI, whose adjutant speech bubble shows a skill's line.</summary>
+    public NGUIWidget compBattleUI { get { return ui; } set { ui = value; } }
+
+    /// <summary>The looting result (the dominion finish reply) and the land the battle was about, for the result screen.</summary>
+    public static stDominionResult recordInfo { get { return dominionResult; } set { dominionResult = value; } }
+    public static stDominionLand adjuItemInfo { get { return dominionLand; } set { dominionLand = value; } }
+
+    /// <summary>
+    /// The network arena battle: whether it runs (only the host operates it), the own team's user
+    /// number and the summons by slot (owner ids "A_" and "M_"). No reply sets it yet (noted).
+    /// </summary>
+    public class BattleData
+    {
+        public bool mIsArenaMode;
+
+        public int mMyTeamUser;
+
+        public Enemy[] mSummons = new Enemy[0];
+    }
+
+    public BattleData mBattleData = new BattleData();
+
+    /// <summary>
+    /// The part of the stage the teleport triggers test (0: playing): before the stage starts,
+    /// moving on after a stage clear, a cutscene. The numbers follow the order the names are used;
+    /// nothing sets the part yet (noted).
+    /// </summary>
+    public const int ePART_PREV = 1;
+
+    public const int ePART_STAGE_CLEAR_MOVE = 2;
+
+    public const int ePART_CUTSCENE = 3;
+
+    public static int eStagePart;
+
+    /// <summary>The stage clear's move (set while its object still moves) and what the player spawned in a cutscene.</summary>
+    public class StageClearMove
+    {
+        public bool bMoveObject;
+    }
+
+    public StageClearMove _stageClear;
+
+    public GameObject playerSpawnedObject;
+
     /// <summary>
     /// Runs once when the scene object loads. It publishes this object as the static instance,
     /// resets the per-battle static counters and hides the HUD parts that each mode turns on again
@@ -1225,7 +1506,7 @@ public partial class GamePlayScene : UIController
         dominionPlay.Init(this);
         // The land index, stage id and owner come from DataManager and must be filled in before
         // this scene loads.
-        dominionPlay.SetDominionPlayInfo(DataManager.dominionInfo.nLandIndex, DataManager.dominionStageId, DataManager.dominionInfo.strOwnerUID);
+        dominionPlay.SetDominionPlayInfo(DataManager.dominionInfo.nLandIndex, DataManager.dominionStageId, DataManager.dominionInfo.nBarrackLevel);
         SetStageInfo();
         // autoPlayLevel is set to 2 even though auto-play is disabled just below. The value is
         // kept for code that reads it later.
@@ -1253,7 +1534,7 @@ public partial class GamePlayScene : UIController
     {
         dominionRevolt = new DominionRevolt();
         dominionRevolt.Init(this);
-        dominionRevolt.SetDominionPlayInfo(DataManager.dominionInfo.nLandIndex, DataManager.dominionStageId, DataManager.dominionInfo.strOwnerUID);
+        dominionRevolt.SetDominionPlayInfo(DataManager.dominionInfo.nLandIndex, DataManager.dominionStageId, DataManager.dominionInfo.nBarrackLevel);
         SetStageInfo();
         autoPlayLevel = 2;
         NGUITools.SetActive(ui.SenarioContainer.gameObject, state: true);

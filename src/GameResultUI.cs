@@ -144,6 +144,9 @@ public class GameResultUI : UIController
 	public static int m_nOrigLevel;
 	public static int m_nDefaultKillCount = -1;
 	public static int m_nKillCurrent = -1;
+	// Left by a battle lost to the hero's death: that it ended so, and the stage it was played on.
+	public static bool mGameEnd;
+	public static stStage battleRecord;
 	
 	stReview			_stReviewCheck;
 	private Stack<TKPopup> _popupStack = new Stack<TKPopup>();

@@ -815,6 +815,7 @@ public struct stAdjutantMobWaveData
     public int Wave { get { return m_StageId; } set { m_StageId = value; } }
     public int wave { get { return m_StageId; } set { m_StageId = value; } }
     public string[] m_strBossTable { get { return m_MobName; } set { m_MobName = value; } }
+    public string strTriggerInfo { get { return strBG; } set { strBG = value; } }	// the wave's trigger file (BG/BG_Triggers/)
 };
 
 public struct stHerosGate
@@ -873,6 +874,7 @@ public struct stHerosGate
     public string m_Type { get { return strType; } set { strType = value; } }
     public string ࢠ { get { return nDifficultName; } set { nDifficultName = value; } }
     public int bsm { get { return m_Map_id; } set { m_Map_id = value; } }
+    public string strStagePath { get { return strBgPath; } set { strBgPath = value; } }
 };
 
 public struct stHerosGateMapRate
@@ -1005,6 +1007,7 @@ public struct stDominionLandData
 
     public int m_Id;
     public int m_Type;
+    public int m_nLandType { get { return m_Type; } }
     public int m_IsStruct;
     public int m_Type_Id;
     public int m_DefaultTax;

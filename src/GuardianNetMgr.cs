@@ -9,4 +9,10 @@ public class GuardianNetMgr
     // Before a mode is set the battle is the guild's own guardian, with no friend guardian.
     public int currentType { get { return DataManager.stMobRaidInfoPVP != null ? DataManager.stMobRaidInfoPVP.eMobRaidMode : 0; } }
     public string FriendGuardianUID { get { return DataManager.stMobRaidInfoPVP != null ? DataManager.stMobRaidInfoPVP.strGuardianID : string.Empty; } }
+
+    // The guardian battle's record; before a mode is set, an empty one (nothing attempted yet).
+    public MobRaidInfo GetGuardianInfo()
+    {
+        return DataManager.stMobRaidInfoPVP != null ? DataManager.stMobRaidInfoPVP : new MobRaidInfo();
+    }
 }

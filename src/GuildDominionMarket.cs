@@ -257,11 +257,11 @@ public class GuildDominionMarket : ShopScene
         {
             // 포션상품일 때
             stTroopsItemData troopsItemData;
-            if ( m_BuyData.m_ItemType[i].Equals("TROOPITEM") &&
-                DataManager.GetCorpsItem(m_BuyData.m_ItemNid[i], out troopsItemData) && 
+            if ( m_kShop.ItemCode[i].Equals("TROOPITEM") &&
+                DataManager.GetCorpsItem(m_kShop.nMaterialItemType[i], out troopsItemData) && 
                 troopsItemData.ITEM_TYPE_Lobby.Equals("EXPENDABLES") && 
                 troopsItemData.TroopItemGroup_Key.Equals("POTION") &&
-                (MyGuildWarData.GetTotalPotionCount() + m_BuyData.m_BuyCount[i] > DataManager.GetETC("CorpsWar", "CorpsWarPotionLimit") ) )
+                (MyGuildWarData.GetTotalPotionCount() + m_kShop.nProductNum[i] > DataManager.GetETC("CorpsWar", "CorpsWarPotionLimit") ) )
             {
                 // 구매한계 초과
                 NGUIMessageBox.CreateMessageBox(DataManager.TEXT("Shop"), string.Format(DataManager.TEXT("corpswar potion limite count"), DataManager.GetETC("CorpsWar", "CorpsWarPotionLimit")), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM );

@@ -366,6 +366,9 @@ public class GuildWarTroopsInfo
 	public string strMainCharUid { get { return main == null ? null : main._uid; } set { if (main == null) main = new stCharacter(); main._uid = value; } }
 
 	public string sClass;		// the troop's class label ("A", ...)
+	public stAdjutant[] adjs;	// the troop's adjutants as the player's adjutant records (a deck)
+	// The troop's slot, sent to the battle calculation as MySlot/OtherSlot: its index among the user's troops
+	public int enSlotType { get { return nIndex; } set { nIndex = value; } }
 	public int iTribe;			// the troop's tribe
 
 
@@ -414,6 +417,7 @@ public struct GuildWarUserInfo
 	public string uid;      //아이디
 	public string Nick;      //닉네임
 	public string nickName { get { return Nick; } set { Nick = value; } }
+	public string m_strUserName { get { return Nick; } set { Nick = value; } }
 	public Dictionary<int, GuildWarTroopsInfo> Soldiers;    //병사
 	public string Rank;     //계급
 
@@ -587,7 +591,7 @@ public struct stSquadMember
 	public int sLeader { get { return SumATT; } set { SumATT = value; } }
 	public int fSkill { get { return SumHP; } set { SumHP = value; } }
 	public int troopId { get { return WeaponIndex; } set { WeaponIndex = value; } }
-	// Not sent in the squad reply; set by the screens that show the squad
+	// Set by the screens that show the squad; ParseSCV also reads heroId, heroName, heroGrade and level from the squad reply
 	public int power;
 	public int nWarpState;
 	public int dex;
@@ -595,7 +599,9 @@ public struct stSquadMember
 	public int level;
 	public int heroGrade;
 	public string heroId;
+	public string heroName;
 	public int m_iMemberCount;
+	public int hp { get { return SumHP; } set { SumHP = value; } }
 
 	/// <summary>
 	/// Only keys that are present overwrite fields. "battleState" wins over "battle", and sumHP
@@ -668,6 +674,27 @@ public struct stSquadMember
 		if (node["sumSoldiers"] != null)
 		{
 			SumSoldiers = node["sumSoldiers"].AsInt;
+		}
+
+		// The member's hero, as the squad screens read it
+		if (node["heroId"] != null)
+		{
+			heroId = (string)node["heroId"];
+		}
+
+		if (node["heroName"] != null)
+		{
+			heroName = (string)node["heroName"];
+		}
+
+		if (node["heroGrade"] != null)
+		{
+			heroGrade = node["heroGrade"].AsInt;
+		}
+
+		if (node["level"] != null)
+		{
+			level = node["level"].AsInt;
 		}
 	}
 

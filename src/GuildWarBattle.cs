@@ -110,6 +110,8 @@ public class GuildWarBattle : GameContentsBasic
     public static GuildWarUserInfo UserInfo { get { return myUserInfo; } set { myUserInfo = value; } }
     public static GuildWarUserInfo otherInfo { get { return otherUserInfo; } set { otherUserInfo = value; } }
     public static GuildWarUserInfo EnemyInfo { get { return otherUserInfo; } set { otherUserInfo = value; } }
+    public static GuildWarUserInfo User { get { return myUserInfo; } set { myUserInfo = value; } }
+    public static GuildWarUserInfo OtherUser { get { return otherUserInfo; } set { otherUserInfo = value; } }
     protected float zoomInSpeed = 0.4f;
     protected FadeScene fadeScene;
     protected float vsMountTime = 0f;
@@ -137,6 +139,14 @@ public class GuildWarBattle : GameContentsBasic
     }
     public Vector3 myLeaderPosition;
     public Vector3 otherLeaderPosition;
+    /// <summary>Per guild-dominion leader slot: the defence-tower buff and the leader defence rate
+    /// the adjutants' ATT/DEF are multiplied by (1: none). No producer sets them yet.</summary>
+    public float[] arrBuffDominionDefTowerleader = new float[GuildDominionLeader.MAX_LEADER] { 1f, 1f, 1f };
+    public float[] fLeaderDefense = new float[GuildDominionLeader.MAX_LEADER] { 1f, 1f, 1f };
+    // Where a leader with no target heads on auto: my side (23) toward the other side's home, the
+    // other side toward mine.
+    public Vector3 ego { get { return otherLeaderPosition; } }
+    public Vector3 egp { get { return myLeaderPosition; } }
     private Vector3 myMountPosition;
     private Vector3 otherMountPosition;
     public bool bIntroFinished { get { return isBattleStarted; } }

@@ -122,9 +122,14 @@ public class InvasionManager : MonoBehaviour
 		public int im_nDominionUniqueID;
 
 		public bool im_bDefenceSuccess;
+		/// <summary>The invaded dominion's id as the chat support/defence requests send it.</summary>
+		public string ࡁ { get { return im_nDominionUniqueID.ToString(); } }
 	}
 
 	public static InvasionInfo myInvasionInfo = new InvasionInfo();
+	public static InvasionInfo isb { get { return myInvasionInfo; } }
+	/// <summary>The own character on the delegated-battle board.</summary>
+	public static stCharacter it { get { return DataManager.CheckSelectedChar; } }
 
 	/// <summary>The land the invader attacks from, and the reinforcement land (0 while the land is
 	/// held here).</summary>
@@ -150,6 +155,8 @@ public class InvasionManager : MonoBehaviour
 	public bool EnableInvasion;
 
 	public string InvasionLandName = string.Empty;
+	/// <summary>The land the invasion is on: it cannot take adjutants meanwhile.</summary>
+	public int dominionLandSource { get { return TargetLandIndex; } set { TargetLandIndex = value; } }
 
 	// Other names the code reads the same values under.
 	public string InvaderUID { get { return myInvasionInfo.strInvaderUserID; } set { myInvasionInfo.strInvaderUserID = value; } }
@@ -157,6 +164,8 @@ public class InvasionManager : MonoBehaviour
 	public string AttackerName { get { return invaderNickName; } }
 
 	public string[] InfoStrings;
+	/// <summary>The names the delegated-battle board lists for the own side.</summary>
+	public string[] winningStreak { get { return InfoStrings; } set { InfoStrings = value; } }
 
 	public int InfoStringIndex;
 

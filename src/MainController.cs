@@ -24,6 +24,17 @@ public class MainController : MonoBehaviour
 	public static RenderSettingManager ms_ClassRenderMgr = new RenderSettingManager();
 	public static MessageBox ms_cMessageBox = null;
 	public static int m_nLoadingStageID = 0;
+	// The loading screen shown while the last stage level streamed in (CreateLoading sets it).
+	public static UIController curLoadingProgress = null;
+	// The root of the menu interface; while it is shown the battle ignores the joystick. No
+	// place found that sets it.
+	public static GameObject m_root = null;
+	// The battle kinds a screen starts, by their GamePlayScene.eGameMode numbers: 1 the mob
+	// wave the practice button starts (CreateLoading loads the mob wave raid's scene for 1).
+	public enum eGameMode
+	{
+		ePractice = 1,
+	}
 	public static NGUIChat m_cNGUIChat = null;
 	// High quality rendering (effects, filters, blur); set from the saved screen option.
 	public static bool bHighQuality = true;
@@ -685,6 +696,7 @@ public class MainController : MonoBehaviour
 		// This shows screen 8 while the level streams in. CreateScene sets eCurSCENE to 8 until
 		// loading finishes.
 		this.CreateScene(8, nStageID);
+		MainController.curLoadingProgress = this.uiCurrentScene;
 		MainController.m_nLoadingStageID = nStageID;
 		// Modes 0, 3, 5 and 6 use stage table paths. Other modes take their scene path from raid,
 		// tower or gate data.

@@ -51,6 +51,15 @@ public class MobRaid
 	protected	float				m_fMessageTime;
 
 	public static float				m_fSoundChangeTime;
+	// While the intro / round interlude runs (its timer is set), mobs neither move nor attack and
+	// hits apply nothing.
+	public static float				RaidFixTime { get { return m_fSoundChangeTime; } }
+	public static float				bossStartTime { get { return m_fSoundChangeTime; } }
+	public static float				initMobTime { get { return m_fSoundChangeTime; } }
+	public static float				timerInvasionTime { get { return m_fSoundChangeTime; } }
+	public static float				evf { get { return m_fSoundChangeTime; } }
+	/// <summary>The most guardian damage one battle reports: the guardian's full HP.</summary>
+	public static int				D_SPECIAL_LIMIT_DAMAGE { get { return iGuardianMaxHp; } }
 
 	public	float					m_fRoundResultTime;
 	public	float					m_fBossMotionTime;
@@ -367,6 +376,33 @@ public class MobRaid
                 }
 			}
 		}
+	}
+
+	/// <summary>My side: the adjutants, then the player.</summary>
+	public Human[] GetMyList()
+	{
+		Human[] arrayObj = new Human[m_arrayMyAdjutants.Length + 1];
+
+		for (int i = 0; i < m_arrayMyAdjutants.Length; i++)
+		{
+			arrayObj[i] = m_arrayMyAdjutants[i];
+		}
+		arrayObj[m_arrayMyAdjutants.Length] = m_MainScene.m_CharPlayer;
+
+		return arrayObj;
+	}
+
+	/// <summary>The other side: the raid boss.</summary>
+	public Human[] GetTargetList()
+	{
+		Human[] arrayObj = new Human[m_MainScene.m_Boss.Length];
+
+		for (int i = 0; i < m_MainScene.m_Boss.Length; i++)
+		{
+			arrayObj[i] = m_MainScene.m_Boss[i];
+		}
+
+		return arrayObj;
 	}
 
 	public Human[] GetMyAdjutants()

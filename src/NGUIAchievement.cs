@@ -178,6 +178,7 @@ public class NGUIAchievement : MonoBehaviour
 			stAchievementListData.nRewardStringDefine = keyValuePair.Value.nRewardStringDefine;
 			stAchievementListData.strRewardType = keyValuePair.Value.m_RewardType;
 			stAchievementListData.strRewardIndex = keyValuePair.Value.strReward;
+			stAchievementListData._reward_amount = keyValuePair.Value.m_RewardCount;
 			stAchievementListData.bIsComplete = stAchievementData.bReward;
 			stAchievementListData.nMissionLevel = num;
 			// Progress is clamped to the target, so the displayed count and the sort ratio never
@@ -1009,6 +1010,9 @@ public class NGUIAchievement : MonoBehaviour
 		public string strRewardIndex;
 
 		public int nRewardStringDefine;
+
+		// How many of the reward the mission gives (the table's reward count).
+		public int _reward_amount;
 
 		public string _reward_type { get { return strRewardType; } set { strRewardType = value; } }
 		public string _reward_value { get { return strRewardIndex; } set { strRewardIndex = value; } }

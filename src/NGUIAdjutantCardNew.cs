@@ -482,6 +482,9 @@ public class NGUIAdjutantCardNew : MonoBehaviour
         m_bActiveInput = flag;
     }
 
+    // Whether the card's buttons (info, close) take input.
+    public bool activeButtons { get { return m_bActiveInput; } set { EnableInput(value); } }
+
     public void SetInfoViewSortOrder(int nSortOrder)
     {
         m_nSortOrder = nSortOrder;

@@ -13,6 +13,8 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		BATTLEMODE_FRIEND	,
 	}
 	protected AdjutantBattleMode m_mode = AdjutantBattleMode.BATTLEMODE_5VS5;
+	// The friend challenged in BATTLEMODE_FRIEND (the friend list hands it over).
+	public stFriendData m_RivalFriend;
 	public GameObject selectAdjutantPrefab;
 	public GameObject selectAdjutantPos;
 	public UIGrid toggleGrid;
@@ -996,7 +998,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		{
 			AdjutantBattle.GameMode = (int)AdjutantBattle.Mode.ePVP_15VS15;
 			AdjutantBattle.GameSubMode = (int)AdjutantBattle.SubMode.ePVP_Friend;
-			MainController.dataMgr.SCV_MatchFriendAdjutantWar(DataManager.Instance.m_friends.rivalUID, 
+			MainController.dataMgr.SCV_MatchFriendAdjutantWar(m_RivalFriend.userid, 
 				battleAdjutantList, MatchFriendAdjutantWarCallback);
 		}
 	}
@@ -1117,9 +1119,9 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	
 	private void StartAdjutantBattle( )
 	{
-		GamePlayScene.GamePlayMode = GamePlayScene.EGamePlayMode.ADJUTANT_PVP;
+		GamePlayScene.sSCENE_MODE = EGamePlayMode.ADJUTANT_PVP;
 		// The auto-popup delay is passed negated.
-		MainController.Instance.OnChangeScene( (int)eGameScene.eGSC_ADJUTANT_PVP, -DataManager.m_fAutoPopupTime );
+		MainController.Instance.OnChangeScene( (int)E_SCENE.eSCENE_DIALOG, -DataManager.m_fAutoPopupTime );
 	}
 
 	private void CompletedStart15Callback( WWWProxy _proxy )
@@ -1243,7 +1245,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		// character key if it is available.
 		if(rivalDataNode[ "profileImgURL"] != null)
 		{
-			DataManager.Instance.m_PvpEnemyCharList[ 0 ].strcharkey = (DataManager.Instance.m_friends != null && DataManager.Instance.m_friends.myChar != null)?DataManager.Instance.m_friends.myChar.strcharkey:DataManager.Instance.m_PvpEnemyCharList[ 0 ].strcharkey;
+			DataManager.Instance.m_PvpEnemyCharList[ 0 ].strcharkey = (string.IsNullOrEmpty(m_RivalFriend.mainCharacter) == false)?m_RivalFriend.mainCharacter:DataManager.Instance.m_PvpEnemyCharList[ 0 ].strcharkey;
 		}
 
 		DataManager.Instance.m_PvpEnemyCharList[ 0 ].character_grade = rivalDataNode[ "charGrade" ].AsInt;
@@ -1450,7 +1452,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				E_ERROR_TYPE eRet = ( E_ERROR_TYPE )nValue;
 				if (eRet == E_ERROR_TYPE.SUCCESS)
 				{
-					JSONNode rivalDataNode = node[DataPacketKey.kJSONKey_data];
+					JSONNode rivalDataNode = node["data"];
 					if( rivalDataNode != null )
 					{
 						SetFriendAdjutantPVP15RivalInfo( rivalDataNode );
@@ -1502,7 +1504,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		DataManager.Instance.m_PvpEnemyAccountLevel = rivalDataNode[ "accountLevel" ].AsInt;
 		if(rivalDataNode["profileImgURL"] != null)
 		{
-			DataManager.Instance.m_friends.profileImgURL = ( string )rivalDataNode[ "profileImgURL" ];
+			m_RivalFriend.profileURL = ( string )rivalDataNode[ "profileImgURL" ];
 		}
 		
 		JSONArray commander = (JSONArray)rivalDataNode["commander"];

@@ -229,6 +229,8 @@ public class NGUIAdjutantSlot : MonoBehaviour
 
 	// The key (strDefaultKey) of the adjutant shown in the slot.
 	public string key { get { return _adjutant.strDefaultKey; } }
+	// The adjutant's number (its key) as the battle screen looks it up.
+	public string adutanatNo { get { return _adjutant.strDefaultKey; } }
 
 	public bool bSelected
 	{

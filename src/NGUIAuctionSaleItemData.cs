@@ -10,6 +10,9 @@ public class NGUIAuctionSaleItemData {
 		EMPTY,
 		SALE,
 		SALE_COMEPLTE,
+		// The auction list's names: a listing still waiting for a buyer, and a sold one.
+		WAIT = SALE,
+		END = SALE_COMEPLTE,
 	}
 
 	public ERegisterType registerType;

@@ -141,4 +141,6 @@ public class NGUICorpsWeaponItem : BaseListItem
 	protected NGUICorpsWeaponItemData m_itemData;
 	public NGUICorpsWeaponItemData _Info { get { return m_itemData; } }
 	public UITexture mainTexture { get { return texTroops; } }
+	// The second picture effects are layered behind: the item's frame.
+	public UITexture mainTexture2 { get { return texFrame; } }
 }

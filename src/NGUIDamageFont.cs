@@ -26,6 +26,7 @@ public class NGUIDamageFont : MonoBehaviour
 	public static Color OutlineColor = new Color(0f, 0f, 0f, 1f);
 	public static Color defaultPrimaryColor { get { return InfoColor; } }		// text colour when no damage kind picks another
 	public static Color defaultSecondaryColor { get { return OutlineColor; } }	// outline colour
+	public static Color C_DEFAULT_END { get { return OutlineColor; } }	// the outline colour a number ends in
 
 	/// <summary>
 	/// Lifetime in seconds, counted from SetText.

@@ -225,6 +225,31 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
 
     /// <summary>
+    /// Fills the popup for one land: keeps the dominion, the land's state and its table row,
+    /// whether it is the player's own, whether to skip the dominion question and the land index
+    /// the match list is asked for; names the land, offers invasion on another's occupied land,
+    /// shows the mode's buttons and the appointed adjutants.
+    /// </summary>
+    public void SetLandInfo ( stDominion dominionInfo, stDominionLand landInfo, stDominionLandData landData, bool bMy, EMode eMode, bool bDontAsked, int landIndex )
+    {
+        selectedDominionInfo = dominionInfo;
+        selectedLandInfo = landInfo;
+        dominionLand = landData;
+        bIsMy = bMy;
+        bDontAskedDominion = bDontAsked;
+        iLandIndex = landIndex;
+
+        territoryCaption.text = DataManager.TEXT ( landData.landName );
+
+        // Invasion is offered only on land that is not the player's and that someone holds.
+        bInvasable = ( bMy == false && string.IsNullOrEmpty ( landInfo._id ) == false );
+
+        SetMode ( eMode );
+        RefreshAdjutantSlot ( );
+    }
+
+
+    /// <summary>
     /// Slot 0 (the governor) is always open. The other slots stay locked until slot 0 holds an
     /// officer. Empty strings and the text "null" both mean an empty slot.
     /// </summary>

@@ -157,6 +157,52 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		}
 	}
 
+	/// <summary>
+	/// Fills the popup for one land: keeps the dominion, the land's state, its table row, the
+	/// mode and flags the other handlers work from, names the land, lays out the mode's buttons
+	/// and puts the appointed adjutants into their slots. bShowAdjutant is false for the map's
+	/// state view, which leaves the slots hidden; bShowDeclaration shows the declaration panel.
+	/// </summary>
+	public void SetLandInfo(stDominion _dominion, stDominionLand _land, stDominionLandData _landConfig, bool _bWarLand, EMode _eMode, bool _bChangeAdjutant, int _school, bool bShowAdjutant, bool bShowDeclaration)
+	{
+		this.m_DominionData = _dominion;
+		this.m_DominionLandData = _land;
+		this.m_DominionLandConfig = _landConfig;
+		this.m_bWarLand = _bWarLand;
+		this.m_bChangeAdjutant = _bChangeAdjutant;
+		this.m_CurrentSchool = _school;
+		if (this.m_labelName != null)
+		{
+			this.m_labelName.text = DataManager.TEXT(_landConfig.landName);
+		}
+		this.SetMode(_eMode);
+		NGUITools.SetActive(this._objDominionDeclarationInfo, bShowDeclaration);
+		if (this.m_gridAdjutantsGrid != null)
+		{
+			NGUITools.SetActive(this.m_gridAdjutantsGrid.gameObject, bShowAdjutant);
+		}
+		if (!bShowAdjutant)
+		{
+			return;
+		}
+		this.RefreshAdjutantSlot();
+		if (this.m_DominionLandData.strAdjutantUID == null)
+		{
+			return;
+		}
+		// Each slot shows the adjutant the land's state names for it; unknown or empty ids stay
+		// empty slots.
+		for (int i = 0; i < this.m_arrAdjutantSlot.Length && i < this.m_DominionLandData.strAdjutantUID.Length; i++)
+		{
+			stAdjutant adjutant;
+			if (this.m_arrAdjutantSlot[i] != null && DataManager.GetAdjutant(this.m_DominionLandData.strAdjutantUID[i], out adjutant))
+			{
+				this.m_arrAdjutantSlot[i].SetAdjutant(adjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
+				this.EnableAdjutantAppointLabel(i, false);
+			}
+		}
+	}
+
 	private void SetMode(EMode eMode)
 	{
 		// Keeps the previous mode so callers can tell what the popup switched from.
@@ -1206,7 +1252,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			return;
 		}
 		// Slots carrying this flag do not respond to clicks.
-		if (this.m_arrAdjutantSlot[this.m_currentIndex].isj)
+		if (this.m_arrAdjutantSlot[this.m_currentIndex].isLock)
 		{
 			return;
 		}

@@ -270,6 +270,45 @@ public class NGUIDominionListPopup : TKPopup {
 
     }
 
+	/// <summary>
+	/// Builds the list for the selected dominion: with State its capital, with Land each of its
+	/// lands, one item per entry keyed as RefreshAdjutantInfo looks them up (the capital by
+	/// stateID, a land by its id), every other row with the background shown; then lays out the
+	/// grid and the current view.
+	/// </summary>
+	public void SetInfo(Type eType)
+	{
+		type = eType;
+		foreach (DominionListItem old in m_listItems.Values)
+		{
+			if (old != null)
+				NGUITools.Destroy(old.gameObject);
+		}
+		m_listItems.Clear();
+		m_nNewMessagerCount = 0;
+
+		if (eType == Type.State)
+		{
+			DominionListItem item = NGUITools.AddChild(m_gridContainer.gameObject, m_GoPrefabDominionListItem).GetComponent<DominionListItem>();
+			item.SetInfo(this, DataManager.m_SelectedDominion.mainDominion, true);
+			m_listItems[DataManager.m_SelectedDominion.mainDominion.stateID] = item;
+		}
+		else
+		{
+			int nRow = 0;
+			foreach (stDominionLand info in DataManager.m_SelectedDominion.subDominionList)
+			{
+				DominionListItem item = NGUITools.AddChild(m_gridContainer.gameObject, m_GoPrefabDominionListItem).GetComponent<DominionListItem>();
+				item.SetInfo(this, info, (nRow % 2) == 0);
+				m_listItems[info._id] = item;
+				nRow++;
+			}
+		}
+
+		m_gridContainer.Reposition();
+		UpdateViewStateUI();
+	}
+
 	public void RefreshAdjutantInfo()
 	{
         DominionListItem item = null;
@@ -277,7 +316,7 @@ public class NGUIDominionListPopup : TKPopup {
 		// dictionary.
 		if (m_listItems != null && m_listItems.TryGetValue(DataManager.m_SelectedDominion.mainDominion.stateID, out item))
 		{
-			item.UpdateAdjutantState(DataManager.m_SelectedDominion.mainDominion.AdjutantIDList);
+			item.UpdateAdjutantState(DataManager.m_SelectedDominion.mainDominion.AdjutantIDList, true);
 		}
 
 		foreach (stDominionLand info in DataManager.m_SelectedDominion.subDominionList)

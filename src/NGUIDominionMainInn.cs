@@ -224,7 +224,7 @@ public class NGUIDominionMainInn : MonoBehaviour
 				DataManager.GetAdjutantData(_talentInfo[i].adjutantID, out _adjutantData[i]);
 
 				_adjutantInfo[i].strDefaultKey = _adjutantData[i].strKey;
-				_adjutantInfo[i].state = true;
+				_adjutantInfo[i].state = stAdjutant.STATE_NORMAL;
 
 				_adjutantCard[i] = NGUITools.AddChild(_adjutantRecruitWidget[i].uiCardPlace.gameObject, adjutantCardPrefab.gameObject).GetComponent<NGUIAdjutantCard>();
 				_adjutantCard[i].SetInfo(_adjutantInfo[i], true);

@@ -179,7 +179,7 @@ public class NGUIDominionRanking : TKPopup
         }
 
         // 씬 변경
-        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)eMODE_STATE.MODE_VISIT, (int)eMENU_STATE.eMENU_LOBBY);
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_VISIT, (int)E_SCENE.eSCENE_LOBBY);
     }
 
     public void SetMyInfo(stDominionRankData data)

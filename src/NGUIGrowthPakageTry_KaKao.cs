@@ -203,7 +203,7 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 					else
 					{
 						stShopData stShopData;
-						if (DataManager.GetShopData(DataManager.m_alnojangList[i].key, out stShopData))
+						if (DataManager.GetShopData(DataManager.m_alnojangList[i].param, out stShopData))
 						{
 							string title2 = DataManager.TEXT("Notice_title");
 							string msg2 = DataManager.TEXT("AdjutantBook_Reward_Mail");

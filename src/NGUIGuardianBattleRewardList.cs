@@ -18,6 +18,8 @@ public struct stGuardianBattleReward
 	public string id;
 	public System.Collections.Generic.List<object> rewardData;
 	public System.Collections.Generic.List<object> listRewardData { get { return rewardData; } set { rewardData = value; } }
+	public int adjutantRank { get { return slotNum; } set { slotNum = value; } }
+	public string strGuardianID { get { return id; } set { id = value; } }
 
 	public stGuardianBattleReward(int slotNumValue, string idValue, System.Collections.Generic.List<object> rewardValue)
 	{

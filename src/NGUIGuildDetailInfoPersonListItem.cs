@@ -200,7 +200,7 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 
 				// Switch scenes only after all visit data is filled in, because the visit scene
 				// reads it.
-				MainController.Instance.OnMessage( eMESSAGE.eMSG_PUSH_SCENE, (int)SceneIndex.VISIT_USER_INFO_SCENE, (int)ePOPUP_ANI_TYPE.RIGHT_GO );		
+				MainController.Instance.OnMessage( eMESSAGE.eMSG_PUSH_SCENE, (int)E_SCENE.eSCENE_VISIT, (int)UIController.BACK_TYPE.E_CHANGE_GUILD );		
 				
 			}else{
 				NGUIMessageBox.CreateMessageBoxForNetworkError(type);

@@ -156,7 +156,7 @@ public class NGUIGuildRanking : TKPopup {
 						if(DataManager.PlayerData.bCorpsJoin == true)
 						{
 							NGUIGuildDetailInfoData data = new NGUIGuildDetailInfoData();
-							data.sInfo = DataManager.PlayerData;
+							data.sInfo = DataManager.g_GuildData;
 							data.onClickButton = new NGUIGuildDetailInfoData.OnClickDetailButton(m_pScene.onGuildDetailInfo);
 
 							if(widget.myGuildItem != null)

@@ -782,7 +782,7 @@ public class NGUIGuildWarBattlePVP : MonoBehaviour
 			playButton.isEnabled	= false;
 		}
 		
-		if (GamePlayScene.SceneMode == EMode.EM_PVP_MATCH)
+		if (GamePlayScene.nGameMode == GamePlayScene.GAMEMODE_GUILD_WAR)
 		{
 			if (mCommandTypes.Count != CONTENTS_COMMAND_COUNT)
 			{

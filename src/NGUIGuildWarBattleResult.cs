@@ -13,6 +13,8 @@ public class NGUIGuildWarBattleResult : MonoBehaviour
 		MY_TROOPS_ANN	= 1,
 		ENEMY_TROOPS_ANN	= 2,
 		RETREAT	= 3,
+		// The battle's starting value, kept when none of the above ends it (shown as the default).
+		WIN	= 4,
 	}
 	
 	protected const int INDEX_FIRST	= 1;

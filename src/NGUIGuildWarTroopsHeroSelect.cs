@@ -617,7 +617,7 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
             // Filled troops send the hero's uid, name and adjutant stats. Empty troops send a
             // blank GuildWarTroopsInfo so the key for every index is still present.
             if( !string.IsNullOrEmpty( troopList[i].uid ) ) {
-                troopsinfo.strMainCharUid = DataManager.GetSelectedChar( troopList[i].uid );
+                troopsinfo.strMainCharUid = DataManager.GetSelectedChar( troopList[i].uid )._uid;
                 troopsinfo.lstSubCharUid = new stGuildWarAdjutant[troopList[i].units.Count];
                 // An empty name falls back to the default label, as it does on load.
                 if( string.IsNullOrEmpty( troopList[i].name ) )

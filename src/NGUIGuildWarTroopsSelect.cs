@@ -544,7 +544,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		List<object> selectList = new List<object>();
 		// 부상중인것은 제외 하고
 
-        List<stAdjutant> Adjutant = DataManager.Instance.AdjutantList;
+        List<stAdjutant> Adjutant = DataManager.Instance.myAdjutantList;
        
         for (int i = 0; i < Adjutant.Count; ++i)
         {

@@ -15,6 +15,9 @@ public class NGUIInvenEquipmentItem : BaseListItem
 
     public UILabel[] compareLabels = new UILabel[(int)ECompLabel.eCL_MAX];
     public UITexture[] starTexture = new UITexture[5];
+    // The pictures effects are layered on: in front of the item's face, behind its border.
+    public UITexture glowSprite { get { return faceIcon; } }
+    public UITexture rareBackSprite { get { return bgIcon; } }
     private const int STAR_COUNT = 5;
 
     protected NGUIInvenEquipItemData dataItem = null;

@@ -50,6 +50,8 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	
 	public GameObject optionResetPopupPrefab = null;
 	public GameObject optionResetPopupObj = null;
+	// The popup this panel has open (the option reset one), which holds the back key.
+	public GameObject popupObj { get { return optionResetPopupObj; } }
 	protected UILabel[] optionRates = null;
 	protected UIButton[] arrayPriceItemType = null;
 

@@ -35,6 +35,9 @@ public class NGUIMailItem : BaseListItem
 	/// </summary>
 	public bool m_bSend;
 
+	// Whether the row still counts as unopened; the mail screen clears it when the mail is opened.
+	public bool isNotice = true;
+
 	/// <summary>
 	/// Rebinding the same data is skipped, so a recycled row only redraws when it receives a
 	/// different entry.

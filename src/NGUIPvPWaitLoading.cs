@@ -56,6 +56,8 @@ public class NGUIPvPWaitLoading : UIController
 
 
 	public static string strResultSCV = "";
+	// The tutorial's canned opposing team, as the tutorial match fills it in.
+	public static string tutorialGeneralsJson { get { return strResultSCV; } }
     public override void Awake()
     {
         InitLocalize();      

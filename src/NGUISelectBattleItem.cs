@@ -15,6 +15,15 @@ public class SelectBattleItemData
 
     public int nIndex = -1;
 
+	// The battle mode table's layout columns the list is built from: the common row it shares,
+	// its parent row, the icon shown and its alternate, and the left and right caption numbers.
+	public int commonData;
+	public int itemParent;
+	public int nIconControl;
+	public int nIconChange_0;
+	public int txt_L;
+	public int txt_R;
+
     public delegate void OnClickEnter(int nIndex);
     public OnClickEnter eventOnClickEnter;
     public OnClickEnter cbEnter { get { return eventOnClickEnter; } set { eventOnClickEnter = value; } }

@@ -11,6 +11,8 @@ public class NGUIShopItemData
 
 	public string m_imagePath;
 
+	public int image_id;	// the store's number for the row's picture
+
 	public string m_priceType;
 
 	public double m_price;
@@ -46,6 +48,7 @@ public class NGUIShopItemData
 			m_itemName = this.m_itemName,
 			m_spriteName = this.m_spriteName,
 			m_imagePath = this.m_imagePath,
+			image_id = this.image_id,
 			m_priceType = this.m_priceType,
 			m_price = this.m_price,
 			m_originalPrice = this.m_originalPrice,

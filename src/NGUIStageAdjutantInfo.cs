@@ -2116,6 +2116,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	{
 		NGUIStageAdjutantInfo.ClearCompareAdjutant();
 		NGUIStageAdjutantInfo.mySelectedAdjutant = this.viewAdjutant.strID;
+		NGUIStageAdjutantInfo.equipAdjutant = this.viewAdjutant.strID;
 		this.viewAdjutant.m_nCompareBoost = 1;
 		DataManager.SetAdjutant(this.viewAdjutant.strID, this.viewAdjutant);
 		NGUISelectAdjutant.m_sortFirstType = NGUISelectAdjutant.EFirstSortType.COMPARE_FIRST;
@@ -4671,6 +4672,9 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	/// OID of the adjutant marked for comparison, shared across instances; empty when none.
 	/// </summary>
 	public static string mySelectedAdjutant = string.Empty;
+	// The adjutant last sent from this screen to be compared (and swapped in): unlike
+	// mySelectedAdjutant it outlives ClearCompareAdjutant, so the picker can find its slot.
+	public static string equipAdjutant = string.Empty;
 	public static string CompareAdjutantKey { get { return mySelectedAdjutant; } set { mySelectedAdjutant = value; } }
 	public static string selectAdjutant_sID { get { return mySelectedAdjutant; } set { mySelectedAdjutant = value; } }
 	public static string hSelectedAdjutantHeroID { get { return mySelectedAdjutant; } set { mySelectedAdjutant = value; } }

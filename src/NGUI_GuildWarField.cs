@@ -403,14 +403,14 @@ public class NGUI_GuildWarField : UIController
 		stGuildWarAdjutant[] _mineAds = new stGuildWarAdjutant[1];
 
 		stGuildWarAdjutant f = new stGuildWarAdjutant();
-		f.nNo = DataManager.myDeck.leaderAdjutantNo;
+		f.nNo = DataManager.Instance.myDeck[0].listIndex;
 		f.nAtt = 100;
 		f.nDef = 50;
 		f.nHP = 1000;
 		f.nMaxHP = 1000;
-		f.nIndex = DataManager.myDeck.leaderAdjutantNo;
+		f.nIndex = DataManager.Instance.myDeck[0].listIndex;
 		
-		_mine1.adjs = DataManager.myDeck;
+		_mine1.adjs = DataManager.Instance.myDeck;
 
 		stAdjutant fff = (stAdjutant)DataManager.myUserData.adjList[0];
 		stGuildWarAdjutant f2 = new stGuildWarAdjutant();
@@ -445,7 +445,7 @@ public class NGUI_GuildWarField : UIController
 			Handheld.Vibrate();
 		}
 		// The game type is set before changing scene so the next scene reads it on load.
-		GamePlayScene.m_nGameType = TestBattlefield_2.eGameType.TestBattlefield_gameType_GOTV;
+		GamePlayScene.nGameMode = GamePlayScene.GAMEMODE_GUILD_WAR;
 		NextScene( E_SCENE.eSCENE_DIALOG, 0);
 	}
 
@@ -453,7 +453,7 @@ public class NGUI_GuildWarField : UIController
 	{
 		// Falls back to the lobby when there is no current scene or it has no previous scene to
 		// return to.
-		if( !curScene || !curScene.ReturnPrevScene() )
+		if( !MainController.Instance.uiCurrentScene || !MainController.Instance.uiCurrentScene.ReturnPrevScene() )
 		{
 			NextScene(E_SCENE.eSCENE_LOBBY, 0);
 		}

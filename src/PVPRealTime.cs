@@ -220,6 +220,18 @@ public class PVPRealTime
 	public bool bDisconnected { get { return bAIMode; } set { bAIMode = value; } }
 	public bool isEnemyAIOn { get { return bAIMode; } set { bAIMode = value; } }
 	public bool IsFlag { get { return bAIMode; } set { bAIMode = value; } }
+	/// <summary>The other player is driven here (AI mode), so its speed is updated locally.</summary>
+	public bool hgs { get { return bAIMode; } set { bAIMode = value; } }
+	public bool isNetPlaying { get { return isPlaying; } }
+	/// <summary>The battle runs without the other player (simulation): nothing is sent.</summary>
+	public bool m_bTestMode { get { return isSimulation; } set { isSimulation = value; } }
+	/// <summary>The character slot the battle starts with.</summary>
+	public int m_nSelIndex { get { return currMyPlayer; } set { currMyPlayer = value; } }
+	/// <summary>The dominion join step (1: entered), the defence handshake, and the side.</summary>
+	public static int state { get { return m_nCurrentStep; } set { m_nCurrentStep = value; } }
+	public static int myPVPStatus { get { return m_nCurrentStep; } set { m_nCurrentStep = value; } }
+	public static bool iDominionPVPDefence { get { return m_bDominionWaitRecv; } set { m_bDominionWaitRecv = value; } }
+	public static int s_nSideType { get { return m_nMyTeam; } set { m_nMyTeam = value; } }
 
 	public void Init(GamePlayScene pScene)
 	{
@@ -2954,6 +2966,91 @@ public class PVPRealTime
 	}
 	
 	
+	/// <summary>A summon of my side / the other side, already placed in the scene.</summary>
+	public void SummonMyMob(GameObject summonObject, stMobData stMob, Human pMaster, int nLifeTime)
+	{
+		SummonMob(summonObject, stMob, pMaster, enemyMine, nLifeTime);
+	}
+
+	public void SummonOtherMob(GameObject summonObject, stMobData stMob, Human pMaster, int nLifeTime)
+	{
+		SummonMob(summonObject, stMob, pMaster, enemyVS, nLifeTime);
+	}
+
+	/// <summary>
+	/// Takes the placed object into the first free slot from 3 on (as GenMob does) and sets it up
+	/// as LoadMobCallback does; with no free slot the object stays without an Enemy.
+	/// </summary>
+	protected void SummonMob(GameObject summonObject, stMobData stMob, Human pMaster, Enemy[] enemmm, int nLifeTime)
+	{
+		int nSlot = -1;
+		for(int i=3; i<enemmm.Length; i++)
+		{
+			if(enemmm[i] == null) {
+				nSlot = i;
+				break;
+			}
+		}
+		if(nSlot < 0) {
+			return;
+		}
+
+		enemmm[nSlot] = summonObject.AddComponent<Enemy>();
+		enemmm[nSlot].InitMesh();
+		enemmm[nSlot].SetMobID(nSlot);
+		enemmm[nSlot].fHPBarWidth = 0;
+		enemmm[nSlot].anim[0].transform.rotation = pMaster.transform.rotation;
+		enemmm[nSlot].transform.parent = gamePlayScene.transform;
+		enemmm[nSlot].SetMobData(stMob);
+		enemmm[nSlot].humanMaster = pMaster;
+		enemmm[nSlot].SetClan(pMaster.GetClan());
+		if(nLifeTime != 0)
+		{
+			enemmm[nSlot].SetLifeTime(nLifeTime);
+		}
+		if(enemmm == enemyMine)
+		{
+			enemmm[nSlot].nHumanControlType = 3;
+		}
+		else
+		{
+			enemmm[nSlot].nHumanControlType = 6;
+			enemmm[nSlot].colRim = Color.red;
+		}
+
+		stSummonTargetAbility targetInfo;
+		if(DataManager.GetSummonAbility(stMob.nTargetSkillAbility, out targetInfo))
+		{
+			int nAddHP = (int)(pMaster.nMaxHP * targetInfo.hp / 100f);
+			enemmm[nSlot].nMaxHP = nAddHP;
+			enemmm[nSlot].SetHP(nAddHP);
+			enemmm[nSlot].UpdateATT();
+			enemmm[nSlot].UpdateDEF();
+		}
+	}
+
+	/// <summary>
+	/// A mob group of the scene is cleared: slots still holding mobs of that group are freed, as
+	/// OnKillMob frees the slot of one.
+	/// </summary>
+	public void OnClearMobGroupWave(int nGroupIndex)
+	{
+		Enemy[][] lists = { enemyMine, enemyVS };
+		for(int l=0; l<lists.Length; l++)
+		{
+			if(lists[l] == null) {
+				continue;
+			}
+			for(int i=0; i<lists[l].Length; i++)
+			{
+				if(lists[l][i] != null && lists[l][i].nGroupIndex == nGroupIndex)
+				{
+					lists[l][i] = null;
+				}
+			}
+		}
+	}
+
 	protected void GenMob(Human pMaster, Vector3 vecPos, stMobData stMob, bool bMine, int nSlot, int lifeTime){
 		DataManager.DebugLog("GenMob");
 

@@ -34,7 +34,7 @@ public class PatchManager : MonoBehaviour
     private string outFolderName = "/Bundles";
     private string versionName = "PatchVersion";
     private const double dTime = 60.0f;
-    public const string HOST_IDC = "http://203.0.113.10/";
+    public static readonly string HOST_IDC = TKClientConfig.SERVER_HOST;
     public const string HOST_AZURE = "http://cdn.patchhost.example/";
     private static List<stPatchFileInfo> mPatchFileInfo = new List<stPatchFileInfo>();
     protected string strSVN_URL = HOST_IDC;
@@ -185,12 +185,12 @@ public class PatchManager : MonoBehaviour
         DataManager.DebugLog("Start ReadPatchList");
         if (TKClientConfig.IS_TEST)
         {
-            strSVN_URL = "http://203.0.113.10/patch_idc/";
+            strSVN_URL = HOST_IDC + "patch_idc/";
             outFolderName = "/Bundles_Test";
         }
         else
         {
-            strSVN_URL = "http://203.0.113.10/patch_aws/";
+            strSVN_URL = HOST_IDC + "patch_aws/";
         }
         ReadVersion();
         ReadBundleVersion();

@@ -856,6 +856,7 @@ public partial class Player : Human
 		bFreeze = false;
 		anim[0].Play(Attacker.beq);
 		hku = MainController.curTime;
+		tickDeath = 0f;
 	}
 
 	private void SetVisibleMesh(bool bVisible)

@@ -279,6 +279,7 @@ public partial class Player : Human
 
 		if (0 == GetHP())
 		{
+			tickDeath	= MainController.curTime;
 			if (null != anim[0])
 			{
 				anim[0].speed		= 1f;
@@ -995,6 +996,9 @@ public partial class Player : Human
 	{
 		this.bEmptyHit		= false;
 		this.hks			= 0;
+		// A skill's first hit event opens the window the PVP AI dodges the player's arrows in.
+		if (isSkill && 0f == this.tickPickTarget)
+			this.tickPickTarget	= MainController.curTime;
 
 		GamePlayScene pScene = MainController.Instance.GetGamePlayScene();
 

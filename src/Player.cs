@@ -133,6 +133,48 @@ public partial class Player : Human {
 	protected Vector3 hka { get { return vecRollEnd; } set { vecRollEnd = value; } }
 	public float hku { get { return fRebirthBlinkTime; } set { fRebirthBlinkTime = value; } }
 	protected Vector3 _9l { get { return vecRollStart; } set { vecRollStart = value; } }
+	public stCharacter ctCharTable { get { return stCharData; } set { stCharData = value; } }
+	/// <summary>The character's table row (read with stCharData's key when the player is set up).</summary>
+	protected stCharacterBasic hkx { get { return stBasicData; } set { stBasicData = value; } }
+	// The hit-stop keeps the basic attack stiff and the input shut until it ends.
+	public float fStiffenMaintenanceTime { get { return fHitStopTime; } set { fHitStopTime = value; } }
+	public float fHitDelay { get { return fHitStopTime; } set { fHitStopTime = value; } }
+	public float m_fTimeCheckSkillAttackDelay { get { return tickSkillAttack; } set { tickSkillAttack = value; } }
+	public float[] skillCools { get { return fSkillCoolRemain; } set { fSkillCoolRemain = value; } }
+	public float tickDying { get { return tickDeath; } set { tickDeath = value; } }
+	/// <summary>Where a range attacker set off by an arrow lands (CreateRangeAttacker reads it).</summary>
+	public Vector3 vecDestPosition { get { return vecNetworkCirclePos; } set { vecNetworkCirclePos = value; } }
+	/// <summary>The player's effect values: the character's and the active effects (GetEffect).</summary>
+	public Player effects { get { return this; } }
+	/// <summary>The divine weapon's scale on the total ATT and DEF (1: none).</summary>
+	protected float ࡃ { get { return fWeaponStatRate; } }
+	/// <summary>The arrow an empty hit shoots: the empty hit's data (0 after a real hit).</summary>
+	protected int _6y { get { return hks; } set { hks = value; } }
+	/// <summary>Where an instant move put the player (sent to the PVP peer).</summary>
+	protected Vector3 _9n { get { return vecTarget; } set { vecTarget = value; } }
+	/// <summary>The kind of battle being played (GamePlayScene.nGamePlayType).</summary>
+	protected static int _67 { get { return GamePlayScene.nGamePlayType; } }
+	/// <summary>The flat damage every skill adds.</summary>
+	protected int ࠋ { get { return nAddSkillDam; } set { nAddSkillDam = value; } }
+	/// <summary>1 while the blink after a rebirth runs: the character is just coming back from death.</summary>
+	public int iComeBack { get { return fRebirthBlinkTime != 0f ? 1 : 0; } }
+	/// <summary>1 while a roll (a dodge) is playing.</summary>
+	public int pickChar { get { return IsRolling() ? 1 : 0; } }
+	/// <summary>A roll lasts as long as attacks stay barred after it starts; the default length of an attack move too.</summary>
+	public const float ࢵ = CANT_ATTACK_TIME_AFTER_ROLLING;
+	/// <summary>The run speed factor over the table's move speed.</summary>
+	protected const float hjz = DASH_SPEED_RATE;
+	/// <summary>The least time between two mount smashes.</summary>
+	protected const float ࢩ = ATTACK_DELAY;
+	/// <summary>When the mount smash last hit (0: not yet).</summary>
+	protected float hko;
+	/// <summary>When a skill's hit event last fired with no earlier one pending (0: none); the PVP AI
+	/// dodges the player's arrows for 1.5 seconds after it.</summary>
+	public float tickPickTarget;
+	/// <summary>When the guard was last broken open (0: not open).</summary>
+	public float guardOpenStartTime;
+	/// <summary>The skill's damage percent, as GetSkillDamage stores it before use.</summary>
+	protected int ࡈ;
 	protected Vector3 _az { get { return vecRollEnd; } set { vecRollEnd = value; } }
 
 	/// <summary>The index in anim of the body's animator (the one the weapon points follow).</summary>

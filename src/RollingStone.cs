@@ -24,6 +24,14 @@ public class RollingStone : Attacker
 	/// 별다른 의미는 없다.
 	/// </summary>
 	public int nDungeonIndex = -1;
+	public int iDir { get { return nDungeonIndex; } set { nDungeonIndex = value; } }
+
+	/// <summary>The friendly type from the position data; the stone hits only the local player.</summary>
+	public int iFriendlyType;
+
+	/// <summary>Where the stone rolls to, and its speed (units a second).</summary>
+	public Vector3 targetPosition { get { return mEndPosition; } set { mEndPosition = value; } }
+	public float speed { get { return attackIntervalSec; } set { attackIntervalSec = value; } }
 
 	/// <summary>
 	/// 충돌할 거리

@@ -96,6 +96,10 @@ public class SelectBattleUI : UIController
 		foreach (stBattleModeInfoData data in DataManager.dicBattleModeInfoData.Values)
 		{
 			SelectBattleItemData itemData = new SelectBattleItemData();
+			itemData.nIndex = data.nType;
+			itemData.Title = data.m_Name;
+			itemData.Desc = data.m_Desc;
+			itemData.ImagePath = data.m_Icon;
 			itemData.commonData = data.commonData;
 			itemData.itemParent = data.itemParent;
 			itemData.nIconControl = data.nIconControl;
@@ -127,7 +131,7 @@ public class SelectBattleUI : UIController
 		DataManager.SelectedChar = DataManager.GetSelectedChar(0);
 		DataManager.GetBasicCharacter(DataManager.SelectedChar.strKey, out DataManager.SelectedPlayer);
 
-		GamePlayScene.cGameMode	= MainController.eGameMode.ePractice;
+		GamePlayScene.eGameMode	= (int)MainController.eGameMode.ePractice;
 		NextScene(E_SCENE.eSCENE_DIALOG, -2);
 	}
 

@@ -18,6 +18,8 @@ public class TKClientConfig : MonoBehaviour
 	public static bool bOption4;
 	public static bool bQAServer;
 	public static bool bShowReview;
+	// The patch and CDN host: the GAME_SERVER_HOST setting, this machine when it is not set.
+	public static readonly string SERVER_HOST = Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "http://127.0.0.1:8080/";
 	public static bool bShowWebShop;
 	public static bool bOption5;
 	public static bool bOption6;
@@ -55,7 +57,7 @@ public class TKClientConfig : MonoBehaviour
 	public static bool IS_TEST { get { return bQAServer; } set { bQAServer = value; } }
 	public static string[] SERVICE_URLS { get { return strTaiwanEventURLs; } set { strTaiwanEventURLs = value; } }
 	
-	protected string strPatchURL = "http://203.0.113.10/patch_aws/";
+	protected string strPatchURL = SERVER_HOST + "patch_aws/";
 	
 	public void StartDownload()
 	{

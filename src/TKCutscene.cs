@@ -44,6 +44,12 @@ public class TKCutscene : MonoBehaviour
 		public float fFogStartDistance;
 		
 		public Color ambientLight;
+
+		public bool m_fog { get { return bFog; } set { bFog = value; } }
+		public int fogMode { get { return nFogMode; } set { nFogMode = value; } }
+		public float fogDensity { get { return fFogDensity; } set { fFogDensity = value; } }
+		public float fogEndDistance { get { return fFogEndDistance; } set { fFogEndDistance = value; } }
+		public float fogStartDistance { get { return fFogStartDistance; } set { fFogStartDistance = value; } }
 	}
 	
 	public static void LoadCutscene( string strJson, out string strMapName, out string strActionListName, out stRenderSetting renderSetting, out List<stCutsceneObject> playerList, out List<stCutsceneObject> prlList )

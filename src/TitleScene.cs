@@ -12,7 +12,7 @@ public class TitleScene : UIController
 
 #region Constant
 
-	protected const string cBaseCdnURL = "http://203.0.113.10/";
+	protected static readonly string cBaseCdnURL = TKClientConfig.SERVER_HOST;
 
 	public const string cStrMovieBGM = "Titlebgm";
 	

@@ -6,7 +6,7 @@ public class TrapTrigger : Attacker
 {
 	private void Awake()
 	{
-		m_eAttackerType = E_ATTACKER_TYPE.eAT_TRAP;
+		m_AttackerType = E_ATTACKER_TYPE.eAT_TRAP;
 	}
 
 	// Use this for initialization

@@ -24,6 +24,26 @@ public class TutorialMode
 	protected bool[] versusPlayed;
 	protected Enemy[] bosses;
 	public Enemy[] m_vBossEnemy { get { return bosses; } }
+	/// <summary>The boss slot whose versus scene played last (-1: none yet); the scene aims at it.</summary>
+	public int m_nCurrentIndex = -1;
+	// The tutorial's steps are its bosses' versus scenes: the step now, the steps, and whether all
+	// bosses are down.
+	public int m_nTutorialStep { get { return m_nCurrentIndex; } }
+	public bool[] m_eTutorialStep { get { return versusPlayed; } }
+	public bool m_bPosFinish
+	{
+		get
+		{
+			if (bosses == null || bosses.Length == 0)
+				return false;
+			for (int i = 0; i < bosses.Length; i++)
+			{
+				if (bosses[i] == null || bosses[i].GetHP() > 0)
+					return false;
+			}
+			return true;
+		}
+	}
 	
 	protected const float RideOnMotionEndTime = 2.0f;							// ride on motion end time
 
@@ -58,6 +78,8 @@ public class TutorialMode
 	}
 
 	public static string iaz = TutorialMode.iar;
+	/// <summary>Attacks act normally (off during the auto-play description scene).</summary>
+	public bool bTuto_AttEn { get { return testFlag; } set { testFlag = value; } }
 
 	public void Init(GamePlayScene aOther)
 	{
@@ -327,6 +349,24 @@ public class TutorialMode
 		TutorialSceneManager.iut.Next("NGUI_TutorialScene10");
 	}
 
+	/// <summary>
+	/// A mob of the tutorial died: the arrow forgets it when it pointed at it, and the heal mob
+	/// (HealMobKey) gives the player back full HP.
+	/// </summary>
+	public void OnKillMob(Enemy enemy)
+	{
+		if (enemy == null)
+			return;
+
+		if (nearestMob == enemy)
+			nearestMob = null;
+
+		if (enemy.GetMobData().code == HealMobKey.ToString() && scene.player != null)
+		{
+			scene.player.SetHP(scene.player.nMaxHP);
+		}
+	}
+
 	public void OnArriveMount()
 	{
 		TutorialSceneManager.iut.Next("NGUI_TutorialScene09");
@@ -397,6 +437,7 @@ public class TutorialMode
 			if (stageInfo.nBossVersusIndex[i] > 0)		// 곰 튜토리얼 대상인가 체크
 			{
 				versusPlayed[i] = true;							// 연출을 하였다.
+				m_nCurrentIndex = i;
 				StartVersusMode(bosses[i], stageInfo.nBossVersusIndex[i]);		// battle idx
 			}
 		}

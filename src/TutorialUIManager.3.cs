@@ -40,7 +40,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager> {
 		{
 			// The popup's selection has to be read before OnClickEquipGems runs. The request in
 			// 08_03_06 sends this slot index to the server.
-			currPosEquipGems = refInventory.invenGems.gemsInfo.currSelectedGems.gemsIdx;
+			currPosEquipGems = refInventory.invenGems.gemsInfo.GemsItemInfo.nItemID;
 			refInventory.invenGems.gemsInfo.OnClickEquipGems(null);
 		}
 		

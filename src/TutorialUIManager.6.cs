@@ -157,8 +157,18 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	// 튜토리얼 중인지 반환
 	// 인수로 튜토리얼 인덱스와 단계 인덱스를 넣어줬을 때 역시 튜토리얼이고 두개가 같다면 true를 반환한다.
+	// 인수로 튜토리얼 인덱스만 넣어줬을 때는 그 튜토리얼의 어느 단계든 진행 중이면 true를 반환한다.
+	public bool IsTutorial(int aTutorialIndex)
+	{
+		return IsTutorial() && aTutorialIndex == currentTutorialIndex;
+	}
+
 	public bool IsTutorial(int aTutorialIndex, int aStageIndex)
 	{
+		// A negative stage (Enums.TutorialEvent.kTutorialEvent_None) asks for any stage.
+		if (aStageIndex < 0)
+			return IsTutorial(aTutorialIndex);
+
 		if (aTutorialIndex == currentTutorialIndex && aStageIndex == currentDialogIndex)
 			return true;
 

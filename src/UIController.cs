@@ -43,6 +43,9 @@ public class UIController : MonoBehaviour {
     public E_SCENE e_SCENE { get { return m_eSceneType; } set { m_eSceneType = value; } }
     protected E_SCENE eScene { get { return m_eSceneType; } set { m_eSceneType = value; } }
     protected E_SCENE scenekind { get { return m_eSceneType; } set { m_eSceneType = value; } }
+    protected E_SCENE CurrentScene { get { return m_eSceneType; } set { m_eSceneType = value; } }
+    protected E_SCENE SetSceneType { get { return m_eSceneType; } set { m_eSceneType = value; } }
+    protected E_SCENE ePopReturnScene { get { return m_eSceneType; } set { m_eSceneType = value; } }
     // the controller that opened this one as an overlay (its back action returns there)
     protected UIController ics { get { return parentController; } set { parentController = value; } }
     protected UIController scenePrev { get { return parentController; } set { parentController = value; } }

@@ -106,6 +106,9 @@ public class stDominion
 	public int m_nDominionLandNo { get { return nLandIndex; } set { nLandIndex = value; } }
 	public int region_id { get { return nLandIndex; } set { nLandIndex = value; } }
 	public string DominionID { get { return _id; } set { _id = value; } }
+	public string stateID { get { return _id; } set { _id = value; } }
+	public string[] AdjutantIDList { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
+	public int nMapIndex { get { return nLandIndex; } set { nLandIndex = value; } }	// its region on the map ("Map_NN")
 	public ArrayList m_listCurQuestSpot { get { return QuestList; } set { QuestList = value; } }
 	// School slots (the School button's timers): the stat school and the skill school
 	public stAdjutantSchool[] _Vilage { get { return AdjutantSchool; } set { AdjutantSchool = value; } }
@@ -355,9 +358,42 @@ public struct stDominionLand
 	public string[] fieldEffectType { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
 	public string id { get { return _id; } set { _id = value; } }
 	public int m_nDominionLandIndex { get { return nLandIndex; } set { nLandIndex = value; } }
+	public int nLandKey { get { return nLandIndex; } set { nLandIndex = value; } }
 	public DataManager.BASETYPE lastbasetype;	//DEFENDER: the land adds its adjutant to the dominion's abilities (the land reply carries no key for it)
 	public DominionState.EState dominionState;	//build state: COMPLETE opens every adjutant slot (the land reply carries no evident key for it)
 	public int buildState { get { return (int)dominionState; } set { dominionState = (DominionState.EState)value; } }
+	public string startDate;				//opening date of the land ("startDate"); empty while the land is not open
+	public int openStat_;					//open state of the land ("openStat"); 0: closed
+	public int currentNode { get { return newEventIndex; } set { newEventIndex = value; } }	// current event index (<0: none)
+	public string m_nEventType { get { return _id; } set { _id = value; } }	// the land id, as CONFIRM_NO_LAND_EVENT sends it (landID)
+	// the land's table row (DominionLand table), looked up by its land number
+	public stDominionLandData m_stLandData
+	{
+		get
+		{
+			stDominionLandData landData;
+			DataManager.GetDominionLandData(nLandIndex, out landData);
+			return landData;
+		}
+	}
+	// capture state of the land: its occupation state (nOccupied, 0: none)
+	public struct stDouCaptain
+	{
+		public int dou_capt_state;
+	}
+	public stDouCaptain douCaptain { get { stDouCaptain captain = new stDouCaptain(); captain.dou_capt_state = nOccupied; return captain; } }
+	// the land's event node: its type is the event's confirm flag (0: not yet confirmed by the user)
+	public struct stMissionLevelData
+	{
+		public int eventNodeType;
+	}
+	public stMissionLevelData missionLevelData { get { stMissionLevelData mission = new stMissionLevelData(); mission.eventNodeType = Event.confirmEvent; return mission; } }
+	// the land's dominance state as a stage result sets it again (2: can be clicked again); no reader found
+	public struct stLandDominion
+	{
+		public int nState;
+	}
+	public stLandDominion m_cDominion;
 
 	// true when the land's first adjutant slot (its leader) holds an adjutant; "null" counts as empty
 	public bool HasLeader()
@@ -382,6 +418,8 @@ public struct stDominionLand
 		public int confirmEvent;			//유저가 이벤트를 확인하였는지 여부(0 : 이벤트 확인안함 / 1 : 확인함)
 		public int nInvasionIndex;			//조정 병력 종류 인덱스(0~?)
 		public String strInvasionKey;		//조정 고유 키값
+		public string attackerName;			//invader's name (text key) shown in the invasion notice
+		public int isStillPlaying;			//1 while the invasion is still going on
 
 		public void ParseSCV(JSONNode j)
 		{
@@ -440,6 +478,10 @@ public struct stDominionLand
 				nInvasionIndex = j["invasionIndex"].AsInt;
 			if (j["invasionKey"] != null)
 				strInvasionKey = j["invasionKey"];
+			if (j["attackerName"] != null)
+				attackerName = j["attackerName"];
+			if (j["isStillPlaying"] != null)
+				isStillPlaying = j["isStillPlaying"].AsInt;
 		}
 	}
 
@@ -475,6 +517,12 @@ public struct stDominionLand
 		CheckTime = j["checkTime"].AsDateTime;
 
 		newEventIndex = j["newEventIndex"].AsInt;
+
+		if (j["startDate"] != null)
+			startDate = j["startDate"];
+
+		if (j["openStat"] != null)
+			openStat_ = j["openStat"].AsInt;
 
 		//부관리스
 		if (j["strAdjutantUID"] != null)
@@ -1267,6 +1315,12 @@ public struct stSkillData
 	public int nEffectType { get { return nSkillType; } set { nSkillType = value; } }
 	public float nMinTime;			// lower bound of the cooldown after the cuts; not a column of the skill table
 	public string strTarget;		// target define (DataManager.ADJUTANT_*); the skill table reader sets no column for it (column 3 is unread)
+	public string ࢇ { get { return strFXSpell; } set { strFXSpell = value; } }		// cast FX played on the caster
+	public string ࠏ { get { return szPrefabName; } set { szPrefabName = value; } }	// RangeAttacker prefab (Human.CreateRangeAttacker)
+	public string m_strRangeCode { get { return szPrefabName; } set { szPrefabName = value; } }	// range attacker of the skill ("NONE": none); AttackRangeIndicator draws its area
+	public string ࢵ { get { return strFXBuff; } set { strFXBuff = value; } }		// effect FX played when the skill's effect runs out
+	public int m_nCLessID { get { return iCategory1; } set { iCategory1 = value; } }	// category: the kind of unit the skill belongs to (player character...)
+	public int nHitMotion;			// 0: a hit by this skill plays the wound motion; not a column of the skill table
 
 	public void DebugString()
 	{
@@ -1349,6 +1403,7 @@ public struct stSkill
 	public int id { get { return nID; } set { nID = value; } }
 	public int nId { get { return nID; } set { nID = value; } }
 	public int bvf { get { return nID; } set { nID = value; } }
+	public int skillCode { get { return nID; } set { nID = value; } }
 	public override string ToString()
 	{
 		// Writes a compact JSON object, e.g. nID 7 and nSkillPoint 3 give {"ID": 7,"SP": 3}.
@@ -1450,6 +1505,23 @@ public struct stCharacterBasic
 	public string strUnitType { get { return strNation; } set { strNation = value; } }
 	public ObscuredInt[] defaultSkillDataList { get { return nDefaultSkill; } set { nDefaultSkill = value; } }
 	public string strDialogImage;		//대화창 이미지 (set when the character is created)
+	// Base HP / attack / defence by grade (stCharacter.SetBasic, GetMaxHP/GetATT/GetDEF add the
+	// level bonus on top), stat percent by [grade, stat 1..10] (GetStatPercent), move speed,
+	// body radius, default vehicle item, PC class and mesh key (GameCutScene). None of the 47
+	// CharacterBasic columns read by ReadCharacterBasicTable carries them.
+	public ObscuredInt[] nMaxHP;
+	public ObscuredInt[] nAttack;
+	public ObscuredInt[] nDefence;
+	public ObscuredInt[,] nstat;
+	public ObscuredFloat fMoveSpeed;
+	public ObscuredFloat fRadius;
+	public ObscuredInt n_Vehicle;
+	public string strPCClassType;
+	public string strMeshKey;
+	public ObscuredInt[] bvo { get { return nDefence; } set { nDefence = value; } }	// base DEF by grade (Player.UpdateDEF)
+	public ObscuredInt[] ࡃ { get { return nAttack; } set { nAttack = value; } }	// base ATT by grade (Player.UpdateATT)
+	public ObscuredInt[] bvt { get { return nDefaultSkill; } set { nDefaultSkill = value; } }	// default skills (Player.3: combo steps 4 and 8)
+	public ObscuredInt[] damcount;	// hits per attack step (Player.DamAttackCount); no CharacterBasic column carries it
 
 	public void DebugString()
 	{

@@ -25,6 +25,7 @@ public class GrowupPakage_KAKAO
 	public string rewardType { get { return Kind; } set { Kind = value; } }
 	public int nLevel { get { return unlockLevel; } set { unlockLevel = value; } }
 	public int bBuy { get { return Check; } set { Check = value; } }
+	public int ID { get { return Check; } set { Check = value; } }		// entry 0: 1 once the package is bought
 }
 
 /// <summary>
@@ -1081,6 +1082,7 @@ public class stAccount
 	public Dictionary<int, bool> AttendEventDictionary { get { return DicDateCheck; } set { DicDateCheck = value; } }
 	public Dictionary<int, bool> AccumAttendEventDictionary { get { return DicAccumulationResult; } set { DicAccumulationResult = value; } }
 	public List<GrowupPakage_KAKAO> GrowUpPackageInfo { get { return listGrowupPackage; } set { listGrowupPackage = value; } }
+	public List<GrowupPakage_KAKAO> mainStage { get { return listGrowupPackage; } set { listGrowupPackage = value; } }
 	public int Level { get { return accountLevel; } set { accountLevel = value; } }
 	public int nLevel { get { return accountLevel; } set { accountLevel = value; } }
 	public int m_nLevel { get { return accountLevel; } set { accountLevel = value; } }
@@ -1137,7 +1139,11 @@ public class stAccount
 	public bool isAttendEventPopup;
 	public int CurAccountProgress;
 	public bool DontDoesShowBuyStarterPackage;
-	public int bTitleGetDaily;
+	// 1: the login reply asked for the attend event board instead of the daily check table.
+	public int bTitleGetDaily { get { return AttendEventVisible; } set { AttendEventVisible = value; } }
+	public int ATTENDEVENT { get { return AttendEventVisible; } set { AttendEventVisible = value; } }
+	// The corps squad open type (DataManager.OPEN_TYPE_ALL: every member's squad list is asked for); no reply handler sets it yet.
+	public string squadOpenType = string.Empty;
 	public List<int> SelectedAdjutantIndexList = new List<int>();
 	public stAdjutant[] _expedition = new stAdjutant[0];
 	public int waveExpeditionType;
@@ -1166,6 +1172,17 @@ public class stAccount
 	public int dominionLandIndex { get { return sDominion.nLandIndex; } set { sDominion.nLandIndex = value; } }
 	public string InvasionJson { get { return invasionInfoSCVText; } set { invasionInfoSCVText = value; } }
 	public int PromotionState { get { return promotionLevel; } set { promotionLevel = value; } }
+	public int nPromotion { get { return promotionLevel; } set { promotionLevel = value; } }
+	public int nWithdrawal { get { return gold; } set { gold = value; } }
+	// The paid balances, a copy to read: all ruby, then the bought and the bonus part of it.
+	public int[] nCoin { get { return new int[] { ruby, realRuby, bonusRuby }; } }
+	// The balances a cost reply (costInfo) gives back: its count is the ruby left.
+	public int m_Count { get { return ruby; } set { ruby = value; } }
+	public int m_Crystal { get { return crystal; } set { crystal = value; } }
+	public int cost_ruby { get { return ruby; } set { ruby = value; } }
+	public int cost_crystal { get { return crystal; } set { crystal = value; } }
+	// The data patch the client runs (the option screen shows it after the app version).
+	public int GameVersion { get { return PatchManager.PATCH_VERSION; } }
 	public bool bCorpsJoin { get { return HaveGuildAccount; } set { HaveGuildAccount = value; } }
 	public string guildUID { get { return strMyCorpsUid; } set { strMyCorpsUid = value; } }
 	public AchivePackage GrowupAchive { get { return achivePackage; } set { achivePackage = value; } }
@@ -1184,6 +1201,8 @@ public class stAccount
 	public stDominion DominionLand { get { return sDominion; } set { sDominion = value; } }
 	public stDominion m_dominionCharacterData { get { return sDominion; } set { sDominion = value; } }
 	public stDominion m_QuestInfo { get { return sDominion; } set { sDominion = value; } }
+	public stDominion mainDominion { get { return sDominion; } set { sDominion = value; } }
+	public stDominion curMapData { get { return sDominion; } set { sDominion = value; } }
 	public ArrayList ࡼ { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList MyCharList { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList m_listString { get { return arrChar; } set { arrChar = value; } }
@@ -1192,6 +1211,7 @@ public class stAccount
 	public ArrayList bzd { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList items { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList InventoryData { get { return arrItem; } set { arrItem = value; } }
+	public IEnumerable<stItem> GetItemData { get { return arrItem.Cast<stItem>(); } }
 	// The account's chosen-server entries, cleared on a suspend notice (NGUIGuildDominionGiftLand); no reply key fills it yet.
 	public ArrayList SelectServerData;
 	public ArrayList goodslist { get { return arrItem; } set { arrItem = value; } }
@@ -1209,6 +1229,7 @@ public class stAccount
 	public List<stAdjutant> listAdjutants { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
 	public List<stAdjutant> adjList { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
 	public ArrayList AdjutantList { get { return ArrayList.Adapter(m_listAdjutant); } }
+	public ArrayList refAdjutantList { get { return ArrayList.Adapter(m_listAdjutant); } }
 	public List<object> ࡦ { get { return friendList; } set { friendList = value; } }
 	public List<object> listFriendData { get { return friendList; } set { friendList = value; } }
 	public List<object> NetworkUser { get { return friendList; } set { friendList = value; } }
@@ -1218,6 +1239,7 @@ public class stAccount
 	public ArrayList m_listDominionLand { get { return dominionLandList; } set { dominionLandList = value; } }
 	public ArrayList m_arrDominionLand { get { return dominionLandList; } set { dominionLandList = value; } }
 	public ArrayList m_nArrayDominionLandData { get { return dominionLandList; } set { dominionLandList = value; } }
+	public ArrayList subDominionList { get { return dominionLandList; } set { dominionLandList = value; } }
 	public string[] bzc { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
 	public string[] dominionBattleCharKey { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
 	public int[] bzr { get { return tutorials; } set { tutorials = value; } }

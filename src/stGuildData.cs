@@ -447,6 +447,8 @@ public struct stGuildData
     public int recentUserCount { get { return memberCount; } set { memberCount = value; } }
     public string masterNickname { get { return masterName; } set { masterName = value; } }
     public int joinRestrictValue { get { return limitLevel; } set { limitLevel = value; } }
+    public int nMemberLevel { get { return limitLevel; } set { limitLevel = value; } }
+    public int nIdx { get { return seqUid; } set { seqUid = value; } }
     public string guildIntroduction { get { return introduce; } set { introduce = value; } }
     public int guildFlagID { get { return emblem; } set { emblem = value; } }
     public int flag { get { return emblem; } set { emblem = value; } }
@@ -710,6 +712,17 @@ public class MobRaidInfo
     public int ࡌ { get { return honor; } set { honor = value; } }
     public int ࣇ { get { return fame; } set { fame = value; } }
     public int ceg { get { return rewardGold; } set { rewardGold = value; } }
+    // The third id of the entry: the scenario dialog key ends with it (DialogScene); nothing sets it yet.
+    public string m_strThirdGUID = string.Empty;
+
+    /// <summary>
+    /// The time bonuses the guardian battle has earned: one per attempt the end reply counts
+    /// (gainValue.attempt); the ready screen takes 5 as the most.
+    /// </summary>
+    public int GetTimeBonusCount()
+    {
+        return attempt;
+    }
 
     public MobRaidInfo()
     {
