@@ -2,7 +2,8 @@
 // folder (EngineLoop.ResourcesFolder). A text asset is the file there with that path (any extension);
 // any other asset (prefab, texture, material, sound) is a blank placeholder, a prefab an empty
 // GameObject outside the scene, a texture of the image file's size where there is one. Asked for no
-// type, the file's extension tells the kind; with no file, it is a prefab.
+// type, the file's extension tells the kind; with no file, it is a prefab. The start program may
+// register what a prefab holds (RegisterPrefab), as the engine's editor would have saved it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +15,15 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
+
+        // the start program's part of the engine's editor: the prefab at a path is a GameObject
+        // outside the scene that build gives its components (Instantiate copies it)
+        public static void RegisterPrefab(string path, Action<GameObject> build)
+        {
+            prefabs[path] = build;
+            loaded.Clear();
+        }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -23,6 +33,14 @@ namespace UnityEngine
         {
             string key = path + "|" + systemTypeInstance.FullName;
             if (loaded.TryGetValue(key, out var o) && Object.Alive(o)) return o;
+            if (prefabs.TryGetValue(path, out var build) && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance)))
+            {
+                var prefab = new GameObject(Path.GetFileName(path), true);
+                build(prefab);
+                o = systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) ? prefab : prefab.GetComponent(systemTypeInstance);
+                if (o != null) loaded[key] = o;
+                return o;
+            }
             string file = AssetFiles.Find(EngineLoop.ResourcesFolder, path);
             o = AssetFiles.Make(Path.GetFileName(path), file, systemTypeInstance);
             if (o != null) loaded[key] = o;

@@ -1,0 +1,117 @@
+// What the tests share: one engine at a time (the engine stand-in keeps its objects in statics),
+// folders of their own for prefs and resources, the game's first objects as the start program
+// builds them, and a local HTTP server that answers the game's requests as a test tells it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class TestSetup
+{
+    [ModuleInitializer]
+    public static void Init()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+        EngineLoop.DataFolder = Path.Combine(root, "data");
+        EngineLoop.ResourcesFolder = Path.Combine(root, "resources");
+        Directory.CreateDirectory(EngineLoop.DataFolder);
+        Directory.CreateDirectory(EngineLoop.ResourcesFolder);
+    }
+}
+
+// The game's first scene as the start program builds it: the UI camera and the object with the
+// DataManager, SoundManager and MainController. Start() loads it, clearing what earlier tests left.
+public static class GameHost
+{
+    public static DataManager Start()
+    {
+        EngineLoop.RegisterScene("TestMain", () =>
+        {
+            new GameObject("CameraUI").AddComponent<Camera>().orthographicSize = 1f;
+            GameObject main = new GameObject("MainController");
+            main.AddComponent<DataManager>();
+            main.AddComponent<SoundManager>();
+            main.AddComponent<MainController>();
+        });
+        foreach (MainController old in UnityEngine.Object.FindObjectsOfType<MainController>())
+            UnityEngine.Object.DestroyImmediate(old.gameObject);
+        EngineLoop.LoadScene("TestMain");
+        EngineLoop.RunFrames(1, 1f / 60f);
+        return MainController.dataMgr;
+    }
+
+    // runs frames until the condition holds (replies come in on other threads)
+    public static bool RunUntil(Func<bool> done, int timeoutMs = 10000)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.ElapsedMilliseconds > timeoutMs) return false;
+            EngineLoop.RunFrames(1, 1f / 60f);
+            Thread.Sleep(1);
+        }
+        return true;
+    }
+}
+
+// An HTTP server on this machine that plays the game server for one test: each POST's form goes
+// to Reply, keyed by its protocolNo; what Reply returns is the body sent back.
+public sealed class TestServer : IDisposable
+{
+    readonly HttpListener listener = new HttpListener();
+    public readonly string Url;
+    public readonly List<Dictionary<string, string>> Requests = new List<Dictionary<string, string>>();
+    public Func<Dictionary<string, string>, string> Reply = form => "{}";
+
+    public TestServer()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Url = "http://127.0.0.1:" + port + "/";
+        listener.Prefixes.Add(Url);
+        listener.Start();
+        new Thread(Serve) { IsBackground = true }.Start();
+    }
+
+    void Serve()
+    {
+        while (listener.IsListening)
+        {
+            HttpListenerContext ctx;
+            try { ctx = listener.GetContext(); } catch { return; }
+            string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+            var form = new Dictionary<string, string>();
+            foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = pair.IndexOf('=');
+                form[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1));
+            }
+            form["path"] = ctx.Request.Url.AbsolutePath;
+            string reply;
+            lock (Requests) { Requests.Add(form); reply = Reply(form); }
+            byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
+            ctx.Response.ContentType = "application/json";
+            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            ctx.Response.Close();
+        }
+    }
+
+    // the game's requests go here, through the asynchronous path the client config turns on
+    public void Attach(DataManager dataMgr)
+    {
+        dataMgr.strServerURL = Url;
+        TKClientConfig.bHTTPAsync = true;
+    }
+
+    public void Dispose() { listener.Close(); }
+}
