@@ -2,8 +2,9 @@
 // folder (EngineLoop.ResourcesFolder). A text asset is the file there with that path (any extension);
 // any other asset (prefab, texture, material, sound) is a blank placeholder, a prefab an empty
 // GameObject outside the scene, a texture of the image file's size where there is one. Asked for no
-// type, the file's extension tells the kind; with no file, it is a prefab. The start program may
-// register what a prefab holds (RegisterPrefab), as the engine's editor would have saved it.
+// type, the file's extension tells the kind; with no file, it is a prefab (a sound in a Sound
+// folder). The start program may register what a prefab holds (RegisterPrefab), as the engine's
+// editor would have saved it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +26,31 @@ namespace UnityEngine
             loaded.Clear();
         }
 
+        // a child of a prefab at a path below it ("A/B"; "" the prefab itself), made as needed, with
+        // these scripts (filled as RegisterPrefab fills them)
+        public static GameObject PrefabChild(GameObject prefab, string path, params Type[] scripts)
+        {
+            Transform at = prefab.transform;
+            foreach (string name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+            {
+                Transform next = at.Find(name);
+                if (next == null)
+                {
+                    next = new GameObject(name, prefab.isAsset).transform;
+                    if (prefab.isAsset) next.AttachTo(at); else next.SetParent(at, false);
+                }
+                at = next;
+            }
+            PrefabWiring.Build(at.gameObject, scripts);
+            return at.gameObject;
+        }
+
+        // a prefab of these scripts, their saved fields filled as the editor leaves them (PrefabWiring)
+        public static void RegisterPrefab(string path, params Type[] scripts)
+        {
+            RegisterPrefab(path, prefab => PrefabWiring.Build(prefab, scripts));
+        }
+
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
@@ -42,6 +68,8 @@ namespace UnityEngine
                 return o;
             }
             string file = AssetFiles.Find(EngineLoop.ResourcesFolder, path);
+            if (file == null && systemTypeInstance == typeof(Object) && path.StartsWith("Sound", StringComparison.OrdinalIgnoreCase))
+                systemTypeInstance = typeof(AudioClip);
             o = AssetFiles.Make(Path.GetFileName(path), file, systemTypeInstance);
             if (o != null) loaded[key] = o;
             return o;

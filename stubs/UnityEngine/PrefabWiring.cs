@@ -1,0 +1,81 @@
+// Stands in for the Unity engine, which these machines lack: what the engine's editor saves with a
+// prefab. A prefab that the start program registers by its scripts gets each script's saved fields
+// as the editor would leave them filled: lists and arrays empty, strings empty, serializable classes
+// made, and every reference to a GameObject or component a child object of that kind, named after
+// the field (its own references filled the same way, a few levels down).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    static class PrefabWiring
+    {
+        const int Depth = 3;
+
+        internal static void Build(GameObject prefab, Type[] scripts)
+        {
+            foreach (Type t in scripts)
+                Fill(prefab.GetComponent(t) ?? prefab.AddComponent(t), Depth);
+        }
+
+        static void Fill(Component script, int depth) { Fill(script, script, depth); }
+
+        // the saved fields of target (a script, or a serializable class inside one owned by owner)
+        static void Fill(object target, Component owner, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsLiteral) continue;
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    object current = f.GetValue(target);
+                    if (current != null && !(current is Object o && !Object.Alive(o)))
+                    {
+                        if (depth > 0 && IsSerializableClass(f.FieldType)) Fill(current, owner, depth - 1);
+                        continue;
+                    }
+                    object value = Saved(owner, f.Name, f.FieldType, depth);
+                    if (value != null) f.SetValue(target, value);
+                }
+            }
+        }
+
+        static bool IsSerializableClass(Type type)
+        {
+            return type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.IsSerializable && !type.IsAbstract
+                && type != typeof(string) && !type.IsArray && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
+        }
+
+        static object Saved(Component owner, string name, Type type, int depth)
+        {
+            if (type == typeof(string)) return string.Empty;
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (IsSerializableClass(type))
+            {
+                object made = Activator.CreateInstance(type);
+                if (depth > 0) Fill(made, owner, depth - 1);
+                return made;
+            }
+            if (depth <= 0) return null;
+            if (type == typeof(GameObject)) return Child(owner, name).gameObject;
+            if (type == typeof(Transform)) return Child(owner, name);
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters) return null;
+            GameObject child = Child(owner, name).gameObject;
+            Component c = child.GetComponent(type) ?? child.AddComponent(type);
+            if (c != null && !(c is Transform)) Fill(c, depth - 1);
+            return c;
+        }
+
+        static Transform Child(Component owner, string name)
+        {
+            var go = new GameObject(name, owner.gameObject.isAsset);
+            if (owner.gameObject.isAsset) go.transform.AttachTo(owner.transform);
+            else go.transform.SetParent(owner.transform, false);
+            return go.transform;
+        }
+    }
+}
