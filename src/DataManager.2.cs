@@ -491,10 +491,6 @@ public partial class DataManager : MonoBehaviour
 						this.m_pvpGeneralFriendList.Add(stServerList);
 						this.m_pvpGeneralFriendServerName = stServerList.m_ServerName;
 					}
-					if (stServerList.m_ServerName == "PVPServer1")
-					{
-						this.SetPVPServer(stServerList.m_ServerName);
-					}
 				}
 				// On a duplicate name the first row is kept in m_serverList. The per-kind lists
 				// above have already taken the duplicate.
@@ -505,6 +501,11 @@ public partial class DataManager : MonoBehaviour
 				else
 				{
 					DebugLogError("[ReadServerList] Same Key : " + stServerList.m_ServerName);
+				}
+				// after the row is in m_serverList, where SetPVPServer looks it up
+				if (stServerList.m_ServerName == "PVPServer1")
+				{
+					this.SetPVPServer(stServerList.m_ServerName);
 				}
 			}
 		}

@@ -110,6 +110,8 @@ public partial class DataManager : MonoBehaviour {
             charData.fStatBase_DEF = new ObscuredFloat[101];
             charData.fStatBase_ATK = new ObscuredFloat[101];
             charData.nNormalSkillGroupID = new ObscuredInt[11, 11];
+            // No column gives hits per attack step: each step counts as one hit (DamAttackCount).
+            charData.damcount = new ObscuredInt[0];
             charData.fStatBase_Crit = (ObscuredFloat)( float.Parse( arrCharBasicGroup[5] ) );
             charData.fStatBase_CritPct = (ObscuredFloat)( float.Parse( arrCharBasicGroup[6] ) );
 

@@ -87,8 +87,8 @@ public partial class DataManager : MonoBehaviour
     public int[] arrTicket { get { return g_UserData.tickets; } }
     public int[] ExchangeTicket { get { return g_UserData.tickets; } }
     public string AccountID { get { return g_UserData.strAccountID; } }
-    public ArrayList AdjutantList { get { return g_UserData.arrAdjutantItem; } }
-    public ArrayList listAdjutants { get { return g_UserData.arrAdjutantItem; } }
+    public ArrayList AdjutantList { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
+    public ArrayList listAdjutants { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
     public ArrayList CharacterList { get { return g_UserData.arrChar; } }
     public ArrayList listAccountBuff { get { return g_UserData.arrAccountBuff; } }
     public ArrayList arrAccountBuffInfo { get { return g_UserData.arrAccountBuff; } }

@@ -688,6 +688,7 @@ public partial class DataManager : MonoBehaviour
 			yield return StartCoroutine( RequestServerList() );
 		}
 		yield return null;        
+		ClientSocketManager.ConnectAsync("TKPVP", PVP_URL(), PVP_Port(), new ClientSocket._delegateConnected(_callback), MainController.Instance.OnPVPDisconnected, MainController.Instance.OnPVPReceive);
     }
 
     public string PVP_URL()

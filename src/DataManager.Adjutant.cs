@@ -558,7 +558,8 @@ public struct stAdjutantItem
     public int plusRate;
 	// Columns of the adjutant item table set by DataManager's parser, then members read with no parser found.
 	public string[] arrayCode;
-	public string type;
+	// The item's kind ("ARMOR", "SWORD"...): the define name of column 6, which the reader keeps as positiontype.
+	public string type { get { return DataManager.GetStringDefineFromValue(positiontype); } }
 	public string idxItemUseType;
 	public string[] apName;
 	public string[] apIcon;

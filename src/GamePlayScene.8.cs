@@ -117,8 +117,8 @@ public partial class GamePlayScene : UIController
 					return;
 				}
 
-				DataManager.DebugLog( "ScenarioResultCallback : " + wp.www.text );
-				SimpleJSON.JSONNode jsonData = SimpleJSON.JSON.Parse( wp.www.text );
+				DataManager.DebugLog( "ScenarioResultCallback : " + wp.text );
+				SimpleJSON.JSONNode jsonData = SimpleJSON.JSON.Parse( wp.text );
 
 				// Defaults to FAILED_SAVE_STAGE_REWARD so a reply with no "result" field falls
 				// into the failure branch instead of being treated as success.

@@ -287,9 +287,10 @@ public struct stCorpsBuff
     public string[] m_BuffType;
     public int[] m_BuffTarget;
     public float[] m_BuffValue;
-    // Cost column of the corps buff table (DataManager), then values read with no column found.
-    public int strOccupyNum;
-    public int buffLandCount;
+    // Cost column of the corps buff table (DataManager): the lands a guild must hold for this
+    // blessing, under the names the guild war and the dominion buff screen read it by.
+    public int strOccupyNum { get { return Cost; } set { Cost = value; } }
+    public int buffLandCount { get { return Cost; } set { Cost = value; } }
     public int Cost;
 
     // Other names the game reads these values under.

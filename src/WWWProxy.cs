@@ -15,7 +15,8 @@ public class WWWProxy
     {
         get
         {
-            return _www;
+            // A reply that came without a request (the asynchronous and SSL transports) reads as an answered request.
+            return _www ?? WWW.Answered( _text, _error );
         }
         set
         {
@@ -27,8 +28,8 @@ public class WWWProxy
     {
         get
         {
-            if( www != null )
-                this._isDone = www.isDone;
+            if( _www != null )
+                this._isDone = _www.isDone;
             // Without a request, this returns only what was set, false by default.
             return this._isDone;
         }
@@ -42,8 +43,8 @@ public class WWWProxy
     {
         get
         {
-            if( www != null )
-                this._error = www.error;
+            if( _www != null )
+                this._error = _www.error;
             return this._error;
         }
         set
@@ -56,8 +57,8 @@ public class WWWProxy
     {
         get
         {
-            if( www != null )
-                this._text = www.text;
+            if( _www != null )
+                this._text = _www.text;
             return this._text;
         }
         set

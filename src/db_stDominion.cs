@@ -1506,12 +1506,13 @@ public struct stCharacterBasic
 	public ObscuredInt[] defaultSkillDataList { get { return nDefaultSkill; } set { nDefaultSkill = value; } }
 	public string strDialogImage;		//대화창 이미지 (set when the character is created)
 	// Base HP / attack / defence by grade (stCharacter.SetBasic, GetMaxHP/GetATT/GetDEF add the
-	// level bonus on top), stat percent by [grade, stat 1..10] (GetStatPercent), move speed,
-	// body radius, default vehicle item, PC class and mesh key (GameCutScene). None of the 47
-	// CharacterBasic columns read by ReadCharacterBasicTable carries them.
-	public ObscuredInt[] nMaxHP;
-	public ObscuredInt[] nAttack;
-	public ObscuredInt[] nDefence;
+	// level bonus on top): the grade's stat base that ReadCharacterFactor reads.
+	public ObscuredInt[] nMaxHP { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
+	public ObscuredInt[] nAttack { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
+	public ObscuredInt[] nDefence { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
+	// Stat percent by [grade, stat 1..10] (GetStatPercent), move speed, body radius, default
+	// vehicle item, PC class and mesh key (GameCutScene). None of the 47 CharacterBasic columns
+	// read by ReadCharacterBasicTable carries them.
 	public ObscuredInt[,] nstat;
 	public ObscuredFloat fMoveSpeed;
 	public ObscuredFloat fRadius;
@@ -1521,7 +1522,7 @@ public struct stCharacterBasic
 	public ObscuredInt[] bvo { get { return nDefence; } set { nDefence = value; } }	// base DEF by grade (Player.UpdateDEF)
 	public ObscuredInt[] ࡃ { get { return nAttack; } set { nAttack = value; } }	// base ATT by grade (Player.UpdateATT)
 	public ObscuredInt[] bvt { get { return nDefaultSkill; } set { nDefaultSkill = value; } }	// default skills (Player.3: combo steps 4 and 8)
-	public ObscuredInt[] damcount;	// hits per attack step (Player.DamAttackCount); no CharacterBasic column carries it
+	public ObscuredInt[] damcount;	// hits per attack step (Player.DamAttackCount); no CharacterBasic column carries them, so the reader leaves it empty
 
 	public void DebugString()
 	{

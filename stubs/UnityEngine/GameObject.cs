@@ -296,17 +296,27 @@ namespace UnityEngine
             return go;
         }
 
-        // fields of a copied script that point into the copied tree point at the copies; lists and
-        // arrays get their own copies
-        static void Remap(Component c, Dictionary<Object, Object> map)
+        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        // fields of a copied script that point into the copied tree point at the copies; lists,
+        // arrays and serializable classes inside the script get their own copies
+        static void Remap(object c, Dictionary<Object, Object> map, int depth = 4)
         {
-            for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     object v = f.GetValue(c);
                     if (v == null) continue;
-                    if (v is Object o)
+                    Type vt = v.GetType();
+                    if (depth > 0 && vt.IsClass && vt.IsSerializable && !(v is Object) && !(v is string) && !(v is Array)
+                        && !(v is Delegate) && !vt.IsGenericType && vt.Assembly != typeof(object).Assembly && !f.IsInitOnly)
+                    {
+                        object own = memberwiseClone.Invoke(v, null);
+                        Remap(own, map, depth - 1);
+                        f.SetValue(c, own);
+                    }
+                    else if (v is Object o)
                     {
                         if (map.TryGetValue(o, out var n)) f.SetValue(c, n);
                     }

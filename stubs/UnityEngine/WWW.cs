@@ -29,6 +29,14 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 
+        // a request already answered with this body or error (a reply that came by another transport)
+        public static WWW Answered(string text, string error)
+        {
+            return new WWW(string.Empty, Task.FromResult(new Result { bytes = Encoding.UTF8.GetBytes(text ?? string.Empty), error = error }));
+        }
+
+        WWW(string url, Task<Result> answered) { this.url = url; task = answered; }
+
         // with data: a POST of the data with the headers given
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {

@@ -27,23 +27,16 @@ public static class TestSetup
     }
 }
 
-// The game's first scene as the start program builds it: the UI camera and the object with the
-// DataManager, SoundManager and MainController. Start() loads it, clearing what earlier tests left.
+// The game's first scene as the start program builds it (StartScene), without the title, so that
+// each test opens the screens it needs. Start() loads it, clearing what earlier tests left.
 public static class GameHost
 {
     public static DataManager Start()
     {
-        EngineLoop.RegisterScene("TestMain", () =>
-        {
-            new GameObject("CameraUI").AddComponent<Camera>().orthographicSize = 1f;
-            GameObject main = new GameObject("MainController");
-            main.AddComponent<DataManager>();
-            main.AddComponent<SoundManager>();
-            main.AddComponent<MainController>();
-        });
+        StartScene.Register(withTitle: false);
         foreach (MainController old in UnityEngine.Object.FindObjectsOfType<MainController>())
             UnityEngine.Object.DestroyImmediate(old.gameObject);
-        EngineLoop.LoadScene("TestMain");
+        EngineLoop.LoadScene(StartScene.Name);
         EngineLoop.RunFrames(1, 1f / 60f);
         return MainController.dataMgr;
     }

@@ -1,0 +1,43 @@
+// The start's part of the engine: the first scene and the prefabs its objects load, as the engine's
+// editor saved them. The start program registers them; the tests build the same scene.
+using UnityEngine;
+
+public static class StartScene
+{
+    public const string Name = "MainScene";
+
+    // the first scene: the UI root and camera, and the object that carries the game's
+    // MainController, DataManager, SoundManager and push registration, with the title as its
+    // first UI scene (withTitle: false leaves the UI scenes out, as the tests do)
+    public static void Register(bool withTitle = true)
+    {
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Chat", typeof(NGUIChat));
+        Resources.RegisterPrefab("UIScenes/Title", typeof(TitleScene), typeof(PatchManager));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_MessageBox", box =>
+        {
+            Resources.PrefabChild(box, "", typeof(NGUIMessageBox), typeof(UIPanel));
+            Resources.PrefabChild(box, "TextureMessageBox/LabelCaption", typeof(UILabel));
+            Resources.PrefabChild(box, "TextureMessageBox/LabelDesc", typeof(UILabel));
+            foreach (string button in new[] { "Yes", "No", "Confirm" })
+                Resources.PrefabChild(box, "TextureMessageBox/Button" + button + "/Label" + button, typeof(UILabel));
+            foreach (string button in new[] { "Yes", "No", "Confirm", "Close" })
+                Resources.PrefabChild(box, "TextureMessageBox/Button" + button, typeof(UIButton));
+        });
+
+        EngineLoop.RegisterScene(Name, () =>
+        {
+            new GameObject("UIRoot").AddComponent<UIRoot>();
+            GameObject cameraUI = new GameObject("CameraUI");
+            cameraUI.AddComponent<Camera>().orthographicSize = 1f;
+
+            GameObject main = new GameObject("MainController");
+            main.AddComponent<DataManager>();
+            main.AddComponent<SoundManager>();
+            main.AddComponent<GCMManager>();
+            MainController controller = main.AddComponent<MainController>();
+            controller.uiScenePrefab = new UIController[(int)E_SCENE.eSCENE_TITLE + 1];
+            if (withTitle)
+                controller.uiScenePrefab[(int)E_SCENE.eSCENE_TITLE] = Resources.Load<TitleScene>("UIScenes/Title");
+        });
+    }
+}

@@ -1,0 +1,192 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The adjutant jobs: the adjutant list reply, recruiting (a draw bought at the shop), equipping an
+// adjutant on a hero's board, and the adjutant table.
+public class AdjutantTests
+{
+    // a screen on an inactive object: its reply handlers run, its Awake/Start (which need the
+    // scene's widgets) don't
+    static T Screen<T>() where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    static DataManager.HttpCallback Handler(object screen, string method)
+    {
+        MethodInfo m = screen.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        return (DataManager.HttpCallback)Delegate.CreateDelegate(typeof(DataManager.HttpCallback), screen, m);
+    }
+
+    static void Set(object o, string field, object value)
+    {
+        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
+    }
+
+    [Fact]
+    public void AdjutantListReplyReplacesTheAccountsAdjutantsAndAnErrorEmptiesThem()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount();
+        DataManager.Me.m_listAdjutant.Add(new stAdjutant { strID = "stale" });
+        int result = 1;
+        server.Reply = form => form["protocolNo"] == "REQUEST_ADJUTANT_LIST"
+            ? "{\"result\":" + result + ",\"data\":[{\"_id\":\"a1\",\"adjutantIndex\":\"ADJ_1\",\"level\":\"7\",\"state\":\"2\",\"nTranscendence\":2}]}"
+            : "{\"result\":1}";
+        TitleScene title = Screen<TitleScene>();
+
+        dataMgr.SCV_ReqInvenAdjutant(title.AdjutantInvenCallback);
+        Assert.True(GameHost.RunUntil(() => DataManager.Me.m_listAdjutant.Any(a => a.strID == "a1")));
+
+        Assert.Single(DataManager.Me.m_listAdjutant);
+        Assert.True(DataManager.GetAdjutant("a1", out stAdjutant adj));
+        Assert.Equal("ADJ_1", adj.strDefaultKey);
+        Assert.Equal(7, (int)adj.iLv);
+        Assert.Equal(2, (int)adj.iTranscendence);
+        Assert.Equal(stAdjutant.STATE_WOUND, (int)adj.iState);
+
+        result = 32; // NO_MY_ADJUTANT_INFO: the account has none
+        dataMgr.SCV_ReqInvenAdjutant(title.AdjutantInvenCallback);
+        Assert.True(GameHost.RunUntil(() => DataManager.Me.m_listAdjutant.Count == 0));
+    }
+
+    [Fact]
+    public void AdjutantDrawnAtTheShopJoinsTheAdjutantList()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount();
+        DataManager.m_mapAdjutant["ADJ_D"] = new stAdjutantData { strKey = "ADJ_D", name = "DRAWN" };
+        server.Reply = form => "{\"result\":1,\"data\":{\"adjutant\":[{\"_id\":\"d1\",\"adjutantIndex\":\"ADJ_D\",\"level\":\"1\"}]}}";
+        ShopScene shop = Screen<ShopScene>();
+
+        DataManager.HttpCallback handler = Handler(shop, "BuyItemAtStoreCallback");
+        bool done = false;
+
+        dataMgr.SCV_BuyItemAtStore(3, p => { try { handler(p); } finally { done = true; } });
+        Assert.True(GameHost.RunUntil(() => done));
+
+        Assert.Equal("3", server.Requests[0]["itemNo"]);
+        Assert.True(DataManager.GetAdjutant("d1", out stAdjutant drawn));
+        Assert.Equal("ADJ_D", drawn.strDefaultKey);
+        Assert.Empty(DataManager.g_UserData.arrAdjutantItem);
+    }
+
+    [Fact]
+    public void EquipReplyPutsTheAdjutantOnTheHerosBoardAndSwapsTheOneItLeft()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount();
+        var hero = new stCharacter { strKey = "H1" };
+        var other = new stCharacter { strKey = "H2" };
+        hero.Adjutant[1] = "a2";
+        other.Adjutant[0] = "a1";
+        DataManager.g_UserData.arrChar.Add(hero);
+        DataManager.g_UserData.arrChar.Add(other);
+        var a1 = new stAdjutant { strID = "a1", strDefaultKey = "ADJ_1" };
+        DataManager.AddAdjutant(a1);
+        DataManager.AddAdjutant(new stAdjutant { strID = "a2", strDefaultKey = "ADJ_2" });
+        server.Reply = form => "result=1";
+        NGUIStageSelectAdjutant select = Screen<NGUIStageSelectAdjutant>();
+        select.currentCharacter = hero;
+        select.adjutantSlotIndex = 1;
+        Set(select, "selectedAdjutantInfo", a1);
+
+        dataMgr.SCV_EquipAdjutant("a1", 1, select.EquipAdjutantcallback);
+        Assert.True(GameHost.RunUntil(() => hero.Adjutant[1] == "a1"));
+
+        Assert.Equal("EQUIP_ADJUTANT", server.Requests[0]["protocolNo"]);
+        Assert.Equal("a1", server.Requests[0]["uniqId"]);
+        Assert.Equal("1", server.Requests[0]["adjSlot"]);
+        Assert.Equal("a2", other.Adjutant[0]);
+        Assert.True(DataManager.IsEquipedAdjutant("a1"));
+    }
+
+    [Fact]
+    public void AdjutantListReplyPutsEachEquippedItemInTheSlotOfItsKind()
+    {
+        string Row(string id, string kind)
+        {
+            string[] c = Enumerable.Repeat("0", 44).ToArray();
+            c[0] = id; c[6] = kind;
+            return string.Join("\t", c);
+        }
+        string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "Adjutant_Item.txt"), "header\nheader\n" + Row("900", "SWORD") + "\n" + Row("901", "ARMOR") + "\n");
+        DataManager.m_dicStringDefine.TryAdd("SWORD", 97001);
+        DataManager.m_dicStringDefine.TryAdd("ARMOR", 97002);
+        DataManager dataMgr = GameHost.Start();
+        dataMgr.ReadAdjutantItemList(false);
+        File.Delete(Path.Combine(dir, "Adjutant_Item.txt"));
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount();
+        var sword = new stAdjutantEquipItem { _id = "sw1", id = 900 };
+        var armour = new stAdjutantEquipItem { _id = "ar1", id = 901 };
+        DataManager.g_UserData.arrAdjutantItem.Add(sword);
+        DataManager.g_UserData.arrAdjutantItem.Add(armour);
+        server.Reply = form => form["protocolNo"] == "REQUEST_ADJUTANT_LIST"
+            ? "{\"result\":1,\"data\":[{\"_id\":\"a1\",\"adjutantIndex\":\"ADJ_1\",\"weapon\":\"sw1\",\"armor\":\"ar1\"}]}"
+            : "{\"result\":1}";
+        TitleScene title = Screen<TitleScene>();
+
+        dataMgr.SCV_ReqInvenAdjutant(title.AdjutantInvenCallback);
+        Assert.True(GameHost.RunUntil(() => DataManager.Me.m_listAdjutant.Count == 1));
+
+        stAdjutant a1 = DataManager.Me.m_listAdjutant[0];
+        Assert.Same(sword, a1.EquipItem[stAdjutant.EQUIPITEM_WEAPON]);
+        Assert.Same(armour, a1.EquipItem[stAdjutant.EQUIPITEM_ARMOUR]);
+        Assert.Equal("a1", armour.ownerUid);
+        Assert.True(DataManager.IsEquipAdjutantItem("ar1"));
+        DataManager.m_dicStringDefine.Remove("SWORD");
+        DataManager.m_dicStringDefine.Remove("ARMOR");
+    }
+
+    [Fact]
+    public void AdjutantTableRowBecomesTheRecordAndMalformedRowsAreSkipped()
+    {
+        string[] c = Enumerable.Repeat("0", 86).ToArray();
+        c[0] = "ADJ_T"; c[1] = "\"t1,t2\""; c[5] = "5"; c[16] = "3";
+        c[20] = "20"; c[23] = "23"; c[24] = "24"; c[48] = "48"; c[51] = "51"; c[52] = "52";
+        c[74] = "NAME_T"; c[76] = "icon_t"; c[84] = "hit"; c[85] = "\"e1,e2\"";
+        string good = string.Join("\t", c);
+        string shortRow = string.Join("\t", c.Skip(1).Select((v, i) => i == 0 ? "ADJ_SHORT" : v));
+        string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "AdjutantTable.txt"),
+            "header\nheader\n/ADJ_COMMENT\n" + shortRow + "\n" + good + "\n");
+        DataManager dataMgr = GameHost.Start();
+
+        dataMgr.ReadAdjutantDataTable(false);
+        File.Delete(Path.Combine(dir, "AdjutantTable.txt"));
+
+        Assert.Equal(new[] { "ADJ_T" }, DataManager.m_mapAdjutant.Keys.ToArray());
+        Assert.True(DataManager.GetAdjutantData("ADJ_T", out stAdjutantData d));
+        Assert.Equal("t1,t2", d.strThokenList);
+        Assert.Equal(5, d.nLv);
+        Assert.Equal(3, d.nHitCount);
+        Assert.Equal(20, d.nAtk);
+        Assert.Equal(24, d.nMatk);
+        Assert.Equal(23, (int)d.lDom[2]);
+        Assert.Equal(48, d.nSkillSucRate);
+        Assert.Equal(51, (int)d.lRarity[2]);
+        Assert.Equal(52, d.nDomTotal);
+        Assert.Equal("NAME_T", d.name);
+        Assert.Equal("icon_t", d.icon);
+        Assert.Equal("hit", d.strHitEffect);
+        Assert.Equal("e1,e2", d.strIdleEssenceList);
+        Assert.False(DataManager.GetAdjutantData("", out _));
+    }
+}

@@ -1,0 +1,185 @@
+// Dominions: the dominion list, the land table, the attack info and the revenge request, each
+// through the screen handler the game uses.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class DominionTests
+{
+    static DataManager.HttpCallback Handler(object screen, string name)
+    {
+        return (DataManager.HttpCallback)Delegate.CreateDelegate(typeof(DataManager.HttpCallback), screen, name);
+    }
+
+    static object Field(object o, string name)
+    {
+        return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+    }
+
+    // a screen as the scene holds it, before the engine wakes it (its prefab's widgets are absent here)
+    static T Screen<T>() where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    [Fact]
+    public void DominionListReplyIsTheDominionTheMainScreenShows()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1,\"capital\":{\"_id\":\"D1\",\"dominionIndex\":\"3\",\"landIndex\":\"7\",\"nTaxSum\":120,\"Farm\":2," +
+            "\"nBarrackLevel\":[\"1\",\"2\",\"3\",\"4\"],\"strAdjutantUID\":[\"a1\",\"a2\"]}," +
+            "\"lands\":[{\"_id\":\"L1\",\"landIndex\":11,\"occupied\":1,\"strAdjutantUID\":[\"a3\"],\"tax\":[{\"value\":5,\"adjutant\":\"Ann\"}]}]}";
+        var scene = Screen<DominionMainScene>();
+
+        dataMgr.SCV_ReqDominionList(Handler(scene, "DominionListCallback"));
+
+        Assert.True(GameHost.RunUntil(() => Field(scene, "dominion") != null));
+        Assert.Equal("REQUEST_DOMINION_LIST", server.Requests[0]["protocolNo"]);
+        var dominion = (stDominion)Field(scene, "dominion");
+        Assert.Same(DataManager.g_UserData.sDominion, dominion);
+        Assert.Equal(("D1", 3, 7, 120, 2), (dominion._id, dominion.nDominionIndex, dominion.nLandIndex, dominion.nTaxSum, dominion.Farm));
+        Assert.Equal(new[] { 1, 2, 3, 4 }, dominion.nBarrackLevel);
+        Assert.Equal(new[] { "a1", "a2" }, dominion.strAdjutantUID);
+        stDominionLand land = Assert.Single(DataManager.g_UserData.dominionLandList.Cast<stDominionLand>());
+        Assert.Equal(("L1", 11, 1, "a3"), (land._id, land.nLandIndex, land.nOccupied, land.strAdjutantUID[0]));
+        Assert.Equal((5, "Ann"), (land.Tax[0].nVal, land.Tax[0].strAdjName));
+        Assert.True(dataMgr.IsMyDominion(7) && dataMgr.IsMyDominion(11) && !dataMgr.IsMyDominion(12));
+    }
+
+    // a land table row: id, name, type, isStruct, typeId, tax, 7 stats, x, y, 12 garrison triplets, model
+    static string LandRow(int id, string model)
+    {
+        var cols = new System.Collections.Generic.List<string> { id.ToString(), "Land" + id, "2", "1", "30", "500" };
+        for (int i = 0; i < 7; i++) cols.Add((10 + i).ToString());
+        cols.Add("1.5"); cols.Add("-2.25");
+        for (int i = 0; i < 12; i++) { cols.Add("S" + i); cols.Add((i + 1).ToString()); cols.Add((100 + i).ToString()); }
+        cols.Add(model);
+        return string.Join("\t", cols);
+    }
+
+    [Fact]
+    public void LandTableRowsAreReadColumnByColumnAndBadRowsSkipped()
+    {
+        DataManager dataMgr = GameHost.Start();
+        string folder = Path.Combine(EngineLoop.ResourcesFolder, "Table");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "DominionLand.txt"), string.Join("\n",
+            "header", "description",
+            LandRow(4, "Model_4"),
+            "/" + LandRow(5, "commented"),
+            LandRow(6, "short").Substring(0, LandRow(6, "short").LastIndexOf('\t')),
+            "\t" + LandRow(7, "noid").Substring(2),
+            LandRow(8, "Model_8")) + "\n");
+
+        dataMgr.ReadDominionLandDataTable(false);
+
+        Assert.Equal(new[] { 4, 8 }, DataManager.DominionLandDatas.Keys.OrderBy(k => k).ToArray());
+        Assert.True(DataManager.GetDominionLandData(8, out stDominionLandData data));
+        Assert.Equal((2, 1, 30, 500, "Model_8"), (data.m_Type, data.m_IsStruct, data.m_Type_Id, data.m_DefaultTax, data.m_ModelName));
+        Assert.Equal(new[] { 10, 11, 12, 13, 14, 15, 16 }, data.m_DefaultStat);
+        Assert.Equal(new Vector2(1.5f, -2.25f), data.m_LandPos);
+        Assert.Equal(("S0", 1, 100), (data.m_Garison_StructID[0], data.m_Garison_NormalCount[0], data.m_Garison_HeroCount[0]));
+        Assert.Equal(("S11", 12, 111), (data.m_Garison_StructID[11], data.m_Garison_NormalCount[11], data.m_Garison_HeroCount[11]));
+        // a held land finds its row by its land number
+        Assert.Equal("Model_4", new stDominionLand { nLandIndex = 4 }.m_stLandData.m_ModelName);
+        Assert.False(DataManager.GetDominionLandData(5, out _));
+    }
+
+    [Fact]
+    public void AttackInfoReplySetsTheTargetAndStartsTheAttackOnIt()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] != "ATTACK_DOMINION_INFO" ? "{\"result\":2}" :
+            "{\"result\":1,\"data\":[{\"_id\":\"TD1\",\"dominionIndex\":\"4\",\"occupied\":1,\"targetLand\":9,\"nBarrackLevel\":[\"2\",\"3\"]," +
+            "\"strAdjutantUID\":[{\"adjutantIndex\":\"ADJ_A\",\"level\":\"12\"},{\"adjutantIndex\":\"ADJ_B\"}]}]}";
+        DataManager.CheckSelectedChar = new stCharacter { strKey = "Knight" };
+        var screen = Screen<NGUIDominionLandInfoNew>();
+
+        dataMgr.SCV_AttackDominionInfo("TD1", 9, Handler(screen, "AttackDominionInfoCallback"));
+
+        Assert.True(GameHost.RunUntil(() => server.Requests.Count >= 2));
+        Assert.Equal(("ATTACK_DOMINION_INFO", "TD1", "9"), (server.Requests[0]["protocolNo"], server.Requests[0]["dominionID"], server.Requests[0]["landIndex"]));
+        Assert.Equal(("START_ATTACK_DOMINION", "TD1", "Knight"), (server.Requests[1]["protocolNo"], server.Requests[1]["dominionID"], server.Requests[1]["charKey"]));
+        Assert.Equal(("TD1", 4), (DataManager.DominionTarget._id, DataManager.DominionTarget.nDominionIndex));
+        Assert.Equal(new[] { 2, 3, 0, 0, 0, 0 }, DataManager.DominionTarget.nBarrackLevel);
+        Assert.Equal((1, 9), (DataManager.DominionTargetOccupied, DataManager.attackLandIndex));
+        Assert.Equal(("ADJ_A", 12, "ADJ_B"), (DataManager.DominionTargetAdjutants[0].strDefaultKey, (int)DataManager.DominionTargetAdjutants[0].iLv, DataManager.DominionTargetAdjutants[1].strDefaultKey));
+        Assert.Equal("TD1", DataManager.dominionAttackUID);
+    }
+
+    [Fact]
+    public void MapMatchListAttacksTheFirstMatchThroughItsAttackInfo()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form =>
+            form["protocolNo"] == "MATCH_DOMINION_LIST" ? "{\"result\":1,\"data\":[{\"_id\":\"M1\",\"dominionIndex\":4,\"nickname\":\"Lord\",\"nTaxSum\":80},{\"_id\":\"M2\",\"dominionIndex\":5}]}" :
+            form["protocolNo"] == "ATTACK_DOMINION_INFO" ? "{\"result\":1,\"data\":[{\"_id\":\"M1\",\"dominionIndex\":\"4\",\"occupied\":0,\"targetLand\":6," +
+                "\"nBarrackLevel\":[\"5\"],\"strAdjutantUID\":[{\"adjutantIndex\":\"ADJ_L\",\"LEADERSHIP\":\"9\",\"level\":\"3\"}]}]}" :
+            "{\"result\":2}";
+        DataManager.CheckSelectedChar = new stCharacter { strKey = "Knight" };
+        DataManager.myAccountData.tickets[1] = 3;
+        DataManager.myAccountData.arrAccountBuff.Clear();
+        SelectDominionScene3D.targetIndex = 6;
+        var map = Screen<SelectDominionScene3D>();
+
+        dataMgr.SCV_MatchDominionListByLand(6, Handler(map, "MatchDominionListCallback"));
+
+        Assert.True(GameHost.RunUntil(() => server.Requests.Count >= 3));
+        Assert.Equal(("MATCH_DOMINION_LIST", "6"), (server.Requests[0]["protocolNo"], server.Requests[0]["landIndex"]));
+        Assert.Equal(("ATTACK_DOMINION_INFO", "M1", "6"), (server.Requests[1]["protocolNo"], server.Requests[1]["dominionID"], server.Requests[1]["landIndex"]));
+        Assert.Equal(("START_ATTACK_DOMINION", "M1", "Knight"), (server.Requests[2]["protocolNo"], server.Requests[2]["dominionID"], server.Requests[2]["charKey"]));
+        Assert.Equal(("M1", "Lord", 80), (DominionLootingScene.sTarget._id, DominionLootingScene.sTarget.nickname, DominionLootingScene.sTarget.nTaxSum));
+        Assert.Equal(("M1", 4, 6), (DataManager.invasionInfo.dominionUid, DataManager.invasionInfo.nLandIndex, DataManager.invasionTargetLand));
+        Assert.Equal(new[] { 5, 0, 0, 0, 0, 0 }, DataManager.invasionInfo.barracksLevel);
+        stAdjutant guard = Assert.Single(DataManager.invasionAdjutantStats);
+        Assert.Equal(("ADJ_L", 9, 3), (guard.strDefaultKey, (int)guard.iTotalLDS, (int)guard.iLv));
+    }
+
+    static NGUIBattleRecordItem RecordRow(NGUIBattleRecord record, string uid)
+    {
+        var row = new GameObject("row");
+        row.transform.parent = record.transform;
+        var item = row.AddComponent<NGUIBattleRecordItem>();
+        item.revengeButton = row.AddComponent<UIButton>();
+        item.SetInfo(new NGUIBattleRecordItemData { uid = uid, dominionId = "D9", nickname = "Raider", result = 1 });
+        return item;
+    }
+
+    [Fact]
+    public void RevengeIsTakenOnceAndARefusedOneStaysOffered()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["underattackUID"] == "U1" ? "{\"result\":2}" : "{\"result\":1}";
+        MethodInfo confirm = typeof(NGUIBattleRecord).GetMethod("OnClickRevengeOK", BindingFlags.Instance | BindingFlags.NonPublic);
+        // two attack logs open; the server answers one request at a time, so the refusal comes back first
+        var refusedLog = new GameObject("log1").AddComponent<NGUIBattleRecord>();
+        var takenLog = new GameObject("log2").AddComponent<NGUIBattleRecord>();
+        NGUIBattleRecordItem refused = RecordRow(refusedLog, "U1"), taken = RecordRow(takenLog, "U2");
+        Assert.True(refused.revengeButton.isEnabled);
+
+        refused.OnClickRevenge(null);
+        confirm.Invoke(refusedLog, null);
+        Assert.True(GameHost.RunUntil(() => server.Requests.Count == 1));
+        taken.OnClickRevenge(null);
+        confirm.Invoke(takenLog, null);
+
+        Assert.True(GameHost.RunUntil(() => taken.data.revenge == 1));
+        Assert.Equal(("REQ_REVENGE_DOMINION", "D9", "U1"), (server.Requests[0]["protocolNo"], server.Requests[0]["dominionID"], server.Requests[0]["underattackUID"]));
+        Assert.False(taken.revengeButton.isEnabled);
+        Assert.Equal(0, refused.data.revenge);
+        Assert.True(refused.revengeButton.isEnabled);
+    }
+}

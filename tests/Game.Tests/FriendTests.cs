@@ -1,0 +1,220 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The friend screen as the game runs it: FriendScene asks for its lists through the DataManager,
+// the replies fill the lists the screen and the other screens read, and a list row (NGUIFriendItem)
+// sends accept for the entry the list bound to it.
+public class FriendTests
+{
+    // the screen as its prefab holds it: its saved fields, and the three list views (friends,
+    // pending requests, recommended) the editor fills in
+    static FriendScene OpenFriendScene()
+    {
+        Resources.RegisterPrefab("Tests/FriendScene", typeof(FriendScene));
+        GameObject holder = new GameObject("holder");
+        holder.SetActive(false);
+        FriendScene scene = NGUITools.AddChild(holder, Resources.Load<GameObject>("Tests/FriendScene")).GetComponent<FriendScene>();
+        scene.NGUI.scrollViewContent = Enumerable.Range(0, 3).Select(i => new GameObject("list" + i).AddComponent<AdvenceListContent>()).ToArray();
+        holder.SetActive(true);
+        return scene;
+    }
+
+    // a list row with its buttons (one per kind), as the row prefab holds it
+    static NGUIFriendItem MakeRow()
+    {
+        Resources.RegisterPrefab("Tests/FriendItem", typeof(NGUIFriendItem));
+        // the row shows the battles left out of the maximum the ETC table gives
+        Directory.CreateDirectory(Path.Combine(EngineLoop.ResourcesFolder, "Table"));
+        File.WriteAllLines(Path.Combine(EngineLoop.ResourcesFolder, "Table", "ETC.txt"), new[] { "Group\tKey\tNote\tValue", "-\t-\t-\t-",
+            "Battle\tFriendAdjutantBattle_MaxPlayCount\t-\t5", "Battle\tFriendHeroBattle_MaxPlayCount\t-\t5" });
+        MainController.dataMgr.ReadETCTable(false);
+        GameObject holder = new GameObject("rowholder");
+        holder.SetActive(false);
+        NGUIFriendItem row = NGUITools.AddChild(holder, Resources.Load<GameObject>("Tests/FriendItem")).GetComponent<NGUIFriendItem>();
+        for (int i = 0; i < row.buttons.Length; i++)
+            row.buttons[i] = NGUITools.AddChild(row.gameObject, null).AddComponent<UIButton>();
+        holder.SetActive(true);
+        return row;
+    }
+
+    // the pending tab's toggle turning on, as the toggle runs the screen's onChange handler (the
+    // engine stand-in's copy of the screen shares the prefab's widget block, whose toggles never
+    // start, so the toggle cannot run it itself)
+    static void OpenPendingTab(FriendScene scene)
+    {
+        scene.NGUI.TabInvite.value = true;
+        UIToggle.current = scene.NGUI.TabInvite;
+        scene.OnChangeTab();
+        UIToggle.current = null;
+    }
+
+    // the confirm box the game opens (NGUIPrefabs/NGUI_PRF_MessageBox), as the start program registers it
+    static void RegisterMessageBox()
+    {
+        new GameObject("UIRoot").AddComponent<UIRoot>();
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_MessageBox", box =>
+        {
+            Resources.PrefabChild(box, "", typeof(NGUIMessageBox), typeof(UIPanel));
+            Resources.PrefabChild(box, "TextureMessageBox/LabelCaption", typeof(UILabel));
+            Resources.PrefabChild(box, "TextureMessageBox/LabelDesc", typeof(UILabel));
+            foreach (string button in new[] { "Yes", "No", "Confirm" })
+                Resources.PrefabChild(box, "TextureMessageBox/Button" + button + "/Label" + button, typeof(UILabel));
+            foreach (string button in new[] { "Yes", "No", "Confirm", "Close" })
+                Resources.PrefabChild(box, "TextureMessageBox/Button" + button, typeof(UIButton));
+        });
+    }
+
+    static string Reply(Dictionary<string, string> form)
+    {
+        switch (form["protocolNo"])
+        {
+            case "GAME_FRIEND_MY_LIST":
+                return "{\"result\":1,\"data\":[{\"id\":\"f1\",\"nickname\":\"Ann\",\"loginState\":1,\"lastLogin\":1000,\"sendPointDate\":2000,\"generalWar\":3,\"profileImgURL\":\"NONE\"}]}";
+            case "REQUEST_FRIEND_LIST":
+                return "{\"result\":1,\"data\":[{\"id\":\"p1\",\"nickname\":\"Pia\",\"lastLogin\":500}]}";
+            case "RECOMMAND_FRIEND_LIST":
+                return "{\"result\":1,\"data\":[{\"id\":\"me\",\"nickname\":\"Me\"},{\"id\":\"r1\",\"nickname\":\"Rae\"}]}";
+            case "SEARCH_FRIEND":
+                return "{\"result\":1,\"data\":{\"id\":\"s1\",\"nickname\":\"" + form["searchNickname"] + "\"}}";
+            default:
+                return "{\"result\":1}";
+        }
+    }
+
+    [Fact]
+    public void TheFriendListReplyFillsTheProfileFriendList()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = Reply;
+        DataManager.ProfileData.friendList = new List<object>();
+
+        FriendScene scene = OpenFriendScene();
+        Assert.True(GameHost.RunUntil(() => DataManager.ProfileData.friendList.Count == 1));
+
+        Assert.Equal("GAME_FRIEND_MY_LIST", server.Requests[0]["protocolNo"]);
+        stFriendData friend = (stFriendData)DataManager.ProfileData.friendList[0];
+        Assert.Equal("f1", friend.userid);
+        Assert.Equal("Ann", friend.m_Name);
+        Assert.Equal(eGameLoginState.LOGIN, friend.eGameLogin);
+        Assert.Equal(eListType.FRIEND, friend.eListType);
+        Assert.Equal(2000UL, friend.previousReceivedDate);
+        Assert.Equal(string.Empty, friend.profileURL);      // "NONE" is no picture
+        Assert.Equal(3, friend.generalWar);
+        Assert.Same(DataManager.ProfileData.friendList, scene.NGUI.scrollViewContent[0].GetDataList());
+    }
+
+    [Fact]
+    public void AcceptingAPendingRequestMovesItIntoTheFriendListUnlessTheListIsFull()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = Reply;
+        DataManager.ProfileData.friendList = new List<object>();
+
+        FriendScene scene = OpenFriendScene();
+        Assert.True(GameHost.RunUntil(() => DataManager.ProfileData.friendList.Count == 1));
+
+        // the pending tab loads the requests others sent
+        OpenPendingTab(scene);
+        AdvenceListContent pending = scene.NGUI.scrollViewContent[1];
+        Assert.True(GameHost.RunUntil(() => pending.GetDataLength() == 1));
+        NGUIFriendItem row = MakeRow();
+        row.OnSetItemData(0, pending.GetDataList()[0]);
+
+        // a full friend list refuses at once: no request
+        List<object> mine = DataManager.ProfileData.friendList;
+        DataManager.ProfileData.friendList = new List<object>(Enumerable.Repeat((object)new stFriendData(), FriendScene.MAX_FRIEND_COUNT));
+        row.OnClickAcceptance();
+        DataManager.ProfileData.friendList = mine;
+
+        row.OnClickAcceptance();
+        Assert.True(GameHost.RunUntil(() => mine.Count == 2));
+        Assert.Single(server.Requests, r => r["protocolNo"] == "ACCEPT_REQUEST_FRIEND");
+        Assert.Equal("p1", server.Requests.Single(r => r["protocolNo"] == "ACCEPT_REQUEST_FRIEND")["friendId"]);
+        Assert.Equal("Pia", ((stFriendData)mine[1]).m_Name);
+        Assert.Equal(eListType.FRIEND, ((stFriendData)mine[1]).eListType);
+        Assert.Equal(0, pending.GetDataLength());
+    }
+
+    [Fact]
+    public void AFailedAcceptDropsTheRequestAndAddsNoFriend()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] == "ACCEPT_REQUEST_FRIEND" ? "{\"result\":141}" : Reply(form);
+        DataManager.ProfileData.friendList = new List<object>();
+
+        FriendScene scene = OpenFriendScene();
+        Assert.True(GameHost.RunUntil(() => DataManager.ProfileData.friendList.Count == 1));
+        OpenPendingTab(scene);
+        AdvenceListContent pending = scene.NGUI.scrollViewContent[1];
+        Assert.True(GameHost.RunUntil(() => pending.GetDataLength() == 1));
+        NGUIFriendItem row = MakeRow();
+        row.OnSetItemData(0, pending.GetDataList()[0]);
+
+        row.OnClickAcceptance();
+        Assert.True(GameHost.RunUntil(() => pending.GetDataLength() == 0));
+        Assert.Single(DataManager.ProfileData.friendList);
+    }
+
+    [Fact]
+    public void DeletingAFriendAsksFirstAndDropsTheFriendOnceTheServerAgrees()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = Reply;
+        DataManager.ProfileData.friendList = new List<object>();
+        RegisterMessageBox();
+
+        FriendScene scene = OpenFriendScene();
+        Assert.True(GameHost.RunUntil(() => DataManager.ProfileData.friendList.Count == 1));
+        NGUIFriendItem row = MakeRow();
+        row.OnSetItemData(0, DataManager.ProfileData.friendList[0]);
+
+        row.OnClickDelete();
+        NGUIMessageBox._kMsgBoxUser.Last().buttonNo.SendMessage("OnClick");     // "no": nothing sent
+        row.OnClickDelete();
+        NGUIMessageBox._kMsgBoxUser.Last().buttonYes.SendMessage("OnClick");
+        Assert.True(GameHost.RunUntil(() => DataManager.ProfileData.friendList.Count == 0));
+        Assert.Equal("f1", Assert.Single(server.Requests, r => r["protocolNo"] == "REMOVE_FRIEND")["friendId"]);
+    }
+
+    [Fact]
+    public void InvitingAFoundPlayerSendsTheRequestAndTakesThemOffTheList()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = Reply;
+        DataManager.ProfileData.friendList = new List<object>();
+        DataManager.ProfileData.myUdid = "me";
+        RegisterMessageBox();
+
+        FriendScene scene = OpenFriendScene();
+        Assert.True(GameHost.RunUntil(() => DataManager.ProfileData.friendList.Count == 1));
+        OpenPendingTab(scene);
+        AdvenceListContent others = scene.NGUI.scrollViewContent[2];
+        Assert.True(GameHost.RunUntil(() => others.GetDataLength() > 0));
+        Assert.Equal("r1", ((stFriendData)Assert.Single(others.GetDataList())).userid);   // never the player's own account
+
+        scene.NGUI.searchInput.label.text = "Sam";
+        scene.SearchUser();
+        Assert.True(GameHost.RunUntil(() => others.GetDataLength() == 1 && ((stFriendData)others.GetDataList()[0]).userid == "s1"));
+        Assert.Equal("Sam", server.Requests.Single(r => r["protocolNo"] == "SEARCH_FRIEND")["searchNickname"]);
+
+        NGUIFriendItem row = MakeRow();
+        row.OnSetItemData(0, others.GetDataList()[0]);
+        row.OnClickApplication();
+        NGUIMessageBox._kMsgBoxUser.Last().buttonYes.SendMessage("OnClick");
+        Assert.True(GameHost.RunUntil(() => others.GetDataLength() == 0));
+        Assert.Equal("s1", Assert.Single(server.Requests, r => r["protocolNo"] == "REQUEST_FRIEND")["friendId"]);
+    }
+}

@@ -1,0 +1,145 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Guilds as the game runs them: GuildScene asks for the guild list (no guild) or its own guild's
+// details (a member), the replies go through stGuildData's parser into the lists and the guild
+// data the screens read; leaving goes through the management popup; the guild war's lands reply
+// picks the dominion blessing from the corps buff table.
+public class GuildTests
+{
+    static T Open<T>(string path) where T : Component
+    {
+        Resources.RegisterPrefab(path, typeof(T));
+        GameObject holder = new GameObject("holder");
+        return NGUITools.AddChild(holder, Resources.Load<GameObject>(path)).GetComponent<T>();
+    }
+
+    [Fact]
+    public void WithoutAGuildTheScreenListsTheGuildsOfTheFirstPage()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] != "CORPS_LIST" ? "{\"result\":552}"
+            : "{\"result\":1,\"data\":[{\"_id\":\"g1\",\"corpsName\":\"Wolves\",\"memberCount\":12,\"MaxMember\":40,\"director\":\"Kim\",\"limitLevelRegist\":10,\"corpsImage\":3},"
+            + "{\"_id\":\"g2\",\"corpsName\":\"Bears\",\"memberCount\":40,\"MaxMember\":40}]}";
+        DataManager.g_GuildData = new stGuildData();
+        DataManager.g_GuildData.Init();
+
+        GuildScene scene = Open<GuildScene>("Tests/GuildScene");
+        Assert.True(GameHost.RunUntil(() => scene.m_Widget.guildScrollView.GetDataLength() == 2));
+
+        Dictionary<string, string> ask = server.Requests.First(r => r["protocolNo"] == "CORPS_LIST");
+        Assert.Equal("0", ask["skipCount"]);
+        stGuildData wolves = ((NGUIGuildDetailInfoData)scene.m_Widget.guildScrollView.GetDataList()[0]).m_stGuildData;
+        Assert.Equal("g1", wolves.guildId);
+        Assert.Equal("Wolves", wolves.guildName);
+        Assert.Equal(12, wolves.memberCount);
+        Assert.Equal(40, wolves.maxMemberCount);
+        Assert.Equal("Kim", wolves.masterName);
+        Assert.Equal(10, wolves.limitLevel);
+        Assert.Equal(3, wolves.emblem);
+        Assert.Equal(new[] { "g1", "g2" }, DataManager.DataGuildList.Select(g => g.guildId));
+        Object.DestroyImmediate(scene.transform.parent.gameObject);
+    }
+
+    [Fact]
+    public void AMemberSeesItsGuildDetailsWithTheMembersOfTheReplyOnly()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] != "CORPS_DETAIL_INFORMATION" ? "{\"result\":1}"
+            : "{\"result\":1,\"data\":{\"_id\":\"g1\",\"corpsName\":\"Wolves\",\"director\":\"Kim\",\"directorId\":\"k1\",\"defufyDirector2\":\"Lee\","
+            + "\"member\":[{\"pid\":\"k1\",\"nickname\":\"Kim\",\"grade\":4,\"level\":30},{\"pid\":\"a2\",\"nickname\":\"Ahn\",\"fame\":7},{\"nickname\":\"nopid\"}],"
+            + "\"myAttendInfo\":{\"isAttendToday\":1,\"attendReward\":[1,3]}}}";
+        DataManager.g_GuildData = new stGuildData();
+        DataManager.g_GuildData.Init();
+        DataManager.g_GuildData.guildId = "g1";
+        DataManager.g_GuildData.members.Add("gone", new stGuildMemberData { memberId = "gone", nickname = "Gone" });
+
+        GuildScene scene = Open<GuildScene>("Tests/GuildScene");
+        Assert.True(GameHost.RunUntil(() => DataManager.g_GuildData.guildName == "Wolves"));
+
+        Assert.Equal("g1", server.Requests.First(r => r["protocolNo"] == "CORPS_DETAIL_INFORMATION")["corpsUid"]);
+        stGuildData mine = DataManager.g_GuildData;
+        Assert.Equal(new[] { "a2", "k1" }, mine.members.Keys.OrderBy(k => k));
+        Assert.Equal((int)stGuildMemberData.EGuildMemberType.MASTER, mine.members["k1"].grade);
+        Assert.Equal(7, mine.members["a2"].fame);
+        Assert.True(mine.IsGuildMember("Ahn"));
+        Assert.False(mine.IsGuildMember("Gone"));
+        Assert.Equal(new string[] { null, "Lee", null }, mine.deputyMasters);
+        Assert.True(mine.isAttendToday);
+        Assert.Equal(new[] { 1, 3 }, mine.receivedAttendRewards);
+        Assert.Equal("Wolves", scene.m_Widget.guildName.text);
+        Object.DestroyImmediate(scene.transform.parent.gameObject);
+    }
+
+    [Fact]
+    public void LeavingTheGuildClearsTheGuildData()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1}";
+        DataManager.g_GuildData = new stGuildData();
+        DataManager.g_GuildData.Init();
+        DataManager.g_GuildData.guildId = "g1";
+        DataManager.g_GuildData.guildName = "Wolves";
+
+        NGUIGuildManagement popup = Open<NGUIGuildManagement>("Tests/GuildManagement");
+        popup.LeaveGuild();
+        Assert.True(GameHost.RunUntil(() => !DataManager.g_GuildData.IsJoin));
+
+        Dictionary<string, string> leave = Assert.Single(server.Requests, r => r["protocolNo"] == "LEAVE_CORPS");
+        Assert.Equal("g1", leave["corpsUid"]);
+        Assert.Equal("WITHDRAW", leave["drawType"]);
+        Assert.Null(DataManager.g_GuildData.guildName);
+        Assert.Empty(DataManager.g_GuildData.members);
+        if (popup != null) Object.DestroyImmediate(popup.transform.parent.gameObject);
+    }
+
+    // the corps buff table: ID, name, the lands it needs, then ten (buff, value) pairs
+    static void WriteCorpsBuffTable(params (int id, int lands)[] rows)
+    {
+        var lines = new List<string> { "ID\tName\tCost", "int\tstring\tint" };
+        foreach (var (id, lands) in rows)
+            lines.Add(id + "\tBlessing" + id + "\t" + lands + string.Concat(Enumerable.Repeat("\tNONE\t0", 10)));
+        Directory.CreateDirectory(Path.Combine(EngineLoop.ResourcesFolder, "Table"));
+        File.WriteAllLines(Path.Combine(EngineLoop.ResourcesFolder, "Table", "CorpsBuff.txt"), lines);
+    }
+
+    [Fact]
+    public void TheLandsReplyGivesTheGuildTheBlessingOfTheMostLandsItHolds()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        WriteCorpsBuffTable((1, 1), (2, 3), (3, 5));
+        dataMgr.ReadCorpsBuffTable(false);
+        Assert.Equal(3, DataManager._mapDataBlessing.Count);
+        string lands = "";
+        server.Reply = form => "{\"result\":1,\"corpsLand\":{\"lands\":[" + lands + "]},\"corpsLandWarValue\":{\"corpsAttAplly\":1}}";
+        DataManager.g_GuildData = new stGuildData();
+        DataManager.g_GuildData.Init();
+
+        // three of four lands held (an unowned land comes as "null"): the three-land blessing
+        lands = "{\"landIndex\":1,\"Owner\":\"g1\"},{\"landIndex\":2,\"Owner\":\"g1\"},{\"landIndex\":3,\"Owner\":\"g1\"},{\"landIndex\":4,\"Owner\":\"null\"}";
+        GameObject holder = new GameObject("holder");
+        holder.SetActive(false);
+        LobbyScene lobby = holder.AddComponent<LobbyScene>();
+        dataMgr.SCV_GetCorpsLandInfo(lobby.GetCorpsLandInfoCallback);
+        Assert.True(GameHost.RunUntil(() => DataManager.guildWar.vBuff.ID != 0));
+        Assert.Equal(2, DataManager.guildWar.vBuff.ID);
+        Assert.Equal("GET_CORPS_LAND_INFO", server.Requests[0]["protocolNo"]);
+
+        // none held: no blessing
+        lands = "{\"landIndex\":1,\"Owner\":\"\"}";
+        dataMgr.SCV_GetCorpsLandInfo(lobby.GetCorpsLandInfoCallback);
+        Assert.True(GameHost.RunUntil(() => DataManager.guildWar.vBuff.ID == 0));
+        Object.DestroyImmediate(holder);
+    }
+}

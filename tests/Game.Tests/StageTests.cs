@@ -1,0 +1,133 @@
+// Stages: the stage table as DataManager reads it, the stage start request, and the end-of-stage
+// reply as GamePlayScene's result handler takes it.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class StageTests
+{
+    // one StageList row of 58 tab-separated columns; cells are overridden by index
+    static string Row(Dictionary<int, string> cells, int count = 58)
+    {
+        var row = new string[count];
+        for (int i = 0; i < count; i++) row[i] = "0";
+        row[3] = "\"T\""; row[5] = "\"WI\""; row[8] = "\"D\"";
+        row[21] = "\"Gem\""; row[23] = "\"NONE\""; row[25] = "\"NONE\"";
+        row[27] = "\"0\""; row[28] = "\"S\""; row[29] = "\"C\""; row[31] = "\"NONE\""; row[32] = "\"P\""; row[33] = "\"H\"";
+        row[50] = "\"NONE\""; row[51] = "\"NONE\"";
+        foreach (var c in cells) row[c.Key] = c.Value;
+        return string.Join("\t", row);
+    }
+
+    [Fact]
+    public void AStageListRowBecomesTheStageOfItsEpisode()
+    {
+        DataManager dataMgr = GameHost.Start();
+        string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "StageList.txt"), string.Join("\n",
+            "header", "desc",
+            Row(new Dictionary<int, string> { { 0, "101" }, { 4, "3" }, { 11, "200" }, { 12, "50" }, { 22, "3" },
+                { 23, "\"Ore\"" }, { 24, "4" }, { 33, "\"a\\nb\"" }, { 50, "\"KILL\"" }, { 56, "9" } }),
+            "// comment",
+            Row(new Dictionary<int, string> { { 0, "102" }, { 4, "3" } }, 57)));
+        // the promotion reader, run after it, needs the ETC table's Account group
+        File.WriteAllText(Path.Combine(dir, "ETC.txt"), "header\ndesc\nAccount\tPromotionUpNeedLand\t-\t1");
+        try
+        {
+            dataMgr.ReadTablesFromBundleOrLocal(false);
+
+            Assert.True(DataManager.GetEpisode("WI", 3, 101, out stEpisode episode));
+            stStage stage = (stStage)episode.listStage[0];
+            Assert.Equal(101, stage.nIndex);
+            Assert.Equal(3, stage.nEpisode);
+            Assert.Equal(200f, stage.fMoneyAmount);
+            Assert.Equal(50f, stage.fExpAmount);
+            // the first reward pair always, the second because column 23 is not NONE, no third
+            Assert.Equal(new[] { "Gem", "Ore" }, stage.arrReward_Material);
+            Assert.Equal(new[] { 3, 4 }, stage.Reward_Amount);
+            Assert.Equal(new[] { "KILL" }, stage.sConditionCheckKind);
+            Assert.Equal(9, stage.nConditionCheckAmount[2]);
+            Assert.Equal("a\nb", stage.sHelpText);
+            // a row with a column short is left out
+            Assert.False(DataManager.GetEpisode("WI", 3, 102, out _));
+        }
+        finally { File.Delete(Path.Combine(dir, "StageList.txt")); File.Delete(Path.Combine(dir, "ETC.txt")); }
+    }
+
+    [Fact]
+    public void TheStageStartIsSentForTheStageAndItsReplyPaysTheTicketsAndGold()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        int answer = 1;
+        server.Reply = form => answer == 1
+            ? "{\"result\":1,\"ticket\":{\"count\":\"4\",\"time\":\"2026-12-14 10:00:00\"},\"gold\":300}"
+            : "{\"result\":" + answer + ",\"gold\":1}";
+        DataManager.g_UserData.ParseSCV("{\"accountData\":{\"id\":\"acc\",\"numCharacterSlot\":\"3\",\"ticket\":[{\"count\":\"5\",\"time\":\"null\"}]}}");
+        DataManager.g_UserData.gold = 500;
+        DataManager.CurrentCharacterData.strNation = "WI";
+        // the stage info screen as its prefab holds it
+        Resources.RegisterPrefab("Tests/StageInfo", typeof(StageInfoScene));
+        StageInfoScene screen = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("Tests/StageInfo")).GetComponent<StageInfoScene>();
+        screen.widget.battleStateButton.isEnabled = false;
+
+        dataMgr.SCV_StartGameScenarioMode(0, 3, 7, 0, screen.StartGameCallback);
+        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.gold == 300));
+        var sent = server.Requests[0];
+        Assert.Equal("START_SCENARIO", sent["protocolNo"]);
+        Assert.Equal(new[] { "3", "7", "WI", "0" }, new[] { sent["episode"], sent["stage"], sent["nation"], sent["auto"] });
+        Assert.True(sent.ContainsKey("stageBuff3"));
+        Assert.Equal(7, DataManager.m_kScenarioModeInfo.m_nStageID);
+        Assert.Equal(4, DataManager.g_UserData.tickets[0]);
+        Assert.Equal(new System.DateTime(2026, 12, 14, 10, 0, 0), DataManager.g_UserData.ticketTimes[0]);
+        Assert.True(screen.widget.battleStateButton.isEnabled);
+
+        // the free episodes 1 and 2 go without a nation; a refused start (no tickets) leaves the
+        // account as it was and opens the button again
+        answer = 212;
+        screen.widget.battleStateButton.isEnabled = false;
+        dataMgr.SCV_StartGameScenarioMode(0, 1, 2, 0, screen.StartGameCallback);
+        Assert.True(GameHost.RunUntil(() => screen.widget.battleStateButton.isEnabled));
+        Assert.Equal("NONE", server.Requests[1]["nation"]);
+        Assert.Equal(300, DataManager.g_UserData.gold);
+        Assert.Equal(4, DataManager.g_UserData.tickets[0]);
+    }
+
+    [Fact]
+    public void TheStageResultReplyGivesTheRewardsAndThenLeavesTheBattle()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] == "RESULT_SCENARIO"
+            ? "{\"result\":1,\"data\":{},\"skillPoint\":4,\"exp\":1500,\"level\":6,\"accountLevel\":0,\"accountExp\":70,\"gold\":900}"
+            : "{\"result\":0}";
+        DataManager.CheckSelectedChar = new stCharacter();
+        DataManager.CheckSelectedChar.nExp = 1200;
+        DataManager.CheckSelectedChar.nLevel = 5;
+        DataManager.g_UserData.accountLevel = 0;
+        var scene = new GameObject("GamePlay").AddComponent<GamePlayScene>();
+        try
+        {
+            dataMgr.SCV_ResultScenario(1, 0, 3, 7, 10, 20, new[] { 5, 0, 7 }, 3, "a,b", "3,5", 1, 2, 3, 4, 5, 6, 7, 8, scene.ScenarioResultCallback);
+            // the stage ended without a win or a loss: the reply is applied, then the battle is left
+            // by reloading the inventory
+            Assert.True(GameHost.RunUntil(() => server.Requests.Any(f => f["protocolNo"] == "REQUEST_ITEM_LIST")));
+
+            var sent = server.Requests[0];
+            Assert.Equal("RESULT_SCENARIO", sent["protocolNo"]);
+            Assert.Equal("3", sent["itemCount"]);
+            Assert.Equal(4, (int)DataManager.m_kHeroInfo.nSkillPoint);
+            Assert.Equal(1500, (int)DataManager.m_kHeroInfo.nExp);
+            Assert.Equal(6, (int)DataManager.m_kHeroInfo.nLevel);
+            Assert.Equal(1200, GameResultUI.m_nOrigExp);
+            Assert.Equal(70, DataManager.g_UserData.accountExp);
+            Assert.Equal(900, DataManager.g_UserData.gold);
+        }
+        finally { Object.DestroyImmediate(scene.gameObject); }
+    }
+}

@@ -1,0 +1,268 @@
+// The title: the client config it downloads, the server list it reads, and the guest sign-up and
+// login it posts through the DataManager, whose replies the title's callbacks turn into the account.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// The patch and CDN host the title reads its client config and patch list from: the
+// GAME_SERVER_HOST setting, read once into TKClientConfig.SERVER_HOST and PatchManager.HOST_IDC.
+// For these tests it is a server of their own, set before the game first reads it.
+static class CdnHost
+{
+    public static TestServer Server;
+
+    [ModuleInitializer]
+    internal static void PointTheSetting()
+    {
+        Server = new TestServer();
+        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", Server.Url);
+    }
+
+    public static void Serve(Func<Dictionary<string, string>, string> reply)
+    {
+        lock (Server.Requests) { Server.Requests.Clear(); Server.Reply = reply; }
+    }
+}
+
+public class TitleLoginTests
+{
+    // the title screen's script, its callbacks as the title hands them to the DataManager (the
+    // object stays inactive: its widgets are not needed on these paths)
+    static TitleScene Title()
+    {
+        GameObject go = new GameObject("TitleScene");
+        go.SetActive(false);
+        return go.AddComponent<TitleScene>();
+    }
+
+    static List<string> Protocols(TestServer server)
+    {
+        lock (server.Requests) return server.Requests.Select(f => f.TryGetValue("protocolNo", out var p) ? p : f["path"]).ToList();
+    }
+
+    static Dictionary<string, string> Sent(TestServer server, string protocolNo)
+    {
+        lock (server.Requests) return server.Requests.Last(f => f.TryGetValue("protocolNo", out var p) && p == protocolNo);
+    }
+
+    static void FreshAccount()
+    {
+        DataManager.g_UserData = new stAccount();
+        DataManager.strAccountID = DataManager.strAccountAuthID = DataManager.strAccountPW = string.Empty;
+        DataManager.strAccountObsanorAuthToken = DataManager.strAuthToken = DataManager.strAccountEmail = string.Empty;
+        DataManager.serverTypeID = (int)EServerType.SERVER_GUEST;
+        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.DeleteKey("id");
+    }
+
+    // the title's config download: its switches come from the listed versions and numbers
+    class PointedConfig : TKClientConfig
+    {
+        public void PointAt(string url) { strPatchURL = url; }
+    }
+
+    [Fact]
+    public void TheClientConfigSwitchesOnWhatItListsForThisVersion()
+    {
+        GameHost.Start();
+        CdnHost.Serve(form => "{\"HTTPAsync\":1,\"CheckCRC\":0,\"QAServer\":[\"1.00.001\",\"1.00.002\"],\"ShowReview\":[\"1.00.001\"],\"TaiwanEventURLs\":[\"http://e1\",\"http://e2\"]}");
+        int loaded = 0;
+        Action onLoaded = () => loaded++;
+        TKClientConfig.onConfigLoaded += onLoaded;
+        try
+        {
+            TKClientConfig.bHTTPAsync = false;
+            TKClientConfig.bQAServer = false;
+            TKClientConfig.bShowReview = false;
+            new GameObject("TKClientConfig").AddComponent<TKClientConfig>().StartDownload();
+            Assert.True(GameHost.RunUntil(() => loaded > 0));
+
+            Assert.Equal("/patch_aws/TKConfig-Android.html", CdnHost.Server.Requests[0]["path"]);
+            Assert.True(TKClientConfig.bHTTPAsync);
+            Assert.False(TKClientConfig.bCheckCRC);
+            Assert.True(TKClientConfig.isTest);          // this version is on the QA list
+            Assert.True(TKClientConfig.bOneStoreDevMode);
+            Assert.False(TKClientConfig.bShowReview);    // only another version is
+            Assert.Equal(new[] { "http://e1", "http://e2" }, TKClientConfig.SERVICE_URLS);
+
+            // no config to be had: the title is still told, and the switches keep their values
+            var gone = new TestServer();
+            gone.Dispose();
+            var config = new GameObject("TKClientConfig").AddComponent<PointedConfig>();
+            config.PointAt(gone.Url + "patch_aws/");
+            config.StartDownload();
+            Assert.True(GameHost.RunUntil(() => loaded > 1));
+            Assert.True(TKClientConfig.bHTTPAsync);
+        }
+        finally
+        {
+            TKClientConfig.onConfigLoaded -= onLoaded;
+            TKClientConfig.bQAServer = TKClientConfig.bOneStoreDevMode = false;
+            TKClientConfig.strTaiwanEventURLs = null;
+        }
+    }
+
+    [Fact]
+    public void ThePatchListAsksForTheBundlesThisDeviceLacks()
+    {
+        GameHost.Start();
+        string bundles = Path.Combine(Application.persistentDataPath, "Bundles");
+        if (Directory.Exists(bundles)) Directory.Delete(bundles, true);
+        // a header line, then version, bundle, size (KB) and CRC; the device is at the last version
+        CdnHost.Serve(form => "PatchList\n" + PatchManager.PATCH_VERSION + "\tbundleA\t100\tc1\n" + PatchManager.PATCH_VERSION + "\tbundleB\t300\tc2");
+        var patch = new GameObject("PatchManager").AddComponent<PatchManager>();
+        patch.DownloadPatchList();
+        Assert.True(GameHost.RunUntil(() => patch.bNeedDonwload));
+        Assert.Equal("/patch_aws/PatchList-Taiwan.html", CdnHost.Server.Requests[0]["path"]);
+        Assert.Equal(400, patch.GetTotalPatchSize());   // what the title offers to download
+        Assert.Equal(E_PATCH_STATE.E_NOT_START, patch.ePatchState);
+
+        // a bundle already on the device is not fetched again
+        File.WriteAllText(Path.Combine(bundles, "bundleA.android.bundle"), "x");
+        patch = new GameObject("PatchManager").AddComponent<PatchManager>();
+        patch.DownloadPatchList();
+        Assert.True(GameHost.RunUntil(() => patch.bNeedDonwload));
+        Assert.Equal(300, patch.GetTotalPatchSize());
+    }
+
+    [Fact]
+    public void AGuestSignsUpThroughTheListedServerAndGetsItsAccount()
+    {
+        DataManager dataMgr = GameHost.Start();
+        FreshAccount();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        int port = new Uri(server.Url).Port;
+        Directory.CreateDirectory(Path.Combine(EngineLoop.ResourcesFolder, "Table"));
+        File.WriteAllText(Path.Combine(EngineLoop.ResourcesFolder, "Table", "ServerAddressTAIWAN.txt"),
+            "//name\tip\tport\ttype\n" +
+            "GameServer\t127.0.0.1\t" + port + "\t0\n" +
+            "RealGameServer1\t127.0.0.1\t9001\t0\n" +
+            "ChattingServer1\t127.0.0.1\t7000\t100\n");
+        Resources.UnloadUnusedAssets();
+        dataMgr.strServerURL = string.Empty;
+        dataMgr.ReadServerList(false);
+        Assert.Equal("http://127.0.0.1:" + port + "/index", dataMgr.strServerURL);
+        Assert.Equal(9001, Assert.Single(DataManager.realGameServerList).serverPort);
+        Assert.Equal(7000, dataMgr.CHAT_Port());
+
+        server.Reply = form => form["protocolNo"] switch
+        {
+            "SIGN_UP" => "{\"result\":1,\"data\":[0,\"\",\"ACC-1\",\"PUB-TOKEN\"]}",
+            "LOGIN" => "{\"result\":1,\"data\":{\"id\":\"ACC-1\",\"authToken\":\"AUTH-1\",\"currentTime\":\"2026-12-14 02:00:00\",\"attendEventVisible\":1,\"todayAttendEvent\":0}}",
+            "REQ_XIGNCODE_SEED" => "{\"result\":1,\"seed\":\"S\"}",
+            "CHECK_VALID_COOKIE" => "{\"result\":1}",
+            "ACCOUNT_BASIC_INFO" => "{\"result\":1,\"accountData\":{\"id\":\"ACC-1\",\"nickname\":\"Hero\",\"accountLevel\":\"7\",\"gold\":1500,\"ruby\":30,\"numCharacterSlot\":\"3\",\"attendCount\":[0,5]},\"characterData\":[]}",
+            _ => "{\"result\":-1}",
+        };
+        TitleScene title = Title();
+        dataMgr.SCV_ReqSignup(title.SignUpCallback);
+        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.nickname == "Hero"), string.Join(",", Protocols(server)));
+
+        Assert.Equal(new[] { "SIGN_UP", "LOGIN", "REQ_XIGNCODE_SEED", "CHECK_VALID_COOKIE", "ACCOUNT_BASIC_INFO" }, Protocols(server));
+        Assert.All(server.Requests, f => Assert.Equal("/index", f["path"]));
+        Assert.Equal(((int)EServerType.SERVER_GUEST).ToString(), Sent(server, "SIGN_UP")["userType"]);
+        // the login goes with the id and publisher token the sign-up gave, no password
+        Dictionary<string, string> login = Sent(server, "LOGIN");
+        Assert.Equal("ACC-1", login["id"]);
+        Assert.Equal("PUB-TOKEN", login["obsanorAuthToken"]);
+        Assert.Equal("", login["pw"]);
+        // later requests carry the login's session token
+        Assert.Equal("AUTH-1", Sent(server, "ACCOUNT_BASIC_INFO")["authToken"]);
+        Assert.Equal("ACC-1", Sent(server, "ACCOUNT_BASIC_INFO")["id"]);
+        // the account is kept on the device for the next start
+        Assert.True(dataMgr.SCV_ExistAccountData());
+        Assert.Equal("ACC-1", dataMgr.SCV_GetAccountID());
+
+        stAccount account = DataManager.g_UserData;
+        Assert.Equal("ACC-1", account.strAccountID);
+        Assert.Equal(7, account.accountLevel);
+        Assert.Equal(1500, account.gold);
+        Assert.Equal(30, account.ruby);
+        Assert.Equal(3, account.numCharacterSlot);
+        Assert.Equal(4, account.attendCount[1]);
+        Assert.True(account.attendEventStampable);
+        Assert.Equal(1, account.AttendEventVisible);
+        Assert.True(account.TodayAttendEvent);
+        Assert.Empty(account.arrChar);
+    }
+
+    [Fact]
+    public void AReturningPlayerIsLoadedAndTheTitleGoesToTheLobby()
+    {
+        DataManager dataMgr = GameHost.Start();
+        FreshAccount();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] switch
+        {
+            "LOGIN" => "{\"result\":1,\"data\":{\"id\":\"ACC-2\",\"authToken\":\"AUTH-2\",\"currentTime\":\"2026-12-14 02:00:00\"}}",
+            "REQ_XIGNCODE_SEED" => "{\"result\":1,\"seed\":\"S\"}",
+            "CHECK_VALID_COOKIE" => "{\"result\":1}",
+            "ACCOUNT_BASIC_INFO" => "{\"result\":1,\"accountData\":{\"id\":\"ACC-2\",\"nickname\":\"Old\",\"numCharacterSlot\":\"3\",\"selectedPlayer\":[\"Yubang\",\"\",\"\"]},\"characterData\":[{\"key\":\"Yubang\",\"level\":\"12\",\"grade\":\"2\"},null]}",
+            "REQUEST_ITEM_LIST" => "{\"result\":1,\"data\":[{\"_id\":\"I1\",\"id\":5001,\"count\":3},null,{\"_id\":\"I2\",\"id\":5002}]}",
+            "REQ_ADJUTANT_ITEM_LIST" => "{\"result\":1,\"adjuItemData\":[]}",
+            "REQUEST_ADJUTANT_LIST" => "{\"result\":" + (int)E_ERROR_TYPE.NO_MY_ADJUTANT_INFO + "}",
+            "CORPS_REGIST_LIST" => "{\"result\":1,\"data\":{}}",
+            "REQUEST_DOMINION_LIST" => "{\"result\":" + (int)E_ERROR_TYPE.NO_MY_DOMINION_INFO + "}",
+            _ => "{\"result\":-1}",
+        };
+        // the guest id kept on the device, with its publisher token
+        DataManager.strAccountID = DataManager.strAccountAuthID = "ACC-2";
+        DataManager.strAccountObsanorAuthToken = "PUB-2";
+        TitleScene title = Title();
+        dataMgr.SCV_ReqLogin(title.LoginCallback);
+        Assert.True(GameHost.RunUntil(() => Protocols(server).Contains("REQUEST_DOMINION_LIST")), string.Join(",", Protocols(server)));
+        GameHost.RunUntil(() => false, 200);
+
+        Assert.Equal(new[] { "LOGIN", "REQ_XIGNCODE_SEED", "CHECK_VALID_COOKIE", "ACCOUNT_BASIC_INFO", "REQUEST_ITEM_LIST",
+            "REQ_ADJUTANT_ITEM_LIST", "REQUEST_ADJUTANT_LIST", "CORPS_REGIST_LIST", "REQUEST_DOMINION_LIST" }, Protocols(server));
+        Assert.Equal("PUB-2", Sent(server, "LOGIN")["obsanorAuthToken"]);
+        Assert.Equal("AUTH-2", Sent(server, "REQUEST_DOMINION_LIST")["authToken"]);
+
+        stAccount account = DataManager.g_UserData;
+        stCharacter hero = Assert.Single(account.arrChar.Cast<stCharacter>());
+        Assert.Equal("Yubang", hero.strKey);
+        Assert.Equal(12, (int)hero.nLevel);
+        Assert.Equal("Yubang", account.SelectedPlayerCharIds[0]);
+        // the items kept: an empty entry is passed over, an item sent without a count is one
+        Assert.Equal(new[] { "I1", "I2" }, account.arrItem.Cast<stItem>().Select(i => i.ID));
+        Assert.Equal(new[] { 3, 1 }, account.arrItem.Cast<stItem>().Select(i => i.count));
+        Assert.Empty(account.m_listAdjutant);
+        Assert.False(DataManager.g_GuildData.isWaitingGuild);
+
+        // no dominion yet is no fault: when its fade ends the title goes to the lobby
+        MainController.eReserveSCENE = E_SCENE.eSCENE_NONE;
+        title.onFinishTweenAlpha();
+        Assert.Equal(E_SCENE.eSCENE_LOBBY, MainController.eReserveSCENE);
+    }
+
+    [Fact]
+    public void AGuestTheServerDoesNotKnowIsSignedUpAgainUntilTheSignUpTakes()
+    {
+        DataManager dataMgr = GameHost.Start();
+        FreshAccount();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        int signUps = 0;
+        server.Reply = form => form["protocolNo"] switch
+        {
+            "LOGIN" => "{\"result\":" + (int)E_ERROR_TYPE.NOT_MATCH_ID_OR_PW + "}",
+            "SIGN_UP" => ++signUps == 1 ? "{\"result\":" + (int)E_ERROR_TYPE.FAILED_REGIST_MEMBER + "}" : "{\"result\":1,\"data\":[11]}",
+            _ => "{\"result\":-1}",
+        };
+        DataManager.strAccountID = DataManager.strAccountAuthID = "OLD-GUEST";
+        TitleScene title = Title();
+        dataMgr.SCV_ReqLogin(title.LoginCallback);
+        Assert.True(GameHost.RunUntil(() => signUps == 2), string.Join(",", Protocols(server)));
+        GameHost.RunUntil(() => false, 300);
+
+        Assert.Equal(new[] { "LOGIN", "SIGN_UP", "SIGN_UP" }, Protocols(server));
+        // each sign-up makes a new id; the publisher refused the second (11), so nothing is kept
+        Assert.NotEqual(server.Requests[1]["id"], server.Requests[2]["id"]);
+        Assert.False(dataMgr.SCV_ExistAccountData());
+    }
+}
