@@ -100,7 +100,7 @@ public partial class GamePlayScene : UIController
 	public void EndInvasionBattleCallback(WWWProxy p)
 	{
 		NGUIWaitScreen.End();
-		if (p.www != null)
+		if (p.error != null)
 		{
 			DataManager.DebugLog("<color=red>EndInvasionBattleCallback : Cannot Connect to Server</color>");
 			// The retry sends the same invasion index and friend data again with this same

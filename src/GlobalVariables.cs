@@ -99,10 +99,12 @@ public struct stAccountExp
     public int m_Level;
     public int m_Exp;
     public int m_TotalExp;
-    // Further columns of the account level table (DataManager).
     public int m_TicketMax;
-    public int nMaxRubyExp;
-    public int nMaxCitizenCount;
+    // The account level table's columns as its reader (DataManager) names them: the exp total of
+    // the level (the lobby's exp bar), the ticket maximum (the level-up's ticket refill), and the
+    // ruby the level starts with.
+    public int nMaxRubyExp { get { return m_TotalExp; } set { m_TotalExp = value; } }
+    public int nMaxCitizenCount { get { return m_TicketMax; } set { m_TicketMax = value; } }
     public int nStartingRuby;
 
     // Other names the game reads these values under.

@@ -680,7 +680,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	public void CureAdjutantCallback( WWWProxy _proxy )
 	{
 		NGUIWaitScreen.End();
-		if( _proxy.www != null )
+		if( _proxy.error != null )
 		{
 			DataManager.DebugLog("<color=red>CureAdjutantCallback : Cannot Connect to Server</color>");
 		}
@@ -1057,7 +1057,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 		
-		if( _proxy.www != null )
+		if( _proxy.error != null )
 		{
 			DataManager.DebugLog( "<color=red>CompletedStartCallback : Cannot Connect to Server</color>" );
 		}
@@ -1128,7 +1128,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 		
-		if( _proxy.www != null )
+		if( _proxy.error != null )
 		{
 			DataManager.DebugLog( "<color=red>CompletedStart15Callback : Cannot Connect to Server</color>" );
 		}
@@ -1436,7 +1436,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 		
-		if( _proxy.www != null )
+		if( _proxy.error != null )
 		{
 			DataManager.DebugLog( "<color=red>MatchFriendAdjutantWarCallback : Cannot Connect to Server</color>" );
 		}
@@ -2012,7 +2012,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 		
-		if( _proxy.www != null )
+		if( _proxy.error != null )
 		{
 			DataManager.DebugLog( "<color=red>OnCompletedSaveDeck : Cannot Connect to Server</color>" );
 		}

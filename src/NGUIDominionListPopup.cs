@@ -121,7 +121,7 @@ public class NGUIDominionListPopup : TKPopup {
 	{
 		NGUIWaitScreen.End();
 
-		if (http.www == null)
+		if (http.error != null)
 		{
 			DataManager.DebugLog("<color=red>DominionEventCheckCallback : Cannot Connect to Server</color>");
 		}
@@ -830,7 +830,7 @@ public class NGUIDominionListPopup : TKPopup {
             NGUIWaitScreen.End();
         }
 		
-		if(http.www == null){
+		if(http.error != null){
 			DataManager.DebugLog("<color=red>SetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
 		}else if(http.isDone == true){
 			
@@ -1029,7 +1029,7 @@ public class NGUIDominionListPopup : TKPopup {
 		
 		NGUIWaitScreen.End();
 		
-		if(http.www == null){
+		if(http.error != null){
 			DataManager.DebugLog("<color=red>ResetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
 		}else if(http.isDone == true){
 			

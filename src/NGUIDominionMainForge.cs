@@ -260,8 +260,8 @@ public class NGUIDominionMainForge : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 
-		// A non-null www is read here as a connection failure; only the other branch parses data.
-		if(wwwInfo.www != null)
+		// A set error is a connection failure; only the other branch parses data.
+		if(wwwInfo.error != null)
 		{
 			DataManager.DebugLog("<color=red>CommerceUpgradeCallback : Cannot Connect to Server</color>");
 		}

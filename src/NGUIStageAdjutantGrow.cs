@@ -213,7 +213,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 
 		m_nLevelupReset = (int) m_selectAdjutant.iLv;
 
-		m_nTempLevel = (int) m_selectAdjutant.iLv;
+		m_nTempLevel = (int) m_selectAdjutant.iExp;
 
 		ArrayList selectTypeAdjutantList = new ArrayList();
 
@@ -227,11 +227,11 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 				continue;
 
 			// 본인 부관 제거
-			if (currentSelectAdjutant.strDefaultKey == m_selectAdjutant.strDefaultKey)
+			if (currentSelectAdjutant.strID == m_selectAdjutant.strID)
 				continue;		
 						
 			// 장착, 보관, 파견, 잠금, 배치, 부상 중인 부관은 추가하지 않는다
-			if (DataManager.IsEquipedAdjutant(currentSelectAdjutant.strDefaultKey)== true)		continue;
+			if (DataManager.IsEquipedAdjutant(currentSelectAdjutant.strID)== true)		continue;
 			if (currentSelectAdjutant.IsDeposit())							continue;
 			if (currentSelectAdjutant.IsHold()==true)						continue;
 			if (currentSelectAdjutant.IsDispatching()==true)				continue;
@@ -263,7 +263,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 
 		// A nonzero lock state from CheckAdjutantInfoState blocks growing the target. Only the
 		// default branch turns the grow UI on.
-		int nLockAdjutantState = stageAdjutantInfo.CheckAdjutantInfoState(m_selectAdjutant.strDefaultKey);
+		int nLockAdjutantState = stageAdjutantInfo.CheckAdjutantInfoState(m_selectAdjutant.strID);
 		
 		// 성장
 		switch(nLockAdjutantState)
@@ -335,7 +335,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 
 					AdjutoantGrowProgress.value = listMaterial.Count * 0.2f;
 
-			        m_uiChangeExpLabel.text = "[FF0000]" + m_selectAdjutant.iLv.ToString() + "[-] / " + FusionEXP.ToString();
+			        m_uiChangeExpLabel.text = "[FF0000]" + m_selectAdjutant.iExp.ToString() + "[-] / " + FusionEXP.ToString();
 		        	uiGoldText.text = "0";
 				}
 				break;
@@ -452,7 +452,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 			{
 				foreach (NGUISelectAdjutantItemData data in NguiTemp) 
 				{
-					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.Adjutant.strDefaultKey.Equals(currentSelect.strDefaultKey))
+					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.Adjutant.strID.Equals(currentSelect.strID))
 					{
 						listGrowAdjutantData.Add(data);
 					}	
@@ -472,7 +472,7 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 			{
 				foreach (NGUISelectAdjutantItemData data in NguiTemp) 
 				{
-					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.Adjutant.strDefaultKey.Equals(currentSelect.strDefaultKey))
+					if(data.itemState == NGUISelectAdjutantItem.EItemState.eIS_ADJUTANT && data.Adjutant.strID.Equals(currentSelect.strID))
 					{
 						listGrowAdjutantData.Remove(data);
 					}	
@@ -670,7 +670,7 @@ int nLV5TempState = 0;
 				
 				// The label shows real experience plus the total of picked materials, not the
 				// clamped preview value.
-				nMoveExp = ((int) m_selectAdjutant.iLv + nSetAdjutantGrowExp);
+				nMoveExp = ((int) m_selectAdjutant.iExp + nSetAdjutantGrowExp);
 				
 			}
 		}
@@ -857,13 +857,13 @@ int nLV5TempState = 0;
 		for(int nCount = 0; nCount < listMaterial.Count; ++nCount)
 		{
 			if(nCount ==  listMaterial.Count - 1 )
-				stringFusionArray = stringFusionArray + listMaterial[nCount].strDefaultKey;
+				stringFusionArray = stringFusionArray + listMaterial[nCount].strID;
 			else 
-				stringFusionArray = stringFusionArray + listMaterial[nCount].strDefaultKey + ",";
+				stringFusionArray = stringFusionArray + listMaterial[nCount].strID + ",";
 		}
 
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_RequestAdjutantGrow(new DataManager.HttpCallback(RequestAdjutantGrowCallback), m_selectAdjutant.strDefaultKey, stringFusionArray);
+		MainController.dataMgr.SCV_RequestAdjutantGrow(new DataManager.HttpCallback(RequestAdjutantGrowCallback), m_selectAdjutant.strID, stringFusionArray);
 	}
 
 	public void RequestAdjutantGrowCallback(WWWProxy proxy)
@@ -906,11 +906,11 @@ int nLV5TempState = 0;
 					
 					// The server's level and experience replace the local preview values.
 					m_selectAdjutant.iLv		  		= result["level"].AsInt;
-					m_selectAdjutant.iLv			  	= result["exp"].AsInt;
+					m_selectAdjutant.iExp			  	= result["exp"].AsInt;
 					// A target that has grown is marked as isFusionEvolution.
 					m_selectAdjutant.isFusionEvolution 	= true ;	// 강화를 하게 되면 해금할 수 없게 그리고 바로 해금
 					
-					DataManager.SetAdjutant(m_selectAdjutant.strDefaultKey ,m_selectAdjutant);
+					DataManager.SetAdjutant(m_selectAdjutant.strID ,m_selectAdjutant);
 
 
 					// remove list
@@ -1198,7 +1198,7 @@ int nLV5TempState = 0;
 
 		// Must follow the server update so the next picks start from the new level and experience.
 		m_nLevelupReset = (int) m_selectAdjutant.iLv;
-		m_nTempLevel = (int) m_selectAdjutant.iLv;
+		m_nTempLevel = (int) m_selectAdjutant.iExp;
 
 		int nSkillIndex = 0;
 		if(DataManager.GetAdjutantData(m_selectAdjutant.strDefaultKey, out m_stSelectTargetAdjutantData) == true)
@@ -1224,7 +1224,7 @@ int nLV5TempState = 0;
 			AdjutoantGrowProgress.value = listMaterial.Count * 0.2f;
 		}
 
-		m_uiChangeExpLabel.text = "[FF0000]" + m_selectAdjutant.iLv.ToString() + "[-] / " + nNeedEXP.ToString();
+		m_uiChangeExpLabel.text = "[FF0000]" + m_selectAdjutant.iExp.ToString() + "[-] / " + nNeedEXP.ToString();
 		uiGoldText.text = "0";
 
 		stageAdjutantInfo.RefreshAbilityLV();

@@ -1747,7 +1747,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void DominionListCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
 		}
@@ -1995,7 +1995,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void EquipAdjutantcallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>EquipAdjutantcallback : Server Error</color>");
 		}
@@ -2031,7 +2031,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void ReleaseAdjutantcallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>ReleaseAdjutantcallback : Server Error</color>");
 		}
@@ -2127,7 +2127,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void CureAdjutantCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>CureAdjutantCallback : Cannot Connect to Server</color>");
 		}
@@ -2167,7 +2167,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void AdjutantSchoolInfoCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>AdjutantSchoolInfo : Cannot Connect to Server</color>");
 		}
@@ -2214,7 +2214,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void ResetDominionAdjutantCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>ResetDominionAdjutantCallback : Cannot Connect to Server</color>");
 		}
@@ -2254,7 +2254,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void ResetSubDominionAdjutantCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>ResetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
 		}
@@ -2293,7 +2293,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void CancelReqQuestCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>CancelReqQuestCallback : Cannot Connect to Server</color>");
 		}
@@ -2347,7 +2347,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void AdjutantCancelReinforceCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>AdjutantCancelReinforceCallback : Cannot Connect to Server</color>");
 		}
@@ -2390,7 +2390,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void ComposeAdjutantCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>ComposeAdjutantCallback : Server Error</color>");
 		}
@@ -2432,7 +2432,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void CompletedEvolutionCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>CompletedEvolutionCallback : Server Error</color>");
 		}
@@ -3099,7 +3099,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	public void SaleAdjutantcallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>SaleAdjutantcallback : Server Error</color>");
 		}
@@ -3622,7 +3622,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void ReFusionCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>ReFusionCallback : Server Error</color>");
 		}
@@ -3748,7 +3748,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void DisassembleCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>DisassembleCallback : Server Error</color>");
 		}
@@ -3986,7 +3986,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void OnCompletedAdjutantEquip(WWWProxy _proxy)
 	{
 		NGUIWaitScreen.End();
-		if (_proxy.www != null)
+		if (_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>OnCompletedAdjutantEquip : Cannot Connect to Server</color>");
 		}
@@ -4041,7 +4041,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void OnCompletedAdjutantRelease(WWWProxy _proxy)
 	{
 		NGUIWaitScreen.End();
-		if (_proxy.www != null)
+		if (_proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>OnCompletedAdjutantRelease : Cannot Connect to Server</color>");
 		}
@@ -4288,7 +4288,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	private void CompletedTranscendenceCallback(WWWProxy proxy)
 	{
 		NGUIWaitScreen.End();
-		if (proxy.www != null)
+		if (proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>CompletedTranscendenceCallback : Cannot Connect to Server</color>");
 		}

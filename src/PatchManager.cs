@@ -48,6 +48,8 @@ public class PatchManager : MonoBehaviour
     };
     private void ReadVersion()
     {
+        // each patch list download (a retry too) names the version file anew
+        versionName = "PatchVersion";
         if (TKClientConfig.IS_TEST)
         {
             versionName += "_Test";

@@ -82,6 +82,35 @@ public class AdjutantTests
     }
 
     [Fact]
+    public void PersuadedTalentAtTheInnJoinsTheAdjutantsOnlyWhenItSucceeds()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount();
+        int success = 0;
+        server.Reply = form => form["protocolNo"] == "PERSUADE_TALENT_AT_INN"
+            ? "{\"result\":1,\"data\":{\"costInfo\":{\"gold\":10,\"ruby\":20,\"crystal\":3},\"isSuccess\":" + success
+              + ",\"adjutant\":{\"_id\":\"r" + success + "\",\"adjutantIndex\":\"ADJ_R\",\"level\":\"1\"}}}"
+            : "{\"result\":1}";
+        DominionMainScene inn = new GameObject("DominionMainScene").AddComponent<DominionMainScene>();
+        DataManager.HttpCallback handler = Handler(inn, "PersuadeTalentAtInnCallback");
+
+        dataMgr.SCV_PersuadeTalentAtInn(0, "w1", handler);
+        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.ruby == 20));
+        success = 1;
+        dataMgr.SCV_PersuadeTalentAtInn(0, "w1", handler);
+        Assert.True(GameHost.RunUntil(() => DataManager.Me.m_listAdjutant.Count > 0));
+
+        var recruited = Assert.Single(DataManager.Me.m_listAdjutant);
+        Assert.Equal("r1", recruited.strID);
+        Assert.Equal("ADJ_R", recruited.strDefaultKey);
+        Assert.Equal(10, DataManager.g_UserData.gold);
+        Assert.Equal(3, DataManager.g_UserData.crystal);
+        Assert.Equal("w1", server.Requests.First(r => r["protocolNo"] == "PERSUADE_TALENT_AT_INN")["adjutantUID"]);
+    }
+
+    [Fact]
     public void EquipReplyPutsTheAdjutantOnTheHerosBoardAndSwapsTheOneItLeft()
     {
         DataManager dataMgr = GameHost.Start();
@@ -152,6 +181,38 @@ public class AdjutantTests
         Assert.True(DataManager.IsEquipAdjutantItem("ar1"));
         DataManager.m_dicStringDefine.Remove("SWORD");
         DataManager.m_dicStringDefine.Remove("ARMOR");
+    }
+
+    [Fact]
+    public void GrowSendsTheAdjutantsUniqueIdsAndTheReplySetsLevelAndExpAndUsesUpTheMaterials()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount();
+        var target = new stAdjutant { strID = "t1", strDefaultKey = "ADJ_T", iLv = 3 };
+        var m1 = new stAdjutant { strID = "m1", strDefaultKey = "ADJ_M" };
+        var m2 = new stAdjutant { strID = "m2", strDefaultKey = "ADJ_M" };
+        DataManager.AddAdjutant(target);
+        DataManager.AddAdjutant(m1);
+        DataManager.AddAdjutant(m2);
+        NGUIStageAdjutantGrow grow = Screen<NGUIStageAdjutantGrow>();
+        NGUIStageAdjutantInfo info = Screen<NGUIStageAdjutantInfo>();
+        info.nameCam = Screen<Camera>();
+        Set(grow, "stageAdjutantInfo", info);
+        Set(grow, "m_selectAdjutant", target);
+        grow.GetType().GetField("listMaterial", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(grow, new System.Collections.Generic.List<stAdjutant> { m1, m2 });
+        server.Reply = form => "{\"result\":1,\"Jackpot\":0,\"CurrentGold\":500,\"TargetInfo\":{\"level\":8,\"exp\":120}}";
+
+        grow.FusionCheckOK();
+        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.gold == 500 && DataManager.Me.m_listAdjutant.Count == 1));
+
+        Assert.Equal("ADJUTANT_GROW_UP", server.Requests[0]["protocolNo"]);
+        Assert.Equal("t1", server.Requests[0]["targetAdjutant"]);
+        Assert.Equal("m1,m2", server.Requests[0]["materialAdjutant"]);
+        Assert.True(DataManager.GetAdjutant("t1", out stAdjutant grown));
+        Assert.Equal(8, (int)grown.iLv);
+        Assert.Equal(120, (int)grown.iExp);
     }
 
     [Fact]

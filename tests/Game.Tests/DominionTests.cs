@@ -1,5 +1,5 @@
-// Dominions: the dominion list, the land table, the attack info and the revenge request, each
-// through the screen handler the game uses.
+// Dominions: the dominion list, the land table, the map's match list and attack, the land info's
+// attack, and the revenge request, each through the screen handler the game uses.
 using System;
 using System.IO;
 using System.Linq;
@@ -128,7 +128,7 @@ public class DominionTests
                 "\"nBarrackLevel\":[\"5\"],\"strAdjutantUID\":[{\"adjutantIndex\":\"ADJ_L\",\"LEADERSHIP\":\"9\",\"level\":\"3\"}]}]}" :
             "{\"result\":2}";
         DataManager.CheckSelectedChar = new stCharacter { strKey = "Knight" };
-        DataManager.myAccountData.tickets[1] = 3;
+        DataManager.myAccountData.tickets = new[] { 0, 3, 0 };    // war tickets, as the account reply gives them
         DataManager.myAccountData.arrAccountBuff.Clear();
         SelectDominionScene3D.targetIndex = 6;
         var map = Screen<SelectDominionScene3D>();

@@ -6,7 +6,7 @@ using Xunit;
 
 // The friend screen as the game runs it: FriendScene asks for its lists through the DataManager,
 // the replies fill the lists the screen and the other screens read, and a list row (NGUIFriendItem)
-// sends accept for the entry the list bound to it.
+// sends accept, delete or a friend request for the entry the list bound to it.
 public class FriendTests
 {
     // the screen as its prefab holds it: its saved fields, and the three list views (friends,
@@ -49,22 +49,6 @@ public class FriendTests
         UIToggle.current = scene.NGUI.TabInvite;
         scene.OnChangeTab();
         UIToggle.current = null;
-    }
-
-    // the confirm box the game opens (NGUIPrefabs/NGUI_PRF_MessageBox), as the start program registers it
-    static void RegisterMessageBox()
-    {
-        new GameObject("UIRoot").AddComponent<UIRoot>();
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_MessageBox", box =>
-        {
-            Resources.PrefabChild(box, "", typeof(NGUIMessageBox), typeof(UIPanel));
-            Resources.PrefabChild(box, "TextureMessageBox/LabelCaption", typeof(UILabel));
-            Resources.PrefabChild(box, "TextureMessageBox/LabelDesc", typeof(UILabel));
-            foreach (string button in new[] { "Yes", "No", "Confirm" })
-                Resources.PrefabChild(box, "TextureMessageBox/Button" + button + "/Label" + button, typeof(UILabel));
-            foreach (string button in new[] { "Yes", "No", "Confirm", "Close" })
-                Resources.PrefabChild(box, "TextureMessageBox/Button" + button, typeof(UIButton));
-        });
     }
 
     static string Reply(Dictionary<string, string> form)
@@ -135,8 +119,7 @@ public class FriendTests
 
         row.OnClickAcceptance();
         Assert.True(GameHost.RunUntil(() => mine.Count == 2));
-        Assert.Single(server.Requests, r => r["protocolNo"] == "ACCEPT_REQUEST_FRIEND");
-        Assert.Equal("p1", server.Requests.Single(r => r["protocolNo"] == "ACCEPT_REQUEST_FRIEND")["friendId"]);
+        Assert.Equal("p1", Assert.Single(server.Requests, r => r["protocolNo"] == "ACCEPT_REQUEST_FRIEND")["friendId"]);
         Assert.Equal("Pia", ((stFriendData)mine[1]).m_Name);
         Assert.Equal(eListType.FRIEND, ((stFriendData)mine[1]).eListType);
         Assert.Equal(0, pending.GetDataLength());
@@ -172,7 +155,6 @@ public class FriendTests
         server.Attach(dataMgr);
         server.Reply = Reply;
         DataManager.ProfileData.friendList = new List<object>();
-        RegisterMessageBox();
 
         FriendScene scene = OpenFriendScene();
         Assert.True(GameHost.RunUntil(() => DataManager.ProfileData.friendList.Count == 1));
@@ -196,7 +178,6 @@ public class FriendTests
         server.Reply = Reply;
         DataManager.ProfileData.friendList = new List<object>();
         DataManager.ProfileData.myUdid = "me";
-        RegisterMessageBox();
 
         FriendScene scene = OpenFriendScene();
         Assert.True(GameHost.RunUntil(() => DataManager.ProfileData.friendList.Count == 1));

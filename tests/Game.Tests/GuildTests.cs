@@ -13,8 +13,7 @@ public class GuildTests
     static T Open<T>(string path) where T : Component
     {
         Resources.RegisterPrefab(path, typeof(T));
-        GameObject holder = new GameObject("holder");
-        return NGUITools.AddChild(holder, Resources.Load<GameObject>(path)).GetComponent<T>();
+        return NGUITools.AddChild(null, Resources.Load<GameObject>(path)).GetComponent<T>();
     }
 
     [Fact]
@@ -28,6 +27,8 @@ public class GuildTests
             + "{\"_id\":\"g2\",\"corpsName\":\"Bears\",\"memberCount\":40,\"MaxMember\":40}]}";
         DataManager.g_GuildData = new stGuildData();
         DataManager.g_GuildData.Init();
+        DataManager.g_UserData.tutorials = new int[16];
+        DataManager.g_UserData.tutorials[15] = 1;      // the guild tutorial (14) done, as the login reply tells
 
         GuildScene scene = Open<GuildScene>("Tests/GuildScene");
         Assert.True(GameHost.RunUntil(() => scene.m_Widget.guildScrollView.GetDataLength() == 2));
@@ -43,7 +44,6 @@ public class GuildTests
         Assert.Equal(10, wolves.limitLevel);
         Assert.Equal(3, wolves.emblem);
         Assert.Equal(new[] { "g1", "g2" }, DataManager.DataGuildList.Select(g => g.guildId));
-        Object.DestroyImmediate(scene.transform.parent.gameObject);
     }
 
     [Fact]
@@ -75,31 +75,36 @@ public class GuildTests
         Assert.True(mine.isAttendToday);
         Assert.Equal(new[] { 1, 3 }, mine.receivedAttendRewards);
         Assert.Equal("Wolves", scene.m_Widget.guildName.text);
-        Object.DestroyImmediate(scene.transform.parent.gameObject);
     }
 
     [Fact]
-    public void LeavingTheGuildClearsTheGuildData()
+    public void LeavingTheGuildClearsTheGuildDataOnlyWhenTheServerAgrees()
     {
         DataManager dataMgr = GameHost.Start();
         using var server = new TestServer();
         server.Attach(dataMgr);
-        server.Reply = form => "{\"result\":1}";
+        string answer = "{\"result\":568}";
+        server.Reply = form => answer;
         DataManager.g_GuildData = new stGuildData();
         DataManager.g_GuildData.Init();
         DataManager.g_GuildData.guildId = "g1";
         DataManager.g_GuildData.guildName = "Wolves";
-
         NGUIGuildManagement popup = Open<NGUIGuildManagement>("Tests/GuildManagement");
+
+        // refused: the error is shown and the player stays in the guild
+        int errors = NGUIMessageBox._kMsgBoxSystem.Count;
+        popup.LeaveGuild();
+        Assert.True(GameHost.RunUntil(() => NGUIMessageBox._kMsgBoxSystem.Count > errors));
+        Assert.Equal("Wolves", DataManager.g_GuildData.guildName);
+
+        answer = "{\"result\":1}";
         popup.LeaveGuild();
         Assert.True(GameHost.RunUntil(() => !DataManager.g_GuildData.IsJoin));
-
-        Dictionary<string, string> leave = Assert.Single(server.Requests, r => r["protocolNo"] == "LEAVE_CORPS");
+        Dictionary<string, string> leave = server.Requests.Last(r => r["protocolNo"] == "LEAVE_CORPS");
         Assert.Equal("g1", leave["corpsUid"]);
         Assert.Equal("WITHDRAW", leave["drawType"]);
         Assert.Null(DataManager.g_GuildData.guildName);
         Assert.Empty(DataManager.g_GuildData.members);
-        if (popup != null) Object.DestroyImmediate(popup.transform.parent.gameObject);
     }
 
     // the corps buff table: ID, name, the lands it needs, then ten (buff, value) pairs
@@ -128,8 +133,8 @@ public class GuildTests
 
         // three of four lands held (an unowned land comes as "null"): the three-land blessing
         lands = "{\"landIndex\":1,\"Owner\":\"g1\"},{\"landIndex\":2,\"Owner\":\"g1\"},{\"landIndex\":3,\"Owner\":\"g1\"},{\"landIndex\":4,\"Owner\":\"null\"}";
-        GameObject holder = new GameObject("holder");
-        holder.SetActive(false);
+        GameObject holder = new GameObject("lobby");
+        holder.SetActive(false);                        // the lobby's handler only, not its screen
         LobbyScene lobby = holder.AddComponent<LobbyScene>();
         dataMgr.SCV_GetCorpsLandInfo(lobby.GetCorpsLandInfoCallback);
         Assert.True(GameHost.RunUntil(() => DataManager.guildWar.vBuff.ID != 0));
@@ -140,6 +145,5 @@ public class GuildTests
         lands = "{\"landIndex\":1,\"Owner\":\"\"}";
         dataMgr.SCV_GetCorpsLandInfo(lobby.GetCorpsLandInfoCallback);
         Assert.True(GameHost.RunUntil(() => DataManager.guildWar.vBuff.ID == 0));
-        Object.DestroyImmediate(holder);
     }
 }

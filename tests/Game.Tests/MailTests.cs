@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // The mailbox as the game runs it: NGUIMail asks for the mail list through the DataManager, the
-// reply is sorted into the tabs the screen shows, and claiming a mail posts it and credits what
-// the reply says.
+// reply is sorted into the tabs the screen shows, and claiming one mail or a whole tab posts it and
+// credits what the reply says.
 public class MailTests
 {
     const int MAIL = 0, RATION = 1, FRIENDSHIP = 2, GOTCHA = 3, AUCTION = 4;
@@ -20,7 +20,7 @@ public class MailTests
         for (int i = 0; i < 5; i++)
         {
             mail.tabMail[i] = NGUITools.AddChild(mail.gameObject, null).AddComponent<UIToggle>();
-            mail.tabMail[i].group = 7;
+            mail.tabMail[i].group = 7;      // the toggle group the mailbox asks for its open tab
             mail.scrollViewContent[i] = NGUITools.AddChild(mail.gameObject, null).AddComponent<AdvenceListContent>();
             mail.textureExclam[i] = NGUITools.AddChild(mail.gameObject, null).AddComponent<UITexture>();
         }

@@ -1,7 +1,9 @@
-// PVP: the adjutant PVP challenge and the PC PVP match check, each through the screen handler the
-// game uses.
+// PVP: the adjutant PVP rival list and challenge, the PC PVP match check (server choice), the PVP
+// socket (login, messages, frames) against a listener on this machine, and the real-time battle's
+// time-over rule, each through the code the game runs.
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -71,6 +73,50 @@ public class PvpTests
         row._onClickBattle(row.userInfo.id);
         Assert.True(GameHost.RunUntil(() => server.Requests.Count == 2));
         Assert.Equal(("ADJUTANT_WAR_CHALLENGE", "R1"), (server.Requests[1]["protocolNo"], server.Requests[1]["rivalID"]));
+    }
+
+    static void Set(object o, string name, object value)
+    {
+        o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(o, value);
+    }
+
+    // a real-time dominion battle at time over: fighters left on each side (players past the current one)
+    static PVPRealTime Battle(int myPlayers, int myCurrent, int vsPlayers, int vsCurrent)
+    {
+        var pvp = new PVPRealTime();
+        Set(pvp, "gamePlayScene", Screen<GamePlayScene>());
+        pvp.player = new Player[myPlayers];
+        pvp.currMyPlayer = myCurrent;
+        Set(pvp, "aryStCharVS", new stCharacter[vsPlayers]);
+        pvp.currSubPlayer = vsCurrent;
+        return pvp;
+    }
+
+    [Fact]
+    public void TimeOverGivesTheBattleToTheSideWithMoreFightersLeftAndReportsItOnce()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":2}";
+        PVPRealTime.IsPVP = 1;
+        DataManager.DominionTarget = new stDominion { _id = "TD1" };
+        DataManager.dominionAttackUID = "TD1";      // as the attack's start sets it
+        DataManager.CheckSelectedChar = new stCharacter { strKey = "Knight" };
+
+        PVPRealTime ahead = Battle(3, 1, 3, 2);     // two left against one
+        ahead.TimeOver();
+        ahead.TimeOver();
+        PVPRealTime behind = Battle(3, 2, 3, 0);    // one left against three
+        behind.TimeOver();
+
+        Assert.True(GameHost.RunUntil(() => server.Requests.Count >= 2));
+        GameHost.RunUntil(() => server.Requests.Count > 2, 300);
+        Assert.Equal(2, server.Requests.Count);
+        Assert.All(server.Requests, form => Assert.Equal(("FINISH_DOMINION_ATTACKER_AI", "TD1", "Knight", "1"), (form["protocolNo"], form["dominionID"], form["charKey"], form["mode"])));
+        Assert.Equal(new[] { "0", "1" }, server.Requests.ConvertAll(form => form["result"]).OrderBy(r => r));
+        Assert.False(ahead.bLose);
+        Assert.True(behind.bLose);
     }
 
     // the server list table (name, address, port, type) as the title reads it
@@ -154,6 +200,7 @@ public class PvpTests
             Task<TcpClient> accept = listener.AcceptTcpClientAsync();
             Assert.True(GameHost.RunUntil(() => accept.IsCompleted));
             using TcpClient client = accept.Result;
+            client.ReceiveTimeout = 10000;
             NetworkStream stream = client.GetStream();
             Task<string> login = Task.Run(() => ReadFrame(stream));
             Assert.True(GameHost.RunUntil(() => login.IsCompleted));
