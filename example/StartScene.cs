@@ -12,7 +12,12 @@ public static class StartScene
     public static void Register(bool withTitle = true)
     {
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Chat", typeof(NGUIChat));
-        Resources.RegisterPrefab("UIScenes/Title", typeof(TitleScene), typeof(PatchManager));
+        Resources.RegisterPrefab("UIScenes/Title", title =>
+        {
+            Resources.PrefabChild(title, "", typeof(TitleScene), typeof(PatchManager));
+            // the press-key screen takes the player's touch on its collider
+            Resources.PrefabChild(title, "PressKeyContainer", typeof(BoxCollider));
+        });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_MessageBox", box =>
         {
             Resources.PrefabChild(box, "", typeof(NGUIMessageBox), typeof(UIPanel));

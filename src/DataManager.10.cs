@@ -98,12 +98,11 @@ bool bPacket_Flag_Login;
 public void SCV_ReqLogin(HttpCallback callback, string IOSGCBundleId = "", string IOSGCName = "", string IOSGCPublicKeyUrl = "", string IOSGCSignature = "", string IOSGCSalt = "", string IOSGCTimestamp = "", string KakaoID = "", string KakaoServiceID = "", 
             string KakaoUUID = "", string KakaoThumbImageURL = "", string KakaoProfileImageURL = "", string ZalvanorBindType = "", string ZalvanorBindID = "", string ZalvanorOemType = "")
 		{
-			// Sends the login request at most once: later calls return here while
+			// Sends one login request at a time: later calls return here while
 			// bPacket_Flag_Login is true, which is set only after the request has been posted.
 			DebugLog( "<color=white>SCV_ReqLogin</color>" );
 
-			// Nothing in this method clears the flag, so a retry needs it reset elsewhere, or
-			// every further call is silently dropped.
+			// The reply clears the flag, so a new login goes once the last one is answered.
 			if( bPacket_Flag_Login == true )
 			{
 				DebugLog("[SCV_ReqLogin] Already request login packet.");
@@ -182,7 +181,7 @@ public void SCV_ReqLogin(HttpCallback callback, string IOSGCBundleId = "", strin
 			args.Add("rootCheck", nIsRootState.ToString());
 
 
-            RequestPOST(strServerURL, args, callback, true);
+            RequestPOST(strServerURL, args, reply => { bPacket_Flag_Login = false; callback(reply); }, true);
 
 			// Set only after RequestPOST returns; if RequestPOST throws, the flag stays false and
 			// a new login can be tried.

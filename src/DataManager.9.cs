@@ -237,18 +237,18 @@ public partial class DataManager : MonoBehaviour
 
     IEnumerator RequestingGET_SSL(HttpWebRequest _request, HttpCallbackSSL _callback)
 	{
-        WWW www = new WWW(_request.Address.ToString());
+        var reply = _request.GetResponseAsync();
 
-        while (!www.isDone)
+        while (!reply.IsCompleted)
             yield return null;
 
         try
         {
-            if (www.error != null)
-                throw new Exception(www.error);
+            if (reply.IsFaulted)
+                throw reply.Exception;
 
 			if( _callback != null ){
-				_callback( www.text, null );
+				_callback( new StreamReader(reply.Result.GetResponseStream()).ReadToEnd(), null );
 			}
         }
         catch

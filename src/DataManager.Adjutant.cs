@@ -318,9 +318,10 @@ public struct stAdjutantData
 	public ObscuredInt[] lRarity;
 	public int nDomTotal;
 	public float fAtk;
-	public int nAtkType;
+	// Columns 54 and 56 of the helper table: the fusion cost in gold and in phoenix feathers (the table follows this struct's declaration order, nReinforceExp at 52).
+	public int nAtkType { get { return nReinforceGold; } set { nReinforceGold = value; } }
 	public float fMatk;
-	public int nMatkType;
+	public int nMatkType { get { return nReinforceBT; } set { nReinforceBT = value; } }
 	public float fCri;
 	public float fAtkSpeed;
 	public float fSkillSucRate;
@@ -567,10 +568,11 @@ public struct stAdjutantItem
 	public float[] apCol;
 	public float[] apRow;
 	public float[] apGridSizeW;
-	public int[] adjutantAttribute;
-	public float[] adjutantprob;
-	public int[] adjValue;
-	public string[] adjutantKey;
+	// The five option groups (columns 27-41): the option's define name and code, its amount and its bonus percent.
+	public int[] adjutantAttribute { get { return OpBTValue; } set { OpBTValue = value; } }
+	public float[] adjutantprob { get { return OpBTTmValue; } set { OpBTTmValue = value; } }
+	public int[] adjValue { get { return OpBTPercent; } set { OpBTPercent = value; } }
+	public string[] adjutantKey { get { return OpBTType; } set { OpBTType = value; } }
 	public int probability;
 	public string[] arrayFXWeapon;
 	public string[] arrayBonWeapon;
@@ -580,7 +582,8 @@ public struct stAdjutantItem
 	public string prefab;
 	public int generationId;
 	public int positiontype;
-	public int iMaxNum;
+	// Column 42, after the option groups as plusRate follows OpBTPercent: the bonus percent per reinforce step.
+	public int iMaxNum { get { return plusRate; } set { plusRate = value; } }
 	public string itemBoxD;
 	public string strBasicID;
 	public string AdjutantItem_CharClass_Type_0;

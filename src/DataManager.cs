@@ -118,6 +118,7 @@ public partial class DataManager : MonoBehaviour
         LoadBGMBundle();
         LoadTriggerBundle();
         LoadCutsceneBundle();
+        StartCoroutine(LoadAssetBundle(AddPlatformBundleName("Table"), bundleTable, null));
     }
 
     /// <summary>

@@ -149,6 +149,7 @@ public class AdjutantTests
         {
             string[] c = Enumerable.Repeat("0", 44).ToArray();
             c[0] = id; c[6] = kind;
+            c[27] = "OPT_ATK"; c[28] = "10"; c[29] = "20"; c[42] = "10";
             return string.Join("\t", c);
         }
         string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
@@ -156,13 +157,14 @@ public class AdjutantTests
         File.WriteAllText(Path.Combine(dir, "Adjutant_Item.txt"), "header\nheader\n" + Row("900", "SWORD") + "\n" + Row("901", "ARMOR") + "\n");
         DataManager.m_dicStringDefine.TryAdd("SWORD", 97001);
         DataManager.m_dicStringDefine.TryAdd("ARMOR", 97002);
+        DataManager.m_dicStringDefine.TryAdd("OPT_ATK", 97003);
         DataManager dataMgr = GameHost.Start();
         dataMgr.ReadAdjutantItemList(false);
         File.Delete(Path.Combine(dir, "Adjutant_Item.txt"));
         using var server = new TestServer();
         server.Attach(dataMgr);
         DataManager.g_UserData = new stAccount();
-        var sword = new stAdjutantEquipItem { _id = "sw1", id = 900 };
+        var sword = new stAdjutantEquipItem { _id = "sw1", id = 900, RF = 3 };
         var armour = new stAdjutantEquipItem { _id = "ar1", id = 901 };
         DataManager.g_UserData.arrAdjutantItem.Add(sword);
         DataManager.g_UserData.arrAdjutantItem.Add(armour);
@@ -179,8 +181,12 @@ public class AdjutantTests
         Assert.Same(armour, a1.EquipItem[stAdjutant.EQUIPITEM_ARMOUR]);
         Assert.Equal("a1", armour.ownerUid);
         Assert.True(DataManager.IsEquipAdjutantItem("ar1"));
+        // the item's option (10, +20% with the bonus) grows 10% a reinforce step: 10 * 1.2 * 1.3
+        Assert.Equal(15.6f, sword.GetEffect("OPT_ATK", true), 3);
+        Assert.Equal(13f, sword.GetEffect("OPT_ATK", false), 3);
         DataManager.m_dicStringDefine.Remove("SWORD");
         DataManager.m_dicStringDefine.Remove("ARMOR");
+        DataManager.m_dicStringDefine.Remove("OPT_ATK");
     }
 
     [Fact]
@@ -221,6 +227,7 @@ public class AdjutantTests
         string[] c = Enumerable.Repeat("0", 86).ToArray();
         c[0] = "ADJ_T"; c[1] = "\"t1,t2\""; c[5] = "5"; c[16] = "3";
         c[20] = "20"; c[23] = "23"; c[24] = "24"; c[48] = "48"; c[51] = "51"; c[52] = "52";
+        c[54] = "1500"; c[56] = "2";
         c[74] = "NAME_T"; c[76] = "icon_t"; c[84] = "hit"; c[85] = "\"e1,e2\"";
         string good = string.Join("\t", c);
         string shortRow = string.Join("\t", c.Skip(1).Select((v, i) => i == 0 ? "ADJ_SHORT" : v));
@@ -248,6 +255,9 @@ public class AdjutantTests
         Assert.Equal("icon_t", d.icon);
         Assert.Equal("hit", d.strHitEffect);
         Assert.Equal("e1,e2", d.strIdleEssenceList);
+        InventoryScene.GetAdjutantFusionExpense(d, out int feathers, out int gold);
+        Assert.Equal(2, feathers);
+        Assert.Equal(1500, gold);
         Assert.False(DataManager.GetAdjutantData("", out _));
     }
 }

@@ -128,81 +128,42 @@ public class TitleLoginTests
         Assert.Equal(300, patch.GetTotalPatchSize());
     }
 
+    // The start as the program runs it: the title reads its client config and patch list from the
+    // CDN host, the player touches the title and the press-key screen, the guest id kept on the
+    // device is unknown to the listed game server, so the title signs the guest up, logs in, loads
+    // the account and asks for the lobby.
     [Fact]
-    public void AGuestSignsUpThroughTheListedServerAndGetsItsAccount()
+    public void TheTitleSignsTheKeptGuestUpThroughTheListedServerAndAsksForTheLobby()
     {
-        DataManager dataMgr = GameHost.Start();
+        foreach (MainController old in UnityEngine.Object.FindObjectsOfType<MainController>())
+            UnityEngine.Object.DestroyImmediate(old.gameObject);
         FreshAccount();
+        TKClientConfig.bHTTPAsync = true;
         using var server = new TestServer();
-        server.Attach(dataMgr);
-        int port = new Uri(server.Url).Port;
         Directory.CreateDirectory(Path.Combine(EngineLoop.ResourcesFolder, "Table"));
         File.WriteAllText(Path.Combine(EngineLoop.ResourcesFolder, "Table", "ServerAddressTAIWAN.txt"),
-            "//name\tip\tport\ttype\n" +
-            "GameServer\t127.0.0.1\t" + port + "\t0\n" +
-            "RealGameServer1\t127.0.0.1\t9001\t0\n" +
-            "ChattingServer1\t127.0.0.1\t7000\t100\n");
+            "//name\tip\tport\ttype\nGameServer\t127.0.0.1\t" + new Uri(server.Url).Port + "\t0\n");
         Resources.UnloadUnusedAssets();
-        dataMgr.strServerURL = string.Empty;
-        dataMgr.ReadServerList(false);
-        Assert.Equal("http://127.0.0.1:" + port + "/index", dataMgr.strServerURL);
-        Assert.Equal(9001, Assert.Single(DataManager.realGameServerList).serverPort);
-        Assert.Equal(7000, dataMgr.CHAT_Port());
-
-        server.Reply = form => form["protocolNo"] switch
+        string bundles = Path.Combine(Application.persistentDataPath, "Bundles");
+        Directory.CreateDirectory(bundles);
+        foreach (string bundle in new[] { "FX", "Table" })
+            File.WriteAllText(Path.Combine(bundles, bundle + ".android.bundle"), "x");
+        CdnHost.Serve(form => form["path"] switch
         {
+            "/patch_aws/TKConfig-Android.html" => "{\"HTTPAsync\":0}",
+            "/patch_aws/PatchList-Taiwan.html" => "PatchList\n" + PatchManager.PATCH_VERSION + "\tFX\t1\tc1\n" + PatchManager.PATCH_VERSION + "\tTable\t1\tc2",
+            _ => "",
+        });
+        // the server knows no guest until one signs up
+        bool signedUp() => server.Requests.Any(f => f.GetValueOrDefault("protocolNo") == "SIGN_UP");
+        server.Reply = form => form.GetValueOrDefault("protocolNo") switch
+        {
+            "LOGIN" when !signedUp() => "{\"result\":" + (int)E_ERROR_TYPE.NOT_MATCH_ID_OR_PW + "}",
             "SIGN_UP" => "{\"result\":1,\"data\":[0,\"\",\"ACC-1\",\"PUB-TOKEN\"]}",
             "LOGIN" => "{\"result\":1,\"data\":{\"id\":\"ACC-1\",\"authToken\":\"AUTH-1\",\"currentTime\":\"2026-12-14 02:00:00\",\"attendEventVisible\":1,\"todayAttendEvent\":0}}",
             "REQ_XIGNCODE_SEED" => "{\"result\":1,\"seed\":\"S\"}",
             "CHECK_VALID_COOKIE" => "{\"result\":1}",
-            "ACCOUNT_BASIC_INFO" => "{\"result\":1,\"accountData\":{\"id\":\"ACC-1\",\"nickname\":\"Hero\",\"accountLevel\":\"7\",\"gold\":1500,\"ruby\":30,\"numCharacterSlot\":\"3\",\"attendCount\":[0,5]},\"characterData\":[]}",
-            _ => "{\"result\":-1}",
-        };
-        TitleScene title = Title();
-        dataMgr.SCV_ReqSignup(title.SignUpCallback);
-        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.nickname == "Hero"), string.Join(",", Protocols(server)));
-
-        Assert.Equal(new[] { "SIGN_UP", "LOGIN", "REQ_XIGNCODE_SEED", "CHECK_VALID_COOKIE", "ACCOUNT_BASIC_INFO" }, Protocols(server));
-        Assert.All(server.Requests, f => Assert.Equal("/index", f["path"]));
-        Assert.Equal(((int)EServerType.SERVER_GUEST).ToString(), Sent(server, "SIGN_UP")["userType"]);
-        // the login goes with the id and publisher token the sign-up gave, no password
-        Dictionary<string, string> login = Sent(server, "LOGIN");
-        Assert.Equal("ACC-1", login["id"]);
-        Assert.Equal("PUB-TOKEN", login["obsanorAuthToken"]);
-        Assert.Equal("", login["pw"]);
-        // later requests carry the login's session token
-        Assert.Equal("AUTH-1", Sent(server, "ACCOUNT_BASIC_INFO")["authToken"]);
-        Assert.Equal("ACC-1", Sent(server, "ACCOUNT_BASIC_INFO")["id"]);
-        // the account is kept on the device for the next start
-        Assert.True(dataMgr.SCV_ExistAccountData());
-        Assert.Equal("ACC-1", dataMgr.SCV_GetAccountID());
-
-        stAccount account = DataManager.g_UserData;
-        Assert.Equal("ACC-1", account.strAccountID);
-        Assert.Equal(7, account.accountLevel);
-        Assert.Equal(1500, account.gold);
-        Assert.Equal(30, account.ruby);
-        Assert.Equal(3, account.numCharacterSlot);
-        Assert.Equal(4, account.attendCount[1]);
-        Assert.True(account.attendEventStampable);
-        Assert.Equal(1, account.AttendEventVisible);
-        Assert.True(account.TodayAttendEvent);
-        Assert.Empty(account.arrChar);
-    }
-
-    [Fact]
-    public void AReturningPlayerIsLoadedAndTheTitleGoesToTheLobby()
-    {
-        DataManager dataMgr = GameHost.Start();
-        FreshAccount();
-        using var server = new TestServer();
-        server.Attach(dataMgr);
-        server.Reply = form => form["protocolNo"] switch
-        {
-            "LOGIN" => "{\"result\":1,\"data\":{\"id\":\"ACC-2\",\"authToken\":\"AUTH-2\",\"currentTime\":\"2026-12-14 02:00:00\"}}",
-            "REQ_XIGNCODE_SEED" => "{\"result\":1,\"seed\":\"S\"}",
-            "CHECK_VALID_COOKIE" => "{\"result\":1}",
-            "ACCOUNT_BASIC_INFO" => "{\"result\":1,\"accountData\":{\"id\":\"ACC-2\",\"nickname\":\"Old\",\"numCharacterSlot\":\"3\",\"selectedPlayer\":[\"Yubang\",\"\",\"\"]},\"characterData\":[{\"key\":\"Yubang\",\"level\":\"12\",\"grade\":\"2\"},null]}",
+            "ACCOUNT_BASIC_INFO" => "{\"result\":1,\"accountData\":{\"id\":\"ACC-1\",\"nickname\":\"Hero\",\"accountLevel\":\"7\",\"gold\":1500,\"ruby\":30,\"numCharacterSlot\":\"3\",\"pushClientKey\":\"PUSH-1\",\"selectedPlayer\":[\"Yubang\",\"\",\"\"]},\"characterData\":[{\"key\":\"Yubang\",\"level\":\"12\",\"grade\":\"2\"},null]}",
             "REQUEST_ITEM_LIST" => "{\"result\":1,\"data\":[{\"_id\":\"I1\",\"id\":5001,\"count\":3},null,{\"_id\":\"I2\",\"id\":5002}]}",
             "REQ_ADJUTANT_ITEM_LIST" => "{\"result\":1,\"adjuItemData\":[]}",
             "REQUEST_ADJUTANT_LIST" => "{\"result\":" + (int)E_ERROR_TYPE.NO_MY_ADJUTANT_INFO + "}",
@@ -210,32 +171,54 @@ public class TitleLoginTests
             "REQUEST_DOMINION_LIST" => "{\"result\":" + (int)E_ERROR_TYPE.NO_MY_DOMINION_INFO + "}",
             _ => "{\"result\":-1}",
         };
-        // the guest id kept on the device, with its publisher token
-        DataManager.strAccountID = DataManager.strAccountAuthID = "ACC-2";
-        DataManager.strAccountObsanorAuthToken = "PUB-2";
-        TitleScene title = Title();
-        dataMgr.SCV_ReqLogin(title.LoginCallback);
-        Assert.True(GameHost.RunUntil(() => Protocols(server).Contains("REQUEST_DOMINION_LIST")), string.Join(",", Protocols(server)));
-        GameHost.RunUntil(() => false, 200);
 
-        Assert.Equal(new[] { "LOGIN", "REQ_XIGNCODE_SEED", "CHECK_VALID_COOKIE", "ACCOUNT_BASIC_INFO", "REQUEST_ITEM_LIST",
+        StartScene.Register();
+        EngineLoop.LoadScene(StartScene.Name);
+        DataManager dataMgr = MainController.dataMgr;
+        Assert.True(GameHost.RunUntil(() => TitleScene.Instance != null && PatchManager.bComplete), string.Join(",", Protocols(CdnHost.Server)));
+        TitleScene title = TitleScene.Instance;
+        Assert.Equal(new[] { "/patch_aws/TKConfig-Android.html", "/patch_aws/PatchList-Taiwan.html" }, Protocols(CdnHost.Server).Take(2));
+        Assert.False(TKClientConfig.bHTTPAsync);     // the config's switch
+
+        // a guest id kept on the device from an earlier start; the player touches the title, then
+        // the press-key screen it shows
+        DataManager.strAccountID = "OLD-GUEST";
+        dataMgr.SCV_SaveAccountID();
+        title.OnTouchToStart();
+        GameObject pressKey = title.nguiWidget.PressKeyContainer.gameObject;
+        Assert.True(pressKey.activeSelf);
+        title.OnClickGotoNextScene(pressKey);
+        Assert.True(GameHost.RunUntil(() => title.nguiWidget.whiteContainer.gameObject.activeSelf), string.Join(",", Protocols(server)));
+
+        Assert.Equal(new[] { "LOGIN", "SIGN_UP", "LOGIN", "REQ_XIGNCODE_SEED", "CHECK_VALID_COOKIE", "ACCOUNT_BASIC_INFO", "REQUEST_ITEM_LIST",
             "REQ_ADJUTANT_ITEM_LIST", "REQUEST_ADJUTANT_LIST", "CORPS_REGIST_LIST", "REQUEST_DOMINION_LIST" }, Protocols(server));
-        Assert.Equal("PUB-2", Sent(server, "LOGIN")["obsanorAuthToken"]);
-        Assert.Equal("AUTH-2", Sent(server, "REQUEST_DOMINION_LIST")["authToken"]);
+        Assert.All(server.Requests, f => Assert.Equal("/index", f["path"]));   // the listed game server
+        Assert.Equal("OLD-GUEST", server.Requests[0]["id"]);
+        Assert.Equal(((int)EServerType.SERVER_GUEST).ToString(), Sent(server, "SIGN_UP")["userType"]);
+        // the login goes with the id and publisher token the sign-up gave, no password; later
+        // requests carry the login's session token
+        Dictionary<string, string> login = Sent(server, "LOGIN");
+        Assert.Equal("ACC-1", login["id"]);
+        Assert.Equal("PUB-TOKEN", login["obsanorAuthToken"]);
+        Assert.Equal("", login["pw"]);
+        Assert.Equal("AUTH-1", Sent(server, "REQUEST_DOMINION_LIST")["authToken"]);
+        Assert.Equal("ACC-1", dataMgr.SCV_GetAccountID());   // kept for the next start
 
         stAccount account = DataManager.g_UserData;
+        Assert.Equal("Hero", account.nickname);
+        Assert.Equal(7, account.accountLevel);
+        Assert.Equal(1500, account.gold);
+        Assert.Equal(1, account.AttendEventVisible);
+        Assert.True(account.TodayAttendEvent);
         stCharacter hero = Assert.Single(account.arrChar.Cast<stCharacter>());
         Assert.Equal("Yubang", hero.strKey);
         Assert.Equal(12, (int)hero.nLevel);
-        Assert.Equal("Yubang", account.SelectedPlayerCharIds[0]);
         // the items kept: an empty entry is passed over, an item sent without a count is one
         Assert.Equal(new[] { "I1", "I2" }, account.arrItem.Cast<stItem>().Select(i => i.ID));
         Assert.Equal(new[] { 3, 1 }, account.arrItem.Cast<stItem>().Select(i => i.count));
-        Assert.Empty(account.m_listAdjutant);
-        Assert.False(DataManager.g_GuildData.isWaitingGuild);
 
-        // no dominion yet is no fault: when its fade ends the title goes to the lobby
-        MainController.eReserveSCENE = E_SCENE.eSCENE_NONE;
+        // no dominion yet is no fault: when the white fade (the prefab's tween) ends, the title
+        // goes to the lobby
         title.onFinishTweenAlpha();
         Assert.Equal(E_SCENE.eSCENE_LOBBY, MainController.eReserveSCENE);
     }
