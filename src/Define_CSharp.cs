@@ -553,11 +553,11 @@ public class stCharacter
 	public string strPCClassType;
 	public string strMeshKey;
 	public int m_nSelectWorldKey;
-	public string _uid;
+	public string _uid { get { return strKey; } set { strKey = value; } }	// the guild war names a hero by its key
 	public int m_nOpenedLandmarkCount;
 	public int m_nCurCharUsedLandmarkCount;
 	public string iBasicNo;
-	public string uid;
+	public string uid { get { return strKey; } set { strKey = value; } }
 	public int btCriticalRatio;
 	public int btCriticalDmg;
 	public int btNormalHitSpeed;

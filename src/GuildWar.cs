@@ -592,7 +592,7 @@ public struct stSquadMember
 	public int fSkill { get { return SumHP; } set { SumHP = value; } }
 	public int troopId { get { return WeaponIndex; } set { WeaponIndex = value; } }
 	// Set by the screens that show the squad; ParseSCV also reads heroId, heroName, heroGrade and level from the squad reply
-	public int power;
+	public int power { get { return SumSoldiers; } set { SumSoldiers = value; } }	// the soldiers the member has left
 	public int nWarpState;
 	public int dex;
 	public int crt;

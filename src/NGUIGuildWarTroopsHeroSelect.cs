@@ -612,12 +612,13 @@ public class NGUIGuildWarTroopsHeroSelect : MonoBehaviour
         troopsinfo = new GuildWarTroopsInfo();
 
         for( int i = 0; i < troopList.Count; ++i ) {
+            troopsinfo = new GuildWarTroopsInfo();     // each troop its own: the request reads them all after the loop
             troopsinfo.nTeamIndex = troopList[i].nIndex;
 
             // Filled troops send the hero's uid, name and adjutant stats. Empty troops send a
             // blank GuildWarTroopsInfo so the key for every index is still present.
             if( !string.IsNullOrEmpty( troopList[i].uid ) ) {
-                troopsinfo.strMainCharUid = DataManager.GetSelectedChar( troopList[i].uid )._uid;
+                troopsinfo.cmdInfo = DataManager.GetSelectedChar( troopList[i].uid );
                 troopsinfo.lstSubCharUid = new stGuildWarAdjutant[troopList[i].units.Count];
                 // An empty name falls back to the default label, as it does on load.
                 if( string.IsNullOrEmpty( troopList[i].name ) )

@@ -13,5 +13,5 @@ public class troop
 	public string name;					// the troop's name as shown
 	public int lv;						// the leading hero's guild-war level
 	public string leaderCharacter;		// the leading hero's basic id (stCharacter.strBasicID)
-	public int maxAdjutantCount;		// how many adjutants the troop can hold
+	public int maxAdjutantCount { get { return lv; } set { lv = value; } }	// how many adjutants the troop can hold: the boxes its hero's level gives
 }
