@@ -22,6 +22,9 @@ namespace UnityEngine
 
         static void Fill(Component script, int depth) { Fill(script, script, depth); }
 
+        // a blank asset's script: its lists, arrays and strings as the editor saves them, no children
+        internal static void FillSaved(Component script) { Fill(script, 0); }
+
         // the saved fields of target (a script, or a serializable class inside one owned by owner)
         static void Fill(object target, Component owner, int depth)
         {

@@ -189,7 +189,9 @@ namespace UnityEngine
             {
                 if (type.IsAbstract) return null;
                 var go = new GameObject(name, true);
-                return go.GetComponent(type) ?? go.AddComponent(type);
+                var c = go.GetComponent(type) ?? go.AddComponent(type);
+                if (c != null && !(c is Transform)) PrefabWiring.FillSaved(c);
+                return c;
             }
             if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
             Object o;

@@ -54,18 +54,7 @@ public class TutorialTests
         Assert.Equal(1, DataManager.g_UserData.nIsTutorialEnd);
 
         // the server refuses the save: the steps stay as they were and the error is shown (in the UI
-        // root, with the message box the editor saved, as the start program registers it)
-        new GameObject("UIRoot").AddComponent<UIRoot>();
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_MessageBox", box =>
-        {
-            Resources.PrefabChild(box, "", typeof(NGUIMessageBox), typeof(UIPanel));
-            Resources.PrefabChild(box, "TextureMessageBox/LabelCaption", typeof(UILabel));
-            Resources.PrefabChild(box, "TextureMessageBox/LabelDesc", typeof(UILabel));
-            foreach (string button in new[] { "Yes", "No", "Confirm" })
-                Resources.PrefabChild(box, "TextureMessageBox/Button" + button + "/Label" + button, typeof(UILabel));
-            foreach (string button in new[] { "Yes", "No", "Confirm", "Close" })
-                Resources.PrefabChild(box, "TextureMessageBox/Button" + button, typeof(UIButton));
-        });
+        // root, with the message box the start's scene registers)
         server.Reply = form => "{\"result\":17}";
         tm = StartTutorial(dataMgr, server, 1, "[1,1,0,0]");
         tm.EndTutorial();
