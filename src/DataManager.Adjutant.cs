@@ -61,7 +61,7 @@ public struct stMobData
 	public bool bIsBoss;
 	public string m_assetbundlename;
 	public int m_country;
-	public float m_customScale;
+	public float m_customScale { get { return fScale; } set { fScale = value; } }	// the mob table's model scale (column 5), the scale SetMobData applies
 	public float m_customOffsetY;
 	public string m_shadowName;
 	public int m_sellRes;

@@ -1,6 +1,7 @@
 // The battle as the game runs it: a hero built by GamePlayScene.InitPlayer from the character
-// tables the readers fill, a mob built by the spawn callback, a normal attack through the hit event
-// the animation fires, the defence curve on the enemy's HP, and the kill the scene books.
+// tables the readers fill, a mob read from the mob table and built by the spawn callback, a normal
+// attack through the hit event the animation fires, the defence curve on the enemy's HP, and the
+// kill the scene books.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -63,7 +64,7 @@ public class BattleTests
     {
         foreach (string b in Bundles)
             File.Delete(Path.Combine(EngineLoop.DataFolder, "Bundles", b));
-        foreach (string t in new[] { "CharacterBasic", "CharacterFactor", "CharacterLvBonus_H001", "StringDefine", "ETC", "StageList" })
+        foreach (string t in new[] { "CharacterBasic", "CharacterFactor", "CharacterLvBonus_H001", "StringDefine", "ETC", "StageList", "MobTable" })
             File.Delete(Path.Combine(TableDir, t + ".txt"));
     }
 
@@ -119,19 +120,29 @@ public class BattleTests
         }
     }
 
-    // a mob as the spawn callback makes it, in front of the hero
+    // a mob read from the mob table (37 columns) by ReadMobDataTable, then made by the spawn
+    // callback in front of the hero; its model scale is 1.5
     static Enemy Mob(GamePlayScene scene, int hp, int def, int gold = 0)
     {
         if (scene.enemies == null || scene.enemies.Length == 0) scene.InitMob();
         Effects("Blood", "Blood02", "Blood03");
-        // the record as SetMobData reads it (ReadMobDataTable fills no skill, entry animation or scale)
+        var row = Enumerable.Repeat("0", 37).ToArray();
+        row[0] = "\"M1\""; row[1] = "1"; row[2] = "\"Mob/M1\""; row[5] = "1.5"; row[8] = "\"1,2\""; row[12] = "4";
+        row[27] = def.ToString(); row[28] = hp.ToString();
+        Table("MobTable", string.Join("\t", row));
+        MainController.dataMgr.ReadMobDataTable(false);
+        Assert.True(DataManager.GetMobData("M1", out stMobData data));
+        // what the reader reads no column for: the skill list, the entry animation, the attack, the
+        // kill's gold
+        data.skill = new int[8]; data.strPlayAni = "NONE"; data.attack = 10; data.nGold = gold;
         var mesh = new GameObject("MobMesh");
         mesh.AddComponent<Animator>();
-        var data = new stMobData { code = "M1", nameCode = "M1", MaxHP = hp, defense = def, attack = 10, nGold = gold,
-            skill = new int[8], fScale = 1f, strPlayAni = "NONE", strMountMesh = "NONE", strMeshName = "Mob/M1" };
         var pos = new stMobPosition { m_Pos = scene.myPlayer.transform.position + scene.myPlayer.transform.forward * 1.5f };
         scene.LoadGenMobCallback(mesh, data, pos, 0, 0);
-        return scene.enemies[0];
+        Enemy mob = scene.enemies[0];
+        Assert.Equal(4, mob.nLevel);
+        Assert.Equal(1.5f, mob.transform.localScale.x);
+        return mob;
     }
 
     // the HP a mob has left after a blow of this size (the game adds 0 to 2 points at random
