@@ -9,6 +9,9 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        // the resources the start ships, unless GAME_RESOURCES_DIR names others
+        if (Environment.GetEnvironmentVariable("GAME_RESOURCES_DIR") == null)
+            EngineLoop.ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "resources");
         StartScene.Register();
         EngineLoop.LoadScene(StartScene.Name);
 

@@ -7,8 +7,8 @@ public static class StartScene
     public const string Name = "MainScene";
 
     // the first scene: the UI root and camera, and the object that carries the game's
-    // MainController, DataManager, SoundManager and push registration, with the title as its
-    // first UI scene (withTitle: false leaves the UI scenes out, as the tests do)
+    // MainController, DataManager, SoundManager, push registration and invasion messages, with the
+    // title as its first UI scene (withTitle: false leaves the UI scenes out, as the tests do)
     public static void Register(bool withTitle = true)
     {
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Chat", typeof(NGUIChat));
@@ -17,6 +17,8 @@ public static class StartScene
             Resources.PrefabChild(title, "", typeof(TitleScene), typeof(PatchManager));
             // the press-key screen takes the player's touch on its collider
             Resources.PrefabChild(title, "PressKeyContainer", typeof(BoxCollider));
+            // the nickname screen's submit button is a texture, greyed while the nickname is sent
+            Resources.PrefabChild(title, "uiButton", typeof(UITexture));
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_MessageBox", box =>
         {
@@ -31,14 +33,19 @@ public static class StartScene
 
         EngineLoop.RegisterScene(Name, () =>
         {
-            new GameObject("UIRoot").AddComponent<UIRoot>();
+            // the UI root and camera stay through the background levels the screens load
+            GameObject uiRoot = new GameObject("UIRoot");
+            uiRoot.AddComponent<UIRoot>();
+            Object.DontDestroyOnLoad(uiRoot);
             GameObject cameraUI = new GameObject("CameraUI");
             cameraUI.AddComponent<Camera>().orthographicSize = 1f;
+            Object.DontDestroyOnLoad(cameraUI);
 
             GameObject main = new GameObject("MainController");
             main.AddComponent<DataManager>();
             main.AddComponent<SoundManager>();
             main.AddComponent<GCMManager>();
+            main.AddComponent<InvasionManager>();
             MainController controller = main.AddComponent<MainController>();
             controller.uiScenePrefab = new UIController[(int)E_SCENE.eSCENE_TITLE + 1];
             if (withTitle)

@@ -118,6 +118,7 @@ public partial class DataManager : MonoBehaviour
         LoadBGMBundle();
         LoadTriggerBundle();
         LoadCutsceneBundle();
+        LoadSceneStageBundle(0);
         StartCoroutine(LoadAssetBundle(AddPlatformBundleName("Table"), bundleTable, null));
     }
 

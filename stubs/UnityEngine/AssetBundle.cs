@@ -1,7 +1,7 @@
 // Stands in for the Unity engine, which these machines lack: a bundle of assets. A bundle reads its
 // assets from a zip archive (the file or bytes given), or else from a folder: the folder given, or the
 // folder in the resources folder named like the bundle file, or the resources folder itself. What it
-// lacks is a blank placeholder, as with Resources (a sound in a sound bundle).
+// lacks is a blank placeholder, as with Resources (a sound in a sound or BGM bundle).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -83,7 +83,7 @@ namespace UnityEngine
             if (loaded.TryGetValue(key, out var o) && Alive(o)) return o;
             string stem = Path.GetFileNameWithoutExtension(name);
             // asked for no type, what a sound bundle lacks is a sound
-            if (type == typeof(Object) && this.name.StartsWith("Sound", StringComparison.OrdinalIgnoreCase)) type = typeof(AudioClip);
+            if (type == typeof(Object) && (this.name.StartsWith("Sound", StringComparison.OrdinalIgnoreCase) || this.name.StartsWith("BGM", StringComparison.OrdinalIgnoreCase))) type = typeof(AudioClip);
             if (entries != null)
             {
                 byte[] data = null;

@@ -2,9 +2,9 @@
 // folder (EngineLoop.ResourcesFolder). A text asset is the file there with that path (any extension);
 // any other asset (prefab, texture, material, sound) is a blank placeholder, a prefab an empty
 // GameObject outside the scene, a texture of the image file's size where there is one. Asked for no
-// type, the file's extension tells the kind; with no file, it is a prefab (a sound in a Sound
-// folder). The start program may register what a prefab holds (RegisterPrefab), as the engine's
-// editor would have saved it.
+// type, the file's extension tells the kind; with no file, it is a prefab (a sound in a Sound or
+// BGM folder). The start program may register what a prefab holds (RegisterPrefab), as the
+// engine's editor would have saved it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,7 +68,7 @@ namespace UnityEngine
                 return o;
             }
             string file = AssetFiles.Find(EngineLoop.ResourcesFolder, path);
-            if (file == null && systemTypeInstance == typeof(Object) && path.StartsWith("Sound", StringComparison.OrdinalIgnoreCase))
+            if (file == null && systemTypeInstance == typeof(Object) && (path.StartsWith("Sound", StringComparison.OrdinalIgnoreCase) || path.StartsWith("BGM", StringComparison.OrdinalIgnoreCase)))
                 systemTypeInstance = typeof(AudioClip);
             o = AssetFiles.Make(Path.GetFileName(path), file, systemTypeInstance);
             if (o != null) loaded[key] = o;

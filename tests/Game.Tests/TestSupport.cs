@@ -36,6 +36,9 @@ public static class GameHost
         StartScene.Register(withTitle: false);
         foreach (MainController old in UnityEngine.Object.FindObjectsOfType<MainController>())
             UnityEngine.Object.DestroyImmediate(old.gameObject);
+        foreach (string kept in new[] { "UIRoot", "CameraUI" })
+            for (GameObject old; (old = GameObject.Find(kept)) != null;)
+                UnityEngine.Object.DestroyImmediate(old);
         EngineLoop.LoadScene(StartScene.Name);
         EngineLoop.RunFrames(1, 1f / 60f);
         return MainController.dataMgr;

@@ -1,0 +1,176 @@
+// Stands in for the game server's API (POST /index, the form's protocolNo naming the request), for
+// the requests the title sends from sign-in to the lobby (with the nickname and first hero a new
+// account is given on the way), answered from accounts kept in memory while the program runs. A reply is JSON whose "result" is the game's result code (1 success,
+// else an E_ERROR_TYPE value); a request it does not serve gets the unknown-server-error code.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public class GameApi
+{
+    // the game's result codes (E_ERROR_TYPE) these replies use
+    const int SUCCESS = 1, ALREADY_EXISTS_ID = 2, NOT_MATCH_ID_OR_PW = 3, NO_EXISTS_AUTH_TOKEN = 4, FAILED_AUTH_TOKEN = 5,
+        ALREADY_EXISTS_CHAR_NAME = 6, NO_ACCOUNT_INFO = 7, NO_CHARACTER_LIST = 8, NO_MY_ADJUTANT_INFO = 32, NO_MY_ITEM_INFO = 33,
+        ALREADY_EXITS_NICKNAME = 159, NO_MY_DOMINION_INFO = 202, UNKNOWN_SERVER_ERROR = 1002;
+
+    class Hero { public string Key; public int Level = 1, Grade = 1, Exp = 0; }
+
+    // an account as SIGN_UP makes it: its own id and publisher token, the id and password the
+    // device chose, no nickname, no hero, nothing owned
+    class Account
+    {
+        public string Id, PublisherToken, DeviceId, Password, AuthToken = "", Seed;
+        public string Nickname = "", PushClientKey = "";
+        public int Level = 1, Exp = 0, Gold = 0, Ruby = 0, CharacterSlots = 3;
+        public readonly List<Hero> Heroes = new List<Hero>();
+        public readonly string[] Selected = { "", "", "" };
+    }
+
+    static readonly HashSet<string> Served = new HashSet<string> { "SIGN_UP", "LOGIN", "REQ_XIGNCODE_SEED", "CHECK_VALID_COOKIE",
+        "ACCOUNT_BASIC_INFO", "CREATE_NICKNAME", "CREATE_CHARACTER", "SELECT_CHARACTER", "REGIST_PUSH_CLIENT_KEY", "REQUEST_ITEM_LIST",
+        "REQ_ADJUTANT_ITEM_LIST", "REQUEST_ADJUTANT_LIST", "CORPS_REGIST_LIST", "REQUEST_DOMINION_LIST" };
+
+    readonly List<Account> accounts = new List<Account>();
+
+    public string Handle(NameValueCollection form)
+    {
+        lock (accounts)
+        {
+            string protocol = form["protocolNo"] ?? "";
+            if (!Served.Contains(protocol)) return Result(UNKNOWN_SERVER_ERROR);
+            if (protocol == "SIGN_UP") return SignUp(form);
+            if (protocol == "LOGIN") return Login(form);
+            // every other request goes with the account id and the session token LOGIN gave
+            Account account = accounts.Find(a => a.Id == form["id"]);
+            if (account == null) return Result(NO_ACCOUNT_INFO);
+            if (string.IsNullOrEmpty(form["authToken"])) return Result(NO_EXISTS_AUTH_TOKEN);
+            if (form["authToken"] != account.AuthToken) return Result(FAILED_AUTH_TOKEN);
+            switch (protocol)
+            {
+                case "REQ_XIGNCODE_SEED":
+                    account.Seed = NewToken();
+                    return Reply(SUCCESS, new JsonObject { ["seed"] = account.Seed });
+                case "CHECK_VALID_COOKIE":
+                    // the anti-cheat cookie is made from the seed by the anti-cheat library on the
+                    // device, which only its maker's server can verify: here the check is that this
+                    // session asked for a seed first
+                    return Result(account.Seed != null ? SUCCESS : FAILED_AUTH_TOKEN);
+                case "ACCOUNT_BASIC_INFO":
+                    if (account.Nickname == "") return Result(NO_ACCOUNT_INFO);
+                    return AccountData(account.Heroes.Count == 0 ? NO_CHARACTER_LIST : SUCCESS, account);
+                case "CREATE_NICKNAME":
+                    string nickname = form["nickname"] ?? "";
+                    if (nickname == "" || accounts.Any(a => a != account && a.Nickname == nickname)) return Result(ALREADY_EXITS_NICKNAME);
+                    account.Nickname = nickname;
+                    return AccountData(SUCCESS, account);
+                case "CREATE_CHARACTER":
+                    string key = form["charName"] ?? "";
+                    if (key == "") return Result(UNKNOWN_SERVER_ERROR);
+                    if (account.Heroes.Any(h => h.Key == key)) return Result(ALREADY_EXISTS_CHAR_NAME);
+                    var hero = new Hero { Key = key };
+                    account.Heroes.Add(hero);
+                    return Reply(SUCCESS, new JsonObject { ["characterData"] = HeroData(hero) });
+                case "SELECT_CHARACTER":
+                    for (int i = 0; i < 3; i++)
+                    {
+                        string name = form["charName" + (i + 1)] ?? "";
+                        if (name != "" && !account.Heroes.Any(h => h.Key == name)) return Result(NO_CHARACTER_LIST);
+                        account.Selected[i] = name;
+                    }
+                    return Result(SUCCESS);
+                case "REGIST_PUSH_CLIENT_KEY":
+                    account.PushClientKey = form["pushClientKey"] ?? "";
+                    return Result(SUCCESS);
+                // what a new account owns: no items, adjutants, adjutant equipment, corps or dominion
+                case "REQUEST_ITEM_LIST":
+                    return Result(NO_MY_ITEM_INFO);
+                case "REQ_ADJUTANT_ITEM_LIST":
+                    return Reply(SUCCESS, new JsonObject { ["adjuItemData"] = new JsonArray() });
+                case "REQUEST_ADJUTANT_LIST":
+                    return Result(NO_MY_ADJUTANT_INFO);
+                case "CORPS_REGIST_LIST":
+                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject() });
+                case "REQUEST_DOMINION_LIST":
+                    return Result(NO_MY_DOMINION_INFO);
+            }
+            return Result(UNKNOWN_SERVER_ERROR);
+        }
+    }
+
+    // a new account: its id and publisher token are the reply's third and fourth entries (the
+    // first, 0, is the publisher's "accepted")
+    string SignUp(NameValueCollection form)
+    {
+        string deviceId = form["id"] ?? "";
+        if (deviceId == "" || accounts.Any(a => a.DeviceId == deviceId)) return Result(ALREADY_EXISTS_ID);
+        var account = new Account { Id = "G" + NewToken().Substring(0, 12), PublisherToken = NewToken(), DeviceId = deviceId, Password = form["pw"] ?? "" };
+        accounts.Add(account);
+        return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(0, "", account.Id, account.PublisherToken) });
+    }
+
+    // the account id with its publisher token (or the session token of its last login), or with
+    // no token the id and password the device signed up with; each login opens a new session
+    string Login(NameValueCollection form)
+    {
+        string id = form["id"] ?? "", token = form["obsanorAuthToken"] ?? "", pw = form["pw"] ?? "";
+        Account account = token != ""
+            ? accounts.Find(a => a.Id == id && (a.PublisherToken == token || a.AuthToken == token))
+            : accounts.Find(a => (a.Id == id || a.DeviceId == id) && pw != "" && a.Password == pw);
+        if (account == null) return Result(NOT_MATCH_ID_OR_PW);
+        account.AuthToken = NewToken();
+        account.Seed = null;
+        return Reply(SUCCESS, new JsonObject
+        {
+            ["data"] = new JsonObject
+            {
+                ["id"] = account.Id,
+                ["authToken"] = account.AuthToken,
+                ["currentTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+            }
+        });
+    }
+
+    // the account as the title reads it: "accountData", and its heroes under "characterData"
+    string AccountData(int result, Account account)
+    {
+        var data = new JsonObject
+        {
+            ["id"] = account.Id,
+            ["nickname"] = account.Nickname,
+            ["accountLevel"] = account.Level.ToString(),
+            ["accountExp"] = account.Exp.ToString(),
+            ["gold"] = account.Gold,
+            ["ruby"] = account.Ruby,
+            ["numCharacterSlot"] = account.CharacterSlots.ToString(),
+            ["selectedPlayer"] = new JsonArray(account.Selected.Select(s => (JsonNode)s).ToArray()),
+            ["pushClientKey"] = account.PushClientKey,
+        };
+        return Reply(result, new JsonObject
+        {
+            ["accountData"] = data,
+            ["characterData"] = new JsonArray(account.Heroes.Select(HeroData).ToArray()),
+        });
+    }
+
+    static JsonNode HeroData(Hero hero)
+    {
+        return new JsonObject { ["key"] = hero.Key, ["level"] = hero.Level.ToString(), ["grade"] = hero.Grade.ToString(), ["exp"] = hero.Exp.ToString() };
+    }
+
+    static string NewToken() { return Guid.NewGuid().ToString("N"); }
+
+    static string Result(int code) { return Reply(code, new JsonObject()); }
+
+    static string Reply(int code, JsonObject body)
+    {
+        var reply = new JsonObject { ["result"] = code };
+        foreach (var pair in body.ToList())
+        {
+            body.Remove(pair.Key);
+            reply[pair.Key] = pair.Value;
+        }
+        return reply.ToJsonString();
+    }
+}
