@@ -1,6 +1,7 @@
 // Stands in for the game server's API (POST /index, the form's protocolNo naming the request), for
 // the requests the title sends from sign-in to the lobby (with the nickname and first hero a new
-// account is given on the way), answered from accounts kept in memory while the program runs. A reply is JSON whose "result" is the game's result code (1 success,
+// account is given on the way), those the lobby sends as it opens, and the mail and friend screens'
+// lists, answered from accounts kept in memory while the program runs. A reply is JSON whose "result" is the game's result code (1 success,
 // else an E_ERROR_TYPE value); a request it does not serve gets the unknown-server-error code.
 using System;
 using System.Collections.Generic;
@@ -13,7 +14,7 @@ public class GameApi
     // the game's result codes (E_ERROR_TYPE) these replies use
     const int SUCCESS = 1, ALREADY_EXISTS_ID = 2, NOT_MATCH_ID_OR_PW = 3, NO_EXISTS_AUTH_TOKEN = 4, FAILED_AUTH_TOKEN = 5,
         ALREADY_EXISTS_CHAR_NAME = 6, NO_ACCOUNT_INFO = 7, NO_CHARACTER_LIST = 8, NO_MY_ADJUTANT_INFO = 32, NO_MY_ITEM_INFO = 33,
-        ALREADY_EXITS_NICKNAME = 159, NO_MY_DOMINION_INFO = 202, UNKNOWN_SERVER_ERROR = 1002;
+        NO_MAIL_LIST = 130, ALREADY_EXITS_NICKNAME = 159, NO_MY_DOMINION_INFO = 202, UNKNOWN_SERVER_ERROR = 1002;
 
     class Hero { public string Key; public int Level = 1, Grade = 1, Exp = 0; }
 
@@ -30,7 +31,9 @@ public class GameApi
 
     static readonly HashSet<string> Served = new HashSet<string> { "SIGN_UP", "LOGIN", "REQ_XIGNCODE_SEED", "CHECK_VALID_COOKIE",
         "ACCOUNT_BASIC_INFO", "CREATE_NICKNAME", "CREATE_CHARACTER", "SELECT_CHARACTER", "REGIST_PUSH_CLIENT_KEY", "REQUEST_ITEM_LIST",
-        "REQ_ADJUTANT_ITEM_LIST", "REQUEST_ADJUTANT_LIST", "CORPS_REGIST_LIST", "REQUEST_DOMINION_LIST" };
+        "REQ_ADJUTANT_ITEM_LIST", "REQUEST_ADJUTANT_LIST", "CORPS_REGIST_LIST", "REQUEST_DOMINION_LIST",
+        "REQUEST_MAIL_LIST", "REQUEST_MY_MISSION_LIST", "USER_MONEY", "REQUEST_TITLE_REWARD_DAILY", "REQ_ADJUTANT_BOOK_INFO",
+        "REQ_FRIEND_GUARDIAN_LIST", "RECEIVE_REWARD_MAIL", "RECEIVE_ALL_REWARD_MAIL", "GAME_FRIEND_MY_LIST" };
 
     readonly List<Account> accounts = new List<Account>();
 
@@ -94,6 +97,27 @@ public class GameApi
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject() });
                 case "REQUEST_DOMINION_LIST":
                     return Result(NO_MY_DOMINION_INFO);
+                // the lobby as it opens: the account's money; nothing here sends mail, so every
+                // mailbox is empty and a mail claimed is not in it; a new account has no
+                // achievements, no title to be rewarded daily, no adjutant in the book, no friends
+                // and so no friend's guardian to fight
+                case "USER_MONEY":
+                    return Reply(SUCCESS, new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby });
+                case "REQUEST_MAIL_LIST":
+                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray() });
+                case "RECEIVE_REWARD_MAIL":
+                case "RECEIVE_ALL_REWARD_MAIL":
+                    return Result(NO_MAIL_LIST);
+                case "REQUEST_MY_MISSION_LIST":
+                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["mission"] = new JsonArray() } });
+                case "REQUEST_TITLE_REWARD_DAILY":
+                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray() });
+                case "REQ_ADJUTANT_BOOK_INFO":
+                    return Reply(SUCCESS, new JsonObject { ["myInfo"] = new JsonObject { ["rewardState"] = new JsonArray(), ["bookInfo"] = new JsonArray() } });
+                case "REQ_FRIEND_GUARDIAN_LIST":
+                    return Reply(SUCCESS, new JsonObject { ["guardianInfo"] = new JsonObject { ["guardianList"] = new JsonArray() } });
+                case "GAME_FRIEND_MY_LIST":
+                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray() });
             }
             return Result(UNKNOWN_SERVER_ERROR);
         }
@@ -128,6 +152,7 @@ public class GameApi
                 ["id"] = account.Id,
                 ["authToken"] = account.AuthToken,
                 ["currentTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                ["attendEventVisible"] = 0,   // no attendance event runs here: the lobby shows the daily table
             }
         });
     }
