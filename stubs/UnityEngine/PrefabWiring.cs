@@ -2,7 +2,9 @@
 // prefab. A prefab that the start program registers by its scripts gets each script's saved fields
 // as the editor would leave them filled: lists and arrays empty, strings empty, serializable classes
 // made, and every reference to a GameObject or component a child object of that kind, named after
-// the field (its own references filled the same way, a few levels down).
+// the field (its own references filled the same way, a few levels down). A field that holds a prefab
+// (named so by the game: "...Prefab", "...Prefeb", "...Pref", "...Prfab", "...Fab"; the code only
+// instantiates it) points at a prefab asset outside the scene, not active, filled the same way.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -64,13 +66,35 @@ namespace UnityEngine
                 return made;
             }
             if (depth <= 0) return null;
-            if (type == typeof(GameObject)) return Child(owner, name).gameObject;
-            if (type == typeof(Transform)) return Child(owner, name);
+            bool asset = HoldsPrefab(name);
+            if (type == typeof(GameObject)) return Holder(owner, name, asset).gameObject;
+            if (type == typeof(Transform)) return Holder(owner, name, asset);
             if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.ContainsGenericParameters) return null;
-            GameObject child = Child(owner, name).gameObject;
+            GameObject child = Holder(owner, name, asset).gameObject;
             Component c = child.GetComponent(type) ?? child.AddComponent(type);
-            if (c != null && !(c is Transform)) Fill(c, depth - 1);
+            if (c != null && !(c is Transform))
+            {
+                // a prefab asset is saved whole, as a registered prefab is (its prefabs' prefabs
+                // blank: their lists, arrays and strings only)
+                if (asset) assetsMaking++;
+                try { Fill(c, !asset ? depth - 1 : assetsMaking > 1 ? 0 : Depth); }
+                finally { if (asset) assetsMaking--; }
+            }
             return c;
+        }
+
+        static int assetsMaking;
+
+        // the game names the fields that hold a prefab (which its code instantiates) so
+        static bool HoldsPrefab(string field)
+        {
+            return field.IndexOf("pref", StringComparison.OrdinalIgnoreCase) >= 0 || field.IndexOf("fab", StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+
+        // the object a reference field points at: a child of the owner, or a prefab asset of its own
+        static Transform Holder(Component owner, string name, bool asset)
+        {
+            return asset ? new GameObject(name, true).transform : Child(owner, name);
         }
 
         static Transform Child(Component owner, string name)

@@ -35,25 +35,12 @@ public class LobbyTests
         File.WriteAllText(Path.Combine(TableDir, name + ".txt"), string.Join("\n", new[] { "header", "desc" }.Concat(rows)));
     }
 
-    // a prefab the editor saved with these scripts, outside the scene
-    static GameObject Prefab(string path, params Type[] scripts)
-    {
-        Resources.RegisterPrefab(path, scripts);
-        return Resources.Load<GameObject>(path);
-    }
-
     // the lobby as MainController opens it: its prefab at the lobby's index of the scene list (the
     // loading screen it shows at its own), its fields as the editor saved them, the prefabs it adds
     // holding their scripts; and the lobby's background level, whose root object it takes over
     static LobbyScene OpenLobby()
     {
         Resources.RegisterPrefab("Tests/Loading", typeof(LoadingUI));
-        GameObject topContainer = Prefab("Tests/TopContainer", typeof(NGUITopContainer));
-        GameObject dailyTable = Prefab("Tests/DailyTable", typeof(NGUIDailyCheck));
-        GameObject attendEvent = Prefab("Tests/AttendEvent", typeof(NGUIAttendEventPopup));
-        GameObject eventPopup = Prefab("Tests/EventPopup", typeof(NGUIEventPopup));
-        GameObject book = Prefab("Tests/AdjutantBook", typeof(AdjutantBookScene));
-        Resources.PrefabChild(book.GetComponent<AdjutantBookScene>().nguiWidget.SpecialTexture.gameObject, "", typeof(UIButton));
         Resources.RegisterPrefab("Tests/Lobby", prefab =>
         {
             LobbyScene lobby = Resources.PrefabChild(prefab, "", typeof(LobbyScene)).GetComponent<LobbyScene>();
@@ -65,22 +52,21 @@ public class LobbyTests
                 Resources.PrefabChild(prefab, "CharacterButton2", typeof(UIButton)).GetComponent<UIButton>() };
             w.characterFace = new[] { Resources.PrefabChild(prefab, "CharacterFace1", typeof(UITexture)).GetComponent<UITexture>(),
                 Resources.PrefabChild(prefab, "CharacterFace2", typeof(UITexture)).GetComponent<UITexture>() };
-            // what the lobby sets as it runs is saved empty; the prefabs it adds are assets of
-            // their own
+            // the prefabs it adds hold their scripts
+            Resources.PrefabChild(w.TopContainerPrefab, "", typeof(NGUITopContainer));
+            Resources.PrefabChild(w.dailyTablePrefab, "", typeof(NGUIDailyCheck));
+            Resources.PrefabChild(w.attendEventPrefab, "", typeof(NGUIAttendEventPopup));
+            Resources.PrefabChild(w.EventPopupPrefab, "", typeof(NGUIEventPopup));
+            AdjutantBookScene book = Resources.PrefabChild(w.AdjutantBookScenePrefab, "", typeof(AdjutantBookScene)).GetComponent<AdjutantBookScene>();
+            Resources.PrefabChild(book.nguiWidget.SpecialTexture.gameObject, "", typeof(UIButton));
+            // what the lobby sets as it runs is saved empty
             foreach (Component runtime in new Component[] { w.topContainer, lobby.SaleSelectMode, lobby.dailyCheckPopup, lobby.attendEventPopup, lobby.childController, lobby.parentController })
                 UnityEngine.Object.DestroyImmediate(runtime.gameObject);
-            foreach (GameObject own in new[] { w.TopContainerPrefab, w.dailyTablePrefab, w.attendEventPrefab, w.EventPopupPrefab, w.AdjutantBookScenePrefab })
-                UnityEngine.Object.DestroyImmediate(own);
             lobby.childController = lobby.parentController = null;
             w.topContainer = null;
             lobby.SaleSelectMode = null;
             lobby.dailyCheckPopup = null;
             lobby.attendEventPopup = null;
-            w.TopContainerPrefab = topContainer;
-            w.dailyTablePrefab = dailyTable;
-            w.attendEventPrefab = attendEvent;
-            w.EventPopupPrefab = eventPopup;
-            w.AdjutantBookScenePrefab = book;
         });
         EngineLoop.RegisterScene("Lobby", () => new GameObject("RootObject"));
         MainController main = MainController.Instance;
