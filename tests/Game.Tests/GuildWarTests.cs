@@ -286,8 +286,9 @@ public class GuildWarTests
         Assert.Equal("12/20", info.uiGuild[0].guildStateValue.text);
 
         result = 552;
+        errors = NGUIMessageBox._kMsgBoxSystem.Count;
         info.InitGuildBattleInfo("me", 7, "e1", 0);
-        Assert.True(GameHost.RunUntil(() => NGUIMessageBox._kMsgBoxSystem.Count > errors));
+        Assert.True(GameHost.RunUntil(() => server.Requests.Count == 3 && !NGUIWaitScreen.IsWait() && NGUIMessageBox._kMsgBoxSystem.Count > errors));
         Assert.Equal(string.Empty, info.uiGuild[0].guildName.text);
     }
 

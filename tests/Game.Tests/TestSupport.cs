@@ -64,7 +64,9 @@ public sealed class TestServer : IDisposable
 {
     readonly HttpListener listener = new HttpListener();
     public readonly string Url;
-    public readonly List<Dictionary<string, string>> Requests = new List<Dictionary<string, string>>();
+    readonly List<Dictionary<string, string>> received = new List<Dictionary<string, string>>();
+    // the forms received so far (a copy: the server's thread goes on adding to them)
+    public List<Dictionary<string, string>> Requests { get { lock (received) return new List<Dictionary<string, string>>(received); } }
     public Func<Dictionary<string, string>, string> Reply = form => "{}";
 
     public TestServer()
@@ -85,21 +87,37 @@ public sealed class TestServer : IDisposable
         {
             HttpListenerContext ctx;
             try { ctx = listener.GetContext(); } catch { return; }
-            string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
-            var form = new Dictionary<string, string>();
-            foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
+            try { Answer(ctx); }
+            catch
             {
-                int eq = pair.IndexOf('=');
-                form[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1));
+                // a reply the test did not write for this request, or a closed server: a failed answer
+                try { ctx.Response.StatusCode = 500; ctx.Response.Close(); } catch { }
             }
-            form["path"] = ctx.Request.Url.AbsolutePath;
-            string reply;
-            lock (Requests) { Requests.Add(form); reply = Reply(form); }
-            byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
-            ctx.Response.ContentType = "application/json";
-            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            ctx.Response.Close();
         }
+    }
+
+    void Answer(HttpListenerContext ctx)
+    {
+        string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+        var form = new Dictionary<string, string>();
+        foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
+        {
+            int eq = pair.IndexOf('=');
+            form[Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : Uri.UnescapeDataString(pair.Substring(eq + 1));
+        }
+        form["path"] = ctx.Request.Url.AbsolutePath;
+        string reply;
+        lock (received) { received.Add(form); reply = Reply(form); }
+        byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "");
+        ctx.Response.ContentType = "application/json";
+        ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        ctx.Response.Close();
+    }
+
+    // forgets the forms received and answers from now on with reply
+    public void Reset(Func<Dictionary<string, string>, string> reply)
+    {
+        lock (received) { received.Clear(); Reply = reply; }
     }
 
     // the game's requests go here, through the asynchronous path the client config turns on

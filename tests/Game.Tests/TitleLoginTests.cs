@@ -24,7 +24,7 @@ static class CdnHost
 
     public static void Serve(Func<Dictionary<string, string>, string> reply)
     {
-        lock (Server.Requests) { Server.Requests.Clear(); Server.Reply = reply; }
+        Server.Reset(reply);
     }
 }
 
