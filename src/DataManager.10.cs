@@ -99,7 +99,7 @@ public void SCV_ReqLogin(HttpCallback callback, string IOSGCBundleId = "", strin
             string KakaoUUID = "", string KakaoThumbImageURL = "", string KakaoProfileImageURL = "", string ZalvanorBindType = "", string ZalvanorBindID = "", string ZalvanorOemType = "")
 		{
 			// Sends one login request at a time: later calls return here while
-			// bPacket_Flag_Login is true, which is set only after the request has been posted.
+			// bPacket_Flag_Login is true, from the request until its reply.
 			DebugLog( "<color=white>SCV_ReqLogin</color>" );
 
 			// The reply clears the flag, so a new login goes once the last one is answered.
@@ -181,11 +181,10 @@ public void SCV_ReqLogin(HttpCallback callback, string IOSGCBundleId = "", strin
 			args.Add("rootCheck", nIsRootState.ToString());
 
 
-            RequestPOST(strServerURL, args, reply => { bPacket_Flag_Login = false; callback(reply); }, true);
-
-			// Set only after RequestPOST returns; if RequestPOST throws, the flag stays false and
-			// a new login can be tried.
+			// Set before the request goes, since its reply may come back before RequestPOST returns;
+			// the reply clears it.
 			bPacket_Flag_Login = true;
+            RequestPOST(strServerURL, args, reply => { bPacket_Flag_Login = false; callback(reply); }, true);
 		}
 //..
 public void SCV_RetractWithdrawMember(HttpCallback callback)

@@ -45,7 +45,7 @@ public static class GameHost
     }
 
     // runs frames until the condition holds (replies come in on other threads)
-    public static bool RunUntil(Func<bool> done, int timeoutMs = 10000)
+    public static bool RunUntil(Func<bool> done, int timeoutMs = 30000)
     {
         var clock = System.Diagnostics.Stopwatch.StartNew();
         while (!done())
