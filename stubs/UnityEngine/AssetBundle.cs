@@ -83,7 +83,7 @@ namespace UnityEngine
             if (loaded.TryGetValue(key, out var o) && Alive(o)) return o;
             string stem = Path.GetFileNameWithoutExtension(name);
             // asked for no type, what a sound bundle lacks is a sound
-            if (type == typeof(Object) && (this.name.StartsWith("Sound", StringComparison.OrdinalIgnoreCase) || this.name.StartsWith("BGM", StringComparison.OrdinalIgnoreCase))) type = typeof(AudioClip);
+            if (type == typeof(Object) && AssetFiles.HoldsSounds(this.name)) type = typeof(AudioClip);
             if (entries != null)
             {
                 byte[] data = null;

@@ -97,11 +97,14 @@ namespace UnityEngine
             return asset ? new GameObject(name, true).transform : Child(owner, name);
         }
 
-        static Transform Child(Component owner, string name)
+        static Transform Child(Component owner, string name) { return Child(owner.transform, name); }
+
+        // a new child of parent: part of the prefab when parent is an asset, else in the scene
+        internal static Transform Child(Transform parent, string name)
         {
-            var go = new GameObject(name, owner.gameObject.isAsset);
-            if (owner.gameObject.isAsset) go.transform.AttachTo(owner.transform);
-            else go.transform.SetParent(owner.transform, false);
+            var go = new GameObject(name, parent.gameObject.isAsset);
+            if (parent.gameObject.isAsset) go.transform.AttachTo(parent);
+            else go.transform.SetParent(parent, false);
             return go.transform;
         }
     }

@@ -33,13 +33,7 @@ namespace UnityEngine
             Transform at = prefab.transform;
             foreach (string name in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
-                Transform next = at.Find(name);
-                if (next == null)
-                {
-                    next = new GameObject(name, prefab.isAsset).transform;
-                    if (prefab.isAsset) next.AttachTo(at); else next.SetParent(at, false);
-                }
-                at = next;
+                at = at.Find(name) ?? PrefabWiring.Child(at, name);
             }
             PrefabWiring.Build(at.gameObject, scripts);
             return at.gameObject;
@@ -68,7 +62,7 @@ namespace UnityEngine
                 return o;
             }
             string file = AssetFiles.Find(EngineLoop.ResourcesFolder, path);
-            if (file == null && systemTypeInstance == typeof(Object) && (path.StartsWith("Sound", StringComparison.OrdinalIgnoreCase) || path.StartsWith("BGM", StringComparison.OrdinalIgnoreCase)))
+            if (file == null && systemTypeInstance == typeof(Object) && AssetFiles.HoldsSounds(path))
                 systemTypeInstance = typeof(AudioClip);
             o = AssetFiles.Make(Path.GetFileName(path), file, systemTypeInstance);
             if (o != null) loaded[key] = o;
@@ -114,6 +108,12 @@ namespace UnityEngine
         }
 
         internal static bool IsText(string file) { return Has(textExtensions, file); }
+
+        // a folder or bundle of sounds, by its name: what it lacks, asked for no type, is a sound
+        internal static bool HoldsSounds(string name)
+        {
+            return name.StartsWith("Sound", StringComparison.OrdinalIgnoreCase) || name.StartsWith("BGM", StringComparison.OrdinalIgnoreCase);
+        }
 
         static bool Has(string[] extensions, string file) { return Array.IndexOf(extensions, Path.GetExtension(file).ToLowerInvariant()) >= 0; }
 
