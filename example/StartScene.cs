@@ -2,15 +2,43 @@
 // editor saved them. The start program registers them; the tests build the same scene.
 using UnityEngine;
 
-public static class StartScene
+public static partial class StartScene
 {
     public const string Name = "MainScene";
+
+    // the UI scenes' prefabs by their E_SCENE index in MainController.uiScenePrefab
+    static readonly System.Collections.Generic.Dictionary<E_SCENE, string> scenes = new System.Collections.Generic.Dictionary<E_SCENE, string>();
+
+    // each part of the game registers its screens' prefabs in a file of its own (Screens.PART.cs),
+    // and names its UI scenes in scenes
+    static partial void RegisterTitlePath();
+    static partial void RegisterTutorial();
+    static partial void RegisterLobby();
+    static partial void RegisterStages();
+    static partial void RegisterHeroes();
+    static partial void RegisterAdjutants();
+    static partial void RegisterShop();
+    static partial void RegisterSocial();
+    static partial void RegisterGuilds();
+    static partial void RegisterDominions();
+    static partial void RegisterPvp();
 
     // the first scene: the UI root and camera, and the object that carries the game's
     // MainController, DataManager, SoundManager, push registration and invasion messages, with the
     // title as its first UI scene (withTitle: false leaves the UI scenes out, as the tests do)
     public static void Register(bool withTitle = true)
     {
+        RegisterTitlePath();
+        RegisterTutorial();
+        RegisterLobby();
+        RegisterStages();
+        RegisterHeroes();
+        RegisterAdjutants();
+        RegisterShop();
+        RegisterSocial();
+        RegisterGuilds();
+        RegisterDominions();
+        RegisterPvp();
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Chat", typeof(NGUIChat));
         Resources.RegisterPrefab("UIScenes/Title", title =>
         {
@@ -47,9 +75,11 @@ public static class StartScene
             main.AddComponent<GCMManager>();
             main.AddComponent<InvasionManager>();
             MainController controller = main.AddComponent<MainController>();
-            controller.uiScenePrefab = new UIController[(int)E_SCENE.eSCENE_TITLE + 1];
+            controller.uiScenePrefab = new UIController[(int)System.Linq.Enumerable.Max((E_SCENE[])System.Enum.GetValues(typeof(E_SCENE))) + 1];
             if (withTitle)
                 controller.uiScenePrefab[(int)E_SCENE.eSCENE_TITLE] = Resources.Load<TitleScene>("UIScenes/Title");
+            foreach (var scene in scenes)
+                controller.uiScenePrefab[(int)scene.Key] = Resources.Load<UIController>(scene.Value);
         });
     }
 }

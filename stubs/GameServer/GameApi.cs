@@ -9,18 +9,18 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Text.Json.Nodes;
 
-public class GameApi
+public partial class GameApi
 {
     // the game's result codes (E_ERROR_TYPE) these replies use
     const int SUCCESS = 1, ALREADY_EXISTS_ID = 2, NOT_MATCH_ID_OR_PW = 3, NO_EXISTS_AUTH_TOKEN = 4, FAILED_AUTH_TOKEN = 5,
         ALREADY_EXISTS_CHAR_NAME = 6, NO_ACCOUNT_INFO = 7, NO_CHARACTER_LIST = 8, NO_MY_ADJUTANT_INFO = 32, NO_MY_ITEM_INFO = 33,
         NO_MAIL_LIST = 130, ALREADY_EXITS_NICKNAME = 159, NO_MY_DOMINION_INFO = 202, UNKNOWN_SERVER_ERROR = 1002;
 
-    class Hero { public string Key; public int Level = 1, Grade = 1, Exp = 0; }
+    partial class Hero { public string Key; public int Level = 1, Grade = 1, Exp = 0; }
 
     // an account as SIGN_UP makes it: its own id and publisher token, the id and password the
     // device chose, no nickname, no hero, nothing owned
-    class Account
+    partial class Account
     {
         public string Id, PublisherToken, DeviceId, Password, AuthToken = "", Seed;
         public string Nickname = "", PushClientKey = "";
@@ -29,12 +29,6 @@ public class GameApi
         public readonly string[] Selected = { "", "", "" };
     }
 
-    static readonly HashSet<string> Served = new HashSet<string> { "SIGN_UP", "LOGIN", "REQ_XIGNCODE_SEED", "CHECK_VALID_COOKIE",
-        "ACCOUNT_BASIC_INFO", "CREATE_NICKNAME", "CREATE_CHARACTER", "SELECT_CHARACTER", "REGIST_PUSH_CLIENT_KEY", "REQUEST_ITEM_LIST",
-        "REQ_ADJUTANT_ITEM_LIST", "REQUEST_ADJUTANT_LIST", "CORPS_REGIST_LIST", "REQUEST_DOMINION_LIST",
-        "REQUEST_MAIL_LIST", "REQUEST_MY_MISSION_LIST", "USER_MONEY", "REQUEST_TITLE_REWARD_DAILY", "REQ_ADJUTANT_BOOK_INFO",
-        "REQ_FRIEND_GUARDIAN_LIST", "RECEIVE_REWARD_MAIL", "RECEIVE_ALL_REWARD_MAIL", "GAME_FRIEND_MY_LIST" };
-
     readonly List<Account> accounts = new List<Account>();
 
     public string Handle(NameValueCollection form)
@@ -42,7 +36,6 @@ public class GameApi
         lock (accounts)
         {
             string protocol = form["protocolNo"] ?? "";
-            if (!Served.Contains(protocol)) return Result(UNKNOWN_SERVER_ERROR);
             if (protocol == "SIGN_UP") return SignUp(form);
             if (protocol == "LOGIN") return Login(form);
             // every other request goes with the account id and the session token LOGIN gave
@@ -119,8 +112,35 @@ public class GameApi
                 case "GAME_FRIEND_MY_LIST":
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray() });
             }
-            return Result(UNKNOWN_SERVER_ERROR);
+            return Answer(protocol, account, form);
         }
+    }
+
+    // each part of the game's other requests is answered in a file of its own (GameApi.PART.cs):
+    // a part sets reply for a request of its own and leaves the others; the session is checked first
+    partial void AnswerTitle(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerStages(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerHeroes(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerAdjutants(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerShop(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerSocial(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerGuilds(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerDominions(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerPvp(string protocol, Account account, NameValueCollection form, ref string reply);
+
+    string Answer(string protocol, Account account, NameValueCollection form)
+    {
+        string reply = null;
+        AnswerTitle(protocol, account, form, ref reply);
+        AnswerStages(protocol, account, form, ref reply);
+        AnswerHeroes(protocol, account, form, ref reply);
+        AnswerAdjutants(protocol, account, form, ref reply);
+        AnswerShop(protocol, account, form, ref reply);
+        AnswerSocial(protocol, account, form, ref reply);
+        AnswerGuilds(protocol, account, form, ref reply);
+        AnswerDominions(protocol, account, form, ref reply);
+        AnswerPvp(protocol, account, form, ref reply);
+        return reply ?? Result(UNKNOWN_SERVER_ERROR);
     }
 
     // a new account: its id and publisher token are the reply's third and fourth entries (the
