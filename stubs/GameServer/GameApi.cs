@@ -119,6 +119,7 @@ public partial class GameApi
     // each part of the game's other requests is answered in a file of its own (GameApi.PART.cs):
     // a part sets reply for a request of its own and leaves the others; the session is checked first
     partial void AnswerTitle(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerLobby(string protocol, Account account, NameValueCollection form, ref string reply);
     partial void AnswerStages(string protocol, Account account, NameValueCollection form, ref string reply);
     partial void AnswerHeroes(string protocol, Account account, NameValueCollection form, ref string reply);
     partial void AnswerAdjutants(string protocol, Account account, NameValueCollection form, ref string reply);
@@ -132,6 +133,7 @@ public partial class GameApi
     {
         string reply = null;
         AnswerTitle(protocol, account, form, ref reply);
+        AnswerLobby(protocol, account, form, ref reply);
         AnswerStages(protocol, account, form, ref reply);
         AnswerHeroes(protocol, account, form, ref reply);
         AnswerAdjutants(protocol, account, form, ref reply);
