@@ -39,25 +39,6 @@ public static partial class StartScene
         RegisterGuilds();
         RegisterDominions();
         RegisterPvp();
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Chat", typeof(NGUIChat));
-        Resources.RegisterPrefab("UIScenes/Title", title =>
-        {
-            Resources.PrefabChild(title, "", typeof(TitleScene), typeof(PatchManager));
-            // the press-key screen takes the player's touch on its collider
-            Resources.PrefabChild(title, "PressKeyContainer", typeof(BoxCollider));
-            // the nickname screen's submit button is a texture, greyed while the nickname is sent
-            Resources.PrefabChild(title, "uiButton", typeof(UITexture));
-        });
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_MessageBox", box =>
-        {
-            Resources.PrefabChild(box, "", typeof(NGUIMessageBox), typeof(UIPanel));
-            Resources.PrefabChild(box, "TextureMessageBox/LabelCaption", typeof(UILabel));
-            Resources.PrefabChild(box, "TextureMessageBox/LabelDesc", typeof(UILabel));
-            foreach (string button in new[] { "Yes", "No", "Confirm" })
-                Resources.PrefabChild(box, "TextureMessageBox/Button" + button + "/Label" + button, typeof(UILabel));
-            foreach (string button in new[] { "Yes", "No", "Confirm", "Close" })
-                Resources.PrefabChild(box, "TextureMessageBox/Button" + button, typeof(UIButton));
-        });
 
         EngineLoop.RegisterScene(Name, () =>
         {
@@ -67,6 +48,7 @@ public static partial class StartScene
             Object.DontDestroyOnLoad(uiRoot);
             GameObject cameraUI = new GameObject("CameraUI");
             cameraUI.AddComponent<Camera>().orthographicSize = 1f;
+            cameraUI.AddComponent<UICamera>();
             Object.DontDestroyOnLoad(cameraUI);
 
             GameObject main = new GameObject("MainController");

@@ -891,8 +891,8 @@ public partial class DataManager : MonoBehaviour
             return;
         }
 
-        // 54 is the full SkillData column count.
-        const uint CustomSkill_ColumnCount = 54;
+        // 60 is the full SkillData column count.
+        const uint CustomSkill_ColumnCount = 60;
 
         while ((line = reader.ReadLine()) != null)
         {
@@ -901,7 +901,7 @@ public partial class DataManager : MonoBehaviour
 
             string[] data = line.Split(new char[] { '\t' });
 
-            // A skill row must have exactly 54 fields (indices 0..53); any other count is logged
+            // A skill row must have exactly 60 fields (indices 0..59); any other count is logged
             // and skipped.
             if (data.Length != CustomSkill_ColumnCount)
             {
@@ -925,8 +925,8 @@ public partial class DataManager : MonoBehaviour
             tableRaw.fEffectLifeTime = float.Parse(data[6]);
             tableRaw.fCoolTime = float.Parse(data[7]);
             tableRaw.nAttackDistance = float.Parse(data[8]);
-            tableRaw.iValue1 = GetStringDefine(data[9].Trim(new Char[] { '"' }));
-            tableRaw.iValue2 = GetStringDefine(data[10].Trim(new Char[] { '"' }));
+            tableRaw.nTargetType = GetStringDefine(data[9].Trim(new Char[] { '"' }));
+            tableRaw.nAttackType = GetStringDefine(data[10].Trim(new Char[] { '"' }));
             tableRaw.iValue3 = GetStringDefine(data[11].Trim(new Char[] { '"' }));
             tableRaw.nCooperationPoint = int.Parse(data[12]);
             tableRaw.iCooperationApply = int.Parse(data[13]);
@@ -979,6 +979,13 @@ public partial class DataManager : MonoBehaviour
             tableRaw.szLangName = data[51].Trim(new Char[] { '"' });
             tableRaw.szLangToolTip = data[52].Trim(new Char[] { '"' }).Replace("\\n", "\n");
             tableRaw.strSkillDescKey = data[53].Trim(new Char[] { '"' }).Replace("\\n", "\n");
+            // damage percent, animation, FX and sound names
+            tableRaw.nDamage = int.Parse(data[54]);
+            tableRaw.strAnimation = data[55].Trim(new Char[] { '"' });
+            tableRaw.strFXDamage = data[56].Trim(new Char[] { '"' });
+            tableRaw.strFXArrow = data[57].Trim(new Char[] { '"' });
+            tableRaw.strFXExtra = data[58].Trim(new Char[] { '"' });
+            tableRaw.strSpellSound = data[59].Trim(new Char[] { '"' });
 
             // Unlike the item table, a repeated skill index is logged and the first row wins
             // instead of throwing.

@@ -81,7 +81,7 @@ public partial class DataManager : MonoBehaviour {
 
             string[] arrCharBasicGroup = strLineInfo.Split( '\t' );
             //Differ Column Count
-            if ( arrCharBasicGroup.Length != 47 )
+            if ( arrCharBasicGroup.Length != 48 )
             {
                 DebugLog( "<color=magenta>Wrong table column : " + arrCharBasicGroup + "</color>" );
                 continue;
@@ -151,6 +151,7 @@ public partial class DataManager : MonoBehaviour {
             charData.nSummonLuna = (ObscuredInt)( int.Parse( arrCharBasicGroup[44].Trim( '"' ) ) );
             charData.nSummonHonor = (ObscuredInt)( int.Parse( arrCharBasicGroup[45].Trim( '"' ) ) );
             charData.nLanguageTextID = (ObscuredInt)( int.Parse( arrCharBasicGroup[46].Trim( '"' ) ) );
+            charData.strIcon = arrCharBasicGroup[47].Trim( '"' );
 
             // Dictionary.Add throws if a hero ID appears twice.
             dicCharacterBasic.Add( charData.strID, charData );

@@ -841,14 +841,14 @@ public partial class DataManager : MonoBehaviour
 			}
 				
 			arrUpgrade[idx].nGrade	= idx;
-			arrUpgrade[idx].grade	= columns[2].Trim( new char[] { ' ', '"' } );
-			arrUpgrade[idx].gradeExp= int.Parse( columns[3] );
+			arrUpgrade[idx].strBoss1	= columns[2].Trim( new char[] { ' ', '"' } );
+			arrUpgrade[idx].nBoss1KillCount= int.Parse( columns[3] );
 
-			arrUpgrade[idx].type_inc_0 = columns[4].Trim( new char[] { ' ', '"' } );
-			arrUpgrade[idx].value_inc_0 = int.Parse( columns[5] );
+			arrUpgrade[idx].strBoss2 = columns[4].Trim( new char[] { ' ', '"' } );
+			arrUpgrade[idx].nBoss2KillCount = int.Parse( columns[5] );
 
-			arrUpgrade[idx].type_dec_0 = columns[6].Trim( new char[] { ' ', '"' } );
-			arrUpgrade[idx].value_dec_0 = int.Parse( columns[7] );
+			arrUpgrade[idx].upgradeAdjutantBossIDList = columns[6].Trim( new char[] { ' ', '"' } );
+			arrUpgrade[idx].nGold = int.Parse( columns[7] );
 
 			//NOTE : 조건 추가
 			arrUpgrade[idx].nItem = new int[10];
@@ -981,7 +981,7 @@ public partial class DataManager : MonoBehaviour
 			
 			string[] columns = line.Split( new char[] { '\t' } );
 			
-			if ( columns.Length != 37 )
+			if ( columns.Length != 40 )
 			{
 				DebugLog( "<color=magenta>Wrong table column : " + columns + "</color>" );
 				continue;
@@ -1015,11 +1015,11 @@ public partial class DataManager : MonoBehaviour
 
 			data.m_sellRes				= int.Parse( columns[9] );
 			data.m_sellGoldType			= int.Parse( columns[10] );
-			data.m_sellGold				= int.Parse( columns[11] );
+			data.nGold					= int.Parse( columns[11] );
 			data.nLevel			= int.Parse( columns[12] );
 			data.m_spawnEffectType		= int.Parse( columns[13] );
 			data.m_skillOption			= int.Parse( columns[14] );
-			data.m_dmgMin				= int.Parse( columns[15] );
+			data.attack					= int.Parse( columns[15] );
 			data.m_weaknessDefense		= float.Parse( columns[16] );
 			data.m_weaknessAvoid		= float.Parse( columns[17] );
 			data.m_damagableLand		= float.Parse( columns[18] );
@@ -1041,6 +1041,9 @@ public partial class DataManager : MonoBehaviour
 			data.m_desLv				= columns[34].Trim( new char[] { ' ', '"' } );
 			data.m_desTurn				= columns[35].Trim( new char[] { ' ', '"' } );
 			data.m_type					= columns[36].Trim( new char[] { ' ', '"' } );
+			data.nExp					= int.Parse( columns[37] );
+			data.skill					= Array.ConvertAll( columns[38].Trim( '"' ).Split( ',' ), int.Parse );	// eight skill ids
+			data.strPlayAni				= columns[39].Trim( new char[] { ' ', '"' } );
 
 
 			// A repeated key throws here, before the index check. A repeated index only logs, and

@@ -66,10 +66,8 @@ public struct stMobData
 	public string m_shadowName;
 	public int m_sellRes;
 	public int m_sellGoldType;
-	public int m_sellGold;
 	public int m_spawnEffectType;
 	public int m_skillOption;
-	public int m_dmgMin;
 	public float m_weaknessDefense;
 	public float m_weaknessAvoid;
 	public float m_damagableLand;

@@ -1084,6 +1084,17 @@ public partial class DataManager
 				stData.nButtonNumber = 0;
 			else
 				stData.nButtonNumber = int.Parse(casting[62]);
+
+			if (casting.Length > 69)
+			{ // the shop's tab, price type, price, in-app id, platform, trade type and image
+				stData.nTabIndex = int.Parse(casting[63]);
+				stData.priceType = casting[64].Trim(new char[] { ' ', '"' });
+				stData.nPrice = int.Parse(casting[65]);
+				stData.strInAppID = casting[66].Trim(new char[] { ' ', '"' });
+				stData.nObsanorKind = casting[67].Trim(new char[] { ' ', '"' });
+				stData.tradeType = casting[68].Trim(new char[] { ' ', '"' });
+				stData.strIcon = casting[69].Trim(new char[] { ' ', '"' });
+			}
 			
 			m_mapShopList.Add(stData.nID, stData);
 		}

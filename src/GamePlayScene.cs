@@ -6,8 +6,8 @@ using UnityEngine;
 
 public partial class GamePlayScene : UIController
 {
-    /// <summary>The clear condition of the stage about to be played (an EStageConditionResult).</summary>
-    public static int currentPlayCondition;
+    /// <summary>The battle kind the title sets for the tutorial it starts (nGamePlayType 6).</summary>
+    public static int currentPlayCondition { get { return nGamePlayType; } set { nGamePlayType = value; } }
 
     /// <summary>The player, whom dropped items fly to.</summary>
     public Player _playerCtrl { get { return player; } }
@@ -754,8 +754,10 @@ public partial class GamePlayScene : UIController
     /// <summary>Real-time PVP: the skill being sent, -1 for none.</summary>
     public int bSkill = -1;
 
-    /// <summary>The kind of scene this battle is played as.</summary>
-    protected GameScene m_nTypeOfScene;
+    /// <summary>The kind of scene this battle is played as: nGamePlayType's number (see DialogScene.Start) by its name.</summary>
+    protected GameScene m_nTypeOfScene { get { return typesOfScene[nGamePlayType]; } set { nGamePlayType = System.Array.IndexOf(typesOfScene, value); } }
+    static readonly GameScene[] typesOfScene = { GameScene.Scenario, GameScene.Wave, GameScene.Raid, GameScene.Dominion, GameScene.PVPReal, GameScene.Revolt,
+        GameScene.Tutorial, GameScene.Invasion, GameScene.AdjutantBattle, GameScene.HeroBattle, GameScene.AdjutantWave, GameScene.GuildWar };
 
     /// <summary>The stage being played, and the path its auto play follows: the node positions and
     /// the index of the node being walked to.</summary>

@@ -57,8 +57,7 @@ public class GooglePlusAuth : MonoBehaviour
 		}
 		// The GameObject's current name is sent; renaming the object afterwards does not update
 		// it.
-		if(m_plugin != null)
-			m_plugin.Call("Init", this.name, clientId);
+		m_plugin.Call("Init", this.name, clientId);
 
 		// Set last, so if the native calls throw, a later Init tries again.
 		m_isInit=true;
@@ -73,10 +72,9 @@ public class GooglePlusAuth : MonoBehaviour
 	 */
 	public void GetTokenWithEmail( string emailAddress )
 	{
-		// Off the device (no plug-in) the request fails at once through OnNotifyToken.
+		// Before Init this does nothing and no callback fires.
 		if(m_plugin == null)
 		{
-			OnNotifyToken( FAILURE );
 			return;
 		}
 		m_plugin.Call("GetTokenWithEmail", emailAddress);

@@ -184,7 +184,7 @@ public class GuildScene : UIController
 		if(NGUIWaitScreen.IsWait() == false && Input.GetKeyDown(KeyCode.Escape))
 		{
 			if(m_SubScene != null) return;
-			if(m_ParenetScene != null && m_ParenetScene.m_Type == E_SCENE.eSCENE_LOBBY)
+			if(m_ParenetScene != null && m_ParenetScene.m_eScene == E_SCENE.eSCENE_LOBBY)
 			{
 				LobbyScene pLobby = m_ParenetScene as LobbyScene;
 				if(pLobby.OnClickBackButton())

@@ -61,12 +61,10 @@ public class NaverAuth : MonoBehaviour
 
 	public void Login()
 	{
-		// Only Login logs a missing instance. The other calls return silently. Off the device no
-		// sign-in service is there to answer: the login fails at once through OnFail.
+		// Only Login logs a missing instance. The other calls return silently.
 		if( _naverAuthLogin == null )
 		{
 			Debug.Log("!!!!!!!!!!!!! NaverAuth is NULL !!!!!!!!!!!!!!!");
-			OnFail( RESPONSE_ERROR );
 			return;
 		}
 

@@ -35,7 +35,7 @@ public class PatchManager : MonoBehaviour
     private string versionName = "PatchVersion";
     private const double dTime = 60.0f;
     public static readonly string HOST_IDC = TKClientConfig.SERVER_HOST;
-    public const string HOST_AZURE = "http://cdn.patchhost.example/";
+    public static readonly string HOST_AZURE = TKClientConfig.SERVER_HOST;
     private static List<stPatchFileInfo> mPatchFileInfo = new List<stPatchFileInfo>();
     protected string strSVN_URL = HOST_IDC;
     public static int PATCH_VERSION = 0;
@@ -422,11 +422,11 @@ public class PatchManager : MonoBehaviour
         string downloadPath = string.Empty;
         if (TKClientConfig.IS_TEST)
         {
-            downloadPath = "http://cdn.patchhost.example/Bundles_IDC/";
+            downloadPath = HOST_AZURE + "Bundles_IDC/";
         }
         else
         {
-            downloadPath = "http://cdn.patchhost.example/Bundles_AWS/";
+            downloadPath = HOST_AZURE + "Bundles_AWS/";
         }
         downloadPath += "Taiwan/";
         downloadPath += strFileName;
@@ -510,9 +510,11 @@ public class PatchManager : MonoBehaviour
         int nLine = 0;
         
         HashSet<string> hs = new HashSet<string>();
-        for (int i = 0; i < strReadPatchList.Length; ++i)
+        // the patch list, or the names of the missing bundles that CheckBundlesExist put in its place
+        string[] patchList = strReadPatchList ?? PatchingList;
+        for (int i = 0; i < patchList.Length; ++i)
         {
-            string str = strReadPatchList[i].Trim();
+            string str = patchList[i].Trim();
             if (!hs.Contains(str))
                 hs.Add(str);
             if (i % 100 == 0)
@@ -709,6 +711,7 @@ public class PatchManager : MonoBehaviour
     public class WWWDownloader : IDisposable
     {
         private string host = string.Empty;
+        private int port = 80;
         private string relativeURL = string.Empty;
         private string fileName = string.Empty;
         private string outputDir = string.Empty;
@@ -739,6 +742,7 @@ public class PatchManager : MonoBehaviour
             var uri = new System.Uri(url);
 
             host = uri.Host;
+            port = uri.Port;
             relativeURL = uri.LocalPath;
             fileName = Path.GetFileName(uri.LocalPath);
             outputDir = outputDirectory;
@@ -820,7 +824,7 @@ public class PatchManager : MonoBehaviour
                 UnityEngine.Debug.Log(req);
                 //요청할 파일 정보 출력
                 sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.IP);
-                sock.Connect(host, 80);
+                sock.Connect(host, port);
                 ns = new NetworkStream(sock);
                 byte[] dataReq = Encoding.Default.GetBytes(req);
                 ns.Write(dataReq, 0, dataReq.Length);

@@ -2756,6 +2756,8 @@ public class TitleScene : UIController
 		
 		NGUITools.SetActive(nguiWidget.MovieTouchContainer.gameObject, false);
 		NGUITools.SetActive(nguiWidget.PressKeyContainer.gameObject, true);
+		// the press-key line was set in Awake, before the string table was read
+		InitMessageLabel(0.0f);
 	}
 	
 	IEnumerator PlayFirstSound()

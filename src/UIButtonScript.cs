@@ -325,6 +325,9 @@ public class UIButtonScript : UIScript {
     }
 
 #if UNITY_ANDROID
+	// the finger whose touch this button follows, -1 for none
+	int fingerId = -1;
+
 	private void GetTouchInput() {
 		if ( m_bVisible==false ) {
 			return;
@@ -406,7 +409,7 @@ public class UIButtonScript : UIScript {
 						{
 							fingerId = touch.fingerId;
 							
-							fNextPressTime = MainController.fCurTime + PRESS_REPEAT_TIME;
+							fNextPressTime = MainController.curTime + PRESS_REPEAT_TIME;
 							
 							m_Parent.OnUIMessage(nID, 0, (int)BUTTON_MESSAGE.BTN_CLICK);
 						}//if
@@ -432,9 +435,9 @@ public class UIButtonScript : UIScript {
 							bool bContain = Contains(touchPos);
 							if (bContain )
 							{
-								if(fNextPressTime != 0 && MainController.fCurTime > fNextPressTime )
+								if(fNextPressTime != 0 && MainController.curTime > fNextPressTime )
 								{
-									fNextPressTime = MainController.fCurTime+PRESS_REPEAT_TIME;
+									fNextPressTime = MainController.curTime+PRESS_REPEAT_TIME;
 									
 									m_Parent.OnUIMessage(nID, 0, (int)BUTTON_MESSAGE.BTN_CLICK);
 								}
@@ -461,7 +464,7 @@ public class UIButtonScript : UIScript {
 							fingerId = touch.fingerId;
 							Select(true);
 							
-							float fN = MainController.fCurTime;
+							float fN = MainController.curTime;
 							
 							if(fN < fLastClickTime +SELECT_TIME )	//	더블클릭
 							{

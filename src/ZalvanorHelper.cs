@@ -74,12 +74,6 @@ public class ZalvanorHelper : MonoBehaviour
         {
             myActivity.Call("LoginZalvanor", authCheckFlag, auth_type);
         }
-        else
-        {
-            // Off the device no sign-in service is there to answer: the request is refused at
-            // once through the failure callback, so the caller's failure path runs.
-            OnLoginFailed("{\"result\":\"unavailable\"}");
-        }
     }
 
     /// <summary>

@@ -580,16 +580,10 @@ public struct stUpgrade
 	public int nGold;			// 업그레이드 골드
 	public int[] nItem;			// 업그레이드 아이템
 	public int[] nItemCount;			// 업그레이드 아이템 수
-	public string upgradeAdjutantBossIDList;	// adjutant to scout for the upgrade ("NONE": none); no reader of the upgrade table was found
+	public string upgradeAdjutantBossIDList;	// adjutant to scout for the upgrade ("NONE": none)
 
-	// Upgrade table columns (ReadUpgradeTable); the table holds grades 0..10
+	// the upgrade table holds grades 0..10
 	public const int MAX_GRADE = 10;
-	public string grade;
-	public int gradeExp;
-	public string type_inc_0;
-	public int value_inc_0;
-	public string type_dec_0;
-	public int value_dec_0;
 
 
 	public void DebugString()
@@ -1273,8 +1267,6 @@ public struct stSkillData
 	// SkillData table columns (ReadSkillDataTable)
 	public int iCategory1;
 	public int iMaxStackLevel;
-	public int iValue1;
-	public int iValue2;
 	public int iValue3;
 	public int nCooperationPoint;
 	public int iCooperationApply;
@@ -1504,14 +1496,14 @@ public struct stCharacterBasic
 	public string ࠌ { get { return strNation; } set { strNation = value; } }	// nation key: "WI", "CHOCK", "OH"
 	public string strUnitType { get { return strNation; } set { strNation = value; } }
 	public ObscuredInt[] defaultSkillDataList { get { return nDefaultSkill; } set { nDefaultSkill = value; } }
-	public string strDialogImage;		//대화창 이미지 (set when the character is created)
+	public string strDialogImage { get { return strIcon; } set { strIcon = value; } }	// the face (character creation's placeholder slots set it)
 	// Base HP / attack / defence by grade (stCharacter.SetBasic, GetMaxHP/GetATT/GetDEF add the
 	// level bonus on top): the grade's stat base that ReadCharacterFactor reads.
 	public ObscuredInt[] nMaxHP { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
 	public ObscuredInt[] nAttack { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
 	public ObscuredInt[] nDefence { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
 	// Stat percent by [grade, stat 1..10] (GetStatPercent), move speed, body radius, default
-	// vehicle item, PC class and mesh key (GameCutScene). None of the 47 CharacterBasic columns
+	// vehicle item, PC class and mesh key (GameCutScene). None of the 48 CharacterBasic columns
 	// read by ReadCharacterBasicTable carries them.
 	public ObscuredInt[,] nstat;
 	public ObscuredFloat fMoveSpeed;

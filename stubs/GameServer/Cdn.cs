@@ -9,10 +9,12 @@ using System.Text;
 
 public class Cdn
 {
-    // the bundles the start reads as files on the device: the FX bundle and the table bundle
-    // (whose tables, the server list among them, the engine stand-in reads from its resources
-    // folder), at patch version 0, the version of a device that was never patched
-    static readonly string[] Bundles = { "FX", "Table" };
+    // the bundles the game opens by name from the device's bundle folder (DataManager's loaders:
+    // tables, effects, images, sounds, triggers, cutscenes, the first chapters' scenes and mobs),
+    // whose assets the engine stand-in reads from its resources folder, at patch version 0, the
+    // version of a device that was never patched
+    static readonly string[] Bundles = { "Table", "FX", "Images", "LoadingImagesTW", "Sound_TW", "BGM", "Triggers", "Cutscene",
+        "Scenes", "ETCScene", "Mob", "MobPC", "LocalMob", "NamedMob", "Guardian", "MobWeapon", "MobMount", "ETCMob" };
     const string ClientVersion = "1.00.002";   // the version the game's code names as its own
 
     readonly string root;

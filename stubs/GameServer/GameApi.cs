@@ -18,8 +18,8 @@ public partial class GameApi
 
     partial class Hero { public string Key; public int Level = 1, Grade = 1, Exp = 0; }
 
-    // an account as SIGN_UP makes it: its own id and publisher token, the id and password the
-    // device chose, no nickname, no hero, nothing owned
+    // an account as SIGN_UP or a publisher's first login makes it: its own id and publisher token,
+    // the id and password the device signed in with, no nickname, no hero, nothing owned
     partial class Account
     {
         public string Id, PublisherToken, DeviceId, Password, AuthToken = "", Seed;
@@ -58,7 +58,7 @@ public partial class GameApi
                     return AccountData(account.Heroes.Count == 0 ? NO_CHARACTER_LIST : SUCCESS, account);
                 case "CREATE_NICKNAME":
                     string nickname = form["nickname"] ?? "";
-                    if (nickname == "" || accounts.Any(a => a != account && a.Nickname == nickname)) return Result(ALREADY_EXITS_NICKNAME);
+                    if (accounts.Any(a => a != account && a.Nickname == nickname)) return Result(ALREADY_EXITS_NICKNAME);
                     account.Nickname = nickname;
                     return AccountData(SUCCESS, account);
                 case "CREATE_CHARACTER":
@@ -151,8 +151,7 @@ public partial class GameApi
     {
         string deviceId = form["id"] ?? "";
         if (deviceId == "" || accounts.Any(a => a.DeviceId == deviceId)) return Result(ALREADY_EXISTS_ID);
-        var account = new Account { Id = "G" + NewToken().Substring(0, 12), PublisherToken = NewToken(), DeviceId = deviceId, Password = form["pw"] ?? "" };
-        accounts.Add(account);
+        Account account = NewAccount(deviceId, form["pw"] ?? "");
         return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(0, "", account.Id, account.PublisherToken) });
     }
 
@@ -164,6 +163,10 @@ public partial class GameApi
         Account account = token != ""
             ? accounts.Find(a => a.Id == id && (a.PublisherToken == token || a.AuthToken == token))
             : accounts.Find(a => (a.Id == id || a.DeviceId == id) && pw != "" && a.Password == pw);
+        // a player the publisher (Zalvanor) signed in, with its id and key: the game sends it to LOGIN
+        // with no sign-up, so its first login makes its account
+        if (account == null && token == "" && pw != "" && !string.IsNullOrEmpty(form["ZalvanorBindType"]) && !accounts.Any(a => a.DeviceId == id))
+            account = NewAccount(id, pw);
         if (account == null) return Result(NOT_MATCH_ID_OR_PW);
         account.AuthToken = NewToken();
         account.Seed = null;
@@ -177,6 +180,14 @@ public partial class GameApi
                 ["attendEventVisible"] = 0,   // no attendance event runs here: the lobby shows the daily table
             }
         });
+    }
+
+    // a new account for the id and password the device signed in with: no nickname, no hero, nothing owned
+    Account NewAccount(string deviceId, string password)
+    {
+        var account = new Account { Id = "G" + NewToken().Substring(0, 12), PublisherToken = NewToken(), DeviceId = deviceId, Password = password };
+        accounts.Add(account);
+        return account;
     }
 
     // the account as the title reads it: "accountData", and its heroes under "characterData"

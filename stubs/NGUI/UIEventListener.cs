@@ -5,12 +5,15 @@ using UnityEngine;
 public class UIEventListener : MonoBehaviour
 {
     public delegate void VoidDelegate(GameObject go);
+    public delegate void BoolDelegate(GameObject go, bool state);
 
     public VoidDelegate onClick;
+    public BoolDelegate onPress;
     public VoidDelegate onDragStart;
     public VoidDelegate onDragEnd;
 
     void OnClick() { if (onClick != null) onClick(gameObject); }
+    void OnPress(bool pressed) { if (onPress != null) onPress(gameObject, pressed); }
     void OnDragStart() { if (onDragStart != null) onDragStart(gameObject); }
     void OnDragEnd() { if (onDragEnd != null) onDragEnd(gameObject); }
 

@@ -1,5 +1,6 @@
 // Stands in for the UI toolkit's UIInput: a text field. Its value shows in its label (the default
-// text while empty); setting it runs onChange; one field at a time is selected for typing.
+// text while empty); setting it runs onChange; one field at a time is selected for typing (as a
+// touch selects it), and Enter submits it (onSubmit).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,8 +9,12 @@ public class UIInput : MonoBehaviour
     // The field being typed into.
     public static UIInput selection;
 
+    // The field whose onSubmit delegates are running.
+    public static UIInput current;
+
     public UILabel label;
     public List<EventDelegate> onChange = new List<EventDelegate>();
+    public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
     string mValue = "";
     string mDefaultText = "";
@@ -48,6 +53,18 @@ public class UIInput : MonoBehaviour
     }
 
     public void RemoveFocus() { isSelected = false; }
+
+    // What Enter does: the value is handed to the onSubmit delegates.
+    public void Submit()
+    {
+        if (!NGUITools.GetActive(this) || current != null) return;
+        current = this;
+        try { EventDelegate.Execute(onSubmit); }
+        finally { current = null; }
+    }
+
+    // A touch selects the field, and a touch elsewhere leaves it.
+    void OnSelect(bool selected) { isSelected = selected; }
 
     void ShowValue()
     {

@@ -1,13 +1,14 @@
-// Stands in for the Unity engine, which these machines lack: the log, written to the console.
+// Stands in for the Unity engine, which these machines lack: the log, written to the console's error
+// stream (standard output is left to what the start's screen prints).
 using System;
 
 namespace UnityEngine
 {
     public static class Debug
     {
-        public static void Log(object message) { Console.Out.WriteLine(message); }
+        public static void Log(object message) { Console.Error.WriteLine(message); }
 
-        public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
+        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
 
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 

@@ -65,12 +65,14 @@ namespace UnityEngine
 
         // ---- running
 
-        // runs frames at the target frame rate in real time until Application.Quit (or maxFrames)
-        public static void Run(int maxFrames = -1)
+        // runs frames at the target frame rate in real time until Application.Quit (or maxFrames, or
+        // until beforeFrame, asked between frames, answers false: the start's touch screen)
+        public static void Run(int maxFrames = -1, Func<bool> beforeFrame = null)
         {
             var last = clock.Elapsed.TotalSeconds;
             for (int n = 0; (maxFrames < 0 || n < maxFrames) && !quitRequested; n++)
             {
+                if (beforeFrame != null && !beforeFrame()) break;
                 double now = clock.Elapsed.TotalSeconds;
                 float dt = (float)(now - last);
                 last = now;
@@ -182,6 +184,12 @@ namespace UnityEngine
         internal static void Unregister(MonoBehaviour mb) { behaviours.Remove(mb); }
 
         internal static IEnumerable<GameObject> SceneObjects() { return gameObjects.ToArray(); }
+
+        // the scene's root objects, in the order they were made (what the screen shows hangs under them)
+        public static GameObject[] SceneRoots()
+        {
+            return gameObjects.FindAll(go => !go.destroyed && !go.isAsset && ReferenceEquals(go.transform.parent, null)).ToArray();
+        }
 
         // the live objects of a type in the scene: GameObjects, or components of active objects
         internal static IEnumerable<Object> LiveObjects(Type type)

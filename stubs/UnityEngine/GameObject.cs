@@ -320,6 +320,12 @@ namespace UnityEngine
                     {
                         if (map.TryGetValue(o, out var n)) f.SetValue(c, n);
                     }
+                    else if (v is Delegate d)
+                    {
+                        // a serialized call (an EventDelegate's) names its target: the copy's
+                        if (d.Target is Object dt && map.TryGetValue(dt, out var nt))
+                            f.SetValue(c, Delegate.CreateDelegate(d.GetType(), nt, d.Method));
+                    }
                     else if (v is Array arr)
                     {
                         var copy = (Array)arr.Clone();
@@ -332,7 +338,17 @@ namespace UnityEngine
                     {
                         var copy = (System.Collections.IList)Activator.CreateInstance(v.GetType());
                         foreach (var e in list)
-                            copy.Add(e is Object eo && map.TryGetValue(eo, out var ne) ? ne : e);
+                        {
+                            object own = e;
+                            if (e is Object eo && map.TryGetValue(eo, out var ne)) own = ne;
+                            else if (depth > 0 && e != null && e.GetType().IsClass && e.GetType().IsSerializable && !(e is string) && !(e is Object))
+                            {
+                                // a serializable entry (an EventDelegate) is the copy's own
+                                own = memberwiseClone.Invoke(e, null);
+                                Remap(own, map, depth - 1);
+                            }
+                            copy.Add(own);
+                        }
                         f.SetValue(c, copy);
                     }
                 }

@@ -22,9 +22,9 @@ public class BattleTests
     static DataManager LoadHeroTables(params string[] defines)
     {
         DataManager dataMgr = GameHost.Start();
-        var basic = Enumerable.Repeat("0", 47).ToArray();
+        var basic = Enumerable.Repeat("0", 48).ToArray();
         basic[0] = "H001"; basic[1] = "\"NONE\""; basic[2] = "\"Hero\""; basic[3] = "\"WI\""; basic[4] = "2";
-        basic[36] = "\"NONE\""; basic[38] = "\"NONE\""; basic[39] = "\"NONE\"";
+        basic[36] = "\"NONE\""; basic[38] = "\"NONE\""; basic[39] = "\"NONE\""; basic[47] = "\"Dialog_H001\"";
         Table("CharacterBasic", string.Join("\t", basic));
         Table("CharacterFactor", "H001\t10\t100\t200\t300\t0\t0\t0\t0\t0\t0\t0\t0\t0\t0");
         Table("CharacterLvBonus_H001", "5\t900\t60\t10");
@@ -120,21 +120,19 @@ public class BattleTests
         }
     }
 
-    // a mob read from the mob table (37 columns) by ReadMobDataTable, then made by the spawn
+    // a mob read from the mob table (40 columns) by ReadMobDataTable, then made by the spawn
     // callback in front of the hero; its model scale is 1.5
     static Enemy Mob(GamePlayScene scene, int hp, int def, int gold = 0)
     {
         if (scene.enemies == null || scene.enemies.Length == 0) scene.InitMob();
         Effects("Blood", "Blood02", "Blood03");
-        var row = Enumerable.Repeat("0", 37).ToArray();
-        row[0] = "\"M1\""; row[1] = "1"; row[2] = "\"Mob/M1\""; row[5] = "1.5"; row[8] = "\"1,2\""; row[12] = "4";
+        var row = Enumerable.Repeat("0", 40).ToArray();
+        row[0] = "\"M1\""; row[1] = "1"; row[2] = "\"Mob/M1\""; row[5] = "1.5"; row[8] = "\"1,2\""; row[11] = gold.ToString(); row[12] = "4";
+        row[15] = "10"; row[38] = "\"0,0,0,0,0,0,0,0\""; row[39] = "\"NONE\"";
         row[27] = def.ToString(); row[28] = hp.ToString();
         Table("MobTable", string.Join("\t", row));
         MainController.dataMgr.ReadMobDataTable(false);
         Assert.True(DataManager.GetMobData("M1", out stMobData data));
-        // what the reader reads no column for: the skill list, the entry animation, the attack, the
-        // kill's gold
-        data.skill = new int[8]; data.strPlayAni = "NONE"; data.attack = 10; data.nGold = gold;
         var mesh = new GameObject("MobMesh");
         mesh.AddComponent<Animator>();
         var pos = new stMobPosition { m_Pos = scene.myPlayer.transform.position + scene.myPlayer.transform.forward * 1.5f };

@@ -162,4 +162,25 @@ public class HeroItemTests
         Assert.Equal("7, 9", server.Requests[0]["material_id"]);
         Assert.Equal("3, 1", server.Requests[0]["materialCount"]);
     }
+
+    [Fact]
+    public void InventoryOpensFromTheStartsRegistrationAndAWornItemOpensItsGemsScreen()
+    {
+        GameHost.Start();
+        DataManager.g_UserData = new stAccount();
+        var hero = new stCharacter { strKey = "H1" };
+        hero.curEquip[0] = new stItem { ID = "w1", nItemID = 11 };
+        DataManager.g_UserData.arrChar.Add(hero);
+        DataManager.CheckSelectedChar = hero;
+        DataManager.g_UserData.arrItem.Add(new stItem { ID = "g1", nItemID = 77, count = 2 });
+
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_INVEN, 0);
+        Assert.True(GameHost.RunUntil(() => InventoryScene.GetInstance() != null, 5000));
+        InventoryScene inven = InventoryScene.GetInstance();
+        GameHost.RunUntil(() => false, 200);
+        inven.nguiWidget.equipSlots[0].OnClickSlot(null);
+
+        Assert.NotNull(inven.invenGems);
+        Assert.Equal("w1", inven.invenGems.EquipmentItem.ID);
+    }
 }

@@ -151,4 +151,42 @@ public class ShopTests
         Assert.Equal(0, past.nButtonNumber);
         Assert.False(ShopScene.IsTimeToSell(past));
     }
+    // a shop table row with the columns the shop screen reads: tab, price type, price, in-app id, platform, trade type, image
+    static string ShopRow(int id, int tab, string priceType, int price, string code, int count)
+    {
+        string[] c = Enumerable.Repeat("0", 70).ToArray();
+        c[0] = id.ToString(); c[10] = "SHOP_" + id; c[15] = code; c[17] = count.ToString();
+        c[63] = tab.ToString(); c[64] = priceType; c[65] = price.ToString(); c[67] = "COMMON"; c[68] = "NORMAL"; c[69] = "ICON_" + id;
+        return string.Join("\t", c);
+    }
+
+    [Fact]
+    public void TheShopShowsATabsGoodsAndABuyTakesItsPriceFromTheWallet()
+    {
+        string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "ShopTable.txt"), "h\nh\n" + ShopRow(301, 3, "JEWEL", 10, "GOLD", 1000) + "\n" + ShopRow(302, 3, "JEWEL", 50, "GOLD", 6000) + "\n");
+        DataManager dataMgr = GameHost.Start();
+        dataMgr.ReadShopTable(false);
+        File.Delete(Path.Combine(dir, "ShopTable.txt"));
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");   // as the patch leaves it
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] == "BUY_ITEM_AT_STORE" ? "{\"result\":1,\"data\":{\"gold\":1000,\"ruby\":10}}" : "{\"result\":1,\"gold\":0,\"ruby\":20}";
+        DataManager.g_UserData = new stAccount { ruby = 20 };
+        DataManager.g_UserData.tickets = new int[4];
+
+        // the top container's shop button opens the shop prefab on a tab
+        var shop = NGUITools.AddChild(NGUITools.GetUIRoot(), Resources.Load<GameObject>("NGUIPrefabs/NGUI_Shop")).GetComponent<ShopScene>();
+        shop.SetTapToggle(ShopScene.EShopKind.GOLD);
+        NGUIShopItem[] Rows() => shop.nguiWidget.scrollViewContent[(int)ShopScene.EShopKind.GOLD].GetItemList().Cast<NGUIShopItem>().ToArray();
+        Assert.True(GameHost.RunUntil(() => Rows().Length == 2));
+        Assert.Equal("10", Rows()[0].m_priceText.text);
+
+        Rows()[0].OnClickPrice();
+        EventDelegate.Execute(UnityEngine.Object.FindObjectOfType<NGUIMessageBox>().buttonYes.onClick);
+        Assert.True(GameHost.RunUntil(() => DataManager.instance.nGold == 1000));
+        Assert.Equal("301", server.Requests.Last(r => r["protocolNo"] == "BUY_ITEM_AT_STORE")["itemNo"]);
+        Assert.Equal(10, DataManager.instance.nGem);
+    }
 }

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 // The patch and CDN host the title reads its client config and patch list from: the
-// GAME_SERVER_HOST setting, read once into TKClientConfig.SERVER_HOST and PatchManager.HOST_IDC.
+// GAME_SERVER_HOST setting, read once into TKClientConfig.SERVER_HOST and PatchManager.HOST_IDC and HOST_AZURE.
 // For these tests it is a server of their own, set before the game first reads it.
 static class CdnHost
 {
@@ -247,5 +247,32 @@ public class TitleLoginTests
         // each sign-up makes a new id; the publisher refused the second (11), so nothing is kept
         Assert.NotEqual(server.Requests[1]["id"], server.Requests[2]["id"]);
         Assert.False(dataMgr.SCV_ExistAccountData());
+    }
+
+    // the nickname screen of the start's title prefab: a one-letter nickname is refused on the
+    // device with the title's message; a good one (Enter in the field) goes to the server
+    [Fact]
+    public void TheNicknameScreenRefusesAOneLetterNicknameAndSendsAGoodOne()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        // an account with no nickname yet: the title shows the nickname screen
+        server.Reply = form => "{\"result\":" + (int)(form["protocolNo"] == "ACCOUNT_BASIC_INFO" ? E_ERROR_TYPE.NO_ACCOUNT_INFO : E_ERROR_TYPE.ALREADY_EXITS_NICKNAME) + "}";
+        TitleScene title = (TitleScene)UnityEngine.Object.Instantiate(Resources.Load<TitleScene>("UIScenes/Title"));
+        dataMgr.SCV_ReqAccountInfo(title.AccountInfoCallback);
+        Assert.True(GameHost.RunUntil(() => title.nguiWidget.NicknameContainer.gameObject.activeInHierarchy));
+        UIInput field = title.nguiWidget.uiInput;
+
+        field.value = "A";
+        field.Submit();
+        Assert.Equal(DataManager.TEXT("Invalid nickname."), NGUIMessageBox._kMsgBoxUser.Last().label.text);
+        Assert.Single(server.Requests);
+
+        field.value = "Hero";
+        field.Submit();
+        Assert.True(GameHost.RunUntil(() => server.Requests.Count > 1));
+        Assert.Equal("Hero", Sent(server, "CREATE_NICKNAME")["nickname"]);
+        UnityEngine.Object.DestroyImmediate(title.gameObject);
     }
 }

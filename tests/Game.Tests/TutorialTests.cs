@@ -1,65 +1,66 @@
-// The account's tutorial steps: the login reply fills them, GetLastTutorial names the first open
-// one, and the tutorial manager's save request (SET_TUTORIAL) and its reply move them on.
+// The tutorial the title starts for an account whose tutorial has not ended (TitleScene.GotoTutorial):
+// the dialog scene, through the loading of the stage's level, hands over to the battle screen, which
+// plays the tutorial's first scene.
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class TutorialTests
 {
-    static TutorialUIManager StartTutorial(DataManager dataMgr, TestServer server, int index, string steps)
+    static string TableDir => Path.Combine(EngineLoop.ResourcesFolder, "Table");
+
+    static void Table(string name, params string[] rows)
     {
-        server.Attach(dataMgr);
-        DataManager.g_UserData.ParseSCV("{\"accountData\":{\"id\":\"acc\",\"nickname\":\"nick\",\"numCharacterSlot\":\"3\",\"tutorial\":" + steps + "}}");
-        TutorialUIManager tm = Singleton<TutorialUIManager>.Instance;
-        tm.BeginTutorial(index);
-        return tm;
+        Directory.CreateDirectory(TableDir);
+        File.WriteAllText(Path.Combine(TableDir, name + ".txt"), string.Join("\n", new[] { "header", "desc" }.Concat(rows)));
     }
 
     [Fact]
-    public void EndingATutorialSavesTheStepAndTheReplyMovesTheAccountOn()
+    public void TheTitlesTutorialOpensTheBattleInTutorialMode()
     {
         DataManager dataMgr = GameHost.Start();
-        using var server = new TestServer();
-        server.Reply = form => "{\"result\":1,\"data\":{\"tutorial\":[1,1,1,0,0],\"reward1Type\":\"GOLD\",\"reward1\":500}}";
-        TutorialUIManager tm = StartTutorial(dataMgr, server, 1, "[1,1,0,0,0]");
-        DataManager.g_UserData.gold = 100;
-        Assert.Equal(2, DataManager.g_UserData.GetLastTutorial());
-        Assert.False(tm.IsCompletedTutorial(1));
+        // the tutorial's hero (48 columns), the account table the readers need
+        var basic = Enumerable.Repeat("0", 48).ToArray();
+        basic[0] = "Yubang"; basic[1] = basic[3] = basic[36] = basic[38] = basic[39] = "\"NONE\""; basic[2] = basic[47] = "\"Yubang\""; basic[4] = "2";
+        Table("CharacterBasic", string.Join("\t", basic));
+        Table("ETC", "Account\tPromotionUpNeedLand\t-\t1", "Account\tGradeMaxLevel\t-\t" + string.Join("\t", Enumerable.Range(1, 10).Select(g => g * 10)));
+        dataMgr.ReadTablesFromBundleOrLocal(false);
+        // the bundles the patch brings (their assets placeholders), the stage scenes' among them
+        string bundles = Path.Combine(EngineLoop.DataFolder, "Bundles");
+        Directory.CreateDirectory(bundles);
+        string[] names = { "MobPC", "FX", "Images", "LoadingImagesTW", "Sound_TW", "BGM", "Table", "Scenes" };
+        foreach (string b in names)
+            File.WriteAllBytes(Path.Combine(bundles, b + ".android.bundle"), new byte[0]);
+        dataMgr.LoadBundles();
+        try
+        {
+            // as TitleScene.GotoTutorial: the tutorial stage (1, of the episode it picks; the stage
+            // table's reader fills no level path, so the stage is the test's) and the hero Yubang
+            MainController.tutorialPhase = 1;
+            DataManager.SetEpisode("NONE", 0, 0);
+            DataManager.arrCurrentStage = new System.Collections.ArrayList { new stStage { nIndex = 1, strPathNodeScript = "Assets/Editor/Resources/Stage/Episode0/Tutorial",
+                strMobGenScript = "NONE", strBoss = new string[0], nMusic = new int[0], sConditionCheckKind = new string[0] } };
+            GamePlayScene.currentPlayCondition = (int)EStageConditionResult.WAVE_6;
+            Assert.True(DataManager.GetBasicCharacter("Yubang", out stCharacterBasic hero));
+            DataManager.currentPlayCharacterBasic = new stCharacter();
+            DataManager.currentPlayCharacterBasic.SetBasic(hero);
+            MainController.Instance.OnChangeScene((int)E_SCENE.eSCENE_DIALOG, MainController.tutorialPhase);
 
-        tm.EndTutorial();
-        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.tutorials[2] == 1));
-
-        Assert.Equal("SET_TUTORIAL", server.Requests[0]["protocolNo"]);
-        Assert.Equal("2", server.Requests[0]["tutorial"]);
-        Assert.Equal(3, DataManager.g_UserData.GetLastTutorial());
-        Assert.Equal(3, DataManager.TutorialMode);
-        Assert.True(tm.IsCompletedTutorial(1));
-        Assert.Equal(600, DataManager.g_UserData.gold);
-    }
-
-    [Fact]
-    public void ATutorialReplyWithoutStepsMarksTheEndedStepAndAFailedOneChangesNothing()
-    {
-        DataManager dataMgr = GameHost.Start();
-        using var server = new TestServer();
-        server.Reply = form => "{\"result\":1,\"data\":{}}";
-        TutorialUIManager tm = StartTutorial(dataMgr, server, 3, "[1,1,1,1,0,0]");
-        tm.EndTutorial();
-        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.tutorials[4] == 1));
-        Assert.Equal(5, DataManager.g_UserData.GetLastTutorial());
-
-        // every step done: nothing left open
-        DataManager.g_UserData.ParseSCV("{\"accountData\":{\"id\":\"acc\",\"numCharacterSlot\":\"3\",\"tutorial\":[0,1,1]}}");
-        Assert.Equal(0, DataManager.g_UserData.GetLastTutorial());
-        Assert.Equal(1, DataManager.g_UserData.nIsTutorialEnd);
-
-        // the server refuses the save: the steps stay as they were and the error is shown (in the UI
-        // root, with the message box the start's scene registers)
-        server.Reply = form => "{\"result\":17}";
-        tm = StartTutorial(dataMgr, server, 1, "[1,1,0,0]");
-        tm.EndTutorial();
-        Assert.True(GameHost.RunUntil(() => server.Requests.Count == 2 && Object.FindObjectOfType<NGUIMessageBox>() != null));
-        Assert.Equal(new[] { 1, 1, 0, 0 }, DataManager.g_UserData.tutorials);
-        Assert.Equal(2, DataManager.g_UserData.GetLastTutorial());
+            Assert.True(GameHost.RunUntil(() => MainController.eCurSCENE == E_SCENE.eSCENE_GAME_PLAY && GamePlayScene.instance != null));
+            GamePlayScene scene = GamePlayScene.instance;
+            Assert.NotNull(scene.tutorialMode);
+            Assert.False(scene.ui.ChatButton.gameObject.activeSelf);
+            Assert.NotNull(scene.GetComponentInChildren<TutorialSceneBase>());
+        }
+        finally
+        {
+            foreach (string t in new[] { "CharacterBasic", "ETC" })
+                File.Delete(Path.Combine(TableDir, t + ".txt"));
+            foreach (string b in names)
+                File.Delete(Path.Combine(bundles, b + ".android.bundle"));
+            GamePlayScene.nGamePlayType = 0;
+            MainController.Instance.DeleteCurrentScene();
+        }
     }
 }

@@ -1,0 +1,200 @@
+// The heroes and items part of the start's prefabs: the heroes screen, the inventory with its gems
+// screen, the upgrade result and the skill screen, with the popups they load, as the engine's editor
+// saved them: each script, and the children, array entries and prefab fields its code looks up.
+using System;
+using UnityEngine;
+
+public static partial class StartScene
+{
+    // a child of a prefab with a script, returned as that script
+    static T Part<T>(GameObject prefab, string path) where T : Component
+    {
+        return Resources.PrefabChild(prefab, path, typeof(T)).GetComponent<T>();
+    }
+
+    // the entries of an array field: children NAME0, NAME1, ... with the script
+    static T[] Parts<T>(GameObject prefab, string name, int count) where T : Component
+    {
+        var parts = new T[count];
+        for (int i = 0; i < count; i++)
+            parts[i] = Part<T>(prefab, name + i);
+        return parts;
+    }
+
+    // a button whose click runs a method of a script (the editor's On Click list)
+    static UIButton Button(GameObject prefab, string path, MonoBehaviour target, string method)
+    {
+        UIButton button = Part<UIButton>(prefab, path);
+        Resources.PrefabChild(prefab, path, typeof(BoxCollider));
+        button.onClick.Add(new EventDelegate(target, method));
+        return button;
+    }
+
+    static GameObject Prefab(string path) { return Resources.Load<GameObject>(path); }
+
+    static partial void RegisterHeroes()
+    {
+        scenes[E_SCENE.eSCENE_HEROES] = "UIScenes/Heroes";
+        scenes[E_SCENE.eSCENE_INVEN] = "UIScenes/Inventory";
+        scenes[E_SCENE.eSCENE_UPGRADE_RESULT] = "UIScenes/UpgradeResult";
+        scenes[E_SCENE.eSCENE_SKILL] = "UIScenes/Skill";
+
+        // the heroes screen: a row per hero owned, the three party slots, the sort tabs
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Heroes_Slot", typeof(NGUIHeroesSlot), typeof(NGUIHeroesSlotDragDropItem), typeof(BoxCollider));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Heroes_Item", item =>
+        {
+            NGUIHeroesItem row = Part<NGUIHeroesItem>(item, "");
+            row.m_goSlotPrfab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Slot");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Heroes_Info", typeof(NGUIHeroesInfo));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Heroes_Upgrade", upgrade =>
+        {
+            NGUIHeroesUpgrade panel = Part<NGUIHeroesUpgrade>(upgrade, "");
+            panel.charStatsBefore = Parts<UILabel>(upgrade, "LabelStatsBefore", 3);
+            panel.charStatsAfter = Parts<UILabel>(upgrade, "LabelStatsAfter", 3);
+            panel.conditionPlace = Parts<UIWidget>(upgrade, "ConditionPlace", 4);
+            panel.conditionLabel = Parts<UILabel>(upgrade, "LabelCondition", 4);
+            Button(upgrade, "upgradeButton", panel, "OnClickUpgrade");
+        });
+        Resources.RegisterPrefab("UIScenes/Heroes", heroes =>
+        {
+            HeroesScene scene = Part<HeroesScene>(heroes, "");
+            scene.widget.tabSubs = Parts<UIToggle>(heroes, "TabSub", 4);
+            foreach (UIToggle tab in scene.widget.tabSubs)
+                tab.group = 2;
+            scene.widget.heroesSlotDragDropPlace = new NGUIHeroesSlotDragDropPlace[3];
+            for (int i = 0; i < 3; i++)
+            {
+                // the code finds the second slot by its name (TextureHeroSlot02)
+                NGUIHeroesSlotDragDropPlace place = Part<NGUIHeroesSlotDragDropPlace>(heroes, "TextureHeroSlot0" + (i + 1));
+                place.heroesOrderNumber = i;
+                place.heroesSlotPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Slot");
+                scene.widget.heroesSlotDragDropPlace[i] = place;
+            }
+            scene.widget.scrollViewContents.itemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Item");
+            scene.widget.heroesInfoPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Info");
+            scene.widget.heroesUpgradePrefab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Upgrade");
+            Button(heroes, "BackButton", scene, "OnClickBackButton");
+        });
+
+        // the inventory: the item list beside the hero's four worn items; an item opens the
+        // gems screen (its gem slots, a gem's info with equip, release and sell, its reinforce)
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem", item =>
+        {
+            NGUIInvenEquipmentItem row = Part<NGUIInvenEquipmentItem>(item, "");
+            row.compareLabels = Parts<UILabel>(item, "LabelCompare", 4);
+            row.starTexture = Parts<UITexture>(item, "TextureStar", 5);
+            Button(item, "", row, "OnClickItem");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsSell", typeof(NGUIInvenGemsSell));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsEquipment", equipment =>
+        {
+            NGUIInvenGemsEquipment panel = Part<NGUIInvenGemsEquipment>(equipment, "");
+            panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            panel.invenGemsSlot = new NGUIInvenGemsSlot[stItem.MAX_GEM];
+            for (int i = 0; i < stItem.MAX_GEM; i++)
+            {
+                NGUIInvenGemsSlot slot = Part<NGUIInvenGemsSlot>(equipment, "GemsSlot" + i);
+                slot.gemSlotNumber = i;
+                Button(equipment, "GemsSlot" + i, slot, "OnClickSlot");
+                panel.invenGemsSlot[i] = slot;
+            }
+            panel.optionContainer = Array.ConvertAll(Parts<NGUIOptionRenewer>(equipment, "OptionContainer", 3), o => o.gameObject);
+            Button(equipment, "reinforceButton", panel, "OnClickReinforce");
+            Button(equipment, "CloseButton", panel, "OnClickClose");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsInfo", info =>
+        {
+            NGUIInvenGemsInfo panel = Part<NGUIInvenGemsInfo>(info, "");
+            panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            panel.SellItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_GemsSell");
+            Button(info, "equipGemsButton", panel, "OnClickEquipGems");
+            Button(info, "releaseGemsButton", panel, "OnClickReleaseGems");
+            Button(info, "sellButton", panel, "OnClickSellGems");
+            Button(info, "closeButton", panel, "OnClickClose");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsWayToGet", way =>
+        {
+            NGUIInvenGemsWayToGet panel = Part<NGUIInvenGemsWayToGet>(way, "");
+            panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            panel.wayToGetContainer = Parts<UIWidget>(way, "WayToGet", panel.wayToGetContainer.Length);
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsRecipe", recipe =>
+        {
+            NGUIInvenGemsRecipe panel = Part<NGUIInvenGemsRecipe>(recipe, "");
+            panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            Button(recipe, "craftButton", panel, "OnClickCraft");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsReinforce", reinforce =>
+        {
+            NGUIInvenGemsReinforce panel = Part<NGUIInvenGemsReinforce>(reinforce, "");
+            panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            Button(reinforce, "CloseButton", panel, "OnClickClose");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_Gems", gems =>
+        {
+            NGUIInvenGems screen = Part<NGUIInvenGems>(gems, "");
+            screen.gemsEquipmentPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_GemsEquipment");
+            screen.gemsInfoPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_GemsInfo");
+            screen.gemsWayToGetPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_GemsWayToGet");
+            screen.gemsRecipePrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_GemsRecipe");
+            screen.gemsReinforcePrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_GemsReinforce");
+            // the panels are made from the prefabs above as the screen wakes
+            foreach (string panel in new[] { "gemsEquipment", "gemsInfo", "gemsWayToGet", "gemsRecipe", "gemsReinforce" })
+                UnityEngine.Object.DestroyImmediate(gems.transform.Find(panel).gameObject);
+        });
+        Resources.RegisterPrefab("UIScenes/Inventory", inven =>
+        {
+            InventoryScene scene = Part<InventoryScene>(inven, "");
+            scene.nguiWidget.tabs = Parts<UIToggle>(inven, "Tab", 3);
+            scene.nguiWidget.tabContents = Parts<UIWidget>(inven, "TabContent", 3);
+            scene.nguiWidget.equipSlots = new NGUIInvenEquipSlot[(int)InventoryScene.EquipPos.MAX];
+            for (int i = 0; i < scene.nguiWidget.equipSlots.Length; i++)
+            {
+                NGUIInvenEquipSlot slot = Part<NGUIInvenEquipSlot>(inven, "TabContent2/EquipSlot" + i);
+                Button(inven, "TabContent2/EquipSlot" + i, slot, "OnClickSlot");
+                scene.nguiWidget.equipSlots[i] = slot;
+            }
+            Resources.PrefabChild(inven, "TabContent2/ItemScrollView", typeof(UIScrollView));
+            scene.nguiWidget.itemScrollView = Part<AdvenceListContent>(inven, "TabContent2/ItemScrollView/itemScrollView");
+            scene.nguiWidget.itemScrollView.itemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            scene.nguiWidget.invenGemsPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_Gems");
+            // no adjutant list prefabs here: the adjutant tabs belong to the adjutants' part
+            scene.nguiWidget.selectAdjutantPrefab = null;
+            scene.nguiWidget.selectAdjutantEquipPrefab = null;
+            scene.nguiWidget.adjutantInfoSelectedPrefab = null;
+            scene.nguiWidget.stageAdjutantInfoPrefab = null;
+            // the gems screen and the adjutant info are made as they open
+            UnityEngine.Object.DestroyImmediate(scene.invenGems.gameObject);
+            UnityEngine.Object.DestroyImmediate(scene.inventory_first_party_info.gameObject);
+            Button(inven, "BackButton", scene, "OnClickBackButton");
+        });
+
+        // the upgrade result and the skill screen
+        Resources.RegisterPrefab("UIScenes/UpgradeResult", result =>
+        {
+            UpgradeResultScene scene = Part<UpgradeResultScene>(result, "");
+            scene.LB_AvtiveSkillName = Parts<UILabel>(result, "LabelActiveSkillName", 3);
+            scene.SPT_ActivateSkill = Parts<UIWidget>(result, "ActivateSkill", 3);
+            scene.TEX_ActiveSkill = Parts<UITexture>(result, "TextureActiveSkill", 3);
+            scene.TEX_DeActiveSkill = Parts<UITexture>(result, "TextureDeActiveSkill", 3);
+        });
+        Resources.RegisterPrefab("UIScenes/Skill", skill =>
+        {
+            SkillScene scene = Part<SkillScene>(skill, "");
+            SkillScene.NGUIWidget w = scene.ngui;
+            w.skillContainer = Parts<UIWidget>(skill, "SkillContainer", 3);
+            foreach (UIWidget container in w.skillContainer)
+                Resources.PrefabChild(container.gameObject, "", typeof(BoxCollider));
+            w.skillIconTexture = Parts<UITexture>(skill, "TextureSkillIcon", 3);
+            w.skillLockTexture = Parts<UITexture>(skill, "TextureSkillLock", 3);
+            w.skillSelectFXTexture = Parts<UITexture>(skill, "TextureSkillSelectFX", 3);
+            w.skillLevelLabel = Parts<UILabel>(skill, "LabelSkillLevel", 3);
+            w.skillNameLabel = Parts<UILabel>(skill, "LabelSkillName", 3);
+            w.skillNeedGradeLabel = Parts<UILabel>(skill, "LabelSkillNeedGrade", 3);
+            Button(skill, "skillLevelUpButton", scene, "OnClickLevelUpSkill");
+            Button(skill, "initSkillButton", scene, "OnClickSkillReset");
+            Button(skill, "BackButton", scene, "OnClickBackButton");
+        });
+    }
+}
