@@ -868,7 +868,7 @@ public class CreateCharacterScene : UIController
         DataManager.DebugLog("CreateCharCallback : " + proxy.text);
 
         string[] arrResult = proxy.text.Trim(new char[] { '\n' }).Split(',');
-        int returnValue = int.Parse(DataManager.strParseValue(arrResult[0], "\"result\""));
+        int returnValue = int.Parse(DataManager.strParseValue(arrResult[0], "result"));
 
         DataManager.DebugLog("nValue : " + returnValue);
 

@@ -1139,7 +1139,8 @@ public partial class DataManager : MonoBehaviour
         int lastIndex = strJson.Length - keyIndex;
 
         string strParseData = strJson.Substring(keyIndex, lastIndex);
-        strParseData = strParseData.Trim(new char[] { ' ', '\t', '"', ',', '\'', '}', ']', '\n' });
+        // a JSON reply's key given without its quotes leaves its closing quote and colon before the value
+        strParseData = strParseData.Trim(new char[] { ' ', '\t', '"', ',', '\'', '}', ']', '\n', ':' });
 
         return strParseData;
     }
