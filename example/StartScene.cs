@@ -11,6 +11,7 @@ public static partial class StartScene
 
     // each part of the game registers its screens' prefabs in a file of its own (Screens.PART.cs),
     // and names its UI scenes in scenes
+    static partial void RegisterModels();
     static partial void RegisterTitlePath();
     static partial void RegisterTutorial();
     static partial void RegisterLobby();
@@ -28,6 +29,7 @@ public static partial class StartScene
     // title as its first UI scene (withTitle: false leaves the UI scenes out, as the tests do)
     public static void Register(bool withTitle = true)
     {
+        RegisterModels();
         RegisterTitlePath();
         RegisterTutorial();
         RegisterLobby();
