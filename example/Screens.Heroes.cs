@@ -54,7 +54,20 @@ public static partial class StartScene
             panel.charStatsAfter = Parts<UILabel>(upgrade, "LabelStatsAfter", 3);
             panel.conditionPlace = Parts<UIWidget>(upgrade, "ConditionPlace", 4);
             panel.conditionLabel = Parts<UILabel>(upgrade, "LabelCondition", 4);
-            Button(upgrade, "upgradeButton", panel, "OnClickUpgrade");
+            Button(upgrade, "upgradeButton", panel, "OnClickHeroUpgrade");
+            // the hero before and after: its picture and stars, its model's panel and camera
+            panel.heroViewContainer = Parts<UIWidget>(upgrade, "HeroView", 2);
+            panel.heroPanel = Parts<UIPanel>(upgrade, "HeroPanel", 2);
+            for (int i = 0; i < 2; i++)
+            {
+                Part<UITexture>(upgrade, "HeroView" + i + "/TextureHero");
+                Part<UIGrid>(upgrade, "HeroView" + i + "/UIStarGrid");
+                for (int s = 1; s <= 4; s++)
+                    Part<UITexture>(upgrade, "HeroView" + i + "/UIStarGrid/TextureBigStar0" + s);
+                for (int s = 1; s <= 7; s++)
+                    Part<UITexture>(upgrade, "HeroView" + i + "/UIStarGrid/TextureStar0" + s);
+                Part<Camera>(upgrade, "HeroPanel" + i + "/HeroCamera");
+            }
         });
         Resources.RegisterPrefab("UIScenes/Heroes", heroes =>
         {

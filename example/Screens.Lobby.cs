@@ -12,6 +12,18 @@ public static partial class StartScene
         return Resources.PrefabChild(prefab, path, typeof(T)).GetComponent<T>();
     }
 
+    // a button a touch reaches (its collider), whose click runs a method of a script, handed the
+    // button where the method takes it
+    static UIButton LobbyButton(GameObject prefab, string path, MonoBehaviour target, string method)
+    {
+        UIButton button = LobbyPart<UIButton>(prefab, path);
+        Resources.PrefabChild(prefab, path, typeof(BoxCollider));
+        EventDelegate click = new EventDelegate(target, method);
+        if (click.parameters.Length == 1) click.parameters[0].obj = button.gameObject;
+        button.onClick.Add(click);
+        return button;
+    }
+
     static partial void RegisterLobby()
     {
         // the top bar: the tickets and money widgets in EWidget order, each with its labels
@@ -35,6 +47,14 @@ public static partial class StartScene
             w.honorLabel = LobbyPart<UILabel>(top, "HONOR/LabelHonor");
             w.friendLabel = LobbyPart<UILabel>(top, "FRIEND/LabelFriend");
             w.mileageLabel = LobbyPart<UILabel>(top, "MILEAGE/LabelMileage");
+            // the chat and shop buttons, the shop's "+" buttons on the ruby, gold and ticket
+            // counts, and the shop they open
+            w.chatButton = LobbyButton(top, "ButtonChat", bar, "OnChatOpen");
+            LobbyButton(top, "ButtonShop", bar, "GotoGotch");
+            LobbyButton(top, "RUBY/ButtonPlus", bar, "GotoRuby");
+            LobbyButton(top, "GOLD/ButtonPlus", bar, "GotoGold");
+            LobbyButton(top, "SWORD/ButtonPlus", bar, "GotoTicket");
+            w.shopPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_Shop");
             Resources.PrefabChild(top, "", typeof(NGUITopContainer));
         });
         // the daily table, the attendance event and the event popup the lobby opens as it starts
@@ -101,6 +121,18 @@ public static partial class StartScene
             w.attendEventPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_AttendEventPopup");
             w.EventPopupPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_EventPopup");
             w.AdjutantBookScenePrefab = Resources.Load<GameObject>("UIScenes/AdjutantBook");
+            w.HeroesScenePrefab = Resources.Load<GameObject>("UIScenes/Heroes");
+            w.InvenScenePrefab = Resources.Load<GameObject>("UIScenes/Inventory");
+            w.SkillScenePrefab = Resources.Load<GameObject>("UIScenes/Skill");
+            w.CouponShopPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_CouponShop");
+            // the buttons that open them: heroes, inventory, skills, the adjutant book, the shop
+            // and the coupon shop
+            LobbyButton(prefab, "RightContainer/ButtonHeroes", lobby, "GotoCreateChar");
+            LobbyButton(prefab, "RightContainer/ButtonInventory", lobby, "GotoInventory");
+            LobbyButton(prefab, "RightContainer/ButtonSkill", lobby, "GotoSkill");
+            LobbyButton(prefab, "RightContainer/ButtonAdjutantBook", lobby, "GotoAdjutantBook");
+            LobbyButton(prefab, "RightContainer/ButtonShop", lobby, "GotoShop");
+            w.CouponShopBtn = LobbyButton(prefab, "RightContainer/ButtonCouponShop", lobby, "OnClickCouponShop");
             lobby.broadCastPrefab = Resources.Load<UIWidget>("NGUIPrefabs/NGUI_PRF_BroadCast");
             Resources.PrefabChild(prefab, "", typeof(LobbyScene));
             // what the lobby sets as it runs is saved empty

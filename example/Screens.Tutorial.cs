@@ -32,6 +32,25 @@ public static partial class StartScene
         }
     }
 
+    // a tutorial dialog step: its dialog (the Dialog table's row named as the step), tapped on through
+    static void TutorialStep(string name, string next, TutorialSceneBase.EUIState ui, string delayCall)
+    {
+        Resources.RegisterPrefab("TutorialScene/" + name, step =>
+        {
+            TutorialSceneDialog dialog = Resources.PrefabChild(step, "", typeof(TutorialSceneDialog)).GetComponent<TutorialSceneDialog>();
+            dialog.nextTutorialSceneName = next;
+            dialog.uiState = ui;
+            dialog.SetDialogInfo("", name, true, true, -1f, false, delayCall);
+            NGUIDialog box = Resources.PrefabChild(dialog.dialogPrefab, "", typeof(NGUIDialog)).GetComponent<NGUIDialog>();
+            // the speakers' faces' saved material
+            box.face1texture.material = box.face2texture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+            foreach (var (button, method) in new[] { (box.dialogBG, "OnClickNext"), (box.skipTexture, "OnClickSkip") })
+            {
+                Resources.PrefabChild(button.gameObject, "", typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>().onClick.Add(new EventDelegate(box, method));
+            }
+        });
+    }
+
     static partial void RegisterTutorial()
     {
         scenes[E_SCENE.eSCENE_DIALOG] = "UIScenes/Dialog";
@@ -42,6 +61,30 @@ public static partial class StartScene
 
         // the tutorial stage's level: its objects under RootObject, which the battle takes over
         EngineLoop.RegisterScene("Tutorial", () => new GameObject("RootObject"));
+
+        // The tutorial's steps (TutorialSceneManager.Init loads them). Their content is the plainest
+        // chain the code implies, not the game's own script: 01 starts it; a step the code moves on
+        // from itself (04: its dialog's CreateTutorialAdjutant loads the adjutant, whose callback
+        // goes to 05; 08: OnArriveMount goes to 09; 09: EndMountScene goes to 10; 11: the versus
+        // scene goes to 12; 12) has no next, the others go to the following number. A numbered
+        // step is a dialog (the Dialog table's row of its own name); the named steps are what their
+        // names say: mob group 2 brought in, mob group 3 held back until the mount scene ends, and
+        // the auto play described (TutorialEnableAutoPlay when its dialog ends).
+        for (int n = 1; n <= 12; n++)
+        {
+            string name = string.Format("NGUI_TutorialScene{0:D2}", n);
+            string next = n == 4 || n >= 8 && n != 10 ? "" : string.Format("NGUI_TutorialScene{0:D2}", n + 1);
+            TutorialSceneBase.EUIState ui = n == 1 ? TutorialSceneBase.EUIState.HIDE_UI_AT_START : n == 8 ? TutorialSceneBase.EUIState.SHOW_UI_AT_END : TutorialSceneBase.EUIState.NONE;
+            TutorialStep(name, next, ui, n == 4 ? "CreateTutorialAdjutant" : "");
+        }
+        TutorialStep("NGUI_TutorialScene_AutoDesc", "", TutorialSceneBase.EUIState.NONE, "TutorialEnableAutoPlay");
+        Resources.RegisterPrefab("TutorialScene/NGUI_TutorialScene_GenMob_2", step =>
+            Resources.PrefabChild(step, "", typeof(TutorialSceneGenMob)).GetComponent<TutorialSceneGenMob>().targetCount = 2);
+        Resources.RegisterPrefab("TutorialScene/NGUI_TutorialScene_BlockGenMob_3", step =>
+            Resources.PrefabChild(step, "", typeof(TutorialSceneBlockGenMob)).GetComponent<TutorialSceneBlockGenMob>().mobSEQ = 3);
+
+        // the arrow over the hero that points the tutorial's way (an effect: its mesh)
+        Resources.RegisterPrefab("FX/test_arrow", arrow => Resources.PrefabChild(arrow, "Arrow", typeof(MeshRenderer)));
 
         scenes[E_SCENE.eSCENE_GAME_PLAY] = "UIScenes/GamePlay";
         Resources.RegisterPrefab("UIScenes/GamePlay", play =>
@@ -61,6 +104,11 @@ public static partial class StartScene
             // the adjutant PVP panel is the AdjutantPVPContainer's, taken when an adjutant battle starts
             UnityEngine.Object.DestroyImmediate(ui.adjutantPVPGameUI.gameObject);
             ui.adjutantPVPGameUI = null;
+            // the tutorial's result: the end text scrolled up over the map, then character creation
+            NGUITutorialResult result = Resources.PrefabChild(ui.TutorialGameResultPrefab, "", typeof(NGUITutorialResult)).GetComponent<NGUITutorialResult>();
+            result.fadeDuration = result.eventFadeDuration = 1f;
+            result.scrollDuration = 8f;
+            result.eventDuration = 2f;
             // the adjutants' two slots: face, HP and level
             ui.AdjutantContainer = Children<UIWidget>(play, "AdjutantContainer", 2);
             foreach (UIWidget slot in ui.AdjutantContainer)

@@ -61,7 +61,7 @@ public sealed class Touchscreen
         while (lines.TryTake(out line))
         {
             line = line.Trim();
-            if (line.Length == 0) continue;
+            if (line.Length == 0 || line[0] == '#') continue;   // a blank line or a comment
             Console.Error.WriteLine("> " + line);
             Play(line);
             return true;

@@ -805,6 +805,11 @@ public partial class DataManager : MonoBehaviour
             {
                 tableRaw.aryValue[i] = int.Parse(data[27 + i]);
             }
+            // the six gem slots' gems, the three craft materials and their counts, the upgrade targets
+            tableRaw.GemInfo.nGemIndex = tableRaw.ability.aryStat;
+            tableRaw.GemInfo.nMaterial = tableRaw.ability.aryBonusType;
+            tableRaw.GemInfo.nMatCount = tableRaw.ability.aryBonusValue;
+            tableRaw.nUpgradeNext = tableRaw.aryValue;
 
             tableRaw.nRating = int.Parse(data[31]);
             tableRaw.iMaxStarGrade = int.Parse(data[32]);

@@ -719,7 +719,7 @@ public partial class DataManager : MonoBehaviour {
 
             string[] arrStageGroup = strLineInfo.Split( '\t' );
             //Differ Column Count
-            if ( arrStageGroup.Length != 58 )
+            if ( arrStageGroup.Length != 68 )
             {
                 DebugLogError( "<color=magenta>Wrong table column : " + arrStageGroup + "</color> len : " + arrStageGroup.Length );
                 continue;
@@ -746,7 +746,8 @@ public partial class DataManager : MonoBehaviour {
             stEpisode episodeData;
             // The key is (episode, stage index), e.g. (100, 1). Because the stage index is part of
             // the key, each distinct row gets its own entry.
-            KeyValuePair<int, int> episodeID = new KeyValuePair<int, int>( nEpisode, nIndex );
+            // keyed as SetEpisode looks it up: (month: the stage type, series: the episode)
+            KeyValuePair<int, int> episodeID = new KeyValuePair<int, int>( int.Parse( arrStageGroup[6] ), nEpisode );
             if ( groupData.TryGetValue( episodeID, out episodeData ) == false )
             {
                 episodeData = new stEpisode();
@@ -835,13 +836,24 @@ public partial class DataManager : MonoBehaviour {
             stageData.nConditionCheckAmount = new int[3];
             stageData.nConditionCheckParam = new int[3];
 
-            // There are three amount/param pairs in columns 52 to 57. Column 57 is the last of the
-            // 58 required columns.
+            // There are three amount/param pairs in columns 52 to 57.
             for ( int i = 0; i < 3; i++ )
             {
                 stageData.nConditionCheckAmount[i] = int.Parse( arrStageGroup[52+i*2] );
                 stageData.nConditionCheckParam[i] = int.Parse( arrStageGroup[53+i*2] );
             }
+
+            // the level's path, mob generator, bosses (and their versus scenes), music, camera start and name key
+            stageData.strPathNodeScript = arrStageGroup[58].Trim( '"' );
+            stageData.strMobGenScript = arrStageGroup[59].Trim( '"' );
+            stageData.strBoss = arrStageGroup[60].Trim( '"' ) == "NONE" ? new string[0] : arrStageGroup[60].Trim( '"' ).Split( ',' );
+            stageData.nBossVersusIndex = stageData.strBoss.Length == 0 ? new int[0] : Array.ConvertAll( arrStageGroup[61].Trim( '"' ).Split( ',' ), int.Parse );
+            stageData.nMusic = Array.ConvertAll( arrStageGroup[62].Trim( '"' ).Split( ',' ), int.Parse );
+            stageData.cameraMode = int.Parse( arrStageGroup[63] );
+            stageData.fStartX = float.Parse( arrStageGroup[64] );
+            stageData.fStartY = float.Parse( arrStageGroup[65] );
+            stageData.fStartZ = float.Parse( arrStageGroup[66] );
+            stageData.strStageNameKey = arrStageGroup[67].Trim( '"' );
 
             episodeData.listStage.Add( stageData );
             // The episode is stored back under its key after the stage is added, so the dictionary

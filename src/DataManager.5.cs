@@ -328,16 +328,16 @@ public partial class DataManager : MonoBehaviour
             // empty, (6 - 1) / 3 = 1 item.
             int dataCount = (emptyIndex-1) / 3;
             stDialog data = new stDialog();
-            data.talkStartIndex = columns[0].Trim('"');
-            data.talkEndIndex   = columns[1].Trim('"');
+            data.LeftName = columns[0].Trim('"');
+            data.RightName   = columns[1].Trim('"');
             data.m_Name= columns[2].Trim('"');
             data.m_Items       = new stDialogItem[dataCount];
             for (int i=0;i<dataCount;i++)
             {
                 stDialogItem item = new stDialogItem();
-                item.m_Index    = int.Parse( columns[i*3+3] );
+                item.FaceNum = item.DialogPos = int.Parse( columns[i*3+3] );	// the speaker's side (1 left, 2 right)
                 item.m_Text     = columns[i*3+4].Trim('"');
-                item.talkNextStream = columns[i*3+5].Trim('"');
+                item.STRARGUMENT = columns[i*3+5].Trim('"');
                 data.m_Items[i] = item;
             }
             dicDialog.Add(data.m_Name, data);
@@ -1044,6 +1044,7 @@ public partial class DataManager : MonoBehaviour
 			data.nExp					= int.Parse( columns[37] );
 			data.skill					= Array.ConvertAll( columns[38].Trim( '"' ).Split( ',' ), int.Parse );	// eight skill ids
 			data.strPlayAni				= columns[39].Trim( new char[] { ' ', '"' } );
+			data.bIsBoss				= data.m_type == "BOSS";	// the type column names a boss
 
 
 			// A repeated key throws here, before the index check. A repeated index only logs, and

@@ -12,7 +12,7 @@ public partial class GamePlayScene : UIController
         // Time is slowed to 0.01 rather than paused. The result callbacks set it back to 1.
         Time.timeScale = 0.01f;
         this.mainCamera.fieldOfView = 30f;
-        // dfv and dgk both record the moment the battle ended.
+        // endTime and fEndGameTime both record the moment the battle ended.
         this.endTime = MainController.curTime;
         if (this.player != null)
             this.player.SetTargetSpeed(0.0f);
@@ -40,7 +40,7 @@ public partial class GamePlayScene : UIController
             }
         }
         this.HideControlUI();
-        this.endTime = MainController.curTime;
+        this.fEndGameTime = MainController.curTime;
         this.ui.BloodScene.gameObject.SetActive(false);
         // Vibration only happens when DataManager.cja.bxp is 0.
         if (DataManager.cja.bxp != 0)
@@ -59,7 +59,7 @@ public partial class GamePlayScene : UIController
         // wave can end.
         this.player.SetTargetSpeed(0.0f);
         this.HideControlUI();
-        this.endTime = MainController.curTime;
+        this.fEndGameTime = MainController.curTime;
     }
 
     public void OnEndAdjutantWave()
@@ -70,7 +70,7 @@ public partial class GamePlayScene : UIController
         this.mainCamera.fieldOfView = 30f;
         this.endTime = MainController.curTime;
         this.HideControlUI();
-        this.endTime = MainController.curTime;
+        this.fEndGameTime = MainController.curTime;
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ public partial class GamePlayScene : UIController
         this.endTime = MainController.curTime;
         this.player.SetTargetSpeed(0.0f);
         this.HideControlUI();
-        this.endTime = MainController.curTime;
+        this.fEndGameTime = MainController.curTime;
     }
 
     public void GuardianResultSave()
@@ -207,7 +207,7 @@ public partial class GamePlayScene : UIController
         if ((UnityEngine.Object)this.player != (UnityEngine.Object)null)
             this.player.SetTargetSpeed(0.0f);
         this.HideControlUI();
-        this.endTime = MainController.curTime;
+        this.fEndGameTime = MainController.curTime;
         if ((UnityEngine.Object)this.pvpDialog != (UnityEngine.Object)null)
             this.pvpDialog.SetShowdownEmpty();
         this.ui.BloodScene.gameObject.SetActive(false);
@@ -224,7 +224,7 @@ public partial class GamePlayScene : UIController
         if ((UnityEngine.Object)this.player != (UnityEngine.Object)null)
             this.player.SetTargetSpeed(0.0f);
         this.HideControlUI();
-        this.endTime = MainController.curTime;
+        this.fEndGameTime = MainController.curTime;
         this.ui.BloodScene.gameObject.SetActive(false);
         // A win is reported to the server right away. A loss only plays music and does not call
         // ResultSave.

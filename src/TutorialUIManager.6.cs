@@ -192,6 +192,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	public void Init(GameObject self)
 	{
 		TutorialFocus = self;
+		// the UI camera hands every touch on to the manager too (OnPress below)
+		UICamera.genericEventHandler = gameObject;
 	}
 
 	// 튜토리얼 시작
@@ -438,6 +440,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			}
 			focusButtonList.Remove(aButtonName);
 		}
+	}
+
+	// a touch the UI camera hands on: pressing the focused button runs its step
+	void OnPress(bool isPressed)
+	{
+		if (isPressed && IgnoreInput() == false)
+			OnPressFocusButton(UICamera.currentTouch.pressed.name);
 	}
 
 	public void ClearFocusButton()

@@ -1359,8 +1359,8 @@ public class stAccount
 	public bool bAttendEventVisited { get { return bEventChecked; } set { bEventChecked = value; } }
 	public bool bDailyCheckVisisted { get { return attendComplete; } set { attendComplete = value; } }
 	public string kakaoUUID { get { return DataManager.serverAuthData.UUID; } }
-	// The tutorial is over once no step is left open.
-	public int nIsTutorialEnd { get { return ( tutorials != null && GetLastTutorial() == 0 ) ? 1 : 0; } }
+	// The title's tutorial (the battle, step 1) is over once its step is saved.
+	public int nIsTutorialEnd { get { return ( tutorials != null && tutorials.Length > 1 && tutorials[1] != 0 ) ? 1 : 0; } }
 
 	// Values of the selected character, read through the account.
 	public stItem[] arrayUnit { get { return DataManager.CheckSelectedChar.curEquip; } set { DataManager.CheckSelectedChar.curEquip = value; } }

@@ -88,6 +88,18 @@ public partial class GameApi
                 reply = Reply(SUCCESS, new JsonObject { ["data"] = left, ["myMoney"] = new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby } });
                 break;
             }
+            // the hero promoted a grade for its upgrade table row's gold (UpgradeTable: grade, hero,
+            // ..., gold at column 7); the game raises the grade and takes the gold itself
+            case "CHARACTER_PROMOTION":
+            {
+                Hero hero = account.Heroes.FirstOrDefault(h => h.Key == form["charName"]);
+                string[] row = hero == null ? null : TableRows("UpgradeTable").FirstOrDefault(r => r.Length == 28 && r[1] == hero.Key && r[0] == hero.Grade.ToString());
+                if (row == null) { reply = Result(NO_CHARACTER_LIST); break; }
+                account.Gold -= int.Parse(row[7]);
+                hero.Grade++;
+                reply = Result(SUCCESS);
+                break;
+            }
         }
     }
 

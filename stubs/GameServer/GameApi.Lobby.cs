@@ -1,7 +1,7 @@
 // Stands in for the game server's answers to the lobby's tutorial: a tutorial step saved as done
 // (SET_TUTORIAL, its slot in the account's tutorial flags), with the step's reward from the
 // tutorial reward table the game reads (TutorialReward.txt: the step's row, two reward types and
-// amounts) granted to the account.
+// amounts) granted to the account; and the chat server's check of a chat login's session.
 using System.Collections.Specialized;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -11,6 +11,17 @@ public partial class GameApi
     // the account's tutorial flags, one slot a tutorial (slot 1 the title's, 2 on the lobby's
     // first); 1 when done
     partial class Account { public readonly int[] Tutorial = new int[22]; }
+
+    // the nickname of the account a chat login names, when its session token is the one LOGIN
+    // gave; else null
+    public string ChatNickname(string id, string authToken)
+    {
+        lock (accounts)
+        {
+            Account account = accounts.Find(a => a.Id == id);
+            return account != null && account.AuthToken == authToken ? account.Nickname : null;
+        }
+    }
 
     partial void AnswerLobby(string protocol, Account account, NameValueCollection form, ref string reply)
     {

@@ -1,7 +1,7 @@
 // Stands in for the game server's API (POST /index, the form's protocolNo naming the request), for
 // the requests the title sends from sign-in to the lobby (with the nickname and first hero a new
-// account is given on the way), those the lobby sends as it opens, and the mail and friend screens'
-// lists, answered from accounts kept in memory while the program runs. A reply is JSON whose "result" is the game's result code (1 success,
+// account is given on the way) and those the lobby sends as it opens, answered from accounts kept
+// in memory while the program runs; each other part of the game is answered in a GameApi.PART.cs. A reply is JSON whose "result" is the game's result code (1 success,
 // else an E_ERROR_TYPE value); a request it does not serve gets the unknown-server-error code.
 using System;
 using System.Collections.Generic;
@@ -25,11 +25,15 @@ public partial class GameApi
         public string Id, PublisherToken, DeviceId, Password, AuthToken = "", Seed;
         public string Nickname = "", PushClientKey = "";
         public int Level = 1, Exp = 0, Gold = 0, Ruby = 0, CharacterSlots = 3;
+        public readonly int[] Tickets = Enumerable.Repeat(TicketMax, 3).ToArray();
         public readonly List<Hero> Heroes = new List<Hero>();
         public readonly string[] Selected = { "", "", "" };
     }
 
     readonly List<Account> accounts = new List<Account>();
+
+    // a ticket's most, as the game's ETC table gives it (Account TicketMax)
+    static readonly int TicketMax = int.Parse(TableRows("ETC").First(r => r.Length > 3 && r[0] == "Account" && r[1] == "TicketMax")[3]);
 
     public string Handle(NameValueCollection form)
     {
@@ -90,17 +94,11 @@ public partial class GameApi
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject() });
                 case "REQUEST_DOMINION_LIST":
                     return Result(NO_MY_DOMINION_INFO);
-                // the lobby as it opens: the account's money; nothing here sends mail, so every
-                // mailbox is empty and a mail claimed is not in it; a new account has no
-                // achievements, no title to be rewarded daily, no adjutant in the book, no friends
-                // and so no friend's guardian to fight
+                // the lobby as it opens: the account's money; a new account has no achievements,
+                // no title to be rewarded daily, no adjutant in the book and no friend's guardian
+                // to fight (the mail and friends are GameApi.Social.cs's)
                 case "USER_MONEY":
-                    return Reply(SUCCESS, new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby });
-                case "REQUEST_MAIL_LIST":
-                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray() });
-                case "RECEIVE_REWARD_MAIL":
-                case "RECEIVE_ALL_REWARD_MAIL":
-                    return Result(NO_MAIL_LIST);
+                    return Reply(SUCCESS, new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby, ["friendPoint"] = account.FriendPoint });
                 case "REQUEST_MY_MISSION_LIST":
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["mission"] = new JsonArray() } });
                 case "REQUEST_TITLE_REWARD_DAILY":
@@ -109,8 +107,6 @@ public partial class GameApi
                     return Reply(SUCCESS, new JsonObject { ["myInfo"] = new JsonObject { ["rewardState"] = new JsonArray(), ["bookInfo"] = new JsonArray() } });
                 case "REQ_FRIEND_GUARDIAN_LIST":
                     return Reply(SUCCESS, new JsonObject { ["guardianInfo"] = new JsonObject { ["guardianList"] = new JsonArray() } });
-                case "GAME_FRIEND_MY_LIST":
-                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray() });
             }
             return Answer(protocol, account, form);
         }
@@ -204,6 +200,10 @@ public partial class GameApi
             ["numCharacterSlot"] = account.CharacterSlots.ToString(),
             ["selectedPlayer"] = new JsonArray(account.Selected.Select(s => (JsonNode)s).ToArray()),
             ["pushClientKey"] = account.PushClientKey,
+            ["tutorial"] = new JsonArray(account.Tutorial.Select(t => (JsonNode)t).ToArray()),   // GameApi.Lobby.cs's flags
+            ["friendPoint"] = account.FriendPoint,   // GameApi.Social.cs's points
+            // the stage tickets: each full (the ETC table's TicketMax), none charging
+            ["ticket"] = new JsonArray(account.Tickets.Select(t => (JsonNode)new JsonObject { ["count"] = t.ToString(), ["time"] = "null" }).ToArray()),
         };
         return Reply(result, new JsonObject
         {

@@ -20,6 +20,7 @@ public static class Program
         listener.Start();
         var api = new GameApi();
         var cdn = new Cdn(root);
+        new ChatRelay(api).Start(args.Length > 1 ? int.Parse(args[1]) : 8081);
         Console.WriteLine("game server stand-in on " + root);
         while (listener.IsListening)
         {

@@ -7,8 +7,64 @@ namespace UnityEngine
 {
     public class AnimationClip : Object
     {
-        // seconds; a clip the stand-in has no content for lasts no time
-        public float length { get; internal set; }
+        // seconds; a clip the stand-in has no content for lasts no time (the editor's part, the
+        // start, gives a saved clip its length)
+        public float length { get; set; }
+        // whether it starts over at its end (else it ends there)
+        public bool isLooping { get; set; }
+
+        List<AnimationEvent> saved = new List<AnimationEvent>();
+
+        // the calls saved with the clip: at its time, the function of that name on the scripts of
+        // the player's object, given the parameter its own parameter's type asks for
+        public AnimationEvent[] events
+        {
+            get { return saved.ToArray(); }
+            set { saved = new List<AnimationEvent>(value ?? new AnimationEvent[0]); }
+        }
+
+        public void AddEvent(AnimationEvent evt) { saved.Add(evt); }
+    }
+
+    public class AnimationEvent
+    {
+        public string functionName { get; set; } = string.Empty;
+        // seconds from the clip's start
+        public float time { get; set; }
+        public int intParameter { get; set; }
+        public float floatParameter { get; set; }
+        public string stringParameter { get; set; } = string.Empty;
+        public Object objectReferenceParameter { get; set; }
+
+        // calls the function on each live script of go, with the parameter of its parameter's type
+        internal void Fire(GameObject go)
+        {
+            foreach (Component c in go.components.ToArray())
+            {
+                if (!(c is MonoBehaviour mb) || !mb.Live)
+                    continue;
+                for (System.Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    System.Reflection.MethodInfo m = t.GetMethod(functionName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+                    if (m == null || m.GetParameters().Length > 1)
+                        continue;
+                    System.Reflection.ParameterInfo[] ps = m.GetParameters();
+                    object arg = ps.Length == 0 ? null : Argument(ps[0].ParameterType);
+                    try { m.Invoke(mb, ps.Length == 0 ? null : new[] { arg }); }
+                    catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+                    break;
+                }
+            }
+        }
+
+        object Argument(System.Type type)
+        {
+            if (type == typeof(int)) return intParameter;
+            if (type == typeof(float)) return floatParameter;
+            if (type == typeof(string)) return stringParameter;
+            if (type == typeof(AnimationEvent)) return this;
+            return objectReferenceParameter;
+        }
     }
 
     // a clip's place in its player; while enabled its time runs on with the game clock, at its speed

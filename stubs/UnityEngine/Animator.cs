@@ -1,5 +1,9 @@
 // Stands in for the Unity engine, which these machines lack: the state-machine animator, kept as plain
-// state (parameters, the state last played on each layer, speed) that reads back what was set.
+// state (parameters, the state last played on each layer, speed) that reads back what was set. Its
+// controller holds the states the editor saved on the base layer, each playing a clip: there a state
+// runs for its clip's length at the animator's speed, fires the clip's events at their times (the
+// frame loop steps every animator, StepAll), and at its end starts over (a looping clip), goes on to
+// the state the editor named after it, or holds its last frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,12 +14,35 @@ namespace UnityEngine
     {
         public int nameHash { get; internal set; }
         public float normalizedTime { get; internal set; }
-        // the stand-in has no clips, so a state has no length until something gives it one
+        // seconds: the base layer state's clip's length (a state with no clip has none)
         public float length { get; internal set; }
     }
 
     public class RuntimeAnimatorController : Object
     {
+        internal class State
+        {
+            internal AnimationClip clip;
+            internal int next;   // the state's hash that follows the clip's end; 0: none
+        }
+
+        internal readonly Dictionary<int, State> states = new Dictionary<int, State>();
+        readonly List<AnimationClip> clips = new List<AnimationClip>();
+        // the state an animator starts in: the first one saved
+        internal int entry;
+
+        public AnimationClip[] animationClips { get { return clips.ToArray(); } }
+
+        // the editor's part (the start saves a model's controller so): a state on the base layer,
+        // named like its clip, going on at the clip's end to the state named next (none: it holds)
+        public void AddState(AnimationClip clip, string next = null)
+        {
+            int hash = Animator.StringToHash("Base Layer." + clip.name);
+            states[hash] = new State { clip = clip, next = next != null ? Animator.StringToHash("Base Layer." + next) : 0 };
+            clips.Add(clip);
+            if (entry == 0)
+                entry = hash;
+        }
     }
 
     public class Avatar : Object
@@ -30,6 +57,11 @@ namespace UnityEngine
         Dictionary<int, int> ints = new Dictionary<int, int>();
         Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         Dictionary<int, AnimatorStateInfo> layers = new Dictionary<int, AnimatorStateInfo>();
+        RuntimeAnimatorController controller;
+        // the base layer's state in the controller: its clip, and the seconds it has run
+        RuntimeAnimatorController.State playing;
+        float playingTime;
+        int plays;   // counts Play calls, so a step sees an event's receiver start another state
 
         // a copy (for Instantiate) has its own parameters and states, starting as this one's are
         internal override Component CloneFor(GameObject newOwner)
@@ -39,13 +71,29 @@ namespace UnityEngine
             copy.ints = new Dictionary<int, int>(ints);
             copy.layerWeights = new Dictionary<int, float>(layerWeights);
             copy.layers = new Dictionary<int, AnimatorStateInfo>(layers);
+            copy.playing = playing;
+            copy.playingTime = playingTime;
             return copy;
         }
 
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        // a new controller starts its entry state
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return controller; }
+            set
+            {
+                if (ReferenceEquals(controller, value))
+                    return;
+                controller = value;
+                layers.Clear();
+                playing = null;
+                if (controller != null && controller.entry != 0)
+                    Play(controller.entry, 0, 0f);
+            }
+        }
         // where root motion is heading; nothing in the stand-in moves it, so it stays where it was
         public Vector3 targetPosition { get; private set; }
 
@@ -64,14 +112,26 @@ namespace UnityEngine
             }
         }
 
+        // with no time given, the state already playing goes on where it is
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             if (layer < 0)
                 layer = 0;
-            AnimatorStateInfo info = new AnimatorStateInfo();
+            AnimatorStateInfo info;
+            if (float.IsNegativeInfinity(normalizedTime) && layers.TryGetValue(layer, out info) && info.nameHash == stateNameHash)
+                return;
+            info = new AnimatorStateInfo();
             info.nameHash = stateNameHash;
             info.normalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
             layers[layer] = info;
+            if (layer != 0)
+                return;
+            plays++;
+            RuntimeAnimatorController.State state = null;
+            if (controller != null)
+                controller.states.TryGetValue(stateNameHash, out state);
+            playing = state;
+            playingTime = state != null ? info.normalizedTime * state.clip.length : 0f;
         }
 
         // a bare state name is taken as one on the base layer
@@ -85,7 +145,46 @@ namespace UnityEngine
         {
             AnimatorStateInfo info;
             layers.TryGetValue(layerIndex, out info);
+            if (layerIndex == 0 && playing != null && playing.clip.length > 0f)
+            {
+                info.length = playing.clip.length;
+                info.normalizedTime = playingTime / playing.clip.length;
+            }
             return info;
+        }
+
+        // one step of dt seconds for every enabled animator on an active object: for the frame loop to call
+        internal static void StepAll(float dt)
+        {
+            foreach (Animator a in Object.FindObjectsOfType<Animator>())
+                if (a.enabled && a.playing != null && !a.destroyed && a.gameObject.activeInHierarchy)
+                    a.Step(dt * a.speed);
+        }
+
+        // the base layer's clip runs on: the events it passes fire (a receiver may start another
+        // state, which ends the step), and at its end it starts over, goes on, or holds
+        void Step(float dt)
+        {
+            RuntimeAnimatorController.State state = playing;
+            int play = plays;
+            float from = playingTime, to = playingTime + dt, length = state.clip.length;
+            bool ends = length > 0f && to >= length;
+            foreach (AnimationEvent e in state.clip.events)
+            {
+                if (e.time >= from && (e.time < to || (ends && e.time <= length)))
+                {
+                    e.Fire(gameObject);
+                    if (plays != play || destroyed)
+                        return;
+                }
+            }
+            playingTime = to;
+            if (!ends)
+                return;
+            if (state.clip.isLooping)
+                playingTime = to - length;
+            else if (state.next != 0)
+                Play(state.next, 0, 0f);
         }
 
         // Play switches states at once, so no transition is ever under way

@@ -1,6 +1,7 @@
 // Stands in for the Unity engine, which these machines lack: a bundle of assets. A bundle reads its
 // assets from a zip archive (the file or bytes given), or else from a folder: the folder given, or the
-// folder in the resources folder named like the bundle file, or the resources folder itself. What it
+// folder in the resources folder named like the bundle file, or the resources folder itself. A prefab
+// the start registered below the bundle's name is the bundle's (Resources.RegisterPrefab). What it
 // lacks is a blank placeholder, as with Resources (a sound in a sound or BGM bundle).
 using System;
 using System.Collections.Generic;
@@ -82,6 +83,15 @@ namespace UnityEngine
             string key = name + "|" + type.FullName;
             if (loaded.TryGetValue(key, out var o) && Alive(o)) return o;
             string stem = Path.GetFileNameWithoutExtension(name);
+            // a prefab the start registered below the bundle's name (the file's name before its
+            // platform part; a bundle made from bytes has none and holds any)
+            string registered = typeof(GameObject) == type || typeof(Object) == type || typeof(Component).IsAssignableFrom(type)
+                ? Resources.RegisteredIn(this.name.Split('.')[0], stem) : null;
+            if (registered != null && (o = Resources.Load(registered, type)) != null)
+            {
+                loaded[key] = o;
+                return o;
+            }
             // asked for no type, what a sound bundle lacks is a sound
             if (type == typeof(Object) && AssetFiles.HoldsSounds(this.name)) type = typeof(AudioClip);
             if (entries != null)

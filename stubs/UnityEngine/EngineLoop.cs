@@ -124,6 +124,7 @@ namespace UnityEngine
                 }
             ForLive("Update");
             NavMeshAgent.StepAll(Time.deltaTime);
+            Animator.StepAll(Time.deltaTime);
             RunInvokes();
             AdvanceLoads();
             ResumeCoroutines(Phase.Update);

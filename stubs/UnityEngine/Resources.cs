@@ -4,7 +4,7 @@
 // GameObject outside the scene, a texture of the image file's size where there is one. Asked for no
 // type, the file's extension tells the kind; with no file, it is a prefab (a sound in a Sound or
 // BGM folder). The start program may register what a prefab holds (RegisterPrefab), as the
-// engine's editor would have saved it.
+// engine's editor would have saved it; a bundle holds the prefabs registered below its name.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -43,6 +43,17 @@ namespace UnityEngine
         public static void RegisterPrefab(string path, params Type[] scripts)
         {
             RegisterPrefab(path, prefab => PrefabWiring.Build(prefab, scripts));
+        }
+
+        // the path of the registered prefab that the bundle of that name (none: any) holds under
+        // the asset's name: one registered below the bundle's name ("MobPC/Hero/Hero_parts_10"), or null
+        internal static string RegisteredIn(string bundle, string assetName)
+        {
+            foreach (string path in prefabs.Keys)
+                if (string.Equals(Path.GetFileName(path), assetName, StringComparison.OrdinalIgnoreCase)
+                    && (bundle.Length == 0 || path.StartsWith(bundle + "/", StringComparison.OrdinalIgnoreCase)))
+                    return path;
+            return null;
         }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }

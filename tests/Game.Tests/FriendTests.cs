@@ -9,35 +9,21 @@ using Xunit;
 // sends accept, delete or a friend request for the entry the list bound to it.
 public class FriendTests
 {
-    // the screen as its prefab holds it: its saved fields, and the three list views (friends,
-    // pending requests, recommended) the editor fills in
+    // the screen as the start registers it (the lobby's friend button opens it)
     static FriendScene OpenFriendScene()
     {
-        Resources.RegisterPrefab("Tests/FriendScene", typeof(FriendScene));
-        GameObject holder = new GameObject("holder");
-        holder.SetActive(false);
-        FriendScene scene = NGUITools.AddChild(holder, Resources.Load<GameObject>("Tests/FriendScene")).GetComponent<FriendScene>();
-        scene.NGUI.scrollViewContent = Enumerable.Range(0, 3).Select(i => new GameObject("list" + i).AddComponent<AdvenceListContent>()).ToArray();
-        holder.SetActive(true);
-        return scene;
+        return NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/Friend")).GetComponent<FriendScene>();
     }
 
-    // a list row with its buttons (one per kind), as the row prefab holds it
+    // a list row with its buttons (one per kind), as the start registers it
     static NGUIFriendItem MakeRow()
     {
-        Resources.RegisterPrefab("Tests/FriendItem", typeof(NGUIFriendItem));
         // the row shows the battles left out of the maximum the ETC table gives
         Directory.CreateDirectory(Path.Combine(EngineLoop.ResourcesFolder, "Table"));
         File.WriteAllLines(Path.Combine(EngineLoop.ResourcesFolder, "Table", "ETC.txt"), new[] { "Group\tKey\tNote\tValue", "-\t-\t-\t-",
             "Battle\tFriendAdjutantBattle_MaxPlayCount\t-\t5", "Battle\tFriendHeroBattle_MaxPlayCount\t-\t5" });
         MainController.dataMgr.ReadETCTable(false);
-        GameObject holder = new GameObject("rowholder");
-        holder.SetActive(false);
-        NGUIFriendItem row = NGUITools.AddChild(holder, Resources.Load<GameObject>("Tests/FriendItem")).GetComponent<NGUIFriendItem>();
-        for (int i = 0; i < row.buttons.Length; i++)
-            row.buttons[i] = NGUITools.AddChild(row.gameObject, null).AddComponent<UIButton>();
-        holder.SetActive(true);
-        return row;
+        return NGUITools.AddChild(new GameObject("rowholder"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_FriendItem")).GetComponent<NGUIFriendItem>();
     }
 
     // the pending tab's toggle turning on, as the toggle runs the screen's onChange handler (the

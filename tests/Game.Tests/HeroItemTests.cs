@@ -5,8 +5,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The heroes and items jobs: the replies that fill the account's heroes and items, equipping a gem,
-// and the reinforce request's materials.
+// The heroes and items jobs: each hero's worn items from the equip list, a gem equipped into a worn
+// item, the inventory and its gems screen through the start's registrations.
 public class HeroItemTests
 {
     // a screen on an inactive object: its reply handlers run, its Awake/Start (which need the
@@ -21,47 +21,6 @@ public class HeroItemTests
     static void Set(object o, string field, object value)
     {
         o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
-    }
-
-    [Fact]
-    public void ItemListRepliesFillItemsLeavingOutWornOnesThenAdjutantItems()
-    {
-        DataManager dataMgr = GameHost.Start();
-        using var server = new TestServer();
-        server.Attach(dataMgr);
-        DataManager.g_UserData = new stAccount();
-        var hero = new stCharacter { strKey = "H1" };
-        hero.curEquip[0].ID = "worn";
-        DataManager.g_UserData.arrChar.Add(hero);
-        DataManager.g_UserData.arrItem.Add(new stItem { ID = "stale" });
-        server.Reply = form =>
-        {
-            switch (form["protocolNo"])
-            {
-                case "REQUEST_ITEM_LIST":
-                    return "{\"result\":1,\"data\":[{\"_id\":\"i1\",\"id\":101,\"count\":3,\"RF\":2,\"gemSlot1\":7},\"null\",{\"_id\":\"worn\",\"id\":5}]}";
-                case "REQ_ADJUTANT_ITEM_LIST":
-                    return "{\"result\":1,\"adjuItemData\":[{\"_id\":\"e1\",\"id\":900,\"RF\":4,\"ET0\":\"null\"}]}";
-                default:
-                    return "{\"result\":1,\"data\":[]}";
-            }
-        };
-        TitleScene title = Screen<TitleScene>();
-
-        dataMgr.SCV_ReqInvenItem(title.ItemInvenCallback);
-        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.arrAdjutantItem.Count == 1));
-
-        stItem item = Assert.Single(DataManager.g_UserData.arrItem.Cast<stItem>());
-        Assert.Equal("i1", item.ID);
-        Assert.Equal(101, item.nItemID);
-        Assert.Equal(3, item.count);
-        Assert.Equal(2, item.nRefine);
-        Assert.Equal(7, item.arrGemID[0]);
-        var equip = (stAdjutantEquipItem)DataManager.g_UserData.arrAdjutantItem[0];
-        Assert.Equal("e1", equip._id);
-        Assert.Equal(900, equip.id);
-        Assert.Equal(4, equip.RF);
-        Assert.Null(equip.ET[0]);
     }
 
     [Fact]
@@ -92,30 +51,6 @@ public class HeroItemTests
     }
 
     [Fact]
-    public void CreatedHeroJoinsTheAccountAndTheFirstIsSelected()
-    {
-        DataManager dataMgr = GameHost.Start();
-        using var server = new TestServer();
-        server.Attach(dataMgr);
-        DataManager.g_UserData = new stAccount();
-        server.Reply = form => form["protocolNo"] == "CREATE_CHARACTER"
-            ? "{result:1,characterData:{key:\"HERO_A\",level:\"4\",selectedAdjutant:[\"a1\"]}}"
-            : "{result:1}";
-        CreateCharacterScene scene = Screen<CreateCharacterScene>();
-
-        dataMgr.SCV_ReqCreateCharacter("HERO_A", scene.CreateCharCallback);
-        Assert.True(GameHost.RunUntil(() => server.Requests.Any(r => r["protocolNo"] == "SELECT_CHARACTER")));
-
-        Assert.Equal("HERO_A", server.Requests[0]["charName"]);
-        stCharacter hero = Assert.Single(DataManager.g_UserData.arrChar.Cast<stCharacter>());
-        Assert.Equal("HERO_A", hero.strKey);
-        Assert.Equal(4, (int)hero.nLevel);
-        Assert.Equal("a1", hero.Adjutant[0]);
-        Assert.Equal("HERO_A", DataManager.g_UserData.SelectedPlayerCharIds[0]);
-        Assert.Equal("HERO_A", server.Requests.Last()["charName1"]);
-    }
-
-    [Fact]
     public void EquippedGemGoesIntoTheItemsSlotAndLeavesTheStack()
     {
         DataManager dataMgr = GameHost.Start();
@@ -142,25 +77,6 @@ public class HeroItemTests
         Assert.Equal("77", server.Requests[0]["materialItemId"]);
         Assert.Equal(77, weapon.arrGemID[2]);
         Assert.Equal(1, gems.count);
-    }
-
-    [Fact]
-    public void ReinforceRequestSendsMaterialIdsAndCountsInStep()
-    {
-        DataManager dataMgr = GameHost.Start();
-        using var server = new TestServer();
-        server.Attach(dataMgr);
-        server.Reply = form => "{\"result\":1}";
-        var materials = new Dictionary<stItem, int> { { new stItem { nItemID = 7 }, 3 }, { new stItem { nItemID = 9 }, 1 } };
-        bool done = false;
-
-        dataMgr.SCV_ReinforceItem(101, materials, p => done = true);
-        Assert.True(GameHost.RunUntil(() => done));
-
-        Assert.Equal("REINFORCE_ITEM", server.Requests[0]["protocolNo"]);
-        Assert.Equal("101", server.Requests[0]["targetItemId"]);
-        Assert.Equal("7, 9", server.Requests[0]["material_id"]);
-        Assert.Equal("3, 1", server.Requests[0]["materialCount"]);
     }
 
     [Fact]

@@ -99,4 +99,30 @@ public class LobbyTests
                 File.Delete(Path.Combine(TableDir, table));
         }
     }
+
+    // a lobby tutorial step waits on its focused button: a tap on it, handed on by the UI camera,
+    // runs the step once
+    [Fact]
+    public void ATapOnTheFocusedButtonRunsTheTutorialStep()
+    {
+        GameHost.Start();
+        GameObject top = (GameObject)Object.Instantiate(Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_TopContainer"));
+        GameObject chat = top.transform.Find("ButtonChat").gameObject;
+        int steps = 0;
+        try
+        {
+            TutorialUIManager.Instance.Init(top);
+            TutorialUIManager.Instance.FocusButton("ButtonChat", () => steps++);
+            UICamera.TouchDown(chat, Vector2.zero);
+            UICamera.TouchUp();
+            UICamera.TouchDown(chat, Vector2.zero);
+            UICamera.TouchUp();
+            Assert.Equal(1, steps);
+            Assert.False(TutorialUIManager.Instance.HasFocusButton());
+        }
+        finally
+        {
+            Object.DestroyImmediate(top);
+        }
+    }
 }

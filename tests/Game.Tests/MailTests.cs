@@ -10,22 +10,10 @@ public class MailTests
 {
     const int MAIL = 0, RATION = 1, FRIENDSHIP = 2, GOTCHA = 3, AUCTION = 4;
 
-    // the mailbox as its prefab holds it: saved fields, and one tab toggle, list and mark per kind
+    // the mailbox as the start registers it (the lobby's mail button opens it)
     static NGUIMail OpenMailbox()
     {
-        Resources.RegisterPrefab("Tests/Mail", typeof(NGUIMail));
-        GameObject holder = new GameObject("holder");
-        holder.SetActive(false);
-        NGUIMail mail = NGUITools.AddChild(holder, Resources.Load<GameObject>("Tests/Mail")).GetComponent<NGUIMail>();
-        for (int i = 0; i < 5; i++)
-        {
-            mail.tabMail[i] = NGUITools.AddChild(mail.gameObject, null).AddComponent<UIToggle>();
-            mail.tabMail[i].group = 7;      // the toggle group the mailbox asks for its open tab
-            mail.scrollViewContent[i] = NGUITools.AddChild(mail.gameObject, null).AddComponent<AdvenceListContent>();
-            mail.textureExclam[i] = NGUITools.AddChild(mail.gameObject, null).AddComponent<UITexture>();
-        }
-        holder.SetActive(true);
-        return mail;
+        return NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Mail")).GetComponent<NGUIMail>();
     }
 
     static string Mail(string id, int type, int rewardType, string regDate, int itemIndex = 0)

@@ -8,8 +8,8 @@ using Xunit;
 
 public class StageTests
 {
-    // one StageList row of 58 tab-separated columns; cells are overridden by index
-    static string Row(Dictionary<int, string> cells, int count = 58)
+    // one StageList row of 68 tab-separated columns; cells are overridden by index
+    static string Row(Dictionary<int, string> cells, int count = 68)
     {
         var row = new string[count];
         for (int i = 0; i < count; i++) row[i] = "0";
@@ -17,6 +17,7 @@ public class StageTests
         row[21] = "\"Gem\""; row[23] = "\"NONE\""; row[25] = "\"NONE\"";
         row[27] = "\"0\""; row[28] = "\"S\""; row[29] = "\"C\""; row[31] = "\"NONE\""; row[32] = "\"P\""; row[33] = "\"H\"";
         row[50] = "\"NONE\""; row[51] = "\"NONE\"";
+        row[58] = "\"L\""; row[59] = "\"M\""; row[60] = "\"NONE\""; row[61] = "\"0\""; row[62] = "\"0\""; row[67] = "\"N\"";
         foreach (var c in cells) row[c.Key] = c.Value;
         return string.Join("\t", row);
     }
@@ -32,14 +33,14 @@ public class StageTests
             Row(new Dictionary<int, string> { { 0, "101" }, { 4, "3" }, { 11, "200" }, { 12, "50" }, { 22, "3" },
                 { 23, "\"Ore\"" }, { 24, "4" }, { 33, "\"a\\nb\"" }, { 50, "\"KILL\"" }, { 56, "9" } }),
             "// comment",
-            Row(new Dictionary<int, string> { { 0, "102" }, { 4, "3" } }, 57)));
+            string.Join("\t", Row(new Dictionary<int, string> { { 0, "102" }, { 4, "3" } }).Split('\t').Take(67))));
         // the promotion reader, run after it, needs the ETC table's Account group
         File.WriteAllText(Path.Combine(dir, "ETC.txt"), "header\ndesc\nAccount\tPromotionUpNeedLand\t-\t1");
         try
         {
             dataMgr.ReadTablesFromBundleOrLocal(false);
 
-            Assert.True(DataManager.GetEpisode("WI", 3, 101, out stEpisode episode));
+            Assert.True(DataManager.GetEpisode("WI", 0, 3, out stEpisode episode));
             stStage stage = (stStage)episode.listStage[0];
             Assert.Equal(101, stage.nIndex);
             Assert.Equal(3, stage.nEpisode);
@@ -52,7 +53,7 @@ public class StageTests
             Assert.Equal(9, stage.nConditionCheckAmount[2]);
             Assert.Equal("a\nb", stage.sHelpText);
             // a row with a column short is left out
-            Assert.False(DataManager.GetEpisode("WI", 3, 102, out _));
+            Assert.Single(episode.listStage);
         }
         finally { File.Delete(Path.Combine(dir, "StageList.txt")); File.Delete(Path.Combine(dir, "ETC.txt")); }
     }

@@ -275,4 +275,99 @@ public class TitleLoginTests
         Assert.Equal("Hero", Sent(server, "CREATE_NICKNAME")["nickname"]);
         UnityEngine.Object.DestroyImmediate(title.gameObject);
     }
+    // a player with no id kept on the device: the title's press-key signs in through the publisher's
+    // plug-in, which signs in the device's own player (an id and key kept in the data folder), and
+    // LOGIN goes with them; a second data folder is a second player
+    [Fact]
+    public void APublisherSignInSendsTheDevicesOwnPlayerAndASecondFolderAnother()
+    {
+        DataManager dataMgr = GameHost.Start();
+        FreshAccount();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":" + (int)E_ERROR_TYPE.UNKNOWN_SERVER_ERROR + "}";
+        TitleScene title = (TitleScene)UnityEngine.Object.Instantiate(Resources.Load<TitleScene>("UIScenes/Title"));
+        string kept = EngineLoop.DataFolder;
+        var players = new List<string>();
+        try
+        {
+            foreach (string folder in new[] { "first", "second" })
+            {
+                EngineLoop.DataFolder = Path.Combine(kept, Guid.NewGuid().ToString("N"), folder);
+                int logins = Protocols(server).Count(p => p == "LOGIN");
+                title.OnClickZalvanorLogin();
+                Assert.True(GameHost.RunUntil(() => Protocols(server).Count(p => p == "LOGIN") > logins));
+                Dictionary<string, string> login = server.Requests.Where(f => f["protocolNo"] == "LOGIN").ElementAt(logins);
+                string[] device = File.ReadAllLines(Path.Combine(EngineLoop.DataFolder, "DevicePlayer.txt"));
+                Assert.Equal(device[0], login["id"]);
+                Assert.Equal(device[1], login["pw"]);
+                Assert.Equal(((int)EServerType.SERVER_ZALVANOR).ToString(), login["userType"]);
+                players.Add(login["id"]);
+            }
+            Assert.NotEqual(players[0], players[1]);
+        }
+        finally
+        {
+            EngineLoop.DataFolder = kept;
+            UnityEngine.Object.DestroyImmediate(title.gameObject);
+        }
+    }
+
+    // character creation as the title opens it for an account with no hero: the create button makes
+    // the hero in the middle of the first nation's carousel, selects it as the first hero, and the
+    // screen closes into the lobby
+    [Fact]
+    public void CreationMakesTheChosenHeroTheFirstAndGoesToTheLobby()
+    {
+        // the tables the start ships (the face table at the resources folder's root, where the
+        // patch's bundle reads it), and the bundles the patch brought
+        string shipped = Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources");
+        Directory.CreateDirectory(Path.Combine(EngineLoop.ResourcesFolder, "Table"));
+        foreach (string table in Directory.GetFiles(Path.Combine(shipped, "Table")).Where(t => !t.EndsWith("ServerAddressTAIWAN.txt")))
+            File.Copy(table, Path.Combine(EngineLoop.ResourcesFolder, "Table", Path.GetFileName(table)), true);
+        File.Copy(Path.Combine(shipped, "FaceAlphaTable.txt"), Path.Combine(EngineLoop.ResourcesFolder, "FaceAlphaTable.txt"), true);
+        Directory.CreateDirectory(Path.Combine(EngineLoop.DataFolder, "Bundles"));
+        string[] bundles = { "Images", "MobPC", "FX", "BGM", "Sound_TW", "Table" };
+        foreach (string bundle in bundles)
+            File.WriteAllBytes(Path.Combine(EngineLoop.DataFolder, "Bundles", bundle + ".android.bundle"), new byte[0]);
+        DataManager dataMgr = GameHost.Start();
+        dataMgr.LoadBundles();
+        GameHost.RunUntil(() => false, 300);   // the table bundle read in
+        dataMgr.ReadTablesFromBundleOrLocal(false);
+        dataMgr.ReadFaceAlphaTable(true);
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] == "CREATE_CHARACTER"
+            ? "{\"result\":1,\"characterData\":{\"key\":\"" + form["charName"] + "\",\"level\":\"1\",\"grade\":\"1\",\"exp\":\"0\"}}"
+            : "{\"result\":1}";
+        DataManager.g_UserData = new stAccount();
+        DataManager.g_UserData.ParseSCV("{\"accountData\":{\"id\":\"ACC-1\",\"nickname\":\"Hero\",\"accountLevel\":\"1\",\"accountExp\":\"0\",\"gold\":0,\"ruby\":0,\"numCharacterSlot\":\"3\",\"selectedPlayer\":[\"\",\"\",\"\"],\"tutorial\":[1,1]},\"characterData\":[]}");
+
+        try
+        {
+            MainController.Instance.OnChangeScene((int)E_SCENE.eSCENE_CREATE_PLAYER);
+            var create = (CreateCharacterScene)MainController.Instance.uiCurrentScene;
+            GameHost.RunUntil(() => false, 100);
+            EventDelegate.Execute(create.nguiWidget.createCharButton.onClick);
+            Assert.True(GameHost.RunUntil(() => MainController.eReserveSCENE == E_SCENE.eSCENE_LOBBY), string.Join(",", Protocols(server)));
+
+            Assert.Equal("Jangryo", Sent(server, "CREATE_CHARACTER")["charName"]);
+            Assert.Equal("Jangryo", Sent(server, "SELECT_CHARACTER")["charName1"]);
+            Assert.Equal("Jangryo", Assert.Single(DataManager.g_UserData.arrChar.Cast<stCharacter>()).strKey);
+        }
+        finally
+        {
+            // the lobby (kept through level loads), the tables and the bundles go
+            MainController.eCurSCENE = MainController.eReserveSCENE = E_SCENE.eSCENE_NONE;
+            foreach (LobbyScene open in UnityEngine.Object.FindObjectsOfType<LobbyScene>())
+                UnityEngine.Object.DestroyImmediate(open.gameObject);
+            foreach (string table in Directory.GetFiles(Path.Combine(shipped, "Table")))
+                File.Delete(Path.Combine(EngineLoop.ResourcesFolder, "Table", Path.GetFileName(table)));
+            File.Delete(Path.Combine(EngineLoop.ResourcesFolder, "FaceAlphaTable.txt"));
+            foreach (string bundle in bundles)
+                File.Delete(Path.Combine(EngineLoop.DataFolder, "Bundles", bundle + ".android.bundle"));
+        }
+    }
+
+    static string Here([CallerFilePath] string path = "") { return path; }
 }

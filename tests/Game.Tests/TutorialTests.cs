@@ -1,6 +1,6 @@
 // The tutorial the title starts for an account whose tutorial has not ended (TitleScene.GotoTutorial):
 // the dialog scene, through the loading of the stage's level, hands over to the battle screen, which
-// plays the tutorial's first scene.
+// plays the tutorial's steps from the first.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -51,7 +51,10 @@ public class TutorialTests
             GamePlayScene scene = GamePlayScene.instance;
             Assert.NotNull(scene.tutorialMode);
             Assert.False(scene.ui.ChatButton.gameObject.activeSelf);
-            Assert.NotNull(scene.GetComponentInChildren<TutorialSceneBase>());
+            Assert.Equal("NGUI_TutorialScene01(Clone)", scene.GetComponentInChildren<TutorialSceneBase>().name);
+            // with no dialog rows each dialog step ends as it opens: the chain runs on to 04, whose
+            // dialog sends for the tutorial's adjutant
+            Assert.True(GameHost.RunUntil(() => scene.GetComponentInChildren<TutorialSceneBase>()?.name == "NGUI_TutorialScene04(Clone)"));
         }
         finally
         {

@@ -1,0 +1,114 @@
+// The social part of the start's prefabs, as the engine's editor saved them: the friends screen
+// (opened over the lobby from its friend button; a scene of its own at eSCENE_FRIEND too) with its
+// rows, a friend's lobby visited (eSCENE_VISIT), the mailbox with its rows, and the options popup
+// the top container opens: each script, and the children, array entries and buttons its code
+// looks up.
+using UnityEngine;
+
+public static partial class StartScene
+{
+    // a toggle of a group, taking a touch on its collider
+    static UIToggle Toggle(GameObject prefab, string path, int group, bool on = false)
+    {
+        UIToggle toggle = Part<UIToggle>(prefab, path);
+        Resources.PrefabChild(prefab, path, typeof(BoxCollider));
+        toggle.group = group;
+        toggle.startsActive = on;
+        return toggle;
+    }
+
+    // a list whose rows are the prefab at rowPath, shown while its tab is on
+    static AdvenceListContent List(GameObject prefab, string path, string rowPath, UIToggle tab)
+    {
+        AdvenceListContent list = Part<AdvenceListContent>(prefab, path);
+        list.itemPrefab = Prefab(rowPath);
+        Resources.PrefabChild(tab.gameObject, "", typeof(UIToggledObjects)).GetComponent<UIToggledObjects>().activate.Add(list.gameObject);
+        return list;
+    }
+
+    static partial void RegisterSocial()
+    {
+        // a player in the friend lists: a button for each thing a row may do, in EButtonKind order
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_FriendItem", item =>
+        {
+            NGUIFriendItem row = Part<NGUIFriendItem>(item, "");
+            string[] does = { "Refusal", "Delete", "Visit", "Send", "Application", "Acceptance", "AdjutantWar", "GeneralWar", "KakaoInvite" };
+            for (int i = 0; i < does.Length; i++)
+                row.buttons[i] = Button(item, "Button" + does[i], row, "OnClick" + does[i]);
+        });
+        Resources.RegisterPrefab("UIScenes/Friend", prefab =>
+        {
+            FriendScene friends = Part<FriendScene>(prefab, "");
+            FriendScene.NGUIWidget w = friends.NGUI;
+            // the friends tab and the invite tab (requests waiting and players to ask)
+            w.TabFriend = Toggle(prefab, "TabFriend", 1, true);
+            w.TabInvite = Toggle(prefab, "TabInvite", 1);
+            w.scrollViewContent = new[]
+            {
+                List(prefab, "ListFriend", "NGUIPrefabs/NGUI_PRF_FriendItem", w.TabFriend),
+                List(prefab, "ListWaiting", "NGUIPrefabs/NGUI_PRF_FriendItem", w.TabInvite),
+                List(prefab, "ListRecommend", "NGUIPrefabs/NGUI_PRF_FriendItem", w.TabInvite),
+            };
+            // the search by nickname, on its button or the input's submit
+            w.searchInput.onSubmit.Add(new EventDelegate(friends, "SearchUser"));
+            Button(prefab, "ButtonSearch", friends, "SearchUser");
+            Button(prefab, "ListFriend/ButtonSendAll", friends, "AllSendFriendPoint");
+            Button(prefab, "ButtonBack", friends, "OnClickBackButton");
+        });
+        scenes[E_SCENE.eSCENE_FRIEND] = "UIScenes/Friend";
+
+        // a friend's lobby
+        Resources.RegisterPrefab("UIScenes/Visit", typeof(VisitScene));
+        scenes[E_SCENE.eSCENE_VISIT] = "UIScenes/Visit";
+
+        // the mailbox: a tab and list for each kind of mail (EMailKind), the claim-all and close
+        // buttons
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_MailItem", item =>
+        {
+            NGUIMailItem row = Part<NGUIMailItem>(item, "");
+            Button(item, "m_UIButton_Get", row, "OnClickButton");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Mail", prefab =>
+        {
+            NGUIMail mail = Part<NGUIMail>(prefab, "");
+            string[] kinds = System.Enum.GetNames(typeof(NGUIMail.EMailKind));
+            for (int i = 0; i < mail.tabMail.Length; i++)
+            {
+                mail.tabMail[i] = Toggle(prefab, "Tab" + kinds[i], 7, i == 0);
+                mail.scrollViewContent[i] = List(prefab, "List" + kinds[i], "NGUIPrefabs/NGUI_PRF_MailItem", mail.tabMail[i]);
+                mail.textureExclam[i] = Part<UITexture>(prefab, "Tab" + kinds[i] + "/Exclam");
+            }
+            mail.getAllButton = Button(prefab, "getAllButton", mail, "OnClickGetAll");
+            Button(prefab, "ButtonClose", mail, "OnClickClose");
+            mail.gotchaAdjutantResultPrefab = Prefab("NGUIPrefabs/NGUI_GotchaAdjutantResult");
+        });
+
+        // the options: each setting a pair of toggles in its own group (the groups NGUIOption
+        // asks for; the messenger profile's under the setting the Taiwan build takes away),
+        // apply (kept in the option file) and close
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Option", prefab =>
+        {
+            NGUIOption option = prefab.AddComponent<NGUIOption>();
+            option.kakaoProfileSetting = Resources.PrefabChild(prefab, "kakaoProfileSetting");
+            option.toggleGameSetting = Toggle(prefab, "toggleGameSetting", 10, true);
+            option.toggleGameInfo = Toggle(prefab, "toggleGameInfo", 10);
+            string[][] groups =
+            {
+                new[] { "11", "toggleGraphicHigh", "toggleGraphicLow" },
+                new[] { "12", "toggleFrameHigh", "toggleFrameMid", "toggleFrameLow" },
+                new[] { "15", "toggleBGMOn", "toggleBGMOff" },
+                new[] { "16", "toggleEffectSoundOn", "toggleEffectSoundOff" },
+                new[] { "17", "toggleVibrationOn", "toggleVibrationOff" },
+                new[] { "19", "toggleAlarmOn", "toggleAlarmOff" },
+                new[] { "20", "toggleChatAlarmOn", "toggleChatAlarmOff" },
+                new[] { "21", "kakaoProfileSetting/toggleKakaoProfileOn", "kakaoProfileSetting/toggleKakaoProfileOff" },
+            };
+            foreach (string[] group in groups)
+                for (int i = 1; i < group.Length; i++)
+                    typeof(NGUIOption).GetField(System.IO.Path.GetFileName(group[i])).SetValue(option, Toggle(prefab, group[i], int.Parse(group[0])));
+            Part<NGUIOption>(prefab, "");
+            Button(prefab, "ButtonApply", option, "OnClickApply");
+            Button(prefab, "ButtonClose", option, "OnClickClose");
+        });
+    }
+}

@@ -1,0 +1,107 @@
+// Stands in for the game's chat server, which these machines lack: a TCP relay on 127.0.0.1 that
+// speaks the frames ClientSocket writes and reads (a 4-byte little-endian length, then UTF-8 text
+// of tab-separated fields ending in a newline). A client logs in ("login", account id, session
+// token, room) with the session the game server gave, and is told its room index ("ROOM_INDEX:0":
+// it is in the room it asked for); a "chat" line goes to every client in that room as
+// "CHAT:NICKNAME > TEXT"; a "PING" is answered "PONG:".
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+public class ChatRelay
+{
+    // a connected client: its socket, and the nickname and room its login gave
+    class Client { public Socket Socket; public string Nickname; public int Room = -1; }
+
+    readonly GameApi api;
+    readonly List<Client> clients = new List<Client>();
+
+    public ChatRelay(GameApi api) { this.api = api; }
+
+    public void Start(int port)
+    {
+        var listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Start();
+        Console.WriteLine("chat server stand-in on 127.0.0.1:" + port);
+        new Thread(() =>
+        {
+            while (true)
+            {
+                var client = new Client { Socket = listener.AcceptSocket() };
+                new Thread(() => Serve(client)) { IsBackground = true }.Start();
+            }
+        }) { IsBackground = true }.Start();
+    }
+
+    // reads the client's frames until it goes
+    void Serve(Client client)
+    {
+        byte[] header = new byte[4];
+        try
+        {
+            while (Read(client.Socket, header))
+            {
+                byte[] payload = new byte[BitConverter.ToInt32(header, 0)];
+                if (!Read(client.Socket, payload)) break;
+                foreach (string line in Encoding.UTF8.GetString(payload).Split('\n', StringSplitOptions.RemoveEmptyEntries))
+                    Handle(client, line.Split('\t'));
+            }
+        }
+        catch (SocketException) { }
+        catch (ObjectDisposedException) { }
+        lock (clients) clients.Remove(client);
+        client.Socket.Close();
+    }
+
+    void Handle(Client client, string[] fields)
+    {
+        Console.WriteLine("chat " + string.Join(" ", fields));
+        switch (fields[0])
+        {
+            case "login":
+                // a session the game server does not know is refused: the connection is closed
+                client.Nickname = fields.Length > 3 ? api.ChatNickname(fields[1], fields[2]) : null;
+                if (client.Nickname == null || !int.TryParse(fields[3], out client.Room))
+                {
+                    client.Socket.Shutdown(SocketShutdown.Both);
+                    break;
+                }
+                lock (clients) clients.Add(client);
+                Send(client, "ROOM_INDEX:0");
+                break;
+            case "PING":
+                Send(client, "PONG:");
+                break;
+            case "chat":
+                string said = "CHAT:" + client.Nickname + " > " + fields[1];
+                lock (clients)
+                    foreach (Client other in clients)
+                        if (other.Room == client.Room) Send(other, said);
+                break;
+        }
+    }
+
+    static bool Read(Socket socket, byte[] buffer)
+    {
+        for (int got = 0, n; got < buffer.Length; got += n)
+            if ((n = socket.Receive(buffer, got, buffer.Length - got, SocketFlags.None)) <= 0) return false;
+        return true;
+    }
+
+    static void Send(Client client, string text)
+    {
+        byte[] payload = Encoding.UTF8.GetBytes(text);
+        byte[] frame = new byte[4 + payload.Length];
+        BitConverter.GetBytes(payload.Length).CopyTo(frame, 0);
+        payload.CopyTo(frame, 4);
+        lock (client)
+        {
+            try { client.Socket.Send(frame); }
+            catch (SocketException) { }
+            catch (ObjectDisposedException) { }
+        }
+    }
+}
