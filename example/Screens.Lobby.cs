@@ -55,6 +55,9 @@ public static partial class StartScene
             LobbyButton(top, "GOLD/ButtonPlus", bar, "GotoGold");
             LobbyButton(top, "SWORD/ButtonPlus", bar, "GotoTicket");
             w.shopPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_Shop");
+            // the options button and the options it opens
+            w.optionButton = LobbyButton(top, "ButtonOption", bar, "ShowOption");
+            w.optionPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Option");
             Resources.PrefabChild(top, "", typeof(NGUITopContainer));
         });
         // the daily table, the attendance event and the event popup the lobby opens as it starts
@@ -125,6 +128,8 @@ public static partial class StartScene
             w.InvenScenePrefab = Resources.Load<GameObject>("UIScenes/Inventory");
             w.SkillScenePrefab = Resources.Load<GameObject>("UIScenes/Skill");
             w.CouponShopPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_CouponShop");
+            w.FriendScenePrefab = Resources.Load<GameObject>("UIScenes/Friend");
+            w.MailPanelPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Mail");
             // the buttons that open them: heroes, inventory, skills, the adjutant book, the shop
             // and the coupon shop
             LobbyButton(prefab, "RightContainer/ButtonHeroes", lobby, "GotoCreateChar");
@@ -133,6 +138,10 @@ public static partial class StartScene
             LobbyButton(prefab, "RightContainer/ButtonAdjutantBook", lobby, "GotoAdjutantBook");
             LobbyButton(prefab, "RightContainer/ButtonShop", lobby, "GotoShop");
             w.CouponShopBtn = LobbyButton(prefab, "RightContainer/ButtonCouponShop", lobby, "OnClickCouponShop");
+            // the friends, the mailbox and the achievements
+            LobbyButton(prefab, "RightContainer/ButtonFriend", lobby, "GotoFriend");
+            LobbyButton(prefab, "RightContainer/ButtonMail2", lobby, "OnClickMail");
+            LobbyButton(prefab, "RightContainer/ButtonAchievement", lobby, "OnClickAchievement");
             lobby.broadCastPrefab = Resources.Load<UIWidget>("NGUIPrefabs/NGUI_PRF_BroadCast");
             Resources.PrefabChild(prefab, "", typeof(LobbyScene));
             // what the lobby sets as it runs is saved empty

@@ -16,19 +16,49 @@ public static partial class StartScene
             // the price button buys the row's goods
             EventDelegate.Add(row.m_priceBtn.onClick, new EventDelegate(row, "OnClickPrice"));
         });
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantSlot", typeof(NGUIAdjutantSlot));
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantCard", typeof(NGUIAdjutantCardNew));
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_GotchaAdjutantResult", typeof(NGUIGotchaAdjutantResult));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantSlot", prefab =>
+        {
+            NGUIAdjutantSlot slot = Resources.PrefabChild(prefab, "", typeof(NGUIAdjutantSlot)).GetComponent<NGUIAdjutantSlot>();
+            // the grade's stars, small and big, and the card's rotating glow (a texture with its material)
+            for (int i = 0; i < slot.starTextre.Length; i++)
+                slot.starTextre[i] = Resources.PrefabChild(prefab, "starGrid/Star" + i, typeof(UITexture)).GetComponent<UITexture>();
+            for (int i = 0; i < slot.bigStarTextre.Length; i++)
+                slot.bigStarTextre[i] = Resources.PrefabChild(prefab, "bigStarGrid/BigStar" + i, typeof(UITexture)).GetComponent<UITexture>();
+            Resources.PrefabChild(prefab, "shaderRotating", typeof(UITexture)).GetComponent<UITexture>().material = new Material((Shader)null);
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantCard", prefab =>
+        {
+            NGUIAdjutantCardNew card = Resources.PrefabChild(prefab, "", typeof(NGUIAdjutantCardNew)).GetComponent<NGUIAdjutantCardNew>();
+            // the card's six grade stars and its class icons (archer, magician, assassin, warrior)
+            card.nguiWidget.starTextures = new UITexture[NGUIAdjutantSlot.SLOT_NUMBER];
+            for (int i = 0; i < card.nguiWidget.starTextures.Length; i++)
+                card.nguiWidget.starTextures[i] = Resources.PrefabChild(prefab, "starGrid/Star" + i, typeof(UITexture)).GetComponent<UITexture>();
+            card.nguiWidget.classTexture = new UITexture[4];
+            for (int i = 0; i < card.nguiWidget.classTexture.Length; i++)
+                card.nguiWidget.classTexture[i] = Resources.PrefabChild(prefab, "Class" + i, typeof(UITexture)).GetComponent<UITexture>();
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_GotchaAdjutantResult", prefab =>
+        {
+            NGUIGotchaAdjutantResult result = Resources.PrefabChild(prefab, "", typeof(NGUIGotchaAdjutantResult)).GetComponent<NGUIGotchaAdjutantResult>();
+            result.adjutantCardPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantCard");
+        });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_Gotcha", prefab =>
         {
             NGUIGotcha gotcha = Resources.PrefabChild(prefab, "", typeof(NGUIGotcha), typeof(UIPanel)).GetComponent<NGUIGotcha>();
             gotcha.adjutantSlotPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantSlot");
             gotcha.gotchaAdjutantResultPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_GotchaAdjutantResult");
-            // the roulette's card that stops on what was drawn
+            // the roulette's cards: the decoys and the one that stops on what was drawn
+            for (int i = 0; i < 4; i++)
+                Resources.PrefabChild(prefab, "wrapContent/Card" + i);
             gotcha.gotchaItem = Resources.PrefabChild(prefab, "wrapContent/Card").transform;
             EventDelegate start = new EventDelegate(gotcha, "OnClickStart");
             start.parameters[0].obj = gotcha.startButton.gameObject;
             EventDelegate.Add(gotcha.startButton.onClick, start);
+            // the result's close button beside the retry
+            UIButton close = Resources.PrefabChild(prefab, "buttonGrid/closeButton", typeof(UIButton), typeof(BoxCollider)).GetComponent<UIButton>();
+            EventDelegate closed = new EventDelegate(gotcha, "OnClickClose");
+            closed.parameters[0].obj = close.gameObject;
+            EventDelegate.Add(close.onClick, closed);
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_Gotcha10", prefab =>
         {
@@ -39,6 +69,11 @@ public static partial class StartScene
                 gotcha10.cardTexture[i] = Resources.PrefabChild(prefab, "cardPlace/Card" + i, typeof(UITexture), typeof(BoxCollider)).GetComponent<UITexture>();
                 gotcha10.whiteCardTexture[i] = Resources.PrefabChild(prefab, "cardPlace/WhiteCard" + i, typeof(UITexture)).GetComponent<UITexture>();
             }
+            // the effect a card opens with, by its grade (white, green, blue, purple)
+            gotcha10.frontEffectName = new[] { "FX_UI_Gotcha_Card_1", "FX_UI_Gotcha_Card_2", "FX_UI_Gotcha_Card_3", "FX_UI_Gotcha_Card_4" };
+            // open all the cards, and close
+            EventDelegate.Add(gotcha10.buttonGetAll.onClick, new EventDelegate(gotcha10, "OnClickGetAll"));
+            EventDelegate.Add(gotcha10.buttonConfirm.onClick, new EventDelegate(gotcha10, "OnClickConfirm"));
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_Shop", prefab =>
         {
@@ -60,6 +95,7 @@ public static partial class StartScene
                 clicked.parameters[0].obj = tab;
                 EventDelegate.Add(w.TabShopToggle[i].onChange, clicked);
             }
+            w.gotchaPlace = Resources.PrefabChild(prefab, "gotchaPlace", typeof(UIWidget)).GetComponent<UIWidget>();   // where the draws and popups open
             w.gotchaPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_Gotcha");
             w.gotcha10Prefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_Gotcha10");
             w.eventPopupPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_EventPopup");   // the lobby's event popup

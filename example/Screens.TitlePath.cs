@@ -25,7 +25,17 @@ public static partial class StartScene
 
     static partial void RegisterTitlePath()
     {
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Chat", typeof(NGUIChat));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Chat", chat =>
+        {
+            NGUIChat script = TitlePathPart<NGUIChat>(chat, "");
+            // Enter in the message field sends the line; each list shows its lines in its label
+            EventDelegate submit = new EventDelegate(script, "OnInputSubmit");
+            submit.parameters[0].obj = script.chatMessageInput.gameObject;
+            script.chatMessageInput.onSubmit.Add(submit);
+            Resources.PrefabChild(script.chatMessageInput.gameObject, "", typeof(BoxCollider));
+            Resources.PrefabChild(script.textList.gameObject, "", typeof(UILabel));
+            Resources.PrefabChild(script.guildTextList.gameObject, "", typeof(UILabel));
+        });
         Resources.RegisterPrefab("UIScenes/Title", title =>
         {
             TitleScene scene = title.AddComponent<TitleScene>();

@@ -997,7 +997,7 @@ public partial class GamePlayScene : UIController
 
     MainController.dataMgr.LoadMob(strMeshName, addata, nPosition, nType, player, new DataManager.LoadMobCallback4(LoadAdjutantMeshCallback), mCallback);
 
-    return adjutantData.jobCode;
+    return adjutantData.illustration;
   }
 
   public void InitMountID()

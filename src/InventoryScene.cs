@@ -70,6 +70,15 @@ public class InventoryScene : UIController
 		public GameObject				invenGemsPrefab;
 		public UIWidget					invenGemsPlace;
 
+		// the picked item's info beside the info of the item worn in its slot; the reinforce
+		// scene, and the button that sends the reinforce with the materials picked
+		public GameObject				infoSelectedPrefab;
+		public UIWidget					infoSelectedPlace;
+		public GameObject				infoMinePrefab;
+		public UIWidget					infoMinePlace;
+		public GameObject				reinforcePrefab;
+		public UIButton					reinforceButton;
+
 		public UIPanel					changeStatsPanel;
 		public GameObject				changeStatsPrefab;
 		public UITexture				changeStatsFocusTexture;
@@ -102,6 +111,16 @@ public class InventoryScene : UIController
 
 	// The item the gems screen was opened for, and the list entry showing it.
 	protected stItem m_CurrItem = null;
+
+	// The infos of a picked item and of the item worn in its slot, and the slot an equip or
+	// release was sent for.
+	protected NGUIInvenInfoSelected m_InfoSelected = null;
+	protected NGUIInvenInfoMine m_InfoMine = null;
+	protected int m_iEquipPos = -1;
+
+	// The rows picked as materials while reinforcing, and the scene playing the reinforce.
+	protected List<NGUIInvenEquipItemData> m_ReinforceMaterials = new List<NGUIInvenEquipItemData>();
+	protected NGUIReinforce m_Reinforce = null;
 
 	public static InventoryScene GetInstance()
 	{
@@ -326,6 +345,8 @@ public class InventoryScene : UIController
 		}
 		if (scrlBase != null)
 			scrlBase.enabled = enable;
+		if (nguiWidget.reinforceButton != null)
+			NGUITools.SetActive(nguiWidget.reinforceButton.gameObject, mode == EInvenMode.eIM_REINFORCE);
 	}
 
 	// ------------------------------------------------------------------
@@ -643,29 +664,6 @@ public class InventoryScene : UIController
 		RefreshEquipSlotNotice();
 	}
 
-	/// <summary>
-	/// Message from the gem info: the server's list for a sale. Sold stacks leave the inventory
-	/// and the list; the rest take the sent counts.
-	/// </summary>
-	void OnRefreshInventoryItemListForSaleItem(List<stItem> soldItems)
-	{
-		if (soldItems == null)
-			return;
-
-		HashSet<int> ids = new HashSet<int>();
-		for (int i = 0; i < soldItems.Count; i++)
-			ids.Add(soldItems[i].nItemID);
-
-		// Stacks sold to the last one come back with a count of 0.
-		List<stItem> kept = soldItems.FindAll(x => x.count > 0);
-		List<stItem> removed = OnRefreshInventoryItemList_Deprecated(kept, ids);
-		for (int i = 0; i < removed.Count; i++)
-			removeScrollViewItem(removed[i]);
-
-		refreshScrollViewItem();
-		RefreshTopContainer();
-	}
-
 	// ------------------------------------------------------------------
 	// gems screen
 	// ------------------------------------------------------------------
@@ -675,29 +673,272 @@ public class InventoryScene : UIController
 	/// </summary>
 	public void OnClickEquipItem(stItem item)
 	{
-		if (item == null)
+		if (item == null || !OpenInvenGems())
 			return;
 
+		m_CurrItem = item;
+		invenGems.SetEquipmentInfo(item);
+	}
+
+	protected bool OpenInvenGems()
+	{
 		if (invenGems == null && nguiWidget.invenGemsPrefab != null)
 		{
 			invenGems = NGUITools.AddChild(nguiWidget.invenGemsPlace.gameObject, nguiWidget.invenGemsPrefab).GetComponent<NGUIInvenGems>();
 			invenGems.SetScene(this);
 		}
 		if (invenGems == null)
-			return;
+			return false;
 
-		m_CurrItem = item;
 		NGUITools.SetActive(invenGems.gameObject, true);
-		invenGems.SetEquipmentInfo(item);
+		return true;
 	}
 
 	/// <summary>
-	/// Message from a list row: the row's item was clicked.
+	/// Message from a list row: the row's item was clicked. While reinforcing it is a material;
+	/// else a gem or material shows its info with the sell button, and an item of a worn kind its
+	/// info beside the item worn in its slot.
 	/// </summary>
 	void OnClickEquipmentItemList(NGUIInvenEquipmentItem row)
 	{
-		if (row != null && row.DataItem != null)
-			OnClickEquipItem(row.DataItem.item);
+		if (row == null || row.DataItem == null)
+			return;
+
+		if (m_eInvenMode == EInvenMode.eIM_REINFORCE)
+			OnSelectReinforceMaterial(row);
+		else if (GetEquipPos(row.DataItem.itemInfo.nType) < 0)
+		{
+			if (OpenInvenGems())
+				invenGems.SetGemsInfoForSell(row.DataItem.item, row);
+		}
+		else
+			OpenEquipmentInfo(row.DataItem);
+	}
+
+	// ------------------------------------------------------------------
+	// equip and release
+	// ------------------------------------------------------------------
+
+	protected void OpenEquipmentInfo(NGUIInvenEquipItemData data)
+	{
+		CloseEquipmentInfo();
+
+		m_InfoSelected = NGUITools.AddChild(nguiWidget.infoSelectedPlace.gameObject, nguiWidget.infoSelectedPrefab).GetComponent<NGUIInvenInfoSelected>();
+		if (!m_InfoSelected.SetInfo(data))
+		{
+			m_InfoSelected = null;
+			return;
+		}
+		EventDelegate.Set(m_InfoSelected.equipButton.onClick, OnClickEquip);
+
+		stItem worn = DataManager.account.arrayUnit[GetEquipPos(data.itemInfo.nType)];
+		if (worn == null || string.IsNullOrEmpty(worn.ID))
+			return;
+
+		NGUIInvenEquipItemData wornData = new NGUIInvenEquipItemData();
+		wornData.item = worn;
+		wornData.isEquiping = true;
+		wornData.scene = gameObject;
+		m_InfoMine = NGUITools.AddChild(nguiWidget.infoMinePlace.gameObject, nguiWidget.infoMinePrefab).GetComponent<NGUIInvenInfoMine>();
+		m_InfoMine.SetInfo(wornData);
+		EventDelegate.Set(m_InfoMine.releaseButton.onClick, OnClickRelease);
+
+		m_InfoSelected.SetCompareInfo(wornData);
+		m_InfoMine.SetCompareInfo(data);
+	}
+
+	/// <summary>
+	/// Message from the item infos' close buttons: both infos close.
+	/// </summary>
+	void CloseEquipmentInfo()
+	{
+		if (m_InfoSelected != null)
+			NGUITools.Destroy(m_InfoSelected.gameObject);
+		if (m_InfoMine != null)
+			NGUITools.Destroy(m_InfoMine.gameObject);
+		m_InfoSelected = null;
+		m_InfoMine = null;
+	}
+
+	/// <summary>
+	/// The picked item onto the hero, in its slot.
+	/// </summary>
+	public void OnClickEquip()
+	{
+		NGUIInvenEquipItemData data = m_InfoSelected.ItemData;
+		m_iEquipPos = GetEquipPos(data.itemInfo.nType);
+
+		NGUIWaitScreen.Begin(true);
+		MainController.dataMgr.SCV_EquipItem(data.item.ID, DataManager.CheckSelectedChar.strKey, m_iEquipPos, EquipItemCallback);
+	}
+
+	/// <summary>
+	/// The worn item shown beside off the hero: its slot is sent with no item.
+	/// </summary>
+	public void OnClickRelease()
+	{
+		m_iEquipPos = GetEquipPos(m_InfoMine.ItemData.itemInfo.nType);
+
+		NGUIWaitScreen.Begin(true);
+		MainController.dataMgr.SCV_EquipItem(string.Empty, DataManager.CheckSelectedChar.strKey, m_iEquipPos, EquipItemCallback);
+	}
+
+	/// <summary>
+	/// The reply's "data" is the item the slot now holds ("null" when emptied); the item worn
+	/// there before goes back to the list.
+	/// </summary>
+	public void EquipItemCallback(WWWProxy www)
+	{
+		NGUIWaitScreen.End();
+
+		if (www.error != null)
+		{
+			DataManager.DebugLog("<color=red>EquipItemCallback : Server Error</color>");
+			return;
+		}
+
+		DataManager.DebugLog("EquipItemCallback : " + www.text);
+		SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(www.text);
+		E_ERROR_TYPE errorType = (E_ERROR_TYPE)int.Parse(root["result"]);
+		if (errorType != E_ERROR_TYPE.SUCCESS)
+		{
+			NGUIMessageBox.CreateMessageBoxForNetworkError(errorType);
+			return;
+		}
+
+		stItem equipped = new stItem();
+		if ((string)root["data"] != "null")
+			equipped.ParseSCV(root["data"]);
+
+		stItem worn = DataManager.account.arrayUnit[m_iEquipPos];
+		ArrayList inven = DataManager.account.arrItem;
+		for (int i = inven.Count - 1; i >= 0; i--)
+		{
+			if (((stItem)inven[i]).ID == equipped.ID)
+				inven.RemoveAt(i);
+		}
+		if (worn != null && !string.IsNullOrEmpty(worn.ID))
+			inven.Add(worn);
+		DataManager.account.arrayUnit[m_iEquipPos] = equipped;
+
+		CloseEquipmentInfo();
+		RefreshEquipmentItem();
+		Refresh(true);
+
+		MainController.Save_Local_To_PlayerPrefs(false);
+	}
+
+	// ------------------------------------------------------------------
+	// reinforce
+	// ------------------------------------------------------------------
+
+	/// <summary>
+	/// The exp a material gives a reinforce: its level, for each one of its stack.
+	/// </summary>
+	public static float GetReinforceExp(NGUIInvenEquipItemData data)
+	{
+		return data.itemInfo.nNeedLevel * data.item.count;
+	}
+
+	/// <summary>
+	/// A row picked as a material, or put back: its check, and its exp on the gems screen's
+	/// reinforce view.
+	/// </summary>
+	protected void OnSelectReinforceMaterial(NGUIInvenEquipmentItem row)
+	{
+		NGUIInvenEquipItemData data = row.DataItem;
+		bool check = row.SetCheck(!data.isChecked);
+		data.itemObject = row.gameObject;
+		if (check)
+			m_ReinforceMaterials.Add(data);
+		else
+			m_ReinforceMaterials.Remove(data);
+
+		invenGems.SendMessage("OnSelectedItemReinforce", check ? GetReinforceExp(data) : -GetReinforceExp(data));
+	}
+
+	/// <summary>
+	/// Sends the reinforce of the gems screen's item with the materials picked.
+	/// </summary>
+	public void OnClickReinforceItem()
+	{
+		Dictionary<stItem, int> materials = new Dictionary<stItem, int>();
+		for (int i = 0; i < m_ReinforceMaterials.Count; i++)
+			materials.Add(m_ReinforceMaterials[i].item, m_ReinforceMaterials[i].item.count);
+
+		NGUIWaitScreen.Begin(true);
+		MainController.dataMgr.SCV_ReinforceItem(invenGems.EquipmentItem.nItemID, materials, ReinforceItemCallback);
+	}
+
+	/// <summary>
+	/// The reply's "data" is the item as reinforced, "materials" the picked stacks that are left.
+	/// The reinforce scene plays with the materials' cards and shows the result.
+	/// </summary>
+	public void ReinforceItemCallback(WWWProxy www)
+	{
+		NGUIWaitScreen.End();
+
+		if (www.error != null)
+		{
+			DataManager.DebugLog("<color=red>ReinforceItemCallback : Server Error</color>");
+			return;
+		}
+
+		DataManager.DebugLog("ReinforceItemCallback : " + www.text);
+		SimpleJSON.JSONNode root = SimpleJSON.JSON.Parse(www.text);
+		E_ERROR_TYPE errorType = (E_ERROR_TYPE)int.Parse(root["result"]);
+		if (errorType != E_ERROR_TYPE.SUCCESS)
+		{
+			NGUIMessageBox.CreateMessageBoxForNetworkError(errorType);
+			return;
+		}
+
+		stItem changedItem = new stItem();
+		changedItem.ParseSCV(root["data"]);
+
+		NGUIInvenEquipItemData target = new NGUIInvenEquipItemData();
+		target.item = invenGems.EquipmentItem;
+		DataManager.GetItemList(target.item.nItemID, out target.itemInfo);
+		target.scene = gameObject;
+
+		float gainExp = invenGems.gemsReinforce.SumReinforceExp;
+		m_Reinforce = NGUITools.AddChild(gameObject, nguiWidget.reinforcePrefab).GetComponent<NGUIReinforce>();
+		m_Reinforce.reinforceResult.SetGainReinforceExp(gainExp);
+		m_Reinforce.SetInfo(target, changedItem, gainExp, OnReinforceResult, m_ReinforceMaterials);
+
+		List<stItem> left = new List<stItem>();
+		HashSet<int> usedSet = new HashSet<int>();
+		SimpleJSON.JSONArray materials = (SimpleJSON.JSONArray)root["materials"];
+		for (int i = 0; i < materials.Count; i++)
+		{
+			stItem item = new stItem();
+			item.ParseSCV(materials[i]);
+			left.Add(item);
+		}
+		for (int i = 0; i < m_ReinforceMaterials.Count; i++)
+			usedSet.Add(m_ReinforceMaterials[i].item.nItemID);
+
+		List<stItem> removed = OnRefreshInventoryItemList_Deprecated(left, usedSet);
+		for (int i = 0; i < removed.Count; i++)
+			removeScrollViewItem(removed[i]);
+		m_ReinforceMaterials.Clear();
+	}
+
+	/// <summary>
+	/// The reinforce scene's confirm: the item holds its new values; the gems screen leaves its
+	/// reinforce view.
+	/// </summary>
+	protected void OnReinforceResult(NGUIInvenEquipItemData newData)
+	{
+		NGUITools.Destroy(m_Reinforce.gameObject);
+		m_Reinforce = null;
+
+		invenGems.SendMessage("OnCloseGemsReinforce");
+		RefreshEquipmentItem();
+		Refresh(true);
+		RefreshTopContainer();
+
+		MainController.Save_Local_To_PlayerPrefs(false);
 	}
 
 	/// <summary>
@@ -738,6 +979,12 @@ public class InventoryScene : UIController
 	{
 		if (m_eInvenMode == EInvenMode.eIM_REINFORCE)
 			SetInvenMode(EInvenMode.eIM_NONE);
+		for (int i = 0; i < m_ReinforceMaterials.Count; i++)
+		{
+			if (m_ReinforceMaterials[i].equipItem != null)
+				m_ReinforceMaterials[i].equipItem.SetCheck(false);
+		}
+		m_ReinforceMaterials.Clear();
 		refreshScrollViewItem(m_CurrItem);
 	}
 

@@ -106,6 +106,7 @@ public class MainController : MonoBehaviour
 		Screen.sleepTimeout = -1;
 		MainController.dataMgr = (base.GetComponent(typeof(DataManager)) as DataManager);
 		MainController.soundMgr = (base.GetComponent(typeof(SoundManager)) as SoundManager);
+		MainController.dataMgr.LoadOptionData();
 		Time.timeScale = 1f;
 		GameObject gameObject = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Chat");
 		if (gameObject == null)

@@ -302,7 +302,7 @@ public class NGUIGotcha : MonoBehaviour
                 stAdjutantData adjutant;
                 if (DataManager.GetAdjutantData(adjutantData.strDefaultKey, out adjutant))
                 {
-                    if (adjutant.type.Equals("HONOR"))
+                    if (adjutant.strType.Equals("HONOR"))
                     {
                         adjutantData.isBind = true;
                     }
@@ -495,7 +495,7 @@ public class NGUIGotcha : MonoBehaviour
             {
                 if ((int)keyValuePair.Value.grade <= rank_max)
                 {
-                    if (keyValuePair.Value.type.Equals(adjutantType))
+                    if (keyValuePair.Value.strType.Equals(adjutantType))
                     {
                         if ((float)keyValuePair.Value.probability > 0)
                         {

@@ -54,7 +54,7 @@ public void SetInfo( NGUIInvenEquipItemData data )
 	stItem	item			=	data.item;
 	
 	stItemList	itemList;
-	if( !DataManager.GetItemList( item.itemKind, out itemList ) )
+	if( !DataManager.GetItemList( item.nItemID, out itemList ) )
 	{
 		NGUITools.Destroy( gameObject );
 		return;

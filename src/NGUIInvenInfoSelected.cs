@@ -68,7 +68,7 @@ public bool SetInfo( NGUIInvenEquipItemData data )
         NGUITools.Destroy( gameObject );
         return false;
     }
-    if (!DataManager.GetBasicCharacter(character.characterindex, out characterBasic))
+    if (!DataManager.GetBasicCharacter(character.strKey, out characterBasic))
     {
         NGUITools.Destroy( gameObject );
         return false;
@@ -79,7 +79,7 @@ public bool SetInfo( NGUIInvenEquipItemData data )
 	stItem	item		=	data.item;
 	
 	stItemList	itemList;
-	if( !DataManager.GetItemList( item.itemKind, out itemList ) )
+	if( !DataManager.GetItemList( item.nItemID, out itemList ) )
 	{
 		NGUITools.Destroy( gameObject );
         return false;

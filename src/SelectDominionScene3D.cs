@@ -2866,9 +2866,9 @@ public partial class SelectDominionScene3D : UIController
                 int ticketCount = 0;
                 // The war ticket count and refill time are updated only when both come back in the
                 // response.
-                if (curAttackTicket["ticketCount"] != null && curAttackTicket["ticketTime"] != null)
+                if (curAttackTicket["ticketPlay"] != null && curAttackTicket["ticketTime"] != null)
                 {
-                    ticketCount = int.Parse(curAttackTicket["ticketCount"]);
+                    ticketCount = int.Parse(curAttackTicket["ticketPlay"]);
                     DateTime ticketTime = DateTime.Parse(curAttackTicket["ticketTime"]);
 
                     DataManager.myAccountData.tickets[1] = ticketCount;

@@ -341,10 +341,10 @@ public class SelectMapScene : UIController
 			{
 				// Normal mode, past episode 1, and only stage 1 playable means an episode was just
 				// finished, which unlocks hard mode for the previous episode.
-				if(m_nCurrentDifficulty == 0 && DataManager.m_charData.nStageLevel > 1
+				if(m_nCurrentDifficulty == 0 && DataManager.m_charData.nEpisodeLevel > 1
 				   && DataManager.m_charData.nStageLevel == 1 && GameResultUI.m_bStageClearScreen)
 				{
-					string episodeName = DataManager.GetEpisodeName(DataManager.m_charData.nStageLevel - 1);
+					string episodeName = DataManager.GetEpisodeName(DataManager.m_charData.nEpisodeLevel - 1);
 
 					string titleMessage = DataManager.TEXT("HardMode");
 					string bodyMessage = string.Format(DataManager.TEXT("Open HardMode."), episodeName);
@@ -376,7 +376,7 @@ public class SelectMapScene : UIController
 	private bool IsPossibleHardMode()
 	{
 		stCharacter character = DataManager.m_charData;
-		if(character.nStageLevel > 1)
+		if(character.nEpisodeLevel > 1)
 		{
 			return true;
 		}
@@ -415,7 +415,7 @@ public class SelectMapScene : UIController
 			
 			if(m_nCurrentDifficulty == 0)
 			{	
-				if(realIndex < DataManager.m_charData.nStageLevel)
+				if(realIndex < DataManager.m_charData.nEpisodeLevel)
 				{
 					objScroll[i].SetOpen(true, realIndex, m_nCurrentDifficulty);
 				}
@@ -424,7 +424,7 @@ public class SelectMapScene : UIController
 					objScroll[i].SetOpen(false, realIndex, m_nCurrentDifficulty);
 				}
 
-				if(realIndex < DataManager.m_charData.nStageLevel - 1)
+				if(realIndex < DataManager.m_charData.nEpisodeLevel - 1)
 				{
 					objScroll[i].SetComplete(true);
 				}
@@ -441,7 +441,7 @@ public class SelectMapScene : UIController
 				for(int j = 0; j < DataManager.m_accountInfo.arrChar.Count; j++)
 				{
 					stCharacter character = (stCharacter)DataManager.m_accountInfo.arrChar[j];
-					nMaxClearStage = Mathf.Max(nMaxClearStage, character.nStageLevel);
+					nMaxClearStage = Mathf.Max(nMaxClearStage, character.nEpisodeLevel);
 				}
 
 				// A hard episode opens only if it is within the account's hard progress and its
@@ -831,12 +831,12 @@ public class SelectMapScene : UIController
 					if(m_nCurrentDifficulty == 0)
 					{
 						//Easy
-						if(selectEpisode + 1 < DataManager.m_charData.nStageLevel)
+						if(selectEpisode + 1 < DataManager.m_charData.nEpisodeLevel)
 						{
 						    state = NGUIStageButton.EStageState.eSS_CLEAR;
 						}
 
-						if(selectEpisode + 1 == DataManager.m_charData.nStageLevel)
+						if(selectEpisode + 1 == DataManager.m_charData.nEpisodeLevel)
 						{
 							if(i < DataManager.m_charData.nStageLevel)
 							{

@@ -1,7 +1,7 @@
 // Stands in for the game server's shop: the goods and their sale times from the shop table the game
-// reads (ShopTable.txt in the resources' Table folder: GAME_RESOURCES_DIR, else the start's
+// reads (ShopTable.txt in the resources folder or its Table folder: GAME_RESOURCES_DIR, else the start's
 // example/resources above this program), a buy paid from the account's wallet with its goods
-// granted (gold, rubies, adjutants drawn from the adjutant table), and the check the game asks for
+// granted (gold, rubies, adjutants drawn from the adjutant table by grade and probability), and the check the game asks for
 // before an in-app purchase (the store itself answers on the device; nothing is granted here).
 using System;
 using System.Collections.Generic;
@@ -27,6 +27,7 @@ public partial class GameApi
         for (string at = AppContext.BaseDirectory; string.IsNullOrEmpty(dir) && at != null; at = Path.GetDirectoryName(at))
             if (Directory.Exists(Path.Combine(at, "example", "resources"))) dir = Path.Combine(at, "example", "resources");
         string file = Path.Combine(dir ?? ".", "Table", name + ".txt");
+        if (!File.Exists(file)) file = Path.Combine(dir ?? ".", name + ".txt");   // the tables the game reads through its bundle manager
         return File.Exists(file) ? file : null;
     }
 
@@ -74,19 +75,23 @@ public partial class GameApi
                     else if (goods.Codes[i] == "JEWEL") account.Ruby += goods.Counts[i];
                     else if (goods.Codes[i].StartsWith("ADJUTANT_STAR"))
                     {
-                        // each draw is a row of the adjutant table of that star grade (column 3), any row where none has it
-                        var rows = TableRows("AdjutantTable").Where(c => c.Length > 3 && c[0].Length > 0).ToList();
-                        var star = rows.Where(c => "ADJUTANT_STAR" + c[3].Trim(' ', '"') == goods.Codes[i]).ToList();
-                        for (int n = 0; n < goods.Counts[i] && rows.Count > 0; n++)
+                        // each draw is an original adjutant of that star grade (column 86), picked by its probability (87)
+                        var star = TableRows("AdjutantTable").Where(c => c.Length == 89 && c[2].Trim(' ', '"') == "ORIGINAL" && "ADJUTANT_STAR" + c[86] == goods.Codes[i] && float.Parse(c[87]) > 0).ToList();
+                        for (int n = 0; n < goods.Counts[i] && star.Count > 0; n++)
                         {
-                            var pick = (star.Count > 0 ? star : rows)[draws.Next((star.Count > 0 ? star : rows).Count)];
+                            double at = draws.NextDouble() * star.Sum(c => float.Parse(c[87]));
+                            var pick = star.First(c => (at -= float.Parse(c[87])) < 0 || c == star.Last());
                             var adjutant = new KeyValuePair<string, string>(NewToken().Substring(0, 12), pick[0].Trim(' ', '"'));
                             account.DrawnAdjutants.Add(adjutant);
                             drawn.Add(new JsonObject { ["_id"] = adjutant.Key, ["adjutantIndex"] = adjutant.Value, ["level"] = "1", ["exp"] = "0" });
                         }
                     }
                 }
-                var data = new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby };
+                // the wallet as the buy callback reads it: the account's gold, rubies, friend points and
+                // tickets (0 for a kind it has none of); it keeps no crystal, mileage or honor
+                var tickets = new JsonObject();
+                for (int i = 0; i < 4; i++) tickets["ticket_" + i + "_count"] = i < account.Tickets.Length ? account.Tickets[i] : 0;
+                var data = new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby, ["friendPoint"] = account.FriendPoint, ["ticket"] = tickets, ["crystal"] = 0, ["mileage"] = 0, ["honorPoint"] = 0 };
                 if (drawn.Count > 0) data["adjutant"] = drawn;
                 reply = Reply(SUCCESS, new JsonObject { ["data"] = data });
                 break;

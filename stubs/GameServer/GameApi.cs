@@ -25,15 +25,15 @@ public partial class GameApi
         public string Id, PublisherToken, DeviceId, Password, AuthToken = "", Seed;
         public string Nickname = "", PushClientKey = "";
         public int Level = 1, Exp = 0, Gold = 0, Ruby = 0, CharacterSlots = 3;
-        public readonly int[] Tickets = Enumerable.Repeat(TicketMax, 3).ToArray();
+        public readonly int[] Tickets = (int[])TicketMax.Clone();
         public readonly List<Hero> Heroes = new List<Hero>();
         public readonly string[] Selected = { "", "", "" };
     }
 
     readonly List<Account> accounts = new List<Account>();
 
-    // a ticket's most, as the game's ETC table gives it (Account TicketMax)
-    static readonly int TicketMax = int.Parse(TableRows("ETC").First(r => r.Length > 3 && r[0] == "Account" && r[1] == "TicketMax")[3]);
+    // each kind of ticket's most, as the game's ETC table gives them (Account TicketMax)
+    static readonly int[] TicketMax = TableRows("ETC").First(r => r.Length > 3 && r[0] == "Account" && r[1] == "TicketMax").Skip(3).Where(v => v != "").Select(int.Parse).ToArray();
 
     public string Handle(NameValueCollection form)
     {
@@ -71,6 +71,7 @@ public partial class GameApi
                     if (account.Heroes.Any(h => h.Key == key)) return Result(ALREADY_EXISTS_CHAR_NAME);
                     var hero = new Hero { Key = key };
                     account.Heroes.Add(hero);
+                    GiveBasicItems(hero);   // GameApi.Heroes.cs
                     return Reply(SUCCESS, new JsonObject { ["characterData"] = HeroData(hero) });
                 case "SELECT_CHARACTER":
                     for (int i = 0; i < 3; i++)
@@ -83,13 +84,14 @@ public partial class GameApi
                 case "REGIST_PUSH_CLIENT_KEY":
                     account.PushClientKey = form["pushClientKey"] ?? "";
                     return Result(SUCCESS);
-                // what a new account owns: no items, adjutants, adjutant equipment, corps or dominion
-                case "REQUEST_ITEM_LIST":
-                    return Result(NO_MY_ITEM_INFO);
+                // what a new account owns: no adjutants, adjutant equipment, corps or dominion
+                // (its items are GameApi.Heroes.cs's)
                 case "REQ_ADJUTANT_ITEM_LIST":
                     return Reply(SUCCESS, new JsonObject { ["adjuItemData"] = new JsonArray() });
                 case "REQUEST_ADJUTANT_LIST":
-                    return Result(NO_MY_ADJUTANT_INFO);
+                    // the adjutants the account drew (GameApi.Shop.cs)
+                    if (account.DrawnAdjutants.Count == 0) return Result(NO_MY_ADJUTANT_INFO);
+                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(account.DrawnAdjutants.Select(a => (JsonNode)new JsonObject { ["_id"] = a.Key, ["adjutantIndex"] = a.Value, ["level"] = "1", ["exp"] = "0" }).ToArray()) });
                 case "CORPS_REGIST_LIST":
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject() });
                 case "REQUEST_DOMINION_LIST":
@@ -214,7 +216,8 @@ public partial class GameApi
 
     static JsonNode HeroData(Hero hero)
     {
-        return new JsonObject { ["key"] = hero.Key, ["level"] = hero.Level.ToString(), ["grade"] = hero.Grade.ToString(), ["exp"] = hero.Exp.ToString() };
+        return new JsonObject { ["key"] = hero.Key, ["level"] = hero.Level.ToString(), ["grade"] = hero.Grade.ToString(), ["exp"] = hero.Exp.ToString(),
+            ["equip"] = EquipData(hero), ["skillPoint"] = hero.SkillPoint.ToString() };   // GameApi.Heroes.cs's
     }
 
     static string NewToken() { return Guid.NewGuid().ToString("N"); }

@@ -1,0 +1,139 @@
+// The stages' part of the start's prefabs, as the engine's editor saved them: the map the lobby
+// opens (its episode scrolls, each episode's stage buttons, the stage info and the stage start with
+// the party and adjutants), the cutscene scene the stage start goes through, and the result.
+using UnityEngine;
+
+public static partial class StartScene
+{
+    // a child of a prefab with a script, returned as that script
+    static T StagePart<T>(GameObject prefab, string path, params System.Type[] more) where T : Component
+    {
+        Resources.PrefabChild(prefab, path, more);
+        return Resources.PrefabChild(prefab, path, typeof(T)).GetComponent<T>();
+    }
+
+    // a button a touch reaches (its collider), whose click runs a method of a script, handed the
+    // button where the method takes it
+    static UIButton StageButton(GameObject prefab, string path, MonoBehaviour target, string method)
+    {
+        UIButton button = StagePart<UIButton>(prefab, path, typeof(BoxCollider));
+        EventDelegate click = new EventDelegate(target, method);
+        if (click.parameters.Length == 1) click.parameters[0].obj = button.gameObject;
+        button.onClick.Add(click);
+        return button;
+    }
+
+    static partial void RegisterStages()
+    {
+        // a stage's button on an episode's map: its lock (found by name) and its click
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageButton", prefab =>
+        {
+            NGUIStageButton stageButton = StagePart<NGUIStageButton>(prefab, "");
+            StageButton(prefab, "", stageButton, "OnClickStageButton");
+            StagePart<UITexture>(prefab, "TextureLock");
+        });
+        // an episode's map: its two stage buttons (NGUI_PRF_StageButton01, 02, made again from the
+        // button prefab as it wakes) and the road between them
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_SelectStage", prefab =>
+        {
+            NGUISelectStage stages = StagePart<NGUISelectStage>(prefab, "");
+            stages.stageButtonPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageButton");
+            stages.stageButtons = Children<NGUIStageButton>(prefab, "NGUI_PRF_StageButton", 2, "{0:D2}");
+            stages.roadTexture = Children<UITexture>(prefab, "TextureRoad", 1, "{0:D2}");
+        });
+        // a reward in the stage info's lists
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageInfoRewardItem", typeof(NGUIStageInfoRewardItem));
+        // the stage info: its name, rewards and mobs, closed or taken on to the stage start
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageInfo", prefab =>
+        {
+            NGUIStageInfo info = StagePart<NGUIStageInfo>(prefab, "");
+            info.rewardScrollView.itemPrefab = info.bossScrollView.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageInfoRewardItem");
+            StageButton(prefab, "ButtonClose", info, "OnClickClose");
+            StageButton(prefab, "ButtonBattleReady", info, "OnClickReadyBattle");
+        });
+        // the stage start: the hero, four equipment slots, two adjutant slots, the stage buffs, the
+        // ticket cost and the start, auto start and close buttons
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageBuffSelect", prefab =>
+        {
+            NGUIBuffSelectUI buffs = StagePart<NGUIBuffSelectUI>(prefab, "");
+            buffs.buffList = Children<UITexture>(prefab, "Buff", 3, "{0}", typeof(UIToggle));
+            foreach (UITexture buff in buffs.buffList) StagePart<UILabel>(buff.gameObject, "LabelGold");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageStart", prefab =>
+        {
+            NGUIStageStart start = StagePart<NGUIStageStart>(prefab, "");
+            start.equipSlotPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot");
+            start.stageBuffPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageBuffSelect");
+            start.equipSlotPlace = Children<UIWidget>(prefab, "EquipSlot", 4);
+            start.starTexture = Children<UITexture>(prefab, "StarGrid/Star", 5);
+            start.bigStarTexture = Children<UITexture>(prefab, "StarGrid/BigStar", 3);
+            start.adjutantSlotPlace = Children<UIWidget>(prefab, "AdjutantSlot", 2);
+            start.adjutantSelectLabel = Children<UILabel>(prefab, "LabelAdjutantSelect", 2);
+            start.changeAdjutantLabel = Children<UILabel>(prefab, "LabelChangeAdjutant", 2);
+            start.emptyAdjutantslotButton = new UIButton[2];
+            for (int i = 0; i < 2; i++)
+                start.emptyAdjutantslotButton[i] = StageButton(start.adjutantSlotPlace[i].gameObject, "ButtonEmpty", start, "OnClickEmptyAdjutantSlot");
+            start.battleStartButton = StageButton(prefab, "ButtonGrid/ButtonBattleStart", start, "OnClickBattleStart");
+            start.battleAutoButton = StageButton(prefab, "ButtonGrid/ButtonBattleAuto", start, "OnClickAutoRePlayBattleStart");
+            start.battleHerosButton = StageButton(prefab, "ButtonGrid/ButtonHerosBattle", start, "OnClickBattleStart");
+            StagePart<UILabel>(prefab, "ButtonGrid/ButtonHerosBattle/Label");
+            StagePart<UIGrid>(prefab, "ButtonGrid");
+            StageButton(prefab, "ButtonClose", start, "OnClickClose");
+            NotSaved(start, "overlapScene", "shopSceneobj");
+        });
+
+        // the map: three episode scrolls on the map's camera (touched through it), the episodes'
+        // stage maps, the page and back buttons, the account panel
+        Resources.RegisterPrefab("UIScenes/SelectMap", prefab =>
+        {
+            SelectMapScene map = StagePart<SelectMapScene>(prefab, "");
+            SelectMapScene.NGUIWidget w = map.nguiWidget;
+            map.objScroll = Children<MapScroll>(prefab, "MapCamera/Scroll", SelectMapScene.MAX_MAP_COUNT, "{0:D2}", typeof(BoxCollider), typeof(Animation));
+            // each scroll's mesh and its saved material
+            foreach (MapScroll scroll in map.objScroll) scroll.skinMesh.material = new Material(Shader.Find("TK/BrightDecal"));
+            w.selectStagePrefab = new[] { Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_SelectStage"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_SelectStage") };
+            w.stageInfoScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageInfo");
+            w.stageStartScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageStart");
+            w.inventoryScenePrefab = Resources.Load<GameObject>("UIScenes/Inventory");
+            w.topContaninerPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_TopContainer");
+            w.broadCastPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_BroadCast");
+            w.prevButton = StageButton(prefab, "ButtonPrev", map, "OnClickEpisodePageButton");
+            w.nextButton = StageButton(prefab, "ButtonNext", map, "OnClickEpisodePageButton");
+            StageButton(prefab, "ButtonPickMap", map, "OnClickPickMap");
+            StageButton(prefab, "ButtonBack", map, "OnClickBackButton");
+            NotSaved(map, "childController", "parentController");
+        });
+
+        // episode 1's stages' level (StageList's level path ends in its name): its objects under
+        // RootObject, which the battle takes over
+        EngineLoop.RegisterScene("Stage1", () => new GameObject("RootObject"));
+
+        // the stage start goes through the cutscene scene on to the dialog scene and the battle
+        scenes[E_SCENE.eSCENE_CUTSCENE] = "UIScenes/Cutscene";
+        Resources.RegisterPrefab("UIScenes/Cutscene", prefab => NotSaved(StagePart<CutsceneScene>(prefab, ""), "childController", "parentController"));
+
+        // the result: the hero's exp and level, gold, the adjutants' two slots, the drops and the
+        // buttons back to the map, again, and on to the next stage
+        scenes[E_SCENE.eSCENE_GAME_RESULT] = "UIScenes/GameResult";
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GameResultDropItem", typeof(NGUIGameResultDropItem));
+        Resources.RegisterPrefab("UIScenes/GameResult", prefab =>
+        {
+            GameResultUI result = StagePart<GameResultUI>(prefab, "", typeof(UIRoot));
+            GameResultUI.NGUIWidget ui = result.TheUI;
+            ui.adjutantContainer = Children<UIWidget>(prefab, "AdjutantContainer", 2);
+            ui.adjutantFaceTexture = Children<UITexture>(prefab, "AdjutantFace", 2);
+            ui.adjutantLevelLabel = Children<UILabel>(prefab, "AdjutantLevel", 2);
+            ui.adjutantNameLabel = Children<UILabel>(prefab, "AdjutantName", 2);
+            ui.adjutantExpPercentLabel = Children<UILabel>(prefab, "AdjutantExpPercent", 2);
+            ui.adjutantExpTexture = Children<UITexture>(prefab, "AdjutantExp", 2);
+            ui.scrollViewContent.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GameResultDropItem");
+            ui.resultConfirmButton = StageButton(prefab, "ButtonGrid/ButtonConfirm", result, "OnClickOK");
+            ui.resultRestartButton = StageButton(prefab, "ButtonGrid/ButtonRetry", result, "OnClickRestart");
+            ui.resultNextStageButton = StageButton(prefab, "ButtonGrid/ButtonNextStage", result, "OnClickNextStage");
+            ui.resultInventoryButton = StageButton(prefab, "ButtonGrid/ButtonInventory", result, "OnClickInventory");
+            ui.buttonGrid = StagePart<UIGrid>(prefab, "ButtonGrid");
+            ui.stageStartScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageStart");
+            NotSaved(result, "childController", "parentController");
+        });
+    }
+}

@@ -1,0 +1,110 @@
+// Stands in for the game server's stage requests: the stage start (START_SCENARIO: the stage's
+// tickets spent), the stage's end (RESULT_SCENARIO: the stage's own gold and exp from its StageList
+// row, the hero's level from ExpTable, the account's from AccountExpTable, the next stage opened on a
+// win) and the reward boxes a win asks for (REWARD_SCENARIO), from the accounts in memory.
+using System;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public partial class GameApi
+{
+    const int NO_STAGE_INFO = 18, NOT_ENOUTH_TICKET = 212;
+    // the StageList column of a stage's ticket cost (the reader's nUseRice, PaymentCount)
+    const int StageTicketColumn = 9;
+
+    // a hero's progress in the scenario: the furthest episode and the stage open in it
+    partial class Hero { public int EpisodeLevel = 1, StageLevel = 1; }
+    // the stage being played (its episode, stage and difficulty), -1 when none
+    partial class Account { public int PlayingEpisode = -1, PlayingStage = -1, PlayingMode = -1; }
+
+    // the stage's row: the stage index (col 0) in the episode (col 4) of the difficulty (col 6) and
+    // nation (col 5) the request names
+    static string[] StageRow(NameValueCollection form)
+    {
+        return TableRows("StageList").FirstOrDefault(r => r.Length == 68 && r[0] == form["stage"] && r[4] == form["episode"]
+            && r[6] == form["modeIndex"] && r[5].Trim('"') == (form["nation"] ?? "NONE"));
+    }
+
+    partial void AnswerStages(string protocol, Account account, NameValueCollection form, ref string reply)
+    {
+        switch (protocol)
+        {
+            case "START_SCENARIO":
+            {
+                string[] row = StageRow(form);
+                if (row == null) { reply = Result(NO_STAGE_INFO); break; }
+                int cost = int.Parse(row[StageTicketColumn]);
+                if (account.Tickets[0] < cost) { reply = Result(NOT_ENOUTH_TICKET); break; }
+                account.Tickets[0] -= cost;
+                account.PlayingMode = int.Parse(form["modeIndex"]);
+                account.PlayingEpisode = int.Parse(form["episode"]);
+                account.PlayingStage = int.Parse(form["stage"]);
+                reply = Reply(SUCCESS, new JsonObject
+                {
+                    ["ticket"] = new JsonObject { ["count"] = account.Tickets[0].ToString(), ["time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") },
+                    ["gold"] = account.Gold,
+                });
+                break;
+            }
+            case "RESULT_SCENARIO":
+            {
+                string[] row = StageRow(form);
+                Hero hero = account.Heroes.FirstOrDefault(h => h.Key == account.Selected[0]) ?? account.Heroes.FirstOrDefault();
+                if (row == null || hero == null || account.PlayingStage != int.Parse(form["stage"])) { reply = Result(NO_STAGE_INFO); break; }
+                int episode = int.Parse(form["episode"]), stage = int.Parse(form["stage"]);
+                bool won = form["result"] == "1";
+                account.PlayingStage = -1;
+                var data = new JsonObject { ["modeIndex"] = form["modeIndex"] };
+                if (won)
+                {
+                    // the stage's gold and exp (cols 11 and 12) to the account and the hero
+                    account.Gold += (int)float.Parse(row[11]);
+                    int exp = (int)float.Parse(row[12]);
+                    hero.Exp += exp;
+                    account.Exp += exp;
+                    hero.Level = LevelFor("ExpTable", hero.Exp, hero.Level);
+                    account.Level = LevelFor("AccountExpTable", account.Exp, account.Level);
+                    // the next stage of the episode opens, or the next episode's first
+                    if (episode == hero.EpisodeLevel && stage == hero.StageLevel)
+                    {
+                        bool next = TableRows("StageList").Any(r => r.Length == 68 && r[4] == form["episode"] && r[6] == form["modeIndex"] && r[0] == (stage + 1).ToString());
+                        if (next) hero.StageLevel++;
+                        else { hero.EpisodeLevel++; hero.StageLevel = 1; }
+                    }
+                }
+                data["episode"] = hero.EpisodeLevel.ToString();
+                data["stage"] = hero.StageLevel.ToString();
+                reply = Reply(SUCCESS, new JsonObject
+                {
+                    ["data"] = data,
+                    ["exp"] = hero.Exp.ToString(),
+                    ["level"] = hero.Level.ToString(),
+                    ["accountLevel"] = account.Level.ToString(),
+                    ["accountExp"] = account.Exp.ToString(),
+                    ["gold"] = account.Gold,
+                    ["timeEnable"] = new JsonArray(),
+                });
+                break;
+            }
+            case "REWARD_SCENARIO":
+                // the win's reward boxes: the stage's reward materials (cols 21, 23, 25) that are not NONE
+                string[] rewards = StageRow(form);
+                if (rewards == null) { reply = Result(NO_STAGE_INFO); break; }
+                reply = Reply(SUCCESS, new JsonObject
+                {
+                    ["data"] = new JsonArray(new[] { 21, 23, 25 }.Where(c => rewards[c].Trim('"') != "NONE")
+                        .Select(c => (JsonNode)new JsonObject { ["key"] = rewards[c].Trim('"'), ["count"] = rewards[c + 1] }).ToArray()),
+                });
+                break;
+        }
+    }
+
+    // the level an exp total reaches in a level table (col 0 a level, col 1 the total exp that ends it)
+    static int LevelFor(string table, int exp, int level)
+    {
+        foreach (string[] r in TableRows(table))
+            if (r.Length > 1 && int.TryParse(r[0], out int l) && int.TryParse(r[1], out int need) && exp >= need && l + 1 > level) level = l + 1;
+        return level;
+    }
+}
