@@ -156,6 +156,43 @@ public static partial class StartScene
             foreach (string panel in new[] { "gemsEquipment", "gemsInfo", "gemsWayToGet", "gemsRecipe", "gemsReinforce" })
                 UnityEngine.Object.DestroyImmediate(gems.transform.Find(panel).gameObject);
         });
+        // a worn weapon's model (ItemList's prefab column), in the weapons' bundle: its renderer
+        // and material
+        foreach (string name in TableColumn("ItemList", 67))
+            Resources.RegisterPrefab("MobWeapon/" + name, weapon =>
+            {
+                weapon.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("TK/DiffuseAlpha")) { name = name };
+            });
+
+        // a picked item's info beside the info of the item worn in its slot (their equip and
+        // release buttons are hooked by the inventory as they open)
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_InfoSelected", info =>
+        {
+            NGUIInvenInfoSelected panel = Part<NGUIInvenInfoSelected>(info, "");
+            panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            Resources.PrefabChild(info, "equipButton", typeof(BoxCollider));
+            Button(info, "closeButton", panel, "OnClickClose");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_InfoMine", info =>
+        {
+            NGUIInvenInfoMine panel = Part<NGUIInvenInfoMine>(info, "");
+            panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            Resources.PrefabChild(info, "releaseButton", typeof(BoxCollider));
+            Button(info, "closeButton", panel, "OnClickClose");
+        });
+        // the reinforce: the materials' cards fly to the smith, whose clip plays, then the result
+        // and its confirm button show
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Reinforce", reinforce =>
+        {
+            NGUIReinforce scene = Part<NGUIReinforce>(reinforce, "");
+            scene.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            scene.smithAnimation.clip = new AnimationClip { name = "Smith", length = 1f };
+            scene.cardEffect = "FX_Reinforce_Card";
+            scene.reinforceResult.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            scene.reinforceResult.gameObject.SetActive(false);
+            scene.reinforceAdjutantItemResult.gameObject.SetActive(false);
+            Button(reinforce, "resultButton", scene, "OnClickConfirm").gameObject.SetActive(false);
+        });
         Resources.RegisterPrefab("UIScenes/Inventory", inven =>
         {
             InventoryScene scene = Part<InventoryScene>(inven, "");
@@ -172,6 +209,12 @@ public static partial class StartScene
             scene.nguiWidget.itemScrollView = Part<AdvenceListContent>(inven, "TabContent2/ItemScrollView/itemScrollView");
             scene.nguiWidget.itemScrollView.itemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
             scene.nguiWidget.invenGemsPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_Gems");
+            scene.nguiWidget.infoSelectedPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_InfoSelected");
+            scene.nguiWidget.infoMinePrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_InfoMine");
+            scene.nguiWidget.reinforcePrefab = Prefab("NGUIPrefabs/NGUI_PRF_Reinforce");
+            // the reinforce's send button, shown while the inventory reinforces
+            scene.nguiWidget.reinforceButton = Button(inven, "reinforceButton", scene, "OnClickReinforceItem");
+            scene.nguiWidget.reinforceButton.gameObject.SetActive(false);
             // no adjutant list prefabs here: the adjutant tabs belong to the adjutants' part
             scene.nguiWidget.selectAdjutantPrefab = null;
             scene.nguiWidget.selectAdjutantEquipPrefab = null;

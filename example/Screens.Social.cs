@@ -52,6 +52,7 @@ public static partial class StartScene
             // the search by nickname, on its button or the input's submit
             w.searchInput.onSubmit.Add(new EventDelegate(friends, "SearchUser"));
             Button(prefab, "ButtonSearch", friends, "SearchUser");
+            w.refreshButton = Button(prefab, "refreshButton", friends, "OnClickRefresh");
             Button(prefab, "ListFriend/ButtonSendAll", friends, "AllSendFriendPoint");
             Button(prefab, "ButtonBack", friends, "OnClickBackButton");
         });
@@ -81,6 +82,45 @@ public static partial class StartScene
             mail.getAllButton = Button(prefab, "getAllButton", mail, "OnClickGetAll");
             Button(prefab, "ButtonClose", mail, "OnClickClose");
             mail.gotchaAdjutantResultPrefab = Prefab("NGUIPrefabs/NGUI_GotchaAdjutantResult");
+        });
+
+        // the nickname change a mail of the nickname item opens: the field (Enter submits it),
+        // its submit and close buttons
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_NickNamePopup", prefab =>
+        {
+            NGUINickNamePopup popup = Part<NGUINickNamePopup>(prefab, "");
+            Resources.PrefabChild(popup.nguiWidget.uiInput.gameObject, "", typeof(BoxCollider));
+            popup.nguiWidget.uiInput.onSubmit.Add(new EventDelegate(popup, "OnSubmitNickname"));
+            popup.nguiWidget.uiButton = Button(prefab, "uiButton", popup, "OnSubmitNickname");
+            Button(prefab, "ButtonClose", popup, "OnClose");
+        });
+
+        // the achievements (the lobby's achievement button): a tab and list for the day, week,
+        // month and the continuous ones, each tab's name and notice, the day's, week's and month's
+        // main achievement on top; get all and close
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AchievementItem", item =>
+        {
+            NGUIAchievementItem row = Part<NGUIAchievementItem>(item, "");
+            row.button = Button(item, "button", row, "OnClickButton");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Achievement2", prefab =>
+        {
+            NGUIAchievement achievement = Part<NGUIAchievement>(prefab, "");
+            string[] pages = { "Day", "Week", "Month", "Continue" };
+            achievement.tabNames = new UILabel[pages.Length];
+            achievement.tabNames2 = new UILabel[pages.Length];
+            for (int i = 0; i < pages.Length; i++)
+            {
+                achievement.tabAchievement[i] = Toggle(prefab, "Tab" + pages[i], 8, i == 0);
+                achievement.scrollViewContent[i] = List(prefab, "List" + pages[i], "NGUIPrefabs/NGUI_PRF_AchievementItem", achievement.tabAchievement[i]);
+                achievement.exclams[i] = Part<UITexture>(prefab, "Tab" + pages[i] + "/Exclam");
+                achievement.tabNames[i] = Part<UILabel>(prefab, "Tab" + pages[i] + "/Label");
+                achievement.tabNames2[i] = Part<UILabel>(prefab, "Tab" + pages[i] + "/LabelOn");
+                if (i < achievement.topItems.Length)
+                    achievement.topItems[i] = Part<NGUIAchievementItem>(prefab, "TopItem" + pages[i]);
+            }
+            achievement.getAllButton = Button(prefab, "getAllButton", achievement, "OnClickGetAll");
+            Button(prefab, "ButtonClose", achievement, "OnClickClose");
         });
 
         // the options: each setting a pair of toggles in its own group (the groups NGUIOption

@@ -91,6 +91,8 @@ public static partial class StartScene
             map.objScroll = Children<MapScroll>(prefab, "MapCamera/Scroll", SelectMapScene.MAX_MAP_COUNT, "{0:D2}", typeof(BoxCollider), typeof(Animation));
             // each scroll's mesh and its saved material
             foreach (MapScroll scroll in map.objScroll) scroll.skinMesh.material = new Material(Shader.Find("TK/BrightDecal"));
+            // the reward adjutant card's turning frame and its saved material
+            Resources.PrefabChild(w.rewardAdjutantSlot.shaderRotating.gameObject, "", typeof(UITexture)).GetComponent<UITexture>().material = new Material(Shader.Find("Unlit/Transparent Colored"));
             w.selectStagePrefab = new[] { Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_SelectStage"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_SelectStage") };
             w.stageInfoScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageInfo");
             w.stageStartScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageStart");

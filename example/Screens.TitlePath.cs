@@ -35,6 +35,7 @@ public static partial class StartScene
             Resources.PrefabChild(script.chatMessageInput.gameObject, "", typeof(BoxCollider));
             Resources.PrefabChild(script.textList.gameObject, "", typeof(UILabel));
             Resources.PrefabChild(script.guildTextList.gameObject, "", typeof(UILabel));
+            TitlePathButton(chat, "ButtonClose", script, "OnClickClose", true);
         });
         Resources.RegisterPrefab("UIScenes/Title", title =>
         {

@@ -109,11 +109,16 @@ public static partial class StartScene
             result.fadeDuration = result.eventFadeDuration = 1f;
             result.scrollDuration = 8f;
             result.eventDuration = 2f;
-            // the adjutants' two slots: face, HP and level
+            // the adjutants' two slots: face (with its saved material), HP and level
             ui.AdjutantContainer = Children<UIWidget>(play, "AdjutantContainer", 2);
-            foreach (UIWidget slot in ui.AdjutantContainer)
+            foreach (UITexture face in ui.AdjutantTexture ?? new UITexture[0])
+                UnityEngine.Object.DestroyImmediate(face.gameObject);
+            ui.AdjutantTexture = new UITexture[2];
+            for (int i = 0; i < 2; i++)
             {
-                Resources.PrefabChild(slot.gameObject, "UIAdjutantContainer/TextureCharBG/TextureAdjutantFace", typeof(UITexture));
+                UIWidget slot = ui.AdjutantContainer[i];
+                ui.AdjutantTexture[i] = Resources.PrefabChild(slot.gameObject, "UIAdjutantContainer/TextureCharBG/TextureAdjutantFace", typeof(UITexture)).GetComponent<UITexture>();
+                ui.AdjutantTexture[i].material = new Material(Shader.Find("Unlit/Transparent Colored"));
                 Resources.PrefabChild(slot.gameObject, "ProgressAdjutantHP", typeof(UIProgressBar));
                 Resources.PrefabChild(slot.gameObject, "LvLabel", typeof(UILabel));
             }

@@ -204,15 +204,15 @@ public class Adjutant : Enemy {
         fAttCoolTime        = adjutantData.fCoolTime;
         // The scale is multiplied, not assigned, so every call compounds it. fOriginalScale
         // records the result for later use.
-        transform.localScale *= adjutantData.fAdjustScale;
+        transform.localScale *= adjutantData.fScale;
         fOriginalScale      = transform.localScale.x;
         nClass              = adjutantData.JobClass;
 
         SetWeapon(adjutantData.nWeapon);
         SetSkill(adjutantData);
 
-        if (adjutantData.strNormalAni.Length > 0 && adjutantData.strNormalAni != "NONE") {
-            var changeAni   = Animator.StringToHash("Base Layer." + adjutantData.strNormalAni);
+        if (adjutantData.strAniName.Length > 0 && adjutantData.strAniName != "NONE") {
+            var changeAni   = Animator.StringToHash("Base Layer." + adjutantData.strAniName);
             anim[0].Play(changeAni);
             // Speed 0 freezes the unit on the first frame of its idle pose. DoDie puts the speed
             // back to 1 so the death clip plays.

@@ -1262,6 +1262,8 @@ public partial class DataManager : MonoBehaviour
 			kTemp.nLevel = int.Parse(strArr[2]);
 			// 이름
 			kTemp.strName = strArr[3];
+			// 그림
+			kTemp.imgPath = strArr[4];
 			// 입력 
 			m_GuildFlagList.Add(kTemp.nIndex, kTemp);
 		}

@@ -838,6 +838,7 @@ public partial class DataManager : MonoBehaviour
 			data.RewardQuantity = int.Parse(tokens[3]);
 			data.Rate = int.Parse(tokens[4]);
 			data.Tip = tokens[5];
+			data.attendMember = int.Parse(tokens[6]);
 			_tableGuildAttendReward.Add(data);
 		}
 		reader.Close();

@@ -740,8 +740,8 @@ public partial class DataManager : MonoBehaviour
             return;
         }
 
-        // 73 is the full ItemList column count (indices 0..72).
-        int nLen = 73;
+        // 74 is the full ItemList column count (indices 0..73).
+        int nLen = 74;
 
         while ((line = reader.ReadLine()) != null)
         {
@@ -750,7 +750,7 @@ public partial class DataManager : MonoBehaviour
                 continue;
 
             string[] data = line.Split(new char[] { '\t' });
-            // A row must split into exactly 73 tab-separated fields (indices 0..72). Adding or
+            // A row must split into exactly 74 tab-separated fields (indices 0..73). Adding or
             // removing a column in the sheet without changing this count makes every row get
             // skipped with only a log line.
             if (data.Length != nLen)
@@ -845,6 +845,8 @@ public partial class DataManager : MonoBehaviour
             tableRaw.szText = data[71].Trim(new Char[] { '"' });
             // the item's level: what wearing it needs, and the exp it gives a reinforce as material
             tableRaw.nNeedLevel = int.Parse(data[72]);
+            // the FX a worn weapon's hit plays
+            tableRaw.strHitFX = data[73].Trim(new Char[] { '"' });
 
             // Add throws on a repeated index, which aborts the whole load with the reader left
             // open. Item indices must be unique in the table.

@@ -469,10 +469,10 @@ public partial class DataManager : MonoBehaviour
             if (line[0] == '/')
                 continue;
             string[] buffer = line.Split('\t');
-            // Expected layout: 52 columns. Column 1 is not read. Columns 6-12 hold the seven aden
+            // Expected layout: 56 columns. Column 1 holds the name. Columns 6-12 hold the seven aden
             // values, 13-14 hold punish, and 15-50 hold twelve triplets of stuff, percent and
-            // soldier count. Column 51 holds the type.
-            if (buffer.Length != 52)
+            // soldier count. Column 51 holds the type; 52-55 the rice, gold, hammer and book rewards.
+            if (buffer.Length != 56)
             {
                 DebugLog("<color=magenta>Wrong table column : " + buffer + "</color>");
             }
@@ -486,6 +486,7 @@ public partial class DataManager : MonoBehaviour
                 data.m_Garison_NormalCount = new int[12];
                 data.m_Garison_HeroCount = new int[12];
                 data.m_Id = int.Parse(buffer[0]);
+                data.landName = buffer[1];
                 data.m_Type = int.Parse(buffer[2]);
                 data.m_IsStruct = int.Parse(buffer[3]);
                 data.m_Type_Id = int.Parse(buffer[4]);
@@ -504,6 +505,10 @@ public partial class DataManager : MonoBehaviour
                     data.m_Garison_HeroCount[i] = int.Parse(buffer[17 + i * 3]);
                 }
                 data.m_ModelName = buffer[51];
+                data.riceCount = int.Parse(buffer[52]);
+                data.goldCount = int.Parse(buffer[53]);
+                data.hammerCount = int.Parse(buffer[54]);
+                data.bookCount = int.Parse(buffer[55]);
                 // Dictionary.Add throws on a duplicate key, which aborts the rest of the load.
                 DominionLandDatas.Add(data.m_Id, data);
             }

@@ -325,7 +325,7 @@ public class GuildScene : UIController
 
 		foreach(KeyValuePair<string, stGuildMemberData> pair in pInfo.members)
 		{
-			if(pair.Value.valid == 1)
+			if(pair.Value.approval == 1)
 				aMemberList.Add(pair.Value);
 		}
 
@@ -333,7 +333,7 @@ public class GuildScene : UIController
 		                {
 			stGuildMemberData sa = (stGuildMemberData) a;
 			stGuildMemberData sb = (stGuildMemberData) b;
-			return sb.rate.CompareTo( sa.rate);
+			return sb.grade.CompareTo( sa.grade);
 		});
 		m_Widget.memberScrollView.setData(aMemberList);
 
@@ -359,12 +359,12 @@ public class GuildScene : UIController
 
 			if(DataManager.g_GuildData.members.TryGetValue(DataManager.Inst.MyXignCode, out pInfo) == true)
 			{
-				if(pInfo.rate == 4)
+				if(pInfo.grade == 4)
 				{
 					pNGUIGuildManagement.SetActiveMasterTabs(true);
 					pNGUIGuildManagement.SetActiveSubMasterTabs(true);	
 				}
-				else if(pInfo.rate >= 1 && pInfo.rate <= 3)
+				else if(pInfo.grade >= 1 && pInfo.grade <= 3)
 				{
 					pNGUIGuildManagement.SetActiveMasterTabs(false);
 					pNGUIGuildManagement.SetActiveSubMasterTabs(true);
@@ -652,6 +652,7 @@ public class GuildScene : UIController
 					NGUIMessageBox pMessage = NGUIMessageBox.CreateMessageBox(string.Empty, DataManager.TEXT("Join_Subscription_PopUp5"), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM);
 					pMessage.registerEvent(null, null, new EventDelegate(this, "MoveLobby"), new EventDelegate(this, "MoveLobby"));
 
+					DataManager.g_GuildData.Init();
 					DataManager.g_GuildData.guildId = m_CurGuildData.m_stGuildData.uid;
 				}
 			}
@@ -730,6 +731,7 @@ public class GuildScene : UIController
 						{
 							JSONNode guilds = guildList[i];
 							NGUIGuildDetailInfoData pGuildInfo = new NGUIGuildDetailInfoData();
+							pGuildInfo.m_stGuildData.Init();
 							pGuildInfo.m_stGuildData.ParseSCV(guilds);
 							pGuildInfo.OnClickInfoCallback = onGuildInfo;
 							pGuildInfo.OnClickDetailCallback = onGuildDetailInfo;

@@ -160,9 +160,9 @@ public class NGUIGuildManagement : TKPopup
 		List<object> kSubscriptionList = new List<object>();
 		foreach (KeyValuePair<string, stGuildMemberData> member in DataManager.g_GuildData.members)
 		{
-			// Members whose joinState is 1 go to the member list. Any other state is listed here
+			// Members whose approval is 1 go to the member list. Any other state is listed here
 			// with accept and reject buttons.
-			bool bCheckJoinState = member.Value.joinState != 1;
+			bool bCheckJoinState = member.Value.approval != 1;
 			if(bCheckJoinState)
 			{
 				NGUIGuildManagementData data = new NGUIGuildManagementData();
@@ -288,7 +288,7 @@ public class NGUIGuildManagement : TKPopup
 			if(bCheckSelectWindow)
 				continue;
 
-			bool bCheckJoinState = member.Value.joinState == 1;
+			bool bCheckJoinState = member.Value.approval == 1;
 			if(bCheckJoinState)
 			{
 				// The current account is never listed as a target.

@@ -1,6 +1,8 @@
-// Stands in for the game server's heroes and items requests: each hero's four worn items, the
-// account's stacks of gems and materials, gems put into and taken out of a worn item's slots, a
-// stack sold, and a hero's skill levelled with its skill points, all on the accounts in memory.
+// Stands in for the game server's heroes and items requests: each hero's four worn items (a new
+// hero's from its basic data), the account's items and stacks of gems and materials, an item put on
+// or taken off a hero, an item reinforced with materials, gems put into and taken out of a worn
+// item's slots, a stack sold, and a hero's skill levelled with its skill points, all on the
+// accounts in memory.
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
@@ -14,6 +16,7 @@ public partial class GameApi
     {
         public string Uid = NewToken().Substring(0, 12);
         public int Id, Count = 1, Refine;
+        public float Exp;
         public readonly int[] Gems = new int[6];
     }
 
@@ -30,10 +33,28 @@ public partial class GameApi
 
     static JsonNode ItemData(Item item)
     {
-        var data = new JsonObject { ["_id"] = item.Uid, ["id"] = item.Id, ["count"] = item.Count, ["RF"] = item.Refine };
+        var data = new JsonObject { ["_id"] = item.Uid, ["id"] = item.Id, ["count"] = item.Count, ["RF"] = item.Refine, ["reinforceExp"] = item.Exp };
         for (int i = 0; i < item.Gems.Length; i++)
             if (item.Gems[i] != 0) data["gemSlot" + (i + 1)] = item.Gems[i];
         return data;
+    }
+
+    // a hero's four slots, "null" where none is worn
+    static JsonArray EquipData(Hero hero)
+    {
+        return new JsonArray(hero.Equip.Select(e => e == null ? (JsonNode)"null" : ItemData(e)).ToArray());
+    }
+
+    // the CharacterBasic columns of a hero's basic weapon, necklace, bracelet and ring (the
+    // reader's nWeapon..nRing, which stCharacter.SetBasic puts in a new hero's slots)
+    const int BasicItemColumn = 48;
+
+    // a new hero wears the items its basic data names
+    static void GiveBasicItems(Hero hero)
+    {
+        string[] row = TableRows("CharacterBasic").FirstOrDefault(r => r[0] == hero.Key && r.Length >= BasicItemColumn + 4);
+        for (int i = 0; row != null && i < 4; i++)
+            if (int.TryParse(row[BasicItemColumn + i], out int id) && id != 0) hero.Equip[i] = new Item { Id = id };
     }
 
     static int Int(NameValueCollection form, string key) { return int.TryParse(form[key], out int v) ? v : 0; }
@@ -44,9 +65,56 @@ public partial class GameApi
         {
             // every hero's four slots in turn, in the order the account lists its heroes
             case "REQUEST_EQUIP_ITEM_LIST":
-                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(account.Heroes.SelectMany(h => h.Equip)
-                    .Select(e => e == null ? (JsonNode)"null" : ItemData(e)).ToArray()) });
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(account.Heroes.SelectMany(h => EquipData(h)).Select(e => e.DeepClone()).ToArray()) });
                 break;
+            // the items and stacks the account holds outside its heroes' slots
+            case "REQUEST_ITEM_LIST":
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(account.Items.Select(ItemData).ToArray()) });
+                break;
+            // an item of the account's (by its unique id) into a slot (1 to 4) of the named hero,
+            // the one worn there back to the account's items; no item empties the slot. The reply
+            // is the item the slot now holds
+            case "EQUIP_ITEM":
+            {
+                Hero hero = account.Heroes.FirstOrDefault(h => h.Key == form["charName"]);
+                int slot = Int(form, "slot") - 1;
+                Item item = account.Items.FirstOrDefault(i => i.Uid == form["uniqId"]);
+                if (hero == null) { reply = Result(NO_CHARACTER_LIST); break; }
+                if (slot < 0 || slot >= hero.Equip.Length || (item == null && !string.IsNullOrEmpty(form["uniqId"]))) { reply = Result(NO_MY_ITEM_INFO); break; }
+                if (hero.Equip[slot] != null) account.Items.Add(hero.Equip[slot]);
+                account.Items.Remove(item);
+                hero.Equip[slot] = item;
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = item == null ? (JsonNode)"null" : ItemData(item) });
+                break;
+            }
+            // a worn item (by its table id) reinforced with the counts of the material stacks named:
+            // each one gives its level as exp, and the item reaches the reinforce count the game's
+            // reinforce view shows for its count and that exp (steps of 5, 10, 15, 20, 25 times its
+            // own level, at most 5). The reply is the item and the material stacks left
+            case "REINFORCE_ITEM":
+            {
+                int target = Int(form, "targetItemId");
+                Item item = account.Heroes.SelectMany(h => h.Equip).FirstOrDefault(e => e != null && e.Id == target)
+                    ?? account.Items.FirstOrDefault(i => i.Id == target);
+                string[] ids = (form["material_id"] ?? "").Split(',', System.StringSplitOptions.RemoveEmptyEntries);
+                string[] counts = (form["materialCount"] ?? "").Split(',', System.StringSplitOptions.RemoveEmptyEntries);
+                var used = ids.Select((id, i) => (stack: account.Items.FirstOrDefault(s => s.Id == int.Parse(id) && s.Count >= int.Parse(counts[i])), count: int.Parse(counts[i]))).ToList();
+                if (item == null || ids.Length != counts.Length || used.Any(u => u.stack == null)) { reply = Result(NO_MY_ITEM_INFO); break; }
+                float gain = 0;
+                foreach (var u in used)
+                {
+                    u.stack.Count -= u.count;
+                    gain += ItemLevel(u.stack.Id) * u.count;
+                }
+                int level = ItemLevel(item.Id), steps = 0;
+                for (int need = 0; steps < 5 && item.Refine + gain >= (need += 5 * (steps + 1) * level); ) steps++;
+                item.Refine = steps;
+                item.Exp += gain;
+                var left = new JsonArray(used.Select(u => u.stack).Distinct().Where(i => i.Count > 0).Select(ItemData).ToArray());
+                account.Items.RemoveAll(i => i.Count == 0);
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = ItemData(item), ["materials"] = left });
+                break;
+            }
             // a gem from the account's stacks into a slot of a worn item (by its table id); the
             // reply is the item as it now is
             case "EQUIP_GEM":
@@ -74,17 +142,16 @@ public partial class GameApi
                 break;
             }
             // count of a stack sold for its table price; the reply lists the stacks of that item
-            // left (a count of 0 for one sold out) and the account's money
+            // left (none for one sold out) and the account's money
             case "SALE_ITEM":
             {
                 int id = Int(form, "itemId"), count = Int(form, "count");
                 Item stack = account.Items.FirstOrDefault(i => i.Id == id);
                 if (stack == null || count <= 0 || count > stack.Count) { reply = Result(NO_MY_ITEM_INFO); break; }
                 stack.Count -= count;
-                account.Gold += Tables.SellPrice(id) * count;
-                var left = new JsonArray();
-                foreach (Item i in account.Items.Where(i => i.Id == id)) left.Add(ItemData(i));
+                account.Gold += ItemColumn(id, 36) * count;
                 account.Items.RemoveAll(i => i.Count == 0);
+                var left = new JsonArray(account.Items.Where(i => i.Id == id).Select(ItemData).ToArray());
                 reply = Reply(SUCCESS, new JsonObject { ["data"] = left, ["myMoney"] = new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby } });
                 break;
             }
@@ -103,6 +170,15 @@ public partial class GameApi
         }
     }
 
+    // a number column of an item's ItemList row (36 its sell price, 72 its level), 0 where none
+    static int ItemColumn(int id, int column)
+    {
+        string[] row = TableRows("ItemList").FirstOrDefault(r => r[0] == id.ToString() && r.Length > column);
+        return row != null && int.TryParse(row[column], out int value) ? value : 0;
+    }
+
+    static int ItemLevel(int id) { return ItemColumn(id, 72); }
+
     // count more of an item into the account's stack of it
     static void Give(Account account, int id, int count)
     {
@@ -112,38 +188,3 @@ public partial class GameApi
     }
 }
 
-// the item table the game reads (ItemList.txt: a tab-separated row per item, after two header
-// lines), from GAME_TABLES_DIR or the start's shipped tables beside this source
-static class Tables
-{
-    static Dictionary<int, string[]> items;
-
-    static string Folder([System.Runtime.CompilerServices.CallerFilePath] string source = "")
-    {
-        return System.Environment.GetEnvironmentVariable("GAME_TABLES_DIR")
-            ?? System.IO.Path.Combine(System.IO.Path.GetDirectoryName(source), "..", "..", "example", "resources", "Table");
-    }
-
-    static string[] Row(int id)
-    {
-        if (items == null)
-        {
-            items = new Dictionary<int, string[]>();
-            string file = System.IO.Path.Combine(Folder(), "ItemList.txt");
-            if (System.IO.File.Exists(file))
-                foreach (string line in System.IO.File.ReadLines(file).Skip(2))
-                {
-                    string[] cells = line.Split('\t');
-                    if (line.Length > 0 && line[0] != '/' && int.TryParse(cells[0], out int key)) items[key] = cells;
-                }
-        }
-        return items.TryGetValue(id, out var row) ? row : null;
-    }
-
-    // the sell price column (36) the game's item reader reads as nSellMoney
-    public static int SellPrice(int id)
-    {
-        string[] row = Row(id);
-        return row != null && row.Length > 36 && int.TryParse(row[36], out int price) ? price : 0;
-    }
-}

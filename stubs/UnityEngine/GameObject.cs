@@ -330,7 +330,17 @@ namespace UnityEngine
                     {
                         var copy = (Array)arr.Clone();
                         for (int i = 0; i < copy.Length && copy.Rank == 1; i++)
-                            if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var ne)) copy.SetValue(ne, i);
+                        {
+                            object e = copy.GetValue(i);
+                            if (e is Object eo && map.TryGetValue(eo, out var ne)) copy.SetValue(ne, i);
+                            else if (depth > 0 && e != null && e.GetType().IsClass && e.GetType().IsSerializable && !(e is string) && !(e is Object))
+                            {
+                                // a serializable entry (an EventDelegate's parameter) is the copy's own
+                                object own = memberwiseClone.Invoke(e, null);
+                                Remap(own, map, depth - 1);
+                                copy.SetValue(own, i);
+                            }
+                        }
                         f.SetValue(c, copy);
                     }
                     else if (v is System.Collections.IList list && v.GetType().IsGenericType

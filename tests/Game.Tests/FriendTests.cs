@@ -184,4 +184,13 @@ public class FriendTests
         Assert.True(GameHost.RunUntil(() => others.GetDataLength() == 0));
         Assert.Equal("s1", Assert.Single(server.Requests, r => r["protocolNo"] == "REQUEST_FRIEND")["friendId"]);
     }
+
+    [Fact]
+    public void AChatLineFromTheServerShowsInTheChatList()
+    {
+        GameHost.Start();
+        NGUIChat chat = MainController.m_cNGUIChat;
+        chat.OnChatReceive("CHAT:Alice > Hello Bobby");
+        Assert.EndsWith("Alice > Hello Bobby", chat.textList.GetComponent<UILabel>().text);
+    }
 }

@@ -139,4 +139,25 @@ public class MailTests
         Assert.True(GameHost.RunUntil(() => mail.scrollViewContent[MAIL].GetDataList() != null));
         Assert.Empty(Enumerable.Range(0, 5).SelectMany(kind => Tab(mail, kind)));
     }
+
+    [Fact]
+    public void AppliedOptionsShowAgainOnTheNextStart()
+    {
+        DataManager dataMgr = GameHost.Start();
+        DataManager.DB_Option.Bgm = 1;
+        dataMgr.SaveOptionData();
+        DataManager.DB_Option.Bgm = 0;
+        try
+        {
+            GameHost.Start();
+            NGUIOption option = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Option")).GetComponent<NGUIOption>();
+            EngineLoop.RunFrames(1, 1f / 60f);
+            Assert.True(option.toggleBGMOff.value);
+        }
+        finally
+        {
+            System.IO.File.Delete(System.IO.Path.Combine(dataMgr.GetDocPath(), DataManager.m_strOptionDataFile));
+            DataManager.DB_Option.Bgm = 0;
+        }
+    }
 }
