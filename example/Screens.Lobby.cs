@@ -143,7 +143,8 @@ public static partial class StartScene
             LobbyButton(prefab, "RightContainer/ButtonMail2", lobby, "OnClickMail");
             LobbyButton(prefab, "RightContainer/ButtonAchievement", lobby, "OnClickAchievement");
             lobby.broadCastPrefab = Resources.Load<UIWidget>("NGUIPrefabs/NGUI_PRF_BroadCast");
-            Resources.PrefabChild(prefab, "", typeof(LobbyScene));
+            // the lobby is a UI root of its own: the popups it opens sit under it and message it
+            Resources.PrefabChild(prefab, "", typeof(LobbyScene), typeof(UIRoot));
             // what the lobby sets as it runs is saved empty
             foreach (Component runtime in new Component[] { w.topContainer, lobby.SaleSelectMode, lobby.dailyCheckPopup, lobby.attendEventPopup, lobby.childController, lobby.parentController })
                 Object.DestroyImmediate(runtime.gameObject);
