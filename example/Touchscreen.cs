@@ -232,10 +232,10 @@ public sealed class Touchscreen
 
     // ---- paths
 
-    // an active object, its path and its path without the "#2" marks
+    // an active object and its path
     struct Entry
     {
-        public string path, plain;
+        public string path;
         public GameObject go;
     }
 
@@ -245,19 +245,19 @@ public sealed class Touchscreen
         var found = new List<Entry>();
         var names = new Dictionary<string, int>();
         foreach (GameObject root in EngineLoop.SceneRoots())
-            if (root.activeInHierarchy) Collect(root, Step(names, root.name), root.name, found);
+            if (root.activeInHierarchy) Collect(root, Step(names, root.name), found);
         return found;
     }
 
-    static void Collect(GameObject go, string path, string plain, List<Entry> found)
+    static void Collect(GameObject go, string path, List<Entry> found)
     {
-        found.Add(new Entry { path = path, plain = plain, go = go });
+        found.Add(new Entry { path = path, go = go });
         var names = new Dictionary<string, int>();
         Transform t = go.transform;
         for (int i = 0; i < t.childCount; i++)
         {
             GameObject child = t.GetChild(i).gameObject;
-            if (child.activeInHierarchy) Collect(child, path + "/" + Step(names, child.name), plain + "/" + child.name, found);
+            if (child.activeInHierarchy) Collect(child, path + "/" + Step(names, child.name), found);
         }
     }
 
@@ -286,7 +286,8 @@ public sealed class Touchscreen
         foreach (Entry e in ActiveObjects())
         {
             if (e.path == path) return e.go;
-            if (e.path.EndsWith("/" + path, StringComparison.Ordinal) || e.plain.EndsWith("/" + path, StringComparison.Ordinal) || e.plain == path) ends.Add(e);
+            // a name alone is the first of its same-named siblings ("Name#2" the second)
+            if (e.path.EndsWith("/" + path, StringComparison.Ordinal)) ends.Add(e);
         }
         if (ends.Count == 1) return ends[0].go;
         if (ends.Count == 0) screen.WriteLine(word + ": no active object at " + path);
