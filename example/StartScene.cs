@@ -58,6 +58,7 @@ public static partial class StartScene
             main.AddComponent<SoundManager>();
             main.AddComponent<GCMManager>();
             main.AddComponent<InvasionManager>();
+            main.AddComponent<CharacterStatsObserver>();
             MainController controller = main.AddComponent<MainController>();
             controller.uiScenePrefab = new UIController[(int)System.Linq.Enumerable.Max((E_SCENE[])System.Enum.GetValues(typeof(E_SCENE))) + 1];
             if (withTitle)

@@ -335,7 +335,7 @@ public class DominionMainScene : UIController
 			for (int i = 0; i < officeButtons.Length; i++)
 			{
 				officeButtons[i] = NGUITools.AddChild(nguiWidget.buttonPlace.gameObject, nguiWidget.dominionButtonPrefab).GetComponent<NGUIDominionMainButton>();
-				officeButtons[i].SetInfo(i, dominion, OnClickOffice, OnClickOffice);
+				officeButtons[i].SetInfo(i, dominion, OnClickOffice, OnClickObtainReward);
 			}
 		}
 	}

@@ -1,6 +1,7 @@
 // Stands in for the game server's dominion requests: each account's dominion (its capital's land,
 // its farm and commerce with their levels and stocks) kept in memory; the list the map and the
-// dominion's main screen read, the capital chosen on the map, the farm's rice harvested into the
+// dominion's main screen read, what the capital's land yields (the land table's rewards), the
+// capital chosen on the map, the farm's rice harvested into the
 // rice tickets, the commerce's gold collected, and a farm or commerce upgrade paid in gold. The
 // farm and commerce fill by the ETC table's Dominion rows, as the game's screens read them.
 using System;
@@ -18,6 +19,7 @@ public partial class GameApi
     {
         public string Id;
         public int LandIndex, FarmLevel = 1, CommerceLevel = 1, Farm, Commerce;
+        public readonly string[] Adjutants = { "", "", "", "", "" };   // the capital's five adjutant slots, none appointed
         public DateTime CreateTime = DateTime.UtcNow, FarmCheckTime = DateTime.UtcNow, CommerceCheckTime = DateTime.UtcNow;
     }
 
@@ -36,23 +38,35 @@ public partial class GameApi
         return values.Count == 0 ? 0 : (int)float.Parse(values[Math.Min(index, values.Count - 1)]);
     }
 
-    // a building's stock grows by its charge each cool time since its check time, up to its level's store
-    static void Fill(ref int stock, ref DateTime checkTime, int level, string building)
+    // what the capital's land yields: the land table's rice, gold, hammer and book (columns 52-55)
+    static int[] Yields(Dominion d)
+    {
+        string[] land = TableRows("DominionLand").FirstOrDefault(r => r.Length == 56 && r[0] == d.LandIndex.ToString());
+        return Enumerable.Range(52, 4).Select(c => land == null ? 0 : int.Parse(land[c])).ToArray();
+    }
+
+    // a building's stock grows each cool time since its check time by its charge (the default
+    // plus the yield times the step, as its screen shows it), up to its level's store
+    static void Fill(ref int stock, ref DateTime checkTime, int level, string building, int yield)
     {
         int coolTime = DominionEtcInt(building + "_CoolTime");
         if (coolTime <= 0) return;
         int times = (int)((DateTime.UtcNow - checkTime).TotalSeconds / coolTime);
         if (times <= 0) return;
         checkTime = checkTime.AddSeconds(times * coolTime);
-        stock = Math.Min(stock + times * DominionEtcInt(building + "ChargeDefault"), DominionEtcInt(building + "SaveUp", level - 1));
+        List<string> up = DominionEtc(building + "ChargeUp");
+        int charge = (int)Math.Floor(yield * (up.Count > 0 ? float.Parse(up[0]) : 0f) + DominionEtcInt(building + "ChargeDefault"));
+        stock = Math.Min(stock + times * charge, DominionEtcInt(building + "SaveUp", level - 1));
     }
 
     static Dominion DominionOf(Account account)
     {
         if (account.Dominion == null) account.Dominion = new Dominion { Id = "D" + account.Id };
         Dominion d = account.Dominion;
-        Fill(ref d.Farm, ref d.FarmCheckTime, d.FarmLevel, "Farm");
-        Fill(ref d.Commerce, ref d.CommerceCheckTime, d.CommerceLevel, "Commerce");
+        if (d.LandIndex == 0) return d;
+        int[] yields = Yields(d);
+        if (yields[0] > 0) Fill(ref d.Farm, ref d.FarmCheckTime, d.FarmLevel, "Farm", yields[0]);
+        if (yields[1] > 0) Fill(ref d.Commerce, ref d.CommerceCheckTime, d.CommerceLevel, "Commerce", yields[1]);
         return d;
     }
 
@@ -61,7 +75,7 @@ public partial class GameApi
         return new JsonObject
         {
             ["_id"] = d.Id, ["dominionIndex"] = d.LandIndex.ToString(), ["landIndex"] = d.LandIndex.ToString(),
-            ["CreateTime"] = d.CreateTime.ToString("o"),
+            ["CreateTime"] = d.CreateTime.ToString("o"), ["strAdjutantUID"] = new JsonArray(d.Adjutants.Select(a => (JsonNode)a).ToArray()),
             ["Farm"] = d.Farm, ["FarmLevel"] = d.FarmLevel, ["FarmMax"] = DominionEtcInt("FarmSaveUp", d.FarmLevel - 1), ["FarmCheckTime"] = d.FarmCheckTime.ToString("o"),
             ["Commerce"] = d.Commerce, ["CommerceLevel"] = d.CommerceLevel, ["CommerceMax"] = DominionEtcInt("CommerceSaveUp", d.CommerceLevel - 1), ["CommerceCheckTime"] = d.CommerceCheckTime.ToString("o"),
         };
@@ -77,11 +91,18 @@ public partial class GameApi
                 reply = Reply(SUCCESS, new JsonObject { ["capital"] = Capital(d), ["lands"] = new JsonArray() });
                 break;
             }
+            case "REQ_DOMINION_RESOURCES":
+            {
+                int[] yields = Yields(DominionOf(account));
+                reply = Reply(SUCCESS, new JsonObject { ["rice"] = yields[0], ["gold"] = yields[1], ["hammer"] = yields[2], ["book"] = yields[3] });
+                break;
+            }
             case "REQ_SET_CAPITAL":
             {
                 Dominion d = DominionOf(account);
                 if (form["dominionID"] != d.Id) { reply = Result(NO_MY_DOMINION_INFO); break; }
                 d.LandIndex = int.Parse(form["landIndex"] ?? "0");
+                d.FarmCheckTime = d.CommerceCheckTime = DateTime.UtcNow;
                 reply = Result(SUCCESS);
                 break;
             }

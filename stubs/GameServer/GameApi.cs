@@ -84,7 +84,7 @@ public partial class GameApi
                 case "REGIST_PUSH_CLIENT_KEY":
                     account.PushClientKey = form["pushClientKey"] ?? "";
                     return Result(SUCCESS);
-                // what a new account owns: no adjutants, adjutant equipment, corps or dominion
+                // what a new account owns: no adjutant equipment or corps
                 // (its items are GameApi.Heroes.cs's)
                 case "REQ_ADJUTANT_ITEM_LIST":
                     return Reply(SUCCESS, new JsonObject { ["adjuItemData"] = new JsonArray() });
@@ -94,8 +94,6 @@ public partial class GameApi
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(account.DrawnAdjutants.Select(a => (JsonNode)new JsonObject { ["_id"] = a.Key, ["adjutantIndex"] = a.Value, ["level"] = "1", ["exp"] = "0" }).ToArray()) });
                 case "CORPS_REGIST_LIST":
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject() });
-                case "REQUEST_DOMINION_LIST":
-                    return Result(NO_MY_DOMINION_INFO);
                 // the lobby as it opens: the account's money; a new account has no achievements,
                 // no title to be rewarded daily, no adjutant in the book and no friend's guardian
                 // to fight (the mail and friends are GameApi.Social.cs's)
@@ -217,7 +215,8 @@ public partial class GameApi
     static JsonNode HeroData(Hero hero)
     {
         return new JsonObject { ["key"] = hero.Key, ["level"] = hero.Level.ToString(), ["grade"] = hero.Grade.ToString(), ["exp"] = hero.Exp.ToString(),
-            ["equip"] = EquipData(hero), ["skillPoint"] = hero.SkillPoint.ToString() };   // GameApi.Heroes.cs's
+            ["equip"] = EquipData(hero), ["skillPoint"] = hero.SkillPoint.ToString(),   // GameApi.Heroes.cs's
+            ["episode"] = new JsonArray(hero.EpisodeLevel), ["stage"] = new JsonArray(hero.StageLevel) };   // GameApi.Stages.cs's
     }
 
     static string NewToken() { return Guid.NewGuid().ToString("N"); }

@@ -53,7 +53,8 @@ public class DominionTests
         Assert.True(dataMgr.IsMyDominion(7) && dataMgr.IsMyDominion(11) && !dataMgr.IsMyDominion(12));
     }
 
-    // a land table row: id, name, type, isStruct, typeId, tax, 7 stats, x, y, 12 garrison triplets, model
+    // a land table row: id, name, type, isStruct, typeId, tax, 7 stats, x, y, 12 garrison triplets, model,
+    // rice, gold, hammer, book
     static string LandRow(int id, string model)
     {
         var cols = new System.Collections.Generic.List<string> { id.ToString(), "Land" + id, "2", "1", "30", "500" };
@@ -61,6 +62,7 @@ public class DominionTests
         cols.Add("1.5"); cols.Add("-2.25");
         for (int i = 0; i < 12; i++) { cols.Add("S" + i); cols.Add((i + 1).ToString()); cols.Add((100 + i).ToString()); }
         cols.Add(model);
+        cols.AddRange(new[] { "3", "4", "5", "6" });
         return string.Join("\t", cols);
     }
 
@@ -83,6 +85,7 @@ public class DominionTests
         Assert.Equal(new[] { 4, 8 }, DataManager.DominionLandDatas.Keys.OrderBy(k => k).ToArray());
         Assert.True(DataManager.GetDominionLandData(8, out stDominionLandData data));
         Assert.Equal((2, 1, 30, 500, "Model_8"), (data.m_Type, data.m_IsStruct, data.m_Type_Id, data.m_DefaultTax, data.m_ModelName));
+        Assert.Equal(("Land8", 3, 4, 5, 6), (data.landName, data.riceCount, data.goldCount, data.hammerCount, data.bookCount));
         Assert.Equal(new[] { 10, 11, 12, 13, 14, 15, 16 }, data.m_DefaultStat);
         Assert.Equal(new Vector2(1.5f, -2.25f), data.m_LandPos);
         Assert.Equal(("S0", 1, 100), (data.m_Garison_StructID[0], data.m_Garison_NormalCount[0], data.m_Garison_HeroCount[0]));
@@ -181,5 +184,24 @@ public class DominionTests
         Assert.False(taken.revengeButton.isEnabled);
         Assert.Equal(0, refused.data.revenge);
         Assert.True(refused.revengeButton.isEnabled);
+    }
+
+    // the dominion map as the lobby's dominion button opens it (the start's registration), for an
+    // account whose dominion has no capital yet: it asks for the capital to be chosen
+    [Fact]
+    public void TheMapOfADominionWithNoCapitalAsksForOne()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1,\"capital\":{\"_id\":\"D1\",\"dominionIndex\":\"0\",\"landIndex\":\"0\"},\"lands\":[]}";
+        var map = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UIScenes/SelectDominion"))).GetComponent<SelectDominionScene3D>();
+
+        map.OnProcessDominionList();
+
+        Assert.True(GameHost.RunUntil(() => map.nguiWidget.selectDominionLabel.gameObject.activeSelf));
+        Assert.Equal("REQUEST_DOMINION_LIST", server.Requests[0]["protocolNo"]);
+        Assert.Equal(("D1", 0), (DataManager.g_UserData.sDominion._id, DataManager.g_UserData.sDominion.nLandIndex));
+        Assert.Equal(DataManager.TEXT("Select Dominion Capital"), map.nguiWidget.selectDominionLabel.text);
     }
 }
