@@ -99,11 +99,18 @@ public static partial class StartScene
             row.starTexture = Parts<UITexture>(item, "TextureStar", 5);
             Button(item, "", row, "OnClickItem");
         });
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsSell", typeof(NGUIInvenGemsSell));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsSell", sell =>
+        {
+            NGUIInvenGemsSell picker = Part<NGUIInvenGemsSell>(sell, "");
+            Button(sell, "BtnSell", picker, "OnClickSell");
+            Button(sell, "BtnClose", picker, "OnClickClose");
+            Button(sell, "BtnTextureNext", picker, "OnClickNextBtn");
+            Button(sell, "BtnTexturePre", picker, "OnClickPreBtn");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot", typeof(NGUIInvenEquipSlot));
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsEquipment", equipment =>
         {
             NGUIInvenGemsEquipment panel = Part<NGUIInvenGemsEquipment>(equipment, "");
-            panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
             panel.invenGemsSlot = new NGUIInvenGemsSlot[stItem.MAX_GEM];
             for (int i = 0; i < stItem.MAX_GEM; i++)
             {
@@ -113,6 +120,27 @@ public static partial class StartScene
                 panel.invenGemsSlot[i] = slot;
             }
             panel.optionContainer = Array.ConvertAll(Parts<NGUIOptionRenewer>(equipment, "OptionContainer", 3), o => o.gameObject);
+            // an option row's two rolling columns: a scroll view each, its wrap of ten labels
+            for (int i = 0; i < 3; i++)
+            {
+                NGUIOptionRenewer row = panel.optionContainer[i].GetComponent<NGUIOptionRenewer>();
+                for (int w = 0; w < 2; w++)
+                {
+                    string view = "OptionContainer" + i + "/ScrollView" + w;
+                    row.scrollView[w] = Part<UIScrollView>(equipment, view);
+                    row.wrap[w] = Part<UIWrapContent>(equipment, view + "/Wrap");
+                    Part<UICenterOnChild>(equipment, view + "/Wrap");
+                    for (int l = 0; l < 10; l++)
+                        Part<UILabel>(equipment, view + "/Wrap/Label" + l);
+                }
+            }
+            // the tabs of the worn item and the one worn before (taking a touch where there is one)
+            Resources.PrefabChild(equipment, "tabPrevItem", typeof(BoxCollider));
+            Resources.PrefabChild(equipment, "tabCurrItem", typeof(BoxCollider));
+            // the option reset popup is made as it opens
+            panel.optionResetPopupObj = null;
+            // the worn item shown is drawn as an equipment slot
+            panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot");
             Button(equipment, "reinforceButton", panel, "OnClickReinforce");
             Button(equipment, "CloseButton", panel, "OnClickClose");
         });

@@ -740,8 +740,8 @@ public partial class DataManager : MonoBehaviour
             return;
         }
 
-        // 74 is the full ItemList column count (indices 0..73).
-        int nLen = 74;
+        // 76 is the full ItemList column count (indices 0..75).
+        int nLen = 76;
 
         while ((line = reader.ReadLine()) != null)
         {
@@ -750,7 +750,7 @@ public partial class DataManager : MonoBehaviour
                 continue;
 
             string[] data = line.Split(new char[] { '\t' });
-            // A row must split into exactly 74 tab-separated fields (indices 0..73). Adding or
+            // A row must split into exactly 76 tab-separated fields (indices 0..75). Adding or
             // removing a column in the sheet without changing this count makes every row get
             // skipped with only a log line.
             if (data.Length != nLen)
@@ -847,6 +847,10 @@ public partial class DataManager : MonoBehaviour
             tableRaw.nNeedLevel = int.Parse(data[72]);
             // the FX a worn weapon's hit plays
             tableRaw.strHitFX = data[73].Trim(new Char[] { '"' });
+            // the class that may wear it (CL_NONE: any)
+            tableRaw.nNeedClass = GetStringDefine(data[74].Trim(new Char[] { '"' }));
+            // the currency it sells for
+            tableRaw.sellkind = GetStringDefine(data[75].Trim(new Char[] { '"' }));
 
             // Add throws on a repeated index, which aborts the whole load with the reader left
             // open. Item indices must be unique in the table.

@@ -198,8 +198,8 @@ public class stItem
 	public int[] arrGemID = new int[MAX_GEM];
 	public int nHP;
 	public int naddPromotionCount;
-	// Read by the game; set by no parser found.
-	public int[] iOpenCardTypeHP;
+	// the gems set in the item's slots, as IsExistEquipGem compares them with the table's
+	public int[] iOpenCardTypeHP { get { return arrGemID; } set { arrGemID = value; } }
 	public int overlap;
 	public int Level;
 	public int itemKind;

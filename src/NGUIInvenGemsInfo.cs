@@ -406,19 +406,19 @@ public class NGUIInvenGemsInfo : MonoBehaviour
 					string message = string.Empty;
 					if (itemList.itemPriceKind == DataManager.GetStringDefine("GOLD"))
 					{
-						message = string.Format(DataManager.TEXT("{0) was sold for {1} gold."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
+						message = string.Format(DataManager.TEXT("{0} was sold for {1} gold."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
 					}
 					else if (itemList.itemPriceKind == DataManager.GetStringDefine("JEWEL"))
 					{
-						message = string.Format(DataManager.TEXT("{0) was sold for {1} jewel."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
+						message = string.Format(DataManager.TEXT("{0} was sold for {1} jewel."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
 					}
 					else if (itemList.itemPriceKind == DataManager.GetStringDefine("CRYSTAL"))
 					{
-						message = string.Format(DataManager.TEXT("{0) was sold for {1} crystal."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
+						message = string.Format(DataManager.TEXT("{0} was sold for {1} crystal."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
 					}
 					else if (itemList.itemPriceKind == DataManager.GetStringDefine("RICE"))
 					{
-						message = string.Format(DataManager.TEXT("{0) was sold for {1} rice."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
+						message = string.Format(DataManager.TEXT("{0} was sold for {1} rice."), DataManager.TEXT(itemList.strItemNameKey), itemList.nSellMoney * sell_countTmp);
 					}
 
 					NGUIMessageBox messageBox = NGUIMessageBox.CreateMessageBox( 

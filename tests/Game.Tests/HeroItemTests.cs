@@ -99,4 +99,58 @@ public class HeroItemTests
         Assert.NotNull(inven.invenGems);
         Assert.Equal("w1", inven.invenGems.EquipmentItem.ID);
     }
+
+    // the inventory through the start's registration, its hero wearing w1 and a ring r1
+    static InventoryScene OpenInventory(TestServer server, DataManager dataMgr, stCharacter hero)
+    {
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount();
+        hero.curEquip[0] = new stItem { ID = "w1", nItemID = 11 };
+        hero.curEquip[3] = new stItem { ID = "r1", nItemID = 14 };
+        DataManager.g_UserData.arrChar.Add(hero);
+        DataManager.CheckSelectedChar = hero;
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_INVEN, 0);
+        Assert.True(GameHost.RunUntil(() => InventoryScene.GetInstance() != null, 5000));
+        GameHost.RunUntil(() => false, 200);
+        return InventoryScene.GetInstance();
+    }
+
+    [Fact]
+    public void EquippedItemTakesItsSlotAndTheWornOneGoesBackToTheList()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        var hero = new stCharacter { strKey = "H1" };
+        InventoryScene inven = OpenInventory(server, dataMgr, hero);
+        var ring = new stItem { ID = "r2", nItemID = 15 };
+        DataManager.g_UserData.arrItem.Add(ring);
+        Set(inven, "m_iEquipPos", stCharacter.RING);
+        server.Reply = form => "{\"result\":1,\"data\":{\"_id\":\"r2\",\"id\":15}}";
+
+        dataMgr.SCV_EquipItem("r2", hero.strKey, stCharacter.RING, inven.EquipItemCallback);
+        Assert.True(GameHost.RunUntil(() => hero.curEquip[3].ID == "r2"));
+
+        Assert.Equal("4", server.Requests[0]["slot"]);
+        Assert.Equal(new[] { "r1" }, DataManager.g_UserData.arrItem.Cast<stItem>().Select(i => i.ID).ToArray());
+    }
+
+    [Fact]
+    public void ReinforceReplyPlaysTheReinforceSceneAndItsConfirmGivesTheItemItsLevel()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        var hero = new stCharacter { strKey = "H1" };
+        InventoryScene inven = OpenInventory(server, dataMgr, hero);
+        inven.nguiWidget.equipSlots[0].OnClickSlot(null);
+        inven.invenGems.SendMessage("OnClickGemsEquipmentReinforce");
+        server.Reply = form => "{\"result\":1,\"data\":{\"_id\":\"w1\",\"id\":11,\"RF\":3},\"materials\":[]}";
+
+        inven.OnClickReinforceItem();
+        Assert.True(GameHost.RunUntil(() => inven.GetComponentInChildren<NGUIReinforce>() != null));
+        inven.GetComponentInChildren<NGUIReinforce>().OnClickConfirm();
+
+        Assert.Equal("11", server.Requests[0]["targetItemId"]);
+        Assert.Equal(3, hero.curEquip[0].nRefine);
+        Assert.Equal(InventoryScene.EInvenMode.eIM_NONE, inven.InvenMode);
+    }
 }
