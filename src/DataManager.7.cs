@@ -1081,8 +1081,9 @@ public partial class DataManager : MonoBehaviour
 
             string[] splited = szLine.Split('\t');
             // There are 13 columns here against 12 in the Mission table, because of the TypeValue
-            // column.
-            if (splited.Length != 13)
+            // column; then the page, main flag, chain index, reward type, reward, reward count,
+            // goal added per level and reward string define.
+            if (splited.Length != 21)
             {
                 DebugLog("<color=magenta>Wrong table column : " + splited + "</color>");
                 continue;
@@ -1107,6 +1108,14 @@ public partial class DataManager : MonoBehaviour
             stData.KetTitle2 = splited[10];
             stData.m_Desc = splited[11];
             stData.pointBuff = int.Parse(splited[12]);
+            stData.strPage = splited[13];
+            stData.strMainAchieve = splited[14];
+            stData.nPageIndex = int.Parse(splited[15]);
+            stData.m_RewardType = splited[16];
+            stData.strReward = splited[17];
+            stData.m_RewardCount = int.Parse(splited[18]);
+            stData.nMissionCountAddValue = int.Parse(splited[19]);
+            stData.nRewardStringDefine = int.Parse(splited[20]);
             stAchivementTable.Add(stData.m_Id, stData);
         }
 

@@ -1,6 +1,8 @@
 // Stands in for the game server's social requests: friends between accounts (search by nickname,
 // recommend, request, accept, refuse, delete), friendship points sent as mail to a friend, the
-// mailbox (list, claim one, claim all of a tab), a friend's lobby visited, and the nickname change.
+// mailbox (list, claim one, claim all of a tab), a friend's lobby visited, the nickname change, and
+// the achievements (RenewalMission table): each one's count from what the account did, its reward
+// claimed once.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -9,7 +11,7 @@ using System.Text.Json.Nodes;
 
 public partial class GameApi
 {
-    const int NO_SEARCH_RESULT = 173, EXCEEDED_MAX_NUM_FRIEND = 172, NO_GAME_FRIEND_LIST = 151;
+    const int NO_SEARCH_RESULT = 173, EXCEEDED_MAX_NUM_FRIEND = 172, NO_GAME_FRIEND_LIST = 151, NO_MISSION_DATA = 304, MISSION_NOT_COMPLETE = 312;
     // the friend list's size (FriendScene.MAX_FRIEND)
     const int MAX_FRIEND = 50;
 
@@ -26,6 +28,23 @@ public partial class GameApi
         public readonly List<Mail> Mails = new List<Mail>();
         public int FriendPoint;
         public DateTime LastLogin = DateTime.Now;
+        public readonly HashSet<int> MissionsRewarded = new HashSet<int>();
+    }
+
+    // an achievement's count, by its title (RenewalMission's Achieve_Title) and page: friendship
+    // points sent in the page's day, week or month, points held, friends, heroes
+    static int MissionCount(Account account, string[] mission)
+    {
+        DateTime since = mission[13] == "DAY" ? DateTime.Today : mission[13] == "WEEK" ? DateTime.Today.AddDays(-7)
+            : mission[13] == "MONTH" ? new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1) : DateTime.MinValue;
+        switch (mission[8])
+        {
+            case "Mission_SendFriendship": return account.PointSent.Values.Count(t => t >= since);
+            case "Mission_FriendPoint": return account.FriendPoint;
+            case "Mission_Friend": return account.Friends.Count;
+            case "Mission_Hero": return account.Heroes.Count;
+        }
+        return 0;
     }
 
     static long Millis(DateTime t) { return (long)(t.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalMilliseconds; }
@@ -178,6 +197,27 @@ public partial class GameApi
                 var sums = new JsonObject();
                 foreach (Mail m in mails) Claim(account, m, sums);
                 reply = Reply(SUCCESS, new JsonObject { ["data"] = sums });
+                break;
+            }
+            case "REQUEST_MY_MISSION_LIST":
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["mission"] = new JsonArray(TableRows("RenewalMission").Select(r => (JsonNode)new JsonObject
+                {
+                    ["index"] = int.Parse(r[0]), ["count"] = MissionCount(account, r), ["missionLv"] = 1, ["reward"] = account.MissionsRewarded.Contains(int.Parse(r[0])) ? 1 : 0,
+                }).ToArray()) } });
+                break;
+            // a reached achievement's reward (its type and count), once
+            case "REWARD_MISSION_COMPLETE":
+            {
+                string[] mission = TableRows("RenewalMission").FirstOrDefault(r => r[0] == form["missionIndex"]);
+                if (mission == null) { reply = Result(NO_MISSION_DATA); break; }
+                if (MissionCount(account, mission) < int.Parse(mission[3]) || !account.MissionsRewarded.Add(int.Parse(mission[0]))) { reply = Result(MISSION_NOT_COMPLETE); break; }
+                int amount = int.Parse(mission[18]);
+                if (mission[16] == "GOLD") account.Gold += amount;
+                if (mission[16] == "JEWEL") account.Ruby += amount;
+                if (mission[16] == "FRIENDPOINT") account.FriendPoint += amount;
+                var ticket = new JsonObject();
+                for (int i = 0; i < account.Tickets.Length; i++) ticket["ticket_" + i + "_count"] = account.Tickets[i];
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby, ["friendPoint"] = account.FriendPoint, ["ticket"] = ticket } });
                 break;
             }
             case "CHANGE_NICKNAME":

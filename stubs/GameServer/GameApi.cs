@@ -94,13 +94,11 @@ public partial class GameApi
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(account.DrawnAdjutants.Select(a => (JsonNode)new JsonObject { ["_id"] = a.Key, ["adjutantIndex"] = a.Value, ["level"] = "1", ["exp"] = "0" }).ToArray()) });
                 case "CORPS_REGIST_LIST":
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject() });
-                // the lobby as it opens: the account's money; a new account has no achievements,
-                // no title to be rewarded daily, no adjutant in the book and no friend's guardian
-                // to fight (the mail and friends are GameApi.Social.cs's)
+                // the lobby as it opens: the account's money; a new account has no title to be
+                // rewarded daily, no adjutant in the book and no friend's guardian to fight (the
+                // mail, friends and achievements are GameApi.Social.cs's)
                 case "USER_MONEY":
                     return Reply(SUCCESS, new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby, ["friendPoint"] = account.FriendPoint });
-                case "REQUEST_MY_MISSION_LIST":
-                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["mission"] = new JsonArray() } });
                 case "REQUEST_TITLE_REWARD_DAILY":
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray() });
                 case "REQ_ADJUTANT_BOOK_INFO":

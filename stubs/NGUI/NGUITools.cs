@@ -44,11 +44,12 @@ public static class NGUITools
         return t != null ? FindInParents<T>(t.gameObject) : null;
     }
 
-    // The UI root of the scene: the first active UIRoot, else the object named "UIRoot".
+    // The UI root of the scene: the active UIRoot enabled last (a UI scene that is a root of its
+    // own, over the first scene's), else the object named "UIRoot".
     public static GameObject GetUIRoot()
     {
-        foreach (UIRoot r in UIRoot.list)
-            if (r != null && r.gameObject.activeInHierarchy) return r.gameObject;
+        for (int i = UIRoot.list.Count - 1; i >= 0; i--)
+            if (UIRoot.list[i] != null && UIRoot.list[i].gameObject.activeInHierarchy) return UIRoot.list[i].gameObject;
         if (UIRoot.list.Count > 0 && UIRoot.list[0] != null) return UIRoot.list[0].gameObject;
         return GameObject.Find("UIRoot");
     }
