@@ -142,6 +142,11 @@ public static partial class StartScene
             LobbyButton(prefab, "RightContainer/ButtonFriend", lobby, "GotoFriend");
             LobbyButton(prefab, "RightContainer/ButtonMail2", lobby, "OnClickMail");
             LobbyButton(prefab, "RightContainer/ButtonAchievement", lobby, "OnClickAchievement");
+            w.GuildScenePrefab = Resources.Load<GameObject>("UIScenes/Guild");
+            LobbyButton(prefab, "RightContainer/ButtonGuild", lobby, "GotoGuild");
+            // the scenario: the map
+            w.ScenarioModePrefab = Resources.Load<GameObject>("UIScenes/SelectMap");
+            LobbyButton(prefab, "LeftContainer/KAKAOButtonScenario", lobby, "GotoScenario");
             lobby.broadCastPrefab = Resources.Load<UIWidget>("NGUIPrefabs/NGUI_PRF_BroadCast");
             // the lobby is a UI root of its own: the popups it opens sit under it and message it
             Resources.PrefabChild(prefab, "", typeof(LobbyScene), typeof(UIRoot));

@@ -36,6 +36,7 @@ public static partial class StartScene
             Resources.PrefabChild(script.textList.gameObject, "", typeof(UILabel));
             Resources.PrefabChild(script.guildTextList.gameObject, "", typeof(UILabel));
             TitlePathButton(chat, "ButtonClose", script, "OnClickClose", true);
+            TitlePathButton(chat, "guildChatToggle", script, "OnClickGuildChatButton", true);
         });
         Resources.RegisterPrefab("UIScenes/Title", title =>
         {

@@ -2316,6 +2316,8 @@ public class TitleScene : UIController
 				JSONNode dataNode = JSON["data"];
 				if(dataNode != null)
 				{
+					DataManager.GuildJoinInfo.HaveGuildAccount = true;
+					DataManager.g_GuildData.Init();
 					DataManager.g_GuildData.ParseSCV(dataNode, true);
 				}
 				

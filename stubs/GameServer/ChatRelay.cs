@@ -3,7 +3,9 @@
 // of tab-separated fields ending in a newline). A client logs in ("login", account id, session
 // token, room) with the session the game server gave, and is told its room index ("ROOM_INDEX:0":
 // it is in the room it asked for); a "chat" line goes to every client in that room as
-// "CHAT:NICKNAME > TEXT"; a "PING" is answered "PONG:".
+// "CHAT:NICKNAME > TEXT"; a "PING" is answered "PONG:". A guild socket logs in with its guild's
+// number and id as well ("login", account id, session token, guild number, guild id) and is in that
+// guild's room: its "chat" lines go to the guild's members only.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -13,8 +15,9 @@ using System.Threading;
 
 public class ChatRelay
 {
-    // a connected client: its socket, and the nickname and room its login gave
-    class Client { public Socket Socket; public string Nickname; public int Room = -1; }
+    // a connected client: its socket, and the nickname and room its login gave (a guild id for a
+    // guild socket)
+    class Client { public Socket Socket; public string Nickname, Guild; public int Room = -1; }
 
     readonly GameApi api;
     readonly List<Client> clients = new List<Client>();
@@ -69,6 +72,12 @@ public class ChatRelay
                     client.Socket.Shutdown(SocketShutdown.Both);
                     break;
                 }
+                if (fields.Length == 5)
+                {
+                    // a guild socket: only a member of that guild enters its room
+                    if (!api.InGuild(fields[1], fields[4])) { client.Socket.Shutdown(SocketShutdown.Both); break; }
+                    client.Guild = fields[4];
+                }
                 lock (clients) clients.Add(client);
                 Send(client, "ROOM_INDEX:0");
                 break;
@@ -79,7 +88,7 @@ public class ChatRelay
                 string said = "CHAT:" + client.Nickname + " > " + fields[1];
                 lock (clients)
                     foreach (Client other in clients)
-                        if (other.Room == client.Room) Send(other, said);
+                        if (other.Guild == client.Guild && (client.Guild != null || other.Room == client.Room)) Send(other, said);
                 break;
         }
     }

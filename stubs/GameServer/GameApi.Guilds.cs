@@ -38,6 +38,13 @@ public partial class GameApi
 
     Guild GuildOf(string uid) { return guilds.Find(g => g.Id == uid); }
 
+    // whether an account is a member of a guild (the guild chat's room)
+    public bool InGuild(string accountId, string uid)
+    {
+        Guild g = GuildOf(uid);
+        return g != null && g.Members.Exists(a => a.Id == accountId);
+    }
+
     static string Day(DateTime t) { return t.ToString("yyyy-MM-dd HH:mm:ss"); }
 
     // a guild as the list, the search and the details read one (stGuildData.ParseSCV); with its

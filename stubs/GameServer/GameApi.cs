@@ -84,7 +84,7 @@ public partial class GameApi
                 case "REGIST_PUSH_CLIENT_KEY":
                     account.PushClientKey = form["pushClientKey"] ?? "";
                     return Result(SUCCESS);
-                // what a new account owns: no adjutant equipment or corps
+                // what a new account owns: no adjutant equipment (the guild is GameApi.Guilds.cs's)
                 // (its items are GameApi.Heroes.cs's)
                 case "REQ_ADJUTANT_ITEM_LIST":
                     return Reply(SUCCESS, new JsonObject { ["adjuItemData"] = new JsonArray() });
@@ -92,8 +92,6 @@ public partial class GameApi
                     // the adjutants the account drew (GameApi.Shop.cs)
                     if (account.DrawnAdjutants.Count == 0) return Result(NO_MY_ADJUTANT_INFO);
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(account.DrawnAdjutants.Select(a => (JsonNode)new JsonObject { ["_id"] = a.Key, ["adjutantIndex"] = a.Value, ["level"] = "1", ["exp"] = "0" }).ToArray()) });
-                case "CORPS_REGIST_LIST":
-                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject() });
                 // the lobby as it opens: the account's money; a new account has no title to be
                 // rewarded daily, no adjutant in the book and no friend's guardian to fight (the
                 // mail, friends and achievements are GameApi.Social.cs's)
