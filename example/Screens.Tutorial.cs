@@ -65,19 +65,20 @@ public static partial class StartScene
         // The tutorial's steps (TutorialSceneManager.Init loads them). Their content is the plainest
         // chain the code implies, not the game's own script: 01 starts it; a step the code moves on
         // from itself (04: its dialog's CreateTutorialAdjutant loads the adjutant, whose callback
-        // goes to 05; 08: OnArriveMount goes to 09; 09: EndMountScene goes to 10; 11: the versus
-        // scene goes to 12; 12) has no next, the others go to the following number. A numbered
+        // goes to 05; 09: EndMountScene goes to 10; 11: the versus scene goes to 12; 12) has no
+        // next, the others go to the following number; 08 (no horse comes without the level's
+        // objects) goes on to the auto play, which brings in mob group 2 with the boss. A numbered
         // step is a dialog (the Dialog table's row of its own name); the named steps are what their
         // names say: mob group 2 brought in, mob group 3 held back until the mount scene ends, and
         // the auto play described (TutorialEnableAutoPlay when its dialog ends).
         for (int n = 1; n <= 12; n++)
         {
             string name = string.Format("NGUI_TutorialScene{0:D2}", n);
-            string next = n == 4 || n >= 8 && n != 10 ? "" : string.Format("NGUI_TutorialScene{0:D2}", n + 1);
+            string next = n == 8 ? "NGUI_TutorialScene_AutoDesc" : n == 4 || n > 8 && n != 10 ? "" : string.Format("NGUI_TutorialScene{0:D2}", n + 1);
             TutorialSceneBase.EUIState ui = n == 1 ? TutorialSceneBase.EUIState.HIDE_UI_AT_START : n == 8 ? TutorialSceneBase.EUIState.SHOW_UI_AT_END : TutorialSceneBase.EUIState.NONE;
             TutorialStep(name, next, ui, n == 4 ? "CreateTutorialAdjutant" : "");
         }
-        TutorialStep("NGUI_TutorialScene_AutoDesc", "", TutorialSceneBase.EUIState.NONE, "TutorialEnableAutoPlay");
+        TutorialStep("NGUI_TutorialScene_AutoDesc", "NGUI_TutorialScene_GenMob_2", TutorialSceneBase.EUIState.NONE, "TutorialEnableAutoPlay");
         Resources.RegisterPrefab("TutorialScene/NGUI_TutorialScene_GenMob_2", step =>
             Resources.PrefabChild(step, "", typeof(TutorialSceneGenMob)).GetComponent<TutorialSceneGenMob>().targetCount = 2);
         Resources.RegisterPrefab("TutorialScene/NGUI_TutorialScene_BlockGenMob_3", step =>
@@ -101,6 +102,8 @@ public static partial class StartScene
             scene.damageFont.font._font = new Font { material = new Material(Shader.Find("TELMELIX/Dynamic Font")) };
             scene.thunder.curve = new AnimationCurve();
             ui.CharFace.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+            // the boss's entrance effect, turned to the camera
+            Resources.PrefabChild(scene.preBossEffectPutPos, "Effect", typeof(SmoothLookAtCam));
             // the adjutant PVP panel is the AdjutantPVPContainer's, taken when an adjutant battle starts
             UnityEngine.Object.DestroyImmediate(ui.adjutantPVPGameUI.gameObject);
             ui.adjutantPVPGameUI = null;

@@ -981,7 +981,7 @@ public partial class DataManager : MonoBehaviour
 			
 			string[] columns = line.Split( new char[] { '\t' } );
 			
-			if ( columns.Length != 40 )
+			if ( columns.Length != 41 )
 			{
 				DebugLog( "<color=magenta>Wrong table column : " + columns + "</color>" );
 				continue;
@@ -1045,6 +1045,7 @@ public partial class DataManager : MonoBehaviour
 			data.skill					= Array.ConvertAll( columns[38].Trim( '"' ).Split( ',' ), int.Parse );	// eight skill ids
 			data.strPlayAni				= columns[39].Trim( new char[] { ' ', '"' } );
 			data.bIsBoss				= data.m_type == "BOSS";	// the type column names a boss
+			data.nameCode				= columns[40].Trim( new char[] { ' ', '"' } );	// the name's text key (the boss's intro)
 
 
 			// A repeated key throws here, before the index check. A repeated index only logs, and

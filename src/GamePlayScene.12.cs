@@ -981,7 +981,7 @@ public partial class GamePlayScene : UIController
 		public UITexture[] ButtonSkillGray { get { return SkillButton_Greyscale; } set { SkillButton_Greyscale = value; } }
 		public UITexture[] skillCoolTimeThumb { get { return SkillIconCoolTimeThumb; } set { SkillIconCoolTimeThumb = value; } }
 		public UITexture[] SkillCoolThumb { get { return SkillIconCoolTimeThumb; } set { SkillIconCoolTimeThumb = value; } }
-		public UILabel[] skillCoolTimeLabel { get { return SkillIconCoolTimeLabel; } set { SkillIconCoolTimeLabel = value; } }
+		public UILabel[] skillCoolTimeLabel { get { return LabelSkillTime; } set { LabelSkillTime = value; } }
 		public UIProgressBar[] skillCoolTime { get { return SkillIconCoolTime; } set { SkillIconCoolTime = value; } }
 		public UIProgressBar[] ProgressSkillCool { get { return SkillIconCoolTime; } set { SkillIconCoolTime = value; } }
 		public UITexture[] AdjutantFace { get { return AdjutantTexture; } set { AdjutantTexture = value; } }

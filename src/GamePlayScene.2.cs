@@ -852,6 +852,8 @@ public partial class GamePlayScene : UIController
 
 		m_objTracker = MainController.Instance;
 
+		// the play's start: input unlocks 4 seconds after it (UpdateGamePlayStart)
+		timeGamePlayStart = MainController.curTime;
 		m_bStarted = true;
 	}
 	

@@ -107,7 +107,7 @@ public partial class GamePlayScene : UIController
 	protected float pick_target;
 
 	/// <summary>When the clear wait ends (0: not clearing).</summary>
-	protected float ClearTime;
+	protected float ClearTime { get { return fBossGenTime; } set { fBossGenTime = value; } }	// the boss entrance's time (UpdateBossGen ends it)
 
 	/// <summary>The abort type sent with a dominion boss battle's result.</summary>
 	protected int dominionAbortType;
@@ -935,7 +935,7 @@ public partial class GamePlayScene : UIController
         }
 
         // The first unpaused frame runs Starting and nothing else.
-        if (startWaitUI == null)
+        if (m_goRootObject == null)
         {
             Starting();
 

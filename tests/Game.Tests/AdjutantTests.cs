@@ -224,7 +224,7 @@ public class AdjutantTests
     [Fact]
     public void AdjutantTableRowBecomesTheRecordAndMalformedRowsAreSkipped()
     {
-        string[] c = Enumerable.Repeat("0", 89).ToArray();
+        string[] c = Enumerable.Repeat("0", 90).ToArray();
         c[0] = "ADJ_T"; c[1] = "\"t1,t2\""; c[5] = "5"; c[16] = "3";
         c[20] = "20"; c[23] = "23"; c[24] = "24"; c[48] = "48"; c[51] = "51"; c[52] = "52";
         c[54] = "1500"; c[56] = "2";

@@ -22,7 +22,7 @@ public class BattleTests
     static DataManager LoadHeroTables(params string[] defines)
     {
         DataManager dataMgr = GameHost.Start();
-        var basic = Enumerable.Repeat("0", 48).ToArray();
+        var basic = Enumerable.Repeat("0", 52).ToArray();
         basic[0] = "H001"; basic[1] = "\"NONE\""; basic[2] = "\"Hero\""; basic[3] = "\"WI\""; basic[4] = "2";
         basic[36] = "\"NONE\""; basic[38] = "\"NONE\""; basic[39] = "\"NONE\""; basic[47] = "\"Dialog_H001\"";
         Table("CharacterBasic", string.Join("\t", basic));
@@ -121,13 +121,13 @@ public class BattleTests
         }
     }
 
-    // a mob read from the mob table (40 columns) by ReadMobDataTable, then made by the spawn
+    // a mob read from the mob table (41 columns) by ReadMobDataTable, then made by the spawn
     // callback in front of the hero; its model scale is 1.5
     static Enemy Mob(GamePlayScene scene, int hp, int def, int gold = 0)
     {
         if (scene.enemies == null || scene.enemies.Length == 0) scene.InitMob();
         Effects("Blood", "Blood02", "Blood03");
-        var row = Enumerable.Repeat("0", 40).ToArray();
+        var row = Enumerable.Repeat("0", 41).ToArray();
         row[0] = "\"M1\""; row[1] = "1"; row[2] = "\"Mob/M1\""; row[5] = "1.5"; row[8] = "\"1,2\""; row[11] = gold.ToString(); row[12] = "4";
         row[15] = "10"; row[38] = "\"0,0,0,0,0,0,0,0\""; row[39] = "\"NONE\"";
         row[27] = def.ToString(); row[28] = hp.ToString();

@@ -8,6 +8,8 @@ using Xunit;
 // store's stand-in leaves unpaid.
 public class ShopTests
 {
+    static string Here([System.Runtime.CompilerServices.CallerFilePath] string here = "") { return here; }
+
     // a shop table row with the columns the shop screen reads: tab, price type, price, in-app id, platform, trade type, image
     static string ShopRow(int id, int tab, string priceType, int price, string code, int count, string inApp = "0")
     {
@@ -92,10 +94,12 @@ public class ShopTests
     [Fact]
     public void ADrawJoinsTheAccountAndItsRouletteShowsAdjutantsOfItsGrade()
     {
-        // adjutant table rows as ReadAdjutantDataTable reads them: type (2), grade (86), probability (87)
+        // adjutant table rows as ReadAdjutantDataTable reads them: type (2), grade (86), probability (87),
+        // as many columns as the shipped table's header
+        int columns = File.ReadLines(Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources/AdjutantTable.txt")).First().Split('\t').Length;
         string Adjutant(string key, int grade)
         {
-            string[] c = Enumerable.Repeat("0", 89).ToArray();
+            string[] c = Enumerable.Repeat("0", columns).ToArray();
             c[0] = key; c[2] = "ORIGINAL"; c[86] = grade.ToString(); c[87] = "1"; c[88] = "Face_" + key;
             return string.Join("\t", c);
         }
