@@ -81,7 +81,7 @@ public partial class DataManager : MonoBehaviour {
 
             string[] arrCharBasicGroup = strLineInfo.Split( '\t' );
             //Differ Column Count
-            if ( arrCharBasicGroup.Length != 48 )
+            if ( arrCharBasicGroup.Length != 52 )
             {
                 DebugLog( "<color=magenta>Wrong table column : " + arrCharBasicGroup + "</color>" );
                 continue;
@@ -152,6 +152,11 @@ public partial class DataManager : MonoBehaviour {
             charData.nSummonHonor = (ObscuredInt)( int.Parse( arrCharBasicGroup[45].Trim( '"' ) ) );
             charData.nLanguageTextID = (ObscuredInt)( int.Parse( arrCharBasicGroup[46].Trim( '"' ) ) );
             charData.strIcon = arrCharBasicGroup[47].Trim( '"' );
+            // the basic weapon, necklace, bracelet and ring a new hero wears (ItemList ids)
+            charData.nWeapon = (ObscuredInt)( int.Parse( arrCharBasicGroup[48] ) );
+            charData.nNecklace = (ObscuredInt)( int.Parse( arrCharBasicGroup[49] ) );
+            charData.nBracelet = (ObscuredInt)( int.Parse( arrCharBasicGroup[50] ) );
+            charData.nRing = (ObscuredInt)( int.Parse( arrCharBasicGroup[51] ) );
 
             // Dictionary.Add throws if a hero ID appears twice.
             dicCharacterBasic.Add( charData.strID, charData );
