@@ -89,6 +89,11 @@ public static partial class StartScene
             SelectMapScene map = StagePart<SelectMapScene>(prefab, "");
             SelectMapScene.NGUIWidget w = map.nguiWidget;
             map.objScroll = Children<MapScroll>(prefab, "MapCamera/Scroll", SelectMapScene.MAX_MAP_COUNT, "{0:D2}", typeof(BoxCollider), typeof(Animation));
+            // the map's camera, set apart from the screens, looks at the scrolls side by side in
+            // front of it, the first in the middle of the view
+            map.camMap = StagePart<Camera>(prefab, "MapCamera");
+            map.camMap.transform.localPosition = new Vector3(5000f, 0f, 0f);
+            for (int i = 0; i < map.objScroll.Length; i++) map.objScroll[i].transform.localPosition = new Vector3(i == 0 ? 0f : i == 1 ? -3f : 3f, 0f, 10f);
             // each scroll's mesh and its saved material
             foreach (MapScroll scroll in map.objScroll) scroll.skinMesh.material = new Material(Shader.Find("TK/BrightDecal"));
             // the reward adjutant card's turning frame and its saved material

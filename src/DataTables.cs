@@ -852,7 +852,7 @@ public struct stStage
     public string strStageNum;
     public int nStageType;
     public int nStageEnemyMapID;
-    public int nRewardType;
+    public int nRewardType { get { return nUseRice; } set { nUseRice = value; } }   // the tickets a play costs (column 9)
     public float fRewardValue;
     public float fMoneyAmount;
     public float fExpAmount;
@@ -864,7 +864,7 @@ public struct stStage
     public int nRewardMaterialGrade3;
     public int nRewardMaterialGrade4;
     public int nRewardMaterialGrade5;
-    public string[] arrReward_Material;
+    public string[] arrReward_Material { get { return strRewardAdjutant; } set { strRewardAdjutant = value; } }
     public int[] Reward_Amount;
     public string nRewardRubyAmount;
     public string nSceneID;
@@ -873,7 +873,7 @@ public struct stStage
     public int nCounterStageID;
     public string nPopUp;
     public string sHelpText;
-    public int[] nRewardConditionGoldItemID;
+    public int[] nRewardConditionGoldItemID { get { return nRewardItemId; } set { nRewardItemId = value; } }
     public int[] nRewardConditionGoldItemAmount;
     public string[] sConditionCheckKind;
     public int[] nConditionCheckAmount;

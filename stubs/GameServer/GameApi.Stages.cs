@@ -1,7 +1,8 @@
 // Stands in for the game server's stage requests: the stage start (START_SCENARIO: the stage's
 // tickets spent), the stage's end (RESULT_SCENARIO: the stage's own gold and exp from its StageList
 // row, the hero's level from ExpTable, the account's from AccountExpTable, the next stage opened on a
-// win) and the reward boxes a win asks for (REWARD_SCENARIO), from the accounts in memory.
+// win), the reward boxes a win asks for (REWARD_SCENARIO) and the tickets charged back one at a time
+// (UPDATE_TICKET: each the ETC table's TicketCharge seconds after the last), from the accounts in memory.
 using System;
 using System.Collections.Specialized;
 using System.Linq;
@@ -17,6 +18,23 @@ public partial class GameApi
     partial class Hero { public int EpisodeLevel = 1, StageLevel = 1; }
     // the stage being played (its episode, stage and difficulty), -1 when none
     partial class Account { public int PlayingEpisode = -1, PlayingStage = -1, PlayingMode = -1; }
+    // when each kind of ticket next charges one back (set as a full kind is spent)
+    partial class Account { public readonly DateTime[] TicketTime = new DateTime[TicketMax.Length]; }
+    // each kind of ticket's seconds to charge one (the ETC table's Account TicketCharge)
+    static readonly int[] TicketCharge = TableRows("ETC").First(r => r.Length > 3 && r[0] == "Account" && r[1] == "TicketCharge").Skip(3).Where(v => v != "").Select(int.Parse).ToArray();
+
+    // the tickets charged back since their charge times, up to each kind's most
+    static void ChargeTickets(Account account)
+    {
+        for (int k = 0; k < account.Tickets.Length; k++)
+            while (account.Tickets[k] < TicketMax[k] && DateTime.UtcNow >= account.TicketTime[k])
+            {
+                account.Tickets[k]++;
+                account.TicketTime[k] = account.TicketTime[k].AddSeconds(TicketCharge[k]);
+            }
+    }
+
+    static string TicketTimeText(Account account, int k) { return account.TicketTime[k].ToString("yyyy-MM-dd HH:mm:ss"); }
 
     // the stage's row: the stage index (col 0) in the episode (col 4) of the difficulty (col 6) and
     // nation (col 5) the request names
@@ -35,14 +53,17 @@ public partial class GameApi
                 string[] row = StageRow(form);
                 if (row == null) { reply = Result(NO_STAGE_INFO); break; }
                 int cost = int.Parse(row[StageTicketColumn]);
+                ChargeTickets(account);
                 if (account.Tickets[0] < cost) { reply = Result(NOT_ENOUTH_TICKET); break; }
+                // a full kind starts charging as it is spent
+                if (account.Tickets[0] >= TicketMax[0]) account.TicketTime[0] = DateTime.UtcNow.AddSeconds(TicketCharge[0]);
                 account.Tickets[0] -= cost;
                 account.PlayingMode = int.Parse(form["modeIndex"]);
                 account.PlayingEpisode = int.Parse(form["episode"]);
                 account.PlayingStage = int.Parse(form["stage"]);
                 reply = Reply(SUCCESS, new JsonObject
                 {
-                    ["ticket"] = new JsonObject { ["count"] = account.Tickets[0].ToString(), ["time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") },
+                    ["ticket"] = new JsonObject { ["count"] = account.Tickets[0].ToString(), ["time"] = TicketTimeText(account, 0) },
                     ["gold"] = account.Gold,
                 });
                 break;
@@ -87,6 +108,13 @@ public partial class GameApi
                 });
                 break;
             }
+            case "UPDATE_TICKET":
+                ChargeTickets(account);
+                reply = Reply(SUCCESS, new JsonObject
+                {
+                    ["data"] = new JsonArray(Enumerable.Range(0, account.Tickets.Length).Select(k => (JsonNode)new JsonObject { ["count"] = account.Tickets[k].ToString(), ["time"] = TicketTimeText(account, k) }).ToArray()),
+                });
+                break;
             case "REWARD_SCENARIO":
                 // the win's reward boxes: the stage's reward materials (cols 21, 23, 25) that are not NONE
                 string[] rewards = StageRow(form);

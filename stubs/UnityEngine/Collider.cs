@@ -1,6 +1,6 @@
 // Stands in for the Unity engine, which these machines lack: the colliders. They keep their settings,
 // and a ray tested against one collider meets its shape where the stand-in knows the shape (a box, a
-// mesh's triangles); the scene-wide casts in Physics hit nothing.
+// mesh's triangles); the scene-wide casts in Physics test each of them.
 namespace UnityEngine
 {
     public class Collider : Component
