@@ -243,10 +243,10 @@ public static partial class StartScene
             // the reinforce's send button, shown while the inventory reinforces
             scene.nguiWidget.reinforceButton = Button(inven, "reinforceButton", scene, "OnClickReinforceItem");
             scene.nguiWidget.reinforceButton.gameObject.SetActive(false);
-            // no adjutant list prefabs here: the adjutant tabs belong to the adjutants' part
-            scene.nguiWidget.selectAdjutantPrefab = null;
+            // the adjutant tab's list and picked card (Screens.Adjutants.cs)
+            scene.nguiWidget.selectAdjutantPrefab = Prefab("NGUIPrefabs/NGUI_SelectAdjutant");
             scene.nguiWidget.selectAdjutantEquipPrefab = null;
-            scene.nguiWidget.adjutantInfoSelectedPrefab = null;
+            scene.nguiWidget.adjutantInfoSelectedPrefab = Prefab("NGUIPrefabs/NGUI_InvenAdjutantInfoSelected");
             scene.nguiWidget.stageAdjutantInfoPrefab = null;
             // the gems screen and the adjutant info are made as they open
             UnityEngine.Object.DestroyImmediate(scene.invenGems.gameObject);
@@ -268,16 +268,38 @@ public static partial class StartScene
             SkillScene scene = Part<SkillScene>(skill, "");
             SkillScene.NGUIWidget w = scene.ngui;
             w.skillContainer = Parts<UIWidget>(skill, "SkillContainer", 3);
-            foreach (UIWidget container in w.skillContainer)
-                Resources.PrefabChild(container.gameObject, "", typeof(BoxCollider));
-            w.skillIconTexture = Parts<UITexture>(skill, "TextureSkillIcon", 3);
-            w.skillLockTexture = Parts<UITexture>(skill, "TextureSkillLock", 3);
-            w.skillSelectFXTexture = Parts<UITexture>(skill, "TextureSkillSelectFX", 3);
-            w.skillLevelLabel = Parts<UILabel>(skill, "LabelSkillLevel", 3);
-            w.skillNameLabel = Parts<UILabel>(skill, "LabelSkillName", 3);
-            w.skillNeedGradeLabel = Parts<UILabel>(skill, "LabelSkillNeedGrade", 3);
-            Button(skill, "skillLevelUpButton", scene, "OnClickLevelUpSkill");
-            Button(skill, "initSkillButton", scene, "OnClickSkillReset");
+            // each container's icon, lock, select mark and labels, found by name (InitSkillData)
+            for (int i = 0; i < 3; i++)
+            {
+                Resources.PrefabChild(w.skillContainer[i].gameObject, "", typeof(BoxCollider));
+                foreach (string texture in new[] { "TextureSkillIcon", "TextureSkillLock", "TextureSelectFX" })
+                    Part<UITexture>(skill, "SkillContainer" + i + "/" + texture);
+                foreach (string label in new[] { "LabelLevel", "LabelName", "LabelNeedGrade" })
+                    Part<UILabel>(skill, "SkillContainer" + i + "/" + label);
+            }
+            // the active, passive and special tabs, one group (ACTIVE_TAB), the active one on
+            w.TabActiveToggle = Part<UIToggle>(skill, "TabActive");
+            w.TabPassiveToggle = Part<UIToggle>(skill, "TabPassive");
+            w.TabSpecialToggle = Part<UIToggle>(skill, "TabSpecial");
+            foreach (UIToggle tab in new[] { w.TabActiveToggle, w.TabPassiveToggle, w.TabSpecialToggle })
+            {
+                tab.group = 1;
+                Resources.PrefabChild(tab.gameObject, "", typeof(BoxCollider));
+            }
+            w.TabActiveToggle.startsActive = true;
+            w.uiDescViewContainer = Resources.PrefabChild(skill, "DescView");
+            w.skillDescNameLabel = Part<UILabel>(skill, "DescView/LabelSkillDescName");
+            w.skillDescLabel = Part<UILabel>(skill, "DescView/LabelSkillDesc");
+            w.remainSkillPointLabel = Part<UILabel>(skill, "LabelRemainSkillPoint");
+            w.prevSkillLevelLabel = Part<UILabel>(skill, "LabelPrevSkillLevel");
+            w.prevSkillInfoLabel = Part<UILabel>(skill, "LabelPrevSkillInfo");
+            w.nextSkillLevelLabel = Part<UILabel>(skill, "LabelNextSkillLevel");
+            w.nextSkillInfoLabel = Part<UILabel>(skill, "LabelNextSkillInfo");
+            w.needSkillPointLabel = Part<UILabel>(skill, "LabelNeedSkillPoint");
+            w.needMoneyLabel = Part<UILabel>(skill, "LabelNeedMoney");
+            w.skillLevelUpLabel = Part<UILabel>(skill, "skillLevelUpButton/Label");
+            w.skillLevelUpButton = Button(skill, "skillLevelUpButton", scene, "OnClickLevelUpSkill");
+            w.initSkillButton = Button(skill, "initSkillButton", scene, "OnClickSkillReset");
             Button(skill, "BackButton", scene, "OnClickBackButton");
         });
     }

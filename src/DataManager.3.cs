@@ -904,8 +904,8 @@ public partial class DataManager : MonoBehaviour
             return;
         }
 
-        // 60 is the full SkillData column count.
-        const uint CustomSkill_ColumnCount = 60;
+        // 68 is the full SkillData column count.
+        const uint CustomSkill_ColumnCount = 68;
 
         while ((line = reader.ReadLine()) != null)
         {
@@ -914,7 +914,7 @@ public partial class DataManager : MonoBehaviour
 
             string[] data = line.Split(new char[] { '\t' });
 
-            // A skill row must have exactly 60 fields (indices 0..59); any other count is logged
+            // A skill row must have exactly 68 fields (indices 0..67); any other count is logged
             // and skipped.
             if (data.Length != CustomSkill_ColumnCount)
             {
@@ -999,6 +999,17 @@ public partial class DataManager : MonoBehaviour
             tableRaw.strFXArrow = data[57].Trim(new Char[] { '"' });
             tableRaw.strFXExtra = data[58].Trim(new Char[] { '"' });
             tableRaw.strSpellSound = data[59].Trim(new Char[] { '"' });
+            // the skill's level, the id of its next level (0 at the last), the id the skill screen shows and
+            // levels for the row (its own), and the skill points and gold its level-up costs
+            tableRaw.nSkillLevel = int.Parse(data[60]);
+            tableRaw.nextLv = int.Parse(data[61]);
+            tableRaw.defaultSkillID = int.Parse(data[62]);
+            tableRaw.nNeedSkillPoint = int.Parse(data[63]);
+            tableRaw.nNeedMoney = int.Parse(data[64]);
+            // the cast, shot and aura effects a hero with the skill loads ahead ("NONE" for none)
+            tableRaw.strCastFX2 = data[65].Trim(new Char[] { '"' });
+            tableRaw.strFXShot = data[66].Trim(new Char[] { '"' });
+            tableRaw.strFXAura = data[67].Trim(new Char[] { '"' });
 
             // Unlike the item table, a repeated skill index is logged and the first row wins
             // instead of throwing.

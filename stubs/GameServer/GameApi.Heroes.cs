@@ -155,6 +155,25 @@ public partial class GameApi
                 reply = Reply(SUCCESS, new JsonObject { ["data"] = left, ["myMoney"] = new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby } });
                 break;
             }
+            // the selected hero's skill whose shown id (SkillData column 62) was sent raised to its next
+            // level (column 61), for the skill points and gold its row names
+            // (63, 64); the reply is the slot, the new skill id and the points left
+            case "SKILL_LEVELUP":
+            {
+                Hero hero = account.Heroes.FirstOrDefault(h => h.Key == account.Selected[0]) ?? account.Heroes.FirstOrDefault();
+                string[] basic = hero == null ? null : TableRows("CharacterBasic").FirstOrDefault(r => r[0] == hero.Key && r.Length > 14);
+                int slot = Enumerable.Range(0, 8).FirstOrDefault(i => SkillColumn(HeroSkill(hero, basic, i), 62) == Int(form, "skill") && Int(form, "skill") != 0, -1);
+                if (slot < 0) { reply = Result(NO_SKILL); break; }
+                int skill = HeroSkill(hero, basic, slot), point = SkillColumn(skill, 63), gold = SkillColumn(skill, 64);
+                if (SkillColumn(skill, 61) == 0) { reply = Result(NO_SKILL_DATA); break; }
+                if (hero.SkillPoint < point) { reply = Result(NOT_ENOUGH_SKILLPOINT); break; }
+                if (account.Gold < gold) { reply = Result(NOT_ENOUGH_MONEY); break; }
+                hero.SkillPoint -= point;
+                account.Gold -= gold;
+                hero.Skills[slot] = SkillColumn(skill, 61);
+                reply = Reply(SUCCESS, new JsonObject { ["slot"] = slot.ToString(), ["skill"] = hero.Skills[slot].ToString(), ["skillPoint"] = hero.SkillPoint.ToString() });
+                break;
+            }
             // the hero promoted a grade for its upgrade table row's gold (UpgradeTable: grade, hero,
             // ..., gold at column 7); the game raises the grade and takes the gold itself
             case "CHARACTER_PROMOTION":
@@ -178,6 +197,29 @@ public partial class GameApi
     }
 
     static int ItemLevel(int id) { return ItemColumn(id, 72); }
+
+    // NO_SKILL_DATA, NOT_ENOUGH_SKILLPOINT, NO_SKILL of the game's error codes (NOT_ENOUGH_MONEY is GameApi.Shop.cs's)
+    const int NO_SKILL_DATA = 117, NOT_ENOUGH_SKILLPOINT = 210, NO_SKILL = 211;
+
+    // a hero's eight skill slots as its character data's "skill" list: each slot's skill id
+    static JsonArray SkillsData(Hero hero)
+    {
+        string[] basic = TableRows("CharacterBasic").FirstOrDefault(r => r[0] == hero.Key && r.Length > 14);
+        return new JsonArray(Enumerable.Range(0, 8).Select(i => (JsonNode)new JsonObject { ["id"] = HeroSkill(hero, basic, i), ["skillPoint"] = 0 }).ToArray());
+    }
+
+    // a number column of a skill's SkillData row, 0 where none
+    static int SkillColumn(int id, int column)
+    {
+        string[] row = TableRows("SkillData").FirstOrDefault(r => r[0] == id.ToString() && r.Length > column);
+        return row != null && int.TryParse(row[column], out int value) ? value : 0;
+    }
+
+    // the skill id in a hero's slot: the one it levelled to, else its basic data's default skill
+    static int HeroSkill(Hero hero, string[] basic, int slot)
+    {
+        return hero.Skills.TryGetValue(slot, out int id) ? id : basic != null && int.TryParse(basic[7 + slot], out id) ? id : 0;
+    }
 
     // count more of an item into the account's stack of it
     static void Give(Account account, int id, int count)

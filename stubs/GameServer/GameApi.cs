@@ -91,7 +91,7 @@ public partial class GameApi
                 case "REQUEST_ADJUTANT_LIST":
                     // the adjutants the account drew (GameApi.Shop.cs)
                     if (account.DrawnAdjutants.Count == 0) return Result(NO_MY_ADJUTANT_INFO);
-                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(account.DrawnAdjutants.Select(a => (JsonNode)new JsonObject { ["_id"] = a.Key, ["adjutantIndex"] = a.Value, ["level"] = "1", ["exp"] = "0" }).ToArray()) });
+                    return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(account.DrawnAdjutants.Select(a => AdjutantData(account, a)).ToArray()) });
                 // the lobby as it opens: the account's money; a new account has no title to be
                 // rewarded daily, no adjutant in the book and no friend's guardian to fight (the
                 // mail, friends and achievements are GameApi.Social.cs's)
@@ -211,8 +211,9 @@ public partial class GameApi
     static JsonNode HeroData(Hero hero)
     {
         return new JsonObject { ["key"] = hero.Key, ["level"] = hero.Level.ToString(), ["grade"] = hero.Grade.ToString(), ["exp"] = hero.Exp.ToString(),
-            ["equip"] = EquipData(hero), ["skillPoint"] = hero.SkillPoint.ToString(),   // GameApi.Heroes.cs's
-            ["episode"] = new JsonArray(hero.EpisodeLevel), ["stage"] = new JsonArray(hero.StageLevel) };   // GameApi.Stages.cs's
+            ["equip"] = EquipData(hero), ["skillPoint"] = hero.SkillPoint.ToString(), ["skill"] = SkillsData(hero),   // GameApi.Heroes.cs's
+            ["episode"] = new JsonArray(hero.EpisodeLevel), ["stage"] = new JsonArray(hero.StageLevel),   // GameApi.Stages.cs's
+            ["selectedAdjutant"] = new JsonArray(hero.Adjutants.Select(a => (JsonNode)a).ToArray()) };   // GameApi.Adjutants.cs's
     }
 
     static string NewToken() { return Guid.NewGuid().ToString("N"); }
