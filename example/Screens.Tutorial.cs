@@ -98,6 +98,8 @@ public static partial class StartScene
             // the UI camera the buttons and the joystick measure the screen with
             Resources.PrefabChild(ui.uiCamera.gameObject, "", typeof(Camera));
             Resources.PrefabChild(scene.joystick.ParentCamera.gameObject, "", typeof(Camera));
+            // the camera that follows the hero (the battle's main camera)
+            Resources.PrefabChild(scene.playerCamera.gameObject, "", typeof(Camera));
             // saved assets: the damage numbers' font, the thunder's light curve, the hero face's material
             scene.damageFont.font._font = new Font { material = new Material(Shader.Find("TELMELIX/Dynamic Font")) };
             scene.thunder.curve = new AnimationCurve();

@@ -958,6 +958,11 @@ public partial class GamePlayScene : UIController
             return;
         }
 
+        if (tutorialMode != null && tutorialMode.Update() == true)
+        {
+            return;
+        }
+
         // Player input is read only when no lock, hit delay or blocker is active and the start
         // wait has ended.
         if (m_sp_Player != null && inputLockTime == 0.0f && m_sp_Player.fHitDelay == 0.0f && inputBlocker == null && gameStartAfterWait268Sec)
