@@ -114,6 +114,8 @@ public static partial class StartScene
             result.fadeDuration = result.eventFadeDuration = 1f;
             result.scrollDuration = 8f;
             result.eventDuration = 2f;
+            // the damage number shown over a hit
+            Resources.PrefabChild(ui.DamageFontPrefab, "", typeof(NGUIDamageFont));
             // the adjutants' two slots: face (with its saved material), HP and level
             ui.AdjutantContainer = Children<UIWidget>(play, "AdjutantContainer", 2);
             foreach (UITexture face in ui.AdjutantTexture ?? new UITexture[0])

@@ -81,7 +81,7 @@ public partial class DataManager : MonoBehaviour {
 
             string[] arrCharBasicGroup = strLineInfo.Split( '\t' );
             //Differ Column Count
-            if ( arrCharBasicGroup.Length != 52 )
+            if ( arrCharBasicGroup.Length != 53 )
             {
                 DebugLog( "<color=magenta>Wrong table column : " + arrCharBasicGroup + "</color>" );
                 continue;
@@ -157,6 +157,8 @@ public partial class DataManager : MonoBehaviour {
             charData.nNecklace = (ObscuredInt)( int.Parse( arrCharBasicGroup[49] ) );
             charData.nBracelet = (ObscuredInt)( int.Parse( arrCharBasicGroup[50] ) );
             charData.nRing = (ObscuredInt)( int.Parse( arrCharBasicGroup[51] ) );
+            // the hero's move speed (the tutorial's hero is made from this record)
+            charData.fMoveSpeed = (ObscuredFloat)( float.Parse( arrCharBasicGroup[52] ) );
 
             // Dictionary.Add throws if a hero ID appears twice.
             dicCharacterBasic.Add( charData.strID, charData );

@@ -81,8 +81,8 @@ public partial class GamePlayScene : UIController
 
 	protected int m_nDefaultDeathHitCount;
 
-	/// <summary>Set once the stage has started.</summary>
-	protected bool m_bStarted;
+	/// <summary>Set once the stage has started (the scene's isStarted).</summary>
+	protected bool m_bStarted { get { return isStarted; } set { isStarted = value; } }
 
 	protected NGUIDominionLootingStart m_objDominionLootingStart;
 

@@ -22,7 +22,7 @@ public class BattleTests
     static DataManager LoadHeroTables(params string[] defines)
     {
         DataManager dataMgr = GameHost.Start();
-        var basic = Enumerable.Repeat("0", 52).ToArray();
+        var basic = Enumerable.Repeat("0", 53).ToArray();
         basic[0] = "H001"; basic[1] = "\"NONE\""; basic[2] = "\"Hero\""; basic[3] = "\"WI\""; basic[4] = "2";
         basic[36] = "\"NONE\""; basic[38] = "\"NONE\""; basic[39] = "\"NONE\""; basic[47] = "\"Dialog_H001\"";
         Table("CharacterBasic", string.Join("\t", basic));

@@ -20,8 +20,8 @@ public class TutorialTests
     public void TheTitlesTutorialOpensTheBattleInTutorialMode()
     {
         DataManager dataMgr = GameHost.Start();
-        // the tutorial's hero (52 columns), the account table the readers need
-        var basic = Enumerable.Repeat("0", 52).ToArray();
+        // the tutorial's hero (53 columns), the account table the readers need
+        var basic = Enumerable.Repeat("0", 53).ToArray();
         basic[0] = "Yubang"; basic[1] = basic[3] = basic[36] = basic[38] = basic[39] = "\"NONE\""; basic[2] = basic[47] = "\"Yubang\""; basic[4] = "2";
         Table("CharacterBasic", string.Join("\t", basic));
         Table("ETC", "Account\tPromotionUpNeedLand\t-\t1", "Account\tGradeMaxLevel\t-\t" + string.Join("\t", Enumerable.Range(1, 10).Select(g => g * 10)));
