@@ -5,18 +5,6 @@ using UnityEngine;
 
 public static partial class StartScene
 {
-    // a button a touch reaches (its collider), whose click runs a method of a script, handed the
-    // button where the method takes it
-    static UIButton AdjutantButton(GameObject prefab, string path, MonoBehaviour target, string method)
-    {
-        GameObject at = Resources.PrefabChild(prefab, path, typeof(UIButton), typeof(BoxCollider));
-        UIButton button = at.GetComponent<UIButton>();
-        EventDelegate click = new EventDelegate(target, method);
-        if (click.parameters.Length == 1) click.parameters[0].obj = at;
-        button.onClick.Add(click);
-        return button;
-    }
-
     static partial void RegisterAdjutants()
     {
         // an adjutant's info popup
@@ -56,8 +44,8 @@ public static partial class StartScene
         {
             NGUIInvenAdjutantInfoSelected info = Resources.PrefabChild(prefab, "", typeof(NGUIInvenAdjutantInfoSelected)).GetComponent<NGUIInvenAdjutantInfoSelected>();
             info.adjutantCardPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantCardFrame");
-            AdjutantButton(prefab, "adjutantEquipButton", info, "OnClickEquipAdjutantStaff");
-            AdjutantButton(prefab, "adjutantEquip2ndButton", info, "OnClickEquipAdjutantGeneral");
+            PrefabButton(prefab, "adjutantEquipButton", info, "OnClickEquipAdjutantStaff");
+            PrefabButton(prefab, "adjutantEquip2ndButton", info, "OnClickEquipAdjutantGeneral");
         });
     }
 }

@@ -7,24 +7,6 @@ using UnityEngine;
 
 public static partial class StartScene
 {
-    // a child of a prefab with a script, returned as that script
-    static T GuildPart<T>(GameObject prefab, string path) where T : Component
-    {
-        return Resources.PrefabChild(prefab, path, typeof(T)).GetComponent<T>();
-    }
-
-    // a button a touch reaches (its collider), whose click runs a method of a script, handed the
-    // button where the method takes it
-    static UIButton GuildButton(GameObject prefab, string path, MonoBehaviour target, string method)
-    {
-        UIButton button = GuildPart<UIButton>(prefab, path);
-        Resources.PrefabChild(prefab, path, typeof(BoxCollider));
-        EventDelegate click = new EventDelegate(target, method);
-        if (click.parameters.Length == 1) click.parameters[0].obj = button.gameObject;
-        button.onClick.Add(click);
-        return button;
-    }
-
     // a list whose rows are the registered prefab at rowPath
     static AdvenceListContent GuildList(AdvenceListContent list, string rowPath)
     {
@@ -39,26 +21,26 @@ public static partial class StartScene
         // refuse), a member in the management, a member of another guild
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildListItem", item =>
         {
-            NGUIGuildGuildListItem row = GuildPart<NGUIGuildGuildListItem>(item, "");
-            GuildButton(item, "ButtonInfo", row, "OnClickInfoButton");
-            GuildButton(item, "ButtonDetail", row, "OnClickDetailButton");
+            NGUIGuildGuildListItem row = Part<NGUIGuildGuildListItem>(item, "");
+            PrefabButton(item, "ButtonInfo", row, "OnClickInfoButton");
+            PrefabButton(item, "ButtonDetail", row, "OnClickDetailButton");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildSubsItem", item =>
         {
-            NGUIGuildSubsListItem row = GuildPart<NGUIGuildSubsListItem>(item, "");
-            row.btnRelease = GuildButton(item, "btnRelease", row, "OnClickCancelJoin");
+            NGUIGuildSubsListItem row = Part<NGUIGuildSubsListItem>(item, "");
+            row.btnRelease = PrefabButton(item, "btnRelease", row, "OnClickCancelJoin");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildMemberItem", typeof(NGUIGuildMemberListItem));
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildFlagItem", item =>
         {
-            NGUIGuildCreateFlagListItem row = GuildPart<NGUIGuildCreateFlagListItem>(item, "");
-            GuildButton(item, "", row, "OnClickFlag");
+            NGUIGuildCreateFlagListItem row = Part<NGUIGuildCreateFlagListItem>(item, "");
+            PrefabButton(item, "", row, "OnClickFlag");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildSubscriptionItem", item =>
         {
-            NGUIGuildManagementSubscriptionListItem row = GuildPart<NGUIGuildManagementSubscriptionListItem>(item, "");
-            GuildButton(item, "ButtonAccept", row, "OnClickAcceiptButton");
-            GuildButton(item, "ButtonReject", row, "OnClickRejectButton");
+            NGUIGuildManagementSubscriptionListItem row = Part<NGUIGuildManagementSubscriptionListItem>(item, "");
+            PrefabButton(item, "ButtonAccept", row, "OnClickAcceiptButton");
+            PrefabButton(item, "ButtonReject", row, "OnClickRejectButton");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildManagementMemberItem", typeof(NGUIGuildManagementMemberListItem));
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildDetailPersonItem", typeof(NGUIGuildDetailInfoPersonListItem));
@@ -66,11 +48,11 @@ public static partial class StartScene
         // making a guild: the flags, the name typed in its input, make and close
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildCreate", popup =>
         {
-            NGUIGuildCreate create = GuildPart<NGUIGuildCreate>(popup, "");
+            NGUIGuildCreate create = Part<NGUIGuildCreate>(popup, "");
             GuildList(create.uiWidget.flagScrollView, "NGUIPrefabs/NGUI_PRF_GuildFlagItem");
-            GuildPart<UIInput>(popup, "NameInput").label = create.uiWidget.guildNameLabel;
-            GuildButton(popup, "ButtonCreate", create, "onCreateGuild");
-            GuildButton(popup, "ButtonClose", create, "OnTkPopupCloseButton");
+            Part<UIInput>(popup, "NameInput").label = create.uiWidget.guildNameLabel;
+            PrefabButton(popup, "ButtonCreate", create, "onCreateGuild");
+            PrefabButton(popup, "ButtonClose", create, "OnTkPopupCloseButton");
             // the guild screen that opens it is set as it runs, saved empty
             Object.DestroyImmediate(create.guildScene.gameObject);
             create.guildScene = null;
@@ -78,34 +60,34 @@ public static partial class StartScene
         // another guild's details, with its members
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildDetailInfo", popup =>
         {
-            NGUIGuildDetailInfo detail = GuildPart<NGUIGuildDetailInfo>(popup, "");
+            NGUIGuildDetailInfo detail = Part<NGUIGuildDetailInfo>(popup, "");
             GuildList(detail.uiWidget.memberScrollView, "NGUIPrefabs/NGUI_PRF_GuildDetailPersonItem");
-            GuildButton(popup, "ButtonClose", detail, "OnTkPopupCloseButton");
+            PrefabButton(popup, "ButtonClose", detail, "OnTkPopupCloseButton");
         });
         // the management: the applicants and members, leaving, close
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildManagement", popup =>
         {
-            NGUIGuildManagement manage = GuildPart<NGUIGuildManagement>(popup, "");
+            NGUIGuildManagement manage = Part<NGUIGuildManagement>(popup, "");
             NGUIGuildManagement.NGUIWidget w = manage.NGUIGuildManagementWidget;
             GuildList(w.subscriptionScrollView, "NGUIPrefabs/NGUI_PRF_GuildSubscriptionItem");
             GuildList(w.memberScrollView, "NGUIPrefabs/NGUI_PRF_GuildManagementMemberItem");
-            w.leaveButton = GuildButton(popup, "leaveButton", manage, "OnClickLeaveGuild");
-            GuildButton(popup, "ButtonClose", manage, "OnTkPopupCloseButton");
+            w.leaveButton = PrefabButton(popup, "leaveButton", manage, "OnClickLeaveGuild");
+            PrefabButton(popup, "ButtonClose", manage, "OnTkPopupCloseButton");
         });
         // the attendance: attend, a reward point for each row of the attendance table, close
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildAttendReward", reward =>
         {
-            NGUIGuildAttendReward point = GuildPart<NGUIGuildAttendReward>(reward, "");
-            point.receiveButton = GuildButton(reward, "receiveButton", point, "OnClickReceive");
-            GuildPart<UIWidget>(reward, "");
+            NGUIGuildAttendReward point = Part<NGUIGuildAttendReward>(reward, "");
+            point.receiveButton = PrefabButton(reward, "receiveButton", point, "OnClickReceive");
+            Part<UIWidget>(reward, "");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildAttend", popup =>
         {
             NGUIGuildAttendPopup attend = popup.AddComponent<NGUIGuildAttendPopup>();
             attend.pAttendReward = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GuildAttendReward");
-            GuildPart<NGUIGuildAttendPopup>(popup, "");
-            attend.pAttendButton = GuildButton(popup, "pAttendButton", attend, "OnClickAttend");
-            GuildButton(popup, "ButtonClose", attend, "OnTkPopupCloseButton");
+            Part<NGUIGuildAttendPopup>(popup, "");
+            attend.pAttendButton = PrefabButton(popup, "pAttendButton", attend, "OnClickAttend");
+            PrefabButton(popup, "ButtonClose", attend, "OnTkPopupCloseButton");
         });
 
         // the guild screen: the guild list with the search and the player's application (shown
@@ -119,18 +101,18 @@ public static partial class StartScene
             w.guildDetailInfoPref = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GuildDetailInfo");
             w.guildManagementPref = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GuildManagement");
             w.guildAttendPref = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GuildAttend");
-            w.guildScrollView = GuildList(GuildPart<AdvenceListContent>(prefab, "uiRoot/GuildInfo/guildScrollView"), "NGUIPrefabs/NGUI_PRF_GuildListItem");
-            w.subsScrollView = GuildList(GuildPart<AdvenceListContent>(prefab, "uiRoot/GuildInfo/subsScrollView"), "NGUIPrefabs/NGUI_PRF_GuildSubsItem");
-            w.memberScrollView = GuildList(GuildPart<AdvenceListContent>(prefab, "uiRoot/MyGuild/memberScrollView"), "NGUIPrefabs/NGUI_PRF_GuildMemberItem");
+            w.guildScrollView = GuildList(Part<AdvenceListContent>(prefab, "uiRoot/GuildInfo/guildScrollView"), "NGUIPrefabs/NGUI_PRF_GuildListItem");
+            w.subsScrollView = GuildList(Part<AdvenceListContent>(prefab, "uiRoot/GuildInfo/subsScrollView"), "NGUIPrefabs/NGUI_PRF_GuildSubsItem");
+            w.memberScrollView = GuildList(Part<AdvenceListContent>(prefab, "uiRoot/MyGuild/memberScrollView"), "NGUIPrefabs/NGUI_PRF_GuildMemberItem");
             w.uiRoot = Resources.PrefabChild(prefab, "uiRoot");
             w.activateGuildInfo = new System.Collections.Generic.List<GameObject> { Resources.PrefabChild(prefab, "uiRoot/GuildInfo") };
             w.activateMyGuild = new System.Collections.Generic.List<GameObject> { Resources.PrefabChild(prefab, "uiRoot/MyGuild") };
-            GuildButton(prefab, "uiRoot/GuildInfo/ButtonCreate", guild, "OnClickCreateButton");
-            GuildButton(prefab, "uiRoot/GuildInfo/ButtonSubscription", guild, "OnClickSubscriptionButton");
-            GuildButton(prefab, "uiRoot/MyGuild/ButtonManage", guild, "OnClickManageButton");
-            w.attendButton = GuildButton(prefab, "uiRoot/MyGuild/attendButton", guild, "OnClickAttendButton");
-            GuildButton(prefab, "uiRoot/ButtonBack", guild, "OnClickBackButton");
-            GuildPart<GuildScene>(prefab, "");
+            PrefabButton(prefab, "uiRoot/GuildInfo/ButtonCreate", guild, "OnClickCreateButton");
+            PrefabButton(prefab, "uiRoot/GuildInfo/ButtonSubscription", guild, "OnClickSubscriptionButton");
+            PrefabButton(prefab, "uiRoot/MyGuild/ButtonManage", guild, "OnClickManageButton");
+            w.attendButton = PrefabButton(prefab, "uiRoot/MyGuild/attendButton", guild, "OnClickAttendButton");
+            PrefabButton(prefab, "uiRoot/ButtonBack", guild, "OnClickBackButton");
+            Part<GuildScene>(prefab, "");
         });
         scenes[E_SCENE.eSCENE_GUILD] = "UIScenes/Guild";
     }

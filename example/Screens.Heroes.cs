@@ -6,12 +6,6 @@ using UnityEngine;
 
 public static partial class StartScene
 {
-    // a child of a prefab with a script, returned as that script
-    static T Part<T>(GameObject prefab, string path) where T : Component
-    {
-        return Resources.PrefabChild(prefab, path, typeof(T)).GetComponent<T>();
-    }
-
     // the entries of an array field: children NAME0, NAME1, ... with the script
     static T[] Parts<T>(GameObject prefab, string name, int count) where T : Component
     {

@@ -6,24 +6,6 @@ using UnityEngine;
 
 public static partial class StartScene
 {
-    // a child of a prefab with a script, returned as that script
-    static T LobbyPart<T>(GameObject prefab, string path) where T : Component
-    {
-        return Resources.PrefabChild(prefab, path, typeof(T)).GetComponent<T>();
-    }
-
-    // a button a touch reaches (its collider), whose click runs a method of a script, handed the
-    // button where the method takes it
-    static UIButton LobbyButton(GameObject prefab, string path, MonoBehaviour target, string method)
-    {
-        UIButton button = LobbyPart<UIButton>(prefab, path);
-        Resources.PrefabChild(prefab, path, typeof(BoxCollider));
-        EventDelegate click = new EventDelegate(target, method);
-        if (click.parameters.Length == 1) click.parameters[0].obj = button.gameObject;
-        button.onClick.Add(click);
-        return button;
-    }
-
     static partial void RegisterLobby()
     {
         // the top bar: the tickets and money widgets in EWidget order, each with its labels
@@ -34,29 +16,29 @@ public static partial class StartScene
             string[] names = System.Enum.GetNames(typeof(NGUITopContainer.EWidget));
             w._widgets = new UIWidget[names.Length];
             for (int i = 0; i < names.Length; i++)
-                w._widgets[i] = LobbyPart<UIWidget>(top, names[i]);
-            w.riceCountLabel = LobbyPart<UILabel>(top, "RICE/LabelCount");
-            w.riceLabel = LobbyPart<UILabel>(top, "RICE/LabelTime");
-            w.swordCountLabel = LobbyPart<UILabel>(top, "SWORD/LabelCount");
-            w.swordLabel = LobbyPart<UILabel>(top, "SWORD/LabelTime");
-            w.scrollCountLabel = LobbyPart<UILabel>(top, "SCROLL/LabelCount");
-            w.scrollLabel = LobbyPart<UILabel>(top, "SCROLL/LabelTime");
-            w.rubyLabel = LobbyPart<UILabel>(top, "RUBY/LabelRuby");
-            w.crystalLabel = LobbyPart<UILabel>(top, "CRYSTAL/LabelCrystal");
-            w.goldLabel = LobbyPart<UILabel>(top, "GOLD/LabelGold");
-            w.honorLabel = LobbyPart<UILabel>(top, "HONOR/LabelHonor");
-            w.friendLabel = LobbyPart<UILabel>(top, "FRIEND/LabelFriend");
-            w.mileageLabel = LobbyPart<UILabel>(top, "MILEAGE/LabelMileage");
+                w._widgets[i] = Part<UIWidget>(top, names[i]);
+            w.riceCountLabel = Part<UILabel>(top, "RICE/LabelCount");
+            w.riceLabel = Part<UILabel>(top, "RICE/LabelTime");
+            w.swordCountLabel = Part<UILabel>(top, "SWORD/LabelCount");
+            w.swordLabel = Part<UILabel>(top, "SWORD/LabelTime");
+            w.scrollCountLabel = Part<UILabel>(top, "SCROLL/LabelCount");
+            w.scrollLabel = Part<UILabel>(top, "SCROLL/LabelTime");
+            w.rubyLabel = Part<UILabel>(top, "RUBY/LabelRuby");
+            w.crystalLabel = Part<UILabel>(top, "CRYSTAL/LabelCrystal");
+            w.goldLabel = Part<UILabel>(top, "GOLD/LabelGold");
+            w.honorLabel = Part<UILabel>(top, "HONOR/LabelHonor");
+            w.friendLabel = Part<UILabel>(top, "FRIEND/LabelFriend");
+            w.mileageLabel = Part<UILabel>(top, "MILEAGE/LabelMileage");
             // the chat and shop buttons, the shop's "+" buttons on the ruby, gold and ticket
             // counts, and the shop they open
-            w.chatButton = LobbyButton(top, "ButtonChat", bar, "OnChatOpen");
-            LobbyButton(top, "ButtonShop", bar, "GotoGotch");
-            LobbyButton(top, "RUBY/ButtonPlus", bar, "GotoRuby");
-            LobbyButton(top, "GOLD/ButtonPlus", bar, "GotoGold");
-            LobbyButton(top, "SWORD/ButtonPlus", bar, "GotoTicket");
+            w.chatButton = PrefabButton(top, "ButtonChat", bar, "OnChatOpen");
+            PrefabButton(top, "ButtonShop", bar, "GotoGotch");
+            PrefabButton(top, "RUBY/ButtonPlus", bar, "GotoRuby");
+            PrefabButton(top, "GOLD/ButtonPlus", bar, "GotoGold");
+            PrefabButton(top, "SWORD/ButtonPlus", bar, "GotoTicket");
             w.shopPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_Shop");
             // the options button and the options it opens
-            w.optionButton = LobbyButton(top, "ButtonOption", bar, "ShowOption");
+            w.optionButton = PrefabButton(top, "ButtonOption", bar, "ShowOption");
             w.optionPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Option");
             Resources.PrefabChild(top, "", typeof(NGUITopContainer));
         });
@@ -70,14 +52,14 @@ public static partial class StartScene
         // button)
         Resources.RegisterPrefab("UIScenes/AdjutantBook", book =>
         {
-            AdjutantBookScene scene = LobbyPart<AdjutantBookScene>(book, "");
+            AdjutantBookScene scene = Part<AdjutantBookScene>(book, "");
             Resources.PrefabChild(scene.nguiWidget.SpecialTexture.gameObject, "", typeof(UIButton));
         });
         // the lobby's tutorial: its dialog (confirmed on its button) and the arrow on a focused
         // button; the guide who speaks is the advisor, Jangryo
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Tutorial_Dialog", dialog =>
         {
-            LobbyPart<NGUITutorialUIDialog>(dialog, "").faceName = "Dialog_" + TutorialUIManager.JangryoName;
+            Part<NGUITutorialUIDialog>(dialog, "").faceName = "Dialog_" + TutorialUIManager.JangryoName;
             Resources.PrefabChild(dialog, "", typeof(UIPanel));
             // the confirm button takes the player's touch on its collider
             Resources.PrefabChild(dialog, "confirmButton", typeof(UIButton), typeof(BoxCollider));
@@ -96,28 +78,28 @@ public static partial class StartScene
             lobby.vecAdjutantPos = new Vector3[2];
             lobby.vecAdjutantEulerRot = new Vector3[2];
             // the second and third heroes' buttons and faces
-            w.characterButton = new[] { LobbyPart<UIButton>(prefab, "CharacterGrid/CharacterButton1"), LobbyPart<UIButton>(prefab, "CharacterGrid/CharacterButton2") };
-            w.characterFace = new[] { LobbyPart<UITexture>(prefab, "CharacterGrid/CharacterButton1/CharacterFace"), LobbyPart<UITexture>(prefab, "CharacterGrid/CharacterButton2/CharacterFace") };
-            w.characterGrid = LobbyPart<UIGrid>(prefab, "CharacterGrid");
+            w.characterButton = new[] { Part<UIButton>(prefab, "CharacterGrid/CharacterButton1"), Part<UIButton>(prefab, "CharacterGrid/CharacterButton2") };
+            w.characterFace = new[] { Part<UITexture>(prefab, "CharacterGrid/CharacterButton1/CharacterFace"), Part<UITexture>(prefab, "CharacterGrid/CharacterButton2/CharacterFace") };
+            w.characterGrid = Part<UIGrid>(prefab, "CharacterGrid");
             // the account panel
-            w.accountNameLabel = LobbyPart<UILabel>(prefab, "AccountContainer/LabelName");
-            w.accountLevelLabel = LobbyPart<UILabel>(prefab, "AccountContainer/LabelLevel");
-            w.accountExpProgressBar = LobbyPart<UIProgressBar>(prefab, "AccountContainer/ExpBar");
-            w.accountExpLabel = LobbyPart<UILabel>(prefab, "AccountContainer/ExpBar/LabelExp");
-            w.AccountContainer = LobbyPart<UIWidget>(prefab, "AccountContainer");
+            w.accountNameLabel = Part<UILabel>(prefab, "AccountContainer/LabelName");
+            w.accountLevelLabel = Part<UILabel>(prefab, "AccountContainer/LabelLevel");
+            w.accountExpProgressBar = Part<UIProgressBar>(prefab, "AccountContainer/ExpBar");
+            w.accountExpLabel = Part<UILabel>(prefab, "AccountContainer/ExpBar/LabelExp");
+            w.AccountContainer = Part<UIWidget>(prefab, "AccountContainer");
             // the main hero's panel: name, grade, level, stats
-            w.characterNameTexture = LobbyPart<UITexture>(prefab, "CharInfo/TextureName");
-            w.characterLevelLabel = LobbyPart<UILabel>(prefab, "CharInfo/LabelCharLevel");
-            w.gradeLabel = LobbyPart<UILabel>(prefab, "CharInfo/LabelGrade");
-            w.levelLabel = LobbyPart<UILabel>(prefab, "CharInfo/LabelLevel");
-            w.leadershipLabel = LobbyPart<UILabel>(prefab, "CharInfo/LabelLeadership");
+            w.characterNameTexture = Part<UITexture>(prefab, "CharInfo/TextureName");
+            w.characterLevelLabel = Part<UILabel>(prefab, "CharInfo/LabelCharLevel");
+            w.gradeLabel = Part<UILabel>(prefab, "CharInfo/LabelGrade");
+            w.levelLabel = Part<UILabel>(prefab, "CharInfo/LabelLevel");
+            w.leadershipLabel = Part<UILabel>(prefab, "CharInfo/LabelLeadership");
             // the mail button the lobby finds by its name, with its notice
-            LobbyPart<UITexture>(prefab, "RightContainer/ButtonMail2/TextureMailNotify");
+            Part<UITexture>(prefab, "RightContainer/ButtonMail2/TextureMailNotify");
             // the buttons the lobby's tutorial steps point at by name
-            w.dominionButton = LobbyPart<UIButton>(prefab, "LeftContainer/ButtonDominion");
+            w.dominionButton = Part<UIButton>(prefab, "LeftContainer/ButtonDominion");
             // the places the lobby adds its top bar, popups and tutorial dialogs under
-            w.webViewPlace = LobbyPart<UIWidget>(prefab, "WebViewPlace");
-            w.tutorialDialogPlace = LobbyPart<UIWidget>(prefab, "TutorialDialogPlace");
+            w.webViewPlace = Part<UIWidget>(prefab, "WebViewPlace");
+            w.tutorialDialogPlace = Part<UIWidget>(prefab, "TutorialDialogPlace");
             // the prefabs it loads
             w.TopContainerPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_TopContainer");
             w.dailyTablePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_DailyCheck");
@@ -132,21 +114,21 @@ public static partial class StartScene
             w.MailPanelPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Mail");
             // the buttons that open them: heroes, inventory, skills, the adjutant book, the shop
             // and the coupon shop
-            LobbyButton(prefab, "RightContainer/ButtonHeroes", lobby, "GotoCreateChar");
-            LobbyButton(prefab, "RightContainer/ButtonInventory", lobby, "GotoInventory");
-            LobbyButton(prefab, "RightContainer/ButtonSkill", lobby, "GotoSkill");
-            LobbyButton(prefab, "RightContainer/ButtonAdjutantBook", lobby, "GotoAdjutantBook");
-            LobbyButton(prefab, "RightContainer/ButtonShop", lobby, "GotoShop");
-            w.CouponShopBtn = LobbyButton(prefab, "RightContainer/ButtonCouponShop", lobby, "OnClickCouponShop");
+            PrefabButton(prefab, "RightContainer/ButtonHeroes", lobby, "GotoCreateChar");
+            PrefabButton(prefab, "RightContainer/ButtonInventory", lobby, "GotoInventory");
+            PrefabButton(prefab, "RightContainer/ButtonSkill", lobby, "GotoSkill");
+            PrefabButton(prefab, "RightContainer/ButtonAdjutantBook", lobby, "GotoAdjutantBook");
+            PrefabButton(prefab, "RightContainer/ButtonShop", lobby, "GotoShop");
+            w.CouponShopBtn = PrefabButton(prefab, "RightContainer/ButtonCouponShop", lobby, "OnClickCouponShop");
             // the friends, the mailbox and the achievements
-            LobbyButton(prefab, "RightContainer/ButtonFriend", lobby, "GotoFriend");
-            LobbyButton(prefab, "RightContainer/ButtonMail2", lobby, "OnClickMail");
-            LobbyButton(prefab, "RightContainer/ButtonAchievement", lobby, "OnClickAchievement");
+            PrefabButton(prefab, "RightContainer/ButtonFriend", lobby, "GotoFriend");
+            PrefabButton(prefab, "RightContainer/ButtonMail2", lobby, "OnClickMail");
+            PrefabButton(prefab, "RightContainer/ButtonAchievement", lobby, "OnClickAchievement");
             w.GuildScenePrefab = Resources.Load<GameObject>("UIScenes/Guild");
-            LobbyButton(prefab, "RightContainer/ButtonGuild", lobby, "GotoGuild");
+            PrefabButton(prefab, "RightContainer/ButtonGuild", lobby, "GotoGuild");
             // the scenario: the map
             w.ScenarioModePrefab = Resources.Load<GameObject>("UIScenes/SelectMap");
-            LobbyButton(prefab, "LeftContainer/KAKAOButtonScenario", lobby, "GotoScenario");
+            PrefabButton(prefab, "LeftContainer/KAKAOButtonScenario", lobby, "GotoScenario");
             lobby.broadCastPrefab = Resources.Load<UIWidget>("NGUIPrefabs/NGUI_PRF_BroadCast");
             // the lobby is a UI root of its own: the popups it opens sit under it and message it
             Resources.PrefabChild(prefab, "", typeof(LobbyScene), typeof(UIRoot));

@@ -5,38 +5,20 @@ using UnityEngine;
 
 public static partial class StartScene
 {
-    // a child of a prefab with a script, returned as that script
-    static T StagePart<T>(GameObject prefab, string path, params System.Type[] more) where T : Component
-    {
-        Resources.PrefabChild(prefab, path, more);
-        return Resources.PrefabChild(prefab, path, typeof(T)).GetComponent<T>();
-    }
-
-    // a button a touch reaches (its collider), whose click runs a method of a script, handed the
-    // button where the method takes it
-    static UIButton StageButton(GameObject prefab, string path, MonoBehaviour target, string method)
-    {
-        UIButton button = StagePart<UIButton>(prefab, path, typeof(BoxCollider));
-        EventDelegate click = new EventDelegate(target, method);
-        if (click.parameters.Length == 1) click.parameters[0].obj = button.gameObject;
-        button.onClick.Add(click);
-        return button;
-    }
-
     static partial void RegisterStages()
     {
         // a stage's button on an episode's map: its lock (found by name) and its click
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageButton", prefab =>
         {
-            NGUIStageButton stageButton = StagePart<NGUIStageButton>(prefab, "");
-            StageButton(prefab, "", stageButton, "OnClickStageButton");
-            StagePart<UITexture>(prefab, "TextureLock");
+            NGUIStageButton stageButton = Part<NGUIStageButton>(prefab, "");
+            PrefabButton(prefab, "", stageButton, "OnClickStageButton");
+            Part<UITexture>(prefab, "TextureLock");
         });
         // an episode's map: its two stage buttons (NGUI_PRF_StageButton01, 02, made again from the
         // button prefab as it wakes) and the road between them
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_SelectStage", prefab =>
         {
-            NGUISelectStage stages = StagePart<NGUISelectStage>(prefab, "");
+            NGUISelectStage stages = Part<NGUISelectStage>(prefab, "");
             stages.stageButtonPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageButton");
             stages.stageButtons = Children<NGUIStageButton>(prefab, "NGUI_PRF_StageButton", 2, "{0:D2}");
             stages.roadTexture = Children<UITexture>(prefab, "TextureRoad", 1, "{0:D2}");
@@ -46,22 +28,22 @@ public static partial class StartScene
         // the stage info: its name, rewards and mobs, closed or taken on to the stage start
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageInfo", prefab =>
         {
-            NGUIStageInfo info = StagePart<NGUIStageInfo>(prefab, "");
+            NGUIStageInfo info = Part<NGUIStageInfo>(prefab, "");
             info.rewardScrollView.itemPrefab = info.bossScrollView.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageInfoRewardItem");
-            StageButton(prefab, "ButtonClose", info, "OnClickClose");
-            StageButton(prefab, "ButtonBattleReady", info, "OnClickReadyBattle");
+            PrefabButton(prefab, "ButtonClose", info, "OnClickClose");
+            PrefabButton(prefab, "ButtonBattleReady", info, "OnClickReadyBattle");
         });
         // the stage start: the hero, four equipment slots, two adjutant slots, the stage buffs, the
         // ticket cost and the start, auto start and close buttons
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageBuffSelect", prefab =>
         {
-            NGUIBuffSelectUI buffs = StagePart<NGUIBuffSelectUI>(prefab, "");
+            NGUIBuffSelectUI buffs = Part<NGUIBuffSelectUI>(prefab, "");
             buffs.buffList = Children<UITexture>(prefab, "Buff", 3, "{0}", typeof(UIToggle));
-            foreach (UITexture buff in buffs.buffList) StagePart<UILabel>(buff.gameObject, "LabelGold");
+            foreach (UITexture buff in buffs.buffList) Part<UILabel>(buff.gameObject, "LabelGold");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageStart", prefab =>
         {
-            NGUIStageStart start = StagePart<NGUIStageStart>(prefab, "");
+            NGUIStageStart start = Part<NGUIStageStart>(prefab, "");
             start.equipSlotPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot");
             start.stageBuffPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageBuffSelect");
             start.equipSlotPlace = Children<UIWidget>(prefab, "EquipSlot", 4);
@@ -72,13 +54,13 @@ public static partial class StartScene
             start.changeAdjutantLabel = Children<UILabel>(prefab, "LabelChangeAdjutant", 2);
             start.emptyAdjutantslotButton = new UIButton[2];
             for (int i = 0; i < 2; i++)
-                start.emptyAdjutantslotButton[i] = StageButton(start.adjutantSlotPlace[i].gameObject, "ButtonEmpty", start, "OnClickEmptyAdjutantSlot");
-            start.battleStartButton = StageButton(prefab, "ButtonGrid/ButtonBattleStart", start, "OnClickBattleStart");
-            start.battleAutoButton = StageButton(prefab, "ButtonGrid/ButtonBattleAuto", start, "OnClickAutoRePlayBattleStart");
-            start.battleHerosButton = StageButton(prefab, "ButtonGrid/ButtonHerosBattle", start, "OnClickBattleStart");
-            StagePart<UILabel>(prefab, "ButtonGrid/ButtonHerosBattle/Label");
-            StagePart<UIGrid>(prefab, "ButtonGrid");
-            StageButton(prefab, "ButtonClose", start, "OnClickClose");
+                start.emptyAdjutantslotButton[i] = PrefabButton(start.adjutantSlotPlace[i].gameObject, "ButtonEmpty", start, "OnClickEmptyAdjutantSlot");
+            start.battleStartButton = PrefabButton(prefab, "ButtonGrid/ButtonBattleStart", start, "OnClickBattleStart");
+            start.battleAutoButton = PrefabButton(prefab, "ButtonGrid/ButtonBattleAuto", start, "OnClickAutoRePlayBattleStart");
+            start.battleHerosButton = PrefabButton(prefab, "ButtonGrid/ButtonHerosBattle", start, "OnClickBattleStart");
+            Part<UILabel>(prefab, "ButtonGrid/ButtonHerosBattle/Label");
+            Part<UIGrid>(prefab, "ButtonGrid");
+            PrefabButton(prefab, "ButtonClose", start, "OnClickClose");
             NotSaved(start, "overlapScene", "shopSceneobj");
         });
 
@@ -86,12 +68,12 @@ public static partial class StartScene
         // stage maps, the page and back buttons, the account panel
         Resources.RegisterPrefab("UIScenes/SelectMap", prefab =>
         {
-            SelectMapScene map = StagePart<SelectMapScene>(prefab, "");
+            SelectMapScene map = Part<SelectMapScene>(prefab, "");
             SelectMapScene.NGUIWidget w = map.nguiWidget;
             map.objScroll = Children<MapScroll>(prefab, "MapCamera/Scroll", SelectMapScene.MAX_MAP_COUNT, "{0:D2}", typeof(BoxCollider), typeof(Animation));
             // the map's camera, set apart from the screens, looks at the scrolls side by side in
             // front of it, the first in the middle of the view
-            map.camMap = StagePart<Camera>(prefab, "MapCamera");
+            map.camMap = Part<Camera>(prefab, "MapCamera");
             map.camMap.transform.localPosition = new Vector3(5000f, 0f, 0f);
             for (int i = 0; i < map.objScroll.Length; i++) map.objScroll[i].transform.localPosition = new Vector3(i == 0 ? 0f : i == 1 ? -3f : 3f, 0f, 10f);
             // each scroll's mesh and its saved material
@@ -104,10 +86,10 @@ public static partial class StartScene
             w.inventoryScenePrefab = Resources.Load<GameObject>("UIScenes/Inventory");
             w.topContaninerPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_TopContainer");
             w.broadCastPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_BroadCast");
-            w.prevButton = StageButton(prefab, "ButtonPrev", map, "OnClickEpisodePageButton");
-            w.nextButton = StageButton(prefab, "ButtonNext", map, "OnClickEpisodePageButton");
-            StageButton(prefab, "ButtonPickMap", map, "OnClickPickMap");
-            StageButton(prefab, "ButtonBack", map, "OnClickBackButton");
+            w.prevButton = PrefabButton(prefab, "ButtonPrev", map, "OnClickEpisodePageButton");
+            w.nextButton = PrefabButton(prefab, "ButtonNext", map, "OnClickEpisodePageButton");
+            PrefabButton(prefab, "ButtonPickMap", map, "OnClickPickMap");
+            PrefabButton(prefab, "ButtonBack", map, "OnClickBackButton");
             NotSaved(map, "childController", "parentController");
         });
 
@@ -117,7 +99,7 @@ public static partial class StartScene
 
         // the stage start goes through the cutscene scene on to the dialog scene and the battle
         scenes[E_SCENE.eSCENE_CUTSCENE] = "UIScenes/Cutscene";
-        Resources.RegisterPrefab("UIScenes/Cutscene", prefab => NotSaved(StagePart<CutsceneScene>(prefab, ""), "childController", "parentController"));
+        Resources.RegisterPrefab("UIScenes/Cutscene", prefab => NotSaved(Part<CutsceneScene>(prefab, ""), "childController", "parentController"));
 
         // the result: the hero's exp and level, gold, the adjutants' two slots, the drops and the
         // buttons back to the map, again, and on to the next stage
@@ -125,7 +107,7 @@ public static partial class StartScene
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GameResultDropItem", typeof(NGUIGameResultDropItem));
         Resources.RegisterPrefab("UIScenes/GameResult", prefab =>
         {
-            GameResultUI result = StagePart<GameResultUI>(prefab, "", typeof(UIRoot));
+            GameResultUI result = Part<GameResultUI>(prefab, "", typeof(UIRoot));
             GameResultUI.NGUIWidget ui = result.TheUI;
             ui.adjutantContainer = Children<UIWidget>(prefab, "AdjutantContainer", 2);
             ui.adjutantFaceTexture = Children<UITexture>(prefab, "AdjutantFace", 2);
@@ -134,11 +116,11 @@ public static partial class StartScene
             ui.adjutantExpPercentLabel = Children<UILabel>(prefab, "AdjutantExpPercent", 2);
             ui.adjutantExpTexture = Children<UITexture>(prefab, "AdjutantExp", 2);
             ui.scrollViewContent.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GameResultDropItem");
-            ui.resultConfirmButton = StageButton(prefab, "ButtonGrid/ButtonConfirm", result, "OnClickOK");
-            ui.resultRestartButton = StageButton(prefab, "ButtonGrid/ButtonRetry", result, "OnClickRestart");
-            ui.resultNextStageButton = StageButton(prefab, "ButtonGrid/ButtonNextStage", result, "OnClickNextStage");
-            ui.resultInventoryButton = StageButton(prefab, "ButtonGrid/ButtonInventory", result, "OnClickInventory");
-            ui.buttonGrid = StagePart<UIGrid>(prefab, "ButtonGrid");
+            ui.resultConfirmButton = PrefabButton(prefab, "ButtonGrid/ButtonConfirm", result, "OnClickOK");
+            ui.resultRestartButton = PrefabButton(prefab, "ButtonGrid/ButtonRetry", result, "OnClickRestart");
+            ui.resultNextStageButton = PrefabButton(prefab, "ButtonGrid/ButtonNextStage", result, "OnClickNextStage");
+            ui.resultInventoryButton = PrefabButton(prefab, "ButtonGrid/ButtonInventory", result, "OnClickInventory");
+            ui.buttonGrid = Part<UIGrid>(prefab, "ButtonGrid");
             ui.stageStartScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageStart");
             NotSaved(result, "childController", "parentController");
         });

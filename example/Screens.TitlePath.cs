@@ -6,17 +6,10 @@ using UnityEngine;
 
 public static partial class StartScene
 {
-    // a child of a prefab with these scripts, returned as the first
-    static T TitlePathPart<T>(GameObject prefab, string path, params System.Type[] more) where T : Component
-    {
-        Resources.PrefabChild(prefab, path, more);
-        return Resources.PrefabChild(prefab, path, typeof(T)).GetComponent<T>();
-    }
-
     // a button a touch reaches (its collider), whose click runs a method of a script
     static UIButton TitlePathButton(GameObject prefab, string path, MonoBehaviour target, string method, bool passesItself = false)
     {
-        UIButton button = TitlePathPart<UIButton>(prefab, path, typeof(BoxCollider));
+        UIButton button = Part<UIButton>(prefab, path, typeof(BoxCollider));
         var click = new EventDelegate(target, method);
         if (passesItself) click.parameters[0].obj = button.gameObject;
         button.onClick.Add(click);
@@ -27,7 +20,7 @@ public static partial class StartScene
     {
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Chat", chat =>
         {
-            NGUIChat script = TitlePathPart<NGUIChat>(chat, "");
+            NGUIChat script = Part<NGUIChat>(chat, "");
             // Enter in the message field sends the line; each list shows its lines in its label
             EventDelegate submit = new EventDelegate(script, "OnInputSubmit");
             submit.parameters[0].obj = script.chatMessageInput.gameObject;
@@ -45,30 +38,30 @@ public static partial class StartScene
             // the press-key screen takes the player's touch on its collider, with the line that
             // asks for it; the title movie's touch goes on to it
             UIButton pressKey = TitlePathButton(title, "PressKeyContainer", scene, "OnClickGotoNextScene", true);
-            w.PressKeyContainer = TitlePathPart<UIWidget>(title, "PressKeyContainer");
-            w.MsgPanel = TitlePathPart<UILabel>(title, "PressKeyContainer/MsgPanel");
+            w.PressKeyContainer = Part<UIWidget>(title, "PressKeyContainer");
+            w.MsgPanel = Part<UILabel>(title, "PressKeyContainer/MsgPanel");
             TitlePathButton(title, "MovieTouchContainer", scene, "OnTouchToStart");
-            w.MovieTouchContainer = TitlePathPart<UIWidget>(title, "MovieTouchContainer");
+            w.MovieTouchContainer = Part<UIWidget>(title, "MovieTouchContainer");
             // the patch's progress, over a loading picture with a tip
-            w.PatchProgressContainer = TitlePathPart<UIWidget>(title, "PatchProgressContainer");
-            w.patchFileCountLabel = TitlePathPart<UILabel>(title, "PatchProgressContainer/patchFileCountLabel");
-            w.patchProgressBar = TitlePathPart<UIProgressBar>(title, "PatchProgressContainer/patchProgressBar");
-            w.patchProgressLabel = TitlePathPart<UILabel>(title, "PatchProgressContainer/patchProgressLabel");
-            w.loadingTexture = TitlePathPart<UITexture>(title, "loadingTexture");
-            w.loadingDescBG = TitlePathPart<UITexture>(title, "loadingTexture/loadingDescBG");
-            w.loadingDescLabel = TitlePathPart<UILabel>(title, "loadingTexture/loadingDescBG/loadingDescLabel");
+            w.PatchProgressContainer = Part<UIWidget>(title, "PatchProgressContainer");
+            w.patchFileCountLabel = Part<UILabel>(title, "PatchProgressContainer/patchFileCountLabel");
+            w.patchProgressBar = Part<UIProgressBar>(title, "PatchProgressContainer/patchProgressBar");
+            w.patchProgressLabel = Part<UILabel>(title, "PatchProgressContainer/patchProgressLabel");
+            w.loadingTexture = Part<UITexture>(title, "loadingTexture");
+            w.loadingDescBG = Part<UITexture>(title, "loadingTexture/loadingDescBG");
+            w.loadingDescLabel = Part<UILabel>(title, "loadingTexture/loadingDescBG/loadingDescLabel");
             // the nickname screen: the field (Enter submits it) and its submit button, a texture
             // greyed while the nickname is sent
-            w.NicknameContainer = TitlePathPart<UIWidget>(title, "NicknameContainer");
-            w.LoginTitleLabel = TitlePathPart<UILabel>(title, "NicknameContainer/LoginTitleLabel");
-            w.LoginNoticeLabel = TitlePathPart<UILabel>(title, "NicknameContainer/LoginNoticeLabel");
-            w.uiInput = TitlePathPart<UIInput>(title, "NicknameContainer/uiInput", typeof(BoxCollider));
-            w.uiInput.label = TitlePathPart<UILabel>(title, "NicknameContainer/uiInput/Label");
+            w.NicknameContainer = Part<UIWidget>(title, "NicknameContainer");
+            w.LoginTitleLabel = Part<UILabel>(title, "NicknameContainer/LoginTitleLabel");
+            w.LoginNoticeLabel = Part<UILabel>(title, "NicknameContainer/LoginNoticeLabel");
+            w.uiInput = Part<UIInput>(title, "NicknameContainer/uiInput", typeof(BoxCollider));
+            w.uiInput.label = Part<UILabel>(title, "NicknameContainer/uiInput/Label");
             w.uiInput.onSubmit.Add(new EventDelegate(scene, "OnSubmitNickname"));
             w.uiButton = TitlePathButton(title, "NicknameContainer/uiButton", scene, "OnSubmitNickname");
             Resources.PrefabChild(title, "NicknameContainer/uiButton", typeof(UITexture));
             // the sign-in buttons, of which the title shows the publisher's
-            w.uiLoginGrid = TitlePathPart<UIGrid>(title, "uiLoginGrid");
+            w.uiLoginGrid = Part<UIGrid>(title, "uiLoginGrid");
             w.naverLoginButton = TitlePathButton(title, "uiLoginGrid/naverLoginButton", scene, "OnClickNaverLogin");
             w.googlePlusLoginButton = TitlePathButton(title, "uiLoginGrid/googlePlusLoginButton", scene, "OnClickGooglePusLogin");
             w.gameCenterLoginButton = TitlePathButton(title, "uiLoginGrid/gameCenterLoginButton", scene, "OnClickGameCenterLogin");
@@ -76,8 +69,8 @@ public static partial class StartScene
             w.kakaoLoginButton = TitlePathButton(title, "uiLoginGrid/kakaoLoginButton", scene, "OnClickKakaoLogin");
             w.zalvanorLoginButton = TitlePathButton(title, "uiLoginGrid/zalvanorLoginButton", scene, "OnClickZalvanorLogin");
             // the white fade before the next scene: when it ends, the title goes there
-            w.whiteContainer = TitlePathPart<UITexture>(title, "whiteContainer");
-            TitlePathPart<TweenAlpha>(title, "whiteContainer").AddOnFinished(new EventDelegate(scene, "onFinishTweenAlpha"));
+            w.whiteContainer = Part<UITexture>(title, "whiteContainer");
+            Part<TweenAlpha>(title, "whiteContainer").AddOnFinished(new EventDelegate(scene, "onFinishTweenAlpha"));
             scene.nguiWidget = w;
             // the rest (copyright, version, camera) as the editor fills them
             Resources.PrefabChild(title, "", typeof(TitleScene), typeof(PatchManager));
@@ -99,7 +92,7 @@ public static partial class StartScene
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_WaitScreen", wait =>
         {
             NGUIWaitScreen screen = wait.AddComponent<NGUIWaitScreen>();
-            screen.bgTexture = TitlePathPart<UITexture>(wait, "bgTexture", typeof(BoxCollider));
+            screen.bgTexture = Part<UITexture>(wait, "bgTexture", typeof(BoxCollider));
             screen.bgCollder = screen.bgTexture.GetComponent<BoxCollider>();
             Resources.PrefabChild(wait, "", typeof(NGUIWaitScreen));
         });
@@ -109,7 +102,7 @@ public static partial class StartScene
 
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_CreateCharSlot", slot =>
         {
-            NGUICreateCharSlot script = TitlePathPart<NGUICreateCharSlot>(slot, "");
+            NGUICreateCharSlot script = Part<NGUICreateCharSlot>(slot, "");
             // the hero's face, drawn through the face shader's alpha mask
             script.characterTexture.material = new Material(Shader.Find("TK/UnlitFace"));
             TitlePathButton(slot, "", script, "OnClickCharacterSlot");
@@ -120,15 +113,15 @@ public static partial class StartScene
             CreateCharacterScene scene = create.AddComponent<CreateCharacterScene>();
             var w = new CreateCharacterScene.NGUIWidget();
             // the nations' tabs (one toggle group) and the heroes' carousel of each nation
-            w.TabContainer = TitlePathPart<UIWidget>(create, "TabContainer");
+            w.TabContainer = Part<UIWidget>(create, "TabContainer");
             string[] nations = { "TabWei", "TabShu", "TabWu" };
             var tabs = new UIToggle[nations.Length];
             w.selectPlayerPanel = new UIPanel[nations.Length];
             for (int i = 0; i < nations.Length; i++)
             {
-                tabs[i] = TitlePathPart<UIToggle>(create, "TabContainer/" + nations[i], typeof(BoxCollider));
+                tabs[i] = Part<UIToggle>(create, "TabContainer/" + nations[i], typeof(BoxCollider));
                 tabs[i].group = 1;
-                w.selectPlayerPanel[i] = TitlePathPart<UIPanel>(create, "selectPlayerPanel" + i);
+                w.selectPlayerPanel[i] = Part<UIPanel>(create, "selectPlayerPanel" + i);
             }
             tabs[0].startsActive = true;
             w.TabWei = tabs[0];
@@ -137,12 +130,12 @@ public static partial class StartScene
             // a hero's slot in a carousel: its click moves the carousel to it
             w.createCharSlotPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_CreateCharSlot");
             // the buttons: create (the first hero), buy (more heroes) and back
-            w.ButtonContainer = TitlePathPart<UIWidget>(create, "ButtonContainer");
+            w.ButtonContainer = Part<UIWidget>(create, "ButtonContainer");
             w.createCharButton = TitlePathButton(create, "ButtonContainer/createCharButton", scene, "OnClickCreaetCharacter", true);
-            w.createCharButtonLabel = TitlePathPart<UILabel>(create, "ButtonContainer/createCharButton/createCharButtonLabel");
-            w.buyCharPriceContainer = TitlePathPart<UIWidget>(create, "ButtonContainer/buyCharPriceContainer");
+            w.createCharButtonLabel = Part<UILabel>(create, "ButtonContainer/createCharButton/createCharButtonLabel");
+            w.buyCharPriceContainer = Part<UIWidget>(create, "ButtonContainer/buyCharPriceContainer");
             w.buyCharButton = TitlePathButton(create, "ButtonContainer/buyCharPriceContainer/buyCharButton", scene, "OnClickCreaetCharacter", true);
-            w.buyCharPriceLabel = TitlePathPart<UILabel>(create, "ButtonContainer/buyCharPriceContainer/buyCharPriceLabel");
+            w.buyCharPriceLabel = Part<UILabel>(create, "ButtonContainer/buyCharPriceContainer/buyCharPriceLabel");
             w.backButton = TitlePathButton(create, "ButtonContainer/backButton", scene, "OnClickClose", true);
             scene.nguiWidget = w;
             // the rest (the hero's stats, name and description, the camera) as the editor fills them

@@ -11,6 +11,24 @@ public static partial class StartScene
 
     // each part of the game registers its screens' prefabs in a file of its own (Screens.PART.cs),
     // and names its UI scenes in scenes
+    // a child of a prefab with a script (after any more scripts it carries), returned as that script
+    static T Part<T>(GameObject prefab, string path, params System.Type[] more) where T : Component
+    {
+        Resources.PrefabChild(prefab, path, more);
+        return Resources.PrefabChild(prefab, path, typeof(T)).GetComponent<T>();
+    }
+
+    // a button a touch reaches (its collider), whose click runs a method of a script, handed the
+    // button where the method takes it
+    static UIButton PrefabButton(GameObject prefab, string path, MonoBehaviour target, string method)
+    {
+        UIButton button = Part<UIButton>(prefab, path, typeof(BoxCollider));
+        EventDelegate click = new EventDelegate(target, method);
+        if (click.parameters.Length == 1) click.parameters[0].obj = button.gameObject;
+        button.onClick.Add(click);
+        return button;
+    }
+
     static partial void RegisterModels();
     static partial void RegisterTitlePath();
     static partial void RegisterTutorial();
