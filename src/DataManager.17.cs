@@ -1034,8 +1034,8 @@ public partial class DataManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Two header lines are skipped, and exactly 9 columns are required. Rows are keyed by
-	/// FirstTurn, so each first turn must be unique.
+	/// Two header lines are skipped, and exactly 11 columns are required (the last two the field
+	/// slot's position). Rows are keyed by FirstTurn, so each first turn must be unique.
 	/// </summary>
 	void ReadCorpsWarBattleFieldTable( bool bBundle )
 	{
@@ -1073,7 +1073,7 @@ public partial class DataManager : MonoBehaviour
 				continue;
 
 			var tokens = line.Split( '\t' );
-			if ( tokens.Length != 9 )
+			if ( tokens.Length != 11 )
 			{
 				DebugLog( "<color=magenta>Wrong table column : " + tokens + "</color>" );
 				continue;
@@ -1092,6 +1092,8 @@ public partial class DataManager : MonoBehaviour
 			data.RemainTurnThird = int.Parse( tokens[6] );
 			data.BossBonus = tokens[7];
 			data.BossTurn = int.Parse( tokens[8] );
+			data.posX = float.Parse( tokens[9] );
+			data.posY = float.Parse( tokens[10] );
 
 			_tableTableGuildWarFieldData.Add( data.FirstTurn, data );
 		}

@@ -333,6 +333,7 @@ public partial class DataManager : MonoBehaviour
 		this.ReadAdjutantChoiceTable(isBundle);
 		this.ReadBattleModeInfoTable(isBundle);
 		this.ReadCorpsWarCharacterLevleTable(isBundle);
+		this.ReadCorpsWarBattleFieldTable(isBundle);
 		this.ReadTroopItemListTable(isBundle);
 		this.ReadCorpsBuffTable(isBundle);
 		this.ReadCorpsLandBuffTable(isBundle);
