@@ -497,20 +497,20 @@ public struct stRankData
     public int m_GuardianIndex;
     // Filled from the ranking/user replies (keys at the sites that set them).
     public string id;
-    public int nWeekWinCount;
+    public int nWeekWinCount { get { return WinCount; } set { WinCount = value; } }
     public string strProfile;
     public string strAccount;
     public int nRank;
     public System.Collections.ArrayList PlayAdju;
     public int nWinningStreak;
-    public int nWeekLoseCount;
+    public int nWeekLoseCount { get { return LoseCount; } set { LoseCount = value; } }
     public int WinCount;
     public int nLevel;
     public int Score;
     public int MainCharIndex;
     public string strMainCharacter;
-    public int nWeekPoint;
-    public string nIndexUserAccount;
+    public int nWeekPoint { get { return Score; } set { Score = value; } }
+    public string nIndexUserAccount { get { return id; } set { id = value; } }
     public int LoseCount;
     public int GuardianDamage;
     public string strDialog;

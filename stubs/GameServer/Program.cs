@@ -21,6 +21,7 @@ public static class Program
         var api = new GameApi();
         var cdn = new Cdn(root);
         new ChatRelay(api).Start(args.Length > 1 ? int.Parse(args[1]) : 8081);
+        new PvpRelay(api).Start(args.Length > 2 ? int.Parse(args[2]) : 8082);
         Console.WriteLine("game server stand-in on " + root);
         while (listener.IsListening)
         {

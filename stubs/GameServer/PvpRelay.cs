@@ -1,0 +1,137 @@
+// Stands in for the game's PVP server, which these machines lack: a TCP relay on 127.0.0.1 (the
+// server list's PVPServer1 port) speaking the frames ClientSocket writes and reads (a 4-byte
+// little-endian length, then UTF-8 text of tab-separated fields ending in a newline). A client logs
+// in ("login", account id, session token, its dialog line) with the session the game server gave
+// and is told the time ("TIME : "); a "quickMatch" waits for a second player ("WAIT_OTHER_USER : ")
+// or, with one waiting, starts the game on both ("START_GAME : " and the other player's JSON: its
+// account, nickname, dialog, heroes, team, and where each side stands); from then on each frame
+// one of the two sends is handed to the other as it is.
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+public class PvpRelay
+{
+    class Client { public Socket Socket; public string Account, Dialog; public Client Rival; }
+
+    readonly GameApi api;
+    readonly List<Client> clients = new List<Client>();
+    Client waiting;
+
+    // the players logged in on the relay (the load CHECK_CCU reports)
+    public static int Players;
+
+    public PvpRelay(GameApi api) { this.api = api; }
+
+    public void Start(int port)
+    {
+        var listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Start();
+        Console.WriteLine("PVP server stand-in on 127.0.0.1:" + port);
+        new Thread(() =>
+        {
+            while (true)
+            {
+                var client = new Client { Socket = listener.AcceptSocket() };
+                new Thread(() => Serve(client)) { IsBackground = true }.Start();
+            }
+        }) { IsBackground = true }.Start();
+    }
+
+    void Serve(Client client)
+    {
+        byte[] header = new byte[4];
+        try
+        {
+            while (Read(client.Socket, header))
+            {
+                byte[] payload = new byte[BitConverter.ToInt32(header, 0)];
+                if (!Read(client.Socket, payload)) break;
+                Client rival;
+                lock (clients) rival = client.Rival;
+                if (rival != null) { Send(rival, payload); continue; }
+                foreach (string line in Encoding.UTF8.GetString(payload).Split('\n', StringSplitOptions.RemoveEmptyEntries))
+                    Handle(client, line.Split('\t'));
+            }
+        }
+        catch (SocketException) { }
+        catch (ObjectDisposedException) { }
+        lock (clients)
+        {
+            if (clients.Remove(client)) Players = clients.Count;
+            if (waiting == client) waiting = null;
+            // the other side of a match is left alone: its socket is closed too
+            if (client.Rival != null) { client.Rival.Rival = null; client.Rival.Socket.Close(); }
+        }
+        client.Socket.Close();
+    }
+
+    void Handle(Client client, string[] fields)
+    {
+        Console.WriteLine("pvp " + string.Join(" ", fields));
+        switch (fields[0])
+        {
+            case "login":
+                // a session the game server does not know is refused: the connection is closed
+                if (fields.Length < 3 || api.ChatNickname(fields[1], fields[2]) == null) { client.Socket.Shutdown(SocketShutdown.Both); break; }
+                client.Account = fields[1];
+                client.Dialog = fields.Length > 3 ? fields[3] : "";
+                lock (clients) { clients.Add(client); Players = clients.Count; }
+                Send(client, "TIME : " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\n");
+                break;
+            case "quickMatch":
+                if (client.Account == null) break;
+                Client first;
+                lock (clients)
+                {
+                    first = waiting != null && waiting != client && waiting.Account != client.Account ? waiting : null;
+                    if (first == null) waiting = client;
+                    else { waiting = null; first.Rival = client; client.Rival = first; }
+                }
+                if (first == null) { Send(client, "WAIT_OTHER_USER : \n"); break; }
+                // the first to wait is team A on the left, the second team B on the right
+                Send(first, "START_GAME : " + Start(client, "A", -90, 1, 90, -1) + "\n");
+                Send(client, "START_GAME : " + Start(first, "B", 90, -1, -90, 1) + "\n");
+                break;
+        }
+    }
+
+    // the rival's info for one side: its team, where the rival stands (x, z) and where this side
+    // stands (mX, mZ)
+    string Start(Client rival, string team, float myX, float myZ, float x, float z)
+    {
+        JsonObject info = api.PvpPlayerInfo(rival.Account);
+        info["dialog"] = rival.Dialog;
+        info["team"] = team;
+        info["x"] = x.ToString();
+        info["z"] = z.ToString();
+        info["mX"] = myX.ToString();
+        info["mZ"] = myZ.ToString();
+        return info.ToJsonString();
+    }
+
+    static void Send(Client client, string text) { Send(client, Encoding.UTF8.GetBytes(text)); }
+
+    static void Send(Client client, byte[] payload)
+    {
+        byte[] frame = new byte[4 + payload.Length];
+        BitConverter.GetBytes(payload.Length).CopyTo(frame, 0);
+        payload.CopyTo(frame, 4);
+        lock (client) client.Socket.Send(frame);
+    }
+
+    static bool Read(Socket socket, byte[] buffer)
+    {
+        for (int got = 0; got < buffer.Length; )
+        {
+            int n = socket.Receive(buffer, got, buffer.Length - got, SocketFlags.None);
+            if (n <= 0) return false;
+            got += n;
+        }
+        return true;
+    }
+}
