@@ -123,6 +123,18 @@ public static partial class StartScene
             Button(prefab, "ButtonClose", achievement, "OnClickClose");
         });
 
+        // the daily check the lobby opens as it starts (in place of the lobby part's bare one: its
+        // code fills a grid with a day box a reward row and closes on a touch): a day's box (its
+        // day, count, icon and stamp), the grid, the background that fades, the touch that closes
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_DailyItem", typeof(NGUIDailyItem));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_DailyCheck", prefab =>
+        {
+            NGUIDailyCheck daily = Part<NGUIDailyCheck>(prefab, "");
+            daily.checkbox1ItemPrefeb = daily.checkbox2ItemPrefeb = Prefab("NGUIPrefabs/NGUI_PRF_DailyItem");
+            daily.mainGrid = Part<UIGrid>(prefab, "mainGrid");
+            daily.touchContainer = PrefabButton(prefab, "touchContainer", daily, "OnClose").gameObject;
+        });
+
         // the options: each setting a pair of toggles in its own group (the groups NGUIOption
         // asks for; the messenger profile's under the setting the Taiwan build takes away),
         // apply (kept in the option file) and close

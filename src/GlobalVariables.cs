@@ -199,10 +199,10 @@ public struct stAttendRewardBasic
     public int m_RewardId;
     public int m_RewardCount;
     public string m_Desc;
-    // Further columns of the attend reward table (DataManager), and the count type the daily list reads.
-    public string month_KET;
-    public int length;
-    public string strCountType;
+    // The attend reward table's count text key and count (DataManager), as the daily list reads them.
+    public string month_KET { get { return m_Desc; } set { m_Desc = value; } }
+    public int length { get { return m_RewardCount; } set { m_RewardCount = value; } }
+    public string strCountType { get { return m_Desc; } set { m_Desc = value; } }
 
     /// <summary>
     /// MAX equals the count of real attend types, 4, so it can size arrays indexed by EAttendType
