@@ -38,19 +38,20 @@ public static partial class StartScene
     }
 
     // the states the code plays on a fighter (Attacker.STATE_NAME_*), the skills' states (SkillData's
-    // animation column), each going back to Ready at its end; death, victory and defeat hold. An
+    // animation column), each going back to Ready at its end; death, victory and defeat hold, and so
+    // does the versus pose, which the tutorial's boss scene ends itself (TutorialMode.UpdateVersus). An
     // attack's or a skill's clip calls the hit that deals its damage (a hero's skill through
     // SkillHitEvent, a mob's through HitEvent, as Player and Enemy take them)
     static RuntimeAnimatorController FighterController(bool hero)
     {
         var controller = new RuntimeAnimatorController { name = hero ? "Hero_Controller" : "Mob_Controller" };
         controller.AddState(Clip("Ready", loop: true));
-        foreach (string name in new[] { "Stand", "Run", "Talk" })
+        foreach (string name in new[] { "Stand", "Run", "Talk", "Versus" })
             controller.AddState(Clip(name, loop: true));
         foreach (string name in new[] { "Death", "Mountdeath", "Victory", "Lose" })
             controller.AddState(Clip(name));
         foreach (string name in new[] { "Appear", "Wound", "Knockback", "Knockdowning", "Knockdown", "Standup", "Stun", "Groggy",
-            "Airborne", "Rolling", "Attackdash", "Blow", "Versus", "BossMotion", "Strike1", "Strike2", "Strike3", "Dash01", "Dash02" })
+            "Airborne", "Rolling", "Attackdash", "Blow", "BossMotion", "Strike1", "Strike2", "Strike3", "Dash01", "Dash02" })
             controller.AddState(Clip(name), "Ready");
         for (int i = 1; i <= 10; i++)
             controller.AddState(Clip("Attack" + i, hitEvent: "HitEvent"), "Ready");

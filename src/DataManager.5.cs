@@ -981,7 +981,7 @@ public partial class DataManager : MonoBehaviour
 			
 			string[] columns = line.Split( new char[] { '\t' } );
 			
-			if ( columns.Length != 41 )
+			if ( columns.Length != 47 )
 			{
 				DebugLog( "<color=magenta>Wrong table column : " + columns + "</color>" );
 				continue;
@@ -1046,6 +1046,13 @@ public partial class DataManager : MonoBehaviour
 			data.strPlayAni				= columns[39].Trim( new char[] { ' ', '"' } );
 			data.bIsBoss				= data.m_type == "BOSS";	// the type column names a boss
 			data.nameCode				= columns[40].Trim( new char[] { ' ', '"' } );	// the name's text key (the boss's intro)
+			// the body's size, the reach, the distance it notices the hero from, the pause between attacks, the attack's play speed
+			data.fRadius				= float.Parse( columns[41] );
+			data.fAttRange				= float.Parse( columns[42] );
+			data.fAggroRange			= float.Parse( columns[43] );
+			data.fAttCoolTime			= float.Parse( columns[44] );
+			data.attack_speed			= float.Parse( columns[45] );
+			data.illustration			= columns[46].Trim( new char[] { ' ', '"' } );	// the face the boss's HP bar shows
 
 
 			// A repeated key throws here, before the index check. A repeated index only logs, and

@@ -121,13 +121,13 @@ public class BattleTests
         }
     }
 
-    // a mob read from the mob table (41 columns) by ReadMobDataTable, then made by the spawn
+    // a mob read from the mob table (47 columns) by ReadMobDataTable, then made by the spawn
     // callback in front of the hero; its model scale is 1.5
     static Enemy Mob(GamePlayScene scene, int hp, int def, int gold = 0)
     {
         if (scene.enemies == null || scene.enemies.Length == 0) scene.InitMob();
         Effects("Blood", "Blood02", "Blood03");
-        var row = Enumerable.Repeat("0", 41).ToArray();
+        var row = Enumerable.Repeat("0", 47).ToArray();
         row[0] = "\"M1\""; row[1] = "1"; row[2] = "\"Mob/M1\""; row[5] = "1.5"; row[8] = "\"1,2\""; row[11] = gold.ToString(); row[12] = "4";
         row[15] = "10"; row[38] = "\"0,0,0,0,0,0,0,0\""; row[39] = "\"NONE\"";
         row[27] = def.ToString(); row[28] = hp.ToString();
