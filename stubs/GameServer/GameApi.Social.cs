@@ -2,7 +2,7 @@
 // recommend, request, accept, refuse, delete), friendship points sent as mail to a friend, the
 // mailbox (list, claim one, claim all of a tab), a friend's lobby visited, the nickname change, and
 // the achievements (RenewalMission table): each one's count from what the account did, its reward
-// claimed once.
+// claimed once; the daily check: a day's box stamped, its reward mailed.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -29,6 +29,24 @@ public partial class GameApi
         public int FriendPoint;
         public DateTime LastLogin = DateTime.Now;
         public readonly HashSet<int> MissionsRewarded = new HashSet<int>();
+        public int AttendDays; public DateTime AttendedOn;
+    }
+
+    // the daily check (attendType 0: the once-through board, AttendRewardOnce): the first account
+    // reply of a day stamps the next day's box, whose reward arrives as an attendance mail; the
+    // reply's "attendCount" is [0 when this reply stamped today's box, else 1; the day reached,
+    // one past as the account reader takes it]
+    JsonArray Attend(Account account)
+    {
+        string[][] days = TableRows("AttendRewardOnce").ToArray();
+        bool stamp = account.AttendedOn != DateTime.Today && account.AttendDays < days.Length;
+        if (stamp)
+        {
+            account.AttendedOn = DateTime.Today;
+            string[] day = days[account.AttendDays++];
+            account.Mails.Add(new Mail { Id = NewToken().Substring(0, 16), Sender = "", Type = 5, RewardType = day[4] == "GOLD" ? 4 : 5, ItemIndex = int.Parse(day[3]), RewardValue = int.Parse(day[2]) });
+        }
+        return new JsonArray(stamp ? 0 : 1, account.AttendDays + 1);
     }
 
     // an achievement's count, by its title (RenewalMission's Achieve_Title) and page: friendship

@@ -198,6 +198,7 @@ public partial class GameApi
             ["pushClientKey"] = account.PushClientKey,
             ["tutorial"] = new JsonArray(account.Tutorial.Select(t => (JsonNode)t).ToArray()),   // GameApi.Lobby.cs's flags
             ["friendPoint"] = account.FriendPoint,   // GameApi.Social.cs's points
+            ["attendCount"] = Attend(account), ["attendType"] = 0,   // GameApi.Social.cs's daily check
             // the stage tickets: each full (the ETC table's TicketMax), none charging
             ["ticket"] = new JsonArray(account.Tickets.Select(t => (JsonNode)new JsonObject { ["count"] = t.ToString(), ["time"] = "null" }).ToArray()),
         };
