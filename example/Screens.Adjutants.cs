@@ -25,10 +25,10 @@ public static partial class StartScene
             Resources.PrefabChild(prefab, "", typeof(BoxCollider));
             UIEventListener.Get(prefab).onClick = item.OnClickAdjutant;
         });
-        // the owned adjutants' list: its scroll view of rows, the count owned and the sort buttons
+        // the owned adjutants' list (a panel of its own): its scroll view of rows, the count owned and the sort buttons
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_SelectAdjutant", prefab =>
         {
-            NGUISelectAdjutant list = Resources.PrefabChild(prefab, "", typeof(NGUISelectAdjutant)).GetComponent<NGUISelectAdjutant>();
+            NGUISelectAdjutant list = Resources.PrefabChild(prefab, "", typeof(NGUISelectAdjutant), typeof(UIPanel)).GetComponent<NGUISelectAdjutant>();
             Resources.PrefabChild(list.nguiWidget.scollViewPanel.gameObject, "", typeof(UIScrollView));
             list.nguiWidget.scrollViewContent = Resources.PrefabChild(list.nguiWidget.scollViewPanel.gameObject, "scrollViewContent", typeof(AdvenceListContent)).GetComponent<AdvenceListContent>();
             list.nguiWidget.scrollViewContent.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_SelectAdjutantItem");
@@ -40,12 +40,70 @@ public static partial class StartScene
             NGUIAdjutantCard card = Resources.PrefabChild(prefab, "", typeof(NGUIAdjutantCard)).GetComponent<NGUIAdjutantCard>();
             card.adjutantCardNewPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantCard");
         });
+        // an adjutant's whole-screen info (the card's info button): its tabs, the grow tab's panel
+        // (the grow script, the list of the other adjutants to pick as material, the grow button)
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Stage_AdjutantInfo_Grow", prefab =>
+        {
+            // the souls a grow's materials fly out as (by grade), each with its particle
+            NGUIStageAdjutantGrow grow = Part<NGUIStageAdjutantGrow>(prefab, "");
+            foreach (GameObject soul in new[] { grow.tier_1_soulPrefeb, grow.tier_2_soulPrefeb, grow.tier_3_soulPrefeb, grow.tier_4_soulPrefeb })
+                Resources.PrefabChild(soul, "particle");
+        });
+        // the grow's success text (jackpot or plain), with its particle in front
+        foreach (string fx in new[] { "fx_text_success", "fx_text_success00" })
+            Resources.RegisterPrefab("FX/" + fx, effect => Resources.PrefabChild(effect, "_frontparticle"));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantItemSlot", typeof(NGUIAdjutantItemSlot));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Stage_AdjutantInfo", prefab =>
+        {
+            NGUIStageAdjutantInfo info = Resources.PrefabChild(prefab, "", typeof(NGUIStageAdjutantInfo)).GetComponent<NGUIStageAdjutantInfo>();
+            info.NGUIStageAdjutantGrowPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Stage_AdjutantInfo_Grow");
+            info.selectAdjutantPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_SelectAdjutant");
+            info.adjutantitemSlotprefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantItemSlot");
+            for (int i = 0; i < info.adjutantItemPlace.Length; i++)
+                info.adjutantItemPlace[i] = Resources.PrefabChild(prefab, "ItemPlace" + i).transform;
+            info.tabFrames = new UIWidget[4];
+            for (int i = 0; i < info.tabFrames.Length; i++)
+                info.tabFrames[i] = Part<UIWidget>(prefab, "TabFrame" + i);
+            // the ability grids' labels (the compared one's with their up/down arrows), the grade's
+            // six stars and four big stars, the lock's label
+            foreach (string label in new[] { "LabelLevel", "LabelATT", "LabelHP", "LabelDEF", "LabelRNG" })
+                Resources.PrefabChild(prefab, "gridAbility/" + label, typeof(UILabel));
+            foreach (string label in new[] { "LabelLDS", "LabelSTR", "LabelINT", "LabelPOL" })
+                Resources.PrefabChild(prefab, "gridAbility2/" + label, typeof(UILabel));
+            foreach (string label in new[] { "LabelATTReinforce", "LabelDEFReinforce", "LabelHPReinforce" })
+                Resources.PrefabChild(prefab, "gridAbility3/" + label, typeof(UILabel));
+            foreach (string label in new[] { "LabelATT", "LabelHP", "LabelDEF", "LabelRNG" })
+            {
+                Resources.PrefabChild(prefab, "gridCompareAbility/" + label, typeof(UILabel));
+                Resources.PrefabChild(prefab, "gridCompareAbility/" + label + "/NGUI_PRF_UpDownArrow", typeof(NGUIUpDownArrow));
+            }
+            info.starTexture = new UITexture[6];
+            for (int i = 0; i < info.starTexture.Length; i++)
+                info.starTexture[i] = Part<UITexture>(prefab, "starGrid/Star" + i);
+            info.bigStarTexture = new UITexture[4];
+            for (int i = 0; i < info.bigStarTexture.Length; i++)
+                info.bigStarTexture[i] = Part<UITexture>(prefab, "bigStarGrid/BigStar" + i);
+            Resources.PrefabChild(prefab, "BiglockTexture/LabelLock", typeof(UILabel));
+            // the three skills' buttons, each with its icon and the glow of the one shown
+            info.skillButton = new UIButton[3];
+            for (int i = 0; i < info.skillButton.Length; i++)
+            {
+                info.skillButton[i] = PrefabButton(prefab, "skillButtonGrid/Skill" + i, info, "OnClickSkill");
+                Resources.PrefabChild(prefab, "skillButtonGrid/Skill" + i + "/TextureSkill", typeof(UITexture));
+                Resources.PrefabChild(prefab, "skillButtonGrid/Skill" + i + "/TextureGlow", typeof(UITexture));
+            }
+            PrefabButton(prefab, "growButton", info, "OnClickGrow");
+            info.uiGrowBtn = Part<UITexture>(prefab, "growButton");
+        });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_InvenAdjutantInfoSelected", prefab =>
         {
             NGUIInvenAdjutantInfoSelected info = Resources.PrefabChild(prefab, "", typeof(NGUIInvenAdjutantInfoSelected)).GetComponent<NGUIInvenAdjutantInfoSelected>();
             info.adjutantCardPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantCardFrame");
             PrefabButton(prefab, "adjutantEquipButton", info, "OnClickEquipAdjutantStaff");
             PrefabButton(prefab, "adjutantEquip2ndButton", info, "OnClickEquipAdjutantGeneral");
+            // the tab button that opens the card's info on its grow tab (its label set in Start)
+            info.UIBtnList = new[] { Part<UITexture>(prefab, "ButtonFusion") };
+            Resources.PrefabChild(prefab, "ButtonFusion/Label", typeof(UILabel));
         });
     }
 }

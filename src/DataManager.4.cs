@@ -224,7 +224,7 @@ public partial class DataManager : MonoBehaviour {
                 charData.nStatGradeBase_Hell[nStarLv] = (ObscuredInt)( int.Parse( arrCharFactorGroup[4] ) );
 
                 // Slot 0 of each star-level row is fixed to 0. Columns 5 to 14 fill slots 1 to 10,
-                // so a skill group number maps directly to its slot.
+                // so a stat number (GetStatPercent) maps directly to its slot.
                 charData.nNormalSkillGroupID[nStarLv, 0] = (ObscuredInt)0;
                 for ( int i = 0; i < 10; i++ )
                 {
@@ -1058,7 +1058,7 @@ public partial class DataManager : MonoBehaviour {
 
             string[] arrMobRaid = strLineInfo.Split( '\t' );
             //Differ Column Count
-            if ( arrMobRaid.Length != 7 )
+            if ( arrMobRaid.Length != 8 )
             {
                 DebugLog( "<color=magenta>Wrong table column : " + arrMobRaid + "</color>" );
                 continue;
@@ -1075,6 +1075,7 @@ public partial class DataManager : MonoBehaviour {
             raid.fStartZ = float.Parse( arrMobRaid[4] );
             raid.fSpawnRot_Y = float.Parse( arrMobRaid[5] );
             raid.strType = arrMobRaid[6].Trim( '"' );
+            raid.strSceneName = arrMobRaid[7].Trim( '"' );
             
             dicMobRaid.Add( raid );
         }

@@ -388,7 +388,8 @@ public struct stAdjutantData
 	public int nWeapon;
 	public int classID;
 	public int AdjutantLevelUpExp;
-	public int n_BestowExp;
+	// the exp it gives the adjutant grown with it as material: column 52, which the reader reads as nDomTotal
+	public int n_BestowExp { get { return nDomTotal; } set { nDomTotal = value; } }
 	public int _skillLevel;
 	public int _charaChangeLevel;
 	public int _actPoint;

@@ -1502,10 +1502,11 @@ public struct stCharacterBasic
 	public ObscuredInt[] nMaxHP { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
 	public ObscuredInt[] nAttack { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
 	public ObscuredInt[] nDefence { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
-	// Stat percent by [grade, stat 1..10] (GetStatPercent), move speed, body radius, default
-	// vehicle item, PC class and mesh key (GameCutScene). None of the 48 CharacterBasic columns
-	// read by ReadCharacterBasicTable carries them.
-	public ObscuredInt[,] nstat;
+	// Stat percent by [grade, stat 1..10] (GetStatPercent): the factor table's row of each grade,
+	// as ReadCharacterFactorTable fills it. Move speed, body radius, default vehicle item, PC class
+	// and mesh key (GameCutScene): none of the 48 CharacterBasic columns read by
+	// ReadCharacterBasicTable carries them.
+	public ObscuredInt[,] nstat { get { return nNormalSkillGroupID; } set { nNormalSkillGroupID = value; } }
 	public ObscuredFloat fMoveSpeed;
 	public ObscuredFloat fRadius;
 	public ObscuredInt n_Vehicle;

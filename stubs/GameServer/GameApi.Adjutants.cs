@@ -21,8 +21,8 @@ public partial class GameApi
         return new JsonObject { ["_id"] = adjutant.Key, ["adjutantIndex"] = adjutant.Value, ["level"] = growth[0].ToString(), ["exp"] = growth[1].ToString() };
     }
 
-    // the adjutant table's column of the exp a material bestows
-    const int BestowExpColumn = 90;
+    // the adjutant table's column of the exp a material bestows (the game's n_BestowExp)
+    const int BestowExpColumn = 52;
 
     partial void AnswerAdjutants(string protocol, Account account, NameValueCollection form, ref string reply)
     {
@@ -68,11 +68,12 @@ public partial class GameApi
                         for (int i = 0; i < hero.Adjutants.Length; i++)
                             if (hero.Adjutants[i] == material.Key) hero.Adjutants[i] = "";
                 }
-                // the level: the levels whose exp (the adjutant exp table, by the target's star grade) it has reached
+                // the level: the levels whose exp (the adjutant exp table's column of the target's star grade,
+                // GRADE0 for one star, as the game reads it) it has reached
                 string[] targetRow = TableRows("AdjutantTable").First(c => c[0].Trim(' ', '"') == key);
                 int grade = int.Parse(targetRow[86]);
                 foreach (string[] level in TableRows("AdjutantExpTable").Where(r => r.Length == 11))
-                    if (int.Parse(level[0]) > 0 && growth[1] >= int.Parse(level[grade + 1])) growth[0] = int.Parse(level[0]) + 1;
+                    if (int.Parse(level[0]) > 0 && growth[1] >= int.Parse(level[grade])) growth[0] = int.Parse(level[0]) + 1;
                 account.AdjutantGrowth[target] = growth;
                 reply = Reply(SUCCESS, new JsonObject { ["Jackpot"] = 0, ["CurrentGold"] = account.Gold,
                     ["TargetInfo"] = AdjutantData(account, owned.First(a => a.Key == target)) });

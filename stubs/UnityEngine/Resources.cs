@@ -66,8 +66,14 @@ namespace UnityEngine
             if (loaded.TryGetValue(key, out var o) && Object.Alive(o)) return o;
             if (prefabs.TryGetValue(path, out var build) && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance)))
             {
-                var prefab = new GameObject(Path.GetFileName(path), true);
-                build(prefab);
+                // one prefab object a path, kept before it is built: prefabs that name each other load the one being built
+                string made = path + "|" + typeof(GameObject).FullName;
+                if (!(loaded.TryGetValue(made, out var built) && Object.Alive(built)))
+                {
+                    built = loaded[made] = new GameObject(Path.GetFileName(path), true);
+                    build((GameObject)built);
+                }
+                var prefab = (GameObject)built;
                 o = systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) ? prefab : prefab.GetComponent(systemTypeInstance);
                 if (o != null) loaded[key] = o;
                 return o;
