@@ -18,6 +18,10 @@ public static partial class StartScene
 
     static partial void RegisterPvp()
     {
+        // the raid table's levels (GuardianGenerator's scene path ends in the level's name): the
+        // PVP arena and the guardian's field, their objects under RootObject, which the battle takes over
+        EngineLoop.RegisterScene("RaidArena", () => new GameObject("RootObject"));
+        EngineLoop.RegisterScene("RaidField", () => new GameObject("RootObject"));
         // a ranker's row: rank, name, score, wins
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_RankItem", typeof(NGUIRankItem));
         // the ranking: the column titles, the player's record (the PC PVP's at index 1), the

@@ -15,6 +15,8 @@ public class PvpScreenTests
         server.Reply = form => form["protocolNo"] == "REQ_GENERAL_WAR_INFO"
             ? "{\"result\":1,\"generalInfo\":{\"id\":\"A1\",\"nickname\":\"Hero1\",\"accountLevel\":3,\"score\":2,\"winCount\":2,\"loseCount\":1,\"myRank\":2}}"
             : "{\"result\":1,\"rankerList\":[{\"id\":\"B1\",\"nickname\":\"Hero2\",\"score\":5,\"rank\":1},{\"id\":\"A1\",\"nickname\":\"Hero1\",\"score\":2,\"rank\":2}],\"friendList\":[]}";
+        // the hero the lobby picks as it opens the challenge modes (LobbyScene.GotoBattleMode)
+        DataManager.CheckSelectedChar = new stCharacter { strKey = "Yubang" };
         var select = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/SelectBattle")).GetComponent<SelectBattleUI>();
 
         select.GotoPVP();
