@@ -29,6 +29,7 @@ public static partial class StartScene
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantCard", prefab =>
         {
             NGUIAdjutantCardNew card = Resources.PrefabChild(prefab, "", typeof(NGUIAdjutantCardNew)).GetComponent<NGUIAdjutantCardNew>();
+            card.adjutantInfoPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Stage_AdjutantInfo");
             // the card's six grade stars and its class icons (archer, magician, assassin, warrior)
             card.nguiWidget.starTextures = new UITexture[NGUIAdjutantSlot.SLOT_NUMBER];
             for (int i = 0; i < card.nguiWidget.starTextures.Length; i++)
@@ -105,6 +106,20 @@ public static partial class StartScene
         Resources.RegisterPrefab("UIScenes/Reward", typeof(RewardScene));
         scenes[E_SCENE.eSCENE_GAMBLE] = "UIScenes/Reward";
 
+        // the growth package the lobby's button opens: a row for each step (what it needs, the
+        // rubies it gives, its claim button), the buy and the close buttons
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GrowthPakageItem", item =>
+        {
+            NGUIGrowthPakageItem row = Part<NGUIGrowthPakageItem>(item, "");
+            PrefabButton(item, "ItemReceiveButton", row, "OnEnterClick");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GrowthPakage_KaKao", prefab =>
+        {
+            NGUIGrowthPakage_KaKao package = Part<NGUIGrowthPakage_KaKao>(prefab, "", typeof(UIPanel));
+            package.widget.scrollViewContent.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GrowthPakageItem");
+            PrefabButton(prefab, "BuyButton", package, "OnClickBuy");
+            PrefabButton(prefab, "ButtonClose", package, "OnClickClose");
+        });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_GrowthPackageManage", typeof(NGUIGrowthPackageManage));
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_CouponShop", typeof(NGUICouponShop));
     }

@@ -58,8 +58,21 @@ public static partial class StartScene
         });
         scenes[E_SCENE.eSCENE_FRIEND] = "UIScenes/Friend";
 
-        // a friend's lobby
-        Resources.RegisterPrefab("UIScenes/Visit", typeof(VisitScene));
+        // a friend's lobby: where its first hero and two adjutants stand (as in the lobby), the two
+        // other heroes' face buttons, the four equipment slots and their gem panel, back
+        Resources.RegisterPrefab("UIScenes/Visit", prefab =>
+        {
+            VisitScene visit = Part<VisitScene>(prefab, "");
+            visit.vecCharPos = new Vector3[3];
+            visit.vecAdjutantPos = new Vector3[2];
+            visit.vecAdjutantEulerRot = new Vector3[2];
+            VisitScene.NGUIWidget w = visit.nguiWidget;
+            w.characterButton = new[] { Button(prefab, "characterGrid/CharacterButton1", visit, "OnClickCharacterButton01"), Button(prefab, "characterGrid/CharacterButton2", visit, "OnClickCharacterButton02") };
+            w.characterFace = new[] { Part<UITexture>(prefab, "characterGrid/CharacterButton1/CharacterFace"), Part<UITexture>(prefab, "characterGrid/CharacterButton2/CharacterFace") };
+            w.slotPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot");
+            w.invenGemsPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_GemsEquipment");
+            Button(prefab, "ButtonBack", visit, "OnClickBackButton");
+        });
         scenes[E_SCENE.eSCENE_VISIT] = "UIScenes/Visit";
 
         // the mailbox: a tab and list for each kind of mail (EMailKind), the claim-all and close

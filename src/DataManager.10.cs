@@ -67,7 +67,9 @@ public static string m_strHotIssueChkURL { get { return strHotIssueChkExistURL; 
 public static string m_strServiceChkUrl { get { return strGameCheckURL; } }
 
 // Market (store) number the debug store checks compare against.
-public static int m_nDebugStoreVersion { get { return (int)eGoodKind; } }
+// The market number of the country's store (KOR's Android market 29, KOR_ONE_STORE 32, KOR_N_STORE
+// 31), as the shop's platform checks pair them.
+public static int m_nDebugStoreVersion { get { return new[] { 29, 32, 31 }[eGoodKind]; } }
 public static int ࠀ { get { return (int)eGoodKind; } }
 public static int m_MarketNum { get { return (int)eGoodKind; } }
 public static int m_ServerType { get { return (int)eUserType; } }

@@ -1103,6 +1103,8 @@ public partial class DataManager
 				stData.tradeType = casting[68].Trim(new char[] { ' ', '"' });
 				stData.strIcon = casting[69].Trim(new char[] { ' ', '"' });
 			}
+			if (casting.Length > 70)
+				stData.group = int.Parse(casting[70]);   // the package group a package screen finds its row by
 			
 			m_mapShopList.Add(stData.nID, stData);
 		}

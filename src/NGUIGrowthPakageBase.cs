@@ -411,17 +411,17 @@ public abstract class NGUIGrowthPakageBase : NGUIPakageBase
 		{
 			if(stData.group == GetTabIndex())
 			{
-				if(DataManager.m_nDebugStoreVersion == 29 && stData.device == "ANDROID")
+				if(DataManager.m_nDebugStoreVersion == 29 && stData.nObsanorKind == "ANDROID")
 				{
 					nShopIndex = stData.nID;
 					break;
 				}
-				else if(DataManager.m_nDebugStoreVersion == 31 && stData.device == "NSTORE")
+				else if(DataManager.m_nDebugStoreVersion == 31 && stData.nObsanorKind == "NSTORE")
 				{
 					nShopIndex = stData.nID;
 					break;
 				}
-				else if(DataManager.m_nDebugStoreVersion == 32 && stData.device == "ONE_STORE")
+				else if(DataManager.m_nDebugStoreVersion == 32 && stData.nObsanorKind == "ONE_STORE")
 				{
 					nShopIndex = stData.nID;
 					break;
