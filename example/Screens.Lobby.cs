@@ -67,7 +67,7 @@ public static partial class StartScene
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Tutorial_Arrow", typeof(NGUITutorialArrow));
 
         // the lobby's background level, whose root object the lobby takes over
-        EngineLoop.RegisterScene("Lobby", () => new GameObject("RootObject"));
+        EngineLoop.RegisterScene("Lobby", () => new GameObject("RootObject").AddComponent<SceneState>());
         scenes[E_SCENE.eSCENE_LOBBY] = "UIScenes/Lobby";
         Resources.RegisterPrefab("UIScenes/Lobby", prefab =>
         {
@@ -120,6 +120,7 @@ public static partial class StartScene
             PrefabButton(prefab, "RightContainer/ButtonAdjutantBook", lobby, "GotoAdjutantBook");
             PrefabButton(prefab, "RightContainer/ButtonShop", lobby, "GotoShop");
             w.CouponShopBtn = PrefabButton(prefab, "RightContainer/ButtonCouponShop", lobby, "OnClickCouponShop");
+            w.GrowupPakageBtn = PrefabButton(prefab, "RightContainer/ButtonGrowupPakage", lobby, "OnClickGrowupPakage");   // the growth package
             // the friends, the mailbox and the achievements
             PrefabButton(prefab, "RightContainer/ButtonFriend", lobby, "GotoFriend");
             PrefabButton(prefab, "RightContainer/ButtonMail2", lobby, "OnClickMail");
@@ -129,6 +130,8 @@ public static partial class StartScene
             // the scenario: the map
             w.ScenarioModePrefab = Resources.Load<GameObject>("UIScenes/SelectMap");
             PrefabButton(prefab, "LeftContainer/KAKAOButtonScenario", lobby, "GotoScenario");
+            w.ChallengeModePrefab = Resources.Load<GameObject>("UIScenes/SelectBattle");
+            PrefabButton(prefab, "LeftContainer/ButtonBattle", lobby, "GotoBattleMode");
             lobby.broadCastPrefab = Resources.Load<UIWidget>("NGUIPrefabs/NGUI_PRF_BroadCast");
             // the lobby is a UI root of its own: the popups it opens sit under it and message it
             Resources.PrefabChild(prefab, "", typeof(LobbyScene), typeof(UIRoot));

@@ -388,9 +388,10 @@ public partial class DataManager : MonoBehaviour
 				_wwwP.text = content_string;
 				_wwwP.error = (content_string == null) ? "Server connect failed." : null;
 				_wwwP.isDone = content_string != null;
-				// _callback is called without a null check, so this path requires a non-null
-				// callback.
-				_callback(_wwwP);
+				// a request sent with no callback (SELECT_CHARACTER for the first hero) is answered
+				// to no one, as the async path's queue does
+				if (_callback != null)
+					_callback(_wwwP);
 				_wwwP = null;
 			});
 		}

@@ -1,7 +1,8 @@
 // Stands in for the game server's answers to the lobby's tutorial: a tutorial step saved as done
 // (SET_TUTORIAL, its slot in the account's tutorial flags), with the step's reward from the
 // tutorial reward table the game reads (TutorialReward.txt: the step's row, two reward types and
-// amounts) granted to the account; and the chat server's check of a chat login's session.
+// amounts: gold, rubies or the leading hero's skill points) granted to the account; and the chat
+// server's check of a chat login's session.
 using System.Collections.Specialized;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -41,6 +42,15 @@ public partial class GameApi
                     if (type == "GOLD")
                     {
                         account.Gold += amount;
+                        data["reward" + (i + 1) + "Type"] = type;
+                        data["reward" + (i + 1)] = amount;
+                    }
+                    else if (type == "SKILLPOINT")
+                    {
+                        // the points go to the leading hero, as the game adds them to its selected one
+                        Hero hero = account.Heroes.FirstOrDefault(h => h.Key == account.Selected[0]) ?? account.Heroes.FirstOrDefault();
+                        if (hero == null) continue;
+                        hero.SkillPoint += amount;
                         data["reward" + (i + 1) + "Type"] = type;
                         data["reward" + (i + 1)] = amount;
                     }
