@@ -1,6 +1,7 @@
 // The adjutants' part of the start's prefabs, as the engine's editor saved them: the owned adjutants'
 // list and its rows (the inventory's adjutant tab), the card of the adjutant picked there with its
-// buttons (equip on the hero, info), and the card those show.
+// buttons (equip on the hero, info), and the card those show; the adjutant PVP's lobby and its
+// deck select.
 using UnityEngine;
 
 public static partial class StartScene
@@ -104,6 +105,53 @@ public static partial class StartScene
             // the tab button that opens the card's info on its grow tab (its label set in Start)
             info.UIBtnList = new[] { Part<UITexture>(prefab, "ButtonFusion") };
             Resources.PrefabChild(prefab, "ButtonFusion/Label", typeof(UILabel));
+        });
+        // the adjutant PVP's lobby (the challenge modes' adjutant PVP): the ranking, battle ready, back
+        Resources.RegisterPrefab("UIScenes/AdjutantPVP", prefab =>
+        {
+            NGUIAdjutantPVPLobby lobby = Part<NGUIAdjutantPVPLobby>(prefab, "");
+            lobby.widget.rankPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_RankMode");
+            lobby.adjutantSelectPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantPVPSelect");
+            // the ranking is made in Awake from its prefab
+            Object.DestroyImmediate(lobby.rankMode.gameObject);
+            PrefabButton(prefab, "ButtonBattleReady", lobby, "OnClickBattleReady");
+            PrefabButton(prefab, "ButtonBack", lobby, "OnClickBackButton");
+        });
+        // an adjutant's slot in a team (the PVP select's teams)
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantSlot", prefab =>
+        {
+            NGUIAdjutantSlot slot = Part<NGUIAdjutantSlot>(prefab, "", typeof(UIWidget));
+            for (int i = 0; i < slot.starTextre.Length; i++)
+                slot.starTextre[i] = Part<UITexture>(prefab, "starGrid/Star" + i);
+            for (int i = 0; i < slot.bigStarTextre.Length; i++)
+                slot.bigStarTextre[i] = Part<UITexture>(prefab, "bigStarGrid/BigStar" + i);
+            Part<UITexture>(prefab, "shaderRotating").material = new Material((Shader)null);
+        });
+        // the PVP deck select: the owned adjutants' list, the five teams' tabs (each with its label,
+        // highlight and lock), the teams' five slots and the arrow at the first empty one, the
+        // buttons (start, auto setting, save, close)
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantPVPSelect", prefab =>
+        {
+            NGUIAdjutantPVPSelect select = Part<NGUIAdjutantPVPSelect>(prefab, "", typeof(UIPanel));
+            select.selectAdjutantPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_SelectAdjutant");
+            select.adjutantInfoPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Stage_AdjutantInfo");
+            for (int i = 0; i < 5; i++)
+            {
+                select.teamToggleButton[i] = Part<UIToggle>(prefab, "toggleGrid/Team" + i, typeof(BoxCollider));
+                select.teamToggleButton[i].group = 21;
+                Part<UILabel>(prefab, "toggleGrid/Team" + i + "/Label");
+                Part<UITexture>(prefab, "toggleGrid/Team" + i + "/TextureUnHighlight");
+                select.lockTexture[i] = Part<UITexture>(prefab, "toggleGrid/Team" + i + "/Lock");
+                select.adjutantListWidget[i] = Part<UIWidget>(prefab, "Team" + i);
+                select.adjuListPos[i] = new Vector3(-240f + 120f * i, -40f, 0f);
+                select.myArrow[i] = Part<UITexture>(prefab, "Team" + i + "/Arrow").gameObject;
+                select.adjutantWaveHpBars[i] = Part<UISlider>(prefab, "adjutantWaveHPWidget/Bar" + i);
+            }
+            select.teamToggleButton[0].startsActive = true;
+            PrefabButton(prefab, "startBtn", select, "OnClickBattleStart");
+            PrefabButton(prefab, "autoBtn", select, "OnAutoSettingButton");
+            PrefabButton(prefab, "saveBtn", select, "OnClickSaveDeck");
+            PrefabButton(prefab, "ButtonClose", select, "OnClose");
         });
     }
 }

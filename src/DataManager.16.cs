@@ -505,7 +505,7 @@ public partial class DataManager : MonoBehaviour
 	public static string pvpRoomId = string.Empty;
 
 	// The adjutant PVP battle being set up: the opponent's uid and both sides' adjutants.
-	public static AdjutantPVPInfo adjutantPVPInfo;
+	public static AdjutantPVPInfo adjutantPVPInfo { get { return myAdjutantPVPInfo; } set { myAdjutantPVPInfo = value; } }
 
 	// PVP 부하 정보 반환
 	public AdjutantPVPInfo GetAdjutantPVPInfo()

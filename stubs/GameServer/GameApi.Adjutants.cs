@@ -1,7 +1,10 @@
 // Stands in for the game server's adjutant requests: an owned adjutant put into one of the two
 // adjutant slots of the account's leading hero (EQUIP_ADJUTANT), the slot's former adjutant moving
 // to the slot the new one leaves, as the game's own equip does; an adjutant grown with others as
-// material (ADJUTANT_GROW_UP): the materials gone, their exp added, its level from the exp table.
+// material (ADJUTANT_GROW_UP): the materials gone, their exp added, its level from the exp table;
+// the adjutant PVP: the record and deck, the rankers, a match against another account's adjutants
+// (a ticket spent) and its result.
+using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
@@ -19,6 +22,49 @@ public partial class GameApi
     {
         int[] growth = account.AdjutantGrowth.TryGetValue(adjutant.Key, out int[] g) ? g : new[] { 1, 0 };
         return new JsonObject { ["_id"] = adjutant.Key, ["adjutantIndex"] = adjutant.Value, ["level"] = growth[0].ToString(), ["exp"] = growth[1].ToString() };
+    }
+
+    // the adjutant PVP: the deck the account last fought with (serial ids, teams of five; "" an
+    // empty slot), its score, wins, losses and winning streak
+    partial class Account
+    {
+        public readonly List<string> AdjPvpDeck = new List<string>();
+        public int AdjPvpScore, AdjPvpWins, AdjPvpLoses, AdjPvpStreak;
+    }
+
+    // the adjutant PVP ticket (the game's eTicketType.ADJUTANT)
+    const int AdjutantTicket = 2;
+
+    // an account's adjutant PVP record as the lobby reads it, its rank among the accounts by score
+    JsonObject AdjutantPvpRecord(Account account)
+    {
+        int rank = accounts.Count(a => a.Nickname != "" && a.AdjPvpScore > account.AdjPvpScore) + 1;
+        return new JsonObject { ["id"] = account.Id, ["nickname"] = account.Nickname, ["accountLevel"] = account.Level,
+            ["score"] = account.AdjPvpScore, ["winCount"] = account.AdjPvpWins, ["loseCount"] = account.AdjPvpLoses,
+            ["winningStreak"] = account.AdjPvpStreak, ["myRank"] = rank, ["rank"] = rank,
+            ["myPer"] = 100f * rank / accounts.Count(a => a.Nickname != ""),
+            ["mainCharacter"] = account.Heroes.Find(h => h.Key == account.Selected[0])?.Key ?? "" };
+    }
+
+    // the deck an account fights with: the one it last fought with, else its owned adjutants in
+    // order, in teams of five (at most as many teams as the mode has)
+    static List<KeyValuePair<string, string>> AdjutantPvpDeck(Account account, int slots)
+    {
+        var deck = account.AdjPvpDeck.Count > 0
+            ? account.AdjPvpDeck.Select(id => account.DrawnAdjutants.FirstOrDefault(a => a.Key == id)).ToList()
+            : account.DrawnAdjutants.Take(slots).ToList();
+        while (deck.Count < slots) deck.Add(default);
+        return deck.Take(slots).ToList();
+    }
+
+    // an adjutant of a rival's deck as the match reads it ("null" an empty slot): no equipment, no
+    // stats added to its table's
+    static JsonNode AdjutantPvpUnit(Account account, KeyValuePair<string, string> adjutant)
+    {
+        if (adjutant.Key == null) return JsonValue.Create("null");
+        JsonNode unit = AdjutantData(account, adjutant);
+        unit["att"] = 0; unit["def"] = 0; unit["hp"] = 0; unit["nTranscendence"] = 0; unit["weapon"] = ""; unit["armor"] = "";
+        return unit;
     }
 
     // the adjutant table's column of the exp a material bestows (the game's n_BestowExp)
@@ -41,6 +87,95 @@ public partial class GameApi
                         if (other.Adjutants[i] == id) other.Adjutants[i] = previous;
                 hero.Adjutants[slot] = id;
                 reply = Result(SUCCESS);
+                break;
+            }
+            case "REQ_ADJUTANT_WAR_INFO":
+            case "REQ_ADJUTANT15_WAR_INFO":
+            {
+                // the record and the deck last fought with (one list of five, or three teams)
+                bool teams = protocol == "REQ_ADJUTANT15_WAR_INFO";
+                var deck = new JsonArray();
+                for (int t = 0; t < (teams ? 3 : 1); t++)
+                {
+                    var team = new JsonArray();
+                    for (int i = t * 5; i < t * 5 + 5; i++) team.Add(i < account.AdjPvpDeck.Count && account.AdjPvpDeck[i] != "" ? account.AdjPvpDeck[i] : "null");
+                    if (teams) deck.Add(team); else deck = team;
+                }
+                reply = Reply(SUCCESS, new JsonObject { ["adjuwarInfo"] = AdjutantPvpRecord(account), ["myDeckInfo"] = deck });
+                break;
+            }
+            case "REQ_ADJUTANT_WAR_TOPUSER":
+            case "REQ_ADJUTANT15_WAR_TOPUSER":
+            {
+                // the accounts by score, each with the adjutants it fights with
+                var rankers = new JsonArray();
+                foreach (Account other in accounts.Where(a => a.Nickname != "").OrderByDescending(a => a.AdjPvpScore))
+                {
+                    JsonObject ranker = AdjutantPvpRecord(other);
+                    ranker["playAdju"] = new JsonArray(AdjutantPvpDeck(other, 5).Select(a => AdjutantPvpUnit(other, a)).ToArray());
+                    rankers.Add(ranker);
+                }
+                reply = Reply(SUCCESS, new JsonObject { ["rankerList"] = rankers });
+                break;
+            }
+            case "START_ADJUTANT_WAR":
+            case "START_ADJUTANT15_WAR":
+            {
+                // the deck sent (the adjutants' keys, NONE an empty slot): each an owned adjutant of that key
+                bool teams = protocol == "START_ADJUTANT15_WAR";
+                var deck = new List<string>();
+                foreach (string key in (form["competeAdju"] ?? "").Split(','))
+                {
+                    var owned = account.DrawnAdjutants.FirstOrDefault(a => (a.Value == key || a.Key == key) && !deck.Contains(a.Key));
+                    deck.Add(key == "NONE" || owned.Key == null ? "" : owned.Key);
+                }
+                if (deck.All(d => d == "")) { reply = Result(NO_MY_ADJUTANT_INFO); break; }
+                // a rival: another account with adjutants
+                var rivals = accounts.Where(a => a != account && a.Nickname != "" && a.DrawnAdjutants.Count > 0).ToList();
+                if (rivals.Count == 0) { reply = Result(NO_ACCOUNT_INFO); break; }
+                ChargeTickets(account);
+                if (account.Tickets[AdjutantTicket] <= 0) { reply = Result(NOT_ENOUTH_TICKET); break; }
+                if (account.Tickets[AdjutantTicket] >= TicketMax[AdjutantTicket]) account.TicketTime[AdjutantTicket] = DateTime.UtcNow.AddSeconds(TicketCharge[AdjutantTicket]);
+                account.Tickets[AdjutantTicket]--;
+                account.AdjPvpDeck.Clear();
+                account.AdjPvpDeck.AddRange(deck);
+                Account rival = rivals[Random.Shared.Next(rivals.Count)];
+                var rivalDeck = AdjutantPvpDeck(rival, teams ? 15 : 5);
+                var rivalInfo = new JsonObject { ["id"] = rival.Id, ["nickname"] = rival.Nickname, ["accountLevel"] = rival.Level, ["adjuItemList"] = new JsonArray() };
+                // the rival's leading heroes (the commanders), each with its grade
+                var commanders = new JsonArray();
+                foreach (string key in rival.Selected.Take(teams ? 3 : 1))
+                {
+                    Hero hero = rival.Heroes.Find(h => h.Key == key);
+                    commanders.Add(new JsonObject { ["mainCharacter"] = key, ["charGrade"] = hero?.Grade ?? 1 });
+                }
+                if (teams)
+                {
+                    rivalInfo["commander"] = commanders;
+                    rivalInfo["playAdju"] = new JsonArray(Enumerable.Range(0, 3).Select(t => (JsonNode)new JsonArray(rivalDeck.Skip(t * 5).Take(5).Select(a => AdjutantPvpUnit(rival, a)).ToArray())).ToArray());
+                }
+                else
+                {
+                    rivalInfo["mainCharacter"] = commanders[0]["mainCharacter"].GetValue<string>();
+                    rivalInfo["charGrade"] = commanders[0]["charGrade"].GetValue<int>();
+                    rivalInfo["playAdju"] = new JsonArray(rivalDeck.Select(a => AdjutantPvpUnit(rival, a)).ToArray());
+                }
+                reply = Reply(SUCCESS, new JsonObject { ["rivalInfo"] = rivalInfo, ["costInfo"] = new JsonObject { ["type"] = "BattleTicket",
+                    ["count"] = account.Tickets[AdjutantTicket], ["time"] = TicketTimeText(account, AdjutantTicket) } });
+                break;
+            }
+            case "END_ADJUTANT_WAR":
+            case "END_ADJUTANT15_WAR":
+            {
+                // the battle's result (1 a win): a point to the score and the streak, or the streak ended
+                bool win = form["result"] == "1";
+                JsonObject before = AdjutantPvpRecord(account);
+                if (win) { account.AdjPvpWins++; account.AdjPvpStreak++; account.AdjPvpScore++; }
+                else { account.AdjPvpLoses++; account.AdjPvpStreak = 0; }
+                JsonObject after = AdjutantPvpRecord(account);
+                reply = Reply(SUCCESS, new JsonObject { ["myResultInfo"] = new JsonObject { ["upScore"] = win ? 1 : 0,
+                    ["preScore"] = before["score"].GetValue<int>(), ["nowScore"] = account.AdjPvpScore, ["preRank"] = before["rank"].GetValue<int>(),
+                    ["nowRank"] = after["rank"].GetValue<int>(), ["winningStreak"] = account.AdjPvpStreak } });
                 break;
             }
             case "ADJUTANT_GROW_UP":
