@@ -11,7 +11,7 @@ public partial class DataManager : MonoBehaviour
     // starts the stage), under the names the result and reward screens read.
     public static int m_curDifficulty;
     public static int m_curEpisode;
-    public static int m_nChapter;
+    public static int m_nChapter { get { return m_curEpisode; } set { m_curEpisode = value; } }
     // The elite dominion stage played from difficulty 3 up: its grade names the mob generator and
     // trigger files ("<script>_<grade>"). No table or reply in the code fills it yet.
     public class EliteDominionData
@@ -20,7 +20,7 @@ public partial class DataManager : MonoBehaviour
     }
     public static EliteDominionData m_stEliteDominionData = new EliteDominionData();
     public static int m_nSelDifficulty { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
-    public static int m_nEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
+    public static int m_nEpisode { get { return m_curDifficulty; } set { m_curDifficulty = value; } }
     public static int m_nCurrentEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
     public static int m_nCurrentChapter { get { return m_nChapter; } set { m_nChapter = value; } }
     public static int m_nSelectedEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
@@ -627,7 +627,7 @@ public partial class DataManager : MonoBehaviour
     // The series SetEpisode picked last, with its stage list and item drop list (both null when
     // the pick failed); GetStageInfo and GetStageItemDrop search them and answer a cleared entry
     // on a miss.
-    public static int currentEpisode;
+    public static int currentEpisode { get { return m_curEpisode; } set { m_curEpisode = value; } }
     public static ArrayList arrCurrentStage;
     public static ArrayList m_curStageList { get { return arrCurrentStage; } }
     public static ArrayList arrCurrentItemDrop;

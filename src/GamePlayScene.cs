@@ -950,7 +950,7 @@ public partial class GamePlayScene : UIController
     public ScenarioMode scenarioManager { get { return scenarioMode; } set { scenarioMode = value; } }
     public PVPRealTime m_objPVPRealTime { get { return pvpRealTime; } set { pvpRealTime = value; } }
     protected ObscuredInt m_nPlayerGold { get { return gainedGold; } set { gainedGold = value; } }
-    protected int m_nEpisode { get { return DataManager.m_kScenarioModeInfo.m_nEpisodeID; } }
+    protected int m_nEpisode { get { return DataManager.m_nEpisode; } }
     public Enemy[] m_vEnemyList { get { return enemies; } set { enemies = value; } }
     protected bool isMyWin { get { return isWin; } set { isWin = value; } }
     protected float[] fSkillStartTime { get { return skillCoolTimes; } set { skillCoolTimes = value; } }

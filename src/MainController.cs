@@ -26,8 +26,7 @@ public class MainController : MonoBehaviour
 	public static int m_nLoadingStageID = 0;
 	// The loading screen shown while the last stage level streamed in (CreateLoading sets it).
 	public static UIController curLoadingProgress = null;
-	// The root of the menu interface; while it is shown the battle ignores the joystick. No
-	// place found that sets it.
+	// The root of the menu interface (the chat window); while it is shown the battle ignores the joystick.
 	public static GameObject m_root = null;
 	// The battle kinds a screen starts, by their GamePlayScene.eGameMode numbers: 1 the mob
 	// wave the practice button starts (CreateLoading loads the mob wave raid's scene for 1).
@@ -117,6 +116,7 @@ public class MainController : MonoBehaviour
 		{
 			GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject) as GameObject;
 			MainController.m_cNGUIChat = gameObject2.GetComponent<NGUIChat>();
+			MainController.m_root = gameObject2;
 			UnityEngine.Object.DontDestroyOnLoad(MainController.m_cNGUIChat);
 			NGUITools.SetActive(MainController.m_cNGUIChat.gameObject, false);
 		}
