@@ -25,6 +25,8 @@ public partial class GameApi
         public string Id, PublisherToken, DeviceId, Password, AuthToken = "", Seed;
         public string Nickname = "", PushClientKey = "";
         public int Level = 1, Exp = 0, Gold = 0, Ruby = 0, CharacterSlots = 3;
+        // how many adjutants and adjutant items the account may hold (no table names a first count)
+        public int AdjutantSlots = 50, AdjutantItemSlots = 50;
         public readonly int[] Tickets = (int[])TicketMax.Clone();
         public readonly List<Hero> Heroes = new List<Hero>();
         public readonly string[] Selected = { "", "", "" };
@@ -199,6 +201,7 @@ public partial class GameApi
             ["tutorial"] = new JsonArray(account.Tutorial.Select(t => (JsonNode)t).ToArray()),   // GameApi.Lobby.cs's flags
             ["friendPoint"] = account.FriendPoint,   // GameApi.Social.cs's points
             ["attendCount"] = Attend(account), ["attendType"] = 0,   // GameApi.Social.cs's daily check
+            ["adjutantSlot"] = account.AdjutantSlots, ["adjutantItemSlot"] = account.AdjutantItemSlots,
             // the stage tickets: each full (the ETC table's TicketMax), none charging
             ["ticket"] = new JsonArray(account.Tickets.Select(t => (JsonNode)new JsonObject { ["count"] = t.ToString(), ["time"] = "null" }).ToArray()),
         };
