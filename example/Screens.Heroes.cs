@@ -29,7 +29,7 @@ public static partial class StartScene
     static partial void RegisterHeroes()
     {
         scenes[E_SCENE.eSCENE_HEROES] = "UIScenes/Heroes";
-        scenes[E_SCENE.eSCENE_INVEN] = "UIScenes/Inventory";
+        scenes[E_SCENE.eSCENE_INVEN] = "UIScenes/NGUI_Inventory";
         scenes[E_SCENE.eSCENE_UPGRADE_RESULT] = "UIScenes/UpgradeResult";
         scenes[E_SCENE.eSCENE_SKILL] = "UIScenes/Skill";
 
@@ -215,7 +215,7 @@ public static partial class StartScene
             scene.reinforceAdjutantItemResult.gameObject.SetActive(false);
             Button(reinforce, "resultButton", scene, "OnClickConfirm").gameObject.SetActive(false);
         });
-        Resources.RegisterPrefab("UIScenes/Inventory", inven =>
+        Resources.RegisterPrefab("UIScenes/NGUI_Inventory", inven =>
         {
             InventoryScene scene = Part<InventoryScene>(inven, "");
             scene.nguiWidget.tabs = Parts<UIToggle>(inven, "Tab", 3);

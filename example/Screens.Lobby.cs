@@ -107,7 +107,7 @@ public static partial class StartScene
             w.EventPopupPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_EventPopup");
             w.AdjutantBookScenePrefab = Resources.Load<GameObject>("UIScenes/AdjutantBook");
             w.HeroesScenePrefab = Resources.Load<GameObject>("UIScenes/Heroes");
-            w.InvenScenePrefab = Resources.Load<GameObject>("UIScenes/Inventory");
+            w.InvenScenePrefab = Resources.Load<GameObject>("UIScenes/NGUI_Inventory");
             w.SkillScenePrefab = Resources.Load<GameObject>("UIScenes/Skill");
             w.CouponShopPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_CouponShop");
             w.FriendScenePrefab = Resources.Load<GameObject>("UIScenes/Friend");

@@ -69,6 +69,7 @@ public static partial class StartScene
             VisitScene.NGUIWidget w = visit.nguiWidget;
             w.characterButton = new[] { Button(prefab, "characterGrid/CharacterButton1", visit, "OnClickCharacterButton01"), Button(prefab, "characterGrid/CharacterButton2", visit, "OnClickCharacterButton02") };
             w.characterFace = new[] { Part<UITexture>(prefab, "characterGrid/CharacterButton1/CharacterFace"), Part<UITexture>(prefab, "characterGrid/CharacterButton2/CharacterFace") };
+            foreach (UITexture face in w.characterFace) face.material = new Material(Shader.Find("Unlit/Transparent Colored"));   // each face's own material, which the screen copies
             w.slotPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot");
             w.invenGemsPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_GemsEquipment");
             Button(prefab, "ButtonBack", visit, "OnClickBackButton");

@@ -83,7 +83,7 @@ public static partial class StartScene
             w.selectStagePrefab = new[] { Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_SelectStage"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_SelectStage") };
             w.stageInfoScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageInfo");
             w.stageStartScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageStart");
-            w.inventoryScenePrefab = Resources.Load<GameObject>("UIScenes/Inventory");
+            w.inventoryScenePrefab = Resources.Load<GameObject>("UIScenes/NGUI_Inventory");
             w.topContaninerPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_TopContainer");
             w.broadCastPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_BroadCast");
             w.prevButton = PrefabButton(prefab, "ButtonPrev", map, "OnClickEpisodePageButton");

@@ -6,7 +6,7 @@ using Xunit;
 
 // The friend screen as the game runs it: FriendScene asks for its lists through the DataManager,
 // the replies fill the lists the screen and the other screens read, and a list row (NGUIFriendItem)
-// sends accept, delete or a friend request for the entry the list bound to it.
+// sends accept, delete, a friend request or a visit for the entry the list bound to it.
 public class FriendTests
 {
     // the screen as the start registers it (the lobby's friend button opens it)
@@ -47,6 +47,9 @@ public class FriendTests
                 return "{\"result\":1,\"data\":[{\"id\":\"p1\",\"nickname\":\"Pia\",\"lastLogin\":500}]}";
             case "RECOMMAND_FRIEND_LIST":
                 return "{\"result\":1,\"data\":[{\"id\":\"me\",\"nickname\":\"Me\"},{\"id\":\"r1\",\"nickname\":\"Rae\"}]}";
+            case "ACCOUNT_VISIT_INFO":
+                return "{\"result\":1,\"accountData\":{\"nickname\":\"Ann\",\"accountLevel\":12,\"selectedPlayer\":[\"Jangryo\",\"\",\"\"]},"
+                    + "\"characterData\":[{\"key\":\"Yubang\",\"level\":\"3\",\"grade\":\"1\"},{\"key\":\"Jangryo\",\"level\":\"7\",\"grade\":\"2\"}],\"adjutantData\":[]}";
             case "SEARCH_FRIEND":
                 return "{\"result\":1,\"data\":{\"id\":\"s1\",\"nickname\":\"" + form["searchNickname"] + "\"}}";
             default:
@@ -192,5 +195,46 @@ public class FriendTests
         NGUIChat chat = MainController.m_cNGUIChat;
         chat.OnChatReceive("CHAT:Alice > Hello Bobby");
         Assert.EndsWith("Alice > Hello Bobby", chat.textList.GetComponent<UILabel>().text);
+    }
+
+    static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
+
+    [Fact]
+    public void AFriendsVisitShowsTheirNicknameLevelAndFirstHero()
+    {
+        DataManager dataMgr = GameHost.Start();
+        // the tables the start ships (the heroes' basics, stats and faces, the texts)
+        string tables = Path.Combine(EngineLoop.ResourcesFolder, "Table");
+        Directory.CreateDirectory(tables);
+        string resources = Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources");
+        string[] shipped = Directory.GetFiles(resources, "*.txt").Concat(Directory.GetFiles(Path.Combine(resources, "Table"))).ToArray();
+        foreach (string table in shipped)
+            File.Copy(table, Path.Combine(tables, Path.GetFileName(table)), true);
+        Resources.UnloadUnusedAssets();   // the tables earlier tests loaded let go
+        dataMgr.ReadTablesFromBundleOrLocal(false);
+        foreach (string table in shipped)
+            File.Delete(Path.Combine(tables, Path.GetFileName(table)));
+        // the faces' and the loading screen's images, as the patch leaves them
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        dataMgr.bundleLoadingImage = AssetBundle.CreateFromFile("LoadingImagesTW");
+        using var server = new TestServer();
+        server.Attach(dataMgr);   // after the server list the tables hold
+        server.Reply = Reply;
+        DataManager.ProfileData.friendList = new List<object>();
+
+        FriendScene scene = OpenFriendScene();
+        AdvenceListContent friends = scene.NGUI.scrollViewContent[0];
+        Assert.True(GameHost.RunUntil(() => friends.GetItemList().Count == 1));
+        ((NGUIFriendItem)friends.GetItemList()[0]).OnClickVisit();
+
+        VisitScene visit = null;
+        Assert.True(GameHost.RunUntil(() => (visit = Object.FindObjectOfType<VisitScene>()) != null));
+        EngineLoop.RunFrames(2, 1f / 60f);
+        Assert.Equal("f1", server.Requests.Single(r => r["protocolNo"] == "ACCOUNT_VISIT_INFO")["friendId"]);
+        Assert.Equal("Ann", visit.nguiWidget.accountNameLabel.text);
+        Assert.Equal("Lv.12", visit.nguiWidget.accountLevelLabel.text);
+        Assert.Equal("Lv. 7", visit.nguiWidget.characterLevelLabel.text);     // the first selected hero, Jangryo
+        Assert.Equal("210", visit.nguiWidget.charInfoATTLabel.text);
+        Assert.Equal(4, visit.nguiWidget.slotGrid.GetComponentsInChildren<NGUIInvenEquipSlot>().Length);   // its equipment's slots
     }
 }

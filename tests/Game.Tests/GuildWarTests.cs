@@ -14,6 +14,8 @@ using Xunit;
 // the player's troops, sets one (NGUIGuildWarTroopsSelect) and saves them.
 public class GuildWarTests
 {
+    static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
+
     static NGUI_GuildWarField OpenField(int slots)
     {
         // the ETC table gives the plays a player has in a war
@@ -73,9 +75,18 @@ public class GuildWarTests
         GuildWarBattle.UserInfo = new GuildWarUserInfo();
         GuildWarBattle.EnemyInfo = new GuildWarUserInfo();
         MainController.eReserveSCENE = E_SCENE.eSCENE_LOBBY;
+        // the field's slot positions, from the battlefield table the start ships, read with the others
+        // at start (the ETC table, which the readers need, too)
+        Directory.CreateDirectory(Path.Combine(EngineLoop.ResourcesFolder, "Table"));
+        foreach (string table in new[] { "CorpsWarBattlefield.txt", "ETC.txt" })
+            File.Copy(Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources/Table", table), Path.Combine(EngineLoop.ResourcesFolder, "Table", table), true);
+        dataMgr.ReadTablesFromBundleOrLocal(false);
+        File.Delete(Path.Combine(EngineLoop.ResourcesFolder, "Table", "CorpsWarBattlefield.txt"));
+        Resources.UnloadUnusedAssets();   // OpenField's own ETC table read afresh
 
         NGUI_GuildWarField field = OpenField(3);
         Assert.True(GameHost.RunUntil(() => UnitIn(field.goGuildWarFieldSlot[2]) != null));
+        Assert.Equal(new Vector3(-150f, -60f, 0f), field.goGuildWarFieldSlot[1].transform.localPosition);
 
         Assert.Equal("GET_CORPS_WAR_BATTLE_MATCH_INFO", server.Requests[0]["protocolNo"]);
         NGUIGuildWarFieldUnit ann = UnitIn(field.goGuildWarFieldSlot[0]);

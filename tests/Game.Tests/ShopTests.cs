@@ -5,7 +5,7 @@ using Xunit;
 
 // The shop jobs through the start's shop prefab (the top container's shop button opens it): a buy
 // with gold or rubies, a buy the wallet can't cover, a draw, and an in-app purchase that the
-// store's stand-in leaves unpaid.
+// store's stand-in leaves unpaid; the growth package the lobby's button opens.
 public class ShopTests
 {
     static string Here([System.Runtime.CompilerServices.CallerFilePath] string here = "") { return here; }
@@ -138,5 +138,41 @@ public class ShopTests
         Assert.DoesNotContain(server.Requests, r => r["protocolNo"] == "BUY_ITEM_AT_STORE");
         Assert.Equal(10, DataManager.instance.nGem);
         Assert.Null(IAP.ObsanorChargeResult);
+    }
+
+    [Fact]
+    public void TheGrowthPackageListsTheStepsOfItsGroupAndABuyTheStoreLeavesUnpaidGrantsNothing()
+    {
+        // the shipped shop table (its steps row 800, its package row of group 31 for the Android
+        // market), the level up to which the package is sold and the texts
+        string shipped = Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources");
+        DataManager dataMgr = StartWith(0, 0, File.ReadLines(Path.Combine(shipped, "ShopTable.txt")).Skip(2).ToArray());
+        foreach (string table in new[] { "ETC", "StringTable" })
+            Table(table, File.ReadLines(Path.Combine(shipped, "Table", table + ".txt")).Skip(2).ToArray());
+        Resources.UnloadUnusedAssets();   // the string table StartWith loaded let go
+        dataMgr.ReadETCTable(false);
+        dataMgr.ReadStringTable(false);
+        foreach (string table in new[] { "ETC", "StringTable" })
+            File.Delete(Path.Combine(EngineLoop.ResourcesFolder, "Table", table + ".txt"));
+        DataManager.g_UserData.ParseSCV("{\"accountData\":{\"id\":\"ACC-1\",\"nickname\":\"Hero\",\"accountLevel\":\"2\",\"accountExp\":\"0\",\"gold\":0,\"ruby\":10,"
+            + "\"numCharacterSlot\":\"3\",\"selectedPlayer\":[\"\",\"\",\"\"]}}");
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1}";
+
+        var package = NGUITools.AddChild(NGUITools.GetUIRoot(), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GrowthPakage_KaKao")).GetComponent<NGUIGrowthPakage_KaKao>();
+        NGUIGrowthPakageItem[] Rows() => package.widget.scrollViewContent.GetItemList().Cast<NGUIGrowthPakageItem>().ToArray();
+        Assert.True(GameHost.RunUntil(() => Rows().Length == 3));
+        Assert.Equal(new[] { "purchasing growth package", "achieve Account Level5", "achieve Account Level10" }, Rows().Select(r => r.NeedShopValueLabel.text));
+        Assert.Equal("Growup Jewel 300", Rows()[1].ItemRewardLabel.text);
+        Assert.True(package.widget.BuyButton.gameObject.activeSelf);
+
+        package.OnClickBuy();
+        EventDelegate.Execute(Box().buttonYes.onClick);
+
+        Assert.True(GameHost.RunUntil(() => Box() != null && Box().label.text == "[SHOP_GROWTH_PACKAGE] bought failed."));
+        Assert.Equal("growth_package_1", server.Requests.Single(r => r["protocolNo"] == "CHECK_BUY_GOODS")["itemNo"]);
+        Assert.Equal(10, DataManager.instance.nGem);
+        Assert.Equal(0, DataManager.g_UserData.listGrowupPackage[0].state);
     }
 }
