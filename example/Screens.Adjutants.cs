@@ -100,7 +100,10 @@ public static partial class StartScene
         {
             NGUIInvenAdjutantInfoSelected info = Resources.PrefabChild(prefab, "", typeof(NGUIInvenAdjutantInfoSelected)).GetComponent<NGUIInvenAdjutantInfoSelected>();
             info.adjutantCardPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantCardFrame");
-            PrefabButton(prefab, "adjutantEquipButton", info, "OnClickEquipAdjutantStaff");
+            // the info and equip buttons, named as the tutorial finds them
+            info.adjutantInfoButton.name = "InfoButton";
+            info.adjutantEquipButton.name = "ButtonEquipStaff";
+            PrefabButton(prefab, "ButtonEquipStaff", info, "OnClickEquipAdjutantStaff");
             PrefabButton(prefab, "adjutantEquip2ndButton", info, "OnClickEquipAdjutantGeneral");
             // the tab button that opens the card's info on its grow tab (its label set in Start)
             info.UIBtnList = new[] { Part<UITexture>(prefab, "ButtonFusion") };

@@ -242,6 +242,8 @@ public static partial class StartScene
             scene.nguiWidget.selectAdjutantEquipPrefab = null;
             scene.nguiWidget.adjutantInfoSelectedPrefab = Prefab("NGUIPrefabs/NGUI_InvenAdjutantInfoSelected");
             scene.nguiWidget.stageAdjutantInfoPrefab = null;
+            // the label a changed stat floats up in (the lobby tutorial's equipped adjutant)
+            Resources.PrefabChild(scene.nguiWidget.changeStatsPrefab, "", typeof(UILabel));
             // the gems screen and the adjutant info are made as they open
             UnityEngine.Object.DestroyImmediate(scene.invenGems.gameObject);
             UnityEngine.Object.DestroyImmediate(scene.inventory_first_party_info.gameObject);

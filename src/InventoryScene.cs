@@ -364,6 +364,7 @@ public class InventoryScene : UIController
 		{
 			m_SelectAdjutant = NGUITools.AddChild(nguiWidget.selectAdjutantPlace.gameObject, nguiWidget.selectAdjutantPrefab).GetComponent<NGUISelectAdjutant>();
 			m_SelectAdjutant.RegisterCallback(OnClickAdjutantItem, null);
+			m_SelectAdjutant.SetLockMode(true);
 		}
 		if (m_SelectAdjutant != null)
 			m_SelectAdjutant.MakeList(new ArrayList(DataManager.account.m_listAdjutant), true);

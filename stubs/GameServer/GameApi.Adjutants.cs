@@ -79,12 +79,13 @@ public partial class GameApi
                 string id = form["uniqId"] ?? "";
                 int slot = int.TryParse(form["adjSlot"], out int s) ? s : -1;
                 Hero hero = account.Heroes.Find(h => h.Key == account.Selected[0]);
-                if (!account.DrawnAdjutants.Any(a => a.Key == id)) { reply = Result(NO_MY_ADJUTANT_INFO); break; }
+                // an empty id empties the slot (the lobby tutorial's own equip for a player with no adjutant)
+                if (id != "" && !account.DrawnAdjutants.Any(a => a.Key == id)) { reply = Result(NO_MY_ADJUTANT_INFO); break; }
                 if (hero == null || slot < 0 || slot >= hero.Adjutants.Length) { reply = Result(NO_CHARACTER_LIST); break; }
                 string previous = hero.Adjutants[slot];
                 foreach (Hero other in account.Heroes)
                     for (int i = 0; i < other.Adjutants.Length; i++)
-                        if (other.Adjutants[i] == id) other.Adjutants[i] = previous;
+                        if (id != "" && other.Adjutants[i] == id) other.Adjutants[i] = previous;
                 hero.Adjutants[slot] = id;
                 reply = Result(SUCCESS);
                 break;

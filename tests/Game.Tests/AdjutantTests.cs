@@ -24,6 +24,8 @@ public class AdjutantTests
         return (DataManager.HttpCallback)Delegate.CreateDelegate(typeof(DataManager.HttpCallback), screen, m);
     }
 
+    static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
+
     static void Set(object o, string field, object value)
     {
         o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, value);
@@ -189,36 +191,54 @@ public class AdjutantTests
         DataManager.m_dicStringDefine.Remove("OPT_ATK");
     }
 
+    // the info screen as an adjutant's card in the inventory opens it, on its grow tab: a material
+    // picked from its list, the grow confirmed, the request sent and the reply's level shown
     [Fact]
-    public void GrowSendsTheAdjutantsUniqueIdsAndTheReplySetsLevelAndExpAndUsesUpTheMaterials()
+    public void GrowOnTheInfoScreenSendsTheMaterialAndShowsTheRepliedLevel()
     {
         DataManager dataMgr = GameHost.Start();
+        string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
+        Directory.CreateDirectory(dir);
+        string[] tables = { "AdjutantTable.txt", "AdjutantExpTable.txt", "Table/ETC.txt", "Table/CharacterBasic.txt", "Table/CharacterFactor.txt" };
+        foreach (string table in tables)
+            File.Copy(Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources", table), Path.Combine(dir, Path.GetFileName(table)), true);
+        dataMgr.ReadTablesFromBundleOrLocal(false);
+        foreach (string table in tables)
+            File.Delete(Path.Combine(dir, Path.GetFileName(table)));
+        // the slots' images and the grow's effects, as the patch leaves their bundles
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        dataMgr.bundleFX = AssetBundle.CreateFromFile("FX");
         using var server = new TestServer();
         server.Attach(dataMgr);
-        DataManager.g_UserData = new stAccount();
-        var target = new stAdjutant { strID = "t1", strDefaultKey = "ADJ_T", iLv = 3 };
-        var m1 = new stAdjutant { strID = "m1", strDefaultKey = "ADJ_M" };
-        var m2 = new stAdjutant { strID = "m2", strDefaultKey = "ADJ_M" };
+        DataManager.g_UserData = new stAccount { gold = 100, adjutantSlot = 50 };
+        var hero = new stCharacter { strKey = "Jangryo" };
+        DataManager.g_UserData.arrChar.Add(hero);
+        DataManager.CheckSelectedChar = hero;
+        var target = new stAdjutant { strID = "t1", strDefaultKey = "A_3Star_Lancer", iLv = 1 };
         DataManager.AddAdjutant(target);
-        DataManager.AddAdjutant(m1);
-        DataManager.AddAdjutant(m2);
-        NGUIStageAdjutantGrow grow = Screen<NGUIStageAdjutantGrow>();
-        NGUIStageAdjutantInfo info = Screen<NGUIStageAdjutantInfo>();
-        info.nameCam = Screen<Camera>();
-        Set(grow, "stageAdjutantInfo", info);
-        Set(grow, "m_selectAdjutant", target);
-        grow.GetType().GetField("listMaterial", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(grow, new System.Collections.Generic.List<stAdjutant> { m1, m2 });
-        server.Reply = form => "{\"result\":1,\"Jackpot\":0,\"CurrentGold\":500,\"TargetInfo\":{\"level\":8,\"exp\":120}}";
+        DataManager.AddAdjutant(new stAdjutant { strID = "m1", strDefaultKey = "A_3Star_Archer", iLv = 1 });
+        server.Reply = form => "{\"result\":1,\"Jackpot\":0,\"CurrentGold\":80,\"TargetInfo\":{\"level\":2,\"exp\":200}}";
+        // the inventory the info screen is opened over (the grow finds its list by name)
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_INVEN, 0);
+        Assert.True(GameHost.RunUntil(() => InventoryScene.GetInstance() != null, 5000));
+        NGUIStageAdjutantInfo info = NGUITools.AddChild(NGUITools.GetUIRoot(), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Stage_AdjutantInfo")).GetComponent<NGUIStageAdjutantInfo>();
+        info.SetInfo(target, target);
+        info.SetInfoMode(false, false);
+        info.SetTabMove(3);
+        EngineLoop.RunFrames(2, 1f / 60f);
 
-        grow.FusionCheckOK();
-        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.gold == 500 && DataManager.Me.m_listAdjutant.Count == 1));
+        NGUISelectAdjutantItem row = info.selectAdjutantPlace.GetComponentsInChildren<NGUISelectAdjutantItem>().Single();
+        row.OnClickAdjutant(row.gameObject);
+        info.OnClickGrow();
+        EventDelegate.Execute(UnityEngine.Object.FindObjectsOfType<NGUIMessageBox>().Last().buttonYes.onClick);
+        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.gold == 80));
 
         Assert.Equal("ADJUTANT_GROW_UP", server.Requests[0]["protocolNo"]);
         Assert.Equal("t1", server.Requests[0]["targetAdjutant"]);
-        Assert.Equal("m1,m2", server.Requests[0]["materialAdjutant"]);
-        Assert.True(DataManager.GetAdjutant("t1", out stAdjutant grown));
-        Assert.Equal(8, (int)grown.iLv);
-        Assert.Equal(120, (int)grown.iExp);
+        Assert.Equal("m1", server.Requests[0]["materialAdjutant"]);
+        Assert.False(DataManager.GetAdjutant("m1", out _));
+        // the preview's two levels give way to the replied one once the grow's effect is over
+        Assert.True(GameHost.RunUntil(() => info.adjutantNameLabel.text.StartsWith("Lv.2 "), 10000));
     }
 
     [Fact]

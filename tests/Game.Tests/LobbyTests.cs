@@ -45,14 +45,12 @@ public class LobbyTests
         var tutorial = new List<int> { 0, 1 }.Concat(Enumerable.Repeat(0, 18)).ToList();
         server.Reply = form => Reply(form, tutorial);
         server.Attach(dataMgr);
-        // the tables the start ships, and the lobby tutorial's first two dialogs and reward
+        // the tables the start ships (the lobby tutorial's dialogs and rewards among them)
         Directory.CreateDirectory(TableDir);
         string[] shipped = Directory.GetFiles(Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources/Table"));
         foreach (string table in shipped)
             File.Copy(table, Path.Combine(TableDir, Path.GetFileName(table)), true);
         File.Delete(Path.Combine(TableDir, "ServerAddressTAIWAN.txt"));
-        Table("TutorialDialog", "1\t1\t1\tTutorial01_01\t-", "2\t2\t1\tTutorial02_01\t-");
-        Table("TutorialReward", "2\tGOLD\t500\t\t");
         Table("FaceAlphaTable", "Dialog_Jangryo\tFace_Jangryo\tAlpha_Jangryo\t0\t256\t256\t0\t1", "Dialog_Yubang\tFace_Yubang\tAlpha_Yubang\t0\t256\t256\t0\t1");
         dataMgr.ReadTablesFromBundleOrLocal(false);
         // the bundles the patch brought, the hero's model in them (its mesh and animator)
@@ -82,7 +80,7 @@ public class LobbyTests
             Assert.Equal("1,500", NGUITopContainer.ms_cInstance.nguiWidget.goldLabel.text);
             Assert.Equal("Lv.1", lobby.nguiWidget.levelLabel.text);
             Assert.Equal("Yubang", DataManager.CheckSelectedChar.strKey);
-            Assert.Equal(DataManager.TEXT("Tutorial01_01"), dialog.textLabel.text);
+            Assert.Equal(DataManager.TEXT("TutorialDialog_01_01"), dialog.textLabel.text);
 
             // the dialog confirmed, the step is saved and its reward told
             EventDelegate.Execute(dialog.confirmButton.onClick);
@@ -95,7 +93,7 @@ public class LobbyTests
             MainController.eCurSCENE = MainController.eReserveSCENE = E_SCENE.eSCENE_NONE;
             foreach (LobbyScene open in Object.FindObjectsOfType<LobbyScene>())
                 Object.DestroyImmediate(open.gameObject);
-            foreach (string table in shipped.Select(Path.GetFileName).Concat(new[] { "TutorialDialog.txt", "TutorialReward.txt", "FaceAlphaTable.txt" }))
+            foreach (string table in shipped.Select(Path.GetFileName).Concat(new[] { "FaceAlphaTable.txt" }))
                 File.Delete(Path.Combine(TableDir, table));
         }
     }
