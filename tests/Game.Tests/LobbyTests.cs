@@ -89,8 +89,9 @@ public class LobbyTests
         }
         finally
         {
-            // the lobby (kept through level loads) and the tables go
+            // the lobby (kept through level loads), the bundles and the tables go
             MainController.eCurSCENE = MainController.eReserveSCENE = E_SCENE.eSCENE_NONE;
+            Directory.Delete(Path.Combine(EngineLoop.DataFolder, "Bundles"), true);
             foreach (LobbyScene open in Object.FindObjectsOfType<LobbyScene>())
                 Object.DestroyImmediate(open.gameObject);
             foreach (string table in shipped.Select(Path.GetFileName).Concat(new[] { "FaceAlphaTable.txt" }))

@@ -36,6 +36,9 @@ public static class GameHost
         StartScene.Register(withTitle: false);
         foreach (MainController old in UnityEngine.Object.FindObjectsOfType<MainController>())
             UnityEngine.Object.DestroyImmediate(old.gameObject);
+        // the tutorial manager lives through scene loads: an earlier test's tutorial ends with it
+        foreach (TutorialUIManager old in UnityEngine.Object.FindObjectsOfType<TutorialUIManager>())
+            UnityEngine.Object.DestroyImmediate(old.gameObject);
         foreach (string kept in new[] { "UIRoot", "CameraUI" })
             for (GameObject old; (old = GameObject.Find(kept)) != null;)
                 UnityEngine.Object.DestroyImmediate(old);
