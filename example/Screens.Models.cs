@@ -62,6 +62,13 @@ public static partial class StartScene
             if (!skills.Contains(name)) skills.Add(name);
         foreach (string name in skills)
             controller.AddState(Clip(name, hitEvent: hero ? "SkillHitEvent" : "HitEvent"), "Ready");
+        // a mob runs while its "Speed" is up (Enemy.UpdateSpeed sets it) and stands when it drops;
+        // a hero plays its run itself
+        if (!hero)
+        {
+            controller.AddTransition("Ready", "Run", "Speed", true, 0.1f);
+            controller.AddTransition("Run", "Ready", "Speed", false, 0.1f);
+        }
         return controller;
     }
 

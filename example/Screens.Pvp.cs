@@ -22,6 +22,28 @@ public static partial class StartScene
         // PVP arena and the guardian's field, their objects under RootObject, which the battle takes over
         EngineLoop.RegisterScene("RaidArena", () => new GameObject("RootObject"));
         EngineLoop.RegisterScene("RaidField", () => new GameObject("RootObject"));
+        // the fade the PVP battle opens with: its black screen
+        Resources.RegisterPrefab("NGUIPrefabs/PRF_SceneFade", typeof(FadeScene));
+        // the mounts the PVP battle opens on (MountTable's model column), in the Mob bundle: the
+        // animator (ready, ride, the charge's attack, its run while "Speed" is up) with the event
+        // handler the rider's hits go through, its bones and body, the saddle and shadow; no rider
+        // and no spear until the battle gives them
+        foreach (string model in TableColumn("MountTable", 2))
+            Resources.RegisterPrefab("Mob/Mount/" + model, horse =>
+            {
+                Mount mount = horse.AddComponent<Mount>();
+                mount.Anim = Part<Animator>(horse, model, typeof(AnimEventHandler));
+                var controller = new RuntimeAnimatorController { name = "Mount_Controller" };
+                foreach (string name in new[] { "Ready", "Ride", "Run" })
+                    controller.AddState(Clip(name, loop: true));
+                controller.AddState(Clip("Attack1"), "Ready");
+                controller.AddTransition("Ready", "Run", "Speed", true, 0.1f);
+                controller.AddTransition("Run", "Ready", "Speed", false, 0.1f);
+                mount.Anim.runtimeAnimatorController = controller;
+                Body(mount.Anim.gameObject);
+                Part<Mount>(horse, "");
+                NotSaved(mount, "humanMaster", "objSpear");
+            });
         // a ranker's row: rank, name, score, wins
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_RankItem", typeof(NGUIRankItem));
         // the ranking: the column titles, the player's record (the PC PVP's at index 1), the
@@ -78,8 +100,10 @@ public static partial class StartScene
             SelectBattleUI.NGUIWidget w = select.NGUI = new SelectBattleUI.NGUIWidget();
             w.uiRoot = Part<UIRoot>(prefab, "uiRoot");
             w.pvpPrefab = Resources.Load<GameObject>("UIScenes/PVP");
+            w.adjutantPvpPrefab = Resources.Load<GameObject>("UIScenes/AdjutantPVP");
             w.scrollView = Part<AdvenceListContent>(prefab, "uiRoot/scrollView");
             PrefabButton(prefab, "uiRoot/ButtonPVP", select, "GotoPVP");
+            PrefabButton(prefab, "uiRoot/ButtonAdjutantPVP", select, "SelectAdjutantBattleModeWidget");
             PrefabButton(prefab, "uiRoot/ButtonBack", select, "OnClickBackButton");
             Part<SelectBattleUI>(prefab, "");
         });

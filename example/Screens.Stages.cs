@@ -23,8 +23,9 @@ public static partial class StartScene
             stages.stageButtons = Children<NGUIStageButton>(prefab, "NGUI_PRF_StageButton", 2, "{0:D2}");
             stages.roadTexture = Children<UITexture>(prefab, "TextureRoad", 1, "{0:D2}");
         });
-        // a reward in the stage info's lists
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageInfoRewardItem", typeof(NGUIStageInfoRewardItem));
+        // a reward in the stage info's lists: an item shows as the inventory's item
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageInfoRewardItem", prefab =>
+            Part<NGUIStageInfoRewardItem>(prefab, "").m_pfEquipItem = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Inven_EquipItem"));
         // the stage info: its name, rewards and mobs, closed or taken on to the stage start
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageInfo", prefab =>
         {
@@ -96,6 +97,19 @@ public static partial class StartScene
         // episode 1's stages' level (StageList's level path ends in its name): its objects under
         // RootObject, which the battle takes over
         EngineLoop.RegisterScene("Stage1", () => new GameObject("RootObject"));
+
+        // those stages' mob triggers (the level's, in the Triggers bundle under the mob generator's
+        // name): a zone over the field that brings in group 1, the boss, once group 0 is cleared
+        foreach (string generator in new[] { "MobPosition_Episode1_01", "MobPosition_Episode1_02" })
+            Resources.RegisterPrefab("Triggers/" + generator, prefab =>
+            {
+                MobGateTrigger zone = Part<MobGateTrigger>(prefab, "BossZone");
+                zone.nMobGroupIndex = 1;
+                zone.nNeedClearMobGroup = 0;
+                zone.transform.localScale = new Vector3(40f, 40f, 1f);
+                // a zone, not a gate: no gate object or block mask
+                NotSaved(zone, "gateObject", "blockMask");
+            });
 
         // the stage start goes through the cutscene scene on to the dialog scene and the battle
         scenes[E_SCENE.eSCENE_CUTSCENE] = "UIScenes/Cutscene";

@@ -114,6 +114,8 @@ public static partial class StartScene
             result.fadeDuration = result.eventFadeDuration = 1f;
             result.scrollDuration = 8f;
             result.eventDuration = 2f;
+            // the stage's name shown as a scenario starts
+            Resources.PrefabChild(ui.scenarioStartFxContainer, "", typeof(NGUIScenarioStartEffect));
             // the damage number shown over a hit
             Resources.PrefabChild(ui.DamageFontPrefab, "", typeof(NGUIDamageFont));
             // the adjutants' two slots: face (with its saved material), HP and level
@@ -137,6 +139,10 @@ public static partial class StartScene
             foreach (string button in new[] { "ButtonCommonAttack", "ButtonDefence", "ButtonDefencePVP" })
                 Resources.PrefabChild(play, "ContolContainer/" + button, typeof(UITexture), typeof(NGUIInputImmediate));
             ui.SkillButtonContainer = Children<UIWidget>(ui.ContolContainer.gameObject, "SkillButtonContainer", 4, "{0:D2}", typeof(UITexture), typeof(NGUIInputImmediate));
+            // the attack and skill buttons hand the touches they feel to the battle
+            Resources.PrefabChild(play, "ContolContainer/ButtonCommonAttack").GetComponent<NGUIInputImmediate>().MessageEvent = new EventDelegate(scene, "OnClickInputImmediate");
+            foreach (UIWidget button in ui.SkillButtonContainer)
+                button.GetComponent<NGUIInputImmediate>().MessageEvent = new EventDelegate(scene, "OnClickInputImmediate");
             for (int i = 0; i < 4; i++)
             {
                 string n = string.Format("{0:D2}", i + 1);
@@ -145,6 +151,23 @@ public static partial class StartScene
                     Resources.PrefabChild(slot, t, typeof(UITexture));
                 Resources.PrefabChild(slot, "ProgressSkillCool" + n, typeof(UIProgressBar));
                 Resources.PrefabChild(slot, "LabelSkillTime" + n, typeof(UILabel));
+            }
+            // the PVP panel: each side's three sub slots with their "on" texture, the time and player infos
+            ui.PVPPlayer01Sub = Children<UITexture>(ui.PVPContainer.gameObject, "PVPPlayer01Sub", 3);
+            ui.PVPPlayer02Sub = Children<UITexture>(ui.PVPContainer.gameObject, "PVPPlayer02Sub", 3);
+            ui.PVPTimeInfo = Children<UIWidget>(ui.PVPContainer.gameObject, "PVPTimeInfo", 3);
+            ui.PVPPlayerInfo = Children<UIWidget>(ui.PVPContainer.gameObject, "PVPPlayerInfo", 3);
+            // the PVP battle's dialog panel (the sides' lines and the showdown)
+            Resources.PrefabChild(ui.prefabPVPDialog, "", typeof(NGUIDialogPVP));
+            // the PVP battle's mount camera: the look-at that follows the rider's neck
+            Resources.PrefabChild(scene.mountCamPrefab, "Camera", typeof(Camera), typeof(SmoothLookAtCam));
+            // the saved materials the PVP panel's hero and adjutant faces copy
+            ui.playerFaceMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+            ui.adjutantFaceMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+            for (int i = 0; i < 3; i++)
+            {
+                Resources.PrefabChild(ui.PVPPlayer01Sub[i].gameObject, "TextureSubOn", typeof(UITexture));
+                Resources.PrefabChild(ui.PVPPlayer02Sub[i].gameObject, "TextureSubOn", typeof(UITexture));
             }
         });
     }

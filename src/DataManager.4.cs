@@ -726,7 +726,7 @@ public partial class DataManager : MonoBehaviour {
 
             string[] arrStageGroup = strLineInfo.Split( '\t' );
             //Differ Column Count
-            if ( arrStageGroup.Length != 68 )
+            if ( arrStageGroup.Length != 69 )
             {
                 DebugLogError( "<color=magenta>Wrong table column : " + arrStageGroup + "</color> len : " + arrStageGroup.Length );
                 continue;
@@ -861,6 +861,8 @@ public partial class DataManager : MonoBehaviour {
             stageData.fStartY = float.Parse( arrStageGroup[65] );
             stageData.fStartZ = float.Parse( arrStageGroup[66] );
             stageData.strStageNameKey = arrStageGroup[67].Trim( '"' );
+            // the adjutant items the stage gives (ids, comma-separated; NONE: none)
+            stageData.adjutantItems_ = arrStageGroup[68].Trim( '"' ) == "NONE" ? new int[0] : Array.ConvertAll( arrStageGroup[68].Trim( '"' ).Split( ',' ), int.Parse );
 
             episodeData.listStage.Add( stageData );
             // The episode is stored back under its key after the stage is added, so the dictionary

@@ -41,8 +41,9 @@ public partial class Enemy : Human
     protected Vector3 targetPos { get { return endMovingPos; } set { endMovingPos = value; } }
     protected static int ANIM_ATTACK { get { return STATE_NAME_ATTACK1; } }
     protected static int ANIM_ATTACK_NEXT { get { return STATE_NAME_ATTACK2; } }
-    protected static int anim_attack01 { get { return STATE_NAME_ATTACK1; } }
-    protected static int anim_attack02 { get { return STATE_NAME_ATTACK2; } }
+    /// <summary>The states an attack starts from (CheckMove's: the stand and the run).</summary>
+    protected static int anim_attack01 { get { return STATE_NAME_READY; } }
+    protected static int anim_attack02 { get { return STATE_NAME_RUN; } }
     protected static int anim_idle { get { return STATE_NAME_READY; } }
     protected static int anim_run { get { return STATE_NAME_RUN; } }
     /// <summary>The walk state, the run of a mob that is not fighting.</summary>

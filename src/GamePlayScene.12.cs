@@ -508,7 +508,7 @@ public partial class GamePlayScene : UIController
 
 	private void OnTouchRewardButton()
 	{
-		MainController.dataMgr.SCV_RewardScenario(DataManager.szScenarioType, DataManager.szScenarioId, this.resultScenario.nRewardRandomPercent, new DataManager.HttpCallback(this.ScenarioRewardCallback));
+		MainController.dataMgr.SCV_RewardScenario(DataManager.nEpisodeMode, DataManager.szScenarioType, DataManager.szScenarioId, new DataManager.HttpCallback(this.ScenarioRewardCallback));
 	}
 
 	private void OnFinishAttackDominionMode()

@@ -444,7 +444,7 @@ public partial class GamePlayScene : UIController
 						{						
 							// Outside the tutorial a win next asks for the reward boxes;
 							// ScenarioRewardCallback opens the draw when that reply arrives.
-							MainController.dataMgr.SCV_RewardScenario(DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, (int)m_eMissionCompleted, new DataManager.HttpCallback(ScenarioRewardCallback));
+							MainController.dataMgr.SCV_RewardScenario(DataManager.nEpisodeMode, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, new DataManager.HttpCallback(ScenarioRewardCallback));
 						}
 					}
 					else if(m_eResultState == EResultState.LOSE)
@@ -777,7 +777,7 @@ public partial class GamePlayScene : UIController
 		if ( _ptrWWW.has_error ) {
 			DataManager.DebugLog( "<color=red>ScenarioRewardCallback : Server Timeout</color>" );
 			RetryConnectMessageBox(new EventDelegate(delegate() {
-				MainController.dataMgr.SCV_RewardScenario(DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, (int)m_eMissionCompleted, new DataManager.HttpCallback(ScenarioRewardCallback));
+				MainController.dataMgr.SCV_RewardScenario(DataManager.nEpisodeMode, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, new DataManager.HttpCallback(ScenarioRewardCallback));
 			}));
 		}
 		else {
@@ -1063,7 +1063,7 @@ public partial class GamePlayScene : UIController
 		m_fReviveFadeinTime = 0.0f;
 		m_RebirthFadeColor = Color.black;
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_ReqScenarioOnceMore(DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, (int)m_eMissionCompleted, new DataManager.HttpCallback(RebirthCallback));
+		MainController.dataMgr.SCV_ReqScenarioOnceMore(DataManager.nEpisodeMode, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, new DataManager.HttpCallback(RebirthCallback));
 	}
 
 	public void RebirthCallback( WWWProxy wp ) 

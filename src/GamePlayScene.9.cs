@@ -30,8 +30,9 @@ public partial class GamePlayScene : UIController
 
 	protected Vector3 autoPlayTargetPos;
 
-	/// <summary>When the end delay began, and set once the game ended or the dominion result was accepted.</summary>
-	protected float endDelayTime;
+	/// <summary>When the end delay began, and set once the game ended or the dominion result was accepted
+	/// (the wait UpdateWaitWinFX reads before it sends the win).</summary>
+	protected float endDelayTime { get { return waitTime; } set { waitTime = value; } }
 
 	protected bool isEndGame;
 
@@ -268,7 +269,8 @@ public partial class GamePlayScene : UIController
         }
         else
         {
-            MainController.dataMgr.SCV_ResultScenario(myWin, highestCombo_MINE, nDmTotalAdd_MINE, killMonster_MINE, 
+            // the callers give the episode and stage where the request takes the mode, episode and stage
+            MainController.dataMgr.SCV_ResultScenario(myWin, DataManager.nEpisodeMode, highestCombo_MINE, nDmTotalAdd_MINE, 
                 gainGold_MINE, gainExp_MINE, gainItemSkill, gainItemSkillCount, 
                 strItemKey,
                 strRewardKey, 

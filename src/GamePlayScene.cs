@@ -1027,7 +1027,7 @@ public partial class GamePlayScene : UIController
     public DominionPlay dominion { get { return dominionPlay; } set { dominionPlay = value; } }
     public DominionInvasion dominionChallenge { get { return dominionInvasion; } set { dominionInvasion = value; } }
     public Adjutant[] m_ArrayRaidTarget { get { return adjutants; } set { adjutants = value; } }
-    protected PVPRealTime m_objPVPController { get { return pvpRealTime; } set { pvpRealTime = value; } }
+    protected AdjutantBattle m_objPVPController { get { return adjutantBattle; } set { adjutantBattle = value; } }
     protected PlayerCamera sharedGUIController { get { return playerCamera; } set { playerCamera = value; } }
     protected MobGateTrigger[] goTriggers { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
     public DominionPlay uiAIDirector { get { return dominionPlay; } set { dominionPlay = value; } }

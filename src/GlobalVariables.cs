@@ -666,8 +666,8 @@ public struct stMobGroup
     // nCount is set by the mob group table parser (the group's mob count); the rest by the battle code.
     public int nCount;
     public bool bGenCompleted;
-    public bool bMonti;
-    public int remainCount;
+    public bool bMonti { get { return bGenCompleted; } set { bGenCompleted = value; } }   // generated (the gates' and the player's checks read it beside remainCount)
+    public int remainCount { get { return nCount; } set { nCount = value; } }   // the mobs of the group not yet killed
     public bool bAttackAll;
     public bool isClear;
     public bool bRegen_Boss;

@@ -780,6 +780,7 @@ public class NGUIPvPWaitLoading : UIController
 		
 		DataManager.DebugLog( "pc pvp start!" );
 		GamePlayScene.giPvPMode = (int)GamePlayScene.PVP_MODE.eTYPE_PVP_REAL_TIME;
+		DataManager.m_nEpisode = (int)Episode_Type.EPISODE_PVP;
 		
 		NextScene(E_SCENE.eSCENE_DIALOG, -4);
 	}

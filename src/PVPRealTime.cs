@@ -139,7 +139,7 @@ public class PVPRealTime
 	public static int m_CheckPVP;
 
 	/// <summary>The opponent's account data as the matching reply gave it.</summary>
-	public static SimpleJSON.JSONNode oppPlayerInfo;
+	public static SimpleJSON.JSONNode oppPlayerInfo { get { return recvData; } set { recvData = value; } }
 
 	/// <summary>Set while a PVP battle is entered from the world PVP item scene.</summary>
 	public static bool bNeedCompCheck;

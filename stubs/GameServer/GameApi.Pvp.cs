@@ -113,6 +113,12 @@ public partial class GameApi
                 });
                 break;
             }
+            case "REQ_TARGET_DOMINION_ADJUTANT_EFFECT":
+                // what the rival's dominion adds to its heroes: its appointed adjutants' dominion
+                // stats; no request on this server appoints one, so none adds anything
+                if (PvpAccount(form["targetAcc"]) == null) { reply = Result(NO_ACCOUNT_INFO); break; }
+                reply = Reply(SUCCESS, new JsonObject { ["addATT"] = "0", ["addDEF"] = "0", ["addSkill"] = "0", ["addHP"] = "0" });
+                break;
             case "END_GENERAL_WAR":
             {
                 // result 1: won, a point of score (the game reads no score up as a loss)

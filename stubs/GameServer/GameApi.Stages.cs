@@ -1,7 +1,8 @@
 // Stands in for the game server's stage requests: the stage start (START_SCENARIO: the stage's
 // tickets spent), the stage's end (RESULT_SCENARIO: the stage's own gold and exp from its StageList
-// row, the hero's level from ExpTable, the account's from AccountExpTable, the next stage opened on a
-// win), the reward boxes a win asks for (REWARD_SCENARIO) and the tickets charged back one at a time
+// row, the hero's level from ExpTable (a skill point a level gained), the account's from
+// AccountExpTable, the row's reward items into the account's items, the next stage opened on a win),
+// the reward boxes a win asks for (REWARD_SCENARIO) and the tickets charged back one at a time
 // (UPDATE_TICKET: each the ETC table's TicketCharge seconds after the last), from the accounts in memory.
 using System;
 using System.Collections.Specialized;
@@ -40,7 +41,7 @@ public partial class GameApi
     // nation (col 5) the request names
     static string[] StageRow(NameValueCollection form)
     {
-        return TableRows("StageList").FirstOrDefault(r => r.Length == 68 && r[0] == form["stage"] && r[4] == form["episode"]
+        return TableRows("StageList").FirstOrDefault(r => r.Length == 69 && r[0] == form["stage"] && r[4] == form["episode"]
             && r[6] == form["modeIndex"] && r[5].Trim('"') == (form["nation"] ?? "NONE"));
     }
 
@@ -84,12 +85,24 @@ public partial class GameApi
                     int exp = (int)float.Parse(row[12]);
                     hero.Exp += exp;
                     account.Exp += exp;
+                    int level = hero.Level;
                     hero.Level = LevelFor("ExpTable", hero.Exp, hero.Level);
                     account.Level = LevelFor("AccountExpTable", account.Exp, account.Level);
+                    // a skill point for each level the hero gained
+                    hero.SkillPoint += hero.Level - level;
+                    // the stage's reward items (cols 34-49: id and count pairs, 0 where none) into the account's items
+                    var items = new JsonArray();
+                    for (int c = RewardItemColumn; c < RewardItemColumn + 16; c += 2)
+                        if (int.TryParse(row[c], out int id) && id != 0)
+                        {
+                            GiveItem(account, id, int.Parse(row[c + 1]));
+                            items.Add(id);
+                        }
+                    data["rewardItem"] = items;
                     // the next stage of the episode opens, or the next episode's first
                     if (episode == hero.EpisodeLevel && stage == hero.StageLevel)
                     {
-                        bool next = TableRows("StageList").Any(r => r.Length == 68 && r[4] == form["episode"] && r[6] == form["modeIndex"] && r[0] == (stage + 1).ToString());
+                        bool next = TableRows("StageList").Any(r => r.Length == 69 && r[4] == form["episode"] && r[6] == form["modeIndex"] && r[0] == (stage + 1).ToString());
                         if (next) hero.StageLevel++;
                         else { hero.EpisodeLevel++; hero.StageLevel = 1; }
                     }
@@ -104,6 +117,7 @@ public partial class GameApi
                     ["accountLevel"] = account.Level.ToString(),
                     ["accountExp"] = account.Exp.ToString(),
                     ["gold"] = account.Gold,
+                    ["skillPoint"] = hero.SkillPoint,
                     ["timeEnable"] = new JsonArray(),
                 });
                 break;
@@ -116,16 +130,43 @@ public partial class GameApi
                 });
                 break;
             case "REWARD_SCENARIO":
-                // the win's reward boxes: the stage's reward materials (cols 21, 23, 25) that are not NONE
+            {
+                // the win's three reward boxes (SetGambleInfo's box1..box3), the stage's reward pairs
+                // (cols 21/22, 23/24, 25/26) that are not NONE in turn: gold (kind 1, its amount), an
+                // item (2, its id) or an adjutant (3, its key)
                 string[] rewards = StageRow(form);
                 if (rewards == null) { reply = Result(NO_STAGE_INFO); break; }
-                reply = Reply(SUCCESS, new JsonObject
+                int[] pool = new[] { 21, 23, 25 }.Where(c => rewards[c].Trim('"') != "NONE").ToArray();
+                var boxes = new JsonObject();
+                for (int b = 0; b < 3 && pool.Length > 0; b++)
                 {
-                    ["data"] = new JsonArray(new[] { 21, 23, 25 }.Where(c => rewards[c].Trim('"') != "NONE")
-                        .Select(c => (JsonNode)new JsonObject { ["key"] = rewards[c].Trim('"'), ["count"] = rewards[c + 1] }).ToArray()),
-                });
+                    string name = rewards[pool[b % pool.Length]].Trim('"');
+                    boxes["box" + (b + 1) + "Type"] = name == "Gold" ? "1" : int.TryParse(name, out _) ? "2" : "3";
+                    boxes["box" + (b + 1)] = name == "Gold" ? rewards[pool[b % pool.Length] + 1] : name;
+                }
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = boxes });
                 break;
+            }
         }
+    }
+
+    // the StageList column of a stage's first reward item (the reader's nRewardConditionGoldItemID)
+    const int RewardItemColumn = 34;
+
+    // count of an item into the account's items: gems and materials (ItemList's type, col 2) onto
+    // their stack, anything else one item each
+    static void GiveItem(Account account, int id, int count)
+    {
+        string type = TableRows("ItemList").FirstOrDefault(r => r[0] == id.ToString() && r.Length > 2)?[2].Trim('"');
+        if (type == "GEM" || type == "MATERIAL") Give(account, id, count);
+        else for (int i = 0; i < count; i++) account.Items.Add(new Item { Id = id });
+    }
+
+    // a column of the hero's CharacterBasic row (its move speed 52, attack range 4), "0" where none
+    static string HeroBasic(Hero hero, int column)
+    {
+        string[] basic = TableRows("CharacterBasic").FirstOrDefault(r => r[0] == hero.Key && r.Length > column);
+        return basic != null ? basic[column] : "0";
     }
 
     // the level an exp total reaches in a level table (col 0 a level, col 1 the total exp that ends it)

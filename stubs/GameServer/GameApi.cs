@@ -217,6 +217,7 @@ public partial class GameApi
         return new JsonObject { ["key"] = hero.Key, ["level"] = hero.Level.ToString(), ["grade"] = hero.Grade.ToString(), ["exp"] = hero.Exp.ToString(),
             ["equip"] = EquipData(hero), ["skillPoint"] = hero.SkillPoint.ToString(), ["skill"] = SkillsData(hero),   // GameApi.Heroes.cs's
             ["episode"] = new JsonArray(hero.EpisodeLevel), ["stage"] = new JsonArray(hero.StageLevel),   // GameApi.Stages.cs's
+            ["moveSpeed"] = HeroBasic(hero, 52), ["attRange"] = HeroBasic(hero, 4),   // GameApi.Stages.cs's
             ["selectedAdjutant"] = new JsonArray(hero.Adjutants.Select(a => (JsonNode)a).ToArray()) };   // GameApi.Adjutants.cs's
     }
 

@@ -26,7 +26,16 @@ namespace UnityEngine
             internal int next;   // the state's hash that follows the clip's end; 0: none
         }
 
+        // a transition the editor drew between two states: taken when a float parameter passes its threshold
+        internal class Transition
+        {
+            internal int from, to, parameter;
+            internal bool greater;
+            internal float threshold;
+        }
+
         internal readonly Dictionary<int, State> states = new Dictionary<int, State>();
+        internal readonly List<Transition> transitions = new List<Transition>();
         readonly List<AnimationClip> clips = new List<AnimationClip>();
         // the state an animator starts in: the first one saved
         internal int entry;
@@ -42,6 +51,14 @@ namespace UnityEngine
             clips.Add(clip);
             if (entry == 0)
                 entry = hash;
+        }
+
+        // the editor's part too: from the state named from to the one named to once the float
+        // parameter is greater (or less) than threshold
+        public void AddTransition(string from, string to, string parameter, bool greater, float threshold)
+        {
+            transitions.Add(new Transition { from = Animator.StringToHash("Base Layer." + from), to = Animator.StringToHash("Base Layer." + to),
+                parameter = Animator.StringToHash(parameter), greater = greater, threshold = threshold });
         }
     }
 
@@ -165,6 +182,15 @@ namespace UnityEngine
         // state, which ends the step), and at its end it starts over, goes on, or holds
         void Step(float dt)
         {
+            // a transition whose parameter has passed its threshold goes to its state at once
+            int current;
+            if (layers.TryGetValue(0, out AnimatorStateInfo info) && (current = info.nameHash) != 0)
+                foreach (RuntimeAnimatorController.Transition t in controller.transitions)
+                    if (t.from == current && (t.greater ? GetFloat(t.parameter) > t.threshold : GetFloat(t.parameter) < t.threshold))
+                    {
+                        Play(t.to, 0, 0f);
+                        return;
+                    }
             RuntimeAnimatorController.State state = playing;
             int play = plays;
             float from = playingTime, to = playingTime + dt, length = state.clip.length;
@@ -194,7 +220,8 @@ namespace UnityEngine
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
 
         public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
-        public float GetFloat(string name) { float v; floats.TryGetValue(StringToHash(name), out v); return v; }
+        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+        public float GetFloat(int id) { float v; floats.TryGetValue(id, out v); return v; }
 
         public void SetInteger(string name, int value) { ints[StringToHash(name)] = value; }
         public int GetInteger(string name) { int v; ints.TryGetValue(StringToHash(name), out v); return v; }

@@ -46,16 +46,16 @@ public class BattleTests
         return dataMgr;
     }
 
-    // one StageList row (68 columns, as StageTests writes it): stage 101 of episode 3
+    // one StageList row (69 columns, as StageTests writes it): stage 101 of episode 3
     static string StageRow()
     {
-        var row = Enumerable.Repeat("0", 68).ToArray();
+        var row = Enumerable.Repeat("0", 69).ToArray();
         row[0] = "101"; row[4] = "3";
         row[3] = "\"T\""; row[5] = "\"WI\""; row[8] = "\"D\"";
         row[21] = "\"Gem\""; row[23] = "\"NONE\""; row[25] = "\"NONE\"";
         row[27] = "\"0\""; row[28] = "\"S\""; row[29] = "\"C\""; row[31] = "\"NONE\""; row[32] = "\"P\""; row[33] = "\"H\"";
         row[50] = "\"NONE\""; row[51] = "\"NONE\"";
-        row[58] = "\"L\""; row[59] = "\"M\""; row[60] = "\"NONE\""; row[61] = "\"0\""; row[62] = "\"0\""; row[67] = "\"N\"";
+        row[58] = "\"L\""; row[59] = "\"M\""; row[60] = "\"NONE\""; row[61] = "\"0\""; row[62] = "\"0\""; row[67] = "\"N\""; row[68] = "\"NONE\"";
         return string.Join("\t", row);
     }
 

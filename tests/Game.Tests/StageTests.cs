@@ -8,8 +8,8 @@ using Xunit;
 
 public class StageTests
 {
-    // one StageList row of 68 tab-separated columns; cells are overridden by index
-    static string Row(Dictionary<int, string> cells, int count = 68)
+    // one StageList row of 69 tab-separated columns; cells are overridden by index
+    static string Row(Dictionary<int, string> cells, int count = 69)
     {
         var row = new string[count];
         for (int i = 0; i < count; i++) row[i] = "0";
@@ -17,7 +17,7 @@ public class StageTests
         row[21] = "\"Gem\""; row[23] = "\"NONE\""; row[25] = "\"NONE\"";
         row[27] = "\"0\""; row[28] = "\"S\""; row[29] = "\"C\""; row[31] = "\"NONE\""; row[32] = "\"P\""; row[33] = "\"H\"";
         row[50] = "\"NONE\""; row[51] = "\"NONE\"";
-        row[58] = "\"L\""; row[59] = "\"M\""; row[60] = "\"NONE\""; row[61] = "\"0\""; row[62] = "\"0\""; row[67] = "\"N\"";
+        row[58] = "\"L\""; row[59] = "\"M\""; row[60] = "\"NONE\""; row[61] = "\"0\""; row[62] = "\"0\""; row[67] = "\"N\""; row[68] = "\"NONE\"";
         foreach (var c in cells) row[c.Key] = c.Value;
         return string.Join("\t", row);
     }
@@ -33,7 +33,7 @@ public class StageTests
             Row(new Dictionary<int, string> { { 0, "101" }, { 4, "3" }, { 11, "200" }, { 12, "50" }, { 22, "3" },
                 { 23, "\"Ore\"" }, { 24, "4" }, { 33, "\"a\\nb\"" }, { 50, "\"KILL\"" }, { 56, "9" } }),
             "// comment",
-            string.Join("\t", Row(new Dictionary<int, string> { { 0, "102" }, { 4, "3" } }).Split('\t').Take(67))));
+            string.Join("\t", Row(new Dictionary<int, string> { { 0, "102" }, { 4, "3" } }).Split('\t').Take(68))));
         // the promotion reader, run after it, needs the ETC table's Account group
         File.WriteAllText(Path.Combine(dir, "ETC.txt"), "header\ndesc\nAccount\tPromotionUpNeedLand\t-\t1");
         try
