@@ -90,7 +90,8 @@ public partial class GameApi
             // a worn item (by its table id) reinforced with the counts of the material stacks named:
             // each one gives its level as exp, and the item reaches the reinforce count the game's
             // reinforce view shows for its count and that exp (steps of 5, 10, 15, 20, 25 times its
-            // own level, at most 5). The reply is the item and the material stacks left
+            // own level, at most 5); none named is refused. The reply is the item and the material
+            // stacks left
             case "REINFORCE_ITEM":
             {
                 int target = Int(form, "targetItemId");
@@ -100,6 +101,7 @@ public partial class GameApi
                 string[] counts = (form["materialCount"] ?? "").Split(',', System.StringSplitOptions.RemoveEmptyEntries);
                 var used = ids.Select((id, i) => (stack: account.Items.FirstOrDefault(s => s.Id == int.Parse(id) && s.Count >= int.Parse(counts[i])), count: int.Parse(counts[i]))).ToList();
                 if (item == null || ids.Length != counts.Length || used.Any(u => u.stack == null)) { reply = Result(NO_MY_ITEM_INFO); break; }
+                if (ids.Length == 0) { reply = Result(NOT_ENOUGH_MATERIAL); break; }
                 float gain = 0;
                 foreach (var u in used)
                 {
@@ -200,6 +202,9 @@ public partial class GameApi
 
     // NO_SKILL_DATA, NOT_ENOUGH_SKILLPOINT, NO_SKILL of the game's error codes (NOT_ENOUGH_MONEY is GameApi.Shop.cs's)
     const int NO_SKILL_DATA = 117, NOT_ENOUGH_SKILLPOINT = 210, NO_SKILL = 211;
+
+    // NOT_ENOUGH_MATERIAL of the game's error codes: a reinforce sent with no material
+    const int NOT_ENOUGH_MATERIAL = 208;
 
     // a hero's eight skill slots as its character data's "skill" list: each slot's skill id
     static JsonArray SkillsData(Hero hero)
