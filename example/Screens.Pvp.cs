@@ -43,7 +43,10 @@ public static partial class StartScene
                 Body(mount.Anim.gameObject);
                 Part<Mount>(horse, "");
                 NotSaved(mount, "humanMaster", "objSpear");
+                NotSaved(mount.Anim.GetComponent<AnimEventHandler>(), "parent");
             });
+        // a hero's shadow (Human.shadow, from the FX bundle): a mesh the mount hides under its rider
+        Resources.RegisterPrefab("FX/Shadow", typeof(MeshRenderer));
         // a ranker's row: rank, name, score, wins
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_RankItem", typeof(NGUIRankItem));
         // the ranking: the column titles, the player's record (the PC PVP's at index 1), the

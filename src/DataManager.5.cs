@@ -1172,7 +1172,7 @@ public partial class DataManager : MonoBehaviour
 			
 			string[] columns = line.Split( new char[] { '\t' } );
 			
-			if ( columns.Length != 12 )
+			if ( columns.Length != 18 )
 			{
 				DebugLog( "<color=magenta>Wrong table column : " + columns + "</color>" );
 				continue;
@@ -1197,6 +1197,12 @@ public partial class DataManager : MonoBehaviour
 			data.m_posX					= float.Parse( columns[9] );
 			data.m_posY					= float.Parse( columns[10] );
 			data.m_posZ					= float.Parse( columns[11] );
+			data.nHP					= int.Parse( columns[12] );
+			data.nATT					= int.Parse( columns[13] );
+			data.nDEF					= int.Parse( columns[14] );
+			data.nSmashDam				= int.Parse( columns[15] );
+			data.fWeaponLen				= float.Parse( columns[16] );
+			data.fRideTerm				= float.Parse( columns[17] );
 
 			dicMountData.Add(data.m_index, data);
 		}

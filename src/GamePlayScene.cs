@@ -1656,6 +1656,7 @@ public partial class GamePlayScene : UIController
     {
         SelectDominionScene3D.rotateAngle = 0f;
         InitPVPUI();
+        mobEventType = GenerateMobEventType.PKGameMode;
         pvpRealTime = new PVPRealTime();
         pvpRealTime.Init(this);
         NGUITools.SetActive(ui.AutoPlayButton.gameObject, state: true);
