@@ -102,10 +102,6 @@ public static partial class StartScene
             w.eventPopupPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_EventPopup");   // the lobby's event popup
         });
 
-        // the stage's reward draw after a battle
-        Resources.RegisterPrefab("UIScenes/Reward", typeof(RewardScene));
-        scenes[E_SCENE.eSCENE_GAMBLE] = "UIScenes/Reward";
-
         // the growth package the lobby's button opens: a row for each step (what it needs, the
         // rubies it gives, its claim button), the buy and the close buttons
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GrowthPakageItem", item =>

@@ -124,19 +124,61 @@ public static partial class StartScene
             GameResultUI result = Part<GameResultUI>(prefab, "", typeof(UIRoot));
             GameResultUI.NGUIWidget ui = result.TheUI;
             ui.adjutantContainer = Children<UIWidget>(prefab, "AdjutantContainer", 2);
+            // each adjutant's face, level, name and exp bar (found by name in its container)
+            foreach (UIWidget adjutant in ui.adjutantContainer)
+            {
+                Part<UITexture>(adjutant.gameObject, "TextureFace");
+                Part<UILabel>(adjutant.gameObject, "LabelLevel");
+                Part<UILabel>(adjutant.gameObject, "LabelName");
+                Part<UILabel>(adjutant.gameObject, "TextureProgressExpBG/LabelProgressExp");
+                Part<UITexture>(adjutant.gameObject, "TextureProgressExpBG/ProgressExp");
+            }
             ui.adjutantFaceTexture = Children<UITexture>(prefab, "AdjutantFace", 2);
             ui.adjutantLevelLabel = Children<UILabel>(prefab, "AdjutantLevel", 2);
             ui.adjutantNameLabel = Children<UILabel>(prefab, "AdjutantName", 2);
             ui.adjutantExpPercentLabel = Children<UILabel>(prefab, "AdjutantExpPercent", 2);
             ui.adjutantExpTexture = Children<UITexture>(prefab, "AdjutantExp", 2);
+            // the hero's face and its saved material (the face's masks set on a copy of it)
+            ui.faceTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
             ui.scrollViewContent.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GameResultDropItem");
             ui.resultConfirmButton = PrefabButton(prefab, "ButtonGrid/ButtonConfirm", result, "OnClickOK");
             ui.resultRestartButton = PrefabButton(prefab, "ButtonGrid/ButtonRetry", result, "OnClickRestart");
             ui.resultNextStageButton = PrefabButton(prefab, "ButtonGrid/ButtonNextStage", result, "OnClickNextStage");
+            // the ready and next stage buttons' images (set as the result wakes)
+            Part<UITexture>(prefab, "ButtonGrid/ButtonNextStage");
+            ui.resultReadyButton = Part<UIButton>(prefab, "ButtonGrid/resultReadyButton", typeof(UITexture));
             ui.resultInventoryButton = PrefabButton(prefab, "ButtonGrid/ButtonInventory", result, "OnClickInventory");
             ui.buttonGrid = Part<UIGrid>(prefab, "ButtonGrid");
             ui.stageStartScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageStart");
             NotSaved(result, "childController", "parentController");
+        });
+
+        // a reward card in the reward boxes: gold (its icon and amount) or an item (as the
+        // inventory's item), its name, on a panel of its own that fades
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_RewardItem", prefab =>
+        {
+            NGUIRewardItem item = Part<NGUIRewardItem>(prefab, "", typeof(UIPanel));
+            item.mainPanel = prefab.GetComponent<UIPanel>();
+            item.equipmentItemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+            item.adjutantSlotPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantSlot");
+        });
+        // the reward boxes after a win: three boxes (a touch picks one; its glow), the two opened
+        // boxes, the cards over them, the confirm and one-more (rubies) buttons, the reward's
+        // flash (found on the card again by its clone's name)
+        scenes[E_SCENE.eSCENE_GAMBLE] = "UIScenes/Reward";
+        Resources.RegisterPrefab("UIScenes/Reward", prefab =>
+        {
+            RewardScene reward = Part<RewardScene>(prefab, "");
+            RewardScene.NGUIWidget w = reward.rewardWidget;
+            w.boxTexture = Children<UITexture>(prefab, "TextureBox", 3, "{0:D2}", typeof(BoxCollider));
+            foreach (UITexture box in w.boxTexture) Part<UITexture>(box.gameObject, "TextureBoxFX");
+            w.boxOpenTexture = Children<UITexture>(prefab, "TextureBoxOpen", 2, "{0:D2}");
+            w.rewardItemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_RewardItem");
+            PrefabButton(prefab, "confirmButton", reward, "OnClickConfirm");
+            PrefabButton(prefab, "oneMoreButton", reward, "OnClickRestart");
+            EventDelegate.Add(w.autoButton.onChange, new EventDelegate(reward, "OnClickAutoButton"));
+            reward.rewardEffect = new[] { "ui_fx_reward01" };
+            NotSaved(reward, "childController", "parentController", "tempGameObject", "originCardGo", "pRewardItem", "boxFxObject");
         });
     }
 }

@@ -2,7 +2,8 @@
 // tickets spent), the stage's end (RESULT_SCENARIO: the stage's own gold and exp from its StageList
 // row, the hero's level from ExpTable (a skill point a level gained), the account's from
 // AccountExpTable, the row's reward items into the account's items, the next stage opened on a win),
-// the reward boxes a win asks for (REWARD_SCENARIO) and the tickets charged back one at a time
+// the reward boxes a win asks for (REWARD_SCENARIO) and the one picked (CHOICE_REWARD_SCENARIO, a
+// second for rubies REWARD_SCENARIO_ONE_MORE), and the tickets charged back one at a time
 // (UPDATE_TICKET: each the ETC table's TicketCharge seconds after the last), from the accounts in memory.
 using System;
 using System.Collections.Specialized;
@@ -11,7 +12,7 @@ using System.Text.Json.Nodes;
 
 public partial class GameApi
 {
-    const int NO_STAGE_INFO = 18, NOT_ENOUTH_TICKET = 212;
+    const int NO_STAGE_INFO = 18, NO_BOX_REWARD_DATA = 23, NOT_ENOUTH_TICKET = 212;
     // the StageList column of a stage's ticket cost (the reader's nUseRice, PaymentCount)
     const int StageTicketColumn = 9;
 
@@ -19,6 +20,8 @@ public partial class GameApi
     partial class Hero { public int EpisodeLevel = 1, StageLevel = 1; }
     // the stage being played (its episode, stage and difficulty), -1 when none
     partial class Account { public int PlayingEpisode = -1, PlayingStage = -1, PlayingMode = -1; }
+    // the reward boxes a win was offered (box1Type, box1 ...), a picked one's type taken away
+    partial class Account { public JsonObject RewardBoxes; }
     // when each kind of ticket next charges one back (set as a full kind is spent)
     partial class Account { public readonly DateTime[] TicketTime = new DateTime[TicketMax.Length]; }
     // each kind of ticket's seconds to charge one (the ETC table's Account TicketCharge)
@@ -144,7 +147,32 @@ public partial class GameApi
                     boxes["box" + (b + 1) + "Type"] = name == "Gold" ? "1" : int.TryParse(name, out _) ? "2" : "3";
                     boxes["box" + (b + 1)] = name == "Gold" ? rewards[pool[b % pool.Length] + 1] : name;
                 }
+                // kept for the pick (CHOICE_REWARD_SCENARIO, REWARD_SCENARIO_ONE_MORE)
+                account.RewardBoxes = boxes;
                 reply = Reply(SUCCESS, new JsonObject { ["data"] = boxes });
+                break;
+            }
+            case "CHOICE_REWARD_SCENARIO":
+            case "REWARD_SCENARIO_ONE_MORE":
+            {
+                // the box the player picked (selectedBox from 0; the reply counts from 1), or on a
+                // second pick one of those left, into the account: gold, an item or an adjutant; a
+                // second pick costs the ETC table's OnceMore rubies
+                int[] left = Enumerable.Range(1, 3).Where(b => account.RewardBoxes?["box" + b + "Type"] != null).ToArray();
+                int box = form["selectedBox"] != null ? int.Parse(form["selectedBox"]) + 1 : left.Length > 0 ? left[draws.Next(left.Length)] : 0;
+                if (!left.Contains(box)) { reply = Result(NO_BOX_REWARD_DATA); break; }
+                if (protocol == "REWARD_SCENARIO_ONE_MORE")
+                {
+                    int price = int.Parse(TableRows("ETC").FirstOrDefault(r => r.Length > 3 && r[0] == "Scenario" && r[1] == "OnceMore")?[3] ?? "0");
+                    if (account.Ruby < price) { reply = Result(NOT_ENOUGH_MONEY); break; }
+                    account.Ruby -= price;
+                }
+                string kind = (string)account.RewardBoxes["box" + box + "Type"], what = (string)account.RewardBoxes["box" + box];
+                if (kind == "1") account.Gold += int.Parse(what);
+                else if (kind == "2") GiveItem(account, int.Parse(what), 1);
+                else account.DrawnAdjutants.Add(new System.Collections.Generic.KeyValuePair<string, string>(NewToken().Substring(0, 12), what));
+                account.RewardBoxes.Remove("box" + box + "Type");
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["selectedBox"] = box.ToString() } });
                 break;
             }
         }
