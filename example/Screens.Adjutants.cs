@@ -156,5 +156,18 @@ public static partial class StartScene
             PrefabButton(prefab, "saveBtn", select, "OnClickSaveDeck");
             PrefabButton(prefab, "ButtonClose", select, "OnClose");
         });
+        // the banner over each side's adjutants as a round starts: its nickname and deck buffs
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantBattleDialog", typeof(NGUIDialogAdjutantPVP));
+        // the adjutant battle's camera, its clips (each side shown, the win) played on its root
+        Resources.RegisterPrefab("FX/AdjutantMatchCamAni", cam =>
+        {
+            Part<Camera>(cam, "Camera");
+            Part<Animation>(cam, "");
+        });
+        // the adjutant battle panel's parts: an HP bar, its leadership label, a skill's dialog, the result
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantPVPHPBar", typeof(NGUIMiniProgressBar));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantPVPLeadership", typeof(UILabel));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantPVPSkillDialog", typeof(NGUIAdjutantPVPSkillDialog));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantPVPResult", typeof(NGUIAdjutantPVPResult));
     }
 }

@@ -1208,14 +1208,14 @@ public class Adjutant : Enemy {
                 adjutantTrans = DataManager.ThePlayer.arrayGuildDominionLeader [useLeader].aryStats [adjutantData.nBaseStat] / ENHANCE_MAX_VALUE;
             }
             if (scenePlay != null) {
-                // For type 16 the dominion tower buff for the chosen leader multiplies the ratio
-                // after the override.
-                adjutantTrans *= scenePlay.sceneGuildDominion.arrBuffDominionDefTowerleader [useLeader];
+                // For type 16 the rival's leadership for the round multiplies the ratio after the
+                // override.
+                adjutantTrans *= scenePlay.sceneAdjutantBattle.vsLeadership [DataManager.myAdjutantPVPInfo.currentAdjutantBattleRoundNum];
             }
         } else if (nHumanControlType == 14) {
-            int useLeader = DataManager.ThePlayer.nUsedGuildDominionLeader;
+            int useLeader = DataManager.myAdjutantPVPInfo.currentAdjutantBattleRoundNum;
             if (scenePlay != null) {
-                adjutantTrans *= scenePlay.sceneGuildDominion.fLeaderDefense [useLeader];
+                adjutantTrans *= scenePlay.sceneAdjutantBattle.pvpLeadership [useLeader];
             }
         } else if (nHumanControlType == 20) {
             adjutantTrans = 1.0f;
@@ -1253,12 +1253,12 @@ public class Adjutant : Enemy {
                 adjutantTrans = DataManager.ThePlayer.arrayGuildDominionLeader [useLeader].aryStats [adjutantData.nBaseStat] / ENHANCE_MAX_VALUE;
             }
             if (scenePlay != null) {
-                adjutantTrans *= scenePlay.sceneGuildDominion.arrBuffDominionDefTowerleader [useLeader];
+                adjutantTrans *= scenePlay.sceneAdjutantBattle.vsLeadership [DataManager.myAdjutantPVPInfo.currentAdjutantBattleRoundNum];
             }
         } else if (nHumanControlType == 14) {
-            int useLeader = DataManager.ThePlayer.nUsedGuildDominionLeader;
+            int useLeader = DataManager.myAdjutantPVPInfo.currentAdjutantBattleRoundNum;
             if (scenePlay != null) {
-                adjutantTrans *= scenePlay.sceneGuildDominion.fLeaderDefense [useLeader];
+                adjutantTrans *= scenePlay.sceneAdjutantBattle.pvpLeadership [useLeader];
             }
         } else if (nHumanControlType == 20) {
             adjutantTrans = 1.0f;

@@ -1120,6 +1120,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	private void StartAdjutantBattle( )
 	{
 		GamePlayScene.sSCENE_MODE = EGamePlayMode.ADJUTANT_PVP;
+		DataManager.m_nEpisode = (int)Episode_Type.EPISODE_PVP;
 		// The auto-popup delay is passed negated.
 		MainController.Instance.OnChangeScene( (int)E_SCENE.eSCENE_DIALOG, -DataManager.m_fAutoPopupTime );
 	}
