@@ -3132,6 +3132,8 @@ public class LobbyScene : UIController
 
 	public void ScenarioStart()
 	{
+		// the battle kind a stage of the map plays as (DialogScene.Start's 0)
+		GamePlayScene.nGamePlayType = 0;
 		NGUITools.SetActive(nguiWidget.UIRightTexture.gameObject, false);
 		DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
 		DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
