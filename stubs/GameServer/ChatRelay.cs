@@ -26,15 +26,21 @@ public class ChatRelay
 
     public void Start(int port)
     {
+        Listen(port, "chat server", socket => Serve(new Client { Socket = socket }));
+    }
+
+    // listens on 127.0.0.1:port and serves each connection on a thread of its own (the PVP relay too)
+    internal static void Listen(int port, string what, Action<Socket> serve)
+    {
         var listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
-        Console.WriteLine("chat server stand-in on 127.0.0.1:" + port);
+        Console.WriteLine(what + " stand-in on 127.0.0.1:" + port);
         new Thread(() =>
         {
             while (true)
             {
-                var client = new Client { Socket = listener.AcceptSocket() };
-                new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                Socket socket = listener.AcceptSocket();
+                new Thread(() => serve(socket)) { IsBackground = true }.Start();
             }
         }) { IsBackground = true }.Start();
     }
@@ -93,7 +99,8 @@ public class ChatRelay
         }
     }
 
-    static bool Read(Socket socket, byte[] buffer)
+    // fills the buffer from the socket; false once it closes (a frame's header or payload)
+    internal static bool Read(Socket socket, byte[] buffer)
     {
         for (int got = 0, n; got < buffer.Length; got += n)
             if ((n = socket.Receive(buffer, got, buffer.Length - got, SocketFlags.None)) <= 0) return false;

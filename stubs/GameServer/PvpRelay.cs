@@ -29,17 +29,7 @@ public class PvpRelay
 
     public void Start(int port)
     {
-        var listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
-        Console.WriteLine("PVP server stand-in on 127.0.0.1:" + port);
-        new Thread(() =>
-        {
-            while (true)
-            {
-                var client = new Client { Socket = listener.AcceptSocket() };
-                new Thread(() => Serve(client)) { IsBackground = true }.Start();
-            }
-        }) { IsBackground = true }.Start();
+        ChatRelay.Listen(port, "PVP server", socket => Serve(new Client { Socket = socket }));
     }
 
     void Serve(Client client)
@@ -47,10 +37,10 @@ public class PvpRelay
         byte[] header = new byte[4];
         try
         {
-            while (Read(client.Socket, header))
+            while (ChatRelay.Read(client.Socket, header))
             {
                 byte[] payload = new byte[BitConverter.ToInt32(header, 0)];
-                if (!Read(client.Socket, payload)) break;
+                if (!ChatRelay.Read(client.Socket, payload)) break;
                 Client rival;
                 lock (clients) rival = client.Rival;
                 if (rival != null) { Send(rival, payload); continue; }
@@ -122,16 +112,5 @@ public class PvpRelay
         BitConverter.GetBytes(payload.Length).CopyTo(frame, 0);
         payload.CopyTo(frame, 4);
         lock (client) client.Socket.Send(frame);
-    }
-
-    static bool Read(Socket socket, byte[] buffer)
-    {
-        for (int got = 0; got < buffer.Length; )
-        {
-            int n = socket.Receive(buffer, got, buffer.Length - got, SocketFlags.None);
-            if (n <= 0) return false;
-            got += n;
-        }
-        return true;
     }
 }
