@@ -41,6 +41,7 @@ public static partial class StartScene
     static partial void RegisterGuilds();
     static partial void RegisterDominions();
     static partial void RegisterPvp();
+    static partial void RegisterChallenges();
 
     // the first scene: the UI root and camera, and the object that carries the game's
     // MainController, DataManager, SoundManager, push registration and invasion messages, with the
@@ -59,6 +60,7 @@ public static partial class StartScene
         RegisterGuilds();
         RegisterDominions();
         RegisterPvp();
+        RegisterChallenges();
 
         EngineLoop.RegisterScene(Name, () =>
         {

@@ -122,6 +122,7 @@ public partial class GameApi
     partial void AnswerGuilds(string protocol, Account account, NameValueCollection form, ref string reply);
     partial void AnswerDominions(string protocol, Account account, NameValueCollection form, ref string reply);
     partial void AnswerPvp(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerChallenges(string protocol, Account account, NameValueCollection form, ref string reply);
 
     string Answer(string protocol, Account account, NameValueCollection form)
     {
@@ -136,6 +137,7 @@ public partial class GameApi
         AnswerGuilds(protocol, account, form, ref reply);
         AnswerDominions(protocol, account, form, ref reply);
         AnswerPvp(protocol, account, form, ref reply);
+        AnswerChallenges(protocol, account, form, ref reply);
         return reply ?? Result(UNKNOWN_SERVER_ERROR);
     }
 
