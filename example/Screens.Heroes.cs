@@ -34,13 +34,34 @@ public static partial class StartScene
         scenes[E_SCENE.eSCENE_SKILL] = "UIScenes/Skill";
 
         // the heroes screen: a row per hero owned, the three party slots, the sort tabs
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Heroes_Slot", typeof(NGUIHeroesSlot), typeof(NGUIHeroesSlotDragDropItem), typeof(BoxCollider));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Heroes_Slot", slot =>
+        {
+            // the face's own material, which the slot copies for each hero's face
+            Part<NGUIHeroesSlot>(slot, "", typeof(NGUIHeroesSlotDragDropItem), typeof(BoxCollider)).faceTeture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+        });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Heroes_Item", item =>
         {
             NGUIHeroesItem row = Part<NGUIHeroesItem>(item, "");
             row.m_goSlotPrfab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Slot");
+            NotSaved(row, "m_UIHeroesSlot");
+            Button(item, "", row, "OnClickItem");
         });
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Heroes_Info", typeof(NGUIHeroesInfo));
+        // a hero's stats beside its model: a label a stat, its level and exp
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_CharDetailInfo", detail =>
+        {
+            NGUIInvenCharInfo info = Part<NGUIInvenCharInfo>(detail, "");
+            info.CharacterInfoLabel = Parts<UILabel>(detail, "scrollViewContents/LabelStat", 29);
+            info.scrollViewContents = Part<UIScrollView>(detail, "scrollViewContents", typeof(UIPanel));
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Heroes_Info", info =>
+        {
+            NGUIHeroesInfo panel = Part<NGUIHeroesInfo>(info, "");
+            panel.charDetailInfoPrefab = Prefab("NGUIPrefabs/NGUI_PRF_CharDetailInfo");
+            // the three skills' buttons, each with its icon and glow
+            panel.skillButton = Parts<UIButton>(info, "SkillButton", 3);
+            panel.skillTexture = Array.ConvertAll(panel.skillButton, b => Part<UITexture>(info, b.name + "/TextureSkill"));
+            panel.skillGlowTexture = Array.ConvertAll(panel.skillButton, b => Part<UITexture>(info, b.name + "/TextureGlow"));
+        });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Heroes_Upgrade", upgrade =>
         {
             NGUIHeroesUpgrade panel = Part<NGUIHeroesUpgrade>(upgrade, "");
@@ -76,6 +97,7 @@ public static partial class StartScene
                 NGUIHeroesSlotDragDropPlace place = Part<NGUIHeroesSlotDragDropPlace>(heroes, "TextureHeroSlot0" + (i + 1));
                 place.heroesOrderNumber = i;
                 place.heroesSlotPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Slot");
+                NotSaved(place, "nguiHeroesSlot");
                 scene.widget.heroesSlotDragDropPlace[i] = place;
             }
             scene.widget.scrollViewContents.itemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Item");

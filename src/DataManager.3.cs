@@ -904,8 +904,8 @@ public partial class DataManager : MonoBehaviour
             return;
         }
 
-        // 68 is the full SkillData column count.
-        const uint CustomSkill_ColumnCount = 68;
+        // 69 is the full SkillData column count.
+        const uint CustomSkill_ColumnCount = 69;
 
         while ((line = reader.ReadLine()) != null)
         {
@@ -914,7 +914,7 @@ public partial class DataManager : MonoBehaviour
 
             string[] data = line.Split(new char[] { '\t' });
 
-            // A skill row must have exactly 68 fields (indices 0..67); any other count is logged
+            // A skill row must have exactly 69 fields (indices 0..68); any other count is logged
             // and skipped.
             if (data.Length != CustomSkill_ColumnCount)
             {
@@ -1006,10 +1006,12 @@ public partial class DataManager : MonoBehaviour
             tableRaw.defaultSkillID = int.Parse(data[62]);
             tableRaw.nNeedSkillPoint = int.Parse(data[63]);
             tableRaw.nNeedMoney = int.Parse(data[64]);
-            // the cast, shot and aura effects a hero with the skill loads ahead ("NONE" for none)
+            // the cast, shot and aura effects a hero with the skill loads ahead, and the one its
+            // effect plays as it runs out ("NONE" for none)
             tableRaw.strCastFX2 = data[65].Trim(new Char[] { '"' });
             tableRaw.strFXShot = data[66].Trim(new Char[] { '"' });
             tableRaw.strFXAura = data[67].Trim(new Char[] { '"' });
+            tableRaw.strFXBuff = data[68].Trim(new Char[] { '"' });
 
             // Unlike the item table, a repeated skill index is logged and the first row wins
             // instead of throwing.

@@ -116,7 +116,7 @@ public class HeroItemTests
     }
 
     [Fact]
-    public void EquippedItemTakesItsSlotAndTheWornOneGoesBackToTheList()
+    public void EquippedItemTakesItsSlotAndAReleaseEmptiesIt()
     {
         DataManager dataMgr = GameHost.Start();
         using var server = new TestServer();
@@ -132,6 +132,13 @@ public class HeroItemTests
 
         Assert.Equal("4", server.Requests[0]["slot"]);
         Assert.Equal(new[] { "r1" }, DataManager.g_UserData.arrItem.Cast<stItem>().Select(i => i.ID).ToArray());
+
+        // the release: the slot sent with no item empties it, the ring worn goes to the list
+        server.Reply = form => "{\"result\":1,\"data\":\"null\"}";
+        dataMgr.SCV_EquipItem(string.Empty, hero.strKey, stCharacter.RING, inven.EquipItemCallback);
+        Assert.True(GameHost.RunUntil(() => string.IsNullOrEmpty(hero.curEquip[3].ID)));
+        Assert.Equal("", server.Requests[1]["uniqId"]);
+        Assert.Equal(new[] { "r1", "r2" }, DataManager.g_UserData.arrItem.Cast<stItem>().Select(i => i.ID).ToArray());
     }
 
     [Fact]
