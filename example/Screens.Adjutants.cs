@@ -168,6 +168,27 @@ public static partial class StartScene
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantPVPHPBar", typeof(NGUIMiniProgressBar));
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantPVPLeadership", typeof(UILabel));
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantPVPSkillDialog", typeof(NGUIAdjutantPVPSkillDialog));
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantPVPResult", typeof(NGUIAdjutantPVPResult));
+        // the round's banner as a round starts, the button that speeds the battle up
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_PVPRound", typeof(NGUIPVPRound));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_FastButton", prefab =>
+        {
+            NGUIFastButton fast = Part<NGUIFastButton>(prefab, "");
+            PrefabButton(prefab, "", fast, "OnFastModeClick");
+        });
+        // the battle's result: a row a value (time, gold, rank, streak, point, percentage, wins, honor),
+        // the buttons that close it and fight again
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantPVPResult", prefab =>
+        {
+            NGUIAdjutantPVPResult result = Part<NGUIAdjutantPVPResult>(prefab, "");
+            result.resultGridItems = new UILabel[8];
+            result.resultLabel = new UILabel[8];
+            for (int i = 0; i < 8; i++)
+            {
+                result.resultGridItems[i] = Part<UILabel>(prefab, "labelGrid/" + (NGUIAdjutantPVPResult.LabelUIType)i);
+                result.resultLabel[i] = Part<UILabel>(prefab, "labelGrid/" + (NGUIAdjutantPVPResult.LabelUIType)i + "/Value");
+            }
+            PrefabButton(prefab, "ButtonConfirm", result, "OnClickConfirm");
+            PrefabButton(prefab, "againButton", result, "OnClickBattleAgain");
+        });
     }
 }

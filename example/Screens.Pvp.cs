@@ -21,7 +21,13 @@ public static partial class StartScene
         // the raid table's levels (GuardianGenerator's scene path ends in the level's name): the
         // PVP arena and the guardian's field, their objects under RootObject, which the battle takes over
         EngineLoop.RegisterScene("RaidArena", () => new GameObject("RootObject"));
-        EngineLoop.RegisterScene("RaidField", () => new GameObject("RootObject"));
+        EngineLoop.RegisterScene("RaidField", () =>
+        {
+            // the guardian's intro camera (MobRaid.StartIntro finds it by name)
+            GameObject intro = new GameObject("Sinsu_IntroCam");
+            new GameObject("Cam").AddComponent<Camera>().transform.parent = intro.transform;
+            new GameObject("RootObject");
+        });
         // the fade the PVP battle opens with: its black screen
         Resources.RegisterPrefab("NGUIPrefabs/PRF_SceneFade", typeof(FadeScene));
         // the mounts the PVP battle opens on (MountTable's model column), in the Mob bundle: the
@@ -45,6 +51,19 @@ public static partial class StartScene
                 NotSaved(mount, "humanMaster", "objSpear");
                 NotSaved(mount.Anim.GetComponent<AnimEventHandler>(), "parent");
             });
+        // a hero's controller on a mount (Player.Init's "MobPC/Mount_Key_Controller"): sitting the
+        // mount, the versus pose, the joust's charge whose lance hits (HitEvent), the falls
+        foreach (string key in TableColumn("CharacterBasic", 0))
+        {
+            var ride = new RuntimeAnimatorController { name = "Mount_" + key + "_Controller" };
+            foreach (string name in new[] { "Mount2", "Versus" })
+                ride.AddState(Clip(name, loop: true));
+            ride.AddState(Clip("Mount1"), "Mount2");
+            ride.AddState(Clip("HorseCamMountVS", hitEvent: "HitEvent"), "Mount2");
+            foreach (string name in new[] { "Mountdeath", "Mountdown" })
+                ride.AddState(Clip(name));
+            Resources.RegisterAsset("MobPC/" + ride.name, ride);
+        }
         // a hero's shadow (Human.shadow, from the FX bundle): a mesh the mount hides under its rider
         Resources.RegisterPrefab("FX/Shadow", typeof(MeshRenderer));
         // a ranker's row: rank, name, score, wins
@@ -104,6 +123,8 @@ public static partial class StartScene
             w.uiRoot = Part<UIRoot>(prefab, "uiRoot");
             w.pvpPrefab = Resources.Load<GameObject>("UIScenes/PVP");
             w.adjutantPvpPrefab = Resources.Load<GameObject>("UIScenes/AdjutantPVP");
+            w.GuardianBattleFriendsPrefab = Resources.Load<GameObject>("UIScenes/GuardianBattleFriends");
+            PrefabButton(prefab, "uiRoot/ButtonGuardianBattle", select, "GotoGuardianBattle");
             w.scrollView = Part<AdvenceListContent>(prefab, "uiRoot/scrollView");
             PrefabButton(prefab, "uiRoot/ButtonPVP", select, "GotoPVP");
             PrefabButton(prefab, "uiRoot/ButtonAdjutantPVP", select, "SelectAdjutantBattleModeWidget");

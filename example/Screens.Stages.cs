@@ -14,14 +14,14 @@ public static partial class StartScene
             PrefabButton(prefab, "", stageButton, "OnClickStageButton");
             Part<UITexture>(prefab, "TextureLock");
         });
-        // an episode's map: its two stage buttons (NGUI_PRF_StageButton01, 02, made again from the
-        // button prefab as it wakes) and the road between them
+        // an episode's map: its three stage buttons (NGUI_PRF_StageButton01-03, made again from the
+        // button prefab as it wakes) and the roads between them
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_SelectStage", prefab =>
         {
             NGUISelectStage stages = Part<NGUISelectStage>(prefab, "");
             stages.stageButtonPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageButton");
-            stages.stageButtons = Children<NGUIStageButton>(prefab, "NGUI_PRF_StageButton", 2, "{0:D2}");
-            stages.roadTexture = Children<UITexture>(prefab, "TextureRoad", 1, "{0:D2}");
+            stages.stageButtons = Children<NGUIStageButton>(prefab, "NGUI_PRF_StageButton", 3, "{0:D2}");
+            stages.roadTexture = Children<UITexture>(prefab, "TextureRoad", 2, "{0:D2}");
         });
         // a reward in the stage info's lists: an item shows as the inventory's item
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageInfoRewardItem", prefab =>
@@ -66,7 +66,9 @@ public static partial class StartScene
         });
 
         // the map: three episode scrolls on the map's camera (touched through it), the episodes'
-        // stage maps, the page and back buttons, the account panel
+        // stage maps, the page and back buttons, the account panel; the lobby's scenario button
+        // opens it in the lobby, a lost stage goes back to it as a scene of its own
+        scenes[E_SCENE.eSCENE_SELECT_MAP] = "UIScenes/SelectMap";
         Resources.RegisterPrefab("UIScenes/SelectMap", prefab =>
         {
             SelectMapScene map = Part<SelectMapScene>(prefab, "");
@@ -100,7 +102,7 @@ public static partial class StartScene
 
         // those stages' mob triggers (the level's, in the Triggers bundle under the mob generator's
         // name): a zone over the field that brings in group 1, the boss, once group 0 is cleared
-        foreach (string generator in new[] { "MobPosition_Episode1_01", "MobPosition_Episode1_02" })
+        foreach (string generator in new[] { "MobPosition_Episode1_01", "MobPosition_Episode1_02", "MobPosition_Episode1_03" })
             Resources.RegisterPrefab("Triggers/" + generator, prefab =>
             {
                 MobGateTrigger zone = Part<MobGateTrigger>(prefab, "BossZone");
@@ -118,7 +120,9 @@ public static partial class StartScene
         // the result: the hero's exp and level, gold, the adjutants' two slots, the drops and the
         // buttons back to the map, again, and on to the next stage
         scenes[E_SCENE.eSCENE_GAME_RESULT] = "UIScenes/GameResult";
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GameResultDropItem", typeof(NGUIGameResultDropItem));
+        // a drop in the result's list: the reward card it shows
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GameResultDropItem", prefab =>
+            Part<NGUIGameResultDropItem>(prefab, "").gRewardItemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_RewardItem"));
         Resources.RegisterPrefab("UIScenes/GameResult", prefab =>
         {
             GameResultUI result = Part<GameResultUI>(prefab, "", typeof(UIRoot));
@@ -152,6 +156,11 @@ public static partial class StartScene
             ui.stageStartScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageStart");
             NotSaved(result, "childController", "parentController");
         });
+
+        // the guide the rebirth offer shows as the hero falls: the shop, the inventory and the
+        // dominion (a button, locked until stage 5 is cleared)
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_RebirthGuide", prefab =>
+            Resources.PrefabChild(Part<NGUIResultGuideKaKao>(prefab, "").nguiWidget.RebirthSceneMoveDominionTexture.gameObject, "", typeof(UIButton)));
 
         // a reward card in the reward boxes: gold (its icon and amount) or an item (as the
         // inventory's item), its name, on a panel of its own that fades

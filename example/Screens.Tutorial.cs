@@ -95,20 +95,47 @@ public static partial class StartScene
             NotSaved(scene, "childController", "parentController", "player", "currentMount", "myHuman", "enemyHuman", "escortWagon", "cartTrigger",
                 "m_PlayerBuffTargetMob", "incubatorHuman", "m_cMyMob", "item3D");
             GamePlayScene.NGUIWidget ui = scene.ui;
+            // what a won battle carries on to the reward and result (the hero, the shared GUI),
+            // which the result takes over by its name
+            scene.dontDestroy.name = "RootObject";
             // the UI camera the buttons and the joystick measure the screen with
             Resources.PrefabChild(ui.uiCamera.gameObject, "", typeof(Camera));
             Resources.PrefabChild(scene.joystick.ParentCamera.gameObject, "", typeof(Camera));
             // the camera that follows the hero (the battle's main camera)
             Resources.PrefabChild(scene.playerCamera.gameObject, "", typeof(Camera));
+            scene.mainCamera.gameObject.tag = "MainCamera";
             // saved assets: the damage numbers' font, the thunder's light curve, the hero face's material
             scene.damageFont.font._font = new Font { material = new Material(Shader.Find("TELMELIX/Dynamic Font")) };
             scene.thunder.curve = new AnimationCurve();
             ui.CharFace.material = new Material(Shader.Find("Unlit/Transparent Colored"));
             // the boss's entrance effect, turned to the camera
             Resources.PrefabChild(scene.preBossEffectPutPos, "Effect", typeof(SmoothLookAtCam));
+            // the hero's fall in a stage: the rebirth offer (go on for rubies, or give up), its
+            // guide, and the revive effect over the hero, turned to the camera
+            PrefabButton(ui.RebirthScene.gameObject, "ButtonContinue", scene, "OnClickSenarioModeGameOverContinue");
+            PrefabButton(ui.RebirthScene.gameObject, "ButtonGiveUp", scene, "OnClickSenarioModeGameOverGiveUp");
+            PrefabButton(ui.GiveUpButton.gameObject, "", scene, "OnClickGiveupButton");
+            ui.RebirthScene.gameObject.SetActive(false);
+            UnityEngine.Object.DestroyImmediate(ui.RebirthGuideObj);
+            ui.RebirthGuideObj = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_RebirthGuide");
+            Resources.PrefabChild(scene.m_pReviveEffect, "Effect", typeof(SmoothLookAtCam));
+            // the event popup a lost stage may open before its game over (the lobby's)
+            UnityEngine.Object.DestroyImmediate(ui.eventPopupPrefab);
+            ui.eventPopupPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_EventPopup");
             // the adjutant PVP panel is the AdjutantPVPContainer's, taken when an adjutant battle starts
             UnityEngine.Object.DestroyImmediate(ui.adjutantPVPGameUI.gameObject);
             ui.adjutantPVPGameUI = null;
+            NGUIAdjutantPVPGameUI adjutantPVP = Resources.PrefabChild(ui.AdjutantPVPContainer.gameObject, "", typeof(NGUIAdjutantPVPGameUI)).GetComponent<NGUIAdjutantPVPGameUI>();
+            adjutantPVP.miniProgressBarPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_AdjutantPVPHPBar");
+            adjutantPVP.leadershipPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_AdjutantPVPLeadership");
+            adjutantPVP.skillDialogPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_AdjutantPVPSkillDialog");
+            adjutantPVP.reslutPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantPVPResult");
+            // each side's marks of the rounds it won
+            for (int i = 0; i < 3; i++)
+            {
+                adjutantPVP.myWinCheckIcon[i] = Part<UITexture>(adjutantPVP.myWinCheck, "Win" + i);
+                adjutantPVP.otherWinCheckIcon[i] = Part<UITexture>(adjutantPVP.otherWinCheck, "Win" + i);
+            }
             // the tutorial's result: the end text scrolled up over the map, then character creation
             NGUITutorialResult result = Resources.PrefabChild(ui.TutorialGameResultPrefab, "", typeof(NGUITutorialResult)).GetComponent<NGUITutorialResult>();
             result.fadeDuration = result.eventFadeDuration = 1f;
@@ -118,12 +145,12 @@ public static partial class StartScene
             Resources.PrefabChild(ui.scenarioStartFxContainer, "", typeof(NGUIScenarioStartEffect));
             // the damage number shown over a hit
             Resources.PrefabChild(ui.DamageFontPrefab, "", typeof(NGUIDamageFont));
-            // the adjutants' two slots: face (with its saved material), HP and level
-            ui.AdjutantContainer = Children<UIWidget>(play, "AdjutantContainer", 2);
+            // the adjutants' slots (two in a battle, five in the raid): face (with its saved material), HP and level
+            ui.AdjutantContainer = Children<UIWidget>(play, "AdjutantContainer", 5);
             foreach (UITexture face in ui.AdjutantTexture ?? new UITexture[0])
                 UnityEngine.Object.DestroyImmediate(face.gameObject);
-            ui.AdjutantTexture = new UITexture[2];
-            for (int i = 0; i < 2; i++)
+            ui.AdjutantTexture = new UITexture[5];
+            for (int i = 0; i < 5; i++)
             {
                 UIWidget slot = ui.AdjutantContainer[i];
                 ui.AdjutantTexture[i] = Resources.PrefabChild(slot.gameObject, "UIAdjutantContainer/TextureCharBG/TextureAdjutantFace", typeof(UITexture)).GetComponent<UITexture>();
@@ -159,6 +186,7 @@ public static partial class StartScene
             ui.PVPPlayerInfo = Children<UIWidget>(ui.PVPContainer.gameObject, "PVPPlayerInfo", 3);
             // the PVP battle's dialog panel (the sides' lines and the showdown)
             Resources.PrefabChild(ui.prefabPVPDialog, "", typeof(NGUIDialogPVP));
+            Resources.PrefabChild(ui.prefabPVPRound, "", typeof(NGUIPVPRound));
             // the PVP battle's mount camera: the look-at that follows the rider's neck
             Resources.PrefabChild(scene.mountCamPrefab, "Camera", typeof(Camera), typeof(SmoothLookAtCam));
             // the saved materials the PVP panel's hero and adjutant faces copy

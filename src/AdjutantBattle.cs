@@ -162,7 +162,7 @@ public class AdjutantBattle
 			new Vector2(-2f, 0f),
 			new Vector2(-2f, 8f)
 		};
-		GamePlayScene.gameMode = 1;
+		DataManager.pvpMode = 1;
 		InitBattle();
 	}
 

@@ -100,11 +100,11 @@ public partial class DataManager : MonoBehaviour
     public static MobRaidAdjuantInfo guardianAdjutantInfo { get { return stMobRaidAdjuantInfo; } set { stMobRaidAdjuantInfo = value; } }
     // The guardian deck the battle start and deck save requests send.
     public static MobRaidAdjuantInfo cjh { get { return stMobRaidAdjuantInfo; } }
-    // Data the server shares with every player of a service-wide mode: the totem spirit raid's
-    // adjutants, five a raid round (MobRaid reads round n from entries n*5 to n*5+4).
+    // Data the server shares with every player of a service-wide mode: the raid's adjutants, the
+    // deck the raid was started with, five a raid round (MobRaid reads round n from entries n*5 to n*5+4).
     public class GlobalServiceData
     {
-        public stAdjutant[] arrayTotemAdjutantInfo = new stAdjutant[0];
+        public stAdjutant[] arrayTotemAdjutantInfo { get { return stMobRaidAdjuantInfo.ArData; } }
     }
     public static GlobalServiceData g_GlobalServiceData = new GlobalServiceData();
 

@@ -239,21 +239,22 @@ public partial class DataManager : MonoBehaviour
     public static string strDialog { get { return DB_Preference.GetString("PlayerDialogText"); } }
     // The profile picture the guild war shows for the player.
     public static string ciz { get { return serverProfileImageURL; } }
-    // The chapter and episode of the scenario whose result is sent.
+    // The episode and stage of the scenario whose result is sent.
     public static int chz { get { return m_nCurrentChapter; } }
-    public static int cia { get { return m_nCurrentEpisode; } }
+    public static int cia { get { return m_kScenarioModeInfo.m_nStageID; } }
     // The previous scene, to which the adjutant PVP result returns.
     public static int preSceneIndex { get { return GamePlayScene.fromWhereScene; } }
-    // The PVP mode being played (0: the general PVP server route).
-    public static int pvpMode { get { return GamePlayScene.giPvPMode; } }
+    // The PVP mode being played (0: the general PVP server route, 1: the adjutant PVP).
+    public static int pvpMode;
     // The stage being played, as the scenario mode and the result screen read it.
     public static stStage SelectedStage { get { return GetStageInfo(MainController.m_nLoadingStageID); } }
     public static stStage STAGE { get { return GetStageInfo(MainController.m_nLoadingStageID); } }
-    // The heroes gate rows, the one picked for the hero battle, and its state as the loading
-    // reads it. Nothing in the code sets useHeroIndex yet.
+    // The heroes gate rows and the one picked for the hero battle. Nothing in the code sets
+    // useHeroIndex yet.
     public static List<stHerosGate> m_HeroList { get { return instance.m_aryHerosGate; } }
     public static int useHeroIndex;
-    public static stHerosGate myHeroTowerState { get { return m_HeroList[useHeroIndex]; } }
+    // The raid being started (the row GetMobRaidInfo picked), as the mob raid's loading reads it.
+    public static stMonsterRaid myHeroTowerState { get { return stMobRaidInfo; } }
     // The equipment gained from reward boxes, kept for the preview.
     public List<stAdjutantEquipItem> m_lPreviewBox = new List<stAdjutantEquipItem>();
     // The adjutant equipment item table (filled by ReadAdjutantItemTable).

@@ -962,6 +962,7 @@ public struct stMonsterRaid
     public string strID { get { return strMob; } set { strMob = value; } }
     public string szBossMobName { get { return strMob; } set { strMob = value; } }
     public string strBgBundlePath { get { return strSceneName; } set { strSceneName = value; } }
+    public string strStagePath { get { return strSceneName; } set { strSceneName = value; } }
     public float xPos { get { return fStartX; } set { fStartX = value; } }
     public float yPos { get { return fStartY; } set { fStartY = value; } }
     public float zPos { get { return fStartZ; } set { fStartZ = value; } }

@@ -1026,6 +1026,12 @@ public partial class GamePlayScene : UIController
 
         if (raidWarManager != null)
         { raidWarManager.Update(); }
+
+        if (adjutantBattle != null)
+        { adjutantBattle.Update(); }
+
+        if (mobRaid != null)
+        { mobRaid.Update(); }
         
         UpdateCombo();
 

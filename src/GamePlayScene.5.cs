@@ -309,8 +309,8 @@ public partial class GamePlayScene : UIController
 				}
 				return;
 			}
-			// Tutorial scene: the result is only handled on the last tutorial step. For team 1
-			// nothing happens here.
+			// Real-time PVP: the result is only handled once the last hero is down. For a dominion
+			// PVP (kind 1) nothing happens here.
 			if ((m_vPlayer.IsDeath() || (m_vTutorial != null && m_vTutorial.m_bPosFinish)) && m_nSceneIndex == 4)
 			{
 				if (m_vTutorial.m_nTutorialStep == m_vTutorial.m_eTutorialStep.Length - 1 && MainController.curTime > m_fEndGameWaitTime + 3f && m_fEndGameWaitTime != 0f)
@@ -549,8 +549,8 @@ public partial class GamePlayScene : UIController
 		targetMob = null;
 		int hitTrigger = m_vPlayer.GetHitTrigger();
 		m_nMacroTrigger = hitTrigger;
-		// In the tutorial, only the current boss is ever targeted. When there is no valid boss, 0
-		// is returned before gates or boxes are considered.
+		// In PVP, only the rival's hero now fighting is ever targeted. When there is none, 0 is
+		// returned before gates or boxes are considered.
 		if (m_vTutorial != null)
 		{
 			if (m_vTutorial.m_vBossEnemy != null && m_vTutorial.m_nCurrentIndex >= 0 && m_vTutorial.m_nCurrentIndex < m_vTutorial.m_vBossEnemy.Length && m_vTutorial.m_vBossEnemy[m_vTutorial.m_nCurrentIndex] != null && m_vPlayer != null)

@@ -22,8 +22,8 @@ public partial class GamePlayScene : UIController
 	/// <summary>The looting start screen, taken away when the result shows.</summary>
 	protected NGUIDominionLootingStart looting { get { return lootingStart; } set { lootingStart = value; } }
 
-	/// <summary>The task code handed to the scene the battle ends into.</summary>
-	protected int inGameFadeTime;
+	/// <summary>The stage played (SetInfo's), handed to the reward and result scenes the battle ends into.</summary>
+	protected int inGameFadeTime { get { return m_nStage; } }
 
 	/// <summary>The path node auto play heads for.</summary>
 	protected int autoPlayTargetIndex = -1;

@@ -728,8 +728,8 @@ public partial class GamePlayScene : UIController
 
     public static int nextSceneInfo;
 
-    /// <summary>The world zone the next battle takes place in.</summary>
-    public static int worldZone;
+    /// <summary>The kind of battle the dialog scene starts next (nGamePlayType: 2 the mob raid, 9 the heros gate).</summary>
+    public static int worldZone { get { return nGamePlayType; } set { nGamePlayType = value; } }
 
     /// <summary>True when this battle cleared its stage for the first time.</summary>
     public static bool isFirstClear;
@@ -795,8 +795,8 @@ public partial class GamePlayScene : UIController
     /// <summary>The kind of mob generation this stage uses.</summary>
     protected GenerateMobEventType mobEventType;
 
-    /// <summary>The index of the scene the result screen returns to.</summary>
-    protected int m_nSceneIndex;
+    /// <summary>The kind of battle (nGamePlayType) the death and kill handling go by: 4 real-time PVP.</summary>
+    protected int m_nSceneIndex { get { return nGamePlayType; } }
 
     /// <summary>The revive effect prefab and its instance on the player.</summary>
     public GameObject m_pReviveEffect;
@@ -848,7 +848,7 @@ public partial class GamePlayScene : UIController
     public NGUIWidget m_vGamePlaySceneUI { get { return ui; } set { ui = value; } }
     public MobGateTrigger[] m_vMobGateTrigger { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
     public MobGateTrigger[] m_trigger { get { return mobGateTriggers; } set { mobGateTriggers = value; } }
-    public TutorialMode m_vTutorial { get { return tutorialMode; } set { tutorialMode = value; } }
+    public PVPRealTime m_vTutorial { get { return pvpRealTime; } set { pvpRealTime = value; } }
     protected NGUIDialogPVP uiDialogPVP { get { return pvpDialog; } set { pvpDialog = value; } }
     protected ref NGUIAdjutantPVPResult.stAdjutantPVPResultData pvpResultData { get { return ref adjutantPVPResultData; } }
     private EResultState m_eResultState { get { return resultState; } set { resultState = value; } }
@@ -860,7 +860,7 @@ public partial class GamePlayScene : UIController
     protected bool m_bIsAutoPlay { get { return isAutoPlaying; } set { isAutoPlaying = value; } }
     protected bool m_bIsPause { get { return isPaused; } set { isPaused = value; } }
     public bool bPause { get { return isPaused; } set { isPaused = value; } }
-    protected float m_fEndGameWaitTime { get { return endTime; } set { endTime = value; } }
+    protected float m_fEndGameWaitTime { get { return fDeathTime; } set { fDeathTime = value; } }
     public static ObscuredInt nRewardExp { get { return gainedExp; } set { gainedExp = value; } }
     public static ObscuredInt nGetGold { get { return gainedGold; } set { gainedGold = value; } }
     public static GamePlayScene Instance { get { return instance; } set { instance = value; } }
@@ -1057,13 +1057,13 @@ public partial class GamePlayScene : UIController
     public static int MAP_SERVER_INDEX { get { return nGamePlayType; } set { nGamePlayType = value; } }
     public static EGamePlayMode sSCENE_MODE { get { return (EGamePlayMode)nGamePlayType; } set { nGamePlayType = (int)value; } }
 
-    /// <summary>A stage kind the guardian battle starts with before the stage maker scene (nCurStageType).</summary>
+    /// <summary>The kind of battle the guardian battle starts (nCurStageType, the play type nGamePlayType).</summary>
     public enum StageType
     {
-        GUARDIAN,
+        GUARDIAN = 2,   // played as the mob raid (GameScene.Raid)
     }
 
-    public static int nCurStageType;
+    public static int nCurStageType { get { return nGamePlayType; } set { nGamePlayType = value; } }
 
     /// <summary>The kind of the stage being played where it has one (the weekly blitz); null for every other stage. Nothing sets it yet (noted).</summary>
     public global::StageType? dgu;

@@ -140,8 +140,8 @@ public class GameResultUI : UIController
 	public static int m_nSceneIndex;
 	public static int m_nCurHeapPoint;
 	public static int m_nGetDominionPoint;
-	public static int m_nOrigExp;
-	public static int m_nOrigLevel;
+	public static int m_nOrigExp { get { return ResultNextExp; } set { ResultNextExp = value; } }
+	public static int m_nOrigLevel { get { return ResultNextLevel; } set { ResultNextLevel = value; } }
 	public static int m_nDefaultKillCount = -1;
 	public static int m_nKillCurrent = -1;
 	// Left by a battle lost to the hero's death: that it ended so, and the stage it was played on.

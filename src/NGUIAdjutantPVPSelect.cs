@@ -272,7 +272,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					}
 
 					stAdjutant addInfo;
-					DataManager.GetAdjutant(adjutantInfo.strDefaultKey, out addInfo );
+					DataManager.GetAdjutant(adjutantInfo.strID, out addInfo );
 					m_adjutantSlot[ i ].SetAdjutant( addInfo, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 				}
 			}
@@ -292,7 +292,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					}
 
 					stAdjutant addInfo;
-					DataManager.GetAdjutant(adjutantInfo.strDefaultKey, out addInfo );
+					DataManager.GetAdjutant(adjutantInfo.strID, out addInfo );
 					m_adjutantSlot[ i ].SetAdjutant( addInfo, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 				}
 			}
@@ -313,7 +313,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 							continue;
 						}
 						stAdjutant addInfo;
-						DataManager.GetAdjutant(adjutantInfo.strDefaultKey, out addInfo );
+						DataManager.GetAdjutant(adjutantInfo.strID, out addInfo );
 						m_adjutantSlot[ i ].SetAdjutant( addInfo, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
 					}
 				}
@@ -485,7 +485,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	{
 		for( int i = 0; i < m_adjutantSlot.Length; i++ )
 		{
-			if( item.GetAdjutant().strDefaultKey == m_adjutantSlot[ i ].key )
+			if( item.GetAdjutant().strID == m_adjutantSlot[ i ].key )
 			{
 				if( i == 0 || i == 5 || i == 10 ) // 현재 창이 주력. 경우의 수 : 비서1 -> 주력
 				{
@@ -548,7 +548,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			for( int i = 0; i < m_adjutantSlot.Length; i++ )
 			{
 				stAdjutant add = item.GetAdjutant();
-				if( add.strDefaultKey == m_adjutantSlot[ i ].key )
+				if( add.strID == m_adjutantSlot[ i ].key )
 				{
 					// The slot is set to a default unit before SetEmpty so its stored unit no
 					// longer carries the old key; later key searches would otherwise still find
@@ -712,7 +712,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 							m_healAdjutant.iTotalHP = 0;
 							m_healAdjutant.timeEnable = System.DateTime.MinValue;
 
-							DataManager.SetAdjutant( m_healAdjutant.strDefaultKey, m_healAdjutant );
+							DataManager.SetAdjutant( m_healAdjutant.strID, m_healAdjutant );
 							OnClickStageAdjutantInfo_ChangeAdjutant();
 						}
 					}
@@ -885,15 +885,15 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 			// key is null, or when its key still contains the prefab name, since a fresh slot can
 			// carry these values.
 			if( m_adjutantSlot[ i ].GetAdjutant().strDefaultKey != m_adjutantSlot[ i ].name &&
-			    m_adjutantSlot[ i ].GetAdjutant().strDefaultKey != null &&
-			    !m_adjutantSlot[ i ].GetAdjutant().strDefaultKey.Contains( "NGUI_PRF_AdjutantSlot" ) )
+			    m_adjutantSlot[ i ].GetAdjutant().strID != null &&
+			    !m_adjutantSlot[ i ].GetAdjutant().strID.Contains( "NGUI_PRF_AdjutantSlot" ) )
 			{
 				// The same key appearing twice aborts the start with a generic error, and both
 				// close buttons shut the screen.
-				if( !selectedAdjutantList.Contains( m_adjutantSlot[ i ].GetAdjutant().strDefaultKey ) )
+				if( !selectedAdjutantList.Contains( m_adjutantSlot[ i ].GetAdjutant().strID ) )
 				{
-					selectedAdjutantList.Add( m_adjutantSlot[ i ].GetAdjutant().strDefaultKey );
-					battleAdjutantList[ i ] = m_adjutantSlot[ i ].GetAdjutant().strDefaultKey;
+					selectedAdjutantList.Add( m_adjutantSlot[ i ].GetAdjutant().strID );
+					battleAdjutantList[ i ] = m_adjutantSlot[ i ].GetAdjutant().strID;
 				}
 				else
 				{
@@ -1101,7 +1101,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 							continue;
 						}
 						tempAdjutantInfo.isInDeckRival = true;
-						DataManager.SetAdjutant( tempAdjutantInfo.strDefaultKey, tempAdjutantInfo );
+						DataManager.SetAdjutant( tempAdjutantInfo.strID, tempAdjutantInfo );
 					}
 					battleAdjutantList = null;
 					selectedAdjutantList.Clear();
@@ -1179,7 +1179,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 							continue;
 						}
 						tempAdjutantInfo.isInDeckRival = true;
-						DataManager.SetAdjutant( tempAdjutantInfo.strDefaultKey, tempAdjutantInfo );
+						DataManager.SetAdjutant( tempAdjutantInfo.strID, tempAdjutantInfo );
 					}
 					battleAdjutantList = null;
 					selectedAdjutantList.Clear();
@@ -1293,7 +1293,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					eqAdjutant.strDefaultKey = adjutantData[ "adjutantIndex" ].Value;
 					// Rival units get a fresh GUID-based key so they can never collide with the
 					// player's own unit keys.
-					eqAdjutant.strDefaultKey = "otherAdjutant"+System.Guid.NewGuid().ToString();
+					eqAdjutant.strID = "otherAdjutant"+System.Guid.NewGuid().ToString();
 					eqAdjutant.iTotalATK = adjutantData[ "att" ].AsInt;
 					eqAdjutant.iTotalDEF = adjutantData[ "def" ].AsInt;
 					eqAdjutant.iTotalHP = adjutantData[ "hp" ].AsInt;
@@ -1325,16 +1325,16 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				else
 				{
 					eqAdjutant.strDefaultKey = "null";
-					eqAdjutant.strDefaultKey = string.Empty;
+					eqAdjutant.strID = string.Empty;
 				}
-				DataManager.Instance.MyPvpAdjutantDeck[ i ] = eqAdjutant;
+				DataManager.myAdjutantPVPInfo.OtherAdjutant[ i ] = eqAdjutant;
 			}
 		}
 	}
 
 	/// <summary>
 	/// Parses the 15v15 rival. "commander" fills the enemy character list by index, and "playAdju"
-	/// is an array of sets, so set s, unit i goes to m_PvpEnemyDeckInfo[s].m_MyAdjutants[i].
+	/// is an array of sets, so set s, unit i goes to the rival's slot s * 5 + i.
 	/// </summary>
 	private void SetAdjutantPVP15RivalInfo( JSONNode rivalDataNode )
 	{
@@ -1395,7 +1395,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					{
 						eqAdjutant.iLv = adjutantData[ "level" ].AsInt;
 						eqAdjutant.strDefaultKey = adjutantData[ "adjutantIndex" ].Value;
-						eqAdjutant.strDefaultKey = "otherAdjutant"+System.Guid.NewGuid().ToString();
+						eqAdjutant.strID = "otherAdjutant"+System.Guid.NewGuid().ToString();
 						eqAdjutant.iTotalATK = adjutantData[ "att" ].AsInt;
 						eqAdjutant.iTotalDEF = adjutantData[ "def" ].AsInt;
 						eqAdjutant.iTotalHP = adjutantData[ "hp" ].AsInt;
@@ -1424,9 +1424,9 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					else
 					{
 						eqAdjutant.strDefaultKey = "null";
-						eqAdjutant.strDefaultKey = string.Empty;
+						eqAdjutant.strID = string.Empty;
 					}
-					DataManager.Instance.m_PvpEnemyDeckInfo[s].m_MyAdjutants[ i ] = eqAdjutant;
+					DataManager.myAdjutantPVPInfo.OtherAdjutant[ s * 5 + i ] = eqAdjutant;
 				}
 			}
 		}
@@ -1478,7 +1478,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 							continue;
 						}
 						tempAdjutantInfo.isInDeckRival = true;
-						DataManager.SetAdjutant( tempAdjutantInfo.strDefaultKey, tempAdjutantInfo );
+						DataManager.SetAdjutant( tempAdjutantInfo.strID, tempAdjutantInfo );
 					}
 					battleAdjutantList = null;
 					selectedAdjutantList.Clear();
@@ -1560,7 +1560,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					{
 						eqAdjutant.iLv = adjutantData[ "level" ].AsInt;
 						eqAdjutant.strDefaultKey = adjutantData[ "adjutantIndex" ].Value;
-						eqAdjutant.strDefaultKey = "otherAdjutant"+System.Guid.NewGuid().ToString();
+						eqAdjutant.strID = "otherAdjutant"+System.Guid.NewGuid().ToString();
 						eqAdjutant.iTotalATK = adjutantData[ "att" ].AsInt;
 						eqAdjutant.iTotalDEF = adjutantData[ "def" ].AsInt;
 						eqAdjutant.iTotalHP = adjutantData[ "hp" ].AsInt;
@@ -1589,9 +1589,9 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					else
 					{
 						eqAdjutant.strDefaultKey = "null";
-						eqAdjutant.strDefaultKey = string.Empty;
+						eqAdjutant.strID = string.Empty;
 					}
-					DataManager.Instance.m_PvpEnemyDeckInfo[s].m_MyAdjutants[ i ] = eqAdjutant;
+					DataManager.myAdjutantPVPInfo.OtherAdjutant[ s * 5 + i ] = eqAdjutant;
 				}
 			}
 		}
@@ -1799,8 +1799,8 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 		for( int i = 0; i < m_adjutantSlot.Length; i++ )
 		{
 			stAdjutant slotAdjutant = m_adjutantSlot[ i ].GetAdjutant();
-			if(!string.IsNullOrEmpty( compAdjutant.strDefaultKey ) &&
-			   slotAdjutant.strDefaultKey == compAdjutant.strDefaultKey )
+			if(!string.IsNullOrEmpty( compAdjutant.strID ) &&
+			   slotAdjutant.strID == compAdjutant.strID )
 			{
 				return -1;
 			}
@@ -1831,7 +1831,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				{					
 					// A slot holding the candidate itself is skipped, so a unit never conflicts
 					// with its own show type.
-					if(compAdjutant.strDefaultKey!= a.strDefaultKey)
+					if(compAdjutant.strID!= a.strID)
 					{
 						if( compAdjutantData.nAdjutant_ShowType == b.nAdjutant_ShowType && m_mode != AdjutantBattleMode.BATTLEMODE_ADJUTANTWAVE)
 						{
@@ -1935,7 +1935,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				continue;
 			}
 			
-			if( NGUIGameUtils.IsBindsAdjutant( selectedAdjutant.strDefaultKey ) == false )
+			if( NGUIGameUtils.IsBindsAdjutant( selectedAdjutant.strID ) == false )
 			{
 				//강력한 속박의 힘은 비서가 전투에 돌입하면 속박됩니다. 계속 진행하시겠습니까?
 				string title = DataManager.TEXT( "Adjutant Binds" );
@@ -1973,13 +1973,13 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 				DataManager.Instance.m_adjutantWaveDeckPlayInfo.m_MyAdjutants[i] = tempAdjutant;
 				
 				stAdjutant targetAdjutant;
-				if(DataManager.GetAdjutant(tempAdjutant.strDefaultKey, out targetAdjutant))
+				if(DataManager.GetAdjutant(tempAdjutant.strID, out targetAdjutant))
 				{
 					if(targetAdjutant.isInDeckRival == false)
 						targetAdjutant.isInDeckRival = true;
 					if(targetAdjutant.isInDeckMine == false)
 						targetAdjutant.isInDeckMine = true;
-					DataManager.SetAdjutant(targetAdjutant.strDefaultKey, targetAdjutant);
+					DataManager.SetAdjutant(targetAdjutant.strID, targetAdjutant);
 				}
 			}
 			

@@ -227,8 +227,8 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		}
 	}
 
-	// The key (strDefaultKey) of the adjutant shown in the slot.
-	public string key { get { return _adjutant.strDefaultKey; } }
+	// The serial id (strID) of the adjutant shown in the slot.
+	public string key { get { return _adjutant.strID; } }
 	// The adjutant's number (its key) as the battle screen looks it up.
 	public string adutanatNo { get { return _adjutant.strDefaultKey; } }
 

@@ -1674,7 +1674,8 @@ public class NGUIGuardianBattle : UIController
 					if (DataManager.GetBasicCharacter(DataManager.stChar.strKey, out DataManager.stBasicCharinfo))
 					{
 						GamePlayScene.nCurStageType = (int)GamePlayScene.StageType.GUARDIAN;
-						MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_MAKE_STAGE, -3);
+						DataManager.SetEpisode(DataManager.stBasicCharinfo.strNation, 0, DataManager.currentEpisode);
+						MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_DIALOG, -3);
 					}
 				}
 			}

@@ -468,10 +468,12 @@ public class NGUIPvPWaitLoading : UIController
 		{
 			if( pvpType == PVPType.TYPE_COMMON )
 			{
+				PVPRealTime.nPVPType = 2;
 				MainController.dataMgr.SCV_GeneralWarMatchStart( data.strAccount, commCost, System.Convert.ToInt32(bIsWorldPvPItemScene), CompletedStartCallback );
 			}
 			else if( pvpType == PVPType.TYPE_FRIEND )
 			{
+				PVPRealTime.nPVPType = 3;
 				MainController.dataMgr.SCV_MatchFriendGeneralWar( data.strAccount, DataManager.mspFlaf.PvPCharRankViewOn ? 1 : 0,  MatchFriendGeneralWarCallback );
 			}
 

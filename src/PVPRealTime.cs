@@ -141,8 +141,8 @@ public class PVPRealTime
 	/// <summary>The opponent's account data as the matching reply gave it.</summary>
 	public static SimpleJSON.JSONNode oppPlayerInfo { get { return recvData; } set { recvData = value; } }
 
-	/// <summary>Set while a PVP battle is entered from the world PVP item scene.</summary>
-	public static bool bNeedCompCheck;
+	/// <summary>The rival is the server's AI pick (the match's aiMode): the battle starts in AI mode.</summary>
+	public static bool bNeedCompCheck { get { return bStartAIMode; } set { bStartAIMode = value; } }
 
 	/// <summary>Set while a dominion battle waits for the server's answer.</summary>
 	public static bool m_bDominionWaitRecv;
@@ -154,8 +154,15 @@ public class PVPRealTime
 
 	public static bool m_bPVPContinue;
 
-	/// <summary>The side the player fights on (1 or 2).</summary>
-	public static int m_nMyTeam;
+	/// <summary>The kind of PVP being played (nPVPType), as the lost battle's end reads it.</summary>
+	public static int m_nMyTeam { get { return nPVPType; } set { nPVPType = value; } }
+	// The names the lost battle's end and the auto target read: the rival's heroes and the one
+	// fighting, this side's heroes and the one fighting, and that this side lost.
+	public Player[] m_vBossEnemy { get { return playerVS; } }
+	public int m_nCurrentIndex { get { return currSubPlayer; } }
+	public Player[] m_eTutorialStep { get { return player; } }
+	public int m_nTutorialStep { get { return currMyPlayer; } }
+	public bool m_bPosFinish { get { return bLose; } }
 
 	/// <summary>True when the battle runs without a connection to the other player.</summary>
 	public bool bOfflineMode;

@@ -57,6 +57,15 @@ public partial class GameApi
         return deck.Take(slots).ToList();
     }
 
+    // a commander's leadership over each of the 11 adjutant types, as the game works its own out: the
+    // stat percent of the hero's grade (CharacterFactor's columns 5-14 for types 1-10, 100 for
+    // type 0; 0 where the table has no row) and no effects (the stand-in keeps none)
+    static JsonArray Leadership(Hero hero)
+    {
+        string[] row = hero == null ? null : TableRows("CharacterFactor").FirstOrDefault(r => r[0] == hero.Key && r.Length == 15 && r[1] == hero.Grade.ToString());
+        return new JsonArray(Enumerable.Range(0, 11).Select(s => (JsonNode)(s == 0 ? 100 : row == null ? 0 : int.Parse(row[4 + s]))).ToArray());
+    }
+
     // an adjutant of a rival's deck as the match reads it ("null" an empty slot): no equipment, no
     // stats added to its table's
     static JsonNode AdjutantPvpUnit(Account account, KeyValuePair<string, string> adjutant)
@@ -148,7 +157,7 @@ public partial class GameApi
                 foreach (string key in rival.Selected.Take(teams ? 3 : 1))
                 {
                     Hero hero = rival.Heroes.Find(h => h.Key == key);
-                    commanders.Add(new JsonObject { ["mainCharacter"] = key, ["charGrade"] = hero?.Grade ?? 1 });
+                    commanders.Add(new JsonObject { ["mainCharacter"] = key, ["charGrade"] = hero?.Grade ?? 1, ["leadership"] = Leadership(hero) });
                 }
                 if (teams)
                 {
@@ -159,6 +168,7 @@ public partial class GameApi
                 {
                     rivalInfo["mainCharacter"] = commanders[0]["mainCharacter"].GetValue<string>();
                     rivalInfo["charGrade"] = commanders[0]["charGrade"].GetValue<int>();
+                    rivalInfo["leadership"] = commanders[0]["leadership"].DeepClone();
                     rivalInfo["playAdju"] = new JsonArray(rivalDeck.Select(a => AdjutantPvpUnit(rival, a)).ToArray());
                 }
                 reply = Reply(SUCCESS, new JsonObject { ["rivalInfo"] = rivalInfo, ["costInfo"] = new JsonObject { ["type"] = "BattleTicket",

@@ -1,7 +1,8 @@
 // Stands in for the game server's stage requests: the stage start (START_SCENARIO: the stage's
 // tickets spent), the stage's end (RESULT_SCENARIO: the stage's own gold and exp from its StageList
 // row, the hero's level from ExpTable (a skill point a level gained), the account's from
-// AccountExpTable, the row's reward items into the account's items, the next stage opened on a win),
+// AccountExpTable (a level gained refills the tickets), the row's reward items into the account's
+// items, the next stage opened on a win),
 // the reward boxes a win asks for (REWARD_SCENARIO) and the one picked (CHOICE_REWARD_SCENARIO, a
 // second for rubies REWARD_SCENARIO_ONE_MORE), and the tickets charged back one at a time
 // (UPDATE_TICKET: each the ETC table's TicketCharge seconds after the last), from the accounts in memory.
@@ -88,9 +89,13 @@ public partial class GameApi
                     int exp = (int)float.Parse(row[12]);
                     hero.Exp += exp;
                     account.Exp += exp;
-                    int level = hero.Level;
+                    int level = hero.Level, accountLevel = account.Level;
                     hero.Level = LevelFor("ExpTable", hero.Exp, hero.Level);
                     account.Level = LevelFor("AccountExpTable", account.Exp, account.Level);
+                    // an account level gained refills the stage tickets as the client does on the
+                    // reply: the ETC table's most and the new level's (AccountExpTable col 2)
+                    if (account.Level > accountLevel)
+                        account.Tickets[0] = TicketMax[0] + int.Parse(TableRows("AccountExpTable").First(r => r[0] == account.Level.ToString())[2]);
                     // a skill point for each level the hero gained
                     hero.SkillPoint += hero.Level - level;
                     // the stage's reward items (cols 34-49: id and count pairs, 0 where none) into the account's items

@@ -103,8 +103,6 @@ public partial class GameApi
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray() });
                 case "REQ_ADJUTANT_BOOK_INFO":
                     return Reply(SUCCESS, new JsonObject { ["myInfo"] = new JsonObject { ["rewardState"] = new JsonArray(), ["bookInfo"] = new JsonArray() } });
-                case "REQ_FRIEND_GUARDIAN_LIST":
-                    return Reply(SUCCESS, new JsonObject { ["guardianInfo"] = new JsonObject { ["guardianList"] = new JsonArray() } });
             }
             return Answer(protocol, account, form);
         }

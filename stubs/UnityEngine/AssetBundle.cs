@@ -87,6 +87,11 @@ namespace UnityEngine
             // platform part; a bundle made from bytes has none and holds any)
             string registered = typeof(GameObject) == type || typeof(Object) == type || typeof(Component).IsAssignableFrom(type)
                 ? Resources.RegisteredIn(this.name.Split('.')[0], stem) : null;
+            if (registered == null && (o = Resources.RegisteredAsset(this.name.Split('.')[0], stem, type)) != null)
+            {
+                loaded[key] = o;
+                return o;
+            }
             if (registered != null && (o = Resources.Load(registered, type)) != null)
             {
                 loaded[key] = o;

@@ -39,6 +39,18 @@ namespace UnityEngine
             return at.gameObject;
         }
 
+        // an asset other than a prefab (an animator controller) as the editor saved it at a path
+        static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        public static void RegisterAsset(string path, Object asset) { assets[path] = asset; }
+        internal static Object RegisteredAsset(string bundle, string assetName, Type type)
+        {
+            foreach (var kv in assets)
+                if (string.Equals(Path.GetFileName(kv.Key), assetName, StringComparison.OrdinalIgnoreCase)
+                    && (bundle.Length == 0 || kv.Key.StartsWith(bundle + "/", StringComparison.OrdinalIgnoreCase)) && type.IsInstanceOfType(kv.Value))
+                    return kv.Value;
+            return null;
+        }
+
         // a prefab of these scripts, their saved fields filled as the editor leaves them (PrefabWiring)
         public static void RegisterPrefab(string path, params Type[] scripts)
         {
@@ -64,6 +76,7 @@ namespace UnityEngine
         {
             string key = path + "|" + systemTypeInstance.FullName;
             if (loaded.TryGetValue(key, out var o) && Object.Alive(o)) return o;
+            if (assets.TryGetValue(path, out o) && systemTypeInstance.IsInstanceOfType(o)) return o;
             if (prefabs.TryGetValue(path, out var build) && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) || typeof(Component).IsAssignableFrom(systemTypeInstance)))
             {
                 // one prefab object a path, kept before it is built: prefabs that name each other load the one being built

@@ -280,4 +280,32 @@ public class AdjutantTests
         Assert.Equal(1500, gold);
         Assert.False(DataManager.GetAdjutantData("", out _));
     }
+
+    // the adjutant PVP's start (teams of five): the rival's teams from the reply are the battle's
+    // other side, team t's adjutant i in slot t * 5 + i
+    [Fact]
+    public void AdjutantPvpStartPutsTheRivalsTeamsInTheBattlesOtherSlots()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount();
+        DataManager.myAdjutantPVPInfo = new AdjutantPVPInfo();
+        server.Reply = form => "{\"result\":1,\"rivalInfo\":{\"id\":\"r\",\"nickname\":\"Rival\",\"accountLevel\":3,"
+            + "\"commander\":[{\"mainCharacter\":\"Jangryo\",\"charGrade\":1}],"
+            + "\"playAdju\":[[{\"adjutantIndex\":\"ADJ_A\",\"level\":\"2\",\"att\":5,\"def\":5,\"hp\":50},\"null\"],[\"null\",{\"adjutantIndex\":\"ADJ_B\",\"level\":\"1\",\"att\":5,\"def\":5,\"hp\":50}]]}}";
+        NGUIAdjutantPVPSelect select = Screen<NGUIAdjutantPVPSelect>();
+        DataManager.HttpCallback handler = Handler(select, "CompletedStart15Callback");
+        bool done = false;
+
+        dataMgr.SCV_AdjutantPVP15Start(new[] { "a1" }, 1, p => { try { handler(p); } finally { done = true; } });
+        Assert.True(GameHost.RunUntil(() => done));
+
+        stAdjutant[] other = DataManager.myAdjutantPVPInfo.OtherAdjutant;
+        Assert.Equal("ADJ_A", other[0].strDefaultKey);
+        Assert.Equal("null", other[1].strDefaultKey);
+        Assert.Equal("ADJ_B", other[6].strDefaultKey);
+        Assert.StartsWith("otherAdjutant", other[6].uid);
+        Assert.Equal("Rival", DataManager.myAdjutantPVPInfo.szNickName);
+    }
 }

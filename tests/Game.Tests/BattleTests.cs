@@ -81,6 +81,8 @@ public class BattleTests
         GamePlayScene scene = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("Tests/GamePlay"))).GetComponent<GamePlayScene>();
         MainController.Instance.uiCurrentScene = scene;
         MainController.eCurSCENE = E_SCENE.eSCENE_GAME_PLAY;
+        // a stage's battle (the kind an earlier test's battle may have left set)
+        GamePlayScene.nGamePlayType = 0;
         return scene;
     }
 

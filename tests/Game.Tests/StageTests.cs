@@ -131,4 +131,22 @@ public class StageTests
         }
         finally { Object.DestroyImmediate(scene.gameObject); }
     }
+
+    [Fact]
+    public void TheResultScreenListsTheBattlesDropsEachOnARewardCard()
+    {
+        GameHost.Start();
+        // what the won battle carried over, which the result takes in, and its drops (0: none)
+        var carried = new GameObject("RootObject");
+        GamePlayScene.DropItems = new[] { 300001, 0, 100102 };
+        RewardScene.rewardItemList.Clear();
+        try
+        {
+            GameResultUI result = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/GameResult")).GetComponent<GameResultUI>();
+            Assert.True(GameHost.RunUntil(() => result.GetComponentsInChildren<NGUIGameResultDropItem>().Length == 2, 3000));
+            Assert.Equal(2, result.GetComponentsInChildren<NGUIRewardItem>().Length);
+            Assert.Same(result.transform, carried.transform.parent);
+        }
+        finally { GamePlayScene.DropItems = null; }
+    }
 }

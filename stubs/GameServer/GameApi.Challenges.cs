@@ -1,0 +1,159 @@
+// Stands in for the game server's challenge-mode requests: the friends' guardian battle (the
+// account's guardian stones, a guardian summoned with one, friends invited to it, the battle's
+// info, its start with a ticket spent, the damage dealt and its end, the reward once it falls).
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public partial class GameApi
+{
+    // the guardian stones (the four guardians' items 40001..40004), full as a new account's tickets
+    partial class Account
+    {
+        public readonly int[] GuardianStones = Enumerable.Repeat(EtcInt("Guardian", "MaxNum_GuardianStone"), 4).ToArray();
+        // the adjutants the friends' guardian battle was last fought with: three teams of five ("NONE" an empty slot)
+        public string[] GuardianDeck = Enumerable.Repeat("NONE", 15).ToArray();
+    }
+
+    // a guardian a player summoned: its kind and level (the raid table's row "ID_LvN"), the HP it
+    // has lost, who summoned it, who was invited and who fought it with their damage, its times
+    class FriendGuardian
+    {
+        public string Uid, Id, SummonerId; public int Level = 1, Damage;
+        public DateTime Start, End;
+        public readonly List<string> Invited = new List<string>();
+        public readonly Dictionary<string, int> Damages = new Dictionary<string, int>();
+        public readonly Dictionary<string, int> Attempts = new Dictionary<string, int>();
+    }
+
+    readonly List<FriendGuardian> guardians = new List<FriendGuardian>();
+
+    // the summon buttons' names, in stone order (NGUIGuardianBattleFriends.GuardianCreateText)
+    static readonly string[] GuardianKinds = { "Guardian_BlueDragon", "Guardian_WhiteTiger", "Guardian_BlackTurtle", "Guardian_RedBird" };
+
+    // the first value of an ETC table row (group, key), 0 when it has none
+    static int EtcInt(string group, string key)
+    {
+        string[] row = TableRows("ETC").FirstOrDefault(r => r.Length > 3 && r[0] == group && r[1] == key);
+        return row != null && int.TryParse(row[3], out int v) ? v : 0;
+    }
+
+    // the guardian's full HP: its mob row's hp column (the raid table names its mob)
+    static int GuardianMaxHp(FriendGuardian g)
+    {
+        string mob = g.Id + "_Lv" + g.Level;
+        string[] row = TableRows("MobTable").FirstOrDefault(r => r.Length > 28 && r[0].Trim('"') == mob);
+        return row != null && int.TryParse(row[28], out int hp) ? hp : 0;
+    }
+
+    static string Time(DateTime t) { return t.ToString("yyyy-MM-dd HH:mm:ss"); }
+
+    // a friends' guardian as the list shows it to account: 10 joined (summoned or fought), 11 invited, 0 fallen
+    JsonObject GuardianRow(FriendGuardian g, Account account)
+    {
+        int hp = GuardianMaxHp(g) - g.Damage;
+        Account summoner = accounts.Find(a => a.Id == g.SummonerId);
+        return new JsonObject
+        {
+            ["guardianCondition"] = hp <= 0 ? 0 : g.SummonerId == account.Id || g.Damages.ContainsKey(account.Id) ? 10 : 11,
+            ["guardianUID"] = g.Uid, ["guardianID"] = g.Id, ["guardianLevel"] = g.Level, ["guardianHP"] = Math.Max(hp, 0),
+            ["summonerNickname"] = summoner?.Nickname ?? "", ["summonerID"] = g.SummonerId,
+            ["inviteInfo"] = new JsonArray(g.Invited.Select(i => (JsonNode)i).ToArray()),
+            ["attemptCount"] = g.Damages.Count,
+        };
+    }
+
+    FriendGuardian GuardianOf(NameValueCollection form) { return guardians.Find(g => g.Uid == form["guardianUID"]); }
+
+    partial void AnswerChallenges(string protocol, Account account, NameValueCollection form, ref string reply)
+    {
+        FriendGuardian guardian;
+        switch (protocol)
+        {
+            case "REQ_FRIEND_GUARDIAN_LIST":
+                reply = Reply(SUCCESS, new JsonObject { ["guardianInfo"] = new JsonObject
+                {
+                    ["guardianStone"] = new JsonArray(account.GuardianStones.Select((c, i) => (JsonNode)new JsonObject { ["index"] = 40001 + i, ["count"] = c }).ToArray()),
+                    ["guardianList"] = new JsonArray(guardians.Where(g => g.SummonerId == account.Id || g.Invited.Contains(account.Id) || g.Damages.ContainsKey(account.Id))
+                        .Select(g => (JsonNode)GuardianRow(g, account)).ToArray()),
+                } });
+                break;
+            case "SUMMON_FRIEND_GUARDIAN":
+                // a stone of the guardian's kind spent
+                int kind = Array.IndexOf(GuardianKinds, form["guardianName"] ?? "");
+                if (kind < 0 || account.GuardianStones[kind] == 0) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
+                account.GuardianStones[kind]--;
+                guardians.Add(new FriendGuardian { Uid = NewToken().Substring(0, 12), Id = GuardianKinds[kind], SummonerId = account.Id, Start = DateTime.Now, End = DateTime.Now.AddDays(1) });
+                reply = Result(SUCCESS);
+                break;
+            case "INVITE_FRIEND_GUARDIAN":
+            case "INVITE_ALL_FRIEND_GUARDIAN":
+                guardian = GuardianOf(form);
+                if (guardian == null) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
+                foreach (string id in (form["friendID"] ?? form["friendIDList"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+                    if (!guardian.Invited.Contains(id)) guardian.Invited.Add(id);
+                reply = Result(SUCCESS);
+                break;
+            case "FRIEND_GUARDIAN_BATTLE_INFO":
+                guardian = GuardianOf(form);
+                if (guardian == null) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
+                int left = GuardianMaxHp(guardian) - guardian.Damage;
+                reply = Reply(SUCCESS, new JsonObject
+                {
+                    ["guardianInfo"] = new JsonObject
+                    {
+                        // E_GUARDIANBATTLE_CONDITION: WAITING while it stands, DONE_WAIT once fallen
+                        ["guardianCondition"] = left <= 0 ? 6 : 2,
+                        ["startDate"] = Time(guardian.Start), ["endDate"] = Time(guardian.End), ["calDate"] = Time(guardian.End), ["enableTime"] = Time(guardian.Start),
+                        ["myAttempt"] = guardian.Attempts.GetValueOrDefault(account.Id),
+                        ["guardianID"] = guardian.Id, ["guardianHP"] = Math.Max(left, 0), ["guardianLevel"] = guardian.Level,
+                    },
+                    ["myDeckInfo"] = new JsonObject { ["arrAdjutant"] = new JsonArray(Enumerable.Range(0, 3)
+                        .Select(t => (JsonNode)new JsonArray(account.GuardianDeck.Skip(t * 5).Take(5).Select(a => (JsonNode)a).ToArray())).ToArray()) },
+                    ["damageRankList"] = new JsonArray(guardian.Damages.OrderByDescending(d => d.Value).Select(d => (JsonNode)new JsonObject
+                        { ["id"] = d.Key, ["nickname"] = accounts.Find(a => a.Id == d.Key)?.Nickname ?? "", ["damage"] = d.Value }).ToArray()),
+                });
+                break;
+            case "START_FRIEND_GUARDIAN":
+            {
+                // the entry's tickets (the ETC table's Guardian Admission_Rice) spent, the deck kept, an attempt counted
+                guardian = GuardianOf(form);
+                if (guardian == null) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
+                int price = EtcInt("Guardian", "Admission_Rice");
+                ChargeTickets(account);
+                if (account.Tickets[0] < price) { reply = Result(NOT_ENOUTH_TICKET); break; }
+                if (account.Tickets[0] >= TicketMax[0]) account.TicketTime[0] = DateTime.UtcNow.AddSeconds(TicketCharge[0]);
+                account.Tickets[0] -= price;
+                account.GuardianDeck = (form["competeAdju"] ?? "").Split(',');
+                guardian.Attempts[account.Id] = guardian.Attempts.GetValueOrDefault(account.Id) + 1;
+                reply = Reply(SUCCESS, new JsonObject
+                {
+                    ["curGold"] = account.Gold,
+                    ["data"] = new JsonObject { ["ticketCount"] = account.Tickets[0], ["ticketTime"] = TicketTimeText(account, 0) },
+                });
+                break;
+            }
+            case "FRIEND_GUARDIAN_ACCUMULATE_DAMAGE":
+            case "END_FRIEND_GUARDIAN":
+                // the damage a round (or the battle's end) dealt, taken off the guardian's HP and
+                // counted to the player
+                guardian = GuardianOf(form);
+                if (guardian == null || !int.TryParse(form["totalDamage"], out int damage)) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
+                damage = Math.Min(damage, Math.Max(GuardianMaxHp(guardian) - guardian.Damage, 0));
+                guardian.Damage += damage;
+                guardian.Damages[account.Id] = guardian.Damages.GetValueOrDefault(account.Id) + damage;
+                reply = protocol == "END_FRIEND_GUARDIAN"
+                    ? Reply(SUCCESS, new JsonObject { ["gainValue"] = new JsonObject { ["attempt"] = guardian.Attempts.GetValueOrDefault(account.Id), ["curGold"] = account.Gold } })
+                    : Result(SUCCESS);
+                break;
+            case "SAVE_FRIEND_GUARDIAN_DECK":
+                string[] deck = (form["competeAdju"] ?? "").Split(',');
+                if (deck.Length != 15) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
+                account.GuardianDeck = deck;
+                reply = Result(SUCCESS);
+                break;
+        }
+    }
+}
