@@ -33,13 +33,6 @@ public partial class GameApi
     // the summon buttons' names, in stone order (NGUIGuardianBattleFriends.GuardianCreateText)
     static readonly string[] GuardianKinds = { "Guardian_BlueDragon", "Guardian_WhiteTiger", "Guardian_BlackTurtle", "Guardian_RedBird" };
 
-    // the first value of an ETC table row (group, key), 0 when it has none
-    static int EtcInt(string group, string key)
-    {
-        string[] row = TableRows("ETC").FirstOrDefault(r => r.Length > 3 && r[0] == group && r[1] == key);
-        return row != null && int.TryParse(row[3], out int v) ? v : 0;
-    }
-
     // the guardian's full HP: its mob row's hp column (the raid table names its mob)
     static int GuardianMaxHp(FriendGuardian g)
     {

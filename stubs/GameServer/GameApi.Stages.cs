@@ -168,7 +168,7 @@ public partial class GameApi
                 if (!left.Contains(box)) { reply = Result(NO_BOX_REWARD_DATA); break; }
                 if (protocol == "REWARD_SCENARIO_ONE_MORE")
                 {
-                    int price = int.Parse(TableRows("ETC").FirstOrDefault(r => r.Length > 3 && r[0] == "Scenario" && r[1] == "OnceMore")?[3] ?? "0");
+                    int price = EtcInt("Scenario", "OnceMore");
                     if (account.Ruby < price) { reply = Result(NOT_ENOUGH_MONEY); break; }
                     account.Ruby -= price;
                 }

@@ -34,6 +34,13 @@ public partial class GameApi
 
     readonly List<Account> accounts = new List<Account>();
 
+    // the first value of an ETC table row (group, key), 0 when it has none
+    static int EtcInt(string group, string key)
+    {
+        string[] row = TableRows("ETC").FirstOrDefault(r => r.Length > 3 && r[0] == group && r[1] == key);
+        return row != null && int.TryParse(row[3], out int v) ? v : 0;
+    }
+
     // each kind of ticket's most, as the game's ETC table gives them (Account TicketMax)
     static readonly int[] TicketMax = TableRows("ETC").First(r => r.Length > 3 && r[0] == "Account" && r[1] == "TicketMax").Skip(3).Where(v => v != "").Select(int.Parse).ToArray();
 

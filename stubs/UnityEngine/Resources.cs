@@ -45,8 +45,7 @@ namespace UnityEngine
         internal static Object RegisteredAsset(string bundle, string assetName, Type type)
         {
             foreach (var kv in assets)
-                if (string.Equals(Path.GetFileName(kv.Key), assetName, StringComparison.OrdinalIgnoreCase)
-                    && (bundle.Length == 0 || kv.Key.StartsWith(bundle + "/", StringComparison.OrdinalIgnoreCase)) && type.IsInstanceOfType(kv.Value))
+                if (InBundle(kv.Key, bundle, assetName) && type.IsInstanceOfType(kv.Value))
                     return kv.Value;
             return null;
         }
@@ -62,10 +61,16 @@ namespace UnityEngine
         internal static string RegisteredIn(string bundle, string assetName)
         {
             foreach (string path in prefabs.Keys)
-                if (string.Equals(Path.GetFileName(path), assetName, StringComparison.OrdinalIgnoreCase)
-                    && (bundle.Length == 0 || path.StartsWith(bundle + "/", StringComparison.OrdinalIgnoreCase)))
+                if (InBundle(path, bundle, assetName))
                     return path;
             return null;
+        }
+
+        // whether what is registered at path is the asset of that name the bundle (none: any) holds
+        static bool InBundle(string path, string bundle, string assetName)
+        {
+            return string.Equals(Path.GetFileName(path), assetName, StringComparison.OrdinalIgnoreCase)
+                && (bundle.Length == 0 || path.StartsWith(bundle + "/", StringComparison.OrdinalIgnoreCase));
         }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
