@@ -15,15 +15,6 @@ public static partial class StartScene
         return parts;
     }
 
-    // a button whose click runs a method of a script (the editor's On Click list)
-    static UIButton Button(GameObject prefab, string path, MonoBehaviour target, string method)
-    {
-        UIButton button = Part<UIButton>(prefab, path);
-        Resources.PrefabChild(prefab, path, typeof(BoxCollider));
-        button.onClick.Add(new EventDelegate(target, method));
-        return button;
-    }
-
     static GameObject Prefab(string path) { return Resources.Load<GameObject>(path); }
 
     static partial void RegisterHeroes()
@@ -44,7 +35,7 @@ public static partial class StartScene
             NGUIHeroesItem row = Part<NGUIHeroesItem>(item, "");
             row.m_goSlotPrfab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Slot");
             NotSaved(row, "m_UIHeroesSlot");
-            Button(item, "", row, "OnClickItem");
+            PrefabButton(item, "", row, "OnClickItem");
         });
         // a hero's stats beside its model: a label a stat, its level and exp
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_CharDetailInfo", detail =>
@@ -69,7 +60,7 @@ public static partial class StartScene
             panel.charStatsAfter = Parts<UILabel>(upgrade, "LabelStatsAfter", 3);
             panel.conditionPlace = Parts<UIWidget>(upgrade, "ConditionPlace", 4);
             panel.conditionLabel = Parts<UILabel>(upgrade, "LabelCondition", 4);
-            Button(upgrade, "upgradeButton", panel, "OnClickHeroUpgrade");
+            PrefabButton(upgrade, "upgradeButton", panel, "OnClickHeroUpgrade");
             // the hero before and after: its picture and stars, its model's panel and camera
             panel.heroViewContainer = Parts<UIWidget>(upgrade, "HeroView", 2);
             panel.heroPanel = Parts<UIPanel>(upgrade, "HeroPanel", 2);
@@ -103,7 +94,7 @@ public static partial class StartScene
             scene.widget.scrollViewContents.itemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Item");
             scene.widget.heroesInfoPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Info");
             scene.widget.heroesUpgradePrefab = Prefab("NGUIPrefabs/NGUI_PRF_Heroes_Upgrade");
-            Button(heroes, "BackButton", scene, "OnClickBackButton");
+            PrefabButton(heroes, "BackButton", scene, "OnClickBackButton");
         });
 
         // the inventory: the item list beside the hero's four worn items; an item opens the
@@ -113,15 +104,15 @@ public static partial class StartScene
             NGUIInvenEquipmentItem row = Part<NGUIInvenEquipmentItem>(item, "");
             row.compareLabels = Parts<UILabel>(item, "LabelCompare", 4);
             row.starTexture = Parts<UITexture>(item, "TextureStar", 5);
-            Button(item, "", row, "OnClickItem");
+            PrefabButton(item, "", row, "OnClickItem");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsSell", sell =>
         {
             NGUIInvenGemsSell picker = Part<NGUIInvenGemsSell>(sell, "");
-            Button(sell, "BtnSell", picker, "OnClickSell");
-            Button(sell, "BtnClose", picker, "OnClickClose");
-            Button(sell, "BtnTextureNext", picker, "OnClickNextBtn");
-            Button(sell, "BtnTexturePre", picker, "OnClickPreBtn");
+            PrefabButton(sell, "BtnSell", picker, "OnClickSell");
+            PrefabButton(sell, "BtnClose", picker, "OnClickClose");
+            PrefabButton(sell, "BtnTextureNext", picker, "OnClickNextBtn");
+            PrefabButton(sell, "BtnTexturePre", picker, "OnClickPreBtn");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot", typeof(NGUIInvenEquipSlot));
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsEquipment", equipment =>
@@ -132,7 +123,7 @@ public static partial class StartScene
             {
                 NGUIInvenGemsSlot slot = Part<NGUIInvenGemsSlot>(equipment, "GemsSlot" + i);
                 slot.gemSlotNumber = i;
-                Button(equipment, "GemsSlot" + i, slot, "OnClickSlot");
+                PrefabButton(equipment, "GemsSlot" + i, slot, "OnClickSlot");
                 panel.invenGemsSlot[i] = slot;
             }
             panel.optionContainer = Array.ConvertAll(Parts<NGUIOptionRenewer>(equipment, "OptionContainer", 3), o => o.gameObject);
@@ -157,18 +148,18 @@ public static partial class StartScene
             panel.optionResetPopupObj = null;
             // the worn item shown is drawn as an equipment slot
             panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot");
-            Button(equipment, "reinforceButton", panel, "OnClickReinforce");
-            Button(equipment, "CloseButton", panel, "OnClickClose");
+            PrefabButton(equipment, "reinforceButton", panel, "OnClickReinforce");
+            PrefabButton(equipment, "CloseButton", panel, "OnClickClose");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsInfo", info =>
         {
             NGUIInvenGemsInfo panel = Part<NGUIInvenGemsInfo>(info, "");
             panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
             panel.SellItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_GemsSell");
-            Button(info, "equipGemsButton", panel, "OnClickEquipGems");
-            Button(info, "releaseGemsButton", panel, "OnClickReleaseGems");
-            Button(info, "sellButton", panel, "OnClickSellGems");
-            Button(info, "closeButton", panel, "OnClickClose");
+            PrefabButton(info, "equipGemsButton", panel, "OnClickEquipGems");
+            PrefabButton(info, "releaseGemsButton", panel, "OnClickReleaseGems");
+            PrefabButton(info, "sellButton", panel, "OnClickSellGems");
+            PrefabButton(info, "closeButton", panel, "OnClickClose");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsWayToGet", way =>
         {
@@ -180,13 +171,13 @@ public static partial class StartScene
         {
             NGUIInvenGemsRecipe panel = Part<NGUIInvenGemsRecipe>(recipe, "");
             panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
-            Button(recipe, "craftButton", panel, "OnClickCraft");
+            PrefabButton(recipe, "craftButton", panel, "OnClickCraft");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsReinforce", reinforce =>
         {
             NGUIInvenGemsReinforce panel = Part<NGUIInvenGemsReinforce>(reinforce, "");
             panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
-            Button(reinforce, "CloseButton", panel, "OnClickClose");
+            PrefabButton(reinforce, "CloseButton", panel, "OnClickClose");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_Gems", gems =>
         {
@@ -215,14 +206,14 @@ public static partial class StartScene
             NGUIInvenInfoSelected panel = Part<NGUIInvenInfoSelected>(info, "");
             panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
             Resources.PrefabChild(info, "equipButton", typeof(BoxCollider));
-            Button(info, "closeButton", panel, "OnClickClose");
+            PrefabButton(info, "closeButton", panel, "OnClickClose");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_InfoMine", info =>
         {
             NGUIInvenInfoMine panel = Part<NGUIInvenInfoMine>(info, "");
             panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
             Resources.PrefabChild(info, "releaseButton", typeof(BoxCollider));
-            Button(info, "closeButton", panel, "OnClickClose");
+            PrefabButton(info, "closeButton", panel, "OnClickClose");
         });
         // the reinforce: the materials' cards fly to the smith, whose clip plays, then the result
         // and its confirm button show
@@ -235,7 +226,7 @@ public static partial class StartScene
             scene.reinforceResult.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
             scene.reinforceResult.gameObject.SetActive(false);
             scene.reinforceAdjutantItemResult.gameObject.SetActive(false);
-            Button(reinforce, "resultButton", scene, "OnClickConfirm").gameObject.SetActive(false);
+            PrefabButton(reinforce, "resultButton", scene, "OnClickConfirm").gameObject.SetActive(false);
         });
         Resources.RegisterPrefab("UIScenes/NGUI_Inventory", inven =>
         {
@@ -246,7 +237,7 @@ public static partial class StartScene
             for (int i = 0; i < scene.nguiWidget.equipSlots.Length; i++)
             {
                 NGUIInvenEquipSlot slot = Part<NGUIInvenEquipSlot>(inven, "TabContent2/EquipSlot" + i);
-                Button(inven, "TabContent2/EquipSlot" + i, slot, "OnClickSlot");
+                PrefabButton(inven, "TabContent2/EquipSlot" + i, slot, "OnClickSlot");
                 scene.nguiWidget.equipSlots[i] = slot;
             }
             Resources.PrefabChild(inven, "TabContent2/ItemScrollView", typeof(UIScrollView));
@@ -257,7 +248,7 @@ public static partial class StartScene
             scene.nguiWidget.infoMinePrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_InfoMine");
             scene.nguiWidget.reinforcePrefab = Prefab("NGUIPrefabs/NGUI_PRF_Reinforce");
             // the reinforce's send button, shown while the inventory reinforces
-            scene.nguiWidget.reinforceButton = Button(inven, "reinforceButton", scene, "OnClickReinforceItem");
+            scene.nguiWidget.reinforceButton = PrefabButton(inven, "reinforceButton", scene, "OnClickReinforceItem");
             scene.nguiWidget.reinforceButton.gameObject.SetActive(false);
             // the adjutant tab's list and picked card (Screens.Adjutants.cs)
             scene.nguiWidget.selectAdjutantPrefab = Prefab("NGUIPrefabs/NGUI_SelectAdjutant");
@@ -269,7 +260,7 @@ public static partial class StartScene
             // the gems screen and the adjutant info are made as they open
             UnityEngine.Object.DestroyImmediate(scene.invenGems.gameObject);
             UnityEngine.Object.DestroyImmediate(scene.inventory_first_party_info.gameObject);
-            Button(inven, "BackButton", scene, "OnClickBackButton");
+            PrefabButton(inven, "BackButton", scene, "OnClickBackButton");
         });
 
         // the upgrade result and the skill screen
@@ -316,9 +307,9 @@ public static partial class StartScene
             w.needSkillPointLabel = Part<UILabel>(skill, "LabelNeedSkillPoint");
             w.needMoneyLabel = Part<UILabel>(skill, "LabelNeedMoney");
             w.skillLevelUpLabel = Part<UILabel>(skill, "skillLevelUpButton/Label");
-            w.skillLevelUpButton = Button(skill, "skillLevelUpButton", scene, "OnClickLevelUpSkill");
-            w.initSkillButton = Button(skill, "initSkillButton", scene, "OnClickSkillReset");
-            Button(skill, "BackButton", scene, "OnClickBackButton");
+            w.skillLevelUpButton = PrefabButton(skill, "skillLevelUpButton", scene, "OnClickLevelUpSkill");
+            w.initSkillButton = PrefabButton(skill, "initSkillButton", scene, "OnClickSkillReset");
+            PrefabButton(skill, "BackButton", scene, "OnClickBackButton");
         });
     }
 }

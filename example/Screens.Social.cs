@@ -34,7 +34,7 @@ public static partial class StartScene
             NGUIFriendItem row = Part<NGUIFriendItem>(item, "");
             string[] does = { "Refusal", "Delete", "Visit", "Send", "Application", "Acceptance", "AdjutantWar", "GeneralWar", "KakaoInvite" };
             for (int i = 0; i < does.Length; i++)
-                row.buttons[i] = Button(item, "Button" + does[i], row, "OnClick" + does[i]);
+                row.buttons[i] = PrefabButton(item, "Button" + does[i], row, "OnClick" + does[i]);
         });
         Resources.RegisterPrefab("UIScenes/Friend", prefab =>
         {
@@ -51,10 +51,10 @@ public static partial class StartScene
             };
             // the search by nickname, on its button or the input's submit
             w.searchInput.onSubmit.Add(new EventDelegate(friends, "SearchUser"));
-            Button(prefab, "ButtonSearch", friends, "SearchUser");
-            w.refreshButton = Button(prefab, "refreshButton", friends, "OnClickRefresh");
-            Button(prefab, "ListFriend/ButtonSendAll", friends, "AllSendFriendPoint");
-            Button(prefab, "ButtonBack", friends, "OnClickBackButton");
+            PrefabButton(prefab, "ButtonSearch", friends, "SearchUser");
+            w.refreshButton = PrefabButton(prefab, "refreshButton", friends, "OnClickRefresh");
+            PrefabButton(prefab, "ListFriend/ButtonSendAll", friends, "AllSendFriendPoint");
+            PrefabButton(prefab, "ButtonBack", friends, "OnClickBackButton");
         });
         scenes[E_SCENE.eSCENE_FRIEND] = "UIScenes/Friend";
 
@@ -67,12 +67,12 @@ public static partial class StartScene
             visit.vecAdjutantPos = new Vector3[2];
             visit.vecAdjutantEulerRot = new Vector3[2];
             VisitScene.NGUIWidget w = visit.nguiWidget;
-            w.characterButton = new[] { Button(prefab, "characterGrid/CharacterButton1", visit, "OnClickCharacterButton01"), Button(prefab, "characterGrid/CharacterButton2", visit, "OnClickCharacterButton02") };
+            w.characterButton = new[] { PrefabButton(prefab, "characterGrid/CharacterButton1", visit, "OnClickCharacterButton01"), PrefabButton(prefab, "characterGrid/CharacterButton2", visit, "OnClickCharacterButton02") };
             w.characterFace = new[] { Part<UITexture>(prefab, "characterGrid/CharacterButton1/CharacterFace"), Part<UITexture>(prefab, "characterGrid/CharacterButton2/CharacterFace") };
             foreach (UITexture face in w.characterFace) face.material = new Material(Shader.Find("Unlit/Transparent Colored"));   // each face's own material, which the screen copies
             w.slotPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot");
             w.invenGemsPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_GemsEquipment");
-            Button(prefab, "ButtonBack", visit, "OnClickBackButton");
+            PrefabButton(prefab, "ButtonBack", visit, "OnClickBackButton");
         });
         scenes[E_SCENE.eSCENE_VISIT] = "UIScenes/Visit";
 
@@ -81,7 +81,7 @@ public static partial class StartScene
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_MailItem", item =>
         {
             NGUIMailItem row = Part<NGUIMailItem>(item, "");
-            Button(item, "m_UIButton_Get", row, "OnClickButton");
+            PrefabButton(item, "m_UIButton_Get", row, "OnClickButton");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Mail", prefab =>
         {
@@ -93,8 +93,8 @@ public static partial class StartScene
                 mail.scrollViewContent[i] = List(prefab, "List" + kinds[i], "NGUIPrefabs/NGUI_PRF_MailItem", mail.tabMail[i]);
                 mail.textureExclam[i] = Part<UITexture>(prefab, "Tab" + kinds[i] + "/Exclam");
             }
-            mail.getAllButton = Button(prefab, "getAllButton", mail, "OnClickGetAll");
-            Button(prefab, "ButtonClose", mail, "OnClickClose");
+            mail.getAllButton = PrefabButton(prefab, "getAllButton", mail, "OnClickGetAll");
+            PrefabButton(prefab, "ButtonClose", mail, "OnClickClose");
             mail.gotchaAdjutantResultPrefab = Prefab("NGUIPrefabs/NGUI_GotchaAdjutantResult");
         });
 
@@ -105,8 +105,8 @@ public static partial class StartScene
             NGUINickNamePopup popup = Part<NGUINickNamePopup>(prefab, "");
             Resources.PrefabChild(popup.nguiWidget.uiInput.gameObject, "", typeof(BoxCollider));
             popup.nguiWidget.uiInput.onSubmit.Add(new EventDelegate(popup, "OnSubmitNickname"));
-            popup.nguiWidget.uiButton = Button(prefab, "uiButton", popup, "OnSubmitNickname");
-            Button(prefab, "ButtonClose", popup, "OnClose");
+            popup.nguiWidget.uiButton = PrefabButton(prefab, "uiButton", popup, "OnSubmitNickname");
+            PrefabButton(prefab, "ButtonClose", popup, "OnClose");
         });
 
         // the achievements (the lobby's achievement button): a tab and list for the day, week,
@@ -115,7 +115,7 @@ public static partial class StartScene
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AchievementItem", item =>
         {
             NGUIAchievementItem row = Part<NGUIAchievementItem>(item, "");
-            row.button = Button(item, "button", row, "OnClickButton");
+            row.button = PrefabButton(item, "button", row, "OnClickButton");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Achievement2", prefab =>
         {
@@ -133,8 +133,8 @@ public static partial class StartScene
                 if (i < achievement.topItems.Length)
                     achievement.topItems[i] = Part<NGUIAchievementItem>(prefab, "TopItem" + pages[i]);
             }
-            achievement.getAllButton = Button(prefab, "getAllButton", achievement, "OnClickGetAll");
-            Button(prefab, "ButtonClose", achievement, "OnClickClose");
+            achievement.getAllButton = PrefabButton(prefab, "getAllButton", achievement, "OnClickGetAll");
+            PrefabButton(prefab, "ButtonClose", achievement, "OnClickClose");
         });
 
         // the daily check the lobby opens as it starts (in place of the lobby part's bare one: its
@@ -173,8 +173,8 @@ public static partial class StartScene
                 for (int i = 1; i < group.Length; i++)
                     typeof(NGUIOption).GetField(System.IO.Path.GetFileName(group[i])).SetValue(option, Toggle(prefab, group[i], int.Parse(group[0])));
             Part<NGUIOption>(prefab, "");
-            Button(prefab, "ButtonApply", option, "OnClickApply");
-            Button(prefab, "ButtonClose", option, "OnClickClose");
+            PrefabButton(prefab, "ButtonApply", option, "OnClickApply");
+            PrefabButton(prefab, "ButtonClose", option, "OnClickClose");
         });
     }
 }
