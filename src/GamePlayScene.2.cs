@@ -616,8 +616,8 @@ public partial class GamePlayScene : UIController
 
 		m_objSoundController = MainController.soundMgr;
 		m_hmBloodShader = Shader.Find ("Unlit/Transparent Colored");
-		m_nTempLevel = m_nCurLevel = (int)DataManager.m_stPlayer.nLevel;
-		m_nTempExp = (int)DataManager.m_stPlayer.nExp;
+		m_nTempLevel = m_nCurLevel = (int)DataManager.myCharData.nLevel;
+		m_nTempExp = (int)DataManager.myCharData.nExp;
 		uiControls.CharLevel.text = m_nCurLevel.ToString ();
 		// The bar fills between the exp total of the previous level and that of the current level.
 		// The level index is clamped to 0 so that level 0 still reads a valid table entry.

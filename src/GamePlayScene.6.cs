@@ -25,7 +25,7 @@ public partial class GamePlayScene : UIController {
   public int nKnockDownSkill;
 
   /// <summary>The character's level before the mode changed it, put back on death.</summary>
-  protected int nOriginalLevel;
+  protected int nOriginalLevel { get { return m_nTempLevel; } }
 
   /// <summary>The invasion battle, told of the player's death.</summary>
   protected DominionInvasion invasionMode { get { return dominionInvasion; } }
