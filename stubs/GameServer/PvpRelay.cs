@@ -5,7 +5,8 @@
 // and is told the time ("TIME : "); a "quickMatch" waits for a second player ("WAIT_OTHER_USER : ")
 // or, with one waiting, starts the game on both ("START_GAME : " and the other player's JSON: its
 // account, nickname, dialog, heroes, team, and where each side stands); from then on each frame
-// one of the two sends is handed to the other as it is.
+// one of the two sends is handed to the other as it is. A "ping", "ping2" or "ping3" frame (its
+// send time after a tab) is answered to its sender with "pong", "pong2" or "pong3" and that time.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -43,8 +44,11 @@ public class PvpRelay
                 if (!ChatRelay.Read(client.Socket, payload)) break;
                 Client rival;
                 lock (clients) rival = client.Rival;
+                string text = Encoding.UTF8.GetString(payload);
+                // a ping, ping2 or ping3 is answered on the sender's own socket with its pong, pong2 or pong3
+                if (text.StartsWith("ping")) { Send(client, "pong" + text.Substring(4)); continue; }
                 if (rival != null) { Send(rival, payload); continue; }
-                foreach (string line in Encoding.UTF8.GetString(payload).Split('\n', StringSplitOptions.RemoveEmptyEntries))
+                foreach (string line in text.Split('\n', StringSplitOptions.RemoveEmptyEntries))
                     Handle(client, line.Split('\t'));
             }
         }
