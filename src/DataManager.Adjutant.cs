@@ -370,9 +370,11 @@ public struct stAdjutantData
 	public int m_supplyType;
 	public int m_bindsSupplyType;
 	public int NO;
-	public int hpDef;
+	// Columns 13 and 16 hold DOM_ATT and Dom_HP (this struct's declaration order, the table's): the base
+	// attack and HP the battle and the adjutant lists read.
+	public int hpDef { get { return nHitCount; } set { nHitCount = value; } }
 	public float fhpLvUp;
-	public int attDef;
+	public int attDef { get { return nPatternRate; } set { nPatternRate = value; } }
 	public float fAttLvUp;
 	public int defDef;
 	public float fDefLvUp;

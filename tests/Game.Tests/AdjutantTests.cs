@@ -264,7 +264,7 @@ public class AdjutantTests
         Assert.True(DataManager.GetAdjutantData("ADJ_T", out stAdjutantData d));
         Assert.Equal("t1,t2", d.strThokenList);
         Assert.Equal(5, d.nLv);
-        Assert.Equal(3, d.nHitCount);
+        Assert.Equal(3, d.hpDef);
         Assert.Equal(20, d.nAtk);
         Assert.Equal(24, d.nMatk);
         Assert.Equal(23, (int)d.lDom[2]);
