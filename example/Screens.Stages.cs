@@ -154,6 +154,12 @@ public static partial class StartScene
             ui.resultInventoryButton = PrefabButton(prefab, "ButtonGrid/ButtonInventory", result, "OnClickInventory");
             ui.buttonGrid = Part<UIGrid>(prefab, "ButtonGrid");
             ui.stageStartScenePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageStart");
+            // the guardian battle's result: the damage, attempts, gold and honor, each a name and its value
+            foreach (string label in new[] { "LabelDamage/LabelDamageValue", "LabeParticipationCount/LabeParticipationCountValue", "LabelGainGold/LabelGainGoldValue", "LabelHonor/LabelGainHonorValue" })
+            {
+                Part<UILabel>(ui.GuardianResultContainer.gameObject, label.Split('/')[0]);
+                Part<UILabel>(ui.GuardianResultContainer.gameObject, label);
+            }
             NotSaved(result, "childController", "parentController");
         });
 

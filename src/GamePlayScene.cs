@@ -1057,14 +1057,6 @@ public partial class GamePlayScene : UIController
     public static int MAP_SERVER_INDEX { get { return nGamePlayType; } set { nGamePlayType = value; } }
     public static EGamePlayMode sSCENE_MODE { get { return (EGamePlayMode)nGamePlayType; } set { nGamePlayType = (int)value; } }
 
-    /// <summary>The kind of battle the guardian battle starts (nCurStageType, the play type nGamePlayType).</summary>
-    public enum StageType
-    {
-        GUARDIAN = 2,   // played as the mob raid (GameScene.Raid)
-    }
-
-    public static int nCurStageType { get { return nGamePlayType; } set { nGamePlayType = value; } }
-
     /// <summary>The kind of the stage being played where it has one (the weekly blitz); null for every other stage. Nothing sets it yet (noted).</summary>
     public global::StageType? dgu;
 

@@ -1673,7 +1673,8 @@ public class NGUIGuardianBattle : UIController
 
 					if (DataManager.GetBasicCharacter(DataManager.stChar.strKey, out DataManager.stBasicCharinfo))
 					{
-						GamePlayScene.nCurStageType = (int)GamePlayScene.StageType.GUARDIAN;
+						GamePlayScene.stageType = GamePlayScene.eStageType.GUARD_BATTLE;
+						GamePlayScene.worldZone = 2;
 						DataManager.SetEpisode(DataManager.stBasicCharinfo.strNation, 0, DataManager.currentEpisode);
 						MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_DIALOG, -3);
 					}
