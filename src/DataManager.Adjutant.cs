@@ -355,7 +355,8 @@ public struct stAdjutantData
 	public string confirmWeapon;
 	public int JobClass;
 	public int nProduct;
-	public int nAI;
+	// the AI kind (AT_ATTACK, AT_DEFENCE, AT_ASSIST), a string define: column 10, the one the reader reads as a define and names nPatternAct
+	public int nAI { get { return nPatternAct; } set { nPatternAct = value; } }
 	public int nSkillId1;
 	public int nSkillId2;
 	public int nSkillId3;
@@ -381,11 +382,14 @@ public struct stAdjutantData
 	public float m_nHPRegen;
 	public int nAdjutant_ShowType;
 	public int m_AdjutantAptitude;
-	public float nRadius;
-	public float nMoveSpeed;
-	public float nAtkRange;
-	public float nFindRange;
-	public float fCoolTime;
+	// Columns 7, 17, 59, 58 and 60 hold unitSize, Dom_MoveSpeed, Dom_CrushRange, Dom_Sight and
+	// Dom_CrushInterval (the same declaration order): the body's size, move speed, attack range, find
+	// range and pause between attacks the battle reads.
+	public float nRadius { get { return fScaleHud; } set { fScaleHud = value; } }
+	public float nMoveSpeed { get { return fFrameSec; } set { fFrameSec = value; } }
+	public float nAtkRange { get { return fSkillSucRate; } set { fSkillSucRate = value; } }
+	public float nFindRange { get { return fAtkSpeed; } set { fAtkSpeed = value; } }
+	public float fCoolTime { get { return fResiPhys; } set { fResiPhys = value; } }
 	public float fAdjustScale;
 	public int nWeapon;
 	public int classID;

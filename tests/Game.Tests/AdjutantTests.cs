@@ -248,6 +248,7 @@ public class AdjutantTests
         c[0] = "ADJ_T"; c[1] = "\"t1,t2\""; c[5] = "5"; c[16] = "3";
         c[20] = "20"; c[23] = "23"; c[24] = "24"; c[48] = "48"; c[51] = "51"; c[52] = "52";
         c[54] = "1500"; c[56] = "2";
+        c[7] = "2"; c[17] = "3"; c[58] = "25"; c[59] = "4"; c[60] = "1.5";
         c[74] = "NAME_T"; c[76] = "icon_t"; c[84] = "hit"; c[85] = "\"e1,e2\"";
         string good = string.Join("\t", c);
         string shortRow = string.Join("\t", c.Skip(1).Select((v, i) => i == 0 ? "ADJ_SHORT" : v));
@@ -271,6 +272,7 @@ public class AdjutantTests
         Assert.Equal(48, d.nSkillSucRate);
         Assert.Equal(51, (int)d.lRarity[2]);
         Assert.Equal(52, d.nDomTotal);
+        Assert.Equal(new[] { 2f, 3f, 4f, 25f, 1.5f }, new[] { d.nRadius, d.nMoveSpeed, d.nAtkRange, d.nFindRange, d.fCoolTime });
         Assert.Equal("NAME_T", d.name);
         Assert.Equal("icon_t", d.icon);
         Assert.Equal("hit", d.strHitEffect);
