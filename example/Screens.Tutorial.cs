@@ -185,7 +185,10 @@ public static partial class StartScene
             ui.PVPTimeInfo = Children<UIWidget>(ui.PVPContainer.gameObject, "PVPTimeInfo", 3);
             ui.PVPPlayerInfo = Children<UIWidget>(ui.PVPContainer.gameObject, "PVPPlayerInfo", 3);
             // the PVP battle's dialog panel (the sides' lines and the showdown)
-            Resources.PrefabChild(ui.prefabPVPDialog, "", typeof(NGUIDialogPVP));
+            NGUIDialogPVP dialog = Resources.PrefabChild(ui.prefabPVPDialog, "", typeof(NGUIDialogPVP)).GetComponent<NGUIDialogPVP>();
+            // the showdown's two gauges and damage labels, one a side
+            dialog.progressGage = Children<UIProgressBar>(dialog.showdownContainer.gameObject, "progressGage", 2);
+            dialog.damageLabel = Children<UILabel>(dialog.showdownContainer.gameObject, "damageLabel", 2);
             Resources.PrefabChild(ui.prefabPVPRound, "", typeof(NGUIPVPRound));
             // the PVP battle's mount camera: the look-at that follows the rider's neck
             Resources.PrefabChild(scene.mountCamPrefab, "Camera", typeof(Camera), typeof(SmoothLookAtCam));

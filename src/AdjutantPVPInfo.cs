@@ -57,8 +57,8 @@ public class AdjutantPVPInfo {
     // The rival's account level and profile image, from the match reply.
     public int otherRank;
     public string otherCharacterImage;
-    // The round (squad of five) the battle has reached.
-    public int currentAdjutantBattleRoundNum;
+    // The round (squad of five) the battle has reached: the force, which BattleInit resets.
+    public int currentAdjutantBattleRoundNum { get { return iForce; } set { iForce = value; } }
 
     public string name { get { return szNickName; } set { szNickName = value; } }
     // The end request names the battle by the rival's id.

@@ -416,7 +416,9 @@ public struct stAdjutantData
 	public int unique;
 	public float probability;
 	public string strNormalAni;
-	public string strSound;
+	// the folder Adjutant.DoDie plays the death sound from, as Enemy.DoDie does from the mob's model
+	// path under Mob/Enemy (resPath): the adjutant's model path under Mob/Enemy, skin
+	public string strSound { get { return skin; } set { skin = value; } }
 	public string EpisodeNum;
 	public string buffKey;
 	public string jobCode;

@@ -1,8 +1,9 @@
 // Stands in for the game server's PVP requests: the player's general war record and the rankings
 // (every account with a nickname, by score; the player's friends), the PVP servers' load (the
 // server list's PVPServer rows, the players on the PVP relay), a match's start (a battle ticket
-// spent), the rival the server picks when no player is matched (another account), that rival's
-// heroes, and a battle's result (score, wins, the winning streak).
+// spent), a hero's base HP (for the PVP relay's showdown), the rival the server picks when no
+// player is matched (another account), that rival's heroes, and a battle's result (score, wins,
+// the winning streak).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -42,6 +43,16 @@ public partial class GameApi
     {
         return new JsonObject { ["id"] = a.Id, ["nickname"] = a.Nickname, ["accountLevel"] = a.Level, ["medalicon"] = "None",
             ["score"] = a.PvpScore, ["winCount"] = a.PvpWin, ["rank"] = PvpRank(a), ["mainCharacter"] = MainHero(a) };
+    }
+
+    // a hero's HP before the match has told any: the base of the game's own reckoning (its
+    // CharacterFactor row of key and grade, col 2, plus its CharacterLvBonus row of level, col 1),
+    // without the effects, equipment and buffs only the client adds
+    public static int PvpBaseHP(string key, int grade, int level)
+    {
+        string[] factor = TableRows("CharacterFactor").FirstOrDefault(r => r.Length == 15 && r[0] == key && r[1] == grade.ToString());
+        string[] bonus = TableRows("CharacterLvBonus_" + key).FirstOrDefault(r => r.Length == 4 && r[0] == level.ToString());
+        return (factor != null ? int.Parse(factor[2]) : 0) + (bonus != null ? int.Parse(bonus[1]) : 0);
     }
 
     // what the PVP relay tells the other player of this one as their match starts

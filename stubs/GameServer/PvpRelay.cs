@@ -4,9 +4,16 @@
 // in ("login", account id, session token, its dialog line) with the session the game server gave
 // and is told the time ("TIME : "); a "quickMatch" waits for a second player ("WAIT_OTHER_USER : ")
 // or, with one waiting, starts the game on both ("START_GAME : " and the other player's JSON: its
-// account, nickname, dialog, heroes, team, and where each side stands); from then on each frame
-// one of the two sends is handed to the other as it is. A "ping", "ping2" or "ping3" frame (its
-// send time after a tab) is answered to its sender with "pong", "pong2" or "pong3" and that time.
+// account, nickname, dialog, heroes, team, and where each side stands). A "ping", "ping2" or
+// "ping3" frame (its send time after a tab) is answered to its sender with "pong", "pong2" or
+// "pong3" and that time. In a match, a hero's "HP" (slot, HP, max HP) is kept and told to the other
+// side as "hp" (account, charSlot, charHP, charMaxHP); once both sides are "readyMountVS" each is
+// sent "mountVSResult" (result 0: both riders get down and fight on foot, with myHP and vsHP the
+// HP each side last told, or, for a side that has told none yet, as before the first showdown, its
+// hero's base HP by grade and level from the tables, GameApi.PvpBaseHP, without the effects,
+// equipment and buffs only the client adds). A "die" (the hero's slot) sends both "nextslot" and
+// the account while that side has a hero after it, else "lose" to it and "win" to the other; every
+// other frame is handed to the other side as it is.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -17,7 +24,13 @@ using System.Threading;
 
 public class PvpRelay
 {
-    class Client { public Socket Socket; public string Account, Dialog; public Client Rival; }
+    class Client
+    {
+        public Socket Socket; public string Account, Dialog; public Client Rival;
+        // in a match: the heroes it fights with (key, level, grade), its hero's slot and HP as it
+        // last told them (-1: not told), and whether it is ready for the mount showdown
+        public JsonArray Heroes; public int Slot, Hp = -1, MaxHp = -1; public bool Ready;
+    }
 
     readonly GameApi api;
     readonly List<Client> clients = new List<Client>();
@@ -47,7 +60,7 @@ public class PvpRelay
                 string text = Encoding.UTF8.GetString(payload);
                 // a ping, ping2 or ping3 is answered on the sender's own socket with its pong, pong2 or pong3
                 if (text.StartsWith("ping")) { Send(client, "pong" + text.Substring(4)); continue; }
-                if (rival != null) { Send(rival, payload); continue; }
+                if (rival != null) { if (!Match(client, rival, text.TrimEnd('\n').Split('\t'))) Send(rival, payload); continue; }
                 foreach (string line in text.Split('\n', StringSplitOptions.RemoveEmptyEntries))
                     Handle(client, line.Split('\t'));
             }
@@ -88,10 +101,66 @@ public class PvpRelay
                 }
                 if (first == null) { Send(client, "WAIT_OTHER_USER : \n"); break; }
                 // the first to wait is team A on the left, the second team B on the right
+                first.Heroes = api.PvpPlayerInfo(first.Account)["char"].AsArray();
+                client.Heroes = api.PvpPlayerInfo(client.Account)["char"].AsArray();
                 Send(first, "START_GAME : " + Start(client, "A", -90, 1, 90, -1) + "\n");
                 Send(client, "START_GAME : " + Start(first, "B", 90, -1, -90, 1) + "\n");
                 break;
         }
+    }
+
+    // a matched player's frame the PVP server answers itself; false for one handed on as it is
+    bool Match(Client client, Client rival, string[] fields)
+    {
+        switch (fields[0])
+        {
+            case "HP":
+                // HP, the sender's hero ("P_" and its slot), its HP and max HP
+                if (fields.Length < 4) return true;
+                lock (clients) { client.Slot = int.Parse(fields[1].Substring(2)); client.Hp = int.Parse(fields[2]); client.MaxHp = int.Parse(fields[3]); }
+                Send(rival, "hp\t" + new JsonObject { ["account"] = client.Account, ["charSlot"] = client.Slot, ["charHP"] = client.Hp, ["charMaxHP"] = client.MaxHp }.ToJsonString());
+                return true;
+            case "readyMountVS":
+                bool both;
+                lock (clients) { client.Ready = true; both = rival.Ready; if (both) client.Ready = rival.Ready = false; }
+                if (both)
+                {
+                    Send(client, MountVSResult(client, rival));
+                    Send(rival, MountVSResult(rival, client));
+                }
+                return true;
+            case "die":
+                // die, the hero that fell ("P_" and its slot)
+                int slot = fields.Length > 1 && fields[1].StartsWith("P_") ? int.Parse(fields[1].Substring(2)) : client.Slot;
+                if (slot + 1 < client.Heroes.Count)
+                {
+                    // the next hero has told no HP yet
+                    lock (clients) { client.Slot = slot + 1; client.Hp = -1; }
+                    Send(client, "nextslot\t" + client.Account);
+                    Send(rival, "nextslot\t" + client.Account);
+                }
+                else
+                {
+                    Send(client, "lose");
+                    Send(rival, "win");
+                }
+                return true;
+        }
+        return false;
+    }
+
+    // the mount showdown's result for one side: no rider is thrown (0), each side's HP
+    static string MountVSResult(Client me, Client vs)
+    {
+        return "mountVSResult\t" + new JsonObject { ["result"] = 0, ["myHP"] = Hp(me), ["vsHP"] = Hp(vs) }.ToJsonString();
+    }
+
+    // a side's HP as it last told it, else its hero's base HP
+    static int Hp(Client c)
+    {
+        if (c.Hp >= 0) return c.Hp;
+        JsonNode hero = c.Heroes[c.Slot];
+        return GameApi.PvpBaseHP((string)hero["key"], (int)hero["grade"], (int)hero["level"]);
     }
 
     // the rival's info for one side: its team, where the rival stands (x, z) and where this side

@@ -244,12 +244,12 @@ public class AdjutantTests
     [Fact]
     public void AdjutantTableRowBecomesTheRecordAndMalformedRowsAreSkipped()
     {
-        string[] c = Enumerable.Repeat("0", 90).ToArray();
+        string[] c = Enumerable.Repeat("0", 91).ToArray();
         c[0] = "ADJ_T"; c[1] = "\"t1,t2\""; c[5] = "5"; c[16] = "3";
         c[20] = "20"; c[23] = "23"; c[24] = "24"; c[48] = "48"; c[51] = "51"; c[52] = "52";
         c[54] = "1500"; c[56] = "2";
         c[7] = "2"; c[17] = "3"; c[58] = "25"; c[59] = "4"; c[60] = "1.5";
-        c[74] = "NAME_T"; c[76] = "icon_t"; c[84] = "hit"; c[85] = "\"e1,e2\"";
+        c[74] = "NAME_T"; c[76] = "icon_t"; c[84] = "hit"; c[85] = "\"e1,e2\""; c[90] = "\"1,2\"";
         string good = string.Join("\t", c);
         string shortRow = string.Join("\t", c.Skip(1).Select((v, i) => i == 0 ? "ADJ_SHORT" : v));
         string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
@@ -277,6 +277,7 @@ public class AdjutantTests
         Assert.Equal("icon_t", d.icon);
         Assert.Equal("hit", d.strHitEffect);
         Assert.Equal("e1,e2", d.strIdleEssenceList);
+        Assert.Equal("1,2", d.EpisodeNum);
         InventoryScene.GetAdjutantFusionExpense(d, out int feathers, out int gold);
         Assert.Equal(2, feathers);
         Assert.Equal(1500, gold);

@@ -200,7 +200,8 @@ public class DominionTests
         map.OnProcessDominionList();
 
         Assert.True(GameHost.RunUntil(() => map.nguiWidget.selectDominionLabel.gameObject.activeSelf));
-        Assert.Equal("REQUEST_DOMINION_LIST", server.Requests[0]["protocolNo"]);
+        // (the top bar's money request goes out beside it and may arrive first)
+        Assert.Contains(server.Requests, r => r["protocolNo"] == "REQUEST_DOMINION_LIST");
         Assert.Equal(("D1", 0), (DataManager.g_UserData.sDominion._id, DataManager.g_UserData.sDominion.nLandIndex));
         Assert.Equal(DataManager.TEXT("Select Dominion Capital"), map.nguiWidget.selectDominionLabel.text);
     }
