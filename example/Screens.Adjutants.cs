@@ -109,6 +109,51 @@ public static partial class StartScene
             info.UIBtnList = new[] { Part<UITexture>(prefab, "ButtonFusion") };
             Resources.PrefabChild(prefab, "ButtonFusion/Label", typeof(UILabel));
         });
+        // the adjutant book (the lobby's book button): its ten episode tabs and ten card places, the
+        // cards (unowned ones under a darkened cover, unseen ones with a new mark), the owned count,
+        // the page, the reward popup, the buttons (filter, reward, pages, back)
+        Resources.RegisterPrefab("UIScenes/AdjutantBook", prefab =>
+        {
+            AdjutantBookScene book = Part<AdjutantBookScene>(prefab, "");
+            AdjutantBookScene.NGUIWidget w = book.nguiWidget;
+            for (int i = 0; i < 10; i++)
+            {
+                w.uiEquipPlace[i] = Part<UIWidget>(prefab, "tabGrid/Tab" + i);
+                w.CardContainer[i] = Part<UIWidget>(prefab, "cardGrid/Card" + i);
+            }
+            // an episode's tab: its labels and new mark, touched to show the episode
+            AdjutantEpisodeTabUI tab = Part<AdjutantEpisodeTabUI>(book.mAdjutantTabPref, "", typeof(UIToggle));
+            tab.GetComponent<UIToggle>().group = 1;
+            PrefabButton(book.mAdjutantTabPref, "", tab, "OnClickEpisodeObjTap");
+            book.mAdjutantPref = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantCard");
+            Part<UIPanel>(book.BookBG, "");
+            Part<UITexture>(book.BookBG, "Texture");
+            Part<UIPanel>(book.mAdjutantDeletePosNotiPref, "");
+            // the reward popup: the card given, three rewards' labels and icons, the claim button
+            AdjutantBookRewardPopUp reward = Part<AdjutantBookRewardPopUp>(book.mAdjutantRewardPref, "");
+            reward.AdjutantCardPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantCard");
+            for (int i = 0; i < 4; i++)
+            {
+                reward.rewardPlaceArr[i] = Part<UIWidget>(book.mAdjutantRewardPref, "rewardGrid/Reward" + i);
+                reward.RewardLabelArr[i] = Part<UILabel>(book.mAdjutantRewardPref, "rewardGrid/Reward" + i + "/Label");
+                reward.rewardTextureArr[i] = Part<UITexture>(book.mAdjutantRewardPref, "rewardGrid/Reward" + i + "/Icon");
+            }
+            Part<UILabel>(book.mAdjutantRewardPref, "rewardBtn/Label");
+            PrefabButton(book.mAdjutantRewardPref, "rewardBtn", reward, "RewardBtnClk");
+            PrefabButton(book.mAdjutantRewardPref, "ButtonClose", reward, "Close");
+            Part<AdjutantBookFilterUI>(book.mAdjutantFilterPref, "");
+            // the reward button, the reward label's parent (its texture greyed on the all tab)
+            PrefabButton(prefab, "rewardButton", book, "OnClickRewardButton");
+            Part<UITexture>(prefab, "rewardButton");
+            w.RewardLabel = Part<UILabel>(prefab, "rewardButton/RewardLabel");
+            w.fillterButton = PrefabButton(prefab, "fillterButton", book, "OnClickFillterButton");
+            w.nextBtnTexture = Part<UITexture>(prefab, "nextButton");
+            PrefabButton(prefab, "nextButton", book, "OnClickNextPageButton");
+            w.preBtnTexture = Part<UITexture>(prefab, "preButton");
+            PrefabButton(prefab, "preButton", book, "OnClickPrePageButton");
+            PrefabButton(prefab, "SpecialTexture", book, "OnClickSpecialBook");
+            PrefabButton(prefab, "ButtonBack", book, "OnClickBackButton");
+        });
         // the adjutant PVP's lobby (the challenge modes' adjutant PVP): the ranking, battle ready, back
         Resources.RegisterPrefab("UIScenes/AdjutantPVP", prefab =>
         {
@@ -155,6 +200,40 @@ public static partial class StartScene
             PrefabButton(prefab, "autoBtn", select, "OnAutoSettingButton");
             PrefabButton(prefab, "saveBtn", select, "OnClickSaveDeck");
             PrefabButton(prefab, "ButtonClose", select, "OnClose");
+        });
+        // a stage's tile in the adjutant wave's list: its hearts (first, middle, last), the boss and
+        // bonus marks, its number; touched, it opens the stage's info
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantWaveStageTile", prefab =>
+        {
+            NGUIAdjutantWaveStageTile tile = Part<NGUIAdjutantWaveStageTile>(prefab, "");
+            for (int i = 0; i < tile.m_arrCheckHeart.Length; i++)
+                tile.m_arrCheckHeart[i] = Part<UITexture>(prefab, "Heart" + i);
+            PrefabButton(prefab, "", tile, "OnClickStage");
+        });
+        // a reward's slot: its icon, name and count
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_RewardItemSlot", typeof(NGUIRewardItemSlot));
+        // a wave stage's info: its bosses and rewards, the start, close
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantWaveStageInfo", prefab =>
+        {
+            NGUIAdjutantWaveStageInfo info = Part<NGUIAdjutantWaveStageInfo>(prefab, "");
+            info.adjutantSlotPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_AdjutantSlot");
+            info.rewardItemSlotPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_RewardItemSlot");
+            info.battleStartButton = PrefabButton(prefab, "battleStartButton", info, "OnReady");
+            PrefabButton(prefab, "ButtonClose", info, "OnClose");
+        });
+        // the adjutant wave (the challenge modes' adjutant wave): the stages' tiles, the team select
+        // and stage info they open, the reset with its price and notice, back
+        Resources.RegisterPrefab("UIScenes/AdjutantWave", prefab =>
+        {
+            NGUI_AdjutantWave wave = Part<NGUI_AdjutantWave>(prefab, "");
+            wave.adjutantPVPSelect = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantPVPSelect");
+            wave.adjutantWaveStageInfo = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantWaveStageInfo");
+            Resources.PrefabChild(wave.widget.uiRoot.gameObject, "scrollView", typeof(UIScrollView));
+            wave.widget.scrollViewContent = Part<AdvenceListContent>(wave.widget.uiRoot.gameObject, "scrollView/scrollViewContent");
+            wave.widget.scrollViewContent.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantWaveStageTile");
+            wave.widget.resetButton = PrefabButton(prefab, "uiRoot/resetButton", wave, "OnReset");
+            PrefabButton(prefab, "uiRoot/ButtonTeam", wave, "OnOpenAdjutantSelect");
+            PrefabButton(prefab, "uiRoot/ButtonBack", wave, "OnClickBackButton");
         });
         // the banner over each side's adjutants as a round starts: its nickname and deck buffs
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantBattleDialog", typeof(NGUIDialogAdjutantPVP));

@@ -83,5 +83,58 @@ public static partial class StartScene
             friends.guardianBattle_ObjectStarter = Prefab("UIScenes/GuardianBattle");
             PrefabButton(prefab, "uiRoot/ButtonBack", friends, "OnClickBack");
         });
+        // the hero battle's collection: three tabs, seven heroes each (the hero's slot, the souls
+        // gathered and their bar, the reward button beside them), close
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_HeroBattleCollect", prefab =>
+        {
+            NGUIHeroBattleCollect collect = Part<NGUIHeroBattleCollect>(prefab, "");
+            collect.adjutantSlot = Prefab("NGUIPrefabs/NGUI_PRF_AdjutantSlot");
+            foreach (string tab in new[] { "TabEasy", "TabNormal", "TabHard" })
+                PrefabButton(prefab, tab, collect, "OnClickTab");
+            for (int i = 0; i < 7; i++)
+            {
+                // the reward button's name ends in the slot's number; the slot finds its texture by name
+                PrefabButton(prefab, "Reward" + (i + 1), collect, "OnClickReWardBtn");
+                collect.UISlotList[i] = Part<UITexture>(prefab, "Reward" + (i + 1) + "/Slot");
+                Part<UITexture>(prefab, "Reward" + (i + 1) + "/rewardBtn");
+                collect.UISlotBarList[i] = Part<UIProgressBar>(prefab, "Reward" + (i + 1) + "/Bar");
+                collect.UISlotContLabelList[i] = Part<UILabel>(prefab, "Reward" + (i + 1) + "/Count");
+            }
+            collect.tipLabel = Part<UILabel>(prefab, "tipLabel");
+            PrefabButton(prefab, "ButtonClose", collect, "OnClickClose");
+        });
+        // the hero battle: the two seasons (a toggle each, named with the gate type it picks), the
+        // three difficulty tabs (their textures), the week's days, seven hero slots and their
+        // frames, the entries left; the start (the stage start's hero mode), the collection, help, back
+        Resources.RegisterPrefab("UIScenes/HeroBattle", prefab =>
+        {
+            NGUI_HeroBattle battle = Part<NGUI_HeroBattle>(prefab, "");
+            battle.m_UIRoot = Part<UIRoot>(prefab, "uiRoot");
+            NotSaved(battle, "EasyBtn", "NormalBtn");
+            battle.EasyBtn = PrefabButton(prefab, "uiRoot/Season1", battle, "OnClickSeason");
+            Toggle(prefab, "uiRoot/Season1", 9);
+            battle.NormalBtn = PrefabButton(prefab, "uiRoot/Season0", battle, "OnClickSeason");
+            Toggle(prefab, "uiRoot/Season0", 9);
+            battle.ItemTexture_C = Part<UITexture>(prefab, "uiRoot/TabEasy");
+            PrefabButton(prefab, "uiRoot/TabEasy", battle, "OnClickEasyBtn");
+            battle.ItemTexture_B = Part<UITexture>(prefab, "uiRoot/TabNormal");
+            PrefabButton(prefab, "uiRoot/TabNormal", battle, "OnClickNormalBtn");
+            battle.ItemTexture_R = Part<UITexture>(prefab, "uiRoot/TabHard");
+            PrefabButton(prefab, "uiRoot/TabHard", battle, "OnClickHardBtn");
+            battle.m_SelectDay = Children<UITexture>(prefab, "uiRoot/Day", 7);
+            battle.m_SelectDayOn = Children<UITexture>(prefab, "uiRoot/DayOn", 7);
+            battle.m_Slot_Table = Children<UITexture>(prefab, "uiRoot/Slot", 7);
+            battle.m_Contents_Table = Children<UITexture>(prefab, "uiRoot/Contents", 7);
+            battle._EnterCount = Part<UILabel>(prefab, "uiRoot/EnterCount");
+            battle._EnterCountLabel = Part<UILabel>(prefab, "uiRoot/EnterCountLabel");
+            battle.SlotPrefab = Prefab("NGUIPrefabs/NGUI_PRF_AdjutantSlot");
+            battle.CollectPrefab = Prefab("NGUIPrefabs/NGUI_PRF_HeroBattleCollect");
+            battle.StagePopUpPrefab = Prefab("NGUIPrefabs/NGUI_PRF_StageStart");
+            battle.m_InventoryPrefab = Prefab("UIScenes/NGUI_Inventory");
+            PrefabButton(prefab, "uiRoot/ButtonBattleStart", battle, "OnClickBattleStartBtn");
+            PrefabButton(prefab, "uiRoot/ButtonCollect", battle, "OnClickCollectStateBtn");
+            PrefabButton(prefab, "uiRoot/ButtonHelp", battle, "OnClickHelpBtn");
+            PrefabButton(prefab, "uiRoot/ButtonBack", battle, "OnClickBackButton");
+        });
     }
 }

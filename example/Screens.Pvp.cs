@@ -125,6 +125,10 @@ public static partial class StartScene
             w.adjutantPvpPrefab = Resources.Load<GameObject>("UIScenes/AdjutantPVP");
             w.GuardianBattleFriendsPrefab = Resources.Load<GameObject>("UIScenes/GuardianBattleFriends");
             PrefabButton(prefab, "uiRoot/ButtonGuardianBattle", select, "GotoGuardianBattle");
+            w.HeroBattlePrefab = Resources.Load<GameObject>("UIScenes/HeroBattle");
+            PrefabButton(prefab, "uiRoot/ButtonHeroBattle", select, "GotoHeroBattle");
+            w.AdjutantMobWavePrefab = Resources.Load<GameObject>("UIScenes/AdjutantWave");
+            w.adjutantWaveEnterButton = PrefabButton(prefab, "uiRoot/adjutantWaveEnterButton", select, "GotoAdjutantMobWave");
             w.scrollView = Part<AdvenceListContent>(prefab, "uiRoot/scrollView");
             PrefabButton(prefab, "uiRoot/ButtonPVP", select, "GotoPVP");
             PrefabButton(prefab, "uiRoot/ButtonAdjutantPVP", select, "SelectAdjutantBattleModeWidget");

@@ -1294,7 +1294,7 @@ public partial class DataManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Two header lines are skipped. Rows are appended in file order, and each one needs eleven
+	/// Two header lines are skipped. Rows are appended in file order, and each one needs thirteen
 	/// columns.
 	/// </summary>
 	public void ReadHerosGate(bool isBundle)
@@ -1349,7 +1349,9 @@ public partial class DataManager : MonoBehaviour
 						strDropItemText = array[7],
 						nRewardID = int.Parse(array[8]),
 						strTitleString = array[9],
-						strFXRes = array[10]
+						strFXRes = array[10],
+						adjutantKey = array[11],
+						needSoul = float.Parse(array[12])
 					};
 					this.m_aryHerosGate.Add(item);
 					num++;

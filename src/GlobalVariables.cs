@@ -797,20 +797,24 @@ public struct stAdjutantMobWaveData
     public string[] m_MobName;
     public int[] m_MobLevel;
     public int[] m_Count;
-    // Columns of the adjutant wave table (DataManager), then members read with no column found.
-    public string WaveType;
-    public string MonsterGrade;
-    public int OrangeMobCount;
-    public string[] RequireLoot;
-    public string[] MeatId;
-    public int[] MeatCount;
-    public int[] Rate;
+    // The wave's trigger file (BG/BG_Triggers/) and its mob position file, whose groups are the rounds.
     public string strBG;
     public string generatorGroupId;
     public string[] m_strRewardItem;
     public int[] m_iRewardItemType;
     public int[] m_iRewardItemCount;
     public int specialAutoExecution;
+    // The reader's names for the one int, the three strings and the five (string, int, int) the wave
+    // screens read: auto play's go-on flag, the bosses, the rewards (NGUIRewardItemSlot.Init's type, count, id).
+    public int OrangeMobCount { get { return specialAutoExecution; } set { specialAutoExecution = value; } }
+    public string[] RequireLoot { get { return m_MobName; } set { m_MobName = value; } }
+    public string[] MeatId { get { return m_strRewardItem; } set { m_strRewardItem = value; } }
+    public int[] MeatCount { get { return m_iRewardItemType; } set { m_iRewardItemType = value; } }
+    public int[] Rate { get { return m_iRewardItemCount; } set { m_iRewardItemCount = value; } }
+    // The reader's names for columns 1 and 2: the mob position file first (as the monster wave table's
+    // column 1 and the heroes gate's position before its background), then the trigger file.
+    public string WaveType { get { return generatorGroupId; } set { generatorGroupId = value; } }
+    public string MonsterGrade { get { return strBG; } set { strBG = value; } }
 
     // Other names the wave screens use for these values.
     public int m_iStageNum { get { return m_StageId; } set { m_StageId = value; } }
@@ -867,7 +871,7 @@ public struct stHerosGate
     public string strBgPath;
     public string nAdjutantIdx;
     public int nHeroBattleAdjutantGainNumber;
-    // Hero battle values the heroes gate slots read; no column sets them.
+    // Hero battle values the heroes gate slots read: the HerosGate table's columns 12 and 11.
     public float needSoul;
     public string adjutantKey;
 

@@ -3,7 +3,9 @@
 // to the slot the new one leaves, as the game's own equip does; an adjutant grown with others as
 // material (ADJUTANT_GROW_UP): the materials gone, their exp added, its level from the exp table;
 // the adjutant PVP: the record and deck, the rankers, a match against another account's adjutants
-// (a ticket spent) and its result.
+// (a ticket spent) and its result; the adjutant book (the adjutants owned, seen or not, by episode)
+// and an episode's reward, once its book is complete, sent to the mailbox; the adjutant wave: its
+// deck, the stage reached, a stage's end with its rewards, the reset.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -76,8 +78,57 @@ public partial class GameApi
         return unit;
     }
 
+    // the adjutant book: each adjutant key the account has owned, with whether the player has seen
+    // it in the book (1) or not (0), and the episodes whose reward it has taken
+    partial class Account
+    {
+        public readonly Dictionary<string, int> BookAdjutants = new Dictionary<string, int>();
+        public readonly HashSet<int> BookRewards = new HashSet<int>();
+    }
+
+    // the adjutant table's column of an adjutant's book episodes (the game's EpisodeNum, comma
+    // separated, -1 none) and the book's ten episode tabs (0 the all tab)
+    const int EpisodeColumn = 90;
+    const int BookEpisodes = 10;
+    const int NO_NEED_RUBY = 111, NO_REWARD_DATA = 229, ALREADY_ADJU_BOOK_REWARD = 316, NONE_STANDARD_FOR_REWARD = 317;
+
+    static int[] BookEpisodesOf(string key)
+    {
+        string[] row = TableRows("AdjutantTable").FirstOrDefault(c => c[0].Trim(' ', '"') == key);
+        if (row == null || row.Length <= EpisodeColumn) return new int[0];
+        return row[EpisodeColumn].Trim(' ', '"').Split(',').Select(int.Parse).Where(e => e >= 0).ToArray();
+    }
+
+    // an episode's adjutants as the book lists them: each the account has owned, and whether seen
+    static JsonArray BookEpisode(Account account, int episode)
+    {
+        return new JsonArray(account.BookAdjutants.Where(a => BookEpisodesOf(a.Key).Contains(episode))
+            .Select(a => (JsonNode)new JsonObject { ["adjutantIndex"] = a.Key, ["confirm"] = a.Value }).ToArray());
+    }
+
     // the adjutant table's column of the exp a material bestows (the game's n_BestowExp)
     const int BestowExpColumn = 52;
+
+    // the adjutant wave: the stage reached, the play state (0 not started, 1 sortie, 2 cleared, 3
+    // failed), the resets made, the deck saved (each slot's serial id and HP, attack and defence as
+    // the game sent them) and the honor its rewards gave
+    partial class Account
+    {
+        public int WaveStage = 1, WavePlayState, WaveInitCount, Honor;
+        public JsonArray WaveDeck = new JsonArray();
+    }
+
+    // a wave deck as the game sends it (myDeck: a JSON array of uid, hp, att, def)
+    static JsonArray WaveDeck(NameValueCollection form)
+    {
+        return JsonNode.Parse(form["myDeck"] ?? "[]") as JsonArray ?? new JsonArray();
+    }
+
+    JsonObject WaveInfo(Account account)
+    {
+        return new JsonObject { ["stage"] = account.WaveStage, ["playState"] = account.WavePlayState,
+            ["myDeck"] = account.WaveDeck.DeepClone(), ["initCount"] = account.WaveInitCount };
+    }
 
     partial void AnswerAdjutants(string protocol, Account account, NameValueCollection form, ref string reply)
     {
@@ -187,6 +238,98 @@ public partial class GameApi
                 reply = Reply(SUCCESS, new JsonObject { ["myResultInfo"] = new JsonObject { ["upScore"] = win ? 1 : 0,
                     ["preScore"] = before["score"].GetValue<int>(), ["nowScore"] = account.AdjPvpScore, ["preRank"] = before["rank"].GetValue<int>(),
                     ["nowRank"] = after["rank"].GetValue<int>(), ["winningStreak"] = account.AdjPvpStreak } });
+                break;
+            }
+            case "GET_ADJUTANT_WAVE_MY_INFO":
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = WaveInfo(account) });
+                break;
+            case "SAVE_ADJUTANT_WAVE_DECK":
+                // the deck saved, the waves sortied
+                account.WaveDeck = WaveDeck(form);
+                account.WavePlayState = 1;
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["playState"] = account.WavePlayState } });
+                break;
+            case "START_ADJUTANT_WAVE":
+                reply = Result(SUCCESS);
+                break;
+            case "END_ADJUTANT_WAVE":
+            {
+                // the deck as the battle left it; a win (1) gives the stage's rewards (AdjutantWaveTable's
+                // five type, count, id: gold and honor kept) and opens the next stage, the last one
+                // cleared; a loss fails the waves
+                account.WaveDeck = WaveDeck(form);
+                int stage = int.TryParse(form["stage"], out int st) ? st : 0;
+                var rewards = new JsonArray();
+                if (form["result"] == "1")
+                {
+                    string[] row = TableRows("AdjutantWaveTable").FirstOrDefault(r => r.Length == 22 && r[0] == stage.ToString());
+                    for (int i = 0; row != null && i < 5; i++)
+                    {
+                        string type = row[7 + i * 3];
+                        int value = int.Parse(row[8 + i * 3]);
+                        if (type == "NONE" || value <= 0) continue;
+                        if (type == "GOLD") account.Gold += value;
+                        if (type == "HONOR") account.Honor += value;
+                        rewards.Add(new JsonObject { ["rewardType"] = type, ["rewardValue"] = value, ["rewardIndex"] = int.Parse(row[9 + i * 3]) });
+                    }
+                    bool last = !TableRows("AdjutantWaveTable").Any(r => r.Length == 22 && r[0] == (stage + 1).ToString());
+                    if (stage == account.WaveStage && !last) account.WaveStage++;
+                    account.WavePlayState = last ? 2 : 1;
+                }
+                else account.WavePlayState = 3;
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["playState"] = account.WavePlayState, ["rewardData"] = rewards } });
+                break;
+            }
+            case "RESET_ADJUTANT_WAVE":
+            {
+                // the rubies a reset costs (the ETC table's AdjutantWave AdjutantWaveReset): the waves
+                // from stage 1, the deck gone
+                int price = EtcInt("AdjutantWave", "AdjutantWaveReset");
+                if (account.Ruby < price) { reply = Result(NO_NEED_RUBY); break; }
+                account.Ruby -= price;
+                account.WaveInitCount++;
+                account.WaveStage = 1;
+                account.WavePlayState = 0;
+                account.WaveDeck = new JsonArray();
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["playState"] = account.WavePlayState,
+                    ["costInfo"] = new JsonObject { ["ruby"] = account.Ruby, ["crystal"] = 0 }, ["initCount"] = account.WaveInitCount } });
+                break;
+            }
+            case "REQ_ADJUTANT_BOOK_INFO":
+            {
+                // the adjutants owned now join the book unseen; each episode's rewards taken (1)
+                foreach (var owned in account.DrawnAdjutants)
+                    if (!account.BookAdjutants.ContainsKey(owned.Value)) account.BookAdjutants[owned.Value] = 0;
+                var rewards = new JsonArray(Enumerable.Range(0, BookEpisodes).Select(e => (JsonNode)(account.BookRewards.Contains(e) ? 1 : 0)).ToArray());
+                var book = new JsonArray(Enumerable.Range(0, BookEpisodes).Select(e => (JsonNode)BookEpisode(account, e)).ToArray());
+                reply = Reply(SUCCESS, new JsonObject { ["myInfo"] = new JsonObject { ["rewardState"] = rewards, ["bookInfo"] = book } });
+                break;
+            }
+            case "CHECK_ADJUTANT_BOOK_CONFIRM":
+            {
+                // the episode's adjutants seen (0: every one); how many were unseen
+                int episode = int.TryParse(form["episode"], out int e) ? e : 0;
+                var seen = account.BookAdjutants.Where(a => a.Value == 0 && (episode == 0 || BookEpisodesOf(a.Key).Contains(episode))).Select(a => a.Key).ToList();
+                foreach (string key in seen) account.BookAdjutants[key] = 1;
+                reply = Reply(SUCCESS, new JsonObject { ["updateCount"] = seen.Count });
+                break;
+            }
+            case "REQ_ADJUTANT_BOOK_REWARD":
+            {
+                // an episode's reward, once, when the book holds every adjutant of the episode: the
+                // AdjutantBookReward row's two rewards (type, value: 4 gold, 5 rubies, 7 friendship
+                // points, as the mailbox grants them) sent to the mailbox
+                int episode = int.TryParse(form["episode"], out int e) ? e : 0;
+                string[] row = TableRows("AdjutantBookReward").FirstOrDefault(r => r.Length > 7 && r[0].Trim('"') == episode.ToString());
+                var members = TableRows("AdjutantTable").Select(c => c[0].Trim(' ', '"')).Where(k => BookEpisodesOf(k).Contains(episode)).ToList();
+                if (row == null || members.Count == 0) { reply = Result(NO_REWARD_DATA); break; }
+                if (account.BookRewards.Contains(episode)) { reply = Result(ALREADY_ADJU_BOOK_REWARD); break; }
+                if (!members.All(account.BookAdjutants.ContainsKey)) { reply = Result(NONE_STANDARD_FOR_REWARD); break; }
+                account.BookRewards.Add(episode);
+                foreach (var (type, value) in new[] { (row[2], row[3]), (row[5], row[7]) })
+                    if (int.Parse(value) > 0)
+                        account.Mails.Add(new Mail { Id = NewToken().Substring(0, 16), Sender = "", Type = 5, RewardType = int.Parse(type), RewardValue = int.Parse(value) });
+                reply = Result(SUCCESS);
                 break;
             }
             case "ADJUTANT_GROW_UP":

@@ -1,6 +1,7 @@
 // Stands in for the game server's challenge-mode requests: the friends' guardian battle (the
 // account's guardian stones, a guardian summoned with one, friends invited to it, the battle's
-// info, its start with a ticket spent, the damage dealt and its end, the reward once it falls).
+// info, its start with a ticket spent, the damage dealt and its end, the reward once it falls),
+// and the hero battle (its entries and the heroes' souls, a start spending an entry or rubies).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -15,6 +16,20 @@ public partial class GameApi
         public readonly int[] GuardianStones = Enumerable.Repeat(EtcInt("Guardian", "MaxNum_GuardianStone"), 4).ToArray();
         // the adjutants the friends' guardian battle was last fought with: three teams of five ("NONE" an empty slot)
         public string[] GuardianDeck = Enumerable.Repeat("NONE", 15).ToArray();
+        // the hero battle's free entries left (the ETC table's HerosGateOpportunity), the plays made
+        // with one and all plays made, and the souls gathered by hero
+        public int HerosTicket = EtcInt("HerosGate", "HerosGateOpportunity"), HerosTicketPlay, HerosPlayCount;
+        public readonly Dictionary<string, int> HerosSouls = new Dictionary<string, int>();
+    }
+
+    // the hero battle's counters as its replies give them (HerosGateInfo)
+    static JsonObject HerosGateInfo(Account account)
+    {
+        return new JsonObject
+        {
+            ["ticket"] = account.HerosTicket, ["ticketPlay"] = account.HerosTicketPlay, ["playCount"] = account.HerosPlayCount,
+            ["soulInfo"] = new JsonArray(new JsonArray(account.HerosSouls.Select(s => (JsonNode)new JsonObject { ["adjutantIndex"] = s.Key, ["count"] = s.Value }).ToArray())),
+        };
     }
 
     // a guardian a player summoned: its kind and level (the raid table's row "ID_LvN"), the HP it
@@ -141,6 +156,33 @@ public partial class GameApi
                     ? Reply(SUCCESS, new JsonObject { ["gainValue"] = new JsonObject { ["attempt"] = guardian.Attempts.GetValueOrDefault(account.Id), ["curGold"] = account.Gold } })
                     : Result(SUCCESS);
                 break;
+            case "GET_HEROS_SOUL_INFO":
+                reply = Reply(SUCCESS, new JsonObject { ["HerosGateInfo"] = HerosGateInfo(account) });
+                break;
+            case "START_HEROS_GATE":
+            {
+                // a free entry spent, or once they are gone a paid one at the ETC table's
+                // AdditionalOpportunityCost for the paid plays so far; the gate drawn among the mode's rows
+                string[][] gates = TableRows("HerosGate").Where(r => r.Length > 12 && r[0] == form["mode"]).ToArray();
+                if (gates.Length == 0) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
+                if (account.HerosTicket > 0) { account.HerosTicket--; account.HerosTicketPlay++; }
+                else
+                {
+                    int[] costs = TableRows("ETC").First(r => r.Length > 3 && r[0] == "HerosGate" && r[1] == "AdditionalOpportunityCost").Skip(3).Where(v => v != "").Select(int.Parse).ToArray();
+                    int paid = account.HerosPlayCount - account.HerosTicketPlay;
+                    if (paid >= costs.Length || paid >= EtcInt("HerosGate", "HerosGateAdditionalOpportunity")) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
+                    if (account.Ruby < costs[paid]) { reply = Result(NO_NEED_RUBY); break; }
+                    account.Ruby -= costs[paid];
+                }
+                account.HerosPlayCount++;
+                reply = Reply(SUCCESS, new JsonObject
+                {
+                    ["costInfo"] = new JsonObject { ["count"] = account.Ruby },
+                    ["HerosGateInfo"] = HerosGateInfo(account),
+                    ["mapIndex"] = Random.Shared.Next(gates.Length),
+                });
+                break;
+            }
             case "SAVE_FRIEND_GUARDIAN_DECK":
                 string[] deck = (form["competeAdju"] ?? "").Split(',');
                 if (deck.Length != 15) { reply = Result(UNKNOWN_SERVER_ERROR); break; }

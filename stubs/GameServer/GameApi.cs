@@ -102,14 +102,12 @@ public partial class GameApi
                     if (account.DrawnAdjutants.Count == 0) return Result(NO_MY_ADJUTANT_INFO);
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(account.DrawnAdjutants.Select(a => AdjutantData(account, a)).ToArray()) });
                 // the lobby as it opens: the account's money; a new account has no title to be
-                // rewarded daily, no adjutant in the book and no friend's guardian to fight (the
-                // mail, friends and achievements are GameApi.Social.cs's)
+                // rewarded daily (the adjutant book is GameApi.Adjutants.cs's; the mail, friends and
+                // achievements are GameApi.Social.cs's)
                 case "USER_MONEY":
                     return Reply(SUCCESS, new JsonObject { ["gold"] = account.Gold, ["ruby"] = account.Ruby, ["friendPoint"] = account.FriendPoint });
                 case "REQUEST_TITLE_REWARD_DAILY":
                     return Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray() });
-                case "REQ_ADJUTANT_BOOK_INFO":
-                    return Reply(SUCCESS, new JsonObject { ["myInfo"] = new JsonObject { ["rewardState"] = new JsonArray(), ["bookInfo"] = new JsonArray() } });
             }
             return Answer(protocol, account, form);
         }
