@@ -235,6 +235,43 @@ public static partial class StartScene
             PrefabButton(prefab, "uiRoot/ButtonTeam", wave, "OnOpenAdjutantSelect");
             PrefabButton(prefab, "uiRoot/ButtonBack", wave, "OnClickBackButton");
         });
+        // the battle's team select as a round starts (or the team before falls): a team's card each,
+        // the seconds left (the first team standing taken when they run out)
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantWaveTeamSelect", prefab =>
+        {
+            NGUIAdjutantWaveTeamSelect select = Part<NGUIAdjutantWaveTeamSelect>(prefab, "", typeof(UIPanel));
+            select.countLabel = Part<UILabel>(prefab, "countLabel");
+            select.iconGrid = Part<UIGrid>(prefab, "iconGrid");
+            select.iconPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AWSelectGroupIconNew");
+        });
+        // a team's card: its name, five slots (face, HP bar, the fallen mark), the outline when chosen
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AWSelectGroupIconNew", prefab =>
+        {
+            NGUIAWSelectGroupIconNew icon = Part<NGUIAWSelectGroupIconNew>(prefab, "");
+            icon.AdjutantGrid = Part<UIGrid>(prefab, "AdjutantGrid");
+            for (int i = 0; i < 5; i++)
+            {
+                icon.slots[i] = Part<UIWidget>(prefab, "AdjutantGrid/SlotPlace" + (i + 1)).gameObject;
+                icon.AdjutantHP[i] = Part<UIProgressBar>(prefab, "AdjutantGrid/SlotPlace" + (i + 1) + "/HP");
+                icon.defeatTexture[i] = Part<UITexture>(prefab, "AdjutantGrid/SlotPlace" + (i + 1) + "/Defeat");
+            }
+            icon.nameLabel = Part<UILabel>(prefab, "nameLabel");
+            icon.outLineTexture = Part<UITexture>(prefab, "outLineTexture");
+            PrefabButton(prefab, "", icon, "OnClick");
+        });
+        // a wave's result: the stage, gold and wood won, the drops (honor left out), the buttons back
+        // to the wave's list and on to the next stage
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_WaveResult", prefab =>
+        {
+            NGUIWaveResult result = Part<NGUIWaveResult>(prefab, "", typeof(UIPanel));
+            result.gainLabel = Children<UILabel>(prefab, "GainLabel", 3);
+            Resources.PrefabChild(prefab, "scrollView", typeof(UIPanel), typeof(UIScrollView));
+            result.scrollViewContent = Part<AdvenceListContent>(prefab, "scrollView/scrollViewContent");
+            result.scrollViewContent.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GameResultDropItem");
+            result.buttonGrid = Part<UIGrid>(prefab, "ButtonGrid");
+            PrefabButton(prefab, "ButtonGrid/ButtonConfirm", result, "OnConfirmButton");
+            result.nextButton = PrefabButton(prefab, "ButtonGrid/ButtonNext", result, "OnNextButton");
+        });
         // the banner over each side's adjutants as a round starts: its nickname and deck buffs
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantBattleDialog", typeof(NGUIDialogAdjutantPVP));
         // the adjutant battle's camera, its clips (each side shown, the win) played on its root

@@ -24,6 +24,8 @@ public class AdjutantWave : GameContentsBasic
 	protected const float TIME_GO_RESULT_SCENE = 5.0f;
 
 	public Adjutant[] myAdjutants;
+	/// <summary>The team, as the scene's mode checks read it.</summary>
+	public Adjutant[] adjutants { get { return myAdjutants; } }
 	public Enemy[] summonMyMobs;
 
 	protected float timeAdjutantDialog;

@@ -1032,6 +1032,9 @@ public partial class GamePlayScene : UIController
 
         if (mobRaid != null)
         { mobRaid.Update(); }
+
+        if (adjutantWave != null)
+        { adjutantWave.Update(); }
         
         UpdateCombo();
 

@@ -84,8 +84,8 @@ public partial class GamePlayScene : UIController {
   /// <summary>When the slow motion started (0: not slowed).</summary>
   protected float fSlowStartTime;
 
-  /// <summary>The nGameMode of a training (practice) battle, which never clears; none of the types 0-11.</summary>
-  public const int nTrainingMode = 12;
+  /// <summary>The nGameMode of the adjutant wave (type 10 in DialogScene.Start): no hero, its own team (trainingMode.adjutants), its own end (a boss's death clears nothing).</summary>
+  public const int nTrainingMode = 10;
 
   /// <summary>The nGameMode of an event battle, whose mounts the tutorial does not take; none of the types 0-12 (the number is not in the code).</summary>
   public const int nEventMode = 13;
@@ -95,6 +95,7 @@ public partial class GamePlayScene : UIController {
 
   protected DominionPlay dominionMode { get { return dominionPlay; } set { dominionPlay = value; } }
   protected MobRaid raidMode { get { return mobRaid; } set { mobRaid = value; } }
+  protected AdjutantWave trainingMode { get { return adjutantWave; } }
   public PlayerCamera cameraFollow { get { return playerCamera; } set { playerCamera = value; } }
 
   /// <summary>
@@ -794,8 +795,8 @@ public partial class GamePlayScene : UIController {
       }
     }
     else if (nGameMode == nTrainingMode) {
-      for (int i = 0; i < adjutants.Length; ++i) {
-        if (target == adjutants[i]) {
+      for (int i = 0; i < trainingMode.adjutants.Length; ++i) {
+        if (target == trainingMode.adjutants[i]) {
           index = i;
           break;
         }

@@ -1,5 +1,8 @@
-// The friends' guardian battle as the start registers it: the challenge modes' guardian button
-// opens it, it asks for the friends' guardians and lists each on its tab (joined, invited).
+// The challenge modes as the start registers them: the guardian button opens the friends'
+// guardian battle, which asks for the friends' guardians and lists each on its tab (joined,
+// invited); the hero battle shows the entries left and the Easy gates' heroes, and with none left
+// a start asks for rubies.
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -33,5 +36,49 @@ public class ChallengeTests
         Assert.Equal("U1", friends.participateListObj.GetDataList().Cast<NGUIGuardianFriendsItemData>().Single().rGuardianData.UID);
         Assert.Equal("Hero2", friends.inviteListObj.GetDataList().Cast<NGUIGuardianFriendsItemData>().Single()._strSummonID);
         Assert.True(friends.createGuardianBtn[3].isEnabled);
+    }
+
+    [Fact]
+    public void TheHeroBattleShowsTheEntriesLeftAndTheEasyGatesHeroesAndWithNoneLeftAStartAsksForRubies()
+    {
+        DataManager dataMgr = GameHost.Start();
+        // the gates (HerosGate: type, ..., the hero in column 11, its souls in 12) and the entries' ETC rows
+        string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
+        Directory.CreateDirectory(dir);
+        string Gate(string type, string hero, int souls) { return type + "\t1\t" + type + "\t2\t1\t0\t-\t-\t0\tHeroBattle\t-\t" + hero + "\t" + souls + "\n"; }
+        File.WriteAllText(Path.Combine(dir, "HerosGate.txt"), "//\n//\n" + Gate("Easy", "A_Archer", 10) + Gate("Intermediate", "A_Lancer", 20) + Gate("Easy", "A_Strategist", 30));
+        File.WriteAllText(Path.Combine(dir, "ETC.txt"), "//\n//\nHerosGate\tHerosGateOpportunity\t-\t2\n"
+            + "HerosGate\tHerosGateAdditionalOpportunity\t-\t2\nHerosGate\tAdditionalOpportunityCost\t-\t10\t20\t\n"); // a row of several values ends in a tab, as the shipped ETC's
+        Resources.UnloadUnusedAssets();   // the tables earlier tests loaded let go
+        dataMgr.ReadHerosGate(false);
+        dataMgr.ReadETCTable(false);
+        File.Delete(Path.Combine(dir, "HerosGate.txt"));
+        File.Delete(Path.Combine(dir, "ETC.txt"));
+        DataManager.m_serverGateType = 0;
+        foreach (string hero in new[] { "A_Archer", "A_Lancer", "A_Strategist" })
+            DataManager.m_mapAdjutant[hero] = new stAdjutantData { strKey = hero, icon = "Face_" + hero };
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        // both free entries played, none paid
+        server.Reply = form => "{\"result\":1,\"HerosGateInfo\":{\"ticket\":0,\"ticketPlay\":2,\"playCount\":2,\"soulInfo\":[[]]}}";
+        var select = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/SelectBattle")).GetComponent<SelectBattleUI>();
+
+        select.GotoHeroBattle();
+
+        NGUI_HeroBattle battle = select.GetComponentInChildren<NGUI_HeroBattle>();
+        Assert.True(GameHost.RunUntil(() => battle._EnterCount.text.EndsWith(" : 0 / 2")));
+        Assert.Equal("GET_HEROS_SOUL_INFO", server.Requests[0]["protocolNo"]);
+        // the collection: the Easy gates' heroes, each with the souls its gate needs
+        battle.transform.Find("uiRoot/ButtonCollect").gameObject.SendMessage("OnClick");
+        NGUIHeroBattleCollect collect = battle.GetComponentInChildren<NGUIHeroBattleCollect>();
+        Assert.Equal(new[] { "0 / 10", "0 / 30", "" }, collect.UISlotContLabelList.Take(3).Select(l => l.text));
+        Assert.Equal(2, collect.GetComponentsInChildren<NGUIAdjutantSlot>().Length);
+        // the start's check (the stage start's hero button asks it first): the first paid entry's rubies
+        DataManager.dicUITextData["HeroBattleEnterRuby"] = "{0} rubies ({1} of {2})";
+        bool started = battle.GetStartCheck();
+        DataManager.dicUITextData.Remove("HeroBattleEnterRuby");
+        Assert.False(started);
+        Assert.Equal("10 rubies (2 of 2)", NGUIMessageBox._kMsgBoxUser.Last().label.text);
     }
 }

@@ -203,6 +203,7 @@ public class FriendTests
     public void AFriendsVisitShowsTheirNicknameLevelAndFirstHero()
     {
         DataManager dataMgr = GameHost.Start();
+        DataManager.g_UserData = new stAccount();   // (the stats read the account's dominion slots)
         // the tables the start ships (the heroes' basics, stats and faces, the texts)
         string tables = Path.Combine(EngineLoop.ResourcesFolder, "Table");
         Directory.CreateDirectory(tables);

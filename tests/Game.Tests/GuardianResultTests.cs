@@ -17,8 +17,9 @@ public class GuardianResultTests
         server.Attach(dataMgr);
         server.Reply = form => "{\"result\":1,\"data\":[]}";
         DataManager.g_UserData = new stAccount();
-        DataManager.CheckSelectedChar = new stCharacter { strKey = "Jangryo" };
-        // the hero's face, as the patch leaves the images' bundle
+        // the battle's hero: one no table holds (earlier tests' tables may hold Jangryo without his face)
+        DataManager.CheckSelectedChar = new stCharacter { strKey = "Hero" };
+        // the images, as the patch leaves their bundle
         dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
         // the friends' guardian battle (mode 1) as its end reply left it: no honor won
         DataManager.stMobRaidInfoPVP = new MobRaidInfo { eMobRaidMode = 1, damage = 4200, attempt = 2, rewardGold = 300 };

@@ -1,0 +1,54 @@
+// The adjutant wave as the start registers it: the challenge modes' wave button opens it, it asks
+// for the player's wave and lays out the wave table's stages as tiles; the current stage's start
+// with no team is refused by the game ("AdjutantWaveNotReady") before any request, and its yes
+// opens the team select.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class AdjutantWaveTests
+{
+    [Fact]
+    public void TheWaveShowsTheTablesStagesAndAStartWithNoTeamOpensTheTeamSelect()
+    {
+        DataManager dataMgr = GameHost.Start();
+        // two stages (wave, mob position, trigger, auto go on, three bosses, five rewards: id, count, id)
+        string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
+        Directory.CreateDirectory(dir);
+        string Stage(int wave) { return wave + "\tMobPosition_AdjutantWave\tMobPosition_AdjutantWave\t1\tNONE\tNONE\tNONE\tGOLD\t100\t0" + string.Concat(Enumerable.Repeat("\tNONE\t0\t0", 4)) + "\n"; }
+        File.WriteAllText(Path.Combine(dir, "AdjutantWaveTable.txt"), "//\n//\n" + Stage(1) + Stage(2));
+        // the reset's price and most (the ETC table's AdjutantWave rows)
+        File.WriteAllText(Path.Combine(dir, "ETC.txt"), "//\n//\nAdjutantWave\tAdjutantWaveReset\t-\t50\nAdjutantWave\tAdjutantWaveResetMax\t-\t3\n");
+        Resources.UnloadUnusedAssets();   // the tables earlier tests loaded let go
+        try { dataMgr.ReadTablesFromBundleOrLocal(false); }
+        finally { File.Delete(Path.Combine(dir, "AdjutantWaveTable.txt")); File.Delete(Path.Combine(dir, "ETC.txt")); }
+        // a player past the wave's tutorial (20); the slots' pictures, as the patch leaves their bundle
+        DataManager.g_UserData = new stAccount { tutorials = Enumerable.Repeat(1, 22).ToArray() };
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        // stage 1, not started, no team
+        server.Reply = form => "{\"result\":1,\"data\":{\"stage\":1,\"playState\":0,\"myDeck\":[],\"initCount\":0}}";
+        var select = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/SelectBattle")).GetComponent<SelectBattleUI>();
+
+        select.GotoAdjutantMobWave();
+
+        NGUI_AdjutantWave wave = select.GetComponentInChildren<NGUI_AdjutantWave>();
+        Assert.True(GameHost.RunUntil(() => wave.GetComponentsInChildren<NGUIAdjutantWaveStageTile>().Length == 2));
+        Assert.Contains(server.Requests, r => r["protocolNo"] == "GET_ADJUTANT_WAVE_MY_INFO");
+        NGUIAdjutantWaveStageTile[] tiles = wave.GetComponentsInChildren<NGUIAdjutantWaveStageTile>();
+        Assert.Equal(new[] { "1", "2" }, tiles.Select(t => t.m_StageNumLabel.text));
+        tiles[0].gameObject.SendMessage("OnClick");
+        // stage 1's start (the refusal's text as the string table gives it)
+        DataManager.dicUITextData["AdjutantWaveNotReady"] = "No team";
+        wave.GetComponentInChildren<NGUIAdjutantWaveStageInfo>().battleStartButton.gameObject.SendMessage("OnClick");
+        DataManager.dicUITextData.Remove("AdjutantWaveNotReady");
+
+        NGUIMessageBox refused = NGUIMessageBox._kMsgBoxUser.Last();
+        Assert.Equal("No team", refused.label.text);
+        refused.buttonYes.SendMessage("OnClick");
+        Assert.NotNull(wave.GetComponentInChildren<NGUIAdjutantPVPSelect>());
+        Assert.DoesNotContain(server.Requests, r => r["protocolNo"] == "START_ADJUTANT_WAVE");
+    }
+}
