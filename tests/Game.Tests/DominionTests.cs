@@ -133,6 +133,7 @@ public class DominionTests
         DataManager.CheckSelectedChar = new stCharacter { strKey = "Knight" };
         DataManager.myAccountData.tickets = new[] { 0, 3, 0 };    // war tickets, as the account reply gives them
         DataManager.myAccountData.arrAccountBuff.Clear();
+        DataManager.dominions.Clear();   // no dominion table: one an earlier test read names the match's stage through the unset hero
         SelectDominionScene3D.targetIndex = 6;
         var map = Screen<SelectDominionScene3D>();
 

@@ -39,6 +39,9 @@ public static class GameHost
         // the tutorial manager lives through scene loads: an earlier test's tutorial ends with it
         foreach (TutorialUIManager old in UnityEngine.Object.FindObjectsOfType<TutorialUIManager>())
             UnityEngine.Object.DestroyImmediate(old.gameObject);
+        // and so does a level load a screen began: its end would take a later test's RootObject as its level
+        foreach (LoadingUI old in UnityEngine.Object.FindObjectsOfType<LoadingUI>())
+            UnityEngine.Object.DestroyImmediate(old.gameObject);
         foreach (string kept in new[] { "UIRoot", "CameraUI" })
             for (GameObject old; (old = GameObject.Find(kept)) != null;)
                 UnityEngine.Object.DestroyImmediate(old);

@@ -285,7 +285,7 @@ public class TitleLoginTests
         FreshAccount();
         using var server = new TestServer();
         server.Attach(dataMgr);
-        server.Reply = form => "{\"result\":" + (int)E_ERROR_TYPE.UNKNOWN_SERVER_ERROR + "}";
+        server.Reply = form => "{\"result\":" + (int)E_ERROR_TYPE.NOT_MATCH_ID_OR_PW + "}";
         TitleScene title = (TitleScene)UnityEngine.Object.Instantiate(Resources.Load<TitleScene>("UIScenes/Title"));
         string kept = EngineLoop.DataFolder;
         var players = new List<string>();
@@ -296,7 +296,7 @@ public class TitleLoginTests
                 EngineLoop.DataFolder = Path.Combine(kept, Guid.NewGuid().ToString("N"), folder);
                 int logins = Protocols(server).Count(p => p == "LOGIN");
                 title.OnClickZalvanorLogin();
-                Assert.True(GameHost.RunUntil(() => Protocols(server).Count(p => p == "LOGIN") > logins));
+                Assert.True(GameHost.RunUntil(() => title.nguiWidget.uiLoginGrid.gameObject.activeSelf));   // the refusal answered: the buttons are back
                 Dictionary<string, string> login = server.Requests.Where(f => f["protocolNo"] == "LOGIN").ElementAt(logins);
                 string[] device = File.ReadAllLines(Path.Combine(EngineLoop.DataFolder, "DevicePlayer.txt"));
                 Assert.Equal(device[0], login["id"]);
