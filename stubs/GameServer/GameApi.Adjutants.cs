@@ -92,17 +92,22 @@ public partial class GameApi
     const int BookEpisodes = 10;
     const int NO_NEED_RUBY = 111, NO_REWARD_DATA = 229, ALREADY_ADJU_BOOK_REWARD = 316, NONE_STANDARD_FOR_REWARD = 317;
 
-    static int[] BookEpisodesOf(string key)
+    // each adjutant's book episodes, read from the table once a request
+    static Dictionary<string, int[]> BookEpisodesByKey()
     {
-        string[] row = TableRows("AdjutantTable").FirstOrDefault(c => c[0].Trim(' ', '"') == key);
-        if (row == null || row.Length <= EpisodeColumn) return new int[0];
-        return row[EpisodeColumn].Trim(' ', '"').Split(',').Select(int.Parse).Where(e => e >= 0).ToArray();
+        return TableRows("AdjutantTable").Where(c => c.Length > EpisodeColumn).ToDictionary(c => c[0].Trim(' ', '"'),
+            c => c[EpisodeColumn].Trim(' ', '"').Split(',').Select(int.Parse).Where(e => e >= 0).ToArray());
+    }
+
+    static bool InBookEpisode(Dictionary<string, int[]> episodes, string key, int episode)
+    {
+        return episodes.TryGetValue(key, out int[] of) && of.Contains(episode);
     }
 
     // an episode's adjutants as the book lists them: each the account has owned, and whether seen
-    static JsonArray BookEpisode(Account account, int episode)
+    static JsonArray BookEpisode(Account account, Dictionary<string, int[]> episodes, int episode)
     {
-        return new JsonArray(account.BookAdjutants.Where(a => BookEpisodesOf(a.Key).Contains(episode))
+        return new JsonArray(account.BookAdjutants.Where(a => InBookEpisode(episodes, a.Key, episode))
             .Select(a => (JsonNode)new JsonObject { ["adjutantIndex"] = a.Key, ["confirm"] = a.Value }).ToArray());
     }
 
@@ -301,7 +306,8 @@ public partial class GameApi
                 foreach (var owned in account.DrawnAdjutants)
                     if (!account.BookAdjutants.ContainsKey(owned.Value)) account.BookAdjutants[owned.Value] = 0;
                 var rewards = new JsonArray(Enumerable.Range(0, BookEpisodes).Select(e => (JsonNode)(account.BookRewards.Contains(e) ? 1 : 0)).ToArray());
-                var book = new JsonArray(Enumerable.Range(0, BookEpisodes).Select(e => (JsonNode)BookEpisode(account, e)).ToArray());
+                var episodes = BookEpisodesByKey();
+                var book = new JsonArray(Enumerable.Range(0, BookEpisodes).Select(e => (JsonNode)BookEpisode(account, episodes, e)).ToArray());
                 reply = Reply(SUCCESS, new JsonObject { ["myInfo"] = new JsonObject { ["rewardState"] = rewards, ["bookInfo"] = book } });
                 break;
             }
@@ -309,7 +315,8 @@ public partial class GameApi
             {
                 // the episode's adjutants seen (0: every one); how many were unseen
                 int episode = int.TryParse(form["episode"], out int e) ? e : 0;
-                var seen = account.BookAdjutants.Where(a => a.Value == 0 && (episode == 0 || BookEpisodesOf(a.Key).Contains(episode))).Select(a => a.Key).ToList();
+                var episodes = BookEpisodesByKey();
+                var seen = account.BookAdjutants.Where(a => a.Value == 0 && (episode == 0 || InBookEpisode(episodes, a.Key, episode))).Select(a => a.Key).ToList();
                 foreach (string key in seen) account.BookAdjutants[key] = 1;
                 reply = Reply(SUCCESS, new JsonObject { ["updateCount"] = seen.Count });
                 break;
@@ -321,7 +328,7 @@ public partial class GameApi
                 // points, as the mailbox grants them) sent to the mailbox
                 int episode = int.TryParse(form["episode"], out int e) ? e : 0;
                 string[] row = TableRows("AdjutantBookReward").FirstOrDefault(r => r.Length > 7 && r[0].Trim('"') == episode.ToString());
-                var members = TableRows("AdjutantTable").Select(c => c[0].Trim(' ', '"')).Where(k => BookEpisodesOf(k).Contains(episode)).ToList();
+                var members = BookEpisodesByKey().Where(a => a.Value.Contains(episode)).Select(a => a.Key).ToList();
                 if (row == null || members.Count == 0) { reply = Result(NO_REWARD_DATA); break; }
                 if (account.BookRewards.Contains(episode)) { reply = Result(ALREADY_ADJU_BOOK_REWARD); break; }
                 if (!members.All(account.BookAdjutants.ContainsKey)) { reply = Result(NONE_STANDARD_FOR_REWARD); break; }

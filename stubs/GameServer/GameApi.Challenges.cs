@@ -168,7 +168,7 @@ public partial class GameApi
                 if (account.HerosTicket > 0) { account.HerosTicket--; account.HerosTicketPlay++; }
                 else
                 {
-                    int[] costs = TableRows("ETC").First(r => r.Length > 3 && r[0] == "HerosGate" && r[1] == "AdditionalOpportunityCost").Skip(3).Where(v => v != "").Select(int.Parse).ToArray();
+                    int[] costs = EtcInts("HerosGate", "AdditionalOpportunityCost");
                     int paid = account.HerosPlayCount - account.HerosTicketPlay;
                     if (paid >= costs.Length || paid >= EtcInt("HerosGate", "HerosGateAdditionalOpportunity")) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
                     if (account.Ruby < costs[paid]) { reply = Result(NO_NEED_RUBY); break; }

@@ -26,7 +26,7 @@ public partial class GameApi
     // when each kind of ticket next charges one back (set as a full kind is spent)
     partial class Account { public readonly DateTime[] TicketTime = new DateTime[TicketMax.Length]; }
     // each kind of ticket's seconds to charge one (the ETC table's Account TicketCharge)
-    static readonly int[] TicketCharge = TableRows("ETC").First(r => r.Length > 3 && r[0] == "Account" && r[1] == "TicketCharge").Skip(3).Where(v => v != "").Select(int.Parse).ToArray();
+    static readonly int[] TicketCharge = EtcInts("Account", "TicketCharge");
 
     // the tickets charged back since their charge times, up to each kind's most
     static void ChargeTickets(Account account)

@@ -41,8 +41,14 @@ public partial class GameApi
         return row != null && int.TryParse(row[3], out int v) ? v : 0;
     }
 
+    // every value of an ETC table row (group, key), which must be there
+    static int[] EtcInts(string group, string key)
+    {
+        return TableRows("ETC").First(r => r.Length > 3 && r[0] == group && r[1] == key).Skip(3).Where(v => v != "").Select(int.Parse).ToArray();
+    }
+
     // each kind of ticket's most, as the game's ETC table gives them (Account TicketMax)
-    static readonly int[] TicketMax = TableRows("ETC").First(r => r.Length > 3 && r[0] == "Account" && r[1] == "TicketMax").Skip(3).Where(v => v != "").Select(int.Parse).ToArray();
+    static readonly int[] TicketMax = EtcInts("Account", "TicketMax");
 
     public string Handle(NameValueCollection form)
     {

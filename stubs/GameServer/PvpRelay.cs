@@ -29,7 +29,7 @@ public class PvpRelay
         public Socket Socket; public string Account, Dialog; public Client Rival;
         // in a match: the heroes it fights with (key, level, grade), its hero's slot and HP as it
         // last told them (-1: not told), and whether it is ready for the mount showdown
-        public JsonArray Heroes; public int Slot, Hp = -1, MaxHp = -1; public bool Ready;
+        public JsonArray Heroes; public int Slot, Hp = -1; public bool Ready;
     }
 
     readonly GameApi api;
@@ -101,10 +101,11 @@ public class PvpRelay
                 }
                 if (first == null) { Send(client, "WAIT_OTHER_USER : \n"); break; }
                 // the first to wait is team A on the left, the second team B on the right
-                first.Heroes = api.PvpPlayerInfo(first.Account)["char"].AsArray();
-                client.Heroes = api.PvpPlayerInfo(client.Account)["char"].AsArray();
-                Send(first, "START_GAME : " + Start(client, "A", -90, 1, 90, -1) + "\n");
-                Send(client, "START_GAME : " + Start(first, "B", 90, -1, -90, 1) + "\n");
+                JsonObject firstInfo = api.PvpPlayerInfo(first.Account), clientInfo = api.PvpPlayerInfo(client.Account);
+                first.Heroes = firstInfo["char"].AsArray();
+                client.Heroes = clientInfo["char"].AsArray();
+                Send(first, "START_GAME : " + Start(client, clientInfo, "A", -90, 1, 90, -1) + "\n");
+                Send(client, "START_GAME : " + Start(first, firstInfo, "B", 90, -1, -90, 1) + "\n");
                 break;
         }
     }
@@ -117,8 +118,9 @@ public class PvpRelay
             case "HP":
                 // HP, the sender's hero ("P_" and its slot), its HP and max HP
                 if (fields.Length < 4) return true;
-                lock (clients) { client.Slot = int.Parse(fields[1].Substring(2)); client.Hp = int.Parse(fields[2]); client.MaxHp = int.Parse(fields[3]); }
-                Send(rival, "hp\t" + new JsonObject { ["account"] = client.Account, ["charSlot"] = client.Slot, ["charHP"] = client.Hp, ["charMaxHP"] = client.MaxHp }.ToJsonString());
+                int maxHp = int.Parse(fields[3]);
+                lock (clients) { client.Slot = int.Parse(fields[1].Substring(2)); client.Hp = int.Parse(fields[2]); }
+                Send(rival, "hp\t" + new JsonObject { ["account"] = client.Account, ["charSlot"] = client.Slot, ["charHP"] = client.Hp, ["charMaxHP"] = maxHp }.ToJsonString());
                 return true;
             case "readyMountVS":
                 bool both;
@@ -163,11 +165,10 @@ public class PvpRelay
         return GameApi.PvpBaseHP((string)hero["key"], (int)hero["grade"], (int)hero["level"]);
     }
 
-    // the rival's info for one side: its team, where the rival stands (x, z) and where this side
+    // the rival's info (PvpPlayerInfo) for one side, with its dialog, its team, where the rival stands (x, z) and where this side
     // stands (mX, mZ)
-    string Start(Client rival, string team, float myX, float myZ, float x, float z)
+    static string Start(Client rival, JsonObject info, string team, float myX, float myZ, float x, float z)
     {
-        JsonObject info = api.PvpPlayerInfo(rival.Account);
         info["dialog"] = rival.Dialog;
         info["team"] = team;
         info["x"] = x.ToString();
