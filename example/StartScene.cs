@@ -42,6 +42,9 @@ public static partial class StartScene
     static partial void RegisterDominions();
     static partial void RegisterPvp();
     static partial void RegisterChallenges();
+    static partial void RegisterHeroBattle();
+    static partial void RegisterFriendBattles();
+    static partial void RegisterEvents();
 
     // the first scene: the UI root and camera, and the object that carries the game's
     // MainController, DataManager, SoundManager, push registration and invasion messages, with the
@@ -61,6 +64,9 @@ public static partial class StartScene
         RegisterDominions();
         RegisterPvp();
         RegisterChallenges();
+        RegisterHeroBattle();
+        RegisterFriendBattles();
+        RegisterEvents();
 
         EngineLoop.RegisterScene(Name, () =>
         {

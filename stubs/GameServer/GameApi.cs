@@ -132,6 +132,9 @@ public partial class GameApi
     partial void AnswerDominions(string protocol, Account account, NameValueCollection form, ref string reply);
     partial void AnswerPvp(string protocol, Account account, NameValueCollection form, ref string reply);
     partial void AnswerChallenges(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerHeroBattle(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerFriendBattles(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerEvents(string protocol, Account account, NameValueCollection form, ref string reply);
 
     string Answer(string protocol, Account account, NameValueCollection form)
     {
@@ -147,6 +150,9 @@ public partial class GameApi
         AnswerDominions(protocol, account, form, ref reply);
         AnswerPvp(protocol, account, form, ref reply);
         AnswerChallenges(protocol, account, form, ref reply);
+        AnswerHeroBattle(protocol, account, form, ref reply);
+        AnswerFriendBattles(protocol, account, form, ref reply);
+        AnswerEvents(protocol, account, form, ref reply);
         return reply ?? Result(UNKNOWN_SERVER_ERROR);
     }
 
