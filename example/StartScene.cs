@@ -45,6 +45,7 @@ public static partial class StartScene
     static partial void RegisterHeroBattle();
     static partial void RegisterFriendBattles();
     static partial void RegisterEvents();
+    static partial void RegisterAdjutantGear();
 
     // the first scene: the UI root and camera, and the object that carries the game's
     // MainController, DataManager, SoundManager, push registration and invasion messages, with the
@@ -67,6 +68,7 @@ public static partial class StartScene
         RegisterHeroBattle();
         RegisterFriendBattles();
         RegisterEvents();
+        RegisterAdjutantGear();
 
         EngineLoop.RegisterScene(Name, () =>
         {

@@ -135,6 +135,7 @@ public partial class GameApi
     partial void AnswerHeroBattle(string protocol, Account account, NameValueCollection form, ref string reply);
     partial void AnswerFriendBattles(string protocol, Account account, NameValueCollection form, ref string reply);
     partial void AnswerEvents(string protocol, Account account, NameValueCollection form, ref string reply);
+    partial void AnswerAdjutantGear(string protocol, Account account, NameValueCollection form, ref string reply);
 
     string Answer(string protocol, Account account, NameValueCollection form)
     {
@@ -153,6 +154,7 @@ public partial class GameApi
         AnswerHeroBattle(protocol, account, form, ref reply);
         AnswerFriendBattles(protocol, account, form, ref reply);
         AnswerEvents(protocol, account, form, ref reply);
+        AnswerAdjutantGear(protocol, account, form, ref reply);
         return reply ?? Result(UNKNOWN_SERVER_ERROR);
     }
 
