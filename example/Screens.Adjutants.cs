@@ -33,6 +33,9 @@ public static partial class StartScene
             Resources.PrefabChild(list.nguiWidget.scollViewPanel.gameObject, "", typeof(UIScrollView));
             list.nguiWidget.scrollViewContent = Resources.PrefabChild(list.nguiWidget.scollViewPanel.gameObject, "scrollViewContent", typeof(AdvenceListContent)).GetComponent<AdvenceListContent>();
             list.nguiWidget.scrollViewContent.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_SelectAdjutantItem");
+            // the sort button and its menu's level sort (touched again, the other way round)
+            PrefabButton(prefab, "sortButton", list, "OnClickSort");
+            PrefabButton(list.nguiWidget.sortButtonContainer_Default.gameObject, "LevelButton", list, "OnClickSortLevel").onClick[0].parameters[0].value = false;
         });
         // the card an adjutant's row shows beside the list: the card, and the buttons that equip it
         // on the hero and open its info
@@ -53,7 +56,8 @@ public static partial class StartScene
         // the grow's success text (jackpot or plain), with its particle in front
         foreach (string fx in new[] { "fx_text_success", "fx_text_success00" })
             Resources.RegisterPrefab("FX/" + fx, effect => Resources.PrefabChild(effect, "_frontparticle"));
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantItemSlot", typeof(NGUIAdjutantItemSlot));
+        // an adjutant's gear slot, touched to open its gear layer (Screens.AdjutantGear.cs)
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantItemSlot", prefab => PrefabButton(prefab, "", Part<NGUIAdjutantItemSlot>(prefab, ""), "OnClickSlot"));
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Stage_AdjutantInfo", prefab =>
         {
             NGUIStageAdjutantInfo info = Resources.PrefabChild(prefab, "", typeof(NGUIStageAdjutantInfo)).GetComponent<NGUIStageAdjutantInfo>();
@@ -95,7 +99,42 @@ public static partial class StartScene
             }
             PrefabButton(prefab, "growButton", info, "OnClickGrow");
             info.uiGrowBtn = Part<UITexture>(prefab, "growButton");
+            // the sale and release buttons, the gear layer an item slot opens (Screens.AdjutantGear.cs)
+            PrefabButton(prefab, "sellButton", info, "OnSelectedSellClick");
+            PrefabButton(prefab, "adjutantReleaseButton", info, "OnClickAdjutantRelease");
+            info.adjutantEquipItemLayerPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantEquipItemLayer");
+            // the state's label (Mounting...) on the state's texture, hidden with it when no state holds
+            Object.DestroyImmediate(info.stateLabel.gameObject);
+            info.stateLabel = Part<UILabel>(prefab, "stateTexture/stateLabel");
+            // the fusion tab of an adjutant at its top level: its buttons (fusion, evolution,
+            // transcendence) in a grid of their own, the fusion's scene they open; the healing button
+            foreach (UIButton unplaced in new[] { info.fusionButton, info.evolutionButton, info.transcendenceButton })
+                Object.DestroyImmediate(unplaced.gameObject);
+            Part<UIGrid>(prefab, "fusionButtonGrid");
+            info.fusionButton = PrefabButton(prefab, "fusionButtonGrid/fusionButton", info, "OnClickFusion");
+            info.evolutionButton = PrefabButton(prefab, "fusionButtonGrid/evolutionButton", info, "OnClickEvolution");
+            info.transcendenceButton = PrefabButton(prefab, "fusionButtonGrid/transcendenceButton", info, "OnClickTranscendence");
+            info.fusionPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Fusion");
+            PrefabButton(prefab, "healingButton", info, "OnClickHealing");
+            PrefabButton(prefab, "BackButtonGrid/ButtonClose", info, "OnClickClose");
         });
+        // the fusion's scene: the target's card and the materials' cards, each with the white card over
+        // it, the background, the grade label, the result button; its effects (back card, grade up, result)
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Fusion", prefab =>
+        {
+            NGUIFusion fusion = Part<NGUIFusion>(prefab, "");
+            fusion.adjutantCardPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantCardFrame");
+            fusion.cardWhitePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_FusionCardWhite");
+            fusion.effect = new[] { "FX/fx_fusion_backcard", "FX/fx_fusion_gradeup", "FX/fx_fusion_result" };
+            fusion.resultButton = PrefabButton(prefab, "resultButton", fusion, "OnClickResultButton");
+        });
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_FusionCardWhite", typeof(UITexture));
+        foreach (string fx in new[] { "fx_fusion_backcard", "fx_fusion_gradeup", "fx_fusion_result" })
+            Resources.RegisterPrefab("FX/" + fx, effect => Resources.PrefabChild(effect, "particle"));
+        // a transcendence's effects (on the material, on the adjutant, its end) and its success banner
+        foreach (string fx in new[] { "fx_Transcendence1", "fx_Transcendence2", "fx_Transcendence3" })
+            Resources.RegisterPrefab("FX/" + fx, effect => Resources.PrefabChild(effect, "particle"));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_TranscendenceSuccess", typeof(UITexture));
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_InvenAdjutantInfoSelected", prefab =>
         {
             NGUIInvenAdjutantInfoSelected info = Resources.PrefabChild(prefab, "", typeof(NGUIInvenAdjutantInfoSelected)).GetComponent<NGUIInvenAdjutantInfoSelected>();

@@ -37,13 +37,14 @@ public static partial class StartScene
             popup.ButtonStart = PrefabButton(ready, "ButtonStart", popup, "OnClickGameStart");
         });
         // a guardian's battle: its face, name and HP, the player's rank and score, the attempts
-        // left, the timers; refresh, ready, the reward, back
+        // left, the timers; refresh, ready, the reward, the rebirth (its rubies), back
         Resources.RegisterPrefab("UIScenes/GuardianBattle", prefab =>
         {
             NGUIGuardianBattle battle = Part<NGUIGuardianBattle>(prefab, "");
             battle.m_pUIRootPanel = Part<UIRoot>(prefab, "uiRoot");
             battle.m_pGuardianTexture.material = new Material((Shader)null);
             Part<UILabel>(prefab, "m_pButton_Rebirth/LabelNeed");
+            PrefabButton(prefab, "m_pButton_Rebirth", battle, "OnClickReBirth");
             Part<UILabel>(prefab, "m_pButton_Intro/Label");
             Part<UILabel>(prefab, "m_pBeTextureOldGuardian/Label");
             Part<NGUIDeityBattleItem>(prefab, "m_pBlackPanel");

@@ -1,7 +1,7 @@
 // The guilds' part of the start's prefabs, as the engine's editor saved them: the guild screen (opened
 // over the lobby; eSCENE_GUILD) with its guild list, application and member rows, and the popups it
 // opens: making a guild with its flags, another guild's details, the management of one's own guild
-// (applicants accepted or refused, leaving) and the attendance with its rewards; each script, and the
+// (applicants accepted or refused, members picked and kicked, leaving) and the attendance with its rewards; each script, and the
 // children, array entries, list rows and buttons its code looks up.
 using UnityEngine;
 
@@ -42,7 +42,11 @@ public static partial class StartScene
             PrefabButton(item, "ButtonAccept", row, "OnClickAcceiptButton");
             PrefabButton(item, "ButtonReject", row, "OnClickRejectButton");
         });
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildManagementMemberItem", typeof(NGUIGuildManagementMemberListItem));
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildManagementMemberItem", item =>
+        {
+            NGUIGuildManagementMemberListItem row = Part<NGUIGuildManagementMemberListItem>(item, "");
+            row.selectButton = PrefabButton(item, "selectButton", row, "OnClickMember");
+        });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildDetailPersonItem", typeof(NGUIGuildDetailInfoPersonListItem));
 
         // making a guild: the flags, the name typed in its input, make and close
@@ -64,7 +68,7 @@ public static partial class StartScene
             GuildList(detail.uiWidget.memberScrollView, "NGUIPrefabs/NGUI_PRF_GuildDetailPersonItem");
             PrefabButton(popup, "ButtonClose", detail, "OnTkPopupCloseButton");
         });
-        // the management: the applicants and members, leaving, close
+        // the management: the applicants and members, the kick tab, leaving, close
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_GuildManagement", popup =>
         {
             NGUIGuildManagement manage = Part<NGUIGuildManagement>(popup, "");
@@ -72,6 +76,9 @@ public static partial class StartScene
             GuildList(w.subscriptionScrollView, "NGUIPrefabs/NGUI_PRF_GuildSubscriptionItem");
             GuildList(w.memberScrollView, "NGUIPrefabs/NGUI_PRF_GuildManagementMemberItem");
             w.leaveButton = PrefabButton(popup, "leaveButton", manage, "OnClickLeaveGuild");
+            // the master's kick tab: the members picked in its list, sent out on the kick button
+            PrefabButton(popup, "TabKickMember", manage, "OnTabKickMemberButton");
+            w.manageKickButton = PrefabButton(popup, "manageKickButton", manage, "OnClickKickGuildMembers");
             PrefabButton(popup, "ButtonClose", manage, "OnTkPopupCloseButton");
         });
         // the attendance: attend, a reward point for each row of the attendance table, close

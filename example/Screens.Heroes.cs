@@ -1,6 +1,8 @@
-// The heroes and items part of the start's prefabs: the heroes screen, the inventory with its gems
-// screen, the upgrade result and the skill screen, with the popups they load, as the engine's editor
-// saved them: each script, and the children, array entries and prefab fields its code looks up.
+// The heroes and items part of the start's prefabs: the heroes screen (and the hero's upgrade panel
+// the lobby opens too), the inventory with its gems screen (its promotion, option resets and gem
+// recipe), the upgrade result and the skill screen, with the popups they load, as the engine's
+// editor saved them: each script, and the children, array entries and prefab fields its code looks
+// up.
 using System;
 using UnityEngine;
 
@@ -16,6 +18,31 @@ public static partial class StartScene
     }
 
     static GameObject Prefab(string path) { return Resources.Load<GameObject>(path); }
+
+    // an item's icon drawn in a prefab (an inventory row: its compare labels and stars)
+    static NGUIInvenEquipmentItem EquipItemPart(GameObject prefab, string path)
+    {
+        NGUIInvenEquipmentItem item = Part<NGUIInvenEquipmentItem>(prefab, path);
+        item.compareLabels = Parts<UILabel>(prefab, path + "/LabelCompare", 4);
+        item.starTexture = Parts<UITexture>(prefab, path + "/TextureStar", 5);
+        return item;
+    }
+
+    // an option row's two rolling columns: a scroll view each, its wrap of ten labels
+    static NGUIOptionRenewer OptionRow(GameObject prefab, string path)
+    {
+        NGUIOptionRenewer row = Part<NGUIOptionRenewer>(prefab, path);
+        for (int w = 0; w < 2; w++)
+        {
+            string view = path + "/ScrollView" + w;
+            row.scrollView[w] = Part<UIScrollView>(prefab, view);
+            row.wrap[w] = Part<UIWrapContent>(prefab, view + "/Wrap");
+            Part<UICenterOnChild>(prefab, view + "/Wrap");
+            for (int l = 0; l < 10; l++)
+                Part<UILabel>(prefab, view + "/Wrap/Label" + l);
+        }
+        return row;
+    }
 
     static partial void RegisterHeroes()
     {
@@ -61,6 +88,9 @@ public static partial class StartScene
             panel.conditionPlace = Parts<UIWidget>(upgrade, "ConditionPlace", 4);
             panel.conditionLabel = Parts<UILabel>(upgrade, "LabelCondition", 4);
             PrefabButton(upgrade, "upgradeButton", panel, "OnClickHeroUpgrade");
+            PrefabButton(upgrade, "closeButton", panel, "OnClickClose");
+            // an item a condition names is drawn as an equipment slot
+            panel.invenEquipSlotPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot");
             // the hero before and after: its picture and stars, its model's panel and camera
             panel.heroViewContainer = Parts<UIWidget>(upgrade, "HeroView", 2);
             panel.heroPanel = Parts<UIPanel>(upgrade, "HeroPanel", 2);
@@ -115,6 +145,36 @@ public static partial class StartScene
             PrefabButton(sell, "BtnTexturePre", picker, "OnClickPreBtn");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot", typeof(NGUIInvenEquipSlot));
+        // an option reset's price: gold or rubies
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_OptionResetPopup", popup =>
+        {
+            NGUIOptionResetPopup panel = Part<NGUIOptionResetPopup>(popup, "");
+            PrefabButton(popup, "goldButton", panel, "OnUseGold");
+            PrefabButton(popup, "rubyButton", panel, "OnUseRuby");
+            PrefabButton(popup, "closeButton", panel, "OnClose");
+        });
+        // the promotion: a UI root of its own, the item before and after, the gems flying in
+        // (their trail), the confirm, retry and take-apart buttons
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Promotion", promotion =>
+        {
+            NGUIPromition scene = Part<NGUIPromition>(promotion, "", typeof(UIRoot));
+            scene.uiRoot = promotion.GetComponent<UIRoot>();
+            scene.currentEuqipmentItem = EquipItemPart(promotion, "currentEuqipmentItem");
+            scene.resultEquipmentItem = EquipItemPart(promotion, "resultEquipmentItem");
+            scene.gemMaterialTexture = Parts<UITexture>(promotion, "TextureGem", stItem.MAX_GEM);
+            scene.trailEffect = "FX_Promotion_Trail";
+            scene.confirmButton = PrefabButton(promotion, "confirmButton", scene, "OnClickConfirm");
+            scene.retryButton = PrefabButton(promotion, "retryButton", scene, "OnClickRetry");
+            scene.desassembleButton = PrefabButton(promotion, "desassembleButton", scene, "OnClickDesassemble");
+        });
+        // the box telling what an item taken apart gave: its caption, message, the items' cards,
+        // its confirm
+        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AdjutantMessageBox", box =>
+        {
+            NGUIAdjutantMessageBox panel = Part<NGUIAdjutantMessageBox>(box, "");
+            panel.rewardItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_RewardItem");
+            PrefabButton(box, "confirmButton", panel, "OnClose");
+        });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsEquipment", equipment =>
         {
             NGUIInvenGemsEquipment panel = Part<NGUIInvenGemsEquipment>(equipment, "");
@@ -126,25 +186,40 @@ public static partial class StartScene
                 PrefabButton(equipment, "GemsSlot" + i, slot, "OnClickSlot");
                 panel.invenGemsSlot[i] = slot;
             }
-            panel.optionContainer = Array.ConvertAll(Parts<NGUIOptionRenewer>(equipment, "OptionContainer", 3), o => o.gameObject);
-            // an option row's two rolling columns: a scroll view each, its wrap of ten labels
+            panel.optionContainer = new GameObject[3];
+            for (int i = 0; i < 3; i++)
+                panel.optionContainer[i] = OptionRow(equipment, "OptionContainer" + i).gameObject;
+            // the tabs of the worn item and the one worn before (taking a touch where there is
+            // one), one group (3), the worn item's on
+            panel.tabPrevItem = Part<UIToggle>(equipment, "tabPrevItem", typeof(BoxCollider));
+            panel.tabCurrItem = Part<UIToggle>(equipment, "tabCurrItem", typeof(BoxCollider));
+            panel.tabPrevItem.group = panel.tabCurrItem.group = 3;
+            panel.tabCurrItem.startsActive = true;
+            // the promotion (shown once every gem socket is filled) and its scene, the old
+            // item's promotion again
+            PrefabButton(equipment, "upgradeButton", panel, "OnClickUpgrade");
+            panel.promotionScenePrefab = Prefab("NGUIPrefabs/NGUI_PRF_Promotion");
+            PrefabButton(equipment, "reupgradeButton", panel, "OnClickReupgrade");
+            // the option reset: an option's own (the popup nested in the panel, with the tooltip
+            // the editor nested in its button) and every option's (the price popup made as it
+            // opens)
+            UIButton reset = panel.resetOptionButton = PrefabButton(equipment, "resetOptionButton", panel, "OpenResetPopup");
+            NGUI_ToolTip tip = Part<NGUI_ToolTip>(equipment, "resetOptionButton/NGUI_PRF_ToolTip");
+            UnityEngine.Object.DestroyImmediate(tip.ClkTarget.gameObject);
+            tip.ClkTarget = reset;
+            Resources.PrefabChild(tip.tooltipUI, "Label", typeof(UILabel), typeof(UITexture));
+            NGUIItemResetPopup resetPopup = Part<NGUIItemResetPopup>(equipment, "resetPopup");
+            panel.resetPopup = resetPopup.gameObject;
             for (int i = 0; i < 3; i++)
             {
-                NGUIOptionRenewer row = panel.optionContainer[i].GetComponent<NGUIOptionRenewer>();
-                for (int w = 0; w < 2; w++)
-                {
-                    string view = "OptionContainer" + i + "/ScrollView" + w;
-                    row.scrollView[w] = Part<UIScrollView>(equipment, view);
-                    row.wrap[w] = Part<UIWrapContent>(equipment, view + "/Wrap");
-                    Part<UICenterOnChild>(equipment, view + "/Wrap");
-                    for (int l = 0; l < 10; l++)
-                        Part<UILabel>(equipment, view + "/Wrap/Label" + l);
-                }
+                NGUIOptionRenewer row = OptionRow(equipment, "resetPopup/OptionContainer" + i);
+                row.resetButton = PrefabButton(equipment, "resetPopup/OptionContainer" + i + "/resetButton", row, "OnResetButton");
+                resetPopup.optionContainer[i] = row.gameObject;
             }
-            // the tabs of the worn item and the one worn before (taking a touch where there is one)
-            Resources.PrefabChild(equipment, "tabPrevItem", typeof(BoxCollider));
-            Resources.PrefabChild(equipment, "tabCurrItem", typeof(BoxCollider));
-            // the option reset popup is made as it opens
+            resetPopup.optionResetPopupPrefab = Prefab("NGUIPrefabs/NGUI_PRF_OptionResetPopup");
+            resetPopup.closeBtn = PrefabButton(equipment, "resetPopup/closeBtn", panel, "CloseResetPopup");
+            panel.resetOptionButton2 = PrefabButton(equipment, "resetOptionButton2", panel, "OnClickResetOptionAll");
+            panel.optionResetPopupPrefab = Prefab("NGUIPrefabs/NGUI_PRF_OptionResetPopup");
             panel.optionResetPopupObj = null;
             // the worn item shown is drawn as an equipment slot
             panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipSlot");
@@ -159,6 +234,7 @@ public static partial class StartScene
             PrefabButton(info, "equipGemsButton", panel, "OnClickEquipGems");
             PrefabButton(info, "releaseGemsButton", panel, "OnClickReleaseGems");
             PrefabButton(info, "sellButton", panel, "OnClickSellGems");
+            PrefabButton(info, "receipeButton", panel, "OnClickRecipe");
             PrefabButton(info, "closeButton", panel, "OnClickClose");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsWayToGet", way =>
@@ -172,6 +248,10 @@ public static partial class StartScene
             NGUIInvenGemsRecipe panel = Part<NGUIInvenGemsRecipe>(recipe, "");
             panel.equipmentItemPrefab = Prefab("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
             PrefabButton(recipe, "craftButton", panel, "OnClickCraft");
+            // the three materials' places, each with its count
+            panel.materialPlace = Parts<UIWidget>(recipe, "MaterialPlace", 3);
+            for (int i = 0; i < 3; i++)
+                Part<UILabel>(recipe, "MaterialPlace" + i + "/LabelCount");
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_Inven_GemsReinforce", reinforce =>
         {
@@ -271,6 +351,9 @@ public static partial class StartScene
             scene.SPT_ActivateSkill = Parts<UIWidget>(result, "ActivateSkill", 3);
             scene.TEX_ActiveSkill = Parts<UITexture>(result, "TextureActiveSkill", 3);
             scene.TEX_DeActiveSkill = Parts<UITexture>(result, "TextureDeActiveSkill", 3);
+            PrefabButton(result, "ButtonLobby", scene, "GotoLobby");
+            // the hero's model is loaded as the screen starts
+            NotSaved(scene, "playerAvatar");
         });
         Resources.RegisterPrefab("UIScenes/Skill", skill =>
         {

@@ -1,7 +1,7 @@
 // The lobby's part of the start's prefabs, as the engine's editor saved them: the lobby at its E_SCENE
-// index, and the prefabs it loads (the top bar, the daily table, the attendance event, the event
-// popup, the broadcast banner, the adjutant book, the tutorial's dialog and arrow), each with its
-// script and the children and array entries its code looks up.
+// index, and the prefabs it loads (the top bar, the daily table, the broadcast banner, the adjutant
+// book, the tutorial's dialog and arrow), each with its script and the children and array entries its
+// code looks up.
 using UnityEngine;
 
 public static partial class StartScene
@@ -42,10 +42,9 @@ public static partial class StartScene
             w.optionPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Option");
             Resources.PrefabChild(top, "", typeof(NGUITopContainer));
         });
-        // the daily table, the attendance event and the event popup the lobby opens as it starts
+        // the daily table the lobby opens as it starts (the attendance event and the event popup
+        // are the events part's, Screens.Events.cs)
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_DailyCheck", typeof(NGUIDailyCheck));
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_AttendEventPopup", typeof(NGUIAttendEventPopup));
-        Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_EventPopup", typeof(NGUIEventPopup));
         // the banner for the chat server's broadcasts
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_BroadCast", typeof(NGUIBroadCast), typeof(UIWidget));
         // the adjutant book, whose notice check the lobby runs on the prefab (its special tab a
@@ -133,6 +132,13 @@ public static partial class StartScene
             w.ChallengeModePrefab = Resources.Load<GameObject>("UIScenes/SelectBattle");
             PrefabButton(prefab, "LeftContainer/ButtonBattle", lobby, "GotoBattleMode");
             lobby.broadCastPrefab = Resources.Load<UIWidget>("NGUIPrefabs/NGUI_PRF_BroadCast");
+            // the main hero's upgrade info, opening the hero's upgrade panel (Screens.Heroes.cs),
+            // with the tooltip the editor nested in it (a label with a texture)
+            w.upgradeInfoButton = PrefabButton(prefab, "upgradeInfoButton", lobby, "ShowUpgradeInfo");
+            NGUI_ToolTip upgradeTip = Part<NGUI_ToolTip>(prefab, "upgradeInfoButton/NGUI_PRF_ToolTip");
+            Object.DestroyImmediate(upgradeTip.ClkTarget.gameObject);
+            upgradeTip.ClkTarget = w.upgradeInfoButton;
+            Resources.PrefabChild(upgradeTip.tooltipUI, "Label", typeof(UILabel), typeof(UITexture));
             // the lobby is a UI root of its own: the popups it opens sit under it and message it
             Resources.PrefabChild(prefab, "", typeof(LobbyScene), typeof(UIRoot));
             // what the lobby sets as it runs is saved empty

@@ -100,6 +100,8 @@ public static partial class StartScene
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_PvPWaitLoading", wait =>
         {
             wait.AddComponent<NGUIPvPWaitLoading>().vecCharPos = new Vector3[3];
+            // a winning streak's number (Screens.FriendBattles.cs), over each side's panel
+            wait.GetComponent<NGUIPvPWaitLoading>().winningStreakFontPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_WinningStreakFont");
             Part<NGUIPvPWaitLoading>(wait, "");
         });
         // the PVP screen: the ranking, the match (and its wait screen), back

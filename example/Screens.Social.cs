@@ -1,8 +1,8 @@
 // The social part of the start's prefabs, as the engine's editor saved them: the friends screen
 // (opened over the lobby from its friend button; a scene of its own at eSCENE_FRIEND too) with its
-// rows, a friend's lobby visited (eSCENE_VISIT), the mailbox with its rows, and the options popup
-// the top container opens: each script, and the children, array entries and buttons its code
-// looks up.
+// rows and the screens a friend's battles open, a friend's lobby visited (eSCENE_VISIT), the
+// mailbox with its rows, and the options popup the top container opens: each script, and the
+// children, array entries and buttons its code looks up.
 using UnityEngine;
 
 public static partial class StartScene
@@ -55,6 +55,9 @@ public static partial class StartScene
             w.refreshButton = PrefabButton(prefab, "refreshButton", friends, "OnClickRefresh");
             PrefabButton(prefab, "ListFriend/ButtonSendAll", friends, "AllSendFriendPoint");
             PrefabButton(prefab, "ButtonBack", friends, "OnClickBackButton");
+            // a friend's battles: the adjutant war's select and the hero war's wait screen
+            w.adjutantPvpSelectPrefab = Prefab("NGUIPrefabs/NGUI_AdjutantPVPSelect");
+            w.pvpWaitPrefab = Prefab("NGUIPrefabs/NGUI_PRF_PvPWaitLoading");
         });
         scenes[E_SCENE.eSCENE_FRIEND] = "UIScenes/Friend";
 
@@ -175,6 +178,13 @@ public static partial class StartScene
             Part<NGUIOption>(prefab, "");
             PrefabButton(prefab, "ButtonApply", option, "OnClickApply");
             PrefabButton(prefab, "ButtonClose", option, "OnClickClose");
+            // the daily check (the attendance event's popup while one runs, else the daily table)
+            // and the coupon input, each on its button
+            option.dailyTablePrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_DailyCheck");
+            option.attendEventPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_AttendEventPopup");
+            option.CouponInputPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_CouponInput");
+            PrefabButton(prefab, "ButtonDailyCheck", option, "OnClickDailyCheck");
+            PrefabButton(prefab, "ButtonCouponInput", option, "OnClickCouponInput");
         });
     }
 }

@@ -25,7 +25,7 @@ public static partial class StartScene
         });
         // a reward in the stage info's lists: an item shows as the inventory's item
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageInfoRewardItem", prefab =>
-            Part<NGUIStageInfoRewardItem>(prefab, "").m_pfEquipItem = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Inven_EquipItem"));
+            { NGUIStageInfoRewardItem r = Part<NGUIStageInfoRewardItem>(prefab, ""); r.m_pfEquipItem = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Inven_EquipItem"); r.m_pfAdjutantEquipItem = Resources.Load<GameObject>("NGUIPrefabs/NGUI_SelectAdjutantEquipItem"); });
         // the stage info: its name, rewards and mobs, closed or taken on to the stage start
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_StageInfo", prefab =>
         {

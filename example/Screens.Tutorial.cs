@@ -141,6 +141,10 @@ public static partial class StartScene
             result.fadeDuration = result.eventFadeDuration = 1f;
             result.scrollDuration = 8f;
             result.eventDuration = 2f;
+            // the hero battle's result (Screens.HeroBattle.cs)
+            ui.HeroResultPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_HeroResult");
+            // the camera a won hero battle turns to the hero: the look-at that follows its neck
+            Resources.PrefabChild(scene.cameraClearPrefab, "Camera", typeof(Camera), typeof(SmoothLookAtCam));
             // the stage's name shown as a scenario starts
             Resources.PrefabChild(ui.scenarioStartFxContainer, "", typeof(NGUIScenarioStartEffect));
             // the damage number shown over a hit

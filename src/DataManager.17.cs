@@ -244,7 +244,7 @@ public partial class DataManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only one header line is skipped here. Column 1 is ignored, and rows are keyed by ResetDay,
+	/// Only one header line is skipped here. Column 1 is the day's date, and rows are keyed by ResetDay,
 	/// so each reset day may appear only once.
 	/// </summary>
 	private void ReadAttendEventRewardTable(bool bBundle)
@@ -281,6 +281,7 @@ public partial class DataManager : MonoBehaviour
 				continue;
 			var data = new stAttentEvent();
 			data.m_Day = int.Parse(tokens[0]);
+			data.date = tokens[1];   // the day's date, which its row shows
 			data.m_Title = tokens[2];
 			data.m_RewardName = tokens[3];
 			data.RewardLevel = int.Parse(tokens[4]);
@@ -330,8 +331,9 @@ public partial class DataManager : MonoBehaviour
 				continue;
 			var data = new stAttendEventAccum();
 			data.m_Day = int.Parse(tokens[0]);
+			data.m_strDayCount = tokens[0];   // the days to attend, as its row reads them
 			data.FirstCheckpoint = int.Parse(tokens[2]);
-			data.RewardInfoString = tokens[3];
+			data.m_RewardType = tokens[3];
 			data.m_RewardCount = int.Parse(tokens[4]);
 			data.SecondCheckpoint = int.Parse(tokens[5]);
 			data.RewardID = tokens[6];

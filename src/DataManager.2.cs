@@ -1294,14 +1294,15 @@ public partial class DataManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Two header lines are skipped. Rows are appended in file order, and each one needs thirteen
-	/// columns.
+	/// Two header lines are skipped. Rows are appended in file order, and each one needs twenty
+	/// columns; each row is also a gate of the human list that GetHerosGate searches.
 	/// </summary>
 	public void ReadHerosGate(bool isBundle)
 	{
 		string assetName = "HerosGate";
 		DebugLog("ReadHerosGate()");
 		this.m_aryHerosGate.Clear();
+		listHumanHerosGate.Clear();
 		TextAsset textAsset = null;
 		if (isBundle)
 		{
@@ -1351,9 +1352,17 @@ public partial class DataManager : MonoBehaviour
 						strTitleString = array[9],
 						strFXRes = array[10],
 						adjutantKey = array[11],
-						needSoul = float.Parse(array[12])
+						needSoul = float.Parse(array[12]),
+						strHerosGateID = array[13],
+						nLobbyTopic = int.Parse(array[14]),
+						strBgPath = array[15],
+						strPlacePosition = array[16],
+						xStart = float.Parse(array[17]),
+						yStart = float.Parse(array[18]),
+						zStart = float.Parse(array[19])
 					};
 					this.m_aryHerosGate.Add(item);
+					listHumanHerosGate.Add(item);
 					num++;
 				}
 			}

@@ -53,7 +53,8 @@ public partial class DataManager : MonoBehaviour
     }
     public static CampaignMode m_kCampaignMode = new CampaignMode();
     // A friend's invitation to a general (adjutant) battle, as the chat message carried it:
-    // sender account and nickname, the PVP server to meet on and the deck the sender picked.
+    // sender account and nickname, the PVP server to meet on and the room the sender made there
+    // (nSelectedDeck, the invitation's last field).
     public class InviteInfo
     {
         public bool bHandled;

@@ -990,9 +990,9 @@ public partial class DataManager : MonoBehaviour
             if (line[0] == '/')
                 continue;
             string[] buffer = line.Split('\t');
-            // Expected layout: 44 columns. Columns 9-26 are three groups of six, columns 27-41 are
-            // five groups of three, and columns 42 and 43 are the tail fields.
-            if (buffer.Length != 44)
+            // Expected layout: 47 columns. Columns 9-26 are three groups of six, columns 27-41 are
+            // five groups of three, and columns 42 to 46 are the tail fields.
+            if (buffer.Length != 47)
             {
                 DebugLog("<color=magenta>Wrong table column : " + buffer + "</color>");
             }
@@ -1002,6 +1002,8 @@ public partial class DataManager : MonoBehaviour
                     continue;
                 stAdjutantItem data = new stAdjutantItem();
                 data.id = int.Parse(buffer[0]);
+                // the item's name, which its info and the gear list show
+                data.name = buffer[1];
                 data.title = buffer[2];
                 data.iconName = buffer[3];
                 data.prefab = buffer[4];
@@ -1044,6 +1046,11 @@ public partial class DataManager : MonoBehaviour
                 }
                 data.iMaxNum = int.Parse(buffer[42]);
                 data.itemBoxD = buffer[43];
+                // the slot kind it is used in (ARMOR, ALL...), which the gear layer reads, and the two
+                // adjutant classes (weapon kinds) it is made for, whose icons its info shows
+                data.idxItemUseType = buffer[44];
+                data.AdjutantItem_CharClass_Type_0 = buffer[45];
+                data.AdjutantItem_CharClass_Type_1 = buffer[46];
 
                 AdjutantItemDatas.Add(data.id, data);
             }

@@ -1408,6 +1408,13 @@ public partial class DataManager : MonoBehaviour
             stData.isRewardButton = int.Parse(splited[14]) == 1 ? true : false;
             stData.isViewOnly = int.Parse(splited[15]) == 1 ? true : false;
             stData.m_ImageName = splited[16].Trim('"');
+            // the popup's title, where the lobby, shop and game show it, once a day, its image's path
+            stData.m_Title = splited[1];
+            stData.bOpenOnMainFirst = int.Parse(splited[6]) == 1 ? true : false;
+            stData.bShop = int.Parse(splited[7]) == 1 ? true : false;
+            stData.bIngame = int.Parse(splited[8]) == 1 ? true : false;
+            stData.m_IsOnce = int.Parse(splited[9]) == 1 ? true : false;
+            stData.m_Url = splited[17].Trim('"');
 
             String NoticeStartDate = splited[18];
             String NoticeEstimateDate = splited[19];

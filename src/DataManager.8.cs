@@ -720,7 +720,7 @@ public partial class DataManager : MonoBehaviour
 
     /// <summary>
     /// Promotion needs two things: every nonzero slot in the table must already be filled with the
-    /// same ID on the item, and the table must have at least one nonzero iEquipRebelIcon entry. A
+    /// same ID on the item, and the table must have at least one nonzero nUpgradeNext entry. A
     /// table whose slots are all zero passes the first check.
     /// </summary>
     public static bool IsPossbilePromotion(stItem item)
@@ -745,9 +745,9 @@ public partial class DataManager : MonoBehaviour
         if (possible)
         {
             possible = false;
-            for (int i = 0; i < table.iEquipRebelIcon.Length; ++i)
+            for (int i = 0; i < table.nUpgradeNext.Length; ++i)
             {
-                if (table.iEquipRebelIcon[i] != 0) {
+                if (table.nUpgradeNext[i] != 0) {
                     possible = true;
                     break;
                 }

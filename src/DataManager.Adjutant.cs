@@ -554,9 +554,11 @@ public struct stAdjutantItem
 	public string presetStats;
 
 	public string []StatInc;
-	public string []StatType;
+	// the five options' define names and amounts (the reader's option groups, OpBTType and OpBTTmValue),
+	// as the item infos show them
+	public string[] StatType { get { return OpBTType; } set { OpBTType = value; } }
 	public string []StatValue;
-	public float []StatAmount;
+	public float[] StatAmount { get { return OpBTTmValue; } set { OpBTTmValue = value; } }
 	public float []EnhanceRate;
 	public float []EnhanceAmt;
 	public string []OpBTType;
@@ -565,7 +567,9 @@ public struct stAdjutantItem
 	public int []OpBTPercent;
     public int plusRate;
 	// Columns of the adjutant item table set by DataManager's parser, then members read with no parser found.
-	public string[] arrayCode;
+	// The three weapon groups (columns 9-26, the reader's ap* names): the code each is for (an adjutant's
+	// name or weapon, ALL), its effect and the bone it sits on, its x, y and z.
+	public string[] arrayCode { get { return apName; } set { apName = value; } }
 	// The item's kind ("ARMOR", "SWORD"...): the define name of column 6, which the reader keeps as positiontype.
 	public string type { get { return DataManager.GetStringDefineFromValue(positiontype); } }
 	public string idxItemUseType;
@@ -581,11 +585,11 @@ public struct stAdjutantItem
 	public int[] adjValue { get { return OpBTPercent; } set { OpBTPercent = value; } }
 	public string[] adjutantKey { get { return OpBTType; } set { OpBTType = value; } }
 	public int probability;
-	public string[] arrayFXWeapon;
-	public string[] arrayBonWeapon;
-	public float[] arrayAccuracyBWeapY;
-	public float[] arrayAccuracyBWeapZ;
-	public float[] arrayAccuracyBWeapX;
+	public string[] arrayFXWeapon { get { return apIcon; } set { apIcon = value; } }
+	public string[] arrayBonWeapon { get { return apTextKey; } set { apTextKey = value; } }
+	public float[] arrayAccuracyBWeapY { get { return apRow; } set { apRow = value; } }
+	public float[] arrayAccuracyBWeapZ { get { return apGridSizeW; } set { apGridSizeW = value; } }
+	public float[] arrayAccuracyBWeapX { get { return apCol; } set { apCol = value; } }
 	public string prefab;
 	public int generationId;
 	public int positiontype;

@@ -41,7 +41,7 @@ public partial class DataManager : MonoBehaviour
 
 	/// <summary>
 	/// Parses the helper table into m_mapAdjutant, keyed by column 0. The first two lines are
-	/// headers, lines starting with '/' are skipped, and a row must have exactly 91 tab-separated
+	/// headers, lines starting with '/' are skipped, and a row must have exactly 94 tab-separated
 	/// fields. Any int.Parse or float.Parse failure throws and stops the whole load partway
 	/// through.
 	/// </summary>
@@ -99,9 +99,9 @@ public partial class DataManager : MonoBehaviour
 
 			string[] casting = strLine.Split('\t');
 
-			// Because this is fixed at 91 and the length check requires exactly that, the
+			// Because this is fixed at 94 and the length check requires exactly that, the
 			// nColCount >= 85 test below is always true and the else branch never runs.
-			int nColCount = 91;
+			int nColCount = 94;
 
 			if (casting.Length != nColCount)
 			{
@@ -242,6 +242,11 @@ public partial class DataManager : MonoBehaviour
 			stData.skin = casting[89].Trim(new[] { ' ', '"' });
 			// the adjutant book's episodes, comma separated (-1: not in the book)
 			stData.EpisodeNum = casting[90].Trim(' ', '"');
+			// the item list row of its class, whose kind the gear layer fits its items to
+			stData.classID = int.Parse(casting[91]);
+			// its sale price and the money it is paid in (a define: GOLD, CRYSTAL), which its sale reads
+			stData.m_Gold = int.Parse(casting[92]);
+			stData.m_supplyType = GetStringDefine(casting[93].Trim(' ', '"'));
 
 			// Dictionary.Add throws on a repeated key. Unlike the face alpha table, this table has
 			// no duplicate check, so a repeated key aborts the rest of the load.

@@ -119,6 +119,9 @@ public class FriendScene : UIController{
 		if( prePanel == DELETE_PANEL)
 		{
 			DataManager.GameMultiPlay.IsMatching = false;
+			// the invitation's sender and room, which the "TIME : " packet enters
+			DataManager.GameMultiPlay.MatchingUser = DataManager.myInviteInfo.strSenderAccount;
+			DataManager.GameMultiPlay.MatchingRoomIdx = DataManager.myInviteInfo.nSelectedDeck;
 			
 			// Subscribe only when a new socket is created, so an existing connection does not get
 			// a second handler.

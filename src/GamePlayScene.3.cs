@@ -893,7 +893,7 @@ public partial class GamePlayScene : UIController
 
     // Main episodes register the companion here. LoadAdjCallback may store it into the same slot
     // again.
-    if (m_nEpisode == (int)Episode_Type.EPISODE_MAIN)
+    if (m_nEpisode == (int)Episode_Type.EPISODE_MAIN && nGameMode != nTrainingMode)
     {
       m_Adjutants[nPosition] = adjutant;
     }

@@ -969,6 +969,10 @@ public partial class GamePlayScene : UIController
 				{
 					m_vInfiniteWave.OnClearMobGroupWave(slotIndex);
 				}
+				else if (m_nSceneIndex == nTrainingMode)
+				{
+					adjutantWave.OnClearMobGroupWave(slotIndex);
+				}
 				else if (m_nSceneIndex == m_nPVPIndex && m_vPVP != null)
 				{
 					m_vPVP.OnClearMobGroupWave(slotIndex);
@@ -1073,6 +1077,10 @@ public partial class GamePlayScene : UIController
 		else if (m_nSceneIndex == 1)
 		{
 			m_vInfiniteWave.OnKillMob();
+		}
+		else if (m_nSceneIndex == nTrainingMode)
+		{
+			adjutantWave.OnKillMob();
 		}
 		else if (m_nSceneIndex == 9)
 		{

@@ -236,7 +236,7 @@ public partial class GamePlayScene : UIController
         this.resultState = GamePlayScene.EResultState.LOSE;
         DataManager.DebugLog("OnDieHerosGate()");
         this.HideControlUI();
-        this.waitTime = MainController.curTime;
+        this.fDeathTime = MainController.curTime;
         RenderSettings.fog = false;
         MainController.soundMgr.PlayBGMInResource("ResultLose", false, 1f);
         // Resetting ࡅ re-arms the one-shot step in UpdateWaitWinFX.

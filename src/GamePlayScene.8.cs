@@ -22,8 +22,8 @@ public partial class GamePlayScene : UIController
 
 	protected int m_rebirthCount { get { return rebirthCount; } set { rebirthCount = value; } }
 
-	/// <summary>The monsters still to be created in this stage.</summary>
-	protected int m_nCreateMonsterCnt;
+	/// <summary>The monsters of this stage still standing (a revive with none left clears it).</summary>
+	protected int m_nCreateMonsterCnt { get { return GetAliveEnemyCount(); } }
 
 	/// <summary>The share of the dominion score won, in percent (above 0: a partial win).</summary>
 	protected int m_DominionScorePercent;

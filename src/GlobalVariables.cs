@@ -869,18 +869,18 @@ public struct stHerosGate
     public int hard;
     public string strPlacePosition;
     public string strBgPath;
-    public string nAdjutantIdx;
-    public int nHeroBattleAdjutantGainNumber;
     // Hero battle values the heroes gate slots read: the HerosGate table's columns 12 and 11.
     public float needSoul;
     public string adjutantKey;
 
     // Other names the heroes gate slots read these values under.
     public string m_Hero { get { return adjutantKey; } set { adjutantKey = value; } }
+    public string nAdjutantIdx { get { return adjutantKey; } set { adjutantKey = value; } }
+    public int nHeroBattleAdjutantGainNumber { get { return (int)needSoul; } }
     public string difficulty { get { return nDifficultName; } set { nDifficultName = value; } }
     public string m_Type { get { return strType; } set { strType = value; } }
     public string ࢠ { get { return nDifficultName; } set { nDifficultName = value; } }
-    public int bsm { get { return m_Map_id; } set { m_Map_id = value; } }
+    public int bsm { get { return nLobbyTopic; } set { nLobbyTopic = value; } }
     public string strStagePath { get { return strBgPath; } set { strBgPath = value; } }
 };
 
@@ -1122,14 +1122,14 @@ public struct stEventPopup
     public System.DateTime m_EndTime;
     // Columns of the event popup tables (DataManager), then flags read with no column found.
     public bool isSaleButton;
-    public int checkValue;
+    public int checkValue { get { return m_Id; } set { m_Id = value; } }   // the popup shown today, by its id
     public string unitType;
     public bool isBuyButton;
     public bool isRewardButton;
     public bool isViewOnly;
     public bool bShop;
     public bool bIngame;
-    public int[] listShopTableIndex;
+    public int[] listShopTableIndex { get { return m_LinkValue; } set { m_LinkValue = value; } }   // the shop rows its link values name
     public bool bOpenOnMainFirst;
     public int[] Item_Count;
     public bool isCannable;

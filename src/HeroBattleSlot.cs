@@ -5,7 +5,8 @@ public class HeroBattleSlot
 	public stHerosGate heroGateData;
 	public int rwrdId;
 	public int remainSoul;			// the server's "remainSoul": souls gathered towards the hero
-	public int m_AdjutantNewFlag;	// the server's "count" for the hero; above 0 marks it new
+	// the server's "count" for the hero (its souls gathered); above 0 marks it seen
+	public int m_AdjutantNewFlag { get { return remainSoul; } set { remainSoul = value; } }
 
 	public stHerosGate heroBattleInfo { get { return heroGateData; } set { heroGateData = value; } }
 	public stHerosGate m_HerosGate { get { return heroGateData; } set { heroGateData = value; } }

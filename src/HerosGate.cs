@@ -19,6 +19,8 @@ public class HerosGate
 	public static void SetHerosGate(stHerosGate a_curStage)
 	{
 		HerosGate.pInfo = a_curStage;
+		// the battle plays the hero episode (its start position is the gates' row's)
+		DataManager.m_nEpisode = (int)Episode_Type.EPISODE_HERO;
 	}
 	
 	public void GenerateMob()

@@ -558,7 +558,8 @@ public class InventoryScene : UIController
 	}
 
 	/// <summary>
-	/// The gems screen upgraded (promoted) an item: it takes the worn item's place.
+	/// The gems screen upgraded (promoted) an item: it takes the worn item's place (the gems
+	/// screen has kept the item worn before as the slot's previous one).
 	/// </summary>
 	public void UpgradeItem(stItem item)
 	{
@@ -569,7 +570,6 @@ public class InventoryScene : UIController
 		int pos = GetEquipPos(itemList.nType);
 		if (pos >= 0 && pos < DataManager.account.arrayUnit.Length)
 		{
-			DataManager.account.arrayPrevUnit[pos] = DataManager.account.arrayUnit[pos];
 			DataManager.account.arrayUnit[pos] = item;
 		}
 

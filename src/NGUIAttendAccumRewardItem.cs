@@ -142,12 +142,12 @@ public class NGUIAttendAccumRewardItem : BaseListItem
 	/// </summary>
 	private void SetRewardState()
 	{
-		if(DataManager.ms_userAttend.m_RecvRewradInfo == null) 
+		if(DataManager.DescriptObjectData.AccumAttendEventDictionary == null) 
 			return;
 
-		if(DataManager.ms_userAttend.m_RecvRewradInfo.ContainsKey(attend_info.m_strDayCount))
+		if(DataManager.DescriptObjectData.AccumAttendEventDictionary.ContainsKey(int.Parse(attend_info.m_strDayCount)))
 		{
-			if(DataManager.ms_userAttend.m_RecvRewradInfo[attend_info.m_strDayCount])
+			if(DataManager.DescriptObjectData.AccumAttendEventDictionary[int.Parse(attend_info.m_strDayCount)])
 			{
 				if(accum_Icon_Check != null)
 				{
@@ -259,9 +259,9 @@ public class NGUIAttendAccumRewardItem : BaseListItem
 				}
 				
 				// Only days already in the map are marked claimed; no new key is added.
-				if(DataManager.ms_userAttend.m_RecvRewradInfo.ContainsKey(attend_info.m_strDayCount))
+				if(DataManager.DescriptObjectData.AccumAttendEventDictionary.ContainsKey(int.Parse(attend_info.m_strDayCount)))
 				{
-					DataManager.ms_userAttend.m_RecvRewradInfo[attend_info.m_strDayCount] = true;
+					DataManager.DescriptObjectData.AccumAttendEventDictionary[int.Parse(attend_info.m_strDayCount)] = true;
 				}
 			}
 			else

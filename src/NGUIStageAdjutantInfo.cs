@@ -2486,6 +2486,16 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		this.SendMessageUpwards("OnClickStageAdjutantInfo_ChangeAdjutant");
 	}
 
+	/// <summary>
+	/// The sold adjutant (SaleAdjutantcallback's message) leaves the owned list with its gear, and
+	/// the screen closes on the list, as a disassembled one does.
+	/// </summary>
+	private void OnFinishedAdjutantSelectedSellOK(stAdjutant adjutant)
+	{
+		DataManager.RemoveAdjutant(adjutant.strID);
+		this.OnClickClose(null);
+	}
+
 	private void OnFinishedHealing(int price)
 	{
 		NGUIStageAdjutantInfo.ClearCompareAdjutant();

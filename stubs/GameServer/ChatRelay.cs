@@ -5,7 +5,13 @@
 // it is in the room it asked for); a "chat" line goes to every client in that room as
 // "CHAT:NICKNAME > TEXT"; a "PING" is answered "PONG:". A guild socket logs in with its guild's
 // number and id as well ("login", account id, session token, guild number, guild id) and is in that
-// guild's room: its "chat" lines go to the guild's members only.
+// guild's room: its "chat" lines go to the guild's members only. A friend battle's messages go to one
+// player's (non-guild) socket: "isLogin" (a friend's id) is answered "ResultIsLogin", the id and 1 when
+// that friend is on the chat server (else 0); "inviteFriendGeneral" (the friend's id, the sender's
+// id and nickname, the friend's wins and losses, the PVP server and room) goes to the friend as
+// "INVITE_FRIEND_GENERAL:" and the fields after the friend's id; "refuseFriendGeneral" and
+// "impossibleFriendGeneral" (the inviter's id) go to the inviter as "REFUSE_FRIEND_GENERAL:" or
+// "IMPOSSIBLE_FRIEND_GENERAL:" and the sender's id.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -17,15 +23,26 @@ public class ChatRelay
 {
     // a connected client: its socket, and the nickname and room its login gave (a guild id for a
     // guild socket)
-    class Client { public Socket Socket; public string Nickname, Guild; public int Room = -1; }
+    class Client { public Socket Socket; public string Account, Nickname, Guild; public int Room = -1; }
 
     readonly GameApi api;
     readonly List<Client> clients = new List<Client>();
 
+    // the chat server running (the friend list's login state reads its clients)
+    static ChatRelay running;
+
     public ChatRelay(GameApi api) { this.api = api; }
+
+    // whether the account is logged in on the chat server (its own socket, not a guild's)
+    public static bool Online(string account)
+    {
+        if (running == null) return false;
+        lock (running.clients) return running.clients.Exists(c => c.Account == account && c.Guild == null);
+    }
 
     public void Start(int port)
     {
+        running = this;
         Listen(port, "chat server", socket => Serve(new Client { Socket = socket }));
     }
 
@@ -84,6 +101,7 @@ public class ChatRelay
                     if (!api.InGuild(fields[1], fields[4])) { client.Socket.Shutdown(SocketShutdown.Both); break; }
                     client.Guild = fields[4];
                 }
+                client.Account = fields[1];
                 lock (clients) clients.Add(client);
                 Send(client, "ROOM_INDEX:0");
                 break;
@@ -96,7 +114,25 @@ public class ChatRelay
                     foreach (Client other in clients)
                         if (other.Guild == client.Guild && (client.Guild != null || other.Room == client.Room)) Send(other, said);
                 break;
+            case "isLogin":
+                if (fields.Length > 1) Send(client, "ResultIsLogin\t" + fields[1] + "\t" + (Online(fields[1]) ? 1 : 0));
+                break;
+            case "inviteFriendGeneral":
+                if (fields.Length == 8) SendTo(fields[1], "INVITE_FRIEND_GENERAL:" + string.Join("\t", fields, 2, 6));
+                break;
+            case "refuseFriendGeneral":
+            case "impossibleFriendGeneral":
+                if (fields.Length > 1) SendTo(fields[1], fields[0].Substring(0, fields[0].Length - "FriendGeneral".Length).ToUpperInvariant() + "_FRIEND_GENERAL:" + client.Account);
+                break;
         }
+    }
+
+    // a message to an account's (non-guild) chat socket
+    void SendTo(string account, string text)
+    {
+        lock (clients)
+            foreach (Client other in clients)
+                if (other.Account == account && other.Guild == null) Send(other, text);
     }
 
     // fills the buffer from the socket; false once it closes (a frame's header or payload)

@@ -2,6 +2,10 @@
 // adjutant slots of the account's leading hero (EQUIP_ADJUTANT), the slot's former adjutant moving
 // to the slot the new one leaves, as the game's own equip does; an adjutant grown with others as
 // material (ADJUTANT_GROW_UP): the materials gone, their exp added, its level from the exp table;
+// a fusion or evolution (COMPOSE_ADJUTANT, EVOLUTION_ADJUTANT): the target and materials used up for
+// an adjutant of the next grade, its price paid; a transcendence (ADJUTANT_TRANSCENDENCE): a material
+// used up, the gold paid, the target's transcendences counted; a wounded adjutant healed for gold
+// (CURE_ADJUTANT);
 // the adjutant PVP: the record and deck, the rankers, a match against another account's adjutants
 // (a ticket spent) and its result; the adjutant book (the adjutants owned, seen or not, by episode)
 // and an episode's reward, once its book is complete, sent to the mailbox; the adjutant wave: its
@@ -19,11 +23,75 @@ public partial class GameApi
     // each drawn adjutant's level and exp by its serial id (level 1, exp 0 until grown)
     partial class Account { public readonly Dictionary<string, int[]> AdjutantGrowth = new Dictionary<string, int[]>(); }
 
-    // an owned adjutant as the lists read it: serial id, adjutant key, level, exp
+    // each adjutant's transcendences by its serial id (none until transcended), and the wound of one
+    // the game told fell: its state (the game's eWoundLevel) and the time it heals by itself
+    partial class Account
+    {
+        public readonly Dictionary<string, int> AdjutantTranscendence = new Dictionary<string, int>();
+        public readonly Dictionary<string, KeyValuePair<int, DateTime>> AdjutantWounds = new Dictionary<string, KeyValuePair<int, DateTime>>();
+    }
+
+    // an owned adjutant as the lists read it: serial id, adjutant key, level, exp, transcendences,
+    // and its wound's state and end while it has one
     static JsonNode AdjutantData(Account account, KeyValuePair<string, string> adjutant)
     {
         int[] growth = account.AdjutantGrowth.TryGetValue(adjutant.Key, out int[] g) ? g : new[] { 1, 0 };
-        return new JsonObject { ["_id"] = adjutant.Key, ["adjutantIndex"] = adjutant.Value, ["level"] = growth[0].ToString(), ["exp"] = growth[1].ToString() };
+        var data = new JsonObject { ["_id"] = adjutant.Key, ["adjutantIndex"] = adjutant.Value, ["level"] = growth[0].ToString(), ["exp"] = growth[1].ToString(),
+            ["nTranscendence"] = account.AdjutantTranscendence.TryGetValue(adjutant.Key, out int t) ? t : 0,
+            ["weapon"] = WornItem(account, adjutant.Key, 0), ["armor"] = WornItem(account, adjutant.Key, 1) };
+        if (account.AdjutantWounds.TryGetValue(adjutant.Key, out var wound) && wound.Value > DateTime.UtcNow)
+        {
+            data["state"] = wound.Key.ToString();
+            data["timeEnable"] = wound.Value.ToString("yyyy-MM-dd HH:mm:ss");
+        }
+        return data;
+    }
+
+    // an adjutant's row of the adjutant table, by its key
+    static string[] AdjutantRow(string key)
+    {
+        return TableRows("AdjutantTable").FirstOrDefault(c => c.Length > 90 && c[0].Trim(' ', '"') == key);
+    }
+
+    // an owned adjutant used up (a material): gone from the account, its growth and the heroes' slots
+    static void UseUpAdjutant(Account account, KeyValuePair<string, string> adjutant)
+    {
+        account.DrawnAdjutants.Remove(adjutant);
+        account.AdjutantGrowth.Remove(adjutant.Key);
+        account.AdjutantTranscendence.Remove(adjutant.Key);
+        account.AdjutantWounds.Remove(adjutant.Key);
+        foreach (Hero hero in account.Heroes)
+            for (int i = 0; i < hero.Adjutants.Length; i++)
+                if (hero.Adjutants[i] == adjutant.Key) hero.Adjutants[i] = "";
+    }
+
+    // a fusion's or evolution's target and materials (serial ids as the game joins them, ", "), each
+    // owned once; null when one is not
+    static List<KeyValuePair<string, string>> FusionAdjutants(Account account, NameValueCollection form)
+    {
+        string target = form["targetUniqId"] ?? "";
+        string[] materials = (form["materialUniqId"] ?? "").Split(',').Select(m => m.Trim()).Where(m => m != "").ToArray();
+        var all = new[] { target }.Concat(materials).ToList();
+        var owned = all.Select(id => account.DrawnAdjutants.FirstOrDefault(a => a.Key == id)).ToList();
+        return materials.Length == 0 || all.Distinct().Count() != all.Count || owned.Any(a => a.Key == null) ? null : owned;
+    }
+
+    // the fusion's price (the target's row: the gold column the game reads as nReinforceGold, and
+    // phoenix feathers, item 300000, by nReinforceBT's), paid; false when the account can't
+    static bool PayFusion(Account account, string[] row)
+    {
+        int gold = int.Parse(row[54]), feathers = int.Parse(row[56]);
+        var featherItems = account.Items.Where(i => i.Id == 300000).ToList();
+        if (account.Gold < gold || featherItems.Sum(i => i.Count) < feathers) return false;
+        account.Gold -= gold;
+        foreach (Item item in featherItems)
+        {
+            int used = Math.Min(item.Count, feathers);
+            item.Count -= used;
+            feathers -= used;
+            if (item.Count == 0) account.Items.Remove(item);
+        }
+        return true;
     }
 
     // the adjutant PVP: the deck the account last fought with (serial ids, teams of five; "" an
@@ -90,6 +158,7 @@ public partial class GameApi
     // separated, -1 none) and the book's ten episode tabs (0 the all tab)
     const int EpisodeColumn = 90;
     const int BookEpisodes = 10;
+    const int FAILED_PAY_COMPOSE_ADJUTANT = 53, BADWOUND = 3;
     const int NO_NEED_RUBY = 111, NO_REWARD_DATA = 229, ALREADY_ADJU_BOOK_REWARD = 316, NONE_STANDARD_FOR_REWARD = 317;
 
     // each adjutant's book episodes, read from the table once a request
@@ -358,11 +427,7 @@ public partial class GameApi
                 {
                     string[] row = TableRows("AdjutantTable").FirstOrDefault(c => c[0].Trim(' ', '"') == material.Value);
                     growth[1] += row != null && row.Length > BestowExpColumn ? int.Parse(row[BestowExpColumn]) : 0;
-                    account.DrawnAdjutants.Remove(material);
-                    account.AdjutantGrowth.Remove(material.Key);
-                    foreach (Hero hero in account.Heroes)
-                        for (int i = 0; i < hero.Adjutants.Length; i++)
-                            if (hero.Adjutants[i] == material.Key) hero.Adjutants[i] = "";
+                    UseUpAdjutant(account, material);
                 }
                 // the level: the levels whose exp (the adjutant exp table's column of the target's star grade,
                 // GRADE0 for one star, as the game reads it) it has reached
@@ -373,6 +438,61 @@ public partial class GameApi
                 account.AdjutantGrowth[target] = growth;
                 reply = Reply(SUCCESS, new JsonObject { ["Jackpot"] = 0, ["CurrentGold"] = account.Gold,
                     ["TargetInfo"] = AdjutantData(account, owned.First(a => a.Key == target)) });
+                break;
+            }
+            case "COMPOSE_ADJUTANT":
+            case "EVOLUTION_ADJUTANT":
+            {
+                // the target and its materials used up for a new adjutant of the next grade: a fusion's an
+                // original of that grade picked by its probability, as a draw is (a new serial id); an
+                // evolution's the target's own kind of that grade (its name, column 74), keeping its id;
+                // level 1, the price of the target's row paid
+                var owned = FusionAdjutants(account, form);
+                if (owned == null) { reply = Result(NO_MY_ADJUTANT_INFO); break; }
+                string[] row = AdjutantRow(owned[0].Value);
+                int grade = int.Parse(row[86]);
+                var next = TableRows("AdjutantTable").Where(c => c.Length > 90 && int.Parse(c[86]) == grade + 1
+                    && (protocol == "EVOLUTION_ADJUTANT" ? c[74] == row[74] : c[2].Trim(' ', '"') == "ORIGINAL" && float.Parse(c[87]) > 0)).ToList();
+                if (next.Count == 0) { reply = Result(NO_MY_ADJUTANT_INFO); break; }
+                if (!PayFusion(account, row)) { reply = Result(FAILED_PAY_COMPOSE_ADJUTANT); break; }
+                double at = draws.NextDouble() * next.Sum(c => float.Parse(c[87]));
+                string[] pick = next.First(c => (at -= float.Parse(c[87])) < 0 || c == next.Last());
+                foreach (var used in owned) UseUpAdjutant(account, used);
+                var made = new KeyValuePair<string, string>(protocol == "EVOLUTION_ADJUTANT" ? owned[0].Key : NewToken().Substring(0, 12), pick[0].Trim(' ', '"'));
+                account.DrawnAdjutants.Add(made);
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = AdjutantData(account, made) });
+                break;
+            }
+            case "ADJUTANT_TRANSCENDENCE":
+            {
+                // the target transcended once more with a material used up, for the gold the ETC table's
+                // Adjutant AdjutantTranscendenceCost gives for its transcendences so far
+                var target = account.DrawnAdjutants.FirstOrDefault(a => a.Key == form["targetAdjutant"]);
+                var material = account.DrawnAdjutants.FirstOrDefault(a => a.Key == form["materialAdjutant"]);
+                if (target.Key == null || material.Key == null || target.Key == material.Key) { reply = Result(NO_MY_ADJUTANT_INFO); break; }
+                int done = account.AdjutantTranscendence.TryGetValue(target.Key, out int t) ? t : 0;
+                int[] cost = EtcInts("Adjutant", "AdjutantTranscendenceCost");
+                int gold = done < cost.Length ? cost[done] : 0;
+                if (account.Gold < gold) { reply = Result(FAILED_PAY_GOLD); break; }
+                account.Gold -= gold;
+                UseUpAdjutant(account, material);
+                account.AdjutantTranscendence[target.Key] = done + 1;
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["gold"] = account.Gold, ["adjutant"] = AdjutantData(account, target) } });
+                break;
+            }
+            case "CURE_ADJUTANT":
+            {
+                // a wounded adjutant healed for the gold its wound costs (the ETC table's Account
+                // WoundAdjutant or VeryWoundAdjutant, times its grade, as the game prices it)
+                var adjutant = account.DrawnAdjutants.FirstOrDefault(a => a.Key == form["uniqId"]);
+                if (adjutant.Key == null) { reply = Result(NO_MY_ADJUTANT_INFO); break; }
+                int price = 0;
+                if (account.AdjutantWounds.TryGetValue(adjutant.Key, out var wound) && wound.Value > DateTime.UtcNow)
+                    price = EtcInt("Account", wound.Key == BADWOUND ? "VeryWoundAdjutant" : "WoundAdjutant") * int.Parse(AdjutantRow(adjutant.Value)[86]);
+                if (account.Gold < price) { reply = Result(FAILED_PAY_GOLD); break; }
+                account.Gold -= price;
+                account.AdjutantWounds.Remove(adjutant.Key);
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonArray(new JsonObject { ["minusMoney"] = price.ToString(), ["gold"] = account.Gold }) });
                 break;
             }
         }

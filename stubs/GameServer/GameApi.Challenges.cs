@@ -1,6 +1,8 @@
 // Stands in for the game server's challenge-mode requests: the friends' guardian battle (the
 // account's guardian stones, a guardian summoned with one, friends invited to it, the battle's
-// info, its start with a ticket spent, the damage dealt and its end, the reward once it falls),
+// info, its start with a ticket spent, the damage dealt and its end; once it falls its rewards
+// counted, then each fighter's reward mailed from the friends' guardian reward table; a battle lost
+// (not given up) to a standing guardian makes that player wait to join again, a wait rubies reset),
 // and the hero battle (its entries and the heroes' souls, a start spending an entry or rubies).
 using System;
 using System.Collections.Generic;
@@ -37,13 +39,34 @@ public partial class GameApi
     class FriendGuardian
     {
         public string Uid, Id, SummonerId; public int Level = 1, Damage;
-        public DateTime Start, End;
+        public DateTime Start, End, Fallen;
+        // the players whose reward was mailed
+        public readonly HashSet<string> Rewarded = new HashSet<string>();
+        // until when each player who lost a battle to it waits to join again
+        public readonly Dictionary<string, DateTime> Waits = new Dictionary<string, DateTime>();
         public readonly List<string> Invited = new List<string>();
         public readonly Dictionary<string, int> Damages = new Dictionary<string, int>();
         public readonly Dictionary<string, int> Attempts = new Dictionary<string, int>();
     }
 
     readonly List<FriendGuardian> guardians = new List<FriendGuardian>();
+
+    // the seconds a fallen guardian's rewards take to be counted (the battle screen's countdown to its calDate)
+    const int GuardianCountSeconds = 20;
+    // the seconds a player who lost a battle waits to join again (the battle screen's Join Recharge Time)
+    const int GuardianRejoinSeconds = 600;
+    const int NOT_STATE_RESULT_REWARD = 21;
+
+    // the guardian as its battle screen shows it to account (E_GUARDIANBATTLE_CONDITION): WAITING while
+    // it stands (FAILED while the account waits to join again after a lost battle), DONE while a
+    // fallen one's rewards are counted, DONE_WAIT until the account's reward is taken, then MAX (past
+    // MAX the screen shows the reward taken)
+    static int GuardianCondition(FriendGuardian g, Account account)
+    {
+        if (GuardianMaxHp(g) - g.Damage > 0) return g.Waits.GetValueOrDefault(account.Id) > DateTime.Now ? 3 : 2;
+        if (DateTime.Now < g.Fallen.AddSeconds(GuardianCountSeconds)) return 7;
+        return g.Rewarded.Contains(account.Id) ? 5 : 6;
+    }
 
     // the summon buttons' names, in stone order (NGUIGuardianBattleFriends.GuardianCreateText)
     static readonly string[] GuardianKinds = { "Guardian_BlueDragon", "Guardian_WhiteTiger", "Guardian_BlackTurtle", "Guardian_RedBird" };
@@ -112,9 +135,9 @@ public partial class GameApi
                 {
                     ["guardianInfo"] = new JsonObject
                     {
-                        // E_GUARDIANBATTLE_CONDITION: WAITING while it stands, DONE_WAIT once fallen
-                        ["guardianCondition"] = left <= 0 ? 6 : 2,
-                        ["startDate"] = Time(guardian.Start), ["endDate"] = Time(guardian.End), ["calDate"] = Time(guardian.End), ["enableTime"] = Time(guardian.Start),
+                        ["guardianCondition"] = GuardianCondition(guardian, account),
+                        ["startDate"] = Time(guardian.Start), ["endDate"] = Time(guardian.End), ["enableTime"] = Time(guardian.Waits.GetValueOrDefault(account.Id, guardian.Start)),
+                        ["calDate"] = Time(left > 0 ? guardian.End : guardian.Fallen.AddSeconds(GuardianCountSeconds)),
                         ["myAttempt"] = guardian.Attempts.GetValueOrDefault(account.Id),
                         ["guardianID"] = guardian.Id, ["guardianHP"] = Math.Max(left, 0), ["guardianLevel"] = guardian.Level,
                     },
@@ -151,11 +174,44 @@ public partial class GameApi
                 if (guardian == null || !int.TryParse(form["totalDamage"], out int damage)) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
                 damage = Math.Min(damage, Math.Max(GuardianMaxHp(guardian) - guardian.Damage, 0));
                 guardian.Damage += damage;
+                if (damage > 0 && guardian.Damage >= GuardianMaxHp(guardian)) guardian.Fallen = DateTime.Now;
+                // a battle ended, not given up, with the guardian standing: a wait to join again
+                else if (protocol == "END_FRIEND_GUARDIAN" && form["GiveUp"] == "0" && guardian.Damage < GuardianMaxHp(guardian))
+                    guardian.Waits[account.Id] = DateTime.Now.AddSeconds(GuardianRejoinSeconds);
                 guardian.Damages[account.Id] = guardian.Damages.GetValueOrDefault(account.Id) + damage;
                 reply = protocol == "END_FRIEND_GUARDIAN"
                     ? Reply(SUCCESS, new JsonObject { ["gainValue"] = new JsonObject { ["attempt"] = guardian.Attempts.GetValueOrDefault(account.Id), ["curGold"] = account.Gold } })
                     : Result(SUCCESS);
                 break;
+            case "GET_FRIEND_GUARDIAN_REWARD":
+            {
+                // a fighter's reward once the fallen guardian's rewards are counted, once: the
+                // rewards (type, count) of its level's row of the friends' guardian reward table
+                // (GuardianReward_Damage_Friend: the level, a reward and its count, ..., a second
+                // reward and its count), gold mailed
+                guardian = GuardianOf(form);
+                if (guardian == null || !guardian.Damages.ContainsKey(account.Id) || GuardianCondition(guardian, account) != 6) { reply = Result(NOT_STATE_RESULT_REWARD); break; }
+                string[] row = TableRows("GuardianReward_Damage_Friend").FirstOrDefault(r => r.Length == 14 && r[0] == guardian.Level.ToString());
+                if (row == null) { reply = Result(NO_REWARD_DATA); break; }
+                foreach (int c in new[] { 1, 6 })
+                    if (row[c].Trim('"') == "GOLD")
+                        account.Mails.Add(new Mail { Id = NewToken().Substring(0, 16), Sender = "", Type = 5, RewardType = 4, RewardValue = int.Parse(row[c + 1]) });
+                guardian.Rewarded.Add(account.Id);
+                reply = Result(SUCCESS);
+                break;
+            }
+            case "RESET_FRIEND_GUARDIAN_WAITTIME":
+            {
+                // the wait to join again ended now, for the ETC table's RevivalNowCost_Ruby rubies
+                guardian = GuardianOf(form);
+                if (guardian == null || GuardianCondition(guardian, account) != 3) { reply = Result(UNKNOWN_SERVER_ERROR); break; }
+                int price = EtcInt("Guardian", "RevivalNowCost_Ruby");
+                if (account.Ruby < price) { reply = Result(NO_NEED_RUBY); break; }
+                account.Ruby -= price;
+                guardian.Waits.Remove(account.Id);
+                reply = Reply(SUCCESS, new JsonObject { ["costInfo"] = new JsonObject { ["ruby"] = account.Ruby } });
+                break;
+            }
             case "GET_HEROS_SOUL_INFO":
                 reply = Reply(SUCCESS, new JsonObject { ["HerosGateInfo"] = HerosGateInfo(account) });
                 break;

@@ -1,7 +1,7 @@
 // Stands in for the game server's guild (corps) requests: guilds made by accounts, the guild list
 // and search, a guild's details with its members and their grades, applying to a guild and the
-// master's accept or refusal, leaving and disbanding, and the members' daily attendance with its
-// rewards (the attendance reward table the game reads).
+// master's accept or refusal, leaving, the master sending members out, disbanding, and the members'
+// daily attendance with its rewards (the attendance reward table the game reads).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -174,6 +174,20 @@ public partial class GameApi
                 Leave(g, account);
                 reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject() });
                 break;
+            case "WITHDRAW_ALL_USER":
+            {
+                // the master sends members out of the guild: the ids the users field names, comma-joined
+                if (g == null || g.Master != account) { reply = Result(NO_CORPS_USER); break; }
+                List<Account> targets = (form["users"] ?? "").Split(',').Select(id => g.Members.Find(a => a.Id == id)).ToList();
+                if (targets.Count == 0 || targets.Any(a => a == null || a == account)) { reply = Result(NO_CORPS_USER); break; }
+                foreach (Account target in targets)
+                {
+                    AddNews(g, "COERCION_WITHDRAW", target.Nickname);
+                    Leave(g, target);
+                }
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = GuildJson(g, account, true) });
+                break;
+            }
             case "REMOVE_CORPS":
                 // the master disbands a guild left to them
                 if (g == null || g.Master != account) { reply = Result(NO_CORPS_USER); break; }

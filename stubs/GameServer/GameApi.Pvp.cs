@@ -20,8 +20,9 @@ public partial class GameApi
     // the general war's battle ticket (the account's third ticket)
     const int PVP_TICKET = 2;
 
-    // the PVP servers the server list names (name, port), and the players on each (PvpRelay)
-    static readonly string[] PvpServers = TableRows("ServerAddressTAIWAN").Where(r => r.Length > 3 && r[0].StartsWith("PVPServer") && r[3] == "0").Select(r => r[0]).ToArray();
+    // the PVP servers the server list names (name, port; type 0 the general war's, 2 the friend
+    // battles'), and the players on each (PvpRelay)
+    static readonly string[] PvpServers = TableRows("ServerAddressTAIWAN").Where(r => r.Length > 3 && r[0].StartsWith("PVPServer") && (r[3] == "0" || r[3] == "2")).Select(r => r[0]).ToArray();
 
     // the accounts ranked by score (1 the highest)
     int PvpRank(Account account)

@@ -76,7 +76,7 @@ public partial class GameApi
                     else if (goods.Codes[i].StartsWith("ADJUTANT_STAR"))
                     {
                         // each draw is an original adjutant of that star grade (column 86), picked by its probability (87)
-                        var star = TableRows("AdjutantTable").Where(c => c.Length == 91 && c[2].Trim(' ', '"') == "ORIGINAL" && "ADJUTANT_STAR" + c[86] == goods.Codes[i] && float.Parse(c[87]) > 0).ToList();
+                        var star = TableRows("AdjutantTable").Where(c => c.Length > 90 && c[2].Trim(' ', '"') == "ORIGINAL" && "ADJUTANT_STAR" + c[86] == goods.Codes[i] && float.Parse(c[87]) > 0).ToList();
                         for (int n = 0; n < goods.Counts[i] && star.Count > 0; n++)
                         {
                             double at = draws.NextDouble() * star.Sum(c => float.Parse(c[87]));

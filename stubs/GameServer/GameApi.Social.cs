@@ -120,7 +120,8 @@ public partial class GameApi
                     {
                         JsonObject p = Player(f);
                         p["sendPointDate"] = account.PointSent.TryGetValue(f, out DateTime sent) ? Millis(sent) : 0;
-                        p["loginState"] = 0;
+                        p["loginState"] = ChatRelay.Online(f.Id) ? 1 : 0;   // on the chat server now
+                        FriendWarsLeft(account, f, p);   // GameApi.FriendBattles.cs's plays
                         return (JsonNode)p;
                     }).ToArray())
                 });

@@ -4,7 +4,8 @@
 // AccountExpTable (a level gained refills the tickets), the row's reward items into the account's
 // items, the next stage opened on a win),
 // the reward boxes a win asks for (REWARD_SCENARIO) and the one picked (CHOICE_REWARD_SCENARIO, a
-// second for rubies REWARD_SCENARIO_ONE_MORE), and the tickets charged back one at a time
+// second for rubies REWARD_SCENARIO_ONE_MORE), a fallen hero brought back for rubies
+// (REQ_SCENARIO_ONCE_MORE), and the tickets charged back one at a time
 // (UPDATE_TICKET: each the ETC table's TicketCharge seconds after the last), from the accounts in memory.
 using System;
 using System.Collections.Specialized;
@@ -19,8 +20,9 @@ public partial class GameApi
 
     // a hero's progress in the scenario: the furthest episode and the stage open in it
     partial class Hero { public int EpisodeLevel = 1, StageLevel = 1; }
-    // the stage being played (its episode, stage and difficulty), -1 when none
-    partial class Account { public int PlayingEpisode = -1, PlayingStage = -1, PlayingMode = -1; }
+    // the stage being played (its episode, stage and difficulty), -1 when none, and the rebirths
+    // bought in it
+    partial class Account { public int PlayingEpisode = -1, PlayingStage = -1, PlayingMode = -1, Rebirths; }
     // the reward boxes a win was offered (box1Type, box1 ...), a picked one's type taken away
     partial class Account { public JsonObject RewardBoxes; }
     // when each kind of ticket next charges one back (set as a full kind is spent)
@@ -66,6 +68,7 @@ public partial class GameApi
                 account.PlayingMode = int.Parse(form["modeIndex"]);
                 account.PlayingEpisode = int.Parse(form["episode"]);
                 account.PlayingStage = int.Parse(form["stage"]);
+                account.Rebirths = 0;
                 reply = Reply(SUCCESS, new JsonObject
                 {
                     ["ticket"] = new JsonObject { ["count"] = account.Tickets[0].ToString(), ["time"] = TicketTimeText(account, 0) },
@@ -107,6 +110,7 @@ public partial class GameApi
                             items.Add(id);
                         }
                     data["rewardItem"] = items;
+                    data["rewardAdjutantItem"] = GiveStageAdjutantItems(account, row);
                     // the next stage of the episode opens, or the next episode's first
                     if (episode == hero.EpisodeLevel && stage == hero.StageLevel)
                     {
@@ -128,6 +132,19 @@ public partial class GameApi
                     ["skillPoint"] = hero.SkillPoint,
                     ["timeEnable"] = new JsonArray(),
                 });
+                break;
+            }
+            case "REQ_SCENARIO_ONCE_MORE":
+            {
+                // the fallen hero brought back in the stage being played, for the ETC table's
+                // Scenario Rebirth rubies doubled for each rebirth bought in it, at most
+                // CharacterReviveMaxRuby (as the game prices its offer)
+                if (account.PlayingStage != int.Parse(form["stage"]) || account.PlayingEpisode != int.Parse(form["episode"])) { reply = Result(NO_STAGE_INFO); break; }
+                int price = Math.Min(EtcInt("Scenario", "Rebirth") << account.Rebirths, EtcInt("Scenario", "CharacterReviveMaxRuby"));
+                if (account.Ruby < price) { reply = Result(NO_NEED_RUBY); break; }
+                account.Ruby -= price;
+                account.Rebirths++;
+                reply = Reply(SUCCESS, new JsonObject { ["data"] = new JsonObject { ["ruby"] = account.Ruby } });
                 break;
             }
             case "UPDATE_TICKET":

@@ -102,7 +102,7 @@ public partial class GameApi
                 // what a new account owns: no adjutant equipment (the guild is GameApi.Guilds.cs's)
                 // (its items are GameApi.Heroes.cs's)
                 case "REQ_ADJUTANT_ITEM_LIST":
-                    return Reply(SUCCESS, new JsonObject { ["adjuItemData"] = new JsonArray() });
+                    return Reply(SUCCESS, new JsonObject { ["adjuItemData"] = AdjutantItemsData(account) });
                 case "REQUEST_ADJUTANT_LIST":
                     // the adjutants the account drew (GameApi.Shop.cs)
                     if (account.DrawnAdjutants.Count == 0) return Result(NO_MY_ADJUTANT_INFO);
@@ -190,7 +190,7 @@ public partial class GameApi
                 ["id"] = account.Id,
                 ["authToken"] = account.AuthToken,
                 ["currentTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                ["attendEventVisible"] = 0,   // no attendance event runs here: the lobby shows the daily table
+                ["attendEventVisible"] = AttendEventVisible(account),   // GameApi.Events.cs's attendance event
             }
         });
     }
@@ -224,6 +224,7 @@ public partial class GameApi
             // the stage tickets: each full (the ETC table's TicketMax), none charging
             ["ticket"] = new JsonArray(account.Tickets.Select(t => (JsonNode)new JsonObject { ["count"] = t.ToString(), ["time"] = "null" }).ToArray()),
         };
+        if (AttendEventVisible(account) == 1) AttendEvent(account, data);   // GameApi.Events.cs's attendance event days
         return Reply(result, new JsonObject
         {
             ["accountData"] = data,

@@ -13,9 +13,15 @@
 // hero's base HP by grade and level from the tables, GameApi.PvpBaseHP, without the effects,
 // equipment and buffs only the client adds). A "die" (the hero's slot) sends both "nextslot" and
 // the account while that side has a hero after it, else "lose" to it and "win" to the other; every
-// other frame is handed to the other side as it is.
+// other frame is handed to the other side as it is. A friend battle: "makeRoomFriendGeneral" (the
+// friend's id) makes a room for the friend and answers its index ("MAKE_ROOM_FRIEND_GENERAL : "); the
+// friend's "enterRoomFriendGeneral" (the maker's id, the room) starts the game on both as a match
+// does, the maker team A; a room nobody made for this player is answered "NO_MATCH_ROOM_INDEX : ",
+// and a room the friend has not entered in the invitation's time (the ETC table's Battle
+// FriendHeroBattle_InviteTime, in seconds) is closed with "INVITE_TIME_OVER" to its maker.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -35,6 +41,11 @@ public class PvpRelay
     readonly GameApi api;
     readonly List<Client> clients = new List<Client>();
     Client waiting;
+
+    // the friend battles' rooms by index: the maker and the friend invited
+    class Room { public Client Maker; public string Friend; }
+    readonly Dictionary<int, Room> rooms = new Dictionary<int, Room>();
+    int lastRoom;
 
     // the players logged in on the relay (the load CHECK_CCU reports)
     public static int Players;
@@ -71,6 +82,7 @@ public class PvpRelay
         {
             if (clients.Remove(client)) Players = clients.Count;
             if (waiting == client) waiting = null;
+            foreach (int index in rooms.Where(r => r.Value.Maker == client).Select(r => r.Key).ToList()) rooms.Remove(index);
             // the other side of a match is left alone: its socket is closed too
             if (client.Rival != null) { client.Rival.Rival = null; client.Rival.Socket.Close(); }
         }
@@ -100,14 +112,48 @@ public class PvpRelay
                     else { waiting = null; first.Rival = client; client.Rival = first; }
                 }
                 if (first == null) { Send(client, "WAIT_OTHER_USER : \n"); break; }
-                // the first to wait is team A on the left, the second team B on the right
-                JsonObject firstInfo = api.PvpPlayerInfo(first.Account), clientInfo = api.PvpPlayerInfo(client.Account);
-                first.Heroes = firstInfo["char"].AsArray();
-                client.Heroes = clientInfo["char"].AsArray();
-                Send(first, "START_GAME : " + Start(client, clientInfo, "A", -90, 1, 90, -1) + "\n");
-                Send(client, "START_GAME : " + Start(first, firstInfo, "B", 90, -1, -90, 1) + "\n");
+                StartGame(first, client);
                 break;
+            case "makeRoomFriendGeneral":
+            {
+                if (client.Account == null || fields.Length < 2) break;
+                int index;
+                lock (clients) rooms[index = ++lastRoom] = new Room { Maker = client, Friend = fields[1] };
+                Send(client, "MAKE_ROOM_FRIEND_GENERAL : " + index + "\n");
+                // the invitation's time out: the room closed if the friend has not entered it
+                new Timer(_ =>
+                {
+                    lock (clients) if (!rooms.Remove(index)) return;
+                    Send(client, "INVITE_TIME_OVER\n");
+                }, null, GameApi.FriendInviteSeconds * 1000, Timeout.Infinite);
+                break;
+            }
+            case "enterRoomFriendGeneral":
+            {
+                if (client.Account == null) break;
+                Room room;
+                lock (clients)
+                {
+                    if (fields.Length < 3 || !int.TryParse(fields[2], out int index) || !rooms.TryGetValue(index, out room)
+                        || room.Maker.Account != fields[1] || room.Friend != client.Account) room = null;
+                    else { rooms.Remove(index); room.Maker.Rival = client; client.Rival = room.Maker; }
+                }
+                if (room == null) { Send(client, "NO_MATCH_ROOM_INDEX : \n"); break; }
+                StartGame(room.Maker, client);
+                break;
+            }
         }
+    }
+
+    // a match's start on both sides: the first (the one who waited, or made the room) is team A
+    // on the left, the second team B on the right
+    void StartGame(Client first, Client client)
+    {
+        JsonObject firstInfo = api.PvpPlayerInfo(first.Account), clientInfo = api.PvpPlayerInfo(client.Account);
+        first.Heroes = firstInfo["char"].AsArray();
+        client.Heroes = clientInfo["char"].AsArray();
+        Send(first, "START_GAME : " + Start(client, clientInfo, "A", -90, 1, 90, -1) + "\n");
+        Send(client, "START_GAME : " + Start(first, firstInfo, "B", 90, -1, -90, 1) + "\n");
     }
 
     // a matched player's frame the PVP server answers itself; false for one handed on as it is

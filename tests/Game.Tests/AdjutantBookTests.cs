@@ -13,7 +13,7 @@ public class AdjutantBookTests
     {
         string Row(string key, string episode)
         {
-            string[] c = Enumerable.Repeat("0", 91).ToArray();
+            string[] c = Enumerable.Repeat("0", 94).ToArray();
             c[0] = key; c[90] = episode;
             return string.Join("\t", c);
         }

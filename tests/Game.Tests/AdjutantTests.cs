@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 
 // The adjutant jobs: the adjutant list reply, recruiting (a draw bought at the shop), equipping an
-// adjutant on a hero's board, and the adjutant table.
+// adjutant on a hero's board, the adjutant table, and on an adjutant's info screen its grow, fusion,
+// evolution, transcendence and healing.
 public class AdjutantTests
 {
     // a screen on an inactive object: its reply handlers run, its Awake/Start (which need the
@@ -149,7 +150,7 @@ public class AdjutantTests
     {
         string Row(string id, string kind)
         {
-            string[] c = Enumerable.Repeat("0", 44).ToArray();
+            string[] c = Enumerable.Repeat("0", 47).ToArray();
             c[0] = id; c[6] = kind;
             c[27] = "OPT_ATK"; c[28] = "10"; c[29] = "20"; c[42] = "10";
             return string.Join("\t", c);
@@ -191,23 +192,43 @@ public class AdjutantTests
         DataManager.m_dicStringDefine.Remove("OPT_ATK");
     }
 
-    // the info screen as an adjutant's card in the inventory opens it, on its grow tab: a material
-    // picked from its list, the grow confirmed, the request sent and the reply's level shown
-    [Fact]
-    public void GrowOnTheInfoScreenSendsTheMaterialAndShowsTheRepliedLevel()
+    // the start with the adjutant tables the start ships, and the bundles of the slots' images and
+    // the effects as the patch leaves them
+    static DataManager StartWithAdjutantTables()
     {
-        DataManager dataMgr = GameHost.Start();
         string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
         Directory.CreateDirectory(dir);
         string[] tables = { "AdjutantTable.txt", "AdjutantExpTable.txt", "Table/ETC.txt", "Table/CharacterBasic.txt", "Table/CharacterFactor.txt" };
         foreach (string table in tables)
             File.Copy(Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources", table), Path.Combine(dir, Path.GetFileName(table)), true);
+        DataManager dataMgr = GameHost.Start();
         dataMgr.ReadTablesFromBundleOrLocal(false);
         foreach (string table in tables)
             File.Delete(Path.Combine(dir, Path.GetFileName(table)));
-        // the slots' images and the grow's effects, as the patch leaves their bundles
         dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
         dataMgr.bundleFX = AssetBundle.CreateFromFile("FX");
+        return dataMgr;
+    }
+
+    // the info screen of an adjutant, as its card in the inventory opens it, on its fusion tab
+    static NGUIStageAdjutantInfo OpenInfoOnFusionTab(stAdjutant adjutant)
+    {
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_INVEN, 0);
+        Assert.True(GameHost.RunUntil(() => InventoryScene.GetInstance() != null, 5000));
+        NGUIStageAdjutantInfo info = NGUITools.AddChild(NGUITools.GetUIRoot(), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Stage_AdjutantInfo")).GetComponent<NGUIStageAdjutantInfo>();
+        info.SetInfo(adjutant, adjutant);
+        info.SetInfoMode(false, false);
+        info.SetTabMove(3);
+        EngineLoop.RunFrames(2, 1f / 60f);
+        return info;
+    }
+
+    // the info screen as an adjutant's card in the inventory opens it, on its grow tab: a material
+    // picked from its list, the grow confirmed, the request sent and the reply's level shown
+    [Fact]
+    public void GrowOnTheInfoScreenSendsTheMaterialAndShowsTheRepliedLevel()
+    {
+        DataManager dataMgr = StartWithAdjutantTables();
         using var server = new TestServer();
         server.Attach(dataMgr);
         DataManager.g_UserData = new stAccount { gold = 100, adjutantSlot = 50 };
@@ -219,13 +240,7 @@ public class AdjutantTests
         DataManager.AddAdjutant(new stAdjutant { strID = "m1", strDefaultKey = "A_3Star_Archer", iLv = 1 });
         server.Reply = form => "{\"result\":1,\"Jackpot\":0,\"CurrentGold\":80,\"TargetInfo\":{\"level\":2,\"exp\":200}}";
         // the inventory the info screen is opened over (the grow finds its list by name)
-        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_INVEN, 0);
-        Assert.True(GameHost.RunUntil(() => InventoryScene.GetInstance() != null, 5000));
-        NGUIStageAdjutantInfo info = NGUITools.AddChild(NGUITools.GetUIRoot(), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Stage_AdjutantInfo")).GetComponent<NGUIStageAdjutantInfo>();
-        info.SetInfo(target, target);
-        info.SetInfoMode(false, false);
-        info.SetTabMove(3);
-        EngineLoop.RunFrames(2, 1f / 60f);
+        NGUIStageAdjutantInfo info = OpenInfoOnFusionTab(target);
 
         NGUISelectAdjutantItem row = info.selectAdjutantPlace.GetComponentsInChildren<NGUISelectAdjutantItem>().Single();
         row.OnClickAdjutant(row.gameObject);
@@ -241,10 +256,175 @@ public class AdjutantTests
         Assert.True(GameHost.RunUntil(() => info.adjutantNameLabel.text.StartsWith("Lv.2 "), 10000));
     }
 
+    // an adjutant at its top level (10): the fusion tab lists the others of its grade at theirs, one
+    // picked (a second undone at once: the grade takes one), the fusion confirmed and sent, the new
+    // adjutant of the reply shown in the fusion's scene and, once its result is confirmed, in place
+    // of the target and the material, the fusion's gold spent
+    [Fact]
+    public void FusionAtTheTopLevelSendsTheMaterialAndPutsTheRepliedAdjutantInPlace()
+    {
+        DataManager dataMgr = StartWithAdjutantTables();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount { gold = 500, adjutantSlot = 50 };
+        var hero = new stCharacter { strKey = "Jangryo" };
+        DataManager.g_UserData.arrChar.Add(hero);
+        DataManager.CheckSelectedChar = hero;
+        var target = new stAdjutant { strID = "t1", strDefaultKey = "A_3Star_Lancer", iLv = 10, EquipItem = new stAdjutantEquipItem[2] };
+        DataManager.AddAdjutant(target);
+        foreach (var (id, level) in new[] { ("m1", 10), ("m2", 10), ("low", 9) })
+            DataManager.AddAdjutant(new stAdjutant { strID = id, strDefaultKey = "A_3Star_Archer", iLv = level, EquipItem = new stAdjutantEquipItem[2] });
+        server.Reply = form => "{\"result\":1,\"data\":{\"_id\":\"n1\",\"adjutantIndex\":\"A_4Star_Archer\",\"level\":\"1\",\"exp\":\"0\"}}";
+        NGUIStageAdjutantInfo info = OpenInfoOnFusionTab(target);
+
+        NGUISelectAdjutantItem[] rows = info.selectAdjutantPlace.GetComponentsInChildren<NGUISelectAdjutantItem>();
+        Assert.Equal(new[] { "m1", "m2" }, rows.Select(r => r.GetAdjutant().strID).OrderBy(id => id).ToArray());
+        Assert.False(info.fusionButton.isEnabled);
+        rows[0].OnClickAdjutant(rows[0].gameObject);
+        rows[1].OnClickAdjutant(rows[1].gameObject);
+        Assert.EndsWith("1[-]/1", info.materialAdjutantProgressLabel.text);
+        Assert.True(info.fusionButton.isEnabled);
+        info.OnClickFusion(info.fusionButton.gameObject);
+        EventDelegate.Execute(UnityEngine.Object.FindObjectsOfType<NGUIMessageBox>().Last().buttonYes.onClick);
+        Assert.True(GameHost.RunUntil(() => server.Requests.Count > 0));
+
+        Assert.Equal("COMPOSE_ADJUTANT", server.Requests[0]["protocolNo"]);
+        Assert.Equal("t1", server.Requests[0]["targetUniqId"]);
+        Assert.Equal(rows[0].GetAdjutant().strID, server.Requests[0]["materialUniqId"]);
+        NGUIFusion fusion = null;
+        Assert.True(GameHost.RunUntil(() => (fusion = UnityEngine.Object.FindObjectOfType<NGUIFusion>()) != null && fusion.resultButton.gameObject.activeSelf, 20000));
+        EventDelegate.Execute(fusion.resultButton.onClick);
+
+        Assert.True(DataManager.GetAdjutant("n1", out stAdjutant made));
+        Assert.Equal("A_4Star_Archer", made.strDefaultKey);
+        Assert.False(DataManager.GetAdjutant("t1", out _));
+        Assert.False(DataManager.GetAdjutant(rows[0].GetAdjutant().strID, out _));
+        Assert.Equal(400, DataManager.g_UserData.gold);
+    }
+
+    // an owned adjutant of that key and level, as the list reply makes one (its gear slots empty)
+    static stAdjutant Owned(string id, string key, int level)
+    {
+        var adjutant = new stAdjutant { strID = id, strDefaultKey = key, iLv = level, EquipItem = new stAdjutantEquipItem[2] };
+        DataManager.AddAdjutant(adjutant);
+        return adjutant;
+    }
+
+    // evolution takes a material of the target's own kind: another kind picked leaves it off (the
+    // fusion on); the same kind picked, it is confirmed and sent, and the reply's adjutant (the
+    // target's id, the next grade of its kind) takes the target's place once the result is confirmed
+    [Fact]
+    public void EvolutionTakesAMaterialOfTheTargetsKindAndKeepsItsId()
+    {
+        DataManager dataMgr = StartWithAdjutantTables();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount { gold = 500, adjutantSlot = 50 };
+        var hero = new stCharacter { strKey = "Jangryo" };
+        DataManager.g_UserData.arrChar.Add(hero);
+        DataManager.CheckSelectedChar = hero;
+        stAdjutant target = Owned("t1", "A_3Star_Lancer", 10);
+        Owned("same", "A_3Star_Lancer", 10);
+        Owned("other", "A_3Star_Archer", 10);
+        server.Reply = form => "{\"result\":1,\"data\":{\"_id\":\"t1\",\"adjutantIndex\":\"A_4Star_Lancer\",\"level\":\"1\",\"exp\":\"0\"}}";
+        NGUIStageAdjutantInfo info = OpenInfoOnFusionTab(target);
+        NGUISelectAdjutantItem Row(string id) => info.selectAdjutantPlace.GetComponentsInChildren<NGUISelectAdjutantItem>().Single(r => r.GetAdjutant().strID == id);
+
+        Row("other").OnClickAdjutant(Row("other").gameObject);
+        Assert.True(info.fusionButton.isEnabled);
+        Assert.False(info.evolutionButton.isEnabled);
+        Row("other").OnClickAdjutant(Row("other").gameObject);
+        Row("same").OnClickAdjutant(Row("same").gameObject);
+        Assert.True(info.evolutionButton.isEnabled);
+        info.OnClickEvolution(info.evolutionButton.gameObject);
+        EventDelegate.Execute(UnityEngine.Object.FindObjectsOfType<NGUIMessageBox>().Last().buttonYes.onClick);
+        Assert.True(GameHost.RunUntil(() => server.Requests.Count > 0));
+
+        Assert.Equal("EVOLUTION_ADJUTANT", server.Requests[0]["protocolNo"]);
+        Assert.Equal("t1", server.Requests[0]["targetUniqId"]);
+        Assert.Equal("same", server.Requests[0]["materialUniqId"]);
+        NGUIFusion fusion = null;
+        Assert.True(GameHost.RunUntil(() => (fusion = UnityEngine.Object.FindObjectOfType<NGUIFusion>()) != null && fusion.resultButton.gameObject.activeSelf, 20000));
+        EventDelegate.Execute(fusion.resultButton.onClick);
+
+        Assert.True(DataManager.GetAdjutant("t1", out stAdjutant evolved));
+        Assert.Equal("A_4Star_Lancer", evolved.strDefaultKey);
+        Assert.Equal(1, (int)evolved.iLv);
+        Assert.False(DataManager.GetAdjutant("same", out _));
+        Assert.True(DataManager.GetAdjutant("other", out _));
+    }
+
+    // an adjutant of grade 6 at its top level transcends: the fusion tab lists the others of its
+    // grade, one picked shows the transcendence (its price from the ETC table), confirmed and sent;
+    // the reply's transcendence and gold are kept, the material gone, the top level raised (the ETC
+    // table's first transcendence term)
+    [Fact]
+    public void TranscendenceAtTheTopLevelRaisesTheTopLevelFromTheReply()
+    {
+        DataManager dataMgr = StartWithAdjutantTables();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount { gold = 500, adjutantSlot = 50 };
+        var hero = new stCharacter { strKey = "Jangryo" };
+        DataManager.g_UserData.arrChar.Add(hero);
+        DataManager.CheckSelectedChar = hero;
+        stAdjutant target = Owned("t1", "Tuto_Jangryang_Tier6", 10);
+        Owned("m1", "Tuto_Jangryang_Tier6", 1);
+        server.Reply = form => "{\"result\":1,\"data\":{\"gold\":400,\"adjutant\":{\"_id\":\"t1\",\"adjutantIndex\":\"Tuto_Jangryang_Tier6\",\"level\":\"10\",\"nTranscendence\":1}}}";
+        NGUIStageAdjutantInfo info = OpenInfoOnFusionTab(target);
+
+        Assert.False(info.transcendenceButton.gameObject.activeInHierarchy);
+        NGUISelectAdjutantItem row = info.selectAdjutantPlace.GetComponentsInChildren<NGUISelectAdjutantItem>().Single();
+        row.OnClickAdjutant(row.gameObject);
+        Assert.True(info.transcendenceButton.gameObject.activeInHierarchy);
+        Assert.Equal("100", info.transcendencePriceLabel.text);
+        info.OnClickTranscendence();
+        EventDelegate.Execute(UnityEngine.Object.FindObjectsOfType<NGUIMessageBox>().Last().buttonYes.onClick);
+        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.gold == 400));
+
+        Assert.Equal("ADJUTANT_TRANSCENDENCE", server.Requests[0]["protocolNo"]);
+        Assert.Equal("t1", server.Requests[0]["targetAdjutant"]);
+        Assert.Equal("m1", server.Requests[0]["materialAdjutant"]);
+        Assert.Equal(1, (int)info.ViewAdjutant.iTranscendence);
+        Assert.False(DataManager.GetAdjutant("m1", out _));
+        Assert.Equal(15, AdjutantExtension.AdjutantUtil.GetMaxLevel(info.ViewAdjutant));
+    }
+
+    // a wounded adjutant's info shows the healing button; its price (the ETC table's WoundAdjutant
+    // times the grade) asked, confirmed and sent, the gold the reply names (over the price the client
+    // works out) spent and the wound gone
+    [Fact]
+    public void HealingAWoundedAdjutantSpendsThePriceTheReplyNames()
+    {
+        DataManager dataMgr = StartWithAdjutantTables();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount { gold = 500, adjutantSlot = 50 };
+        var hero = new stCharacter { strKey = "Jangryo" };
+        DataManager.g_UserData.arrChar.Add(hero);
+        DataManager.CheckSelectedChar = hero;
+        stAdjutant wounded = Owned("w1", "A_3Star_Lancer", 1);
+        wounded.iState = stAdjutant.STATE_WOUND;
+        wounded.timeEnable = DateTime.UtcNow.AddHours(1);
+        server.Reply = form => "{\"result\":1,\"data\":[{\"minusMoney\":\"25\"}]}";
+        NGUIStageAdjutantInfo info = OpenInfoOnFusionTab(wounded);
+
+        Assert.True(info.healingButton.gameObject.activeSelf);
+        Assert.Equal(30, DataManager.GetHealingPrice(wounded));
+        info.OnClickHealing(info.healingButton.gameObject);
+        EventDelegate.Execute(UnityEngine.Object.FindObjectsOfType<NGUIMessageBox>().Last().buttonYes.onClick);
+        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.gold == 475));
+
+        Assert.Equal("CURE_ADJUTANT", server.Requests[0]["protocolNo"]);
+        Assert.Equal("w1", server.Requests[0]["uniqId"]);
+        Assert.True(DataManager.GetAdjutant("w1", out stAdjutant healed));
+        Assert.False(healed.IsWound());
+    }
+
     [Fact]
     public void AdjutantTableRowBecomesTheRecordAndMalformedRowsAreSkipped()
     {
-        string[] c = Enumerable.Repeat("0", 91).ToArray();
+        string[] c = Enumerable.Repeat("0", 94).ToArray();
         c[0] = "ADJ_T"; c[1] = "\"t1,t2\""; c[5] = "5"; c[16] = "3";
         c[20] = "20"; c[23] = "23"; c[24] = "24"; c[48] = "48"; c[51] = "51"; c[52] = "52";
         c[54] = "1500"; c[56] = "2";

@@ -1,7 +1,7 @@
 // The adjutant wave as the start registers it: the challenge modes' wave button opens it, it asks
 // for the player's wave and lays out the wave table's stages as tiles; the current stage's start
 // with no team is refused by the game ("AdjutantWaveNotReady") before any request, and its yes
-// opens the team select.
+// opens the team select; in the wave's battle a mob's death is the wave's kill, and the last one wins it.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -50,5 +50,34 @@ public class AdjutantWaveTests
         refused.buttonYes.SendMessage("OnClick");
         Assert.NotNull(wave.GetComponentInChildren<NGUIAdjutantPVPSelect>());
         Assert.DoesNotContain(server.Requests, r => r["protocolNo"] == "START_ADJUTANT_WAVE");
+    }
+
+    [Fact]
+    public void AMobKilledInTheWavesBattleIsTheWavesKillAndTheLastOneWinsTheWave()
+    {
+        GameHost.Start();
+        // the battle scene as the start registers it, playing the wave (play type 10) with its team of five
+        GamePlayScene scene = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UIScenes/GamePlay"))).GetComponent<GamePlayScene>();
+        int played = GamePlayScene.nGamePlayType;
+        GamePlayScene.nGamePlayType = GamePlayScene.nTrainingMode;
+        try
+        {
+            scene.adjutantWave = new AdjutantWave();
+            scene.adjutantWave.Init(scene);
+            scene.adjutantWave.myAdjutants = new Adjutant[AdjutantWave.NUM_ADJUTANT];
+            // a wave of no mob groups, all of them out: the mob that dies is the last one
+            var mob = new GameObject("Mob").AddComponent<Enemy>();
+
+            scene.OnEnemyDeath(0, 0, 0, mob);
+
+            Assert.Equal("1 Kill", scene.myUI.MessageKillText.text);
+            object result = typeof(AdjutantWave).GetField("waveWinOrLose", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(scene.adjutantWave);
+            Assert.Equal((int)E_WAVE_RESULT.WIN, (int)result);
+        }
+        finally
+        {
+            GamePlayScene.nGamePlayType = played;
+            Object.DestroyImmediate(scene.gameObject);
+        }
     }
 }

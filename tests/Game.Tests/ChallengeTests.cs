@@ -42,10 +42,11 @@ public class ChallengeTests
     public void TheHeroBattleShowsTheEntriesLeftAndTheEasyGatesHeroesAndWithNoneLeftAStartAsksForRubies()
     {
         DataManager dataMgr = GameHost.Start();
-        // the gates (HerosGate: type, ..., the hero in column 11, its souls in 12) and the entries' ETC rows
+        // the gates (HerosGate: type, ..., the hero in column 11, its souls in 12, then the gate id,
+        // map index, level, mob placement and start position) and the entries' ETC rows
         string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
         Directory.CreateDirectory(dir);
-        string Gate(string type, string hero, int souls) { return type + "\t1\t" + type + "\t2\t1\t0\t-\t-\t0\tHeroBattle\t-\t" + hero + "\t" + souls + "\n"; }
+        string Gate(string type, string hero, int souls) { return type + "\t1\t" + type + "\t2\t1\t0\t-\t-\t0\tHeroBattle\t-\t" + hero + "\t" + souls + "\t" + type + "\t0\tStage/HerosGate\tMobPosition_HerosGate\t0\t0\t0\n"; }
         File.WriteAllText(Path.Combine(dir, "HerosGate.txt"), "//\n//\n" + Gate("Easy", "A_Archer", 10) + Gate("Intermediate", "A_Lancer", 20) + Gate("Easy", "A_Strategist", 30));
         File.WriteAllText(Path.Combine(dir, "ETC.txt"), "//\n//\nHerosGate\tHerosGateOpportunity\t-\t2\n"
             + "HerosGate\tHerosGateAdditionalOpportunity\t-\t2\nHerosGate\tAdditionalOpportunityCost\t-\t10\t20\t\n"); // a row of several values ends in a tab, as the shipped ETC's

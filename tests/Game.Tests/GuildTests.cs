@@ -107,6 +107,44 @@ public class GuildTests
         Assert.Empty(DataManager.g_GuildData.members);
     }
 
+    [Fact]
+    public void TheMasterKicksTheMembersPickedInTheKickTab()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1,\"data\":{\"_id\":\"g1\",\"corpsName\":\"Wolves\",\"member\":[{\"pid\":\"me\",\"nickname\":\"Me\",\"grade\":4,\"approval\":1}]}}";
+        DataManager.g_UserData.strAccountID = "me";
+        DataManager.g_GuildData = new stGuildData();
+        DataManager.g_GuildData.Init();
+        DataManager.g_GuildData.guildId = "g1";
+        DataManager.g_GuildData.notice = DataManager.g_GuildData.introduce = "";
+        DataManager.g_GuildData.members.Add("me", new stGuildMemberData { memberId = "me", nickname = "Me", grade = 4, approval = 1 });
+        DataManager.g_GuildData.members.Add("a2", new stGuildMemberData { memberId = "a2", nickname = "Ahn", grade = 0, approval = 1 });
+        DataManager.g_GuildData.members.Add("b3", new stGuildMemberData { memberId = "b3", nickname = "Baek", grade = 0, approval = 1 });
+        DataManager.g_GuildData.members.Add("c4", new stGuildMemberData { memberId = "c4", nickname = "Choi", grade = 0, approval = 2 });   // an applicant
+        GameObject popupPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GuildManagement");
+        NGUIGuildManagement popup = NGUITools.AddChild(NGUITools.GetUIRoot(), popupPrefab).GetComponent<NGUIGuildManagement>();
+        popup.SetGuildInfo();
+
+        // the kick tab lists the members other than the master, not the applicant
+        EventDelegate.Execute(popup.transform.Find("TabKickMember").GetComponent<UIButton>().onClick);
+        AdvenceListContent list = popup.NGUIGuildManagementWidget.memberScrollView;
+        Assert.Equal(new[] { "a2", "b3" }, list.GetDataList().Select(d => ((NGUIGuildManagementData)d).Target.memberId).OrderBy(id => id));
+        Assert.False(popup.NGUIGuildManagementWidget.manageKickButton.isEnabled);
+        Assert.True(GameHost.RunUntil(() => list.GetComponentsInChildren<NGUIGuildManagementMemberListItem>().Length == 2));
+        foreach (NGUIGuildManagementMemberListItem row in list.GetComponentsInChildren<NGUIGuildManagementMemberListItem>())
+            EventDelegate.Execute(row.selectButton.onClick);
+        Assert.True(popup.NGUIGuildManagementWidget.manageKickButton.isEnabled);
+
+        EventDelegate.Execute(popup.NGUIGuildManagementWidget.manageKickButton.onClick);
+        Assert.True(GameHost.RunUntil(() => DataManager.g_GuildData.members.Count == 1));
+        Dictionary<string, string> kick = server.Requests.Single(r => r["protocolNo"] == "WITHDRAW_ALL_USER");
+        Assert.Equal("g1", kick["corpsUid"]);
+        Assert.Equal(new[] { "a2", "b3" }, kick["users"].Split(',').OrderBy(id => id));
+        Assert.Equal("me", DataManager.g_GuildData.members.Keys.Single());
+    }
+
     // the corps buff table: ID, name, the lands it needs, then ten (buff, value) pairs
     static void WriteCorpsBuffTable(params (int id, int lands)[] rows)
     {

@@ -1,5 +1,5 @@
-// Stages: the stage table as DataManager reads it, the stage start request, and the end-of-stage
-// reply as GamePlayScene's result handler takes it.
+// Stages: the stage table as DataManager reads it, the stage start request, the end-of-stage
+// reply as GamePlayScene's result handler takes it, and the rebirth offer's continue.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -148,5 +148,48 @@ public class StageTests
             Assert.Same(result.transform, carried.transform.parent);
         }
         finally { GamePlayScene.DropItems = null; }
+    }
+
+    [Fact]
+    public void TheContinueIsRefusedWhenTheWalletIsShortAndOtherwiseAsksTheServerForTheStagesRebirth()
+    {
+        DataManager dataMgr = GameHost.Start();
+        // the rebirth's price (the ETC table's Scenario rows)
+        string etc = Path.Combine(EngineLoop.ResourcesFolder, "Table", "ETC.txt");
+        Directory.CreateDirectory(Path.GetDirectoryName(etc));
+        File.WriteAllText(etc, "//\n//\nScenario\tRebirth\t-\t10\nScenario\tCharacterReviveMaxRuby\t-\t80\n");
+        Resources.UnloadUnusedAssets();   // the tables earlier tests loaded let go
+        try { dataMgr.ReadETCTable(false); }
+        finally { File.Delete(etc); }
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.m_kScenarioModeInfo.m_nEpisodeID = 1;
+        DataManager.m_kScenarioModeInfo.m_nStageID = 3;
+        DataManager.dicUITextData["Failed to continue game because not enough ruby."] = "Not enough ruby";
+        var scene = new GameObject("GamePlay").AddComponent<GamePlayScene>();
+        try
+        {
+            // nine rubies and no crystal: the continue's yes is answered on the screen, no request
+            DataManager.g_UserData.ruby = 9;
+            DataManager.g_UserData.crystal = 0;
+            scene.OnClickSenarioModeGameOverContinue();
+            NGUIMessageBox._kMsgBoxUser.Last().buttonYes.SendMessage("OnClick");
+            Assert.Equal("Not enough ruby", NGUIMessageBox._kMsgBoxUser.Last().label.text);
+            Assert.Empty(server.Requests);
+
+            // ten: the stage's rebirth asked of the server
+            DataManager.g_UserData.ruby = 10;
+            scene.OnClickSenarioModeGameOverContinue();
+            NGUIMessageBox._kMsgBoxUser.Last().buttonYes.SendMessage("OnClick");
+            Assert.True(GameHost.RunUntil(() => server.Requests.Count == 1));
+            Assert.Equal("REQ_SCENARIO_ONCE_MORE", server.Requests[0]["protocolNo"]);
+            Assert.Equal("1", server.Requests[0]["episode"]);
+            Assert.Equal("3", server.Requests[0]["stage"]);
+        }
+        finally
+        {
+            DataManager.dicUITextData.Remove("Failed to continue game because not enough ruby.");
+            Object.DestroyImmediate(scene.gameObject);
+        }
     }
 }

@@ -22,11 +22,11 @@ public class TablesTests
             Assert.True(DataManager.GetBasicCharacter("Yubang", out stCharacterBasic yubang));
             Assert.Equal("Dialog_Yubang", yubang.strIcon);
             DataManager.g_UserData = new stAccount();
-            DataManager.AccountData.gold = 500;
+            DataManager.AccountData.gold = 400;
             var hero = new stCharacter { strKey = "Jangryo", nGrade = 1 };
             Assert.False(LobbyScene.CheckCharacterPromotion(hero, out int lines, out int met, out string[] text));
             Assert.Equal(new[] { 1, 0 }, new[] { lines, met });
-            Assert.Equal("Gold : 500/2,000", text[0]);
+            Assert.Equal("Gold : 400/500", text[0]);
         }
         finally
         {
