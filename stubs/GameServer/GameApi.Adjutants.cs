@@ -30,6 +30,9 @@ public partial class GameApi
         public readonly Dictionary<string, int> AdjutantTranscendence = new Dictionary<string, int>();
         public readonly Dictionary<string, KeyValuePair<int, DateTime>> AdjutantWounds = new Dictionary<string, KeyValuePair<int, DateTime>>();
     }
+    // the state of an adjutant that fell (the game's eWoundLevel WOUND, the one its IsWound checks);
+    // the minutes it takes to heal by itself: no table names them, plain data of the stand-in's own
+    const int WOUND = 2, AdjutantHealMinutes = 30;
 
     // an owned adjutant as the lists read it: serial id, adjutant key, level, exp, transcendences,
     // and its wound's state and end while it has one

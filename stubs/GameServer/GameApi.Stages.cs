@@ -121,6 +121,20 @@ public partial class GameApi
                 }
                 data["episode"] = hero.EpisodeLevel.ToString();
                 data["stage"] = hero.StageLevel.ToString();
+                // each slot's adjutant that a win sent back with no HP left (adjutantHP1, adjutantHP2
+                // of one that took part: its max HP sent) wounded until it heals by itself; each slot's
+                // state and heal time as the result reads them, one entry a slot
+                var states = new JsonArray();
+                var times = new JsonArray();
+                for (int slot = 0; slot < hero.Adjutants.Length; slot++)
+                {
+                    string id = hero.Adjutants[slot];
+                    if (won && id != "" && form["adjutantMaxHP" + (slot + 1)] != "0" && form["adjutantHP" + (slot + 1)] == "0")
+                        account.AdjutantWounds[id] = new System.Collections.Generic.KeyValuePair<int, DateTime>(WOUND, DateTime.UtcNow.AddMinutes(AdjutantHealMinutes));
+                    bool wounded = account.AdjutantWounds.TryGetValue(id, out var wound) && wound.Value > DateTime.UtcNow;
+                    states.Add(wounded ? wound.Key.ToString() : "0");
+                    times.Add(wounded ? wound.Value.ToString("yyyy-MM-dd HH:mm:ss") : "");
+                }
                 reply = Reply(SUCCESS, new JsonObject
                 {
                     ["data"] = data,
@@ -130,7 +144,8 @@ public partial class GameApi
                     ["accountExp"] = account.Exp.ToString(),
                     ["gold"] = account.Gold,
                     ["skillPoint"] = hero.SkillPoint,
-                    ["timeEnable"] = new JsonArray(),
+                    ["adjutantState"] = states,
+                    ["timeEnable"] = times,
                 });
                 break;
             }
