@@ -391,12 +391,12 @@ public partial class GamePlayScene : UIController
 								for ( int j = 0; j < DataManager.m_kAdjutantInfo.AdjutantList.Count; ++j ) 
 								{									
 									stAdjutant info = (stAdjutant)DataManager.m_kAdjutantInfo.AdjutantList[j];										
-									if ( info.strDefaultKey == m_kAdjutant[i].GetAdjutant().nID  ) 
+									if ( info.strID == m_kAdjutant[i].GetAdjutant().strID  ) 
 									{						
 										stAdjutant stInfo;
 										// A companion that cannot be fetched is skipped and the
 										// search goes on with the remaining list entries.
-										if (DataManager.GetAdjutant(info.strDefaultKey, out stInfo) == false)
+										if (DataManager.GetAdjutant(info.strID, out stInfo) == false)
 											continue;
 
 										if(jsonData["adjutantState"] != null)
@@ -410,7 +410,7 @@ public partial class GamePlayScene : UIController
 										SimpleJSON.JSONArray arryAdjutantTimeEnable = (SimpleJSON.JSONArray)jsonData["timeEnable"];
 										System.DateTime.TryParse(arryAdjutantTimeEnable[i], out(stInfo.timeEnable));
 
-										DataManager.SetAdjutant(stInfo.strDefaultKey, stInfo);
+										DataManager.SetAdjutant(stInfo.strID, stInfo);
 										
 										break;
 									}

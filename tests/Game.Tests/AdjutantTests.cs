@@ -421,6 +421,38 @@ public class AdjutantTests
         Assert.False(healed.IsWound());
     }
 
+    // a won stage's reply wounds the slot's adjutant as the result reads it (adjutantState and
+    // timeEnable, one entry a slot): the very adjutant in the slot, not another of its kind
+    [Fact]
+    public void TheStageResultWoundsTheAdjutantInTheSlotAndNoOtherOfItsKind()
+    {
+        DataManager dataMgr = StartWithAdjutantTables();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        DataManager.g_UserData = new stAccount { gold = 500, adjutantSlot = 50 };
+        var hero = new stCharacter { strKey = "Jangryo" };
+        DataManager.g_UserData.arrChar.Add(hero);
+        DataManager.CheckSelectedChar = hero;
+        Owned("slot1", "A_3Star_Lancer", 1);
+        stAdjutant fallen = Owned("slot2", "A_3Star_Lancer", 1);
+        string healsAt = DateTime.UtcNow.AddMinutes(30).ToString("yyyy-MM-dd HH:mm:ss");
+        server.Reply = form => "{\"result\":1,\"data\":{},\"exp\":0,\"level\":1,\"accountLevel\":0,\"adjutantState\":[\"2\",\"0\"],\"timeEnable\":[\"" + healsAt + "\",\"\"]}";
+        var scene = new GameObject("GamePlay").AddComponent<GamePlayScene>();
+        try
+        {
+            scene.adjutants = new Adjutant[2];
+            scene.adjutants[0] = new GameObject("MyAdjutant").AddComponent<Adjutant>();
+            scene.adjutants[0].SetAdjutantData(fallen, hero);
+            dataMgr.SCV_ResultScenario(1, 0, 1, 2, 10, 20, new[] { 0 }, 0, "", "", 0, 250, 0, 0, 5, 6, 7, 8, scene.ScenarioResultCallback);
+
+            Assert.True(GameHost.RunUntil(() => DataManager.GetAdjutant("slot2", out stAdjutant a) && a.IsWound()));
+            Assert.Equal("0", server.Requests[0]["adjutantHP1"]);
+            Assert.True(DataManager.GetAdjutant("slot1", out stAdjutant other));
+            Assert.False(other.IsWound());
+        }
+        finally { UnityEngine.Object.DestroyImmediate(scene.gameObject); }
+    }
+
     [Fact]
     public void AdjutantTableRowBecomesTheRecordAndMalformedRowsAreSkipped()
     {
