@@ -231,10 +231,7 @@ public class AdjutantTests
         DataManager dataMgr = StartWithAdjutantTables();
         using var server = new TestServer();
         server.Attach(dataMgr);
-        DataManager.g_UserData = new stAccount { gold = 100, adjutantSlot = 50 };
-        var hero = new stCharacter { strKey = "Jangryo" };
-        DataManager.g_UserData.arrChar.Add(hero);
-        DataManager.CheckSelectedChar = hero;
+        stCharacter hero = AccountWithHero(100);
         var target = new stAdjutant { strID = "t1", strDefaultKey = "A_3Star_Lancer", iLv = 1 };
         DataManager.AddAdjutant(target);
         DataManager.AddAdjutant(new stAdjutant { strID = "m1", strDefaultKey = "A_3Star_Archer", iLv = 1 });
@@ -266,10 +263,7 @@ public class AdjutantTests
         DataManager dataMgr = StartWithAdjutantTables();
         using var server = new TestServer();
         server.Attach(dataMgr);
-        DataManager.g_UserData = new stAccount { gold = 500, adjutantSlot = 50 };
-        var hero = new stCharacter { strKey = "Jangryo" };
-        DataManager.g_UserData.arrChar.Add(hero);
-        DataManager.CheckSelectedChar = hero;
+        stCharacter hero = AccountWithHero(500);
         var target = new stAdjutant { strID = "t1", strDefaultKey = "A_3Star_Lancer", iLv = 10, EquipItem = new stAdjutantEquipItem[2] };
         DataManager.AddAdjutant(target);
         foreach (var (id, level) in new[] { ("m1", 10), ("m2", 10), ("low", 9) })
@@ -302,6 +296,16 @@ public class AdjutantTests
         Assert.Equal(400, DataManager.g_UserData.gold);
     }
 
+    // an account with that gold and room for fifty adjutants, its one hero selected
+    static stCharacter AccountWithHero(int gold)
+    {
+        DataManager.g_UserData = new stAccount { gold = gold, adjutantSlot = 50 };
+        var hero = new stCharacter { strKey = "Jangryo" };
+        DataManager.g_UserData.arrChar.Add(hero);
+        DataManager.CheckSelectedChar = hero;
+        return hero;
+    }
+
     // an owned adjutant of that key and level, as the list reply makes one (its gear slots empty)
     static stAdjutant Owned(string id, string key, int level)
     {
@@ -319,10 +323,7 @@ public class AdjutantTests
         DataManager dataMgr = StartWithAdjutantTables();
         using var server = new TestServer();
         server.Attach(dataMgr);
-        DataManager.g_UserData = new stAccount { gold = 500, adjutantSlot = 50 };
-        var hero = new stCharacter { strKey = "Jangryo" };
-        DataManager.g_UserData.arrChar.Add(hero);
-        DataManager.CheckSelectedChar = hero;
+        stCharacter hero = AccountWithHero(500);
         stAdjutant target = Owned("t1", "A_3Star_Lancer", 10);
         Owned("same", "A_3Star_Lancer", 10);
         Owned("other", "A_3Star_Archer", 10);
@@ -364,10 +365,7 @@ public class AdjutantTests
         DataManager dataMgr = StartWithAdjutantTables();
         using var server = new TestServer();
         server.Attach(dataMgr);
-        DataManager.g_UserData = new stAccount { gold = 500, adjutantSlot = 50 };
-        var hero = new stCharacter { strKey = "Jangryo" };
-        DataManager.g_UserData.arrChar.Add(hero);
-        DataManager.CheckSelectedChar = hero;
+        stCharacter hero = AccountWithHero(500);
         stAdjutant target = Owned("t1", "Tuto_Jangryang_Tier6", 10);
         Owned("m1", "Tuto_Jangryang_Tier6", 1);
         server.Reply = form => "{\"result\":1,\"data\":{\"gold\":400,\"adjutant\":{\"_id\":\"t1\",\"adjutantIndex\":\"Tuto_Jangryang_Tier6\",\"level\":\"10\",\"nTranscendence\":1}}}";
@@ -399,10 +397,7 @@ public class AdjutantTests
         DataManager dataMgr = StartWithAdjutantTables();
         using var server = new TestServer();
         server.Attach(dataMgr);
-        DataManager.g_UserData = new stAccount { gold = 500, adjutantSlot = 50 };
-        var hero = new stCharacter { strKey = "Jangryo" };
-        DataManager.g_UserData.arrChar.Add(hero);
-        DataManager.CheckSelectedChar = hero;
+        stCharacter hero = AccountWithHero(500);
         stAdjutant wounded = Owned("w1", "A_3Star_Lancer", 1);
         wounded.iState = stAdjutant.STATE_WOUND;
         wounded.timeEnable = DateTime.UtcNow.AddHours(1);
@@ -429,10 +424,7 @@ public class AdjutantTests
         DataManager dataMgr = StartWithAdjutantTables();
         using var server = new TestServer();
         server.Attach(dataMgr);
-        DataManager.g_UserData = new stAccount { gold = 500, adjutantSlot = 50 };
-        var hero = new stCharacter { strKey = "Jangryo" };
-        DataManager.g_UserData.arrChar.Add(hero);
-        DataManager.CheckSelectedChar = hero;
+        stCharacter hero = AccountWithHero(500);
         Owned("slot1", "A_3Star_Lancer", 1);
         stAdjutant fallen = Owned("slot2", "A_3Star_Lancer", 1);
         string healsAt = DateTime.UtcNow.AddMinutes(30).ToString("yyyy-MM-dd HH:mm:ss");
