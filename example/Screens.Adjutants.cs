@@ -22,15 +22,22 @@ public static partial class StartScene
             // the info popup a row opens where its list gives no callback
             Object.DestroyImmediate(item.nguiAdjutantInfo.gameObject);
             item.nguiAdjutantInfo = Resources.Load<NGUIAdjutantInfo>("NGUIPrefabs/NGUI_AdjutantInfo");
-            // touched, the row hands its own object to its click (a listener's, as the copy's own)
-            Resources.PrefabChild(prefab, "", typeof(BoxCollider));
+            // the expand row's label ("+5 Expand") in the widget shown only on that row
+            Object.DestroyImmediate(item.limitLabel.gameObject);
+            item.limitLabel = Part<UILabel>(prefab, "nguiLimitWidget/limitLabel");
+            // touched, the row hands its own object to its click (a listener's, as the copy's own);
+            // dragged, it drags the scroll view it finds above it (the list's: its own left empty)
+            Resources.PrefabChild(prefab, "", typeof(BoxCollider), typeof(UIDragScrollView));
+            foreach (string unset in new[] { "scrollView", "scrollViewSub", "mScroll" })
+                Object.DestroyImmediate(prefab.transform.Find(unset).gameObject);
             UIEventListener.Get(prefab).onClick = item.OnClickAdjutant;
         });
         // the owned adjutants' list (a panel of its own): its scroll view of rows, the count owned and the sort buttons
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_SelectAdjutant", prefab =>
         {
             NGUISelectAdjutant list = Resources.PrefabChild(prefab, "", typeof(NGUISelectAdjutant), typeof(UIPanel)).GetComponent<NGUISelectAdjutant>();
-            Resources.PrefabChild(list.nguiWidget.scollViewPanel.gameObject, "", typeof(UIScrollView));
+            // the scroll view moves its rows up and down, as the list lays them out
+            Resources.PrefabChild(list.nguiWidget.scollViewPanel.gameObject, "", typeof(UIScrollView)).GetComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
             list.nguiWidget.scrollViewContent = Resources.PrefabChild(list.nguiWidget.scollViewPanel.gameObject, "scrollViewContent", typeof(AdvenceListContent)).GetComponent<AdvenceListContent>();
             list.nguiWidget.scrollViewContent.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_SelectAdjutantItem");
             // the sort button and its menu's level sort (touched again, the other way round)

@@ -4,6 +4,10 @@
 //                     touches and mouse button (Input) feel it at the object's place on the screen,
 //                     and the UI toolkit (UICamera) hands it on to the object, or to the nearest one
 //                     above it that takes touches;
+//   drag PATH DX DY   a finger down on the object at PATH (as a tap's), moved by DX, DY screen pixels
+//                     (right, up) over the next frames and lifted: the touches and mouse feel it move,
+//                     and the UI toolkit drags the object it came down on (a list's row hands the drag
+//                     to its scroll view, whose content moves with the finger);
 //   type PATH TEXT    TEXT typed into the UIInput at PATH (selected, its value set) and Enter pressed;
 //   screen            prints what the screen shows: the active labels' texts and the active objects
 //                     a touch reaches, by path, in the hierarchy's order;
@@ -28,6 +32,10 @@ public sealed class Touchscreen
     float waitUntil = -1f;
     // the frames a tap has left: 2 after the finger came down, 1 after it lifted
     int tapFrames;
+    // a drag's moves left (one a frame, each by dragStep) before its finger lifts as a tap's does
+    const int DragMoves = 5;
+    int dragMoves;
+    Vector2 dragStep;
 
     public Touchscreen(TextReader input, TextWriter screen)
     {
@@ -43,9 +51,15 @@ public sealed class Touchscreen
         reader.Start();
     }
 
-    // between two frames: false once the input has ended (and its last wait and tap have run)
+    // between two frames: false once the input has ended (and its last wait, tap and drag have run)
     public bool BeforeFrame()
     {
+        if (dragMoves > 0)
+        {
+            if (--dragMoves == 0) tapFrames = 2;
+            Move();
+            return true;
+        }
         if (tapFrames > 0)
         {
             if (--tapFrames == 1) Lift();
@@ -79,6 +93,16 @@ public sealed class Touchscreen
             case "tap":
                 Tap(rest);
                 return;
+            case "drag":
+                // the path, then the move's two numbers at the end
+                string[] parts = rest.Split(' ');
+                float dx = 0f, dy = 0f;
+                if (parts.Length < 3 || !float.TryParse(parts[parts.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+                    || !float.TryParse(parts[parts.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+                    screen.WriteLine("drag: '" + rest + "' is not PATH DX DY (screen pixels)");
+                else
+                    Drag(string.Join(" ", parts, 0, parts.Length - 2).Trim(), new Vector2(dx, dy));
+                return;
             case "type":
                 int gap = rest.IndexOf(' ');
                 Type(gap < 0 ? rest : rest.Substring(0, gap), gap < 0 ? "" : rest.Substring(gap + 1));
@@ -94,15 +118,31 @@ public sealed class Touchscreen
                     screen.WriteLine("wait: '" + rest + "' is not a number of seconds");
                 return;
         }
-        screen.WriteLine("unknown line '" + line + "' (the lines are: tap PATH, type PATH TEXT, screen, wait SECONDS)");
+        screen.WriteLine("unknown line '" + line + "' (the lines are: tap PATH, drag PATH DX DY, type PATH TEXT, screen, wait SECONDS)");
     }
 
     // ---- touches
 
     void Tap(string path)
     {
-        GameObject go = Find("tap", path);
-        if (go == null) return;
+        Down("tap", path);
+    }
+
+    // the finger comes down on the object at path, then moves by move over DragMoves frames
+    void Drag(string path, Vector2 move)
+    {
+        if (!Down("drag", path)) return;
+        tapFrames = 0;
+        dragMoves = DragMoves;
+        dragStep = new Vector2(move.x / DragMoves, move.y / DragMoves);
+    }
+
+    // a finger down on the object at path (tap or drag, the word in the messages), lifted by the
+    // frames to come; false when no object is there
+    bool Down(string word, string path)
+    {
+        GameObject go = Find(word, path);
+        if (go == null) return false;
         Vector2 pos = PlaceOnScreen(go);
         Input.mousePosition = new Vector3(pos.x, pos.y, 0f);
         Input.SetMouseButton(0, true);
@@ -111,15 +151,25 @@ public sealed class Touchscreen
 
         GameObject target = go;
         while (target != null && !Touchable(target)) target = target.transform.parent != null ? target.transform.parent.gameObject : null;
-        if (target == null) { screen.WriteLine("tap: nothing at " + path + " takes a touch"); return; }
+        if (target == null) { screen.WriteLine(word + ": nothing at " + path + " takes a touch"); return true; }
         Collider collider = target.GetComponent<Collider>();
-        if (collider != null && !collider.enabled) { screen.WriteLine("tap: " + PathOf(target) + " takes no touch now (its collider is off)"); return; }
+        if (collider != null && !collider.enabled) { screen.WriteLine(word + ": " + PathOf(target) + " takes no touch now (its collider is off)"); return true; }
         UIButton button = target.GetComponent<UIButton>();
-        if (button != null && !button.isEnabled) screen.WriteLine("tap: " + PathOf(target) + " is off");
+        if (button != null && !button.isEnabled) screen.WriteLine(word + ": " + PathOf(target) + " is off");
         UICamera.TouchDown(target, pos);
+        return true;
     }
 
-    // the finger lifts where it came down
+    // a drag's finger moves on by its step
+    void Move()
+    {
+        Vector2 pos = new Vector2(Input.mousePosition.x + dragStep.x, Input.mousePosition.y + dragStep.y);
+        Input.mousePosition = new Vector3(pos.x, pos.y, 0f);
+        Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Moved, position = pos });
+        UICamera.TouchMove(dragStep);
+    }
+
+    // the finger lifts where it is: where it came down, or where a drag moved it
     void Lift()
     {
         Input.SetMouseButton(0, false);
@@ -281,7 +331,7 @@ public sealed class Touchscreen
     GameObject Find(string word, string path)
     {
         path = path.Trim('/');
-        if (path.Length == 0) { screen.WriteLine(word + ": which object? (" + word + " PATH" + (word == "type" ? " TEXT" : "") + ")"); return null; }
+        if (path.Length == 0) { screen.WriteLine(word + ": which object? (" + word + " PATH" + (word == "type" ? " TEXT" : word == "drag" ? " DX DY" : "") + ")"); return null; }
         var ends = new List<Entry>();
         foreach (Entry e in ActiveObjects())
         {

@@ -1,8 +1,10 @@
 // Stands in for the UI toolkit's UICamera: the camera that turns touches into UI events. Nothing
 // is drawn and nothing is hit by a ray here: the touch screen (the start program) names the object a
 // finger comes down on, and this hands the touch on as the toolkit does (the OnPress, OnSelect and
-// OnClick messages to the object's scripts), holding the event state the screens read meanwhile
-// (the current touch and camera, the hovered object, the last hit); it keeps the list of UI cameras.
+// OnClick messages to the object's scripts; a finger moved past the drag threshold drags the object
+// it came down on: OnDragStart, OnDrag with the move, OnDragEnd as it lifts, and no click), holding
+// the event state the screens read meanwhile (the current touch and camera, the hovered object, the
+// last hit); it keeps the list of UI cameras.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,7 +17,11 @@ public class UICamera : MonoBehaviour
         public GameObject current;
         public GameObject pressed;
         public Vector2 pos;
+        // the last move, and all of the moves since the finger came down
         internal Vector2 delta;
+        internal Vector2 totalDelta;
+        // moved past the drag threshold: the pressed object is dragged, and not clicked
+        internal bool dragStarted;
     }
 
     public delegate void OnScreenResize();
@@ -99,16 +105,42 @@ public class UICamera : MonoBehaviour
         });
     }
 
-    // The finger lifts where it came down: the pressed object is released, and clicked while the
-    // touch is still over it.
+    // The finger moves by move (screen pixels): once it has gone further than the drag threshold
+    // from where it came down, the pressed object is dragged (OnDragStart, then OnDrag with the whole
+    // move so far, then with each move).
+    public static void TouchMove(Vector2 move)
+    {
+        MouseOrTouch touch = mTouch;
+        if (touch == null) return;
+        touch.delta = move;
+        touch.totalDelta += move;
+        touch.pos += move;
+        lastEventPosition = touch.pos;
+        Handle(touch, () =>
+        {
+            if (!touch.dragStarted)
+            {
+                float threshold = current != null ? current.touchDragThreshold : 40f;
+                if (touch.totalDelta.x * touch.totalDelta.x + touch.totalDelta.y * touch.totalDelta.y <= threshold * threshold) return;
+                touch.dragStarted = true;
+                touch.delta = touch.totalDelta;
+                Notify(touch.pressed, "OnDragStart", null);
+            }
+            Notify(touch.pressed, "OnDrag", touch.delta);
+        });
+    }
+
+    // The finger lifts: a dragged object's drag ends; the pressed object is released, and clicked
+    // while the touch is still over it and was not dragged.
     public static void TouchUp()
     {
         MouseOrTouch touch = mTouch;
         if (touch == null) return;
         Handle(touch, () =>
         {
+            if (touch.dragStarted) Notify(touch.pressed, "OnDragEnd", null);
             Notify(touch.pressed, "OnPress", false);
-            if (touch.current == touch.pressed) Notify(touch.pressed, "OnClick", null);
+            if (touch.current == touch.pressed && !touch.dragStarted) Notify(touch.pressed, "OnClick", null);
         });
         mTouch = null;
         hoveredObject = null;

@@ -4,11 +4,12 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-    internal enum Movement { Horizontal, Vertical, Unrestricted }
+    public enum Movement { Horizontal, Vertical, Unrestricted }
 
     public delegate void OnDragNotification();
 
-    internal Movement movement = Movement.Horizontal;
+    // The axis the content moves along (a prefab's saved setting).
+    public Movement movement = Movement.Horizontal;
     // Runs whenever the content moved.
     public OnDragNotification onMomentumMove;
 

@@ -240,6 +240,36 @@ public class AdjutantGearTests
         Assert.True(GameHost.RunUntil(() => list.nguiWidget.ownedAdjutantLabel.text.EndsWith("1[-]/6"), 5000));
     }
 
+    // the list of 50 slots makes only the rows its view shows; a finger dragged up along a row moves
+    // the list's scroll view, and the list binds its rows to the entries that come into view, down to
+    // the expand row after the last slot
+    [Fact]
+    public void DraggingTheListToItsEndMakesTheExpandRow()
+    {
+        StartWithTables(out _);
+        Own("k1", "A_3Star_Archer");
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_INVEN, 0);
+        NGUISelectAdjutantItem[] rows = null;
+        Assert.True(GameHost.RunUntil(() => InventoryScene.GetInstance() is InventoryScene inven && inven.GetSelectAdjutant() is NGUISelectAdjutant list
+            && (rows = list.GetComponentsInChildren<NGUISelectAdjutantItem>()).Length > 0, 5000));
+        Assert.True(rows.Length < 51);
+        Assert.DoesNotContain(rows, r => r.itemState_ == NGUISelectAdjutantItem.EItemState.eIS_EXPAND);
+        EngineLoop.RunFrames(1, 1f / 60f);
+
+        UICamera.TouchDown(rows[0].gameObject, Vector2.zero);
+        for (int i = 0; i < 10; i++)
+        {
+            UICamera.TouchMove(new Vector2(0f, 500f));
+            EngineLoop.RunFrames(1, 1f / 60f);
+        }
+        UICamera.TouchUp();
+        EngineLoop.RunFrames(2, 1f / 60f);
+
+        NGUISelectAdjutantItem expand = rows.Single(r => r.itemState_ == NGUISelectAdjutantItem.EItemState.eIS_EXPAND);
+        Assert.Equal(50, expand.index);
+        Assert.Equal("+5 Expand", expand.limitLabel.text);
+    }
+
     // a buy the rubies can't pay: the server's refusal (NO_NEED_RUBY) shown as the game shows an
     // error code, the slots as they were
     [Fact]
