@@ -388,6 +388,38 @@ public class AdjutantTests
         Assert.Equal(15, AdjutantExtension.AdjutantUtil.GetMaxLevel(info.ViewAdjutant));
     }
 
+    // the shipped grade-6 original at its top level: another grade at its top level and one of its
+    // own grade in the hero's slot are no material, so the fusion tab tells there is none and shows
+    // no transcendence; the same one out of the slot is the list's only material
+    [Fact]
+    public void TranscendenceTakesNoMaterialOfAnotherGradeNorOneEquipped()
+    {
+        DataManager dataMgr = StartWithAdjutantTables();
+        string strings = Path.Combine(EngineLoop.ResourcesFolder, "Table", "StringTable.txt");
+        File.Copy(Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources/Table/StringTable.txt"), strings, true);
+        Resources.UnloadUnusedAssets();   // the string table an earlier test loaded let go
+        try { dataMgr.ReadStringTable(false); }
+        finally { File.Delete(strings); }
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        stCharacter hero = AccountWithHero(500);
+        stAdjutant target = Owned("t1", "A_6Star_Jangryang", 10);
+        Owned("low", "A_3Star_Archer", 10);
+        Owned("worn", "A_6Star_Jangryang", 1);
+        hero.Adjutant[0] = "worn";
+        NGUIStageAdjutantInfo info = OpenInfoOnFusionTab(target);
+
+        Assert.Equal("There is no need to transcend the material.", info.fusionInfoLabel.text);
+        Assert.False(info.transcendenceButton.gameObject.activeInHierarchy);
+        Assert.False(info.fusionButton.gameObject.activeInHierarchy);
+
+        hero.Adjutant[0] = "";
+        info = OpenInfoOnFusionTab(target);
+        Assert.Equal("", info.fusionInfoLabel.text);
+        Assert.Equal(new[] { "worn" }, info.selectAdjutantPlace.GetComponentsInChildren<NGUISelectAdjutantItem>().Select(r => r.GetAdjutant().strID));
+        Assert.Empty(server.Requests);
+    }
+
     // a wounded adjutant's info shows the healing button; its price (the ETC table's WoundAdjutant
     // times the grade) asked, confirmed and sent, the gold the reply names (over the price the client
     // works out) spent and the wound gone
