@@ -119,7 +119,7 @@ public struct stMobData
 	public string strEventTxt;
 	public float m_mbDropR;
 	public float fDropRate;
-	public bool bIsMiniBoss;
+	public bool bIsMiniBoss { get { return bIsBoss; } }	// the raid's boss: the type column's BOSS
 
 	/// <summary>
 	/// Sets defaults for one unit; fields not listed here, such as skill, attack_speed and the nTrs

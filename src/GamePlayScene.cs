@@ -298,8 +298,8 @@ public partial class GamePlayScene : UIController
 
     protected Enemy boss;
 
-    /// <summary>The raid boss slots; MobRaid spawns its boss into slot 0.</summary>
-    public Enemy[] m_Boss = new Enemy[1];
+    /// <summary>The raid boss slots: the enemies, MobRaid spawns its boss into slot 0 (where the hits and the raid's damage count find it).</summary>
+    public Enemy[] m_Boss { get { return enemies; } }
 
     /// <summary>The reconnect watcher of a real-time PVP battle (MainController restarts and counts its reconnects).</summary>
     public DisConnectReconniction cDisConnect;

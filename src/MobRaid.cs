@@ -9,7 +9,7 @@ public class MobRaid
 
 	public	static	int				g_nTotalBossHP = 0;
 	public	static	int				g_nBossStartHP = 0;
-	public	static	int				iGuardianMaxHp = 0;		// the guardian's full HP, set when its battle is entered
+	public	static	int				iGuardianMaxHp { get { return g_nBossStartHP; } set { g_nBossStartHP = value; } }		// the guardian's HP left (the server's), set when its battle is entered: the boss starts at it
 
 	protected const	float			ROTATE_SPEED = 200.0f;
 
@@ -58,7 +58,7 @@ public class MobRaid
 	public static float				initMobTime { get { return m_fSoundChangeTime; } }
 	public static float				timerInvasionTime { get { return m_fSoundChangeTime; } }
 	public static float				evf { get { return m_fSoundChangeTime; } }
-	/// <summary>The most guardian damage one battle reports: the guardian's full HP.</summary>
+	/// <summary>The most guardian damage one battle reports: the HP the guardian had left.</summary>
 	public static int				D_SPECIAL_LIMIT_DAMAGE { get { return iGuardianMaxHp; } }
 
 	public	float					m_fRoundResultTime;
@@ -648,8 +648,8 @@ public class MobRaid
 	//	보스 전투하고 보스 죽기 바로 직전까지 돌아오고 있다가 반응하는 모션
 	protected void UpdateBossMotion()
 	{
-		// A value of 0 means the timer is off. StartIntro arms it, and the boss death pose plays 2
-		// seconds later.
+		// A value of 0 means the timer is off. StartIntro arms it, and the boss's motion (its roar,
+		// as a boss's appearance plays it) plays 2 seconds later.
 		if (m_fBossMotionTime == 0)
 		{
 			return;
@@ -661,7 +661,7 @@ public class MobRaid
 		}
 
 		m_fBossMotionTime = 0;
-		m_MainScene.m_Boss[0].anim[0].Play(Attacker.STATE_NAME_DEATH);
+		m_MainScene.m_Boss[0].anim[0].Play(Attacker.STATE_NAME_BOSSMOTION);
 		m_MainScene.m_Boss[0].SetTargetSpeed(0);
 		MainController.soundMgr.PlaySoundInResource("FX/Skill_FX/Skill_Shout_02", 1.0f);
 	}

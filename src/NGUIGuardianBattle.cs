@@ -209,9 +209,9 @@ public class NGUIGuardianBattle : UIController
 							m_stGuardianInfo.nLevel = _infoMob["guardianLevel"].AsInt;
 						}
 
-						// The value from the server is stored as the raid's max HP before the
-						// table lookup; nHPMax itself is set later from the mob data's build
-						// value.
+						// The value from the server is stored as the raid boss's start HP (the HP
+						// it has left) before the table lookup; nHPMax itself is set later from
+						// the mob data's build value.
 						MobRaid.iGuardianMaxHp = m_stGuardianInfo.nHP;
 
 						// The raid table key is the guardian ID plus "_Lv" and the level, for

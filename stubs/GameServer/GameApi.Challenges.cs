@@ -52,7 +52,7 @@ public partial class GameApi
     readonly List<FriendGuardian> guardians = new List<FriendGuardian>();
 
     // the seconds a fallen guardian's rewards take to be counted (the battle screen's countdown to its calDate)
-    const int GuardianCountSeconds = 20;
+    const int GuardianCountSeconds = 30;
     // the seconds a player who lost a battle waits to join again (the battle screen's Join Recharge Time)
     const int GuardianRejoinSeconds = 600;
     const int NOT_STATE_RESULT_REWARD = 21;

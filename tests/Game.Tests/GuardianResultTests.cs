@@ -1,4 +1,7 @@
-// The guardian battle's result as the start registers it: after a guardian battle (the stage type
+// The guardian in the raid's field: the boss the raid loads stands among the battle's enemies (where
+// the hits look), a boss by its mob row's type; its hits count to the raid's damage, and its fall
+// clears the battle and sends that damage with the end. The guardian battle's result as the start
+// registers it: after a guardian battle (the stage type
 // the guardian start sets) the result shows the guardian container with the record the end reply
 // left (DataManager.stMobRaidInfoPVP), and its confirm reloads the inventory and goes to the lobby
 // with the friends' guardian mode's code. The friends' guardian's battle screen: a fallen guardian
@@ -12,6 +15,80 @@ using Xunit;
 
 public class GuardianResultTests
 {
+    [Fact]
+    public void TheGuardianStandsInTheRaidsFieldTakesItsHitsAndItsFallEndsTheBattleWithTheDamageSent()
+    {
+        DataManager dataMgr = GameHost.Start();
+        // the guardian's row of the mob table: a boss (its type column) of 500 HP
+        string dir = Path.Combine(EngineLoop.ResourcesFolder, "Table");
+        Directory.CreateDirectory(dir);
+        var row = Enumerable.Repeat("0", 47).ToArray();
+        row[0] = "\"G_Lv1\""; row[1] = "1"; row[2] = "\"Mob/G\""; row[5] = "1"; row[8] = "\"1,2\""; row[12] = "1";
+        row[15] = "10"; row[28] = "500"; row[36] = "\"BOSS\""; row[38] = "\"0,0,0,0,0,0,0,0\""; row[39] = "\"NONE\"";
+        File.WriteAllText(Path.Combine(dir, "MobTable.txt"), "//\n//\n" + string.Join("\t", row));
+        try { dataMgr.ReadMobDataTable(false); }
+        finally { File.Delete(Path.Combine(dir, "MobTable.txt")); }
+        // the effects' and sounds' bundles the patch brings (their assets placeholders)
+        string bundles = Path.Combine(EngineLoop.DataFolder, "Bundles");
+        Directory.CreateDirectory(bundles);
+        foreach (string b in new[] { "FX.android.bundle", "Sound_TW.android.bundle" })
+            File.WriteAllBytes(Path.Combine(bundles, b), new byte[0]);
+        dataMgr.LoadBundles();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1}";
+        // the friends' guardian U1 fought (its raid row names its mob), 300 HP left as its battle
+        // screen entered it, the raid's battle (play type 2)
+        DataManager.stMobRaidInfoPVP = new MobRaidInfo { eMobRaidMode = 1, strGuardianID = "U1" };
+        DataManager.stMobRaidInfo = new stMonsterRaid { strMob = "G_Lv1" };
+        MobRaid.iGuardianMaxHp = 300;
+        // the ready popup's teams: no adjutant sent
+        DataManager.guardianAdjutantInfo = new MobRaidAdjuantInfo();
+        int played = GamePlayScene.nGamePlayType;
+        GamePlayScene.nGamePlayType = 2;
+        GamePlayScene scene = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UIScenes/GamePlay"))).GetComponent<GamePlayScene>();
+        MainController.Instance.uiCurrentScene = scene;
+        MainController.eCurSCENE = E_SCENE.eSCENE_GAME_PLAY;
+        try
+        {
+            scene.InitMob();
+            scene.mobRaid = new MobRaid();
+            scene.mobRaid.Init(scene);
+            var mesh = new GameObject("G");
+            mesh.AddComponent<Animator>();
+
+            // the boss's load callback (InitBossMob's) puts it where the hits look for enemies, at
+            // the HP it has left
+            scene.mobRaid.LoadBossMobCallback(mesh, string.Empty, string.Empty, null, 0);
+
+            Enemy guardian = scene.enemies[0];
+            Assert.NotNull(guardian);
+            Assert.True(guardian.bBoss);
+            Assert.Equal(300, guardian.GetHP());
+            // a hit's damage shown on the guardian counts to the raid's damage
+            guardian.GenDamage(120);
+            Assert.Equal(120, scene.mobRaid.m_nTotalDamage);
+            // its fall clears the battle; the raid's result then sends the end (not given up) with
+            // the damage (what the clear's result timer calls in the raid)
+            scene.enabled = false;
+            guardian.DoDie();
+            Assert.True(scene.isEnd);
+            scene.GuardianResultSave();
+            Assert.True(GameHost.RunUntil(() => server.Requests.Any(r => r["protocolNo"] == "END_FRIEND_GUARDIAN")));
+            var end = server.Requests.Single(r => r["protocolNo"] == "END_FRIEND_GUARDIAN");
+            Assert.Equal(("U1", "0", "120"), (end["guardianUID"], end["GiveUp"], end["totalDamage"]));
+        }
+        finally
+        {
+            GamePlayScene.nGamePlayType = played;
+            MobRaid.iGuardianMaxHp = 0;
+            foreach (string b in new[] { "FX.android.bundle", "Sound_TW.android.bundle" })
+                File.Delete(Path.Combine(bundles, b));
+            MainController.eCurSCENE = E_SCENE.eSCENE_NONE;
+            Object.DestroyImmediate(scene.gameObject);
+        }
+    }
+
     [Fact]
     public void TheGuardianResultShowsTheRecordAndItsConfirmGoesToTheLobbyForTheFriendsGuardians()
     {
