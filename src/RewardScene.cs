@@ -924,7 +924,7 @@ public class RewardScene : UIController
 				
 				adjutantInfo.strDefaultKey 	= DataManager.gambleItem[i].m_strItem;
 				
-				adjutantInfo.strDefaultKey 			= (DataManager.GetUniqueKey()).ToString(); // UID
+				adjutantInfo.strID 			= (DataManager.GetUniqueKey()).ToString(); // UID
 				adjutantInfo.iExp 		= 0;
 				adjutantInfo.iLv 		= 1;
 				adjutantInfo.m_nSlotCount 	= 0;

@@ -355,6 +355,38 @@ public class AdjutantTests
         Assert.True(DataManager.GetAdjutant("other", out _));
     }
 
+    // a stage's reward box holding an adjutant (kind 3, its key): its card shows the adjutant's name,
+    // and once that box is picked (the server's choice) the reward the confirm adds to the account's
+    // adjutants is one of that key under a serial id of its own
+    [Fact]
+    public void AStageRewardBoxOfAnAdjutantShowsItAndItsPickIsAnAdjutantOfThatKey()
+    {
+        DataManager dataMgr = StartWithAdjutantTables();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        dataMgr.bundleSound = AssetBundle.CreateFromFile("Sound_TW");      // the sound bundle as the title loads it
+        AccountWithHero(100);
+        server.Reply = form => form["protocolNo"] == "CHOICE_REWARD_SCENARIO" ? "{\"result\":1,\"data\":{\"selectedBox\":\"3\"}}" : "{\"result\":0}";
+        DataManager.gambleItem[0] = new stItemDrop { m_iKind = 1, m_strItem = "100" };
+        DataManager.gambleItem[1] = new stItemDrop { m_iKind = 1, m_strItem = "150" };
+        DataManager.gambleItem[2] = new stItemDrop { m_iKind = 3, m_strItem = "A_3Star_Archer" };
+        RewardScene reward = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/Reward")).GetComponent<RewardScene>();
+        reward.SetInfo(1);
+        EngineLoop.RunFrames(2, 1f / 60f);
+
+        NGUIRewardItem card = reward.GetComponentsInChildren<NGUIRewardItem>()[2];
+        Assert.Equal("A_3Star_Archer", card.GetAdjutant().strDefaultKey);
+        Assert.Equal(DataManager.TEXT("Archer"), card.nameLabel.text);
+        reward.OnClickCard(reward.rewardWidget.boxTexture[2].gameObject);
+        Assert.True(GameHost.RunUntil(() => RewardScene.rewardItemList.Count == 1));
+        Assert.Equal("CHOICE_REWARD_SCENARIO", server.Requests[0]["protocolNo"]);
+        Assert.Equal("2", server.Requests[0]["selectedBox"]);
+
+        stAdjutant got = ((stRewardData)RewardScene.rewardItemList[0]).m_kAdjutantInfo;
+        Assert.Equal("A_3Star_Archer", got.strDefaultKey);
+        Assert.False(string.IsNullOrEmpty(got.strID));
+    }
+
     // an adjutant of grade 6 at its top level transcends: the fusion tab lists the others of its
     // grade, one picked shows the transcendence (its price from the ETC table), confirmed and sent;
     // the reply's transcendence and gold are kept, the material gone, the top level raised (the ETC
