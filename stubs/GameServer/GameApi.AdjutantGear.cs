@@ -27,7 +27,7 @@ public partial class GameApi
     static JsonNode AdjutantItemData(Account account, AdjutantItem item)
     {
         string wearer = account.DrawnAdjutants.FirstOrDefault(a => a.Key == item.Adjutant).Value;
-        string name = wearer == null ? "NONE" : TableRows("AdjutantTable").First(c => c[0].Trim(' ', '"') == wearer)[74].Trim(' ', '"');
+        string name = wearer == null ? "NONE" : AdjutantRow(wearer)[74].Trim(' ', '"');
         return new JsonObject { ["_id"] = item.Id, ["id"] = item.Key, ["RF"] = 0, ["reinforceExp"] = 0, ["state"] = name };
     }
 
@@ -82,7 +82,7 @@ public partial class GameApi
                 var sold = account.DrawnAdjutants.FirstOrDefault(a => a.Key == form["uniqId"]);
                 if (sold.Key == null) { reply = Result(NO_MY_ADJUTANT_INFO); break; }
                 if (account.Heroes.Any(h => h.Adjutants.Contains(sold.Key))) { reply = Result(NOT_SELL_EQUIPED_ADJUTANT); break; }
-                account.Gold += int.Parse(TableRows("AdjutantTable").First(c => c[0].Trim(' ', '"') == sold.Value)[SaleGoldColumn]);
+                account.Gold += int.Parse(AdjutantRow(sold.Value)[SaleGoldColumn]);
                 account.DrawnAdjutants.Remove(sold);
                 account.AdjutantGrowth.Remove(sold.Key);
                 account.AdjutantItems.RemoveAll(i => i.Adjutant == sold.Key);

@@ -419,7 +419,7 @@ public partial class GameApi
                 var owned = account.DrawnAdjutants.Where(a => a.Key == target || materials.Contains(a.Key)).ToList();
                 if (owned.Count != materials.Distinct().Count() + 1 || materials.Contains(target)) { reply = Result(NO_MY_ADJUTANT_INFO); break; }
                 // the gold a grow of that many materials costs (the ETC table's Adjutant GrowUpNeedGold)
-                int[] price = TableRows("ETC").Where(r => r.Length > 3 && r[0] == "Adjutant" && r[1] == "GrowUpNeedGold").SelectMany(r => r.Skip(3).Where(v => v != "").Select(int.Parse)).ToArray();
+                int[] price = EtcInts("Adjutant", "GrowUpNeedGold");
                 int gold = materials.Length <= price.Length ? price[materials.Length - 1] : 0;
                 if (account.Gold < gold) { reply = Result(FAILED_PAY_GOLD); break; }
                 account.Gold -= gold;
@@ -428,13 +428,13 @@ public partial class GameApi
                 int[] growth = account.AdjutantGrowth.TryGetValue(target, out int[] g) ? g : new[] { 1, 0 };
                 foreach (var material in owned.Where(a => a.Key != target))
                 {
-                    string[] row = TableRows("AdjutantTable").FirstOrDefault(c => c[0].Trim(' ', '"') == material.Value);
+                    string[] row = AdjutantRow(material.Value);
                     growth[1] += row != null && row.Length > BestowExpColumn ? int.Parse(row[BestowExpColumn]) : 0;
                     UseUpAdjutant(account, material);
                 }
                 // the level: the levels whose exp (the adjutant exp table's column of the target's star grade,
                 // GRADE0 for one star, as the game reads it) it has reached
-                string[] targetRow = TableRows("AdjutantTable").First(c => c[0].Trim(' ', '"') == key);
+                string[] targetRow = AdjutantRow(key);
                 int grade = int.Parse(targetRow[86]);
                 foreach (string[] level in TableRows("AdjutantExpTable").Where(r => r.Length == 11))
                     if (int.Parse(level[0]) > 0 && growth[1] >= int.Parse(level[grade])) growth[0] = int.Parse(level[0]) + 1;
