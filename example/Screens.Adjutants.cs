@@ -305,7 +305,7 @@ public static partial class StartScene
             icon.outLineTexture = Part<UITexture>(prefab, "outLineTexture");
             PrefabButton(prefab, "", icon, "OnClick");
         });
-        // a wave's result: the stage, gold and wood won, the drops (honor left out), the buttons back
+        // a wave's result: the stage, its kills and honor, the drops (honor left out), the buttons back
         // to the wave's list and on to the next stage
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_WaveResult", prefab =>
         {

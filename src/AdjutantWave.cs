@@ -1630,12 +1630,12 @@ public class AdjutantWave : GameContentsBasic
 			{
 				DataManager.DebugLog("Next Scene");
 
-				// Sets the scene to return to before changing scene. The new scene reloads this
-				// mode at StageNumber + 1.
+				// Sets the scene to return to before changing scene. The dialog scene (play type
+				// 10, as the wave list's start set it) reloads this mode at StageNumber + 1.
 				GamePlayScene.instance.BackState(GamePlayScene.eNextContentScene);
 
 				MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, 
-				                              (int)E_SCENE.eSCENE_ADJUTENT_PVP, 
+				                              (int)E_SCENE.eSCENE_DIALOG, 
 				                              StageNumber+1);
 			} 
 			else 

@@ -647,7 +647,7 @@ public partial class GamePlayScene : UIController
 				// Quitting a scenario sends its result with dic set to 0 and empty companion state
 				// strings.
 				dic = 0;
-				SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, boss.GetATT(), boss.GetDEF(), boss.GetHP(), boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
+				SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, m_CAC_Default.GetATT(), m_CAC_Default.GetDEF(), m_CAC_Default.GetHP(), m_CAC_Default.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
 				}
 			else if(m_nPlayMode == (int)E_GAME_LOOT_TYPE.GAME_LOOT_DOMINION)
 			{
@@ -961,7 +961,7 @@ public partial class GamePlayScene : UIController
 					}
 						
 					dic = 0;
-					SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, boss.GetATT(), boss.GetDEF(), boss.GetHP(), boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
+					SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, m_CAC_Default.GetATT(), m_CAC_Default.GetDEF(), m_CAC_Default.GetHP(), m_CAC_Default.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
 				}
 				else if ( IsPossibleRebirth() ) {
 				    m_eResultState = EResultState.LOSE;

@@ -248,7 +248,6 @@ public struct stAttentEvent
     public int Rate;
     public int num2;
     public int msgnum2;
-    public int msgnum;
 }
 
 public struct stBattleModeInfoData

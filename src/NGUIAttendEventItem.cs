@@ -93,7 +93,7 @@ public class NGUIAttendEventItem : BaseListItem {
 			item = NGUITools.AddChild(rewardGrid.gameObject, rewardItemPrefab);
 			
 			NGUIAttendEventRewardItem Event = item.GetComponent<NGUIAttendEventRewardItem>();
-			Event.SetInfo(_AttendEvent.m_RewardName, _AttendEvent.m_RewardCount, _AttendEvent.msgnum);
+			Event.SetInfo(_AttendEvent.m_RewardName, _AttendEvent.m_RewardId, _AttendEvent.m_RewardCount);
 		}
 
 		if (_AttendEvent.reward2 != null && !_AttendEvent.reward2.Equals("NONE")) {

@@ -3130,6 +3130,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 			switch (e_ERROR_TYPE)
 			{
 			case E_ERROR_TYPE.SUCCESS:
+				DataManager.Instance.Gold = int.Parse(DataManager.strParseValue(array[1], "gold"));
 				SendMessageUpwards("OnFinishedAdjutantSelectedSellOK", this.viewAdjutant);
 				break;
 			default:

@@ -203,9 +203,8 @@ public class NGUIStageInfo : MonoBehaviour
 	private int GetAdjutantLevel()
 	{
 		stAdjutant adjutant;
-		// Only the first account adjutant counts toward power; accountAdjutants_ must not be
-		// empty.
-		if (true == DataManager.GetAdjutant(DataManager.g_UserData.m_listAdjutant[0].strID, out adjutant))
+		// Only the adjutant in the first slot counts toward power; an empty slot adds nothing.
+		if (true == DataManager.GetAdjutant(DataManager.MyUserData.Adjutant[0], out adjutant))
 		{
 			stAdjutantData adjutantData;
 			if (false == DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))

@@ -62,8 +62,8 @@ public class NGUIWaveResult : MonoBehaviour
 		public int nextWaveState;
 		public int wood;
 		public System.Collections.Generic.List<object> lsItem;
-		public int m_nHonor;
-		public int m_nStageKillCount;
+		public int m_nHonor { get { return wood; } set { wood = value; } }
+		public int m_nStageKillCount { get { return gold; } set { gold = value; } }
 		public int m_nStageNum { get { return wave; } set { wave = value; } }
 		public int m_nWin { get { return nextWaveState; } set { nextWaveState = value; } }
 		public System.Collections.Generic.List<object> m_listDropReward { get { return lsItem; } set { lsItem = value; } }

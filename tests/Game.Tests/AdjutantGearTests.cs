@@ -65,7 +65,7 @@ public class AdjutantGearTests
         server.Attach(dataMgr);
         stAdjutant sold = Own("s1", "A_3Star_Lancer");
         Own("k1", "A_3Star_Archer");
-        server.Reply = form => "{\"result\":1}";
+        server.Reply = form => "{\"result\":1,\"gold\":1100}";
         NGUIStageAdjutantInfo info = OpenInfo(sold);
 
         EventDelegate.Execute(info.sellButton.onClick);
@@ -76,6 +76,7 @@ public class AdjutantGearTests
         Assert.Equal("SALE_ADJUTANT", server.Requests[0]["protocolNo"]);
         Assert.Equal("s1", server.Requests[0]["uniqId"]);
         Assert.Equal(new[] { "k1" }, DataManager.Me.m_listAdjutant.Cast<stAdjutant>().Select(a => a.strID).ToArray());
+        Assert.Equal(1100, DataManager.Instance.Gold);
     }
 
     // an adjutant in the hero's slot: the game's own state check has no equipped state, so the sale

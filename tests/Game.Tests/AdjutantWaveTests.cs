@@ -1,7 +1,8 @@
 // The adjutant wave as the start registers it: the challenge modes' wave button opens it, it asks
 // for the player's wave and lays out the wave table's stages as tiles; the current stage's start
 // with no team is refused by the game ("AdjutantWaveNotReady") before any request, and its yes
-// opens the team select; in the wave's battle a mob's death is the wave's kill, and the last one wins it.
+// opens the team select; in the wave's battle a mob's death is the wave's kill, and the last one wins it:
+// the result shows the kills and honor, and its Next enters the next stage's battle.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -53,7 +54,7 @@ public class AdjutantWaveTests
     }
 
     [Fact]
-    public void AMobKilledInTheWavesBattleIsTheWavesKillAndTheLastOneWinsTheWave()
+    public void AMobKilledInTheWavesBattleIsTheWavesKillTheLastOneWinsTheWaveAndItsResultsNextPlaysTheNextStage()
     {
         GameHost.Start();
         // the battle scene as the start registers it, playing the wave (play type 10) with its team of five
@@ -65,6 +66,7 @@ public class AdjutantWaveTests
             scene.adjutantWave = new AdjutantWave();
             scene.adjutantWave.Init(scene);
             scene.adjutantWave.myAdjutants = new Adjutant[AdjutantWave.NUM_ADJUTANT];
+            DataManager.m_AdjutantMobWaveInfo = new AdjutantMobWaveInfo();
             // a wave of no mob groups, all of them out: the mob that dies is the last one
             var mob = new GameObject("Mob").AddComponent<Enemy>();
 
@@ -73,9 +75,27 @@ public class AdjutantWaveTests
             Assert.Equal("1 Kill", scene.myUI.MessageKillText.text);
             object result = typeof(AdjutantWave).GetField("waveWinOrLose", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(scene.adjutantWave);
             Assert.Equal((int)E_WAVE_RESULT.WIN, (int)result);
+
+            // the end's reply (gold and honor): the win's effect and music (the patch's bundles), the result with the stage's kills and honor
+            MainController.dataMgr.bundleFX = AssetBundle.CreateFromFile("FX");
+            MainController.dataMgr.bundleBGM = AssetBundle.CreateFromFile("BGM");
+            using var server = new TestServer();
+            server.Attach(MainController.dataMgr);
+            server.Reply = form => "{\"result\":1,\"data\":{\"rewardData\":[{\"rewardType\":\"GOLD\",\"rewardValue\":100},{\"rewardType\":\"HONOR\",\"rewardValue\":5}]}}";
+            Assert.True(GameHost.RunUntil(() => scene.GetComponentInChildren<NGUIWaveResult>() != null));
+            NGUIWaveResult shown = scene.GetComponentInChildren<NGUIWaveResult>();
+            Assert.Equal("[00ff00]1[-]", shown.gainLabel[1].text);
+            Assert.Equal("[00ff00]5[-]", shown.gainLabel[2].text);
+
+            // its Next: the next stage's start, then the battle entered again through the dialog scene
+            MainController.eReserveSCENE = E_SCENE.eSCENE_NONE;
+            shown.transform.Find("ButtonGrid/ButtonNext").gameObject.SendMessage("OnClick");
+            Assert.True(GameHost.RunUntil(() => MainController.eReserveSCENE == E_SCENE.eSCENE_DIALOG));
+            Assert.Equal("START_ADJUTANT_WAVE", server.Requests.Last()["protocolNo"]);
         }
         finally
         {
+            MainController.eCurSCENE = MainController.eReserveSCENE = E_SCENE.eSCENE_NONE;
             GamePlayScene.nGamePlayType = played;
             Object.DestroyImmediate(scene.gameObject);
         }

@@ -151,6 +151,7 @@ public class EventTests
             NGUIAttendEventItem[] days = popup.advenceListContent.GetItemList().Cast<NGUIAttendEventItem>().ToArray();
             NGUIAttendEventItem first = days.Single(d => d.rewardButton.gameObject.activeSelf);
             Assert.Equal(DataManager.TEXT("Get Reward"), first.rewardLabel.text);
+            Assert.Equal(DataManager.TEXT("Gold") + " x 1000", first.rewardGrid.GetComponentInChildren<NGUIAttendEventRewardItem>().rewardLabel.text);   // the day's count (column 5)
 
             Click(first.rewardButton);
             Assert.True(GameHost.RunUntil(() => DataManager.DescriptObjectData.AttendEventDictionary[1]));

@@ -1,5 +1,6 @@
-// Stages: the stage table as DataManager reads it, the stage start request, the end-of-stage
-// reply as GamePlayScene's result handler takes it, and the rebirth offer's continue.
+// Stages: the stage table as DataManager reads it, the stage info's difficulty, the stage start
+// request, the end-of-stage reply as GamePlayScene's result handler takes it, and the rebirth
+// offer's continue and give-up.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -191,5 +192,50 @@ public class StageTests
             DataManager.dicUITextData.Remove("Failed to continue game because not enough ruby.");
             Object.DestroyImmediate(scene.gameObject);
         }
+    }
+
+    [Fact]
+    public void TheStageInfoRatesTheStageForAHeroWithNoAdjutant()
+    {
+        GameHost.Start();
+        DataManager.g_UserData.m_listAdjutant.Clear();
+        DataManager.g_UserData.accountLevel = 2;
+        DataManager.CheckSelectedChar = new stCharacter();
+        DataManager.CurrentCharacterData.strNation = "WI";
+        NGUIStageInfo info = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageInfo")).GetComponent<NGUIStageInfo>();
+
+        DataManager.dicUITextData["Difficulty Hard"] = "Hard";
+        try
+        {
+            // the account owns no adjutant and the hero's slots are empty: level 2 against 20 is hard
+            info.SetInfo(new stStage { recommendedLv_ = 20, strRewardAdjutant = new string[0], strBoss = new string[0], nRewardItemId = new int[0], adjutantItems_ = new int[0] });
+            Assert.EndsWith("[00ff00]Hard[-]", info.stageDifficultyLabel.text);
+        }
+        finally { DataManager.dicUITextData.Remove("Difficulty Hard"); }
+    }
+
+    [Fact]
+    public void TheRebirthGivenUpBeforeTheBossShowsSendsTheLoss()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":0}";
+        GamePlayScene.nGamePlayType = 0;
+        GamePlayScene scene = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UIScenes/GamePlay"))).GetComponent<GamePlayScene>();
+        try
+        {
+            scene.myPlayer = new GameObject("Player").AddComponent<Player>();
+            scene.m_Hero = new Adjutant[2];
+            MainController.dataMgr.bundleFX = AssetBundle.CreateFromFile("FX");
+            MainController.dataMgr.bundleBGM = AssetBundle.CreateFromFile("BGM");
+            // the hero fell to the mobs (no boss yet) and the rebirth is given up: the next death check sends the loss
+            scene.OnClickSenarioModeGameOverGiveUp();
+            typeof(GamePlayScene).GetMethod("UpdateDieMsgBoxScenario", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(scene, null);
+            Assert.True(GameHost.RunUntil(() => server.Requests.Count == 1));
+            Assert.Equal("RESULT_SCENARIO", server.Requests[0]["protocolNo"]);
+            Assert.Equal("0", server.Requests[0]["result"]);
+        }
+        finally { Object.DestroyImmediate(scene.gameObject); }
     }
 }
