@@ -1055,6 +1055,7 @@ public struct stItemList
 	public stGemInfo itemInfo { get { return GemInfo; } set { GemInfo = value; } }
 	public int nGrade { get { return nNeedGrade; } set { nNeedGrade = value; } }
 	public int level { get { return nNeedLevel; } set { nNeedLevel = value; } }
+	public int bud { get { return nNeedLevel; } set { nNeedLevel = value; } }	// the item's level, by which the promotion and option reset prices scale, as the gem craft's does
 	public int nLevel { get { return nNeedLevel; } set { nNeedLevel = value; } }
 	public int grade { get { return nRating; } set { nRating = value; } }
 	public int baseLevel_ { get { return nNeedLevel; } set { nNeedLevel = value; } }
@@ -1089,7 +1090,6 @@ public struct stItemList
 	// Not columns of the item table read by ReadItemListTable; set by the code that builds such items
 	public int sellkind;			// currency the item sells for (a string define: GOLD, JEWEL, CRYSTAL, RICE)
 	public int reinforceType;
-	public int bud;
 	public int group;
 	public int reinforcelink;
 	public int nUpgradeMiddleCount;

@@ -244,7 +244,8 @@ public partial class GameApi
             // socket its row has filled) go into it, and it becomes one of its promotion targets
             // with options drawn; the item before is kept as the slot's old item. The again retries
             // from that old item (the last result given up). Each try costs the price of the
-            // promotions tried before (PromotionRubies); the reply is the new item and the tries
+            // promotions tried before (PromotionGold, PromotionRubies); the reply is the new item
+            // and the tries
             case "PROMOTION_ITEM":
             case "PROMOTION_ITEM_AGAIN":
             {
@@ -255,8 +256,10 @@ public partial class GameApi
                 Item old = again ? hero.OldEquip[slot] : hero.Equip[slot];
                 if (old == null || !PromotionTargets(old.Id).Any()) { reply = Result(NO_MY_ITEM_INFO); break; }
                 if (!again && Enumerable.Range(0, 6).Any(i => ItemColumn(old.Id, GemColumn + i) != 0 && old.Gems[i] == 0)) { reply = Result(NOT_ENOUGH_ITEM_TO_PROMOTION); break; }
-                int rubies = PromotionRubies(old.Promotions, false);
+                int rubies = PromotionRubies(old.Promotions, false), gold = PromotionGold(old.Id, old.Promotions);
+                if (account.Gold < gold) { reply = Result(NOT_ENOUGH_MONEY); break; }
                 if (account.Ruby < rubies) { reply = Result(NO_NEED_RUBY); break; }
+                account.Gold -= gold;
                 account.Ruby -= rubies;
                 System.Array.Clear(old.Gems);
                 old.Promotions++;
@@ -267,8 +270,8 @@ public partial class GameApi
             }
             // the slot's old item promoted again: the gems its row names taken from the account's
             // stacks, the result kept waiting for the equip or the taking apart (the again draws it
-            // anew), for the price of the tries before (PromotionRubies); the reply is the result
-            // (with its wear type), the tries and the gem stacks left
+            // anew), for the price of the tries before (PromotionGold, PromotionRubies); the reply
+            // is the result (with its wear type), the tries and the gem stacks left
             case "PROMOTION_OLD_ITEM":
             case "PROMOTION_OLD_ITEM_AGAIN":
             {
@@ -280,8 +283,10 @@ public partial class GameApi
                 if (old == null || (again && hero.OldNext[slot] == null)) { reply = Result(NO_MY_ITEM_INFO); break; }
                 int[] gems = Enumerable.Range(0, 6).Select(i => ItemColumn(old.Id, GemColumn + i)).Where(g => g != 0).ToArray();
                 if (!again && gems.GroupBy(g => g).Any(g => account.Items.Where(i => i.Id == g.Key).Sum(i => i.Count) < g.Count())) { reply = Result(NOT_ENOUGH_ITEM_TO_PROMOTION); break; }
-                int rubies = PromotionRubies(old.Promotions, true);
+                int rubies = PromotionRubies(old.Promotions, true), gold = PromotionGold(old.Id, old.Promotions);
+                if (account.Gold < gold) { reply = Result(NOT_ENOUGH_MONEY); break; }
                 if (account.Ruby < rubies) { reply = Result(NO_NEED_RUBY); break; }
+                account.Gold -= gold;
                 account.Ruby -= rubies;
                 if (!again) foreach (int gem in gems) Take(account, gem, 1);
                 old.Promotions++;
@@ -324,8 +329,8 @@ public partial class GameApi
             // option table, for gold (buyType 0: its option slots times the ETC table's
             // ItemOptionResetNeedGold) or rubies (1: JewelOptionExpense); the all-options reset
             // draws every slot, for rubies (buyType 2: its option slots times JewelOptionExpense)
-            // or gold (1: the game prices it by the item's bud, a value no table column holds, so
-            // none). The reply is the item's options and the account's rubies
+            // or gold (1: its level times its option slots times ItemOptionResetNeedGold). The
+            // reply is the item's options and the account's rubies
             case "RESET_ITEM_OPTION":
             case "RESET_ITEM_ALL_OPTION":
             {
@@ -336,7 +341,7 @@ public partial class GameApi
                 bool all = protocol == "RESET_ITEM_ALL_OPTION";
                 if (item == null || slots == 0 || (!all && Int(form, "slot") >= slots)) { reply = Result(NO_MY_ITEM_INFO); break; }
                 bool gold = all ? buy == 1 : buy == 0;
-                int price = gold ? (all ? 0 : slots * EtcInt("Inventory", "ItemOptionResetNeedGold")) : (all ? slots : 1) * EtcInt("Inventory", "JewelOptionExpense");
+                int price = gold ? (all ? ItemLevel(item.Id) : 1) * slots * EtcInt("Inventory", "ItemOptionResetNeedGold") : (all ? slots : 1) * EtcInt("Inventory", "JewelOptionExpense");
                 if ((gold ? account.Gold : account.Ruby) < price) { reply = Result(gold ? NOT_ENOUGH_MONEY : NO_NEED_RUBY); break; }
                 if (gold) account.Gold -= price; else account.Ruby -= price;
                 for (int s = 0; s < slots; s++)
@@ -428,10 +433,17 @@ public partial class GameApi
         item.Values[slot * 2 + 1] = float.Parse(row[4], System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    // the rubies a promotion costs after the tries made (the game's price: the first try and the
-    // first retry cost gold by the item's bud, a value no table column holds, so none; later ones
-    // 9 rubies, or for the old item's the ETC table's ItemPromotionAgainNeedJewel, its base and
-    // a step a try up to the ninth)
+    // the gold a promotion of an item costs after the tries made (the game's price: its level
+    // times the ETC table's ItemPromotionNeedGold for the first try, ItemPromotionAgainNeedGold
+    // for the first retry, none later)
+    static int PromotionGold(int id, int tries)
+    {
+        return tries > 1 ? 0 : ItemLevel(id) * EtcInt("Inventory", tries == 0 ? "ItemPromotionNeedGold" : "ItemPromotionAgainNeedGold");
+    }
+
+    // the rubies a promotion costs after the tries made (the game's price: none for the first try
+    // and the first retry, which cost gold; later ones 9 rubies, or for the old item's the ETC
+    // table's ItemPromotionAgainNeedJewel, its base and a step a try up to the ninth)
     static int PromotionRubies(int tries, bool old)
     {
         if (tries < 2) return 0;

@@ -221,6 +221,7 @@ public class HeroItemTests
         Assert.Equal("Jangryo", server.Requests[0]["charName"]);
         Assert.Equal("2", server.Requests[0]["itemType"]);
         Assert.Equal("Silver Bracelet", equipment.currPromotion.resultEquipmentItem.nameLabel.text);
+        Assert.Equal(400, DataManager.g_UserData.gold);
         equipment.currPromotion.OnClickConfirm();
 
         Assert.Equal("n1", hero.curEquip[2].ID);
