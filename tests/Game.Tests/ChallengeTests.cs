@@ -19,6 +19,9 @@ public class ChallengeTests
         System.IO.File.WriteAllText(etc, "//group\tkey\tnote\tvalues\n//\nGuardian\tMaxNum_GuardianStone\t-\t3\n");
         dataMgr.ReadETCTable(false);
         System.IO.File.Delete(etc);
+        // no guardian table: a row an earlier test read would send the reply's guardians to a mob
+        // table that a later test replaced, and the list stops at the first one not found there
+        DataManager.dicMobRaid.Clear();
         // the stones' pictures, as the patch leaves their bundle
         dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
         using var server = new TestServer();

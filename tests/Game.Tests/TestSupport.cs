@@ -20,6 +20,8 @@ public static class TestSetup
     public static void Init()
     {
         string root = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+        // an earlier run with the same process id leaves its prefs and tables there: none is read
+        if (Directory.Exists(root)) Directory.Delete(root, true);
         EngineLoop.DataFolder = Path.Combine(root, "data");
         EngineLoop.ResourcesFolder = Path.Combine(root, "resources");
         Directory.CreateDirectory(EngineLoop.DataFolder);
