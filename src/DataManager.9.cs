@@ -25,15 +25,15 @@ public partial class DataManager : MonoBehaviour
 	// options (graphics, frame rate, sound, vibration, alarms).
 	public static stUserPreference DB_Preference = new stUserPreference();
 	public static stGameOption DB_Option = new stGameOption();
-	// The language whose column the text tables are read from: the option's choice, where the
-	// "device" choice (2) and any unknown value read as Korean.
-	public Define.Language.LanguageKind currentLanguage
+	// The column the text tables are read from: column 0 holds the key, then one column per
+	// language kind. The option's choice; the "device" choice (2) and any unknown value read Korean.
+	public int currentLanguage
 	{
 		get
 		{
 			if (DB_Option.language == (int)Define.Language.LanguageKind.LANGUAGE_CN)
-				return Define.Language.LanguageKind.LANGUAGE_CN;
-			return Define.Language.LanguageKind.LANGUAGE_KR;
+				return 1 + (int)Define.Language.LanguageKind.LANGUAGE_CN;
+			return 1 + (int)Define.Language.LanguageKind.LANGUAGE_KR;
 		}
 	}
 

@@ -199,7 +199,7 @@ public class AdjutantGearTests
         EventDelegate.Execute(info.adjutantItemPlace[0].GetComponentInChildren<UIButton>().onClick);
         NGUIAdjutantEquipItemInfo itemInfo = Object.FindObjectOfType<NGUIAdjutantEquipItemLayer>().GetComponentInChildren<NGUIAdjutantEquipItemInfo>();
         EventDelegate.Execute(itemInfo.nguiwidget.releaseButton.onClick);
-        Assert.Equal("AdjutantEquipItem Release?2", Box().label.text);
+        Assert.Equal("Release this item for 200 gold?", Box().label.text);
         Yes();
 
         Assert.Equal("Not enough gold.", Box().label.text);

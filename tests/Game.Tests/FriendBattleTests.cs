@@ -123,7 +123,7 @@ public class FriendBattleTests
         row.OnClickGeneralWar();
         Assert.True(GameHost.RunUntil(() => NGUIMessageBox._kMsgBoxUser.Count > 0));
         Assert.Equal("f1", server.Requests.Last(r => r["protocolNo"] == "FRIEND_GENERAL_WAR_RANK_INFO")["targetID"]);
-        Assert.Equal(DataManager.TEXT("FriendHeroBattle_Request"), NGUIMessageBox._kMsgBoxUser.Last().label.text);
+        Assert.Equal(string.Format(DataManager.TEXT("FriendHeroBattle_Request"), 2, 1, "Bobby"), NGUIMessageBox._kMsgBoxUser.Last().label.text);
         NGUIMessageBox._kMsgBoxUser.Last().buttonYes.SendMessage("OnClick");
         Assert.StartsWith("login\tme\t", pvp.Accept());
         Assert.Equal("PVPServer2", DataManager.GameMultiPlay.MatchingServerName);
@@ -164,7 +164,7 @@ public class FriendBattleTests
         // the invitation as the chat server carries it: the sender, its nickname, this player's
         // wins and losses, the PVP server and the room
         MainController.Instance.OnReceiveInviteFriendGeneralWar("INVITE_FRIEND_GENERAL:a1\tAlice\t1\t2\tPVPServer2\t7");
-        Assert.Equal(DataManager.TEXT("FriendHeroBattle_RequestCheck"), NGUIMessageBox._kMsgBoxUser.Last().label.text);
+        Assert.Equal(string.Format(DataManager.TEXT("FriendHeroBattle_RequestCheck"), 1, 2, "Alice", DataManager.GetETC("Battle", "FriendHeroBattle_InviteTime")), NGUIMessageBox._kMsgBoxUser.Last().label.text);
         NGUIMessageBox._kMsgBoxUser.Last().buttonYes.SendMessage("OnClick");
 
         // yes: the friend screen as the invited side, on the invitation's server, enters its room

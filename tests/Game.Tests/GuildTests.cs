@@ -77,6 +77,36 @@ public class GuildTests
         Assert.Equal("Wolves", scene.m_Widget.guildName.text);
     }
 
+    static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
+
+    // through the shipped string table: the screen shows the guild's level, its members and their
+    // maximum, and the tax with their figures
+    [Fact]
+    public void AMembersGuildScreenShowsItsLevelMembersAndTaxWithTheirFigures()
+    {
+        DataManager dataMgr = GameHost.Start();
+        string strings = Path.Combine(EngineLoop.ResourcesFolder, "Table", "StringTable.txt");
+        Directory.CreateDirectory(Path.GetDirectoryName(strings));
+        File.Copy(Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources/Table/StringTable.txt"), strings, true);
+        Resources.UnloadUnusedAssets();   // the string table an earlier test loaded let go
+        try { dataMgr.ReadStringTable(false); }
+        finally { File.Delete(strings); }
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] != "CORPS_DETAIL_INFORMATION" ? "{\"result\":1}"
+            : "{\"result\":1,\"data\":{\"_id\":\"g1\",\"corpsName\":\"Wolves\",\"corpsLevel\":3,\"memberCount\":12,\"MaxMember\":40}}";
+        DataManager.g_GuildData = new stGuildData();
+        DataManager.g_GuildData.Init();
+        DataManager.g_GuildData.guildId = "g1";
+
+        GuildScene scene = Open<GuildScene>("Tests/GuildScene");
+        Assert.True(GameHost.RunUntil(() => DataManager.g_GuildData.guildName == "Wolves"));
+
+        Assert.Equal("Lv.3", scene.m_Widget.guildLevel.text);
+        Assert.Equal("Members : 12/40", scene.m_Widget.guildMemberCount.text);
+        Assert.Equal("Monthly Tax : 0", scene.m_Widget.guildMonthlyCost.text);
+    }
+
     [Fact]
     public void LeavingTheGuildClearsTheGuildDataOnlyWhenTheServerAgrees()
     {

@@ -358,6 +358,6 @@ public class HeroItemTests
         Assert.Equal("INIT_SKILL", server.Requests[0]["protocolNo"]);
         Assert.Equal(2101, hero.Skill[0].id);
         Assert.Equal(1000, DataManager.g_UserData.gold);
-        Assert.Equal("Skill reset complete.", Box().label.text);
+        Assert.Equal("Skill reset complete. (Skill Point : 1)", Box().label.text);
     }
 }
