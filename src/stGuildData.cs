@@ -470,7 +470,7 @@ public struct stGuildData
     public int _nGuildNum { get { return seqUid; } set { seqUid = value; } }
     public int _serverNum { get { return seqUid; } set { seqUid = value; } }
     public string _guildpw { get { return guildId; } set { guildId = value; } }
-    public string nId { get { return guildId; } set { guildId = value; } }
+    public string nId { get { return guildId ?? string.Empty; } set { guildId = value; } }	// empty, not null, when in no guild (SendGuildLogin reads its Length)
     public bool bIsGuildBelonged { get { return IsJoin; } }
     public stCorpsBuff vBuff { get { return corpsBuff; } set { corpsBuff = value; } }
 
