@@ -427,11 +427,7 @@ public class AdjutantTests
     public void TranscendenceTakesNoMaterialOfAnotherGradeNorOneEquipped()
     {
         DataManager dataMgr = StartWithAdjutantTables();
-        string strings = Path.Combine(EngineLoop.ResourcesFolder, "Table", "StringTable.txt");
-        File.Copy(Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources/Table/StringTable.txt"), strings, true);
-        Resources.UnloadUnusedAssets();   // the string table an earlier test loaded let go
-        try { dataMgr.ReadStringTable(false); }
-        finally { File.Delete(strings); }
+        GameHost.ReadShippedStringTable(dataMgr);
         using var server = new TestServer();
         server.Attach(dataMgr);
         stCharacter hero = AccountWithHero(500);

@@ -77,20 +77,13 @@ public class GuildTests
         Assert.Equal("Wolves", scene.m_Widget.guildName.text);
     }
 
-    static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
-
     // through the shipped string table: the screen shows the guild's level, its members and their
     // maximum, and the tax with their figures
     [Fact]
     public void AMembersGuildScreenShowsItsLevelMembersAndTaxWithTheirFigures()
     {
         DataManager dataMgr = GameHost.Start();
-        string strings = Path.Combine(EngineLoop.ResourcesFolder, "Table", "StringTable.txt");
-        Directory.CreateDirectory(Path.GetDirectoryName(strings));
-        File.Copy(Path.Combine(Path.GetDirectoryName(Here()), "../../example/resources/Table/StringTable.txt"), strings, true);
-        Resources.UnloadUnusedAssets();   // the string table an earlier test loaded let go
-        try { dataMgr.ReadStringTable(false); }
-        finally { File.Delete(strings); }
+        GameHost.ReadShippedStringTable(dataMgr);
         using var server = new TestServer();
         server.Attach(dataMgr);
         server.Reply = form => form["protocolNo"] != "CORPS_DETAIL_INFORMATION" ? "{\"result\":1}"

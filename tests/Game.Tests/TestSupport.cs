@@ -52,6 +52,17 @@ public static class GameHost
         return MainController.dataMgr;
     }
 
+    // the shipped string table read by the game's own reader, in place of the one an earlier test loaded
+    public static void ReadShippedStringTable(DataManager dataMgr, [CallerFilePath] string here = "")
+    {
+        string strings = Path.Combine(EngineLoop.ResourcesFolder, "Table", "StringTable.txt");
+        Directory.CreateDirectory(Path.GetDirectoryName(strings));
+        File.Copy(Path.Combine(Path.GetDirectoryName(here), "../../example/resources/Table/StringTable.txt"), strings, true);
+        Resources.UnloadUnusedAssets();
+        try { dataMgr.ReadStringTable(false); }
+        finally { File.Delete(strings); }
+    }
+
     // runs frames until the condition holds (replies come in on other threads)
     public static bool RunUntil(Func<bool> done, int timeoutMs = 30000)
     {
