@@ -99,7 +99,7 @@ public static partial class StartScene
 
         // the guild screen: the guild list with the search and the player's application (shown
         // while the player has no guild: make one, apply to the chosen one), and the player's guild
-        // with its members (manage, attend), back to the lobby
+        // with its members and news (manage, attend), back to the lobby
         Resources.RegisterPrefab("UIScenes/Guild", prefab =>
         {
             GuildScene guild = prefab.AddComponent<GuildScene>();
@@ -111,6 +111,7 @@ public static partial class StartScene
             w.guildScrollView = GuildList(Part<AdvenceListContent>(prefab, "uiRoot/GuildInfo/guildScrollView"), "NGUIPrefabs/NGUI_PRF_GuildListItem");
             w.subsScrollView = GuildList(Part<AdvenceListContent>(prefab, "uiRoot/GuildInfo/subsScrollView"), "NGUIPrefabs/NGUI_PRF_GuildSubsItem");
             w.memberScrollView = GuildList(Part<AdvenceListContent>(prefab, "uiRoot/MyGuild/memberScrollView"), "NGUIPrefabs/NGUI_PRF_GuildMemberItem");
+            w.guildMessage = Part<UITextList>(prefab, "uiRoot/MyGuild/guildMessage", typeof(UILabel));
             w.uiRoot = Resources.PrefabChild(prefab, "uiRoot");
             w.activateGuildInfo = new System.Collections.Generic.List<GameObject> { Resources.PrefabChild(prefab, "uiRoot/GuildInfo") };
             w.activateMyGuild = new System.Collections.Generic.List<GameObject> { Resources.PrefabChild(prefab, "uiRoot/MyGuild") };

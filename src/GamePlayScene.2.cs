@@ -144,6 +144,7 @@ public partial class GamePlayScene : UIController
 		m_nCurrentSkillIndex = 0;
 		m_nAutoPlaySkillIndex = 0;
 		m_dPlayTime = 0;
+		fTime = MainController.curTime;
 		m_bPauseReady = false;
 	}
 

@@ -12,8 +12,10 @@ public partial class GamePlayScene : UIController
         // Time is slowed to 0.01 rather than paused. The result callbacks set it back to 1.
         Time.timeScale = 0.01f;
         this.mainCamera.fieldOfView = 30f;
-        // endTime and fEndGameTime both record the moment the battle ended.
+        // endTime, fAllLastSec (the result's play time) and fEndGameTime record the moment the
+        // battle ended.
         this.endTime = MainController.curTime;
+        GamePlayScene.fAllLastSec = this.endTime;
         if (this.player != null)
             this.player.SetTargetSpeed(0.0f);
         // Only enemies that are still alive, active and not a boss are forced to die. Null entries
@@ -55,6 +57,7 @@ public partial class GamePlayScene : UIController
         Time.timeScale = 0.01f;
         this.mainCamera.fieldOfView = 30f;
         this.endTime = MainController.curTime;
+        GamePlayScene.fAllLastSec = this.endTime;
         // Unlike OnClearGame, dez is used here without a null check, so it must be set before a
         // wave can end.
         this.player.SetTargetSpeed(0.0f);
@@ -82,6 +85,7 @@ public partial class GamePlayScene : UIController
         MainController.soundMgr.StopBGM();
         Time.timeScale = 0.01f;
         this.endTime = MainController.curTime;
+        GamePlayScene.fAllLastSec = this.endTime;
         this.player.SetTargetSpeed(0.0f);
         this.HideControlUI();
         this.fEndGameTime = MainController.curTime;

@@ -1197,16 +1197,17 @@ public partial class GamePlayScene : UIController
 
     public bool dgq;
 
+    /// <summary>The clock (MainController.curTime) when the battle's UI started (fTime) and when the battle ended (fAllLastSec): the result shows the difference as its play time.</summary>
+    public static float fAllLastSec;
+
+    public static float fTime;
+
     /// <summary>Results the result screens and the dominion screens read after a battle (no producer found yet: noted).</summary>
     public static bool bGiveupDominion;
 
     public static bool isPlayerWinToInvasion;
 
     public static int m_usDrama;
-
-    public static float fAllLastSec;
-
-    public static float fTime;
 
     public static int nMaxNeeds;
 

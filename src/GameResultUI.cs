@@ -834,8 +834,8 @@ public class GameResultUI : UIController
 		
 		EnableResultButton(false);
 		
-		// The play time is the stage limit minus the time left. Example: 180 limit and 47.5
-		// remaining gives 132.5, shown as 2 min 12 s.
+		// The play time is the battle's length: the clock when it ended less the clock when its
+		// UI started. Example: a start at 47.5 and an end at 180 give 132.5, shown as 2 min 12 s.
 		float fRemainTime = GamePlayScene.fAllLastSec - GamePlayScene.fTime;
 		int nPlayTimeMinute = (int)(fRemainTime / 60.0f);
 		int nPlayTimeSecond = (int)(fRemainTime - nPlayTimeMinute * 60);

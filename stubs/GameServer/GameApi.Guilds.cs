@@ -15,6 +15,8 @@ public partial class GameApi
     const int CORPS_PAGE = 20, CORPS_MAX_MEMBER = 40;
     // a member's grade (stGuildMemberData.EGuildMemberType): MEMBER 0 .. MASTER 4
     const int GRADE_MEMBER = 0, GRADE_MASTER = 4;
+    // a grade's position key, as the member list shows it (NGUIGuildMemberListItem)
+    static readonly string[] POSITION = { "Member", "Master3", "Master2", "Master1", "Boss" };
 
     // a guild: its number, name, flag, notice and introduction, join level, members (approval 1)
     // and applicants (approval 2) with the day each came, the days members attended, the
@@ -89,9 +91,9 @@ public partial class GameApi
         return new JsonObject { ["corpsUid"] = g.Id, ["corpsName"] = g.Name, ["regDate"] = Day(g.Since[account]), ["approval"] = g.Members.Contains(account) ? 1 : 2 };
     }
 
-    static void AddNews(Guild g, string type, string subject)
+    static void AddNews(Guild g, string type, string subject, string target = "")
     {
-        g.News.Add(new JsonObject { ["type"] = type, ["subject"] = subject, ["object"] = "" });
+        g.News.Add(new JsonObject { ["type"] = type, ["subject"] = subject, ["object"] = target });
     }
 
     void Leave(Guild g, Account a)
@@ -180,11 +182,9 @@ public partial class GameApi
                 if (g == null || g.Master != account) { reply = Result(NO_CORPS_USER); break; }
                 List<Account> targets = (form["users"] ?? "").Split(',').Select(id => g.Members.Find(a => a.Id == id)).ToList();
                 if (targets.Count == 0 || targets.Any(a => a == null || a == account)) { reply = Result(NO_CORPS_USER); break; }
-                foreach (Account target in targets)
-                {
-                    AddNews(g, "COERCION_WITHDRAW", target.Nickname);
-                    Leave(g, target);
-                }
+                // one news: the expeller's position key, the expelled nicknames comma-joined
+                AddNews(g, "COERCION_WITHDRAW", POSITION[g.Grade[account]], string.Join(",", targets.Select(a => a.Nickname)));
+                foreach (Account target in targets) Leave(g, target);
                 reply = Reply(SUCCESS, new JsonObject { ["data"] = GuildJson(g, account, true) });
                 break;
             }

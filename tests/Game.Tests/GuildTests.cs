@@ -77,27 +77,30 @@ public class GuildTests
         Assert.Equal("Wolves", scene.m_Widget.guildName.text);
     }
 
-    // through the shipped string table: the screen shows the guild's level, its members and their
-    // maximum, and the tax with their figures
+    // through the start's guild screen and the shipped string table: the screen shows the guild's
+    // level, its members and their maximum, and the tax with their figures, and its news
     [Fact]
-    public void AMembersGuildScreenShowsItsLevelMembersAndTaxWithTheirFigures()
+    public void AMembersGuildScreenShowsItsLevelMembersTaxAndNews()
     {
         DataManager dataMgr = GameHost.Start();
         GameHost.ReadShippedStringTable(dataMgr);
         using var server = new TestServer();
         server.Attach(dataMgr);
         server.Reply = form => form["protocolNo"] != "CORPS_DETAIL_INFORMATION" ? "{\"result\":1}"
-            : "{\"result\":1,\"data\":{\"_id\":\"g1\",\"corpsName\":\"Wolves\",\"corpsLevel\":3,\"memberCount\":12,\"MaxMember\":40}}";
+            : "{\"result\":1,\"data\":{\"_id\":\"g1\",\"corpsName\":\"Wolves\",\"corpsLevel\":3,\"memberCount\":12,\"MaxMember\":40,"
+            + "\"member\":[{\"pid\":\"me\",\"nickname\":\"Me\",\"approval\":1}],\"news\":[{\"type\":\"JOIN\",\"subject\":\"Lena\",\"object\":\"\"}]}}";
+        DataManager.strAccountID = "me";
         DataManager.g_GuildData = new stGuildData();
         DataManager.g_GuildData.Init();
         DataManager.g_GuildData.guildId = "g1";
 
-        GuildScene scene = Open<GuildScene>("Tests/GuildScene");
+        GuildScene scene = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/Guild")).GetComponent<GuildScene>();
         Assert.True(GameHost.RunUntil(() => DataManager.g_GuildData.guildName == "Wolves"));
 
         Assert.Equal("Lv.3", scene.m_Widget.guildLevel.text);
         Assert.Equal("Members : 12/40", scene.m_Widget.guildMemberCount.text);
         Assert.Equal("Monthly Tax : 0", scene.m_Widget.guildMonthlyCost.text);
+        Assert.Equal("Lena joined the guild.", scene.m_Widget.guildMessage.GetComponent<UILabel>().text);
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 // Stages: the stage table as DataManager reads it, the stage info's difficulty, the stage start
 // request, the end-of-stage reply as GamePlayScene's result handler takes it, and the rebirth
-// offer's continue and give-up.
+// offer's continue and give-up. The won stage's play time.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -237,5 +237,40 @@ public class StageTests
             Assert.Equal("0", server.Requests[0]["result"]);
         }
         finally { Object.DestroyImmediate(scene.gameObject); }
+    }
+
+    [Fact]
+    public void TheWonStagesResultShowsTheTimeFromTheBattlesStartToItsWin()
+    {
+        GameHost.Start();
+        GamePlayScene.nGamePlayType = 0;
+        GamePlayScene scene = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UIScenes/GamePlay"))).GetComponent<GamePlayScene>();
+        DataManager.dicUITextData.TryGetValue("Min Sec", out string minSec);
+        DataManager.dicUITextData["Min Sec"] = "{0}Min {1}Sec";
+        System.Collections.ArrayList stages = DataManager.arrCurrentStage;
+        // the stage of the battle, without bosses or a path
+        DataManager.arrCurrentStage = new System.Collections.ArrayList { new stStage { nIndex = 2, strBoss = new string[0], nMusic = new int[0], strPathNodeScript = "NONE", strMobGenScript = "NONE" } };
+        MainController.m_nLoadingStageID = 2;
+        // the hero the result shows, at level 1
+        DataManager.CheckSelectedChar = new stCharacter();
+        GameResultUI.ResultNextLevel = 1;
+        try
+        {
+            // the battle's UI starts at 10.2 on the game's clock and the stage is won at 75.7
+            MainController.curTime = 10.2f;
+            scene.SetInfo(2);
+            MainController.curTime = 75.7f;
+            scene.OnClearGame();
+            GameResultUI result = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/GameResult")).GetComponent<GameResultUI>();
+            result.ClearGameUI();
+            Assert.Equal("1Min 5Sec", result.TheUI.playTimeLabel.text);
+        }
+        finally
+        {
+            if (minSec == null) DataManager.dicUITextData.Remove("Min Sec"); else DataManager.dicUITextData["Min Sec"] = minSec;
+            DataManager.arrCurrentStage = stages;
+            Time.timeScale = 1f;   // the win slowed the game's time
+            Object.DestroyImmediate(scene.gameObject);
+        }
     }
 }
