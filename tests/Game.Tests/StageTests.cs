@@ -242,11 +242,9 @@ public class StageTests
     [Fact]
     public void TheWonStagesResultShowsTheTimeFromTheBattlesStartToItsWin()
     {
-        GameHost.Start();
+        GameHost.ReadShippedStringTable(GameHost.Start());
         GamePlayScene.nGamePlayType = 0;
         GamePlayScene scene = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UIScenes/GamePlay"))).GetComponent<GamePlayScene>();
-        DataManager.dicUITextData.TryGetValue("Min Sec", out string minSec);
-        DataManager.dicUITextData["Min Sec"] = "{0}Min {1}Sec";
         System.Collections.ArrayList stages = DataManager.arrCurrentStage;
         // the stage of the battle, without bosses or a path
         DataManager.arrCurrentStage = new System.Collections.ArrayList { new stStage { nIndex = 2, strBoss = new string[0], nMusic = new int[0], strPathNodeScript = "NONE", strMobGenScript = "NONE" } };
@@ -267,7 +265,6 @@ public class StageTests
         }
         finally
         {
-            if (minSec == null) DataManager.dicUITextData.Remove("Min Sec"); else DataManager.dicUITextData["Min Sec"] = minSec;
             DataManager.arrCurrentStage = stages;
             Time.timeScale = 1f;   // the win slowed the game's time
             Object.DestroyImmediate(scene.gameObject);
