@@ -220,6 +220,8 @@ public static partial class StartScene
             for (int i = 0; i < slot.bigStarTextre.Length; i++)
                 slot.bigStarTextre[i] = Part<UITexture>(prefab, "bigStarGrid/BigStar" + i);
             Part<UITexture>(prefab, "shaderRotating").material = new Material((Shader)null);
+            // the face's own material, which the slot copies
+            slot.faceTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
         });
         // the PVP deck select: the owned adjutants' list, the five teams' tabs (each with its label,
         // highlight and lock), the teams' five slots and the arrow at the first empty one, the

@@ -25,6 +25,8 @@ public static partial class StartScene
             for (int i = 0; i < slot.bigStarTextre.Length; i++)
                 slot.bigStarTextre[i] = Resources.PrefabChild(prefab, "bigStarGrid/BigStar" + i, typeof(UITexture)).GetComponent<UITexture>();
             Resources.PrefabChild(prefab, "shaderRotating", typeof(UITexture)).GetComponent<UITexture>().material = new Material((Shader)null);
+            // the face's own material, which the slot copies
+            slot.faceTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_AdjutantCard", prefab =>
         {
@@ -37,6 +39,8 @@ public static partial class StartScene
             card.nguiWidget.classTexture = new UITexture[4];
             for (int i = 0; i < card.nguiWidget.classTexture.Length; i++)
                 card.nguiWidget.classTexture[i] = Resources.PrefabChild(prefab, "Class" + i, typeof(UITexture)).GetComponent<UITexture>();
+            // the face's own material, which the card copies
+            card.nguiWidget.faceTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
         });
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_GotchaAdjutantResult", prefab =>
         {

@@ -128,20 +128,16 @@ public static partial class StartScene
             GameResultUI result = Part<GameResultUI>(prefab, "", typeof(UIRoot));
             GameResultUI.NGUIWidget ui = result.TheUI;
             ui.adjutantContainer = Children<UIWidget>(prefab, "AdjutantContainer", 2);
-            // each adjutant's face, level, name and exp bar (found by name in its container)
+            // each adjutant's face (its saved material: the face's masks set on a copy of it), level,
+            // name and exp bar (found by name in its container)
             foreach (UIWidget adjutant in ui.adjutantContainer)
             {
-                Part<UITexture>(adjutant.gameObject, "TextureFace");
+                Part<UITexture>(adjutant.gameObject, "TextureFace").material = new Material(Shader.Find("Unlit/Transparent Colored"));
                 Part<UILabel>(adjutant.gameObject, "LabelLevel");
                 Part<UILabel>(adjutant.gameObject, "LabelName");
                 Part<UILabel>(adjutant.gameObject, "TextureProgressExpBG/LabelProgressExp");
                 Part<UITexture>(adjutant.gameObject, "TextureProgressExpBG/ProgressExp");
             }
-            ui.adjutantFaceTexture = Children<UITexture>(prefab, "AdjutantFace", 2);
-            ui.adjutantLevelLabel = Children<UILabel>(prefab, "AdjutantLevel", 2);
-            ui.adjutantNameLabel = Children<UILabel>(prefab, "AdjutantName", 2);
-            ui.adjutantExpPercentLabel = Children<UILabel>(prefab, "AdjutantExpPercent", 2);
-            ui.adjutantExpTexture = Children<UITexture>(prefab, "AdjutantExp", 2);
             // the hero's face and its saved material (the face's masks set on a copy of it)
             ui.faceTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
             ui.scrollViewContent.itemPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GameResultDropItem");

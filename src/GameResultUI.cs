@@ -390,10 +390,10 @@ public class GameResultUI : UIController
 						}
 						
 						isAdjActive[i] = true;
-						if ( m_cAdjutantData[i].icon != null ) {
+						if ( m_cAdjutantData[i].illustration != null ) {
 							stFaceAlpha data;
-							if ( DataManager.GetFaceAlphaData(m_cAdjutantData[i].icon, out data) == false ) {
-								DataManager.DebugLogError("Adjutant face alpha not found. = " + m_cAdjutantData[i].icon);
+							if ( DataManager.GetFaceAlphaData(m_cAdjutantData[i].illustration, out data) == false ) {
+								DataManager.DebugLogError("Adjutant face alpha not found. = " + m_cAdjutantData[i].illustration);
 								// A missing face entry stops the whole setup. The second slot, the
 								// hero face and ClearGameUI are then skipped.
 								return;

@@ -115,7 +115,7 @@ public class NGUIAchievementItem : BaseListItem
 				rewardProgressLabel.text = string.Empty;
 				rewardCountLabel.text = DataManager.TEXT(adjutantData.name);
 				stFaceAlpha faceAlphaData;
-				success = DataManager.GetFaceAlphaData(adjutantData.icon, out faceAlphaData);
+				success = DataManager.GetFaceAlphaData(adjutantData.illustration, out faceAlphaData);
 				if (success)
 				{
 					// A new material per row so each portrait gets its own face and mask; setting

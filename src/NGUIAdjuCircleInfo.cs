@@ -39,7 +39,7 @@ public class NGUIAdjuCircleInfo : MonoBehaviour {
 		if (success)
 		{
 			stFaceAlpha faceAlphaData;
-			success = DataManager.GetFaceAlphaData(data.icon, out faceAlphaData);
+			success = DataManager.GetFaceAlphaData(data.illustration, out faceAlphaData);
 			if (success)
 			{
 				// Copy the material so this circle's portrait does not change other widgets

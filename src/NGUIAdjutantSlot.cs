@@ -320,7 +320,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		bgFrameTexture.mainTexture = MainController.dataMgr.LoadItemImages( strFrameFile);
 
 		stFaceAlpha stAlpha;
-		if (DataManager.GetFaceAlphaData(addata.icon, out stAlpha))
+		if (DataManager.GetFaceAlphaData(addata.illustration, out stAlpha))
 		{
 			// A new material is made from the current one, so the face textures set here apply
 			// only to this slot and not to other users of the shared material.
@@ -508,7 +508,7 @@ public class NGUIAdjutantSlot : MonoBehaviour
 		}
 
 		stFaceAlpha stAlpha;
-		if (DataManager.GetFaceAlphaData(_adjData.icon, out stAlpha))
+		if (DataManager.GetFaceAlphaData(_adjData.illustration, out stAlpha))
 		{
 			Material mat = new Material(faceTexture.material);
 

@@ -123,9 +123,9 @@ public class NGUIGuildWarBattleUnitListItem : BaseListItem
 		}
 
 		stFaceAlpha faceData;
-		if(!DataManager.GetFaceAlphaData(adjData.icon, out faceData))
+		if(!DataManager.GetFaceAlphaData(adjData.illustration, out faceData))
 		{
-			DataManager.DebugLogError("Adjutant face alpha not found. = " + adjData.icon);
+			DataManager.DebugLogError("Adjutant face alpha not found. = " + adjData.illustration);
 			return;
 		}
 

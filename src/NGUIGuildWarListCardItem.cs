@@ -67,7 +67,7 @@ public class NGUIGuildWarListCardItem : BaseListItem
 		}
 		
 		stFaceAlpha faceData;
-		if(DataManager.GetFaceAlphaData(_adjInfoData.icon, out faceData))
+		if(DataManager.GetFaceAlphaData(_adjInfoData.illustration, out faceData))
 		{
 			Material material = new Material(heroIconTexture.material);
 			material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(faceData.m_strFaceImage));

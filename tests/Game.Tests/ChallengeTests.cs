@@ -60,7 +60,7 @@ public class ChallengeTests
         File.Delete(Path.Combine(dir, "ETC.txt"));
         DataManager.m_serverGateType = 0;
         foreach (string hero in new[] { "A_Archer", "A_Lancer", "A_Strategist" })
-            DataManager.m_mapAdjutant[hero] = new stAdjutantData { strKey = hero, icon = "Face_" + hero };
+            DataManager.m_mapAdjutant[hero] = new stAdjutantData { strKey = hero, illustration = "Face_" + hero };
         dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
         using var server = new TestServer();
         server.Attach(dataMgr);

@@ -32,7 +32,7 @@ public class HeroBattleTests
         finally { File.Delete(Path.Combine(dir, "HerosGate.txt")); File.Delete(Path.Combine(dir, "ETC.txt")); }
         DataManager.m_serverGateType = 0;
         foreach (string hero in new[] { "A_Archer", "A_Lancer", "A_Strategist" })
-            DataManager.m_mapAdjutant[hero] = new stAdjutantData { strKey = hero, icon = "Face_" + hero };
+            DataManager.m_mapAdjutant[hero] = new stAdjutantData { strKey = hero, illustration = "Face_" + hero };
         dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
         return dataMgr;
     }

@@ -1,6 +1,6 @@
 // Stages: the stage table as DataManager reads it, the stage info's difficulty, the stage start
 // request, the end-of-stage reply as GamePlayScene's result handler takes it, and the rebirth
-// offer's continue and give-up. The won stage's play time.
+// offer's continue and give-up. The won stage's play time and its adjutant on the result.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -239,19 +239,27 @@ public class StageTests
         finally { Object.DestroyImmediate(scene.gameObject); }
     }
 
+    // with a Lancer in the hero's first adjutant slot, its face found in the face table the start
+    // ships by the adjutant table's face key (ILLUSTRATION): its name and level on the result too
     [Fact]
     public void TheWonStagesResultShowsTheTimeFromTheBattlesStartToItsWin()
     {
-        GameHost.ReadShippedStringTable(GameHost.Start());
+        DataManager dataMgr = GameHost.Start();
+        GameHost.ReadShippedStringTable(dataMgr);
+        GameHost.ReadShippedTable("FaceAlphaTable.txt", () => dataMgr.ReadFaceAlphaTable(true));
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");   // the faces' images, as the patch leaves them
         GamePlayScene.nGamePlayType = 0;
         GamePlayScene scene = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UIScenes/GamePlay"))).GetComponent<GamePlayScene>();
         System.Collections.ArrayList stages = DataManager.arrCurrentStage;
         // the stage of the battle, without bosses or a path
         DataManager.arrCurrentStage = new System.Collections.ArrayList { new stStage { nIndex = 2, strBoss = new string[0], nMusic = new int[0], strPathNodeScript = "NONE", strMobGenScript = "NONE" } };
         MainController.m_nLoadingStageID = 2;
-        // the hero the result shows, at level 1
-        DataManager.CheckSelectedChar = new stCharacter();
+        // the hero the result shows, at level 1, its adjutant at level 3
+        DataManager.CheckSelectedChar = new stCharacter { strKey = "Jangryo", Adjutant = new[] { "a1", "" } };
         GameResultUI.ResultNextLevel = 1;
+        DataManager.g_UserData = new stAccount();
+        DataManager.AddAdjutant(new stAdjutant { strID = "a1", strDefaultKey = "A_3Star_Lancer", iLv = 3 });
+        DataManager.m_mapAdjutant["A_3Star_Lancer"] = new stAdjutantData { strKey = "A_3Star_Lancer", name = "Lancer", grade = 3, illustration = "Face_A_3Star_Lancer" };
         try
         {
             // the battle's UI starts at 10.2 on the game's clock and the stage is won at 75.7
@@ -260,8 +268,10 @@ public class StageTests
             MainController.curTime = 75.7f;
             scene.OnClearGame();
             GameResultUI result = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/GameResult")).GetComponent<GameResultUI>();
-            result.ClearGameUI();
+            result.SetInfo(2);
             Assert.Equal("1Min 5Sec", result.TheUI.playTimeLabel.text);
+            Assert.Equal("Lancer", result.TheUI.adjutantNameLabel[0].text);
+            Assert.Equal("Lv.3", result.TheUI.adjutantLevelLabel[0].text);
         }
         finally
         {

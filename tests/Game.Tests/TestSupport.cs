@@ -55,12 +55,18 @@ public static class GameHost
     // the shipped string table read by the game's own reader, in place of the one an earlier test loaded
     public static void ReadShippedStringTable(DataManager dataMgr, [CallerFilePath] string here = "")
     {
-        string strings = Path.Combine(EngineLoop.ResourcesFolder, "Table", "StringTable.txt");
-        Directory.CreateDirectory(Path.GetDirectoryName(strings));
-        File.Copy(Path.Combine(Path.GetDirectoryName(here), "../../example/resources/Table/StringTable.txt"), strings, true);
+        ReadShippedTable("Table/StringTable.txt", () => dataMgr.ReadStringTable(false), here);
+    }
+
+    // a table the start ships (its path under example/resources), where the game reads it while read runs
+    public static void ReadShippedTable(string table, Action read, [CallerFilePath] string here = "")
+    {
+        string copy = Path.Combine(EngineLoop.ResourcesFolder, table);
+        Directory.CreateDirectory(Path.GetDirectoryName(copy));
+        File.Copy(Path.Combine(Path.GetDirectoryName(here), "../../example/resources", table), copy, true);
         Resources.UnloadUnusedAssets();
-        try { dataMgr.ReadStringTable(false); }
-        finally { File.Delete(strings); }
+        try { read(); }
+        finally { File.Delete(copy); }
     }
 
     // runs frames until the condition holds (replies come in on other threads)
