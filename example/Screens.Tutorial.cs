@@ -149,7 +149,8 @@ public static partial class StartScene
             Resources.PrefabChild(ui.scenarioStartFxContainer, "", typeof(NGUIScenarioStartEffect));
             // the damage number shown over a hit
             Resources.PrefabChild(ui.DamageFontPrefab, "", typeof(NGUIDamageFont));
-            // the adjutants' slots (two in a battle, five in the raid): face (with its saved material), HP and level
+            // the adjutants' slots (two in a battle, five in the raid and the wave, which turn the last three on):
+            // face (with its saved material), HP and level
             ui.AdjutantContainer = Children<UIWidget>(play, "AdjutantContainer", 5);
             foreach (UITexture face in ui.AdjutantTexture ?? new UITexture[0])
                 UnityEngine.Object.DestroyImmediate(face.gameObject);
@@ -161,6 +162,7 @@ public static partial class StartScene
                 ui.AdjutantTexture[i].material = new Material(Shader.Find("Unlit/Transparent Colored"));
                 Resources.PrefabChild(slot.gameObject, "ProgressAdjutantHP", typeof(UIProgressBar));
                 Resources.PrefabChild(slot.gameObject, "LvLabel", typeof(UILabel));
+                slot.gameObject.SetActive(i < 2);
             }
             // the joystick: its base, its knob and the area that takes the touch
             scene.joystick.objBG = new[] { Resources.PrefabChild(scene.joystick.gameObject, "JoystickBG", typeof(UITexture)),

@@ -9,8 +9,8 @@
 //                     and the UI toolkit drags the object it came down on (a list's row hands the drag
 //                     to its scroll view, whose content moves with the finger);
 //   type PATH TEXT    TEXT typed into the UIInput at PATH (selected, its value set) and Enter pressed;
-//   screen            prints what the screen shows: the active labels' texts and the active objects
-//                     a touch reaches, by path, in the hierarchy's order;
+//   screen            prints what the screen shows: the active labels' texts, the active bars' fill
+//                     (0 to 1) and the active objects a touch reaches, by path, in the hierarchy's order;
 //   wait SECONDS      that much time of frames runs before the next line is read.
 // PATH is an object's path from its root ("UIRoot/Title(Clone)/PressKeyContainer"), or its end where
 // that names one active object (its name alone, "PressKeyContainer"); among active siblings of one
@@ -260,6 +260,8 @@ public sealed class Touchscreen
                 else if (toggle != null) screen.WriteLine("toggle " + path + off + ": " + (toggle.value ? "on" : "off"));
                 else screen.WriteLine("button " + path + off);
             }
+            UIProgressBar bar = go.GetComponent<UIProgressBar>();
+            if (bar != null && Seen(go)) screen.WriteLine("bar " + path + ": " + bar.value.ToString("0.00", CultureInfo.InvariantCulture));
             UILabel label = go.GetComponent<UILabel>();
             if (label != null && label.enabled && Seen(go))
             {

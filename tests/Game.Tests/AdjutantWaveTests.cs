@@ -2,7 +2,8 @@
 // for the player's wave and lays out the wave table's stages as tiles; the current stage's start
 // with no team is refused by the game ("AdjutantWaveNotReady") before any request, and its yes
 // opens the team select; in the wave's battle a mob's death is the wave's kill, and the last one wins it:
-// the result shows the kills and honor, and its Next enters the next stage's battle.
+// the result shows the kills and honor, and its Next enters the next stage's battle. The team's
+// panels on the battle screen: each adjutant's face from the shipped face table, and its HP.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -97,6 +98,40 @@ public class AdjutantWaveTests
         {
             MainController.eCurSCENE = MainController.eReserveSCENE = E_SCENE.eSCENE_NONE;
             GamePlayScene.nGamePlayType = played;
+            Object.DestroyImmediate(scene.gameObject);
+        }
+    }
+    [Fact]
+    public void TheWavesBattleShowsATeamAdjutantsPanelWithItsFaceAndHPAndAnEmptyPlacesPanelOff()
+    {
+        DataManager dataMgr = GameHost.Start();
+        GameHost.ReadShippedTable("FaceAlphaTable.txt", () => dataMgr.ReadFaceAlphaTable(true));
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        GamePlayScene scene = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("UIScenes/GamePlay"))).GetComponent<GamePlayScene>();
+        AdjutantMobWaveInfo wave = DataManager.m_AdjutantMobWaveInfo;
+        try
+        {
+            scene.adjutantWave = new AdjutantWave();
+            scene.adjutantWave.Init(scene);
+            // the first team: a Lancer at 300 of its 400 HP in the first place, the second place empty
+            DataManager.m_AdjutantMobWaveInfo = new AdjutantMobWaveInfo();
+            DataManager.Inst.myDeck[0] = new stAdjutant { strID = "a1", strDefaultKey = "A_3Star_Lancer" };
+            DataManager.m_mapAdjutant["A_3Star_Lancer"] = new stAdjutantData { strKey = "A_3Star_Lancer", illustration = "Face_A_3Star_Lancer" };
+            Adjutant lancer = new GameObject("Lancer").AddComponent<Adjutant>();
+            lancer.nMaxHP = 400;
+            lancer.SetHP(300);
+            scene.adjutantWave.myAdjutants = new Adjutant[AdjutantWave.NUM_ADJUTANT];
+            scene.adjutantWave.myAdjutants[0] = lancer;
+
+            scene.adjutantWave.SetAdjutantFace();
+
+            Assert.True(scene.myUI.AdjutantContainer[0].gameObject.activeSelf);
+            Assert.Equal(0.75f, scene.myUI.AdjutantHP[0].value);
+            Assert.False(scene.myUI.AdjutantContainer[1].gameObject.activeSelf);
+        }
+        finally
+        {
+            DataManager.m_AdjutantMobWaveInfo = wave;
             Object.DestroyImmediate(scene.gameObject);
         }
     }
