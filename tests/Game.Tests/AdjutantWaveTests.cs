@@ -101,6 +101,7 @@ public class AdjutantWaveTests
             Object.DestroyImmediate(scene.gameObject);
         }
     }
+
     [Fact]
     public void TheWavesBattleShowsATeamAdjutantsPanelWithItsFaceAndHPAndAnEmptyPlacesPanelOff()
     {
