@@ -201,16 +201,16 @@ namespace AC
 					{
 						// Each frame blends from the current value, not from the start value,
 						// using the eased fraction of elapsed time. The fraction reaches 1 at the
-						// end of the move. forceHorizontalRotation drives the pitch
-						// (verticalRotation) toward rotateTowardsPitch.
-						verticalRotation = Mathf.Lerp (verticalRotation, rotateTowardsPitch, AdvGame.Interpolate (forceTowardStartTime, forceSpeed, forceMoveMethod, forceCurve));
+						// end of the move. forceHorizontalRotation drives the yaw
+						// (horizontalRotation) toward rotateTowardsAngle.
+						horizontalRotation = Mathf.Lerp (horizontalRotation, rotateTowardsAngle, AdvGame.Interpolate (forceTowardStartTime, forceSpeed, forceMoveMethod, forceCurve));
 					}
 					
 					if (forceVerticalRotation)
 					{
-						// forceVerticalRotation drives the yaw (horizontalRotation) toward
-						// rotateTowardsAngle.
-						horizontalRotation = Mathf.Lerp (horizontalRotation, rotateTowardsAngle, AdvGame.Interpolate (forceTowardStartTime, forceSpeed, forceMoveMethod, forceCurve));
+						// forceVerticalRotation drives the pitch (verticalRotation) toward
+						// rotateTowardsPitch.
+						verticalRotation = Mathf.Lerp (verticalRotation, rotateTowardsPitch, AdvGame.Interpolate (forceTowardStartTime, forceSpeed, forceMoveMethod, forceCurve));
 					}
 				}
 			}
@@ -436,10 +436,10 @@ namespace AC
 				{
 					forceHorizontalRotation = _forceHorizontalRotation;
 					forceVerticalRotation = _forceVerticalRotation;
-					// The "horizontal" argument is stored as the pitch target and the "vertical"
-					// argument as the yaw target, matching UpdateTargets.
-					rotateTowardsPitch = _horizontalRotation;
-					rotateTowardsAngle = _verticalRotation;
+					// The "horizontal" argument is stored as the yaw target and the "vertical"
+					// argument as the pitch target, matching UpdateTargets.
+					rotateTowardsAngle = _horizontalRotation;
+					rotateTowardsPitch = _verticalRotation;
 					forceMoveMethod = moveMethod;
 					forceSpeed = moveSpeed;
 					// Timing starts from Time.time at this call, and the move lasts moveSpeed
@@ -451,11 +451,11 @@ namespace AC
 				{
 					if (_forceHorizontalRotation)
 					{
-						verticalRotation = _horizontalRotation;
+						horizontalRotation = _horizontalRotation;
 					}
 					if (_forceVerticalRotation)
 					{
-						horizontalRotation = _verticalRotation;
+						verticalRotation = _verticalRotation;
 					}
 				}
 			}
