@@ -297,7 +297,7 @@ public class Adjutant : Enemy {
         int nIndex      = GetPassiveIndex(DataManager.cnSelfActiveSkill, out fValue);
 
         stSkillData skill_data;
-        if (nIndex > 0 && DataManager.GetSkillData(skillList[nIndex].SkillCode, out skill_data) == true) {
+        if (nIndex >= 0 && DataManager.GetSkillData(skillList[nIndex].SkillCode, out skill_data) == true) {
             int nSkillIndex = (int)fValue;
             // nSkillIndex 에 있는 스킬을 PASSIVE 대신해서 해제시킨다. 
             stSkillData passiveSkillData;
@@ -420,7 +420,7 @@ public class Adjutant : Enemy {
         int nIndex      = GetPassiveIndex(DataManager.cnSelfActiveSkill, out fValue);
 
         stSkillData skill_data;
-        if (nIndex > 0 && DataManager.GetSkillData (skillList[nIndex].SkillCode, out skill_data) == true) {
+        if (nIndex >= 0 && DataManager.GetSkillData (skillList[nIndex].SkillCode, out skill_data) == true) {
             int nSkillIndex = (int)fValue;
             CallSkill (nSkillIndex, skill_data.nEffectType);
         }
