@@ -461,13 +461,14 @@ public class AdjutantBookScene : UIController
 	{
 		for (int i = 0; i < AdjutantEpisodeTab; i++)
 		{
-			// Episode 0 is the all tab. Special books use the EpisodeIndex values 10000 to 10002.
+			// Episode 0 is the all tab. Special books use the EpisodeIndex values from 10000, one for
+			// each special reward and at least three.
 			EpisodeAbjutant episodeAbjutant = new EpisodeAbjutant();
 			episodeAbjutant.EpisodeIndex = i;
 			episodeAbjutant.SetTabUI(mAdjutantEpiTab[i].gameObject);
 			epsodeList.Add(episodeAbjutant);
 		}
-		for (int j = 0; j < 3; j++)
+		for (int j = 0; j < Math.Max(3, SpecialrewardList.Count); j++)
 		{
 			EpisodeAbjutant episodeAbjutant2 = new EpisodeAbjutant();
 			episodeAbjutant2.EpisodeIndex = 10000 + j;
@@ -960,7 +961,7 @@ public class AdjutantBookScene : UIController
 			_starTabFillterList.Clear();
 			if (starTabFillterListTempList.Count == 0)
 			{
-				starTabFillterListTempList.Add(1);
+				_starTabFillterList.Add(1);
 			}
 			else
 			{
@@ -979,7 +980,7 @@ public class AdjutantBookScene : UIController
 		else
 		{
 			// Turning "all" on saves the current picks in starTabFillterListTempList. Turning it
-			// off again restores them, or leaves 1 in the temp list when nothing was saved.
+			// off again restores them, or selects star 1 when nothing was saved.
 			starTabFillterListTempList.Clear();
 			for (int k = 0; k < _starTabFillterList.Count; k++)
 			{
@@ -1089,7 +1090,7 @@ public class AdjutantBookScene : UIController
 		// every listed card is owned.
 		if (isSpecialTap)
 		{
-			// Special books use the reward key 10000 + slot, so slot 2 gives 10002.
+			// Special books use the reward key 10000 + book number, so book 2 gives 10002.
 			specialBookIndex = specialIndex + 10000;
 			// A special book also needs specialNotiAvailable at 0, meaning no owned card in it
 			// still has GetReward == 0.
@@ -1412,7 +1413,7 @@ public class AdjutantBookScene : UIController
 				EventDelegate item = new EventDelegate(this, "OnSpecialCardClkBook");
 				item.parameters[0].obj = gameObject.gameObject;
 				EventDelegate.Add(componentInChildren.onClick, item);
-				if (epsodeSpecialList[j].SpecialNotiStatus == 0)
+				if (epsodeSpecialList[num - 10000].SpecialNotiStatus == 0)
 				{
 					component.gameObject.SetActive(value: true);
 				}
@@ -1429,7 +1430,7 @@ public class AdjutantBookScene : UIController
 			component2.text = DataManager.TEXT(parameter.mAdjutantRewardOpenLabel);
 			component3.text = DataManager.TEXT(parameter.mDesc);
 			gameObject.transform.localPosition = new Vector3(array[j % AdjutantEpisodeTab], 78f, 0f);
-			gameObject.name = j.ToString();
+			gameObject.name = (num - 10000).ToString();
 			SpecialCardContainer[j] = gameObject;
 		}
 		// The label adds 1 to both numbers because the page counters count from zero.
@@ -1449,8 +1450,8 @@ public class AdjutantBookScene : UIController
 	}
 
 	/// <summary>
-	/// Special slot objects are named by their slot number 0..2. That number indexes
-	/// epsodeSpecialList and forms the key 10000 + slot.
+	/// Special slot objects are named by their book number, the slot plus three per page. That
+	/// number indexes epsodeSpecialList and forms the key 10000 + number.
 	/// </summary>
 	public void OnSpecialCardClkBook(GameObject eventClk)
 	{
