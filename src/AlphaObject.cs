@@ -75,7 +75,8 @@ public class AlphaObject : MonoBehaviour
 			return;
 		if(myChildRenderer[0].materials[0] == null)
 			return;
-		if(myChildRenderer[0].materials[0].shader == shaderSave[0])
+		Renderer lastChild = myChildRenderer[ myChildRenderer.Length - 1 ];
+		if(lastChild.materials[0].shader == shaderSave[ shaderSave.Length - lastChild.materials.Length ])
 			return;
 		for( int i = 0; i < myChildRenderer.Length; i++ )
 		{
@@ -207,7 +208,7 @@ public class AlphaObject : MonoBehaviour
 		Ray ray = myCamera.ScreenPointToRay ( v3ScreenPos );
 		
 		RaycastHit hit;
-		if( col.Raycast( ray, out hit, Mathf.Infinity ) == true )
+		if( col.Raycast( ray, out hit, Vector3.Distance( ray.origin, cHeadPos ) ) == true )
 		{	
 			// Only the first hit starts the fade, so repeated hits do not restart the timer or
 			// swap shaders again.
