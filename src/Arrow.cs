@@ -30,6 +30,7 @@ public class Arrow : MonoBehaviour
 	public int nBuckShot = 0;
 	public bool bEmptyHit = false;
 	public int nRangeAttackerID = 0;
+	private bool bDestroyed = false;
 	
 	/// <summary>
 	/// skillData is cleared to index 0 so damage-effect lookups made before Shot do not use a stale
@@ -615,9 +616,9 @@ public class Arrow : MonoBehaviour
 				if(bPiercing == true || (nSplashCount > 0))
 				{
 					piercingMob.Add(gamePlayScene.EnemyGroup.AlivePlayer[i]);
-					CheckEFDamage( gamePlayScene.EnemyGroup.AlivePlayer[i], false );
-					gamePlayScene.EnemyGroup.AlivePlayer[i].Damaged(attacker, skillData, strDamageFX, nBuckShot, bEmptyHit);
 				}
+				CheckEFDamage( gamePlayScene.EnemyGroup.AlivePlayer[i], false );
+				gamePlayScene.EnemyGroup.AlivePlayer[i].Damaged(attacker, skillData, strDamageFX, nBuckShot, bEmptyHit);
 				
 				if(bPiercing == false)
 				{
@@ -1596,11 +1597,15 @@ public class Arrow : MonoBehaviour
 				}
 			}
 		}
-		// The order is wagon, player, adjutant, then mob. A plain arrow destroyed by an earlier
-		// check is still passed to the later checks in the same frame.
+		// The order is wagon, player, adjutant, then mob. An arrow destroyed by an earlier
+		// check is not passed to the later checks in the same frame.
+		if(bDestroyed) return;
 		CheckHitEscortWagon(bCheck2);
+		if(bDestroyed) return;
 		CheckHitPlayer(bCheck2);		
+		if(bDestroyed) return;
 		CheckHitAdjutant(bCheck2);
+		if(bDestroyed) return;
 		CheckHitMob(bCheck2);		
 	}
 	
@@ -1610,6 +1615,7 @@ public class Arrow : MonoBehaviour
 	/// </summary>
 	private void DestroyThis()
 	{
+		bDestroyed = true;
 		if(partFX != null)
 		{
 			for(int i = 0; i < partFX.Length; ++i)
@@ -1704,7 +1710,7 @@ public class Arrow : MonoBehaviour
 				
 				tempEnemy.CreateRangeAttacker( tempSkillData, false, tempEnemy, false, true );
 			}
-			else
+			else if(testHuman != null)
 			{
 				testHuman.CreateRangeAttacker( tempSkillData, false, testHuman, false, false );
 			}
