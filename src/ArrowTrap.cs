@@ -164,7 +164,7 @@ public class ArrowTrap : Attacker
             if( transform.lossyScale.x > transform.lossyScale.y )
             {
                 // Example: width 6 with 3 ways gives a gap of 2 and a start of -3, so offsets are
-                // -1, 1, 3. With 2 ways the gap is 3 and the start is -4.5, so offsets are -1.5
+                // -2, 0, 2. With 2 ways the gap is 3 and the start is -4.5, so offsets are -1.5
                 // and 1.5.
                 float fGapVal = transform.lossyScale.x / m_nWayCount;
                 float fStart = -transform.lossyScale.x / 2;
@@ -174,7 +174,7 @@ public class ArrowTrap : Attacker
 				    fStart -= ( fGapVal * 0.5f );
                 }
 
-                vecDirOffset.x += fStart + ( fGapVal * ( i + 1 ) );
+                vecDirOffset.x += fStart + ( fGapVal * ( i + ( m_nWayCount % 2 == 0 ? 1.0f : 0.5f ) ) );
             }
             else
             {
@@ -186,7 +186,7 @@ public class ArrowTrap : Attacker
 				    fStart -= ( fGapVal * 0.5f );
                 }
 
-                vecDirOffset.z += fStart + ( fGapVal * ( i + 1 ) );
+                vecDirOffset.z += fStart + ( fGapVal * ( i + ( m_nWayCount % 2 == 0 ? 1.0f : 0.5f ) ) );
             }
 
             if( m_StartPosObj != null )
@@ -212,12 +212,17 @@ public class ArrowTrap : Attacker
                 }
             }
 
+            if( newArrow == null )
+            {
+                continue;
+            }
+
             // Random.Range with int bounds excludes the upper bound, so nDiv is -3 to -1 and speed
             // is scaled by 0.7 to 0.9.
             int nDiv = Random.Range( -3, 0 );
             float fTotalSpeed = ( ( 10 + nDiv ) * 0.1f );
 
-            // newArrow is dereferenced here even when the prefab failed to load.
+            // newArrow is non-null here, since a failed load skips this way.
             newArrow.fSpeed *= fTotalSpeed;
 
             newArrow.bFromEnemy = true;
