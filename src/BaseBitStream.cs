@@ -154,24 +154,26 @@ public class BaseBitStream
     {
         get
         {
-            // Reads four bytes from offset 0, which covers the three header bytes plus the first
-            // payload byte.
-            uint packInfo = BitConverter.ToUInt32(m_packetData, 0);
+            // Reads the two-byte length field at offset 0.
+            ushort packInfo = BitConverter.ToUInt16(m_packetData, 0);
             if (NetEndian.ConvertDirection)
-                packInfo = NetEndian.SwapUInt32(packInfo);
+                packInfo = NetEndian.SwapUInt16(packInfo);
 
             return Convert.ToUInt32(packInfo);
         }
     }
     /// <summary>
-    /// The getter returns the raw bytes at offsets 8 and 9 without swapping, while the setter
-    /// swaps, so a round trip only matches when ConvertDirection is false.
+    /// The getter and setter both swap the bytes at offsets 8 and 9 when ConvertDirection is set,
+    /// so a round trip matches.
     /// </summary>
     public virtual ushort pcode
     {
         get
         {
-            return BitConverter.ToUInt16(m_packetData, 8);
+            ushort data = BitConverter.ToUInt16(m_packetData, 8);
+            if (NetEndian.ConvertDirection)
+                data = NetEndian.SwapUInt16(data);
+            return data;
         }
         set
         {
@@ -197,8 +199,11 @@ public class BaseBitStream
     {
         get
         {
-            // Offsets 4 to 7 are read without an endian swap, unlike the setter.
-            return BitConverter.ToInt32(m_packetData, 4);
+            // Offsets 4 to 7 are read with the same endian swap as the setter.
+            int data = BitConverter.ToInt32(m_packetData, 4);
+            if (NetEndian.ConvertDirection)
+                data = NetEndian.SwapInt32(data);
+            return data;
         }
         set
         {
@@ -557,8 +562,8 @@ public class BaseBitStream
 
         if (NetEndian.ConvertDirection)
         {
-            int convertedInt = NetEndian.SwapInt32(data);
-            sdata = BitConverter.GetBytes(convertedInt);
+            short convertedShort = NetEndian.SwapInt16((short)data);
+            sdata = BitConverter.GetBytes(convertedShort);
         }
         else
         {
@@ -566,7 +571,7 @@ public class BaseBitStream
         }
 
         // Only the low two bytes of the int are copied, so lengths above 65535 are cut. When
-        // ConvertDirection is set, these are the high-order bytes of the swapped int.
+        // ConvertDirection is set, these two bytes are stored in swapped order.
         for (int i = 0; i < sizeof(short); i++)
         {
             m_packetData[i] = sdata[i];
