@@ -120,7 +120,7 @@ public class BaseSock
 
         port = _port;
 
-        Socket tempSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        Socket tempSocket = new Socket(System.Net.IPAddress.Parse(ip).AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 
         IPAddress svrAddrTemp = System.Net.IPAddress.Parse(ip);
         System.Net.IPEndPoint svrPointTemp = new System.Net.IPEndPoint(svrAddrTemp, port);
@@ -164,7 +164,7 @@ public class BaseSock
         
         port = _port;
 
-        Socket tempSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        Socket tempSocket = new Socket(System.Net.IPAddress.Parse(ip).AddressFamily, SocketType.Stream, ProtocolType.Tcp);
 
         IPAddress svrAddrTemp = System.Net.IPAddress.Parse(ip);
         System.Net.IPEndPoint svrPointTemp = new System.Net.IPEndPoint(svrAddrTemp, port);
