@@ -64,7 +64,7 @@ public class BitStream : BaseBitStream
 	{
 		// The size includes the trailing zero byte, and an empty string is sent as size 0 with no
 		// bytes after it. For example, "ab" writes 3, then 'a' 'b' 0.
-		int nSize = StringToByte(str).Length + 1;
+		int nSize = StringToByteUTF(str).Length + 1;
 		if(nSize == 1)
 			nSize = 0;
 		
@@ -72,8 +72,7 @@ public class BitStream : BaseBitStream
 		Write(nSize);
         if (nSize != 0)
         {
-            // The size is counted with ASCII bytes but the text is written as UTF-8, so non-ASCII
-            // text writes more bytes than the count says.
+            // The size is counted with UTF-8 bytes, matching the text written as UTF-8.
             Write(str);
             Write((byte)0);
         }
@@ -91,7 +90,7 @@ public class BitStream : BaseBitStream
 			return 0;
 		}
 		
-		nSize = StringToByte(str).Length;
+		nSize = StringToByteUTF(str).Length;
 		Write(nSize);
         if (nSize != 0)
         {
@@ -543,7 +542,14 @@ public class BitStream : BaseBitStream
 
 		Read(ref chArr, count);
 
-		return System.Text.Encoding.GetEncoding("utf-8").GetString(chArr);
+		int findNullLength = count;
+		if (bNull == true)
+		{
+			int zeroIndex = Array.IndexOf(chArr, (byte)0);
+			if (zeroIndex >= 0) findNullLength = zeroIndex;
+		}
+
+		return System.Text.Encoding.GetEncoding("utf-8").GetString(chArr, 0, findNullLength);
 	}
 
 	public string ReadStringSub(int size)
