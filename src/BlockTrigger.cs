@@ -53,7 +53,7 @@ public class BlockTrigger : MonoBehaviour {
         Vector3 vec = gamePlayScene.cMyCharacter.transform.position;
 
         // Fires once: after the mask is enabled this branch never runs again.
-        if (blockMask.enabled == false && Contains(vec))
+        if (blockMask != null && blockMask.enabled == false && Contains(vec))
         {
             blockMask.enabled = true;
             if (blockObject.animation != null)
