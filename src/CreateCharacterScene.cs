@@ -233,8 +233,14 @@ public class CreateCharacterScene : UIController
     {
         goMainCharCamPos = new GameObject();
         goMainCharCamPos.transform.parent = transform;
+        goMainCharCamPos.transform.position = mainCamLoof.position;
+        goMainCharCamPos.transform.rotation = mainCamLoof.rotation;
+        goMainCharCamPos.transform.localScale = mainCamLoof.localScale;
         goSelectCharCamPos = new GameObject();
         goSelectCharCamPos.transform.parent = transform;
+        goSelectCharCamPos.transform.position = selectCamLoof.position;
+        goSelectCharCamPos.transform.rotation = selectCamLoof.rotation;
+        goSelectCharCamPos.transform.localScale = selectCamLoof.localScale;
         camChar.transform.position = mainCamLoof.position;
         camChar.transform.rotation = mainCamLoof.rotation;
         camChar.transform.localScale = mainCamLoof.localScale;
@@ -392,7 +398,7 @@ public class CreateCharacterScene : UIController
 
     private void RefreshPlayer(ENationType type)
     {
-        if (listCharBasic[(int)eNationType] == null)
+        if (listCharBasic[(int)type] == null)
             return;
 
         if (ms_Player != null)
@@ -400,9 +406,8 @@ public class CreateCharacterScene : UIController
 
         stCharacter createChar = new stCharacter();
 
-        // This indexes with the eNationType field, not with the type parameter. Init calls this
-        // once per nation but gets the currently set nation each time.
-        stCharacterBasic createCharBasic = listCharBasic[(int)eNationType][nSelectedSlot[(int)eNationType]];
+        // This indexes with the type parameter, so each call from Init gets its own nation.
+        stCharacterBasic createCharBasic = listCharBasic[(int)type][nSelectedSlot[(int)type]];
         createChar.SetBasic(createCharBasic);
 
         int nGrade = createCharBasic.nGrade;
