@@ -870,7 +870,7 @@ public partial class DataManager : MonoBehaviour
 				myDeck += "{";
 				// The member id and nick are quoted as strings. PosX and PosY are written as bare
 				// numbers from the float fields.
-				string tempData = string.Format("\"id\":\"{0}\",\"nick\":\"{1}\",\"PosX\":{2},\"PosY\":{3}"	, memberInfo.m_strUserKey,
+				string tempData = string.Format(System.Globalization.CultureInfo.InvariantCulture, "\"id\":\"{0}\",\"nick\":\"{1}\",\"PosX\":{2},\"PosY\":{3}"	, memberInfo.m_strUserKey,
 																											  memberInfo.m_strNickname,
 																											  memberInfo.m_fPosX,
 																											  memberInfo.m_fPosY);
@@ -955,10 +955,10 @@ public partial class DataManager : MonoBehaviour
 		kData.Add("protocolNo"	, "SET_MY_CORPS_SQUAD_POSITION");
 		kData.Add("authToken"	, m_strAuthToken);
 		kData.Add("id"			, m_strUserKey);
-		// The coordinates are sent through float.ToString() with the current culture. The same
+		// The coordinates are sent with a '.' decimal point, whatever the culture. The same
 		// pair is also written inside the squad JSON by SCV_SetCorpsSquad.
-		kData.Add("PosX"		, posX.ToString());
-		kData.Add("PosY"		, posY.ToString());
+		kData.Add("PosX"		, posX.ToString(System.Globalization.CultureInfo.InvariantCulture));
+		kData.Add("PosY"		, posY.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
 		RequestPOST(strServerURL, kData, function, true);
 	}
