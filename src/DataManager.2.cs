@@ -346,7 +346,7 @@ public partial class DataManager : MonoBehaviour
 
 	/// <summary>
 	/// Rebuilds the server lists from a tab-separated table with the columns name, IP, port and
-	/// type. Lines starting with '/' are skipped. An empty line throws on text[0], and a row with
+	/// type. Lines starting with '/' and empty lines are skipped, and a row with
 	/// fewer than four columns or a non-numeric port or type throws.
 	/// </summary>
 	public void ReadServerList(bool isBundle)
@@ -409,7 +409,7 @@ public partial class DataManager : MonoBehaviour
 		string text2;
 		while ((text2 = stringReader.ReadLine()) != null)
 		{
-			if (text2[0] != '/')
+			if (text2.Length > 0 && text2[0] != '/')
 			{
 				text2.Trim(new char[]
 				{
@@ -868,7 +868,7 @@ public partial class DataManager : MonoBehaviour
 		string text;
 		while ((text = stringReader.ReadLine()) != null)
 		{
-			if (text[0] != '/')
+			if (text.Length > 0 && text[0] != '/')
 			{
 				string[] array = text.Split(new char[]
 				{
@@ -890,7 +890,7 @@ public partial class DataManager : MonoBehaviour
 					{
 						'"'
 					}));
-					stageBuff.fValue = float.Parse(array[5]);
+					stageBuff.fValue = float.Parse(array[5], System.Globalization.CultureInfo.InvariantCulture);
 					stageBuff.nRCode = int.Parse(array[6]);
 					stageBuff.strIconName = array[7];
 					stageBuff.strIconColor = array[8];
@@ -932,7 +932,7 @@ public partial class DataManager : MonoBehaviour
 		}
 		while ((text = stringReader.ReadLine()) != null)
 		{
-			if (text[0] != '/')
+			if (text.Length > 0 && text[0] != '/')
 			{
 				text.Trim(new char[]
 				{
@@ -978,7 +978,7 @@ public partial class DataManager : MonoBehaviour
 		}
 		while ((text = stringReader.ReadLine()) != null)
 		{
-			if (text[0] != '/')
+			if (text.Length > 0 && text[0] != '/')
 			{
 				text.Trim(new char[]
 				{
@@ -1041,7 +1041,7 @@ public partial class DataManager : MonoBehaviour
 		}
 		while ((text = stringReader.ReadLine()) != null)
 		{
-			if (text[0] != '/')
+			if (text.Length > 0 && text[0] != '/')
 			{
 				text.Trim(new char[]
 				{
@@ -1067,9 +1067,12 @@ public partial class DataManager : MonoBehaviour
 						" is empty."
 					}));
 				}
-				// On a duplicate key the first row wins. The check uses the untrimmed key, while
-				// the stored key has its quotes trimmed.
-				if (this.m_multiLanStringTable.ContainsKey(array[0]))
+				// On a duplicate key the first row wins. The check and the stored key both have
+				// their quotes trimmed.
+				if (this.m_multiLanStringTable.ContainsKey(array[0].Trim(new char[]
+				{
+					'"'
+				})))
 				{
 					DebugLogError("Already exists string key = " + array[0]);
 				}
@@ -1122,7 +1125,7 @@ public partial class DataManager : MonoBehaviour
 		string text;
 		while ((text = stringReader.ReadLine()) != null)
 		{
-			if (text[0] != '/')
+			if (text.Length > 0 && text[0] != '/')
 			{
 				string[] array = text.Split(new char[]
 				{
@@ -1190,7 +1193,7 @@ public partial class DataManager : MonoBehaviour
 		string text;
 		while ((text = stringReader.ReadLine()) != null)
 		{
-			if (text[0] != '/')
+			if (text.Length > 0 && text[0] != '/')
 			{
 				string[] array = text.Split(new char[]
 				{
@@ -1260,7 +1263,7 @@ public partial class DataManager : MonoBehaviour
 		string text;
 		while ((text = stringReader.ReadLine()) != null)
 		{
-			if (text[0] != '/')
+			if (text.Length > 0 && text[0] != '/')
 			{
 				string[] array = text.Split(new char[]
 				{
@@ -1330,7 +1333,7 @@ public partial class DataManager : MonoBehaviour
 		string text;
 		while ((text = stringReader.ReadLine()) != null)
 		{
-			if (text[0] != '/')
+			if (text.Length > 0 && text[0] != '/')
 			{
 				string[] array = text.Split(new char[]
 				{
@@ -1352,14 +1355,14 @@ public partial class DataManager : MonoBehaviour
 						strTitleString = array[9],
 						strFXRes = array[10],
 						adjutantKey = array[11],
-						needSoul = float.Parse(array[12]),
+						needSoul = float.Parse(array[12], System.Globalization.CultureInfo.InvariantCulture),
 						strHerosGateID = array[13],
 						nLobbyTopic = int.Parse(array[14]),
 						strBgPath = array[15],
 						strPlacePosition = array[16],
-						xStart = float.Parse(array[17]),
-						yStart = float.Parse(array[18]),
-						zStart = float.Parse(array[19])
+						xStart = float.Parse(array[17], System.Globalization.CultureInfo.InvariantCulture),
+						yStart = float.Parse(array[18], System.Globalization.CultureInfo.InvariantCulture),
+						zStart = float.Parse(array[19], System.Globalization.CultureInfo.InvariantCulture)
 					};
 					this.m_aryHerosGate.Add(item);
 					listHumanHerosGate.Add(item);
