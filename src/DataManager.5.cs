@@ -180,9 +180,8 @@ public partial class DataManager : MonoBehaviour
 
 		while ( ( line = sr.ReadLine() ) != null )
 		{
-			// A line starting with '/' is a comment row. An empty line would throw here, because
-			// line[0] does not exist.
-			if ( line[0] == '/' ) { continue; }
+			// A line starting with '/' is a comment row. An empty line is skipped as well.
+			if ( line.Length == 0 || line[0] == '/' ) { continue; }
 
 			string[] columns = line.Split( new char[] { '\t' } );
 			
@@ -297,7 +296,7 @@ public partial class DataManager : MonoBehaviour
 		
 		while ( ( line = sr.ReadLine() ) != null )
 		{
-			if ( line[0] == '/' ) { continue; }
+			if ( line.Length == 0 || line[0] == '/' ) { continue; }
 
 			string[] columns = line.Split( new char[] { '\t' } );
 
@@ -683,7 +682,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((line = sr.ReadLine()) != null)
         {
-            if (line[0] == '/') { continue; }
+            if (line.Length == 0 || line[0] == '/') { continue; }
 
             string[] columns = line.Split(new char[] { '\t' });
 
@@ -741,7 +740,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((line = sr.ReadLine()) != null)
         {
-            if (line[0] == '/') { continue; }
+            if (line.Length == 0 || line[0] == '/') { continue; }
 
             //NOTE : 문자열 파싱
             string[] columns = line.Split(new char[] { '\t' });
@@ -801,7 +800,7 @@ public partial class DataManager : MonoBehaviour
 
 		while ( ( line = sr.ReadLine() ) != null )
 		{
-			if ( line[0] == '/' ) { continue; }
+			if ( line.Length == 0 || line[0] == '/' ) { continue; }
 
 			string[] columns = line.Split( new char[] { '\t' } );
 
@@ -882,8 +881,8 @@ public partial class DataManager : MonoBehaviour
 		return new stUpgrade();
 	}
 	/// <summary>
-	/// A repeated id makes Add throw and aborts the rest of the load. float.Parse follows the
-	/// current culture's decimal separator.
+	/// A repeated id makes Add throw and aborts the rest of the load. float.Parse reads a '.'
+	/// decimal point, whatever the culture.
 	/// </summary>
 	public void ReadSummonTargetAbility( bool isRelease )
 	{
@@ -915,7 +914,7 @@ public partial class DataManager : MonoBehaviour
 		
 		while ( ( line = sr.ReadLine() ) != null )
 		{
-			if ( line[0] == '/' ) { continue; }
+			if ( line.Length == 0 || line[0] == '/' ) { continue; }
 			
 			string[] columns = line.Split( new char[] { '\t' } );
 			
@@ -934,9 +933,9 @@ public partial class DataManager : MonoBehaviour
 			
 			data.id             = columns[0].Trim( new char[] { ' ', '"' } );
 			data.customTurn     = int.Parse( columns[1] );
-			data.rate			= float.Parse( columns[2] );
-			data.critical		= float.Parse( columns[3] );
-			data.active_used	= float.Parse( columns[4] );
+			data.rate			= float.Parse( columns[2], System.Globalization.CultureInfo.InvariantCulture );
+			data.critical		= float.Parse( columns[3], System.Globalization.CultureInfo.InvariantCulture );
+			data.active_used	= float.Parse( columns[4], System.Globalization.CultureInfo.InvariantCulture );
 			
 			ࢶ.Add(data.id, data);
         }
@@ -978,7 +977,7 @@ public partial class DataManager : MonoBehaviour
 		
 		while ( ( line = sr.ReadLine() ) != null )
 		{
-			if ( line[0] == '/' ) { continue; }
+			if ( line.Length == 0 || line[0] == '/' ) { continue; }
 			
 			string[] columns = line.Split( new char[] { '\t' } );
 			
@@ -1000,8 +999,8 @@ public partial class DataManager : MonoBehaviour
 			data.strMeshName				= columns[2].Trim( new char[] { ' ', '"' } );
 			data.m_assetbundlename		= columns[3].Trim( new char[] { ' ', '"' } );
 			data.m_country				= int.Parse( columns[4] );
-			data.m_customScale			= float.Parse( columns[5] );
-			data.m_customOffsetY		= float.Parse( columns[6] );
+			data.m_customScale			= float.Parse( columns[5], System.Globalization.CultureInfo.InvariantCulture );
+			data.m_customOffsetY		= float.Parse( columns[6], System.Globalization.CultureInfo.InvariantCulture );
 			data.m_shadowName			= columns[7].Trim( new char[] { ' ', '"' } );
 
 			// Column 8 is a quoted comma-separated int list. An empty cell throws in int.Parse.
@@ -1021,11 +1020,11 @@ public partial class DataManager : MonoBehaviour
 			data.m_spawnEffectType		= int.Parse( columns[13] );
 			data.m_skillOption			= int.Parse( columns[14] );
 			data.attack					= int.Parse( columns[15] );
-			data.m_weaknessDefense		= float.Parse( columns[16] );
-			data.m_weaknessAvoid		= float.Parse( columns[17] );
-			data.m_damagableLand		= float.Parse( columns[18] );
-			data.m_damagableWater		= float.Parse( columns[19] );
-			data.m_damagableAir			= float.Parse( columns[20] );
+			data.m_weaknessDefense		= float.Parse( columns[16], System.Globalization.CultureInfo.InvariantCulture );
+			data.m_weaknessAvoid		= float.Parse( columns[17], System.Globalization.CultureInfo.InvariantCulture );
+			data.m_damagableLand		= float.Parse( columns[18], System.Globalization.CultureInfo.InvariantCulture );
+			data.m_damagableWater		= float.Parse( columns[19], System.Globalization.CultureInfo.InvariantCulture );
+			data.m_damagableAir			= float.Parse( columns[20], System.Globalization.CultureInfo.InvariantCulture );
 			data.m_rush					= ( ( int.Parse( columns[21] ) != 0) ? true : false );
 			data.m_int					= GetStringDefine( columns[22].Trim('"') );
 			data.m_dmgMax				= int.Parse( columns[23] );
@@ -1048,11 +1047,11 @@ public partial class DataManager : MonoBehaviour
 			data.bIsBoss				= data.m_type == "BOSS";	// the type column names a boss
 			data.nameCode				= columns[40].Trim( new char[] { ' ', '"' } );	// the name's text key (the boss's intro)
 			// the body's size, the reach, the distance it notices the hero from, the pause between attacks, the attack's play speed
-			data.fRadius				= float.Parse( columns[41] );
-			data.fAttRange				= float.Parse( columns[42] );
-			data.fAggroRange			= float.Parse( columns[43] );
-			data.fAttCoolTime			= float.Parse( columns[44] );
-			data.attack_speed			= float.Parse( columns[45] );
+			data.fRadius				= float.Parse( columns[41], System.Globalization.CultureInfo.InvariantCulture );
+			data.fAttRange				= float.Parse( columns[42], System.Globalization.CultureInfo.InvariantCulture );
+			data.fAggroRange			= float.Parse( columns[43], System.Globalization.CultureInfo.InvariantCulture );
+			data.fAttCoolTime			= float.Parse( columns[44], System.Globalization.CultureInfo.InvariantCulture );
+			data.attack_speed			= float.Parse( columns[45], System.Globalization.CultureInfo.InvariantCulture );
 			data.illustration			= columns[46].Trim( new char[] { ' ', '"' } );	// the face the boss's HP bar shows
 
 
@@ -1169,7 +1168,7 @@ public partial class DataManager : MonoBehaviour
 		
 		while ( ( line = sr.ReadLine() ) != null )
 		{
-			if ( line[0] == '/' ) { continue; }
+			if ( line.Length == 0 || line[0] == '/' ) { continue; }
 			
 			string[] columns = line.Split( new char[] { '\t' } );
 			
@@ -1195,15 +1194,15 @@ public partial class DataManager : MonoBehaviour
 			data.m_costItemNum			= int.Parse( columns[6] );
 			data.m_speedCost			= int.Parse( columns[7] );
 			data.m_speedGrade			= int.Parse( columns[8] );
-			data.m_posX					= float.Parse( columns[9] );
-			data.m_posY					= float.Parse( columns[10] );
-			data.m_posZ					= float.Parse( columns[11] );
+			data.m_posX					= float.Parse( columns[9], System.Globalization.CultureInfo.InvariantCulture );
+			data.m_posY					= float.Parse( columns[10], System.Globalization.CultureInfo.InvariantCulture );
+			data.m_posZ					= float.Parse( columns[11], System.Globalization.CultureInfo.InvariantCulture );
 			data.nHP					= int.Parse( columns[12] );
 			data.nATT					= int.Parse( columns[13] );
 			data.nDEF					= int.Parse( columns[14] );
 			data.nSmashDam				= int.Parse( columns[15] );
-			data.fWeaponLen				= float.Parse( columns[16] );
-			data.fRideTerm				= float.Parse( columns[17] );
+			data.fWeaponLen				= float.Parse( columns[16], System.Globalization.CultureInfo.InvariantCulture );
+			data.fRideTerm				= float.Parse( columns[17], System.Globalization.CultureInfo.InvariantCulture );
 
 			dicMountData.Add(data.m_index, data);
 		}
