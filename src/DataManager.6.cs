@@ -466,7 +466,7 @@ public partial class DataManager : MonoBehaviour
             return;
         while ((line = sr.ReadLine()) != null)
         {
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
             string[] buffer = line.Split('\t');
             // Expected layout: 56 columns. Column 1 holds the name. Columns 6-12 hold the seven aden
@@ -495,7 +495,7 @@ public partial class DataManager : MonoBehaviour
                 {
                     data.m_DefaultStat[i] = int.Parse(buffer[6 + i]);
                 }
-                data.m_LandPos = new Vector2(float.Parse(buffer[13]), float.Parse(buffer[14]));
+                data.m_LandPos = new Vector2(float.Parse(buffer[13], System.Globalization.CultureInfo.InvariantCulture), float.Parse(buffer[14], System.Globalization.CultureInfo.InvariantCulture));
                 for (int i = 0; i < 12; i++)
                 {
                     // Triplet i starts at 15 + 3*i. The last one (i = 11) uses columns 48, 49 and
@@ -614,7 +614,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((line = sr.ReadLine()) != null)
         {
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
             string[] buffer = line.Split('\t');
             // Expected layout: 26 columns, with column 1 not read.
@@ -713,7 +713,7 @@ public partial class DataManager : MonoBehaviour
             return;
         while ((line = sr.ReadLine()) != null)
         {
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
             string[] buffer = line.Split('\t');
             // Expected layout: 9 columns. Columns 1 and 3 are not read.
@@ -775,7 +775,7 @@ public partial class DataManager : MonoBehaviour
             return;
         while ((line = sr.ReadLine()) != null)
         {
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
             string[] buffer = line.Split('\t');
             // Expected layout: 16 columns. Columns 6-13 hold four pairs of stuff and probability,
@@ -847,7 +847,7 @@ public partial class DataManager : MonoBehaviour
             return;
         while ((line = sr.ReadLine()) != null)
         {
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
             string[] buffer = line.Split('\t');
             // Expected layout: 41 columns, made of one key followed by ten groups of key, type,
@@ -908,7 +908,7 @@ public partial class DataManager : MonoBehaviour
             return;
         while ((line = sr.ReadLine()) != null)
         {
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
             string[] buffer = line.Split('\t');
             // Expected layout: 15 columns. Columns 4-9 are the six resource cells, and columns
@@ -937,12 +937,13 @@ public partial class DataManager : MonoBehaviour
                 }
                 data.resource = new int[retensourccount];
 
-                for (int i = 0; i < retensourccount; i++)
+                for (int i = 0, n = 0; i < 6; i++)
                 {
                     int val;
                     val = int.Parse(buffer[4 + i].Trim('"'));
 
-                    data.resource[i] = val;
+                    if (val > 0)
+                        data.resource[n++] = val;
                 }
 
                 data.occupationTime = int.Parse(buffer[10].Trim('"'));
@@ -987,7 +988,7 @@ public partial class DataManager : MonoBehaviour
             return;
         while ((line = sr.ReadLine()) != null)
         {
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
             string[] buffer = line.Split('\t');
             // Expected layout: 47 columns. Columns 9-26 are three groups of six, columns 27-41 are
@@ -1026,9 +1027,9 @@ public partial class DataManager : MonoBehaviour
                     data.apName[i] = buffer[9 + i * 6].Trim('"');
                     data.apIcon[i] = buffer[10 + i * 6].Trim('"');
                     data.apTextKey[i] = buffer[11 + i * 6].Trim('"');
-                    data.apCol[i] = float.Parse(buffer[12 + i * 6]);
-                    data.apRow[i] = float.Parse(buffer[13 + i * 6]);
-                    data.apGridSizeW[i] = float.Parse(buffer[14 + i * 6]);
+                    data.apCol[i] = float.Parse(buffer[12 + i * 6], System.Globalization.CultureInfo.InvariantCulture);
+                    data.apRow[i] = float.Parse(buffer[13 + i * 6], System.Globalization.CultureInfo.InvariantCulture);
+                    data.apGridSizeW[i] = float.Parse(buffer[14 + i * 6], System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 data.adjutantAttribute = new int[5];
@@ -1041,7 +1042,7 @@ public partial class DataManager : MonoBehaviour
                     // the raw cell, so quotes in the cell reach that lookup.
                     data.adjutantKey[i] = buffer[27 + i * 3].Trim('"');
                     data.adjutantAttribute[i] = GetStringDefine(buffer[27 + i * 3]);
-                    data.adjutantprob[i] = float.Parse(buffer[28 + i * 3]);
+                    data.adjutantprob[i] = float.Parse(buffer[28 + i * 3], System.Globalization.CultureInfo.InvariantCulture);
                     data.adjValue[i] = int.Parse(buffer[29 + i * 3]);
                 }
                 data.iMaxNum = int.Parse(buffer[42]);
@@ -1093,7 +1094,7 @@ public partial class DataManager : MonoBehaviour
             return;
         while ((line = sr.ReadLine()) != null)
         {
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
             string[] buffer = line.Split('\t');
             // Expected layout: 8 columns. Column 0 is checked only for emptiness and is not
@@ -1110,11 +1111,11 @@ public partial class DataManager : MonoBehaviour
                 data.EffectValue = new int[3];
                 data.fEffectValue = new float[3];
                 data.EffectValue[0] = GetStringDefine(buffer[1]); //stat
-                data.fEffectValue[0] = float.Parse(buffer[2]);
+                data.fEffectValue[0] = float.Parse(buffer[2], System.Globalization.CultureInfo.InvariantCulture);
                 data.EffectValue[1] = GetStringDefine(buffer[3]); //stat
-                data.fEffectValue[1] = float.Parse(buffer[4]);
+                data.fEffectValue[1] = float.Parse(buffer[4], System.Globalization.CultureInfo.InvariantCulture);
                 data.EffectValue[2] = GetStringDefine(buffer[5]); //stat
-                data.fEffectValue[2] = float.Parse(buffer[6]);
+                data.fEffectValue[2] = float.Parse(buffer[6], System.Globalization.CultureInfo.InvariantCulture);
                 data.strDesc = buffer[7];
                 // Options go into a list, so they keep file order. Duplicate rows are kept rather
                 // than rejected.
