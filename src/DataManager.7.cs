@@ -106,7 +106,7 @@ public partial class DataManager : MonoBehaviour
         // blanks.
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -189,7 +189,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -270,7 +270,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -418,7 +418,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -493,7 +493,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -576,7 +576,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -686,7 +686,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -761,7 +761,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -828,7 +828,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -896,7 +896,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -993,7 +993,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -1074,7 +1074,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -1195,7 +1195,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -1268,7 +1268,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
@@ -1377,7 +1377,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((szLine = Reader.ReadLine()) != null)
         {
-            if (szLine[0] == '/')
+            if (szLine.Length == 0 || szLine[0] == '/')
             {
                 continue;
             }
