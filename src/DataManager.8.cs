@@ -495,7 +495,7 @@ public partial class DataManager : MonoBehaviour
         }
         while ((strLine = sr.ReadLine()) != null)
         {
-            if (strLine[0] == '/')
+            if (strLine.Length == 0 || strLine[0] == '/')
                 continue;
             string[] strArr = strLine.Split('\t');
             // Each row needs exactly 13 tab-separated columns. Column 1 is never read.
