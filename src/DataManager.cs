@@ -146,7 +146,7 @@ public partial class DataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Coroutine variant: it waits on the cache-or-download request, and on an empty result it logs
+    /// Coroutine variant: it waits on the cache-or-download request, and on a failed result it logs
     /// the error and leaves the flag unset.
     /// </summary>
     IEnumerator LoadingSceneStageBundle(string strBundleName)
@@ -166,8 +166,8 @@ public partial class DataManager : MonoBehaviour
                 yield return null;
             }
 
-            // A request with empty text counts as a failure, and the bundle is not taken.
-            if (string.IsNullOrEmpty(bundleData.text))
+            // A request with an error or without a bundle counts as a failure, and the bundle is not taken.
+            if (bundleData.error != null || bundleData.assetBundle == null)
             {
                 if (bundleData.error != null)
                 {
@@ -253,7 +253,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
@@ -324,7 +324,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 			
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
@@ -651,7 +651,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 			
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
@@ -774,7 +774,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 			
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
@@ -943,7 +943,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 			
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
@@ -1070,7 +1070,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 			
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
@@ -1142,7 +1142,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 			
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
@@ -1249,7 +1249,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 			
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
@@ -1331,7 +1331,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 			
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
@@ -1445,7 +1445,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 			
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
@@ -1517,7 +1517,7 @@ public partial class DataManager : MonoBehaviour
 				yield return null;
 			}
 			
-			if (string.IsNullOrEmpty(bundleData.text))
+			if (bundleData.error != null || bundleData.assetBundle == null)
 			{
 				if (bundleData.error != null)
 				{
