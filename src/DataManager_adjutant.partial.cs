@@ -90,9 +90,8 @@ public partial class DataManager : MonoBehaviour
 		while ((strLine = stringReader.ReadLine()) != null)
 		{
 
-			// An empty line would throw here because index 0 does not exist, so data lines must
-			// not be blank.
-			if (strLine[0] == '/')
+			// An empty line is skipped as well.
+			if (strLine.Length == 0 || strLine[0] == '/')
 			{
 				continue;
 			}
@@ -139,8 +138,8 @@ public partial class DataManager : MonoBehaviour
 			stData.strGrade = casting[3].Trim(new[] { ' ', '"' });
 			stData.strFaction = casting[4].Trim(new[] { ' ', '"' });
 			stData.nLv = int.Parse(casting[5]);
-			stData.fScale = float.Parse(casting[6]);
-			stData.fScaleHud = float.Parse(casting[7]);
+			stData.fScale = float.Parse(casting[6], CultureInfo.InvariantCulture);
+			stData.fScaleHud = float.Parse(casting[7], CultureInfo.InvariantCulture);
 			stData.strAniName = casting[8].Trim(new[] { ' ', '"' });
 			stData.nTargetType = int.Parse(casting[9]);
 			stData.nPatternAct = GetStringDefine(casting[10].Trim(new[] { ' ', '"' }));
@@ -150,7 +149,7 @@ public partial class DataManager : MonoBehaviour
 			stData.nPatternType = GetStringDefine(casting[14].Trim(new[] { '"' }));
 			stData.nAttackCount = int.Parse(casting[15]);
 			stData.nHitCount = int.Parse(casting[16]);
-			stData.fFrameSec = float.Parse(casting[17]);
+			stData.fFrameSec = float.Parse(casting[17], CultureInfo.InvariantCulture);
 			stData.nCritDamType = GetStringDefine(casting[18].Trim(new[] { '"' }));
 			stData.nCritDam = int.Parse(casting[19]);
 
@@ -183,16 +182,16 @@ public partial class DataManager : MonoBehaviour
 			}
 
 			stData.nDomTotal = int.Parse(casting[52]);
-			stData.fAtk = float.Parse(casting[53]);
+			stData.fAtk = float.Parse(casting[53], CultureInfo.InvariantCulture);
 			stData.nAtkType = int.Parse(casting[54]);
-			stData.fMatk = float.Parse(casting[55]);
+			stData.fMatk = float.Parse(casting[55], CultureInfo.InvariantCulture);
 			stData.nMatkType = int.Parse(casting[56]);
-			stData.fCri = float.Parse(casting[57]);
-			stData.fAtkSpeed = float.Parse(casting[58]);
-			stData.fSkillSucRate = float.Parse(casting[59]);
-			stData.fResiPhys = float.Parse(casting[60]);
-			stData.fResiMagic = float.Parse(casting[61]);
-			stData.fSkillPoint = float.Parse(casting[62]);
+			stData.fCri = float.Parse(casting[57], CultureInfo.InvariantCulture);
+			stData.fAtkSpeed = float.Parse(casting[58], CultureInfo.InvariantCulture);
+			stData.fSkillSucRate = float.Parse(casting[59], CultureInfo.InvariantCulture);
+			stData.fResiPhys = float.Parse(casting[60], CultureInfo.InvariantCulture);
+			stData.fResiMagic = float.Parse(casting[61], CultureInfo.InvariantCulture);
+			stData.fSkillPoint = float.Parse(casting[62], CultureInfo.InvariantCulture);
 			stData.fUseManaRate = GetStringDefine(casting[63].Trim(new[] { '"' }));
 			stData.nBaseSkillPoint = int.Parse(casting[64]);
 			stData.nBaseAtkSpeed = int.Parse(casting[65]);
@@ -237,7 +236,7 @@ public partial class DataManager : MonoBehaviour
 			// illustration's key in the face alpha table (NGUIAdjutantCardNew), and the model under
 			// Mob/Enemy the battle loads (GamePlayScene.InitAdjutant)
 			stData.grade = int.Parse(casting[86]);
-			stData.probability = float.Parse(casting[87]);
+			stData.probability = float.Parse(casting[87], CultureInfo.InvariantCulture);
 			stData.illustration = casting[88].Trim(new[] { ' ', '"' });
 			stData.skin = casting[89].Trim(new[] { ' ', '"' });
 			// the adjutant book's episodes, comma separated (-1: not in the book)
@@ -911,7 +910,7 @@ public partial class DataManager
 		while ((strLine = stringReader.ReadLine()) != null)
 		{
 
-			if (strLine[0] == '/')
+			if (strLine.Length == 0 || strLine[0] == '/')
 			{
 				continue;
 			}
@@ -935,8 +934,8 @@ public partial class DataManager
 			stData.m_nAlphaIndex = int.Parse(casting[3]);
 			stData.m_nWidth = int.Parse(casting[4]);
 			stData.m_nHeight = int.Parse(casting[5]);
-			stData.m_UVRect_Y = float.Parse(casting[6]);
-			stData.m_UVRect_Height = float.Parse(casting[7]);
+			stData.m_UVRect_Y = float.Parse(casting[6], CultureInfo.InvariantCulture);
+			stData.m_UVRect_Height = float.Parse(casting[7], CultureInfo.InvariantCulture);
 
 			if( false == m_mapFaceAlpha.ContainsKey(stData.m_strID))
 			{
@@ -1009,7 +1008,7 @@ public partial class DataManager
 		while ((strLine = stringReader.ReadLine()) != null)
 		{
 
-			if (strLine[0] == '/')
+			if (strLine.Length == 0 || strLine[0] == '/')
 			{
 				continue;
 			}
@@ -1037,7 +1036,7 @@ public partial class DataManager
 			stData.nCoin = int.Parse(casting[8]);
 			stData.nPoint = int.Parse(casting[9]);
 			stData.strNameKey = casting[10].Trim(new char[] { ' ', '"' });
-			stData.nItemTag = double.Parse(casting[11]);
+			stData.nItemTag = double.Parse(casting[11], CultureInfo.InvariantCulture);
 			stData.nSubcategoryOrder = int.Parse(casting[12]);
 			stData.nCategoryOrder = int.Parse(casting[13]);
 			stData.nIndexOrder = int.Parse(casting[14]);
@@ -1176,7 +1175,7 @@ public partial class DataManager
 		while ((strLine = stringReader.ReadLine()) != null)
 		{
 
-			if (strLine[0] == '/')
+			if (strLine.Length == 0 || strLine[0] == '/')
 			{
 				continue;
 			}
