@@ -5,6 +5,7 @@ public class DominionInvasion : DominionPlay
 	public static int invasionIndex = 0;	
 	protected stInvasionEvent invasionEvent;
 	protected stMobData[] mobDatas;
+	private bool placeVSMobAtResPos = false;
 
 	// The invasion's names for DominionPlay's duel state.
 	protected Player[] players { get { return myPlayers; } set { myPlayers = value; } }
@@ -144,6 +145,12 @@ public class DominionInvasion : DominionPlay
 		enemies[ nIndex ].transform.parent = this.gameScene.transform;
 		
 		enemies[ nIndex ].SetMobData( data );
+
+		if( placeVSMobAtResPos )
+		{
+			enemies[ nIndex ].transform.position = otherResPos;
+			placeVSMobAtResPos = false;
+		}
 
 		// The mob is switched to control type 12 and event movement is turned off, per the
 		// existing note, so it does not walk a scripted event path.
@@ -921,10 +928,9 @@ public class DominionInvasion : DominionPlay
 			
 			if( null != gameScene.myPlayer.myMount )
 			{
-				// vsSlot now equals mobDatas.Length here, so this reads the slot after the last
-				// mob.
-				Mount to_release = enemies[ vsSlot ].myMount;				
-				enemies[ vsSlot ].ReleaseMount();
+				// vsSlot now equals mobDatas.Length here, so the last mob is at vsSlot - 1.
+				Mount to_release = enemies[ vsSlot - 1 ].myMount;				
+				enemies[ vsSlot - 1 ].ReleaseMount();
 								
 				//Mount 제거
 				GameObject.Destroy( to_release.gameObject );
@@ -963,7 +969,14 @@ public class DominionInvasion : DominionPlay
 			gameScene.myAdjutants[ 1 ].Warp( myResPos );			
 		} 				
 		
-		enemies[ vsSlot ].transform.position = otherResPos;
+		if( null != enemies[ vsSlot ] )
+		{
+			enemies[ vsSlot ].transform.position = otherResPos;
+		}
+		else
+		{
+			placeVSMobAtResPos = true;
+		}
 	}
 	
 	//새롭게 충돌 리스트를 작성하다.
