@@ -780,7 +780,7 @@ public partial class Enemy : Human {
 			}
 			
 			//  레이드플레이어 유저 , 레이드 서버가 내역할을 하는 경우 
-			HitCircleRaidPlayer ( fRadius, nAddSkillID ) ;
+			HitAllRaidPlayer ( fRadius, nAddSkillID ) ;
 			
 			//  서버역슈
 			for(int i = 0; i < 2; i++) {
