@@ -538,7 +538,7 @@ public partial class Enemy : Human
 			{
 				Human[] companions = null;
 				if(nHumanControlType == 14 ||
-				nHumanControlType == 14)
+				nHumanControlType == 15)
 				{
 					companions = gamePlayScene.adjutantWaveManager.GetMyAdjutants();
 				}
@@ -560,7 +560,7 @@ public partial class Enemy : Human
 			{
 				Human[] humans = null;
 				if(nHumanControlType == 14 ||
-				nHumanControlType == 14)
+				nHumanControlType == 15)
 				{
 					humans = gamePlayScene.adjutantWaveManager.GetMyList();
 				}
@@ -573,7 +573,7 @@ public partial class Enemy : Human
 				for(int n = 0; n < humans.Length; n++)
 				{
 					humans[n].HPEffect();
-					humans[n].SetHP(humans[n].GetHP() + nIncreaseDmg);				
+					humans[n].SetHP(humans[n].GetHP() + nIncreaseDmgOnSuzy);				
 				}			
 			}
 		}
@@ -614,7 +614,7 @@ public partial class Enemy : Human
 				for(int n = 0; n < humans.Length; n++)
 				{
 					humans[n].HPEffect();
-					humans[n].SetHP(humans[n].GetHP() + nIncreaseDmg);				
+					humans[n].SetHP(humans[n].GetHP() + nIncreaseDmgOnSuzy);				
 				}			
 			}			
 		}
@@ -655,7 +655,7 @@ public partial class Enemy : Human
 				for(int n = 0; n < humans.Length; n++)
 				{
 					humans[n].HPEffect();
-					humans[n].SetHP(humans[n].GetHP() + nIncreaseDmg);				
+					humans[n].SetHP(humans[n].GetHP() + nIncreaseDmgOnSuzy);				
 				}			
 			}			
 		}
@@ -679,11 +679,11 @@ public partial class Enemy : Human
 			{
 				if(this == gamePlayScene.companion[0] && gamePlayScene.companion[1] != null)
 				{
-					gamePlayScene.companion[1].SetHP(gamePlayScene.companion[1].GetHP() + nIncreaseDmg);
+					gamePlayScene.companion[1].SetHP(gamePlayScene.companion[1].GetHP() + nIncreaseDmgOnSuzy);
 				}
 				else if(this == gamePlayScene.companion[1] && gamePlayScene.companion[0] != null)
 				{
-					gamePlayScene.companion[0].SetHP(gamePlayScene.companion[0].GetHP() + nIncreaseDmg);
+					gamePlayScene.companion[0].SetHP(gamePlayScene.companion[0].GetHP() + nIncreaseDmgOnSuzy);
 				}			
 			}
 		}
