@@ -1853,9 +1853,9 @@ public class FriendScene : UIController{
 						NGUI.scrollViewContent[3].Refresh();
 						
 						// The invite count after adding picks the reward tier, e.g. the third
-						// invite looks up key 3 in dicKakaoReward. Dictionary.Add throws if this
-						// uid is already a key.
-						dicInvite.Add(m_kakao_sendUid, DataManager.ServerNow);
+						// invite looks up key 3 in dicKakaoReward. A uid that is already a key
+						// only has its time updated.
+						dicInvite[m_kakao_sendUid] = DataManager.ServerNow;
 						RefreshKakaoInvite();
 												
 
