@@ -548,8 +548,8 @@ public class GPGSManager : Singleton<GPGSManager>
             {
                 for (int i = 0; i < loadedAchievements.Length; i++)
                 {
-                    achievementStates.Add(loadedAchievements[i].id, loadedAchievements[i].completed ? 1 : 0);
-                    achievements.Add(loadedAchievements[i].id, loadedAchievements[i]);
+                    achievementStates[loadedAchievements[i].id] = loadedAchievements[i].completed ? 1 : 0;
+                    achievements[loadedAchievements[i].id] = loadedAchievements[i];
                     DataManager.DebugLog("achievementList = " + loadedAchievements[i].id + ", completed = " + loadedAchievements[i].completed);
                 }
             }
@@ -668,7 +668,7 @@ public class GPGSManager : Singleton<GPGSManager>
                 currentPercent = achievements[Achievement_MyFirstTown].percentCompleted;
             }
 
-            double per = (double)(value / 13);
+            double per = (double)value / 13;
 
             // Nothing is sent unless the new value exceeds the percent already known.
             if (per <= currentPercent)
@@ -791,7 +791,7 @@ public class GPGSManager : Singleton<GPGSManager>
                 currentPercent = achievements[Achievement_JujubeHolder].percentCompleted;
             }
 
-            double per = currentPercent + (m_Value / 100);
+            double per = currentPercent + (m_Value / 100d);
 
             // Values above 0.99 are raised to 1 so the completion check can pass.
             if (per > 0.99)
@@ -837,7 +837,7 @@ public class GPGSManager : Singleton<GPGSManager>
                 currentPercent = achievements[Achievement_BarleyholdingHerder].percentCompleted;
             }
 
-            double per = currentPercent + (m_Value / 30000);
+            double per = currentPercent + (m_Value / 30000d);
 
             // Same 0.99 threshold as Send_AchievementHidden04.
             if (per > 0.99)
