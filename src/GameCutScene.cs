@@ -238,15 +238,16 @@ public class GameCutScene : MonoBehaviour
         
         GameObject rootObj;
         
+        // Kept so FinishCutScene can destroy the loaded level root; only a newly loaded level is recorded.
+        rootObj = ( m_bLoaded && m_async != null ) ? GameObject.Find( "RootObject" ) : null;
+        if( rootObj != null )
+        {
+            m_trRoot = rootObj.transform;
+        }
+
         // 해당 지역에 NPC가 있을 경우 처리.
         if( m_bOriginalAreaScene )
         {
-            // Kept so FinishCutScene can destroy the loaded level root.
-            rootObj = GameObject.Find( "RootObject" );
-            if( rootObj != null )
-            {
-                m_trRoot = rootObj.transform;
-            }
             
             GameObject npcParent = new GameObject();
             npcParent.name = "NPCs";
