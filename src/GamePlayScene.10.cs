@@ -259,9 +259,9 @@ public partial class GamePlayScene : UIController
 			NGUITools.SetActive(NGUITools_AllActiveFalse.AutoPlayFXContainer.gameObject, false);
 		}
 
-		// This final line overrides the container state set above. The container is off only for
-		// DISABLE, and it is on for HIDE as well.
-		NGUITools_AllActiveFalse.AutoPlayFXContainer.gameObject.SetActive(!(eType == EAutoPlayType.DISABLE));
+		// This final line overrides the container state set above. The container is off for
+		// DISABLE and HIDE.
+		NGUITools_AllActiveFalse.AutoPlayFXContainer.gameObject.SetActive(!(eType == EAutoPlayType.DISABLE || eType == EAutoPlayType.HIDE));
 	}
 
 	public void HitCombo()
