@@ -35,7 +35,8 @@ public partial class GamePlayScene : UIController
 	/// <summary>When quitting began (0: not quitting), and set once the quit runs.</summary>
 	protected float gameQuitTime;
 
-	protected bool isRunQuit;
+	/// <summary>Set when the quit's reload chain ends: the quit flag that CheckQuit reads.</summary>
+	protected bool isRunQuit { get { return isQuit; } set { isQuit = value; } }
 
 	/// <summary>Set once the result was sent.</summary>
 	protected bool resultSendAlready;
@@ -566,10 +567,12 @@ public partial class GamePlayScene : UIController
 				}
 				else
 				{
-					// Any other error ends the chain without setting isRunQuit or restoring the
-					// time scale.
+					// Any other error ends the chain, but the quit still goes ahead: time is
+					// restored and isRunQuit set.
 					NGUIWaitScreen.End();
 					NGUIMessageBox.CreateMessageBoxForNetworkError( eResultCode );
+					Time.timeScale = 1.0f;
+					isRunQuit = true;
 				}
 			}
 		}
