@@ -990,7 +990,7 @@ public partial class GamePlayScene : UIController
 		{
 			Vector3 basicDist = pathNode[tmpIndex] - pathNode[index];
 			Vector3 nextDist = pathNode[tmpIndex] - myChar.transform.position;
-			if (nextDist.magnitude > basicDist.magnitude)
+			if (nextDist.magnitude < basicDist.magnitude)
 			{
 				DataManager.DebugLog("Next Node is Near Index : " + tmpIndex);
 				index = tmpIndex;
