@@ -1877,6 +1877,7 @@ public class GameResultUI : UIController
 		if ( www.error != null )
 		{
 			DataManager.DebugLog( "<color=red>ItemInvenCallback : Cannot Connect to Server</color>");
+			NGUIWaitScreen.End();
 			
 			// Button Active
 			TheUI.resultConfirmButton.isEnabled = true;
@@ -1903,6 +1904,7 @@ public class GameResultUI : UIController
 			}
 			else {
 				NGUIMessageBox.CreateMessageBoxForNetworkError(eResult, null, null, null);
+				NGUIWaitScreen.End();
 				
 				// Button Active
 				TheUI.resultConfirmButton.isEnabled = true;
@@ -1947,8 +1949,8 @@ public class GameResultUI : UIController
 	
 	public void AdjutantInvenCallback(WWWProxy www)
 	{
-		// The wait screen opened in GotoNextScene is closed only here, at the end of the reload
-		// chain.
+		// The wait screen opened in GotoNextScene is closed here, at the end of the reload
+		// chain, or earlier if the item request fails.
 		NGUIWaitScreen.End();
 	
 		if ( www.error != null )
