@@ -1005,7 +1005,7 @@ public class GuildDominionScene3D : UIController
                                         stSquadMember Ranker = new stSquadMember();
                                         Ranker.Parse(RankerData);
 
-                                        emptyCorpsSquad = ((Ranker.totalSoldierCount != 0) || false);
+                                        emptyCorpsSquad = emptyCorpsSquad && (Ranker.totalSoldierCount == 0);
 
                                         if (DataManager.charData.playerUID_ == Ranker.PlayerUID)
                                         {
@@ -2354,7 +2354,7 @@ public class GuildDominionScene3D : UIController
                 {
                     ParticleSystemRenderer cloudObj  = child.gameObject.GetComponent<ParticleSystemRenderer>();
 
-                    if (cloudObj.material == null  && !cloudObj.material.name.Equals("cloud1-1 (Instance)"))
+                    if (cloudObj.material == null || !cloudObj.material.name.Equals("cloud1-1 (Instance)"))
                         continue;
 
                     cloudObj.material.mainTexture = m_guildMap3dData.cloudTexture;
