@@ -104,6 +104,8 @@ public class GuildScene : UIController
 
 	bool m_IsPossibleGuardian = false;
 
+	bool m_bNameOffsetApplied = false;
+
 	int m_nChangeSubScene = 0;
 
 	NGUIGuardianBattle m_GuardianBattle = null;
@@ -310,8 +312,12 @@ public class GuildScene : UIController
 		m_Widget.guildLevelProgBar.value = 0.0f;
 		m_Widget.guildLevelProg.text = "0%";
 
-		m_Widget.guildName.transform.localPosition = new Vector3 (m_Widget.guildName.transform.localPosition.x + 40.0f, m_Widget.guildName.transform.localPosition.y, m_Widget.guildName.transform.localPosition.z);
-		m_Widget.guildMasterName.transform.localPosition = new Vector3 (m_Widget.guildMasterName.transform.localPosition.x + 10.0f, m_Widget.guildMasterName.transform.localPosition.y, m_Widget.guildMasterName.transform.localPosition.z);
+		if(m_bNameOffsetApplied == false)
+		{
+			m_bNameOffsetApplied = true;
+			m_Widget.guildName.transform.localPosition = new Vector3 (m_Widget.guildName.transform.localPosition.x + 40.0f, m_Widget.guildName.transform.localPosition.y, m_Widget.guildName.transform.localPosition.z);
+			m_Widget.guildMasterName.transform.localPosition = new Vector3 (m_Widget.guildMasterName.transform.localPosition.x + 10.0f, m_Widget.guildMasterName.transform.localPosition.y, m_Widget.guildMasterName.transform.localPosition.z);
+		}
 
 		stGuildFlag stData;
 		if(DataManager.m_GuildFlagList.TryGetValue(pInfo.emblem, out stData) == true)
