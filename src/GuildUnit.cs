@@ -471,13 +471,13 @@ public class GuildUnit : MonoBehaviour {
 						NGUIToast.MakeText( strLog, 3.0f );
 						NGUIToast.Show();
 					}
-				} else if ( tu.CheckReBattleTime() ) {
+				} else if ( tu != null && tu.CheckReBattleTime() ) {
 					if ( squad.guild == DataManager.Guild ) {
 						string strLog = tu.squad.nick + "은 재전투 대기상태입니다.";
 						NGUIToast.MakeText( strLog, 3.0f );
 						NGUIToast.Show();
 					}
-				} else if ( tu.battleTarget == null && battleTarget == null ) {
+				} else if ( tu != null && tu.battleTarget == null && battleTarget == null ) {
 					OnBattle( this, tu );
 				}
 			} else {
