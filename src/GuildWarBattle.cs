@@ -2970,7 +2970,7 @@ public class GuildWarBattle : GameContentsBasic
 
         if (usedTime > potionCoolTime)
         {
-            usedTime = 0f;
+            potionUseTime = 0f;
             dcw.UpdatePotionCoolTime(0);
         }
     }
