@@ -1078,7 +1078,7 @@ public class GuildWarTactics : UIController
 	
 	private string ParseChatHeader(string text)
 	{
-		string[] token = text.Split (new char[]{':'});
+		string[] token = text.Split (new char[]{':'}, 2);
 		string body = string.Empty;
 		
 		if(token.Length < 2)
@@ -1429,6 +1429,7 @@ public class GuildWarTactics : UIController
 		if(response.error != null) 
 		{
 			DataManager.DebugLog("<color=red>" + "SetMyPosCallback : Cannot Connect to Server" + "</color>");
+			_setMyPosition = MainController.realTimeSinceStartup;
 			return ;
 		}
 		
@@ -1443,8 +1444,7 @@ public class GuildWarTactics : UIController
 			{
 			}
 		}
-		// Re-armed only on reply. A connection error returns first, and the position heartbeat
-		// stops.
+		// Re-armed after every reply, and a connection error re-arms it as well.
 		_setMyPosition = MainController.realTimeSinceStartup;
 	}
 
@@ -1472,6 +1472,7 @@ public class GuildWarTactics : UIController
 		if(response.error != null) 
 		{
 			DataManager.DebugLog("<color=red>" + "GetAiPosCallback : Cannot Connect to Server" + "</color>");
+			_getAiPosition = MainController.realTimeSinceStartup;
 			return ;
 		}
 		
@@ -1631,8 +1632,7 @@ public class GuildWarTactics : UIController
 				}
 			}
 		}
-		// Same pattern as the other heartbeats. A network error leaves _getAiPosition at 0, and
-		// polling stops.
+		// Polling is re-armed after every reply, and a network error re-arms it as well.
 		_getAiPosition = MainController.realTimeSinceStartup;
 	}
 	
@@ -1889,9 +1889,8 @@ public class GuildWarTactics : UIController
 		for(int i = 0; i < _setPos.Length; i++)
 		{
 			Vector3 v = uiCamera.WorldToScreenPoint(_setPos[i]);
-			// A screen point counts as visible only when x lies inside the screen and y is below
-			// the top edge. The lower bound is tested on pos.y, the camera height, not on v.y.
-			if(v.x > 0 && v.x < (Screen.width) && pos.y > 0 && v.y < (Screen.height))
+			// A screen point counts as visible only when it lies inside the screen on both axes.
+			if(v.x > 0 && v.x < (Screen.width) && v.y > 0 && v.y < (Screen.height))
 			{
 				ret = true;
 				break;
@@ -2157,7 +2156,7 @@ public class GuildWarTactics : UIController
 						
 						stSquadMember otherSquad;
 						GuildUnit unit;
-						if(_otherGuildDic.TryGetValue(secondPid, out unit) == true)
+						if(_otherGuildDic.TryGetValue(firstPid == DataManager.myUserInfo.strAccountID ? secondPid : firstPid, out unit) == true)
 						{
 							otherSquad = unit.squad;
 							int myDamage = CalcCrashDamage(_myUnit.squad, otherSquad);
@@ -2338,11 +2337,11 @@ public class GuildWarTactics : UIController
 			UITexture texture = subMenu.GetComponent<UITexture>();
 			if(texture != null)
 			{
-				texture.flip = UIBasicSprite.Flip.Nothing;
+				texture.flip = UIBasicSprite.Flip.Vertically;
 				
 				if(NGUI.subMenuWidget != null)
 				{
-					float movePos = 300f;
+					float movePos = -300f;
 					
 					Vector3 nextPos = NGUI.subMenuWidget.transform.localPosition;
 					nextPos.x = NGUI.subMenuWidget.transform.localPosition.x + movePos;
@@ -2420,7 +2419,7 @@ public class GuildWarTactics : UIController
 		if(string.IsNullOrEmpty(targetInfo.strUid) == false && string.IsNullOrEmpty(targetInfo.strAdjutantKey) == false)
 		{
 			// enabled (the component), not isEnabled, is toggled around the request. It is turned
-			// back on only when a response arrives without a network error.
+			// back on when the response arrives.
 			NGUI.usePotionButton.enabled = false;
 			NGUIWaitScreen.Begin();
 			MainController.dataMgr.SCV_UseBattleFieldPotion(CorpsID, targetInfo.strUid, myPotion.troopsPotionData.m_Id, OnCompleteUsePotion);
@@ -2503,6 +2502,7 @@ public class GuildWarTactics : UIController
 		if(response.error != null) 
 		{
 			DataManager.DebugLog("<color=red>" + "SCV_UseBattleFieldPotion : Cannot Connect to Server" + "</color>");
+			NGUI.usePotionButton.enabled = true;
 			return ;
 		}
 		
