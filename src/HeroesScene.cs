@@ -607,7 +607,7 @@ public class HeroesScene : UIController
 			Vector3 position = gameObject2.transform.position;
 			// Makes the finger loop between the tutorial hero item and the second slot.
 			position.y -= FINGER_OFFSET;
-			this.widget.tutorialFingerTexture.transform.localPosition = gameObject.transform.position;
+			this.widget.tutorialFingerTexture.transform.position = gameObject.transform.position;
 			UITweener uitweener = TweenPosition.Begin(this.widget.tutorialFingerTexture.gameObject, 2f, position, true);
 			uitweener.method = UITweener.Method.easeInOutSine;
 			uitweener.style = UITweener.Style.Loop;
