@@ -4749,11 +4749,12 @@ public class Human : Attacker
 				bool bFind = false;
 				for( float i = 1.0f; i < fRange; i++ )
 				{
-					range = point * i;
-					if( gameScene.IsBlockMask( nowPos + range, false ) == true )
+					Vector3 step = point * i;
+					if( gameScene.IsBlockMask( nowPos + step, false ) == true )
 					{
 						break;
 					}
+					range = step;
 					bFind = true;
 				}
 				
