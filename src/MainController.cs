@@ -501,12 +501,11 @@ public class MainController : MonoBehaviour
 				JSONNode jSONNode2 = jSONArray[i];
 				string server = (string)jSONNode2["name"];
 				int ccu = jSONNode2["ccu"].AsInt;
-				// The switch and reconnect run once per array entry, so an array with N servers
-				// starts N chat connects.
 				MainController.dataMgr.UpdateCCU(server, ccu);
-				MainController.dataMgr.SwitchChatServer();
-				MainController.Instance.ConnectChatServerAsync();
 			}
+			// The switch and reconnect run once, after every CCU entry has been recorded.
+			MainController.dataMgr.SwitchChatServer();
+			MainController.Instance.ConnectChatServerAsync();
 		}
 	}
 	private void OnRecvPong(string[] arr)
@@ -570,15 +569,15 @@ public class MainController : MonoBehaviour
 			return;
 		}
 		this.DeleteCurrentScene();
-		// This restores index 0, which is the earliest pushed scene still on the list, and then
-		// removes it.
-		this.uiCurrentScene = this.m_SceneStack[0];
+		// This restores the last index, which is the most recently pushed scene still on the list,
+		// and then removes it.
+		this.uiCurrentScene = this.m_SceneStack[this.m_SceneStack.Count - 1];
 		MainController.eCurSCENE = this.uiCurrentScene.SceneType;
 		this.uiCurrentScene.gameObject.SetActive(true);
 		// Every component under the restored scene gets OnPopSceneComplete, and a missing receiver
 		// is not an error.
 		this.uiCurrentScene.BroadcastMessage("OnPopSceneComplete", SendMessageOptions.DontRequireReceiver);
-		this.m_SceneStack.RemoveAt(0);
+		this.m_SceneStack.RemoveAt(this.m_SceneStack.Count - 1);
 		Resources.UnloadUnusedAssets();
 		GC.Collect();
 	}
