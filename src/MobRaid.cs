@@ -347,7 +347,10 @@ public class MobRaid
 					m_arrayMyAdjutants[i].UpdateATT();
 					m_arrayMyAdjutants[i].UpdateDEF();
 
-					m_arrayMyAdjutants[i].SetTargetObject(m_MainScene.m_Boss[0].gameObject);
+					if (m_MainScene.m_Boss[0] != null)
+					{
+						m_arrayMyAdjutants[i].SetTargetObject(m_MainScene.m_Boss[0].gameObject);
+					}
 				}
 			}
 		}
@@ -450,10 +453,10 @@ public class MobRaid
 
 				if (buff.m_MemberName[i] == adjutantData.name)
 				{
-					// Matches are counted per pair, so a buff needing one name passes whenever
-					// exactly one team member has that name. Two members with the same name give
-					// two matches and the buff fails.
+					// Each requirement counts once when any team member has that name, so
+					// repeated members cannot stand in for a missing one.
 					nMatchCount++;
+					break;
 				}
 			}
 		}
@@ -536,6 +539,17 @@ public class MobRaid
 			m_MainScene.m_Boss[0].EnableAttackRangeIndicator(true);
 		}
 
+		if (m_arrayMyAdjutants != null)
+		{
+			for (int i = 0; i < m_arrayMyAdjutants.Length; i++)
+			{
+				if (m_arrayMyAdjutants[i] != null)
+				{
+					m_arrayMyAdjutants[i].SetTargetObject(m_MainScene.m_Boss[0].gameObject);
+				}
+			}
+		}
+
 	}
 
 	private void InitBossMob()
@@ -556,8 +570,8 @@ public class MobRaid
 	}
 
 	/// <summary>
-	/// The boss load is requested before the team is created, but the team adjutants target
-	/// m_Boss[0]. That target is only valid if the boss callback has already run.
+	/// The boss load is requested before the team is created, and the team adjutants target
+	/// m_Boss[0]: whichever of the two load callbacks runs last sets that target.
 	/// </summary>
 	public void StartRaid()
 	{
