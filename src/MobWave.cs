@@ -104,11 +104,11 @@ public class MobWave
 		//	4명 전체 인덱스 받기
 		m_waveCharIndex = new int[DataManager.g_NewbieStartData.rewardBattleChar.Count];
 
-		// Only three names are read, so the loop fails once rewardBattleChar has more than three
-		// entries. If a name has no slot, its entry stays 0 and maps to the first character.
+		// Only three names are read. An entry past them, or one whose name has no slot, stays 0
+		// and maps to the first character.
 		string[] strChar	= { DataManager.g_NewbieStartData.strRewardBattleChar[0], DataManager.g_NewbieStartData.strRewardBattleChar[1], DataManager.g_NewbieStartData.strRewardBattleChar[2] };
 
-		for (int i = 0; i < DataManager.g_NewbieStartData.rewardBattleChar.Count; i++)
+		for (int i = 0; i < m_waveCharIndex.Length && i < strChar.Length; i++)
 		{
 			int nSlot = DataManager.GetCharSlot(strChar[i]);
 			if (nSlot < 0)
