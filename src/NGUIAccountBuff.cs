@@ -79,6 +79,7 @@ public class NGUIAccountBuff : MonoBehaviour
       path += "UI_Buff_Star";
       tierLabel.text = "6";
     }
+    NGUITools.SetActive(tierLabel.gameObject, !string.IsNullOrEmpty(tierLabel.text));
 
     // A kind with no branch above leaves only the folder path. The icon is shown only when a
     // texture actually loads.
