@@ -57,7 +57,7 @@ public class NGUIAdjutantCardNew : MonoBehaviour
     //---------------------------------------------
 	public bool EnableClick
 	{
-		set { m_bTopMenu = value; }
+		set { m_bClickEnalbe = value; }
 	}
 
     void Awake ()
@@ -183,11 +183,10 @@ public class NGUIAdjutantCardNew : MonoBehaviour
         {
             if (nguiWidget.bigStarTextures != null && nguiWidget.bigStarTextures.Length > 0)
             {
-                // The loop always reads four entries, so a non-empty bigStarTextures must have at
-                // least four slots or indexing throws.
+                // The loop reads up to four entries; an array shorter than four is skipped past its end.
                 for (int i = 0; i < 4; i++)
                 {
-                    if (nguiWidget.bigStarTextures[i] != null)
+                    if (i < nguiWidget.bigStarTextures.Length && nguiWidget.bigStarTextures[i] != null)
                     {
                         nguiWidget.bigStarTextures[i].gameObject.SetActive(false);
                     }
@@ -229,9 +228,9 @@ public class NGUIAdjutantCardNew : MonoBehaviour
             int i = 0;
             for (i = 0; i < 4; i++)
             {
-                // The null test on element i runs before the Length test, so an array shorter than
-                // four throws here instead of being skipped.
-                if (nguiWidget.bigStarTextures != null && nguiWidget.bigStarTextures[i] != null && nguiWidget.bigStarTextures.Length > 0)
+                // The Length test runs before the null test on element i, so an array shorter than
+                // four is skipped past its end instead of throwing.
+                if (nguiWidget.bigStarTextures != null && i < nguiWidget.bigStarTextures.Length && nguiWidget.bigStarTextures[i] != null)
                 {
                     if (i < m_adjutantData.grade / 5)
                     {
