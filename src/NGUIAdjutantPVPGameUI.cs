@@ -409,10 +409,12 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
         // "NONE" works like an empty value and falls back to the leader's face.
         if (string.IsNullOrEmpty( DataManager.userProfile ) == false && DataManager.userProfile != "NONE")
         {
-            // A cached key starts no download, but the portrait cleared above is not set again
+            // A cached key starts no download, and the portrait cleared above is set again
             // from the cache here.
             if (mTextureList.ContainsKey( DataManager.userProfile ) == false)
                 this.StartCoroutine(LoadProfile( DataManager.userProfile ));
+            else
+                leftProfile.mainTexture = mTextureList[DataManager.userProfile];
         }
         else
         {
@@ -426,7 +428,8 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
                 if (!string.IsNullOrEmpty(baseCharacterNo))
                 {
                     this.SetMaterial(leftProfile, baseCharacterNo);
-                    DataManager.DebugLog("mainTex1 : " + leftProfile.material.GetTexture("_MainTex").name);
+                    if (leftProfile.material != null)
+                        DataManager.DebugLog("mainTex1 : " + leftProfile.material.GetTexture("_MainTex").name);
                 }
             }
         }
@@ -435,6 +438,8 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
         {
             if (mTextureList.ContainsKey( DataManager.otherUserData.otherCharacterImage ) == false)
                 this.StartCoroutine(LoadProfile2( DataManager.otherUserData.otherCharacterImage ));
+            else
+                rightProfile.mainTexture = mTextureList[DataManager.otherUserData.otherCharacterImage];
         }
         else
         {
@@ -444,7 +449,8 @@ public class NGUIAdjutantPVPGameUI : MonoBehaviour
             if (!string.IsNullOrEmpty(rightFaceString))
             {
                 this.SetMaterial(rightProfile, rightFaceString);
-                DataManager.DebugLog("mainTex2 : " + rightProfile.material.GetTexture("_MainTex").name);
+                if (rightProfile.material != null)
+                    DataManager.DebugLog("mainTex2 : " + rightProfile.material.GetTexture("_MainTex").name);
             }
          }
     }
