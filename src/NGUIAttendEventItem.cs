@@ -138,6 +138,7 @@ public class NGUIAttendEventItem : BaseListItem {
 				}
 				else {
 					if (rewardButton != null) {
+						NGUITools.SetActive(rewardButton.gameObject, true);
 						rewardButton.isEnabled = true;
 					}
 
