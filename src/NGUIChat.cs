@@ -525,8 +525,8 @@ public class NGUIChat : MonoBehaviour
 			}
 
 			// The mission popup only shows in the lobby or dominion selection scene.
-			if (MainController.Instance.GetLobbyScene() != null 
-				|| MainController.Instance.GetSelectDominionScene() != null)
+			if (NGUIBroadCast.Instance != null && (MainController.Instance.GetLobbyScene() != null 
+				|| MainController.Instance.GetSelectDominionScene() != null))
 			{
 				NGUIBroadCast.Instance.ShowCompletedMission();
 
