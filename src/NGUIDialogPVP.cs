@@ -162,6 +162,7 @@ public class NGUIDialogPVP : MonoBehaviour
 
                 if (m_showDamage)
                 {
+                    m_showDamage = false;
                     ShowDamage(m_myDamage, m_adversaryDamage2);
                 }
             }   
