@@ -265,17 +265,17 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 	protected Material m_FaceMaterial = null;
 	protected Material m_DieFaceMaterial;
 	/// <summary>
-	/// Applies a grayscale face of the character in m_OwnCharCode to the given texture. It leaves
+	/// Applies a grayscale face of the character strCharCode to the given texture. It leaves
 	/// the texture unchanged when that code has no table entry.
 	/// </summary>
-	void GrayScalePlayerTexture(UITexture player){
+	void GrayScalePlayerTexture(UITexture player, string strCharCode){
 		if( null == m_FaceMaterial ) {
 			m_FaceMaterial = new Material( Shader.Find("TK/UnlitFace_GrayScale (TextureClip)") );
 		}
 
 		stCharacterBasic tableCharInfo;
-		if( !DataManager.GetBasicCharacter(m_OwnCharCode, out tableCharInfo) ) {
-			DataManager.DebugLogWarning ("CharacterBasic not founds. = "+m_OwnCharCode);
+		if( !DataManager.GetBasicCharacter(strCharCode, out tableCharInfo) ) {
+			DataManager.DebugLogWarning ("CharacterBasic not founds. = "+strCharCode);
 			return;
 		}
 
@@ -297,12 +297,11 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 		if (bOwn) {
 			if( m_ltOwnName.Count > 0) {
 				
-				// The dying portrait is built before m_OwnCharCode is replaced below, because
-				// GrayScalePlayerTexture reads that field. It is skipped when no character was
-				// shown yet.
+				// The dying portrait is built from m_OwnCharCode before it is replaced below. It is
+				// skipped when no character was shown yet.
 				if( !string.IsNullOrEmpty(m_OwnCharCode) ) {
 					// gray scale
-					GrayScalePlayerTexture(diePlayerTexture01); 
+					GrayScalePlayerTexture(diePlayerTexture01, m_OwnCharCode); 
 					
 					// Out Animatopn
 					TweenAlpha.Begin (currentPlayertexture01.gameObject, 0, 0); 
@@ -360,7 +359,7 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 				
 				if( !string.IsNullOrEmpty(m_EnemyCharCode) ) {
 					// gray scale
-					GrayScalePlayerTexture(diePlayerTexture02);
+					GrayScalePlayerTexture(diePlayerTexture02, m_EnemyCharCode);
 					
 					// Out Animatopn
 					TweenAlpha.Begin (currentPlayertexture02.gameObject, 0, 0); 
@@ -567,7 +566,7 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 			m_nOwnDieCount++;
 			
 			if(m_nOwnDieCount == m_nOwnMaxNum){
-				GrayScalePlayerTexture(currentPlayertexture01);
+				GrayScalePlayerTexture(currentPlayertexture01, m_OwnCharCode);
 				
 				GameObject loseEffect = NGUITools.AddChild(playerWinPlace01.gameObject, loseEffectPrefab.gameObject );
 				NGUIRenderQueueModifier reanderQeueu = loseEffect.AddComponent<NGUIRenderQueueModifier>();
@@ -589,7 +588,7 @@ public class NGUIDominionBattleEntrust : MonoBehaviour
 			m_nEnemyDieCount++;
 			
 			if(m_nEnemyDieCount == m_nEnemyMaxNum){
-				GrayScalePlayerTexture(currentPlayertexture02);
+				GrayScalePlayerTexture(currentPlayertexture02, m_EnemyCharCode);
 
 				GameObject WinEffect = NGUITools.AddChild(playerWinPlace01.gameObject, winEffectPrefab.gameObject );
 				NGUIRenderQueueModifier reanderQeueu = WinEffect.AddComponent<NGUIRenderQueueModifier>();
