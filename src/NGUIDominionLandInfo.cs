@@ -672,7 +672,7 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
         // The same officer type cannot be appointed twice on one land. Entries that are empty, the
         // text "null" or not found locally are skipped.
-        for ( int i = 0; i < adjutantUID.Length; i++ )
+        for ( int i = 0; adjutantUID != null && i < adjutantUID.Length; i++ )
         {
             stAdjutant adjutantInfo;
 
@@ -1636,10 +1636,12 @@ public partial class NGUIDominionLandInfo : MonoBehaviour
 
         if ( bIsMy == true )
         {
+            if ( selectedDominionInfo.strAdjutantUID == null ) selectedDominionInfo.strAdjutantUID = new string[ADJUTANT_MAX];
             selectedDominionInfo.strAdjutantUID [appointedAdjutantID] = appointSelectedAdjutant.strID;
         }
         else
         {
+            if ( selectedLandInfo.strAdjutantUID == null ) selectedLandInfo.strAdjutantUID = new string[ADJUTANT_MAX];
             selectedLandInfo.strAdjutantUID [appointedAdjutantID] = appointSelectedAdjutant.strID;
             DataManager.SetDominionLand ( selectedLandInfo );
         }
