@@ -26,13 +26,13 @@ public class NGUIDominionLootingListItem : BaseListItem
 	{
 		this.data = sData;
 		this.nameLabel.text = string.Format("[FE6021]Lv.{0}[-] {1}", sData.item.accountLevel, sData.item.playerNickName);
-		// This first check is overwritten by the else branch below, so LOOTING rows end up titled
+		// LOOTING and REVENGE rows get their own titles; any other type is titled
 		// "Attack".
 		if (this.data.type == NGUIDominionLootingList.EDominionListType.LOOTING)
 		{
 			this.titleLabel.text = DataManager.TEXT("Dominion Looting");
 		}
-		if (this.data.type == NGUIDominionLootingList.EDominionListType.REVENGE)
+		else if (this.data.type == NGUIDominionLootingList.EDominionListType.REVENGE)
 		{
 			this.titleLabel.text = DataManager.TEXT("Revenge");
 		}
