@@ -71,9 +71,9 @@ public class NGUIDominionMainFarm : MonoBehaviour
         List<float> rice_plus = DataManager.GetETC<float>("Dominion", "FarmChargeUp");
         float rice_ratio = 1f / rice_plus[0];
         int need = Mathf.CeilToInt(NGUIDominionCapitalReward.farm / rice_ratio);
-        // Unlike commerce, no one is added. Example: ratio 0.5, farm 3 gives need 6 and a result
-        // of 3, so the progress bar can be full.
-        int ret = Mathf.FloorToInt(need * rice_ratio);
+        // As in commerce, one is added. Example: ratio 0.5, farm 3 gives need 6 and a result
+        // of 4.
+        int ret = Mathf.FloorToInt(need * rice_ratio) + 1;
         return ret;
     }
 
@@ -93,8 +93,6 @@ public class NGUIDominionMainFarm : MonoBehaviour
         collectLabel.text = collectText;
         descriptionLabel.text = DataManager.TEXT("The Higher farm value is obtained rice value and harvest time is shorter.");
         collectCountLabel.text = "+1";
-        // A zero result from GetNeedRewardValue divides by zero and gives infinity or NaN on the
-        // bar.
         progressBar.value = (float)((NGUIDominionCapitalReward.farm)) / (float)(GetNeedRewardValue());
         progressLabel.text = string.Format("{0}/{1}", NGUIDominionCapitalReward.farm, GetNeedRewardValue());
 
