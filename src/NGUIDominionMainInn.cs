@@ -1042,9 +1042,10 @@ public class NGUIDominionMainInn : MonoBehaviour
 			// 시작 이펙트 정지
 			if (_beginEffectRuns != null)
 			{
-				// Entries from a run are not set to null after they are destroyed here.
+				// The array from a run is dropped after its entries are destroyed here.
 				for (int i = 0; i < _beginEffectRuns.Length; i++)
 					DestroyImmediate(_beginEffectRuns[i].gameObject);
+				_beginEffectRuns = null;
 			}
 
 			_endEffectRuns = new GameObject[endEffect.Length];
