@@ -269,6 +269,7 @@ public class NGUIDominionMainInnAdjutantItemInfo : MonoBehaviour
 
 		if (indexOfPlusSymbol < 0)					indexOfPlusSymbol = text.LastIndexOf('-');
 
+		resultStrings[0] = text.Substring(0, indexOfPlusSymbol);
 		resultStrings[1] = text.Substring(indexOfPlusSymbol, text.Length - indexOfPlusSymbol);
 
 		return resultStrings;
