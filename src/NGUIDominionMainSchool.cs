@@ -228,9 +228,8 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 			
 			TimeSpan span = adjutantReinforceTimeComplete.Subtract(DataManager.serverTime);
 			
-			// TimeSpan components share the sign of the whole span, so this seconds component
-			// turns negative only after the span itself has gone negative.
-			if (span.Seconds < 0) 
+			// Once the span itself has gone negative the countdown stops at zero.
+			if (span.TotalSeconds < 0) 
 			{
 				// for Inst Complete
 				span = TimeSpan.Zero;
@@ -1005,7 +1004,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 			// progressComplete stays true while time remains and becomes false once the timer has
 			// passed.
 			bool progressComplete = true;
-			if (span.Seconds < 0) 
+			if (span.TotalSeconds < 0) 
 			{
 				progressComplete = false;	
 			}
@@ -1099,6 +1098,7 @@ public class NGUIDominionMainSchool : MonoBehaviour {
 	void OnProcessAdjutantFinishReinforce(int slotIndex)
 	{
 		selectAdjutantCompleteNowIndex = slotIndex;
+		ratingRubyForCompleteImmediately = 0;
 
 		NGUIWaitScreen.Begin(true);
 		MainController.dataMgr.SCV_AdjutantFinishReinforce(selectAdjutantCompleteNowIndex, AdjutantFinishReinforceCallback);
