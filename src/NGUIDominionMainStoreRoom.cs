@@ -249,11 +249,12 @@ public class NGUIDominionMainStoreRoom : MonoBehaviour
     }
 
     /// <summary>
-    /// This callback does not end the wait screen; it stays up until the withdraw request that
-    /// follows, and on a connection error nothing ends it.
+    /// The withdraw request that follows begins its own wait screen.
     /// </summary>
     public void DominionListCallback(WWWProxy www)
     {
+        NGUIWaitScreen.End();
+
         if (www.error != null)
         {
             DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
