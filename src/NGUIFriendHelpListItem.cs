@@ -48,6 +48,10 @@ public class NGUIFriendHelpListItem : BaseListItem
 			itemData.isChecked = false;
 			EnableItem(itemData.isChecked);
 		}
+		else if (waitButton.gameObject.activeSelf)
+		{
+			EnableItem(itemData.isChecked);
+		}
 	}
 
 	public void SetInfo(NGUIFriendHelpListItemData data)
