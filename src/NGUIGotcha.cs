@@ -77,8 +77,10 @@ public class NGUIGotcha : MonoBehaviour
             resourceUtil.ReadTablesFromBundleOrLocal();
 
             isDebugRoulette_ = true;
-            // shopData is still null at this point, so this call reads _shopData.priceType from a
-            // null reference.
+            // No shop entry exists in debug mode, so an empty one is supplied for the strip.
+            shopData = new stShopData();
+            shopData.priceType = string.Empty;
+            shopData.tradeType = string.Empty;
             SetInfoAdjutant(shopData, "B_11Boss_Yeopo_Tier6", 3, 6, "ORIGINAL");
         }
 
