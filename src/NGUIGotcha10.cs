@@ -50,6 +50,7 @@ public class NGUIGotcha10 : MonoBehaviour
 	protected Action gachaCallback;
 	protected stShopData shopInfo;
 	private float m_orgUIDragThreshold = 40f;
+	private bool m_orgUIDragThresholdSaved = false;
 	void Awake()
 	{
 		//테스트
@@ -135,7 +136,9 @@ public class NGUIGotcha10 : MonoBehaviour
 		UICamera cam = UICamera.first;
 		if( cam != null )
 		{
-			m_orgUIDragThreshold = cam.touchDragThreshold;
+			if( !m_orgUIDragThresholdSaved )
+				m_orgUIDragThreshold = cam.touchDragThreshold;
+			m_orgUIDragThresholdSaved = true;
 			// A small threshold lets a short drag on a card count as a drag start, which opens it;
 			// OnDisable restores the saved value.
 			cam.touchDragThreshold = 4;
@@ -150,6 +153,7 @@ public class NGUIGotcha10 : MonoBehaviour
 		{
 			cam.touchDragThreshold =  m_orgUIDragThreshold;
 		}
+		m_orgUIDragThresholdSaved = false;
 	}
 
 	void Init()
@@ -159,6 +163,7 @@ public class NGUIGotcha10 : MonoBehaviour
 		if( UICamera.current != null )
 		{
 			m_orgUIDragThreshold = UICamera.current.touchDragThreshold;
+			m_orgUIDragThresholdSaved = true;
 			UICamera.current.touchDragThreshold = 4;
 		}
 		NGUITools.SetActive(colliderContainer.gameObject, false);
