@@ -189,6 +189,9 @@ public class NGUIGotchaSpecialEvent : MonoBehaviour
     /// </summary>
     public void OnClickConfirm()
     {
+        if (confirmButton != null)
+            confirmButton.isEnabled = false;
+
         uIndex = 1;
         rewardShowIndex = 0;
         bIsResult = false;
