@@ -273,9 +273,11 @@ public class NGUIGrowthPackageManage : TKPopup
         switch (objSelect.name)
         {
             case "GrowPackageButton":
+                viewPackageIndex = VIEW_PACKAGE_LIST.IndexOf(stPackageManage.E_PACKAGE_TYPE.GROW);
                 ShowPackagePopup(stPackageManage.E_PACKAGE_TYPE.GROW);
                 break;
             case "NojangPackageButton":
+                viewPackageIndex = VIEW_PACKAGE_LIST.IndexOf(stPackageManage.E_PACKAGE_TYPE.NOJANG);
                 ShowPackagePopup(stPackageManage.E_PACKAGE_TYPE.NOJANG);
                 break;
         }
