@@ -1352,9 +1352,9 @@ public class NGUIGuardianBattle : UIController
 		    DataManager.g_GuildData.guardianCondition == (int)(E_GUARDIANBATTLE_CONDITION.DONE))
 		{
 			TimeSpan countDown = DataManager.serverTime.Subtract(m_dtEnd); //종료 시간 출력
-			// The end countdown only ticks while the end time is still ahead; once it passes, the
-			// label is no longer updated by this check.
-			if (countDown.TotalSeconds < 0)
+			// The end countdown keeps ticking until two seconds past the end time, so UpdateTime
+			// reaches its refresh at the one second mark.
+			if (countDown.TotalSeconds < 2)
 			{
 				UpdateTime();
 			}
