@@ -45,6 +45,8 @@ public class NGUIGuardianFriendsItem : BaseListItem
 
 	private DateTime NowTime;
 
+	private Material m_FaceMaterial;
+
 	private void Awake()
 	{
 		BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
@@ -156,6 +158,11 @@ public class NGUIGuardianFriendsItem : BaseListItem
 		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(faceData.m_strAlphaImage));
 		material.SetFloat("_AlphaIndex", faceData.m_nAlphaIndex);
 		Name.material = material;
+		if (m_FaceMaterial != null)
+		{
+			Destroy(m_FaceMaterial);
+		}
+		m_FaceMaterial = material;
 		NGUITools.SetActive(Name.gameObject, true);
 	}
 
