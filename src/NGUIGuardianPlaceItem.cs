@@ -96,9 +96,8 @@ public partial class NGUIGuardianPlaceItem : BaseListItem
 			progress = (float)m_kGuardian.GetStat().nFriend / (float)(m_kGuardian.GetStat().nMaxFriend + m_kGuardian.GetStat().nOutSideMemberMax);
 		}
 		SkillBar.value = progress;
-		// Reads m_kGuardian without the null check used above, so an unowned guardian reaches this
-		// line with null.
-		GuardianCount.text = string.Format("{0}/{1}", m_kGuardian.GetStat().nFriend, m_kGuardian.GetStat().nMaxFriend + m_kGuardian.GetStat().nOutSideMemberMax);
+		// An unowned guardian has no stats, so its count is left blank.
+		GuardianCount.text = (m_kGuardian == null) ? string.Empty : string.Format("{0}/{1}", m_kGuardian.GetStat().nFriend, m_kGuardian.GetStat().nMaxFriend + m_kGuardian.GetStat().nOutSideMemberMax);
 		if (_Data.strName == null)
 		{
 			DataManager.DebugLogError("[NGUIGuardianPlaceItem] [Data.strName] = " + _Data.strName);
@@ -106,7 +105,10 @@ public partial class NGUIGuardianPlaceItem : BaseListItem
 		GuardianName.text = DataManager.TEXT(_Data.strName);
 		NameTexture.mainTexture = MainController.dataMgr.LoadNameImages(_Data.strName);
 		NGUITools.SetActive(NameTexture.gameObject, true);
-		m_kGuardian.GetStat();
+		if (m_kGuardian != null)
+		{
+			m_kGuardian.GetStat();
+		}
 		// Per-row copy of the material, so each face texture stays on its own row.
 		Material material = new Material(Face.material);
 		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(_Data.strFaceTextureName));
@@ -137,7 +139,7 @@ public partial class NGUIGuardianPlaceItem : BaseListItem
 		CoolTime.text = string.Empty;
 		// No countdown is shown while the button is enabled. The text is cleared first, so it
 		// stays blank.
-		if (SelectButtonEnable)
+		if (SelectButtonEnable || m_kGuardian == null)
 		{
 			return;
 		}
