@@ -145,8 +145,8 @@ public class NGUIGuildAttendReward : MonoBehaviour
         {
             // The first reward has no previous point, so its bar is hidden.
             NGUITools.SetActive(progressBG.gameObject, attendReward.data_number == 1 ? false : true);
-            // The bar grows by its own width and height plus the spacing.
-            progressBG.width = (int)(progressBG.localSize.x + progressBG.localSize.y + fProgressBarSpace);
+            // The bar grows by its own width plus the spacing.
+            progressBG.width = (int)(progressBG.localSize.x + fProgressBarSpace);
         }
 
         OnReceiveAttendRewardCallback = call;       
