@@ -166,10 +166,15 @@ public class NGUIGuildDominionCapital : TKPopup
 
 				if(IsDeployBuffToday == true)
 				{
-					// When used today, the wait lasts until midnight of the next day. Example:
+					// When used today, the wait lasts until midnight of the next day or the cooldown end,
+					// whichever is later. Example:
 					// used at 14:30 gives a target of 00:00 the next day.
 					BuffCoolTime = new DateTime(stGuildWarLand_Data.lastDeployBuffTime.Year, stGuildWarLand_Data.lastDeployBuffTime.Month,stGuildWarLand_Data.lastDeployBuffTime.Day);
 					BuffCoolTime = BuffCoolTime.AddDays(1);
+					if(stGuildWarLand_Data.buffCoolTime > BuffCoolTime)
+					{
+						BuffCoolTime = stGuildWarLand_Data.buffCoolTime;
+					}
 				}
 				else
 				{
