@@ -28,9 +28,9 @@ public class NGUIGuildDominionLandListItem : BaseListItem
 			return;
 		}
 
-		// Rows are matched by land index, so a refresh with new owner data for the same land is
-		// not redrawn.
-		if(null != itemData && itemData.landInfo.dominionLandIndex == a_itemData.landInfo.dominionLandIndex) {
+		// Rows are matched by data object, so a refresh with new owner data for the same land is
+		// redrawn.
+		if(null != itemData && ReferenceEquals(itemData, a_itemData)) {
 			return;
 		}
 
