@@ -255,6 +255,7 @@ public class NGUIGuildDominionTacticsSquad : TKPopup {
                 if (curData.squadMemberData.charNo.Equals(unHideSquadData.squadMemberData.charNo)) {
                     curData.isHideItem = false;
                     curData.isShowAssignButton = false;
+                    curData.battleFieldIndex = -1;
                     // Only the first row with a matching charNo is restored.
                     break;
                 }
