@@ -54,9 +54,9 @@ public class NGUIGuildGuildListItem : BaseListItem {
 	/// 길드 상세 정보 세팅
 	/// </summary>
 	void SetGuildInfo(NGUIGuildDetailInfoData info) {
-        // Does nothing when the same guild index is shown again, so when a row is rebound with
-        // changed data for the same guild, that data is not displayed.
-        if(m_detailInfo != null && m_detailInfo.basicInfo.guildIndex == info.basicInfo.guildIndex) {
+        // Does nothing only when the very same data object is shown again; new data for the
+        // same guild is always displayed.
+        if(m_detailInfo != null && object.ReferenceEquals(m_detailInfo, info)) {
             return;
         }
 
