@@ -49,10 +49,9 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 
 	private void SetMemberInfo(NGUIGuildManagementData _memberData)
 	{
-		// Skips the whole refresh when the same member (same ccx) is bound again, so scrolling
-		// does not restart the picture download or reset the labels. Because of this, a changed
-		// field on the same member is not shown until another member is bound first.
-		if (this.m_kMemberData != null && this.m_kMemberData.gdl.ccx != null && this.m_kMemberData.gdl.ccx.Equals(_memberData.gdl.ccx))
+		// Skips the whole refresh when the same data object is bound again, so scrolling does not
+		// restart the picture download or reset the labels; new data for the same member is shown.
+		if (this.m_kMemberData != null && object.ReferenceEquals(this.m_kMemberData, _memberData))
 		{
 			return;
 		}
@@ -262,11 +261,16 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 			WWW www = new WWW(_imageURL);
 			www.threadPriority = ThreadPriority.Low;
 			yield return www;
+			if (!string.IsNullOrEmpty(www.error))
+			{
+				www.Dispose();
+				yield break;
+			}
 			// The texture is sized from the widget, but LoadImageIntoTexture resizes it to match
 			// the downloaded image.
 			saveTexture = new Texture2D(this.profileTexture.width, this.profileTexture.height, TextureFormat.ARGB32, false, true);
 			www.LoadImageIntoTexture(saveTexture);
-			if (saveTexture != null && this.profileTexture != null)
+			if (saveTexture != null && this.profileTexture != null && this.m_kMemberData != null && this.m_kMemberData.gdl.ccy == _imageURL)
 			{
 				this.profileTexture.mainTexture = saveTexture;
 			}
