@@ -537,8 +537,8 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 	        return; 
 	    }
 
-		// Clearing here empties the list before the later loop that unchecks old picks, so that
-		// loop never runs and earlier picks stay checked until ToggleCheck.
+		// The earlier picks are copied before clearing, so the later loop can still uncheck them.
+		List<object> prevSelectedList = new List<object>(selectedAdjutantList2);
 		selectedAdjutantList2.Clear();
 
 		List<object> selectList = new List<object>();
@@ -606,7 +606,7 @@ public class NGUIGuildWarTroopsSelect : MonoBehaviour {
 		}
 
 		var allList = selectAdjutant.nguiWidget.scrollViewContent.GetDataList();
-		foreach(var item in selectedAdjutantList2) 
+		foreach(var item in prevSelectedList) 
 		{
 			foreach(NGUISelectAdjutantItemData item2 in allList) 
 			{
