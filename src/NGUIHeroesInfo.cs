@@ -259,7 +259,7 @@ public class NGUIHeroesInfo : MonoBehaviour
 	{
 		nameCam.gameObject.SetActive(_bEnable);
 		heroesCamera.gameObject.SetActive(_bEnable);
-		m_player.gameObject.SetActive(_bEnable);
+		if (m_player) m_player.gameObject.SetActive(_bEnable);
 	}
 	
 	void InitSkillIcon()
@@ -340,7 +340,7 @@ public class NGUIHeroesInfo : MonoBehaviour
 		// Animator state hashes need the full layer path, so the animation name is prefixed with
 		// "Base Layer.".
 		int iID = Animator.StringToHash("Base Layer." + skillData.strAnimation);
-		m_player.anim[0].Play(iID);
+		if (m_player) m_player.anim[0].Play(iID);
 	}
 	
 	#region onClick
