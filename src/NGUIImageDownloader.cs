@@ -33,7 +33,7 @@ public class NGUIImageDownloader : MonoBehaviour
         }
 
         // Cache hits apply immediately; null or empty URLs that are not cached start no download.
-        if (htTextureCache.ContainsKey(strURL))
+        if (!string.IsNullOrEmpty(strURL) && htTextureCache.ContainsKey(strURL))
         {
             SetTexture(strURL, null);
         }
@@ -53,6 +53,12 @@ public class NGUIImageDownloader : MonoBehaviour
             WWW xImage = new WWW(strURL);
             xImage.threadPriority = ThreadPriority.Low;
             yield return xImage;
+
+            if (!string.IsNullOrEmpty(xImage.error))
+            {
+                xImage.Dispose();
+                yield break;
+            }
 
             // Created at the widget's size; LoadImageIntoTexture resizes it to the downloaded
             // image.
