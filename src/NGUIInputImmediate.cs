@@ -75,10 +75,11 @@ public void UpdateRect() {
 		return;
 	}
 		
-	// Half-extent in pixels: UI units scaled by screen size over the root's manual size. Example:
-	// width 200, manualWidth 1280, screen 2560 gives 200 px.
-	float w = (texture.localSize.x + extraSize.x) * 0.5f * Screen.width / texture.root.manualWidth;
-	float h = (texture.localSize.y + extraSize.y) * 0.5f * Screen.height / texture.root.manualHeight;
+	// Half-extent in pixels: UI units scaled by the root's single uniform pixel scale. Example:
+	// width 200 with a pixel size adjustment of 0.5 gives 200 px.
+	float uiScale = 1f / texture.root.pixelSizeAdjustment;
+	float w = (texture.localSize.x + extraSize.x) * 0.5f * uiScale;
+	float h = (texture.localSize.y + extraSize.y) * 0.5f * uiScale;
 	Vector3 extent = new Vector3( w, h, 0 );
 
 	// 스크린 좌표 구하기.
@@ -393,11 +394,9 @@ void UpdateInputTouch() {
 							
 							// 버튼을 때는 시점
 							bool retVal = Contains( clickPos );
-							// Off on release is sent only when the finger lifts inside; a finger
-							// that left already sent off on Moved.
-							if( retVal ) {
-								SendMessageToParent(2);
-							}
+							// Off is sent on every tracked release, inside or outside; a finger
+							// that left earlier already sent off on Moved and stopped tracking.
+							SendMessageToParent(2);
 						}
 						else if( touch.phase == TouchPhase.Moved ) {
 							Vector2 clickPos = touch.position;

@@ -9,6 +9,8 @@ public class UIRoot : MonoBehaviour
 
     public int manualWidth = 1280;
     public int manualHeight = 720;
+    // UI units per screen pixel (the root scales both axes alike).
+    public float pixelSizeAdjustment { get { return (float)manualHeight / Screen.height; } }
 
     protected virtual void Awake() { if (!list.Contains(this)) list.Add(this); }
 
