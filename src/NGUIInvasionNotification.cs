@@ -35,6 +35,7 @@ static NGUIInvasionNotification _instance;
 /// Only one banner exists; a later call just replaces the text and keeps the running animation.
 /// </summary>
 public static void Show(string text,ENotiType type) {
+	noti = type;
 	if( _instance != null ) {
 		_instance.SetText( text );
 	}
