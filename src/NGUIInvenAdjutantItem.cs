@@ -49,8 +49,8 @@ public class NGUIInvenAdjutantItem : MonoBehaviour
         }
         startLabel.text = grade_Star;
 
-		// The texture is shown when IsWound() is false and hidden when it is true.
-		this.woundtexture.gameObject.SetActive(!this.myAdjutant.IsWound());
+		// The texture is shown when IsWound() is true and hidden when it is false.
+		this.woundtexture.gameObject.SetActive(this.myAdjutant.IsWound());
 	}
 
 	public stAdjutant GetAdjutant()
