@@ -65,8 +65,8 @@ public class NGUIInvenAdjutantItemFusion : MonoBehaviour
         // 장교 융합 슬롯 생성
         if (adjutantItemSlotPrefab != null)
         {
-            // New slot objects are added on every call without removing the old ones, while the
-            // equipment item itself is created only once.
+            // Slot objects are created on the first call and reused afterwards, like the
+            // equipment item itself.
             for (int i = 0; i < slotPlace.Length; ++i)
             {
                 if (slotPlace[i] == null)
@@ -74,8 +74,11 @@ public class NGUIInvenAdjutantItemFusion : MonoBehaviour
                     continue;
                 }
 
-                GameObject slotObj = NGUITools.AddChild(slotPlace[i].gameObject, adjutantItemSlotPrefab);
-                slotArray[i] = slotObj.GetComponent<NGUIAdjutantItemSlot>();
+                if (slotArray[i] == null)
+                {
+                    GameObject slotObj = NGUITools.AddChild(slotPlace[i].gameObject, adjutantItemSlotPrefab);
+                    slotArray[i] = slotObj.GetComponent<NGUIAdjutantItemSlot>();
+                }
                 
                 // 슬롯 준비
                 slotArray[i].Init( null, i );
