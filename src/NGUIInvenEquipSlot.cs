@@ -106,16 +106,16 @@ public class NGUIInvenEquipSlot : MonoBehaviour
         }
                 
         int level = _itemInfo.nLevel;
-        if (level < 0)
-            level = 0;
+        if (level < 1)
+            level = 1;
         // Frame images cycle through 01 to 05 by level, and every five levels move to the next
         // tint. Example: level 7 gives image 02 and tint index 1. Levels out of the table's range
         // keep white.
-        int imageNum = (_itemInfo.nLevel-1) % 5 + 1;
+        int imageNum = (level-1) % 5 + 1;
         string imageName = "UI_Inven_Item_" + string.Format("{0:D2}",imageNum);
         
         Color imageColor = new Color( 1.0f, 1.0f, 1.0f );
-        int index = (_itemInfo.nLevel-1) / 5;
+        int index = (level-1) / 5;
         if( index >= 0 && index < lColorList.Count )
         {
             imageColor = lColorList[index];
