@@ -363,7 +363,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			for (int gemsId = 0; gemsId < itemInfo.arrGemID.Length; gemsId++)
 			{
 				// Table entries of 0 are sockets the item does not have, so they are not counted.
-				if (gemsId < itemList.gems.arrayItemId.Length && itemList.gems.arrayItemId[gemsId] == 0)
+				if (gemsId >= itemList.gems.arrayItemId.Length || itemList.gems.arrayItemId[gemsId] == 0)
 					continue;
 				if (!dicHasGems.ContainsKey(itemList.gems.arrayItemId[gemsId]))
 					dicHasGems.Add(itemList.gems.arrayItemId[gemsId], DataManager.GetItemCount(itemList.gems.arrayItemId[gemsId]));
