@@ -738,10 +738,10 @@ public class NGUIMail : MonoBehaviour
 
 					//	SCV 응답이 하나라서 string(label_name?) 으로 찾아봐야 함
 					//	골드 이벤트 메일로 가챠를 돌릴 때 갖은 메일의 보상이 골드.
-					SimpleJSON.JSONArray arrJsonShopItemList = (SimpleJSON.JSONArray)jsonData["shopItemList"];
-					SimpleJSON.JSONNode shopItems = arrJsonShopItemList[0];
+					SimpleJSON.JSONArray arrJsonShopItemList = jsonData["shopItemList"] as SimpleJSON.JSONArray;
+					SimpleJSON.JSONNode shopItems = (arrJsonShopItemList != null && arrJsonShopItemList.Count > 0) ? arrJsonShopItemList[0] : null;
 
-					SimpleJSON.JSONNode adjutantItem = shopItems["adjutantItem"];
+					SimpleJSON.JSONNode adjutantItem = shopItems != null ? shopItems["adjutantItem"] : null;
 					if( adjutantItem != null )
 					{
 						for(int i = 0; i < adjutantItem.Count; ++i)
@@ -1202,7 +1202,9 @@ public class NGUIMail : MonoBehaviour
 							stMailInfo mail = ((NGUIMailItemData)list[j]).mailInfo;
 							if ( mail._id == _MailInfoList[i]._id )
 							{
-								scrollViewContent[(int)mail.eEMailKind].RemoveData(list[j]);
+								object oData = list[j];
+								scrollViewContent[(int)mail.eEMailKind].RemoveData(oData);
+								_MailDataLists[(int)mail.eEMailKind].Remove(oData);
 							}
 						}
 						_MailInfoList.RemoveAt(i);
