@@ -53,6 +53,7 @@ public class NGUIMailItem : BaseListItem
 		a.refListItem = this;
 		NGUITools.SetActive(this.m_UITexture_Icon.gameObject, false);
 		NGUITools.SetActive(this.m_UITexture_Slot.gameObject, true);
+		this.m_UITexture_Adjutant.material = null;
 		// Cleared before the kind-specific setup because only some reward types write a name.
 		this.m_UILabel_Name.text = string.Empty;
 		if (a.info.eEMailKind == NGUIMail.EMailKind.MAIL)
