@@ -171,7 +171,7 @@ public class NGUIOptionRenewer : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Splits at the last '+' or '-': element 0 is the text before the first sign, element 1 is the
+	/// Splits at the last '+' or '-': element 0 is the text before that sign, element 1 is the
 	/// sign plus the rest. With neither sign, LastIndexOf returns -1 and Substring throws, as does
 	/// a source with no sign leaving a one-element array.
 	/// </summary>
@@ -189,6 +189,7 @@ public class NGUIOptionRenewer : MonoBehaviour
 			num = source.LastIndexOf('-');
 		}
 		// Keeps the sign in the value, so "Attack+12" gives "Attack" and "+12".
+		array[0] = source.Substring(0, num);
 		array[1] = source.Substring(num, source.Length - num);
 		return array;
 	}
@@ -364,6 +365,8 @@ public class NGUIOptionRenewer : MonoBehaviour
 		}
 		this._beginTime = 0f;
 		this._targetCenterIndex = 1;
+		this.scrollView[0].MoveAbsolutePos(new Vector3(this.scrollView[0].gameObject.transform.position.x, this._finalTargetPosY, 0f));
+		this.scrollView[1].MoveAbsolutePos(new Vector3(this.scrollView[1].gameObject.transform.position.x, this._finalTargetPosY, 0f));
 		this.wrap[0].GetComponent<UICenterOnChild>().Recenter();
 		this.wrap[1].GetComponent<UICenterOnChild>().Recenter();
 		this.OnFinishedRoulette();
