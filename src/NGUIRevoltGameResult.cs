@@ -142,9 +142,9 @@ public class NGUIRevoltGameResult : MonoBehaviour
 
 	int GetRecruitGold( int nItemBundleID, int nTryCount )
 	{
-		// Cost doubles with each failed try, e.g. nGoldReward 50 at tries 0, 1, 2 gives 50, 100,
+		// Cost doubles with each failed try, e.g. nRecruitGold 50 at tries 0, 1, 2 gives 50, 100,
 		// 200 gold. Only the reward info and the try count affect it.
-		return m_RewardInfo.nGoldReward * Mathf.CeilToInt( Mathf.Pow( 2, nTryCount ) );
+		return m_RewardInfo.nRecruitGold * Mathf.CeilToInt( Mathf.Pow( 2, nTryCount ) );
 	}
 
 	public void SetInfo( stScoutData rewardInfo, stAdjutant adjutant )
@@ -170,9 +170,9 @@ public class NGUIRevoltGameResult : MonoBehaviour
 
 		// The count in brackets is the number of tries left, e.g. 3 - 1 gives "(2)".
 		m_AdjutantRecruit.labelRecruit.text = DataManager.TEXT( "Recruit" ) + "(" + (MaxRecruitCount - m_nTryCount).ToString() + ")";
-		// Beheading is allowed only while tries remain.
-		m_AdjutantRecruit.btnBeheading.isEnabled = (MaxRecruitCount - m_nTryCount > 0);
-		m_AdjutantRecruit.btnRecruit.isEnabled = true;
+		// Recruiting is allowed only while tries remain.
+		m_AdjutantRecruit.btnBeheading.isEnabled = true;
+		m_AdjutantRecruit.btnRecruit.isEnabled = (MaxRecruitCount - m_nTryCount > 0);
 
 		NGUITools.SetActive( recruitCollider.gameObject, false );
 
@@ -361,7 +361,7 @@ public class NGUIRevoltGameResult : MonoBehaviour
 						}
 					}
 					// Refresh re-runs SetInfo, which rebuilds the label with the server's try
-					// count and re-enables both buttons. For that reason the two buttons are
+					// count and resets both buttons' enabled state. For that reason the two buttons are
 					// disabled after this call, not before it.
 					Refresh();
 					// This also sets the state to RECRUIT before the first zoom call, because the
