@@ -120,6 +120,13 @@ public class NGUISelectBattleItem : BaseListItem
 			{
 				NGUITools.SetActive(BlackBG.gameObject, false);
 			}
+
+			if (null != Enter)
+			{
+			Enter.enabled = true;
+			Enter.collider.enabled = true;
+			Enter.SetState(UIButtonColor.State.Normal, true);
+			}
 		}
 		
 
