@@ -48,11 +48,10 @@ public class NGUIShaderRotating : MonoBehaviour
 		{
 			return;
 		}
-		// Writes go to this widget's own material copy, not the draw call's dynamic material; the
-		// dynamic material is only checked for readiness.
-		this.m_texture.material.SetFloat("_Speed", this._Speed);
-		this.m_texture.material.SetFloat("_Power", this._Power);
-		this.m_texture.material.SetFloat("_OffsetX", this._OffsetX);
-		this.m_texture.material.SetFloat("_OffsetY", this._OffsetY);
+		// Writes go to the draw call's dynamic material, which is the one used for rendering.
+		this.m_texture.drawCall.dynamicMaterial.SetFloat("_Speed", this._Speed);
+		this.m_texture.drawCall.dynamicMaterial.SetFloat("_Power", this._Power);
+		this.m_texture.drawCall.dynamicMaterial.SetFloat("_OffsetX", this._OffsetX);
+		this.m_texture.drawCall.dynamicMaterial.SetFloat("_OffsetY", this._OffsetY);
 	}
 }
