@@ -174,6 +174,9 @@ public class NGUIStageAdjutantGrow : MonoBehaviour {
 	 	DataManager.GetAdjutantData(m_selectAdjutant.strDefaultKey, out m_stSelectAdjutantData);
 		
 		listMaterial.Clear();
+		listGrowAdjutantData.Clear();
+		nLevelupCount = 0;
+		nSetAdjutantGrowExp = 0;
 		
 		// Level 0 is not a valid target. The experience table is read at level - 1, so this guard
 		// prevents a negative index.
@@ -965,6 +968,8 @@ int nLV5TempState = 0;
 				}
 				default:
 				{
+					stageAdjutantInfo.ClickAbleGrow();
+					bGrowING = false;
 					NGUIMessageBox.CreateMessageBoxForNetworkError(eErrorType, null, null, m_uiEffectPlace.gameObject);
 					break;
 				}
