@@ -439,7 +439,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	/// <summary>
 	/// Fills the whole screen for one adjutant. compAdjutant is the adjutant it is compared with;
 	/// pass the same adjutant to hide the comparison. Both must be non-null, since both are
-	/// dereferenced. It can run again on the same instance after any change, and re-adds an item
+	/// dereferenced. It can run again on the same instance after any change, and replaces the item
 	/// slot prefab under each item place every time.
 	/// </summary>
 	public void SetInfo(stAdjutant adjutant, stAdjutant compAdjutant)
@@ -881,6 +881,11 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			if (this.adjutantitemSlotprefab != null && !InventoryScene.IsShowRefusion && !InventoryScene.IsShowDisassemble)
 			{
+				if (this.adjutantItemSlot[n] != null)
+				{
+					UnityEngine.Object.Destroy(this.adjutantItemSlot[n].gameObject);
+					this.adjutantItemSlot[n] = null;
+				}
 				GameObject gameObject = NGUITools.AddChild(this.adjutantItemPlace[n].gameObject, this.adjutantitemSlotprefab);
 				if (gameObject != null && adjutant.EquipItem != null)
 				{
@@ -1225,6 +1230,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	{
 		int num = 0;
 		this.curMaterialNum = 0;
+		this.staffUILeft.Clear();
 		ArrayList arrayList = new ArrayList();
 
 		// The list is created once and reused; its size, offset and depth are fixed layout values.
@@ -3307,7 +3313,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 
 	/// <summary>
 	/// Off means the button is disabled and the texture gets a gray shader, only when not already
-	/// gray. On always makes a new material.
+	/// gray. On makes a new material only when the texture does not already use the plain shader.
 	/// </summary>
 	private void BtnActive(bool bOn, UITexture texture)
 	{
@@ -3317,7 +3323,10 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		}
 		if (bOn)
 		{
-			texture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+			if (texture.material == null || texture.material.shader.name != "Unlit/Transparent Colored")
+			{
+				texture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+			}
 
 			UIButton component = texture.gameObject.GetComponent<UIButton>();
 			if (component != null)
