@@ -36,10 +36,14 @@ public class NGUIStageInfoRewardItem : BaseListItem
 		
 		m_rewardData = rewardData;
 		
+		if (m_equipItem != null) { Destroy(m_equipItem.gameObject); m_equipItem = null; }
+		if (m_slot != null) { Destroy(m_slot.gameObject); m_slot = null; }
+		if (m_equipAdjutantItem != null) { Destroy(m_equipAdjutantItem.gameObject); m_equipAdjutantItem = null; }
+		
 		if (rewardData.type_ == NGUIStageInfoRewardItemData.EItemType.ITEM)
 		{
-			// Each type adds a new child under the slot point; children from an earlier type are
-			// not removed, so reusing this item for a different entry stacks slots.
+			// Each type adds a new child under the slot point; the child from the earlier entry is
+			// destroyed above, so reusing this item does not stack slots.
 			GameObject obj = NGUITools.AddChild(m_slotPoint.gameObject, m_pfEquipItem);
 			m_equipItem = obj.GetComponent<NGUIInvenEquipmentItem>();
 			
