@@ -180,6 +180,7 @@ public class NGUIToast : MonoBehaviour
                 NGUITools.DestroyImmediate( toastInstance.gameObject );
                 toastInstance = null;
             }
+            return;
         }
 
         stToastInfo info = m_qMessages[ 0 ];
