@@ -13,6 +13,7 @@ public class NGUITutorialTouch : MonoBehaviour
 	public UILabel obtainGoldLabel;
 	
 	bool isTouch = false;
+	int touchGold = 30;
 	
 	/// <summary>
 	/// Set once the player taps and never reset, so callers can poll it to see whether the prompt
@@ -44,6 +45,7 @@ public class NGUITutorialTouch : MonoBehaviour
 	public void SetInfo(string text, int touchGold)
 	{
 		touchLabel.text = text;
+		this.touchGold = touchGold;
 		obtainGoldLabel.text = "+ " + touchGold.ToString() + DataManager.TEXT("Gold");
 	}
 	
@@ -67,8 +69,8 @@ public class NGUITutorialTouch : MonoBehaviour
 		tweener.style = UITweener.Style.OncePingPoing;
 		tweener.method = UITweener.Method.Linear;
 		
-		// The gold added here is a fixed 30 and does not use the touchGold value shown by SetInfo.
-		DataManager.Goodsinfo.gold += 30;
+		// The gold added here is the touchGold value shown by SetInfo (30 if SetInfo was not called).
+		DataManager.Goodsinfo.gold += touchGold;
 		
 		SendMessageUpwards("RefreshTopContainer");
 	}
