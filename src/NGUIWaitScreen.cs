@@ -31,7 +31,7 @@ public class NGUIWaitScreen : MonoBehaviour
 	/// </summary>
 	public static NGUIWaitScreen Begin(bool immediately = true)
 	{
-		if (mInst != null)
+		if (IsWait())
 			return mInst;
 	
 		// Both root names are tried because scenes may name the NGUI root either way.
@@ -89,6 +89,9 @@ public class NGUIWaitScreen : MonoBehaviour
 
 	public static bool IsWait()
 	{
+		if (mInst != null && NGUIWaitScreen.beginWaitTime != 0
+			&& (MainController.realTimeSinceStartup - NGUIWaitScreen.beginWaitTime) > MAX_IDLETIME)
+			End();
 		return (mInst != null);
 	}
 }
