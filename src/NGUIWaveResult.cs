@@ -133,6 +133,8 @@ public class NGUIWaveResult : MonoBehaviour
 		}
 		
 		NGUITools.SetActive(nextButton.gameObject, isShowNextButton);
+		if (!isShowNextButton)
+			nextButtonAutoNextTime = 0;
         buttonGrid.Reposition();
 
 		// 땅 따먹기인 경우에는 오토 소모를 초기화 해줍니다.
