@@ -188,9 +188,9 @@ public class NGUI_GuildWarField : UIController
 						}
 					}
 
-					// Integer division: 10 members in 5 slots gives 2, and the loop below then
-					// makes 3 buttons (0..2); 4 members give 0 and no buttons.
-					int totalPage = arFieldData.Count / goGuildWarFieldSlot.Length;
+					// Last page index: 10 members in 5 slots gives 1, and the loop below then
+					// makes 2 buttons (0..1); 4 members give 0 and no buttons.
+					int totalPage = (arFieldData.Count - 1) / goGuildWarFieldSlot.Length;
 
 					if(totalPage > 0)
 					{
