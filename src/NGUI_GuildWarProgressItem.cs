@@ -21,9 +21,10 @@ public class NGUI_GuildWarProgressItem : BaseListItem
 
 	private void SetInfo(stGuildWarProgressData data)
 	{
-		// A recycled row that already shows the same index skips reassigning labels and reloading
-		// the texture.
-		if(hasRowData && rowdata.nIndex == data.nIndex)
+		// A recycled row that already shows the same index, names and result skips reassigning labels
+		// and reloading the texture.
+		if(hasRowData && rowdata.nIndex == data.nIndex && rowdata.bVictory == data.bVictory
+			&& rowdata.sNicname == data.sNicname && rowdata.sGuildName == data.sGuildName)
 		{
 			return;
 		}
