@@ -132,6 +132,7 @@ public class NGUI_PRF_GuardianFriends_invite : UIController
 
 	void UIsetting()
 	{
+		m_InviteItemDataList.Clear();
 		for(int i =0; i <DataManager.Instance.m_friends.Count ; i++)
 		{
 			NGUIGuardianFriendInviteItemData temp = new NGUIGuardianFriendInviteItemData();
