@@ -788,9 +788,8 @@ public partial class Player : Human
 
 		if (0f != skillData.GetEffect(DataManager.CONST_FLOAT_MOVELENGTH))
 		{
-			// When MOVELENGTH is set, the distance becomes the length of the flattened forward
-			// vector. For an upright transform that is 1, so the loops below never run.
-			fDistance = front.magnitude;
+			// When MOVELENGTH is set, its value replaces the skill's move distance.
+			fDistance = skillData.GetEffect(DataManager.CONST_FLOAT_MOVELENGTH);
 		}
 
 		front.Normalize();
