@@ -177,6 +177,9 @@ public partial class Player:Human {
 					}
 				}
 			}
+			if(myMount.navMeshAgent.path.corners.Length == 0) {
+				return myMount.transform.position;
+			}
 			Vector3 output = myMount.navMeshAgent.path.corners[0];
 			return output;
 		}
@@ -192,6 +195,9 @@ public partial class Player:Human {
 						return ena.path.corners[i+1];
 					}
 				}
+			}
+			if(ena.path.corners.Length == 0) {
+				return this.transform.position;
 			}
 			Vector3 output = ena.path.corners[0];
 			return output;
