@@ -93,6 +93,19 @@ public class RewardScene : UIController
 
 		m_ItemInfo = new stItemDrop[3];
 
+		GameObject go;
+
+		NGUIRewardItem tempItem; 
+
+		// These three placeholder items keep tempItemlist at three entries, so that SetInfo can
+		// overwrite each index.
+		for(int i=0; i< 3 ; i++)
+		{
+			go = new GameObject("NGUIRewardItem");
+			tempItem = go.AddComponent<NGUIRewardItem>();
+			tempItemlist.Add(tempItem);
+		}
+
 
 		// Without a MainController, for example when the scene is run on its own, a DataManager is
 		// created and loaded here, and SetInfo is called with episode 1.
@@ -112,19 +125,6 @@ public class RewardScene : UIController
 			DataManager.SetEpisode(DataManager.E_SCENARIO_MODE.NORMAL, DataManager.m_nEpisode, 1);
 
 			SetInfo(1);
-		}
-
-		GameObject go;
-
-		NGUIRewardItem tempItem; 
-
-		// These three placeholder items keep tempItemlist at three entries, so that SetInfo can
-		// overwrite each index.
-		for(int i=0; i< 3 ; i++)
-		{
-			go = new GameObject("NGUIRewardItem");
-			tempItem = go.AddComponent<NGUIRewardItem>();
-			tempItemlist.Add(tempItem);
 		}
 
 
@@ -769,6 +769,14 @@ public class RewardScene : UIController
 				else
 				{
 					NGUIMessageBox.CreateMessageBoxForNetworkError(nErrorCode);
+
+					foreach (UIWidget item in rewardWidget.boxTexture)
+					{
+						if(item.gameObject.activeSelf)
+						{
+							UIEventListener.Get(item.gameObject).onClick += new UIEventListener.VoidDelegate(OnClickCard);
+						}
+					}
 				}
 			}
 		}
