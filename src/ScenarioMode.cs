@@ -127,9 +127,10 @@ public class ScenarioMode
 		mCharIndexes = new int[count];
 
 		string[] charArray = new string[count];
-		for (int i = 0; i < count; ++i)
+		for (int i = 0, n = 0; i < DataManager.SelectedStage.sLeft.Length; ++i)
 		{
-			charArray[i] = DataManager.SelectedStage.sLeft[i];
+			if (!string.IsNullOrEmpty(DataManager.SelectedStage.sLeft[i]))
+				charArray[n++] = DataManager.SelectedStage.sLeft[i];
 		}
 		
 		for (int i = 0; i < count; ++i)
