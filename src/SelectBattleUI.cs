@@ -224,8 +224,7 @@ public class SelectBattleUI : UIController
 			m_OverlapScene.SetInfo( nType );
 		}
 
-		// This depends on nCachedType from SetInfo. When opened from the list, it keeps whatever
-		// SetInfo last stored.
+		// This depends on nCachedType, set by SetInfo or by the list entry that was opened.
 		if((int)EBattleMode.PC_PVP_MACTH == nCachedType)
 		{
 			PVPScene scene = m_OverlapScene.GetComponent<PVPScene>();
@@ -259,6 +258,7 @@ public class SelectBattleUI : UIController
 
 	void OnEnterContents(int type)
 	{
+		nCachedType = type;
 		// NONE, PC_PVP_MACTH and unknown values do nothing.
 		switch ((EBattleMode)type)
 		{
