@@ -424,7 +424,10 @@ public partial class SelectDominionScene3D : UIController
 
     void OnDisable()
     {
+        TouchEventHandler.onTouchDownHandler -= OnTouchDown;
         TouchEventHandler.onTouchUpHandler -= OnTouchUp;
+        TouchEventHandler.onMouse1DownHandler -= OnMouse1Down;
+        TouchEventHandler.onMouse1UpHandler -= OnMouse1Up;
         TouchEventHandler.onDraggingStartHandler -= OnDraggingStart;
         TouchEventHandler.onDraggingEndHandler -= OnDraggingEnd;
         TouchEventHandler.onDraggingHandler -= OnDragging;
@@ -1257,7 +1260,7 @@ public partial class SelectDominionScene3D : UIController
 
                         _invasionYesNoMessageBox = NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false);
 
-						_invasionYesNoMessageBox.registerEvent(new EventDelegate(this, "OnClickReinforcementCommand"),
+						_invasionYesNoMessageBox.registerEvent(new EventDelegate(this, "OnClickReinforcementDelegate"),
 		                                                    new EventDelegate(this, "OnClickReinforcementClose"),
 		                                                    null,
 		                                                    new EventDelegate(this, "OnClickReinforcementClose"));
