@@ -345,8 +345,8 @@ public class StageInfoScene : UIController {
     {
         GamePlayScene.stageGetType = StageData.GetType.SCENARIO;
 
-        // These statics outlive this screen. wayToGetObject is cleared in OnFinisheEndScene after
-        // the caller is notified.
+        // These statics outlive this screen. wayToGetObject and fromWayToGet are cleared in
+        // OnFinisheEndScene after the caller is notified.
         fromWayToGet = true;
         wayToGetObject = caller;
         prevEpisodeId = DataManager.currentEpisode;
@@ -405,6 +405,7 @@ public class StageInfoScene : UIController {
 		}
 
 		/// 애니메이션 실행
+		bool lbStartAttached = false;
 		for (int laI = 0; laI < widget.riceTextures.Length; ++laI) 
 		{
 			if (widget.riceTextures[laI] != null && widget.riceTextures[laI].gameObject.activeSelf == true) 
@@ -420,15 +421,22 @@ public class StageInfoScene : UIController {
 				TweenAlpha.Begin(widget.riceTextures[laI].gameObject, 0.5f, 0f);
 				
 				UITweener laTween = TweenPosition.Begin(widget.riceTextures[laI].gameObject, 0.5f, lbPosition);
-				// The battle request is sent only once, when the tween on icon 0 finishes.
-				if (laI == 0)
-					laTween.AddOnFinished(new EventDelegate(this, "StartGame"));						
+				// The battle request is sent only once, when the tween on the first shown icon finishes.
+				if (lbStartAttached == false)
+				{
+					laTween.AddOnFinished(new EventDelegate(this, "StartGame"));
+					lbStartAttached = true;
+				}
 			}
 		}
 
 		// The button stays off until StartGameCallback turns it back on, so the start cannot be
 		// sent twice.
 		widget.battleStateButton.isEnabled = false;
+
+		// With no icon shown there is no tween, so the request is sent at once.
+		if (lbStartAttached == false)
+			StartGame();
     }
 	
 	protected void StartGame()
@@ -586,6 +594,7 @@ public class StageInfoScene : UIController {
 			wayToGetObject.SendMessage("OnCloseStageInfo", SendMessageOptions.DontRequireReceiver);
 			wayToGetObject = null;
 		}		
+		fromWayToGet = false;
 
 		NGUITools.Destroy(gameObject);
 	}
