@@ -182,9 +182,9 @@ public class T3DynamicFont : MonoBehaviour {
 		// list holds this renderer twice.
 		if(_fontName != _font.name) 
 		{
-			if(dicFontList.ContainsKey(_font.name))
+			if(_fontName != null && dicFontList.ContainsKey(_fontName))
 			{
-				font = dicFontList[_font.name];
+				font = dicFontList[_fontName];
 				int removeIndex = -1;
 				for(int i = 0 ; i < font.lstObj.Count ; i++ )
 				{
@@ -355,7 +355,7 @@ public class T3DynamicFont : MonoBehaviour {
 			
 			CharacterInfo ch;
 			if( _font.GetCharacterInfo( c, out ch, _fontSize, _fontStyle ) ) {
-				lineWidth += (int)(_wordSpacing+ch.width );
+				lineWidth += (int)(_wordSpacing+ch.width ) + Mathf.RoundToInt(_fontSize * _kerning * 0.5f);
 			}
 		}
 		
@@ -522,8 +522,10 @@ public class T3DynamicFont : MonoBehaviour {
 				break;
 			}
 			
-			// Reads two characters after '<'; a '<' within the last two characters throws an index
-			// error.
+			// Reads two characters after '<'; a '<' within the last two characters ends the parsing.
+			if( nIndex + 2 >= _text.Length ) {
+				break;
+			}
 			char c = _text.ToCharArray()[nIndex+1];
 			char c2 = _text.ToCharArray()[nIndex+2];
 			
@@ -649,12 +651,12 @@ public class T3DynamicFont : MonoBehaviour {
 			bottomRight.x = topLeft.x + ( scaleMultiplier.x * ch.vert.width );
 			bottomRight.y = topLeft.y - ( scaleMultiplier.y * ch.vert.height );
 			
-			lineWidth += _wordSpacing + (int)ch.width;
+			lineWidth += _wordSpacing + (int)ch.width + Mathf.RoundToInt(_fontSize * _kerning * 0.5f);
 			{		
-				_verts.Add( new Vector3( bottomRight.x - pivotOffset.x - (_fontSize * _kerning * 0.5f), topLeft.y - pivotOffset.y ) );
-				_verts.Add( new Vector3( topLeft.x - pivotOffset.x - (_fontSize * _kerning * 0.5f), topLeft.y - pivotOffset.y ) );
-				_verts.Add( new Vector3( topLeft.x - pivotOffset.x + (_fontSize * _kerning * 0.5f), bottomRight.y - pivotOffset.y ) );
-				_verts.Add( new Vector3( bottomRight.x - pivotOffset.x + (_fontSize * _kerning * 0.5f), bottomRight.y - pivotOffset.y ) );				
+				_verts.Add( new Vector3( bottomRight.x - pivotOffset.x, topLeft.y - pivotOffset.y ) );
+				_verts.Add( new Vector3( topLeft.x - pivotOffset.x, topLeft.y - pivotOffset.y ) );
+				_verts.Add( new Vector3( topLeft.x - pivotOffset.x, bottomRight.y - pivotOffset.y ) );
+				_verts.Add( new Vector3( bottomRight.x - pivotOffset.x, bottomRight.y - pivotOffset.y ) );				
 
 				if( ch.flipped ) {
 					_uvs.Add( new Vector2( ch.uv.xMin, ch.uv.yMax ) );
