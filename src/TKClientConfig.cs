@@ -86,6 +86,8 @@ public class TKClientConfig : MonoBehaviour
 		{
 			DataManager.DebugLog( "[DownloadConfig] wwwDownload.text = " + wwwDownload.text );
 			
+			try
+			{
 			JSONNode jsonConfig = JSON.Parse( wwwDownload.text );
 			
 			TKClientConfig.bOneStoreDevMode = (jsonConfig["OneStoreDevMode"].AsInt == 1 ? true : false);
@@ -171,6 +173,11 @@ public class TKClientConfig : MonoBehaviour
 				{
 					TKClientConfig.strTaiwanEventURLs[i] = arrEventURLs[i].Value;
 				}
+			}
+			}
+			catch( Exception e )
+			{
+				DataManager.DebugLog( "[DownloadConfig] parse error = " + e.Message );
 			}
 		}
 
