@@ -719,6 +719,15 @@ public class TitleScene : UIController
 		EnableLoginContainer(true);
 	}
 	
+	private void ShowSignUpFailed()
+	{
+		NGUIWaitScreen.End();
+		mLoginRequestTick = 0.0f;
+		NGUIMessageBox mb = NGUIMessageBox.CreateMessageBox("SignUp", DataManager.TEXT("Cannot Login to Server"), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, true);
+		EventDelegate ed = new EventDelegate(() => RetryLogin());
+		mb.registerEvent(null, null, ed, ed);
+	}
+	
 	private void PatchForceQuit()
 	{
 		MainController.dataMgr.Quit();
@@ -1618,10 +1627,12 @@ public class TitleScene : UIController
 					else if(result == 11)
 					{
 						Debug.Log("ObsanorOn : Invalid Token.");
+						ShowSignUpFailed();
 					}
 					else
 					{
 						Debug.Log("ObsanorOn : Exception error.");
+						ShowSignUpFailed();
 					}
 				}
 			}
