@@ -98,26 +98,26 @@ public class UIAdjutantCard : UIWindow
             strJOB = "Archer";
         }
 
-        // These literal indices pass the label slots 1..6 and do not use the LABEL_ constants
+        // These calls pass the label slots through the LABEL_ constants
         // above.
-        SetText(DataManager.TEXT(strJOB), 1);
+        SetText(DataManager.TEXT(strJOB), LABEL_JOB);
 
         // The maximum level shown is always 300, whatever the adjutant's data.
         int tmpMaxLv = 300;
         string limitText = _adjutantData.iLv + "/" + tmpMaxLv;
-        SetText(limitText, 2);
+        SetText(limitText, LABEL_LIMIT);
 
         string ldsText = adjData.GetFinalLDS((int)_adjutantData.iTranscendence).ToString();
-        SetText(ldsText, 3);
+        SetText(ldsText, LABEL_LDS);
 
         string strText = adjData.GetFinalSTR((int)_adjutantData.iTranscendence).ToString();
-        SetText(strText, 4);
+        SetText(strText, LABEL_STR);
 
         string intText = adjData.GetFinalINT((int)_adjutantData.iTranscendence).ToString();
-        SetText(intText, 5);
+        SetText(intText, LABEL_INT);
 
         string polText = adjData.GetFinalPOL((int)_adjutantData.iTranscendence).ToString();
-        SetText(polText, 6);
+        SetText(polText, LABEL_POL);
         
         objBG[BODY_FACE].renderer.material.mainTexture = MainController.dataMgr.LoadFaceImages(adjData.icon);
     }
