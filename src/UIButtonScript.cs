@@ -232,6 +232,7 @@ public class UIButtonScript : UIScript {
 
 				if (bMouseUp)
 				{
+                    if( m_bClick ) Select(false);
                     m_bClick = false;
 				}
             }//if
@@ -307,6 +308,7 @@ public class UIButtonScript : UIScript {
 				
 				if (bMouseUp)
 				{
+					if( m_bClick ) Select(false);
 					m_bClick = false;
 				}
 			}//if
@@ -318,6 +320,7 @@ public class UIButtonScript : UIScript {
 				if (bContain == false )
 				{
 					m_bClick = false;
+					Select(false);
 					m_Parent.OnUIMessage(nID, 0, (int)BUTTON_MESSAGE.BTN_RELEASE);
 				}
 			}//if    
@@ -379,6 +382,7 @@ public class UIButtonScript : UIScript {
 						{
 							Vector2 touchPos = touch.position;
 							fingerId = -1;
+							Select(false);
 							
 							bool bContain = Contains(touchPos);
 							if (bContain)
@@ -501,6 +505,7 @@ public class UIButtonScript : UIScript {
 							{
 								Vector2 touchPos =  (Vector2)touch.position;
 								fingerId = -1;
+								Select(false);
 								bool bContain = Contains(touchPos);
 								if (bContain)
 								{
