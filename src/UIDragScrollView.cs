@@ -65,7 +65,7 @@ public class UIDragScrollView : MonoBehaviour
 
         // Only a found or matching view counts as auto-found; a different view assigned in the
         // inspector is never replaced.
-        if (scrollView == null)
+        if (scrollView == null || (mAutoFind && scrollView != drag))
         {
             scrollView = drag;
             mAutoFind = true;
