@@ -103,10 +103,10 @@ public class UIJoystickScript : UIScript
 			return;
 		}
 
-		// Converts the half size from NGUI's manual resolution to screen pixels. Width 200,
-		// manualWidth 1280 and a 1920 screen give 150.
-		float num1 = uitexture.width * 0.5f * UnityEngine.Screen.width / uitexture.root.manualWidth;
-		float num2 = uitexture.height * 0.5f * UnityEngine.Screen.height / uitexture.root.manualHeight;
+		// Converts the half size to screen pixels by the root's one uniform scale. Width 200 and a
+		// pixel size adjustment of 0.5 give 200.
+		float num1 = uitexture.width * 0.5f / uitexture.root.pixelSizeAdjustment;
+		float num2 = uitexture.height * 0.5f / uitexture.root.pixelSizeAdjustment;
 		UnityEngine.Vector3 v = new UnityEngine.Vector3(num1, num2, 0f);
 
 		UnityEngine.Vector3 vector2 = UnityEngine.Vector3.zero;
@@ -231,6 +231,11 @@ public class UIJoystickScript : UIScript
 							// it in the same frame are skipped.
 							break;
 						}
+					}
+					else if (m_Rect.Contains(v))
+					{
+						m_iTouchIndex = Input.GetTouch(i).fingerId;
+						break;
 					}
 				}
 				else
