@@ -453,11 +453,11 @@ public class UIListBoxScript : UIScript
 		int nColumnCount = (int)(objBG[EdgeIndex].transform.localScale.y / m_fMargin);
 		int nItemCount = m_aryChildren.Count - 1;
 		
-		float fLeftStart = m_fMargin * 0.5f;
+		float fLeftStart = (nColumnCount - 1) * m_fMargin * 0.5f;
 				
-		// Centers the columns on x=0: with 3 columns of width 100, index 0 is placed at -50, index
-		// 2 at 150.
-		float nMarginX = ((nItemCount % m_nColumnCount) - (m_nColumnCount / 2)) * fColumnSize + fColumnSize * 0.5f;
+		// Centers the columns on x=0: with 3 columns of width 100, index 0 is placed at -100, index
+		// 2 at 100.
+		float nMarginX = ((nItemCount % m_nColumnCount) - (m_nColumnCount * 0.5f)) * fColumnSize + fColumnSize * 0.5f;
 		float nMarginY = fLeftStart - (nItemCount / m_nColumnCount) * m_fMargin;
 		
 		child.transform.parent = objBG[1].transform;
@@ -525,12 +525,12 @@ public class UIListBoxScript : UIScript
 		float fColumnSize = objBG[EdgeIndex].transform.localScale.x / m_nColumnCount;
 		int nColumnCount = (int)(objBG[EdgeIndex].transform.localScale.y / m_fMargin);
 		
-		float fLeftStart = m_fMargin * 0.5f;
+		float fLeftStart = (nColumnCount - 1) * m_fMargin * 0.5f;
 		
 		int nItemIndex = 0;
 		foreach( UIListBoxItemScript objChild in m_aryChildren )
 		{
-			float nMarginX = ((nItemIndex % m_nColumnCount) - (m_nColumnCount / 2)) * fColumnSize + fColumnSize * 0.5f;
+			float nMarginX = ((nItemIndex % m_nColumnCount) - (m_nColumnCount * 0.5f)) * fColumnSize + fColumnSize * 0.5f;
 			float nMarginY = fLeftStart - (nItemIndex / m_nColumnCount) * m_fMargin;
 			
 			objChild.transform.localPosition = new Vector3( nMarginX, nMarginY , 0);	
