@@ -200,8 +200,9 @@ public class VisitScene : UIController
 			{
 				int nCharIndex = GetCharSlot (DataManager.GetInstance().PUBLIC_CHARACTER_SLOT [i]);
 				// A slot key with no matching character skips the model, leaving m_VisitChar as it
-				// was.
-				if (nCharIndex < 0) continue;
+				// was, or uses the first character when none has been set yet.
+				if (nCharIndex < 0 && m_VisitChar != null) continue;
+				if (nCharIndex < 0) nCharIndex = 0;
 
 				stCharacter kChar = DataManager.GetInstance().PUBLIC_CHARACTER[nCharIndex];
 				m_VisitChar					= kChar;
