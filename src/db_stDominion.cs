@@ -311,6 +311,7 @@ public class stDominion
 		//QuestList
 		if (scvJson["QuestList"] != null)
 		{
+			QuestList.Clear();
 			JSONArray jsonTemp = (JSONArray)scvJson["QuestList"];
 			if (jsonTemp.Count > 0)
 			{
