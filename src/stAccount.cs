@@ -588,8 +588,11 @@ public class stAccount
 		}
 
 		
-		// Unlike its neighbours, this key is read without a presence check.
-		this.numCharacterSlot	=	int.Parse(( string )jsonSender["numCharacterSlot"]);
+		// Like its neighbours, this key keeps its old value when absent.
+		if(null != jsonSender["numCharacterSlot"])
+		{
+			this.numCharacterSlot	=	int.Parse(( string )jsonSender["numCharacterSlot"]);
+		}
 		if(null != jsonSender["numItemSlot"]) 
 		{
 			this.numItemSlot		=	int.Parse(( string )jsonSender["numItemSlot"]);
