@@ -303,6 +303,10 @@ public partial class Enemy : Human
 					return myMount.navMeshAgent.path.corners[i+1];
 				}
 			}
+			if ( myMount.navMeshAgent.path.corners.Length == 0 )
+			{
+				return myMount.transform.position;
+			}
 			Vector3						Out		= myMount.navMeshAgent.path.corners[0];
 			return Out;
 		}
@@ -320,6 +324,10 @@ public partial class Enemy : Human
 				{
 					return navMeshAgent.path.corners[i+1];
 				}
+			}
+			if ( navMeshAgent.path.corners.Length == 0 )
+			{
+				return transform.position;
 			}
 			Vector3						Out		= navMeshAgent.path.corners[0];
 			return Out;
