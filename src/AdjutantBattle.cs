@@ -268,11 +268,12 @@ public class AdjutantBattle
 			{
 				stAdjutantData data;
 				// A deck applies only if every named member appears in the given roster. A deck
-				// with no members always matches because 0 == 0, and duplicate matches could also
-				// make the counts equal.
+				// with no members always matches because 0 == 0; each member counts once, so
+				// duplicates in the roster cannot stand in for a missing one.
 				if (DataManager.GetAdjutantData(adjs[k].strID, out data) && deck.m_MemberName[j] == data.strUniqueID)
 				{
 					num2++;
+					break;
 				}
 			}
 		}

@@ -24,9 +24,9 @@ public class GameContentsBasic {
 	}
 	
 	/// <summary>
-	/// True when the number of adjutant matches equals the count of real keys in the deck. Matches
-	/// are counted per pair, so a key matched by two adjutants counts twice, and a deck with no
-	/// real keys matches only when nothing matches.
+	/// True when the number of adjutant matches equals the count of real keys in the deck. Each
+	/// key counts once when any adjutant matches it, and a deck with no real keys matches only
+	/// when nothing matches.
 	/// </summary>
 	protected bool IncludedAdjutant( stTeamBuff kDeck, stAdjutant[] akAdjutant )
 	{
@@ -54,6 +54,7 @@ public class GameContentsBasic {
 					if( kDeck.m_MemberName[iDeckOp] == stData.strKey )
 					{
  						iMatch++;
+						break;
 					}
 				}
 			}

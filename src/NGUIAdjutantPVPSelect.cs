@@ -2058,8 +2058,8 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	#region DECK_BUFF_EFFECTS
 	/// <summary>
 	/// True when the number of name matches equals the number of real required names. Blank, "NONE"
-	/// and null entries are not counted as requirements. Two units with the same required name each
-	/// add a match, so a deck can satisfy the count even when some required name is missing.
+	/// and null entries are not counted as requirements. Each required name counts once when any
+	/// unit has it, so repeated units cannot stand in for a missing name.
 	/// </summary>
 	protected bool IncludedAdjutant( stTeamBuff buff, stAdjutant[] adjutant )
 	{
@@ -2085,6 +2085,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 					if( buff.m_MemberName[ i ] == tdata.name )
 					{
 						compareCount++;
+						break;
 					}
 				}
 			}
