@@ -978,8 +978,8 @@ public class DominionPlay
     }
 
     /// <summary>
-    /// Counts our selected heroes with a non-empty key. The first that many entries are then copied
-    /// in order, which assumes the filled entries come first. A hero with no slot keeps 0.
+    /// Counts our selected heroes with a non-empty key. The filled entries are then copied in order,
+    /// skipping empty ones. A hero with no slot keeps 0.
     /// </summary>
     public void SetDominionChar()
     {
@@ -995,9 +995,10 @@ public class DominionPlay
         string[] selectedChars = new string[nMaxPlayerCount];
 
         // 임시 배열에 데이터 테이블의 캐릭터 정보를 복사한다.
-        for (int i = 0; i < nMaxPlayerCount; i++)
+        for (int i = 0, n = 0; i < DataManager.myInfo.SelectedPlayerCharIds.Length; i++)
         {
-            selectedChars[i] = DataManager.myInfo.SelectedPlayerCharIds[i];
+            if (!string.IsNullOrEmpty(DataManager.myInfo.SelectedPlayerCharIds[i]))
+                selectedChars[n++] = DataManager.myInfo.SelectedPlayerCharIds[i];
         }
 
         for (int i = 0; i < nMaxPlayerCount; i++)
