@@ -268,6 +268,11 @@ public class NGUIFriendItem : BaseListItem
 
 			yield return download;
 
+			if( !string.IsNullOrEmpty(download.error) ){
+				download.Dispose();
+				yield break;
+			}
+
 			// 이미지 다운로드 갱신
 			texture = new Texture2D(profileImageTexture.width, profileImageTexture.height,TextureFormat.ARGB32,false,true);
 			download.LoadImageIntoTexture(texture);

@@ -244,6 +244,10 @@ public class NGUIGuildDetailInfoPersonListItem : BaseListItem
 			WWW www = new WWW( url );
 			www.threadPriority = ThreadPriority.Low;
 			yield return www;
+			if( !string.IsNullOrEmpty( www.error ) ) {
+				www.Dispose();
+				yield break;
+			}
 			
 			if(texture == null) {
 				// The new texture takes the widget's size; LoadImageIntoTexture then resizes it to

@@ -366,6 +366,11 @@ public class NGUIGuildMemberListItem : BaseListItem
 			WWW www = new WWW(_imageURL);
 			www.threadPriority = ThreadPriority.Low;
 			yield return www;
+			if (!string.IsNullOrEmpty(www.error))
+			{
+				www.Dispose();
+				yield break;
+			}
 			saveTexture = new Texture2D(this.profileTexture.width, this.profileTexture.height, TextureFormat.ARGB32, false, true);
 			www.LoadImageIntoTexture(saveTexture);
 			if (saveTexture != null && this.profileTexture != null)
