@@ -234,14 +234,14 @@ public class NGUIChat : MonoBehaviour
 
 	/// <summary>
 	/// Splits a received line on ':' into a header and payload and returns the text to show, or
-	/// empty when nothing should be listed. Payloads holding ':' get cut at the first one.
+	/// empty when nothing should be listed. Payloads keep any ':' they hold.
 	/// </summary>
 	private string ParseChatHeader(string t, bool isGuild = false)
 	{
 		string[] array = t.Split(new char[]
 		{
 			':'
-		});
+		}, 2);
 		string result = string.Empty;
 		if (array.Length < 2)
 		{
@@ -507,6 +507,7 @@ public class NGUIChat : MonoBehaviour
 		else if (array[0].Contains((COMPLETE_MISSION)))
 		{
 			// COMPLETE_MISSION:2:2
+			array = t.Split(new char[] { ':' });
 			if (array.Length != 3)
 			{
 				return result;

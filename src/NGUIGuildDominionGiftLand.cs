@@ -207,12 +207,11 @@ public class NGUIGuildDominionGiftLand : TKPopup
 
 	/// <summary>
 	/// Lines have the form "header:body"; text with no colon gives an empty string, which the
-	/// caller drops. Only text after the first colon is kept, so a body that holds a colon is cut
-	/// short.
+	/// caller drops. The body is all the text after the first colon, colons included.
 	/// </summary>
 	private string ParseChatHeader(string receiveStr, bool isBattleChat = false)
 	{
-		string[] input_list = receiveStr.Split(':');
+		string[] input_list = receiveStr.Split(new char[] { ':' }, 2);
 
 		string message = string.Empty;
 		if (input_list.Length < 2)
