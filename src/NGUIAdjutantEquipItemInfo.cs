@@ -935,8 +935,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
         string[] temp = str.Split(delimiter);
 
         // LastIndexOf is used rather than the split pieces, so a name that itself contains '+' or
-        // '-' still puts the whole value into element 1. Element 0 is only the text before the
-        // first delimiter.
+        // '-' still puts the whole name into element 0 and the whole value into element 1.
         int last = str.LastIndexOf('+');
 
         if (last < 0)
@@ -944,6 +943,7 @@ public class NGUIAdjutantEquipItemInfo : MonoBehaviour
             last = str.LastIndexOf('-');
         }
 
+        temp[0] = str.Substring(0, last);
         temp[1] = str.Substring(last, str.Length - last);
         return temp;
     }

@@ -371,6 +371,7 @@ public class NGUIInvenAdjutantItemReinforce : MonoBehaviour
         {
             i = ss.LastIndexOf('-');
         }
+        split[0] = ss.Substring(0,i);
         split[1] = ss.Substring(i,ss.Length - i);
 
         return split;
