@@ -186,7 +186,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				System.DateTime changeSkillCompleteTime = adjutantSchool[changeSkillIndex].timeComplete.ToLocalTime().AddSeconds(30);
 				TimeSpan changeSkillLimitTime = changeSkillCompleteTime.Subtract(DataManager.dtNow);
 
-				if (changeSkillLimitTime.Seconds < 0)
+				if (changeSkillLimitTime.TotalSeconds < 0)
 				{
 					changeSkillLimitTime = TimeSpan.Zero;
 				}
@@ -811,10 +811,10 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 
 			System.DateTime changeSkillCompleteTime = adjutantSchool[refreshIndex].timeComplete.ToLocalTime().AddSeconds(30);
 			TimeSpan changeSkillLimitTime = changeSkillCompleteTime.Subtract(DataManager.dtNow);
-			// True while the change is still running. It turns false when the seconds part of the
-			// remaining time goes negative.
+			// True while the change is still running. It turns false once the remaining time goes
+			// negative.
 			bool timeOver = true;// 진행중인 simgt활성화용 true
-			if(changeSkillLimitTime.Seconds < 0)
+			if(changeSkillLimitTime.TotalSeconds < 0)
 				timeOver = false;
 			
 			NGUITools.SetActive(adjSchoolWidgetArr[refreshIndex].progressBgTexture.gameObject, false);
