@@ -677,9 +677,8 @@ public partial class DataManager : MonoBehaviour
 		// 그 이후부터 의미있는 파싱
 		while ((cLine = cSR.ReadLine()) != null)
 		{
-			// An empty line makes cLine[0] throw, so data files must not contain blank lines
-			// before the end.
-			if (cLine[0] == '/')
+			// An empty line is skipped as well.
+			if (cLine.Length == 0 || cLine[0] == '/')
 				continue;
 			string[] strArr = cLine.Split('\t');
 			if (strArr.Length != 8)
@@ -738,7 +737,7 @@ public partial class DataManager : MonoBehaviour
         // 그 이후부터 의미있는 파싱
 		while ((cLine = cSR.ReadLine()) != null)
 		{
-			if (cLine[0] == '/')
+			if (cLine.Length == 0 || cLine[0] == '/')
 				continue;
 			string[] strArr = cLine.Split('\t');
 			if (strArr.Length != 8)
@@ -794,7 +793,7 @@ public partial class DataManager : MonoBehaviour
         // 그 이후부터 의미있는 파싱
 		while ((cLine = cSR.ReadLine()) != null)
 		{
-			if (cLine[0] == '/')
+			if (cLine.Length == 0 || cLine[0] == '/')
 				continue;
 			string[] strArr = cLine.Split('\t');
 			if (strArr.Length != 8)
@@ -849,7 +848,7 @@ public partial class DataManager : MonoBehaviour
 		// 그 이후부터 의미있는 파싱
 		while ((cLine = cSR.ReadLine()) != null)
 		{
-			if (cLine[0] == '/')
+			if (cLine.Length == 0 || cLine[0] == '/')
 				continue;
 			string[] strArr = cLine.Split('\t');
 			if (strArr.Length != 8)
@@ -907,7 +906,7 @@ public partial class DataManager : MonoBehaviour
         // 그 이후부터 의미있는 파싱
 		while ((cLine = cSR.ReadLine()) != null)
 		{
-			if (cLine[0] == '/')
+			if (cLine.Length == 0 || cLine[0] == '/')
 				continue;
 			string[] strArr = cLine.Split('\t');
 			if (strArr.Length != 14)
@@ -976,7 +975,7 @@ public partial class DataManager : MonoBehaviour
 		// 그 이후부터 의미있는 파싱
 		while ((cLine = cSR.ReadLine()) !=null)
 		{
-			if (cLine[0] == '/')
+			if (cLine.Length == 0 || cLine[0] == '/')
 				continue;
 			string[] strArr = cLine.Split('\t');
 			if (strArr.Length != 11)
@@ -1039,7 +1038,7 @@ public partial class DataManager : MonoBehaviour
 		// 그 이후부터 의미있는 파싱
 		while ((cLine = cSR.ReadLine()) !=null)
 		{
-			if (cLine[0] == '/')
+			if (cLine.Length == 0 || cLine[0] == '/')
 				continue;
 			string[] strArr = cLine.Split('\t');
 			// Rows here have no index column, so there is no empty-first-field check and duplicate
@@ -1090,7 +1089,7 @@ public partial class DataManager : MonoBehaviour
 		// 그 이후부터 의미있는 파싱
 		while ((cLine = cSR.ReadLine()) !=null)
 		{
-			if (cLine[0] == '/')
+			if (cLine.Length == 0 || cLine[0] == '/')
 				continue;
 			string[] strArr = cLine.Split('\t');
 			if (strArr.Length != 3)
@@ -1152,7 +1151,7 @@ public partial class DataManager : MonoBehaviour
 		// 그 이후부터 의미있는 파싱
 		while ((cLine = cSR.ReadLine()) !=null)
 		{
-			if (cLine[0] == '/')
+			if (cLine.Length == 0 || cLine[0] == '/')
 				continue;
 			string[] strArr = cLine.Split('\t');
 			if (strArr.Length != 20)
@@ -1246,7 +1245,7 @@ public partial class DataManager : MonoBehaviour
 		// 그 이후부터 의미있는 파싱
 		while ((cLine = cSR.ReadLine()) != null)
 		{
-			if (cLine[0] == '/')
+			if (cLine.Length == 0 || cLine[0] == '/')
 				continue;
 			// This table has no column count check; a row with fewer than 4 fields throws on index
 			// access.

@@ -84,10 +84,8 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			// Lines starting with '/' are treated as comments. An empty line makes line[0] throw
-			// IndexOutOfRangeException, so the file must not contain blank lines, including a
-			// trailing one that ReadLine would return.
-			if (line[0] == '/')
+			// Lines starting with '/' are treated as comments. An empty line is skipped as well.
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			// Rows whose column count differs are logged and skipped. The log prints the array
@@ -143,7 +141,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens.Length != 1)
@@ -190,7 +188,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens.Length != 22)
@@ -269,7 +267,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens.Length != 9)
@@ -319,7 +317,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens.Length != 9)
@@ -369,7 +367,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens.Length != 7)
@@ -420,7 +418,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens[0].Length == 0)
@@ -455,8 +453,8 @@ public partial class DataManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// There is no column-count check, and every row needs at least 18 columns. float.Parse is
-	/// culture-dependent, so a decimal comma locale changes how "1.5" parses.
+	/// There is no column-count check, and every row needs at least 18 columns. float.Parse reads
+	/// a '.' decimal point, whatever the culture.
 	/// </summary>
 	public void ReadTroopItemListTable(bool bBundle)
 	{
@@ -483,7 +481,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens[0].Length == 0)
@@ -497,14 +495,14 @@ public partial class DataManager : MonoBehaviour
 			// Column 5 is stored as the value GetStringDefine returns for that name, not as the
 			// raw string.
 			data.SkillID = GetStringDefine(tokens[5]);
-			data.SkillPower = float.Parse(tokens[6]);
+			data.SkillPower = float.Parse(tokens[6], CultureInfo.InvariantCulture);
 			data.Description = tokens[7];
 			data.Element = int.Parse(tokens[8]);
-			data.ElementValue = float.Parse(tokens[9]);
-			data.AI_Type = float.Parse(tokens[10]);
+			data.ElementValue = float.Parse(tokens[9], CultureInfo.InvariantCulture);
+			data.AI_Type = float.Parse(tokens[10], CultureInfo.InvariantCulture);
 			data.Crystal = int.Parse(tokens[11]);
 			data.m_Hp = int.Parse(tokens[12]);
-			data.m_Attack = float.Parse(tokens[13]);
+			data.m_Attack = float.Parse(tokens[13], CultureInfo.InvariantCulture);
 			data.m_Icon = tokens[14];
 			data.Equipable = int.Parse(tokens[15]);
 			data.CouponCode = tokens[16];
@@ -539,7 +537,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens[0].Length == 0)
@@ -590,7 +588,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens[0].Length == 0)
@@ -608,7 +606,7 @@ public partial class DataManager : MonoBehaviour
 				// The same column is stored twice: as the raw id and as the value GetStringDefine
 				// returns for it.
 				data.Skill[i] = GetStringDefine(tokens[3 + (i * 2)]);
-				data.SkillPower[i] = float.Parse(tokens[4 + (i * 2)]);
+				data.SkillPower[i] = float.Parse(tokens[4 + (i * 2)], CultureInfo.InvariantCulture);
 			}
 			_tableTableCorpsBuff.Add(data.ID, data);
 		}
@@ -640,7 +638,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens[0].Length == 0)
@@ -691,7 +689,7 @@ public partial class DataManager : MonoBehaviour
 		
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			
 			var tokens = line.Split('\t');
@@ -780,7 +778,7 @@ public partial class DataManager : MonoBehaviour
 		
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			
 			var tokens = line.Split('\t');
@@ -828,7 +826,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens[0].Length == 0)
@@ -872,7 +870,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens.Length != 6)
@@ -930,7 +928,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens.Length != 11)
@@ -974,7 +972,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens[0].Length == 0)
@@ -1015,7 +1013,7 @@ public partial class DataManager : MonoBehaviour
 			return;
 		while ((line = reader.ReadLine()) != null)
 		{
-			if (line[0] == '/')
+			if (line.Length == 0 || line[0] == '/')
 				continue;
 			var tokens = line.Split('\t');
 			if (tokens[0].Length == 0)
@@ -1071,7 +1069,7 @@ public partial class DataManager : MonoBehaviour
 
 		while ( ( line = reader.ReadLine() ) != null )
 		{
-			if ( line[0] == '/' )
+			if ( line.Length == 0 || line[0] == '/' )
 				continue;
 
 			var tokens = line.Split( '\t' );
@@ -1094,8 +1092,8 @@ public partial class DataManager : MonoBehaviour
 			data.RemainTurnThird = int.Parse( tokens[6] );
 			data.BossBonus = tokens[7];
 			data.BossTurn = int.Parse( tokens[8] );
-			data.posX = float.Parse( tokens[9] );
-			data.posY = float.Parse( tokens[10] );
+			data.posX = float.Parse( tokens[9], CultureInfo.InvariantCulture );
+			data.posY = float.Parse( tokens[10], CultureInfo.InvariantCulture );
 
 			_tableTableGuildWarFieldData.Add( data.FirstTurn, data );
 		}

@@ -70,7 +70,7 @@ public partial class DataManager : MonoBehaviour
         while ((line = reader.ReadLine()) != null)
         {
             // 주석처리
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
 
             string[] data = line.Split(new char[] { '\t' });
@@ -140,7 +140,7 @@ public partial class DataManager : MonoBehaviour
         while ((line = reader.ReadLine()) != null)
         {
             // 주석처리
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
 
             string[] data = line.Split(new char[] { '\t' });
@@ -208,7 +208,7 @@ public partial class DataManager : MonoBehaviour
         while ((line = reader.ReadLine()) != null)
         {
             // 주석처리
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
 
             string[] data = line.Split(new char[] { '\t' });
@@ -695,9 +695,9 @@ public partial class DataManager : MonoBehaviour
 
         // Components are stored as parsed, with no scaling, so for example "255,128,0" gives r=255
         // rather than 1.0. Alpha is always 0.
-        colorResult.r = float.Parse(RGB_Arr[0]);
-        colorResult.g = float.Parse(RGB_Arr[1]);
-        colorResult.b = float.Parse(RGB_Arr[2]);
+        colorResult.r = float.Parse(RGB_Arr[0], System.Globalization.CultureInfo.InvariantCulture);
+        colorResult.g = float.Parse(RGB_Arr[1], System.Globalization.CultureInfo.InvariantCulture);
+        colorResult.b = float.Parse(RGB_Arr[2], System.Globalization.CultureInfo.InvariantCulture);
         colorResult.a = 0;
 
         return colorResult;
@@ -746,7 +746,7 @@ public partial class DataManager : MonoBehaviour
         while ((line = reader.ReadLine()) != null)
         {
             // 주석처리
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
 
             string[] data = line.Split(new char[] { '\t' });
@@ -813,7 +813,7 @@ public partial class DataManager : MonoBehaviour
 
             tableRaw.nRating = int.Parse(data[31]);
             tableRaw.iMaxStarGrade = int.Parse(data[32]);
-            tableRaw.fCooltime = float.Parse(data[33]);
+            tableRaw.fCooltime = float.Parse(data[33], System.Globalization.CultureInfo.InvariantCulture);
             tableRaw.nOverlapCount = int.Parse(data[34]);
             tableRaw.nNeedMoney = int.Parse(data[35]);
             tableRaw.nSellMoney = int.Parse(data[36]);
@@ -832,7 +832,7 @@ public partial class DataManager : MonoBehaviour
                 // value at the odd one after it. For example, pair 11 reads columns 64 and 65, so
                 // slot names start at column 66.
                 tableRaw.nEffect_Type[i] = GetStringDefine(data[42 + i * 2].Trim(new Char[] { '"' }));
-                tableRaw.fEffect_Value[i] = float.Parse(data[43 + i * 2]);
+                tableRaw.fEffect_Value[i] = float.Parse(data[43 + i * 2], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             tableRaw.strPosition = data[66].Trim(new Char[] { '"' });
@@ -909,7 +909,7 @@ public partial class DataManager : MonoBehaviour
 
         while ((line = reader.ReadLine()) != null)
         {
-            if (line[0] == '/')
+            if (line.Length == 0 || line[0] == '/')
                 continue;
 
             string[] data = line.Split(new char[] { '\t' });
@@ -935,9 +935,9 @@ public partial class DataManager : MonoBehaviour
             // unknown or empty name becomes -1 rather than failing.
             tableRaw.nSkillGroup = GetStringDefine(data[4].Trim(new Char[] { '"' }));
             tableRaw.iMaxStackLevel = int.Parse(data[5]);
-            tableRaw.fEffectLifeTime = float.Parse(data[6]);
-            tableRaw.fCoolTime = float.Parse(data[7]);
-            tableRaw.nAttackDistance = float.Parse(data[8]);
+            tableRaw.fEffectLifeTime = float.Parse(data[6], System.Globalization.CultureInfo.InvariantCulture);
+            tableRaw.fCoolTime = float.Parse(data[7], System.Globalization.CultureInfo.InvariantCulture);
+            tableRaw.nAttackDistance = float.Parse(data[8], System.Globalization.CultureInfo.InvariantCulture);
             tableRaw.nTargetType = GetStringDefine(data[9].Trim(new Char[] { '"' }));
             tableRaw.nAttackType = GetStringDefine(data[10].Trim(new Char[] { '"' }));
             tableRaw.iValue3 = GetStringDefine(data[11].Trim(new Char[] { '"' }));
@@ -945,7 +945,7 @@ public partial class DataManager : MonoBehaviour
             tableRaw.iCooperationApply = int.Parse(data[13]);
             tableRaw.iReUseType = int.Parse(data[14]);
             tableRaw.iGuideDirectionCursorActive = GetStringDefine(data[15].Trim(new Char[] { '"' }));
-            tableRaw.fThrowingSpeed = float.Parse(data[16]);
+            tableRaw.fThrowingSpeed = float.Parse(data[16], System.Globalization.CultureInfo.InvariantCulture);
             tableRaw.iNcumbency = GetStringDefine(data[17].Trim(new Char[] { '"' }));
             tableRaw.nTargetCount = int.Parse(data[18]);
             tableRaw.nMaxCount = int.Parse(data[19]);
@@ -956,7 +956,7 @@ public partial class DataManager : MonoBehaviour
 
             tableRaw.nextSkillStartPercentTime = int.Parse(data[23]);
             tableRaw.guideDirectionCursorRadius = data[24].Trim(new Char[] { '"' });
-            tableRaw.skillTime = float.Parse(data[25]);
+            tableRaw.skillTime = float.Parse(data[25], System.Globalization.CultureInfo.InvariantCulture);
 
             tableRaw.nEffect_Type = new Int32[6];
             tableRaw.fEffect_Value = new float[6];
@@ -966,7 +966,7 @@ public partial class DataManager : MonoBehaviour
             for (int ii = 0; ii < 6; ii++)
             {
                 tableRaw.nEffect_Type[ii] = GetStringDefine(data[26 + ii * 2].Trim(new Char[] { '"' }));
-                tableRaw.fEffect_Value[ii] = float.Parse(data[27 + ii * 2]);
+                tableRaw.fEffect_Value[ii] = float.Parse(data[27 + ii * 2], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             tableRaw.strSkillTipKey = data[38].Trim(new Char[] { '"' });
@@ -982,7 +982,7 @@ public partial class DataManager : MonoBehaviour
             tableRaw.szCastingNameBoxPath = data[43].Trim(new Char[] { '"' });
             tableRaw.szGrade = data[44].Trim(new Char[] { '"' });
             tableRaw.szSpecialEfdDefine = data[45].Trim(new Char[] { '"' });
-            tableRaw.fStartCoolTime = float.Parse(data[46]);
+            tableRaw.fStartCoolTime = float.Parse(data[46], System.Globalization.CultureInfo.InvariantCulture);
             tableRaw.szPrefabName = data[47].Trim(new Char[] { '"' });
 
             tableRaw.szNGUITextColorVariableDefine = data[48].Trim(new Char[] { '"' });

@@ -74,9 +74,8 @@ public partial class DataManager : MonoBehaviour {
 
         while ( ( strLineInfo = strReader.ReadLine() ) != null )
         {
-            // Lines starting with '/' are comments. Every line must have at least one character,
-            // because index 0 is read.
-            if ( strLineInfo[0] == '/' )
+            // Lines starting with '/' are comments. An empty line is skipped as well.
+            if ( strLineInfo.Length == 0 || strLineInfo[0] == '/' )
                 continue;
 
             string[] arrCharBasicGroup = strLineInfo.Split( '\t' );
@@ -96,9 +95,8 @@ public partial class DataManager : MonoBehaviour {
             charData.nClass = (ObscuredInt)( GetStringDefine( arrCharBasicGroup[1].Trim( '"' ) ) );
             charData.strNickName = arrCharBasicGroup[2].Trim( '"' );
             charData.strNation = arrCharBasicGroup[3].Trim( '"' );
-            // float.Parse uses the current culture, so the decimal separator in the table must
-            // match it.
-            charData.fAttRange = (ObscuredFloat)( float.Parse( arrCharBasicGroup[4] ) );
+            // float.Parse reads a '.' decimal point, whatever the culture.
+            charData.fAttRange = (ObscuredFloat)( float.Parse( arrCharBasicGroup[4], System.Globalization.CultureInfo.InvariantCulture ) );
             // Stat grades are indexed by star level 0 to 10, and are filled by
             // ReadCharacterFactor.
             charData.nStatGradeBase_Normal = new ObscuredInt[11];
@@ -112,8 +110,8 @@ public partial class DataManager : MonoBehaviour {
             charData.nNormalSkillGroupID = new ObscuredInt[11, 11];
             // No column gives hits per attack step: each step counts as one hit (DamAttackCount).
             charData.damcount = new ObscuredInt[0];
-            charData.fStatBase_Crit = (ObscuredFloat)( float.Parse( arrCharBasicGroup[5] ) );
-            charData.fStatBase_CritPct = (ObscuredFloat)( float.Parse( arrCharBasicGroup[6] ) );
+            charData.fStatBase_Crit = (ObscuredFloat)( float.Parse( arrCharBasicGroup[5], System.Globalization.CultureInfo.InvariantCulture ) );
+            charData.fStatBase_CritPct = (ObscuredFloat)( float.Parse( arrCharBasicGroup[6], System.Globalization.CultureInfo.InvariantCulture ) );
 
             charData.nDefaultSkill = new ObscuredInt[8];
             for ( int i = 0; i < 8; i++ )
@@ -140,7 +138,7 @@ public partial class DataManager : MonoBehaviour {
             }
 
             charData.BossFase = arrCharBasicGroup[36].Trim( '"' );
-            charData.BossDeathSkillDelay = (ObscuredFloat)( float.Parse( arrCharBasicGroup[37] ) );
+            charData.BossDeathSkillDelay = (ObscuredFloat)( float.Parse( arrCharBasicGroup[37], System.Globalization.CultureInfo.InvariantCulture ) );
             charData.BossDeathSkillEffect = arrCharBasicGroup[38].Trim( '"' );
             // The two-character sequence backslash-n in the table becomes a real line break.
             charData.sSummonCost = arrCharBasicGroup[39].Trim( '"' ).Replace( "\\n", "\n" );
@@ -158,7 +156,7 @@ public partial class DataManager : MonoBehaviour {
             charData.nBracelet = (ObscuredInt)( int.Parse( arrCharBasicGroup[50] ) );
             charData.nRing = (ObscuredInt)( int.Parse( arrCharBasicGroup[51] ) );
             // the hero's move speed (the tutorial's hero is made from this record)
-            charData.fMoveSpeed = (ObscuredFloat)( float.Parse( arrCharBasicGroup[52] ) );
+            charData.fMoveSpeed = (ObscuredFloat)( float.Parse( arrCharBasicGroup[52], System.Globalization.CultureInfo.InvariantCulture ) );
 
             // Dictionary.Add throws if a hero ID appears twice.
             dicCharacterBasic.Add( charData.strID, charData );
@@ -198,7 +196,7 @@ public partial class DataManager : MonoBehaviour {
 
         while ( ( strLineInfo = strReader.ReadLine() ) != null )
         {
-            if ( strLineInfo[0] == '/' )
+            if ( strLineInfo.Length == 0 || strLineInfo[0] == '/' )
                 continue;
 
             string[] arrCharFactorGroup = strLineInfo.Split( '\t' );
@@ -286,7 +284,7 @@ public partial class DataManager : MonoBehaviour {
 
             while ( ( strLineInfo = strReader.ReadLine() ) != null )
             {
-                if ( strLineInfo[0] == '/' )
+                if ( strLineInfo.Length == 0 || strLineInfo[0] == '/' )
                     continue;
 
                 string[] arrCharLvBonusGroup = strLineInfo.Split( '\t' );
@@ -511,7 +509,7 @@ public partial class DataManager : MonoBehaviour {
 
         while ( ( strLineInfo = strReader.ReadLine() ) != null )
         {
-            if ( strLineInfo[0] == '/' )
+            if ( strLineInfo.Length == 0 || strLineInfo[0] == '/' )
                 continue;
 
             string[] arrListMobGroup = strLineInfo.Split( '\t' );
@@ -554,8 +552,8 @@ public partial class DataManager : MonoBehaviour {
                     {
                         mobPosition.m_Type = 0;
                         mobPosition.m_Name = arrListMobPosition[1];
-                        mobPosition.m_Pos = new Vector3( float.Parse( arrListMobPosition[2] ), float.Parse( arrListMobPosition[3] ), float.Parse( arrListMobPosition[4] ) );
-                        mobPosition.m_Rotation = new Vector3( float.Parse( arrListMobPosition[5] ), float.Parse( arrListMobPosition[6] ), float.Parse( arrListMobPosition[7] ) );
+                        mobPosition.m_Pos = new Vector3( float.Parse( arrListMobPosition[2], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( arrListMobPosition[3], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( arrListMobPosition[4], System.Globalization.CultureInfo.InvariantCulture ) );
+                        mobPosition.m_Rotation = new Vector3( float.Parse( arrListMobPosition[5], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( arrListMobPosition[6], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( arrListMobPosition[7], System.Globalization.CultureInfo.InvariantCulture ) );
                         // Optional columns 8 and 9 hold posId and side. They are read only when
                         // there are at least 10 columns; otherwise posId is -1 and side is 1.
                         if ( arrListMobPosition.Length > 9 )
@@ -578,14 +576,14 @@ public partial class DataManager : MonoBehaviour {
 
                         mobPosition.m_Type = 1;
                         mobPosition.m_Name = arrListMobPosition[1];
-                        mobPosition.m_Pos = new Vector3( float.Parse( arrListMobPosition[2] ), float.Parse( arrListMobPosition[3] ), float.Parse( arrListMobPosition[4] ) );
-                        mobPosition.m_Rotation = new Vector3( float.Parse( arrListMobPosition[5] ), float.Parse( arrListMobPosition[6] ), float.Parse( arrListMobPosition[7] ) );
+                        mobPosition.m_Pos = new Vector3( float.Parse( arrListMobPosition[2], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( arrListMobPosition[3], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( arrListMobPosition[4], System.Globalization.CultureInfo.InvariantCulture ) );
+                        mobPosition.m_Rotation = new Vector3( float.Parse( arrListMobPosition[5], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( arrListMobPosition[6], System.Globalization.CultureInfo.InvariantCulture ), float.Parse( arrListMobPosition[7], System.Globalization.CultureInfo.InvariantCulture ) );
                         mobPosition.posId = -1;
                         mobPosition.side = 1;
 
                         // Rolling stones use columns 8 and 9 for the wave delay and move type
                         // instead of posId and side.
-                        mobPosition.m_SpawnDelay = float.Parse( arrListMobPosition[8] );
+                        mobPosition.m_SpawnDelay = float.Parse( arrListMobPosition[8], System.Globalization.CultureInfo.InvariantCulture );
                         mobPosition.MoveType = int.Parse( arrListMobPosition[9] );
                     }
 
@@ -655,7 +653,7 @@ public partial class DataManager : MonoBehaviour {
         int i = 0;
         while ( ( strLineInfo = strReader.ReadLine() ) != null )
         {
-            if ( strLineInfo[0] == '/' ) //주석 무시 ( '//' 으로 시작됨 )
+            if ( strLineInfo.Length == 0 || strLineInfo[0] == '/' ) //주석 무시 ( '//' 으로 시작됨 )
                 continue;
 
             arrListGroup = strLineInfo.Split( '\t' );
@@ -663,9 +661,9 @@ public partial class DataManager : MonoBehaviour {
             if ( arrListGroup[0].Length == 0 )
                 continue;
 
-			float x = float.Parse( arrListGroup[0] );
-			float y = float.Parse( arrListGroup[1] );
-			float z = float.Parse( arrListGroup[2] );
+			float x = float.Parse( arrListGroup[0], System.Globalization.CultureInfo.InvariantCulture );
+			float y = float.Parse( arrListGroup[1], System.Globalization.CultureInfo.InvariantCulture );
+			float z = float.Parse( arrListGroup[2], System.Globalization.CultureInfo.InvariantCulture );
 
 			// A point is marked as linear when the optional fourth column is exactly "True", which
 			// is case-sensitive. Its position in the point array is recorded.
@@ -721,7 +719,7 @@ public partial class DataManager : MonoBehaviour {
 
         while ( ( strLineInfo = strReader.ReadLine() ) != null )
         {
-            if ( strLineInfo[0] == '/' )
+            if ( strLineInfo.Length == 0 || strLineInfo[0] == '/' )
                 continue;
 
             string[] arrStageGroup = strLineInfo.Split( '\t' );
@@ -778,11 +776,11 @@ public partial class DataManager : MonoBehaviour {
             stageData.nStageEnemyMapID = int.Parse( arrStageGroup[7] );
             stageData.strStageDescKey = arrStageGroup[8].Trim( '"' );
             stageData.nRewardType = int.Parse( arrStageGroup[9] );
-            stageData.fRewardValue = float.Parse( arrStageGroup[10] );
-            stageData.fMoneyAmount = float.Parse( arrStageGroup[11] );
-            stageData.fExpAmount = float.Parse( arrStageGroup[12] );
-            stageData.fMoneyAmount_2 = float.Parse( arrStageGroup[13] );
-            stageData.fExpAmount_2 = float.Parse( arrStageGroup[14] );
+            stageData.fRewardValue = float.Parse( arrStageGroup[10], System.Globalization.CultureInfo.InvariantCulture );
+            stageData.fMoneyAmount = float.Parse( arrStageGroup[11], System.Globalization.CultureInfo.InvariantCulture );
+            stageData.fExpAmount = float.Parse( arrStageGroup[12], System.Globalization.CultureInfo.InvariantCulture );
+            stageData.fMoneyAmount_2 = float.Parse( arrStageGroup[13], System.Globalization.CultureInfo.InvariantCulture );
+            stageData.fExpAmount_2 = float.Parse( arrStageGroup[14], System.Globalization.CultureInfo.InvariantCulture );
             stageData.nRewardExpType = int.Parse( arrStageGroup[15] );
             stageData.nRewardMaterialGrade1 = int.Parse( arrStageGroup[16] );
             stageData.nRewardMaterialGrade2 = int.Parse( arrStageGroup[17] );
@@ -857,9 +855,9 @@ public partial class DataManager : MonoBehaviour {
             stageData.nBossVersusIndex = stageData.strBoss.Length == 0 ? new int[0] : Array.ConvertAll( arrStageGroup[61].Trim( '"' ).Split( ',' ), int.Parse );
             stageData.nMusic = Array.ConvertAll( arrStageGroup[62].Trim( '"' ).Split( ',' ), int.Parse );
             stageData.cameraMode = int.Parse( arrStageGroup[63] );
-            stageData.fStartX = float.Parse( arrStageGroup[64] );
-            stageData.fStartY = float.Parse( arrStageGroup[65] );
-            stageData.fStartZ = float.Parse( arrStageGroup[66] );
+            stageData.fStartX = float.Parse( arrStageGroup[64], System.Globalization.CultureInfo.InvariantCulture );
+            stageData.fStartY = float.Parse( arrStageGroup[65], System.Globalization.CultureInfo.InvariantCulture );
+            stageData.fStartZ = float.Parse( arrStageGroup[66], System.Globalization.CultureInfo.InvariantCulture );
             stageData.strStageNameKey = arrStageGroup[67].Trim( '"' );
             // the adjutant items the stage gives (ids, comma-separated; NONE: none)
             stageData.adjutantItems_ = arrStageGroup[68].Trim( '"' ) == "NONE" ? new int[0] : Array.ConvertAll( arrStageGroup[68].Trim( '"' ).Split( ',' ), int.Parse );
@@ -908,7 +906,7 @@ public partial class DataManager : MonoBehaviour {
 
         while ( ( strLineInfo = strReader.ReadLine() ) != null )
         {
-            if ( strLineInfo[0] == '/' )
+            if ( strLineInfo.Length == 0 || strLineInfo[0] == '/' )
                 continue;
 
             string[] arrMonsterWaveRaidInfo = strLineInfo.Split( '\t' );
@@ -931,15 +929,15 @@ public partial class DataManager : MonoBehaviour {
             sMobWaveRaidInfo[nRaidIndex] = new stMonsterWaveRaidInfo();
             sMobWaveRaidInfo[nRaidIndex].nWaveValue = int.Parse( arrMonsterWaveRaidInfo[1] );
             sMobWaveRaidInfo[nRaidIndex].sMonsterSkinCol = arrMonsterWaveRaidInfo[2].Trim( '"' );
-            sMobWaveRaidInfo[nRaidIndex].fHpRatio = float.Parse( arrMonsterWaveRaidInfo[3] );
-            sMobWaveRaidInfo[nRaidIndex].fAtkRatio = float.Parse( arrMonsterWaveRaidInfo[4] );
-            sMobWaveRaidInfo[nRaidIndex].fDefRatio = float.Parse( arrMonsterWaveRaidInfo[5] );
+            sMobWaveRaidInfo[nRaidIndex].fHpRatio = float.Parse( arrMonsterWaveRaidInfo[3], System.Globalization.CultureInfo.InvariantCulture );
+            sMobWaveRaidInfo[nRaidIndex].fAtkRatio = float.Parse( arrMonsterWaveRaidInfo[4], System.Globalization.CultureInfo.InvariantCulture );
+            sMobWaveRaidInfo[nRaidIndex].fDefRatio = float.Parse( arrMonsterWaveRaidInfo[5], System.Globalization.CultureInfo.InvariantCulture );
             sMobWaveRaidInfo[nRaidIndex].sMobEffectCol = arrMonsterWaveRaidInfo[6].Trim( '"' );
             sMobWaveRaidInfo[nRaidIndex].sFindTargetColor = arrMonsterWaveRaidInfo[7].Trim( '"' );
             sMobWaveRaidInfo[nRaidIndex].sAttackTargetColor = arrMonsterWaveRaidInfo[8].Trim( '"' );
-            sMobWaveRaidInfo[nRaidIndex].fUnitSpawnInterval = float.Parse( arrMonsterWaveRaidInfo[9] );
-            sMobWaveRaidInfo[nRaidIndex].fMaxF = float.Parse( arrMonsterWaveRaidInfo[10] );
-            sMobWaveRaidInfo[nRaidIndex].fMinF = float.Parse( arrMonsterWaveRaidInfo[11] );
+            sMobWaveRaidInfo[nRaidIndex].fUnitSpawnInterval = float.Parse( arrMonsterWaveRaidInfo[9], System.Globalization.CultureInfo.InvariantCulture );
+            sMobWaveRaidInfo[nRaidIndex].fMaxF = float.Parse( arrMonsterWaveRaidInfo[10], System.Globalization.CultureInfo.InvariantCulture );
+            sMobWaveRaidInfo[nRaidIndex].fMinF = float.Parse( arrMonsterWaveRaidInfo[11], System.Globalization.CultureInfo.InvariantCulture );
         }
 
         strReader.Close();
@@ -981,7 +979,7 @@ public partial class DataManager : MonoBehaviour {
         stMonsterWave wave = new stMonsterWave();
         while ( ( strLineInfo = strReader.ReadLine() ) != null )
         {
-            if ( strLineInfo[0] == '/' )
+            if ( strLineInfo.Length == 0 || strLineInfo[0] == '/' )
                 continue;
 
             string[] arrWaveGroup = strLineInfo.Split( '\t' );
@@ -1055,7 +1053,7 @@ public partial class DataManager : MonoBehaviour {
 
         while ( ( strLineInfo = strReader.ReadLine() ) != null )
         {
-            if ( strLineInfo[0] == '/' )
+            if ( strLineInfo.Length == 0 || strLineInfo[0] == '/' )
                 continue;
 
             string[] arrMobRaid = strLineInfo.Split( '\t' );
@@ -1073,9 +1071,9 @@ public partial class DataManager : MonoBehaviour {
             raid.nIndex = int.Parse( arrMobRaid[0] );
             raid.strMob = arrMobRaid[1].Trim( '"' );
             raid.strWalkType = arrMobRaid[2].Trim( '"' );
-            raid.fStartX = float.Parse( arrMobRaid[3] );
-            raid.fStartZ = float.Parse( arrMobRaid[4] );
-            raid.fSpawnRot_Y = float.Parse( arrMobRaid[5] );
+            raid.fStartX = float.Parse( arrMobRaid[3], System.Globalization.CultureInfo.InvariantCulture );
+            raid.fStartZ = float.Parse( arrMobRaid[4], System.Globalization.CultureInfo.InvariantCulture );
+            raid.fSpawnRot_Y = float.Parse( arrMobRaid[5], System.Globalization.CultureInfo.InvariantCulture );
             raid.strType = arrMobRaid[6].Trim( '"' );
             raid.strSceneName = arrMobRaid[7].Trim( '"' );
             
