@@ -1,7 +1,7 @@
 // The challenge modes as the start registers them: the guardian button opens the friends'
 // guardian battle, which asks for the friends' guardians and lists each on its tab (joined,
 // invited); the hero battle shows the entries left and the Easy gates' heroes, and with none left
-// a start asks for rubies.
+// a start asks for rubies; after the PvP match entered the modes, the list's hero battle opens it.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -84,5 +84,26 @@ public class ChallengeTests
         DataManager.dicUITextData.Remove("HeroBattleEnterRuby");
         Assert.False(started);
         Assert.Equal("10 rubies (2 of 2)", NGUIMessageBox._kMsgBoxUser.Last().label.text);
+    }
+
+    [Fact]
+    public void AfterThePvpMatchEnteredTheChallengeModesTheListsHeroBattleOpensTheHeroBattle()
+    {
+        GameHost.Start();
+        // the battle mode table's hero battle row
+        DataManager.dicBattleModeInfoData.Clear();
+        DataManager.dicBattleModeInfoData[0] = new stBattleModeInfoData { nType = (int)SelectBattleUI.EBattleMode.HERO_BATTLE };
+        var select = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/SelectBattle")).GetComponent<SelectBattleUI>();
+        // the lobby's PvP match enters the challenge modes so; the PvP's back returns to them
+        select.SetInfo((int)SelectBattleUI.EBattleMode.PC_PVP_MACTH);
+        select.GetComponentInChildren<PVPScene>().transform.Find("uiRoot/ButtonBack").gameObject.SendMessage("OnClick");
+        EngineLoop.RunFrames(1, 1f / 60f);
+        var heroBattle = (SelectBattleItemData)select.NGUI.scrollView.GetDataList().Single();
+        DataManager.dicBattleModeInfoData.Clear();
+
+        heroBattle.cbEnter(heroBattle.nIndex);
+
+        Assert.NotNull(select.GetComponentInChildren<NGUI_HeroBattle>());
+        Assert.Null(select.GetComponentInChildren<PVPScene>());
     }
 }

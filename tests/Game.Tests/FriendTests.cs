@@ -199,10 +199,13 @@ public class FriendTests
 
     static string Here([System.Runtime.CompilerServices.CallerFilePath] string path = "") { return path; }
 
-    [Fact]
-    public void AFriendsVisitShowsTheirNicknameLevelAndFirstHero()
+    // the shipped tables read, the server answering, the friend list's row visited: the visit screen once it stands
+    static VisitScene VisitTheListsFriend(TestServer server)
     {
         DataManager dataMgr = GameHost.Start();
+        // the visit an earlier test opened lives through scene loads
+        foreach (VisitScene old in Object.FindObjectsOfType<VisitScene>())
+            Object.DestroyImmediate(old.gameObject);
         DataManager.g_UserData = new stAccount();   // (the stats read the account's dominion slots)
         // the tables the start ships (the heroes' basics, stats and faces, the texts)
         string tables = Path.Combine(EngineLoop.ResourcesFolder, "Table");
@@ -218,9 +221,7 @@ public class FriendTests
         // the faces' and the loading screen's images, as the patch leaves them
         dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
         dataMgr.bundleLoadingImage = AssetBundle.CreateFromFile("LoadingImagesTW");
-        using var server = new TestServer();
         server.Attach(dataMgr);   // after the server list the tables hold
-        server.Reply = Reply;
         DataManager.ProfileData.friendList = new List<object>();
 
         FriendScene scene = OpenFriendScene();
@@ -231,11 +232,33 @@ public class FriendTests
         VisitScene visit = null;
         Assert.True(GameHost.RunUntil(() => (visit = Object.FindObjectOfType<VisitScene>()) != null));
         EngineLoop.RunFrames(2, 1f / 60f);
+        return visit;
+    }
+
+    [Fact]
+    public void AFriendsVisitShowsTheirNicknameLevelAndFirstHero()
+    {
+        using var server = new TestServer();
+        server.Reply = Reply;
+
+        VisitScene visit = VisitTheListsFriend(server);
+
         Assert.Equal("f1", server.Requests.Single(r => r["protocolNo"] == "ACCOUNT_VISIT_INFO")["friendId"]);
         Assert.Equal("Ann", visit.nguiWidget.accountNameLabel.text);
         Assert.Equal("Lv.12", visit.nguiWidget.accountLevelLabel.text);
         Assert.Equal("Lv. 7", visit.nguiWidget.characterLevelLabel.text);     // the first selected hero, Jangryo
         Assert.Equal("210", visit.nguiWidget.charInfoATTLabel.text);
         Assert.Equal(4, visit.nguiWidget.slotGrid.GetComponentsInChildren<NGUIInvenEquipSlot>().Length);   // its equipment's slots
+    }
+
+    [Fact]
+    public void AFriendsVisitWhoseSelectedHeroIsNoneOfTheirHeroesShowsTheirFirstHero()
+    {
+        using var server = new TestServer();
+        server.Reply = form => form["protocolNo"] == "ACCOUNT_VISIT_INFO" ? Reply(form).Replace("[\"Jangryo\"", "[\"Gwanu\"") : Reply(form);
+
+        VisitScene visit = VisitTheListsFriend(server);
+
+        Assert.Equal("Lv. 3", visit.nguiWidget.characterLevelLabel.text);     // Yubang, the first of their heroes
     }
 }

@@ -6,7 +6,8 @@ using Xunit;
 
 // Guilds as the game runs them: GuildScene asks for the guild list (no guild) or its own guild's
 // details (a member), the replies go through stGuildData's parser into the lists and the guild
-// data the screens read; leaving goes through the management popup; the guild war's lands reply
+// data the screens read; leaving goes through the management popup, and closing it shows the
+// guild anew in place; the guild war's lands reply
 // picks the dominion blessing from the corps buff table.
 public class GuildTests
 {
@@ -101,6 +102,32 @@ public class GuildTests
         Assert.Equal("Members : 12/40", scene.m_Widget.guildMemberCount.text);
         Assert.Equal("Monthly Tax : 0", scene.m_Widget.guildMonthlyCost.text);
         Assert.Equal("Lena joined the guild.", scene.m_Widget.guildMessage.GetComponent<UILabel>().text);
+    }
+
+    // the management popup opened from the guild screen and closed again: the screen shows its guild anew
+    [Fact]
+    public void ClosingTheManagementPopupLeavesTheGuildsNameAndMasterWhereTheScreenFirstShowedThem()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] != "CORPS_DETAIL_INFORMATION" ? "{\"result\":1}"
+            : "{\"result\":1,\"data\":{\"_id\":\"g1\",\"corpsName\":\"Wolves\",\"director\":\"Kim\",\"notice\":\"Hi\",\"introduce\":\"Us\",\"member\":[{\"pid\":\"me\",\"nickname\":\"Me\",\"approval\":1}]}}";
+        DataManager.strAccountID = DataManager.g_UserData.strAccountID = "me";   // (the screen reads one, the popup the other)
+        DataManager.g_GuildData = new stGuildData();
+        DataManager.g_GuildData.Init();
+        DataManager.g_GuildData.guildId = "g1";
+        GuildScene scene = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("UIScenes/Guild")).GetComponent<GuildScene>();
+        Assert.True(GameHost.RunUntil(() => DataManager.g_GuildData.guildName == "Wolves"));
+        Vector3 name = scene.m_Widget.guildName.transform.localPosition, master = scene.m_Widget.guildMasterName.transform.localPosition;
+
+        EventDelegate.Execute(scene.transform.Find("uiRoot/MyGuild/ButtonManage").GetComponent<UIButton>().onClick);
+        NGUIGuildManagement popup = null;
+        Assert.True(GameHost.RunUntil(() => (popup = scene.GetComponentInChildren<NGUIGuildManagement>()) != null));
+        EventDelegate.Execute(popup.transform.Find("ButtonClose").GetComponent<UIButton>().onClick);
+
+        Assert.Equal(name, scene.m_Widget.guildName.transform.localPosition);
+        Assert.Equal(master, scene.m_Widget.guildMasterName.transform.localPosition);
     }
 
     [Fact]

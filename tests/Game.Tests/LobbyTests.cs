@@ -99,6 +99,19 @@ public class LobbyTests
         }
     }
 
+    // the hidden wait screen the lobby's achievement list request begins (Begin(false)): with no
+    // reply to end it, it gives up after its 20 seconds and the screens that check it go on
+    [Fact]
+    public void AHiddenWaitScreenThatNoReplyEndsIsGoneAfterItsTwentySeconds()
+    {
+        GameHost.Start();
+        NGUIWaitScreen.Begin(false);
+        Assert.True(NGUIWaitScreen.IsWait());
+
+        MainController.realTimeSinceStartup += 21f;
+        Assert.False(NGUIWaitScreen.IsWait());
+    }
+
     // a lobby tutorial step waits on its focused button: a tap on it, handed on by the UI camera,
     // runs the step once
     [Fact]
