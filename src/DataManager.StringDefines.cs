@@ -438,7 +438,7 @@ public partial class DataManager : MonoBehaviour
     public static int m_nTARGET_OTHER_ADJUTANT = -1;
     public static int m_nTARGET_CHARACTER = -1;
     public static int m_nTARGET_ADJ_CHA = -1;
-    // Skill apply types (Enemy.3: N hits enemies, A the caster, R the other adjutants, AR both,
+    // Skill apply types (Enemy.HitEvent: N hits enemies, A the caster, R the other adjutants, AR both,
     // O the next adjutants, P the player, G the ground) are the target defines above.
     public static int nNormalN { get { return m_nTARGET_ENEMY; } }
     public static int nNormalA { get { return m_nTARGET_ME; } }

@@ -1619,7 +1619,7 @@ public partial class DataManager : MonoBehaviour
     // the adjutant's stats passed to the hero.
     public static int cln { get { return m_nEF_CALL_SKILLID; } }
     public static int ckk { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
-    // The adjutant area hit (Enemy.6): the cap on targets, its fixed and attack based damage.
+    // The adjutant area hit (Enemy.HitCircle*): the cap on targets, its fixed and attack based damage.
     public const string cko = sCircle_Count;
     public static int clw { get { return m_nEF_ENEMY_DAMAGE; } }
     public static int cma { get { return m_nEF_ATTRATE_ENEMY_DAMAGE; } }

@@ -25,7 +25,7 @@ public partial class DataManager : MonoBehaviour
 	public static Dictionary<int, stShopData> shopDataDic { get { return m_mapShopList; } }
 	public static Dictionary<int, stShopData> m_DicShopList { get { return m_mapShopList; } }
 	public static Dictionary<int, stDominionData> m_mapDominionData = new Dictionary<int, stDominionData>();
-	// The team buff table (read by the deck code in DataManager.16).
+	// The team buff table (read by the deck code in DataManager.RewardTables.cs).
 	public static Dictionary<int, stTeamBuff> m_mapTeamBuff { get { return m_TeamBuffTable; } }
 	// The selected hero, and the server-synced clock.
 	public static stCharacter m_charaMe { get { return CheckSelectedChar; } set { CheckSelectedChar = value; } }

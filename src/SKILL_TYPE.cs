@@ -1,7 +1,7 @@
 /// <summary>
 /// The skill slots GamePlayScene's skill buttons name. While mounted only the mount skill is
 /// used: it is slot 3 of the buttons and timers, and index 6 of the character's skill list
-/// (Player and GamePlayScene.10 read it there).
+/// (Player and GamePlayScene.OnAutoSkill read it there).
 /// </summary>
 public enum SKILL_TYPE
 {

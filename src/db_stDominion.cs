@@ -1515,7 +1515,7 @@ public struct stCharacterBasic
 	public string strMeshKey;
 	public ObscuredInt[] bvo { get { return nDefence; } set { nDefence = value; } }	// base DEF by grade (Player.UpdateDEF)
 	public ObscuredInt[] ࡃ { get { return nAttack; } set { nAttack = value; } }	// base ATT by grade (Player.UpdateATT)
-	public ObscuredInt[] bvt { get { return nDefaultSkill; } set { nDefaultSkill = value; } }	// default skills (Player.3: combo steps 4 and 8)
+	public ObscuredInt[] bvt { get { return nDefaultSkill; } set { nDefaultSkill = value; } }	// default skills (Player.SetAttack: combo steps 4 and 8)
 	public ObscuredInt[] damcount;	// hits per attack step (Player.DamAttackCount); no CharacterBasic column carries them, so the reader leaves it empty
 
 	public void DebugString()
