@@ -689,9 +689,9 @@ public partial class GamePlayScene : UIController
 			{
 				stSkillData tempSkillData;
 
-				if (myChar.hkp.Skill[6].nId > 0)
+				if (myChar.stCharData.Skill[6].nId > 0)
 				{
-					if (DataManager.GetSkillData(myChar.hkp.Skill[6].nId, out tempSkillData))
+					if (DataManager.GetSkillData(myChar.stCharData.Skill[6].nId, out tempSkillData))
 					{
 						OnPressSkill4(null, true);
 						return true;
@@ -706,11 +706,11 @@ public partial class GamePlayScene : UIController
 				// Only the first three slots are tried, in order. A slot needs its cooldown
 				// expired, a skill id, and a zero fSkillDistance. The first one whose range
 				// reaches the enemy is fired.
-				if (MainController.curTime > fSkillStartTime[i] + myChar.fTermSkillCool[i] && myChar.hkp.Skill[i].nId > 0 && fSkillDistance[i] == 0f)
+				if (MainController.curTime > fSkillStartTime[i] + myChar.fTermSkillCool[i] && myChar.stCharData.Skill[i].nId > 0 && fSkillDistance[i] == 0f)
 				{
 					stSkillData tempSkillData;
 
-					if (DataManager.GetSkillData(myChar.hkp.Skill[i].nId, out tempSkillData))
+					if (DataManager.GetSkillData(myChar.stCharData.Skill[i].nId, out tempSkillData))
 					{
 						float distMobnMe = vEnemyPos.magnitude;
 						if (distMobnMe > tempSkillData.nAttackDistance)

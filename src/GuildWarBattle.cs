@@ -491,7 +491,7 @@ public class GuildWarBattle : GameContentsBasic
             myLeaders[myTroopsIndex].nHumanControlType = 23;
             myLeaders[myTroopsIndex].name = "playerMine"+myTroopsIndex;
             myLeaders[myTroopsIndex].SetClan(E_CALN.eCL_PLAYER);
-            myLeaders[myTroopsIndex].hkt = true;
+            myLeaders[myTroopsIndex].bAIMode = true;
             myLeaders[myTroopsIndex].SetATT((int)character.nAttack);
             myLeaders[myTroopsIndex].SetDEF((int)character.nDefence);
             myLeaders[myTroopsIndex].nHP = (int)character.nHP;
@@ -533,7 +533,7 @@ public class GuildWarBattle : GameContentsBasic
             otherLeaders[otherTroopsIndex].nHumanControlType = 26;
             otherLeaders[otherTroopsIndex].name = "playerAdversary"+otherTroopsIndex;
             otherLeaders[otherTroopsIndex].SetClan(E_CALN.eCL_ENEMY);
-            otherLeaders[otherTroopsIndex].hkt = true;
+            otherLeaders[otherTroopsIndex].bAIMode = true;
             otherLeaders[otherTroopsIndex].SetATT((int)character.nAttack);
             otherLeaders[otherTroopsIndex].SetDEF((int)character.nDefence);
             otherLeaders[otherTroopsIndex].nHP = (int)character.nHP;
@@ -1647,8 +1647,8 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        myLeaders[myTroopsIndex].hkt = true; // force enable AI
-        if (!myLeaders[myTroopsIndex].hkt)
+        myLeaders[myTroopsIndex].bAIMode = true; // force enable AI
+        if (!myLeaders[myTroopsIndex].bAIMode)
         {
             return;
         }
@@ -1672,21 +1672,21 @@ public class GuildWarBattle : GameContentsBasic
             Vector3 diff = myLeaders[myTroopsIndex].transform.position - nearMob.transform.position;
             if (diff.magnitude < 2000f)
             {
-                myLeaders[myTroopsIndex].ࠍ = nearMob;
+                myLeaders[myTroopsIndex].lastTarget = nearMob;
             }
             else
             {
-                myLeaders[myTroopsIndex].ࠍ = null;
+                myLeaders[myTroopsIndex].lastTarget = null;
             }
         }
 
         // While any of its adjutants are alive, the leader drops targets past x -36, so it holds
         // the front line and leaves the advance to the adjutants.
-        if (myLeaders[myTroopsIndex].ࠍ != null && CheckLiveAdjutantCount(myAdjutants) > 0)
+        if (myLeaders[myTroopsIndex].lastTarget != null && CheckLiveAdjutantCount(myAdjutants) > 0)
         {
-            if (myLeaders[myTroopsIndex].ࠍ.transform.position.x > -36f)
+            if (myLeaders[myTroopsIndex].lastTarget.transform.position.x > -36f)
             {
-                myLeaders[myTroopsIndex].ࠍ = null;
+                myLeaders[myTroopsIndex].lastTarget = null;
             }
         }
 
@@ -1695,9 +1695,9 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (myLeaders[myTroopsIndex].ࠍ != null)
+        if (myLeaders[myTroopsIndex].lastTarget != null)
         {
-            Vector3 toTarget = myLeaders[myTroopsIndex].ࠍ.transform.position - myLeaders[myTroopsIndex].transform.position;
+            Vector3 toTarget = myLeaders[myTroopsIndex].lastTarget.transform.position - myLeaders[myTroopsIndex].transform.position;
             float attackRange = 0f;
             if (myLeaders[myTroopsIndex].weapon == DataManager.ࡐ || myLeaders[myTroopsIndex].weapon == DataManager.m_nItemWeaponTypeCrossbow)
             {
@@ -1746,7 +1746,7 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (!otherLeaders[otherTroopsIndex].hkt)
+        if (!otherLeaders[otherTroopsIndex].bAIMode)
         {
             return;
         }
@@ -1770,20 +1770,20 @@ public class GuildWarBattle : GameContentsBasic
             Vector3 diff = otherLeaders[otherTroopsIndex].transform.position - nearMob.transform.position;
             if (diff.magnitude < 2000f)
             {
-                otherLeaders[otherTroopsIndex].ࠍ = nearMob;
+                otherLeaders[otherTroopsIndex].lastTarget = nearMob;
             }
             else
             {
-                otherLeaders[otherTroopsIndex].ࠍ = null;
+                otherLeaders[otherTroopsIndex].lastTarget = null;
             }
         }
 
         // The opponent leader likewise holds behind x 36 while its adjutants live.
-        if (otherLeaders[otherTroopsIndex].ࠍ != null && CheckLiveAdjutantCount(otherAdjutants) > 0)
+        if (otherLeaders[otherTroopsIndex].lastTarget != null && CheckLiveAdjutantCount(otherAdjutants) > 0)
         {
-            if (otherLeaders[otherTroopsIndex].ࠍ.transform.position.x < 36f)
+            if (otherLeaders[otherTroopsIndex].lastTarget.transform.position.x < 36f)
             {
-                otherLeaders[otherTroopsIndex].ࠍ = null;
+                otherLeaders[otherTroopsIndex].lastTarget = null;
             }
         }
 
@@ -1792,9 +1792,9 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (otherLeaders[otherTroopsIndex].ࠍ != null)
+        if (otherLeaders[otherTroopsIndex].lastTarget != null)
         {
-            Vector3 toTarget = otherLeaders[otherTroopsIndex].ࠍ.transform.position - otherLeaders[otherTroopsIndex].transform.position;
+            Vector3 toTarget = otherLeaders[otherTroopsIndex].lastTarget.transform.position - otherLeaders[otherTroopsIndex].transform.position;
             float attackRange = 0f;
             if (otherLeaders[otherTroopsIndex].weapon == DataManager.ࡐ || otherLeaders[otherTroopsIndex].weapon == DataManager.m_nItemWeaponTypeCrossbow)
             {
@@ -1829,7 +1829,7 @@ public class GuildWarBattle : GameContentsBasic
     protected void MoveToTargetOther()
     {
         Vector3 direction = Vector3.zero;
-        direction = (otherLeaders[otherTroopsIndex].ࠍ.transform.position - otherLeaders[otherTroopsIndex].transform.position);
+        direction = (otherLeaders[otherTroopsIndex].lastTarget.transform.position - otherLeaders[otherTroopsIndex].transform.position);
         direction.y = 0;
 
         otherLeaders[otherTroopsIndex].SetCharDir(direction);
@@ -1838,13 +1838,13 @@ public class GuildWarBattle : GameContentsBasic
 
     protected void MoveToTargetMine()
     {
-        if (myLeaders[myTroopsIndex].ࠍ == null)
+        if (myLeaders[myTroopsIndex].lastTarget == null)
         {
             return;
         }
 
         Vector3 direction = Vector3.zero;
-        direction = (myLeaders[myTroopsIndex].ࠍ.transform.position - myLeaders[myTroopsIndex].transform.position);
+        direction = (myLeaders[myTroopsIndex].lastTarget.transform.position - myLeaders[myTroopsIndex].transform.position);
         direction.y = 0;
 
         myLeaders[myTroopsIndex].SetCharDir(direction);
@@ -1863,7 +1863,7 @@ public class GuildWarBattle : GameContentsBasic
             return false;
         }
 
-        if (myLeaders[myTroopsIndex].ࠍ == null)
+        if (myLeaders[myTroopsIndex].lastTarget == null)
         {
             return false;
         }
@@ -1886,10 +1886,10 @@ public class GuildWarBattle : GameContentsBasic
                     // range still records its cooldown for the next check.
                     mySkillCoolTimes[skillIndex] = skillData.fCoolTime;
 
-                    Vector3 toTarget = myLeaders[myTroopsIndex].ࠍ.transform.position - myLeaders[myTroopsIndex].transform.position;
+                    Vector3 toTarget = myLeaders[myTroopsIndex].lastTarget.transform.position - myLeaders[myTroopsIndex].transform.position;
                     float skillRange = skillData.nAttackDistance;
 
-                    if (toTarget.magnitude < (skillRange + myLeaders[myTroopsIndex].ࠍ.GetRadius()))
+                    if (toTarget.magnitude < (skillRange + myLeaders[myTroopsIndex].lastTarget.GetRadius()))
                     {
                         mySkillUseTimes[skillIndex] = MainController.curTime;
 
@@ -1937,7 +1937,7 @@ public class GuildWarBattle : GameContentsBasic
             return false;
         }
 
-        if (otherLeaders[otherTroopsIndex].ࠍ == null)
+        if (otherLeaders[otherTroopsIndex].lastTarget == null)
         {
             return false;
         }
@@ -1959,10 +1959,10 @@ public class GuildWarBattle : GameContentsBasic
 
                     otherSkillCoolTimes[skillIndex] = skillData.fCoolTime;
 
-                    Vector3 toTarget = otherLeaders[otherTroopsIndex].ࠍ.transform.position - otherLeaders[otherTroopsIndex].transform.position;
+                    Vector3 toTarget = otherLeaders[otherTroopsIndex].lastTarget.transform.position - otherLeaders[otherTroopsIndex].transform.position;
                     float skillRange = skillData.nAttackDistance;
 
-                    if (toTarget.magnitude < (skillRange + otherLeaders[otherTroopsIndex].ࠍ.GetRadius()))
+                    if (toTarget.magnitude < (skillRange + otherLeaders[otherTroopsIndex].lastTarget.GetRadius()))
                     {
                         otherSkillUseTimes[skillIndex] = MainController.curTime;
 
@@ -2004,7 +2004,7 @@ public class GuildWarBattle : GameContentsBasic
 
     /// <summary>
     /// Advances the normal-attack combo one step per call, based on the current attack animation
-    /// state. Later steps need the hky flag. The last state sets attack type 0 and loops back to
+    /// state. Later steps need the leader's canCombo flag. The last state sets attack type 0 and loops back to
     /// step 1.
     /// </summary>
     protected void DoCommonAttackOther()
@@ -2020,36 +2020,36 @@ public class GuildWarBattle : GameContentsBasic
         {
             otherLeaders[otherTroopsIndex].SetAttack(1, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK1 && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK1 && otherLeaders[otherTroopsIndex].canCombo)
         {
             otherLeaders[otherTroopsIndex].SetAttack(2, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK2 && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK2 && otherLeaders[otherTroopsIndex].canCombo)
         {
             otherLeaders[otherTroopsIndex].SetAttack(3, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK3 && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK3 && otherLeaders[otherTroopsIndex].canCombo)
         {
             otherLeaders[otherTroopsIndex].SetAttack(4, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK4 && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK4 && otherLeaders[otherTroopsIndex].canCombo)
         {
             otherLeaders[otherTroopsIndex].SetAniAttackType(1);
             otherLeaders[otherTroopsIndex].SetAttack(5, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK5 && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK5 && otherLeaders[otherTroopsIndex].canCombo)
         {
             otherLeaders[otherTroopsIndex].SetAttack(6, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK6 && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK6 && otherLeaders[otherTroopsIndex].canCombo)
         {
             otherLeaders[otherTroopsIndex].SetAttack(7, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK7 && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK7 && otherLeaders[otherTroopsIndex].canCombo)
         {
             otherLeaders[otherTroopsIndex].SetAttack(8, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK8 && otherLeaders[otherTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK8 && otherLeaders[otherTroopsIndex].canCombo)
         {
             otherLeaders[otherTroopsIndex].SetAniAttackType(0);
             otherLeaders[otherTroopsIndex].SetAttack(1, 0);
@@ -2069,36 +2069,36 @@ public class GuildWarBattle : GameContentsBasic
         {
             myLeaders[myTroopsIndex].SetAttack(1, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK1 && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK1 && myLeaders[myTroopsIndex].canCombo)
         {
             myLeaders[myTroopsIndex].SetAttack(2, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK2 && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK2 && myLeaders[myTroopsIndex].canCombo)
         {
             myLeaders[myTroopsIndex].SetAttack(3, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK3 && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK3 && myLeaders[myTroopsIndex].canCombo)
         {
             myLeaders[myTroopsIndex].SetAttack(4, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK4 && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK4 && myLeaders[myTroopsIndex].canCombo)
         {
             myLeaders[myTroopsIndex].SetAniAttackType(1);
             myLeaders[myTroopsIndex].SetAttack(5, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK5 && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK5 && myLeaders[myTroopsIndex].canCombo)
         {
             myLeaders[myTroopsIndex].SetAttack(6, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK6 && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK6 && myLeaders[myTroopsIndex].canCombo)
         {
             myLeaders[myTroopsIndex].SetAttack(7, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK7 && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK7 && myLeaders[myTroopsIndex].canCombo)
         {
             myLeaders[myTroopsIndex].SetAttack(8, 0);
         }
-        else if (aniState == Attacker.STATE_NAME_ATTACK8 && myLeaders[myTroopsIndex].hky)
+        else if (aniState == Attacker.STATE_NAME_ATTACK8 && myLeaders[myTroopsIndex].canCombo)
         {
             myLeaders[myTroopsIndex].SetAniAttackType(0);
             myLeaders[myTroopsIndex].SetAttack(1, 0);
@@ -2714,7 +2714,7 @@ public class GuildWarBattle : GameContentsBasic
                     {
                         otherLeaders[otherTroopsIndex].Warp(otherLeaderPosition);
                         otherLeaders[otherTroopsIndex].SetTargetObject(null);
-                        otherLeaders[otherTroopsIndex].ࠍ = null;
+                        otherLeaders[otherTroopsIndex].lastTarget = null;
                         otherLeaders[otherTroopsIndex].SetTargetSpeed(0);
                     }
 
@@ -2827,7 +2827,7 @@ public class GuildWarBattle : GameContentsBasic
                     {
                         myLeaders[myTroopsIndex].Warp(myLeaderPosition);
                         myLeaders[myTroopsIndex].SetTargetObject(null);
-                        myLeaders[myTroopsIndex].ࠍ = null;
+                        myLeaders[myTroopsIndex].lastTarget = null;
                         myLeaders[myTroopsIndex].SetTargetSpeed(0);
                     }
 
@@ -3262,7 +3262,7 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         SetDialogCam(otherMountPlayer, 1);
-        dcw.SetPVPDialog(1, otherUserInfo.Nick, otherMountPlayer.hkp.bxc, string.Empty);
+        dcw.SetPVPDialog(1, otherUserInfo.Nick, otherMountPlayer.stCharData.bxc, string.Empty);
 
         myDialogTime = 0f;
         otherDialogTime = MainController.curTime;
@@ -3366,7 +3366,7 @@ public class GuildWarBattle : GameContentsBasic
             startDialogTime = 0f;
 
             SetDialogCam(myMountPlayer, 0);
-            dcw.SetPVPDialog(1, myUserInfo.Nick, myMountPlayer.hkp.bxc, string.Empty);
+            dcw.SetPVPDialog(1, myUserInfo.Nick, myMountPlayer.stCharData.bxc, string.Empty);
         }
     }
 
@@ -3690,7 +3690,7 @@ public class GuildWarBattle : GameContentsBasic
         if (uiObj != null)
         {
             pvpUI = uiObj.GetComponent<NGUIGuildWarBattlePVP>();
-            pvpUI.InitPVPInfo(myMountPlayer.hkp, otherMountPlayer.hkp, dcw);
+            pvpUI.InitPVPInfo(myMountPlayer.stCharData, otherMountPlayer.stCharData, dcw);
             pvpUI.SetMode(NGUIGuildWarBattlePVP.eMode.SELECT_COMMAND);
             autoSettingTime = MainController.curTime;
         }

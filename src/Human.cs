@@ -2139,14 +2139,14 @@ public class Human : Attacker
 		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 
-		// The scene's main fighter ignores new effects during a death blow and while hku is
+		// The scene's main fighter ignores new effects during a death blow and while RebirthBlinkTime is
 		// nonzero.
 		if( this == gameScene.player && gameScene.player.IsDeathBlow() == true )
 		{
 			return;
 		}
 		
-		if( this == gameScene.player && gameScene.player.hku != 0.0f )
+		if( this == gameScene.player && gameScene.player.RebirthBlinkTime != 0.0f )
 		{
 			return;
 		}
@@ -2611,7 +2611,7 @@ public class Human : Attacker
 			stCharacterBasic divineWeapon;
 			// The weapon stat scale applies only when GetBasicCharacter returns false for this
 			// key.
-			if (DataManager.GetBasicCharacter(player.hkp.bxc, out divineWeapon) == false)
+			if (DataManager.GetBasicCharacter(player.stCharData.bxc, out divineWeapon) == false)
 			{
 				float fScaleAtk = DataManager.GetSkillEffect(skill, DataManager.cjv);
 				float fScaleDef = DataManager.GetSkillEffect(skill, DataManager.cjw);
@@ -3156,7 +3156,7 @@ public class Human : Attacker
 				{
 					Player player = this as Player;
 					stCharacterBasic divineWeapon;
-					if (DataManager.GetBasicCharacter(player.hkp.bxc, out divineWeapon) == false)
+					if (DataManager.GetBasicCharacter(player.stCharData.bxc, out divineWeapon) == false)
 					{
 						float fScaleAtk = DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cjv);
 						float fScaleDef = DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cjw);

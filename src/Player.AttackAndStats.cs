@@ -23,9 +23,9 @@ public partial class Player : Human
 		{
 			return;
 		}
-		// While effect ࡑࣇ is active, skill slots (nAttack at or above ࠕ) are blocked, but basic
+		// While effect ࡑࣇ is active, skill slots (nAttack at or above ATTACK_SKILL_FIRST) are blocked, but basic
 		// attacks still go through.
-		if (GetEffect(DataManager.ࡑࣇ) > 0f && nAttack >= ࠕ)
+		if (GetEffect(DataManager.ࡑࣇ) > 0f && nAttack >= ATTACK_SKILL_FIRST)
 		{
 			return;
 		}
@@ -40,9 +40,9 @@ public partial class Player : Human
 				myMount.Anim.Play(Attacker.STATE_NAME_ATTACK1);
 			}
 		}
-		hky = false;
+		canCombo = false;
 
-		Human target = ࠍ;
+		Human target = lastTarget;
 		Vector3 dir = Vector3.zero;
 		float nearDistance = float.MaxValue;
 		float attackRange = fAttRange + fAttRangeUp;
@@ -76,8 +76,8 @@ public partial class Player : Human
 			if (nAttack == 4 || nAttack == 8)
 			{
 				// For these weapons, combo steps 4 and 8 always use the skill stored in
-				// hkx.bvt[7], overriding the value passed in.
-				nSkillIndex = (int)hkx.bvt[7];
+				// stBasicData.bvt[7], overriding the value passed in.
+				nSkillIndex = (int)stBasicData.bvt[7];
 			}
 		}
 
@@ -89,36 +89,36 @@ public partial class Player : Human
 				int skillAni = Animator.StringToHash("Base Layer." + skillData.strAnimation);
 				if (skillData.strFXArrow.Length > 0 && skillData.strFXArrow != "NONE")
 				{
-					ࢽ = MainController.curTime;
+					fArrowSkillStartTime = MainController.curTime;
 				}
 
 				bool bComboAttack = (weapon == DataManager.ࡐ || weapon == DataManager.m_nItemWeaponTypeCrossbow || weapon == DataManager.cjs) && (nAttack == 4 || nAttack == 8);
 				if (bComboAttack)
 				{
-					ࡏ++;
+					nCombo++;
 					if (anim[0] != null)
 					{
 						anim[0].SetInteger("Attack", nAttack);
 					}
-					hkw = 0f;
+					fCommonHitWindow = 0f;
 				}
 				else if (skillData.nID > 0 && skillData.nMovement == DataManager.GetStringDefine("INSTANT_MOVE"))
 				{
-					ࢺ = 0;
-					// Skill numbers start at 1 from ࠕ; e.g. nAttack equal to ࠕ + 1 gives the
+					nInstantMoveTargetIndex = 0;
+					// Skill numbers start at 1 from ATTACK_SKILL_FIRST; e.g. nAttack equal to ATTACK_SKILL_FIRST + 1 gives the
 					// "Skill2" voice. Random.Range(1, 3) picks voice 1 or 2.
-					int skillNo = nAttack - ࠕ + 1;
+					int skillNo = nAttack - ATTACK_SKILL_FIRST + 1;
 					int voiceNo = UnityEngine.Random.Range(1, 3);
 					string sound = string.Format("{0}/{1}_{2}_Skill{3}_{4}", strCharKey, strCharKey, DataManager.szSelectedLanguage, skillNo, voiceNo);
 					DataManager.DebugLog("Skill Attack Sound : " + sound);
 					MainController.soundMgr.PlaySoundInResource(sound, 1f);
-					// If no instant-move target is found, the hkn targets are cleared and a plain
+					// If no instant-move target is found, the targets are cleared and a plain
 					// attack animation plays instead of the skill.
-					if (!GetInstantMoveTarget(skillData.nAttackDistance, ࢺ))
+					if (!GetInstantMoveTarget(skillData.nAttackDistance, nInstantMoveTargetIndex))
 					{
-						for (int i = 0; i < hkn.Length; i++)
+						for (int i = 0; i < targets.Length; i++)
 						{
-							hkn[i] = null;
+							targets[i] = null;
 						}
 						if (myMount != null)
 						{
@@ -214,8 +214,8 @@ public partial class Player : Human
 					DataManager.DebugLog("ApplyRootMotion bARM : " + bARM);
 					ApplyRootMotion(bARM);
 					SetTargetSpeed(0f);
-					emo = 0f;
-					anim[0].SetFloat("Speed", emo);
+					fAnimSpeed = 0f;
+					anim[0].SetFloat("Speed", fAnimSpeed);
 					nMovement = skillData.nMovement;
 				}
 				if (nMovement == DataManager.GetStringDefine("BACKWARD") && !CanGoBackward(4f))
@@ -263,15 +263,15 @@ public partial class Player : Human
 					}
 				}
 			}
-			// Only basic attacks below ࠕ advance the combo counter ࡏ and reset hkw.
-			if (nAttack < ࠕ)
+			// Only basic attacks below ATTACK_SKILL_FIRST advance the combo counter nCombo and reset fCommonHitWindow.
+			if (nAttack < ATTACK_SKILL_FIRST)
 			{
-				ࡏ++;
+				nCombo++;
 				if (anim[0] != null)
 				{
 					anim[0].SetInteger("Attack", nAttack);
 				}
-				hkw = 0f;
+				fCommonHitWindow = 0f;
 			}
 			int aniState = GetAniState();
 			if (nAttack == 1)
@@ -303,7 +303,7 @@ public partial class Player : Human
 					anim[0].Play(Attacker.STATE_NAME_ATTACK10);
 				}
 			}
-			else if (aniState == Attacker.STATE_NAME_READY && nAttack > 1 && nAttack < ࠕ && nHumanControlType == 4)
+			else if (aniState == Attacker.STATE_NAME_READY && nAttack > 1 && nAttack < ATTACK_SKILL_FIRST && nHumanControlType == 4)
 			{
 				int attackAni = Animator.StringToHash("Base Layer.Attack" + nAttack.ToString());
 				anim[0].Play(attackAni);
@@ -318,9 +318,9 @@ public partial class Player : Human
 		}
 		if (nSkillIndex <= 0)
 		{
-			hkh = GetATT();
+			nAttackStartATT = GetATT();
 		}
-		ࢅ = nAttack;
+		nLastAttackStep = nAttack;
 
 		if (nHumanControlType == 1)
 		{
@@ -380,12 +380,12 @@ public partial class Player : Human
 				maxRange = 2.8f;
 			}
 		}
-		// The target is kept as ࠍ only when it is within range; otherwise the previous ࠍ stays.
+		// The target is kept as lastTarget only when it is within range; otherwise the previous lastTarget stays.
 		if (distance > maxRange)
 		{
 			return;
 		}
-		ࠍ = target;
+		lastTarget = target;
 	}
 
 	protected override void ResetAttack()
@@ -415,8 +415,8 @@ public partial class Player : Human
 				SetRim(colRim);
 			}
 		}
-		// A mounted player of control type 1 or 4 has the nav mesh switched off once hkt is false.
-		if (!hkt && (nHumanControlType == 1 || nHumanControlType == 4))
+		// A mounted player of control type 1 or 4 has the nav mesh switched off once bAIMode is false.
+		if (!bAIMode && (nHumanControlType == 1 || nHumanControlType == 4))
 		{
 			if (myMount != null && ena != null && ena.enabled)
 			{
@@ -458,16 +458,16 @@ public partial class Player : Human
 		}
 		// Slot 3 of bxk holds the finisher skill; the forward and right axes are saved before
 		// SetAttack can turn the character.
-		int skillIndex = hkp.bxk[3].bvf;
-		ࡁ = anim[0].transform.forward;
-		ࡔ = anim[0].transform.right;
+		int skillIndex = stCharData.bxk[3].bvf;
+		vecDeathBlowForward = anim[0].transform.forward;
+		vecDeathBlowRight = anim[0].transform.right;
 		SetAttack(14, skillIndex);
 		GamePlayScene scene = MainController.Instance.GetGamePlayScene();
 		if (scene != null)
 		{
-			// ࡒ + 1.33 gives the time that hkf holds; tickDeathBlow ends after the skill duration
+			// The current time + 1.33 gives the time that fDeathBlowCamTime holds; tickDeathBlow ends after the skill duration
 			// buw.
-			hkf = MainController.curTime + 1.33f;
+			fDeathBlowCamTime = MainController.curTime + 1.33f;
 			if (DataManager.GetSkillData(skillIndex, out skillData))
 			{
 				tickDeathBlow = MainController.curTime + skillData.fCoolTime;
@@ -495,22 +495,22 @@ public partial class Player : Human
 
 	public void PlaySkill1()
 	{
-		SetAttack(ࠕ, hkp.bxk[0].bvf);
+		SetAttack(ATTACK_SKILL_FIRST, stCharData.bxk[0].bvf);
 	}
 
 	public void PlaySkill2()
 	{
-		SetAttack(12, hkp.bxk[1].bvf);
+		SetAttack(12, stCharData.bxk[1].bvf);
 	}
 
 	public void PlaySkill3()
 	{
-		SetAttack(13, hkp.bxk[2].bvf);
+		SetAttack(13, stCharData.bxk[2].bvf);
 	}
 
 	public void PlayMountSkill()
 	{
-		SetAttack(15, hkp.bxk[6].bvf);
+		SetAttack(15, stCharData.bxk[6].bvf);
 	}
 
 	private void DefenceFX()
@@ -532,15 +532,15 @@ public partial class Player : Human
 		{
 			return;
 		}
-		int chance = (int)hkp.GetEffect(DataManager.cke);
+		int chance = (int)stCharData.GetEffect(DataManager.cke);
 		// Random.Range(0, 99) with ints returns 0..98, so a chance of 99 or more always steals and
 		// a chance of 0 never does; e.g. chance 30 hits on rolls 0..29.
 		if (UnityEngine.Random.Range(0, 99) >= chance)
 		{
 			return;
 		}
-		float baseSteal = hkp.GetEffect(DataManager.m_nEF_HP_PASSIVE_STEAL);
-		float stealRate = hkp.GetEffect(DataManager.ckd) * 0.01f;
+		float baseSteal = stCharData.GetEffect(DataManager.m_nEF_HP_PASSIVE_STEAL);
+		float stealRate = stCharData.GetEffect(DataManager.ckd) * 0.01f;
 		// Heal is the flat part plus a percent of the damage, truncated; e.g. base 10, rate 5 and
 		// damage 400 give 10 + 20 = 30.
 		int heal = (int)(baseSteal + nDamage * stealRate);
@@ -556,8 +556,8 @@ public partial class Player : Human
 			{
 				if (scene.mobRaid.eux[i] != null && scene.mobRaid.eux[i].GetHP() > 0)
 				{
-					float adjutantBase = hkp.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL);
-					float adjutantRate = hkp.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL_RATE) * 0.01f;
+					float adjutantBase = stCharData.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL);
+					float adjutantRate = stCharData.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL_RATE) * 0.01f;
 					scene.mobRaid.eux[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
 				}
 			}
@@ -565,14 +565,14 @@ public partial class Player : Human
 		}
 		else
 		{
-			// Without ࡉ, only the first two dfa slots get a heal, and each healed slot is reported
+			// Without a guardian raid (mobRaid), only the first two dfa slots get a heal, and each healed slot is reported
 			// to the scene.
 			for (int i = 0; i < 2; i++)
 			{
 				if (scene.adjutants[i] != null && scene.adjutants[i].GetHP() > 0)
 				{
-					float adjutantBase = hkp.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL);
-					float adjutantRate = hkp.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL_RATE) * 0.01f;
+					float adjutantBase = stCharData.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL);
+					float adjutantRate = stCharData.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL_RATE) * 0.01f;
 					scene.adjutants[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
 					scene.OnAdjutantHP(scene.adjutants[i].GetHP(), scene.adjutants[i].nMaxHP, i);
 				}
@@ -583,8 +583,8 @@ public partial class Player : Human
 	public override void UpdateDEF()
 	{
 		stCharacterBasic basic;
-		DataManager.GetBasicCharacter(hkp.bxc, out basic);
-		int baseDEF = (int)((int)basic.bvo[(int)hkp.bxd] + (float)basic.fStatBase_DEF[nLevel]);
+		DataManager.GetBasicCharacter(stCharData.bxc, out basic);
+		int baseDEF = (int)((int)basic.bvo[(int)stCharData.bxd] + (float)basic.fStatBase_DEF[nLevel]);
 		float percent = (100f + GetEffect(DataManager.m_nEF_DP_UP_RATE)) / 100f;
 		float bonus = GetEffect(DataManager.m_nEF_DP_UP);
 		int adjutantDEF = 0;
@@ -594,31 +594,31 @@ public partial class Player : Human
 			stAdjutant adjutant = scene.adjutants[0].GetAdjutant();
 			stAdjutantData adjutantData;
 			// If the adjutant data is missing, this returns before SetDEF, so the previous DEF and
-			// ࡲ stay unchanged.
+			// nAdjutantDEF stay unchanged.
 			if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 			{
 				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.strDefaultKey + "</color>");
 				return;
 			}
-			float linkEffect = hkp.GetEffect(DataManager.ckk);
+			float linkEffect = stCharData.GetEffect(DataManager.ckk);
 			// The rate is in percent; e.g. a link effect of 20 plus a stat percent of 30 gives 0.5
 			// of the adjutant's added DEF.
-			float rate = (linkEffect + hkp.GetStatPercent((int)adjutantData.nBaseStat)) / 100f;
+			float rate = (linkEffect + stCharData.GetStatPercent((int)adjutantData.nBaseStat)) / 100f;
 			adjutantDEF = (int)(adjutant.GetAddCharDEF() * rate);
 		}
-		ࡲ = adjutantDEF;
+		nAdjutantDEF = adjutantDEF;
 		// The percent applies only to the base value; the flat bonus and equipment DEF are added
-		// after it, and the total is then scaled by ࡃ.
-		int def = (int)(baseDEF * percent + bonus + hkp.GetEquipDEF());
-		def = (int)(def * ࡃ);
+		// after it, and the total is then scaled by fWeaponStatRate.
+		int def = (int)(baseDEF * percent + bonus + stCharData.GetEquipDEF());
+		def = (int)(def * fWeaponStatRate);
 		SetDEF(def);
 	}
 
 	public override void UpdateATT()
 	{
 		stCharacterBasic basic;
-		DataManager.GetBasicCharacter(hkp.bxc, out basic);
-		int baseATT = (int)((int)basic.ࡃ[(int)hkp.bxd] + (float)basic.fStatBase_ATK[nLevel]);
+		DataManager.GetBasicCharacter(stCharData.bxc, out basic);
+		int baseATT = (int)((int)basic.ࡃ[(int)stCharData.bxd] + (float)basic.fStatBase_ATK[nLevel]);
 		float percent = (100f + GetEffect(DataManager.m_nEF_AP_UP_INT)) / 100f;
 		float bonus = GetEffect(DataManager.m_nEF_AP_UP_RATE) + GetEffect(DataManager.m_nEF_AP_UP);
 		int adjutantATT = 0;
@@ -627,21 +627,21 @@ public partial class Player : Human
 		{
 			stAdjutant adjutant = scene.adjutants[0].GetAdjutant();
 			stAdjutantData adjutantData;
-			// As in UpdateDEF, missing adjutant data leaves the previous ATT and ࡽ unchanged.
+			// As in UpdateDEF, missing adjutant data leaves the previous ATT and nAdjutantATT unchanged.
 			if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 			{
 				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.strDefaultKey + "</color>");
 				return;
 			}
-			float linkEffect = hkp.GetEffect(DataManager.ckk);
-			float rate = (linkEffect + hkp.GetStatPercent((int)adjutantData.nBaseStat)) / 100f;
+			float linkEffect = stCharData.GetEffect(DataManager.ckk);
+			float rate = (linkEffect + stCharData.GetStatPercent((int)adjutantData.nBaseStat)) / 100f;
 			adjutantATT = (int)(adjutant.GetAddCharATT() * rate);
 		}
-		ࡽ = adjutantATT;
+		nAdjutantATT = adjutantATT;
 		// E.g. base 100 with a +20% effect, bonus 15 and equipment 50 gives (int)(120 + 15 + 50) =
-		// 185, which is then scaled by ࡃ.
-		int att = (int)(baseATT * percent + bonus + hkp.GetEquipATT());
-		att = (int)(att * ࡃ);
+		// 185, which is then scaled by fWeaponStatRate.
+		int att = (int)(baseATT * percent + bonus + stCharData.GetEquipATT());
+		att = (int)(att * fWeaponStatRate);
 		SetATT(att);
 	}
 
@@ -651,7 +651,7 @@ public partial class Player : Human
 		int passiveIndex = GetPassiveIndex(DataManager.cln, out effectValue);
 		stSkillData passiveSkill;
 		// An index of 0 or below means no passive of this type, and nothing is linked.
-		if (passiveIndex > 0 && DataManager.GetSkillData(hkp.bxk[passiveIndex].bvf, out passiveSkill))
+		if (passiveIndex > 0 && DataManager.GetSkillData(stCharData.bxk[passiveIndex].bvf, out passiveSkill))
 		{
 			stSkillData linkSkill;
 			if (DataManager.GetSkillData((int)effectValue, out linkSkill))
@@ -705,7 +705,7 @@ public partial class Player : Human
 			// The Dominion DefendedBuff percent comes from index 0 for ATT and index 1 for DEF;
 			// e.g. ATT 1000 with 10 gives 100. Control type 1 gets it only when cjk is empty, and
 			// type 4 only when cjk is not empty.
-			int buffATT = (int)(ࢃ * buff[0] / 100f);
+			int buffATT = (int)(nATT * buff[0] / 100f);
 			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length == 0)
 			{
 				defendedBuff = buffATT;
@@ -714,21 +714,21 @@ public partial class Player : Human
 		else if (nHumanControlType == 4)
 		{
 			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
-			int buffATT = (int)(ࢃ * buff[0] / 100f);
+			int buffATT = (int)(nATT * buff[0] / 100f);
 			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length > 0)
 			{
 				defendedBuff = buffATT;
 			}
 		}
-		// The result is cached in hkl; SetATT stores only the base part in ࢃ, so the mount, buff
+		// The result is cached in nTotalATT; SetATT stores only the base part in nATT, so the mount, buff
 		// and adjutant parts are added again on every call.
-		hkl = ࢃ + defendedBuff + mountATT + ࡽ + hki;
-		return hkl;
+		nTotalATT = nATT + defendedBuff + mountATT + nAdjutantATT + nDominionATT;
+		return nTotalATT;
 	}
 
 	public override void SetATT(int nATT)
 	{
-		ࢃ = nATT;
+		this.nATT = nATT;
 	}
 
 	public override int GetDEF()
@@ -737,7 +737,7 @@ public partial class Player : Human
 		if (nHumanControlType == 1)
 		{
 			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
-			int buffDEF = (int)(hkk * buff[1] / 100f);
+			int buffDEF = (int)(nDEF * buff[1] / 100f);
 			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length == 0)
 			{
 				defendedBuff = buffDEF;
@@ -746,24 +746,24 @@ public partial class Player : Human
 		else if (nHumanControlType == 4)
 		{
 			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
-			int buffDEF = (int)(hkk * buff[1] / 100f);
+			int buffDEF = (int)(nDEF * buff[1] / 100f);
 			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length > 0)
 			{
 				defendedBuff = buffDEF;
 			}
 		}
-		hkm = hkk + defendedBuff + ࡲ + ࡧ;
-		return hkm;
+		nTotalDEF = nDEF + defendedBuff + nAdjutantDEF + nDominionDEF;
+		return nTotalDEF;
 	}
 
 	public override void SetDEF(int nDEF)
 	{
-		hkk = nDEF;
+		this.nDEF = nDEF;
 	}
 
 	public override int GetHP()
 	{
-		return ࡾ;
+		return nHP;
 	}
 
 	public override void SetHP(int nHP)
@@ -807,16 +807,16 @@ public partial class Player : Human
 		// reach 0; the PVP HP update is sent only from this branch.
 		if (scene.ࡡ == null && !Singleton<TutorialUIManager>.Instance.IsTutorial(3, 7))
 		{
-			ࡾ = nHP;
-			if (ࡾ < 0)
+			this.nHP = nHP;
+			if (this.nHP < 0)
 			{
-				ࡾ = 0;
+				this.nHP = 0;
 			}
-			if (ࡾ > nMaxHP)
+			if (this.nHP > nMaxHP)
 			{
-				ࡾ = nMaxHP;
+				this.nHP = nMaxHP;
 			}
-			if (nHumanControlType > 0 && ࡾ == 0)
+			if (nHumanControlType > 0 && this.nHP == 0)
 			{
 				colRim = Color.black;
 				SetRim(colRim);
@@ -825,27 +825,27 @@ public partial class Player : Human
 			{
 				scene.pvpRealTime.UpdatePVPHP(this);
 			}
-			ࠀ = ࡾ;
+			nLastSetHP = this.nHP;
 			return;
 		}
 
 		// In this branch a negative HP is clamped to 1, not 0, so the player cannot die here; the
 		// 0 rim check below is reached only when nHP is exactly 0.
-		ࡾ = nHP;
-		if (ࡾ < 0)
+		this.nHP = nHP;
+		if (this.nHP < 0)
 		{
-			ࡾ = 1;
+			this.nHP = 1;
 		}
-		if (ࡾ > nMaxHP)
+		if (this.nHP > nMaxHP)
 		{
-			ࡾ = nMaxHP;
+			this.nHP = nMaxHP;
 		}
-		if (nHumanControlType > 0 && ࡾ == 0)
+		if (nHumanControlType > 0 && this.nHP == 0)
 		{
 			colRim = Color.black;
 			SetRim(colRim);
 		}
-		ࠀ = ࡾ;
+		nLastSetHP = this.nHP;
 	}
 
 	public void DoRebirth()
@@ -855,7 +855,7 @@ public partial class Player : Human
 		bStun = false;
 		bFreeze = false;
 		anim[0].Play(Attacker.beq);
-		hku = MainController.curTime;
+		fRebirthBlinkTime = MainController.curTime;
 		tickDeath = 0f;
 	}
 
@@ -879,20 +879,20 @@ public partial class Player : Human
 
 	protected void UpdateRebirth()
 	{
-		// hku of 0 means no rebirth blink is running; DoRebirth sets it to the current tick.
-		if (hku == 0f)
+		// fRebirthBlinkTime of 0 means no rebirth blink is running; DoRebirth sets it to the current tick.
+		if (fRebirthBlinkTime == 0f)
 		{
 			return;
 		}
-		// The blink after rebirth lasts 3 seconds, then the meshes are forced visible and hku
+		// The blink after rebirth lasts 3 seconds, then the meshes are forced visible and fRebirthBlinkTime
 		// returns to 0 so this method does nothing until the next DoRebirth.
-		if (MainController.curTime > hku + 3f)
+		if (MainController.curTime > fRebirthBlinkTime + 3f)
 		{
-			hku = 0f;
+			fRebirthBlinkTime = 0f;
 			SetVisibleMesh(true);
 			return;
 		}
-		float elapsed = MainController.curTime - hku;
+		float elapsed = MainController.curTime - fRebirthBlinkTime;
 		// Elapsed seconds times 60 toggles visibility about every 1/60 s; e.g. 0.5 s gives 30, an
 		// even count, so the mesh is hidden on that frame.
 		int blink = (int)(elapsed * 60f);

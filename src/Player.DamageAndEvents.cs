@@ -14,7 +14,7 @@ public partial class Player : Human
 
 		// Any nonzero value here makes the player take no damage at all, before criticals,
 		// reflection or HP steal are applied.
-		if (0f != hku)
+		if (0f != fRebirthBlinkTime)
 			return 0;
 
 		if (IsDeathBlow() || null != pScene.objDeathCam)
@@ -269,7 +269,7 @@ public partial class Player : Human
 		// during them.
 		if (0 == GetHP())
 		{
-			if (Singleton<TutorialUIManager>.Instance.IsTutorial(ࠕ, 4) || Singleton<TutorialUIManager>.Instance.IsTutorial(13, 6))
+			if (Singleton<TutorialUIManager>.Instance.IsTutorial(ATTACK_SKILL_FIRST, 4) || Singleton<TutorialUIManager>.Instance.IsTutorial(13, 6))
 			{
 				SetHP(1);
 			}
@@ -336,10 +336,10 @@ public partial class Player : Human
 
 		// A pending movement is cancelled, and the current target is kept as both endpoints so the
 		// player stops where it is.
-		if (0 != hkc)
+		if (0 != fDashTime)
 		{
-			hkc		= 0f;
-			hkd		= hke	= vecTarget;
+			fDashTime		= 0f;
+			vecDashStart		= vecDashEnd	= vecTarget;
 			vecTarget		= Vector3.zero;
 		}
 
@@ -366,12 +366,12 @@ public partial class Player : Human
 
 	public int DamAttackCount()
 	{
-		int		nIndex	= this.ࢅ - 1;
+		int		nIndex	= this.nLastAttackStep - 1;
 
-		if (0 > nIndex || hkx.damcount.Length <= nIndex)
+		if (0 > nIndex || stBasicData.damcount.Length <= nIndex)
 			return 1;
 
-		return (int)hkx.damcount[nIndex];
+		return (int)stBasicData.damcount[nIndex];
 	}
 
 
@@ -421,7 +421,7 @@ public partial class Player : Human
         if (0f != tickSkillAttack)
             return 0;
 
-        if (0f != ࠏ)
+        if (0f != dodgeCoolTime)
             return 0;
 
 		if (false != pScene.bTeleporting)
@@ -475,14 +475,14 @@ public partial class Player : Human
 		bool	bCalcCritical	= false;
 		// For control types 1 to 6, the damage and critical flag come from the caller, using the
 		// nCameraShakeHit and b5HitBuff parameters. No local calculation is done for them.
-		if (0 < nHumanControlType && 7 > nHumanControlType && false == hkt && false == bBypassCritical)
+		if (0 < nHumanControlType && 7 > nHumanControlType && false == bAIMode && false == bBypassCritical)
 		{
 			nCalcDamage			= nCameraShakeHit;
 			bCalcCritical		= b5HitBuff;
 
-			if (0f != hkc) {
-				hkc	= 0f;
-				hkd		= hke	= vecTarget;
+			if (0f != fDashTime) {
+				fDashTime	= 0f;
+				vecDashStart		= vecDashEnd	= vecTarget;
 				vecTarget		= Vector3.zero;
 			}
 		}
@@ -512,9 +512,9 @@ public partial class Player : Human
 			Vector3 norm	= this.transform.position - pOffender.transform.position;
 			norm.Normalize();
 			norm.y			= 0f;
-			this.emm		= Quaternion.LookRotation( -norm, Vector3.up );
+			this.qRotation		= Quaternion.LookRotation( -norm, Vector3.up );
 			DataManager.DebugLog("strDamFX : " + strDamFX);
-			DamageEffect(strDamFX, emm);
+			DamageEffect(strDamFX, qRotation);
 		}
 
 
@@ -543,7 +543,7 @@ public partial class Player : Human
 		Vector3 vecNormal		= this.transform.position - pOffender.transform.position;
 		vecNormal.y				= 0f;
 		vecNormal.Normalize();
-		emm					= Quaternion.LookRotation( -vecNormal, Vector3.up );
+		qRotation					= Quaternion.LookRotation( -vecNormal, Vector3.up );
 
 
 		if (false == bBypassCritical) {
@@ -691,7 +691,7 @@ public partial class Player : Human
 		if (strEffect == "kwanwoo_speartrail_" || strEffect == "hahudon_speartrail_" )
 		{
 			// nWeaponBigStep
-			int nContainer		= hkp.curEquip[0].nRefine;
+			int nContainer		= stCharData.curEquip[0].nRefine;
 			// The weapon step is rounded up to half and used as a two-digit suffix. For example,
 			// step 3 gives 2, so the name ends in "02".
 			nContainer			= (++nContainer) / 2;
@@ -765,7 +765,7 @@ public partial class Player : Human
 	{
 		DataManager.DebugLog("<color=green>AttackMoveSEvent</color>");
 
-		if (0f == fDistance) fDistance = ࢵ;
+		if (0f == fDistance) fDistance = CANT_ATTACK_TIME_AFTER_ROLLING;
 
 		if( null != ena )
 			ena.avoidancePriority = 46;
@@ -892,9 +892,9 @@ public partial class Player : Human
 
 		// Passive slots before index 4 are skipped, and the effects of all remaining slots are
 		// added together.
-		for (int i=4; i<hkp.mypassiveskill.Length; ++i)
+		for (int i=4; i<stCharData.mypassiveskill.Length; ++i)
 		{
-			fEffect		+= DataManager.GetSkillEffect( hkp.mypassiveskill[i].nID, nBit );
+			fEffect		+= DataManager.GetSkillEffect( stCharData.mypassiveskill[i].nID, nBit );
 		}
 
 		return fEffect;
@@ -906,9 +906,9 @@ public partial class Player : Human
 
 		// This returns the first slot from index 4 that has a nonzero effect for the bit, or -1
 		// with a point of 0 if none has one.
-		for (int i=4; i<hkp.mypassiveskill.Length; ++i)
+		for (int i=4; i<stCharData.mypassiveskill.Length; ++i)
 		{
-			float		f	= DataManager.GetSkillEffect( hkp.mypassiveskill[i].nID, nBit );
+			float		f	= DataManager.GetSkillEffect( stCharData.mypassiveskill[i].nID, nBit );
 			if ( 0f != f ) {
 				fPoint		= f;
 				return i;
@@ -994,7 +994,7 @@ public partial class Player : Human
 	private void HitEvent_Internal( int nData,  bool isSkill )
 	{
 		this.bEmptyHit		= false;
-		this.hks			= 0;
+		this.nEmptyHitBulletID			= 0;
 		// A skill's first hit event opens the window the PVP AI dodges the player's arrows in.
 		if (isSkill && 0f == this.tickPickTarget)
 			this.tickPickTarget	= MainController.curTime;
@@ -1053,7 +1053,7 @@ public partial class Player : Human
 	public override void EmptyHitEvent(int nData)
 	{
 		this.bEmptyHit		= true;
-		this.hks			= nData;
+		this.nEmptyHitBulletID			= nData;
 
 		if (CanGoForward(2f) && vecMecanimEndTarget != Vector3.zero)
 		{
@@ -1081,13 +1081,13 @@ public partial class Player : Human
 			return;
 		}
 
-		hky			= true;
+		canCombo			= true;
 
 		// The first basic-attack hit starts a 0.2 second window. Later hits do not extend it until
 		// it is cleared elsewhere.
-		if (IsCommonAttack() && 0f == hkw)
+		if (IsCommonAttack() && 0f == fCommonHitWindow)
 		{
-			hkw		= MainController.curTime + 0.2f;
+			fCommonHitWindow		= MainController.curTime + 0.2f;
 		}
 
 		// Events with a knockback distance outside 0 to 1 only apply root motion and deal no hit.

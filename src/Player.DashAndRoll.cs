@@ -64,9 +64,9 @@ public partial class Player : Human
 
             if (auto_target <= 0)
             {
-                if (!scene.joystick.IsDrag() && ࠍ != null)
+                if (!scene.joystick.IsDrag() && lastTarget != null)
                 {
-                    Vector3 vLast = ࠍ.anim[0].transform.position;
+                    Vector3 vLast = lastTarget.anim[0].transform.position;
                     vLast.y += 2.0f;
 
                     dir = vLast - pos;
@@ -250,14 +250,14 @@ public partial class Player : Human
         anim[0].Play(Attacker.STATE_NAME_ROLLING);
         MainController.soundMgr.PlaySoundInResource("FX/Character/Cha_Roll");
 
-        ࠏ = MainController.curTime;
-        ࡷ = transform.position;
-        hka = targetPos;
+        dodgeCoolTime = MainController.curTime;
+        vecRollStart = transform.position;
+        vecRollEnd = targetPos;
     }
 
 
     /// <summary>The default cooldown between two rolls: a roll can be used again after 0.7 seconds.</summary>
-    public static float ࠃ = 0.7f;
+    public static float fDefaultRollingCoolTime = 0.7f;
 
     // 구르기 가능한지 체크하는 함수.
     public bool CanRolling()
@@ -270,7 +270,7 @@ public partial class Player : Human
 
         // Default cooldown; it is replaced by 3 seconds for the Player control type or in Personal
         // dungeon mode.
-        float RollingCoolTime = Player.ࠃ;
+        float RollingCoolTime = Player.fDefaultRollingCoolTime;
 
         // PVP 대전상태의 Player 캐릭터라면 속도 업그레이드 처리 3초
         if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.Player)
@@ -284,7 +284,7 @@ public partial class Player : Human
             RollingCoolTime = 3.0f;
         }
         // 구르기는 0.7초 지났다면 쓸 수 있도록 한다.
-        if ((hkb != 0.0f) && (MainController.curTime < hkb + RollingCoolTime))
+        if ((dodgeCoolTime != 0.0f) && (MainController.curTime < dodgeCoolTime + RollingCoolTime))
         {
             return false;
         }
@@ -303,12 +303,12 @@ public partial class Player : Human
         if (IsCannotAttackAni())
             return false;
 
-        float RollingCoolTime = Player.ࠃ;
+        float RollingCoolTime = Player.fDefaultRollingCoolTime;
         if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.VSPlayer)
             RollingCoolTime = 3.0f;
 
         // 구르기는 0.7초 지났다면 쓸 수 있도록 한다.
-        if ((hkb != 0.0f) && (MainController.curTime < hkb + RollingCoolTime))
+        if ((dodgeCoolTime != 0.0f) && (MainController.curTime < dodgeCoolTime + RollingCoolTime))
         {
             return false;
         }
@@ -324,7 +324,7 @@ public partial class Player : Human
 
         // The cooldown timestamp is set before the state check, so even a refused roll still uses
         // up the cooldown.
-        hkb = MainController.curTime;
+        dodgeCoolTime = MainController.curTime;
 
         AnimatorStateInfo info = anim[0].GetCurrentAnimatorStateInfo(0);
         // A roll is refused while one of these states is already playing, or while a skill is
@@ -341,9 +341,9 @@ public partial class Player : Human
             anim[0].Play(Attacker.STATE_NAME_ROLLING);
             MainController.soundMgr.PlaySoundInResource("FX/Character/Cha_Roll");
 
-            ࠏ = MainController.curTime;
-            ࡷ = transform.position;
-            hka = transform.position;
+            dodgeCoolTime = MainController.curTime;
+            vecRollStart = transform.position;
+            vecRollEnd = transform.position;
 
             // Step forward 1 unit at a time, up to 9. The roll ends at the last reachable step and
             // stops at the first blocked one.
@@ -358,7 +358,7 @@ public partial class Player : Human
                 int nResult = CanMove(transform.position + add, DoesRaycast);
                 if (nResult == 1)
                 {
-                    hka = transform.position + add;
+                    vecRollEnd = transform.position + add;
                 }
                 else
                 {
@@ -372,16 +372,16 @@ public partial class Player : Human
             {
                 // A navmesh raycast hit means there is an edge between here and the target, so the
                 // end point is pulled back to the hit point.
-                if (myMount.navMeshAgent.Raycast(hka, out hit) == true)
+                if (myMount.navMeshAgent.Raycast(vecRollEnd, out hit) == true)
                 {
-                    hka = hit.position;
+                    vecRollEnd = hit.position;
                 }
             }
             else if (ena != null && ena.enabled == true)
             {
-                if (ena.Raycast(hka, out hit) == true)
+                if (ena.Raycast(vecRollEnd, out hit) == true)
                 {
-                    hka = hit.position;
+                    vecRollEnd = hit.position;
                 }
             }
 
@@ -395,7 +395,7 @@ public partial class Player : Human
                 Vector3 vRot = anim[0].transform.rotation.eulerAngles;
                 
                 string strSenderID = "P_" + scene.pvpRealTime.ࠁ.ToString();
-                MainController.dataMgr.PVP_SendPos(strSenderID, 1, hka.x, hka.y, hka.z, vRot.x, vRot.y, vRot.z);
+                MainController.dataMgr.PVP_SendPos(strSenderID, 1, vecRollEnd.x, vecRollEnd.y, vecRollEnd.z, vRot.x, vRot.y, vRot.z);
             }
         }
     }
@@ -412,9 +412,9 @@ public partial class Player : Human
         anim[0].speed = 1.0f;
         anim[0].Play(Attacker.STATE_NAME_DASH01);
 
-        hkc = MainController.curTime;
-        hkd = transform.position;
-        hke = transform.position;
+        fDashTime = MainController.curTime;
+        vecDashStart = transform.position;
+        vecDashEnd = transform.position;
 
         Vector3 vForward = anim[0].transform.forward;
         vForward.Normalize();
@@ -438,7 +438,7 @@ public partial class Player : Human
 
             if (nResult == 1)
             {
-                hke = transform.position + add;
+                vecDashEnd = transform.position + add;
             }
             else
             {
@@ -446,15 +446,15 @@ public partial class Player : Human
             }
         }
 
-        hke = hke - vForward * fbackAdd;
+        vecDashEnd = vecDashEnd - vForward * fbackAdd;
 
-        Vector3 dist = hke - hkd;
+        Vector3 dist = vecDashEnd - vecDashStart;
         // Dash duration grows with distance at 50 units per second, with a 0.1s minimum. Example:
         // 10 units gives 0.2s.
-        ࡉ = dist.magnitude / 50.0f;
+        fDashDuration = dist.magnitude / 50.0f;
 
-        if (ࡉ < 0.1f)
-            ࡉ = 0.1f;
+        if (fDashDuration < 0.1f)
+            fDashDuration = 0.1f;
 
         Vector3 vRot = anim[0].transform.rotation.eulerAngles;
         GamePlayScene scene = MainController.Instance.GetGamePlayScene();
@@ -462,7 +462,7 @@ public partial class Player : Human
         if (scene != null && scene.pvpRealTime != null)
         {
             string strSenderID = "P_" + scene.pvpRealTime.ࠁ.ToString();
-            MainController.dataMgr.PVP_SendDash(strSenderID, hke.x, hke.y, hke.z, vRot.x, vRot.y, vRot.z, ࡉ);
+            MainController.dataMgr.PVP_SendDash(strSenderID, vecDashEnd.x, vecDashEnd.y, vecDashEnd.z, vRot.x, vRot.y, vRot.z, fDashDuration);
         }
 
         // 대시 애니
@@ -486,10 +486,10 @@ public partial class Player : Human
         anim[0].speed = 1.0f;
         anim[0].Play(Attacker.STATE_NAME_DASH01);
 
-        hkc = MainController.curTime;
-        hkd = transform.position;
-        hke = pos;
-        ࡉ = dash;
+        fDashTime = MainController.curTime;
+        vecDashStart = transform.position;
+        vecDashEnd = pos;
+        fDashDuration = dash;
 
         // 대시 애니
         FXScript fxScript = MainController.dataMgr.LoadFX("character_fx_dashattack");
@@ -531,9 +531,9 @@ public partial class Player : Human
 
             anim[0].applyRootMotion = false;
 
-            hkc = MainController.curTime;
-            hkd = transform.position;
-            hke = transform.position;
+            fDashTime = MainController.curTime;
+            vecDashStart = transform.position;
+            vecDashEnd = transform.position;
 
             Vector3 vForward = anim[0].transform.forward;
             vForward.Normalize();
@@ -550,7 +550,7 @@ public partial class Player : Human
                 int nResult = CanMove(transform.position + add, DoesRaycast);
                 if (nResult == 1)
                 {
-                    hke = transform.position + add;
+                    vecDashEnd = transform.position + add;
                 }
                 else
                 {
@@ -563,25 +563,25 @@ public partial class Player : Human
 
             if (myMount != null && myMount.navMeshAgent != null && myMount.navMeshAgent.enabled == true)
             {
-                if (myMount.navMeshAgent.Raycast(hke, out hit) == true)
+                if (myMount.navMeshAgent.Raycast(vecDashEnd, out hit) == true)
                 {
-                    hke = hit.position;
+                    vecDashEnd = hit.position;
                 }
             }
             else if (ena != null && ena.enabled == true)
             {
-                if (ena.Raycast(hke, out hit) == true)
+                if (ena.Raycast(vecDashEnd, out hit) == true)
                 {
-                    hke = hit.position;
+                    vecDashEnd = hit.position;
                 }
                 ena.avoidancePriority = 50;
             }
 
-            Vector3 dist = hke - hkd;
-            ࡉ = dist.magnitude / 50.0f;
+            Vector3 dist = vecDashEnd - vecDashStart;
+            fDashDuration = dist.magnitude / 50.0f;
 
-            if (ࡉ < 0.1f)
-                ࡉ = 0.1f;
+            if (fDashDuration < 0.1f)
+                fDashDuration = 0.1f;
 
             // Navmesh updates are paused during the dash and turned back on in UpdateDash once it
             // finishes.
@@ -599,7 +599,7 @@ public partial class Player : Human
     // true = 구르기 업데이트 처리중, false = 구르기 업데이트 처리 중이 아님.
     public bool UpdateRolling()
     {
-        if (ࠏ == 0.0f)
+        if (dodgeCoolTime == 0.0f)
             return false;
 
         if (anim == null)
@@ -614,12 +614,12 @@ public partial class Player : Human
             return false;
 
         // Normalized progress of the roll: 0 at the start, 1 when the roll duration has passed.
-        float t_time = (MainController.curTime - ࠏ) / Player.ࢵ;
+        float t_time = (MainController.curTime - dodgeCoolTime) / Player.CANT_ATTACK_TIME_AFTER_ROLLING;
         if (t_time <= 1.0f)
         {
             // The target moves linearly from the start point to the end point, and the transform
             // is smoothed toward it every frame.
-            vecTarget = ࡷ * (1.0f - t_time) + hka * t_time;
+            vecTarget = vecRollStart * (1.0f - t_time) + vecRollEnd * t_time;
 
             transform.position = Vector3.Lerp(transform.position, vecTarget, MainController.deltaTime * 24.0f * 1.0f);
 
@@ -630,9 +630,9 @@ public partial class Player : Human
         {
             // Reset the start time to 0 so the guard at the top stops further updates. Start and
             // end collapse to the last target so the next roll begins from here.
-            ࠏ = 0.0f;
+            dodgeCoolTime = 0.0f;
             t_time = 1.0f;
-            ࡷ = hka = vecTarget;
+            vecRollStart = vecRollEnd = vecTarget;
             vecTarget = Vector3.zero;
             EnableUpdateNavMesh();
         }
@@ -641,7 +641,7 @@ public partial class Player : Human
         // branch.
         if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.VSPlayer
             || (nHumanControlType == (int)HUMAN_CONTROL_TYPE.VSPlayer 
-            && hkt == true
+            && bAIMode == true
             ))
         {
             if(t_time >= 1.0f)
@@ -680,7 +680,7 @@ public partial class Player : Human
         // Idle로 가면은 무조건 대시타입이 0이다.
         if (nAniState == Attacker.STATE_NAME_READY)
         {
-            ࡏ = 0;
+            nCombo = 0;
         }
 
         if (nAniState != Attacker.STATE_NAME_ATTACK9)
@@ -725,7 +725,7 @@ public partial class Player : Human
     // 캐릭터 대시 업데이트
     public bool UpdateDash()
     {
-        if (hkc == 0.0f || ࡉ == 0.0f )
+        if (fDashTime == 0.0f || fDashDuration == 0.0f )
             return false;
 
         if (anim == null)
@@ -748,10 +748,10 @@ public partial class Player : Human
         if (target != null)
             bMove = false;
 
-        float t_time = (MainController.curTime - hkc) / ࡉ;
+        float t_time = (MainController.curTime - fDashTime) / fDashDuration;
         if (t_time <= 1.0f)
         {
-            vecTarget = hkd * (1.0f - t_time) + hke * t_time;
+            vecTarget = vecDashStart * (1.0f - t_time) + vecDashEnd * t_time;
 
             transform.position = Vector3.Lerp(transform.position, vecTarget, MainController.deltaTime * 24.0f * 1.0f);
 
@@ -759,9 +759,9 @@ public partial class Player : Human
         }
         else if (t_time > 1.0f || bMove == false)
         {
-            hkc = 0.0f;
+            fDashTime = 0.0f;
             t_time = 1.0f;
-            hkd = hke = vecTarget;
+            vecDashStart = vecDashEnd = vecTarget;
             vecTarget = Vector3.zero;
             if (scene.dga == 0.0f)
             {
@@ -1088,9 +1088,9 @@ public partial class Player : Human
     {
         // -1 means the skill is not in the equipped list, so no per-skill bonus is applied.
         int nSkillIndex = -1;
-        for (int i = 0; i < hkp.bxk.Length; i++)
+        for (int i = 0; i < stCharData.bxk.Length; i++)
         {
-            if (skillData.nID == hkp.bxk[i].bvf)
+            if (skillData.nID == stCharData.bxk[i].bvf)
             {
                 nSkillIndex = i;
                 break;
@@ -1110,20 +1110,20 @@ public partial class Player : Human
 
         // The skill's percent is stored in the field first because the damage formula below reads
         // it back from there, already cast to int.
-        ࡈ = (int)skillData.bur;
+        nSkillDamagePercent = (int)skillData.bur;
         // Damage = ATT × skill percent ÷ 100, scaled by (1 + global rate + per-skill rate), then
         // flat bonuses are added. Example: ATT 200, percent 150, rates 0.1 + 0.05 gives 300 × 1.15
         // = 345, plus the flat terms, then truncated to int.
-        return (int)((hkp.GetATT() * (int)ࡈ / 100.0f) * (1.0f + (fSkillAPUpRate + fRateBySkill)) + fSkillAPUp + ࡿ + (int)ࠋ + fAPBySkill);
+        return (int)((stCharData.GetATT() * (int)nSkillDamagePercent / 100.0f) * (1.0f + (fSkillAPUpRate + fRateBySkill)) + fSkillAPUp + nDominionSkillDam + (int)nAddSkillDam + fAPBySkill);
     }
 
     // 스킬 도트 데미지 구함
     public override int GetSkillDotRateDamage(stSkillData skillData)
     {
         int nSkillIndex = -1;
-        for (int i = 0; i < hkp.bxk.Length; i++)
+        for (int i = 0; i < stCharData.bxk.Length; i++)
         {
-            if (skillData.nID == hkp.bxk[i].bvf)
+            if (skillData.nID == stCharData.bxk[i].bvf)
             {
                 nSkillIndex = i;
                 break;
@@ -1142,7 +1142,7 @@ public partial class Player : Human
         int nRate = (int)DataManager.GetSkillEffect(skillData, DataManager.m_nEF_DOT_RATE);
         // The dot base uses ATT without the skill percent; the effect's rate is applied
         // afterwards, and both casts truncate, so small values can round down to 0.
-        int temp = (int)((hkp.GetATT()) * (1.0f + (fSkillAPUpRate + fRateBySkill)) + fSkillAPUp + ࡿ + fAPBySkill);
+        int temp = (int)((stCharData.GetATT()) * (1.0f + (fSkillAPUpRate + fRateBySkill)) + fSkillAPUp + nDominionSkillDam + fAPBySkill);
 
         // Example: base 230 with a rate of 15 gives 230 × 15 / 100 = 34.5, which becomes 34.
         return (int)(temp * nRate / 100.0f);
@@ -1152,9 +1152,9 @@ public partial class Player : Human
     public override int GetSkillDotRateHeal(stSkillData skillData)
     {
         int nSkillIndex = -1;
-        for (int i = 0; i < hkp.bxk.Length; i++)
+        for (int i = 0; i < stCharData.bxk.Length; i++)
         {
-            if (skillData.nID == hkp.bxk[i].bvf)
+            if (skillData.nID == stCharData.bxk[i].bvf)
             {
                 nSkillIndex = i;
                 break;
@@ -1173,7 +1173,7 @@ public partial class Player : Human
         int nRate = (int)DataManager.GetSkillEffect(skillData, DataManager.m_nEF_DOT_RATE_HEAL);
         // Heal uses the same base as dot damage; only the effect key read for the rate is
         // different.
-        int temp = (int)((hkp.GetATT()) * (1.0f + (fSkillAPUpRate + fRateBySkill)) + fSkillAPUp + ࡿ + fAPBySkill);
+        int temp = (int)((stCharData.GetATT()) * (1.0f + (fSkillAPUpRate + fRateBySkill)) + fSkillAPUp + nDominionSkillDam + fAPBySkill);
 
         return (int)(temp * nRate / 100.0f);
     }

@@ -12,7 +12,7 @@ public partial class Player : Human
 			HitForwardNetwork(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && bAIMode)
 		{
 			HitForwardNetworkOther(nseskillidx);
 			return;
@@ -176,7 +176,7 @@ public partial class Player : Human
 			HitCircleNetwork(fX, nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && bAIMode)
 		{
 			HitCircleNetworkOther(nseskillidx);
 			return;
@@ -329,7 +329,7 @@ public partial class Player : Human
 			HitBackwardNetwork(fX, nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && bAIMode)
 		{
 			HitBackwardNetworkOther(nseskillidx);
 			return;
@@ -909,7 +909,7 @@ public partial class Player : Human
 			HitAllNetwork(nseskillidx);
 			return;
 		}
-		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && hkt)
+		else if (nHumanControlType == (int)HUMAN_CONTROL_TYPE.eOTHERPLAYER_SLOT_1 && bAIMode)
 		{
 			HitAllNetworkOther(nseskillidx);
 			return;
@@ -1159,7 +1159,7 @@ public partial class Player : Human
 	
 	public override int GetDamage()
 	{
-		return (int)hkh ;
+		return (int)nAttackStartATT ;
 	}
 
 	/// <summary>
@@ -1168,7 +1168,7 @@ public partial class Player : Human
 	/// </summary>
 	public Human FindNearMob(out float fDistance)
 	{
-		Human curEnemy = ࠍ;
+		Human curEnemy = lastTarget;
 		fDistance = float.MaxValue;
 		
 		Vector3 diffcenter = Vector3.zero;

@@ -284,15 +284,15 @@ public partial class Player : Human {
 		{
 			bTriggered = true;
 
-			// With _6y at 0 the skill's own arrow is shot. Otherwise the _6y arrow is shot only on
+			// With nEmptyHitBulletID at 0 the skill's own arrow is shot. Otherwise the arrow it names is shot only on
 			// an empty hit.
-			if(_6y == 0)
+			if(nEmptyHitBulletID == 0)
 			{
 				ShotArrow(skillData.nID, skillData.strFXArrow, skillData.strFXHit, 0);
 			}
 			else if (bEmptyHit)
 			{
-				ShotArrow(_6y, string.Empty, string.Empty, 0);
+				ShotArrow(nEmptyHitBulletID, string.Empty, string.Empty, 0);
 			}
 		}
 		else if(weapon == DataManager.m_NoWeapon || weapon == DataManager.m_DefaultSpellWeapon)

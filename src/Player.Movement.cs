@@ -313,33 +313,33 @@ public partial class Player:Human {
 			}
 		}
 		float animSpeed = anim[0].GetFloat("Speed");
-		float moveSpeed = fMoveSpeed * hjz * fPlayMoveSpeed;
-		if(animSpeed != emn) {
-			// The displayed speed eases toward emn and snaps to 0 below .01, so the animator can
+		float moveSpeed = fMoveSpeed * DASH_SPEED_RATE * fPlayMoveSpeed;
+		if(animSpeed != fSpeed) {
+			// The displayed speed eases toward fSpeed and snaps to 0 below .01, so the animator can
 			// reach idle exactly.
-			emo = Mathf.Lerp(emo,emn,MainController.deltaTime * 24);
-			if(emo < .01f) {
-				emo = 0;
+			fAnimSpeed = Mathf.Lerp(fAnimSpeed,fSpeed,MainController.deltaTime * 24);
+			if(fAnimSpeed < .01f) {
+				fAnimSpeed = 0;
 			}
-			anim[0].SetFloat("Speed",emo);
+			anim[0].SetFloat("Speed",fAnimSpeed);
 			if(myMount != null) {
 				if(myMount.tickMoveStart > 0) {
-					emo = 1;
-					anim[0].SetFloat("Speed",emo);
+					fAnimSpeed = 1;
+					anim[0].SetFloat("Speed",fAnimSpeed);
 				}
 				AnimatorStateInfo mountState = myMount.Anim.GetCurrentAnimatorStateInfo(0);
 				// A mount still in state ࢋ while speed is requested is forced into the run state.
-				if(mountState.nameHash == Mount.ࢋ && emn > 0) {
+				if(mountState.nameHash == Mount.ࢋ && fSpeed > 0) {
 					myMount.Anim.Play(Attacker.STATE_NAME_READY);
 				}
-				myMount.Anim.SetFloat("Speed",emo);
-				if(emo == 0) {
+				myMount.Anim.SetFloat("Speed",fAnimSpeed);
+				if(fAnimSpeed == 0) {
 					myMount.Anim.speed = 1;
 				}
 				else {
 					myMount.Anim.speed = 1.2f;
 				}
-				moveSpeed = myMount.fMoveSpeed * hjz;
+				moveSpeed = myMount.fMoveSpeed * DASH_SPEED_RATE;
 			}
 		}
 
@@ -404,8 +404,8 @@ public partial class Player:Human {
 	}
 
 	/// <summary>
-	/// Dispatches by control type. Type 4 without hkt uses network interpolation. Types 10 and 4
-	/// with hkt use the other-player path. Types 23 and 26 pick by mount. Every other type uses the
+	/// Dispatches by control type. Type 4 without bAIMode uses network interpolation. Types 10 and 4
+	/// with bAIMode use the other-player path. Types 23 and 26 pick by mount. Every other type uses the
 	/// local logic below. Knockdown pins vecTarget to the current position.
 	/// </summary>
 	protected override void UpdateSpeed() {
@@ -413,11 +413,11 @@ public partial class Player:Human {
 		if(scene != null && scene.isGameOver == true) {
 			return;
 		}
-		if(nHumanControlType == 4 && hkt == false) {
+		if(nHumanControlType == 4 && bAIMode == false) {
 			UpdateSpeedNetwork();
 			return;
 		}
-		else if(nHumanControlType == 10 || (nHumanControlType == 4 && hkt == true)) {
+		else if(nHumanControlType == 10 || (nHumanControlType == 4 && bAIMode == true)) {
 			if(scene.pvpRealTime != null && scene.pvpRealTime.hgs) {
 				UpdateSpeedOtherPlayer();
 			}
@@ -455,24 +455,24 @@ public partial class Player:Human {
 		}
 
 		float animSpeed = anim[0].GetFloat("Speed");
-		float moveSpeed = fMoveSpeed * hjz * fPlayMoveSpeed;
-		if(animSpeed != emn) {
-			emo = Mathf.Lerp(emo,emn,MainController.deltaTime * 24);
-			if(emo < .01f) {
-				emo = 0;
+		float moveSpeed = fMoveSpeed * DASH_SPEED_RATE * fPlayMoveSpeed;
+		if(animSpeed != fSpeed) {
+			fAnimSpeed = Mathf.Lerp(fAnimSpeed,fSpeed,MainController.deltaTime * 24);
+			if(fAnimSpeed < .01f) {
+				fAnimSpeed = 0;
 			}
-			anim[0].SetFloat("Speed",emo);
+			anim[0].SetFloat("Speed",fAnimSpeed);
 			if(myMount != null) {
 				if(myMount.tickMoveStart > 0) {
-					emo = 1;
-					anim[0].SetFloat("Speed",emo);
+					fAnimSpeed = 1;
+					anim[0].SetFloat("Speed",fAnimSpeed);
 				}
 				AnimatorStateInfo mountState = myMount.Anim.GetCurrentAnimatorStateInfo(0);
-				if(mountState.nameHash == Mount.ࢋ && emn > 0) {
+				if(mountState.nameHash == Mount.ࢋ && fSpeed > 0) {
 					myMount.Anim.Play(Attacker.STATE_NAME_READY);
 				}
-				myMount.Anim.SetFloat("Speed",emo);
-				if(emo == 0) {
+				myMount.Anim.SetFloat("Speed",fAnimSpeed);
+				if(fAnimSpeed == 0) {
 					myMount.Anim.speed = 1;
 				}
 				else {
@@ -480,7 +480,7 @@ public partial class Player:Human {
 				}
 				// Unlike the other-player path, the mount speed here includes fPlayMoveSpeed.
 				// Freeze stops the mount animation almost fully rather than setting it to 0.
-				moveSpeed = myMount.fMoveSpeed * hjz * fPlayMoveSpeed;
+				moveSpeed = myMount.fMoveSpeed * DASH_SPEED_RATE * fPlayMoveSpeed;
 				if(bFreeze) {
 					myMount.Anim.speed = .00001f;
 					moveSpeed = 0;
@@ -595,7 +595,7 @@ public partial class Player:Human {
 		else {
 			// The free step length is one unit of move speed. The second forward retry repeats the
 			// first with the same vector.
-			float moveSpeed = myMount.fMoveSpeed * hjz;
+			float moveSpeed = myMount.fMoveSpeed * DASH_SPEED_RATE;
 			Vector3 forward = myMount.transform.forward;
 			Vector3 move = forward * moveSpeed;
 			Vector3 origin = myMount.Anim.transform.position;
@@ -646,21 +646,21 @@ public partial class Player:Human {
 		if(scene.dgu == StageType.Week_Blitz){
 			SetTargetPositionAuto(scene.ࠤ,0);
 		}
-		else if(ࠍ!=null && ࠍ.IsValidMob() == true){
+		else if(lastTarget!=null && lastTarget.IsValidMob() == true){
 			if(weapon == DataManager.ࡐ ||
 			   weapon == DataManager.m_nItemWeaponTypeCrossbow) {
-				Vector3 diff = ࠍ.anim[0].transform.position - transform.position;
-				float distance = diff.magnitude - ࠍ.GetRadius();
+				Vector3 diff = lastTarget.anim[0].transform.position - transform.position;
+				float distance = diff.magnitude - lastTarget.GetRadius();
 				// The gap is clamped to at least 1. This does not change the comparison, since
 				// range is at least 2.8.
 				if(distance < 1) {
 					distance=1;
 				}
-				if(distance < range+GetRadius() && CanAttackByBow(ࠍ.anim[0].transform.position) == false) {
+				if(distance < range+GetRadius() && CanAttackByBow(lastTarget.anim[0].transform.position) == false) {
 					range=2.8f;
 				}
 			}
-			SetTargetPositionAuto(ࠍ.anim[0].transform.position,range);
+			SetTargetPositionAuto(lastTarget.anim[0].transform.position,range);
 		}
 		else if(scene.dgs != null && scene.dgs.IsValidMob() == true){
 			if(weapon == DataManager.ࡐ ||
@@ -679,7 +679,7 @@ public partial class Player:Human {
 		else if(scene.ࠆ >= 0 && scene.ࠆ < scene.mobGateTriggers.Length && scene.mobGateTriggers[scene.ࠆ] != null){
 			SetTargetPositionAuto(scene.mobGateTriggers[scene.ࠆ].transform.position,0);
 		}
-		else if(GamePlayScene.nGamePlayType==ࠕ){
+		else if(GamePlayScene.nGamePlayType==ATTACK_SKILL_FIRST){
 			if(nHumanControlType == 23) {
 				SetTargetPositionAuto(scene.guildWarBattle.ego,0);
 			}
@@ -692,21 +692,21 @@ public partial class Player:Human {
 	}
 
 	/// <summary>
-	/// Records a remote move. ࡡ is the expected travel time. For example, a gap of 6 at speed 3
+	/// Records a remote move. fTime is the expected travel time. For example, a gap of 6 at speed 3
 	/// gives 2 seconds. Note that the speed squares fMoveSpeed.
 	/// </summary>
 	public void SetNetTargetPos(Vector3 targetPos) {
-		if(emx == targetPos) {
+		if(vecNetworkPos == targetPos) {
 			return;
 		}
-		emv = MainController.curTime;
-		emw = transform.position;
-		emx = targetPos;
+		tickPosNetwork = MainController.curTime;
+		vecPosNetworkStart = transform.position;
+		vecNetworkPos = targetPos;
 		
 		float speed = fMoveSpeed * fMoveSpeed * fPlayMoveSpeed * NetworkUpdate;
-		Vector3 diff = emx - transform.position;
+		Vector3 diff = vecNetworkPos - transform.position;
 		float duration = diff.magnitude / speed;
-		ࡡ = duration;
+		fTime = duration;
 	}
 
 	/// <summary>
@@ -721,27 +721,27 @@ public partial class Player:Human {
 		if(transform.rotation == rot) {
 			return;
 		}
-		ࢋ = MainController.curTime;
-		emy = anim[0].transform.rotation;
-		emz = rot;
+		speedLast = MainController.curTime;
+		speedQurStart = anim[0].transform.rotation;
+		speedQurEnd = rot;
 	}
 
 	protected void UpdatePositionNetwork() {
-		// emv at 0 means no move is in progress.
-		if(emv == 0) {
+		// tickPosNetwork at 0 means no move is in progress.
+		if(tickPosNetwork == 0) {
 			return;
 		}
 		GamePlayScene scene = GamePlayScene.instance;
 		if(scene == null) {
 			return;
 		}
-		if(ࠏ != 0) {
+		if(dodgeCoolTime != 0) {
 			return;
 		}
-		float elapsed = MainController.curTime - emv;
-		float ratio = elapsed / ࡡ;
+		float elapsed = MainController.curTime - tickPosNetwork;
+		float ratio = elapsed / fTime;
 		
-		Vector3 old = emx;
+		Vector3 old = vecNetworkPos;
 		if(myMount != null) {
 			myMount.transform.position = Vector3.Lerp(myMount.transform.position,old,MainController.deltaTime * NetworkUpdate);
 			// The walk animation is kept until 20% past the expected duration, so late packets do
@@ -750,7 +750,7 @@ public partial class Player:Human {
 				if(ratio > 1.2f) {
 					anim[0].SetFloat("Speed", 0);
 					myMount.Anim.SetFloat("Speed", 0);
-					emv = 0;
+					tickPosNetwork = 0;
 					myMount.Anim.speed = 1;
 				}
 			}
@@ -767,7 +767,7 @@ public partial class Player:Human {
 				if(ratio > 1) {
 					if(ratio > 1.2f) {
 						anim[0].SetFloat("Speed", 0);
-						emv = 0;
+						tickPosNetwork = 0;
 					}
 				}
 				else if(ratio >= 0) {
@@ -778,33 +778,33 @@ public partial class Player:Human {
 	}
 
 	protected void UpdateRotationNetwork() {
-		if(ࢋ == 0) {
+		if(speedLast == 0) {
 			return;
 		}
-		if(emm.Equals(emz) == true) {
+		if(qRotation.Equals(speedQurEnd) == true) {
 			return;
 		}
-		float elapsed = MainController.curTime - ࢋ;
-		// Rotation completes after 0.1 seconds, when it snaps to the target and clears ࢋ.
+		float elapsed = MainController.curTime - speedLast;
+		// Rotation completes after 0.1 seconds, when it snaps to the target and clears speedLast.
 		float ratio = elapsed / 0.1f;
 		if(ratio > 1) {
 			ratio = 1;
-			emm = emz;
-			ࢋ = 0;
+			qRotation = speedQurEnd;
+			speedLast = 0;
 			if(myMount != null) {
-				myMount.transform.rotation = emm;
+				myMount.transform.rotation = qRotation;
 			}
 			else {
-				transform.rotation = emm;
+				transform.rotation = qRotation;
 			}
 		}
 		else {
-			emm = Quaternion.Slerp(emy,emz,ratio);
+			qRotation = Quaternion.Slerp(speedQurStart,speedQurEnd,ratio);
 			if(myMount != null) {
-				myMount.transform.rotation = emm;
+				myMount.transform.rotation = qRotation;
 			}
 			else {
-				transform.rotation = emm;
+				transform.rotation = qRotation;
 			}
 		}
 	}
@@ -897,14 +897,14 @@ public partial class Player:Human {
 	}
 
 	private void LateUpdate() {
-		if(hkg == null) {
+		if(trPelvis == null) {
 			return;
 		}
 		if(shadow == null) {
 			return;
 		}
-		// Keeps the shadow under hkg horizontally while keeping its own height.
-		Vector3 pos = new Vector3(hkg.transform.position.x,shadow.transform.position.y,hkg.transform.position.z);
+		// Keeps the shadow under trPelvis horizontally while keeping its own height.
+		Vector3 pos = new Vector3(trPelvis.transform.position.x,shadow.transform.position.y,trPelvis.transform.position.z);
 		shadow.transform.position = pos;
 	}
 	

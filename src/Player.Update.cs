@@ -9,7 +9,7 @@ public partial class Player : Human
 	/// </summary>
 	protected void UpdatePosition()
 	{
-		if (nHumanControlType == 4 && !hkt)
+		if (nHumanControlType == 4 && !bAIMode)
 		{
 			UpdateRolling();
 			UpdateDash();
@@ -17,7 +17,7 @@ public partial class Player : Human
 		}
 		// For these control types the method always returns here, even when neither rolling nor
 		// dashing handled the frame, so the scene-based movement below never runs for them.
-		if (nHumanControlType == 10 || (nHumanControlType == 4 && hkt) || nHumanControlType == 23 || nHumanControlType == 26)
+		if (nHumanControlType == 10 || (nHumanControlType == 4 && bAIMode) || nHumanControlType == 23 || nHumanControlType == 26)
 		{
 			if (UpdateRolling())
 			{
@@ -89,9 +89,9 @@ public partial class Player : Human
 		{
 			EnableUpdateNavMesh();
 		}
-		// Root motion with emo at zero turns NavMesh updating back off, even after the else branch
+		// Root motion with fAnimSpeed at zero turns NavMesh updating back off, even after the else branch
 		// has just enabled it.
-		if (anim[0].applyRootMotion && emo == 0f)
+		if (anim[0].applyRootMotion && fAnimSpeed == 0f)
 		{
 			DisableUpdateNavMesh();
 		}
@@ -116,18 +116,18 @@ public partial class Player : Human
 				componentsInChildren[i].SetPlaySpeed(anim[0].speed);
 			}
 		}
-		ࠑ = MainController.curTime;
+		fHitStopTime = MainController.curTime;
 	}
 
 	private void UpdateAttackTime()
 	{
-		if (ࠑ == 0f || bFreeze)
+		if (fHitStopTime == 0f || bFreeze)
 		{
 			return;
 		}
 		// Hit-stop lasts 0.1 s. After that, common attacks go back to fPlayAttSpeed and skill
 		// attacks to 1. Other states keep 0.01 until a later speed change.
-		if (MainController.curTime > ࠑ + 0.1f)
+		if (MainController.curTime > fHitStopTime + 0.1f)
 		{
 			if (IsCommonAttack())
 			{
@@ -146,7 +146,7 @@ public partial class Player : Human
 				}
 			}
 			// A zero value marks that no hit-stop is pending.
-			ࠑ = 0f;
+			fHitStopTime = 0f;
 		}
 	}
 
@@ -186,17 +186,17 @@ public partial class Player : Human
 
 	private void UpdateMountSmash()
 	{
-		// Fires at most once every ࢩ seconds, and only while mounted with emo at or above 0.99.
-		if (!(myMount == null) && emo >= 0.99f && MainController.curTime > hko + ࢩ)
+		// Fires at most once every ATTACK_DELAY seconds, and only while mounted with fAnimSpeed at or above 0.99.
+		if (!(myMount == null) && fAnimSpeed >= 0.99f && MainController.curTime > fMountSmashHitTime + ATTACK_DELAY)
 		{
-			hko = MainController.curTime;
+			fMountSmashHitTime = MainController.curTime;
 			HitMountSmash();
 		}
 	}
 
 	/// <summary>
 	/// Returns false when any of three probe points is blocked: 2 units straight ahead, or 1.2
-	/// ahead plus or minus 1.2 along ࡔ. Then root motion would push the actor into geometry.
+	/// ahead plus or minus 1.2 along vecDeathBlowRight. Then root motion would push the actor into geometry.
 	/// </summary>
 	private bool CheckApplyRoomMotion()
 	{
@@ -207,17 +207,17 @@ public partial class Player : Human
 		}
 		if (anim[0].targetPosition == Vector3.zero)
 		{
-			Vector3 val = anim[0].transform.position + ࡁ * 2f;
+			Vector3 val = anim[0].transform.position + vecDeathBlowForward * 2f;
 			if (gamePlayScene.IsBlockMask(val, false))
 			{
 				return false;
 			}
-			val = anim[0].transform.position + ࡁ * 1.2f + ࡔ * 1.2f;
+			val = anim[0].transform.position + vecDeathBlowForward * 1.2f + vecDeathBlowRight * 1.2f;
 			if (gamePlayScene.IsBlockMask(val, false))
 			{
 				return false;
 			}
-			val = anim[0].transform.position + ࡁ * 1.2f - ࡔ * 1.2f;
+			val = anim[0].transform.position + vecDeathBlowForward * 1.2f - vecDeathBlowRight * 1.2f;
 			if (gamePlayScene.IsBlockMask(val, false))
 			{
 				return false;
@@ -237,18 +237,18 @@ public partial class Player : Human
 		{
 			ApplyRootMotion(false);
 		}
-		// The death-blow ends once its deadline passes. A separate deadline in hkf restores hidden
+		// The death-blow ends once its deadline passes. A separate deadline in fDeathBlowCamTime restores hidden
 		// mobs and points the camera target back at this player.
 		if (MainController.curTime > tickDeathBlow)
 		{
 			gamePlayScene.EndDeathBlow();
 			tickDeathBlow = 0f;
 		}
-		if (hkf != 0f && MainController.curTime > hkf)
+		if (fDeathBlowCamTime != 0f && MainController.curTime > fDeathBlowCamTime)
 		{
 			gamePlayScene.SetVisibleAllMobExceptMyChar(true);
 			gamePlayScene.playerCamera.target = base.transform;
-			hkf = 0f;
+			fDeathBlowCamTime = 0f;
 		}
 	}
 
@@ -306,7 +306,7 @@ public partial class Player : Human
 			{
 				if (!UpdateMovingAttack())
 				{
-					if (nHumanControlType != 10 || hkt)
+					if (nHumanControlType != 10 || bAIMode)
 					{
 						if (MainController.eCurSCENE == E_SCENE.eSCENE_LOBBY)
 						{
@@ -336,11 +336,11 @@ public partial class Player : Human
 		{
 			// All cached positions are set to the warp point so that no Lerp pulls the actor back
 			// toward an old target.
-			myMount.transform.position = (ࡷ = (hka = (vecTarget = vecPos)));
+			myMount.transform.position = (vecRollStart = (vecRollEnd = (vecTarget = vecPos)));
 		}
 		else
 		{
-			base.transform.position = (ࡷ = (hka = (vecTarget = vecPos)));
+			base.transform.position = (vecRollStart = (vecRollEnd = (vecTarget = vecPos)));
 		}
 		if (anim != null && anim[0] != null)
 		{
@@ -359,11 +359,11 @@ public partial class Player : Human
 	protected override void SetWeaponActive(bool bActive)
 	{
 		base.SetWeaponActive(bActive);
-		if (ࡺ != null)
+		if (objWeaponFX != null)
 		{
-			for (int i = 0; i < ࡺ.Length; i++)
+			for (int i = 0; i < objWeaponFX.Length; i++)
 			{
-				ࡺ[i].SetActive(bActive);
+				objWeaponFX[i].SetActive(bActive);
 			}
 		}
 	}

@@ -62,7 +62,6 @@ public partial class Player : Human {
 	public float fTargetDistance;
 
 	public Transform trPelvis;
-	protected Transform hkg { get { return trPelvis; } set { trPelvis = value; } }
 
 	public int nAutoMode;
 
@@ -106,17 +105,13 @@ public partial class Player : Human {
 	public bool canCombo;
 
 	// Other names the code reads the same values under.
-	public bool hkt { get { return bAIMode; } set { bAIMode = value; } }
 	public bool isAIActive { get { return bAIMode; } set { bAIMode = value; } }
-	public bool hky { get { return canCombo; } set { canCombo = value; } }
 	public bool canNextAttackByInputManager { get { return canCombo; } set { canCombo = value; } }
 	public bool bValidAni { get { return canCombo; } set { canCombo = value; } }
-	public Human ࠍ { get { return lastTarget; } set { lastTarget = value; } }
 	public Human targetHuman { get { return lastTarget; } set { lastTarget = value; } }
 	public Human pickUpChar { get { return lastTarget; } set { lastTarget = value; } }
 	/// <summary>The hit data of the last empty hit (0 after a real hit).</summary>
-	protected int hks;
-	public stCharacter hkp { get { return stCharData; } set { stCharData = value; } }
+	protected int nEmptyHitBulletID;
 	public stCharacter m_CurrentCharacter { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter charData { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter m_stCharacter { get { return stCharData; } set { stCharData = value; } }
@@ -124,18 +119,9 @@ public partial class Player : Human {
 	public stCharacter m_stPlayer { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter playerData { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter charInfo { get { return stCharData; } set { stCharData = value; } }
-	protected float hkc { get { return fDashTime; } set { fDashTime = value; } }
-	protected Vector3 hkd { get { return vecDashStart; } set { vecDashStart = value; } }
-	protected Vector3 hke { get { return vecDashEnd; } set { vecDashEnd = value; } }
-	protected float ࡉ { get { return fDashDuration; } set { fDashDuration = value; } }
-	protected float hkb { get { return dodgeCoolTime; } set { dodgeCoolTime = value; } }
-	protected Vector3 ࡷ { get { return vecRollStart; } set { vecRollStart = value; } }
-	protected Vector3 hka { get { return vecRollEnd; } set { vecRollEnd = value; } }
-	public float hku { get { return fRebirthBlinkTime; } set { fRebirthBlinkTime = value; } }
 	protected Vector3 _9l { get { return vecRollStart; } set { vecRollStart = value; } }
 	public stCharacter ctCharTable { get { return stCharData; } set { stCharData = value; } }
 	/// <summary>The character's table row (read with stCharData's key when the player is set up).</summary>
-	protected stCharacterBasic hkx { get { return stBasicData; } set { stBasicData = value; } }
 	// The hit-stop keeps the basic attack stiff and the input shut until it ends.
 	public float fStiffenMaintenanceTime { get { return fHitStopTime; } set { fHitStopTime = value; } }
 	public float fHitDelay { get { return fHitStopTime; } set { fHitStopTime = value; } }
@@ -147,77 +133,46 @@ public partial class Player : Human {
 	/// <summary>The player's effect values: the character's and the active effects (GetEffect).</summary>
 	public Player effects { get { return this; } }
 	/// <summary>The divine weapon's scale on the total ATT and DEF (1: none).</summary>
-	protected float ࡃ { get { return fWeaponStatRate; } }
 	/// <summary>The arrow an empty hit shoots: the empty hit's data (0 after a real hit).</summary>
-	protected int _6y { get { return hks; } set { hks = value; } }
 	/// <summary>Where an instant move put the player (sent to the PVP peer).</summary>
 	protected Vector3 _9n { get { return vecTarget; } set { vecTarget = value; } }
 	/// <summary>The kind of battle being played (GamePlayScene.nGamePlayType).</summary>
 	protected static int _67 { get { return GamePlayScene.nGamePlayType; } }
 	/// <summary>The flat damage every skill adds.</summary>
-	protected int ࠋ { get { return nAddSkillDam; } set { nAddSkillDam = value; } }
 	/// <summary>1 while the blink after a rebirth runs: the character is just coming back from death.</summary>
 	public int iComeBack { get { return fRebirthBlinkTime != 0f ? 1 : 0; } }
 	/// <summary>1 while a roll (a dodge) is playing.</summary>
 	public int pickChar { get { return IsRolling() ? 1 : 0; } }
 	/// <summary>A roll lasts as long as attacks stay barred after it starts; the default length of an attack move too.</summary>
-	public const float ࢵ = CANT_ATTACK_TIME_AFTER_ROLLING;
 	/// <summary>The run speed factor over the table's move speed.</summary>
-	protected const float hjz = DASH_SPEED_RATE;
 	/// <summary>The least time between two mount smashes.</summary>
-	protected const float ࢩ = ATTACK_DELAY;
 	/// <summary>When the mount smash last hit (0: not yet).</summary>
-	protected float hko;
+	protected float fMountSmashHitTime;
 	/// <summary>When a skill's hit event last fired with no earlier one pending (0: none); the PVP AI
 	/// dodges the player's arrows for 1.5 seconds after it.</summary>
 	public float tickPickTarget;
 	/// <summary>When the guard was last broken open (0: not open).</summary>
 	public float guardOpenStartTime;
 	/// <summary>The skill's damage percent, as GetSkillDamage stores it before use.</summary>
-	protected int ࡈ;
+	protected int nSkillDamagePercent;
 	protected Vector3 _az { get { return vecRollEnd; } set { vecRollEnd = value; } }
 
 	/// <summary>The index in anim of the body's animator (the one the weapon points follow).</summary>
 	protected const int humanAniRoot = 0;
-	protected int ࡾ { get { return nHP; } set { nHP = value; } }
-	protected int hkk { get { return nDEF; } set { nDEF = value; } }
-	protected int ࢃ { get { return nATT; } set { nATT = value; } }
 	protected string strDefaultAttackLink { get { return strHitFX; } set { strHitFX = value; } }
-	protected float hkf { get { return fDeathBlowCamTime; } set { fDeathBlowCamTime = value; } }
-	protected Vector3 ࡁ { get { return vecDeathBlowForward; } set { vecDeathBlowForward = value; } }
-	protected Vector3 ࡔ { get { return vecDeathBlowRight; } set { vecDeathBlowRight = value; } }
-	protected float ࠑ { get { return fHitStopTime; } set { fHitStopTime = value; } }
-	protected float hkw { get { return fCommonHitWindow; } set { fCommonHitWindow = value; } }
 	protected Vector3 vecMoveStart { get { return backMovingPos; } set { backMovingPos = value; } }
 	protected Vector3 vecMoveEnd { get { return endMovingPos; } set { endMovingPos = value; } }
 	protected float tickMoveDuration { get { return moveSecond; } set { moveSecond = value; } }
-	protected Vector3 emw { get { return vecPosNetworkStart; } set { vecPosNetworkStart = value; } }
-	protected Vector3 emx { get { return vecNetworkPos; } set { vecNetworkPos = value; } }
-	protected float emv { get { return tickPosNetwork; } set { tickPosNetwork = value; } }
-	protected float ࡡ { get { return fTime; } set { fTime = value; } }
-	protected float ࢋ { get { return speedLast; } set { speedLast = value; } }
-	protected Quaternion emy { get { return speedQurStart; } set { speedQurStart = value; } }
-	protected Quaternion emz { get { return speedQurEnd; } set { speedQurEnd = value; } }
-	protected Quaternion emm { get { return qRotation; } set { qRotation = value; } }
-	protected int hkl { get { return nTotalATT; } set { nTotalATT = value; } }
-	protected int hkm { get { return nTotalDEF; } set { nTotalDEF = value; } }
-	protected int ࡽ { get { return nAdjutantATT; } set { nAdjutantATT = value; } }
-	protected int ࡲ { get { return nAdjutantDEF; } set { nAdjutantDEF = value; } }
-	protected int hki { get { return nDominionATT; } set { nDominionATT = value; } }
-	protected int ࡧ { get { return nDominionDEF; } set { nDominionDEF = value; } }
-	protected int ࡿ { get { return nDominionSkillDam; } set { nDominionSkillDam = value; } }
-	protected GameObject[] ࡺ { get { return objWeaponFX; } set { objWeaponFX = value; } }
 	/// <summary>The ATT a normal attack was started with: the damage it deals (GetDamage).</summary>
-	protected int hkh;
+	protected int nAttackStartATT;
 	/// <summary>The attack step (nAttack) last started; DamAttackCount reads its hit count.</summary>
-	protected int ࢅ;
+	protected int nLastAttackStep;
 	/// <summary>The HP as last set.</summary>
-	protected int ࠀ;
+	protected int nLastSetHP;
 	/// <summary>When the last skill with an arrow effect started.</summary>
-	protected float ࢽ;
+	protected float fArrowSkillStartTime;
 	/// <summary>The target index an instant-move skill starts its search with.</summary>
-	protected int ࢺ;
-	protected const int ࠕ = ATTACK_SKILL_FIRST;
+	protected int nInstantMoveTargetIndex;
 
 	/// <summary>The nAttack value of the first skill slot (skills 1 to 3 are 11 to 13).</summary>
 	protected const int ATTACK_SKILL_FIRST = 11;
@@ -243,14 +198,9 @@ public partial class Player : Human {
 
 	/// <summary>The end of the 0.2 second window the first basic-attack hit opens (0: none).</summary>
 	protected float fCommonHitWindow;
-	protected int ࡏ { get { return nCombo; } set { nCombo = value; } }
-	protected Human[] hkn { get { return targets; } set { targets = value; } }
 	protected Human[] arrInstantMoveTarget { get { return targets; } set { targets = value; } }
 	protected int _3q { get { return nMoveIndex; } set { nMoveIndex = value; } }
-	public float ࠏ { get { return dodgeCoolTime; } set { dodgeCoolTime = value; } }
-	/// <summary>The animator's shown "Speed", easing toward the move speed factor (emn).</summary>
-	protected float emo { get { return fAnimSpeed; } set { fAnimSpeed = value; } }
-	protected float emn { get { return fSpeed; } set { fSpeed = value; } }
+	/// <summary>The animator's shown "Speed", easing toward the move speed factor (fSpeed).</summary>
 
 	/// <summary>When the last roll (dodge) started; 0 before the first.</summary>
 	public float dodgeCoolTime;
@@ -262,6 +212,7 @@ public partial class Player : Human {
 
 	/// <summary>When the blink after a rebirth started (0: not blinking; it lasts 3 seconds).</summary>
 	protected float fRebirthBlinkTime;
+	public float RebirthBlinkTime { get { return fRebirthBlinkTime; } set { fRebirthBlinkTime = value; } }
 
 	public float fAttackDelay = 0.5f;
 
