@@ -32,7 +32,6 @@ public class Adjutant : Enemy {
     protected ArrayList           listDeckBuff        = new ArrayList();
     // The find range under the names the battle modes set it by on spawn (and 0 to stop looking).
     public float                  AI_Sight { get { return enmCarefulRange; } set { enmCarefulRange = value; } }
-    public float                  czd { get { return enmCarefulRange; } set { enmCarefulRange = value; } }
     public stAdjutantData         m_Adjutant { get { return adjutantData; } }
     // How high above the unit its speech dialog sits.
     public float                  dialogOffset;

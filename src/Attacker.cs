@@ -63,13 +63,9 @@ public class Attacker : MonoBehaviour
     public static int STATE_NAME_STANDUP    = Animator.StringToHash ("Base Layer.Standup");
     public static int STATE_NAME_STUN    = Animator.StringToHash ("Base Layer.Stun");
     // Other names the code plays and tests the same states under.
-    public static int ber { get { return STATE_NAME_STUN; } }
-    public static int ࣂ { get { return STATE_NAME_KNOCKDOWNING; } }		// knocked down without a mount
-    public static int beq { get { return STATE_NAME_STANDUP; } }		// getting up: after a knockdown, a rebirth
     public static int eAS_COME_TO_LIFE { get { return STATE_NAME_STANDUP; } }
     // The mounted charge of a versus clash, played once the pre-clash dialog is over.
     public static int ANINAME_HorseCamMountVS    = Animator.StringToHash ("Base Layer.HorseCamMountVS");
-    public static int bem { get { return ANINAME_HorseCamMountVS; } }
 	public static int STATE_NAME_KNOCKBACK    = Animator.StringToHash ("Base Layer.Knockback");
     public static int STATE_NAME_GuardOpen    = Animator.StringToHash ("Base Layer.GuardOpen");
     public static int STATE_NAME_MOUNTDEATH    = Animator.StringToHash ("Base Layer.Mountdeath");
@@ -101,13 +97,6 @@ public class Attacker : MonoBehaviour
     public static int ATTACK04_DELAY { get { return STATE_NAME_READY; } }	// the attack-ready pose
     public static int HASH_MOVE_RIDE_WAIT { get { return STATE_NAME_MOUNT_1; } }
     public static int m_IntSkillAni { get { return STATE_NAME_SKILL1; } }
-    public static int ࢫ { get { return STATE_NAME_KNOCKBACK; } }		// knocked back by a skill
-    // States in which a unit is no target (IsCannotAttackAni): lost, won (as the PVP target
-    // searches skip them), a scenario act, forced hidden.
-    public static int beo { get { return STATE_NAME_LOSE; } }
-    public static int bep { get { return STATE_NAME_VICTORY; } }
-    public static int ࠊ { get { return m_ScenarioAni; } }
-    public static int ࢋ { get { return m_IntForceHideAni; } }
 
     /// <summary>The poses the screens show a model in (an adjutant on the equip screen).</summary>
     public static class AnimSet
@@ -263,11 +252,9 @@ public class Attacker : MonoBehaviour
     public E_CALN clanForm { get { return m_CalnType; } set { m_CalnType = value; } }
     public E_CALN byCampType { get { return m_CalnType; } set { m_CalnType = value; } }
     public E_CALN nCaliness { get { return m_CalnType; } set { m_CalnType = value; } }
-    public E_CALN bdw { get { return m_CalnType; } set { m_CalnType = value; } }
     public E_ATTACKER_TYPE eAttackerType { get { return m_AttackerType; } set { m_AttackerType = value; } }
     public E_ATTACKER_TYPE attackerType { get { return m_AttackerType; } set { m_AttackerType = value; } }
     public E_ATTACKER_TYPE nAttackerType { get { return m_AttackerType; } set { m_AttackerType = value; } }
-    public E_ATTACKER_TYPE bdv { get { return m_AttackerType; } set { m_AttackerType = value; } }
     public E_ATTACKER_TYPE bAttackType { get { return m_AttackerType; } set { m_AttackerType = value; } }
     public E_CALN stat_type { get { return m_CalnType; } set { m_CalnType = value; } }
     public E_CALN clan { get { return m_CalnType; } set { m_CalnType = value; } }

@@ -176,9 +176,9 @@ public partial class Enemy : Human
 		
 		// Returns the first skill slot with a positive on-kill effect; later slots are not
 		// checked.
-		for(int n = 0; n < ࢉ.Length; n++)
+		for(int n = 0; n < skillInfo.Length; n++)
 		{
-			float fValue = DataManager.GetSkillEffect(ࢉ[n], DataManager.SKILL_EFFECT_TYPE_EACH_KILL);
+			float fValue = DataManager.GetSkillEffect(skillInfo[n], DataManager.SKILL_EFFECT_TYPE_EACH_KILL);
 			if(fValue > 0)
 			{
 				effect = fValue;
@@ -237,8 +237,8 @@ public partial class Enemy : Human
 			gamePlayScene.OnClearBoss(this);
 		}
 		
-		string resID = ࣇ.resPath.Replace('/', '_');
-		MainController.soundMgr.PlaySoundInResource(ࣇ.resPath + "/" + resID + "_Die", 1.0f);
+		string resID = m_Data.resPath.Replace('/', '_');
+		MainController.soundMgr.PlaySoundInResource(m_Data.resPath + "/" + resID + "_Die", 1.0f);
 
 		anim[0].speed = 1f;
 		bool bMountDead = false;
@@ -259,9 +259,9 @@ public partial class Enemy : Human
 		
 		// Friendly summons give no experience on death, only gold.
 		if(gamePlayScene.myPlayer != null && clan == gamePlayScene.myPlayer.GetClan() && humanMaster != null)
-			gamePlayScene.OnEnemyDeath( cza, 0, nGold, this);
+			gamePlayScene.OnEnemyDeath( nGroupIndex, 0, nGold, this);
 		else
-			gamePlayScene.OnEnemyDeath( cza, nExp, nGold, this);
+			gamePlayScene.OnEnemyDeath( nGroupIndex, nExp, nGold, this);
 		
 		if(nHumanControlType == 12 && gamePlayScene.pvpManager != null)
 		{
@@ -721,7 +721,7 @@ public partial class Enemy : Human
 		}
 		
 		if(bBoss)
-			gamePlayScene.OnBossHP( GetHP(), nMaxHP, ࣇ);
+			gamePlayScene.OnBossHP( GetHP(), nMaxHP, m_Data);
 		if(attackerType == E_ATTACKER_TYPE.eAT_ADJUTANT)
 			gamePlayScene.OnAdjutantHP( GetHP(), nMaxHP, this);
 		
@@ -741,10 +741,10 @@ public partial class Enemy : Human
 		float	fDEFIncreaseRate = GetEffect(DataManager.SKILL_EFFECT_TYPE_DEF_UP_N_PERCENT) * 0.01f;
 		
 		// Buffed DEF is base times (1 + rate%) plus flat: def 100, 20%, +10 gives 130.
-		int nEnemyDEF = (int)(ࣇ.def * (1f + fDEFIncreaseRate ) + fDefIncrease );
+		int nEnemyDEF = (int)(m_Data.def * (1f + fDEFIncreaseRate ) + fDefIncrease );
 		stSummonTargetAbility	skTargetAbil;
 		// Summons take a share of their master's DEF instead of their own base before buffs.
-		if(humanMaster != null && attackerType == E_ATTACKER_TYPE.eAT_ENEMY && DataManager.GetSummonAbility(ࣇ.mobID, out skTargetAbil) == true )
+		if(humanMaster != null && attackerType == E_ATTACKER_TYPE.eAT_ENEMY && DataManager.GetSummonAbility(m_Data.mobID, out skTargetAbil) == true )
 		{
 			int nMasterDEF = (int)(humanMaster.GetDEF() * skTargetAbil.defRate / 100f);
 
@@ -760,11 +760,11 @@ public partial class Enemy : Human
 		float	fATTIncrease = GetEffect(DataManager.SKILL_EFFECT_TYPE_ATT_UP) + GetEffect(DataManager.SKILL__ATT__UP_N);
 		float	fATTIncreaseRate = GetEffect(DataManager.SKILL_EFFECT_TYPE_ATT_UP_N_PERCENT) * 0.01f;
 		
-		int nEnemyATT = (int)(ࣇ.att * (1f + fATTIncreaseRate ) + fATTIncrease );
+		int nEnemyATT = (int)(m_Data.att * (1f + fATTIncreaseRate ) + fATTIncrease );
 		
 		stSummonTargetAbility	skTargetAbil;
 		// Summon ATT is derived from the master's ATT like DEF.
-		if(humanMaster != null && attackerType == E_ATTACKER_TYPE.eAT_ENEMY && DataManager.GetSummonAbility(ࣇ.mobID, out skTargetAbil) == true )
+		if(humanMaster != null && attackerType == E_ATTACKER_TYPE.eAT_ENEMY && DataManager.GetSummonAbility(m_Data.mobID, out skTargetAbil) == true )
 		{
 			int nMasterATT = (int)(humanMaster.GetATT() * skTargetAbil.attRate / 100f);
 
@@ -859,7 +859,7 @@ public partial class Enemy : Human
 				{
 					// Retaliation only happens when this companion is currently targeting the
 					// player object.
-					if(gamePlayScene.myPlayer != null && ࠔ == gamePlayScene.myPlayer.gameObject && gamePlayScene.companion[0].GetClan() == E_CALN.eCL_PLAYER)
+					if(gamePlayScene.myPlayer != null && targetObject == gamePlayScene.myPlayer.gameObject && gamePlayScene.companion[0].GetClan() == E_CALN.eCL_PLAYER)
 					{
 						gamePlayScene.companion[0].SetTarget(atker);
 						bCompanionRetarget = true;
@@ -870,7 +870,7 @@ public partial class Enemy : Human
 			{
 				if(gamePlayScene.companion[1].nHumanControlType == 0 || gamePlayScene.companion[1].nHumanControlType == 2 || gamePlayScene.companion[1].nHumanControlType == 8)
 				{
-					if(gamePlayScene.myPlayer != null && ࠔ == gamePlayScene.myPlayer.gameObject && gamePlayScene.companion[1].GetClan() == E_CALN.eCL_PLAYER)
+					if(gamePlayScene.myPlayer != null && targetObject == gamePlayScene.myPlayer.gameObject && gamePlayScene.companion[1].GetClan() == E_CALN.eCL_PLAYER)
 					{
 						gamePlayScene.companion[1].SetTarget(atker);
 						bCompanionRetarget = true;

@@ -584,9 +584,9 @@ public partial class Enemy : Human
 			fR = skillData.nAttackRadius;
 			v3AbilityCenter = GetWeaponCenter(skillData.nAttackDistance);
 		}
-		else if(ems != "NONE")
+		else if(strDamageFX != "NONE")
 		{
-			strEffectTypeDefine = ems;
+			strEffectTypeDefine = strDamageFX;
 		}
 		else
 		{
@@ -820,9 +820,9 @@ public partial class Enemy : Human
 			fR = skillData.nAttackRadius;
 			v3AbilityCenter = GetWeaponCenter(skillData.nAttackDistance);
 		}
-		else if(ems != "NONE")
+		else if(strDamageFX != "NONE")
 		{
-			strEffectTypeDefine = ems;
+			strEffectTypeDefine = strDamageFX;
 		}
 		else
 		{
@@ -873,9 +873,9 @@ public partial class Enemy : Human
 					{
 						strEffectTypeDefine = skillData.strFXDamage;
 					}
-					else if(skillData.nID <= 0 && ems != "NONE")
+					else if(skillData.nID <= 0 && strDamageFX != "NONE")
 					{
-						strEffectTypeDefine = ems;
+						strEffectTypeDefine = strDamageFX;
 					}
 					
 					if(fHitAlly > 0f)
@@ -974,9 +974,9 @@ public partial class Enemy : Human
 			fR = skillData.nAttackRadius;
 			v3AbilityCenter = GetWeaponCenter(skillData.nAttackDistance);
 		}
-		else if(ems != "NONE")
+		else if(strDamageFX != "NONE")
 		{
-			strEffectTypeDefine = ems;
+			strEffectTypeDefine = strDamageFX;
 		}
 		else
 		{
@@ -1049,9 +1049,9 @@ public partial class Enemy : Human
 					{
 						strEffectTypeDefine = skillData.strFXDamage;
 					}
-					else if(skillData.nID <= 0 && ems != "NONE")
+					else if(skillData.nID <= 0 && strDamageFX != "NONE")
 					{
-						strEffectTypeDefine = ems;
+						strEffectTypeDefine = strDamageFX;
 					}
 					
 					if(fHitAlly > 0f)

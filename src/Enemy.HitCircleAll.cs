@@ -14,7 +14,7 @@ public partial class Enemy : Human {
 		Vector3 	vecGap = Vector3.zero;
 		int			n_SkillEffect_iMaxtarget = 0;
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
-		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			if ( skillData.nID > 0 ) {
 				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 			}
@@ -42,7 +42,7 @@ public partial class Enemy : Human {
 			if(!psArr[i].gameObject.activeSelf) continue;
 			if(psArr[i].GetHP() == 0) continue;
 			if(psArr[i].IsCannotAttackAni() == true) continue;
-			if(psArr[i].GetClan() == bdw) continue;
+			if(psArr[i].GetClan() == m_CalnType) continue;
 
 			// The cap is checked only after the filters above, so skipped targets never use up a
 			// slot. Count rises only on an actual hit. A cap of 0 means no limit, which is always
@@ -64,14 +64,14 @@ public partial class Enemy : Human {
 			if(vecGap.magnitude < fRadius*2) {
 				string	szStateName = string.Empty;
 				
-				// The state name comes from the skill's bvb while a skill is active, or from ems
+				// The state name comes from the skill's bvb while a skill is active, or from strDamageFX
 				// on a plain attack. An active skill whose bvb is "NONE" leaves the name empty
-				// rather than falling back to ems.
+				// rather than falling back to strDamageFX.
 				if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 					szStateName = skillData.strFXDamage;
 				}
-				else if ( skillData.nID<= 0 && ems != "NONE") {
-					szStateName = ems;
+				else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+					szStateName = strDamageFX;
 				}
 				
 				//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
@@ -114,7 +114,7 @@ public partial class Enemy : Human {
 		Vector3 	vecGap = Vector3.zero;
 		int			n_SkillEffect_iMaxtarget = 0;
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
-		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			if ( skillData.nID > 0 ) {
 				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 			}
@@ -142,7 +142,7 @@ public partial class Enemy : Human {
 			if(!psArr[i].gameObject.activeSelf) continue;
 			if(psArr[i].GetHP() == 0) continue;
 			if(psArr[i].IsCannotAttackAni() == true) continue;
-			if(psArr[i].GetClan() == bdw) continue;
+			if(psArr[i].GetClan() == m_CalnType) continue;
 
 			if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
 				break;
@@ -159,8 +159,8 @@ public partial class Enemy : Human {
 				if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 					szStateName = skillData.strFXDamage;
 				}
-				else if ( skillData.nID<= 0 && ems != "NONE") {
-					szStateName = ems;
+				else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+					szStateName = strDamageFX;
 				}
 				
 				//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
@@ -224,10 +224,10 @@ public partial class Enemy : Human {
 		Vector3 	vecGap = Vector3.zero;
 
 		//  Adjutant 만 가능한거임, Raid 역슈 공격도 해당됨 
-		if( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+		if( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			int			n_SkillEffect_iMaxtarget = 0;
 			//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
-			if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+			if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 				if ( skillData.nID > 0 ) {
 					n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 				}
@@ -243,7 +243,7 @@ public partial class Enemy : Human {
 				if(!psSce.enemies[i].gameObject.activeSelf) continue;
 				if(psSce.enemies[i].GetHP() == 0) continue;
 				if(psSce.enemies[i].IsCannotAttackAni() == true) continue;
-				if(psSce.enemies[i].GetClan() == bdw) continue;
+				if(psSce.enemies[i].GetClan() == m_CalnType) continue;
 	
 				if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
 					break;
@@ -261,8 +261,8 @@ public partial class Enemy : Human {
 					if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 						szStateName = skillData.strFXDamage;
 					}
-					else if ( skillData.nID<= 0 && ems != "NONE") {
-						szStateName = ems;
+					else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+						szStateName = strDamageFX;
 					}
 					
 					//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
@@ -295,15 +295,15 @@ public partial class Enemy : Human {
 				// The main tower is measured from its own transform, with no mount and no HP or
 				// active check. Only the clan is checked.
 				if(vecGap.magnitude < fRadius*2) {
-					if(psSce.player.GetClan() != bdw) {
+					if(psSce.player.GetClan() != m_CalnType) {
 						
 						string	szStateName = string.Empty;
 						
 						if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 							szStateName = skillData.strFXDamage;
 						}
-						else if ( skillData.nID<= 0 && ems != "NONE") {
-							szStateName = ems;
+						else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+							szStateName = strDamageFX;
 						}
 						
 						psSce.player.Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
@@ -325,15 +325,15 @@ public partial class Enemy : Human {
 						vecGap = vecMyPos - psSce.adjutants[i].transform.position;
 			
 						if(vecGap.magnitude < fRadius*2) {
-							if(psSce.adjutants[i].GetClan() != bdw) {
+							if(psSce.adjutants[i].GetClan() != m_CalnType) {
 							
 								string	szStateName = string.Empty;
 								
 								if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 									szStateName = skillData.strFXDamage;
 								}
-								else if ( skillData.nID<= 0 && ems != "NONE") {
-									szStateName = ems;
+								else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+									szStateName = strDamageFX;
 								}
 								
 								psSce.adjutants[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
@@ -352,7 +352,7 @@ public partial class Enemy : Human {
 				if(!psSce.enemies[i].gameObject.activeSelf) continue;
 				if(psSce.enemies[i].GetHP() == 0) continue;
 				if(psSce.enemies[i].IsCannotAttackAni() == true) continue;
-				if(psSce.enemies[i].GetClan() == bdw) continue;
+				if(psSce.enemies[i].GetClan() == m_CalnType) continue;
 	
 				vecGap = vecMyPos - psSce.enemies[i].transform.position;
 	
@@ -366,8 +366,8 @@ public partial class Enemy : Human {
 					if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 						szStateName = skillData.strFXDamage;
 					}
-					else if ( skillData.nID<= 0 && ems != "NONE") {
-						szStateName = ems;
+					else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+						szStateName = strDamageFX;
 					}
 					
 					psSce.enemies[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
@@ -403,11 +403,11 @@ public partial class Enemy : Human {
 	
 		string parameter = string.Empty;
 		// Unlike the local paths, an active skill always sends bvb, even when it is "NONE". A
-		// plain attack with no ems sends the literal "NONE".
+		// plain attack with no strDamageFX sends the literal "NONE".
 		if (skillData.nID > 0)
 			parameter = skillData.strFXDamage;
-		else if(ems != "NONE")
-			parameter = ems;
+		else if(strDamageFX != "NONE")
+			parameter = strDamageFX;
 		else
 			parameter = "NONE";
 		
@@ -415,7 +415,7 @@ public partial class Enemy : Human {
 		
 		int			n_SkillEffect_iMaxtarget = 0;
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
-		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			if ( skillData.nID > 0 ) {
 				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 			}
@@ -435,7 +435,7 @@ public partial class Enemy : Human {
 			if(!psArr[i].gameObject.activeSelf) continue;
 			if(psArr[i].GetHP() == 0) continue;
 			if(psArr[i].IsCannotAttackAni() == true) continue;
-			if(psArr[i].GetClan() == bdw) continue;
+			if(psArr[i].GetClan() == m_CalnType) continue;
 
 			if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
 				break;
@@ -518,7 +518,7 @@ public partial class Enemy : Human {
 
 		int			n_SkillEffect_iMaxtarget = 0;
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
-		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			if ( skillData.nID > 0 ) {
 				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 			}
@@ -544,7 +544,7 @@ public partial class Enemy : Human {
 			if ( ! psArr[i].gameObject.activeSelf ) continue;
 			if ( psArr[i].GetHP() == 0 ) continue ; 
 			if ( psArr[i].IsCannotAttackAni () == true ) continue ; 
-			if ( psArr[i].GetClan() == bdw ) 	continue ; 
+			if ( psArr[i].GetClan() == m_CalnType ) 	continue ; 
 			if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
 				break;
 			}
@@ -554,8 +554,8 @@ public partial class Enemy : Human {
 			if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 				szStateName = skillData.strFXDamage;
 			}
-			else if ( skillData.nID<= 0 && ems != "NONE") {
-				szStateName = ems;
+			else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+				szStateName = strDamageFX;
 			}
 			
 			//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
@@ -587,8 +587,8 @@ public partial class Enemy : Human {
 		if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 			szStateName = skillData.strFXDamage;
 		}
-		else if ( skillData.nID<= 0 && ems != "NONE") {
-			szStateName = ems;
+		else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+			szStateName = strDamageFX;
 		}		
 		
 
@@ -601,7 +601,7 @@ public partial class Enemy : Human {
 		for ( int i = 0 ; i < psSce.mobRaid.eux.Length ; ++ i ) {
 			if ( psSce.mobRaid.eux[i] == null ) continue ; 
 			if ( psSce.mobRaid.eux[i].IsCannotAttackAni () == true ) continue ; 
-			if ( psSce.mobRaid.eux[i].GetClan() == bdw ) 	continue ; 
+			if ( psSce.mobRaid.eux[i].GetClan() == m_CalnType ) 	continue ; 
 			
 			
 			psSce.mobRaid.eux[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
@@ -618,7 +618,7 @@ public partial class Enemy : Human {
 
 		int			n_SkillEffect_iMaxtarget = 0;
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
-		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			if ( skillData.nID > 0 ) {
 				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 			}
@@ -652,7 +652,7 @@ public partial class Enemy : Human {
 			if ( ! psArr[i].gameObject.activeSelf ) continue;
 			if ( psArr[i].GetHP() == 0 ) continue ; 
 			if ( psArr[i].IsCannotAttackAni () == true ) continue ; 
-			if ( psArr[i].GetClan() == bdw ) 	continue ; 
+			if ( psArr[i].GetClan() == m_CalnType ) 	continue ; 
 			if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
 				break;
 			}
@@ -662,8 +662,8 @@ public partial class Enemy : Human {
 			if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 				szStateName = skillData.strFXDamage;
 			}
-			else if ( skillData.nID<= 0 && ems != "NONE") {
-				szStateName = ems;
+			else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+				szStateName = strDamageFX;
 			}
 			
 			//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
@@ -704,10 +704,10 @@ public partial class Enemy : Human {
 		GamePlayScene  psSce = MainController.Instance.GetGamePlayScene();
 		if(null == psSce) return;
 		
-		if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			int			n_SkillEffect_iMaxtarget = 0;
 			//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
-			if ( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
+			if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 				if ( skillData.nID > 0 ) {
 					n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
 				}
@@ -723,7 +723,7 @@ public partial class Enemy : Human {
 				if(!psSce.enemies[i].gameObject.activeSelf) continue;
 				if(psSce.enemies[i].GetHP() == 0) continue;
 				if(psSce.enemies[i].IsCannotAttackAni() == true) continue;
-				if(psSce.enemies[i].GetClan() == bdw) continue;
+				if(psSce.enemies[i].GetClan() == m_CalnType) continue;
 	
 				if ( n_SkillEffect_iMaxtarget > 0 && count >= n_SkillEffect_iMaxtarget ) {
 					break;
@@ -734,8 +734,8 @@ public partial class Enemy : Human {
 				if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 					szStateName = skillData.strFXDamage;
 				}
-				else if ( skillData.nID<= 0 && ems != "NONE") {
-					szStateName = ems;
+				else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+					szStateName = strDamageFX;
 				}
 				
 				//	hit 데미지 들어가기 전에 스킬 데미지 계산해서 넣자(DotDamage) 
@@ -760,14 +760,14 @@ public partial class Enemy : Human {
 		else {
 			//  메인 타워
 			if(psSce.player != null) {
-				if(psSce.player.GetClan() != bdw) {
+				if(psSce.player.GetClan() != m_CalnType) {
 					string	szStateName = string.Empty;
 					
 					if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 						szStateName = skillData.strFXDamage;
 					}
-					else if ( skillData.nID<= 0 && ems != "NONE") {
-						szStateName = ems;
+					else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+						szStateName = strDamageFX;
 					}
 					
 					psSce.player.Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
@@ -787,15 +787,15 @@ public partial class Enemy : Human {
 				// Server-side units in dfa are hit at any distance as long as they are alive and
 				// of another clan.
 				if(psSce.adjutants[i] != null && psSce.adjutants[i].GetHP() > 0) {
-					if(psSce.adjutants[i].GetClan() != bdw) {
+					if(psSce.adjutants[i].GetClan() != m_CalnType) {
 
 						string	szStateName = string.Empty;
 						
 						if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 							szStateName = skillData.strFXDamage;
 						}
-						else if ( skillData.nID<= 0 && ems != "NONE") {
-							szStateName = ems;
+						else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+							szStateName = strDamageFX;
 						}
 						
 						psSce.adjutants[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
@@ -813,15 +813,15 @@ public partial class Enemy : Human {
 				if(!psSce.enemies[i].gameObject.activeSelf) continue;
 				if(psSce.enemies[i].GetHP() == 0) continue;
 				if(psSce.enemies[i].IsCannotAttackAni() == true) continue;
-				if(psSce.enemies[i].GetClan() == bdw) continue;
+				if(psSce.enemies[i].GetClan() == m_CalnType) continue;
 	
 				string	szStateName = string.Empty;
 				
 				if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 					szStateName = skillData.strFXDamage;
 				}
-				else if ( skillData.nID<= 0 && ems != "NONE") {
-					szStateName = ems;
+				else if ( skillData.nID<= 0 && strDamageFX != "NONE") {
+					szStateName = strDamageFX;
 				}
 				
 				psSce.enemies[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
@@ -856,16 +856,16 @@ public partial class Enemy : Human {
 		if(null == psSce) return;
 		DataManager.DebugLog ( "<color=green>AttackMoveEEvent</color>" ) ;
 		
-		// Resetting the move tick and ࡇ keeps the next distance check from counting the attack
+		// Resetting the move tick and moveSecond keeps the next distance check from counting the attack
 		// lunge.
 		tickStartMoving = 0 ; 		// 이동거리 체크 시간 초기화
-		ࡇ = 0f ;
+		moveSecond = 0f ;
 		
 		
 		Vector3 vecMyPos = transform.position;
 		// All movement goals are collapsed onto the current position, so the unit stops where the
 		// lunge ended.
-		vecTarget = eml = ࡘ = vecMyPos;
+		vecTarget = endMovingPos = backMovingPos = vecMyPos;
 		
 		//  몬스터가 충분히 느리다면 딤드리무브를 방지하기위해 임시켬 
 		if ( psSce.dga == 0f ) 		EnableNavMesh () ;
@@ -880,12 +880,12 @@ public partial class Enemy : Human {
 		DataManager.DebugLog ( "<color=green>AttackMoveEEventNetwork</color>" ) ;
 		
 		tickStartMoving = 0 ; 		// 이동거리 체크 시간 초기화
-		ࡇ = 0f ;
+		moveSecond = 0f ;
 		
 		// The network end position overrides wherever the local lunge ended, which keeps both
 		// sides in sync.
 		transform.position = vecPos;
-		vecTarget = eml = ࡘ = vecPos;
+		vecTarget = endMovingPos = backMovingPos = vecPos;
 	} // void AttackMoveEEventNetwork ()	
 	
 	/// <summary>
@@ -910,8 +910,8 @@ public partial class Enemy : Human {
 		
 		int		n_skill_index = -1 ;
 		// Picks the first skill slot with a nonzero clm effect. If there is none, nothing happens.
-		for ( int i = 0 ; i < ࢉ.Length ; ++ i ) {
-			if ( DataManager.GetSkillEffect ( ࢉ[i], DataManager.clm ) != 0f ) {
+		for ( int i = 0 ; i < skillInfo.Length ; ++ i ) {
+			if ( DataManager.GetSkillEffect ( skillInfo[i], DataManager.clm ) != 0f ) {
 				n_skill_index = i ;
 				break;
 			}

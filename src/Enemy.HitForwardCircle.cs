@@ -35,16 +35,16 @@ public partial class Enemy : Human
         string skillEffect = string.Empty;
         // A weapon skill replaces both the hit centre (the weapon slot's centre) and the threshold
         // (the skill's AttackRange). Otherwise the forward centre and the plain range apply, and
-        // the effect string comes from ems.
+        // the effect string comes from strDamageFX.
         if (this.skillData.nID > 0)
         {
             skillEffect = this.skillData.strFXDamage;
             num2 = this.skillData.nAttackDistance;
             a = base.GetWeaponCenter(this.skillData.nAttackDistance);
         }
-        else if (this.ems != "NONE")
+        else if (this.strDamageFX != "NONE")
         {
-            skillEffect = this.ems;
+            skillEffect = this.strDamageFX;
         }
         else
         {
@@ -119,9 +119,9 @@ public partial class Enemy : Human
                                         {
                                             skillEffect = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.strDamageFX != "NONE")
                                         {
-                                            skillEffect = this.ems;
+                                            skillEffect = this.strDamageFX;
                                         }
                                         // Flat circle damage, applied before the regular hit.
                                         if (skillEffect2 > 0f)
@@ -246,9 +246,9 @@ public partial class Enemy : Human
             num2 = this.skillData.nAttackDistance;
             a = base.GetWeaponCenter(this.skillData.nAttackDistance);
         }
-        else if (this.ems != "NONE")
+        else if (this.strDamageFX != "NONE")
         {
-            skillEffect = this.ems;
+            skillEffect = this.strDamageFX;
         }
         else
         {
@@ -309,9 +309,9 @@ public partial class Enemy : Human
                                         {
                                             skillEffect = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.strDamageFX != "NONE")
                                         {
-                                            skillEffect = this.ems;
+                                            skillEffect = this.strDamageFX;
                                         }
                                         if (skillEffect2 > 0f)
                                         {
@@ -445,9 +445,9 @@ public partial class Enemy : Human
             num2 = this.skillData.nAttackDistance;
             a = base.GetWeaponCenter(this.skillData.nAttackDistance);
         }
-        else if (this.ems != "NONE")
+        else if (this.strDamageFX != "NONE")
         {
-            skillEffect = this.ems;
+            skillEffect = this.strDamageFX;
         }
         // This offset is used only when the target is the single enemy object.
         Vector3 vector3 = a - this.m_EnemyObject.transform.position;
@@ -501,9 +501,9 @@ public partial class Enemy : Human
                                         {
                                             skillEffect = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.strDamageFX != "NONE")
                                         {
-                                            skillEffect = this.ems;
+                                            skillEffect = this.strDamageFX;
                                         }
                                         if (skillEffect2 > 0f)
                                         {
@@ -625,9 +625,9 @@ public partial class Enemy : Human
                                         {
                                             skillEffect = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.strDamageFX != "NONE")
                                         {
-                                            skillEffect = this.ems;
+                                            skillEffect = this.strDamageFX;
                                         }
                                         gamePlayScene.m_HMyWorldAdjutant[k].Damaged(this, this.skillData, skillEffect, -1, false, 0, false, false, false, false);
                                         stSkillData skillData4;
@@ -775,9 +775,9 @@ public partial class Enemy : Human
         {
             text3 = this.skillData.strFXDamage;
         }
-        else if (this.ems != "NONE")
+        else if (this.strDamageFX != "NONE")
         {
-            text3 = this.ems;
+            text3 = this.strDamageFX;
         }
         else
         {
@@ -968,15 +968,15 @@ public partial class Enemy : Human
                                     if (a2.magnitude < a_fRadius * 2f)
                                     {
                                         // The effect is resolved per target. It stays empty when
-                                        // neither the skill nor ems supplies one.
+                                        // neither the skill nor strDamageFX supplies one.
                                         string skillEffect4 = string.Empty;
                                         if (this.skillData.nID > 0 && this.skillData.strFXDamage != "NONE")
                                         {
                                             skillEffect4 = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.strDamageFX != "NONE")
                                         {
-                                            skillEffect4 = this.ems;
+                                            skillEffect4 = this.strDamageFX;
                                         }
                                         if (skillEffect > 0f)
                                         {
@@ -1019,14 +1019,14 @@ public partial class Enemy : Human
     private void HitCircleRaidPlayer(float a_fRadius, int a_skillID)
     {
         string skillEffect = string.Empty;
-        // An empty effect means neither the weapon skill nor ems gives one.
+        // An empty effect means neither the weapon skill nor strDamageFX gives one.
         if (this.skillData.nID > 0 && this.skillData.strFXDamage != "NONE")
         {
             skillEffect = this.skillData.strFXDamage;
         }
-        else if (this.skillData.nID <= 0 && this.ems != "NONE")
+        else if (this.skillData.nID <= 0 && this.strDamageFX != "NONE")
         {
-            skillEffect = this.ems;
+            skillEffect = this.strDamageFX;
         }
         Vector3 a = Vector3.zero;
         GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
@@ -1138,9 +1138,9 @@ public partial class Enemy : Human
                                         {
                                             skillEffect4 = this.skillData.strFXDamage;
                                         }
-                                        else if (this.skillData.nID <= 0 && this.ems != "NONE")
+                                        else if (this.skillData.nID <= 0 && this.strDamageFX != "NONE")
                                         {
-                                            skillEffect4 = this.ems;
+                                            skillEffect4 = this.strDamageFX;
                                         }
                                         if (skillEffect > 0f)
                                         {

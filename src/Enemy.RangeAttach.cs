@@ -203,14 +203,14 @@ public partial class Enemy : Human
 			szEms = skillData.strFXDamage;
 			fAtk = skillData.nAttackDistance;
 		}
-		else if (ems != "NONE" )
+		else if (strDamageFX != "NONE" )
 		{
-			szEms = ems;
+			szEms = strDamageFX;
 		}
 
-		// A plain attack measures from the centre to ࠔ only, so it can hit at most that single
+		// A plain attack measures from the centre to targetObject only, so it can hit at most that single
 		// target.
-		Vector3 v3Enemy = v3WeaponCenter - ࠔ.transform.position;
+		Vector3 v3Enemy = v3WeaponCenter - targetObject.transform.position;
 
 		GamePlayScene oGScene = MainController.Instance.GetGamePlayScene();
 		if (oGScene == null)
@@ -281,9 +281,9 @@ public partial class Enemy : Human
 					{
 						szEms = skillData.strFXDamage;
 					}
-					else if (skillData.nID <= 0 && ems != "NONE" )
+					else if (skillData.nID <= 0 && strDamageFX != "NONE" )
 					{
-						szEms = ems;
+						szEms = strDamageFX;
 					}
 
 					// The three damage-over-time parts stack: a flat amount, a share of the
@@ -435,9 +435,9 @@ public partial class Enemy : Human
 					{
 						szEms = skillData.strFXDamage;
 					}
-					else if (skillData.nID <= 0 && ems != "NONE" )
+					else if (skillData.nID <= 0 && strDamageFX != "NONE" )
 					{
-						szEms = ems;
+						szEms = strDamageFX;
 					}
 
 					oGScene.hAlly[i].Damaged(this, skillData, szEms, -1, false, 0, false, false, false, false);
@@ -452,9 +452,9 @@ public partial class Enemy : Human
 		}
 		else
 		{
-			// A plain attack with no skill hits only ࠔ, and only when it carries a Human component
+			// A plain attack with no skill hits only targetObject, and only when it carries a Human component
 			// and belongs to another clan.
-			Human oTarget = ࠔ.GetComponent<Human>();
+			Human oTarget = targetObject.GetComponent<Human>();
 			if (oTarget != null)
 			{
 				float fDis = v3Enemy.magnitude - oTarget.GetRadius();
@@ -519,7 +519,7 @@ public partial class Enemy : Human
 			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nAttackDistance);
 		}
 
-		Vector3 v3Enemy = v3WeaponCenterBack - ࠔ.transform.position;
+		Vector3 v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
 
 		bool isSend = false;
 
@@ -633,7 +633,7 @@ public partial class Enemy : Human
 		}
 		else
 		{
-			Human oTarget = ࠔ.GetComponent<Human>();
+			Human oTarget = targetObject.GetComponent<Human>();
 			if (oTarget == null)
 			{
 				return;
@@ -741,7 +741,7 @@ public partial class Enemy : Human
 			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nAttackDistance);
 		}
 		
-		Vector3 v3Enemy = v3WeaponCenterBack - ࠔ.transform.position;
+		Vector3 v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
 		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && rulerSkillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(rulerSkillData, DataManager.nAffectType3N);
@@ -813,7 +813,7 @@ public partial class Enemy : Human
 		}
 		else
 		{
-			Human oTarget = ࠔ.GetComponent<Human>();
+			Human oTarget = targetObject.GetComponent<Human>();
 			if (oTarget == null)
 			{
 				return;
@@ -885,7 +885,7 @@ public partial class Enemy : Human
 			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nAttackDistance);
 		}
 		
-		Vector3 v3Enemy = v3WeaponCenterBack - ࠔ.transform.position;
+		Vector3 v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
 		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && rulerSkillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(rulerSkillData, DataManager.nAffectType3N);
@@ -957,7 +957,7 @@ public partial class Enemy : Human
 		}
 		else
 		{
-			Human oTarget = ࠔ.GetComponent<Human>();
+			Human oTarget = targetObject.GetComponent<Human>();
 			if (oTarget == null)
 			{
 				return;
@@ -1029,7 +1029,7 @@ public partial class Enemy : Human
 			v3WeaponCenterBack = GetWeaponCenter(skillData.nAttackDistance);
 		}
 		
-		Vector3 v3Enemy = v3WeaponCenterBack - ࠔ.transform.position;
+		Vector3 v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
 		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(skillData, DataManager.nAffectType3N);
@@ -1100,7 +1100,7 @@ public partial class Enemy : Human
 		}
 		else
 		{
-			Human oTarget = ࠔ.GetComponent<Human>();
+			Human oTarget = targetObject.GetComponent<Human>();
 			if (oTarget == null)
 			{
 				return;
@@ -1172,7 +1172,7 @@ public partial class Enemy : Human
 			v3WeaponCenterBack = GetWeaponCenter(skillData.nAttackDistance);
 		}
 		
-		Vector3 v3Enemy = v3WeaponCenterBack - ࠔ.transform.position;
+		Vector3 v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
 		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(skillData, DataManager.nAffectType3N);
@@ -1243,7 +1243,7 @@ public partial class Enemy : Human
 		}
 		else
 		{
-			Human oTarget = ࠔ.GetComponent<Human>();
+			Human oTarget = targetObject.GetComponent<Human>();
 			if (oTarget == null)
 			{
 				return;

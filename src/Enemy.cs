@@ -27,7 +27,6 @@ public partial class Enemy : Human
     public GameObject m_EnemyObject { get { return targetObject; } set { targetObject = value; } }
     public GameObject objTarget { get { return targetObject; } set { targetObject = value; } }
     public GameObject enemyTarget { get { return targetObject; } set { targetObject = value; } }
-    public GameObject ࠔ { get { return targetObject; } set { targetObject = value; } }
     public Human targetHuman { get { return targetObject == null ? null : targetObject.GetComponent<Human>(); } set { targetObject = value == null ? null : value.gameObject; } }
     public Human targetCharacter { get { return targetHuman; } set { targetHuman = value; } }
     public E_ATTACKER_TYPE charType { get { return m_AttackerType; } set { m_AttackerType = value; } }
@@ -48,8 +47,6 @@ public partial class Enemy : Human
     protected static int anim_run { get { return STATE_NAME_RUN; } }
     /// <summary>The walk state, the run of a mob that is not fighting.</summary>
     protected static readonly int anim_run_peaceful = Animator.StringToHash("Base Layer.Walk");
-    protected stMobData ࣇ { get { return m_Data; } set { m_Data = value; } }
-    protected stSkillData[] ࢉ { get { return skillInfo; } set { skillInfo = value; } }
 
     /// <summary>The attack animation played last, so normal attacks alternate between the two swings.</summary>
     protected int nLastSkillIndex;
@@ -62,8 +59,6 @@ public partial class Enemy : Human
     public int nGroupIndex = -1;
     public int spawnIndex { get { return nGenType; } set { nGenType = value; } }
     public int triggerIndex { get { return nGroupIndex; } set { nGroupIndex = value; } }
-    public int cza { get { return nGroupIndex; } set { nGroupIndex = value; } }
-    public int czb { get { return nGenType; } set { nGenType = value; } }
     public int nAcCount { get { return nGroupIndex; } set { nGroupIndex = value; } }
     public int nResetAITime { get { return nGenType; } set { nGenType = value; } }
     public int targetRotationIndex { get { return nGenType; } set { nGenType = value; } }

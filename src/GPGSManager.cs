@@ -257,8 +257,8 @@ public class GPGSManager : Singleton<GPGSManager>
         if (achievementStates.ContainsKey(ach_accountDevelopNationalPower1) && achievementStates[ach_accountDevelopNationalPower1] == 0)
         {
             // Inside a group the tiers form an else-if chain, so one open tier is examined per
-            // pass. A later tier is reached only once earlier tiers are marked 1. Tier 1 needs ࢆ
-            // >= 1000 and ࣂ >= 5.
+            // pass. A later tier is reached only once earlier tiers are marked 1. Tier 1 needs killCount
+            // >= 1000 and accountLevel >= 5.
             if (DataManager.g_UserData.ࢆ >= 1000 && DataManager.g_UserData.accountLevel >= 5)
             {
                 // The state turns 1 only on success. A failed report leaves it at 0, so the next
@@ -628,9 +628,9 @@ public class GPGSManager : Singleton<GPGSManager>
             float AddAttack = character.GetATT();
             float AddDefense = character.GetDEF();
             float AddHealth = character.GetMaxHP();
-            // Each character adds ATT * (DEF / Human.ࢌ) + MaxHP. For example, ATT 200, DEF 50, ࢌ
+            // Each character adds ATT * (DEF / Human.fReflectDefBase) + MaxHP. For example, ATT 200, DEF 50, fReflectDefBase
             // 100 and HP 1000 add 200*0.5+1000 = 1100.
-            Attack += (AddAttack * (AddDefense / Human.ࢌ)) + AddHealth;
+            Attack += (AddAttack * (AddDefense / Human.fReflectDefBase)) + AddHealth;
         }
 
         // Rounded to the nearest int before reporting.

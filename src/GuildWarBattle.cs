@@ -574,7 +574,7 @@ public class GuildWarBattle : GameContentsBasic
 
         myAdjutants[slot] = adjutant;
         myAdjutants[slot].name = "adjutantMine" + slot;
-        myAdjutants[slot].czd = 2000f;
+        myAdjutants[slot].AI_Sight = 2000f;
         myAdjutants[slot].transform.position = myAdjutantPositions[slot];
         myAdjutants[slot].transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         myAdjutants[slot].SetClan(E_CALN.eCL_PLAYER);
@@ -779,7 +779,7 @@ public class GuildWarBattle : GameContentsBasic
 
         otherAdjutants[slot] = adjutant;
         otherAdjutants[slot].name = "adjutantAdversary" + slot;
-        otherAdjutants[slot].czd = 2000f;
+        otherAdjutants[slot].AI_Sight = 2000f;
         otherAdjutants[slot].transform.position = otherAdjutantPositions[slot];
         otherAdjutants[slot].transform.rotation = Quaternion.Euler(0f, -90f, 0f);
         otherAdjutants[slot].SetClan(E_CALN.eCL_ENEMY);
@@ -1159,11 +1159,11 @@ public class GuildWarBattle : GameContentsBasic
         myMobs[slot] = mobObj.AddComponent<Enemy>();
         myMobs[slot].InitMesh();
         myMobs[slot].SetMobID(slot);
-        myMobs[slot].cza = -1;
+        myMobs[slot].nGroupIndex = -1;
         myMobs[slot].anim[0].transform.rotation = master.transform.rotation;
         myMobs[slot].transform.parent = dcw.transform;
         myMobs[slot].SetMobData(mobData);
-        myMobs[slot].czb = -1;
+        myMobs[slot].nGenType = -1;
         myMobs[slot].humanMaster = master;
         myMobs[slot].nHumanControlType = 25;
         myMobs[slot].SetClan(master.GetClan());
@@ -1270,11 +1270,11 @@ public class GuildWarBattle : GameContentsBasic
         otherMobs[slot] = mobObj.AddComponent<Enemy>();
         otherMobs[slot].InitMesh();
         otherMobs[slot].SetMobID(slot);
-        otherMobs[slot].cza = -1;
+        otherMobs[slot].nGroupIndex = -1;
         otherMobs[slot].anim[0].transform.rotation = master.transform.rotation;
         otherMobs[slot].transform.parent = dcw.transform;
         otherMobs[slot].SetMobData(mobData);
-        otherMobs[slot].czb = -1;
+        otherMobs[slot].nGenType = -1;
         otherMobs[slot].humanMaster = master;
         otherMobs[slot].nHumanControlType = 28;
         otherMobs[slot].SetClan(master.GetClan());
@@ -3013,7 +3013,7 @@ public class GuildWarBattle : GameContentsBasic
             myAdjutants[i].DisableNavMesh();
             myAdjutants[i].tickAttack = 0;
             myAdjutants[i].tickSkillAttack = 0;
-            myAdjutants[i].czd = 0;
+            myAdjutants[i].AI_Sight = 0;
         }
 
         for (int i = 0; i < otherAdjutants.Length; i++)
@@ -3028,7 +3028,7 @@ public class GuildWarBattle : GameContentsBasic
             otherAdjutants[i].DisableNavMesh();
             otherAdjutants[i].tickAttack = 0;
             otherAdjutants[i].tickSkillAttack = 0;
-            otherAdjutants[i].czd = 0;
+            otherAdjutants[i].AI_Sight = 0;
         }
 
         RemoveAllSummonMob();
@@ -3413,7 +3413,7 @@ public class GuildWarBattle : GameContentsBasic
 
             if (myMountPlayer != null && myMountPlayer.myMount != null)
             {
-                myMountPlayer.anim[0].Play(Attacker.bem);
+                myMountPlayer.anim[0].Play(Attacker.ANINAME_HorseCamMountVS);
             }
 
             if (otherMountPlayer.anim[0] != null)
@@ -3423,7 +3423,7 @@ public class GuildWarBattle : GameContentsBasic
 
             if (otherMountPlayer.myMount != null && otherMountPlayer.anim[0] != null)
             {
-                otherMountPlayer.anim[0].Play(Attacker.bem);
+                otherMountPlayer.anim[0].Play(Attacker.ANINAME_HorseCamMountVS);
             }
 
             vsSlowTime = MainController.curTime;

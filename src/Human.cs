@@ -132,9 +132,6 @@ public class Human : Attacker
 	protected float moveSecond;
 	protected Vector3 backMovingPos;
 	protected Vector3 endMovingPos;
-	protected Vector3 ࡘ { get { return backMovingPos; } set { backMovingPos = value; } }
-	protected Vector3 eml { get { return endMovingPos; } set { endMovingPos = value; } }
-	protected float ࡇ { get { return moveSecond; } set { moveSecond = value; } }
 
 	public float tickDamaged = 0.0f;
 	
@@ -186,7 +183,6 @@ public class Human : Attacker
 	protected NavMeshAgent agent;
 
 	// Other names the code reads the same values under.
-	protected NavMeshAgent ena { get { return agent; } set { agent = value; } }
 	protected NavMeshAgent navMeshAgent { get { return agent; } set { agent = value; } }
 
 	public int nLastBuckShot = 0;
@@ -218,7 +214,6 @@ public class Human : Attacker
 	protected float fShadowScale = 6f;
 	public ArrayList listSkillEffect = new ArrayList();
 	protected string strDamageFX = string.Empty;
-	protected string ems { get { return strDamageFX; } set { strDamageFX = value; } }
 	public float fPlayAttSpeed = 1f;
 	public float fPlayMoveSpeed = 1f;
 	protected float fHeightScale = 1f;
@@ -234,7 +229,6 @@ public class Human : Attacker
 	// The defence curve's base: damage rate = 1.125 - DEF / (DEF + base).
 	public static float ARMOR_FACTOR { get { return fReflectDefBase; } }
 	// The same base as the team power's DEF divisor (GPGSManager's leaderboard score).
-	public static float ࢌ { get { return fReflectDefBase; } }
 	// The damage variance, from the Calculate table's Variance (set when the tables load).
 	public static float VARIANCE;
 
@@ -447,7 +441,7 @@ public class Human : Attacker
 	}
 
 	/// <summary>
-	/// Reflect amount is ࢫ + nValue × rate. With a flat 10, a rate of 20 and nValue 100, that is
+	/// Reflect amount is the flat fAddValue + nValue × rate. With a flat 10, a rate of 20 and nValue 100, that is
 	/// 30. An attacker DEF of 300 then scales it by 300/600 + 0.125 = 0.625, giving 18.
 	/// </summary>
 	public void DamReflect(Attacker attacker, int nValue, bool _bDot = false)
@@ -617,7 +611,7 @@ public class Human : Attacker
 			if( anim[ 0 ] == null ) return;
 			
 			anim[ 0 ].speed = 1.0f;
-			anim[ 0 ].Play( Attacker.ࣂ );
+			anim[ 0 ].Play( Attacker.STATE_NAME_KNOCKDOWNING );
 		}
 
 		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
@@ -677,7 +671,7 @@ public class Human : Attacker
 		if( anim[ 0 ] == null ) return;
 
 		anim[ 0 ].speed = 1.0f;
-		anim[ 0 ].Play( Attacker.ber );
+		anim[ 0 ].Play( Attacker.STATE_NAME_STUN );
 
 		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if (gameScene == null)
@@ -1299,12 +1293,12 @@ public class Human : Attacker
 				DataManager.DebugLog( "<color=red>Damage Effect is not exist : " + effectKeys + " </color>" );
 			}
 		}
-		else if( bdv == E_ATTACKER_TYPE.eAT_ENEMY || nHumanControlType == 5 )
+		else if( m_AttackerType == E_ATTACKER_TYPE.eAT_ENEMY || nHumanControlType == 5 )
 		{
 			SetEffect( 0, rotation);
 		}
 		
-		if( bdv == E_ATTACKER_TYPE.eAT_ENEMY && GetHP() == 0 )
+		if( m_AttackerType == E_ATTACKER_TYPE.eAT_ENEMY && GetHP() == 0 )
 		{
 			SetEffect( 1, rotation);
 		}
@@ -1431,7 +1425,7 @@ public class Human : Attacker
 
 	public virtual void AffectSkill(Attacker enemy, string _strHitEffectKey="")
 	{
-		if (enemy.GetClan() != bdw)
+		if (enemy.GetClan() != m_CalnType)
 			return;
 		
 		DamageEffect(_strHitEffectKey, qRotation);
@@ -1822,7 +1816,7 @@ public class Human : Attacker
 						continue;
 					}
 					
-					if( gameScene.mobRaid.eux[ i ] != null && gameScene.mobRaid.eux[ i ].GetClan() == bdw )
+					if( gameScene.mobRaid.eux[ i ] != null && gameScene.mobRaid.eux[ i ].GetClan() == m_CalnType )
 					{
 						gameScene.mobRaid.eux[ i ].AffectSkill( this, skillData.strFXDamage );
 					}
@@ -1861,12 +1855,12 @@ public class Human : Attacker
 			}
 			else if (this == gameScene.player)
 			{
-				if( gameScene.adjutants[ 0 ] != null && gameScene.adjutants[ 0 ].GetHP() > 0 && gameScene.adjutants[ 0 ].GetClan() == bdw)
+				if( gameScene.adjutants[ 0 ] != null && gameScene.adjutants[ 0 ].GetHP() > 0 && gameScene.adjutants[ 0 ].GetClan() == m_CalnType)
 				{
 					gameScene.adjutants[ 0 ].AffectSkill( this, skillData.strFXDamage );
 				}
 				
-				if( gameScene.adjutants[ 1 ] != null && gameScene.adjutants[ 1 ].GetHP() > 0 && gameScene.adjutants[ 1 ].GetClan() == bdw)
+				if( gameScene.adjutants[ 1 ] != null && gameScene.adjutants[ 1 ].GetHP() > 0 && gameScene.adjutants[ 1 ].GetClan() == m_CalnType)
 				{
 					gameScene.adjutants[ 1 ].AffectSkill( this, skillData.strFXDamage );
 				}
@@ -1907,7 +1901,7 @@ public class Human : Attacker
 				continue;
 			}
 			
-			if (gameScene.enemies[i].GetClan() != bdw)
+			if (gameScene.enemies[i].GetClan() != m_CalnType)
 			{
 				continue;
 			}
@@ -1935,8 +1929,8 @@ public class Human : Attacker
 		pos.y += 2.0f;
 		
 		NGUIDamageFont.EDamageType type = NGUIDamageFont.EDamageType.Noraml;
-		if (bdv == E_ATTACKER_TYPE.eAT_PLAYER ||
-		    bdv == E_ATTACKER_TYPE.eAT_ADJUTANT )
+		if (m_AttackerType == E_ATTACKER_TYPE.eAT_PLAYER ||
+		    m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT )
 		{
 			type = NGUIDamageFont.EDamageType.Hitted;
 		}
@@ -1987,8 +1981,8 @@ public class Human : Attacker
 			bKnockDown || 
 			bStun || 
 			bFreeze || 
-			ani == Attacker.ࣂ || ani == Attacker.ber ||
-			ani == Attacker.beq )
+			ani == Attacker.STATE_NAME_KNOCKDOWNING || ani == Attacker.STATE_NAME_STUN ||
+			ani == Attacker.STATE_NAME_STANDUP )
 		{
 			return false;
 		}
@@ -2190,7 +2184,7 @@ public class Human : Attacker
 		
 		// An adjutant passes leadership effects to the side manager or to its master and keeps
 		// nothing itself. That is why this branch always returns.
-		if( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT &&
+		if( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT &&
 		    DataManager.GetSkillEffect( skill, DataManager.cju ) != 0.0f)
 		{
 			if (nHumanControlType == 16)
@@ -2433,7 +2427,7 @@ public class Human : Attacker
 				return;
 			}
 
-			if (bdv == E_ATTACKER_TYPE.eAT_PLAYER)
+			if (m_AttackerType == E_ATTACKER_TYPE.eAT_PLAYER)
 			{
 				Player player = (Player)this;
 				effect2.mStayTime = player.GetStunLifeTime(effect2.mStayTime);
@@ -2494,31 +2488,31 @@ public class Human : Attacker
 				return;
 			}
 			
-			DataManager.DebugLog("Before Charm: " + bdw);
+			DataManager.DebugLog("Before Charm: " + m_CalnType);
 			if (nHumanControlType >= 14 &&
 			    nHumanControlType <= 17)
 			{
-				if (bdw == E_CALN.eCL_PLAYER)
+				if (m_CalnType == E_CALN.eCL_PLAYER)
 				{
-					bdw = E_CALN.eCL_ENEMY;
+					m_CalnType = E_CALN.eCL_ENEMY;
 				}
-				else if (bdw == E_CALN.eCL_NONE)
+				else if (m_CalnType == E_CALN.eCL_NONE)
 				{
-					bdw = E_CALN.eCL_PLAYER;
+					m_CalnType = E_CALN.eCL_PLAYER;
 				}
 			}
 			else 
 			{
-				if( bdv == E_ATTACKER_TYPE.eAT_ENEMY )
+				if( m_AttackerType == E_ATTACKER_TYPE.eAT_ENEMY )
 				{
-					bdw = E_CALN.eCL_PLAYER;
+					m_CalnType = E_CALN.eCL_PLAYER;
 				}
-				else if( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT )
+				else if( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT )
 				{
-					bdw = E_CALN.eCL_ENEMY;
+					m_CalnType = E_CALN.eCL_ENEMY;
 				}
 			}
-			DataManager.DebugLog("After : " + bdw);
+			DataManager.DebugLog("After : " + m_CalnType);
 		}
 
 		// The avoidance scale is applied here, after the stun lifetime adjustment, so both act on
@@ -2605,7 +2599,7 @@ public class Human : Attacker
 			gameScene.InitSkillCoolTimeReturnFX();
 		}
 
-		if (bdv == E_ATTACKER_TYPE.eAT_PLAYER)
+		if (m_AttackerType == E_ATTACKER_TYPE.eAT_PLAYER)
 		{
 			Player player = (Player)this;
 			stCharacterBasic divineWeapon;
@@ -2826,22 +2820,22 @@ public class Human : Attacker
 			return true;
 		}
 		
-		if (nCurAnimation == Attacker.beo )
+		if (nCurAnimation == Attacker.STATE_NAME_LOSE )
 		{
 			return true;
 		}
 		
-		if (nCurAnimation == Attacker.bep )
+		if (nCurAnimation == Attacker.STATE_NAME_VICTORY )
 		{
 			return true;
 		}
 
-		if (nCurAnimation == Attacker.ࠊ )
+		if (nCurAnimation == Attacker.m_ScenarioAni )
 		{
 			return true;
 		}
 		
-		if (nCurAnimation == Attacker.ࢋ )
+		if (nCurAnimation == Attacker.m_IntForceHideAni )
 		{
 			return true;
 		}
@@ -3038,7 +3032,7 @@ public class Human : Attacker
 							anim[ 0 ].speed = 1.0f;
 						}
 						
-						anim[ 0 ].Play( Attacker.beq );
+						anim[ 0 ].Play( Attacker.STATE_NAME_STANDUP );
 						vecTarget = transform.position;
 						bKnockDown = false;
 						this.SetTargetSpeed( 1f );
@@ -3056,7 +3050,7 @@ public class Human : Attacker
 					}
 				}
 				
-				if( DataManager.GetSkillEffect( effect.nSkillIndex, DataManager.m_nEF_KNOCKBACK ) != 0.0f && GetHP() > 0 && GetAniState() == Attacker.ࢫ)
+				if( DataManager.GetSkillEffect( effect.nSkillIndex, DataManager.m_nEF_KNOCKBACK ) != 0.0f && GetHP() > 0 && GetAniState() == Attacker.STATE_NAME_KNOCKBACK)
 				{
 					vecTarget = transform.position;
 					if ( bFreeze == false && anim != null && anim[0] != null)
@@ -3065,7 +3059,7 @@ public class Human : Attacker
 					}
 					if( bKnockDown == false )
 					{
-						anim[ 0 ].Play( Attacker.beq );
+						anim[ 0 ].Play( Attacker.STATE_NAME_STANDUP );
 					}
 				}
 				
@@ -3087,20 +3081,20 @@ public class Human : Attacker
 				
 				if( DataManager.GetSkillEffect( effect.nSkillIndex, DataManager.ckn ) != 0.0f )
 				{
-					DataManager.DebugLog("Before Remove Charm: " + bdw);
+					DataManager.DebugLog("Before Remove Charm: " + m_CalnType);
 					if (nHumanControlType >= 14 &&
 					    nHumanControlType <= 17)
 					{
-						if (bdw == E_CALN.eCL_PLAYER)
+						if (m_CalnType == E_CALN.eCL_PLAYER)
 						{
-							bdw = E_CALN.eCL_ENEMY;
+							m_CalnType = E_CALN.eCL_ENEMY;
 						}
-						else if (bdw == E_CALN.eCL_NONE)
+						else if (m_CalnType == E_CALN.eCL_NONE)
 						{
-							bdw = E_CALN.eCL_PLAYER;
+							m_CalnType = E_CALN.eCL_PLAYER;
 						}
 
-						if( bdv == E_ATTACKER_TYPE.eAT_ENEMY )
+						if( m_AttackerType == E_ATTACKER_TYPE.eAT_ENEMY )
 						{
 							Enemy en = (Enemy)this;
 							en.DoDie();
@@ -3109,19 +3103,19 @@ public class Human : Attacker
 					}
 					else 
 					{
-						if( bdv == E_ATTACKER_TYPE.eAT_ENEMY )
+						if( m_AttackerType == E_ATTACKER_TYPE.eAT_ENEMY )
 						{
-							bdw = E_CALN.eCL_ENEMY;
+							m_CalnType = E_CALN.eCL_ENEMY;
 							Enemy en = (Enemy)this;
 							en.DoDie();
 							return;
 						}
-						else if( bdv == E_ATTACKER_TYPE.eAT_ADJUTANT )
+						else if( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT )
 						{
-							bdw = E_CALN.eCL_PLAYER;
+							m_CalnType = E_CALN.eCL_PLAYER;
 						}
 					}
-					DataManager.DebugLog("After Remove Charm: " + bdw);
+					DataManager.DebugLog("After Remove Charm: " + m_CalnType);
 				}
 				
 				if (effect.elm == true)
@@ -3152,7 +3146,7 @@ public class Human : Attacker
 					fAttRangeUp = (int)GetEffect(DataManager.m_nEF_ATTRANGE_UP);
 				}
 				
-				if( bdv == E_ATTACKER_TYPE.eAT_PLAYER )
+				if( m_AttackerType == E_ATTACKER_TYPE.eAT_PLAYER )
 				{
 					Player player = this as Player;
 					stCharacterBasic divineWeapon;
@@ -3513,7 +3507,7 @@ public class Human : Attacker
 		// sent rather than applied.
 		if( GetHP() == 0 )
 		{
-			if( bdv == E_ATTACKER_TYPE.eAT_ENEMY )
+			if( m_AttackerType == E_ATTACKER_TYPE.eAT_ENEMY )
 			{
 				Enemy en = GetComponent<Enemy>();
 				en.DoDie();

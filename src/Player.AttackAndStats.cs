@@ -398,7 +398,7 @@ public partial class Player : Human
 		{
 			AnimatorStateInfo stateInfo = anim[0].GetCurrentAnimatorStateInfo(0);
 			float speed = anim[0].GetFloat("Speed");
-			if (stateInfo.nameHash == Attacker.bem)
+			if (stateInfo.nameHash == Attacker.ANINAME_HorseCamMountVS)
 			{
 				anim[0].speed = 1f;
 			}
@@ -418,7 +418,7 @@ public partial class Player : Human
 		// A mounted player of control type 1 or 4 has the nav mesh switched off once bAIMode is false.
 		if (!bAIMode && (nHumanControlType == 1 || nHumanControlType == 4))
 		{
-			if (myMount != null && ena != null && ena.enabled)
+			if (myMount != null && agent != null && agent.enabled)
 			{
 				DisableNavMesh();
 			}
@@ -854,7 +854,7 @@ public partial class Player : Human
 		bKnockDown = false;
 		bStun = false;
 		bFreeze = false;
-		anim[0].Play(Attacker.beq);
+		anim[0].Play(Attacker.STATE_NAME_STANDUP);
 		fRebirthBlinkTime = MainController.curTime;
 		tickDeath = 0f;
 	}

@@ -767,8 +767,8 @@ public partial class Player : Human
 
 		if (0f == fDistance) fDistance = CANT_ATTACK_TIME_AFTER_ROLLING;
 
-		if( null != ena )
-			ena.avoidancePriority = 46;
+		if( null != agent )
+			agent.avoidancePriority = 46;
 
 		SetSkillMovement( fDistance );
 	}	// public override void AttackMoveSEvent( float fDistance )
@@ -873,9 +873,9 @@ public partial class Player : Human
 		{
 			EnableNavMesh();
 
-			if (null != ena)
+			if (null != agent)
 			{
-				ena.avoidancePriority	= this.defaultAvoidancePriority;
+				agent.avoidancePriority	= this.defaultAvoidancePriority;
 			}
 		}
 

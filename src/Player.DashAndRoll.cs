@@ -153,9 +153,9 @@ public partial class Player : Human
                     shotArrow = Instantiate(ArrowPrefab[nBulletID], pos, Quaternion.identity) as Arrow;
 
                     // 이펙트가 배치된것이 있는지..
-                    if (ems != string.Empty && ems != "NONE" && skillData.nID <= 0)
+                    if (this.strDamageFX != string.Empty && this.strDamageFX != "NONE" && skillData.nID <= 0)
                     {
-                        shotArrow.strDamageFX = ems;
+                        shotArrow.strDamageFX = this.strDamageFX;
                     }
                 }
 
@@ -377,9 +377,9 @@ public partial class Player : Human
                     vecRollEnd = hit.position;
                 }
             }
-            else if (ena != null && ena.enabled == true)
+            else if (agent != null && agent.enabled == true)
             {
-                if (ena.Raycast(vecRollEnd, out hit) == true)
+                if (agent.Raycast(vecRollEnd, out hit) == true)
                 {
                     vecRollEnd = hit.position;
                 }
@@ -568,13 +568,13 @@ public partial class Player : Human
                     vecDashEnd = hit.position;
                 }
             }
-            else if (ena != null && ena.enabled == true)
+            else if (agent != null && agent.enabled == true)
             {
-                if (ena.Raycast(vecDashEnd, out hit) == true)
+                if (agent.Raycast(vecDashEnd, out hit) == true)
                 {
                     vecDashEnd = hit.position;
                 }
-                ena.avoidancePriority = 50;
+                agent.avoidancePriority = 50;
             }
 
             Vector3 dist = vecDashEnd - vecDashStart;
@@ -767,9 +767,9 @@ public partial class Player : Human
             {
                 EnableUpdateNavMesh();
             }
-            if (ena != null)
+            if (agent != null)
             {
-                ena.avoidancePriority = 50;
+                agent.avoidancePriority = 50;
             }
         }
 
@@ -838,9 +838,9 @@ public partial class Player : Human
                 return false;
             }
         }
-        else if (ena != null && ena.enabled == true)
+        else if (agent != null && agent.enabled == true)
         {
-            if (ena.Raycast(add, out hit) == true)
+            if (agent.Raycast(add, out hit) == true)
             {
                 return false;
             }
@@ -880,9 +880,9 @@ public partial class Player : Human
                 return false;
             }
         }
-        else if (ena != null && ena.enabled == true)
+        else if (agent != null && agent.enabled == true)
         {
-            if (ena.Raycast(add, out hit) == true)
+            if (agent.Raycast(add, out hit) == true)
             {
                 return false;
             }

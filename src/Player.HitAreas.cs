@@ -115,9 +115,9 @@ public partial class Player : Human
 				{
 					skillMotionName = skillData.strFXDamage;
 				}
-				else if(skillData.nID <= 0 && ems != "NONE")
+				else if(skillData.nID <= 0 && strDamageFX != "NONE")
 				{
-					skillMotionName = ems;
+					skillMotionName = strDamageFX;
 				}
 				
 				gs.m_Mob[i].Damaged(this, skillData, skillMotionName);
@@ -256,9 +256,9 @@ public partial class Player : Human
 				{
 					skillMotionName = skillData.strFXDamage;
 				}
-				else if(skillData.nID <= 0 && ems != "NONE")
+				else if(skillData.nID <= 0 && strDamageFX != "NONE")
 				{
-					skillMotionName = ems;
+					skillMotionName = strDamageFX;
 				}
 				
 				gs.m_Mob[i].Damaged(this, skillData, skillMotionName);
@@ -409,9 +409,9 @@ public partial class Player : Human
 				{
 					skillMotionName = skillData.strFXDamage;
 				}
-				else if(skillData.nID <= 0 && ems != "NONE")
+				else if(skillData.nID <= 0 && strDamageFX != "NONE")
 				{
-					skillMotionName = ems;
+					skillMotionName = strDamageFX;
 				}
 				
 				gs.m_Mob[i].Damaged(this, skillData, skillMotionName);
@@ -468,9 +468,9 @@ public partial class Player : Human
 		{
 			strSkillMotionName = skillData.strFXDamage ;
 		}
-		else if ( ems != "NONE" )
+		else if ( strDamageFX != "NONE" )
 		{
-			strSkillMotionName = ems ;
+			strSkillMotionName = strDamageFX ;
 		}
 		else
 		{
@@ -604,9 +604,9 @@ public partial class Player : Human
 			{
 				skillMotionName = skillData.strFXDamage;
 			}
-			else if(skillData.nID <= 0 && ems != "NONE")
+			else if(skillData.nID <= 0 && strDamageFX != "NONE")
 			{
-				skillMotionName = ems;
+				skillMotionName = strDamageFX;
 			}
 
 			kTargetList[i].Damaged(this, skillData, skillMotionName);
@@ -694,9 +694,9 @@ public partial class Player : Human
 			{
 				strSkillMotionName = skillData.strFXDamage;
 			}
-			else if(skillData.nID <= 0 && ems != "NONE")
+			else if(skillData.nID <= 0 && strDamageFX != "NONE")
 			{
-				strSkillMotionName = ems;
+				strSkillMotionName = strDamageFX;
 			}
 			
 			kTargetList[i].Damaged(this, skillData, strSkillMotionName);
@@ -776,9 +776,9 @@ public partial class Player : Human
 			{
 				skillMotionName = skillData.strFXDamage;
 			}
-			else if (skillData.nID <= 0 && ems != "NONE")
+			else if (skillData.nID <= 0 && strDamageFX != "NONE")
 			{
-				skillMotionName = ems;
+				skillMotionName = strDamageFX;
 			}
 			
 			kTargetList[i].Damaged(this, skillData, skillMotionName);
@@ -862,9 +862,9 @@ public partial class Player : Human
 			{
 				strSkillMotionName = skillData.strFXDamage;
 			}
-			else if(skillData.nID <= 0 && ems != "NONE")
+			else if(skillData.nID <= 0 && strDamageFX != "NONE")
 			{
-				strSkillMotionName = ems;
+				strSkillMotionName = strDamageFX;
 			}
 			
 			kTargetList[i].Damaged(this, skillData, strSkillMotionName);
@@ -957,9 +957,9 @@ public partial class Player : Human
 			{
 				skillMotionName = skillData.strFXDamage;
 			}
-			else if(skillData.nID <= 0 && ems != "NONE")
+			else if(skillData.nID <= 0 && strDamageFX != "NONE")
 			{
-				skillMotionName = ems;
+				skillMotionName = strDamageFX;
 			}
 			
 			gs.m_Mob[i].Damaged(this, skillData, skillMotionName);
@@ -1028,9 +1028,9 @@ public partial class Player : Human
 		{
 			skillMotionName = skillData.strFXDamage;
 		}
-		else if(skillData.nID <= 0 && ems != "NONE")
+		else if(skillData.nID <= 0 && strDamageFX != "NONE")
 		{
-			skillMotionName = ems;
+			skillMotionName = strDamageFX;
 		}
 		
 		gs.m_Mob[nMobIndex].Damaged(this, skillData, skillMotionName );

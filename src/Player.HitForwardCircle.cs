@@ -50,8 +50,8 @@ public partial class Player : Human
 			sEffectResource = skillData.strFXDamage;
 		else
 		{
-			if (ems != "NONE")
-				sEffectResource = ems;
+			if (strDamageFX != "NONE")
+				sEffectResource = strDamageFX;
 			else
 				sEffectResource = "NONE";	
 		}	
@@ -217,8 +217,8 @@ public partial class Player : Human
 				// "" rather than the token.
 				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 					sEffectResource = skillData.strFXDamage;
-				else  if (skillData.nID <= 0 && ems != "NONE")
-					sEffectResource = ems;
+				else  if (skillData.nID <= 0 && strDamageFX != "NONE")
+					sEffectResource = strDamageFX;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
 
@@ -345,8 +345,8 @@ public partial class Player : Human
 				string sEffectResource = string.Empty;
 				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 					sEffectResource = skillData.strFXDamage;
-				else  if (skillData.nID <= 0 && ems != "NONE")
-					sEffectResource = ems;
+				else  if (skillData.nID <= 0 && strDamageFX != "NONE")
+					sEffectResource = strDamageFX;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
 				
@@ -458,8 +458,8 @@ public partial class Player : Human
 				string sEffectResource = string.Empty;
 				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 					sEffectResource = skillData.strFXDamage;
-				else  if (skillData.nID <= 0 && ems != "NONE")
-					sEffectResource = ems;
+				else  if (skillData.nID <= 0 && strDamageFX != "NONE")
+					sEffectResource = strDamageFX;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
 
@@ -571,8 +571,8 @@ public partial class Player : Human
 				string sEffectResource = string.Empty;
 				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 					sEffectResource = skillData.strFXDamage;
-				else  if (skillData.nID <= 0 && ems != "NONE")
-					sEffectResource = ems;
+				else  if (skillData.nID <= 0 && strDamageFX != "NONE")
+					sEffectResource = strDamageFX;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
 				
@@ -650,8 +650,8 @@ public partial class Player : Human
 			sEffectResource = skillData.strFXDamage;
 		else
 		{
-			if (ems != "NONE")
-				sEffectResource = ems;
+			if (strDamageFX != "NONE")
+				sEffectResource = strDamageFX;
 			else
 				sEffectResource = "NONE";	
 		}
@@ -790,8 +790,8 @@ public partial class Player : Human
 				string sEffectResource = string.Empty;
 				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 					sEffectResource = skillData.strFXDamage;
-				else  if (skillData.nID <= 0 && ems != "NONE")
-					sEffectResource = ems;
+				else  if (skillData.nID <= 0 && strDamageFX != "NONE")
+					sEffectResource = strDamageFX;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
 				
@@ -908,8 +908,8 @@ public partial class Player : Human
 				string sEffectResource = string.Empty;
 				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 					sEffectResource = skillData.strFXDamage;
-				else  if (skillData.nID <= 0 && ems != "NONE")
-					sEffectResource = ems;
+				else  if (skillData.nID <= 0 && strDamageFX != "NONE")
+					sEffectResource = strDamageFX;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
 				
@@ -1016,8 +1016,8 @@ public partial class Player : Human
 				string sEffectResource = string.Empty;
 				if (skillData.nID > 0 && skillData.strFXDamage != "NONE")
 					sEffectResource = skillData.strFXDamage;
-				else  if (skillData.nID <= 0 && ems != "NONE")
-					sEffectResource = ems;
+				else  if (skillData.nID <= 0 && strDamageFX != "NONE")
+					sEffectResource = strDamageFX;
 				
 				targetList[i].Damaged(this, skillData, sEffectResource, -1, false, 0, false, false, false, false);
 				

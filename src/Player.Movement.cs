@@ -141,17 +141,17 @@ public partial class Player:Human {
 			return;
 		}
 		base.InitNavMesh();
-		if(ena != null) {
+		if(agent != null) {
 			// Off-mesh links are not crossed automatically, so crossing them is left to other
 			// code.
-			ena.autoTraverseOffMeshLink = false;
-			ena.obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
-			ena.avoidancePriority = defaultAvoidancePriority = 50;
-			ena.angularSpeed = 720;
+			agent.autoTraverseOffMeshLink = false;
+			agent.obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
+			agent.avoidancePriority = defaultAvoidancePriority = 50;
+			agent.angularSpeed = 720;
 			// The very high acceleration and 720 degrees per second turn make the agent reach
 			// speed and face its path almost at once, so movement follows the speed set each
 			// frame.
-			ena.acceleration = 10000;
+			agent.acceleration = 10000;
 		}
 	}
 
@@ -183,23 +183,23 @@ public partial class Player:Human {
 			Vector3 output = myMount.navMeshAgent.path.corners[0];
 			return output;
 		}
-		if(ena != null) {
-			if(ena.SetDestination(target) == false) {
+		if(agent != null) {
+			if(agent.SetDestination(target) == false) {
 				return this.transform.position;
 			}
-			ena.Stop();
+			agent.Stop();
 			
-			for(int i = 0; i < ena.path.corners.Length; i++) {
-				if(this.transform.position == ena.path.corners[i]) {
-					if(i + 1 < ena.path.corners.Length) {
-						return ena.path.corners[i+1];
+			for(int i = 0; i < agent.path.corners.Length; i++) {
+				if(this.transform.position == agent.path.corners[i]) {
+					if(i + 1 < agent.path.corners.Length) {
+						return agent.path.corners[i+1];
 					}
 				}
 			}
-			if(ena.path.corners.Length == 0) {
+			if(agent.path.corners.Length == 0) {
 				return this.transform.position;
 			}
-			Vector3 output = ena.path.corners[0];
+			Vector3 output = agent.path.corners[0];
 			return output;
 		}
 		return target;
@@ -246,14 +246,14 @@ public partial class Player:Human {
 			}
 		}
 		else {
-			if(ena != null && ena.enabled) {
-				if(ena.SetDestination(target) == false) {
-					if(ena.Raycast(target,out hit) == true) {
+			if(agent != null && agent.enabled) {
+				if(agent.SetDestination(target) == false) {
+					if(agent.Raycast(target,out hit) == true) {
 						target = hit.position;
-						ena.SetDestination(target);
+						agent.SetDestination(target);
 					}
 				}
-				ena.stoppingDistance = stopDistance;
+				agent.stoppingDistance = stopDistance;
 			}
 		}
 	}
@@ -328,8 +328,8 @@ public partial class Player:Human {
 					anim[0].SetFloat("Speed",fAnimSpeed);
 				}
 				AnimatorStateInfo mountState = myMount.Anim.GetCurrentAnimatorStateInfo(0);
-				// A mount still in state ࢋ while speed is requested is forced into the run state.
-				if(mountState.nameHash == Mount.ࢋ && fSpeed > 0) {
+				// A mount still in state Mount.ANIM_RIDE while speed is requested is forced into the run state.
+				if(mountState.nameHash == Mount.ANIM_RIDE && fSpeed > 0) {
 					myMount.Anim.Play(Attacker.STATE_NAME_READY);
 				}
 				myMount.Anim.SetFloat("Speed",fAnimSpeed);
@@ -344,27 +344,27 @@ public partial class Player:Human {
 		}
 
 		if(animSpeed == 0) {
-			if(ena != null && ena.enabled) {
-				ena.velocity = Vector3.zero;
+			if(agent != null && agent.enabled) {
+				agent.velocity = Vector3.zero;
 			}
 			if(myMount != null && myMount.navMeshAgent != null && myMount.navMeshAgent.enabled) {
 				myMount.navMeshAgent.velocity = Vector3.zero;
 			}
 		}
 		else{
-			if(ena != null && ena.enabled && ena.updatePosition) {
+			if(agent != null && agent.enabled && agent.updatePosition) {
 				// The factor 25 scales animator speed times move speed into nav agent units. The
 				// velocity is then rebuilt from the desired direction so steering keeps full speed
 				// instead of agent easing.
-				ena.speed = animSpeed * moveSpeed * 25;
-				Vector3 pathDir = ena.desiredVelocity;
+				agent.speed = animSpeed * moveSpeed * 25;
+				Vector3 pathDir = agent.desiredVelocity;
 				if(pathDir != Vector3.zero) {
 					pathDir.Normalize();
-					pathDir *= ena.speed;
+					pathDir *= agent.speed;
 					if(bFreeze) {
 						pathDir = Vector3.zero;
 					}
-					ena.velocity = pathDir;
+					agent.velocity = pathDir;
 				}
 			}
 			else if(myMount != null && myMount.navMeshAgent.enabled && myMount.navMeshAgent.updatePosition) {
@@ -468,7 +468,7 @@ public partial class Player:Human {
 					anim[0].SetFloat("Speed",fAnimSpeed);
 				}
 				AnimatorStateInfo mountState = myMount.Anim.GetCurrentAnimatorStateInfo(0);
-				if(mountState.nameHash == Mount.ࢋ && fSpeed > 0) {
+				if(mountState.nameHash == Mount.ANIM_RIDE && fSpeed > 0) {
 					myMount.Anim.Play(Attacker.STATE_NAME_READY);
 				}
 				myMount.Anim.SetFloat("Speed",fAnimSpeed);
@@ -490,24 +490,24 @@ public partial class Player:Human {
 		bool isAttack = IsAttack();
 		if(animSpeed == 0 ||
 			(myMount == null && isAttack == true)) {
-			if(ena != null && ena.enabled) {
-				ena.velocity = Vector3.zero;
+			if(agent != null && agent.enabled) {
+				agent.velocity = Vector3.zero;
 			}
 			if(myMount != null && myMount.navMeshAgent != null && myMount.navMeshAgent.enabled) {
 				myMount.navMeshAgent.velocity = Vector3.zero;
 			}
 		}
 		else {
-			if(ena != null && ena.enabled && ena.updatePosition && myMount == null) {
-				ena.speed = animSpeed * moveSpeed * 25;
-				Vector3 pathDir = ena.desiredVelocity;
+			if(agent != null && agent.enabled && agent.updatePosition && myMount == null) {
+				agent.speed = animSpeed * moveSpeed * 25;
+				Vector3 pathDir = agent.desiredVelocity;
 				if(pathDir != Vector3.zero) {
 					pathDir.Normalize();
-					pathDir *= ena.speed;
+					pathDir *= agent.speed;
 					if(bFreeze) {
 						pathDir = Vector3.zero;
 					}
-					ena.velocity = pathDir;
+					agent.velocity = pathDir;
 				}
 			}
 			else if(myMount != null && myMount.navMeshAgent.enabled && myMount.navMeshAgent.updatePosition) {

@@ -95,9 +95,9 @@ public partial class Player : Human
 		{
 			DisableUpdateNavMesh();
 		}
-		if (!gamePlayScene.isAutoPlaying && ena != null && ena.updateRotation)
+		if (!gamePlayScene.isAutoPlaying && agent != null && agent.updateRotation)
 		{
-			ena.updateRotation = false;
+			agent.updateRotation = false;
 		}
 	}
 
@@ -254,16 +254,16 @@ public partial class Player : Human
 
 	protected bool UpdateMovingAttack()
 	{
-		if (tickStartMoving == 0f || ࡇ == 0f)
+		if (tickStartMoving == 0f || moveSecond == 0f)
 		{
 			return false;
 		}
-		// num is progress from 0 to 1 across ࡇ seconds. For example, 0.15 s into a 0.3 s move
-		// gives num 0.5, the midpoint between ࡘ and eml.
-		float num = (MainController.curTime - tickStartMoving) / ࡇ;
+		// num is progress from 0 to 1 across moveSecond seconds. For example, 0.15 s into a 0.3 s move
+		// gives num 0.5, the midpoint between backMovingPos and endMovingPos.
+		float num = (MainController.curTime - tickStartMoving) / moveSecond;
 		if (num <= 1f)
 		{
-			vecTarget = ࡘ * (1f - num) + eml * num;
+			vecTarget = backMovingPos * (1f - num) + endMovingPos * num;
 			DisableNavMesh();
 		}
 		else if (num > 1f)
@@ -272,11 +272,11 @@ public partial class Player : Human
 			num = 1f;
 			// The move is finished. Both endpoints collapse onto the final position so that a
 			// restart does not jump.
-			ࡘ = (eml = vecTarget);
+			backMovingPos = (endMovingPos = vecTarget);
 			EnableUpdateNavMesh();
-			if (ena != null)
+			if (agent != null)
 			{
-				ena.avoidancePriority = defaultAvoidancePriority;
+				agent.avoidancePriority = defaultAvoidancePriority;
 			}
 		}
 		if (myMount != null)
