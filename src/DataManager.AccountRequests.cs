@@ -70,7 +70,6 @@ public static string m_strServiceChkUrl { get { return strGameCheckURL; } }
 // The market number of the country's store (KOR's Android market 29, KOR_ONE_STORE 32, KOR_N_STORE
 // 31), as the shop's platform checks pair them.
 public static int m_nDebugStoreVersion { get { return new[] { 29, 32, 31 }[eGoodKind]; } }
-public static int ࠀ { get { return (int)eGoodKind; } }
 public static int m_MarketNum { get { return (int)eGoodKind; } }
 public static int m_ServerType { get { return (int)eUserType; } }
 public static int PLAYRE_DATA_INDEX { get { return (int)eUserType; } }

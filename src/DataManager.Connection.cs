@@ -466,9 +466,9 @@ public partial class DataManager : MonoBehaviour
 		// Spreads users over guild servers by server number. On the test server only two are used.
 		// For example, _serverNum 5 with a divisor of 2 gives index 1, which is "GuildServer2".
 		if (TKClientConfig.bQAServer) {
-			index = cjc._serverNum%2;
+			index = g_GuildData._serverNum%2;
 		} else {
-			index = cjc._serverNum%m_nGuildServerCount;
+			index = g_GuildData._serverNum%m_nGuildServerCount;
 		}
 		string serverIP = string.Format("GuildServer{0}", index + 1);
 		stServerList tempServerList;
@@ -522,13 +522,13 @@ public partial class DataManager : MonoBehaviour
 
 	public void GUILD_SendGuardianBuffOn()
 	{
-		string strMsg = "GuardianBuffOn" + "\t"  + cjc._nGuildNum +"\n";
+		string strMsg = "GuardianBuffOn" + "\t"  + g_GuildData._nGuildNum +"\n";
 		MainController.Instance.SendGuild (strMsg);		
 	}
 
 	public void GUILD_SendEndGuildWar()
 	{
-		string strMsg = "NoticeEndGuildWar" + "\t"  + cjc._nGuildNum +"\n";
+		string strMsg = "NoticeEndGuildWar" + "\t"  + g_GuildData._nGuildNum +"\n";
 		MainController.Instance.SendGuild (strMsg);		
 	}
 
@@ -542,7 +542,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		// Socket messages are fields separated by tabs and ended by a newline. A tab or newline
 		// inside a value would split the message.
-		string strMsg = "login" + "\t"+strAccountID +"\t"+strAuthToken + "\t" + cjc._serverNum.ToString()+"\t"+cjc._guildpw +"\n";
+		string strMsg = "login" + "\t"+strAccountID +"\t"+strAuthToken + "\t" + g_GuildData._serverNum.ToString()+"\t"+g_GuildData._guildpw +"\n";
         return strMsg;
 	}
 

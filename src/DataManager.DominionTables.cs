@@ -43,18 +43,13 @@ public partial class DataManager : MonoBehaviour
     public static int AttackTargetLand { get { return attackLandIndex; } set { attackLandIndex = value; } }
     public static int DominionTargetLand { get { return attackLandIndex; } set { attackLandIndex = value; } }
     public static int invasionTargetLand { get { return attackLandIndex; } set { attackLandIndex = value; } }
-    public static int ࣉ { get { return attackLandIndex; } set { attackLandIndex = value; } }
     public static int DominionTargetOccupied;
     public static int AttackOccupied { get { return DominionTargetOccupied; } set { DominionTargetOccupied = value; } }
-    public static int cje { get { return DominionTargetOccupied; } set { DominionTargetOccupied = value; } }
     // Whether the invasion target is occupied (the server's "occupied" value for it).
     public static int invasionOccupied;
     // The same target dominion and its adjutants under the names the land info screens use.
     public static stDominion SelectDominionInfo { get { return DominionTarget; } set { DominionTarget = value; } }
-    public static stDominion ࡡ { get { return DominionTarget; } set { DominionTarget = value; } }
     public static stAdjutant[] SelectDominionAdjutants { get { return DominionTargetAdjutants; } set { DominionTargetAdjutants = value; } }
-    // The player's own dominion under the name the land info screen reads it by.
-    public stDominion ࡺ { get { return CurrentDominionInfo; } set { CurrentDominionInfo = value; } }
     // The player's own dominion, part of the account.
     public stDominion CurrentDominionInfo { get { return g_UserData.sDominion; } set { g_UserData.sDominion = value; } }
     public stDominion HomeData { get { return g_UserData.sDominion; } }

@@ -13,7 +13,6 @@ public partial class DataManager : MonoBehaviour
     // Tables read by this piece.
     public static List<stTutorialDialog> m_listTutorialDialogTable = new List<stTutorialDialog>();
     public static List<stTutorialReward> m_listTutorialRewardTable = new List<stTutorialReward>();
-    public static List<stTutorialReward> cik { get { return m_listTutorialRewardTable; } }
     public static Dictionary<int, stAchievementBasic> stAchivementTable = new Dictionary<int, stAchievementBasic>();
     public static Dictionary<int, stAccountBuff> stAccountTable = new Dictionary<int, stAccountBuff>();
     public static Dictionary<int, stAccountBuff> effectList { get { return stAccountTable; } }

@@ -22,8 +22,6 @@ public partial class DataManager : MonoBehaviour
     public Dictionary<string, stGuildMemberData> m_GuildDicMemberData { get { return g_GuildData.members; } }
     public static stGuildData CorpsInfo { get { return g_GuildData; } }
     public static ref stGuildData myGuildInfo { get { return ref g_GuildData; } }
-    // The guild whose number picks the guild chat server and logs in to it.
-    public static stGuildData cjc { get { return g_GuildData; } }
     // The player's guild in the guild war (its members and the blessing buff it holds).
     public static ref stGuildData guildWar { get { return ref g_GuildData; } }
     // The guild member grade of the guild master.

@@ -26,7 +26,6 @@ public partial class DataManager : MonoBehaviour
 	public static System.Collections.Generic.Dictionary<int, stPackageManage> _tableTablePackageManage = new System.Collections.Generic.Dictionary<int, stPackageManage>();
 	public static System.Collections.Generic.Dictionary<int, stCouponEventData> _tableTableCouponEventData = new System.Collections.Generic.Dictionary<int, stCouponEventData>();
 	public static System.Collections.Generic.Dictionary<int, GuildWarFieldData> _tableTableGuildWarFieldData = new System.Collections.Generic.Dictionary<int, GuildWarFieldData>();
-	public static System.Collections.Generic.Dictionary<int, GuildWarFieldData> chr { get { return _tableTableGuildWarFieldData; } }
 	public static System.Collections.Generic.List<string> _tableTableAdjutantChoice = new System.Collections.Generic.List<string>();
 	public static System.Collections.Generic.List<stGuildAttend> _tableGuildAttendReward = new System.Collections.Generic.List<stGuildAttend>();
 	// Cutscene table rows, searched by mode.

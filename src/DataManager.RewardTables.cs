@@ -12,8 +12,6 @@ public partial class DataManager : MonoBehaviour
 	// Reward, ranking, guild war and team buff tables filled by the readers in this piece.
 	public static Dictionary<int, stRankingReward> m_AdjutantBattleReward5Table = new Dictionary<int, stRankingReward>();
 	public static Dictionary<int, stRankingReward> m_AdjutantBattleReward15Table = new Dictionary<int, stRankingReward>();
-	public static Dictionary<int, stRankingReward> chn { get { return m_AdjutantBattleReward5Table; } }
-	public static Dictionary<int, stRankingReward> cho { get { return m_AdjutantBattleReward15Table; } }
 	public static Dictionary<int, stRankingReward> m_GeneralBattleReward = new Dictionary<int, stRankingReward>();
 	public static Dictionary<int, stRankingReward> m_GuildRanking = new Dictionary<int, stRankingReward>();
 	public static Dictionary<int, stRankingReward> m_GuildWarSeasonRewardTable = new Dictionary<int, stRankingReward>();
@@ -28,7 +26,6 @@ public partial class DataManager : MonoBehaviour
 	public static Dictionary<int, stGuildFlag> m_GuildFlagList = new Dictionary<int, stGuildFlag>();
 	public static Dictionary<int, stGuildFlag> tkGuildFlagDB { get { return m_GuildFlagList; } }
 	public static Dictionary<int, stGuildFlag> s_GuildFlagList { get { return m_GuildFlagList; } }
-	public static Dictionary<int, stGuildFlag> chs { get { return m_GuildFlagList; } }
 	// The guardian friends' ranking rewards, searched by GetGuardianFriendsRankingReward.
 	public static List<stGuardianFriendReward> m_listGuardianFriendReward { get { return m_GuardianFriendReward; } }
 	// Promotion grades (ReadPromotionTable fills it), also read as PromotionDataTable.

@@ -612,7 +612,6 @@ public partial class DataManager : MonoBehaviour
     public static VisitUserData m_visitUserData { get { return visitUserData; } set { visitUserData = value; } }
     public static VisitUserData VISIT_INFO_DATA { get { return visitUserData; } set { visitUserData = value; } }
     public static VisitUserData s_Visit { get { return visitUserData; } set { visitUserData = value; } }
-    public static VisitUserData ࡕ { get { return visitUserData; } set { visitUserData = value; } }
     public VisitUserData MyVisitUserData { get { return visitUserData; } set { visitUserData = value; } }
     // The visited user's heroes, hero slots, adjutants, level and name, as the visit screen reads them.
     public List<stCharacter> PUBLIC_CHARACTER { get { return visitUserData.myCharArray; } }
@@ -687,16 +686,16 @@ public partial class DataManager : MonoBehaviour
         // Builds one comma-separated entry per deck slot, in slot order, with "NONE" for an
         // unassigned slot, so the server always receives exactly ucACDeck.Length entries. For
         // example, three slots holding A, null, C give "A,NONE,C".
-        for (int n = 0; n < cjh.ucACDeck.Length; n++)
+        for (int n = 0; n < stMobRaidAdjuantInfo.ucACDeck.Length; n++)
         {
-            if (cjh.ucACDeck[n].StrAssignUID == null)
+            if (stMobRaidAdjuantInfo.ucACDeck[n].StrAssignUID == null)
                 useCADeck += "NONE";
             else
-                useCADeck += cjh.ucACDeck[n].StrAssignUID;
+                useCADeck += stMobRaidAdjuantInfo.ucACDeck[n].StrAssignUID;
 
             // The separator is added after every slot except the last, so the string has no
             // trailing comma.
-            if (n < cjh.ucACDeck.Length - 1)
+            if (n < stMobRaidAdjuantInfo.ucACDeck.Length - 1)
                 useCADeck += ",";
         }
 
@@ -892,14 +891,14 @@ public partial class DataManager : MonoBehaviour
         // Uses the same slot encoding as SCV_GuardianBattleStart, with "NONE" for an empty slot
         // and commas between slots; if one of the two builders changes, the other has to change
         // with it.
-        for (int n = 0; n < cjh.ucACDeck.Length; n++)
+        for (int n = 0; n < stMobRaidAdjuantInfo.ucACDeck.Length; n++)
         {
-            if (cjh.ucACDeck[n].StrAssignUID == null)
+            if (stMobRaidAdjuantInfo.ucACDeck[n].StrAssignUID == null)
                 useCADeck += "NONE";
             else
-                useCADeck += cjh.ucACDeck[n].StrAssignUID;
+                useCADeck += stMobRaidAdjuantInfo.ucACDeck[n].StrAssignUID;
 
-            if (n < cjh.ucACDeck.Length - 1)
+            if (n < stMobRaidAdjuantInfo.ucACDeck.Length - 1)
                 useCADeck += ",";
         }
         // Unlike the start and damage requests, the friend deck save sends no guardianUID.

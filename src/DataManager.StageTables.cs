@@ -95,12 +95,9 @@ public partial class DataManager : MonoBehaviour
     public static MobRaidInfo stMobRaidInfoPVP;
     public static MobRaidInfo GuardianFriendRaidInfo { get { return stMobRaidInfoPVP; } set { stMobRaidInfoPVP = value; } }
     public static MobRaidInfo raidInfo { get { return stMobRaidInfoPVP; } set { stMobRaidInfoPVP = value; } }
-    public static MobRaidInfo ࠂ { get { return stMobRaidInfoPVP; } set { stMobRaidInfoPVP = value; } }
     public static MobRaidAdjuantInfo stMobRaidAdjuantInfo;
     public static MobRaidAdjuantInfo MobRaidAdjuantInfo { get { return stMobRaidAdjuantInfo; } set { stMobRaidAdjuantInfo = value; } }
     public static MobRaidAdjuantInfo guardianAdjutantInfo { get { return stMobRaidAdjuantInfo; } set { stMobRaidAdjuantInfo = value; } }
-    // The guardian deck the battle start and deck save requests send.
-    public static MobRaidAdjuantInfo cjh { get { return stMobRaidAdjuantInfo; } }
     // Data the server shares with every player of a service-wide mode: the raid's adjutants, the
     // deck the raid was started with, five a raid round (MobRaid reads round n from entries n*5 to n*5+4).
     public class GlobalServiceData
@@ -116,21 +113,13 @@ public partial class DataManager : MonoBehaviour
     public stAdjutant[] myDeck { get { return m_AdjutantMobWaveInfo.arrAdjutant; } }
     public static AdjutantMobWaveInfo ms_adjutantWaveData { get { return m_AdjutantMobWaveInfo; } }
     public static AdjutantMobWaveInfo stResult_DungeonBattleRequest { get { return m_AdjutantMobWaveInfo; } }
-    public static AdjutantMobWaveInfo ࣀ { get { return m_AdjutantMobWaveInfo; } set { m_AdjutantMobWaveInfo = value; } }
 
-    // The downloaded table bundle, which the table readers load from when asked to.
-    public AssetBundle ࡊ { get { return bundleTable; } }
     // Upgrade table: per item class type, the 11 grade rows (ReadUpgradeTable fills it).
     public static Dictionary<string, stUpgrade[]> m_dicUpgradeTable = new Dictionary<string, stUpgrade[]>();
-    public static Dictionary<string, stUpgrade[]> ࠉ { get { return m_dicUpgradeTable; } }
     // Summon target abilities by id (the summon ability reader fills it).
     public static Dictionary<string, stSummonTargetAbility> m_dicSummonTargetAbility = new Dictionary<string, stSummonTargetAbility>();
-    public static Dictionary<string, stSummonTargetAbility> ࢶ { get { return m_dicSummonTargetAbility; } }
     // Mob index to mob key (ReadMobDataTable fills it beside dicMobData).
     public static Dictionary<int, string> m_dicMobIndexKey = new Dictionary<int, string>();
-    public static Dictionary<int, string> ࢳ { get { return m_dicMobIndexKey; } }
-    // The mob raid table searched by GetMobRaidInfo.
-    public static List<stMonsterRaid> ࡦ { get { return dicMobRaid; } }
     // Position in dicMobRaid of the raid being played (the row GetMobRaidInfo picked), under the
     // names of the raid modes that load its background.
     public static int nRaidIDx { get { return dicMobRaid.FindIndex(r => r.nIndex == stMobRaidInfo.nIndex); } }
@@ -157,7 +146,7 @@ public partial class DataManager : MonoBehaviour
 		TextAsset textAsset = null;
 		if ( isRelease == true )
 		{
-			textAsset = (TextAsset)ࡊ.Load( path, typeof( TextAsset ) );
+			textAsset = (TextAsset)bundleTable.Load( path, typeof( TextAsset ) );
 		}
 		else
 		{
@@ -277,7 +266,7 @@ public partial class DataManager : MonoBehaviour
 		TextAsset textAsset = null;
 		if ( isRelease == true )
 		{
-			textAsset = (TextAsset)ࡊ.Load( path, typeof( TextAsset ) );
+			textAsset = (TextAsset)bundleTable.Load( path, typeof( TextAsset ) );
 		}
 		else
 		{
@@ -362,13 +351,13 @@ public partial class DataManager : MonoBehaviour
 	/// </summary>
 	public static bool GetMobRaidInfo( string raidMonsterName, int raidMonsterID, out stMonsterRaid stData )
 	{
-		for (int i = 0; i < ࡦ.Count; i++)
+		for (int i = 0; i < dicMobRaid.Count; i++)
 		{
-			if ( ( (stMonsterRaid)ࡦ[i] ).strMob == raidMonsterName )
+			if ( ( (stMonsterRaid)dicMobRaid[i] ).strMob == raidMonsterName )
 			{
-				if ( ( (stMonsterRaid)ࡦ[i] ).nIndex == raidMonsterID )
+				if ( ( (stMonsterRaid)dicMobRaid[i] ).nIndex == raidMonsterID )
 				{
-					stData = (stMonsterRaid)ࡦ[i];
+					stData = (stMonsterRaid)dicMobRaid[i];
 					return true;
 				}
 			}
@@ -663,7 +652,7 @@ public partial class DataManager : MonoBehaviour
         TextAsset textAsset = null;
         if (isRelease == true)
         {
-            textAsset = (TextAsset)ࡊ.Load(path, typeof(TextAsset));
+            textAsset = (TextAsset)bundleTable.Load(path, typeof(TextAsset));
         }
         else
         {
@@ -721,7 +710,7 @@ public partial class DataManager : MonoBehaviour
         TextAsset textAsset = null;
         if (isRelease == true)
         {
-            textAsset = (TextAsset)ࡊ.Load(path, typeof(TextAsset));
+            textAsset = (TextAsset)bundleTable.Load(path, typeof(TextAsset));
         }
         else
         {
@@ -781,7 +770,7 @@ public partial class DataManager : MonoBehaviour
 		TextAsset textAsset = null;
 		if ( isRelease == true )
 		{
-			textAsset = (TextAsset)ࡊ.Load( path, typeof(TextAsset) );
+			textAsset = (TextAsset)bundleTable.Load( path, typeof(TextAsset) );
 		}
 		else
 		{
@@ -826,16 +815,16 @@ public partial class DataManager : MonoBehaviour
 			
 			string type = columns[1];
 
-			if ( !ࠉ.ContainsKey( type ) )
+			if ( !m_dicUpgradeTable.ContainsKey( type ) )
 			{
 				stUpgrade[] stUpgrade = new stUpgrade[11];
 								
-				ࠉ.Add( type, stUpgrade );
+				m_dicUpgradeTable.Add( type, stUpgrade );
 			}
 
 			stUpgrade[] arrUpgrade;
 
-			if ( !ࠉ.TryGetValue( type, out arrUpgrade ) )
+			if ( !m_dicUpgradeTable.TryGetValue( type, out arrUpgrade ) )
 			{
 				continue;
 			}
@@ -870,7 +859,7 @@ public partial class DataManager : MonoBehaviour
     {
 		stUpgrade[] stUpgrade;
 			
-		if ( ࠉ.TryGetValue( classType, out stUpgrade ) )
+		if ( m_dicUpgradeTable.TryGetValue( classType, out stUpgrade ) )
 		{
 			if ( grade < stUpgrade.Length )
 			{
@@ -888,14 +877,14 @@ public partial class DataManager : MonoBehaviour
 	{
 		 DebugLog("ReadSummonTargetAbility()");
 
-		ࢶ.Clear();
+		m_dicSummonTargetAbility.Clear();
 		
 		string path = "SummonTargetAbility";
 		
 		TextAsset textAsset = null;
 		if ( isRelease == true )
 		{
-			textAsset = (TextAsset)ࡊ.Load( path, typeof(TextAsset) );
+			textAsset = (TextAsset)bundleTable.Load( path, typeof(TextAsset) );
 		}
 		else
 		{
@@ -937,7 +926,7 @@ public partial class DataManager : MonoBehaviour
 			data.critical		= float.Parse( columns[3], System.Globalization.CultureInfo.InvariantCulture );
 			data.active_used	= float.Parse( columns[4], System.Globalization.CultureInfo.InvariantCulture );
 			
-			ࢶ.Add(data.id, data);
+			m_dicSummonTargetAbility.Add(data.id, data);
         }
 				
 		sr.Close();
@@ -951,14 +940,14 @@ public partial class DataManager : MonoBehaviour
         DebugLog("ReadMobDataTable()");
 
         dicMobData.Clear();
-		ࢳ.Clear();
+		m_dicMobIndexKey.Clear();
 		
 		string path = "MobTable";
 		
 		TextAsset textAsset = null;
 		if ( isRelease == true )
 		{
-			textAsset = (TextAsset)ࡊ.Load( path, typeof(TextAsset) );
+			textAsset = (TextAsset)bundleTable.Load( path, typeof(TextAsset) );
 		}
 		else
 		{
@@ -1059,9 +1048,9 @@ public partial class DataManager : MonoBehaviour
 			// the first key stays mapped.
 			dicMobData.Add(data.code, data);
 
-			if ( !ࢳ.ContainsKey( data.m_index ) )
+			if ( !m_dicMobIndexKey.ContainsKey( data.m_index ) )
 			{
-				ࢳ.Add( data.m_index, data.code );
+				m_dicMobIndexKey.Add( data.m_index, data.code );
 			}
 			else
 			{
@@ -1074,7 +1063,7 @@ public partial class DataManager : MonoBehaviour
 
 	public static bool GetSummonAbility( string key, out stSummonTargetAbility data )
 	{
-		if ( !ࢶ.TryGetValue( key, out data ) )
+		if ( !m_dicSummonTargetAbility.TryGetValue( key, out data ) )
         {
 			return false;
 		}
@@ -1098,7 +1087,7 @@ public partial class DataManager : MonoBehaviour
     public static bool GetMobData(int key, out stMobData data)
     {
         string mobType;
-        if ( !ࢳ.TryGetValue( key, out mobType ) )
+        if ( !m_dicMobIndexKey.TryGetValue( key, out mobType ) )
         {
             data = new stMobData();
             return false;
@@ -1149,7 +1138,7 @@ public partial class DataManager : MonoBehaviour
 		TextAsset textAsset = null;
 		if ( isRelease == true )
 		{
-			textAsset = (TextAsset)ࡊ.Load( path, typeof(TextAsset) );
+			textAsset = (TextAsset)bundleTable.Load( path, typeof(TextAsset) );
 		}
 		else
 		{

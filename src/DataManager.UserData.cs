@@ -107,7 +107,6 @@ public partial class DataManager : MonoBehaviour
     public ArrayList arDominionLands { get { return g_UserData.dominionLandList; } }
     public ArrayList DominionLandList { get { return g_UserData.dominionLandList; } }
     public ArrayList LandData { get { return g_UserData.dominionLandList; } }
-    public ArrayList bzf { get { return g_UserData.dominionLandList; } }
     public ArrayList AdjutantDic { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
     public List<stAdjutant> dicAdjutant { get { return g_UserData.m_listAdjutant; } }
     public List<stAdjutant> adjutant { get { return g_UserData.m_listAdjutant; } }
@@ -118,8 +117,6 @@ public partial class DataManager : MonoBehaviour
     public ArrayList arrUserItem { get { return g_UserData.arrItem; } }
     public ArrayList accountGotchaSlotItem { get { return g_UserData.arrItem; } }
     public static ArrayList _inventory { get { return g_UserData.arrItem; } }
-    // The ticket refill times (the invasion reply's "ticketTime" goes to slot 1).
-    public DateTime[] byu { get { return g_UserData.ticketTime; } }
     public string[] describeHeroes { get { return g_UserData.SelectedPlayerCharIds; } }
     public ArrayList m_Adjutants { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
     public List<stAdjutant> myAdjutantInven { get { return g_UserData.m_listAdjutant; } }
@@ -137,9 +134,6 @@ public partial class DataManager : MonoBehaviour
     public stDominion m_TutorialDominion { get { return g_UserData.sDominion; } }
     // The player's own dominion, whose school the school screen works on.
     public stDominion SelectedSchool { get { return g_UserData.sDominion; } }
-    public ArrayList ࢣ { get { return ArrayList.Adapter(g_UserData.m_listAdjutant); } }
-    // The account's tickets (slot 1: the dominion war ticket).
-    public int[] ࠋ { get { return g_UserData.tickets; } }
     public ArrayList myAdjutantEquipItemInfo { get { return g_UserData.arrAdjutantItem; } }
     // The adjutants picked on the inventory screen (the tutorial keeps and restores them).
     public ArrayList SelectedAdjutant = new ArrayList();
@@ -232,16 +226,10 @@ public partial class DataManager : MonoBehaviour
     public static int TutorialMode { get { return g_UserData.GetLastTutorial(); } }
     // The game and vibration/alarm options, under the names the lobby, PVP and dominion screens
     // read them by.
-    public static stGameOption cja { get { return DB_Option; } }
     public static MultiPlayMatch mspFlaf { get { return GameMultiPlay; } }
     public static stGameOption AdPopcornConfigInfo { get { return DB_Option; } }
     // The player's own dialog line, saved by the option screen, sent with a PVP match.
     public static string strDialog { get { return DB_Preference.GetString("PlayerDialogText"); } }
-    // The profile picture the guild war shows for the player.
-    public static string ciz { get { return serverProfileImageURL; } }
-    // The episode and stage of the scenario whose result is sent.
-    public static int chz { get { return m_nCurrentChapter; } }
-    public static int cia { get { return m_kScenarioModeInfo.m_nStageID; } }
     // The previous scene, to which the adjutant PVP result returns.
     public static int preSceneIndex { get { return GamePlayScene.fromWhereScene; } }
     // The PVP mode being played (0: the general PVP server route, 1: the adjutant PVP).
@@ -263,7 +251,6 @@ public partial class DataManager : MonoBehaviour
     public static List<stEventPopup> m_listEventPopup { get { return stEventPopupTable; } }
     // Basic table row of the hero being set up, filled by GetBasicCharacter(..., out ...).
     public static ref stCharacterBasic m_curCharBasicData { get { return ref CurrentCharacterData; } }
-    public static ref stCharacterBasic ࡍ { get { return ref CurrentCharacterData; } }
     public static ref stCharacterBasic _SelectedChar { get { return ref CurrentCharacterData; } }
     public static ref stCharacterBasic stBasicCharinfo { get { return ref CurrentCharacterData; } }
     public static ref stCharacterBasic m_stageCharBasic { get { return ref CurrentCharacterData; } }
@@ -1388,9 +1375,6 @@ public partial class DataManager : MonoBehaviour
     public static int buriedTreasure { get { return m_nItemWeaponTypeBow; } }
     public static int dominionTreasure { get { return m_nItemWeaponTypeWand; } }
     public static int WEAPON_TYPE_SPEAR { get { return m_nItemWeaponTypeSpear; } }
-    public static int ࡐ { get { return m_nItemWeaponTypeBow; } }
-    // The other weapon whose combo steps 4 and 8 use the stored skill.
-    public static int cjs { get { return m_nItemWeaponTypeShuriken; } }
     public static int WEAPON_TYPE_BLADE { get { return m_nItemWeaponTypeSword; } }
     public static int WEAPON_TYPE_SHIELD { get { return m_nItemWeaponTypeGreatSword; } }
     public static int WEAPON_TYPE_HALBERD { get { return m_nItemWeaponTypeGuisarme; } }
@@ -1507,7 +1491,6 @@ public partial class DataManager : MonoBehaviour
     // Skill effect codes under the names the fight code reads them by.
     public static int nKnockback { get { return m_nEF_KNOCKBACK; } }
     public static int nBuff_Knockback { get { return m_nEF_KNOCKBACK; } }
-    public static int ࡑࣇ { get { return m_nEF_DASH; } }
     // An adjutant weapon skill's area hit: the cap on targets, and its fixed, max-HP and attack
     // based damage.
     public const string sCircle_Count = TYPE_SKILL_EFFECT.eSE_ADJUTANT_HIT_CNT;
@@ -1515,7 +1498,6 @@ public partial class DataManager : MonoBehaviour
     public static int sCircle_Damg_Num { get { return m_nEF_ENEMY_DAMAGE; } }
     public static int sCircle_Per_Max_HP { get { return m_nEF_HPRATE_ENEMY_DAMAGE; } }
     public static int sCircle_Per_AP { get { return m_nEF_ATTRATE_ENEMY_DAMAGE; } }
-    public static int ࠐࣽ { get { return m_nEF_HPRATE_ENEMY_DAMAGE; } }
     public static int BUFF_DAMAGE_DOWN { get { return m_nEF_DAMAGE_DECREASE; } }
     public static int BUFF_ID_CANNOT_SKILL { get { return m_nEF_SKILL_SILENCE; } }
     public static int DEBUFF_DRAIN_RECOVERY_RATE { get { return m_nEF_HEAL_DECREASE; } }
@@ -1597,61 +1579,12 @@ public partial class DataManager : MonoBehaviour
     public static int cnShieldDamage { get { return m_nEF_PROTECTIVE; } }
     public static int cnAniSpeed { get { return m_nEF_SLOW; } }
     public static int cnMoveSpeed { get { return m_nEF_MOVE_SPEED_UP_RATE; } }
-    public static int ࡉ { get { return m_nEF_MOVE_SPEED_UP_RATE; } }
-    public static int ࢎ { get { return m_nEF_ATTACK_SPEED_UP_RATE; } }
-    // The divine weapon's third stat scale (the OH weapon; WI and CHOCK scale attack and defence).
-    public static int ࢱ { get { return m_nEF_OH_BUFF; } }
-    // Heal by a percent of max HP.
-    public static int ࠅࡥ { get { return m_nEF_HP_RECOVERY_RATE; } }
-    // Extra critical chance of normal attacks.
-    public static int ࠕࢫ { get { return m_nEF_NORMALATT_CRITICAL_CHANCE_RATE; } }
-    // Cool time effects (a change of any of them recomputes the cool times).
-    public static int ࡰ࣯ { get { return m_nEF_SKILL1_COOLTIME; } }
-    public static int ࡡࣱ { get { return m_nEF_SKILL2_COOLTIME_RATE; } }
-    public static int ࡔࠄ { get { return m_nEF_SKILL3_COOLTIME_RATE; } }
     // Targets of a linked passive skill: the hero itself, and the hero with its adjutant.
-    public static int ࡕࢍ { get { return GetStringDefine("TARGET_CHARACTER"); } }
-    public static int ࡘࡍ { get { return GetStringDefine("TARGET_ADJ_CHA"); } }
-    public static int cml { get { return GetStringDefine("TARGET_ME"); } }
-    public static int cmm { get { return GetStringDefine("TARGET_OTHER_ADJUTANT"); } }
-    public static int cmp { get { return GetStringDefine("TARGET_ALLY"); } }
-    // The linked passive (Player.InitPassiveSkillLink*): the skill id it calls, and the rate of
-    // the adjutant's stats passed to the hero.
-    public static int cln { get { return m_nEF_CALL_SKILLID; } }
-    public static int ckk { get { return m_nEF_ADJUTANT_ABILITY_RATE; } }
-    // The adjutant area hit (Enemy.HitCircle*): the cap on targets, its fixed and attack based damage.
-    public const string cko = sCircle_Count;
-    public static int clw { get { return m_nEF_ENEMY_DAMAGE; } }
-    public static int cma { get { return m_nEF_ATTRATE_ENEMY_DAMAGE; } }
-    // More skill effect codes under the names the fight code (Human, Player) reads them by.
-    public static int cjt { get { return m_nEF_DEBUFF_REMOVE; } }
-    public static int cmb { get { return m_nEF_BUFF_REMOVE; } }
-    public static int cmg { get { return m_nEF_NOT_DEBUFF; } }
-    public static int clm { get { return m_nEF_REVIVE; } }
-    public static int cju { get { return m_nEF_LEADERSHIP_DOWN_RATE; } }
-    public static int ckf { get { return m_nEF_STATE_IMMUNE_RATE; } }
-    public static int ckg { get { return m_nEF_STATE_RESIST_RATE; } }
-    public static int ckt { get { return m_nEF_KNOCKDOWN_IMMUNE_RATE; } }
-    public static int cjx { get { return m_nEF_DOT; } }
-    public static int cjy { get { return m_nEF_DOT_TERM; } }
-    public static int cjz { get { return m_nEF_PULL; } }
-    public static int ckn { get { return m_nEF_CHARMING; } }
-    public static int clj { get { return m_nEF_COOLTIME_RETURN; } }
-    public static int cjv { get { return m_nEF_WI_BUFF; } }
-    public static int cjw { get { return m_nEF_CHOCK_BUFF; } }
-    public static int cku { get { return m_nEF_HP_RECOVERY; } }
-    public static int cle { get { return m_nEF_COOLTIME_DOWN; } }
-    public static int clf { get { return m_nEF_COOLTIME_DOWN_RATE; } }
-    public static int clg { get { return m_nEF_SKILL1_COOLTIME_RATE; } }
-    public static int clh { get { return m_nEF_SKILL2_COOLTIME; } }
-    public static int cli { get { return m_nEF_SKILL3_COOLTIME; } }
-    public static int ckb { get { return m_nEF_ADJUTANTHP_ACTIVE_STEAL; } }
-    public static int ckc { get { return m_nEF_ADJUTANTHP_ACTIVE_STEAL_RATE; } }
-    public static int ckd { get { return m_nEF_HP_PASSIVE_STEAL_RATE; } }
-    public static int cmf { get { return m_nEF_SKILL_CRITICAL; } }
-    public static int ckp { get { return m_nEF_SUMMONS; } }
-    public static int ckq { get { return m_nEF_SUMMONS2; } }
-    public static int ckr { get { return m_nEF_SUMMONS_COUNT; } }
+    public static int TARGET_CHARACTER { get { return GetStringDefine("TARGET_CHARACTER"); } }
+    public static int TARGET_ADJ_CHA { get { return GetStringDefine("TARGET_ADJ_CHA"); } }
+    public static int TARGET_ME { get { return GetStringDefine("TARGET_ME"); } }
+    public static int TARGET_OTHER_ADJUTANT { get { return GetStringDefine("TARGET_OTHER_ADJUTANT"); } }
+    public static int TARGET_ALLY { get { return GetStringDefine("TARGET_ALLY"); } }
     // The buffs of the guild that won a dominion land war (string define codes of the buff keys):
     // the first five are percent cuts, the last three are in seconds.
     public static int WINCORPSBUFF_Atk { get { return GetStringDefine("WINCORPSBUFF_Atk"); } }
@@ -1685,9 +1618,8 @@ public partial class DataManager : MonoBehaviour
     // their define name (a define the table lacks reads as no effect).
     public static int SD_CONT2 { get { return GetStringDefine("SD_CONT2"); } }
     public static int SD_TARGET2 { get { return GetStringDefine("SD_TARGET2"); } }
-    // The auto-target effect of a player skill, and the chance of the HP steal.
-    public static int clo { get { return GetStringDefine("EF_AUTO_TARGET"); } }
-    public static int cke { get { return m_nEF_SKILL_APPLY_RATE; } }
+    // The auto-target effect of a player skill.
+    public static int EF_AUTO_TARGET { get { return GetStringDefine("EF_AUTO_TARGET"); } }
     // A skill that fires when its user kills; a hit that heals the player's hero; a cut of the
     // rival's leadership in the adjutant PVP.
     public static int SKILL_EFFECT_TYPE_EACH_KILL { get { return m_nEF_DYING; } }

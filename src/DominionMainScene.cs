@@ -3470,7 +3470,7 @@ public class DominionMainScene : UIController
 		int time = (int)(timeSpan2.TotalSeconds * 1000.0);
 		// The notification is sent only when this setting is 0, but the id and key are saved
 		// either way, so the same time is not offered again.
-		if (DataManager.cja.bxr == 0)
+		if (DataManager.DB_Option.bxr == 0)
 		{
 			Singleton<NotificationManager>.Instance.ScheduleLocalNotification(pushId, text2, title, message, time, string.Empty);
 		}

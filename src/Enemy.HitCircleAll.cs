@@ -16,13 +16,13 @@ public partial class Enemy : Human {
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			if ( skillData.nID > 0 ) {
-				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.sCircle_Count);
 			}
 		}
 		
-		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
-		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ENEMY_DAMAGE);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_HPRATE_ENEMY_DAMAGE);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ATTRATE_ENEMY_DAMAGE);		// 공격력 퍼쎈트
 					
 		int count = 0;
 		
@@ -116,13 +116,13 @@ public partial class Enemy : Human {
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			if ( skillData.nID > 0 ) {
-				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.sCircle_Count);
 			}
 		}
 		
-		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
-		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ENEMY_DAMAGE);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_HPRATE_ENEMY_DAMAGE);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ATTRATE_ENEMY_DAMAGE);		// 공격력 퍼쎈트
 					
 		int count = 0;
 		
@@ -229,13 +229,13 @@ public partial class Enemy : Human {
 			//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 			if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 				if ( skillData.nID > 0 ) {
-					n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+					n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.sCircle_Count);
 				}
 			}
 			
-			float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
-			float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-			float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
+			float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ENEMY_DAMAGE);		// 데미지 수치
+			float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_HPRATE_ENEMY_DAMAGE);		// 데미지 퍼쎈트 
+			float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ATTRATE_ENEMY_DAMAGE);		// 공격력 퍼쎈트
 						
 			int count = 0;
 			for ( int i = 0 ; i < psSce.enemies.Length ; ++ i ) {
@@ -417,13 +417,13 @@ public partial class Enemy : Human {
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			if ( skillData.nID > 0 ) {
-				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.sCircle_Count);
 			}
 		}
 		
-		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
-		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ENEMY_DAMAGE);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_HPRATE_ENEMY_DAMAGE);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ATTRATE_ENEMY_DAMAGE);		// 공격력 퍼쎈트
 		
 		int count = 0;
 		
@@ -520,13 +520,13 @@ public partial class Enemy : Human {
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			if ( skillData.nID > 0 ) {
-				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.sCircle_Count);
 			}
 		}
 		
-		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
-		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ENEMY_DAMAGE);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_HPRATE_ENEMY_DAMAGE);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ATTRATE_ENEMY_DAMAGE);		// 공격력 퍼쎈트
 		
 		int count = 0;
 		
@@ -620,13 +620,13 @@ public partial class Enemy : Human {
 		//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 		if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 			if ( skillData.nID > 0 ) {
-				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+				n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.sCircle_Count);
 			}
 		}
 		
-		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
-		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
+		float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ENEMY_DAMAGE);		// 데미지 수치
+		float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_HPRATE_ENEMY_DAMAGE);		// 데미지 퍼쎈트 
+		float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ATTRATE_ENEMY_DAMAGE);		// 공격력 퍼쎈트
 		
 		int count = 0;
 		
@@ -709,13 +709,13 @@ public partial class Enemy : Human {
 			//Adjutant 의 경우만 스킬에 의한 최대 타겟수 계산
 			if ( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
 				if ( skillData.nID > 0 ) {
-					n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.cko);
+					n_SkillEffect_iMaxtarget = (int)DataManager.GetSkillEffect(skillData, DataManager.sCircle_Count);
 				}
 			}
 			
-			float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.clw);		// 데미지 수치
-			float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.ࠐࣽ);		// 데미지 퍼쎈트 
-			float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.cma);		// 공격력 퍼쎈트
+			float 		fDamage = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ENEMY_DAMAGE);		// 데미지 수치
+			float 		fDamagePer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_HPRATE_ENEMY_DAMAGE);		// 데미지 퍼쎈트 
+			float 		fAttackPer = DataManager.GetSkillEffect ( skillData.nID, DataManager.m_nEF_ATTRATE_ENEMY_DAMAGE);		// 공격력 퍼쎈트
 			
 			int count = 0;
 			for ( int i = 0 ; i < psSce.enemies.Length ; ++ i ) {
@@ -909,9 +909,9 @@ public partial class Enemy : Human {
 		if ( n_state != Attacker.STATE_NAME_DEATH && n_state != Attacker.STATE_NAME_MOUNTDEATH ) 		return ;
 		
 		int		n_skill_index = -1 ;
-		// Picks the first skill slot with a nonzero clm effect. If there is none, nothing happens.
+		// Picks the first skill slot with a nonzero m_nEF_REVIVE effect. If there is none, nothing happens.
 		for ( int i = 0 ; i < skillInfo.Length ; ++ i ) {
-			if ( DataManager.GetSkillEffect ( skillInfo[i], DataManager.clm ) != 0f ) {
+			if ( DataManager.GetSkillEffect ( skillInfo[i], DataManager.m_nEF_REVIVE ) != 0f ) {
 				n_skill_index = i ;
 				break;
 			}

@@ -44,8 +44,8 @@ public partial class GamePlayScene : UIController
         this.HideControlUI();
         this.fEndGameTime = MainController.curTime;
         this.ui.BloodScene.gameObject.SetActive(false);
-        // Vibration only happens when DataManager.cja.bxp is 0.
-        if (DataManager.cja.bxp != 0)
+        // Vibration only happens when DataManager.DB_Option.bxp is 0.
+        if (DataManager.DB_Option.bxp != 0)
             return;
         Handheld.Vibrate();
     }
@@ -96,7 +96,7 @@ public partial class GamePlayScene : UIController
         NGUIWaitScreen.Begin(true);
         // The server call reads ࡉ.ࢽ and ࡉ.evb. They are cleared only after a successful reply, so
         // a retry sends the same values again.
-        MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.ࠂ.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
+        MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.stMobRaidInfoPVP.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
     }
 
     public void GuardianBattleEndCallback(WWWProxy proxy)
@@ -110,7 +110,7 @@ public partial class GamePlayScene : UIController
             DataManager.DebugLog("<color=red>GuardianBattleEndCallback : Cannot Connect to Server</color>");
             // The retry reissues the identical request with this same callback and repeats until
             // the server answers.
-            this.RetryConnectMessageBox(new EventDelegate((EventDelegate.Callback)(() => MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.ࠂ.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback)))));
+            this.RetryConnectMessageBox(new EventDelegate((EventDelegate.Callback)(() => MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.stMobRaidInfoPVP.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback)))));
         }
         else
         {
@@ -130,16 +130,16 @@ public partial class GamePlayScene : UIController
                 {
                     // Values are copied only when "gainValue" is present. Optional fields that are
                     // absent keep their previous values.
-                    DataManager.ࠂ.ࠊ = this.mobRaid.ࢭ;
-                    DataManager.ࠂ.ࠀ = jsonNode["attempt"].AsInt;
+                    DataManager.stMobRaidInfoPVP.ࠊ = this.mobRaid.ࢭ;
+                    DataManager.stMobRaidInfoPVP.ࠀ = jsonNode["attempt"].AsInt;
                     if (jsonNode["piece"] != null)
-                        DataManager.ࠂ.cef = jsonNode["piece"].AsInt;
+                        DataManager.stMobRaidInfoPVP.cef = jsonNode["piece"].AsInt;
                     if (jsonNode["getHonor"] != null)
-                        DataManager.ࠂ.ࡌ = jsonNode["getHonor"].AsInt;
+                        DataManager.stMobRaidInfoPVP.ࡌ = jsonNode["getHonor"].AsInt;
                     if (jsonNode["fame"] != null)
-                        DataManager.ࠂ.ࣇ = jsonNode["fame"].AsInt;
+                        DataManager.stMobRaidInfoPVP.ࣇ = jsonNode["fame"].AsInt;
                     if (jsonNode["gold"] != null)
-                        DataManager.ࠂ.ceg = jsonNode["gold"].AsInt;
+                        DataManager.stMobRaidInfoPVP.ceg = jsonNode["gold"].AsInt;
                     if (jsonNode["curGold"] != null)
                         DataManager.g_UserData.gold = jsonNode["curGold"].AsInt;
                 }
@@ -444,7 +444,7 @@ public partial class GamePlayScene : UIController
 
     public void UpdateWaitWinFX()
     {
-        // The win result is delayed until more than 2.0 past ࢳ. After that, the rebirth scene is
+        // The win result is delayed until more than 2.0 past waitTime. After that, the rebirth scene is
         // hidden on each call.
         if ((double)this.waitTime == 0.0 || (double)MainController.curTime <= (double)this.waitTime + 2.0)
             return;
@@ -488,7 +488,7 @@ public partial class GamePlayScene : UIController
             }
             this.resultState = GamePlayScene.EResultState.WIN;
             this.resultScenario.nGameResult = 1;
-            this.SendResultScenario(this.resultScenario.nGameResult, DataManager.chz, DataManager.cia, this.resultScenario.nRewardRandomPercent, (int)GamePlayScene.gainedScore, this.maxCombo, this.resultScenario.arrayDeck, this.resultScenario.nAssistDeck, empty1, empty2, curHP, hp, curHP1, hp1, this.player.GetATT(), this.player.GetDEF(), this.player.GetHP(), this.player.nMaxHP, new DataManager.HttpCallback(this.ScenarioResultCallback));
+            this.SendResultScenario(this.resultScenario.nGameResult, DataManager.m_nCurrentChapter, DataManager.m_kScenarioModeInfo.m_nStageID, this.resultScenario.nRewardRandomPercent, (int)GamePlayScene.gainedScore, this.maxCombo, this.resultScenario.arrayDeck, this.resultScenario.nAssistDeck, empty1, empty2, curHP, hp, curHP1, hp1, this.player.GetATT(), this.player.GetDEF(), this.player.GetHP(), this.player.nMaxHP, new DataManager.HttpCallback(this.ScenarioResultCallback));
         }
         else
         {

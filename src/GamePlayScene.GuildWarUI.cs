@@ -487,7 +487,7 @@ public partial class GamePlayScene : UIController
 
 	private void OnTouchGuardianRewardHighWindowUIButton()
 	{
-		MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.ࠂ.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
+		MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.stMobRaidInfoPVP.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
 	}
 
 	private void OnTouchGuardianRewardLowWindowUIButton()

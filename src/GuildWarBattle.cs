@@ -315,7 +315,7 @@ public class GuildWarBattle : GameContentsBasic
         NGUITools.SetActive(dcw.ࠅ.GuildWarContainer.gameObject, true);
         dcw.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
 
-        dcw.InitGuildWarPlayerInfoUI(myUserInfo.uid, myUserInfo.Nick, DataManager.ciz, otherUserInfo.uid, otherUserInfo.Nick, string.Empty);
+        dcw.InitGuildWarPlayerInfoUI(myUserInfo.uid, myUserInfo.Nick, DataManager.serverProfileImageURL, otherUserInfo.uid, otherUserInfo.Nick, string.Empty);
         dcw.InitGuildWarPlayerRemainTroopsUI(myUserInfo.GetTotalRemainTroopsCount(), otherUserInfo.GetTotalRemainTroopsCount());
 
 
@@ -1699,7 +1699,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             Vector3 toTarget = myLeaders[myTroopsIndex].lastTarget.transform.position - myLeaders[myTroopsIndex].transform.position;
             float attackRange = 0f;
-            if (myLeaders[myTroopsIndex].weapon == DataManager.ࡐ || myLeaders[myTroopsIndex].weapon == DataManager.m_nItemWeaponTypeCrossbow)
+            if (myLeaders[myTroopsIndex].weapon == DataManager.m_nItemWeaponTypeBow || myLeaders[myTroopsIndex].weapon == DataManager.m_nItemWeaponTypeCrossbow)
             {
                 attackRange = myLeaders[myTroopsIndex].ArrowDistance + myLeaders[myTroopsIndex].fAttRangeUp;
             }
@@ -1796,7 +1796,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             Vector3 toTarget = otherLeaders[otherTroopsIndex].lastTarget.transform.position - otherLeaders[otherTroopsIndex].transform.position;
             float attackRange = 0f;
-            if (otherLeaders[otherTroopsIndex].weapon == DataManager.ࡐ || otherLeaders[otherTroopsIndex].weapon == DataManager.m_nItemWeaponTypeCrossbow)
+            if (otherLeaders[otherTroopsIndex].weapon == DataManager.m_nItemWeaponTypeBow || otherLeaders[otherTroopsIndex].weapon == DataManager.m_nItemWeaponTypeCrossbow)
             {
                 attackRange = otherLeaders[otherTroopsIndex].ArrowDistance + otherLeaders[otherTroopsIndex].fAttRangeUp;
             }

@@ -986,8 +986,8 @@ public class Human : Attacker
 			{
 				DataManager.DebugLog("effect.nSkillIndex : " + effect.nSkillIndex);
 				fSlow += DataManager.GetSkillEffect(effect.nSkillIndex, DataManager.m_nEF_SLOW);
-				fSubMovSpd += DataManager.GetSkillEffect(effect.nSkillIndex, DataManager.ࡉ);
-				fSubAtkSpd += DataManager.GetSkillEffect(effect.nSkillIndex, DataManager.ࢎ);
+				fSubMovSpd += DataManager.GetSkillEffect(effect.nSkillIndex, DataManager.m_nEF_MOVE_SPEED_UP_RATE);
+				fSubAtkSpd += DataManager.GetSkillEffect(effect.nSkillIndex, DataManager.m_nEF_ATTACK_SPEED_UP_RATE);
 			}
 		}
 		
@@ -1503,11 +1503,11 @@ public class Human : Attacker
 			return;
 		}
 		
-		int nSummonMobIndex_1 = (int)skill.GetEffect( DataManager.ckp );
-		int nSummonMobIndex_2 = (int)skill.GetEffect( DataManager.ckq );
+		int nSummonMobIndex_1 = (int)skill.GetEffect( DataManager.m_nEF_SUMMONS );
+		int nSummonMobIndex_2 = (int)skill.GetEffect( DataManager.m_nEF_SUMMONS2 );
 		int nSummonMount = (int)skill.GetEffect( DataManager.m_nEF_MOUNT );
 
-		int nSummonMobCount = (int)skill.GetEffect( DataManager.ckr );
+		int nSummonMobCount = (int)skill.GetEffect( DataManager.m_nEF_SUMMONS_COUNT );
 		
 		if( nSummonMobCount == 0 )
 		{
@@ -1639,7 +1639,7 @@ public class Human : Attacker
 		if( gameScene == null ) return;
 
 		// A count of 0 in the data means one summon.
-		int nSummonMobCount = (int)skillData.GetEffect( DataManager.ckr );
+		int nSummonMobCount = (int)skillData.GetEffect( DataManager.m_nEF_SUMMONS_COUNT );
 		if( nSummonMobCount == 0 )
 		{
 			nSummonMobCount = 1;
@@ -1962,7 +1962,7 @@ public class Human : Attacker
 			gameScene.ShowDamageFont( pos, damage, type );
 		}
 		
-		// Damage to dfc[0] is also added to the ࡉ running total, including heal amounts, which are
+		// Damage to dfc[0] is also added to the guardian raid's running total (mobRaid.SumDamage), including heal amounts, which are
 		// negative.
 		if (gameScene.mobRaid != null && this == gameScene.enemies[0])
 		{
@@ -2013,15 +2013,15 @@ public class Human : Attacker
 	{
 		int nSubRate = 0;
 		int nSkillRateAdd = 0;
-		// A skill id of 0 means a normal attack and uses the ࠕࢫ bonus. A positive id uses that
-		// skill's cmf bonus.
+		// A skill id of 0 means a normal attack and uses the m_nEF_NORMALATT_CRITICAL_CHANCE_RATE bonus. A positive id uses that
+		// skill's m_nEF_SKILL_CRITICAL bonus.
 		if (_nSkillId == 0)
 		{
-			nSubRate = (int)GetEffect( DataManager.ࠕࢫ );
+			nSubRate = (int)GetEffect( DataManager.m_nEF_NORMALATT_CRITICAL_CHANCE_RATE );
 		}
 		else if (_nSkillId > 0)
 		{
-			nSkillRateAdd = (int)DataManager.GetSkillEffect( _nSkillId, DataManager.cmf );
+			nSkillRateAdd = (int)DataManager.GetSkillEffect( _nSkillId, DataManager.m_nEF_SKILL_CRITICAL );
 		}
 		
 		nCritcalChanceRate = (int)GetEffect(DataManager.m_nEF_CRITICAL_CHANCE_RATE);
@@ -2145,13 +2145,13 @@ public class Human : Attacker
 			return;
 		}
 
-		float fRemoveAllDOT = DataManager.GetSkillEffect(skill, DataManager.cjt);
+		float fRemoveAllDOT = DataManager.GetSkillEffect(skill, DataManager.m_nEF_DEBUFF_REMOVE);
 		if (fRemoveAllDOT != 0.0f)
 		{
 			RemoveAllDebuff();
 		}
 		
-		float fRemoveAllBRF = DataManager.GetSkillEffect(skill, DataManager.cmb);
+		float fRemoveAllBRF = DataManager.GetSkillEffect(skill, DataManager.m_nEF_BUFF_REMOVE);
 		if (fRemoveAllBRF != 0.0f)
 		{
 			RemoveAllBuff();
@@ -2162,15 +2162,15 @@ public class Human : Attacker
 		if( skill.nSkillType == DataManager.GetStringDefine( "SK_DEBUFF" ) )
 		{
 			int rate = UnityEngine.Random.Range( 0, 100 );
-			int nDebuffAvoid = (int)GetEffect( DataManager.cmg );
+			int nDebuffAvoid = (int)GetEffect( DataManager.m_nEF_NOT_DEBUFF );
 			if( rate > 100 - nDebuffAvoid )
 			{
 				return;
 			}
 		}
 
-		float fGenerateSkill = DataManager.GetSkillEffect( skill, DataManager.clm );
-		// A dead target only takes effects that carry the revive value clm.
+		float fGenerateSkill = DataManager.GetSkillEffect( skill, DataManager.m_nEF_REVIVE );
+		// A dead target only takes effects that carry the revive effect m_nEF_REVIVE.
 		if( fGenerateSkill == 0.0f && GetHP() <= 0 )
 		{
             return;
@@ -2185,7 +2185,7 @@ public class Human : Attacker
 		// An adjutant passes leadership effects to the side manager or to its master and keeps
 		// nothing itself. That is why this branch always returns.
 		if( m_AttackerType == E_ATTACKER_TYPE.eAT_ADJUTANT &&
-		    DataManager.GetSkillEffect( skill, DataManager.cju ) != 0.0f)
+		    DataManager.GetSkillEffect( skill, DataManager.m_nEF_LEADERSHIP_DOWN_RATE ) != 0.0f)
 		{
 			if (nHumanControlType == 16)
 			{
@@ -2261,7 +2261,7 @@ public class Human : Attacker
 			return;
 		}
 
-		if( GetEffect( DataManager.ࡑࣇ ) > 0.0f )
+		if( GetEffect( DataManager.m_nEF_DASH ) > 0.0f )
 		{
 			if( arrayAttackMovement != null )
 			{
@@ -2281,7 +2281,7 @@ public class Human : Attacker
 			effect.fStartTime = MainController.curTime;
 			listSkillEffect[nIndex] = effect;
 
-			if( GetEffect( DataManager.ࡑࣇ ) > 0.0f )
+			if( GetEffect( DataManager.m_nEF_DASH ) > 0.0f )
 			{
 				UpdateCoolEF();
 			}
@@ -2300,7 +2300,7 @@ public class Human : Attacker
 				return;
 			}
 
-			int nRateIM = (int)GetEffect(DataManager.ckf);
+			int nRateIM = (int)GetEffect(DataManager.m_nEF_STATE_IMMUNE_RATE);
 			if (nRateIM > 0)
 			{
 				DataManager.DebugLog("[EF_STATE_IMMUNE_RATE] name: " + this.name + "nRateIM: " + nRateIM);
@@ -2319,16 +2319,16 @@ public class Human : Attacker
 				return;
 			}
 
-			float fAvoid = GetEffect( DataManager.ckg) * 0.01f;
+			float fAvoid = GetEffect( DataManager.m_nEF_STATE_RESIST_RATE) * 0.01f;
 			fStatic -= fAvoid;
 		}
 		
 		stSkillEffect effect2 = new stSkillEffect();
 		effect2.nSkillIndex = skill.nID;
-		effect2.nEffectValue = (int)DataManager.GetSkillEffect( skill, DataManager.cjx );
+		effect2.nEffectValue = (int)DataManager.GetSkillEffect( skill, DataManager.m_nEF_DOT );
 
 		// The damage-over-time and heal-over-time amounts depend on the caster's stats, so they
-		// need a non-null enemy. Otherwise the static cjx value is kept.
+		// need a non-null enemy. Otherwise the static m_nEF_DOT value is kept.
 		int fDotRateDamage = (int)DataManager.GetSkillEffect( skill, DataManager.m_nEF_DOT_RATE );
 		if( fDotRateDamage > 0 && enemy != null )
 		{
@@ -2362,7 +2362,7 @@ public class Human : Attacker
 			}
 		}
 		
-		effect2.ࡼ = DataManager.GetSkillEffect( skill, DataManager.cjy );
+		effect2.ࡼ = DataManager.GetSkillEffect( skill, DataManager.m_nEF_DOT_TERM );
 		effect2.mStayTime = skill.nMovement;
 		effect2.fStartTime = MainController.curTime;
 		effect2.fStartTime = MainController.curTime;
@@ -2384,7 +2384,7 @@ public class Human : Attacker
 		}
 		
 		// Knockdown is skipped while frozen. The same immunity roll applies, with the
-		// crowd-control resistance ckt added.
+		// crowd-control resistance m_nEF_KNOCKDOWN_IMMUNE_RATE added.
 		if (DataManager.GetSkillEffect( skill, DataManager.m_nEF_KNOCKDOWN ) != 0.0f && bFreeze == false )
 		{
 			if( bBoss && GamePlayScene.nGamePlayType == (int)E_BATTLE_TYPE.eBT_DOMINION )
@@ -2392,7 +2392,7 @@ public class Human : Attacker
 				return;
 			}
 
-			int nRateIM = (int)GetEffect(DataManager.ckf);
+			int nRateIM = (int)GetEffect(DataManager.m_nEF_STATE_IMMUNE_RATE);
 			if (nRateIM > 0)
 			{
 				DataManager.DebugLog("[EF_STATE_IMMUNE_RATE] name: " + this.name + "nRateIM: " + nRateIM);
@@ -2403,7 +2403,7 @@ public class Human : Attacker
 				}
 			}
 
-			int nRateCC = (int)GetEffect(DataManager.ckt);
+			int nRateCC = (int)GetEffect(DataManager.m_nEF_KNOCKDOWN_IMMUNE_RATE);
 			int rate = UnityEngine.Random.Range(0, 99);
 			if (rate < nRateIM + nRateCC)
 			{
@@ -2452,7 +2452,7 @@ public class Human : Attacker
 			DoKnockback();
 		}
 
-		float fKnockbackSetting = DataManager.GetSkillEffect( skill, DataManager.cjz );
+		float fKnockbackSetting = DataManager.GetSkillEffect( skill, DataManager.m_nEF_PULL );
 		if( fKnockbackSetting != 0.0f && bFreeze == false && bKnockDown == false && bStun == false )
 		{
 			// This counter is static and shared by every Human. Successive knockback-setting hits
@@ -2476,7 +2476,7 @@ public class Human : Attacker
 		}
 		
 		// Charm swaps the clan. It never applies to bosses, or when ࡼ is set.
-		if( DataManager.GetSkillEffect( skill, DataManager.ckn ) != 0.0f )
+		if( DataManager.GetSkillEffect( skill, DataManager.m_nEF_CHARMING ) != 0.0f )
 		{
 			if( bBoss )
 			{
@@ -2586,7 +2586,7 @@ public class Human : Attacker
 			fAttRangeUp = (int)GetEffect(DataManager.m_nEF_ATTRANGE_UP);
 		}
 
-		if ( DataManager.GetSkillEffect(skill, DataManager.clj) != 0.0f)
+		if ( DataManager.GetSkillEffect(skill, DataManager.m_nEF_COOLTIME_RETURN) != 0.0f)
 		{
 			if (this == gameScene.player)
 			{
@@ -2607,9 +2607,9 @@ public class Human : Attacker
 			// key.
 			if (DataManager.GetBasicCharacter(player.stCharData.bxc, out divineWeapon) == false)
 			{
-				float fScaleAtk = DataManager.GetSkillEffect(skill, DataManager.cjv);
-				float fScaleDef = DataManager.GetSkillEffect(skill, DataManager.cjw);
-				float fScaleDrm = DataManager.GetSkillEffect(skill, DataManager.ࢱ);
+				float fScaleAtk = DataManager.GetSkillEffect(skill, DataManager.m_nEF_WI_BUFF);
+				float fScaleDef = DataManager.GetSkillEffect(skill, DataManager.m_nEF_CHOCK_BUFF);
+				float fScaleDrm = DataManager.GetSkillEffect(skill, DataManager.m_nEF_OH_BUFF);
 				if (divineWeapon.ࠌ == "WI" && fScaleAtk != 0)
 				{
 					// A scale of 25 gives fWeaponStatRate = 1.25.
@@ -2689,7 +2689,7 @@ public class Human : Attacker
 			fCritcalDamUpRate = GetEffect(DataManager.m_nEF_CRITICAL_DAMAGE_UP_RATE) * 0.01f;
 		}
 
-		float eleHPRatePercentage = DataManager.GetSkillEffect( skill, DataManager.ࠅࡥ );
+		float eleHPRatePercentage = DataManager.GetSkillEffect( skill, DataManager.m_nEF_HP_RECOVERY_RATE );
 		if( eleHPRatePercentage != 0.0f )
 		{
 			// With a max of 1000 and 10 percent, addHP is 100. A ࡒࠖ reduction of 40 brings it to
@@ -2723,7 +2723,7 @@ public class Human : Attacker
 			}
 		}
 		
-		float eleValue = DataManager.GetSkillEffect( skill, DataManager.cku );
+		float eleValue = DataManager.GetSkillEffect( skill, DataManager.m_nEF_HP_RECOVERY );
 		if( eleValue != 0.0f )
 		{
 			int addHP = (int)eleValue;
@@ -2793,8 +2793,8 @@ public class Human : Attacker
 		
 		// Only speed-related effects trigger a speed recompute.
 		if (DataManager.GetSkillEffect(skill, DataManager.m_nEF_SLOW) != 0.0f ||
-        DataManager.GetSkillEffect(skill, DataManager.ࡉ) != 0.0f ||
-        DataManager.GetSkillEffect(skill, DataManager.ࢎ) != 0.0f )
+        DataManager.GetSkillEffect(skill, DataManager.m_nEF_MOVE_SPEED_UP_RATE) != 0.0f ||
+        DataManager.GetSkillEffect(skill, DataManager.m_nEF_ATTACK_SPEED_UP_RATE) != 0.0f )
 		{
 			UpdatePlaySpeed();
 		}
@@ -3079,7 +3079,7 @@ public class Human : Attacker
 					EnableNavMesh();
 				}
 				
-				if( DataManager.GetSkillEffect( effect.nSkillIndex, DataManager.ckn ) != 0.0f )
+				if( DataManager.GetSkillEffect( effect.nSkillIndex, DataManager.m_nEF_CHARMING ) != 0.0f )
 				{
 					DataManager.DebugLog("Before Remove Charm: " + m_CalnType);
 					if (nHumanControlType >= 14 &&
@@ -3130,8 +3130,8 @@ public class Human : Attacker
 				listSkillEffect.Remove( effect );
 				
 				if (DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_SLOW ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࡉ ) != 0.0f ||
-				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.ࢎ ) != 0.0f )
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_MOVE_SPEED_UP_RATE ) != 0.0f ||
+				    DataManager.GetSkillEffect( nRemoveSkillIndex, DataManager.m_nEF_ATTACK_SPEED_UP_RATE ) != 0.0f )
 				{
 					UpdatePlaySpeed();
 				}
@@ -3152,9 +3152,9 @@ public class Human : Attacker
 					stCharacterBasic divineWeapon;
 					if (DataManager.GetBasicCharacter(player.stCharData.bxc, out divineWeapon) == false)
 					{
-						float fScaleAtk = DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cjv);
-						float fScaleDef = DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cjw);
-						float fScaleDrm = DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.ࢱ);
+						float fScaleAtk = DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_WI_BUFF);
+						float fScaleDef = DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_CHOCK_BUFF);
+						float fScaleDrm = DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_OH_BUFF);
 						if (fScaleAtk != 0 || fScaleDef != 0 || fScaleDrm != 0)
 						{
 							fWeaponStatRate = 1;
@@ -3183,14 +3183,14 @@ public class Human : Attacker
 					fSkillAPUpRates[ 2 ] = GetEffect( DataManager.m_nEF_SKILL3_AP_UP_RATE ) * 0.01f;
 				}
 
-				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cle) != 0.0f ||
-				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.clf) != 0.0f ||
-				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.ࡰ࣯) != 0.0f ||
-				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.clg) != 0.0f ||
-				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.clh) != 0.0f ||
-				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cli) != 0.0f ||
-				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.ࡡࣱ) != 0.0f ||
-				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.ࡔࠄ) != 0.0f)
+				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_COOLTIME_DOWN) != 0.0f ||
+				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_COOLTIME_DOWN_RATE) != 0.0f ||
+				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_SKILL1_COOLTIME) != 0.0f ||
+				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_SKILL1_COOLTIME_RATE) != 0.0f ||
+				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_SKILL2_COOLTIME) != 0.0f ||
+				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_SKILL3_COOLTIME) != 0.0f ||
+				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_SKILL2_COOLTIME_RATE) != 0.0f ||
+				    DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_SKILL3_COOLTIME_RATE) != 0.0f)
 				{
 					UpdateCoolEF();
 				}
@@ -3237,7 +3237,7 @@ public class Human : Attacker
 					EnableNavMesh();	
 				}
 
-				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.cjz) != 0.0f)
+				if (DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_PULL) != 0.0f)
 				{
 					fKnockbackDistance = 1.0f;
 					EnableNavMesh();
@@ -3616,8 +3616,8 @@ public class Human : Attacker
 			
 			if (enemy == gameScene.player )
 			{
-				float fBaseValue = DataManager.GetSkillEffect( enemy.skillData, DataManager.ckb );
-				float fRateValue = DataManager.GetSkillEffect( enemy.skillData, DataManager.ckc ) * 0.01f;
+				float fBaseValue = DataManager.GetSkillEffect( enemy.skillData, DataManager.m_nEF_ADJUTANTHP_ACTIVE_STEAL );
+				float fRateValue = DataManager.GetSkillEffect( enemy.skillData, DataManager.m_nEF_ADJUTANTHP_ACTIVE_STEAL_RATE ) * 0.01f;
 				int nAdjHP = (int)(fBaseValue + (float)nDamage * fRateValue);
 				
 				for( int i = 0; i < 2; i++ )

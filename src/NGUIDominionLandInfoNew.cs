@@ -306,7 +306,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	{
 		// Slot 1 of this counter is the war ticket count that StartAttackDominionCallback
 		// refreshes. With zero or fewer tickets, no request is sent.
-		if (DataManager.Instance.ࠋ[1] <= 0)
+		if (DataManager.g_UserData.tickets[1] <= 0)
 		{
 			string caption = DataManager.TEXT("Dominion Looting");
 			string message = DataManager.TEXT("Not enough warticket.");
@@ -374,7 +374,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			DataManager.DebugLog("strJSON : " + text);
 			PVPRealTime.ࢤ = JSON.Parse(text);
 			GamePlayScene.nGamePlayType = 4;
-			int index = DataManager.Instance.ࡺ.ࠓ;
+			int index = DataManager.Instance.CurrentDominionInfo.ࠓ;
 			stDominionData stDominionData;
 			if (!DataManager.GetDominionData(index, out stDominionData))
 			{
@@ -382,7 +382,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				return;
 			}
 			PVPRealTime.ࢊ = 1;
-			DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.episode);
+			DataManager.SetEpisode(DataManager.CurrentCharacterData.ࠌ, 0, stDominionData.episode);
 			base.SendMessageUpwards("StartDefencePVP", stDominionData.stageNum);
 		}
 	}
@@ -412,17 +412,17 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
 				JSONNode jsonnode2 = jsonnode["data"];
 				GamePlayScene.nGamePlayType = 5;
-				DataManager.ࡡ.brj = this.m_DominionLandData._id;
-				DataManager.ࡡ.ࠓ = int.Parse(jsonnode2["dominionIndex"]);
+				DataManager.DominionTarget.brj = this.m_DominionLandData._id;
+				DataManager.DominionTarget.ࠓ = int.Parse(jsonnode2["dominionIndex"]);
 				// Always holds 6 barrack levels. Extra server entries are ignored, and missing
 				// ones stay 0.
-				DataManager.ࡡ.ࠋ = new int[6];
+				DataManager.DominionTarget.ࠋ = new int[6];
 				JSONArray jsonarray = (JSONArray)jsonnode2["nBarrackLevel"];
-				for (int i = 0; i < DataManager.ࡡ.ࠋ.Length; i++)
+				for (int i = 0; i < DataManager.DominionTarget.ࠋ.Length; i++)
 				{
 					if (i < jsonarray.Count)
 					{
-						DataManager.ࡡ.ࠋ[i] = int.Parse(jsonarray[i]);
+						DataManager.DominionTarget.ࠋ[i] = int.Parse(jsonarray[i]);
 					}
 				}
 				JSONArray jsonarray2 = (JSONArray)jsonnode2["strAdjutantUID"];
@@ -447,14 +447,14 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				}
 				
 				DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-                DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.bxc, out DataManager.ࡍ);
+                DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.bxc, out DataManager.CurrentCharacterData);
 				stDominionData stDominionData;
-				if (!DataManager.GetDominionData(DataManager.ࡡ.ࠓ, out stDominionData))
+				if (!DataManager.GetDominionData(DataManager.DominionTarget.ࠓ, out stDominionData))
 				{
-					DataManager.DebugLogError("Can't find Dominion : " + DataManager.ࡡ.ࠓ);
+					DataManager.DebugLogError("Can't find Dominion : " + DataManager.DominionTarget.ࠓ);
 					return;
 				}
-				DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.episode);
+				DataManager.SetEpisode(DataManager.CurrentCharacterData.ࠌ, 0, stDominionData.episode);
 				base.SendMessageUpwards("StartSuppressRevolt", stDominionData.stageNum);
 			}
 			else
@@ -526,7 +526,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					stDominionData stDominionData;
 					if (DataManager.GetDominionData(stDominionInfo.nDominionIndex, out stDominionData))
 					{
-						stDominionInfo.strState = DataManager.GetStageName(DataManager.ࡍ.ࠌ, 0, stDominionData.episode, stDominionData.stageNum);
+						stDominionInfo.strState = DataManager.GetStageName(DataManager.CurrentCharacterData.ࠌ, 0, stDominionData.episode, stDominionData.stageNum);
 					}
 					listDominionInfo.Add(stDominionInfo);
 				}
@@ -551,7 +551,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		if (m_fEventCoolTime != 0f)
 			return;
 
-        stDominion ctu = DataManager.Instance.ࡺ;
+        stDominion ctu = DataManager.Instance.CurrentDominionInfo;
 		// A zero value here means no capital is set yet, so this request declares one. Otherwise
 		// the land is declared as owned territory.
 		if (ctu.nLandIndex == 0)
@@ -561,21 +561,21 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
 				return;
 			}
-			stDominion ctv = DataManager.Instance.ࡺ;
+			stDominion ctv = DataManager.Instance.CurrentDominionInfo;
 			NGUIWaitScreen.Begin(true);
 			MainController.dataMgr.SCV_SetCapital(ctv._id, this.m_DominionLandConfig.m_Id, new DataManager.HttpCallback(this.SetCapitalCallback));
 			this.m_fEventCoolTime = MainController.curTime;
 		}
 		else
 		{
-			if (DataManager.Instance.bzf.Count > 0)
+			if (DataManager.g_UserData.dominionLandList.Count > 0)
 			{
-				if (DataManager.Instance.ࡺ.brk != 0 && DataManager.Instance.bzf.Count > 0)
+				if (DataManager.Instance.CurrentDominionInfo.brk != 0 && DataManager.g_UserData.dominionLandList.Count > 0)
 				{
 					// Picks the first owned land entry that has an id and a zero value in this
 					// field. The choice is kept in m_DeclareDominionLand so the callback can
 					// update that same entry.
-					foreach (stDominionLand current in DataManager.Instance.bzf)
+					foreach (stDominionLand current in DataManager.g_UserData.dominionLandList)
 					{
 						if (!string.IsNullOrEmpty(current._id) && current.nLandIndex == 0)
 						{
@@ -618,7 +618,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
 				// The local capital is set only after the server confirms it, so a failed request
 				// leaves local state unchanged.
-				DataManager.Instance.ࡺ.brk = this.m_DominionLandConfig.m_Id;
+				DataManager.Instance.CurrentDominionInfo.brk = this.m_DominionLandConfig.m_Id;
                 this.OnFinishedDominionLand();
 			}
 			else
@@ -948,18 +948,18 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				JSONArray jsonarray = (JSONArray)jsonnode["data"];
 				JSONNode jsonnode2 = jsonarray[0];
 				GamePlayScene.nGamePlayType = 3;
-				DataManager.ࡡ.brj = jsonnode2["_id"];
-				DataManager.ࡡ.ࠓ = int.Parse(jsonnode2["dominionIndex"]);
+				DataManager.DominionTarget.brj = jsonnode2["_id"];
+				DataManager.DominionTarget.ࠓ = int.Parse(jsonnode2["dominionIndex"]);
 				// Always holds 6 barrack levels, filled as far as the server array goes.
-				DataManager.ࡡ.ࠋ = new int[6];
-				DataManager.cje = jsonnode2["occupied"].AsInt;
-				DataManager.ࣉ = jsonnode2["targetLand"].AsInt;
+				DataManager.DominionTarget.ࠋ = new int[6];
+				DataManager.DominionTargetOccupied = jsonnode2["occupied"].AsInt;
+				DataManager.attackLandIndex = jsonnode2["targetLand"].AsInt;
 				JSONArray jsonarray2 = (JSONArray)jsonnode2["nBarrackLevel"];
-				for (int i = 0; i < DataManager.ࡡ.ࠋ.Length; i++)
+				for (int i = 0; i < DataManager.DominionTarget.ࠋ.Length; i++)
 				{
 					if (i < jsonarray2.Count)
 					{
-						DataManager.ࡡ.ࠋ[i] = int.Parse(jsonarray2[i]);
+						DataManager.DominionTarget.ࠋ[i] = int.Parse(jsonarray2[i]);
 					}
 				}
 				JSONArray jsonarray3 = (JSONArray)jsonnode2["strAdjutantUID"];
@@ -984,7 +984,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				
 				// The attack starts only after the target info is stored. The wait screen stays up
 				// until StartAttackDominionCallback.
-				MainController.dataMgr.SCV_StartAttackDominion(DataManager.ࡡ.brj, DataManager.CheckSelectedChar.bxc, new DataManager.HttpCallback(this.StartAttackDominionCallback));
+				MainController.dataMgr.SCV_StartAttackDominion(DataManager.DominionTarget.brj, DataManager.CheckSelectedChar.bxc, new DataManager.HttpCallback(this.StartAttackDominionCallback));
 			}
 			else
 			{
@@ -1011,14 +1011,14 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
 			{
 				stDominionData stDominionData;
-				if (!DataManager.GetDominionData(DataManager.ࡡ.ࠓ, out stDominionData))
+				if (!DataManager.GetDominionData(DataManager.DominionTarget.ࠓ, out stDominionData))
 				{
-					DataManager.DebugLogError("Can't find Dominion : " + DataManager.ࡡ.ࠓ);
+					DataManager.DebugLogError("Can't find Dominion : " + DataManager.DominionTarget.ࠓ);
 					return;
 				}
 				DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-                DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.bxc, out DataManager.ࡍ);
-				DataManager.SetEpisode(DataManager.ࡍ.ࠌ, 0, stDominionData.episode);
+                DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.bxc, out DataManager.CurrentCharacterData);
+				DataManager.SetEpisode(DataManager.CurrentCharacterData.ࠌ, 0, stDominionData.episode);
 				JSONNode jsonnode2 = jsonnode["data"];
 				// The ticket count and time are updated only when the server sends both.
 				int num = 0;
@@ -1026,8 +1026,8 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				{
 					num = int.Parse(jsonnode2["ticketPlay"]);
 					DateTime dateTime = DateTime.Parse(jsonnode2["ticketTime"]);
-					DataManager.Instance.ࠋ[1] = num;
-					DataManager.Instance.byu[1] = dateTime;
+					DataManager.g_UserData.tickets[1] = num;
+					DataManager.g_UserData.ticketTime[1] = dateTime;
 				}
 				// Makes OnClickDominionListClose ask the parent to refresh its list when the
 				// player comes back from the battle.
@@ -1292,9 +1292,9 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				eSort = NGUIDominionMainAdjutant.ESortType.LDS;
 			}
 			ArrayList arrayList = new ArrayList();
-			for (int j = 0; j < DataManager.Instance.ࢣ.Count; j++)
+			for (int j = 0; j < DataManager.Instance.AdjutantList.Count; j++)
 			{
-				stAdjutant stAdjutant = (stAdjutant)DataManager.Instance.ࢣ[j];
+				stAdjutant stAdjutant = (stAdjutant)DataManager.Instance.AdjutantList[j];
 				// The adjutant already in this slot is left out of the candidates.
 				if (!(this.m_arrAdjutantSlot[this.m_currentIndex].GetAdjutant().strID == stAdjutant.strID))
 				{

@@ -1738,17 +1738,17 @@ public class NGUIGameUtils
 		}
 		if (shopData.nObsanorKind != "COMMON")
 		{
-			// On these DataManager.ࠀ values, an entry that is not COMMON must match the listed bwi
+			// On these DataManager.nGoodKind values, an entry that is not COMMON must match the listed bwi
 			// to qualify.
-			if (DataManager.ࠀ == 29 && shopData.nObsanorKind != "ANDROID")
+			if (DataManager.nGoodKind == 29 && shopData.nObsanorKind != "ANDROID")
 			{
 				return false;
 			}
-			if (DataManager.ࠀ == 32 && shopData.nObsanorKind != "ONE_STORE")
+			if (DataManager.nGoodKind == 32 && shopData.nObsanorKind != "ONE_STORE")
 			{
 				return false;
 			}
-			if (DataManager.ࠀ == 31 && shopData.nObsanorKind != "NSTORE")
+			if (DataManager.nGoodKind == 31 && shopData.nObsanorKind != "NSTORE")
 			{
 				return false;
 			}

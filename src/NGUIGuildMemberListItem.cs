@@ -261,13 +261,13 @@ public class NGUIGuildMemberListItem : BaseListItem
 			{
 				// Replaces the global visited-user data before the visit scene is pushed, so that
 				// scene reads only this response.
-				DataManager.ࡕ = null;
-				DataManager.ࡕ = new VisitUserData();
+				DataManager.visitUserData = null;
+				DataManager.visitUserData = new VisitUserData();
 				JSONNode jSONNode2 = jSONNode["accountData"];
 				if (jSONNode2 != null)
 				{
-					DataManager.ࡕ.nickname = (string)jSONNode2["nickname"];
-					DataManager.ࡕ.accountLevel = jSONNode2["accountLevel"].AsInt;
+					DataManager.visitUserData.nickname = (string)jSONNode2["nickname"];
+					DataManager.visitUserData.accountLevel = jSONNode2["accountLevel"].AsInt;
 					if (jSONNode2["profileImgURL"] != null)
 					{
 						string text = (string)jSONNode2["profileImgURL"];
@@ -275,7 +275,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 						// keeps its default value.
 						if (!string.IsNullOrEmpty(text) && text != "NONE")
 						{
-							DataManager.ࡕ.profileImgURL = text;
+							DataManager.visitUserData.profileImgURL = text;
 						}
 					}
 					JSONArray jSONArray = (JSONArray)jSONNode2["selectedPlayer"];
@@ -285,7 +285,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 						{
 							// Writes by index into cbs, so the array must already hold at least as
 							// many slots as the server sends.
-							DataManager.ࡕ.arrPlayerId[i] = (string)jSONArray[i];
+							DataManager.visitUserData.arrPlayerId[i] = (string)jSONArray[i];
 						}
 					}
 				}
@@ -304,7 +304,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 							{
 								stCharacter stCharacter = new stCharacter();
 								stCharacter.ParseSCV(jSONNode3);
-								DataManager.ࡕ.myCharArray.Add(stCharacter);
+								DataManager.visitUserData.myCharArray.Add(stCharacter);
 							}
 						}
 					}
@@ -324,7 +324,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 									{
 										stAdjutant stAdjutant = new stAdjutant();
 										stAdjutant.ParseSCV(jSONNode4);
-										DataManager.ࡕ.myAdjutantArray.Add(stAdjutant);
+										DataManager.visitUserData.myAdjutantArray.Add(stAdjutant);
 									}
 								}
 							}
@@ -332,7 +332,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 						DataManager.DebugLog("AFTER jsonAdjutantArray.Count : " + jSONArray3.Count);
 					}
 				}
-				if (DataManager.ࡕ == null)
+				if (DataManager.visitUserData == null)
 				{
 					return;
 				}

@@ -47,7 +47,7 @@ public class NGUIRankingReward : TKPopup
     void RankingAdjutantReward_5()
     {
 
-        foreach (stRankingReward data in DataManager.chn.Values)
+        foreach (stRankingReward data in DataManager.m_AdjutantBattleReward5Table.Values)
         {
             stRankingReward reward = data;
             GameObject obj = NGUITools.AddChild(grid.gameObject, gra);
@@ -57,7 +57,7 @@ public class NGUIRankingReward : TKPopup
     }
     void RankingAdjutantReward_15()
     {
-        foreach (stRankingReward data in DataManager.cho.Values)
+        foreach (stRankingReward data in DataManager.m_AdjutantBattleReward15Table.Values)
         {
             stRankingReward reward = data;
             GameObject obj = NGUITools.AddChild(grid.gameObject, gra);

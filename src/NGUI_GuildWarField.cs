@@ -182,7 +182,7 @@ public class NGUI_GuildWarField : UIController
 							GuildWarFieldData data;
 							// Position keys start at 1, so slot i uses key i+1; later pages use
 							// the absolute member index + 1.
-							DataManager.chr.TryGetValue(i+1, out data);
+							DataManager._tableTableGuildWarFieldData.TryGetValue(i+1, out data);
 							goGuildWarFieldSlot[i].transform.localPosition = new Vector3(data.posX, data.posY, 0);
 						
 						}
@@ -263,7 +263,7 @@ public class NGUI_GuildWarField : UIController
 			arUnitScript[i] = slot;
 			
 			GuildWarFieldData data;
-			DataManager.chr.TryGetValue(goGuildWarFieldSlot.Length * page + i + 1, out data);
+			DataManager._tableTableGuildWarFieldData.TryGetValue(goGuildWarFieldSlot.Length * page + i + 1, out data);
 			goGuildWarFieldSlot[i].transform.localPosition = new Vector3(data.posX, data.posY, 0);
 		}
 	}

@@ -33,11 +33,11 @@ public class NGUI_GuildWarProgress : MonoBehaviour
 	{
 		stGuildFlag guildFlag;
 		// The flag texture is left unchanged when the guild index has no entry in the flag table.
-		if(DataManager.chs.TryGetValue(ownGuild.nGuildIndex, out guildFlag))
+		if(DataManager.m_GuildFlagList.TryGetValue(ownGuild.nGuildIndex, out guildFlag))
 		{
 			flagTextures[0].mainTexture = MainController.dataMgr.LoadGuildImages(guildFlag.sImageResourceName);
 		}
-		if(DataManager.chs.TryGetValue(emeyGuild.nGuildIndex, out guildFlag))
+		if(DataManager.m_GuildFlagList.TryGetValue(emeyGuild.nGuildIndex, out guildFlag))
 		{
 			flagTextures[1].mainTexture = MainController.dataMgr.LoadGuildImages(guildFlag.sImageResourceName);
 		}

@@ -23,9 +23,9 @@ public partial class Player : Human
 		{
 			return;
 		}
-		// While effect ࡑࣇ is active, skill slots (nAttack at or above ATTACK_SKILL_FIRST) are blocked, but basic
+		// While effect m_nEF_DASH is active, skill slots (nAttack at or above ATTACK_SKILL_FIRST) are blocked, but basic
 		// attacks still go through.
-		if (GetEffect(DataManager.ࡑࣇ) > 0f && nAttack >= ATTACK_SKILL_FIRST)
+		if (GetEffect(DataManager.m_nEF_DASH) > 0f && nAttack >= ATTACK_SKILL_FIRST)
 		{
 			return;
 		}
@@ -60,7 +60,7 @@ public partial class Player : Human
 			}
 			// These two weapon types keep the current target at any distance; the others search
 			// again once the target is out of range or no longer valid.
-			if ((weapon != DataManager.ࡐ && weapon != DataManager.m_nItemWeaponTypeCrossbow && dir.magnitude - target.GetRadius() > attackRange) || !target.IsValidMob())
+			if ((weapon != DataManager.m_nItemWeaponTypeBow && weapon != DataManager.m_nItemWeaponTypeCrossbow && dir.magnitude - target.GetRadius() > attackRange) || !target.IsValidMob())
 			{
 				target = FindNearMob(out nearDistance);
 			}
@@ -71,7 +71,7 @@ public partial class Player : Human
 		}
 		DataManager.DebugLog("nAttack : " + nAttack);
 
-		if (weapon == DataManager.ࡐ || weapon == DataManager.cjs)
+		if (weapon == DataManager.m_nItemWeaponTypeBow || weapon == DataManager.m_nItemWeaponTypeShuriken)
 		{
 			if (nAttack == 4 || nAttack == 8)
 			{
@@ -92,7 +92,7 @@ public partial class Player : Human
 					fArrowSkillStartTime = MainController.curTime;
 				}
 
-				bool bComboAttack = (weapon == DataManager.ࡐ || weapon == DataManager.m_nItemWeaponTypeCrossbow || weapon == DataManager.cjs) && (nAttack == 4 || nAttack == 8);
+				bool bComboAttack = (weapon == DataManager.m_nItemWeaponTypeBow || weapon == DataManager.m_nItemWeaponTypeCrossbow || weapon == DataManager.m_nItemWeaponTypeShuriken) && (nAttack == 4 || nAttack == 8);
 				if (bComboAttack)
 				{
 					nCombo++;
@@ -229,7 +229,7 @@ public partial class Player : Human
 			// A plain attack clears bul so that the skill checks further down and the PVP packet
 			// treat it as a non-skill attack.
 			skillData.nID = 0;
-			if (weapon == DataManager.ࡐ || weapon == DataManager.m_nItemWeaponTypeCrossbow)
+			if (weapon == DataManager.m_nItemWeaponTypeBow || weapon == DataManager.m_nItemWeaponTypeCrossbow)
 			{
 				nAttack = AdjustArcherAttackAni(nAttack);
 			}
@@ -370,9 +370,9 @@ public partial class Player : Human
 		}
 
 		float maxRange = attackRange;
-		// Ranged weapons and skills with a ࢱ value use ArrowDistance instead, still with a floor
+		// Ranged weapons and skills with an arrow effect (strFXArrow) use ArrowDistance instead, still with a floor
 		// of 2.8, but only when not mounted.
-		if ((weapon == DataManager.ࡐ || weapon == DataManager.m_nItemWeaponTypeCrossbow || (skillData.nID > 0 && skillData.strFXArrow.Length > 0 && skillData.strFXArrow != "NONE")) && myMount == null)
+		if ((weapon == DataManager.m_nItemWeaponTypeBow || weapon == DataManager.m_nItemWeaponTypeCrossbow || (skillData.nID > 0 && skillData.strFXArrow.Length > 0 && skillData.strFXArrow != "NONE")) && myMount == null)
 		{
 			maxRange = ArrowDistance + fAttRangeUp;
 			if (maxRange < 2.8f)
@@ -532,7 +532,7 @@ public partial class Player : Human
 		{
 			return;
 		}
-		int chance = (int)stCharData.GetEffect(DataManager.cke);
+		int chance = (int)stCharData.GetEffect(DataManager.m_nEF_SKILL_APPLY_RATE);
 		// Random.Range(0, 99) with ints returns 0..98, so a chance of 99 or more always steals and
 		// a chance of 0 never does; e.g. chance 30 hits on rolls 0..29.
 		if (UnityEngine.Random.Range(0, 99) >= chance)
@@ -540,7 +540,7 @@ public partial class Player : Human
 			return;
 		}
 		float baseSteal = stCharData.GetEffect(DataManager.m_nEF_HP_PASSIVE_STEAL);
-		float stealRate = stCharData.GetEffect(DataManager.ckd) * 0.01f;
+		float stealRate = stCharData.GetEffect(DataManager.m_nEF_HP_PASSIVE_STEAL_RATE) * 0.01f;
 		// Heal is the flat part plus a percent of the damage, truncated; e.g. base 10, rate 5 and
 		// damage 400 give 10 + 20 = 30.
 		int heal = (int)(baseSteal + nDamage * stealRate);
@@ -600,7 +600,7 @@ public partial class Player : Human
 				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.strDefaultKey + "</color>");
 				return;
 			}
-			float linkEffect = stCharData.GetEffect(DataManager.ckk);
+			float linkEffect = stCharData.GetEffect(DataManager.m_nEF_ADJUTANT_ABILITY_RATE);
 			// The rate is in percent; e.g. a link effect of 20 plus a stat percent of 30 gives 0.5
 			// of the adjutant's added DEF.
 			float rate = (linkEffect + stCharData.GetStatPercent((int)adjutantData.nBaseStat)) / 100f;
@@ -633,7 +633,7 @@ public partial class Player : Human
 				DataManager.DebugLog("<color=lime>Can't find adjutant : " + adjutant.strDefaultKey + "</color>");
 				return;
 			}
-			float linkEffect = stCharData.GetEffect(DataManager.ckk);
+			float linkEffect = stCharData.GetEffect(DataManager.m_nEF_ADJUTANT_ABILITY_RATE);
 			float rate = (linkEffect + stCharData.GetStatPercent((int)adjutantData.nBaseStat)) / 100f;
 			adjutantATT = (int)(adjutant.GetAddCharATT() * rate);
 		}
@@ -648,7 +648,7 @@ public partial class Player : Human
 	public void InitPassiveSkillLinkPlayer(Adjutant adjutant)
 	{
 		float effectValue = 0f;
-		int passiveIndex = GetPassiveIndex(DataManager.cln, out effectValue);
+		int passiveIndex = GetPassiveIndex(DataManager.m_nEF_CALL_SKILLID, out effectValue);
 		stSkillData passiveSkill;
 		// An index of 0 or below means no passive of this type, and nothing is linked.
 		if (passiveIndex > 0 && DataManager.GetSkillData(stCharData.bxk[passiveIndex].bvf, out passiveSkill))
@@ -657,18 +657,18 @@ public partial class Player : Human
 			if (DataManager.GetSkillData((int)effectValue, out linkSkill))
 			{
 				int linkTarget = passiveSkill.ࣀ;
-				if (linkTarget == DataManager.cml || linkTarget == DataManager.ࡕࢍ)
+				if (linkTarget == DataManager.TARGET_ME || linkTarget == DataManager.TARGET_CHARACTER)
 				{
 					AddSkillEffect(linkSkill, null);
 				}
-				else if (linkTarget == DataManager.cmm || linkTarget == DataManager.cmp)
+				else if (linkTarget == DataManager.TARGET_OTHER_ADJUTANT || linkTarget == DataManager.TARGET_ALLY)
 				{
 					if (adjutant != null)
 					{
 						adjutant.AddSkillEffect(linkSkill, null);
 					}
 				}
-				else if (linkTarget == DataManager.ࡘࡍ)
+				else if (linkTarget == DataManager.TARGET_ADJ_CHA)
 				{
 					AddSkillEffect(linkSkill, null);
 					if (adjutant != null)

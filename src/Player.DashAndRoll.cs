@@ -60,7 +60,7 @@ public partial class Player : Human
             Vector3 dir = anim[0].transform.forward;
             // With no auto-target effect, the shot aims at the last target, raised 2 units, unless
             // the player is dragging.
-            int auto_target = (int)DataManager.GetSkillEffect(skillData, DataManager.clo);
+            int auto_target = (int)DataManager.GetSkillEffect(skillData, DataManager.EF_AUTO_TARGET);
 
             if (auto_target <= 0)
             {

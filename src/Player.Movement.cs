@@ -384,7 +384,7 @@ public partial class Player:Human {
 			if(Attacker.STATE_NAME_READY == curState.nameHash || 
 				(myMount != null && IsAttack() == true)) {
 				float range = fAttRange + fAttRangeUp;
-				if(weapon == DataManager.ࡐ ||
+				if(weapon == DataManager.m_nItemWeaponTypeBow ||
 				   weapon == DataManager.m_nItemWeaponTypeCrossbow) {
 					range = ArrowDistance + fAttRangeUp;
 				}
@@ -548,7 +548,7 @@ public partial class Player:Human {
 			}
 			else if(scene != null && this == scene.player && scene.isAutoPlaying && IsSkillAttack() == false) {
 				float range = fAttRange + fAttRangeUp;
-				if(weapon == DataManager.ࡐ ||
+				if(weapon == DataManager.m_nItemWeaponTypeBow ||
 				   weapon == DataManager.m_nItemWeaponTypeCrossbow) {
 					range = ArrowDistance + fAttRangeUp;
 				}
@@ -635,7 +635,7 @@ public partial class Player:Human {
 	}
 
 	/// <summary>
-	/// Chooses the chase target for the player on foot. With a bow or ࡐ weapon, a target within
+	/// Chooses the chase target for the player on foot. With a bow or crossbow, a target within
 	/// reach but without a clear shot shrinks the stop range to 2.8 so the player closes in.
 	/// </summary>
 	protected void SetTargetPositionAutoPC(float range) {
@@ -647,7 +647,7 @@ public partial class Player:Human {
 			SetTargetPositionAuto(scene.ࠤ,0);
 		}
 		else if(lastTarget!=null && lastTarget.IsValidMob() == true){
-			if(weapon == DataManager.ࡐ ||
+			if(weapon == DataManager.m_nItemWeaponTypeBow ||
 			   weapon == DataManager.m_nItemWeaponTypeCrossbow) {
 				Vector3 diff = lastTarget.anim[0].transform.position - transform.position;
 				float distance = diff.magnitude - lastTarget.GetRadius();
@@ -663,7 +663,7 @@ public partial class Player:Human {
 			SetTargetPositionAuto(lastTarget.anim[0].transform.position,range);
 		}
 		else if(scene.dgs != null && scene.dgs.IsValidMob() == true){
-			if(weapon == DataManager.ࡐ ||
+			if(weapon == DataManager.m_nItemWeaponTypeBow ||
 			   weapon == DataManager.m_nItemWeaponTypeCrossbow) {
 				Vector3 diff = scene.dgs.anim[0].transform.position - transform.position;
 				float distance = diff.magnitude - scene.dgs.fRadius;

@@ -20,7 +20,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private int endTutorialSlot;
 
 	/// <summary>
-	/// Copies the saved wave info back into DataManager.ࣀ, or sets it to null when nothing was
+	/// Copies the saved wave info back into DataManager.m_AdjutantMobWaveInfo, or sets it to null when nothing was
 	/// saved, then leaves ࢷ as an empty info with a fresh 25-slot array.
 	/// </summary>
 	private void RestoreAdjutantWaveData()
@@ -28,17 +28,17 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// data 복구
 		if(TestMobWaveInfo != null)
 		{
-			DataManager.ࣀ = new AdjutantMobWaveInfo();
-			DataManager.ࣀ.ࢾ = TestMobWaveInfo.ࢾ;
-			DataManager.ࣀ.cca = TestMobWaveInfo.cca;
-			DataManager.ࣀ.ccb = TestMobWaveInfo.ccb;
+			DataManager.m_AdjutantMobWaveInfo = new AdjutantMobWaveInfo();
+			DataManager.m_AdjutantMobWaveInfo.ࢾ = TestMobWaveInfo.ࢾ;
+			DataManager.m_AdjutantMobWaveInfo.cca = TestMobWaveInfo.cca;
+			DataManager.m_AdjutantMobWaveInfo.ccb = TestMobWaveInfo.ccb;
 			// The copy loop assumes ࢷ.ࢎ holds at most 25 entries; a longer array throws
 			// IndexOutOfRangeException.
-			DataManager.ࣀ.ࢎ = new stAdjutant[25];
+			DataManager.m_AdjutantMobWaveInfo.ࢎ = new stAdjutant[25];
 
 			for(int i=0; i<TestMobWaveInfo.ࢎ.Length; i++)
 			{
-				DataManager.ࣀ.ࢎ[i] = TestMobWaveInfo.ࢎ[i];
+				DataManager.m_AdjutantMobWaveInfo.ࢎ[i] = TestMobWaveInfo.ࢎ[i];
 			}
 
 			TestMobWaveInfo = new AdjutantMobWaveInfo();
@@ -46,7 +46,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 		else
 		{
-			DataManager.ࣀ = null;
+			DataManager.m_AdjutantMobWaveInfo = null;
 		}
 	}
 
@@ -219,7 +219,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			}
 		}
 
-		foreach(stTutorialReward temp in DataManager.cik)
+		foreach(stTutorialReward temp in DataManager.m_listTutorialRewardTable)
 		{
 			if(temp.ࠁ == index+1)
 			{

@@ -194,11 +194,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	public void TutorialEvent20_CreateAdjutantWaveInfo()
 	{
-		DataManager.ࣀ.ࢾ = 1;
-		DataManager.ࣀ.cca = 1;
-		DataManager.ࣀ.ccb = 0;
+		DataManager.m_AdjutantMobWaveInfo.ࢾ = 1;
+		DataManager.m_AdjutantMobWaveInfo.cca = 1;
+		DataManager.m_AdjutantMobWaveInfo.ccb = 0;
 
-		if( DataManager.ࣀ.ࢎ.Length != DataManager.g_UserData.ࢣ.Count )
+		if( DataManager.m_AdjutantMobWaveInfo.ࢎ.Length != DataManager.g_UserData.ࢣ.Count )
 		{
 			DataManager.DebugLogError( "DataManager.adjutantWaveInfo.myAdjutantList.Length != DataManager.account.listAdjutant.Count" );
 		}
@@ -237,7 +237,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			// Copies heroes into the counter-deck array by rank, so slot 0 always gets the
 			// strongest hero.
-			DataManager.ࣀ.ࢎ[i] = sortAdjutant[i];
+			DataManager.m_AdjutantMobWaveInfo.ࢎ[i] = sortAdjutant[i];
 		}
 
 		return;
@@ -658,7 +658,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			stAdjutantData adjutantData;
 
-			// For the random-hero reward, rewardValue is ignored and the static ࢎ is looked up
+			// For the random-hero reward, rewardValue is ignored and the static TutorialRewardAdjutantName is looked up
 			// instead.
 			if ( DataManager.GetAdjutantData( TutorialUIManager.TutorialRewardAdjutantName, out adjutantData ) )
 			{
@@ -931,24 +931,24 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	private void BackupAdjutantWaveData()
 	{
-		if (DataManager.ࣀ != null)
+		if (DataManager.m_AdjutantMobWaveInfo != null)
 		{
 			TestMobWaveInfo					= new AdjutantMobWaveInfo();
-			TestMobWaveInfo.ࢾ			= DataManager.ࣀ.ࢾ;
-			TestMobWaveInfo.cca			= DataManager.ࣀ.cca;
+			TestMobWaveInfo.ࢾ			= DataManager.m_AdjutantMobWaveInfo.ࢾ;
+			TestMobWaveInfo.cca			= DataManager.m_AdjutantMobWaveInfo.cca;
 			// The backup array is fixed at 25 slots, the same count as the boss list in
 			// TutorialEvent20_CreateAdjutant25. A live deck longer than 25 would overflow this
 			// copy.
-			TestMobWaveInfo.ccb			= DataManager.ࣀ.ccb;
+			TestMobWaveInfo.ccb			= DataManager.m_AdjutantMobWaveInfo.ccb;
 			TestMobWaveInfo.ࢎ			= new stAdjutant[25];
 
-			for( int i = 0; i < DataManager.ࣀ.ࢎ.Length; ++i )
+			for( int i = 0; i < DataManager.m_AdjutantMobWaveInfo.ࢎ.Length; ++i )
 			{
-				TestMobWaveInfo.ࢎ[i] = DataManager.ࣀ.ࢎ[i];
+				TestMobWaveInfo.ࢎ[i] = DataManager.m_AdjutantMobWaveInfo.ࢎ[i];
 			}
 
-			DataManager.ࣀ = new AdjutantMobWaveInfo();
-			DataManager.ࣀ.ࢎ = new stAdjutant[25];
+			DataManager.m_AdjutantMobWaveInfo = new AdjutantMobWaveInfo();
+			DataManager.m_AdjutantMobWaveInfo.ࢎ = new stAdjutant[25];
 		}
 		else
 		{
