@@ -671,7 +671,7 @@ public class Arrow : MonoBehaviour
 			return;
 		}
 
-		if(gamePlayScene.gvg == null)
+		if(gamePlayScene.pvpRealTime == null)
 		{
 			return;
 		}
@@ -684,11 +684,11 @@ public class Arrow : MonoBehaviour
 		{
 			// Slot tags are P_ for the player, A_ for adjutants and M_ for mobs. Both sides must
 			// agree on them.
-			strSlot = "P_" + gamePlayScene.gvg.myMapIdx.ToString();
+			strSlot = "P_" + gamePlayScene.pvpRealTime.myMapIdx.ToString();
 		}
 		else if(tempHuman.GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT)
 		{
-			int nSlot = gamePlayScene.gvg.myMapIdx;
+			int nSlot = gamePlayScene.pvpRealTime.myMapIdx;
 			if(tempHuman == gamePlayScene.PlayerMobs[1])
 			{
 				// The second adjutant's slot is offset by 3 from the map index. For example, with
@@ -699,7 +699,7 @@ public class Arrow : MonoBehaviour
 		}
 		else if(tempHuman.GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY)
 		{
-			strSlot = "M_" + gamePlayScene.gvg.GetMyMobSlot( tempHuman );
+			strSlot = "M_" + gamePlayScene.pvpRealTime.GetMyMobSlot( tempHuman );
 		}
 		
 		string packet = "hit\t" + strSlot;
@@ -720,7 +720,7 @@ public class Arrow : MonoBehaviour
 			packet = packet + "\tNONE";
 		}
 		
-		Human[] myTargetList = gamePlayScene.gvg.GetTargetList();
+		Human[] myTargetList = gamePlayScene.pvpRealTime.GetTargetList();
 			
 		for(int i = 0; i < myTargetList.Length; i++)
 		{
@@ -775,7 +775,7 @@ public class Arrow : MonoBehaviour
 					
 					bool bForceShowText = true;
 					// In boss raids the damage text is not forced to show.
-					if(gamePlayScene.gvg.m_bBossRaid == true)
+					if(gamePlayScene.pvpRealTime.m_bBossRaid == true)
 					{
 						bForceShowText = false;
 					}
@@ -790,15 +790,15 @@ public class Arrow : MonoBehaviour
 					
 					if(myTargetList[i].GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER)
 					{
-						string pack = string.Format("\tP_{0}_{1}_{2}", gamePlayScene.gvg.vsMapIdx, nDamage, nCritical);
+						string pack = string.Format("\tP_{0}_{1}_{2}", gamePlayScene.pvpRealTime.vsMapIdx, nDamage, nCritical);
 						packet = packet + pack;
 					}
 					else if(myTargetList[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT)
 					{
-						int nSlot = gamePlayScene.gvg.vsMapIdx;
+						int nSlot = gamePlayScene.pvpRealTime.vsMapIdx;
 						// The target's adjutant slot uses the same +3 offset for the second
 						// adjutant as the attacker slot above.
-						if(myTargetList[i] == gamePlayScene.gvg.playerMobs[gamePlayScene.gvg.vsMapIdx, 1])
+						if(myTargetList[i] == gamePlayScene.pvpRealTime.playerMobs[gamePlayScene.pvpRealTime.vsMapIdx, 1])
 						{
 							nSlot += 3;
 						}
@@ -808,7 +808,7 @@ public class Arrow : MonoBehaviour
 					}
 					else if(myTargetList[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY)
 					{
-						string pack = string.Format("\tM_{0}_{1}_{2}", gamePlayScene.gvg.GetVSMobSlot( myTargetList[i] ), nDamage, nCritical);
+						string pack = string.Format("\tM_{0}_{1}_{2}", gamePlayScene.pvpRealTime.GetVSMobSlot( myTargetList[i] ), nDamage, nCritical);
 						packet = packet + pack;
 					}
 					
@@ -833,7 +833,7 @@ public class Arrow : MonoBehaviour
 						currentDamagedMobCount++;
 						piercingMob.Add(myTargetList[i]);
 						bool bForceShowText = true;
-						if(gamePlayScene.gvg.m_bBossRaid == true)
+						if(gamePlayScene.pvpRealTime.m_bBossRaid == true)
 						{
 							bForceShowText = false;
 						}
@@ -848,13 +848,13 @@ public class Arrow : MonoBehaviour
 						
 						if(myTargetList[i].GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER)
 						{
-							string pack = string.Format("\tP_{0}_{1}_{2}", gamePlayScene.gvg.vsMapIdx, nDamage, nCritical);
+							string pack = string.Format("\tP_{0}_{1}_{2}", gamePlayScene.pvpRealTime.vsMapIdx, nDamage, nCritical);
 							packet = packet + pack;
 						}
 						else if(myTargetList[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT)
 						{
-							int nSlot = gamePlayScene.gvg.vsMapIdx;
-							if(myTargetList[i] == gamePlayScene.gvg.playerMobs[gamePlayScene.gvg.vsMapIdx, 1])
+							int nSlot = gamePlayScene.pvpRealTime.vsMapIdx;
+							if(myTargetList[i] == gamePlayScene.pvpRealTime.playerMobs[gamePlayScene.pvpRealTime.vsMapIdx, 1])
 							{
 								nSlot += 3;
 							}
@@ -864,7 +864,7 @@ public class Arrow : MonoBehaviour
 						}
 						else if(myTargetList[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY)
 						{
-							string pack = string.Format("\tM_{0}_{1}_{2}", gamePlayScene.gvg.GetVSMobSlot( myTargetList[i] ), nDamage, nCritical);
+							string pack = string.Format("\tM_{0}_{1}_{2}", gamePlayScene.pvpRealTime.GetVSMobSlot( myTargetList[i] ), nDamage, nCritical);
 							packet = packet + pack;
 						}
 
@@ -879,7 +879,7 @@ public class Arrow : MonoBehaviour
 						}
 						
 						bool bForceShowText = true;
-						if(gamePlayScene.gvg.m_bBossRaid == true)
+						if(gamePlayScene.pvpRealTime.m_bBossRaid == true)
 						{
 							bForceShowText = false;
 						}
@@ -894,13 +894,13 @@ public class Arrow : MonoBehaviour
 						
 						if(myTargetList[i].GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER)
 						{
-							string pack = string.Format("\tP_{0}_{1}_{2}", gamePlayScene.gvg.vsMapIdx, nDamage, nCritical);
+							string pack = string.Format("\tP_{0}_{1}_{2}", gamePlayScene.pvpRealTime.vsMapIdx, nDamage, nCritical);
 							packet = packet + pack;
 						}
 						else if(myTargetList[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT)
 						{
-							int nSlot = gamePlayScene.gvg.vsMapIdx;
-							if(myTargetList[i] == gamePlayScene.gvg.playerMobs[gamePlayScene.gvg.vsMapIdx, 1])
+							int nSlot = gamePlayScene.pvpRealTime.vsMapIdx;
+							if(myTargetList[i] == gamePlayScene.pvpRealTime.playerMobs[gamePlayScene.pvpRealTime.vsMapIdx, 1])
 							{
 								nSlot += 3;
 							}
@@ -910,7 +910,7 @@ public class Arrow : MonoBehaviour
 						}
 						else if(myTargetList[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ENEMY)
 						{
-							string pack = string.Format("\tM_{0}_{1}_{2}", gamePlayScene.gvg.GetVSMobSlot( myTargetList[i] ), nDamage, nCritical);
+							string pack = string.Format("\tM_{0}_{1}_{2}", gamePlayScene.pvpRealTime.GetVSMobSlot( myTargetList[i] ), nDamage, nCritical);
 							packet = packet + pack;
 						}
 	
@@ -1440,7 +1440,7 @@ public class Arrow : MonoBehaviour
 			return;
 		}
 
-		if(gamePlayScene.gvg == null)
+		if(gamePlayScene.pvpRealTime == null)
 		{
 			return;
 		}
@@ -1449,11 +1449,11 @@ public class Arrow : MonoBehaviour
 		
 		if(humanAttacker.nHumanControlType >= (int)HUMAN_CONTROL_TYPE.eHT_AI_GVG_1 && humanAttacker.nHumanControlType <= (int)HUMAN_CONTROL_TYPE.eHT_AI_GVG_3)
 		{
-			myTargetList = gamePlayScene.gvg.GetTargetList();	
+			myTargetList = gamePlayScene.pvpRealTime.GetTargetList();	
 		}
 		else
 		{
-			myTargetList = gamePlayScene.gvg.GetMyMobList();
+			myTargetList = gamePlayScene.pvpRealTime.GetMyMobList();
 		}
 		
 		for(int i = 0; i < myTargetList.Length; i++)
@@ -1565,7 +1565,7 @@ public class Arrow : MonoBehaviour
 
 					// Boss raids resolve hits locally. Other versus matches report them over the
 					// network.
-					if(gamePlayScene.gvg != null && gamePlayScene.gvg.m_bBossRaid == true)
+					if(gamePlayScene.pvpRealTime != null && gamePlayScene.pvpRealTime.m_bBossRaid == true)
 					{
 						CheckHitNetworkAI( humanAttacker, bCheck2 );
 					}

@@ -66,12 +66,8 @@ public class DominionPlay
     protected stAdjutant[,] vsAdjutantInfos;
     public int vsSlot = 0;
     public int myIndex { get { return mySlot; } }
-    public Player[] cwx { get { return vsPlayers; } set { vsPlayers = value; } }
-    public Adjutant[,] cwy { get { return vsAdjutants; } set { vsAdjutants = value; } }
-    public int ࠋ { get { return vsSlot; } set { vsSlot = value; } }
     public bool isStart = false;                  // set once StartDominion has run
     public bool battleOn { get { return isStart; } set { isStart = value; } }
-    public bool ࢼ { get { return isStart; } set { isStart = value; } }
     // The battle runs on this client once started: hits, range attacks and the mobs' target
     // search are resolved here only then.
     public bool IsFlag { get { return isStart; } set { isStart = value; } }

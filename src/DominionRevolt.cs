@@ -6,5 +6,4 @@ using UnityEngine;
 /// </summary>
 public class DominionRevolt : DominionPlay
 {
-    public Player[] cwz { get { return vsPlayers; } set { vsPlayers = value; } }
 }

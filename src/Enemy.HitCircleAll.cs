@@ -388,7 +388,7 @@ public partial class Enemy : Human {
 		
 		// Sender tag. The entity in dfa[1] is reported with its slot shifted by 3, giving "A_"
 		// plus masterType+3. AI network units report as "M_" plus their mob slot instead.
-		int masterType = psSce.pvpRealTime.ࠁ;
+		int masterType = psSce.pvpRealTime.currMyPlayer;
 		if(this == psSce.adjutants[1]) // 비교문이 길지만 Raid에서 몬스터 -> 접속 유저 타격시
 			masterType += 3;
 		string users = "A_"+masterType;
@@ -450,9 +450,9 @@ public partial class Enemy : Human {
 			// Debuff 스킬일 경우 Parameter를 조정한다.
 			if(psSce.pvpRealTime != null)
 			{
-				// The debuff flag is the inverse of hfk and is passed both to DotDamage and to
+				// The debuff flag is the inverse of pvpRealTime.bAIMode and is passed both to DotDamage and to
 				// Damaged. If dhc is null the flag stays false.
-				if(psSce.pvpRealTime.hfk)
+				if(psSce.pvpRealTime.bAIMode)
 					m_bDebuff = false;
 				else
 					m_bDebuff = true;				
@@ -478,14 +478,14 @@ public partial class Enemy : Human {
 			// Each hit is appended as type_slot_damage_critical. Critical is 1 only when the
 			// target flagged bNetSendCiritcal during Damaged.
 			if ( psArr[i].GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER ) {
-				string c = string.Format("\tP_{0}_{1}_{2}", psSce.pvpRealTime.hfw, dam, iCiritical);
+				string c = string.Format("\tP_{0}_{1}_{2}", psSce.pvpRealTime.currSubPlayer, dam, iCiritical);
 				send += c;
 			}
 			else if ( psArr[i].GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT ) {
-				int n = psSce.pvpRealTime.hfw;
-				// The second adjutant of slot hfw is reported with its index shifted by 3. This
+				int n = psSce.pvpRealTime.currSubPlayer;
+				// The second adjutant of slot currSubPlayer is reported with its index shifted by 3. This
 				// mirrors the sender tag above.
-				if( psArr[i] == psSce.pvpRealTime.hfu[psSce.pvpRealTime.hfw,1])
+				if( psArr[i] == psSce.pvpRealTime.adjutantVS[psSce.pvpRealTime.currSubPlayer,1])
 					n += 3;
 				string c = string.Format("\tA_{0}_{1}_{2}", n, dam, iCiritical);
 				send += c;
@@ -578,7 +578,7 @@ public partial class Enemy : Human {
 		
 	}
 	/// <summary>
-	/// Hits every raid player in eux with no HP, active or distance check. Only null,
+	/// Hits every raid player in m_arrayMyAdjutants with no HP, active or distance check. Only null,
 	/// attack-animation and clan filters apply.
 	/// </summary>
 	void HitAllRaidPlayer ( float fRadius, int 	nAddSkillID ) {
@@ -596,19 +596,19 @@ public partial class Enemy : Human {
 		if(null == psSce) return;
 		
 		if ( psSce.mobRaid == null ) return;
-		if ( psSce.mobRaid.eux == null ) return;
+		if ( psSce.mobRaid.m_arrayMyAdjutants == null ) return;
 		
-		for ( int i = 0 ; i < psSce.mobRaid.eux.Length ; ++ i ) {
-			if ( psSce.mobRaid.eux[i] == null ) continue ; 
-			if ( psSce.mobRaid.eux[i].IsCannotAttackAni () == true ) continue ; 
-			if ( psSce.mobRaid.eux[i].GetClan() == m_CalnType ) 	continue ; 
+		for ( int i = 0 ; i < psSce.mobRaid.m_arrayMyAdjutants.Length ; ++ i ) {
+			if ( psSce.mobRaid.m_arrayMyAdjutants[i] == null ) continue ; 
+			if ( psSce.mobRaid.m_arrayMyAdjutants[i].IsCannotAttackAni () == true ) continue ; 
+			if ( psSce.mobRaid.m_arrayMyAdjutants[i].GetClan() == m_CalnType ) 	continue ; 
 			
 			
-			psSce.mobRaid.eux[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
+			psSce.mobRaid.m_arrayMyAdjutants[i].Damaged(this, skillData, szStateName, -1, false, 0, false, false, false);
 			
 
 			stSkillData	addSkill;
-			if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.mobRaid.eux[i].AddSkillEffect(addSkill, this);
+			if ( nAddSkillID > 0 && DataManager.GetSkillData(nAddSkillID, out addSkill) ) psSce.mobRaid.m_arrayMyAdjutants[i].AddSkillEffect(addSkill, this);
 		}
 	}
 	
@@ -868,7 +868,7 @@ public partial class Enemy : Human {
 		vecTarget = endMovingPos = backMovingPos = vecMyPos;
 		
 		//  몬스터가 충분히 느리다면 딤드리무브를 방지하기위해 임시켬 
-		if ( psSce.dga == 0f ) 		EnableNavMesh () ;
+		if ( psSce.WarpTime == 0f ) 		EnableNavMesh () ;
 	} // void AttackMoveEEvent ()
 	
 	/// <summary>

@@ -94,9 +94,9 @@ public partial class GamePlayScene : UIController
     public void GuardianResultSave()
     {
         NGUIWaitScreen.Begin(true);
-        // The server call reads ࡉ.ࢽ and ࡉ.evb. They are cleared only after a successful reply, so
+        // The server call reads mobRaid.m_nTotalDamage and mobRaid.nGiveUp. They are cleared only after a successful reply, so
         // a retry sends the same values again.
-        MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.stMobRaidInfoPVP.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
+        MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.m_nTotalDamage, this.mobRaid.nGiveUp, DataManager.stMobRaidInfoPVP.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
     }
 
     public void GuardianBattleEndCallback(WWWProxy proxy)
@@ -110,7 +110,7 @@ public partial class GamePlayScene : UIController
             DataManager.DebugLog("<color=red>GuardianBattleEndCallback : Cannot Connect to Server</color>");
             // The retry reissues the identical request with this same callback and repeats until
             // the server answers.
-            this.RetryConnectMessageBox(new EventDelegate((EventDelegate.Callback)(() => MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.stMobRaidInfoPVP.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback)))));
+            this.RetryConnectMessageBox(new EventDelegate((EventDelegate.Callback)(() => MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.m_nTotalDamage, this.mobRaid.nGiveUp, DataManager.stMobRaidInfoPVP.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback)))));
         }
         else
         {
@@ -130,7 +130,7 @@ public partial class GamePlayScene : UIController
                 {
                     // Values are copied only when "gainValue" is present. Optional fields that are
                     // absent keep their previous values.
-                    DataManager.stMobRaidInfoPVP.ࠊ = this.mobRaid.ࢭ;
+                    DataManager.stMobRaidInfoPVP.ࠊ = this.mobRaid.m_nCurrentRoundDamage;
                     DataManager.stMobRaidInfoPVP.ࠀ = jsonNode["attempt"].AsInt;
                     if (jsonNode["piece"] != null)
                         DataManager.stMobRaidInfoPVP.cef = jsonNode["piece"].AsInt;
@@ -144,9 +144,9 @@ public partial class GamePlayScene : UIController
                         DataManager.g_UserData.gold = jsonNode["curGold"].AsInt;
                 }
                 // Clearing these after a success means a later call would send zeros.
-                this.mobRaid.ࢭ = 0;
-                this.mobRaid.ࢽ = 0;
-                this.mobRaid.evb = 0;
+                this.mobRaid.m_nCurrentRoundDamage = 0;
+                this.mobRaid.m_nTotalDamage = 0;
+                this.mobRaid.nGiveUp = 0;
                 this.GuardianReulfFx();
             }
             else
@@ -252,7 +252,7 @@ public partial class GamePlayScene : UIController
         // Only WIN is reported as 1. LOSE and QUIT both send 0.
         int num = this.resultState == GamePlayScene.EResultState.WIN ? 1 : 0;
         NGUIWaitScreen.Begin(true);
-        MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.elj.ࢠ, HerosGate.elj.bsm, num, new DataManager.HttpCallback(this.HerosBattleEndCallback));
+        MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.pInfo.ࢠ, HerosGate.pInfo.bsm, num, new DataManager.HttpCallback(this.HerosBattleEndCallback));
     }
 
     public void HerosBattleEndCallback(WWWProxy proxy)
@@ -265,7 +265,7 @@ public partial class GamePlayScene : UIController
             // The win flag is captured when the retry is set up, so the retried request reports
             // the same outcome.
             int flag = this.resultState == GamePlayScene.EResultState.WIN ? 1 : 0;
-            this.RetryConnectMessageBox(new EventDelegate((EventDelegate.Callback)(() => MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.elj.ࢠ, HerosGate.elj.bsm, flag, new DataManager.HttpCallback(this.HerosBattleEndCallback)))));
+            this.RetryConnectMessageBox(new EventDelegate((EventDelegate.Callback)(() => MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.pInfo.ࢠ, HerosGate.pInfo.bsm, flag, new DataManager.HttpCallback(this.HerosBattleEndCallback)))));
         }
         else
         {
@@ -371,11 +371,11 @@ public partial class GamePlayScene : UIController
         else
         {
             // A new material is built so the shared source material is not changed.
-            Material material = new Material(this.ui.djh[0].ijk);
+            Material material = new Material(this.ui.arrayMyAdjutantSlot[0].face.material);
             material.SetTexture("_MainTex", (Texture)MainController.dataMgr.LoadFaceImages(faceAlphaData.ࢶ));
             material.SetTexture("_AlphaMaskTex1", (Texture)MainController.dataMgr.LoadFaceImages(faceAlphaData.ࠄ));
             material.SetFloat("_AlphaIndex", (float)faceAlphaData.m_nAlphaIndex);
-            this.ui.djh[0].ijk = material;
+            this.ui.arrayMyAdjutantSlot[0].face.material = material;
             this.OnAdjutantHP(this.adjutants[0].GetHP(), this.adjutants[0].nMaxHP, 0);
         }
     }
@@ -412,20 +412,20 @@ public partial class GamePlayScene : UIController
         }
         else
         {
-            // During the auto-play description scene, ࡡ.ࢣ is turned off. OnTutorialSceneFinished
+            // During the auto-play description scene, tutorialMode.ࢣ is turned off. OnTutorialSceneFinished
             // turns it back on.
-            if (!((UnityEngine.Object)scene).name.Contains("TutorialScene_AutoDesc") || this.ࡡ == null)
+            if (!((UnityEngine.Object)scene).name.Contains("TutorialScene_AutoDesc") || this.tutorialMode == null)
                 return;
-            this.ࡡ.ࢣ = false;
+            this.tutorialMode.ࢣ = false;
         }
     }
 
     private void OnTutorialSceneFinished(TutorialSceneBase scene)
     {
         DataManager.DebugLog("OnTutorialSceneStart");
-        if (!((UnityEngine.Object)scene != (UnityEngine.Object)null) || !((UnityEngine.Object)scene).name.Contains("TutorialScene_AutoDesc") || this.ࡡ == null)
+        if (!((UnityEngine.Object)scene != (UnityEngine.Object)null) || !((UnityEngine.Object)scene).name.Contains("TutorialScene_AutoDesc") || this.tutorialMode == null)
             return;
-        this.ࡡ.ࢣ = true;
+        this.tutorialMode.ࢣ = true;
     }
 
     public void OnTutorialResultEnd()
@@ -513,19 +513,19 @@ public partial class GamePlayScene : UIController
         // Only one connection-failure box is shown at a time, while dhm is still alive.
         if ((UnityEngine.Object)this.messageBox != (UnityEngine.Object)null)
             return;
-        if ((UnityEngine.Object)this.ࡏ != (UnityEngine.Object)null)
+        if ((UnityEngine.Object)this.resultObject != (UnityEngine.Object)null)
         {
             // Each object is unparented before DestroyImmediate so it is removed from its
             // hierarchy at once, before the new box is created.
-            this.ࡏ.transform.parent = (Transform)null;
-            UnityEngine.Object.DestroyImmediate((UnityEngine.Object)this.ࡏ);
-            this.ࡏ = (GameObject)null;
+            this.resultObject.transform.parent = (Transform)null;
+            UnityEngine.Object.DestroyImmediate((UnityEngine.Object)this.resultObject);
+            this.resultObject = (GameObject)null;
         }
-        if ((UnityEngine.Object)this.dgn != (UnityEngine.Object)null)
+        if ((UnityEngine.Object)this.rewardObject != (UnityEngine.Object)null)
         {
-            this.dgn.transform.parent = (Transform)null;
-            UnityEngine.Object.DestroyImmediate((UnityEngine.Object)this.dgn);
-            this.dgn = (GameObject)null;
+            this.rewardObject.transform.parent = (Transform)null;
+            UnityEngine.Object.DestroyImmediate((UnityEngine.Object)this.rewardObject);
+            this.rewardObject = (GameObject)null;
         }
         this.messageBox = NGUIMessageBox.CreateMessageBox(DataManager.TEXT("Cannot Connect to Server"), DataManager.TEXT("Cannot Connect to Server"), NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, (GameObject)null);
         EventDelegate ed = new EventDelegate((MonoBehaviour)this, "OnClickMessageBoxGameOver");

@@ -487,7 +487,7 @@ public partial class GamePlayScene : UIController
 
 	private void OnTouchGuardianRewardHighWindowUIButton()
 	{
-		MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.ࢽ, this.mobRaid.evb, DataManager.stMobRaidInfoPVP.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
+		MainController.dataMgr.SCV_GuardianBattleEnd(this.mobRaid.m_nTotalDamage, this.mobRaid.nGiveUp, DataManager.stMobRaidInfoPVP.nType, new DataManager.HttpCallback(this.GuardianBattleEndCallback));
 	}
 
 	private void OnTouchGuardianRewardLowWindowUIButton()
@@ -1029,9 +1029,6 @@ public partial class GamePlayScene : UIController
 
 		public UIWidget RunningCommandEnd;
 
-		/// <summary>The area the dash attack is touched in: the control container.</summary>
-		public UIWidget djk { get { return ContolContainer; } set { ContolContainer = value; } }
-
 		/// <summary>Whether the pause button takes taps (its input is turned off while input is locked).</summary>
 		public bool isEnableButton
 		{
@@ -1059,7 +1056,6 @@ public partial class GamePlayScene : UIController
 
 			public Material m_AdjutantFaceMaterial { get { return face.material; } set { face.material = value; } }
 			public Material lbFaceMarterial { get { return face.material; } set { face.material = value; } }
-			public Material ijk { get { return face.material; } set { face.material = value; } }
 			public Texture texAdjutant { get { return face.mainTexture; } set { face.mainTexture = value; } }
 		}
 
@@ -1076,7 +1072,6 @@ public partial class GamePlayScene : UIController
 		}
 
 		public AdjutantFaceSlot[] uiPVPResult { get { return arrayMyAdjutantSlot; } }
-		public AdjutantFaceSlot[] djh { get { return arrayMyAdjutantSlot; } }
 		public AdjutantFaceSlot[] m_stAdjutantIcon { get { return arrayMyAdjutantSlot; } }
 
 		/// <summary>The adjutant PVP UI, whose speech bubble shows an adjutant's skill line.</summary>

@@ -957,7 +957,7 @@ public partial class GamePlayScene : UIController
 	public void GuardianBattleGiveUp()
 	{
 		// Giving up sets nIsVictory to 1 before the raid is ended and saved.
-		mobRaid.evb = 1;
+		mobRaid.nGiveUp = 1;
 		OnEndRaid();
 		GuardianResultSave();
 	}

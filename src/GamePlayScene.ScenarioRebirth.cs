@@ -90,7 +90,7 @@ public partial class GamePlayScene : UIController
 			RetryConnectMessageBox(new EventDelegate(delegate() {
 				// The retry passes the boss HP and max HP where the quit paths pass the second
 				// hero's HP, so a timeout retry does not resend exactly what the quit path sent.
-				SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, m_strAdjutantState, m_strAdjutantTimeEnable, boss.GetHP(), boss.nMaxHP, m_Hero[0].GetHP(), m_Hero[0].nMaxHP, boss.GetATT(), boss.GetDEF(), boss.GetHP(), boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
+				SendResultScenario(resultScenario.nGameResult, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, m_strAdjutantState, m_strAdjutantTimeEnable, boss.GetHP(), boss.nMaxHP, m_Hero[0].GetHP(), m_Hero[0].nMaxHP, boss.GetATT(), boss.GetDEF(), boss.GetHP(), boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
 			}));
 		}
 		else {
@@ -110,7 +110,7 @@ public partial class GamePlayScene : UIController
 					else
 					{
 						RetryConnectMessageBox(new EventDelegate(delegate() {
-							SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, m_strAdjutantState, m_strAdjutantTimeEnable, boss.GetHP(), boss.nMaxHP, m_Hero[0].GetHP(), m_Hero[0].nMaxHP, boss.GetATT(), boss.GetDEF(), boss.GetHP(), boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
+							SendResultScenario(resultScenario.nGameResult, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, m_strAdjutantState, m_strAdjutantTimeEnable, boss.GetHP(), boss.nMaxHP, m_Hero[0].GetHP(), m_Hero[0].nMaxHP, boss.GetATT(), boss.GetDEF(), boss.GetHP(), boss.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
 						}));
 					}
 
@@ -644,10 +644,10 @@ public partial class GamePlayScene : UIController
 				}
 
 				m_eResultState = EResultState.QUIT;
-				// Quitting a scenario sends its result with dic set to 0 and empty companion state
+				// Quitting a scenario sends its result with resultScenario.nGameResult set to 0 and empty companion state
 				// strings.
-				dic = 0;
-				SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, m_CAC_Default.GetATT(), m_CAC_Default.GetDEF(), m_CAC_Default.GetHP(), m_CAC_Default.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
+				resultScenario.nGameResult = 0;
+				SendResultScenario(resultScenario.nGameResult, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, m_CAC_Default.GetATT(), m_CAC_Default.GetDEF(), m_CAC_Default.GetHP(), m_CAC_Default.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
 				}
 			else if(m_nPlayMode == (int)E_GAME_LOOT_TYPE.GAME_LOOT_DOMINION)
 			{
@@ -960,8 +960,8 @@ public partial class GamePlayScene : UIController
 						nHero1MaxHP = m_Hero[1].nMaxHP;
 					}
 						
-					dic = 0;
-					SendResultScenario(dic, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, m_CAC_Default.GetATT(), m_CAC_Default.GetDEF(), m_CAC_Default.GetHP(), m_CAC_Default.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
+					resultScenario.nGameResult = 0;
+					SendResultScenario(resultScenario.nGameResult, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, m_eMissionCompleted, (int)m_nGold, (int)m_Exp, m_aBoxReward, m_nGambleCount, string.Empty, string.Empty, nHero0HP, nHero0MaxHP, nHero1HP, nHero1MaxHP, m_CAC_Default.GetATT(), m_CAC_Default.GetDEF(), m_CAC_Default.GetHP(), m_CAC_Default.nMaxHP, new DataManager.HttpCallback(ScenarioResultCallback));
 				}
 				else if ( IsPossibleRebirth() ) {
 				    m_eResultState = EResultState.LOSE;

@@ -516,7 +516,7 @@ public partial class GamePlayScene : UIController
 
     private int adjutantPVPTurn;
 
-    public GameObject TargetMarker => targetMarker;
+    public GameObject TargetMarker { get { return targetMarker; } set { targetMarker = value; } }
 
     public NGUIWidget ui;
 
@@ -852,7 +852,6 @@ public partial class GamePlayScene : UIController
     protected NGUIDialogPVP uiDialogPVP { get { return pvpDialog; } set { pvpDialog = value; } }
     protected ref NGUIAdjutantPVPResult.stAdjutantPVPResultData pvpResultData { get { return ref adjutantPVPResultData; } }
     private EResultState m_eResultState { get { return resultState; } set { resultState = value; } }
-    protected int dic { get { return resultScenario.nGameResult; } set { resultScenario.nGameResult = value; } }
     protected ObscuredInt m_nGold { get { return gainedGold; } set { gainedGold = value; } }
     protected ObscuredInt m_Exp { get { return gainedExp; } set { gainedExp = value; } }
     protected int m_nPlayMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
@@ -878,10 +877,7 @@ public partial class GamePlayScene : UIController
     public bool isPlaying { get { return isStarted; } set { isStarted = value; } }
     public SceneCamera m_SceneCam { get { return sceneCamera; } set { sceneCamera = value; } }
     public SceneCamera ScenarioCamera { get { return sceneCamera; } set { sceneCamera = value; } }
-    public SceneCamera ࠔ { get { return sceneCamera; } set { sceneCamera = value; } }
     public SceneCamera m_fixedSceneCam { get { return sceneCameraPrefab; } set { sceneCameraPrefab = value; } }
-    public SceneCamera dev { get { return sceneCameraPrefab; } set { sceneCameraPrefab = value; } }
-    public GameObject ࡷ { get { return dirArrowPrefab; } set { dirArrowPrefab = value; } }
     public static int enmPlayType { get { return nGamePlayType; } set { nGamePlayType = value; } }
     public static int gamePlayMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
     public static int gameMode { get { return nGamePlayType; } set { nGamePlayType = value; } }
@@ -924,7 +920,6 @@ public partial class GamePlayScene : UIController
     public AdjutantBattle cs_AdjutantBattle_Enemy { get { return adjutantBattle; } set { adjutantBattle = value; } }
     public AdjutantBattle compAdjBattleManager { get { return adjutantBattle; } set { adjutantBattle = value; } }
     public AdjutantBattle m_AdjBattle { get { return adjutantBattle; } set { adjutantBattle = value; } }
-    public PVPRealTime gvg { get { return pvpRealTime; } set { pvpRealTime = value; } }
     public GuildWarBattle cs_GuildWar_Clan_Enemy { get { return guildWarBattle; } set { guildWarBattle = value; } }
     public GuildWarBattle compGuildWarManager { get { return guildWarBattle; } set { guildWarBattle = value; } }
     public GuildWarBattle guildWarManager { get { return guildWarBattle; } set { guildWarBattle = value; } }
@@ -954,8 +949,6 @@ public partial class GamePlayScene : UIController
     public Enemy[] m_vEnemyList { get { return enemies; } set { enemies = value; } }
     protected bool isMyWin { get { return isWin; } set { isWin = value; } }
     protected float[] fSkillStartTime { get { return skillCoolTimes; } set { skillCoolTimes = value; } }
-    public NGUIWidget ࠅ { get { return ui; } set { ui = value; } }
-    public PlayerCamera det { get { return playerCamera; } set { playerCamera = value; } }
     public Player playerTarget { get { return player; } set { player = value; } }
     public Player playerHuman { get { return player; } set { player = value; } }
     public Player hMine { get { return player; } set { player = value; } }
@@ -1018,10 +1011,10 @@ public partial class GamePlayScene : UIController
     protected Adjutant[] m_kAdjutant { get { return adjutants; } set { adjutants = value; } }
     protected bool m_bAutoMacro { get { return isAutoPlaying; } set { isAutoPlaying = value; } }
     protected int nRebirthCount { get { return rebirthCount; } set { rebirthCount = value; } }
-    public Vector3 ࠤ { get { return m_vTargetPos; } set { m_vTargetPos = value; } }
-    public int ࠆ { get { return m_nMacroTrigger; } set { m_nMacroTrigger = value; } }
-    public Human ࡓ { get { return m_vTargetMob; } set { m_vTargetMob = value; } }
-    public Human dgs { get { return m_eMacroMob; } set { m_eMacroMob = value; } }
+    public Vector3 TargetPos { get { return m_vTargetPos; } set { m_vTargetPos = value; } }
+    public int MacroTrigger { get { return m_nMacroTrigger; } set { m_nMacroTrigger = value; } }
+    public Human TargetMob { get { return m_vTargetMob; } set { m_vTargetMob = value; } }
+    public Human MacroMob { get { return m_eMacroMob; } set { m_eMacroMob = value; } }
     public Enemy[] mobGameUnit { get { return enemies; } set { enemies = value; } }
     public Adjutant[] adjGameUnit { get { return adjutants; } set { adjutants = value; } }
     public DominionPlay dominion { get { return dominionPlay; } set { dominionPlay = value; } }
@@ -1098,24 +1091,11 @@ public partial class GamePlayScene : UIController
     /// <summary>The enemy hero's AI (an Enemy), whose own target a dash clears.</summary>
     public Enemy enemyAI { get { return enemyHuman as Enemy; } }
 
-    /// <summary>The mount being ridden to, which the tutorial's arrow points at until it is used.</summary>
-    public Mount dff { get { return currentMount; } set { currentMount = value; } }
-
-    /// <summary>The object the direction arrow points at, cleared when the player warps.</summary>
-    public GameObject ࡣ { get { return targetMarker; } set { targetMarker = value; } }
-
-    /// <summary>The tutorial, while it runs (the player cannot die in it).</summary>
-    public TutorialMode ࡡ { get { return tutorialMode; } set { tutorialMode = value; } }
-
     /// <summary>The damage (blood) shader the hit flash needs.</summary>
-    public Shader ࠂ { get { return m_hmBloodShader; } set { m_hmBloodShader = value; } }
-
-    /// <summary>The result and reward screens, taken down before the connection-failure box.</summary>
-    public GameObject ࡏ { get { return resultObject; } set { resultObject = value; } }
-    public GameObject dgn { get { return rewardObject; } set { rewardObject = value; } }
+    public Shader BloodShader { get { return m_hmBloodShader; } set { m_hmBloodShader = value; } }
 
     /// <summary>When the running warp started (0: none); units keep their nav mesh off meanwhile.</summary>
-    public float dga { get { return warpTime; } }
+    public float WarpTime { get { return warpTime; } }
 
     /// <summary>The next path point GotoPath picked, which the scenario and dominion walkers head for.</summary>
     public Vector3 vActPathPos { get { return m_vTargetPos; } }
@@ -1132,9 +1112,6 @@ public partial class GamePlayScene : UIController
 
     /// <summary>The camera the raid fixes its field of view on.</summary>
     public Camera m_fixedCam { get { return mainCamera; } set { mainCamera = value; } }
-
-    /// <summary>Player.Update runs the player's frame only while the battle plays (or outside a battle).</summary>
-    public bool dhi { get { return isStarted; } set { isStarted = value; } }
 
     /// <summary>How a scenario ends and a hero's gate checks its losers: after the end-game ramp started nothing more is checked.</summary>
     public float scenarioEndTimer { get { return fEndGameTime; } set { fEndGameTime = value; } }
@@ -1252,9 +1229,6 @@ public partial class GamePlayScene : UIController
 
     /// <summary>The other guild dominion's mode, which finds an adjutant's nearest enemy (the dominion battle's).</summary>
     public DominionPlay sceneNewGuildDominion { get { return dominionPlay; } set { dominionPlay = value; } }
-
-    /// <summary>The versus camera the tutorial's duel puts on the player.</summary>
-    public GameObject ࠈ { get { return dialogCamPrefab; } set { dialogCamPrefab = value; } }
 
     /// <summary>The tutorial's data set: whether it lets attacks hit (bTuto_AttEn).</summary>
     public TutorialMode cs_DataSet { get { return tutorialMode; } set { tutorialMode = value; } }

@@ -66,10 +66,7 @@ public class GuildWarBattle : GameContentsBasic
     protected List<NGUIGuildWarBattlePVP.eCommandType> commandList = new List<NGUIGuildWarBattlePVP.eCommandType>();
     private int myMaxBlowHP = 100;
 
-    // Other names the code reads the same values under.
-    protected GamePlayScene dcw { get { return m_kGamePlayScene; } set { m_kGamePlayScene = value; } }
-    protected System.Collections.ArrayList dcx { get { return m_kActiveAdjutantDeck; } set { m_kActiveAdjutantDeck = value; } }
-    protected System.Collections.ArrayList dcy = new System.Collections.ArrayList();   // the opponent's active deck buffs
+    protected System.Collections.ArrayList m_kOtherActiveAdjutantDeck = new System.Collections.ArrayList();   // the opponent's active deck buffs
     private int myBlowHP = 100;
     private int otherMaxBlowHP = 100;
     private int otherBlowHP = 100;
@@ -143,10 +140,6 @@ public class GuildWarBattle : GameContentsBasic
     /// the adjutants' ATT/DEF are multiplied by (1: none). No producer sets them yet.</summary>
     public float[] arrBuffDominionDefTowerleader = new float[GuildDominionLeader.MAX_LEADER] { 1f, 1f, 1f };
     public float[] fLeaderDefense = new float[GuildDominionLeader.MAX_LEADER] { 1f, 1f, 1f };
-    // Where a leader with no target heads on auto: my side (23) toward the other side's home, the
-    // other side toward mine.
-    public Vector3 ego { get { return otherLeaderPosition; } }
-    public Vector3 egp { get { return myLeaderPosition; } }
     private Vector3 myMountPosition;
     private Vector3 otherMountPosition;
     public bool bIntroFinished { get { return isBattleStarted; } }
@@ -188,12 +181,12 @@ public class GuildWarBattle : GameContentsBasic
     /// </summary>
     public override void Init(GamePlayScene scene)
     {
-        dcw = scene;
+        m_kGamePlayScene = scene;
         isBattleStarted = false;
 
         adjutantSortieCount = DataManager.GetETC("CorpsWar", "AdjutantSortie");
         // TOAST
-        NGUITools.SetActive(dcw.ࠅ.MessagePanel.gameObject, true);
+        NGUITools.SetActive(m_kGamePlayScene.ui.MessagePanel.gameObject, true);
         // 전투 시간
         int maxTime = DataManager.GetETC("CorpsWar", "CorpsWarMaxTime");
         battleMaxTime = (int)maxTime;
@@ -226,7 +219,7 @@ public class GuildWarBattle : GameContentsBasic
             // Slot i sits at z = -5 - 2.5 * (i - 5). For example, slot 0 is at 7.5, slot 5 at -5
             // and slot 9 at -15, so the column is centred near slot 5.
             position.z = -5.0f - 2.5f * (i - 5);
-            position.y = dcw.GetHeight(position);
+            position.y = m_kGamePlayScene.GetHeight(position);
 
             myAdjutantPositions[i] = position;
         }
@@ -236,7 +229,7 @@ public class GuildWarBattle : GameContentsBasic
             Vector3 position = Vector3.zero;
             position.x = 67.7f;
             position.z = -5.0f - 2.5f * (i - 5);
-            position.y = dcw.GetHeight(position);
+            position.y = m_kGamePlayScene.GetHeight(position);
 
             otherAdjutantPositions[i] = position;
         }
@@ -312,11 +305,11 @@ public class GuildWarBattle : GameContentsBasic
 
     private void InitUI()
     {
-        NGUITools.SetActive(dcw.ࠅ.GuildWarContainer.gameObject, true);
-        dcw.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
+        NGUITools.SetActive(m_kGamePlayScene.ui.GuildWarContainer.gameObject, true);
+        m_kGamePlayScene.BroadcastMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
 
-        dcw.InitGuildWarPlayerInfoUI(myUserInfo.uid, myUserInfo.Nick, DataManager.serverProfileImageURL, otherUserInfo.uid, otherUserInfo.Nick, string.Empty);
-        dcw.InitGuildWarPlayerRemainTroopsUI(myUserInfo.GetTotalRemainTroopsCount(), otherUserInfo.GetTotalRemainTroopsCount());
+        m_kGamePlayScene.InitGuildWarPlayerInfoUI(myUserInfo.uid, myUserInfo.Nick, DataManager.serverProfileImageURL, otherUserInfo.uid, otherUserInfo.Nick, string.Empty);
+        m_kGamePlayScene.InitGuildWarPlayerRemainTroopsUI(myUserInfo.GetTotalRemainTroopsCount(), otherUserInfo.GetTotalRemainTroopsCount());
 
 
         GuildWarTroopsInfo trpInfo = null;
@@ -329,19 +322,19 @@ public class GuildWarBattle : GameContentsBasic
                 troopsName = trpInfo.strTroopsName; // 사용자 지정 
             }
 
-            dcw.SetBattleTroopsName(string.Format(DataManager.TEXT("{0} Troops"), troopsName));
+            m_kGamePlayScene.SetBattleTroopsName(string.Format(DataManager.TEXT("{0} Troops"), troopsName));
         }
 
-        dcw.UpdatePotionCount(MyGuildWarData.GetTotalPotionCount());
+        m_kGamePlayScene.UpdatePotionCount(MyGuildWarData.GetTotalPotionCount());
     }
 
     public void InitCamera()
     {
         if (battleCamera == null)
         {
-            dcw.det.enabled = false;
+            m_kGamePlayScene.playerCamera.enabled = false;
 
-            battleCamera = dcw.det.GetComponent<Camera>();
+            battleCamera = m_kGamePlayScene.playerCamera.GetComponent<Camera>();
             battleCamera.transform.position = zoomOutPosition;
 
             Vector3 angle = new Vector3(40f, 0f, 0f);
@@ -416,7 +409,7 @@ public class GuildWarBattle : GameContentsBasic
     /// </summary>
     private void LoadMyMountPlayer()
     {
-        if (dcw == null)
+        if (m_kGamePlayScene == null)
         {
             return;
         }
@@ -427,8 +420,8 @@ public class GuildWarBattle : GameContentsBasic
         {
             stCharacter character = troops.main;
 
-            dcw.InitPlayer(character, out myMountPlayer, 0);
-            dcw.player = myMountPlayer;
+            m_kGamePlayScene.InitPlayer(character, out myMountPlayer, 0);
+            m_kGamePlayScene.player = myMountPlayer;
             myMountPlayer.nHumanControlType = 23;
             myMountPlayer.name = "mountPlayerMine";
             myMountPlayer.SetClan(E_CALN.eCL_PLAYER);
@@ -454,7 +447,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             stCharacter character = troops.main;
 
-            dcw.InitPlayer(character, out otherMountPlayer, 0);
+            m_kGamePlayScene.InitPlayer(character, out otherMountPlayer, 0);
             otherMountPlayer.nHumanControlType = 26;
             otherMountPlayer.name = "mountPlayerAdversary";
             otherMountPlayer.SetClan(E_CALN.eCL_ENEMY);
@@ -477,7 +470,7 @@ public class GuildWarBattle : GameContentsBasic
     /// </summary>
     private void LoadMyPlayer()
     {
-        if (dcw == null)
+        if (m_kGamePlayScene == null)
         {
             return;
         }
@@ -487,7 +480,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             stCharacter character = troops.main;
 
-            dcw.InitPlayer(character, out myLeaders[myTroopsIndex], 0);
+            m_kGamePlayScene.InitPlayer(character, out myLeaders[myTroopsIndex], 0);
             myLeaders[myTroopsIndex].nHumanControlType = 23;
             myLeaders[myTroopsIndex].name = "playerMine"+myTroopsIndex;
             myLeaders[myTroopsIndex].SetClan(E_CALN.eCL_PLAYER);
@@ -513,13 +506,13 @@ public class GuildWarBattle : GameContentsBasic
             myLeaderHpBar.SetDepth(0);
             myLeaderHpBar.transform.localScale = new Vector3(0.7f, 0.5f, 0.7f);
             NGUITools.SetActive(myLeaderHpBar.gameObject, false);
-            dcw.InitGuildWarMyCommanerInfoUI(myLeaders[myTroopsIndex].strCharKey);
+            m_kGamePlayScene.InitGuildWarMyCommanerInfoUI(myLeaders[myTroopsIndex].strCharKey);
         }
     }
 
     private void LoadOtherPlayer()
     {
-        if (dcw == null)
+        if (m_kGamePlayScene == null)
         {
             return;
         }
@@ -529,7 +522,7 @@ public class GuildWarBattle : GameContentsBasic
         {
             stCharacter character = troops.main;
 
-            dcw.InitPlayer(character, out otherLeaders[otherTroopsIndex], 0);
+            m_kGamePlayScene.InitPlayer(character, out otherLeaders[otherTroopsIndex], 0);
             otherLeaders[otherTroopsIndex].nHumanControlType = 26;
             otherLeaders[otherTroopsIndex].name = "playerAdversary"+otherTroopsIndex;
             otherLeaders[otherTroopsIndex].SetClan(E_CALN.eCL_ENEMY);
@@ -555,7 +548,7 @@ public class GuildWarBattle : GameContentsBasic
             otherLeaderHpBar.SetDepth(0);
             otherLeaderHpBar.transform.localScale = new Vector3(0.7f, 0.5f, 0.7f);
             NGUITools.SetActive(otherLeaderHpBar.gameObject, false);
-            dcw.InitGuildWarOtherCommanerInfoUI(otherLeaders[otherTroopsIndex].strCharKey);
+            m_kGamePlayScene.InitGuildWarOtherCommanerInfoUI(otherLeaders[otherTroopsIndex].strCharKey);
         }
     }
 
@@ -627,9 +620,9 @@ public class GuildWarBattle : GameContentsBasic
             deckList[i] = myAdjutants[i].GetAdjutant();
         }
 
-        dcx.Clear();
-        GetDeck(dcx, deckList);
-        SetDeck(dcx, myAdjutants);
+        m_kActiveAdjutantDeck.Clear();
+        GetDeck(m_kActiveAdjutantDeck, deckList);
+        SetDeck(m_kActiveAdjutantDeck, myAdjutants);
 
         if (myAdjutantHpBars[slot] != null)
         {
@@ -643,7 +636,7 @@ public class GuildWarBattle : GameContentsBasic
         myAdjutantHpBars[slot].SetDepth(0);
         myAdjutantHpBars[slot].transform.localScale = new Vector3(0.7f, 0.5f, 0.7f);
         NGUITools.SetActive(myAdjutantHpBars[slot].gameObject, false);
-        dcw.SetFightingAdjutantUI(myAdjutants[slot].GetAdjutant().strID);
+        m_kGamePlayScene.SetFightingAdjutantUI(myAdjutants[slot].GetAdjutant().strID);
 
         ShowDeckBuff();
 
@@ -681,35 +674,35 @@ public class GuildWarBattle : GameContentsBasic
     /// </summary>
     private void ShowDeckBuff()
     {
-        if (dcx.Count > 0)
+        if (m_kActiveAdjutantDeck.Count > 0)
         {
             string buffText = string.Empty;
-            for (int i = 0; i < dcx.Count; i++)
+            for (int i = 0; i < m_kActiveAdjutantDeck.Count; i++)
             {
                 if (!string.IsNullOrEmpty(buffText))
                 {
                     buffText += ", ";
                 }
 
-                stTeamBuff teamBuff = ((stTeamBuff)dcx[i]);
+                stTeamBuff teamBuff = ((stTeamBuff)m_kActiveAdjutantDeck[i]);
                 {
                     buffText += DataManager.TEXT(teamBuff.m_Desc);
                 }
             }
 
-            NGUITools.SetActive(dcw.ࠅ.MessagePanelText.gameObject, true);
-            dcw.ࠅ.MessagePanelText.text = buffText;
-            dcw.ࠅ.MessagePanelText.fontSize = 35;
-            dcw.ࠅ.MessagePanelText.AssumeNaturalSize();
+            NGUITools.SetActive(m_kGamePlayScene.ui.MessagePanelText.gameObject, true);
+            m_kGamePlayScene.ui.MessagePanelText.text = buffText;
+            m_kGamePlayScene.ui.MessagePanelText.fontSize = 35;
+            m_kGamePlayScene.ui.MessagePanelText.AssumeNaturalSize();
 
-            dcw.ࠅ.MessagePanelText.alpha = 1f;
+            m_kGamePlayScene.ui.MessagePanelText.alpha = 1f;
 
-            UITweener tweener = TweenAlpha.Begin(dcw.ࠅ.MessagePanelText.gameObject, 2f, 0f);
+            UITweener tweener = TweenAlpha.Begin(m_kGamePlayScene.ui.MessagePanelText.gameObject, 2f, 0f);
             tweener.delay = 2f;
 
             // 부스터 스킬 이펙트 출력 
             GameObject fxPrefab = MainController.dataMgr.LoadFXObj("ui_fx_AdjutantBattleBuff");
-            GameObject fxObj = NGUITools.AddChild(dcw.ࠅ.MessagePanelText.gameObject, fxPrefab);
+            GameObject fxObj = NGUITools.AddChild(m_kGamePlayScene.ui.MessagePanelText.gameObject, fxPrefab);
             FireRenderQueue renderQueue = fxObj.AddComponent<FireRenderQueue>();
 
             if (renderQueue != null)
@@ -721,7 +714,7 @@ public class GuildWarBattle : GameContentsBasic
         }
         else
         {
-            NGUITools.SetActive(dcw.ࠅ.MessagePanelText.gameObject, false);
+            NGUITools.SetActive(m_kGamePlayScene.ui.MessagePanelText.gameObject, false);
         }
     }
 
@@ -731,11 +724,11 @@ public class GuildWarBattle : GameContentsBasic
     /// </summary>
     private void InitMyAdjutant()
     {
-        dcx.Clear();
+        m_kActiveAdjutantDeck.Clear();
         GuildWarTroopsInfo troops = null;
         if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
-            dcw.MakeBattleUnitList(troops.adjutant);
+            m_kGamePlayScene.MakeBattleUnitList(troops.adjutant);
 
             for (int i = 0; i < troops.adjutant.Length; i++)
             {
@@ -829,9 +822,9 @@ public class GuildWarBattle : GameContentsBasic
             deckList[i] = otherAdjutants[i].GetAdjutant();
         }
 
-        dcy.Clear();
-        GetDeck(dcy, deckList);
-        SetDeck(dcy, otherAdjutants);
+        m_kOtherActiveAdjutantDeck.Clear();
+        GetDeck(m_kOtherActiveAdjutantDeck, deckList);
+        SetDeck(m_kOtherActiveAdjutantDeck, otherAdjutants);
 
         if (otherAdjutantHpBars[slot] != null)
         {
@@ -865,7 +858,7 @@ public class GuildWarBattle : GameContentsBasic
     /// </summary>
     private void InitOtherAdjutant()
     {
-        dcy.Clear();
+        m_kOtherActiveAdjutantDeck.Clear();
         GuildWarTroopsInfo troops = null;
         if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
@@ -884,7 +877,7 @@ public class GuildWarBattle : GameContentsBasic
                     deckList[i] = adjutantData;
                 }
                 
-                GetDeck(dcy, deckList);
+                GetDeck(m_kOtherActiveAdjutantDeck, deckList);
             }
 
             for (int i = 0; i < troops.adjutant.Length; i++)
@@ -998,7 +991,7 @@ public class GuildWarBattle : GameContentsBasic
                 continue;
             }
 
-            if (dcw.IsBlockMask(targets[i].transform.position, false))
+            if (m_kGamePlayScene.IsBlockMask(targets[i].transform.position, false))
             {
                 continue;
             }
@@ -1161,7 +1154,7 @@ public class GuildWarBattle : GameContentsBasic
         myMobs[slot].SetMobID(slot);
         myMobs[slot].nGroupIndex = -1;
         myMobs[slot].anim[0].transform.rotation = master.transform.rotation;
-        myMobs[slot].transform.parent = dcw.transform;
+        myMobs[slot].transform.parent = m_kGamePlayScene.transform;
         myMobs[slot].SetMobData(mobData);
         myMobs[slot].nGenType = -1;
         myMobs[slot].humanMaster = master;
@@ -1272,7 +1265,7 @@ public class GuildWarBattle : GameContentsBasic
         otherMobs[slot].SetMobID(slot);
         otherMobs[slot].nGroupIndex = -1;
         otherMobs[slot].anim[0].transform.rotation = master.transform.rotation;
-        otherMobs[slot].transform.parent = dcw.transform;
+        otherMobs[slot].transform.parent = m_kGamePlayScene.transform;
         otherMobs[slot].SetMobData(mobData);
         otherMobs[slot].nGenType = -1;
         otherMobs[slot].humanMaster = master;
@@ -1536,12 +1529,12 @@ public class GuildWarBattle : GameContentsBasic
 
         if (battleCamera.transform.position.y > 30f)
         {
-            dcw.ࠅ.DamagePanel.gameObject.SetActive(false);
+            m_kGamePlayScene.ui.DamagePanel.gameObject.SetActive(false);
             isShowDamage = false;
         }
         else
         {            
-            dcw.ࠅ.DamagePanel.gameObject.SetActive(true);
+            m_kGamePlayScene.ui.DamagePanel.gameObject.SetActive(true);
             isShowDamage = true;
         }
     }
@@ -2134,7 +2127,7 @@ public class GuildWarBattle : GameContentsBasic
 
         int remainTime = (int)battleMaxTime - (int)elapsedTime;
 
-        dcw.UpdateGuildWarTimer(remainTime);
+        m_kGamePlayScene.UpdateGuildWarTimer(remainTime);
     }
 
     /// <summary>
@@ -2168,8 +2161,8 @@ public class GuildWarBattle : GameContentsBasic
             }
 
             // Battle Troops Count -1
-            dcw.DecreaseGuildWarPlayerRemainTroopsUI(1, 0);
-            dcw.SetDieAdjutantUI(adjutant.GetAdjutant().strID);
+            m_kGamePlayScene.DecreaseGuildWarPlayerRemainTroopsUI(1, 0);
+            m_kGamePlayScene.SetDieAdjutantUI(adjutant.GetAdjutant().strID);
         }
         else if (adjutant.nHumanControlType == 27)
         {
@@ -2184,7 +2177,7 @@ public class GuildWarBattle : GameContentsBasic
             }
 
             // Battle Troops Count -1
-            dcw.DecreaseGuildWarPlayerRemainTroopsUI(0, 1);
+            m_kGamePlayScene.DecreaseGuildWarPlayerRemainTroopsUI(0, 1);
         }
     }
 
@@ -2230,7 +2223,7 @@ public class GuildWarBattle : GameContentsBasic
                     adjutantData.strID = adjutant.strUid;
                     adjutantData.strDefaultKey = adjutant.strAdjutantKey;
 
-                    dcw.InitAdjutant(null, adjutantData, slot, LoadMyAdjCallback, 24);
+                    m_kGamePlayScene.InitAdjutant(null, adjutantData, slot, LoadMyAdjCallback, 24);
                     break;
                 }
             }
@@ -2275,7 +2268,7 @@ public class GuildWarBattle : GameContentsBasic
                     adjutantData.strID = adjutant.strUid;
                     adjutantData.strDefaultKey = adjutant.strAdjutantKey;
 
-                    dcw.InitAdjutant(null, adjutantData, slot, LoadVSAdjCallback, 27);
+                    m_kGamePlayScene.InitAdjutant(null, adjutantData, slot, LoadVSAdjCallback, 27);
                     break;
                 }
             }
@@ -2422,12 +2415,12 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
 
-        if (dcw == null)
+        if (m_kGamePlayScene == null)
         {
             return;
         }
 
-        if (dcw.IsPaused)
+        if (m_kGamePlayScene.IsPaused)
         {
             return;
         }
@@ -2490,7 +2483,7 @@ public class GuildWarBattle : GameContentsBasic
             // Example: HP 450 of max 600 gives a bar at 0.75.
             float hpRate = (float)myLeaders[myTroopsIndex].GetHP() / (float)myLeaders[myTroopsIndex].nMaxHP;
             myLeaderHpBar.SetValue(hpRate);
-            dcw.SetMyCommanderHpRate(hpRate);
+            m_kGamePlayScene.SetMyCommanderHpRate(hpRate);
 
             Transform headBone = myLeaders[myTroopsIndex].FindBone("Bip01 Head");
             Camera uiCamera = UICamera.cachedCamera;
@@ -2513,7 +2506,7 @@ public class GuildWarBattle : GameContentsBasic
             NGUITools.SetActive(otherLeaderHpBar.gameObject, (otherLeaders[otherTroopsIndex].GetHP() > 0));
             float hpRate = (float)otherLeaders[otherTroopsIndex].GetHP() / (float)otherLeaders[otherTroopsIndex].nMaxHP;
             otherLeaderHpBar.SetValue(hpRate);
-            dcw.SetOtherCommanderHpRate(hpRate);
+            m_kGamePlayScene.SetOtherCommanderHpRate(hpRate);
 
             Transform headBone = otherLeaders[otherTroopsIndex].FindBone("Bip01 Head");
             Camera uiCamera = UICamera.cachedCamera;
@@ -2538,7 +2531,7 @@ public class GuildWarBattle : GameContentsBasic
                 Transform headBone = myAdjutants[i].FindBone("Bip01 Head");
                 SetHpBarPos(true, i, headBone.position);
 
-                dcw.UpdateAdjutantHPRate(myAdjutants[i].GetAdjutant().strID, (float)myAdjutants[i].GetHP() / (float)myAdjutants[i].nMaxHP);
+                m_kGamePlayScene.UpdateAdjutantHPRate(myAdjutants[i].GetAdjutant().strID, (float)myAdjutants[i].GetHP() / (float)myAdjutants[i].nMaxHP);
 
                 // 저장
                 GuildWarTroopsInfo troops = null;
@@ -2734,7 +2727,7 @@ public class GuildWarBattle : GameContentsBasic
                             troopsName = troops.strTroopsName; // 사용자 지정 
                         }
 
-                        dcw.SetBattleTroopsName(string.Format(DataManager.TEXT("{0} Troops"), troopsName));
+                        m_kGamePlayScene.SetBattleTroopsName(string.Format(DataManager.TEXT("{0} Troops"), troopsName));
                     }
                 }
                 else
@@ -2900,7 +2893,7 @@ public class GuildWarBattle : GameContentsBasic
                 if (errorType == E_ERROR_TYPE.SUCCESS)
                 {
                     MyGuildWarData.ParseSCV_UpdateTroopItems(packet["updateItems"].AsArray);
-                    dcw.UpdatePotionCount(MyGuildWarData.GetTotalPotionCount());
+                    m_kGamePlayScene.UpdatePotionCount(MyGuildWarData.GetTotalPotionCount());
 
                     string soundPath = "FX/Skill_FX/Skill_Buff_01";
                     MainController.soundMgr.PlaySoundInResource(soundPath, 1.0f);
@@ -2914,7 +2907,7 @@ public class GuildWarBattle : GameContentsBasic
                 }
             }
 
-            dcw.ࠅ.guildWarUI.usePotionButton.enabled = true;
+            m_kGamePlayScene.ui.guildWarUI.usePotionButton.enabled = true;
 
         }));
     }
@@ -2965,13 +2958,13 @@ public class GuildWarBattle : GameContentsBasic
 
         if (potionCoolTime != 0)
         {
-            dcw.UpdatePotionCoolTime(1 - (usedTime / potionCoolTime));
+            m_kGamePlayScene.UpdatePotionCoolTime(1 - (usedTime / potionCoolTime));
         }
 
         if (usedTime > potionCoolTime)
         {
             potionUseTime = 0f;
-            dcw.UpdatePotionCoolTime(0);
+            m_kGamePlayScene.UpdatePotionCoolTime(0);
         }
     }
 
@@ -2993,9 +2986,9 @@ public class GuildWarBattle : GameContentsBasic
 
         endGameTime = 0f;
 
-        if (dcw != null)
+        if (m_kGamePlayScene != null)
         {
-            dcw.HideControlUI();
+            m_kGamePlayScene.HideControlUI();
         }
         isBattleEnd = true;
 
@@ -3058,13 +3051,13 @@ public class GuildWarBattle : GameContentsBasic
 
     protected void OnWinFX()
     {
-        dcw.HideControlUI();
-        dcw.OnAdjutantPVPWinFx();
+        m_kGamePlayScene.HideControlUI();
+        m_kGamePlayScene.OnAdjutantPVPWinFx();
     }
 
     protected void OnLoseFX()
     {
-        dcw.OnAdjutantPVPLose();
+        m_kGamePlayScene.OnAdjutantPVPLose();
     }
 
     /// <summary>
@@ -3084,7 +3077,7 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         clearTime = 0f;
-        NGUITools.SetActive(dcw.ࠅ.EffectPanel.gameObject, false);
+        NGUITools.SetActive(m_kGamePlayScene.ui.EffectPanel.gameObject, false);
 
         GameObject resultPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_GuildWarBattleResult") as GameObject;
         GameObject resultObj = Object.Instantiate(resultPrefab, Vector3.zero, Quaternion.identity) as GameObject;
@@ -3222,7 +3215,7 @@ public class GuildWarBattle : GameContentsBasic
             dialogCamObj = null;
         }
         
-        dialogCamObj = UnityEngine.Object.Instantiate(dcw.pvpDialogCam, player.anim[0].transform.position, player.anim[0].transform.rotation) as GameObject;
+        dialogCamObj = UnityEngine.Object.Instantiate(m_kGamePlayScene.pvpDialogCam, player.anim[0].transform.position, player.anim[0].transform.rotation) as GameObject;
         SmoothLookAtCam lookAtCam = dialogCamObj.GetComponentInChildren<SmoothLookAtCam>();
 
         Transform neckBone = player.FindBone("Bip01 Neck");
@@ -3262,7 +3255,7 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         SetDialogCam(otherMountPlayer, 1);
-        dcw.SetPVPDialog(1, otherUserInfo.Nick, otherMountPlayer.stCharData.bxc, string.Empty);
+        m_kGamePlayScene.SetPVPDialog(1, otherUserInfo.Nick, otherMountPlayer.stCharData.bxc, string.Empty);
 
         myDialogTime = 0f;
         otherDialogTime = MainController.curTime;
@@ -3294,7 +3287,7 @@ public class GuildWarBattle : GameContentsBasic
             dialogCamObj = null;
         }
 
-        dcw.SetPVPDialog(2, string.Empty, string.Empty, string.Empty);
+        m_kGamePlayScene.SetPVPDialog(2, string.Empty, string.Empty, string.Empty);
         OnMountVSResult();
         FirstLoadAdjutant();
     }
@@ -3323,7 +3316,7 @@ public class GuildWarBattle : GameContentsBasic
             if (myMountPlayer.myMount == null)
             {
                 myMountPlayer.SetMount(myMount);
-                dcw.HideControlUI();
+                m_kGamePlayScene.HideControlUI();
             }
 
             if (otherMountPlayer.myMount == null)
@@ -3366,7 +3359,7 @@ public class GuildWarBattle : GameContentsBasic
             startDialogTime = 0f;
 
             SetDialogCam(myMountPlayer, 0);
-            dcw.SetPVPDialog(1, myUserInfo.Nick, myMountPlayer.stCharData.bxc, string.Empty);
+            m_kGamePlayScene.SetPVPDialog(1, myUserInfo.Nick, myMountPlayer.stCharData.bxc, string.Empty);
         }
     }
 
@@ -3382,11 +3375,11 @@ public class GuildWarBattle : GameContentsBasic
             return;
         }
         
-        dcw.SetSlowMotion(SlowMotionRate);
+        m_kGamePlayScene.SetSlowMotion(SlowMotionRate);
 
         vsSlowTime = 0f;
 
-        dcw.SetPVPDialogMessage(string.Empty);
+        m_kGamePlayScene.SetPVPDialogMessage(string.Empty);
     }
 
     /// <summary>
@@ -3464,7 +3457,7 @@ public class GuildWarBattle : GameContentsBasic
             horseCam.animation.Play("HorseCam@Defense");
         }
 
-        dcw.SetPVPDialog(0, string.Empty, string.Empty, string.Empty);
+        m_kGamePlayScene.SetPVPDialog(0, string.Empty, string.Empty, string.Empty);
     }
 
     /// <summary>
@@ -3502,12 +3495,12 @@ public class GuildWarBattle : GameContentsBasic
             rotation = Quaternion.Euler(0f, -90f, 0f);
         }
         mount = Mount.Instantiate(mountPrefab, position, rotation) as Mount;
-        mount.transform.parent = dcw.transform;
+        mount.transform.parent = m_kGamePlayScene.transform;
         mount.nMountIndex = mountIndex;
 
         // The scene's mount list is refreshed so the new mount gets an id.
-        dcw.mounts = dcw.GetComponentsInChildren<Mount>();
-        dcw.InitMountID();
+        m_kGamePlayScene.mounts = m_kGamePlayScene.GetComponentsInChildren<Mount>();
+        m_kGamePlayScene.InitMountID();
 
         string soundPath = "FX/InGAME/Get_Jing";
         MainController.soundMgr.PlaySoundInResource(soundPath, 1.0f);
@@ -3521,7 +3514,7 @@ public class GuildWarBattle : GameContentsBasic
         Vector3 position = Vector3.zero;
 
         position.z = 1021f;
-        position.y = dcw.GetHeight(position);
+        position.y = m_kGamePlayScene.GetHeight(position);
 
         GameObject fxObj = Object.Instantiate(fxPrefab, position, Quaternion.identity) as GameObject;
         UnityEngine.Object.Destroy(fxObj, 5f);
@@ -3690,7 +3683,7 @@ public class GuildWarBattle : GameContentsBasic
         if (uiObj != null)
         {
             pvpUI = uiObj.GetComponent<NGUIGuildWarBattlePVP>();
-            pvpUI.InitPVPInfo(myMountPlayer.stCharData, otherMountPlayer.stCharData, dcw);
+            pvpUI.InitPVPInfo(myMountPlayer.stCharData, otherMountPlayer.stCharData, m_kGamePlayScene);
             pvpUI.SetMode(NGUIGuildWarBattlePVP.eMode.SELECT_COMMAND);
             autoSettingTime = MainController.curTime;
         }
@@ -4414,7 +4407,7 @@ public class GuildWarBattle : GameContentsBasic
         // Clearing pingTime stops the ping cycle from rescheduling here.
         pingTime = 0f; // 핑체크 타이머 초기화
 
-        NGUITools.SetActive(dcw.ࠅ.EffectPanel.gameObject, false);
+        NGUITools.SetActive(m_kGamePlayScene.ui.EffectPanel.gameObject, false);
 
         if (pvpUI != null)
         {
@@ -4449,13 +4442,13 @@ public class GuildWarBattle : GameContentsBasic
             horseCam = null;
         }
 
-        dcw.EndMountScene();
+        m_kGamePlayScene.EndMountScene();
 
-        dcw.det.enabled = false;
+        m_kGamePlayScene.playerCamera.enabled = false;
 
         battleCamera.enabled = true;
 
-        dcw.ShowControlUI();
+        m_kGamePlayScene.ShowControlUI();
 
         zoomInTime = MainController.curTime;
 

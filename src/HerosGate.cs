@@ -6,7 +6,6 @@ public class HerosGate
 	public static stHerosGate pInfo;
 	// Other names callers use for the current gate in pInfo.
 	public static stHerosGate m_HeroBattleData { get { return pInfo; } set { pInfo = value; } }
-	public static stHerosGate elj { get { return pInfo; } set { pInfo = value; } }
 	public static stHerosGate m_SelectedData { get { return pInfo; } set { pInfo = value; } }
 	public static stHerosGate stHerosGateData { get { return pInfo; } set { pInfo = value; } }
 	

@@ -964,7 +964,7 @@ public class Human : Attacker
 			GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 			if( gameScene == null ) return;
 			
-			if( gameScene.pvpRealTime.hfk == false )
+			if( gameScene.pvpRealTime.bAIMode == false )
 			{
 				if( agent != null && agent.enabled == true )
 				{
@@ -1016,11 +1016,11 @@ public class Human : Attacker
 		string strAttacker = string.Empty;
 		if( GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER )
 		{
-			strAttacker = "P_" + gameScene.pvpRealTime.ࠁ.ToString();
+			strAttacker = "P_" + gameScene.pvpRealTime.currMyPlayer.ToString();
 		}
 		else if( GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT )
 		{
-			int myIndex = gameScene.pvpRealTime.ࠁ;
+			int myIndex = gameScene.pvpRealTime.currMyPlayer;
 			if( this == gameScene.adjutants[1] )
 			{
 				myIndex += 3;
@@ -1376,7 +1376,7 @@ public class Human : Attacker
 
 		if (shaderDamage == null)
 			return 0;
-		if (gameScene.ࠂ == null)
+		if (gameScene.BloodShader == null)
 			return 0;
 
 		// The base version only tints the mesh and returns 0. Subclasses apply the damage.
@@ -1539,7 +1539,7 @@ public class Human : Attacker
 		}
 		else if( nHumanControlType >= 1 && nHumanControlType <= 6 )
 		{
-			if( gameScene.pvpRealTime != null && gameScene.pvpRealTime.hfk == true )
+			if( gameScene.pvpRealTime != null && gameScene.pvpRealTime.bAIMode == true )
 			{
 				if( nSummonMobIndex_1 > 0 )
 				{
@@ -1556,11 +1556,11 @@ public class Human : Attacker
 				string strMyHashCode = string.Empty;
 				if( GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER )
 				{
-					strMyHashCode = "P_" + gameScene.pvpRealTime.ࠁ.ToString();
+					strMyHashCode = "P_" + gameScene.pvpRealTime.currMyPlayer.ToString();
 				}
 				else if( GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT )
 				{
-					int myIndex = gameScene.pvpRealTime.ࠁ;
+					int myIndex = gameScene.pvpRealTime.currMyPlayer;
 					if( this == gameScene.adjutants[1] )
 					{
 						myIndex += 3;
@@ -1809,16 +1809,16 @@ public class Human : Attacker
 			{
 				gameScene.player.AffectSkill( this, skillData.strFXDamage );
 				
-				for( int i = 0; i < gameScene.mobRaid.eux.Length; i++ )
+				for( int i = 0; i < gameScene.mobRaid.m_arrayMyAdjutants.Length; i++ )
 				{
-					if( gameScene.mobRaid.eux[ i ] == this )
+					if( gameScene.mobRaid.m_arrayMyAdjutants[ i ] == this )
 					{
 						continue;
 					}
 					
-					if( gameScene.mobRaid.eux[ i ] != null && gameScene.mobRaid.eux[ i ].GetClan() == m_CalnType )
+					if( gameScene.mobRaid.m_arrayMyAdjutants[ i ] != null && gameScene.mobRaid.m_arrayMyAdjutants[ i ].GetClan() == m_CalnType )
 					{
-						gameScene.mobRaid.eux[ i ].AffectSkill( this, skillData.strFXDamage );
+						gameScene.mobRaid.m_arrayMyAdjutants[ i ].AffectSkill( this, skillData.strFXDamage );
 					}
 				}
 			}
@@ -1846,11 +1846,11 @@ public class Human : Attacker
 			{
 				if (gameScene.dominionPlay != null)
 				{
-					gameScene.dominionPlay.cwx[gameScene.dominionPlay.ࠋ].AffectSkill( this, skillData.strFXDamage );
+					gameScene.dominionPlay.vsPlayers[gameScene.dominionPlay.vsSlot].AffectSkill( this, skillData.strFXDamage );
 				}
 				else if (gameScene.dominionRevolt != null)
 				{
-					gameScene.dominionRevolt.cwz[gameScene.dominionRevolt.ࠋ].AffectSkill( this, skillData.strFXDamage );
+					gameScene.dominionRevolt.vsPlayers[gameScene.dominionRevolt.vsSlot].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 			else if (this == gameScene.player)
@@ -1869,12 +1869,12 @@ public class Human : Attacker
 			{
 				if (gameScene.dominionPlay != null)
 				{
-					gameScene.dominionPlay.cwy[gameScene.dominionPlay.ࠋ,0].AffectSkill( this, skillData.strFXDamage );
-					gameScene.dominionPlay.cwy[gameScene.dominionPlay.ࠋ,1].AffectSkill( this, skillData.strFXDamage );
+					gameScene.dominionPlay.vsAdjutants[gameScene.dominionPlay.vsSlot,0].AffectSkill( this, skillData.strFXDamage );
+					gameScene.dominionPlay.vsAdjutants[gameScene.dominionPlay.vsSlot,1].AffectSkill( this, skillData.strFXDamage );
 				}
 				else if (gameScene.dominionRevolt != null)
 				{
-					gameScene.dominionRevolt.cwz[gameScene.dominionRevolt.ࠋ].AffectSkill( this, skillData.strFXDamage );
+					gameScene.dominionRevolt.vsPlayers[gameScene.dominionRevolt.vsSlot].AffectSkill( this, skillData.strFXDamage );
 				}
 			}
 		}
@@ -2234,10 +2234,10 @@ public class Human : Attacker
 					{
 						for( int i = 0; i < 2; i++ )
 						{
-							if( gameScene.pvpRealTime.hfu[ gameScene.pvpRealTime.hfw, i ] != null )
+							if( gameScene.pvpRealTime.adjutantVS[ gameScene.pvpRealTime.currSubPlayer, i ] != null )
 							{
-								gameScene.pvpRealTime.hfu[ gameScene.pvpRealTime.hfw, i ].UpdateATT();
-								gameScene.pvpRealTime.hfu[ gameScene.pvpRealTime.hfw, i ].UpdateDEF();
+								gameScene.pvpRealTime.adjutantVS[ gameScene.pvpRealTime.currSubPlayer, i ].UpdateATT();
+								gameScene.pvpRealTime.adjutantVS[ gameScene.pvpRealTime.currSubPlayer, i ].UpdateDEF();
 							}
 						}
 					}
@@ -2248,10 +2248,10 @@ public class Human : Attacker
 					{
 						for( int i = 0; i < 2; i++ )
 						{
-							if( gameScene.dominionPlay.cwy[ gameScene.dominionPlay.ࠋ, i ] != null )
+							if( gameScene.dominionPlay.vsAdjutants[ gameScene.dominionPlay.vsSlot, i ] != null )
 							{
-								gameScene.dominionPlay.cwy[ gameScene.dominionPlay.ࠋ, i ].UpdateATT();
-								gameScene.dominionPlay.cwy[ gameScene.dominionPlay.ࠋ, i ].UpdateDEF();
+								gameScene.dominionPlay.vsAdjutants[ gameScene.dominionPlay.vsSlot, i ].UpdateATT();
+								gameScene.dominionPlay.vsAdjutants[ gameScene.dominionPlay.vsSlot, i ].UpdateDEF();
 							}
 						}
 					}
@@ -3044,7 +3044,7 @@ public class Human : Attacker
 						{
 							DataManager.DebugLog( "<color=red>Send Die packet to Server</color>" );
 							
-							string strHumanHashCode = "P_" + gameScene.pvpRealTime.ࠁ.ToString();
+							string strHumanHashCode = "P_" + gameScene.pvpRealTime.currMyPlayer.ToString();
 							MainController.dataMgr.PVP_SendDie( strHumanHashCode );
 						}
 					}
@@ -3289,11 +3289,11 @@ public class Human : Attacker
 		string strAttacker = string.Empty;
 		if( GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER )
 		{
-			strAttacker = "P_" + gameScene.pvpRealTime.ࠁ.ToString();
+			strAttacker = "P_" + gameScene.pvpRealTime.currMyPlayer.ToString();
 		}
 		else if( GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT )
 		{
-			int myIndex = gameScene.pvpRealTime.ࠁ;
+			int myIndex = gameScene.pvpRealTime.currMyPlayer;
 			if( this == gameScene.adjutants[1] )
 			{
 				myIndex += 3;
@@ -3523,7 +3523,7 @@ public class Human : Attacker
 					{
 						DataManager.DebugLog( "<color=red>Send Die packet to Server</color>" );
 						
-						string strHumanHashCode = "P_" + gameScene.pvpRealTime.ࠁ.ToString();
+						string strHumanHashCode = "P_" + gameScene.pvpRealTime.currMyPlayer.ToString();
 						MainController.dataMgr.PVP_SendDie( strHumanHashCode );
 					}
 				}
@@ -3557,15 +3557,15 @@ public class Human : Attacker
 	/// </summary>
 	private void ShowSumSameTickDamageFont( int damage, NGUIDamageFont.EDamageType damageType, float offsetY = 2f )
 	{
-		if( atckrDmgFnt[ (int)damageType ].elq != MainController.curTime )
+		if( atckrDmgFnt[ (int)damageType ].fSumTick != MainController.curTime )
 		{
 			atckrDmgFnt[ (int)damageType ].Clear();
 		}
 		
-		if( atckrDmgFnt[ (int)damageType ].elp == null )
+		if( atckrDmgFnt[ (int)damageType ].damageFont == null )
 		{
-			atckrDmgFnt[ (int)damageType ].elq = MainController.curTime;
-			atckrDmgFnt[ (int)damageType ].elr = damage;
+			atckrDmgFnt[ (int)damageType ].fSumTick = MainController.curTime;
+			atckrDmgFnt[ (int)damageType ].nSumDamage = damage;
 			
 			GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 			if( gameScene == null ) return;
@@ -3573,12 +3573,12 @@ public class Human : Attacker
 			Vector3 pos = anim[ 0 ].transform.position;
 			pos.y += offsetY;
 			
-			atckrDmgFnt[ (int)damageType ].elp = gameScene.ShowDamageFont( pos, atckrDmgFnt[ (int)damageType ].elr, damageType );
+			atckrDmgFnt[ (int)damageType ].damageFont = gameScene.ShowDamageFont( pos, atckrDmgFnt[ (int)damageType ].nSumDamage, damageType );
 		}
 		else
 		{
-			atckrDmgFnt[ (int)damageType ].elr += damage;
-			atckrDmgFnt[ (int)damageType ].elp.SetDamageText( atckrDmgFnt[ (int)damageType ].elr.ToString() );
+			atckrDmgFnt[ (int)damageType ].nSumDamage += damage;
+			atckrDmgFnt[ (int)damageType ].damageFont.SetDamageText( atckrDmgFnt[ (int)damageType ].nSumDamage.ToString() );
 		}
 	}
 	

@@ -30,7 +30,6 @@ public class MobRaid
 	protected	GamePlayScene		m_MainScene;
 
 	public		Adjutant[]			m_arrayMyAdjutants;
-	public		Adjutant[]			eux { get { return m_arrayMyAdjutants; } set { m_arrayMyAdjutants = value; } }
 	public		Adjutant[]			adjutants { get { return m_arrayMyAdjutants; } set { m_arrayMyAdjutants = value; } }
 	/// <summary>How many companions the raid fields: the slots of m_arrayMyAdjutants.</summary>
 	public		int					nAdjutantCount { get { return (m_arrayMyAdjutants != null) ? m_arrayMyAdjutants.Length : RAID_ADJUTANT_NUM; } }
@@ -40,11 +39,9 @@ public class MobRaid
 	protected	Vector2[]			m_vAdjutantPosition;
 
 	public		int					m_nTotalDamage;
-	public		int					ࢽ { get { return m_nTotalDamage; } set { m_nTotalDamage = value; } }
 	public		int					m_nCurrentRoundDamage;
-	public		int					ࢭ { get { return m_nCurrentRoundDamage; } set { m_nCurrentRoundDamage = value; } }
 	/// <summary>1 when the player gave the guardian battle up (sent as GiveUp with the result).</summary>
-	public		int					evb;
+	public		int					nGiveUp;
 	public		int					m_nRaidScore;
 
 	public		int					m_nSlotCount;
@@ -57,7 +54,6 @@ public class MobRaid
 	public static float				bossStartTime { get { return m_fSoundChangeTime; } }
 	public static float				initMobTime { get { return m_fSoundChangeTime; } }
 	public static float				timerInvasionTime { get { return m_fSoundChangeTime; } }
-	public static float				evf { get { return m_fSoundChangeTime; } }
 	/// <summary>The most guardian damage one battle reports: the HP the guardian had left.</summary>
 	public static int				D_SPECIAL_LIMIT_DAMAGE { get { return iGuardianMaxHp; } }
 

@@ -372,7 +372,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			// leaving only the JSON body.
 			string text = strResult.Substring(20);
 			DataManager.DebugLog("strJSON : " + text);
-			PVPRealTime.ࢤ = JSON.Parse(text);
+			PVPRealTime.recvData = JSON.Parse(text);
 			GamePlayScene.nGamePlayType = 4;
 			int index = DataManager.Instance.CurrentDominionInfo.ࠓ;
 			stDominionData stDominionData;
@@ -381,7 +381,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				DataManager.DebugLogError("Can't find Dominion : " + index);
 				return;
 			}
-			PVPRealTime.ࢊ = 1;
+			PVPRealTime.nPVPType = 1;
 			DataManager.SetEpisode(DataManager.CurrentCharacterData.ࠌ, 0, stDominionData.episode);
 			base.SendMessageUpwards("StartDefencePVP", stDominionData.stageNum);
 		}

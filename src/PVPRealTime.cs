@@ -170,14 +170,11 @@ public class PVPRealTime
 	// Other names the code reads the same values under.
 	public static int IsPVP { get { return nPVPType; } set { nPVPType = value; } }
 	public static int pvpType { get { return nPVPType; } set { nPVPType = value; } }
-	public static int ࢊ { get { return nPVPType; } set { nPVPType = value; } }
-	public int ࠁ { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int nMyIndex { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int nMySlot { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int myID { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int mid { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int nPosX { get { return currMyPlayer; } set { currMyPlayer = value; } }
-	public int hfw { get { return currSubPlayer; } set { currSubPlayer = value; } }
 	public int myMapIdx { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int vsMapIdx { get { return currSubPlayer; } set { currSubPlayer = value; } }
 	public Adjutant[,] playerMobs { get { return adjutantVS; } set { adjutantVS = value; } }
@@ -199,18 +196,14 @@ public class PVPRealTime
 	public int nAlly { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int target_player_key { get { return currSubPlayer; } set { currSubPlayer = value; } }
 	public int nTargetIndex { get { return currSubPlayer; } set { currSubPlayer = value; } }
-	public Adjutant[,] hfu { get { return adjutantVS; } set { adjutantVS = value; } }
-	public Player[] hft { get { return playerVS; } set { playerVS = value; } }
 	public int nHumanID { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int myPlyIndex { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int m_nControllPlayerSlot { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public int m_nMobID { get { return currMyPlayer; } set { currMyPlayer = value; } }
 	public Adjutant[,] m_HPlayerAdjutant { get { return adjutantVS; } set { adjutantVS = value; } }
-	public bool hfk { get { return bAIMode; } set { bAIMode = value; } }
 	// The room info the battle starts from (team, nickname, account...), set before the scene loads.
 	public static SimpleJSON.JSONNode ndoc { get { return recvData; } set { recvData = value; } }
 	public static SimpleJSON.JSONNode pvp_data { get { return recvData; } set { recvData = value; } }
-	public static SimpleJSON.JSONNode ࢤ { get { return recvData; } set { recvData = value; } }
 	public static SimpleJSON.JSONNode s_pvp_startedRoomInfo { get { return recvData; } set { recvData = value; } }
 	public static SimpleJSON.JSONNode recvTable { get { return recvData; } set { recvData = value; } }
 	public static int tableType { get { return nPVPType; } set { nPVPType = value; } }
@@ -227,8 +220,6 @@ public class PVPRealTime
 	public bool bDisconnected { get { return bAIMode; } set { bAIMode = value; } }
 	public bool isEnemyAIOn { get { return bAIMode; } set { bAIMode = value; } }
 	public bool IsFlag { get { return bAIMode; } set { bAIMode = value; } }
-	/// <summary>The other player is driven here (AI mode), so its speed is updated locally.</summary>
-	public bool hgs { get { return bAIMode; } set { bAIMode = value; } }
 	public bool isNetPlaying { get { return isPlaying; } }
 	/// <summary>The battle runs without the other player (simulation): nothing is sent.</summary>
 	public bool m_bTestMode { get { return isSimulation; } set { isSimulation = value; } }

@@ -326,7 +326,7 @@ public partial class Player : Human
 		{
 			// Control type 1 sends its attack to the PVP opponent and uses the character position
 			// when vecTarget is zero.
-			dir = scene.pvpRealTime.hft[scene.pvpRealTime.hfw].transform.position - transform.position;
+			dir = scene.pvpRealTime.playerVS[scene.pvpRealTime.currSubPlayer].transform.position - transform.position;
 			dir.y = 0f;
 			if (nAttack != 10)
 			{
@@ -338,7 +338,7 @@ public partial class Player : Human
 				pos = transform.position;
 			}
 			Vector3 rot = anim[0].transform.rotation.eulerAngles;
-			string playerKey = "P_" + scene.pvpRealTime.ࠁ.ToString();
+			string playerKey = "P_" + scene.pvpRealTime.currMyPlayer.ToString();
 			MainController.dataMgr.PVP_SendAttack(playerKey, nAttack, skillData.nID, pos.x, pos.y, pos.z, rot.x, rot.y, rot.z);
 		}
 
@@ -552,13 +552,13 @@ public partial class Player : Human
 		// Unlike the check above, scene is not tested for null before this point.
 		if (scene.mobRaid != null)
 		{
-			for (int i = 0; i < scene.mobRaid.eux.Length; i++)
+			for (int i = 0; i < scene.mobRaid.m_arrayMyAdjutants.Length; i++)
 			{
-				if (scene.mobRaid.eux[i] != null && scene.mobRaid.eux[i].GetHP() > 0)
+				if (scene.mobRaid.m_arrayMyAdjutants[i] != null && scene.mobRaid.m_arrayMyAdjutants[i].GetHP() > 0)
 				{
 					float adjutantBase = stCharData.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL);
 					float adjutantRate = stCharData.GetEffect(DataManager.m_nEF_ADJUTANTHP_PASSIVE_STEAL_RATE) * 0.01f;
-					scene.mobRaid.eux[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
+					scene.mobRaid.m_arrayMyAdjutants[i].AddHP((int)(adjutantBase + nDamage * adjutantRate));
 				}
 			}
 			scene.mobRaid.UpdateAdjutantHP();
@@ -706,7 +706,7 @@ public partial class Player : Human
 			// e.g. ATT 1000 with 10 gives 100. Control type 1 gets it only when cjk is empty, and
 			// type 4 only when cjk is not empty.
 			int buffATT = (int)(nATT * buff[0] / 100f);
-			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length == 0)
+			if (PVPRealTime.nPVPType == 1 && DataManager.dominionAttackUID.Length == 0)
 			{
 				defendedBuff = buffATT;
 			}
@@ -715,7 +715,7 @@ public partial class Player : Human
 		{
 			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
 			int buffATT = (int)(nATT * buff[0] / 100f);
-			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length > 0)
+			if (PVPRealTime.nPVPType == 1 && DataManager.dominionAttackUID.Length > 0)
 			{
 				defendedBuff = buffATT;
 			}
@@ -738,7 +738,7 @@ public partial class Player : Human
 		{
 			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
 			int buffDEF = (int)(nDEF * buff[1] / 100f);
-			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length == 0)
+			if (PVPRealTime.nPVPType == 1 && DataManager.dominionAttackUID.Length == 0)
 			{
 				defendedBuff = buffDEF;
 			}
@@ -747,7 +747,7 @@ public partial class Player : Human
 		{
 			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
 			int buffDEF = (int)(nDEF * buff[1] / 100f);
-			if (PVPRealTime.ࢊ == 1 && DataManager.dominionAttackUID.Length > 0)
+			if (PVPRealTime.nPVPType == 1 && DataManager.dominionAttackUID.Length > 0)
 			{
 				defendedBuff = buffDEF;
 			}
@@ -803,9 +803,9 @@ public partial class Player : Human
 			MainController.soundMgr.PlaySoundInResource(sound, 1f);
 		}
 
-		// Only when scene.ࡡ is null and the tutorial steps 3 and 7 are not running can HP actually
+		// Only when scene.tutorialMode is null and the tutorial steps 3 and 7 are not running can HP actually
 		// reach 0; the PVP HP update is sent only from this branch.
-		if (scene.ࡡ == null && !Singleton<TutorialUIManager>.Instance.IsTutorial(3, 7))
+		if (scene.tutorialMode == null && !Singleton<TutorialUIManager>.Instance.IsTutorial(3, 7))
 		{
 			this.nHP = nHP;
 			if (this.nHP < 0)

@@ -394,7 +394,7 @@ public partial class Player : Human
 
                 Vector3 vRot = anim[0].transform.rotation.eulerAngles;
                 
-                string strSenderID = "P_" + scene.pvpRealTime.ࠁ.ToString();
+                string strSenderID = "P_" + scene.pvpRealTime.currMyPlayer.ToString();
                 MainController.dataMgr.PVP_SendPos(strSenderID, 1, vecRollEnd.x, vecRollEnd.y, vecRollEnd.z, vRot.x, vRot.y, vRot.z);
             }
         }
@@ -461,7 +461,7 @@ public partial class Player : Human
 
         if (scene != null && scene.pvpRealTime != null)
         {
-            string strSenderID = "P_" + scene.pvpRealTime.ࠁ.ToString();
+            string strSenderID = "P_" + scene.pvpRealTime.currMyPlayer.ToString();
             MainController.dataMgr.PVP_SendDash(strSenderID, vecDashEnd.x, vecDashEnd.y, vecDashEnd.z, vRot.x, vRot.y, vRot.z, fDashDuration);
         }
 
@@ -697,7 +697,7 @@ public partial class Player : Human
         // area during the dash-attack state.
         if (anim != null && anim[0] != null && UnityEngine.Input.GetMouseButton(0))
         {
-            NGUIInputImmediate ngInput = scene.ui.djk.GetComponent<NGUIInputImmediate>();
+            NGUIInputImmediate ngInput = scene.ui.ContolContainer.GetComponent<NGUIInputImmediate>();
             Vector2 vPos = UnityEngine.Input.mousePosition;
             if (ngInput.Contains(vPos))
             {
@@ -763,7 +763,7 @@ public partial class Player : Human
             t_time = 1.0f;
             vecDashStart = vecDashEnd = vecTarget;
             vecTarget = Vector3.zero;
-            if (scene.dga == 0.0f)
+            if (scene.WarpTime == 0.0f)
             {
                 EnableUpdateNavMesh();
             }
@@ -1007,7 +1007,7 @@ public partial class Player : Human
             return nAttack;
         }
 
-        if (gamePlayScene.dominionPlay != null && gamePlayScene.dominionPlay.ࢼ == false)
+        if (gamePlayScene.dominionPlay != null && gamePlayScene.dominionPlay.isStart == false)
         {
             return nAttack;
         }

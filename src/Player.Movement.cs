@@ -418,7 +418,7 @@ public partial class Player:Human {
 			return;
 		}
 		else if(nHumanControlType == 10 || (nHumanControlType == 4 && bAIMode == true)) {
-			if(scene.pvpRealTime != null && scene.pvpRealTime.hgs) {
+			if(scene.pvpRealTime != null && scene.pvpRealTime.bAIMode) {
 				UpdateSpeedOtherPlayer();
 			}
 			return;
@@ -556,7 +556,7 @@ public partial class Player:Human {
 					range = 2.8f;
 				}
 				if(scene.dgu == StageType.Week_Blitz) {
-					if(scene.dga == 0) {
+					if(scene.WarpTime == 0) {
 						EnableNavMesh();
 					}
 					// Week_Blitz stages move with no stop distance, toward the stage goal.
@@ -573,7 +573,7 @@ public partial class Player:Human {
 	}
 
 	/// <summary>
-	/// Priority order is ࡓ, then the selected gate, then the stage goal once no enemies remain,
+	/// Priority order is TargetMob, then the selected gate, then the stage goal once no enemies remain,
 	/// then a free step forward or backward. The facing then turns gradually toward the agent
 	/// destination.
 	/// </summary>
@@ -583,14 +583,14 @@ public partial class Player:Human {
 			return;
 		}
 		Vector3 dir = Vector3.zero;
-		if(scene.ࡓ != null && scene.ࡓ.IsCannotAttackAni() == false) {
-			SetTargetPositionAuto(scene.ࡓ.anim[0].transform.position,0);
+		if(scene.TargetMob != null && scene.TargetMob.IsCannotAttackAni() == false) {
+			SetTargetPositionAuto(scene.TargetMob.anim[0].transform.position,0);
 		}
-		else if(scene.ࠆ >= 0 && scene.ࠆ < scene.mobGateTriggers.Length && scene.mobGateTriggers[scene.ࠆ] != null) {
-			SetTargetPositionAuto(scene.mobGateTriggers[scene.ࠆ].transform.position,0);
+		else if(scene.MacroTrigger >= 0 && scene.MacroTrigger < scene.mobGateTriggers.Length && scene.mobGateTriggers[scene.MacroTrigger] != null) {
+			SetTargetPositionAuto(scene.mobGateTriggers[scene.MacroTrigger].transform.position,0);
 		}
 		else if(scene.GetAliveEnemyCount() == 0) {
-			SetTargetPositionAuto(scene.ࠤ,0);
+			SetTargetPositionAuto(scene.TargetPos,0);
 		}
 		else {
 			// The free step length is one unit of move speed. The second forward retry repeats the
@@ -644,7 +644,7 @@ public partial class Player:Human {
 			return;
 		}
 		if(scene.dgu == StageType.Week_Blitz){
-			SetTargetPositionAuto(scene.ࠤ,0);
+			SetTargetPositionAuto(scene.TargetPos,0);
 		}
 		else if(lastTarget!=null && lastTarget.IsValidMob() == true){
 			if(weapon == DataManager.m_nItemWeaponTypeBow ||
@@ -662,32 +662,32 @@ public partial class Player:Human {
 			}
 			SetTargetPositionAuto(lastTarget.anim[0].transform.position,range);
 		}
-		else if(scene.dgs != null && scene.dgs.IsValidMob() == true){
+		else if(scene.MacroMob != null && scene.MacroMob.IsValidMob() == true){
 			if(weapon == DataManager.m_nItemWeaponTypeBow ||
 			   weapon == DataManager.m_nItemWeaponTypeCrossbow) {
-				Vector3 diff = scene.dgs.anim[0].transform.position - transform.position;
-				float distance = diff.magnitude - scene.dgs.fRadius;
+				Vector3 diff = scene.MacroMob.anim[0].transform.position - transform.position;
+				float distance = diff.magnitude - scene.MacroMob.fRadius;
 				if(distance < 1) {
 					distance=1;
 				}
-				if(distance < range+fRadius && CanAttackByBow(scene.dgs.anim[0].transform.position) == false) {
+				if(distance < range+fRadius && CanAttackByBow(scene.MacroMob.anim[0].transform.position) == false) {
 					range=2.8f;
 				}
 			}
-			SetTargetPositionAuto(scene.dgs.anim[0].transform.position,range);
+			SetTargetPositionAuto(scene.MacroMob.anim[0].transform.position,range);
 		}
-		else if(scene.ࠆ >= 0 && scene.ࠆ < scene.mobGateTriggers.Length && scene.mobGateTriggers[scene.ࠆ] != null){
-			SetTargetPositionAuto(scene.mobGateTriggers[scene.ࠆ].transform.position,0);
+		else if(scene.MacroTrigger >= 0 && scene.MacroTrigger < scene.mobGateTriggers.Length && scene.mobGateTriggers[scene.MacroTrigger] != null){
+			SetTargetPositionAuto(scene.mobGateTriggers[scene.MacroTrigger].transform.position,0);
 		}
 		else if(GamePlayScene.nGamePlayType==ATTACK_SKILL_FIRST){
 			if(nHumanControlType == 23) {
-				SetTargetPositionAuto(scene.guildWarBattle.ego,0);
+				SetTargetPositionAuto(scene.guildWarBattle.otherLeaderPosition,0);
 			}
 			else {
-				SetTargetPositionAuto(scene.guildWarBattle.egp,0);
+				SetTargetPositionAuto(scene.guildWarBattle.myLeaderPosition,0);
 			}
 		}else{
-			SetTargetPositionAuto(scene.ࠤ,0);
+			SetTargetPositionAuto(scene.TargetPos,0);
 		}
 	}
 

@@ -300,9 +300,9 @@ public partial class Player : Human
 		// skipped.
 		UpdateDamage();
 		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
-		if (gamePlayScene == null || gamePlayScene.dhi)
+		if (gamePlayScene == null || gamePlayScene.isStarted)
 		{
-			if (GamePlayScene.nGamePlayType != 2 || !(MobRaid.evf != 0f))
+			if (GamePlayScene.nGamePlayType != 2 || !(MobRaid.m_fSoundChangeTime != 0f))
 			{
 				if (!UpdateMovingAttack())
 				{
@@ -348,11 +348,11 @@ public partial class Player : Human
 		}
 		EnableNavMesh();
 		GamePlayScene gamePlayScene = MainController.Instance.GetGamePlayScene();
-		// A pending ࡣ is cleared, and the warp point is stored in ࠤ in its place.
-		if (gamePlayScene != null && gamePlayScene.ࡣ != null)
+		// A pending TargetMarker is cleared, and the warp point is stored in TargetPos in its place.
+		if (gamePlayScene != null && gamePlayScene.TargetMarker != null)
 		{
-			gamePlayScene.ࡣ = null;
-			gamePlayScene.ࠤ = vecPos;
+			gamePlayScene.TargetMarker = null;
+			gamePlayScene.TargetPos = vecPos;
 		}
 	}
 

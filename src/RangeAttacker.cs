@@ -148,11 +148,11 @@ public class RangeAttacker : MonoBehaviour
 						{
 							// Slot tags for the PvP message. The second adjutant's slot is offset
 							// by 3 from the first.
-							text2 = "P_" + gamePlayScene.pvpRealTime.ࠁ.ToString();
+							text2 = "P_" + gamePlayScene.pvpRealTime.currMyPlayer.ToString();
 						}
 						else if (attacker2.GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT)
 						{
-							int num = gamePlayScene.pvpRealTime.ࠁ;
+							int num = gamePlayScene.pvpRealTime.currMyPlayer;
 							if (attacker2 == gamePlayScene.adjutants[1])
 							{
 								num += 3;
@@ -188,8 +188,8 @@ public class RangeAttacker : MonoBehaviour
 								if (!(zero.magnitude > fRadius))
 								{
 									bool flag2 = true;
-									// The last Damaged flag is cleared when hfk is set.
-									if (gamePlayScene.pvpRealTime.hfk)
+									// The last Damaged flag is cleared when bAIMode is set.
+									if (gamePlayScene.pvpRealTime.bAIMode)
 									{
 										flag2 = false;
 									}
@@ -201,13 +201,13 @@ public class RangeAttacker : MonoBehaviour
 									}
 									if (targetList[j].GetAttackType() == E_ATTACKER_TYPE.eAT_PLAYER)
 									{
-										string text4 = string.Format("\tP_{0}_{1}_{2}", gamePlayScene.pvpRealTime.hfw, num2, num3);
+										string text4 = string.Format("\tP_{0}_{1}_{2}", gamePlayScene.pvpRealTime.currSubPlayer, num2, num3);
 										text3 += text4;
 									}
 									else if (targetList[j].GetAttackType() == E_ATTACKER_TYPE.eAT_ADJUTANT)
 									{
-										int num4 = gamePlayScene.pvpRealTime.hfw;
-										if (targetList[j] == gamePlayScene.pvpRealTime.hfu[gamePlayScene.pvpRealTime.hfw, 1])
+										int num4 = gamePlayScene.pvpRealTime.currSubPlayer;
+										if (targetList[j] == gamePlayScene.pvpRealTime.adjutantVS[gamePlayScene.pvpRealTime.currSubPlayer, 1])
 										{
 											num4 += 3;
 										}

@@ -9,10 +9,9 @@ internal struct SumSameTickDamageFont
 	
 	public int sumCnt;
 
-	public float elq;		// the tick (MainController.curTime) whose damage is being summed
+	public float fSumTick;		// the tick (MainController.curTime) whose damage is being summed
 
-	public NGUIDamageFont elp { get { return damageFont; } set { damageFont = value; } }
-	public int elr { get { return (int)nSumSameTickDamage; } set { nSumSameTickDamage = value; } }
+	public int nSumDamage { get { return (int)nSumSameTickDamage; } set { nSumSameTickDamage = value; } }
 	
 	public void Clear()
 	{

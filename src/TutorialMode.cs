@@ -113,10 +113,10 @@ public class TutorialMode
 	/// </summary> 
 	public void InitDirArrow()
 	{
-		scene.ࡷ = MainController.dataMgr.LoadFXObj("test_arrow");
+		scene.dirArrowPrefab = MainController.dataMgr.LoadFXObj("test_arrow");
 
 		// 프리팹에 적용된 상태 그대로 생성한다.
-		dirArrow = (GameObject)Object.Instantiate(scene.ࡷ, Vector3.zero, Quaternion.identity);								// 프리팹 생성
+		dirArrow = (GameObject)Object.Instantiate(scene.dirArrowPrefab, Vector3.zero, Quaternion.identity);								// 프리팹 생성
 
 		// 프리팹을 적절한 object 의 자식으로 위치해 준다.
 		dirArrow.transform.parent = scene.player.transform;						// 캐릭터의 child 로 위치 설정
@@ -244,21 +244,21 @@ public class TutorialMode
 				isMob = true;
 			}
 		}
-		else if (scene.ࡣ != null)
+		else if (scene.TargetMarker != null)
 		{
-			targetPos = scene.ࡣ.transform.position;
+			targetPos = scene.TargetMarker.transform.position;
 		}
 		// 마운트 공격 시 화살표 표시
-		else if (scene.dff != null && scene.dff.bUsed == false)
+		else if (scene.currentMount != null && scene.currentMount.bUsed == false)
 		{
-			targetPos = scene.dff.Anim.transform.position;
+			targetPos = scene.currentMount.Anim.transform.position;
 		}
 		else
 		{
-			// With no mob, ࡣ or unused mount, the arrow points along the path, or at a drop
+			// With no mob, target marker or unused mount, the arrow points along the path, or at a drop
 			// trigger once no enemies are alive.
 			scene.GotoPath();
-			targetPos = scene.ࠤ;
+			targetPos = scene.TargetPos;
 
 			float distanceTrigger = float.MaxValue;
 			int iTriggerIdx = scene.player.FindNearTrigger(out distanceTrigger, false);
@@ -315,14 +315,14 @@ public class TutorialMode
 		scene.playerCamera.enabled = false;
 		scene.mainCamera.enabled = false;
 
-		scene.ࠔ = (SceneCamera)Object.Instantiate(scene.dev, Vector3.zero, Quaternion.identity);
-		scene.ࠔ.PlayAni(iaz);
+		scene.sceneCamera = (SceneCamera)Object.Instantiate(scene.sceneCameraPrefab, Vector3.zero, Quaternion.identity);
+		scene.sceneCamera.PlayAni(iaz);
 
 		// 프리팹의 child로 처리해서 카메라에게 원하는 위치를 적용해 준다..
 		// 에니메이션에 NGUITutorialUIDialog 의 대사를 출력 할 SendMessage Data 를 삽입한다.
-		scene.ࠔ.transform.parent = aMount.transform;
-		scene.ࠔ.transform.localPosition = Vector3.zero;
-		scene.ࠔ.transform.localRotation = Quaternion.identity;
+		scene.sceneCamera.transform.parent = aMount.transform;
+		scene.sceneCamera.transform.localPosition = Vector3.zero;
+		scene.sceneCamera.transform.localRotation = Quaternion.identity;
 	}
 
 	public void UpdateScenarioRideEnd()
@@ -503,7 +503,7 @@ public class TutorialMode
 			scene.playerCamera.enabled = false;
 			scene.mainCamera.enabled = false;
 
-			versusSceneObj = (GameObject)Object.Instantiate(scene.ࠈ, Vector3.zero, Quaternion.identity);
+			versusSceneObj = (GameObject)Object.Instantiate(scene.dialogCamPrefab, Vector3.zero, Quaternion.identity);
 			versusSceneObj.transform.parent = scene.player.transform;
 			versusSceneObj.transform.localPosition = Vector3.zero;
 			versusSceneObj.transform.localRotation = Quaternion.identity;
