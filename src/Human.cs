@@ -228,7 +228,6 @@ public class Human : Attacker
 	public static float fReflectDefBase = 300f;
 	// The defence curve's base: damage rate = 1.125 - DEF / (DEF + base).
 	public static float ARMOR_FACTOR { get { return fReflectDefBase; } }
-	// The same base as the team power's DEF divisor (GPGSManager's leaderboard score).
 	// The damage variance, from the Calculate table's Variance (set when the tables load).
 	public static float VARIANCE;
 

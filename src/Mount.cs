@@ -56,7 +56,6 @@ public class Mount : MonoBehaviour {
 	public static				int		ANIM_READY			 = Animator.StringToHash("Base Layer.Ready");
 	public static				int		ANIM_RIDE			 = Animator.StringToHash("Base Layer.Ride");
 	public static				int		ANIM_ATTACK			 = Animator.StringToHash("Base Layer.Attack1");
-	// The mounting state, under the name the riders check it by before they move off.
 	// The first step of the dash, while which the rider takes no move input.
 	public static int m_HASH_DASH_LEFTFOOT_START = Animator.StringToHash("Base Layer.Dash_LeftFoot_Start");
 

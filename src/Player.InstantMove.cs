@@ -297,15 +297,15 @@ public partial class Player : Human {
 		}
 		else if(weapon == DataManager.m_NoWeapon || weapon == DataManager.m_DefaultSpellWeapon)
 		{
-			if(myMount == null && skillData.nID == 0 && _67 != 10)
+			if(myMount == null && skillData.nID == 0 && GamePlayScene.nGamePlayType != 10)
 			{
 				bTriggered = true;
 				ShotArrow(0, string.Empty, string.Empty, 0);
 			}
 		}
 
-		// When _67 is 10 and a gate is found, opening it ends the hit; no enemy is damaged.
-		if(_67 == 10)
+		// When GamePlayScene.nGamePlayType is 10 and a gate is found, opening it ends the hit; no enemy is damaged.
+		if(GamePlayScene.nGamePlayType == 10)
 		{
 			int nDefGate = GetHitTrigger(true);
 			if(nDefGate >= 0 && nDefGate < sc.arrGateDefList.Length)
@@ -346,12 +346,12 @@ public partial class Player : Human {
 		}
 		else if(skillData.nID > 0 && skillData.nAttackType == DataManager.GetStringDefine("INSTANT_MOVE"))
 		{
-			// Dash skills hit backward from the landing point, and only while _3q is a valid slot.
+			// Dash skills hit backward from the landing point, and only while nMoveIndex is a valid slot.
 			// The range is the larger of the skill range and the attack range, floored at 2.8.
-			if((int)_3q >= 0 && (int)_3q < arrInstantMoveTarget.Length)
+			if((int)nMoveIndex >= 0 && (int)nMoveIndex < arrInstantMoveTarget.Length)
 			{
 				// On the final dash slot, the local camera is pointed back at this player.
-				if((int)_3q == arrInstantMoveTarget.Length - 1 && this == sc.myHuman)
+				if((int)nMoveIndex == arrInstantMoveTarget.Length - 1 && this == sc.myHuman)
 				{
 					sc.posTarget.target = transform;
 				}
@@ -837,7 +837,7 @@ public partial class Player : Human {
         }
 
 		//이동할 대상 체크
-		if((int)_3q < 0 || (int)_3q >= arrInstantMoveTarget.Length) 
+		if((int)nMoveIndex < 0 || (int)nMoveIndex >= arrInstantMoveTarget.Length) 
 		{
 			//이동할 대상이 없음.이동없이 종료, 벽 뒤에 이동도 대상이 없음.
 			if(this == sc.myHuman)
@@ -847,19 +847,19 @@ public partial class Player : Human {
 			return;
 		}
 		
-		Human targetHuman = arrInstantMoveTarget[(int)_3q];
+		Human targetHuman = arrInstantMoveTarget[(int)nMoveIndex];
 		if(targetHuman == null)
 		{
 			sc.posTarget.target = transform;
 			return;	
 		}
 		
-		// If the stored target died, the search is run again from slot _3q with the skill's
+		// If the stored target died, the search is run again from slot nMoveIndex with the skill's
 		// offset, so this slot and the later ones are refilled before moving.
 		if(targetHuman.GetHP() == 0)
 		{
-			GetInstantMoveTarget(skillData.nAttackDistance, (int)_3q);
-			targetHuman = arrInstantMoveTarget[(int)_3q];
+			GetInstantMoveTarget(skillData.nAttackDistance, (int)nMoveIndex);
+			targetHuman = arrInstantMoveTarget[(int)nMoveIndex];
 			
 			if(targetHuman == null)
 			{
@@ -909,28 +909,28 @@ public partial class Player : Human {
 			}
 		}
 		
-		// The transform and the _9l, _az and vecTarget fields all get the same position, so none
+		// The transform and the vecRollStart, vecRollEnd and vecTarget fields all get the same position, so none
 		// of them keeps the old place.
-		transform.position = _9l = _az = vecTarget = posTo;
+		transform.position = vecRollStart = vecRollEnd = vecTarget = posTo;
 		
 		// The facing is taken from the target toward posTo. In the example above that is (2,0,0).
 		vecDir = posTo - targetHuman.transform.position;
 		vecDir.y = 0;
 		SetCharDir(vecDir);
 
-        // The packet names the opponent as "P_" plus the PvP target key and sends the _9n
+        // The packet names the opponent as "P_" plus the PvP target key and sends the vecTarget
         // coordinates along with the facing.
         string strTargetID = "P_" + sc.posPvp.target_player_key.ToString();
 
 		//즉시 스킬 이동 처리 패킷 전송, 대시로 이동하는 경우 SetInstantMovePosNetwork에서 처리.
-		MainController.dataMgr.PVP_SendInstantMove(strTargetID, _9n.x, _9n.y, _9n.z, vecDir.x, vecDir.y, vecDir.z);
+		MainController.dataMgr.PVP_SendInstantMove(strTargetID, vecTarget.x, vecTarget.y, vecTarget.z, vecDir.x, vecDir.y, vecDir.z);
 
 		
 		// Advances to the next dash slot. Once past the last slot, the local camera goes back to
 		// following this player.
-		_3q++;
+		nMoveIndex++;
 		
-		if((int)_3q >= arrInstantMoveTarget.Length && this == sc.myHuman)
+		if((int)nMoveIndex >= arrInstantMoveTarget.Length && this == sc.myHuman)
 		{
 			sc.posTarget.target = transform;	
 		}
@@ -943,7 +943,7 @@ public partial class Player : Human {
 	/// </summary>
 	public void SetInstantMovePosNetwork(Vector3 vecPos, Vector3 vecDir)
 	{
-		transform.position = _9l = _az = vecTarget = vecPos;
+		transform.position = vecRollStart = vecRollEnd = vecTarget = vecPos;
 		SetCharDir(vecDir);
 	}
 
@@ -993,7 +993,7 @@ public partial class Player : Human {
 		}
 
 		//이동할 대상 체크
-		if((int)_3q < 0 || (int)_3q >= arrInstantMoveTarget.Length) 
+		if((int)nMoveIndex < 0 || (int)nMoveIndex >= arrInstantMoveTarget.Length) 
 		{
 			//이동할 대상이 없음.이동없이 종료, 벽 뒤에 이동도 대상이 없음.
 			if(this == sc.myHuman)
@@ -1003,7 +1003,7 @@ public partial class Player : Human {
 			return;
 		}
 		
-		Human targetHuman = arrInstantMoveTarget[(int)_3q];
+		Human targetHuman = arrInstantMoveTarget[(int)nMoveIndex];
 		if(targetHuman == null)
 		{
 			sc.posTarget.target = transform;
@@ -1012,8 +1012,8 @@ public partial class Player : Human {
 		
 		if(targetHuman.GetHP() == 0)
 		{
-			GetInstantMoveTarget(skillData.nAttackDistance, (int)_3q);
-			targetHuman = arrInstantMoveTarget[(int)_3q];
+			GetInstantMoveTarget(skillData.nAttackDistance, (int)nMoveIndex);
+			targetHuman = arrInstantMoveTarget[(int)nMoveIndex];
 			
 			if(targetHuman == null)
 			{
@@ -1061,15 +1061,15 @@ public partial class Player : Human {
 			}
 		}
 		
-		transform.position = _9l = _az = vecTarget = posTo;
+		transform.position = vecRollStart = vecRollEnd = vecTarget = posTo;
 
 	    vecDir = posTo - targetHuman.transform.position;
         vecDir.y = 0;
 		SetCharDir(vecDir);
 
-		_3q++;
+		nMoveIndex++;
 		
-		if((int)_3q >= arrInstantMoveTarget.Length && this == sc.myHuman)
+		if((int)nMoveIndex >= arrInstantMoveTarget.Length && this == sc.myHuman)
 		{
 			sc.posTarget.target = transform;
 		}

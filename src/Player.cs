@@ -119,9 +119,7 @@ public partial class Player : Human {
 	public stCharacter m_stPlayer { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter playerData { get { return stCharData; } set { stCharData = value; } }
 	public stCharacter charInfo { get { return stCharData; } set { stCharData = value; } }
-	protected Vector3 _9l { get { return vecRollStart; } set { vecRollStart = value; } }
 	public stCharacter ctCharTable { get { return stCharData; } set { stCharData = value; } }
-	/// <summary>The character's table row (read with stCharData's key when the player is set up).</summary>
 	// The hit-stop keeps the basic attack stiff and the input shut until it ends.
 	public float fStiffenMaintenanceTime { get { return fHitStopTime; } set { fHitStopTime = value; } }
 	public float fHitDelay { get { return fHitStopTime; } set { fHitStopTime = value; } }
@@ -132,20 +130,10 @@ public partial class Player : Human {
 	public Vector3 vecDestPosition { get { return vecNetworkCirclePos; } set { vecNetworkCirclePos = value; } }
 	/// <summary>The player's effect values: the character's and the active effects (GetEffect).</summary>
 	public Player effects { get { return this; } }
-	/// <summary>The divine weapon's scale on the total ATT and DEF (1: none).</summary>
-	/// <summary>The arrow an empty hit shoots: the empty hit's data (0 after a real hit).</summary>
-	/// <summary>Where an instant move put the player (sent to the PVP peer).</summary>
-	protected Vector3 _9n { get { return vecTarget; } set { vecTarget = value; } }
-	/// <summary>The kind of battle being played (GamePlayScene.nGamePlayType).</summary>
-	protected static int _67 { get { return GamePlayScene.nGamePlayType; } }
-	/// <summary>The flat damage every skill adds.</summary>
 	/// <summary>1 while the blink after a rebirth runs: the character is just coming back from death.</summary>
 	public int iComeBack { get { return fRebirthBlinkTime != 0f ? 1 : 0; } }
 	/// <summary>1 while a roll (a dodge) is playing.</summary>
 	public int pickChar { get { return IsRolling() ? 1 : 0; } }
-	/// <summary>A roll lasts as long as attacks stay barred after it starts; the default length of an attack move too.</summary>
-	/// <summary>The run speed factor over the table's move speed.</summary>
-	/// <summary>The least time between two mount smashes.</summary>
 	/// <summary>When the mount smash last hit (0: not yet).</summary>
 	protected float fMountSmashHitTime;
 	/// <summary>When a skill's hit event last fired with no earlier one pending (0: none); the PVP AI
@@ -155,7 +143,6 @@ public partial class Player : Human {
 	public float guardOpenStartTime;
 	/// <summary>The skill's damage percent, as GetSkillDamage stores it before use.</summary>
 	protected int nSkillDamagePercent;
-	protected Vector3 _az { get { return vecRollEnd; } set { vecRollEnd = value; } }
 
 	/// <summary>The index in anim of the body's animator (the one the weapon points follow).</summary>
 	protected const int humanAniRoot = 0;
@@ -199,7 +186,6 @@ public partial class Player : Human {
 	/// <summary>The end of the 0.2 second window the first basic-attack hit opens (0: none).</summary>
 	protected float fCommonHitWindow;
 	protected Human[] arrInstantMoveTarget { get { return targets; } set { targets = value; } }
-	protected int _3q { get { return nMoveIndex; } set { nMoveIndex = value; } }
 	/// <summary>The animator's shown "Speed", easing toward the move speed factor (fSpeed).</summary>
 
 	/// <summary>When the last roll (dodge) started; 0 before the first.</summary>
