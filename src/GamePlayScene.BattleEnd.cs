@@ -349,7 +349,7 @@ public partial class GamePlayScene : UIController
     public void LoadTutorialAdjCallback(int index, Adjutant adjutant)
     {
         this.adjutants[index] = adjutant;
-        TutorialSceneManager.iut.Next("NGUI_TutorialScene05");
+        TutorialSceneManager.Instance.Next("NGUI_TutorialScene05");
     }
 
     private void CreateTutorialAdjutant()
@@ -412,11 +412,11 @@ public partial class GamePlayScene : UIController
         }
         else
         {
-            // During the auto-play description scene, tutorialMode.ࢣ is turned off. OnTutorialSceneFinished
+            // During the auto-play description scene, tutorialMode.bTuto_AttEn is turned off. OnTutorialSceneFinished
             // turns it back on.
             if (!((UnityEngine.Object)scene).name.Contains("TutorialScene_AutoDesc") || this.tutorialMode == null)
                 return;
-            this.tutorialMode.ࢣ = false;
+            this.tutorialMode.bTuto_AttEn = false;
         }
     }
 
@@ -425,7 +425,7 @@ public partial class GamePlayScene : UIController
         DataManager.DebugLog("OnTutorialSceneStart");
         if (!((UnityEngine.Object)scene != (UnityEngine.Object)null) || !((UnityEngine.Object)scene).name.Contains("TutorialScene_AutoDesc") || this.tutorialMode == null)
             return;
-        this.tutorialMode.ࢣ = true;
+        this.tutorialMode.bTuto_AttEn = true;
     }
 
     public void OnTutorialResultEnd()

@@ -717,7 +717,7 @@ public partial class Player : Human {
 		anim[0].runtimeAnimatorController = aniController[1];
 		// These modes start already mounted and skip the mounting animation; MountEvent ignores
 		// the same modes.
-		if (GamePlayScene.gameMode == 1 || GamePlayScene.gameMode == 3 || GamePlayScene.gameMode == 4 || (GamePlayScene.gameMode == 0 && ScenarioMode.SCENARIO_WAIT_ANI == "MountScene02") || (GamePlayScene.gameMode == 6 && TutorialMode.iaz == "MountScene02") || GamePlayScene.gameMode == GAME_MODE_MOUNT_BATTLE) {
+		if (GamePlayScene.gameMode == 1 || GamePlayScene.gameMode == 3 || GamePlayScene.gameMode == 4 || (GamePlayScene.gameMode == 0 && ScenarioMode.SCENARIO_WAIT_ANI == "MountScene02") || (GamePlayScene.gameMode == 6 && TutorialMode.RideOnMotionName == "MountScene02") || GamePlayScene.gameMode == GAME_MODE_MOUNT_BATTLE) {
 			anim[0].Play(Attacker.STATE_NAME_MOUNT_2);
 		} else {
 			anim[0].speed = 1f;

@@ -468,7 +468,7 @@ public partial class SelectDominionScene3D : UIController
         // position is projected into the UI camera through viewport space.
         if (Singleton<TutorialUIManager>.Instance.IsTutorial(4, 4))
         {
-            if (Singleton<TutorialUIManager>.Instance.iuq != null)
+            if (Singleton<TutorialUIManager>.Instance.MouseCursorImage != null)
             {
                 if (_cursorObj_Capital == null)
                 {
@@ -482,12 +482,12 @@ public partial class SelectDominionScene3D : UIController
                 pos.y += 0.06f;
                 pos.z = 0f;
 
-                Singleton<TutorialUIManager>.Instance.iuq.transform.position = pos;
+                Singleton<TutorialUIManager>.Instance.MouseCursorImage.transform.position = pos;
             }
         }
         else if (Singleton<TutorialUIManager>.Instance.IsTutorial(10, 1))
         {
-            if (Singleton<TutorialUIManager>.Instance.iuq != null)
+            if (Singleton<TutorialUIManager>.Instance.MouseCursorImage != null)
             {
                 if (_cursorObj_PVP == null)
                 {
@@ -499,12 +499,12 @@ public partial class SelectDominionScene3D : UIController
                 pos.y += 0.06f;
                 pos.z = 0f;
 
-                Singleton<TutorialUIManager>.Instance.iuq.transform.position = pos;
+                Singleton<TutorialUIManager>.Instance.MouseCursorImage.transform.position = pos;
             }
         }
         else if (Singleton<TutorialUIManager>.Instance.IsTutorial(12, 2)
-            && Singleton<TutorialUIManager>.Instance.iuq != null
-            && Singleton<TutorialUIManager>.Instance.iur == true)
+            && Singleton<TutorialUIManager>.Instance.MouseCursorImage != null
+            && Singleton<TutorialUIManager>.Instance.ArrowForceUpdatePos == true)
         {
             if (_cursorObj_Tutorial == null)
             {
@@ -516,7 +516,7 @@ public partial class SelectDominionScene3D : UIController
             pos.y += 0.06f;
             pos.z = 0f;
 
-            Singleton<TutorialUIManager>.Instance.iuq.transform.position = pos;
+            Singleton<TutorialUIManager>.Instance.MouseCursorImage.transform.position = pos;
         }
         
         InvasionManager.Instance.UpdateMessage(this);
@@ -1596,7 +1596,7 @@ public partial class SelectDominionScene3D : UIController
 
                             if (Singleton<TutorialUIManager>.Instance.IsTutorial(12, 2))
                             {
-                                if (Singleton<TutorialUIManager>.Instance.ࡻ == true)
+                                if (Singleton<TutorialUIManager>.Instance.IsSelectDominion3DClickEnabled == true)
                                 {
                                     if (s == "Map_Tutorial_Territory")
                                     {

@@ -47,8 +47,8 @@ public class TutorialMode
 	
 	protected const float RideOnMotionEndTime = 2.0f;							// ride on motion end time
 
-	public const string iar = "MountScene00";		// ride on motion animation name
-	public const string ࢃ = "MountScene02";		// 마운트 종료 animation name
+	public const string RideOnMotionName = "MountScene00";		// ride on motion animation name
+	public const string MountEndMotionName = "MountScene02";		// 마운트 종료 animation name
 
 	protected const float VersusDialogDelay = 1f;						// 승마 튜토리얼에서 곰이 대사 이후 동작하기 까지 걸리는 시간
 	protected const float VersusEndTime = 16f;						// 곰 출현 이후 곰이 아작내는 연출 모션 후 전체 연출 종료 까지 걸리는 시간
@@ -71,13 +71,7 @@ public class TutorialMode
 	
 	// 테스트 임시 코드
 	private bool testFlag = true;
-	public bool ࢣ
-	{
-		get { return testFlag; }
-		set { testFlag = value; }
-	}
 
-	public static string iaz = TutorialMode.iar;
 	/// <summary>Attacks act normally (off during the auto-play description scene).</summary>
 	public bool bTuto_AttEn { get { return testFlag; } set { testFlag = value; } }
 
@@ -99,8 +93,8 @@ public class TutorialMode
 		}
 
 		// tutorial start
-		TutorialSceneManager.iut.Init(scene);
-		TutorialSceneManager.iut.NextImmediated("NGUI_TutorialScene01");				// tutorial start
+		TutorialSceneManager.Instance.Init(scene);
+		TutorialSceneManager.Instance.NextImmediated("NGUI_TutorialScene01");				// tutorial start
 		IgaworksUnityPluginAOS.Adbrix.firstTimeExperience("FirstTutorialStart");		// Activity 이름 + 현재 Event 의 구분 값
 
 	}
@@ -169,7 +163,7 @@ public class TutorialMode
 	{
 		// While a tutorial scene is running, the battle-side updates are skipped and the direction
 		// arrow is hidden.
-		if (TutorialSceneManager.iut.Update())
+		if (TutorialSceneManager.Instance.Update())
 		{
 			scene.UpdateWarp();
 			HideDirArrow();
@@ -316,7 +310,7 @@ public class TutorialMode
 		scene.mainCamera.enabled = false;
 
 		scene.sceneCamera = (SceneCamera)Object.Instantiate(scene.sceneCameraPrefab, Vector3.zero, Quaternion.identity);
-		scene.sceneCamera.PlayAni(iaz);
+		scene.sceneCamera.PlayAni(RideOnMotionName);
 
 		// 프리팹의 child로 처리해서 카메라에게 원하는 위치를 적용해 준다..
 		// 에니메이션에 NGUITutorialUIDialog 의 대사를 출력 할 SendMessage Data 를 삽입한다.
@@ -345,8 +339,8 @@ public class TutorialMode
 	/// </summary>
 	public void EndMountScene()
 	{
-		TutorialSceneManager.iut.RemoveBlockGenMobScene();
-		TutorialSceneManager.iut.Next("NGUI_TutorialScene10");
+		TutorialSceneManager.Instance.RemoveBlockGenMobScene();
+		TutorialSceneManager.Instance.Next("NGUI_TutorialScene10");
 	}
 
 	/// <summary>
@@ -369,7 +363,7 @@ public class TutorialMode
 
 	public void OnArriveMount()
 	{
-		TutorialSceneManager.iut.Next("NGUI_TutorialScene09");
+		TutorialSceneManager.Instance.Next("NGUI_TutorialScene09");
 	}
 
 	public void OnDieTutorial()
@@ -528,7 +522,7 @@ public class TutorialMode
 			}
 
 			// 휴식 중의 대사
-			TutorialSceneManager.iut.Next("NGUI_TutorialScene12");
+			TutorialSceneManager.Instance.Next("NGUI_TutorialScene12");
 
 			// transit to next state
 			versusStartTime = 0f;
@@ -542,7 +536,7 @@ public class TutorialMode
 			{
 				return;
 			}
-			TutorialSceneManager.iut.End();
+			TutorialSceneManager.Instance.End();
 
 			// transit to next state
 			versusEndStartTime = 0f;

@@ -9,7 +9,6 @@ public class TutorialSceneManager
 	protected GamePlayScene _gamePlayScene;
 	
 	protected static TutorialSceneManager _instance;
-	public static TutorialSceneManager iut { get { return Instance; } }
 	public static TutorialSceneManager m_Instance { get { return Instance; } }
 	protected TutorialSceneBase _tutorialSceneBase;
 	protected TutorialSceneBlockGenMob _tutorialSceneBlockGenMob;

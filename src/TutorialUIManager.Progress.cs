@@ -50,17 +50,17 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 	}
 
-	public GameObject iuq
+	public GameObject MouseCursorImage
 	{
 		get { return m_MouseCursorImage; }
 	}
 
-	public bool iur
+	public bool ArrowForceUpdatePos
 	{
 		get { return arrowForceUpdatePos; }
 	}
 
-	public bool ࡻ
+	public bool IsSelectDominion3DClickEnabled
 	{
 		get { return enableSelectDominion3DClick; }
 	}
@@ -76,15 +76,15 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// put it in Update() instead because every gameobject need to be properly initialized.
 		UpdateDelayEvent();
 
-		// A non-empty ian means an earlier SetArrow call could not find its target, so the call is
+		// A non-empty objectName means an earlier SetArrow call could not find its target, so the call is
 		// retried every frame until the object exists.
-		if (string.IsNullOrEmpty(findUIObjectForArrow.ian) == false)
+		if (string.IsNullOrEmpty(findUIObjectForArrow.objectName) == false)
 		{
-			GameObject go = SetArrow(findUIObjectForArrow.ian, (Vector3)findUIObjectForArrow.ࠀ, findUIObjectForArrow.iao, findUIObjectForArrow.ࢋ, findUIObjectForArrow.iap);
+			GameObject go = SetArrow(findUIObjectForArrow.objectName, (Vector3)findUIObjectForArrow.position, findUIObjectForArrow.useFX, findUIObjectForArrow.useArrow, findUIObjectForArrow.panelDepth);
 			if (go != null)
 			{
 				// set arrow 에 성공했다면 string 변수를 비워서 다음 튜토리얼 단계에서 사용할 수 있도록 돌린다.
-				findUIObjectForArrow.ian = null;
+				findUIObjectForArrow.objectName = null;
 			}
 		}
 	}
@@ -373,11 +373,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// gameobject find 가 실패했을 경우 return null
 		if (targetUI == null)
 		{
-			findUIObjectForArrow.ian = aObjectName;
-			findUIObjectForArrow.ࠀ = (Vector2)aPos;
-			findUIObjectForArrow.iao = aUseFX;
-			findUIObjectForArrow.ࢋ = aUseArrow;
-			findUIObjectForArrow.iap = aPanelDepth;
+			findUIObjectForArrow.objectName = aObjectName;
+			findUIObjectForArrow.position = (Vector2)aPos;
+			findUIObjectForArrow.useFX = aUseFX;
+			findUIObjectForArrow.useArrow = aUseArrow;
+			findUIObjectForArrow.panelDepth = aPanelDepth;
 		}
 
 		if (targetUI != null)
@@ -398,11 +398,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			}
 
 
-			ShortCut.ian = aObjectName;
-			ShortCut.ࠀ = (Vector2)aPos;
-			ShortCut.iao = aUseFX;
-			ShortCut.ࢋ = aUseArrow;
-			ShortCut.iap = aPanelDepth;
+			ShortCut.objectName = aObjectName;
+			ShortCut.position = (Vector2)aPos;
+			ShortCut.useFX = aUseFX;
+			ShortCut.useArrow = aUseArrow;
+			ShortCut.panelDepth = aPanelDepth;
 
 			m_MouseCursorImage = (GameObject)Instantiate(arrowPrefab);
 			m_MouseCursorImage.transform.parent = targetUI.transform;
@@ -685,10 +685,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	public struct stFindUIObjectForArrow
 	{
-		public string ian;
-		public Vector2 ࠀ;
-		public bool iao;
-		public bool ࢋ;
-		public int iap;
+		public string objectName;
+		public Vector2 position;
+		public bool useFX;
+		public bool useArrow;
+		public int panelDepth;
 	}
 }
