@@ -505,27 +505,17 @@ public class stItem
 	public int nItemIndex { get { return nItemID; } set { nItemID = value; } }
 	public int itemId { get { return nItemID; } set { nItemID = value; } }
 	public int itemID_ { get { return nItemID; } set { nItemID = value; } }
-	public int ࢁ { get { return nItemID; } set { nItemID = value; } }
 	public int iCount { get { return count; } set { count = value; } }
-	public int ࠀ { get { return count; } set { count = value; } }
 	public float exp { get { return fExp; } set { fExp = value; } }
 	public float reinforceExp { get { return fExp; } set { fExp = value; } }
 	public int rf { get { return nRefine; } set { nRefine = value; } }
 	public int plus { get { return nRefine; } set { nRefine = value; } }
 	public int nEnhance { get { return nRefine; } set { nRefine = value; } }
-	public string ࡨ { get { return ID; } set { ID = value; } }
 	public int nId { get { return nItemID; } set { nItemID = value; } }
 	public int itemNo { get { return nItemID; } set { nItemID = value; } }
 	public int[] arrayGemsId { get { return arrGemID; } set { arrGemID = value; } }
-	public int[] ࡱ { get { return arrGemID; } set { arrGemID = value; } }
 	public int nPromotionCount { get { return naddPromotionCount; } set { naddPromotionCount = value; } }
-	public short ࢺ { get { return equipped; } set { equipped = value; } }
 	// The five values a reinforce changes (NGUIReinforce copies them onto the shown item).
-	public int bwt { get { return nRefine; } set { nRefine = value; } }
-	public float ࢱ { get { return fExp; } set { fExp = value; } }
-	public int bwu { get { return nAttack; } set { nAttack = value; } }
-	public int ࢷ { get { return nDefence; } set { nDefence = value; } }
-	public int bwv { get { return nHP; } set { nHP = value; } }
 };
 
 public class stCharacter
@@ -1163,8 +1153,6 @@ public class stCharacter
 	}
 
 	// Other names the game reads these values under.
-	public string bxc { get { return strKey; } set { strKey = value; } }
-	public stSkill[] bxk { get { return Skill; } set { Skill = value; } }
 	public string iUId { get { return key; } set { key = value; } }
 	public string m_lCharac32ID { get { return key; } set { key = value; } }
 	// The guild war deck and HP replies name a troop's main character by its uid, table key and HP.
@@ -1181,11 +1169,8 @@ public class stCharacter
 	public ObscuredInt initLevel { get { return nLevel; } set { nLevel = value; } }
 	public ObscuredInt level { get { return nLevel; } set { nLevel = value; } }
 	public ObscuredInt curExp { get { return nExp; } set { nExp = value; } }
-	public ObscuredInt bxd { get { return nGrade; } set { nGrade = value; } }
-	public ObscuredInt bxe { get { return nLevel; } set { nLevel = value; } }
 	public stSkill[] mypassiveskill { get { return Skill; } set { Skill = value; } }
 	public string hairMeshName { get { return strMeshKey; } set { strMeshKey = value; } }
-	public ObscuredInt ࡑ { get { return nSkillPoint; } set { nSkillPoint = value; } }
 	public string uiBasicCharIndex { get { return strKey; } set { strKey = value; } }
 	public string CLASS_KEY { get { return strKey; } set { strKey = value; } }
 	public string[] adjutants { get { return Adjutant; } set { Adjutant = value; } }

@@ -262,7 +262,7 @@ public class DominionMainScene : UIController
 		base.InitLocalize();
 		LoadBG();
 		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
-		dominion = DataManager.g_UserData.ࡺ;
+		dominion = DataManager.g_UserData.sDominion;
 		if (!DataManager.GetDominionData(dominion.nDominionIndex, out dominionData))
 		{
 			DataManager.DebugLogWarning("stDominionData not founds = " + dominion.nDominionIndex);
@@ -475,7 +475,7 @@ public class DominionMainScene : UIController
 		// The camera-bounds collider is turned off so it does not catch tap raycasts.
 		mainComponent.cameraCollider.gameObject.SetActive(false);
 		InitButton();
-		SetDominionInfo(DataManager.g_UserData.ࡺ);
+		SetDominionInfo(DataManager.g_UserData.sDominion);
 		for (int i = 0; i < appointArrowTexture.Length; i++)
 		{
 			appointArrowTexture[i].gameObject.SetActive(false);
@@ -1035,7 +1035,7 @@ public class DominionMainScene : UIController
 	}
 
 	/// <summary>
-	/// Rebuilds the five adjutant slots from dominion.brx. Slot 0 (the governor) is always open.
+	/// Rebuilds the five adjutant slots from dominion.strAdjutantUID. Slot 0 (the governor) is always open.
 	/// Slots 1 to 4 stay locked until slot 0 holds an id. Returns whether a governor is set; a null
 	/// id array counts as true.
 	/// </summary>
@@ -1181,7 +1181,7 @@ public class DominionMainScene : UIController
 			// The selection panel opens once on its own when there is no governor and the player
 			// owns any adjutant. autoOpenAdjutant keeps later refreshes from reopening it.
 			bool hasGovernor = RefreshAdjutantSlot();
-			if (!hasGovernor && autoOpenAdjutant && DataManager.g_UserData.ࢣ.Count > 0)
+			if (!hasGovernor && autoOpenAdjutant && DataManager.g_UserData.m_arrCAdjutant.Count > 0)
 			{
 				OnClickAdjutant(adjutantSlotPlace[0].gameObject);
 				autoOpenAdjutant = false;
@@ -1331,7 +1331,7 @@ public class DominionMainScene : UIController
 				return;
 			}
 		}
-		// Copies all five slots fresh so the checks below see the current brx state. The id and
+		// Copies all five slots fresh so the checks below see the current strAdjutantUID state. The id and
 		// key are set only when both the adjutant and its data resolve.
 		for (int i = 0; i < 5; i++)
 		{
@@ -1393,7 +1393,7 @@ public class DominionMainScene : UIController
 			{
 				mainAdjutant = NGUITools.AddChild(NGUITools.GetUIRoot(), dominionMainAdjutant.gameObject).GetComponent<NGUIDominionMainAdjutant>();
 			}
-			mainAdjutant.SetSelectAdjutantInfo(DataManager.g_UserData.ࢣ, OnClickAdjutantItem, NGUIDominionMainAdjutant.EButtonTtype.RECOMMENDED_ALL, default(stDominionLand), eSortType);
+			mainAdjutant.SetSelectAdjutantInfo(DataManager.g_UserData.m_arrCAdjutant, OnClickAdjutantItem, NGUIDominionMainAdjutant.EButtonTtype.RECOMMENDED_ALL, default(stDominionLand), eSortType);
 			string caption = DataManager.TEXT("Appoint Adjutant");
 			if (selectedSlot == 0)
 			{
@@ -1860,7 +1860,7 @@ public class DominionMainScene : UIController
 		}
 		// The effect warning is shown only when the chosen adjutant is already the current
 		// governor.
-		if (effectType > 0 && DataManager.g_UserData.ࡺ != null && DataManager.g_UserData.ࡺ.brx.Length > 0 && selectedItemData.ࡅ.strID.Equals(DataManager.g_UserData.ࡺ.brx[0]))
+		if (effectType > 0 && DataManager.g_UserData.sDominion != null && DataManager.g_UserData.sDominion.strAdjutantUID.Length > 0 && selectedItemData.ࡅ.strID.Equals(DataManager.g_UserData.sDominion.strAdjutantUID[0]))
 		{
 			string title = DataManager.TEXT("Notice_title");
 			string empty = string.Empty;
@@ -2524,7 +2524,7 @@ public class DominionMainScene : UIController
 				int crystal = costInfo["crystal"].AsInt;
 				DataManager.g_UserData.gold = gold;
 				DataManager.g_UserData.ruby = ruby;
-				DataManager.g_UserData.ࠃ = crystal;
+				DataManager.g_UserData.crystal = crystal;
 				if (NGUITopContainer.ms_cInstance != null)
 				{
 					NGUITopContainer.ms_cInstance.Refresh();
@@ -2836,7 +2836,7 @@ public class DominionMainScene : UIController
 					adjutant.ParseSCV(data["adjutant"]);
 					// The new adjutant goes into the owned list before the data check, so it is
 					// kept even if its data is missing.
-					DataManager.g_UserData.ࢣ.Add(adjutant);
+					DataManager.g_UserData.m_arrCAdjutant.Add(adjutant);
 					stAdjutantData adjutantData;
 					if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 					{
@@ -2880,7 +2880,7 @@ public class DominionMainScene : UIController
 		{
 			stAdjutant adjutant = default(stAdjutant);
 			adjutant.ParseSCV(data["adjutant"]);
-			DataManager.g_UserData.ࢣ.Add(adjutant);
+			DataManager.g_UserData.m_arrCAdjutant.Add(adjutant);
 			stAdjutantData adjutantData;
 			if (!DataManager.GetAdjutantData(adjutant.strDefaultKey, out adjutantData))
 			{
@@ -3032,7 +3032,7 @@ public class DominionMainScene : UIController
 					ParseMyInnJSON(data);
 					stAdjutantEquipItem equipItem = default(stAdjutantEquipItem);
 					equipItem.ParseSCV(data["adjutantItem"]);
-					DataManager.g_UserData.bze.Add(equipItem);
+					DataManager.g_UserData.arrAdjutantItem.Add(equipItem);
 					if (mainInn != null)
 					{
 						mainInn.RunAdjutantItemResult(equipItem.ࡎ);
@@ -3138,7 +3138,7 @@ public class DominionMainScene : UIController
 			{
 				NGUIWaitScreen.End();
 				MainController.dataMgr.AddDominionList(json["capital"], (SimpleJSON.JSONArray)json["lands"]);
-				dominion = DataManager.g_UserData.ࡺ;
+				dominion = DataManager.g_UserData.sDominion;
 				if (!DataManager.GetDominionData(dominion.nDominionIndex, out dominionData))
 				{
 					DataManager.DebugLog("[NGUIDominionMain - DominionListCallback] Dominion data not found. index = " + dominion.nDominionIndex);
@@ -3416,7 +3416,7 @@ public class DominionMainScene : UIController
 	/// </summary>
 	public static void CheckTaxDate()
 	{
-		if (DataManager.g_UserData.ࡺ == null || DataManager.g_UserData.ࡺ.brk == 0)
+		if (DataManager.g_UserData.sDominion == null || DataManager.g_UserData.sDominion.nLandIndex == 0)
 		{
 			return;
 		}
@@ -3424,7 +3424,7 @@ public class DominionMainScene : UIController
 		{
 			return;
 		}
-		DateTime taxCheckTime = DataManager.g_UserData.ࡺ.ࡇ;
+		DateTime taxCheckTime = DataManager.g_UserData.sDominion.TaxCheckTime;
 		TimeSpan timeSpan = taxCheckTime.Subtract(DataManager.dtNow);
 		// A check time already in the past schedules nothing.
 		if (!(timeSpan.TotalSeconds >= 0.0))
@@ -3481,17 +3481,17 @@ public class DominionMainScene : UIController
 
 	private void OnFinishedUpdateLoyalty(int loyalty, DateTime refreshTime)
 	{
-		dominion.brl = loyalty;
+		dominion.m_nLoyalty = loyalty;
 		DateTime dateTime = DataManager.dtNow.AddSeconds(3600.0);
 		// A loyalty time not later than the stored one falls back to one hour from now.
-		if (refreshTime <= dominion.ࢠ)
+		if (refreshTime <= dominion.LoyaltyCheckTime)
 		{
-			dominion.ࢠ = dateTime;
+			dominion.LoyaltyCheckTime = dateTime;
 			DataManager.DebugLog("<color=lime>wrong Loyalty update time = " + refreshTime.ToString() + "</color>");
 		}
 		else
 		{
-			dominion.ࢠ = refreshTime;
+			dominion.LoyaltyCheckTime = refreshTime;
 		}
 		Refresh();
 	}
@@ -3759,7 +3759,7 @@ public class DominionMainScene : UIController
 			defenseValue = defenseValues[index];
 		}
 		// Loyalty 0 gives rate 1.0; negative loyalty lowers it, and -100 makes the tax zero.
-		float loyaltyRate = ((float)dominionInfo.brl + 100f) / 100f;
+		float loyaltyRate = ((float)dominionInfo.m_nLoyalty + 100f) / 100f;
 		float baseTax = ((float)politics + (float)defenseValue * 5f) * 10f;
 		// The float product is truncated toward zero by the int cast. The bonus is always 0 here.
 		return (int)(loyaltyRate * baseTax) + bonus;
@@ -4148,7 +4148,7 @@ public class DominionMainScene : UIController
 	public void NextDominion()
 	{
 		List<stDominionLand> list = new List<stDominionLand>();
-		foreach (stDominionLand item in DataManager.g_UserData.bzf)
+		foreach (stDominionLand item in DataManager.g_UserData.dominionLandList)
 		{
 			list.Add(item);
 		}
@@ -4169,7 +4169,7 @@ public class DominionMainScene : UIController
 	public void PrevDominion()
 	{
 		List<stDominionLand> list = new List<stDominionLand>();
-		foreach (stDominionLand item in DataManager.g_UserData.bzf)
+		foreach (stDominionLand item in DataManager.g_UserData.dominionLandList)
 		{
 			list.Add(item);
 		}

@@ -259,7 +259,7 @@ public class GPGSManager : Singleton<GPGSManager>
             // Inside a group the tiers form an else-if chain, so one open tier is examined per
             // pass. A later tier is reached only once earlier tiers are marked 1. Tier 1 needs killCount
             // >= 1000 and accountLevel >= 5.
-            if (DataManager.g_UserData.ࢆ >= 1000 && DataManager.g_UserData.accountLevel >= 5)
+            if (DataManager.g_UserData.killCount >= 1000 && DataManager.g_UserData.accountLevel >= 5)
             {
                 // The state turns 1 only on success. A failed report leaves it at 0, so the next
                 // pass tries again.
@@ -278,7 +278,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! accountDevelopNationalPower2
         else if (achievementStates.ContainsKey(ach_accountDevelopNationalPower2) && achievementStates[ach_accountDevelopNationalPower2] == 0)
         {
-            if(DataManager.g_UserData.ࢆ >= 2500 && DataManager.g_UserData.accountLevel >= 10)
+            if(DataManager.g_UserData.killCount >= 2500 && DataManager.g_UserData.accountLevel >= 10)
             {
                 Social.ReportProgress(ach_accountDevelopNationalPower2, 100f, (success) =>
                 {
@@ -295,7 +295,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! accountDevelopNationalPower3
         else if (achievementStates.ContainsKey(ach_accountDevelopNationalPower3) && achievementStates[ach_accountDevelopNationalPower3] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 5000 && DataManager.g_UserData.accountLevel >= 15)
+            if (DataManager.g_UserData.killCount >= 5000 && DataManager.g_UserData.accountLevel >= 15)
             {
                 Social.ReportProgress(ach_accountDevelopNationalPower3, 100f, (success) =>
                 {
@@ -312,7 +312,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! accountDevelopNationalPower4
         else if (achievementStates.ContainsKey(ach_accountDevelopNationalPower4) && achievementStates[ach_accountDevelopNationalPower4] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 10000 && DataManager.g_UserData.accountLevel >= 20)
+            if (DataManager.g_UserData.killCount >= 10000 && DataManager.g_UserData.accountLevel >= 20)
             {
                 Social.ReportProgress(ach_accountDevelopNationalPower4, 100f, (success) =>
                 {
@@ -334,7 +334,7 @@ public class GPGSManager : Singleton<GPGSManager>
         if (achievementStates.ContainsKey(ach_playEnjoyPlayingGame) && achievementStates[ach_playEnjoyPlayingGame] == 0)
         {
             // Each group starts with its own if, so every group can report one tier per pass.
-            if (DataManager.g_UserData.ࢆ >= 500  && IsClearEpisode(1))
+            if (DataManager.g_UserData.killCount >= 500  && IsClearEpisode(1))
             {
                 Social.ReportProgress(ach_playEnjoyPlayingGame, 100f, (success) =>
                 {
@@ -351,7 +351,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! playFallInGame
         else if (achievementStates.ContainsKey(ach_playFallInGame) && achievementStates[ach_playFallInGame] == 0)
         {
-            if(DataManager.g_UserData.ࢆ >= 1500 && IsClearEpisode(2))
+            if(DataManager.g_UserData.killCount >= 1500 && IsClearEpisode(2))
             {
                 Social.ReportProgress(ach_playFallInGame, 100f, (success) =>
                 {
@@ -368,7 +368,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! playNotANewbie
         else if (achievementStates.ContainsKey(ach_playNotANewbie) && achievementStates[ach_playNotANewbie] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 3500 && IsClearEpisode(3))
+            if (DataManager.g_UserData.killCount >= 3500 && IsClearEpisode(3))
             {
                 Social.ReportProgress(ach_playNotANewbie, 100f, (success) =>
                 {
@@ -385,7 +385,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! playMasterOfTheMaster
         else if (achievementStates.ContainsKey(ach_playMasterOfTheMaster) && achievementStates[ach_playMasterOfTheMaster] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 5500 && IsClearEpisode(4))
+            if (DataManager.g_UserData.killCount >= 5500 && IsClearEpisode(4))
             {
                 Social.ReportProgress(ach_playMasterOfTheMaster, 100f, (success) =>
                 {
@@ -406,9 +406,9 @@ public class GPGSManager : Singleton<GPGSManager>
         //! goldMercyOfMe
         if (achievementStates.ContainsKey(ach_goldMercyOfMe) && achievementStates[ach_goldMercyOfMe] == 0)
         {
-            // The gold tiers test ࢆ together with byv. For example, the first tier needs ࢆ >= 1500
-            // and byv >= 3000.
-            if (DataManager.g_UserData.ࢆ >= 1500 && DataManager.g_UserData.gold >= 3000)
+            // The gold tiers test killCount together with gold. For example, the first tier needs killCount >= 1500
+            // and gold >= 3000.
+            if (DataManager.g_UserData.killCount >= 1500 && DataManager.g_UserData.gold >= 3000)
             {
                 Social.ReportProgress(ach_goldMercyOfMe, 100f, (m_bool) =>
                 {
@@ -425,7 +425,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! goldNoMorePity
         else if (achievementStates.ContainsKey(ach_goldNoMorePity) && achievementStates[ach_goldNoMorePity] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 3500 && DataManager.g_UserData.gold >= 10000)
+            if (DataManager.g_UserData.killCount >= 3500 && DataManager.g_UserData.gold >= 10000)
             {
                 Social.ReportProgress(ach_goldNoMorePity, 100f, (m_bool) =>
                 {
@@ -442,7 +442,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! goldBeARich
         else if (achievementStates.ContainsKey(ach_goldBeARich) && achievementStates[ach_goldBeARich] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 10000 && DataManager.g_UserData.gold >= 100000)
+            if (DataManager.g_UserData.killCount >= 10000 && DataManager.g_UserData.gold >= 100000)
             {
                 Social.ReportProgress(ach_goldBeARich, 100f, (m_bool) =>
                 {
@@ -463,8 +463,8 @@ public class GPGSManager : Singleton<GPGSManager>
         //! communityFirstStepFriendship
         if (achievementStates.ContainsKey(ach_communityFirstStepFriendship) && achievementStates[ach_communityFirstStepFriendship] == 0)
         {
-            // The community tiers use the size of ࡦ. The first tier needs at least one entry.
-            if (DataManager.g_UserData.ࢆ >= 1000 && DataManager.g_UserData.ࡦ.Count >= 1)
+            // The community tiers use the size of friendList. The first tier needs at least one entry.
+            if (DataManager.g_UserData.killCount >= 1000 && DataManager.g_UserData.friendList.Count >= 1)
             {
                 Social.ReportProgress(ach_communityFirstStepFriendship, 100f, (m_bool) =>
                 {
@@ -481,7 +481,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! communityLotAFriend
         else if (achievementStates.ContainsKey(ach_communityLotAFriend) && achievementStates[ach_communityLotAFriend] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 5000 && DataManager.g_UserData.ࡦ.Count >= 10)
+            if (DataManager.g_UserData.killCount >= 5000 && DataManager.g_UserData.friendList.Count >= 10)
             {
                 Social.ReportProgress(ach_communityLotAFriend, 100f, (m_bool) =>
                 {
@@ -498,7 +498,7 @@ public class GPGSManager : Singleton<GPGSManager>
         //! communityMakeManyConnection
         else if (achievementStates.ContainsKey(ach_communityMakeManyConnection) && achievementStates[ach_communityMakeManyConnection] == 0)
         {
-            if (DataManager.g_UserData.ࢆ >= 15000 && DataManager.g_UserData.ࡦ.Count >= 50)
+            if (DataManager.g_UserData.killCount >= 15000 && DataManager.g_UserData.friendList.Count >= 50)
             {
                 Social.ReportProgress(ach_communityMakeManyConnection, 100f, (m_bool) =>
                 {
@@ -517,9 +517,9 @@ public class GPGSManager : Singleton<GPGSManager>
 
     private bool IsClearEpisode(int level)
     {
-        for (int i = 0; i < DataManager.g_UserData.ࡼ.Count; i++)
+        for (int i = 0; i < DataManager.g_UserData.arrChar.Count; i++)
         {
-            stCharacter character = (stCharacter)DataManager.g_UserData.ࡼ[i];
+            stCharacter character = (stCharacter)DataManager.g_UserData.arrChar[i];
             
             // The episode level must be strictly greater than the argument. IsClearEpisode(1)
             // needs some character at episod_level 2 or more, and any single character suffices.
@@ -622,9 +622,9 @@ public class GPGSManager : Singleton<GPGSManager>
         }
         
         float Attack = 0f;
-        for (int i = 0; i < DataManager.g_UserData.ࡼ.Count; i++)
+        for (int i = 0; i < DataManager.g_UserData.arrChar.Count; i++)
         {
-            stCharacter character = (stCharacter)DataManager.g_UserData.ࡼ[i];
+            stCharacter character = (stCharacter)DataManager.g_UserData.arrChar[i];
             float AddAttack = character.GetATT();
             float AddDefense = character.GetDEF();
             float AddHealth = character.GetMaxHP();
@@ -660,7 +660,7 @@ public class GPGSManager : Singleton<GPGSManager>
             return;
         }
 
-        if (achievementStates.ContainsKey(Achievement_MyFirstTown) && achievementStates[Achievement_MyFirstTown] == 0 && DataManager.g_UserData.ࢆ >= 30000)
+        if (achievementStates.ContainsKey(Achievement_MyFirstTown) && achievementStates[Achievement_MyFirstTown] == 0 && DataManager.g_UserData.killCount >= 30000)
         {
             double currentPercent = 0d;
             if(achievements.ContainsKey(Achievement_MyFirstTown))
@@ -703,7 +703,7 @@ public class GPGSManager : Singleton<GPGSManager>
             return;
         }
 
-        if (achievementStates.ContainsKey(Achievement_MadeHeartPower) && achievementStates[Achievement_MadeHeartPower] == 0 && DataManager.g_UserData.ࢆ >= 55000)
+        if (achievementStates.ContainsKey(Achievement_MadeHeartPower) && achievementStates[Achievement_MadeHeartPower] == 0 && DataManager.g_UserData.killCount >= 55000)
         {
             Social.ReportProgress(Achievement_MadeHeartPower, 100f, (m_bool) =>
             {
@@ -736,7 +736,7 @@ public class GPGSManager : Singleton<GPGSManager>
             return;
         }
 
-        if (achievementStates.ContainsKey(Achievement_SkilledCivilEngineer) && achievementStates[Achievement_SkilledCivilEngineer] == 0 && DataManager.g_UserData.ࢆ >= 40000)
+        if (achievementStates.ContainsKey(Achievement_SkilledCivilEngineer) && achievementStates[Achievement_SkilledCivilEngineer] == 0 && DataManager.g_UserData.killCount >= 40000)
         {
             double currentPercent = 0d;
             if (achievements.ContainsKey(Achievement_SkilledCivilEngineer))
@@ -783,7 +783,7 @@ public class GPGSManager : Singleton<GPGSManager>
             return;
         }
 
-        if (achievementStates.ContainsKey(Achievement_JujubeHolder) && achievementStates[Achievement_JujubeHolder] == 0 && DataManager.g_UserData.ࢆ >= 100000)
+        if (achievementStates.ContainsKey(Achievement_JujubeHolder) && achievementStates[Achievement_JujubeHolder] == 0 && DataManager.g_UserData.killCount >= 100000)
         {
             double currentPercent = 0d;
             if (achievements.ContainsKey(Achievement_JujubeHolder))
@@ -829,7 +829,7 @@ public class GPGSManager : Singleton<GPGSManager>
             return;
         }
 
-        if (achievementStates.ContainsKey(Achievement_BarleyholdingHerder) && achievementStates[Achievement_BarleyholdingHerder] == 0 && DataManager.g_UserData.ࢆ >= 100000)
+        if (achievementStates.ContainsKey(Achievement_BarleyholdingHerder) && achievementStates[Achievement_BarleyholdingHerder] == 0 && DataManager.g_UserData.killCount >= 100000)
         {
             double currentPercent = 0d;
             if (achievements.ContainsKey(Achievement_BarleyholdingHerder))

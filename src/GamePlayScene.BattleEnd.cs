@@ -430,8 +430,8 @@ public partial class GamePlayScene : UIController
 
     public void OnTutorialResultEnd()
     {
-        // A player with an empty ࡼ goes to character creation instead of the lobby.
-        if (DataManager.g_UserData.ࡼ.Count == 0)
+        // A player with an empty arrChar goes to character creation instead of the lobby.
+        if (DataManager.g_UserData.arrChar.Count == 0)
             this.NextScene(E_SCENE.eSCENE_CREATE_PLAYER, 2);
         else
             this.NextScene(E_SCENE.eSCENE_LOBBY, 0);

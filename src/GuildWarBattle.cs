@@ -315,7 +315,7 @@ public class GuildWarBattle : GameContentsBasic
         GuildWarTroopsInfo trpInfo = null;
         if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out trpInfo))
         {
-            string troopsName = DataManager.TEXT(trpInfo.main.bxc);
+            string troopsName = DataManager.TEXT(trpInfo.main.strKey);
 
             if (!string.IsNullOrEmpty(trpInfo.strTroopsName))
             {
@@ -1866,11 +1866,11 @@ public class GuildWarBattle : GameContentsBasic
         GuildWarTroopsInfo troops = null;
         if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
-            if (troops.main.bxk[skillIndex].bvf > 0)
+            if (troops.main.Skill[skillIndex].nID > 0)
             {
                 if (MainController.curTime > mySkillUseTimes[skillIndex] + mySkillCoolTimes[skillIndex])
                 {
-                    if (DataManager.GetSkillData(troops.main.bxk[skillIndex].bvf, out skillData) == false)
+                    if (DataManager.GetSkillData(troops.main.Skill[skillIndex].nID, out skillData) == false)
                     {
                         return false;
                     }
@@ -1902,13 +1902,13 @@ public class GuildWarBattle : GameContentsBasic
                         mySkillIndex++;
                         mySkillIndex %= 3;
 
-                        if (troops.main.bxk[mySkillIndex].bvf == 0)
+                        if (troops.main.Skill[mySkillIndex].nID == 0)
                         {
                             mySkillIndex++;
                             mySkillIndex %= 3;
                         }
 
-                        if (troops.main.bxk[mySkillIndex].bvf == 0)
+                        if (troops.main.Skill[mySkillIndex].nID == 0)
                         {
                             mySkillIndex++;
                             mySkillIndex %= 3;
@@ -1941,11 +1941,11 @@ public class GuildWarBattle : GameContentsBasic
         GuildWarTroopsInfo troops = null;
         if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
-            if (troops.main.bxk[skillIndex].bvf > 0)
+            if (troops.main.Skill[skillIndex].nID > 0)
             {
                 if (MainController.curTime > otherSkillUseTimes[skillIndex] + otherSkillCoolTimes[skillIndex])
                 {
-                    if (DataManager.GetSkillData(troops.main.bxk[skillIndex].bvf, out skillData) == false)
+                    if (DataManager.GetSkillData(troops.main.Skill[skillIndex].nID, out skillData) == false)
                     {
                         return false;
                     }
@@ -1975,13 +1975,13 @@ public class GuildWarBattle : GameContentsBasic
                         otherSkillIndex++;
                         otherSkillIndex %= 3;
 
-                        if (troops.main.bxk[otherSkillIndex].bvf == 0)
+                        if (troops.main.Skill[otherSkillIndex].nID == 0)
                         {
                             otherSkillIndex++;
                             otherSkillIndex %= 3;
                         }
 
-                        if (troops.main.bxk[otherSkillIndex].bvf == 0)
+                        if (troops.main.Skill[otherSkillIndex].nID == 0)
                         {
                             otherSkillIndex++;
                             otherSkillIndex %= 3;
@@ -2720,7 +2720,7 @@ public class GuildWarBattle : GameContentsBasic
 
                     if (myUserInfo.Soldiers.TryGetValue(nextIndex, out troops))
                     {
-                        string troopsName = DataManager.TEXT(troops.main.bxc);
+                        string troopsName = DataManager.TEXT(troops.main.strKey);
 
                         if (!string.IsNullOrEmpty(troops.strTroopsName))
                         {
@@ -3255,7 +3255,7 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         SetDialogCam(otherMountPlayer, 1);
-        m_kGamePlayScene.SetPVPDialog(1, otherUserInfo.Nick, otherMountPlayer.stCharData.bxc, string.Empty);
+        m_kGamePlayScene.SetPVPDialog(1, otherUserInfo.Nick, otherMountPlayer.stCharData.strKey, string.Empty);
 
         myDialogTime = 0f;
         otherDialogTime = MainController.curTime;
@@ -3359,7 +3359,7 @@ public class GuildWarBattle : GameContentsBasic
             startDialogTime = 0f;
 
             SetDialogCam(myMountPlayer, 0);
-            m_kGamePlayScene.SetPVPDialog(1, myUserInfo.Nick, myMountPlayer.stCharData.bxc, string.Empty);
+            m_kGamePlayScene.SetPVPDialog(1, myUserInfo.Nick, myMountPlayer.stCharData.strKey, string.Empty);
         }
     }
 

@@ -1448,7 +1448,7 @@ public class Human : Attacker
 		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
 		if( gameScene == null ) return;
 		
-		RangeAttacker prefabRA = MainController.dataMgr.LoadFXRangeAttacker( skillData.ࠏ );
+		RangeAttacker prefabRA = MainController.dataMgr.LoadFXRangeAttacker( skillData.szPrefabName );
 		if( prefabRA == null ) return;
 		
 		Vector3 pos = transform.position;
@@ -2365,7 +2365,7 @@ public class Human : Attacker
 		effect2.mStayTime = skill.nMovement;
 		effect2.fStartTime = MainController.curTime;
 		effect2.fStartTime = MainController.curTime;
-		effect2.mStrVal = skill.ࢵ;
+		effect2.mStrVal = skill.strFXBuff;
 
 		// Freeze stretches any running stun or knockdown to the freeze duration plus 0.5 s, so
 		// those do not end while the target is still frozen.
@@ -2604,25 +2604,25 @@ public class Human : Attacker
 			stCharacterBasic divineWeapon;
 			// The weapon stat scale applies only when GetBasicCharacter returns false for this
 			// key.
-			if (DataManager.GetBasicCharacter(player.stCharData.bxc, out divineWeapon) == false)
+			if (DataManager.GetBasicCharacter(player.stCharData.strKey, out divineWeapon) == false)
 			{
 				float fScaleAtk = DataManager.GetSkillEffect(skill, DataManager.m_nEF_WI_BUFF);
 				float fScaleDef = DataManager.GetSkillEffect(skill, DataManager.m_nEF_CHOCK_BUFF);
 				float fScaleDrm = DataManager.GetSkillEffect(skill, DataManager.m_nEF_OH_BUFF);
-				if (divineWeapon.ࠌ == "WI" && fScaleAtk != 0)
+				if (divineWeapon.strNation == "WI" && fScaleAtk != 0)
 				{
 					// A scale of 25 gives fWeaponStatRate = 1.25.
 					fWeaponStatRate = fScaleAtk / 100.0f + 1.0f;
 					UpdateATT();
 					UpdateDEF();
 				}
-				else if (divineWeapon.ࠌ == "CHOCK" && fScaleDef != 0)
+				else if (divineWeapon.strNation == "CHOCK" && fScaleDef != 0)
 				{
 					fWeaponStatRate = fScaleDef / 100.0f + 1.0f;
 					UpdateATT();
 					UpdateDEF();
 				}
-				else if (divineWeapon.ࠌ == "OH" && fScaleDrm != 0)
+				else if (divineWeapon.strNation == "OH" && fScaleDrm != 0)
 				{
 					fWeaponStatRate = fScaleDrm / 100.0f + 1.0f;
 					UpdateATT();
@@ -3149,7 +3149,7 @@ public class Human : Attacker
 				{
 					Player player = this as Player;
 					stCharacterBasic divineWeapon;
-					if (DataManager.GetBasicCharacter(player.stCharData.bxc, out divineWeapon) == false)
+					if (DataManager.GetBasicCharacter(player.stCharData.strKey, out divineWeapon) == false)
 					{
 						float fScaleAtk = DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_WI_BUFF);
 						float fScaleDef = DataManager.GetSkillEffect(nRemoveSkillIndex, DataManager.m_nEF_CHOCK_BUFF);

@@ -374,7 +374,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			DataManager.DebugLog("strJSON : " + text);
 			PVPRealTime.recvData = JSON.Parse(text);
 			GamePlayScene.nGamePlayType = 4;
-			int index = DataManager.Instance.CurrentDominionInfo.ࠓ;
+			int index = DataManager.Instance.CurrentDominionInfo.nDominionIndex;
 			stDominionData stDominionData;
 			if (!DataManager.GetDominionData(index, out stDominionData))
 			{
@@ -382,7 +382,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				return;
 			}
 			PVPRealTime.nPVPType = 1;
-			DataManager.SetEpisode(DataManager.CurrentCharacterData.ࠌ, 0, stDominionData.episode);
+			DataManager.SetEpisode(DataManager.CurrentCharacterData.strNation, 0, stDominionData.episode);
 			base.SendMessageUpwards("StartDefencePVP", stDominionData.stageNum);
 		}
 	}
@@ -412,17 +412,17 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
 				JSONNode jsonnode2 = jsonnode["data"];
 				GamePlayScene.nGamePlayType = 5;
-				DataManager.DominionTarget.brj = this.m_DominionLandData._id;
-				DataManager.DominionTarget.ࠓ = int.Parse(jsonnode2["dominionIndex"]);
+				DataManager.DominionTarget._id = this.m_DominionLandData._id;
+				DataManager.DominionTarget.nDominionIndex = int.Parse(jsonnode2["dominionIndex"]);
 				// Always holds 6 barrack levels. Extra server entries are ignored, and missing
 				// ones stay 0.
-				DataManager.DominionTarget.ࠋ = new int[6];
+				DataManager.DominionTarget.nBarrackLevel = new int[6];
 				JSONArray jsonarray = (JSONArray)jsonnode2["nBarrackLevel"];
-				for (int i = 0; i < DataManager.DominionTarget.ࠋ.Length; i++)
+				for (int i = 0; i < DataManager.DominionTarget.nBarrackLevel.Length; i++)
 				{
 					if (i < jsonarray.Count)
 					{
-						DataManager.DominionTarget.ࠋ[i] = int.Parse(jsonarray[i]);
+						DataManager.DominionTarget.nBarrackLevel[i] = int.Parse(jsonarray[i]);
 					}
 				}
 				JSONArray jsonarray2 = (JSONArray)jsonnode2["strAdjutantUID"];
@@ -447,14 +447,14 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				}
 				
 				DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-                DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.bxc, out DataManager.CurrentCharacterData);
+                DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
 				stDominionData stDominionData;
-				if (!DataManager.GetDominionData(DataManager.DominionTarget.ࠓ, out stDominionData))
+				if (!DataManager.GetDominionData(DataManager.DominionTarget.nDominionIndex, out stDominionData))
 				{
-					DataManager.DebugLogError("Can't find Dominion : " + DataManager.DominionTarget.ࠓ);
+					DataManager.DebugLogError("Can't find Dominion : " + DataManager.DominionTarget.nDominionIndex);
 					return;
 				}
-				DataManager.SetEpisode(DataManager.CurrentCharacterData.ࠌ, 0, stDominionData.episode);
+				DataManager.SetEpisode(DataManager.CurrentCharacterData.strNation, 0, stDominionData.episode);
 				base.SendMessageUpwards("StartSuppressRevolt", stDominionData.stageNum);
 			}
 			else
@@ -526,7 +526,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					stDominionData stDominionData;
 					if (DataManager.GetDominionData(stDominionInfo.nDominionIndex, out stDominionData))
 					{
-						stDominionInfo.strState = DataManager.GetStageName(DataManager.CurrentCharacterData.ࠌ, 0, stDominionData.episode, stDominionData.stageNum);
+						stDominionInfo.strState = DataManager.GetStageName(DataManager.CurrentCharacterData.strNation, 0, stDominionData.episode, stDominionData.stageNum);
 					}
 					listDominionInfo.Add(stDominionInfo);
 				}
@@ -570,7 +570,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		{
 			if (DataManager.g_UserData.dominionLandList.Count > 0)
 			{
-				if (DataManager.Instance.CurrentDominionInfo.brk != 0 && DataManager.g_UserData.dominionLandList.Count > 0)
+				if (DataManager.Instance.CurrentDominionInfo.nLandIndex != 0 && DataManager.g_UserData.dominionLandList.Count > 0)
 				{
 					// Picks the first owned land entry that has an id and a zero value in this
 					// field. The choice is kept in m_DeclareDominionLand so the callback can
@@ -618,7 +618,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
 				// The local capital is set only after the server confirms it, so a failed request
 				// leaves local state unchanged.
-				DataManager.Instance.CurrentDominionInfo.brk = this.m_DominionLandConfig.m_Id;
+				DataManager.Instance.CurrentDominionInfo.nLandIndex = this.m_DominionLandConfig.m_Id;
                 this.OnFinishedDominionLand();
 			}
 			else
@@ -948,18 +948,18 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				JSONArray jsonarray = (JSONArray)jsonnode["data"];
 				JSONNode jsonnode2 = jsonarray[0];
 				GamePlayScene.nGamePlayType = 3;
-				DataManager.DominionTarget.brj = jsonnode2["_id"];
-				DataManager.DominionTarget.ࠓ = int.Parse(jsonnode2["dominionIndex"]);
+				DataManager.DominionTarget._id = jsonnode2["_id"];
+				DataManager.DominionTarget.nDominionIndex = int.Parse(jsonnode2["dominionIndex"]);
 				// Always holds 6 barrack levels, filled as far as the server array goes.
-				DataManager.DominionTarget.ࠋ = new int[6];
+				DataManager.DominionTarget.nBarrackLevel = new int[6];
 				DataManager.DominionTargetOccupied = jsonnode2["occupied"].AsInt;
 				DataManager.attackLandIndex = jsonnode2["targetLand"].AsInt;
 				JSONArray jsonarray2 = (JSONArray)jsonnode2["nBarrackLevel"];
-				for (int i = 0; i < DataManager.DominionTarget.ࠋ.Length; i++)
+				for (int i = 0; i < DataManager.DominionTarget.nBarrackLevel.Length; i++)
 				{
 					if (i < jsonarray2.Count)
 					{
-						DataManager.DominionTarget.ࠋ[i] = int.Parse(jsonarray2[i]);
+						DataManager.DominionTarget.nBarrackLevel[i] = int.Parse(jsonarray2[i]);
 					}
 				}
 				JSONArray jsonarray3 = (JSONArray)jsonnode2["strAdjutantUID"];
@@ -984,7 +984,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 				
 				// The attack starts only after the target info is stored. The wait screen stays up
 				// until StartAttackDominionCallback.
-				MainController.dataMgr.SCV_StartAttackDominion(DataManager.DominionTarget.brj, DataManager.CheckSelectedChar.bxc, new DataManager.HttpCallback(this.StartAttackDominionCallback));
+				MainController.dataMgr.SCV_StartAttackDominion(DataManager.DominionTarget._id, DataManager.CheckSelectedChar.strKey, new DataManager.HttpCallback(this.StartAttackDominionCallback));
 			}
 			else
 			{
@@ -1011,14 +1011,14 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
 			{
 				stDominionData stDominionData;
-				if (!DataManager.GetDominionData(DataManager.DominionTarget.ࠓ, out stDominionData))
+				if (!DataManager.GetDominionData(DataManager.DominionTarget.nDominionIndex, out stDominionData))
 				{
-					DataManager.DebugLogError("Can't find Dominion : " + DataManager.DominionTarget.ࠓ);
+					DataManager.DebugLogError("Can't find Dominion : " + DataManager.DominionTarget.nDominionIndex);
 					return;
 				}
 				DataManager.CheckSelectedChar = DataManager.GetSelectedChar(0);
-                DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.bxc, out DataManager.CurrentCharacterData);
-				DataManager.SetEpisode(DataManager.CurrentCharacterData.ࠌ, 0, stDominionData.episode);
+                DataManager.GetBasicCharacter(DataManager.CheckSelectedChar.strKey, out DataManager.CurrentCharacterData);
+				DataManager.SetEpisode(DataManager.CurrentCharacterData.strNation, 0, stDominionData.episode);
 				JSONNode jsonnode2 = jsonnode["data"];
 				// The ticket count and time are updated only when the server sends both.
 				int num = 0;

@@ -135,7 +135,7 @@ public class NGUIGameUtils
 			return false;
 		}
 		stCharacterBasic characterBasic;
-		if (DataManager.GetBasicCharacter(character.bxc, out characterBasic) && adjutantData.name == characterBasic.bvk)
+		if (DataManager.GetBasicCharacter(character.strKey, out characterBasic) && adjutantData.name == characterBasic.strID)
 		{
 			string message = DataManager.TEXT("You can not use same character name.");
 			NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
@@ -156,7 +156,7 @@ public class NGUIGameUtils
 	public static bool IsBindsAdjutant(string adjutantUid)
 	{
 		stAdjutant adjutant;
-		// An adjutant counts as bound when either bmy or ࠓ is set.
+		// An adjutant counts as bound when either isBind or isBind2 is set.
 		return DataManager.GetAdjutant(adjutantUid, out adjutant) && (adjutant.isBind || adjutant.isBind2);
 	}
 	public static void CreateBindsAdjutantMessageBox(string adjutantUid, EventDelegate onConfirm, string message = null)
@@ -299,7 +299,7 @@ public class NGUIGameUtils
 				{
 					return 0;
 				}
-				if (checkCharacter.bxc == checkData.name)
+				if (checkCharacter.strKey == checkData.name)
 				{
 					return 1;
 				}
@@ -348,9 +348,9 @@ public class NGUIGameUtils
 		{
 			simulated.Adjutant[i] = character.Adjutant[i];
 		}
-		simulated.bxc = character.bxc;
-		simulated.bxe = character.bxe;
-		simulated.bxd = character.bxd;
+		simulated.strKey = character.strKey;
+		simulated.nLevel = character.nLevel;
+		simulated.nGrade = character.nGrade;
 		for (int j = 0; j < simulated.Adjutant.Length; j++)
 		{
 			if (simulated.Adjutant[j] == removedUid)
@@ -429,9 +429,9 @@ public class NGUIGameUtils
 				}
 				message = DataManager.TEXT("You can not use same character name.");
 				message += "\n\n";
-				message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(character.bxc), DataManager.TEXT(adjutantData.name));
+				message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(character.strKey), DataManager.TEXT(adjutantData.name));
 				message += "\n";
-				message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.bxc), DataManager.TEXT(currentData.name));
+				message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.strKey), DataManager.TEXT(currentData.name));
 			}
 			else
 			{
@@ -447,7 +447,7 @@ public class NGUIGameUtils
 							stAdjutantData slotData;
 							if (DataManager.GetAdjutantData(slotAdjutant.strDefaultKey, out slotData))
 							{
-								message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(character.bxc), DataManager.TEXT(slotData.name));
+								message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(character.strKey), DataManager.TEXT(slotData.name));
 								message += "\n";
 							}
 						}
@@ -463,7 +463,7 @@ public class NGUIGameUtils
 							stAdjutantData otherSlotData;
 							if (DataManager.GetAdjutantData(otherSlotAdjutant.strDefaultKey, out otherSlotData))
 							{
-								message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.bxc), DataManager.TEXT(otherSlotData.name));
+								message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.strKey), DataManager.TEXT(otherSlotData.name));
 								message += "\n";
 							}
 						}
@@ -605,17 +605,17 @@ public class NGUIGameUtils
 		// ࡅ = 0.
 		if ((int)adjutant.iDomination > 0)
 		{
-			if (DataManager.g_UserData.ࡺ != null)
+			if (DataManager.g_UserData.sDominion != null)
 			{
 				int appointIndex = -1;
-				for (int i = 0; i < DataManager.g_UserData.ࡺ.brx.Length; i++)
+				for (int i = 0; i < DataManager.g_UserData.sDominion.strAdjutantUID.Length; i++)
 				{
-					if (DataManager.g_UserData.ࡺ.brx[i] == adjutantUid)
+					if (DataManager.g_UserData.sDominion.strAdjutantUID[i] == adjutantUid)
 					{
-						DataManager.g_UserData.ࡺ.brx[i] = previousUid;
+						DataManager.g_UserData.sDominion.strAdjutantUID[i] = previousUid;
 						character.Adjutant[slotIndex] = adjutantUid;
 						appointIndex = i;
-						dominion = DataManager.g_UserData.ࡺ;
+						dominion = DataManager.g_UserData.sDominion;
 						break;
 					}
 				}
@@ -623,9 +623,9 @@ public class NGUIGameUtils
 				{
 					// Lands are searched only when the capital holds no match, mirroring the order
 					// in GetDominionCapitalOrLand.
-					for (int i = 0; i < DataManager.g_UserData.bzf.Count; i++)
+					for (int i = 0; i < DataManager.g_UserData.dominionLandList.Count; i++)
 					{
-						stDominionLand land = (stDominionLand)DataManager.g_UserData.bzf[i];
+						stDominionLand land = (stDominionLand)DataManager.g_UserData.dominionLandList[i];
 						for (int j = 0; j < land.strAdjutantUID.Length; j++)
 						{
 							if (land.strAdjutantUID[j] == adjutantUid)
@@ -712,19 +712,19 @@ public class NGUIGameUtils
 		dominionLand = default(stDominionLand);
 		// Lands are scanned only while the capital and its post list exist; otherwise the result
 		// is always -1.
-		if (DataManager.g_UserData.ࡺ != null && DataManager.g_UserData.ࡺ.brx != null)
+		if (DataManager.g_UserData.sDominion != null && DataManager.g_UserData.sDominion.strAdjutantUID != null)
 		{
-			for (int i = 0; i < DataManager.g_UserData.ࡺ.brx.Length; i++)
+			for (int i = 0; i < DataManager.g_UserData.sDominion.strAdjutantUID.Length; i++)
 			{
-				if (DataManager.g_UserData.ࡺ.brx[i] == adjutantUid)
+				if (DataManager.g_UserData.sDominion.strAdjutantUID[i] == adjutantUid)
 				{
-					dominion = DataManager.g_UserData.ࡺ;
+					dominion = DataManager.g_UserData.sDominion;
 					return i;
 				}
 			}
-			for (int j = 0; j < DataManager.g_UserData.bzf.Count; j++)
+			for (int j = 0; j < DataManager.g_UserData.dominionLandList.Count; j++)
 			{
-				stDominionLand land = (stDominionLand)DataManager.g_UserData.bzf[j];
+				stDominionLand land = (stDominionLand)DataManager.g_UserData.dominionLandList[j];
 				for (int k = 0; k < land.strAdjutantUID.Length; k++)
 				{
 					if (land.strAdjutantUID[k] == adjutantUid)
@@ -1053,14 +1053,14 @@ public class NGUIGameUtils
 			{
 				if (DataManager.GetAdjutantData(slotAdjutant.strDefaultKey, out slotData))
 				{
-					if (slotData.name == equippedCharacter.bxc)
+					if (slotData.name == equippedCharacter.strKey)
 					{
 						string caption = DataManager.TEXT("Appoint Adjutant");
 						string message = DataManager.TEXT("You can not use same character name.");
 						message += "\n\n";
 						message += string.Format("[{0}]", DataManager.TEXT(slotData.name));
 						message += "\n";
-						message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.bxc), DataManager.TEXT(adjutantData.name));
+						message += string.Format(DataManager.TEXT("{0}'s adjutant {1}"), DataManager.TEXT(equippedCharacter.strKey), DataManager.TEXT(adjutantData.name));
 						NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 						return false;
 					}
@@ -1453,11 +1453,11 @@ public class NGUIGameUtils
 		// Capital slot 0 maps to 1 and other capital slots map to 2. Lands with ࢠ == 2 map to 3
 		// for slot 0 and 4 for other slots. Any slot of a land with ࢠ == 1 maps to 5. No match
 		// gives 0.
-		if (DataManager.g_UserData.ࡺ.brx != null)
+		if (DataManager.g_UserData.sDominion.strAdjutantUID != null)
 		{
-			for (int i = 0; i < DataManager.g_UserData.ࡺ.brx.Length; i++)
+			for (int i = 0; i < DataManager.g_UserData.sDominion.strAdjutantUID.Length; i++)
 			{
-				if (DataManager.g_UserData.ࡺ.brx[i] != null && DataManager.g_UserData.ࡺ.brx[i].Length > 0 && adjutantUid.Equals(DataManager.g_UserData.ࡺ.brx[i]))
+				if (DataManager.g_UserData.sDominion.strAdjutantUID[i] != null && DataManager.g_UserData.sDominion.strAdjutantUID[i].Length > 0 && adjutantUid.Equals(DataManager.g_UserData.sDominion.strAdjutantUID[i]))
 				{
 					int positionType;
 					if (i == 0)
@@ -1472,9 +1472,9 @@ public class NGUIGameUtils
 				}
 			}
 		}
-		if (DataManager.g_UserData.bzf != null)
+		if (DataManager.g_UserData.dominionLandList != null)
 		{
-			foreach (stDominionLand land in DataManager.g_UserData.bzf)
+			foreach (stDominionLand land in DataManager.g_UserData.dominionLandList)
 			{
 				if (land.strAdjutantUID != null)
 				{
@@ -1510,7 +1510,7 @@ public class NGUIGameUtils
 	{
 		// Only reinforce slot 2 of the capital is involved. When it is empty there is nothing to
 		// cancel, and the chain continues without a request.
-		if (string.IsNullOrEmpty(DataManager.g_UserData.ࡺ.bry[2].ࣃ))
+		if (string.IsNullOrEmpty(DataManager.g_UserData.sDominion.AdjutantSchool[2].ࣃ))
 		{
 			if (onFinished != null)
 			{
@@ -1552,7 +1552,7 @@ public class NGUIGameUtils
 						}
 					}
 					// Slot 2 is reset locally only after the server confirms.
-					DataManager.g_UserData.ࡺ.bry[2] = default(stAdjutantSchool);
+					DataManager.g_UserData.sDominion.AdjutantSchool[2] = default(stAdjutantSchool);
 					if (onFinished != null)
 					{
 						onFinished.Execute();
@@ -1581,7 +1581,7 @@ public class NGUIGameUtils
 				return true;
 			}
 			int count = 0;
-			foreach (stDominionLand land in DataManager.g_UserData.bzf)
+			foreach (stDominionLand land in DataManager.g_UserData.dominionLandList)
 			{
 				stAdjutant captain;
 				// This counts the lands with ࢠ == 1 whose slot-0 captain carries the effect.
@@ -1617,7 +1617,7 @@ public class NGUIGameUtils
 		{
 			return false;
 		}
-		foreach (stDominionLand land in DataManager.g_UserData.bzf)
+		foreach (stDominionLand land in DataManager.g_UserData.dominionLandList)
 		{
 			if (land.strAdjutantUID != null && land.strAdjutantUID[0] != null && land.strAdjutantUID[0].Length > 0 && land.nOccupied == 1 && adjutantUid.Equals(land.strAdjutantUID[0]))
 			{
@@ -1756,26 +1756,26 @@ public class NGUIGameUtils
 		System.TimeSpan remainTime = default(System.TimeSpan);
 		if (shopData.ࠌ == 6 && shopData.bwl.Equals("TIME"))
 		{
-			// bwk tells which timer to read: ࡶ == 48 uses bzn index 0 (type 6) or 1 (type 7), and
+			// bwk tells which timer to read: ࡶ == 48 uses ShopServiceTickets index 0 (type 6) or 1 (type 7), and
 			// any other value uses 2 or 3.
 			if (shopData.ࡶ == 48.0)
 			{
-				remainTime = DataManager.g_UserData.bzn[0] - DataManager.dtNow;
+				remainTime = DataManager.g_UserData.ShopServiceTickets[0] - DataManager.dtNow;
 			}
 			else
 			{
-				remainTime = DataManager.g_UserData.bzn[2] - DataManager.dtNow;
+				remainTime = DataManager.g_UserData.ShopServiceTickets[2] - DataManager.dtNow;
 			}
 		}
 		else if (shopData.ࠌ == 7 && shopData.bwl.Equals("TIME"))
 		{
 			if (shopData.ࡶ == 48.0)
 			{
-				remainTime = DataManager.g_UserData.bzn[1] - DataManager.dtNow;
+				remainTime = DataManager.g_UserData.ShopServiceTickets[1] - DataManager.dtNow;
 			}
 			else
 			{
-				remainTime = DataManager.g_UserData.bzn[3] - DataManager.dtNow;
+				remainTime = DataManager.g_UserData.ShopServiceTickets[3] - DataManager.dtNow;
 			}
 		}
 		// The draw is free only once the timer has passed. For other types remainTime stays zero,

@@ -80,7 +80,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 		// hidden.
 		bool flag = false;
 		// Visiting is disabled on the local player's own row.
-		this.visitBtn.isEnabled = (_memberData.memberId != DataManager.g_UserData.byt);
+		this.visitBtn.isEnabled = (_memberData.memberId != DataManager.g_UserData.strAccountID);
 		if (this.gradeTexture != null)
 		{
 			Texture2D mainTexture = null;

@@ -90,7 +90,7 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	
 	/// <summary>
 	/// Price of a regular promotion attempt; both outputs stay 0 when the item id is not in the
-	/// item table. Example: bud 4 with ItemPromotionNeedGold 500 gives 2000 gold for the first try.
+	/// item table. Example: nNeedLevel 4 with ItemPromotionNeedGold 500 gives 2000 gold for the first try.
 	/// </summary>
 	public static void GetPromotionPrice(int itemId, int retryCount, out int gold, out int ruby)
 	{
@@ -103,17 +103,17 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 			return;
 		}
 
-		// Only the first try and the first retry cost gold, scaled by bud; every later retry costs
+		// Only the first try and the first retry cost gold, scaled by nNeedLevel; every later retry costs
 		// a flat 9 rubies and no gold.
 		if (retryCount == 0)
 		{
-			gold = itemList.bud * DataManager.GetETC("Inventory", "ItemPromotionNeedGold");
+			gold = itemList.nNeedLevel * DataManager.GetETC("Inventory", "ItemPromotionNeedGold");
 			ruby = 0;
 			DataManager.DebugLog("retryCount = " + retryCount + ", gold = " + gold);
 		}
 		else if (retryCount == 1)
 		{
-			gold = itemList.bud * DataManager.GetETC("Inventory", "ItemPromotionAgainNeedGold");
+			gold = itemList.nNeedLevel * DataManager.GetETC("Inventory", "ItemPromotionAgainNeedGold");
 			ruby = 0;
 			DataManager.DebugLog("retryCount = " + retryCount + ", gold = " + gold);
 		}
@@ -142,13 +142,13 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 		
 		if (retryCount == 0)
 		{
-			gold = itemList.bud * DataManager.GetETC("Inventory", "ItemPromotionNeedGold");
+			gold = itemList.nNeedLevel * DataManager.GetETC("Inventory", "ItemPromotionNeedGold");
 			ruby = 0;
 			DataManager.DebugLog("retryCount = " + retryCount + ", gold = " + gold);
 		}
 		else if (retryCount == 1)
 		{
-			gold = itemList.bud * DataManager.GetETC("Inventory", "ItemPromotionAgainNeedGold");
+			gold = itemList.nNeedLevel * DataManager.GetETC("Inventory", "ItemPromotionAgainNeedGold");
 			ruby = 0;
 			DataManager.DebugLog("retryCount = " + retryCount + ", gold = " + gold);
 		}
@@ -696,9 +696,9 @@ public class NGUIInvenGemsEquipment : MonoBehaviour
 	
 	private int GetResetOptionAllNeedGold()
 	{
-		// Gold price of resetting all options. Example: bud 3, ItemOptionResetNeedGold 100 and 2
+		// Gold price of resetting all options. Example: nNeedLevel 3, ItemOptionResetNeedGold 100 and 2
 		// options give 600 gold.
-		return itemCurrList.bud * DataManager.GetETC("Inventory", "ItemOptionResetNeedGold") * itemCurrList.nOptionCount;
+		return itemCurrList.nNeedLevel * DataManager.GetETC("Inventory", "ItemOptionResetNeedGold") * itemCurrList.nOptionCount;
 	}
 
 	public void OnClickResetOptionAll()

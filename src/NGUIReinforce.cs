@@ -418,11 +418,11 @@ public class NGUIReinforce : MonoBehaviour
     {
         if (iCurMode == 0)
         {
-            currentEquipItemData.item.bwt = changedItem.bwt;
-            currentEquipItemData.item.ࢱ = changedItem.ࢱ;
-            currentEquipItemData.item.bwu = changedItem.bwu;
-            currentEquipItemData.item.ࢷ = changedItem.ࢷ;
-            currentEquipItemData.item.bwv = changedItem.bwv;
+            currentEquipItemData.item.nRefine = changedItem.nRefine;
+            currentEquipItemData.item.fExp = changedItem.fExp;
+            currentEquipItemData.item.nAttack = changedItem.nAttack;
+            currentEquipItemData.item.nDefence = changedItem.nDefence;
+            currentEquipItemData.item.nHP = changedItem.nHP;
 
             if (CallBack != null)
             {

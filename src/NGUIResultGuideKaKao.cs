@@ -51,9 +51,9 @@ public class NGUIResultGuideKaKao : MonoBehaviour
         NGUITools.SetActive(nguiWidget.RebirthSceneMoveInvenLabel.gameObject, true);
         NGUITools.SetActive(nguiWidget.RebirthSceneMoveDominionLabel.gameObject, true);
 
-        // The condition is false only when brj is an empty string. Null or any text goes on to the
+        // The condition is false only when sDominion._id is an empty string. Null or any text goes on to the
         // stage 5 check.
-        if (!string.IsNullOrEmpty(DataManager.g_UserData.ࡺ.brj) || DataManager.g_UserData.ࡺ.brj == null)
+        if (!string.IsNullOrEmpty(DataManager.g_UserData.sDominion._id) || DataManager.g_UserData.sDominion._id == null)
         {
             bool bClear = DataManager.IsClearStage5();
 
@@ -100,7 +100,7 @@ public class NGUIResultGuideKaKao : MonoBehaviour
 
     /// <summary>
     /// There is no stage check here. Start has already disabled the button when stage 5 is not
-    /// cleared or when brj is empty.
+    /// cleared or when sDominion._id is empty.
     /// </summary>
     public void OnClickRebirthGotoDominion()
     {

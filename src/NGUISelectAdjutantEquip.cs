@@ -470,7 +470,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             }
         }
 
-        int n = DataManager.g_UserData.bzu - this.itemList.Count;
+        int n = DataManager.g_UserData.adjutantItemSlot - this.itemList.Count;
 
         for ( int i = 0; i < this.itemList.Count; ++i ) {
             NGUISelectAdjutantEquipData data = new NGUISelectAdjutantEquipData();
@@ -534,7 +534,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
 
         this.nguiWidget.scrollViewContent.setData( dataList, false, true );
 
-        this.nguiWidget.ownedAdjutantLabel.text = DataManager.TEXT( "Owned Adju Item" ) + " " + string.Format( "[00ff00]{0}[-]/{1}", this.itemList.Count, DataManager.g_UserData.bzu );
+        this.nguiWidget.ownedAdjutantLabel.text = DataManager.TEXT( "Owned Adju Item" ) + " " + string.Format( "[00ff00]{0}[-]/{1}", this.itemList.Count, DataManager.g_UserData.adjutantItemSlot );
 
 		yield return null;
 
@@ -730,12 +730,12 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
     public void UpdateAdjutantEquipInfo()
     {
         int chargedCount = 0;
-        foreach ( stAdjutantEquipItem equip in DataManager.g_UserData.bze ) {
+        foreach ( stAdjutantEquipItem equip in DataManager.g_UserData.arrAdjutantItem ) {
             if ( equip.state.Equals( "NONE" ) ) chargedCount++;
         }
         chargedCount--;
 
-        nguiWidget.ownedAdjutantLabel.text = DataManager.TEXT( "Owned Adju Item" ) + " " + string.Format( "[00ff00]{0}[-]/{1}", chargedCount, DataManager.g_UserData.bzu );
+        nguiWidget.ownedAdjutantLabel.text = DataManager.TEXT( "Owned Adju Item" ) + " " + string.Format( "[00ff00]{0}[-]/{1}", chargedCount, DataManager.g_UserData.adjutantItemSlot );
     }
 
     public void RemoveAdjutantEquipItem( stAdjutantEquipItem item )

@@ -76,8 +76,8 @@ public partial class Player : Human
 			if (nAttack == 4 || nAttack == 8)
 			{
 				// For these weapons, combo steps 4 and 8 always use the skill stored in
-				// stBasicData.bvt[7], overriding the value passed in.
-				nSkillIndex = (int)stBasicData.bvt[7];
+				// stBasicData.nDefaultSkill[7], overriding the value passed in.
+				nSkillIndex = (int)stBasicData.nDefaultSkill[7];
 			}
 		}
 
@@ -158,9 +158,9 @@ public partial class Player : Human
 				{
 					tickFXExtra = MainController.curTime;
 				}
-				if (skillData.ࢇ != "NONE")
+				if (skillData.strFXSpell != "NONE")
 				{
-					string fxName = skillData.ࢇ;
+					string fxName = skillData.strFXSpell;
 					FXScript fxPrefab = MainController.dataMgr.LoadFX(fxName);
 					if (fxPrefab == null)
 					{
@@ -456,9 +456,9 @@ public partial class Player : Human
 		{
 			return;
 		}
-		// Slot 3 of bxk holds the finisher skill; the forward and right axes are saved before
+		// Slot 3 of Skill holds the finisher skill; the forward and right axes are saved before
 		// SetAttack can turn the character.
-		int skillIndex = stCharData.bxk[3].bvf;
+		int skillIndex = stCharData.Skill[3].nID;
 		vecDeathBlowForward = anim[0].transform.forward;
 		vecDeathBlowRight = anim[0].transform.right;
 		SetAttack(14, skillIndex);
@@ -495,22 +495,22 @@ public partial class Player : Human
 
 	public void PlaySkill1()
 	{
-		SetAttack(ATTACK_SKILL_FIRST, stCharData.bxk[0].bvf);
+		SetAttack(ATTACK_SKILL_FIRST, stCharData.Skill[0].nID);
 	}
 
 	public void PlaySkill2()
 	{
-		SetAttack(12, stCharData.bxk[1].bvf);
+		SetAttack(12, stCharData.Skill[1].nID);
 	}
 
 	public void PlaySkill3()
 	{
-		SetAttack(13, stCharData.bxk[2].bvf);
+		SetAttack(13, stCharData.Skill[2].nID);
 	}
 
 	public void PlayMountSkill()
 	{
-		SetAttack(15, stCharData.bxk[6].bvf);
+		SetAttack(15, stCharData.Skill[6].nID);
 	}
 
 	private void DefenceFX()
@@ -583,8 +583,8 @@ public partial class Player : Human
 	public override void UpdateDEF()
 	{
 		stCharacterBasic basic;
-		DataManager.GetBasicCharacter(stCharData.bxc, out basic);
-		int baseDEF = (int)((int)basic.bvo[(int)stCharData.bxd] + (float)basic.fStatBase_DEF[nLevel]);
+		DataManager.GetBasicCharacter(stCharData.strKey, out basic);
+		int baseDEF = (int)((int)basic.nDefence[(int)stCharData.nGrade] + (float)basic.fStatBase_DEF[nLevel]);
 		float percent = (100f + GetEffect(DataManager.m_nEF_DP_UP_RATE)) / 100f;
 		float bonus = GetEffect(DataManager.m_nEF_DP_UP);
 		int adjutantDEF = 0;
@@ -617,8 +617,8 @@ public partial class Player : Human
 	public override void UpdateATT()
 	{
 		stCharacterBasic basic;
-		DataManager.GetBasicCharacter(stCharData.bxc, out basic);
-		int baseATT = (int)((int)basic.ࡃ[(int)stCharData.bxd] + (float)basic.fStatBase_ATK[nLevel]);
+		DataManager.GetBasicCharacter(stCharData.strKey, out basic);
+		int baseATT = (int)((int)basic.nAttack[(int)stCharData.nGrade] + (float)basic.fStatBase_ATK[nLevel]);
 		float percent = (100f + GetEffect(DataManager.m_nEF_AP_UP_INT)) / 100f;
 		float bonus = GetEffect(DataManager.m_nEF_AP_UP_RATE) + GetEffect(DataManager.m_nEF_AP_UP);
 		int adjutantATT = 0;
@@ -651,12 +651,12 @@ public partial class Player : Human
 		int passiveIndex = GetPassiveIndex(DataManager.m_nEF_CALL_SKILLID, out effectValue);
 		stSkillData passiveSkill;
 		// An index of 0 or below means no passive of this type, and nothing is linked.
-		if (passiveIndex > 0 && DataManager.GetSkillData(stCharData.bxk[passiveIndex].bvf, out passiveSkill))
+		if (passiveIndex > 0 && DataManager.GetSkillData(stCharData.Skill[passiveIndex].nID, out passiveSkill))
 		{
 			stSkillData linkSkill;
 			if (DataManager.GetSkillData((int)effectValue, out linkSkill))
 			{
-				int linkTarget = passiveSkill.ࣀ;
+				int linkTarget = passiveSkill.nTargetType;
 				if (linkTarget == DataManager.TARGET_ME || linkTarget == DataManager.TARGET_CHARACTER)
 				{
 					AddSkillEffect(linkSkill, null);

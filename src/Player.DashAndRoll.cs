@@ -1088,9 +1088,9 @@ public partial class Player : Human
     {
         // -1 means the skill is not in the equipped list, so no per-skill bonus is applied.
         int nSkillIndex = -1;
-        for (int i = 0; i < stCharData.bxk.Length; i++)
+        for (int i = 0; i < stCharData.Skill.Length; i++)
         {
-            if (skillData.nID == stCharData.bxk[i].bvf)
+            if (skillData.nID == stCharData.Skill[i].nID)
             {
                 nSkillIndex = i;
                 break;
@@ -1110,7 +1110,7 @@ public partial class Player : Human
 
         // The skill's percent is stored in the field first because the damage formula below reads
         // it back from there, already cast to int.
-        nSkillDamagePercent = (int)skillData.bur;
+        nSkillDamagePercent = (int)skillData.nDamage;
         // Damage = ATT × skill percent ÷ 100, scaled by (1 + global rate + per-skill rate), then
         // flat bonuses are added. Example: ATT 200, percent 150, rates 0.1 + 0.05 gives 300 × 1.15
         // = 345, plus the flat terms, then truncated to int.
@@ -1121,9 +1121,9 @@ public partial class Player : Human
     public override int GetSkillDotRateDamage(stSkillData skillData)
     {
         int nSkillIndex = -1;
-        for (int i = 0; i < stCharData.bxk.Length; i++)
+        for (int i = 0; i < stCharData.Skill.Length; i++)
         {
-            if (skillData.nID == stCharData.bxk[i].bvf)
+            if (skillData.nID == stCharData.Skill[i].nID)
             {
                 nSkillIndex = i;
                 break;
@@ -1152,9 +1152,9 @@ public partial class Player : Human
     public override int GetSkillDotRateHeal(stSkillData skillData)
     {
         int nSkillIndex = -1;
-        for (int i = 0; i < stCharData.bxk.Length; i++)
+        for (int i = 0; i < stCharData.Skill.Length; i++)
         {
-            if (skillData.nID == stCharData.bxk[i].bvf)
+            if (skillData.nID == stCharData.Skill[i].nID)
             {
                 nSkillIndex = i;
                 break;

@@ -235,7 +235,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent14_03");
 
-        // ࢆ is reset to 0 before the tutorial ends, as in the other end steps.
+        // requestTime is reset to 0 before the tutorial ends, as in the other end steps.
         requestTime = 0f;
 
         resumeFunc = TutorialEvent14_03;

@@ -178,12 +178,12 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	// 완료된 튜토리얼인지 알려준다.
 	public bool IsCompletedTutorial(int aIndex)
 	{
-		// Completion flags are offset by one: tutorial 0 is read from bzr[1]. An index whose slot
+		// Completion flags are offset by one: tutorial 0 is read from tutorials[1]. An index whose slot
 		// falls past the array end counts as not completed.
-		if (aIndex < 0 || aIndex + 1 >= DataManager.g_UserData.bzr.Length)
+		if (aIndex < 0 || aIndex + 1 >= DataManager.g_UserData.tutorials.Length)
 			return false;
 
-		if (DataManager.g_UserData.bzr[aIndex+1] != 0)
+		if (DataManager.g_UserData.tutorials[aIndex+1] != 0)
 			return true;
 
 		return false;
@@ -499,7 +499,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		if (DataManager.GetItemList(aChangeItemTKey, out itemlist))
 		{
 			// itemPos stays -1 when the item key is not found.
-			itemPos = InventoryScene.GetEquipPos(itemlist.bty);
+			itemPos = InventoryScene.GetEquipPos(itemlist.nType);
 		}
 
 		NGUIWaitScreen.Begin(true);
@@ -537,13 +537,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
                     for (int i = 0; i < tuts.Count; i++)
                     {
                         // The server array overwrites flags from slot 0 and assumes it is no
-                        // longer than bzr.
-                        DataManager.g_UserData.bzr[i] = tuts[i].AsInt;
+                        // longer than tutorials.
+                        DataManager.g_UserData.tutorials[i] = tuts[i].AsInt;
                     }
                 }
                 else
                 {
-                    DataManager.g_UserData.bzr[endTutorialSlot] = 1;
+                    DataManager.g_UserData.tutorials[endTutorialSlot] = 1;
                 }
                 
 
@@ -571,7 +571,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 					}
 					else if (data[rewardType].Value == "SKILLPOINT")
 					{
-						DataManager.CheckSelectedChar.ࡑ += data[reward].AsInt;
+						DataManager.CheckSelectedChar.nSkillPoint += data[reward].AsInt;
 					}
 					else if (data[rewardType].Value == "ADJUTANT_RANDOM")
 					{
@@ -601,7 +601,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 							stItem myitem = new stItem();
 							myitem.ParseSCV(node["data"]);
-							myitem.ࢺ = 1;
+							myitem.equipped = 1;
 							DataManager.CheckSelectedChar.curEquip[currEquipItemIdx] = myitem;
 						}
 					}

@@ -19,7 +19,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent04_End");
 		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.CheckSelectedChar.Adjutant[0]);
-		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.g_UserData.ࢣ.Count);
+		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.g_UserData.m_arrCAdjutant.Count);
 		// The retry delegate is stored before EndTutorial so that a failure while ending reruns
 		// this same step.
 		this.resumeFunc = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent04_End);
@@ -72,10 +72,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		Singleton<TutorialUIManager>.Instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
 		stSkillData stSkillData;
-		DataManager.GetSkillData(DataManager.CheckSelectedChar.bxk[0].bvf, out stSkillData);
+		DataManager.GetSkillData(DataManager.CheckSelectedChar.Skill[0].nID, out stSkillData);
 		// When field ࢼ of the first slot's skill data is above 1, the flow jumps straight to stage
 		// index 6 instead of advancing one stage.
-		if (stSkillData.ࢼ > 1)
+		if (stSkillData.nSkillLevel > 1)
 		{
 			Singleton<TutorialUIManager>.Instance.NextStageIndex(6);
 		}
@@ -100,7 +100,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// This field holds the server's skillPoint value (see the level-up callback). At zero or
 		// below there is nothing to spend, so the tutorial ends here, with the retry pointing back
 		// at this step.
-		if ((int)DataManager.CheckSelectedChar.ࡑ <= 0)
+		if ((int)DataManager.CheckSelectedChar.nSkillPoint <= 0)
 		{
 			Singleton<TutorialUIManager>.Instance.ClearFocusButton();
 			this.resumeFunc = new TutorialUIManager.RetryTutorialFunc(this.TutorialEvent05_03);
@@ -146,7 +146,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		if (skillScene != null)
 		{
 			this.reservedSkillInfo = skillScene.GetCurrentSkillData(0);
-			// ࢆ is zero only while no skill level-up request is pending. It is set after sending
+			// requestTime is zero only while no skill level-up request is pending. It is set after sending
 			// and cleared in the callback, so repeated taps on ButtonYes cannot send a second
 			// request.
 			if (this.requestTime == 0f)
@@ -185,10 +185,10 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 				// hzq was captured before the request was sent, so the amount subtracted here
 				// comes from the skill data as it stood when the level-up was requested.
 				DataManager.g_UserData.gold -= this.reservedSkillInfo.nNeedMoney;
-				DataManager.CheckSelectedChar.bxk[num2].bvf = num3;
+				DataManager.CheckSelectedChar.Skill[num2].nID = num3;
 				// The skill points are overwritten with the server's value rather than reduced
 				// locally. TutorialEvent05_03 reads this same field.
-				DataManager.CheckSelectedChar.ࡑ = num4;
+				DataManager.CheckSelectedChar.nSkillPoint = num4;
 				this.TutorialEvent05_06();
 			}
 			else
@@ -238,13 +238,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.DebugLog("TutorialEvent06_01");
 		this.requestTime = 0f;
 		// The list is copied before clearing so TutorialFinished06 can put it back. During this
-		// tutorial the list holds only the single item built below (ࢁ = 200001, ࠀ = 1).
-		this.temporaryEquipItemList = new System.Collections.ArrayList(DataManager.g_UserData.bzd);
-		DataManager.g_UserData.bzd.Clear();
+		// tutorial the list holds only the single item built below (nItemID = 200001, count = 1).
+		this.temporaryEquipItemList = new System.Collections.ArrayList(DataManager.g_UserData.arrItem);
+		DataManager.g_UserData.arrItem.Clear();
 		this.tutorialGemItem = new stItem();
-		this.tutorialGemItem.ࢁ = 200001;
-		this.tutorialGemItem.ࠀ = 1;
-		DataManager.g_UserData.bzd.Add(this.tutorialGemItem);
+		this.tutorialGemItem.nItemID = 200001;
+		this.tutorialGemItem.count = 1;
+		DataManager.g_UserData.arrItem.Add(this.tutorialGemItem);
 		this.currGemsIdx = 0;
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		lobbyScene.RunOverlapScene(lobbyScene.nguiWidget.InvenScenePrefab);
@@ -260,19 +260,19 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		for (int i = 0; i < equippedItems.Length; i++)
 		{
 			stItemList stItemList;
-			if (DataManager.GetItemList(equippedItems[i].ࢁ, out stItemList))
+			if (DataManager.GetItemList(equippedItems[i].nItemID, out stItemList))
 			{
-				for (int j = 0; j < stItemList.ࢡ.ࡔ.Length; j++)
+				for (int j = 0; j < stItemList.GemInfo.ࡔ.Length; j++)
 				{
-					if (stItemList.ࢡ.ࡔ[j] == this.tutorialGemItem.ࢁ)
+					if (stItemList.GemInfo.ࡔ[j] == this.tutorialGemItem.nItemID)
 					{
 						this.currEquipItemIdx = i;
 						// If the matching gem position already holds a value, it is zeroed locally
 						// and hzr is set. The equip step then shows the result without calling the
 						// server.
-						if (equippedItems[i].ࡱ[j] != 0)
+						if (equippedItems[i].arrGemID[j] != 0)
 						{
-							equippedItems[i].ࡱ[j] = 0;
+							equippedItems[i].arrGemID[j] = 0;
 							this.skipEquipGemRequest = true;
 						}
 						// Renaming the slot's GameObject gives FocusButton and SetArrow a fixed
@@ -376,7 +376,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			NGUIWaitScreen.Begin(true);
 			// This uses the slot number picked in TutorialEvent06_03, the item stored in
 			// TutorialEvent06_02_01 and the tutorial item from TutorialEvent06_01.
-			MainController.dataMgr.SCV_EquipGem(DataManager.CheckSelectedChar.bxc, this.currGemsIdx, this.currEquipItem.ࢁ, this.tutorialGemItem.ࢁ, new DataManager.HttpCallback(this.TutorialEvent06_EquipGemCallback));
+			MainController.dataMgr.SCV_EquipGem(DataManager.CheckSelectedChar.strKey, this.currGemsIdx, this.currEquipItem.nItemID, this.tutorialGemItem.nItemID, new DataManager.HttpCallback(this.TutorialEvent06_EquipGemCallback));
 			this.requestTime = MainController.curTime;
 		}
 		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
@@ -438,7 +438,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.DebugLog("TutorialFinished06");
 		// This restores the list saved in TutorialEvent06_01. A new ArrayList is built so that
 		// later changes to the account list do not touch hzi.
-		DataManager.g_UserData.bzd = new System.Collections.ArrayList(this.temporaryEquipItemList);
+		DataManager.g_UserData.arrItem = new System.Collections.ArrayList(this.temporaryEquipItemList);
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		lobbyScene.ReturnPrevScene();
 	}
@@ -633,9 +633,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// comparison with the ones logged in TutorialEvent04_End.
 		DataManager.CheckSelectedChar.Adjutant[0] = this.oldEquipAdjutant00;
 		DataManager.CheckSelectedChar.Adjutant[1] = this.oldEquipAdjutant01;
-		DataManager.g_UserData.ࢣ = new System.Collections.ArrayList(this.tempAdjutantList);
+		DataManager.g_UserData.m_arrCAdjutant = new System.Collections.ArrayList(this.tempAdjutantList);
 		UnityEngine.Debug.Log("DataManager.stMyChar.strSelectedAdjutant[0] = " + DataManager.CheckSelectedChar.Adjutant[0]);
-		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.g_UserData.ࢣ.Count);
+		UnityEngine.Debug.Log("DataManager.account.listAdjutant = " + DataManager.g_UserData.m_arrCAdjutant.Count);
 		this.TutorialEvent07_End();
 	}
 
@@ -720,18 +720,18 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			return;
 		}
-		this.indexEngineeringList = this.tutorialEquipSlot.iss.ࢁ;
+		this.indexEngineeringList = this.tutorialEquipSlot.iss.nItemID;
 		stItemList stItemList;
-		if (!DataManager.GetItemList(this.tutorialEquipSlot.iss.ࢁ, out stItemList))
+		if (!DataManager.GetItemList(this.tutorialEquipSlot.iss.nItemID, out stItemList))
 		{
 			return;
 		}
 		// hzm counts the non-zero entries of the item list's ࡔ array. For example, [5, 0, 7] gives
 		// 2, which is the number of gem positions the loop in TutorialEvent08_03_02 walks through.
 		this.gemPositionCount = 0;
-		for (int j = 0; j < stItemList.ࢡ.ࡔ.Length; j++)
+		for (int j = 0; j < stItemList.GemInfo.ࡔ.Length; j++)
 		{
-			if (stItemList.ࢡ.ࡔ[j] != 0)
+			if (stItemList.GemInfo.ࡔ[j] != 0)
 			{
 				this.gemPositionCount++;
 			}
@@ -778,7 +778,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 		// This skips gem positions that already hold a value, and the length check keeps the index
 		// inside the array.
-		while (this.currGemsIdx < this.tutorialEquipSlot.iss.ࡱ.Length && this.tutorialEquipSlot.iss.ࡱ[this.currGemsIdx] != 0)
+		while (this.currGemsIdx < this.tutorialEquipSlot.iss.arrGemID.Length && this.tutorialEquipSlot.iss.arrGemID[this.currGemsIdx] != 0)
 		{
 			this.currGemsIdx++;
 		}

@@ -17,11 +17,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.DebugLog( "TutorialFinished18OK" );
 
 		//튜토리얼에서 변경한 계정, 영지 Stage에 대한 정보를 복원 시킨다.
-		DataManager.g_UserData.ࡼ = new ArrayList( oldCharacterList );
+		DataManager.g_UserData.arrChar = new ArrayList( oldCharacterList );
 
-		for( int i = 0; i < DataManager.g_UserData.bzc.Length; ++i )
+		for( int i = 0; i < DataManager.g_UserData.SelectedPlayerCharIds.Length; ++i )
 		{
-			DataManager.g_UserData.bzc[i] = oldCharacterSlot[i];
+			DataManager.g_UserData.SelectedPlayerCharIds[i] = oldCharacterSlot[i];
 		}
 
 		RestoreAdjutant();
@@ -187,7 +187,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 					adjutant.iTotalHP = (ObscuredInt)( (int)adjutantData.Dom_HP * 20 );
 				}
 
-				DataManager.g_UserData.ࢣ.Add( adjutant );
+				DataManager.g_UserData.m_arrCAdjutant.Add( adjutant );
 			}
 		}
 	}
@@ -198,16 +198,16 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.m_AdjutantMobWaveInfo.cca = 1;
 		DataManager.m_AdjutantMobWaveInfo.ccb = 0;
 
-		if( DataManager.m_AdjutantMobWaveInfo.ࢎ.Length != DataManager.g_UserData.ࢣ.Count )
+		if( DataManager.m_AdjutantMobWaveInfo.ࢎ.Length != DataManager.g_UserData.m_arrCAdjutant.Count )
 		{
 			DataManager.DebugLogError( "DataManager.adjutantWaveInfo.myAdjutantList.Length != DataManager.account.listAdjutant.Count" );
 		}
 
 		List<stAdjutant> sortAdjutant = new List<stAdjutant>();
 
-		for( int i = 0; i < DataManager.g_UserData.ࢣ.Count; ++i )
+		for( int i = 0; i < DataManager.g_UserData.m_arrCAdjutant.Count; ++i )
 		{
-			sortAdjutant.Add( (stAdjutant)DataManager.g_UserData.ࢣ[i] );
+			sortAdjutant.Add( (stAdjutant)DataManager.g_UserData.m_arrCAdjutant[i] );
 		}
 
 		// Sorts strongest first: power = strength + floor(intellect * 1.3) + floor(dex / 40). For
@@ -751,7 +751,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
     private void AddItemInven(JSONArray obData)
     {
-        DataManager.g_UserData.bzd.Clear();
+        DataManager.g_UserData.arrItem.Clear();
         for (int i = 0; i < obData.Count; i++)
         {
             if ( obData[i] == null)
@@ -770,14 +770,14 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
             _obItem.ParseSCV(obData[i]);
 
-            if( DataManager.g_UserData.IsInEquip( _obItem.ࡨ ) )
+            if( DataManager.g_UserData.IsInEquip( _obItem.ID ) )
             {
                 continue;
             }
 
-            if ( _obItem.ࠀ> 0 )
+            if ( _obItem.count> 0 )
             {
-                DataManager.g_UserData.bzd.Add(_obItem);
+                DataManager.g_UserData.arrItem.Add(_obItem);
             }
         }
 
@@ -811,14 +811,14 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             }
             else if (errorType == E_ERROR_TYPE.NO_MY_ADJUTANT_INFO)
             {
-                DataManager.g_UserData.ࢣ.Clear();
+                DataManager.g_UserData.m_arrCAdjutant.Clear();
             }
         }
     }
 
     public void AddAdjutantInven(JSONArray listAdjutant)
     {
-        DataManager.g_UserData.ࢣ.Clear();
+        DataManager.g_UserData.m_arrCAdjutant.Clear();
         for (int i = 0; i < listAdjutant.Count; i++)
         {
             stAdjutant adjutant;
@@ -826,7 +826,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
             adjutant = new stAdjutant();
             adjutant.ParseSCV(listAdjutant[i]);
 
-            DataManager.g_UserData.ࢣ.Add( adjutant );
+            DataManager.g_UserData.m_arrCAdjutant.Add( adjutant );
         }
     }
 
@@ -907,13 +907,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		oldEquipAdjutant00		= DataManager.CheckSelectedChar.Adjutant[0];
 		oldEquipAdjutant01		= DataManager.CheckSelectedChar.Adjutant[1];
-		tempAdjutantList		= new ArrayList( DataManager.g_UserData.ࢣ );
-		oldAdjutantItemList		= new ArrayList( DataManager.g_UserData.bze );
+		tempAdjutantList		= new ArrayList( DataManager.g_UserData.m_arrCAdjutant );
+		oldAdjutantItemList		= new ArrayList( DataManager.g_UserData.arrAdjutantItem );
 
 		DataManager.CheckSelectedChar.Adjutant[0] = string.Empty;
 		DataManager.CheckSelectedChar.Adjutant[1] = string.Empty;
-		DataManager.g_UserData.ࢣ.Clear();
-		DataManager.g_UserData.bze.Clear();
+		DataManager.g_UserData.m_arrCAdjutant.Clear();
+		DataManager.g_UserData.arrAdjutantItem.Clear();
 
 		UnityEngine.Debug.Log( "oldEquipAdjutant00 = " + oldEquipAdjutant00 );
 		UnityEngine.Debug.Log( "oldEquipAdjutant01 = " + oldEquipAdjutant01 );
@@ -925,8 +925,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.CheckSelectedChar.Adjutant[0] = oldEquipAdjutant00;
 		DataManager.CheckSelectedChar.Adjutant[1] = oldEquipAdjutant01;
-		DataManager.g_UserData.ࢣ = new ArrayList( tempAdjutantList );
-		DataManager.g_UserData.bze = new ArrayList( oldAdjutantItemList );
+		DataManager.g_UserData.m_arrCAdjutant = new ArrayList( tempAdjutantList );
+		DataManager.g_UserData.arrAdjutantItem = new ArrayList( oldAdjutantItemList );
 	}
 
 	private void BackupAdjutantWaveData()

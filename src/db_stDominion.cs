@@ -91,17 +91,10 @@ public class stDominion
 	public string[] deployment { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
 	public string nDominionconst { get { return _id; } set { _id = value; } }
 	public string strDominionUID { get { return _id; } set { _id = value; } }
-	public string brj { get { return _id; } set { _id = value; } }
 	public int iDominionIndex { get { return nDominionIndex; } set { nDominionIndex = value; } }
-	public int ࠓ { get { return nDominionIndex; } set { nDominionIndex = value; } }
 	public int[] iBarrackLv { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
-	public int[] ࠋ { get { return nBarrackLevel; } set { nBarrackLevel = value; } }
 	public int nDominionID { get { return nDominionIndex; } set { nDominionIndex = value; } }
 	public string[] activeSkillType { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
-	public string[] brx { get { return strAdjutantUID; } set { strAdjutantUID = value; } }
-	public stAdjutantSchool[] bry { get { return AdjutantSchool; } set { AdjutantSchool = value; } }
-	public DateTime ࡇ { get { return TaxCheckTime; } set { TaxCheckTime = value; } }
-	public int brk { get { return nLandIndex; } set { nLandIndex = value; } }
 	public int m_nCurrentLandIndex { get { return nLandIndex; } set { nLandIndex = value; } }
 	public int m_nDominionLandNo { get { return nLandIndex; } set { nLandIndex = value; } }
 	public int region_id { get { return nLandIndex; } set { nLandIndex = value; } }
@@ -123,8 +116,6 @@ public class stDominion
 	public int matchGroup { get { return landCountGroup; } set { landCountGroup = value; } }
 	public int m_nLoyalty;					//충성도 (the "loyalty" key of the loyalty update reply)
 	public DateTime LoyaltyCheckTime;		//충성도 갱신 시간 ("LoyaltyCheckTime")
-	public int brl { get { return m_nLoyalty; } set { m_nLoyalty = value; } }
-	public DateTime ࢠ { get { return LoyaltyCheckTime; } set { LoyaltyCheckTime = value; } }
 
 	/// <summary>
 	/// Removes only the first quest with this number; ParseSCV and SetQuest keep numbers unique,
@@ -1052,15 +1043,12 @@ public struct stItemList
 	public stGemInfo craftData { get { return GemInfo; } set { GemInfo = value; } }
 	public stGemInfo upgrage { get { return GemInfo; } set { GemInfo = value; } }
 	public stGemInfo m_Defence { get { return GemInfo; } set { GemInfo = value; } }
-	public stGemInfo ࢡ { get { return GemInfo; } set { GemInfo = value; } }
 	public stGemInfo itemInfo { get { return GemInfo; } set { GemInfo = value; } }
 	public int nGrade { get { return nNeedGrade; } set { nNeedGrade = value; } }
 	public int level { get { return nNeedLevel; } set { nNeedLevel = value; } }
-	public int bud { get { return nNeedLevel; } set { nNeedLevel = value; } }	// the item's level, by which the promotion and option reset prices scale, as the gem craft's does
 	public int nLevel { get { return nNeedLevel; } set { nNeedLevel = value; } }
 	public int grade { get { return nRating; } set { nRating = value; } }
 	public int baseLevel_ { get { return nNeedLevel; } set { nNeedLevel = value; } }
-	public int bty { get { return nType; } set { nType = value; } }
 	public int defaultIndex { get { return nID; } set { nID = value; } }
 	public string strKey { get { return nID.ToString(); } }
 	public int itemUpgradeIdx { get { return nUpgradeID; } set { nUpgradeID = value; } }
@@ -1219,7 +1207,7 @@ public struct stSkillData
 	public int nID;			//스킬 인덱스
 	public string strIcon;			//스킬 아이콘
 	public int nSkillGroup;
-	public int nTargetType;
+	public int nTargetType;	// target define (TARGET_CHARACTER...)
 	public int nCastType;
 	public int nSkillType;			//스킬 타입
 	public int nAttackType;			//공격 타입
@@ -1245,7 +1233,7 @@ public struct stSkillData
 	public float[] fEffect_Value;	//효과 수치
 	public string strSpellSound;
 	public Color colRimColor;
-	public string strFXSpell;
+	public string strFXSpell;	// cast FX played on the caster
 	public string strFXShot;
 	public string strFXArrow;
 	public string strFXHit;
@@ -1253,7 +1241,7 @@ public struct stSkillData
 	public string strFXExtra;
 	public float fFXExtraDelay;	//extra effect play time setting
 	public string strFXTrail;
-	public string strFXBuff;
+	public string strFXBuff;	// effect FX played when the skill's effect runs out
 	public Color colFXColor;
 	public string strFXAura;
 	public string strSkillNameKey;		//스킬 이름 키
@@ -1287,7 +1275,7 @@ public struct stSkillData
 	public string szGrade;
 	public string szSpecialEfdDefine;
 	public float fStartCoolTime;
-	public string szPrefabName;
+	public string szPrefabName;	// RangeAttacker prefab (Human.CreateRangeAttacker)
 	public string szNGUITextColorVariableDefine;
 	public Color gradeColor;
 	public string szAIBehaviorTree;
@@ -1298,9 +1286,6 @@ public struct stSkillData
 	public float SkillRange { get { return nAttackDistance; } set { nAttackDistance = value; } }
 	public float fRange { get { return nAttackDistance; } set { nAttackDistance = value; } }
 	public int strAbilityType { get { return nAttackType; } set { nAttackType = value; } }	// attack define (RANGE, RANGE_ATTACH, CENTER, ALL...)
-	public int ࣀ { get { return nTargetType; } set { nTargetType = value; } }		// target define (TARGET_CHARACTER...)
-	public int bur { get { return nDamage; } set { nDamage = value; } }			// skill damage percent
-	public int ࢼ { get { return nSkillLevel; } set { nSkillLevel = value; } }
 	public int nEffectValue { get { return nDamage; } set { nDamage = value; } }
 	public float nMaxTime { get { return fCoolTime; } set { fCoolTime = value; } }
 	public string effectName { get { return strFXSpell; } set { strFXSpell = value; } }
@@ -1308,10 +1293,7 @@ public struct stSkillData
 	public int nEffectType { get { return nSkillType; } set { nSkillType = value; } }
 	public float nMinTime;			// lower bound of the cooldown after the cuts; not a column of the skill table
 	public string strTarget;		// target define (DataManager.ADJUTANT_*); the skill table reader sets no column for it (column 3 is unread)
-	public string ࢇ { get { return strFXSpell; } set { strFXSpell = value; } }		// cast FX played on the caster
-	public string ࠏ { get { return szPrefabName; } set { szPrefabName = value; } }	// RangeAttacker prefab (Human.CreateRangeAttacker)
 	public string m_strRangeCode { get { return szPrefabName; } set { szPrefabName = value; } }	// range attacker of the skill ("NONE": none); AttackRangeIndicator draws its area
-	public string ࢵ { get { return strFXBuff; } set { strFXBuff = value; } }		// effect FX played when the skill's effect runs out
 	public int m_nCLessID { get { return iCategory1; } set { iCategory1 = value; } }	// category: the kind of unit the skill belongs to (player character...)
 	public int nHitMotion;			// 0: a hit by this skill plays the wound motion; not a column of the skill table
 
@@ -1395,7 +1377,6 @@ public struct stSkill
 	public int nSkillPoint;
 	public int id { get { return nID; } set { nID = value; } }
 	public int nId { get { return nID; } set { nID = value; } }
-	public int bvf { get { return nID; } set { nID = value; } }
 	public int skillCode { get { return nID; } set { nID = value; } }
 	public override string ToString()
 	{
@@ -1493,16 +1474,14 @@ public struct stCharacterBasic
 	public string iSequenceEpisode { get { return strNation; } set { strNation = value; } }
 	public string m_nBasicName { get { return strNation; } set { strNation = value; } }
 	public string nameKey { get { return strID; } set { strID = value; } }
-	public string bvk { get { return strID; } set { strID = value; } }
-	public string ࠌ { get { return strNation; } set { strNation = value; } }	// nation key: "WI", "CHOCK", "OH"
 	public string strUnitType { get { return strNation; } set { strNation = value; } }
 	public ObscuredInt[] defaultSkillDataList { get { return nDefaultSkill; } set { nDefaultSkill = value; } }
 	public string strDialogImage { get { return strIcon; } set { strIcon = value; } }	// the face (character creation's placeholder slots set it)
 	// Base HP / attack / defence by grade (stCharacter.SetBasic, GetMaxHP/GetATT/GetDEF add the
 	// level bonus on top): the grade's stat base that ReadCharacterFactor reads.
 	public ObscuredInt[] nMaxHP { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
-	public ObscuredInt[] nAttack { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
-	public ObscuredInt[] nDefence { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }
+	public ObscuredInt[] nAttack { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }	// base ATT by grade (Player.UpdateATT)
+	public ObscuredInt[] nDefence { get { return nStatGradeBase_Normal; } set { nStatGradeBase_Normal = value; } }	// base DEF by grade (Player.UpdateDEF)
 	// Stat percent by [grade, stat 1..10] (GetStatPercent): the factor table's row of each grade,
 	// as ReadCharacterFactorTable fills it. Move speed, body radius, default vehicle item, PC class
 	// and mesh key (GameCutScene): none of the 48 CharacterBasic columns read by
@@ -1513,9 +1492,6 @@ public struct stCharacterBasic
 	public ObscuredInt n_Vehicle;
 	public string strPCClassType;
 	public string strMeshKey;
-	public ObscuredInt[] bvo { get { return nDefence; } set { nDefence = value; } }	// base DEF by grade (Player.UpdateDEF)
-	public ObscuredInt[] ࡃ { get { return nAttack; } set { nAttack = value; } }	// base ATT by grade (Player.UpdateATT)
-	public ObscuredInt[] bvt { get { return nDefaultSkill; } set { nDefaultSkill = value; } }	// default skills (Player.SetAttack: combo steps 4 and 8)
 	public ObscuredInt[] damcount;	// hits per attack step (Player.DamAttackCount); no CharacterBasic column carries them, so the reader leaves it empty
 
 	public void DebugString()

@@ -1103,7 +1103,6 @@ public class stAccount
 	public int[] COUNT { get { return tickets; } set { tickets = value; } }
 	public int m_nRealRuby { get { return realRuby; } set { realRuby = value; } }
 	public int m_nBonusRuby { get { return bonusRuby; } set { bonusRuby = value; } }
-	public int ࠃ { get { return crystal; } set { crystal = value; } }
 	public int m_nAdjutant_Slot { get { return adjutantSlot; } set { adjutantSlot = value; } }
 	public int AdjutantParty { get { return adjutantSlot; } set { adjutantSlot = value; } }
 	public int m_nAdjutant_Item_Slot { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
@@ -1198,7 +1197,6 @@ public class stAccount
 	public List<int> ownedPackagesSetGrade { get { return ownedPkgGradeList; } set { ownedPkgGradeList = value; } }
 
 	// Other names for the lists above.
-	public stDominion ࡺ { get { return sDominion; } set { sDominion = value; } }
 	public stDominion captialDominion { get { return sDominion; } set { sDominion = value; } }
 	public stDominion kindomInfo { get { return sDominion; } set { sDominion = value; } }
 	public stDominion DominionLand { get { return sDominion; } set { sDominion = value; } }
@@ -1206,12 +1204,10 @@ public class stAccount
 	public stDominion m_QuestInfo { get { return sDominion; } set { sDominion = value; } }
 	public stDominion mainDominion { get { return sDominion; } set { sDominion = value; } }
 	public stDominion curMapData { get { return sDominion; } set { sDominion = value; } }
-	public ArrayList ࡼ { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList MyCharList { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList m_listString { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList liCharacter { get { return arrChar; } set { arrChar = value; } }
 	public ArrayList rewardBattleChar { get { return arrChar; } set { arrChar = value; } }
-	public ArrayList bzd { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList items { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList InventoryData { get { return arrItem; } set { arrItem = value; } }
 	public IEnumerable<stItem> GetItemData { get { return arrItem.Cast<stItem>(); } }
@@ -1219,34 +1215,27 @@ public class stAccount
 	public ArrayList SelectServerData;
 	public ArrayList goodslist { get { return arrItem; } set { arrItem = value; } }
 	public ArrayList m_liItemList { get { return arrItem; } set { arrItem = value; } }
-	public ArrayList bze { get { return arrAdjutantItem; } set { arrAdjutantItem = value; } }
 	public ArrayList m_listAdjutantEquipItem { get { return arrAdjutantItem; } set { arrAdjutantItem = value; } }
 	public ArrayList AdjutantEquipment { get { return arrAdjutantItem; } set { arrAdjutantItem = value; } }
 	public ArrayList _currencyList { get { return arrEtcItem; } set { arrEtcItem = value; } }
 	public ArrayList buffs { get { return arrAccountBuff; } set { arrAccountBuff = value; } }
 	public ArrayList userBuffList { get { return arrAccountBuff; } set { arrAccountBuff = value; } }
 	// A live ArrayList view of m_listAdjutant for the code that handles it as an ArrayList.
-	public ArrayList ࢣ { get { return ArrayList.Adapter(m_listAdjutant); } set { m_listAdjutant = new List<stAdjutant>(value.Cast<stAdjutant>()); } }
 	public ArrayList m_arrCAdjutant { get { return ArrayList.Adapter(m_listAdjutant); } set { m_listAdjutant = new List<stAdjutant>(value.Cast<stAdjutant>()); } }
 	public List<stAdjutant> m_pAdjutantList { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
 	public List<stAdjutant> listAdjutants { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
 	public List<stAdjutant> adjList { get { return m_listAdjutant; } set { m_listAdjutant = value; } }
 	public ArrayList AdjutantList { get { return ArrayList.Adapter(m_listAdjutant); } }
 	public ArrayList refAdjutantList { get { return ArrayList.Adapter(m_listAdjutant); } }
-	public List<object> ࡦ { get { return friendList; } set { friendList = value; } }
 	public List<object> listFriendData { get { return friendList; } set { friendList = value; } }
 	public List<object> NetworkUser { get { return friendList; } set { friendList = value; } }
 	public int FriendCount { get { return friendList.Count; } }
-	public ArrayList bzf { get { return dominionLandList; } set { dominionLandList = value; } }
 	public ArrayList dominionlands { get { return dominionLandList; } set { dominionLandList = value; } }
 	public ArrayList m_listDominionLand { get { return dominionLandList; } set { dominionLandList = value; } }
 	public ArrayList m_arrDominionLand { get { return dominionLandList; } set { dominionLandList = value; } }
 	public ArrayList m_nArrayDominionLandData { get { return dominionLandList; } set { dominionLandList = value; } }
 	public ArrayList subDominionList { get { return dominionLandList; } set { dominionLandList = value; } }
-	public string[] bzc { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
 	public string[] dominionBattleCharKey { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
-	public int[] bzr { get { return tutorials; } set { tutorials = value; } }
-	public DateTime[] bzn { get { return ShopServiceTickets; } set { ShopServiceTickets = value; } }
 	public DateTime[] giantJewelFreeTime { get { return ShopServiceTickets; } set { ShopServiceTickets = value; } }
 	public string[] Commanders { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
 	public string[] strRewardBattleChar { get { return SelectedPlayerCharIds; } set { SelectedPlayerCharIds = value; } }
@@ -1320,7 +1309,6 @@ public class stAccount
 	public string m_sUserNicname { get { return nickname; } set { nickname = value; } }
 	public string szCurrUID { get { return strAccountID; } set { strAccountID = value; } }
 	public string myUdid { get { return strAccountID; } set { strAccountID = value; } }
-	public string byt { get { return strAccountID; } set { strAccountID = value; } }
 	public string userRegEmail { get { return strAccountID; } set { strAccountID = value; } }
 	public int[] energy { get { return tickets; } set { tickets = value; } }
 	public int[] m_Ticket { get { return tickets; } set { tickets = value; } }
@@ -1336,7 +1324,6 @@ public class stAccount
 	public ArrayList mspChar { get { return arrChar; } set { arrChar = value; } }
 	public int m_nDiffMaxStage { get { return nHardEpisode; } set { nHardEpisode = value; } }
 	public int m_availableStage { get { return HardStage; } set { HardStage = value; } }
-	public int bzu { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
 	public int nMaxAdjutantItemSlot { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
 	public int adjutantEquipSlotMax { get { return adjutantItemSlot; } set { adjutantItemSlot = value; } }
 	public int nMaxAdjutantSlot { get { return adjutantSlot; } set { adjutantSlot = value; } }
@@ -1358,7 +1345,6 @@ public class stAccount
 	public int m_UserState { get { return logonState; } set { logonState = value; } }
 	public int nBattlePointSum { get { return waveCount; } set { waveCount = value; } }
 	// The play-progress achievements are gated on the account's kill count.
-	public int ࢆ { get { return killCount; } set { killCount = value; } }
 	public bool bAttendEventVisited { get { return bEventChecked; } set { bEventChecked = value; } }
 	public bool bDailyCheckVisisted { get { return attendComplete; } set { attendComplete = value; } }
 	public string kakaoUUID { get { return DataManager.serverAuthData.UUID; } }
