@@ -17,11 +17,7 @@ public class AdjutantMobWaveInfo
 	public int nPlayState;			// the server's "playState": 0 not started, 1 sortie, 2 cleared, 3 failed
 	public int nInitCount;			// the server's "initCount": how often the waves were reset
 
-	public stAdjutant[] ࢎ					{ get { return arrAdjutant; } set { arrAdjutant = value; } }
 	public stAdjutant[] aiAdjutantArmyDeck	{ get { return arrAdjutant; } set { arrAdjutant = value; } }
-	public int ࢾ	{ get { return nCurrentStage; } set { nCurrentStage = value; } }
-	public int cca	{ get { return nPlayState; } set { nPlayState = value; } }
-	public int ccb	{ get { return nInitCount; } set { nInitCount = value; } }
 	public int playState	{ get { return nPlayState; } set { nPlayState = value; } }
 	public stAdjutant[] m_MyAdjutants	{ get { return arrAdjutant; } set { arrAdjutant = value; } }
 }

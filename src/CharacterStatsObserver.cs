@@ -30,7 +30,6 @@ public class CharacterStatsObserver : MonoBehaviour {
     }
     public static CharacterStatsObserver Instance { get { return _singleton; } }
     public static CharacterStatsObserver instance { get { return _singleton; } }
-    public static CharacterStatsObserver You { get { return _singleton; } }
 
     protected CharacterStatsObserver()
 	{

@@ -165,7 +165,6 @@ public struct stMobData
 	public int build { get { return MaxHP; } set { MaxHP = value; } }
 	public string faceImage { get { return illustration; } set { illustration = value; } }
 	public string strName { get { return nameCode; } set { nameCode = value; } }
-	public string ࠁ { get { return nTargetSkillAbility; } set { nTargetSkillAbility = value; } }
 	public string mobID { get { return nTargetSkillAbility; } set { nTargetSkillAbility = value; } }
 	public string strCode { get { return code; } set { code = value; } }
 	public float def { get { return defense; } set { defense = value; } }
@@ -666,8 +665,6 @@ public struct stAdjutantItem
 	}
 
 	// Other names the item screens read these values under.
-	public string bmd { get { return name; } set { name = value; } }
-	public int bmb { get { return grade_default; } set { grade_default = value; } }
 	public int itemTier { get { return grade_default; } set { grade_default = value; } }
 	public int itemLimitCount { get { return iMaxNum; } set { iMaxNum = value; } }
 	public int itemIndex { get { return id; } set { id = value; } }
@@ -808,13 +805,10 @@ public class stAdjutantEquipItem
 
 	// Other names the game reads these values under.
 	public string instanceID { get { return _id; } set { _id = value; } }
-	public string iid { get { return _id; } set { _id = value; } }
 	public string ownerUid { get { return equipAdjutantID; } set { equipAdjutantID = value; } }
 	public int adjutantItemID { get { return id; } set { id = value; } }
 	public int ukiACUID { get { return id; } set { id = value; } }
 	public string itemkey { get { return _id; } set { _id = value; } }
-	public int ࡎ { get { return id; } set { id = value; } }
-	public string ࢢ { get { return equipAdjutantID; } set { equipAdjutantID = value; } }
 	public int Enhance { get { return RF; } set { RF = value; } }
 	public int[] Option { get { return EV; } set { EV = value; } }
 }

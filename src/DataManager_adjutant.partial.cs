@@ -753,15 +753,15 @@ public partial class DataManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Replaces the stored item by iid. Unless the new state is "NONE", every helper slot holding
-	/// that iid is also pointed at the new object so both places stay in sync. This throws if
+	/// Replaces the stored item by _id. Unless the new state is "NONE", every helper slot holding
+	/// that _id is also pointed at the new object so both places stay in sync. This throws if
 	/// stItem.state is null.
 	/// </summary>
 	public static void SetAdjutantEquipItem(string strAdjutantID, stAdjutantEquipItem stItem)
 	{
 		for (int i = 0; i < Me.arrAdjutantItem.Count; i++)
 		{
-			if (((stAdjutantEquipItem)Me.arrAdjutantItem[i]).iid == stItem._id)
+			if (((stAdjutantEquipItem)Me.arrAdjutantItem[i])._id == stItem._id)
 			{
 				Me.arrAdjutantItem[i] = stItem;
 				break;
@@ -801,7 +801,7 @@ public partial class DataManager : MonoBehaviour
 	{
 		for (int i = 0; i < Me.arrAdjutantItem.Count; i++)
 		{
-			if (((stAdjutantEquipItem)Me.arrAdjutantItem[i]).iid == strAdjutantEquipID)
+			if (((stAdjutantEquipItem)Me.arrAdjutantItem[i])._id == strAdjutantEquipID)
 			{
 				((stAdjutantEquipItem)Me.arrAdjutantItem[i]).state = strAdjutantEquipNewState;
 				break;

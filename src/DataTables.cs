@@ -830,7 +830,6 @@ public struct stStage
     public int PaymentCount { get { return nUseRice; } set { nUseRice = value; } }
     public int m_nNeedTiket { get { return nUseRice; } set { nUseRice = value; } }
     public int recommendedLv_ { get { return recommendedPower; } set { recommendedPower = value; } }
-    public int bnn { get { return cameraMode; } set { cameraMode = value; } }
     public int backgroundID { get { return cameraMode; } set { cameraMode = value; } }
     // clear conditions of the stage, one quest each
     public int nQuestNum { get { return sConditionCheckKind != null ? sConditionCheckKind.Length : 0; } }
@@ -1111,7 +1110,6 @@ public class stQuestData
     public int m_nMap { get { return nChapter; } set { nChapter = value; } }        // episode (map) of the quest's stage
     public int m_nStage { get { return nSpotIndex; } set { nSpotIndex = value; } }  // the quest's stage in that episode
     public string strNpcName;       // name of the NPC that gives the quest (matched with NGUIQuestComponent.NPC_Name); ReadQuestTable leaves column 1 unread
-    public string bqb { get { return strNpcName; } set { strNpcName = value; } }
 
     // Not columns of the quest table read by ReadQuestTable
     public int TBiteno;             // item the quest counts
@@ -1142,10 +1140,6 @@ public class stScoutInfo_Deprecated
     public string strAdjutantIndex;
     public int nTryCount;
     public int nState;
-    public int bqn { get { return nScoutIndex; } set { nScoutIndex = value; } }
-    public string ࠇ { get { return strAdjutantIndex; } set { strAdjutantIndex = value; } }
-    public int bqo { get { return nTryCount; } set { nTryCount = value; } }
-    public int bqp { get { return nState; } set { nState = value; } }
 }
 public class stScoutData
 {
@@ -1193,7 +1187,6 @@ public struct stQuest
 
     public string[] strAdjutantUID;
     public int m_nIndex { get { return eKind; } set { eKind = value; } }
-    public int bqw { get { return nState; } set { nState = value; } }
     // Not keys of the quest reply; set by the dominion screens
     public int m_nIsSucceeded;
     public bool m_bRewarded;
@@ -1271,7 +1264,6 @@ public struct stAdjutantSchool
     public DateTime timeComplete;
     public string _Key { get { return uid; } set { uid = value; } }
     public string hsAdjutantID { get { return uid; } set { uid = value; } }
-    public string ࣃ { get { return uid; } set { uid = value; } }
     public DateTime _NextCompleteTime { get { return timeComplete; } set { timeComplete = value; } }
 
     public void ParseSCV(JSONNode json)

@@ -40,8 +40,6 @@ public struct stFaceAlpha
 		DataManager.DebugLog( "UVRect_Height : " + m_UVRect_Height);
 	}
 
-	public string ࢶ { get { return m_strFaceImage; } set { m_strFaceImage = value; } }
-	public string ࠄ { get { return m_strAlphaImage; } set { m_strAlphaImage = value; } }
 }
 
 public struct stShopData
@@ -166,7 +164,6 @@ public struct stShopData
 	public string productId { get { return strInAppID; } set { strInAppID = value; } }
 	public double price_krw { get { return dPrice; } set { dPrice = value; } }
 	public int limitation { get { return nMaxCount; } set { nMaxCount = value; } }
-	public string ࡰ { get { return strNameKey; } set { strNameKey = value; } }
 	// Names the black market list reads (BlackMarket.ReloadShopData).
 	public int page { get { return nTabIndex; } set { nTabIndex = value; } }
 	public string platform { get { return nObsanorKind; } set { nObsanorKind = value; } }
@@ -177,11 +174,7 @@ public struct stShopData
 	public int discount_percent { get { return m_discountRate; } set { m_discountRate = value; } }
 	// The black market row's image id; no table column or reply key sets it yet (ReadShopTable has none).
 	public int image_id;
-	public string bwl { get { return priceType; } set { priceType = value; } }
 	// The free draw check (NGUIGameUtils.IsBuyableFreeGotchaItem) reads what ShopScene hands the shop item as tab, discount rate and price.
-	public int bwk { get { return nTabIndex; } set { nTabIndex = value; } }
-	public int ࠌ { get { return nPackageFlag; } set { nPackageFlag = value; } }
-	public int ࡶ { get { return nPrice; } set { nPrice = value; } }
 };
 
 public class stItem
@@ -1253,9 +1246,7 @@ public class stGameOption
 	public int soundSEOn { get { return nEffectSound; } set { nEffectSound = value; } }
 	public int Vib { get { return nVibration; } set { nVibration = value; } }
 	public int Alm { get { return nAlarmFlag; } set { nAlarmFlag = value; } }
-	public int bxr { get { return nAlarmFlag; } set { nAlarmFlag = value; } }
 	public int Mode { get { return nAlarmFlag; } set { nAlarmFlag = value; } }
-	public int bxp { get { return nVibration; } set { nVibration = value; } }
 	public int chatAlarm { get { return nChatOnOff; } set { nChatOnOff = value; } }
 	public int Cam { get { return nCameraAngle; } set { nCameraAngle = value; } }
 	public int Pic { get { return nViewPicture; } set { nViewPicture = value; } }

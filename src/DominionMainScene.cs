@@ -344,7 +344,7 @@ public class DominionMainScene : UIController
 	{
 		// Back is ignored while the wait screen is up, a scene change is pending, or the
 		// background is still loading.
-		if (!NGUIWaitScreen.IsWait() && ࣅ == null && Input.GetKeyDown(KeyCode.Escape) && loadingUI == null)
+		if (!NGUIWaitScreen.IsWait() && childController == null && Input.GetKeyDown(KeyCode.Escape) && loadingUI == null)
 		{
 			OnClickBackButton(null);
 		}
@@ -832,7 +832,7 @@ public class DominionMainScene : UIController
 		{
 			// School, farm, forge and commerce open only when their matching reward value is
 			// positive.
-			if (NGUIDominionCapitalReward.ࠔ <= 0)
+			if (NGUIDominionCapitalReward.book <= 0)
 			{
 				return;
 			}
@@ -844,7 +844,7 @@ public class DominionMainScene : UIController
 		}
 		else if (eOffice == DominionMainComponent.EOffice.FARM)
 		{
-			if (NGUIDominionCapitalReward.ࢪ <= 0)
+			if (NGUIDominionCapitalReward.rice <= 0)
 			{
 				return;
 			}
@@ -857,7 +857,7 @@ public class DominionMainScene : UIController
 		}
 		else if (eOffice == DominionMainComponent.EOffice.FORGE)
 		{
-			if (NGUIDominionCapitalReward.fgx <= 0)
+			if (NGUIDominionCapitalReward.hammer <= 0)
 			{
 				return;
 			}
@@ -870,7 +870,7 @@ public class DominionMainScene : UIController
 		}
 		else if (eOffice == DominionMainComponent.EOffice.COMMERCE)
 		{
-			if (NGUIDominionCapitalReward.fgw <= 0)
+			if (NGUIDominionCapitalReward.gold <= 0)
 			{
 				return;
 			}
@@ -928,7 +928,7 @@ public class DominionMainScene : UIController
 		{
 			stQuest quest = (stQuest)dominion.QuestList[i];
 			// Quests with any other state get no NPC.
-			if (quest.bqw != 0)
+			if (quest.nState != 0)
 			{
 				continue;
 			}
@@ -953,7 +953,7 @@ public class DominionMainScene : UIController
 				{
 					Debug.Log("questComponent not founds = " + item2.name);
 				}
-				else if (questData.bqb == nGUIQuestComponent2.NPC_Name)
+				else if (questData.strNpcName == nGUIQuestComponent2.NPC_Name)
 				{
 					list.Add(nGUIQuestComponent2);
 				}
@@ -980,7 +980,7 @@ public class DominionMainScene : UIController
 			}
 			else
 			{
-				DataManager.DebugLog("<color=lime>[QuestComponent] Quest NPC not Found. = " + quest.eKind + ", name = " + questData.bqb + "</color>");
+				DataManager.DebugLog("<color=lime>[QuestComponent] Quest NPC not Found. = " + quest.eKind + ", name = " + questData.strNpcName + "</color>");
 			}
 		}
 		foreach (GameObject item4 in questObjects)
@@ -1008,7 +1008,7 @@ public class DominionMainScene : UIController
 				NGUIDominionNPCTalk nGUIDominionNPCTalk = NGUITools.AddChild(nguiWidget.questPlace.gameObject, dominionNPCTalkPrefab).GetComponent<NGUIDominionNPCTalk>();
 				nGUIDominionNPCTalk.name = "NPCTalk";
 				nGUIDominionNPCTalk.SetText(string.Empty);
-				nGUIQuestComponent4.ࠏ = nGUIDominionNPCTalk;
+				nGUIQuestComponent4.NPCTalkUI = nGUIDominionNPCTalk;
 			}
 		}
 	}
@@ -1293,11 +1293,11 @@ public class DominionMainScene : UIController
 		}
 		else if (!item.IsSelected())
 		{
-			bool selected = item.ToggleSelectOne(mainAdjutant.ࣀ);
+			bool selected = item.ToggleSelectOne(mainAdjutant.SelectAdjutant);
 			if (selected)
 			{
 				selectedItemData = item.GetData();
-				mainAdjutant.SetAdjutantInfo(selectedItemData.ࡅ, selectedSlot);
+				mainAdjutant.SetAdjutantInfo(selectedItemData.Adjutant, selectedSlot);
 			}
 			else
 			{
@@ -1305,7 +1305,7 @@ public class DominionMainScene : UIController
 			}
 			// Appoint is enabled only when the adjutant's state check returns 0, a slot is
 			// selected, and the adjutant is not already in that slot.
-			if (selectedItemData != null && DataManager.CheckAdjutantState(selectedItemData.ࡅ.strID, false) == 0 && selectedSlot >= 0 && selectedItemData.ࡅ.strID != dominion.strAdjutantUID[selectedSlot])
+			if (selectedItemData != null && DataManager.CheckAdjutantState(selectedItemData.Adjutant.strID, false) == 0 && selectedSlot >= 0 && selectedItemData.Adjutant.strID != dominion.strAdjutantUID[selectedSlot])
 			{
 				mainAdjutant.EnableAppointButton(true);
 			}
@@ -1745,7 +1745,7 @@ public class DominionMainScene : UIController
 			bool found = false;
 			foreach (NGUISelectAdjutantItemData data in mainAdjutant.GetDataList())
 			{
-				if (data.ࡅ.strID == recommendedAdjutants[selectedSlot].strID)
+				if (data.Adjutant.strID == recommendedAdjutants[selectedSlot].strID)
 				{
 					found = true;
 					selectedItemData = data;
@@ -1785,7 +1785,7 @@ public class DominionMainScene : UIController
 	{
 		// Appoints only when the shared rules allow it. An adjutant already placed in another
 		// dominion also needs this slot to be empty or its current holder to be movable.
-		if (selectedItemData != null && NGUIGameUtils.OnDominionMainAdjutantAppoint(selectedSlot, dominion.strAdjutantUID, selectedItemData.ࡅ.strID) && (!NGUIGameUtils.IsOccupiedDominionAdjutant(selectedItemData.ࡅ.strID) || slotAdjutants[selectedSlot].strID.Length <= 0 || NGUIGameUtils.AppointableOccupiedDominionAdjutant(slotAdjutants[selectedSlot].strID)))
+		if (selectedItemData != null && NGUIGameUtils.OnDominionMainAdjutantAppoint(selectedSlot, dominion.strAdjutantUID, selectedItemData.Adjutant.strID) && (!NGUIGameUtils.IsOccupiedDominionAdjutant(selectedItemData.Adjutant.strID) || slotAdjutants[selectedSlot].strID.Length <= 0 || NGUIGameUtils.AppointableOccupiedDominionAdjutant(slotAdjutants[selectedSlot].strID)))
 		{
 			OnProcessAppointAdjutant();
 		}
@@ -1838,7 +1838,7 @@ public class DominionMainScene : UIController
 		{
 			// A single appointment first asks about binding; runs skip that because they confirmed
 			// once at the start.
-			NGUIGameUtils.CreateBindsAdjutantMessageBox(selectedItemData.ࡅ.strID, new EventDelegate(OnClickProcessAppointAdjutantOK), null);
+			NGUIGameUtils.CreateBindsAdjutantMessageBox(selectedItemData.Adjutant.strID, new EventDelegate(OnClickProcessAppointAdjutantOK), null);
 		}
 		else
 		{
@@ -1850,17 +1850,17 @@ public class DominionMainScene : UIController
 	{
 		pendingAction = 1;
 		int effectType = 0;
-		if (selectedItemData.ࡅ.GetEffect("EF_DOMINION_SCHOOL") != 0f)
+		if (selectedItemData.Adjutant.GetEffect("EF_DOMINION_SCHOOL") != 0f)
 		{
 			effectType = 1;
 		}
-		else if (selectedItemData.ࡅ.GetEffect("EF_DOMINION_ADJUTANT_RF_TIME_DOWN") != 0f)
+		else if (selectedItemData.Adjutant.GetEffect("EF_DOMINION_ADJUTANT_RF_TIME_DOWN") != 0f)
 		{
 			effectType = 2;
 		}
 		// The effect warning is shown only when the chosen adjutant is already the current
 		// governor.
-		if (effectType > 0 && DataManager.g_UserData.sDominion != null && DataManager.g_UserData.sDominion.strAdjutantUID.Length > 0 && selectedItemData.ࡅ.strID.Equals(DataManager.g_UserData.sDominion.strAdjutantUID[0]))
+		if (effectType > 0 && DataManager.g_UserData.sDominion != null && DataManager.g_UserData.sDominion.strAdjutantUID.Length > 0 && selectedItemData.Adjutant.strID.Equals(DataManager.g_UserData.sDominion.strAdjutantUID[0]))
 		{
 			string title = DataManager.TEXT("Notice_title");
 			string empty = string.Empty;
@@ -1870,7 +1870,7 @@ public class DominionMainScene : UIController
 				empty = DataManager.TEXT("AdjutantSchool_EFSkill");
 				break;
 			case 2:
-				empty = string.Format(DataManager.TEXT("EF_DOMINION_ADJUTANT_RF_TIME_DOWN PopUp"), selectedItemData.ࡅ.GetEffect("EF_DOMINION_ADJUTANT_RF_TIME_DOWN"));
+				empty = string.Format(DataManager.TEXT("EF_DOMINION_ADJUTANT_RF_TIME_DOWN PopUp"), selectedItemData.Adjutant.GetEffect("EF_DOMINION_ADJUTANT_RF_TIME_DOWN"));
 				break;
 			}
 			NGUIMessageBox nGUIMessageBox = NGUIMessageBox.CreateMessageBox(title, empty, NGUIMessageBox.EMessageBoxType.eMBT_YESNO, false);
@@ -1892,7 +1892,7 @@ public class DominionMainScene : UIController
 			mainAdjutant = null;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_SetDominionAdjutant(dominion._id, selectedItemData.ࡅ.strID, selectedSlot, SetDominionAdjutantCallback);
+		MainController.dataMgr.SCV_SetDominionAdjutant(dominion._id, selectedItemData.Adjutant.strID, selectedSlot, SetDominionAdjutantCallback);
 	}
 
 	private void OnProcessRemoveAdjutant()
@@ -2204,18 +2204,18 @@ public class DominionMainScene : UIController
 							string kind = itemNode["kind"].Value;
 							if (kind == "GOLD")
 							{
-								item.fmh = NGUIDominionMainForgeResult.EKind.GOLD;
+								item.m_kind = NGUIDominionMainForgeResult.EKind.GOLD;
 								if (itemNode["count"] != null)
 								{
-									item.ࡄ = itemNode["count"].AsInt;
+									item.itemCnt = itemNode["count"].AsInt;
 								}
 							}
 							else if (kind == "ITEM")
 							{
-								item.fmh = NGUIDominionMainForgeResult.EKind.ITEM;
+								item.m_kind = NGUIDominionMainForgeResult.EKind.ITEM;
 								if (itemNode["count"] != null)
 								{
-									item.ࡄ = itemNode["count"].AsInt;
+									item.itemCnt = itemNode["count"].AsInt;
 								}
 								if (itemNode["item"] != null)
 								{
@@ -2224,15 +2224,15 @@ public class DominionMainScene : UIController
 							}
 							else if (kind == "JEWEL")
 							{
-								item.fmh = NGUIDominionMainForgeResult.EKind.RUBY;
+								item.m_kind = NGUIDominionMainForgeResult.EKind.RUBY;
 								if (itemNode["count"] != null)
 								{
-									item.ࡄ = itemNode["count"].AsInt;
+									item.itemCnt = itemNode["count"].AsInt;
 								}
 							}
 							else if (kind == "ADJUTANT")
 							{
-								item.fmh = NGUIDominionMainForgeResult.EKind.ADJUTANT;
+								item.m_kind = NGUIDominionMainForgeResult.EKind.ADJUTANT;
 								if (itemNode["strAdjutantKey"] != null)
 								{
 									item.adjutant = (string)itemNode["strAdjutantKey"];
@@ -2282,7 +2282,7 @@ public class DominionMainScene : UIController
 					stAdjutant adjutant;
 					// The local state changes only if the reply matches the slot and adjutant that
 					// were requested, so a late reply is ignored.
-					if (DataManager.GetAdjutant(adjutantId, out adjutant) && slot == selectedSlot && adjutant.strID == selectedItemData.ࡅ.strID)
+					if (DataManager.GetAdjutant(adjutantId, out adjutant) && slot == selectedSlot && adjutant.strID == selectedItemData.Adjutant.strID)
 					{
 						OnFinishedAppointAdjutant(slot);
 					}
@@ -2613,23 +2613,23 @@ public class DominionMainScene : UIController
 					SimpleJSON.JSONNode packmanNode = packmanArray[j];
 					if (packmanNode["itemIndex"] != null)
 					{
-						packmanInfo.m_Items[j].bql = packmanNode["itemIndex"].AsInt;
+						packmanInfo.m_Items[j].m_Id = packmanNode["itemIndex"].AsInt;
 					}
 					if (packmanNode["haggleCount"] != null)
 					{
-						packmanInfo.m_Items[j].ࣇ = packmanNode["haggleCount"].AsInt;
+						packmanInfo.m_Items[j].m_Count = packmanNode["haggleCount"].AsInt;
 					}
 					if (packmanNode["haggleCost"] != null)
 					{
-						packmanInfo.m_Items[j].ࡧ = packmanNode["haggleCost"].AsInt;
+						packmanInfo.m_Items[j].m_HaggleCost = packmanNode["haggleCost"].AsInt;
 					}
 					if (packmanNode["price"] != null)
 					{
-						packmanInfo.m_Items[j].ࠤ = packmanNode["price"].AsInt;
+						packmanInfo.m_Items[j].m_Price = packmanNode["price"].AsInt;
 					}
 					if (packmanNode["state"] != null)
 					{
-						packmanInfo.m_Items[j].bqm = packmanNode["state"].AsInt;
+						packmanInfo.m_Items[j].m_State = packmanNode["state"].AsInt;
 					}
 				}
 			}
@@ -2925,16 +2925,16 @@ public class DominionMainScene : UIController
 		{
 			// Uses the packman index and price set by the inn popup. They are reset to -1 after
 			// the message, and an invalid value ends the coroutine with no message.
-			if (NGUIDominionMainInnPackman.ࡘ < 0 || NGUIDominionMainInnPackman.ࡘ >= 4)
+			if (NGUIDominionMainInnPackman.selectTradeItemIndex < 0 || NGUIDominionMainInnPackman.selectTradeItemIndex >= 4)
 			{
 				yield break;
 			}
-			if (NGUIDominionMainInnPackman.fns < 0)
+			if (NGUIDominionMainInnPackman.selectedRubyPrice < 0)
 			{
 				yield break;
 			}
-			string haggledPrice = string.Format("{0:n0}", NGUIDominionMainInnPackman.fns);
-			string originPrice = string.Format("{0:n0}", packmanInfo.m_Items[NGUIDominionMainInnPackman.ࡘ].ࠤ);
+			string haggledPrice = string.Format("{0:n0}", NGUIDominionMainInnPackman.selectedRubyPrice);
+			string originPrice = string.Format("{0:n0}", packmanInfo.m_Items[NGUIDominionMainInnPackman.selectTradeItemIndex].m_Price);
 			// The haggled price is placed first and the original price second.
 			empty = string.Format(DataManager.TEXT("Haggle succeeded. {0} to {1}"), haggledPrice, originPrice);
 		}
@@ -2943,8 +2943,8 @@ public class DominionMainScene : UIController
 			empty = DataManager.TEXT("Haggle failed.");
 		}
 		NGUIMessageBox.CreateMessageBox(title, empty, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false);
-		NGUIDominionMainInnPackman.ࡘ = -1;
-		NGUIDominionMainInnPackman.fns = -1;
+		NGUIDominionMainInnPackman.selectTradeItemIndex = -1;
+		NGUIDominionMainInnPackman.selectedRubyPrice = -1;
 	}
 
 	private void PersuadeTalentAtInnCallback(WWWProxy proxy)
@@ -3035,7 +3035,7 @@ public class DominionMainScene : UIController
 					DataManager.g_UserData.arrAdjutantItem.Add(equipItem);
 					if (mainInn != null)
 					{
-						mainInn.RunAdjutantItemResult(equipItem.ࡎ);
+						mainInn.RunAdjutantItemResult(equipItem.id);
 					}
 				}
 			}
@@ -3074,19 +3074,19 @@ public class DominionMainScene : UIController
 						SimpleJSON.JSONNode scoutNode = dataArray[i];
 						if (scoutNode["ScoutIndex"] != null)
 						{
-							scoutInfos[i].bqn = int.Parse((string)scoutNode["ScoutIndex"]);
+							scoutInfos[i].nScoutIndex = int.Parse((string)scoutNode["ScoutIndex"]);
 						}
 						if (scoutNode["AdjutantIndex"] != null)
 						{
-							scoutInfos[i].ࠇ = (string)scoutNode["AdjutantIndex"];
+							scoutInfos[i].strAdjutantIndex = (string)scoutNode["AdjutantIndex"];
 						}
 						if (scoutNode["TryCount"] != null)
 						{
-							scoutInfos[i].bqo = int.Parse((string)scoutNode["TryCount"]);
+							scoutInfos[i].nTryCount = int.Parse((string)scoutNode["TryCount"]);
 						}
 						if (scoutNode["State"] != null)
 						{
-							scoutInfos[i].bqp = int.Parse((string)scoutNode["State"]);
+							scoutInfos[i].nState = int.Parse((string)scoutNode["State"]);
 						}
 					}
 					if (!isFirstLoad)
@@ -3470,7 +3470,7 @@ public class DominionMainScene : UIController
 		int time = (int)(timeSpan2.TotalSeconds * 1000.0);
 		// The notification is sent only when this setting is 0, but the id and key are saved
 		// either way, so the same time is not offered again.
-		if (DataManager.DB_Option.bxr == 0)
+		if (DataManager.DB_Option.nAlarmFlag == 0)
 		{
 			Singleton<NotificationManager>.Instance.ScheduleLocalNotification(pushId, text2, title, message, time, string.Empty);
 		}
@@ -3509,17 +3509,17 @@ public class DominionMainScene : UIController
 		stAdjutant recommended;
 		FindRecommndedAdjutant(slotIndex, out recommended);
 		stAdjutant adjutant;
-		if (DataManager.GetAdjutant(selectedItemData.ࡅ.strID, out adjutant))
+		if (DataManager.GetAdjutant(selectedItemData.Adjutant.strID, out adjutant))
 		{
 			adjutant.iDomination = 1;
-			DataManager.SetAdjutant(selectedItemData.ࡅ.strID, adjutant);
+			DataManager.SetAdjutant(selectedItemData.Adjutant.strID, adjutant);
 		}
 		if (!string.IsNullOrEmpty(slotAdjutants[slotIndex].strDefaultKey))
 		{
 			slotAdjutants[slotIndex].iDomination = 0;
 			DataManager.SetAdjutant(slotAdjutants[slotIndex].strID, slotAdjutants[slotIndex]);
 		}
-		dominion.strAdjutantUID[selectedSlot] = selectedItemData.ࡅ.strID;
+		dominion.strAdjutantUID[selectedSlot] = selectedItemData.Adjutant.strID;
 		selectedSlot = -1;
 		selectedItemData = null;
 		Refresh();
@@ -3543,17 +3543,17 @@ public class DominionMainScene : UIController
 				continue;
 			}
 			stAdjutant adjutant;
-			if (DataManager.GetAdjutant(selectedItemData.ࡅ.strID, out adjutant))
+			if (DataManager.GetAdjutant(selectedItemData.Adjutant.strID, out adjutant))
 			{
 				adjutant.iDomination = 1;
-				DataManager.SetAdjutant(selectedItemData.ࡅ.strID, adjutant);
+				DataManager.SetAdjutant(selectedItemData.Adjutant.strID, adjutant);
 			}
 			if (!string.IsNullOrEmpty(slotAdjutants[i].strDefaultKey))
 			{
 				slotAdjutants[i].iDomination = 0;
 				DataManager.SetAdjutant(slotAdjutants[i].strID, slotAdjutants[i]);
 			}
-			dominion.strAdjutantUID[selectedSlot] = selectedItemData.ࡅ.strID;
+			dominion.strAdjutantUID[selectedSlot] = selectedItemData.Adjutant.strID;
 			selectedSlot = -1;
 			selectedItemData = null;
 		}
@@ -3567,7 +3567,7 @@ public class DominionMainScene : UIController
 		{
 			return;
 		}
-		NGUIGameUtils.OnFinishedAppointAdjutant(slotAdjutants[slot].strID, selectedItemData.ࡅ.strID, dominion.strAdjutantUID, slot);
+		NGUIGameUtils.OnFinishedAppointAdjutant(slotAdjutants[slot].strID, selectedItemData.Adjutant.strID, dominion.strAdjutantUID, slot);
 		selectedSlot = -1;
 		selectedItemData = null;
 		Refresh();
@@ -4068,7 +4068,7 @@ public class DominionMainScene : UIController
 						DataManager.SetAdjutant(healingAdjutant.strID, healingAdjutant);
 						if (mainAdjutant != null)
 						{
-							mainAdjutant.ࣀ.RefreshAdjutantItem();
+							mainAdjutant.SelectAdjutant.RefreshAdjutantItem();
 						}
 					}
 				}

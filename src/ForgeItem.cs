@@ -15,7 +15,5 @@ public class ForgeItem
 
     // The names the forge reply handler and the reward row use.
     public NGUIDominionMainForgeResult.EKind kind { get { return m_kind; } set { m_kind = value; } }
-    public NGUIDominionMainForgeResult.EKind fmh { get { return m_kind; } set { m_kind = value; } }
     public int count { get { return itemCnt; } set { itemCnt = value; } }
-    public int ࡄ { get { return itemCnt; } set { itemCnt = value; } }
 }

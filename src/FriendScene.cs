@@ -81,7 +81,6 @@ public class FriendScene : UIController{
 	// Other names the list items use for this profile picture cache, keyed by picture URL.
 	public Dictionary<string, Texture2D> dicMobProfileImage { get { return dicKakaoFriendTexture; } }
 	public Dictionary<string, Texture2D> profiles { get { return dicKakaoFriendTexture; } }
-	public Dictionary<string, Texture2D> das { get { return dicKakaoFriendTexture; } }
 	
 	//============================================================
 	

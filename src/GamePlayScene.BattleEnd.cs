@@ -45,7 +45,7 @@ public partial class GamePlayScene : UIController
         this.fEndGameTime = MainController.curTime;
         this.ui.BloodScene.gameObject.SetActive(false);
         // Vibration only happens when DataManager.DB_Option.bxp is 0.
-        if (DataManager.DB_Option.bxp != 0)
+        if (DataManager.DB_Option.nVibration != 0)
             return;
         Handheld.Vibrate();
     }
@@ -130,16 +130,16 @@ public partial class GamePlayScene : UIController
                 {
                     // Values are copied only when "gainValue" is present. Optional fields that are
                     // absent keep their previous values.
-                    DataManager.stMobRaidInfoPVP.ࠊ = this.mobRaid.m_nCurrentRoundDamage;
-                    DataManager.stMobRaidInfoPVP.ࠀ = jsonNode["attempt"].AsInt;
+                    DataManager.stMobRaidInfoPVP.damage = this.mobRaid.m_nCurrentRoundDamage;
+                    DataManager.stMobRaidInfoPVP.attempt = jsonNode["attempt"].AsInt;
                     if (jsonNode["piece"] != null)
-                        DataManager.stMobRaidInfoPVP.cef = jsonNode["piece"].AsInt;
+                        DataManager.stMobRaidInfoPVP.piece = jsonNode["piece"].AsInt;
                     if (jsonNode["getHonor"] != null)
-                        DataManager.stMobRaidInfoPVP.ࡌ = jsonNode["getHonor"].AsInt;
+                        DataManager.stMobRaidInfoPVP.honor = jsonNode["getHonor"].AsInt;
                     if (jsonNode["fame"] != null)
-                        DataManager.stMobRaidInfoPVP.ࣇ = jsonNode["fame"].AsInt;
+                        DataManager.stMobRaidInfoPVP.fame = jsonNode["fame"].AsInt;
                     if (jsonNode["gold"] != null)
-                        DataManager.stMobRaidInfoPVP.ceg = jsonNode["gold"].AsInt;
+                        DataManager.stMobRaidInfoPVP.rewardGold = jsonNode["gold"].AsInt;
                     if (jsonNode["curGold"] != null)
                         DataManager.g_UserData.gold = jsonNode["curGold"].AsInt;
                 }
@@ -252,7 +252,7 @@ public partial class GamePlayScene : UIController
         // Only WIN is reported as 1. LOSE and QUIT both send 0.
         int num = this.resultState == GamePlayScene.EResultState.WIN ? 1 : 0;
         NGUIWaitScreen.Begin(true);
-        MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.pInfo.ࢠ, HerosGate.pInfo.bsm, num, new DataManager.HttpCallback(this.HerosBattleEndCallback));
+        MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.pInfo.nDifficultName, HerosGate.pInfo.nLobbyTopic, num, new DataManager.HttpCallback(this.HerosBattleEndCallback));
     }
 
     public void HerosBattleEndCallback(WWWProxy proxy)
@@ -265,7 +265,7 @@ public partial class GamePlayScene : UIController
             // The win flag is captured when the retry is set up, so the retried request reports
             // the same outcome.
             int flag = this.resultState == GamePlayScene.EResultState.WIN ? 1 : 0;
-            this.RetryConnectMessageBox(new EventDelegate((EventDelegate.Callback)(() => MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.pInfo.ࢠ, HerosGate.pInfo.bsm, flag, new DataManager.HttpCallback(this.HerosBattleEndCallback)))));
+            this.RetryConnectMessageBox(new EventDelegate((EventDelegate.Callback)(() => MainController.dataMgr.SCV_ReqHerosBattleEnd(HerosGate.pInfo.nDifficultName, HerosGate.pInfo.nLobbyTopic, flag, new DataManager.HttpCallback(this.HerosBattleEndCallback)))));
         }
         else
         {
@@ -372,8 +372,8 @@ public partial class GamePlayScene : UIController
         {
             // A new material is built so the shared source material is not changed.
             Material material = new Material(this.ui.arrayMyAdjutantSlot[0].face.material);
-            material.SetTexture("_MainTex", (Texture)MainController.dataMgr.LoadFaceImages(faceAlphaData.ࢶ));
-            material.SetTexture("_AlphaMaskTex1", (Texture)MainController.dataMgr.LoadFaceImages(faceAlphaData.ࠄ));
+            material.SetTexture("_MainTex", (Texture)MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strFaceImage));
+            material.SetTexture("_AlphaMaskTex1", (Texture)MainController.dataMgr.LoadFaceImages(faceAlphaData.m_strAlphaImage));
             material.SetFloat("_AlphaIndex", (float)faceAlphaData.m_nAlphaIndex);
             this.ui.arrayMyAdjutantSlot[0].face.material = material;
             this.OnAdjutantHP(this.adjutants[0].GetHP(), this.adjutants[0].nMaxHP, 0);
@@ -463,8 +463,8 @@ public partial class GamePlayScene : UIController
             for (int index = 0; index < GamePlayScene.m_vKillMob.Count; ++index)
             {
                 stKillMob stKillMob = (stKillMob)GamePlayScene.m_vKillMob[index];
-                empty1 += stKillMob.brc;
-                empty2 += stKillMob.brd.ToString();
+                empty1 += stKillMob.m_MobName;
+                empty2 += stKillMob.m_Count.ToString();
                 if (index < GamePlayScene.m_vKillMob.Count - 1)
                 {
                     empty1 += ",";

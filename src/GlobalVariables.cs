@@ -547,12 +547,8 @@ public struct stRankingReward
 
 
     // Other names the game reads these values under.
-    public string car { get { return main_title; } set { main_title = value; } }
     public int _rank_1st { get { return item_1_count; } set { item_1_count = value; } }
     public int _rank_2nd { get { return item_2_count; } set { item_2_count = value; } }
-    public int cap { get { return item_1_count; } set { item_1_count = value; } }
-    public int caq { get { return item_2_count; } set { item_2_count = value; } }
-    public int ࡹ { get { return item_1; } set { item_1 = value; } }
     public int nRewardType { get { return item_1; } set { item_1 = value; } }
 }
 
@@ -674,8 +670,6 @@ public struct stMobGroup
     public bool bActive;
     public bool bBoss;
 
-    public bool ࠀ { get { return bGenCompleted; } set { bGenCompleted = value; } }
-    public int ࡃ { get { return remainCount; } set { remainCount = value; } }
 }
 
 public struct stKillMob
@@ -685,9 +679,7 @@ public struct stKillMob
 
     // Other names the game reads these values under.
     public string strMobName { get { return m_MobName; } set { m_MobName = value; } }
-    public string brc { get { return m_MobName; } set { m_MobName = value; } }
     public int nKillCount { get { return m_Count; } set { m_Count = value; } }
-    public int brd { get { return m_Count; } set { m_Count = value; } }
 }
 
 public struct stMount
@@ -727,7 +719,6 @@ public struct stMount
     public string meshName { get { return m_ModelName; } set { m_ModelName = value; } }
     public string strPrefab { get { return m_ModelName; } set { m_ModelName = value; } }
     public string prefab { get { return m_ModelName; } set { m_ModelName = value; } }
-    public string ࢍ { get { return m_ModelName; } set { m_ModelName = value; } }
     public int nHP { get { return m_Hp; } set { m_Hp = value; } }
     public int nATT { get { return m_Attack; } set { m_Attack = value; } }
     public int nDEF { get { return m_Defense; } set { m_Defense = value; } }
@@ -756,8 +747,6 @@ public struct stSkillEffect
 	public float	fTickInterval;		// seconds between ticks of nEffectValue (Human: the skill's tick effect)
 	public bool		bChangeColor;		// the effect tinted the mesh; the tint is reset when it expires
 
-	public float ࡼ { get { return fTickInterval; } set { fTickInterval = value; } }
-	public bool elm { get { return bChangeColor; } set { bChangeColor = value; } }
 };
 
 public struct stItemDrop
@@ -878,8 +867,6 @@ public struct stHerosGate
     public int nHeroBattleAdjutantGainNumber { get { return (int)needSoul; } }
     public string difficulty { get { return nDifficultName; } set { nDifficultName = value; } }
     public string m_Type { get { return strType; } set { strType = value; } }
-    public string ࢠ { get { return nDifficultName; } set { nDifficultName = value; } }
-    public int bsm { get { return nLobbyTopic; } set { nLobbyTopic = value; } }
     public string strStagePath { get { return strBgPath; } set { strBgPath = value; } }
 };
 
@@ -1042,7 +1029,6 @@ public struct stDominionLandData
     public int quantity;
     public int m_nOriginRequirement;
 
-    public string[] ࡡ { get { return messages; } set { messages = value; } }
 };
 
 /// <summary>
@@ -1467,15 +1453,10 @@ public struct stPackmanInfo
         public int m_State;
 
         public int itemid { get { return m_Id; } set { m_Id = value; } }
-        public int bql { get { return m_Id; } set { m_Id = value; } }
         public int hagglecount { get { return m_Count; } set { m_Count = value; } }
-        public int ࣇ { get { return m_Count; } set { m_Count = value; } }
         public int goldPrice { get { return m_HaggleCost; } set { m_HaggleCost = value; } }
-        public int ࡧ { get { return m_HaggleCost; } set { m_HaggleCost = value; } }
         public int rubyPrice { get { return m_Price; } set { m_Price = value; } }
-        public int ࠤ { get { return m_Price; } set { m_Price = value; } }
         public int state { get { return m_State; } set { m_State = value; } }
-        public int bqm { get { return m_State; } set { m_State = value; } }
     }
 }
 
@@ -1532,7 +1513,6 @@ public struct stSummonTargetAbility
     public float critical { get { return m_Attack; } set { m_Attack = value; } }
     public float active_used { get { return m_Defense; } set { m_Defense = value; } }
     public float percentHp { get { return m_Hp; } set { m_Hp = value; } }
-    public float bjb { get { return m_Hp; } set { m_Hp = value; } }
     public float ratio_ { get { return m_Hp; } set { m_Hp = value; } }
     public float ffSummonHPRatio { get { return m_Hp; } set { m_Hp = value; } }
     public float hp { get { return m_Hp; } set { m_Hp = value; } }
@@ -1627,12 +1607,9 @@ public struct stTroopsItemData
     // Other names the game reads these values under.
     public int ItemCode { get { return m_Id; } set { m_Id = value; } }
     public string m_szItemName { get { return m_Name; } set { m_Name = value; } }
-    public int ees { get { return m_Id; } set { m_Id = value; } }
     public int _itemCode { get { return m_Id; } set { m_Id = value; } }
     public int itemNo { get { return m_Id; } set { m_Id = value; } }
     public int grid_enchant { get { return m_Id; } set { m_Id = value; } }
-    public int ࢍ { get { return SkillID; } set { SkillID = value; } }
-    public float ࠉ { get { return SkillPower; } set { SkillPower = value; } }
     public string code { get { return WeaponType; } set { WeaponType = value; } }
 }
 
@@ -1652,7 +1629,6 @@ public struct stTroopsPotion
     public int nCount { get { return m_iPotionCount; } set { m_iPotionCount = value; } }
     public stTroopsItemData troopsPotionData { get { return m_Data; } set { m_Data = value; } }
     public stTroopsItemData m_ItemData { get { return m_Data; } set { m_Data = value; } }
-    public stTroopsItemData efd { get { return m_Data; } set { m_Data = value; } }
 }
 
 public struct stTroopsWeapon
@@ -1692,9 +1668,6 @@ public struct stTutorialDialog
     public int TutorialID { get { return m_Step; } set { m_Step = value; } }
     public int order { get { return m_Order; } set { m_Order = value; } }
     public string Key { get { return m_Text; } set { m_Text = value; } }
-    public int btb { get { return m_Order; } set { m_Order = value; } }
-    public int ࠍ { get { return m_Step; } set { m_Step = value; } }
-    public string ࡦ { get { return m_Text; } set { m_Text = value; } }
 }
 
 public struct stTutorialReward
@@ -1712,10 +1685,5 @@ public struct stTutorialReward
     public int TutorialID { get { return m_Id; } set { m_Id = value; } }
     public string Type { get { return m_RewardType; } set { m_RewardType = value; } }
     public string Key { get { return m_RewardName; } set { m_RewardName = value; } }
-    // The four columns after the id follow the tutorial reply's reward1Type, reward1, reward2Type, reward2.
-    public int ࠁ { get { return m_Id; } set { m_Id = value; } }
-    public string ࡽ { get { return Func; } set { Func = value; } }
-    public string ࠕ { get { return m_RewardType; } set { m_RewardType = value; } }
-    public string ࡢ { get { return m_RewardName; } set { m_RewardName = value; } }
-    public string btc { get { return Value; } set { Value = value; } }
+    // Func, m_RewardType, m_RewardName and Value (the four columns after the id) follow the tutorial reply's reward1Type, reward1, reward2Type, reward2.
 }

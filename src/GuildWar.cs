@@ -282,16 +282,12 @@ public struct stGuildWarAdjutant {
 	public int attributePower;
 
 	// Other names the code reads the same values under.
-	public string ࡆ { get { return strUid; } set { strUid = value; } }
-	public bool ࢩ { get { return bDie; } set { bDie = value; } }
 	public string adjutantUID { get { return strUid; } set { strUid = value; } }
 	public string uid { get { return strUid; } set { strUid = value; } }
-	public int ࠌ { get { return nHP; } set { nHP = value; } }
 	// Set by the troop screens, not sent by the server
 	public int nIndex;
 	public int nNo;
 	public int bJob;
-	public string edv { get { return strAdjutantKey; } set { strAdjutantKey = value; } }
 	public string strSIAdjutantUID { get { return strUid; } set { strUid = value; } }
 	public string ClientTroopID { get { return strUid; } set { strUid = value; } }
 	public string nKeyAdjutantBook { get { return strAdjutantKey; } set { strAdjutantKey = value; } }
@@ -350,9 +346,7 @@ public class GuildWarTroopsInfo
 	public stGuildWarAdjutant[] adjutant;
 
 	// Other names the code reads the same values under.
-	public stGuildWarAdjutant[] eea { get { return adjutant; } set { adjutant = value; } }
 	public stGuildWarAdjutant[] adjutants { get { return adjutant; } set { adjutant = value; } }
-	public stCharacter edz { get { return main; } set { main = value; } }
 	public int nTeamIndex { get { return nIndex; } set { nIndex = value; } }
 	public stGuildWarAdjutant[] lstSubCharUid { get { return adjutant; } set { adjutant = value; } }
 	public stGuildWarAdjutant[] arAdjs { get { return adjutant; } set { adjutant = value; } }

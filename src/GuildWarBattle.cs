@@ -258,9 +258,9 @@ public class GuildWarBattle : GameContentsBasic
         
         foreach (var troops in myUserInfo.Soldiers)
         {
-            for (int i = 0; i < troops.Value.eea.Length; i++)
+            for (int i = 0; i < troops.Value.adjutant.Length; i++)
             {
-                stGuildWarAdjutant adjutant = troops.Value.eea[i];
+                stGuildWarAdjutant adjutant = troops.Value.adjutant[i];
 
                 // Only living adjutants are penalised. The HP removed is a percentage of max HP,
                 // with the result floored and kept at 1 or more, so the penalty never kills.
@@ -277,16 +277,16 @@ public class GuildWarBattle : GameContentsBasic
 
                     // stGuildWarAdjutant is written back by index. The local copy alone would not
                     // change the stored troop.
-                    myUserInfo.Soldiers[troops.Key].eea[i] = adjutant;
+                    myUserInfo.Soldiers[troops.Key].adjutant[i] = adjutant;
                 }
             }
         }
 
         foreach (var troops in otherUserInfo.Soldiers)
         {
-            for (int i = 0; i < troops.Value.eea.Length; i++)
+            for (int i = 0; i < troops.Value.adjutant.Length; i++)
             {
-                stGuildWarAdjutant adjutant = troops.Value.eea[i];
+                stGuildWarAdjutant adjutant = troops.Value.adjutant[i];
 
                 if (adjutant.nHP > 0)
                 {
@@ -297,7 +297,7 @@ public class GuildWarBattle : GameContentsBasic
                         adjutant.nHP = 1;
                     }
 
-                    otherUserInfo.Soldiers[troops.Key].eea[i] = adjutant;
+                    otherUserInfo.Soldiers[troops.Key].adjutant[i] = adjutant;
                 }
             }
         }
@@ -872,7 +872,7 @@ public class GuildWarBattle : GameContentsBasic
                 {
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
-                    adjutantData.strDefaultKey = troops.adjutant[i].edv;
+                    adjutantData.strDefaultKey = troops.adjutant[i].strAdjutantKey;
 
                     deckList[i] = adjutantData;
                 }
@@ -1168,9 +1168,9 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         stSummonTargetAbility ability;
-        if (DataManager.GetSummonAbility(mobData.ࠁ, out ability))
+        if (DataManager.GetSummonAbility(mobData.nTargetSkillAbility, out ability))
         {
-            myMobs[slot].nMaxHP = (int)(master.nMaxHP * ability.bjb / 100.0f);
+            myMobs[slot].nMaxHP = (int)(master.nMaxHP * ability.m_Hp / 100.0f);
             myMobs[slot].SetHP(myMobs[slot].nMaxHP);
 
             myMobs[slot].UpdateATT();
@@ -1278,9 +1278,9 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         stSummonTargetAbility ability;
-        if (DataManager.GetSummonAbility(mobData.ࠁ, out ability))
+        if (DataManager.GetSummonAbility(mobData.nTargetSkillAbility, out ability))
         {
-            otherMobs[slot].nMaxHP = (int)(master.nMaxHP * ability.bjb / 100.0f);
+            otherMobs[slot].nMaxHP = (int)(master.nMaxHP * ability.m_Hp / 100.0f);
             otherMobs[slot].SetHP(otherMobs[slot].nMaxHP);
 
             otherMobs[slot].UpdateATT();
@@ -2216,7 +2216,7 @@ public class GuildWarBattle : GameContentsBasic
 
                 if (adjutant.strUid == info.strUid)
                 {
-                    myUserInfo.Soldiers[myTroopsIndex].eea[i].ࢩ = true;
+                    myUserInfo.Soldiers[myTroopsIndex].adjutant[i].bDie = true;
         
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
@@ -2261,7 +2261,7 @@ public class GuildWarBattle : GameContentsBasic
 
                 if (adjutant.strUid == info.strUid)
                 {
-                    otherUserInfo.Soldiers[otherTroopsIndex].eea[i].ࢩ = true;
+                    otherUserInfo.Soldiers[otherTroopsIndex].adjutant[i].bDie = true;
 
                     stAdjutant adjutantData;
                     adjutantData = new stAdjutant();
@@ -2457,7 +2457,7 @@ public class GuildWarBattle : GameContentsBasic
 
         if (myLeaders[myTroopsIndex] != null)
         {
-            myUserInfo.Soldiers[myTroopsIndex].edz.nHP = myLeaders[myTroopsIndex].nHP;
+            myUserInfo.Soldiers[myTroopsIndex].main.nHP = myLeaders[myTroopsIndex].nHP;
 
             if (myLeaders[myTroopsIndex].GetHP() <= 0 && myLeaders[myTroopsIndex].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
@@ -2468,7 +2468,7 @@ public class GuildWarBattle : GameContentsBasic
 
         if (otherLeaders[otherTroopsIndex] != null)
         {
-            otherUserInfo.Soldiers[otherTroopsIndex].edz.nHP = otherLeaders[otherTroopsIndex].nHP;
+            otherUserInfo.Soldiers[otherTroopsIndex].main.nHP = otherLeaders[otherTroopsIndex].nHP;
 
             if (otherLeaders[otherTroopsIndex].GetHP() <= 0 && otherLeaders[otherTroopsIndex].GetAniState() == Attacker.STATE_NAME_DEATH)
             {
@@ -2539,9 +2539,9 @@ public class GuildWarBattle : GameContentsBasic
                 {
                     for (int j = 0; j < troops.adjutant.Length; j++)
                     {
-                        if (troops.adjutant[j].ࡆ == myAdjutants[i].GetAdjutant().strID && troops.adjutant[j].ࢩ == true)
+                        if (troops.adjutant[j].strUid == myAdjutants[i].GetAdjutant().strID && troops.adjutant[j].bDie == true)
                         {
-                            myUserInfo.Soldiers[myTroopsIndex].eea[j].ࠌ = myAdjutants[i].GetHP();
+                            myUserInfo.Soldiers[myTroopsIndex].adjutant[j].nHP = myAdjutants[i].GetHP();
                             break;
                         }
                     }
@@ -2565,9 +2565,9 @@ public class GuildWarBattle : GameContentsBasic
                 {
                     for (int j = 0; j < troops.adjutant.Length; j++)
                     {
-                        if (troops.adjutant[j].ࡆ == otherAdjutants[i].GetAdjutant().strID && troops.adjutant[j].ࢩ == true)
+                        if (troops.adjutant[j].strUid == otherAdjutants[i].GetAdjutant().strID && troops.adjutant[j].bDie == true)
                         {
-                            otherUserInfo.Soldiers[otherTroopsIndex].eea[j].ࠌ = otherAdjutants[i].GetHP();
+                            otherUserInfo.Soldiers[otherTroopsIndex].adjutant[j].nHP = otherAdjutants[i].GetHP();
                             break;
                         }
                     }
@@ -2663,7 +2663,7 @@ public class GuildWarBattle : GameContentsBasic
         GuildWarTroopsInfo troops = null;
         if (myUserInfo.Soldiers.TryGetValue(myTroopsIndex, out troops))
         {
-            myUserInfo.Soldiers[myTroopsIndex].edz.nHP = 0;
+            myUserInfo.Soldiers[myTroopsIndex].main.nHP = 0;
         }
 
         GuildWarTroopsInfo myTroops = null;
@@ -2732,7 +2732,7 @@ public class GuildWarBattle : GameContentsBasic
                 }
                 else
                 {
-                    myUserInfo.Soldiers[nextIndex].edz.nHP = 0;
+                    myUserInfo.Soldiers[nextIndex].main.nHP = 0;
                     myTroopsDieTime = MainController.curTime;
                 }
             }
@@ -2777,7 +2777,7 @@ public class GuildWarBattle : GameContentsBasic
         GuildWarTroopsInfo troops = null;
         if (otherUserInfo.Soldiers.TryGetValue(otherTroopsIndex, out troops))
         {
-            otherUserInfo.Soldiers[otherTroopsIndex].edz.nHP = 0;
+            otherUserInfo.Soldiers[otherTroopsIndex].main.nHP = 0;
         }
 
         GuildWarTroopsInfo myTroops = null;
@@ -2833,7 +2833,7 @@ public class GuildWarBattle : GameContentsBasic
                 }
                 else
                 {
-                    otherUserInfo.Soldiers[nextIndex].edz.nHP = 0;
+                    otherUserInfo.Soldiers[nextIndex].main.nHP = 0;
                     otherTroopsDieTime = MainController.curTime;
                 }
             }
@@ -2872,7 +2872,7 @@ public class GuildWarBattle : GameContentsBasic
         }
 
         NGUIWaitScreen.Begin(true);
-        MainController.dataMgr.SCV_UseItem(potion.efd.ees, new DataManager.HttpCallback( (proxy) =>
+        MainController.dataMgr.SCV_UseItem(potion.m_Data.m_Id, new DataManager.HttpCallback( (proxy) =>
         {
             NGUIWaitScreen.End();
 
@@ -2900,9 +2900,9 @@ public class GuildWarBattle : GameContentsBasic
 
                     potionUseTime = MainController.curTime;
 
-                    if (potion.efd.ࢍ == DataManager.GetStringDefine("EF_CORPS_HP_RECOVERY"))
+                    if (potion.m_Data.SkillID == DataManager.GetStringDefine("EF_CORPS_HP_RECOVERY"))
                     {
-                        ApplyPotionEffect_EF_CORPS_HP_RECOVERY(potion.efd.ࠉ);
+                        ApplyPotionEffect_EF_CORPS_HP_RECOVERY(potion.m_Data.SkillPower);
                     }
                 }
             }
@@ -3349,10 +3349,10 @@ public class GuildWarBattle : GameContentsBasic
                 otherMountPlayer.anim[0].SetFloat("Speed", 0);
             }
 
-            myMountPlayer.colRim = SceneState.ࡰ * 0.85f;
+            myMountPlayer.colRim = SceneState.DEFAULT_RIM_COLOR * 0.85f;
             myMountPlayer.SetRim(myMountPlayer.colRim);
 
-            otherMountPlayer.colRim = SceneState.ࡰ * 0.85f;
+            otherMountPlayer.colRim = SceneState.DEFAULT_RIM_COLOR * 0.85f;
             otherMountPlayer.SetRim(otherMountPlayer.colRim);
 
             // Clearing startDialogTime here makes the mount setup run only once.
@@ -3482,7 +3482,7 @@ public class GuildWarBattle : GameContentsBasic
             return false;
         }
 
-        string mountPath = "Mob/Mount/" + mountData.ࢍ;
+        string mountPath = "Mob/Mount/" + mountData.m_ModelName;
         Mount mountPrefab = MainController.dataMgr.LoadMount(mountPath);
         Quaternion rotation;
 

@@ -14,9 +14,7 @@ public struct GuildWarTimeData
     // Other names the game reads these values under.
     public string strTimeName { get { return pre_params; } set { pre_params = value; } }
     public System.DateTime nStartTime { get { return week_start_time; } set { week_start_time = value; } }
-    public System.DateTime cfk { get { return week_start_time; } set { week_start_time = value; } }
     public System.DateTime nEndTime { get { return week_end_time; } set { week_end_time = value; } }
-    public System.DateTime cfl { get { return week_end_time; } set { week_end_time = value; } }
 }
 /// <summary>
 /// Every field is a plain value, so a default instance holds zeros and DateTime.MinValue rather

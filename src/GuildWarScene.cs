@@ -50,10 +50,10 @@ public class GuildWarScene : UIController
 		eid.detailInfoPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildDetailInfo");
         eid.guildWarRewardPrefab = MainController.dataMgr.LoadNGUIPrefab("NGUI_PRF_GuildWarReward");
 
-        GuildWarReadyBegin = DataManager.m_GuildWarTimeTable["ReadyCorpswar"].cfk;
-        GuildWarReadyEnd = DataManager.m_GuildWarTimeTable["ReadyCorpswar"].cfl;
-        GuildWarOpenBegin = DataManager.m_GuildWarTimeTable["BeginCorpswar"].cfk;
-        GuildWarOpenEnd = DataManager.m_GuildWarTimeTable["BeginCorpswar"].cfl;
+        GuildWarReadyBegin = DataManager.m_GuildWarTimeTable["ReadyCorpswar"].week_start_time;
+        GuildWarReadyEnd = DataManager.m_GuildWarTimeTable["ReadyCorpswar"].week_end_time;
+        GuildWarOpenBegin = DataManager.m_GuildWarTimeTable["BeginCorpswar"].week_start_time;
+        GuildWarOpenEnd = DataManager.m_GuildWarTimeTable["BeginCorpswar"].week_end_time;
     }
 
 	// Update is called once per frame
@@ -61,7 +61,7 @@ public class GuildWarScene : UIController
 	{
 		if (!NGUIWaitScreen.IsWait () && Input.GetKeyDown (KeyCode.Escape)) {
 			// 게임 중에는 ESC 금지!
-            if (ࣅ != null && ࣅ.GetSceneType() == E_SCENE.eSCENE_GUILDWARFIELD)
+            if (childController != null && childController.GetSceneType() == E_SCENE.eSCENE_GUILDWARFIELD)
             {
                 return;
             }
@@ -114,13 +114,13 @@ public class GuildWarScene : UIController
 
 	public override bool ReturnPrevScene()
 	{
-		if (ࣅ != null)
+		if (childController != null)
 		{
-			UIController luiController = ࣅ.GetComponent<UIController>();
+			UIController luiController = childController.GetComponent<UIController>();
 			if (luiController && luiController.GetSceneType() == E_SCENE.eSCENE_GUILDWARFIELD)
 			{
 				NGUITools.SetActive(eid.uiRoot.gameObject, true);
-				UnityEngine.Object.Destroy(ࣅ.gameObject);
+				UnityEngine.Object.Destroy(childController.gameObject);
                 
                 if (NGUITopContainer.ms_cInstance != null)
                 {
@@ -169,7 +169,7 @@ public class GuildWarScene : UIController
 	public void onGuildDetailInfo(NGUIGuildDetailInfoData data)
 	{
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_OtherGuildDetailInfo(data.data.cci, new DataManager.HttpCallback (RequestGuildDetailCallback));
+		MainController.dataMgr.SCV_OtherGuildDetailInfo(data.data.guildId, new DataManager.HttpCallback (RequestGuildDetailCallback));
 	}
 
 	private void RequestGuildDetailCallback(WWWProxy proxy){
@@ -220,8 +220,8 @@ public class GuildWarScene : UIController
 
 	protected void RunOverlapScene(GameObject prefab)
 	{
-		ࣅ = NGUITools.AddChild(base.gameObject, prefab).GetComponent<UIController>();
-		ࣅ.parentController = this;
+		childController = NGUITools.AddChild(base.gameObject, prefab).GetComponent<UIController>();
+		childController.parentController = this;
 		NGUITools.SetActive(eid.uiRoot.gameObject, false);
 	}
 }

@@ -233,7 +233,7 @@ public class Human : Attacker
 
 	private void Start()
 	{
-		colRim = SceneState.ࡰ * 0.85f;
+		colRim = SceneState.DEFAULT_RIM_COLOR * 0.85f;
 		fShadowScale = shadow.transform.lossyScale.x;
 		tickStartGen = MainController.curTime;
 	}
@@ -2361,7 +2361,7 @@ public class Human : Attacker
 			}
 		}
 		
-		effect2.ࡼ = DataManager.GetSkillEffect( skill, DataManager.m_nEF_DOT_TERM );
+		effect2.fTickInterval = DataManager.GetSkillEffect( skill, DataManager.m_nEF_DOT_TERM );
 		effect2.mStayTime = skill.nMovement;
 		effect2.fStartTime = MainController.curTime;
 		effect2.fStartTime = MainController.curTime;
@@ -2558,13 +2558,13 @@ public class Human : Attacker
 				}
 			}
 
-			effect2.elm = true;
-			// The tint is reset to grey when an effect with elm set expires.
+			effect2.bChangeColor = true;
+			// The tint is reset to grey when an effect with bChangeColor set expires.
 			SetMeshColor( skill.colFXColor );
 		}
 		else
 		{
-			effect2.elm = false;
+			effect2.bChangeColor = false;
 		}
 
 		// The effect must be on the list before the GetEffect calls below, since they sum over the
@@ -3117,7 +3117,7 @@ public class Human : Attacker
 					DataManager.DebugLog("After Remove Charm: " + m_CalnType);
 				}
 				
-				if (effect.elm == true)
+				if (effect.bChangeColor == true)
 				{
 					SetMeshColor(new Color(0.5f, 0.5f, 0.5f, 1f));
 				}
@@ -3256,11 +3256,11 @@ public class Human : Attacker
 				break;
 			}
 			
-			// A nonzero ell ticks once every ࡼ seconds. A positive ell is damage and a negative
+			// A nonzero ell ticks once every fTickInterval seconds. A positive ell is damage and a negative
 			// ell is healing, because DotDamage subtracts it.
 			if( effect.nEffectValue != 0 )
 			{
-				if( MainController.curTime > effect.fStartTime + effect.ࡼ )
+				if( MainController.curTime > effect.fStartTime + effect.fTickInterval )
 				{
 					bool bSend = false;
 					if (nHumanControlType > 0 &&

@@ -123,11 +123,10 @@ public class InvasionManager : MonoBehaviour
 
 		public bool im_bDefenceSuccess;
 		/// <summary>The invaded dominion's id as the chat support/defence requests send it.</summary>
-		public string ࡁ { get { return im_nDominionUniqueID.ToString(); } }
+		public string strDominionUniqueID { get { return im_nDominionUniqueID.ToString(); } }
 	}
 
 	public static InvasionInfo myInvasionInfo = new InvasionInfo();
-	public static InvasionInfo isb { get { return myInvasionInfo; } }
 	/// <summary>The own character on the delegated-battle board.</summary>
 	public static stCharacter it { get { return DataManager.CheckSelectedChar; } }
 

@@ -5,7 +5,7 @@ public class NGUIAdjutantPVPSkillDialog : MonoBehaviour {
     public UITexture tailTexture;
     public UILabel skillNameLabel;
 
-    protected int fad = 0;
+    protected int nShowingSkillIndex = 0;
 
     public float durationStartAlpha = 0.25f;
     public float durationScale = 0.25f;
@@ -32,7 +32,7 @@ public class NGUIAdjutantPVPSkillDialog : MonoBehaviour {
     public void SetSkillInfo(int SkillIndex) {
         // A repeat of the index last marked as showing is ignored; fad is only ever reset to 0
         // here, so index 0 is always skipped.
-        if(fad == SkillIndex)
+        if(nShowingSkillIndex == SkillIndex)
             return;
 
         DataManager.DebugLog("<color=red>!!!!!!!!! SetSkillInfo = " + SkillIndex + "</color>");
@@ -65,6 +65,6 @@ public class NGUIAdjutantPVPSkillDialog : MonoBehaviour {
         UITweener uitween = TweenAlpha.Begin(balloonTexture.gameObject, durationEndalpha, 0f);
         uitween.method = endMethod;
 
-        fad = 0;
+        nShowingSkillIndex = 0;
     }
 }

@@ -25,15 +25,11 @@ public class NGUIDominionCapitalReward : MonoBehaviour
 
 	// Other names the dominion screens read the same amounts under
 	public static int farm { get { return rice; } }
-	public static int ࢪ { get { return rice; } }
 	public static int _nFarmRewardRecentAmount { get { return rice; } }
 	public static int commerce { get { return gold; } }
-	public static int fgw { get { return gold; } }
 	public static int CommerceRewardValue { get { return gold; } }
 	public static int _nCommerceRewardRecentAmount { get { return gold; } }
-	public static int fgx { get { return hammer; } }
 	public static int _nForgingRewardRecentAmount { get { return hammer; } }
-	public static int ࠔ { get { return book; } }
 	public static int _nBookRewardRecentAmount { get { return book; } }
 
 	public int nRice;

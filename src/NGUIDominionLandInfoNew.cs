@@ -151,9 +151,9 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		base.Start();
 		// The messenger opens only when the event index is in range of the config array. Both
 		// bounds are checked, so a negative or too-large index never reaches the lookup below.
-		if (this.m_DominionLandData.newEventIndex >= 0 && this.m_DominionLandData.Event.confirmEvent == 0 && this.m_DominionLandData.nOccupied == 2 && this.m_DominionLandData.newEventIndex < this.m_DominionLandConfig.ࡡ.Length)
+		if (this.m_DominionLandData.newEventIndex >= 0 && this.m_DominionLandData.Event.confirmEvent == 0 && this.m_DominionLandData.nOccupied == 2 && this.m_DominionLandData.newEventIndex < this.m_DominionLandConfig.messages.Length)
 		{
-			this.SetEventMessenger(this.m_DominionLandConfig.ࡡ[this.m_DominionLandData.newEventIndex]);
+			this.SetEventMessenger(this.m_DominionLandConfig.messages[this.m_DominionLandData.newEventIndex]);
 		}
 	}
 
@@ -334,7 +334,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 
 	private void OnSendSupport()
 	{
-		MainController.dataMgr.CHAT_SendSupport(InvasionManager.isb.ࡁ);
+		MainController.dataMgr.CHAT_SendSupport(InvasionManager.myInvasionInfo.strDominionUniqueID);
 	}
 
 	private void OnDestroy()
@@ -363,7 +363,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		}
 		else if (strResult.Contains("MAKE_ROOM_DOMINION : "))
 		{
-			MainController.dataMgr.CHAT_GoDefence(InvasionManager.isb.ࡁ);
+			MainController.dataMgr.CHAT_GoDefence(InvasionManager.myInvasionInfo.strDominionUniqueID);
 		}
 		else if (strResult.Contains("START_DOMININ_PVP : "))
 		{
@@ -664,7 +664,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	{
 		// Asks for confirmation because the selected adjutant may become bound by the appointment.
 		// The request is sent only on OK.
-		NGUIGameUtils.CreateBindsAdjutantMessageBox(this.m_SelectItemData.ࡅ.strID, new EventDelegate(new EventDelegate.Callback(this.OnClickProcessAppointAdjutantOK)), null);
+		NGUIGameUtils.CreateBindsAdjutantMessageBox(this.m_SelectItemData.Adjutant.strID, new EventDelegate(new EventDelegate.Callback(this.OnClickProcessAppointAdjutantOK)), null);
 	}
 
 	private void OnClickProcessAppointAdjutantOK()
@@ -675,7 +675,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			return;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_SetSubDominionAdjutant(this.m_DominionLandData._id, this.m_SelectItemData.ࡅ.strID, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
+		MainController.dataMgr.SCV_SetSubDominionAdjutant(this.m_DominionLandData._id, this.m_SelectItemData.Adjutant.strID, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
 	}
 
 	private void OnClickProcessAppointAdjutant()
@@ -687,7 +687,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			this.m_pNGUIDominionMainAdjutant = null;
 		}
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_SetSubDominionAdjutant(this.m_DominionLandData._id, this.m_SelectItemData.ࡅ.strID, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
+		MainController.dataMgr.SCV_SetSubDominionAdjutant(this.m_DominionLandData._id, this.m_SelectItemData.Adjutant.strID, this.m_currentIndex, new DataManager.HttpCallback(this.SetSubDominionAdjutantCallback));
 	}
 
 	private void OnClickRemoveAndChangeAdjutant()
@@ -773,7 +773,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					stAdjutant stAdjutant;
 					// The appointment is confirmed only when the server echoes both the slot and
 					// the adjutant that were requested.
-					if (DataManager.GetAdjutant(key, out stAdjutant) && num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.ࡅ.strID)
+					if (DataManager.GetAdjutant(key, out stAdjutant) && num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.Adjutant.strID)
 					{
 						this.OnFinishedSetAdjutant();
 					}
@@ -819,7 +819,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					stAdjutant stAdjutant;
 					if (DataManager.GetAdjutant(key, out stAdjutant))
 					{
-						if (num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.ࡅ.strID)
+						if (num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.Adjutant.strID)
 						{
 							this.OnFinishedSetAdjutant();
 						}
@@ -1052,7 +1052,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	private void OnFinishedSetAdjutant()
 	{
 		// Uses m_currentIndex before it is reset below, so the order of these lines matters.
-		NGUIGameUtils.OnFinishedAppointAdjutant(this.m_DominionLandData.strAdjutantUID[this.m_currentIndex], this.m_SelectItemData.ࡅ.strID, this.m_DominionLandData.strAdjutantUID, this.m_currentIndex);
+		NGUIGameUtils.OnFinishedAppointAdjutant(this.m_DominionLandData.strAdjutantUID[this.m_currentIndex], this.m_SelectItemData.Adjutant.strID, this.m_DominionLandData.strAdjutantUID, this.m_currentIndex);
 		this.EnableAdjutantAppointLabel(this.m_currentIndex, false);
 		this.m_currentIndex = -1;
 		this.m_SelectItemData = null;
@@ -1455,7 +1455,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		if (flag)
 		{
 			this.m_SelectItemData = pSelect.GetData();
-			this.m_pNGUIDominionMainAdjutant.SetAdjutantInfo(this.m_SelectItemData.ࡅ, this.m_currentIndex);
+			this.m_pNGUIDominionMainAdjutant.SetAdjutantInfo(this.m_SelectItemData.Adjutant, this.m_currentIndex);
 		}
 		else
 		{
@@ -1463,7 +1463,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		}
 		
 		// Appointing is allowed only when the selected adjutant's state check returns 0.
-		if (this.m_SelectItemData != null && DataManager.CheckAdjutantState(this.m_SelectItemData.ࡅ.strID, false) == 0)
+		if (this.m_SelectItemData != null && DataManager.CheckAdjutantState(this.m_SelectItemData.Adjutant.strID, false) == 0)
 		{
 			this.m_pNGUIDominionMainAdjutant.EnableAppointButton(true);
 		}
@@ -1479,7 +1479,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		{
 			return;
 		}
-		if (!NGUIGameUtils.OnDominionMainAdjutantAppoint(this.m_currentIndex, this.m_DominionLandData.strAdjutantUID, this.m_SelectItemData.ࡅ.strID))
+		if (!NGUIGameUtils.OnDominionMainAdjutantAppoint(this.m_currentIndex, this.m_DominionLandData.strAdjutantUID, this.m_SelectItemData.Adjutant.strID))
 		{
 			return;
 		}
@@ -1492,11 +1492,11 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		}
 		if (this.m_DominionLandData.nOccupied == 2)
 		{
-			NGUIGameUtils.CheckChangeAdjutantLandPosition(stAdjutant, this.m_SelectItemData.ࡅ, this.m_bSwap, (this.m_currentIndex != 0) ? 4 : 3, new EventDelegate(new EventDelegate.Callback(this.OnProcessAppointAdjutant)), null);
+			NGUIGameUtils.CheckChangeAdjutantLandPosition(stAdjutant, this.m_SelectItemData.Adjutant, this.m_bSwap, (this.m_currentIndex != 0) ? 4 : 3, new EventDelegate(new EventDelegate.Callback(this.OnProcessAppointAdjutant)), null);
 		}
 		else
 		{
-			NGUIGameUtils.CheckChangeAdjutantLandPosition(default(stAdjutant), this.m_SelectItemData.ࡅ, false, 5, new EventDelegate(new EventDelegate.Callback(this.OnProcessAppointAdjutant)), null);
+			NGUIGameUtils.CheckChangeAdjutantLandPosition(default(stAdjutant), this.m_SelectItemData.Adjutant, false, 5, new EventDelegate(new EventDelegate.Callback(this.OnProcessAppointAdjutant)), null);
 		}
 	}
 
@@ -1646,7 +1646,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		bool flag = true;
 		foreach (NGUISelectAdjutantItemData current in this.m_pNGUIDominionMainAdjutant.GetDataList())
 		{
-			if (current.ࡅ.strID == this.m_CollectAdjutantRecommndedList[this.m_currentIndex].strID)
+			if (current.Adjutant.strID == this.m_CollectAdjutantRecommndedList[this.m_currentIndex].strID)
 			{
 				flag = true;
 				this.m_SelectItemData = current;

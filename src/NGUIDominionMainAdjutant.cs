@@ -38,7 +38,7 @@ public class NGUIDominionMainAdjutant : MonoBehaviour
 	public NGUISelectAdjutant m_grid { get { return m_selectAdjutant; } }
 	public NGUISelectAdjutant m_ceRecruitButton { get { return m_selectAdjutant; } }
 	public NGUISelectAdjutant screarea { get { return m_selectAdjutant; } }
-	public NGUISelectAdjutant ࣀ { get { return m_selectAdjutant; } }
+	public NGUISelectAdjutant SelectAdjutant { get { return m_selectAdjutant; } }
 	protected NGUIAdjutantSlot m_adjutantSlot;
 
 	private ArrayList m_filteredAdjutantList = new ArrayList();

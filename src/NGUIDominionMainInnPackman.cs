@@ -23,8 +23,6 @@ public class NGUIDominionMainInnPackman : MonoBehaviour
 	/// </summary>
 	public static int	selectTradeItemIndex = -1;
 	public static int	selectedRubyPrice	= -1;
-	public static int	ࡘ { get { return selectTradeItemIndex; } set { selectTradeItemIndex = value; } }
-	public static int	fns { get { return selectedRubyPrice; } set { selectedRubyPrice = value; } }
 	
 	private stPackmanInfo packmanInfo;
 	private	NGUIDominionMainInn	m_slotMachine;

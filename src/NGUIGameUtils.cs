@@ -1106,20 +1106,20 @@ public class NGUIGameUtils
 		{
 			// Candidates must be in state 0, bound, unappointed, unequipped and not excluded. They
 			// also must not share a uid, bmt or blv with any excluded or appointed adjutant.
-			int state = DataManager.CheckAdjutantState(item.ࡅ.strID, false);
+			int state = DataManager.CheckAdjutantState(item.Adjutant.strID, false);
 			if (state != 0)
 			{
 				continue;
 			}
-			if (!item.ࡅ.isBind && !item.ࡅ.isBind2)
+			if (!item.Adjutant.isBind && !item.Adjutant.isBind2)
 			{
 				continue;
 			}
-			if ((int)item.ࡅ.iDomination > 0)
+			if ((int)item.Adjutant.iDomination > 0)
 			{
 				continue;
 			}
-			if (DataManager.IsEquipedAdjutant(item.ࡅ.strID))
+			if (DataManager.IsEquipedAdjutant(item.Adjutant.strID))
 			{
 				continue;
 			}
@@ -1128,12 +1128,12 @@ public class NGUIGameUtils
 			{
 				foreach (stAdjutant excludedAdjutant in excludedAdjutants)
 				{
-					if (excludedAdjutant.strID == item.ࡅ.strID)
+					if (excludedAdjutant.strID == item.Adjutant.strID)
 					{
 						excluded = true;
 						break;
 					}
-					if (excludedAdjutant.strDefaultKey == item.ࡅ.strDefaultKey)
+					if (excludedAdjutant.strDefaultKey == item.Adjutant.strDefaultKey)
 					{
 						excluded = true;
 						break;
@@ -1146,7 +1146,7 @@ public class NGUIGameUtils
 						break;
 					}
 					stAdjutantData itemData;
-					if (!DataManager.GetAdjutantData(item.ࡅ.strDefaultKey, out itemData))
+					if (!DataManager.GetAdjutantData(item.Adjutant.strDefaultKey, out itemData))
 					{
 						excluded = true;
 						break;
@@ -1166,7 +1166,7 @@ public class NGUIGameUtils
 			{
 				if (!string.IsNullOrEmpty(appointedUids[i]))
 				{
-					if (appointedUids[i] == item.ࡅ.strID)
+					if (appointedUids[i] == item.Adjutant.strID)
 					{
 						excluded = true;
 						break;
@@ -1174,7 +1174,7 @@ public class NGUIGameUtils
 					stAdjutant appointedAdjutant;
 					if (DataManager.GetAdjutant(appointedUids[i], out appointedAdjutant))
 					{
-						if (appointedAdjutant.strDefaultKey == item.ࡅ.strDefaultKey)
+						if (appointedAdjutant.strDefaultKey == item.Adjutant.strDefaultKey)
 						{
 							excluded = true;
 							break;
@@ -1184,7 +1184,7 @@ public class NGUIGameUtils
 						// the out parameters hold.
 						DataManager.GetAdjutantData(appointedAdjutant.strDefaultKey, out appointedData);
 						stAdjutantData candidateData;
-						DataManager.GetAdjutantData(item.ࡅ.strDefaultKey, out candidateData);
+						DataManager.GetAdjutantData(item.Adjutant.strDefaultKey, out candidateData);
 						if (appointedData.name == candidateData.name)
 						{
 							excluded = true;
@@ -1204,12 +1204,12 @@ public class NGUIGameUtils
 			else
 			{
 				stAdjutantData bestData;
-				if (!DataManager.GetAdjutantData(bestItem.ࡅ.strDefaultKey, out bestData))
+				if (!DataManager.GetAdjutantData(bestItem.Adjutant.strDefaultKey, out bestData))
 				{
 					continue;
 				}
 				stAdjutantData itemData;
-				if (!DataManager.GetAdjutantData(item.ࡅ.strDefaultKey, out itemData))
+				if (!DataManager.GetAdjutantData(item.Adjutant.strDefaultKey, out itemData))
 				{
 					continue;
 				}
@@ -1220,44 +1220,44 @@ public class NGUIGameUtils
 				int itemScore = 0;
 				if (slotIndex == 0)
 				{
-					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
-					int itemLevel = (int)item.ࡅ.iTranscendence;
-					bestScore += (int)bestItem.ࡅ.iTotalLDS + (int)bestData.GetFinalLDS(bestLevel);
-					bestScore += (int)bestItem.ࡅ.iTotalFOR + (int)bestData.GetFinalSTR(bestLevel);
-					bestScore += (int)bestItem.ࡅ.iTotalINT + (int)bestData.GetFinalINT(bestLevel);
-					bestScore += (int)bestItem.ࡅ.iTotalPOL + (int)bestData.GetFinalPOL(bestLevel);
-					itemScore += (int)item.ࡅ.iTotalLDS + (int)itemData.GetFinalLDS(itemLevel);
-					itemScore += (int)item.ࡅ.iTotalFOR + (int)itemData.GetFinalSTR(itemLevel);
-					itemScore += (int)item.ࡅ.iTotalINT + (int)itemData.GetFinalINT(itemLevel);
-					itemScore += (int)item.ࡅ.iTotalPOL + (int)itemData.GetFinalPOL(itemLevel);
+					int bestLevel = (int)bestItem.Adjutant.iTranscendence;
+					int itemLevel = (int)item.Adjutant.iTranscendence;
+					bestScore += (int)bestItem.Adjutant.iTotalLDS + (int)bestData.GetFinalLDS(bestLevel);
+					bestScore += (int)bestItem.Adjutant.iTotalFOR + (int)bestData.GetFinalSTR(bestLevel);
+					bestScore += (int)bestItem.Adjutant.iTotalINT + (int)bestData.GetFinalINT(bestLevel);
+					bestScore += (int)bestItem.Adjutant.iTotalPOL + (int)bestData.GetFinalPOL(bestLevel);
+					itemScore += (int)item.Adjutant.iTotalLDS + (int)itemData.GetFinalLDS(itemLevel);
+					itemScore += (int)item.Adjutant.iTotalFOR + (int)itemData.GetFinalSTR(itemLevel);
+					itemScore += (int)item.Adjutant.iTotalINT + (int)itemData.GetFinalINT(itemLevel);
+					itemScore += (int)item.Adjutant.iTotalPOL + (int)itemData.GetFinalPOL(itemLevel);
 				}
 				else if (slotIndex == 1)
 				{
-					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
-					int itemLevel = (int)item.ࡅ.iTranscendence;
-					bestScore += (int)bestItem.ࡅ.iTotalFOR + (int)bestData.GetFinalSTR(bestLevel);
-					itemScore += (int)item.ࡅ.iTotalFOR + (int)itemData.GetFinalSTR(itemLevel);
+					int bestLevel = (int)bestItem.Adjutant.iTranscendence;
+					int itemLevel = (int)item.Adjutant.iTranscendence;
+					bestScore += (int)bestItem.Adjutant.iTotalFOR + (int)bestData.GetFinalSTR(bestLevel);
+					itemScore += (int)item.Adjutant.iTotalFOR + (int)itemData.GetFinalSTR(itemLevel);
 				}
 				else if (slotIndex == 2)
 				{
-					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
-					int itemLevel = (int)item.ࡅ.iTranscendence;
-					bestScore += (int)bestItem.ࡅ.iTotalPOL + (int)bestData.GetFinalPOL(bestLevel);
-					itemScore += (int)item.ࡅ.iTotalPOL + (int)itemData.GetFinalPOL(itemLevel);
+					int bestLevel = (int)bestItem.Adjutant.iTranscendence;
+					int itemLevel = (int)item.Adjutant.iTranscendence;
+					bestScore += (int)bestItem.Adjutant.iTotalPOL + (int)bestData.GetFinalPOL(bestLevel);
+					itemScore += (int)item.Adjutant.iTotalPOL + (int)itemData.GetFinalPOL(itemLevel);
 				}
 				else if (slotIndex == 3)
 				{
-					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
-					int itemLevel = (int)item.ࡅ.iTranscendence;
-					bestScore += (int)bestItem.ࡅ.iTotalINT + (int)bestData.GetFinalINT(bestLevel);
-					itemScore += (int)item.ࡅ.iTotalINT + (int)itemData.GetFinalINT(itemLevel);
+					int bestLevel = (int)bestItem.Adjutant.iTranscendence;
+					int itemLevel = (int)item.Adjutant.iTranscendence;
+					bestScore += (int)bestItem.Adjutant.iTotalINT + (int)bestData.GetFinalINT(bestLevel);
+					itemScore += (int)item.Adjutant.iTotalINT + (int)itemData.GetFinalINT(itemLevel);
 				}
 				else if (slotIndex == 4)
 				{
-					int bestLevel = (int)bestItem.ࡅ.iTranscendence;
-					int itemLevel = (int)item.ࡅ.iTranscendence;
-					bestScore += (int)bestItem.ࡅ.iTotalLDS + (int)bestData.GetFinalLDS(bestLevel);
-					itemScore += (int)item.ࡅ.iTotalLDS + (int)itemData.GetFinalLDS(itemLevel);
+					int bestLevel = (int)bestItem.Adjutant.iTranscendence;
+					int itemLevel = (int)item.Adjutant.iTranscendence;
+					bestScore += (int)bestItem.Adjutant.iTotalLDS + (int)bestData.GetFinalLDS(bestLevel);
+					itemScore += (int)item.Adjutant.iTotalLDS + (int)itemData.GetFinalLDS(itemLevel);
 				}
 				if (itemScore > bestScore)
 				{
@@ -1274,7 +1274,7 @@ public class NGUIGameUtils
 			recommended = default(stAdjutant);
 			return false;
 		}
-		recommended = bestItem.ࡅ;
+		recommended = bestItem.Adjutant;
 		return true;
 	}
 	public static string GetDominionOfficerName(int slotIndex)
@@ -1510,7 +1510,7 @@ public class NGUIGameUtils
 	{
 		// Only reinforce slot 2 of the capital is involved. When it is empty there is nothing to
 		// cancel, and the chain continues without a request.
-		if (string.IsNullOrEmpty(DataManager.g_UserData.sDominion.AdjutantSchool[2].ࣃ))
+		if (string.IsNullOrEmpty(DataManager.g_UserData.sDominion.AdjutantSchool[2].uid))
 		{
 			if (onFinished != null)
 			{
@@ -1732,7 +1732,7 @@ public class NGUIGameUtils
 	public static bool IsBuyableFreeGotchaItem(stShopData shopData)
 	{
 		// A negative bwk never counts as a free draw.
-		if (shopData.bwk < 0)
+		if (shopData.nTabIndex < 0)
 		{
 			return false;
 		}
@@ -1754,11 +1754,11 @@ public class NGUIGameUtils
 			}
 		}
 		System.TimeSpan remainTime = default(System.TimeSpan);
-		if (shopData.ࠌ == 6 && shopData.bwl.Equals("TIME"))
+		if (shopData.nPackageFlag == 6 && shopData.priceType.Equals("TIME"))
 		{
 			// bwk tells which timer to read: ࡶ == 48 uses ShopServiceTickets index 0 (type 6) or 1 (type 7), and
 			// any other value uses 2 or 3.
-			if (shopData.ࡶ == 48.0)
+			if (shopData.nPrice == 48.0)
 			{
 				remainTime = DataManager.g_UserData.ShopServiceTickets[0] - DataManager.dtNow;
 			}
@@ -1767,9 +1767,9 @@ public class NGUIGameUtils
 				remainTime = DataManager.g_UserData.ShopServiceTickets[2] - DataManager.dtNow;
 			}
 		}
-		else if (shopData.ࠌ == 7 && shopData.bwl.Equals("TIME"))
+		else if (shopData.nPackageFlag == 7 && shopData.priceType.Equals("TIME"))
 		{
-			if (shopData.ࡶ == 48.0)
+			if (shopData.nPrice == 48.0)
 			{
 				remainTime = DataManager.g_UserData.ShopServiceTickets[1] - DataManager.dtNow;
 			}

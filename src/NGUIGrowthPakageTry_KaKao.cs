@@ -11,7 +11,7 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 {
 	public NGUIGrowthPakageTry_KaKao.NGUIWidget fxh;
 
-	private int fxi;
+	private int requestedPackageIdx;
 
 	protected override int GetTabIndex()
 	{
@@ -151,9 +151,9 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 	protected override void OnClickItemReceive(NGUIGrowthPakageItem item)
 	{
 		// Kept so the reply handler can find which receive-list entry to mark as claimed.
-		this.fxi = item._Data.packageTxIdx;
+		this.requestedPackageIdx = item._Data.packageTxIdx;
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_RequestAchiveGrowupReward(new DataManager.HttpCallback(this.OnCompletedReceive), this.fxi);
+		MainController.dataMgr.SCV_RequestAchiveGrowupReward(new DataManager.HttpCallback(this.OnCompletedReceive), this.requestedPackageIdx);
 	}
 
 	private void OnCompletedReceive(WWWProxy proxy)
@@ -186,7 +186,7 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 			}
 			for (int i = 0; i < DataManager.AccountInfo.nojangInfo.rcvlist.Count; i++)
 			{
-				if (DataManager.AccountInfo.nojangInfo.rcvlist[i].idx == this.fxi)
+				if (DataManager.AccountInfo.nojangInfo.rcvlist[i].idx == this.requestedPackageIdx)
 				{
 					// Marked claimed locally before SetData, so the item redraws as received
 					// without another account request.

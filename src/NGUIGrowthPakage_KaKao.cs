@@ -14,8 +14,8 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 	/// Index of the first unclaimed reward, so the list can scroll to it. -1 until one is found; it
 	/// is never reset, so the first index found is kept.
 	/// </summary>
-	private int fxj = -1;
-	private int fxk;
+	private int firstUnclaimedIndex = -1;
+	private int requestedLevel;
 	protected override int GetTabIndex()
 	{
 		return 31;
@@ -76,9 +76,9 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 				return;
 			}
 			list.Add(nguigrowthPakageItemData);
-			if (DataManager.AccountInfo.listGrowupPackage[i].state == 0 && this.fxj == -1)
+			if (DataManager.AccountInfo.listGrowupPackage[i].state == 0 && this.firstUnclaimedIndex == -1)
 			{
-				this.fxj = i;
+				this.firstUnclaimedIndex = i;
 			}
 		}
 		this.widget.scrollViewContent.setData(list, false, true);
@@ -87,7 +87,7 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 	}
 	private void OnFinishedMakeList()
 	{
-		this.widget.scrollViewContent.focusIndex = this.fxj;
+		this.widget.scrollViewContent.focusIndex = this.firstUnclaimedIndex;
 	}
 	
 	protected override void OnFinishPurchase()
@@ -114,9 +114,9 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 	protected override void OnClickItemReceive(NGUIGrowthPakageItem item)
 	{
 		// The reward's level doubles as the claim key sent to the server and matched in the reply.
-		this.fxk = item._Data.packageTxCorrectedScore;
+		this.requestedLevel = item._Data.packageTxCorrectedScore;
 		NGUIWaitScreen.Begin(true);
-		MainController.dataMgr.SCV_RequestGrowupReward(new DataManager.HttpCallback(this.OnCompletedReceive), this.fxk);
+		MainController.dataMgr.SCV_RequestGrowupReward(new DataManager.HttpCallback(this.OnCompletedReceive), this.requestedLevel);
 	}
 
 	private void OnCompletedReceive(WWWProxy proxy)
@@ -153,7 +153,7 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 			}
 			for (int i = 0; i < DataManager.AccountInfo.listGrowupPackage.Count; i++)
 			{
-				if (DataManager.AccountInfo.listGrowupPackage[i].level == this.fxk)
+				if (DataManager.AccountInfo.listGrowupPackage[i].level == this.requestedLevel)
 				{
 					DataManager.AccountInfo.listGrowupPackage[i].state = 1;
 					this.SetData();
@@ -161,7 +161,7 @@ public class NGUIGrowthPakage_KaKao : NGUIGrowthPakageBase
 					if (DataManager.GetShopData(this.m_productKey, out stShopData))
 					{
 						string title = DataManager.TEXT("Notice_title");
-						string msg = string.Format(DataManager.TEXT("Account Level attained {0} paid {1} Jewel"), this.fxk.ToString(), DataManager.AccountInfo.listGrowupPackage[i].reward.ToString());
+						string msg = string.Format(DataManager.TEXT("Account Level attained {0} paid {1} Jewel"), this.requestedLevel.ToString(), DataManager.AccountInfo.listGrowupPackage[i].reward.ToString());
 						NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 					}
 					base.SendMessageUpwards("PackageAlarmCheck");

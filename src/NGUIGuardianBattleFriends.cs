@@ -452,7 +452,7 @@ public class NGUIGuardianBattleFriends : UIController {
 
         // Falls back to the lobby when there is no parent controller or the parent declines to go
         // back.
-        if (ics == null || ics.ReturnPrevScene() == false)
+        if (parentController == null || parentController.ReturnPrevScene() == false)
             NextScene(E_SCENE.eSCENE_LOBBY);
     }
 
@@ -463,7 +463,7 @@ public class NGUIGuardianBattleFriends : UIController {
 
     protected void RunOverlapScene(GameObject obj)
     {
-        // The overlay becomes a child of this screen and gets this as its ics, so its own back
+        // The overlay becomes a child of this screen and gets this as its parentController, so its own back
         // action calls ReturnPrevScene here.
         activeController = NGUITools.AddChild(this.gameObject, obj).GetComponent<UIController>();
         activeController.parentController = this;

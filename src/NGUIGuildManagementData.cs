@@ -21,6 +21,4 @@ public class NGUIGuildManagementData
 	/// </summary>
 	public bool									bEnableClick = true;
 
-	public ref stGuildMemberData				gdl { get { return ref Target; } }
-	public bool									gdo { get { return bSelect; } set { bSelect = value; } }
 }

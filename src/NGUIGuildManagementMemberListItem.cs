@@ -55,11 +55,11 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 		{
 			return;
 		}
-		// Picture priority: a web image URL in ccy; if that is empty or "NONE", a character face
-		// from ccz; if both are empty, the default profile image.
-		if (string.IsNullOrEmpty(_memberData.gdl.ccy) || _memberData.gdl.ccy == "NONE")
+		// Picture priority: a web image URL in accountProfileURL; if that is empty or "NONE", a character face
+		// from mainCharacter; if both are empty, the default profile image.
+		if (string.IsNullOrEmpty(_memberData.Target.accountProfileURL) || _memberData.Target.accountProfileURL == "NONE")
 		{
-			if (string.IsNullOrEmpty(_memberData.gdl.ccz))
+			if (string.IsNullOrEmpty(_memberData.Target.mainCharacter))
 			{
 				Texture2D texture2D = Resources.Load("Images/UI/New/UI_Common_User_Profile_Image") as Texture2D;
 				if (texture2D != null && this.profileTexture != null)
@@ -69,50 +69,50 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 			}
 			else
 			{
-				this.SetMaterial(_memberData.gdl.ccz);
+				this.SetMaterial(_memberData.Target.mainCharacter);
 			}
 		}
-		else if (this.m_kMemberData == null || this.m_kMemberData.gdl.ccy != _memberData.gdl.ccy)
+		else if (this.m_kMemberData == null || this.m_kMemberData.Target.accountProfileURL != _memberData.Target.accountProfileURL)
 		{
 			// Clears any face material left over from an earlier binding; otherwise the downloaded
 			// texture would be drawn through the face shader.
 			this.profileTexture.material = null;
-			base.StartCoroutine(this.LoadProfile(_memberData.gdl.ccy));
+			base.StartCoroutine(this.LoadProfile(_memberData.Target.accountProfileURL));
 		}
 		this.m_kMemberData = _memberData;
 		if (this.nameLabel != null)
 		{
-			this.nameLabel.text = _memberData.gdl.cda;
+			this.nameLabel.text = _memberData.Target.nickname;
 		}
 		if (this.levelLabel != null)
 		{
-			this.levelLabel.text = string.Format(DataManager.TEXT("Guild_Level"), _memberData.gdl.ࡌ);
+			this.levelLabel.text = string.Format(DataManager.TEXT("Guild_Level"), _memberData.Target.level);
 		}
 		if (this.fameLabel != null)
 		{
-			this.fameLabel.text = _memberData.gdl.ࡂ.ToString();
+			this.fameLabel.text = _memberData.Target.fame.ToString();
 		}
 		if (this.armyLabel != null)
 		{
-			this.armyLabel.text = _memberData.gdl.ࢯ.ToString();
+			this.armyLabel.text = _memberData.Target.winCount.ToString();
 		}
 		if (this.positionLabel != null)
 		{
 			// Rank codes: 4 is the boss, 3 to 1 are the three officer tiers, and any other value,
 			// including 0 or an unknown code, shows as a plain member.
-			if (_memberData.gdl.ࢇ == 4)
+			if (_memberData.Target.grade == 4)
 			{
 				this.positionLabel.text = DataManager.TEXT("Boss");
 			}
-			else if (_memberData.gdl.ࢇ == 3)
+			else if (_memberData.Target.grade == 3)
 			{
 				this.positionLabel.text = DataManager.TEXT("Master1");
 			}
-			else if (_memberData.gdl.ࢇ == 2)
+			else if (_memberData.Target.grade == 2)
 			{
 				this.positionLabel.text = DataManager.TEXT("Master2");
 			}
-			else if (_memberData.gdl.ࢇ == 1)
+			else if (_memberData.Target.grade == 1)
 			{
 				this.positionLabel.text = DataManager.TEXT("Master3");
 			}
@@ -125,20 +125,20 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 		{
 			if (this.m_kMemberData != null)
 			{
-				this.selectTexture.gameObject.SetActive(this.m_kMemberData.gdo);
+				this.selectTexture.gameObject.SetActive(this.m_kMemberData.bSelect);
 			}
 			else
 			{
 				this.selectTexture.gameObject.SetActive(false);
 			}
 		}
-		// A row that is neither selectable (gdp) nor already selected (gdo) gets no button and no
+		// A row that is neither selectable (gdp) nor already selected (bSelect) gets no button and no
 		// highlight background.
 		if (this.selectBGTexture != null && this.selectButton != null)
 		{
 			this.selectBGTexture.gameObject.SetActive(true);
 			this.selectButton.enabled = true;
-			if (!this.m_kMemberData.bEnableClick && !this.m_kMemberData.gdo)
+			if (!this.m_kMemberData.bEnableClick && !this.m_kMemberData.bSelect)
 			{
 				this.selectBGTexture.gameObject.SetActive(false);
 				this.selectButton.enabled = false;
@@ -154,7 +154,7 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 		}
 		// Never disables a row that is already selected, so a selection can always be undone, even
 		// when the limit blocks new selections.
-		if (this.m_kMemberData.gdo && !_isEnable)
+		if (this.m_kMemberData.bSelect && !_isEnable)
 		{
 			return;
 		}
@@ -181,7 +181,7 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 		}
 		// The stored login time is converted to local time before it is subtracted from
 		// DataManager.dtNow, so that value must also be a local time.
-		TimeSpan timeSpan = DataManager.dtNow.Subtract(this.m_kMemberData.gdl.ࡇ.ToLocalTime());
+		TimeSpan timeSpan = DataManager.dtNow.Subtract(this.m_kMemberData.Target.lastLoginDate.ToLocalTime());
 		int num = Mathf.Abs(timeSpan.Days);
 		int num2 = Mathf.Abs(timeSpan.Hours);
 		int num3 = Mathf.Abs(timeSpan.Minutes);
@@ -217,11 +217,11 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 		}
 		// Flips the selection on the shared data, then reports the new state through the ࢠ
 		// callback so the owning screen can count selections.
-		this.m_kMemberData.gdo = !this.m_kMemberData.gdo;
-		this.selectTexture.gameObject.SetActive(this.m_kMemberData.gdo);
+		this.m_kMemberData.bSelect = !this.m_kMemberData.bSelect;
+		this.selectTexture.gameObject.SetActive(this.m_kMemberData.bSelect);
 		if (this.m_kMemberData.OnSelectMemeberButton != null)
 		{
-			this.m_kMemberData.OnSelectMemeberButton(this.m_kMemberData, this.m_kMemberData.gdo);
+			this.m_kMemberData.OnSelectMemeberButton(this.m_kMemberData, this.m_kMemberData.bSelect);
 		}
 	}
 
@@ -249,7 +249,7 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 			yield break;
 		}
 		Texture2D saveTexture;
-		if (scene.das.TryGetValue(_imageURL, out saveTexture))
+		if (scene.dicKakaoFriendTexture.TryGetValue(_imageURL, out saveTexture))
 		{
 			if (this.profileTexture != null)
 			{
@@ -270,15 +270,15 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 			// the downloaded image.
 			saveTexture = new Texture2D(this.profileTexture.width, this.profileTexture.height, TextureFormat.ARGB32, false, true);
 			www.LoadImageIntoTexture(saveTexture);
-			if (saveTexture != null && this.profileTexture != null && this.m_kMemberData != null && this.m_kMemberData.gdl.ccy == _imageURL)
+			if (saveTexture != null && this.profileTexture != null && this.m_kMemberData != null && this.m_kMemberData.Target.accountProfileURL == _imageURL)
 			{
 				this.profileTexture.mainTexture = saveTexture;
 			}
 			www.Dispose();
 			www = null;
-			if (!scene.das.ContainsKey(_imageURL))
+			if (!scene.dicKakaoFriendTexture.ContainsKey(_imageURL))
 			{
-				scene.das.Add(_imageURL, saveTexture);
+				scene.dicKakaoFriendTexture.Add(_imageURL, saveTexture);
 			}
 			saveTexture = null;
 		}
@@ -312,8 +312,8 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 		DataManager.GetFaceAlphaData(stCharacterBasic.strIcon, out stFaceAlpha);
 		UnityEngine.Object @object = Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material));
 		Material material = new Material(@object as Material);
-		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.ࢶ));
-		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha.ࠄ));
+		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strFaceImage));
+		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strAlphaImage));
 		material.SetFloat("_AlphaIndex", (float)stFaceAlpha.m_nAlphaIndex);
 		this.profileTexture.material = material;
 		// mainTexture is cleared so the widget draws only through the face material set above.

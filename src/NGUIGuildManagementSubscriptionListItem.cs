@@ -28,22 +28,22 @@ public class NGUIGuildManagementSubscriptionListItem : BaseListItem
 	private void SetSubscriptionInfo(NGUIGuildManagementData _data)
 	{
 		// Same member ccx as already shown: nothing is redrawn.
-		if (this.m_kData != null && this.m_kData.gdl.ccx != null && this.m_kData.gdl.ccx == _data.gdl.ccx)
+		if (this.m_kData != null && this.m_kData.Target.memberId != null && this.m_kData.Target.memberId == _data.Target.memberId)
 		{
 			return;
 		}
 		this.m_kData = _data;
 		if (this.nameLabel != null)
 		{
-			this.nameLabel.text = _data.gdl.cda;
+			this.nameLabel.text = _data.Target.nickname;
 		}
 		if (this.levelLabel != null)
 		{
-			this.levelLabel.text = string.Format(DataManager.TEXT("Guild_Level"), _data.gdl.ࡌ);
+			this.levelLabel.text = string.Format(DataManager.TEXT("Guild_Level"), _data.Target.level);
 		}
 		if (this.armyLabel != null)
 		{
-			this.armyLabel.text = _data.gdl.ࢯ.ToString();
+			this.armyLabel.text = _data.Target.winCount.ToString();
 		}
 	}
 

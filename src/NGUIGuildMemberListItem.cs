@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Row in the ordinary guild member list. It shows rank icons, attendance and a visit button. The
-/// data is a struct, so an unbound row has default fields, where ccx is null.
+/// data is a struct, so an unbound row has default fields, where memberId is null.
 /// </summary>
 public class NGUIGuildMemberListItem : BaseListItem
 {
@@ -50,14 +50,14 @@ public class NGUIGuildMemberListItem : BaseListItem
 
 	private void SetMemberInfo(stGuildMemberData _memberData)
 	{
-		// A null ccx means nothing is bound yet, so the first binding is always drawn.
+		// A null memberId means nothing is bound yet, so the first binding is always drawn.
 		if (this.m_kMemberData.memberId != null && this.m_kMemberData.memberId.Equals(_memberData.memberId))
 		{
 			return;
 		}
 		if (string.IsNullOrEmpty(_memberData.accountProfileURL) || _memberData.accountProfileURL == "NONE")
 		{
-			if (string.IsNullOrEmpty(_memberData.ccz))
+			if (string.IsNullOrEmpty(_memberData.mainCharacter))
 			{
 				Texture2D texture2D = Resources.Load("Images/UI/New/UI_Common_User_Profile_Image") as Texture2D;
 				if (texture2D != null && this.profileTexture != null)
@@ -67,7 +67,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 			}
 			else
 			{
-				this.SetMaterial(_memberData.ccz);
+				this.SetMaterial(_memberData.mainCharacter);
 			}
 		}
 		else if (this.m_kMemberData.accountProfileURL != _memberData.accountProfileURL)
@@ -145,7 +145,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 		}
 		if (this.armyLabel != null)
 		{
-			this.armyLabel.text = _memberData.ࢯ.ToString();
+			this.armyLabel.text = _memberData.winCount.ToString();
 		}
 		if (this.positionInput != null)
 		{
@@ -354,7 +354,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 			yield break;
 		}
 		Texture2D saveTexture;
-		if (scene.das.TryGetValue(_imageURL, out saveTexture))
+		if (scene.dicKakaoFriendTexture.TryGetValue(_imageURL, out saveTexture))
 		{
 			if (this.profileTexture != null)
 			{
@@ -379,9 +379,9 @@ public class NGUIGuildMemberListItem : BaseListItem
 			}
 			www.Dispose();
 			www = null;
-			if (!scene.das.ContainsKey(_imageURL))
+			if (!scene.dicKakaoFriendTexture.ContainsKey(_imageURL))
 			{
-				scene.das.Add(_imageURL, saveTexture);
+				scene.dicKakaoFriendTexture.Add(_imageURL, saveTexture);
 			}
 			saveTexture = null;
 		}
@@ -411,8 +411,8 @@ public class NGUIGuildMemberListItem : BaseListItem
 		DataManager.GetFaceAlphaData(stCharacterBasic.strIcon, out stFaceAlpha);
 		UnityEngine.Object @object = Resources.Load("NGUIPrefabs/NGUI_MAT_Face01", typeof(Material));
 		Material material = new Material(@object as Material);
-		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.ࢶ));
-		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha.ࠄ));
+		material.SetTexture("_MainTex", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strFaceImage));
+		material.SetTexture("_AlphaMaskTex1", MainController.dataMgr.LoadFaceImages(stFaceAlpha.m_strAlphaImage));
 		material.SetFloat("_AlphaIndex", (float)stFaceAlpha.m_nAlphaIndex);
 		this.profileTexture.material = material;
 		this.profileTexture.mainTexture = null;

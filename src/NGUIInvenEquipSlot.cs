@@ -17,7 +17,6 @@ public class NGUIInvenEquipSlot : MonoBehaviour
     //[Member Variable]
     private stItem _itemAttr;
     private stItemList _itemInfo;
-    public stItem iss { get { return _itemAttr; } }
     public stItemList itemInfo { get { return _itemInfo; } }
 
     public UITexture slotFrameTexture;

@@ -31,7 +31,6 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
 	public stItem equipmentItem { get { return myGemsItem; } set { myGemsItem = value; } }
 	public stItem gemItem { get { return slotGemsItem; } set { slotGemsItem = value; } }
 	public stItem gems { get { return slotGemsItem; } set { slotGemsItem = value; } }
-	public stItem gkr { get { return slotGemsItem; } set { slotGemsItem = value; } }
 	public int recipeGemId { get { return myGemsItemNo; } set { myGemsItemNo = value; } }
 	public int lockState { get { return isLockGems ? 1 : 0; } }
 

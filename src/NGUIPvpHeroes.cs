@@ -159,7 +159,7 @@ public class NGUIPvpHeroes : UIController
 
 	public void OnClickBackButton()
 	{
-		if(ics == null || !ics.ReturnPrevScene())
+		if(parentController == null || !parentController.ReturnPrevScene())
 		{
 			//돌아가기
 			NextScene(E_SCENE.eSCENE_LOBBY);
@@ -339,7 +339,6 @@ public class NGUIQuestComponent : MonoBehaviour
 		get { return uiTalk; }
 		set { uiTalk = value; }
 	}
-	public NGUIDominionNPCTalk ࠏ { get { return uiTalk; } set { uiTalk = value; } }
 
 
 	/// <summary>
@@ -601,7 +600,6 @@ public class NGUIQuestListItem : BaseListItem
 	protected NGUIQuestListItemData	originData;
 	protected NGUIDominionMainQuest.stRewardContent[] rewardContents;
 
-	public NGUIQuestListItemData        itd    { get { return originData; } }
 	public NGUIQuestListItemData        m_Data { get { return originData; } }
 
 	

@@ -40,7 +40,7 @@ public class NGUIRankingReward : TKPopup
             NGUIRankingRewardItem rankData = obj.GetComponent<NGUIRankingRewardItem>();
             // The second reward type is always 7, which GetTexturePath maps to the honor icon.
             // Because it is never 0, the second label and icon stay visible.
-            rankData.SetInfo(DataManager.TEXT(data.car), data.cap, (int)reward.ࡹ, data.caq, 7);
+            rankData.SetInfo(DataManager.TEXT(data.main_title), data.item_1_count, (int)reward.item_1, data.item_2_count, 7);
         }
     }
 
@@ -52,7 +52,7 @@ public class NGUIRankingReward : TKPopup
             stRankingReward reward = data;
             GameObject obj = NGUITools.AddChild(grid.gameObject, gra);
             NGUIRankingRewardItem rankData = obj.GetComponent<NGUIRankingRewardItem>();
-            rankData.SetInfo(DataManager.TEXT(data.car), data.cap, (int)reward.ࡹ, data.caq, 7);
+            rankData.SetInfo(DataManager.TEXT(data.main_title), data.item_1_count, (int)reward.item_1, data.item_2_count, 7);
         }
     }
     void RankingAdjutantReward_15()
@@ -62,7 +62,7 @@ public class NGUIRankingReward : TKPopup
             stRankingReward reward = data;
             GameObject obj = NGUITools.AddChild(grid.gameObject, gra);
             NGUIRankingRewardItem rankData = obj.GetComponent<NGUIRankingRewardItem>();
-            rankData.SetInfo(DataManager.TEXT(data.car), data.cap, (int)reward.ࡹ, data.caq, 7);
+            rankData.SetInfo(DataManager.TEXT(data.main_title), data.item_1_count, (int)reward.item_1, data.item_2_count, 7);
         }
     }
 
@@ -73,7 +73,7 @@ public class NGUIRankingReward : TKPopup
             stRankingReward reward = data;
             GameObject obj = NGUITools.AddChild(grid.gameObject, gra);
             NGUIRankingRewardItem rankData = obj.GetComponent<NGUIRankingRewardItem>();
-            rankData.SetInfo(DataManager.TEXT(data.car), data.cap, (int)reward.ࡹ, data.caq, 7);
+            rankData.SetInfo(DataManager.TEXT(data.main_title), data.item_1_count, (int)reward.item_1, data.item_2_count, 7);
         }
     }
     protected override void Start()

@@ -267,10 +267,10 @@ public class NGUIReinforce : MonoBehaviour
                 // cardPositionOffset.
                 dataEquipAdjutantItemList[i].transform.localPosition = new Vector3(i * 158, 0, 0);
                 // Without a source object, the card gets no rotation and unit scale.
-                if (dataList[i].ࡆ != null)
+                if (dataList[i].listItem != null)
                 {
-                    dataEquipAdjutantItemList[i].transform.localRotation = dataList[i].ࡆ.transform.localRotation;
-                    dataEquipAdjutantItemList[i].transform.localScale = dataList[i].ࡆ.transform.localScale;
+                    dataEquipAdjutantItemList[i].transform.localRotation = dataList[i].listItem.transform.localRotation;
+                    dataEquipAdjutantItemList[i].transform.localScale = dataList[i].listItem.transform.localScale;
                 }
                 else
                 {

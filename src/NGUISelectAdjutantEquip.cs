@@ -19,15 +19,15 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
         // COMPARE_FIRST has no branch here and behaves like NONE.
         if ( NGUISelectAdjutantEquip.firstSortType == NGUISelectAdjutantEquip.EFirstSortType.EQUIP_FIRST ) {
             // Equip 된 것이 먼저 오도록.
-            if ( string.IsNullOrEmpty( DataManager.CheckSelectedChar.Adjutant[ 0 ] ) && DataManager.CheckSelectedChar.Adjutant[ 1 ].Equals( _a.ࢢ ) ) {
+            if ( string.IsNullOrEmpty( DataManager.CheckSelectedChar.Adjutant[ 0 ] ) && DataManager.CheckSelectedChar.Adjutant[ 1 ].Equals( _a.equipAdjutantID ) ) {
                 // When the first slot is empty and the second holds _a, the result stays 0 and the
                 // equipped item is not pulled forward.
                 ret = 0; // No need to change.
             }
             else {
-                if ( DataManager.CheckSelectedChar.Adjutant[ 0 ].Equals( _a.ࢢ ) || DataManager.CheckSelectedChar.Adjutant[ 1 ].Equals( _a.ࢢ ) ) ret = -1;
+                if ( DataManager.CheckSelectedChar.Adjutant[ 0 ].Equals( _a.equipAdjutantID ) || DataManager.CheckSelectedChar.Adjutant[ 1 ].Equals( _a.equipAdjutantID ) ) ret = -1;
                 // Checked after _a, so if both are equipped this overrides to 1 and _b goes first.
-                if ( DataManager.CheckSelectedChar.Adjutant[ 0 ].Equals( _b.ࢢ ) || DataManager.CheckSelectedChar.Adjutant[ 1 ].Equals( _b.ࢢ ) ) ret = 1;
+                if ( DataManager.CheckSelectedChar.Adjutant[ 0 ].Equals( _b.equipAdjutantID ) || DataManager.CheckSelectedChar.Adjutant[ 1 ].Equals( _b.equipAdjutantID ) ) ret = 1;
             }
         }
 
@@ -43,15 +43,15 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
         if ( null == _b ) return 0;
 
         stAdjutantItem a_item;
-        if ( false == DataManager.GetAdjutantItem( _a.ࡎ, out a_item ) ) return 0;
+        if ( false == DataManager.GetAdjutantItem( _a.id, out a_item ) ) return 0;
         stAdjutantItem b_item;
-        if ( false == DataManager.GetAdjutantItem( _b.ࡎ, out b_item ) ) return 0;
+        if ( false == DataManager.GetAdjutantItem( _b.id, out b_item ) ) return 0;
 
         // sign is +1 for ascending and -1 for descending, so multiplying flips the order.
-        int ret = sign * a_item.bmb.CompareTo( b_item.bmb );
+        int ret = sign * a_item.grade_default.CompareTo( b_item.grade_default );
 
-        if ( 0 == ret ) ret = sign * DataManager.TEXT( a_item.bmd ).CompareTo( DataManager.TEXT( b_item.bmd ) );
-        if ( 0 == ret ) ret = sign * _a.ࢢ.CompareTo( _b.ࢢ );
+        if ( 0 == ret ) ret = sign * DataManager.TEXT( a_item.name ).CompareTo( DataManager.TEXT( b_item.name ) );
+        if ( 0 == ret ) ret = sign * _a.equipAdjutantID.CompareTo( _b.equipAdjutantID );
 
         return ret;
     }
@@ -76,14 +76,14 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             stAdjutantEquipItem b = (stAdjutantEquipItem)_b;
 
             stAdjutantItem a_item;
-            if ( false == DataManager.GetAdjutantItem( a.ࡎ, out a_item ) ) return 0;
+            if ( false == DataManager.GetAdjutantItem( a.id, out a_item ) ) return 0;
             stAdjutantItem b_item;
-            if ( false == DataManager.GetAdjutantItem( b.ࡎ, out b_item ) ) return 0;
+            if ( false == DataManager.GetAdjutantItem( b.id, out b_item ) ) return 0;
 
             // If the equip-first rule already decided the order, the name is not compared.
             int ret = NGUISelectAdjutantEquip.SortFirstStub( this.sign, a, b );
 
-            if ( 0 == ret ) ret = this.sign * ( DataManager.TEXT( a_item.bmd ).CompareTo( DataManager.TEXT( b_item.bmd ) ) );
+            if ( 0 == ret ) ret = this.sign * ( DataManager.TEXT( a_item.name ).CompareTo( DataManager.TEXT( b_item.name ) ) );
             if ( 0 == ret ) ret = NGUISelectAdjutantEquip.SortLastStub( this.sign, a, b );
 
             return ret;
@@ -109,11 +109,11 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             int ret = NGUISelectAdjutantEquip.SortFirstStub( this.sign, a, b );
 
             stAdjutantItem a_item;
-            if ( false == DataManager.GetAdjutantItem( a.ࡎ, out a_item ) ) return 0;
+            if ( false == DataManager.GetAdjutantItem( a.id, out a_item ) ) return 0;
             stAdjutantItem b_item;
-            if ( false == DataManager.GetAdjutantItem( b.ࡎ, out b_item ) ) return 0;
+            if ( false == DataManager.GetAdjutantItem( b.id, out b_item ) ) return 0;
 
-            if ( 0 == ret ) ret = this.sign * ( a_item.bmb.CompareTo( b_item.bmb ) );
+            if ( 0 == ret ) ret = this.sign * ( a_item.grade_default.CompareTo( b_item.grade_default ) );
             if ( 0 == ret ) ret = NGUISelectAdjutantEquip.SortLastStub( this.sign, a, b );
 
             return ret;
@@ -142,9 +142,9 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             float b_val = b.GetEffect( DataManager.m_nEF_AP_UP_RATE, false );
 
             stAdjutantItem a_item;
-            if ( false == DataManager.GetAdjutantItem( a.ࡎ, out a_item ) ) return 0;
+            if ( false == DataManager.GetAdjutantItem( a.id, out a_item ) ) return 0;
             stAdjutantItem b_item;
-            if ( false == DataManager.GetAdjutantItem( b.ࡎ, out b_item ) ) return 0;
+            if ( false == DataManager.GetAdjutantItem( b.id, out b_item ) ) return 0;
 
             a_val += a_item.GetEffect( DataManager.m_nEF_AP_UP_RATE, false );
             b_val += b_item.GetEffect( DataManager.m_nEF_AP_UP_RATE, false );
@@ -179,9 +179,9 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             float b_val = b.GetEffect( DataManager.m_nEF_DP_UP, false );
 
             stAdjutantItem a_item;
-            if ( false == DataManager.GetAdjutantItem( a.ࡎ, out a_item ) ) return 0;
+            if ( false == DataManager.GetAdjutantItem( a.id, out a_item ) ) return 0;
             stAdjutantItem b_item;
-            if ( false == DataManager.GetAdjutantItem( b.ࡎ, out b_item ) ) return 0;
+            if ( false == DataManager.GetAdjutantItem( b.id, out b_item ) ) return 0;
 
             a_val += a_item.GetEffect( DataManager.m_nEF_DP_UP, false );
             b_val += b_item.GetEffect( DataManager.m_nEF_DP_UP, false );
@@ -219,9 +219,9 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             float b_val = b.GetEffect( hp_key, false );
 
             stAdjutantItem a_item;
-            if ( false == DataManager.GetAdjutantItem( a.ࡎ, out a_item ) ) return 0;
+            if ( false == DataManager.GetAdjutantItem( a.id, out a_item ) ) return 0;
             stAdjutantItem b_item;
-            if ( false == DataManager.GetAdjutantItem( b.ࡎ, out b_item ) ) return 0;
+            if ( false == DataManager.GetAdjutantItem( b.id, out b_item ) ) return 0;
 
             a_val += a_item.GetEffect( hp_key, false );
             b_val += b_item.GetEffect( hp_key, false );
@@ -466,7 +466,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
         if ( null != checkList && checkList.Count > 0 ) {
             for ( int i = 0; i < checkList.Count; ++i )
             {
-                checkedItemIds.Add( checkList[ i ].ࢢ );
+                checkedItemIds.Add( checkList[ i ].equipAdjutantID );
             }
         }
 
@@ -481,7 +481,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
 
             if ( isKeepCheck ) {
                 data.isChecked = false;
-                if ( checkedItemIds.Contains( data.equipItem.ࢢ ) ) {
+                if ( checkedItemIds.Contains( data.equipItem.equipAdjutantID ) ) {
                     data.isChecked = true;
                 }
             }
@@ -490,7 +490,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
             // the second '_' part. For example, "Tutorial_3_x" becomes
             // "TutorialAdjutantEquipItem_3".
             if(Singleton<TutorialUIManager>.Instance.IsTutorial()) {
-                string name = data.equipItem.ࢢ;
+                string name = data.equipItem.equipAdjutantID;
                 if (name.Contains("Tutorial")) {
                     char[] splitter = new char[] { '_' };
                     string[] split_name_list = name.Split(splitter);

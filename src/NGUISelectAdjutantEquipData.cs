@@ -21,7 +21,6 @@ public class NGUISelectAdjutantEquipData
 
     public stAdjutantEquipItem           adjutantEquip         { get { return equipItem; }    set { equipItem = value; } }
     public NGUISelectAdjutantEquipItem   item                  { get { return listItem; }     set { listItem = value; } }
-    public NGUISelectAdjutantEquipItem   ࡆ                     { get { return listItem; }     set { listItem = value; } }
     public OnAdjutantItemClick           eventOnClickCallback  { get { return onItemClick; }  set { onItemClick = value; } }
     public OnExpandAdjutantSlot          expandCallback        { get { return onExpandSlot; } set { onExpandSlot = value; } }
     public bool                          bCheck                { get { return isChecked; }    set { isChecked = value; } }

@@ -26,7 +26,6 @@ public class NGUISelectAdjutantItemData
 	public bool bRest;				// created before DataManager.AdjutantRestCheck: resting
 	public bool isLocked;			// chosen in an earlier selection and kept
 
-	public stAdjutant ࡅ { get { return Adjutant; } set { Adjutant = value; } }
 	public stAdjutant adjutantData { get { return Adjutant; } set { Adjutant = value; } }
 	public stAdjutant adjutant { get { return Adjutant; } set { Adjutant = value; } }
 	public stAdjutant m_kAdjutant { get { return Adjutant; } set { Adjutant = value; } }

@@ -494,7 +494,7 @@ public class NGUI_HeroBattle : UIController
 	public void OnClickBackButton(GameObject _button)
     {
         // While an overlay is open, ReturnPrevScene reports true and Back stays on this screen.
-        if(ics != null && ics.ReturnPrevScene())
+        if(parentController != null && parentController.ReturnPrevScene())
         {
             return;
         }

@@ -38,10 +38,10 @@ public partial class Player:Human {
 				int mobGroupId = scene.mobGateTriggers[i].nNeedClearMobGroup;
 				// When no mob group is found for the id, the gate is not filtered by group state.
 				if(DataManager.GetMobGroup(mobGroupId,out mobGroup)){
-					if(mobGroup.ࠀ == false){
+					if(mobGroup.bGenCompleted == false){
 						continue;
 					}
-					if(mobGroup.ࡃ > 0){
+					if(mobGroup.remainCount > 0){
 						continue;
 					}
 				}

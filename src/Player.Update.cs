@@ -310,7 +310,7 @@ public partial class Player : Human
 					{
 						if (MainController.eCurSCENE == E_SCENE.eSCENE_LOBBY)
 						{
-							colRim = SceneState.ࡰ * 0.85f;
+							colRim = SceneState.DEFAULT_RIM_COLOR * 0.85f;
 						}
 						UpdateRebirth();
 						UpdateSpeed();

@@ -28,7 +28,6 @@ public class SceneState : MonoBehaviour
 	public static Color colRimLight { get { return DEFAULT_RIM_COLOR; } }
 	public static Color mSkyColor { get { return DEFAULT_RIM_COLOR; } }
 	public static Color pvpMyColor { get { return DEFAULT_RIM_COLOR; } }
-	public static Color ࡰ { get { return DEFAULT_RIM_COLOR; } }
 	public static Color disabledColor { get { return DEFAULT_RIM_COLOR; } }	// a gate that cannot open yet keeps the scene's plain rim
 
 	bool bInit = false;

@@ -215,9 +215,9 @@ public class SelectMapScene : UIController
 		StageSlotInventoryOn = false;
 		MainController.dataMgr.RefreshUserMoney();
 
-		if(CharacterStatsObserver.You != null)
+		if(CharacterStatsObserver.Instance != null)
 		{
-			CharacterStatsObserver.You.EnableCheckChracterState(true);
+			CharacterStatsObserver.Instance.EnableCheckChracterState(true);
 		}
 
 		if(NGUIBroadCast.Instance != null)
@@ -280,13 +280,13 @@ public class SelectMapScene : UIController
 
 	void OnEnable()
 	{
-		if(CharacterStatsObserver.You) CharacterStatsObserver.You.SetUIRootObject(gameObject);
+		if(CharacterStatsObserver.Instance) CharacterStatsObserver.Instance.SetUIRootObject(gameObject);
 		if(TutorialUIManager.Instance) TutorialUIManager.Instance.selectMapScene = this;
 	}
 
 	void OnDisable()
 	{
-		if(CharacterStatsObserver.You) CharacterStatsObserver.You.SetUIRootObject(null);
+		if(CharacterStatsObserver.Instance) CharacterStatsObserver.Instance.SetUIRootObject(null);
 		if(TutorialUIManager.Instance) TutorialUIManager.Instance.selectMapScene = null;
 	}
 
@@ -1120,7 +1120,7 @@ public class SelectMapScene : UIController
 	{
 		NGUITools.DestroyImmediate(prevScene.gameObject);
 		prevScene = null;
-		CharacterStatsObserver.You.SetUIRootObject(gameObject);
+		CharacterStatsObserver.Instance.SetUIRootObject(gameObject);
 	}
 
 	//----------------------------------
@@ -1130,7 +1130,7 @@ public class SelectMapScene : UIController
 	{
 		// Stat-change popups are detached from this scene while an overlay is on top.
 		// OnFinishedReturnPrevScene reattaches them.
-		CharacterStatsObserver.You.SetUIRootObject(null);
+		CharacterStatsObserver.Instance.SetUIRootObject(null);
 
 		nguiWidget.uiCamera.gameObject.SetActive(false);
 		prevScene = NGUITools.AddChild(this.gameObject, obOverlapPrefab).GetComponent<UIController>();

@@ -128,7 +128,7 @@ public class TutorialMode
 		// 마운트 카메라 의 세팅 값이 있으면 받아온다.. 
 		stStage temp = DataManager.GetStageInfo(MainController.m_nLoadingStageID);
 		// The stage position gets 8 added to its Y to set the camera height.
-		if (temp.bnn > 0)
+		if (temp.cameraMode > 0)
 		{
 			// 직접 전달 받은 세팅 값으로 카메라를 설정해준다
 			scene.playerCamera.transform.position = new Vector3(temp.fStartX, temp.fStartY + 8f, temp.fStartZ);

@@ -29,20 +29,20 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		if(TestMobWaveInfo != null)
 		{
 			DataManager.m_AdjutantMobWaveInfo = new AdjutantMobWaveInfo();
-			DataManager.m_AdjutantMobWaveInfo.ࢾ = TestMobWaveInfo.ࢾ;
-			DataManager.m_AdjutantMobWaveInfo.cca = TestMobWaveInfo.cca;
-			DataManager.m_AdjutantMobWaveInfo.ccb = TestMobWaveInfo.ccb;
+			DataManager.m_AdjutantMobWaveInfo.nCurrentStage = TestMobWaveInfo.nCurrentStage;
+			DataManager.m_AdjutantMobWaveInfo.nPlayState = TestMobWaveInfo.nPlayState;
+			DataManager.m_AdjutantMobWaveInfo.nInitCount = TestMobWaveInfo.nInitCount;
 			// The copy loop assumes ࢷ.ࢎ holds at most 25 entries; a longer array throws
 			// IndexOutOfRangeException.
-			DataManager.m_AdjutantMobWaveInfo.ࢎ = new stAdjutant[25];
+			DataManager.m_AdjutantMobWaveInfo.arrAdjutant = new stAdjutant[25];
 
-			for(int i=0; i<TestMobWaveInfo.ࢎ.Length; i++)
+			for(int i=0; i<TestMobWaveInfo.arrAdjutant.Length; i++)
 			{
-				DataManager.m_AdjutantMobWaveInfo.ࢎ[i] = TestMobWaveInfo.ࢎ[i];
+				DataManager.m_AdjutantMobWaveInfo.arrAdjutant[i] = TestMobWaveInfo.arrAdjutant[i];
 			}
 
 			TestMobWaveInfo = new AdjutantMobWaveInfo();
-			TestMobWaveInfo.ࢎ = new stAdjutant[25];
+			TestMobWaveInfo.arrAdjutant = new stAdjutant[25];
 		}
 		else
 		{
@@ -133,7 +133,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 			currentDialog = tutorialDialogList[0];
 			tutorialDialogList.RemoveAt(0);
-			currentDialogIndex = currentDialog.btb;
+			currentDialogIndex = currentDialog.m_Order;
 
 			if (currentDialogIndex == aStageIndex)
 			{
@@ -213,7 +213,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// 전체 대화 리스트에서 현재 튜토리얼에 해당하는 리스트를 추출해 낸다.
 		foreach (stTutorialDialog temp in DataManager.m_listTutorialDialogTable)
 		{
-			if (temp.ࠍ == index)
+			if (temp.m_Step == index)
 			{
 				tutorialDialogList.Add(temp);
 			}
@@ -221,7 +221,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 		foreach(stTutorialReward temp in DataManager.m_listTutorialRewardTable)
 		{
-			if(temp.ࠁ == index+1)
+			if(temp.m_Id == index+1)
 			{
 				currentReward = temp;
 				break;
@@ -236,7 +236,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 
 		// A missing reward is only logged, and the tutorial still starts.
-		if (currentReward.ࠁ <= 0)
+		if (currentReward.m_Id <= 0)
 		{
 			DataManager.DebugLogError("Tutorial Reward not found.");
 		}
@@ -269,13 +269,13 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// 다이얼로그를 표시한다.
 		currentDialog = tutorialDialogList[0];
 		tutorialDialogList.RemoveAt(0);
-		currentDialogIndex = currentDialog.btb;
+		currentDialogIndex = currentDialog.m_Order;
 
 		// The text "NONE" or an empty text shows no dialog and hooks no confirm event; only the
 		// stage number advances.
-		if (string.IsNullOrEmpty(currentDialog.ࡦ) == false && currentDialog.ࡦ != "NONE")
+		if (string.IsNullOrEmpty(currentDialog.m_Text) == false && currentDialog.m_Text != "NONE")
 		{
-			CreateTutorialDialog(currentDialog.ࡦ, aLinkEvent);
+			CreateTutorialDialog(currentDialog.m_Text, aLinkEvent);
 			
 			// Confirming the dialog sends TutorialEventNN_MM for the stage that is current at
 			// confirm time.

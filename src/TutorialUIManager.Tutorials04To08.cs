@@ -142,7 +142,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent05_05_01");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		SkillScene skillScene = lobbyScene.ࣅ as SkillScene;
+		SkillScene skillScene = lobbyScene.childController as SkillScene;
 		if (skillScene != null)
 		{
 			this.reservedSkillInfo = skillScene.GetCurrentSkillData(0);
@@ -202,7 +202,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent05_06");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		SkillScene skillScene = lobbyScene.ࣅ as SkillScene;
+		SkillScene skillScene = lobbyScene.childController as SkillScene;
 		if (skillScene != null)
 		{
 			skillScene.Refresh(true);
@@ -255,16 +255,16 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent06_02");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		stItem[] equippedItems = DataManager.CheckSelectedChar.curEquip;
 		for (int i = 0; i < equippedItems.Length; i++)
 		{
 			stItemList stItemList;
 			if (DataManager.GetItemList(equippedItems[i].nItemID, out stItemList))
 			{
-				for (int j = 0; j < stItemList.GemInfo.ࡔ.Length; j++)
+				for (int j = 0; j < stItemList.GemInfo.nGemIndex.Length; j++)
 				{
-					if (stItemList.GemInfo.ࡔ[j] == this.tutorialGemItem.nItemID)
+					if (stItemList.GemInfo.nGemIndex[j] == this.tutorialGemItem.nItemID)
 					{
 						this.currEquipItemIdx = i;
 						// If the matching gem position already holds a value, it is zeroed locally
@@ -293,7 +293,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.DebugLog("TutorialEvent06_02_01");
 		this.currEquipItem = DataManager.CheckSelectedChar.curEquip[this.currEquipItemIdx];
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene)
 		{
 			inventoryScene.OnClickEquipItem(this.currEquipItem);
@@ -311,9 +311,9 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		NGUIInvenGemsSlot[] array = UnityEngine.Object.FindObjectsOfType<NGUIInvenGemsSlot>();
 		for (int i = 0; i < array.Length; i++)
 		{
-			// The first gem slot whose gkr is set is chosen, and its number is kept in ࡔ for
+			// The first gem slot whose slotGemsItem is set is chosen, and its number is kept in ࡔ for
 			// TutorialEvent06_04_01 and the equip request.
-			if (array[i].gkr != null)
+			if (array[i].slotGemsItem != null)
 			{
 				this.currGemsIdx = array[i].gemSlotNumber;
 				Singleton<TutorialUIManager>.Instance.FocusButton(array[i].name, new EventDelegate.Callback(this.TutorialEvent06_04_01));
@@ -332,7 +332,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent06_04_01");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene != null)
 		{
 			inventoryScene.invenGems.gemsEquipment.OnClickGemsSlot(this.currGemsIdx);
@@ -347,7 +347,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent06_05");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene != null)
 		{
 			inventoryScene.invenGems.gemsInfo.OnClickEquipGems(null);
@@ -361,7 +361,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent06_05_01");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		// hzr means the gem position was emptied locally in TutorialEvent06_02. In that case the
 		// fake finish is shown instead of a server request.
 		if (this.skipEquipGemRequest)
@@ -402,7 +402,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			if (e_ERROR_TYPE == E_ERROR_TYPE.SUCCESS)
 			{
 				LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-				InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+				InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 				// Each entry of "data" is parsed into a fresh stItem, and the resulting list is
 				// handed to the gem view in server order.
 				SimpleJSON.JSONArray jsonarray = (SimpleJSON.JSONArray)jsonnode["data"];
@@ -488,7 +488,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent07_03_01");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene != null)
 		{
 			stAdjutant stAdjutant = new stAdjutant();
@@ -504,7 +504,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent07_03_02");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene != null)
 		{
 			inventoryScene.OnClickAdjutantSelectedInfo();
@@ -518,7 +518,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent07_03_03");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene != null)
 		{
 			inventoryScene.inventory_first_party_info.toggleFusion.value = true;
@@ -558,7 +558,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// from the old value, so Find locates the item that was just tapped.
 		this.fusionPickCount++;
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene != null)
 		{
 			GameObject gameObject = GameObject.Find(this.fusionTargetName);
@@ -581,7 +581,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent07_04");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene != null)
 		{
 			string[] array = new string[]
@@ -624,7 +624,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent07_06");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene != null && inventoryScene.inventory_first_party_info != null)
 		{
 			inventoryScene.inventory_first_party_info.DestroyFusionScene();
@@ -720,18 +720,18 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			return;
 		}
-		this.indexEngineeringList = this.tutorialEquipSlot.iss.nItemID;
+		this.indexEngineeringList = this.tutorialEquipSlot.itemAttr.nItemID;
 		stItemList stItemList;
-		if (!DataManager.GetItemList(this.tutorialEquipSlot.iss.nItemID, out stItemList))
+		if (!DataManager.GetItemList(this.tutorialEquipSlot.itemAttr.nItemID, out stItemList))
 		{
 			return;
 		}
-		// hzm counts the non-zero entries of the item list's ࡔ array. For example, [5, 0, 7] gives
+		// gemPositionCount counts the non-zero entries of the item list's nGemIndex array. For example, [5, 0, 7] gives
 		// 2, which is the number of gem positions the loop in TutorialEvent08_03_02 walks through.
 		this.gemPositionCount = 0;
-		for (int j = 0; j < stItemList.GemInfo.ࡔ.Length; j++)
+		for (int j = 0; j < stItemList.GemInfo.nGemIndex.Length; j++)
 		{
-			if (stItemList.GemInfo.ࡔ[j] != 0)
+			if (stItemList.GemInfo.nGemIndex[j] != 0)
 			{
 				this.gemPositionCount++;
 			}
@@ -761,14 +761,14 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialEvent08_03_02");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
-		InventoryScene inventoryScene = lobbyScene.ࣅ as InventoryScene;
+		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene != null)
 		{
 			// On the first pass (ࡔ = 0) the item is opened. Each later pass comes back after a gem
 			// position and closes it with the fake finish.
 			if (this.currGemsIdx == 0)
 			{
-				inventoryScene.OnClickEquipItem(this.tutorialEquipSlot.iss);
+				inventoryScene.OnClickEquipItem(this.tutorialEquipSlot.itemAttr);
 			}
 			else
 			{
@@ -778,7 +778,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 		// This skips gem positions that already hold a value, and the length check keeps the index
 		// inside the array.
-		while (this.currGemsIdx < this.tutorialEquipSlot.iss.arrGemID.Length && this.tutorialEquipSlot.iss.arrGemID[this.currGemsIdx] != 0)
+		while (this.currGemsIdx < this.tutorialEquipSlot.itemAttr.arrGemID.Length && this.tutorialEquipSlot.itemAttr.arrGemID[this.currGemsIdx] != 0)
 		{
 			this.currGemsIdx++;
 		}

@@ -194,11 +194,11 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	public void TutorialEvent20_CreateAdjutantWaveInfo()
 	{
-		DataManager.m_AdjutantMobWaveInfo.ࢾ = 1;
-		DataManager.m_AdjutantMobWaveInfo.cca = 1;
-		DataManager.m_AdjutantMobWaveInfo.ccb = 0;
+		DataManager.m_AdjutantMobWaveInfo.nCurrentStage = 1;
+		DataManager.m_AdjutantMobWaveInfo.nPlayState = 1;
+		DataManager.m_AdjutantMobWaveInfo.nInitCount = 0;
 
-		if( DataManager.m_AdjutantMobWaveInfo.ࢎ.Length != DataManager.g_UserData.m_arrCAdjutant.Count )
+		if( DataManager.m_AdjutantMobWaveInfo.arrAdjutant.Length != DataManager.g_UserData.m_arrCAdjutant.Count )
 		{
 			DataManager.DebugLogError( "DataManager.adjutantWaveInfo.myAdjutantList.Length != DataManager.account.listAdjutant.Count" );
 		}
@@ -237,7 +237,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			// Copies heroes into the counter-deck array by rank, so slot 0 always gets the
 			// strongest hero.
-			DataManager.m_AdjutantMobWaveInfo.ࢎ[i] = sortAdjutant[i];
+			DataManager.m_AdjutantMobWaveInfo.arrAdjutant[i] = sortAdjutant[i];
 		}
 
 		return;
@@ -558,14 +558,14 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		// Shows a single reward when no second reward type exists, and also always for
 		// TutorialFinished10OK. Delegates compare equal by target and method, so the comparison
 		// works even though a fresh delegate is built here.
-		if( string.IsNullOrEmpty( r.ࡢ ) ||
+		if( string.IsNullOrEmpty( r.m_RewardName ) ||
 			cb == new EventDelegate.Callback( TutorialFinished10OK ) )
 		{
-			szDesc = string.Format(DataManager.TEXT( "Get Reward {0}." ), GetRewardString( r.ࡽ, r.ࠕ ) );
+			szDesc = string.Format(DataManager.TEXT( "Get Reward {0}." ), GetRewardString( r.Func, r.m_RewardType ) );
 		}
 		else
 		{
-			szDesc = string.Format(DataManager.TEXT( "Get Reward {0} and {1}." ), GetRewardString( r.ࡽ, r.ࠕ ), GetRewardString( r.ࡢ, r.btc ) );
+			szDesc = string.Format(DataManager.TEXT( "Get Reward {0} and {1}." ), GetRewardString( r.Func, r.m_RewardType ), GetRewardString( r.m_RewardName, r.Value ) );
 		}
 
 		// The close button is disabled and every button is wired to the same callback, so the
@@ -675,7 +675,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 				if ( DataManager.GetShopData( nIndex, out shopData ) )
 				{
-					szRewardString = string.Format( "[{0}]", DataManager.TEXT( shopData.ࡰ ) );
+					szRewardString = string.Format( "[{0}]", DataManager.TEXT( shopData.strNameKey ) );
 				}
 			}
 		}
@@ -894,8 +894,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		stAdjutantEquipItem item = new stAdjutantEquipItem();
 
 		{
-			item.ࢢ = "TutorialAdjutantEquipItem";
-			item.ࡎ = nCount;
+			item.equipAdjutantID = "TutorialAdjutantEquipItem";
+			item.id = nCount;
 			item.state = "NONE";
 		}
 
@@ -934,21 +934,21 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		if (DataManager.m_AdjutantMobWaveInfo != null)
 		{
 			TestMobWaveInfo					= new AdjutantMobWaveInfo();
-			TestMobWaveInfo.ࢾ			= DataManager.m_AdjutantMobWaveInfo.ࢾ;
-			TestMobWaveInfo.cca			= DataManager.m_AdjutantMobWaveInfo.cca;
+			TestMobWaveInfo.nCurrentStage			= DataManager.m_AdjutantMobWaveInfo.nCurrentStage;
+			TestMobWaveInfo.nPlayState			= DataManager.m_AdjutantMobWaveInfo.nPlayState;
 			// The backup array is fixed at 25 slots, the same count as the boss list in
 			// TutorialEvent20_CreateAdjutant25. A live deck longer than 25 would overflow this
 			// copy.
-			TestMobWaveInfo.ccb			= DataManager.m_AdjutantMobWaveInfo.ccb;
-			TestMobWaveInfo.ࢎ			= new stAdjutant[25];
+			TestMobWaveInfo.nInitCount			= DataManager.m_AdjutantMobWaveInfo.nInitCount;
+			TestMobWaveInfo.arrAdjutant			= new stAdjutant[25];
 
-			for( int i = 0; i < DataManager.m_AdjutantMobWaveInfo.ࢎ.Length; ++i )
+			for( int i = 0; i < DataManager.m_AdjutantMobWaveInfo.arrAdjutant.Length; ++i )
 			{
-				TestMobWaveInfo.ࢎ[i] = DataManager.m_AdjutantMobWaveInfo.ࢎ[i];
+				TestMobWaveInfo.arrAdjutant[i] = DataManager.m_AdjutantMobWaveInfo.arrAdjutant[i];
 			}
 
 			DataManager.m_AdjutantMobWaveInfo = new AdjutantMobWaveInfo();
-			DataManager.m_AdjutantMobWaveInfo.ࢎ = new stAdjutant[25];
+			DataManager.m_AdjutantMobWaveInfo.arrAdjutant = new stAdjutant[25];
 		}
 		else
 		{

@@ -28,7 +28,6 @@ public class UIController : MonoBehaviour {
     }
     // Other names the screens use for the same links and the same scene type.
     public UIController uiChildScene { get { return childController; } set { childController = value; } }
-    public UIController ࣅ { get { return childController; } set { childController = value; } }
     public UIController prevSceneController { get { return parentController; } set { parentController = value; } }
     public UIController m_ParenetScene { get { return parentController; } set { parentController = value; } }
     public UIController firstSceneObject { get { return parentController; } set { parentController = value; } }
@@ -47,7 +46,6 @@ public class UIController : MonoBehaviour {
     protected E_SCENE SetSceneType { get { return m_eSceneType; } set { m_eSceneType = value; } }
     protected E_SCENE ePopReturnScene { get { return m_eSceneType; } set { m_eSceneType = value; } }
     // the controller that opened this one as an overlay (its back action returns there)
-    protected UIController ics { get { return parentController; } set { parentController = value; } }
     protected UIController scenePrev { get { return parentController; } set { parentController = value; } }
     protected UIController pop { get { return parentController; } set { parentController = value; } }
 	

@@ -967,7 +967,6 @@ public struct stGemInfo
 
 	public int[] arrayItemId { get { return nGemIndex; } set { nGemIndex = value; } }
 	public int[] GemsForm { get { return nGemIndex; } set { nGemIndex = value; } }
-	public int[] ࡔ { get { return nGemIndex; } set { nGemIndex = value; } }
 	public int[] iOpenCardTypeHP { get { return nGemIndex; } set { nGemIndex = value; } }
 	public int[] materialItem { get { return nMaterial; } set { nMaterial = value; } }
 	public int[] itemNeed { get { return nMaterial; } set { nMaterial = value; } }

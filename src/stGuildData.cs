@@ -441,7 +441,6 @@ public struct stGuildData
     // Other names the game reads these values under.
     public string name { get { return guildName; } set { guildName = value; } }
     public string uid { get { return guildId; } set { guildId = value; } }
-    public string cci { get { return guildId; } set { guildId = value; } }
     public int maxUserCount { get { return maxMemberCount; } set { maxMemberCount = value; } }
     public int nowUserCount { get { return memberCount; } set { memberCount = value; } }
     public int recentUserCount { get { return memberCount; } set { memberCount = value; } }
@@ -601,17 +600,8 @@ public struct stGuildMemberData
     }
 
     // Other names the game reads these values under.
-    public string ccx { get { return memberId; } set { memberId = value; } }
-    public string ccy { get { return accountProfileURL; } set { accountProfileURL = value; } }
     public string userNickname { get { return nickname; } set { nickname = value; } }
     public DateTime lastLodinDate { get { return lastLoginDate; } set { lastLoginDate = value; } }
-    public int ࢇ { get { return grade; } set { grade = value; } }
-    public string cda { get { return nickname; } set { nickname = value; } }
-    public int ࡌ { get { return level; } set { level = value; } }
-    public DateTime ࡇ { get { return lastLoginDate; } set { lastLoginDate = value; } }
-    public int ࡂ { get { return fame; } set { fame = value; } }
-    public string ccz { get { return mainCharacter; } set { mainCharacter = value; } }
-    public int ࢯ { get { return winCount; } set { winCount = value; } }
 };
 
 public struct stGuildNews
@@ -705,13 +695,6 @@ public class MobRaidInfo
 
     public int nType { get { return eMobRaidMode; } set { eMobRaidMode = value; } }
     public int raidMode { get { return eMobRaidMode; } set { eMobRaidMode = value; } }
-    public string cee { get { return strGuardianID; } set { strGuardianID = value; } }
-    public int ࠊ { get { return damage; } set { damage = value; } }
-    public int ࠀ { get { return attempt; } set { attempt = value; } }
-    public int cef { get { return piece; } set { piece = value; } }
-    public int ࡌ { get { return honor; } set { honor = value; } }
-    public int ࣇ { get { return fame; } set { fame = value; } }
-    public int ceg { get { return rewardGold; } set { rewardGold = value; } }
     // The third id of the entry: the scenario dialog key ends with it (DialogScene); nothing sets it yet.
     public string m_strThirdGUID = string.Empty;
 

@@ -74,7 +74,7 @@ public class HeroBattleTests
         Assert.Equal("Stage/HerosGate/GateEasy1", gate.strBgPath);
         Assert.Equal("MobPosition_Easy1", gate.strPlacePosition);
         Assert.Equal(new Vector3(1, 0, 3), new Vector3(gate.xStart, gate.yStart, gate.zStart));
-        Assert.Equal(1, gate.bsm);   // the map index the end reports
+        Assert.Equal(1, gate.nLobbyTopic);   // the map index the end reports
         // the hero episode, whose start position the battle takes from the gates' rows
         Assert.Equal((int)Episode_Type.EPISODE_HERO, DataManager.m_nEpisode);
         DataManager.m_nEpisode = 0;
