@@ -26,7 +26,7 @@ public class TutorialSceneBase : MonoBehaviour
 	public TutorialSceneBase.EUIState uiState = EUIState.NONE;
 
 	private EState state;
-	public TutorialSceneBase.EState ࢺ
+	public TutorialSceneBase.EState State
 	{
 		get { return state; }
 		// Side effects run only on an actual change; setting the same state again sends no
@@ -44,8 +44,8 @@ public class TutorialSceneBase : MonoBehaviour
 	
 	protected GamePlayScene gamePlayScene;
 
-	// The names the tutorial scenes use: the state (changes go through ࢺ) and the play scene.
-	public EState _state { get { return ࢺ; } set { ࢺ = value; } }
+	// The names the tutorial scenes use: the state (changes go through State) and the play scene.
+	public EState _state { get { return State; } set { State = value; } }
 	protected GamePlayScene _gamePlayScene { get { return gamePlayScene; } set { gamePlayScene = value; } }
 	
 	protected virtual void Awake()

@@ -11,11 +11,11 @@ public class TutorialSceneBlockGenMob : TutorialSceneBase
 		
 		// START moves straight to CHECK, and the object destroys itself only after something else
 		// sets FINISHED.
-		if(ࢺ == EState.START)
+		if(State == EState.START)
 		{
-			ࢺ = EState.CHECK;
+			State = EState.CHECK;
 		}
-		else if(ࢺ == EState.FINISHED)
+		else if(State == EState.FINISHED)
 		{
 			NGUITools.DestroyImmediate(gameObject);
 		}
