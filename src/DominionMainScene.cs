@@ -4152,7 +4152,7 @@ public class DominionMainScene : UIController
 		{
 			list.Add(item);
 		}
-		// Lands are ordered by ࡲ. Next picks the lowest positive one in state 2 and Prev the
+		// Lands are ordered by nLandIndex. Next picks the lowest positive one in state 2 and Prev the
 		// highest; the current land is not considered.
 		list.Sort((stDominionLand x, stDominionLand y) => x.nLandIndex.CompareTo(y.nLandIndex));
 		for (int i = 0; i < list.Count; i++)

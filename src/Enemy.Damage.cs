@@ -5,7 +5,7 @@ public partial class Enemy : Human
 {
 	private void CheckTarget()
 	{
-		// Retargeting is throttled: it runs again only after the ࢍ interval since the last check
+		// Retargeting is throttled: it runs again only after the SelectAttackInterval since the last check
 		// (czf).
 		if(MainController.curTime < fCheckTargetTime + SelectAttackInterval)
 			return;

@@ -531,7 +531,7 @@ public partial class Enemy : Human {
 		int count = 0;
 		
 		Human[] psArr = null;
-		// dha takes priority over ࡼ when both exist.
+		// dominionPlay takes priority over dominionRevolt when both exist.
 		if ( psSce.dominionPlay != null ) {
 			psArr = psSce.dominionPlay.GetTargetList();
 		}
@@ -905,7 +905,7 @@ public partial class Enemy : Human {
 		}
 		
 		int		n_state = GetAniState ();
-		// Revive is tried only from animation state ࢹ or ࠍ.
+		// Revive is tried only from animation state STATE_NAME_DEATH or STATE_NAME_MOUNTDEATH.
 		if ( n_state != Attacker.STATE_NAME_DEATH && n_state != Attacker.STATE_NAME_MOUNTDEATH ) 		return ;
 		
 		int		n_skill_index = -1 ;

@@ -192,7 +192,7 @@ public partial class GamePlayScene : UIController
 
     private void UpdateRaidResult()
     {
-        // When dhl is 0, nothing is pending. The raid result screen opens once MainController.ࡒ is
+        // When resultTime is 0, nothing is pending. The raid result screen opens once MainController.curTime is
         // more than 2.0 past the stamp. For example, a stamp of 10.0 fires at 12.01.
         if ((double)this.resultTime == 0.0 || (double)MainController.curTime <= (double)this.resultTime + 2.0)
             return;
@@ -243,7 +243,7 @@ public partial class GamePlayScene : UIController
         this.fDeathTime = MainController.curTime;
         RenderSettings.fog = false;
         MainController.soundMgr.PlayBGMInResource("ResultLose", false, 1f);
-        // Resetting ࡅ re-arms the one-shot step in UpdateWaitWinFX.
+        // Resetting resultStepTime re-arms the one-shot step in UpdateWaitWinFX.
         this.resultStepTime = 0.0f;
     }
 
@@ -311,7 +311,7 @@ public partial class GamePlayScene : UIController
         this.playerCamera.fZAdd = -8.512878f;
         this.playerCamera.transform.localRotation = Quaternion.Euler(new Vector3(20f, 330f, 0.0f));
         this.mainCamera.fieldOfView = 30f;
-        // The pose plays on every call, but everything below runs only the first time, while ࡀ is
+        // The pose plays on every call, but everything below runs only the first time, while cameraClear is
         // still null.
         this.player.anim[0].Play(Attacker.STATE_NAME_VICTORY);
         this.player.anim[0].applyRootMotion = false;
@@ -449,7 +449,7 @@ public partial class GamePlayScene : UIController
         if ((double)this.waitTime == 0.0 || (double)MainController.curTime <= (double)this.waitTime + 2.0)
             return;
         NGUITools.SetActive(this.ui.RebirthScene.gameObject, false);
-        // ࡅ works as a once-only guard. It is stamped here and reset to 0 by OnDieHerosGate and a
+        // resultStepTime works as a once-only guard. It is stamped here and reset to 0 by OnDieHerosGate and a
         // successful hero battle reply.
         if ((double)this.resultStepTime != 0.0)
             return;
@@ -497,7 +497,7 @@ public partial class GamePlayScene : UIController
                 return;
             NGUITools.SetActive(this.ui.EffectPanel.gameObject, false);
             NGUI_HeroResultUI component = NGUITools.AddChild(this.ui.RevlotGameResultPlace.gameObject, this.ui.HeroResultPrefab).GetComponent<NGUI_HeroResultUI>();
-            // ࡎ holds the soul count taken from the hero battle reply.
+            // soulCount holds the soul count taken from the hero battle reply.
             component.SetMode(0, this.soulCount);
         }
     }

@@ -2474,7 +2474,7 @@ public class Human : Attacker
 			}
 		}
 		
-		// Charm swaps the clan. It never applies to bosses, or when ࡼ is set.
+		// Charm swaps the clan. It never applies to bosses, or in a dominion revolt.
 		if( DataManager.GetSkillEffect( skill, DataManager.m_nEF_CHARMING ) != 0.0f )
 		{
 			if( bBoss )
@@ -2691,7 +2691,7 @@ public class Human : Attacker
 		float eleHPRatePercentage = DataManager.GetSkillEffect( skill, DataManager.m_nEF_HP_RECOVERY_RATE );
 		if( eleHPRatePercentage != 0.0f )
 		{
-			// With a max of 1000 and 10 percent, addHP is 100. A ࡒࠖ reduction of 40 brings it to
+			// With a max of 1000 and 10 percent, addHP is 100. An m_nEF_HEAL_DECREASE reduction of 40 brings it to
 			// 60, and a reduction of 100 or more brings it to 0.
 			int addHP = (int)(nMaxHP * eleHPRatePercentage * 0.01f);
 			
@@ -2993,13 +2993,13 @@ public class Human : Attacker
 		{
 			stSkillEffect effect = (stSkillEffect)listSkillEffect[ i ];
 
-			// An effect expires once the time passes eln + ࣀ. Refreshing an effect resets eln, and
-			// the remove helpers set ࣀ to 0, so those entries expire on the next update.
+			// An effect expires once the time passes fStartTime + mStayTime. Refreshing an effect resets fStartTime, and
+			// the remove helpers set mStayTime to 0, so those entries expire on the next update.
 			if( MainController.curTime > effect.fStartTime + effect.mStayTime )
 			{
 				if( effect.mStrVal.Length > 0 && effect.mStrVal != "NONE" )
 				{
-					// An expired effect can spawn its end FX from elo before its attached FX in ࡊ
+					// An expired effect can spawn its end FX from mStrVal before its attached FX in ࡊ
 					// are destroyed.
 					FXScript fxPrefab = MainController.dataMgr.LoadFX( effect.mStrVal );
 					if( fxPrefab != null )
@@ -3433,7 +3433,7 @@ public class Human : Attacker
 			return;
 		}
 		
-		// The ࢍ࡙ effect cancels damage but still lets healing through.
+		// The m_nEF_INVINCIBLE effect cancels damage but still lets healing through.
 		if (GetEffect(DataManager.m_nEF_INVINCIBLE) > 0.0f)
 		{
 			if (nDamage > 0)
@@ -3551,7 +3551,7 @@ public class Human : Attacker
 	}
 	
 	/// <summary>
-	/// Amounts of the same type shown on the same ࡒ tick are merged into one number. The array
+	/// Amounts of the same type shown on the same MainController.curTime tick are merged into one number. The array
 	/// holds one slot per damage type, up to 6.
 	/// </summary>
 	private void ShowSumSameTickDamageFont( int damage, NGUIDamageFont.EDamageType damageType, float offsetY = 2f )

@@ -481,7 +481,7 @@ public class NGUIGameUtils
 			NGUIMessageBox.CreateMessageBox(caption, message, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 			return;
 		}
-		// ࡅ > 0 means the adjutant is appointed to a dominion, so its post is taken over by the
+		// iDomination > 0 means the adjutant is appointed to a dominion, so its post is taken over by the
 		// displaced adjutant and is checked for name clashes.
 		if ((int)adjutant.iDomination > 0)
 		{
@@ -601,8 +601,8 @@ public class NGUIGameUtils
 		stDominion dominion = null;
 		stDominionLand dominionLand = default(stDominionLand);
 		// For an appointed adjutant, the dominion post and the character slot swap contents. The
-		// adjutant that leaves the post gets ࡅ = 1 and the one that enters the character slot gets
-		// ࡅ = 0.
+		// adjutant that leaves the post gets iDomination = 1 and the one that enters the character slot gets
+		// iDomination = 0.
 		if ((int)adjutant.iDomination > 0)
 		{
 			if (DataManager.g_UserData.sDominion != null)
@@ -699,7 +699,7 @@ public class NGUIGameUtils
 			}
 		}
 		// The adjutant is fetched again so the binding flag lands on the latest stored copy, after
-		// the ࡅ changes above.
+		// the iDomination changes above.
 		if (DataManager.GetAdjutant(adjutant.strID, out adjutant))
 		{
 			adjutant.isBind = true;
@@ -1385,7 +1385,7 @@ public class NGUIGameUtils
 	}
 	private static bool CheckChangeAdjutantLandPosition(string adjutantUid, int positionType, int action, EventDelegate onNext, EventDelegate onCancel)
 	{
-		// Type 5 is an occupied land (ࢠ == 1). Type 1 is capital slot 0. These match the values
+		// Type 5 is an occupied land (nOccupied == 1). Type 1 is capital slot 0. These match the values
 		// returned by GetAdjutantLandPositionType.
 		if (positionType == 5 && action == 0)
 		{
@@ -1444,14 +1444,14 @@ public class NGUIGameUtils
 	}
 	private static int GetAdjutantLandPositionType(stAdjutant adjutant)
 	{
-		// An adjutant with ࡅ == 0 is not appointed anywhere, so it has no land position.
+		// An adjutant with iDomination == 0 is not appointed anywhere, so it has no land position.
 		if ((int)adjutant.iDomination == 0)
 		{
 			return 0;
 		}
 		string adjutantUid = adjutant.strID;
-		// Capital slot 0 maps to 1 and other capital slots map to 2. Lands with ࢠ == 2 map to 3
-		// for slot 0 and 4 for other slots. Any slot of a land with ࢠ == 1 maps to 5. No match
+		// Capital slot 0 maps to 1 and other capital slots map to 2. Lands with nOccupied == 2 map to 3
+		// for slot 0 and 4 for other slots. Any slot of a land with nOccupied == 1 maps to 5. No match
 		// gives 0.
 		if (DataManager.g_UserData.sDominion.strAdjutantUID != null)
 		{
@@ -1584,7 +1584,7 @@ public class NGUIGameUtils
 			foreach (stDominionLand land in DataManager.g_UserData.dominionLandList)
 			{
 				stAdjutant captain;
-				// This counts the lands with ࢠ == 1 whose slot-0 captain carries the effect.
+				// This counts the lands with nOccupied == 1 whose slot-0 captain carries the effect.
 				// Reaching NOT_CAPTURE_MAX refuses the appointment and shows the limit in the
 				// dialog.
 				if (land.strAdjutantUID != null && land.strAdjutantUID[0] != null && land.strAdjutantUID[0].Length > 0 && land.nOccupied == 1 && DataManager.GetAdjutant(land.strAdjutantUID[0], out captain) && captain.GetEffect("EF_ADJUTANT_NOT_CAPTURE") != 0f)
@@ -1756,7 +1756,7 @@ public class NGUIGameUtils
 		System.TimeSpan remainTime = default(System.TimeSpan);
 		if (shopData.nPackageFlag == 6 && shopData.priceType.Equals("TIME"))
 		{
-			// bwk tells which timer to read: ࡶ == 48 uses ShopServiceTickets index 0 (type 6) or 1 (type 7), and
+			// nPrice tells which timer to read: nPrice == 48 uses ShopServiceTickets index 0 (type 6) or 1 (type 7), and
 			// any other value uses 2 or 3.
 			if (shopData.nPrice == 48.0)
 			{

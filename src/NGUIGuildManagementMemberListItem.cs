@@ -215,7 +215,7 @@ public class NGUIGuildManagementMemberListItem : BaseListItem
 		{
 			return;
 		}
-		// Flips the selection on the shared data, then reports the new state through the ࢠ
+		// Flips the selection on the shared data, then reports the new state through the OnSelectMemeberButton
 		// callback so the owning screen can count selections.
 		this.m_kMemberData.bSelect = !this.m_kMemberData.bSelect;
 		this.selectTexture.gameObject.SetActive(this.m_kMemberData.bSelect);

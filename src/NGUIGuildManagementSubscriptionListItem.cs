@@ -48,7 +48,7 @@ public class NGUIGuildManagementSubscriptionListItem : BaseListItem
 	}
 
 	/// <summary>
-	/// Does nothing when no data is bound or no accept handler (ࠃ) is set.
+	/// Does nothing when no data is bound or no accept handler (OnAcceptButton) is set.
 	/// </summary>
 	public void OnClickAcceiptButton()
 	{

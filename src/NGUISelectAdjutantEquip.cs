@@ -159,7 +159,7 @@ public class NGUISelectAdjutantEquip : MonoBehaviour
     }
 
     /// <summary>
-    /// Same as the attack comparer but with the ࢊࠠ effect key.
+    /// Same as the attack comparer but with the m_nEF_DP_UP effect key.
     /// </summary>
     public class ComparerAdjutantDEF : IComparer
     {

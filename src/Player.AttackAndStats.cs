@@ -773,7 +773,7 @@ public partial class Player : Human
 		{
 			return;
 		}
-		// Any positive HP set while in the ࢹ state plays ࠨ, which is how a revive brings the
+		// Any positive HP set while in the death state (STATE_NAME_DEATH) plays STATE_NAME_READY, which is how a revive brings the
 		// character out of that state.
 		if (GetAniState() == Attacker.STATE_NAME_DEATH && nHP > 0)
 		{

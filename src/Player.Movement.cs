@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class Player:Human {
 
 	/// <summary>
-	/// Returns the index into scene.ࢢ of the nearest gate that has a gate object, is not already
+	/// Returns the index into scene.mobGateTriggers of the nearest gate that has a gate object, is not already
 	/// opening and whose conditions pass, or -1 when there is none or no scene exists.
 	/// nearestDistance stays float.MaxValue when -1 is returned. checkLocked is not read here.
 	/// </summary>

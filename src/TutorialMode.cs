@@ -5,8 +5,8 @@ public class TutorialMode
 	protected GamePlayScene scene;
 
 	/// <summary>
-	/// Entries in versusPlayed and bosses line up with stageInfo.ࢊ, so slot j refers to the boss
-	/// key ࢊ[j].
+	/// Entries in versusPlayed and bosses line up with stageInfo.strBoss, so slot j refers to the boss
+	/// key strBoss[j].
 	/// </summary>
 	protected int[] mountCastleIndices;	// castle idx for mount tutorial
 	protected int mountCastleIndex;

@@ -21,7 +21,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	/// <summary>
 	/// Copies the saved wave info back into DataManager.m_AdjutantMobWaveInfo, or sets it to null when nothing was
-	/// saved, then leaves ࢷ as an empty info with a fresh 25-slot array.
+	/// saved, then leaves TestMobWaveInfo as an empty info with a fresh 25-slot array.
 	/// </summary>
 	private void RestoreAdjutantWaveData()
 	{
@@ -32,7 +32,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 			DataManager.m_AdjutantMobWaveInfo.nCurrentStage = TestMobWaveInfo.nCurrentStage;
 			DataManager.m_AdjutantMobWaveInfo.nPlayState = TestMobWaveInfo.nPlayState;
 			DataManager.m_AdjutantMobWaveInfo.nInitCount = TestMobWaveInfo.nInitCount;
-			// The copy loop assumes ࢷ.ࢎ holds at most 25 entries; a longer array throws
+			// The copy loop assumes TestMobWaveInfo.arrAdjutant holds at most 25 entries; a longer array throws
 			// IndexOutOfRangeException.
 			DataManager.m_AdjutantMobWaveInfo.arrAdjutant = new stAdjutant[25];
 
@@ -251,7 +251,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	// 다음 튜토리얼
 	public bool NextTutorial()
 	{
-		// The tutorial index advances even when BeginTutorial fails, so a failed call leaves ࢀ
+		// The tutorial index advances even when BeginTutorial fails, so a failed call leaves currentTutorialIndex
 		// pointing at the missing tutorial.
 		currentTutorialIndex++;
 
@@ -292,7 +292,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	// SendMessage 는 inspector 에서 사용이 안되기 때문에 스크립트에 붙이지 않았다.
 	private void StartTutorialStage()
 	{
-		// With ࢀ = 3 this sends "TutorialStart03". A missing receiver is allowed here, but the
+		// With currentTutorialIndex = 3 this sends "TutorialStart03". A missing receiver is allowed here, but the
 		// event and finished messages use the default options and require one.
 		string method = string.Format("TutorialStart{0:D2}", currentTutorialIndex);
 		SendMessage(method, SendMessageOptions.DontRequireReceiver);
@@ -367,7 +367,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	/// </summary>
 	public GameObject SetArrow(string aObjectName, Vector3 aPos = default(Vector3), bool aUseFX = true, bool aUseArrow = true, int aPanelDepth = -1)
 	{
-		// When the target is missing the arguments are stashed in ࢫ and null is returned, so
+		// When the target is missing the arguments are stashed in findUIObjectForArrow and null is returned, so
 		// Update can retry later.
 		GameObject targetUI = GameObject.Find(aObjectName);
 		// gameobject find 가 실패했을 경우 return null
@@ -585,7 +585,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 								stAdjutant adjutant = new stAdjutant();
 								adjutant.ParseSCV(node);
                                 DataManager.AddAdjutant(adjutant);
-                                // ࢎ keeps only the bmt of the last adjutant in the list.
+                                // TutorialRewardAdjutantName keeps only the strDefaultKey of the last adjutant in the list.
                                 TutorialRewardAdjutantName = adjutant.strDefaultKey;
 
 							}

@@ -73,7 +73,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		Singleton<TutorialUIManager>.Instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
 		stSkillData stSkillData;
 		DataManager.GetSkillData(DataManager.CheckSelectedChar.Skill[0].nID, out stSkillData);
-		// When field ࢼ of the first slot's skill data is above 1, the flow jumps straight to stage
+		// When field nSkillLevel of the first slot's skill data is above 1, the flow jumps straight to stage
 		// index 6 instead of advancing one stage.
 		if (stSkillData.nSkillLevel > 1)
 		{
@@ -311,7 +311,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		NGUIInvenGemsSlot[] array = UnityEngine.Object.FindObjectsOfType<NGUIInvenGemsSlot>();
 		for (int i = 0; i < array.Length; i++)
 		{
-			// The first gem slot whose slotGemsItem is set is chosen, and its number is kept in ࡔ for
+			// The first gem slot whose slotGemsItem is set is chosen, and its number is kept in currGemsIdx for
 			// TutorialEvent06_04_01 and the equip request.
 			if (array[i].slotGemsItem != null)
 			{
@@ -554,7 +554,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent07_03_05()
 	{
 		DataManager.DebugLog("TutorialEvent07_03_05");
-		// The counter is raised before the click is forwarded, but ࢾ still holds the name built
+		// The counter is raised before the click is forwarded, but fusionTargetName still holds the name built
 		// from the old value, so Find locates the item that was just tapped.
 		this.fusionPickCount++;
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
@@ -629,7 +629,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			inventoryScene.inventory_first_party_info.DestroyFusionScene();
 		}
-		// This puts back the values held in ࢸ, ࢿ and ࡁ. The log lines below print them for
+		// This puts back the values held in oldEquipAdjutant00, oldEquipAdjutant01 and tempAdjutantList. The log lines below print them for
 		// comparison with the ones logged in TutorialEvent04_End.
 		DataManager.CheckSelectedChar.Adjutant[0] = this.oldEquipAdjutant00;
 		DataManager.CheckSelectedChar.Adjutant[1] = this.oldEquipAdjutant01;
@@ -764,7 +764,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
 		if (inventoryScene != null)
 		{
-			// On the first pass (ࡔ = 0) the item is opened. Each later pass comes back after a gem
+			// On the first pass (currGemsIdx = 0) the item is opened. Each later pass comes back after a gem
 			// position and closes it with the fake finish.
 			if (this.currGemsIdx == 0)
 			{
@@ -792,7 +792,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 		else
 		{
-			// D2 pads to two digits and the name is 1-based, so ࡔ = 0 gives
+			// D2 pads to two digits and the name is 1-based, so currGemsIdx = 0 gives
 			// "NGUI_PRF_Inven_GemsSlot_01".
 			string text = string.Format("NGUI_PRF_Inven_GemsSlot_{0:D2}", this.currGemsIdx + 1);
 			Singleton<TutorialUIManager>.Instance.ClearFocusButton();
