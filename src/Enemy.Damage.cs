@@ -6,7 +6,7 @@ public partial class Enemy : Human
 	private void CheckTarget()
 	{
 		// Retargeting is throttled: it runs again only after the SelectAttackInterval since the last check
-		// (czf).
+		// (fCheckTargetTime).
 		if(MainController.curTime < fCheckTargetTime + SelectAttackInterval)
 			return;
 
@@ -15,7 +15,7 @@ public partial class Enemy : Human
 			return;
 		
 		// Network, dominion, adjutant and guild-war control types each have their own targeting
-		// and do not touch czf here.
+		// and do not touch fCheckTargetTime here.
 		if(nHumanControlType > 0 && nHumanControlType < 7)
 		{
 			if(gamePlayScene.networkManager != null && gamePlayScene.networkManager.isEnemyAIOn)

@@ -64,8 +64,8 @@ public partial class Enemy : Human {
 			if(vecGap.magnitude < fRadius*2) {
 				string	szStateName = string.Empty;
 				
-				// The state name comes from the skill's bvb while a skill is active, or from strDamageFX
-				// on a plain attack. An active skill whose bvb is "NONE" leaves the name empty
+				// The state name comes from the skill's strFXDamage while a skill is active, or from strDamageFX
+				// on a plain attack. An active skill whose strFXDamage is "NONE" leaves the name empty
 				// rather than falling back to strDamageFX.
 				if ( skillData.nID > 0 && skillData.strFXDamage != "NONE") {
 					szStateName = skillData.strFXDamage;
@@ -318,7 +318,7 @@ public partial class Enemy : Human {
 			
 			HitCircleRaidPlayer ( fRadius, nAddSkillID ) ;
 			
-			// dfa is read as exactly two slots, so it needs at least that length.
+			// adjutants is read as exactly two slots, so it needs at least that length.
 			for(int i = 0; i < 2; i++) {
 				if(psSce.adjutants[i] != null) {
 					if (psSce.adjutants[i].GetHP() > 0) {
@@ -386,7 +386,7 @@ public partial class Enemy : Human {
 		
 		bool	bhit = false;
 		
-		// Sender tag. The entity in dfa[1] is reported with its slot shifted by 3, giving "A_"
+		// Sender tag. The entity in adjutants[1] is reported with its slot shifted by 3, giving "A_"
 		// plus masterType+3. AI network units report as "M_" plus their mob slot instead.
 		int masterType = psSce.pvpRealTime.currMyPlayer;
 		if(this == psSce.adjutants[1]) // 비교문이 길지만 Raid에서 몬스터 -> 접속 유저 타격시
@@ -402,7 +402,7 @@ public partial class Enemy : Human {
 		string send = "hit"+"\t"+users;
 	
 		string parameter = string.Empty;
-		// Unlike the local paths, an active skill always sends bvb, even when it is "NONE". A
+		// Unlike the local paths, an active skill always sends strFXDamage, even when it is "NONE". A
 		// plain attack with no strDamageFX sends the literal "NONE".
 		if (skillData.nID > 0)
 			parameter = skillData.strFXDamage;
@@ -784,7 +784,7 @@ public partial class Enemy : Human {
 			
 			//  서버역슈
 			for(int i = 0; i < 2; i++) {
-				// Server-side units in dfa are hit at any distance as long as they are alive and
+				// Server-side units in adjutants are hit at any distance as long as they are alive and
 				// of another clan.
 				if(psSce.adjutants[i] != null && psSce.adjutants[i].GetHP() > 0) {
 					if(psSce.adjutants[i].GetClan() != m_CalnType) {
@@ -922,7 +922,7 @@ public partial class Enemy : Human {
 		
 		SetSkillSlot ( n_skill_index ) ;
 		SetAttack ( 0, sel_skill ) ;
-		// cze is used once by SetAttack and then cleared to -1, so it is not reused by the next
+		// sel_skill is used once by SetAttack and then cleared to -1, so it is not reused by the next
 		// attack.
 		sel_skill = -1 ;
 		

@@ -58,7 +58,7 @@ public partial class GamePlayScene : UIController
         this.mainCamera.fieldOfView = 30f;
         this.endTime = MainController.curTime;
         GamePlayScene.fAllLastSec = this.endTime;
-        // Unlike OnClearGame, dez is used here without a null check, so it must be set before a
+        // Unlike OnClearGame, player is used here without a null check, so it must be set before a
         // wave can end.
         this.player.SetTargetSpeed(0.0f);
         this.HideControlUI();
@@ -186,7 +186,7 @@ public partial class GamePlayScene : UIController
             UnityEngine.Object.Destroy((UnityEngine.Object)transform.gameObject);
         NGUITools.AddChild(this.ui.EffectPlace.gameObject, MainController.dataMgr.LoadFXObj(this.ui.GuardianRaidResultFXPrefeb));
         NGUITools.SetActive(this.ui.EffectPanel.gameObject, true);
-        // Setting dhl starts the timer that UpdateRaidResult waits on.
+        // Setting resultTime starts the timer that UpdateRaidResult waits on.
         this.resultTime = MainController.curTime;
     }
 
@@ -196,7 +196,7 @@ public partial class GamePlayScene : UIController
         // more than 2.0 past the stamp. For example, a stamp of 10.0 fires at 12.01.
         if ((double)this.resultTime == 0.0 || (double)MainController.curTime <= (double)this.resultTime + 2.0)
             return;
-        // dhl is reset to 0 so the result screen opens only once.
+        // resultTime is reset to 0 so the result screen opens only once.
         this.resultTime = 0.0f;
         this.RaidResultScene();
     }
@@ -492,7 +492,7 @@ public partial class GamePlayScene : UIController
         }
         else
         {
-            // Only modes 0 and 9 produce a result. For any other dgi, nothing further happens.
+            // Only modes 0 and 9 produce a result. For any other nGamePlayType, nothing further happens.
             if (GamePlayScene.nGamePlayType != 9)
                 return;
             NGUITools.SetActive(this.ui.EffectPanel.gameObject, false);
@@ -510,7 +510,7 @@ public partial class GamePlayScene : UIController
 
     private void CreateMessageBoxForConnectFailed()
     {
-        // Only one connection-failure box is shown at a time, while dhm is still alive.
+        // Only one connection-failure box is shown at a time, while messageBox is still alive.
         if ((UnityEngine.Object)this.messageBox != (UnityEngine.Object)null)
             return;
         if ((UnityEngine.Object)this.resultObject != (UnityEngine.Object)null)

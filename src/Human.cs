@@ -1362,7 +1362,7 @@ public class Human : Attacker
 		}
 		
 		// The damage shader is restored by UpdateDamage, ROLATION_LERP_VALUE seconds after
-		// tickDamaged on the etj clock.
+		// tickDamaged on the MainController.curTime clock.
 		tickDamaged = MainController.curTime;
 
 		GamePlayScene gameScene = MainController.Instance.GetGamePlayScene();
@@ -1599,7 +1599,7 @@ public class Human : Attacker
 		}
 		else
 		{
-            // Only the last 20 slots of dfc are searched for this master's summons, so dfc must
+            // Only the last 20 slots of gameScene.enemies are searched for this master's summons, so enemies must
             // hold at least 20 entries.
             int nAllCount = gameScene.enemies.Length;
             int nStart = nAllCount - 20;
@@ -1961,7 +1961,7 @@ public class Human : Attacker
 			gameScene.ShowDamageFont( pos, damage, type );
 		}
 		
-		// Damage to dfc[0] is also added to the guardian raid's running total (mobRaid.SumDamage), including heal amounts, which are
+		// Damage to gameScene.enemies[0] is also added to the guardian raid's running total (mobRaid.SumDamage), including heal amounts, which are
 		// negative.
 		if (gameScene.mobRaid != null && this == gameScene.enemies[0])
 		{
@@ -2351,7 +2351,7 @@ public class Human : Attacker
 		if( fRateHeal > 0 )
 		{
 			// The heal is a percent of max HP. With a max of 1000 and a rate of 15, addHP is 150,
-			// stored as ell = -150.
+			// stored as nEffectValue = -150.
 			int addHP = (int)( nMaxHP * fRateHeal / 100.0f );
 			effect2.nEffectValue = -addHP;
 
@@ -3256,8 +3256,8 @@ public class Human : Attacker
 				break;
 			}
 			
-			// A nonzero ell ticks once every fTickInterval seconds. A positive ell is damage and a negative
-			// ell is healing, because DotDamage subtracts it.
+			// A nonzero nEffectValue ticks once every fTickInterval seconds. A positive nEffectValue is damage and a negative
+			// nEffectValue is healing, because DotDamage subtracts it.
 			if( effect.nEffectValue != 0 )
 			{
 				if( MainController.curTime > effect.fStartTime + effect.fTickInterval )

@@ -30,7 +30,7 @@ public class NGUIAdjutantPVPSkillDialog : MonoBehaviour {
     }
 
     public void SetSkillInfo(int SkillIndex) {
-        // A repeat of the index last marked as showing is ignored; fad is only ever reset to 0
+        // A repeat of the index last marked as showing is ignored; nShowingSkillIndex is only ever reset to 0
         // here, so index 0 is always skipped.
         if(nShowingSkillIndex == SkillIndex)
             return;

@@ -400,7 +400,7 @@ public class NGUIFusion : MonoBehaviour
             int _nExpense = 0;
             InventoryScene.GetAdjutantFusionExpense(_adjData, out _nFeatherCount, out _nExpense);
 
-            // One item with iid 300000 is removed per required feather; the loop breaks right
+            // One item with item id 300000 is removed per required feather; the loop breaks right
             // after Remove, so the collection is not enumerated again after it changes.
             for(int i = 0; i < _nFeatherCount; i++ )
             {

@@ -835,7 +835,7 @@ public class NGUIGameUtils
 				DataManager.SetAdjutant(swappedAdjutant.strID, swappedAdjutant);
 			}
 		}
-		// bmy is stored only together with the placement below; when cleared is true it is not
+		// isBind is stored only together with the placement below; when cleared is true it is not
 		// saved.
 		adjutant.isBind = true;
 		if (!cleared)
@@ -1105,7 +1105,7 @@ public class NGUIGameUtils
 		foreach (NGUISelectAdjutantItemData item in items)
 		{
 			// Candidates must be in state 0, bound, unappointed, unequipped and not excluded. They
-			// also must not share a uid, bmt or blv with any excluded or appointed adjutant.
+			// also must not share a uid, strDefaultKey or blv with any excluded or appointed adjutant.
 			int state = DataManager.CheckAdjutantState(item.Adjutant.strID, false);
 			if (state != 0)
 			{
@@ -1524,7 +1524,7 @@ public class NGUIGameUtils
 		MainController.dataMgr.SCV_AdjutantCancelReinforce(2, new DataManager.HttpCallback(delegate (WWWProxy response)
 		{
 			NGUIWaitScreen.End();
-			// A non-null iux is treated as a connection failure. Only the SUCCESS branch below
+			// A non-null response.error is treated as a connection failure. Only the SUCCESS branch below
 			// runs onFinished, so after a failure or an error code the chain does not continue.
 			if (response.error != null)
 			{
@@ -1731,14 +1731,14 @@ public class NGUIGameUtils
 	}
 	public static bool IsBuyableFreeGotchaItem(stShopData shopData)
 	{
-		// A negative bwk never counts as a free draw.
+		// A negative nTabIndex never counts as a free draw.
 		if (shopData.nTabIndex < 0)
 		{
 			return false;
 		}
 		if (shopData.nObsanorKind != "COMMON")
 		{
-			// On these DataManager.nGoodKind values, an entry that is not COMMON must match the listed bwi
+			// On these DataManager.nGoodKind values, an entry that is not COMMON must match the listed nObsanorKind
 			// to qualify.
 			if (DataManager.nGoodKind == 29 && shopData.nObsanorKind != "ANDROID")
 			{

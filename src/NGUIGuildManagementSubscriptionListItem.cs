@@ -27,7 +27,7 @@ public class NGUIGuildManagementSubscriptionListItem : BaseListItem
 
 	private void SetSubscriptionInfo(NGUIGuildManagementData _data)
 	{
-		// Same member ccx as already shown: nothing is redrawn.
+		// Same member memberId as already shown: nothing is redrawn.
 		if (this.m_kData != null && this.m_kData.Target.memberId != null && this.m_kData.Target.memberId == _data.Target.memberId)
 		{
 			return;

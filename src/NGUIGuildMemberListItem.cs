@@ -271,7 +271,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 					if (jSONNode2["profileImgURL"] != null)
 					{
 						string text = (string)jSONNode2["profileImgURL"];
-						// "NONE" means no picture, the same as the profile rule above, so cbq
+						// "NONE" means no picture, the same as the profile rule above, so profileImgURL
 						// keeps its default value.
 						if (!string.IsNullOrEmpty(text) && text != "NONE")
 						{
@@ -283,7 +283,7 @@ public class NGUIGuildMemberListItem : BaseListItem
 					{
 						for (int i = 0; i < jSONArray.Count; i++)
 						{
-							// Writes by index into cbs, so the array must already hold at least as
+							// Writes by index into visitUserData.arrPlayerId, so the array must already hold at least as
 							// many slots as the server sends.
 							DataManager.visitUserData.arrPlayerId[i] = (string)jSONArray[i];
 						}

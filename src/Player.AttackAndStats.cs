@@ -226,7 +226,7 @@ public partial class Player : Human
 		}
 		else
 		{
-			// A plain attack clears bul so that the skill checks further down and the PVP packet
+			// A plain attack clears skillData.nID so that the skill checks further down and the PVP packet
 			// treat it as a non-skill attack.
 			skillData.nID = 0;
 			if (weapon == DataManager.m_nItemWeaponTypeBow || weapon == DataManager.m_nItemWeaponTypeCrossbow)
@@ -565,7 +565,7 @@ public partial class Player : Human
 		}
 		else
 		{
-			// Without a guardian raid (mobRaid), only the first two dfa slots get a heal, and each healed slot is reported
+			// Without a guardian raid (mobRaid), only the first two scene.adjutants slots get a heal, and each healed slot is reported
 			// to the scene.
 			for (int i = 0; i < 2; i++)
 			{
@@ -703,8 +703,8 @@ public partial class Player : Human
 		{
 			List<int> buff = DataManager.GetETC<int>("Dominion", "DefendedBuff");
 			// The Dominion DefendedBuff percent comes from index 0 for ATT and index 1 for DEF;
-			// e.g. ATT 1000 with 10 gives 100. Control type 1 gets it only when cjk is empty, and
-			// type 4 only when cjk is not empty.
+			// e.g. ATT 1000 with 10 gives 100. Control type 1 gets it only when DataManager.dominionAttackUID is empty, and
+			// type 4 only when dominionAttackUID is not empty.
 			int buffATT = (int)(nATT * buff[0] / 100f);
 			if (PVPRealTime.nPVPType == 1 && DataManager.dominionAttackUID.Length == 0)
 			{

@@ -151,7 +151,7 @@ public partial class Player : Human
 	}
 
 	/// <summary>
-	/// Damages every living, attackable entry in dfc within 4 units of a point one unit ahead of
+	/// Damages every living, attackable entry in gamePlayScene.enemies within 4 units of a point one unit ahead of
 	/// the animator's facing. For a mounted target the distance is measured to its mount. Callers
 	/// must ensure myMount is non-null.
 	/// </summary>

@@ -67,7 +67,7 @@ public class PlayerCamera : MonoBehaviour
 			}
 		}
 		Vector3 val2 = new Vector3(val.x + fXAdd, val.y + fYAdd, val.z + fZAdd);
-		// When dgi is 2 the camera looks at a point 4 units lower than usual (1 unit) for a
+		// When GamePlayScene.nGamePlayType is 2 the camera looks at a point 4 units lower than usual (1 unit) for a
 		// steeper view. This ignores bLookTarget.
 		if (GamePlayScene.nGamePlayType == 2)
 		{

@@ -91,7 +91,7 @@ public class RangeAttacker : MonoBehaviour
 						text = skillData.strFXDamage;
 					}
 					// Type 0 and types 10 to 13 pick sides by identity. The player and both
-					// adjutants hit dfc, while enemies hit both the player side and dfc.
+					// adjutants hit enemies, while enemies hit both the player side and enemies.
 					if (attacker.nHumanControlType == 0 || (attacker.nHumanControlType >= 10 && attacker.nHumanControlType < 14))
 					{
 						if (attacker == gamePlayScene.player || attacker == gamePlayScene.adjutants[0] || attacker == gamePlayScene.adjutants[1])

@@ -187,7 +187,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
     {
         DataManager.DebugLog("TutorialEvent13_08");
 
-        // hzg is set to this step before EndTutorial. Every tutorial end step in this file follows
+        // resumeFunc is set to this step before EndTutorial. Every tutorial end step in this file follows
         // the same order.
         resumeFunc = TutorialEvent13_08;
 

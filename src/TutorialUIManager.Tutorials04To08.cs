@@ -164,7 +164,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		this.requestTime = 0f;
 		NGUIWaitScreen.End();
-		// A non-null iux is treated as a connection failure and reported with code -1. Any other
+		// A non-null response.error is treated as a connection failure and reported with code -1. Any other
 		// failure passes the server's result code to TutorialNetworkError.
 		if (response.error != null)
 		{
@@ -182,7 +182,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 				int num2 = int.Parse((string)jsonnode["slot"]);
 				int num3 = int.Parse((string)jsonnode["skill"]);
 				int num4 = int.Parse((string)jsonnode["skillPoint"]);
-				// hzq was captured before the request was sent, so the amount subtracted here
+				// reservedSkillInfo was captured before the request was sent, so the amount subtracted here
 				// comes from the skill data as it stood when the level-up was requested.
 				DataManager.g_UserData.gold -= this.reservedSkillInfo.nNeedMoney;
 				DataManager.CheckSelectedChar.Skill[num2].nID = num3;
@@ -268,7 +268,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 					{
 						this.currEquipItemIdx = i;
 						// If the matching gem position already holds a value, it is zeroed locally
-						// and hzr is set. The equip step then shows the result without calling the
+						// and skipEquipGemRequest is set. The equip step then shows the result without calling the
 						// server.
 						if (equippedItems[i].arrGemID[j] != 0)
 						{
@@ -362,7 +362,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		DataManager.DebugLog("TutorialEvent06_05_01");
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		InventoryScene inventoryScene = lobbyScene.childController as InventoryScene;
-		// hzr means the gem position was emptied locally in TutorialEvent06_02. In that case the
+		// skipEquipGemRequest means the gem position was emptied locally in TutorialEvent06_02. In that case the
 		// fake finish is shown instead of a server request.
 		if (this.skipEquipGemRequest)
 		{
@@ -437,7 +437,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	{
 		DataManager.DebugLog("TutorialFinished06");
 		// This restores the list saved in TutorialEvent06_01. A new ArrayList is built so that
-		// later changes to the account list do not touch hzi.
+		// later changes to the account list do not touch temporaryEquipItemList.
 		DataManager.g_UserData.arrItem = new System.Collections.ArrayList(this.temporaryEquipItemList);
 		LobbyScene lobbyScene = Singleton<TutorialUIManager>.Instance.lobbyScene;
 		lobbyScene.ReturnPrevScene();
@@ -529,7 +529,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 	private void TutorialEvent07_03_04()
 	{
 		DataManager.DebugLog("TutorialEvent07_03_04");
-		// hzs counts the companions already picked for fusion. After three picks the flow moves on
+		// fusionPickCount counts the companions already picked for fusion. After three picks the flow moves on
 		// to the fusion button; otherwise it points at the next candidate.
 		if (this.fusionPickCount >= 3)
 		{
@@ -543,7 +543,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 	public void TutorialEvent07_03_04_MakeArrow()
 	{
-		// The target name is built from the current count, for example hzs = 2 gives
+		// The target name is built from the current count, for example fusionPickCount = 2 gives
 		// "TutorialAdjutantItem_Fusion_2".
 		this.fusionTargetName = "TutorialAdjutantItem_Fusion_" + this.fusionPickCount.ToString();
 		Singleton<TutorialUIManager>.Instance.ClearFocusButton();
@@ -699,7 +699,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		}
 		this.tutorialEquipSlot = null;
 		// Indexes 0 to 3 map to the weapon, necklace, bracelet and ring slots. Any other index
-		// leaves hzl null, and the step stops below.
+		// leaves tutorialEquipSlot null, and the step stops below.
 		if (this.currEquipItemIdx == 0)
 		{
 			this.tutorialEquipSlot = GameObject.Find("UIInvenEquipSlot_Weapon").GetComponentInChildren<NGUIInvenEquipSlot>();
@@ -782,7 +782,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		{
 			this.currGemsIdx++;
 		}
-		// Once the index reaches hzm, every counted gem position has been visited and the tutorial
+		// Once the index reaches gemPositionCount, every counted gem position has been visited and the tutorial
 		// moves on.
 		if (this.currGemsIdx >= this.gemPositionCount)
 		{
