@@ -223,7 +223,7 @@ public class DominionPlay
                 DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[1].strDefaultKey + "</color>");
                 return;
             }
-            strength += (int)dominionAdjutants[1].iTotalLDS;
+            strength += (int)dominionAdjutants[1].iTotalFOR;
             strength += (int)_AdjInfo.GetFinalSTR((int)dominionAdjutants[1].iLv);
         }
 
@@ -234,7 +234,7 @@ public class DominionPlay
                 DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[3].strDefaultKey + "</color>");
                 return;
             }
-            intelligence += (int)dominionAdjutants[3].iTotalLDS;
+            intelligence += (int)dominionAdjutants[3].iTotalINT;
             intelligence += (int)_AdjInfo.GetFinalINT((int)dominionAdjutants[3].iLv);
         }
 
@@ -245,7 +245,7 @@ public class DominionPlay
                 DataManager.DebugLog("<color=lime>Can't find adjutant : " + dominionAdjutants[2].strDefaultKey + "</color>");
                 return;
             }
-            politics += (int)dominionAdjutants[2].iTotalLDS;
+            politics += (int)dominionAdjutants[2].iTotalPOL;
             politics += (int)_AdjInfo.GetFinalPOL((int)dominionAdjutants[2].iLv);
         }
 

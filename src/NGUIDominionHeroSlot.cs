@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// One hero entry in a dominion list: portrait, stars and name, all filled in by SetInfo.
+/// One hero entry in a dominion list: portrait, stars, level and name, all filled in by SetInfo.
 /// </summary>
 public class NGUIDominionHeroSlot : MonoBehaviour
 {
@@ -45,7 +45,7 @@ public class NGUIDominionHeroSlot : MonoBehaviour
             NGUITools.SetActive(starTexture[i].gameObject, i < starCount ? true : false);
         }
 
-        heroNameLabel.text = level > 0 ? "Lv." + level.ToString() : string.Empty;
-        heroNameLabel.text = DataManager.TEXT(m_stCharacterBasic.strNickName);
+        heroNameLabel.text = level > 0 ? "Lv." + level.ToString() + " " : string.Empty;
+        heroNameLabel.text += DataManager.TEXT(m_stCharacterBasic.strNickName);
     }
 }

@@ -216,11 +216,11 @@ public class NGUIDominionLandEvent : MonoBehaviour
             {
                 if (eventInfo.strEventType.Contains("POSITIVE"))
                 {
-                    MainController.soundMgr.PlaySoundInResource("FX/UI/Negative_Event", 1.0f);
+                    MainController.soundMgr.PlaySoundInResource("FX/UI/Positive_Event", 1.0f);
                 }
                 else
                 {
-                    MainController.soundMgr.PlaySoundInResource("FX/UI/Positive_Event", 1.0f);
+                    MainController.soundMgr.PlaySoundInResource("FX/UI/Negative_Event", 1.0f);
                 }
             }
 	    }

@@ -64,7 +64,7 @@ public class NGUIDominionMainBarrack : MonoBehaviour
         this._dominion_data = _stDominionData;
         this.noticeLabel.text = string.Format(DataManager.TEXT("The Reinforce Max Level is {0}."), (object)this._dominion_data.MaxReinforceBarrack);
         // Only the first three barracks are shown; any further contents are hidden.
-        for (int index = 0; index < this.levelLabels.Length && index < this.barrackContents.Length && index <= this._dominion.nBarrackLevel.Length; ++index)
+        for (int index = 0; index < this.levelLabels.Length && index < this.barrackContents.Length && index < this._dominion.nBarrackLevel.Length; ++index)
         {
             if (index < 3)
             {

@@ -206,4 +206,108 @@ public class DominionTests
         Assert.Equal(("D1", 0), (DataManager.g_UserData.sDominion._id, DataManager.g_UserData.sDominion.nLandIndex));
         Assert.Equal(DataManager.TEXT("Select Dominion Capital"), map.nguiWidget.selectDominionLabel.text);
     }
+
+    // a dominion battle's officers: each post adds its own stat (1 strength, 2 politics, 3 intelligence)
+    [Fact]
+    public void EachOfficerPostAddsItsOwnStatToTheDominionBattle()
+    {
+        GameHost.Start();
+        var episode = new System.Collections.Generic.KeyValuePair<int, int>(0, 1);
+        if (!DataManager.dicEpisodeDatas.TryGetValue("NONE", out var none))
+            DataManager.dicEpisodeDatas["NONE"] = none = new System.Collections.Generic.Dictionary<System.Collections.Generic.KeyValuePair<int, int>, stEpisode>();
+        bool added = none.TryAdd(episode, new stEpisode { m_Stages = new System.Collections.ArrayList() });
+        DataManager.dominions[901] = new stDominionData { episode = 1 };
+        DataManager.m_mapAdjutant["OfficerTest"] = new stAdjutantData();
+        DominionLootingScene.sTarget = default;
+        var officers = new stAdjutant[5];
+        for (int i = 1; i < 4; i++)
+            officers[i] = new stAdjutant { strDefaultKey = "OfficerTest", iTotalLDS = 100, iTotalFOR = 1, iTotalPOL = 2, iTotalINT = 3 };
+        var play = new DominionPlay();
+
+        try { play.SetDominionPlayInfo(901, officers, new int[6]); }
+        finally { if (added) none.Remove(episode); DataManager.dominions.Remove(901); DataManager.m_mapAdjutant.Remove("OfficerTest"); }
+
+        Assert.Equal((0, 1, 3, 2), ((int)Field(play, "leadership"), (int)Field(play, "strength"), (int)Field(play, "intelligence"), (int)Field(play, "politics")));
+    }
+
+    static T Child<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.AddComponent<T>();
+    }
+
+    // a looted dominion's hero: its level is shown before its name
+    [Fact]
+    public void AHeroSlotShowsTheHerosLevelBeforeItsName()
+    {
+        DataManager dataMgr = GameHost.Start();
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        DataManager.dicCharacterBasic["SlotHero"] = new stCharacterBasic { strIcon = "SlotFace", strNickName = "SlotHeroName" };
+        DataManager.m_mapFaceAlpha["SlotFace"] = new stFaceAlpha { m_strFaceImage = "SlotFace", m_strAlphaImage = "SlotAlpha" };
+        var slot = new GameObject("slot").AddComponent<NGUIDominionHeroSlot>();
+        slot.heroFaceTexture = Child<UITexture>(slot, "Face");
+        slot.heroFaceTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+        slot.starTexture = new[] { Child<UITexture>(slot, "Star") };
+        slot.heroNameLabel = Child<UILabel>(slot, "Name");
+
+        slot.SetInfo("SlotHero", 1, 7);
+
+        Assert.Equal("Lv.7 " + DataManager.TEXT("SlotHeroName"), slot.heroNameLabel.text);
+    }
+
+    // the barrack of a dominion whose reply held two barrack levels: both are shown
+    [Fact]
+    public void TheBarrackShowsADominionWithTwoBarracks()
+    {
+        GameHost.Start();
+        var go = new GameObject("barrack");
+        go.SetActive(false);
+        var barrack = go.AddComponent<NGUIDominionMainBarrack>();
+        barrack.noticeLabel = Child<UILabel>(barrack, "Notice");
+        barrack.barrackContents = new UIWidget[3];
+        for (int i = 0; i < 3; i++)
+        {
+            barrack.barrackContents[i] = Child<UIWidget>(barrack, "Content" + i);
+            Child<UILabel>(barrack.barrackContents[i], "LabelLevel");
+            Child<UIButton>(barrack.barrackContents[i], "ButtonContentON");
+            Child<UIButton>(barrack.barrackContents[i], "ButtonContentOFF");
+        }
+        go.SetActive(true);
+
+        barrack.SetBarrackInfo(new stDominion { nBarrackLevel = new[] { 2, 5 } }, new stDominionData { MaxReinforceBarrack = 5 });
+
+        UILabel[] levels = (UILabel[])Field(barrack, "levelLabels");
+        UIButton[] reinforce = (UIButton[])Field(barrack, "reinforceButtons");
+        Assert.Equal(("2", "5"), (levels[0].text, levels[1].text));
+        Assert.Equal((true, false), (reinforce[0].gameObject.activeSelf, reinforce[1].gameObject.activeSelf));
+    }
+
+    // a land's picture event of a positive kind plays the positive sound
+    [Fact]
+    public void APositiveLandEventPlaysThePositiveSound()
+    {
+        DataManager dataMgr = GameHost.Start();
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        dataMgr.bundleSound = AssetBundle.CreateFromFile("Sound_TW");
+        DataManager.DominionEvents["Harvest"] = new stDominionEvent { strKey = "Harvest", strEventType = "POSITIVE" };
+        var go = new GameObject("landEvent");
+        go.SetActive(false);
+        var landEvent = go.AddComponent<NGUIDominionLandEvent>();
+        landEvent.bgTexture = Child<UITexture>(landEvent, "Bg");
+        landEvent.eventTexture = Child<UITexture>(landEvent, "Event");
+        go.SetActive(true);
+        var land = new stDominionLand { _id = "L5" };
+        land.Event.strKey = "Harvest";
+
+        try
+        {
+            landEvent.SetInfo(new System.Collections.Generic.List<stDominionLand> { land }, null, null, null);
+            EngineLoop.RunFrames(1, 1f / 60f);
+        }
+        finally { DataManager.DominionEvents.Remove("Harvest"); }
+
+        string[] played = MainController.soundMgr.GetComponentsInChildren<AudioSource>().Where(s => s.clip != null).Select(s => s.clip.name).ToArray();
+        Assert.Equal(new[] { "Positive_Event" }, played);
+    }
 }
