@@ -1196,7 +1196,7 @@ public partial class Enemy : Human
 						SetTargetObject(gs.compDominionManager.myPlayers[gs.compDominionManager.myIndex].gameObject);
 					}else if (gs.clientzone != null)
 					{
-						SetTargetObject(gs.clientzone.myPlayers[gs.compDominionManager.myIndex].gameObject);
+						SetTargetObject(gs.clientzone.myPlayers[gs.clientzone.myIndex].gameObject);
 					}
 				}
 			}else if (enemySkillData[nLastSkill].strTarget == DataManager.ADJUTANT_SELF){

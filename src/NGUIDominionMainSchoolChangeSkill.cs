@@ -879,6 +879,7 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 		// The finish path shares this index with the instant path, so AdjutantChangeSkill resets
 		// the same slot.
 		immediatlyCompleteIndex = idx;
+		gem = 0;
 		NGUIWaitScreen.Begin();
 		MainController.dataMgr.SCV_ReqAdjutantFinishSkillChange(immediatlyCompleteIndex, AdjutantFinishChangeSkillCallback);
 	}

@@ -136,8 +136,8 @@ public class NGUIDominionPathFinder
     }
 
     /// <summary>
-    /// A node already waiting is replaced by the newer copy, and the older copy is marked closed so
-    /// it is not queued again.
+    /// A node already waiting keeps its copy, which was reached in no more steps; the newer copy is
+    /// not queued.
     /// </summary>
     void InsertOpenNode(DominionNode newNode)
     {
@@ -145,8 +145,6 @@ public class NGUIDominionPathFinder
         {
             if (m_listOpen[a].nodeIndex == newNode.nodeIndex)
             {
-                m_listClose.Add(m_listOpen[a]);
-                m_listOpen[a] = newNode;
                 return;
             }
         }
