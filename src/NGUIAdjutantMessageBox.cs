@@ -293,8 +293,8 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
             NGUITools.SetActive(popupBG.gameObject, false);
         }
 
-        // Only weapons with a positive ItemCode are shown. TroopWeaponEffect still runs in every
-        // case and needs enhanceItemItem.
+        // Only weapons with a positive ItemCode are shown, and only a shown weapon gets
+        // TroopWeaponEffect, which needs enhanceItemItem.
         if (troopsWeapon.WeaponInfo.ItemCode > 0)
         {
             enhanceItemItem = NGUITools.AddChild(resultPlace.gameObject, rewardItemPrefab).GetComponent<NGUIRewardItem>();
@@ -304,9 +304,9 @@ public class NGUIAdjutantMessageBox : MonoBehaviour
             enhanceItemItem.transform.localScale = new Vector3(1.5f, 1.5f, 1.3f);
 
             resultPlace.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
-        }
 
-        TroopWeaponEffect();
+            TroopWeaponEffect();
+        }
     }
 	
     /// <summary>

@@ -1229,8 +1229,8 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Parses the 5v5 rival. Each unit in "playAdju" is written, by position, into the player's PVP
-	/// deck array, so that array must be at least as long as the list.
+	/// Parses the 5v5 rival. Each unit in "playAdju" is written, by position, into the rival's slots
+	/// (OtherAdjutant), so that array must be at least as long as the list.
 	/// </summary>
 	private void SetAdjutantPVPRivalInfo( JSONNode rivalDataNode )
 	{

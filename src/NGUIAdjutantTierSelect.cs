@@ -151,7 +151,11 @@ public class NGUIAdjutantTierSelect : MonoBehaviour
 			return;
 		}
 
-		// Takes the first checked helper; this assumes at least one is checked when OK is pressed.
+		// With no helper checked the popup stays open for a pick or a cancel; else it takes the
+		// checked one.
+		if (m_arrCheckedAdjutants.Count == 0)
+			return;
+
 		string uuid = m_scvSelectAdjutant.CollectCheckedAdjutant()[0].strID;
 
 		// The callback fires only with both UUIDs present, but the popup closes either way.

@@ -575,4 +575,27 @@ public class AdjutantTests
         Assert.StartsWith("otherAdjutant", other[6].uid);
         Assert.Equal("Rival", DataManager.myAdjutantPVPInfo.szNickName);
     }
+
+    // the helper pick a mail's choice draw opens: OK with no helper checked keeps the popup open
+    // and reports no pick
+    [Fact]
+    public void HelperPickOkWithNothingCheckedKeepsThePopupAndReportsNoPick()
+    {
+        GameHost.Start();
+        DataManager.g_UserData = new stAccount();
+        DataManager.ms_userData.m_iAdjutantMaxCount = 10;
+        NGUIAdjutantTierSelect popup = Screen<NGUIAdjutantTierSelect>();
+        var list = NGUITools.AddChild(popup.gameObject, Resources.Load<GameObject>("NGUIPrefabs/NGUI_SelectAdjutant")).GetComponent<NGUISelectAdjutant>();
+        list.MakeList(new System.Collections.ArrayList { new stAdjutant { strID = "ADJ_1", strDefaultKey = "ADJ_1" } }, true);
+        Set(popup, "m_scvSelectAdjutant", list);
+        Set(popup, "m_BrokenUUID", "mail1");
+        bool picked = false;
+        popup.onSelectedCallback = (broken, uuid) => picked = true;
+
+        popup.OnSelectOk();
+        GameHost.RunUntil(() => popup == null, 30);
+
+        Assert.False(picked);
+        Assert.True(popup != null);
+    }
 }
