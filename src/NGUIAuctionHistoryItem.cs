@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// One row of the trade history; a row is skipped when its adjutant id equals the one already
-/// shown.
+/// One row of the trade history; a row is skipped when it is bound again to the record it
+/// already shows.
 /// </summary>
 public class NGUIAuctionHistoryItem : BaseListItem {
 
@@ -33,7 +33,7 @@ public class NGUIAuctionHistoryItem : BaseListItem {
 	
 	public void SetInfo(NGUIAuctionHistoryItemData _data)
 	{
-		if( data != null && data.stData.strKey == _data.stData.strKey )
+		if( data == _data )
 		{
 			return;
 		}

@@ -70,8 +70,8 @@ public class NGUIDeityBattleItem : BaseListItem
 			this.newRankingLabel.gameObject.SetActive(true);
 			UILabel uILabel = this.newRankingLabel;
 			string text;
-			// A grade of 0 shows the generic ranker text instead of the numeric rank.
-			if (info.EpisodeGrade == 0)
+			// A damage of 0 shows the generic ranker text instead of the numeric rank.
+			if (info.GuardianDamage == 0)
 			{
 				text = DataManager.TEXT("Guardian_ContributeRank_PlayRanker");
 			}
@@ -82,26 +82,29 @@ public class NGUIDeityBattleItem : BaseListItem
 			uILabel.text = text;
 		}
 		this.userNameLabel.text = string.Empty;
-		if (!string.IsNullOrEmpty(info.m_GuildName))
+		if (!string.IsNullOrEmpty(info.m_Name))
 		{
-			this.userNameLabel.text = info.m_GuildName;
+			this.userNameLabel.text = info.m_Name;
 		}
 		if (this.scoreLabel != null)
 		{
 			if (this.scoreLabel != null)
 			{
-				this.scoreLabel.text = string.Format(DataManager.TEXT("GuardianBattle_Score"), info.EpisodeGrade);
+				this.scoreLabel.text = string.Format(DataManager.TEXT("GuardianBattle_Score"), info.GuardianDamage);
 			}
 			if (this.empireNameLabel != null)
 			{
 				this.empireNameLabel.text = string.Empty;
 			}
 		}
-		// The button is disabled for the local player's own row. Nothing here enables it again, so
-		// a reused row stays disabled.
-		if (DataManager.GetUserData().EmpireName == info.m_GuildName)
+		// The button is disabled for the local player's own row and enabled again for any other.
+		if (DataManager.GetUserData().nickname == info.m_Name)
 		{
 			this.visitButton.enabled = false;
+		}
+		else
+		{
+			this.visitButton.enabled = true;
 		}
 	}
 

@@ -130,18 +130,17 @@ public class NGUIForgeRewardItem : BaseListItem
 		{
 			return;
 		}
-		// The child view is built only once per row. A later call with another id on a reused row
-		// only updates itemID, so icon, count and name stay those of the first item.
+		// The child view is built only once per row; a reused row shows the new item in it.
 		if (equipmentItem == null)
 		{
 			equipmentItem = NGUITools.AddChild(itemRoot.gameObject, equipmentItemPrefab).GetComponent<NGUIInvenEquipmentItem>();
 			equipmentItem.EnableCompareLabel(false);
-			stItem item = new stItem();
-			item.nItemID = itemList.nID;
-			item.count = count;
-			equipmentItem.SetItemData(item, false);
-			nameLabel.text = DataManager.TEXT(itemList.strItemNameKey);
 		}
+		stItem item = new stItem();
+		item.nItemID = itemList.nID;
+		item.count = count;
+		equipmentItem.SetItemData(item, false);
+		nameLabel.text = DataManager.TEXT(itemList.strItemNameKey);
 		itemID = id;
 	}
 
@@ -226,7 +225,7 @@ public class NGUIForgeRewardItem : BaseListItem
 	}
 
 	/// <summary>
-	/// Like SetItem, the first item fixes the view; equipItem is stored only on that first call.
+	/// The first item fixes the view; equipItem is stored only on that first call.
 	/// </summary>
 	public void SetEauipItem(stAdjutantEquipItem item)
 	{
@@ -250,14 +249,13 @@ public class NGUIForgeRewardItem : BaseListItem
 	{
 		rewardType = NGUIForgeRewardItem.ERewardType.ADJUTANT;
 		NGUITools.SetActive(iconFrame.gameObject, false);
-		// The slot is created once; on reuse the newly passed adjutant is not shown in it, only
-		// the name and stored value change.
+		// The slot is created once; a reused row shows the newly passed adjutant in it.
 		if (adjutantSlot == null)
 		{
 			adjutantSlot = NGUITools.AddChild(adjutantRoot.gameObject, adjutantSlotPrefab).GetComponent<NGUIAdjutantSlot>();
-			adjutantSlot.SetAdjutant(newAdjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
-			adjutantSlot.SetRewardStyle();
 		}
+		adjutantSlot.SetAdjutant(newAdjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
+		adjutantSlot.SetRewardStyle();
 		// The collider is turned off so the reward slot takes no taps.
 		BoxCollider boxCollider = adjutantSlot.gameObject.GetComponent<BoxCollider>();
 		if (boxCollider != null)

@@ -279,8 +279,8 @@ public class NGUIFriendItem : BaseListItem
 			
 			nStep = STEP_IMAGE_DOWNLOAD;
 
-			// 이미지 삽입
-			if(texture != null && null != profileImageTexture) {
+			// 이미지 삽입 (only while the cell still shows the friend of this URL)
+			if(texture != null && null != profileImageTexture && friendData.profileURL == URL) {
 				profileImageTexture.mainTexture = texture;
 			}
 			download.Dispose();

@@ -261,4 +261,46 @@ public class FriendTests
 
         Assert.Equal("Lv. 3", visit.nguiWidget.characterLevelLabel.text);     // Yubang, the first of their heroes
     }
+
+    // a row the list moves on to the next friend while the last friend's picture still downloads
+    [Fact]
+    public void APictureArrivingAfterTheRowMovedOnLeavesTheNextFriendsPicture()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = Reply;
+        DataManager.ProfileData.friendList = new List<object>();
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_FRIEND, 0);
+        Texture2D cached = new Texture2D(4, 4, TextureFormat.ARGB32, false, true);
+        MainController.Instance.GetFriendScene().dicMobProfileImage["http://pictures/b.png"] = cached;
+        string picture = Path.Combine(EngineLoop.DataFolder, "a.png");
+        File.WriteAllBytes(picture, new byte[] { 1 });
+
+        NGUIFriendItem row = MakeRow();
+        row.OnSetItemData(0, new stFriendData { userid = "a1", profileURL = picture });
+        row.OnSetItemData(0, new stFriendData { userid = "b1", profileURL = "http://pictures/b.png" });
+        EngineLoop.RunFrames(3, 1f / 60f);
+
+        Assert.Same(cached, row.profileImageTexture.mainTexture);
+    }
+
+    // the guardian's damage ranking (NGUIGuardianBattle's rows): a row that showed the player's own
+    // entry goes on to another player's, with their name and score, and lets them be visited
+    [Fact]
+    public void AGuardianRankingRowThatShowedThePlayerLetsTheNextPlayerBeVisited()
+    {
+        DataManager dataMgr = GameHost.Start();
+        GameHost.ReadShippedStringTable(dataMgr);
+        DataManager.g_UserData.nickname = "Me";
+        NGUIDeityBattleItem row = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_DeityBattleItem")).GetComponent<NGUIDeityBattleItem>();
+
+        row.OnSetItemData(0, new stRankData { nRank = 1, m_Name = "Me", GuardianDamage = 900 });
+        Assert.False(row.visitButton.enabled);
+        row.OnSetItemData(0, new stRankData { nRank = 2, m_Name = "Ann", GuardianDamage = 700 });
+
+        Assert.True(row.visitButton.enabled);
+        Assert.Equal("Ann", row.userNameLabel.text);
+        Assert.Equal("700 Pts", row.scoreLabel.text);
+    }
 }
