@@ -131,9 +131,7 @@ public partial class DataManager : MonoBehaviour
 		var bytes = File.ReadAllBytes(path);
 		request = AssetBundle.CreateFromMemory(bytes);
 		yield return request;
-		// Stores into the same field as the stage scene loader, so whichever finishes last
-		// replaces the other, while it raises the ETC scene flag.
-		bundleSceneStage = request.assetBundle;
+		bundleETCScene = request.assetBundle;
 		bytes = null;
 		isETCSceneReload = true;
 		Resources.UnloadUnusedAssets();

@@ -266,19 +266,18 @@ public partial class DataManager : MonoBehaviour {
 
             if ( charLvBonusData == null )
             {
-                // This return leaves the whole method, so heroes after this one get no bonus rows
-                // and nothing collected so far is copied back.
+                // This hero is passed over; the heroes after it still get their bonus rows.
                 DebugLog( "<color=orange>Can't read : " + strFileName + "</color>" );
-                return;
+                continue;
             }
 
             StringReader strReader = new StringReader( charLvBonusData.text );
 
             string strLineInfo;
             if ( ( strLineInfo = strReader.ReadLine() ) == null )
-                return;
+                continue;
             if ( ( strLineInfo = strReader.ReadLine() ) == null )
-                return;
+                continue;
 
             stCharacterBasic charData = iterDicCharacterBasic.Value;
 

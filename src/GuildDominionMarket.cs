@@ -71,7 +71,7 @@ public class GuildDominionMarket : ShopScene
             p.m_originalPrice = data.OriginalRESOURCE_Amount;
             p.m_price = data.nPrice;
             p.m_CountText = data.nCountText;
-            p.m_CountText = data.nCountText;
+            p.m_id = data.nID;
             p.m_priceType = data.priceType;
             p.OnClick = new NGUIShopItemData.OnClickPrice(OnClickPrice);
 

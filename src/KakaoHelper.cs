@@ -25,6 +25,7 @@ public class KakaoHelper : Singleton<KakaoHelper>
 	public static Action<string> _mDelegateUnLinkResponseSessionClosed;// eKakao_EventType_UnLinkResponseSessionClosed
 	public static Action<string> _mDelegateUnLinkResponseNotSignedUp;// eKakao_EventType_UnLinkResponseNotSignedUp
 	public static Action<string> _mDelegateUnLinkResponseFailure;	// eKakao_EventType_UnLinkResponseFailure
+	public static Action<string> _mDelegateUnLinkResponseSuccess;	// eKakao_EventType_UnLinkResponseSuccess
 
 	public static Action<string> _mDelegateInvitableFriendsFailure;	// eKakao_EventType_InvitableFriendsFailure
 	public static Action<string> _mDelegateInvitableFriendsSessionClosed;// eKakao_EventType_InvitableFriendsSessionClosed
@@ -397,23 +398,23 @@ public class KakaoHelper : Singleton<KakaoHelper>
 		}
 		else if (msg == "onUnLinkResponseNotSignedUp") //eKakao_EventType_UnLinkResponseNotSignedUp
 		{
-			if (_mDelegateUnLinkResponseSessionClosed != null)
-			{
-				_mDelegateUnLinkResponseSessionClosed (result);
-			}
-		}
-		else if (msg == "onUnLinkResponseFailure") //eKakao_EventType_UnLinkResponseFailure
-		{
 			if (_mDelegateUnLinkResponseNotSignedUp != null)
 			{
 				_mDelegateUnLinkResponseNotSignedUp (result);
 			}
 		}
-		else if (msg == "onUnLinkResponseSuccess") //eKakao_EventType_UnLinkResponseSuccess
+		else if (msg == "onUnLinkResponseFailure") //eKakao_EventType_UnLinkResponseFailure
 		{
 			if (_mDelegateUnLinkResponseFailure != null)
 			{
 				_mDelegateUnLinkResponseFailure (result);
+			}
+		}
+		else if (msg == "onUnLinkResponseSuccess") //eKakao_EventType_UnLinkResponseSuccess
+		{
+			if (_mDelegateUnLinkResponseSuccess != null)
+			{
+				_mDelegateUnLinkResponseSuccess (result);
 			}
 		}
 		else if (msg == "onInvitableFriendsFailure") //eKakao_EventType_InvitableFriendsFailure

@@ -2644,7 +2644,8 @@ public class TitleScene : UIController
 					bResult = true;
 				}
 
-				if(bResult == true)
+				// The reply comes over plain HTTP, so only a link on the host it was read from is offered.
+				if(bResult == true && strLinkURL.StartsWith(cBaseCdnURL, StringComparison.Ordinal))
 				{
 					string titleText = DataManager.TEXT("Notice2");
 					string bodyText = DataManager.TEXT("DownloadNewClient");

@@ -35,4 +35,31 @@ public class TablesTests
             dataMgr.ReadTablesFromBundleOrLocal(false);
         }
     }
+
+    // a hero with no level table of its own (Yubang, the table's first) is passed over, and the
+    // heroes after it still get their level stats
+    [Fact]
+    public void AHeroWithoutItsLevelTableLeavesTheNextHeroesTheirLevelStats()
+    {
+        DataManager dataMgr = GameHost.Start();
+        string[] tables = { "Table/CharacterBasic.txt", "Table/CharacterLvBonus_Jangryo.txt" };
+        Directory.CreateDirectory(Path.Combine(EngineLoop.ResourcesFolder, "Table"));
+        foreach (string table in tables)
+            File.Copy(Path.Combine(Shipped(), table), Path.Combine(EngineLoop.ResourcesFolder, table), true);
+        Resources.UnloadUnusedAssets();
+        try
+        {
+            dataMgr.ReadCharacterBasicTable(false);
+            dataMgr.ReadCharacterLvBonus(false);
+            Assert.True(DataManager.GetBasicCharacter("Jangryo", out stCharacterBasic jangryo));
+            Assert.Equal(100f, (float)jangryo.fStatBase_HP[1]);
+        }
+        finally
+        {
+            foreach (string table in tables)
+                File.Delete(Path.Combine(EngineLoop.ResourcesFolder, table));
+            Resources.UnloadUnusedAssets();
+            dataMgr.ReadCharacterBasicTable(false);
+        }
+    }
 }

@@ -223,6 +223,54 @@ public class TitleLoginTests
         Assert.Equal(E_SCENE.eSCENE_LOBBY, MainController.eReserveSCENE);
     }
 
+    // the new-client check the title makes once the patch is in: its reply comes over plain HTTP,
+    // so a newer version is offered only with a download link on the CDN host it was read from
+    [Fact]
+    public void ANewerClientIsOfferedOnlyWithALinkOnTheCdnHost()
+    {
+        GameHost.Start();
+        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "Bundles"));
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "Bundles", "Table.android.bundle"), "x");   // the patch is in
+        var offered = new List<bool>();
+        foreach (string host in new[] { "http://elsewhere.example/", CdnHost.Server.Url })
+        {
+            CdnHost.Serve(form => form["path"] switch
+            {
+                "/patch_aws/TKConfig-Android.html" => "{\"HTTPAsync\":0}",
+                "/patch_aws/PatchList-Taiwan.html" => "PatchList\n" + PatchManager.PATCH_VERSION + "\tTable\t1\tc2",
+                "/patch_aws/Client-Patch-Taiwan.html" => "9.00.000\t" + host + "client",
+                _ => "",
+            });
+            NGUIMessageBox._kMsgBoxUser.Clear();
+            var title = (TitleScene)UnityEngine.Object.Instantiate(Resources.Load<TitleScene>("UIScenes/Title"));
+            Assert.True(GameHost.RunUntil(() => Protocols(CdnHost.Server).Contains("/patch_aws/Client-Patch-Taiwan.html")));
+            GameHost.RunUntil(() => false, 300);
+            offered.Add(NGUIMessageBox._kMsgBoxUser.Any(b => b.label.text == DataManager.TEXT("DownloadNewClient")));
+            UnityEngine.Object.DestroyImmediate(title.gameObject);
+        }
+        Assert.Equal(new[] { false, true }, offered);
+    }
+
+    // the sign-in plug-in's answers to an unlink reach the handler of their own outcome
+    [Fact]
+    public void ThePlugInsUnlinkAnswersReachTheHandlersOfTheirOwnOutcome()
+    {
+        var heard = new List<string>();
+        KakaoHelper._mDelegateUnLinkResponseNotSignedUp = r => heard.Add("not signed up");
+        KakaoHelper._mDelegateUnLinkResponseFailure = r => heard.Add("failure");
+        KakaoHelper._mDelegateUnLinkResponseSuccess = r => heard.Add("success");
+        try
+        {
+            foreach (string msg in new[] { "onUnLinkResponseNotSignedUp", "onUnLinkResponseFailure", "onUnLinkResponseSuccess" })
+                KakaoHelper.Instance.OnKakaoCallback("{\"msg\":\"" + msg + "\"}");
+            Assert.Equal(new[] { "not signed up", "failure", "success" }, heard);
+        }
+        finally
+        {
+            KakaoHelper._mDelegateUnLinkResponseNotSignedUp = KakaoHelper._mDelegateUnLinkResponseFailure = KakaoHelper._mDelegateUnLinkResponseSuccess = null;
+        }
+    }
+
     [Fact]
     public void AGuestTheServerDoesNotKnowIsSignedUpAgainUntilTheSignUpTakes()
     {
