@@ -362,7 +362,7 @@ public class AdjutantBookScene : UIController
 			DataManager.DebugLog("<color=red>RequestAdjutantSpecialListCallback_Internal : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(delegate
 			{
-				MainController.dataMgr.SCV_RequestAdjutantBookList(RequestAdjutantListCallback_Internal);
+				MainController.dataMgr.SCV_RequestAdjutantSpecialBookList(RequestAdjutantSpecialListCallback_Internal);
 			}));
 		}
 		else if (response.isDone)

@@ -179,12 +179,17 @@ public class NGUIGotchaAdjutantResult : MonoBehaviour
                 else if (stAdjData.grade == DataManager.R)
                     effectIndex = 3;
 
-                // Without the empty-array and null-bundle checks of the single overload, an empty
-                // frontEffects or a failed load throws here.
+                // As in the single overload, an empty frontEffects or a failed load gives no effect.
                 if (effectIndex >= frontEffects.Length)
                     effectIndex = frontEffects.Length - 1;
+                if (effectIndex < 0)
+                    continue;
 
-                effect[i] = (GameObject)Instantiate(MainController.dataMgr.LoadFXObj(frontEffects[effectIndex]));
+                GameObject bundle = MainController.dataMgr.LoadFXObj(frontEffects[effectIndex]);
+                if (bundle == null)
+                    continue;
+
+                effect[i] = (GameObject)Instantiate(bundle);
                 effect[i].transform.parent = arrayAdjutantCard[i].nguiWidget.frontTexture.transform;
                 effect[i].layer = fxCamera.gameObject.layer;
                 
@@ -198,10 +203,11 @@ public class NGUIGotchaAdjutantResult : MonoBehaviour
 
         cardGrid.Reposition();
 
-        // Each effect[i] is only set when frontEffects is not null; otherwise this loop
-        // dereferences null.
+        // effect[i] stays null for a card without an effect.
         for(int i = 0; i < arrayAdjutantCard.Length; i++)
         {
+            if (effect[i] == null)
+                continue;
             Vector3 uiFrontPos = arrayAdjutantCard[i].transform.localPosition;
             Vector3 fxBackPos_temp = uiFrontPos * itemScale;
             Vector3 fxBackPos = fxBackPos_temp - uiFrontPos;

@@ -73,16 +73,15 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 				// with the same ID, or not at all if none matches.
 				if (DataManager.m_alnojangList[j].iD == DataManager.AccountInfo.nojangInfo.rcvlist[i].idx)
 				{
-					nguigrowthPakageItemData.packageTxIdx = DataManager.AccountInfo.nojangInfo.rcvlist[j].idx;
+					nguigrowthPakageItemData.packageTxIdx = DataManager.AccountInfo.nojangInfo.rcvlist[i].idx;
 					nguigrowthPakageItemData.packageTxCategory = 1;
 					nguigrowthPakageItemData.packageTxType = DataManager.m_alnojangList[j].rewardType;
-					nguigrowthPakageItemData.packageTxCorrectedScore = DataManager.AccountInfo.nojangInfo.rcvlist[j].point;
+					nguigrowthPakageItemData.packageTxCorrectedScore = DataManager.AccountInfo.nojangInfo.rcvlist[i].point;
 					nguigrowthPakageItemData.packageTxValue = DataManager.m_alnojangList[j].param;
-					nguigrowthPakageItemData.packageTxState = DataManager.AccountInfo.nojangInfo.rcvlist[j].rcv;
+					nguigrowthPakageItemData.packageTxState = DataManager.AccountInfo.nojangInfo.rcvlist[i].rcv;
 					nguigrowthPakageItemData.packageTxValueNameKey = DataManager.m_alnojangList[j].paramName;
 					nguigrowthPakageItemData.OnClick = new NGUIGrowthPakageItemData.OnReceiveClick(this.OnClickItemReceive);
-					// Overwrites the state set from index j a few lines up, so the final state
-					// comes from the matched entry i.
+					// Sets the state again from the same matched entry i.
 					nguigrowthPakageItemData.packageTxState = DataManager.AccountInfo.nojangInfo.rcvlist[i].rcv;
 					if (nguigrowthPakageItemData.packageTxType != "JEWEL")
 					{
@@ -192,18 +191,18 @@ public class NGUIGrowthPakageTry_KaKao : NGUIGrowthPakageBase
 					// without another account request.
 					DataManager.AccountInfo.nojangInfo.rcvlist[i].rcv = 1;
 					this.SetData();
-					// The table row is read at the receive-list position i, so the notice text
-					// assumes both lists share the same order.
-					if (DataManager.m_alnojangList[i].rewardType == "JEWEL")
+					// The notice text comes from the table row with the claimed entry's ID.
+					NojangRewardData reward = DataManager.m_alnojangList.Find(r => r.iD == this.requestedPackageIdx);
+					if (reward.rewardType == "JEWEL")
 					{
 						string title = DataManager.TEXT("Notice_title");
-						string msg = string.Format(DataManager.TEXT("Growup Jewel {0}"), DataManager.m_alnojangList[i].param.ToString());
+						string msg = string.Format(DataManager.TEXT("Growup Jewel {0}"), reward.param.ToString());
 						NGUIMessageBox.CreateMessageBox(title, msg, NGUIMessageBox.EMessageBoxType.eMBT_CONFIRM, false, null);
 					}
 					else
 					{
 						stShopData stShopData;
-						if (DataManager.GetShopData(DataManager.m_alnojangList[i].param, out stShopData))
+						if (DataManager.GetShopData(reward.param, out stShopData))
 						{
 							string title2 = DataManager.TEXT("Notice_title");
 							string msg2 = DataManager.TEXT("AdjutantBook_Reward_Mail");
