@@ -69,10 +69,8 @@ public class NGUIGuardianBattleFriends : UIController {
         {
             DataManager.DebugLog("<color=red>GuardianIntroInfoCallback : Cannot Connect to Server</color>");
 
-            // The retry calls SCV_GuardianIntroInfo, not the SCV_GuardianFriendIntroInfo used by
-            // OnProcessIntro, but routes its reply into this same callback.
             RetryConnectMessageBox(new EventDelegate(() => {
-                MainController.dataMgr.SCV_GuardianIntroInfo(GuardianFriendIntroInfoCallback);
+                MainController.dataMgr.SCV_GuardianFriendIntroInfo(GuardianFriendIntroInfoCallback);
             }));
         }
         else
@@ -369,7 +367,7 @@ public class NGUIGuardianBattleFriends : UIController {
             DataManager.DebugLog("<color=red>GuardianFriendCreateCallback : Cannot Connect to Server</color>");
 
             RetryConnectMessageBox(new EventDelegate(() => {
-                MainController.dataMgr.SCV_GuardianIntroInfo(GuardianFriendIntroInfoCallback);
+                MainController.dataMgr.SCV_GuardianFriendIntroInfo(GuardianFriendIntroInfoCallback);
             }));
         }
         else

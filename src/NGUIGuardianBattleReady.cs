@@ -267,7 +267,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 		// Only one selection popup is kept; an existing one is removed before a new child is made.
 		if(adjutantSelectInstance != null)
 		{
-			Destroy (adjutantSelectInstance);
+			Destroy (adjutantSelectInstance.gameObject);
 			adjutantSelectInstance = null;
 		}
 		
@@ -364,13 +364,13 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 	{
 		NGUIWaitScreen.End();
 		
-		// Any error code shows a retry box with no close button; retrying sends the intro info
-		// request back to this same callback.
+		// Any error code shows a retry box with no close button; retrying sends the deck save
+		// request again to this same callback.
 		if(proxy.error != null)
 		{
 			DataManager.DebugLog("<color=red>GuardianIntroInfoCallback : Cannot Connect to Server</color>");
 			RetryConnectMessageBox(new EventDelegate(() => {
-				MainController.dataMgr.SCV_GuardianIntroInfo(GuardianDeckSaveCallback);
+				MainController.dataMgr.SCV_GuardianDeckSave(GuardianDeckSaveCallback);
 				return;}
 				));			
 			return;
@@ -426,7 +426,7 @@ public class NGUIGuardianBattleReady : MonoBehaviour {
 
 	void Retry()
 	{
-		MainController.dataMgr.SCV_GuardianIntroInfo(GuardianDeckSaveCallback);
+		MainController.dataMgr.SCV_GuardianDeckSave(GuardianDeckSaveCallback);
 	}
 
 }

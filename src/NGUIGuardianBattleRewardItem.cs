@@ -257,9 +257,7 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 	
 	public void SetCrystalItem( int value )
 	{
-		// The crystal setter records its type as RICE, so GetRewardType cannot tell crystal from
-		// rice.
-		rewardType = NGUIRewardItem.ERewardType.RICE;
+		rewardType = NGUIRewardItem.ERewardType.CRYSTAL;
 		
 		texture.mainTexture = Resources.Load<Texture2D>("Images/UI/New/UI_Common_Crystal_Icon");
 		

@@ -373,7 +373,8 @@ public class NGUIGuildMemberListItem : BaseListItem
 			}
 			saveTexture = new Texture2D(this.profileTexture.width, this.profileTexture.height, TextureFormat.ARGB32, false, true);
 			www.LoadImageIntoTexture(saveTexture);
-			if (saveTexture != null && this.profileTexture != null)
+			// only while the row still shows the member of this URL
+			if (saveTexture != null && this.profileTexture != null && this.m_kMemberData.accountProfileURL == _imageURL)
 			{
 				this.profileTexture.mainTexture = saveTexture;
 			}

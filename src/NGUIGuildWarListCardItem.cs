@@ -38,13 +38,12 @@ public class NGUIGuildWarListCardItem : BaseListItem
 		
 		string rankString = "UI_Panel_D";
 		
-		// Each rank maps to the frame one step above it: D shows C, C shows B, B shows A; other
-		// ranks keep D.
-		if ((int)_adjInfoData.grade == DataManager.RANK_D) {
+		// Each rank shows its own frame; other ranks keep D.
+		if ((int)_adjInfoData.grade == DataManager.RANK_C) {
 			rankString = "UI_Panel_C";
-		} else if ((int)_adjInfoData.grade == DataManager.RANK_C) {
-			rankString = "UI_Panel_B";
 		} else if ((int)_adjInfoData.grade == DataManager.RANK_B) {
+			rankString = "UI_Panel_B";
+		} else if ((int)_adjInfoData.grade == DataManager.RANK_A) {
 			rankString = "UI_Panel_A";
 		} else if ((int)_adjInfoData.grade == DataManager.RANK_SP) {
 			rankString = "UI_Panel_SP";

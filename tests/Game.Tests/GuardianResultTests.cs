@@ -6,7 +6,8 @@
 // left (DataManager.stMobRaidInfoPVP), and its confirm reloads the inventory and goes to the lobby
 // with the friends' guardian mode's code. The friends' guardian's battle screen: a fallen guardian
 // whose rewards are counted offers its reward (GET_FRIEND_GUARDIAN_REWARD, the mail notice), and one
-// the player waits to join again offers the rebirth, whose yes resets the wait for rubies.
+// the player waits to join again offers the rebirth, whose yes resets the wait for rubies. The
+// friends' guardians' list that could not be asked asks for the same list again on the retry.
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -184,6 +185,40 @@ public class GuardianResultTests
         finally
         {
             DataManager.dicUITextData.Remove("AdjutantBook_Reward_Mail");
+            Object.DestroyImmediate(holder);
+        }
+    }
+
+    [Fact]
+    public void TheFriendsGuardiansListThatFailedToConnectIsAskedAgainOnTheRetry()
+    {
+        DataManager dataMgr = GameHost.Start();
+        // no guardian table: the reply's guardians are listed without their mob rows
+        DataManager.dicMobRaid.Clear();
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        // the first ask finds no server (a failed answer); later the friends' list is answered
+        bool down = true;
+        server.Reply = form => down || form["protocolNo"] != "REQ_FRIEND_GUARDIAN_LIST" ? throw new IOException()
+            : "{\"result\":1,\"guardianInfo\":{\"guardianList\":[{\"guardianCondition\":10,\"guardianUID\":\"U1\",\"guardianID\":\"Guardian_RedBird\",\"guardianLevel\":1}]}}";
+        var holder = new GameObject("holder");
+        try
+        {
+            var friends = NGUITools.AddChild(holder, Resources.Load<GameObject>("UIScenes/GuardianBattleFriends")).GetComponent<NGUIGuardianBattleFriends>();
+            NGUIMessageBox retry = null;
+            Assert.True(GameHost.RunUntil(() => (retry = NGUIMessageBox._kMsgBoxUser.LastOrDefault(b => b != null && b.label.text == DataManager.TEXT("Disconnect server. retry connect."))) != null));
+            down = false;
+
+            EventDelegate.Execute(retry.transform.Find("TextureMessageBox/ButtonConfirm").GetComponent<UIButton>().onClick);
+
+            Assert.True(GameHost.RunUntil(() => server.Requests.Count == 2));
+            Assert.Equal("REQ_FRIEND_GUARDIAN_LIST", server.Requests[1]["protocolNo"]);
+            Assert.True(GameHost.RunUntil(() => friends.participateListObj.GetDataList()?.Count == 1));
+            Assert.Equal("U1", ((NGUIGuardianFriendsItemData)friends.participateListObj.GetDataList()[0]).rGuardianData.UID);
+        }
+        finally
+        {
             Object.DestroyImmediate(holder);
         }
     }

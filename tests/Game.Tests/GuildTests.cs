@@ -8,7 +8,7 @@ using Xunit;
 // details (a member), the replies go through stGuildData's parser into the lists and the guild
 // data the screens read; leaving goes through the management popup, and closing it shows the
 // guild anew in place; the guild war's lands reply
-// picks the dominion blessing from the corps buff table.
+// picks the dominion blessing from the corps buff table. A member row keeps its member's picture.
 public class GuildTests
 {
     static T Open<T>(string path) where T : Component
@@ -236,5 +236,29 @@ public class GuildTests
         lands = "{\"landIndex\":1,\"Owner\":\"\"}";
         dataMgr.SCV_GetCorpsLandInfo(lobby.GetCorpsLandInfoCallback);
         Assert.True(GameHost.RunUntil(() => DataManager.guildWar.vBuff.ID == 0));
+    }
+
+    // a member row the list moves on to the next member while the last member's picture still downloads
+    [Fact]
+    public void APictureArrivingAfterTheMemberRowMovedOnLeavesTheNextMembersPicture()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1,\"data\":[]}";
+        DataManager.ProfileData.friendList = new List<object>();
+        // the pictures are kept (and downloaded) while the friend screen is open
+        MainController.Instance.OnMessage(eMESSAGE.eMSG_CHANGE_SCENE, (int)E_SCENE.eSCENE_FRIEND, 0);
+        Texture2D cached = new Texture2D(4, 4, TextureFormat.ARGB32, false, true);
+        MainController.Instance.GetFriendScene().dicKakaoFriendTexture["http://pictures/b.png"] = cached;
+        string picture = Path.Combine(EngineLoop.DataFolder, "a.png");
+        File.WriteAllBytes(picture, new byte[] { 1 });
+        var row = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_GuildMemberItem")).GetComponent<NGUIGuildMemberListItem>();
+
+        row.OnSetItemData(0, new stGuildMemberData { memberId = "a1", accountProfileURL = picture });
+        row.OnSetItemData(0, new stGuildMemberData { memberId = "b1", accountProfileURL = "http://pictures/b.png" });
+        EngineLoop.RunFrames(3, 1f / 60f);
+
+        Assert.Same(cached, row.profileTexture.mainTexture);
     }
 }
