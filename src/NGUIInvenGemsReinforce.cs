@@ -119,8 +119,8 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 		}	
 		equipItem.SetItemData(selItem, false);
 		
-		// Resetting to zero here means the stat diffs below compare against an unreinforced item,
-		// not the item's current level.
+		// Zero here is for the result view, which measures its gain against the item's stats; the
+		// preview's stat diffs below start from the item's own count.
 		oldReinforceCount = 0;			
 		resultReinforceCount = selItem.nRefine;
 		resultReinforceExp = 0.0f;
@@ -171,7 +171,7 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 	private void	RefreshReinforceExp()
 	{
 		// Current item experience plus all pending experience decides the previewed level.
-		GetResultReinforce(selItem.nRefine+sumReinforceExp, out resultReinforceExp, out resultReinforceCount);
+		GetResultReinforce(selItem.fExp+sumReinforceExp, out resultReinforceExp, out resultReinforceCount);
 		float ratio = 0.0f;
 		// Ratio is progress inside the current band; with level-2 thresholds, 40 experience at
 		// count 2 gives (40-30)/(60-30) = 33%.
@@ -203,7 +203,7 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 		{
 			// Per-level gain is rounded up, so a 25 ATT weapon at a 10% ratio gains 3 per level,
 			// not 2.5.
-			oldAtt = itemList.nATT + Mathf.CeilToInt((float)itemList.nATT * finalRatio) * oldReinforceCount;
+			oldAtt = itemList.nATT + Mathf.CeilToInt((float)itemList.nATT * finalRatio) * selItem.nRefine;
 			upgrade = itemList.nATT + Mathf.CeilToInt((float)itemList.nATT * finalRatio) * resultReinforceCount;
 			float diffATT = upgrade - oldAtt;
 			ATTArrow.SetArrow(diffATT);
@@ -222,11 +222,11 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 		}
 		else if(iPos == (int)InventoryScene.EquipPos.TOP)
 		{
-			oldAtt = itemList.nATT + Mathf.CeilToInt((float)itemList.nATT * finalRatio) * oldReinforceCount;
+			oldAtt = itemList.nATT + Mathf.CeilToInt((float)itemList.nATT * finalRatio) * selItem.nRefine;
 			upgrade = itemList.nATT + Mathf.CeilToInt((float)itemList.nATT * finalRatio) * resultReinforceCount;
 			float diffATT = upgrade - oldAtt;
 
-			oldHp = itemList.nHP + Mathf.CeilToInt((float)itemList.nHP * finalRatio) * oldReinforceCount;
+			oldHp = itemList.nHP + Mathf.CeilToInt((float)itemList.nHP * finalRatio) * selItem.nRefine;
 			upgrade = itemList.nHP + Mathf.CeilToInt((float)itemList.nHP * finalRatio) * resultReinforceCount;
 			float diffHP = upgrade - oldHp;
 
@@ -244,7 +244,7 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 		}
 		else if(iPos == (int)InventoryScene.EquipPos.BOTTOM)
 		{
-			oldDef = itemList.nDEF + Mathf.CeilToInt((float)itemList.nDEF * finalRatio) * oldReinforceCount;
+			oldDef = itemList.nDEF + Mathf.CeilToInt((float)itemList.nDEF * finalRatio) * selItem.nRefine;
 			upgrade = itemList.nDEF + Mathf.CeilToInt((float)itemList.nDEF * finalRatio) * resultReinforceCount;
 			float diffDEF = upgrade - oldDef;
 
@@ -262,7 +262,7 @@ public class NGUIInvenGemsReinforce : MonoBehaviour {
 		}
 		else if(iPos == (int)InventoryScene.EquipPos.ACCESSARY)
 		{
-			oldHp = itemList.nHP + Mathf.CeilToInt((float)itemList.nHP * finalRatio) * oldReinforceCount;
+			oldHp = itemList.nHP + Mathf.CeilToInt((float)itemList.nHP * finalRatio) * selItem.nRefine;
 			upgrade = itemList.nHP + Mathf.CeilToInt((float)itemList.nHP * finalRatio) * resultReinforceCount;
 			float diffHP = upgrade - oldHp;
 

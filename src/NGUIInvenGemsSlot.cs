@@ -115,8 +115,9 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
                     continue;
                 }
 
-                // Each matched slot uses up one from the shared dictionary; at zero the key is
-                // removed, so later slots asking for the same gem stop matching.
+                // Each matched slot uses up one from the shared dictionary (once: the first
+                // matching entry ends the search); at zero the key is removed, so later slots
+                // asking for the same gem stop matching.
                 --count;
                 if (count <= 0)
                 {
@@ -170,6 +171,7 @@ public class NGUIInvenGemsSlot : MonoBehaviour {
                 possibleEquipPlusTexture.gameObject.SetActive(false);
                 impossibleEquipPlusTexture.gameObject.SetActive(false);
                 gemsLabel.gameObject.SetActive(true);
+                return;
             }
         }
     }

@@ -54,10 +54,11 @@ public class NGUIPromotionReward : TKPopup
 		if (DataManager.PromotionDataTable.TryGetValue(afterLevel, out afterData) == false)
 			Debug.Log("PromotionData Load Error!");
 
-		string year = "2015";
-		string month = "5";
-		string day = "12";
-		// The rank-down text shows a fixed date, the given name and the previous rank.
+		string year = DataManager.dtNow.Year.ToString();
+		string month = DataManager.dtNow.Month.ToString();
+		string day = DataManager.dtNow.Day.ToString();
+		// The rank-down text shows today's date (the check that finds the demotion runs now), the
+		// given name and the previous rank.
 		NGUIWidgets.mainTextLabel.text = string.Format(DataManager.TEXT("PromotionDownText"), 
 		                                               string.Format(DataManager.TEXT("Date"), year, month, day),
 		                                               strName,

@@ -634,10 +634,10 @@ public class NGUIQuestListItem : BaseListItem
 				else
 				{
 					// 완료 시간
-					DateTime kReq_Time = originData.myQuest.timeGetQuest.AddSeconds(30.0);
-					// The finish time is the dispatch start plus a fixed 30 seconds, compared
-					// against server time after converting to local time; the same 30 seconds is
-					// added to the denominator below so the bar spans the whole wait.
+					DateTime kReq_Time = originData.myQuest.timeFinishDispatch.AddSeconds(30.0);
+					// The finish time is the dispatch's end plus the 30 seconds IsDisptachComplete
+					// adds, compared against server time after converting to local time; the same
+					// 30 seconds is added to the denominator below so the bar spans the whole wait.
 					TimeSpan timeGap = kReq_Time.ToLocalTime() - DataManager.serverTime;
 
 					// The gap shrinks toward zero as the finish time nears, so the bar runs from

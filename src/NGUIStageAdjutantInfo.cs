@@ -1567,7 +1567,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns -1 with no dispatch info or an inactive quest, 1 once start + 30 s has passed, and
+	/// Returns -1 with no dispatch info or an inactive quest, 1 once finish + 30 s has passed, and
 	/// otherwise 0, storing the time left in CheckIterval.
 	/// </summary>
 	private int CheckDispatchTime()
@@ -1576,7 +1576,7 @@ public class NGUIStageAdjutantInfo : MonoBehaviour
 		{
 			return -1;
 		}
-		DateTime t = this.myQuest.timeGetQuest.ToLocalTime().AddSeconds(30.0);
+		DateTime t = this.myQuest.timeFinishDispatch.ToLocalTime().AddSeconds(30.0);
 		if (t < DataManager.serverTime)
 		{
 			return 1;

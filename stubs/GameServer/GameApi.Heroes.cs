@@ -102,7 +102,7 @@ public partial class GameApi
             }
             // a worn item (by its table id) reinforced with the counts of the material stacks named:
             // each one gives its level as exp, and the item reaches the reinforce count the game's
-            // reinforce view shows for its count and that exp (steps of 5, 10, 15, 20, 25 times its
+            // reinforce view shows for its exp and that gain (steps of 5, 10, 15, 20, 25 times its
             // own level, at most 5); none named is refused. The reply is the item and the material
             // stacks left
             case "REINFORCE_ITEM":
@@ -122,7 +122,7 @@ public partial class GameApi
                     gain += ItemLevel(u.stack.Id) * u.count;
                 }
                 int level = ItemLevel(item.Id), steps = 0;
-                for (int need = 0; steps < 5 && item.Refine + gain >= (need += 5 * (steps + 1) * level); ) steps++;
+                for (int need = 0; steps < 5 && item.Exp + gain >= (need += 5 * (steps + 1) * level); ) steps++;
                 item.Refine = steps;
                 item.Exp += gain;
                 var left = new JsonArray(used.Select(u => u.stack).Distinct().Where(i => i.Count > 0).Select(ItemData).ToArray());

@@ -309,6 +309,39 @@ public class HeroItemTests
     }
 
     [Fact]
+    public void TheReinforceViewOfAReinforcedItemStartsFromItsOwnExpAndCount()
+    {
+        StartWithItemTables(out stCharacter hero);
+        // the Steel Sword (level 1: steps at 5, 15, 30 exp) at +2 with 20 exp
+        hero.curEquip[0] = new stItem { ID = "w1", nItemID = 100102, nRefine = 2, fExp = 20 };
+        OpenGemsScreen(0);
+        NGUIInvenGems gems = InventoryScene.GetInstance().invenGems;
+
+        gems.SendMessage("OnClickGemsEquipmentReinforce");
+        Assert.Equal("[ff6224]Reinforce +2[-]", gems.gemsReinforce.reinforceCountLabel.text);
+
+        // 10 exp more reaches the third step
+        gems.gemsReinforce.SetGainReinforceExp(10);
+        Assert.Equal("[ff6224]Reinforce +3[-]", gems.gemsReinforce.reinforceCountLabel.text);
+    }
+
+    [Fact]
+    public void TwoRubyEntriesFillBothRubySocketsOfTheOldItemsTab()
+    {
+        StartWithItemTables(out stCharacter hero);
+        hero.curEquip[0] = new stItem { ID = "w1", nItemID = 100102 };
+        // the Iron Sword before it: Ruby, Sapphire, Ruby sockets, all empty
+        hero.oldEquip[0] = new stItem { ID = "o1", nItemID = 100101 };
+        DataManager.g_UserData.arrItem.Add(new stItem { ID = "g1", nItemID = 200001, count = 1 });
+        DataManager.g_UserData.arrItem.Add(new stItem { ID = "g2", nItemID = 200001, count = 1 });
+        NGUIInvenGemsEquipment equipment = OpenGemsScreen(0);
+
+        equipment.RefreshPrevItem();
+
+        Assert.Equal(new[] { "Owned", "", "Owned" }, equipment.invenGemsSlot.Take(3).Select(g => g.gemsLabel.text));
+    }
+
+    [Fact]
     public void TheHerosUpgradePanelRaisesTheGradeForTheTablesGoldOnTheServersYes()
     {
         DataManager dataMgr = StartWithItemTables(out stCharacter hero);
