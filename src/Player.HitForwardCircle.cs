@@ -854,7 +854,7 @@ public partial class Player : Human
 
 	/// <summary>
 	/// Dominion circle. Unlike the forward dominion variant it has no bTest or usable-item early
-	/// return. The target list stays null when neither dominion info exists.
+	/// return. The target list stays empty when neither dominion info exists.
 	/// </summary>
 	protected void HitCircleDominion(float fHitRange = 0f, int nSKID = 0)
 	{
@@ -876,7 +876,7 @@ public partial class Player : Human
 			fRange = fHitRange;
 		}
 		
-		Human[] targetList = null;
+		Human[] targetList = new Human[0];
 		
 		// The attack side takes priority when both infos are present.
 		if (scene.mDominionAttackInfo != null)

@@ -22,7 +22,7 @@ public class Thunder : MonoBehaviour
 
 		tickSound = Random.Range( 0.3f , 2f );
 
-		TERM_LIFE = Mathf.Max( 1f, 1f );
+		TERM_LIFE = Mathf.Max( 1f, tickSound );
 	}
 
 	void Update() 
@@ -38,7 +38,7 @@ public class Thunder : MonoBehaviour
 			lightHuman.intensity = fRatio * LIGHT_INTENSITY;
 		}
 
-		if(tickSound > 0f && MainController.curTime > tickSound)
+		if(tickSound > 0f && fElapsedTime > tickSound)
 		{
 			MainController.soundMgr.PlaySoundInResource( "Thunder", 1f );
 			tickSound = 0f;

@@ -673,8 +673,8 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 		if (lobbyScene != null)
 		{
 			Singleton<TutorialUIManager>.Instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
+			lobbyScene.RunOverlapScene(lobbyScene.nguiWidget.InvenScenePrefab);
 		}
-		lobbyScene.RunOverlapScene(lobbyScene.nguiWidget.InvenScenePrefab);
 		Singleton<TutorialUIManager>.Instance.NextStage(null);
 	}
 

@@ -265,9 +265,8 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 					Singleton< TutorialUIManager >.instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
 				}
 			
-				// This runs even when lobbyScene is null, so here the lobby scene is expected to
-				// exist.
-				Singleton< TutorialUIManager >.instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
+				if (lobbyScene != null)
+					Singleton< TutorialUIManager >.instance.Init(lobbyScene.nguiWidget.tutorialDialogPlace.gameObject);
 				
 				Singleton< TutorialUIManager >.instance.NextStage();
 				Singleton< TutorialUIManager >.instance.ClearFocusButton();

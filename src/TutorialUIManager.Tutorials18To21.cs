@@ -446,7 +446,7 @@ public partial class TutorialUIManager : Singleton<TutorialUIManager>
 
 		ClearFocusButton();
 
-		FocusButton( "BattleButton", TutorialEvent20_18 );
+		FocusButton( "BattleButton", ClearFocusButton );
 		SetArrow( "BattleButton" );
 	}
 

@@ -66,4 +66,32 @@ public class TutorialTests
             MainController.Instance.DeleteCurrentScene();
         }
     }
+
+    // a lobby tutorial's first dialog confirmed while no lobby is open (tutorial 8's, which opens
+    // the lobby's inventory, and 11's): the step goes on to the tutorial's next stage
+    [Fact]
+    public void ATutorialsFirstStepConfirmedWithNoLobbyOpenGoesOnToItsNextStage()
+    {
+        DataManager dataMgr = GameHost.Start();
+        DataManager.g_UserData = new stAccount();
+        Table("TutorialDialog", "1\t8\t1\tTutorialDialog_08_01\t", "2\t8\t2\tNONE\t", "3\t11\t1\tTutorialDialog_11_01\t", "4\t11\t2\tNONE\t");
+        Table("ETC", "Account\tPromotionUpNeedLand\t-\t1");
+        Table("FaceAlphaTable", "Dialog_Jangryo\tFace_Jangryo\tAlpha_Jangryo\t0\t256\t256\t0\t1");
+        Resources.UnloadUnusedAssets();   // the tables earlier tests loaded let go
+        try { dataMgr.ReadTablesFromBundleOrLocal(false); }
+        finally { foreach (string t in new[] { "TutorialDialog", "ETC", "FaceAlphaTable" }) File.Delete(Path.Combine(TableDir, t + ".txt")); }
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");   // the guide's face, as the patch leaves its bundle
+        foreach (int tutorial in new[] { 8, 11 })
+        {
+            TutorialUIManager.Instance.BeginTutorial(tutorial);
+            TutorialUIManager.Instance.NextStage();
+            NGUITutorialUIDialog dialog = Object.FindObjectOfType<NGUITutorialUIDialog>();
+            try
+            {
+                EventDelegate.Execute(dialog.confirmButton.onClick);
+                Assert.True(TutorialUIManager.Instance.IsTutorial(tutorial, 2));
+            }
+            finally { Object.DestroyImmediate(dialog.gameObject); }
+        }
+    }
 }
