@@ -102,12 +102,13 @@ public static partial class StartScene
         });
 
         // the nickname change a mail of the nickname item opens: the field (Enter submits it),
-        // its submit and close buttons
+        // its submit (a texture the popup greys while a change is sent) and close buttons
         Resources.RegisterPrefab("NGUIPrefabs/NGUI_PRF_NickNamePopup", prefab =>
         {
             NGUINickNamePopup popup = Part<NGUINickNamePopup>(prefab, "");
             Resources.PrefabChild(popup.nguiWidget.uiInput.gameObject, "", typeof(BoxCollider));
             popup.nguiWidget.uiInput.onSubmit.Add(new EventDelegate(popup, "OnSubmitNickname"));
+            Resources.PrefabChild(prefab, "uiButton", typeof(UITexture));
             popup.nguiWidget.uiButton = PrefabButton(prefab, "uiButton", popup, "OnSubmitNickname");
             PrefabButton(prefab, "ButtonClose", popup, "OnClose");
         });

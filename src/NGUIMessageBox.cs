@@ -384,9 +384,6 @@ public class NGUIMessageBox : MonoBehaviour
 			_closeTween.RemoveOnFinished(_closeTweenEvent);
 			_closeTween = null;
 			_closeTweenEvent = null;
-			// This clears the callback passed to Close before the check below, so it never runs
-			// when Terminate is reached through the fade.
-			_deAfterClose = null;
 		}
 
 		if (_deAfterClose != null)

@@ -80,7 +80,7 @@ public class NGUINickNamePopup : MonoBehaviour
 			if (nguiWidget.uiButton)
 			{
 				nguiWidget.uiButton.isEnabled = true;
-				UITexture uiTexture = nguiWidget.uiButton.GetComponent<UITexture>(); 
+				UITexture uiTexture = nguiWidget.uiButton.GetComponent<UITexture>();
 				uiTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
 			}
 			return;
@@ -150,10 +150,14 @@ public class NGUINickNamePopup : MonoBehaviour
 	{
 		NGUIWaitScreen.End();
 		
-		// A server error only logs; the wait screen is closed but the button stays off.
+		// A server error logs and turns the button back on with its normal material, so the name
+		// can be sent again.
 		if (www.error != null)
 		{
 			DataManager.DebugLog("<color=red>NickNameChangeCallback : Server Error</color>");
+			nguiWidget.uiButton.isEnabled = true;
+			UITexture uiTexture = nguiWidget.uiButton.GetComponent<UITexture>();
+			uiTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
 			return;
 		}
 
@@ -199,7 +203,7 @@ public class NGUINickNamePopup : MonoBehaviour
 			else
 			{
 				nguiWidget.uiButton.isEnabled = true;
-				UITexture uiTexture = nguiWidget.uiButton.GetComponent<UITexture>(); 
+				UITexture uiTexture = nguiWidget.uiButton.GetComponent<UITexture>();
 				uiTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
 				NGUIMessageBox.CreateMessageBoxForNetworkError(err);
 			}

@@ -28,6 +28,8 @@ public class NGUIScenarioStartEffect : MonoBehaviour {
 		{
             stageName.text = DataManager.TEXT(stage.strStageNameKey);
 		}
+
+		StartCoroutine(FadeOutAndDestroy(waitingTimeToDestroy));
 	}
 
 
@@ -50,6 +52,7 @@ public class NGUIScenarioStartEffect : MonoBehaviour {
             stageName.text = DataManager.TEXT("Stage") + " " + data.wave.ToString();
         }
 
+        StartCoroutine(FadeOutAndDestroy(waitingTimeToDestroy));
     }
 
 

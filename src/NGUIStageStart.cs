@@ -1027,6 +1027,7 @@ public class NGUIStageStart : MonoBehaviour
 					}
 					else
 					{
+						NGUIWaitScreen.End();
 						GameStartCheck();
 					}
 				}

@@ -5,7 +5,7 @@ using Xunit;
 
 // The mailbox as the game runs it: NGUIMail asks for the mail list through the DataManager, the
 // reply is sorted into the tabs the screen shows, and claiming one mail or a whole tab posts it and
-// credits what the reply says.
+// credits what the reply says. A nickname mail's change that fails can be sent again.
 public class MailTests
 {
     const int MAIL = 0, RATION = 1, FRIENDSHIP = 2, GOTCHA = 3, AUCTION = 4;
@@ -159,5 +159,32 @@ public class MailTests
             System.IO.File.Delete(System.IO.Path.Combine(dataMgr.GetDocPath(), DataManager.m_strOptionDataFile));
             DataManager.DB_Option.Bgm = 0;
         }
+    }
+
+    // the nickname popup a nickname mail opens: a change the server fails to answer turns the
+    // submit button back on, so the name can be sent again
+    [Fact]
+    public void AFailedNicknameChangeLetsTheNameBeSentAgain()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        bool failed = false;
+        server.Reply = form =>
+        {
+            if (!failed) { failed = true; throw new System.Exception("down"); }
+            return "{\"result\":1}";
+        };
+        NGUINickNamePopup popup = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_NickNamePopup")).GetComponent<NGUINickNamePopup>();
+        popup.Init("nickMail", null);
+        EngineLoop.RunFrames(1, 1f / 60f);
+        popup.nguiWidget.uiInput.value = "Newname";
+
+        popup.OnSubmitNickname();
+        Assert.False(popup.nguiWidget.uiButton.isEnabled);
+        Assert.True(GameHost.RunUntil(() => popup.nguiWidget.uiButton.isEnabled, 5000));
+        popup.OnSubmitNickname();
+        Assert.True(GameHost.RunUntil(() => DataManager.UserInfo.Nickname == "Newname"));
+        Assert.Equal(new[] { "nickMail", "nickMail" }, server.Requests.Select(r => r["mailUniqId"]));
     }
 }

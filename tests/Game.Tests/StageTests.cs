@@ -1,6 +1,7 @@
 // Stages: the stage table as DataManager reads it, the stage info's difficulty, the stage start
 // request, the end-of-stage reply as GamePlayScene's result handler takes it, and the rebirth
-// offer's continue and give-up. The won stage's play time and its adjutant on the result.
+// offer's continue and give-up. The won stage's play time and its adjutant on the result; a wounded
+// adjutant healed on the stage start.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -279,5 +280,34 @@ public class StageTests
             Time.timeScale = 1f;   // the win slowed the game's time
             Object.DestroyImmediate(scene.gameObject);
         }
+    }
+
+    // the stage start with the hero's first adjutant wounded: healed from the refusal's box, the
+    // cure's wait screen is gone once the start goes on to its next check (here the tickets, none left)
+    [Fact]
+    public void HealingTheWoundedAdjutantOnTheStageStartEndsItsWaitScreen()
+    {
+        DataManager dataMgr = GameHost.Start();
+        // the hero's exp table the screen reads (and the ETC table the other readers need)
+        GameHost.ReadShippedTable("Table/ETC.txt", () => GameHost.ReadShippedTable("Table/ExpTable.txt", () => dataMgr.ReadTablesFromBundleOrLocal(false)));
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1,\"data\":[{\"minusMoney\":\"10\"}]}";
+        DataManager.g_UserData = new stAccount { gold = 100, adjutantSlot = 50, tickets = new int[3] };
+        DataManager.CheckSelectedChar = new stCharacter { strKey = "Jangryo", Adjutant = new[] { "w1", "" } };
+        DataManager.g_UserData.arrChar.Add(DataManager.CheckSelectedChar);
+        DataManager.CurrentCharacterData.strNation = "WI";
+        DataManager.AddAdjutant(new stAdjutant { strID = "w1", strDefaultKey = "A_3Star_Lancer", iLv = 1, EquipItem = new stAdjutantEquipItem[2],
+            iState = stAdjutant.STATE_WOUND, timeEnable = System.DateTime.UtcNow.AddHours(1) });
+        NGUIStageStart start = NGUITools.AddChild(NGUITools.GetUIRoot(), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageStart")).GetComponent<NGUIStageStart>();
+        start.SetInfo(new stStage { PaymentCount = 1 });
+
+        EventDelegate.Execute(start.battleStartButton.onClick);
+        EventDelegate.Execute(Object.FindObjectsOfType<NGUIMessageBox>().Last().buttonYes.onClick);
+        Assert.True(NGUIWaitScreen.IsWait());
+        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.gold == 90));
+        Assert.False(DataManager.GetAdjutant("w1", out stAdjutant healed) && healed.IsWound());
+        Assert.Contains(Object.FindObjectsOfType<NGUIMessageBox>(), box => box.label.text == DataManager.TEXT("Not enough ticket."));
+        Assert.False(NGUIWaitScreen.IsWait());
     }
 }
