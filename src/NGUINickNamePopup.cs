@@ -80,7 +80,7 @@ public class NGUINickNamePopup : MonoBehaviour
 			if (nguiWidget.uiButton)
 			{
 				nguiWidget.uiButton.isEnabled = true;
-				UITexture uiTexture = nguiWidget.uiButton.GetComponent<UITexture>();
+				UITexture uiTexture = nguiWidget.uiButton.GetComponent<UITexture>(); 
 				uiTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
 			}
 			return;
@@ -203,7 +203,7 @@ public class NGUINickNamePopup : MonoBehaviour
 			else
 			{
 				nguiWidget.uiButton.isEnabled = true;
-				UITexture uiTexture = nguiWidget.uiButton.GetComponent<UITexture>();
+				UITexture uiTexture = nguiWidget.uiButton.GetComponent<UITexture>(); 
 				uiTexture.material = new Material(Shader.Find("Unlit/Transparent Colored"));
 				NGUIMessageBox.CreateMessageBoxForNetworkError(err);
 			}
