@@ -926,7 +926,7 @@ public class DominionInvasion : DominionPlay
 				horseCam = null;	
 			}
 			
-			if( null != gameScene.myPlayer.myMount )
+			if( null != enemies[ vsSlot - 1 ].myMount )
 			{
 				// vsSlot now equals mobDatas.Length here, so the last mob is at vsSlot - 1.
 				Mount to_release = enemies[ vsSlot - 1 ].myMount;				

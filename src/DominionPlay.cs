@@ -1918,10 +1918,10 @@ public class DominionPlay
                 horseCam = null;
             }
 
-            if (gameScene.player.myMount != null)
+            if (vsPlayers[vsSlot - 1].myMount != null)
             {
-                Mount _Mount = vsPlayers[vsSlot].myMount;
-                vsPlayers[vsSlot].ReleaseMount();
+                Mount _Mount = vsPlayers[vsSlot - 1].myMount;
+                vsPlayers[vsSlot - 1].ReleaseMount();
                 Object.Destroy(_Mount.gameObject);
             }
 

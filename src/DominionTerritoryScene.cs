@@ -642,6 +642,9 @@ public class DominionTerritoryScene : UIController
 		if( requestWWW.error != null )
 		{
 			DataManager.DebugLog( "<color=red>SetSubDominionAdjutantCallback : Cannot Connect to Server</color>" );
+			NGUIWaitScreen.End();
+			nDominionAllSlot = -1;
+			m_RecommendedAdjutantList.Clear();
 		}
 		else if( requestWWW.isDone )
 		{
@@ -689,6 +692,8 @@ public class DominionTerritoryScene : UIController
 		if( requestWWW.error != null )
 		{
 			DataManager.DebugLog( "<color=red>ResetSubDominionAdjutantCallback : Cannot Connect to Server</color>" );
+			nDominionAllSlot = -1;
+			m_RecommendedAdjutantList.Clear();
 		}
 		else if( requestWWW.isDone )
 		{
@@ -718,6 +723,8 @@ public class DominionTerritoryScene : UIController
 			}
 			else
 			{
+				nDominionAllSlot = -1;
+				m_RecommendedAdjutantList.Clear();
 				NGUIMessageBox.CreateMessageBoxForNetworkError( errorType );
 			}
 		}

@@ -562,6 +562,8 @@ public class NGUIDominionLandEvent : MonoBehaviour
 
     private void DominionListCallback( WWWProxy _res)
     {
+        NGUIWaitScreen.End();
+
         if (_res.error != null)
         {
             DataManager.DebugLog("<color=red>DominionListCallback : Cannot Connect to Server</color>");
@@ -590,7 +592,6 @@ public class NGUIDominionLandEvent : MonoBehaviour
             return;
         }
 
-        NGUIWaitScreen.End();
         MainController.dataMgr.AddDominionList(node["capital"], (JSONArray)node["lands"]);
 
     }

@@ -84,7 +84,7 @@ public class NGUIDominionMainCommerce : MonoBehaviour
         m_DominionData = dominion_data;
 
         System.TimeSpan date_time = System.TimeSpan.FromSeconds(GetGainTime());
-        string cooltime = string.Format("{0:D2}:{1:D2}", date_time.Minutes, date_time.Seconds);
+        string cooltime = string.Format("{0:D2}:{1:D2}", (int)date_time.TotalMinutes, date_time.Seconds);
         string noticeText = string.Format(DataManager.TEXT("Get {0} Commerce Gold At Every {1}"), GetCharge().ToString(), cooltime);
         string upgradeText = string.Format(DataManager.TEXT("Lv.{0} Store : Max {1} Store"), m_Dominion.CommerceLevel, GetMaxStore(m_Dominion.CommerceLevel));
         string collectText = DataManager.TEXT("Saved gold") + " : " + string.Format("{0:n0}", m_Dominion.Commerce) + " / " + string.Format("{0:n0}", GetMaxStore(m_Dominion.CommerceLevel));

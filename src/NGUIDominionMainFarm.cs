@@ -83,7 +83,7 @@ public class NGUIDominionMainFarm : MonoBehaviour
         m_DominionData = dominion_data;
 
         System.TimeSpan date_time = System.TimeSpan.FromSeconds(GetGainTime());
-        string cooltime = string.Format("{0:D2}:{1:D2}", date_time.Minutes, date_time.Seconds);
+        string cooltime = string.Format("{0:D2}:{1:D2}", (int)date_time.TotalMinutes, date_time.Seconds);
 
         string noticeText = string.Format(DataManager.TEXT("Get {0} Rice At Every {1}"), GetCharge().ToString(), cooltime);
         string upgradeText = string.Format(DataManager.TEXT("Lv.{0} Store : Max {1} Store"), m_Dominion.FarmLevel, GetMaxStore(m_Dominion.FarmLevel));

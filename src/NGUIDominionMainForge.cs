@@ -104,10 +104,9 @@ public class NGUIDominionMainForge : MonoBehaviour
 		mHandleDominion = a_HandleDominion;
 		mHandleDominionData = a_HandleDominionData;
 
-		// Only minutes and seconds are shown, so cooldowns of an hour or more lose their hour part
-		// in the text.
+		// The cooldown is shown as hours and minutes, as the notice text counts it in hours.
 		TimeSpan time = TimeSpan.FromSeconds( GetGainTime() );
-		string sForgeCoolTime = string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
+		string sForgeCoolTime = string.Format("{0:D2}:{1:D2}", (int)time.TotalHours, time.Minutes);
 		string noticeString = string.Format(DataManager.TEXT("Get {0} Forge Item At Every {1} Hours"), GetCharge().ToString(), sForgeCoolTime);
 		string sUpgradeLabel = string.Format(DataManager.TEXT("Lv.{0} Store : Max {1} Store"), mHandleDominion.ForgeLevel, GetMaxStore(mHandleDominion.ForgeLevel));
 		string sCollectLabel = DataManager.TEXT("Saved item") + " : " + string.Format("{0:n0}", mHandleDominion.ForgeCount) + " / " + string.Format("{0:n0}", GetMaxStore(mHandleDominion.ForgeLevel));

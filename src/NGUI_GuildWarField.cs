@@ -36,6 +36,8 @@ public class NGUI_GuildWarField : UIController
 	private GameObject pGuildWarProgress;
 	private int totalJoin = 0;
 	private int joinCount = 0;
+	// The matched guild, as the match reply names it; the progress popup shows it as the enemy.
+	private stSimpleGuildInfo matchGuildInfo;
 
 	/// <summary>
 	/// Setting ePopReturnScene here, before Start, means popups opened from this screen return to
@@ -132,6 +134,8 @@ public class NGUI_GuildWarField : UIController
 				JSONNode matchCorps = node["matchCorps"];
 				if(matchCorps != null)
 				{
+					matchGuildInfo.sGuildName = (string)matchCorps["corpsName"];
+					matchGuildInfo.nGuildIndex = matchCorps["seqUid"].AsInt;
 					JSONArray platoons = (JSONArray)matchCorps["MySquad"];
 					for (int i = 0; i < platoons.Count; i++ )
 					{
@@ -468,8 +472,8 @@ public class NGUI_GuildWarField : UIController
 		myGuildInfo.nGuildIndex = DataManager.g_GuildData.seqUid;
 
 		stSimpleGuildInfo enemyGuildInfo = new stSimpleGuildInfo();
-		enemyGuildInfo.sGuildName = DataManager.g_GuildData.guildName;
-		enemyGuildInfo.nGuildIndex = DataManager.g_GuildData.seqUid;
+		enemyGuildInfo.sGuildName = matchGuildInfo.sGuildName;
+		enemyGuildInfo.nGuildIndex = matchGuildInfo.nGuildIndex;
 
 		// A new popup is instantiated under uiRoot on every click; it is not pushed onto m_popups,
 		// so Escape does not close it.

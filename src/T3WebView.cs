@@ -104,14 +104,14 @@ public class T3WebView
 			if(webObj != null)
 			{
 				m_WebView = webObj.GetComponent<WebViewObject>();
+				m_WebView.Init(JSCallback);
 			}
 		}
 		
 		if(m_WebView == null)
 		{
 			m_WebView = new GameObject("WebViewObject").AddComponent<WebViewObject>();
-			// Only a newly created view gets the JSCallback hook; a reused object keeps the
-			// callback it was given before.
+			// A reused object takes this instance's JSCallback hook above; a new one takes it here.
 			m_WebView.Init(JSCallback);
 			m_WebView.SetVisibility(true);
 		}
