@@ -943,9 +943,9 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 	/// </summary>
 	private void CheckBattleTicket()
 	{
-		// This reads the sub-mode left over from the previous start, because StartBattle sets it
-		// only after this check.
-		if(AdjutantBattle.GameSubMode == (int)AdjutantBattle.SubMode.ePVP_Friend )
+		// This reads the screen's own mode, because StartBattle sets the sub-mode only after this
+		// check.
+		if(m_mode == AdjutantBattleMode.BATTLEMODE_FRIEND )
 		{
 			StartBattle();
 			return;
@@ -1747,7 +1747,7 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 
 	/// <summary>
 	/// After a heal, reloads every slot from the stored deck so the healed unit's data shows. Slots
-	/// are cleared first; guardian and friend modes load nothing back.
+	/// are cleared first; each mode loads back the deck its screen opened with.
 	/// </summary>
 	private void OnClickStageAdjutantInfo_ChangeAdjutant()
 	{
@@ -1761,13 +1761,18 @@ public class NGUIAdjutantPVPSelect : MonoBehaviour
 
 		stAdjutant[] adjutants = null;
 		if(m_mode == AdjutantBattleMode.BATTLEMODE_5VS5 ||
-		   m_mode == AdjutantBattleMode.BATTLEMODE_15VS15 )
+		   m_mode == AdjutantBattleMode.BATTLEMODE_15VS15 ||
+		   m_mode == AdjutantBattleMode.BATTLEMODE_FRIEND )
 		{
 			adjutants = DataManager.Instance.MyPvpAdjutantDeck;
 		}
 		else if(m_mode == AdjutantBattleMode.BATTLEMODE_ADJUTANTWAVE)
 		{
 			adjutants = DataManager.Instance.m_adjutantWaveDeckPlayInfo.m_MyAdjutants;
+		}
+		else if(m_mode == AdjutantBattleMode.BATTLEMODE_GUARDIAN)
+		{
+			adjutants = DataManager.Instance.m_guardianBattleData.m_MyAdjutants;
 		}
 
 		if(adjutants != null)

@@ -29,10 +29,9 @@ public class NGUIAuctionSaleItem : BaseListItem {
 	
 	public void SetInfo(NGUIAuctionSaleItemData saleItemData, bool bForce = false)
 	{
-		// Skips the rebuild when the same hero table ID is already shown, unless forced; Refresh
+		// Skips the rebuild when the same data object is already shown, unless forced; Refresh
 		// always forces.
-		if( !bForce && m_AuctionSaleItemData != null && 
-		   m_AuctionSaleItemData.registerData.sAdjutant.strDefaultKey == saleItemData.registerData.sAdjutant.strDefaultKey)
+		if( !bForce && m_AuctionSaleItemData == saleItemData )
 			return;
 
 		m_AuctionSaleItemData = saleItemData;

@@ -565,11 +565,11 @@ public class NGUIQuestList : MonoBehaviour
 
 		if (dataList.Count > 0)
 		{
-			// Sorting and handing data to the list only happen when there is at least one quest,
-			// so an empty result leaves the scroll view as it was.
+			// Sorting only happens when there is at least one quest; an empty result is still
+			// handed to the list, so another dominion's quests do not stay shown.
 			dataList.Sort( CompareQuestState );
-			scrollViewContent.setData(dataList, false, true);
 		}
+		scrollViewContent.setData(dataList, false, true);
 	}
 }
 

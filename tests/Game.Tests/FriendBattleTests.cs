@@ -12,7 +12,8 @@ using Xunit;
 // The battles with a friend from the friend list, as the game runs them: the hero war (the
 // inviter's record and request, the room made on the friend battles' PVP server, the invitation,
 // the friend's yes and its entry into that room, the wait screen) and the adjutant war (the friend's
-// deck checked, the adjutant select against that friend).
+// deck checked, the adjutant select against that friend, a heal there); the ticket a normal adjutant
+// PVP start asks for after the friend screen.
 public class FriendBattleTests
 {
     // the tables the friend battles read: the invitation's time and the plays a day (ETC), and the
@@ -206,5 +207,68 @@ public class FriendBattleTests
         Assert.True(GameHost.RunUntil(() => scene.GetComponentInChildren<NGUIAdjutantPVPSelect>() != null));
         Assert.Equal("f1", scene.GetComponentInChildren<NGUIAdjutantPVPSelect>().m_RivalFriend.userid);
         Assert.Equal("f1", DataManager.adjutantPVPInfo.battleKey);
+    }
+
+    // the player's adjutants: a1 ready to fight, w1 wounded; and the select as the friend list or
+    // the adjutant PVP's lobby opens it (its mode)
+    static NGUIAdjutantPVPSelect Select(int mode)
+    {
+        DataManager.g_UserData = new stAccount { gold = 100, adjutantSlot = 50, tickets = new int[3] };
+        GameHost.ReadShippedTable("FaceAlphaTable.txt", () => MainController.dataMgr.ReadFaceAlphaTable(true));
+        MainController.dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");   // the slots' pictures, as the patch leaves their bundle
+        DataManager.AddAdjutant(new stAdjutant { strID = "a1", strDefaultKey = "A_3Star_Lancer", iLv = 1, EquipItem = new stAdjutantEquipItem[2] });
+        DataManager.AddAdjutant(new stAdjutant { strID = "w1", strDefaultKey = "A_3Star_Archer", iLv = 1, EquipItem = new stAdjutantEquipItem[2],
+            iState = stAdjutant.STATE_WOUND, timeEnable = DateTime.UtcNow.AddHours(1) });
+        DataManager.m_mapAdjutant["A_3Star_Lancer"] = new stAdjutantData { strKey = "A_3Star_Lancer", name = "Lancer", nAdjutant_ShowType = 1, illustration = "Face_A_3Star_Lancer" };
+        DataManager.m_mapAdjutant["A_3Star_Archer"] = new stAdjutantData { strKey = "A_3Star_Archer", name = "Archer", nAdjutant_ShowType = 2, illustration = "Face_A_3Star_Archer" };
+        var select = NGUITools.AddChild(new GameObject("holder"), Resources.Load<GameObject>("NGUIPrefabs/NGUI_AdjutantPVPSelect")).GetComponent<NGUIAdjutantPVPSelect>();
+        select.SetInfo(mode);
+        EngineLoop.RunFrames(1, 1f / 60f);
+        return select;
+    }
+
+    [Fact]
+    public void ANormalAdjutantPvpStartAfterTheFriendScreenWithNoTicketOffersTheShop()
+    {
+        DataManager dataMgr = GameHost.Start();
+        Tables(dataMgr, 1);
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] == "GAME_FRIEND_MY_LIST" ? FriendList() : "{\"result\":1}";
+        DataManager.ProfileData.friendList = new List<object>();
+        GameHost.ReadShippedStringTable(dataMgr);
+        FriendRow(out FriendScene _);
+        NGUIAdjutantPVPSelect select = Select(0);
+
+        // 5 vs 5, a1 picked by the auto setting, the start and its binding box: no ticket left
+        select.OnAutoSettingButton();
+        select.OnClickBattleStart();
+        NGUIMessageBox._kMsgBoxUser.Last().buttonYes.SendMessage("OnClick");
+
+        Assert.Contains(NGUIMessageBox._kMsgBoxUser, box => box.label.text == "Go to the shop");
+        Assert.False(GameHost.RunUntil(() => server.Requests.Any(r => r["protocolNo"] == "START_ADJUTANT_WAR"), 500));
+    }
+
+    [Fact]
+    public void HealingAWoundedAdjutantInTheSelectAgainstAFriendKeepsTheTeam()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1,\"data\":[{\"minusMoney\":\"10\"}]}";
+        GameHost.ReadShippedTable("Table/ETC.txt", () => dataMgr.ReadETCTable(false));   // the cure's price
+        // the player's deck, as the adjutant war's info reply fills it: a1 first
+        DataManager.adjutantPVPInfo = new AdjutantPVPInfo();
+        DataManager.adjutantPVPInfo.MyAdjutant[0] = new stAdjutant { strID = "a1", strDefaultKey = "A_3Star_Lancer" };
+        NGUIAdjutantPVPSelect select = Select(4);
+        select.OnAutoSettingButton();
+        NGUIAdjutantSlot first = select.adjutantListWidget[0].GetComponentsInChildren<NGUIAdjutantSlot>()[0];
+        Assert.Equal("a1", first.GetAdjutant().strID);
+
+        DataManager.GetAdjutant("w1", out stAdjutant wounded);
+        select.OnClickHealingOK(wounded);
+
+        Assert.True(GameHost.RunUntil(() => DataManager.g_UserData.gold == 90));
+        Assert.Equal("a1", first.GetAdjutant().strID);
     }
 }
