@@ -112,10 +112,10 @@ public static partial class StartScene
             NGUI_HeroBattle battle = Part<NGUI_HeroBattle>(prefab, "");
             battle.m_UIRoot = Part<UIRoot>(prefab, "uiRoot");
             NotSaved(battle, "EasyBtn", "NormalBtn");
-            battle.EasyBtn = PrefabButton(prefab, "uiRoot/Season1", battle, "OnClickSeason");
-            Toggle(prefab, "uiRoot/Season1", 9);
-            battle.NormalBtn = PrefabButton(prefab, "uiRoot/Season0", battle, "OnClickSeason");
+            battle.EasyBtn = PrefabButton(prefab, "uiRoot/Season0", battle, "OnClickSeason");
             Toggle(prefab, "uiRoot/Season0", 9);
+            battle.NormalBtn = PrefabButton(prefab, "uiRoot/Season1", battle, "OnClickSeason");
+            Toggle(prefab, "uiRoot/Season1", 9);
             battle.ItemTexture_C = Part<UITexture>(prefab, "uiRoot/TabEasy");
             PrefabButton(prefab, "uiRoot/TabEasy", battle, "OnClickEasyBtn");
             battle.ItemTexture_B = Part<UITexture>(prefab, "uiRoot/TabNormal");

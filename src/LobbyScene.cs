@@ -1723,7 +1723,7 @@ public class LobbyScene : UIController
 		int _upgradeCount1 = 0;
 		if ((int)DataManager.CheckSelectedChar.nGrade >= 8)
 		{
-			_upgradeCount1 = (int)DataManager.CheckSelectedChar.nGrade / 8;
+			_upgradeCount1 = (int)DataManager.CheckSelectedChar.nGrade / 5;
 		}
 		int _tempValue2 = (int)DataManager.CheckSelectedChar.nGrade;
 		int _upgradeCount2 = _tempValue2;

@@ -129,9 +129,9 @@ public class NGUIHeroesInfo : MonoBehaviour
 		heroesNameLabel.text = "Lv." + _Character.nLevel.ToString() + " " + DataManager.TEXT(m_stCharacter.strKey);
 		
 		int bigStarCount;
-		// Grades of 8 or more show one big star per full 8; e.g. grade 13 gives one big star.
+		// Grades of 8 or more show one big star per full 5; e.g. grade 13 gives two big stars.
 		if((int)_Character.nGrade >= 8)
-			bigStarCount = ((int)_Character.nGrade) / 8;
+			bigStarCount = ((int)_Character.nGrade) / 5;
 		else
 			bigStarCount = 0;
 			

@@ -245,9 +245,9 @@ public class NGUIHeroesUpgrade : MonoBehaviour
             m_HeroViewContainer[i].xPanel = heroPanel[i];
             m_HeroViewContainer[i].xCamera = heroPanel[i].transform.FindChild("HeroCamera").GetComponent<Camera>();
 
-            // Big stars count whole groups of 8 from grade 8 up; e.g. grade 9 gives 1 big star,
-            // grade 16 gives 2.
-            int nBigStarCount = ((m_Character.nGrade + i) >= 8 ? (m_Character.nGrade + i) / 8 : 0);
+            // Big stars count whole groups of 5 from grade 8 up; e.g. grade 9 gives 1 big star,
+            // grade 10 gives 2.
+            int nBigStarCount = ((m_Character.nGrade + i) >= 8 ? (m_Character.nGrade + i) / 5 : 0);
             int nSmallStarCount = (int)m_Character.nGrade + i;
             // From grade 8 up the small star count is grade mod 5, e.g. 9 gives 4 and 10 gives 0;
             // below 8 it equals the grade. Only the first 7 small stars exist.

@@ -138,11 +138,12 @@ public class NGUIInvenEquipmentItem : BaseListItem
                 originItem = new stItemList();
         }
 
-        // The name is set only when buyGold is nonzero; otherwise the label keeps whatever text it
-        // held before.
+        // The name is shown only when buyGold is nonzero; otherwise the label is emptied.
         if( itemData.nNeedMoney != 0 ) {
             nameLabel.text = DataManager.TEXT(itemData.strItemNameKey);
         }
+        else
+            nameLabel.text = string.Empty;
 
             string colGreen = "[00ff00]+";
             string colRed = "[ff0000]";

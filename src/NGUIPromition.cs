@@ -352,9 +352,11 @@ public class NGUIPromition : MonoBehaviour
 	{		
 		int enhanceNeedPrice;
 		int enhanceNeedRuby;
-		// The check always uses the normal promotion price, even for an old item whose prompt used
-		// the old-item price.
-		NGUIInvenGemsEquipment.GetPromotionPrice(item.nItemID, item.Level, out enhanceNeedPrice, out enhanceNeedRuby);
+		// The check uses the price the prompt showed: the old-item price for an old item.
+		if(bOldEquip == false)
+			NGUIInvenGemsEquipment.GetPromotionPrice(item.nItemID, item.Level, out enhanceNeedPrice, out enhanceNeedRuby);
+		else
+			NGUIInvenGemsEquipment.GetPromotionOldPrice(item.nItemID, item.Level, out enhanceNeedPrice, out enhanceNeedRuby);
 
 		// Gold is checked only when a gold price is set. Rubies are checked next, through
 		// CheckRuby.

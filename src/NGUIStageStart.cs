@@ -185,10 +185,10 @@ public class NGUIStageStart : MonoBehaviour
 		heroExpProgressLabel.text = Mathf.FloorToInt(heroExpProgress.value * 100f).ToString() + "%";
 		int nBigStars;
 
-		// A big star is shown for every 8 star levels, so 17 gives 2 big stars.
+		// From grade 8 a big star is shown for every 5 grades, so 10 gives 2 big stars.
 		if((int)selectCharacter.nGrade >= 8)
 		{
-			nBigStars = (int)selectCharacter.nGrade / 8;
+			nBigStars = (int)selectCharacter.nGrade / 5;
 		}
 		else
 		{

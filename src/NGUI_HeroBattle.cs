@@ -96,11 +96,11 @@ public class NGUI_HeroBattle : UIController
 		}	
 		if (DataManager.m_serverGateType == 1 )
 		{
-			EasyBtn.GetComponent<UIToggle>().value = true;
+			NormalBtn.GetComponent<UIToggle>().value = true;
 		}
 		else
 		{
-			NormalBtn.GetComponent<UIToggle>().value = true;
+			EasyBtn.GetComponent<UIToggle>().value = true;
 		}
 		HeroBattleList();
 	}

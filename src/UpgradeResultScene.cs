@@ -82,9 +82,9 @@ public class UpgradeResultScene : UIController
 		
 		InitPlayer();
 		
-		// Grades below 8 give row 0. Example: grade 13 gives 13 / 8 = 1 row and 13 % 5 = 3 lit
+		// Grades below 8 give row 0. Example: grade 13 gives 13 / 5 = 2 rows and 13 % 5 = 3 lit
 		// gems.
-		int jewelRow = DataManager.myCharacter.nGrade / 8;
+		int jewelRow = DataManager.myCharacter.nGrade / 5;
 		if(DataManager.myCharacter.nGrade < 8)
 			jewelRow = 0;
 		

@@ -408,7 +408,7 @@ public class VisitScene : UIController
 		
 		// Grades from 8 show big stars: grade 8 gives 1 big star and 8 % 5 = 3 small ones; below 8
 		// the grade is the small-star count.
-		int nBigStar					= (m_VisitChar.nGrade >= 8) ? m_VisitChar.nGrade / 8 : 0;
+		int nBigStar					= (m_VisitChar.nGrade >= 8) ? m_VisitChar.nGrade / 5 : 0;
 		int nStar						= m_VisitChar.nGrade;
 		nStar							= (m_VisitChar.nGrade >= 8) ? m_VisitChar.nGrade % 5 : nStar;
 		

@@ -143,4 +143,21 @@ public class HeroBattleTests
         Assert.Equal("A_Archer", request["adjutantIndex"]);
         Assert.Contains(DataManager.DataInfo.m_listAdjutant.Cast<stAdjutant>(), a => a.strDefaultKey == "A_Archer");
     }
+
+    [Fact]
+    public void TheScreenOpensOnTheEasyToggleWhoseGatesItLists()
+    {
+        DataManager dataMgr = LoadGates();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1,\"HerosGateInfo\":{\"ticket\":2,\"ticketPlay\":0,\"playCount\":0,\"soulInfo\":[[]]}}";
+
+        NGUI_HeroBattle battle = OpenHeroBattle(out _);
+        Assert.True(GameHost.RunUntil(() => battle._EnterCount.text.EndsWith(" : 2 / 2")));
+
+        // the Easy gates' two heroes, under the Easy toggle
+        Assert.Equal(2, battle.m_Slot_Table.Count(s => s.GetComponentInChildren<NGUIAdjutantSlot>() != null));
+        Assert.True(battle.EasyBtn.GetComponent<UIToggle>().value);
+        Assert.False(battle.NormalBtn.GetComponent<UIToggle>().value);
+    }
 }

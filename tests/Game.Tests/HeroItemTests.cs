@@ -393,4 +393,37 @@ public class HeroItemTests
         Assert.Equal(1000, DataManager.g_UserData.gold);
         Assert.Equal("Skill reset complete. (Skill Point : 1)", Box().label.text);
     }
+
+    [Fact]
+    public void AnItemRowBoundAgainToAnItemWithNoBuyPriceKeepsNoEarlierName()
+    {
+        StartWithItemTables(out _);
+        stItemList ore = DataManager.m_dicItemList[300002];
+        ore.nNeedMoney = 0;
+        DataManager.m_dicItemList[300002] = ore;
+        NGUIInvenEquipmentItem row = NGUITools.AddChild(NGUITools.GetUIRoot(), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Inven_EquipItem")).GetComponent<NGUIInvenEquipmentItem>();
+
+        row.SetItemData(new stItem { ID = "s1", nItemID = 300001 });
+        Assert.Equal("Rough Stone", row.nameLabel.text);
+        row.SetItemData(new stItem { ID = "o1", nItemID = 300002 });
+
+        Assert.Equal("", row.nameLabel.text);
+    }
+
+    [Fact]
+    public void AnOldItemsRetryIsCheckedAgainstTheOldItemPriceItsPromptShows()
+    {
+        StartWithItemTables(out _);
+        // the old item's third try: no rubies by the ETC table's old-item price, 9 by a normal retry's
+        var old = new stItem { ID = "b0", nItemID = 100301, Level = 2 };
+        NGUIPromition promotion = NGUITools.AddChild(null, Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Promotion")).GetComponent<NGUIPromition>();
+        stItem retried = null;
+        promotion.SetInfo(old, new stItem { nItemID = 100302 }, () => { }, item => retried = item, true, item => { }, () => { });
+
+        promotion.OnClickRetry();
+        Assert.Equal("Try again with 0 ruby?", Box().label.text);
+        promotion.OnClickRetryOK();
+
+        Assert.Same(old, retried);
+    }
 }
