@@ -74,7 +74,7 @@ public partial class Enemy : Human
 			v3AbilityCenter = GetWeaponCenter(skill.nAttackDistance);
 		}
 		
-		Vector3 dis = v3AbilityCenter - this.target.transform.position;
+		Vector3 dis;
 
 		GamePlayScene gps = MainController.Instance.GetGamePlayScene();
 		if(gps == null) return;
@@ -181,6 +181,7 @@ public partial class Enemy : Human
 		{
 			// A plain attack with no skill only tests the current target.
 			Human p_ss = this.target.GetComponent<Human>();
+			dis = v3AbilityCenter - this.target.transform.position;
 			
 			float fDisSizeToSkill = dis.magnitude;
 			fDisSizeToSkill -= p_ss.GetRadius();

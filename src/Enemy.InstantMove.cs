@@ -1052,14 +1052,13 @@ public partial class Enemy : Human
 	
 	public bool RemainRevive()
 	{
-		// Any skill with a revive effect makes this check the charge count of nLastSkill, not of
-		// that skill.
+		// A skill with a revive effect counts while its own charge count is above 0.
 		for (int i = 0 ; i < this.enemySkillData.Length ; ++i)
 		{
 			float effect = DataManager.GetSkillEffect(this.enemySkillData[i], DataManager.SD_SPEC2);
 			if (effect != 0)
 			{
-				if (this.remainSkillCount[this.nLastSkill] > 0)
+				if (this.remainSkillCount[i] > 0)
 				{
 					return 	true;
 				}

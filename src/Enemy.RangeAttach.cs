@@ -519,7 +519,7 @@ public partial class Enemy : Human
 			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nAttackDistance);
 		}
 
-		Vector3 v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
+		Vector3 v3Enemy;
 
 		bool isSend = false;
 
@@ -634,6 +634,7 @@ public partial class Enemy : Human
 		else
 		{
 			Human oTarget = targetObject.GetComponent<Human>();
+			v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
 			if (oTarget == null)
 			{
 				return;
@@ -741,7 +742,7 @@ public partial class Enemy : Human
 			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nAttackDistance);
 		}
 		
-		Vector3 v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
+		Vector3 v3Enemy;
 		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && rulerSkillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(rulerSkillData, DataManager.nAffectType3N);
@@ -814,6 +815,7 @@ public partial class Enemy : Human
 		else
 		{
 			Human oTarget = targetObject.GetComponent<Human>();
+			v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
 			if (oTarget == null)
 			{
 				return;
@@ -885,7 +887,7 @@ public partial class Enemy : Human
 			v3WeaponCenterBack = GetWeaponCenter(rulerSkillData.nAttackDistance);
 		}
 		
-		Vector3 v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
+		Vector3 v3Enemy;
 		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && rulerSkillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(rulerSkillData, DataManager.nAffectType3N);
@@ -958,6 +960,7 @@ public partial class Enemy : Human
 		else
 		{
 			Human oTarget = targetObject.GetComponent<Human>();
+			v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
 			if (oTarget == null)
 			{
 				return;
@@ -1029,7 +1032,7 @@ public partial class Enemy : Human
 			v3WeaponCenterBack = GetWeaponCenter(skillData.nAttackDistance);
 		}
 		
-		Vector3 v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
+		Vector3 v3Enemy;
 		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(skillData, DataManager.nAffectType3N);
@@ -1101,6 +1104,7 @@ public partial class Enemy : Human
 		else
 		{
 			Human oTarget = targetObject.GetComponent<Human>();
+			v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
 			if (oTarget == null)
 			{
 				return;
@@ -1172,7 +1176,7 @@ public partial class Enemy : Human
 			v3WeaponCenterBack = GetWeaponCenter(skillData.nAttackDistance);
 		}
 		
-		Vector3 v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
+		Vector3 v3Enemy;
 		if (bAttackType == E_ATTACKER_TYPE.eAT_ADJUTANT && skillData.nID > 0)
 		{
 			int maxCount = (int)DataManager.GetSkillEffect(skillData, DataManager.nAffectType3N);
@@ -1244,6 +1248,7 @@ public partial class Enemy : Human
 		else
 		{
 			Human oTarget = targetObject.GetComponent<Human>();
+			v3Enemy = v3WeaponCenterBack - targetObject.transform.position;
 			if (oTarget == null)
 			{
 				return;

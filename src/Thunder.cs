@@ -22,7 +22,7 @@ public class Thunder : MonoBehaviour
 
 		tickSound = Random.Range( 0.3f , 2f );
 
-		TERM_LIFE = Mathf.Max( 1f, tickSound );
+		TERM_LIFE = Mathf.Max( TERM_LIFE, tickSound );
 	}
 
 	void Update() 

@@ -168,12 +168,12 @@ public partial class TutorialUIManager : Singleton< TutorialUIManager >
 		
 		Singleton< TutorialUIManager >.instance.ClearFocusButton();
 		
-		// The gold is lowered by 420 on the client before EndTutorial; when this method runs again
-		// as the retry, the subtraction runs again too.
+		// The gold is lowered by 420 on the client before EndTutorial, once: the retry sends only
+		// EndTutorial again.
 		DataManager.instance.SetGold(DataManager.instance.GetGold() - 420);
-		// EndTutorial may talk to the server, and on failure the retry re-enters this method, so
-		// it has to be set before the call.
-		resumeFunc = TutorialEvent10_14_01;
+		// EndTutorial may talk to the server, and on failure the retry calls it again, so it has
+		// to be set before the call.
+		resumeFunc = Singleton< TutorialUIManager >.instance.EndTutorial;
 		Singleton< TutorialUIManager >.instance.EndTutorial();
 		
 		// Walk backwards so that RemoveAt does not shift the indices still to be visited; any

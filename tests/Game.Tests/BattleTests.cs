@@ -216,6 +216,25 @@ public class BattleTests
         finally { LeaveBattle(scene); }
     }
 
+    // a mob's forward-attached skill lands while it has no target: the hero in its reach is hit
+    [Fact]
+    public void AForwardAttachedSkillWithNoTargetHitsTheHeroInReach()
+    {
+        LoadHeroTables("5\tRANGE_ATTACH_FORWARD");
+        GamePlayScene scene = EnterBattle();
+        try
+        {
+            Player hero = Hero(scene, new stCharacter { strKey = "H001", nGrade = 10, nLevel = 5 });
+            Enemy mob = Mob(scene, 1000, 0);
+            mob.target = null;
+            mob.skillData = new stSkillData { nID = 900, strAbilityType = 5, nAttackRadius = 3, nAttackDistance = 1, szPrefabName = "RA",
+                nEffect_Type = new int[6], fEffect_Value = new float[6], strFXArrow = "NONE", strFXDamage = "NONE", strSpellSound = "NONE", strFXSpell = "NONE" };
+            mob.HitEnemy(0);
+            Assert.NotNull(hero.GetComponentInChildren<RangeAttacker>());
+        }
+        finally { LeaveBattle(scene); }
+    }
+
     // a mob as a bare fighter, for the rule's bounds
     static Enemy Bare(int def, int maxHP)
     {
@@ -224,6 +243,33 @@ public class BattleTests
         mob.nMaxHP = maxHP;
         mob.SetHP(maxHP);
         return mob;
+    }
+
+    // a revive skill in the second slot, the first slot's skill used last: the adjutant battle
+    // counts the fighter as standing while the revive slot's own uses last
+    [Fact]
+    public void AReviveLeftIsReadFromTheReviveSkillsOwnSlot()
+    {
+        GameHost.Start();
+        File.WriteAllText(Path.Combine(TableDir, "StringDefine.txt"), "code\tname\n20\tEF_REVIVE");
+        MainController.dataMgr.ReadTablesFromBundleOrLocal(false);
+        try
+        {
+            Enemy mob = Bare(0, 500);
+            mob.skillInfo[1] = new stSkillData { nID = 2, nEffect_Type = new[] { 20 }, fEffect_Value = new[] { 1f } };
+            mob.remainSkillCount[1] = 1;
+            mob.SetSkillSlot(0);
+            Assert.True(mob.RemainRevive());
+            mob.remainSkillCount[1] = 0;
+            mob.remainSkillCount[0] = 1;
+            Assert.False(mob.RemainRevive());
+        }
+        finally
+        {
+            File.WriteAllText(Path.Combine(TableDir, "StringDefine.txt"), "code\tname");
+            MainController.dataMgr.ReadTablesFromBundleOrLocal(false);
+            File.Delete(Path.Combine(TableDir, "StringDefine.txt"));
+        }
     }
 
     [Fact]

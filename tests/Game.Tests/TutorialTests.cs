@@ -94,4 +94,39 @@ public class TutorialTests
             finally { Object.DestroyImmediate(dialog.gameObject); }
         }
     }
+
+    // tutorial 10's last step on the dominion screen, its end refused by the server and retried from
+    // the error box: the 420 gold it takes comes off once
+    [Fact]
+    public void Tutorial10sEndRetriedAfterAServerErrorTakesItsGoldOnce()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":2}";
+        DataManager.g_UserData = new stAccount { gold = 1000 };
+        DataManager.g_UserData.sDominion.strAdjutantUID = new[] { "a1" };
+        DataManager.CheckSelectedChar = new stCharacter();
+        Table("TutorialDialog", "1\t10\t14\tTutorialDialog_10_14\t");
+        Table("ETC", "Account\tPromotionUpNeedLand\t-\t1");
+        Table("FaceAlphaTable", "Dialog_Jangryo\tFace_Jangryo\tAlpha_Jangryo\t0\t256\t256\t0\t1");
+        Resources.UnloadUnusedAssets();
+        try { dataMgr.ReadTablesFromBundleOrLocal(false); }
+        finally { foreach (string t in new[] { "TutorialDialog", "ETC", "FaceAlphaTable" }) File.Delete(Path.Combine(TableDir, t + ".txt")); }
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        var dominion = (GameObject)Object.Instantiate(Resources.Load<GameObject>("UIScenes/DominionMain"));
+        try
+        {
+            TutorialUIManager.Instance.BeginTutorial(10);
+            TutorialUIManager.Instance.NextStage();
+            EventDelegate.Execute(Object.FindObjectOfType<NGUITutorialUIDialog>().confirmButton.onClick);
+            Assert.True(GameHost.RunUntil(() => NGUIMessageBox._kMsgBoxUser.Count > 0));
+            Assert.Equal(580, DataManager.g_UserData.gold);
+
+            EventDelegate.Execute(NGUIMessageBox._kMsgBoxUser.Last().transform.Find("TextureMessageBox/ButtonConfirm").GetComponent<UIButton>().onClick);
+            Assert.True(GameHost.RunUntil(() => server.Requests.Count == 2));
+            Assert.Equal(580, DataManager.g_UserData.gold);
+        }
+        finally { Object.DestroyImmediate(dominion); }
+    }
 }
