@@ -229,20 +229,18 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 		if (!DataManager.GetItemList(code, out item))
 		   return;
 
-		// The slot is spawned only once per row; a later call with a different code still records
-		// the new code but leaves the first item's slot on screen.
+		// The slot is spawned only once per row; a reused row shows the new item in it.
 		if (mInvenSlot == null)
 		{
 			mInvenSlot = NGUITools.AddChild(inventoryContainer.gameObject, inventoryItem).GetComponent<NGUIInvenEquipmentItem>();
 			mInvenSlot.EnableCompareLabel(false);
-
-			stItem data = new stItem();
-			data._code = item.nID;
-			// The count is passed through the level field so the slot shows it.
-			data._level = count;
-
-			mInvenSlot.SetItemData(data, false);
 		}
+
+		stItem data = new stItem();
+		data.nItemID = item.nID;
+		data.count = count;
+
+		mInvenSlot.SetItemData(data, false);
 
 		inventoryItemCode = code;
 	}
@@ -345,15 +343,15 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 		
 		NGUITools.SetActive(inventoryIcon.gameObject, false);
 		
-		// As with items, the equipment slot and mRewardEquip are set only the first time, so later
-		// calls do not change what is shown or returned.
+		// As with items, the equipment slot is spawned only the first time; a reused row shows and
+		// returns the new equipment.
 		if (equipSlot == null)
 		{
 			equipSlot = NGUITools.AddChild(inventoryContainer.gameObject, equipItem).GetComponent<NGUISelectAdjutantEquipItem>();
-			equipSlot.Init();
-			equipSlot.SetAdjutantEquipItem(equip, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM, null, null);
-			mRewardEquip = equip;
 		}
+		equipSlot.Init();
+		equipSlot.SetAdjutantEquipItem(equip, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM, null, null);
+		mRewardEquip = equip;
 	}
 	
 	public void SetAdjutant(stAdjutant adjutant)
@@ -362,12 +360,13 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 
 		NGUITools.SetActive(inventoryIcon.gameObject, false);
 		
+		// The slot is spawned once; a reused row shows the newly passed character in it.
 		if (mAdjutantSlot == null)
 		{
 			mAdjutantSlot = NGUITools.AddChild(adjutantContainer.gameObject, adjutantSkillItem).GetComponent<NGUIAdjutantSlot>();
-			mAdjutantSlot.SetAdjutant(adjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
-			mAdjutantSlot.SetRewardStyle();
 		}
+		mAdjutantSlot.SetAdjutant(adjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE);
+		mAdjutantSlot.SetRewardStyle();
 		
 		// Turns off the slot's collider so the reward cannot be tapped like a selectable
 		// character.
@@ -395,9 +394,9 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 		if (troopsWeaponSlot == null)
 		{
 			troopsWeaponSlot = NGUITools.AddChild(inventoryContainer.gameObject, troopsWeaponItem).GetComponent<NGUICorpsWeaponItem>();
-			troopsWeaponSlot.SetItemData(equip, false, false);
-			troopsWeaponSlot.RewardType();
 		}
+		troopsWeaponSlot.SetItemData(equip, false, false);
+		troopsWeaponSlot.RewardType();
 		
 		BoxCollider collider = troopsWeaponSlot.gameObject.GetComponent<BoxCollider>();
 		if (collider != null)
@@ -438,7 +437,7 @@ public class NGUIAutoPlayRewardItem : BaseListItem
 	{
 		// Lets this row's inner scroll panel draw from queue q upward, so nested panels sort above
 		// the popup.
-		scrollPanel.renderQueue = UIPanel.RenderQueue.Automatic;
+		scrollPanel.renderQueue = UIPanel.RenderQueue.StartAt;
 		scrollPanel.startingRenderQueue = q;
 	}
 

@@ -152,21 +152,20 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 			return;
 		}
 		
-		// The item slot is created once; a later call with another item number updates mItem but
-		// keeps the first item's picture.
+		// The item slot is created once; a reused cell shows the new item in it.
 		if(itemSlot == null)
 		{
 			GameObject go = NGUITools.AddChild(itemFrame.gameObject, itemRewardPrefab);
 			itemSlot = go.GetComponent<NGUIInvenEquipmentItem>();
 			
 			itemSlot.EnableCompareLabel(false);
-			
-			stItem item = new stItem();
-			item.ArrowID = itemSource.defaultIndex;
-			item.count = cnt;
-
-			itemSlot.SetItemData(item, false);
 		}
+		
+		stItem item = new stItem();
+		item.nItemID = itemSource.defaultIndex;
+		item.count = cnt;
+
+		itemSlot.SetItemData(item, false);
 		
 		mItem = itemNo;
 	}
@@ -278,17 +277,17 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 		
 		NGUITools.SetActive(textureShop.gameObject, false);
 		
-		// The equip view is built and the item stored only on the first call; later calls change
-		// nothing.
+		// The equip view is built only on the first call; a reused cell shows and stores the new
+		// item.
 		if(equip == null)
 		{
 			GameObject go = NGUITools.AddChild(itemFrame.gameObject, equipItemPrefab);
 			equip = go.GetComponent<NGUISelectAdjutantEquipItem>();
-			equip.Init();
-			equip.SetAdjutantEquipItem(equipItem, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM);
-			
-			mStAdjutantEquipItem = equipItem;
 		}
+		equip.Init();
+		equip.SetAdjutantEquipItem(equipItem, NGUISelectAdjutantEquipItem.EItemState.eIS_EQUIPITEM);
+		
+		mStAdjutantEquipItem = equipItem;
 	}	
 	
 		
@@ -302,9 +301,9 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 		{
 			GameObject go = NGUITools.AddChild(adjutantAnchor.gameObject, adjutantRewardPrefab);
 			adjutant = go.GetComponent<NGUIAdjutantSlot>();
-			adjutant.SetAdjutant(newAdjutant);
-			adjutant.SetRewardStyle();
 		}
+		adjutant.SetAdjutant(newAdjutant);
+		adjutant.SetRewardStyle();
 		
 		// The collider is turned off so the reward icon does not react to taps.
 		BoxCollider boxCol = adjutant.gameObject.GetComponent<BoxCollider>();
@@ -334,9 +333,9 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 		{
 			GameObject go = NGUITools.AddChild(itemFrame.gameObject, corpsItemRewardPrefab);
 			corpsItem = go.GetComponent<NGUICorpsWeaponItem>();
-			corpsItem.SetItemData(newWpn, false);
-			corpsItem.RewardType();
 		}
+		corpsItem.SetItemData(newWpn, false);
+		corpsItem.RewardType();
 		
 		BoxCollider boxCol = corpsItem.gameObject.GetComponent<BoxCollider>();
 		if(boxCol != null)
@@ -380,12 +379,12 @@ public class NGUIGuardianBattleRewardItem : BaseListItem
 	}
 	
 	/// <summary>
-	/// Automatic render queue starting at the given value, letting this cell's panel be ordered
-	/// against other panels.
+	/// Render queue starting at the given value, letting this cell's panel be ordered against
+	/// other panels.
 	/// </summary>
 	public void SetAutomaticRenderQ(int inValue)
 	{
-		this.panel.renderQueue = UIPanel.RenderQueue.Automatic;
+		this.panel.renderQueue = UIPanel.RenderQueue.StartAt;
 		this.panel.startingRenderQueue = inValue;
 	}
 }

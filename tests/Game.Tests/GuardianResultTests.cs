@@ -7,7 +7,8 @@
 // with the friends' guardian mode's code. The friends' guardian's battle screen: a fallen guardian
 // whose rewards are counted offers its reward (GET_FRIEND_GUARDIAN_REWARD, the mail notice), and one
 // the player waits to join again offers the rebirth, whose yes resets the wait for rubies. The
-// friends' guardians' list that could not be asked asks for the same list again on the retry.
+// friends' guardians' list that could not be asked asks for the same list again on the retry. A
+// reward cell bound again to another item shows that item.
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -221,5 +222,27 @@ public class GuardianResultTests
         {
             Object.DestroyImmediate(holder);
         }
+    }
+
+    // a cell of the guardian's reward list (NGUIGuardianBattleRewardList) that showed one item
+    // reward goes on to another: its slot shows the new item
+    [Fact]
+    public void AGuardianRewardCellBoundAgainShowsItsNewItem()
+    {
+        DataManager dataMgr = GameHost.Start();
+        GameHost.ReadShippedStringTable(dataMgr);
+        GameHost.ReadShippedTable("Table/ItemList.txt", () => dataMgr.ReadItemListTable(false));
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        var cell = new GameObject("cell").AddComponent<NGUIGuardianBattleRewardItem>();
+        cell.itemFrame = new GameObject("ItemFrame").AddComponent<UIWidget>();
+        cell.itemFrame.transform.parent = cell.transform;
+        cell.textureShop = new GameObject("TextureShop").AddComponent<UITexture>();
+        cell.textureShop.transform.parent = cell.transform;
+        cell.itemRewardPrefab = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+
+        cell.OnSetItemData(0, new NGUIGameResultDropItemData { eRewardType = NGUIRewardItem.ERewardType.ITEM, itemAmount = 300001 });
+        cell.OnSetItemData(0, new NGUIGameResultDropItemData { eRewardType = NGUIRewardItem.ERewardType.ITEM, itemAmount = 100102 });
+
+        Assert.Equal("Steel Sword", cell.itemFrame.GetComponentInChildren<NGUIInvenEquipmentItem>().nameLabel.text);
     }
 }
