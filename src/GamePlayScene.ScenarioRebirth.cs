@@ -819,10 +819,16 @@ public partial class GamePlayScene : UIController
 					okEvent.parameters[0].obj = m_kUnknownErrorMessage.gameObject;
 					m_kUnknownErrorMessage.gameObject.transform.GetComponent<NGUIMessageBox>().registerEvent(null, null, okEvent, okEvent);
 				}
+				else {
+					NGUIMessageBox.CreateMessageBoxForNetworkError(eError, new EventDelegate(this, "RunQuit"));
+				}
 			}
 			else 
 			{				
                 DataManager.DebugLog( "ScenarioRewardCallback : Error" );
+				RetryConnectMessageBox(new EventDelegate(delegate() {
+					MainController.dataMgr.SCV_RewardScenario(DataManager.nEpisodeMode, DataManager.m_kScenarioModeInfo.m_nEpisodeID, DataManager.m_kScenarioModeInfo.m_nStageID, new DataManager.HttpCallback(ScenarioRewardCallback));
+				}));
 			}
 		}
 	}

@@ -161,6 +161,12 @@ public class NGUIFriendItem : BaseListItem
 		if( riceTexture != null )
 			NGUITools.SetActive(riceTexture, false) ;
 
+		// A recycled cell hides the buttons an earlier entry turned on.
+		for (int i = 0; i < buttons.Length; ++i)
+		{
+			NGUITools.SetActive(buttons[i].gameObject, false);
+		}
+
 		// The player's own entry gets no action buttons and no connection-state box.
 		if(DataManager.UserData.szCurrUID != friendData.userid )
 		{

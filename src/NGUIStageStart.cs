@@ -278,25 +278,25 @@ public class NGUIStageStart : MonoBehaviour
 				continue;
 			}
 			stAdjutant				stCurrAdjutant;
-			// A failed lookup returns from SetInfo entirely. The labels, render texture, model,
-			// equipment, buff UI and auto button below are then not refreshed for this call.
+			// A failed lookup leaves this slot without a card; the labels, render texture, model,
+			// equipment, buff UI and auto button below are still refreshed.
 			if(DataManager.GetAdjutant(DataManager.Character.Adjutant[i], out stCurrAdjutant) == false)
 			{
 				DataManager.DebugLog("[StageInfoScene.cs] Adjutant not found.");
-				return;
+				continue;
 			}
 			
 			stAdjutantData			stCurrAdjutantData;
 			if(DataManager.GetAdjutantData(stCurrAdjutant.strDefaultKey, out stCurrAdjutantData) == false)
 			{
 				DataManager.DebugLog("[StageInfoScene.cs] Adjutant not found.");
-				return;
+				continue;
 			}
 			
 			adjutantSelectLabel[i].text = string.Empty;
 			mAdjutantSlot[i] = NGUITools.AddChild(adjutantSlotPlace[i].gameObject, equipSlotPrefab_).GetComponent<NGUIAdjutantSlot>();
-			// If the card cannot be built, it is destroyed straight away and SetInfo ends early in
-			// the same way.
+			// If the card cannot be built, it is destroyed straight away and the slot is left
+			// in the same way.
 			if(mAdjutantSlot[i].SetAdjutant(stCurrAdjutant, true, NGUIAdjutantSlot.EAdjutantComp.NONE) == false)
 			{
 				adjutantSelectLabel[i].text = DataManager.TEXT(i == 0 ? "Select Staff" : "Select General");
@@ -307,7 +307,7 @@ public class NGUIStageStart : MonoBehaviour
 				}
 				
 				DataManager.DebugLogError("[StageInfoScene.cs] Creating adjutant card failed.");
-				return;
+				continue;
 			}
 			
 			mAdjutantSlot[i].EnableQuestionMark(true);

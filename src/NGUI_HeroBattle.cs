@@ -69,9 +69,9 @@ public class NGUI_HeroBattle : UIController
 		// m_EnterBuyCount against this total.
 		m_EnterMaxCountValue = m_EnterGetCountValue + DataManager.GetETC("HerosGate", "HerosGateAdditionalOpportunity");	
 		int NormalDayIndex = 0;
-		// "dddd" gives the day name in the current culture. Only these English names are matched,
-		// and any other string leaves index 0, so Monday is highlighted.
-		string a = DateTime.Now.ToString("dddd");		
+		// DayOfWeek gives the English day name whatever the current culture, so one of these
+		// names always matches.
+		string a = DateTime.Now.DayOfWeek.ToString();		
 		if (a == "Monday") { NormalDayIndex = 0; }
         if (a == "Tuesday") { NormalDayIndex = 1; }
         if (a == "Wednesday") { NormalDayIndex = 2; }

@@ -285,6 +285,18 @@ public class FriendTests
         Assert.Same(cached, row.profileImageTexture.mainTexture);
     }
 
+    // a row the list moves on from a friend to a recommended player: only the invite button stays
+    [Fact]
+    public void ARowMovedOnFromAFriendToARecommendedPlayerShowsOnlyTheInvite()
+    {
+        GameHost.Start();
+        NGUIFriendItem row = MakeRow();
+        row.OnSetItemData(0, new stFriendData { userid = "f1", eListType = eListType.FRIEND });
+        row.OnSetItemData(0, new stFriendData { userid = "r1", eListType = eListType.RECOMMAND });
+
+        Assert.Equal(new[] { row.buttons[(int)NGUIFriendItem.EButtonKind.INVITE] }, row.buttons.Where(b => b.gameObject.activeSelf));
+    }
+
     // the guardian's damage ranking (NGUIGuardianBattle's rows): a row that showed the player's own
     // entry goes on to another player's, with their name and score, and lets them be visited
     [Fact]

@@ -160,4 +160,24 @@ public class HeroBattleTests
         Assert.True(battle.EasyBtn.GetComponent<UIToggle>().value);
         Assert.False(battle.NormalBtn.GetComponent<UIToggle>().value);
     }
+
+    // on a device in a Korean culture, today (the days run Monday to Sunday) is the one day lit
+    [Fact]
+    public void TheScreenLightsTodayInAKoreanCulture()
+    {
+        DataManager dataMgr = LoadGates();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":1,\"HerosGateInfo\":{\"ticket\":2,\"ticketPlay\":0,\"playCount\":0,\"soulInfo\":[[]]}}";
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("ko-KR");
+        try
+        {
+            NGUI_HeroBattle battle = OpenHeroBattle(out _);
+            Assert.True(GameHost.RunUntil(() => battle._EnterCount.text.EndsWith(" : 2 / 2")));
+            int today = ((int)System.DateTime.Now.DayOfWeek + 6) % 7;
+            Assert.Equal(new[] { today }, Enumerable.Range(0, 7).Where(i => battle.m_SelectDayOn[i].gameObject.activeSelf));
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
 }

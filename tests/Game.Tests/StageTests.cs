@@ -1,7 +1,7 @@
 // Stages: the stage table as DataManager reads it, the stage info's difficulty, the stage start
 // request, the end-of-stage reply as GamePlayScene's result handler takes it, and the rebirth
 // offer's continue and give-up. The won stage's play time and its adjutant on the result; a wounded
-// adjutant healed on the stage start.
+// adjutant healed on the stage start. An auto play reward row bound again to another item shows that item.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -134,6 +134,27 @@ public class StageTests
         finally { Object.DestroyImmediate(scene.gameObject); }
     }
 
+    // the won stage's reward boxes refused with a code that is no box error: the error is shown, and
+    // its confirm leaves the battle by reloading the inventory
+    [Fact]
+    public void ARefusedRewardBoxRequestShowsTheErrorAndThenLeavesTheBattle()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => form["protocolNo"] == "REWARD_SCENARIO" ? "{\"result\":7}" : "{\"result\":0}";
+        var scene = new GameObject("GamePlay").AddComponent<GamePlayScene>();
+        try
+        {
+            int errors = NGUIMessageBox._kMsgBoxSystem.Count;
+            dataMgr.SCV_RewardScenario(0, 3, 7, scene.ScenarioRewardCallback);
+            Assert.True(GameHost.RunUntil(() => NGUIMessageBox._kMsgBoxSystem.Count > errors));
+            NGUIMessageBox._kMsgBoxSystem.Last().buttonYes.SendMessage("OnClick");
+            Assert.True(GameHost.RunUntil(() => server.Requests.Any(f => f["protocolNo"] == "REQUEST_ITEM_LIST")));
+        }
+        finally { Object.DestroyImmediate(scene.gameObject); }
+    }
+
     [Fact]
     public void TheResultScreenListsTheBattlesDropsEachOnARewardCard()
     {
@@ -150,6 +171,29 @@ public class StageTests
             Assert.Same(result.transform, carried.transform.parent);
         }
         finally { GamePlayScene.DropItems = null; }
+    }
+
+    // a row of the auto play's reward list (the result's NGUIAutoPlayRewardList, one stage's drops)
+    // that showed one item drop goes on to another: its slot shows the new item
+    [Fact]
+    public void AnAutoPlayRewardRowBoundAgainShowsItsNewItem()
+    {
+        DataManager dataMgr = GameHost.Start();
+        GameHost.ReadShippedStringTable(dataMgr);
+        GameHost.ReadShippedTable("Table/ItemList.txt", () => dataMgr.ReadItemListTable(false));
+        dataMgr.bundleImage = AssetBundle.CreateFromFile("Image");
+        var row = new GameObject("row").AddComponent<NGUIAutoPlayRewardItem>();
+        row.inventoryContainer = new GameObject("InventoryContainer").AddComponent<UIWidget>();
+        row.inventoryContainer.transform.parent = row.transform;
+        row.inventoryIcon = new GameObject("InventoryIcon").AddComponent<UITexture>();
+        row.inventoryIcon.transform.parent = row.transform;
+        row.inventoryItem = Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_Inven_EquipItem");
+
+        row.OnSetItemData(0, new NGUIAutoPlayRewardItemData { itemData = new NGUIGameResultDropItemData { eRewardType = NGUIRewardItem.ERewardType.ITEM, itemAmount = 300001 } });
+        row.OnSetItemData(0, new NGUIAutoPlayRewardItemData { itemData = new NGUIGameResultDropItemData { eRewardType = NGUIRewardItem.ERewardType.ITEM, itemAmount = 100102 } });
+
+        Assert.Equal("Steel Sword", row.inventoryContainer.GetComponentInChildren<NGUIInvenEquipmentItem>().nameLabel.text);
+        Assert.Equal(100102, row.GetItem());
     }
 
     [Fact]
@@ -309,5 +353,24 @@ public class StageTests
         Assert.False(DataManager.GetAdjutant("w1", out stAdjutant healed) && healed.IsWound());
         Assert.Contains(Object.FindObjectsOfType<NGUIMessageBox>(), box => box.label.text == DataManager.TEXT("Not enough ticket."));
         Assert.False(NGUIWaitScreen.IsWait());
+    }
+
+    // the hero's first slot names an adjutant the account no longer holds: the stage start still
+    // has its buff selector, and the battle start goes on to the ticket's flight
+    [Fact]
+    public void AHeroSlotNamingAnAdjutantNoLongerHeldStillStartsTheStage()
+    {
+        DataManager dataMgr = GameHost.Start();
+        GameHost.ReadShippedTable("Table/ETC.txt", () => GameHost.ReadShippedTable("Table/ExpTable.txt", () => dataMgr.ReadTablesFromBundleOrLocal(false)));
+        dataMgr.bundleSound = AssetBundle.CreateFromFile("Sound_TW");      // the sound bundle as the title loads it
+        DataManager.g_UserData = new stAccount { gold = 100, adjutantSlot = 50, tickets = new[] { 5, 0, 0 } };
+        DataManager.CheckSelectedChar = new stCharacter { strKey = "Jangryo", Adjutant = new[] { "gone", "" } };
+        DataManager.g_UserData.arrChar.Add(DataManager.CheckSelectedChar);
+        DataManager.AddAdjutant(new stAdjutant { strID = "a1", strDefaultKey = "A_3Star_Lancer", iLv = 1, EquipItem = new stAdjutantEquipItem[2] });
+        NGUIStageStart start = NGUITools.AddChild(NGUITools.GetUIRoot(), Resources.Load<GameObject>("NGUIPrefabs/NGUI_PRF_StageStart")).GetComponent<NGUIStageStart>();
+        start.SetInfo(new stStage { PaymentCount = 1 });
+
+        EventDelegate.Execute(start.battleStartButton.onClick);
+        Assert.False(start.battleStartButton.isEnabled);
     }
 }
