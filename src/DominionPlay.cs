@@ -188,7 +188,7 @@ public class DominionPlay
         SetDominionChar();
 
         stAdjutantData _AdjInfo;
-        if (dominionAdjutants[0].strDefaultKey != null)
+        if (string.IsNullOrEmpty(dominionAdjutants[0].strDefaultKey) == false)
         {
             if (DataManager.GetAdjutantData(dominionAdjutants[0].strDefaultKey, out _AdjInfo) == false)
             {
@@ -205,7 +205,7 @@ public class DominionPlay
             politics += (int)_AdjInfo.GetFinalPOL((int)dominionAdjutants[0].iLv);
         }
 
-        if (dominionAdjutants[4].strDefaultKey != null)
+        if (string.IsNullOrEmpty(dominionAdjutants[4].strDefaultKey) == false)
         {
             if (DataManager.GetAdjutantData(dominionAdjutants[4].strDefaultKey, out _AdjInfo) == false)
             {
@@ -216,7 +216,7 @@ public class DominionPlay
             leadership += (int)_AdjInfo.GetFinalLDS((int)dominionAdjutants[4].iLv);
         }
 
-        if (dominionAdjutants[1].strDefaultKey != null)
+        if (string.IsNullOrEmpty(dominionAdjutants[1].strDefaultKey) == false)
         {
             if (DataManager.GetAdjutantData(dominionAdjutants[1].strDefaultKey, out _AdjInfo) == false)
             {
@@ -227,7 +227,7 @@ public class DominionPlay
             strength += (int)_AdjInfo.GetFinalSTR((int)dominionAdjutants[1].iLv);
         }
 
-        if (dominionAdjutants[3].strDefaultKey != null)
+        if (string.IsNullOrEmpty(dominionAdjutants[3].strDefaultKey) == false)
         {
             if (DataManager.GetAdjutantData(dominionAdjutants[3].strDefaultKey, out _AdjInfo) == false)
             {
@@ -238,7 +238,7 @@ public class DominionPlay
             intelligence += (int)_AdjInfo.GetFinalINT((int)dominionAdjutants[3].iLv);
         }
 
-        if (dominionAdjutants[2].strDefaultKey != null)
+        if (string.IsNullOrEmpty(dominionAdjutants[2].strDefaultKey) == false)
         {
             if (DataManager.GetAdjutantData(dominionAdjutants[2].strDefaultKey, out _AdjInfo) == false)
             {

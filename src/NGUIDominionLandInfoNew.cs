@@ -789,8 +789,9 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 	public void SetSubDominionAdjutantCallback(WWWProxy _proxy)
 	{
 		// During a batch appointment (m_nCurrentAT is 0 or more), the wait screen stays up between
-		// chained requests. It is closed only by OnProgressRecommendedAllAdjutantAppoint when the
-		// chain ends.
+		// chained requests. It is closed by OnProgressRecommendedAllAdjutantAppoint when the chain
+		// ends, or below when a step is not confirmed (an error or a mismatched reply).
+		bool flag = false;
 		if (this.m_nCurrentAT == -1)
 		{
 			NGUIWaitScreen.End();
@@ -821,6 +822,7 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 					{
 						if (num == this.m_currentIndex && stAdjutant.strID == this.m_SelectItemData.Adjutant.strID)
 						{
+							flag = true;
 							this.OnFinishedSetAdjutant();
 						}
 						// During a batch, refreshing and notifying the parent are skipped for each
@@ -840,6 +842,12 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			{
 				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
 			}
+		}
+		if (!flag && this.m_nCurrentAT >= 0)
+		{
+			NGUIWaitScreen.End();
+			this.m_nCurrentAT = -1;
+			this.m_CollectAdjutantRecommndedList.Clear();
 		}
 	}
 
@@ -891,6 +899,8 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 		{
 			DataManager.DebugLog("<color=red>ResetSubDominionAdjutantCallback : Cannot Connect to Server</color>");
 			this.m_fEventCoolTime = 0f;
+			this.m_nCurrentAT = -1;
+			this.m_CollectAdjutantRecommndedList.Clear();
 		}
 		else if (_proxy.isDone)
 		{
@@ -924,6 +934,8 @@ public partial class NGUIDominionLandInfoNew : TKPopup
 			}
 			else
 			{
+				this.m_nCurrentAT = -1;
+				this.m_CollectAdjutantRecommndedList.Clear();
 				NGUIMessageBox.CreateMessageBoxForNetworkError(e_ERROR_TYPE, null, null, null);
 			}
 		}

@@ -111,8 +111,8 @@ public class NGUIDominionLootingList : TKPopup
 	}
 
 	/// <summary>
-	/// Wraps each target in item data that routes clicks back here. An empty list shows the "none"
-	/// label and never calls setData.
+	/// Wraps each target in item data that routes clicks back here. An empty list is handed over too,
+	/// so no earlier entries stay, and shows the "none" label.
 	/// </summary>
 	public void SetLootingListInfo(GameObject panel, List<DominionLootingScene.stDominionInfo> List, NGUIDominionLootingList.OnEnterDominion enterDominionDele, NGUIDominionLootingList.OnRefreshDominionList mRefreshDele, NGUIDominionLootingList.EDominionListType type)
 	{
@@ -128,9 +128,9 @@ public class NGUIDominionLootingList : TKPopup
 			nGUIDominionLootingListItemData.type = type;
 			list.Add(nGUIDominionLootingListItemData);
 		}
+		this._list.setData(list, false, true);
 		if (list.Count > 0)
 		{
-			this._list.setData(list, false, true);
 			NGUITools.SetActive(this.NoneListLabel.gameObject, false);
 		}
 		else

@@ -189,6 +189,10 @@ public class NGUIDominionMainSchoolChangeSkill : MonoBehaviour {
 				if (changeSkillLimitTime.TotalSeconds < 0)
 				{
 					changeSkillLimitTime = TimeSpan.Zero;
+					// A change still drawn as running (its cancel button shown) has just ended: the
+					// frame is drawn again once, so its finish button shows.
+					if (adjSchoolWidgetArr[changeSkillIndex].cancelButton.gameObject.activeSelf)
+						RefreshAdjutantFrame(changeSkillIndex);
 				}
 				
 				// Only the hour, minute and second parts are shown. A remaining time of a day or

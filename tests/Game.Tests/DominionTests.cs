@@ -207,7 +207,8 @@ public class DominionTests
         Assert.Equal(DataManager.TEXT("Select Dominion Capital"), map.nguiWidget.selectDominionLabel.text);
     }
 
-    // a dominion battle's officers: each post adds its own stat (1 strength, 2 politics, 3 intelligence)
+    // a dominion battle's officers: each post adds its own stat (1 strength, 2 politics, 3 intelligence);
+    // the governor's and the aide's seats are left empty, as the reply gives an unassigned seat
     [Fact]
     public void EachOfficerPostAddsItsOwnStatToTheDominionBattle()
     {
@@ -220,6 +221,7 @@ public class DominionTests
         DataManager.m_mapAdjutant["OfficerTest"] = new stAdjutantData();
         DominionLootingScene.sTarget = default;
         var officers = new stAdjutant[5];
+        officers[0].strDefaultKey = officers[4].strDefaultKey = "";
         for (int i = 1; i < 4; i++)
             officers[i] = new stAdjutant { strDefaultKey = "OfficerTest", iTotalLDS = 100, iTotalFOR = 1, iTotalPOL = 2, iTotalINT = 3 };
         var play = new DominionPlay();
@@ -235,6 +237,43 @@ public class DominionTests
         var go = new GameObject(name);
         go.transform.parent = parent.transform;
         return go.AddComponent<T>();
+    }
+
+    // an appoint-all step the server refuses ends the chain and its wait screen
+    [Fact]
+    public void ARefusedAppointAllStepEndsTheChainAndItsWaitScreen()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        server.Reply = form => "{\"result\":2}";
+        var screen = Screen<NGUIDominionLandInfoNew>();
+        screen.GetType().GetField("m_nCurrentAT", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(screen, 0);
+        NGUIWaitScreen.Begin(true);
+
+        dataMgr.SCV_SetSubDominionAdjutant("L1", "a1", 0, Handler(screen, "SetSubDominionAdjutantCallback"));
+
+        Assert.True(GameHost.RunUntil(() => (int)Field(screen, "m_nCurrentAT") == -1, 5000));
+        Assert.Equal(("SET_SUB_DOMINION_ADJUTANT", "0"), (server.Requests[0]["protocolNo"], server.Requests[0]["slot"]));
+        Assert.False(NGUIWaitScreen.IsWait());
+    }
+
+    // a looting list refreshed to no targets keeps none of the earlier ones
+    [Fact]
+    public void ALootingListRefreshedToNoTargetsKeepsNoneOfTheEarlierOnes()
+    {
+        GameHost.Start();
+        var looting = Screen<NGUIDominionLootingList>();
+        looting._list = Child<AdvenceListContent>(looting, "List");
+        looting.NoneListLabel = Child<UILabel>(looting, "None");
+        looting.titleLabel = Child<UILabel>(looting, "Title");
+        var targets = new System.Collections.Generic.List<DominionLootingScene.stDominionInfo> { new DominionLootingScene.stDominionInfo { uidDominion = "D1" } };
+        looting.SetLootingListInfo(null, targets, null, null, NGUIDominionLootingList.EDominionListType.LOOTING);
+
+        looting.SetLootingListInfo(null, new System.Collections.Generic.List<DominionLootingScene.stDominionInfo>(), null, null, NGUIDominionLootingList.EDominionListType.LOOTING);
+
+        Assert.Equal(0, looting._list.GetDataLength());
+        Assert.True(looting.NoneListLabel.gameObject.activeSelf);
     }
 
     // a looted dominion's hero: its level is shown before its name
