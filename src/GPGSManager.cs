@@ -744,7 +744,7 @@ public class GPGSManager : Singleton<GPGSManager>
                 currentPercent = achievements[Achievement_SkilledCivilEngineer].percentCompleted;
             }
             
-            double per = currentPercent;
+            double per = currentPercent + 0.02d;
 
             // Values above 0.98 are raised to 1, which lets the state become completed.
             if (per > 0.98)

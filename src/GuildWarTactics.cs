@@ -807,6 +807,9 @@ public class GuildWarTactics : UIController
 		if(response.error != null) 
 		{
 			DataManager.DebugLog("<color=red>" + "OnCompletedMyPlatoonCallback : Cannot Connect to Server" + "</color>");
+			NGUIGuildWarTroopsSelect.RetryConnectMessageBox(new EventDelegate(delegate {
+				MainController.dataMgr.SCV_GetRealCorpsWarPlatoon(CorpsID, DataManager.myUserInfo.strAccountID, OnCompletedMyPlatoonCallback);
+			}));
 			return ;
 		}
 		
@@ -2437,6 +2440,9 @@ public class GuildWarTactics : UIController
 		if(response.error != null) 
 		{
 			DataManager.DebugLog("<color=red>" + "SCV_ReqTroopItemList : Cannot Connect to Server" + "</color>");
+			NGUIGuildWarTroopsSelect.RetryConnectMessageBox(new EventDelegate(delegate {
+				MainController.dataMgr.SCV_ReqTroopItemList(OnSCV_ReqTroopItemListListCallback);
+			}));
 			return ;
 		}
 		
@@ -2605,6 +2611,9 @@ public class GuildWarTactics : UIController
 		if(response.error != null) 
 		{
 			DataManager.DebugLog("<color=red>" + "SCV_GetCorpsLandWarInfoCallback : Cannot Connect to Server" + "</color>");
+			NGUIGuildWarTroopsSelect.RetryConnectMessageBox(new EventDelegate(delegate {
+				MainController.dataMgr.SCV_GetCorpsLandWarInfo(0, OnSCV_GetCorpsLandWarInfoCallback);
+			}));
 		}
 		else if(response.isDone == true) 
 		{

@@ -223,6 +223,33 @@ public class GuildWarTests
         Assert.Equal(500, (int)GuildWarBattle.UserInfo.Soldiers[0].main.nHP);
     }
 
+    // the tactics scene's load, from its troop items on, as the scene runs it once its field is in
+    class LoadingTactics : GuildWarTactics
+    {
+        public void Load() { LoadData(); }
+    }
+
+    [Fact]
+    public void TheTacticsWarInfoThatFailedToConnectIsAskedAgainOnTheRetry()
+    {
+        DataManager dataMgr = GameHost.Start();
+        using var server = new TestServer();
+        server.Attach(dataMgr);
+        // the war's info finds no server at first (a failed answer); later the server refuses it
+        bool down = true;
+        server.Reply = form => form["protocolNo"] == "REQ_TROOP_ITEM_LIST" ? "{\"result\":1,\"troopItems\":[]}"
+            : down ? throw new IOException() : "{\"result\":552}";
+        GuildWarTactics.CorpsID = 0;
+        new LoadingTactics().Load();
+
+        NGUIMessageBox retry = null;
+        Assert.True(GameHost.RunUntil(() => (retry = NGUIMessageBox._kMsgBoxUser.LastOrDefault(b => b != null && b.label.text == DataManager.TEXT("Disconnect server. retry connect."))) != null));
+        down = false;
+        EventDelegate.Execute(retry.transform.Find("TextureMessageBox/ButtonConfirm").GetComponent<UIButton>().onClick);
+        Assert.True(GameHost.RunUntil(() => server.Requests.Count(r => r["protocolNo"] == "GET_CORPS_LAND_WAR") == 2));
+        Assert.Equal("0", server.Requests.Last()["type"]);
+    }
+
     // the war's state window: both guilds' names, their remaining strength and kills
     static NGUIGuildWarBattleInfo OpenBattleInfo()
     {
