@@ -144,26 +144,10 @@ public class HeroBattleTests
         Assert.Contains(DataManager.DataInfo.m_listAdjutant.Cast<stAdjutant>(), a => a.strDefaultKey == "A_Archer");
     }
 
+    // the screen opens on the Easy toggle, whose gates it lists; on a device in a Korean culture,
+    // today (the days run Monday to Sunday) is the one day lit
     [Fact]
-    public void TheScreenOpensOnTheEasyToggleWhoseGatesItLists()
-    {
-        DataManager dataMgr = LoadGates();
-        using var server = new TestServer();
-        server.Attach(dataMgr);
-        server.Reply = form => "{\"result\":1,\"HerosGateInfo\":{\"ticket\":2,\"ticketPlay\":0,\"playCount\":0,\"soulInfo\":[[]]}}";
-
-        NGUI_HeroBattle battle = OpenHeroBattle(out _);
-        Assert.True(GameHost.RunUntil(() => battle._EnterCount.text.EndsWith(" : 2 / 2")));
-
-        // the Easy gates' two heroes, under the Easy toggle
-        Assert.Equal(2, battle.m_Slot_Table.Count(s => s.GetComponentInChildren<NGUIAdjutantSlot>() != null));
-        Assert.True(battle.EasyBtn.GetComponent<UIToggle>().value);
-        Assert.False(battle.NormalBtn.GetComponent<UIToggle>().value);
-    }
-
-    // on a device in a Korean culture, today (the days run Monday to Sunday) is the one day lit
-    [Fact]
-    public void TheScreenLightsTodayInAKoreanCulture()
+    public void TheScreenOpensOnTheEasyToggleWhoseGatesItListsAndLightsTodayInAKoreanCulture()
     {
         DataManager dataMgr = LoadGates();
         using var server = new TestServer();
@@ -175,6 +159,11 @@ public class HeroBattleTests
         {
             NGUI_HeroBattle battle = OpenHeroBattle(out _);
             Assert.True(GameHost.RunUntil(() => battle._EnterCount.text.EndsWith(" : 2 / 2")));
+
+            // the Easy gates' two heroes, under the Easy toggle
+            Assert.Equal(2, battle.m_Slot_Table.Count(s => s.GetComponentInChildren<NGUIAdjutantSlot>() != null));
+            Assert.True(battle.EasyBtn.GetComponent<UIToggle>().value);
+            Assert.False(battle.NormalBtn.GetComponent<UIToggle>().value);
             int today = ((int)System.DateTime.Now.DayOfWeek + 6) % 7;
             Assert.Equal(new[] { today }, Enumerable.Range(0, 7).Where(i => battle.m_SelectDayOn[i].gameObject.activeSelf));
         }
